@@ -1,0 +1,49 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Enterprise.PayrollApp.Models.Entity
+{
+    [Table("PAY_CONFIG_RD_SGP", Schema = "PAY")]
+    public partial class PAY_CONFIG_RD_SGP {
+        
+        /// <summary>
+        /// Shares its key with PAY_CONFIG_PAY_ITEM, giving at most one RD row per item.
+        /// </summary>
+        [Key]
+        public int CONFIG_PAY_ITEM { get; set; }
+
+        /// <summary>
+        /// Single-character flags are required, and TAX is an integer.
+        /// </summary>
+        [Required]
+        [StringLength(1)]
+        public string CPF { get; set; }
+
+        public int TAX { get; set; }
+
+        [Required]
+        [StringLength(1)]
+        public string OT { get; set; }
+
+        [Required]
+        [StringLength(1)]
+        public string NPL { get; set; }
+
+        [Required]
+        [StringLength(1)]
+        public string MSO { get; set; }
+
+        [Required]
+        [StringLength(1)]
+        public string NSP { get; set; }
+
+        /// <summary>
+        /// RD_RATE has no length limit and no Required attribute, unlike the other text columns.
+        /// </summary>
+        public string RD_RATE { get; set; }
+
+        [ForeignKey("CONFIG_PAY_ITEM")]
+        [InverseProperty("PAY_CONFIG_RD_SGP")]
+        public virtual PAY_CONFIG_PAY_ITEM CONFIG_PAY_ITEMNavigation { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System.ServiceModel;
+using System.ServiceModel.Web;
+using Microsoft.Data;
+
+using DataAccess;
+using DataAccess.EpayrollModule;
+using DataAccess.Security;
+
+using Lorrerex.Common;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.BLL;
+using Lorrerex.eSolution.ePayroll.BLL.Entity;
+
+
+namespace EpayrollServiceLibrary
+{
+    /// <summary>
+    /// Remote contract for driving a payroll run. Its operations take the token as AccessToken with
+    /// a capital A.
+    /// </summary>
+    [ServiceContract()]
+    interface IPayrollRunBAL
+    {
+        [OperationContract()]
+        void GetQueryDetails(PayrollRunUtility PayrollUtilObj, AccessToken AccessToken);
+
+
+        /// <summary>
+        /// The bool result tells the caller whether initialization succeeded. Process returns a
+        /// bool in the same way.
+        /// </summary>
+        [OperationContract()]
+        bool InitializeData(PayrollRunUtility PayrollUtilObj, AccessToken AccessToken);
+
+        [OperationContract()]
+        bool Process(PayrollRunner PayrollRunObj, AccessToken AccessToken);
+    }
+}

@@ -1,0 +1,782 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web;
+using Lorrerex.DbUtil;
+using System.Collections;
+using System.Xml.Linq;
+using Newtonsoft.Json;
+
+
+
+namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
+{
+    public partial class BankExportEngineMYS
+    {
+        #region >>OLD <<
+        public DataTable GetDataTableForBankExport()
+        {
+            DataRow rows = null;
+
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            DataTable dt = new DataTable();
+
+            string status = string.Empty;
+
+            // The bank code picks the column layout. Several codes share one layout, and
+            // unsupported codes throw NotImplementedException.
+            switch (_staticParams.PBankCode.Trim())
+            {
+                case "MIZ":
+                case "MIZN":
+                case "MIZUHO":
+                case "MIZUHOG3":
+                    dt.Columns.Add("USERID", Type.GetType("System.String"));
+                    dt.Columns.Add("REC", Type.GetType("System.Int32"));
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("NEW_IC", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        // Rows go through ComputeAmountBySplitEmployee before they are mapped, so
+                        // NETT_WAGE here is the amount after the split. Each case below repeats
+                        // this step.
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            rows = dt.NewRow();
+                            rows["REC"] = 1;
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            // The net wage text is passed through checkNullToZero before it is
+                            // stored in the Double column.
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["NEW_IC"] = dr["NEW_IC"].ToString().Trim();
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            dt.Rows.Add(rows);
+                        }
+                    }
+                    dbconn.CloseConnection();
+
+                    break;
+
+                case "HEX":
+                case "HKB":
+                    throw new NotImplementedException();
+                case "SWA":
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            rows = dt.NewRow();
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            dt.Rows.Add(rows);
+                        }
+                    }
+                    dbconn.CloseConnection();
+                    break;
+                case "OCBC":
+                case "OCBC3":
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            rows = dt.NewRow();
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            dt.Rows.Add(rows);
+                        }
+                    }
+                    dbconn.CloseConnection();
+                    // This case returns at once, so the NRIC masking below never runs for it. Its
+                    // table has no NEW_IC column anyway.
+                    return dt;
+                case "UOBYR2K":
+                case "UOBYR2KN":
+                    throw new NotImplementedException();
+                case "UOBEBS":
+                case "UOBBIB":
+                case "UOBM":
+                    throw new NotImplementedException();
+
+                case "POSB":
+                case "POSB2":
+                case "POSB3":
+                    dt.Columns.Add("REC", Type.GetType("System.Int32"));
+                    dt.Columns.Add("USERID", Type.GetType("System.String"));
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("NEW_IC", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            rows = dt.NewRow();
+                            rows["REC"] = 1;
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["NEW_IC"] = dr["NEW_IC"].ToString().Trim();
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            dt.Rows.Add(rows);
+                        }
+                    }
+                    dbconn.CloseConnection();
+                    break;
+
+                case "KPP":
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+                    dt.Columns.Add("COMPANYBANKCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("COMPANYBANKBRANCH", Type.GetType("System.String"));
+                    dt.Columns.Add("COMPANYBANKACCOUNTNO", Type.GetType("System.String"));
+                    dt.Columns.Add("COMPANY", Type.GetType("System.String"));
+                    dt.Columns.Add("PARTICULARS", Type.GetType("System.String"));
+                    dt.Columns.Add("REFERENCE", Type.GetType("System.String"));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            rows = dt.NewRow();
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            rows["COMPANYBANKCODE"] = _engineParams.companyBankCode.Trim();
+                            rows["COMPANYBANKBRANCH"] = _engineParams.companyBankBranch.Trim();
+                            rows["COMPANYBANKACCOUNTNO"] = _engineParams.companyBankAccountNo.Trim();
+                            rows["COMPANY"] = _engineParams.company.Trim();
+                            // PARTICULARS and REFERENCE come from user text boxes, not from
+                            // payroll data, and are the same on every row.
+                            rows["PARTICULARS"] = _staticParams.TextBox3.Trim();
+                            rows["REFERENCE"] = _staticParams.TextBox4.Trim();
+                            dt.Rows.Add(rows);
+                        }
+                    }
+                    dbconn.CloseConnection();
+
+                    break;
+                case "CHS":
+                    throw new NotImplementedException();
+                case "AME1":
+                    throw new NotImplementedException();
+                case "DBS":
+                case "DBS1":
+                case "DBSL":
+                case "DBSG3":
+                    // The DBS formats take their data without this table, so asking for them here
+                    // is an error.
+                    throw new Exception("DBS Bank doesn't require to access database.");
+
+                case "HEXG3":
+                    dt.Columns.Add("USERID", Type.GetType("System.String"));
+                    dt.Columns.Add("REC", Type.GetType("System.String"));
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+                    dt.Columns.Add("NEW_IC", typeof(String));
+                    dt.Columns.Add("FUND_LEVY", typeof(String));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    //Added 09Nov2004
+                    Dictionary<string, object> companyParams = new Dictionary<string, object>();
+                    // The company code becomes a query parameter. A null code is sent as an empty
+                    // string.
+                    companyParams.Add("COMPANYCODE", (object)_engineParams.company ?? string.Empty);
+                    dbconn.OpenTable("SELECT CompanyName FROM COMPANIES WHERE CompanyCode=@COMPANYCODE", "COMPANY", companyParams);
+                    // This reads the first row without checking it, so a company code with no
+                    // COMPANIES row throws here. The code in _engineParams.company is then
+                    // replaced by the company name, so anything read from that field later sees
+                    // the name.
+                    _engineParams.company = dbconn.dbDataSet.Tables["COMPANY"].Rows[0][0].ToString().Trim();
+
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            // Rows whose BANK_ID is "TT" are left out of this export entirely.
+                            if (dr["BANK_ID"].ToString().Trim() == "TT")
+                                continue;
+
+                            rows = dt.NewRow();
+                            rows["USERID"] = "USER";
+
+                            status = new BankExportEngine(_staticParams, _engineParams).CheckEmployeeStatus(dr);
+
+                            // The employee status maps to a record type: E gives A, N or O gives
+                            // B, and L or any other status gives C.
+                            if (status == "E")
+                                rows["REC"] = "A";
+                            else if (status == "N" || status == "O")
+                                rows["REC"] = "B";
+                            else if (status == "L")
+                                rows["REC"] = "C";
+                            else
+                                rows["REC"] = "C";
+
+
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            rows["NEW_IC"] = dr["NEW_IC"].ToString().Trim();
+                            rows["FUND_LEVY"] = dr["FUND_LEVY"].ToString().Trim();
+                            dt.Rows.Add(rows);
+
+                        }
+
+                    }
+                    dbconn.CloseConnection();
+                    break;
+
+                // Any bank code not listed above gets this standard layout, with the status-based
+                // REC and the TT filter.
+                default://added as standard Bank Transfer
+                    dt.Columns.Add("USERID", Type.GetType("System.String"));
+                    dt.Columns.Add("REC", Type.GetType("System.String"));
+                    dt.Columns.Add("EMPCODE", Type.GetType("System.String"));
+                    dt.Columns.Add("EMP_NAME", Type.GetType("System.String"));
+                    dt.Columns.Add("ACTUALNETTWAGE", Type.GetType("System.Double"));
+                    dt.Columns.Add("BANK_AC_NO", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_ID", Type.GetType("System.String"));
+                    dt.Columns.Add("BANK_BRANCH", Type.GetType("System.String"));
+                    dt.Columns.Add("NEW_IC", typeof(String));
+                    dt.Columns.Add("FUND_LEVY", typeof(String));
+
+                    dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+                    //Added 09Nov2004
+                    Dictionary<string, object> defaultCompanyParams = new Dictionary<string, object>();
+                    // The company code becomes a query parameter. A null code is sent as an empty
+                    // string.
+                    defaultCompanyParams.Add("COMPANYCODE", (object)_engineParams.company ?? string.Empty);
+                    dbconn.OpenTable("SELECT CompanyName FROM COMPANIES WHERE CompanyCode=@COMPANYCODE", "COMPANY", defaultCompanyParams);
+                    // This reads the first row without checking it, so a company code with no
+                    // COMPANIES row throws here. The code in _engineParams.company is then
+                    // replaced by the company name, so anything read from that field later sees
+                    // the name.
+                    _engineParams.company = dbconn.dbDataSet.Tables["COMPANY"].Rows[0][0].ToString().Trim();
+
+                    _engineParams.retVal = dbconn.OpenTable(_engineParams.sMainQuery, "TableEmpTrxHdrRpt");
+                    if (_engineParams.retVal == true)
+                    {
+                        tempdt = dbconn.dbDataSet.Tables["TableEmpTrxHdrRpt"];
+                        tempdt = ComputeAmountBySplitEmployee(tempdt, true);
+                        foreach (DataRow dr in tempdt.Rows)
+                        {
+                            // Rows whose BANK_ID is "TT" are left out of this export entirely.
+                            if (dr["BANK_ID"].ToString().Trim() == "TT")
+                                continue;
+
+                            rows = dt.NewRow();
+                            rows["USERID"] = "USER";
+
+                            status = new BankExportEngine(_staticParams, _engineParams).CheckEmployeeStatus(dr);
+
+                            // The employee status maps to a record type: E gives A, N or O gives
+                            // B, and L or any other status gives C.
+                            if (status == "E")
+                                rows["REC"] = "A";
+                            else if (status == "N" || status == "O")
+                                rows["REC"] = "B";
+                            else if (status == "L")
+                                rows["REC"] = "C";
+                            else
+                                rows["REC"] = "C";
+
+                            rows["EMPCODE"] = dr["EMPCODE"].ToString().Trim();
+                            rows["EMP_NAME"] = dr["EMP_NAME"].ToString().Trim();
+                            rows["ACTUALNETTWAGE"] = GlobalMethods.checkNullToZero(dr["NETT_WAGE"].ToString().Trim());
+                            rows["BANK_AC_NO"] = dr["BANK_AC_NO"].ToString().Trim();
+                            rows["BANK_ID"] = dr["BANK_ID"].ToString().Trim();
+                            rows["BANK_BRANCH"] = dr["BANK_BRANCH"].ToString().Trim();
+                            rows["NEW_IC"] = dr["NEW_IC"].ToString().Trim();
+                            rows["FUND_LEVY"] = dr["FUND_LEVY"].ToString().Trim();
+                            dt.Rows.Add(rows);
+
+                        }
+                    }
+                    dbconn.CloseConnection();
+                    break;
+            }
+
+            if (_staticParams.MaskNRIC == true)
+            {
+                // Layouts without a NEW_IC column are returned unmasked.
+                if (!dt.Columns.Contains("NEW_IC"))
+                    return dt;
+
+                foreach (DataRow dr in dt.Rows)
+                {
+                    string NEW_IC = dr.Field<string>("NEW_IC");
+
+                    // skipNricAlphabet counts only when it is exactly "1".
+                    string MaskValue = PayslipEmployee.MaskNRIC(NEW_IC, _staticParams.skipNricAlphabet == "1" ? true : false);
+
+                    dr.SetField<string>("NEW_IC", MaskValue);
+                }
+
+                // AcceptChanges makes the masked values the current, unmodified state of each row.
+                dt.AcceptChanges();
+            }
+
+            dbconn.CloseConnection();
+
+            return dt;
+        }
+
+        public DataTable GetUserParameterSetup()
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            _engineParams.sSQL = "SELECT " +
+                                  "ID, CODE, VALUE1, [DESCRIPTION] " +
+                                  "FROM " +
+                                  "CFG_PARAM " +
+                                  "WHERE " +
+                                  "MODULE = 'ePayroll' AND " +
+                                  "CATEGORY = 'BankExport'";
+
+            _engineParams.retVal = dbconn.OpenTable(_engineParams.sSQL, "CFG_PARAM");
+            // A failed query returns null instead of an empty table, so callers must check for
+            // null.
+            if (_engineParams.retVal == true)
+                return dbconn.dbDataSet.Tables["CFG_PARAM"];
+            else
+                return null;
+        }
+
+        public DataTable GetUserParameterSetup(string key)
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            // The key is passed as a parameter. Several rows come back if the same CODE was
+            // inserted more than once.
+            _engineParams.sSQL = "SELECT " +
+                                 "ID, CODE, VALUE1, [DESCRIPTION] " +
+                                 "FROM " +
+                                 "CFG_PARAM " +
+                                 "WHERE " +
+                                 "MODULE = 'ePayroll' AND " +
+                                 "CATEGORY = 'BankExport' AND CODE=@KEY";
+
+            Dictionary<string, object> dict = new Dictionary<string, object>();
+            dict.Add("KEY", key);
+
+            _engineParams.retVal = dbconn.OpenTable(_engineParams.sSQL, "CFG_PARAM", dict);
+            if (_engineParams.retVal == true)
+                return dbconn.dbDataSet.Tables["CFG_PARAM"];
+            else
+                return null;
+        }
+
+
+        public void InsertUserParameter(string key, string value, string description)
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            // MODULE and CATEGORY are fixed, so these rows show up in GetUserParameterSetup.
+            String q = "INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, CATEGORY, [DESCRIPTION]) VALUES " +
+                       "('ePayroll', '" + EscapeSql(key) + "', '" + EscapeSql(value) + "', 'BankExport', '" + EscapeSql(description) + "')";
+            dbconn.ExecuteNonQuery(q, false);
+
+            dbconn.CloseConnection();
+        }
+
+        public void UpdateUserParameter(string key, string value, string description)
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            // Only rows in the ePayroll BankExport scope with this CODE are updated. An unknown
+            // key changes nothing.
+            String q = "UPDATE CFG_PARAM SET VALUE1 ='" + EscapeSql(value) +
+                       "', [DESCRIPTION] = '" + EscapeSql(description) +
+                       "' WHERE CODE='" + EscapeSql(key) + "' AND MODULE = 'ePayroll' AND CATEGORY = 'BankExport' ";
+            dbconn.ExecuteNonQuery(q, false);
+
+            dbconn.CloseConnection();
+        }
+
+        public void DeleteUserParameter(string key)
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            // Deletion uses the same scope as the update, so codes in other modules or categories
+            // are kept.
+            String q = "DELETE FROM CFG_PARAM WHERE CODE ='" + EscapeSql(key) + "' AND MODULE = 'ePayroll' AND CATEGORY = 'BankExport'";
+            dbconn.ExecuteNonQuery(q, false);
+
+            dbconn.CloseConnection();
+        }
+
+        private static string EscapeSql(string text)
+        {
+            // Single quotes are doubled so values can sit inside quoted SQL literals. For example,
+            // O'Neil becomes O''Neil. A null input stays null, and string concatenation then turns
+            // it into an empty literal.
+            return text == null ? null : text.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Basic code
+        /// </summary>
+        public XDocument GenerateBankXML(BankExportXMLBase Para)
+        {
+            XDocument xdoc = new XDocument();
+            try
+            {
+
+                // Validation runs before any document is built. XmlVersion, XmlEncoding and both
+                // root tags must be non-null, or the Trim calls throw before the messages below.
+                CheckVariable(Para);
+                // The third argument of the declaration is the standalone value, and it is always
+                // "no".
+                xdoc = new XDocument(
+                    new XDeclaration(Para.XmlVersion.Trim(), Para.XmlEncoding.Trim(), "no"));
+
+                //Get the rootnode tag
+                XElement rootnode = new XElement(Para.RootXmlTag.XmlTag);
+                XAttribute rootnodeattr = new XAttribute(Para.RootXmlTag.AttrName, Para.RootXmlTag.AttrValue);
+                rootnode.Add(rootnodeattr);
+
+                // The header and all transactions are built under this second root, which is
+                // nested inside the first root only at the end.
+                XElement tmpRootnode = new XElement(Para.RootXmlTag2.XmlTag);
+                if (Para.RootXmlTag2.AttrValue != null && Para.RootXmlTag2.AttrName != null)
+                {
+                    XAttribute rootnodeattr2 = new XAttribute(Para.RootXmlTag2.AttrName, Para.RootXmlTag2.AttrValue);
+                    rootnode.Add(rootnodeattr2);
+                }
+
+
+                //Header first
+                //Extract the tags
+
+                foreach (var item in Para.XMLHeader)
+                {
+                    Queue<string> nodes = new Queue<string>();
+                    nodes = SpliteTag(item.XmlTag);
+                    //Update the node
+                    UpdateOrCreateXmlNode(tmpRootnode, nodes, item.XmlValue, item.AttrName, item.AttrValue);
+                }
+
+
+                //Transaction
+                //Step 1: Create a new Transaction starting node
+                //Step 2: Create All the tags within transaction starting node
+                foreach (var list in Para.XMLTransaction)
+                {
+                    // A fresh starting element is built for each transaction, so the tag paths of
+                    // one transaction never reuse elements from another.
+                    XElement tmpTransactionRoot = new XElement(Para.TransactionStartingTag.XmlTag);
+
+                    foreach (var item in list)
+                    {
+                        Queue<string> nodes = new Queue<string>();
+                        nodes = SpliteTag(item.XmlTag);
+                        //Update the node
+                        UpdateOrCreateXmlNode(tmpTransactionRoot, nodes, item.XmlValue, item.AttrName, item.AttrValue);
+                    }
+
+                    //Extract Transaction Position List
+                    Queue<string> transactionNode = new Queue<string>();
+                    // The position path is resolved from tmpRootnode, one Element() call per tag,
+                    // so its first tag must be a direct child of tmpRootnode. The header items
+                    // must already have created that path.
+                    transactionNode = SpliteTag(Para.TransactionStartingTagPosition);
+                    if (transactionNode.Count == 0)
+                    {
+                        throw new Exception("Invalid Transaction Postion Tag!");
+                    }
+                    else if (transactionNode.Count == 1)
+                    {
+                        var currentElement = tmpRootnode.Element(transactionNode.Dequeue());
+                        // The transaction is inserted after the target element's last node, so the
+                        // target needs at least one child or text node. Each later transaction
+                        // goes after the previous one, which keeps the list order.
+                        currentElement.LastNode.AddAfterSelf(tmpTransactionRoot);
+                    }
+                    else if (transactionNode.Count == 2)
+                    {
+                        var currentElement = tmpRootnode.Element(transactionNode.Dequeue())
+                           .Element(transactionNode.Dequeue());
+                        currentElement.LastNode.AddAfterSelf(tmpTransactionRoot);
+                    }
+                    else if (transactionNode.Count == 3)
+                    {
+                        var currentElement = tmpRootnode.Element(transactionNode.Dequeue())
+                            .Element(transactionNode.Dequeue())
+                            .Element(transactionNode.Dequeue());
+                        currentElement.LastNode.AddAfterSelf(tmpTransactionRoot);
+                    }
+                    else if (transactionNode.Count == 4)
+                    {
+                        var currentElement = tmpRootnode.Element(transactionNode.Dequeue())
+                           .Element(transactionNode.Dequeue())
+                           .Element(transactionNode.Dequeue())
+                           .Element(transactionNode.Dequeue());
+                        currentElement.LastNode.AddAfterSelf(tmpTransactionRoot);
+                    }
+                    else if (transactionNode.Count == 5)
+                    {
+                        var currentElement = tmpRootnode.Element(transactionNode.Dequeue())
+                          .Element(transactionNode.Dequeue())
+                          .Element(transactionNode.Dequeue())
+                          .Element(transactionNode.Dequeue())
+                          .Element(transactionNode.Dequeue());
+                        currentElement.LastNode.AddAfterSelf(tmpTransactionRoot);
+                    }
+
+                }
+                // The second root is attached only after all transactions are placed, so the
+                // position lookups above search tmpRootnode alone.
+                rootnode.Add(tmpRootnode);
+                xdoc.Add(rootnode);
+
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            return xdoc;
+        }
+
+        private void CheckVariable(BankExportXMLBase Para)
+        {
+            if (Para.XmlVersion.Trim().Equals(""))
+            {
+                throw new Exception("Invalid XML Version!");
+            }
+            if (Para.XmlEncoding.Trim().Equals(""))
+            {
+                throw new Exception("Invalid XML Encoding!");
+            }
+            if (Para.RootXmlTag.XmlTag.Trim().Equals(""))
+            {
+                throw new Exception("Invalid Root Tag!");
+            }
+            if (Para.RootXmlTag2.XmlTag.Trim().Equals(""))
+            {
+                throw new Exception("Invalid Root Tag 2!");
+            }
+
+        }
+
+
+        private Queue<string> SpliteTag(string CombinedTag)
+        {
+            Queue<string> nodes = new Queue<string>();
+            // Each tag piece is expected to start with one opening character, which is dropped,
+            // and splitting happens on '>'. For example "<Doc><PmtInf>" splits into "<Doc",
+            // "<PmtInf" and an empty tail, and the result is the queue "Doc", "PmtInf". Empty
+            // pieces are skipped, so a trailing '>' adds no node.
+            string[] s = CombinedTag.Split('>');
+            foreach (var item in s)
+            {
+                if (!string.IsNullOrEmpty(item))
+                {
+                    // Substring(1) removes only the first character. A piece written without a
+                    // leading '<' therefore loses its first letter of the name.
+                    string tmp = item.Substring(1, item.Length - 1);
+                    nodes.Enqueue(tmp);
+                }
+            }
+            return nodes;
+        }
+
+
+        private static XElement UpdateOrCreateXmlNode(XElement ele, Queue<string> nodes,
+            string value, string attr1Name = null, string attr1Val = null)
+        {
+
+            var total = nodes.Count;
+
+            for (int i = 0; i < total; i++)
+            {
+                var nodeName = nodes.Dequeue();
+
+                var elementToAdd = GetNode(nodeName);
+
+                // Only the first child with the same name is reused. Two header items with the
+                // same path therefore write into one element instead of creating siblings, and a
+                // later value overwrites an earlier one.
+                var resultingElement = ele.Elements(elementToAdd.Name).FirstOrDefault();
+
+                if (resultingElement == null)
+                {
+                    ele.Add(elementToAdd);
+                    ele = elementToAdd;
+                }
+                else
+                    ele = resultingElement;
+            }
+
+            // The attribute is written only when both its name and its value are given. An
+            // existing attribute of that name is overwritten rather than duplicated.
+            if (attr1Name != null && attr1Val != null)
+            {
+                if (ele.Attribute(attr1Name) == null)
+                    ele.Add(new XAttribute(attr1Name, attr1Val));
+                else
+                    ele.Attribute(attr1Name).Value = attr1Val;
+            }
+
+            // Setting Value replaces everything inside the final element with text, which drops
+            // any child elements it had. A null value throws here, so every item needs a non-null
+            // XmlValue.
+            ele.Value = value;
+            return ele;
+
+        }
+
+        private static XElement GetNode(string Node)
+        {
+            XElement newEle = new XElement("Node");
+            //Has attribute
+            if (Node.ToString().Contains(" "))
+            {
+                // A node string with spaces is read as a name followed by name=value attribute
+                // parts. For example, Amt Ccy="MYR" yields an element Amt with the attribute Ccy
+                // set to MYR. Parts without '=' are ignored, and quotes are stripped from the
+                // value.
+                string[] nodeCollection = Node.Split(' ');
+                newEle = new XElement(nodeCollection[0]);
+                for (int i = 1; i < nodeCollection.Length; i++)
+                {
+                    if (nodeCollection[i].Contains("="))
+                    {
+                        //Get the atttrName
+                        int index = nodeCollection[i].IndexOf('=');
+                        string attrName = nodeCollection[i].Substring(0, index);
+                        // The value runs from just after the first '=' to the end of the part, so
+                        // any further '=' characters stay in the value.
+                        string attrValue = nodeCollection[i].Substring(index + 1, nodeCollection[i].Length - index - 1);
+                        attrValue = attrValue.Replace("\"", "");
+                        newEle.Add(new XAttribute(attrName, attrValue));
+                    }
+                }
+            }
+            else
+            {
+                newEle = new XElement(Node);
+            }
+            return newEle;
+
+        }
+
+        private string GetFixValue(string FixValue)
+        {
+            string ret = string.Empty;
+            ret = FixValue;
+            // {PERIOD} is replaced only for the HSBCXML bank code. For other banks it stays
+            // literally in the text.
+            if (_staticParams.PBankCode == "HSBCXML")
+            {
+                ret = ret.Replace("{PERIOD}", _staticParams.CPeriod);
+            }
+            if (ret.Contains("{LD}"))
+            {
+                // Date tokens use the current server date at export time, not the payroll period.
+                // For example, in a 30-day month {LD} becomes 30.
+                int lastDay = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
+                ret = ret.Replace("{LD}", lastDay.ToString());
+            }
+            if (ret.Contains("{MM}"))
+            {
+                ret = ret.Replace("{MM}", DateTime.Now.ToString("MM"));
+            }
+            if (ret.Contains("{YYYY}"))
+            {
+                ret = ret.Replace("{YYYY}", DateTime.Now.ToString("yyyy"));
+            }
+            return ret;
+        }
+
+        public DataTable ProcessClaim()
+        {
+            DataTable dt = new DataTable();
+            return dt;
+        }
+
+        #endregion << NEW >>
+
+
+    }
+}

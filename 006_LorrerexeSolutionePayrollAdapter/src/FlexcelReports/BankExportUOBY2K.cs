@@ -1,0 +1,120 @@
+using System;
+using Lorrerex.DbUtil;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DataUtil;
+
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
+{
+    /// <summary>
+    /// Fills the spreadsheet template with header values; the base table is empty, so the sheet
+    /// carries no data rows.
+    /// </summary>
+    public class BankExportUOBY2K : BankExportModal
+    {
+        public BankExportUOBY2K()
+            : base(new DataTable(), Sorting.Default)
+        {
+            // String properties start empty so ReportParam never places a null in the parameter
+            // dictionary.
+            TEXTBOX5 = string.Empty;
+            DESC1 = string.Empty;
+            COMPANYBANKACCOUNTNO = string.Empty;
+            TEXTBOX6 = string.Empty;
+            TEXTBOX7 = string.Empty;
+            TEXTBOX8 = string.Empty;
+            CHECKBOX1 = string.Empty;
+        }
+
+        #region "Overrides"
+
+        public override string ReportTemplateFilePath
+        {
+            get
+            {
+                // Under ASP.NET the template path is resolved against the application root;
+                // otherwise it falls back to the source file's folder.
+                if (System.Web.HttpContext.Current != null) return System.Web.HttpContext.Current.Server.MapPath("FlexcelReports\\UOBY2K\\UOBY2K.xls");
+                // GetFileName needs debug symbols and returns null without them, so outside a web
+                // request this path depends on a debug build.
+                string sCurrentFile = new System.Diagnostics.StackTrace(true).GetFrame(0).GetFileName();
+                return sCurrentFile.Substring(0, sCurrentFile.LastIndexOf("\\")) + "\\UOBY2K.xls";
+            }
+        }
+
+        public override Dictionary<string, string> ReportParam
+        {
+            get
+            {
+                System.Collections.Generic.Dictionary<string, string> htSource = new System.Collections.Generic.Dictionary<string, string>();
+                htSource.Add("COMPANY", COMPANY);
+                // DATE is the moment of generation, not the payment date; DATEEDIT1 carries the
+                // payment date.
+                htSource.Add("DATE", DateTime.Now.ToString("dd/MM/yyyy"));
+                htSource.Add("TEXTBOX5", TEXTBOX5);
+                htSource.Add("DESC1", DESC1);
+                htSource.Add("COMPANYBANKACCOUNTNO", COMPANYBANKACCOUNTNO);
+                // ToShortDateString follows the current culture, unlike the fixed dd/MM/yyyy used
+                // for DATE.
+                htSource.Add("DATEEDIT1", DATEEDIT1.ToShortDateString());
+                htSource.Add("TEXTBOX6", TEXTBOX6);
+                // Two decimals with thousand separators, e.g. 1234567.5 becomes "1,234,567.50".
+                htSource.Add("TOTALAMOUNT", TOTALAMOUNT.ToString("#,##0.00"));
+                // The template key is NOOFREC while the property is NOOFFREC; the key must match
+                // the template field.
+                htSource.Add("NOOFREC", NOOFFREC.ToString());
+                htSource.Add("TEXTBOX7", TEXTBOX7);
+                htSource.Add("TEXTBOX8", TEXTBOX8);
+                htSource.Add("HASHTOTAL", HASHTOTAL.ToString());
+                htSource.Add("CHECKBOX1", CHECKBOX1);
+                return htSource;
+            }
+        }
+
+        #endregion "Overrides"
+
+        #region "Properties"
+
+        public string TEXTBOX5 { get; set; }
+        public string DESC1 { get; set; }
+        public string COMPANYBANKACCOUNTNO { get; set; }
+        public DateTime DATEEDIT1 { get; set; }
+        public string TEXTBOX6 { get; set; }
+        public double TOTALAMOUNT { get; set; }
+        public int NOOFFREC { get; set; }
+        public double HASHTOTAL { get; set; }
+        public string TEXTBOX7 { get; set; }
+        public string TEXTBOX8 { get; set; }
+        public string CHECKBOX1 { get; set; }
+
+        #endregion "Properties"
+
+        #region " Methods "
+
+        protected override void BindParam(FlexCel.Report.FlexCelReport fr)
+        {
+            FlexcelUtility.BindReportParameterToFlexCel(fr, ReportParam);
+        }
+
+        /// <summary>
+        /// The caller owns the returned workbook; only the FlexCelReport is disposed here.
+        /// </summary>
+        public override FlexCel.XlsAdapter.XlsFile GenerateReport()
+        {
+            FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile();
+            // Overwriting is allowed so a later save can replace an existing output file.
+            xls.AllowOverwritingFiles = true;
+            xls.Open(ReportTemplateFilePath);
+
+            using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
+            {
+                this.BindParam(fr);
+                fr.Run(xls);
+
+                return xls;
+            }
+        }
+
+        #endregion " Methods "
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    /// <summary>
+    /// One allowance line charged to a cost centre for an employee in a period and cycle.
+    /// </summary>
+    [DataContract]
+    public class JobCostingInterface
+    {
+        /// <summary>
+        /// Every field starts at an empty string or zero, so an instance never read from a source
+        /// returns those values and not null. A setter can still store null.
+        /// </summary>
+        private string m_EmpCode = string.Empty;
+        private string m_Period = string.Empty;
+        private string m_Cycle = string.Empty;
+        private string m_AllowCode = string.Empty;
+        private decimal m_Rate = 0;
+        private decimal m_Feq = 0;
+        private decimal m_Amount = 0;
+        private string m_SocurceDoc = string.Empty;
+        /// <summary>
+        /// DateTime.MinValue stands for a posting date that was never set. Compare against it
+        /// rather than testing for null.
+        /// </summary>
+        private DateTime m_PDate = DateTime.MinValue;
+        private string m_CostCenter = string.Empty;
+        private string m_Descr = string.Empty;
+        private string m_Department = string.Empty;
+        private int m_ID = 0;
+
+        /// <summary>
+        /// The parameterless constructor lets callers build an instance with an object initializer.
+        /// </summary>
+        public JobCostingInterface()
+        { }
+
+        public string EmpCode { get => m_EmpCode; set => m_EmpCode = value; }
+        public string Period { get => m_Period; set => m_Period = value; }
+        public string Cycle { get => m_Cycle; set => m_Cycle = value; }
+        public string AllowCode { get => m_AllowCode; set => m_AllowCode = value; }
+        public decimal Rate { get => m_Rate; set => m_Rate = value; }
+        public decimal Feq { get => m_Feq; set => m_Feq = value; }
+        public decimal Amount { get => m_Amount; set => m_Amount = value; }
+        public string SocurceDoc { get => m_SocurceDoc; set => m_SocurceDoc = value; }
+        public DateTime PDate { get => m_PDate; set => m_PDate = value; }
+        public string CostCenter { get => m_CostCenter; set => m_CostCenter = value; }
+        public string Descr { get => m_Descr; set => m_Descr = value; }
+        public string Department { get => m_Department; set => m_Department = value; }
+        public int ID { get => m_ID; set => m_ID = value; }
+    }
+}

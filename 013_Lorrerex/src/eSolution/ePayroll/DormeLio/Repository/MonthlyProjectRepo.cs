@@ -1,0 +1,22 @@
+using Dapper;
+using Microsoft.Data.SqlClient;
+using Lorrerex.eSolution.ePayroll.DormeLio.Model;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
+using Lorrerex.DbUtil;
+
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Repository
+{
+    public class MonthlyProjectRepo : IMonthlyProjectRepo
+    {
+        public readonly DbConnect _dbConn;
+        public readonly SqlConnection _connection;
+
+        public MonthlyProjectRepo(DbConnect dbConn)
+        {
+            _dbConn = dbConn;
+            _connection = (SqlConnection)_dbConn.dbConn;
+        }
+
+    }
+}

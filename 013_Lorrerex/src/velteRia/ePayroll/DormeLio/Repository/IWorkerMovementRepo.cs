@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Linq;
+using Lorrerex.velteRia.ePayroll.DormeLio.Model;
+using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
+
+namespace Lorrerex.velteRia.ePayroll.DormeLio.Repository
+{
+    /// <summary>
+    /// A repository interface to fetch data from the server database. 
+    /// </summary>
+    public interface IWorkerMovementRepo
+    {
+        /// <summary>
+        /// This method is used to fetch WorkerMovement model classes from the server database according to the request query model class.
+        /// </summary>
+        IEnumerable<WorkerMovement> GetWorkerMovementsByQuery(WorkerMovementQuery query);
+    }
+}

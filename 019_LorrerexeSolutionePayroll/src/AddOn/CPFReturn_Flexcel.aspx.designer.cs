@@ -1,0 +1,21 @@
+namespace Lorrerex.eSolution.ePayroll.AddOn
+{
+    public partial class CPFReturn_Flexcel
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl divContent;
+
+        protected global::System.Web.UI.WebControls.Button btnExportExcel;
+
+        protected global::System.Web.UI.WebControls.Button btnExportPDF;
+
+        protected global::System.Web.UI.WebControls.Button btnBack;
+
+        protected global::FlexCel.AspNet.FlexCelAspViewer FlexCelAspViewer1;
+
+        protected global::AjaxControlToolkit.AlwaysVisibleControlExtender AlwaysVisibleControlExtender1;
+    }
+}

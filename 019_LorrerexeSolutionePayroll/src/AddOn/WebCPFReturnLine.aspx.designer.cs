@@ -1,0 +1,34 @@
+namespace Lorrerex.eSolution.ePayroll.AddOn
+{
+    public partial class WebCPFReturnLine
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager2;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+        protected global::System.Web.UI.WebControls.Button btnGen;
+        protected global::EO.Web.ProgressBar pbImportStatus;
+        protected global::System.Web.UI.WebControls.Label lblProgress;
+        protected global::System.Web.UI.WebControls.Panel pnlForm;
+        protected global::System.Web.UI.WebControls.DropDownList ddlPeriod;
+        protected global::System.Web.UI.WebControls.DropDownList ddlCpfAccount;
+        protected global::System.Web.UI.WebControls.Button btnOpenSelection;
+        protected global::System.Web.UI.WebControls.Label lblInterestFWLevy;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumCPFLate;
+        protected global::System.Web.UI.WebControls.Label lblInterestCPFContribution;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumFWLLate;
+        protected global::System.Web.UI.WebControls.Label lblAdditionalFWL;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumAddFWL;
+        protected global::System.Web.UI.WebControls.Label Label1;
+        protected global::System.Web.UI.WebControls.TextBox txtAdviceCode;
+        protected global::System.Web.UI.WebControls.Label Label2;
+        protected global::System.Web.UI.WebControls.DropDownList ddlDateID;
+        protected global::System.Web.UI.WebControls.Label Label3;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumChestFactor;
+        protected global::System.Web.UI.WebControls.Label Label4;
+        protected global::System.Web.UI.WebControls.CheckBox chkExcludeFWL;
+        protected global::System.Web.UI.WebControls.TextBox txtFileName;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeBlockUI;
+        protected global::System.Web.UI.WebControls.Panel pnlBlockUI;
+        protected global::System.Web.UI.WebControls.Label Label5;
+    }
+}

@@ -1,0 +1,28 @@
+namespace Lorrerex.eSolution.ePayroll.AddOn
+{
+    public partial class WebCPFReturnVolReport
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+        protected global::System.Web.UI.WebControls.Button btnPDF;
+        protected global::System.Web.UI.WebControls.Button btnExcel;
+        protected global::System.Web.UI.WebControls.Panel Panel2;
+        protected global::System.Web.UI.WebControls.DropDownList ddlPeriod;
+        protected global::System.Web.UI.WebControls.DropDownList ddlCpfAccount;
+        protected global::System.Web.UI.WebControls.Button btnOpenSelection;
+        protected global::System.Web.UI.WebControls.DropDownList ddlFormat;
+        protected global::System.Web.UI.WebControls.Label lblInterestFWLevy;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumInterestFWL;
+        protected global::System.Web.UI.WebControls.Label lblInterestCPFContribution;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumInterestCPF;
+        protected global::System.Web.UI.WebControls.Label lblAdditionalFWL;
+        protected global::Lorrerex.eSolution.Controls.WebNumericEdit WebNumAddFWL;
+        protected global::System.Web.UI.WebControls.Label Label4;
+        protected global::System.Web.UI.WebControls.CheckBox chkExcludeFWL;
+        protected global::System.Web.UI.WebControls.TextBox txtFileName;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeBlockUI;
+        protected global::System.Web.UI.WebControls.Panel pnlBlockUI;
+        protected global::System.Web.UI.WebControls.Label Label3;
+    }
+}

@@ -1,0 +1,13 @@
+using CrystalDecisions.CrystalReports.Engine;
+using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
+
+namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config
+{
+    /// <summary>
+    /// Builds a Crystal ReportDocument from static and engine parameters; no DataSet overload here.
+    /// </summary>
+    interface IReport
+    {
+        ReportDocument GenerateReport(StaticParams staticParams, EngineParams engineParams);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Models
+{
+    /// <summary>
+    /// Holds no members apart from an empty private nested table type.
+    /// </summary>
+    public class dsBankExport
+    {
+        private class dtKPPDataTable
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Lorrerex.eSolution.ePayroll.GL
+{
+    public partial class CostCenterErrorLogReport
+    {
+        protected global::FlexCel.AspNet.FlexCelAspViewer FlexCelAspViewer1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.Button btnExportExcel;
+        protected global::System.Web.UI.WebControls.Button btnExportPDF;
+    }
+}

@@ -1,0 +1,33 @@
+namespace Lorrerex.eSolution.ePayroll.GL
+{
+    public partial class GL_EVVIRIO_PayItemGrouping
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager sm;
+        protected global::System.Web.UI.HtmlControls.HtmlAnchor menu_entitygrouping;
+        protected global::System.Web.UI.HtmlControls.HtmlAnchor menu_lineitemmapping;
+        protected global::System.Web.UI.HtmlControls.HtmlAnchor menu_payitemgrouping;
+        protected global::System.Web.UI.WebControls.DropDownList ddlLineHeader;
+        protected global::System.Web.UI.WebControls.DropDownList ddlLineItem;
+        protected global::System.Web.UI.WebControls.GridView gvPayItemGrouping;
+        protected global::System.Web.UI.WebControls.HiddenField hdnEditId;
+        protected global::System.Web.UI.WebControls.HiddenField hdnLineItemMapId;
+        protected global::System.Web.UI.WebControls.ValidationSummary valSum;
+        protected global::System.Web.UI.WebControls.TextBox txtID;
+        protected global::System.Web.UI.WebControls.TextBox txtLineHeaderEntry;
+        protected global::System.Web.UI.WebControls.TextBox txtLineItemEntry;
+        protected global::System.Web.UI.WebControls.DropDownList ddlPayCode;
+        protected global::System.Web.UI.WebControls.HiddenField hdnSelectedPayCode;
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvAllowance;
+        protected global::System.Web.UI.WebControls.Button btnSave;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpePopup;
+        protected global::System.Web.UI.WebControls.Panel pnlPopup;
+        protected global::System.Web.UI.WebControls.Label Label1;
+        protected global::System.Web.UI.WebControls.Label Label3;
+        protected global::System.Web.UI.WebControls.Button btnPopupOk;
+        protected global::System.Web.UI.WebControls.Button btnPopupCancel;
+        protected global::System.Web.UI.WebControls.Button btnFakeTargetControl;
+        protected global::System.Web.UI.WebControls.Button btnOpenModal;
+        protected global::System.Web.UI.WebControls.Button btnDelete;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lorrerex.eSolution.ePayroll.IconMenu
+{
+    public partial class IconMenu_OtherReport
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm formElem;
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using Lorrerex.WebUtil;
+
+namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
+{
+    public partial class IR21MasterPage : System.Web.UI.MasterPage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            LoginToken loginToken = Session["LoginToken"] as LoginToken;
+            int year = Convert.ToInt16(loginToken.Year);
+
+            if (year >= 2014)
+            {
+                tab5.Visible = true;
+                tab6.Visible = true;
+                tab7.Visible = true;
+            }
+            else
+            {
+                tab2.Visible = true;
+                tab3.Visible = true;
+                tab4.Visible = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,65 @@
+namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
+{
+    public partial class IR8A_Continue2014
+    {
+        protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+
+        protected global::System.Web.UI.WebControls.ValidationSummary vsDetail;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTable Table1;
+
+        protected global::System.Web.UI.WebControls.Button btnFirst;
+
+        protected global::System.Web.UI.WebControls.Button btnPrevious;
+
+        protected global::System.Web.UI.WebControls.Button btnNext;
+
+        protected global::System.Web.UI.WebControls.Button btnLast;
+
+        protected global::System.Web.UI.WebControls.Button btnNew;
+
+        protected global::System.Web.UI.WebControls.Button btnSave;
+
+        protected global::System.Web.UI.WebControls.Button btnDelete;
+
+        protected global::System.Web.UI.WebControls.Button btnCancel;
+
+        protected global::System.Web.UI.WebControls.Label Label2;
+
+        protected global::CustomDropDown.ePayrollDropDown ddlEmployee;
+
+        protected global::System.Web.UI.WebControls.Label lblTotalCount;
+
+        protected global::System.Web.UI.WebControls.Panel Panel3;
+
+        protected global::System.Web.UI.WebControls.TextBox txtEducationExpenses;
+
+        protected global::System.Web.UI.WebControls.TextBox txtNonMoneratryAwds;
+
+        protected global::System.Web.UI.WebControls.TextBox txtEntranceTransfer;
+
+        protected global::System.Web.UI.WebControls.TextBox txtGainsFromAssets;
+
+        protected global::System.Web.UI.WebControls.TextBox txtFullCostofMotor;
+
+        protected global::System.Web.UI.WebControls.TextBox txtCarBenefit;
+
+        protected global::System.Web.UI.WebControls.TextBox txtOtherBehefit;
+
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Panel pnlEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Label Label1;
+
+        protected global::System.Web.UI.WebControls.Button btnFakeEmpSearch;
+
+        protected global::AjaxControlToolkit.ModalPopupExtender mdlPopup;
+
+        protected global::System.Web.UI.WebControls.Panel pnlPopup;
+
+        protected global::System.Web.UI.WebControls.Label lblPleaseWait;
+
+        protected global::System.Web.UI.WebControls.Button btnHidden;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lorrerex.eSolution.ePayroll.LORREVEX {
+    
+    
+    public partial class BC_Approval {
+    }
+}

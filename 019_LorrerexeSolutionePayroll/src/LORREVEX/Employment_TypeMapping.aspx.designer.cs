@@ -1,0 +1,17 @@
+namespace Lorrerex.eSolution.ePayroll.LORREVEX
+{
+    public partial class Employment_TypeMapping
+    {
+        protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+
+        protected global::System.Web.UI.WebControls.Label Label1;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlEmploymt;
+
+        protected global::System.Web.UI.WebControls.CheckBox cbSelectAll;
+
+        protected global::System.Web.UI.WebControls.GridView gvCodeTable;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hfCode;
+    }
+}

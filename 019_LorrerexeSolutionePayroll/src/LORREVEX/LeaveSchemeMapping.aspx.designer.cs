@@ -1,0 +1,27 @@
+namespace Lorrerex.eSolution.ePayroll.LORREVEX
+{
+    public partial class LeaveSchemeMapping
+    {
+        protected global::System.Web.UI.UpdatePanel updateLeave;
+
+        protected global::System.Web.UI.WebControls.Label Label1;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlEmploymt;
+
+        protected global::System.Web.UI.WebControls.Label Label2;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlWorkGroup;
+
+        protected global::System.Web.UI.WebControls.GridView gvCodeTable;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hfCode;
+
+        public new MappingMaster Master
+        {
+            get
+            {
+                return ((MappingMaster)(base.Master));
+            }
+        }
+    }
+}

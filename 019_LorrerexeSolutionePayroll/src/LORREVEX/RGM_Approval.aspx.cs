@@ -1,0 +1,32 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+using System.Data.Sql;
+using Lorrerex.DataUtil;
+
+using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Common;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DataService;
+using Lorrerex.eSolution.ePayroll.SetupService;
+using Lorrerex.eSolution.ePayroll.CommonService;
+using Lorrerex.eSolution.ePayroll.DatabaseService;
+using Lorrerex.WebUtil;
+using System.Web.Services;
+
+namespace Lorrerex.eSolution.ePayroll.LORREVEX
+{
+    public partial class RGM_Approval : EPayrollBasePage
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            WebControl parent = (WebControl)Master.FindControl("btnExclusion");
+            parent.Attributes.Add("style", "display:none");
+        }        
+    }    
+}

@@ -1,0 +1,40 @@
+namespace Lorrerex.eSolution.ePayroll {
+  public partial class MasterDBLogin {
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    protected global::System.Web.UI.WebControls.Literal litTop1;
+    protected global::System.Web.UI.WebControls.Literal litTop2;
+    protected global::System.Web.UI.WebControls.Literal litMessage;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl login_box;
+    protected global::System.Web.UI.WebControls.Label lblGreetingMsg;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl liCountry;
+    protected global::System.Web.UI.WebControls.Label lblCountry;
+    protected global::System.Web.UI.WebControls.DropDownList ddlCountry;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl liCompany;
+    protected global::System.Web.UI.WebControls.TextBox txtCompany;
+    protected global::System.Web.UI.WebControls.Label lblEmpNo;
+    protected global::System.Web.UI.WebControls.TextBox txtUserId;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl liPeriod;
+    protected global::System.Web.UI.WebControls.TextBox txtYear;
+    protected global::System.Web.UI.WebControls.TextBox txtMonth;
+    protected global::System.Web.UI.WebControls.TextBox txtCycle;
+    protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidAppliedPost;
+    protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidCompany;
+    protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidEmpType;
+    protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidRetry;
+    protected global::System.Web.UI.HtmlControls.HtmlInputHidden hidPassword;
+    protected global::System.Web.UI.WebControls.Label lblStopApplication;
+    protected global::System.Web.UI.WebControls.Label lblStopApplicationMsg;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl login_box2;
+    protected global::System.Web.UI.WebControls.Label lblDbSelection;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl liGroupId;
+    protected global::System.Web.UI.WebControls.DropDownList ddlGroupId;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl liDbName;
+    protected global::System.Web.UI.WebControls.DropDownList ddlDbName;
+    protected global::System.Web.UI.WebControls.Label lblMessage;
+    protected global::System.Web.UI.WebControls.Label litSSLScript;
+    protected global::System.Web.UI.WebControls.Button btnLogin;
+    protected global::System.Web.UI.WebControls.Button btnLogout;
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl divNews;
+    protected global::System.Web.UI.WebControls.Literal litNews;
+  }
+}

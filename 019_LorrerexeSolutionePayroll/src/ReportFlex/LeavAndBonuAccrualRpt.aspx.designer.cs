@@ -1,0 +1,17 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex
+{
+    public partial class LeavAndBonuAccrualRpt
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+        protected global::Lorrerex.eSolution.ePayroll.UserControls.MultiSelectDropDownList mtsddlCostCentre;
+        protected global::Lorrerex.eSolution.ePayroll.UserControls.MultiSelectDropDownList mtsddlDepartment;
+        protected global::Lorrerex.eSolution.ePayroll.UserControls.MultiSelectDropDownList mtsddlEmployee;
+        protected global::System.Web.UI.WebControls.DropDownList ddlGroupBy;
+        protected global::System.Web.UI.WebControls.Button btnGenerate;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeBlockUI;
+        protected global::System.Web.UI.WebControls.Panel pnlBlockUI;
+        protected global::System.Web.UI.WebControls.Label Label4;
+    }
+}

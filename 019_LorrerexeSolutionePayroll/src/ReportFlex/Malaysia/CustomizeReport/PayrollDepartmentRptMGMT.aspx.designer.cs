@@ -1,0 +1,67 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
+{
+    public partial class PayrollDepartmentRptMGMT
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+
+        protected global::System.Web.UI.UpdatePanel upEmsDetails;
+
+        protected global::System.Web.UI.WebControls.Panel pnlForm;
+
+        protected global::System.Web.UI.WebControls.Label lblTitle;
+
+        protected global::System.Web.UI.WebControls.Panel Panel3;
+
+        protected global::System.Web.UI.WebControls.Label lblPeriodFrom;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlPeriod;
+
+        protected global::System.Web.UI.WebControls.Label Label3;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlFromEmployee;
+
+        protected global::System.Web.UI.WebControls.Label Label4;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlToEmployee;
+
+        protected global::System.Web.UI.WebControls.Panel Panel1;
+
+        protected global::System.Web.UI.WebControls.CheckBox ckbFullMonth;
+
+        protected global::System.Web.UI.WebControls.CheckBoxList ckbCycle1;
+
+        protected global::System.Web.UI.WebControls.CheckBoxList ckbCycle2;
+
+        protected global::System.Web.UI.WebControls.Panel Panel2;
+
+        protected global::System.Web.UI.WebControls.RadioButtonList radioBLPrintBy;
+
+        protected global::System.Web.UI.WebControls.CheckBox chkSummary;
+
+        protected global::System.Web.UI.WebControls.Button btnExportToExcel;
+
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Panel pnlEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Label lblEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Button Button2;
+
+        protected global::System.Web.UI.WebControls.HiddenField hfGetEmpNo;
+
+        protected global::System.Web.UI.WebControls.Button btnFakeEmpSearch;
+
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeBlockUI;
+
+        protected global::System.Web.UI.WebControls.Panel pnlBlockUI;
+
+        protected global::System.Web.UI.WebControls.Label Label1;
+    }
+}

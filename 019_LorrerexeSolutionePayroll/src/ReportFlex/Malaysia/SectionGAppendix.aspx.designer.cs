@@ -1,0 +1,27 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
+{
+    public partial class SectionGAppendix
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+
+        protected global::System.Web.UI.WebControls.Label labCompanyAndEPF;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlCompanyAndEPF;
+
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvCompanyAndEPF;
+
+        protected global::System.Web.UI.WebControls.TextBox txtPrintDate;
+
+        protected global::System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator1;
+
+        protected global::System.Web.UI.WebControls.Button btnAppendix;
+
+        protected global::System.Web.UI.WebControls.Button btnChecking;
+
+        protected global::System.Web.UI.WebControls.Button btnGenerateEA;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+    }
+}

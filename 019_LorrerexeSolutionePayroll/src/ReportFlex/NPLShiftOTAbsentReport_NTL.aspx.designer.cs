@@ -1,0 +1,65 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex
+{
+    public partial class NPLShiftOTAbsentReport_NTL
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+
+        protected global::System.Web.UI.WebControls.Panel pnlForm;
+
+        protected global::System.Web.UI.WebControls.Label lblTitle;
+
+        protected global::System.Web.UI.WebControls.Panel Panel3;
+
+        protected global::System.Web.UI.WebControls.Label lblPeriod;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlPeriod;
+
+        protected global::System.Web.UI.WebControls.Label Label3;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlFromEmployee;
+
+        protected global::System.Web.UI.WebControls.Label Label4;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlToEmployee;
+
+        protected global::System.Web.UI.WebControls.Panel Panel1;
+
+        protected global::System.Web.UI.WebControls.CheckBox ckbFullMonth;
+
+        protected global::System.Web.UI.WebControls.CheckBoxList ckbCycle1;
+
+        protected global::System.Web.UI.WebControls.CheckBoxList ckbCycle2;
+
+        protected global::System.Web.UI.WebControls.Panel Panel2;
+
+        protected global::System.Web.UI.WebControls.CheckBox chbOT;
+
+        protected global::System.Web.UI.WebControls.CheckBox chbRest;
+
+        protected global::System.Web.UI.WebControls.CheckBox chbNpl;
+
+        protected global::System.Web.UI.WebControls.CheckBox chbShift;
+
+        protected global::System.Web.UI.WebControls.Button btnExportToPDF;
+
+        protected global::System.Web.UI.WebControls.Button btnExportToExcel;
+
+        protected global::System.Web.UI.WebControls.Button btnPreview;
+
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Panel pnlEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Label lblEmpSearch;
+
+        protected global::System.Web.UI.WebControls.Button Button2;
+
+        protected global::System.Web.UI.WebControls.HiddenField hfGetEmpNo;
+
+        protected global::System.Web.UI.WebControls.Button btnFakeEmpSearch;
+    }
+}

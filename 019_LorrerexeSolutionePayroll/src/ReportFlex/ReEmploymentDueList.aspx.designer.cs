@@ -1,0 +1,31 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex
+{
+    public partial class ReEmploymentDueList
+    {
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlDepartment;
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCostCentre;
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlDivision;
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlSection;
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCategory;
+        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlOccupation;
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hideCalendar;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+        protected global::System.Web.UI.WebControls.Label lblTitle;
+        protected global::System.Web.UI.WebControls.RadioButtonList rdoType;
+        protected global::System.Web.UI.WebControls.Label lblPeriod;
+        protected global::System.Web.UI.WebControls.TextBox txtFromDate;
+        protected global::System.Web.UI.WebControls.TextBox txtToDate;
+        protected global::System.Web.UI.WebControls.Label Label1;
+        protected global::System.Web.UI.WebControls.Label Label5;
+        protected global::System.Web.UI.WebControls.Label Label6;
+        protected global::System.Web.UI.WebControls.Label Label8;
+        protected global::System.Web.UI.WebControls.Label Label9;
+        protected global::System.Web.UI.WebControls.Label Label10;
+        protected global::System.Web.UI.WebControls.Label Label4;
+        protected global::System.Web.UI.UserControl mtsddlCompany;
+        protected global::System.Web.UI.WebControls.Button btnExcel;
+    }
+}

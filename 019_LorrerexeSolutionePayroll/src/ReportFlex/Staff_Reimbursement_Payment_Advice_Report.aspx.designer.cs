@@ -1,0 +1,33 @@
+namespace Lorrerex.eSolution.ePayroll.ReportFlex
+{
+    public partial class Staff_Reimbursement_Payment_Advice_Report
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;
+        protected global::System.Web.UI.UpdatePanel upEmsDetails;
+        protected global::System.Web.UI.WebControls.Panel pnlForm;
+        protected global::System.Web.UI.WebControls.Label lblTitle;
+        protected global::System.Web.UI.WebControls.Panel Panel3;
+        protected global::System.Web.UI.WebControls.Label Label3;
+        protected global::System.Web.UI.WebControls.DropDownList ddlFromEmployee;
+        protected global::System.Web.UI.WebControls.Label Label4;
+        protected global::System.Web.UI.WebControls.DropDownList ddlToEmployee;
+        protected global::System.Web.UI.WebControls.Label Label1;
+        protected global::System.Web.UI.WebControls.TextBox txtPaymentDate;
+        protected global::System.Web.UI.WebControls.Button btnPaymentDate;
+        protected global::System.Web.UI.WebControls.RegularExpressionValidator RegularExpressionValidator1;
+        protected global::System.Web.UI.WebControls.TextBox txtPeriod;
+        protected global::System.Web.UI.WebControls.Button btnPreview;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
+        protected global::System.Web.UI.WebControls.Panel pnlEmpSearch;
+        protected global::System.Web.UI.WebControls.Label lblEmpSearch;
+        protected global::System.Web.UI.WebControls.Button Button2;
+        protected global::System.Web.UI.WebControls.HiddenField hfGetEmpNo;
+        protected global::System.Web.UI.WebControls.Button btnFakeEmpSearch;
+        protected global::AjaxControlToolkit.ModalPopupExtender mpeBlockUI;
+        protected global::System.Web.UI.WebControls.Panel pnlBlockUI;
+        protected global::System.Web.UI.WebControls.Label Label2;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorrerex.eSolution.ePayroll.Reports
+{
+    public partial class BonusPayoutReport
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,21 @@
+namespace Lorrerex.eSolution.ePayroll.Utility
+{
+    public partial class N_PaySlipNoEmailAndPassword
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl divContent;
+
+        protected global::System.Web.UI.WebControls.Button btnGeneratePDF;
+
+        protected global::System.Web.UI.WebControls.Button btnGenerateExcel;
+
+        protected global::FlexCel.AspNet.FlexCelAspViewer FlexCelAspViewer1;
+
+        protected global::AjaxControlToolkit.AlwaysVisibleControlExtender AlwaysVisibleControlExtender1;
+    }
+}

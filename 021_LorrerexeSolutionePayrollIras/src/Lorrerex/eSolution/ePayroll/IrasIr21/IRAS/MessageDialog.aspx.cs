@@ -1,0 +1,20 @@
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using FlexCel.Core;
+using FlexCel.Report;
+using AdaptationLayer;
+using ObjectLayer;
+using FlexCel.AspNet;
+using FlexCel.Render;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Support;
+
+namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
+{
+    public partial class MessageDialog : System.Web.UI.Page
+    {
+    } // public partial class MessageDialog : System.Web.UI.Page
+} // namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

@@ -1,0 +1,13 @@
+namespace Lorrerex.Helper
+{
+    /// <summary>
+    /// Holds only a parameterless constructor and no members.
+    /// </summary>
+    public class EmptyHelper
+    {
+        public EmptyHelper()
+        {
+
+        }
+    }
+}
