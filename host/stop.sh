@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Stops what host/start.sh started.
+cd "$(dirname "$0")/.."
+[ -f host/run/nginx.pid ] && nginx -p "$PWD/host/" -c nginx.conf -s stop
+[ -f host/run/fastcgi.pid ] && kill "$(cat host/run/fastcgi.pid)" 2>/dev/null
+rm -f host/run/fastcgi.pid
+exit 0

@@ -1,0 +1,35 @@
+using System.Collections;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    // The payroll run evaluates pay-code formulas through TS.AScriptRunner (PayrollRunAdapter).
+    public class FormulaTests
+    {
+        [Fact]
+        public void CheckExp_replaces_the_pay_codes_and_evaluates_the_formula()
+        {
+            var ht = new Hashtable { { "BASIC", "3000" }, { "DAYS", "22" } };
+            Assert.Equal(136.36, new TS.AScriptRunner().CheckExp(ht, "Math.Round(BASIC / DAYS, 2)"), 2);
+        }
+
+        [Fact]
+        public void CheckExp_gives_zero_for_a_formula_that_does_not_compile()
+        {
+            Assert.Equal(0.0, new TS.AScriptRunner().CheckExp(new Hashtable(), "3000 *"));
+        }
+    }
+
+    public class PeriodTests
+    {
+        [Theory]
+        [InlineData("202401", "202312", "202402")]
+        [InlineData("202412", "202411", "202501")]
+        [InlineData("202409", "202408", "202410")]
+        public void Periods_roll_over_the_year(string period, string last, string next)
+        {
+            Assert.Equal(last, MethodsUtil.GlobalMethods.getLastPeriod(period));
+            Assert.Equal(next, MethodsUtil.GlobalMethods.getNextPeriod(period));
+        }
+    }
+}
