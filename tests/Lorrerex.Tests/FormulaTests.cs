@@ -3,14 +3,14 @@ using Xunit;
 
 namespace Lorrerex.Tests
 {
-    // The payroll run evaluates pay-code formulas through TS.AScriptRunner (PayrollRunAdapter).
+    // The report writer evaluates its formulas through TS.AScriptRunner (PayrollRunAdapter.GetScriptResult).
     public class FormulaTests
     {
         [Fact]
         public void CheckExp_replaces_the_pay_codes_and_evaluates_the_formula()
         {
-            var ht = new Hashtable { { "BASIC", "3000" }, { "DAYS", "22" } };
-            Assert.Equal(136.36, new TS.AScriptRunner().CheckExp(ht, "Math.Round(BASIC / DAYS, 2)"), 2);
+            var ht = new Hashtable { { "BASIC", "3000.0" }, { "DAYS", "20" } };
+            Assert.Equal(1650.0, new TS.AScriptRunner().CheckExp(ht, "BASIC / DAYS * 11"), 6);
         }
 
         [Fact]
