@@ -85,7 +85,7 @@ public struct ResModel
 /// Class for returning multiple failed message
 /// </summary>
 /// <typeparam name="T"></typeparam>
-public class ValueResult<T> : Result where T : struct
+public class ValueResult<T> : ValueResult where T : struct
 {
     private readonly T _value;
 

@@ -40,7 +40,7 @@ namespace Enterprise.PayrollApp.Common.Extensions
             return LastDay;
         }
 
-        public static decimal CalendarDaysInMonth(int nYear, int nMonth)
+        public static decimal CalendarDaysInMonth(this int nYear, int nMonth)
         {
             decimal nCalendarDays = (decimal)System.Globalization.CultureInfo.InvariantCulture.Calendar.GetDaysInMonth(nYear, nMonth);
             return nCalendarDays;

@@ -1,5 +1,4 @@
 using Enterprise.Security;
-using FlexCel.Report;
 using System.Data;
 using System.Reflection;
 

@@ -54,14 +54,14 @@ namespace Enterprise.PayrollApp.Common.Helpers
         public static decimal GetWorkedDays(WorkingDayDataModel Model)
         {
             decimal result = 0;
-            if (Model.WorkDayFormula.Equals(WorkDayFormula.CalendarDay))
+            if (Model.WorkDayFormula.Value().Equals(WorkDayFormula.CalendarDay))
             {
                 TimeSpan difference = Model.EndDate.Subtract(Model.StartDate);
                 result = difference.Days;
             }
             else
             {
-                if (Model.WorkDayFormula.Equals(WorkDayFormula.WorkingDay))
+                if (Model.WorkDayFormula.Value().Equals(WorkDayFormula.WorkingDay))
                 {
                     EntityHelper<EMPS_CLD> helpper = new EntityHelper<EMPS_CLD>(Model.EMPS_CLDs);
                     result = helpper.Gets(x => x.DATE >= Model.StartDate && x.DATE <= Model.EndDate).Sum(s => s.Value);

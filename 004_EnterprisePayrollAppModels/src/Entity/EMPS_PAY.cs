@@ -43,7 +43,6 @@ public class EMPS_PAY : BaseEntity
     [Column(TypeName = "decimal(6, 4)")]
     public decimal HOURS_WORKED_PER_YEAR { get; set; }
 
-    [Column(TypeName = "decimal(6, 4)")]
     public Guid? APPROVAL { get; set; }
 
     [ForeignKey("CONTRACT_ID")]
