@@ -1,0 +1,218 @@
+// Stand-in for SQL Server (part of stubs/SqlServer): one client connection - PRELOGIN, LOGIN7 (the login is
+// checked by PostgreSQL itself, one PostgreSQL database per SQL Server database), SQL batches, RPC requests
+// and transaction manager requests.
+using System.Net.Sockets;
+using System.Text;
+using Npgsql;
+
+namespace SqlServer;
+
+sealed class SqlError : Exception
+{
+    public int Number, Class;
+    public SqlError(int number, string msg, int cls = 16) : base(msg) { Number = number; Class = cls; }
+}
+
+sealed partial class Session
+{
+    readonly TdsStream io;
+    NpgsqlConnection pg;
+    string user, password, database;
+    TdsWriter w;
+    bool nocount;
+    int tranCount;
+    long tranId;
+    int procDepth;
+    long lastRowCount;
+    int packetSize = 4096;
+
+    public Session(TcpClient c) { io = new TdsStream(c.GetStream()); }
+
+    public void Run()
+    {
+        try
+        {
+            while (true)
+            {
+                int type = io.ReadMessage(out var data);
+                if (type < 0) break;
+                w = new TdsWriter();
+                switch (type)
+                {
+                    case 0x12: PreLogin(); break;
+                    case 0x10:
+                        bool ok = Login(data);
+                        io.Send(4, w.ToArray());
+                        if (!ok) return;
+                        io.PacketSize = packetSize;
+                        continue;
+                    case 0x01: Batch(data); break;
+                    case 0x03: Rpc(data); break;
+                    case 0x0E: TransactionRequest(data); break;
+                    case 0x06: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); break;
+                    default: w.Error(4002, "The incoming tabular data stream (TDS) protocol stream is incorrect."); w.Done(0xFD, TdsWriter.DoneError, 0, 0); break;
+                }
+                io.Send(4, w.ToArray());
+            }
+        }
+        catch (IOException) { }
+        catch (SocketException) { }
+        catch (Exception e) { Log("session: " + e); }
+        finally { pg?.Dispose(); }
+    }
+
+    public static void Log(string s) { lock (typeof(Session)) Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss ") + s); }
+
+    void PreLogin()
+    {
+        // VERSION, ENCRYPTION (NOT_SUP), INSTOPT, THREADID, MARS (off)
+        var opts = new (int type, byte[] data)[]
+        {
+            (0, new byte[] { 12, 0, 0x07, 0xD0, 0, 0 }), (1, new byte[] { 2 }), (2, new byte[] { 0 }), (3, new byte[4]), (4, new byte[] { 0 })
+        };
+        int off = opts.Length * 5 + 1;
+        foreach (var (type, d) in opts) { w.U8(type); w.U8(off >> 8); w.U8(off & 0xFF); w.U8(0); w.U8(d.Length); off += d.Length; }
+        w.U8(0xFF);
+        foreach (var (_, d) in opts) w.Raw(d);
+    }
+
+    bool Login(byte[] d)
+    {
+        var r = new TdsReader(d);
+        uint clientVersion = BitConverter.ToUInt32(d, 4);
+        int packetSize = BitConverter.ToInt32(d, 8);
+        string Field(int at) { int o = BitConverter.ToUInt16(d, at), n = BitConverter.ToUInt16(d, at + 2); return Encoding.Unicode.GetString(d, o, n * 2); }
+        user = Field(40);
+        int po = BitConverter.ToUInt16(d, 44), pn = BitConverter.ToUInt16(d, 46);
+        var pw = new byte[pn * 2];
+        for (int i = 0; i < pw.Length; i++) { int b = d[po + i] ^ 0xA5; pw[i] = (byte)(((b & 0x0F) << 4) | (b >> 4)); }
+        password = Encoding.Unicode.GetString(pw);
+        database = Field(68);
+        if (database == "") database = "master";
+        try { pg = Connect(database); }
+        catch (PostgresException e) when (e.SqlState == "3D000")
+        {
+            w.Error(4060, $"Cannot open database \"{database}\" requested by the login. The login failed.", 11);
+            w.Done(0xFD, TdsWriter.DoneError, 0, 0);
+            return false;
+        }
+        catch (Exception e)
+        {
+            Log("login " + user + ": " + e.Message);
+            w.Error(18456, $"Login failed for user '{user}'.", 14);
+            w.Done(0xFD, TdsWriter.DoneError, 0, 0);
+            return false;
+        }
+        uint v = clientVersion >= 0x74000004 ? 0x74000004u : clientVersion >= 0x730B0003 ? 0x730B0003u : 0x72090002u;
+        w.EnvString(1, database, "master");
+        w.Info(5701, $"Changed database context to '{database}'.");
+        w.EnvBytes(7, TdsWriter.Collation, Array.Empty<byte>());
+        w.EnvString(2, "us_english", "");
+        w.LoginAck(v);
+        if (packetSize < 512 || packetSize > 32767) packetSize = 4096;
+        w.EnvString(4, packetSize.ToString(), "4096");
+        w.Done(0xFD, 0, 0, 0);
+        this.packetSize = packetSize;
+        return true;
+    }
+
+    public static string PgHost = "127.0.0.1";
+    public static int PgPort = 5433;
+
+    NpgsqlConnection Connect(string db)
+    {
+        var cs = new NpgsqlConnectionStringBuilder
+        {
+            Host = PgHost, Port = PgPort, Username = user, Password = password, Database = db.ToLowerInvariant(),
+            CommandTimeout = 0, Timeout = 15
+        };
+        var c = new NpgsqlConnection(cs.ConnectionString);
+        c.Open();
+        return c;
+    }
+
+    void Use(string db)
+    {
+        var c = Connect(db);
+        if (tranCount > 0) throw new SqlError(3902, "USE is not allowed inside a transaction.");
+        pg.Dispose();
+        pg = c;
+        w.EnvString(1, db, database);
+        database = db;
+    }
+
+    // ---- requests ----
+
+    void Batch(byte[] d)
+    {
+        var r = new TdsReader(d);
+        r.SkipAllHeaders();
+        string text = Encoding.Unicode.GetString(d, r.Pos, d.Length - r.Pos);
+        var scope = new Scope();
+        try
+        {
+            RunText(text, scope);
+        }
+        catch (SqlError e) { Error(e); }
+        catch (ReturnSignal) { }
+        w.Done(0xFD, 0, 0, 0);
+    }
+
+    void Error(SqlError e)
+    {
+        w.Error(e.Number, e.Message, e.Class);
+        w.Done(procDepth > 0 ? 0xFF : 0xFD, TdsWriter.DoneError | TdsWriter.DoneMore, 0, 0);
+    }
+
+    void TransactionRequest(byte[] d)
+    {
+        var r = new TdsReader(d);
+        r.SkipAllHeaders();
+        int req = r.U16();
+        try
+        {
+            switch (req)
+            {
+                case 5: Begin(); break;
+                case 7: Commit(); break;
+                case 8: Rollback(); break;
+                case 9: break;
+                default: throw new SqlError(4002, "Unsupported transaction manager request " + req);
+            }
+        }
+        catch (SqlError e) { Error(e); }
+        w.Done(0xFD, 0, 0, 0);
+    }
+
+    byte[] TranBytes() => BitConverter.GetBytes(tranId);
+
+    void Begin()
+    {
+        if (tranCount++ > 0) return;
+        Exec("BEGIN");
+        tranId++;
+        w.EnvBytes(8, TranBytes(), Array.Empty<byte>());
+    }
+
+    void Commit()
+    {
+        if (tranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+        if (--tranCount > 0) return;
+        Exec("COMMIT");
+        w.EnvBytes(9, Array.Empty<byte>(), TranBytes());
+    }
+
+    void Rollback()
+    {
+        if (tranCount == 0) throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+        tranCount = 0;
+        Exec("ROLLBACK");
+        w.EnvBytes(10, Array.Empty<byte>(), TranBytes());
+    }
+
+    void Exec(string sql)
+    {
+        using var c = new NpgsqlCommand(sql, pg);
+        c.ExecuteNonQuery();
+    }
+}

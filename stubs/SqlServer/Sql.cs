@@ -1,0 +1,366 @@
+// Stand-in for SQL Server (part of stubs/SqlServer): reads T-SQL into tokens and rewrites one statement
+// into the PostgreSQL text that does the same (names, TOP, CONVERT/CAST types, date parts, LIKE, #temp tables).
+using System.Globalization;
+using System.Text;
+
+namespace SqlServer;
+
+enum K { Word, Quoted, Str, Num, Var, Op, Raw }
+
+sealed class Tok
+{
+    public K Kind;
+    public string T;
+    public int Start, End;
+    public Tok(K k, string t, int s = 0, int e = 0) { Kind = k; T = t; Start = s; End = e; }
+    public bool Is(string w) => Kind == K.Word && string.Equals(T, w, StringComparison.OrdinalIgnoreCase);
+    public bool IsOp(string o) => Kind == K.Op && T == o;
+    public override string ToString() => T;
+}
+
+static class Sql
+{
+    public static List<Tok> Tokenize(string s)
+    {
+        var r = new List<Tok>();
+        int i = 0, n = s.Length;
+        while (i < n)
+        {
+            char c = s[i];
+            if (char.IsWhiteSpace(c)) { i++; continue; }
+            if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; continue; }
+            if (c == '/' && i + 1 < n && s[i + 1] == '*')
+            {
+                int depth = 0;
+                do
+                {
+                    if (i + 1 < n && s[i] == '/' && s[i + 1] == '*') { depth++; i += 2; }
+                    else if (i + 1 < n && s[i] == '*' && s[i + 1] == '/') { depth--; i += 2; }
+                    else i++;
+                } while (depth > 0 && i < n);
+                continue;
+            }
+            int st = i;
+            if ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'') { i++; c = '\''; }
+            if (c == '\'')
+            {
+                var sb = new StringBuilder();
+                i++;
+                while (i < n)
+                {
+                    if (s[i] == '\'') { if (i + 1 < n && s[i + 1] == '\'') { sb.Append('\''); i += 2; continue; } i++; break; }
+                    sb.Append(s[i++]);
+                }
+                r.Add(new Tok(K.Str, sb.ToString(), st, i));
+                continue;
+            }
+            if (c == '[' || c == '"')
+            {
+                char close = c == '[' ? ']' : '"';
+                var sb = new StringBuilder();
+                i++;
+                while (i < n)
+                {
+                    if (s[i] == close) { if (i + 1 < n && s[i + 1] == close) { sb.Append(close); i += 2; continue; } i++; break; }
+                    sb.Append(s[i++]);
+                }
+                r.Add(new Tok(K.Quoted, sb.ToString(), st, i));
+                continue;
+            }
+            if (c == '0' && i + 1 < n && (s[i + 1] == 'x' || s[i + 1] == 'X'))
+            {
+                i += 2;
+                while (i < n && Uri.IsHexDigit(s[i])) i++;
+                r.Add(new Tok(K.Raw, "'\\x" + s.Substring(st + 2, i - st - 2) + "'::bytea", st, i));
+                continue;
+            }
+            if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
+            {
+                while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
+                if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || s[i + 1] == '-' || s[i + 1] == '+'))
+                {
+                    i += 2;
+                    while (i < n && char.IsDigit(s[i])) i++;
+                }
+                r.Add(new Tok(K.Num, s.Substring(st, i - st), st, i));
+                continue;
+            }
+            if (c == '@' || c == '#' || c == '_' || char.IsLetter(c))
+            {
+                i++;
+                while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '@' || s[i] == '#' || s[i] == '$')) i++;
+                string w = s.Substring(st, i - st);
+                r.Add(new Tok(c == '@' ? K.Var : K.Word, w, st, i));
+                continue;
+            }
+            string op = c.ToString();
+            if (i + 1 < n)
+            {
+                string two = s.Substring(i, 2);
+                if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "+=" or "-=" or "*=" or "/=" or "::" or "||") op = two;
+            }
+            i += op.Length;
+            r.Add(new Tok(K.Op, op, st, i));
+        }
+        return r;
+    }
+
+    public static string Quote(string name) => "\"" + name.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
+    public static string Literal(string s) => "'" + s.Replace("'", "''") + "'";
+
+    // PostgreSQL text of a T-SQL value.
+    public static string ValueSql(object v)
+    {
+        switch (v)
+        {
+            case null: case DBNull: return "NULL";
+            case string s: return Literal(s);
+            case bool b: return b ? "1" : "0";
+            case int or long or short or byte: return "(" + Convert.ToString(v, CultureInfo.InvariantCulture) + ")";
+            case decimal d: return "(" + d.ToString(CultureInfo.InvariantCulture) + "::numeric)";
+            case double or float: return "(" + Convert.ToDouble(v).ToString("R", CultureInfo.InvariantCulture) + "::float8)";
+            case DateTime dt: return "('" + dt.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'::timestamp)";
+            case Guid g: return "('" + g + "'::uuid)";
+            case byte[] b: return "('\\x" + Convert.ToHexString(b) + "'::bytea)";
+            default: return Literal(Convert.ToString(v, CultureInfo.InvariantCulture));
+        }
+    }
+
+    static readonly HashSet<string> Hints = new(StringComparer.OrdinalIgnoreCase)
+        { "NOLOCK", "READUNCOMMITTED", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "PAGLOCK", "XLOCK", "NOWAIT", "READCOMMITTED", "SERIALIZABLE", "REPEATABLEREAD" };
+
+    static readonly HashSet<string> DateParts = new(StringComparer.OrdinalIgnoreCase)
+        { "DATEADD", "DATEDIFF", "DATEPART", "DATENAME", "DATETRUNC" };
+
+    public static int Close(List<Tok> t, int open)
+    {
+        int d = 0;
+        for (int i = open; i < t.Count; i++)
+        {
+            if (t[i].IsOp("(")) d++;
+            else if (t[i].IsOp(")") && --d == 0) return i;
+        }
+        return t.Count - 1;
+    }
+
+    // Maps a T-SQL type (tokens from i, with its (n) part) to a PostgreSQL type; returns the index after it.
+    public static int MapType(List<Tok> t, int i, StringBuilder o, bool column)
+    {
+        string w = t[i].T.ToLowerInvariant();
+        int next = i + 1;
+        string args = "";
+        if (next < t.Count && t[next].IsOp("("))
+        {
+            int c = Close(t, next);
+            args = string.Concat(t.Skip(next).Take(c - next + 1).Select(x => x.T));
+            next = c + 1;
+        }
+        bool max = args.Contains("max", StringComparison.OrdinalIgnoreCase);
+        string pg = w switch
+        {
+            "nvarchar" or "varchar" or "nchar" or "char" or "character" or "sysname" =>
+                column || max || args == "" ? "citext" : "varchar" + args,
+            "ntext" or "text" or "sql_variant" or "xml" => column ? "citext" : "text",
+            "datetime" or "smalldatetime" or "datetime2" => "timestamp(3)",
+            "datetimeoffset" => "timestamptz",
+            "date" => "date",
+            "time" => "time",
+            "bit" => "boolean",
+            "tinyint" or "smallint" => "smallint",
+            "int" or "integer" => "integer",
+            "bigint" => "bigint",
+            "money" or "smallmoney" => "numeric(19,4)",
+            "decimal" or "numeric" or "dec" => "numeric" + args,
+            "float" => "double precision",
+            "real" => "real",
+            "uniqueidentifier" => "uuid",
+            "varbinary" or "binary" or "image" or "rowversion" or "timestamp" => "bytea",
+            _ => null
+        };
+        if (pg == null) { o.Append(t[i].T); return i + 1; }
+        o.Append(pg);
+        return next;
+    }
+
+    public static bool IsTypeName(Tok t) => t.Kind == K.Word && t.T.ToLowerInvariant() is "nvarchar" or "varchar" or "nchar" or "char"
+        or "ntext" or "text" or "datetime" or "smalldatetime" or "datetime2" or "date" or "time" or "bit" or "tinyint" or "smallint"
+        or "int" or "integer" or "bigint" or "money" or "smallmoney" or "decimal" or "numeric" or "float" or "real" or "uniqueidentifier"
+        or "varbinary" or "binary" or "image" or "sysname" or "xml" or "sql_variant" or "datetimeoffset";
+
+    // Rewrites one T-SQL statement (variables already replaced) into PostgreSQL.
+    public static string Rewrite(List<Tok> src)
+    {
+        var t = new List<Tok>(src);
+        // dbo. / [dbo]. / db.dbo. / db.. prefixes, table hints
+        for (int i = 0; i < t.Count; i++)
+        {
+            if ((t[i].Kind == K.Word || t[i].Kind == K.Quoted) && i + 1 < t.Count && t[i + 1].IsOp("."))
+            {
+                if (t[i].T.Equals("dbo", StringComparison.OrdinalIgnoreCase)) { t.RemoveRange(i, 2); i--; continue; }
+                if (i + 2 < t.Count && t[i + 2].IsOp(".")) { t.RemoveRange(i, 3); i--; continue; }
+                if (i + 3 < t.Count && t[i + 2].T.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 3].IsOp(".")) { t.RemoveRange(i, 4); i--; continue; }
+            }
+            if (t[i].IsOp("(") && i + 1 < t.Count && t[i + 1].Kind == K.Word && Hints.Contains(t[i + 1].T))
+            {
+                int c = Close(t, i);
+                int from = i > 0 && t[i - 1].Is("WITH") ? i - 1 : i;
+                t.RemoveRange(from, c - from + 1);
+                i = from - 1;
+            }
+        }
+        var o = new StringBuilder();
+        bool create = t.Count > 1 && (t[0].Is("CREATE") || t[0].Is("ALTER")) && (t[1].Is("TABLE") || (t[1].Is("INDEX") || t[1].Is("UNIQUE") || t[1].Is("CLUSTERED") || t[1].Is("NONCLUSTERED")));
+        bool createTable = create && t[1].Is("TABLE");
+        var limits = new Dictionary<int, string>();
+        int depth = 0;
+        var depthAt = new List<int>();
+        for (int i = 0; i < t.Count; i++)
+        {
+            var k = t[i];
+            if (k.IsOp("(")) depth++;
+            if (k.IsOp(")")) depth--;
+            depthAt.Add(depth);
+        }
+        for (int i = 0; i < t.Count; i++)
+        {
+            var k = t[i];
+            if (limits.TryGetValue(i, out var lim)) o.Append(lim);
+            string sep = o.Length == 0 || k.IsOp(".") || k.IsOp(",") || k.IsOp(")") || (o[^1] == '.') || (o[^1] == '(') ? "" : " ";
+            if (k.IsOp("(") && i > 0 && t[i - 1].Kind == K.Word) sep = "";
+            o.Append(sep);
+            switch (k.Kind)
+            {
+                case K.Quoted: o.Append(Quote(k.T)); continue;
+                case K.Str:
+                    if (i > 0 && t[i - 1].Is("AS")) o.Append(Quote(k.T)); else o.Append(Literal(k.T));
+                    continue;
+                case K.Num: case K.Raw: case K.Var: case K.Op:
+                    o.Append(k.T); continue;
+            }
+            string w = k.T, u = w.ToUpperInvariant();
+            bool call = i + 1 < t.Count && t[i + 1].IsOp("(");
+            if (w.StartsWith('#')) { o.Append(Quote(w)); continue; }
+            if (createTable && i == 1) { o.Append(t[2].T.StartsWith('#') ? "TEMP TABLE" : "TABLE"); continue; }
+            if (create && (u is "CLUSTERED" or "NONCLUSTERED" || (u is "ASC" or "DESC" && createTable))) { o.Length -= sep.Length; continue; }
+            if (create && u == "ON" && i + 1 < t.Count && (t[i + 1].Is("PRIMARY") || t[i + 1].T.Equals("PRIMARY", StringComparison.OrdinalIgnoreCase)) && (i + 2 >= t.Count || !t[i + 2].IsOp("(")))
+            { o.Length -= sep.Length; i++; continue; }
+            if (u == "TEXTIMAGE_ON") { o.Length -= sep.Length; i++; continue; }
+            if (createTable && u == "IDENTITY")
+            {
+                o.Append("GENERATED BY DEFAULT AS IDENTITY");
+                if (call) i = Close(t, i + 1);
+                continue;
+            }
+            if (createTable && IsTypeName(k) && i > 0 && (t[i - 1].Kind is K.Word or K.Quoted) && !t[i - 1].Is("CONSTRAINT"))
+            { i = MapType(t, i, o, true) - 1; continue; }
+            if (u == "ISNULL" && call) { o.Append("COALESCE"); continue; }
+            if (u == "LIKE") { o.Append("ILIKE"); continue; }
+            if (u == "SELECT" && i + 1 < t.Count)
+            {
+                o.Append("SELECT");
+                int j = i + 1;
+                if (t[j].Is("DISTINCT") || t[j].Is("ALL")) { o.Append(' ').Append(t[j].T); j++; }
+                if (j < t.Count && t[j].Is("TOP"))
+                {
+                    string n;
+                    int after;
+                    if (t[j + 1].IsOp("(")) { int c = Close(t, j + 1); n = Rewrite(t.GetRange(j + 2, c - j - 2)); after = c + 1; }
+                    else { n = t[j + 1].T; after = j + 2; }
+                    if (after < t.Count && t[after].Is("PERCENT")) after++;
+                    if (after + 1 < t.Count && t[after].Is("WITH") && t[after + 1].Is("TIES")) after += 2;
+                    int d0 = depthAt[i], end = t.Count;
+                    for (int q = after; q < t.Count; q++)
+                    {
+                        if (depthAt[q] < d0) { end = q; break; }
+                        if (depthAt[q] == d0 && (t[q].Is("UNION") || t[q].Is("EXCEPT") || t[q].Is("INTERSECT") || t[q].IsOp(";"))) { end = q; break; }
+                    }
+                    string l = " LIMIT " + n;
+                    if (end == t.Count) limits[-1] = l; else limits[end] = limits.GetValueOrDefault(end) + l;
+                    i = after - 1;
+                }
+                else i = j - 1;
+                continue;
+            }
+            if (u == "INTO" && i + 1 < t.Count && t[i + 1].T.StartsWith('#') && SelectInto(t, i)) { o.Append("INTO TEMP"); continue; }
+            if ((u == "INSERT" && i + 1 < t.Count && !t[i + 1].Is("INTO")) || (u == "DELETE" && i + 1 < t.Count && !t[i + 1].Is("FROM") && depthAt[i] == 0))
+            { o.Append(u == "INSERT" ? "INSERT INTO" : "DELETE FROM"); continue; }
+            if (call && DateParts.Contains(u))
+            {
+                o.Append(u.ToLowerInvariant()).Append("('").Append(t[i + 2].T.ToLowerInvariant()).Append('\'');
+                i += 2;
+                continue;
+            }
+            if (call && u == "CAST")
+            {
+                int c = Close(t, i + 1), a = -1;
+                for (int q = i + 2; q < c; q++) if (t[q].Is("AS") && depthAt[q] == depthAt[i + 1]) a = q;
+                if (a > 0)
+                {
+                    o.Append("CAST(").Append(Rewrite(t.GetRange(i + 2, a - i - 2))).Append(" AS ");
+                    MapType(t, a + 1, o, false);
+                    o.Append(')');
+                    i = c;
+                    continue;
+                }
+            }
+            if (call && u == "CONVERT")
+            {
+                int c = Close(t, i + 1);
+                var parts = Split(t, i + 2, c);
+                var ty = new StringBuilder();
+                MapType(t, parts[0].s, ty, false);
+                string e = Rewrite(t.GetRange(parts[1].s, parts[1].e - parts[1].s));
+                string pgType = ty.ToString();
+                if (parts.Count > 2)
+                {
+                    string style = Rewrite(t.GetRange(parts[2].s, parts[2].e - parts[2].s));
+                    o.Append(pgType.StartsWith("timestamp") || pgType == "date" ? $"CAST(tsql_todate(CAST({e} AS text), {style}) AS {pgType})" : $"CAST(tsql_style({e}, {style}) AS {pgType})");
+                }
+                else o.Append($"CAST({e} AS {pgType})");
+                i = c;
+                continue;
+            }
+            if (call && u == "COUNT")
+            {
+                int c = Close(t, i + 1);
+                if (c + 1 < t.Count && t[c + 1].Is("OVER")) c = Close(t, c + 2);
+                o.Append("CAST(COUNT").Append(Rewrite(t.GetRange(i + 1, c - i))).Append(" AS integer)");
+                i = c;
+                continue;
+            }
+            if (call && u == "IIF")
+            {
+                int c = Close(t, i + 1);
+                var p = Split(t, i + 2, c);
+                string R(int n) => Rewrite(t.GetRange(p[n].s, p[n].e - p[n].s));
+                o.Append($"(CASE WHEN {R(0)} THEN {R(1)} ELSE {R(2)} END)");
+                i = c;
+                continue;
+            }
+            o.Append(w);
+        }
+        if (limits.TryGetValue(-1, out var last)) o.Append(last);
+        return o.ToString();
+    }
+
+    static bool SelectInto(List<Tok> t, int i)
+    {
+        for (int q = i - 1; q >= 0; q--) if (t[q].Is("SELECT")) return true; else if (t[q].Is("INSERT")) return false;
+        return false;
+    }
+
+    // The comma-separated parts between s and e (exclusive) at one depth.
+    public static List<(int s, int e)> Split(List<Tok> t, int s, int e)
+    {
+        var r = new List<(int, int)>();
+        int d = 0, st = s;
+        for (int i = s; i < e; i++)
+        {
+            if (t[i].IsOp("(")) d++;
+            else if (t[i].IsOp(")")) d--;
+            else if (d == 0 && t[i].IsOp(",")) { r.Add((st, i)); st = i + 1; }
+        }
+        r.Add((st, e));
+        return r;
+    }
+}
