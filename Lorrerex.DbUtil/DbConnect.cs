@@ -6,13 +6,13 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using Lorrerex.Misc;
 
-namespace IEpayroll.Common
+namespace Lorrerex.DbUtil
 {
     /// <summary>
     /// Wraps one connection, its optional transaction and reader for whichever engine the shared
     /// source setting selects; errors are caught and kept in ErrMsg rather than thrown.
     /// </summary>
-    public class DbConnect
+    public partial class DbConnect
     {
         public IDataReader dbReader;
         public IDbConnection dbConn;
@@ -41,7 +41,7 @@ namespace IEpayroll.Common
         /// Static, so setting DbSource on one instance switches the engine for every instance,
         /// including ones that already hold a connection of another type.
         /// </summary>
-        protected static int iDbSource = (int)HRPayTransC.DataSource.DS_ADS;
+        public static int iDbSource = (int)HRPayTransC.DataSource.DS_MSSQL;
         public int DbSource
         {
             get { return iDbSource; }
@@ -61,12 +61,13 @@ namespace IEpayroll.Common
         /// <summary>
         /// Database  Connection
         /// </summary>
-        public void OpenConnection()
+        public bool OpenConnection()
         {
-            string sServerType = "ADS_REMOTE_SERVER";
-            string sServerName = "C:\\Harbour\\COMPANY\\HK\\HK.ADD";
-            string sUserID = "sa";
-            string sPassword = "YOUR_PASSWORD";
+            string sServerType = sServer ?? sDbVarServer;
+            string sServerName = sDatabase ?? sDbVarDatabase;
+            string sUserID = sUser ?? sDbVarUser;
+            string sPassword = sId ?? sDbVarId;
+            sErrMsg = "";
             // Runs first so ParamSyntax matches the engine even if the connection later fails to
             // open.
             GetParamSyntax();
@@ -114,10 +115,11 @@ namespace IEpayroll.Common
             }
             catch (Exception Err)
             {
-                // Failures are not rethrown; callers must check ErrMsg or the connection state.
+                // Failures are not rethrown; callers must check the result or ErrMsg.
                 sErrMsg = TrackErrMsg(Err, "");
-     
+                return false;
             }
+            return true;
         }
 
         #endregion
@@ -126,11 +128,11 @@ namespace IEpayroll.Common
         /// <summary>
         /// Close connection-Database
         /// </summary>
-        public void CloseConnection()
+        public bool CloseConnection()
         {
             try
             {
-                if (dbConn == null) return;
+                if (dbConn == null) return true;
 
                 // The cast must match the type created in OpenConnection, so DbSource must not
                 // change between open and close.
@@ -170,8 +172,9 @@ namespace IEpayroll.Common
             catch (Exception Err)
             {
                 sErrMsg = TrackErrMsg(Err, "");
-           
+                return false;
             }
+            return true;
         }
         #endregion  
         #region GetParamSyntax() Catch specific syntax
@@ -213,6 +216,7 @@ namespace IEpayroll.Common
             IDbCommand cmd = null;
             // Cleared up front so a failed query never leaves rows from an earlier call.
             dataTable.Clear();
+            sErrMsg = "";
 
             try
             {
