@@ -2,7 +2,6 @@ using IEpayroll.Handlers;
 using System.Collections.Generic;
 using Lorrerex.DB.Helpers.Repository;
 using Lorrerex.Helper.Utilities;
-using IEpayroll.SearchDB;
 using IEpayroll.Interfaces;
 using FlexCel.Core;
 

@@ -6,7 +6,6 @@ using IEpayroll.Handlers;
 using System.Data;
 using Lorrerex.DB.Helpers.Repository;
 using IEpayroll.Interface.AllowSFBKT.Handlers;
-using IEpayroll.SearchDB;
 namespace IEpayroll.Builders
 {
     /// <summary>

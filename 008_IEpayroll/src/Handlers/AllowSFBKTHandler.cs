@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Lorrerex.DB.Helpers.Repository;
 using IEpayroll.Interfaces;
 using IEpayroll.Interface.AllowSFBKT.Handlers;
-using IEpayroll.Interface.AllowSFBKT.Models;
-using IEpayroll.Models.AllowSFBKT;
 using IEpayroll.Helpers;
 using System.Data;
 

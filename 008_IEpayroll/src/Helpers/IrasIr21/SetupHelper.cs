@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Lorrerex.DB.Helpers.Repository;
-using IEpayroll.Class;
 using IEpayroll.Interface.IrasIr21.Models;
 
 namespace IEpayroll.Helpers.IrasIr21
