@@ -11,7 +11,7 @@ public static class MFAService
 
         // Only the secret is kept; the setup code and image built from these arguments are thrown
         // away.
-        var setupInfo = authenticator.GenerateSetupCode("Lorrerex", "Lorrerex", Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(20)), 300, 300);
+        var setupInfo = authenticator.GenerateSetupCode("Lorrerex", "Lorrerex", "Lorrerex", 300, 300);
 
         return setupInfo.AccountSecretKey;
     }
