@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using System.Configuration;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
-using Lorrerex.velteRia.ePayroll.DormeLio.Repository;
-using Lorrerex.velteRia.ePayroll.DormeLio.Service;
-using Lorrerex.velteRia.ePayroll.DormeLio.ViewModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
+using Lorrerex.eSolution.ePayroll.DormeLio.Service;
+using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 
 namespace DormeLio
 {
@@ -15,10 +16,11 @@ namespace DormeLio
             // run against this single connection rather than each opening its own.
             DbConnect dbconn = new DbConnect();
             DbToken dbtoken = new DbToken();
-            dbtoken.Server = "dbhost.example";
-            dbtoken.Database = "WORKER";
-            dbtoken.User = "sa";
-            dbtoken.Id = "<db-password>";
+            // The database server and its login are settings (Lorrerex.DormeLio.exe.config).
+            dbtoken.Server = ConfigurationManager.AppSettings["SqlServer"];
+            dbtoken.Database = ConfigurationManager.AppSettings["SqlDatabase"];
+            dbtoken.User = ConfigurationManager.AppSettings["SqlUser"];
+            dbtoken.Id = ConfigurationManager.AppSettings["SqlPassword"];
             // DbSource and ParamSyntax describe the target database to DbConnect; "@" is the SQL
             // Server parameter prefix that the queries expect.
             dbtoken.DbSource = 1;

@@ -3,7 +3,7 @@ using Lorrerex.eSolution.ePayroll.DormeLio.Model;
 using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DormeLio.Repository
 {

@@ -1,5 +1,5 @@
 using Dapper;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.DormeLio.Model;
 using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;

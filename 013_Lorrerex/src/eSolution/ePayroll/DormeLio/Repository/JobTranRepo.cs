@@ -9,11 +9,11 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Repository
     public class JobTranRepo : IJobTranRepo
     {
         public readonly DbConnect _dbConn;
-        public readonly Microsoft.Data.SqlClient.SqlConnection _connection;
+        public readonly System.Data.SqlClient.SqlConnection _connection;
         public JobTranRepo(DbConnect dbConn)
         {
             _dbConn = dbConn;
-            _connection = (Microsoft.Data.SqlClient.SqlConnection)_dbConn.dbConn;
+            _connection = (System.Data.SqlClient.SqlConnection)_dbConn.dbConn;
         }
         public IEnumerable<JobsheetTran> GetJobsheetTrans(JobTranQuery query)
         {

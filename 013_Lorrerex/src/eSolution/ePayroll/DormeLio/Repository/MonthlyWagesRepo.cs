@@ -3,7 +3,7 @@ using Dapper;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DormeLio.Model;
 using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DormeLio.Repository
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Core
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Core
 {
     /// <summary>
     /// Base for all payroll models; gives each one a reflection-based trim of its text fields.

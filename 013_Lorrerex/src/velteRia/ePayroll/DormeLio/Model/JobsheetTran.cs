@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using Lorrerex.velteRia.ePayroll.DormeLio.Core;
+using Lorrerex.eSolution.ePayroll.DormeLio.Core;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Model
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Model
 {
     /// <summary>
     /// Job sheet transaction model which will use in Payroll, Wages, Jobsheet form 

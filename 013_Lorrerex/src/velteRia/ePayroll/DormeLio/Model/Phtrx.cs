@@ -1,6 +1,6 @@
-using Lorrerex.velteRia.ePayroll.DormeLio.Core;
+using Lorrerex.eSolution.ePayroll.DormeLio.Core;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Model
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Model
 {
     /// <summary>
     /// Payhead transaction value for each employee 

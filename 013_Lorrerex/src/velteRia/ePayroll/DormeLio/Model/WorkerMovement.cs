@@ -1,7 +1,7 @@
 using System;
-using Lorrerex.velteRia.ePayroll.DormeLio.Core;
+using Lorrerex.eSolution.ePayroll.DormeLio.Core;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Model
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Model
 {
     /// <summary>
     /// Worker movement information model class 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.velteRia.ePayroll.DormeLio.Model;
-using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Model;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Repository
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Repository
 {
     /// <summary>
     /// A repository interface to fetch data from the server database.  

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
-using Lorrerex.velteRia.ePayroll.DormeLio.Repository;
-using Lorrerex.velteRia.ePayroll.DormeLio.Service.Utitlities;
-using Lorrerex.velteRia.ePayroll.DormeLio.ViewModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
+using Lorrerex.eSolution.ePayroll.DormeLio.Service.Utitlities;
+using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Service
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 {
     /// <summary>
     /// Builds the certified-worker listing, one view model per category, with a yes/no flag per

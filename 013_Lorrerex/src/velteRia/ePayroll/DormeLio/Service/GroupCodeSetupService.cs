@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.DormeLio.Model;
-using Lorrerex.velteRia.ePayroll.DormeLio.Repository;
-using Lorrerex.velteRia.ePayroll.DormeLio.Service.Utitlities;
+using Lorrerex.eSolution.ePayroll.DormeLio.Model;
+using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
+using Lorrerex.eSolution.ePayroll.DormeLio.Service.Utitlities;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Service
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 {
     /// <summary>
     /// Thin wrapper over the group code repository that logs every failure and then passes it on to

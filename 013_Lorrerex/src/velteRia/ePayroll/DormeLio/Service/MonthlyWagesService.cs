@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Dapper;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.DormeLio.Model;
-using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
-using Lorrerex.velteRia.ePayroll.DormeLio.Repository;
-using Lorrerex.velteRia.ePayroll.DormeLio.Service.Utitlities;
-using Lorrerex.velteRia.ePayroll.DormeLio.ViewModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Model;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
+using Lorrerex.eSolution.ePayroll.DormeLio.Service.Utitlities;
+using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Service
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 {
     public class MonthlyWagesService
     {

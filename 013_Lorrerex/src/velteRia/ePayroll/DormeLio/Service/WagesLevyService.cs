@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.DormeLio.QueryModel;
-using Lorrerex.velteRia.ePayroll.DormeLio.Repository;
-using Lorrerex.velteRia.ePayroll.DormeLio.Service.Utitlities;
-using Lorrerex.velteRia.ePayroll.DormeLio.ViewModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
+using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
+using Lorrerex.eSolution.ePayroll.DormeLio.Service.Utitlities;
+using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.Service
+namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 {
     /// <summary>
     /// Builds the monthly wages and levy report, splitting each worker's levy across projects in

@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     /// <summary>
     /// Links an allowance code to a group code; Id is the key used to update or delete a row.

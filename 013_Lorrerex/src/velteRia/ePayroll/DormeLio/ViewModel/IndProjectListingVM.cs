@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     public class IndProjectListingVM
     {

@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     /// <summary>
     /// One job transaction row for an employee on a project, holding the pay parts used by the

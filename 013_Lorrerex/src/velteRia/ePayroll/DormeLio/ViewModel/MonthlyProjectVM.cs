@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     /// <summary>
     /// Monthly project report for one section and category grouping, listing a summary line for

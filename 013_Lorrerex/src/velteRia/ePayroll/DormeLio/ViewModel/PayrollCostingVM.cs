@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     /// <summary>
     /// One costing line for each employee, project and job grade combination.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lorrerex.velteRia.ePayroll.DormeLio.ViewModel
+namespace Lorrerex.eSolution.ePayroll.DormeLio.ViewModel
 {
     /// <summary>
     /// Movements for one accommodation address, with check-ins and check-outs kept in separate
