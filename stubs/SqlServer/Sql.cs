@@ -208,6 +208,24 @@ static class Sql
                 i = from - 1;
             }
         }
+        // UPDATE t SET t.col = ... : PostgreSQL takes the bare column name as the target
+        if (t.Count > 0 && t[0].Is("UPDATE"))
+        {
+            int d = 0;
+            bool inSet = false, start = false;
+            for (int i = 1; i < t.Count; i++)
+            {
+                if (t[i].IsOp("(")) d++;
+                else if (t[i].IsOp(")")) d--;
+                if (d != 0) continue;
+                if (t[i].Is("SET")) { inSet = start = true; continue; }
+                if (inSet && (t[i].Is("FROM") || t[i].Is("WHERE") || t[i].Is("OUTPUT"))) break;
+                if (inSet && t[i].IsOp(",")) { start = true; continue; }
+                if (start && i + 2 < t.Count && t[i].Kind is K.Word or K.Quoted && t[i + 1].IsOp(".") && t[i + 2].Kind is K.Word or K.Quoted)
+                    t.RemoveRange(i, 2);
+                start = false;
+            }
+        }
         var o = new StringBuilder();
         bool create = t.Count > 1 && (t[0].Is("CREATE") || t[0].Is("ALTER")) && (t[1].Is("TABLE") || (t[1].Is("INDEX") || t[1].Is("UNIQUE") || t[1].Is("CLUSTERED") || t[1].Is("NONCLUSTERED")));
         bool createTable = create && t[1].Is("TABLE");

@@ -1,7 +1,6 @@
 // Stand-in for SQL Server (part of stubs/SqlServer): loads T-SQL script files (batches separated by GO lines)
 // through SqlClient into the stand-in. Run by run.sh with Mono's C# shell; settings come from the environment:
 // LOAD_CONNECTION (the connection string) and LOAD_FILES (the files, separated by ':').
-using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Text.RegularExpressions;
