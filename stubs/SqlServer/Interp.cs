@@ -157,6 +157,7 @@ sealed partial class Session
                 if (x.Kind != K.Word) continue;
                 if (x.Is("CASE")) { cases++; continue; }
                 if (x.Is("END") && cases > 0) { cases--; continue; }
+                if (x.Is("ELSE") && cases > 0) continue;
                 if (!Starts.Contains(x.T)) continue;
                 if (cond) return;
                 var prev = t[p - 1];

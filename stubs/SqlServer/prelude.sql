@@ -27,11 +27,6 @@ CREATE FUNCTION scope_identity() RETURNS numeric LANGUAGE plpgsql VOLATILE AS $$
 BEGIN RETURN lastval(); EXCEPTION WHEN object_not_in_prerequisite_state THEN RETURN NULL; END $$;
 CREATE FUNCTION db_name() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
 CREATE FUNCTION suser_sname() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_user::text $$;
-CREATE FUNCTION object_id(name text, type text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS $$
-    SELECT COALESCE(to_regclass(quote_ident(n))::oid, to_regclass(n)::oid,
-                    (SELECT min(p.oid) FROM pg_proc p WHERE p.proname = n))::integer
-    FROM (SELECT lower(replace(replace(regexp_replace(name, '^(tempdb)?\.?(dbo)?\.', '', 'i'), '[', ''), ']', '')) AS n) x $$;
-
 CREATE FUNCTION len(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length(rtrim($1)) $$;
 CREATE FUNCTION datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
 CREATE FUNCTION charindex(text, text, integer DEFAULT 1) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
@@ -98,3 +93,50 @@ CREATE FUNCTION tsql_todate(text, integer) RETURNS timestamp LANGUAGE sql IMMUTA
     SELECT CASE $2 % 100 WHEN 3 THEN to_timestamp($1, 'DD/MM/YYYY HH24:MI:SS') WHEN 4 THEN to_timestamp($1, 'DD.MM.YYYY')
         WHEN 5 THEN to_timestamp($1, 'DD-MM-YYYY') WHEN 1 THEN to_timestamp($1, 'MM/DD/YYYY HH24:MI:SS')
         WHEN 12 THEN to_timestamp($1, 'YYYYMMDD') ELSE $1::timestamp END::timestamp $$;
+
+-- the catalog views the code probes (sys.objects/tables/columns, sysobjects/syscolumns, INFORMATION_SCHEMA);
+-- the server reads sys.X as tds_sys.X and INFORMATION_SCHEMA.X as tds_information_schema.X
+CREATE FUNCTION tds_object_id(name text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT abs(hashtext(lower(name))) $$;
+CREATE FUNCTION object_id(name text, type text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT CASE WHEN to_regclass(quote_ident(n)) IS NOT NULL OR to_regclass(n) IS NOT NULL
+                  OR EXISTS (SELECT 1 FROM pg_proc p WHERE p.proname = n) OR EXISTS (SELECT 1 FROM tds_procedure d WHERE d.name = n)
+                THEN tds_object_id(n) END
+    FROM (SELECT lower(replace(replace(regexp_replace(name, '^(tempdb)?\.?(dbo)?\.', '', 'i'), '[', ''), ']', '')) AS n) x $$;
+CREATE SCHEMA tds_sys;
+CREATE VIEW tds_sys.objects AS
+    SELECT c.relname::citext AS name, tds_object_id(c.relname) AS object_id,
+           (CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END)::citext AS type,
+           (CASE c.relkind WHEN 'v' THEN 'VIEW' ELSE 'USER_TABLE' END)::citext AS type_desc
+    FROM pg_class c JOIN pg_namespace s ON s.oid = c.relnamespace
+    WHERE c.relkind IN ('r', 'v', 'p') AND (s.nspname = 'public' OR s.oid = pg_my_temp_schema()) AND c.relname <> 'tds_procedure'
+    UNION ALL SELECT d.name::citext, tds_object_id(d.name), 'P', 'SQL_STORED_PROCEDURE' FROM tds_procedure d
+    UNION ALL SELECT p.proname::citext, tds_object_id(p.proname), (CASE WHEN p.proretset THEN 'IF' ELSE 'FN' END)::citext, 'SQL_FUNCTION'
+    FROM pg_proc p JOIN pg_namespace s ON s.oid = p.pronamespace WHERE s.nspname = 'public';
+CREATE VIEW tds_sys.tables AS SELECT name, object_id, type FROM tds_sys.objects WHERE type = 'U';
+CREATE VIEW tds_sys.views AS SELECT name, object_id, type FROM tds_sys.objects WHERE type = 'V';
+CREATE VIEW tds_sys.procedures AS SELECT name, object_id, type FROM tds_sys.objects WHERE type = 'P';
+CREATE VIEW tds_sys.columns AS
+    SELECT a.attname::citext AS name, tds_object_id(c.relname) AS object_id, a.attnum::integer AS column_id
+    FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace s ON s.oid = c.relnamespace
+    WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'v', 'p') AND (s.nspname = 'public' OR s.oid = pg_my_temp_schema());
+CREATE VIEW tds_sys.sysobjects AS SELECT name, object_id AS id, type AS xtype, type FROM tds_sys.objects;
+CREATE VIEW tds_sys.syscolumns AS SELECT name, object_id AS id, column_id AS colid FROM tds_sys.columns;
+CREATE SCHEMA tds_information_schema;
+CREATE VIEW tds_information_schema.tables AS
+    SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, name AS table_name,
+           (CASE type WHEN 'V' THEN 'VIEW' ELSE 'BASE TABLE' END)::citext AS table_type
+    FROM tds_sys.objects WHERE type IN ('U', 'V');
+CREATE VIEW tds_information_schema.columns AS
+    SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, c.table_name::citext AS table_name,
+           c.column_name::citext AS column_name, c.ordinal_position::integer AS ordinal_position,
+           (CASE c.udt_name WHEN 'citext' THEN 'nvarchar' WHEN 'int4' THEN 'int' WHEN 'int8' THEN 'bigint' WHEN 'int2' THEN 'smallint'
+                WHEN 'float8' THEN 'float' WHEN 'numeric' THEN 'decimal' WHEN 'bool' THEN 'bit' WHEN 'timestamp' THEN 'datetime'
+                WHEN 'bytea' THEN 'varbinary' WHEN 'uuid' THEN 'uniqueidentifier' ELSE c.udt_name END)::citext AS data_type,
+           c.is_nullable::citext AS is_nullable, (CASE WHEN c.udt_name = 'citext' THEN -1 END)::integer AS character_maximum_length,
+           c.numeric_precision::integer AS numeric_precision, c.numeric_scale::integer AS numeric_scale
+    FROM information_schema.columns c WHERE c.table_schema = 'public' OR c.table_schema LIKE 'pg_temp%';
+CREATE VIEW tds_information_schema.routines AS
+    SELECT name AS routine_name, 'dbo'::citext AS routine_schema, (CASE type WHEN 'P' THEN 'PROCEDURE' ELSE 'FUNCTION' END)::citext AS routine_type
+    FROM tds_sys.objects WHERE type IN ('P', 'FN', 'IF');
+GRANT USAGE ON SCHEMA tds_sys, tds_information_schema TO PUBLIC;
+GRANT SELECT ON ALL TABLES IN SCHEMA tds_sys, tds_information_schema TO PUBLIC;
