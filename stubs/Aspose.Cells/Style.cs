@@ -385,14 +385,14 @@ namespace Aspose.Cells
 
         private static Color ToColor(IWorkbook wb, short indexed)
         {
-            if (indexed == IndexedColors.Automatic.Index || indexed == 0 || indexed >= 64) return Color.Empty;
+            if (indexed == IndexedColors.Automatic.Index || indexed == 0 || indexed == IndexedColors.Black.Index || indexed >= 64) return Color.Empty;
             var hwb = wb as HSSFWorkbook;
             if (hwb != null)
             {
                 HSSFColor hc = hwb.GetCustomPalette().GetColor(indexed);
                 if (hc != null) { byte[] t = hc.GetTriplet(); return Color.FromArgb(t[0], t[1], t[2]); }
             }
-            IndexedColors ic = IndexedColors.ValueOf(indexed);
+            IndexedColors ic = Palette(indexed);
             return ic == null ? Color.Empty : Color.FromArgb(ic.RGB[0], ic.RGB[1], ic.RGB[2]);
         }
 
@@ -408,12 +408,19 @@ namespace Aspose.Cells
             int bestDist = int.MaxValue;
             for (short i = 8; i < 64; i++)
             {
-                IndexedColors ic = IndexedColors.ValueOf(i);
+                IndexedColors ic = Palette(i);
                 if (ic == null) continue;
                 int d = Math.Abs(ic.RGB[0] - c.R) + Math.Abs(ic.RGB[1] - c.G) + Math.Abs(ic.RGB[2] - c.B);
                 if (d < bestDist) { bestDist = d; best = i; }
             }
             return best;
+        }
+
+        /// <summary>The standard palette colour at an index, or null where the palette has none.</summary>
+        private static IndexedColors Palette(short index)
+        {
+            try { return IndexedColors.ValueOf(index); }
+            catch (ArgumentException) { return null; }
         }
 
         private static BorderStyle ToNpoi(CellBorderType t)

@@ -602,9 +602,15 @@ namespace FlexCel.Core
                 HSSFColor hc = hwb.GetCustomPalette().GetColor(indexed);
                 if (hc != null) { byte[] t = hc.GetTriplet(); return Color.FromArgb(t[0], t[1], t[2]); }
             }
-            IndexedColors ic = IndexedColors.ValueOf(indexed);
-            if (ic != null) { byte[] t = ic.RGB; return Color.FromArgb(t[0], t[1], t[2]); }
-            return TExcelColor.Automatic;
+            try
+            {
+                byte[] t = IndexedColors.ValueOf(indexed).RGB;
+                return Color.FromArgb(t[0], t[1], t[2]);
+            }
+            catch (ArgumentException)
+            {
+                return TExcelColor.Automatic; // no such colour in the standard palette
+            }
         }
 
         private static TFlxBorderStyle ToFlx(BorderStyle b)
