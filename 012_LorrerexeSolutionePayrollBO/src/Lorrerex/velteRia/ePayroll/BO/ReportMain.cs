@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-namespace Lorrerex.velteRia.ePayroll.BO
+namespace Lorrerex.eSolution.ePayroll.BO
 {
     /// <summary>
     /// Saved report settings: four grouping levels, four sorting levels, a pay period range, a

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-namespace Lorrerex.velteRia.ePayroll.BO
+namespace Lorrerex.eSolution.ePayroll.BO
 {
     /// <summary>
     /// Paged row window from Start to End. Members carry no Order, so the serializer assigns them

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-namespace Lorrerex.velteRia.ePayroll.BO
+namespace Lorrerex.eSolution.ePayroll.BO
 {
     /// <summary>
     /// Deserialization skips the constructor and field initializers, so any member missing from a

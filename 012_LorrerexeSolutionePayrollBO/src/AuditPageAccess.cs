@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    [DataContract]
+    public class AuditPageAccess
+    {
+        [DataMember]
+        public string IsAuditForApproval { get; set; } = string.Empty;
+
+        [DataMember]
+        public string NodeID { get; set; } = string.Empty;
+
+        [DataMember]
+        public string PageName { get; set; } = string.Empty;
+
+        [DataMember]
+        public string ProfileID { get; set; } = string.Empty;
+
+        [DataMember]
+        public string RoleID { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    [DataContract]
+    public class CompanyCountryLock
+    {
+        public CompanyCountryLock()
+        {
+        }
+
+        public CompanyCountryLock(Company company)
+        {
+            Company = company;
+        }
+
+        [DataMember]
+        public Company Company { get; set; }
+
+        [DataMember]
+        public Country Country { get; set; } = new Country();
+
+        [DataMember]
+        public bool Lock { get; set; }
+
+        [DataMember]
+        public Period Period { get; set; } = new Period();
+    }
+}

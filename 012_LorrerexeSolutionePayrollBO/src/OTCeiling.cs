@@ -1,0 +1,54 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    [DataContract]
+    public class OTCeiling
+    {
+        [DataMember]
+        public double _FROM { get; set; }
+
+        [DataMember]
+        public double _TO { get; set; }
+
+        [DataMember]
+        public bool BCheckDuplicate { get; set; }
+
+        [DataMember]
+        public string CODE { get; set; } = string.Empty;
+
+        [DataMember]
+        public Cycle Cycle { get; set; } = new Cycle();
+
+        [DataMember]
+        public string DecimalPlace { get; set; } = string.Empty;
+
+        [DataMember]
+        public double FIXRATE { get; set; }
+
+        [DataMember]
+        public int ID { get; set; }
+
+        [DataMember]
+        public string IsFormulaUse { get; set; } = string.Empty;
+
+        [DataMember]
+        public string OT_CEILING_BASIC { get; set; } = string.Empty;
+
+        [DataMember]
+        public double OT_CEILING_MAX { get; set; }
+
+        [DataMember]
+        public double OT_CEILING_MIN { get; set; }
+
+        [DataMember]
+        public string OT_FORMULA { get; set; } = string.Empty;
+
+        [DataMember]
+        public Period Period { get; set; } = new Period();
+
+        [DataMember]
+        public double SALARY { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    [DataContract]
+    public class SLIPJWP
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    [DataContract]
+    public class StatutoryCode
+    {
+        [DataMember]
+        public string Code { get; set; } = string.Empty;
+
+        [DataMember]
+        public Country Country { get; set; } = new Country();
+
+        [DataMember]
+        public string Description { get; set; } = string.Empty;
+
+        [DataMember]
+        public int ID { get; set; }
+
+        [DataMember]
+        public Period Period { get; set; } = new Period();
+    }
+}
