@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using Advantage.Data.Provider;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.OleDb;
 using Lorrerex.DbUtil;
 using System.Data;
@@ -163,6 +163,14 @@ namespace Lorrerex.PayrollCore.Connection
             {
                 return column;
             }
+        }
+
+        /// <summary>
+        /// The write form, for a value spliced into an INSERT or UPDATE.
+        /// </summary>
+        public static string DoEncryptDecrypt(string column)
+        {
+            return DoEncryptDecrypt(column, false);
         }
 
         public static string DoEncryptDecryptVarchar(string column, bool IsSelect)

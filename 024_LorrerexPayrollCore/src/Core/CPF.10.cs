@@ -5,7 +5,6 @@ using System.Data;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollCore.DataAccess;
-using static Lorrerex.PayrollScript.Parameters;
 
 namespace Lorrerex.PayrollCore.Core
 {

@@ -3,7 +3,7 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Lib;
 using Advantage.Data.Provider;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollScript;

@@ -2,9 +2,6 @@ using System;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Model;
-using Lorrerex.PayrollCore.Parser;
-using Lorrerex.PayrollScript.AST;
 
 namespace Lorrerex.PayrollCore.Core
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 
 using Lorrerex.PayrollCore.Lib;
-using scriptCore;
 using Lorrerex.DbUtil;
 
 using Lorrerex.PayrollCore.DataAccess;

@@ -4,7 +4,7 @@ using System.Configuration;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Advantage.Data.Provider;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollScript;
 namespace Lorrerex.PayrollCore.Core {

@@ -4,7 +4,7 @@ using System.Linq;
 using Lorrerex.PayrollCore.DataAccess;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollScript;

@@ -3,9 +3,7 @@ using System.Data;
 
 using Lorrerex.PayrollScript.Core;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.Leave;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.CruiseMonthly;
 
 namespace Lorrerex.PayrollCore.Core
 {
@@ -117,12 +115,6 @@ namespace Lorrerex.PayrollCore.Core
         private double _TOTAL_NETTWAGE = 0.0;
         private double _TOTAL_BONUS = 0.0;
 
-        /// <summary>
-        /// ISINCPREFIX and DEDUCT_MID_CPF are both read with a bare ToString(), so both must be
-        /// present in the settings.
-        /// </summary>
-        private string _ISINCPREFIXS = Lorrerex.PayrollCore.APP_INFO.SETTINGS_FINAL["ISINCPREFIX"].ToString();
-        private string _DEDUCT_MID_CPF = Lorrerex.PayrollCore.APP_INFO.SETTINGS_FINAL["DEDUCT_MID_CPF"].ToString();
         private string _CODE4 = null;
         private double _MSOMAX = 0.0;
         private string _OEA_IRA = null;

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Web;
 using Lorrerex.DbUtil.Util;
 using Lorrerex.PayrollCore.Core;
-using Lorrerex.PayrollCore.Switch;
 using Lorrerex.PayrollScript.Core;
 using HtwDataAccess = Lorrerex.PayrollCore.DataAccess._P_HTRX;
 namespace Lorrerex.PayrollCore.Core

@@ -136,11 +136,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _WAGES2_3 = value; }
         }
 
-        /// <summary>
-        /// The field _HIRED_DATE backs HIRE_DATE. As a DateTime it defaults to DateTime.MinValue
-        /// until it is set, so date logic should not treat an unset hire date as a real date.
-        /// </summary>
-        private DateTime _HIRED_DATE;
         public DateTime HIRE_DATE
         {
             get { return _HIRED_DATE; }
@@ -196,11 +191,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _MINUSWAGES_EE = value; }
         }
 
-        /// <summary>
-        /// Defaults to DateTime.MinValue when it is not set, so this value alone cannot tell an
-        /// unset date from a real one.
-        /// </summary>
-        private DateTime _TERMINATION_DATE;
         public DateTime TERMINATION_DATE
         {
             get { return _TERMINATION_DATE; }
@@ -455,11 +445,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _NABSENTDAY = value; }
         }
 
-        /// <summary>
-        /// Separate from Com.LAST_PAYMENT_DATE; IsComputeTaxRefund reads the one on Com, not this
-        /// one.
-        /// </summary>
-        private DateTime _LAST_PAYMENT_DATE;
         public DateTime LAST_PAYMENT_DATE
         {
             get { return _LAST_PAYMENT_DATE; }
@@ -590,7 +575,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _NEXRATE = value; }
         }
 
-        private double _NEXRATE_LOCAL = 0;
         public double NEXRATE_LOCAL
         {
             get { return _NEXRATE_LOCAL; }
@@ -611,21 +595,18 @@ namespace Lorrerex.PayrollCore.Core
             set { _RENEWAL = value; }
         }
 
-        private DateTime _EMP_PASS_EXPIRY;
         public DateTime EMP_PASS_EXPIRY
         {
             get { return _EMP_PASS_EXPIRY; }
             set { _EMP_PASS_EXPIRY = value; }
         }
 
-        private DateTime _EMP_PASS_CANCEL;
         public DateTime EMP_PASS_CANCEL
         {
             get { return _EMP_PASS_CANCEL; }
             set { _EMP_PASS_CANCEL = value; }
         }
 
-        private DateTime _EMP_PASS_ISSUE_DATE;
         public DateTime EMP_PASS_ISSUE_DATE
         {
             get { return _EMP_PASS_ISSUE_DATE; }
@@ -814,7 +795,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _NALLOWANCESUB_GRP = value; }
         }
 
-        private string _ANNUALCODE = "N";
         public string ANNUALCODE
         {
             get { return _ANNUALCODE; }
@@ -1040,7 +1020,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _LOCAL_CURR_CODE = value; }
         }
 
-        private string _TRANS_CURR_CODE = "";
         public string TRANS_CURR_CODE
         {
             get { return _TRANS_CURR_CODE; }
@@ -1421,7 +1400,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _IsIncrementThisMonth = value; }
         }
 
-        private DateTime _PayEffDate;
         public DateTime PayEffDate
         {
             get { return _PayEffDate; }

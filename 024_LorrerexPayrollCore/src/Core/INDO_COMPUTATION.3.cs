@@ -46,75 +46,26 @@ namespace Lorrerex.PayrollCore.Core
         private double _NEXRATE_LOCAL = 1.0;
 
         private string _ANNUALCODE = string.Empty;
-        private string _LOCAL_CURR_CODE = "";
         private string _TRANS_CURR_CODE = string.Empty;
-        /// <summary>
-        /// Selects which wage base the contribution calculations use; BASEWAGE is the starting
-        /// choice until configuration sets another.
-        /// </summary>
-        private string _CUST_INCO_JST = "BASEWAGE";
-        private string _CUST_JOB_TITLE = "";
-        private string _CUST_JKK_JHT_JKM = "BASEWAGE";
-        private double _JSTWAGES = 0;
-        private double _TAXWAGES = 0;
-        private double _TAXWAGES_BONUS = 0;
-        private double _JKK = 0;
-        private double _JKM = 0;
-        private double _JPK = 0;
-        private double _JKN_EE = 0;
-        private double _JKN_ER = 0;
-        private double _YTD_JKK = 0;
-        private double _YTD_JKM = 0;
-        private double _YTD_JPK = 0;
-        private double _YTD_GROSS = 0;
-        private double _YTD_INCO = 0;
         public double YTD_TAXONTAX = 0;
 
-        private double _TOTAL_INCOME = 0;
 
-        private double _YTD_JHTEE = 0;
-        private double _YTD_EE = 0;
-        private double _ER = 0;
-        private double _YTD_JKN_ER = 0;
-        private double _YTD_JPEE = 0;
-        private double _YTD_JPER = 0;
-        private double _EE = 0;
-        private double _BONUSWAGES = 0;
-        private double _JOBTITLE = 0;
-        private double _YTD_JOBTITLE = 0;
 
-        private double _YTD_JSTWAGES = 0;
-        private double _YTD_NADJUSTWAGES = 0;
-        private double _YTD_TAXWAGES = 0;
-        private double _YTD_BONUSWAGES = 0;
-        private double _YTD_BASIC = 0;
 
-        private double _SERVICEMONTH = 0;
         private double EmpYtdMonth = 0;
         /// <summary>
         /// Defaults to a full year; a shorter employment span replaces this when annualising.
         /// </summary>
         private double MonthToBeEmployedThisYear = 12;
 
-        private string _INCOME_TAX_NO = "";
-        private double _LOACL_INCO = 0;
-        private double _ORIGINAL_TAX_SALARY = 0;
 
-        private double _BASEPREVIOUSSALARY = 0;
-        private string _IS_ADJ_BASIC = "F";
-        private double _BACK_PAY_SALARY = 0;
-        private bool _COMPUTE_TFUND = false;
 
-        private double _JP_MAX = 0;
-        private double _JK_MAX = 0;
 
         private double dJhtMaxWages = 0;
         private double dJkkMaxWages = 0;
         private double dJkmMaxWages = 0;
 
-        private int _JCC = 0;
 
-        private bool _IsIncrementThisMonth = false;
 
         private DateTime _PayEffDate = new DateTime();
 

@@ -1,11 +1,8 @@
 using System;
 using Advantage.Data.Provider;
-using Lorrerex.Common.Library;
 using Lorrerex.DbUtil;
-using Lorrerex.PayrollCore.Common;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollScript.Core;
-using Lorrerex.PayrollScript.Core.DataAccess;
 
 namespace Lorrerex.PayrollCore.Core
 {

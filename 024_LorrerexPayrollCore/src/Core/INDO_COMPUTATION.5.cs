@@ -6,7 +6,7 @@ using Lorrerex.PayrollCore.Lib;
 
 namespace Lorrerex.PayrollCore.Core
 {
-    public class INDO_COMPUTATION
+    public partial class INDO_COMPUTATION
     {
         /// <summary>
         /// Rebuilds the allowance and deduction totals first, because the net wage reads them. The

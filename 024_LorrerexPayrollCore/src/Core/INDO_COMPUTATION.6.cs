@@ -3,8 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Collections.Generic;
 
-using Lorrerex.Util;
-using Lorrerex.Payroll.PayrollProcessing;
 using DataLib = Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Core;

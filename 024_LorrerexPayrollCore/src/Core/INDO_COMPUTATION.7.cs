@@ -1,5 +1,4 @@
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.General;
  using Lorrerex.PayrollCore.Lib;
 using Lorrerex.DbUtil;
 using System;
@@ -7,9 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.ScriptParser;
 using ObjectLayer;
-using Lorrerex.PayrollCore.Engine.Perform;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 

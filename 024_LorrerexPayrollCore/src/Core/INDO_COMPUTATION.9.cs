@@ -1,7 +1,5 @@
 using System;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.DataAccessFacade;
-using Lorrerex.Engine.LeaveCore;
 using Lorrerex.PayrollScript.Core;
 using System.Data.Common;
 

@@ -1101,25 +1101,11 @@ namespace Lorrerex.PayrollCore.Core
                 _TOTAL_BONUS = value;
             }
         }
-        /// <summary>
-        /// Backing fields with no accessor in this file. Each starts at its type default: null for
-        /// string, 0 for double and int, false for bool, and DateTime.MinValue for DateTime.
-        /// </summary>
-        private string _ISINCPREFIXS;
 
 
-        private string _DEDUCT_MID_CPF;
-        private string _CODE4;
 
-        private double _MSOMAX;
 
-        private string _OEA_IRA;
-        private double _MSOADDMAX; 
 
-        private string _CP38_CODE;
-        private string _ADD_FUND;
-        private string _IS_FIX_GRP;
-        private string _CODE2;
 
         private System.DateTime _TESTSTART;
         /// <summary>
@@ -1789,37 +1775,19 @@ namespace Lorrerex.PayrollCore.Core
 
 
 
-        private double _NCURRENTPAIDAW;
 
-        private double _NCURRENTCPFWAGE;
 
-        private double _NCURRENTUNIONWAGE;
 
-        private double _NCURRENTOW;
-        private double _NCURRENTAW;
 
-        private string _BONUSFLAG;
 
-        private double _EMPER_PERCENTAGE;
 
-        private double _EMPEE_PERCENTAGE;
 
-        private double _EMPER_VPERCENTAGE;
 
-        private double _EMPEE_VPERCENTAGE;
 
-        private double _MAX_CPF1;
 
-        private double _MAX_CPF2;
 
-        private double _FACTOR1_3;
-        private double _FACTOR2_3;
-        private double _FACTOR1A_3;
-        private double _FACTOR2A_3;
 
-        private double _WAGES1_3;
 
-        private double _WAGES2_3;
 
         /// <summary>
         /// Defaults to DateTime.MinValue until it is set.
@@ -1829,116 +1797,55 @@ namespace Lorrerex.PayrollCore.Core
         //Termination date
         private System.DateTime _TERMINATION_DATE;
 
-        private int _NYEAR;
-
-        private int _NMONTH;
-
-        private int _NDAY;
 
 
-        private double _PLUSAMOUNT_ER;
 
-        private double _PLUSAMOUNT_EE;
 
-        private double _MINUSWAGES_ER;
 
-        private double _MINUSWAGES_EE;
 
-        private bool _ISGETMTHCPF; //Flag to get MTHCPF=true
 
-        private double _NWAGE;
 
-        private double _NVCAMOUNT;
 
-        private bool _APPLYCEILING;
 
-        private double _NYTDOWWAGE;
 
-        private double _NCPFAWCEILING;
 
-        private double _NYTDACTAWWAGE;
 
-        private double _NEWMAXCPF;
+
+
 
         //CPF fixed amount to split into employer and employee
 
-        private double _NFIXAMOUNT;
 
-        private double _YTDSALARY;
 
-        private double _NADJUBASIC;
 
-        private double _NYTDMSOAWWAGE;
 
-        private double _NYTDAWWAGE;
-        private double _NMAXCPFWAGE;
 
-        private string _EMPNAME;
-        private string _EMPSTATUS;
-        private double _LIMIT;
-        private double _LIMIT2;
-        private double _NCPFAWWAGE_SUB_CEILING;
-        private double _NCPFAWCAP;
-        private double _NYTDACTAWWAGE_200701;
-        private string _OLDPERIOD;
 
-        private double _NTSDFWAGE;
 
-        private double _NMSOWAGE;
 
-        private double _NUNIONWAGE;
 
-        private double _NADDAMT;
 
-        private double _NMSOADDWAGE;
 
-        private double _NAWCPFEMPEE;
 
-        private double _NOWCPFEMPEE;
 
-        private double _NAWCPFEMPER;
 
-        private double _NOWCPFEMPER;
 
-        private double _NGROSSWAGE;
 
-        private double _NOTWAGE;
 
-        private double _NNPLDAY;
 
-        private double _NABSENTDAY;
 
         private System.DateTime _LAST_PAYMENT_DATE;
 
-        private string _ERR_CODE;
 
-        private double _NCPF_EE;
 
-        private double _NCPF_ER;
 
-        private string _INCLUDEVOLUNTORY;
 
-        private int _LASTWEEK;
 
-        private string _VOLNTRY_DESC;
 
-        private double _EE_VOLNTRY_FUND;
 
-        private double _ER_VOLNTRY_FUND;
 
-        private double _NTOTAL_NPLDAY;
 
-        private double _NTOTAL_NPLHOUR;
 
-        private double _NTOTAL_ABSENT;
-        private double _NTOTAL_NPL;
-        private double _NTOTAL_SHIFTALLOWANCE;
-        private double _NTOTAL_OT;
-        private double _NTOTAL_RD;
-        private double _NNPLFWL;
-        private double _NEXRATE;
-        private double _NCONVERTFWL;
-        private string _RENEWAL;
 
         /// <summary>
         /// Each pass date defaults to DateTime.MinValue until it is set, so date comparisons
@@ -1954,82 +1861,30 @@ namespace Lorrerex.PayrollCore.Core
 
         private System.DateTime _EMP_PASS_ISSUE_DATE;
 
-        private double _NWKDAY;
-
-        private double _NWORKINGDAY;
-
-        private double _WORKDAYSHALF;
-
-        private double _WORKDAYFHALF;
-
-        private bool _ISSEMIMONTHLYSTAFF;
-
-        private string _FUND_CLASS;
-
-        private double _NYTDMSOADD;
-
-        private string _CUSTOMID1;
-
-        private double _NSDFWAGE;
-        private double _SDFCEILING_PERCENT;
-        private double _SDFMIN_AMOUNT;
-        private double _SDFCEILING_AMOUNT;
-        private string _NK_NO;
-        private double _NFUNDWAGE;
-        private double _BASIC;
-        private double _NBONUSUNIONWAGE;
-
-        private string _CFUNDCODE;
-
-        private string _RFUND_CODE1;
-        private double _NTOTALALLOW;
-        private string _RFUND_CODE2;
-        private string _SERVICE_CODE;
-        private double _TOTAL_SERVAMT;
-
-        private bool _ISDAILYRATESTAFF;
-        private double _NDAILYRATE;
-
-        private double _NALLOWANCESUB_GRP;
-
-        private double _EFFECTIVEBASESALARY;
-        private double _HRSWORKPERDAY;
-        private double _DAYWORKPERWEEK;
-        private double _WKDAYVALUE;
-        private double _NWKMONTH;
-        private double _LASTMTHNDAYS;
-        private double _HRSWORKPERYEAR;
-        private double _NMONTHPERYEAR;
-
-        private int _SHF_AVG_MTH;
-
-        private double _SDF_FINAL;
-
-        private double _FUND_CONTRIBUTE;
 
 
-        private double _NBONUSAMT;
-        private double _NTOTALDEDUCT;
-        private double _NALLOWWAGE;
-        private double _NDEDUCTWAGE;
-        private double _NTOTALCPFDEDUCT;
-        private double _GROSSWAGE;
-        private double _NETWAGE;
-        private string _COMPANYCODE;
-        private string _PROFILECODE;
+
+
+
+
+
+
+
+
+
+
+
+
+
+
+
+
         private string _FWL1TOFWL2;
         private System.DateTime _FWLCHGDATE;
         private bool _CPF_20_PERCENT;
 
         private string _CODE8;
 
-        private double _NTOTALATDOLLAR;
-        private string _CUST_TAX_ADJ;
-        private string _CUST_PRORATE_TAX;
-        private string _CUST_NO_JAMSOSEE;
-        private string _IS_CONTRIBUTE_JAMSOS;
-        private string _REASON_TERMINATE_CODE;
-        private string _EXPATRIATE;
 
         #endregion
 

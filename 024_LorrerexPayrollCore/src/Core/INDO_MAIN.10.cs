@@ -12,12 +12,8 @@ namespace Lorrerex.PayrollCore.Core
     /// and returns pension-fund wage ceilings and rates by period. Every query runs on CONNECTIONS
     /// and TRANSACTIONS, so callers must set both first.
     /// </summary>
-    public class INDO_MAIN
+    public partial class INDO_MAIN
     {
-        public bool TRIAL_RUN { get; set; }
-        public string BATCH_GROUP { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
 
         /// <summary>
         /// Must be assigned before Clear_AllTrx runs, since that method writes the adjustment bank
@@ -25,21 +21,11 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         private INDO_COMPUTATION Cpf;
         /// <summary>
-        /// GetCPFParameter reads LAST_PAYMENT_DATE from this for the "OWAW" case in the last months
-        /// of 2011.
-        /// </summary>
-        private COMPUTATIONS Com;
-        private string GLOBAL_ADJ_INDICATOR_BANK_ID;
-        private string GLOBAL_ADJ_INDICATOR_BANK_AC_NO;
-        /// <summary>
         /// Spliced straight into the DELETE statements of the Clear_ methods, so it must hold a
         /// table name before any of them is called.
         /// </summary>
         private string tablename;
 
-        public string EMPCODE { get; set; }
-        public string PERIOD { get; set; }
-        public string CYCLE { get; set; }
         public DateTime TERMINATION_DATE { get; set; }
 
         /// <summary>

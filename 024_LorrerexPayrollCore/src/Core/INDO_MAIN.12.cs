@@ -8,15 +8,8 @@ using Lorrerex.PayrollCore.DataAccess;
 
 namespace Lorrerex.PayrollCore.Core
 {
-    public class INDO_MAIN
+    public partial class INDO_MAIN
     {
-        public bool TRIAL_RUN { get; set; }
-        public string BATCH_GROUP { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
-        public string EMPCODE { get; set; }
-        public string PERIOD { get; set; }
-        public string CYCLE { get; set; }
         public double FREQUENCY { get; set; }
 
         /// <summary>

@@ -9,9 +9,6 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.Engine.Leave;
-using Microsoft.Data.SqlClient;
-using Lorrerex.eSolution.Base.BO;
-using Lorrerex.DSEngine.WebCore;
 
 
 namespace Lorrerex.PayrollCore.Core

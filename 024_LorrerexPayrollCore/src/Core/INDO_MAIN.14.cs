@@ -12,11 +12,9 @@ namespace Lorrerex.PayrollCore.Core
     /// use CONNECTIONS and TRANSACTIONS, so every record is written inside the caller's
     /// transaction.
     /// </summary>
-    public class INDO_MAIN
+    public partial class INDO_MAIN
     {
         BASICSALARY Basic;
-        Lorrerex.PayrollCore.Lib.Library lib;
-        COMPUTATIONS Com;
 
         double _FESTIVAL_NACCUM;
         double _FESTIVAL_NVALUEADV;
@@ -34,23 +32,12 @@ namespace Lorrerex.PayrollCore.Core
         string _FESTIVE_DESC;
         string _EMPLOYER_CPF_REF;
 
-        protected double EXCHANGE_RATE { get; set; }
-
-        public double FESTIVAL_NADVANCE { get; set; }
-        public string FESTIVAL_CVALUE { get; set; }
-        public DataTable DTFESTIVAL { get; set; }
-
-        public double MTH1 { get; set; }
-        public double MTH2 { get; set; }
-        public double MTH3 { get; set; }
-        public double MTH4 { get; set; }
 
 
-        public bool TORMENEX_ENABLED { get; set; }
 
-        public string FESTIVE_DESC { get; set; }
 
-        public string RBONUSMETHOD { get; set; }
+
+
 
 
         /// <summary>
@@ -66,36 +53,13 @@ namespace Lorrerex.PayrollCore.Core
             }
         }
 
-        public bool TRIAL_RUN { get; set; }
-        public double NINCREMENT { get; set; }
-        public string COUNTRY { get; set; }
-
-        public string BATCH_GROUP { get; set; }
-
-        /// <summary>
-        /// DB connection pass in for the payroll computation
-        /// </summary>
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
-        public string FCURR_CODE { get; set; }
-
-        public string EMPCODE { get; set; }
-        public string PERIOD { get; set; }
-        public string CYCLE { get; set; }
-        public string USERID { get; set; }
 
 
 
-        public double BASESALARY { get; set; }
-        public string COMPANY { get; set; }
-        public string DEPARTMENT { get; set; }
-        public string COSTCENTER { get; set; }
-        public string CATEGORY { get; set; }
-        public string PROFILECODE { get; set; }
-        public int NMONTH { get; set; }
-        public int NYEAR { get; set; }
 
-        public double FREQUENCY { get; set; }
+
+
+
 
         /// <summary>
         /// Classifies a pay code; the first match wins, so the database lookups (overtime, then

@@ -4,7 +4,6 @@ using System.Data.SqlTypes;
 using System.Web;
 using System.Security.Cryptography;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.ObjectLayers;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 

@@ -7,9 +7,6 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollScript;
-using Lorrerex.PayrollCore.ISO;
-using Lorrerex.PayrollCore.BankSGP.Library;
-using Lorrerex.PayrollCore.Computation;
 
 namespace Lorrerex.PayrollCore.Core
 {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollScript.Core;
 using Lorrerex.PayrollCore.Lib;
-using Microsoft.Data.SqlClient;
 using System.Data;
 using Lorrerex.PayrollCore.DataAccess;
 
@@ -28,14 +27,12 @@ namespace Lorrerex.PayrollCore.Core
         public int ROWCOUNT;
 
         myDBConnect           DBCONNECT;
-        BASICSALARY           Basic;
         INITIALIZATIONS       Init;
         VALIDATIONS           Validation;
         FIXEDALLOWANCE        Fixed;
         OVERTIME              OT;
         LEAVES                AllLeaves;
         PRORATEDALLOWANCE     ProAllow;
-        INDO_COMPUTATION            Cpf;
         GROSSRATEPAY          GRP;
         BONUS_SPECIAL      Bonus_Special;
         RESTDAY               Restday;
@@ -96,23 +93,10 @@ namespace Lorrerex.PayrollCore.Core
 
         #region -FESTIVAL-
         string _EXPATRIATE;
-        double _FESTIVAL_NACCUM;
-        double _FESTIVAL_NVALUEADV;
-        double _FESTIVAL_NAMT;
-        double _FESTIVAL_NADVANCE;
-        double _FESTIVAL_NVALUE;
         double _FESTIVAL_MTH1;
         double _FESTIVAL_MTH2;
         double _FESTIVAL_MTH3;
         double _FESTIVAL_MTH4;
-        /// <summary>
-        /// These int festival values default to 0 when they are never set. A month or year of 0 is
-        /// therefore what callers see before any assignment.
-        /// </summary>
-        int _FESTIVAL_NADVMTH;
-        int _FESTIVAL_NADVYEAR;
-        int _FESTIVAL_NFREQUENCY;
-        string _FESTIVAL_CVALUE;
         /// <summary>
         /// Defaults to null. Readers of DTFESTIVAL must handle a missing table as well as an empty
         /// one.
@@ -449,10 +433,8 @@ namespace Lorrerex.PayrollCore.Core
         double _NORMAL_OT20C;
         bool _XMONTH_EMPLOYEE;
         bool _IS_XMONTH;
-        bool _TORMENEX_ENABLED;
         bool _XMONTH_ENABLED;
         string _PRORATE_ALLW_FMLRX;
-        string _FESTIVE_DESC;
         double _NYTDOWWAGE;
         double _NCURRENTOWWAGE;
         double _NYTDAWWAGE;
@@ -1239,7 +1221,6 @@ namespace Lorrerex.PayrollCore.Core
         string _CUST_PRORATE_TAX;
         string _CUST_NO_JAMSOSEE;
         string _CODE8;
-        string _EMPLOYER_CPF_REF;
         double _BONUS_HRSWRKPERDAY;
         double _MTH_DAY;
         string _DEDUCT_FUND;
@@ -1669,18 +1650,6 @@ namespace Lorrerex.PayrollCore.Core
             }
         }
 
-        /// <summary>
-        /// Read-only character form of TRIAL_RUN: 'T' when TRIAL_RUN is true and 'F' otherwise. It
-        /// has no field of its own, so it always follows the current TRIAL_RUN value.
-        /// </summary>
-        public char TRIAL_RAN
-        {
-            get
-            {
-                if (TRIAL_RUN) return 'T';
-                else return 'F';
-            }
-        }
         /// <summary>
         /// TRIAL_RAN is derived from this flag, so changing it also changes the character that
         /// TRIAL_RAN reports.

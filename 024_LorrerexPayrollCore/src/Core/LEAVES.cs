@@ -5,7 +5,6 @@ using Advantage.Data.Provider;
 using System.Configuration;
 using System.Collections.Generic;
 using Lorrerex.PayrollScript.Core;
-using DataAccess;
 
 namespace Lorrerex.PayrollCore.Core
 {

@@ -11,45 +11,16 @@ namespace Lorrerex.PayrollCore.Core
     /// and cycle. Amounts come from FAMOUNT_EE when IS_MULTI_CURRENCY is "MULTI" and from AMT_EE
     /// otherwise.
     /// </summary>
-    public class MAL_EPF 
+    public partial class MAL_EPF 
     {
         private string _cService_Code;
         private double _nTotal_ServAmt;
-        public char TRIAL_RAN { get; }
-        public System.Data.IDbConnection CONNECTIONS {get;set;}
-        public System.Data.IDbTransaction TRANSACTIONS {get;set;}
-        public Lorrerex.PayrollCore.Lib.Library LibObj {get;set;}
 
-        public string PERIOD{get;set;}
-        public string CYCLE{get;set;}
-        public string EMPCODE{get;set;}
-        public string IS_MULTI_CURRENCY;
-        public double SOCSO_EmpEe{get;set;}
-        public double EmployeeEPF_Pay{get;set;}
-        public double EmployeeEPFVOL_Pay{get;set;}
-        public int nYear {get;set;}
-        public int nMonth {get;set;}
-        public double nGrossWage{get;set;}
-        public double nTotalAllow{get;set;}
-        public string cService_Code{get;set;}
-        public double nTotal_ServAmt{get;set;}
-        public double nTotalBonus{get;set;}
-        public double nTotalDeduct{get;set;}
-        public double nTotalTax{get;set;}
-        public double nAllowWage{get;set;}
-        public double nDeductWage{get;set;}
-        public double nTotalCPFDeduct{get;set;}
-        public string CODE2 { get; set; }
 
         
         // additionnal for multicurrency
-        public double famountEpfEE;
-        public double famountVolEE;
-        private double famountSocsoEE;
-        private double famountEisEE;
 
 
-        public double EIS_EmpEe {get;set;}
 
         /// <summary>
         /// Depends on CalPayTrxAllwDedu having run first, because it starts from nTotalBonus,

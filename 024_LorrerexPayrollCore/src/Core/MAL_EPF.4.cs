@@ -4,10 +4,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollScript.Core;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollScript.Util;
 using ObjectLayer;
 using Lorrerex.WebUtil;
-using Lorrerex.PayrollScript.Command;
 namespace Lorrerex.PayrollCore.Core
 { 
     public partial class MAL_EPF

@@ -1,7 +1,6 @@
 using System;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex;
-using Lorrerex.PayScript;
 
 namespace Lorrerex.PayrollCore.Core
 {

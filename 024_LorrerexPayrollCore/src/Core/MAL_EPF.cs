@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Security.Cryptography;
-using DataAccess;
 using ObjectLayer;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollScript.Core;
@@ -487,8 +486,6 @@ namespace Lorrerex.PayrollCore.Core
         private string _CFundCode;
         private string _RFund_Code1;
         private string _RFund_Code2;
-        private string _cService_Code;
-        private double _nTotal_ServAmt;
         private bool _IsDailyRateStaff;
         private double _nDailyRate;
         private double _nAllowanceSub_GRP;

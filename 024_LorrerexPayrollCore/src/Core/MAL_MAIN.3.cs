@@ -6,15 +6,8 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.PayrollCore.Core
 {
-    public class MAL_MAIN
+    public partial class MAL_MAIN
     {
-        public bool TRIAL_RUN { get; set; }
-        public string BATCH_GROUP { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
-        public string EMPCODE { get; set; }
-        public string PERIOD { get; set; }
-        public string CYCLE { get; set; }
         public int RowCount;
         /// <summary>
         /// Returns true only when both steps finish; any exception makes it return false, and work

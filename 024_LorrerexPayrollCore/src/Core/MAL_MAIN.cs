@@ -15,10 +15,9 @@ namespace Lorrerex.PayrollCore.Core
     /// validates, clamps or converts a value; any range rule has to be enforced by the code that
     /// assigns it.
     /// </summary>
-    public class MAL_MAIN
+    public partial class MAL_MAIN
     {
         protected SCRIPT_MAIN ScriptMainObj;
-        public int RowCount;
         private PAYROLL_MY _Payroll_MYObj;
         private myDBConnect DBCONNECT;
         private MAL_BASICSALARY BasicSalaryObj;
@@ -556,17 +555,6 @@ namespace Lorrerex.PayrollCore.Core
             set { _SCRIPT_RUN = value; }
         }
         int _nMonthPerYear;
-        double _nActSalary;
-        double _BaseOTPreviousSalary;
-        double _nCPFAWCap;
-        double _nExRate;
-        bool _IsShowMessage;
-        string _IS_MALAYSIA_PAYROLL;
-        string _Country;
-        int _ErrorCount;
-        string _EmployeeResults;
-        string _Auto_BAOT;
-        string _IsDisabledAgeCheckSOCEIS;
         /// <summary>
         /// Also see ErrorMessages, which hands out this same list instance, so callers that add to
         /// the returned list change this field.
@@ -581,122 +569,12 @@ namespace Lorrerex.PayrollCore.Core
             get { return _ErrorMessages; }
             set { _ErrorMessages = value; }
         }
-        /// <summary>
-        /// Transaction and connection handles are only held here; this class neither opens, commits
-        /// nor disposes them.
-        /// </summary>
-        IDbTransaction _TRANSACTIONS;
-        IDbConnection _CONNECTIONS;
-        double _OriginalBaseSalary;
-        string _SVNAME;
-        string _DBNAME;
-        string _USERID;
-        string _PASSWD;
-        string _EMPCODE;
-        string _EMP_NAME;
-        string _PERIOD;
-        string _LastPeriod;
-        string _CYCLE;
-        string _EmpStatus;
-        string _UserIDNumber;
-        string _UserName;
-        string _LvYear;
-        string _CompanyCode;
-        string _Company;
-        string _DepartmentCode;
-        string _CostCenterCode;
-        string _CategoryCode;
-        double _WorkdayFirstHalf;
-        double _WorkdaySecondHalf;
-        double _IncrementAmt;
-        double _CurrentDailyRate;
-        double _PreviousDailyRate;
-        double _CurrentHourlyRate;
-        double _PreviousHourlyRate;
-        double _DailyRate;
-        double _HourlyRate;
-        double _BasePreviousSalary;
-        double _BaseSalary;
-        double _HrsWorkPerYear;
-        double _HrsWorkPerDay;
-        double _DaysWorkPerMonth;
-        double _DaysWorkPerWeek;
-        double _DaysPerMonth;
-        double _WKDayValue;
-        double _nWKMonth;
-        double _LastMthNDays;
-        double _nAccumNVC;
-        double _Increment_Offset;
-        double _ModifyBaseSalary;
-        double _nCPFWage;
 
-        /// <summary>
-        /// Separate booleans for each pay basis; nothing here stops more than one being true at
-        /// once, so the code that sets them has to keep them exclusive.
-        /// </summary>
-        bool _IsMonthlyStaff;
-        bool _IsHourlyStaff;
-        bool _IsDailyStaff;
-        bool _IsSemiMonthlyStaff;
         bool _BasicLGetOldPay;
-        int _nMonth;
-        int _nYear;
-        string _cType;
-        /// <summary>
-        /// Period dates default to DateTime.MinValue until the run assigns them.
-        /// </summary>
-        DateTime _PeriodStartDate;
-        DateTime _PeriodMidDate;
-        DateTime _PeriodEndDate;
-        DateTime _ProgressionDate;
-        DateTime _PaymentDate;
         DateTime _BasicStartDate;
         DateTime _BasicEndDate;
-        DataTable _BasicTable;
-        DateTime _Hired_Date;
-        DateTime _Termination_Date;
         DateTime _Confirm_On_Date;
         DateTime _Confirm_Due_Date;
-        double _TotalAllowSubj_ToOT;
-        double _TotalShiftSubj_ToOT;
-        double _TotalRDSubj_ToOT;
-        double _AllowanceSubNPL;
-        double _AllowanceSubGRP;
-        string _Service_Code;
-        double _Total_ServAmt;
-        double _nUnionWage;
-        double _nAllowWage;
-        bool _IsGross;
-        double _nTotalCPFAllw;
-        double _nBonusUnionWage;
-        bool _IsCPF;
-        double _MSO_Wage;
-        double _NonCPF_Wage;
-        double _CPF_Wage;
-        double _CPFOrd_Wage;
-        double _CPFAW_Wage;
-         double _EPF_Wage;
-         double _EPFOrd_Wage;
-        double _EPFVOL_Wage;
-        double _EPFVOLOrd_Wage;
-        double _HRD_Wage;
-        double _SOCSO_Wage;
-        double _PCB_Wage;
-        double _BONUS_PCB_Wage;
-        double _BONUS_EPF_Wage;
-        double _BONUS_EPFVOL_Wage;
-        double _nTaxExemptAmt;
-        double _NTSDFWage;
-        int _OTAdjustment;
-        double _nOTAdjust;
-        double _Age;
-        int _CPFYear;
-        DateTime _HiredDate;
-        DateTime _PR_Approve_Date;
-        string _Fund_Levy;
-        string _ProcessType;
-        string _cPaymentMode;
-        DateTime _FWL_To_PR_Date;
         double _Last2MthSalary;
         bool _IsProrateAllowance;
         double _SOCSO_CLASS;
@@ -854,28 +732,9 @@ namespace Lorrerex.PayrollCore.Core
         bool _IS_PROCESS;
         string _IS_ADJ_BASIC;
         string _CUSTOMIZE_COMPANY;
-        /// <summary>
-        /// Accumulated durations per stage, matching the start/end stamp pairs above; TimeSpan
-        /// defaults to zero, so a stage that never runs adds nothing.
-        /// </summary>
-        TimeSpan _timeTotalInitialization;
-        TimeSpan _timeTotalBasic;
-        TimeSpan _timeTotalCPF;
-        TimeSpan _timeTotalGRP;
-        TimeSpan _timeTotalLeave;
-        TimeSpan _timeTotalAllow;
-        TimeSpan _timeTotalOT;
-        TimeSpan _timeB4PayTrx;
-        TimeSpan _timeCalcNPLOTGRP;
-        TimeSpan _timeTest;
-        TimeSpan _timeTotalExecutionTime;
-        TimeSpan _timeCleanUp;
-        TimeSpan _timeTotalRestDay;
-        TimeSpan _timeTotalShift;
         double _SDFCeiling_Amount;
         double _SDFCeiling_Percent;
         double _SDFMin_Amount;
-        string _ProfileCode;
         int _Bonus_Payment;
         double _Bonus_Amt;
         double _nBonusWage;
@@ -884,28 +743,10 @@ namespace Lorrerex.PayrollCore.Core
         string _DayRate_FMLR_Code;
         string _NPLRate_FMLR_Code;
         string _Pay_Type;
-        DateTime _DOB;
-        double _MSOMax;
-        double _MSOAddMax;
-        string _Add_Fund;
-        string _Is_Fix_GRP;
-        int _Shf_Avg_Mth;
-        string _Is_Fix_OT;
         DataTable _PerformanceTable;
         DataTable _BonusTrxTable;
         DataTable _BonusTable;
-        double _LastMthSalary;
-        double _New_MVC;
-        double _Old_MVC;
-        double _Bonus_Factor;
-        string _Grade_Code;
-        string _Job_Grade_Code;
-        string _Section_Code;
-        string _cCheckTerm;
-        string _MARITAL_STATUS;
-        bool _ReloadBasic;
         bool _SCRIPT_RUN;
-        bool _PayTrxGeneratedB4;
         string _sCldr_Prd_Method;
         string _sValue;
         string _sPayPeriod;
@@ -918,107 +759,24 @@ namespace Lorrerex.PayrollCore.Core
         bool _SCheckBox4;
         bool _SCheckBoxHOSP;
         bool _CheckBoxConfirm;
-        string _CODE15;
-        string _CODE12;
         int _nCutOff;
         int _nCustom;
         int _cOrderField;
         DateTime _BonusEffectiveDate;
-        double _Mid_Mth_Amt;
-        double _Mid_Mth_Percent;
-        double _Hrs_Work_PerYear;
-        double _Day_Work_PerWeek;
-        string _Fund_Initial;
-        string _Is_CP22A_Old;
-        string _Is_Semi_Mth;
-        string _FCurr_Code;
-        string _Hire_Terminate_Prorate;
-        int _Hire_Trmt_FlatDay;
-        string _Is_Hire_Trmt_Prorate;
-        string _MVC;
-        string _Subject_NPL;
-        double _Service_Point;
-        string _Svs_Period;
-        double _Point_Amt;
-        double _Svs_Percent;
-        string _NK_No;
-        string _RFund_Code1;
-        string _RFund_Code2;
-        string _cAudit;
-        string _Classification_Code;
-        double _OT_Hrs_Ceiling;
-        double _NO_MTH_SALARY;
-        double _nMaxHour;
-        double _nCPFOrdWage;
-        string _CODE1;
         string _CODE5;
-        string _CODE6;
-        string _Premium;
         string _PCB_BY_FORMULA;
         string _CP39_IN_NETT_TAX_AMT;
         string _IS_COMP_EPFVOL;
         string _VOL_ROUND_METHOD;
         string _TAX_OPTION;
         string _IS_FORMULA_RATE_HOUR_NPL;
-        string _OT_Ceiling_Basic;
-        double _OT_Ceiling_Max;
-        double _OT_Ceiling_Min;
-        string _RD_Ceiling_Basic;
-        double _RD_Ceiling_Max;
-        double _RD_Ceiling_Min;
-        string _CP38_Code;
-        string _Prorate_Allw_FMLR;
-        string _Volntry_Desc;
-        double _EE_VOLNTRY_FUND;
-        double _ER_VOLNTRY_FUND;
-        string _Fund_Class;
-        DateTime _Emp_Pass_Expiry;
-        DateTime _Emp_Pass_Cancel;
-        DateTime _Emp_Pass_Issue_Date;
         string _Is_Deduct_Mid_CPF;
-        string _IsIncPreFixs;
-        string _CODE4;
-        string _CODE2;
-        string _OEA_IRA;
-        int _GYear;
-        int _GMonth;
-        int _GDay;
-        string _CustomID1;
-        string _CustomID2;
-        double _nTotal_NPL;
-        double _nTotal_OT;
-        double _nTotal_RD;
-        double _nTotal_ShiftAllowance;
         string _Is_Premium_GRP;
         string _RestDay_OT;
         string _RestDay_Fund;
         string _RestDay_NPL;
-        string _Is_Fix_NPL;
-        /// <summary>
-        /// Working tables held per run; each is null until assigned.
-        /// </summary>
-        DataTable _Temp_ResultsTable;
-        DataTable _Temp_Results_OTTable;
-        DataTable _Temp_Results_NPLAbsentTable;
-        DataTable _Temp_Results_ShiftTable;
-        DataTable _Temp_Results_RestDayTable;
-        DataTable _Temp_Results_Allowance;
-        bool _ReCalc;
         double _Frequency;
-        string _BATCH_GROUP;
         string _Link_Leave;
-        double _nIncrement;
-        double _nProrate_CPFOW_Factor;
-        double _nSINDA_Wage;
-        double _nInsNPLDay;
-        bool _Is_FWL_Convert_PR;
-        string _IncludeVoluntory;
-        double _EmployerCPFPay;
-        double _EmployeeCPFPay;
-        double _nCPFAWWage;
-        bool _MVP9397;
-        bool _MVP2000;
-        bool _FlagOn;
         double _nLNPLRate;
         /// <summary>
         /// Plain rate holders; nothing here keeps them non-negative or consistent with the hourly
@@ -1041,7 +799,6 @@ namespace Lorrerex.PayrollCore.Core
             get { return _nLNPLHrRate; }
             set { _nLNPLHrRate = value; }
         }
-        string _CustomID;
         double _nGRP_Amount;
         public double nGRP_Amount
         {

@@ -1,15 +1,12 @@
 using System;
 using System.Data;
 using System.Web;
-using Lorrerex.eSolution.eAttendance.Common;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.PayrollCore.BusinessLogic.Utils;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollScript.Core;
-using Lorrerex.PayrollCore.Utils;
 using System.Linq;
 
 namespace Lorrerex.PayrollCore.Core

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.Engine.Core.ePayroll;
 using Lorrerex.eSolution;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.Factory;
-using Lorrerex.Organisation.DAL;
-using Lorrerex.Payroll;
-using Lorrerex.PayrollCore.Calculation;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Util;
 using Lorrerex.PayrollScript.Core;
 
 

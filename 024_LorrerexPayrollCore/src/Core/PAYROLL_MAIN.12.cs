@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 
-using Lorrerex.ObjectLayer;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 

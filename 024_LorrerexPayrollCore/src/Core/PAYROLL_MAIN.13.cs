@@ -1,13 +1,8 @@
 using System;
-using Lorrerex.Lang;
-using Lorrerex.Lang.PayrollScript;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Core;
-using Lorrerex.PayrollCore.BusinessObject;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.WebUtil;
-using Lorrerex.DataAccess;
-using Lorrerex.ObjectLayer.CbsEnum;
 
 namespace Lorrerex.PayrollCore.Core
 {

@@ -7,27 +7,15 @@ using System.Security.AccessControl;
 
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.DataAccess.EntityDataSetTableAdapters;
 using Lorrerex.PayrollCore.BusinessLogic;
 using System.Runtime.CompilerServices;
-using Lorrerex.PayrollCore.Reference;
-using Lorrerex.PayrollCore.TableObject;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollScript;
-using Lorrerex.PayrollScript.StructureObject;
-using Lorrerex.PayrollScript.Exception;
-using Lorrerex.PayrollScript.StructureObject.Exceptions;
-using Lorrerex.PayrollCore.BusinessLogic.EMPSERVStatus;
-using Lorrerex.PayrollCore.Core.TrxNetAllowDeductScheme;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Linq.Expressions;
-using Lorrerex.PayrollCore.PayrollReportP3;
-using Lorrerex.Engine.Leave.Prorata;
-using Lorrerex.Engine.Leave.Account;
-using DataAccess.RecordSet;
 namespace Lorrerex.PayrollCore.Core
 {
     public partial class PAYROLL_MAIN

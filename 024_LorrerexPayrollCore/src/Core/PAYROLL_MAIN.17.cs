@@ -1,9 +1,6 @@
 using System;
-using Seagate.AAS.Parsec.Data;
-using Seagate.AAS.Parsec.Data.Queries;
 using Lorrerex.PayrollCore.DataAccess;
 using Advantage.Data.Provider;
-using Seagate.AAS.Parsec.Data.Interface;
 using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.PayrollScript;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollCore.Lib;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 using Lorrerex.PayrollScript;
-using Lorrerex.PayrollCore.Statements;
 
 namespace Lorrerex.PayrollCore.Core
 {
@@ -149,10 +148,6 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         protected string _Auto_BAOT;
         
-        /// <summary>
-        /// Specifies the value of date format
-        /// </summary>
-        protected string _MIDMONTH_SDF;
         
         /// <summary>
         /// Specifies the value of employee results
@@ -254,10 +249,6 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         protected string _CODE12;
         
-        /// <summary>
-        /// Specifies the valud of whether to reload basic from master table
-        /// </summary>
-        protected bool _RELOADBASIC;
         
         /// <summary>
         /// Specifies the valud of whether to recalculate net wage

@@ -11,59 +11,21 @@ namespace Lorrerex.PayrollCore.Core
     /// Prepares leave records for one employee, period and cycle. Reads and writes go through
     /// CONNECTIONS and TRANSACTIONS, so they belong to the caller's transaction.
     /// </summary>
-    public class PAYROLL_MAIN
+    public partial class PAYROLL_MAIN
     {
-        public List<String> ErrMsg { get; set; }
 
         private myDBConnect DBCONNECT;
-        public Boolean TRIAL_RUN { get; set; }
-        public String BATCH_GROUP { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
 
-        public IDbTransaction TRANSACTIONS { get; set; }
-        public String IS_SEMI_MTH { get; set; }
 
-        public String EMPCODE { get; set; }
-        public String PERIOD { get; set; }
-        public String LASTPERIOD { get; set; }
-        public String CYCLE { get; set; }
-        public DateTime PERIODSTARTDATE { get; set; }
-        public DateTime PERIODMIDDATE { get; set; }
-        public DateTime PERIODENDDATE { get; set; }
-        public DateTime PROGRESSIONDATE { get; set; }
-        public DateTime PAYMENTDATE { get; set; }
-        public String EMPSTATUS { get; set; }
-        public DateTime TERMINATION_DATE { get; set; }
-        public String PAY_GROUP { get; set; }
-        public string CUSTOMIZE_COMPANY { get; set; }
-        public string LoginCompany { get; set; }
-        public string EmploymentType { get; set; }
-        public string DeptMapField { get; set; }
-        public double EmpLieuBalance { get; set; }
         public string ReprocessWithLeavTrx { get; set; }
 
-        private string _EMPCODE;
-        private string _PERIOD;
-        private string _CYCLE;
-        private string _COMPANY;
-        private string _DEPARTMENT;
-        private string _COSTCENTER;
-        private string _CATEGORY;
 
-        private double _OT_HRS_CEILING;
-        private bool _RECALC;
-        private string _BATCH_GROUP;
         private string _EMPLOYER_CPF_REF;
 
-        private LEAVES AllLeaves;
         private GROSSRATEPAY GRP;
         private COMPUTATIONS Com;
 
-        private DateTime DEFAULT_DATE;
 
-        private bool _RELOADBASIC;
-        private bool _KEEP_USER_NPL;
-        private string NplCycle;
 
 
         /// <summary>

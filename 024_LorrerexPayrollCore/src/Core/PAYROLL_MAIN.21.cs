@@ -6,81 +6,23 @@ using System.Text;
 
 namespace Lorrerex.PayrollCore.Core
 {
-    public class PAYROLL_MAIN
+    public partial class PAYROLL_MAIN
     {
         protected Lorrerex.PayrollScript.Core.SCRIPT_MAIN SM;
         private Lorrerex.PayrollCore.Core.LEAVES AllLeaves;
         private Lorrerex.PayrollCore.Core.RESTDAY Restday;
         private Lorrerex.PayrollCore.Lib.Library lib;
         private bool _TRIAL_RUN;
-        private string _COMPANYCODE;
-        private string _DEPARTMENT;
-        private string _COSTCENTER;
-        private string _CATEGORY;
-        private string _CTYPE;
-        private bool _SCRIPT_RUN;
-        private string _BATCH_GROUP;
-        private string _EMPLOYER_CPF_REF;
-        private bool _RELOADBASIC;
-        public double TOTALSHIFTSUBJ_GRP;
-        public double FCPFWAGE;
-        public double FCPFAWWAGE;
-        public double FCPFOWWAGE;
 
         //encahs
-        private string OCCUPATIONCODE;
 
         //loging
         private DateTime logSub = new DateTime();
         private StringBuilder sb = new StringBuilder();
 
-        public bool XMONTH_EMPLOYEE { get; set; }
-        public bool XMONTH_ENABLED { get; set; }
-        public double FIX_ALLOWANCE_SUBNPLAMT { get; set; }
 
-        public string EMPLOYER_CPF_REF { get; set; }
-        public char TRIAL_RAN { get; }
-        public bool TRIAL_RUN { get; set; }
-        public bool SCRIPT_RUN { get; set; }
-        public string LOCAL_CURR_CODE { get; set; }
-        public double NEXRATE { get; set; }
-        public string COUNTRY { get; set; }
-        public string BATCH_GROUP { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
-        public bool RELOADBASIC { get; set; }
-        public double NTOTAL_RD { get; set; }
-        public string FCURR_CODE { get; set; }
-        public string EMPCODE { get; set; }
-        public string PERIOD { get; set; }
-        public string CYCLE { get; set; }
-        public string USERID { get; set; }
-        public double CPFWAGE { get; set; }
-        public double NCPFORDWAGE { get; set; }
-        public string COMPANY { get; set; }
-        public string DEPARTMENT { get; set; }
-        public string COSTCENTER { get; set; }
-        public string CATEGORY { get; set; }
-        public string COMPANYCODE { get; set; }
-        public string EMPSTATUS { get; set; }
-        public string CTYPE { get; set; }
-        public double ALLOWANCESUBNPL { get; set; }
-        public double ALLOWANCESUBGRP { get; set; }
-        public double NMSOWAGE { get; set; }
-        public double CPFORDWAGE { get; set; }
-        public double CPFAWWAGE { get; set; }
-        public double FREQUENCY { get; set; }
-        public string LINK_LEAVE { get; set; }
-        public double NEXRATE_LOCAL { get; set; }
-        public string CUSTOMIZE_COMPANY { get; set; }
-        public double DAYS_PER_USER { get; set; }
-        public string EmploymentType { get; set; }
-        public string IsCurrencyPO { get; set; }
-        protected double EXCHANGE_RATE { get; set; }
         public double TotalAllowRD { get; set; }
         public double ProratedAlwSubjectToRd { get; set; }
-        private string EncahsAdjustType;
-        private string tablename;
 
         public bool BonusDueComputation()
         {
@@ -737,7 +679,6 @@ namespace Lorrerex.PayrollCore.Core
 
         }
 
-        List<DataAccess._P_HTRX> overwriteRecurringAllowanceList;
         /// <summary>
         /// Makes this period's allowance lines match the recurring list: matched lines are updated
         /// in place, and entries left over are inserted as new lines.
@@ -825,10 +766,6 @@ namespace Lorrerex.PayrollCore.Core
             // The list is emptied so that a later call does not insert the same items twice.
             overwriteRecurringAllowanceList.Clear();
         }
-        string NplCycle;
-        double SubjectToNoPayLeave_L;
-        double SalaryComponentLeave;
-        double SalaryComponentLeave_L;
     }
     public class BackPayParameter
     {

@@ -638,13 +638,7 @@ namespace Lorrerex.PayrollCore.Core
             set { _LEAVE_SCHEME = value; }
         }
 
-        /// <summary>
-        /// These running totals start at 0 for each new instance. If one instance is used for
-        /// several employees, reset them before each one.
-        /// </summary>
-        public double TotalAllowRD { get; set; }
         public double TotalShiftRD { get; set; }
-        public double ProratedAlwSubjectToRd { set; get; }
         /// <summary>
         /// The backing name begins with two underscores, unlike the single-underscore fields used
         /// elsewhere. Keep that spelling when you change this accessor.
@@ -661,7 +655,6 @@ namespace Lorrerex.PayrollCore.Core
         }
         public string GuaranteeOT { get; set; }
         public string CustomizeVPC { set; get; }
-        public string ReprocessWithLeavTrx { get; set; }
         #endregion
     }
 }

@@ -7,11 +7,8 @@ using System.Diagnostics;
 using System.Text;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.Engine;
-using Lorrerex.Leave.Engine;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.Function;
 using Lorrerex.PayrollScript;
 using System.Web.UI.WebControls;
 
@@ -67,10 +64,8 @@ namespace Lorrerex.PayrollCore.Core
         private double NegativeAWWage = 0;
 
         #endregion
-        StringBuilder sb = new StringBuilder();
         #endregion
         DateTime logMain = new DateTime();
-        DateTime logSub = new DateTime();
 
 
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-using Lorrerex.DataAccess;
-using Lorrerex.ObjectLayer;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.Engine.Leave;

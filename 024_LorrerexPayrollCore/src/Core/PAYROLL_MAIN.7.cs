@@ -3,7 +3,6 @@ using System.Data;
 using System.Timers;
 using System.Collections.Generic;
 using System.Configuration;
-using DataAccess;
 using Lorrerex.DbUtil;
 using System.Text;
 using System.Globalization;

@@ -12,7 +12,6 @@ using Lorrerex.Engine.Leave;
 using System.Diagnostics;
 using System.Data.OleDb;
 
-using Lorrerex.PayrollCore.ObjectClasses;
 
 
 using Microsoft.CSharp;

@@ -3,11 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollDB;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollStruct;
-using iPayCommon.Logger;
-using E = Lorrerex.Helper.Extension.BasicExtension;
 using System.Data.Common;
 using System.Collections.Generic;
 using Lorrerex.Engine.Leave;
@@ -18,11 +14,6 @@ namespace Lorrerex.PayrollCore.Core
     public partial class PAYROLL_MAIN
     {
         /// <summary>
-        /// Script engine handle shared with derived types; it is protected, so subclasses may
-        /// replace it.
-        /// </summary>
-        protected Lorrerex.PayrollScript.Core.SCRIPT_MAIN SM;
-        /// <summary>
         /// Row counter for the run, public and starting at zero; nothing in this part resets it
         /// between runs.
         /// </summary>
@@ -31,22 +22,14 @@ namespace Lorrerex.PayrollCore.Core
 
         #region vairables
 
-        /// <summary>
-        /// Helpers for the individual calculation steps. They are fields of the run object, so
-        /// every step sees the same instances and the state held below.
-        /// </summary>
-        myDBConnect DBCONNECT;
         BASICSALARY Basic;
         INITIALIZATIONS Init;
         VALIDATIONS Validation;
         FIXEDALLOWANCE Fixed;
         OVERTIME OT;
-        LEAVES AllLeaves;
         PRORATEDALLOWANCE ProAllow;
         CPF Cpf;
-        GROSSRATEPAY GRP;
         BONUS_SPECIAL Bonus_Special;
-        RESTDAY Restday;
         SHIFT Shift;
         NSP Nsp;
         CUSTOMIZE_PROCESS CustomizeProcess;
@@ -61,8 +44,6 @@ namespace Lorrerex.PayrollCore.Core
         DateTime B4PAYTRXSTART, B4PAYTRXEND, TESTSTART, TESTEND, CLEANSTART, CLEANEND, RESTSTART, RESTEND;
         DataTable _COMPANYOTTABLE;
         DataTable _RestDayTbl;
-        Library lib;
-        COMPUTATIONS Com;
         /// <summary>
         /// Starts as null; a step has to assign it before using it.
         /// </summary>
@@ -269,121 +250,21 @@ namespace Lorrerex.PayrollCore.Core
         private string _FWL1TOFWL2;
         private DateTime _FWLCHGDATE;
         private int _INOTPROCESSED;
-        private bool _TRIAL_RUN;
-        private int _NMONTHPERYEAR;
-        private double _NACTSALARY;
-        private double _BASEOTPREVIOUSSALARY;
-        private double _NCPFAWCAP;
-        private string _LOCAL_CURR_CODE;
-        private double _NEXRATE;
-        private bool _ISSHOWMESSAGE;
-        private string _IS_MALAYSIA_PAYROLL;
-        private string _COUNTRY;
-        private int _ERRORCOUNT;
-        private string _EMPLOYEERESULTS;
-        private string _Auto_BAOT;
 
 
         /// <summary>
         /// Error message list; it is null until assigned, and ErrMsg covers that case on read.
         /// </summary>
         List<string> sErrMsg;
-        /// <summary>
-        /// Transaction and connection shared by the steps of a run, so that their database work
-        /// goes through one transaction.
-        /// </summary>
-        IDbTransaction _TRANSACTIONS;
-        IDbConnection _CONNECTIONS;
-        private double _ORIGINALBASESALARY;
-        private string _SVNAME;
-        private string _DBNAME;
-        private string _USERID;
-        private string _PASSWD;
-
-        private string _EMPCODE;
-        private string _EMPNAME;
-        private string _PERIOD;
-        private string _LASTPERIOD;
-        private string _CYCLE;
-        private string _EMPSTATUS;
-        private string _USERIDNUMBER;
-        private string _USERNAME;
-        private string _LVYEAR;
-        private string _COMPANYCODE;
-        private string _COMPANY;
-        private string _DEPARTMENT;
-        private string _COSTCENTER;
-        private string _CATEGORY;
-
-        private double _WORKDAYFIRSTHALF;
-        private double _WORKDAYSECONDHALF;
-        private double _INCREMENTAMT;
-        private double _CURRENTDAILYRATE;
-        private double _PREVIOUSDAILYRATE;
-        private double _CURRENTHOURLYRATE;
-        private double _PREVIOUSHOURLYRATE;
-        private double _DAILYRATE;
-        private double _HOURLYRATE;
-        private double _CPFWAGE;
-        private double _NONCPFWAGE;
-        private double _BASEPREVIOUSSALARY;
-        private double _BASESALARY;
-        private double _HRSWORKPERYEAR;
-        private double _HRSWORKPERDAY;
-        private double _DAYSWORKPERMONTH;
-        private double _DAYSWORKPERWEEK;
-        private double _DAYSPERMONTH;
-        private double _WKDAYVALUE;
-        private double _NWKMONTH;
-        private double _LASTMTHNDAYS;
-        private double _NACCUMNVC;
-        private double _INCREMENT_OFFSET;
-        private double _MODIFYBASESALARY;
-        private double _NCPFWAGE;
-        private bool _ISMONTHLYSTAFF;
-        private bool _ISHOURLYSTAFF;
-        private bool _ISDAILYSTAFF;
-        private bool _ISSEMIMONTHLYSTAFF;
-        private int _NMONTH;
-        private int _NYEAR;
-        private string _CTYPE;
 
 
-        /// <summary>
-        /// Period boundaries and key dates for the run; until a step sets them they hold
-        /// DateTime.MinValue, which compares earlier than any real date.
-        /// </summary>
-        private DateTime _PERIODSTARTDATE;
-        private DateTime _PERIODMIDDATE;
-        private DateTime _PERIODENDDATE;
-        private DateTime _PROGRESSIONDATE;
-        private DateTime _PAYMENTDATE;
 
-        private DataTable _BASICTABLE;
+
+
         private DateTime _HIRED_DATE;
         private DateTime _TERMINATION_DATE;
         private DateTime _CONFIRM_ON_DATE;
         private DateTime _CONFIRM_DUE_DATE;
-        private double _TOTALALLOWSUBJ_TOOT;
-        private double _TOTALSHIFTSUBJ_TOOT;
-        private double _TOTALRDSUBJ_TOOT;
-        private double _ALLOWANCESUBNPL;
-        private double _ALLOWANCESUBGRP;
-        private string _SERVICE_CODE;
-        private double _TOTAL_SERVAMT;
-        private double _NUNIONWAGE;
-        private double _NALLOWWAGE;
-        private bool _ISGROSS;
-        private double _NTOTALCPFALLW;
-        private double _NBONUSUNIONWAGE;
-        private bool _ISCPF;
-        private double _NMSOWAGE;
-        private double _CPFORDWAGE;
-        private double _CPFAWWAGE;
-        private double _NTSDFWAGE;
-        private int _OTADJUSTMENT;
-        private double _NOTADJUST;
-        private double _AGE;
         private int _CPFYEAR;
         private DateTime _HIREDDATE;
         private DateTime _PR_APPROVE_DATE;
@@ -394,31 +275,12 @@ namespace Lorrerex.PayrollCore.Core
         private double _LAST2MTHSALARY;
         private bool _ISPRORATEALLOWANCE;
 
-        /// <summary>
-        /// Per-step durations filled from the start and end stamps above, so the slow step of a run
-        /// can be found.
-        /// </summary>
-        private TimeSpan _TOTALINITIALIZATION;
-        private TimeSpan _TOTALBASIC;
-        private TimeSpan _TOTALCPF;
-        private TimeSpan _TOTALGRP;
-        private TimeSpan _TOTALLEAVE;
-        private TimeSpan _TOTALALLOW;
-        private TimeSpan _TOTALOT;
 
         private TimeSpan _TOTALCAL_OT, _TOTALPRO_OT;
 
-        private TimeSpan _B4PAYTRX;
-        private TimeSpan _CALCNPLOTGRP;
-        private TimeSpan _TEST;
-        private TimeSpan _TOTALEXECUTIONTIME;
-        private TimeSpan _CLEANUP;
-        private TimeSpan _TOTALRESTDAY;
-        private TimeSpan _TOTALSHIFT;
         private double _SDFCEILING_AMOUNT;
         private double _SDFCEILING_PERCENT;
         private double _SDFMIN_AMOUNT;
-        private string _PROFILECODE;
         private int _BONUS_PAYMENT;
         private double _BONUS_AMT;
         private double _NBONUSWAGE;
@@ -428,25 +290,9 @@ namespace Lorrerex.PayrollCore.Core
         private string _NPLRATE_FMLR_CODE;
         private string _PAY_TYPE;
         private DateTime _DOB;
-        private double _MSOMAX;
-        private double _MSOADDMAX;
-        private string _ADD_FUND;
-        private string _IS_FIX_GRP;
-        private int _SHF_AVG_MTH;
         private DataTable _PERFORMANCE;
         private DataTable _BONUSTRX;
         private DataTable _BONUSTABLE;
-        private double _LASTMTHSALARY;
-        private double _NEW_MVC;
-        private double _OLD_MVC;
-        private double _BONUS_FACTOR;
-        private string _GRADE_CODE;
-        private string _JOB_GRADE_CODE;
-        private string _SECTION_CODE;
-        private string _CHECKTERM;
-        private bool _SCRIPT_RUN;
-        private bool _RECALNETTWAGE;
-        private bool _PAYTRXGENERATEDB4;
         private string _SCLDR_PRD_METHOD;
         private string _SVALUE;
         private string _SPAYPERIOD;
@@ -459,114 +305,23 @@ namespace Lorrerex.PayrollCore.Core
         private bool _SCHECKBOX4;
         private bool _SCHECKBOXHOSP;
         private bool _CHECKBOXCONFIRM;
-        private string _CODE15;
-        private string _CODE12;
         private int _NCUTOFF;
         private int _NCUSTOM;
         private int _CORDERFIELD;
         private DateTime _BONUSEFFECTIVEDATE;
-        private double _MID_MTH_AMT;
-        private double _MID_MTH_PERCENT;
-        private double _HRS_WORK_PERYEAR;
-        private double _DAY_WORK_PERWEEK;
-        private string _FUND_INITIAL;
-        private string _IS_CP22A_OLD;
-        private string _IS_SEMI_MTH;
-        private string _FCURR_CODE;
-        private string _HIRE_TERMINATE_PRORATE;
-        private int _HIRE_TRMT_FLATDAY;
-        private string _IS_HIRE_TRMT_PRORATE;
-        private string _MVC;
-        private string _SUBJECT_NPL;
-        private double _SERVICE_POINT;
-        private string _SVS_PERIOD;
-        private double _POINT_AMT;
-        private double _SVS_PERCENT;
-        private string _NK_NO;
-        private string _RFUND_CODE1;
-        private string _RFUND_CODE2;
-        private string _AUDIT;
-        private string _CLASSIFICATION_CODE;
-        private double _OT_HRS_CEILING;
-        private double _NMAXHOUR;
-        private double _NCPFORDWAGE;
-        private double _NTOTAL_NPL;
-        private string _CODE1;
-        private string _CODE6;
-        private string _CODE7;
-        private string _PREMIUM;
-        private string _OT_CEILING_BASIC;
-        private double _OT_CEILING_MAX;
-        private double _OT_CEILING_MIN;
-        private string _RD_Ceiling_Basic;
-        private double _RD_Ceiling_Max;
-        private double _RD_Ceiling_Min;
-        private string _CP38_CODE;
-        private string _PRORATE_ALLW_FMLR;
-        private string _VOLNTRY_DESC;
-        private double _EE_VOLNTRY_FUND;
-        private double _ER_VOLNTRY_FUND;
-        private string _FUND_CLASS;
-        private DateTime _EMP_PASS_EXPIRY;
-        private DateTime _EMP_PASS_CANCEL;
-        private DateTime _EMP_PASS_ISSUE_DATE;
-        private string _DEDUCT_MID_CPF;
-        private string _ISINCPREFIXS;
-        private string _CODE4;
-        private string _CODE2;
-        private string _OEA_IRA;
-        private int _GYEAR;
-        private int _GMONTH;
-        private int _GDAY;
-        private string _CUSTOMID1;
-        private string _CUSTOMID2;
-        private double _NTOTAL_OT;
-        private double _NTOTAL_RD;
         private string _IS_PREMIUM_GRP;
         private string _RESTDAY_OT;
         private string _RESTDAY_FUND;
         private string _RESTDAY_NPL;
-        private string _IS_FIX_NPL;
 
-        /// <summary>
-        /// Temporary result tables, one per kind of calculation: general, overtime, NPL and
-        /// absence, shift, rest day and allowance.
-        /// </summary>
-        DataTable _TEMP_RESULTS;
-        DataTable _TEMP_RESULTS_OT;
-        DataTable _TEMP_RESULTS_NPLABSENT;
-        DataTable _TEMP_RESULTS_SHIFT;
-        DataTable _TEMP_RESULTS_RESTDAY;
-        DataTable _TEMP_RESULTS_ALLOWANCE;
 
-        bool _RECALC;
         private double _FREQUENCY;
-        private double _NTOTAL_SF;
-        private string _BATCH_GROUP;
         private string _LINK_LEAVE;
         private string _LINK_CLAIM;
         private string _CODE5;
-        private double _NINCREMENT;
-        private double _NPRORATE_CPFOW_FACTOR;
-        private double _NSINDA_WAGE;
-        private double _NINSNPLDAY;
-        private bool _IS_FWL_CONVERT_PR;
-        private string _INCLUDEVOLUNTORY;
 
-        private double _EMPLOYERCPFPAY;
-        private double _EMPLOYEECPFPAY;
-        private double _NCPFAWWAGE;
-        private bool _MVP9397;
-        private bool _MVP2000;
-        private double _NLNPLRATE;
-        private double _NLABSRATE;
-        private double _NLNPLHRRATE;
-        private string _CUSTOMID;
-        private double _NGRP_AMOUNT;
-        private double _NPREVGRP_AMOUNT;
         private string _RENEWAL;
         private string _CODE10;
-        private string _EMPLOYER_CPF_REF;
         private double _BONUS_HRSWRKPERDAY;
         private double _MTH_DAY;
         private string _DEDUCT_FUND;

@@ -1,13 +1,10 @@
 using Advantage.Data.Provider;
-using DataAccess;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Runtime.Remoting.Activation;
 using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.Engine;
-using Lorrerex.Utils.Date;
 
 namespace Lorrerex.PayrollCore.Core
 {

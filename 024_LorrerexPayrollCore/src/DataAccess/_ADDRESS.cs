@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Advantage.Data.Provider;
 
 namespace Lorrerex.PayrollCore.DataAccess

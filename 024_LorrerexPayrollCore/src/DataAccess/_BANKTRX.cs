@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using Advantage.Data.Provider;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.Connection;

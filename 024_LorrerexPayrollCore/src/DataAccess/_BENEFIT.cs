@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using DataAccess;
 using System.Collections.Generic;
 using System.Collections;
 using Lorrerex.PayrollCore.Connection;

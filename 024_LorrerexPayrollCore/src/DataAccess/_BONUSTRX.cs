@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Advantage.Data.Provider;
 using System.Data.OleDb;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.Common;
 using Lorrerex.PayrollCore.Connection;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using Microsoft.Data.SqlClient;
 using Lorrerex.PayrollCore.Connection;
 
 namespace Lorrerex.PayrollCore.DataAccess

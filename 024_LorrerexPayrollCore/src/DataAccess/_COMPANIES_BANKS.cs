@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Advantage.Data.Provider;
 using System.Data.SqlClient;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Utilities;
 using Lorrerex.DbUtil;
 
 /// <summary>

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data;
 using System.Data.SqlClient;
-using Microsoft.Data.SqlClient;
 using System.Data.OleDb;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.Connection;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Transaction;
 using System.Collections;
 namespace Lorrerex.PayrollCore.DataAccess {
 	public class _EMP_LVTX : myDBConnect {		 

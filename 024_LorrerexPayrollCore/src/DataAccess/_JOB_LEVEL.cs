@@ -6,9 +6,6 @@ using System.Data.Common;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Data.Odbc;
-using Lorrerex.PayrollCore.Base;
-using Lorrerex.PayrollCore.Helper;
-using Lorrerex.PayrollCore.Interfaces;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.DbUtil.Dal.Mssql;
 namespace Lorrerex.PayrollCore.DataAccess

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlTypes;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.DataAccess.StaticUtility;
 using Lorrerex.PayrollCore.Lib;
 namespace Lorrerex.PayrollCore.DataAccess
 {

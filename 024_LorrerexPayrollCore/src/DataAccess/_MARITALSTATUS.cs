@@ -1,4 +1,4 @@
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.PayrollCore.Connection;
 
 namespace Lorrerex.PayrollCore.DataAccess

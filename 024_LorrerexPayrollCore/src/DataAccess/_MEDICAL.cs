@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Text;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Utility;
 using System.Collections;
-using Microsoft.Data.SqlClient;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
 namespace Lorrerex.PayrollCore.DataAccess

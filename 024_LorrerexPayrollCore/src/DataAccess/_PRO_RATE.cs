@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.PayrollCore.ObjectLayer;
 using Lorrerex.PayrollCore.DataAccess;
 using System.Data;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Configuration;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Advantage.Data.Provider;
 using System.Security.Cryptography;

@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 
-using Lorrerex.PayrollCore.Utility;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Connection;
 
