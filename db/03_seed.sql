@@ -3,11 +3,11 @@
 -- administrator group and one user who can sign in: ADMIN, whose USER_PW is the MD5 hex digest of his
 -- password, as UserBAL.Login compares it. No licence is set.
 
-INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE], [COUNTRY])
-VALUES (N'DEMO', N'Demo Company Pte Ltd', N'200000001D', N'1 Example Road', N'Singapore', N'000001', N'Demo Company', N'DEFAULT', N'SINGAPORE')
+INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE])
+VALUES (N'DEMO', N'Demo Company Pte Ltd', N'200000001D', N'1 Example Road', N'Singapore', N'000001', N'Demo Company', N'DEFAULT')
 INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]) VALUES (N'DEMO', N'SINGAPORE', N'DEFAULT')
-INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [CompanyCode], [DEFAULT_COMPANY], [Country], [USE_COUNTRY])
-VALUES (N'DEFAULT', N'Default profile', 2026, N'2026', N'DEMO', N'DEMO', N'DEMO', N'SINGAPORE', N'SINGAPORE')
+INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY])
+VALUES (N'DEFAULT', N'Default profile', 2026, N'2026', N'DEMO', N'DEMO', N'SINGAPORE')
 INSERT INTO [dbo].[CYCLE] ([PERIOD], [CYCLE], [FLAG]) VALUES (N'202601', N'E', N'N')
 INSERT INTO [dbo].[MODULE] ([MODULE_ID], [ISACTIVE]) VALUES (N'EPAYROLL', N'1')
 GO

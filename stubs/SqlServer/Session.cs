@@ -34,15 +34,17 @@ sealed partial class Session
         {
             while (true)
             {
-                int type = io.ReadMessage(out var data);
+                int type = io.ReadMessage(out var data, out int sid);
                 if (type < 0) break;
                 w = new TdsWriter();
-                switch (type)
+                try
                 {
-                    case 0x12: PreLogin(); break;
+                    switch (type)
+                    {
+                    case 0x12: PreLogin(data); break;
                     case 0x10:
                         bool ok = Login(data);
-                        io.Send(4, w.ToArray());
+                        io.Send(4, w.ToArray(), sid);
                         if (!ok) return;
                         io.PacketSize = packetSize;
                         continue;
@@ -51,8 +53,17 @@ sealed partial class Session
                     case 0x0E: TransactionRequest(data); break;
                     case 0x06: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); break;
                     default: w.Error(4002, "The incoming tabular data stream (TDS) protocol stream is incorrect."); w.Done(0xFD, TdsWriter.DoneError, 0, 0); break;
+                    }
                 }
-                io.Send(4, w.ToArray());
+                catch (Exception e) when (e is NpgsqlException or InvalidOperationException)
+                {
+                    // the PostgreSQL connection broke: a severe error, as SQL Server reports one
+                    Log("request: " + e.Message);
+                    w = new TdsWriter();
+                    w.Error(50000, "A severe error occurred on the current command: " + e.Message, 20);
+                    w.Done(0xFD, TdsWriter.DoneError, 0, 0);
+                }
+                io.Send(4, w.ToArray(), sid);
             }
         }
         catch (IOException) { }
@@ -63,17 +74,21 @@ sealed partial class Session
 
     public static void Log(string s) { lock (typeof(Session)) Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss ") + s); }
 
-    void PreLogin()
+    void PreLogin(byte[] d)
     {
-        // VERSION, ENCRYPTION (NOT_SUP), INSTOPT, THREADID, MARS (off)
+        // MARS as the client asks for it (then its packets come wrapped in SMP headers)
+        int mars = 0;
+        for (int i = 0; i + 4 < d.Length && d[i] != 0xFF; i += 5)
+            if (d[i] == 4) mars = d[(d[i + 1] << 8) | d[i + 2]];
+        // VERSION, ENCRYPTION (NOT_SUP), INSTOPT, THREADID, MARS
         var opts = new (int type, byte[] data)[]
         {
-            (0, new byte[] { 12, 0, 0x07, 0xD0, 0, 0 }), (1, new byte[] { 2 }), (2, new byte[] { 0 }), (3, new byte[4]), (4, new byte[] { 0 })
+            (0, new byte[] { 12, 0, 0x07, 0xD0, 0, 0 }), (1, new byte[] { 2 }), (2, new byte[] { 0 }), (3, new byte[4]), (4, new byte[] { (byte)mars })
         };
         int off = opts.Length * 5 + 1;
-        foreach (var (type, d) in opts) { w.U8(type); w.U8(off >> 8); w.U8(off & 0xFF); w.U8(0); w.U8(d.Length); off += d.Length; }
+        foreach (var (type, v) in opts) { w.U8(type); w.U8(off >> 8); w.U8(off & 0xFF); w.U8(0); w.U8(v.Length); off += v.Length; }
         w.U8(0xFF);
-        foreach (var (_, d) in opts) w.Raw(d);
+        foreach (var (_, v) in opts) w.Raw(v);
     }
 
     bool Login(byte[] d)

@@ -20,31 +20,58 @@ sealed class TdsStream
     readonly NetworkStream s;
     public int PacketSize = 4096;
     byte packetId;
+    // MARS: the client wraps its packets in SMP headers, one session id per open command
+    readonly Dictionary<int, MemoryStream> pending = new();
+    readonly Dictionary<int, uint> seqOut = new(), seqIn = new();
     public TdsStream(NetworkStream s) { this.s = s; }
 
     // Reads one message (all packets up to EOM); returns its type, or -1 at end of stream.
-    public int ReadMessage(out byte[] data)
+    // sid is the SMP session it came on, or -1 without MARS.
+    public int ReadMessage(out byte[] data, out int sid)
     {
-        var ms = new MemoryStream();
-        int type = -1;
         var h = new byte[8];
+        sid = -1;
+        var ms = new MemoryStream();
         while (true)
         {
-            if (!ReadExact(h, 8)) { data = null; return -1; }
-            type = h[0];
-            int len = (h[2] << 8) | h[3];
-            var body = new byte[len - 8];
+            if (!ReadExact(h, 1)) { data = null; return -1; }
+            if (h[0] == 0x53)
+            {
+                var sh = new byte[16];
+                sh[0] = h[0];
+                if (!ReadExact(sh, 15, 1)) { data = null; return -1; }
+                int flags = sh[1], id = BitConverter.ToUInt16(sh, 2);
+                int len = BitConverter.ToInt32(sh, 4);
+                uint seq = BitConverter.ToUInt32(sh, 8);
+                var payload = new byte[len - 16];
+                if (!ReadExact(payload, payload.Length)) { data = null; return -1; }
+                if ((flags & 0x01) != 0) { pending[id] = new MemoryStream(); seqOut[id] = 0; seqIn[id] = 0; continue; }
+                if ((flags & 0x08) == 0) continue;
+                seqIn[id] = seq;
+                var buf = pending.TryGetValue(id, out var pb) ? pb : pending[id] = new MemoryStream();
+                var msg = buf;
+                // payload: one TDS packet
+                int type = payload[0];
+                msg.Write(payload, 8, payload.Length - 8);
+                if ((payload[1] & 1) == 0) { Smp(id, 0x02, Array.Empty<byte>()); continue; }
+                data = msg.ToArray();
+                pending[id] = new MemoryStream();
+                sid = id;
+                return type;
+            }
+            if (!ReadExact(h, 7, 1)) { data = null; return -1; }
+            int t = h[0];
+            int plen = (h[2] << 8) | h[3];
+            var body = new byte[plen - 8];
             if (!ReadExact(body, body.Length)) { data = null; return -1; }
             ms.Write(body);
-            if ((h[1] & 1) != 0) break;
+            if ((h[1] & 1) != 0) { data = ms.ToArray(); return t; }
         }
-        data = ms.ToArray();
-        return type;
     }
 
-    bool ReadExact(byte[] b, int n)
+    bool ReadExact(byte[] b, int n, int o = 0)
     {
-        int o = 0;
+        n += o;
         while (o < n)
         {
             int r = s.Read(b, o, n - o);
@@ -54,7 +81,20 @@ sealed class TdsStream
         return true;
     }
 
-    public void Send(byte type, byte[] data)
+    void Smp(int sid, int flags, byte[] packet)
+    {
+        var h = new byte[16 + packet.Length];
+        h[0] = 0x53; h[1] = (byte)flags;
+        BitConverter.GetBytes((ushort)sid).CopyTo(h, 2);
+        BitConverter.GetBytes(h.Length).CopyTo(h, 4);
+        if ((flags & 0x08) != 0) seqOut[sid] = seqOut.GetValueOrDefault(sid) + 1;
+        BitConverter.GetBytes(seqOut.GetValueOrDefault(sid)).CopyTo(h, 8);
+        BitConverter.GetBytes(seqIn.GetValueOrDefault(sid) + 64).CopyTo(h, 12);
+        packet.CopyTo(h, 16);
+        s.Write(h, 0, h.Length);
+    }
+
+    public void Send(byte type, byte[] data, int sid = -1)
     {
         int max = PacketSize - 8, o = 0;
         do
@@ -66,7 +106,7 @@ sealed class TdsStream
             p[2] = (byte)((n + 8) >> 8); p[3] = (byte)(n + 8);
             p[6] = ++packetId;
             Buffer.BlockCopy(data, o, p, 8, n);
-            s.Write(p, 0, p.Length);
+            if (sid >= 0) Smp(sid, 0x08, p); else s.Write(p, 0, p.Length);
             o += n;
         } while (o < data.Length);
         s.Flush();

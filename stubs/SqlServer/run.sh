@@ -50,6 +50,6 @@ if [ "$(psql_admin -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '
     psql_admin -d "$dbname" -c "ALTER TABLE tds_procedure OWNER TO \"$login\""
     LOAD_CONNECTION="Data Source=127.0.0.1,1433;Initial Catalog=$database;User ID=$login;Password=$password" \
     LOAD_FILES=$(ls "$root"/db/*.sql | sort | paste -sd:) \
-        csharp -r:System.Data.dll "$here/load.cs" || { psql_admin -d postgres -c "DROP DATABASE \"$dbname\""; exit 1; }
+        csharp -r:System.Data.dll "$here/load.cs" || { psql_admin -d postgres -c "DROP DATABASE \"$dbname\" WITH (FORCE)"; exit 1; }
 fi
 echo "SQL Server stand-in on 127.0.0.1:1433 (database $database, login $login); stop with stubs/SqlServer/stop.sh"
