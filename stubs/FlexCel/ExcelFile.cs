@@ -529,10 +529,32 @@ namespace FlexCel.Core
         /// <summary>Adds a format to the file (or finds an equal one) and returns its index for SetCellFormat.</summary>
         public int AddFormat(TFlxFormat format)
         {
+            return StyleFor(Workbook, format).Index;
+        }
+
+        /// <summary>The formats of each workbook by their key, so equal formats share one style.</summary>
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IWorkbook, FormatIndex> formatIndexes =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<IWorkbook, FormatIndex>();
+
+        private class FormatIndex
+        {
+            public readonly Dictionary<string, short> ByKey = new Dictionary<string, short>();
+            public int Indexed;
+        }
+
+        /// <summary>The style of the workbook with this format: an equal one if the workbook has it, else a new one.</summary>
+        internal static ICellStyle StyleFor(IWorkbook wb, TFlxFormat format)
+        {
+            FormatIndex index = formatIndexes.GetOrCreateValue(wb);
+            for (; index.Indexed < wb.NumCellStyles; index.Indexed++)
+            {
+                string k = FormatKey(ReadStyle(wb, wb.GetCellStyleAt(index.Indexed)));
+                if (!index.ByKey.ContainsKey(k)) index.ByKey[k] = (short)index.Indexed;
+            }
             string key = FormatKey(format);
-            for (int i = 0; i < Workbook.NumCellStyles; i++)
-                if (FormatKey(ReadStyle(Workbook, Workbook.GetCellStyleAt(i))) == key) return i;
-            return CreateStyle(Workbook, format).Index;
+            short found;
+            if (index.ByKey.TryGetValue(key, out found)) return wb.GetCellStyleAt(found);
+            return CreateStyle(wb, format);
         }
 
         /// <summary>Adds a font to the file (or finds an equal one) and returns its index.</summary>

@@ -284,7 +284,7 @@ namespace FlexCel.Report
                         {
                             TFlxFormat f = ExcelFile.ReadStyle(wb, cell.CellStyle);
                             f.Format = "";
-                            cell.CellStyle = ExcelFile.CreateStyle(wb, f);
+                            cell.CellStyle = ExcelFile.StyleFor(wb, f);
                         }
                     }
                     else if (action.StartsWith("delete range:"))
@@ -305,7 +305,7 @@ namespace FlexCel.Report
                     {
                         TFlxFormat f = ExcelFile.ReadStyle(wb, cell.CellStyle);
                         f.Format = "dd/MM/yyyy";
-                        cell.CellStyle = ExcelFile.CreateStyle(wb, f);
+                        cell.CellStyle = ExcelFile.StyleFor(wb, f);
                     }
                 }
                 else if (ExcelFile.IsNumber(value)) cell.SetCellValue(Convert.ToDouble(value, CultureInfo.InvariantCulture));
