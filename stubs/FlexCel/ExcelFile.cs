@@ -34,6 +34,12 @@ namespace FlexCel.Core
             set { Sheet.PrintSetup.Landscape = value; }
         }
         public TPaperSize PrintPaperSize { get; set; }
+        private TPaperDimensions printPaperDimensions;
+        public TPaperDimensions PrintPaperDimensions
+        {
+            get { return printPaperDimensions ?? (printPaperDimensions = new TPaperDimensions(PrintPaperSize)); }
+            set { printPaperDimensions = value; }
+        }
         public int PrintScale
         {
             get { return Sheet.PrintSetup.Scale; }
@@ -120,12 +126,16 @@ namespace FlexCel.Core
 
         public void Save(string fileName)
         {
+            string ext = Path.GetExtension(fileName).ToLowerInvariant();
+            Save(fileName, ext == ".xls" ? TFileFormats.Xls : ext == ".csv" || ext == ".txt" ? TFileFormats.Text : TFileFormats.Xlsx);
+        }
+
+        public void Save(string fileName, TFileFormats format)
+        {
             if (File.Exists(fileName) && !AllowOverwritingFiles)
                 throw new FlexCelException("File \"" + fileName + "\" already exists.");
-            string ext = Path.GetExtension(fileName).ToLowerInvariant();
-            TFileFormats fmt = ext == ".xls" ? TFileFormats.Xls : ext == ".csv" || ext == ".txt" ? TFileFormats.Text : TFileFormats.Xlsx;
             using (var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
-                Save(fs, fmt);
+                Save(fs, format);
         }
 
         public void Save(Stream stream) { Save(stream, TFileFormats.Automatic); }
@@ -294,7 +304,7 @@ namespace FlexCel.Core
                     copy = Workbook.CloneSheet(source - 1 + (source >= destination ? i : 0));
                 else
                     copy = CopySheetFrom(sourceFile.Workbook.GetSheetAt(source - 1));
-                Workbook.SetSheetOrder(copy.SheetName, destination - 1 + i);
+                Workbook.SetSheetOrder(copy.SheetName, Math.Min(destination - 1 + i, Workbook.NumberOfSheets - 1));
             }
             Workbook.SetActiveSheet(Math.Min(Workbook.ActiveSheetIndex, Workbook.NumberOfSheets - 1));
         }
