@@ -39,6 +39,7 @@ sealed partial class Session
                 w = new TdsWriter();
                 try
                 {
+                    if (io.Reset && pg != null) ResetSession();
                     switch (type)
                     {
                     case 0x12: PreLogin(data); break;
@@ -223,6 +224,16 @@ sealed partial class Session
         tranCount = 0;
         Exec("ROLLBACK");
         w.EnvBytes(10, Array.Empty<byte>(), TranBytes());
+    }
+
+    // sp_reset_connection: what the previous user of a pooled connection left (transaction, #temp tables,
+    // SET NOCOUNT) is gone
+    void ResetSession()
+    {
+        if (tranCount > 0) { tranCount = 0; Exec("ROLLBACK"); }
+        Exec("DISCARD TEMP");
+        nocount = false;
+        w.EnvBytes(18, Array.Empty<byte>(), Array.Empty<byte>());
     }
 
     void Exec(string sql)

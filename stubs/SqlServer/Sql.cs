@@ -274,6 +274,19 @@ static class Sql
             if (createTable && IsTypeName(k) && i > 0 && (t[i - 1].Kind is K.Word or K.Quoted) && !t[i - 1].Is("CONSTRAINT"))
             { i = MapType(t, i, o, true) - 1; continue; }
             if (u == "ISNULL" && call) { o.Append("COALESCE"); continue; }
+            if (u is "CROSS" or "OUTER" && i + 1 < t.Count && t[i + 1].Is("APPLY"))
+            {
+                o.Append(u == "CROSS" ? "CROSS JOIN LATERAL" : "LEFT JOIN LATERAL");
+                i++;
+                if (u == "OUTER" && i + 1 < t.Count && t[i + 1].IsOp("("))
+                {
+                    int c = Close(t, i + 1), a = c + 1;
+                    if (a < t.Count && t[a].Is("AS")) a++;
+                    limits[a + 1] = limits.GetValueOrDefault(a + 1) + " ON TRUE";
+                    if (a + 1 >= t.Count) limits[-2] = " ON TRUE";
+                }
+                continue;
+            }
             if (u == "LIKE") { o.Append("ILIKE"); continue; }
             if (u == "SELECT" && i + 1 < t.Count)
             {
@@ -295,7 +308,7 @@ static class Sql
                         if (depthAt[q] == d0 && (t[q].Is("UNION") || t[q].Is("EXCEPT") || t[q].Is("INTERSECT") || t[q].IsOp(";"))) { end = q; break; }
                     }
                     string l = " LIMIT " + n;
-                    if (end == t.Count) limits[-1] = l; else limits[end] = limits.GetValueOrDefault(end) + l;
+                    if (end == t.Count) limits[-1] = limits.GetValueOrDefault(-1) + l; else limits[end] = limits.GetValueOrDefault(end) + l;
                     i = after - 1;
                 }
                 else i = j - 1;
@@ -359,6 +372,7 @@ static class Sql
             }
             o.Append(w);
         }
+        if (limits.TryGetValue(-2, out var on)) o.Append(on);
         if (limits.TryGetValue(-1, out var last)) o.Append(last);
         return o.ToString();
     }

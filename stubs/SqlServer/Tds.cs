@@ -24,6 +24,9 @@ sealed class TdsStream
     readonly Dictionary<int, MemoryStream> pending = new();
     readonly Dictionary<int, uint> seqOut = new(), seqIn = new();
     public TdsStream(NetworkStream s) { this.s = s; }
+    // the client asked (packet status 0x08/0x10) to reset the session before this message, as a pooled
+    // connection is handed out again
+    public bool Reset;
 
     // Reads one message (all packets up to EOM); returns its type, or -1 at end of stream.
     // sid is the SMP session it came on, or -1 without MARS.
@@ -52,6 +55,7 @@ sealed class TdsStream
                 var msg = buf;
                 // payload: one TDS packet
                 int type = payload[0];
+                if (msg.Length == 0) Reset = (payload[1] & 0x18) != 0;
                 msg.Write(payload, 8, payload.Length - 8);
                 if ((payload[1] & 1) == 0) { Smp(id, 0x02, Array.Empty<byte>()); continue; }
                 data = msg.ToArray();
@@ -61,6 +65,7 @@ sealed class TdsStream
             }
             if (!ReadExact(h, 7, 1)) { data = null; return -1; }
             int t = h[0];
+            if (ms.Length == 0) Reset = (h[1] & 0x18) != 0;
             int plen = (h[2] << 8) | h[3];
             var body = new byte[plen - 8];
             if (!ReadExact(body, body.Length)) { data = null; return -1; }
