@@ -241,6 +241,9 @@ namespace Lorrerex.eSolution.ePayroll.BO
             }
         }
 
+        [DataMember]
+        public bool TRICORLeaveEnhancement { get; set; }
+
         [DataMember]        
         public string YEAR
         {

@@ -1,19 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 
 namespace Lorrerex.eSolution.ePayroll.BO
 {
-    [DataContract]
     public class WebApiAuth
     {
         public WebApiAuth()
         {
         }
 
-        public WebApiAuth(WebApiAuthMethod method)
+        public WebApiAuth(WebApiAuthMethod authMethod)
         {
-            Method = method;
+            AuthMethod = authMethod;
         }
 
         /// <summary>
@@ -24,10 +22,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Credentials[key] = value;
         }
 
-        [DataMember]
-        public Dictionary<string, string> Credentials { get; set; } = new Dictionary<string, string>();
+        public WebApiAuthMethod AuthMethod { get; set; }
 
-        [DataMember]
-        public WebApiAuthMethod Method { get; set; }
+        public Dictionary<string, string> Credentials { get; set; } = new Dictionary<string, string>();
     }
 }

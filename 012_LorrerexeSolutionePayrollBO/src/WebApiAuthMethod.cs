@@ -11,6 +11,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         AWSSignature = 4,
         APIKeyWithName = 5,
         AzureManagedIdentity = 6,
-        JWT = 7
+        JWT = 7,
+        // The same methods under the names the adapters use.
+        BASIC = BasicAuth,
+        Basic = BasicAuth,
+        APIKEY = APIKey,
+        Oauth2 = OAUTH20,
+        CUSTOM = APIKeyWithName,
+        CustomHeader = APIKeyWithName,
+        JwtBearer = JWT,
+        TokenClient = 8
     }
 }

@@ -7,6 +7,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
     public enum WebApiContentType
     {
         application_json = 1,
-        application_xml = 2
+        application_xml = 2,
+        // The same content type under the names the callers use.
+        JSON = application_json,
+        Json = application_json,
+        json = application_json
     }
 }

@@ -8,6 +8,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
         GET = 1,
         POST = 2,
         PUT = 3,
-        DELETE = 4
+        DELETE = 4,
+        Get = GET,
+        Post = POST
     }
 }
