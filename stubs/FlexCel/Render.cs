@@ -201,7 +201,7 @@ namespace FlexCel.Render
                 for (int c = 0; c < row.Count; c++)
                 {
                     CellBox b = row[c];
-                    if (b.Covered) continue;
+                    if (b.Covered || b.Continuation) continue;
                     sb.Append("<td");
                     if (b.ColSpan > 1) sb.Append(" colspan=\"").Append(b.ColSpan).Append("\"");
                     if (b.RowSpan > 1) sb.Append(" rowspan=\"").Append(b.RowSpan).Append("\"");
@@ -229,6 +229,8 @@ namespace FlexCel.Render
     {
         public string Text = "";
         public bool Bold, Italic, Wrap, Covered;
+        /// <summary>A lower row of a merged block: the HTML rowspan covers it, the PDF draws it blank.</summary>
+        public bool Continuation;
         public bool BorderLeft, BorderRight, BorderTop, BorderBottom;
         public float FontSize = 10;
         public string Align;
@@ -258,8 +260,10 @@ namespace FlexCel.Render
                 {
                     var box = new CellBox();
                     CellRangeAddress m = merged.FirstOrDefault(x => x.IsInRange(r, c));
-                    if (m != null && (m.FirstRow != r || m.FirstColumn != c)) box.Covered = true;
+                    if (m != null && m.FirstColumn != c) box.Covered = true;
+                    else if (m != null && m.FirstRow != r) { box.Continuation = true; box.ColSpan = m.LastColumn - m.FirstColumn + 1; }
                     else if (m != null) { box.ColSpan = m.LastColumn - m.FirstColumn + 1; box.RowSpan = m.LastRow - m.FirstRow + 1; }
+                    if (box.Covered || box.Continuation) { line.Add(box); continue; }
                     ICell cell = row == null ? null : row.GetCell(c);
                     if (cell != null)
                     {
