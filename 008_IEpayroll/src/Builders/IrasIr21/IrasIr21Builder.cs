@@ -1,4 +1,3 @@
-using Lorrerex.Helper.ExceptionHelper;
 using IEpayroll.Handlers.IrasIr21;
 using IEpayroll.Interface.IrasIr21.Models;
 using IEpayroll.Models.IrasIr21;
