@@ -208,6 +208,9 @@ static class Sql
                 i = from - 1;
             }
         }
+        // UPDATE x SET ... FROM t x JOIN ... : the target row is the FROM clause's x (PostgreSQL's UPDATE .. FROM
+        // would join a second copy of t)
+        if (t.Count > 3 && t[0].Is("UPDATE") && t[1].Kind is K.Word or K.Quoted && t[2].Is("SET")) UpdateFrom(t);
         // UPDATE t SET t.col = ... : PostgreSQL takes the bare column name as the target
         if (t.Count > 0 && t[0].Is("UPDATE"))
         {
@@ -375,6 +378,70 @@ static class Sql
         if (limits.TryGetValue(-2, out var on)) o.Append(on);
         if (limits.TryGetValue(-1, out var last)) o.Append(last);
         return o.ToString();
+    }
+
+    static readonly HashSet<string> FromWords = new(StringComparer.OrdinalIgnoreCase)
+        { "FROM", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "OUTER", "CROSS", "ON", "WHERE", "AND", "OR" };
+
+    static void UpdateFrom(List<Tok> t)
+    {
+        int d = 0, from = -1, where = t.Count;
+        for (int i = 3; i < t.Count; i++)
+        {
+            if (t[i].IsOp("(")) d++;
+            else if (t[i].IsOp(")")) d--;
+            else if (d == 0 && from < 0 && t[i].Is("FROM")) from = i;
+            else if (d == 0 && from > 0 && t[i].Is("WHERE")) { where = i; break; }
+        }
+        if (from < 0 || t[from + 1].Kind is not (K.Word or K.Quoted)) return;
+        // the target must be the first table of the FROM clause, joined on by inner joins
+        int j = from + 1, a = j + 1;
+        if (a < where && t[a].Is("AS")) a++;
+        Tok alias = a < where && t[a].Kind is K.Word or K.Quoted && !FromWords.Contains(t[a].T) ? t[a] : null;
+        if (!(alias ?? t[j]).T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) return;
+        int rest = alias == null ? j + 1 : a + 1;
+        var r = new List<Tok> { t[0], t[j] };
+        if (alias != null) { r.Add(new Tok(K.Word, "AS")); r.Add(alias); }
+        r.AddRange(t.GetRange(2, from - 2));
+        var cond = new List<Tok>();
+        if (rest < where)
+        {
+            int k = rest;
+            if (t[k].Is("INNER")) k++;
+            if (t[k].IsOp(",")) k++;
+            else if (t[k].Is("JOIN"))
+            {
+                k++;
+                int on = -1, end = where;
+                d = 0;
+                for (int q = k; q < where; q++)
+                {
+                    if (t[q].IsOp("(")) d++;
+                    else if (t[q].IsOp(")")) d--;
+                    else if (d == 0 && on < 0 && t[q].Is("ON")) on = q;
+                    else if (d == 0 && on > 0 && t[q].Kind == K.Word && t[q].T.ToUpperInvariant() is "JOIN" or "INNER" or "LEFT" or "RIGHT" or "FULL" or "CROSS") { end = q; break; }
+                }
+                if (on < 0) return;
+                r.Add(new Tok(K.Word, "FROM"));
+                r.AddRange(t.GetRange(k, on - k));
+                r.AddRange(t.GetRange(end, where - end));
+                cond = t.GetRange(on + 1, end - on - 1);
+                k = where;
+            }
+            else return;
+            if (k < where) { r.Add(new Tok(K.Word, "FROM")); r.AddRange(t.GetRange(k, where - k)); }
+        }
+        if (cond.Count > 0 || where < t.Count) r.Add(new Tok(K.Word, "WHERE"));
+        if (cond.Count > 0) { r.Add(new Tok(K.Op, "(")); r.AddRange(cond); r.Add(new Tok(K.Op, ")")); }
+        if (where < t.Count)
+        {
+            if (cond.Count > 0) r.Add(new Tok(K.Word, "AND"));
+            r.Add(new Tok(K.Op, "("));
+            r.AddRange(t.GetRange(where + 1, t.Count - where - 1));
+            r.Add(new Tok(K.Op, ")"));
+        }
+        t.Clear();
+        t.AddRange(r);
     }
 
     static bool SelectInto(List<Tok> t, int i)
