@@ -162,6 +162,7 @@ namespace Aspose.Cells
         {
             if (totalRows <= 0) return;
             int last = rowIndex + totalRows - 1;
+            List<KeyValuePair<IName, CellRangeAddress>> names = updateReference ? NamesOfSheet() : null;
             for (int i = Sheet.NumMergedRegions - 1; i >= 0; i--)
             {
                 CellRangeAddress m = Sheet.GetMergedRegion(i);
@@ -170,6 +171,37 @@ namespace Aspose.Cells
             int end = Math.Min(last, Sheet.LastRowNum);
             for (int r = rowIndex; r <= end; r++) { IRow row = Sheet.GetRow(r); if (row != null) Sheet.RemoveRow(row); }
             if (last + 1 <= Sheet.LastRowNum) Sheet.ShiftRows(last + 1, Sheet.LastRowNum, -totalRows, true, false);
+            if (names == null) return;
+            // Names follow their rows: below the deleted block they move up, inside it they become #REF!.
+            foreach (var kv in names)
+            {
+                CellRangeAddress a = kv.Value;
+                int top = a.FirstRow, bottom = a.LastRow;
+                if (bottom < rowIndex) continue;
+                if (top > last) { top -= totalRows; bottom -= totalRows; }
+                else if (top >= rowIndex && bottom <= last) { kv.Key.RefersToFormula = SheetPrefix() + "#REF!"; continue; }
+                else { top = Math.Min(top, rowIndex); bottom = bottom > last ? bottom - totalRows : rowIndex - 1; }
+                kv.Key.RefersToFormula = SheetPrefix() + new AreaReference(new CellReference(top, a.FirstColumn, true, true),
+                    new CellReference(bottom, a.LastColumn, true, true), Owner.Owner.Book.SpreadsheetVersion).FormatAsString();
+            }
+        }
+
+        private string SheetPrefix() { return "'" + Sheet.SheetName.Replace("'", "''") + "'!"; }
+
+        /// <summary>The workbook names that refer to a block of this sheet, with that block.</summary>
+        private List<KeyValuePair<IName, CellRangeAddress>> NamesOfSheet()
+        {
+            var list = new List<KeyValuePair<IName, CellRangeAddress>>();
+            foreach (IName n in Owner.Owner.Book.GetAllNames())
+            {
+                string f = n.RefersToFormula;
+                if (string.IsNullOrEmpty(f) || !f.Contains("!") || f.Contains("#REF!")) continue;
+                string sheetName = f.Substring(0, f.LastIndexOf('!')).Trim('\'');
+                if (sheetName != Sheet.SheetName) continue;
+                try { list.Add(new KeyValuePair<IName, CellRangeAddress>(n, CellRangeAddress.ValueOf(f.Substring(f.LastIndexOf('!') + 1).Replace("$", "")))); }
+                catch (Exception) { }
+            }
+            return list;
         }
 
         public void DeleteRow(int rowIndex) { DeleteRows(rowIndex, 1, true); }
@@ -632,7 +664,7 @@ namespace Aspose.Cells
                 n.NameName = value;
                 var area = new AreaReference(new CellReference(FirstRow, FirstColumn, true, true),
                     new CellReference(FirstRow + RowCount - 1, FirstColumn + ColumnCount - 1, true, true),
-                    wb is NPOI.HSSF.UserModel.HSSFWorkbook ? NPOI.SS.SpreadsheetVersion.EXCEL97 : NPOI.SS.SpreadsheetVersion.EXCEL2007);
+                    wb.SpreadsheetVersion);
                 n.RefersToFormula = "'" + owner.Sheet.SheetName.Replace("'", "''") + "'!" + area.FormatAsString();
                 name = value;
             }

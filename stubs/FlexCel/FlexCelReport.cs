@@ -191,7 +191,7 @@ namespace FlexCel.Report
                     if (name == null || name.Length <= 4 || !name.StartsWith("__") || !name.EndsWith("__")) continue;
                     if (n.SheetIndex >= 0 && n.SheetIndex != sheetIndex) continue;
                     string formula = n.RefersToFormula;
-                    if (string.IsNullOrEmpty(formula)) continue;
+                    if (string.IsNullOrEmpty(formula) || formula.Contains("#REF!")) continue;
                     string sheetName = formula.Contains("!") ? formula.Substring(0, formula.LastIndexOf('!')).Trim('\'') : sheet.SheetName;
                     if (!string.Equals(sheetName, sheet.SheetName, StringComparison.OrdinalIgnoreCase)) continue;
                     CellRangeAddress area;
