@@ -300,6 +300,10 @@ sealed partial class Session
                 break;
             case "SELECT":
                 if (AssignSelect(t, s)) return;
+                if (fmtonly) { var f = Subst(t, s); Data(f, s, 0xC1, "SELECT * FROM (" + Sql.Rewrite(f) + ") tds_q LIMIT 0"); return; }
+                break;
+            case "INSERT":
+                if (t.Count > 2 && t[1].Is("BULK")) { InsertBulk(t); return; }
                 break;
         }
         int cmd = k switch { "SELECT" => 0xC1, "INSERT" => 0xC3, "DELETE" => 0xC4, "UPDATE" => 0xC5, "WITH" => 0xC1, _ => 0 };
@@ -336,7 +340,14 @@ sealed partial class Session
                     if (r.FieldCount == 0) continue;
                     var cols = new List<Column>();
                     var rows = new List<object[]>();
-                    for (int i = 0; i < r.FieldCount; i++) cols.Add(new Column { Name = r.GetName(i), Kind = KindOf(r.GetDataTypeName(i)) });
+                    for (int i = 0; i < r.FieldCount; i++)
+                    {
+                        string ty = r.GetDataTypeName(i);
+                        var c = new Column { Name = r.GetName(i), Kind = KindOf(ty) };
+                        var m = System.Text.RegularExpressions.Regex.Match(ty, @"^numeric\(\d+,(\d+)\)");
+                        if (m.Success) { c.Scale = byte.Parse(m.Groups[1].Value); c.ScaleFixed = true; }
+                        cols.Add(c);
+                    }
                     while (r.Read())
                     {
                         var row = new object[r.FieldCount];
@@ -418,7 +429,7 @@ sealed partial class Session
             var c = cols[i];
             if (c.Name == "?column?") c.Name = "";
             else if (local.TryGetValue(c.Name, out var n) || Names.TryGetValue(c.Name, out n)) c.Name = n;
-            if (c.Kind == ColKind.Decimal)
+            if (c.Kind == ColKind.Decimal && !c.ScaleFixed)
             {
                 int sc = 0;
                 foreach (var r in rows) if (r[i] is decimal d) sc = Math.Max(sc, (decimal.GetBits(d)[3] >> 16) & 0xFF);
@@ -496,6 +507,7 @@ sealed partial class Session
             return;
         }
         if (t.Count > 2 && t[1].Is("NOCOUNT")) nocount = t[2].Is("ON");
+        if (t.Count > 2 && t[1].Is("FMTONLY")) fmtonly = t[2].Is("ON");
     }
 
     // SELECT @a = x, @b = y FROM ... : the last row's values go to the variables.

@@ -149,6 +149,7 @@ sealed partial class Session
         }
         Var ret = null;
         if (t[i].Kind == K.Var && t[i + 1].IsOp("=")) { ret = s.Vars[t[i].T]; i += 2; }
+        while (t[i].IsOp(".")) i++;
         string name = t[NameAt(t, ref i)].T;
         var args = new List<Arg>();
         if (i < t.Count)
@@ -173,6 +174,11 @@ sealed partial class Session
         if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
         {
             ExecuteSql(args);
+            return;
+        }
+        if (name.StartsWith("sp_tablecollations", StringComparison.OrdinalIgnoreCase))
+        {
+            TableCollations(Convert.ToString(args[0].Value));
             return;
         }
         int rc = CallProc(FindProc(name), args, s);

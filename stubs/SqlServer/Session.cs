@@ -19,7 +19,7 @@ sealed partial class Session
     NpgsqlConnection pg;
     string user, password, database;
     TdsWriter w;
-    bool nocount;
+    bool nocount, fmtonly;
     int tranCount;
     long tranId;
     int procDepth;
@@ -52,6 +52,7 @@ sealed partial class Session
                     case 0x01: Batch(data); break;
                     case 0x03: Rpc(data); break;
                     case 0x0E: TransactionRequest(data); break;
+                    case 0x07: BulkLoad(data); break;
                     case 0x06: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); break;
                     default: w.Error(4002, "The incoming tabular data stream (TDS) protocol stream is incorrect."); w.Done(0xFD, TdsWriter.DoneError, 0, 0); break;
                     }
@@ -232,7 +233,7 @@ sealed partial class Session
     {
         if (tranCount > 0) { tranCount = 0; Exec("ROLLBACK"); }
         Exec("DISCARD TEMP");
-        nocount = false;
+        nocount = fmtonly = false;
         w.EnvBytes(18, Array.Empty<byte>(), Array.Empty<byte>());
     }
 

@@ -12,7 +12,7 @@ sealed class Column
     public string Name = "";
     public ColKind Kind;
     public byte Scale;
-    public bool Max;
+    public bool ScaleFixed, Max;
 }
 
 sealed class TdsStream
