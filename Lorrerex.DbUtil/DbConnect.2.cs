@@ -42,6 +42,24 @@ namespace Lorrerex.DbUtil
 
         public DataSet dbDataSet = new DataSet();
 
+        protected IDbCommand myCommand;
+        /// <summary>
+        /// The command settings the calls take over: a CommandTimeout set here (0 = no limit)
+        /// applies to the statements run after it.
+        /// </summary>
+        public IDbCommand MyCommand
+        {
+            get
+            {
+                if (myCommand == null)
+                {
+                    myCommand = new SqlCommand();
+                    myCommand.CommandTimeout = iTimeout;
+                }
+                return myCommand;
+            }
+        }
+
         protected string sIsEncrypt = "F";
         /// <summary>
         /// "F" for a plain database, "T" or a key name where columns are kept encrypted; read by the
@@ -219,7 +237,7 @@ namespace Lorrerex.DbUtil
 
             cmd.CommandText = SQL;
             cmd.CommandType = commandType;
-            cmd.CommandTimeout = iTimeout;
+            cmd.CommandTimeout = myCommand != null ? myCommand.CommandTimeout : iTimeout;
             cmd.Connection = dbConn;
 
             IDbTransaction live = LiveTransaction(trans);

@@ -21,3 +21,11 @@ namespace Lorrerex.eSolution.Class.PayrollCore.Misc { internal static class Name
 namespace Lorrerex.eSolution.Class.PayrollCore.SalCalc { internal static class NamespaceMarker { } }
 namespace Lorrerex.eSolution.Class.WCAEnforcement { internal static class NamespaceMarker { } }
 namespace Lorrerex.eSolution.Class.ePayroll.Iras.Report { internal static class NamespaceMarker { } }
+
+namespace Lorrerex.eSolution.Class
+{
+    /// <summary>
+    /// Named by a "using static" line (005 GLBAL.16); nothing of it is used.
+    /// </summary>
+    public static class QueryBuilder { }
+}
