@@ -8,6 +8,7 @@ dotnet build Lorrerex.ePayroll.sln -nologo -v:q
 mkdir -p host/run/tmp
 export MONO_IOMAP=all
 host/stop.sh >/dev/null 2>&1 || true
+stubs/SqlServer/run.sh
 apps="/ePayroll:$root/019_LorrerexeSolutionePayroll/src"
 nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
     /logfile="$root/host/run/fastcgi.log" >host/run/fastcgi.out 2>&1 &

@@ -4,4 +4,5 @@ cd "$(dirname "$0")/.."
 [ -f host/run/nginx.pid ] && nginx -p "$PWD/host/" -c nginx.conf -s stop
 [ -f host/run/fastcgi.pid ] && kill "$(cat host/run/fastcgi.pid)" 2>/dev/null
 rm -f host/run/fastcgi.pid
+stubs/SqlServer/stop.sh
 exit 0
