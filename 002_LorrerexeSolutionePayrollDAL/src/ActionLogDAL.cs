@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {

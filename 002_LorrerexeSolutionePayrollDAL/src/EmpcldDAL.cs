@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 namespace Lorrerex.eSolution.ePayroll.DAL
 {

@@ -7,9 +7,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        Dictionary<string, object> param;
         //Terminated Employment Report
         public DataTable LoadTerminatedEmployeebyQueryandPeriod(Query query, Period period, DbConnect dbconn)
         {

@@ -6,9 +6,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        Dictionary<string, object> param = null;
 
         public DataTable LoadTaxAmountbyQueryandPeriod(Lorrerex.eSolution.ePayroll.BO.Query query, Period period, DbConnect dbconn, string TypeOfReport = "A2")
         {

@@ -8,9 +8,8 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        Dictionary<string, object> param;
 
         private static string SqlInList(Dictionary<string, object> values, string paramSyntax, string prefix, string list)
         {

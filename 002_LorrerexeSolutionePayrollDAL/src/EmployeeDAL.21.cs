@@ -9,9 +9,8 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        private Dictionary<string, object> param;
 
         public string TMSPayrollSummaryCount(Period period, Cycle cycle, ReportUtility reportUtil, Query query, DbConnect dbconn)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
-using Microsoft.Data.SqlClient;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DAL

@@ -15,9 +15,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        Dictionary<string, object> param = null;
 
         #region Salary
         public double GetDailyRate(Employee empobj, string COUNTRY, string PROFILECODE,IDbConnection CONN,IDbTransaction TRAN)

@@ -7,9 +7,8 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        private Dictionary<string, object> param;
 
         public DataTable GetEmployeeInfoforIR8AReport(DbConnect dbconn, Dictionary<string, object> param, string tableName = null)
         {

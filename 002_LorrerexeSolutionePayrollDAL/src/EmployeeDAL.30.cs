@@ -13,9 +13,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// Perform Create, Archive, Show the list.
     /// Employee List, View All Employees' Information, Terminate,...
     /// </summary>
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        private Dictionary<string, object> param;
 
         /// <summary>
         /// Insert Employee Information

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Lorrerex.eSolution.Class;
-using ePayroll.BO.ImpMng;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 

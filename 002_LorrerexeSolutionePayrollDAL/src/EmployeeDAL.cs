@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// connection's current transaction (dbTrans). Each method returns 0 on success and reports
     /// failure by throwing.
     /// </summary>
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
 
         /// <summary>

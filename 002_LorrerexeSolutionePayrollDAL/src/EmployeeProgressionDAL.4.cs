@@ -5,7 +5,7 @@
 /// </summary>
 using System;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Collections.Generic;
@@ -17,14 +17,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// <summary>
     /// Employee Data Access Layer
     /// </summary>
-    public  class EmployeeProgressionDAL
+    public  partial class EmployeeProgressionDAL
     {
-        /// <summary>
-        /// Shared by all methods and set to null after each call, so one instance must serve only
-        /// one call at a time.
-        /// </summary>
-        private Dictionary<string, object> param;
-
         public DataTable LoadCareerDataByAutoID(EmployeeProgression emppors, DbConnect dbconn)
         {
             //  Declare variable

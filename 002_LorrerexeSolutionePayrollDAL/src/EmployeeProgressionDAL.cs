@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.DAL.Helper;
 using System.Data.SqlClient;
 
 

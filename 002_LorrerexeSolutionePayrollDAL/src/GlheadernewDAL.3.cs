@@ -1,10 +1,7 @@
-using Lorrerex.eSolution.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
-using Microsoft.Data.SqlClient;
-using Lorrerex.Util_Messages;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil;
-using Lorrerex.Util_Mgrs;
 using System.Data.Common;
 using System.Data;
 

@@ -15,11 +15,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// per category. Every method rebuilds the shared param field, so one instance must not be used
     /// by two calls at once.
     /// </summary>
-    public class GlheadernewDAL
+    public partial class GlheadernewDAL
     {
         #region Declaration
 
-        private Dictionary<string, object> param;
 
         #endregion
 

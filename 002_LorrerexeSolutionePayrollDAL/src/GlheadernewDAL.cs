@@ -1,5 +1,4 @@
-using DbUtil;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;

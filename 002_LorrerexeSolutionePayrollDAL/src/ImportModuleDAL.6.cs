@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.eSecurity.BO;
 
 
 namespace Lorrerex.eSolution.ePayroll.DAL

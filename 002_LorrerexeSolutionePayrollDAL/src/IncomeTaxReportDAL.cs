@@ -1,6 +1,6 @@
 #region Using Directives
 
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -1084,7 +1084,7 @@ SET NOCOUNT OFF;";
     {
       #region SQL
 
-      using (SqlBulkCopy bulkCopy = new SqlBulkCopy(dbconn.dbConn, SqlBulkCopyOptions.Default, dbconn.dbTrans))
+      using (SqlBulkCopy bulkCopy = new SqlBulkCopy((SqlConnection)dbconn.dbConn, SqlBulkCopyOptions.Default, (SqlTransaction)dbconn.dbTrans))
       {
         DataRow[] rowArray = dt.Select();
         bulkCopy.DestinationTableName = "dbo.EABenefit";
@@ -1096,7 +1096,7 @@ SET NOCOUNT OFF;";
 
     public void EABenefit_Insert_Batch_MY(DbConnect dbconn, DataTable dt)
     {
-      using (SqlBulkCopy bulkCopy = new SqlBulkCopy(dbconn.dbConn, SqlBulkCopyOptions.Default, dbconn.dbTrans))
+      using (SqlBulkCopy bulkCopy = new SqlBulkCopy((SqlConnection)dbconn.dbConn, SqlBulkCopyOptions.Default, (SqlTransaction)dbconn.dbTrans))
       {
         DataRow[] rowArray = dt.Select();
         DataTableReader dtsrc = dt.CreateDataReader();
@@ -1268,7 +1268,7 @@ SET NOCOUNT OFF;";
     {
       #region SQL
 
-      using (SqlBulkCopy bulkCopy = new SqlBulkCopy(dbconn.dbConn, SqlBulkCopyOptions.Default, dbconn.dbTrans))
+      using (SqlBulkCopy bulkCopy = new SqlBulkCopy((SqlConnection)dbconn.dbConn, SqlBulkCopyOptions.Default, (SqlTransaction)dbconn.dbTrans))
       {
         DataRow[] rowArray = dt.Select();
         bulkCopy.DestinationTableName = "dbo.EABenefitDetail";

@@ -5,7 +5,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class LhdnDAL
+    public partial class LhdnDAL
     {
         public DataTable GetCP21(DbConnect dbconn, Dictionary<string, object> param)
         {

@@ -5,10 +5,6 @@ using System.Data;
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
     using Lorrerex.DbUtil;
-	using Lorrerex.Common;
-	using Lorrerex.Common.Collection;
-	using Lorrerex.Common.Logging;
-	using Lorrerex.WorkflowEngine.Core;
 
 	public partial class LhdnDAL
     {

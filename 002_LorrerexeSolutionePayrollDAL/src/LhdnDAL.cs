@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class LhdnDAL
+    public partial class LhdnDAL
     {
         public DataTable GetCP22A(DbConnect dbconn, Dictionary<string, object> param)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using Lorrerex.Base;
 using System.Data;
 
 namespace Lorrerex.eSolution.ePayroll.DAL

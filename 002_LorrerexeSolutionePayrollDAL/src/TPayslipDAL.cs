@@ -4,8 +4,6 @@ using System.Linq;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BAL.Core;
-using ObjectLayer.DataAccess.Utility;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DAL

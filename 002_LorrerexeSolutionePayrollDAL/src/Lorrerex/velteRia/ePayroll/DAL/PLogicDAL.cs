@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.BO;
 
 #endregion
 
-namespace Lorrerex.velteRia.ePayroll.DAL
+namespace Lorrerex.eSolution.ePayroll.DAL
 {
     /// <summary>
     /// Data access for PLogic rows, which are the processing-logic types that headers refer to

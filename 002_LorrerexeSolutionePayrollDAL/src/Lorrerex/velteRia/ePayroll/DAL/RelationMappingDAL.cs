@@ -4,11 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.velteRia.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.BO;
 
 #endregion
 
-namespace Lorrerex.velteRia.ePayroll.DAL
+namespace Lorrerex.eSolution.ePayroll.DAL
 {
     /// <summary>
     /// Data access for RelationMapping rows, each of which pairs a column in a first table with a
