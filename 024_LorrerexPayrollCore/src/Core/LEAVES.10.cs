@@ -841,7 +841,7 @@ namespace Lorrerex.PayrollCore.Core
 
             if (NBALANCE > 0)
             {
-                UpdateAllownace();
+                UpdateAllow();
             }
         }
 

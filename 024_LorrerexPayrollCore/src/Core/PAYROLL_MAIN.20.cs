@@ -599,7 +599,7 @@ namespace Lorrerex.PayrollCore.Core
                         // The bulk copy shares DBCONNECT's connection and transaction, so it
                         // commits or rolls back with the deletes. Constraints are checked and
                         // triggers fire just as they would for normal inserts.
-                        Microsoft.Data.SqlClient.SqlBulkCopy sqlBC = new Microsoft.Data.SqlClient.SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)DBCONNECT.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.CheckConstraints | Microsoft.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)DBCONNECT.dbTrans);
+                        System.Data.SqlClient.SqlBulkCopy sqlBC = new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)DBCONNECT.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.CheckConstraints | System.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)DBCONNECT.dbTrans);
                         sqlBC.DestinationTableName = tbl_name;
 
                         // Add your column mappings here

@@ -540,7 +540,7 @@ namespace Lorrerex.PayrollCore.Core
             oDbConnect.dbTrans = TRANSACTIONS;
             oDbConnect.DbSource = DbUtil.eDataSource.DB_CURRENT;
             oDbConnect.ExecuteScalar("SELECT Count(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'dbo' AND " +
-                " TABLE_NAME = 'BONUS_RPT'", false, out obj);
+                " TABLE_NAME = 'BONUS_RPT'", false, ref obj);
             if (obj == 1)
                 oDbConnect.ExecuteNonQuery("DELETE FROM BONUS_RPT WHERE USERID=" + oDbConnect.GetParamSyntax() + "USERID"
                     , false, FilterWhat);

@@ -4,6 +4,7 @@ using System.Timers;
 using System.Collections.Generic;
 using System.Configuration;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.Reports;
 using System.Text;
 using System.Globalization;
 using System.Linq;
@@ -437,7 +438,7 @@ namespace Lorrerex.PayrollCore.Core
 
             GlobalParam globalPram = new GlobalParam();
             globalPram.cCompany = _COMPANYCODE;
-            globalPram.profileCode = _PROFILECODE;
+            globalPram.profilecode = _PROFILECODE;
             globalPram.sCompanyCode = _COMPANYCODE;
             globalPram.sCycle = _CYCLE;
             Nsp.gParam = globalPram;

@@ -195,6 +195,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			return bSuccess;
 		}
 
+		public virtual void Save()
+		{
+			// A process message: MSG, TRANSTAMP, PERIOD, CYCLE, TABLE_NAME and TRANSTYPE.
+			Save(2);
+		}
+
 		/// <summary>
 		/// Commands are created only for the row states found in the table. Their values come from
 		/// the param dictionary, which holds the last value assigned through each property, not

@@ -1321,6 +1321,15 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         #region CRUD Methods
         /// <summary>
+        /// Save with no selection of its own: inserts take the full column list. The pay run calls
+        /// it after marking rows with DeleteCurrentRow.
+        /// </summary>
+        public virtual void Save()
+        {
+            Save(0);
+        }
+
+        /// <summary>
         /// Pushes pending row changes to the database. Insert, update and delete commands are built
         /// only for the row states present, and all of them take their values from the param
         /// dictionary (the last values given to the property setters), not from each row. After a
