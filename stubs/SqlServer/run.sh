@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the SQL Server stand-in on 127.0.0.1:1433: a private PostgreSQL cluster (run/pgdata, 127.0.0.1:5433),
+# Starts the SQL Server stand-in on 127.0.0.1:1433: a private PostgreSQL cluster (run/pg, 127.0.0.1:5433),
 # then the TDS server in the background. On the first start it creates the company database and loads the
 # schema, procedures and seed (db/*.sql) through the stand-in itself.
 # Settings (environment): SQL_LOGIN, SQL_PASSWORD, SQL_DATABASE (the company key), PG_PORT.
@@ -15,17 +15,23 @@ pgbin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
 mkdir -p "$run"
 
 as_pg() { if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$@"; else "$@"; fi; }
-psql_admin() { as_pg "$pgbin/psql" -X -q -v ON_ERROR_STOP=1 -h "$run" -p "$pgport" -U postgres "$@"; }
+# the cluster lives in run/pg (owned by postgres when started as root); where postgres cannot reach
+# the checkout (a home folder closed to others), in /var/tmp instead
+pg=$run/pg
+if [ "$(id -u)" = 0 ]; then
+    mkdir -p "$pg" && chown postgres "$pg"
+    runuser -u postgres -- test -w "$pg" || { pg=/var/tmp/epayroll-sqlserver-pg; mkdir -p "$pg"; chown postgres "$pg"; }
+fi
+echo "$pg" >"$run/pgdir"
+psql_admin() { as_pg "$pgbin/psql" -X -q -v ON_ERROR_STOP=1 -h "$pg" -p "$pgport" -U postgres "$@"; }
 
-if [ ! -f "$run/pgdata/PG_VERSION" ]; then
-    mkdir -p "$run/pgdata"
-    [ "$(id -u)" = 0 ] && chown postgres "$run" "$run/pgdata"
-    as_pg "$pgbin/initdb" -D "$run/pgdata" -U postgres -E UTF8 --locale=C.UTF-8 \
+if [ ! -f "$pg/data/PG_VERSION" ]; then
+    as_pg "$pgbin/initdb" -D "$pg/data" -U postgres -E UTF8 --locale=C.UTF-8 \
         --auth-local=trust --auth-host=scram-sha-256 >"$run/initdb.log"
 fi
-if ! as_pg "$pgbin/pg_ctl" -D "$run/pgdata" status >/dev/null 2>&1; then
-    as_pg "$pgbin/pg_ctl" -D "$run/pgdata" -l "$run/postgres.log" -w \
-        -o "-p $pgport -k $run -c listen_addresses=127.0.0.1" start >/dev/null
+if ! as_pg "$pgbin/pg_ctl" -D "$pg/data" status >/dev/null 2>&1; then
+    as_pg "$pgbin/pg_ctl" -D "$pg/data" -l "$pg/postgres.log" -w \
+        -o "-p $pgport -k $pg -c listen_addresses=127.0.0.1" start >/dev/null
 fi
 if [ "$(psql_admin -d template1 -tAc "SELECT 1 FROM pg_extension WHERE extname = 'citext'")" != 1 ]; then
     psql_admin -d template1 -1 -f "$here/prelude.sql"

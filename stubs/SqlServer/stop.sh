@@ -8,8 +8,9 @@ if [ -f "$run/sqlserver.pid" ]; then
 fi
 [ "${1:-}" = "--server-only" ] && exit 0
 pgbin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
-if [ -f "$run/pgdata/PG_VERSION" ]; then
-    if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$pgbin/pg_ctl" -D "$run/pgdata" -m fast stop >/dev/null 2>&1 || true
-    else "$pgbin/pg_ctl" -D "$run/pgdata" -m fast stop >/dev/null 2>&1 || true; fi
+pg=$(cat "$run/pgdir" 2>/dev/null || echo "$run/pg")
+if [ -f "$pg/data/PG_VERSION" ]; then
+    if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$pgbin/pg_ctl" -D "$pg/data" -m fast stop >/dev/null 2>&1 || true
+    else "$pgbin/pg_ctl" -D "$pg/data" -m fast stop >/dev/null 2>&1 || true; fi
 fi
 exit 0
