@@ -149,6 +149,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         private readonly FormulaFieldDefinitions _formulaFields = new FormulaFieldDefinitions();
         private readonly ParameterFieldDefinitions _parameterFields;
         private readonly SortFields _sortFields = new SortFields();
+        private readonly Groups _groups = new Groups();
 
         internal DataDefinition(ParameterFields parameters)
         {
@@ -169,6 +170,50 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             get { return _sortFields; }
         }
+
+        public Groups Groups
+        {
+            get { return _groups; }
+        }
+
+        /// <summary>The order of a data table's rows: by the group fields, then by the sort fields.</summary>
+        internal string SortExpression(DataTable table)
+        {
+            List<string> keys = new List<string>();
+            foreach (Group group in _groups.Items)
+                if (group.ConditionField != null && table.Columns.Contains(group.ConditionField.Name))
+                    keys.Add("[" + group.ConditionField.Name + "] ASC");
+            foreach (SortField sort in _sortFields.Items)
+                if (sort.Field != null && table.Columns.Contains(sort.Field.Name))
+                    keys.Add("[" + sort.Field.Name + "]" + (sort.SortDirection == SortDirection.DescendingOrder ? " DESC" : " ASC"));
+            return string.Join(", ", keys.ToArray());
+        }
+    }
+
+    /// <summary>The groups of the report, outermost first.</summary>
+    public class Groups
+    {
+        internal readonly List<Group> Items = new List<Group>();
+
+        public int Count
+        {
+            get { return Items.Count; }
+        }
+
+        public Group this[int index]
+        {
+            get
+            {
+                while (Items.Count <= index) Items.Add(new Group());
+                return Items[index];
+            }
+        }
+    }
+
+    public class Group
+    {
+        /// <summary>The field whose values the rows are grouped by.</summary>
+        public FieldDefinition ConditionField { get; set; }
     }
 
     public class FormulaFieldDefinitions : NamedItems<FormulaFieldDefinition>
@@ -215,32 +260,23 @@ namespace CrystalDecisions.CrystalReports.Engine
         }
     }
 
-    /// <summary>The fields the first data table is sorted by, in order.</summary>
+    /// <summary>The fields the rows are sorted by, in order.</summary>
     public class SortFields
     {
-        private readonly List<SortField> _items = new List<SortField>();
+        internal readonly List<SortField> Items = new List<SortField>();
 
         public int Count
         {
-            get { return _items.Count; }
+            get { return Items.Count; }
         }
 
         public SortField this[int index]
         {
             get
             {
-                while (_items.Count <= index) _items.Add(new SortField());
-                return _items[index];
+                while (Items.Count <= index) Items.Add(new SortField());
+                return Items[index];
             }
-        }
-
-        internal string SortExpression(DataTable table)
-        {
-            List<string> keys = new List<string>();
-            foreach (SortField sort in _items)
-                if (sort.Field != null && table.Columns.Contains(sort.Field.Name))
-                    keys.Add("[" + sort.Field.Name + "]" + (sort.SortDirection == SortDirection.DescendingOrder ? " DESC" : " ASC"));
-            return string.Join(", ", keys.ToArray());
         }
     }
 
@@ -261,7 +297,10 @@ namespace CrystalDecisions.CrystalReports.Engine
         public string Name { get; private set; }
     }
 
-    /// <summary>The report's data: one table per data table given to SetDataSource.</summary>
+    /// <summary>
+    /// The report's tables. With no layout to read, a table is known by its name (or position) only, and its
+    /// fields by theirs: the data given to SetDataSource, before or after, decides what they hold.
+    /// </summary>
     public class Database
     {
         private readonly DataSet _data;
@@ -293,52 +332,40 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public Table this[int index]
         {
-            get { return new Table(_data.Tables[index]); }
+            get { return new Table(index < _data.Tables.Count ? _data.Tables[index].TableName : "Table" + (index == 0 ? "" : index.ToString())); }
         }
 
         public Table this[string name]
         {
-            get { return new Table(_data.Tables[name]); }
+            get { return new Table(name); }
         }
     }
 
     public class Table
     {
-        private readonly DataTable _table;
-
-        internal Table(DataTable table)
+        internal Table(string name)
         {
-            _table = table;
+            Name = name;
         }
 
-        public string Name
-        {
-            get { return _table.TableName; }
-        }
+        public string Name { get; private set; }
 
-        /// <summary>The fields of the table, by column name.</summary>
+        /// <summary>The fields of the table, by name.</summary>
         public DatabaseFieldDefinitions Fields
         {
-            get { return new DatabaseFieldDefinitions(_table); }
+            get { return new DatabaseFieldDefinitions(); }
         }
     }
 
     public class DatabaseFieldDefinitions
     {
-        private readonly DataTable _table;
-
-        internal DatabaseFieldDefinitions(DataTable table)
+        internal DatabaseFieldDefinitions()
         {
-            _table = table;
         }
 
         public FieldDefinition this[string name]
         {
-            get
-            {
-                if (!_table.Columns.Contains(name)) throw new ArgumentException("The table " + _table.TableName + " has no field " + name + ".");
-                return new FieldDefinition(_table.Columns[name].ColumnName);
-            }
+            get { return new FieldDefinition(name); }
         }
     }
 

@@ -208,13 +208,13 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
         }
 
-        /// <summary>The data tables, sorted by the sort fields set on the report.</summary>
+        /// <summary>The data tables, in the order of the report's groups and sort fields.</summary>
         internal IEnumerable<DataTable> Tables()
         {
             for (int i = 0; i < _data.Tables.Count; i++)
             {
                 DataTable table = _data.Tables[i];
-                string sort = i == 0 ? _dataDefinition.SortFields.SortExpression(table) : string.Empty;
+                string sort = _dataDefinition.SortExpression(table);
                 if (sort.Length > 0)
                 {
                     table = table.Copy();

@@ -25,6 +25,24 @@ namespace Infragistics.WebUI.WebSchedule
             set { ViewState["Value"] = value == null || value is DBNull ? null : (object)Convert.ToDateTime(value); }
         }
 
+        /// <summary>What the chooser shows when no date is chosen.</summary>
+        public string NullDateLabel
+        {
+            get { return (string)(ViewState["NullDateLabel"] ?? "NULL"); }
+            set { ViewState["NullDateLabel"] = value; }
+        }
+
+        /// <summary>The chosen date as text, or NullDateLabel when none is chosen.</summary>
+        public string Text
+        {
+            get { return Value == null ? NullDateLabel : ((DateTime)Value).ToString("d", CultureInfo.CurrentCulture); }
+            set
+            {
+                DateTime date;
+                Value = DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out date) ? (object)date : null;
+            }
+        }
+
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "date");
