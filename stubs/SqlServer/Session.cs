@@ -141,7 +141,7 @@ sealed partial class Session
         var cs = new NpgsqlConnectionStringBuilder
         {
             Host = PgHost, Port = PgPort, Username = user, Password = password, Database = db.ToLowerInvariant(),
-            CommandTimeout = 0, Timeout = 15
+            CommandTimeout = 0, Timeout = 15, SearchPath = "public, pg_catalog"
         };
         var c = new NpgsqlConnection(cs.ConnectionString);
         c.Open();

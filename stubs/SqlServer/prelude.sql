@@ -140,3 +140,8 @@ CREATE VIEW tds_information_schema.routines AS
     FROM tds_sys.objects WHERE type IN ('P', 'FN', 'IF');
 GRANT USAGE ON SCHEMA tds_sys, tds_information_schema TO PUBLIC;
 GRANT SELECT ON ALL TABLES IN SCHEMA tds_sys, tds_information_schema TO PUBLIC;
+
+-- SUM keeps the integer type of its argument as in T-SQL (the server puts public before pg_catalog on the
+-- search path, so these come before the built-in ones)
+CREATE AGGREGATE sum(integer) (SFUNC = int4pl, STYPE = integer);
+CREATE AGGREGATE sum(bigint) (SFUNC = int8pl, STYPE = bigint);
