@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public List<Bank> Bank { get; set; } = new List<Bank>();
 
         [DataMember]
-        public string BASE_WAGE { get; set; } = string.Empty;
+        public double BASE_WAGE { get; set; }
 
         [DataMember]
         public string Batch_group { get; set; } = string.Empty;

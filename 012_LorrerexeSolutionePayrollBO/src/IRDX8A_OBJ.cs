@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string ID_TYPE { get; set; } = string.Empty;
 
         [DataMember]
-        public int NO_OF_DAY { get; set; }
+        public double NO_OF_DAY { get; set; }
 
         [DataMember]
         public int NO_OF_EMP_SHARE { get; set; }

@@ -132,6 +132,12 @@ namespace Lorrerex.eSolution.ePayroll.BO
             get { return this._CompanyCode; }
         }
 
+        /// <summary>
+        /// The company the user signed in to.
+        /// </summary>
+        [DataMember()]
+        public string LoginCoCode { get; set; } = string.Empty;
+
 
         /// <summary>
         /// The setter accepts null, and the constructor's default is not restored afterwards.

@@ -1,3 +1,4 @@
+using System;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.BO
@@ -16,6 +17,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
 
         [Field("DBName", "DEFAULT")]
         public string DBName { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The lock settings are what an update changes; the three keys pick the row.
+        /// </summary>
+        [Field("IsDBLockedEnabled", "DEFAULT,UPDATE")]
+        public bool? IsDBLockedEnabled { get; set; }
+
+        [Field("DBLockEffDate", "DEFAULT,UPDATE")]
+        public DateTime? DBLockEffDate { get; set; }
 
         public UserDBAccessControl()
         {
