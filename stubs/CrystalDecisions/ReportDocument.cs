@@ -178,7 +178,10 @@ namespace CrystalDecisions.CrystalReports.Engine
             response.ContentType = PlainDocument.ContentType(formatType);
             response.AddHeader("Content-Disposition", (asAttachment ? "attachment" : "inline") + "; filename=" + attachmentName + PlainDocument.Extension(formatType));
             response.BinaryWrite(document);
-            response.End();
+            // The page renders nothing after the document, and the request ends once the page is done.
+            response.Flush();
+            response.SuppressContent = true;
+            if (HttpContext.Current != null) HttpContext.Current.ApplicationInstance.CompleteRequest();
         }
 
         /// <summary>Prints the plain document's lines on the printer named in PrintOptions.</summary>

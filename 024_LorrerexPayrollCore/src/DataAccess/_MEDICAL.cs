@@ -1146,59 +1146,6 @@ namespace Lorrerex.PayrollCore.DataAccess
 		#endregion
 
 		#region Dynamic Prepare Query Statements
-		/// <summary>
-		/// Builds an INSERT that uses each dictionary key both as the bracketed column name and as
-		/// the parameter name. Example: keys A and B give "INSERT INTO T([A],[B]) VALUES
-		/// (&lt;p&gt;A,&lt;p&gt;B)". Both loops enumerate the same dictionary, so the columns and
-		/// values stay in the same order.
-		/// </summary>
-		public string PrepareInsertStatement( string tableName, Dictionary<string, object> insertItems, Boolean bReturnLastID )
-		{
-			StringBuilder strBuilder = new StringBuilder( "INSERT INTO" );
-			strBuilder.Append( " " );
-			strBuilder.Append( tableName );
-			strBuilder.Append( "(" );
-			/// for insert keys
-			int count = insertItems.Count;
-			foreach ( KeyValuePair<string, object> items in insertItems )
-			{
-				strBuilder.Append( "[" );
-				strBuilder.Append( items.Key );
-				strBuilder.Append( "]" );
-				count--;
-				if ( count > 0 )
-					strBuilder.Append( "," );
-			}
-			strBuilder.Append( ") VALUES (" );
-			/// for insert values
-			count = insertItems.Count;
-			foreach ( KeyValuePair<string, object> items in insertItems )
-			{
-				strBuilder.Append( GetParamSyntax() );
-				strBuilder.Append( items.Key );
-				count--;
-				if ( count > 0 )
-					strBuilder.Append( "," );
-				else
-					strBuilder.Append( ")" );
-			}
-
-			// add last insert ID
-			if ( bReturnLastID == true )
-			{
-                // iDbSource picks the identity query. Values 1 and 2 append SCOPE_IDENTITY(), and
-                // 3 appends the Advantage LASTAUTOINC query. Any other value appends nothing, so
-                // no ID is returned.
-                switch (DbConnect.iDbSource)
-                {
-                    case 1: strBuilder.Append(";SELECT SCOPE_IDENTITY();"); break;
-                    case 2: strBuilder.Append(";SELECT SCOPE_IDENTITY();"); break;
-                    case 3: strBuilder.Append(";SELECT LASTAUTOINC(STATEMENT) FROM system.iota;"); break;
-                }
-			}
-
-			return strBuilder.ToString();
-		}
 
 		/// <summary>
 		/// Builds an UPDATE in which the keys are column names and also parameter names. A key

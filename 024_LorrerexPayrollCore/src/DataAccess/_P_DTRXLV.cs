@@ -677,62 +677,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             return (cmd);
         }
 
-        /// <summary>
-        /// Same as the overload below, with the statement that returns the new ID appended.
-        /// </summary>
-        public string PrepareInsertStatement(string tableName, Dictionary<string, object> insertItems)
-        {
-            return PrepareInsertStatement(tableName, insertItems, true);
-        }
 
 
-        /// <summary>
-        /// Each dictionary key is used both as a column name and as a parameter name. For keys A
-        /// and B, with the prefix p, the result is "INSERT INTO T([A],[B]) VALUES (pA,pB)". The
-        /// closing parenthesis is written after the last key.
-        /// </summary>
-        public string PrepareInsertStatement(string tableName, Dictionary<string, object> insertItems, bool bReturnLastID)
-        {
-            StringBuilder insert = new StringBuilder("INSERT INTO");
-            insert.Append(" "); insert.Append(tableName);
-            insert.Append("(");
-            int i = insertItems.Count;
-            foreach (KeyValuePair<string, object> item in insertItems)
-            {
-                insert.Append("["); insert.Append(item.Key); insert.Append("]");
-                i--;
-                if (i > 0) insert.Append(",");
-            }
-            insert.Append(") VALUES (");
-            i = insertItems.Count;
-            foreach (KeyValuePair<string, object> item in insertItems)
-            {
-                insert.Append(GetParamSyntax()); insert.Append(item.Key);
-                i--;
-                if (i > 0) insert.Append(",");
-                else insert.Append(")");
-            }
-            // The new-ID query depends on the data source. SQL Server sources use
-            // SCOPE_IDENTITY(), Advantage uses LASTAUTOINC(STATEMENT), and any other source gets
-            // no new-ID query.
-            if (bReturnLastID)
-            {
-                switch (DbConnect.iDbSource)
-                {
-                    case (int)DbConnect.DataSource.MS_SQL_DIRECT:
-                        insert.Append(";SELECT SCOPE_IDENTITY();");
-                        break;
-                    case (int)DbConnect.DataSource.MS_SQL_ODBC:
-                        insert.Append(";SELECT SCOPE_IDENTITY();");
-                        break;
-                    case (int)DbConnect.DataSource.ADVANTAGE:
-                        insert.Append(";SELECT LASTAUTOINC(STATEMENT) FROM system.iota;");
-                        break;
-                    default: break;
-                }
-            }
-            return (insert.ToString());
-        }
 
         /// <summary>
         /// Column names are bracketed and values become parameters named after the keys. For update

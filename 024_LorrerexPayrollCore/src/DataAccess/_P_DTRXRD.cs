@@ -695,58 +695,6 @@ public class _P_DTRXRD:myDBConnect
 	
 	#region Other Backend Functions
 	
-	/// <summary>
-	/// Each key is used both as the column name and as the parameter name. With keys A and B and
-	/// parameter prefix P this gives "INSERT INTO T([A],[B]) VALUES (PA,PB)".
-	/// </summary>
-	public string PrepareInsertStatement(string tableName, Dictionary<string, object> insertItems, bool bReturnLastID)
-	{
-		StringBuilder strBuilder = new StringBuilder("INSERT INTO");
-		strBuilder.Append(" ");
-		strBuilder.Append(tableName);
-		strBuilder.Append("(");
-		
-		int iCount = insertItems.Count;
-		
-		foreach(KeyValuePair<string, object> kvp in insertItems)
-		{
-			strBuilder.Append("[");
-			strBuilder.Append(kvp.Key);
-			strBuilder.Append("]");
-			iCount--;
-			if(iCount > 0) strBuilder.Append(",");
-		}
-		strBuilder.Append(") VALUES (");
-
-		iCount = insertItems.Count;
-		foreach(KeyValuePair<string, object> kvp in insertItems)
-		{
-			strBuilder.Append(GetParamSyntax());
-			strBuilder.Append(kvp.Key);
-			iCount--;
-			if(iCount > 0) strBuilder.Append(",");
-			else strBuilder.Append(")");
-		}
-
-		// When asked, a second statement is appended to read back the new identity value, in the
-		// syntax of the active database.
-		if(bReturnLastID)
-		{
-			switch(Lorrerex.DbUtil.DbConnect.iDbSource)
-			{
-				case (int)Lorrerex.DbUtil.CurrentDb.MSSQL:
-					strBuilder.Append(";SELECT SCOPE_IDENTITY();");
-					break;
-				case (int)Lorrerex.DbUtil.CurrentDb.POSTGRESQL:
-					strBuilder.Append(";SELECT SCOPE_IDENTITY();");
-					break;
-				case (int)Lorrerex.DbUtil.CurrentDb.ADVANTAGE:
-					strBuilder.Append(";SELECT LASTAUTOINC(STATEMENT) FROM system.iota;");
-					break;
-			}
-		}
-		return strBuilder.ToString();
-	}
 	
 	/// <summary>
 	/// Each key becomes "[key] = prefix+key". With a null condition dictionary no WHERE clause is

@@ -862,67 +862,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             return dbCommand;
         }
 
-        public string PrepareInsertStatement(string tableName, Dictionary<string, object> insertItems)
-        {
-            return PrepareInsertStatement(tableName, insertItems, true);
-        }
 
-        /// <summary>
-        /// Builds an INSERT whose column list and placeholders follow the dictionary's enumeration
-        /// order. Example: table "T" with keys A and B gives "INSERT INTO T([A],[B]) VALUES
-        /// (&lt;p&gt;A,&lt;p&gt;B)", where &lt;p&gt; is the provider's parameter prefix. An empty
-        /// dictionary yields "INSERT INTO T() VALUES (" with no closing parenthesis.
-        /// </summary>
-        public string PrepareInsertStatement(string tableName, Dictionary<string, object> insertItems, bool bReturnLastID)
-        {
-            System.Text.StringBuilder sqlCommand = new System.Text.StringBuilder("INSERT INTO");
-            sqlCommand.Append(" ");
-            sqlCommand.Append(tableName);
-            sqlCommand.Append("(");
-            int var = insertItems.Count;
-            foreach (KeyValuePair<string, object> pair in insertItems)
-            {
-                sqlCommand.Append("[");
-                sqlCommand.Append(pair.Key);
-                sqlCommand.Append("]");
-                // The countdown puts a comma after every name except the last. With 3 items, var
-                // becomes 2, 1 and 0, so there are two commas.
-                if (--var > 0)
-                    sqlCommand.Append(",");
-            }
-            sqlCommand.Append(") VALUES (");
-            var = insertItems.Count;
-            foreach (KeyValuePair<string, object> pair in insertItems)
-            {
-                sqlCommand.Append(base.GetParamSyntax());
-                sqlCommand.Append(pair.Key);
-                if (--var > 0)
-                    sqlCommand.Append(",");
-                else
-                    sqlCommand.Append(")");
-            }
-            if (bReturnLastID)
-            {
-                // When the new identity is requested, a follow-up SELECT is appended in the
-                // dialect chosen by DbConnect.iDbSource. Any source value other than 1, 2 or 3
-                // adds nothing.
-                switch (DbConnect.iDbSource)
-                {
-                    case 1: //MsSQL
-                        sqlCommand.Append(";SELECT SCOPE_IDENTITY();");
-                        break;
-                    case 2:
-                        sqlCommand.Append(";SELECT SCOPE_IDENTITY();");
-                        break;
-                    case 3:
-                        // This is the Advantage Database Server form, returning the last
-                        // auto-increment value produced by this statement.
-                        sqlCommand.Append(";SELECT LASTAUTOINC(STATEMENT) FROM system.iota;");
-                        break;
-                }
-            }
-            return sqlCommand.ToString();
-        }
 
         /// <summary>
         /// Builds "UPDATE t SET [k] = &lt;p&gt;k, ..." with an optional WHERE of "[k] = &lt;p&gt;k"
