@@ -11,7 +11,7 @@ namespace Lorrerex.WebUtil
     /// appSettings "SecurityKey", MD5-hashed when useHashing; without the setting this throws.
     /// One text always gives the same cipher text, so stored passwords are compared encrypted.
     /// </summary>
-    public static class CryptorEngine
+    public class CryptorEngine
     {
         public static string Encrypt(string toEncrypt, bool useHashing)
         {
