@@ -145,3 +145,49 @@ GRANT SELECT ON ALL TABLES IN SCHEMA tds_sys, tds_information_schema TO PUBLIC;
 -- search path, so these come before the built-in ones)
 CREATE AGGREGATE sum(integer) (SFUNC = int4pl, STYPE = integer);
 CREATE AGGREGATE sum(bigint) (SFUNC = int8pl, STYPE = bigint);
+
+-- FORMAT(value, '.NET format'[, culture]) for dates ('dd/MM/yyyy', 'MMM yyyy', ...) and numbers ('#,0.00', '#0', 'N2')
+CREATE FUNCTION format(timestamp, text, text DEFAULT NULL) RETURNS text LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE f text := $2; o text := ''; i integer := 1; c text; n integer;
+BEGIN
+    IF $1 IS NULL OR f IS NULL THEN RETURN NULL; END IF;
+    WHILE i <= length(f) LOOP
+        c := substr(f, i, 1); n := 1;
+        WHILE substr(f, i + n, 1) = c LOOP n := n + 1; END LOOP;
+        o := o || CASE
+            WHEN c = 'y' THEN CASE WHEN n >= 3 THEN 'YYYY' ELSE 'YY' END
+            WHEN c = 'M' THEN CASE n WHEN 1 THEN 'FMMM' WHEN 2 THEN 'MM' WHEN 3 THEN 'Mon' ELSE 'FMMonth' END
+            WHEN c = 'd' THEN CASE n WHEN 1 THEN 'FMDD' WHEN 2 THEN 'DD' WHEN 3 THEN 'Dy' ELSE 'FMDay' END
+            WHEN c = 'H' THEN CASE n WHEN 1 THEN 'FMHH24' ELSE 'HH24' END
+            WHEN c = 'h' THEN CASE n WHEN 1 THEN 'FMHH12' ELSE 'HH12' END
+            WHEN c = 'm' THEN CASE n WHEN 1 THEN 'FMMI' ELSE 'MI' END
+            WHEN c = 's' THEN CASE n WHEN 1 THEN 'FMSS' ELSE 'SS' END
+            WHEN c = 'f' THEN 'MS'
+            WHEN c = 't' THEN 'AM'
+            ELSE '"' || repeat(c, n) || '"' END;
+        i := i + n;
+    END LOOP;
+    RETURN to_char($1, o);
+END $$;
+CREATE FUNCTION format(numeric, text, text DEFAULT NULL) RETURNS text LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE f text := $2; ip text; fp text := ''; grp boolean; zeros integer; t text := ''; k integer;
+BEGIN
+    IF $1 IS NULL OR f IS NULL THEN RETURN NULL; END IF;
+    IF upper(f) ~ '^[NF][0-9]*$' THEN
+        grp := upper(left(f, 1)) = 'N'; zeros := 1; fp := repeat('0', coalesce(nullif(substr(f, 2), '')::integer, 2));
+    ELSIF upper(f) ~ '^D[0-9]*$' THEN
+        grp := false; zeros := coalesce(nullif(substr(f, 2), '')::integer, 1);
+    ELSE
+        ip := split_part(f, '.', 1);
+        grp := position(',' in ip) > 0;
+        zeros := length(ip) - length(replace(ip, '0', ''));
+        fp := translate(split_part(f, '.', 2), '#', '9');
+    END IF;
+    FOR k IN 1..28 LOOP
+        t := CASE WHEN k <= zeros THEN '0' ELSE '9' END || t;
+        IF grp AND k % 3 = 0 AND k < 28 THEN t := ',' || t; END IF;
+    END LOOP;
+    t := ltrim(t, ',');
+    RETURN to_char($1, 'FM' || t || CASE WHEN fp <> '' THEN '.' || fp ELSE '' END);
+END $$;
+CREATE FUNCTION format(double precision, text, text DEFAULT NULL) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT format($1::numeric, $2, $3) $$;
