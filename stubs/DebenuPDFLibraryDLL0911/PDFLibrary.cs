@@ -28,11 +28,11 @@ namespace DebenuPDFLibraryDLL0911
         }
 
         /// <summary>
-        /// The replacement needs no unlock key: it keeps none and checks none.
+        /// The replacement has no lock of its own to open: it takes no key as valid (0) and works the same.
         /// </summary>
         public int UnlockKey(string licenseKey)
         {
-            return 1;
+            return 0;
         }
 
         public int LastErrorCode()

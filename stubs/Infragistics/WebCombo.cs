@@ -24,9 +24,10 @@ namespace Infragistics.WebUI.WebCombo
             get { return _rows; }
         }
 
+        /// <summary>The selected row (the first, as the browser shows it, until another is chosen).</summary>
         public int SelectedIndex
         {
-            get { return (int)(ViewState["SelectedIndex"] ?? -1); }
+            get { return (int)(ViewState["SelectedIndex"] ?? (_rows.Count > 0 ? 0 : -1)); }
             set { ViewState["SelectedIndex"] = value; }
         }
 
