@@ -13,7 +13,7 @@ namespace Lorrerex.PayrollCore.Core
     /// The per-employee run of the Singapore engine (DoPayroll and the steps it takes), which the
     /// PAYROLL_MAIN pieces call but do not hold. Written from the same steps of the Indonesian
     /// engine (INDO_MAIN), which came from this one, with the CPF stage in place of
-    /// INDO_COMPUTATION and without the Indonesian rupiah, exchange-rate and BPJS lines.
+    /// INDO_COMPUTATION and without the Indonesian rupiah, exchange-rate, BPJS and income-tax (INCO) lines.
     /// </summary>
     public partial class PAYROLL_MAIN
     {
@@ -110,13 +110,6 @@ namespace Lorrerex.PayrollCore.Core
                 Convert_FWL_PR_Code();
                 GetEmployeeBasic(_RELOADBASIC);
                 UpdateBasicHeaders();
-
-                // The INCO allowance is added only for BONUS runs that reach this branch, that is,
-                // when the process type is neither 2 nor 3.
-                if (CTYPE == "BONUS")
-                {
-                    Fixed.AppendPayTrxAllowance(CYCLE, "INCO");     // (03/10/2011)
-                }
             }
             ////------------------------------------------------------
 
