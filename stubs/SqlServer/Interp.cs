@@ -163,6 +163,7 @@ sealed partial class Session
                 var prev = t[p - 1];
                 string u = x.T.ToUpperInvariant();
                 if (k == "MERGE") continue;
+                if (u == "SELECT" && prev.Is("FOR") && k == "DECLARE") continue;
                 if (u == "SELECT" && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT"))) continue;
                 if (u == "SELECT" && k == "INSERT" && !selectSeen) { selectSeen = true; continue; }
                 if (u is "SELECT" or "INSERT" or "UPDATE" or "DELETE" && k == "WITH" && !mainSeen) { mainSeen = true; if (u == "UPDATE") k = "UPDATE"; if (u == "INSERT") k = "INSERT"; continue; }
@@ -241,7 +242,7 @@ sealed partial class Session
                     "@@TRANCOUNT" => tranCount.ToString(),
                     "@@IDENTITY" => "scope_identity()",
                     "@@ERROR" => "0",
-                    "@@FETCH_STATUS" => "-1",
+                    "@@FETCH_STATUS" => fetchStatus.ToString(),
                     "@@SPID" => "pg_backend_pid()",
                     "@@VERSION" => "'Microsoft SQL Server (stand-in over ' || version() || ')'",
                     "@@SERVERNAME" => "'127.0.0.1'",
@@ -268,6 +269,7 @@ sealed partial class Session
             case "DECLARE": Declare(t, s); return;
             case "SET": Set(t, s); return;
             case "PRINT": return;
+            case "OPEN": case "FETCH": case "CLOSE": case "DEALLOCATE": CursorStatement(t, s); return;
             case "BREAK": throw new BreakSignal();
             case "CONTINUE": throw new BreakSignal { Continue = true };
             case "RETURN":
@@ -444,6 +446,42 @@ sealed partial class Session
 
     // ---- statements the server itself carries out ----
 
+    sealed class Cursor { public List<Tok> Query; public List<object[]> Rows; public int Next; }
+    readonly Dictionary<string, Cursor> cursors = new();
+    int fetchStatus = -1;
+
+    // DECLARE c CURSOR FOR SELECT ..; OPEN c; FETCH NEXT FROM c INTO @a, @b; CLOSE c; DEALLOCATE c
+    void CursorStatement(List<Tok> t, Scope s)
+    {
+        string k = t[0].T.ToUpperInvariant();
+        int i = 1;
+        if (k == "FETCH") while (t[i].Is("NEXT") || t[i].Is("FROM")) i++;
+        if (t[i].Is("GLOBAL")) i++;
+        string name = t[i].T.ToLowerInvariant();
+        if (!cursors.TryGetValue(name, out var c)) throw new SqlError(16916, $"A cursor with the name '{t[i].T}' does not exist.");
+        switch (k)
+        {
+            case "OPEN":
+                c.Rows = new List<object[]>(); c.Next = 0;
+                Query(Sql.Rewrite(Subst(c.Query, s)), (cols, rows) => c.Rows = rows, out _);
+                break;
+            case "FETCH":
+                if (c.Rows == null) throw new SqlError(16917, "Cursor is not open.");
+                if (c.Next >= c.Rows.Count) { fetchStatus = -1; break; }
+                var row = c.Rows[c.Next++];
+                fetchStatus = 0;
+                var targets = Sql.Split(t, i + 2, t.Count);
+                for (int n = 0; n < targets.Count && n < row.Length; n++)
+                {
+                    var v = s.Vars[t[targets[n].s].T];
+                    v.Value = Coerce(v.Type, row[n]);
+                }
+                break;
+            case "CLOSE": c.Rows = null; break;
+            case "DEALLOCATE": cursors.Remove(name); break;
+        }
+    }
+
     void Declare(List<Tok> t, Scope s)
     {
         foreach (var (a, b) in Sql.Split(t, 1, t.Count))
@@ -460,7 +498,13 @@ sealed partial class Session
                 Query(Sql.Rewrite(def).Replace("\"#" + name.ToLowerInvariant() + "\"", Sql.Quote(name)), null, out _);
                 continue;
             }
-            if (i < b && t[i].Is("CURSOR")) throw new SqlError(50000, "Cursors are not supported by this server.");
+            if (i < b && t[i].Is("CURSOR"))
+            {
+                int q = i;
+                while (!t[q].Is("FOR")) q++;
+                cursors[name.ToLowerInvariant()] = new Cursor { Query = t.GetRange(q + 1, t.Count - q - 1) };
+                return;
+            }
             var v = new Var { Type = t[i].T.ToLowerInvariant() };
             int eq = -1;
             for (int q = i; q < b; q++) if (t[q].IsOp("=")) { eq = q; break; }

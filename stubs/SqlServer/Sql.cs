@@ -229,6 +229,27 @@ static class Sql
                 start = false;
             }
         }
+        // OUTPUT inserted.x / deleted.x: PostgreSQL's RETURNING
+        string returning = null;
+        if (t.Count > 0 && (t[0].Is("INSERT") || t[0].Is("UPDATE") || t[0].Is("DELETE")))
+        {
+            int d = 0;
+            for (int i = 1; i < t.Count; i++)
+            {
+                if (t[i].IsOp("(")) d++;
+                else if (t[i].IsOp(")")) d--;
+                if (d != 0 || !t[i].Is("OUTPUT")) continue;
+                int e = i + 1;
+                for (; e < t.Count; e++)
+                    if (t[e].Kind == K.Word && t[e].T.ToUpperInvariant() is "SELECT" or "VALUES" or "FROM" or "WHERE" or "INTO" or "DEFAULT") break;
+                var list = t.GetRange(i + 1, e - i - 1).Where((x, n) => !(x.Kind == K.Word && x.T.ToUpperInvariant() is "INSERTED" or "DELETED")).ToList();
+                while (list.Count > 0 && list[0].IsOp(".")) list.RemoveAt(0);
+                list = list.Where((x, n) => !(x.IsOp(".") && (n == 0 || list[n - 1].IsOp(",")))).ToList();
+                returning = Rewrite(list);
+                t.RemoveRange(i, e - i);
+                break;
+            }
+        }
         var o = new StringBuilder();
         bool create = t.Count > 1 && (t[0].Is("CREATE") || t[0].Is("ALTER")) && (t[1].Is("TABLE") || (t[1].Is("INDEX") || t[1].Is("UNIQUE") || t[1].Is("CLUSTERED") || t[1].Is("NONCLUSTERED")));
         bool createTable = create && t[1].Is("TABLE");
@@ -376,6 +397,7 @@ static class Sql
             o.Append(w);
         }
         if (limits.TryGetValue(-2, out var on)) o.Append(on);
+        if (returning != null) o.Append(" RETURNING ").Append(returning);
         if (limits.TryGetValue(-1, out var last)) o.Append(last);
         return o.ToString();
     }

@@ -191,3 +191,9 @@ BEGIN
     RETURN to_char($1, 'FM' || t || CASE WHEN fp <> '' THEN '.' || fp ELSE '' END);
 END $$;
 CREATE FUNCTION format(double precision, text, text DEFAULT NULL) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT format($1::numeric, $2, $3) $$;
+
+-- COLUMNPROPERTY(object_id, column, 'IsIdentity' | 'AllowsNull')
+CREATE FUNCTION columnproperty(integer, text, text) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT CASE upper($3) WHEN 'ISIDENTITY' THEN (a.attidentity <> '')::integer WHEN 'ALLOWSNULL' THEN (NOT a.attnotnull)::integer END
+    FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
+    WHERE tds_object_id(c.relname) = $1 AND a.attname = lower($2) AND a.attnum > 0 LIMIT 1 $$;
