@@ -39,14 +39,14 @@ namespace Lorrerex.eSolution.ePayroll.BO
         /// <summary>
         /// The columns of obj's class. A column flagged DEFAULT is taken when it is an identity
         /// column and includeIdentity is set, or a plain column and includeNonIdentity is set; a
-        /// column flagged with the given category is always taken.
+        /// column flagged with another given category (AUTOINC, UPDATE, ...) is always taken.
         /// </summary>
         public static List<string> GetColumns<T>(T obj, string category = "", bool includeNonIdentity = true, bool includeIdentity = true)
         {
             List<string> columns = new List<string>();
             foreach (KeyValuePair<PropertyInfo, FieldAttribute> item in GetFields(obj.GetType()))
             {
-                bool inCategory = !string.IsNullOrEmpty(category) && HasFlag(item.Value, category);
+                bool inCategory = !string.IsNullOrEmpty(category) && category != "DEFAULT" && HasFlag(item.Value, category);
                 bool isDefault = HasFlag(item.Value, "DEFAULT") && (item.Value.IsIdentity ? includeIdentity : includeNonIdentity);
                 if (inCategory || isDefault)
                     columns.Add(item.Value.Name);

@@ -1,0 +1,3 @@
+// Namespaces that the BO files (and the parts above) name in using lines but take no type from.
+// A namespace only exists in an assembly through a type, hence one internal marker in each.
+namespace Lorrerex.eSolution.ePayroll.Class { internal static class NamespaceMarker { } }
