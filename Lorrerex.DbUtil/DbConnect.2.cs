@@ -71,11 +71,13 @@ namespace Lorrerex.DbUtil
             set { sIsEncrypt = value; }
         }
 
-        protected string sConditionText = "COND_";
+        protected string sConditionText = string.Empty;
         /// <summary>
-        /// The prefix that PrepareUpdateStatement and PrepareDeleteStatement give the WHERE
-        /// parameters, so that a column may stand in both the SET and the WHERE part;
-        /// GetParamDictionary takes it to name the condition values the same way.
+        /// The prefix the last PrepareUpdateStatement or PrepareDeleteStatement gave the WHERE
+        /// parameters: "COND_" when a column stands in both the SET and the WHERE part, else "" (the
+        /// WHERE parameters then carry the column names, and callers may pass key values in the
+        /// same dictionary as the new values). GetParamDictionary takes it to name the condition
+        /// values the same way.
         /// </summary>
         public string ConditionText
         {
@@ -650,7 +652,8 @@ namespace Lorrerex.DbUtil
         }
 
         /// <summary>
-        /// "UPDATE T SET [A] = @A WHERE [K] = @COND_K"; with no conditions there is no WHERE.
+        /// "UPDATE T SET [A] = @A WHERE [K] = @K", or "... SET [K] = @K WHERE [K] = @COND_K" when K
+        /// stands in both; with no conditions there is no WHERE.
         /// </summary>
         public string PrepareUpdateStatement(string tableName, Dictionary<string, object> updateItems, Dictionary<string, object> conditionItems)
         {
@@ -663,6 +666,11 @@ namespace Lorrerex.DbUtil
             sSQL.Append(" ");
 
             int nCount = updateItems.Count;
+            sConditionText = string.Empty;
+            if (conditionItems != null)
+                foreach (string key in conditionItems.Keys)
+                    foreach (string column in updateItems.Keys)
+                        if (string.Equals(key, column, StringComparison.OrdinalIgnoreCase)) sConditionText = "COND_";
 
             foreach (KeyValuePair<string, object> item in updateItems)
             {
@@ -682,7 +690,7 @@ namespace Lorrerex.DbUtil
         }
 
         /// <summary>
-        /// "DELETE FROM T WHERE [K] = @COND_K"; with no conditions there is no WHERE.
+        /// "DELETE FROM T WHERE [K] = @K"; with no conditions there is no WHERE.
         /// </summary>
         public string PrepareDeleteStatement(string tableName, Dictionary<string, object> conditionItems)
         {
@@ -691,6 +699,7 @@ namespace Lorrerex.DbUtil
             sSQL.Append(" ");
             sSQL.Append(tableName);
 
+            sConditionText = string.Empty;
             AppendCondition(sSQL, conditionItems);
             return sSQL.ToString();
         }

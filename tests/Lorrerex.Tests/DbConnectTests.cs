@@ -42,6 +42,22 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void UpdateWhoseKeysAreNotSetNamesItsWhereParametersAfterTheColumns()
+        {
+            // The payroll engine puts the key values into the same dictionary as the new values.
+            var db = new DbConnect();
+            var values = Items("MAR", 10.5);
+            var keys = Items("USERID", "U1", "EMPCODE", "E1");
+
+            string sql = db.PrepareUpdateStatement("P_HIST1", values, keys);
+            values.Add("USERID", "U1");
+            values.Add("EMPCODE", "E1");
+
+            Assert.Equal("UPDATE P_HIST1 SET [MAR] = @MAR WHERE [USERID] = @USERID AND [EMPCODE] = @EMPCODE", sql);
+            Assert.Equal(Placeholders(sql), db.GetParamDictionary(values).Keys.OrderBy(k => k).ToArray());
+        }
+
+        [Fact]
         public void DeleteStatementAndItsConditionParametersMatch()
         {
             var db = new DbConnect();
