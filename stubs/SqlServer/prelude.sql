@@ -197,3 +197,14 @@ CREATE FUNCTION columnproperty(integer, text, text) RETURNS integer LANGUAGE sql
     SELECT CASE upper($3) WHEN 'ISIDENTITY' THEN (a.attidentity <> '')::integer WHEN 'ALLOWSNULL' THEN (NOT a.attnotnull)::integer END
     FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
     WHERE tds_object_id(c.relname) = $1 AND a.attname = lower($2) AND a.attnum > 0 LIMIT 1 $$;
+
+-- T-SQL converts numbers to text in string functions, and text to the column's type on assignment
+CREATE FUNCTION rtrim(numeric) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT rtrim($1::text) $$;
+CREATE FUNCTION ltrim(numeric) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT ltrim($1::text) $$;
+CREATE FUNCTION rtrim(double precision) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT rtrim($1::text) $$;
+CREATE FUNCTION ltrim(double precision) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT ltrim($1::text) $$;
+CREATE CAST (citext AS integer) WITH INOUT AS ASSIGNMENT;
+CREATE CAST (citext AS bigint) WITH INOUT AS ASSIGNMENT;
+CREATE CAST (citext AS numeric) WITH INOUT AS ASSIGNMENT;
+CREATE CAST (citext AS double precision) WITH INOUT AS ASSIGNMENT;
+CREATE CAST (citext AS timestamp) WITH INOUT AS ASSIGNMENT;
