@@ -274,7 +274,20 @@ static class Sql
             {
                 case K.Quoted: o.Append(Quote(k.T)); continue;
                 case K.Str:
-                    if (i > 0 && t[i - 1].Is("AS")) o.Append(Quote(k.T)); else o.Append(Literal(k.T));
+                    if (i > 0 && t[i - 1].Is("AS")) o.Append(Quote(k.T));
+                    else if (k.T == "" && i > 1 && t[i - 1].Kind == K.Op && t[i - 1].T is "=" or "<>" or "!=" && (t[i - 2].Kind is K.Word or K.Quoted && !IsKeyword(t[i - 2]) || t[i - 2].IsOp(")")))
+                    {
+                        // col = '' : '' read as the column's type reads it
+                        int c0 = i - 2;
+                        if (t[c0].IsOp(")"))
+                        {
+                            for (int dd = 0; c0 >= 0; c0--) { if (t[c0].IsOp(")")) dd++; else if (t[c0].IsOp("(") && --dd == 0) break; }
+                            if (c0 > 0 && t[c0 - 1].Kind == K.Word && !IsKeyword(t[c0 - 1])) c0--;
+                        }
+                        while (c0 >= 2 && t[c0 - 1].IsOp(".") && t[c0 - 2].Kind is K.Word or K.Quoted) c0 -= 2;
+                        o.Append("tsql_blank(").Append(Rewrite(t.GetRange(c0, i - 1 - c0))).Append(')');
+                    }
+                    else o.Append(Literal(k.T));
                     continue;
                 case K.Num: case K.Raw: case K.Var: case K.Op:
                     o.Append(k.T); continue;
@@ -297,7 +310,20 @@ static class Sql
             }
             if (createTable && IsTypeName(k) && i > 0 && (t[i - 1].Kind is K.Word or K.Quoted) && !t[i - 1].Is("CONSTRAINT"))
             { i = MapType(t, i, o, true) - 1; continue; }
-            if (u == "ISNULL" && call) { o.Append("COALESCE"); continue; }
+            if (u == "ISNULL" && call)
+            {
+                int c = Close(t, i + 1);
+                var p = Split(t, i + 2, c);
+                if (p.Count == 2 && p[1].e - p[1].s == 1 && t[p[1].s].Kind == K.Str && t[p[1].s].T == "")
+                {
+                    string a = Rewrite(t.GetRange(p[0].s, p[0].e - p[0].s));
+                    o.Append("COALESCE(").Append(a).Append(", tsql_blank(").Append(a).Append("))");
+                    i = c;
+                    continue;
+                }
+                o.Append("COALESCE");
+                continue;
+            }
             if (u is "CROSS" or "OUTER" && i + 1 < t.Count && t[i + 1].Is("APPLY"))
             {
                 o.Append(u == "CROSS" ? "CROSS JOIN LATERAL" : "LEFT JOIN LATERAL");
@@ -465,6 +491,11 @@ static class Sql
         t.Clear();
         t.AddRange(r);
     }
+
+    static readonly HashSet<string> Keywords = new(StringComparer.OrdinalIgnoreCase)
+        { "AND", "OR", "NOT", "WHERE", "ON", "SET", "WHEN", "THEN", "ELSE", "CASE", "END", "NULL", "IS", "SELECT", "AS" };
+
+    static bool IsKeyword(Tok t) => t.Kind == K.Word && Keywords.Contains(t.T);
 
     static bool SelectInto(List<Tok> t, int i)
     {

@@ -208,3 +208,14 @@ CREATE CAST (citext AS bigint) WITH INOUT AS ASSIGNMENT;
 CREATE CAST (citext AS numeric) WITH INOUT AS ASSIGNMENT;
 CREATE CAST (citext AS double precision) WITH INOUT AS ASSIGNMENT;
 CREATE CAST (citext AS timestamp) WITH INOUT AS ASSIGNMENT;
+
+-- what '' means next to a value of each type in T-SQL (ISNULL(x, ''), x = ''): 1900-01-01 for dates, 0 for numbers
+CREATE FUNCTION tsql_blank(timestamp) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$ SELECT '1900-01-01'::timestamp $$;
+CREATE FUNCTION tsql_blank(date) RETURNS date LANGUAGE sql IMMUTABLE AS $$ SELECT '1900-01-01'::date $$;
+CREATE FUNCTION tsql_blank(text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT ''::text $$;
+CREATE FUNCTION tsql_blank(citext) RETURNS citext LANGUAGE sql IMMUTABLE AS $$ SELECT ''::citext $$;
+CREATE FUNCTION tsql_blank(integer) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT 0 $$;
+CREATE FUNCTION tsql_blank(bigint) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ SELECT 0::bigint $$;
+CREATE FUNCTION tsql_blank(numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$ SELECT 0::numeric $$;
+CREATE FUNCTION tsql_blank(double precision) RETURNS double precision LANGUAGE sql IMMUTABLE AS $$ SELECT 0::double precision $$;
+CREATE FUNCTION tsql_blank(boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT false $$;
