@@ -84,6 +84,15 @@ namespace Lorrerex.DbUtil
             get { return sConditionText; }
         }
 
+        /// <summary>
+        /// ParamSyntax is set for the engine in use from the start, so statements and parameter
+        /// names can be built before the connection is opened or when dbConn is assigned directly.
+        /// </summary>
+        public DbConnect()
+        {
+            GetParamSyntax();
+        }
+
         public static void SetDbVar(string server, string database, string user, string id, int dbsource, string promptDebugInfo, string debugFilePath)
         {
             sDbVarServer = server;

@@ -253,6 +253,7 @@ namespace Lorrerex.DbUtil
 
                 // A transaction that still has a connection takes precedence over dbConn, so the
                 // command runs inside it.
+                trans = LiveTransaction(trans);
                 if (trans != null && trans.Connection != null)
                 {
                     cmd.Connection = trans.Connection;
