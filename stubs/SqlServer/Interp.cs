@@ -372,6 +372,14 @@ sealed partial class Session
         catch (PostgresException e)
         {
             if (sp) Exec("ROLLBACK TO SAVEPOINT tds_stmt");
+            // '' where a date or number goes: T-SQL reads it as 1900-01-01 or 0
+            if (e.SqlState is "22P02" or "22007" && e.MessageText.EndsWith(": \"\"") && e.Position > 0
+                && e.Position + 1 <= sql.Length && sql.Substring(e.Position - 1, 2) == "''")
+            {
+                string blank = e.MessageText.Contains("timestamp") || e.MessageText.Contains("date") ? "'1900-01-01'" : "'0'";
+                Query(sql.Substring(0, e.Position - 1) + blank + sql.Substring(e.Position + 1), onRows, out affected);
+                return;
+            }
             Log("error: " + e.MessageText + " | " + sql);
             throw Map(e);
         }

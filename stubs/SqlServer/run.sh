@@ -44,7 +44,7 @@ dotnet build "$here/SqlServer.csproj" -nologo -v:q -clp:NoSummary -o "$run/bin" 
 "$here/stop.sh" --server-only
 nohup dotnet "$run/bin/SqlServer.dll" --port 1433 --pg-port "$pgport" --names "$root/db" >>"$run/sqlserver.log" 2>&1 &
 echo $! >"$run/sqlserver.pid"
-for i in $(seq 1 60); do
+for i in $(seq 1 240); do
     (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break
     sleep 0.5
 done
