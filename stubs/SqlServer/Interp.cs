@@ -388,6 +388,7 @@ sealed partial class Session
     static SqlError Map(PostgresException e)
     {
         string q = Between(e.MessageText);
+        if (Names.TryGetValue(q, out var spelled)) q = spelled;
         return e.SqlState switch
         {
             "42P01" => new SqlError(208, $"Invalid object name '{q}'."),
