@@ -111,12 +111,6 @@ namespace Advantage.Data.Provider
             Direction = ParameterDirection.Input;
         }
 
-        public AdsParameter(string parameterName, object value) : this()
-        {
-            ParameterName = parameterName;
-            Value = value;
-        }
-
         public override DbType DbType { get; set; }
         public override ParameterDirection Direction { get; set; }
         public override bool IsNullable { get; set; }
@@ -181,11 +175,6 @@ namespace Advantage.Data.Provider
         public AdsDataAdapter(AdsCommand selectCommand)
         {
             SelectCommand = selectCommand;
-        }
-
-        public AdsDataAdapter(string selectCommandText, AdsConnection selectConnection)
-        {
-            SelectCommand = new AdsCommand(selectCommandText, selectConnection);
         }
 
         public AdsDataAdapter(string selectCommandText, string selectConnectionString)

@@ -26,7 +26,6 @@ namespace CrystalDecisions.CrystalReports.Engine
         private readonly DataDefinition _dataDefinition;
         private readonly Database _database;
         private readonly PrintOptions _printOptions = new PrintOptions();
-        private readonly ExportOptions _exportOptions = new ExportOptions();
         private string _fileName;
         private string _name;
 
@@ -65,11 +64,6 @@ namespace CrystalDecisions.CrystalReports.Engine
         public PrintOptions PrintOptions
         {
             get { return _printOptions; }
-        }
-
-        public ExportOptions ExportOptions
-        {
-            get { return _exportOptions; }
         }
 
         /// <summary>Names the report layout file; the stand-in keeps the name and reads no layout.</summary>
@@ -128,11 +122,6 @@ namespace CrystalDecisions.CrystalReports.Engine
         public void SetParameterValue(string name, object val, string subreport)
         {
             OpenSubreport(subreport).SetParameterValue(name, val);
-        }
-
-        public void SetParameterValue(int index, object val)
-        {
-            SetParameterValue(_parameters[index].Name, val);
         }
 
         /// <summary>The subreport of that name, kept with this report and exported after it.</summary>

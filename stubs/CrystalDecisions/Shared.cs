@@ -32,10 +32,9 @@ namespace CrystalDecisions.Shared
         DescendingOrder = 1,
     }
 
-    /// <summary>Export settings of a report.</summary>
+    /// <summary>Export settings of a report (the typed reports name the type only).</summary>
     public class ExportOptions
     {
-        public ExportFormatType ExportFormatType { get; set; }
     }
 
     /// <summary>The request a cached report is made for.</summary>
