@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
+using Lorrerex.DataUtil;
 using Lorrerex.Solution.PaySlip.Handlers;
 using Lorrerex.Solution.PaySlip.Web.Base.Core;
 using Lorrerex.Web.Misc.MsgBoxs;

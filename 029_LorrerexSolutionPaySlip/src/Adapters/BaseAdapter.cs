@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using Lorrerex.Data;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Items;

@@ -215,7 +215,7 @@ namespace Lorrerex.Solution.PaySlip.Adapters
             queries.Add("ID = {0}ID");
             conditions.Add("ID", sId);
 
-            string sql = string.Format("update {0} set TEMP2 = '', TEMP_DATETIME2 = null where {1}", "INTPASS", this.JoinQuery(queries));
+            string sql = string.Format("update {0} set TEMP2 = '', TEMP_DATETIME2 = null {1}", "INTPASS", this.JoinQuery(queries));
 
             int iRes = ExecuteScalar(sql, conditions).ToInt();
             return iRes > 0 ? true : false;

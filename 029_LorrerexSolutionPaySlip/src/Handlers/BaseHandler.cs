@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Misc.Extensions;
+using Lorrerex.Misc;
 using Lorrerex.Solution.PaySlip.Adapters;
 using Lorrerex.Solution.PaySlip.Entities;
 using Lorrerex.Solution.PaySlip.Params;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Lorrerex.Misc.Extensions;
+using Lorrerex.Misc;
 using Lorrerex.Solution.PaySlip.Adapters;
 using Lorrerex.Solution.PaySlip.Entities;
 using Lorrerex.Solution.PaySlip.Params;

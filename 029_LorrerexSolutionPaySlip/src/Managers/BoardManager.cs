@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.Extensions;
+using Lorrerex.Misc;
 using Lorrerex.Solution.PaySlip.Handlers;
-using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
