@@ -38,3 +38,34 @@ BEGIN
     RETURN 0
 END
 GO
+
+-- InsertLockPeriods: the twelve pay periods of a year for a company and country, each unlocked, where missing.
+CREATE PROCEDURE [dbo].[InsertLockPeriods]
+    @sCompanyCode NVARCHAR(50),
+    @sCountry NVARCHAR(50),
+    @sYear NVARCHAR(4)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MONTH INT = 1
+    DECLARE @PERIOD NVARCHAR(6)
+    WHILE @MONTH <= 12
+    BEGIN
+        SET @PERIOD = @sYear + RIGHT('0' + CAST(@MONTH AS VARCHAR(2)), 2)
+        IF NOT EXISTS (SELECT 1 FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = @sCompanyCode AND COUNTRY = @sCountry AND LOCKPERIOD = @PERIOD)
+            INSERT INTO COMPANIES_COUNTRIES_LOCK (COMPANY_CODE, COUNTRY, LOCKPERIOD, LOCK) VALUES (@sCompanyCode, @sCountry, @PERIOD, 0)
+        SET @MONTH = @MONTH + 1
+    END
+END
+GO
+
+-- DeleteLockPeriods: removes the lock periods of a company and country.
+CREATE PROCEDURE [dbo].[DeleteLockPeriods]
+    @sCompanyCode NVARCHAR(50),
+    @sCountry NVARCHAR(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = @sCompanyCode AND COUNTRY = @sCountry
+END
+GO
