@@ -113,13 +113,24 @@ namespace AjaxControlToolkit
         }
     }
 
-    /// <summary>One tab of a TabContainer: a header text and a panel of controls.</summary>
-    [ParseChildren(false)]
-    [PersistChildren(true)]
+    /// <summary>One tab of a TabContainer: a header text and a panel of the controls in its ContentTemplate.</summary>
+    [ParseChildren(true)]
+    [PersistChildren(false)]
     public class TabPanel : WebControl
     {
         public TabPanel() : base(HtmlTextWriterTag.Div)
         {
+        }
+
+        /// <summary>The panel's controls, made once, as fields of the page.</summary>
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        [TemplateInstance(TemplateInstance.Single)]
+        public ITemplate ContentTemplate { get; set; }
+
+        protected override void OnInit(EventArgs e)
+        {
+            if (ContentTemplate != null) ContentTemplate.InstantiateIn(this);
+            base.OnInit(e);
         }
 
         public string HeaderText
