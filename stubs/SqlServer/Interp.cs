@@ -313,8 +313,20 @@ sealed partial class Session
         Data(sub, s, cmd, Sql.Rewrite(sub));
     }
 
+    // #temp tables made inside a procedure or sp_executesql go when it ends, as in SQL Server
+    readonly Stack<List<string>> tempFrames = new();
+
+    void EndFrame()
+    {
+        foreach (var name in tempFrames.Pop()) Query("DROP TABLE IF EXISTS " + Sql.Quote(name), null, out _);
+    }
+
     void Data(List<Tok> t, Scope s, int cmd, string pgSql)
     {
+        if (tempFrames.Count > 0)
+            for (int i = 1; i < t.Count; i++)
+                if (t[i].Kind == K.Word && t[i].T.StartsWith('#') && (t[i - 1].Is("TABLE") || t[i - 1].Is("INTO")) && (t[0].Is("CREATE") || t[0].Is("SELECT")))
+                    tempFrames.Peek().Add(t[i].T);
         Query(pgSql, (cols, rows) => WriteResult(cols, rows, t), out long n);
         lastRowCount = n;
         if (cmd == 0xC1 && n < 0) n = 0;

@@ -120,9 +120,10 @@ sealed partial class Session
             s.Vars[p.Name] = v;
         }
         procDepth++;
+        tempFrames.Push(new List<string>());
         try { Run(def.Body, s); }
         catch (ReturnSignal) { }
-        finally { procDepth--; }
+        finally { procDepth--; EndFrame(); }
         for (int i = 0; i < def.Params.Count; i++)
         {
             var p = def.Params[i];
@@ -198,9 +199,10 @@ sealed partial class Session
             inner.Vars[d.Name] = new Var { Type = d.Type, Value = a == null ? null : Coerce(d.Type, a.Value) };
         }
         procDepth++;
+        tempFrames.Push(new List<string>());
         try { RunText(sql, inner); }
         catch (ReturnSignal) { }
-        finally { procDepth--; }
+        finally { procDepth--; EndFrame(); }
         foreach (var a in args.Skip(2).Where(x => x.Output && x.Name != null))
             if (inner.Vars.TryGetValue(a.Name, out var v))
             {
