@@ -3,3 +3,4 @@
 namespace Lorrerex.eSolution.ePayroll.Class { internal static class NamespaceMarker { } }
 namespace Lorrerex.eSolution.Common { internal static class NamespaceMarker { } }
 namespace Lorrerex.Function { internal static class NamespaceMarker { } }
+namespace Lorrerex.velteRia.ePayroll.BO { internal static class NamespaceMarker { } }
