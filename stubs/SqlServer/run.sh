@@ -2,6 +2,7 @@
 # Starts the SQL Server stand-in on 127.0.0.1:1433: a private PostgreSQL cluster (run/pg, 127.0.0.1:5433),
 # then the TDS server in the background. On the first start it creates the company database and loads the
 # schema, procedures and seed (db/*.sql) through the stand-in itself.
+# With --reload it makes the company database again from db/*.sql.
 # Settings (environment): SQL_LOGIN, SQL_PASSWORD, SQL_DATABASE (the company key), PG_PORT.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
@@ -51,6 +52,8 @@ done
 (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null || { echo "SQL Server stand-in did not start; see $run/sqlserver.log"; exit 1; }
 
 dbname=$(echo "$database" | tr 'A-Z' 'a-z')
+# --reload: the company database is made again from db/*.sql
+[ "${1:-}" = "--reload" ] && psql_admin -d postgres -c "DROP DATABASE IF EXISTS \"$dbname\" WITH (FORCE)"
 if [ "$(psql_admin -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = '$dbname'")" != 1 ]; then
     psql_admin -d postgres -c "CREATE DATABASE \"$dbname\" OWNER \"$login\""
     psql_admin -d "$dbname" -c "ALTER TABLE tds_procedure OWNER TO \"$login\""
