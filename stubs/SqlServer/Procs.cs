@@ -211,6 +211,73 @@ sealed partial class Session
             }
     }
 
+    // The statements of a scalar function as PL/pgSQL: variables become v_name (parameters $n).
+    static string PlBlock(Node n, Dictionary<string, string> names, StringBuilder decl)
+    {
+        string Expr(List<Tok> e) => Sql.Rewrite(e.Select(x => x.Kind == K.Var && names.TryGetValue(x.T, out var r) ? new Tok(K.Raw, r) : x).ToList());
+        var o = new StringBuilder();
+        switch (n)
+        {
+            case Block b: foreach (var x in b.Body) o.Append(PlBlock(x, names, decl)); break;
+            case IfNode f when f.Loop: o.Append("WHILE ").Append(Expr(f.Cond)).Append(" LOOP ").Append(PlBlock(f.Then, names, decl)).Append(" END LOOP; "); break;
+            case IfNode f:
+                o.Append("IF ").Append(Expr(f.Cond)).Append(" THEN ").Append(PlBlock(f.Then, names, decl));
+                if (f.Else != null) o.Append(" ELSE ").Append(PlBlock(f.Else, names, decl));
+                o.Append(" END IF; ");
+                break;
+            case Stmt st:
+            {
+                var t = st.T.Count > 0 && st.T[^1].IsOp(";") ? st.T.GetRange(0, st.T.Count - 1) : st.T;
+                if (t.Count == 0) break;
+                string k = t[0].T.ToUpperInvariant();
+                if (k == "DECLARE")
+                    foreach (var (a, b) in Sql.Split(t, 1, t.Count))
+                    {
+                        int i = a + 1;
+                        if (t[i].Is("AS")) i++;
+                        var ty = new StringBuilder();
+                        int after = Sql.MapType(t, i, ty, false);
+                        string v = "v_" + t[a].T.TrimStart('@').ToLowerInvariant();
+                        names[t[a].T] = v;
+                        decl.Append(v).Append(' ').Append(ty.ToString().StartsWith("varchar") ? "text" : ty.ToString()).Append("; ");
+                        if (after < b && t[after].IsOp("=")) o.Append(v).Append(" := (").Append(Expr(t.GetRange(after + 1, b - after - 1))).Append("); ");
+                    }
+                else if (k == "SET" && t[1].Kind == K.Var)
+                {
+                    string v = names[t[1].T];
+                    var e = Expr(t.GetRange(3, t.Count - 3));
+                    o.Append(v).Append(" := ").Append(t[2].T == "=" ? "(" + e + ")" : v + " " + t[2].T[0] + " (" + e + ")").Append("; ");
+                }
+                else if (k == "SELECT" && t.Count > 2 && t[1].Kind == K.Var && t[2].IsOp("="))
+                {
+                    int end = 1, d = 0;
+                    for (; end < t.Count; end++)
+                    {
+                        if (t[end].IsOp("(")) d++; else if (t[end].IsOp(")")) d--;
+                        else if (d == 0 && (t[end].Is("FROM") || t[end].Is("WHERE"))) break;
+                    }
+                    var vars = new List<string>();
+                    var q = new List<Tok> { t[0] };
+                    foreach (var (a, b) in Sql.Split(t, 1, end))
+                    {
+                        if (vars.Count > 0) q.Add(new Tok(K.Op, ","));
+                        vars.Add(names[t[a].T]);
+                        q.AddRange(t.GetRange(a + 2, b - a - 2));
+                    }
+                    q.Add(new Tok(K.Raw, "INTO " + string.Join(", ", vars)));
+                    q.AddRange(t.GetRange(end, t.Count - end));
+                    o.Append(Expr(q)).Append("; ");
+                }
+                else if (k == "RETURN") o.Append("RETURN (").Append(Expr(t.GetRange(1, t.Count - 1))).Append("); ");
+                else if (k == "BREAK") o.Append("EXIT; ");
+                else if (k == "CONTINUE") o.Append("CONTINUE; ");
+                else throw new SqlError(50000, "This statement is not supported in a function by this server: " + string.Join(" ", t.Take(6)));
+                break;
+            }
+        }
+        return o.ToString();
+    }
+
     static List<PDecl> ParseDecls(string text)
     {
         var t = Sql.Tokenize(text);
@@ -293,10 +360,24 @@ sealed partial class Session
             int after = Sql.MapType(t, i, sb, false);
             returns = sb.ToString().StartsWith("varchar") ? "text" : sb.ToString();
             int r = after;
+            if (r < t.Count && t[r].Is("AS")) r++;
+            if (r < t.Count && t[r].Is("BEGIN") && !t[r + 1].Is("RETURN"))
+            {
+                // a body of statements: PL/pgSQL
+                int end = t.Count - 1;
+                while (end > r && !t[end].Is("END")) end--;
+                var names = new Dictionary<string, string>(pos.Keys.ToDictionary(k => k, k => pos[k]), StringComparer.OrdinalIgnoreCase);
+                var decl = new StringBuilder();
+                string code = PlBlock(new Parser(t.GetRange(r + 1, end - r - 1), "").All(), names, decl);
+                Query($"DROP FUNCTION IF EXISTS {name}", null, out _);
+                Query($"CREATE FUNCTION {name}({args}) RETURNS {returns} LANGUAGE plpgsql STABLE AS $tds_f$ DECLARE {decl} BEGIN {code} RETURN NULL; END $tds_f$", null, out _);
+                w.Done(procDepth > 0 ? 0xFF : 0xFD, TdsWriter.DoneMore, 0, 0);
+                return;
+            }
             while (!t[r].Is("RETURN")) r++;
-            int end = t.Count - 1;
-            while (end > r && !t[end].Is("END")) end--;
-            body = "SELECT " + Sql.Rewrite(Params(t.GetRange(r + 1, end - r - 1), pos));
+            int last = t.Count - 1;
+            while (last > r && !t[last].Is("END")) last--;
+            body = "SELECT " + Sql.Rewrite(Params(t.GetRange(r + 1, last - r - 1), pos));
         }
         Query($"DROP FUNCTION IF EXISTS {name}", null, out _);
         Query($"CREATE FUNCTION {name}({args}) RETURNS {returns} LANGUAGE sql STABLE AS $tds_f$ {body} $tds_f$", null, out _);
