@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Encryption;
 using Lorrerex.Misc.Utils;
+using Lorrerex.DataUtil;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Iras.Entities;
 using Lorrerex.Solution.Iras.Handlers;
