@@ -192,7 +192,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string DefaultEmpNo { get; set; } = string.Empty;
 
         [DataMember]
-        public Department Department { get; set; } = new Department();
+        public Code Department { get; set; } = new Code();
 
         [DataMember]
         public string DEPARTMENT_CODE { get; set; } = string.Empty;
