@@ -5,7 +5,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Factory;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollScript.Core;
