@@ -1,0 +1,543 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+
+namespace Lorrerex.eSolution.ePayroll.DAL
+{
+    /// <summary>
+    /// Data access for CODE, the code tables of every category (OCU occupation, DEP department,
+    /// CST cost centre, CAT category, TEN tenure, UPF user profile, ...): each CODE with its
+    /// description, active flag and the mapping and group columns the category uses.
+    /// </summary>
+    public class CodeDAL
+    {
+        public const string tablename = "CODE";
+        public CodeDAL() { }
+
+        private DataTable Fill(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        private void Execute(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        private object Scalar(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            object result = null;
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            dbconn.ExecuteScalar(strSQL, dbconn.dbTrans, ref result, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return result;
+        }
+
+        private IDataReader Reader(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            return Fill(strSQL, param, dbconn).CreateDataReader();
+        }
+
+        private Dictionary<string, object> P(DbConnect dbconn, params object[] keyValues)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            for (int i = 0; i < keyValues.Length; i += 2)
+                param.Add(dbconn.ParamSyntax + keyValues[i].ToString(), keyValues[i + 1] ?? DBNull.Value);
+            return param;
+        }
+
+        #region Loads by category
+
+        public DataTable LoadCodeandDescriptionbyCategory(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryandIsActive(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISACTIVE = @ISACTIVE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryByCompanyCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND COMPANY_CODE = @COMPANY_CODE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "COMPANY_CODE", obj.COMPANY_CODE), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryandIsActiveByCompanyCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISACTIVE = @ISACTIVE AND COMPANY_CODE = @COMPANY_CODE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "COMPANY_CODE", obj.COMPANY_CODE), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryandIsActiveAndMapCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISACTIVE = @ISACTIVE AND MAPCODE = @MAPCODE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE), dbconn);
+        }
+
+        public DataTable LoadMapCodeCategoryandIsActive(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) MAPCODE FROM CODE WHERE CATEGORY = @CATEGORY AND ISACTIVE = @ISACTIVE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive), dbconn);
+        }
+
+        public DataTable LoadMapCodebyCategory(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) MAPCODE FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryCode(Category obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Code), dbconn);
+        }
+
+        public DataTable LoadCodebyCategoryCode(Category obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", obj.Code), dbconn);
+        }
+
+        public DataTable LoadIDandCodeandDescriptionandApyMsgbyCategoryCode(Category obj, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], APY_MSG FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Code), dbconn);
+        }
+
+        public DataTable LoadAllCodeByCategory(string Category, DbConnect dbconn)
+        {
+            return Fill("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", Category), dbconn);
+        }
+
+        public DataTable LoadCodeByCategory(string Category, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", Category), dbconn);
+        }
+
+        /// <summary>
+        /// The codes of the category; with an empty category every code.
+        /// </summary>
+        public DataTable LoadAllCode(string Category, DbConnect dbconn)
+        {
+            return Fill("SELECT * FROM CODE WHERE (@CATEGORY = '' OR CATEGORY = @CATEGORY) ORDER BY CATEGORY, CODE", P(dbconn, "CATEGORY", Category ?? string.Empty), dbconn);
+        }
+
+        public DataTable LoadAllCode(DbConnect dbconn)
+        {
+            return LoadAllCode(string.Empty, dbconn);
+        }
+
+        public DataTable LoadMapFieldInCategory(string Category, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPFIELD) MAPFIELD FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", Category), dbconn);
+        }
+
+        /// <summary>
+        /// The codes of the category parameter ("CATEGORY" key, with or without the parameter
+        /// prefix) and, when given, its ISACTIVE value.
+        /// </summary>
+        public DataTable GetByCategory(DbConnect dbconn, Dictionary<string, object> param)
+        {
+            object category = param.ContainsKey("CATEGORY") ? param["CATEGORY"] : (param.ContainsKey(dbconn.ParamSyntax + "CATEGORY") ? param[dbconn.ParamSyntax + "CATEGORY"] : string.Empty);
+            return Fill("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category), dbconn);
+        }
+
+        public DataTable LoadDistinctCodeAndDescription(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT DISTINCT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code), dbconn);
+        }
+
+        public IDataReader LoadALLByCategory(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", obj.Category.Code), dbconn);
+        }
+
+        /// <summary>
+        /// The leave codes (category LEV) with every column.
+        /// </summary>
+        public IDataReader LoadALLLeave(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", string.IsNullOrEmpty(obj.Category.Code) ? "LEV" : obj.Category.Code), dbconn);
+        }
+
+        /// <summary>
+        /// The codes of the category whose code starts with obj.CODE.
+        /// </summary>
+        public IDataReader SearchByCode(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY AND CODE LIKE @CODE ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE + "%"), dbconn);
+        }
+
+        /// <summary>
+        /// The codes of the category whose description contains obj.DESC.
+        /// </summary>
+        public IDataReader SearchByDesc(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY AND [DESC] LIKE @DESC ORDER BY CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "DESC", "%" + obj.DESC + "%"), dbconn);
+        }
+
+        /// <summary>
+        /// The country code rows (category COUNTRY) for obj.CODE, with their alpha codes.
+        /// </summary>
+        public IDataReader GetCountryAlphaCode(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", string.IsNullOrEmpty(obj.Category.Code) ? "COUNTRY" : obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        #endregion
+
+        #region Loads by code
+
+        public DataTable LoadDataByID(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT * FROM CODE WHERE ID = @ID", P(dbconn, "ID", obj.ID), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionbyCategoryandCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionandMAPCODEbyCategoryandCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) MAPCODE FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public DataTable LoadCodeandDescriptionandMAPFIELDbyCategoryandCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPFIELD) MAPFIELD FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public DataTable GetCodeCompleteByCodeAndCategory(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], CODE_COMPLETE1, CODE_COMPLETE2 FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        /// <summary>
+        /// The description of the code in its category, or "" when there is none.
+        /// </summary>
+        public string LoadDescriptionbyCodeandCategory(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        /// <summary>
+        /// The description of the code of the category whose CODE_COMPLETE1 or CODE_COMPLETE2
+        /// matches, or "" when there is none.
+        /// </summary>
+        public string LoadDescriptionbyCodeandCodeComplete1orCodeComplete2(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE " +
+                " AND (CODE_COMPLETE1 = @CODE_COMPLETE1 OR CODE_COMPLETE2 = @CODE_COMPLETE2)",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE, "CODE_COMPLETE1", obj.CodeComplete1, "CODE_COMPLETE2", obj.CodeComplete2), dbconn);
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        /// <summary>
+        /// How many codes of the category carry obj.CODE.
+        /// </summary>
+        public int LoadByCodeAndCategory(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// How many other codes of the category carry the description obj.DESC.
+        /// </summary>
+        public int LoadByDescAndCategory(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = @CATEGORY AND [DESC] = @DESC AND CODE <> @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "DESC", obj.DESC, "CODE", obj.CODE), dbconn);
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// The salary range (MINSAL, MAXSAL) of the salary-range code obj.Value.
+        /// </summary>
+        public DataTable CheckSalaryRange(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, MINSAL, MAXSAL FROM CODE WHERE CATEGORY = 'SAL' AND CODE = @CODE", P(dbconn, "CODE", obj.Value), dbconn);
+        }
+
+        /// <summary>
+        /// Every salary-range code with its range.
+        /// </summary>
+        public DataTable CheckSalaryRange(DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], MINSAL, MAXSAL FROM CODE WHERE CATEGORY = 'SAL' ORDER BY CODE", P(dbconn), dbconn);
+        }
+
+        /// <summary>
+        /// The maximum salary of the code in its category (0 when unset).
+        /// </summary>
+        public double GetMaxSalByCode(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT TOP 1 MAXSAL FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            return (result == null || result == DBNull.Value) ? 0 : Convert.ToDouble(result);
+        }
+
+        /// <summary>
+        /// The pay group of the code in its category, or "" when there is none.
+        /// </summary>
+        public string GetPayGroupByCategory(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT TOP 1 PAYGROUP FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        /// <summary>
+        /// The pay group of the employment type code.
+        /// </summary>
+        public DataTable GetPayGroupByEmploymentType(string EmploymentType, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM(PAYGROUP) PAYGROUP FROM CODE WHERE CATEGORY = 'ETT' AND CODE = @CODE", P(dbconn, "CODE", EmploymentType), dbconn);
+        }
+
+        /// <summary>
+        /// The leave scheme of the employment type and work group, from their mapping.
+        /// </summary>
+        public DataTable GetLeaveSchemeByEmploymentType(string EmploymentType, string WorkGroup, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM(LEAVE_SCHEME) LEAVE_SCHEME FROM CODE WHERE CATEGORY = 'ETT' AND CODE = @CODE " +
+                " AND (@WORKGROUP = '' OR MAPCODE = @WORKGROUP)", P(dbconn, "CODE", EmploymentType, "WORKGROUP", WorkGroup ?? string.Empty), dbconn);
+        }
+
+        /// <summary>
+        /// How many claim codes (category CLM) are mapped to the allowance code.
+        /// </summary>
+        public int GetClaimMappedCode(string AllowCode, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'CLM' AND (ALLOW_CODE = @ALLOW_CODE OR MAPCLAIM = @ALLOW_CODE)",
+                P(dbconn, "ALLOW_CODE", AllowCode), dbconn);
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// The cost centre, division and section a department code maps to.
+        /// </summary>
+        public DataTable GetCostDivSecByDepCode(string Department, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) COST_CENTRE, RTRIM(CODE_COMPLETE1) DIVISION, RTRIM(CODE_COMPLETE2) SECTION " +
+                " FROM CODE WHERE CATEGORY = 'DEP' AND CODE = @CODE", P(dbconn, "CODE", Department), dbconn);
+        }
+
+        public DataTable GetGovernmentLeaveCodeByCategory(string Category, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISNULL(LEAVE_IND, '') <> '' ORDER BY CODE",
+                P(dbconn, "CATEGORY", Category), dbconn);
+        }
+
+        public DataTable GetAllCostCentreAndDesc(DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = 'CST' ORDER BY CODE", P(dbconn), dbconn);
+        }
+
+        public DataTable LoadAllCostCtr(DbConnect dbconn)
+        {
+            return Fill("SELECT * FROM CODE WHERE CATEGORY = 'CST' ORDER BY CODE", P(dbconn), dbconn);
+        }
+
+        #endregion
+
+        #region Writes
+
+        public void Insert(Code obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, MAPCODE, MAPFIELD, GROUPCODE, COMPANY_CODE, CODE_COMPLETE1, CODE_COMPLETE2, BMDESC) " +
+                " VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @MAPCODE, @MAPFIELD, @GROUPCODE, @COMPANY_CODE, @CODE_COMPLETE1, @CODE_COMPLETE2, @BMDESC)",
+                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE,
+                    "MAPFIELD", obj.MAPFIELD, "GROUPCODE", obj.GroupCode, "COMPANY_CODE", obj.COMPANY_CODE, "CODE_COMPLETE1", obj.CodeComplete1,
+                    "CODE_COMPLETE2", obj.CodeComplete2, "BMDESC", obj.BMDESC), dbconn);
+        }
+
+        public void InsertCodeandCategoryandIsActiveandGroupCode(Code obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, GROUPCODE) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @GROUPCODE)",
+                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "GROUPCODE", obj.GroupCode), dbconn);
+        }
+
+        public void InsertWithDepartment(Code obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, DEPARTMENT) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @DEPARTMENT)",
+                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "DEPARTMENT", obj.MAPCODE), dbconn);
+        }
+
+        /// <summary>
+        /// Adds the code with its map code and salary range, as the customised company keeps them.
+        /// </summary>
+        public void InsertTORMENEX(Code obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, MAPCODE, MINSAL, MAXSAL, PAYGROUP) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @MAPCODE, @MINSAL, @MAXSAL, @PAYGROUP)",
+                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE,
+                    "MINSAL", obj.MINSAL, "MAXSAL", obj.MAXSAL, "PAYGROUP", obj.PAYGROUP), dbconn);
+        }
+
+        public void Update(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, BMDESC = @BMDESC WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "BMDESC", obj.BMDESC, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateDescByCodeAndCategory(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateIsActive(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET ISACTIVE = @ISACTIVE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "ISACTIVE", obj.IsActive, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateMapCode(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET MAPCODE = @MAPCODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "MAPCODE", obj.MAPCODE, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateMapCodeWithID(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET MAPCODE = @MAPCODE WHERE ID = @ID", P(dbconn, "MAPCODE", obj.MAPCODE, "ID", obj.ID), dbconn);
+        }
+
+        public void UpdateMapCodeMapCode2WithID(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET MAPCODE = @MAPCODE, MAPCODE2 = @MAPCODE2 WHERE ID = @ID",
+                P(dbconn, "MAPCODE", obj.MAPCODE, "MAPCODE2", obj.MAPCODE2, "ID", obj.ID), dbconn);
+        }
+
+        public void UpdatSelectedByID(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET SELECTED = @SELECTED WHERE ID = @ID", P(dbconn, "SELECTED", obj.Selected, "ID", obj.ID), dbconn);
+        }
+
+        public void UpdateGroupCode(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET GROUPCODE = @GROUPCODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "GROUPCODE", obj.GroupCode, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateGroupCodeIsActive(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET GROUPCODE = @GROUPCODE, ISACTIVE = @ISACTIVE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "GROUPCODE", obj.GroupCode, "ISACTIVE", obj.IsActive, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateApyMsgbyID(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET APY_MSG = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
+        }
+
+        public void UpdateApyMsgbyIDForDataItem(Code obj, DbConnect dbconn)
+        {
+            UpdateApyMsgbyID(obj, dbconn);
+        }
+
+        public void UpdateWithSalary(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, MINSAL = @MINSAL, MAXSAL = @MAXSAL WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "MINSAL", obj.MINSAL, "MAXSAL", obj.MAXSAL, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithXmonthAndPayGroup(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, IS_XMONTH = @IS_XMONTH, PAYGROUP = @PAYGROUP WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "IS_XMONTH", obj.IS_XMONTH, "PAYGROUP", obj.PAYGROUP, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithCompanyCode(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, COMPANY_CODE = @COMPANY_CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "COMPANY_CODE", obj.COMPANY_CODE, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithMapCode(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, MAPCODE = @MAPCODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithMapCodeESS(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, MAPCODE = @MAPCODE, MAPFIELD = @MAPFIELD WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE, "MAPFIELD", obj.MAPFIELD, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithDepartment(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, DEPARTMENT = @DEPARTMENT WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "DEPARTMENT", obj.MAPCODE, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateWithLORREVEXTier(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, TIER1 = @TIER1, TIER2 = @TIER2 WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "TIER1", obj.TIER1, "TIER2", obj.TIER2, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateTimeKeeper(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET TIMEKEEPER = @TIMEKEEPER WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "TIMEKEEPER", obj.TimeKeeper, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdateMVC(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET MVC = @MVC WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "MVC", obj.MVC, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void UpdatePercents(Code obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET PERCENTS = @PERCENTS WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "PERCENTS", obj.Value, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        /// <summary>
+        /// Points every code that maps to the allowance code Code at AllowCode.
+        /// </summary>
+        public void UpdateAllowance(string Code, string AllowCode, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE SET ALLOW_CODE = @ALLOW_CODE WHERE CODE = @CODE", P(dbconn, "ALLOW_CODE", AllowCode, "CODE", Code), dbconn);
+        }
+
+        public void Delete(Code obj, DbConnect dbconn)
+        {
+            Execute("DELETE FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE", P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        public void DeleteByCodeAndCategory(Code obj, DbConnect dbconn)
+        {
+            Delete(obj, dbconn);
+        }
+
+        #endregion
+    }
+}
