@@ -176,7 +176,12 @@ namespace Lorrerex.Solution.Shared.Handlers
 
         public IntPassEntity GetEntity(IntPassParam param)
         {
-            return Open(new IntPassAdapter(DbPointer), param).ToClass<IntPassEntity>();
+            return Get(param).ToClass<IntPassEntity>();
+        }
+
+        public DataTable Get(IntPassParam param)
+        {
+            return Open(new IntPassAdapter(DbPointer), param);
         }
 
         private class IntPassAdapter : BaseAdapter
@@ -190,6 +195,36 @@ namespace Lorrerex.Solution.Shared.Handlers
                 IntPassParam param = (IntPassParam)iparam;
                 queries.Add("ID = {0}ID");
                 conditions.Add("ID", param.Query.EmpNo);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A payroll profile's settings (PAYPARA1), among them the password policy.
+    /// </summary>
+    public class PayPara1Handler : BaseHandler
+    {
+        public PayPara1Handler(CredentialToken credentialToken) : base(credentialToken) { }
+
+        public DataTable Get(PayPara1Param param)
+        {
+            return Open(new PayPara1Adapter(DbPointer), param);
+        }
+
+        private class PayPara1Adapter : BaseAdapter
+        {
+            public PayPara1Adapter(DbPointer dbPointer) : base(dbPointer) { }
+
+            public override string TableName { get; set; } = "PAYPARA1";
+
+            public override void GetQuery(IParam iparam, ref List<string> queries, ref Dictionary<string, object> conditions)
+            {
+                PayPara1Param param = (PayPara1Param)iparam;
+                if (param.Query.ProfileCode != null)
+                {
+                    queries.Add("PROFILECODE = {0}PROFILECODE");
+                    conditions.Add("PROFILECODE", param.Query.ProfileCode);
+                }
             }
         }
     }

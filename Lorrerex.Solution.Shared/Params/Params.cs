@@ -91,4 +91,17 @@ namespace Lorrerex.Solution.Shared.Params
             public string EmpNo = null;
         }
     }
+
+    /// <summary>
+    /// Payroll profiles (PAYPARA1) by profile code.
+    /// </summary>
+    public class PayPara1Param : BaseParam
+    {
+        public Querys Query = new Querys();
+
+        public class Querys
+        {
+            public string ProfileCode = null;
+        }
+    }
 }
