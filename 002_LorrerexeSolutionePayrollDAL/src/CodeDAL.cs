@@ -539,5 +539,124 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         #endregion
+
+        #region Mappings (OCCU_MAP)
+
+        /// <summary>
+        /// The codes of obj.Category.Code mapped under obj.MapType to obj.CODE (MAP_CODE1), with
+        /// their descriptions and job grade (MAP_CODE3).
+        /// </summary>
+        public DataTable LoadJobGradeMapCode(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(M.MAP_CODE2) CODE, RTRIM(C.[DESC]) [DESC], RTRIM(M.MAP_CODE3) MAP_CODE3 FROM OCCU_MAP M " +
+                " LEFT JOIN CODE C ON C.CODE = M.MAP_CODE2 AND C.CATEGORY = @CATEGORY WHERE M.MAP_TYPE = @MAP_TYPE AND M.MAP_CODE1 = @MAP_CODE1 ORDER BY M.MAP_CODE2",
+                P(dbconn, "CATEGORY", obj.Category.Code, "MAP_TYPE", obj.MapType, "MAP_CODE1", obj.CODE), dbconn);
+        }
+
+        /// <summary>
+        /// Adds one mapping row (MAP_CODE1 to MAP_CODE2, with MAP_CODE3) of the map type.
+        /// </summary>
+        public void SaveMapping(OccuMap obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3, MAP_CODE4) VALUES (@MAP_TYPE, @MAP_CODE1, @MAP_CODE2, @MAP_CODE3, @MAP_CODE4)",
+                P(dbconn, "MAP_TYPE", obj.mapType, "MAP_CODE1", obj.Code, "MAP_CODE2", obj.Code2, "MAP_CODE3", obj.Code3, "MAP_CODE4", obj.Code4), dbconn);
+        }
+
+        /// <summary>
+        /// Saves the mapped codes of the mapping row obj.Id.
+        /// </summary>
+        public void UpdateMapping(OccuMap obj, DbConnect dbconn)
+        {
+            Execute("UPDATE OCCU_MAP SET MAP_CODE1 = @MAP_CODE1, MAP_CODE2 = @MAP_CODE2, MAP_CODE3 = @MAP_CODE3, MAP_CODE4 = @MAP_CODE4 WHERE ID = @ID",
+                P(dbconn, "MAP_CODE1", obj.Code, "MAP_CODE2", obj.Code2, "MAP_CODE3", obj.Code3, "MAP_CODE4", obj.Code4, "ID", obj.Id), dbconn);
+        }
+
+        /// <summary>
+        /// Removes every mapping of newObj's map type from newObj.Code (MAP_CODE1), before the
+        /// listed rows are saved again.
+        /// </summary>
+        public void Delete(List<OccuMap> listObj, DbConnect dbconn, OccuMap newObj)
+        {
+            Execute("DELETE FROM OCCU_MAP WHERE MAP_TYPE = @MAP_TYPE AND MAP_CODE1 = @MAP_CODE1",
+                P(dbconn, "MAP_TYPE", newObj.mapType, "MAP_CODE1", newObj.Code), dbconn);
+        }
+
+        #endregion
+
+        #region Salary scale (SCALETBL)
+
+        public DataTable GetSalaryScale(string Year, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, NYEAR, CODE, STEP, AMOUNT FROM SCALETBL WHERE NYEAR = @NYEAR ORDER BY CODE, STEP", P(dbconn, "NYEAR", Year), dbconn);
+        }
+
+        public DataTable GetSalaryScaleByCode(string Year, string SalaryCode, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, NYEAR, CODE, STEP, AMOUNT FROM SCALETBL WHERE NYEAR = @NYEAR AND CODE = @CODE ORDER BY STEP",
+                P(dbconn, "NYEAR", Year, "CODE", SalaryCode), dbconn);
+        }
+
+        public DataTable GetSalaryScaleByCodeAndStep(string Year, string SalaryCode, string Step, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, NYEAR, CODE, STEP, AMOUNT FROM SCALETBL WHERE NYEAR = @NYEAR AND CODE = @CODE AND STEP = @STEP",
+                P(dbconn, "NYEAR", Year, "CODE", SalaryCode, "STEP", Step), dbconn);
+        }
+
+        public DataTable GetSalaryScaleByID(int ID, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, NYEAR, CODE, STEP, AMOUNT FROM SCALETBL WHERE ID = @ID", P(dbconn, "ID", ID), dbconn);
+        }
+
+        /// <summary>
+        /// The latest year of the salary scale, or "" when it is empty.
+        /// </summary>
+        public String GetLatestYearFromSalaryScale(DbConnect dbconn)
+        {
+            object result = Scalar("SELECT MAX(NYEAR) FROM SCALETBL", P(dbconn), dbconn);
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        public void InsertSalaryScale(SalaryScale obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO SCALETBL (NYEAR, CODE, STEP, AMOUNT) VALUES (@NYEAR, @CODE, @STEP, @AMOUNT)",
+                P(dbconn, "NYEAR", obj.NYear, "CODE", obj.Code, "STEP", obj.Step, "AMOUNT", obj.Amount), dbconn);
+        }
+
+        public void UpdateSalaryScale(SalaryScale obj, DbConnect dbconn)
+        {
+            Execute("UPDATE SCALETBL SET AMOUNT = @AMOUNT WHERE ID = @ID", P(dbconn, "AMOUNT", obj.Amount, "ID", obj.ID), dbconn);
+        }
+
+        #endregion
+
+        #region Casual batches (category BAT)
+
+        /// <summary>
+        /// How many casual batch codes carry obj.CODE.
+        /// </summary>
+        public int LoadCountBatch(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'BAT' AND CODE = @CODE", P(dbconn, "CODE", obj.CODE), dbconn);
+            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// The casual batch codes with their department (MAPCODE).
+        /// </summary>
+        public DataTable LoadCasualBatch(Code obj, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE FROM CODE WHERE CATEGORY = 'BAT' " +
+                " AND (@CODE = '' OR CODE = @CODE) ORDER BY CODE", P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
+        }
+
+        /// <summary>
+        /// One row with the department of the casual batch.
+        /// </summary>
+        public DataTable GetDepartmentByBatchID(string BatchNo, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(MAPCODE) DEPARTMENT_CODE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = @CODE", P(dbconn, "CODE", BatchNo), dbconn);
+        }
+
+        #endregion
     }
 }
