@@ -2,6 +2,9 @@ namespace Lorrerex.eSolution.InterfaceReport.DataAccess.KET
 {
     using Lorrerex.eSolution.InterfaceReport.Application;
     using Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer;
+    using Code = Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer.Code;
+    using EmployeeInfo = Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer.EmployeeInfo;
+    using Allowance = Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer.Allowance;
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.DbUtil;
     using System;
