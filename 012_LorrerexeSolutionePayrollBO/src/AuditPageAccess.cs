@@ -10,7 +10,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string IsAuditForApproval { get; set; } = string.Empty;
 
         [DataMember]
-        public string NodeID { get; set; } = string.Empty;
+        public int NodeID { get; set; }
 
         [DataMember]
         public string PageName { get; set; } = string.Empty;

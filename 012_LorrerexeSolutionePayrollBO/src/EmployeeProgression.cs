@@ -268,7 +268,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public double Percent { get; set; }
 
         [DataMember]
-        public int PerformanceBonus { get; set; }
+        public decimal PerformanceBonus { get; set; }
 
         [DataMember]
         public string ProcessPeriod { get; set; } = string.Empty;

@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string GROUP_ID { get; set; } = string.Empty;
 
         [DataMember]
-        public string NODE_ID { get; set; } = string.Empty;
+        public int NODE_ID { get; set; }
 
         [DataMember]
         public int ORDER_NO { get; set; }

@@ -118,7 +118,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string PayType { get; set; } = string.Empty;
 
         [DataMember]
-        public int PB_BONUS { get; set; }
+        public decimal PB_BONUS { get; set; }
 
         [DataMember]
         public Period PERIOD { get; set; } = new Period();

@@ -31,10 +31,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public decimal ERIS { get; set; }
 
         [DataMember]
-        public string GROSS_NQTE { get; set; } = string.Empty;
+        public decimal GROSS_NQTE { get; set; }
 
         [DataMember]
-        public string GROSS_SOG { get; set; } = string.Empty;
+        public decimal GROSS_SOG { get; set; }
 
         [DataMember]
         public int GRPID { get; set; }

@@ -52,7 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public double HRDP { get; set; }
 
         [DataMember]
-        public short ID { get; set; }
+        public int ID { get; set; }
 
         [DataMember]
         public string INCLUDECODE { get; set; } = string.Empty;
