@@ -28,5 +28,260 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return dt;
         }
+
+        private DataTable Fill(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// A connection opened from the static settings (DbConnect.SetDbVar), for the lookups the
+        /// import calls with its process header only.
+        /// </summary>
+        private DbConnect OpenDefault()
+        {
+            DbConnect dbconn = new DbConnect();
+            if (!dbconn.OpenConnection()) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dbconn;
+        }
+
+        /// <summary>
+        /// " WHERE col1 = @P0 AND col2 = @P1 ..." from the search items (SearchType is the column,
+        /// SearchParam the value), adding their values to param. A column name is kept only if it
+        /// is a plain identifier.
+        /// </summary>
+        private string WhereClause(List<Search> searches, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            List<string> conds = new List<string>();
+            for (int i = 0; searches != null && i < searches.Count; i++)
+            {
+                string column = (searches[i].SearchType ?? string.Empty).Trim();
+                if (!System.Text.RegularExpressions.Regex.IsMatch(column, @"^[A-Za-z_][A-Za-z0-9_\.]*$")) throw new Exception("Invalid column name: " + column);
+                conds.Add(column + " = " + dbconn.ParamSyntax + "P" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "P" + i.ToString(), searches[i].SearchParam);
+            }
+            return conds.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", conds);
+        }
+
+        private static string Identifier(string name)
+        {
+            if (!System.Text.RegularExpressions.Regex.IsMatch((name ?? string.Empty).Trim(), @"^[A-Za-z_#][A-Za-z0-9_\.]*$")) throw new Exception("Invalid table or column name: " + name);
+            return name.Trim();
+        }
+
+        /// <summary>
+        /// True when the table has a row matching every search item.
+        /// </summary>
+        public bool HasRecord(DbConnect dbconn, List<Search> searches, string table)
+        {
+            return HasRecordReturnDataTable(dbconn, searches, table).Rows.Count > 0;
+        }
+
+        public bool HasRecord(PHeader pheader, List<Search> searches, string table)
+        {
+            DbConnect dbconn = OpenDefault();
+            try { return HasRecord(dbconn, searches, table); }
+            finally { dbconn.CloseConnection(); }
+        }
+
+        /// <summary>
+        /// The table's rows matching every search item.
+        /// </summary>
+        public DataTable HasRecordReturnDataTable(DbConnect dbconn, List<Search> searches, string table)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            string strSQL = "SELECT * FROM " + Identifier(table) + WhereClause(searches, param, dbconn);
+            return Fill(strSQL, param, dbconn);
+        }
+
+        public DataTable HasRecord_Dt(DbConnect dbconn, List<Search> searches, string table)
+        {
+            return HasRecordReturnDataTable(dbconn, searches, table);
+        }
+
+        public DataTable HasRecord_Dt(PHeader pheader, List<Search> searches, string table)
+        {
+            DbConnect dbconn = OpenDefault();
+            try { return HasRecordReturnDataTable(dbconn, searches, table); }
+            finally { dbconn.CloseConnection(); }
+        }
+
+        public DataTable HasRecordDetails(PHeader pheader, List<Search> searches, string table)
+        {
+            return HasRecord_Dt(pheader, searches, table);
+        }
+
+        /// <summary>
+        /// True when the table has a row matching every search item.
+        /// </summary>
+        public bool ValidateRecord(string table, List<Search> searches, DbConnect dbconn)
+        {
+            return HasRecord(dbconn, searches, table);
+        }
+
+        /// <summary>
+        /// The given columns (every column when none are given) of the table's rows matching
+        /// every search item.
+        /// </summary>
+        public DataTable GetData(DbConnect dbconn, string[] columns, List<Search> searches, string table)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            string select = "*";
+            if (columns != null && columns.Length > 0)
+            {
+                List<string> cols = new List<string>();
+                foreach (string c in columns) cols.Add(Identifier(c));
+                select = string.Join(", ", cols);
+            }
+            string strSQL = "SELECT " + select + " FROM " + Identifier(table) + WhereClause(searches, param, dbconn);
+            return Fill(strSQL, param, dbconn);
+        }
+
+        public DataTable GetData(DbConnect dbconn, List<Search> searches, string table)
+        {
+            return GetData(dbconn, null, searches, table);
+        }
+
+        /// <summary>
+        /// As GetData, with each item naming its column and value (SearchBy).
+        /// </summary>
+        public DataTable GetDataBy(DbConnect dbconn, string[] columns, List<SearchBy> searches, string table)
+        {
+            List<Search> list = new List<Search>();
+            foreach (SearchBy s in searches) list.Add(new Search { SearchType = s.ColumnName, SearchParam = s.ColumnValue });
+            return GetData(dbconn, columns, list, table);
+        }
+
+        /// <summary>
+        /// Runs a statement the program built itself and returns its rows.
+        /// </summary>
+        public DataTable GetDataWithSelectedSQLQuery(DbConnect dbconn, string SQLQuery)
+        {
+            return Fill(SQLQuery, null, dbconn);
+        }
+
+        /// <summary>
+        /// The table's columns with no rows.
+        /// </summary>
+        public DataTable LoadEmptyTable(string table, DbConnect dbconn)
+        {
+            DataTable dt = Fill("SELECT * FROM " + Identifier(table) + " WHERE 1 = 0", null, dbconn);
+            dt.TableName = table;
+            return dt;
+        }
+
+        public void cleartable(string table, DbConnect dbconn)
+        {
+            dbconn.ExecuteNonQuery("DELETE FROM " + Identifier(table), dbconn.dbTrans);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// The user tables of the database (TABLE_NAME).
+        /// </summary>
+        public DataTable LoadTable(DbConnect dbconn)
+        {
+            return Fill("SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_NAME", null, dbconn);
+        }
+
+        /// <summary>
+        /// The columns of the table (COLUMN_NAME, DATA_TYPE, CHARACTER_MAXIMUM_LENGTH).
+        /// </summary>
+        public DataTable LoadColumn(string table, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "TABLE_NAME", table } };
+            return Fill("SELECT COLUMN_NAME, DATA_TYPE, CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " +
+                dbconn.ParamSyntax + "TABLE_NAME ORDER BY ORDINAL_POSITION", param, dbconn);
+        }
+
+        /// <summary>
+        /// Every table and column of the database (TABLE_NAME, COLUMN_NAME, DATA_TYPE).
+        /// </summary>
+        public DataTable LoadTablesAndColumns(DbConnect dbconn)
+        {
+            return Fill("SELECT TABLE_NAME, COLUMN_NAME, DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS ORDER BY TABLE_NAME, ORDINAL_POSITION", null, dbconn);
+        }
+
+        public static DataTable LoadTablesAndColumns(DbToken token)
+        {
+            DbConnect dbconn = new DbConnect();
+            if (!dbconn.OpenConnection(token)) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            try { return new SQLDAL().LoadTablesAndColumns(dbconn); }
+            finally { dbconn.CloseConnection(); }
+        }
+
+        /// <summary>
+        /// The data type of the column, or "" when the table has no such column.
+        /// </summary>
+        public string LoadDataType(string column, string table, DbConnect dbconn)
+        {
+            object result = null;
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "TABLE_NAME", table }, { dbconn.ParamSyntax + "COLUMN_NAME", column } };
+            dbconn.ExecuteScalar("SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + dbconn.ParamSyntax + "TABLE_NAME AND COLUMN_NAME = " +
+                dbconn.ParamSyntax + "COLUMN_NAME", dbconn.dbTrans, ref result, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        /// <summary>
+        /// The maximum length of the column (0 when it has none).
+        /// </summary>
+        public int LoadSize(string column, string table, DbConnect dbconn)
+        {
+            object result = null;
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "TABLE_NAME", table }, { dbconn.ParamSyntax + "COLUMN_NAME", column } };
+            dbconn.ExecuteScalar("SELECT CHARACTER_MAXIMUM_LENGTH FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + dbconn.ParamSyntax + "TABLE_NAME AND COLUMN_NAME = " +
+                dbconn.ParamSyntax + "COLUMN_NAME", dbconn.dbTrans, ref result, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return (result == null || result == DBNull.Value) ? 0 : Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// "1" when the table has the column, else "0".
+        /// </summary>
+        public string CheckColumnExist(string table, string column, DbConnect dbconn)
+        {
+            return LoadDataType(column, table, dbconn) == string.Empty ? "0" : "1";
+        }
+
+        /// <summary>
+        /// The time stamp column of the row whose unique column holds the value.
+        /// </summary>
+        public DataTable GetTimeStamp(string table, string column, string uniqueColumn, object uniqueValue, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "VALUE", uniqueValue } };
+            return Fill("SELECT " + Identifier(column) + " FROM " + Identifier(table) + " WHERE " + Identifier(uniqueColumn) + " = " + dbconn.ParamSyntax + "VALUE", param, dbconn);
+        }
+
+        /// <summary>
+        /// The employees whose numbers are listed in EmpList (joined by "','").
+        /// </summary>
+        public DataTable GetAllEmployees(string EmpList, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> names = new List<string>();
+            string[] emps = (EmpList ?? string.Empty).Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < emps.Length; i++)
+            {
+                names.Add(dbconn.ParamSyntax + "EMP" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "EMP" + i.ToString(), emps[i].Replace("''", "'"));
+            }
+            return Fill("SELECT * FROM EMPLOYEE WHERE EMP_NO IN (" + string.Join(",", names) + ")", param, dbconn);
+        }
+
+        /// <summary>
+        /// The description of the code (any category), or "" when there is none.
+        /// </summary>
+        public string GetDescByCode(string Code, DbConnect dbconn)
+        {
+            object result = null;
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "CODE", Code } };
+            dbconn.ExecuteScalar("SELECT TOP 1 [DESC] FROM CODE WHERE CODE = " + dbconn.ParamSyntax + "CODE", dbconn.dbTrans, ref result, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
     }
 }
