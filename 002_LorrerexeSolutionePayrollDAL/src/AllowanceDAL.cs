@@ -308,5 +308,344 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return dt;
         }
+
+        /// <summary>
+        /// The ALLOWNCE columns of the allowance setup and their values from obj.
+        /// </summary>
+        private Dictionary<string, object> GetParam(Allowance obj, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            object[] values = {
+                "ALLOW_CODE", obj.Code, "YEAR", GetYear(obj), "DESC", obj.Desc, "IS_FUND", obj.Fund, "IS_TAX", obj.Tax, "IS_SDF", obj.SDF,
+                "BFIELD", obj.BField.CODE, "IS_OT", obj.OT, "IS_NSP", obj.NSP, "IS_NPL", obj.NPL, "IS_GRP", obj.GRP, "IS_GROSS_RATEPAY", obj.GrossRatePay.CODE,
+                "IS_GROSS", obj.Gross, "IS_MSO", obj.MSO, "IS_UNION", obj.Union, "GLCODE", obj.GLCode, "GL_IDENTIFIER", obj.GLIdentifier,
+                "GROUPCODE", obj.GroupCode, "RPTCODE", obj.RptCode, "BACKALLOW", obj.BankAllow, "IS_NPITEM", obj.NPItem, "IS_CUSTOM", obj.Custom,
+                "IS_VOL", obj.VOL, "IS_SOCSO", obj.SOCSO, "IS_RECURRING", obj.Recurring, "IS_PCB", obj.PCB, "IS_PCB_FREQ", obj.PcbFreq,
+                "IS_FORMULA", obj.Formula, "IS_SHIFT", obj.Shift, "IS_ANL", obj.ANL, "IS_SICK_LV", obj.SickLv, "IS_ABSENT", obj.Absent,
+                "IS_PRORATE", obj.Prorate, "POPULATE", obj.Populate, "ACTUAL_FORMULA", obj.ActualFormula, "EA_IRA", obj.EAIRAS, "TRNNO", obj.TRNNO,
+                "AMOUNT", obj.Amount, "RATE", obj.Rate, "PAYCODE", obj.PayCode, "FORMULA_CODE", obj.FormulaCode, "MULTI_CURR", obj.MultiCurrency.CODE,
+                "CROSS_RATE", obj.CrossRate.CODE, "IS_HOURLY_WAGE", obj.HourlyWage, "IS_DEDUCTION", obj.Deduction, "DAYRATE_FMLR_CODE", obj.DayrateFmlyCode.CODE,
+                "IS_EPF", obj.ISEPF, "IS_HRD", obj.ISHRD, "TAX_EXEMPT_CODE", obj.ExemptCode, "IS_BONUS", obj.ISBONUS, "IS_EIS", obj.IS_EIS, "IS_RD", obj.ISRD,
+                "IS_GRHR", obj.IsGRHR, "FACTOR_UNIT", obj.FactorUnit, "IS_JKN", obj.IS_JKN, "IS_JP", obj.IS_JP, "IS_SALARY_COMPONENT", obj.Is_SalaryComponent,
+                "IS_ZAKAT", obj.ISZAKAT, "IS_CLAIM_GST", obj.IS_CLAIM_GST, "BMDESC", obj.BMDesc, "CALC_TYPE", obj.CalcType, "IS_ACTIVE", obj.Is_Active };
+            for (int i = 0; i < values.Length; i += 2)
+                param.Add(dbconn.ParamSyntax + values[i].ToString(), values[i + 1] ?? DBNull.Value);
+            return param;
+        }
+
+        /// <summary>
+        /// Adds the allowance of its year with every setup column.
+        /// </summary>
+        public void Insert(Allowance obj, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = GetParam(obj, dbconn);
+            List<string> columns = new List<string>();
+            List<string> values = new List<string>();
+            foreach (string key in param.Keys)
+            {
+                columns.Add("[" + key.Substring(dbconn.ParamSyntax.Length) + "]");
+                values.Add(key);
+            }
+            string strSQL = "INSERT INTO ALLOWNCE (" + string.Join(", ", columns) + ") VALUES (" + string.Join(", ", values) + ")";
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// Saves every setup column of the allowance of its year.
+        /// </summary>
+        public void Update(Allowance obj, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = GetParam(obj, dbconn);
+            List<string> sets = new List<string>();
+            foreach (string key in param.Keys)
+            {
+                string column = key.Substring(dbconn.ParamSyntax.Length);
+                if (column == "ALLOW_CODE" || column == "YEAR") continue;
+                sets.Add("[" + column + "] = " + key);
+            }
+            string strSQL = "UPDATE ALLOWNCE SET " + string.Join(", ", sets) + " WHERE ALLOW_CODE = " + dbconn.ParamSyntax + "ALLOW_CODE AND [YEAR] = " + dbconn.ParamSyntax + "YEAR";
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// Adds the allowance code of its year with its description only.
+        /// </summary>
+        public void InsertCodeAndYear(Allowance obj, DbConnect dbconn)
+        {
+            string strSQL = "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@ALLOW_CODE, @YEAR, @DESC)";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ALLOW_CODE", obj.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+                        ,{dbconn.ParamSyntax + "DESC", obj.Desc}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        public void UpdateAllowDesc(Allowance obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET [DESC] = @DESC, BMDESC = @BMDESC WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "DESC", obj.Desc}
+                        ,{dbconn.ParamSyntax + "BMDESC", obj.BMDesc}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// Saves the minimum and maximum amounts and the salary-component flag of the allowance.
+        /// </summary>
+        public void UpdateLorrevexColumn(Allowance obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET MIN_AMT = @MIN_AMT, MAX_AMT = @MAX_AMT, IS_SALARY_COMPONENT = @IS_SALARY_COMPONENT WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "MIN_AMT", obj.MinAmount}
+                        ,{dbconn.ParamSyntax + "MAX_AMT", obj.MaxAmount}
+                        ,{dbconn.ParamSyntax + "IS_SALARY_COMPONENT", obj.Is_SalaryComponent}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        public void UpdateNSP(Allowance obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET IS_NSP = @IS_NSP WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "IS_NSP", obj.NSP}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        public void UpdateCustomizedIndicator(Allowance obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET CUSTOMIZED_INDICATOR = @CUSTOMIZED_INDICATOR WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "CUSTOMIZED_INDICATOR", obj.CUSTOMIZED_INDICATOR}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// The allowance codes of the year whose NSP flag is set.
+        /// </summary>
+        public DataTable LoadAllowanceByNSPActive(Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT ALLOW_CODE, [DESC], IS_NSP FROM ALLOWNCE WHERE [YEAR] = @YEAR AND IS_NSP = 'T' ORDER BY ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public DataTable Load_As_Code_andDescriptionbyYear(Period period, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT RTRIM(ALLOW_CODE) AS CODE, RTRIM([DESC]) AS [DESC] FROM ALLOWNCE WHERE [YEAR] = @YEAR ORDER BY ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", period.Year}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public DataTable GetCodeAndDescription(string Year, DbConnect dbconn)
+        {
+            return Load_As_Code_andDescriptionbyYear(new Period { Year = Year }, dbconn);
+        }
+
+        /// <summary>
+        /// Every allowance code of any year, once.
+        /// </summary>
+        public DataTable LoadUniqueAllowanceCode(DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT DISTINCT RTRIM(ALLOW_CODE) AS ALLOW_CODE FROM ALLOWNCE ORDER BY 1";
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public DataTable LoadUniqueAllowanceCodeByYear(Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT DISTINCT RTRIM(ALLOW_CODE) AS ALLOW_CODE, RTRIM([DESC]) AS [DESC] FROM ALLOWNCE WHERE [YEAR] = @YEAR ORDER BY 1";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public DataTable LoadUniqueAndActiveOnlyAllowanceCodeByYear(Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT DISTINCT RTRIM(ALLOW_CODE) AS ALLOW_CODE, RTRIM([DESC]) AS [DESC] FROM ALLOWNCE WHERE [YEAR] = @YEAR AND ISNULL(IS_ACTIVE, 'T') <> 'F' ORDER BY 1";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// The allowance codes of the year that carry a rate.
+        /// </summary>
+        public DataTable LoadUniqueAllowanceCodeByYearAndRate(Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT DISTINCT RTRIM(ALLOW_CODE) AS ALLOW_CODE, RTRIM([DESC]) AS [DESC], RATE FROM ALLOWNCE WHERE [YEAR] = @YEAR AND ISNULL(RATE, 0) <> 0 ORDER BY 1";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// One row with MIN_AMT and MAX_AMT of the allowance in the year.
+        /// </summary>
+        public DataTable LoadMaxMinAmountByCode(string AllowCode, string Year, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT MIN_AMT, MAX_AMT FROM ALLOWNCE WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ALLOW_CODE", AllowCode}
+                        ,{dbconn.ParamSyntax + "YEAR", Year}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// The allowances of the year whose code starts with obj.Code.
+        /// </summary>
+        public int GetRowCountByCodeAndYearSearch(Allowance obj, DbConnect dbconn)
+        {
+            int count = 0;
+            string strSQL = "SELECT COUNT(*) FROM ALLOWNCE WHERE [YEAR] = @YEAR AND ALLOW_CODE LIKE @ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code + "%"}
+            };
+            dbconn.ExecuteScalar(strSQL, dbconn.dbTrans, ref count, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return count;
+        }
+
+        /// <summary>
+        /// The allowances of the year whose description contains obj.Desc.
+        /// </summary>
+        public int GetRowCountByDescAndYearSearch(Allowance obj, DbConnect dbconn)
+        {
+            int count = 0;
+            string strSQL = "SELECT COUNT(*) FROM ALLOWNCE WHERE [YEAR] = @YEAR AND [DESC] LIKE @DESC";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+                        ,{dbconn.ParamSyntax + "DESC", "%" + obj.Desc + "%"}
+            };
+            dbconn.ExecuteScalar(strSQL, dbconn.dbTrans, ref count, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return count;
+        }
+
+        /// <summary>
+        /// Rows rowrange.Start to rowrange.End (1-based) of the year's allowances whose code starts
+        /// with obj.Code, with their RANK.
+        /// </summary>
+        public DataTable LoadByAllowCodeAndYearRowRange(Allowance obj, RowRange rowrange, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ALLOW_CODE) AS [RANK], * FROM ALLOWNCE WHERE [YEAR] = @YEAR AND ALLOW_CODE LIKE @ALLOW_CODE) A " +
+                " WHERE [RANK] BETWEEN @START AND @END ORDER BY [RANK]";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Code + "%"}
+                        ,{dbconn.ParamSyntax + "START", rowrange.Start}
+                        ,{dbconn.ParamSyntax + "END", rowrange.End}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// As LoadByAllowCodeAndYearRowRange, for descriptions containing obj.Desc.
+        /// </summary>
+        public DataTable LoadByAllowDescAndYearRowRange(Allowance obj, RowRange rowrange, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ALLOW_CODE) AS [RANK], * FROM ALLOWNCE WHERE [YEAR] = @YEAR AND [DESC] LIKE @DESC) A " +
+                " WHERE [RANK] BETWEEN @START AND @END ORDER BY [RANK]";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+                        ,{dbconn.ParamSyntax + "DESC", "%" + obj.Desc + "%"}
+                        ,{dbconn.ParamSyntax + "START", rowrange.Start}
+                        ,{dbconn.ParamSyntax + "END", rowrange.End}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// Copies the previous year's allowances into the year period.IniYear when that year has
+        /// none yet.
+        /// </summary>
+        public void InitializeAllowance(Period period, DbConnect dbconn)
+        {
+            Allowance template = new Allowance();
+            List<string> columns = new List<string>();
+            foreach (string key in GetParam(template, dbconn).Keys)
+            {
+                string column = key.Substring(dbconn.ParamSyntax.Length);
+                if (column != "YEAR") columns.Add("[" + column + "]");
+            }
+            string cols = string.Join(", ", columns);
+            string strSQL = "IF NOT EXISTS (SELECT 1 FROM ALLOWNCE WHERE [YEAR] = @YEAR) " +
+                " INSERT INTO ALLOWNCE ([YEAR], " + cols + ") SELECT @YEAR, " + cols + " FROM ALLOWNCE WHERE [YEAR] = @PREVYEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", period.IniYear.ToString()}
+                        ,{dbconn.ParamSyntax + "PREVYEAR", (period.IniYear - 1).ToString()}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
     }
 }
