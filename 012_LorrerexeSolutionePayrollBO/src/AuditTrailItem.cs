@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string UserId { get; set; } = string.Empty;
 
         [Field("TRANSTAMP", "DEFAULT")]
-        public DateTime TranStamp { get; set; }
+        public DateTime? TranStamp { get; set; }
 
         [Field("EMP_NO", "DEFAULT")]
         public string EmpNo { get; set; } = string.Empty;
