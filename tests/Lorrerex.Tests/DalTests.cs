@@ -43,5 +43,23 @@ namespace Lorrerex.Tests
             Assert.Equal(7.5, Convert.ToDouble(dt.Rows[0]["DAILY_HOUR"]));
             Assert.Empty(dal.LoadDataByProfileCodeAndDayDesc(new Computation { PROFILECODE = profile, PAY_TYPE = "DAILY" }, db).Rows);
         }
+
+        [Fact]
+        public void EngineAllowanceLookupTakesTheYearFromThePeriodAndFailsWithoutMasterRow()
+        {
+            var dal = new AllowanceDAL();
+            var setup = new Allowance { Code = profile, Desc = "Test pay item", Fund = "T" };
+            setup.Period.Year = "2026";
+            dal.Insert(setup, db);
+
+            var lookup = new Allowance { Code = profile };
+            lookup.Period.Value = "202603";
+            Assert.True(dal.LoadIsFundByCodeAndYear(ref lookup, db));
+            Assert.Equal("T", lookup.Fund);
+
+            var otherYear = new Allowance { Code = profile };
+            otherYear.Period.Value = "202503";
+            Assert.False(dal.LoadIsFundByCodeAndYear(ref otherYear, db));
+        }
     }
 }
