@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public decimal Consume { get; set; }
 
         [DataMember]
-        public string CpfAmt { get; set; } = string.Empty;
+        public decimal CpfAmt { get; set; }
 
         [DataMember]
         public string EmpCode { get; set; } = string.Empty;
