@@ -9,6 +9,7 @@ using System.Web.UI;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class EmpPayrollListingAdapter
     {
         protected string sErrMsg;

@@ -363,7 +363,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             try
             {
-                Microsoft.Data.SqlClient.SqlCommand cmd = new Microsoft.Data.SqlClient.SqlCommand("EmployeeServer_C", DbConn.GetDbConnObj<Microsoft.Data.SqlClient.SqlConnection>());
+                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("EmployeeServer_C", DbConn.GetDbConnObj<System.Data.SqlClient.SqlConnection>());
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@EmpNo", empno);
                 cmd.Parameters.AddWithValue("@Year", year);
@@ -396,7 +396,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             try
             {
-                Microsoft.Data.SqlClient.SqlCommand cmd = new Microsoft.Data.SqlClient.SqlCommand("EmployeeServer_U", DbConn.GetDbConnObj<Microsoft.Data.SqlClient.SqlConnection>());
+                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("EmployeeServer_U", DbConn.GetDbConnObj<System.Data.SqlClient.SqlConnection>());
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@EmpNo", empno);
                 cmd.Parameters.AddWithValue("@Period", period);

@@ -927,7 +927,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             try
             {
-                Microsoft.Data.SqlClient.SqlCommand dc = new Microsoft.Data.SqlClient.SqlCommand("SearchAReplaceLoopTable", DbConn.GetDbConnObj<Microsoft.Data.SqlClient.SqlConnection>());
+                System.Data.SqlClient.SqlCommand dc = new System.Data.SqlClient.SqlCommand("SearchAReplaceLoopTable", DbConn.GetDbConnObj<System.Data.SqlClient.SqlConnection>());
                 dc.CommandType = System.Data.CommandType.StoredProcedure;
                 dc.Parameters.AddWithValue("@Old", oldempid);
                 dc.Parameters.AddWithValue("@New", newempid);

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Microsoft.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.Sql;
 using Lorrerex.Misc;
 using System.Collections.Generic;
@@ -18,6 +18,7 @@ using Lorrerex.eSolution.ePayroll.MappingService;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 	/// <summary>
 	/// Builds the GL export table from payroll transactions and GL mappings.
 	/// </summary>

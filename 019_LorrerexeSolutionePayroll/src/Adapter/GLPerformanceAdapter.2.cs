@@ -13,6 +13,8 @@ using Lorrerex.PayrollCore.DAL;
 using System.Globalization;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLPerformanceAdapter
     {
         #region GL Performance Process

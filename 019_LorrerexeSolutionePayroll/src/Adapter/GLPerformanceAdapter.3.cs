@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.DAL;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
     public partial class GLPerformanceAdapter
     {
         /// <summary>

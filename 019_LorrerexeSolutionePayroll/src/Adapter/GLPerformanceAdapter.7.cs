@@ -14,6 +14,8 @@ using Lorrerex.eSolution.ePayroll.BAL;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLPerformanceAdapter
     {
         /// <summary>

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
     public partial class GLPerformanceAdapter 
     {
         private string glCategory;

@@ -2,7 +2,7 @@
 using System;
 using System.Data;
 using System.Web;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -13,6 +13,7 @@ using Lorrerex.Misc.Api;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Adapter for the pay history variance.
     /// </summary>

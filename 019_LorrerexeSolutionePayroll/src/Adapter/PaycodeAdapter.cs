@@ -3,7 +3,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Linq;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

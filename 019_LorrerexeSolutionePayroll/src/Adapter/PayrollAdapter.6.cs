@@ -3,7 +3,7 @@ using System.Data;
 using System.Web;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex.WebUtil;
 using Lorrerex.DbDataSetUtil;
@@ -16,6 +16,7 @@ using Lorrerex.PayrollCore;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollAdapter
     {
         public DataSet Get_LandscapeData(ref DbConnect DbConn, ReportUtility reportUtil, Query query)

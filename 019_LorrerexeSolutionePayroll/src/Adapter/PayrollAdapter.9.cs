@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 { 
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollAdapter
     {
         #region Private Method

@@ -13,6 +13,7 @@ using UtilityLib;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Builds the data set for the detailed payroll report. ErrMsg keeps the most recent database
     /// error seen during a run.

@@ -19,7 +19,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Control;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.Connection;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.PZ.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

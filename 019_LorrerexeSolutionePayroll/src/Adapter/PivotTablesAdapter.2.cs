@@ -7,7 +7,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.Common;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         // Runs on the connection's current transaction, so the copied rows commit
                         // or roll back together with the DELETE above.
-                        SqlBulkCopy SQLBC = new SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
+                        SqlBulkCopy SQLBC = new SqlBulkCopy((System.Data.SqlClient.SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
                         SQLBC.DestinationTableName = "P_HTRX_TEMP";
                         foreach (var item in dtPtrx.Columns)
                             SQLBC.ColumnMappings.Add(item.ToString(), item.ToString());
@@ -301,7 +301,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // loop normally writes every row.
                 if (i > 0 && (dtPtrx.Rows != null && dtPtrx.Rows.Count > 0))
                 {
-                    SqlBulkCopy SQLBC = new SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
+                    SqlBulkCopy SQLBC = new SqlBulkCopy((System.Data.SqlClient.SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
                     SQLBC.DestinationTableName = "P_HTRX_TEMP";
                     foreach (var item in dtPtrx.Columns)
                         SQLBC.ColumnMappings.Add(item.ToString(), item.ToString());

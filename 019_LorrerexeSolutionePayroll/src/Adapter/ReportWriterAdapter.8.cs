@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data.OleDb;
 
 using Lorrerex.DbUtil;

@@ -6,7 +6,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 

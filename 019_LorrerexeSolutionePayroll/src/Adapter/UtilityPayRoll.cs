@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using System.Data.OleDb;
 using Lorrerex.eSolution.ePayroll.BO;

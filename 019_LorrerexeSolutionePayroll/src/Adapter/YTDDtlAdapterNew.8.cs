@@ -10,6 +10,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class YTDDtlAdapterNew
     {
         private static string SqlText(object value)

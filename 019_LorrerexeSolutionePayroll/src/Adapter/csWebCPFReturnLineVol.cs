@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.IO;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil; 
 using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 

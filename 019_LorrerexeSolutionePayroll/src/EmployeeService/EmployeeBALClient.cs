@@ -6,6 +6,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.EmployeeService
 {
+    using EDocument = Lorrerex.eSolution.ePayroll.BO.EDocument;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.CodeDom.Compiler.GeneratedCode("System.ServiceModel", "4.0.0.0")]

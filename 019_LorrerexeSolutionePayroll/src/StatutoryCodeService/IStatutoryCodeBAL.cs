@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.StatutoryCodeService
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 	[GeneratedCode("System.ServiceModel", "4.0.0.0")]
 	[ServiceKnownType(typeof(Country))]
 	[ServiceKnownType(typeof(System.Collections.Generic.List<Password>))]

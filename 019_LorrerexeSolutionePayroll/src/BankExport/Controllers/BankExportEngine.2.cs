@@ -7,7 +7,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Controls;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BankExport.ModelObjects;
 using Lorrerex.eSolution.EngineParam;
 using FlexCel.XlsAdapter;

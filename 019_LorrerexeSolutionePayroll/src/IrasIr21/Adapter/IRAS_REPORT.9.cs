@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Collections;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
