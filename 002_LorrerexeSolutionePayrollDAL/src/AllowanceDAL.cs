@@ -647,5 +647,148 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
+
+        /// <summary>
+        /// The column field of the allowances matching every condition (column name to value).
+        /// </summary>
+        public DataTable GetFieldValue(string field, Dictionary<string, object> condition, DbConnect dbconn)
+        {
+            return GetFieldValues(new List<string> { field }, condition, dbconn);
+        }
+
+        /// <summary>
+        /// The listed columns of the allowances matching every condition (column name to value).
+        /// </summary>
+        public DataTable GetFieldValues(List<string> fieldNames, Dictionary<string, object> condition, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> columns = new List<string>();
+            List<string> conds = new List<string>();
+            foreach (string f in fieldNames) columns.Add("[" + f.Trim().Trim('[', ']') + "]");
+            int i = 0;
+            foreach (KeyValuePair<string, object> c in condition ?? new Dictionary<string, object>())
+            {
+                conds.Add("[" + c.Key.Trim().Trim('[', ']') + "] = " + dbconn.ParamSyntax + "C" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "C" + i.ToString(), c.Value ?? DBNull.Value);
+                i++;
+            }
+            string strSQL = "SELECT " + string.Join(", ", columns) + " FROM ALLOWNCE" + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "");
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// One row with the CPF classification (IS_FUND) of the allowance in the year.
+        /// </summary>
+        public DataTable GetFundCode(string AllowCode, int Year, DbConnect dbconn)
+        {
+            Allowance obj = new Allowance { Code = AllowCode };
+            obj.Period.Year = Year.ToString();
+            return LoadColumnsByCodeAndYear(obj, "ALLOW_CODE, IS_FUND", dbconn);
+        }
+
+        /// <summary>
+        /// The deduction allowances of the year among the codes listed in Codes (joined by "','").
+        /// </summary>
+        public DataTable GetDeductionAllowanceCode(string Codes, string Year, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "YEAR", Year } };
+            List<string> names = new List<string>();
+            string[] codes = (Codes ?? string.Empty).Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < codes.Length; i++)
+            {
+                names.Add(dbconn.ParamSyntax + "CODE" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "CODE" + i.ToString(), codes[i]);
+            }
+            string strSQL = "SELECT ALLOW_CODE, [DESC], IS_DEDUCTION FROM ALLOWNCE WHERE [YEAR] = " + dbconn.ParamSyntax + "YEAR AND IS_DEDUCTION = 'T' AND ALLOW_CODE IN (" +
+                string.Join(",", names) + ")";
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// The year's allowance codes with their descriptions in title case (udf_TitleCase).
+        /// </summary>
+        public DataTable GetTitleCaseDescByYear(Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT RTRIM(ALLOW_CODE) ALLOW_CODE, dbo.udf_TitleCase(RTRIM([DESC])) [DESC] FROM ALLOWNCE WHERE [YEAR] = @YEAR ORDER BY ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", GetYear(obj)}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// One row with the fixed AMOUNT of the allowance in the year.
+        /// </summary>
+        public DataTable GetAmountByAllowanceCodeAndYear(string AllowCode, int Year, DbConnect dbconn)
+        {
+            Allowance obj = new Allowance { Code = AllowCode };
+            obj.Period.Year = Year.ToString();
+            return LoadColumnsByCodeAndYear(obj, "ALLOW_CODE, AMOUNT", dbconn);
+        }
+
+        /// <summary>
+        /// The year's allowances of the casual (daily-rated) workers, with their rate.
+        /// </summary>
+        public DataTable LoadCasualAllowance(string Year, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT RTRIM(ALLOW_CODE) ALLOW_CODE, RTRIM([DESC]) [DESC], RATE, IS_HOURLY_WAGE FROM ALLOWNCE WHERE [YEAR] = @YEAR AND IS_CUSTOM = 'T' ORDER BY ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", Year}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public bool LoadRateTypeByCodeAndYear(ref Allowance obj, DbConnect dbconn)
+        {
+            DataTable dt = LoadColumnsByCodeAndYear(obj, "CALC_TYPE", dbconn);
+            if (dt.Rows.Count == 0) return false;
+            obj.RateType = dt.Rows[0]["CALC_TYPE"].ToString().Trim();
+            return true;
+        }
+
+        /// <summary>
+        /// Fills the formula code and formula flag of the formula code's allowance in its year.
+        /// </summary>
+        public bool LoadFormulCodeByFormulaCodeAndYear(ref FormulaCode obj, DbConnect dbconn)
+        {
+            DataTable dt = LoadColumnsByCodeAndYear(obj.Allowance, "FORMULA_CODE, IS_FORMULA, ACTUAL_FORMULA", dbconn);
+            if (dt.Rows.Count == 0) return false;
+            obj.Allowance.FormulaCode = dt.Rows[0]["FORMULA_CODE"].ToString().Trim();
+            obj.Allowance.Formula = dt.Rows[0]["IS_FORMULA"].ToString().Trim();
+            obj.Allowance.ActualFormula = dt.Rows[0]["ACTUAL_FORMULA"].ToString().Trim();
+            return true;
+        }
+
+        /// <summary>
+        /// Saves the formula code and formula flag of the formula code's allowance in its year.
+        /// </summary>
+        public void UpdateFormulaCodeIsFormulabyAllowCodeandYear(FormulaCode obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET FORMULA_CODE = @FORMULA_CODE, IS_FORMULA = @IS_FORMULA, ACTUAL_FORMULA = @ACTUAL_FORMULA WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "FORMULA_CODE", obj.Allowance.FormulaCode}
+                        ,{dbconn.ParamSyntax + "IS_FORMULA", obj.Allowance.Formula}
+                        ,{dbconn.ParamSyntax + "ACTUAL_FORMULA", obj.Allowance.ActualFormula}
+                        ,{dbconn.ParamSyntax + "ALLOW_CODE", obj.Allowance.Code}
+                        ,{dbconn.ParamSyntax + "YEAR", GetYear(obj.Allowance)}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
     }
 }

@@ -138,10 +138,21 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             return LoadAllCode(string.Empty, dbconn);
         }
 
+        /// <summary>
+        /// The codes of the categories listed in Category (joined by "','") with their MAPFIELD.
+        /// </summary>
         public DataTable LoadMapFieldInCategory(string Category, DbConnect dbconn)
         {
-            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPFIELD) MAPFIELD FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
-                P(dbconn, "CATEGORY", Category), dbconn);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> names = new List<string>();
+            string[] categories = (Category ?? string.Empty).Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < categories.Length; i++)
+            {
+                names.Add("@CATEGORY" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "CATEGORY" + i.ToString(), categories[i]);
+            }
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPFIELD) MAPFIELD FROM CODE WHERE CATEGORY IN (" + string.Join(",", names) + ") ORDER BY CODE",
+                param, dbconn);
         }
 
         /// <summary>
