@@ -9,7 +9,6 @@ namespace Lorrerex.Web.Misc.Excel { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.Misc.PDF { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.Misc.Smtp { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.Misc.Utility { internal static class NamespaceMarker { } }
-namespace Lorrerex.Web.Misc.Utils { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.UI { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.UI.HtmlControl { internal static class NamespaceMarker { } }
 namespace Lorrerex.Web.UI.WebControls.ModalDialog { internal static class NamespaceMarker { } }
