@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 
@@ -282,6 +283,102 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dbconn.ExecuteScalar("SELECT TOP 1 [DESC] FROM CODE WHERE CODE = " + dbconn.ParamSyntax + "CODE", dbconn.dbTrans, ref result, param);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
+        }
+
+        /// <summary>
+        /// The values the import built as SQL literals, each followed by "^".
+        /// </summary>
+        private static List<string> ImportValues(string values)
+        {
+            List<string> list = new List<string>();
+            StringBuilder cur = new StringBuilder();
+            bool quoted = false;
+            foreach (char c in values ?? string.Empty)
+            {
+                if (c == '\'') quoted = !quoted;
+                if (c == '^' && !quoted) { list.Add(cur.ToString()); cur.Clear(); continue; }
+                cur.Append(c);
+            }
+            if (cur.ToString().Trim().Length > 0) list.Add(cur.ToString());
+            return list;
+        }
+
+        /// <summary>
+        /// The column list "[A],[B],..." the import built.
+        /// </summary>
+        private static List<string> ImportColumns(string columns)
+        {
+            List<string> list = new List<string>();
+            foreach (string c in (columns ?? string.Empty).Split(','))
+                if (c.Trim().Length > 0) list.Add(c.Trim());
+            return list;
+        }
+
+        /// <summary>
+        /// Inserts one imported row: columns "[A],[B],..." with values the import built as SQL
+        /// literals, each followed by "^". key receives the new identity (0 when the table has
+        /// none). Returns the statement's description for the import log.
+        /// </summary>
+        public string exporttotable(string columns, string values, string table, DbConnect dbconn, ref int key)
+        {
+            List<string> cols = ImportColumns(columns);
+            List<string> vals = ImportValues(values);
+            string strSQL = "INSERT INTO " + Identifier(table) + " (" + string.Join(",", cols) + ") VALUES (" + string.Join(",", vals) + "); SELECT CAST(ISNULL(SCOPE_IDENTITY(), 0) AS INT)";
+            int id = 0;
+            dbconn.ExecuteScalar(strSQL, dbconn.dbTrans, ref id);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            key = id;
+            return "Insert " + table + " (" + string.Join(",", cols) + ") Values (" + string.Join("^", vals) + ")";
+        }
+
+        /// <summary>
+        /// Updates the imported row whose key columns hold keyValues: every other listed column
+        /// takes its value (SQL literals each followed by "^", in the order of "[A],[B],...").
+        /// Returns the statement's description for the import log.
+        /// </summary>
+        public string exporttotableUpdate(string[] keyValues, string[] keyColumns, string columns, string values, string table, DbConnect dbconn, bool skipKeyColumns)
+        {
+            List<string> cols = ImportColumns(columns);
+            List<string> vals = ImportValues(values);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> keys = new List<string>();
+            List<string> where = new List<string>();
+            for (int i = 0; i < keyColumns.Length; i++)
+            {
+                if (string.IsNullOrEmpty(keyColumns[i])) continue;
+                string column = Identifier(keyColumns[i].Trim('[', ']'));
+                keys.Add(column.ToUpper());
+                where.Add("[" + column + "] = " + dbconn.ParamSyntax + "K" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "K" + i.ToString(), keyValues[i]);
+            }
+            List<string> sets = new List<string>();
+            for (int i = 0; i < cols.Count && i < vals.Count; i++)
+            {
+                if (skipKeyColumns && keys.Contains(cols[i].Trim('[', ']').Replace("]]", "]").ToUpper())) continue;
+                sets.Add(cols[i] + " = " + vals[i]);
+            }
+            if (sets.Count == 0) return string.Empty;
+            string strSQL = "UPDATE " + Identifier(table) + " SET " + string.Join(", ", sets) + (where.Count > 0 ? " WHERE " + string.Join(" AND ", where) : "");
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return "Update " + table + " Set " + string.Join("^", sets) + (where.Count > 0 ? " Where " + string.Join(" And ", keys) : "");
+        }
+
+        /// <summary>
+        /// Creates the import's own table "[col] type(len),..." when it does not exist yet.
+        /// Returns "" or the description of the creation.
+        /// </summary>
+        public string createtableifnotexists(string tableDefinition, ref string table, DbConnect dbconn)
+        {
+            string name = Identifier(table);
+            object exists = null;
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "TABLE_NAME", name } };
+            dbconn.ExecuteScalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = " + dbconn.ParamSyntax + "TABLE_NAME", dbconn.dbTrans, ref exists, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            if (exists != null && exists != DBNull.Value && Convert.ToInt32(exists) > 0) return string.Empty;
+            dbconn.ExecuteNonQuery("CREATE TABLE " + name + " (" + tableDefinition + ")", dbconn.dbTrans);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return "Create " + name + " ";
         }
     }
 }
