@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 
 
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controls;
 
 
 namespace Lorrerex.eSolution.ePayroll

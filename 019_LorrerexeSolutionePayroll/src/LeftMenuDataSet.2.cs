@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Web.UI;
 using Lorrerex;
-using Lorrerex.Controls;
 using Lorrerex.DataUtil;
-using Lorrerex.MsgBoardUtil;
 using Lorrerex.PayrollCore;
-using Lorrerex.Resources.Loader;
 using Lorrerex.Web.Misc;
 using Lorrerex.eSolution.Class;
 

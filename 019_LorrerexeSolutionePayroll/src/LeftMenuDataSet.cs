@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using System.Web;
-using Lorrerex.eSolution.Adapters.eValue;
 
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Lorrerex.PayrollCore.Adapter;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;

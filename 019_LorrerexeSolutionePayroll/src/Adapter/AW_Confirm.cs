@@ -5,7 +5,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll;
-using Lorrerex.eSolution.ePayroll.Declaration;
 using Lorrerex.eSolution.ePayroll.BO;
 #endregion
 

@@ -14,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.CpfService;
 

@@ -6,7 +6,6 @@ using System.Web;
 using System.Data;
 
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.Helper;
 using System.Web.UI;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -6,10 +6,8 @@ using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data.OleDb;
-using Lorrerex.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Linq;
-using ePayrollDropDown;
 using System.Configuration;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

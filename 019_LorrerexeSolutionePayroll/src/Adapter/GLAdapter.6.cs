@@ -7,9 +7,7 @@ using Lorrerex.DbUtil;
 using System.Resources;
 using System.Runtime.CompilerServices;
 using Aspose.Cells;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Renci.SshNet;
-using WinSCP;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -8,9 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.DbUtil;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using DLTable;
 using Lorrerex.DbUtil;
 using System.Web.UI.WebControls;
 using System.Web.UI;
-using eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Microsoft.Data;
 using System.Data.SqlClient;
 using System.Data.Sql;
 using Lorrerex.Misc;
@@ -10,10 +9,8 @@ using Lorrerex.Misc.Utils;
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
-using eSSHelper;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.CostCenterMappingService;
 using Lorrerex.eSolution.ePayroll.MappingService;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Data.SqlClient;
-using Lorrerex.Timesheet.Misc;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
-using Lorrerex.PayrollCore.BO;
-using Lorrerex.PayrollCore.DAL;
 using System.Globalization;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

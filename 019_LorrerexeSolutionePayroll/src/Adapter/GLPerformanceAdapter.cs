@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.UI.GLPerformance;
-using Lorrerex.eSolution.ePayroll.Control;
 using System.Web;
 using System.Data.SqlClient;
-using Lorrerex.Common.SYSTEM.Setup;
-using Lorrerex.Common.Hash;
 using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

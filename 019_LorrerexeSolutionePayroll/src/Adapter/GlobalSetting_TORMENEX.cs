@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using System.Data;
-using Lorrerex.UtilityLib;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

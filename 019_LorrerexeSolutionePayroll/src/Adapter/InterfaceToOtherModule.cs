@@ -8,15 +8,7 @@ using Microsoft.SqlServer.Management.Common;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.eSolution.ePayroll.EmployeeSoapService;
-using Lorrerex.eSolution.ePayroll.ePayrollSoapService;
 using System.Configuration;
-using DormeLio.PayrollTransaction.Report.Logic;
-using Lorrerex.eSolution.ePayroll.Adapter.PayrollScript;
-using Lorrerex.eSolution.Adapter.PayrollList;
-using ePayrollSoapService.SalaryPitService;
-using ePayrollSoapService;
-using ePayrollSoapService.PCBFormulaService;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared.Items;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Web.UI.WebControls;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

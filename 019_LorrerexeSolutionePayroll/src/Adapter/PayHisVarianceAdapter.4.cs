@@ -8,7 +8,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Bank;
 using BankFormatGenerator = Lorrerex.eSolution.ePayroll.Bank.BankFormatGenerator;
 using Lorrerex.eSolution.ePayroll.Adapter;
 

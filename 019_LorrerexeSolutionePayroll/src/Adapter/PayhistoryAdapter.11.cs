@@ -5,7 +5,6 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.ePayroll.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

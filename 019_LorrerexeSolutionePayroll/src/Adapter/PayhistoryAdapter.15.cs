@@ -8,7 +8,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
 
-using eSolution.ePayroll.Adapters;
 
 
 #endregion Namespace

@@ -6,7 +6,6 @@ using Lorrerex.DbUtil;
 using System;
 using Lorrerex.Solution.Shared.Classes;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.Adapter.General;
 using System.Linq;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll;

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 
 using System.Collections.Generic;
 using Lorrerex.Solution.Shared.Script;
-using CRM.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
@@ -19,8 +18,6 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Universal;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.LocalWebServices;
-using Lorrerex.eSolution.ePayroll.Bank;
 using System.Linq;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

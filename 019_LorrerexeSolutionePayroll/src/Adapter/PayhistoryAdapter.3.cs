@@ -6,12 +6,10 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Lorrerex.Holiday;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.PayrollCore.BusinessLogic.Model;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Class;

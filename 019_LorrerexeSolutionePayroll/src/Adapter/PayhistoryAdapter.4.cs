@@ -6,7 +6,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     using System.Collections.Generic;
     //******************************
     using Lorrerex.eSolution.ePayroll.Class;
-    using Lorrerex.eSolution.ePayroll.GlobalEvent;
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.DbUtil;
     //******************************
@@ -16,9 +15,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     using System.Data.SqlClient;
     using Lorrerex.eSolution.ePayroll.Core;
     using Lorrerex.eSolution.Class;
-    using Lorrerex.eSolution.Adapter;
-    using Lorrerex.eSolution.ePayroll.Core.Lookup;
-    using Lorrerex.eSolution.Controls;
 
     public partial class PayhistoryAdapter
     {

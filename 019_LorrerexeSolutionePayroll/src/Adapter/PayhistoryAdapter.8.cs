@@ -16,9 +16,6 @@ using System.Data.SqlTypes;
 
 using EPayrollDBDateType = Lorrerex.eSolution.Adapter.EPayrollDBDateType;
 using EPayrollDBDataType = Lorrerex.eSolution.Adapter.EPayrollDBDataType;
-using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.ePayroll.Class.LoanMaintenanceClass;
-using Lorrerex.eSolution.ePayroll.Utils;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data.SqlClient;
 using ePayrollTypes = Lorrerex.eSolution.ePayroll.Constants.ConstantValue.ePayrollTypes;

@@ -1,4 +1,3 @@
-using ePayrollDropDown;
 using EpayrollServiceLibrary;
 using FlexCel.Report;
 using ObjectLayer;
@@ -9,37 +8,11 @@ using System.Data.Common;
 using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
-using Lorrerex.eSolution.ePayroll.AscriptScriptRunner;
-using Lorrerex.eSolution.ePayroll.Bank.Adapters;
-using Lorrerex.eSolution.ePayroll.Bank.Model;
-using Lorrerex.eSolution.ePayroll.Business;
-using Lorrerex.eSolution.ePayroll.Business.Billing;
-using Lorrerex.eSolution.ePayroll.Business.Bonus;
-using Lorrerex.eSolution.ePayroll.Business.Bonus.BonusCarryForward;
-using Lorrerex.eSolution.ePayroll.Business.CB;
-using Lorrerex.eSolution.ePayroll.Business.Crystal_Report;
-using Lorrerex.eSolution.ePayroll.Business.EProcurement;
-using Lorrerex.eSolution.ePayroll.Business.Leave;
-using Lorrerex.eSolution.ePayroll.Business.LeaveDependants;
-using Lorrerex.eSolution.ePayroll.Business.LeaveEligibility;
-using Lorrerex.eSolution.ePayroll.Business.Reset;
-using Lorrerex.eSolution.ePayroll.Business.ServicePoint;
-using Lorrerex.eSolution.ePayroll.Business.TA.BalanceMovement;
-using Lorrerex.eSolution.ePayroll.Business.TimeAttendance;
-using Lorrerex.eSolution.ePayroll.Business.TP;
-using Lorrerex.eSolution.ePayroll.Email;
-using Lorrerex.eSolution.ePayroll.Integration;
-using Lorrerex.eSolution.ePayroll.Model;
-using Lorrerex.eSolution.ePayroll.Model.DataAccess;
-using static Lorrerex.eSolution.ePayroll.Bank.Const;
 using TSMasterEnum = Lorrerex.eSolution.Adapter.TSMasterEnum;
 using Const = Lorrerex.eSolution.Adapter.Const;
 using System.Security.Cryptography;
-using Lorrerex.eSolution.ePayroll.Business.Payroll.OtTemplate;
-using Lorrerex.eSolution.ePayroll.Payroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

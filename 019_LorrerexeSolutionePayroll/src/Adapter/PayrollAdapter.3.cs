@@ -13,12 +13,9 @@ using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Utilities;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using ePayrollSecurity;
 using System.Data.SqlTypes;
-using ePayrollLogTable;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -6,12 +6,8 @@ using System.Linq;
 using System.Data.SqlClient;
 
 using Lorrerex.WebUtil;
-using Lorrerex.DbDataSetUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.Classes;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Adapters;
 using Lorrerex.PayrollCore;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

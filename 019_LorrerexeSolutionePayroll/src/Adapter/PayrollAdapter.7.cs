@@ -6,13 +6,9 @@ using System.Linq;
 using Lorrerex.DbUtil;
 using System.Web;
 using System.Web.UI;
-using eGeneric;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Web.UI.HtmlControls;
-using eSolution.ePayroll.Adapters;
-using eSolution.ePayroll;
 using Lorrerex.PayrollScript;
-using Lorrerex.eSolution.Controls;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

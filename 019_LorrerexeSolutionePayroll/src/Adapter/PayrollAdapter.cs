@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.EPayrollAdapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 

@@ -1,15 +1,11 @@
-using PayrollLib;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.EPayroll.Utilities;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.WebUtil;
-using UtilityLib;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controls;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

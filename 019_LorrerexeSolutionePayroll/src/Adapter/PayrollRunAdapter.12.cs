@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.Class;
 using Lorrerex.Webutil;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.eSolution.Controls;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

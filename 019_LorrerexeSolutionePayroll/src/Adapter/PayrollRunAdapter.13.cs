@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
-using Lorrerex.Common.Misc;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Connection;

@@ -6,10 +6,8 @@ using System.Web.UI;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollScript;
-using AmplPayroll;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

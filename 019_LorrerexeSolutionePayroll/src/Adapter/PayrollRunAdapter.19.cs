@@ -10,12 +10,9 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data;
 using System.Transactions;
 using Lorrerex.DbUtil;
-using Lorrerex.PayrollCore.Common;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.Controls;
-using PayrollScriptUtils;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

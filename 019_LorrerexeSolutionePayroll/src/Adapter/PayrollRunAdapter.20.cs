@@ -23,12 +23,9 @@ using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Adapter;
 
-using Lorrerex.PayrollCore.Class;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Enum;
 using Lorrerex.PayrollScript;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Engine.Leave;

@@ -7,7 +7,6 @@ using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.Class;
-using eSolution.ePayroll.DataLayer;
 using Lorrerex.WebUtil;
 using System.Globalization;
 using Lorrerex.PayrollCore.Connection;
@@ -21,7 +20,6 @@ using Renci.SshNet;
 using Renci.SshNet.Sftp;
 using Renci.SshNet.Common;
 
-using Lorrerex.eSolution.ePayroll.Bank;
 using System.Web;
 
 

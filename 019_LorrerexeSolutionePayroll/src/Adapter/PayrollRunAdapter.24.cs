@@ -8,19 +8,10 @@ using Lorrerex.Solution.Constants;
 using Lorrerex.Solution.Constants.Utils;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.DynamicQuery;
-using Lorrerex.PayrollCore.DynamicQuery.Enum;
-using Lorrerex.PZ.Classes;
-using Lorrerex.PayrollCore.Function;
-using Lorrerex.PayrollCore.Misc;
-using Lorrerex.PayrollCore.WSCode;
-using Lorrerex.eSolution.Misc;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Control;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.Connection;
 using System.Data.SqlClient;
-using Lorrerex.PZ.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -9,10 +9,7 @@ using System.Web.UI.HtmlControls;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll;
-using eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.Adapter;
 
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;

@@ -7,7 +7,6 @@ using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.GlobalFunctions;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     public partial class PayrollRunAdapter : Lorrerex.eSolution.Class.BasePage

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.eSolution.Class;
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.Con;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Utl;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollScript;
 using Lorrerex.Misc;
-using eSolution.ePayroll.Adapter;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 

@@ -7,10 +7,7 @@ using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.Dictionary;
-using Lorrerex.PayrollCore.Archives;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollScript.CalculationModes.CalculationModes;
 using Lorrerex.WebUtil;
 using static Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter;
 

@@ -4,7 +4,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.eSolution.ePayroll.Adapters.Helper;
 using Lorrerex.WebUtil;
 using System.Web;
 using Lorrerex.PayrollCore.Lib;

@@ -6,7 +6,6 @@ using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Controls;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;
 namespace Lorrerex.eSolution.ePayroll.Adapter

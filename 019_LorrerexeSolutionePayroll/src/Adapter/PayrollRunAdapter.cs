@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore.Connection;
 using Tracer = Lorrerex.eSolution.ePayroll.Class.Tracer;
 using Debugger = System.Diagnostics.Debugger;
-using Lorrerex.eSolution.Controls;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Shared;
 using ObjLayer = Lorrerex.Solution.Shared.ObjectLayer;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.Shared.BO;
 using Lorrerex.Web.Misc;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -21,9 +17,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Web;
 using System.Resources;
-using Lorrerex.eSolution.ePayroll.Class.BO;
-using Lorrerex.eSolution.ePayroll.Class.Enum;
-using ePayrollBank.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Lorrerex.eSolution.ePayroll;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Data.SqlClient;

@@ -1,7 +1,6 @@
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
-using EMS.eSolution.ePayroll.Class;
 using System;
 using System.Collections.Generic;
 using System.Data;

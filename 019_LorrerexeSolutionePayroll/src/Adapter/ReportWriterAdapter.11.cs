@@ -13,7 +13,6 @@ using Lorrerex.eSolution.ePayroll.Class;
 
 using XQUERY = Lorrerex.eSolution.ePayroll.EPayrollToken;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -10,11 +10,9 @@ using System.ServiceModel.Channels;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Engine;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 
-using Lorrerex.Locale;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -7,7 +7,6 @@ using Lorrerex.DbUtil;
 using System.Web;
 using System.Linq;
 using System.Web.UI.WebControls;
-using ObjectEventsArgs;
 using System.Web.UI;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.Adapter;
 using System.Data.SqlClient;
 using System.Web;
 using System.Text;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

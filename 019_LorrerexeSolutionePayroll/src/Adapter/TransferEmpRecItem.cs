@@ -6,10 +6,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Adapter;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
-using Lorrerex.eSolution.BO;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 

@@ -1,11 +1,9 @@
 using System.Data;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
-using Lorrerex.eSolution.ePayroll.BZ;
 using System;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Entities;
 using System.Web.UI.WebControls;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -3,7 +3,6 @@ using System.Data;
 using System.Web;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.BankAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 using CrystalDecisions.CrystalReports;
 using CrystalDecisions.CrystalReports.Engine;

@@ -15,7 +15,6 @@ using Lorrerex.WebUtil;
 using System.Data.SqlClient;
 using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll;
-using Lorrerex.eSolution.Adapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

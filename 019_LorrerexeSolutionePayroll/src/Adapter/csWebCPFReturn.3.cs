@@ -11,7 +11,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 using Lorrerex.eSolution.ePayroll;
 using System.Globalization;
-using ePayrollDropDown;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

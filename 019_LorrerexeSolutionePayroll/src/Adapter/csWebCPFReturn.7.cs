@@ -1,5 +1,4 @@
 using System;
-using eSolution.ePayroll.DropDown;
 using Lorrerex.DbUtil;
 using FlexCel.Core;
 using FlexCel.Report;

@@ -5,10 +5,8 @@ using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using System.Data;
-using ePayrollLibrary;
 using Lorrerex.eSolution.ePayroll;
 using DataAccess;
-using ImportTRXDtLib;
 
 
 

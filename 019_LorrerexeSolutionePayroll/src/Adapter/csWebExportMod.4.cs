@@ -9,10 +9,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll;
-using Lorrerex.eSolution.Adapter;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
-using eSolution.ePayroll.Adapters ;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
 

@@ -3,11 +3,9 @@ using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.Solution.TRX;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Xpression;
-using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -11,10 +11,8 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BOEngine;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.Payroll.Core;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
 	public class csWebRptSDFFWL

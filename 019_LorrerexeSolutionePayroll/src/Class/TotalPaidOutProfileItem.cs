@@ -1,10 +1,6 @@
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.Entities;
-using Lorrerex.eSolution.Adapters;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapters.Reports;
-using AmplPayroll;
 
 namespace Lorrerex.eSolution.ePayroll.Class
 {

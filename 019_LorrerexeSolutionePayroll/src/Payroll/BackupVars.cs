@@ -9,7 +9,6 @@ using System.Data.SqlClient;
 using System.Web.Services.Protocols;
 using EpayrollServiceLibrary;
 using System.Runtime.CompilerServices;
-using ePayrollDropDown;
 
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Newtonsoft.Json;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

@@ -8,14 +8,11 @@ using System.Web.Configuration;
 using System.Web.Script.Serialization;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.Class;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Web.UI.WebControls;
 using System.Web.UI;
-using static Lorrerex.eSolution.ePayroll.Models.NewReportExportHelper;
-using Lorrerex.eSolution.ePayroll.Models;
 using System.ServiceModel;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using eSolution.ePayroll.Adapters;
 using CrystalDecisions.ReportSource;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;

@@ -6,14 +6,9 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Controls;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.ePayroll.BankExport.ModelObjects;
-using Lorrerex.eSolution.EngineParam;
 using FlexCel.XlsAdapter;
-using Lorrerex.eSolution.Utils;
 using System.Web.UI;
-using Lorrerex.eSolution.ClassLibrary;
 using Flexcel = Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers

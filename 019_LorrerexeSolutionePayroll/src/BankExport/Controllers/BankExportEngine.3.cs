@@ -6,10 +6,6 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.Bank.BankFile;
-using Lorrerex.eSolution.ePayroll.Bank.MIZUHO;
-using Lorrerex.eSolution.ePayroll.Bank.UOB;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 

@@ -8,7 +8,6 @@ using System.Web;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Aspose.Cells;
-using ePayroll.General;
 using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers

@@ -7,7 +7,6 @@ using System.Data;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Newtonsoft.Json;
-using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
 {

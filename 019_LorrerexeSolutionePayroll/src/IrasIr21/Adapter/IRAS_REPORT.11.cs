@@ -3,14 +3,11 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Windows;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Interface;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using Lorrerex.eSolution.ePayroll.Adapters.Interface;
 using Lorrerex.DbUtil;
-using Lorrerex.PayrollCore.Model;
 using ObjectLayer;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 {

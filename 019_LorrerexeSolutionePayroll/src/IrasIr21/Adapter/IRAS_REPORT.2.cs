@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Lorrerex.DbUtil;
 using System.Windows.Forms;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.IO.Compression;

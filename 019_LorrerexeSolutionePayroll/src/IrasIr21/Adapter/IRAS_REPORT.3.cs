@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Library;
 using RestSharp;
 using Newtonsoft.Json;
 

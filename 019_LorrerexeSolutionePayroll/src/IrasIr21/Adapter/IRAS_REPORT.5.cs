@@ -7,7 +7,6 @@ using System.Linq;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.class_layer;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using Lorrerex.eSolution.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 {

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.Data;
 using System;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Interface;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Windows;
 using System.Linq; 

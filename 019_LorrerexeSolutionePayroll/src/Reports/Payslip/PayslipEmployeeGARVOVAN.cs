@@ -1,5 +1,4 @@
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.Reports.Xls.BelmeNix;
 using System;
 using WarningFlexCelError = FlexCel.Core.WarningFlexCelError;
 

@@ -1,5 +1,4 @@
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.Reports.Xls.BelmeNix;
 using WarningFlexCelError = FlexCel.Core.WarningFlexCelError;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip

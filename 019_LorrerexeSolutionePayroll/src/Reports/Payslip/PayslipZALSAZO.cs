@@ -1,6 +1,4 @@
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.Reports.Xls.BelmeNix;
-using Lorrerex.eSolution.ePayroll.Reports.Xls.Zalsazo;
 using System;
 using System.Data;
 using WarningFlexCelError = FlexCel.Core.WarningFlexCelError;

@@ -12,7 +12,6 @@ using Lorrerex.DbUtil;
 using System.Web.Configuration;
 using Aspose.Cells;
 using System.ServiceModel;
-using Lorrerex.PayrollCore.Helpers;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
