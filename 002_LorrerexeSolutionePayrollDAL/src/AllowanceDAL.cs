@@ -790,5 +790,77 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
+
+        /// <summary>
+        /// Every back-pay setting (ALLOWANCE_BACKPAY): per allowance code the pay code, factor,
+        /// claim/leave type, transaction type and allow/deduct flag.
+        /// </summary>
+        public DataTable GetAllowanceBackPaySetting(DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT ID, ALLOW_CODE, PAYCODE, FACTOR, C_L_TYPE, TRANSTYPE, ALLOW_DEDUCT FROM ALLOWANCE_BACKPAY ORDER BY ALLOW_CODE";
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// The back-pay setting of the allowance code.
+        /// </summary>
+        public DataTable GetAllowanceBackPaySetting(string AllowCode, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT ID, ALLOW_CODE, PAYCODE, FACTOR, C_L_TYPE, TRANSTYPE, ALLOW_DEDUCT FROM ALLOWANCE_BACKPAY WHERE ALLOW_CODE = @ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ALLOW_CODE", AllowCode}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        public void InsertAllownaceBackPaySetting(AllowBackPay obj, DbConnect dbconn)
+        {
+            string strSQL = "INSERT INTO ALLOWANCE_BACKPAY (ALLOW_CODE, PAYCODE, FACTOR, C_L_TYPE, TRANSTYPE, ALLOW_DEDUCT) " +
+                " VALUES (@ALLOW_CODE, @PAYCODE, @FACTOR, @C_L_TYPE, @TRANSTYPE, @ALLOW_DEDUCT)";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, GetBackPayParam(obj, dbconn));
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        public void UpdateAllowanceBackPaySetting(AllowBackPay obj, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWANCE_BACKPAY SET ALLOW_CODE = @ALLOW_CODE, PAYCODE = @PAYCODE, FACTOR = @FACTOR, C_L_TYPE = @C_L_TYPE, " +
+                " TRANSTYPE = @TRANSTYPE, ALLOW_DEDUCT = @ALLOW_DEDUCT WHERE ID = @ID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = GetBackPayParam(obj, dbconn);
+            param.Add(dbconn.ParamSyntax + "ID", obj.ID);
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        public void DeleteAllowanceBackPay(string AllowCode, DbConnect dbconn)
+        {
+            string strSQL = "DELETE FROM ALLOWANCE_BACKPAY WHERE ALLOW_CODE = @ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ALLOW_CODE", AllowCode}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        private Dictionary<string, object> GetBackPayParam(AllowBackPay obj, DbConnect dbconn)
+        {
+            return new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ALLOW_CODE", obj.AllowCode}
+                        ,{dbconn.ParamSyntax + "PAYCODE", obj.PayCode}
+                        ,{dbconn.ParamSyntax + "FACTOR", obj.Factor}
+                        ,{dbconn.ParamSyntax + "C_L_TYPE", obj.CLType}
+                        ,{dbconn.ParamSyntax + "TRANSTYPE", obj.TransType}
+                        ,{dbconn.ParamSyntax + "ALLOW_DEDUCT", obj.IsAllowDeduct}
+            };
+        }
     }
 }
