@@ -140,5 +140,21 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return dt;
         }
+
+        /// <summary>
+        /// The detail rows (columns and conditions) of the report obj.REPORTID, in field order.
+        /// </summary>
+        public DataTable GetReportDetailByReportID(ReportCodeM obj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT * FROM REPORTDETAIL WHERE REPORTID = @REPORTID ORDER BY FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "REPORTID", obj.REPORTID}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
     }
 }
