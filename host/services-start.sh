@@ -23,5 +23,11 @@ for i in $(seq 1 180); do
     fi
     sleep 1
 done
-curl -s -o /dev/null http://127.0.0.1:8733/ePayroll/ || { echo "The services do not answer on 127.0.0.1:8733"; exit 1; }
+if ! curl -s -o /dev/null http://127.0.0.1:8733/ePayroll/; then
+    cat host/run/services.log
+    echo "The services do not answer on 127.0.0.1:8733"
+    kill $pid
+    rm -f host/run/services.pid
+    exit 1
+fi
 grep '^ready:' host/run/services.log
