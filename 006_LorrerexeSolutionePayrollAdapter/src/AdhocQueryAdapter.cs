@@ -4,7 +4,6 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Utility;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapters

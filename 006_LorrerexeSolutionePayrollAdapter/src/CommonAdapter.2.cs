@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
-using Lorrerex.eSolution.ePayroll.Classes;
 using System.Linq;
-using Renci.SshNet;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

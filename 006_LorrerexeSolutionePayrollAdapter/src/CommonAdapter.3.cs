@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using Lorrerex.DbUtil;
 using Newtonsoft.Json;
 using System.Web;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Security.Policy;
 using System.Security;
 using System.Security.AccessControl;

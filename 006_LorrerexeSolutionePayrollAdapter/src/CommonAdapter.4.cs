@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.PayrollCore;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.PayrollCore.Model;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters

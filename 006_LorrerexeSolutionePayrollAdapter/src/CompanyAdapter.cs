@@ -854,13 +854,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 else
                 {
                     DataRow r = DbConn.dbDataSet.Tables["CMPTEMP"].Rows[0];
-                    ((Lorrerex.WebUtil.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode = r["COMPANYCODE"].ToString().Trim();
+                    ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode = r["COMPANYCODE"].ToString().Trim();
                     return (true);
                 }
             }
             else
             {
-                ((Lorrerex.WebUtil.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode = DbConn.dbDataSet.Tables["EMPTEMP"].Rows[0]["COMPANYCODE"].ToString().Trim();
+                ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode = DbConn.dbDataSet.Tables["EMPTEMP"].Rows[0]["COMPANYCODE"].ToString().Trim();
                 return (true);
             }
         }

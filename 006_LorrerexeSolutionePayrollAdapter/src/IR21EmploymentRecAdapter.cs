@@ -3,7 +3,6 @@ using System.Data;
 using Lorrerex.DbUtil;
 
 // Added for ePayroll
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.DataUtil;
 
 

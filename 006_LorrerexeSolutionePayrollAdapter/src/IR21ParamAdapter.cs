@@ -2,7 +2,6 @@ using System.Data;
 using Lorrerex.DbUtil;
 
 // Added for ePayroll
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.DataUtil;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using Lorrerex.DbUtil;
 
 // Added for ePayroll
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.DataUtil;
 using System.Collections.Generic;
 

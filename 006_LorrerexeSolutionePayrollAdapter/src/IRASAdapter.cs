@@ -8,7 +8,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
 using EWSO = EWSoftware.Web;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Adapter;
 using OleDB = System.Data.OleDb;
 using Lorrerex.DataUtil;
 namespace Lorrerex.eSolution.ePayroll.Adapters

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Misc;
 
 #endregion
 

@@ -14,10 +14,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.PayrollScript;
 using System.Linq;
 using System.Data.OleDb;
-using Lorrerex.eSolution.ePayroll.Adapters.Common;
 using Lorrerex.Misc;
-using JsMath;
-using Renci.SshNet;
 using Lorrerex.PayrollCore;
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

@@ -5,10 +5,10 @@ using System.Data;
 using System.Linq;
 using ObjectLayer; 
 using DataAccess;
-using AScriptRunner;
+using TS;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.Base.UserAuthentication;
-using Lorrerex.Base.Logger;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

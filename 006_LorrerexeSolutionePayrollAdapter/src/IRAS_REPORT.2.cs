@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Base;
 using Lorrerex.eSolution.Class;
 using Lorrerex.Misc;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.Adapter;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Linq;
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

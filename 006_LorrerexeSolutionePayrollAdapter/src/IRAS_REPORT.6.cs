@@ -7,9 +7,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 	using System.Linq;
 	using System.Text;
 	using Lorrerex.DbUtil;
-	using Lorrerex.eSolution.Adapter;
 	using Lorrerex.eSolution.ePayroll.BO;
-	using Lorrerex.eSolution.ePayroll.BO.Shared;
 	using Lorrerex.eSolution.ePayroll.Adapters.Shared;
 
 	public partial class IRAS_REPORT

@@ -88,8 +88,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                  + " where P_HTRX.PAYCODE=REPORTCODE_M.Code and EMPLOYEE.EMP_NO=P_HTRX.EMPCODE" 
                  + " and PERIOD between '" + EscapeSql(itemPayhis.PeriodFrom) + "' and '" + EscapeSql(itemPayhis.PeriodTo) + "' and CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') ";
             sSQL += "and EMPLOYEE.EMP_NO between '" + EscapeSql(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSql(itemPayhis.EmpNoTo) + "' ";
-            string W_Ishide = ((Lorrerex.DbUtil.PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
-            string WQUERY = ((Lorrerex.DbUtil.PayrollToken)HttpContext.Current.Session["PayrollToken"]).WQUERY;
+            string W_Ishide = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
+            string WQUERY = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).WQUERY;
             if (W_Ishide == "Y")
             {
                 sSQL +=  " and EMPLOYEE.EMP_NO='' ";
@@ -590,14 +590,5 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             return sValue == null ? "" : sValue.Replace("'", "''");
         }
 
-        private static string EscapeSqlList(string sValue)
-        {
-            if (sValue == null)
-                return "";
-            string[] parts = sValue.Split(new string[] { "','" }, StringSplitOptions.None);
-            for (int i = 0; i < parts.Length; i++)
-                parts[i] = EscapeSql(parts[i]);
-            return string.Join("','", parts);
-        }
     }
 }

@@ -6,13 +6,10 @@ using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Common;
 using EWSoftware.Web;
 using System.Data.Sql;
 using System.Data.SqlClient;
 using System.Web;
-using Renci.SshNet;
-using Renci.SshNet.Sftp;
 using Lorrerex.PayrollCore;
 
 

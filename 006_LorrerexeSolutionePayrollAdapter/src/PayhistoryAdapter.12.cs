@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Utility;
 using System.Configuration;
 using System.IO;
 
@@ -104,7 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         private void AnnualLeaveCountByPeriodKhin(DbConnect DbConn, PayhisProfileItem itmPayhis, bool isGrpByCompany)
         {
             if (!isGrpByCompany)
-                AnnualLeaveCountByPeriodKhin(DbConn, itmPayhis);
+                AnnualLeaveCountByPeriodRalvitor(DbConn, itmPayhis);
             else
             {
                 string sql = string.Empty;

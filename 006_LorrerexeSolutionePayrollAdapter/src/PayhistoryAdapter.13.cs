@@ -6,10 +6,9 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

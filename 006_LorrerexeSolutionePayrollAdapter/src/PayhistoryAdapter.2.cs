@@ -7,24 +7,7 @@ using System.Web.Hosting;
 using System.Configuration;
 using System.Web;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
-using eSolution.ePayroll.BO;
-using eSolution.ePayroll.BO.Behaviors;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayrollService;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.BreakDown;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.Digital_Data;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.Getdata;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.Multicurrency;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.Nonpivot;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.Pivot;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.SalaryAccrual;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayHistory.YTD;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.PayrollMaintenance;
-using eSolution.ePayroll.BO.Behaviors.PayrollBehaviors.QuerySetting;
-using eSolution.ePayroll.BO.QuerySetting;
-using eSolution.ePayroll.AppCode;
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class PayhistoryAdapter

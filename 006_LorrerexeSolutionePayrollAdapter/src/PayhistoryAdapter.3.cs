@@ -174,8 +174,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
             }
 
-            string Security = ((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
-            string WQUERY = ((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).WQUERY;
+            string Security = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
+            string WQUERY = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).WQUERY;
             if (Security == "Y")
             {
                 sQuery += " and EMPLOYEE.EMP_NO='' ";
@@ -190,11 +190,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sQuery += sSql;
 
 
-            if (((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery != "")
-                sQuery += ((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery;
+            if (((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery != "")
+                sQuery += ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery;
 
-            if (((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).QueryParamEMP != "")
-                sQuery += ((Lorrerex.eSolution.Class.PayrollToken)HttpContext.Current.Session["PayrollToken"]).QueryParamEMP;
+            if (((PayrollToken)HttpContext.Current.Session["PayrollToken"]).QueryParamEMP != "")
+                sQuery += ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).QueryParamEMP;
 
             if(itemPayhis.ExcludeIR21 == "1")
                 sQuery += "\r\n"+" and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPMISC where IR21='1')";

@@ -335,7 +335,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (!itemPayhis.ExcludeLeave)
             {
                 SickLeaveCountByPeriod(DbConn, itemPayhis);
-                AnnualLeaveCountByPeriodKhin(DbConn, itemPayhis);
+                AnnualLeaveCountByPeriodRalvitor(DbConn, itemPayhis);
             }
             AverageGrossWageByPeriod(DbConn, itemPayhis);
             if (showOT)

@@ -11,11 +11,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     #region PayhistoryAdapter
     public partial class PayhistoryAdapter
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public bool OpenBankModeTable(ref DbConnect DbConn, bool bWithTrans, string sTableName, PayhisProfileItem itemPayhis)
         {
             string sSQL = "select BANKTRX.EMP_NO,EMP_NAME,PERIOD,CYCLE,TRAN_AMT,EMP_BNK.BANK_ID BANK1,BANKTRX.BANK_ID BANK2 from " +

@@ -6,13 +6,10 @@ using System.Web;
 using System.Web.UI;
 using System.Data;
 using ObjectLayer;
-using ObjectLayer.ObjectHandler;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Console.Model;
 using Lorrerex.DbUtil;
 using Util = Lorrerex.DataUtil.Dot;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.Adapter.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

@@ -4,12 +4,7 @@ using Lorrerex.DbUtil;
 using System.Web;
 using System.Data;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Profiles;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Profile;
-using static Lorrerex.eSolution.ePayroll.Variables;
-using static Lorrerex.eSolution.Profile.ExceptionConfigHelper;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

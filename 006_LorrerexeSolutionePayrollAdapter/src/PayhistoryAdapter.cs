@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
@@ -266,11 +265,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sPaycode = sPaycode.Replace(",", "','");
                 return "'" + sPaycode + "',";
             }
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

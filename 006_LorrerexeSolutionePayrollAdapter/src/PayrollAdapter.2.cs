@@ -9,17 +9,10 @@ using System.Web;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using Lorrerex.eSolution.Misc;
-using Lorrerex.eSolution.Misc.BO;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.Util;
-using Lorrerex.eSolution.Interface.BO;
-using Lorrerex.eSolution.PayrollCore;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.ScriptRunner;
-using Lorrerex.eSolution.Adapter;
 using FlexCel.Report;
 using System.Web.Services;
 using System.Web.UI;
@@ -27,7 +20,6 @@ using System.Web.UI.WebControls;
 using System.Net.Security;
 using Lorrerex.PayrollCore;
 using ObjectLayer;
-using AScriptRunner.ObjLayer;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Adapters

@@ -7,18 +7,10 @@ using System.Data.SqlClient;
 
 using System.Web.UI;
 using Lorrerex.DbUtil;
-using Lorrerex.PayrollCore.PayrollCalc;
 using Lorrerex.PayrollScript;
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.AzureADCore;
 
-using AScriptRunner;
-using Lorrerex.PayrollCore.CFG_PAYROLL;
-using Lorrerex.PayrollCore.CMD_PAYROLL;
-using Lorrerex.PayrollCore.CMD_TA;
-using Lorrerex.PayrollCore.CMD_ER;
-using Lorrerex.PayrollCore.cCommonClass;
-using eSolution.BO;
+using TS;
 namespace Lorrerex.eSolution.ePayroll.Adapters {
     public partial class PayrollAdapter
     {

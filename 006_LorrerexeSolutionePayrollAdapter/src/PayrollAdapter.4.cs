@@ -4,23 +4,14 @@ using System.Data;
 using System.Web;
 using System.Web.Script.Serialization;
 using System.Web.UI.WebControls;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Enum;
-using Lorrerex.eSolution.ePayroll.Business;
-using Lorrerex.eSolution.ePayroll.ComputerManagementAPI;
 using Lorrerex.Misc;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.eClassAdapter;
-using Lorrerex.eSolution.eClassAttendance.BO;
-using Lorrerex.eSolution.ePayroll.BO.Dto;
-using Util = Lorrerex.eSolution.ePayroll.BO.Util;
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.BO.Common;
-using CalendarHelper = Lorrerex.eSolution.ePayroll.Business.CalendarHelper;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

@@ -10,11 +10,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class PayrollAdapter
     {
-        private static string EscapeSqlValue(string sValue)
-        {
-            return sValue == null ? sValue : sValue.Replace("'", "''");
-        }
-
         public bool OpenBankTrxTablebyGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
             if (itemPayroll.GB1.Trim() == "COSTCENTER") itemPayroll.GB1 = "COST_CENTRE";

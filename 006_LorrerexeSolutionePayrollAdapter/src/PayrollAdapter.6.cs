@@ -5,19 +5,13 @@ using System.Linq;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BS;
 using System.Data.SqlClient;
 using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class PayrollAdapter
+    public partial class PayrollAdapter
     {
-        public string ErrMsg { get; set; }
-        public bool IsNewMethod { get; set; }
-
-        public string sHideWage;
-        public string WQuery;
         public bool OpenEmpCountbyGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
             sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;

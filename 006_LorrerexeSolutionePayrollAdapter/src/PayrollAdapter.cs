@@ -1,9 +1,6 @@
-using Lorrerex.Base.TSException;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollScript;
-using Lorrerex.PayrollTable.Bean;
-using Lorrerex.PayrollTable.Dao;
 using System;
 using System.Collections.Generic;
 using System.Data;

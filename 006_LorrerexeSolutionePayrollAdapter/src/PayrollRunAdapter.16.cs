@@ -450,7 +450,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sSQL = "SELECT DISTINCT CYCLE FROM " + tablename + " WHERE PERIOD=" + DB.GetParamSyntax() + "PERIOD AND EMPCODE=" + DB.GetParamSyntax() + "EMP_CODE " +
                           "AND CYCLE<>" + DB.GetParamSyntax() + "CYCLE AND TRIAL_RUN=" + DB.GetParamSyntax() + "TRIAL_RUN; ";
 
-            DB.FillReader(sSQL, false, ref reader, parameters);
+            DB.FillReader(sSQL, false, out reader, parameters);
             dtRet.Load(reader);
 
             return dtRet;
@@ -477,7 +477,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                           "CASE WHEN IS_PRORATE\t    = '' THEN 'F' ELSE COALESCE(IS_PRORATE, 'F') END IS_PRORATE, " +
                           "CASE WHEN IS_FORMULA\t    = '' THEN 'F' ELSE COALESCE(IS_FORMULA, 'F') END IS_FORMULA FROM ALLOWNCE WHERE YEAR = " + DB.GetParamSyntax() + "YEAR; ";
 
-            DB.FillReader(sSQL, false, ref reader, parameters);
+            DB.FillReader(sSQL, false, out reader, parameters);
             dtRet.Load(reader);
 
             return dtRet;
@@ -496,9 +496,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             System.Data.IDataReader reader = null;
 
             String sSQL = "SELECT DISTINCT(PERIOD) PERIOD FROM PGRP_TRX WHERE LEFT(PERIOD,4)=" + DB.GetParamSyntax() + "YEAR ORDER BY PERIOD; ";
-            DB.FillReader(sSQL, bWithTrans, ref reader, parameters);
+            DB.FillReader(sSQL, bWithTrans, out reader, parameters);
             dtPeriod.Load(reader);
-            ErrMsg = !bRet ? DbConn.ErrMsg : string.Empty; 
+            ErrMsg = !bRet ? DB.ErrMsg : string.Empty; 
 
 
             return bRet;

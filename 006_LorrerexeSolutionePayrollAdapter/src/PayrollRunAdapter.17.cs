@@ -12,13 +12,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.DataUtil;
 
-    public class PayrollRunAdapter : BasePage
+    public partial class PayrollRunAdapter : BasePage
     {
         #region Properties
 
-        public myDBConnect DB { get; set; }
-        public IDbConnection CONNECTIONS { get; set; }
-        public IDbTransaction TRANSACTIONS { get; set; }
         #endregion
 
         #region Protected Methods

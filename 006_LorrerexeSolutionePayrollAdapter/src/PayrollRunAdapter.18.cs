@@ -7,28 +7,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     using System.Web;
     using System.Globalization;
     using System.Security.AccessControl;
-    using AScriptRunner;
+    using TS;
     using FlexCel.Core;
     using FlexCel.Report;
     using Lorrerex.PayrollCore;
     using Lorrerex.PayrollCore.Connection;
     using Lorrerex.DbUtil;
-    using Lorrerex.eSolution.Adapter;
-    using Lorrerex.PayrollCore.PayOvertime;
-    using Lorrerex.PayrollCore.Payroll;
     using Lorrerex.Misc;
     using Lorrerex.Misc.AppSetting;
     using Lorrerex.DataUtil;
-    using Lorrerex.eSolution.Adapter.Security;
     using Lorrerex.eSolution.ePayroll.BO;
-    using Lorrerex.eSolution.ePayroll.BO.PayrollMaintenance;
-    using Lorrerex.eSolution.BO;
-    using Lorrerex.PayrollCore.PayrollCalculation;
     using Lorrerex.WebUtil;
     using Newtonsoft.Json;
-    using Lorrerex.eSolution.Adapter.Class;
     using Lorrerex.PayrollCore.Lib;
-    using Lorrerex.PayrollCore.SysClass;
     using EWSoftware.Web;
     using Microsoft.Win32;
     using System.Collections.Concurrent;
@@ -36,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     using System.IO.Compression;
     using System.Web.UI;
     using Lorrerex.eSolution.Class;
-    using Microsoft.Data.SqlClient;
+    using System.Data.SqlClient;
     public partial class PayrollRunAdapter : BasePage
     {
         private static string EscapeSqlText(string value)

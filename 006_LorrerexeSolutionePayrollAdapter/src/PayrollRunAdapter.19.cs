@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sSql = "SELECT [" + sColName + "], [" + sColText + "] AS EMPNO FROM EMPLOYEE WHERE EMP_NO<>'' " + ALL_QUERY + "AND (LAST_PAYMENT_DATE  >= " + DB.GetParamSyntax() + "START_DATE OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900') ORDER BY [" + sColText + "]";
             else
                 sSql = "SELECT [" + sColName + "], [" + sColText + "] FROM EMPLOYEE WHERE EMP_NO<>'' " + ALL_QUERY + "AND (LAST_PAYMENT_DATE >= " + DB.GetParamSyntax() + "START_DATE OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900') ORDER BY [" + sColText + "]";
-            DB.FillReader(sSql, false, ref dtrReader, paramList);
+            DB.FillReader(sSql, false, out dtrReader, paramList);
             dtTable.Load(dtrReader);
             bResult = string.IsNullOrEmpty(DB.ErrMsg) ? true : false;
             if (bResult)
@@ -83,14 +83,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 periodParams.Add(DB.GetParamSyntax() + "PAY_GROUP", sLEV01);
                 periodParams.Add(DB.GetParamSyntax() + "PERIOD", PERIOD ?? string.Empty);
                 sSQL = @"SELECT * FROM PGRP_TRX WHERE PAY_GROUP=" + DB.GetParamSyntax() + @"PAY_GROUP AND PERIOD = " + DB.GetParamSyntax() + @"PERIOD ";
-                DB.FillReader(sSQL, bWithTrans, ref idrPeriod, periodParams);
+                DB.FillReader(sSQL, bWithTrans, out idrPeriod, periodParams);
                 dtbPeriod.Load(idrPeriod);
 
                 Dictionary<string, object> previousParams = new Dictionary<string, object>();
                 previousParams.Add(DB.GetParamSyntax() + "PAY_GROUP", sLEV01);
                 previousParams.Add(DB.GetParamSyntax() + "PERIOD", sLastPeriod ?? string.Empty);
                 sSQL = @"SELECT * FROM PGRP_TRX WHERE PAY_GROUP=" + DB.GetParamSyntax() + @"PAY_GROUP AND PERIOD = " + DB.GetParamSyntax() + @"PERIOD ";
-                DB.FillReader(sSQL, bWithTrans, ref idrPreviousPeriod, previousParams);
+                DB.FillReader(sSQL, bWithTrans, out idrPreviousPeriod, previousParams);
                 dtbPreviousPeriod.Load(idrPreviousPeriod);
 
                 if (dtbPeriod != null && dtbPeriod.Rows.Count > 0)

@@ -354,7 +354,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             Dictionary<string, object> aDetails = new Dictionary<string, object>();
             // Throws if the session has no EPayrollToken, because the cast result is dereferenced
             // directly.
-            string sCompID = ((WebUtil.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
+            string sCompID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
 
             OpenDB();
             if ((sCompID != null) && (sCompID.Trim() != ""))
@@ -382,7 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         /// </summary>
         public string GetCurrentCompanyName()
         {
-            string sCompID = ((WebUtil.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
+            string sCompID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
             string sCompanyName = "";
 
             Dictionary<string, object> dictParam = new Dictionary<string, object>();
@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataTable dt = new DataTable();
                 dictParametersValue.Clear();
                 dictParametersValue.Add("COMPANYCODE", dbRowEmp["COMPANYCODE"].ToString().Trim());
-                dictParametersValue.Add("COUNTRY", ((WebUtil.EPayrollToken)this.Session["EPayrollToken"]).Country);
+                dictParametersValue.Add("COUNTRY", ((Lorrerex.eSolution.ePayroll.EPayrollToken)this.Session["EPayrollToken"]).Country);
 
                 // The proration rule and profile come from the company's profile for the session
                 // country. The first row is used if several match.

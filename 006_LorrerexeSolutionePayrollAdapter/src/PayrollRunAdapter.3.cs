@@ -4,10 +4,8 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.Misc;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.PayrollRunClass;
 using System.Security.Cryptography;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.eSolution.PayrollRunClass.JsonData;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

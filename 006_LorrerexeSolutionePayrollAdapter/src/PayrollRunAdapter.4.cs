@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             try
             {
-                DB.FillReader(selectSQLCmdString, false, ref dr, myParam);
+                DB.FillReader(selectSQLCmdString, false, out dr, myParam);
                 dtEmployee.Load(dr);
                 resultStatus = true;
             }

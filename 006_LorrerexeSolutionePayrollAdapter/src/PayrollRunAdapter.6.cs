@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.eSolution.ePayroll.ObjectLayer;
 
 using System.Data;
 using System.Linq;

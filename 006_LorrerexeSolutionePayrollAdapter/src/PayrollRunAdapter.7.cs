@@ -8,7 +8,6 @@ using Lorrerex.PayrollCore.Connection;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.eSolution.ePayroll.Classes;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

@@ -8,10 +8,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Lib;
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class PayrollRunAdapter : BasePage
+    public partial class PayrollRunAdapter : BasePage
     {
-        public myDBConnect DB { get; set; }
-
         public string GetQuerySelection(ReportWriterProfileItem itemReportWriter, bool bWithTrans)
         {
             Library objLib = new Library();

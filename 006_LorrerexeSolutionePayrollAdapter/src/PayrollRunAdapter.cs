@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Class;
-using Lorrerex.PayrollCore.BO;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollScript;
-using Lorrerex.PayrollScript.Utils;
 using System.IO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.PayrollCore;
 using Lorrerex.DataUtil;
 using System.Data.Common;
-using StringHelper = Lorrerex.PayrollCore.StringHelper;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.XlsAdapter;

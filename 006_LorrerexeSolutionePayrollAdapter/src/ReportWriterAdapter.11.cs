@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.eSolution.ePayroll.Classes;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 

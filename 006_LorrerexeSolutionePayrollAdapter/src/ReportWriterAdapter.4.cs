@@ -9,7 +9,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.PayrollCore;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.Adapter;
 using DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters

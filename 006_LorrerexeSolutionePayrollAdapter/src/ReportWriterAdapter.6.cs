@@ -7,13 +7,10 @@ using System.Web;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.WebUtil;
 using Lorrerex.WebUtil.Display;
-using Lorrerex.PayrollCore.Adapter;
 using Lorrerex.PayrollScript;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.BusinessRule;
 using ObjectLayer;
 using DataAccess;
 namespace Lorrerex.eSolution.ePayroll.Adapters

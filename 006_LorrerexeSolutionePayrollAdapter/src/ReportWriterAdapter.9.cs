@@ -12,7 +12,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Lib;
-using Renci.SshNet;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {

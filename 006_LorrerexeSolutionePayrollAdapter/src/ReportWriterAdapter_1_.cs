@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.WebServices.LocalCaching;
-using Lorrerex.Common;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
@@ -34,7 +32,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             Advantage
         }
 
-        public string ErrMsg { get; set; }
 
 
         public void ChangeDescription2(ref DbConnect DbConn)

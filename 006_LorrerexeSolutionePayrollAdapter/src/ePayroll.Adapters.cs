@@ -19,30 +19,23 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Lorrerex.DbUtil;
-using Lorrerex.DataConvert;
 using Lorrerex.Misc;
 using Lorrerex.WebUtil;
 
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Connection.Adapters;
-using Lorrerex.PayrollCore.CPF;
-using Lorrerex.PayrollCore.Logger;
 using Lorrerex.eSolution.ePayroll.BO;
 
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class PayrollRunAdapter : Class.BasePage
+    public partial class PayrollRunAdapter : Lorrerex.eSolution.Class.BasePage
     {
         #region "Variables"
-        private string sErrMsg;
         #endregion
 
         #region "Properties"
-        public myDBConnect DB { get; set; }
-        public string ErrMsg { get; set; }
         #endregion
 
         #region "Functions"
@@ -904,8 +897,8 @@ AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sQu
                 { @"EMPLOYEE.COMPANY_CODE","EMPSERV.COMPANY"},
                 { @"EMPLOYEE.COMPANYCODE","EMPSERV.COMPANY"},
             });
-            query.XQuery = ((Lorrerex.PayrollCore.PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery;
-            query.WageQuery = ((Lorrerex.PayrollCore.PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
+            query.XQuery = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery;
+            query.WageQuery = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
             query.Period = period.Trim();
 
             string queryString = @"SELECT DISTINCT RTRIM(EMPSERV.EMP_NO)EMP_NO FROM EMPSERV 

@@ -51,7 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                                 row["NETT_WAGE"] = Convert.ToDecimal(row["NETT_WAGE"]) - totalAmt;
                             else
                             {
-                                row["NETT_WAGE"] = EPayrollBasePage.FltRound(Convert.ToDouble(row["NETT_WAGE"]) * Convert.ToDouble(row["PERCENT_"]) / 100, 2);
+                                row["NETT_WAGE"] = Lorrerex.PayrollCore.Lib.Utils.FltRound(Convert.ToDouble(row["NETT_WAGE"]) * Convert.ToDouble(row["PERCENT_"]) / 100, 2);
                                 totalAmt += Convert.ToDecimal(row["NETT_WAGE"]);
                             }
 

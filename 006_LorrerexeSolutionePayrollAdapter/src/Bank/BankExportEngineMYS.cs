@@ -7,13 +7,12 @@ using System.Linq;
 using System.Text;
 using Aspose.Cells;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.Adapters.BankExport;
-using Lorrerex.eSolution.ePayroll.Adapters.DataAccess;
 using System.Transactions;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using System.Xml.Linq;
 using FlexCel.XlsAdapter;
+using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 {

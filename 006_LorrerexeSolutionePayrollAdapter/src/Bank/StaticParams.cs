@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.ePayroll.Utl;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers

@@ -12,7 +12,6 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.DbUtil;
 using System.IO;
 using Lorrerex.Misc.Web;
-using Lorrerex.Payroll;
 using System.Globalization;
 using Lorrerex.Misc.Utils;//EncryptUtil
 

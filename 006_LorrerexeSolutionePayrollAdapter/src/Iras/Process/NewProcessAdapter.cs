@@ -1,4 +1,4 @@
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,7 +9,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters.Shared;
 using Lorrerex.eSolution.ePayroll.BO;

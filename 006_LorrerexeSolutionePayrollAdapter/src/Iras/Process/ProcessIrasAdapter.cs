@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.DAO;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 #endregion

@@ -3,9 +3,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Systems;
 using Lorrerex.Misc.Util;
-using Lorrerex.PayrollCore.Util;
 using Lorrerex.WebUtil;
-using static Lorrerex.eSolution.ePayroll.Adapters.Iras.Report.Strategies;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 {

@@ -4,9 +4,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class.ePayroll.Iras.Report;
-using Lorrerex.PayrollCore.Configuration.Application;
-using Lorrerex.PayrollCore.Query;
-using Lorrerex.PayrollCore.Reports;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report

@@ -7,11 +7,8 @@ using System.Text;
 using System.Web;
 using FlexCel.Core;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters.Shared;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Utility;
-using Lorrerex.PayrollScript.Logic;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 {

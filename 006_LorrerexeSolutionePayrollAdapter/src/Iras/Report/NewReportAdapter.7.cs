@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.PayrollCore.ePayroll.BO;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report

@@ -1,10 +1,7 @@
 using System.Data.OleDb;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.eTaxes.Models;
-using Lorrerex.ePayrollModel;
 using Lorrerex.Web.Util;
 using Lorrerex.DbUtil;
-using Lorrerex.XmlUtil;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.bae;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Common;
 

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using Lorrerex.DbUtil;
+
+namespace Lorrerex.eSolution.ePayroll.Adapters
+{
+    /// <summary>
+    /// Base of the ePayroll adapters: the module setup values (CFG_PARAM, by code and module) and
+    /// the load of one table's rows by a key column into the connection's data set.
+    /// </summary>
+    public class BaseAdapter
+    {
+        protected string sErrMsg = string.Empty;
+        public string ErrMsg
+        {
+            get { return sErrMsg; }
+            set { sErrMsg = value; }
+        }
+
+        /// <summary>
+        /// VALUE1 of the setup parameter, or an empty string where there is none.
+        /// </summary>
+        public string LoadSetupParam(string sCode, string sModule)
+        {
+            return LoadSetupParamColumn(sCode, sModule, "VALUE1");
+        }
+
+        /// <summary>
+        /// DESCRIPTION of the setup parameter, or an empty string where there is none.
+        /// </summary>
+        public string LoadSetupParamDesc(string sCode, string sModule)
+        {
+            return LoadSetupParamColumn(sCode, sModule, "DESCRIPTION");
+        }
+
+        private string LoadSetupParamColumn(string sCode, string sModule, string sColumn)
+        {
+            DbConnect dbConn = new DbConnect();
+            if (!dbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken))
+            {
+                sErrMsg = dbConn.ErrMsg;
+                return string.Empty;
+            }
+            try
+            {
+                DataTable dt = new DataTable();
+                Dictionary<string, object> parameters = new Dictionary<string, object>();
+                parameters.Add("@CODE", sCode);
+                parameters.Add("@MODULE", sModule);
+                dbConn.FillTable("SELECT [" + sColumn + "] FROM CFG_PARAM WHERE CODE = @CODE AND MODULE = @MODULE", dbConn.dbTrans, dt, parameters);
+                return dt.Rows.Count > 0 ? dt.Rows[0][0].ToString().Trim() : string.Empty;
+            }
+            finally
+            {
+                dbConn.CloseConnection();
+            }
+        }
+
+        /// <summary>
+        /// Puts the rows of sTable whose sKeyCol equals sKey into DbConn.dbDataSet under sDtName.
+        /// </summary>
+        protected bool Open(ref DbConnect DbConn, bool bWithTrans, string sDtName, string sTable, string sKeyCol, string sKey)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("@KEY", sKey);
+            bool bResult = DbConn.OpenTable("SELECT * FROM " + sTable + " WHERE " + sKeyCol + " = @KEY", bWithTrans, sDtName, parameters);
+            if (!bResult) sErrMsg = DbConn.ErrMsg;
+            return bResult;
+        }
+    }
+}
