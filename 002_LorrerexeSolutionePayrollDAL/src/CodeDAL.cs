@@ -669,5 +669,63 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         #endregion
+
+        #region Code mapping (CODE_MAPPING) and generic loads
+
+        /// <summary>
+        /// The codes matching every condition (column name to value), with every column.
+        /// </summary>
+        public DataTable Load(CodeMapping obj, Dictionary<string, object> condition, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> conds = new List<string>();
+            int i = 0;
+            foreach (KeyValuePair<string, object> c in condition ?? new Dictionary<string, object>())
+            {
+                conds.Add("[" + c.Key.Trim().Trim('[', ']') + "] = @C" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "C" + i.ToString(), c.Value ?? DBNull.Value);
+                i++;
+            }
+            return Fill("SELECT * FROM CODE" + (conds.Count > 0 ? " WHERE " + string.Join(" AND ", conds) : "") + " ORDER BY CODE", param, dbconn);
+        }
+
+        /// <summary>
+        /// The code of its category with every column.
+        /// </summary>
+        public IDataReader Load(Code obj, DbConnect dbconn)
+        {
+            return Reader("SELECT * FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE", P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+        }
+
+        /// <summary>
+        /// The code mappings of the category (every mapping when obj.Category is empty).
+        /// </summary>
+        public DataTable Load(CodeMapping obj, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, CATEGORY, CODE, PAYINGCODE, CHARGINGCODE, PROFITCENTRE FROM CODE_MAPPING WHERE (@CATEGORY = '' OR CATEGORY = @CATEGORY) ORDER BY CATEGORY, CODE",
+                P(dbconn, "CATEGORY", obj.Category ?? string.Empty), dbconn);
+        }
+
+        public Boolean Insert(CodeMapping obj, DbConnect dbconn)
+        {
+            Execute("INSERT INTO CODE_MAPPING (CATEGORY, CODE, PAYINGCODE, CHARGINGCODE, PROFITCENTRE) VALUES (@CATEGORY, @CODE, @PAYINGCODE, @CHARGINGCODE, @PROFITCENTRE)",
+                P(dbconn, "CATEGORY", obj.Category, "CODE", obj.Code, "PAYINGCODE", obj.PayingCode, "CHARGINGCODE", obj.ChargingCode, "PROFITCENTRE", obj.ProfitCentre), dbconn);
+            return true;
+        }
+
+        public Boolean Update(CodeMapping obj, DbConnect dbconn)
+        {
+            Execute("UPDATE CODE_MAPPING SET CATEGORY = @CATEGORY, CODE = @CODE, PAYINGCODE = @PAYINGCODE, CHARGINGCODE = @CHARGINGCODE, PROFITCENTRE = @PROFITCENTRE WHERE ID = @ID",
+                P(dbconn, "CATEGORY", obj.Category, "CODE", obj.Code, "PAYINGCODE", obj.PayingCode, "CHARGINGCODE", obj.ChargingCode, "PROFITCENTRE", obj.ProfitCentre, "ID", obj.ID), dbconn);
+            return true;
+        }
+
+        public Boolean Delete(CodeMapping obj, DbConnect dbconn)
+        {
+            Execute("DELETE FROM CODE_MAPPING WHERE ID = @ID", P(dbconn, "ID", obj.ID), dbconn);
+            return true;
+        }
+
+        #endregion
     }
 }
