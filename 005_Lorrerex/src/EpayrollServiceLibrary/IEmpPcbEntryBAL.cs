@@ -5,9 +5,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.webUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
-using Lorrerex.Service.Functional;
 using ObjectLayer;
 
 namespace EpayrollServiceLibrary

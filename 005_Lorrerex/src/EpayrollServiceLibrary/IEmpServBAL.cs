@@ -7,14 +7,11 @@ using System.Web.Script.Serialization;
 using System.Runtime.Serialization.Json;
 
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.webUtil;
 using System.Data.SqlClient;
 using Lorrerex.Misc;
 using FlexCel.Core;
 using FlexCel.Pdf; 
 using ObjectLayer;
-using STIUtility;
-using Lorrerex.Service.Functional;
 using Lorrerex.eSolution;
 
 namespace EpayrollServiceLibrary

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.ServiceModel;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Services;
 
 namespace EpayrollServiceLibrary
 {    

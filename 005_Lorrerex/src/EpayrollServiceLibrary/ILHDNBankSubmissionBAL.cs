@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Data.SqlClient;
-using Lorrerex.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using System.ServiceModel;
-using Lorrerex.ESolution.Class;
 
 namespace EpayrollServiceLibrary
 {

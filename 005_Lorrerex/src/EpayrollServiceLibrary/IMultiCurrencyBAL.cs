@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Services;
 using System.ServiceModel;
 
 namespace EpayrollServiceLibrary

@@ -4,16 +4,10 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
 using System.Data;
-using Microsoft.Data;
 
 using DataAccess;
-using DataAccess.EpayrollModule;
-using DataAccess.Security;
 
-using Lorrerex.Common;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BLL;
-using Lorrerex.eSolution.ePayroll.BLL.Entity;
 
 namespace EpayrollServiceLibrary
 {

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using Microsoft.Data;
 
 
 using DataAccess;
-using DataAccess.EpayrollModule;
-using DataAccess.Security;
 
-using Lorrerex.Common;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BLL;
-using Lorrerex.eSolution.ePayroll.BLL.Entity;
 
 namespace EpayrollServiceLibrary
 {

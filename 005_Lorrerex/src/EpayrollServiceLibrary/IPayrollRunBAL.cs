@@ -1,15 +1,9 @@
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using Microsoft.Data;
 
 using DataAccess;
-using DataAccess.EpayrollModule;
-using DataAccess.Security;
 
-using Lorrerex.Common;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BLL;
-using Lorrerex.eSolution.ePayroll.BLL.Entity;
 
 
 namespace EpayrollServiceLibrary

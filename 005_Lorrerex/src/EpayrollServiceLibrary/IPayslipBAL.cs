@@ -2,17 +2,11 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Data;
-using Microsoft.Data;
 
 
 using DataAccess;
-using DataAccess.EpayrollModule;
-using DataAccess.Security;
 
-using Lorrerex.Common;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BLL;
-using Lorrerex.eSolution.ePayroll.BLL.Entity;
 
 namespace EpayrollServiceLibrary
 {

@@ -1,9 +1,8 @@
 using System;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using System.Net.Mail;
 using System.IO;
-using ObjectLayer.DB.Classes;
 using System.Net.NetworkInformation;
 namespace EpayrollServiceLibrary.BAL
 {

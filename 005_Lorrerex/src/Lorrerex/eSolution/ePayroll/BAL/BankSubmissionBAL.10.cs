@@ -6,10 +6,8 @@ using System.ServiceModel;
 using System.Security.Cryptography;
 using System.Web.Script.Serialization;
 using EpayrollServiceLibrary;
-using ESFramework;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using InfoSoftGlobal;
 using Lorrerex.DbUtil;
 using Lorrerex.DbUtil.Utility;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -19,10 +17,8 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class.Payroll.BusinessLogic;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.ePayroll.Core.Utility.Configuration;
 using System.Globalization;
 using System.Transactions;
-using NLog;
 using NPOI;
 
 

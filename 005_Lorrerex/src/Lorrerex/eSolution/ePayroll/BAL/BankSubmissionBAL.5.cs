@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.ExSys;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -7,7 +7,6 @@ using System.Web.Script.Serialization;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using EpayrollServiceLibrary;
-using ESFramework;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.DAL;

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Web.Script.Serialization;
 using EpayrollServiceLibrary;
-using ESFramework;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil.Utility;
@@ -17,13 +16,11 @@ using Lorrerex.PayrollCore.BusinessLogic;
 using System.Transactions;
 using System.IO.Compression;
 using Ionic.Zip;
-using Lorrerex.eSolution.ePayroll.Core.Utility.Configuration;
 using Lorrerex.Misc;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
 using System.Net.Mail;
-using NLog;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

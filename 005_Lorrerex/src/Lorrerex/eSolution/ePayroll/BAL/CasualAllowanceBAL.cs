@@ -9,7 +9,7 @@ using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-	public class CasualAllowanceBAL : BaseBAL, ICasualAllowanceBAL
+	public partial class CasualAllowanceBAL : BaseBAL, ICasualAllowanceBAL
 	{
 		public CasualAllowanceBAL() : base() { }
 		public CasualAllowanceBAL(DbConnect dbconnect) : base(dbconnect) { }

@@ -5,8 +5,6 @@ using System.Transactions;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.BO.CustomBO;
-using Lorrerex.eSolution.ePayroll.BO.Common;
 
 
 namespace Lorrerex.eSolution.ePayroll.BAL

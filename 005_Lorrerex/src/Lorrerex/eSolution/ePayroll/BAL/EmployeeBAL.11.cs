@@ -12,7 +12,6 @@ using System.ServiceModel;
 using System.Web.Script.Serialization;
 using System.Dynamic;
 using System.Linq;
-using Lorrerex.eSolution.WebExcelService;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;

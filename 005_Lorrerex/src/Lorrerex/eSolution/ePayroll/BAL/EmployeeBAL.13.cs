@@ -3,7 +3,7 @@ using System.Data;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;

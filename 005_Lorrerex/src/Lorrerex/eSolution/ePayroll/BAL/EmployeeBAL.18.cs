@@ -6,10 +6,8 @@ using DAL= Lorrerex.eSolution.ePayroll.DAL;
 using BAL = Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.DbUtil;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.Data;
-using Lorrerex.UnitOfWork;
-using Lorrerex.eSolution.ePayroll.BAL.Sys;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -7,7 +7,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using EpayrollServiceLibrary;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc.Utils;
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -6,7 +6,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.DbUtil;
 using DataAccess;
-using ePayrollResources;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

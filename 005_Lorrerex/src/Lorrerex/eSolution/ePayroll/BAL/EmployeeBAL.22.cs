@@ -7,12 +7,8 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.StaffClaim.BO;
 
 using System.Data.SqlClient;
-using OLE = Lorrerex.eSolution.ePayroll.DAL.OleDbDAL;
-using SQL = Lorrerex.eSolution.ePayroll.DAL.SqlServerDAL;
-using Misc2 = Lorrerex.Misc.Misc2;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -10,7 +10,7 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.DAL;
 using System.ServiceModel;
 using ObjectLayer;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     public partial class EmployeeBAL : BaseBAL, IEmployeeBAL, IDisposable

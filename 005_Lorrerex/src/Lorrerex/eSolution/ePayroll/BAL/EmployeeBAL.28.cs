@@ -6,8 +6,6 @@ using Lorrerex.DbUtil;
 using EpayrollServiceLibrary;
 using System.Xml.Serialization;
 using System.CodeDom.Compiler;
-using DataAccessObject.BO;
-using DataAccessObject.DAL;
 using System.Data.SqlClient;
 
 

@@ -16,7 +16,6 @@ using FlexCel.Core;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

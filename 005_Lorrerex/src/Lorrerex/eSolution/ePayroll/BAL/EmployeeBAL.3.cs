@@ -3,7 +3,7 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using Lorrerex.WebUtil;
 using EpayrollServiceLibrary;

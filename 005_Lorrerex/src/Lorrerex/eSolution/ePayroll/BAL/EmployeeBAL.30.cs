@@ -5,16 +5,13 @@ using System.Linq;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.ePayroll.utility;
 using Lorrerex.WebUtil;
 using System.ServiceModel;
-using Lorrerex.eSolution.ePayroll.prjConstant;
 using System.Web.Script.Serialization;
 using ObjectLayer;
 using System.Reflection;
 using Renci.SshNet;
 using Lorrerex.DbUtil;
-using DataAccess.Services;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

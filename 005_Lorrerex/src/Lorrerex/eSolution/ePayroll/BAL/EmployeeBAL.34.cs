@@ -9,7 +9,6 @@ using Lorrerex.eSolution.Class.DAL;
 using Lorrerex.DbUtil;
 using System.Security.Cryptography;
 using System.Reflection;
-using zWebLib;
 using EpayrollServiceLibrary;
 
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
-using ObjectLayer.LanguageServices;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.myObjectServerUtil;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -9,7 +9,7 @@ using Lorrerex.WebUtil;
 using System.Data;
 using System.Data.Sql;
 using System.Data.SqlClient;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.Class;
 

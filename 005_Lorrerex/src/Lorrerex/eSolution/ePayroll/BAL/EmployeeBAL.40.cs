@@ -7,8 +7,6 @@ using EpayrollServiceLibrary;
 using System.ServiceModel;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.DAL;
-using Lorrerex.Framework;
 using System.Net.Mail;
 using System.Web;
 using Lorrerex.WebUtil;
@@ -16,9 +14,6 @@ using System.Net.Mime;
 using Lorrerex.eSolution.Class;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Lorrerex.SmartParam;
-using Lorrerex.eSolution.DAL.Element;
-using Lorrerex.eSolution.ePayroll.BO.Element;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -1,6 +1,6 @@
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    using Microsoft.Data.SqlClient;
+    using System.Data.SqlClient;
     using System;
     using System.Data;
     using System.Globalization;

@@ -6,7 +6,6 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using DbUtil = Lorrerex.DbUtil;
-using Lorrerex.eSolution.App.Web.Security;
 using System.Data.Common;
 using System.Globalization;
 

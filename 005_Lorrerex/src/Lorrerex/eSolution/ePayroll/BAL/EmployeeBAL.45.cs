@@ -4,10 +4,8 @@ using System.Globalization;
 using EpayrollServiceLibrary;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
-using WebServiceLibrary;
 using System.ServiceModel;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Log = LoggingManager.Log;
 
 
 namespace Lorrerex.eSolution.ePayroll.BAL

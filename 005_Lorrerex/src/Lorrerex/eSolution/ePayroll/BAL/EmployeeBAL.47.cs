@@ -5,11 +5,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using DbToken = Lorrerex.DbUtil.DbToken;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.Report;
-using AuditConstants = Lorrerex.eSolution.ePayroll.BO.AuditConstants;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution;
-using Lorrerex.eSolution.ePayroll.Misc;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     public partial class EmployeeBAL : BaseBAL, EpayrollServiceLibrary.IEmployeeBAL, IDisposable

@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.ClientInterface;
-using Lorrerex.eSolution.ePayroll.WebUtil.FTP;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.IO.Compression;
 using System.Xml.Serialization;

@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.Class.PayrollCore.SalCalc;
 using Lorrerex.eSolution.Class.PayrollCore.Misc;
 

@@ -5,15 +5,11 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.DALBase;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BAL;
 using System.Reflection;
 using FlexCel.Report;
-using Lorrerex.CodeSystem;
-using Lorrerex.IRC.IRCB;
-using Lorrerex.eSolution.ePayroll.DAL.PayrollReport;
 
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -7,7 +7,6 @@ using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using DataAccess;
-using ObjectLayer.Persistent;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

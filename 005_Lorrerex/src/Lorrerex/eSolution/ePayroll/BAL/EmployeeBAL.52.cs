@@ -11,7 +11,6 @@ using Lorrerex.Misc2;
 using Renci.SshNet;
 using Renci.SshNet.Sftp;
 using Lorrerex.Misc;
-using Encryption_Utils;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -7,7 +7,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 
-using Lorrerex.eSolution.Pay.BAL;
 
 
 using EpayrollServiceLibrary;

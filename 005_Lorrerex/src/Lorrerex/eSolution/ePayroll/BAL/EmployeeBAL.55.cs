@@ -9,7 +9,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     using System.Collections.Generic;
     using EpayrollServiceLibrary;
     using System.Linq;
-    using static Lorrerex.eSolution.ePayroll.BAL.DBLogBAL;
 
     public partial class EmployeeBAL : BaseBAL, IEmployeeBAL, IDisposable
 	{

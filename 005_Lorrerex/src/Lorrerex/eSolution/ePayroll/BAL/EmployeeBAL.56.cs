@@ -9,7 +9,6 @@ using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.Utility;
 
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -1,4 +1,3 @@
-using EpayrollServiceLibrary.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

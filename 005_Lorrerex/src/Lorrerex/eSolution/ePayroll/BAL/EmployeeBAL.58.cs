@@ -5,7 +5,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.PayrollCore;
-using ObjectLayer.Payroll;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -1,4 +1,3 @@
-using EpayrollCommon;
 using EpayrollServiceLibrary;
 using System;
 using System.Collections.Generic;
@@ -8,13 +7,11 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.Class.Epayroll.WebDataClass;
 using System.ServiceModel;
-using Lorrerex.eSolution.ePayroll.BAL.COMObjects;
 using System.Security.Cryptography.X509Certificates;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Renci.SshNet;
-using Lorrerex.eSolution.ePayroll.BAL.Class;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.Class;
 

@@ -9,10 +9,6 @@ using Lorrerex.WebUtil;
 using System.Globalization;
 using static Lorrerex.eSolution.ePayroll.BAL.PayGroupBAL;
 using Lorrerex.Misc;
-using static Lorrerex.eSolution.ePayroll.BAL.PayRunBase.PayRunMBAL;
-using static Lorrerex.eSolution.ePayroll.DAL.RegistrationDAL;
-using Lorrerex.PayrollCore.BLL.LeaveManagementBal;
-using PayrollCore.BO.PayrollCommunity.LeaveManagement;
 using System.Web.Script.Serialization;
 using EpayrollServiceLibrary;
 

@@ -15,7 +15,7 @@ using Lorrerex.eSolution.ePayroll.DAL;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    public class EmployeeBAL : BaseBAL, IEmployeeBAL, IDisposable
+    public partial class EmployeeBAL : BaseBAL, IEmployeeBAL, IDisposable
     {
         /// <summary>
         /// Returns the age in fractional years at the month held in

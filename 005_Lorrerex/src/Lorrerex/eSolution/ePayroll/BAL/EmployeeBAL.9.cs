@@ -14,13 +14,10 @@ using Lorrerex.eSolution.ePayroll.BAL;
 using System.Linq;
 using Lorrerex.PayrollCore;
 using System.Web.Script.Serialization;
-using Lorrerex.eSolution.Payroll.BO;
 using FlexCel.Report;
 using Renci.SshNet;
 using Lorrerex.Misc;
 using Lorrerex;
-using Lorrerex.eSolution.Payroll.DAL;
-using static Lorrerex.eSolution.ePayroll.BO.BenefitInKindTransfer;
 
 #endregion
 

@@ -523,12 +523,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     List<string> result = PeriodInAYearRange(iniYear, 1, iniYear, 12);
 
-                    empcostDAL.DeleteCostCenterByPeriod(sStartPeriod, sEndPeriod, empNo, ref _dbConnect);
+                    empcostDAL.DeleteCostCenterByPeriod(sStartPeriod, sEndPeriod, empNo, ref zo);
 
                     // The source is always December of currentLoginYear, and each year in iniYears
                     // receives a copy of it.
                     Period period = new Period() { Value = sEndPeriodTo };
-                    dt = empcostDAL.GetCostCenterByEndPeriod(period.Value, period.Year, empNo, ref _dbConnect);
+                    dt = empcostDAL.GetCostCenterByEndPeriod(period.Value, period.Year, empNo, ref zo);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         DataRow dr = dt.Rows[i];

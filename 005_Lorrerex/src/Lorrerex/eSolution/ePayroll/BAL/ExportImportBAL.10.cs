@@ -7,11 +7,9 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using BO = Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Import;
 using Lorrerex.Misc;
 using System.IO;
 using System.Web.Script.Serialization;
-using Lorrerex.eESolution.Import;
 using Amazon;
 using Amazon.S3;
 using Amazon.S3.Util;
@@ -21,7 +19,6 @@ using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.Pdf;
 using FlexCel.Render;
-using Lorrerex.eSolution.ePayroll.Common;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -6,10 +6,8 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Lorrerex.PayrollCore;
-using Lorrerex.Utilities.Misc;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Security.Cryptography;
-using ManageBank;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

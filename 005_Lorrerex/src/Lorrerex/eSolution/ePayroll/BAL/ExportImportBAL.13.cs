@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Data;
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.ePayroll.DAL;

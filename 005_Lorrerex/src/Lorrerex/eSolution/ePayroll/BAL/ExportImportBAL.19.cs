@@ -4,12 +4,9 @@ using System.Data;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using DALTime = Lorrerex.eSolution.ePayroll.E_ePayrollDataAccess;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.BO.PayrollTableClass;
 using Lorrerex.Misc;
-using EpayrollDataAccess.PayrollTableClass;
 using System.Net.Mail;
 using EpayrollServiceLibrary;
 

@@ -1,20 +1,17 @@
 using EpayrollServiceLibrary;
 using Lorrerex.DbUtil;
-using ObjLayer=Lorrerex.ObjectLayer;
 using System.Transactions;
 using System;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Common;
-using Lorrerex.eSolution.ePayroll.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using Lorrerex.WebUtil;
 using System.Data.Common;
-using DataAccess.EPayrollData;
 using System.Web.Script.Serialization;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

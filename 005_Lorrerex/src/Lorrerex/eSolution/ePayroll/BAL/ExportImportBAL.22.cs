@@ -1,5 +1,5 @@
 using EpayrollServiceLibrary;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -10,8 +10,6 @@ using Lorrerex.eSolution;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.eXML;
-using Lorrerex.eSolution.ImportHelp;
 
 #endregion
 

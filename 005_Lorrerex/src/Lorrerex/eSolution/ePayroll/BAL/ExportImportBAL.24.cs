@@ -5,15 +5,13 @@ using System.Data;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
-using Lorrerex.PayrollCore.Enums;
 using Lorrerex.eSolution.ePayroll.BAL;
 
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
-using Lorrerex.PayrollCore.Models;
 using EpayrollServiceLibrary;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -2,7 +2,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 {
     using DataAccess;
     using EpayrollServiceLibrary;
-    using EpayrollServiceLibrary.BO;
     using FlexCel.Core;
     using FlexCel.Pdf;
     using FlexCel.Render;
@@ -20,8 +19,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     using Lorrerex.eSolution.ePayroll.DAL;
     using Lorrerex.Misc.Utils;
     using Lorrerex.PayrollCore.DataAccess;
-    using Lorrerex.PayrollCore.Interface;
-    using Lorrerex.PayrollCore.Models;
     using Lorrerex.WebUtil;
 
     public partial class ExportImportBAL : BaseBAL, IExportImportBAL, IDisposable

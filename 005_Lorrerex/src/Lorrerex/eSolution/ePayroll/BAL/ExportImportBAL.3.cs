@@ -2,7 +2,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 {
     using BO;
     using DAL;
-    using Globalization;
     using System;
     using System.Data;
     using EpayrollServiceLibrary;

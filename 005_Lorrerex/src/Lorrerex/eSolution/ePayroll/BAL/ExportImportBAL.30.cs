@@ -5,9 +5,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System;
 using System.Web.Script.Serialization;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.BO.PaymentGateway;
 using Newtonsoft.Json;
-using Lorrerex.eSolution.HTTP.Model;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

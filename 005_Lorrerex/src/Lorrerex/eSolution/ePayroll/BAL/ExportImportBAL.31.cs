@@ -10,12 +10,6 @@ using Lorrerex.DbUtil;
 using DataAccess;
 using Newtonsoft.Json;
 using EpayrollServiceLibrary;
-using EpayrollServiceLibrary.DataObject;
-using EpayrollServiceLibrary.Util;
-using EpayrollServiceLibrary.DataObject.Fault;
-using EpayrollServiceLibrary.DataObject.Result;
-using EpayrollServiceLibrary.DataObject.Request;
-using DataAccess.DAO;
 using EpayrollServiceLibrary.BAL;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -7,7 +7,6 @@ using System.Net.Mail;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Config;
 using EpayrollServiceLibrary;
 #endregion
 

@@ -10,7 +10,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using System.Linq;
 using Lorrerex.eSolution.Class;
-using Lorrerex.MISC;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -17,16 +17,14 @@ using System.Data.SqlTypes;
 
 
 using ObjectLayer;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 
 using Lorrerex.WebUtil;
-using Fool.WebUtil;
 using Lorrerex.Misc;
-using AuditTrail;
 using System.ServiceModel.Activation;
 using Newtonsoft.Json;
 namespace Lorrerex.eSolution.ePayroll.BAL

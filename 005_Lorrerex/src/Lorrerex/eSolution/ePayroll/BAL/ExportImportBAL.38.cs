@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;

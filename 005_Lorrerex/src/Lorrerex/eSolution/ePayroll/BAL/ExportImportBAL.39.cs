@@ -2,16 +2,13 @@ using System;
 using System.Data;
 using System.Security.Cryptography;
 using System.Linq;
-using Microsoft.Data.SqlClient;
-using Lorrerex.approval.bo;
+using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 using System.IO.Compression;
 using Renci.SshNet;
-using static Lorrerex.eSolution.ePayroll.BO.Constant;
-using static Lorrerex.eSolution.ePayroll.Utility.Commonfx;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.Misc;
 using Newtonsoft.Json;
 

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex;
-using Lorrerex.eSolution.HCMSystem;
 
 
 using Lorrerex.DbUtil;
@@ -15,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using EpayrollServiceLibrary;
 
-using Lorrerex.eSolution.ePayroll.eService.Manager;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     public partial class ExportImportBAL : BaseBAL, IExportImportBAL, IDisposable

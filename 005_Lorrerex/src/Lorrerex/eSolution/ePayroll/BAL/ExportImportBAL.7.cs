@@ -7,7 +7,6 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using Lorrerex.Util.IO;
 
 using System.Configuration;
 

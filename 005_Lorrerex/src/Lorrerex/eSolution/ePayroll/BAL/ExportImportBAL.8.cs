@@ -6,7 +6,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using System.Data.OleDb;
 using System.Web.Script.Serialization;
-using Lorrerex.eSolution.Messaging;
 using FlexCel.XlsAdapter;
 using System.Text.RegularExpressions;
 using FlexCel.Render;
@@ -15,9 +14,6 @@ using System.Net.Mail;
 using FlexCel.Core;
 using Lorrerex.PayrollCore;
 using System.Data.SqlClient;
-using tplDBUtil;
-using tplDBUtil.Common;
-using tplDBUtil.SqlServer;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

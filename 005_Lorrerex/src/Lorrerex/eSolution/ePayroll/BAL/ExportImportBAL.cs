@@ -6,16 +6,14 @@ using EpayrollServiceLibrary;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Renci.SshNet;
 using Renci.SshNet.Sftp;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.BAL.ePayroll_CommonFunction;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.DAL.Template;
 using Lorrerex.WebUtil.ZED;
 
 

@@ -4,8 +4,6 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.BO.CustomBO;
-using Lorrerex.eSolution.ePayroll.BO.Common;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     public class FlexReportBAL : BaseBAL, EpayrollServiceLibrary.IFlexReportBAL 

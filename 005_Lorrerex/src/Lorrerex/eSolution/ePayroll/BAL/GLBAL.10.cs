@@ -11,7 +11,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     using Lorrerex.DbUtil;
     using Lorrerex.eSolution.Class;
     using Lorrerex.eSolution.ePayroll.BO;
-    using Lorrerex.eSolution.ePayroll.DAL.ET;
     using Lorrerex.eSolution.ePayroll.DAL;
     using Lorrerex.WebUtil;
     using Renci.SshNet;

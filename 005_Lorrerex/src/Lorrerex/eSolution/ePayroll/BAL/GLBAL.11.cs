@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Account.Subledger;
 using Lorrerex.eSolution.ePayroll.DAL;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.BO.APS;
-using Lorrerex.eSolution.ePayroll.BO.SAP;
 using Code = Lorrerex.eSolution.ePayroll.BO.Code;
 using EpayrollServiceLibrary;
-using Lorrerex.eSolution.ePayroll.BO.Travel;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

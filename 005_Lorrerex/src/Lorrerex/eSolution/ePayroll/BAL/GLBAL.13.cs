@@ -6,18 +6,14 @@ using System.Data;
 using System.Linq;
 
 using Lorrerex.eSolution.ePayroll;
-using Invoke = Lorrerex.eSolution.ePayroll.Invoke;
 using ObjectLayer;
 using DataAccess;
 using Lorrerex.Misc;
 using Lorrerex.Misc2;
 
 using Lorrerex.eSolution.ePayroll.BO;
-using ePayrollLib.DAL;
-using ePayrollLib.BO;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.DAL;
-using UtilClass;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

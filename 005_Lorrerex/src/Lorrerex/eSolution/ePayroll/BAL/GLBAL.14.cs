@@ -7,22 +7,17 @@ using System.Security.Cryptography;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.DMS_Provider;
 
 #region Document Data Type
 
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Xml.Serialization;
-using Lorrerex.eSolution.ePayroll.WebPlus.Util;
 
 using System.Data.SqlClient;
 using FlexCel.Core;
 using FlexCel.Report;
-using Lorrerex.eSolution.Util;
-using Lorrerex.eSolution.ePayroll.Util;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.Misc2;
 using DataSet = System.Data.DataSet;
 using DataTable = System.Data.DataTable;

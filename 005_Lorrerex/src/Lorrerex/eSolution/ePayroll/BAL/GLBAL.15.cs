@@ -827,7 +827,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 GLSubCodeDAL glSubCodeDAL = new GLSubCodeDAL();
 
-                ds.Tables.Add(glSubCodeDAL.Open_ByID(ref conn, id));
+                ds.Tables.Add(glSubCodeDAL.Open_ByID(ref zo, id));
 
                 return ds;
             }

@@ -7,7 +7,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BAL;
-using Lorrerex.PayrollCore.Utility.PayrollUtility;
 using FlexCel.Report;
 using FlexCel.Render;
 using FlexCel.Core;

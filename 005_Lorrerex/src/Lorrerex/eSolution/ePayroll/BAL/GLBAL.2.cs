@@ -4,7 +4,6 @@ using FlexCel.Core;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Report;
 using Lorrerex.PayrollCore;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc2;

@@ -7,9 +7,7 @@ using System.Linq;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     using Lorrerex.eSolution.ePayroll.BAL;
-    using Lorrerex.eSolution.ePayroll.Core;
     using Lorrerex.eSolution.ePayroll.BO;
-    using Lorrerex.eSolution.ePayroll.DAL.SPC;
     using Lorrerex.eSolution.Class;
     using Lorrerex.PayrollCore;
     using Lorrerex.Misc;
@@ -17,13 +15,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     using FlexCel.Report;
     using Renci.SshNet;
     using DataAccess;
-    using Lorrerex.eSolution.ePayroll.CustomBAL;
-    using BALShared;
     using Amazon.S3;
     using Amazon.S3.Model;
     using System.Web;
     using Renci.SshNet.Common;
-    using Microsoft.Data.SqlClient;
+    using System.Data.SqlClient;
     using EpayrollServiceLibrary;
 
     public partial class GLBAL : BaseBAL, IGLBAL

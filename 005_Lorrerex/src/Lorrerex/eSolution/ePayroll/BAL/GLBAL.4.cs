@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
-using Lorrerex.DBUtility;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtility;
-using Lorrerex.Common;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.DAL;
 

@@ -16,17 +16,10 @@ using Amazon.S3.Model;
 using Amazon.S3.Transfer;
 using Amazon.SQS;
 using Amazon.SQS.Model;
-using Lorrerex.APS;
-using ObjectLayer.APS;
-using Lorrerex.Logic.APS;
-using DataAccess.APS;
 using Lorrerex.WebUtil.APS;
 
 using Lorrerex.eSolution.Class;
 using Lorrerex.DbUtil;
-using Lorrerex.Odbc;
-using Lorrerex.OleDb;
-using Lorrerex.Compress;
 
 
 using Lorrerex.eSolution.ePayroll.DAL;

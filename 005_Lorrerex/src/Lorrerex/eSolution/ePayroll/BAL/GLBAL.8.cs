@@ -10,13 +10,9 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 
 using Lorrerex.DbUtil;
-using Lorrerex.Mail;
 using System.Security.Cryptography;
 using Lorrerex.eSolution.ePayroll;
 using System.Net.Mail;
-using Lorrerex.DbMetaData.Business;
-using Lorrerex.DbMetaData.Domain;
-using Lorrerex.DbMetaData.SQLServer2005;
 using static System.Net.WebRequestMethods;
 using File = System.IO.File;
 

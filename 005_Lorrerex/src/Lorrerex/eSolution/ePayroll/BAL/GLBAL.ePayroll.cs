@@ -6,7 +6,6 @@ using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Cloud;
 using System.Linq;
 using Lorrerex.DbUtil;
 using System.Text.RegularExpressions;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Runtime.Serialization;
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.DAO;
 using Lorrerex.eSolution.ePayroll.Enums;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

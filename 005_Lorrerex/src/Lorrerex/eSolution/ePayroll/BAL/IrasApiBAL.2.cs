@@ -13,7 +13,6 @@ using System.Web.Script.Serialization;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.BusinessObject;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

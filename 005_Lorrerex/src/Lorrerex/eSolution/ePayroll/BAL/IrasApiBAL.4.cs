@@ -1,6 +1,6 @@
 using EpayrollServiceLibrary;
 using FlexCel.Report;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 
@@ -17,7 +17,7 @@ using Lorrerex.eSolution.ePayroll.DAL;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    public class IrasApiBAL : BaseBAL, IIrasApiBAL
+    public partial class IrasApiBAL : BaseBAL, IIrasApiBAL
     {
         /// <summary>
         /// Returns one entry per batch sent, each a list of strings from CallApexApi. Validation

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using EnvironmentSetting;
 using System.IO;
 using System.Net;
 using System.Web.Script.Serialization;
 using System.Net.Http;
 using System.Text;
-using EnvironmentSetting;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 

@@ -8,10 +8,7 @@ using EpayrollServiceLibrary;
 using ObjectLayer;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BOCollection;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.DALBuilder;
-using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.PayrollCore;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

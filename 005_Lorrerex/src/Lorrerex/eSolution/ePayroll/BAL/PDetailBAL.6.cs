@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.TBL;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
 

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using EpayrollServiceLibrary;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Enum;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.Misc;
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.MiscUtil;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -7,8 +7,6 @@ using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Error;
-using Lorrerex.PayrollCore.DAL;
 
 #endregion
 

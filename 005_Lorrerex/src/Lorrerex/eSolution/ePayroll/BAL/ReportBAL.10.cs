@@ -6,7 +6,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 using System.Data;
-using Lorrerex.eSolution.Classes;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -1,20 +1,16 @@
-using EpayrollObjectLayer.BO;
 using Lorrerex.PayrollCore;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Constants;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Model;
 using System.Dynamic;
 using FlexCel.Core;
 using System.Web;
 using FlexCel.Report;
 using Ionic.Zip;
-using ePayroll.BO;
 using System.Net.Mail;
 using Newtonsoft.Json;
 

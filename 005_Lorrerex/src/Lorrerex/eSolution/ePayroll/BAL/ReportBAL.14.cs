@@ -6,7 +6,6 @@ using System.Text;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using TS.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;

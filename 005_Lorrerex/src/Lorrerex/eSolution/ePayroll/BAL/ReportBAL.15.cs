@@ -3,8 +3,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.MiscDoc;
-using Lorrerex.eSolution.WorkFlow.BAL;
 using System.Collections.Generic;
 using Lorrerex.WebUtil;
 

@@ -9,17 +9,15 @@ using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.Net.Mail;
 using System.Threading;
-using Lorrerex.eSolution.ePayroll.BM;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.Exceptions;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    public class ReportBAL : BaseBAL, EpayrollServiceLibrary.IReportBAL
+    public partial class ReportBAL : BaseBAL, EpayrollServiceLibrary.IReportBAL
     {
         public DataSet RecurrentReport(ReportUtility reportUtil, Query query, AccessToken accesstoken)
         {

@@ -10,7 +10,7 @@ using Lorrerex.PayrollCore.DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    public class ReportBAL : BaseBAL, IReportBAL
+    public partial class ReportBAL : BaseBAL, IReportBAL
     {
         public DataTable AddPHMY(ReportUtility reportUtil, Period period, Cycle cycle, Query query, DbConnect dbconn, DataTable dtMid, DataTable dtEmployee)
         {

@@ -8,8 +8,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.PayrollComputeArg;
-using Lorrerex.eSolution.ePayroll.Properties;
 using Lorrerex.PayrollCore;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 
 using Lorrerex.DbUtil;
-using Lorrerex.DateUtil;
-using Lorrerex.eSolution.StringLib;
-using Lorrerex.eSolution.MessageLib;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.Misc;
@@ -17,7 +14,6 @@ using Lorrerex.WebUtil;
 using Newtonsoft.Json;
 using Lorrerex.PayrollCore;
 using Lorrerex.Misc2;
-using Lorrerex.eSolution.ePayroll.BAL.PayrollConfig;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

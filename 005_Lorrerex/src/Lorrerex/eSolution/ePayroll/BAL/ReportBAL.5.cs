@@ -11,21 +11,19 @@ using System.ServiceModel;
 
 using Lorrerex.eSolution.ePayroll.DAL;
 using DAL = Lorrerex.eSolution.ePayroll.DAL;
-using EPF_BO = Lorrerex.eSolution.ePayroll.BO.EPF;
 using System.Transactions;
 using System.Web.Script.Serialization;
 using Lorrerex.eSolution.ePayroll.BO;
 
 using System.Data.SqlClient;
 
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.IO.Compression;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using Mail = System.Net.Mail;
-using Net;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

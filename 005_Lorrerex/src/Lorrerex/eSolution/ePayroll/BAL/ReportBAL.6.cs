@@ -6,8 +6,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.BO.BankHome;
-using Lorrerex.eSolution.ePayroll.EpayrollEncryption;
 using System.ServiceModel;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;

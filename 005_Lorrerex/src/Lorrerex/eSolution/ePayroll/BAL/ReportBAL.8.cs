@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using DataAccess = Lorrerex.eSolution.ePayroll.DataAccess;
 using BO = Lorrerex.eSolution.ePayroll.BO;    
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.Misc2;
 using System.Threading;

@@ -9,17 +9,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 {
 	public partial class ReportDetailBAL : BaseBAL
 	{
-		public ReportDetailBAL()
-		{
-
-		}
-
-		public ReportDetailBAL(DbConnect dbconnect)
-			: base(dbconnect)
-		{
-
-		}
-
 		public void Insert(List<ReportDetail> listobj,AccessToken accesstoken)
 		{
 			ReportDetailDAL reportDetailDAL = new ReportDetailDAL();
@@ -206,115 +195,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		}
 
 
-
-		public string QueryBuilder(ReportCodeM reportDetailM, ref bool isPayperd, AccessToken accesstoken)
-		{
-
-
-			DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
-			DbConnect zo = null;
-			DataTable dt = new DataTable();
-			List<ReportDetail> listobj = new List<ReportDetail>();
-			string sqltext = "";
-			ReportDetailDAL reportDetailDAL = new ReportDetailDAL();
-			bool isControl = false;
-			try
-			{
-				if (zo == null)
-				{
-					isControl = true;
-					zo = new DbConnect();
-					zo.OpenConnection(token);
-				}
-
-				dt = reportDetailDAL.GetReportDetailForQueryBuilder(reportDetailM, zo);
-			
-				if (dt.Rows.Count > 0)
-				{
-					listobj = CollectionHelper.ConvertTo<ReportDetail>(dt);
-					if (accesstoken.Customize_Company == "LORREVEX")
-						dt = reportDetailDAL.SelectAll(zo);
-					if (!(reportDetailM.REPORTID < -1)) isPayperd = false;
-					if (isPayperd)
-						sqltext = QueryBuilder(dt, listobj, reportDetailM, 1);
-					else
-						sqltext = QueryBuilder(dt, listobj, reportDetailM, 0);
-
-				}
-			}
-			catch (Exception ex)
-			{
-				throw ex;
-			}
-			finally
-			{
-				dt = null;
-				listobj = null;
-				reportDetailDAL = null;
-				if (isControl)
-				{
-					zo.CloseConnection();
-					zo = null;
-				}
-
-			}
-			return sqltext;
-
-		}
-
-		public string QueryBuilderDB(ReportCodeM reportDetailM, ref bool isPayperd, AccessTokenDB accesstoken)
-		{
-
-
-			DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
-			DbConnect zo = null;
-			DataTable dt = new DataTable();
-			List<ReportDetail> listobj = new List<ReportDetail>();
-			string sqltext = "";
-			ReportDetailDAL reportDetailDAL = new ReportDetailDAL();
-			bool isControl = false;
-			try
-			{
-				if (zo == null)
-				{
-					isControl = true;
-					zo = new DbConnect();
-					zo.OpenConnection(token);
-				}
-
-				dt = reportDetailDAL.GetReportDetailForQueryBuilder(reportDetailM, zo);
-				if (accesstoken.Customize_Company == "LORREVEX")
-					dt = reportDetailDAL.SelectAll(zo);
-				if (dt.Rows.Count > 0)
-				{
-					listobj = CollectionHelper.ConvertTo<ReportDetail>(dt);
-					if (!(reportDetailM.REPORTID < -1)) isPayperd = false;
-					if (isPayperd)
-						sqltext = QueryBuilder(dt, listobj, reportDetailM, 1);
-					else
-						sqltext = QueryBuilder(dt, listobj, reportDetailM, accesstoken, 0);
-
-				}
-			}
-			catch (Exception ex)
-			{
-				throw ex;
-			}
-			finally
-			{
-				dt = null;
-				listobj = null;
-				reportDetailDAL = null;
-				if (isControl)
-				{
-					zo.CloseConnection();
-					zo = null;
-				}
-
-			}
-			return sqltext;
-
-		}
 
 		public bool CheckIsFixedReport(int reportID, AccessToken accesstoken)
 		{

@@ -10,7 +10,7 @@ using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
-    public class ReportDetailBAL : BaseBAL, EpayrollServiceLibrary.IReportDetailBAL
+    public partial class ReportDetailBAL : BaseBAL, EpayrollServiceLibrary.IReportDetailBAL
     {
         public ReportDetailBAL()
         {

@@ -5,7 +5,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Globalization;
 using Lorrerex.PayrollCore;
 using EpayrollServiceLibrary;

@@ -4,8 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
-using Lorrerex.BO;
-using Lorrerex.DAL;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -21,11 +19,9 @@ using System.Drawing.Text;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 using Lorrerex.eSolution.Class;
-using Kellerman.SymetricCryptography.BouncyCastle;
 using Amazon.S3;
 using Amazon.S3.Model;
 using Amazon.S3.Transfer;
-using Lorrerex.PayrollBAL;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

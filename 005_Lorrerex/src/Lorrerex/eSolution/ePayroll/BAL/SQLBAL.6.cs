@@ -5,7 +5,6 @@ using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Utility;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     /// Business layer for bulk ("global") changes to a single employee field, run against the
     /// connection held in zo.
     /// </summary>
-    public class SQLBAL : BaseBAL, ISQLBAL
+    public partial class SQLBAL : BaseBAL, ISQLBAL
     {
        #region Methods
 

@@ -6,7 +6,6 @@ using System.Linq;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Utils;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

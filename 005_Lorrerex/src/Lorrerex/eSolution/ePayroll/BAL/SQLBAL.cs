@@ -1,8 +1,6 @@
 using System;
 using Lorrerex.DbUtil;
 using ObjectLayer;
-using Lorrerex.eSolution.ePayroll.Common;
-using Lorrerex.eSolution.ePayroll.DAL.Common;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

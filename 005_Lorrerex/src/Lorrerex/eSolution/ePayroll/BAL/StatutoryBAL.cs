@@ -6,7 +6,6 @@ using System.Data;
 using Lorrerex.DbUtil;
 using System.Reflection;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.ePayroll.Common;
 using ObjectLayer;
 using System.ServiceModel;
 using Lorrerex.PayrollCore;

@@ -10,7 +10,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 
 using System.Data.SqlTypes;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.BAL
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.EmployeeMaster.BO;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.PayrollCore.BAL;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.BAL

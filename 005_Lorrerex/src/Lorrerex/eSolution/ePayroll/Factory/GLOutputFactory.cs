@@ -1,13 +1,11 @@
 using System;
 using System.Runtime.Serialization;
 using Lorrerex.DbUtil;
-using ObjectLayer.DB.Helper;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Enums;
 using Lorrerex.eSolution.ePayroll.BAL;
-using EpayrollServiceLibrary.BO;
 using EpayrollServiceLibrary;
 
 namespace Lorrerex.eSolution.ePayroll.Factory
