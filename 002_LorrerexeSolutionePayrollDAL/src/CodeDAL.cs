@@ -727,5 +727,45 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         #endregion
+
+        #region Mapping screens
+
+        /// <summary>
+        /// The active codes of the category, CODE and DESC.
+        /// </summary>
+        public DataTable LoadDDL(AccessToken accesstoken, DbConnect dbconn, string Category)
+        {
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISACTIVE = 1 ORDER BY CODE",
+                P(dbconn, "CATEGORY", Category), dbconn);
+        }
+
+        /// <summary>
+        /// Every active code of the category newObj.Code2, with CHECKBOX "1", the mapping row ID and
+        /// MAP_CODE3 where it is mapped under newObj.mapType from newObj.Code.
+        /// </summary>
+        public DataTable LoadByOccu(AccessToken accesstoken, DbConnect dbconn, OccuMap newObj)
+        {
+            return Fill("SELECT RTRIM(C.CODE) CODE, RTRIM(C.[DESC]) [DESC], CASE WHEN M.ID IS NULL THEN '0' ELSE '1' END CHECKBOX, M.ID, RTRIM(M.MAP_CODE3) MAP_CODE3 " +
+                " FROM CODE C LEFT JOIN OCCU_MAP M ON M.MAP_CODE2 = C.CODE AND M.MAP_TYPE = @MAP_TYPE AND M.MAP_CODE1 = @MAP_CODE1 " +
+                " WHERE C.CATEGORY = @CATEGORY AND C.ISACTIVE = 1 ORDER BY C.CODE",
+                P(dbconn, "MAP_TYPE", newObj.mapType, "MAP_CODE1", newObj.Code, "CATEGORY", newObj.Code2), dbconn);
+        }
+
+        public DataTable LoadByOccuForMonthly(AccessToken accesstoken, DbConnect dbconn, OccuMap newObj)
+        {
+            return LoadByOccu(accesstoken, dbconn, newObj);
+        }
+
+        public DataTable LoadJobGradeApprovalMapping(AccessToken accesstoken, DbConnect dbconn, OccuMap newObj)
+        {
+            return LoadByOccu(accesstoken, dbconn, newObj);
+        }
+
+        public DataTable LoadPayGroupMapping(AccessToken accesstoken, DbConnect dbconn, OccuMap newObj)
+        {
+            return LoadByOccu(accesstoken, dbconn, newObj);
+        }
+
+        #endregion
     }
 }
