@@ -380,5 +380,47 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return "Create " + name + " ";
         }
+
+        /// <summary>
+        /// The tables and columns that hold an employee number (UPDATETBL: MODULE, TABLE_NAME,
+        /// COLUMN_NAME), which a change of employee number updates.
+        /// </summary>
+        public DataTable GetUpdateTable(DbConnect dbconn)
+        {
+            return Fill("SELECT MODULE, TABLE_NAME, COLUMN_NAME FROM UPDATETBL ORDER BY MODULE, TABLE_NAME", null, dbconn);
+        }
+
+        /// <summary>
+        /// Every foreign key of the database with its table and STATUS (ENABLED or DISABLED).
+        /// </summary>
+        public static DataTable GetForeignKeyConstraintStatus(DbToken token)
+        {
+            DbConnect dbconn = new DbConnect();
+            if (!dbconn.OpenConnection(token)) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            try
+            {
+                return new SQLDAL().Fill("SELECT OBJECT_NAME(parent_object_id) AS TABLE_NAME, name AS CONSTRAINT_NAME, " +
+                    " CASE WHEN is_disabled = 1 THEN 'DISABLED' ELSE 'ENABLED' END AS STATUS FROM sys.foreign_keys ORDER BY 1", null, dbconn);
+            }
+            finally { dbconn.CloseConnection(); }
+        }
+
+        /// <summary>
+        /// Sets the status of the reimbursements whose codes are listed in ReimbCodes (joined by
+        /// "','").
+        /// </summary>
+        public void UpdateReimbursementStatusByReimbCode(string ReimbCodes, string Status, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "STATUS", Status } };
+            List<string> names = new List<string>();
+            string[] codes = (ReimbCodes ?? string.Empty).Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < codes.Length; i++)
+            {
+                names.Add(dbconn.ParamSyntax + "CODE" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "CODE" + i.ToString(), codes[i]);
+            }
+            dbconn.ExecuteNonQuery("UPDATE REIMBURSEMENTLIST SET STATUS = " + dbconn.ParamSyntax + "STATUS WHERE REIMB_CODE IN (" + string.Join(",", names) + ")", dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
     }
 }
