@@ -767,5 +767,47 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         #endregion
+
+        #region Occupations by job grade (OCCU_MAP ETT_OCU)
+
+        /// <summary>
+        /// The occupations mapped to the employment type obj.EMPLOYMENT_TYPE with their job grade
+        /// (JOBGRADE, MAP_CODE3), keeping those whose grade compares to obj.JOB_GRADE as the
+        /// operator says ("" keeps all).
+        /// </summary>
+        private DataTable LoadOccupationByJobGrade(WageHeader obj, string gradeOperator, DbConnect dbconn)
+        {
+            return Fill("SELECT RTRIM(M.MAP_CODE2) CODE, RTRIM(C.[DESC]) [DESC], RTRIM(M.MAP_CODE3) JOBGRADE FROM OCCU_MAP M " +
+                " LEFT JOIN CODE C ON C.CODE = M.MAP_CODE2 AND C.CATEGORY = 'OCU' WHERE M.MAP_TYPE = 'ETT_OCU' AND M.MAP_CODE1 = @EMPLOYMENT_TYPE " +
+                (gradeOperator == string.Empty ? "" : " AND M.MAP_CODE3 " + gradeOperator + " @JOB_GRADE") + " ORDER BY M.MAP_CODE3, M.MAP_CODE2",
+                P(dbconn, "EMPLOYMENT_TYPE", obj.EMPLOYMENT_TYPE, "JOB_GRADE", obj.JOB_GRADE), dbconn);
+        }
+
+        public DataTable LoadOccupationForRedesignation(WageHeader obj, DbConnect dbconn)
+        {
+            return LoadOccupationByJobGrade(obj, "=", dbconn);
+        }
+
+        public DataTable LoadOccupationForDemotion(WageHeader obj, DbConnect dbconn)
+        {
+            return LoadOccupationByJobGrade(obj, "<", dbconn);
+        }
+
+        public DataTable LoadOccupationForPromotion(WageHeader obj, DbConnect dbconn)
+        {
+            return LoadOccupationByJobGrade(obj, ">", dbconn);
+        }
+
+        public DataTable LoadOccupationForPromotionEqualAndHiger(WageHeader obj, DbConnect dbconn)
+        {
+            return LoadOccupationByJobGrade(obj, ">=", dbconn);
+        }
+
+        public DataTable LoadCodeEmptTypeAndCodeAndJobGradeDataTable(WageHeader obj, DbConnect dbconn)
+        {
+            return LoadOccupationByJobGrade(obj, string.Empty, dbconn);
+        }
+
+        #endregion
     }
 }
