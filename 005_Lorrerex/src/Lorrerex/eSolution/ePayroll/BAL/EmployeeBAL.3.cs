@@ -158,7 +158,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // together with the unlock updates. CheckConstraints and FireTriggers give the
                     // bulk insert the same checks and triggers as a normal INSERT, which bulk copy
                     // otherwise skips.
-                    SqlBulkCopy MyBulkCopy = new SqlBulkCopy(this.tempDB.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, this.tempDB.dbTrans);
+                    SqlBulkCopy MyBulkCopy = new SqlBulkCopy((SqlConnection)this.tempDB.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)this.tempDB.dbTrans);
                     MyBulkCopy.DestinationTableName = "AUDITMAIN";
                     // Columns are mapped by name, so the order of columns in the in-memory audit
                     // table does not have to match AUDITMAIN.

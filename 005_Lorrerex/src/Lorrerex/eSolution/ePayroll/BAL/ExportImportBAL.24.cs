@@ -207,7 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // Passing the connection's transaction makes the audit rows commit or roll back
                 // together with the import. CheckConstraints and FireTriggers make AUDITMAIN apply
                 // its constraints and triggers as a normal insert would.
-                SqlBulkCopy sbc = new SqlBulkCopy(DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, DbConn.dbTrans);
+                SqlBulkCopy sbc = new SqlBulkCopy((SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)DbConn.dbTrans);
                 sbc.DestinationTableName = "AUDITMAIN";
 
                 foreach (DataColumn c in dtAudit.Columns)
@@ -334,7 +334,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 // The bulk copy joins the current transaction, so the audit rows roll back with a
                 // failed import.
-                SqlBulkCopy sbc = new SqlBulkCopy(DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, DbConn.dbTrans);
+                SqlBulkCopy sbc = new SqlBulkCopy((SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)DbConn.dbTrans);
                 sbc.DestinationTableName = "AUDITMAIN";
 
                 foreach (DataColumn c in dtAudit.Columns)
@@ -425,7 +425,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // insert so that each employee keeps only the new default row.
                 oEmpData.DeleteAllCostCenter(str, Period, dbconn);
 
-                SqlBulkCopy sbc = new SqlBulkCopy(dbconn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, dbconn.dbTrans);
+                SqlBulkCopy sbc = new SqlBulkCopy((SqlConnection)dbconn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)dbconn.dbTrans);
                 sbc.DestinationTableName = "COSTCTR";
 
                 foreach (DataColumn c in dt.Columns)

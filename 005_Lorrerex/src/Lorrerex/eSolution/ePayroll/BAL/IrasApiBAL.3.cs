@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // The bulk copy runs on the open connection and transaction, so its rows
                         // commit or roll back with the header. CheckConstraints and FireTriggers
                         // make it behave like ordinary inserts.
-                        SqlBulkCopy sbc = new SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)zo.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)zo.dbTrans);
+                        SqlBulkCopy sbc = new SqlBulkCopy((System.Data.SqlClient.SqlConnection)zo.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)zo.dbTrans);
                         sbc.DestinationTableName = "IRASAPI_DTL";
 
                         foreach (DataColumn c in dt.Columns)
@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         dt.Columns.Remove("DOCUMENTID");
                         dt.Columns.Remove("AUTO_INC");
                         dt.AcceptChanges();
-                        SqlBulkCopy sbc = new SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)zo.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)zo.dbTrans);
+                        SqlBulkCopy sbc = new SqlBulkCopy((System.Data.SqlClient.SqlConnection)zo.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)zo.dbTrans);
                         sbc.DestinationTableName = "IRASAPI_DTL";
 
                         foreach (DataColumn c in dt.Columns)

@@ -543,7 +543,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // The bulk copy is enlisted in the open transaction so a later failure
                         // rolls it back. Column names of dtDetail must match
                         // WorkersPayImportDetails.
-                        using (var bulkCopy = new Microsoft.Data.SqlClient.SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)this.zo.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.KeepIdentity | Microsoft.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)this.zo.dbTrans))
+                        using (var bulkCopy = new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)this.zo.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.KeepIdentity | System.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)this.zo.dbTrans))
                         {
                             bulkCopy.DestinationTableName = "WorkersPayImportDetails";
                             foreach (DataColumn col in dtDetail.Columns)
@@ -837,7 +837,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (ef != null && ef.Rows.Count > 0)
                         {
-                            using (var bulkCopy = new Microsoft.Data.SqlClient.SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)this.zo.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.KeepIdentity | Microsoft.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)this.zo.dbTrans))
+                            using (var bulkCopy = new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)this.zo.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.KeepIdentity | System.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)this.zo.dbTrans))
                             {
                                 bulkCopy.DestinationTableName = "TABLE_REF";
                                 foreach (DataColumn col in ef.Columns)

@@ -279,7 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         private void SqlBulkUpdateData(DataTable dt, string TableName, DbConnect DbConn)
         {
             string tmpTableName = "#TmpTable" + Guid.NewGuid().ToString().Replace('-', '_');
-            using (SqlCommand command = new SqlCommand("", DbConn.dbConn, DbConn.dbTrans))
+            using (SqlCommand command = new SqlCommand("", (SqlConnection)DbConn.dbConn, (SqlTransaction)DbConn.dbTrans))
             {
                 //Create Tmp Table
                 command.CommandText =
@@ -287,7 +287,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 command.ExecuteNonQuery();
 
                 //Insert to Tmp Table
-                using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy(DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, DbConn.dbTrans))
+                using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy((SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)DbConn.dbTrans))
                 {
                     sqlBulkCopy.BulkCopyTimeout = 660;
                     sqlBulkCopy.DestinationTableName = tmpTableName;

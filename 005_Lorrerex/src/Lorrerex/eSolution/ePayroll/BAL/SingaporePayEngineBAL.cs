@@ -3723,7 +3723,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     // The bulk copy joins the connection's current transaction and maps columns by
                     // matching name, so the empty template's columns must match MEDISAVE.
-                    SqlBulkCopy objbulk = new SqlBulkCopy(dbconn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, dbconn.dbTrans);
+                    SqlBulkCopy objbulk = new SqlBulkCopy((SqlConnection)dbconn.dbConn, SqlBulkCopyOptions.CheckConstraints | SqlBulkCopyOptions.FireTriggers, (SqlTransaction)dbconn.dbTrans);
                     objbulk.DestinationTableName = "MEDISAVE";
                     foreach (DataColumn item in dt.Columns)
                     {
