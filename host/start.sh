@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Starts the program on 127.0.0.1: the web applications under fastcgi-mono-server4 behind nginx
-# (http://127.0.0.1:8080/ePayroll/).
+# Starts the program on 127.0.0.1, in order: the SQL Server stand-in (127.0.0.1,1433), the WCF service layer
+# (host/services-start.sh, 127.0.0.1:8733), then the web applications under fastcgi-mono-server4 behind nginx
+# (http://127.0.0.1:8080/ePayroll/, sign-in at /ePayroll/Login.aspx). Stop with host/stop.sh.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 root=$PWD
@@ -9,13 +10,18 @@ mkdir -p host/run/tmp
 export MONO_IOMAP=all
 host/stop.sh >/dev/null 2>&1 || true
 stubs/SqlServer/run.sh
-apps="/ePayroll:$root/019_LorrerexeSolutionePayroll/src"
+host/services-start.sh
+# The PDF callers look for the library at ~/ePayroll/bin/ under the site's root.
+site=$root/019_LorrerexeSolutionePayroll/src
+mkdir -p "$site/ePayroll/bin"
+cp "$site/bin/DebenuPDFLibrary64DLL0911.dll" "$site/ePayroll/bin/"
+apps="/ePayroll:$site"
 nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
     /logfile="$root/host/run/fastcgi.log" >host/run/fastcgi.out 2>&1 &
 echo $! >host/run/fastcgi.pid
 nginx -p "$root/host/" -c nginx.conf
-for i in $(seq 1 30); do
-    curl -s -o /dev/null http://127.0.0.1:8080/ePayroll/ && break
+for i in $(seq 1 60); do
+    curl -s -o /dev/null http://127.0.0.1:8080/ePayroll/Login.aspx && break
     sleep 1
 done
-echo "Serving http://127.0.0.1:8080/ePayroll/ (stop with host/stop.sh)"
+echo "Serving http://127.0.0.1:8080/ePayroll/Login.aspx (stop with host/stop.sh)"

@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
-# Stops what host/start.sh started.
+# Stops what host/start.sh started: nginx, fastcgi-mono-server4, the service layer and the SQL Server stand-in.
 cd "$(dirname "$0")/.."
 [ -f host/run/nginx.pid ] && nginx -p "$PWD/host/" -c nginx.conf -s stop
 [ -f host/run/fastcgi.pid ] && kill "$(cat host/run/fastcgi.pid)" 2>/dev/null
 rm -f host/run/fastcgi.pid
+host/services-stop.sh
 stubs/SqlServer/stop.sh
 exit 0

@@ -1,0 +1,43 @@
+using System.Data;
+using System.Web;
+
+namespace Lorrerex.eSolution.ePayroll
+{
+    /// <summary>
+    /// The pages' and adapters' view of the signed-in user's payroll settings: the static members of
+    /// PayrollSession (the PayrollToken in Session["PayrollToken"]) under the names the ePayroll
+    /// pages use.
+    /// </summary>
+    public class EPayrollSession : Lorrerex.eSolution.ePayroll.Adapters.PayrollSession
+    {
+        /// <summary>
+        /// The menu nodes of the user's profile (NODE_ID, PARENT_ID, WORD, CONTROL ...).
+        /// </summary>
+        public static DataTable LeftMenu
+        {
+            get { return Menu; }
+            set { Menu = value; }
+        }
+
+        public static string SCompanyCode
+        {
+            get { return sCompanyCode; }
+            set { sCompanyCode = value; }
+        }
+
+        public static string SEmpCompanyCode
+        {
+            get { return sEmpCompanyCode; }
+            set { sEmpCompanyCode = value; }
+        }
+
+        /// <summary>
+        /// "Y" when employee changes wait for approval; "" when the session holds no such setting.
+        /// </summary>
+        public static string EmsApproval
+        {
+            get { return HttpContext.Current.Session["EmsApproval"] as string ?? string.Empty; }
+            set { HttpContext.Current.Session["EmsApproval"] = value; }
+        }
+    }
+}

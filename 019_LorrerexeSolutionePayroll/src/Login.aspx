@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Login.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Login" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>e-Payroll Sign In</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:TextBox ID="txtCompany" runat="server" />
+        <asp:TextBox ID="txtUserId" runat="server" />
+        <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
+        <asp:Button ID="btnLogin" runat="server" Text="Sign In" OnClick="btnLogin_Click" />
+        <asp:Label ID="lblMessage" runat="server" ForeColor="Red" />
+    </form>
+</body>
+</html>
