@@ -809,11 +809,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
         }
         #endregion
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }
 #endregion

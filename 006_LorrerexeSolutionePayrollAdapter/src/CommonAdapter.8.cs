@@ -22,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             return string.Join("','", list.Split(new[] { "','" }, StringSplitOptions.None).Select(SqlQuote).ToArray());
         }
 
-        public void UpdateIsDirtyByEmpNoAndYear(BO.CommonClass item,ref DbConnect dbconn)
+        public void UpdateIsDirtyByEmpNoAndYear(CommonClass item,ref DbConnect dbconn)
         {
             string sSQL = "UPDATE IR8A2022 SET ISDIRTY='0', USERID= '" + SqlQuote(item.sUserID) + "' WHERE IRYEAR= '" + SqlQuote(item.sYear) + "' AND EMP_NO IN ('" + SqlQuoteList(item.sEmpNo) + "') AND COMPANYCODE='" + SqlQuote(item.sCompanyCode) + "'";
             DataTable dtEmpNo = new DataTable();

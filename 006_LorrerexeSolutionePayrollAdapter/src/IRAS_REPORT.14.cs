@@ -14,16 +14,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class IRAS_REPORT
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
-        private static string EscapeSqlLiteralList(string value)
-        {
-            return value == null ? value : string.Join("','", value.Split(new[] { "','" }, StringSplitOptions.None).Select(EscapeSqlLiteral));
-        }
-
         public bool GenerateMOSQData(ref DbConnect DbConn, DataTable dtMain, bool bWithTrans, CommonClass item, DataTable dtSplitFund)
         {
             // Rows marked ADJUST = 'T' survive the rebuild, so manual adjustments are kept while

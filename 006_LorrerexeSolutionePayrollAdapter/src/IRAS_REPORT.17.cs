@@ -10,7 +10,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class IRAS_REPORT
     {
-        public string ProcessPayrollData(DbConnect DbConn, bool bWithTrans, Lorrerex.eSolution.ePayroll.BO.CommonClass item, DataTable dtMCO, ref DataTable dtMain, ref DataTable dtSplitFund)
+        public string ProcessPayrollData(DbConnect DbConn, bool bWithTrans, Lorrerex.eSolution.ePayroll.Adapters.CommonClass item, DataTable dtMCO, ref DataTable dtMain, ref DataTable dtSplitFund)
         {
             dtMain = new DataTable();
             dtSplitFund = new DataTable();

@@ -363,13 +363,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
         #endregion
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling single quotes keeps a value inside its SQL string literal, so O'Neil
-            // becomes O''Neil. Null passes through unchanged and concatenates as an empty string.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string EscapeSqlInList(string list)
         {
             if (list == null)

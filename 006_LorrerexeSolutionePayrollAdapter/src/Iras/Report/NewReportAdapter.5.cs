@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 {
     public partial class NewReportAdapter : AbstractAdapter
     {
-        public bool GetIR8ACheckingReport(ref DbConnect DbConn, bool bWithTrans, Lorrerex.eSolution.Adapter.CommonClass item)
+        public bool GetIR8ACheckingReport(ref DbConnect DbConn, bool bWithTrans, Lorrerex.eSolution.ePayroll.Adapters.CommonClass item)
         {
             string sMaxInstRunDate = "", sMaxInstRunTime = "";
 

@@ -18,7 +18,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
         private string _sSQL;
         private string _SPERIODALL;
         private string _COMPANYCODE;
-        private string _CustomMessage;
 
         #region Properties
 
