@@ -737,12 +737,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The year's allowances of the casual (daily-rated) workers, with their rate.
+        /// The year's allowances chosen for casual (daily-rated) workers (IS_CASUAL "T"), with
+        /// their rate.
         /// </summary>
         public DataTable LoadCasualAllowance(string Year, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT RTRIM(ALLOW_CODE) ALLOW_CODE, RTRIM([DESC]) [DESC], RATE, IS_HOURLY_WAGE FROM ALLOWNCE WHERE [YEAR] = @YEAR AND IS_CUSTOM = 'T' ORDER BY ALLOW_CODE";
+            string strSQL = "SELECT ID, RTRIM(ALLOW_CODE) ALLOW_CODE, RTRIM([DESC]) [DESC], RATE, IS_HOURLY_WAGE FROM ALLOWNCE WHERE [YEAR] = @YEAR AND IS_CASUAL = 'T' ORDER BY ALLOW_CODE";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> param = new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "YEAR", Year}
@@ -861,6 +862,50 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         ,{dbconn.ParamSyntax + "TRANSTYPE", obj.TransType}
                         ,{dbconn.ParamSyntax + "ALLOW_DEDUCT", obj.IsAllowDeduct}
             };
+        }
+
+        /// <summary>
+        /// Every allowance of the year with its casual flag (IS_CASUAL).
+        /// </summary>
+        public DataTable LoadDataAllwithCasual(string Year, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT ID, RTRIM(ALLOW_CODE) ALLOW_CODE, RTRIM([DESC]) [DESC], ISNULL(IS_CASUAL, 'F') IS_CASUAL FROM ALLOWNCE WHERE [YEAR] = @YEAR ORDER BY ALLOW_CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", Year}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// Clears the casual flag of every allowance of the year.
+        /// </summary>
+        public void UpdateCasualAllowanceFalse(string Year, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET IS_CASUAL = 'F' WHERE [YEAR] = @YEAR";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "YEAR", Year}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// Sets the casual flag of the allowance row ID.
+        /// </summary>
+        public void UpdateCasualAllowance(int ID, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE ALLOWNCE SET IS_CASUAL = 'T' WHERE ID = @ID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "ID", ID}
+            };
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
     }
 }
