@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using FlexCel.Core;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.InterfaceReport.Application;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using NPOI.SS.UserModel;
@@ -14,7 +16,8 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     // The bank file adapters of 006: the XML bank file builder (BankExportEngine.GenerateBankXML) and the
-    // bank submission listing filled from a FlexCel template (BankExportModal.GenerateReport).
+    // bank submission listing filled from a FlexCel template (BankExportModal.GenerateReport); the key
+    // employment terms report data of 022 (KETSERVICE.GetDataSetForKETInformation).
     public class AdapterTests
     {
         private static BankExportXMLTag Tag(string tag, string value)
@@ -131,5 +134,64 @@ namespace Lorrerex.Tests
             Assert.Equal(2300.25, back.GetRow(3).GetCell(3).NumericCellValue);
             File.Delete(template);
         }
-    }
+    
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(DbConnect db, params string[] sql)
+        {
+            foreach (string s in sql)
+                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+        }
+
+        [Fact]
+        public void KetReportDataSetCarriesTheEmployeesTermsFromTheEmploymentPayAndLeaveRecords()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'KET01'", "DELETE FROM EMPSERV WHERE EMP_NO = 'KET01'",
+                "DELETE FROM EMPLOYMT WHERE EMP_NO = 'KET01'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'KET01'",
+                "DELETE FROM EMPENT WHERE EMPCODE = 'KET01'", "DELETE FROM EMP_ALW WHERE EMP_NO = 'KET01'",
+                "DELETE FROM TERMINATION WHERE EMP_NO = 'KET01'", "DELETE FROM COMPANIES WHERE CompanyCode = 'KETCO'",
+                "DELETE FROM CODE WHERE CODE IN ('KETENG', 'KETHQ', 'KETFT', 'KETMAR')",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('KETCO', 'KET TEST PTE LTD')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, PAY_TYPE, PAY_GROUP, FUND_LEVY, LOCATION_CODE) VALUES ('KET01', 'TAN AH KOW', 'S1234567D', '2020-02-01', 'SN', 'KETPG', 'CLASS1', 'KETHQ')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, OCCUPATION) VALUES ('KET01', '202403', 'KETCO', 'KETENG')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('KETENG', 'Engineer', 'OCC', 1, ''), ('KETHQ', 'Head Office', 'LOC', 1, ''), ('KETFT', 'Permanent', 'TEN', 1, 'COL_VAL1'), ('KETMAR', 'Marriage Leave', 'LEA', 1, '')",
+                "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE, PROBATION_PRD, CONFIRM_ON_DATE) VALUES ('KET01', 'KETFT', '2020-02-01', '3 months', '2020-05-01')",
+                "INSERT INTO EMP_PROS (EMP_NO, NEW_SALARY, PAY_EFFECTIVE_DATE, PROGRESSION_DATE) VALUES ('KET01', 3800, '2022-01-01', '2022-01-01'), ('KET01', 4200, '2023-01-01', '2023-01-01')",
+                "INSERT INTO EMPENT (EMPCODE, FIN_PERIOD, LEAVE_CODE, [FULL]) VALUES ('KET01', '2024', 'ANNU', 14), ('KET01', '2024', 'SICK', 14), ('KET01', '2024', 'KETMAR', 3)",
+                "INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, AMT, STARTDATE) VALUES ('KET01', 'TRANS', 300, '2024-01-01'), ('KET01', 'LOAN', -100, '2024-01-01'), ('KET01', 'SHIFT', 50, '2024-03-15')",
+                "INSERT INTO TERMINATION (EMP_NO, NOTICE_PRD) VALUES ('KET01', 1)");
+            try
+            {
+                DataSet ds = new KETSERVICE().GetDataSetForKETInformation("202403", "E", Token, new List<string> { "KET01" }, false);
+
+                DataRow a = ds.Tables["KETSECTION_A"].Rows[0];
+                Assert.Equal(new[] { "KET TEST PTE LTD", "Engineer", "TAN AH KOW", "FT", "S1234567D", "01/02/2020", "Head Office" },
+                    new[] { "CompanyName", "JobTitle", "EmployeeName", "FullPartTime", "NRIC", "EmployeeStartDate", "PlaceOfWork" }.Select(c => a[c].ToString()).ToArray());
+                DataRow c3 = ds.Tables["KETSECTION_C"].Rows[0];
+                Assert.Equal("Monthly", c3["SalaryPeriod"]);
+                Assert.Equal(4200.0, c3["BasicSalary"]);
+                Assert.Equal(true, c3["Cpf_ContributionPayable"]);
+                Assert.Equal(new[] { "TRANS" }, ds.Tables["FIXEDALLOWANCE"].Rows.Cast<DataRow>().Select(r => r["PayItem"].ToString()).ToArray());
+                Assert.Equal(-100.0, ds.Tables["FIXEDDEDUCTION"].Rows[0]["AllowanceAmt"]);
+                DataRow d = ds.Tables["KETSECTION_D"].Rows[0];
+                Assert.Equal(14.0, d["PaidAnnuLeavePerYear"]);
+                Assert.Equal("[3] day(s) Marriage Leave", d["OthersLeaveType"]);
+                DataRow e = ds.Tables["KETSECTION_E"].Rows[0];
+                Assert.Equal(new[] { "3 months", "01/02/2020", "01/05/2020", "1" },
+                    new[] { "LengthOfProbation", "ProbationStartDate", "ProbationEndDate", "NoticedPeriod" }.Select(col => e[col].ToString()).ToArray());
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+}
 }
