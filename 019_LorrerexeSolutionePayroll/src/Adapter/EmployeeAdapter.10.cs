@@ -9,10 +9,9 @@ using Lorrerex.eSolution.ePayroll.BO;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
-    public class EmployeeAdapter
+    public partial class EmployeeAdapter
     {
         protected DbConnect dbconn;
-        public string ErrMsg { get; set; }
 
         protected void OpenDB(DbToken dbToken)
         {

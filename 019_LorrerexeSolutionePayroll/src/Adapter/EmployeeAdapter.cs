@@ -11,11 +11,10 @@ using Lorrerex.PayrollCore.Lib;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-    public class EmployeeAdapter
+    public partial class EmployeeAdapter
     {
         protected DropDownList ddlEmployeeID;
 
-        protected DbConnect dbconn;
         protected string sErrMsg;
         public string ErrMsg
         {

@@ -245,15 +245,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         /// <summary>
-        /// Doubles single quotes so a value can sit inside a SQL string literal
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // A null value becomes an empty string. Example: O'Neil becomes O''Neil.
-            return (value ?? "").Replace("'", "''");
-        }
-
-        /// <summary>
         /// Prepare the data to be stored in dttemp
         /// </summary>
         /// <param name="DbConn">Connection</param>

@@ -9,15 +9,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     public partial class GLAdapter
     {
         /// <summary>
-        /// Doubles single quotes so the value can sit inside a '...' SQL literal. A null input
-        /// stays null.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Turns "a, 'b',c" into a,'b','c' ready for wrapping in IN ('...'). Any quotes around each
         /// item are removed before escaping.
         /// </summary>

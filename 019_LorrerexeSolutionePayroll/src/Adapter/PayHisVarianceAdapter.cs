@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     /// <summary>
     /// Adapter for the pay history variance.
     /// </summary>
-    public class PayHisVarianceAdapter
+    public partial class PayHisVarianceAdapter
     {
         #region class variables
         protected string sErrMsg;

@@ -627,11 +627,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 dbconn.dbDataSet.Tables.Add(new DataTable(tableName));
         }
 
-        private static string QuoteSqlText(string value)
-        {
-            return value == null ? string.Empty : value.Replace("'", "''");
-        }
-
         private string FillPAD(int COL_FROM, int COL_TO, int MAXCHAR, string PADTYPE, string PADCHAR, string VALUE)
         {
             if (VALUE != "")

@@ -14,11 +14,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     public partial class PayhistoryAdapter
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string EscapeSqlLiteralList(string value)
         {
             if (value == null)

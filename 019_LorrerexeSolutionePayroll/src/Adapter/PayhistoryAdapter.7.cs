@@ -230,11 +230,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return sYear.ToString() + sDate;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private void FillRowsInAdvance(ref DataTable dt2, int EmployeeCount, PayhisProfileItem itmPayhis)
         {
             if (dt2.Rows.Count == 0) { return; }

@@ -54,11 +54,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return sPeriod;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         // OPTIMIZED: REPLACE TEMP TABLE
         public bool OpenEmpTable(ref Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans, string sTableName,
             Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem itemPayhis, bool isFilteredByEmpServ, string sqlTempEmp = null, bool isNewPayHis = false , EO.Web.ProgressTaskEventArgs eo = null)

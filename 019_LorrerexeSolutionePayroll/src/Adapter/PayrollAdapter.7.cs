@@ -12,7 +12,7 @@ using Lorrerex.PayrollScript;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-    public class PayrollAdapter
+    public partial class PayrollAdapter
     {
         /// <summary>
         /// Adds the contribution columns to SUMTABLE and COMTOTAL (and SUMTABLEGB2 for report type

@@ -10,30 +10,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     /// Builds payment-method summaries for a payroll period. Each Open method adds its result table
     /// to DbConn.dbDataSet under the caller's name and returns false if a query fails.
     /// </summary>
-    public class YTDDtlAdapter
+    public partial class YTDDtlAdapter
     {
         public string ErrMsg { get; set; }
         public string sHideWage;
         public string WQuery;
         private CompanynameAdapter adpCompanyName;
-
-        private static string EscapeSql(string sValue)
-        {
-            // Doubles single quotes so the value can sit inside a quoted SQL literal, e.g. O'Neil
-            // becomes O''Neil. Null stays null.
-            return sValue == null ? null : sValue.Replace("'", "''");
-        }
-
-        private static string EscapeSqlList(string sValues)
-        {
-            if (sValues == null) return null;
-            // The input is several values already joined by quote-comma-quote, and the outer
-            // quotes are added in the SQL text. Splitting on that separator escapes each value
-            // without breaking the separators, e.g. A'B','C becomes A''B','C.
-            string[] arrValues = sValues.Split(new string[] { "','" }, StringSplitOptions.None);
-            for (int i = 0; i < arrValues.Length; i++) arrValues[i] = EscapeSql(arrValues[i]);
-            return string.Join("','", arrValues);
-        }
 
         public string GetEmployeePayType(ref DbConnect DbConn, bool bWithTrans, string sEmpNo)
         {

@@ -15,8 +15,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 	public partial class YTDDtlAdapter
 	{
 
-        private CompanynameAdapter adpCompanyName = new CompanynameAdapter();
-
         /// <summary>
         /// Doubles single quotes so a value can sit inside a quoted SQL literal, so O'Neil becomes
         /// O''Neil. Null passes through as null.

@@ -8,42 +8,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 	public partial class YTDDtlAdapter
 	{
 		protected string sErrMsg;
-        public string sHideWage;
-        public string WQuery;
-
-        public string ErrMsg
-		{
-			get
-			{
-				return sErrMsg;
-			}
-			set
-			{
-				sErrMsg = value;
-			}
-		}
-
-		/// <summary>
-		/// Doubles single quotes so the value can sit inside a quoted SQL literal. Null stays null
-		/// and is then concatenated as an empty string.
-		/// </summary>
-		private static string EscapeSql(string value)
-		{
-			return value == null ? null : value.Replace("'", "''");
-		}
-
-		/// <summary>
-		/// Escapes each item of a list that is already joined with "','", keeping the separators
-		/// intact. For example, "A','B'C" becomes "A','B''C", which fits inside in('...').
-		/// </summary>
-		private static string EscapeSqlList(string value)
-		{
-			if (value == null)
-				return null;
-			string[] items = value.Split(new string[] { "','" }, StringSplitOptions.None);
-			return string.Join("','", Array.ConvertAll(items, EscapeSql));
-		}
-
 		/// <summary>
 		/// Builds the period's employee rows into sTableName, narrowed by employee range, company
 		/// and the session's access clauses, then adds hire, termination, bank and grouping text to

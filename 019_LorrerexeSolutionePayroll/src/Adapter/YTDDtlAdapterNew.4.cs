@@ -1506,11 +1506,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return true;
         }
 
-        private static string EscapeSqlLiteral(string sValue)
-        {
-            return sValue == null ? null : sValue.Replace("'", "''");
-        }
-
         private static string QuoteSqlIdentifier(string sName)
         {
             return "[" + (sName ?? "").Trim().Replace("]", "]]") + "]";

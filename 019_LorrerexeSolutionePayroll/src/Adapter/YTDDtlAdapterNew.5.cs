@@ -7,7 +7,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-    public class YTDDtlAdapterNew
+    public partial class YTDDtlAdapterNew
     {
         public string ErrMsg { get; set; }
         public string sHideWage;

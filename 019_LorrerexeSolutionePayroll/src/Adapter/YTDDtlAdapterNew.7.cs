@@ -14,8 +14,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         private CompanynameAdapter adpCompanyName;
 
         public MultiCurrencyFAMOUNTHelper MultiCurrencyHelper { get; set; }
-        public string ErrMsg { get; set; }
-
         private static string EscapeQuote(string sValue)
         {
             return sValue == null ? null : sValue.Replace("'", "''");

@@ -18,18 +18,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             MultiCurrencyHelper = new MultiCurrencyFAMOUNTHelper(false);
         }
-        public string ErrMsg
-        {
-            get { return sErrMsg; }
-            set { sErrMsg = value; }
-        }
-        public string sHideWage;
-        public string WQuery;
-
-        public MultiCurrencyFAMOUNTHelper MultiCurrencyHelper { get; set; }
-
-        private CompanynameAdapter adpCompanyName = new CompanynameAdapter();
-
         private static string SqlText(string value)
         {
             return value == null ? null : value.Replace("'", "''");

@@ -11,7 +11,7 @@ using Lorrerex.eSolution.ePayroll;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-    public class csWebCPFReturn
+    public partial class csWebCPFReturn
     {
         protected string FileWriterProcess;
 
@@ -28,10 +28,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         protected bool isExcludeFWL;
 
         protected int ctInit;
-
-        protected string sqlEmpTrx;
-        protected string sqlEmpAlw;
-        protected string TemplateFileName;
 
         public string STemplateFileName
         {

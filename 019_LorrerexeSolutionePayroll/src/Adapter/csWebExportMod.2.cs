@@ -12,7 +12,7 @@ using DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-   public class csWebExportMod
+   public partial class csWebExportMod
     {
 
         private static string SqlText(string value)

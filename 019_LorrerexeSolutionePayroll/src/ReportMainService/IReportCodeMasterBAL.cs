@@ -1,7 +1,7 @@
-namespace Lorrerex.eSolution.ePayroll.ReportMainService
+namespace Lorrerex.eSolution.ePayroll.ReportCodeMasterService
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ReportMainService.IReportCodeMasterBAL")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ReportCodeMasterService.IReportCodeMasterBAL")]
     public interface IReportCodeMasterBAL
     {
         

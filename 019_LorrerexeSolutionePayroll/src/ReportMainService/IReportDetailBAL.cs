@@ -1,7 +1,7 @@
-namespace Lorrerex.eSolution.ePayroll.ReportMainService
+namespace Lorrerex.eSolution.ePayroll.ReportDetailService
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ReportMainService.IReportDetailBAL")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ReportDetailService.IReportDetailBAL")]
     public interface IReportDetailBAL
     {
         

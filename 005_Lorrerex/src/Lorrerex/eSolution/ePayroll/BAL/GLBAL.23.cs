@@ -1,5 +1,6 @@
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.ePayroll.DAL;
+using Lorrerex.DbUtil;
 using System.Collections.Generic;
 using System.Data;
 using System;

@@ -184,6 +184,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         public abstract void WriteFooter(DataSet glDataSet, string period = null, Dictionary<string, Object> userDefinedData = null);
 
+        /// <summary>
+        /// DataSet variant of GetValue: the field's value from the given GL data row.
+        /// </summary>
+        public virtual object GetValue(GLOutputTemplate glOutputTemplate, DataSet glDataSet, DataRow drGlData = null, string period = null, Dictionary<string, Object> userDefinedData = null)
+        {
+            return GetValue(glOutputTemplate, drGlData, period, userDefinedData);
+        }
+
 
 
         /// <summary>

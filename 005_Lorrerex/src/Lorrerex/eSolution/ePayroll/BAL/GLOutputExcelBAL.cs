@@ -556,6 +556,37 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
         }
 
+        /// <summary>
+        /// Writes the given template rows as the cells of the current row, then goes to the next row.
+        /// </summary>
+        public void Write(DataRow[] drsGLOutputTemplate, DataRow drGlData = null, string period = null, Dictionary<string, object> userDefinedData = null)
+        {
+            if (drsGLOutputTemplate != null && drsGLOutputTemplate.Count() > 0)
+            {
+                if (Xls == null)
+                {
+                    Xls = new XlsFile(true);
+                    Xls.NewFile();
+                    Xls.SheetName = "Journal";
+                }
+
+                foreach (DataRow drGLOutputTemplate in drsGLOutputTemplate)
+                {
+                    // Make a Copy with only 1 datarow.
+                    DataTable dtGLOutputTemplate = drGLOutputTemplate.Table.Clone();
+                    DataRow drGLOutputTemplateClone = dtGLOutputTemplate.NewRow();
+                    drGLOutputTemplateClone.ItemArray = (Object[])drGLOutputTemplate.ItemArray.Clone();
+                    dtGLOutputTemplate.Rows.Add(drGLOutputTemplateClone);
+
+                    GLOutputTemplate glOutputTemplate = dtGLOutputTemplate.ToClass<GLOutputTemplate>();
+
+                    Xls.SetCellValue(this.rowIndex, ExcelColumnNameToNumber(glOutputTemplate.Cell.Trim()), this.GetValue(glOutputTemplate, drGlData, period, userDefinedData));
+                }
+
+                this.rowIndex = this.rowIndex + 1;
+            }
+        }
+
         public void WriteHeader()
         {
             // Get GL Output Template Rows which field type starts with "H" for Header

@@ -178,6 +178,48 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     StreamWriter.Flush();
             }
         }
+        /// <summary>
+        /// Writes the header and detail lines of every code's template into one file, code after code.
+        /// </summary>
+        public override object Generate(List<string> codes, DataSet glDataSet, Dictionary<string, object> userDefinedData, string period, AccessToken accessToken, string fileFullPath)
+        {
+            Period = period;
+            AccessToken = accessToken;
+            using (FileStream file = new FileStream(fileFullPath, FileMode.Create, FileAccess.ReadWrite))
+            {
+                using (StreamWriter = new StreamWriter(file))
+                {
+                    foreach (string code in codes)
+                    {
+                        Code = code;
+                        if (DtTemplate == null)
+                            continue;
+                        WriteHeader(glDataSet, period, userDefinedData);
+                        WriteDetails(glDataSet, period, userDefinedData);
+                    }
+                }
+            }
+            return fileFullPath;
+        }
+
+        /// <summary>
+        /// Writes one detail block for each row of the GL data's first table.
+        /// </summary>
+        public override void WriteDetails(DataSet glDataSet, string period = null, Dictionary<string, object> userDefinedData = null)
+        {
+            DataRowNo = 0;
+            foreach (DataRow dr in glDataSet.Tables[0].Rows)
+            {
+                DataRowNo++;
+                WriteDetails(dr, period, userDefinedData);
+            }
+        }
+
+        public override void WriteHeader(DataSet glDataSet, string period = null, Dictionary<string, object> userDefinedData = null)
+        {
+            WriteHeader();
+        }
+
         public override void WriteHeader()
         {
             if (DtTemplate != null)

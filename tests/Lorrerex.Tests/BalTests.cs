@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Lorrerex.eSolution.ePayroll.BAL;
+using Lorrerex.eSolution.ePayroll.BO;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// BAL jobs of the service layer (005) called in-process, as the web application's direct callers do, against the
+    /// SQL Server stand-in (stubs/SqlServer/run.sh). MiscBAL finds the company database of a token in bin/auth.config
+    /// beside the running program; the test writes it there for 127.0.0.1,1433 and the company DEMO.
+    /// </summary>
+    public class BalTests
+    {
+        static BalTests()
+        {
+            string line = "127.0.0.1,1433;DEMO;epayroll;ePayroll#2026;1;F;;true";
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin");
+            Directory.CreateDirectory(dir);
+            // one entry under the company key (OldAuth) and one under the server (NewAuth=T)
+            File.WriteAllText(Path.Combine(dir, "auth.config"), "<appSettings>" + Environment.NewLine
+                + Entry(MiscBAL.getMd5Hash("DEMO"), line) + Entry(MiscBAL.getMd5Hash("127.0.0.1,1433"), line) + "</appSettings>" + Environment.NewLine);
+        }
+
+        private static string Entry(string key, string line)
+        {
+            PasswordDeriveBytes passwordBytes = new PasswordDeriveBytes(key, new byte[13]);
+            Rijndael alg = Rijndael.Create();
+            alg.Key = passwordBytes.GetBytes(32);
+            alg.IV = passwordBytes.GetBytes(16);
+            byte[] plain = Encoding.Unicode.GetBytes(line);
+            byte[] sealedLine = alg.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
+            return "  <add key=\"DB_" + key + "\" value=\"" + Convert.ToBase64String(sealedLine) + "\" />" + Environment.NewLine;
+        }
+
+        private static AccessToken Token(string user)
+        {
+            return new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = user } };
+        }
+
+        [Fact]
+        public void CompanyNameIsReadForAUserOfTheCompanyDatabase()
+        {
+            Assert.Equal("Demo Company Pte Ltd", new CompanyBAL().LoadNamebyCode(new Company { Code = "DEMO" }, Token("ADMIN")));
+        }
+
+        [Fact]
+        public void UserUnknownToTheCompanyDatabaseIsRefused()
+        {
+            Exception exp = Assert.ThrowsAny<Exception>(() => new CompanyBAL().LoadNamebyCode(new Company { Code = "DEMO" }, Token("NOBODY")));
+
+            Assert.Contains("Unauthorized User", exp.Message);
+        }
+    }
+}
