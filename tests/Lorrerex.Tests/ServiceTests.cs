@@ -45,8 +45,12 @@ namespace Lorrerex.Tests
             Assert.Equal("M", rows[0]["CYCLE"].ToString().Trim());
         }
 
+        /// <summary>
+        /// A service's failure reaches the page as a fault that carries the service's message (here the refusal of a
+        /// user the company database does not know).
+        /// </summary>
         [Fact]
-        public void UserUnknownToTheCompanyDatabaseIsRefused()
+        public void FailureOfAServiceReachesTheCallerWithItsMessage()
         {
             var fault = Assert.ThrowsAny<FaultException>(() => Client().LoadPeriodByEmpType("Z", Token("NOBODY")));
 
