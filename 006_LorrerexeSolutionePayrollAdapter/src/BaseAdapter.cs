@@ -12,6 +12,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     public class BaseAdapter
     {
         protected string sErrMsg = string.Empty;
+        protected bool bResult;
+        protected WriterAdapter adpWriter = new WriterAdapter();
         public string ErrMsg
         {
             get { return sErrMsg; }
@@ -66,6 +68,39 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             parameters.Add("@KEY", sKey);
             bool bResult = DbConn.OpenTable("SELECT * FROM " + sTable + " WHERE " + sKeyCol + " = @KEY", bWithTrans, sDtName, parameters);
             if (!bResult) sErrMsg = DbConn.ErrMsg;
+            return bResult;
+        }
+    }
+
+    /// <summary>
+    /// Writes one table's rows from column/value dictionaries through the connection's prepared
+    /// insert, update and delete statements.
+    /// </summary>
+    public class WriterAdapter
+    {
+        public string ErrMsg { get; set; }
+
+        public bool DoInsert(ref DbConnect DbConn, bool bWithTrans, string sTableName, Dictionary<string, object> dicColValue)
+        {
+            return Execute(DbConn, bWithTrans, DbConn.PrepareInsertStatement(sTableName, dicColValue, false), DbConn.GetParamDictionary(dicColValue));
+        }
+
+        public bool DoUpdate(ref DbConnect DbConn, bool bWithTrans, string sTableName, Dictionary<string, object> dicColValue, Dictionary<string, object> dicWhereColValue)
+        {
+            string sSQL = DbConn.PrepareUpdateStatement(sTableName, dicColValue, dicWhereColValue);
+            return Execute(DbConn, bWithTrans, sSQL, DbConn.GetParamDictionary(dicColValue, dicWhereColValue));
+        }
+
+        public bool DoDelete(ref DbConnect DbConn, bool bWithTrans, string sTableName, Dictionary<string, object> dicWhereColValue)
+        {
+            string sSQL = DbConn.PrepareDeleteStatement(sTableName, dicWhereColValue);
+            return Execute(DbConn, bWithTrans, sSQL, DbConn.GetParamDictionary(dicWhereColValue, DbConn.ConditionText));
+        }
+
+        private bool Execute(DbConnect DbConn, bool bWithTrans, string sSQL, Dictionary<string, object> parameters)
+        {
+            bool bResult = DbConn.ExecuteNonQuery(sSQL, bWithTrans, parameters);
+            ErrMsg = bResult ? string.Empty : DbConn.ErrMsg;
             return bResult;
         }
     }

@@ -72,7 +72,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "ucTempEmp");
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             else
             {
@@ -99,7 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 bResult = DbConn.FillTable(sSQL, bWithTrans, ref temp);
                 if (bResult == false)
                 {
-                    cj = DbConn.ErrMsg;
+                    ErrMsg = DbConn.ErrMsg;
                 }
                 else
                 {
@@ -186,7 +186,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         bResult = GetMultiCompanyEmployee(ref DbConn, bWithTrans, item, ref dtTemp);
                         if (bResult == false)
                         {
-                            cj = DbConn.ErrMsg;
+                            ErrMsg = DbConn.ErrMsg;
                             return bResult;
                         }
                         if ((dtTemp != null) && (dtTemp.Rows.Count > 0))
@@ -259,7 +259,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iIsSubmitted);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             return iIsSubmitted == 1;
         }
@@ -323,7 +323,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt, parameters);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             else
@@ -337,7 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         bResult = DbConn.FillTable(sSqlIr21, bWithTrans, ref dtEmpConn);
                         if (bResult == false)
                         {
-                            cj = DbConn.ErrMsg;
+                            ErrMsg = DbConn.ErrMsg;
                             return bResult;
                         }
                         if ((dtEmpConn != null) && (dtEmpConn.Rows.Count > 0))
@@ -508,7 +508,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             else
@@ -524,7 +524,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtApiSubmitted);
                     if (bResult == false)
                     {
-                        cj = DbConn.ErrMsg;
+                        ErrMsg = DbConn.ErrMsg;
                         return bResult;
                     }
                 }
@@ -574,7 +574,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (bResult == false)
             {
                 bResult = false;
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             return bResult;
@@ -615,7 +615,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt, parameters);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             return bResult;
@@ -843,7 +843,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = GetBenefitInKindTax(ref DbConn, Year, ref sPayCode, ref sBField);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
 
             }
@@ -875,7 +875,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.FillTable(sSQL, false, ref dtBifPayroll, parameters);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             #endregion
@@ -904,7 +904,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.FillTable(sSQL, false, ref dtTaxSetup, parameters);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             if ((dtTaxSetup != null) && (dtTaxSetup.Rows.Count > 0))
@@ -958,7 +958,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.OpenTable(sSQL, ref dt);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             return bResult;
@@ -1039,7 +1039,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "ucTempEmp21");
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             else
@@ -1144,7 +1144,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.OpenTable(sSQL, ref dt);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             return bResult;
@@ -1163,7 +1163,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.ExecuteNonQuery(sSQL, false, parameters);
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             return bResult;
@@ -1194,7 +1194,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "temp");
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             else

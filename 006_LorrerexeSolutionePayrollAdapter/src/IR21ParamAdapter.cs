@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (dr["ERIS_DATE"].ToString() != "")
                 {
 
-                    item.ERIS_DATE = ConvertIt.ToDateTime(dr["ERIS_DATE"]);
+                    item.ERIS_DATE = ConvertUtil.ConvertObjToDateTime(dr["ERIS_DATE"]);
                 }
                 else
                 {

@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (item.sTableName == "APPD8B")
                 sExerciseTypeCol = @",'' AS 'EXERCISE_TYPE'";
 
-            sSQL = @"SELECT *" + sExerciseTypeCol + @" FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Constant.vbCrLf +
+            sSQL = @"SELECT *" + sExerciseTypeCol + @" FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Microsoft.VisualBasic.Constants.vbCrLf +
              " AND YEAR=" + DbConn.ParamSyntax + "YEAR AND GRPID=" + DbConn.ParamSyntax + "GRPID " +
                 (item.sTableName == "APPD8B" ? (sAppD8AAndD8BCheck + HaveRevisionQuery(item.sBatchIndicator, item.iRevision)) : "");
 
@@ -150,7 +150,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (item.sTableName == "APPD8B")
                 sExerciseTypeCol = @",'' AS 'EXERCISE_TYPE'";
 
-            sSQL = @"SELECT *" + sExerciseTypeCol + @" FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Constant.vbCrLf +
+            sSQL = @"SELECT *" + sExerciseTypeCol + @" FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Microsoft.VisualBasic.Constants.vbCrLf +
              " AND YEAR=" + DbConn.ParamSyntax + "YEAR "+
                 (item.sTableName == "APPD8B" ? (sAppD8AAndD8BCheck + HaveRevisionQuery(item.sBatchIndicator, item.iRevision)) : "");
 
@@ -183,7 +183,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             par.Add("EMP_NO", item.sEmpNo);
             par.Add("YEAR", item.sYear);
 
-            sSQL = @"SELECT MAX(GRPID) MAXGRPID FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Constant.vbCrLf +
+            sSQL = @"SELECT MAX(GRPID) MAXGRPID FROM " + item.sTableName + @" WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO " + Microsoft.VisualBasic.Constants.vbCrLf +
              " AND YEAR=" + DbConn.ParamSyntax + "YEAR";
 
             if (item.IsMcoVersion)

@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
 
@@ -230,7 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
 
@@ -315,7 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
                 if (bResult == false)
                 {
-                    cj = DbConn.ErrMsg;
+                    ErrMsg = DbConn.ErrMsg;
                     return bResult;
                 }
 
@@ -385,7 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
             if (dt != null && dt.Rows.Count > 0)
@@ -398,7 +398,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
                     if (bResult == false)
                     {
-                        cj = DbConn.ErrMsg;
+                        ErrMsg = DbConn.ErrMsg;
                         return bResult;
                     }
 
@@ -472,7 +472,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "ucTempAmendEmp");
             if (bResult == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
 
@@ -488,7 +488,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
 
                 if (bResult == false)
                 {
-                    cj = DbConn.ErrMsg;
+                    ErrMsg = DbConn.ErrMsg;
                     return bResult;
                 }
 
@@ -541,7 +541,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
             bool re = DbConn.FillTable(sSQL, bWithTrans, ref dt);
             if (re == false)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
                 return false;
             }
             return re;

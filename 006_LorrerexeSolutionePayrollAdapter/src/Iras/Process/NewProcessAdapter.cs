@@ -27,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
       DbConnect dbConn = new DbConnect();
       dbConn.Timeout = 0;
 
-      sErrMsg = string.Empty;
+      ErrMsg = string.Empty;
 
       StringBuilder sb = new StringBuilder();
       DataTable dtCompleteResult = new DataTable();
@@ -53,9 +53,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 
         // Get Company Code and registration number
         dtResult = GetCompaniesAndRegistrationNumberByEmpNoAndYear(employeeList,year, dbConn);
-        if (!String.IsNullOrEmpty(sErrMsg))
+        if (!String.IsNullOrEmpty(ErrMsg))
         {
-          sb.AppendLine(sErrMsg);
+          sb.AppendLine(ErrMsg);
           return sb.ToString();
         }
 
@@ -98,9 +98,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
           string truncate = "";
           //--- Get payroll para here
           DataTable dtIR8ASetting = GetIr8aparaByRcbAndYear(rcbNo, year, dbConn);
-          if (!String.IsNullOrEmpty(sErrMsg))
+          if (!String.IsNullOrEmpty(ErrMsg))
           {
-            sb.AppendLine(sErrMsg);
+            sb.AppendLine(ErrMsg);
             continue;
           }
 
@@ -142,24 +142,24 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             employeeList = string.Join("','", empNos1.Select(e => EscapeSql(e)));
             // -- After getting payroll para value
             DeleteByEmpNoIras2022Data(year, employeeList, company, dbConn);
-            if (!String.IsNullOrEmpty(sErrMsg))
+            if (!String.IsNullOrEmpty(ErrMsg))
             {
-              sb.AppendLine(sErrMsg);
+              sb.AppendLine(ErrMsg);
               continue;
             }
             DeleteByEmpNoFund2022Data(year, employeeList, company, dbConn);
-            if (!String.IsNullOrEmpty(sErrMsg))
+            if (!String.IsNullOrEmpty(ErrMsg))
             {
-              sb.AppendLine(sErrMsg);
+              sb.AppendLine(ErrMsg);
               continue;
             }
 
             DataTable dtCPFFormat = new DataTable();
 
             dtIncomeData = GetIncomeData(dtIR8ASetting, fromPeriod, toPeriod, company, employeeList, year, userId, IsEncrypt, truncate, isMultiCurrency, bWithTrans, dbConn);
-            if (!String.IsNullOrEmpty(sErrMsg))
+            if (!String.IsNullOrEmpty(ErrMsg))
             {
-              sb.AppendLine(sErrMsg);
+              sb.AppendLine(ErrMsg);
               continue;
             }
             var fromPeriod1 = string.Empty; //--employee has filtered  from period
@@ -959,9 +959,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         // processed, so a failure here loses the whole run's output. Deletions made earlier in the
         // run remain.
         BatchInsertIncome(dtCompleteResult, dtFund, dbConn);
-        if (!string.IsNullOrEmpty(sErrMsg))
+        if (!string.IsNullOrEmpty(ErrMsg))
         {
-          sb.AppendLine("Batch Insert Error : " + sErrMsg);
+          sb.AppendLine("Batch Insert Error : " + ErrMsg);
         }
       }
       catch (Exception ex)
@@ -1001,7 +1001,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 
       if (!bResult)
       {
-        sErrMsg = "Get companies and registration number error : " + DbConn.ErrMsg;
+        ErrMsg = "Get companies and registration number error : " + DbConn.ErrMsg;
         return dt;
       }
 
@@ -1020,7 +1020,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 
       if (!bResult)
       {
-        sErrMsg = "Get iras settings error : " + DbConn.ErrMsg;
+        ErrMsg = "Get iras settings error : " + DbConn.ErrMsg;
         return dt;
       }
 
@@ -1374,7 +1374,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 
       if (!bResult)
       {
-        sErrMsg = "Get Income Data Error : " + DbConn.ErrMsg;
+        ErrMsg = "Get Income Data Error : " + DbConn.ErrMsg;
         return dt;
       }
 
@@ -1409,7 +1409,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         bulk.Close();
 
         // The source tables are emptied only after both writes succeed. On failure they keep their
-        // rows, and sErrMsg holds the exception message.
+        // rows, and ErrMsg holds the exception message.
         dtComplete.Rows.Clear();
         dtFund.Clear();
 
@@ -1417,7 +1417,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
       }
       catch (Exception ex)
       {
-        sErrMsg = "\r\n==\r\n" + ex.Message;
+        ErrMsg = "\r\n==\r\n" + ex.Message;
         DbConn.TransRollback();
       }
 
@@ -1449,7 +1449,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         dbconn.ExecuteNonQuery(sSQL, dbconn.dbTrans);
 
         // DbConnect reports failure through ErrMsg rather than by throwing, so the message is
-        // turned into an exception here and stored in sErrMsg.
+        // turned into an exception here and stored in ErrMsg.
         if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
         {
           throw new Exception(dbconn.ErrMsg.Trim());
@@ -1458,7 +1458,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
       }
       catch (Exception ex)
       {
-        sErrMsg = $"Delete ir8a2022 error - {ex.Message}";
+        ErrMsg = $"Delete ir8a2022 error - {ex.Message}";
       }
 
     }
@@ -1480,7 +1480,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
       }
       catch (Exception ex)
       {
-        sErrMsg = $"Delete irfund2022 error - {ex.Message}";
+        ErrMsg = $"Delete irfund2022 error - {ex.Message}";
       }
     }
     private static string EscapeSql(string value)

@@ -171,7 +171,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.FillTable(sSQL, false, ref dt);
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
 
             return dt;
@@ -241,7 +241,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             string NSP = "NSP";
 
             sSQL = " SELECT  TOP 1 [PAID_1997_1998],AUTO_COMPUTE_RESIDENCE,[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,METHOD, COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,TELNO AS TEL,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,NSP1,NSP2,COPY_COMPANY_ADDRESS  FROM IR8APARA  WHERE [YEAR]='" + item.sYear + "'";
-            if (ePayroll.Class.PayrollSession.IsMcoVersion == "1")
+            if (PayrollSession.IsMcoVersion == "1")
             {
                 if (Convert.ToInt32(item.sYear) < 2017)
                     sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
@@ -442,14 +442,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"')
  GROUP BY EMP_NO,EMP_NAME
  ORDER BY EMP_NO";
-            if (ePayroll.Class.PayrollSession.sMultiCurrency == "MULTI")
+            if (PayrollSession.sMultiCurrency == "MULTI")
             {
                 sSQL = sSQL.Replace("P.AMT_EE", "P.CV_AMT_EE");
             }
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME");
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             #endregion
             dtMain = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
@@ -508,7 +508,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                             }
                             catch (Exception ex)
                             {
-                                cj = ex.Message;
+                                ErrMsg = ex.Message;
                             }
                         }
                     }
@@ -592,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate");
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             DataTable dtDonate = DbConn.dbDataSet.Tables["dt_2Donate"];
             
@@ -617,7 +617,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct");
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             string sFieldName = Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt);
             DataTable dt_IR3d = new DataTable();
@@ -639,7 +639,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d);
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             dtSplitFund = DbConn.dbDataSet.Tables["dt_Deduct"];
             dtSplitFund.Columns.Add(new DataColumn("COMPANYCODE", typeof(string)));
@@ -844,7 +844,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d);
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             sSQL = @"
   DECLARE @PERIOD VARCHAR(6); 
@@ -857,7 +857,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct_Fund1");
             if (!bResult)
             {
-                cj = DbConn.ErrMsg;
+                ErrMsg = DbConn.ErrMsg;
             }
             dtDeduct = DbConn.dbDataSet.Tables["dt_Deduct_Fund1"];
             if (dt_IR3d != null && dt_IR3d.Rows.Count > 0)
@@ -1090,7 +1090,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 }
             }
             #endregion  
-            return cj;
+            return ErrMsg;
 
         }
     }
