@@ -23,8 +23,8 @@ namespace Lorrerex.eSolution.ePayroll
         protected System.Web.UI.HtmlControls.HtmlHead Head2;
 #pragma warning restore CS2002 // Source file is specified more than once in the project
         protected System.Web.UI.HtmlControls.HtmlForm form1;
-        protected System.Web.UI.HtmlControls.HtmlIframe leftframe;
-        protected System.Web.UI.HtmlControls.HtmlIframe e_payroll_mainframe;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl leftframe;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl e_payroll_mainframe;
         private string sMainFrame = "";
         /// <summary>
         /// The query string is appended straight onto this value, so it must end in '?' or '&amp;'.
