@@ -63,6 +63,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         protected DbConnect nDBnum { get { return zo; } set { zo = value; } }
         protected DbConnect zoneObj { get { return zo; } set { zo = value; } }
         protected DbConnect objLogin { get { return zo; } set { zo = value; } }
+        protected DbConnect dbToken { get { return zo; } set { zo = value; } }
+        protected DbConnect dbt { get { return zo; } set { zo = value; } }
 
         protected int defaultDecimalPlace = 2;
 

@@ -466,11 +466,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // just have been replaced from the service period above.
                 if (isIn2Year)
                 {
-                    pList = this.PeriodInYearRange(currYear, nextYear);
+                    pList = PeriodInYearRange(currYear, nextYear);
                 }
                 else
                 {
-                    pList = this.PeriodInYearRange(Convert.ToInt32(employee.StartYear.Year), Convert.ToInt32(employee.EndYear.Year));
+                    pList = PeriodInYearRange(Convert.ToInt32(employee.StartYear.Year), Convert.ToInt32(employee.EndYear.Year));
                 }
 
                 for (int costno = 0; costno < pList.Count; costno++) //-->insert employee cost centre

@@ -660,7 +660,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     }
 
                                     // The bonus is truncated to cents, never rounded up.
-                                    cbn34 = this.TruncateDecimal(Convert.ToDouble(cbn34Avg), 2);
+                                    cbn34 = TruncateDecimal(Convert.ToDouble(cbn34Avg), 2);
                                 }
                             }
                             else

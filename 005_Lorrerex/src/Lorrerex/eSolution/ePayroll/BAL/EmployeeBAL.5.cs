@@ -8,7 +8,6 @@ using Lorrerex.DbUtil;
 using EpayrollServiceLibrary;
 using Lorrerex.eSolution.Class;
 using System.Linq;
-using System.Xml.Linq;
 using Lorrerex.PayrollCore;
 using System.Web.Script.Serialization;
 using Lorrerex.WebUtil;

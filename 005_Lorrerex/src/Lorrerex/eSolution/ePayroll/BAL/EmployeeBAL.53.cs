@@ -394,9 +394,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // The two-year case covers the hire year through the service year. The other case
                 // uses the employee's own start and end years.
                 if (Is2ndYear)
-                    listPeriod = this.PeriodInYearRange(startYear, endYear);
+                    listPeriod = PeriodInYearRange(startYear, endYear);
                 else
-                    listPeriod = this.PeriodInYearRange(Convert.ToInt32(employee.StartYear.Year), Convert.ToInt32(employee.EndYear.Year));
+                    listPeriod = PeriodInYearRange(Convert.ToInt32(employee.StartYear.Year), Convert.ToInt32(employee.EndYear.Year));
 
                 for (int k = 0; k < listPeriod.Count; k++)
                 {

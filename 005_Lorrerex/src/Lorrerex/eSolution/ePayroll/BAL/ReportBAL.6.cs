@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 for (int i = 0; i < dtStatutory.Rows.Count; i++)
                 {
-                    SplittingAlgorithm(20, i, "TRANSVALUE", false, Form2Direction.LeftToRight, dtStatutory, lstfermat, lstIssue);
+                    SplittingAlgorithm(20, i, "TRANSVALUE", false, LeftToRight, dtStatutory, lstfermat, lstIssue);
                 }
                 dtStatutory.TableName = "Statutory";
                 ds.Tables.Add(dtStatutory);
@@ -129,7 +129,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         dtMain.Rows.Add(drMain);
                     }
                     dtEmployee.Rows[i]["Id"] = page;
-                    SplittingAlgorithm(14, i, "IC", false, Form2Direction.LeftToRight, dtEmployee, lstfermat, lstIssue);
+                    SplittingAlgorithm(14, i, "IC", false, LeftToRight, dtEmployee, lstfermat, lstIssue);
                 }
                 // Pads the last page up to eight rows. For example, seventeen employees leave a
                 // remainder of 1, so 7 blank rows are added with Id 3 and RowNo values continuing
