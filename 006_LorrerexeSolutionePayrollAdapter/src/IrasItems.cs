@@ -27,11 +27,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public bool IsExcludeIr21Emp { get; set; }
         public bool IsLoadQuery { get; set; }
         public bool IsMcoVersion { get; set; }
+        public bool IsNegative { get; set; }
         public bool IsPrintMaxCapOnly { get; set; }
         public bool IsPrintVarianceOnly { get; set; }
         public bool IsSORTBY { get; set; }
         public string IsUseProcessedData { get; set; } = string.Empty;
         public bool IsVolOnly { get; set; }
+        public string LY_sPayCOdeEntertainment { get; set; } = string.Empty;
+        public string LY_sPayCodeBenefitInKind { get; set; } = string.Empty;
+        public string LY_sPayCodeBonus { get; set; } = string.Empty;
+        public string LY_sPayCodeCompensation { get; set; } = string.Empty;
+        public string LY_sPayCodeDirectorFees { get; set; } = string.Empty;
+        public string LY_sPayCodeExGratia { get; set; } = string.Empty;
+        public string LY_sPayCodeGratuity { get; set; } = string.Empty;
+        public string LY_sPayCodeGrossCommision { get; set; } = string.Empty;
+        public string LY_sPayCodeGrossWage { get; set; } = string.Empty;
+        public string LY_sPayCodeNoticePay { get; set; } = string.Empty;
+        public string LY_sPayCodeOther { get; set; } = string.Empty;
+        public string LY_sPayCodeOtherFundContribution { get; set; } = string.Empty;
+        public string LY_sPayCodeOtherLumpSum { get; set; } = string.Empty;
+        public string LY_sPayCodePension { get; set; } = string.Empty;
+        public string LY_sPayCodeTransPort { get; set; } = string.Empty;
         public string NSP_CODE1 { get; set; } = string.Empty;
         public string NSP_CODE2 { get; set; } = string.Empty;
         public string ReportType { get; set; } = string.Empty;
@@ -42,22 +58,31 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string UDEditEmpNo { get; set; } = string.Empty;
         public string UDRecordType { get; set; } = string.Empty;
         public bool bAutoComputeResidentValue { get; set; }
+        public bool bIsCompleteAppendix1 { get; set; }
         public bool bIsFundRound { get; set; }
+        public bool bIsOnlyTerminateEmp { get; set; }
         public bool bIsPrintEmpNo { get; set; }
         public bool bIsRound { get; set; }
         public bool bShowZeroSalary { get; set; }
+        public DateTime dFormIR21Date { get; set; }
         public DateTime dFromDate { get; set; }
         public DateTime dToDate { get; set; }
+        public int iDaysInYear { get; set; }
+        public int iFormType { get; set; }
         public int iGRPId { get; set; }
         public int iIrasYear { get; set; }
         public int iLastYear { get; set; }
         public int iRevision { get; set; }
         public string sBatchIndicator { get; set; } = string.Empty;
+        public string sBfield { get; set; } = string.Empty;
         public string sCompanyCode { get; set; } = string.Empty;
+        public string sCompanyName { get; set; } = string.Empty;
         public string sCompany_MCO { get; set; } = string.Empty;
+        public string sCountryCode { get; set; } = string.Empty;
         public string sCountryName { get; set; } = string.Empty;
         public string sCycle { get; set; } = string.Empty;
         public string sEmp2 { get; set; } = string.Empty;
+        public string sEmpAll_SP { get; set; } = string.Empty;
         public string sEmpNo { get; set; } = string.Empty;
         public string sEmployeeList { get; set; } = string.Empty;
         public string sFilterBy { get; set; } = string.Empty;
@@ -67,6 +92,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string sHeading { get; set; } = string.Empty;
         public string sIR8A_Adj_EmpList { get; set; } = string.Empty;
         public string sLifeInsuranceDeduction { get; set; } = string.Empty;
+        public string sMonth { get; set; } = string.Empty;
         public string sPARAM { get; set; } = string.Empty;
         public string sPayCOdeEntertainment { get; set; } = string.Empty;
         public string sPayCodeBenefitInKind { get; set; } = string.Empty;
@@ -83,6 +109,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string sPayCodeOtherLumpSum { get; set; } = string.Empty;
         public string sPayCodePension { get; set; } = string.Empty;
         public string sPayCodeTransPort { get; set; } = string.Empty;
+        public string sPeriod { get; set; } = string.Empty;
         public string sProfileCode { get; set; } = string.Empty;
         public string sRCBNo { get; set; } = string.Empty;
         public string sSubQuery { get; set; } = string.Empty;
