@@ -871,5 +871,98 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
             }
         }
+
+        /// <summary>
+        /// Saves the employee's employment record: a record without ID is inserted, any other is updated, each with its
+        /// audit (the old record is compared field by field); the employee's own employment columns follow.
+        /// </summary>
+        public void SaveEmployment(Employee empobj, Employment oldObj, AccessToken accesstoken)
+        {
+            DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
+            EmploymentDAL dalObj = new EmploymentDAL();
+            EmployeeDAL empdal = new EmployeeDAL();
+
+            bool blnLocal = false;
+
+            try
+            {
+                if (zo == null)
+                {
+                    blnLocal = true;
+                    OpenDB(dbtoken);
+                    zo.TransBegin();
+                }
+                zo.IsEncrypt = accesstoken.IsEncrypt;
+
+                if (empobj.Employment.ID == 0)
+                {
+                    dalObj.InsertEmployment(empobj.Employment, zo);
+                    this.InsertAuditEmployment(empobj, accesstoken, dbtoken);
+                }
+                else
+                {
+                    this.UpdateAuditEmployment(empobj.Employment, oldObj, accesstoken, dbtoken);
+                    dalObj.UpdateEmployment(empobj.Employment, zo);
+                }
+                empdal.UpdateEmployeeByEmployment(empobj, zo);
+
+                if (blnLocal)
+                {
+                    zo.TransCommit();
+                }
+            }
+            catch (Exception err)
+            {
+                throw err;
+            }
+            finally
+            {
+                if (blnLocal)
+                {
+                    CloseDB();
+                }
+                dalObj = null;
+            }
+        }
+
+        /// <summary>
+        /// The retirement date of the employee: the date of birth on record plus the retirement age in whole years;
+        /// an employee with no date of birth gets an empty date.
+        /// </summary>
+        public DateTime GetRetirementDate(Employee empobj, AccessToken accesstoken)
+        {
+            DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
+            EmployeeDAL empdal = new EmployeeDAL();
+            DateTime retirementDate = new DateTime();
+
+            bool blnLocal = false;
+
+            try
+            {
+                if (zo == null)
+                {
+                    blnLocal = true;
+                    OpenDB(dbtoken);
+                }
+                zo.IsEncrypt = accesstoken.IsEncrypt;
+
+                DataTable dt = empdal.GetDOBByEmpNo(empobj, zo);
+                if (dt.Rows.Count > 0 && dt.Rows[0]["DOB"] != DBNull.Value)
+                    retirementDate = Convert.ToDateTime(dt.Rows[0]["DOB"]).AddYears(Convert.ToInt32(empobj.Employment.Retire_age));
+            }
+            catch (Exception err)
+            {
+                throw err;
+            }
+            finally
+            {
+                if (blnLocal)
+                {
+                    CloseDB();
+                }
+                empdal = null;
+            }
+            return retirementDate;
+        }
     }
 }

@@ -140,7 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         objheader.EMP_NO = obj.No;
                                         objheader.STATUS = 'P';
 
-                                        AuditDAL.UpdateAndReturnID(objheader, out transid, zo);
+                                        AuditDAL.UpdateAndReturnID(objheader, ref transid, zo);
 
                                     }
                                 }
@@ -325,7 +325,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         objheader.EMP_NO = obj.Employee.No;
                                         objheader.STATUS = 'P';
 
-                                        AuditDAL.UpdateAndReturnID(objheader, out transid, zo);
+                                        AuditDAL.UpdateAndReturnID(objheader, ref transid, zo);
 
                                     }
                                 }
@@ -500,7 +500,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objsearch.ColumnValue = obj.Employee.No;
                     objsearch.TableName = "EMPMISC";
                     obectNotSearchBy.Add(objsearch);
-                    existingdata = GetExistingDataByAuditSetting(obj.Employee.No, "Leave/Benefits", accesstoken.User.Role, obectNotSearchBy, out changestypecds, out isempnoord, zo);
+                    existingdata = GetExistingDataByAuditSetting(obj.Employee.No, "Leave/Benefits", accesstoken.User.Role, obectNotSearchBy, ref changestypecds, ref isempnoord, zo);
                 }
 
 
@@ -711,7 +711,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         // This still passes the old filter list; the list is rebuilt only after
                         // this call.
-                        existingdata = GetExistingDataByAuditSetting(obj.Employee.No, "Leave/Benefits", accesstoken.User.Role, obectNotSearchBy, out changestypecds, out isempnoord, zo);
+                        existingdata = GetExistingDataByAuditSetting(obj.Employee.No, "Leave/Benefits", accesstoken.User.Role, obectNotSearchBy, ref changestypecds, ref isempnoord, zo);
 
                         obectNotSearchBy = new List<SearchBy>();
                         objsearch = new SearchBy();

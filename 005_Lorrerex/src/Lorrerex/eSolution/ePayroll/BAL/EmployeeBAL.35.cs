@@ -213,7 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objSearchBy.TableName = "EMPMISC";
                     lstSearch.Add(objSearchBy);
 
-                    dsExistingData = this.GetExistingDataByAuditSetting(obj.No, "Statutory Requirement", accesstoken.User.Role, lstSearch, out dtStateWiseEmployee, out isAdminEditByState, zo);
+                    dsExistingData = this.GetExistingDataByAuditSetting(obj.No, "Statutory Requirement", accesstoken.User.Role, lstSearch, ref dtStateWiseEmployee, ref isAdminEditByState, zo);
                 }
 
                 // The audit trail is written before the updates, while oldobj still holds the
@@ -442,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     AuditMainHeader objAuditMainHeader = new AuditMainHeader();
                                     objAuditMainHeader.EMP_NO = obj.No;
                                     objAuditMainHeader.STATUS = 'P';
-                                    AuditObj.UpdateAndReturnID(objAuditMainHeader, out transid, zo);
+                                    AuditObj.UpdateAndReturnID(objAuditMainHeader, ref transid, zo);
                                 }
 
                                 objAudit = new Audit();

@@ -63,7 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objSearchBy.ColumnValue = obj.AutoID.ToString();
                     objSearchBy.TableName = "EMP_ALW";
                     lstAllowanceSearchBy.Add(objSearchBy);
-                    dsAllowanceExistingData = base.GetExistingDataByAuditSetting(obj.No, "Allowances/Deductions", accesstoken.User.Role,
+                    dsAllowanceExistingData = GetExistingDataByAuditSetting(obj.No, "Allowances/Deductions", accesstoken.User.Role,
                        lstAllowanceSearchBy, ref dtEmpAllowance, ref IsAuditConfigExist, zo);
                 }
 
@@ -195,7 +195,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (iTransID > 0)
                     {
                         dtEmpAllowance = new DataTable();
-                        dsAllowanceExistingData = base.GetExistingDataByAuditSetting(obj.No, "Allowances/Deductions", accesstoken.User.Role,
+                        dsAllowanceExistingData = GetExistingDataByAuditSetting(obj.No, "Allowances/Deductions", accesstoken.User.Role,
                             null, ref dtEmpAllowance, ref IsAuditConfigExist, zo);
                         // This reuses the same SearchBy instance. For a new row, the list holds
                         // only this entry, because the earlier block ran only when AutoID > 0.
@@ -205,7 +205,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         lstAllowanceSearchBy.Add(objSearchBy);
                     }
 
-                    base.ProcessAuditForApprovalStandard(dsAllowanceExistingData, dtEmpAllowance, lstAllowanceSearchBy, obj.No, "Allowances/Deductions",
+                    ProcessAuditForApprovalStandard(dsAllowanceExistingData, dtEmpAllowance, lstAllowanceSearchBy, obj.No, "Allowances/Deductions",
                        false, accesstoken.User.UserID, IsAuditConfigExist, accesstoken.IsEmsApprovalAdmin, zo);
                 }
 
@@ -802,7 +802,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objSearchBy.ColumnValue = obj.No.ToString();
                     objSearchBy.TableName = "EMPLOYEE";
                     lstSearchBy.Add(objSearchBy);
-                    dsExistingData = base.GetExistingDataByAuditSetting(obj.No, "Stop Payment", accesstoken.User.Role,
+                    dsExistingData = GetExistingDataByAuditSetting(obj.No, "Stop Payment", accesstoken.User.Role,
                         lstSearchBy, ref dtEmp, ref IsAuditConfigExist, zo);
                 }
 
@@ -813,7 +813,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (isEmsApproval == "Y")
                 {
-                    base.ProcessAuditForApprovalStandard(dsExistingData, dtEmp, lstSearchBy, obj.No, "Stop Payment",
+                    ProcessAuditForApprovalStandard(dsExistingData, dtEmp, lstSearchBy, obj.No, "Stop Payment",
                         false, accesstoken.User.UserID, IsAuditConfigExist, accesstoken.IsEmsApprovalAdmin, zo);
                 }
 

@@ -807,7 +807,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     EmployeeLeave.FK_LV = leaveschemeID;
 
                     LeavePromoteDAL.Insert(EmployeeLeave, zo);
-                    AuditInsertLeaveBenefit(leaveScheme, usertoken, zo);
+                    AuditInsertLeaveBenefit(leaveScheme, usertoken, dbToken);
 
                     // For a demotion, the effective date is switched to the hire date only after
                     // the scheme row, the link row and the audit have been written with PRO_DATE.
@@ -923,7 +923,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 // The audit runs after all the master updates, so it records the final
                 // IS_INCREMENT, IS_AWS and PRO_DATE values.
-                InsertAuditReDesignationAndPromtion(obj, accesstoken);
+                InsertAuditReDesignationAndPromtion(obj, accesstoken, dbToken);
 
                 if (obj.PROMO_TYPE == "T")
                 {
@@ -957,7 +957,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
 
                             //2017-08-26 Insert Audit Log
-                            InsertAuditAutoUpdateAccessRight(obj, accesstoken);
+                            InsertAuditAutoUpdateAccessRight(obj, accesstoken, dbToken);
                         }
                     }
                 }

@@ -11,7 +11,6 @@ using System.Linq;
 using Lorrerex.PayrollCore;
 using System.Web.Script.Serialization;
 using Lorrerex.WebUtil;
-using Lorrerex.Misc;
 
 using System.ServiceModel;
 using System.ServiceModel.Description;

@@ -356,7 +356,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     e.PayGroup.Period.Year = period.ToString();
                                     e.PayGroup.Employee.No = obj.EMP_NO_VALUE;
                                     e.PayGroup.Code = paygroupcode;
-                                    string generatemessage = ebal.GenerateEmployeeCalendar(e, token);
+                                    string generatemessage = ebal.GenerateEmployeeCalendar(e, token).ToString();
                                     objAudit.OldValue = obj.OLD_VALUE;
                                     objAudit.NewValue = obj.COLUMN_VALUE;
                                     objAudit.Otherdesciption = "Generate Employee Calendar for Anniversary year.";
@@ -862,5 +862,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             return message;
         }
         #endregion
+
+        /// <summary>
+        /// Retirement date of an imported employee: the date of birth plus the retirement age in whole years.
+        /// </summary>
+        private DateTime GetRetirementDate(DateTime dob, decimal retireAge)
+        {
+            return dob.AddYears(Convert.ToInt32(retireAge));
+        }
     }
 }
