@@ -18,6 +18,7 @@ using FlexCel.Report;
 using Renci.SshNet;
 using Lorrerex.Misc;
 using Lorrerex;
+using DBManager = Lorrerex.DbUtil.DbConnect;
 
 #endregion
 

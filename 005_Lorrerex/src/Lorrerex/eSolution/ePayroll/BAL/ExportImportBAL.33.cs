@@ -1253,7 +1253,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         DataTable dt_AuditCheckingForResort = new DataTable();
                         if (CustomizeCompany == "RES")
                         {
-                            dt_AuditCheckingForResort = empBAL.GetDataforAuditCheckingForKnow(objEmpmtKey.EMP_NO, tablename);
+                            dt_AuditCheckingForResort = empBAL.GetDataforAuditCheckingForKnow(objEmpmtKey.EMP_NO, tablename, db);
                         }
 
                         if (UpdateStatus == 1 | isEmpnoExistTermTBL)
@@ -1616,7 +1616,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     try
                                     {
                                         if (tablename == "EMPLOYEE" || tablename == "EMP_ALW")
-                                            empBAL.UpdateAuditImportAPI(dr, tablename, importExcelHeader, AccessTokenConvert(accesstoken), token);
+                                            empBAL.UpdateAuditImportAPI(dr, tablename, importExcelHeader, AccessTokenConvert(accesstoken), token, db);
 
                                         insert_sql = insert_sql + sqlDAL.exporttotableUpdate(Key_Values, Key_Columns, ex_str, val_str, tablename, db, true);
 
