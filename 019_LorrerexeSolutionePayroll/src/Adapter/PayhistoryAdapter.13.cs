@@ -111,7 +111,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         /// </summary>
         public DataTable GenerateTransposedTable(DataTable srcTable, string transposedTblName, string uniqueField, List<string> colNotRequired, string periodFrom, string periodTo, bool isYTDIncluded = false, bool isPrintRemark = false, DbConnect dbConn = null, EO.Web.ProgressTaskEventArgs eo = null)
         {
-            Lorrerex.eSolution.ePayroll.Core.BaseAdapter bs = new Core.BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter bs = new Core.BaseAdapter();
             DateTime lastCall = DateTime.MinValue;
 
             DataTable transposedTable = new DataTable();

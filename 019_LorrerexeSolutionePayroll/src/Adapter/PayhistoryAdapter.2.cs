@@ -27,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool OpenTempPaymentTable(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sTableName2, PayhisProfileItem itemPayhis, bool isFilteredByEmpServ, bool isNonPivot = false, string sqlTempEmp = null, bool isNewPayHis = false, EO.Web.ProgressTaskEventArgs eo = null)
         {
             DateTime timer = DateTime.MinValue;
-            Lorrerex.eSolution.ePayroll.Core.BaseAdapter BaseAdapter = new BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter BaseAdapter = new BaseAdapter();
 
             bool isDisplayOT = BaseAdapter.LoadSetupParam("SHOWOT", "ePayroll") == "1";
             isMultiCurrency = EPayrollSession.sMultiCurrency.Trim().ToLower() == "multi";

@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         CompanynameAdapter adpCompanyName = new CompanynameAdapter();
-        BaseAdapter Base_Obj = new BaseAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter Base_Obj = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
         public string ErrorLog = "";
         private string sPaycode_Wages = string.Empty;
 

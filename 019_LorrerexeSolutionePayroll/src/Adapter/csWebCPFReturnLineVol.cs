@@ -42,7 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                         if (cpfpayment.Statutory.StatutoryCode.Code == "MSOACCNO")
                         {
-                            Lorrerex.eSolution.ePayroll.Core.BaseAdapter objBa = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
+                            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter objBa = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
                             DataTable dt = objBa.LoadPayPara1ByProfile("DEFAULT", "PayPara1");
                             if (dt != null && dt.Rows.Count > 0)
                             {
@@ -99,7 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             commonds.TableName = "TBLSETUP";
 
             //to get the CPF Code
-            Lorrerex.eSolution.ePayroll.Core.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
             string strEmplrCpfBy = ba1.LoadSetupParam("employer_cpf_by", "ePayroll");
             cpfpayment.Statutory.Company.Code =
                 strEmplrCpfBy == "COM" ? companybo.Code :
@@ -1589,7 +1589,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.isExcludeFWL = isFWLExclude;
             this.sddlDateID = ddlDateID;
 
-            Lorrerex.eSolution.ePayroll.Core.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
             string strEmplrCpfBy = ba1.LoadSetupParam("employer_cpf_by", "ePayroll");
 			string TYPE = strEmplrCpfBy == "COM" ? "COM" : CPFType;
 			string CODE = strEmplrCpfBy == "COM" ? sComCode : this.saccno;

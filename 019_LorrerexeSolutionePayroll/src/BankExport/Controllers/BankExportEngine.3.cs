@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers
 {

@@ -3,7 +3,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ImportModule.Adapter
 {
-    public class TableRefAdapter : Lorrerex.eSolution.ePayroll.Core.BaseAdapter
+    public class TableRefAdapter : Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter
     {
         #region Methods
 

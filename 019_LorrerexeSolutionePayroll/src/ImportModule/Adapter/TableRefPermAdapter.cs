@@ -5,7 +5,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ImportModule.Adapter
 {
-    public class TableRefPermAdapter : Lorrerex.eSolution.ePayroll.Core.BaseAdapter
+    public class TableRefPermAdapter : Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter
     {
         #region Methods
 

@@ -5,6 +5,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 {
@@ -10,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
     /// </summary>
     public class PayslipModal
     {
-        Lorrerex.eSolution.ePayroll.Core.BaseAdapter BaseObj = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter BaseObj = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
 
         #region Customization
 

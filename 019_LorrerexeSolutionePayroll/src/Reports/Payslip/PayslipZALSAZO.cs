@@ -1,6 +1,7 @@
 using FlexCel.Report;
 using System;
 using System.Data;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using WarningFlexCelError = FlexCel.Core.WarningFlexCelError;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip

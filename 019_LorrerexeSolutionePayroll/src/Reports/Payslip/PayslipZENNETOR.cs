@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using WarningFlexCelError = FlexCel.Core.WarningFlexCelError;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip

@@ -7,7 +7,7 @@ using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.WebUtil;
-using static Lorrerex.eSolution.ePayroll.BankExport.Controllers.GlobalMethods;
+using static MethodsUtil.GlobalMethods;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
 {

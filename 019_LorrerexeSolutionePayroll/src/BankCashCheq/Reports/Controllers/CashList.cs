@@ -9,7 +9,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using static Lorrerex.eSolution.ePayroll.BankExport.Controllers.GlobalMethods;
+using static MethodsUtil.GlobalMethods;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
 {

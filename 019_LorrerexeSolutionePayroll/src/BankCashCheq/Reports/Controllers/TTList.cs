@@ -5,7 +5,7 @@ using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using static Lorrerex.eSolution.ePayroll.BankExport.Controllers.GlobalMethods;
+using static MethodsUtil.GlobalMethods;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;

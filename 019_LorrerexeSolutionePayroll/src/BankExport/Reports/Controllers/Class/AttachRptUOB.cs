@@ -5,6 +5,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;
 using System.Web;
 using System;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
 {

@@ -11,6 +11,7 @@ using Lorrerex.DbUtil;
 
 
 using CrystalDecisions.CrystalReports.Engine;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
 {

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using System.Web;
 
 using CrystalDecisions.CrystalReports.Engine;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config
 {

@@ -1,5 +1,6 @@
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config
 {
