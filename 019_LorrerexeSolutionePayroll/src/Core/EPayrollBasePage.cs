@@ -80,6 +80,17 @@ namespace Lorrerex.eSolution.ePayroll.Core
             return token;
         }
 
+        /// <summary>
+        /// The employee condition of the pages' queries for a period: employees still paid in its
+        /// year (no last payment date, or one on or after 1 January), then the ad-hoc and user
+        /// query conditions.
+        /// </summary>
+        protected string GetAllQuery(string Period, string xQuery, string UQuery)
+        {
+            DateTime jandate = Convert.ToDateTime(Period.Substring(0, 4) + "-01-01");
+            return " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + jandate.ToString("yyyy-MM-dd") + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " + xQuery + UQuery;
+        }
+
         public void MsgBoxPayroll(Page page, MessageIcon IconType, string CustomMessage, Exception excp)
         {
             MsgBoxPayroll(page, IconType, CustomMessage, false, excp);
