@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using FlexCel.Core;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.InterfaceReport.Application;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using NPOI.SS.UserModel;
@@ -16,8 +17,9 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     // The bank file adapters of 006: the XML bank file builder (BankExportEngine.GenerateBankXML) and the
-    // bank submission listing filled from a FlexCel template (BankExportModal.GenerateReport); the key
-    // employment terms report data of 022 (KETSERVICE.GetDataSetForKETInformation).
+    // bank submission listing filled from a FlexCel template (BankExportModal.GenerateReport); the IR21
+    // employer contact setup (IR21ParamAdapter); the key employment terms report data of 022
+    // (KETSERVICE.GetDataSetForKETInformation).
     public class AdapterTests
     {
         private static BankExportXMLTag Tag(string tag, string value)
@@ -190,6 +192,40 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void Ir21ContactSetupIsSavedChangedAndRemovedPerUserWithAnEmptyErisDateKeptEmpty()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            var adapter = new IR21ParamAdapter();
+            try
+            {
+                var item = new IR21ParamItem { USERID = "IR21TEST", TELEPHONE = "61234567", CONTACTNAME = "LIM MEI", EMAIL = "hr@acme.test" };
+                Assert.True(adapter.InsertIR21ParamTable(ref db, false, item, "IR21PARAM"), adapter.ErrMsg);
+                var read = new IR21ParamItem();
+                Assert.True(adapter.GetIR21ParamItems(ref db, false, "IR21TEST", ref read), adapter.ErrMsg);
+                Assert.Equal(new[] { "61234567", "LIM MEI", "hr@acme.test" }, new[] { read.TELEPHONE, read.CONTACTNAME, read.EMAIL });
+                Assert.Null(read.ERIS_DATE);
+
+                item.CONTACTNAME = "TAN AH KOW";
+                item.ERIS_DATE = new DateTime(2026, 3, 1);
+                Assert.True(adapter.UpdateIR21ParamTable(ref db, false, item, "IR21PARAM"), adapter.ErrMsg);
+                Assert.True(adapter.GetIR21ParamItems(ref db, false, "IR21TEST", ref read), adapter.ErrMsg);
+                Assert.Equal("TAN AH KOW", read.CONTACTNAME);
+                Assert.Equal(new DateTime(2026, 3, 1), read.ERIS_DATE);
+
+                Assert.True(adapter.DeleteIR21ParamTable(ref db, false, item, "IR21PARAM"), adapter.ErrMsg);
+                var gone = new IR21ParamItem { CONTACTNAME = "unchanged" };
+                Assert.True(adapter.GetIR21ParamItems(ref db, false, "IR21TEST", ref gone), adapter.ErrMsg);
+                Assert.Equal("unchanged", gone.CONTACTNAME);
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IR21PARAM WHERE USERID = 'IR21TEST'");
                 db.CloseConnection();
             }
         }
