@@ -1796,7 +1796,8 @@ CREATE TABLE [dbo].[APPD8B] (
 GO
 
 -- Columns the code reads and writes on tables of 01_tables.sql: CODE (CodeDAL: GL map code, foreign-worker levy tiers,
--- time keeper flag, MVC), ALLOWNCE (casual-worker allowances), FW_LEVY (levy tiers), INTPASS (portal one-time link and
+-- time keeper flag, MVC), ALLOWNCE (casual-worker allowances, allowances checked by the payroll validation), TIMECARD (cycle
+-- of an imported time card), FW_LEVY (levy tiers), INTPASS (portal one-time link and
 -- second temporary password), CFG_PARAM (module settings VALUE2 and VALUE3, read by the portal tokens).
 ALTER TABLE [dbo].[CODE] ADD [MAPCODE2] NVARCHAR(255) NULL
 GO
@@ -1809,6 +1810,10 @@ GO
 ALTER TABLE [dbo].[CODE] ADD [MVC] FLOAT NULL
 GO
 ALTER TABLE [dbo].[ALLOWNCE] ADD [IS_CASUAL] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[ALLOWNCE] ADD [IS_VALIDATE_PAYROLL] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[TIMECARD] ADD [CYCLE] NVARCHAR(255) NULL
 GO
 ALTER TABLE [dbo].[FW_LEVY] ADD [TIER1] FLOAT NULL
 GO
