@@ -6,9 +6,10 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <asp:TextBox ID="txtCompany" runat="server" />
-        <asp:TextBox ID="txtUserId" runat="server" />
-        <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
+        <h3>e-Payroll</h3>
+        <div>Company <asp:TextBox ID="txtCompany" runat="server" /></div>
+        <div>User ID <asp:TextBox ID="txtUserId" runat="server" /></div>
+        <div>Password <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" /></div>
         <asp:Button ID="btnLogin" runat="server" Text="Sign In" OnClick="btnLogin_Click" />
         <asp:Label ID="lblMessage" runat="server" ForeColor="Red" />
     </form>
