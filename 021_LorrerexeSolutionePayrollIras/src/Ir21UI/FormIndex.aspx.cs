@@ -10,7 +10,7 @@ using ObjectLayer;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 {
-    public partial class FormIndex : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class FormIndex : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         /// <summary>
         /// A new page instance is created for every request, so this object starts empty each time.

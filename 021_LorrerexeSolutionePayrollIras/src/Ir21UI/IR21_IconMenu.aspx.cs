@@ -6,8 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Adapters.IR8AAdapter;
-using Lorrerex.eSolution.ePayroll.Adapters.IR21Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 {

@@ -16,7 +16,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc;
 using Lorrerex.eSolution.Class;
-using Lorrerex.Payroll.Core.Enums._NLog;
 using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI

@@ -9,8 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Iras.WebResource;
-using Lorrerex.eSolution.ePayroll.Globals;
 using System.Data.SqlClient;
 
 

@@ -12,9 +12,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.Shared;
 using Lorrerex.PayrollCore;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Business;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 

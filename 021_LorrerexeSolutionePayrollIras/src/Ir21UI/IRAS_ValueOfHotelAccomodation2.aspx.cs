@@ -7,12 +7,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Common;
 using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.Solution.Shared;
-using Lorrerex.eSolution.ePayroll.Commons;
 using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI

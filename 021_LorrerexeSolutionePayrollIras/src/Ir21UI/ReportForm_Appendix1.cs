@@ -10,7 +10,6 @@ using System.Text;
 using System.IO;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.DropDown;
 using Lorrerex.DataUtil;
 
 using ObjectLayer;

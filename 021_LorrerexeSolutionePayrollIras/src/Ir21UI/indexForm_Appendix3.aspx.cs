@@ -11,10 +11,8 @@ using System.Drawing;
 using System.Web.Configuration;
 using System.Security.Cryptography;
 
-using Lorrerex.WebUtil.WebControl;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using DbUtil;
 using ObjectLayer;
 
 using FlexCel.Report;

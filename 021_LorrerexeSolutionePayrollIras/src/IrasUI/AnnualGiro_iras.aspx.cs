@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Classes;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

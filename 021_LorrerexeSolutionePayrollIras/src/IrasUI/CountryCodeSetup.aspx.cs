@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     item.sRCBNo = PayrollSession.CompanyRegistrationNumber;
                     if (PayrollSession.CompanyRegistrationNumber == string.Empty)
                     {
-                        this.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, eSolution.ePayroll.Adapters.EPayrollBasePage.JQueryUIEffectShow.Drop, eSolution.ePayroll.Adapters.EPayrollBasePage.JQueryUIEffectHide.Drop, "IRAS_UENSetup.aspx");
+                        this.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectShow.Drop, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectHide.Drop, "IRAS_UENSetup.aspx");
                         return;
                     }
                 }

@@ -5,7 +5,6 @@ using System.Text;
 using System.Web;
 
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.BusObj;
 
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

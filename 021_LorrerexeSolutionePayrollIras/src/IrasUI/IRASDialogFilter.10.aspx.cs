@@ -16,7 +16,6 @@ using Lorrerex.DbUtil;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.Iras.CpfAuthenticationService;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Diagnostics;
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.WebUtil;
-using DbValue = Lorrerex.DbUtil.DbValue;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;

@@ -10,9 +10,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using eSolution.ePayroll.Adapters;
 using CustomDropDown;
-using Lorrerex.eSolution.ePayroll.Adapters.DataTypes;
 using System.Collections.Generic;
 using System.Linq;
 

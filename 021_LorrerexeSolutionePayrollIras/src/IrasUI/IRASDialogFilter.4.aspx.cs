@@ -21,7 +21,6 @@ using DropDownList = System.Web.UI.WebControls.DropDownList;
 using RadioButton = System.Web.UI.WebControls.RadioButton;
 using TextBox = System.Web.UI.WebControls.TextBox;
 using FlexCel.Core;
-using System.Linq.Dynamic;
 using FlexCel.Pdf;
 using FlexCel.Report;
 using System.Collections.Generic;

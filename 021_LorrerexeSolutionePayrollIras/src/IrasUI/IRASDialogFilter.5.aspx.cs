@@ -18,7 +18,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Shared;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.ObjectLayer;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 using ICSharpCode.SharpZipLib.Zip;
@@ -29,9 +28,8 @@ using Newtonsoft.Json;
 using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.Core;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras;
-using Lorrerex.eSolution.ePayroll.BIZ.Iras;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {

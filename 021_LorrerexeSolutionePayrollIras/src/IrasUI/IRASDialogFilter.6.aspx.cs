@@ -7,9 +7,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Adapters.Iras.Master;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
-using Lorrerex.eSolution.ePayroll.Adapters.AppraisalOnline;
 
 using FlexCel.Core;
 using FlexCel.Pdf;
@@ -25,7 +23,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.XlsAdapter;
 
-using ePayrollDropDown.EmployeeLookupCtrl;
 using Lorrerex.eSolution.Class;
 
 

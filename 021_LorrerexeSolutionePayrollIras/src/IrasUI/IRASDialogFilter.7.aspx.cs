@@ -11,10 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
     using System.Web.UI.WebControls;
     using Lorrerex.eSolution.ePayroll.Adapters;
     using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
-    using Lorrerex.eSolution.ePayroll.Adapters.IRAS;
-    using Lorrerex.eSolution.ePayroll.Adapters.Payroll;
     using Lorrerex.eSolution.ePayroll.BO;
-    using Lorrerex.eSolution.ePayroll.Iras.IrasUI.DatasetJS;   
     using System.Data.Common;
     using Lorrerex.DbUtil;
     using Lorrerex.WebUtil;

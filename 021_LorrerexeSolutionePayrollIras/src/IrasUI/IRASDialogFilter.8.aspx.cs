@@ -19,11 +19,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
-using Lorrerex.eSolution.ePayroll.Adapters.Payroll.Report;
-using Lorrerex.eSolution.ePayroll.BLL.Report;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.Payroll.Utility;
-using Lorrerex.PayrollCore.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
@@ -499,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!result)
             {
-                MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
+                MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
                 CloseDB();
                 return null;
             }
@@ -511,7 +507,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 result = comAdp.GetIr21CountOnly(ref DbConn, false, this.item, ref ir21Count);
                 if (!result)
                 {
-                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }

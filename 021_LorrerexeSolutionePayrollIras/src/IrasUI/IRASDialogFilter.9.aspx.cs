@@ -40,8 +40,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected Label lblIR21Count;        
         protected Label lblPayHistoryEmployeeCount;
         protected Label lblZeroPayEmployeeCount;
-        private Lorrerex.eSolution.ePayroll.Adapters.CommonClass item;
-        private string CheckListAppendix8B;
 
 
         /// <summary>

@@ -4,15 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using eSolution.ePayroll.IrasApiClient.iRASOauthClient;
 using Lorrerex.eSolution.Class;
 using EO.Web;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Custom;
 using Lorrerex.eSolution.Class.DatabaseAdapter;
-using Lorrerex.eSolution.ePayroll.StandardReport;
-using Lorrerex.eSolution.ePayroll.StandardReport.ReportIras;
 using Lorrerex.Solution.Shared;
 using Lorrerex.WebUtil;
 using System.Diagnostics;
@@ -25,8 +21,7 @@ using Azure.Security.KeyVault.Secrets;
 using Azure.Identity;
 using Azure;
 using Azure.Core;
-using eSolution.ePayroll.ePayrollDataKeyMappings.httpServices;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
@@ -39,9 +34,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         private PayrollToken ePayrollToken;
         bool EMPID;
         List<string> FormatList;
-        private ExcelFile xls;
-        private Boolean GenerateEBtn;
-        private Boolean chkEIrasV;
         private string _AutoPromptBy;
         #endregion
         #region Controls
@@ -64,24 +56,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected System.Web.UI.WebControls.Label lblCompany;
         protected System.Web.UI.WebControls.Label lblSortBy;
         protected System.Web.UI.WebControls.DropDownList ddlSortBy;
-        protected CustomDropDown.ePayrollDropDown ddlEmployeeFrom;
-        protected CustomDropDown.ePayrollDropDown ddlEmployeeTo;
         protected System.Web.UI.WebControls.Panel pnlFilter;
         protected System.Web.UI.HtmlControls.HtmlGenericControl fbonus;
         protected System.Web.UI.WebControls.Label lbl4CurrentYear;
         protected System.Web.UI.WebControls.Label lbl4NextYear;
-        protected System.Web.UI.WebControls.CheckBox chkBonusIn2010;
         protected System.Web.UI.HtmlControls.HtmlTableRow contrinbutcpf1;
         protected System.Web.UI.WebControls.Label lblIncludeCpfNextYear;
-        protected System.Web.UI.WebControls.CheckBox chkInlucdeCPFNextYear;
         protected System.Web.UI.HtmlControls.HtmlTableRow contrinbutcpf2;
         protected System.Web.UI.WebControls.Label lblIncludeCpfCurrentYear;
-        protected System.Web.UI.WebControls.CheckBox chkInlucdeCPFCurrentYear;
         protected System.Web.UI.HtmlControls.HtmlGenericControl Fieldset1;
         protected System.Web.UI.WebControls.CheckBox chkIncRCB;
         protected System.Web.UI.WebControls.CheckBox chkIncErCPFAcc;
-        protected System.Web.UI.WebControls.CheckBox chkShowNRIC;
-        protected System.Web.UI.WebControls.CheckBox chkNonPayItem;
         protected System.Web.UI.WebControls.Label lbl4PayHisCurrentYear;
         protected System.Web.UI.WebControls.Label lbl4PayHisNextYear;
         protected System.Web.UI.WebControls.CheckBox chkPayHisBonusIn2010;
@@ -102,7 +87,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected System.Web.UI.WebControls.Label lblShowRoundDown;
         protected System.Web.UI.WebControls.CheckBox chkShowRoundDown;
         protected System.Web.UI.WebControls.Label lblExcludeIR21;
-        protected System.Web.UI.WebControls.CheckBox chkExclude21;
         protected System.Web.UI.WebControls.Label lblAESNRIC;
         protected System.Web.UI.WebControls.CheckBox chkAESNRIC;
         protected System.Web.UI.HtmlControls.HtmlTable tblCpf;
@@ -110,19 +94,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected System.Web.UI.WebControls.DropDownList ddlNameofCpf;
         protected System.Web.UI.HtmlControls.HtmlTable tblBatchInd;
         protected System.Web.UI.WebControls.Label lblBatchIndicator;
-        protected System.Web.UI.WebControls.DropDownList ddlBatchIndi;
         protected System.Web.UI.WebControls.Label lblRevision;
         protected System.Web.UI.WebControls.DropDownList ddlRevision;
         protected System.Web.UI.HtmlControls.HtmlTable tblPrintDate;
-        protected System.Web.UI.WebControls.TextBox txtPrintDate;
         protected System.Web.UI.HtmlControls.HtmlTable tblTotalCount;
-        protected System.Web.UI.WebControls.Label lblIR8AoriginalCount;
-        protected System.Web.UI.WebControls.Label lblIR8AAdjustmentOriginal;
-        protected System.Web.UI.WebControls.Label lblIR8AAmendment;
-        protected System.Web.UI.WebControls.Label lblIR21Count;
         protected System.Web.UI.HtmlControls.HtmlTable tblTotalZeroPayCount;
-        protected System.Web.UI.WebControls.Label lblPayHistoryEmployeeCount;
-        protected System.Web.UI.WebControls.Label lblZeroPayEmployeeCount;
         protected System.Web.UI.WebControls.Panel pnlApp8B;
         protected System.Web.UI.WebControls.Label lblPrintEmpNoA8B;
         protected System.Web.UI.WebControls.CheckBox chkPrintEmpNoA8B;

@@ -168,7 +168,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Nothing is fetched or sent unless at least one form type is ticked.
             if (!chkA8A.Checked && !chkIR8A.Checked && !chkIR8S.Checked && !chkA8B.Checked && !chkSupp.Checked)
             {
-                this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Error, "Please select file type before generate.");
+                this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, "Please select file type before generate.");
             }
             else
             {
@@ -180,7 +180,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (!adapter.GetAPIProcessed(ref DbConn, false, item, ddlBatchIndi.SelectedValue, ref dt_Processed))
                     {
-                        this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Information, DbConn.ErrMsg);
+                        this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Information, DbConn.ErrMsg);
                         return;
                     }
                 }
@@ -695,9 +695,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // The error appears only when some form skipped employees as already processed and
                 // none of the flagged forms' totals are above zero.
                 if (_dt_has_rows_)
-                    this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Error, "No new record generated.<br>The employee(s) that you selected already submitted IRAS.<br>Please check at API Submission > API Submission Details.", 500, false);
+                    this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, "No new record generated.<br>The employee(s) that you selected already submitted IRAS.<br>Please check at API Submission > API Submission Details.", 500, false);
                 else
-                    this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Success, "Completed!");
+                    this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Success, "Completed!");
 
 
                 // When the pay-zero option is ticked, the residence popup is never shown, even if

@@ -18,7 +18,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using Lorrerex.eSolution.ePayroll.Iras.NewIras;
 using System.Web.Services;
 using ePayrollDropDown;
 using System.Configuration;

@@ -14,15 +14,9 @@ using System.Web.SessionState;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Web.Script.Serialization;
 using System.Linq;
-using Iras.BusinessObjectLayer;
-using Iras.BusinessObjectLayer.Wrapper.Source;
-using Iras.BusinessObjectLayer.Wrapper.AuthToken;
-using Iras.BusinessObjectLayer.Wrapper.CapturedData;
-using Iras.BusinessObjectLayer.Wrapper.CombineAppendix;
-using Iras.BusinessObjectLayer.ZipFiles;
 using Lorrerex.eSolution.ePayroll.Iras;
 using FlexCel.XlsAdapter;
 using Aspose.Cells;
@@ -31,7 +25,7 @@ using System.Net.Security;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class IRAS_API : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class IRAS_API : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         /// <summary>
         /// Builds the IR8S text return for one company batch. It returns false when any header or

@@ -23,49 +23,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected System.Web.UI.WebControls.TextBox txtAppendix8B;
         protected System.Web.UI.WebControls.DropDownList ddlBatchIndi;
 
-        string sFormat = "";
-        int Count = 0;
-        bool bResult = false;
-        CommonClass item;
-        List<StringBuilder> sbList = new List<StringBuilder>();
-        List<string> fileNameLsit = new List<string>();
 
-        decimal sum1 = 0, sum2 = 0, sum3 = 0, sum4 = 0;
-        decimal total1 = 0, total2 = 0, total3 = 0, total4 = 0;
 
         //section a
-        decimal item18 = 0;
-        decimal item19 = 0;
-        decimal item20 = 0;
-        decimal item21 = 0;
 
         //section b
-        decimal item33 = 0;
-        decimal item34 = 0;
-        decimal item35 = 0;
-        decimal item36 = 0;
 
-        decimal item37 = 0;
-        decimal item38 = 0;
 
         //section c
-        decimal item50 = 0;
-        decimal item51 = 0;
-        decimal item52 = 0;
-        decimal item53 = 0;
-        decimal item54 = 0;
-        decimal item55 = 0;
 
         //eris section
-        decimal ERISitem19 = 0;
-        decimal ERISitem20 = 0;
-        decimal ERISitem21 = 0;
-        decimal ERISitem22 = 0;
-        decimal ERISitem23 = 0;
-        decimal ERISitem24 = 0;
 
-        private string Api_A8B;
-        private string Api_A8B_All;
         /// <summary>
         /// Builds the annex file for one employer: validates the header, then every employee, and
         /// only writes records once both pass. Returns false when any check fails, so nothing is

@@ -11,7 +11,7 @@ using Lorrerex.eSolution.Class;
 using ICSharpCode.SharpZipLib.Zip;
 using ObjectLayer;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using RestSharp;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;

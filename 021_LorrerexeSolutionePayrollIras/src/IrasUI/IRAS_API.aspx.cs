@@ -15,7 +15,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class IRAS_API : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class IRAS_API : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         LoginToken loginToken;
         PayrollToken ePayrollToken;
@@ -52,7 +52,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected Label lbl3;
         protected LinkButton liViewA8A;
         protected CheckBox chkA8B;
-        protected TextBox txtAppendix8B;
         protected Label lblTotalA8B;
         protected Label lbl4;
         protected LinkButton liViewA8B;
@@ -69,7 +68,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected CheckBox chkGeneratePayZero;
         protected CheckBox chkExclude21;
         protected HtmlTable tableBatch;
-        protected DropDownList ddlBatchIndi;
         protected CheckBox chkIsNegative;
         protected DropDownList ddlNameofCpf;
         protected LinkButton btnDetailMessage;

@@ -4,9 +4,7 @@ using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data;
 using System.Text;
-using Lorrerex.eSolution.Shared.Base;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.CommonUtil;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

@@ -62,10 +62,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected Label lblTotalCount;
         protected HiddenField hidSubmitType;
         private int Count;
-        private string sCompanyCode;
-        private CommonClass item;
-        public string IsSupp;
-        private string ApiType;
         private bool corpassFlag;
 
         private static IEpayroll.ApexApiInterface _apexApiInterface;

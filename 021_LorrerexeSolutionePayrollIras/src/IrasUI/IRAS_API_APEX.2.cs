@@ -29,12 +29,11 @@ using IEpayroll;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class IRAS_API_APEX : Adapters.EPayrollBasePage
+    public partial class IRAS_API_APEX : Core.EPayrollBasePage
     {
         private string sFormat = string.Empty;
         public string SubmissionType = "";
 
-        private int Count = 0;
         private string sCompnayCode = string.Empty;
         private string sYear = string.Empty;
 
@@ -150,7 +149,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
         string ApiType = string.Empty;
 
-        bool corpassFlag = false;
 
     }
 }

@@ -14,7 +14,6 @@ using IEpayroll;
 using Lorrerex.eSolution.ePayroll.Iras.IrasApiService;
 using Lorrerex.Solution.Model;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.VO;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

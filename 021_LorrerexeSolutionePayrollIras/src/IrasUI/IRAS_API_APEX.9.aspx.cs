@@ -8,38 +8,16 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.IrasApiService;
-using DBUtil;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     public partial class IRAS_API_APEX : EPayrollBasePage
     {
-        protected CheckBox chkIR8A;
-        protected CheckBox chkIR8S;
-        protected CheckBox chkA8A;
-        protected CheckBox chkA8B;
-        protected CheckBox chkSupp;
         protected CheckBox chkGeneratePayZero;
         protected CheckBox chkExclude21;
-        protected DropDownList ddlBatchIndi;
-        private int Count;
-        private string sCompanyCode;
-        StringBuilder sbErrLog;
-        CommonClass item;
-        int iZeroCount;
 
-        string Api_A8A;
-        string Api_A8B;
-        string Api_IR8A;
-        string Api_IR8S;
-        string Api_SUPP;
 
-        string Api_A8A_All;
-        string Api_A8B_All;
-        string Api_IR8A_All;
-        string Api_IR8S_All;
-        string Api_SUPP_All;
 
         protected void GetBatchEmployeeForAPI()
         {

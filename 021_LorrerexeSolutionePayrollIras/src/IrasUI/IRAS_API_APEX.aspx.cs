@@ -15,81 +15,31 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     public partial class IRAS_API_APEX : EPayrollBasePage
     {
-        private static IEpayroll.ApexApiInterface _apexApiInterface;
         private LoginToken loginToken;
         private PayrollToken ePayrollToken;
 
         protected HtmlForm form1;
         protected ScriptManager scriptmanger1;
         protected UpdatePanel updatepanel1;
-        protected HtmlInputHidden hidApiRefresh;
-        protected HtmlInputHidden BlockSubmit;
         protected HtmlInputHidden TokenValue;
-        protected HtmlInputHidden hidIsProduction;
-        protected HtmlInputHidden hidByPass;
-        protected HtmlInputHidden hidProxyUrl;
         protected Label lblHeader;
-        protected Label lblApiUrl;
         protected DropDownList ddlCompanyCodeByRcbNo;
         protected Label lblIdOfPerson;
-        protected CheckBox chkByTaxAgent;
-        protected TextBox txtUserIC;
-        protected CheckBox chkIR8A;
         protected TextBox txtIR8A;
-        protected Label lblTotalIR8A;
-        protected Label lbl1;
-        protected LinkButton liViewIR8ASummary;
-        protected LinkButton liViewIR8A;
-        protected CheckBox chkIR8S;
         protected TextBox txtIR8S;
-        protected Label lblTotalIR8S;
-        protected Label lbl2;
-        protected LinkButton liViewIR8S;
-        protected CheckBox chkA8A;
         protected TextBox txtAppendix8A;
-        protected Label lblTotalA8A;
-        protected Label lbl3;
-        protected LinkButton liViewA8A;
-        protected CheckBox chkA8B;
         protected TextBox txtAppendix8B;
-        protected Label lblTotalA8B;
-        protected Label lbl4;
-        protected LinkButton liViewA8B;
-        protected CheckBox chkSupp;
         protected TextBox txtSupp;
-        protected Label lblTotalSupp;
-        protected Label lbl5;
-        protected LinkButton liViewSupp;
         protected HtmlGenericControl tableSubmittedBatch;
-        protected DropDownList ddlSubmittedBatch;
-        protected LinkButton btnSubmittedReportSummary;
-        protected LinkButton btnSubmittedIrasReport;
         protected HtmlGenericControl fieldGenerate;
-        protected CheckBox chkGeneratePayZero;
-        protected CheckBox chkExclude21;
         protected HtmlTable tableBatch;
-        protected DropDownList ddlBatchIndi;
         protected CheckBox chkIsNegative;
         protected DropDownList ddlNameofCpf;
         protected LinkButton btnDetailMessage;
-        protected HtmlGenericControl fieldProxy;
         protected HtmlTable table1;
-        protected TextBox txtProxyDomain;
-        protected TextBox txtProxyUser;
-        protected TextBox txtProxyPassword;
         protected HtmlTable tableGenerate;
-        protected Button btnGenerate;
-        protected HtmlTableCell tdCorpPass;
-        protected Button btnCorPass;
-        protected Label lblStep2;
-        protected Button btnValidate;
-        protected Label lblStep4;
-        protected Button btnSubmit;
-        protected Label lblCorpPassExpired;
         protected Label lblCountExpired;
-        protected Label lblTotalCount;
         protected Button btnLoadCallBack;
-        protected HiddenField hidSubmitType;
 
         private string SESSION_SelectedCompanyCode
         {

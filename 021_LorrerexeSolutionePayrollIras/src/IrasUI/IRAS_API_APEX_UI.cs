@@ -8,7 +8,6 @@ using System.Text;
 using Lorrerex.WebUtil;
 using System.Web.UI.HtmlControls;
 using System.Data;
-using eSolutionDataAccess;
 using System.ServiceModel;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

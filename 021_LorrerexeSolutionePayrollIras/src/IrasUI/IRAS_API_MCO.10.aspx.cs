@@ -12,7 +12,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Iras.IrasApiService;
-using Lorrerex.eSolution.ePayroll.Iras.LorrerexIrasService;
 using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;

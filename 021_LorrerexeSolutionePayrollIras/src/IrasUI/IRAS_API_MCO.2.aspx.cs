@@ -17,7 +17,7 @@ using corppass_dist;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class IRAS_API_MCO : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class IRAS_API_MCO : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region "Function"
 

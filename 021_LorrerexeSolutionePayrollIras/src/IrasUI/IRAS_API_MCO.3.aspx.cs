@@ -12,11 +12,8 @@ using System.Text;
 using System.Drawing;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using Lorrerex.Blf;
 using Lorrerex.DbUtil;
-using EO.Pdf;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.Common;
 using System.Data.OleDb;
 using Lorrerex.Solution.Common;
 using FlexCel.Core;
@@ -24,7 +21,6 @@ using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Iras.IrasApiService;
-using Lorrerex.eSolution.ePayroll.Iras.ApiLHDN;
 using Newtonsoft.Json.Linq;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

@@ -14,15 +14,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
     {
         protected System.Web.UI.WebControls.TextBox txtAppendix8A;
         protected System.Web.UI.WebControls.DropDownList ddlBatchIndi;
-        private string sFormat;
-        private int Count = 0;
-        private string sYear = null;
-        private bool bResult;
-        CommonClass item = null;
-        private List<StringBuilder> sbList;
-        List<string> fileNameLsit;
-        private string Api_A8A = "";
-        private string Api_A8A_All = "";
 
         #region Appendix 8A
         /// <summary>

@@ -11,7 +11,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class IRAS_API_MCO : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class IRAS_API_MCO : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         //<Functions>
         bool GetAppendix8BE2015(Lorrerex.eSolution.ePayroll.Adapters.CommonClass item, DataTable dtIrasData = null, DataTable dtIrasDataEmpNo = null)

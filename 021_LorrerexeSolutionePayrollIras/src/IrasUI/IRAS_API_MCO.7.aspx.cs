@@ -11,52 +11,21 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.eSolution.Class;
 
-using Lorrerex.WebUtil.WebControl;
 using EO.Web;
 using MsgBox = Lorrerex.WebUtil.MsgBox;
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     public partial class IRAS_API_MCO : EPayrollBasePage
     {
-        private int Count = 0;
-        private CommonClass item;
 
         #region Section Add
 
-        decimal sum1 = 0;
-        decimal sum2 = 0;
-        decimal sum3 = 0;
-        decimal sum4 = 0;
 
-        decimal item18 = 0;
-        decimal item19 = 0;
-        decimal item20 = 0;
-        decimal item21 = 0;
-        decimal item33 = 0;
-        decimal item34 = 0;
-        decimal item35 = 0;
-        decimal item36 = 0;
-        decimal item37 = 0;
-        decimal item38 = 0;
-        decimal item50 = 0;
-        decimal item51 = 0;
-        decimal item52 = 0;
-        decimal item53 = 0;
-        decimal item54 = 0;
-        decimal item55 = 0;
-        decimal ERISitem19 = 0;
-        decimal ERISitem20 = 0;
-        decimal ERISitem21 = 0;
-        decimal ERISitem22 = 0;
-        decimal ERISitem23 = 0;
-        decimal ERISitem24 = 0;
         #endregion
         #region Private Funtion
 
         #region Section A
 
-        protected int[] sizeTotal = new int[] { 19, 2, 2, 2, 5, 2, 2 };  //0-6(end) in total
-        protected int[] Size = new int[] { 18, 9, 9, 9, 5, 5, 5, 5, 2, 5, 2, 2 };//0-11(end)
 
         protected void SectionA(IRAS_eSubmission adt, DataRow mainrow, DataRow itemrow, StringBuilder sb, bool IsNegative, string companyname, ref int s, ref int e)
         {
@@ -261,8 +230,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// The B, C and D layouts add one extra line field and one extra total field to the Section
         /// A widths. The first twelve entries of SizeB equal Size.
         /// </summary>
-        protected int[] sizeTotalB = new int[] { 19, 2, 2, 2, 5, 2, 2, 2 };  //0-7(end) in total
-        protected int[] SizeB = new int[] { 18, 9, 9, 9, 5, 5, 5, 5, 2, 5, 2, 2, 2 };//0-12(end)
 
         protected void SectionB(IRAS_eSubmission adt, DataRow mainrow, DataRow itemrow, StringBuilder sb, bool IsNegative, string companyname, ref int s, ref int e)
         {

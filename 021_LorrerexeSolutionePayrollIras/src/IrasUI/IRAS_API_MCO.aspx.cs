@@ -44,7 +44,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected Label lbl2;
         protected LinkButton liViewIR8S;
         protected CheckBox chkA8A;
-        protected TextBox txtAppendix8A;
         protected Label lblTotalA8A;
         protected Label lbl3;
         protected LinkButton liViewA8A;
@@ -66,7 +65,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected CheckBox chkGeneratePayZero;
         protected CheckBox chkExclude21;
         protected HtmlTable tableBatch;
-        protected DropDownList ddlBatchIndi;
         protected CheckBox chkIsNegative;
         protected DropDownList ddlNameofCpf;
         protected LinkButton btnDetailMessage;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

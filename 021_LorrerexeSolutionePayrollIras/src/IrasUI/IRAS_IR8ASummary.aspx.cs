@@ -69,13 +69,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // the loop.
                 if (!adapter.LoadCompanyByUEN(ref DbConn, false, ref compTable, PayrollSession.CompanyRegistrationNumber))
                 {
-                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
                 if (compTable == null || compTable.Rows.Count == 0)
                 {
-                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Error, "Company code not found in UNE " + PayrollSession.CompanyRegistrationNumber);
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, "Company code not found in UNE " + PayrollSession.CompanyRegistrationNumber);
                     CloseDB();
                     return null;
                 }

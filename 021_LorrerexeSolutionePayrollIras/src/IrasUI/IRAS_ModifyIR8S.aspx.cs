@@ -11,7 +11,6 @@ using System.Web.UI.HtmlControls;
 
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Iras.IrasUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Globalization;
 

@@ -9,9 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Bean;
-using AdapterMessages_Client;
-using PayrollBasePage = Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage;
+using PayrollBasePage = Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage;
 using PayrollSession = Lorrerex.eSolution.ePayroll.Adapters.PayrollSession;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

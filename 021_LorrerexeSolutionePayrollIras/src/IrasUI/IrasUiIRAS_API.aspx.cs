@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Iras.IrasUiPayroll;
 using Lorrerex.PayrollCore;
 
 

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using EO.Web;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Process;
 
@@ -41,14 +41,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // show error message
             if (Session["error-message-process"] != null && Session["error-message-process"].ToString() != string.Empty)
             {
-                MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Error, Session["error-message-process"].ToString());
+                MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, Session["error-message-process"].ToString());
                 Session["error-message-process"] = null;
             }
 
             // show success message
             if (Session["success-process"] != null && Session["success-process"].ToString() == "1")
             {
-                MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage.MessageIcon.Success, "Done process");
+                MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Success, "Done process");
                 Session["success-process"] = null;
             }
         }

@@ -11,7 +11,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Api;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.DA;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 using Newtonsoft.Json;

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
-using DbUtil = Lorrerex.eSolution.Class.DbUtil;
 
 #endregion
 

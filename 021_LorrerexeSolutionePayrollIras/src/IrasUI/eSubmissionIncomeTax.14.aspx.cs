@@ -105,29 +105,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         decimal MOA346 = 0;
         decimal MOA347 = 0;
         decimal MOA348 = 0;
-        decimal MOA730 = 0;
-        decimal MOA731 = 0;
-        decimal MOA732 = 0;
-        decimal MOA710 = 0;
-        decimal MOA711 = 0;
-        decimal MOA712 = 0;
-        decimal MOA713 = 0;
-        decimal MOA714 = 0;
-        decimal MOA715 = 0;
-        decimal MOA716 = 0;
-        decimal MOA717 = 0;
-        decimal MOA718 = 0;
-        decimal MOA719 = 0;
-        decimal MOA720 = 0;
-        decimal MOA721 = 0;
-        decimal MOA722 = 0;
-        decimal MOA723 = 0;
-        decimal MOA724 = 0;
-        decimal MOA725 = 0;
-        decimal MOA726 = 0;
-        decimal MOA727 = 0;
-        decimal MOA728 = 0;
-        decimal MOA729 = 0;
 
         /// <summary>
         /// Accumulates the appendix 8B trailer totals. Each call to Sum adds one record's amounts,

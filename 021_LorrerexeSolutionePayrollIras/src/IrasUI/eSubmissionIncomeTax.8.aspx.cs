@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using ACE.Localization;
 using Lorrerex.eSolution.Class;
 using System.Text;
 using Lorrerex.DataUtil;

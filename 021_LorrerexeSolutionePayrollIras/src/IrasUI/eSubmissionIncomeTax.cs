@@ -10,17 +10,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;
-using Class.EPiStatus;
-using Class.PaymentModeStatus;
-using OMControl.DataSetClass.OM;
-using OMControl.ObjectClass.OM.System;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.Payroll.Control.DAC;
 using Lorrerex.WebUtil;
-using TSS.Shared.Domain.Utils;
-using WebStream.Util;
-using TSPayCore.Tax.IncomeTaxClient;
-using TSPayCore.Tax.IncomeTax.Domain.DTO;
 
 #endregion
 

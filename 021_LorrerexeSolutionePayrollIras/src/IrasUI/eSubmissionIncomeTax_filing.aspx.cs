@@ -13,19 +13,16 @@ using ObjectLayer;
 using Lorrerex.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Adapters;
-using Excels;
 using Lorrerex.Misc;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;
-using Excel = FlexCel.XlsAdapter.ExcelFile;
+using Excel = FlexCel.Core.ExcelFile;
 using System.Security.Cryptography.X509Certificates;
 using Lorrerex.DataUtil;
-using WordToPDFServiceReference;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
-    public partial class eSubmissionIncomeTax : Lorrerex.eSolution.ePayroll.Adapters.EPayrollBasePage
+    public partial class eSubmissionIncomeTax : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         private string WriteXML(DataSet dsResult)
         {

@@ -13,14 +13,12 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Iras;
 using ObjectLayer;
-using ePayrollWebUtil;
 using System.IO;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Pdf;
-using eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {

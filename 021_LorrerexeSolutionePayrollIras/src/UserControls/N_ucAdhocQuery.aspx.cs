@@ -12,7 +12,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.BO;
 

@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.Sql;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using RestSharp;
 using System.Xml.Serialization;
 using Lorrerex.eSolution.ePayroll.Adapters;

@@ -5,12 +5,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using FlexCel.Core;
 using FlexCel.Report;
-using AdaptationLayer;
 using ObjectLayer;
 using FlexCel.AspNet;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Support;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
