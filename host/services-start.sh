@@ -14,7 +14,7 @@ export MONO_IOMAP=all
 nohup mono --debug "$exe" >host/run/services.log 2>&1 &
 pid=$!
 echo $pid >host/run/services.pid
-for i in $(seq 1 180); do
+for i in $(seq 1 300); do
     grep -q '^ready:' host/run/services.log && break
     if ! kill -0 $pid 2>/dev/null; then
         cat host/run/services.log
@@ -23,7 +23,7 @@ for i in $(seq 1 180); do
     fi
     sleep 1
 done
-if ! curl -s -o /dev/null http://127.0.0.1:8733/ePayroll/; then
+if ! curl -s --max-time 10 -o /dev/null http://127.0.0.1:8733/ePayroll/; then
     cat host/run/services.log
     echo "The services do not answer on 127.0.0.1:8733"
     kill $pid
