@@ -1,3 +1,4 @@
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     using System;

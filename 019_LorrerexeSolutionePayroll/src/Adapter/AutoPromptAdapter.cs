@@ -12,6 +12,7 @@ using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Diagnostics;
 using Aspose.Cells;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

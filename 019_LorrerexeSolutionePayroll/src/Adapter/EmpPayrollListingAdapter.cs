@@ -6,6 +6,7 @@ using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Web.UI;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

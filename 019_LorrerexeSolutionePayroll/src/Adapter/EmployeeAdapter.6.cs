@@ -3,7 +3,6 @@ using System.Data;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
-using Microsoft.SqlServer.Management.Smo;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc.Utils;
 using Lorrerex.PayrollCore.Lib;
+using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Microsoft.SqlServer.Management.Smo;
-using Microsoft.SqlServer.Management.Common;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.EmployeeService;

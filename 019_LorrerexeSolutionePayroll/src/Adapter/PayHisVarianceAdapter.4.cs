@@ -8,8 +8,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using BankFormatGenerator = Lorrerex.eSolution.ePayroll.Bank.BankFormatGenerator;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

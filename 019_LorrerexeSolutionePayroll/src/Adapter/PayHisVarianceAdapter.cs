@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Misc.Api;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -10,6 +10,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.Solution.Shared.Common;
 using System.Web;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     public partial class PayhistoryAdapter

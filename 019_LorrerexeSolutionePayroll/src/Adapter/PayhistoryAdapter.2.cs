@@ -19,6 +19,7 @@ using Lorrerex.Solution.Shared.Universal;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using System.Linq;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

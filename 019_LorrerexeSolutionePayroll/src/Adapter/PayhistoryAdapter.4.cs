@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     using System;

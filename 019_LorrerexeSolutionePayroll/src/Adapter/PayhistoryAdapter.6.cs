@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

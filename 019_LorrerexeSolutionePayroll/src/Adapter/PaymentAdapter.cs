@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Adapter ;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

@@ -18,6 +18,7 @@ using System.Web.UI.WebControls;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using WebControl = System.Web.UI.WebControls.WebControl;
     public class ReportFlexAdapter
     {
         protected string sErrMsg;

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -7,6 +7,7 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.BO;
 
 using Lorrerex.eSolution.ePayroll.Class;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
-using Microsoft.SqlServer.Management.Smo;
 using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

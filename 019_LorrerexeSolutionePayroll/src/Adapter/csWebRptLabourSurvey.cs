@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using FlexCel.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.Class;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

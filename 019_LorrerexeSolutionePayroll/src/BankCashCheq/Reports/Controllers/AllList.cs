@@ -4,8 +4,6 @@ using Lorrerex.WebUtil;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using System.Data.Common;
-using Microsoft.SqlServer.Management.Smo;
-using Microsoft.SqlServer.Management.Common;
 using System.Data.Sql;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.DbUtil;

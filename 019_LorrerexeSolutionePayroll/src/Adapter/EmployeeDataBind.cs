@@ -1,0 +1,22 @@
+using System;
+
+namespace Lorrerex.eSolution.ePayroll.Adapter
+{
+    /// <summary>
+    /// The employee filter of a page's employee list: company, year and its date range, the
+    /// session's ad-hoc (XQUERY) and role (UQUERY) clauses, and the chosen employee.
+    /// </summary>
+    public class EmployeeDataBind
+    {
+        public string COMPANYCODE { get; set; }
+        public int YEAR { get; set; }
+        public DateTime FROMDATE { get; set; }
+        public DateTime TODATE { get; set; }
+        public string XQUERY { get; set; }
+        public string UQUERY { get; set; }
+        public string SHOW_DDL { get; set; }
+        public string ISRESTRICTUSER { get; set; }
+        public string USERID { get; set; }
+        public string EMPNO { get; set; }
+    }
+}
