@@ -401,7 +401,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.EmployeeService {
             return base.Channel.GetEmpByEmpNo(param, accessTokenDB);
         }
         
-        public bool GenerateEmpProsData(Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans, bool bIsEncryptData, Lorrerex.eSolution.Class.TransfersItem item) {
+        public bool GenerateEmpProsData(Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans, bool bIsEncryptData, Lorrerex.eSolution.ePayroll.BO.TransferItem item) {
             return base.Channel.GenerateEmpProsData(DbConn, bWithTrans, bIsEncryptData, item);
         }
         

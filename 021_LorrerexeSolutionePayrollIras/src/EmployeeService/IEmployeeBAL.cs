@@ -288,7 +288,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.EmployeeService {
         System.Data.DataSet GetEmpByEmpNo(System.Collections.Generic.Dictionary<string, object> param, Lorrerex.eSolution.ePayroll.BO.AccessTokenDB accessTokenDB);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEmployeeBAL/GenerateEmpProsData", ReplyAction="http://tempuri.org/IEmployeeBAL/GenerateEmpProsDataResponse")]
-        bool GenerateEmpProsData(Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans, bool bIsEncryptData, Lorrerex.eSolution.Class.TransfersItem item);
+        bool GenerateEmpProsData(Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans, bool bIsEncryptData, Lorrerex.eSolution.ePayroll.BO.TransferItem item);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IEmployeeBAL/GetPayGroupEndDate", ReplyAction="http://tempuri.org/IEmployeeBAL/GetPayGroupEndDateResponse")]
         System.DateTime GetPayGroupEndDate(Lorrerex.eSolution.ePayroll.BO.Employee obj, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken);

@@ -16,7 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
     public partial class IRAS_API_MCO : EPayrollBasePage
     {
         //Description: Genarate IR8A Form extract data from DB
-        private bool GetIR8A2015(Payroll item, DataTable dtSummary=null,DataTable dtIrasData=null,DataTable dtIrasDataEmpNo=null)
+        private bool GetIR8A2015(CommonClass item, DataTable dtSummary=null,DataTable dtIrasData=null,DataTable dtIrasDataEmpNo=null)
         {
             item.sEmployeeList = Api_IR8A_All;
             item.sEmp2 = Api_IR8A_All;

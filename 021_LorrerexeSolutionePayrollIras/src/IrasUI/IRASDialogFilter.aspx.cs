@@ -17,10 +17,6 @@ using FlexCel.Core;
 using FlexCel.Report;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Azure.Security.KeyVault.Secrets;
-using Azure.Identity;
-using Azure;
-using Azure.Core;
 using System.Data.SqlClient;
 #endregion
 
