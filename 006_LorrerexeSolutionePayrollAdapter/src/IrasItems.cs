@@ -223,6 +223,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     }
 
     /// <summary>
+    /// The selection of an IR21 appendix report: company, year and last year, and the employee lists
+    /// (the IN list and the one for the stored procedures).
+    /// </summary>
+    public class IR21ReportParameter
+    {
+        public string COMPANYCODE { get; set; } = string.Empty;
+        public string YEAR { get; set; } = string.Empty;
+        public string LAST_YEAR { get; set; } = string.Empty;
+        public string EMPLOYEE { get; set; } = string.Empty;
+        public string EMPLOYEESP { get; set; } = string.Empty;
+    }
+
+    /// <summary>
     /// One IR21 employment record (cessation, departure, last salary, tax clearance amounts).
     /// </summary>
     public class IR21EmploymentRecordItem

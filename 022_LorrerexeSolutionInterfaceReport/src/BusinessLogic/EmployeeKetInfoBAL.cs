@@ -6,7 +6,6 @@ using System.Data;
 using Lorrerex.eSolution.InterfaceReport.DataAccess.KET;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer;
 using Code = Lorrerex.eSolution.InterfaceReport.BusinessLogic.KETObjectLayer.Code;
 using DataAccess;
