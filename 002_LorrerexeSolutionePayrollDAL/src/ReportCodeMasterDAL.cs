@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// or an employee column) with its description, report header, data type, code type (TRX pay
     /// items, EMP employee columns, ...) and whether it is in use (ISUSING "1").
     /// </summary>
-    public class ReportCodeMasterDAL
+    public partial class ReportCodeMasterDAL
     {
         public const string tablename = "REPORTCODE_M";
         public ReportCodeMasterDAL() { }

@@ -10,7 +10,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// Data access for REPORTDETAIL, the fields (columns, conditions, headers) of the report
     /// writer's reports in REPORTMAIN.
     /// </summary>
-    public class ReportDetailDAL
+    public partial class ReportDetailDAL
     {
         public const string tablename = "REPORTDETAIL";
         public ReportDetailDAL() { }

@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// description, type, shared flag, selection, preview filter (FPERIODFROM, FPERIODTO, FCYCLE)
     /// and, for query-expert reports, the query string.
     /// </summary>
-    public class ReportMainDAL
+    public partial class ReportMainDAL
     {
         public const string tablename = "REPORTMAIN";
         public ReportMainDAL() { }

@@ -866,13 +866,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// Removes all department links for the user in one statement. Running it for a user with
-        /// no links affects no rows and does not raise an error.
+        /// Removes all department links for the user in one statement and returns the links it
+        /// removed. Running it for a user with no links affects no rows and does not raise an error.
         /// </summary>
-        public void DeleteUserDepartment(string UserID, DbConnect dbconn)
+        public DataTable DeleteUserDepartment(string UserID, DbConnect dbconn)
         {
             string sqlstr = "DELETE USER_DEPARTMENT WHERE USERID =@USERID";
             sqlstr = sqlstr.Replace("@", dbconn.ParamSyntax);
+            DataTable dt = new DataTable();
 
             param = new Dictionary<string, object>
             {
@@ -880,6 +881,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
             try
             {
+                dbconn.FillTable("SELECT * FROM USER_DEPARTMENT WHERE USERID =@USERID".Replace("@", dbconn.ParamSyntax), dbconn.dbTrans, dt, param);
                 dbconn.ExecuteNonQuery(sqlstr, dbconn.dbTrans, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -892,6 +894,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 param = null;
             }
+            return dt;
         }
 
         /// <summary>

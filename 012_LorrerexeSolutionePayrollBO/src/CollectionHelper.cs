@@ -8,9 +8,9 @@ namespace Lorrerex.eSolution.ePayroll.BO
     /// </summary>
     public static class CollectionHelper
     {
-        public static IList<T> ConvertTo<T>(DataTable table) where T : new()
+        public static List<T> ConvertTo<T>(DataTable table) where T : new()
         {
-            return ObjectModelCollectionHelper.ConvertTo<T>(table);
+            return (List<T>)ObjectModelCollectionHelper.ConvertTo<T>(table);
         }
 
         public static DataTable ConvertTo<T>(IList<T> list)

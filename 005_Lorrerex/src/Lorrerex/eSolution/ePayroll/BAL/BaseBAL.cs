@@ -130,6 +130,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             zo.OpenConnection(dbToken);
         }
 
+        /// <summary>
+        /// The connection for the caller's token: the injected one, else a new one opened on the
+        /// company's DbToken, with the token's encryption setting.
+        /// </summary>
+        protected DbConnect InitConnection(AccessToken accesstoken)
+        {
+            if (zo == null)
+                OpenDB(MiscBAL.initsqlserverDbToken(accesstoken));
+            zo.IsEncrypt = accesstoken.IsEncrypt;
+            return zo;
+        }
+
 
         protected void CloseDB()
         {

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+
+namespace Lorrerex.eSolution.ePayroll.DAL
+{
+    /// <summary>
+    /// REPORTCODE_M members the query expert (ReportMainBAL, ReportDetailBAL) uses.
+    /// </summary>
+    public partial class ReportCodeMasterDAL
+    {
+        private DataTable FillQuery(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        /// <summary>
+        /// The code type of the column of the table, or "" when the code master lacks it.
+        /// </summary>
+        public string GetCodeTypeByColumnName(ReportCodeM obj, DbConnect dbconn)
+        {
+            DataTable dt = FillQuery("SELECT CODETYPE FROM REPORTCODE_M WHERE CODE = @CODE AND TABLENAME = @TABLENAME", new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "CODE", obj.COLUMNNAME}, {dbconn.ParamSyntax + "TABLENAME", obj.TABLENAME}
+            }, dbconn);
+            return dt.Rows.Count > 0 ? dt.Rows[0]["CODETYPE"].ToString().Trim() : string.Empty;
+        }
+
+        /// <summary>
+        /// The fields of the query-expert report iExpertId with their code master row.
+        /// </summary>
+        public DataTable GetQueryExpertReportCodeM(string iExpertId, DbConnect dbconn)
+        {
+            return FillQuery("SELECT D.*, M.DATATYPE, M.DESCRIPTION FROM REPORTDETAIL D LEFT JOIN REPORTCODE_M M ON M.CODE = D.COLUMNNAME AND M.TABLENAME = D.TABLENAME WHERE D.REPORTID = @REPORTID ORDER BY D.FIELDID",
+                new Dictionary<string, object>{ {dbconn.ParamSyntax + "REPORTID", iExpertId} }, dbconn);
+        }
+
+        /// <summary>
+        /// The in-use fields of the table obj.TABLENAME (all tables when empty).
+        /// </summary>
+        public DataTable GetQueryExpertReportCodeMbyTable(ReportCodeM obj, DbConnect dbconn)
+        {
+            return FillQuery("SELECT ID, CODE, HEADER, TABLENAME, DATATYPE, DISPLAY FROM REPORTCODE_M WHERE ISUSING = '1' AND (@TABLENAME = '' OR TABLENAME = @TABLENAME) ORDER BY HEADER",
+                new Dictionary<string, object>{ {dbconn.ParamSyntax + "TABLENAME", obj.TABLENAME ?? string.Empty} }, dbconn);
+        }
+
+        /// <summary>
+        /// The user's reports of the type obj.REPORTYTPE, with the shared ones.
+        /// </summary>
+        public DataTable GetQueryListByUserID(ReportCodeM obj, DbConnect dbconn)
+        {
+            return FillQuery("SELECT REPORTNAME, REPORTDESCR, REPORTID, ISSHARED, QUERYSTRING, USERID FROM REPORTMAIN WHERE REPORTTYPE = @REPORTTYPE AND (USERID = @USERID OR ISSHARED = '1') ORDER BY REPORTNAME",
+                new Dictionary<string, object>{ {dbconn.ParamSyntax + "REPORTTYPE", obj.REPORTYTPE}, {dbconn.ParamSyntax + "USERID", obj.USERID} }, dbconn);
+        }
+
+        /// <summary>
+        /// Query-expert rows saved before the code type was kept take it from the code master.
+        /// </summary>
+        public void FixedNewQueryExpertDataFromOldQueryExpert(DbConnect dbconn)
+        {
+            string strSQL = "UPDATE REPORTDETAIL SET CODETYPE = (SELECT TOP 1 M.CODETYPE FROM REPORTCODE_M M WHERE M.CODE = REPORTDETAIL.COLUMNNAME) WHERE ISNULL(CODETYPE, '') = ''";
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+    }
+}
