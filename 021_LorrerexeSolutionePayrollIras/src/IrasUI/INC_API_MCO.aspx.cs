@@ -661,37 +661,37 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // The gratuity, notice-pay, ex-gratia and other lump sums are kept as one
                     // amount. That amount feeds both the "others" total and the indicator at 385
                     // and the field at 472.
-                    decimal decCalcExGra = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GRATUITY_AMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["NOTICEPAY_AMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EX_GRATIA_AMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERS_AMT"]), 3);
+                    decimal decCalcExGra = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GRATUITY_AMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["NOTICEPAY_AMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EX_GRATIA_AMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERS_AMT"]), 3);
 
                     // The "others" total is built from items rounded to 3 places and is then
                     // rounded to whole dollars at 601. The same rounded figure is written at 337,
                     // added to TotalSalary, and summed into the trailer, so all three agree.
-                    decimal decCalcOthers = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3) +
+                    decimal decCalcOthers = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3) +
                                             decCalcExGra +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 3) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 3)+
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"].ToString()!=string.Empty ? dtRows[0]["PROFIT"].ToString().Trim():"0"),3)+
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["AG"].ToString() != string.Empty ? dtRows[0]["AG"].ToString().Trim() : "0"), 3);
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 3) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 3)+
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"].ToString()!=string.Empty ? dtRows[0]["PROFIT"].ToString().Trim():"0"),3)+
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["AG"].ToString() != string.Empty ? dtRows[0]["AG"].ToString().Trim() : "0"), 3);
 
-                    decCalcOthers = Adapter.RoundNumber(decCalcOthers, 0);
+                    decCalcOthers = CommonAdapter.RoundNumber(decCalcOthers, 0);
 
                     // TotalSalary is the sum of salary, bonus, director fee and the "others"
                     // total, each rounded to whole dollars. Example: 30000 + 5000 + 0 + 1200 =
                     // 36200, written at 263-271 and added to sumTotalIncome.
-                    decimal TotalSalary = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0) +
-                                            Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0) +
+                    decimal TotalSalary = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0) +
+                                            CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0) +
                                             decCalcOthers;
 
-                    TotalSalary = Adapter.RoundNumber(TotalSalary, 0);
+                    TotalSalary = CommonAdapter.RoundNumber(TotalSalary, 0);
                     bool isDir = false;
 
                     // isDir decides two things for an employee with no NRIC: the ID type and
@@ -866,33 +866,33 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     line1.Append(irasSub.SpaceFill(255, 262, irasSub.GetDateTimeString(dr["DOB"].ToString().Trim())));
 
                     //Total Income
-                    line1.Append(irasSub.ZeroFill(263, 271, Adapter.RoundNumber(TotalSalary, 0).ToString(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(263, 271, CommonAdapter.RoundNumber(TotalSalary, 0).ToString(), true, isNegative));
 
                     line1.Append(irasSub.SpaceFill(272, 279, irasSub.GetDateTimeString(dr["FROMDATE"].ToString().Trim())));
                     line1.Append(irasSub.SpaceFill(280, 287, irasSub.GetDateTimeString(dr["TODATE"].ToString().Trim())));
 
-                    line1.Append(irasSub.ZeroFill(288, 292, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(288, 292, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1).ToString().Trim(), true, isNegative));
 
                     //CDAC, MBMF etc
-                    line1.Append(irasSub.ZeroFill(293, 297, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(293, 297, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1).ToString().Trim(), true, isNegative));
 
                     //CPF
-                    line1.Append(irasSub.ZeroFill(298, 304, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"].ToString().Trim()), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(298, 304, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"].ToString().Trim()), 0).ToString().Trim(), true, isNegative));
 
                     //LIPD
-                    line1.Append(irasSub.ZeroFill(305, 309, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["LIPD"]), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(305, 309, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["LIPD"]), 0).ToString().Trim(), true, isNegative));
 
                     //Total salary etc
-                    line1.Append(irasSub.ZeroFill(310, 318, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(310, 318, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0).ToString().Trim(), true, isNegative));
 
-                    line1.Append(irasSub.ZeroFill(319, 327, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(319, 327, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0).ToString().Trim(), true, isNegative));
 
-                    line1.Append(irasSub.ZeroFill(328, 336, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(328, 336, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0).ToString().Trim(), true, isNegative));
 
-                    line1.Append(irasSub.ZeroFill(337, 345, Adapter.RoundNumber(decCalcOthers, 0).ToString().ToString(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(337, 345, CommonAdapter.RoundNumber(decCalcOthers, 0).ToString().ToString(), true, isNegative));
 
                     //Profit
-                    line1.Append(irasSub.ZeroFill(346, 354, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT_BEFORE_2003"]), 0).ToString().Trim(), true, isNegative));
+                    line1.Append(irasSub.ZeroFill(346, 354, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT_BEFORE_2003"]), 0).ToString().Trim(), true, isNegative));
 
                     //Amount of employment income - exempt in IRAS tax
                     line1.Append(irasSub.ZeroFill(355, 363, dtRows[0]["EXEMPT_INCOME"].ToString().Trim(), true, isNegative));
@@ -1004,7 +1004,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     line1.Append(irasSub.SpaceFill(399, 399, ""));
                     // Commission start
-                    line1.Append(irasSub.ZeroFill(400, 410, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 3).ToString().Trim(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(400, 410, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 3).ToString().Trim(), 2, true, isNegative));
 
                     // Commission period and payment type are written only when a commission was
                     // paid.
@@ -1022,27 +1022,27 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
 
                     // Commission end
-                    line1.Append(irasSub.ZeroFill(428, 438, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(439, 449, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(450, 460, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(461, 471, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(428, 438, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(439, 449, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(450, 460, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(461, 471, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3).ToString(), 2, true, isNegative));
 
-                    line1.Append(irasSub.ZeroFill(472, 482, Adapter.RoundNumber(decCalcExGra, 3).ToString().Trim(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(472, 482, CommonAdapter.RoundNumber(decCalcExGra, 3).ToString().Trim(), 2, true, isNegative));
                     // Compensation is written only when the retrenchment scheme flag is Y.
                     // Otherwise the field is zero-filled empty.
                     if (sRetirementPaySchemeVoluntaryScheme == "Y")
                     {
-                        line1.Append(irasSub.ZeroFill(483, 493, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMPENSATION_AMT"]), 0).ToString(), 2, true, isNegative));
+                        line1.Append(irasSub.ZeroFill(483, 493, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMPENSATION_AMT"]), 0).ToString(), 2, true, isNegative));
                     }
                     else
                     {
                         line1.Append(irasSub.ZeroFill(483, 493, "", true, isNegative));
                     }
-                    line1.Append(irasSub.ZeroFill(494, 504, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_1"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(505, 515, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(516, 526, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 3).ToString(), 2, true, isNegative));
-                    line1.Append(irasSub.ZeroFill(527, 537, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 3).ToString(), 2, true, isNegative)); //Superannuation
-                    line1.Append(irasSub.ZeroFill(538, 548, Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(494, 504, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_1"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(505, 515, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(516, 526, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 3).ToString(), 2, true, isNegative));
+                    line1.Append(irasSub.ZeroFill(527, 537, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 3).ToString(), 2, true, isNegative)); //Superannuation
+                    line1.Append(irasSub.ZeroFill(538, 548, CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"]), 3).ToString(), 2, true, isNegative));
 
 
                     if (Convert.ToDecimal(dtRows[0]["AG"]) != Convert.ToDecimal(0))
@@ -1144,20 +1144,20 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     else line1.Append("\r\n");
 
 
-                    sumTotalIncome = sumTotalIncome + Adapter.RoundNumber(TotalSalary, 0);
-                    sumGROSSWAGE = sumGROSSWAGE + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0);
-                    sumBONUS = sumBONUS + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0);
-                    sumDIRECTORFEE = sumDIRECTORFEE + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0);
-                    sumOTHERS = sumOTHERS + Adapter.RoundNumber(decCalcOthers, 0);
-                    sumExempInc = sumExempInc + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EXEMPT_INCOME"]), 0);
-                    sumIncBorneER = sumIncBorneER + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["INC_BORNE_ER"]), 0);
-                    sumIncBorneEE = sumIncBorneEE + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["INC_BORNE_EE"]), 0);
-                    sumCPF = sumCPF + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"]), 0);
+                    sumTotalIncome = sumTotalIncome + CommonAdapter.RoundNumber(TotalSalary, 0);
+                    sumGROSSWAGE = sumGROSSWAGE + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0);
+                    sumBONUS = sumBONUS + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0);
+                    sumDIRECTORFEE = sumDIRECTORFEE + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0);
+                    sumOTHERS = sumOTHERS + CommonAdapter.RoundNumber(decCalcOthers, 0);
+                    sumExempInc = sumExempInc + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EXEMPT_INCOME"]), 0);
+                    sumIncBorneER = sumIncBorneER + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["INC_BORNE_ER"]), 0);
+                    sumIncBorneEE = sumIncBorneEE + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["INC_BORNE_EE"]), 0);
+                    sumCPF = sumCPF + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"]), 0);
                     // FUND1 and FUND2 keep one decimal place, unlike the other sums, which are
                     // whole dollars.
-                    sumDONATION = sumDONATION + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1);
-                    sumdtRows0LIPD = sumdtRows0LIPD + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["LIPD"]), 0);
-                    sumdtRows0FUND2 = sumdtRows0FUND2 + Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1);
+                    sumDONATION = sumDONATION + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1);
+                    sumdtRows0LIPD = sumdtRows0LIPD + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["LIPD"]), 0);
+                    sumdtRows0FUND2 = sumdtRows0FUND2 + CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1);
 
 
 
@@ -1184,14 +1184,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (sIdType == "6") sIdType = "PP";
                     drMBF["IDTYPE"] = sIdType;
                     drMBF["EMP_NO"] = dr["EMP_NO"].ToString().Trim();
-                    drMBF["SALARY"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0);
-                    drMBF["BONUS"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0);
-                    drMBF["DIRECTORFEE"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0);
-                    drMBF["OTHERS"] = Adapter.RoundNumber(decCalcOthers, 0);
-                    drMBF["CPF"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"]), 0);
-                    drMBF["DONATION"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1);
-                    drMBF["MBF"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1);
-                    drMBF["PROFIT"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT_BEFORE_2003"]), 0);
+                    drMBF["SALARY"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["GROSSWAGE"]), 0);
+                    drMBF["BONUS"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["BONUS"]), 0);
+                    drMBF["DIRECTORFEE"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["DIRECTORFEE"]), 0);
+                    drMBF["OTHERS"] = CommonAdapter.RoundNumber(decCalcOthers, 0);
+                    drMBF["CPF"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EECONTRIBUTE"]), 0);
+                    drMBF["DONATION"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND1"]), 1);
+                    drMBF["MBF"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND2"]), 1);
+                    drMBF["PROFIT"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT_BEFORE_2003"]), 0);
                     drMBF["HIRED_DATE"] = dr["HIRED_DATE"];
                     drMBF["TERMINATION_DATE"] = dr["TERMINATION_DATE"];
 
@@ -1218,18 +1218,18 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // The summary's other-item columns break down the "others" total. Each is
                     // rounded to whole dollars on its own, so they may not add up exactly to
                     // OTHERS.
-                    drMBF["OTHERS_ITEM_1"] = Adapter.RoundNumber(
-                                                Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3) +
-                                                Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3) +
-                                                Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3), 0);
-                    drMBF["OTHERS_ITEM_2"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 0);
-                    drMBF["OTHERS_ITEM_3"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 0);
-                    drMBF["OTHERS_ITEM_4"] = Adapter.RoundNumber(decCalcExGra, 0);
-                    drMBF["OTHERS_ITEM_5"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 0);
-                    drMBF["OTHERS_ITEM_6"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 0);
-                    drMBF["OTHERS_ITEM_7"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 0);
-                    drMBF["OTHERS_ITEM_8"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"].ToString() != string.Empty ? dtRows[0]["PROFIT"].ToString().Trim() : "0"), 0);
-                    drMBF["OTHERS_ITEM_9"] = Adapter.RoundNumber(Convert.ToDecimal(dtRows[0]["AG"].ToString() != string.Empty ? dtRows[0]["AG"].ToString().Trim() : "0"), 0);
+                    drMBF["OTHERS_ITEM_1"] = CommonAdapter.RoundNumber(
+                                                CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["TRANSAMT"]), 3) +
+                                                CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ENTERAMT"]), 3) +
+                                                CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["OTHERAMT"]), 3), 0);
+                    drMBF["OTHERS_ITEM_2"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["COMMISSIONAMT"]), 0);
+                    drMBF["OTHERS_ITEM_3"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PENSIONAMT"]), 0);
+                    drMBF["OTHERS_ITEM_4"] = CommonAdapter.RoundNumber(decCalcExGra, 0);
+                    drMBF["OTHERS_ITEM_5"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["ACCRUED_2"]), 0);
+                    drMBF["OTHERS_ITEM_6"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["FUND_PAID_EMPLOYER"]), 0);
+                    drMBF["OTHERS_ITEM_7"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["EREXCESSVOL"]), 0);
+                    drMBF["OTHERS_ITEM_8"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["PROFIT"].ToString() != string.Empty ? dtRows[0]["PROFIT"].ToString().Trim() : "0"), 0);
+                    drMBF["OTHERS_ITEM_9"] = CommonAdapter.RoundNumber(Convert.ToDecimal(dtRows[0]["AG"].ToString() != string.Empty ? dtRows[0]["AG"].ToString().Trim() : "0"), 0);
                     dtSummary.Rows.Add(drMBF);
                     // In the API format each employee also gets an ID row for the IR8A document.
                     if (sFormat.ToUpper() == "EINCOMETAXAPI")

@@ -25,6 +25,7 @@ using FlexCel.Pdf;
 using FlexCel.Report;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.Helper.Utilities;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

@@ -18,6 +18,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.Helper.Utilities;
 using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
 using Lorrerex.eSolution.ePayroll.DAL;
 

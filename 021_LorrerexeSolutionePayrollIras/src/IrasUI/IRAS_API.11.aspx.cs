@@ -515,6 +515,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
+        /// Adds one line for an error that belongs to no employee, for example "X : msg" followed by CRLF.
+        /// </summary>
+        protected void ErrorLog(ErrorModule m, string sMsg)
+        {
+            sbErrLog.Append(m.ToString() + " : " + sMsg);
+            sbErrLog.Append("\r\n");
+        }
+
+        /// <summary>
         /// Each entry has the form "Module : message! Empcode: X! SN" and is followed by a line
         /// break.
         /// </summary>

@@ -444,6 +444,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
+        /// Adds one line for an error that belongs to no employee, for example "X : msg" followed by CRLF.
+        /// </summary>
+        protected void ErrorLog(ErrorModule m, string sMsg)
+        {
+            sbErrLog.Append(m.ToString() + " : " + sMsg);
+            sbErrLog.Append("\r\n");
+        }
+
+        /// <summary>
         /// Adds one line per error, for example "X : msg! Empcode: E01! S1" followed by CRLF.
         /// </summary>
         protected void ErrorLog(ErrorModule m, string sMsg, string sEmpCode, string sSN)
