@@ -21,7 +21,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
 using ICSharpCode.SharpZipLib.Zip;
-using RestSharp;
 using System.Data.SqlClient;
 using FlexCel.Pdf;
 using Newtonsoft.Json;
