@@ -18,6 +18,7 @@ using System.Drawing;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// EMSGlobal ServiceLibrary
     /// </summary>

@@ -12,6 +12,7 @@ using Lorrerex.PayrollCore;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class EmployeeAdapter
     {
         public void LoadLatestRecordByEmpNoOrderByEffDateAndIDMCDAndInsert(string EmpNo, string ProfileEmpNO

@@ -11,6 +11,7 @@ using Lorrerex.Engine.Leave;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class EmployeeAdapter
     {

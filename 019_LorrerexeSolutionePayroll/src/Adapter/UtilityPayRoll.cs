@@ -10,6 +10,7 @@ using System.Data.Common;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class UtilityPayRoll
     {
 
