@@ -12,6 +12,7 @@ using System.Web.Configuration;
 using System.Security.Cryptography;
 
 using Lorrerex.WebUtil;
+using WebControl = Lorrerex.WebUtil.WebControl;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using ObjectLayer;
 
