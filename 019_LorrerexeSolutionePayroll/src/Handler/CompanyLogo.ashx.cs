@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.IO;
 
 namespace Lorrerex.eSolution.ePayroll.Handler
