@@ -391,6 +391,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
         #region #2 ErrorLog
 
+        /// <summary>
+        /// Adds one line for an error that belongs to no employee, for example "X : msg" followed by CRLF.
+        /// </summary>
+        protected void ErrorLog(ErrorModule m, string sMsg)
+        {
+            sbErrLog.Append(m.ToString() + " : " + sMsg);
+            sbErrLog.Append("\r\n");
+        }
+
         protected void ErrorLog(ErrorModule m, string sMsg, string sEmpCode, string sSN)
         {
             sbErrLog.Append(m.ToString() + " : " + sMsg + "! Empcode: " + sEmpCode + "! " + sSN);

@@ -813,6 +813,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
+        /// Adds one line for an error without a serial number, for example "X : msg! Empcode: HEADER" followed by CRLF.
+        /// </summary>
+        protected void ErrorLog(ErrorModule m, string sMsg, string sEmpCode)
+        {
+            sbErrLog.Append(m.ToString() + " : " + sMsg + "! Empcode: " + sEmpCode);
+            sbErrLog.Append("\r\n");
+        }
+
+        /// <summary>
         /// Each entry is one line, e.g. "&lt;module&gt; : &lt;message&gt;! Empcode: &lt;code&gt;!
         /// &lt;sSN&gt;", and the whole log is sent as ErrorLog.txt when a generator fails.
         /// </summary>

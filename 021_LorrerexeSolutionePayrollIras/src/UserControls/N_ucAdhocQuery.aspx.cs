@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
             {
                 Lorrerex.eSolution.ePayroll.Iras.EmployeeService.EmployeeBALClient empClient = new Lorrerex.eSolution.ePayroll.Iras.EmployeeService.EmployeeBALClient();
                 Period period = new Period();
-                Query query = new Query();
+                BO.Query query = new BO.Query();
                 Company company = new Company();
 
                 company.Code = PayrollSession.sCompanyCode;

@@ -11,6 +11,7 @@ using System.Data ;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.WebUtil;
+using WebControl = Lorrerex.WebUtil.WebControl;
 using Lorrerex.Misc;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
