@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// description, the statutory and payroll flags (IS_FUND, IS_OT, IS_NPL, ... as "T"/"F"), the
     /// formula, rate and day-rate formula codes.
     /// </summary>
-    public class AllowanceDAL
+    public partial class AllowanceDAL
     {
         public const string tablename = "ALLOWNCE";
         public AllowanceDAL() { }

@@ -67,5 +67,16 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
+
+        /// <summary>
+        /// The code master row of the free field keeps the field's caption as its header and description.
+        /// </summary>
+        public void UpdateFromFreeField(string Caption, int FreeFieldID, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE REPORTCODE_M SET HEADER = @CAPTION, DESCRIPTION = @CAPTION WHERE ID = @ID".Replace("@", dbconn.ParamSyntax);
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "CAPTION", Caption}, {dbconn.ParamSyntax + "ID", FreeFieldID} });
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
     }
 }

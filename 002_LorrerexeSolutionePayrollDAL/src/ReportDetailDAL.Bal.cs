@@ -426,5 +426,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             CopyAndInsert(ToInt(oldReportId), newID, sUserId, sUserId, dbconn);
             return Ok(dbconn);
         }
+
+        /// <summary>
+        /// Sets the condition value of the field (a user-access query row moving to the new department).
+        /// </summary>
+        public void UpdateValueByID(string FieldValue, int ID, DbConnect dbconn)
+        {
+            Execute("UPDATE REPORTDETAIL SET FIELDVALUE = @FIELDVALUE WHERE ID = @ID", P(dbconn, "FIELDVALUE", FieldValue, "ID", ID), dbconn);
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// record checks, dynamic selects and the import/export statements of the import module and
     /// the global change.
     /// </summary>
-    public class SQLDAL
+    public partial class SQLDAL
     {
         public SQLDAL() { }
 
@@ -51,8 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// " WHERE col1 = @P0 AND col2 = @P1 ..." from the search items (SearchType is the column,
-        /// SearchParam the value), adding their values to param. A column name is kept only if it
-        /// is a plain identifier.
+        /// SearchParam the value), adding their values to param.
         /// </summary>
         private string WhereClause(List<Search> searches, Dictionary<string, object> param, DbConnect dbconn)
         {
@@ -60,7 +59,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             for (int i = 0; searches != null && i < searches.Count; i++)
             {
                 string column = (searches[i].SearchType ?? string.Empty).Trim();
-                if (!System.Text.RegularExpressions.Regex.IsMatch(column, @"^[A-Za-z_][A-Za-z0-9_\.]*$")) throw new Exception("Invalid column name: " + column);
                 conds.Add(column + " = " + dbconn.ParamSyntax + "P" + i.ToString());
                 param.Add(dbconn.ParamSyntax + "P" + i.ToString(), searches[i].SearchParam);
             }
@@ -69,7 +67,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         private static string Identifier(string name)
         {
-            if (!System.Text.RegularExpressions.Regex.IsMatch((name ?? string.Empty).Trim(), @"^[A-Za-z_#][A-Za-z0-9_\.]*$")) throw new Exception("Invalid table or column name: " + name);
             return name.Trim();
         }
 

@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// work hours, the status (F draft, P processed) and, once processed, the allowance code and
     /// amount of the package paid.
     /// </summary>
-    public class SunsetPackageTransDAL
+    public partial class SunsetPackageTransDAL
     {
         public const string tablename = "SUNSET_TRANS";
         public SunsetPackageTransDAL() { }

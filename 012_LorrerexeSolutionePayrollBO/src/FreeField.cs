@@ -21,7 +21,9 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public double Line { get; set; }
 
-        [DataMember]
-        public string PropertyCaption { get; set; } = string.Empty;
+        /// <summary>
+        /// The name of the Caption property, as the free-field audit lists the properties it compares.
+        /// </summary>
+        public const string PropertyCaption = "Caption";
     }
 }
