@@ -68,7 +68,7 @@ namespace Lorrerex.PayrollCore.Core
         private bool _ISGETMTHCPF;
         private double _NWAGE;
         private double _NVCAMOUNT;
-        private bool _APPLYCEILING;
+        private bool _APPLYCEILING = true;
         private double _NYTDOWWAGE;
         private double _NCPFAWCEILING;
         private double _NYTDACTAWWAGE;
@@ -110,7 +110,7 @@ namespace Lorrerex.PayrollCore.Core
         private double _NCPF_EE;
         private double _NCPF_ER;
         private string _INCLUDEVOLUNTORY;
-        private int _LASTWEEK;
+        private int _LASTWEEK = 5;
         private string _VOLNTRY_DESC;
         private double _EE_VOLNTRY_FUND;
         private double _ER_VOLNTRY_FUND;
@@ -123,7 +123,7 @@ namespace Lorrerex.PayrollCore.Core
         private double _NTOTAL_RD;
         private double _NNPLFWL;
         private double _NEXRATE;
-        private double _NEXRATE_LOCAL;
+        private double _NEXRATE_LOCAL = 1.0;
         private double _NCONVERTFWL;
         private string _RENEWAL;
         private DateTime _EMP_PASS_EXPIRY;
@@ -155,7 +155,7 @@ namespace Lorrerex.PayrollCore.Core
         private bool _ISDAILYRATESTAFF;
         private double _NDAILYRATE;
         private double _NALLOWANCESUB_GRP;
-        private string _ANNUALCODE;
+        private string _ANNUALCODE = string.Empty;
         private double _EFFECTIVEBASESALARY;
         private double _HRSWORKPERDAY;
         private double _DAYWORKPERWEEK;
@@ -164,7 +164,7 @@ namespace Lorrerex.PayrollCore.Core
         private double _LASTMTHNDAYS;
         private double _HRSWORKPERYEAR;
         private double _NMONTHPERYEAR;
-        private int _SHF_AVG_MTH;
+        private int _SHF_AVG_MTH = 1;
         private double _SDF_FINAL;
         private double _FUND_CONTRIBUTE;
         private double _NBONUSAMT;
@@ -186,12 +186,12 @@ namespace Lorrerex.PayrollCore.Core
         private string _ADD_FUND;
         private string _IS_FIX_GRP;
         private string _CODE2;
-        private string _BUNIONCODE;
-        private string _LOCAL_CURR_CODE;
-        private string _TRANS_CURR_CODE;
-        private string _CUSTOMIZE_COMPANY;
-        private string _ACTUAL_FUND_LEVY;
-        private string _DEDUCT_FUND;
+        private string _BUNIONCODE = "";
+        private string _LOCAL_CURR_CODE = "";
+        private string _TRANS_CURR_CODE = string.Empty;
+        private string _CUSTOMIZE_COMPANY = string.Empty;
+        private string _ACTUAL_FUND_LEVY = string.Empty;
+        private string _DEDUCT_FUND = "F";
         public string CATEGORY
         {
             get

@@ -57,16 +57,7 @@ namespace Lorrerex.PayrollCore.Core {
         public double MSO_ALW = 0.0;
         double _FIXED_ANLV_BAL = 0.0;
         string _IS_MULTI_CURRENCY = "";
-        double _NEEVOLCPF = 0.0;
-        double _NERVOLCPF = 0.0;
-        double _NEXRATE_LOCAL = 1.0;
 
-        string _ANNUALCODE = string.Empty;
-        string _BUNIONCODE = "";
-        string _LOCAL_CURR_CODE = "";
-        string _TRANS_CURR_CODE = string.Empty;
-        string _CUSTOMIZE_COMPANY = string.Empty;
-        string _ACTUAL_FUND_LEVY = string.Empty;
         double contract_cpfwage = 0.0;
         double contract_aw = 0.0; 
         double contract_ow = 0.0;
@@ -79,7 +70,6 @@ namespace Lorrerex.PayrollCore.Core {
         public string LumpSumEeAdEr = string.Empty;
         public string WORKER_TYPE = string.Empty;
         public string MIDMONTH_SDF = "F";
-        string _DEDUCT_FUND = "F";
         public string BankAmountNotTally = string.Empty;
         double NPL_OW = 0.0;
         double NPL_AW = 0.0;
@@ -119,10 +109,7 @@ namespace Lorrerex.PayrollCore.Core {
         double AgeBandChangeEePercent = 0.0;
         public string VariableServiceCode = string.Empty;
         bool IsExcessCPF = false;
-        bool _FULL_CASUAL_PAYROLL=false;
 
-        double _NVCPERCENT = 0.0;
-        double _NVCMAX = 0.0;
         /// <summary>
         /// The transaction table is chosen once, when the object is built: "P_HTRX_TRAX" only when
         /// the TriggerTurboProcess setting is exactly "1", otherwise "P_HTRX".

@@ -115,16 +115,8 @@ namespace Lorrerex.PayrollCore.Core
         private double _TOTAL_NETTWAGE = 0.0;
         private double _TOTAL_BONUS = 0.0;
 
-        private string _CODE4 = null;
-        private double _MSOMAX = 0.0;
-        private string _OEA_IRA = null;
-        private double _MSOADDMAX = 0.0;
-        private string _CP38_CODE = null;
-        private string _ADD_FUND = null;
 
-        private string _IS_FIX_GRP = null;
 
-        private string _CODE2 = null;
 
         private string _PERIOD = null;
         private string _CYCLE = null;
@@ -156,187 +148,20 @@ namespace Lorrerex.PayrollCore.Core
         private DateTime _PERIODENDDATE = new DateTime();
         private string _DEPARTMENT = null;
         private string _COSTCENTER = null;
-        private string _CATEGORY = null;
-        private string _COMPANY = null;
-        private double _NCPFWAGE = 0.0;
-        private bool _IS_FWL_CONVERT_PR = false;
-        private double _FWL = 0.0;
-        private double _CPFEMPEE = 0.0;
-        private double _CPFEMPER = 0.0;
-        private double _CPFGROUP = 0.0;
         
         private bool _ISCPFALLO = meltatra._ntochar_false(Lorrerex.PayrollCore.APP_INFO.SETTINGS_FINAL["ISCPFALLO"]);
 
-        private DateTime _DOB = new DateTime();
-        private string _CFUND = null;
-        private double _PRYEAR = 0.0;
-        private string _CHECKTERM = null;
-        private double _EMPLOYERCPFPAY = 0.0;
-        private double _EMPLOYEECPFPAY = 0.0;
-        private int _CPFYEAR = 0;
-        private double _AGEOFEMPLOYEE = 0.0;
-        private double _NCURRENTMSOA = 0.0;
-        private double _NCURRENTMSOAWAGE = 0.0;
-        private double _NCURRENTMSO = 0.0;
-        private double _NCURRENTMSOWAGE = 0.0;
-        private double _NCURRENTEMPEECPF = 0.0;
-        private double _NCURRENTEMPERCPF = 0.0;
-        private double _NCURRENTOWWAGE = 0.0;
-        private double _NCURRENTAWWAGE = 0.0;
-        private double _NCURRENTGROSSWAGE = 0.0;
-        private double _NACTAWWAGE = 0.0;
-        private double _NCURRENTPAIDAW = 0.0;
-        private double _NCURRENTCPFWAGE = 0.0;
-        private double _NCURRENTUNIONWAGE = 0.0;
-        private double _NCURRENTOW = 0.0;
-        private double _NCURRENTAW = 0.0;
-        private string _BONUSFLAG = null;
-        private double _EMPER_PERCENTAGE = 0.0;
-        private double _EMPEE_PERCENTAGE = 0.0;
-        private double _EMPER_VPERCENTAGE = 0.0;
-        private double _EMPEE_VPERCENTAGE = 0.0;
-        private double _MAX_CPF1 = 0.0;
-        private double _MAX_CPF2 = 0.0;
-        private double _FACTOR1_3 = 0.0;
-        private double _FACTOR2_3 = 0.0;
-        private double _FACTOR1A_3 = 0.0;
-        private double _FACTOR2A_3 = 0.0;
-        private double _WAGES1_3 = 0.0;
-        private double _WAGES2_3 = 0.0;
-        private DateTime _HIRED_DATE = new DateTime();
-        private DateTime _TERMINATION_DATE = new DateTime();
-        private int _NYEAR = 0;
-        private int _NMONTH = 0;
-        private int _NDAY = 0;
-        private double _PLUSAMOUNT_ER = 0.0;
-        private double _PLUSAMOUNT_EE = 0.0;
 
-        private double _MINUSWAGES_ER = 0.0;
-        private double _MINUSWAGES_EE = 0.0;
 
-        private bool _ISGETMTHCPF = false;
-        private double _NWAGE = 0.0;
-        private double _NVCAMOUNT = 0.0;
-        /// <summary>
-        /// The ceiling is applied by default. It must be turned off explicitly, unlike the other
-        /// flags here, which start false.
-        /// </summary>
-        private bool _APPLYCEILING = true;
-        private double _NYTDOWWAGE = 0.0;
-        private double _NCPFAWCEILING = 0.0;
-        private double _NYTDACTAWWAGE = 0.0;
-        private double _NEWMAXCPF = 0.0;
-        private double _NFIXAMOUNT = 0.0;
-        private double _YTDSALARY = 0.0;
-        private double _NADJUBASIC = 0.0;
-        private double _NYTDMSOAWWAGE = 0.0;
-        private double _NYTDAWWAGE = 0.0;
-        private double _NMAXCPFWAGE = 0.0;
-        private string _EMPNAME = null;
-        private string _EMPSTATUS = null;
-        private double _LIMIT = 0.0;
-        private double _LIMIT2 = 0.0;
-        private double _NCPFAWWAGE_SUB_CEILING = 0.0;
-        private double _NCPFAWCAP = 0.0;
-        private double _NYTDACTAWWAGE_200701 = 0.0;
-        private string _OLDPERIOD = null;
-        private double _NTSDFWAGE = 0.0;
-        private double _NMSOWAGE = 0.0;
-        private double _NUNIONWAGE = 0.0;
-        private double _NADDAMT = 0.0;
-        private double _NMSOADDWAGE = 0.0;
-        private double _NAWCPFEMPEE = 0.0;
-        private double _NOWCPFEMPEE = 0.0;
-        private double _NAWCPFEMPER = 0.0;
-        private double _NOWCPFEMPER = 0.0;
-        private double _NGROSSWAGE = 0.0;
-        private double _NOTWAGE = 0.0;
-        private double _NCURRENT_MSO_ADDON = 0.0;
-        private double _NNPLDAY = 0.0;
-        private double _NABSENTDAY = 0.0;
-        private DateTime _LAST_PAYMENT_DATE = new DateTime();
-        private string _ERR_CODE = null;
-        private double _NCPF_EE = 0.0;
-        private double _NCPF_ER = 0.0;
-        private string _INCLUDEVOLUNTORY = null;
-        /// <summary>
-        /// Starts at 5, not 0, so code that reads it before assignment sees 5.
-        /// </summary>
-        private int _LASTWEEK = 5;
-        private string _VOLNTRY_DESC = null;
-        private double _EE_VOLNTRY_FUND = 0.0;
-        private double _ER_VOLNTRY_FUND = 0.0;
-        private double _NTOTAL_NPLDAY = 0.0;
-        private double _NTOTAL_NPLHOUR = 0.0;
-        private double _NTOTAL_ABSENT = 0.0;
-        private double _NTOTAL_NPL = 0.0;
-        private double _NTOTAL_SHIFTALLOWANCE = 0.0;
-        private double _NTOTAL_OT = 0.0;
-        private double _NTOTAL_RD = 0.0;
-        private double _NNPLFWL = 0.0;
-        private double _NEXRATE = 0.0;
-        private double _NCONVERTFWL = 0.0;
-        private string _RENEWAL = null;
-        private DateTime _EMP_PASS_EXPIRY = new DateTime();
-        private DateTime _EMP_PASS_CANCEL = new DateTime();
-        private DateTime _EMP_PASS_ISSUE_DATE = new DateTime();
-        private double _NWKDAY = 0.0;
-        private double _NWORKINGDAY = 0.0;
-        private double _WORKDAYSHALF = 0.0;
-        private double _WORKDAYFHALF = 0.0;
-        private bool _ISSEMIMONTHLYSTAFF = false;
-        private string _FUND_CLASS = null;
-        private double _NYTDMSOADD = 0.0;
-        private string _CUSTOMID1 = null;
-        private double _NSDFWAGE = 0.0;
-        private double _SDFCEILING_PERCENT = 0.0;
-        private double _SDFMIN_AMOUNT = 0.0;
-        private double _SDFCEILING_AMOUNT = 0.0;
-        private string _NK_NO = null;
-        private double _NFUNDWAGE = 0.0;
 
-        private double _BASIC = 0.0;
 
-        private double _NBONUSUNIONWAGE = 0.0;
-        private string _CFUNDCODE = null;
 
-        private string _RFUND_CODE1 = null;
-        private double _NTOTALALLOW = 0.0;
-        private string _RFUND_CODE2 = null;
-        private string _SERVICE_CODE = null;
-        private double _TOTAL_SERVAMT = 0.0;
 
-        private bool _ISDAILYRATESTAFF = false;
-        private double _NDAILYRATE = 0.0;
 
-        private double _NALLOWANCESUB_GRP = 0.0;
 
-        private double _EFFECTIVEBASESALARY = 0.0;
 
-        private double _HRSWORKPERDAY = 0.0;
-        private double _DAYWORKPERWEEK = 0.0;
-        private double _WKDAYVALUE = 0.0;
-        private double _NWKMONTH = 0.0;
-        private double _LASTMTHNDAYS = 0.0;
-        private double _HRSWORKPERYEAR = 0.0;
-        private double _NMONTHPERYEAR = 0.0;
-        /// <summary>
-        /// Starts at 1 rather than 0, which keeps it usable as a divisor before it is loaded.
-        /// </summary>
-        private int _SHF_AVG_MTH = 1;
-        private double _SDF_FINAL = 0.0;
-        private double _FUND_CONTRIBUTE = 0.0;
-        private double _NBONUSAMT = 0.0;
-        private double _NTOTALDEDUCT = 0.0;
-        private double _NALLOWWAGE = 0.0;
-        private double _NDEDUCTWAGE = 0.0;
-        private double _NTOTALCPFDEDUCT = 0.0;
-        private double _GROSSWAGE = 0.0;
-        private double _NETWAGE = 0.0;
 
-        private string _COMPANYCODE = null;
 
-        private string _PROFILECODE = null;
 
         private string _FCURR_CODE = null;
 
@@ -356,7 +181,6 @@ namespace Lorrerex.PayrollCore.Core
 
         private bool _CPF_20_PERCENT = false;
 
-        private double _NTOTALATDOLLAR = 0.0;
 
         /// <summary>
         /// Never created in this file; it stays null until something inside the class assigns it.
