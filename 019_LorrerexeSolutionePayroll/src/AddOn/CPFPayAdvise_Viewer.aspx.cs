@@ -12,8 +12,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Misc;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
-using ObjectLayer.Common;
-using Lorrerex.eSolution.ePayroll.Bank.CPF;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Web.UI.WebControls;
 using System.Security.Cryptography;

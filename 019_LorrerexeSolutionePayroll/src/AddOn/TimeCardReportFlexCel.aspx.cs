@@ -11,7 +11,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 
-using DbUtil;
+using Lorrerex.DbUtil;
 
 using Aspose.Cells;
 using FlexCel.XlsAdapter;

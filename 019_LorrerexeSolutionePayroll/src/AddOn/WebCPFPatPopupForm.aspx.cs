@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using DbUtil;
+using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {

@@ -18,7 +18,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using System.Text;
 using System.ComponentModel;
-using Lorrerex.eSolution.ePayroll.AccessControl;
 
 namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 {

@@ -6,15 +6,10 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.Adapters;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CategoryService;
 using Lorrerex.eSolution.ePayroll.MappingService;
-using Lorrerex.eSolution.ePayroll.Web;
-using Lorrerex.eSolution.ePayroll.YEServices;
-using Lorrerex.eSolution.ePayroll.BO.YEBO;
-using Lorrerex.eSolution.ePayroll.BOS.YEBO;
 using Lorrerex.eSolution.ePayroll.GLService;
 namespace Lorrerex.eSolution.ePayroll.ExportImport
 {

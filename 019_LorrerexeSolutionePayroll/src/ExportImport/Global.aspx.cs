@@ -6,11 +6,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.Adapters;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.PGlobalService;
-using Lorrerex.eSolution.ePayroll.Web;
 using Lorrerex.Web;
 namespace Lorrerex.eSolution.ePayroll.ExportImport
 {

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.Web.Configuration;
 using System.Collections.Generic;
 using System.IO;
-using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Utility;
@@ -24,7 +23,6 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Lorrerex.eSolution.ePayroll.BAL;
-using Lorrerex.eSolution.ePayroll.Bank;
 using FlexCel.Core;
 using FlexCel.Pdf;
 

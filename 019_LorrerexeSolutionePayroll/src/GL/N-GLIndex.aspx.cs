@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.GLBO;
 
 
 namespace Lorrerex.eSolution.ePayroll.GL

@@ -20,7 +20,6 @@ using EO.Web;
 using EWSoftware.Web;
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.Service.ePayrollService;
 
 
 

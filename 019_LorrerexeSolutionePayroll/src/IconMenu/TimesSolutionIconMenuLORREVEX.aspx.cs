@@ -16,7 +16,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 
-using Lorrerex.eSolution.ePayroll.Bank.APTBulk;
 
 using System.IO;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -24,7 +23,6 @@ using System.Linq.Expressions;
 using System.Data.OleDb;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.BO.EmployeeBO;
 
 
 namespace Lorrerex.eSolution.ePayroll.IconMenu

@@ -9,9 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.ServiceModel;
 using System.ServiceModel.Configuration;
-using Lorrerex.Common;
-using Lorrerex.Common.TSMessageBox;
-using Lorrerex.DBS;
 using System.Data.SqlTypes;
 using Microsoft.VisualBasic;
 using AjaxControlToolkit;
@@ -21,16 +18,8 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controls.Ajax;
-using Lorrerex.eSolution.Controls.Base;
-using Lorrerex.eSolution.Controls.DataControls.Base;
-using Lorrerex.eSolution.ePayroll.BO.AppSystem;
-using Lorrerex.eSolution.ePayroll.BO.XmlObject;
-using Lorrerex.eSolution.ePayroll.ePayAccount;
 using Lorrerex.eSolution.Common;
-using Lorrerex.eSolution.Common.ClassObjects;
 using Lorrerex.Web.Controls.AjaxTab;
-using Lorrerex.eSolution.ePayroll.BO.ClassEntity;
 using Lorrerex.eSolution.ePayroll.BAL;
 
 #endregion

@@ -10,12 +10,8 @@ using System.Data.Sql;
 using Lorrerex.DataUtil;
 
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.DataService;
 using Lorrerex.eSolution.ePayroll.SetupService;
-using Lorrerex.eSolution.ePayroll.CommonService;
-using Lorrerex.eSolution.ePayroll.DatabaseService;
 using Lorrerex.WebUtil;
 using System.Web.Services;
 

@@ -9,7 +9,6 @@ using Lorrerex.DataUtil;
 using System.Web.UI.WebControls;
 using System.Drawing;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX

@@ -27,7 +27,7 @@ using Lorrerex.eSolution.ePayroll.SetupService;
 using Lorrerex.eSolution.ePayroll.SingaporePayEngineService;
 using System.Globalization;
 
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 
 using System.Collections;
 

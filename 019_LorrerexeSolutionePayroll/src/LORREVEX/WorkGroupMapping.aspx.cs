@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.ValueTypes;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Class;

@@ -4,12 +4,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.Web.UI.WebControls.ModalDialog;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Common;
 using Lorrerex.Solution.Shared.BO.Common;
 using Lorrerex.DataUtil;
 namespace Lorrerex.eSolution.ePayroll.LORREVEX

@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Microsoft.SqlServer.Server;
-using MyPayroll.Query;
 using Lorrerex.eSolution.ePayroll.ReportMainService;
 using Lorrerex.eSolution.ePayroll.ReportDetailService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;

@@ -4,7 +4,7 @@ using FlexCel.Render;
 using FlexCel.Report;
 using IEpayroll;
 using IEpayroll.Models;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,6 @@ using System.Web;
 using Lorrerex.WebUtil;
 using Aspose.Cells;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.AuthorizationService;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.Report

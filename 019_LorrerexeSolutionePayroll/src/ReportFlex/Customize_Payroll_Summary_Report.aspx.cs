@@ -72,9 +72,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 DataColumn dc = dtbl.Columns.Add("DESC_CODE");
                 // Display text setting: "1" shows column 1 then column 0 in brackets, "2" shows
                 // column 1 only, anything else shows column 0 then column 1 in brackets.
-                if (base.EPayrollSession.EmployeeDisplaySequence == "1")
+                if (EPayrollSession.EmployeeDisplaySequence == "1")
                     dc.Expression = dtbl.Columns[1].ColumnName + "+' ['+" + dtbl.Columns[0].ColumnName + "+']'";
-                else if (base.EPayrollSession.EmployeeDisplaySequence == "2")
+                else if (EPayrollSession.EmployeeDisplaySequence == "2")
                     dc.Expression = dtbl.Columns[1].ColumnName;
                 else
                     dc.Expression = dtbl.Columns[0].ColumnName + "+' ['+" + dtbl.Columns[1].ColumnName + "+']'";

@@ -7,11 +7,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using ePayrollDropDown;
 using System.Text;
 using System.IO;
 
-using eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Shared.Util;
 using Lorrerex.Misc;
@@ -26,8 +24,6 @@ using FlexCel.Pdf;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
-using eSolution.EPayroll.PayrollReporting;
-using ePayroll.ReportFlex;
 
 using Aspose.Cells;
 

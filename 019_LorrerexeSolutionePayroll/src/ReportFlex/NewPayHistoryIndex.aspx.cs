@@ -6,7 +6,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Collections.Generic;
-using DbUtil;
+using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

@@ -20,7 +20,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using app.DB.Util;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Bank.BankFileGenerator;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using eSolution.ePayroll.AdapterUI;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

@@ -10,13 +10,11 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data.OleDb;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.PayhistoryService;
 using Lorrerex.eSolution.ePayroll.CycleService;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.ePayroll.ProcessService;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

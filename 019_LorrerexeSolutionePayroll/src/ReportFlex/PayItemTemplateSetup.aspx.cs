@@ -10,10 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 
-using Lorrerex.e.eHR.Core;
-using Lorrerex.e.eHR.Adapters;
 
-using RRCFlexDbInterface;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Net.Mail;

@@ -3,7 +3,7 @@ using FlexCel.Pdf;
 using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;

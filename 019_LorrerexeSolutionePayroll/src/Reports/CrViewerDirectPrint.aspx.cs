@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Misc;
 using CrystalDecisions.Web;
 using CrystalDecisions.CrystalReports;
 using CrystalDecisions.CrystalReports.Engine;

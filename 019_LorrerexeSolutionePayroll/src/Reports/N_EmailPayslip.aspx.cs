@@ -124,7 +124,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
             if (!IsPostBack)
             {
-                txtFromEmail.Text = base.EPayrollSession.MailSender;
+                txtFromEmail.Text = EPayrollSession.MailSender;
 
                 // A first load clears the report data and the completion flag left by an earlier
                 // run in the same session. This stops btnGetSetCookies_Click from producing a
@@ -707,9 +707,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 }
 
                 string smtpServer = Lorrerex.WebUtil.LoginSession.SMTPServer;
-                string smtpPort = base.EPayrollSession.SMTPPort;
+                string smtpPort = EPayrollSession.SMTPPort;
                 string mailSender = txtFromEmail.Text.Trim();
-                if (ShowFromEmail != "1") mailSender = base.EPayrollSession.MailSender;
+                if (ShowFromEmail != "1") mailSender = EPayrollSession.MailSender;
 
                 // Missing server and sender messages are collected together, so both problems show
                 // in one progress update. A missing port silently falls back to 25.
@@ -842,7 +842,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
                         // Both branches build the same login URL: the session domain, then the
                         // solution name, then "/Login.aspx".
-                        if (base.EPayrollSession.IsTimesSolution)
+                        if (EPayrollSession.IsTimesSolution)
                             domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
                         else
                             domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
@@ -961,11 +961,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         {
                                             ServerIp = smtpServer,
                                             ServerPort = smtpPort,
-                                            AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                            AuthId = base.EPayrollSession.SMTPAuthID,
+                                            AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                            AuthId = EPayrollSession.SMTPAuthID,
                                             Method = smtpType,
-                                            EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                            EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                            EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                            EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                             Subject = subject,
                                             Body = body,
                                             To = result[j].Email,
@@ -1024,18 +1024,18 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     eParam.IsSaveLog = true;
                                     eParam.MailServerIP = smtpServer;
                                     eParam.MailServerPort = smtpPort;
-                                    eParam.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                    eParam.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                     eParam.From = mailSender;
                                     eParam.To = result[j].Email;
                                     eParam.CC = string.Empty;
                                     eParam.Subject = subject;
                                     eParam.Body = body;
-                                    eParam.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                    eParam.LoginId = base.EPayrollSession.SMTPAuthID;
-                                    eParam.LoginName = base.EPayrollSession.SMTPAuthName;
-                                    eParam.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
+                                    eParam.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                    eParam.LoginId = EPayrollSession.SMTPAuthID;
+                                    eParam.LoginName = EPayrollSession.SMTPAuthName;
+                                    eParam.LoginPwd = EPayrollSession.SMTPAuthPwd;
                                     eParam.Attachment = Server.MapPath("~/" + FolderName + result[j].Empno.Replace('/', '_') + ".pdf");
-                                    eParam.Log.EmpNo = base.EPayrollSession.sUserId;
+                                    eParam.Log.EmpNo = EPayrollSession.sUserId;
                                     eParam.Log.Trans = "Send";
                                     eParam.Log.Action = "Email Payslip";
                                     eParam.Log.Category = "System";
@@ -1082,11 +1082,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     {
                                         ServerIp = smtpServer,
                                         ServerPort = smtpPort,
-                                        AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                        AuthId = base.EPayrollSession.SMTPAuthID,
+                                        AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                        AuthId = EPayrollSession.SMTPAuthID,
                                         Method = smtpType,
-                                        EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                        EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                        EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                        EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                         Subject = subject,
                                         Body = body,
                                         To = result[j].Email,
@@ -1136,17 +1136,17 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                 eParam.IsSaveLog = true;
                                 eParam.MailServerIP = smtpServer;
                                 eParam.MailServerPort = smtpPort;
-                                eParam.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                eParam.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                 eParam.From = mailSender;
                                 eParam.To = result[j].Email;
                                 eParam.CC = string.Empty;
                                 eParam.Subject = subject;
                                 eParam.Body = body;
-                                eParam.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                eParam.LoginId = base.EPayrollSession.SMTPAuthID;
-                                eParam.LoginName = base.EPayrollSession.SMTPAuthName;
-                                eParam.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
-                                eParam.Log.EmpNo = base.EPayrollSession.sUserId;
+                                eParam.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                eParam.LoginId = EPayrollSession.SMTPAuthID;
+                                eParam.LoginName = EPayrollSession.SMTPAuthName;
+                                eParam.LoginPwd = EPayrollSession.SMTPAuthPwd;
+                                eParam.Log.EmpNo = EPayrollSession.sUserId;
                                 eParam.Log.Trans = "Send";
                                 eParam.Log.Action = "Email Notification Payslip";
                                 eParam.Log.Category = "System";
@@ -1767,8 +1767,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 }
 
                 string smtpServer = Lorrerex.WebUtil.LoginSession.SMTPServer;
-                string smtpPort = base.EPayrollSession.SMTPPort;
-                string mailSender = base.EPayrollSession.MailSender;
+                string smtpPort = EPayrollSession.SMTPPort;
+                string mailSender = EPayrollSession.MailSender;
 
                 if (string.IsNullOrEmpty(smtpServer))
                 {
@@ -1956,7 +1956,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                             body = body.Replace("{#YEAR}", Lorrerex.WebUtil.LoginSession.Year);
                                             body = body.Replace("\r\n", "<br>");
 
-                                            if (base.EPayrollSession.IsTimesSolution)
+                                            if (EPayrollSession.IsTimesSolution)
                                                 domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
                                             else
                                                 domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
@@ -2065,11 +2065,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                     {
                                                         ServerIp = smtpServer,
                                                         ServerPort = smtpPort,
-                                                        AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                                        AuthId = base.EPayrollSession.SMTPAuthID,
+                                                        AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                                        AuthId = EPayrollSession.SMTPAuthID,
                                                         Method = smtpType,
-                                                        EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                                        EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                                        EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                                        EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                                         Subject = subject,
                                                         Body = body,
                                                         To = eMail,
@@ -2141,17 +2141,17 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                 netMailSender.IsSaveLog = true;
                                                 netMailSender.MailServerIP = smtpServer;
                                                 netMailSender.MailServerPort = smtpPort;
-                                                netMailSender.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                                netMailSender.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                                 netMailSender.From = mailSender;
                                                 netMailSender.To = eMail;
                                                 netMailSender.CC = string.Empty;
                                                 netMailSender.Subject = subject;
                                                 netMailSender.Body = body;
-                                                netMailSender.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                                netMailSender.LoginId = base.EPayrollSession.SMTPAuthID;
-                                                netMailSender.LoginName = base.EPayrollSession.SMTPAuthName;
-                                                netMailSender.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
-                                                netMailSender.Log.EmpNo = base.EPayrollSession.sUserId;
+                                                netMailSender.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                                netMailSender.LoginId = EPayrollSession.SMTPAuthID;
+                                                netMailSender.LoginName = EPayrollSession.SMTPAuthName;
+                                                netMailSender.LoginPwd = EPayrollSession.SMTPAuthPwd;
+                                                netMailSender.Log.EmpNo = EPayrollSession.sUserId;
                                                 netMailSender.Log.Trans = "Send";
                                                 if (EPayrollSession.Country == "MALAYSIA")
                                                     netMailSender.Log.Action = "Email EA";
@@ -2234,7 +2234,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                             body = body.Replace("{#YEAR}", Lorrerex.WebUtil.LoginSession.Year);
                                             body = body.Replace("\r\n", "<br>");
 
-                                            if (base.EPayrollSession.IsTimesSolution)
+                                            if (EPayrollSession.IsTimesSolution)
                                                 URL = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
                                             else
                                                 URL = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
@@ -2261,11 +2261,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                     {
                                                         ServerIp = smtpServer,
                                                         ServerPort = smtpPort,
-                                                        AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                                        AuthId = base.EPayrollSession.SMTPAuthID,
+                                                        AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                                        AuthId = EPayrollSession.SMTPAuthID,
                                                         Method = smtpType,
-                                                        EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                                        EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                                        EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                                        EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                                         Subject = subject,
                                                         Body = body,
                                                         To = eMail,
@@ -2319,17 +2319,17 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                 eParam1.IsSaveLog = true;
                                                 eParam1.MailServerIP = smtpServer;
                                                 eParam1.MailServerPort = smtpPort;
-                                                eParam1.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                                eParam1.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                                 eParam1.From = mailSender;
                                                 eParam1.To = eMail;
                                                 eParam1.CC = string.Empty;
                                                 eParam1.Subject = subject;
                                                 eParam1.Body = body;
-                                                eParam1.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                                eParam1.LoginId = base.EPayrollSession.SMTPAuthID;
-                                                eParam1.LoginName = base.EPayrollSession.SMTPAuthName;
-                                                eParam1.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
-                                                eParam1.Log.EmpNo = base.EPayrollSession.sUserId;
+                                                eParam1.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                                eParam1.LoginId = EPayrollSession.SMTPAuthID;
+                                                eParam1.LoginName = EPayrollSession.SMTPAuthName;
+                                                eParam1.LoginPwd = EPayrollSession.SMTPAuthPwd;
+                                                eParam1.Log.EmpNo = EPayrollSession.sUserId;
                                                 eParam1.Log.Trans = "Send";
                                                 if (EPayrollSession.Country == "MALAYSIA")
                                                     eParam1.Log.Action = "EA Email Notification";
@@ -2893,14 +2893,14 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             emailPayslips = GetCode();
 
             string smtpServer = Lorrerex.WebUtil.LoginSession.SMTPServer;
-            string smtpPort = base.EPayrollSession.SMTPPort;
+            string smtpPort = EPayrollSession.SMTPPort;
             string mailSender = txtFromEmail.Text.Trim();
 
             BaseAdapter va = new BaseAdapter();
             string isUseEmodule = va.LoadSetupParam("mail_using_emodule_config", EPayrollSession.PROGRAM).ToString().Trim();
             string smtpType = va.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
 
-            if (ShowFromEmail != "1") mailSender = base.EPayrollSession.MailSender;
+            if (ShowFromEmail != "1") mailSender = EPayrollSession.MailSender;
 
             if (string.IsNullOrEmpty(smtpServer))
             {
@@ -3025,7 +3025,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         {
                             body = body.Replace("{EmailBodyImage}", imageHTML);
                         }
-                        if (base.EPayrollSession.IsTimesSolution)
+                        if (EPayrollSession.IsTimesSolution)
                             domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
                         else
                             domain = Lorrerex.WebUtil.LoginSession.Domain + "/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Login.aspx";
@@ -3114,11 +3114,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         {
                                             ServerIp = smtpServer,
                                             ServerPort = smtpPort,
-                                            AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                            AuthId = base.EPayrollSession.SMTPAuthID,
+                                            AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                            AuthId = EPayrollSession.SMTPAuthID,
                                             Method = smtpType,
-                                            EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                            EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                            EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                            EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                             Subject = subject,
                                             Body = body,
                                             To = result[j].Email,
@@ -3163,18 +3163,18 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     eParam.IsSaveLog = true;
                                     eParam.MailServerIP = smtpServer;
                                     eParam.MailServerPort = smtpPort;
-                                    eParam.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                    eParam.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                     eParam.From = mailSender;
                                     eParam.To = result[j].Email;
                                     eParam.CC = string.Empty;
                                     eParam.Subject = subject;
                                     eParam.Body = body;
-                                    eParam.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                    eParam.LoginId = base.EPayrollSession.SMTPAuthID;
-                                    eParam.LoginName = base.EPayrollSession.SMTPAuthName;
-                                    eParam.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
+                                    eParam.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                    eParam.LoginId = EPayrollSession.SMTPAuthID;
+                                    eParam.LoginName = EPayrollSession.SMTPAuthName;
+                                    eParam.LoginPwd = EPayrollSession.SMTPAuthPwd;
                                     eParam.Attachment = Server.MapPath("~/" + FolderName + tableName + ".pdf");
-                                    eParam.Log.EmpNo = base.EPayrollSession.sUserId;
+                                    eParam.Log.EmpNo = EPayrollSession.sUserId;
                                     eParam.Log.Trans = "Send";
                                     eParam.Log.Action = "Email Payslip";
                                     eParam.Log.Category = "System";
@@ -3212,11 +3212,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     {
                                         ServerIp = smtpServer,
                                         ServerPort = smtpPort,
-                                        AuthPassword = base.EPayrollSession.SMTPAuthPwd,
-                                        AuthId = base.EPayrollSession.SMTPAuthID,
+                                        AuthPassword = EPayrollSession.SMTPAuthPwd,
+                                        AuthId = EPayrollSession.SMTPAuthID,
                                         Method = smtpType,
-                                        EnableSsl = (base.EPayrollSession.SMTPSSL == "1"),
-                                        EnableAuthenticate = (base.EPayrollSession.SMTPAuth == "1"),
+                                        EnableSsl = (EPayrollSession.SMTPSSL == "1"),
+                                        EnableAuthenticate = (EPayrollSession.SMTPAuth == "1"),
                                         Subject = subject,
                                         Body = body,
                                         To = result[j].Email,
@@ -3258,17 +3258,17 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                 eParam.IsSaveLog = true;
                                 eParam.MailServerIP = smtpServer;
                                 eParam.MailServerPort = smtpPort;
-                                eParam.EnableSSL = (base.EPayrollSession.SMTPSSL == "1");
+                                eParam.EnableSSL = (EPayrollSession.SMTPSSL == "1");
                                 eParam.From = mailSender;
                                 eParam.To = result[j].Email;
                                 eParam.CC = string.Empty;
                                 eParam.Subject = subject;
                                 eParam.Body = body;
-                                eParam.EnableAuthentication = (base.EPayrollSession.SMTPAuth == "1");
-                                eParam.LoginId = base.EPayrollSession.SMTPAuthID;
-                                eParam.LoginName = base.EPayrollSession.SMTPAuthName;
-                                eParam.LoginPwd = base.EPayrollSession.SMTPAuthPwd;
-                                eParam.Log.EmpNo = base.EPayrollSession.sUserId;
+                                eParam.EnableAuthentication = (EPayrollSession.SMTPAuth == "1");
+                                eParam.LoginId = EPayrollSession.SMTPAuthID;
+                                eParam.LoginName = EPayrollSession.SMTPAuthName;
+                                eParam.LoginPwd = EPayrollSession.SMTPAuthPwd;
+                                eParam.Log.EmpNo = EPayrollSession.sUserId;
                                 eParam.Log.Trans = "Send";
                                 eParam.Log.Action = "Email Notification Payslip";
                                 eParam.Log.Category = "System";

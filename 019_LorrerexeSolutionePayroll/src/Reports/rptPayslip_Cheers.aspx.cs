@@ -17,7 +17,7 @@ using Lorrerex.DbUtil;
 using WM = Lorrerex.eSolution.ePayroll.WebMethod;
 using CRD = CrystalDecisions.CrystalReports.Engine;
 using System.Web;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using static Lorrerex.PayrollCore.Core.DataFormat;
 

@@ -147,15 +147,15 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             query = new Query();
             // The session query has the wage-hiding clause from ReportEngine.HideWage appended, so
             // every employee lookup on this page goes through the same restriction.
-            query.XQuery = base.EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
+            query.XQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
             query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            lblCompany.Text = ((string.IsNullOrEmpty(base.EPayrollSession.sCompanyCode)) || (base.EPayrollSession.sCompanyCode == "ALL")) ? "ALL" : base.EPayrollSession.sCompanyDesc;
+            lblCompany.Text = ((string.IsNullOrEmpty(EPayrollSession.sCompanyCode)) || (EPayrollSession.sCompanyCode == "ALL")) ? "ALL" : EPayrollSession.sCompanyDesc;
             // A query code that is empty or contains "ALL" shows as ALL. Otherwise the description
             // is shown, falling back to the code when the description is empty.
             lblXQuery.Text = (string.IsNullOrEmpty(ePayrollToken.QueryCode) || ePayrollToken.QueryCode.Contains("ALL")) ? ": ALL" : ": " + (string.IsNullOrEmpty(ePayrollToken.QueryDescr) ? ePayrollToken.QueryCode : ePayrollToken.QueryDescr);
-            chkCPFTYPE.Text = base.EPayrollSession.Country == "MALAYSIA" ? "Print EPF Type?" : "Print CPF Type?";
+            chkCPFTYPE.Text = EPayrollSession.Country == "MALAYSIA" ? "Print EPF Type?" : "Print CPF Type?";
 
             if (EPayrollSession.Country == "MALAYSIA")
             {
@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             }
             if (!Page.IsPostBack)
             {
-                if (base.EPayrollSession.Country == "MALAYSIA")
+                if (EPayrollSession.Country == "MALAYSIA")
                 {
                     this.chkFWL.Visible = false;
                     this.chkSDF.Visible = false;
@@ -175,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 // overrides any size restored from the cookie.
                 retrieveCookie();
 
-                if (base.EPayrollSession.Country == "MALAYSIA")
+                if (EPayrollSession.Country == "MALAYSIA")
                 {
                     ddlSize.SelectedValue = "A4_V2"; //set default to A4_V2 for Malaysia
                 }
@@ -202,7 +202,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     tdLogoPos.Style.Add("display", "none");
                 }
 
-                if (base.EPayrollSession.Country == "MALAYSIA")
+                if (EPayrollSession.Country == "MALAYSIA")
                 {
                     if (ddlSize.SelectedValue.ToString() == "A4_V2")  // Hide Nature of Payment in Layout V1
                     {
@@ -246,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             string d = "../Reports/ViewEpayslip.aspx";
             int width = 750;
             // Malaysia uses its own e-payslip listing page and a wider dialog: 900 instead of 750.
-            if (base.EPayrollSession.Country == "MALAYSIA")
+            if (EPayrollSession.Country == "MALAYSIA")
             {
                 width = 900;
                 d = "../Reports/ViewEpayslipMY.aspx";

@@ -15,13 +15,9 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.eSolution.ePayroll.Module.EmployeeService;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.PayrollScript;
 using Lorrerex.Web.Misc;
 using Lorrerex.Misc;
-using Lorrerex.PayrollCore.Utilities;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.UserControls

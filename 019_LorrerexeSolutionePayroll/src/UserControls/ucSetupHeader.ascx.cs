@@ -12,7 +12,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.Engine.Leave;
-using Lorrerex.eSolution.Handles;
 using Lorrerex.Solution.Shared;
 using Lorrerex.WebUtil;
 

@@ -23,7 +23,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using DbUtil;
+using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {

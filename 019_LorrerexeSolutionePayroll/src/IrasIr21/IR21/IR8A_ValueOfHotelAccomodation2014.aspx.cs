@@ -4,7 +4,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Collections.Generic;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Lorrerex.WebUtil;
 using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Core;

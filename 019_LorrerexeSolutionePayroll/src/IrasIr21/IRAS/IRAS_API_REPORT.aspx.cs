@@ -1,4 +1,3 @@
-using AmplPayroll;
 using Aspose.Cells;
 using System;
 using System.Web;
@@ -12,9 +11,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.IrasApiService;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.ReportService;
-using Lorrerex.eSolution.ePayroll.PayRollService;
 
 
 using FlexCel.Render;

@@ -9,7 +9,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;
-using AScriptRunner;
 
 using Lorrerex.Solution.Shared.Utils;
 using System.IO;

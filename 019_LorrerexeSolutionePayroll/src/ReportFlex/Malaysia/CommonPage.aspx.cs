@@ -3,7 +3,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;
-using AScriptRunner;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;
 using FlexCel.Render;

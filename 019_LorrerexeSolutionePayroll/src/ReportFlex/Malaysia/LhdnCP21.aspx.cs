@@ -22,7 +22,6 @@ using FlexCel.Report;
 using FlexCel.Render;
 using FlexCel.Core;
 using Lorrerex.WebUtil;
-using DataMF;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia

@@ -11,9 +11,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.IncomeTaxReportService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
-using Lorrerex.eSolution.ePayroll.Core.DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {

@@ -7,7 +7,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.DormeLio.Model;
 using Lorrerex.eSolution.ePayroll.DormeLio.Service;
 using Lorrerex.WebUtil;
-using WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
