@@ -54,5 +54,18 @@ namespace Lorrerex.Tests
 
             Assert.Contains("Unauthorized User", exp.Message);
         }
+
+        [Fact]
+        public void SignInAcceptsTheSeededPasswordAndRefusesAWrongOne()
+        {
+            // Login's status: 0 the password matches, 1 no such user or a wrong password, 2 now locked
+            AccessToken right = Token("ADMIN");
+            right.User.Password.Add(new Password("Admin#2026"));
+            AccessToken wrong = Token("ADMIN");
+            wrong.User.Password.Add(new Password("Admin#2025"));
+
+            Assert.Equal(0, new UserBAL().Login(ref right));
+            Assert.Equal(1, new UserBAL().Login(ref wrong));
+        }
     }
 }
