@@ -1,4 +1,3 @@
-using DataAccess.EPayroll.BO.Payroll;
 using System;
 using System.Configuration;
 using System.Data;

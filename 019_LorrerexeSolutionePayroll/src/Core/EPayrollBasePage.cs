@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
     /// Session["DbToken"]), the access tokens the service calls take, the session's payroll
     /// settings (EPayrollSession) and the message box the pages show.
     /// </summary>
-    public class EPayrollBasePage : Page
+    public partial class EPayrollBasePage : Page
     {
         public enum MessageIcon
         {

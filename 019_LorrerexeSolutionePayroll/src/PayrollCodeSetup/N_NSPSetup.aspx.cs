@@ -7,10 +7,8 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.UIWindowService;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.ProfileService;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Controller;
 using Lorrerex.Solution.Shared;
 using Lorrerex.WebUtil;
 

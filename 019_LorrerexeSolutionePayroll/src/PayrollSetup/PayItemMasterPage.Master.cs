@@ -4,10 +4,8 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Lorrerex.eSolution.classesEpayroll;
 using Lorrerex.eSolution.ePayroll.PayrollSetup;
 using Newtonsoft.Json;
-using eSolution.ePayroll.Adapters;
 using System.Configuration;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.BALWrapper;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.IO;
 
@@ -18,7 +17,6 @@ using Aspose.Cells;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Pdf;
-using FlexCel.Winforms;
 using System.Drawing;
 using System.Threading;
 using Lorrerex.eSolution.ePayroll.CompanyService;

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.Adapter.HolisticEmpAdapter;
 using EWSoftware.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Utility

@@ -2,8 +2,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Winnovative;
-using Winnovative.WnvHtmlConvert;
 
 using System.Runtime.Serialization.Json;
 using Lorrerex.eSolution.Class;
@@ -12,8 +10,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.Solution.Shared;
 using System.Security.Cryptography;
 using Lorrerex.eSolution.ePayroll;
-using Lorrerex.eSolution.ePayroll.PayrollService;
-using Lorrerex.eSolution.Adapter.Payroll;
 using Lorrerex.eSolution.ePayroll.Core;
 namespace Lorrerex.eSolution.ePayroll.Utility
 {

@@ -9,9 +9,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
     using System.Web.Mail;
     using CrystalDecisions.CrystalReports.Engine;
     using CrystalDecisions.Shared;
-    using eSolution.ePayroll.Services;
     using eSolution.ePayroll.Adapters;
-    using Lorrerex.eSolution.Controls;
     using Lorrerex.eSolution.ePayroll.Adapter;
     using Lorrerex.eSolution.ePayroll.Core;
 

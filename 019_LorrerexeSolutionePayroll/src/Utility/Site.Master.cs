@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Infragistics.WebUI.UltraWebChart;
-using Lorrerex.Payroll;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {

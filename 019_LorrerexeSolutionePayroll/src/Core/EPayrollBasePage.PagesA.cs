@@ -1,0 +1,193 @@
+using System;
+using System.Text;
+using System.Web.UI;
+
+namespace Lorrerex.eSolution.ePayroll.Core
+{
+    /// <summary>
+    /// The jQuery UI dialogs the setup and payroll pages open: the saved/updated/deleted message box,
+    /// the confirm and alert dialogs their scripts call (myConfirm, myAlert), the validation dialog,
+    /// the div dialogs opened from a button and the pop-up windows.
+    /// </summary>
+    public partial class EPayrollBasePage
+    {
+        public enum MsgBoxMessageType
+        {
+            Save,
+            Update,
+            Delete,
+        }
+
+        public enum JQueryUIEffectShow
+        {
+            None,
+            fade,
+            highlight,
+        }
+
+        public enum JQueryUIEffectHide
+        {
+            None,
+            fade,
+        }
+
+        /// <summary>
+        /// The message box of a save, update or delete: a success or error dialog with the page's title.
+        /// </summary>
+        public void JqueryMsgBox(Page page, bool bSuccess, MsgBoxMessageType MessageType, string Title, bool showConsole = false)
+        {
+            string CustomMessage;
+            switch (MessageType)
+            {
+                case MsgBoxMessageType.Save: CustomMessage = bSuccess ? "Record saved successfully." : "Record could not be saved."; break;
+                case MsgBoxMessageType.Update: CustomMessage = bSuccess ? "Record updated successfully." : "Record could not be updated."; break;
+                default: CustomMessage = bSuccess ? "Record deleted successfully." : "Record could not be deleted."; break;
+            }
+            JqueryMsgBox(page, bSuccess, CustomMessage, Title, showConsole);
+        }
+
+        public void JqueryMsgBox(Page page, bool bSuccess, string CustomMessage, string Title, bool showConsole = false)
+        {
+            RegisterDialog(page, bSuccess ? MessageIcon.Success : MessageIcon.Error, CustomMessage, Title, 400, showConsole);
+        }
+
+        private void RegisterDialog(Page page, MessageIcon IconType, string CustomMessage, string Title, int width, bool showConsole)
+        {
+            string imgClass = IconType.ToString().ToLower() + "Img";
+            CustomMessage = System.Text.RegularExpressions.Regex.Replace(CustomMessage ?? string.Empty, @"\r\n?|\n", "<br>").Replace("'", @"\'");
+            Title = (Title ?? IconType.ToString()).Replace("'", @"\'");
+            string cstext = "$(document).ready(function() {" +
+                " $('<div style=\"padding-top:10px !important; padding-left:10px !important;\"></div>').dialog({" +
+                " autoOpen: true, minWidth: " + width + ", show: 'fade', hide: 'fade', resizable: false, modal: true," +
+                " open: function(event, ui){ $(this).dialog('option', 'title', '" + Title + "');" +
+                " $(this).append('<span style =\"float: left; margin:0 10px 0 0; width:50px; height:50px;\" class= \"" + imgClass + "\"></span>');" +
+                " $(this).append('<span class=\"msgbox-text\">" + CustomMessage + "</span>'); }," +
+                " close: function(event, ui){$('body').css('overflow','auto'); }," +
+                " buttons: {\"OK\": function () {$(this).dialog(\"close\"); return false;}} });});";
+            if (showConsole)
+                cstext += "console.log('" + CustomMessage + "');";
+            ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
+        }
+
+        /// <summary>
+        /// Defines myConfirm(dialogText, okFunc, cancelFunc, dialogTitle, dialogwidth) for the page's scripts:
+        /// a modal dialog with OK and Cancel; okFunc returning false keeps it open.
+        /// </summary>
+        public void JqueryConfirmDialog(int DialogWidth = 350)
+        {
+            RegisterConfirm(MessageIcon.Info, DialogWidth, "OK", "Cancel");
+        }
+
+        public void JqueryConfirmDialog(string OkText, string CancelText)
+        {
+            RegisterConfirm(MessageIcon.Info, 350, OkText, CancelText);
+        }
+
+        public void JqueryConfirmDialog(MessageIcon IconType, int DialogWidth)
+        {
+            RegisterConfirm(IconType, DialogWidth, "OK", "Cancel");
+        }
+
+        private void RegisterConfirm(MessageIcon IconType, int DialogWidth, string OkText, string CancelText)
+        {
+            string imgClass = IconType == MessageIcon.Info ? "helpImg" : IconType.ToString().ToLower() + "Img";
+            StringBuilder strImg = new StringBuilder();
+            strImg.Append("function myConfirm(dialogText, okFunc, cancelFunc, dialogTitle, dialogwidth) {");
+            strImg.Append("if (dialogwidth == 0 || dialogwidth == '' || dialogwidth == null) dialogwidth = " + DialogWidth + ";");
+            strImg.Append("$('<div style=\\'padding: 10px; max-width:' + dialogwidth + 'px; word-wrap: break-word;\\'>");
+            strImg.Append("<span style =\"float: left; margin:0 10px 0 0; width:50px; height:50px;\" class= \"" + imgClass + "\"></span><span style=\"position:absolute; margin-top:10px !important;\">' + dialogText + '</span></div>').dialog({");
+            strImg.Append("draggable: false, modal: true, resizable: false, width: dialogwidth, title: dialogTitle || 'Confirm', minHeight: 85,");
+            strImg.Append("open: function(event, ui){$(this).parent().appendTo($(\"form:first\")); $('body').css('overflow','auto'); },");
+            strImg.Append("close: function(){$('body').css('overflow','auto'); }, ");
+            strImg.Append("buttons: [{ text: '" + OkText + "', click: function () {");
+            strImg.Append("if (typeof (okFunc) == 'function') { var isvalid = okFunc(); if (isvalid == false) return false; }");
+            strImg.Append("$(this).dialog('destroy'); }}, { text: '" + CancelText + "', click: function () {");
+            strImg.Append("if (typeof (cancelFunc) == 'function') { setTimeout(cancelFunc, 50); }");
+            strImg.Append("$(this).dialog('destroy'); }}]");
+            strImg.Append("});}");
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "key_confirm", strImg.ToString(), true);
+        }
+
+        /// <summary>
+        /// Defines the script function FunctionName(dialogText, dialogTitle, okFunc) (myAlert when none is given):
+        /// a modal dialog with the icon and an OK button.
+        /// </summary>
+        public void JqueryAlertBox(MessageIcon IconType, string FunctionName = null)
+        {
+            if (string.IsNullOrEmpty(FunctionName))
+                FunctionName = "myAlert";
+            string imgClass = IconType.ToString().ToLower() + "Img";
+            StringBuilder strImg = new StringBuilder();
+            strImg.Append("function " + FunctionName + "(dialogText, dialogTitle, okFunc) {");
+            strImg.Append("$('<div style=\\'padding: 10px; max-width:400px; word-wrap: break-word;\\'>");
+            strImg.Append("<span style =\"float: left; margin:0 10px 0 0; width:50px; height:50px;\" class= \"" + imgClass + "\"></span><span style=\"position:absolute; margin-top:10px !important;\">' + dialogText + '</span></div>').dialog({");
+            strImg.Append("draggable: false, modal: true, resizable: false, width: 400, title: dialogTitle || '" + IconType + "', minHeight: 85,");
+            strImg.Append("close: function(){$('body').css('overflow','auto'); }, ");
+            strImg.Append("buttons: { OK: function () { $(this).dialog('destroy'); if (typeof (okFunc) == 'function') okFunc(); } }");
+            strImg.Append("});}");
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "key_alert_" + FunctionName, strImg.ToString(), true);
+        }
+
+        /// <summary>
+        /// Defines ValidationDialog(dialogText, dialogTitle) for the page's scripts: the list of what failed
+        /// validation, in a dialog DialogWidth wide (modal unless bModal is false).
+        /// </summary>
+        public void LoadValidationDialog(int DialogWidth, bool bModal = true)
+        {
+            StringBuilder strImg = new StringBuilder();
+            strImg.Append("function ValidationDialog(dialogText, dialogTitle) {");
+            strImg.Append("$('<div style=\\'padding: 10px; word-wrap: break-word;\\'>");
+            strImg.Append("<span style =\"float: left; margin:0 10px 0 0; width:50px; height:50px;\" class= \"warningImg\"></span><span class=\"msgbox-text\">' + dialogText + '</span></div>').dialog({");
+            strImg.Append("draggable: false, modal: " + (bModal ? "true" : "false") + ", resizable: false, width: " + DialogWidth + ", title: dialogTitle || 'Validation', minHeight: 85,");
+            strImg.Append("close: function(){$('body').css('overflow','auto'); }, ");
+            strImg.Append("buttons: { OK: function () { $(this).dialog('destroy'); } }");
+            strImg.Append("});}");
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "key_validation", strImg.ToString(), true);
+        }
+
+        /// <summary>
+        /// Makes the div DivID a jQuery UI dialog that the button ButtonID opens (the click does not post back);
+        /// with an iframe, the iframe loads Url when the dialog opens.
+        /// </summary>
+        public void JQueryDialog(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, string IFrameID, string Url)
+        {
+            RegisterDivDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, true, "$('#" + IFrameID + "').attr('src', '" + Url + "');");
+        }
+
+        public void JQueryDialog(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, bool bPostBack = false)
+        {
+            RegisterDivDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, !bPostBack, string.Empty);
+        }
+
+        private void RegisterDivDialog(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, bool bCancelPostBack, string OnOpen)
+        {
+            string cstext = "$(document).ready(function() {" +
+                "$('#" + DivID + "').dialog({ autoOpen: false, width: " + Width + ", resizable: " + (bResizable ? "true" : "false") + ", modal: " + (bModal ? "true" : "false") + "," +
+                " title: '" + Title.Replace("'", @"\'") + "'," +
+                (EffectShow != JQueryUIEffectShow.None ? " show: '" + EffectShow + "'," : "") +
+                (EffectHide != JQueryUIEffectHide.None ? " hide: '" + EffectHide + "'," : "") +
+                " open: function(event, ui){ $(this).parent().appendTo($(\"form:first\")); " + OnOpen + " } });" +
+                "$('[id$=" + ButtonID + "]').click(function() { $('#" + DivID + "').dialog('open');" + (bCancelPostBack ? " return false;" : "") + " });" +
+                "});";
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "key_dialog_" + DivID, cstext, true);
+        }
+
+        /// <summary>
+        /// Opens Url in a pop-up window iWidth by iHeight (centred on the screen unless bCenter is false).
+        /// </summary>
+        public void ShowDialogPopup(Page page, string Url, bool bMoveable, bool bCenter = true, bool bModaless = true, bool bSetModalDialogVariable = true, bool bSafeRefresh = false, int iWidth = 800, int iHeight = 600)
+        {
+            string features = "width=" + iWidth + ",height=" + iHeight + ",resizable=" + (bMoveable ? "1" : "0") + ",scrollbars=1,status=1";
+            string cstext = "var w = window.open('" + Url + "', '_blank', '" + features + "'" +
+                (bCenter ? " + ',left=' + ((screen.width - " + iWidth + ") / 2) + ',top=' + ((screen.height - " + iHeight + ") / 2)" : "") + ");" +
+                (bSetModalDialogVariable ? " window.modalDialog = w;" : "") + " if (w) w.focus();";
+            ScriptManager.RegisterStartupScript(page, this.GetType(), "key_popup", cstext, true);
+        }
+
+        public void ShowDialogPopup(Page page, string Url, string WindowProperties)
+        {
+            string cstext = "var w = window.open('" + Url + "', '_blank', '" + WindowProperties + "'); if (w) w.focus();";
+            ScriptManager.RegisterStartupScript(page, this.GetType(), "key_popup", cstext, true);
+        }
+    }
+}
