@@ -57,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         #region Enter Validation
         protected void Page_Load(object sender, EventArgs e)
         {
-            String str = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            String str = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             if (str == "Y")
             {
                 Response.Redirect("../Utility/HideWageTurnOn.aspx");

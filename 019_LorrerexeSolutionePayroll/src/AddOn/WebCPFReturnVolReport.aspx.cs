@@ -59,7 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // This local variable hides the field of the same name. Only the session token's
             // wage-hiding flag is checked here, and a value of "Y" redirects away before any
             // binding runs.
-            string sIsHideWage = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            string sIsHideWage = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
 
             if (sIsHideWage == "Y")
             {
@@ -70,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // included.
             Session["period_selection"] = null;
 
-            Lorrerex.eSolution.ePayroll.BO.EPayrollToken tk = Session["EPayrollToken"] as Lorrerex.eSolution.ePayroll.BO.EPayrollToken;
+            Lorrerex.eSolution.ePayroll.EPayrollToken tk = Session["EPayrollToken"] as Lorrerex.eSolution.ePayroll.EPayrollToken;
             string TokenName = string.Empty;
             Session["QuerySelection"] = EPayrollSession.QueryCode;
             sUserId = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sUserId;
@@ -92,9 +92,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             {
 
                 btnOpenSelection.Visible = true;
-                if ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"] != null)
+                if ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"] != null)
                 {
-                    if (((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim().ToUpper() == "ALL")
+                    if (((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim().ToUpper() == "ALL")
                     {
                         JQueryDialogAppendIFrame("", "SELECTION", 600, 200, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, "../UserControls/ucDefaultSelection.aspx", false, "T");
                     }
@@ -741,7 +741,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         /// </summary>
         protected void btnEmploeeLoadData_Click(object sender, EventArgs e)
         {
-            if (((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim().ToUpper() == "Put Company Code Here.")
+            if (((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim().ToUpper() == "Put Company Code Here.")
             {
                 JQueryDialogDataSelection();
             }

@@ -237,7 +237,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
         {
             if (Session["EPayrollToken"] != null)
             {
-                DataTable dtUserAccess = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                DataTable dtUserAccess = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
                 DataView dvUserAccess = new DataView(dtUserAccess);
                 dvUserAccess.RowFilter = "NODE_ID = '350003'";
 

@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         {
             GetCustomGLID(ref GLID);
             if (Session["EPayrollToken"] != null)
-                epayrollUserID = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"]).SUserId;
+                epayrollUserID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SUserId;
 
             if (Session["LoginToken"] != null)
                 userID = ((LoginToken)Session["LoginToken"]).EmpNo;

@@ -24,6 +24,7 @@ using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Approval_PayMaster: EPayrollBasePage
     {
         #region ============================= Global Variables ============================

@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             DataTable dt = null;
             if (Session["EPayrollToken"] != null)
             {
-                dt = ((Core.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                dt = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
 
                 DataView drows = new DataView(dt);
                 // Node 6595 is this page's row in the user access table; a missing row leaves the

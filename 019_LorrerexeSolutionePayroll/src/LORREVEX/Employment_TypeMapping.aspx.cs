@@ -89,7 +89,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             }
 
             GridViewBind();
-             JqueryMsgBox(this.Page, true, EPayrollBasePage.MsgBoxMessageType.Save, "Code Setup", false);
+             JqueryMsgBox(this.Page, true, Core.EPayrollBasePage.MsgBoxMessageType.Save, "Code Setup", false);
         }
         protected void Master_Cancel_Click(object sender, EventArgs e)
         {

@@ -246,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
 
             if (Session["EPayrollToken"] != null)
             {
-                dt = ((Core.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                dt = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
 
                 DataView drows = new DataView(dt);
                 // Node 2790 is this page's row in the user access table; with no row the grid

@@ -21,7 +21,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            WebControl parent = (WebControl)Master.FindControl("btnExclusion");
+            System.Web.UI.WebControls.WebControl parent = (System.Web.UI.WebControls.WebControl)Master.FindControl("btnExclusion");
             parent.Attributes.Add("style", "display:none");
         }        
     }    

@@ -24,6 +24,7 @@ using Lorrerex.PayrollCore.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Exports the pay-group rate report as Excel and works out a daily rate (DRATE) and an hourly
     /// rate (HRATE) for each row of payroll data.

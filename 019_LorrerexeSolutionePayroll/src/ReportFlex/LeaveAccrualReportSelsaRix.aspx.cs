@@ -24,6 +24,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class LeaveAccrualReportSelsaRix : EPayrollBasePage
     {
         protected HtmlForm form1;

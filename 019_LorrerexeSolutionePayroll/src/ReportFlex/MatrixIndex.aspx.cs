@@ -29,6 +29,7 @@ using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class MatrixIndex : EPayrollBasePage
     {
         CodeBALClient codeBAL;

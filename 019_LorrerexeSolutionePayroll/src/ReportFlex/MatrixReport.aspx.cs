@@ -24,6 +24,7 @@ using FlexCel.AspNet;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class MatrixReport : EPayrollBasePage
     {
         public enum ReportFormat

@@ -20,6 +20,7 @@ using System.Windows.Forms;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class NegativeWorkHourReport : EPayrollBasePage
     {
         #region "Class Variables"

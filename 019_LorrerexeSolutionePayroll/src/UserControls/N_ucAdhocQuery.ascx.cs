@@ -22,6 +22,7 @@ using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.UserControls
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Ad-hoc query page. The ticked employees or category codes become a sub-query kept on the
     /// session token.

@@ -93,7 +93,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
             BaseAdapter _BaseAdapter = new BaseAdapter();
             if (Session["EPayrollToken"] != null)
             {
-                System.Data.DataTable table = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                System.Data.DataTable table = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
                 DataView Dv = new DataView(table);
 
                 string strFilter = "PARENT_ID = '10080000' AND NODE_ID='10080010' AND ALLOW_VIEW='F'";

@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class OverTimeSetup : EPayrollBasePage
     {
         protected void Page_Load(object sender, EventArgs e)

@@ -24,8 +24,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            item.sCompanyCode = ((Core.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
-            item.sProfileCode = ((Core.EPayrollToken)Session["EPayrollToken"]).SProfileID.ToString().Trim();
+            item.sCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
+            item.sProfileCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SProfileID.ToString().Trim();
 
             Session["success_year_off_assessment"] = null;
 
@@ -83,7 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 item.sToLastPeriod = (Convert.ToInt16(item.sYear) - 1).ToString() + "12";
             }
 
-            if ((Core.EPayrollToken)Session["EPayrollToken"] != null)
+            if ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"] != null)
             {
                 item.sXquery = EPayrollSession.XQuery;
                 item.sUserID = EPayrollSession.sUserId;

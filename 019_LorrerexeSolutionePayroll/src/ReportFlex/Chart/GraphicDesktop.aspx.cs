@@ -25,6 +25,7 @@ using System.Web.Services;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Chart
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GraphicDesktop : EPayrollBasePage
     {
 

@@ -24,6 +24,7 @@ using Lorrerex.eSolution.ePayroll.ReportService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Chart
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GraphicalAnalysis : EPayrollBasePage
     {
         CycleBALClient cycleBAL;

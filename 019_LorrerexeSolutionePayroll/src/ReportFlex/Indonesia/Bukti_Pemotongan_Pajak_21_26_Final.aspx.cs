@@ -14,6 +14,7 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Bukti_Pemotongan_Pajak_21_26_Final : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region Enum

@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Report;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Rekapitulasi_Rincian_Pembayaran_Iuran : EPayrollBasePage
     {
         #region Point of interest

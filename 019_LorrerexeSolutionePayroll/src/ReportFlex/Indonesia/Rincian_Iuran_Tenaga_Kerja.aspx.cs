@@ -22,6 +22,7 @@ using Lorrerex.eSolution.ePayroll.StatutoryService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Rincian_Iuran_Tenaga_Kerja : EPayrollBasePage
     {
         #region Point of interest

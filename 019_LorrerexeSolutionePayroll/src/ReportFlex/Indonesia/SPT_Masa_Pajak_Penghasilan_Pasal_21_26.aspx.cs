@@ -31,6 +31,7 @@ using AjaxControlToolkit;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Purpose: Code Behind for the SPT Masa PPh Pasal 21/26 report page.
     /// </summary>

@@ -39,7 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
         {
             accesstoken = GetAccessToken();
 
-            sUserId = ((Lorrerex.eSolution.ePayroll.BO.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
+            sUserId = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
             if (!Page.IsPostBack)
             {
                 string sPeriod = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToString().Trim();
