@@ -22,7 +22,6 @@ using System.Data;
 using System.Xml.XPath;  
 #endregion
 #region eSolutionX Libraries
-using Lorrerex.eSolution.ePayroll.CodeSetupService;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;

@@ -10,7 +10,6 @@ using FlexCel.Report;
 using DataAccess;
 using System.Collections.Generic;
 using Lorrerex.DataUtil;
-using Lorrerex.DbFactory;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll;
-using Lorrerex.eSolution.ePayroll.AppCode;
 using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Utility

@@ -10,11 +10,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.ePayroll.Adapter.HolisticEmpAdapter;
-using Lorrerex.eSolution.ePayroll.Adapter.CompensationAdapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Adapter.ePayrollAdapter;
-using Lorrerex.eSolution.ePayroll.Adapter.ManpowerPlanning;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {
