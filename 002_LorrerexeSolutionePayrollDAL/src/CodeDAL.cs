@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     /// CST cost centre, CAT category, TEN tenure, UPF user profile, ...): each CODE with its
     /// description, active flag and the mapping and group columns the category uses.
     /// </summary>
-    public class CodeDAL
+    public partial class CodeDAL
     {
         public const string tablename = "CODE";
         public CodeDAL() { }

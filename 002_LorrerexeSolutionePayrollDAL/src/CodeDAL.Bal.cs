@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+
+namespace Lorrerex.eSolution.ePayroll.DAL
+{
+    /// <summary>
+    /// CODE members CodeBAL uses: the code-in-use check, the codes of several categories, the
+    /// department mapping list and the data-item screen.
+    /// </summary>
+    public partial class CodeDAL
+    {
+        /// <summary>
+        /// How many rows of obj.sTblName hold the code in obj.sColumnName or obj.sColumnName2 (the
+        /// table and columns CodeBAL.GetColumnAndTable picked).
+        /// </summary>
+        public int LoadDataByDynamic(Code obj, DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM " + obj.sTblName + " WHERE " + obj.sColumnName + " = @CODE OR " + obj.sColumnName2 + " = @CODE",
+                P(dbconn, "CODE", obj.Value), dbconn);
+            return Convert.ToInt32(result);
+        }
+
+        /// <summary>
+        /// CODE and CODE_DESC of the codes in the categories listed.
+        /// </summary>
+        public DataTable GetCodeAndDescDB(CodeItem code, List<CategoryItem> item, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = P(dbconn);
+            List<string> names = new List<string>();
+            for (int i = 0; i < item.Count; i++)
+            {
+                names.Add("@CATEGORY" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "CATEGORY" + i.ToString(), item[i].Category);
+            }
+            if (names.Count == 0)
+                names.Add("''");
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) CODE_DESC, CATEGORY FROM CODE WHERE CATEGORY IN (" + string.Join(", ", names) + ") ORDER BY CATEGORY, CODE", param, dbconn);
+        }
+
+        /// <summary>
+        /// The departments with their mapping; obj.SearchParam is the page's condition text
+        /// (" AND CODE LIKE ...").
+        /// </summary>
+        public DataTable LoadDepartmentMapping(Search obj, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, CODE, [DESC], MAPCODE, MAPCODE2, MAPFIELD, COMPANY_CODE, ISACTIVE FROM CODE WHERE CATEGORY = 'DEPARTMENT'" + obj.SearchParam + " ORDER BY CODE", P(dbconn), dbconn);
+        }
+
+        /// <summary>
+        /// The data-item screen keeps its message in CODE.APY_MSG: the column is added when the
+        /// database lacks it.
+        /// </summary>
+        public void CheckForNewColumn(DbConnect dbconn)
+        {
+            object result = Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'CODE' AND COLUMN_NAME = 'APY_MSG'", P(dbconn), dbconn);
+            if (Convert.ToInt32(result) == 0)
+                Execute("ALTER TABLE CODE ADD APY_MSG NVARCHAR(255) NULL", P(dbconn), dbconn);
+        }
+
+        /// <summary>
+        /// The codes of the category with their data-item message.
+        /// </summary>
+        public DataTable LoadCodeForDataItem(Category category, DbConnect dbconn)
+        {
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], APY_MSG FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
+        }
+    }
+}
