@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
-using DataAccess.EPayroll.BO.Payroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -28,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
         public void BindCompanyAccessRight(ref Lorrerex.DbUtil.DbConnect DbConn, bool bWithTrans,string colName)
         {
             CompanyBALClient objBAL = new CompanyBALClient();
-            Query objQuery = new Query();
+            BO.Query objQuery = new BO.Query();
             colName = colName == "C" ? "COMPANYCODE" : "COMPANYNAME";
             string sortBy = "ASC";
             objQuery.UQuery = ((EPayrollToken)Session["EPayrollToken"]).UQUERY;

@@ -1,6 +1,9 @@
 using System;
+using System.IO;
 using System.Text;
+using System.Web;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 
 namespace Lorrerex.eSolution.ePayroll.Core
 {
@@ -188,6 +191,67 @@ namespace Lorrerex.eSolution.ePayroll.Core
         {
             string cstext = "var w = window.open('" + Url + "', '_blank', '" + WindowProperties + "'); if (w) w.focus();";
             ScriptManager.RegisterStartupScript(page, this.GetType(), "key_popup", cstext, true);
+        }
+        /// <summary>
+        /// Blocks the page while it posts back: on submit, the div DivID is covered by a modal dialog
+        /// titled Title with the message.
+        /// </summary>
+        public void BlockUI(string DivID, string Message, string Title)
+        {
+            string cstext = "$(document).ready(function() { $('form:first').submit(function() {" +
+                " $('<div style=\'padding: 10px;\'><span class=\"msgbox-text\">" + Message.Replace("'", @"\'") + "</span></div>').dialog({" +
+                " modal: true, resizable: false, draggable: false, closeOnEscape: false, title: '" + Title.Replace("'", @"\'") + "'," +
+                " position: { my: 'center', at: 'center', of: $('#" + DivID + "').length ? $('#" + DivID + "') : window }," +
+                " open: function() { $(this).parent().find('.ui-dialog-titlebar-close').hide(); } }); }); });";
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "key_blockui_" + DivID, cstext, true);
+        }
+
+        /// <summary>
+        /// Whether the uploaded file's leading bytes match its extension (the extension alone can be
+        /// had by renaming a file): OLE2 for .xls/.doc, zip for .xlsx/.docx/.zip, and the image and PDF
+        /// signatures; text files (.csv/.txt) have none to check.
+        /// </summary>
+        public bool ValidateUploadedFileHeader(FileUpload Upload, string Extension)
+        {
+            return Upload != null && ValidateUploadedFileHeader(Upload.PostedFile, Extension);
+        }
+
+        public bool ValidateUploadedFileHeader(HttpPostedFile PostedFile, string Extension)
+        {
+            if (PostedFile == null || PostedFile.InputStream == null)
+                return false;
+            string ext = (Extension ?? string.Empty).Trim().TrimStart('.').ToLower();
+            byte[][] signatures;
+            switch (ext)
+            {
+                case "xls": case "doc": case "ppt": case "msg":
+                    signatures = new[] { new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 } }; break;
+                case "xlsx": case "docx": case "pptx": case "zip":
+                    signatures = new[] { new byte[] { 0x50, 0x4B, 0x03, 0x04 } }; break;
+                case "pdf": signatures = new[] { new byte[] { 0x25, 0x50, 0x44, 0x46 } }; break;
+                case "png": signatures = new[] { new byte[] { 0x89, 0x50, 0x4E, 0x47 } }; break;
+                case "jpg": case "jpeg": signatures = new[] { new byte[] { 0xFF, 0xD8, 0xFF } }; break;
+                case "gif": signatures = new[] { new byte[] { 0x47, 0x49, 0x46, 0x38 } }; break;
+                case "bmp": signatures = new[] { new byte[] { 0x42, 0x4D } }; break;
+                case "tif": case "tiff": signatures = new[] { new byte[] { 0x49, 0x49, 0x2A, 0x00 }, new byte[] { 0x4D, 0x4D, 0x00, 0x2A } }; break;
+                case "csv": case "txt": return true;
+                default: return false;
+            }
+            Stream stream = PostedFile.InputStream;
+            long position = stream.CanSeek ? stream.Position : 0;
+            byte[] header = new byte[8];
+            if (stream.CanSeek) stream.Position = 0;
+            int read = stream.Read(header, 0, header.Length);
+            if (stream.CanSeek) stream.Position = position;
+            foreach (byte[] signature in signatures)
+            {
+                if (read < signature.Length) continue;
+                bool match = true;
+                for (int i = 0; i < signature.Length && match; i++)
+                    match = header[i] == signature[i];
+                if (match) return true;
+            }
+            return false;
         }
     }
 }
