@@ -34,7 +34,7 @@ namespace Lorrerex.Tests
         private static string Hidden(string html, string name)
         {
             Match m = Regex.Match(html, "id=\"" + name + "\" value=\"([^\"]*)\"");
-            return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : string.Empty;
+            return m.Success ? System.Net.WebUtility.HtmlDecode(m.Groups[1].Value) : string.Empty;
         }
 
         private static HttpClient Browser()
