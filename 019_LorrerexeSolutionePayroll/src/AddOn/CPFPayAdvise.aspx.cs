@@ -26,6 +26,7 @@ using CrystalDecisions.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WebCPFPayAdvise : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         private StatutoryService.StatutoryBALClient statutoryBAL;

@@ -32,6 +32,7 @@ using FlexCelPdf = FlexCel.Pdf;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class CPFReturnReport_MSO : EPayrollBasePage
     {
         private StatutoryCodeBALClient statutorycodeBAL;

@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.StatutoryService;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WebCPFReturnLine : EPayrollBasePage
     {
         protected string CPF_TYPE = "";

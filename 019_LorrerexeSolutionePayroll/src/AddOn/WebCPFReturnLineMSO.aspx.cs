@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.StatutoryService;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WebCPFReturnLineMSO : EPayrollBasePage
     {
         protected string CPF_TYPE = "";

@@ -14,6 +14,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     // Process: Integration data for CPF Return PAL
 
     public partial class WebCPFReturnPALVol : EPayrollBasePage

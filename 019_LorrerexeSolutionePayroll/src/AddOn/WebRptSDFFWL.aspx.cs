@@ -27,10 +27,11 @@ using FlexCel.Render;
 using Lorrerex.WebUtil;
 using ePayrollBAL;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.eSolution.ePayroll.EmpPayService;
 
+using Lorrerex.eSolution.ePayroll.EmpPayService;
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class WebRptSDFFWL : EPayrollBasePage
     {        
         EPayrollToken ePayrollToken;

@@ -23,6 +23,7 @@ using Lorrerex.eSolution.ePayroll.PDetailService;
 using Lorrerex.eSolution.ePayroll.PLogicService;
 using Lorrerex.eSolution.ePayroll.SQLService;
 using Lorrerex.eSolution.ePayroll.TableRefService;
+using Lorrerex.eSolution.ePayroll.OTPeriodService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.AuditService;
@@ -49,8 +50,13 @@ using System.Data.SqlClient;
 using Lorrerex.PayrollScript;
 
 using System.Net.Mail;
+using Lorrerex.eSolution.ePayroll.LeaveService;
+using Lorrerex.eSolution.ePayroll.MemoService;
 using Lorrerex.eSolution.Class.Account;
+using FlexCel.Svg;
+using FlexCel.Core.Imaging;
 using System.Runtime.InteropServices;
+using Lorrerex.PayrollScript.Global;
 using System.Collections;
 
 

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using System.Web.Configuration;
 using System.Collections.Generic;
 using System.IO;
+using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Utility;
@@ -23,6 +24,7 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Lorrerex.eSolution.ePayroll.BAL;
+using Lorrerex.eSolution.ePayroll.Bank;
 using FlexCel.Core;
 using FlexCel.Pdf;
 

@@ -22,6 +22,7 @@ using Lorrerex.WebUtility;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_COND : EPayrollBasePage
     {
         #region Declaration

@@ -19,6 +19,8 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_DRANOZO : EPayrollBasePage
     {
         DbConnect dbConn2 = new DbConnect();

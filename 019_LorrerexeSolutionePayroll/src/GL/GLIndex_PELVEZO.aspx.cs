@@ -18,6 +18,8 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_PELVEZO : EPayrollBasePage
     {
         EMSGlobal adtEmsGlobal = new EMSGlobal();

@@ -29,6 +29,8 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_Solrevel : EPayrollBasePage
     {
         AccessToken accesstoken;

@@ -24,6 +24,7 @@ using Lorrerex.eSolution.ePayroll.PayGroupService;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_StAD : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         //Modularization

@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 
 
+using Lorrerex.eSolution.ePayroll.GLBO;
 namespace Lorrerex.eSolution.ePayroll.GL
 {
     public partial class N_GLIndex : EPayrollBasePage

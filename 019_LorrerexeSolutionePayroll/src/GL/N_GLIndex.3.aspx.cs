@@ -39,6 +39,7 @@ using Lorrerex.eSolution.ePayroll.TAS;
 #endregion
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
     public partial class N_GLIndex : EPayrollBasePage
     {
         /// <summary>

@@ -24,6 +24,8 @@ using Lorrerex.eSolution.ePayroll.UserControls;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using GL = Lorrerex.eSolution.ePayroll.BO.GL;
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_GLIndex : EPayrollBasePage
     {
         #region Decleration

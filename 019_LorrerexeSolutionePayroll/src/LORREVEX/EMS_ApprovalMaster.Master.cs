@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.EmpServService;
 using Lorrerex.eSolution.ePayroll.CodeService;
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class EMS_ApprovalMaster : System.Web.UI.MasterPage
     {
         AuditBALClient auditBAL = new AuditBALClient();

@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
+using ePayrollHelper;
 using Lorrerex.eSolution.ePayroll.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX

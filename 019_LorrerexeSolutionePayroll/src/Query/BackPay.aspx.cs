@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.ControlPanel;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Text.RegularExpressions;
 using System.Text;

@@ -29,6 +29,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Report
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class DataItems : EPayrollBasePage
     {
         #region Constructor

@@ -21,6 +21,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Report
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class KeyEmploymentTermsReport : EPayrollBasePage
     {
         private EMSGlobal adtEmsGlobal = new EMSGlobal();

@@ -21,6 +21,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class BonusDueReport : EPayrollBasePage
     {
         #region Declaration

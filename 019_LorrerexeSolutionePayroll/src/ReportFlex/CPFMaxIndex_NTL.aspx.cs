@@ -24,6 +24,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class CPFMaxIndex_NTL : EPayrollBasePage
     {
         #region Declare Varibale Objects

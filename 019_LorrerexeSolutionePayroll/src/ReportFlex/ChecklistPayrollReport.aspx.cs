@@ -23,6 +23,7 @@ using FlexCel.Render;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Summary description for ChecklistPayrollReport
     /// </summary>

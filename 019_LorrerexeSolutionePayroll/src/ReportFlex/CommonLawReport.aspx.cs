@@ -18,6 +18,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class CommonLawReport : EPayrollBasePage
     {
         private Period periodObj;

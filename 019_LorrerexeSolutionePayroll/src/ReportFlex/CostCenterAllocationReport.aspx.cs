@@ -29,6 +29,7 @@ using System.Configuration;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class CostCenterAllocationReport : EPayrollBasePage
     {
         private AccessToken accesstoken;

@@ -31,6 +31,7 @@ using Lorrerex.eSolution.ePayroll.UserControls;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class CrewAccountabilityReport : EPayrollBasePage
     {
         #region Declarations

@@ -29,6 +29,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     #region << class: Customize_Payroll_Summary_Report >>
 
     public partial class Customize_Payroll_Summary_Report : EPayrollBasePage

@@ -22,6 +22,7 @@ using FlexCel.Report;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class DemographicReport : EPayrollBasePage
     {
         User user = new User();

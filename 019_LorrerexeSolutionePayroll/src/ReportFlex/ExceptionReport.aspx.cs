@@ -28,6 +28,7 @@ using FlexCel.Render;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 
     public class ExceptionReport : EPayrollBasePage
     {

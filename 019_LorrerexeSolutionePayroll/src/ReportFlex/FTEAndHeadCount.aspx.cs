@@ -24,6 +24,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class FTEAndHeadCount_Report : EPayrollBasePage
     {
 

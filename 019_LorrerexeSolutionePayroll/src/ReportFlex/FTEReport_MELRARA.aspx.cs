@@ -27,6 +27,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Controller;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class FTEReport_MELRARA : EPayrollBasePage
     {
         AccessToken accesstoken;

@@ -21,6 +21,7 @@ using System.Text;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class LabourCostingReport : EPayrollBasePage
     {
         private LabourCostNewAdapter adpLC = new LabourCostNewAdapter();

@@ -14,6 +14,7 @@ using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.PayrollService;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Render;

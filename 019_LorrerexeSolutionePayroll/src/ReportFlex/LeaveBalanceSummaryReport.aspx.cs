@@ -23,10 +23,11 @@ using FlexCel.Report;
 using FlexCel.Render;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.BusinessFacade.eSolution.ePayroll;
 
+using Lorrerex.BusinessFacade.eSolution.ePayroll;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class LeaveBalanceSummaryReport : EPayrollBasePage
     {
         LeaveBalanceSummaryAdapter adpLBSReport = new LeaveBalanceSummaryAdapter();

@@ -28,6 +28,7 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class LeaveCostingIndex : EPayrollBasePage
     {
         private Period period = new Period();

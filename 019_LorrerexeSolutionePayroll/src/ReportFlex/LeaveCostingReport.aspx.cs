@@ -23,6 +23,7 @@ using System.Text;
 using System.IO.Compression;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class LeaveCostingReport : EPayrollBasePage
     {
         //Initialise all declaration here

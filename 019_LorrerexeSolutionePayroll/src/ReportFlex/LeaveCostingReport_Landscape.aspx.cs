@@ -12,20 +12,17 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.IO;
 using System.Data.SqlClient;
 using Lorrerex.WebUtil;
-using Lorrerex.Collection;
-using Lorrerex.eSolution.ePayroll.PreReqService;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.PostingJobService;
 using System.Data.OleDb;
 using AjaxControlToolkit;
 using Aspose.Cells;
 
 
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Aspose.Cells.Drawing;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class LeaveCostingReport_Landscape : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         Company company;

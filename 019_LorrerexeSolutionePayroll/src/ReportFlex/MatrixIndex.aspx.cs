@@ -7,9 +7,11 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
+using ePayrollDropDown;
 using System.Text;
 using System.IO;
 
+using eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Shared.Util;
 using Lorrerex.Misc;
@@ -25,6 +27,8 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
 
+using eSolution.EPayroll.PayrollReporting;
+using ePayroll.ReportFlex;
 using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

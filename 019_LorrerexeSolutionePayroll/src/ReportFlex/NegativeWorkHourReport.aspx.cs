@@ -4,6 +4,8 @@ using System.Data.OleDb;
 using System.Web.Security;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.Controls;
+using Lorrerex.eSolution.Security;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using FlexCel.XlsAdapter;

@@ -28,6 +28,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class New_DemographicReport : EPayrollBasePage
     {
         #region DECLARE GLOBAL VARIABLE

@@ -30,6 +30,7 @@ using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class New_PayJournalReport : EPayrollBasePage
     {
         private User user = new User();

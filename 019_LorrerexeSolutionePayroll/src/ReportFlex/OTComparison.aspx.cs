@@ -25,6 +25,7 @@ using System.Drawing.Printing;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class OTComparison : EPayrollBasePage
     {
         private User user = new User();

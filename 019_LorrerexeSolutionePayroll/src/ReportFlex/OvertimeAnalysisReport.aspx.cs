@@ -33,6 +33,7 @@ using FlexCel.Render;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class OvertimeAnalysisReport : EPayrollBasePage
     {
         public enum ReportFormat

@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data.OleDb;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.PayhistoryService;
 using Lorrerex.eSolution.ePayroll.CycleService;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -17,6 +18,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 
 
+using Lorrerex.eSolution.ePayroll.ProcessService;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     public partial class PayItemSetup : EPayrollBasePage

@@ -26,6 +26,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayJournalReport : Core.EPayrollBasePage
     {
         #region " Variable "

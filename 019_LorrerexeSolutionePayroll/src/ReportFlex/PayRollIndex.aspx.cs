@@ -19,6 +19,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         private int year;

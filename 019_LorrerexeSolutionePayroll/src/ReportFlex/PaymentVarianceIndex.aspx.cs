@@ -34,6 +34,7 @@ using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Templates: upload\reportflex\PaymentVarianceReport_xxx.xls
     /// 

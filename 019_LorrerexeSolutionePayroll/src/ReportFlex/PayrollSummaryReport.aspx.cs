@@ -37,6 +37,7 @@ using AjaxControlToolkit;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollSummaryReport : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region Return Report

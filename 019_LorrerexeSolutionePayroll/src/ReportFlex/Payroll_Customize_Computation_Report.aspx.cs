@@ -23,6 +23,7 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Payroll_Customize_Computation_Report : EPayrollBasePage
     {
         private int intVal = 0;

@@ -34,6 +34,7 @@ using Lorrerex.eSolution.ePayroll.AddOn;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Payroll_Customize_Report : EPayrollBasePage
     {
         AccessToken accesstoken;

@@ -23,6 +23,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class ReEmploymentDueList : EPayrollBasePage
     {
         private User user = new User();

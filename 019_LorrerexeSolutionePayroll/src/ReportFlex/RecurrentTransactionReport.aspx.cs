@@ -17,6 +17,7 @@ using FlexCel.Pdf;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class RecurrentTransactionReport : EPayrollBasePage
     {
         private User user = new User();

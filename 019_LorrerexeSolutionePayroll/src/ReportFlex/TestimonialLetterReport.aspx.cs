@@ -19,6 +19,7 @@ using FlexCel.Report;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class TestimonialLetterReport : Core.EPayrollBasePage
     {
         #region Fields

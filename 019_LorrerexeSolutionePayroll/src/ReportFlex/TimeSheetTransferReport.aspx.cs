@@ -17,10 +17,11 @@ using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.VO;
 using System.Data;
-using ePayrollFlexCel.ePayroll;
 
+using ePayrollFlexCel.ePayroll;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class TimeSheetTransferReport : EPayrollBasePage
     {
         #region Variable

@@ -28,6 +28,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WorkingHoursReport : EPayrollBasePage
     {
         private User user = new User();

@@ -21,6 +21,7 @@ using Lorrerex.eSolution.ePayroll.BAL;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class New_WorkingHoursReport : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         User user = new User();

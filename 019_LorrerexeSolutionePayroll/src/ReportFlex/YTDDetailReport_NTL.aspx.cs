@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class YTDDetailReport_NTL : EPayrollBasePage
     {
         Company company;

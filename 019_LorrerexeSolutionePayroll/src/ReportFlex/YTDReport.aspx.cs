@@ -29,6 +29,7 @@ using FlexCel.XlsAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Year-to-date payroll detail report page. It reads the period, employee, department,
     /// cost-centre, cycle and grouping choices, fills an Excel template and returns it as PDF or

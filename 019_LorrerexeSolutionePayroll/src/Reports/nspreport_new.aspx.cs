@@ -34,6 +34,7 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class nspreport_New : EPayrollBasePage
     {
         #region Controls

@@ -23,6 +23,7 @@ using static Lorrerex.PayrollCore.Core.DataFormat;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class rptPayslip_Cheers : EPayrollBasePage
     {
         #region Private Members

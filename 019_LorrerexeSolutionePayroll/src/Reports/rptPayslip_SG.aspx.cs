@@ -22,6 +22,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class rptPayslip_SG : EPayrollBasePage
     {
         #region Declare global variables

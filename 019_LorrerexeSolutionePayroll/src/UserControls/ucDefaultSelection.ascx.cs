@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.Solution.Shared.Tokens;
@@ -20,6 +21,7 @@ using Lorrerex.PayrollCore.Lib;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.PeriodService;
+using Lorrerex.eSolution.ePayroll.ClaimService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using RestSharp;
 

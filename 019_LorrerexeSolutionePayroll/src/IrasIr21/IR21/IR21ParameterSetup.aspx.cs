@@ -7,14 +7,18 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.DbUtil;
+using Lorrerex.DataSource;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
+using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
 
+using Lorrerex.eSolution.Shared;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 
+using Lorrerex.eSolution.Helper;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {
     public partial class IR21ParameterSetup : EPayrollBasePage

@@ -19,6 +19,7 @@ using System.Web.UI.WebControls;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class CostCenterAllocationReport : EPayrollBasePage
     {
         private AccessToken accesstoken;

@@ -30,6 +30,7 @@ using Lorrerex.eSolution.ePayroll.EmpServService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class PayVarianceIndexCustomize : EPayrollBasePage
     {
         private PeriodBALClient periodBAL;

@@ -22,6 +22,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class TotalSalaryReport : EPayrollBasePage
     {
         public enum ReportFormat

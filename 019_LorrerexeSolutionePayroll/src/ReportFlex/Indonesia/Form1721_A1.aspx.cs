@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.EmpServService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Form1721_A1 : EPayrollBasePage
     {
 

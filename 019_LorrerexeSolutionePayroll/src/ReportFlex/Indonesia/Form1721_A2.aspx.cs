@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.EmpServService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Form1721_A2 : EPayrollBasePage
     {
 

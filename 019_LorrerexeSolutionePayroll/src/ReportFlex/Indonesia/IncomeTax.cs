@@ -22,6 +22,7 @@ using System.Globalization;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class IncomeTax : EPayrollBasePage
     {
         EPayrollToken _ePayrollToken; private string _company = ""; string IS_Excel_Format = string.Empty;

@@ -22,18 +22,19 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 using Lorrerex.eSolution.ePayroll.Core;
 
-using Lorrerex.eSolution.Util;
 
+using Lorrerex.eSolution.Util;
 using Lorrerex.eSolution.ePayroll.DAL;
 
 using Lorrerex.Solution.Shared;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.Schedule.BO;
 
+using Lorrerex.Schedule.BO;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Pendaftaran_Tenaga_Kerja_Lanvodex_Identitas_Tenaga_Kerja_Lanvodex_Susunan_Keluarga : EPayrollBasePage
     {
         private EmployeeBALClient _employeeBAL;

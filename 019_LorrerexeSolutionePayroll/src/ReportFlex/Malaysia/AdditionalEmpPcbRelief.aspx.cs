@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
+using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.EmpPcbEntryService;
 

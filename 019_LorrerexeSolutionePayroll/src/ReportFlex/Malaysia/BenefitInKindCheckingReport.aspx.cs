@@ -9,6 +9,7 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.IncomeTaxReportService;
 using Lorrerex.WebUtil;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;

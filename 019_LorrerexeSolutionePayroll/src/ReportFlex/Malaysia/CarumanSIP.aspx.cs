@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;
 
+using TS;
 using Lorrerex.Solution.Shared.Utils;
 using System.IO;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia

@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;
 
+using TS;
 using Lorrerex.Solution.Shared.Utils;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {

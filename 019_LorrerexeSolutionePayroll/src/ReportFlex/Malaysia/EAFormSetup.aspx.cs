@@ -10,6 +10,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using BO = Lorrerex.eSolution.ePayroll.BO;
 using DAL = Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.IncomeTaxReportService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;

@@ -1,3 +1,4 @@
+using eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Report;

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.IO;
 using System.Data;
+using DataMF;
 #endregion
 
 #region Lorrerex Namespaces

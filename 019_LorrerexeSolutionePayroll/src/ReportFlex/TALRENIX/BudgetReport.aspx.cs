@@ -23,6 +23,7 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class BudgetReport : EPayrollBasePage
     {
         PeriodAdapter adpPeriod = new PeriodAdapter();

@@ -22,6 +22,7 @@ using WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class CertifiedWorkerReport : EPayrollBasePage
     {
         #region Field Declaration

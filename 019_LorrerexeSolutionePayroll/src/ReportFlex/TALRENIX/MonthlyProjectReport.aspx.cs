@@ -28,6 +28,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class MonthlyProjectReport : EPayrollBasePage
     {
         #region Private Globle Variables   

@@ -25,6 +25,7 @@ using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollCostingReport : EPayrollBasePage
     {
         #region Private Variables

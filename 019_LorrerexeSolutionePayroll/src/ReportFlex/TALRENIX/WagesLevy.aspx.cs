@@ -28,6 +28,7 @@ using Extensions = Lorrerex.eSolution.Class.Extensions;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WagesLevy : EPayrollBasePage
     {
         private readonly PeriodAdapter adpPeriod = new PeriodAdapter();

@@ -27,6 +27,7 @@ using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WorkersQuarterMovement : EPayrollBasePage
     {
         PeriodAdapter adpPeriod = new PeriodAdapter();

@@ -25,6 +25,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class newNspReport : EPayrollBasePage 
     {
 

@@ -33,6 +33,7 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayVarianceIndexCustomize : EPayrollBasePage
     {
         #region * * Declaration * *

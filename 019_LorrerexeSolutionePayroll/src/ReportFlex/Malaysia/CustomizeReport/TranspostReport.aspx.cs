@@ -29,6 +29,7 @@ using DataTable = System.Data.DataTable;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class TransposeReport : EPayrollBasePage
     {
         protected string sCycle = string.Empty;
