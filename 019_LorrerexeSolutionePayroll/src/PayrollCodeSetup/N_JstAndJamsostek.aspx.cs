@@ -10,8 +10,6 @@ using System.Linq;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Membership;
-using Lorrerex.eSolution.ePayroll.SystemCodeService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.Adapter;
@@ -42,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             if (Session["LoginToken"] == null || Session["DbToken"] == null)
                 Response.Redirect("/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/timeout.html");
 
-            BaseAdapter baseA = new BaseAdapter();
+            Core.BaseAdapter baseA = new Core.BaseAdapter();
             // The setup parameter only turns on the 2024 category rates. The login year must also
             // be at least 2024, as checked below.
             IsUse2024Rate = baseA.LoadSetupParam("income_tax_rate_2024", "ePayroll");

@@ -7,17 +7,13 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Data;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Core;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Controls.ePayrollGridView;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
-using Lorrerex.eSolution.ePayroll.ServiceAgent;
 using Lorrerex.eSolution.ePayroll.CodeService;
-using Lorrerex.eSolution.Controls;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 {
@@ -58,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     if (Session["EPayrollToken"] != null)
                     {
 
-                        DataTable dt = ((Core.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                        DataTable dt = ((EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
                         DataView dtview = new DataView(dt);
                         dtview.RowFilter = "NODE_ID = '2810'";
                         if (dtview != null && dtview.Count > 0)
