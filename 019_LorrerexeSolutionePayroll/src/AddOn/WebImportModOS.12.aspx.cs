@@ -14,7 +14,6 @@ using DbInfo;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using Infragistics.WebUI.WebDataInput;
-using Infragistics.Shared;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.Collections.Generic;

@@ -17,10 +17,7 @@ using System.IO.Compression;
 using AjaxControlToolkit;
 using Infragistics.WebUI.UltraWebGrid;
 using Infragistics.WebUI.UltraWebTab;
-using Infragistics.WebUI.WebDateChooser;
-using Infragistics.WebUI.Misc;
 using Infragistics.WebUI.WebDataInput;
-using Infragistics.WebUI.UltraWebEditors;
 
 using EO.Web;
 

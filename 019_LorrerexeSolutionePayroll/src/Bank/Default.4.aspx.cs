@@ -38,7 +38,6 @@ using Lorrerex.eSolution.ePayroll.TXParameters;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Parameters;
-using WinSCP;
 
 using Lorrerex.Engine.Payroll;
 using System.ServiceModel;

@@ -53,8 +53,6 @@ using System.Net.Mail;
 using Lorrerex.eSolution.ePayroll.LeaveService;
 using Lorrerex.eSolution.ePayroll.MemoService;
 using Lorrerex.eSolution.Class.Account;
-using FlexCel.Svg;
-using FlexCel.Core.Imaging;
 using System.Runtime.InteropServices;
 using Lorrerex.PayrollScript.Global;
 using System.Collections;

@@ -15,7 +15,6 @@ using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using System.IO;
 using System.Text;
-using FlexCel.Arranger;
 using FlexCel.Pdf;
 using FlexCel.Report;
 using Lorrerex.WebUtility;

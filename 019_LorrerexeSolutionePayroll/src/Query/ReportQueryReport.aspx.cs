@@ -22,9 +22,7 @@ using Microsoft.SqlServer.Server;
 using System.Drawing.Printing;
 using FlexCel.AspNet;
 using FlexCel.Core;
-using FlexCel.HtmlRender;
 using FlexCel.Render;
-using FlexCel.Grid;
 using FlexCel.Pdf;
 
 

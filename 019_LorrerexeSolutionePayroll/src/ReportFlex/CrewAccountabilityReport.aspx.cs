@@ -25,7 +25,6 @@ using FlexCel.Pdf;
 using FlexCel.Render;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using FlexCel.AspNet.Web;
 using Lorrerex.eSolution.ePayroll.UserControls;
 #endregion
 

@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using EWSoftware.Web.Controls;
 using System.Text;
 using System.IO;
 using Lorrerex.Web.Misc;

@@ -26,8 +26,6 @@ using System.IO;
 using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.XlsAdapter;
-using PdfSecurityPolicy = FlexCel.Core.PdfSecurityPolicy;
-using TPdfPermissions = FlexCel.Core.TPdfPermissions;
 using Crypto = Lorrerex.eSolution.ePayroll.Core.ClientServices.Crypto;
 using Lorrerex.eSolution.ePayroll.Core.ClientServices;
 using FlexCel.Render;

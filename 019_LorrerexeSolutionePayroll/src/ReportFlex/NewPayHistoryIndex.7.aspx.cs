@@ -1756,8 +1756,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         Worksheets worksheets = workbook.Worksheets;
                         Worksheet sheet1 = worksheets[0];
                         Cells cells1 = sheet1.Cells;
-                        Style dataStyleDiffFixFlex = cells1[0, 1].GetStyle();
-                        Style dataStyle = cells1[0, 2].GetStyle();
+                        Aspose.Cells.Style dataStyleDiffFixFlex = cells1[0, 1].GetStyle();
+                        Aspose.Cells.Style dataStyle = cells1[0, 2].GetStyle();
 
                         StyleFlag flgMerge = new StyleFlag();
                         // Only the number format is copied from the sample cell. Fonts and borders
@@ -2590,8 +2590,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             Worksheets worksheets = workbook.Worksheets;
                             Worksheet sheet1 = worksheets[0];
                             Cells cells1 = sheet1.Cells;
-                            Style dataStyleDiffFixFlex = cells1[0, 1].GetStyle();
-                            Style dataStyle = cells1[0, 2].GetStyle();
+                            Aspose.Cells.Style dataStyleDiffFixFlex = cells1[0, 1].GetStyle();
+                            Aspose.Cells.Style dataStyle = cells1[0, 2].GetStyle();
 
                             StyleFlag flgMerge = new StyleFlag();
                             flgMerge.NumberFormat = true; //Display As

@@ -196,8 +196,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 cells = worksheet.Cells;
                 // Cells C1 and D1 of the template are style samples: C1 has decimals and D1 has
                 // none. Removing them from a template would break this.
-                Style DecStyle = cells[0, 2].GetStyle();  //decimal place 
-                Style NoDecStyle = cells[0, 3].GetStyle();  //no decimal place          
+                Aspose.Cells.Style DecStyle = cells[0, 2].GetStyle();  //decimal place 
+                Aspose.Cells.Style NoDecStyle = cells[0, 3].GetStyle();  //no decimal place          
 
                 int i = 0;
 

@@ -10,10 +10,7 @@ using System.Web.UI.WebControls;
 using Infragistics.WebUI.UltraWebGrid;
 using ICSharpCode.SharpZipLib.Zip;
 
-using Infragistics.WebUI.UltraWebGrid.Excel;
-using Infragistics.Documents.Report.Document;
 
-using Infragistics.Documents.Excel;
 
 using RestSharp;
 using Newtonsoft.Json;
@@ -28,7 +25,6 @@ using Lorrerex.eSolution.ePayroll.SilverLight;
 using Lorrerex.eSolution.ePayroll.WebService;
 
 using EO.Web;
-using Aspose.Words;
 using Aspose.Cells;
 
 

@@ -12,7 +12,6 @@ using System.Web.UI.WebControls.WebParts;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Infragistics.WebUI.UltraWebChart;
-using Infragistics.Tables;
 using CrystalDecisions.Web;
 using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;

@@ -23,7 +23,6 @@ using FlexCel.Render;
 using FlexCel.Report;
 
 using System.Data.SqlClient;
-using EO.Pdf;
 using System.Data.OleDb;
 using ICSharpCode.SharpZipLib.Zip;
 

@@ -16,8 +16,6 @@ using FlexCel.Render;
 using FlexCel.Pdf;
 using FlexCel.Core;
 using FlexCel.Report;
-using FlexCel.Render.Printing;
-using FlexCel.Render.Printing.PrintStartupSettings;
 using System.Drawing.Printing;
 
 

@@ -11,7 +11,6 @@ using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.Adapter;
 using System.Data.SqlClient;
-using WinSCP;
 using RestSharp;
 using ePayrollLayer;
 using Lorrerex.eSolution.ePayroll.DDL;

@@ -19,7 +19,6 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.TimeUtil;
 using Lorrerex.PayrollCore;
 using eSolution.ePayroll.Adapters;
-using FlexCel.Data;
 using FlexCel.AspNet;
 using FlexCel.Core;
 using System.Data.OleDb;

@@ -17,7 +17,6 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Data.OracleClient;
 using Renci.SshNet;
-using WinSCP;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 

@@ -11,10 +11,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
 
-using Infragistics.WebUI.Misc;
-using Infragistics.WebUI.UltraWebNavigator;
 
 using Lorrerex.WebUtil;
+using Lorrerex.Web.Misc;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
