@@ -18,6 +18,7 @@ using EO.Web;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
 using Lorrerex.eSolution.ePayroll.PHeaderService;
 using Lorrerex.eSolution.ePayroll.PDetailService;
 using Lorrerex.eSolution.ePayroll.PLogicService;

@@ -8,6 +8,7 @@ using System.IO;
 using System.Data;
 using System.Drawing;
 using Lorrerex.eSolution.ePayroll.Core;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
 using System.Web.Services;
 using System.Web.Script.Services;
 using System.Web;

@@ -9,6 +9,7 @@ using System.IO;
 using EO.Web;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Core;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;

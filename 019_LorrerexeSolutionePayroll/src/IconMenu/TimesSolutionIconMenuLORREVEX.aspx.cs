@@ -10,6 +10,7 @@ using System.Configuration;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.eSolution.ePayroll.Core;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;

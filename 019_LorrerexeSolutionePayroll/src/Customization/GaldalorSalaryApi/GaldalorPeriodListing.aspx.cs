@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using ObjectLayer;
 using Lorrerex.eSolution.ePayroll.Core;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data;
 using Lorrerex.WebUtil;
