@@ -253,5 +253,23 @@ namespace Lorrerex.eSolution.ePayroll.Core
             }
             return false;
         }
+        /// <summary>
+        /// When set, the browser asks before leaving the page once an input on it has changed
+        /// (a submit of the page's own form does not ask).
+        /// </summary>
+        public bool CheckForDataChanges { get; set; }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (CheckForDataChanges)
+            {
+                string cstext = "$(document).ready(function() { var dataChanged = false;" +
+                    " $(':input').on('change', function() { dataChanged = true; });" +
+                    " $('form:first').on('submit', function() { dataChanged = false; });" +
+                    " window.onbeforeunload = function() { if (dataChanged) return 'The changes on this page are not saved.'; }; });";
+                ScriptManager.RegisterStartupScript(this, this.GetType(), "key_check_data_changes", cstext, true);
+            }
+        }
     }
 }

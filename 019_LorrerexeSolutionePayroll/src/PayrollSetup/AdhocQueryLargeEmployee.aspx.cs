@@ -11,7 +11,7 @@ using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Esolution.Misc;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
@@ -39,7 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         string searchparam;
         int intCurIndex = 0;
         string smonth;
-        EmployeeSearchPaging empsp = new EmployeeSearchPaging();
+        Adapters.EmployeeSearchPaging empsp = new Adapters.EmployeeSearchPaging();
         CompanyAdapter adtComp = new CompanyAdapter();
         DateTime startDate;
         DateTime endDate;
