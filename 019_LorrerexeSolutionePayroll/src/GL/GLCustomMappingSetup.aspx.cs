@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc;
 using System.Data;
+using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Web.UI.HtmlControls;
 using System.Globalization;
+using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
