@@ -11,6 +11,8 @@ if [ -f host/run/services.pid ] && kill -0 "$(cat host/run/services.pid)" 2>/dev
     exit 0
 fi
 export MONO_IOMAP=all
+# Under Mono every open service keeps a pool thread waiting for its requests: room for all of them.
+export MONO_THREADS_PER_CPU=100
 nohup mono --debug "$exe" >host/run/services.log 2>&1 &
 pid=$!
 echo $pid >host/run/services.pid
@@ -23,7 +25,7 @@ for i in $(seq 1 300); do
     fi
     sleep 1
 done
-if ! curl -s --max-time 10 -o /dev/null http://127.0.0.1:8733/ePayroll/; then
+if ! curl -s --max-time 120 -o /dev/null http://127.0.0.1:8733/ePayroll/; then
     cat host/run/services.log
     echo "The services do not answer on 127.0.0.1:8733"
     kill $pid
