@@ -18,7 +18,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.CompanyMiscParameterService;
 using Lorrerex.eSolution.Class;
-using ePayrollContext = Lorrerex.eSolution.ePayroll.Web.Code.ePayrollContext;
 using System.Web.Configuration;
 using System.Data.SqlClient;
 using Lorrerex.WebUtil;
