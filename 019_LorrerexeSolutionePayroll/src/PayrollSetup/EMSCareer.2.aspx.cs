@@ -20,6 +20,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll.PayrollGlobal;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.PayrollSetup;
 
 using Lorrerex.WebUtil;

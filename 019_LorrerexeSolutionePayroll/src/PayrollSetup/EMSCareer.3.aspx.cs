@@ -13,6 +13,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 

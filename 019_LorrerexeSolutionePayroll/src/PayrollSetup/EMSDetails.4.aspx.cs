@@ -11,6 +11,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 

@@ -23,6 +23,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter.UserManagement;
 using Lorrerex.Engine.Leave;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

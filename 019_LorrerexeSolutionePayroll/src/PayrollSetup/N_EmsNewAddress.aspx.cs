@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.BO;
 using ReportLib;
 using Lorrerex.DataUtil;

@@ -14,6 +14,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.Class;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.Sql;
 using eSolution.ePayroll.Adapters;
 using eSolution.ePayroll.Collections;
