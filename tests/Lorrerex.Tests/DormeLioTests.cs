@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.DbUtil;
@@ -9,26 +10,54 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The DormeLio costing run of the console program (013 Program.PayrollCostingReport), on the rows that
-    /// db/15_dormelio.sql seeds: basic 3000 and employer CPF 510 for 10 and 20 man-days on two projects.
+    /// The DormeLio costing run of the console program (013 Program.PayrollCostingReport) on rows the test writes:
+    /// basic 3000 and employer CPF 510 for 10 and 20 man-days on two projects.
     /// </summary>
-    public class DormeLioTests
+    public class DormeLioTests : IDisposable
     {
+        private readonly DbConnect db = new DbConnect();
+        private readonly string emp = "D" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        public DormeLioTests()
+        {
+            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1, ParamSyntax = "@" }), db.ErrMsg);
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE) VALUES (@EMP, 'COSTING TEST', 'S', '2020-01-06')");
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, OCCUPATION) VALUES (@EMP, '202506', 'GENERAL WORKER')");
+            Execute("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE) VALUES ('202506', 'E', @EMP, 'BASIC', 3000, 0, 0)");
+            Execute("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE) VALUES ('202506', 'E', @EMP, 'CPFEMP', 600, 510, 0)");
+            Execute("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE) VALUES ('202506', 'E', @EMP, 'OTC', 0, 0, 15.5)");
+            Execute("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE) VALUES ('202506', 'E', @EMP, 'OT1.5C', 0, 0, 23.25)");
+            Execute("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE) VALUES ('202506', 'E', @EMP, 'OT2.0C', 0, 0, 31)");
+            Execute("INSERT INTO TMS_TRANS_OES (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, _OT2, [STATUS]) VALUES (@EMP, '2025-06-02', 'JWN9C19', 'GW', 10, 80, 4, 'A')");
+            Execute("INSERT INTO TMS_TRANS_OES (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, _OT2, [STATUS]) VALUES (@EMP, '2025-06-16', 'OLA', 'GW', 20, 160, 2, 'A')");
+        }
+
+        public void Dispose()
+        {
+            Execute("DELETE FROM TMS_TRANS_OES WHERE EMP_NO = @EMP");
+            Execute("DELETE FROM P_HTRX WHERE EMPCODE = @EMP");
+            Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP");
+            Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP");
+            db.CloseConnection();
+        }
+
+        private void Execute(string sql)
+        {
+            Assert.True(db.ExecuteNonQuery(sql, false, new Dictionary<string, object> { { "@EMP", emp } }), db.ErrMsg);
+        }
+
         [Fact]
         public void PayrollCosting_splits_the_pay_by_project_man_days_and_the_last_project_takes_the_rest()
         {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1, ParamSyntax = "@" }), db.ErrMsg);
             var query = new PayrollCostingQuery
             {
-                EmpList = new List<string> { "P00106RJ" },
+                EmpList = new List<string> { emp },
                 Period = "202506",
                 PayCycleList = new List<string> { "E" },
                 ProjList = new List<string> { "JWN9C19", "OLA", "TGPC1B" },
-                UserQueries = " AND EMPLOYEE.EMP_NO IN ('P00106RJ') ",
+                UserQueries = " AND EMPLOYEE.EMP_NO IN ('" + emp + "') ",
             };
             var rows = new PayrollCostingService(new PayrollCostingRepo(db)).GetPayrollCostingReport(query).ToList();
-            db.CloseConnection();
 
             Assert.Equal(new[] { "JWN9C19", "OLA" }, rows.Select(r => r.ProjCode));
             Assert.Equal(new decimal?[] { 1000m, 2000m }, rows.Select(r => r.NewWages));
