@@ -7,7 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class EMSGlobal
+    public partial class EMSGlobal
     {
         private string empID;
         private string XQuery;
