@@ -10,6 +10,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
