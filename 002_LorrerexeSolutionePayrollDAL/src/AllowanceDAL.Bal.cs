@@ -21,5 +21,192 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             return (result == null || result == DBNull.Value) ? string.Empty : result.ToString().Trim();
         }
+        /// <summary>
+        /// Runs sql with its @ names in the connection's parameter syntax; the error, if any, is thrown.
+        /// </summary>
+        private DataTable FillByParams(string strSQL, Dictionary<string, object> values, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            dbconn.FillTable(strSQL.Replace("@", dbconn.ParamSyntax), dbconn.dbTrans, dt, ToParams(values, dbconn));
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
+        private void ExecuteByParams(string strSQL, Dictionary<string, object> values, DbConnect dbconn)
+        {
+            dbconn.ExecuteNonQuery(strSQL.Replace("@", dbconn.ParamSyntax), dbconn.dbTrans, ToParams(values, dbconn));
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        private static Dictionary<string, object> ToParams(Dictionary<string, object> values, DbConnect dbconn)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> kv in values) param.Add(dbconn.ParamSyntax + kv.Key, kv.Value ?? DBNull.Value);
+            return param;
+        }
+
+        #region Allocation (service bands and the allowance amount of each band: ALLO_SERVICE, ALLO_ALLOW)
+
+        /// <summary>
+        /// Every service band with the amount of the allowance in it (ALSID 0 and AMOUNT 0 where it has none).
+        /// </summary>
+        public DataTable GetAllocationSetting(string AllowCode, DbConnect dbconn)
+        {
+            return FillByParams("SELECT S.ID, S.SERVICE_FROM, S.SERVICE_TO, S.SERVICE_DESCR, ISNULL(A.ALS_ID, 0) AS ALSID, ISNULL(A.AMOUNT, 0) AS AMOUNT " +
+                "FROM ALLO_SERVICE S LEFT JOIN ALLO_ALLOW A ON A.ALS_ID = S.ID AND A.ALLOW_CODE = @ALLOW_CODE ORDER BY S.SERVICE_FROM, S.ID",
+                new Dictionary<string, object> { { "ALLOW_CODE", AllowCode } }, dbconn);
+        }
+
+        /// <summary>
+        /// The service bands (years of service from/to), in order.
+        /// </summary>
+        public DataTable GetAllocationTable(DbConnect dbconn)
+        {
+            return FillByParams("SELECT ID, SERVICE_FROM, SERVICE_TO, SERVICE_DESCR FROM ALLO_SERVICE ORDER BY SERVICE_FROM, ID", new Dictionary<string, object>(), dbconn);
+        }
+
+        public DataTable GetAllocationTableByID(int ID, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ID, SERVICE_FROM, SERVICE_TO, SERVICE_DESCR FROM ALLO_SERVICE WHERE ID = @ID",
+                new Dictionary<string, object> { { "ID", ID } }, dbconn);
+        }
+
+        public void InsertAllocationService(decimal dFrom, decimal dTo, string Description, DbConnect dbconn)
+        {
+            ExecuteByParams("INSERT INTO ALLO_SERVICE (SERVICE_FROM, SERVICE_TO, SERVICE_DESCR) VALUES (@SERVICE_FROM, @SERVICE_TO, @SERVICE_DESCR)",
+                new Dictionary<string, object> { { "SERVICE_FROM", dFrom }, { "SERVICE_TO", dTo }, { "SERVICE_DESCR", Description } }, dbconn);
+        }
+
+        public void UpdateAllocationService(decimal dFrom, decimal dTo, string Description, int ID, DbConnect dbconn)
+        {
+            ExecuteByParams("UPDATE ALLO_SERVICE SET SERVICE_FROM = @SERVICE_FROM, SERVICE_TO = @SERVICE_TO, SERVICE_DESCR = @SERVICE_DESCR WHERE ID = @ID",
+                new Dictionary<string, object> { { "SERVICE_FROM", dFrom }, { "SERVICE_TO", dTo }, { "SERVICE_DESCR", Description }, { "ID", ID } }, dbconn);
+        }
+
+        public void DeleteAllocationService(int ID, DbConnect dbconn)
+        {
+            ExecuteByParams("DELETE FROM ALLO_SERVICE WHERE ID = @ID", new Dictionary<string, object> { { "ID", ID } }, dbconn);
+        }
+
+        /// <summary>
+        /// The allowance amounts of the service band ALSID.
+        /// </summary>
+        public DataTable GetAllocationAllownaceByAlsID(int ALSID, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ALS_ID, ALLOW_CODE, AMOUNT FROM ALLO_ALLOW WHERE ALS_ID = @ALS_ID ORDER BY ALLOW_CODE",
+                new Dictionary<string, object> { { "ALS_ID", ALSID } }, dbconn);
+        }
+
+        public DataTable GetAllocationAllownce(string Code, int ALSID, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ALS_ID, ALLOW_CODE, AMOUNT FROM ALLO_ALLOW WHERE ALLOW_CODE = @ALLOW_CODE AND ALS_ID = @ALS_ID",
+                new Dictionary<string, object> { { "ALLOW_CODE", Code }, { "ALS_ID", ALSID } }, dbconn);
+        }
+
+        public void InsertAllocationAllowance(string Code, decimal Amount, int ALSID, DbConnect dbconn)
+        {
+            ExecuteByParams("INSERT INTO ALLO_ALLOW (ALS_ID, ALLOW_CODE, AMOUNT) VALUES (@ALS_ID, @ALLOW_CODE, @AMOUNT)",
+                new Dictionary<string, object> { { "ALS_ID", ALSID }, { "ALLOW_CODE", Code }, { "AMOUNT", Amount } }, dbconn);
+        }
+
+        public void UpdateAllocationAllownace(decimal Amount, int ALSID, DbConnect dbconn)
+        {
+            ExecuteByParams("UPDATE ALLO_ALLOW SET AMOUNT = @AMOUNT WHERE ALS_ID = @ALS_ID",
+                new Dictionary<string, object> { { "AMOUNT", Amount }, { "ALS_ID", ALSID } }, dbconn);
+        }
+
+        public void DeleteAllocationAllowanceByAlsID(int ALSID, DbConnect dbconn)
+        {
+            ExecuteByParams("DELETE FROM ALLO_ALLOW WHERE ALS_ID = @ALS_ID", new Dictionary<string, object> { { "ALS_ID", ALSID } }, dbconn);
+        }
+
+        /// <summary>
+        /// The allowance codes an allocation (e.g. "Gross Salary" of the project costing) is made of.
+        /// </summary>
+        public void InsertAllocationMapping(string Allocation, string AllowCode, DbConnect dbconn)
+        {
+            ExecuteByParams("INSERT INTO ALLOCATION_MAPPING (ALLOCATION, ALLOW_CODE) VALUES (@ALLOCATION, @ALLOW_CODE)",
+                new Dictionary<string, object> { { "ALLOCATION", Allocation }, { "ALLOW_CODE", AllowCode } }, dbconn);
+        }
+
+        public void DeleteAllocationMapping(string Allocation, string AllowCode, DbConnect dbconn)
+        {
+            ExecuteByParams("DELETE FROM ALLOCATION_MAPPING WHERE ALLOCATION = @ALLOCATION AND ALLOW_CODE = @ALLOW_CODE",
+                new Dictionary<string, object> { { "ALLOCATION", Allocation }, { "ALLOW_CODE", AllowCode } }, dbconn);
+        }
+
+        #endregion
+
+        #region Variable service point (SVSPERIOD: a percentage per company and period)
+
+        public DataTable GetVariableServicePointByCompanyCode(string CompanyCode, int Year, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ID, PERIOD, COMPANY_CODE, PERCENTS, USERID, MODIFIED_DATE FROM SVSPERIOD WHERE COMPANY_CODE = @COMPANY_CODE AND PERIOD LIKE @PERIOD ORDER BY PERIOD",
+                new Dictionary<string, object> { { "COMPANY_CODE", CompanyCode }, { "PERIOD", Year.ToString() + "%" } }, dbconn);
+        }
+
+        public DataTable GetVariableServicePointByID(int ID, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ID, PERIOD, COMPANY_CODE, PERCENTS, USERID, MODIFIED_DATE FROM SVSPERIOD WHERE ID = @ID",
+                new Dictionary<string, object> { { "ID", ID } }, dbconn);
+        }
+
+        public void InserVariableServicePoint(VariableServicePoint obj, DbConnect dbconn)
+        {
+            ExecuteByParams("INSERT INTO SVSPERIOD (PERIOD, COMPANY_CODE, PERCENTS, USERID, MODIFIED_DATE) VALUES (@PERIOD, @COMPANY_CODE, @PERCENTS, @USERID, @MODIFIED_DATE)",
+                new Dictionary<string, object> { { "PERIOD", obj.Period }, { "COMPANY_CODE", obj.CompanyCode }, { "PERCENTS", obj.Percents }, { "USERID", obj.UserID }, { "MODIFIED_DATE", obj.Modified_Date } }, dbconn);
+        }
+
+        public void UpdateVariableServicePoint(VariableServicePoint obj, DbConnect dbconn)
+        {
+            ExecuteByParams("UPDATE SVSPERIOD SET PERCENTS = @PERCENTS, USERID = @USERID, MODIFIED_DATE = @MODIFIED_DATE WHERE ID = @ID",
+                new Dictionary<string, object> { { "PERCENTS", obj.Percents }, { "USERID", obj.UserID }, { "MODIFIED_DATE", obj.Modified_Date }, { "ID", obj.ID } }, dbconn);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The allowance setup rows of obj.YEAR (only the active ones when obj.IsOnlyActive), with
+        /// CodeDesc "DESC [ALLOW_CODE]" for the drop-downs.
+        /// </summary>
+        public DataTable LoadDataForAllowanceSetupGrid(AllowanceSetup obj, string CustomizeCompany, DbConnect dbconn)
+        {
+            string strSQL = "SELECT ID, ALLOW_CODE, [YEAR], [DESC], [DESC] + ' [' + ALLOW_CODE + ']' AS CodeDesc, BMDESC, CUSTOMIZED_INDICATOR, FORMULA_CODE, IS_FORMULA, IS_PRORATE, IS_FUND, IS_TAX, " +
+                "IS_OT, IS_RD, IS_NPL, IS_HRD, IS_ZAKAT, IS_BONUS, IS_GRP, IS_EPF, IS_SOCSO, IS_PCB, MAX_AMT, MIN_AMT, IS_DEDUCTION, IS_EIS, IS_VOL, IS_PCB_FREQ, IS_ACTIVE " +
+                "FROM ALLOWNCE WHERE [YEAR] = @YEAR";
+            if (obj.IsOnlyActive) strSQL += " AND ISNULL(IS_ACTIVE, 'T') <> 'F'";
+            strSQL += " ORDER BY ALLOW_CODE";
+            return FillByParams(strSQL, new Dictionary<string, object> { { "YEAR", obj.YEAR } }, dbconn);
+        }
+
+        /// <summary>
+        /// The allowance list report: the allowances of the period's year among allowances (all
+        /// when the list holds no code), without the inactive ones when reportutility.IncludeFlag.
+        /// </summary>
+        public DataTable LoadAllowanceDeductList(List<Allowance> allowances, ReportUtility reportutility, Period period, DbConnect dbconn)
+        {
+            Dictionary<string, object> values = new Dictionary<string, object> { { "YEAR", (period.Value ?? string.Empty).Length >= 4 ? period.Value.Substring(0, 4) : period.Year } };
+            List<string> names = new List<string>();
+            foreach (Allowance allowance in allowances ?? new List<Allowance>())
+            {
+                if (string.IsNullOrEmpty(allowance.Code)) continue;
+                names.Add("@CODE" + names.Count);
+                values.Add("CODE" + (names.Count - 1), allowance.Code);
+            }
+            string strSQL = "SELECT * FROM ALLOWNCE WHERE [YEAR] = @YEAR";
+            if (names.Count > 0) strSQL += " AND ALLOW_CODE IN (" + string.Join(", ", names) + ")";
+            if (reportutility.IncludeFlag) strSQL += " AND ISNULL(IS_ACTIVE, 'T') <> 'F'";
+            strSQL += " ORDER BY ALLOW_CODE";
+            return FillByParams(strSQL, values, dbconn);
+        }
+
+        /// <summary>
+        /// Stores the ordering sequence (TRNNO) of the allowance in its year.
+        /// </summary>
+        public void UpdateOWS(Allowance obj, DbConnect dbconn)
+        {
+            ExecuteByParams("UPDATE ALLOWNCE SET TRNNO = @TRNNO WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR",
+                new Dictionary<string, object> { { "TRNNO", obj.TRNNO }, { "ALLOW_CODE", obj.Code }, { "YEAR", GetYear(obj) } }, dbconn);
+        }
     }
 }

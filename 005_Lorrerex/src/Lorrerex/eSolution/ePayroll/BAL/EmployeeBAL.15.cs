@@ -768,7 +768,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             return ds;
         }
-        public void InsertAuditEmpBank(Employee obj, AccessToken accesstoken, DbUtil.DbToken dbToken)
+        public void InsertAuditEmpBank(Employee obj, AccessToken accesstoken, DbUtil.DbToken dbToken, string operation = "INSERT")
         {
             bool bNewTransaction = false;
             try
@@ -792,7 +792,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // For this customised company, a pending ('P') main header is created first. Its
                 // generated id is then used as the audit's transaction id, which links the detail
                 // row to the header.
-                if (accesstoken.Customize_Company == "LORREVEX")
+                if (accesstoken.Customize_Company == "LORREVEX" && operation == "INSERT")
                 {
                     AuditMainHeader mainheader = new AuditMainHeader();
                     mainheader.EMP_NO = obj.No;
@@ -803,7 +803,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
                 
                 o.NewValue = obj.Bank[0].Bank_ID;
-                o.Operation = "INSERT";
+                o.Operation = operation;
+                if (operation == "DELETE") { o.OldValue = o.NewValue; o.NewValue = string.Empty; }
                 o.Description = "Bank";
                 // Local server time is used, not UTC.
                 o.TranStamp = DateTime.Now;

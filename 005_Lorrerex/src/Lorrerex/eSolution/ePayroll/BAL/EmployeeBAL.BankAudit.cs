@@ -59,47 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         public void DeleteAuditEmpBank(Employee obj, AccessToken accesstoken, DbUtil.DbToken dbToken)
         {
-            bool bNewTransaction = false;
-            try
-            {
-                if (zo == null)
-                {
-                    bNewTransaction = true;
-                    this.OpenDB(dbToken);
-                    zo.IsEncrypt = accesstoken.IsEncrypt;
-                    zo.TransBegin();
-                }
-                if (zo != null)
-                    zo.IsEncrypt = accesstoken.IsEncrypt;
-                AuditDAL auditDAL = new AuditDAL();
-                Audit o = new Audit();
-                o.OldValue = obj.Bank[0].Bank_ID;
-                o.Operation = "DELETE";
-                o.Description = "Bank";
-                o.TranStamp = DateTime.Now;
-                o.User.UserID = accesstoken.User.UserID;
-                o.Empno = obj.No;
-                o.Period.Value = obj.Period.Value;
-                o.Cycle.Code = obj.Cycle.Code;
-                o.TableName = "EMP_BNK";
-                o.FieldName = "Bank_ID";
-                if (obj.Bank[0].Bank_Ac_No != string.Empty)
-                    o.FieldName = o.FieldName + " [" + obj.Bank[0].Bank_Ac_No + "]";
-                auditDAL.InsertWithEmpNo(o, zo, false);
-                if (bNewTransaction)
-                    zo.TransCommit();
-            }
-            catch (Exception ex)
-            {
-                if (bNewTransaction)
-                    zo.TransRollback();
-                throw ex;
-            }
-            finally
-            {
-                if (bNewTransaction)
-                    this.CloseDB();
-            }
+            InsertAuditEmpBank(obj, accesstoken, dbToken, "DELETE");
         }
 
         private void AuditChanges(object obj, string[,] fields, string selectStored, object key, string tableName, string description, AccessToken accesstoken, DbUtil.DbToken dbToken)
