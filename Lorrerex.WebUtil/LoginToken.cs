@@ -42,6 +42,10 @@ namespace Lorrerex.WebUtil
         public string NeedChangePwd { get; set; } = string.Empty;
         public string ADChangePwd { get; set; } = string.Empty;
         public string RijndaelPwdEncrypt { get; set; } = string.Empty;
+        // the date of the last password change, and the password-change page's notice and prompt
+        public string LastChangePwd { get; set; } = string.Empty;
+        public string ChgPwdMsg { get; set; } = string.Empty;
+        public string ChgPwdPrompt { get; set; } = string.Empty;
         public bool IsMasterUser { get; set; }
         public bool IsCustomLoginSucceeded { get; set; }
 

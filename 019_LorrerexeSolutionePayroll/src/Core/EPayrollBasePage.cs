@@ -91,6 +91,14 @@ namespace Lorrerex.eSolution.ePayroll.Core
             return " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + jandate.ToString("yyyy-MM-dd") + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " + xQuery + UQuery;
         }
 
+        /// <summary>
+        /// The message and the exception in the application's error log.
+        /// </summary>
+        protected void WriteLog(string sMessage, Exception ex)
+        {
+            Lorrerex.Misc.Utils.LogUtil.WriteLog(sMessage + " " + ex);
+        }
+
         public void MsgBoxPayroll(Page page, MessageIcon IconType, string CustomMessage, Exception excp)
         {
             MsgBoxPayroll(page, IconType, CustomMessage, false, excp);
