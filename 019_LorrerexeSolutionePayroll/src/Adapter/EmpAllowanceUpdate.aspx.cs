@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.DbUtil;
 
 using System.Data;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

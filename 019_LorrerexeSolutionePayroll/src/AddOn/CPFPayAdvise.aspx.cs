@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             String sShowHideWageValue = tok.SIsWageHIde;
 
             query = new Query();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             query.XQuery = EPayrollSession.XQuery;
 
             // Users with wages hidden are sent away before any list is bound.
@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             query.XQuery = EPayrollSession.XQuery;
             query.WageQuery = EPayrollSession.sIsWageHIde;
             query.WQuery = EPayrollSession.WQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
             ExcelFile xls = CreateReportCPFReturn( CPFPayment, query,fileName);
             return xls;

@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {

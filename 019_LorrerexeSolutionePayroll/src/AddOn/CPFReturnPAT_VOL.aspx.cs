@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             {
                 retrieveCookie();
                 query = new Query();
-                query.UQuery = eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
                 BindDropdownlistAcc();
                 PeriodDataBind();
@@ -235,7 +235,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 q.XQuery = EPayrollSession.XQuery;
                 q.WageQuery = EPayrollSession.sIsWageHIde;
                 q.WQuery = EPayrollSession.WQuery;
-                q.UQuery = eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                q.UQuery = eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 AccessToken aToken = GetAccessToken();
                 // The viewer page reads the text, file name and payment advice from session, so
                 // they must be stored before the redirect; a null result is stored as an empty

@@ -14,6 +14,7 @@ using ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
@@ -111,7 +112,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (!IsPostBack)
             {
                 query = new BO.Query();
-                query.UQuery = ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
                 PageLoadFunction();
             }
@@ -146,7 +147,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             string Selectcodevalue = ddlCpfAccount.SelectedValue.ToString().Trim().Contains("[") ? ddlCpfAccount.SelectedValue.ToString().Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedValue.ToString().Trim();
             string Selectcodetext = ddlCpfAccount.SelectedItem.Text.Trim().Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : EPayrollSession.sCompanyCode;
 
-            BaseAdapter adtCom = new BaseAdapter();
+            Core.BaseAdapter adtCom = new Core.BaseAdapter();
             RefSelectedBy = adtCom.LoadSetupParam("employer_cpf_by", "ePayroll");
             Type = (RefSelectedBy == "COM") ? "COM" : "REF";
             selection = (RefSelectedBy == "COM") ? Selectcodetext : Selectcodevalue;

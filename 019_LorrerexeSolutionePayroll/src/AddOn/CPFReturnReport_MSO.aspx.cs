@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Threading;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore.Lib;
@@ -145,7 +146,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             {
                 InitializeCompenent();
                 query = new Query();
-                query.UQuery = ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = ePayroll.Adapters.EMSGlobal.UserQuery();
 
                 query.XQuery = EPayrollSession.XQuery;
 
@@ -197,7 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         private void InitializeCompenent()
         {
-            BaseAdapter objBaseAdapter = new BaseAdapter();
+            Core.BaseAdapter objBaseAdapter = new Core.BaseAdapter();
             System.Data.DataTable objDT = objBaseAdapter.LoadPayPara1ByProfile("DEFAULT", "PayPara1");
             if (objDT != null && objDT.Rows.Count > 0)
             {
@@ -548,7 +549,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             string sCpfReference1 = ddlCpfAccount.SelectedValue.ToString().Trim().Contains("[") ? ddlCpfAccount.SelectedValue.ToString().Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedValue.ToString().Trim();
             string sCompanyCode1 = ddlCpfAccount.SelectedItem.Text.Trim().Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : EPayrollSession.sCompanyCode;
 
-            BaseAdapter objAdapter = new BaseAdapter();
+            Core.BaseAdapter objAdapter = new Core.BaseAdapter();
             string strEmployerCpfBy = objAdapter.LoadSetupParam("employer_cpf_by", "ePayroll");
             // When the employer_cpf_by setting is "COM", rows are looked up by company code. Any
             // other value looks them up by the MSO reference taken from the selected account.
@@ -679,8 +680,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             Query objQuery = new Query();
             objQuery.XQuery = EPayrollSession.XQuery;
-            objQuery.UQuery = ePayroll.Adapter.EMSGlobal.UserQuery();
-            objQuery.WQuery = ePayroll.Adapter.ReportEngine.HideWage();
+            objQuery.UQuery = ePayroll.Adapters.EMSGlobal.UserQuery();
+            objQuery.WQuery = ePayroll.Adapters.ReportEngine.HideWage();
 
             ReportUtility objRU = new ReportUtility();
             // Apostrophes are doubled so the reference stays one SQL string literal. For example,

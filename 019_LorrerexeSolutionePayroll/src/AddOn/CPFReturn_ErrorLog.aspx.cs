@@ -19,6 +19,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
 using System.Data.SqlClient;
@@ -55,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         /// </summary>
         private Boolean IsRecord = false;
         private EmpServService.EmpServBALClient empServBAL;
-        private Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        private Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         /// <summary>
         /// Created inside empddlDatabinding and LoadData, not here. ddlorderbybinding uses it, so
         /// it must run after empddlDatabinding.
@@ -97,7 +98,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         private void empddlDatabinding()
         {
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal emsglobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal emsglobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             Query qry = new Query();
 

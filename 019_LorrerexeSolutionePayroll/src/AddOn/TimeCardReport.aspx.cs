@@ -28,7 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         private string epayrollUserID = string.Empty;
         private string XQuery;
         private string UQuery;
-        private Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        private Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
         private DateTime FromDate ;
         private DateTime ToDate;

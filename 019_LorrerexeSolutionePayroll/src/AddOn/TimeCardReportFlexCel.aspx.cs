@@ -8,6 +8,7 @@ using System.Data;
 using System.Diagnostics;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 

@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (!IsPostBack)
             {
                 query = new Query();
-                query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
 
                 BindDropdownlistAcc();

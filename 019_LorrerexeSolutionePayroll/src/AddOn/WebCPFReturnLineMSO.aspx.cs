@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 InitializeCompenent();
                 retrieveCookie();
                 query = new Query();
-                query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
 
                 PageLoad();
@@ -252,7 +252,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 vquery.XQuery = EPayrollSession.XQuery;
                 vquery.WageQuery = EPayrollSession.sIsWageHIde;
                 vquery.WQuery = EPayrollSession.WQuery;
-                vquery.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                vquery.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
                 // An empty result returns before the advice is built. The finally block skips the
                 // download because FileWriter is empty.

@@ -24,6 +24,7 @@ using Lorrerex.eSolution.ePayroll.StatutoryService;
 using BO = Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
@@ -121,7 +122,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         }
         void InitializeCompenent()
         {
-            BaseAdapter oBaseAdapter = new BaseAdapter();
+            Core.BaseAdapter oBaseAdapter = new Core.BaseAdapter();
             DataTable dt = oBaseAdapter.LoadPayPara1ByProfile("DEFAULT", "PayPara1");
             if (dt != null && dt.Rows.Count > 0)
             {

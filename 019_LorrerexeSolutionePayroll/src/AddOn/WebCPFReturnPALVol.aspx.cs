@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using AmplPayroll;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {

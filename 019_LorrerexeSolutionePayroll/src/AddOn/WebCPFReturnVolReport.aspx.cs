@@ -41,9 +41,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         HttpCookie mycookie = new HttpCookie("chkVOLFwlCookies");
         private Lorrerex.eSolution.ePayroll.Adapter.CPFReturnReportAdapter adtCpfReturnRpt = new Lorrerex.eSolution.ePayroll.Adapter.CPFReturnReportAdapter();
-        private Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter adtComp = new Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter();
+        private Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter adtComp = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
         private Lorrerex.eSolution.ePayroll.Adapter.GlobalSetting_TORMENEX adtGlobTormenex = new Lorrerex.eSolution.ePayroll.Adapter.GlobalSetting_TORMENEX();
-        private Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter adpCompanyname = new Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter();
+        private Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter adpCompanyname = new Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter();
         string RefSelectedBy = string.Empty;
         string Type = string.Empty;
         string selection = string.Empty;
@@ -73,7 +73,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             Lorrerex.eSolution.ePayroll.EPayrollToken tk = Session["EPayrollToken"] as Lorrerex.eSolution.ePayroll.EPayrollToken;
             string TokenName = string.Empty;
             Session["QuerySelection"] = EPayrollSession.QueryCode;
-            sUserId = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sUserId;
+            sUserId = Lorrerex.eSolution.ePayroll.EPayrollSession.sUserId;
 
 
             if (!IsPostBack)
@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (!IsPostBack)
             {
                 query = new Lorrerex.eSolution.ePayroll.BO.Query();
-                query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
 
 
@@ -157,7 +157,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             string connectSelect = ddlCpfAccount.SelectedValue.ToString().Trim().Contains("[") ? ddlCpfAccount.SelectedValue.ToString().Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedValue.ToString().Trim();
             // The company is taken from the bracketed part of the item text. When the text has no
             // bracket, it falls back to the session company code.
-            string companySelection = ddlCpfAccount.SelectedItem.Text.Trim().Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sCompanyCode;
+            string companySelection = ddlCpfAccount.SelectedItem.Text.Trim().Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : Lorrerex.eSolution.ePayroll.EPayrollSession.sCompanyCode;
             Lorrerex.eSolution.ePayroll.Core.BaseAdapter ad = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
             RefSelectedBy = ad.LoadSetupParam("employer_cpf_by", "ePayroll");
             // The setup parameter "employer_cpf_by" decides the filter. "COM" selects by company,
@@ -215,7 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             ddlCpfAccount.Items.Clear();
             if (EPayrollSession.Customize_Company == "Put Company Code Here.")
             {
-                country.CompanySelect = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sCompanyCode;
+                country.CompanySelect = Lorrerex.eSolution.ePayroll.EPayrollSession.sCompanyCode;
             }
             lstValueHD = statutorycodeBAL.LoadAllTransValueByCountry(country, query, _ePayrollToken);
             if (lstValueHD.Count > 0)
@@ -300,7 +300,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                             FlexCelReport.SetValue("CompanyName", this.GetCompanyName());
                             FlexCelReport.SetValue("Date", DateTime.Now.ToShortDateString());
                             FlexCelReport.SetValue("Time", DateTime.Now.ToLongTimeString());
-                            FlexCelReport.SetValue("UserId", Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sUserId);
+                            FlexCelReport.SetValue("UserId", Lorrerex.eSolution.ePayroll.EPayrollSession.sUserId);
 
                             FlexCelReport.SetValue("Years", this.sYear);
                             FlexCelReport.SetValue("MonthName", this.sMonthLong.ToUpper());
@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                             // strCompany. The reference is taken from the item text here, not from
                             // the value.
                             this.sCpfReference = (this.ddlCpfAccount.SelectedItem.Text.Contains("[")) ? this.ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[0].Trim() : this.ddlCpfAccount.SelectedItem.Text;
-                            this.strCompany = (this.ddlCpfAccount.SelectedItem.Text.Contains("[")) ? this.ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sCompanyCode;
+                            this.strCompany = (this.ddlCpfAccount.SelectedItem.Text.Contains("[")) ? this.ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : Lorrerex.eSolution.ePayroll.EPayrollSession.sCompanyCode;
 
                             FlexCelReport.SetValue("CompanyName", this.GetCompanyName());
                             FlexCelReport.SetValue("Date", DateTime.Now.ToShortDateString());

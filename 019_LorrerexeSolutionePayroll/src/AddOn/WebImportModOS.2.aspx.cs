@@ -11,6 +11,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.Reports;
 using Lorrerex.eSolution.ePayroll.Misc;

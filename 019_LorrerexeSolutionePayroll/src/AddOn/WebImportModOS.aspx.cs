@@ -12,6 +12,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Controls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.ReportPayroll;

@@ -115,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (!IsPostBack)
             {
                 query = new Lorrerex.eSolution.ePayroll.BO.Query();
-                query.UQuery = Adapter.EMSGlobal.UserQuery();
+                query.UQuery = Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
 
                 PageLoad();

@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.ServiceReference_Payroll_Core;
 using Lorrerex.eSolution.ePayroll.BO.Bank;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.ePayrollUtil;
 using Lorrerex.eSolution.ePayroll.Utils;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -621,7 +622,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     }
                 }
 
-                BaseAdapter baseAdapter = new BaseAdapter();
+                Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
                 NewEncryptFilePath = baseAdapter.LoadSetupParam("BankEncryptFilePath", "ePayroll");
                 BankEncryption = baseAdapter.LoadSetupParamNoUpper("BankEncryption", "ePayroll");
 

@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.Bank

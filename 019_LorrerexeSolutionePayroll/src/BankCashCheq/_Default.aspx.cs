@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
@@ -88,7 +89,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter baseAdapter = new BaseAdapter();
+            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
 
             // Setup value NEW switches the page to the FlexCel PDF and Excel exports, and hides
             // the Crystal print button.
@@ -885,7 +886,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                        
                         if (dataSet.Tables[0].Columns.Contains("NEW_IC") == true)
                         {
-                            BaseAdapter baseAdapter = new BaseAdapter();
+                            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
                             Boolean skip_nric_alphabet = baseAdapter.LoadSetupParam("skip_nric_alphabet", "ePayroll") == "1";
                             foreach (DataRow row in dataSet.Tables[0].Rows)
                             {
@@ -934,7 +935,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                         
                         if (dataSet.Tables[0].Columns.Contains("NEW_IC") == true)
                         {
-                            BaseAdapter baseAdapter = new BaseAdapter();
+                            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
                             Boolean skip_nric_alphabet = baseAdapter.LoadSetupParam("skip_nric_alphabet", "ePayroll") == "1";
                             foreach (DataRow row in dataSet.Tables[0].Rows)
                             {
@@ -1051,7 +1052,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                         
                         if (dataSet.Tables[0].Columns.Contains("NEW_IC") == true)
                         {
-                            BaseAdapter baseAdapter = new BaseAdapter();
+                            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
                             Boolean skip_nric_alphabet = baseAdapter.LoadSetupParam("skip_nric_alphabet", "ePayroll") == "1";
                             foreach (DataRow row in dataSet.Tables[0].Rows)
                             {

@@ -15,6 +15,7 @@ using FlexCel.XlsAdapter;
 using Lorrerex.PayrollScript.Connection;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.Query;
@@ -85,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter ad = new BaseAdapter();
+            Core.BaseAdapter ad = new Core.BaseAdapter();
             isFullCasualPayroll = ad.LoadSetupParam("full_casual_payroll", "ePayroll") == "1";
             isCasualImportAllowance = ad.LoadSetupParam("casual_import_allowance", "ePayroll") == "1";
 
@@ -133,7 +134,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 
             //IF CASUAL FOLLOW ACCESS RIGHT
             if (EPayrollSession.CasualImportByAccessRight == "1")
-                XQUERY += Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                XQUERY += Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
             PERIOD = Session["PERIODIMPORTPROC"] != null && !string.IsNullOrEmpty(Session["PERIODIMPORTPROC"].ToString()) ? Session["PERIODIMPORTPROC"].ToString() : PERIOD;
             CYCLE = Session["CYCLEIMPORTPROC"] != null && !string.IsNullOrEmpty(Session["CYCLEIMPORTPROC"].ToString()) ? Session["CYCLEIMPORTPROC"].ToString() : CYCLE;

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.WebUtil;
 using FlexCel.Core;

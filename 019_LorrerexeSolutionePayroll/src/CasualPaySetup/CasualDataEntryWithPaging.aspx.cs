@@ -141,7 +141,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                 Query =
                     {
                         XQuery = EPayrollSession.XQuery + BuildSearchQuery(),
-                        UQuery = Adapter.EMSGlobal.UserQuery()
+                        UQuery = Adapters.EMSGlobal.UserQuery()
                     }
             };
             rowcount = GetRowCount(objCriteria);
@@ -188,7 +188,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                     Query =
                         {
                             XQuery = EPayrollSession.XQuery + BuildSearchQuery(),
-                            UQuery = Adapter.EMSGlobal.UserQuery()
+                            UQuery = Adapters.EMSGlobal.UserQuery()
                         }
                 };
 

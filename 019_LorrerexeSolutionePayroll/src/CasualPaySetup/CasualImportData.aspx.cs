@@ -97,7 +97,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                 otParam.PERIOD = lblPeriod.Text;
                 otParam.CYCLE = WebUtil.LoginSession.Cycle;
                 otParam.Query.XQuery = EPayrollSession.XQuery;
-                otParam.Query.UQuery = Adapter.EMSGlobal.UserQuery();
+                otParam.Query.UQuery = Adapters.EMSGlobal.UserQuery();
                 otParam.Query.cQuery = GetAllQuery(WebUtil.LoginSession.Period, EPayrollSession.XQuery, EPayrollSession.UQuery);
                 otParam.ESETUP0.CustomParameter = EPayrollSession.CasualImportByAccessRight;
                 if (EPayrollSession.Customize_Company == "UOL2")

@@ -17,6 +17,7 @@ using System.Xml.Linq;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CasualAllowanceService;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
@@ -111,7 +112,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup {
             master_a.Attributes.Add("class", "nav-link active");
 
             batchSetupMapping = "";
-            BaseAdapter baseAdapter = new BaseAdapter();
+            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
             batchSetupMapping = baseAdapter.LoadSetupParam("casual_batch_mapping", "ePayroll").ToLower();
 
 

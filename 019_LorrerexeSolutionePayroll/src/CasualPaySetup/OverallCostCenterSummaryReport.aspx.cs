@@ -15,6 +15,7 @@ using FlexCel.Render;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Collections.Generic;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;

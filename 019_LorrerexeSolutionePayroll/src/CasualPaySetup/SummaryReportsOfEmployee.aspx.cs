@@ -13,6 +13,7 @@ using FlexCel.Render;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data;
 using System.Web;
 using Lorrerex.eSolution.Adapter;

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using CustomDropDown;
 
 namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
@@ -69,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
         protected void Page_Load(object sender, EventArgs e)
         {
             batchSetupMapping = "";
-            BaseAdapter bAdapter = new BaseAdapter();
+            Core.BaseAdapter bAdapter = new Core.BaseAdapter();
             batchSetupMapping = bAdapter.LoadSetupParam("casual_batch_mapping", "ePayroll").ToLower();
 
             accesstoken = GetAccessToken();

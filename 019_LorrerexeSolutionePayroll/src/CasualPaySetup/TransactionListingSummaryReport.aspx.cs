@@ -177,7 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                 BO.Period myPeriod = new BO.Period();
 
                 myQuery.XQuery = EPayrollSession.XQuery;
-                myQuery.UQuery = Adapter.EMSGlobal.UserQuery();
+                myQuery.UQuery = Adapters.EMSGlobal.UserQuery();
                 myPeriod.Year = WebUtil.LoginSession.Year;
 
                 DataTable dtlist = balobj.LoadEmployeeForDropdownDataSet(myQuery, myPeriod, accesstoken).Tables[0];
@@ -383,13 +383,13 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 
             param.BEGINDDATE = dtFrom;
             param.ENDDATE = dtTo;
-            param.DEPARTMENT_CODE = Adapter.EMSGlobal.SetFromToQuery(ddlFromDepartment, ddlToDepartment);
-            param.SECTION_CODE = Adapter.EMSGlobal.SetFromToQuery(ddlSectionFrom, ddlSectionTo);
-            param.EMPCODE = Adapter.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
-            param.BATCHNO = Adapter.EMSGlobal.SetFromToQuery(ddlBatchFrom, ddlBatchTo);
-            param.PERIOD = Adapter.EMSGlobal.SetFromToQuery( ddlPeriodFrom, ddlPeriodTo);
+            param.DEPARTMENT_CODE = Adapters.EMSGlobal.SetFromToQuery(ddlFromDepartment, ddlToDepartment);
+            param.SECTION_CODE = Adapters.EMSGlobal.SetFromToQuery(ddlSectionFrom, ddlSectionTo);
+            param.EMPCODE = Adapters.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
+            param.BATCHNO = Adapters.EMSGlobal.SetFromToQuery(ddlBatchFrom, ddlBatchTo);
+            param.PERIOD = Adapters.EMSGlobal.SetFromToQuery( ddlPeriodFrom, ddlPeriodTo);
             param.Query.XQuery = EPayrollSession.XQuery;
-            param.Query.UQuery = Adapter.EMSGlobal.UserQuery();
+            param.Query.UQuery = Adapters.EMSGlobal.UserQuery();
             if (ckbFullMonth.Checked)
             {
                 param.CYCLE = "'E','M','S','B','1','2','3','4','5'";

@@ -3,6 +3,7 @@ using System.Web.UI;
 using eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.DbUtil;
 using FlexCel.Core;

@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Infragistics.WebUI.UltraWebTab;
 using Infragistics.WebUI.UltraWebGrid;
 using Infragistics.WebUI.WebDataInput;

@@ -29,7 +29,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
 
         private string sMultiCur = string.Empty;
 
-        Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter adtGlobComp = new Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter adtGlobComp = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
         private EmployeeAdapter adtEmp = new EmployeeAdapter();
 
         private GlobalSetting_TORMENEX adtGlobTormenex = new Lorrerex.eSolution.ePayroll.Adapter.GlobalSetting_TORMENEX();

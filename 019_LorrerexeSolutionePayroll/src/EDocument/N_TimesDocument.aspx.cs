@@ -483,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             {
                 AccessTokenDB accessTokenDb = GetAccessTokenDB();
                 EmployeeService.EmployeeBALClient clientEmployeeBAL = new EmployeeService.EmployeeBALClient();
-                EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapter.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1), EmpNo = txtEmployeeIDSearch.Text };
+                EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapters.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1), EmpNo = txtEmployeeIDSearch.Text };
                 switch (e.CommandArgument.ToString().ToLower())
                 {
                     case "first":
@@ -623,7 +623,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             EmployeeService.EmployeeBALClient client = new EmployeeService.EmployeeBALClient();
             p.Year = LoginSession.Year;
             qr.XQuery = EPayrollSession.XQuery;
-            qr.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            qr.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             ds = client.LoadEmployeeCodeAndNameSNRObyQueryandYear(qr, p, accesstoken);
             return ds;
         }
@@ -632,7 +632,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
         {
             AccessTokenDB accessTokenDb = GetAccessTokenStatic();
             EmployeeService.EmployeeBALClient clientEmployeeBAL = new EmployeeService.EmployeeBALClient();
-            EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapter.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1) };
+            EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapters.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1) };
             List<EmployeeAutoComplete> employeeList = new List<EmployeeAutoComplete>();
             employeeList = clientEmployeeBAL.LoadEmployeeForAutoComplete(searchParam, accessTokenDb);
             if (employeeList.Count == 0) return;
@@ -703,7 +703,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 AccessTokenDB accessTokenDb = GetAccessTokenStatic();
                 accessTokenDb.IsLargeEmpCount = EPayrollSession.IsLargeEmpCount;
                 EmployeeService.EmployeeBALClient clientEmployeeBAL = new EmployeeService.EmployeeBALClient();
-                EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapter.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1) };
+                EmployeeSearchParam searchParam = new EmployeeSearchParam { Year = LoginSession.Year, XQuery = EPayrollSession.XQuery, UQuery = Adapters.EMSGlobal.UserQuery(), StartDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("01"), 1), EndDate = new DateTime(int.Parse(LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1) };
 
                 List<EmployeeAutoComplete> employeeList = new List<EmployeeAutoComplete>();
                 EmployeeAutoComplete objArray = new EmployeeAutoComplete();

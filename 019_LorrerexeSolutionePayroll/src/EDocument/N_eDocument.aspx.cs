@@ -540,7 +540,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 {
                     Year = LoginSession.Year,
                     XQuery = EPayrollSession.XQuery,
-                    UQuery = Adapter.EMSGlobal.UserQuery(),
+                    UQuery = Adapters.EMSGlobal.UserQuery(),
                     StartDate = new DateTime(int.Parse(LoginSession.Year), 1, 1),
                     EndDate = new DateTime(int.Parse(LoginSession.Year), 12, 1).AddMonths(1).AddDays(-1),
                     EmpNo = txtEmployeeIDSearch.Text
@@ -676,7 +676,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
 
             m_period.Year = LoginSession.Year;
             m_query.XQuery = EPayrollSession.XQuery;
-            m_query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            m_query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             ds = objPersonal.LoadEmployeeCodeAndNameSNRObyQueryandYear(m_query, m_period, accesstoken);
 
             return ds;
@@ -689,7 +689,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             {
                 Year = LoginSession.Year,
                 XQuery = EPayrollSession.XQuery,
-                UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery(),
+                UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery(),
                 StartDate = new DateTime(int.Parse(LoginSession.Year), 1, 1),
                 EndDate = new DateTime(int.Parse(LoginSession.Year), 12, 1).AddMonths(1).AddDays(-1)
             };
@@ -773,7 +773,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 {
                     Year = LoginSession.Year,
                     XQuery = EPayrollSession.XQuery,
-                    UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery(),
+                    UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery(),
                     StartDate = new DateTime(int.Parse(LoginSession.Year), 1, 1),
                     EndDate = new DateTime(int.Parse(LoginSession.Year), 12, 1).AddMonths(1).AddDays(-1)
                 };

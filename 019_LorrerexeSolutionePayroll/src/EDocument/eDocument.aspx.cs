@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.IO;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Shared;

@@ -202,7 +202,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
             string s_empno = "";
 
             //ems global
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             String iEmsGlobalQuery = clsEms.EmsGlobalQuery();
             String strXQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).XQuery;
             string sIsWage = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
@@ -314,7 +314,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
             }
 
             //ems global
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             String iEmsGlobalQuery = clsEms.EmsGlobalQuery();
             String strXQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).XQuery;
             string sIsWage = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
@@ -536,7 +536,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
             System.Web.UI.WebControls.GridView dgSelect = new System.Web.UI.WebControls.GridView();
 
             //ems global
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal clsEms = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             String iEmsGlobalQuery = clsEms.EmsGlobalQuery();
             String strXQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).XQuery;
             string sIsWage = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;

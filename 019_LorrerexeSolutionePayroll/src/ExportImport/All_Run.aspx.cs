@@ -351,10 +351,10 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                         // leaves it on.
                         header.ToUpper = EPayrollSession.IsNotAutoUpperCase == "1" ? false : true;
 
-                        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal ems01 = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal ems01 = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                         header.Uquery = ems01.EmsGlobalQuery();
 
-                        header.Wagequery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
+                        header.Wagequery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
 
                         TextBox txtPHDate = (TextBox)(gvPayroll.Rows[iCounter].FindControl("txtDate"));
                         // The date is read in the server culture and sent to the service as

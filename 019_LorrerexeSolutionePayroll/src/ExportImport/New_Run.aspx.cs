@@ -830,7 +830,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 string stPHExtension = Path.GetExtension(stPHFilePath);
                 string strFileDir = Path.GetDirectoryName(stPHFilePath);
                 string strFilePath = Path.Combine(strFileDir, strFileName + stPHExtension);
-                ph.Xquery = this.GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+                ph.Xquery = this.GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
                 ph.PHFileName = strFilePath;
                 tr.DocName = Path.GetFileName(strFilePath);
                 hfFileName.Value = tr.DocName;
@@ -1616,7 +1616,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 phead.CUSTOMIZE_COMPANY = "ZALSAZO";
 
             phead.IS_TORMENEX_CUSTOMIZE = EPayrollSession.Payroll_Custom_TORMENEX;
-            phead.Xquery = this.GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            phead.Xquery = this.GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             string stPHFileName = "../Upload/MassTranfer/" + GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/" + Path.GetFileName(hfFileName.Value);
             string stPHFilePath = Server.MapPath(stPHFileName);
             string strFileName = Path.GetFileNameWithoutExtension(stPHFilePath);

@@ -12,6 +12,7 @@ using System.Text;
 using System.IO;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.GL

@@ -10,6 +10,7 @@ using System.Web;
 using Lorrerex.eSolution.Components;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 

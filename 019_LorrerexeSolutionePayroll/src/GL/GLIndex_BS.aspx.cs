@@ -39,7 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         private int Month;
         private DateTime FromDate;
         private DateTime ToDate;
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         protected void Page_Load(object sender, EventArgs e)
         {
             accesstoken = this.GetAccessToken();
@@ -113,7 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             period.Value = Lorrerex.WebUtil.LoginSession.Period;
             userObj.UserID = EPayrollSession.sUserId;
 
-            reportUtil.EmpNo = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
+            reportUtil.EmpNo = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
             reportUtil.Company = reportUtil.Company = "AND P.COMPANY IN ('" + mtsddlCompany.Value.Replace("'", "''").Replace(",", "','").Replace("ALL','", "") + "') ";
             reportUtil.DepFrom = "AND P.DEPARTMENT IN ('" + mtsddlDepartment.Value.Replace("'", "''").Replace(",", "','").Replace("ALL','", "") + "') ";
             reportUtil.OrderBy = "COMPANY,DEPARTMENT";

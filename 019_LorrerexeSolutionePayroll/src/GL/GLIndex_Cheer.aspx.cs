@@ -12,6 +12,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
 

@@ -13,6 +13,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;

@@ -23,6 +23,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.GLService;
@@ -157,7 +158,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
             period.Value = LoginSession.Period;
             userObj.UserID = EPayrollSession.sUserId;
-            reportUtil.EmpNo = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
+            reportUtil.EmpNo = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
             reportUtil.Company = reportUtil.Company = "AND P.COMPANY IN ('" + SqlText(mtsddlCompany.Value).Replace(",", "','").Replace("ALL','", "") + "') ";
             reportUtil.DepFrom = "AND P.DEPARTMENT IN ('" + SqlText(mtsddlDepartment.Value).Replace(",", "','").Replace("ALL','", "") + "') ";
             reportUtil.OrderBy = "COMPANY,DEPARTMENT";

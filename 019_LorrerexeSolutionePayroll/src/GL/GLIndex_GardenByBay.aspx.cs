@@ -44,7 +44,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             user = new BO.User();
             period = new BO.Period();
             query = new BO.Query();
-            query.UQuery = Adapter.EMSGlobal.UserQuery();
+            query.UQuery = Adapters.EMSGlobal.UserQuery();
             query.XQuery = EPayrollSession.XQuery;
             period.Value = Lorrerex.WebUtil.LoginSession.Period;
             // On first load only, fill the employee lists and pre-tick the session's cycle. On
@@ -231,7 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             reportUtil = new BO.ReportUtility();
             // Builds the employee range from the two drop-downs, so it depends on the lists bound
             // in empddlDatabinding.
-            reportUtil.EmpNo = Adapter.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
+            reportUtil.EmpNo = Adapters.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
 
             GL_BAL = new GLBALClient();
             GLobj.CODE = GL_BAL.GetCODE(accesstoken);

@@ -15,6 +15,7 @@ using FlexCel.Pdf;
 
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.GLService;
 using Lorrerex.eSolution.ePayroll.CompanyService;

@@ -15,6 +15,7 @@ using FlexCel.XlsAdapter;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.Misc;
 using Lorrerex.eSolution.ePayroll.CompanyService;
@@ -39,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         private CodeBALClient codeBAL;
         private GLBALClient glBAL;
         private PayGroupBALClient paygroupBAL;
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Adapter.EMSGlobal();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Adapters.EMSGlobal();
     
         int year;
         int Month;

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.GL

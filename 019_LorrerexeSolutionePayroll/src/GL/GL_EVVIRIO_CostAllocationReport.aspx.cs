@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.PeriodService;
@@ -376,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         {
             string hidedCompany = "";
 
-            BaseAdapter baseAdapater = new BaseAdapter();
+            Core.BaseAdapter baseAdapater = new Core.BaseAdapter();
             CompanyAdapter compAdapter = new CompanyAdapter();
 
             string tableName = "CompanyToHide";

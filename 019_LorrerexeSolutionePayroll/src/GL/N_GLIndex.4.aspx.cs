@@ -539,7 +539,7 @@ public partial class N_GLIndex : EPayrollBasePage
         if (GetGLID() == "ITSO")
         {
             Query objQuery = new Query();
-            objQuery.UQuery = Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
+            objQuery.UQuery = Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
             objQuery.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
             objQuery.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             objQuery.Period = LoginSession.Period;
@@ -580,7 +580,7 @@ public partial class N_GLIndex : EPayrollBasePage
         Lorrerex.eSolution.ePayroll.EmpServService.EmpServBALClient empservBAL = new Lorrerex.eSolution.ePayroll.EmpServService.EmpServBALClient();
         DataTable tblGrade;
         Query objQuery = new Query();
-        objQuery.UQuery = Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
+        objQuery.UQuery = Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
         objQuery.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
         objQuery.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
         objQuery.Period = LoginSession.Period;

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.Class;
 using OESLib.CommonClass;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.AddOn;
 using Lorrerex.eSolution.ePayroll.Enums;
 using Lorrerex.PayrollScript;

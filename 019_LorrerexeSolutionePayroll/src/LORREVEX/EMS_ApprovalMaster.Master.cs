@@ -63,8 +63,8 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             query = new Query();
             // The query and token are rebuilt on every request before any event handler runs,
             // because the handlers call GridViewBind and need both.
-            query.XQuery = EPayrollSession.XQuery + ePayroll.Adapter.ReportEngine.HideWage();
-            query.UQuery = ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
+            query.XQuery = EPayrollSession.XQuery + ePayroll.Adapters.ReportEngine.HideWage();
+            query.UQuery = ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
             query.Period = LoginSession.Period;
 
             // Lists, defaults and rights are set only on first load, so postbacks keep the user's

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.Beans;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web.Services;
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {

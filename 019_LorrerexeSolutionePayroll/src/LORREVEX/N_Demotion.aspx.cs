@@ -16,6 +16,7 @@ using System.Configuration;
 using System.Data;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX

@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 filterBy.Period.sCycle = LoginSession.Cycle;
                 filterBy.Code = txtAllowanceCode.Text;
                 filterBy.Query.XQuery = EPayrollSession.XQuery;
-                filterBy.Query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                filterBy.Query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 filterBy.UnconfirmedStaff = false;
                 // An unticked box, or a ticked box with a blank date, sends default(DateTime). A
                 // non-blank text that is not a date makes Convert.ToDateTime throw, and the
@@ -164,7 +164,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             filterBy.Period.Value = LoginSession.Period;
             filterBy.Department = ddlDepartment.SelectedValue;
             filterBy.Query.XQuery = EPayrollSession.XQuery;
-            filterBy.Query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            filterBy.Query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             filterBy.Period.sCycle = LoginSession.Cycle;
             if (ddlEmploymentType.SelectedValue == "HR")
             {

@@ -538,7 +538,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             // The search window runs from today to 31 December of the login year.
             ParamObj.EndDate = new System.DateTime(int.Parse(ParamObj.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1);
             ParamObj.XQuery = EPayrollSession.XQuery;
-            ParamObj.UQuery = Adapter.EMSGlobal.UserQuery();
+            ParamObj.UQuery = Adapters.EMSGlobal.UserQuery();
             lstEmp = client.GetEmpNoByEmploymentTypeAndDepartment(ParamObj, obj, ak);
 
             ddlEmployee.Items.Clear();

@@ -444,7 +444,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             // day.
             searchParam.EndDate = new DateTime(int.Parse(searchParam.Year), 12, 1).AddMonths(1).AddDays(-1d);
             searchParam.XQuery = EPayrollSession.XQuery;
-            searchParam.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            searchParam.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             filter.CustomMessage = "P_LORREVEX";
 
             List<EmployeeNN> employees = client.GetEmpNoByEmploymentTypeAndDepartment(searchParam, filter, tokenDb);

@@ -10,6 +10,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using ePayrollHelper;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {

@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                     Query =
                     {
                         XQuery = EPayrollSession.XQuery,
-                        UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery()
+                        UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery()
                     },
                     IsCheck = "F",
                     FromDate = DateTime.ParseExact(Lorrerex.WebUtil.LoginSession.Period + "01", "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
@@ -95,7 +95,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 Query =
                 {
                     XQuery = EPayrollSession.XQuery,
-                    UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery()
+                    UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery()
                 },
                 IsCheck = "F",
             };

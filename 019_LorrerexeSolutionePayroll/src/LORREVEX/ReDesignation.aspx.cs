@@ -452,7 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             EmployeeSearchParam obj = new EmployeeSearchParam();
             obj.Year = LoginSession.Year;
             obj.XQuery = EPayrollSession.XQuery;
-            obj.UQuery = Adapter.EMSGlobal.UserQuery();
+            obj.UQuery = Adapters.EMSGlobal.UserQuery();
             // The search covers the whole login year, 1 January to 31 December.
             obj.StartDate = new DateTime(Int16.Parse(obj.Year), Int16.Parse("01"), 1);
             obj.EndDate = new DateTime(Int16.Parse(obj.Year), Int16.Parse("12"), 1).AddMonths(1).AddDays(-1);

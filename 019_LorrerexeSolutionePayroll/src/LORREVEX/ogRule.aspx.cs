@@ -103,7 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 filterBy.Period.Value = LoginSession.Period;
                 filterBy.Period.sCycle = LoginSession.Cycle;
                 filterBy.Query.XQuery = EPayrollSession.XQuery;
-                filterBy.Query.UQuery = eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                filterBy.Query.UQuery = eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
                 string wageType = string.Empty;                
                 if (filterBy.EmploymentType == "SAEE" || filterBy.EmploymentType == "SATM" || filterBy.EmploymentType == "SAGA") wageType = "2";
@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             filterBy.Department = ddlDepartment.SelectedValue;
             filterBy.EmploymentType = ddlEmploymentType.SelectedValue;
             filterBy.Query.XQuery = EPayrollSession.XQuery;
-            filterBy.Query.UQuery = eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            filterBy.Query.UQuery = eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
             DataSet dsEmployee = employeeClient.GetSalaryAmount(LoginSession.Period, filterBy, accesstoken);
 

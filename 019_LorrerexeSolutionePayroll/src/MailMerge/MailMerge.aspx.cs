@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.ReportMainService;
 using Lorrerex.eSolution.ePayroll.FlexReportService;
@@ -91,7 +92,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter baseAdpt = new BaseAdapter();
+            Core.BaseAdapter baseAdpt = new Core.BaseAdapter();
             cfgDocument = baseAdpt.LoadCfgParamDesc("document", "module");
             // This setting is read on every request, including postbacks. The publish checkbox,
             // the document type list and its label are shown only when it is "1".
@@ -843,7 +844,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
                                             }
 
                                             // E-Module Mail Configuration and "Method" of Mailing
-                                            BaseAdapter getConfig = new BaseAdapter();
+                                            Core.BaseAdapter getConfig = new Core.BaseAdapter();
                                             string mailUsingModuleConfig = getConfig.LoadSetupParam("mail_using_emodule_config", "ePayroll").ToString().Trim();
                                             string sSMTP_Type = getConfig.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
 

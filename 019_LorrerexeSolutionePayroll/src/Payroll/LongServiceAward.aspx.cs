@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DbClass;
 using Lorrerex.eSolution.ePayroll.Ctrl;

@@ -12,6 +12,7 @@ using System.Data.OleDb;
 using System.Drawing;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Report;
 using System.Security.Policy;
@@ -100,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             HIDEWAGE = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;    // Y or Q or N
 
             if (HIDEWAGE != null && HIDEWAGE.ToUpper().Trim() == "Q")
-                WQUERY = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).WQUERY;
+                WQUERY = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).WQUERY;
             else
                 WQUERY = "";
 

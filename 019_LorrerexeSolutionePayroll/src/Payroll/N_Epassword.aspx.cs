@@ -495,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 string sSubject = string.Empty;
                 string sBody = string.Empty;
                 bool sIsSent = true;
-                BaseAdapter tempdataset = new BaseAdapter();
+                Core.BaseAdapter tempdataset = new Core.BaseAdapter();
                 string sMailUsingEmodConfig = tempdataset.LoadSetupParam("mail_using_emodule_config", "ePayroll").ToString().Trim();
                 string sSMTPType = tempdataset.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
 

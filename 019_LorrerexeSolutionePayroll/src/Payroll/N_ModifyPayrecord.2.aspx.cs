@@ -172,7 +172,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 Ama = EPayrollSession.XQuery;
 
-                Cs = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                Cs = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
                 string SDate, EDate;
                 System.DateTime Dates, Datee;
@@ -197,7 +197,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 tstrQuery = " AND EMPLOYEE.HIRED_DATE >= '" + Dates.ToString("yyyy-MM-dd") + "'";
                 strQuery2 = Ama + Cs + tstrQuery;
 
-                RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
                 RunObj.OpenDB();
                 if (RunObj.GetIncorrectPayrollEmployee("DEFAULT", PERIOD, CYCLE, ref dt, strQuery, strQuery2, false))
                 {

@@ -51,7 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// Stays null until RunObj is assigned. Code that reads RunObj must allow for null on any
         /// request where it was not set first.
         /// </summary>
-        private Adapter.PayrollRunAdapter _RunObj = null;
+        private Adapters.PayrollRunAdapter _RunObj = null;
         /// <summary>
         /// This field and TRANSACTIONS are declared as a pair. A transaction belongs to the
         /// connection that opened it, so both must come from the same connection and must not be
@@ -560,7 +560,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// Returns the value as it was assigned, which may be null. The getter does not create an
         /// adapter on first use.
         /// </summary>
-        public Adapter.PayrollRunAdapter RunObj
+        public Adapters.PayrollRunAdapter RunObj
         {
             set { _RunObj = value; }
             get { return _RunObj; }

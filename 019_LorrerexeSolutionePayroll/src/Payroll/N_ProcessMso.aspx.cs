@@ -123,7 +123,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             Lorrerex.eSolution.ePayroll.BO.Query query = new Lorrerex.eSolution.ePayroll.BO.Query();
             query = new Lorrerex.eSolution.ePayroll.BO.Query();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             query.XQuery = EPayrollSession.XQuery;
             Lorrerex.eSolution.ePayroll.StatutoryCodeService.StatutoryCodeBALClient statcode = new Lorrerex.eSolution.ePayroll.StatutoryCodeService.StatutoryCodeBALClient();
             List<Lorrerex.eSolution.ePayroll.BO.Category> lst = new List<Lorrerex.eSolution.ePayroll.BO.Category>();
@@ -244,7 +244,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 Lorrerex.eSolution.ePayroll.BO.MediSaveForm form = new Lorrerex.eSolution.ePayroll.BO.MediSaveForm();
                 Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient payengine = new Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient();
                 //get all query to last payment date instead of last recon date
-                string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+                string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
                 form = this.GetFormData(form);
                 form.Query.XQuery = xquery;
                 payengine.ProcessMsoMedisave(form, accessTokenDB);
@@ -285,7 +285,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             Lorrerex.eSolution.ePayroll.BO.MediSaveForm form = new Lorrerex.eSolution.ePayroll.BO.MediSaveForm();
             Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient payengine = new Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient();
             //get all query to last payment date instead of last recon date
-            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             form.Query.XQuery = xquery;
             form.Period.Value = Lorrerex.WebUtil.LoginSession.Period;
             form.Period.Year = Lorrerex.WebUtil.LoginSession.Year;
@@ -608,7 +608,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             OpenDB();
             string sComp = string.Empty;
-            Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter cp = new Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter cp = new Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter();
             bool bSuccess = cp.OpenTableCompanyProfile(ref DbConn, false, "CompanyTable");
             if (!bSuccess)
             {
@@ -635,7 +635,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             string filename = ddlCpfAccount.SelectedItem.Text.Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedItem.Text;
             // The entity suffix goes into the filename only when the session shows CPF entities.
             if (EPayrollSession.ShowCPFEntity) filename += suffix;
-            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             // With brackets, the account is taken from the text before "[". This part is not
             // trimmed, so "ABC123 [ENT]" passes "ABC123 " with its space. Without brackets, the
             // trimmed item value is used.
@@ -665,7 +665,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void btnGenerateCpfPat_Click(object sender, EventArgs e)
         {
             string suffix = ddlMsoAccount.SelectedItem.Text.Contains("[") ? "_" + ddlMsoAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : string.Empty;
-            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             string account = ddlMsoAccount.SelectedItem.Text.Contains("[") ? ddlMsoAccount.SelectedItem.Text.Replace("]", "").Split('[')[0] : ddlMsoAccount.SelectedValue.Trim();
 
             string filename = string.Empty;
@@ -699,7 +699,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             Lorrerex.eSolution.ePayroll.BO.MediSaveForm form = new Lorrerex.eSolution.ePayroll.BO.MediSaveForm();
             Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient payengine = new Lorrerex.eSolution.ePayroll.SingaporePayEngineService.SingaporePayEngineBALClient();
             //get all query to last payment date instead of last recon date
-            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string xquery = GetAllQueryToLastPaymentDate(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             form = this.GetFormData(form);
             form.Query.XQuery = xquery;
             form.Query.Period = Lorrerex.WebUtil.LoginSession.Period;

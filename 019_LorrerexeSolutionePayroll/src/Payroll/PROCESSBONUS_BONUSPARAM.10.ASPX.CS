@@ -4,6 +4,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.PayrollCore.DataAccess;
@@ -215,8 +216,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 else
                     dr["CUTOFFDAY"] = "";
 
-                if (!string.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryCode))
-                    dr["QUERY"] = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryCode;
+                if (!string.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryCode))
+                    dr["QUERY"] = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryCode;
                 else
                     dr["QUERY"] = "ALL";
 

@@ -9,6 +9,7 @@ using System.Data.Common;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.BusinessLogic;

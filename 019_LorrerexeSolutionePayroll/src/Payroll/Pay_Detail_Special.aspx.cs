@@ -7,6 +7,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Web.Configuration;
 using Lorrerex.Solution.Class;

@@ -54,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             #region TStudio v2.1.0.0
             NewConnection(purgeData: true);
-            RunObj = RunObj ?? new Adapter.PayrollRunAdapter();
+            RunObj = RunObj ?? new Adapters.PayrollRunAdapter();
 
             RunObj.DB.dbConn = CONNECTIONS;
             RunObj.DB.dbTrans = TRANSACTIONS;
@@ -87,7 +87,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
             #region TStudio v2.1.0.0
-            RunObj = RunObj ?? new Adapter.PayrollRunAdapter();
+            RunObj = RunObj ?? new Adapters.PayrollRunAdapter();
             NewConnection(purgeData: false);
 
             RunObj.CONNECTIONS = CONNECTIONS;
@@ -102,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // earlier run's log is never shown as this run's output.
             if (iNewMessageLogID > iMessageLogID)
             {
-                RunObj = RunObj ?? new Adapter.PayrollRunAdapter();
+                RunObj = RunObj ?? new Adapters.PayrollRunAdapter();
                 RunObj.OpenDB();
 
                 System.Data.DataTable dt = RunObj.GetMessageLog(PERIOD, CYCLE, "PROCESS", iMessageLogID, false);                

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.WebUtil;

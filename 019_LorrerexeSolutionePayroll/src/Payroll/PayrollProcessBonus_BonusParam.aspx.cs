@@ -15,6 +15,7 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.Misc;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Microsoft.Data.SqlClient;
@@ -531,7 +532,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         payroll.RESTDAY_NPL = PPARA.RESTDAY_NPL.Trim();
                         payroll.OT_HRS_CEILING = PPARA.OT_HRS_CEILING;
 
-                        BaseAdapter baseAdap = new BaseAdapter();
+                        Core.BaseAdapter baseAdap = new Core.BaseAdapter();
                         payroll.IS_CUSTOM_COMPANY_OT_CAPPING = baseAdap.LoadSetupParam("company_ot_capping", "ePayroll") == "1" ? true : false;
                         payroll.IS_USE_EMPLOYEE_WORKINGHOURS = baseAdap.LoadSetupParam("is_use_employee_workinghours", "ePayroll") == "1" ? true : false;
 

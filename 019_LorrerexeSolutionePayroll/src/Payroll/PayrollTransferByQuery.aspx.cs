@@ -20,6 +20,7 @@ using FlexCel.XlsAdapter;
 
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.WebUtil;

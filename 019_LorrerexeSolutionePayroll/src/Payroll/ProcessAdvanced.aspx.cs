@@ -11,6 +11,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Payroll.BLL;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Diagnostics;
@@ -374,7 +375,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 Main.RESTDAY_FUND = cPara.RESTDAY_FUND.Trim(); 
                 Main.RESTDAY_NPL = cPara.RESTDAY_NPL.Trim();
                 Main.OT_HRS_CEILING = cPara.OT_HRS_CEILING;
-                BaseAdapter baseadp = new BaseAdapter();
+                Core.BaseAdapter baseadp = new Core.BaseAdapter();
                 Main.IS_CUSTOM_COMPANY_OT_CAPPING = baseadp.LoadSetupParam("company_ot_capping", "ePayroll") == "1";
                 Main.IS_USE_EMPLOYEE_WORKINGHOURS = baseadp.LoadSetupParam("is_use_employee_workinghours", "ePayroll") == "1";
                 Main.LINK_LEAVE = cPara.LINK_LEAVE;

@@ -8,6 +8,7 @@ using System.Text;
 
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.eSolution.ePayroll.AuditService;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -168,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     tes.RESTDAY_NPL = _PAYPARA1.RESTDAY_NPL.Trim();
                     tes.OT_HRS_CEILING = _PAYPARA1.OT_HRS_CEILING;
 
-                    BaseAdapter b = new BaseAdapter();
+                    Core.BaseAdapter b = new Core.BaseAdapter();
 
                     tes.IS_CUSTOM_COMPANY_OT_CAPPING = (b.LoadSetupParam("company_ot_capping", "ePayroll") == "1");
                     tes.IS_USE_EMPLOYEE_WORKINGHOURS = (b.LoadSetupParam("is_use_employee_workinghours", "ePayroll") == "1");
@@ -868,7 +869,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 Lorrerex.eSolution.ePayroll.BO.Query q = new Lorrerex.eSolution.ePayroll.BO.Query();
                 q.UQuery = EMSGlobal.UserQuery();
-                q.XQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage() + EPayrollSession.XQuery;
+                q.XQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage() + EPayrollSession.XQuery;
 
                 Lorrerex.eSolution.ePayroll.BO.Period prd = new Lorrerex.eSolution.ePayroll.BO.Period();
                 prd.Year = LoginSession.Year;

@@ -7,6 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollCore.Lib;
@@ -100,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             PayrollAdapter adapter = new PayrollAdapter();
 
             
-            string strSQL = GetAllQuery(LoginSession.Period,Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string strSQL = GetAllQuery(LoginSession.Period,Lorrerex.eSolution.ePayroll.EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
 
             DataTable dt = adapter.LoadServicePointEmployee(strSQL, DbConn);
             dt.Columns.Add("GrossAmt", typeof(decimal)).DefaultValue = 0;
@@ -289,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 DataTable dtEmployee1 = new DataTable();
                 _TABLE_REF TableRef = new _TABLE_REF(adapter.DB.CONNECTIONS, adapter.DB.TRANSACTIONS);
-                if (TableRef.LoadAllByEmployees(GetAllQueryActiveAndThisYearResigned(LoginSession.Period, Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.XQuery, EMSGlobal.UserQuery())))
+                if (TableRef.LoadAllByEmployees(GetAllQueryActiveAndThisYearResigned(LoginSession.Period, Lorrerex.eSolution.ePayroll.EPayrollSession.XQuery, EMSGlobal.UserQuery())))
                 {
                     dtEmployee1 = TableRef.GetDataSet.Tables[0];
                 }
@@ -327,7 +328,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     pbProcessStatus.Maximum = 100;
                     int totProcessed = 0;
 
-                    Payroll.CUSTOMIZE_COMPANY = Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.Customize_Company;
+                    Payroll.CUSTOMIZE_COMPANY = Lorrerex.eSolution.ePayroll.EPayrollSession.Customize_Company;
                     for (N = 1; N <= dtEmployee1.Rows.Count; N++)
                     {
                         string sEmpNo = dtEmployee1.Rows[N - 1]["EMP_NO"].ToString().Trim();
@@ -346,7 +347,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                 adapter.DB.dbConn = Payroll.CONNECTIONS;
                                 adapter.DB.dbTrans = Payroll.TRANSACTIONS;
 
-                                adapter.ExecuteClearPeriodCyle(PERIOD, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, "DEFAULT", GetAllQueryActiveAndThisYearResigned(LoginSession.Period, Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.XQuery, EMSGlobal.UserQuery()), adapter.DB.dbTrans);
+                                adapter.ExecuteClearPeriodCyle(PERIOD, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, "DEFAULT", GetAllQueryActiveAndThisYearResigned(LoginSession.Period, Lorrerex.eSolution.ePayroll.EPayrollSession.XQuery, EMSGlobal.UserQuery()), adapter.DB.dbTrans);
                                 adapter.DB.dbTrans.Commit();
                             }
 
@@ -399,10 +400,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     AUDIT.TABLENAME = "P_HTRX";
                     AUDIT.FIELDNAME = "Process Service Point (" + CYCLE + ")";
                     AUDIT.OLD_VALUE = " ";
-                    AUDIT.NEW_VALUE = Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.XQuery != string.Empty ? "XQUERY" : "";
-                    AUDIT.USERID = Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.sUserId;
+                    AUDIT.NEW_VALUE = Lorrerex.eSolution.ePayroll.EPayrollSession.XQuery != string.Empty ? "XQUERY" : "";
+                    AUDIT.USERID = Lorrerex.eSolution.ePayroll.EPayrollSession.sUserId;
                     AUDIT.TRANSTAMP = DateTime.Now;
-                    AUDIT.EMP_NO = Lorrerex.eSolution.ePayroll.Adapter.EPayrollSession.Empno;
+                    AUDIT.EMP_NO = Lorrerex.eSolution.ePayroll.EPayrollSession.Empno;
                     AUDIT.OP = "PROCESS";
                     AUDIT.OP_DESC = "Process Service Point Run";
                     AUDIT.OTHER_DESC = "Process Service Point Run";

@@ -17,8 +17,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     {
         #region Public Properties
 
-        private Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter _RunObj;
-        public Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter RunObj { get { return _RunObj; } set { _RunObj = value; } }
+        private Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter _RunObj;
+        public Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter RunObj { get { return _RunObj; } set { _RunObj = value; } }
         Lorrerex.PayrollCore.Lib.Library lib;
         private Dictionary<string, Object> _dic;
         public Dictionary<string, Object> dic { get { return _dic; } set { _dic = value; } }
@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
             lib = lib = lib == null ? new Lorrerex.PayrollCore.Lib.Library() : lib;
             RunObj.OpenDB();
             this.CheckForDataChanges = false;
@@ -309,7 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected void btnRequestStart_Click(object sender, EventArgs e)
         {
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             RunObj.OpenDB();
 
             XQUERY = EPayrollSession.XQuery;
@@ -403,7 +403,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void Timer1_Tick(object sender, EventArgs e)
         {
             Label1.Text = "Panel refreshed at: " + System.DateTime.Now.ToLongTimeString();
-            RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
             lib = lib = lib == null ? new Lorrerex.PayrollCore.Lib.Library() : lib;
             RunObj.OpenDB();
 

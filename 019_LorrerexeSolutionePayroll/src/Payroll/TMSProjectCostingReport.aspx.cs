@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     using System;
@@ -222,7 +223,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 string message = string.Empty;
                 OpenDB();
-                bool status = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreColumnsExists(
+                bool status = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreColumnsExists(
                                          dicColumn,
                                          ref message, ref DbConn);
                 CloseDB();
@@ -250,7 +251,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 string message = string.Empty;
                 OpenDB();
-                bool status = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreColumnsExists(
+                bool status = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreColumnsExists(
                                          dicColumn,
                                          ref message, ref DbConn);
                 CloseDB();
@@ -508,7 +509,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             criList.Add("COMPANYCODE", EPayrollSession.sCompanyCode);
             // The query text joins the session query, the user query and the wage hiding condition
             // in this order; each part must be valid SQL on its own.
-            criList.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage());
+            criList.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage());
 
             TMSProjectCostingBALClient objTMSProjectCosting = new TMSProjectCostingBALClient();
             accessToken = GetAccessToken();

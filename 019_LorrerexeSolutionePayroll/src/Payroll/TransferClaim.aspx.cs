@@ -8,6 +8,7 @@ using System.Text;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.AuditService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -192,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 _pmain.RESTDAY_NPL = payparam.RESTDAY_NPL.Trim();
                 _pmain.OT_HRS_CEILING = payparam.OT_HRS_CEILING;
 
-                var objadap_IS_CUSTOM_COMPANY_OT_CAPPING = new BaseAdapter();
+                var objadap_IS_CUSTOM_COMPANY_OT_CAPPING = new Core.BaseAdapter();
                 // Both setup switches are on only when the stored value is exactly "1".
                 _pmain.IS_CUSTOM_COMPANY_OT_CAPPING = objadap_IS_CUSTOM_COMPANY_OT_CAPPING.LoadSetupParam("company_ot_capping", "ePayroll") == "1";
 

@@ -28,6 +28,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.Web.Misc;
 using Lorrerex.eSolution.ePayroll.DataAccess;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Runtime;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
@@ -74,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 
 
 
-                BaseAdapter baseadapter = new BaseAdapter();
+                Core.BaseAdapter baseadapter = new Core.BaseAdapter();
                 string cycle = baseadapter.LoadSetupParam("claim_process_cycle", "ePayroll");
 
                 lblClaimPeriod.Text = LoginSession.Period;
@@ -376,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     PAYROLL.RESTDAY_FUND = dtEntPayPara.RESTDAY_FUND.Trim();
                     PAYROLL.RESTDAY_NPL = dtEntPayPara.RESTDAY_NPL.Trim();
                     PAYROLL.OT_HRS_CEILING = dtEntPayPara.OT_HRS_CEILING;
-                    BaseAdapter adp = new BaseAdapter();
+                    Core.BaseAdapter adp = new Core.BaseAdapter();
                     // These two setup switches are read only when company parameters were found.
                     // Each is on only when its value is exactly "1".
                     PAYROLL.IS_CUSTOM_COMPANY_OT_CAPPING = (adp.LoadSetupParam("company_ot_capping", "ePayroll") == "1");

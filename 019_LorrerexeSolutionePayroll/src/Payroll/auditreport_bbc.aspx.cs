@@ -25,6 +25,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.EpayrollBusiness;

@@ -15,6 +15,7 @@ using System.IO;
 using FlexCel.Render;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
@@ -53,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         //c# variable
         private DbConn DB;
         private IDbConnection CONNECTIONS;
-        private Adapter.PayrollRunAdapter Run_Obj;
+        private Adapters.PayrollRunAdapter Run_Obj;
         CompanynameAdapter adpCompanyname = new CompanynameAdapter();
         FlexReportAdapter adpFlexReport = new FlexReportAdapter();
         private DataTable tblUsers;
@@ -69,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Run_Obj = new Adapter.PayrollRunAdapter();
+            Run_Obj = new Adapters.PayrollRunAdapter();
             // Any missing token means the session has expired, and the user is sent to the timeout
             // page.
             if (Session["LoginToken"] == null || Session["DbToken"] == null || Session["EPayrollToken"] == null)//detect whether it is time out

@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using AjaxControlToolkit;
 using Microsoft.SqlServer.Server;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Connection;

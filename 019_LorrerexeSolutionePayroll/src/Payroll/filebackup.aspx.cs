@@ -13,6 +13,7 @@ using Lorrerex.DbUtil.Constants;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.PayrollCore.BusinessLogic;
 

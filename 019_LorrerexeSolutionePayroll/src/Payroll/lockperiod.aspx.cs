@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;

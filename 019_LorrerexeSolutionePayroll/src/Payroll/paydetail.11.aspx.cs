@@ -19,6 +19,7 @@ using Lorrerex.PayrollCore.BusinessLogic.Salary.Interface;
 using Lorrerex.PayrollCore.Lib.Salary;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

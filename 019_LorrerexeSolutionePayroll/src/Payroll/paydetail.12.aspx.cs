@@ -9,6 +9,7 @@ using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Utility;
 using Lorrerex.eSolution.WebUtil;
 using Lorrerex.Solution.Shared;

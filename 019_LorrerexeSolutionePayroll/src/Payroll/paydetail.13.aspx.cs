@@ -15,6 +15,7 @@ using Lorrerex.PayrollCore.Core;
 using eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter.Central;
 

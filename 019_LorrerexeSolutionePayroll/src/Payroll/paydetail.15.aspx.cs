@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
@@ -335,7 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataTable dtHideEmployees = (System.Data.DataTable)(Session["dtHideWageEmployees"]);
             // A fresh adapter is opened only to read the decimal-place settings, then closed. The
             // later GetHideWageChars calls run after CloseDB.
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             RunObj.OpenDB();
             string DecPlacesAmt = RunObj.GetDecimalPlaces(this.EMPCODE, ((EPayrollToken)Session["EPayrollToken"]).Country).Trim();
             // Overtime has its own decimal-place setting. NPL, shift and rest day follow the

@@ -46,7 +46,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // The payroll run adapter is reused if one already exists. It is then bound to the
             // connection and transaction just opened, so its reads and writes go through the same
             // connection as the grid saves below.
-            RunObj = (RunObj == null) ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = (RunObj == null) ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
             RunObj.DB.dbConn = CONNECTIONS;
@@ -985,7 +985,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
 
             // The adapter is rebound because the connection it held was closed by EndConnection().
-            RunObj = (RunObj == null) ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = (RunObj == null) ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
             RunObj.DB.dbConn = CONNECTIONS;

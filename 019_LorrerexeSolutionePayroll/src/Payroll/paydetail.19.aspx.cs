@@ -852,7 +852,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     string strr = ex.Message.ToString();
                     
                  
-                    PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                    PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
                     PayrollRunObj.OpenDB();
                     PayrollRunObj.LogThis(strr, 0, "PAYDETAIL.ASPX.CS", PERIOD, CYCLE, "", "PROCESS");
                     PayrollRunObj.CloseDB();
@@ -868,7 +868,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // The prorate connection is closed on both paths. A new page connection and
             // transaction are then opened for the turbo update and the audit.
             prorate.CONNECTIONS.Close();
-            RunObj = (RunObj == null) ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = (RunObj == null) ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
             NewConnection(true);
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.DB.dbConn = CONNECTIONS;

@@ -12,6 +12,7 @@ using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 using System.Web.Services;
 using Lorrerex.WebUtil;
@@ -372,7 +373,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
             try
             {
-                UQUERY = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                UQUERY = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             }
             catch (Exception ex)
             {
@@ -885,7 +886,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // employees can be found.
             if(EPayrollSession.IsEnabledEntryInModifyPageWithHideWage)
                 WageQuery= string.Empty;
-            return Adapter.PayrollRunAdapter.GetEmployeeSearchID(TrialRun, Period, Cycle, Query, WageQuery);
+            return Adapters.PayrollRunAdapter.GetEmployeeSearchID(TrialRun, Period, Cycle, Query, WageQuery);
         }
 
         private static string GetSessionSearchQuery()
@@ -911,7 +912,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             string userQuery;
             try
             {
-                userQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                userQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             }
             catch (Exception ex)
             {

@@ -26,6 +26,7 @@ using System.Security.Cryptography;
 using Lorrerex.Web.Misc;
 using Lorrerex.Solution.Web.Utility;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.AuditService;
 using Lorrerex.eSolution.ePayroll.Core;

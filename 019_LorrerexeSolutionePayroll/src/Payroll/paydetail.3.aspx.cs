@@ -14,6 +14,7 @@ using System.Data;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Windows.Forms;
 using Lorrerex.eSolution.ePayroll.Admin;
 using System.Data.OleDb;

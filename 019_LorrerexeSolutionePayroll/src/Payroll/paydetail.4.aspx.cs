@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Core;

@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             REFRESHTIME = DateTime.Now;
             Lorrerex.PayrollCore.DataAccess._EMPLOYEE EMPLOYEE = new Lorrerex.PayrollCore.DataAccess._EMPLOYEE(CONNECTIONS, TRANSACTIONS);
             Lorrerex.PayrollCore.Lib.Library oLib = new Lorrerex.PayrollCore.Lib.Library();
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
             RunObj.DB.dbConn = CONNECTIONS;

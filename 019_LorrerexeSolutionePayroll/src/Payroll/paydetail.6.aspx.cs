@@ -16,6 +16,7 @@ using Lorrerex.eSolution.Class;
 using Infragistics.WebUI.UltraWebChart;
 using System.Windows.Forms;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
@@ -75,7 +76,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected System.Web.UI.WebControls.CheckBox chkIsAdjustBasic;
         IDbConnection CONNECTIONS;
         IDbTransaction TRANSACTIONS;
-        public Adapter.PayrollRunAdapter RunObj { get; set; }
+        public Adapters.PayrollRunAdapter RunObj { get; set; }
         public string BATCH_GROUP { get; set; }
         public DataTable dtHideWageEmployees { get; set; }
         protected string HIDEWAGE = string.Empty;
@@ -319,7 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // The same adapter is reused when one exists. The connection and transaction are
             // pushed into both the adapter and its DB object so the lookup runs inside the page's
             // current transaction.
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
             RunObj.DB.dbConn = CONNECTIONS;
@@ -656,7 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void gridviewnpl_RowEditing(object sender, System.Web.UI.WebControls.GridViewEditEventArgs e)
         {
             DataTable dtHideWageEmployees = (DataTable)System.Web.HttpContext.Current.Session["dtHideWageEmployees"];
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             DataTable npltable = (DataTable)Session["tblNPL"];
             // Two tables are kept apart. The session copy keeps real figures and the edit state.
             // The copy bound to the grid may have its RATE and AMT_EE replaced by mask characters,
@@ -746,7 +747,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // while the grid rebinds.
             mpRestday.Show();
             DataTable dtHideWageEmployees = (DataTable)System.Web.HttpContext.Current.Session["dtHideWageEmployees"];
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
 
             DataTable restdaytable = (DataTable)Session["tblRD"];
             // This mirrors the unpaid-leave grid. The session table keeps the real figures and

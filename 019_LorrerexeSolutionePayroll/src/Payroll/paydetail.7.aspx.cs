@@ -31,7 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             System.Data.DataTable dt = (System.Data.DataTable)Session["dtHideWageEmployees"];
 
         
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             DataTable dtShift = (DataTable)Session["tblShift"];
             Session["bRowEditing"] = true;
             this._SFInEditMode = true;
@@ -192,7 +192,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         protected void gridviewovertime_RowEditing(object sender, GridViewEditEventArgs e)
         {            
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             System.Data.DataTable dt = (System.Data.DataTable)Session["dtHideWageEmployees"];
 
             DataTable dtOT = (DataTable)Session["tblOT"];
@@ -279,7 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             System.Data.DataTable dt = (System.Data.DataTable)Session["dtHideWageEmployees"];
             System.Data.DataTable dtTable = null;
 
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             // Cancel returns every row to NORMAL, not just the row being edited. Values that were
             // already saved stay as they are.
             for (int i = 0; i < tblNPL.Rows.Count; i++)
@@ -317,7 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataTable tblNPL = (DataTable)Session["tblNPL"];
             TextBox tb = null;
             System.Data.DataTable dt = (System.Data.DataTable)Session["dtHideWageEmployees"];
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             Library lib = new Library();
             // Grid row i is matched to session row i by index. The order of the two must stay the
             // same.
@@ -394,7 +394,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         #region OT Functions
         protected void btnCancelOT_Click(object sender, EventArgs e)
         {
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             DataTable tblOT = (DataTable)Session["tblOT"];
             System.Data.DataTable dt = (System.Data.DataTable)Session["dtHideWageEmployees"];
             System.Data.DataTable dtTable = null;
@@ -427,7 +427,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected void btnSaveOT_Click(object sender, EventArgs e)
         {
-            RunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            RunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
   
             GridView gv = gridviewovertime;
             DataTable tblOT = (DataTable)Session["tblOT"];
@@ -611,7 +611,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             NewConnection(false);
             // An existing adapter is reused, and it is pointed at the connection and transaction
             // that were just opened before the employees are filled.
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.DB.dbConn = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
@@ -651,7 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             PERIOD = ddlPeriod1.Text;
             EMPCODE = !String.IsNullOrEmpty(txtEmployee1.Text) ? txtEmployee1.Text.Trim() : "";
             NewConnection(false);
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.DB.dbConn = CONNECTIONS;
             RunObj.DB.dbTrans = TRANSACTIONS;
             RunObj.CONNECTIONS = CONNECTIONS;

@@ -63,7 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         private string _BATCH_GROUP, _BQUERY;
 
-        private Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter _RunObj;
+        private Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter _RunObj;
 
         DataTable _dtHideWageEmployees;
 
@@ -103,7 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         bool _ALLOWInEditMode;
 
 
-        Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
 
 
 
@@ -176,7 +176,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             set { _BQUERY = value; }
         }
 
-        public Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter RunObj
+        public Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter RunObj
         {
             get { return _RunObj; }
             set { _RunObj = value; }

@@ -324,7 +324,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // The multi-currency grid is used when _bMultiCur is set. Otherwise the
             // single-currency grid is used.
             grd = _bMultiCur == true ? gridviewallow : gridviewallowsingle;
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             RunObj.OpenDB();
             // PERIOD must have at least 4 characters. Its first four characters are taken as the
             // year for the prorate and formula lookups, so "202403" gives "2024".
@@ -442,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
             if (RunObj == null)
-                RunObj = new Adapter.PayrollRunAdapter();
+                RunObj = new Adapters.PayrollRunAdapter();
             RunObj.OpenDB();
             // The employee code has its quotes doubled before being placed in the filter string. A
             // null EMPCODE becomes an empty code.

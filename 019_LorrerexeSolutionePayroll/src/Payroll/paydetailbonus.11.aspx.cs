@@ -18,6 +18,7 @@ using Lorrerex.PayrollCore.ImportExcel;
 using Lorrerex.PayrollCore.Util;
 using ePayroll.util;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Log;

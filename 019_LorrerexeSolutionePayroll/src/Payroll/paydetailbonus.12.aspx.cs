@@ -2,6 +2,7 @@ using Aspose.Cells;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.DataAccess;
 using System;

@@ -12,6 +12,7 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Engine.Lib;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.DataAccess;

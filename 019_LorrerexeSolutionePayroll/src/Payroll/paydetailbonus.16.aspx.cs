@@ -9,6 +9,7 @@ using Lorrerex.eSolution.BusinessCore;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.WebUtil;

@@ -30,6 +30,7 @@ using ePayroll.Payroll.Allowance;
 
 using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 

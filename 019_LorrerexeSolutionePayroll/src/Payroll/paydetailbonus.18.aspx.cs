@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

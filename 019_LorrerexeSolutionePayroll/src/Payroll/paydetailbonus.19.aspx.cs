@@ -11,6 +11,7 @@ using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.Web.Controls;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.eSolution.ePayroll.Core;

@@ -10,6 +10,7 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Net.NetworkInformation;
 using Lorrerex.eSolution.ePayroll.ObjectLayer;
 using Lorrerex.eSolution.ePayroll.BusinessRule.PayrollRun;

@@ -14,6 +14,7 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.DataAccess; 
 using Lorrerex.eSolution.ePayroll.Core; 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using Infragistics.WebUI.UltraWebGrid; 

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Infragistics.WebUI.Shared;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.eSolution.Controls;

@@ -12,6 +12,7 @@ using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Payroll;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

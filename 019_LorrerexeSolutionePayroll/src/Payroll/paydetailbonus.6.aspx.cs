@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Lib;
 using System.Net.Mail;
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

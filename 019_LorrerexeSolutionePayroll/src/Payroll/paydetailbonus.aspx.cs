@@ -12,6 +12,7 @@ using Lorrerex.eSolution.Controls;
 using ObjectLayer;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Class.EsRun;

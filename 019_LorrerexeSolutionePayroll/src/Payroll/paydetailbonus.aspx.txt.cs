@@ -27,6 +27,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using _CONSTANTS = Lorrerex.PayrollScript.DataAccess._CONSTANTS;
 
 using Lorrerex.PayrollCore.Core;
@@ -922,7 +923,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             process.ISENCRYPT = EPayrollSession.IsEncrypt;
             process.IS_MULTI_CURRENCY = EPayrollSession.sMultiCurrency;
             process.BATCH_GROUP = txtBatch.Text;
-            process.NPL_HOURLYRATE_FOLLOW_WORKCODEFORMUL = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.IsNPLHourlyRateFollowWorkCodeFormula;
+            process.NPL_HOURLYRATE_FOLLOW_WORKCODEFORMUL = Lorrerex.eSolution.ePayroll.EPayrollSession.IsNPLHourlyRateFollowWorkCodeFormula;
             process.IS_PROCESS = false;
             if (System.Web.HttpContext.Current.Session["EPayrollToken"] != null && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country != ""
                 && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country != null)

@@ -15,6 +15,7 @@ using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Common;
 using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Classes;

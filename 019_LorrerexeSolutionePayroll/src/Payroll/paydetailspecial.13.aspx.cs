@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
   using System;
   using System.Data;
 

@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         // RunObj is reused when it already exists and is only created when null. Either way it is
         // pointed at this request's connection and transaction before use.
-        RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+        RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
         RunObj.CONNECTIONS = CONNECTIONS;
         RunObj.TRANSACTIONS=TRANSACTIONS;
         RunObj.DB.dbConn = CONNECTIONS;
@@ -1068,7 +1068,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         // RunObj is rebound to the new connection, because the earlier connection has already been
         // closed.
-        RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+        RunObj = RunObj == null ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
         RunObj.CONNECTIONS = CONNECTIONS;
         RunObj.TRANSACTIONS = TRANSACTIONS;
         RunObj.DB.dbConn = CONNECTIONS;

@@ -930,7 +930,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // Any failure in the block is logged under the PROCESS category and rolled
                     // back. The message, with line breaks removed, is kept for display.
                     string message = ex.Message.ToString();
-                    PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                    PayrollRunObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
                     PayrollRunObj.OpenDB();
 
                     PayrollRunObj.LogThis(message, 0, "PAYDETAIL.ASPX.CS", PERIOD, CYCLE, "", "PROCESS");
@@ -945,7 +945,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // uses a new page connection.
             main.CONNECTIONS.Close();
 
-            RunObj = (RunObj == null) ? new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = (RunObj == null) ? new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter() : RunObj;
             NewConnection(true);
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.DB.dbConn = CONNECTIONS;

@@ -18,6 +18,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Payroll;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Lib;
@@ -266,7 +267,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             try
             {
-                UQUERY = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                UQUERY = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             }
             catch (Exception ex)
             {
@@ -733,7 +734,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             try
             {
-                uQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                uQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             }
             catch (Exception)
             {
@@ -741,7 +742,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
             // The filters are padded with spaces, the same way as hfQuery and hfWageQuery.
-            id = Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter.GetEmployeeSearchID(TrialRun, Period, Cycle, " " + xQuery + uQuery + " ", " " + wQuery + " ");
+            id = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter.GetEmployeeSearchID(TrialRun, Period, Cycle, " " + xQuery + uQuery + " ", " " + wQuery + " ");
 
             return id;
         }

@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web.SessionState;
 using Lorrerex.PayrollCore.Lib;
 using System.Net.Mail;

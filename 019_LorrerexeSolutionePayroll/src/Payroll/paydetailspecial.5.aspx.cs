@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Payroll;
 using Lorrerex.PayrollCore.DataAccess;

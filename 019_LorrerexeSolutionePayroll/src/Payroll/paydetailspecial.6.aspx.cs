@@ -24,7 +24,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             mpShift.Show();
             DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             DataTable shifttable;
 
             shifttable = (DataTable)Session["tblShift"];    
@@ -215,7 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected void gridviewovertime_RowEditing(object sender, System.Web.UI.WebControls.GridViewEditEventArgs e)
         {
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
             DataTable overtimetable = (DataTable)Session["tblOT"];
             // Copy() runs before the null check below, so a missing "tblOT" entry throws here.
@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataTable npltable = (DataTable)Session["tblNPL"];
             DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
             DataTable dt = null;
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
 
             for (int i = 0; i < npltable.Rows.Count; i++)
             {
@@ -347,7 +347,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             System.Web.UI.WebControls.TextBox txt = null;
             DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             Lorrerex.PayrollCore.Lib.Library Library = new Lorrerex.PayrollCore.Lib.Library();
             // Grid rows are matched to session rows by position, so the grid must be bound in the
             // same order as "tblNPL".
@@ -428,7 +428,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected void btnCancelOT_Click(object sender, EventArgs e)
         {
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             DataTable overtimetable = (DataTable)Session["tblOT"];
             DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
             DataTable dt = null;
@@ -467,7 +467,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected void btnSaveOT_Click(object sender, EventArgs e)
         {
-            RunObj = new Adapter.PayrollRunAdapter();
+            RunObj = new Adapters.PayrollRunAdapter();
             System.Web.UI.WebControls.GridView grid = gridviewovertime;
             DataTable overtimetable = (DataTable)Session["tblOT"];
 
@@ -663,7 +663,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             NewConnection(false);
             // Reuses the adapter if one exists, and binds it to the connection and transaction
             // just opened so FillEmployees queries within them.
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             RunObj.CONNECTIONS = CONNECTIONS;
             ((DbConnect)RunObj.DB).dbConn = CONNECTIONS;
             RunObj.TRANSACTIONS = TRANSACTIONS;
@@ -697,7 +697,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             PERIOD = ddlPeriod1.Text;
             EMPCODE = (!string.IsNullOrEmpty(txtEmployee1.Text) ? txtEmployee1.Text.Trim() : "");
             NewConnection(false);
-            RunObj = RunObj == null ? new Adapter.PayrollRunAdapter() : RunObj;
+            RunObj = RunObj == null ? new Adapters.PayrollRunAdapter() : RunObj;
             ((DbConnect)RunObj.DB).dbConn = CONNECTIONS;
             ((DbConnect)RunObj.DB).dbTrans = TRANSACTIONS;
             RunObj.CONNECTIONS = CONNECTIONS;

@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     using System;

@@ -74,7 +74,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// RunObj and PayrollRunObj have the same adapter type but are separate fields. Assigning
         /// one never updates the other.
         /// </summary>
-        public Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter RunObj
+        public Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter RunObj
         {
             get
             {
@@ -426,7 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         private bool _bMultiCur;
         private string _BATCH_GROUP;
         private string _BQUERY;
-        private Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter _RunObj;
+        private Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter _RunObj;
         private System.Data.DataTable _dtHideWageEmployees;
         /// <summary>
         /// The connection and transaction are separate fields. A transaction stored here belongs to
@@ -501,7 +501,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// <summary>
         /// This is a second adapter reference, kept apart from _RunObj behind the RunObj property.
         /// </summary>
-        private Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter PayrollRunObj;
+        private Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter PayrollRunObj;
 
         // Prevent CSRF attack
         private const string AntiXsrfTokenKey = "__AntiXsrfToken";        

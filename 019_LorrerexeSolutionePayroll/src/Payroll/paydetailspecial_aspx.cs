@@ -413,9 +413,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             string strNoOfDecimal = "8"; // 21May15 - No of decimal set to 8 for fixing rounding issue in HK
             // The country defaults to SINGAPORE when the session token or its Country is missing.
             // The country, together with the employee, selects the decimal setting.
-            string strCountry = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country)
-                                        ? ((Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country : "SINGAPORE";
-            if (RunObj == null) { RunObj = new Adapter.PayrollRunAdapter(); }
+            string strCountry = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country)
+                                        ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country : "SINGAPORE";
+            if (RunObj == null) { RunObj = new Adapters.PayrollRunAdapter(); }
             RunObj.OpenDB();
             // The hard-coded default is replaced by the configured decimal places. Both branches
             // below still format to six places before converting to double.
@@ -449,9 +449,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             string strNoOfDecimal = "2";
             // This uses the same country fallback as GetDailyRate.
-            string strCountry = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country)
-                                        ? ((Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country : "SINGAPORE";
-            if (RunObj == null) { RunObj = new Adapter.PayrollRunAdapter(); }
+            string strCountry = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country)
+                                        ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country : "SINGAPORE";
+            if (RunObj == null) { RunObj = new Adapters.PayrollRunAdapter(); }
             RunObj.OpenDB();
             // The default of 2 is replaced by the configured decimal places; the value is
             // formatted to six places either way.

@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Xml.Linq;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.PayrollCore;

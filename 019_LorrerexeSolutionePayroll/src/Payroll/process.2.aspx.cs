@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.UI;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.DataAccess;

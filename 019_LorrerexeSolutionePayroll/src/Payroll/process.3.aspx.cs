@@ -13,6 +13,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Engine;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
@@ -58,7 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll {
             this.dtEmpStatus.Columns.Add("STATUS", Type.GetType("System.String"));
             RESULTLIST = new Dictionary<string, string>();
 
-            BaseAdapter adt = new BaseAdapter();
+            Core.BaseAdapter adt = new Core.BaseAdapter();
             MAL_MAIN pCore = new MAL_MAIN(PERIOD, CYCLE, this._sDBName, this._sUser, this._sUserId, this._sServer);
             try
             {

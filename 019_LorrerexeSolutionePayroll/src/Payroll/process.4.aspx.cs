@@ -8,6 +8,7 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Net.Mail;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.DataAccess;
@@ -230,7 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     _pMain.RESTDAY_NPL = _objPayPara.RESTDAY_NPL.Trim();
                     _pMain.OT_HRS_CEILING = _objPayPara.OT_HRS_CEILING;
 
-                    BaseAdapter _objBaseAdapter = new BaseAdapter();
+                    Core.BaseAdapter _objBaseAdapter = new Core.BaseAdapter();
                     // Both switches come from a setup parameter, not the profile row. They are
                     // true only when the stored value is exactly "1".
                     _pMain.IS_CUSTOM_COMPANY_OT_CAPPING = (_objBaseAdapter.LoadSetupParam("company_ot_capping", "ePayroll") == "1");

@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             string sCountry = ((EPayrollToken)Session["EPayrollToken"]).Country;
             bool bSkipEmployee = false;
 
-            Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter oPayroll = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter oPayroll = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             oPayroll.OpenDB();
 
             DbConn.IsEncrypt = EPayrollSession.IsEncrypt;

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.Connection;
@@ -296,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         private bool ValidateCompanySelect()
         {
             string isFilterCompany;
-            BaseAdapter obj = new BaseAdapter();
+            Core.BaseAdapter obj = new Core.BaseAdapter();
             // The company check applies only when setup parameter IS_FILTER_COMPANY is "1"; any
             // other value passes.
             isFilterCompany = obj.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll");

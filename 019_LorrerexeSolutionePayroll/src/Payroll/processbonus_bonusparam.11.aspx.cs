@@ -32,7 +32,7 @@ public partial class processbonus_bonusparam : EPayrollBasePage
             string dbCompCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode;
             string dbCountry = ((EPayrollToken)Session["EPayrollToken"]).Country;
 
-            Run_Obj = new Adapter.PayrollRunAdapter();
+            Run_Obj = new Adapters.PayrollRunAdapter();
             dtEmpStatus = new DataTable();
             dtEmpStatus.Columns.Add("STATUS", System.Type.GetType("System.String"));
             Run_Obj.OpenDB();
@@ -736,7 +736,7 @@ public partial class processbonus_bonusparam : EPayrollBasePage
                 // Any failure while processing is written to the message log and not passed on to
                 // the caller. In that case the trial result session keys are not set.
                 string sErrMsg = oE.Message.ToString();
-                Run_Obj = (Adapter.PayrollRunAdapter)((null == Run_Obj) ? new Adapter.PayrollRunAdapter() : Run_Obj);
+                Run_Obj = (Adapters.PayrollRunAdapter)((null == Run_Obj) ? new Adapters.PayrollRunAdapter() : Run_Obj);
                 Run_Obj.OpenDB();
                 Lorrerex.PayrollCore.BusinessLogic.MESSAGELOG objLog = new Lorrerex.PayrollCore.BusinessLogic.MESSAGELOG(Run_Obj.DB.CONNECTIONS, Run_Obj.DB.TRANSACTIONS);
                 objLog.LogThis(oE.Message, 0, "PROCESSBONUS_BONUSPARAM.ASPX", PERIOD, CYCLE, "", "PROCESS");

@@ -12,6 +12,7 @@ using System.IO;
 using Lorrerex.eSolution.ePayroll.Reports;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Transactions;

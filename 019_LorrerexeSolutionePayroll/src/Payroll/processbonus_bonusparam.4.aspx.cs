@@ -15,6 +15,7 @@ using Lorrerex.PayrollCore.Query;
 using Lorrerex.DbUtil;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 using EO.Web;

@@ -8,6 +8,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;

@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Infragistics.WebUI.UltraWebGrid;
 

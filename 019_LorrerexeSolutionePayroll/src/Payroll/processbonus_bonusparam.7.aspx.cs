@@ -26,14 +26,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             txtUnionCode.Text = Request.Form[txtUnionCode.ClientID.Replace('_', '$')];
             // This cast assumes the EPayrollToken is in session. If the session has lost it, this
             // line throws before anything is opened.
-            string eCompanyCode = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).SCompanyCode;
-            string eCountry = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).Country;
+            string eCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode;
+            string eCountry = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).Country;
 
             bool bSetCPF20Percent = chkBonusCPFMax.Checked;
 
             Lorrerex.PayrollCore.Lib.Library lib = new Lorrerex.PayrollCore.Lib.Library();
 
-            Run_Obj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+            Run_Obj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
 
             // The status table gets one row per employee: either a "Skipped (LOCKED)" line or the
             // engine's status text for that employee.
@@ -223,15 +223,15 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     dr["CUTOFFDAY"] = ddlServiceMonthCut.SelectedValue.ToString();
                 else
                     dr["CUTOFFDAY"] = "";
-                if ((!String.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryCode)))
-                    dr["QUERY"] = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryCode;
+                if ((!String.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryCode)))
+                    dr["QUERY"] = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryCode;
                 else
                     dr["QUERY"] = "ALL";
 
-                if ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"] != null && (!String.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).SUserId)))
+                if ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"] != null && (!String.IsNullOrEmpty(((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SUserId)))
                 {
-                    dr["USERID"] = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).SUserId;
-                    _USERID = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)Session["EPayrollToken"]).SUserId;
+                    dr["USERID"] = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SUserId;
+                    _USERID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SUserId;
                 }
                 else if ((Lorrerex.WebUtil.LoginToken)Session["LoginToken"] != null && !string.IsNullOrEmpty(((Lorrerex.WebUtil.LoginToken)Session["LoginToken"]).EmpNo))
                 {
@@ -498,7 +498,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         audit.NEW_VALUE = audit.NEW_VALUE;
                         audit.USERID = _USERID;
                         audit.TRANSTAMP = DateTime.Now;
-                        audit.EMP_NO = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Empno;
+                        audit.EMP_NO = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Empno;
                         audit.OP = "PROCESS";
 
                         // M and E get their own descriptions. Every other cycle is recorded as a
@@ -529,8 +529,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         clMain.NPL_HOURLYRATE_FOLLOW_WORKCODEFORMUL = EPayrollSession.IsNPLHourlyRateFollowWorkCodeFormula;
 
                         // An empty or missing country on the token falls back to SINGAPORE.
-                        if ((System.Web.HttpContext.Current.Session["EPayrollToken"] != null) && (((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country != "" && ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country != null))
-                            clMain.COUNTRY = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country;
+                        if ((System.Web.HttpContext.Current.Session["EPayrollToken"] != null) && (((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country != "" && ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country != null))
+                            clMain.COUNTRY = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country;
                         else
                             clMain.COUNTRY = "SINGAPORE";
 
@@ -754,7 +754,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // engine's connection may be unusable. The exception is not rethrown.
                         string str = ex.Message.ToString();
                         if (Run_Obj == null)
-                            Run_Obj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                            Run_Obj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
                         Run_Obj.OpenDB();
                         Lorrerex.PayrollCore.BusinessLogic.MESSAGELOG msg = new Lorrerex.PayrollCore.BusinessLogic.MESSAGELOG(Run_Obj.DB.CONNECTIONS, Run_Obj.DB.TRANSACTIONS);
                         msg.LogThis(ex.Message, 0, "PROCESSBONUS_BONUSPARAM.ASPX", PERIOD, clMain.CYCLE, "", "PROCESS");

@@ -14,6 +14,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.BusinessLogic;

@@ -47,7 +47,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 string country = ((EPayrollToken)Session["EPayrollToken"]).Country;
                 // Run_Obj is replaced on every run. The finally block sets it to null, so no
                 // earlier instance carries over.
-                Run_Obj = new eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                Run_Obj = new eSolution.ePayroll.Adapters.PayrollRunAdapter();
 
                 // This holds one STATUS line per employee in processing order, covering both
                 // skipped (locked) and processed rows. It is stored in Session as EMPSTATS.
@@ -1141,7 +1141,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // not shown directly. The session results from an earlier run are left in
                         // place.
                         string sErrMsg = ex.Message.ToString();
-                        Run_Obj = Run_Obj == null ? new eSolution.ePayroll.Adapter.PayrollRunAdapter() : Run_Obj;                        
+                        Run_Obj = Run_Obj == null ? new eSolution.ePayroll.Adapters.PayrollRunAdapter() : Run_Obj;                        
                         Run_Obj.OpenDB();
                         MESSAGELOG _MessageLog = new MESSAGELOG(Run_Obj.DB.CONNECTIONS, Run_Obj.DB.TRANSACTIONS);
                         _MessageLog.LogThis(ex.Message, 0, "PROCESSBONUS_BONUSPARAM.ASPX", PERIOD, CYCLE, "", "PROCESS");

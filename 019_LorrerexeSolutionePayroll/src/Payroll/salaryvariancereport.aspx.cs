@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Threading;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
@@ -34,7 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     {
         #region ** initialization **
         private BaseItem BaseItem_Obj = new BaseItem();
-        private BaseAdapter Adapter_Obj = new BaseAdapter();
+        private Core.BaseAdapter Adapter_Obj = new Core.BaseAdapter();
         #endregion
 
         #region ** variables declaration **

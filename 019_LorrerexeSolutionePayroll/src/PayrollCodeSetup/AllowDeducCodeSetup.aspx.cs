@@ -50,7 +50,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter adtEmp = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter();
         Lorrerex.eSolution.ePayroll.Adapter.SetupAdapter adtSetup = new Lorrerex.eSolution.ePayroll.Adapter.SetupAdapter();
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmpGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmpGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         private int rowcount, psize, pstart, pend, pcount;
         string sQueryString = string.Empty;
         string searchparam = string.Empty;

@@ -8,6 +8,7 @@ using Lorrerex.WebUtil;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.BusinessLogic;
 using System.Web.UI;
 using Lorrerex.eSolution.ePayroll.Core;

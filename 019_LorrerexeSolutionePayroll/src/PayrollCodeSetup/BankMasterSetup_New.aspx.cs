@@ -7,6 +7,7 @@ using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.BusinessLogic.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using System.Security.Cryptography;
 using System.Drawing;
@@ -37,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         public string bankbranchLength = string.Empty;
         private Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter adtEmp = new EmployeeAdapter();
         private Lorrerex.eSolution.ePayroll.Adapter.SetupAdapter adtSetup = new SetupAdapter();
-        private Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmpGlobal = new EMSGlobal();
+        private Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmpGlobal = new EMSGlobal();
         private Lorrerex.eSolution.ePayroll.BO.Bank bankObj = new Bank();
         private Lorrerex.eSolution.ePayroll.BO.Search searchObj = new Search();
         private Lorrerex.eSolution.ePayroll.BO.Period periodObj = new Period();
@@ -108,7 +109,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             accesstoken = GetAccessToken();
             accesstoken.Customize_Company = EPayrollSession.Customize_Company;
 
-            BaseAdapter baseAdapter = new BaseAdapter();
+            Core.BaseAdapter baseAdapter = new Core.BaseAdapter();
             AutoGenerateBaranch = baseAdapter.LoadSetupParam("generate_bank_branch", "ePayroll");
             bankbranchLength = baseAdapter.LoadSetupParam("bankbranch_length", "ePayroll");
             if (string.IsNullOrEmpty(bankbranchLength) || bankbranchLength == "0")

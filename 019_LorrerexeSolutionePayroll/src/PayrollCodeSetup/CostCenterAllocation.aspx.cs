@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.WebUtil;
 

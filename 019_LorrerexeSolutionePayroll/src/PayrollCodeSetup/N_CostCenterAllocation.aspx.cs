@@ -15,6 +15,7 @@ using System.Web.UI.WebControls;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeCostCentreService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -54,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         string empno = string.Empty;
         bool isMultiLevelCst = false;
 
-        private BaseAdapter Base_Obj = new BaseAdapter();
+        private Core.BaseAdapter Base_Obj = new Core.BaseAdapter();
 
         int ID;
 

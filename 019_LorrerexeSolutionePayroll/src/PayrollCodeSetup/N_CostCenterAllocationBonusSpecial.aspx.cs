@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Linq;
 using FlexCel.Core;
@@ -40,7 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         private string scostctrl = string.Empty;
         private string empno = string.Empty;
         private bool isMultiLevelCst = false;
-        private BaseAdapter Base_Obj = new BaseAdapter();
+        private Core.BaseAdapter Base_Obj = new Core.BaseAdapter();
         private EMSGlobal adtEmsGlobal = new EMSGlobal();
         private CompanynameAdapter adpCompanyname = new CompanynameAdapter();
 

@@ -6,6 +6,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Utility;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using eSolution.ePayroll.Adapters.PayrollCodeSetup;

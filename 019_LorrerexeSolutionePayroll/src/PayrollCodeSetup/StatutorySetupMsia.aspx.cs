@@ -456,7 +456,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             string strPeriod = string.Empty;
 
             string XQuerys = GetAllQuery(Lorrerex.WebUtil.LoginSession.Period, EPayrollSession.XQuery,
-                                Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+                                Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
 
             string strCompanyCode = EPayrollSession.sCompanyProfileCode;
 

@@ -8,6 +8,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.Class;

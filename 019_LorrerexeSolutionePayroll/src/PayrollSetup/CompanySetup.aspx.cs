@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         #region Adapter Instance
         //Include any Adapter of the DLL (Core and Generate) that need to be used in this page.
 
-        Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter adtGlobComp = new Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter adtGlobComp = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
         Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter adtEmp = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter();
         
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web.UI;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using System.Data;

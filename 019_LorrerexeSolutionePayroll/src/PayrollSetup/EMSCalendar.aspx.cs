@@ -14,6 +14,7 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;

@@ -610,7 +610,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         public static string GetEmployeeSearchID(string xQuery, string uQuery, string startdate, string enddate, string loginyear)
         {
             string results = string.Empty;
-            results = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
+            results = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
             return results;
         }
 

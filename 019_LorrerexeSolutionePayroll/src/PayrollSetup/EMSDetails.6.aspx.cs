@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 

@@ -20,6 +20,7 @@ using Lorrerex.eSolution.eSolutionUtil;
 using Lorrerex.XmlUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter.UserManagement;
 using Lorrerex.Engine.Leave;
 using Lorrerex.eSolution.Class;

@@ -40,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         private string sYear;
         private string epayrollUserID;
         private Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter adtEmp = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter();
-        private Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        private Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         private AUDIT auditmain;
         private DataTable dtTemp;
         private int intCurIndex;
@@ -260,8 +260,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         {
             EPayrollToken ePayrollToken = HttpContext.Current.Session != null ? HttpContext.Current.Session["EPayrollToken"] as EPayrollToken : null;
             string sXQuery = (ePayrollToken != null ? ePayrollToken.XQuery : null) ?? string.Empty;
-            string sUQuery = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal().EmsGlobalQuery();
-            return Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.GetEmployeeSearchID(sXQuery, sUQuery, startdate, enddate, loginyear);
+            string sUQuery = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal().EmsGlobalQuery();
+            return Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetEmployeeSearchID(sXQuery, sUQuery, startdate, enddate, loginyear);
         }
 
         #endregion
@@ -3098,7 +3098,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 getEmpPayGroup(empID);
             }
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.GetSetSelectedID(ddlEmployeeID, txtEmployeeIDSearch, sShowDropdownList);
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetSetSelectedID(ddlEmployeeID, txtEmployeeIDSearch, sShowDropdownList);
 
             SetDirtyOff();
             MoveButtonDisable();

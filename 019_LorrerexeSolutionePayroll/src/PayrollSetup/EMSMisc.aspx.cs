@@ -13,6 +13,7 @@ using System.Web.Script.Services;
 using System.Web.Services;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessObject;
 using Lorrerex.DataUtil;

@@ -29,8 +29,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         private string sQueryString = string.Empty;
         private int intCurIndex = 0;
         Lorrerex.eSolution.ePayroll.Adapter.EmployeeSearchPaging empsp = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeSearchPaging();
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
-        private Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter adtComp = new Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
+        private Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter adtComp = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
         private string PRperiod = string.Empty;
         private string PRcycle = string.Empty;
         private string PRistrial = string.Empty;

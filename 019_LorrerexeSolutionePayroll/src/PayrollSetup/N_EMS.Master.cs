@@ -9,6 +9,7 @@ using System.Linq;
 using System.Collections.Generic;
 using EWSoftware.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.UserAccessService;

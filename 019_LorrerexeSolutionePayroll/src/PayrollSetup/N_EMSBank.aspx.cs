@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 hfOldBankAcc.Value = string.Empty;
                 if (!Page.IsPostBack)
                 {
-                    UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                    UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
                     hfNewAdd.Value = "";
 

@@ -2206,7 +2206,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 return sEmpID;
             }
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             try
             {
                 //Load Data

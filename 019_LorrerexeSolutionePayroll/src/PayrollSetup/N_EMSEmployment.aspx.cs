@@ -14,6 +14,7 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.DataUtil;
 

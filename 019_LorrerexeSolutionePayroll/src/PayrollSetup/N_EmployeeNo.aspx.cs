@@ -33,7 +33,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             EmployeeSearchParam SearchParam = new EmployeeSearchParam();
             SearchParam.Year = Lorrerex.WebUtil.LoginSession.Year;
             SearchParam.XQuery = EPayrollSession.XQuery;
-            SearchParam.UQuery = Adapter.EMSGlobal.UserQuery();
+            SearchParam.UQuery = Adapters.EMSGlobal.UserQuery();
             // Year is a numeric year string; int.Parse throws FormatException if it is empty or
             // not a number, so the page fails before the service call.
             SearchParam.StartDate = new DateTime(int.Parse(SearchParam.Year), int.Parse("01"), 1);

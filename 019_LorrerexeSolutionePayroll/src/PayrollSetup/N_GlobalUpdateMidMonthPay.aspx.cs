@@ -10,6 +10,7 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     public partial class N_GlobalUpdateMidMonthPay : EPayrollBasePage

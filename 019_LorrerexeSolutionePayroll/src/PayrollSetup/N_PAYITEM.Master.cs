@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 using CustomDropDown;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

@@ -14,6 +14,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.BALFactory;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.TimerecordService;
@@ -192,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             btnSave = (Button)Master.FindControl("btnSave");
             Master.PageAccess = "300011";
 
-            BaseAdapter badt = new BaseAdapter();
+            Core.BaseAdapter badt = new Core.BaseAdapter();
             // Both setup parameters are read on every request, not only the first load. The save
             // path depends on their current values: "employer_cpf_by" set to "COM" changes how the
             // employer CPF reference is stored, and "enabled_incometax_field" set to "1" makes the
@@ -1426,7 +1427,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// </summary>
         protected void btnPromtNo_Click(object sender, EventArgs e)
         {
-            BaseAdapter badt = new BaseAdapter();
+            Core.BaseAdapter badt = new Core.BaseAdapter();
             string cpf_allowance = badt.LoadSetupParam("cpf_as_allowance_code", "ePayroll");
 
             if(hfCpfFundLevy.Value.Trim().ToUpper() == "CLASS1" || hfCpfFundLevy.Value.Trim().ToUpper() == "PR" || hfCpfFundLevy.Value.Trim().ToUpper() == "PR_ER")

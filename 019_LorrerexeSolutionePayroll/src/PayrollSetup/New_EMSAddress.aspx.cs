@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 using System.IO;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -75,7 +76,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
             LoginToken lt = Session["LoginToken"] as LoginToken;
             EPayrollToken ept = Session["EPayrollToken"] as EPayrollToken;
-            COUNTRY = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country;
+            COUNTRY = Lorrerex.eSolution.ePayroll.EPayrollSession.Country;
             accesstoken = this.GetAccessToken();
 
             if (!Page.IsPostBack)
@@ -241,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 dtFrom = Convert.ToDateTime("01/01/" + sLoginYear);
                 dtTo = Convert.ToDateTime("31/12/" + sLoginYear);
             }
-            return Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.GetEmployeeSearchID(sXQuery, sUQuery, dtFrom.ToString("MM-dd-yyyy"), dtTo.ToString("MM-dd-yyyy"), sLoginYear);
+            return Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetEmployeeSearchID(sXQuery, sUQuery, dtFrom.ToString("MM-dd-yyyy"), dtTo.ToString("MM-dd-yyyy"), sLoginYear);
         }
         #endregion
 
@@ -564,7 +565,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
             else
             {
-                ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country;
+                ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.EPayrollSession.Country;
             }
 
             txtSgPostalCode.Text = dtRows["POSTAL"].ToString().Trim();
@@ -610,7 +611,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// </summary>
         private void CountryVerify()
         {
-            if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country == "INDONESIA")
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.Country == "INDONESIA")
             {
                 localInfo.Visible = false;
                 if (rdoAddressSelector.SelectedValue == "1")
@@ -623,7 +624,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 rdoUnformatted.Checked = true;
 
             }
-            if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country == "SINGAPORE")
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.Country == "SINGAPORE")
             {
                 txtSgPostalCode.MaxLength = 6;
                 txtOsPostalCode.MaxLength = 10;
@@ -829,7 +830,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     txtSgMobileNo.Text = "";
                     txtSgEmail.Text = "";
                     txtSgFaxNo.Text = "";
-                    ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country;
+                    ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.EPayrollSession.Country;
                 }
                 else
                 {
@@ -847,7 +848,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     }
                     else
                     {
-                        ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country;
+                        ddlSGCountry.SelectedValue = Lorrerex.eSolution.ePayroll.EPayrollSession.Country;
                     }
 
                     txtSgPostalCode.Text = dtRows["POSTAL"].ToString().Trim();
@@ -1201,7 +1202,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     txtOtherAddress1.Text = "";
                     txtOtherAddress2.Text = "";
                     txtOtherAddress3.Text = "";
-                    ddlOtherCountry.SelectedValue = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country;
+                    ddlOtherCountry.SelectedValue = Lorrerex.eSolution.ePayroll.EPayrollSession.Country;
                     txtOtherHomePhone.Text = "";
                     txtOtherMobilePhone.Text = "";
                     txtOtherPostalCode.Text = "";
@@ -1373,7 +1374,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// <returns></returns>
         protected bool RestrictedUser()
         {
-            if ((Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sIsResUser == "Y") && (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim()))
+            if ((Lorrerex.eSolution.ePayroll.EPayrollSession.sIsResUser == "Y") && (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim()))
             {
                 MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Warning, "Modify Record is denied by access control.", false);
                 return false;

@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Class;           // for Extensions
 using Lorrerex.PayrollCore.BusinessLogic; // for AUDIT
@@ -2006,7 +2007,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 getEmpPayGroup(empID);
             }
             // Syncs the selected ID between the dropdown and the search box for the current mode.
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.GetSetSelectedID(ddlEmployeeID, txtEmployeeIDSearch, sShowDropdownList);
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetSetSelectedID(ddlEmployeeID, txtEmployeeIDSearch, sShowDropdownList);
             this.NRIC_FIN();
             this.toggleNricFin();
             this.SetDirtyOff();

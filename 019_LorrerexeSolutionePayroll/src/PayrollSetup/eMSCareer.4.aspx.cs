@@ -7,6 +7,7 @@ using Lorrerex.eSolution.Class;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Lib;

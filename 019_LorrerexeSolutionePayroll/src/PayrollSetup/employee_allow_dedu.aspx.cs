@@ -14,6 +14,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.PayrollService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.WebUtil;
@@ -101,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 divCategory.Visible = false;
             }
 
-            BaseAdapter baseadpt = new BaseAdapter();
+            Core.BaseAdapter baseadpt = new Core.BaseAdapter();
             IsAllocate = baseadpt.LoadSetupParam("allowance_allocate", "ePayroll");
 
             if (!IsPostBack)

@@ -13,6 +13,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Query

@@ -23,6 +23,7 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.FlowManager;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.Web.Misc;
 

@@ -25,6 +25,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Resource.ePayroll.Report;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Aspose.Cells;
 using System.Diagnostics;
@@ -751,7 +752,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     if (dc.DataType == typeof(DateTime))
                     {
 
-                        cells[5, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                        cells[5, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                         cells.SetColumnWidth(j, 12.13);
                         continue;
                     }
@@ -865,7 +866,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     if (dc.DataType == typeof(DateTime))
                     {
 
-                        cells[9, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                        cells[9, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                         cells.SetColumnWidth(j, 12.13);
                         continue;
                     }
@@ -1013,7 +1014,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     if (dc.DataType == typeof(DateTime))
                     {
 
-                        cells[8, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                        cells[8, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                         cells.SetColumnWidth(j, 12.13);
                         continue;
                     }
@@ -1151,7 +1152,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     if (dc.DataType == typeof(DateTime))
                     {
 
-                        cells[7, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                        cells[7, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                         cells.SetColumnWidth(j, 12.13);
                         continue;
                     }
@@ -1278,7 +1279,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     if (dc.DataType == typeof(DateTime))
                     {
 
-                        cells[6, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                        cells[6, j].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                         cells.SetColumnWidth(j, 12.13);
                         continue;
                     }

@@ -14,6 +14,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Data.SqlClient;
 using System.Text;

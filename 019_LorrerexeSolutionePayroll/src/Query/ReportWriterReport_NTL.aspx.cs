@@ -24,7 +24,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
     public partial class ReportWriterReport_NTL : Core.EPayrollBasePage
     {
         private Adapter.ReportWriterAdapter adpReportWriter = new Adapter.ReportWriterAdapter();
-        private Adapter.CompanynameAdapter adpCompanyname = new Adapter.CompanynameAdapter();
+        private Adapters.CompanynameAdapter adpCompanyname = new Adapters.CompanynameAdapter();
         private Adapter.FlexReportAdapter adpFlexReport = new Adapter.FlexReportAdapter();
         private ReportWriterAdapterNew ReportWriterAdapterNew = new ReportWriterAdapterNew();
         private BO.ReportWriter itemReportWriter;
@@ -523,9 +523,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
             this.OpenDB();
             DataSet ds = new DataSet();
             BO.Query itemQuery = new BO.Query();
-            itemQuery.WQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
-            itemQuery.XQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.XQuery();
-            itemQuery.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            itemQuery.WQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
+            itemQuery.XQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.XQuery();
+            itemQuery.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             itemQuery.WageQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]) != null && !String.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
             ReportWriterService.ReportWriterBALClient serviceClient = new ReportWriterService.ReportWriterBALClient();
             BO.Period period = new BO.Period();
@@ -607,7 +607,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         cells[5, i].PutValue("<#Result." + dt.Columns[i].ColumnName + ">");
                         if (dc.DataType == typeof(DateTime))
                         {
-                            cells[5, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                            cells[5, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                             cells.SetColumnWidth(i, 12.13);
                         }
                         else if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))
@@ -703,7 +703,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         cells[9, i].PutValue("<#Sub." + dt.Columns[i].ColumnName + ">");
                         if (dc.DataType == typeof(DateTime))
                         {
-                            cells[9, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                            cells[9, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                             cells.SetColumnWidth(i, 12.13);
                         }
                         else if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))
@@ -830,7 +830,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         cells[8, i].PutValue("<#Sub." + dt.Columns[i].ColumnName + ">");
                         if (dc.DataType == typeof(DateTime))
                         {
-                            cells[8, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                            cells[8, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                             cells.SetColumnWidth(i, 12.13);
                         }
                         else if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))
@@ -945,7 +945,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         cells[7, i].PutValue("<#Sub." + dt.Columns[i].ColumnName + ">");
                         if (dc.DataType == typeof(DateTime))
                         {
-                            cells[7, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                            cells[7, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                             cells.SetColumnWidth(i, 12.13);
                         }
                         else if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))
@@ -1051,7 +1051,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         cells[6, i].PutValue("<#Sub." + dt.Columns[i].ColumnName + ">");
                         if (dc.DataType == typeof(DateTime))
                         {
-                            cells[6, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UIDateFormat;
+                            cells[6, i].Style.Custom = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UIDateFormat;
                             cells.SetColumnWidth(i, 12.13);
                         }
                         else if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))

@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 if (EPayrollSession.sIsQuery == "N")
                     uQuery = "";
                 var query = xQuery + uQuery;
-                ePayroll.Adapter.CompanyAdapter company = new ePayroll.Adapter.CompanyAdapter();
+                ePayroll.Adapters.CompanyAdapter company = new ePayroll.Adapters.CompanyAdapter();
                 this.OpenDB();
                 bool success = company.LoadAllUen(ref this.DbConn, query);
                 if (!success)

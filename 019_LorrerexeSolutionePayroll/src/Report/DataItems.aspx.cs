@@ -130,7 +130,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
 
                 query = new Query
                 {
-                    UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery(),
+                    UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery(),
                     XQuery = EPayrollSession.XQuery
                 };
 
@@ -2537,7 +2537,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 if (EPayrollSession.sIsQuery == "N")
                     userQuery = "";
                 string finalSql = extraSqlWhere + userQuery;
-                Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter companyAdapter = new Lorrerex.eSolution.ePayroll.Adapter.CompanyAdapter();
+                Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter companyAdapter = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
                 OpenDB();
 
 

@@ -17,6 +17,7 @@ using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.ClassService;
 using System.Web.UI.WebControls;
 using Lorrerex.Localization.Language;

@@ -45,10 +45,10 @@ namespace Lorrerex.eSolution.ePayroll.Report
         private Adapter.PeriodAdapter adpPeriod = new Adapter.PeriodAdapter();
         private Adapter.EmployeeAdapter adpEmp = new Adapter.EmployeeAdapter();
         private Adapter.PaycodeAdapter adpPaycode = new Adapter.PaycodeAdapter();
-        private Adapter.CompanyAdapter adpCompany = new Adapter.CompanyAdapter();
+        private Adapters.CompanyAdapter adpCompany = new Adapters.CompanyAdapter();
 
         private string userid = string.Empty, epayrollUserID = string.Empty;
-        private Adapter.EMSGlobal adtEmsGlobal = new Adapter.EMSGlobal();
+        private Adapters.EMSGlobal adtEmsGlobal = new Adapters.EMSGlobal();
         private string XQuery;
         private string UQuery;
 

@@ -19,6 +19,7 @@ using FlexCel.Render;
 using FlexCel.Pdf;
 using System.Web.Services;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 
@@ -63,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             PayrollRunAdapter payrollRunAdapter = new PayrollRunAdapter();
             payrollRunAdapter.OpenDB();
 
-            string XQuery = GetAllQuery(LoginSession.Period, this.EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            string XQuery = GetAllQuery(LoginSession.Period, this.EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
 
             System.Data.DataTable dt = payrollRunAdapter.GetShortFallEmployeeList(XQuery, LoginSession.Period, EPayrollSession.sIsWageHIde == "Q" ? true : false);
 

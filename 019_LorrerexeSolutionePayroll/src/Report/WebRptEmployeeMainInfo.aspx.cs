@@ -18,6 +18,7 @@ using System.Web.UI.WebControls.WebParts;
 #region "Application Imports"
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 #if !FULLCLR

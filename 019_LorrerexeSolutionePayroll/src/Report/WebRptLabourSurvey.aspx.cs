@@ -9,6 +9,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Misc;
 using FlexCel.XlsAdapter;
 using FlexCel.Core;

@@ -37,6 +37,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Data.Admin;
 using Lorrerex.eSolution.ePayroll.Data.PAY;
 using Lorrerex.eSolution.ePayroll.Data.Rpt;

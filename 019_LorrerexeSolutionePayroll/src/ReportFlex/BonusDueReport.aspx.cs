@@ -97,7 +97,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             accesstoken = this.GetAccessToken();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Adapter.ReportEngine.UQuery();
+            query.UQuery = Adapters.ReportEngine.UQuery();
 
             if (!IsPostBack)
             {

@@ -16,6 +16,7 @@ using FlexCel.Core;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.PayrollRunService;
 using Lorrerex.eSolution.ePayroll.ReportService;

@@ -97,7 +97,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             string strCompanyName = string.Empty;
             base.OpenDB();
-            Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter adapter = new Adapter.CompanynameAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter adapter = new Adapters.CompanynameAdapter();
 
             bool blnRes = adapter.OpenTableCompanyProfile(ref DbConn, false, "CompanyTable");
             if (!blnRes)
@@ -130,7 +130,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             companyObj = new Company();
             if (mtsddlCompany.Value.Trim() == "") mtsddlCompany.ClickOnCheckAll(true);
             companyObj.Code = ToQuotedList(mtsddlCompany.Value.Replace("ALL,", ""));
-            queryObj = new Query() { XQuery = EPayrollSession.XQuery, UQuery = Adapter.EMSGlobal.UserQuery(), WageQuery = EPayrollSession.sIsWageHIde, WQuery = EPayrollSession.WQuery };
+            queryObj = new Query() { XQuery = EPayrollSession.XQuery, UQuery = Adapters.EMSGlobal.UserQuery(), WageQuery = EPayrollSession.sIsWageHIde, WQuery = EPayrollSession.WQuery };
             ds = reportBAL.LoadCommonLawReport(periodObj, companyObj, queryObj, accesstoken);
             return ds;
         }

@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
@@ -419,7 +420,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             reportUtil.Country = EPayrollSession.Country;
             reportUtil.IsNonPayItem = chkIncludeNonPayroll.Checked ? "1" : "0";
 
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             // The multi-level cost centre setting is read from the ePayroll setup parameters for
             // each request.
             reportUtil.multi_level_costctr = ba.LoadSetupParam("multi_level_costctr", "ePayroll");

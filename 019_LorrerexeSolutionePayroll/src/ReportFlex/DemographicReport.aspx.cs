@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             accesstoken = GetAccessToken();
             accesstokenDB = GetAccessTokenDB();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             if (!IsPostBack)
             {
                 periodObj = new Period();

@@ -45,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             period.Value = Lorrerex.WebUtil.LoginSession.Period;
             cycle.Code = Lorrerex.WebUtil.LoginSession.Cycle;
-            query.UQuery = ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.UQuery = ePayroll.Adapters.EMSGlobal.UserQuery();
             query.XQuery = EPayrollSession.XQuery;
             query.WageQuery = EPayrollSession.sIsWageHIde;
             query.WQuery = EPayrollSession.WQuery;
@@ -136,7 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             emplst.Add(new BO.Employee());
             // SetFromToQuery turns the From/To dropdown selection into a filter string. A page
             // instance lasts one request, so emplst holds only this one entry.
-            emplst[emplst.Count - 1].Value = ePayroll.Adapter.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
+            emplst[emplst.Count - 1].Value = ePayroll.Adapters.EMSGlobal.SetFromToQuery(ddlFromEmployee, ddlToEmployee);
             if (emplst[emplst.Count - 1].Value == string.Empty)
             {
                 // This is caught by the button handlers and shown as a message, so no export is

@@ -123,7 +123,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             accesstoken = GetAccessToken();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             if (!IsPostBack)
             {
                 periodObj = new Period();

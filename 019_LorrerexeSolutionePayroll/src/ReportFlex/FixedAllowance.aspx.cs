@@ -32,6 +32,7 @@ using Lorrerex.eSolution.ePayroll.UserControls;
 using Lorrerex.eSolution.ePayroll.ReportMainService;
 using Lorrerex.eSolution.ePayroll.ReportDetailService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.XlsAdapter;
@@ -326,7 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             OpenDB();
 
             string sCompanyName = string.Empty;
-            Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter objCompanynameAdapter = new Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter objCompanynameAdapter = new Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter();
 
             bool boolChkRecExist = false;
 

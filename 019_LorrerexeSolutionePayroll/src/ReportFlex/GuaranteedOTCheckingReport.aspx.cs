@@ -13,6 +13,7 @@ using FlexCel.Core;
 using FlexCel.Render;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.XlsAdapter;

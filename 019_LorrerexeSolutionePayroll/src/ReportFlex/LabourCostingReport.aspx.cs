@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;

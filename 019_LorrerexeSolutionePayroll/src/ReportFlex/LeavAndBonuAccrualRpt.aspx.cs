@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.UserControls;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web.UI.HtmlControls;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Core;

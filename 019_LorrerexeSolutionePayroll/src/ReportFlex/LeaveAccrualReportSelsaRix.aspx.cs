@@ -12,6 +12,7 @@ using System.IO;
 using System.Text;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.PayrollService;

@@ -23,6 +23,7 @@ using FlexCel.Report;
 using FlexCel.Render;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.BusinessFacade.eSolution.ePayroll;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
@@ -39,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         protected EO.Web.ProgressTaskEventArgs eo;
 
-        private BaseAdapter Base_Obj = new BaseAdapter(); //Base_Obj
+        private Core.BaseAdapter Base_Obj = new Core.BaseAdapter(); //Base_Obj
 
         Company company;
         AccessToken accessToken;
@@ -98,11 +99,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         private void empddlDatabinding()
         {
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal EMS = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal EMS = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             //Additional
             Query query = new Query();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
             query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
             query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             query.Period = LoginSession.Period;

@@ -23,6 +23,7 @@ using System.Data;
 using Aspose.Cells;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 

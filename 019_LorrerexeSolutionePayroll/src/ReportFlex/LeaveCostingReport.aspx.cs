@@ -16,6 +16,7 @@ using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using System.Text;

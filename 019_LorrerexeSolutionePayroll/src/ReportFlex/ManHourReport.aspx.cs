@@ -94,7 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             query = new BO.Query();
 
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             query.IsHideWage = EPayrollSession.sIsWageHIde.Trim();
             query.WQuery = EPayrollSession.WQuery;
 

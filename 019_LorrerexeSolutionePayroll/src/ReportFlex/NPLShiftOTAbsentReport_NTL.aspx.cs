@@ -17,6 +17,7 @@ using FlexCel.Pdf;
 using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.ReportFlex;
 

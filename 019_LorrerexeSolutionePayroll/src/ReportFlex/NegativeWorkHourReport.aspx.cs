@@ -8,6 +8,7 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Security;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Core;

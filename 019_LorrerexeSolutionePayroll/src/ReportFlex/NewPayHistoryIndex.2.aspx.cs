@@ -14,6 +14,7 @@ using Lorrerex.eSolution.Core.Common.BAL;
 using Lorrerex.eSolution.Core.Common.BLL;
 using Lorrerex.eSolution.Core.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using ePayrollMini.ePayrollModel;

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Runtime.ExceptionServices;
 using EO.Web;

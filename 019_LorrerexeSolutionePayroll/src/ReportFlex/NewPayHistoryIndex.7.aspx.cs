@@ -93,7 +93,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                 // closed on this path. The export that follows uses the same
                                 // DbConn.
                                 base.OpenDB();
-                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
+                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
                                 if (functionExists == false)
                                 {
                                     MsgBoxPayroll(this.Page, MessageIcon.Warning, message.ToString());
@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                 string message = string.Empty;
 
                                 base.OpenDB();
-                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
+                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
                                 if (functionExists == false)
                                 {
                                     MsgBoxPayroll(this.Page, MessageIcon.Warning, message.ToString());
@@ -278,7 +278,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             string message = string.Empty;
 
                             base.OpenDB();
-                            bool functionExists = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
+                            bool functionExists = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
                             if (functionExists == false)
                             {
                                 MsgBoxPayroll(this.Page, MessageIcon.Warning, message.ToString());
@@ -298,7 +298,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             string message = string.Empty;
 
                             base.OpenDB();
-                            bool procedureExists = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreFunctionExists(dbProcedures, ref message, ref DbConn);
+                            bool procedureExists = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreFunctionExists(dbProcedures, ref message, ref DbConn);
                             if (procedureExists == false)
                             {
                                 MsgBoxPayroll(this.Page, MessageIcon.Warning, message.ToString());
@@ -338,7 +338,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         // The period list from the selected From and To periods is added to the
                         // DataSet as "PERIODS". The subtotal and grand total helpers below receive
                         // this same table.
-                        DataTable periods = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
+                        DataTable periods = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
                         dataSet.Tables.Add(periods);
 
                         DataTable dtResult = new DataTable();
@@ -513,7 +513,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             // UQuery is built from a mapping of employee company column names to
                             // the service company column. It is handed to LoadEmpBankCashCheqAmt
                             // together with XQuery.
-                            UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
+                            UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
                                     "EMPSERV.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY"} }); 
 
                             base.OpenDB();
@@ -1123,7 +1123,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             itemPayhis.MultiCurrency = ddlCurrency.SelectedValue.ToString().Trim();
                             itemPayhis.Company = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
                             XQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                            UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
+                            UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
                                     "EMPSERV.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY"} });
 
                             base.OpenDB();
@@ -1385,7 +1385,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             itemPayhis.MultiCurrency = ddlCurrency.SelectedValue.ToString().Trim();
                             itemPayhis.Company = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
                             XQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                            UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
+                            UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
                                     "EMPSERV.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY"} }); ;
 
                             base.OpenDB();
@@ -1643,7 +1643,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             itemPayhis.MultiCurrency = ddlCurrency.SelectedValue.ToString().Trim();
                             itemPayhis.Company = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
                             XQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                            UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
+                            UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
                                     "EMPSERV.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY"} }); ;
 
                             base.OpenDB();
@@ -1877,7 +1877,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                 string message = string.Empty;
 
                                 base.OpenDB();
-                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
+                                bool functionExists = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(dbFunctions, ref message, ref DbConn);
                                 if (functionExists == false)
                                 {
                                     MsgBoxPayroll(this.Page, MessageIcon.Warning, message.ToString());
@@ -1910,7 +1910,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             string strXMLTag1 = "";
                             int splitPageIndex = 5;
 
-                            DataTable periods = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
+                            DataTable periods = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
                             dataSet.Tables.Add(periods);
 
                             DataTable dtResult = new DataTable();
@@ -2042,7 +2042,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             itemPayhis.MultiCurrency = ddlCurrency.SelectedValue.ToString().Trim();
                             itemPayhis.Company = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
                             XQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                            UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
+                            UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>() { {"EMPLOYEE.COMPANY_CODE", 
                                     "EMPSERV.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY"} }); ;
 
                             base.OpenDB();

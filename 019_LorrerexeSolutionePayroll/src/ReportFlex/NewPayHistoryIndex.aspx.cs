@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Collections.Generic;

@@ -384,17 +384,17 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         {
                             string queryCode = string.Empty;
 
-                            if (!string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.Core.EPayrollSession.QueryCode)
-                                && !string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.Core.EPayrollSession.QueryDescr))
-                                queryCode = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.QueryCode.ToString().Trim()
-                                    + " (" + Lorrerex.eSolution.ePayroll.Core.EPayrollSession.QueryDescr.ToString().Trim() + ")";
+                            if (!string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.EPayrollSession.QueryCode)
+                                && !string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.EPayrollSession.QueryDescr))
+                                queryCode = Lorrerex.eSolution.ePayroll.EPayrollSession.QueryCode.ToString().Trim()
+                                    + " (" + Lorrerex.eSolution.ePayroll.EPayrollSession.QueryDescr.ToString().Trim() + ")";
 
                             fr.AddTable(ds);
                             fr.SetValue("CompanyName", GetCompanyName());
                             fr.SetValue("Days", System.DateTime.Now.Day.ToString());
                             fr.SetValue("Months", System.DateTime.Now.Month.ToString());
                             fr.SetValue("Years", System.DateTime.Now.Year.ToString());
-                            fr.SetValue("query", !string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.Core.EPayrollSession.QueryCode) ? queryCode : "ALL");
+                            fr.SetValue("query", !string.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.EPayrollSession.QueryCode) ? queryCode : "ALL");
                             fr.SetValue("Time", System.DateTime.Now.ToLongTimeString());
                             fr.SetValue("UserId", sUserId);
                             // strMonth must be set before this call, or Trim throws.

@@ -57,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             accesstoken = GetAccessToken();
             accesstokenDB = GetAccessTokenDB();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Adapter.ReportEngine.UQuery();
+            query.UQuery = Adapters.ReportEngine.UQuery();
             if (this.IsPostBack == false)
             {
                 periodObj = new Period();

@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using app.DB.Util;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Bank.BankFileGenerator;
@@ -158,7 +159,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         /// </summary>
         public string GetPayHistorySetting(string miscParam)
         {
-            BaseAdapter adptBase = new BaseAdapter();
+            Core.BaseAdapter adptBase = new Core.BaseAdapter();
             return adptBase.LoadSetupParam(miscParam, "ePayroll");
         }
         
@@ -171,14 +172,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // Reads the token from session and casts it; a missing token gives a null and the
             // property read then throws.
             query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
+            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
             query.PeriodIn = ReportEngine.GetPeriodRangeQueryString(payHistItem.PeriodFrom, payHistItem.PeriodTo);
             // Period is set to the end of the range, while PeriodIn covers the whole span from
             // PeriodFrom to PeriodTo.
             query.Period = payHistItem.PeriodTo;
 
             string sqlTempEmployee = string.Empty;
-            sqlTempEmployee = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetTempEmployeeQuery(query);
+            sqlTempEmployee = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetTempEmployeeQuery(query);
             return sqlTempEmployee;
         }
         private string userid = string.Empty;

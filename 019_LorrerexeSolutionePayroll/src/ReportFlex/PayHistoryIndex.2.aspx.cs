@@ -13,6 +13,7 @@ using System.Security.AccessControl;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Adapter.PayCalc;
@@ -116,7 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (sGenerateType == "E")
             {
  
-                BaseAdapter ba = new BaseAdapter();
+                Core.BaseAdapter ba = new Core.BaseAdapter();
                 // The EA generate button is shown only when the "e_ea" setup parameter is "1".
                 // Without it, year-end mode offers no generate-EA action.
                 if (ba.LoadSetupParam("e_ea", "ePayroll") == "1")
@@ -536,7 +537,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             OpenDB();
             string result = String.Empty;
-            Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter hr = new Lorrerex.eSolution.ePayroll.Adapter.CompanynameAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter hr = new Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter();
             bool flag = hr.OpenTableCompanyProfile(ref DbConn, false, "CompanyTable");
 
             if (!flag)

@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.Base;
 using Lorrerex.eSolution.ePayroll.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using FlexCel.Core;

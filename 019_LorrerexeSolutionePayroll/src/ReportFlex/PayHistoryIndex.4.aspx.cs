@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.LocalBankRules;
 using Lorrerex.eSolution.Adapter;
 

@@ -166,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             OpenDB();
                             // tableNameWhichNoData is filled by reference with the table that
                             // failed, and that text becomes the warning.
-                            bool hasPpara = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(tableNameDic, ref tableNameWhichNoData, ref DbConn);
+                            bool hasPpara = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(tableNameDic, ref tableNameWhichNoData, ref DbConn);
                             if (!hasPpara)
                             {
                                 MsgBoxPayroll(this.Page, MessageIcon.Warning, tableNameWhichNoData.ToString(), false, null);
@@ -287,7 +287,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             string tableNameWhichNoData = string.Empty;
 
                             OpenDB();
-                            bool hasPpara = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(tableNameDic, ref tableNameWhichNoData, ref DbConn);
+                            bool hasPpara = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(tableNameDic, ref tableNameWhichNoData, ref DbConn);
                             if (!hasPpara)
                             {
                                 MsgBoxPayroll(this.Page, MessageIcon.Warning, tableNameWhichNoData.ToString(), false, null);

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.Linq;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -20,13 +21,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             EMSGlobal Global = new EMSGlobal();
             BO.Query eQuery = new BO.Query();
 
-            eQuery.UQuery = Adapter.ReportEngine.UQuery(new Dictionary<string, string> {
+            eQuery.UQuery = Adapters.ReportEngine.UQuery(new Dictionary<string, string> {
                 {"EMPLOYEE.COMPANY_CODE","EMPSERV.COMPANY" },
                 {"EMPLOYEE.COMPANYCODE","EMPSERV.COMPANY" } });
             eQuery.XQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
             eQuery.WageQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            eQuery.PeriodIn = Adapter.ReportEngine.GetPeriodRangeQueryString(ddlPeriodFrom.SelectedValue.ToString().Trim(), ddlPeriodTo.SelectedValue.ToString().Trim());
+            eQuery.PeriodIn = Adapters.ReportEngine.GetPeriodRangeQueryString(ddlPeriodFrom.SelectedValue.ToString().Trim(), ddlPeriodTo.SelectedValue.ToString().Trim());
             eQuery.Period = ddlPeriodTo.SelectedValue.Trim();
 
             EmployeeService.EmployeeBALClient employeeBALClient = new EmployeeService.EmployeeBALClient();

@@ -41,7 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                     // Only Singapore and Malaysia sessions need the PPARA_RD table to exist and
                     // hold data. Other countries skip the check and the database round trip.
-                    if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country == "SINGAPORE" || Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Country == "MALAYSIA")
+                    if (Lorrerex.eSolution.ePayroll.EPayrollSession.Country == "SINGAPORE" || Lorrerex.eSolution.ePayroll.EPayrollSession.Country == "MALAYSIA")
                     {
                         Dictionary<string, string> recordData = new Dictionary<string, string>();
                         recordData.Add("PPARA_RD", "PPARA_RD");
@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         OpenDB();
                         // ErrMsg is filled by the check, and that text is what the warning box
                         // shows when the table or its data is missing.
-                        bool exist = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(recordData, ref ErrMsg, ref DbConn);
+                        bool exist = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(recordData, ref ErrMsg, ref DbConn);
                         if (!exist)
                         {
                             MsgBoxPayroll(Page, MessageIcon.Warning, ErrMsg, false);
@@ -91,7 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     // The PERIODS table lists every period between the From and To selections. It
                     // is added to the DataSet and also passed to ComputeSubTotal and
                     // ComputeGrandTotal, which need the period range.
-                    var dt = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
+                    var dt = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetPeriods(ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim(), "PERIODS");
                     ds.Tables.Add(dt);
                     DataTable dtTranspose = new DataTable();
                     // The employee-level branch covers the plain employee report and the
@@ -271,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         this.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
                         // The mapping pairs both spellings of the employee company column with
                         // EMPSERV.COMPANY, so either spelling maps to the same field.
-                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
                         {
                             { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                             { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
@@ -899,7 +899,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         itemPayhis.Printby = sPrintby;
                         itemPayhis.fieldname = sheet;
                         this.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
                         {
                             { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                             { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
@@ -1236,7 +1236,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         itemPayhis.Printby = sPrintby;
                         itemPayhis.fieldname = sheet;
                         this.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
                         {
                             { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                             { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
@@ -1563,7 +1563,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         itemPayhis.Printby = sPrintby;
                         itemPayhis.fieldname = sheet;
                         this.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+                        this.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
                         {
                             { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                             { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }

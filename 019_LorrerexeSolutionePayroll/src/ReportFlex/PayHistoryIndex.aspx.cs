@@ -4,6 +4,7 @@ using System.Net.Mail;
 using System.Text;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using FlexCel.Core;
@@ -29,7 +30,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         FlexReportAdapter adpFlexReport = new FlexReportAdapter();
         PayhisProfileItem itemPayhis = new PayhisProfileItem();
         EMSGlobal adtEmsGlobal = new EMSGlobal();
-        BaseAdapter Base_Obj = new BaseAdapter();
+        Core.BaseAdapter Base_Obj = new Core.BaseAdapter();
         string Method = string.Empty;
 
         protected string strEmpNoFrom = string.Empty;

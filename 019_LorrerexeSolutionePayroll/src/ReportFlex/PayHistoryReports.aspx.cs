@@ -9,6 +9,7 @@ using System.IO;
 
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.DbUtil;
@@ -462,7 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             Method = "Export";
 
-            BaseAdapter bAdapter = new BaseAdapter();
+            Core.BaseAdapter bAdapter = new Core.BaseAdapter();
 
             ExcelFile xls = null;
 
@@ -646,7 +647,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     // The shared DataSet is reset so tables from the previous attempt do not mix
                     // with the next LoadData.
                     DbConn.dbDataSet.Reset();
-                    BaseAdapter bAdapter = new BaseAdapter();
+                    Core.BaseAdapter bAdapter = new Core.BaseAdapter();
                     ExcelFile ef = null;
                     if (bAdapter.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
                         ef = CreateReport_Customize();
@@ -687,7 +688,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     sExportFlag = "0";
                     DbConn.dbDataSet.Reset();
                     
-                    BaseAdapter bAdapter = new BaseAdapter();
+                    Core.BaseAdapter bAdapter = new Core.BaseAdapter();
                     ExcelFile ef = null;
                     if (bAdapter.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
                         ef = CreateReport_Customize();
@@ -726,7 +727,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     sExportFlag = "0";
                     DbConn.dbDataSet.Reset();
                     
-                    BaseAdapter bAdapter = new BaseAdapter();
+                    Core.BaseAdapter bAdapter = new Core.BaseAdapter();
                     ExcelFile ef = null;
                     if (bAdapter.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
                         ef = CreateReport_Customize();
@@ -758,7 +759,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex = chkpaging.Rows.Count - 1;
                 sExportFlag = "0";
-                BaseAdapter bAdapter = new BaseAdapter();
+                Core.BaseAdapter bAdapter = new Core.BaseAdapter();
                 ExcelFile ef = null;
                 if (bAdapter.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
                     ef = CreateReport_Customize();

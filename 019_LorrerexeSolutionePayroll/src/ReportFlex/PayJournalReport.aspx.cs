@@ -7,6 +7,7 @@ using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.AccessBL;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BLL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;

@@ -10,6 +10,7 @@ using AjaxControlToolkit;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.BO;

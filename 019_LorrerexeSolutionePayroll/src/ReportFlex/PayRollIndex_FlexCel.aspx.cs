@@ -14,6 +14,7 @@ using Lorrerex.Payroll.BO;
 using Lorrerex.Common.CommonFunction;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Constants;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

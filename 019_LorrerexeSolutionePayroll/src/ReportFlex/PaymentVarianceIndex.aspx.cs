@@ -5,6 +5,7 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
@@ -160,7 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             #endregion
 
             #region Just For Header Drop Down List Design
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             if (ba.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
             {
                 lblCompany.Visible = true;
@@ -242,7 +243,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         private DataTable getEmployeeData()
         {
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             if (ba.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
             {
                 query.CompanyCode = ddlCompany.SelectedValue.Trim();
@@ -1330,7 +1331,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             oPayhisProfileItemDate.Printby = sPrintOption;
             oPayhisProfileItemDate.MultiCurrency = "S";
 
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             if (ba.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
             {
                 oPayhisProfileItemDate.Company = (ddlCompany.SelectedItem.Value.Trim());
@@ -2112,7 +2113,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected void btnNewPDF_Click(object sender, EventArgs e)
         {
             #region Validation
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             if (ba.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1" && ddlCompany.SelectedValue == "")
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Please select a Company!");
@@ -2144,7 +2145,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected void btnNewExcel_Click(object sender, EventArgs e)
         {
             #region Validation
-            BaseAdapter ba = new BaseAdapter();
+            Core.BaseAdapter ba = new Core.BaseAdapter();
             if (ba.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1" && ddlCompany.SelectedValue == "")
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Please select a Company!");

@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Commond;
 using eSolution.DataAccess.SCOM.Adapter;
 
@@ -33,7 +34,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         Lorrerex.eSolution.ePayroll.BO.Period period = null;
         Lorrerex.eSolution.ePayroll.BO.ReportUtility reportUtil = null;
         Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient companyBAL = null;
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEmsGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
         int year;
         int Month;

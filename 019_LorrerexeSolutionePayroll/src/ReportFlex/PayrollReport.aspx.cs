@@ -19,6 +19,7 @@ using FlexCel.Report;
 using AjaxControlToolkit;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;

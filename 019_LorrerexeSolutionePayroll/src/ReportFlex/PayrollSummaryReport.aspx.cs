@@ -244,7 +244,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             base.OpenDB();
             string sCoyName = string.Empty;
 
-            Adapter.CompanynameAdapter AD = new Adapter.CompanynameAdapter();
+            Adapters.CompanynameAdapter AD = new Adapters.CompanynameAdapter();
             bool bRec = AD.OpenTableCompanyProfile(ref base.DbConn, false, "CompanyTable");
 
             if (bRec == false)
@@ -334,7 +334,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             reportUtilObj.PrintZeroPayEmployee = chkExcludeZero.Checked;
 
             queryObj = new Query();
-            queryObj.UQuery = Adapter.EMSGlobal.UserQuery();
+            queryObj.UQuery = Adapters.EMSGlobal.UserQuery();
             queryObj.XQuery = EPayrollSession.XQuery;
             queryObj.WageQuery = ((EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
             queryObj.WQuery = EPayrollSession.WQuery;
@@ -1186,7 +1186,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             periodObj = new Period();
             queryObj = new Query();
             periodObj.Value = LoginSession.Period;
-            queryObj.UQuery = Adapter.EMSGlobal.UserQuery();
+            queryObj.UQuery = Adapters.EMSGlobal.UserQuery();
             queryObj.XQuery = EPayrollSession.XQuery;
             queryObj.WageQuery = ((EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
             queryObj.WQuery = EPayrollSession.WQuery;

@@ -15,6 +15,7 @@ using System.IO;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 using MicrosoftSQL;
 using System.Diagnostics;

@@ -20,6 +20,7 @@ using FlexCel.Pdf;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -42,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             accesstoken = GetAccessToken();
             accesstokenDB = GetAccessTokenDB();
             query.XQuery = this.EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             if (!Page.IsPostBack)
             {
                 periodObj = new Lorrerex.eSolution.ePayroll.BO.Period();

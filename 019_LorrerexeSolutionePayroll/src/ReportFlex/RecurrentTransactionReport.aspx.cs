@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             accesstoken = GetAccessToken();
 
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Adapter.ReportEngine.UQuery();
+            query.UQuery = Adapters.ReportEngine.UQuery();
 
             if (!IsPostBack)
             {

@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Core;

@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
     
         protected void Page_Load(object sender, EventArgs e)
         {
-            sUserId = ((Lorrerex.eSolution.ePayroll.Core.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
+            sUserId = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
             txtQuery.Attributes.Add("onkeypress", "EnterTextBox('btnFind')");
             btnDelete.Attributes.Add("onclick", "if(confirm('Are you sure to delete?')){}else{return false}");
 

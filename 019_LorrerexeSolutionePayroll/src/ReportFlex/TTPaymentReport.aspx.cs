@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 
 using Lorrerex.eSolution.ePayroll.ClassLib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;

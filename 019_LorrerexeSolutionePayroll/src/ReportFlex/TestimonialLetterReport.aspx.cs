@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared.Config;
 using Lorrerex.eSolution.ePayroll.PeriodService;

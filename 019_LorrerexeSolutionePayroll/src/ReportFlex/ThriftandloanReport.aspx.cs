@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using System;
@@ -61,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             queryObj = new Query();
 
             periodObj.Value = LoginSession.Period;
-            queryObj.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            queryObj.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             queryObj.XQuery = EPayrollSession.XQuery;
             queryObj.WageQuery = ((EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
             queryObj.WQuery = EPayrollSession.WQuery;
@@ -281,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // The query is rebuilt from the session, so the export uses the session values current
             // at click time.
             queryObj = new Query();
-            queryObj.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            queryObj.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             queryObj.XQuery = EPayrollSession.XQuery;
             queryObj.WageQuery = ((EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
             queryObj.WQuery = EPayrollSession.WQuery;

@@ -41,7 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             accesstoken = GetAccessToken();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             accesstokenDB = GetAccessTokenDB();
             // The drop-downs are bound only on the first load. On postback their items and
             // selections come from view state.

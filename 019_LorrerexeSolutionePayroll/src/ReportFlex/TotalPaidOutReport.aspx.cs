@@ -12,6 +12,7 @@ using System.Collections.Generic;
 
 using Lorrerex.eSolution.ePayroll.ClassLib;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.WebUtil;

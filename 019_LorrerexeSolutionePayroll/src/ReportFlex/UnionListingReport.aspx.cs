@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.PayrollService;
 using Aspose.Cells;
 

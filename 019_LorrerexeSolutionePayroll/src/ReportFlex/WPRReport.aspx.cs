@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.WebUtil;
 using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

@@ -55,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             accesstoken = GetAccessToken();
             query.XQuery = EPayrollSession.XQuery;
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             accesstokenDB = GetAccessTokenDB();
 
             // Lists are bound only on the first request, so a postback keeps the user's selections

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using CrystalDecisions.Shared;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CostCentreService;
 using Lorrerex.eSolution.ePayroll.DepartmentService;

@@ -14,6 +14,7 @@ using System.Web.UI;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;

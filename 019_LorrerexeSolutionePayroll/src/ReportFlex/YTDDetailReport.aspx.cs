@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;

@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.WebService;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

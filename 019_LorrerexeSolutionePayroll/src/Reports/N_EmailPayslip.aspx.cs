@@ -15,6 +15,7 @@ using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
@@ -51,7 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 EmailType = Lorrerex.WebUtil.CryptorEngine.Decrypt(Request.QueryString["Email"].ToString(), true);
             }
 
-            BaseAdapter BA = new BaseAdapter();
+            Core.BaseAdapter BA = new Core.BaseAdapter();
             ShowFromEmail = BA.LoadSetupParam("enable_from_email", EPayrollSession.PROGRAM);
             IsUsePersonalEmail = BA.LoadSetupParamDescNoUpper("email_payslip", EPayrollSession.PROGRAM).ToLower().Trim();
             imageUrl = BA.LoadSetupParamNoUpper("email_signature", Core.EPayrollBasePage.EPayrollSession.PROGRAM);
@@ -418,7 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                             // For Malaysian EA forms, the e-mail flag comes from a separate setup
                             // key. It is restored right after the call so later payslip calls in
                             // the same request see the payslip setting again.
-                            BaseAdapter BA = new BaseAdapter();
+                            Core.BaseAdapter BA = new Core.BaseAdapter();
                             string Email_ea_ps = BA.LoadSetupParamDescNoUpper("email_ea", EPayrollSession.PROGRAM).ToLower().Trim();
 
                             accesstoken.EmsApprovalEmail = Email_ea_ps;
@@ -546,7 +547,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             StringBuilder sbMsgFileNotFound = new StringBuilder();
             StringBuilder sbMsgEmailBody = new StringBuilder();
 
-            BaseAdapter va = new BaseAdapter();
+            Core.BaseAdapter va = new Core.BaseAdapter();
             string isUseEmodule = va.LoadSetupParam("mail_using_emodule_config", EPayrollSession.PROGRAM).ToString().Trim();
             string smtpType = va.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
 
@@ -1609,7 +1610,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             List<BO.EIrasItems> tempIrasItems = new List<BO.EIrasItems>();
 
 
-            BaseAdapter va = new BaseAdapter();
+            Core.BaseAdapter va = new Core.BaseAdapter();
             string isUseEmodule = va.LoadSetupParam("mail_using_emodule_config", EPayrollSession.PROGRAM).ToString().Trim();
             string smtpType = va.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
             DataTable dtLog = CreateEmptyDatatable();
@@ -1618,7 +1619,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             // GetEIrasData.
             if (EPayrollSession.Country == "MALAYSIA")
             {
-                BaseAdapter BA = new BaseAdapter();
+                Core.BaseAdapter BA = new Core.BaseAdapter();
                 string Email_ea_ps = BA.LoadSetupParamDescNoUpper("email_ea", EPayrollSession.PROGRAM).ToLower().Trim();
 
                 accesstoken.EmsApprovalEmail = Email_ea_ps;
@@ -2896,7 +2897,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             string smtpPort = EPayrollSession.SMTPPort;
             string mailSender = txtFromEmail.Text.Trim();
 
-            BaseAdapter va = new BaseAdapter();
+            Core.BaseAdapter va = new Core.BaseAdapter();
             string isUseEmodule = va.LoadSetupParam("mail_using_emodule_config", EPayrollSession.PROGRAM).ToString().Trim();
             string smtpType = va.LoadCfgParamDesc("smtp_type", "SYSTEM").ToString().Trim();
 

@@ -11,6 +11,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using eSolution.ePayroll.Adapters;
 using System.Collections.Generic;

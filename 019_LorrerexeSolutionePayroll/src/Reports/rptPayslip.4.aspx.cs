@@ -18,6 +18,7 @@ using RestSharp;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Aspose.Cells;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;

@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.IO;
 using System.Xml.Serialization;
 using System.Net.Mail;

@@ -19,6 +19,7 @@ using System.Reflection.Emit;
 using Label = System.Web.UI.WebControls.Label;
 using System.Xml.Serialization;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollScript;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.EmpServService;

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
@@ -310,7 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             reportUtil.profilecode = EPayrollSession.sProfileID;
             reportUtil.Condition = EPayrollSession.CasualLabourSystem.ToString().Trim();
 
-            BaseAdapter adpt = new BaseAdapter();
+            Core.BaseAdapter adpt = new Core.BaseAdapter();
             // The FlexCel layout takes its line count from PayslipModal for Singapore at 5.5 inch.
             // Any other payslip version uses a fixed 17 lines.
             reportUtil.noOfLine = adpt.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel" ? PayslipModal.GetNoOfLine(FlexcelUtility.Country.Singapore, FlexcelUtility.ReportSize.FivePointFiveInch, EPayrollSession.Customize_Company).ToString() : "17";
@@ -609,7 +610,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             if (ds.Tables["dtEmployee"].Rows.Count > 0)
             {
                 BinaryReader br = null;
-                BaseAdapter adpt = new BaseAdapter();
+                Core.BaseAdapter adpt = new Core.BaseAdapter();
                 if (adpt.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
                 {
                     var payslip = new PayslipCHEERS(ds, txtPayDate.Text.ToDateTime());
@@ -808,7 +809,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             }
             else
             {
-                BaseAdapter adpt = new BaseAdapter();
+                Core.BaseAdapter adpt = new Core.BaseAdapter();
 
                 if (adpt.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
                     ExportPayslipFlexcel("PDF");

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
@@ -207,7 +208,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             }
             else if (EPayrollSession.Country == "MALAYSIA")
             {
-                BaseAdapter ba = new BaseAdapter();
+                Core.BaseAdapter ba = new Core.BaseAdapter();
 
                 if (ba.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
                 {

@@ -427,7 +427,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     string[] remarks = reportUtil.Remarks.Split('|');
                     // Remarks in the form "a|b" are passed in two parts to TrackErrMsg. Without a
                     // "|", the raw text is shown.
-                    string _remarks = remarks.Length > 1 ? eSolution.ePayroll.Adapter.ReportEngine.TrackErrMsg(remarks[0], remarks[1]) : reportUtil.Remarks;
+                    string _remarks = remarks.Length > 1 ? eSolution.ePayroll.Adapters.ReportEngine.TrackErrMsg(remarks[0], remarks[1]) : reportUtil.Remarks;
 
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, _remarks, false, null);
                 }
@@ -550,7 +550,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     if (reportUtil.Remarks != "")
                     {
                         string[] remarks = reportUtil.Remarks.Split('|');
-                        string _remarks = remarks.Length > 1 ? eSolution.ePayroll.Adapter.ReportEngine.TrackErrMsg(remarks[0], remarks[1]) : reportUtil.Remarks;
+                        string _remarks = remarks.Length > 1 ? eSolution.ePayroll.Adapters.ReportEngine.TrackErrMsg(remarks[0], remarks[1]) : reportUtil.Remarks;
 
                         MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, _remarks, false, null);
                     }

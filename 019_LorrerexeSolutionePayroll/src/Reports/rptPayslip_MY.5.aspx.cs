@@ -139,7 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 // msg is a page field, so it keeps the validation result of the last employee
                 // processed.
                 msg = validationCheck(dsNew);
-                BaseAdapter adapter = new BaseAdapter();
+                Core.BaseAdapter adapter = new Core.BaseAdapter();
                 // The setting is compared after trimming and lower-casing; any value other than
                 // "flexcel" selects Crystal Reports.
                 if (adapter.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
         protected void btnExportToPDF_Click(object sender, EventArgs e)
         {
-            BaseAdapter adapter = new BaseAdapter();
+            Core.BaseAdapter adapter = new Core.BaseAdapter();
             if (adapter.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
                 ExportPayslipFlexcel("PDF");
             else

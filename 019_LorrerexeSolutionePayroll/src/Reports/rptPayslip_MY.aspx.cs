@@ -147,8 +147,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             query = new Query();
             // The session query has the wage-hiding clause from ReportEngine.HideWage appended, so
             // every employee lookup on this page goes through the same restriction.
-            query.XQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
             lblCompany.Text = ((string.IsNullOrEmpty(EPayrollSession.sCompanyCode)) || (EPayrollSession.sCompanyCode == "ALL")) ? "ALL" : EPayrollSession.sCompanyDesc;

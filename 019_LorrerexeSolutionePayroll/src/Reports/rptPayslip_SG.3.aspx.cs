@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -444,7 +445,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             reportUtil.Condition = borned_Er;
             reportUtil.showBankName = EPayrollSession.Payslip_ShowBankName.ToString().Trim() == "1" ? "T" : "F";
 
-            var _BaseAdapter = new BaseAdapter();
+            var _BaseAdapter = new Core.BaseAdapter();
 
             // The FlexCel layout takes its line count from PayslipModal. Any size or country it
             // does not support throws instead of guessing.
@@ -624,7 +625,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             reportUtil.Condition = borned_Er;
             reportUtil.showBankName = EPayrollSession.Payslip_ShowBankName.ToString().Trim() == "1" ? "T" : "F";
 
-            var _BaseAdapter = new BaseAdapter();
+            var _BaseAdapter = new Core.BaseAdapter();
 
             if (_BaseAdapter.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
             {

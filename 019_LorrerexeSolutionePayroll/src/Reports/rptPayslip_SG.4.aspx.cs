@@ -7,6 +7,7 @@ using Lorrerex.eSolution;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Controls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Misc;
@@ -44,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
             PayrollType = rdoCycle.SelectedValue;
 
-            BaseAdapter objParamCtrlAdapter = new BaseAdapter();
+            Core.BaseAdapter objParamCtrlAdapter = new Core.BaseAdapter();
             // FormatList is rebuilt only when split_pdf is "1". An empty description falls back to
             // the default pattern.
             if (objParamCtrlAdapter.LoadSetupParam("split_pdf", "ePayroll") == "1")

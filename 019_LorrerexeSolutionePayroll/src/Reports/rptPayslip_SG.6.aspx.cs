@@ -13,6 +13,7 @@ using System.Xml.Linq;
 using CrystalDecisions.Shared;
 using Ionic.Zip;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.WebUtil;
@@ -386,7 +387,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             switch (currentPage)
             {
                 case CurrentPage.Payslip:
-                    BaseAdapter baseClass = new BaseAdapter();
+                    Core.BaseAdapter baseClass = new Core.BaseAdapter();
                     if (Check())
                     {
                         // The PayslipVersion setup value is compared trimmed and lower-cased, so
@@ -417,7 +418,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
         protected void btnExportToPDFSLIP_Click(object sender, EventArgs e)
         {
-            BaseAdapter baseClass = new BaseAdapter();
+            Core.BaseAdapter baseClass = new Core.BaseAdapter();
             if (Check())
             {
                 if (EPayrollSession.Customize_Company == "IDS")
@@ -441,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         }
         protected void btnExportToPDFSLIPDOR_Click(object sender, EventArgs e)
         {
-            BaseAdapter baseClass = new BaseAdapter();
+            Core.BaseAdapter baseClass = new Core.BaseAdapter();
             if (Check())
             {
                 ExportPayslipZipbyEMPIDDOR();
@@ -450,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
         protected void btnExportToPDFSLIPFLEX_Click(object sender, EventArgs e)
         {
-            BaseAdapter baseClass = new BaseAdapter();
+            Core.BaseAdapter baseClass = new Core.BaseAdapter();
             if (Check())
             {
                 ExportPayslipSlipbyEMPIDFTP();

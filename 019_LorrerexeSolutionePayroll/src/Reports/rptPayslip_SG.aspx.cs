@@ -18,6 +18,7 @@ using Lorrerex.DbUtil.Interface;
 using Lorrerex.WebUtil;
 using System.Configuration;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Reports

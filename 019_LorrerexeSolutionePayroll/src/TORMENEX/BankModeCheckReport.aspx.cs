@@ -11,6 +11,7 @@ using Lorrerex.Util;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Utility;
 using Lorrerex.WebUtil;
 using FlexCel;

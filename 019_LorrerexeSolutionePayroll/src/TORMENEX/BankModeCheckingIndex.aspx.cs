@@ -10,6 +10,7 @@ using Lorrerex.Util;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Utility;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.UserControls;

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using EO.Web;

@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.UserControls

@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 using System.Data.SqlClient;
 

@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.UI; 
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.UserControls

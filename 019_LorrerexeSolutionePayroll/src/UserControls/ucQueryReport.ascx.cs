@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
 using FlexCel.Core;

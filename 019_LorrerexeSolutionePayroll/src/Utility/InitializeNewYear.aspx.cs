@@ -6,6 +6,7 @@ using System.Web.Security;
 using System.Web.UI;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Collections.Generic;

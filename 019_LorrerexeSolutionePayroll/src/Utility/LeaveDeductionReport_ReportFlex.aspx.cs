@@ -11,6 +11,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc;
 using Lorrerex.Solution.BasePage;

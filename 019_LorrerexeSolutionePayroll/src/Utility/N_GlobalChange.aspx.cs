@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Reports;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 using EO.Web;
 using System.Web.UI.WebControls;

@@ -11,6 +11,7 @@ using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Base;
 using Lorrerex.eSolution.ePayroll.BusinessLogic;

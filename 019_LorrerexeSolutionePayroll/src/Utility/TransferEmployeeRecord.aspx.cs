@@ -12,6 +12,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore.BusinessLogic;
@@ -70,7 +71,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             scountry = (Session["EPayrollToken"] as EPayrollToken).Country;
             sShowAllCompany = (Session["EPayrollToken"] as EPayrollToken).ShowAllCompany;
             kfcparam = (Session["EPayrollToken"] as EPayrollToken).Payroll_Custom_TORMENEX;
-            BaseAdapter baseAdp = new BaseAdapter();
+            Core.BaseAdapter baseAdp = new Core.BaseAdapter();
             WinIDDuplicateCheck = baseAdp.LoadSetupParam("ad_id_duplicate_type", "ePayroll");
             txtStatus.Text = string.Empty;
 

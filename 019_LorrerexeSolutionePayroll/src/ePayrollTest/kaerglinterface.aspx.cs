@@ -20,6 +20,7 @@ using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter ;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 using AjaxControlToolkit;
 
@@ -42,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
 
         Lorrerex.WebUtil.LoginToken Login_Obj;
         EPayrollToken Pay_Obj;
-        Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter  Run_Obj;
+        Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter  Run_Obj;
         Lorrerex.PayrollCore.Lib.Library Lib;
         #endregion
 

@@ -11,6 +11,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
@@ -33,7 +34,7 @@ using FlexCel.Render;
 using FlexCel.Pdf;
 using System.Text;
 using FlexCel.XlsAdapter;
-using static Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal;
+using static Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 
 using AccessRightAdapter = Lorrerex.eSolution.ePayroll.Adapter.AccessRightAdapter;
 using System.Linq.Expressions;
@@ -90,7 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
 
         private void UserAccess()
         {
-            BaseAdapter _BaseAdapter = new BaseAdapter();
+            Core.BaseAdapter _BaseAdapter = new Core.BaseAdapter();
             if (Session["EPayrollToken"] != null)
             {
                 System.Data.DataTable table = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
@@ -126,7 +127,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
         }
         private void UserAccess()
         {
-            BaseAdapter adapter = new BaseAdapter();
+            Core.BaseAdapter adapter = new Core.BaseAdapter();
             // Without a token in session no menu link is hidden.
             if (Session["EPayrollToken"] != null)
             {

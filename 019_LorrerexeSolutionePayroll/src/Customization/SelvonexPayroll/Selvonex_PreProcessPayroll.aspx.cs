@@ -17,6 +17,7 @@ using System.Text;
 using System.Configuration;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.ServiceModel;
 using Lorrerex.Misc;
 using Lorrerex.Web.Misc;

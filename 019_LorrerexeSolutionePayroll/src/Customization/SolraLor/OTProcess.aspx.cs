@@ -7,6 +7,7 @@ using System.Text;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.UserAccessService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.DataAccess;
@@ -54,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SolraLor
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter Ba = new BaseAdapter();
+            Core.BaseAdapter Ba = new Core.BaseAdapter();
             isFullCasualPayroll = Ba.LoadSetupParam("full_casual_payroll", "ePayroll") == "1" ? true : false;
             menu_process.Attributes.Add("class", "nav-link active");
             if (!IsPostBack)
@@ -814,7 +815,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SolraLor
                     string sDate1 = t1.ToString("yyyy-MM-dd");
                     String strQuery0 = " AND EMPLOYEE.HIRED_DATE <= '" + t2.ToString("yyyy-MM-dd") + "' AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + sDate1 + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') ";
 
-                    Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter LockObj = new Lorrerex.eSolution.ePayroll.Adapter.PayrollRunAdapter();
+                    Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter LockObj = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
                     LockObj.OpenDB();
                     if (LockObj.GetLockPeriodValue(_sCOMPANY_CODE, _sCOUNTRY, PERIOD) > 0)
                     {

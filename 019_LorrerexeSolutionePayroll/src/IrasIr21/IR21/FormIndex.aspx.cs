@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
@@ -53,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
             item.sCompanyCode = EPayrollSession.sCompanyCode;
             item.sXquery = EPayrollSession.XQuery;
-            item.sUquery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            item.sUquery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
             lblUserID.Text = EPayrollSession.sUserId;
             lblCompany.Text = EPayrollSession.sCompanyCode;

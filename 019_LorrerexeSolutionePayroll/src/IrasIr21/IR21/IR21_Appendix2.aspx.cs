@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Data;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 

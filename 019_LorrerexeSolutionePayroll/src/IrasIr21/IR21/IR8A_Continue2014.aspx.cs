@@ -32,6 +32,7 @@ using AmplPayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using AjaxControlToolkit;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 
 
@@ -93,7 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
             loginToken = Session["LoginToken"] as LoginToken;
             EPayrollToken ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal EMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal EMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             // The company code "ALL" does not name a single company, so the user is sent to pick
@@ -354,7 +355,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     //To handle the multi-user simultaneous action
 
                     bool bExists = false;
-                    EMSGlobal EMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                    EMSGlobal EMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                     DataTable irasAdapterresult = new DataTable();
 
                     // Detail rows are seeded only when none exist yet for this employee and year.

@@ -11,6 +11,7 @@ using System.Data.SqlTypes;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Controls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;

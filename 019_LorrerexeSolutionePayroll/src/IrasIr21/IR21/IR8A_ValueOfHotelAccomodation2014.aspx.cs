@@ -10,6 +10,7 @@ using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {
@@ -68,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal _eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal _eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             // The company code "ALL" means no single company is chosen, so the user is sent back
             // to pick one and nothing else on the page runs.
@@ -311,7 +312,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
                 //Insert for IR8AREC
                 bool isExist = false;
-                Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal _eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal _eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                 DataTable dt1 = new DataTable();
                 _eMSGlobal.CheckHasRecord(ref DbConn, true, ref isExist, "IR8AREC", "EMPCODE", "YEAR", ddlEmployee.SelectedValue, Year);
 

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {

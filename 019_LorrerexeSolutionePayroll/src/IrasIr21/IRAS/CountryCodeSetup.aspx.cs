@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 #endregion
 
@@ -38,7 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            Adapter.EMSGlobal emsAdapter = new Adapter.EMSGlobal();
+            Adapters.EMSGlobal emsAdapter = new Adapters.EMSGlobal();
 
             // This casts the session token before the null check below, so a missing EPayrollToken
             // throws here.
@@ -200,7 +201,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             bool bRecordFound = false;
 
-            Adapter.EMSGlobal emsAdapter = new Adapter.EMSGlobal();
+            Adapters.EMSGlobal emsAdapter = new Adapters.EMSGlobal();
             DataTable dtSalaryAllow = new DataTable();
 
             CommonAdapter adp = new CommonAdapter();

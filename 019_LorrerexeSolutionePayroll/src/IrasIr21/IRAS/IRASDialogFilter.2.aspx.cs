@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         tables.Add("PPARA_RD", "PPARA_RD");
 
                         string strMsg = string.Empty;
-                        if (!Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(tables, ref strMsg, ref DbConn))
+                        if (!Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(tables, ref strMsg, ref DbConn))
                         {
                             MsgBoxPayroll(this.Page, MessageIcon.Warning, strMsg.ToString(), false);
                             return;
@@ -595,7 +595,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         tables.Add("PPARA_RD", "PPARA_RD");
 
                         string strMsg = string.Empty;
-                        if (!Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.AreTableAndDataExists(tables, ref strMsg, ref DbConn))
+                        if (!Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.AreTableAndDataExists(tables, ref strMsg, ref DbConn))
                         {
                             MsgBoxPayroll(this.Page, MessageIcon.Warning, strMsg.ToString(), false);
                             return;

@@ -76,7 +76,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                 item.IsESubmission = false;
 
-                BaseAdapter bs = new BaseAdapter();
+                Core.BaseAdapter bs = new Core.BaseAdapter();
                 // Paging is disabled only when the setup value is exactly "1" after trimming;
                 // blank or any other value keeps paging on.
                 item.IsA8BPagingDisabled = bs.LoadSetupParam("A8B_NoPaging", "ePayroll").Trim() == "1" ? true : false;

@@ -18,6 +18,7 @@ using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.EA;
 using FlexCel.Report;
 using FlexCel.Render;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 

@@ -19,6 +19,7 @@ using AjaxControlToolkit;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
@@ -241,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 .QueryCode;
             qry = (qry == "") ? "ALL" : qry;
             string template = string.Empty;
-            BaseAdapter adt = new BaseAdapter();
+            Core.BaseAdapter adt = new Core.BaseAdapter();
 
             if (adt.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
             {

@@ -11,6 +11,7 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Newtonsoft.Json.Linq;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
@@ -158,7 +159,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             // response, which a partial UpdatePanel postback cannot do.
             ScriptManager1.RegisterPostBackControl(btnPDFBYEMPNO);
 
-            var adt = new BaseAdapter();
+            var adt = new Core.BaseAdapter();
             
             // With the setup flag "split_pdf" set to "1", output can be split into one PDF per
             // employee. File names come from the comma-separated pattern in the setup description.

@@ -308,7 +308,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                         // the stream is incomplete.
                                         pdf.EndExport();
 
-                                        BaseAdapter ba = new BaseAdapter();
+                                        Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                         // The encryption setting is read from setup for each
                                         // employee. Only the exact value "1" turns encryption on,
@@ -551,7 +551,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                         pdf.ExportSheet();
                                         pdf.EndExport();
 
-                                        BaseAdapter ba = new BaseAdapter();
+                                        Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                         // The per-file encryption switch works the same way as in
                                         // the IR8A branch.
@@ -748,7 +748,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                         pdf.ExportSheet();
                                         pdf.EndExport();
 
-                                        BaseAdapter ba = new BaseAdapter();
+                                        Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                         // Same per-file encryption switch as the other branches.
                                         if (ba.LoadSetupParam("split_pdf_encrypt", "ePayroll") == "1")
@@ -980,7 +980,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                             pdf.ExportSheet();
                                             pdf.EndExport();
 
-                                            BaseAdapter ba = new BaseAdapter();
+                                            Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                             // Same per-file encryption switch as the other
                                             // branches.
@@ -1201,7 +1201,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                             pdf.ExportSheet();
                                             pdf.EndExport();
 
-                                            BaseAdapter ba = new BaseAdapter();
+                                            Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                             // Same per-file encryption switch as the other
                                             // branches.
@@ -1440,7 +1440,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                             pdf.ExportSheet();
                                             pdf.EndExport();
 
-                                            BaseAdapter ba = new BaseAdapter();
+                                            Core.BaseAdapter ba = new Core.BaseAdapter();
 
                                             // Same per-file encryption switch as the other
                                             // branches.

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.IRAS.Struct;
 using Lorrerex.eSolution.ePayroll.IrasIr21.IRAS.Builder;
 using Lorrerex.eSolution.ePayroll.Report;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
 using System.Data.SqlClient;
 using RestSharp;
@@ -299,7 +300,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         drIrasDataEmpNo["EMPCODE"] = dR["EMP_NO"].ToString().Trim();
                         drIrasDataEmpNo["ID"] = dR["NEW_IC"].ToString().Trim();
                         drIrasDataEmpNo["DOCUMENTID"] = "A8B";
-                        if ((EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery()) != string.Empty)
+                        if ((EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery()) != string.Empty)
                             drIrasDataEmpNo["ACTIVE"] = "T";
                         else
                             drIrasDataEmpNo["ACTIVE"] = "F";

@@ -47,6 +47,7 @@ using AttachmentCls;
 using NotificationCls;
 
 using Lorrerex.eSolution.InterfaceReport.BO;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

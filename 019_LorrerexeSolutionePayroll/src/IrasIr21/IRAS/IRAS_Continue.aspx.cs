@@ -15,6 +15,7 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;

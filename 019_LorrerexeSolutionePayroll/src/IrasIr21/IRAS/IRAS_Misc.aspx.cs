@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using CustomDropDown;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
@@ -101,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             #region -- CommonClass --
             #region -- CommonAdapter --
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal eMSGlobalAdp = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal eMSGlobalAdp = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             if (EPayrollSession.IsMcoVersion == "1")
                 item.sCompanyCode = SESSION_SelectedCompanyCode;
             else
@@ -428,7 +429,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if (SESSION_BATCH == "A")
                 {
                     bool bHasRecord = false;
-                    Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal eMSGlobalAdp = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                    Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal eMSGlobalAdp = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                     eMSGlobalAdp.CheckHasRecord(ref DbConn, true, ref bHasRecord, "IR8A_ADJ", "EMPCODE", "IRYEAR", "TYPE", "BATCH_IND", ddlEmployee.SelectedValue, Year, "C", "A");
                     if (!bHasRecord)
                     {

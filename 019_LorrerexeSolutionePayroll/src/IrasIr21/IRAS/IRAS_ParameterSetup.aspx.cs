@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
@@ -44,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             item.sFromPeriod = item.sYear + "01";
             item.sToPeriod = item.sYear + "12";
             item.sXquery = ((EPayrollToken)Session["EPayrollToken"]).XQuery.ToString().Trim();
-            item.sUquery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            item.sUquery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             item.sCountryName = ((EPayrollToken)Session["EPayrollToken"]).Country;
 

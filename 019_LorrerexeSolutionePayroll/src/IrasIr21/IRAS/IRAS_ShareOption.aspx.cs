@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 

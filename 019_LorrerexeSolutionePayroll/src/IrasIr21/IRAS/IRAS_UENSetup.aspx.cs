@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Data.OleDb;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

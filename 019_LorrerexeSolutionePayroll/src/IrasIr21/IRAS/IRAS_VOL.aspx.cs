@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Core.ePayrollWEB.ePayroll_LIB;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
     public partial class IRAS_VOL : EPayrollBasePage
@@ -162,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass GetParameterAll()
         {
             CommonClass item = new CommonClass();
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal ems = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal ems = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             item.IsMcoVersion = (EPayrollSession.IsMcoVersion == "1" ? true : false);
             item.sCompanyCode = EPayrollSession.sCompanyCode;

@@ -10,6 +10,7 @@ using System.Web.UI.HtmlControls;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
@@ -49,7 +50,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             loginToken = Session["LoginToken"] as Lorrerex.WebUtil.LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             item.sCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
 
@@ -231,7 +232,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             pnlValueOfFurninture.Enabled = true;
 
             Boolean bExist = false;
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             DataTable irasDatatable = new DataTable();
             this.irasAdapter = new IRASAdapter();
             OpenDB();
@@ -437,7 +438,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
 
                 Boolean bExist = false;
-                Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal irasAdapter = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                 DataTable irasDatatable = new DataTable();
 
                 // Repeats the seeding from btnNew so a record saved without passing through New

@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
     using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
@@ -151,7 +152,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             loginToken = Session["LoginToken"] as Lorrerex.WebUtil.LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adapter = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adapter = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
 
             //Get Company Code
             if (EPayrollSession.IsMcoVersion == "1")
@@ -778,7 +779,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 {
                     bool isHaveRecord = false;
 
-                    Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adapter = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                    Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adapter = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                     adapter.CheckHasRecord(ref DbConn, true, ref isHaveRecord, "IR8A_ADJ", "EMPCODE", "IRYEAR", "TYPE", "BATCH_IND", ddlEmployee.SelectedValue, Year, "C", "A");
 
                     if (!isHaveRecord)//如果 IR8A_ADJ 没有该记录，那么自动产生 IR8A_ADJ Record

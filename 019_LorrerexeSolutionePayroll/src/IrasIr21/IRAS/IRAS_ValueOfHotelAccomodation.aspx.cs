@@ -15,12 +15,13 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
     public partial class IRAS_ValueOfHotelAccomodation : EPayrollBasePage
     {
-        private Adapter.IRASAdapter irasAdapter;
+        private Adapters.IRASAdapter irasAdapter;
         private LoginToken loginToken;
         private EPayrollToken ePayrollToken;
         private CommonClass item = new CommonClass();
@@ -59,7 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-            Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
             this.item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
 
             // When the company is "ALL", the page shows a warning and stops before loading any
@@ -405,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
 
                     bool empty = false;
-                    Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                    Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal eMSGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                     DataTable dataTables = new DataTable();
                     // CheckHasRecord sets empty for IR8AREC rows with this EMPCODE and YEAR. When
                     // it leaves empty false, one zero-unit IR8AREC row is added for each code in

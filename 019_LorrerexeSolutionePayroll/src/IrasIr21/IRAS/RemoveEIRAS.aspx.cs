@@ -11,6 +11,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 
 

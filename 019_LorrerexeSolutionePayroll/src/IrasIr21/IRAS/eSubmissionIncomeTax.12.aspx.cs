@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Web.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Bank;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

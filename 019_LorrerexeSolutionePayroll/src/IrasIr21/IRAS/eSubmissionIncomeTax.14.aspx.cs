@@ -17,6 +17,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter.eSubmission;
 using Lorrerex.eSolution.ePayroll.Core.Print;
 using Lorrerex.eSolution.ePayroll.Client;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -22,6 +22,7 @@ using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -8,6 +8,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using System.Data.SqlClient;
+using Lorrerex.eSolution.ePayroll.Adapters;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected void ProcessMainEngine(string type)
         {
             bool bStatus = false;        
-            Adapter.IRAS_REPORT clsReport = new Adapter.IRAS_REPORT();
+            Adapters.IRAS_REPORT clsReport = new Adapters.IRAS_REPORT();
             bool Is_MCO = false;
             DataSet ds = new DataSet();
 

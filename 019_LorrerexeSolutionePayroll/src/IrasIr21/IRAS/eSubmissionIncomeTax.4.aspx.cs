@@ -12,6 +12,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

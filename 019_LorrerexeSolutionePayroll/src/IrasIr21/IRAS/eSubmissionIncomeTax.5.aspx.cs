@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 #endregion

@@ -11,6 +11,7 @@ using System.Data;
 using System.Text;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

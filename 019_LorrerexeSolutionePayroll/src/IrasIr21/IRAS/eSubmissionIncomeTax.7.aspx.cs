@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using eSolution.ePayroll.Adapters;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -10,6 +10,7 @@ using System.Data;
 using EPayrollLanguageJS;
 using eSolution.Controllers;
 using System.Linq;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.IRAS.Reports;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

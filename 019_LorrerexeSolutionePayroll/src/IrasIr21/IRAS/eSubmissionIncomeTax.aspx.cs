@@ -72,7 +72,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         string sYear, sCompanyCode;
         string sFormat = string.Empty;
         Lorrerex.eSolution.ePayroll.IrasIr21.Class.IR8ParamItem itemIR8 = new Lorrerex.eSolution.ePayroll.IrasIr21.Class.IR8ParamItem();
-        Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal adtEG = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+        Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEG = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass item = new Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass();
         string ZerorizeList = string.Empty;
         public string IsSupp;
@@ -102,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, "File format not found.");
                 btnGenerate.Enabled = false;
             }
-            sCompnayCode = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sCompanyCode.ToUpper().Trim();
+            sCompnayCode = Lorrerex.eSolution.ePayroll.EPayrollSession.sCompanyCode.ToUpper().Trim();
             itemIR8.YEAR = ((Lorrerex.WebUtil.LoginToken)Session["LoginToken"]).Year;
             itemIR8.LOGIN_COMPANYCODE = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             itemIR8.LOGIN_COUNTRY = ((EPayrollToken)Session["EPayrollToken"]).Country.ToString().Trim();
@@ -110,7 +110,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
             // The negative amendment option is hidden and forced off unless the setting is "1", so
             // a stale tick cannot carry into generation.
-            if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.Iras_negative_amend == "1")
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.Iras_negative_amend == "1")
             {
                 chkIsNegative.Visible = true;
             }
@@ -120,18 +120,18 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 chkIsNegative.Checked = false;
             }
 
-            item.IsMcoVersion = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.IsMcoVersion == "1" ? true : false;
+            item.IsMcoVersion = Lorrerex.eSolution.ePayroll.EPayrollSession.IsMcoVersion == "1" ? true : false;
             item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
-            item.sProfileCode = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sCompanyProfileCode;
+            item.sProfileCode = Lorrerex.eSolution.ePayroll.EPayrollSession.sCompanyProfileCode;
 
-            if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.IsMcoVersion == "1")
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.IsMcoVersion == "1")
             {
                 // From 2017, this version names files by registration number, so one must be set.
                 // If it is empty, the setup dialog opens and the rest of the load is skipped.
                 if (Convert.ToInt32(Lorrerex.WebUtil.LoginSession.Year) >= 2017)
                 {
-                    item.sRCBNo = Lorrerex.eSolution.ePayroll.Core.EPayrollSession.CompanyRegistrationNumber;
-                    if (Lorrerex.eSolution.ePayroll.Core.EPayrollSession.CompanyRegistrationNumber == string.Empty)
+                    item.sRCBNo = Lorrerex.eSolution.ePayroll.EPayrollSession.CompanyRegistrationNumber;
+                    if (Lorrerex.eSolution.ePayroll.EPayrollSession.CompanyRegistrationNumber == string.Empty)
                     {
                         JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, "IRAS_UENSetup.aspx");
                         return;

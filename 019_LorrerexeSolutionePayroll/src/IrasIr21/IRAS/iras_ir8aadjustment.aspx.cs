@@ -14,7 +14,8 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using CustomDropDown;
 using Lorrerex.WebUtil;
-using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

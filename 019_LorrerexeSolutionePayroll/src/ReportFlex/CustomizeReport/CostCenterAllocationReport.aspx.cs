@@ -4,6 +4,7 @@ using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BO;

@@ -18,6 +18,7 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.DepartmentService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared;
 

@@ -11,6 +11,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.Core;

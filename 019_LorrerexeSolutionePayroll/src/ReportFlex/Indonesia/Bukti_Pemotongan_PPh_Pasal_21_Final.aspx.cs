@@ -150,7 +150,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
         private Lorrerex.eSolution.ePayroll.BO.Query getquery()
         {
             var query = new Lorrerex.eSolution.ePayroll.BO.Query();
-            var uQueryCodeSetting = new Adapter.EMSGlobal();
+            var uQueryCodeSetting = new Adapters.EMSGlobal();
             query.UQuery = uQueryCodeSetting.EmsGlobalQuery();
             query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
             query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;

@@ -166,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 _employeeBAL = new EmployeeBALClient();
                 var accesstoken = GetAccessToken();
                 Query query = new Query();
-                Adapter.EMSGlobal _CommonBAL = new Adapter.EMSGlobal();
+                Adapters.EMSGlobal _CommonBAL = new Adapters.EMSGlobal();
                 query.UQuery = _CommonBAL.EmsGlobalQuery();
                 query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
                 query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;

@@ -181,7 +181,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 _statutoryBAL = new Lorrerex.eSolution.ePayroll.StatutoryService.StatutoryBALClient();
                 var access = GetAccessToken();
                 var query = new Lorrerex.eSolution.ePayroll.BO.Query();
-                var uQueryCodeSetting = new Adapter.EMSGlobal();
+                var uQueryCodeSetting = new Adapters.EMSGlobal();
                 query.UQuery = uQueryCodeSetting.EmsGlobalQuery();
                 // Both casts assume the session still holds an EPayrollToken; an expired session
                 // throws here and the catch shows the exception message.

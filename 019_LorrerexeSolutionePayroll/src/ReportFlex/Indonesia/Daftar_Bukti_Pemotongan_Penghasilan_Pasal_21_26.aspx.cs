@@ -175,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 
                 BO.AccessToken accessToken = GetAccessToken();
                 BO.Query query = new BO.Query();
-                Adapter.EMSGlobal emsglobal = new Adapter.EMSGlobal();
+                Adapters.EMSGlobal emsglobal = new Adapters.EMSGlobal();
                 query.UQuery = emsglobal.EmsGlobalQuery();
                 query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
                 query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;

@@ -35,8 +35,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             accesstoken = this.GetAccessToken();
             
             query = new Query();
-            query.XQuery = EPayrollSession.XQuery + Adapter.ReportEngine.HideWage();
-            query.UQuery = Adapter.ReportEngine.UQuery(new System.Collections.Generic.Dictionary<string, string>
+            query.XQuery = EPayrollSession.XQuery + Adapters.ReportEngine.HideWage();
+            query.UQuery = Adapters.ReportEngine.UQuery(new System.Collections.Generic.Dictionary<string, string>
                                                         {
                                                             {"EMPLOYEE.COMPANYCODE","EMPLOYEE.COMPANY_CODE"}
                                                         }
@@ -63,7 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             objLink.CCode = Session["CompanyCode"] == null ? string.Empty : Session["CompanyCode"].ToString().Trim();
             objLink.UQuery = query.UQuery;
             objLink.XQuery = query.XQuery;
-            objLink.WageQuery = Adapter.ReportEngine.HideWage();
+            objLink.WageQuery = Adapters.ReportEngine.HideWage();
             objLink.EMP_NO = ddlCompany.SelectedValue;
             objLink.YEAR = WebUtil.LoginSession.Year;
             objLink.USERID = EPayrollSession.sUserId;
@@ -149,7 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             objLink.CCode = Session["CompanyCode"] == null ? string.Empty : Session["CompanyCode"].ToString().Trim();
             objLink.UQuery = query.UQuery;
             objLink.XQuery = query.XQuery;
-            objLink.WageQuery = Adapter.ReportEngine.HideWage();
+            objLink.WageQuery = Adapters.ReportEngine.HideWage();
             objLink.EMP_NO = ddlCompany.SelectedValue;
             objLink.YEAR = WebUtil.LoginSession.Year;
             objLink.USERID = EPayrollSession.sUserId;

@@ -168,7 +168,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 BO.AccessToken _accessToken = this.GetAccessToken();
 
                 Query q = new Query();
-                Adapter.EMSGlobal global = new Adapter.EMSGlobal();
+                Adapters.EMSGlobal global = new Adapters.EMSGlobal();
                 q.UQuery = global.EmsGlobalQuery();
                 // Session["EPayrollToken"] must be set here, because the cast result is
                 // dereferenced. A missing token throws an exception, and the catch below turns it

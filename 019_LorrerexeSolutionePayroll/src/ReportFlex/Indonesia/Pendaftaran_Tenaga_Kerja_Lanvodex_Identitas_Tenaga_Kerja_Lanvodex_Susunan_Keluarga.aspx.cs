@@ -19,6 +19,7 @@ using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.BO;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.eSolution.ePayroll.Core;
 

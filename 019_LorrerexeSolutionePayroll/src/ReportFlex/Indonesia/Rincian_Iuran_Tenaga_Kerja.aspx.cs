@@ -152,7 +152,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 this._statutoryBAL = new StatutoryBALClient();
                 AccessToken at = this.GetAccessToken();
                 Query query = new Query();
-                Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal ems = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal ems = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                 query.UQuery = ems.EmsGlobalQuery();
                 query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
                 query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;

@@ -233,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 
                 AccessToken objSecurityToken = GetAccessToken();
                 Query objQuery = new Query();
-                Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal part1 = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
+                Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal part1 = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
                 objQuery.UQuery = part1.EmsGlobalQuery();
                 // The token and period are read from the session again, so a missing EPayrollToken
                 // or LoginToken throws here and ends in the catch below.

@@ -13,6 +13,7 @@ using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Leave

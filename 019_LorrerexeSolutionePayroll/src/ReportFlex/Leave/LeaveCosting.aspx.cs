@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;

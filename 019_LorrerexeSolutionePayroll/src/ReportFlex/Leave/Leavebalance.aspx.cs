@@ -4,6 +4,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
 using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmpPcbEntryService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia

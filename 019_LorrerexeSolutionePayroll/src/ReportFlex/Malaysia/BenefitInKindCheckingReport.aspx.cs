@@ -7,6 +7,7 @@ using System.Data;
 using System.IO;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IncomeTaxReportService;

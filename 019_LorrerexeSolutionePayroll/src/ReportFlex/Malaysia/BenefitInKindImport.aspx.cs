@@ -345,7 +345,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     {
                         Year = Lorrerex.WebUtil.LoginSession.Year,
                         XQuery = EPayrollSession.XQuery,
-                        UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery(),
+                        UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery(),
                         StartDate = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse("01"), 1),
                         EndDate = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1)
                     }
@@ -452,7 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     {
                         Year = Lorrerex.WebUtil.LoginSession.Year,
                         XQuery = EPayrollSession.XQuery,
-                        UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery(),
+                        UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery(),
                         StartDate = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse("01"), 1),
                         EndDate = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse("12"), 1).AddMonths(1).AddDays(-1)
                     }

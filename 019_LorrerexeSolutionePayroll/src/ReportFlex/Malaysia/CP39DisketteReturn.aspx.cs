@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia

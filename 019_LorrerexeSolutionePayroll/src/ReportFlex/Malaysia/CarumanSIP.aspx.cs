@@ -6,6 +6,7 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;

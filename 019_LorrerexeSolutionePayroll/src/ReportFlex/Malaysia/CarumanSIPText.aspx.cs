@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using System.Web;

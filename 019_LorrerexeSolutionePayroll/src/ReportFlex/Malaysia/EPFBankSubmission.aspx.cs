@@ -18,6 +18,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.BankSubmissionService;

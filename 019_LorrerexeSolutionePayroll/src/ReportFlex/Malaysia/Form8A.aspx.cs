@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia

@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Util;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.ReportEngineService;

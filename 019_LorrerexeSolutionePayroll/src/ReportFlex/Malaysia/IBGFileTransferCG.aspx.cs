@@ -10,6 +10,7 @@ using Lorrerex.WebUtil;
 using System.Text;
 using Lorrerex.eSolution.BAL;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Core;
@@ -46,7 +47,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter ad = new BaseAdapter();
+            Core.BaseAdapter ad = new Core.BaseAdapter();
             // Read on every request, postbacks included. ddlCycle_DataBind needs it on first load,
             // and it holds the comma-separated cycle codes configured under "claim_giro".
             ShowCycle = ad.LoadSetupParamDesc("claim_giro", "ePayroll");

@@ -149,7 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             AccessTokenDB ats = GetAccessTokenDB();
             Dictionary<string, object> prs = new Dictionary<string, object>();
             prs.Add("Country", EPayrollSession .Country );
-            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             Lorrerex.eSolution.ePayroll.StatutoryService.IStatutoryBAL statutoryBAL = new Lorrerex.eSolution.ePayroll.StatutoryService.StatutoryBALClient();            
             DataTable dtCompany;
             dtCompany = statutoryBAL.Statutory_Get_Various_Fields_By_Param(ats, prs);
@@ -183,7 +183,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth  = Int32.Parse(sMonth);
 
             Dictionary<string, object> prs = new Dictionary<string, object>();
-            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             prs.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             prs.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
 
@@ -289,7 +289,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = Int32.Parse(sMonth);
 
             Dictionary<string, object> prs = new Dictionary<string, object>();
-            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             prs.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             prs.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
 
@@ -494,7 +494,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = Int32.Parse(sMonth);
 
             Dictionary<string, object> prs = new Dictionary<string, object>();
-            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             prs.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             prs.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
 
@@ -520,7 +520,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = Int32.Parse(sMonth);
 
             Dictionary<string, object> prs = new Dictionary<string, object>();
-            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            prs.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
             prs.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             prs.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
 

@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             dataDictionary.Add("Country", EPayrollSession.Country);
             // The wage-hiding filter is added to the account query here, but not to the employee
             // queries, which pass IsHideWage and WQuery instead.
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery() + Adapter.ReportEngine.HideWage());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery() + Adapters.ReportEngine.HideWage());
 
             IStatutoryBAL statutoryClient = new StatutoryBALClient();
             DataTable dt = statutoryClient.Statutory_Get_Various_Fields_By_Param(AccessTokenDB, dataDictionary);
@@ -132,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         private void gvEmployee_DataBind()
         {
             Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
             dataDictionary.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             dataDictionary.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             // Consolidation
@@ -188,7 +188,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = int.Parse(sMonth);
 
             Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
             dataDictionary.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             dataDictionary.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             // SelectedValue is a '|' separated string. Part 0 is used as the company code, part 1
@@ -428,7 +428,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = int.Parse(sMonth);
 
             Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
             dataDictionary.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             dataDictionary.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             dataDictionary.Add("CompanyCode", ddlCompany.SelectedValue.Split('|')[0]);
@@ -803,7 +803,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = int.Parse(sMonth);
 
             Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
             dataDictionary.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             dataDictionary.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             // Consolidation
@@ -838,7 +838,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             int iMonth = int.Parse(sMonth);
 
             Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapter.EMSGlobal.UserQuery());
+            dataDictionary.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
             dataDictionary.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
             dataDictionary.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             // Consolidation

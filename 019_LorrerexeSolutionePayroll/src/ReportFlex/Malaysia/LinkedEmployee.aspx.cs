@@ -29,6 +29,7 @@ using ObjectLayer;
 using CrystalDecisions.Shared;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {

@@ -11,6 +11,7 @@ using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.AnnouncementService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 

@@ -15,6 +15,7 @@ using System.Data;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.ServiceModel;
 using Newtonsoft.Json;
 
@@ -212,7 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         {
             get
             {
-                var ba = new BaseAdapter();
+                var ba = new Core.BaseAdapter();
                 // The SGD template setting takes priority over "print local", so with it set to
                 // "1" the local checkbox has no effect on the template.
                 if (ba.LoadSetupParam("MCPayslipPrintSGD", "ePayroll").ToString().Equals("1"))
@@ -409,7 +410,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         /// </summary>
         private ExcelFile GetExcelPayslip(DataSet ds)
         {
-            BaseAdapter adapter = new BaseAdapter();
+            Core.BaseAdapter adapter = new Core.BaseAdapter();
 
             try
             {
@@ -530,7 +531,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 default:
                     if (chkMaskNRIC.Checked && EPayrollSession.Country == "SINGAPORE")
                     {
-                        var adapter = new BaseAdapter();
+                        var adapter = new Core.BaseAdapter();
                         bool skipAlphabet = (adapter.LoadSetupParam("skip_nric_alphabet", "ePayroll") == "1");
                         if (!_DSReport.Tables.Contains("Main")) throw new Exception("Main Table is not found!");
                         if (!_DSReport.Tables["Main"].Columns.Contains("NRIC")) throw new Exception("NRIC field is not found in Main !");

@@ -37,12 +37,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             //employee list
             var query = new Lorrerex.eSolution.ePayroll.BO.Query();
             //xQuery & uQuery used for hiding staff wage when hiding is active.
-            query.XQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             query.CompanyCode = EPayrollSession.sCompanyCode;
             // This replaces the UQuery set a few lines above, so only this company-mapped user
             // query reaches the service.
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(
                 new Dictionary<string, string>() { { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } }
             );
             query.Period = LoginSession.Period;

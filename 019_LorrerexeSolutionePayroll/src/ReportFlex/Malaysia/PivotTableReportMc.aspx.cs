@@ -10,6 +10,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.WebUtil;
 using Lorrerex.Web.Misc;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.AddOn;
 using Lorrerex.eSolution.ePayroll.BO;

@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             Lorrerex.eSolution.ePayroll.BO.AccessTokenDB acc = GetAccessTokenDB();
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("Country", EPayrollSession.Country);
-            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage());
+            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage());
 
             //Statutory
             Lorrerex.eSolution.ePayroll.StatutoryService.IStatutoryBAL adp = new Lorrerex.eSolution.ePayroll.StatutoryService.StatutoryBALClient();
@@ -132,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             param.Add("TransType", "CSOCSO_NO");
             param.Add("Year", year);
             param.Add("Month", month);
-            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery());
+            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
 
             Lorrerex.eSolution.ePayroll.ReportService.IReportBAL adp = new Lorrerex.eSolution.ePayroll.ReportService.ReportBALClient();
             Lorrerex.eSolution.ePayroll.BO.AccessTokenDB acc = GetAccessTokenDB();

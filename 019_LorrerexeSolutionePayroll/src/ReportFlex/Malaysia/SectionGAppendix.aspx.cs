@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
@@ -21,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            BaseAdapter BaseAdapterRef = new BaseAdapter();
+            Core.BaseAdapter BaseAdapterRef = new Core.BaseAdapter();
 
             // The E-EA button is shown only when setup parameter e_ea is "1"; otherwise it keeps
             // its markup visibility.

@@ -261,7 +261,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         {
             Dictionary<string, object> param = new Dictionary<string, object>();
 
-            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage());
+            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage());
             param.Add("YEAR", LoginSession.Year);
             param.Add("LoginYear", LoginSession.Year);
             param.Add("LoginPeriod", LoginSession.Period);
@@ -343,7 +343,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             Lorrerex.eSolution.ePayroll.BO.AccessTokenDB acc = GetAccessTokenDB();
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("Country", EPayrollSession.Country);
-            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage());
+            param.Add("Query", EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery() + Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage());
 
             Lorrerex.eSolution.ePayroll.StatutoryService.IStatutoryBAL adp = new Lorrerex.eSolution.ePayroll.StatutoryService.StatutoryBALClient();
             DataTable dt = adp.Statutory_Get_Various_Fields_By_Param(acc, param);

@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.AppService;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -15,7 +16,7 @@ using Lorrerex.eSolution.ePayroll.FCLibrary;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.WebUtil;
-using UseAdapter = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine;
+using UseAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {

@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 //including wcf namespaces start
 using Lorrerex.eSolution.ePayroll.BO;

@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using ObjectLayer.Class;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 using Lorrerex.eSolution.ePayroll.DormeLio.Repository;

@@ -15,6 +15,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
 using Lorrerex.eSolution.ePayroll.DormeLio.Service;
 using FlexCel.Report;

@@ -140,7 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
             objPeriod.sCycle = ddlCycle.SelectedValue;
             if (ddlCycle.SelectedValue == "A")
                 objPeriod.sCycle = "E','S";
-            objquery.UQuery = Adapter.EMSGlobal.UserQuery() + " " + EPayrollSession.XQuery;
+            objquery.UQuery = Adapters.EMSGlobal.UserQuery() + " " + EPayrollSession.XQuery;
             objquery.IncomeTaxNo = "join_payslip_period";
             Category objGroupById = new Category();
             Category objFilterValue = new Category();

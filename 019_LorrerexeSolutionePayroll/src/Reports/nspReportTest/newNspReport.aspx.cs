@@ -54,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
         protected Button btnExportExcel;
 
         private NspBALService.NspBALClient nspBAL = new NspBALService.NspBALClient();
-        private Adapter.EMSGlobal adtEmsGlobal = new Adapter.EMSGlobal();
+        private Adapters.EMSGlobal adtEmsGlobal = new Adapters.EMSGlobal();
         private List<string> ListNotHire = new List<string>();
 
         #endregion
@@ -85,10 +85,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
         private void BindEmployee()
         {
             EmployeeBALClient employeeBAL = new EmployeeBALClient();
-            Adapter.EMSGlobal emsGlobal = new Adapter.EMSGlobal();
+            Adapters.EMSGlobal emsGlobal = new Adapters.EMSGlobal();
             Query employeeQuery = new Query();
             employeeQuery.UQuery = emsGlobal.EmsGlobalQuery();
-            employeeQuery.XQuery = Adapter.ReportEngine.HideWage() + EPayrollSession.XQuery;
+            employeeQuery.XQuery = Adapters.ReportEngine.HideWage() + EPayrollSession.XQuery;
 
             periodObj = new Period();
             periodObj.Year = LoginSession.Year;

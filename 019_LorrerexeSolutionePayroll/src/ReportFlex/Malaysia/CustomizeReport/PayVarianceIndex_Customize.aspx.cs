@@ -1,6 +1,7 @@
 using System;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data;
 using System.Configuration;
 using System.Collections;

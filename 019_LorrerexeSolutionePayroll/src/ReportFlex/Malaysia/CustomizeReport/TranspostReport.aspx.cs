@@ -17,6 +17,7 @@ using System.Web.UI.WebControls.Expressions;
 using ICSharpCode.SharpZipLib.Zip;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -87,8 +88,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
         /// </summary>
         private void empddlDatabinding()
         {
-            EMSGlobal adtGlobal = new Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal();
-            string part = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+            EMSGlobal adtGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
+            string part = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
             {
                 { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                 { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.PayrollService;
 using Lorrerex.eSolution.ePayroll.BO;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.Class;
 
@@ -1083,15 +1084,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
             EmpServBALClient empservClient = new EmpServBALClient();
 
             Query query = new Query();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
             { 
                 { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                 { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
             });
             query.XQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
             query.IsHideWage = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
-            query.PeriodIn = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetPeriodRangeQueryString(ddlPeriodFrom.SelectedValue.ToString().Trim(), ddlPeriodTo.SelectedValue.ToString().Trim());
+            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
+            query.PeriodIn = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetPeriodRangeQueryString(ddlPeriodFrom.SelectedValue.ToString().Trim(), ddlPeriodTo.SelectedValue.ToString().Trim());
             query.Period = ddlPeriodTo.SelectedValue.Trim();
 
             if (Base_Obj.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
@@ -2399,18 +2400,18 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
         public string GetTempEmployeeQuery(PayhisProfileItem payHistItem)
         {
             Query query = new Query();
-            query.UQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.UQuery(new Dictionary<string, string>()
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery(new Dictionary<string, string>()
             { 
                 { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" },
                 { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
             });
             query.XQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.HideWage();
-            query.PeriodIn = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetPeriodRangeQueryString(payHistItem.PeriodFrom, payHistItem.PeriodTo);
+            query.WageQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.HideWage();
+            query.PeriodIn = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetPeriodRangeQueryString(payHistItem.PeriodFrom, payHistItem.PeriodTo);
             query.Period = payHistItem.PeriodTo;
 
             string tmpEmpQuery = string.Empty;
-            tmpEmpQuery = Lorrerex.eSolution.ePayroll.Adapter.ReportEngine.GetTempEmployeeQuery(query);
+            tmpEmpQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.GetTempEmployeeQuery(query);
 
             return tmpEmpQuery;
         }
@@ -2761,7 +2762,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
             }
             if (EPayrollSession.sIsQuery == "Y")
             {
-                UQuery = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             }
             if (EPayrollSession.sIsWageHIde == "Q")
             {

@@ -119,7 +119,7 @@ namespace Lorrerex.velteRia.ePayroll.LORREVEX
             filterBy.Period.Value = LoginSession.Period;
             filterBy.Department = ddlDepartment.SelectedValue;
             filterBy.Query.XQuery = EPayrollSession.XQuery;
-            filterBy.Query.UQuery = Adapter.EMSGlobal.UserQuery();
+            filterBy.Query.UQuery = Adapters.EMSGlobal.UserQuery();
             filterBy.Period.sCycle = LoginSession.Cycle;
 
             if (ddlEmploymentType.SelectedValue == "HR")
@@ -665,7 +665,7 @@ namespace Lorrerex.velteRia.ePayroll.LORREVEX
                         boFilter.FixedAmount = txtAmount.Text.Trim() == string.Empty ? 0 : Convert.ToDecimal(txtAmount.Text);
 
                         boFilter.Query.XQuery = EPayrollSession.XQuery;
-                        boFilter.Query.UQuery = Adapter.EMSGlobal.UserQuery();
+                        boFilter.Query.UQuery = Adapters.EMSGlobal.UserQuery();
                         boFilter.UnconfirmedStaff = chkUnconfirmedStaff.Checked ? true : false;
                         if (chkHiredAfter.Checked)
                             boFilter.HiredAfter = txtHiredAfter.Text.Trim() == string.Empty ? new DateTime() : Convert.ToDateTime(txtHiredAfter.Text);
@@ -708,7 +708,7 @@ namespace Lorrerex.velteRia.ePayroll.LORREVEX
             boFilter.Department = ddlDepartment.SelectedValue;
             boFilter.EmploymentType = ddlEmploymentType.SelectedValue;
             boFilter.Query.XQuery = EPayrollSession.XQuery;
-            boFilter.Query.UQuery = Adapter.EMSGlobal.UserQuery();
+            boFilter.Query.UQuery = Adapters.EMSGlobal.UserQuery();
             boFilter.Period.Value = LoginSession.Period;
             boFilter.Period.sCycle = LoginSession.Cycle;
             boFilter.Query.WQuery = PayPeriodQuery;

@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using Lorrerex.velteRia.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Web.Configuration;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 
 namespace Lorrerex.velteRia.ePayroll.TORMENEX

@@ -15,6 +15,7 @@ using Lorrerex.velteRia.ePayroll.Adapter;
 using Lorrerex.velteRia.ePayroll.Class;
 using Lorrerex.velteRia.ePayroll.Core;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.velteRia.ePayroll.TORMENEX
 {

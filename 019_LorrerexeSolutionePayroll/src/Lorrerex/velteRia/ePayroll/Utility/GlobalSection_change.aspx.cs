@@ -16,6 +16,7 @@ using Lorrerex.velteRia.ePayroll.Adapter;
 using SPACodeGenerator;
 using Lorrerex.velteRia.ePayroll.BLL;
 using Lorrerex.PayrollCore.BusinessLogic;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.velteRia.ePayroll.Utility
 {
@@ -51,10 +52,10 @@ namespace Lorrerex.velteRia.ePayroll.Utility
         
 
         GlobalSetting_TORMENEX adtGloTormenex = new GlobalSetting_TORMENEX();
-        Adapter.CompanyAdapter adtGlobComp = new CompanyAdapter();
+        Adapters.CompanyAdapter adtGlobComp = new CompanyAdapter();
         Adapter.EmployeeAdapter adtEmp = new EmployeeAdapter();
         Adapter.MVC adtMvc = new MVC();
-        Adapter.EMSGlobal adtEmsGlobal = new EMSGlobal();
+        Adapters.EMSGlobal adtEmsGlobal = new EMSGlobal();
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -26,6 +26,7 @@ using FlexCel.Render;
 using FlexCel.Core;
 using FlexCel.Pdf;
 using Lorrerex.velteRia.Core;
+using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.velteRia.briroFen.Customization.SolraLor
 {
