@@ -9,7 +9,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
     using Lorrerex.Misc;
     
     
-    public class IR21_REPORT : EPayrollBasePage
+    public partial class IR21_REPORT : System.Web.UI.Page
     {
         private string sErrMsg;
         
