@@ -10,6 +10,8 @@ using System.Linq;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 
 namespace Lorrerex.eSolution.ePayroll.Managers
