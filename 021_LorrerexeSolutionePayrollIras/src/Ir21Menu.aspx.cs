@@ -407,7 +407,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras
 
                 if ((Session["success_year_off_assessment"] != null) && (Session["success_year_off_assessment"].ToString() == "T"))
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Information, "Note: Period will automatically change to " + Session["PERIOD"].ToString() + ".", 420, false);
+                    MsgBoxPayroll(Page, MessageIcon.Info, "Note: Period will automatically change to " + Session["PERIOD"].ToString() + ".", 420, false);
                 }
             }
         }

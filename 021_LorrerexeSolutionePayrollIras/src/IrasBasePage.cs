@@ -1015,11 +1015,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras
             if (!IsOriginalSubmitted)
             {
                 if (batchInd == "A")
-                    MsgBoxPayroll(Page, MessageIcon.Exclamation,
+                    MsgBoxPayroll(Page, MessageIcon.Warning,
                         "Amendment records can only be made after the original has been submitted.\r\nPlease create an Original record."
                     );
                 else if (batchInd == "R")
-                    MsgBoxPayroll(Page, MessageIcon.Exclamation,
+                    MsgBoxPayroll(Page, MessageIcon.Warning,
                         "Revision records can only be made after the original has been submitted.\r\nPlease create an Original record."
                     );
                 return false;
@@ -1027,14 +1027,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras
 
             if (IsRevisionSubmitted)
             {
-                MsgBoxPayroll(Page, MessageIcon.Exclamation,
+                MsgBoxPayroll(Page, MessageIcon.Warning,
                     "Amendment records cannot be made after submitted revision.\r\nPlease create an Revision record."
                 );
                 return false;
             }
             if (!IsPreviousVersionSubmitted)
             {
-                MsgBoxPayroll(Page, MessageIcon.Exclamation,
+                MsgBoxPayroll(Page, MessageIcon.Warning,
                     "New revision can only be made after previous record has been submitted.\r\nPlease submit previous revision record."
                 );
                 return false;

@@ -103,11 +103,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras
                 {
                     // No assessment year has been chosen yet, so the page only offers the
                     // selection dialog and loads nothing else.
-                    JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "UserControls/ucDefaultSelection.aspx?param=iras");
+                    JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "UserControls/ucDefaultSelection.aspx?param=iras");
                 }
                 else
                 {
-                    JQueryDialogAppendIFrame("", "Company Registration Number", 500, 600, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "IrasUI/IRAS_UENSetup.aspx");
+                    JQueryDialogAppendIFrame("", "Company Registration Number", 500, 600, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "IrasUI/IRAS_UENSetup.aspx");
                 }
             }
             else
@@ -148,7 +148,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras
                             // CommonClass.
                             if (item.sCompanyCode.ToUpper() == "ALL")
                             {
-                                JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "UserControls/ucDefaultSelection.aspx?param=iras");
+                                JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "UserControls/ucDefaultSelection.aspx?param=iras");
                                 // With no specific company or registration number chosen, the
                                 // selection dialog is the only output. The rest of the page setup
                                 // is skipped.
@@ -158,19 +158,19 @@ namespace Lorrerex.eSolution.ePayroll.Iras
                             {
                                 // With a company already chosen, the dialog is still attached, but
                                 // it is tied to the menu item. Page setup carries on.
-                                JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company", 490, 190, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "UserControls/ucDefaultSelection.aspx?param=iras");
+                                JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company", 490, 190, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "UserControls/ucDefaultSelection.aspx?param=iras");
                             }
                         }
                         else
                         {
                             if (PayrollSession.CompanyRegistrationNumber == string.Empty)
                             {
-                                JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "IrasUI/IRAS_UENSetup.aspx");
+                                JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "IrasUI/IRAS_UENSetup.aspx");
                                 return;
                             }
                             else
                             {
-                                JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "IrasUI/IRAS_UENSetup.aspx");
+                                JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "IrasUI/IRAS_UENSetup.aspx");
                             }
                         }
                         
@@ -180,12 +180,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras
                         item.sCompanyCode = ePayrollToken.SCompanyCode.ToString().Trim();
                         if (item.sCompanyCode.ToUpper() == "ALL")
                         {
-                            JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "UserControls/ucDefaultSelection.aspx?param=iras");
+                            JQueryDialogAppendIFrame("", "Company", 490, 190, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "UserControls/ucDefaultSelection.aspx?param=iras");
                             return;
                         }
                         else
                         {
-                            JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company", 490, 190, false, true, JQueryUIEffectShow.Nothing, JQueryUIEffectHide.Nothing, "UserControls/ucDefaultSelection.aspx?param=iras");
+                            JQueryDialogAppendIFrame("nav-menu-item_epayAssessment_Year_Selection", "Company", 490, 190, false, true, JQueryUIEffectShow.None, JQueryUIEffectHide.None, "UserControls/ucDefaultSelection.aspx?param=iras");
                         }
                     }
                     
@@ -786,7 +786,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras
             // whenever the flag is "T", or ToString throws.
             if (Session["success_year_off_assessment"] != null && Session["success_year_off_assessment"].ToString() == "T")
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "Note: Period will automatically change to " + Session["PERIOD"].ToString() + ".", 420);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Note: Period will automatically change to " + Session["PERIOD"].ToString() + ".", 420);
             }
 
 

@@ -266,7 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             // before the message box shows.
             BindEmployee(item);
 
-            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Question, EPayrollBasePage.MsgBoxMessageType.Delete);
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Delete);
             CloseDB();
         }
     }

@@ -407,7 +407,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     CloseDB();
                     return;
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.None, EPayrollBasePage.MsgBoxMessageType.Updated);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Update);
             }
             else
             {
@@ -422,7 +422,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     CloseDB();
                     return;
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.None, EPayrollBasePage.MsgBoxMessageType.Added);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
             }
 
             DbConn.TransCommit();

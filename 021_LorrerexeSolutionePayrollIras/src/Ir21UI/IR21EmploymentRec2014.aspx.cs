@@ -634,7 +634,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
                 else
-                    MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.RecordUpdate);
+                    MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Update);
             }
             else
             {
@@ -650,7 +650,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
                 else
-                    MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.RecordAdd);
+                    MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
             }
 
             // Rebinding reloads the saved row, so the form shows values as stored, for example
@@ -681,7 +681,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             else
             {
                 DbConn.TransCommit();
-                MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.RecordDelete);
+                MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Delete);
                 BindIR21EmptRec(ref DbConn);
                 CloseDB();
             }

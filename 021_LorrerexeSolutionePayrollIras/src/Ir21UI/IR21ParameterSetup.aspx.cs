@@ -147,7 +147,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             if (status != true)
             {
-                MsgBoxPayroll(Page, MessageIcon.Exclamation, DbConn.ErrMsg);
+                MsgBoxPayroll(Page, MessageIcon.Warning, DbConn.ErrMsg);
             }
             else
             {
@@ -233,14 +233,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             status = adt.DeleteIR21ParamTable(ref DbConn, false, item, "IR21PARAM");
             if (status != true)
             {
-                MsgBoxPayroll(Page, MessageIcon.Exclamation, DbConn.ErrMsg);
+                MsgBoxPayroll(Page, MessageIcon.Warning, DbConn.ErrMsg);
             }
             else
             {
                 hidUserID.Value = "";
                 hidLoginYear.Value = "";
                 hidLoginUserID.Value = "";
-                MsgBoxPayroll(Page, MessageIcon.Check, MsgBoxMessageType.DeleteOK);
+                MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Delete);
             }
         }
         public void SaveData(ref DbConnect prmDbConn)
@@ -325,11 +325,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     prmDbConn.TransCommit();
                     if (string.IsNullOrEmpty(ir21.USERID))
                     {
-                        MsgBoxPayroll(Page, MessageIcon.Check, MsgBoxMessageType.SaveOK);
+                        MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
                     }
                     else 
                     {
-                        MsgBoxPayroll(Page, MessageIcon.Check, MsgBoxMessageType.SaveOK);
+                        MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
                     }
                     BindData(ref DbConn);
                 }

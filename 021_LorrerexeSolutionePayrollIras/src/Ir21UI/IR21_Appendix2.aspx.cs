@@ -753,7 +753,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             GetItemValue();
             GridDataBind();
 
-            MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.AfterSave);
+            MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
 
             CloseDB();
         }
@@ -783,7 +783,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             else
             {
                 GridDataBind();
-                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.AfterDelete);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Delete);
                 CloseDB();
             }
         }

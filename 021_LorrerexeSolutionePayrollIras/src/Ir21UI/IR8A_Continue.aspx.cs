@@ -273,7 +273,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
 
-                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.UpdateSuccessful);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Update);
             }
             else if (btnSave.CommandArgument == "Save")
             {
@@ -333,7 +333,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             // The Edit branch has already shown UpdateSuccessful, so after an update this second
             // message also runs, and the data is bound again from the database.
-            MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.AddSuccessful);
+            MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
             TabPanel4_DataBind();
             base.CloseDB();
 
@@ -373,7 +373,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             else
             {
                 DbConn.TransCommit();
-                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.DeleteSuccessful);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Delete);
                 TabPanel4_DataBind();
             }
 

@@ -286,7 +286,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     base.CloseDB();
                     return;
                 }
-                base.MsgBoxPayroll(this.Page, MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.updateSuccess);
+                base.MsgBoxPayroll(this.Page, MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Update);
 
             }
             else if (btnSave.CommandArgument == "Save")
@@ -341,7 +341,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
 
 
-            base.MsgBoxPayroll(this.Page, MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.saveSuccess);
+            base.MsgBoxPayroll(this.Page, MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
             TabPanel4_DataBind();
             base.CloseDB();
 
@@ -377,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
                 DbConn.TransCommit();
-                base.MsgBoxPayroll(this.Page, MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.deleteSuccess);
+                base.MsgBoxPayroll(this.Page, MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Delete);
 
                 TabPanel4_DataBind();
                 base.CloseDB();

@@ -525,7 +525,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
 
-                MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.RecordUpdated);
+                MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Update);
             }
             else if (btnSave.CommandArgument == "Save")
             {
@@ -581,7 +581,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     }
                 }
 
-                MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.RecordSaved);
+                MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
             }
 
             // The commit comes only after the IRDX8A insert or update and any IR8AREC seeding have
@@ -638,7 +638,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             DbConn.TransCommit();
 
-            MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.RecordDeleted);
+            MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             TabPanel1_DataBind();
             CloseDB();
         }

@@ -486,7 +486,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             DbConn.TransCommit();
             TabPanel2_DataBind();
-            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Save);
+            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
             CloseDB();
             btnSave.CommandArgument = "Edit";
             btnNew.Enabled = false;
@@ -535,7 +535,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             DbConn.TransCommit();
             TabPanel2_DataBind();
             CloseDB();
-            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Delete);
+            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
         }
 
         protected void btnCancel_Click(object sender, EventArgs e)

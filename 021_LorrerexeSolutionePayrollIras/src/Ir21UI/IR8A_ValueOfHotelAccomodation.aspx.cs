@@ -373,7 +373,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         CloseDB();
                         return;
                     }
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.UpdateRecord);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Update);
                 }
                 //**Add New Record*
                 else if (btnSave.CommandArgument == "Save")
@@ -426,7 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         }
                     }
 
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SaveRecord);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                     TabPanel3_DataBind();
                 }
                 CloseDB();
@@ -466,7 +466,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             else
             {
                 DbConn.TransCommit();
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteRecord);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
                 TabPanel3_DataBind();
                 CloseDB();
             }

@@ -292,7 +292,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     CloseDB();
                     return;
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.Information, (MsgBoxMessageType)MessageNumber.RecordUpdated);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, (MsgBoxMessageType)MessageNumber.RecordUpdated);
 
             }
             else if (btnSave.CommandArgument == "Save")
@@ -341,7 +341,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         }
                     }
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.Information, (MsgBoxMessageType)MessageNumber.RecordSaved);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, (MsgBoxMessageType)MessageNumber.RecordSaved);
                 TabPanel3_DataBind();
             }
             CloseDB();
@@ -380,7 +380,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             DbConn.TransCommit();
 
-                MsgBoxPayroll(this.Page, MessageIcon.Information, (MsgBoxMessageType)MessageNumber.RecordDeleted);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, (MsgBoxMessageType)MessageNumber.RecordDeleted);
 
                 TabPanel3_DataBind();
 

@@ -237,7 +237,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     irasAdapter = new IRASAdapter();
                     if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", EMP_NO, "", ""))
                     {
-                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                         CloseDB(); return;
                     }
                     Employee_GetAll();
@@ -291,7 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             irasAdapter = new IRASAdapter();
             if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
-                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                 CloseDB(); return;
             }
             if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
@@ -310,7 +310,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             irasAdapter = new IRASAdapter();
             if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue, "", ""))
             {
-                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                 CloseDB(); return;
             }
             if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
@@ -383,7 +383,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 if (!irasAdapter.IRDX8A_Update(ref DbConn, oValuePairs, oWherePairs, false, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH))
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                     CloseDB(); return;
                 }
 
@@ -407,7 +407,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         item.sBatchIndicator = "A";
                         if (!objIRASreport.GetAppendixParameter(ref DbConn, true, item, ref sErrorMsg))
                         {
-                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, sErrorMsg);
+                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, sErrorMsg);
                             return;
                         }
 
@@ -432,7 +432,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                         if (!irasAdapter.UpdateTable(ref DbConn, true, "IR8A_ADJ", dValuePairs, dWherePairs, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, ""))
                         {
-                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                             DbConn.TransRollback();
                             CloseDB(); return;
                         }
@@ -478,7 +478,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 if (!irasAdapter.IRDX8A_Insert(ref DbConn, oValuePairs, null, true, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH))
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                     CloseDB(); return;
                 }
 
@@ -506,7 +506,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     item.sBatchIndicator = "A";
                     if (!objIRASreport.GetAppendixParameter(ref DbConn, true, item, ref sErrorMsg))
                     {
-                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, sErrorMsg);
+                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, sErrorMsg);
                         return;
                     }
                     decimal iAmount;
@@ -534,7 +534,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                         if (!irasAdapter.InsertTable(ref DbConn, true, "IR8A_ADJ", oValuePairs2, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH))
                         {
-                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                             DbConn.TransRollback();
                             CloseDB(); return;
                         }
@@ -565,7 +565,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                         if (!irasAdapter.UpdateTable(ref DbConn, true, "IR8A_ADJ", dValuePairs, dWherePairs, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, ""))
                         {
-                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                             DbConn.TransRollback();
                             CloseDB(); return;
                         }
@@ -590,7 +590,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
 
             if (hasAmend) MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
-            else MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.SaveOK);
+            else MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
 
             CloseDB();
             btnSave.CommandArgument = "Edit";
@@ -626,11 +626,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             if (!irasAdapter.IRDX8A_Delete(ref DbConn, oWherePairs, false))
             {
-                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                 CloseDB(); return;
             }
 
-            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.DeleteOK);
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Delete);
             TabPanel4_DataBind();
 
             Audit audit = new Audit();
@@ -675,7 +675,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 CommonAdapter commonAdapter = new CommonAdapter();
                 if (!commonAdapter.GetAllEmployee(ref DbConn, false, item, ref tbl))
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                     return;
                 }
             }
@@ -717,7 +717,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 if (!commonAdapter.GetAllEmployee_IR21(ref DbConn, false, item, ref tbl))
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                     return;
                 }
             }
@@ -725,7 +725,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 if (!commonAdapter.GetAllEmployee(ref DbConn, false, item, ref tbl))
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                     return;
                 }
             }
@@ -755,7 +755,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 if (!irasAdapter.IRDX8A_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), Year, "", "", "O", SESSION_BATCH, item.sCompanyCode))                 //original record & amendment record
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
                     CloseDB(); return;
                 }
 
@@ -812,7 +812,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 }
                 else
                 {
-                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                 }
             }
             catch (Exception ex)
@@ -874,7 +874,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
-                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Exclaim, irasAdapter.ErrMsg);
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, irasAdapter.ErrMsg);
             }
             else
             {

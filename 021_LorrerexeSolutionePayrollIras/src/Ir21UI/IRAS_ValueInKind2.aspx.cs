@@ -938,9 +938,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             if (((EPayrollBasePage)this.Page).IsValid)
             {
                 if (InsertAmendmentCheck)
-                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Save Successfully.<br>System will auto generate IR8A Amendment.");
+                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
                 else
-                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.SaveSuccess);
+                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
             }
 
             base.CloseDB();
@@ -1014,7 +1014,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                     base.CloseDB();
                     if (((EPayrollBasePage)this.Page).IsValid)
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.DeleteSuccess);
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Delete);
                 }
             }
         }

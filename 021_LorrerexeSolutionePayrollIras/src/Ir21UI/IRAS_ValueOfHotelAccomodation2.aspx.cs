@@ -127,7 +127,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sCompanyCode = ((PayrollToken)this.Session["PayrollToken"]).SCompanyCode.ToString().Trim();
                 if (item.sCompanyCode.ToUpper() == "ALL")
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Alert, "Please select the company.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Please select the company.");
                     return;
                 }
             }
@@ -391,7 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 if (double.Parse(txtHotelAccommodation.Text.Trim()) < double.Parse(txtHotelAmount.Text.Trim()))
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Alert, "Hotel Amount must greater than Hotel Accommodation.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Hotel Amount must greater than Hotel Accommodation.");
                     return;
                 }
             }
@@ -429,7 +429,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 if (!irasAdapter.IRDX8A_Update(ref DbConn, item_0, item_1, false, COMPANY_CODE, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH))
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Alert, irasAdapter.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, irasAdapter.ErrMsg);
                     CloseDB();
                     return;
                 }
@@ -669,9 +669,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
 
             if (isIr8aAdjGenerated)
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully.<br>System will auto generate IR8A Amendment.");
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
             else
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccess);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
 
 
             CloseDB();
@@ -710,7 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
             else
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccess);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
 
                 TabPanel3_DataBind();
 

@@ -524,12 +524,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (PayrollSession.IsMcoVersion == "1")
                 {
                     if (Convert.ToInt32(LoginSession.Year) < 2017)
-                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500);
+                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500);
                     else
-                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500);
+                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500);
                 }
                 else
-                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting.", 400);
+                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting.", 400);
                 CloseDB();
             }
             else
@@ -590,12 +590,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (PayrollSession.IsMcoVersion == "1")
                 {
                     if (Convert.ToInt32(LoginSession.Year) < 2017)
-                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500);
+                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500);
                     else
-                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500);
+                        this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500);
                 }
                 else
-                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Please complete the IRAS Setting.", 400);
+                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Please complete the IRAS Setting.", 400);
                 CloseDB();
             }
             else

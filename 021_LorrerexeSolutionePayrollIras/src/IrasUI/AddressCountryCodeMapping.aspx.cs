@@ -40,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (item.sCompanyCode.ToUpper() == "ALL")
                     {
-                        MsgBoxPayroll(Page, MessageIcon.Stop, "Please select the company");
+                        MsgBoxPayroll(Page, MessageIcon.Error, "Please select the company");
                         return;
                     }
                 }
@@ -59,7 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 if (item.sCompanyCode.ToUpper() == "ALL")
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, "Please select the company");
+                    MsgBoxPayroll(Page, MessageIcon.Error, "Please select the company");
                     return;
                 }
             }
@@ -130,12 +130,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // shown as raised.
                 if (DbConn.ErrMsg.Contains("Invalid object name 'IRAS_ADDRESS_COUNTRY'"))
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, "Missing Table - IRAS_ADDRESS_COUNTRY.<br/><br/> Please contact support team for assistance.");
+                    MsgBoxPayroll(Page, MessageIcon.Error, "Missing Table - IRAS_ADDRESS_COUNTRY.<br/><br/> Please contact support team for assistance.");
                     return false;
                 }
                 else
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                     return false;
                 }
             }
@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!bResult)
             {
 
-                MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                 return false;
             }
             else
@@ -193,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     bResult = comAdapter.UpdateTable(ref DbConn, true, "IRAS_ADDRESS_COUNTRY", dicParam, condiParam, "", "", "", "");
                     if (!bResult)
                     {
-                        MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                        MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                         DbConn.TransRollback();
                         CloseDB();
                         return;
@@ -224,7 +224,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             catch (Exception ex)
             {
                 if ((ex.Message) != null)
-                    MsgBoxPayroll(Page, MessageIcon.Stop, ex.Message.ToString());
+                    MsgBoxPayroll(Page, MessageIcon.Error, ex.Message.ToString());
             }
         }
 

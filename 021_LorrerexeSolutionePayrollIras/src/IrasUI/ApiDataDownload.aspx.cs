@@ -191,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 base.MsgBoxPayroll(this.Page, MessageIcon.Warning, "You do not have access to view due to Hide Wage Query.");
             }
-            base.JqueryConfirmDialog(MessageIcon.Information, 250);
+            base.JqueryConfirmDialog(MessageIcon.Info, 250);
         }
 
         protected void BindRevision()

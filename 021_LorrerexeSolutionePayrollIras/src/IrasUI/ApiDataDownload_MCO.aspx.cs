@@ -132,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     DataTable dtCompany = new DataTable();
                     if (!adtCommon.LoadCompanyByUEN(ref DbConn, false, ref dtCompany, PayrollSession.CompanyRegistrationNumber))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, DbConn.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                         CloseDB();
                         return;
                     }
@@ -281,7 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Users with the wage-hide flag get a notice, but the page still loads.
             if (ePayrollToken.SIsWageHIde == "Y")
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "You do not have access to view due to Hide Wage Query.");
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "You do not have access to view due to Hide Wage Query.");
             }
 
             JqueryConfirmDialog(MessageIcon.Warning, 250);
@@ -726,7 +726,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             // Empty data shows "No Data." here, and the else branch below shows "Data not found."
             // as well, so both messages are queued for an empty result.
-            if (fileList.Count == 0) MsgBoxPayroll(this.Page, MessageIcon.Information, "No Data.");
+            if (fileList.Count == 0) MsgBoxPayroll(this.Page, MessageIcon.Info, "No Data.");
             if (fileList.Count > 0)
             {
                 Response.Clear();
@@ -780,7 +780,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Data not found.");
             }
 
         }

@@ -239,7 +239,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                         adapter.CancelSubmittedData(tuples, bo, DbConn);
 
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, "Cancellation is successful");
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, "Cancellation is successful");
                         // The Session list is not reloaded here, so the grid keeps showing the
                         // rows as they were before cancellation.
                         GetPage();

@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!adp.GetClaimCode(ref this.DbConn, false, item, ref dt))
             { 
-                this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.ErrorMessage, adp.ErrMsg);
+                this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, adp.ErrMsg);
                 this.CloseDB();
                 return;
             }
@@ -119,7 +119,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // leaves the earlier rows saved and stops before the rebind and success message.
                 if (!adp.UpdateTable(ref this.DbConn, false, "CODE", keyValuePairs, keyValuePairsWhere, "", "", "", ""))
                 {
-                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.ErrorMessage, this.DbConn.ErrMsg);
+                    this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, this.DbConn.ErrMsg);
                     return;
                 }
 
@@ -143,7 +143,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Rebinding refreshes the grid and replaces the session snapshot, so the next save
             // audits against the values just written.
             this.BindClaimCode();
-            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.InformationMessage, EPayrollBasePage.MsgBoxMessageType.SaveSuccess);
+            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
             this.CloseDB();
         }
     }

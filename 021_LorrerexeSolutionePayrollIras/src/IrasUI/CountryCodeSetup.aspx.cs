@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     item.sRCBNo = PayrollSession.CompanyRegistrationNumber;
                     if (PayrollSession.CompanyRegistrationNumber == string.Empty)
                     {
-                        this.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectShow.Drop, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectHide.Drop, "IRAS_UENSetup.aspx");
+                        this.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectShow.drop, eSolution.ePayroll.Core.EPayrollBasePage.JQueryUIEffectHide.drop, "IRAS_UENSetup.aspx");
                         return;
                     }
                 }
@@ -260,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             // The success message is queued before the commit runs, so it is shown even if the
             // commit then fails.
-            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.InformationMessage, EPayrollBasePage.MsgBoxMessageType.UpdateSuccess);
+            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Update);
             this.DbConn.TransCommit();
              // Rebinding after the commit refreshes both grids and the session snapshot for the
              // next save.

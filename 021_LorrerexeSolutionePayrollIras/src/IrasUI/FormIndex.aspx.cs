@@ -181,7 +181,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (PayrollSession.sIsWageHIde == "Y")
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_WARNING, "You do not have access to view due to Hide Wage Query.");
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "You do not have access to view due to Hide Wage Query.");
                 btnAddNew.Enabled = false;
             }
 
@@ -210,7 +210,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     bool blnRes = _comAdp.LoadCompanyByUEN(ref this.DbConn, false, ref dt, PayrollSession.CompanyRegistrationNumber);
 
                     if (!blnRes)  {
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, DbConn.ErrMsg);
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                         base.CloseDB();
                         return;
                     }
@@ -274,7 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             bool blnRes = _adpAppd8B.GetCompanyNameAndROCNoByCode(ref DbConn, false, item.sCompanyCode, item.sCountryName, ref sTmpCmpName, ref sTmpRocNo);
 
             if (!blnRes) {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, DbConn.ErrMsg);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                 return false;
             }
             else {
@@ -329,9 +329,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     btnAddNew.Enabled = false;
                     if (sOldBatch == "A")
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_INFO, "Amendment records can only be made after the original has been submitted.\r\nPlease create an Original record.");
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Amendment records can only be made after the original has been submitted.\r\nPlease create an Original record.");
                     else if (sOldBatch == "R")
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_INFO, "Revision records can only be made after the original has been submitted.\r\nPlease create an Original record.");
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Revision records can only be made after the original has been submitted.\r\nPlease create an Original record.");
 
                     return;
                 }
@@ -611,12 +611,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!blnRes)
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, DbConn.ErrMsg);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
             }
             else
             {
                 BindEmployee(item); //Refresh
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_SUCCESS, EPayrollBasePage.MsgBoxMessageType.MSG_UPDATE);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, EPayrollBasePage.MsgBoxMessageType.Update);
             }
 
             base.CloseDB();
@@ -637,7 +637,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_WARNING, "File not found in Server.");
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "File not found in Server.");
             }
         }
 
@@ -860,7 +860,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!DbConn.FillTable(sqry, false, ref dt))
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, DbConn.ErrMsg);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
             }
             else {
                 try {
@@ -868,7 +868,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (dt == null || dt.Rows.Count == 0)
                     {
                         //No Employee Found
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_INFO, "No Employee found.");
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "No Employee found.");
                         // This return skips the CloseDB call after the try block.
                         return;
                     }
@@ -891,7 +891,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!blnRes)
                     {
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, DbConn.ErrMsg);
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     }
 
                     if (dt.Rows.Count > 0)
@@ -936,15 +936,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!blnResult)
                     {
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_WARNING, "File not found in Server.");
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "File not found in Server.");
                         return;
                     }
 
-                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_SUCCESS, "Done");
+                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "Done");
                 }
                 catch (Exception ex)
                 {
-                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_ERROR, ex.Message);
+                    base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, ex.Message);
                 }
                 base.CloseDB();
             }
@@ -967,7 +967,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Response.Clear();
                 Response.WriteFile(fileTarget.FullName);
 
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.MSG_SUCCESS, "File Download Completed"); 
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "File Download Completed"); 
 
                 // Response.End stops the request here, so the message above is never shown and the
                 // caller's own End is not reached.

@@ -368,7 +368,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         CloseDB();
                         return;
                     }
-                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.MSG_DATASAVE);
+                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
                 }
                 else if (btnSave.CommandArgument == "Save")
                 {
@@ -416,7 +416,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             }
                         }
                     }
-                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.MSG_DATASAVEASNEW);
+                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
                 }
                 DbConn.TransCommit();
                 TabPanel1_DataBind();
@@ -458,7 +458,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 else
                 {
                     DbConn.TransCommit ();
-                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.MSG_DATADEL);
+                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Delete);
                     TabPanel1_DataBind();
                     CloseDB();
                 }

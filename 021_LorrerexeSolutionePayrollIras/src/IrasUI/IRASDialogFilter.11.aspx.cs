@@ -260,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // The checkbox picks between recalculating excess voluntary contributions and a plain
             // compute; the outcome is only shown as a message.
             if (adt.ComputVoluntary(ref DbConn, true, item, chkRecalcuateExcessVol.Checked ? true : false))
-                MsgBoxPayroll(Page, MessageIcon.Message, "Process done.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Process done.");
             else
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
 

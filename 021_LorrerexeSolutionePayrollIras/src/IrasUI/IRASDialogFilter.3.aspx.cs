@@ -563,14 +563,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!ValidateIC(dt))
             {
-                this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Information, "NRIC,Passport,Work Permit number not found.");
+                this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "NRIC,Passport,Work Permit number not found.");
                 this.CloseDB();
                 return false;
             }
 
             if (!CheckInvalidEmpNo())
             {
-                this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Information, "Invalid Employee's Hired Date");
+                this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Invalid Employee's Hired Date");
                 this.CloseDB();
                 return false;
             }
@@ -582,7 +582,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     GenerateTextFile(dupString, "InvalidData.txt");
                     CloseDB();
-                    this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Information, "IR8A Adjustment duplicate found!");
+                    this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "IR8A Adjustment duplicate found!");
                     return false;
                 }
 

@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 result = adt.GetAppendixParameter(ref DbConn, true, item, ref errMsg);
                 if (!result)
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.E, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
@@ -162,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 result = adt.GetAppendixParameter(ref DbConn, true, item, ref errMsg);
                 if (!result)
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.E, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
@@ -336,7 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Any warning from the queries returns null, even when PDFs were already stored above.
             if (errMsg != "")
             {
-                MsgBoxPayroll(this.Page, MessageIcon.W, errMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Warning, errMsg);
                 return null;
             }
             else
@@ -562,7 +562,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.W, "Invalid file path for template!");
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Invalid file path for template!");
                     return null;
                 }
 
@@ -577,12 +577,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (e.Message.IndexOf("OutOfMemoryException") >= 0)
                 {
                     System.GC.Collect();
-                    MsgBoxPayroll(this.Page, MessageIcon.W, "The Data Size is too large, please shorten the date range!");
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "The Data Size is too large, please shorten the date range!");
                     return null;
                 }
                 else
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.E, e.Message);
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, e.Message);
                     return null;
                 }
 

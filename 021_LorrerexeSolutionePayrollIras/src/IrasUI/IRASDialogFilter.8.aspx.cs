@@ -496,7 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!result)
             {
-                MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
+                MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                 CloseDB();
                 return null;
             }
@@ -508,7 +508,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 result = comAdp.GetIr21CountOnly(ref DbConn, false, this.item, ref ir21Count);
                 if (!result)
                 {
-                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Critical, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }

@@ -222,12 +222,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 this.CloseDB();
                 if (adt.CustomMessage != string.Empty)
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, adt.CustomMessage);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, adt.CustomMessage);
                     return null;
                 }
                 else
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, DbConn.ErrMsg);
                     return null;
                 }
 
@@ -387,7 +387,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, ex.Message);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, ex.Message);
                     return null;
                 }
             }
@@ -431,12 +431,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         sb.Append("\r\n");
                     }
                     GenerateTextFile(sb, "Appendix8B_Duplicate.txt");
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "Duplicate sub-record exists. Please check records file.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "Duplicate sub-record exists. Please check records file.");
                     DbConn.dbDataSet = null;
                     return null;
                 }
 
-                this.MsgBoxPayroll(this.Page, MessageIcon.Information, DbConn.ErrMsg);
+                this.MsgBoxPayroll(this.Page, MessageIcon.Info, DbConn.ErrMsg);
                 this.CloseDB();
                 return null;
             }
@@ -637,7 +637,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!success)
             {
-                this.MsgBoxPayroll(this.Page, MessageIcon.Information, DbConn.ErrMsg);
+                this.MsgBoxPayroll(this.Page, MessageIcon.Info, DbConn.ErrMsg);
                 this.CloseDB();
                 return null;
             }

@@ -383,7 +383,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                 }
                 JqueryConfirmDialog(85);
-                JqueryAlertBox(MessageIcon.Information, "AlertIrasCheck");
+                JqueryAlertBox(MessageIcon.Info, "AlertIrasCheck");
                 if (!IsPostBack)
                     if ((item.sPARAM == "IR8A" || item.sPARAM == "IR8AGRANDTOTAL" || item.sPARAM == "IR8ACHECK") && PayrollSession.IsUseProcessedData == "1")
                         CheckDirtyPayrollData();

@@ -180,7 +180,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (!adapter.GetAPIProcessed(ref DbConn, false, item, ddlBatchIndi.SelectedValue, ref dt_Processed))
                     {
-                        this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Information, DbConn.ErrMsg);
+                        this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Info, DbConn.ErrMsg);
                         return;
                     }
                 }
@@ -747,7 +747,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             // This file has the same name as the general error log below, but the
                             // return that follows means only one of the two is written in a run.
                             GenerateTextFile(sb.ToString(), "ErrorLog.txt");
-                            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Duplicate sub-record exists. Please check records file.");
+                            this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Duplicate sub-record exists. Please check records file.");
 
                             // Returning here skips the error log and leaves the Session totals at
                             // the "0" set at the start, even though batches were already sent.

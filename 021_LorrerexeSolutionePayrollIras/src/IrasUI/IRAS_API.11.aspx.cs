@@ -722,7 +722,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, Path);
             else
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Data not found.");
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Data not found.");
             hidSubmitType.Value = string.Empty;
         }
 

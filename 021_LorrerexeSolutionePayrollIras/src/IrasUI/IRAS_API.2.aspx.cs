@@ -584,7 +584,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             catch (Exception ex)
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, ex.Message);
+                MsgBoxPayroll(Page, MessageIcon.Info, ex.Message);
             }
         }
 
@@ -627,7 +627,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if(_token == null || _token == "")
                 {
                     ResetCorpasCall();
-                    MsgBoxPayroll(Page, MessageIcon.Information, "CorpPass token not found, Please login to CorpPass again.");
+                    MsgBoxPayroll(Page, MessageIcon.Info, "CorpPass token not found, Please login to CorpPass again.");
                     return;
                 }
                     
@@ -702,7 +702,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (i == l_list_result.Count() - 1)
                             {
-                                MsgBoxPayroll(Page, MessageIcon.Information, IRAS_MESSAGE);
+                                MsgBoxPayroll(Page, MessageIcon.Info, IRAS_MESSAGE);
                                 txtUserIC.Focus();
 
                                 this.btnCorPass.Enabled = false;
@@ -727,7 +727,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             catch (Exception ex)
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, ex.Message);
+                MsgBoxPayroll(Page, MessageIcon.Info, ex.Message);
             }
 
             // The report is produced even when the send failed, and Response.End ends the request
@@ -808,7 +808,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (i == l_list_result.Count() - 1)
                             {
-                                MsgBoxPayroll(Page, MessageIcon.Information, IRAS_MESSAGE);
+                                MsgBoxPayroll(Page, MessageIcon.Info, IRAS_MESSAGE);
                                 txtUserIC.Focus();
                                 return;
                             }
@@ -825,7 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             catch (Exception _ex)
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, _ex.Message);
+                MsgBoxPayroll(Page, MessageIcon.Info, _ex.Message);
 
                 this.btnCorPass.Enabled = false;
                 this.btnSubmit.Enabled = false;

@@ -98,7 +98,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         }
                         else
                         {
-                            MsgBoxPayroll(Page, MessageIcon.OK, "API " + SubmitStatus + " successfully.");
+                            MsgBoxPayroll(Page, MessageIcon.Success, "API " + SubmitStatus + " successfully.");
                         }
                     }
                     else
@@ -190,7 +190,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
             }
         }
 
@@ -206,7 +206,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
             }
         }
 
@@ -222,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
             }
         }
 
@@ -238,7 +238,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
             }
         }
 
@@ -254,7 +254,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
             }
         }
 

@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // the database is still closed.
             if (!oAdapter.GetLifeInsurancePremiumsDeductionFromSalaried(ref DbConn, true, item, ref calcFormat))
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, DbConn.ErrMsg);
+                MsgBoxPayroll(Page, MessageIcon.Info, DbConn.ErrMsg);
                 CloseDB();
                 return calcFormat;
             }

@@ -404,7 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (!bResult)
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Information, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Info, DbConn.ErrMsg);
                 }
 
                 CloseDB();
@@ -438,8 +438,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 btnSubmit.Enabled = false;
             }
 
-            JqueryConfirmDialog(MessageIcon.Information, 300);
-            JqueryAlertBox(MessageIcon.Information, "AlertUserToNotAllowed");
+            JqueryConfirmDialog(MessageIcon.Info, 300);
+            JqueryAlertBox(MessageIcon.Info, "AlertUserToNotAllowed");
             JqueryAlertBox(MessageIcon.Warning, "AlertCorpassInfo");
 
             // Only applies when the page is marked production, and only on the first load, so a

@@ -865,7 +865,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if ((DateTime.Now - dt).TotalMinutes > 20)
                     {
                         ResetCorpasCall();
-                        MsgBoxPayroll(Page, MessageIcon.Information, "CorpPass token is expired, Please login to CorpPass again.");
+                        MsgBoxPayroll(Page, MessageIcon.Info, "CorpPass token is expired, Please login to CorpPass again.");
                         return;
                     }
                 }

@@ -89,14 +89,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                     // returning, so the next attempt starts a fresh login instead
                                     // of reusing the same handle.
                                     ResetCorpasCall();
-                                    MsgBoxPayroll(this.Page, MessageIcon.ERROR, "GetApiData Error - " + guid_corpPass_apex_token);
+                                    MsgBoxPayroll(this.Page, MessageIcon.Error, "GetApiData Error - " + guid_corpPass_apex_token);
                                     return;
                                 }
 
                                 if (string.IsNullOrEmpty(corPassToken))
                                 {
                                     ResetCorpasCall();
-                                    MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Corpass Get Token Return Empty Token - " + guid_corpPass_apex_token);
+                                    MsgBoxPayroll(this.Page, MessageIcon.Error, "Corpass Get Token Return Empty Token - " + guid_corpPass_apex_token);
                                     return;
                                 }
                             }
@@ -125,7 +125,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if ((DateTime.Now - dtStart).TotalMinutes > 20)
                         {
                             ResetCorpasCall();
-                            MsgBoxPayroll(this.Page, MessageIcon.WARNING, "CorpPass token is expired, Please login to CorpPass again.");
+                            MsgBoxPayroll(this.Page, MessageIcon.Warning, "CorpPass token is expired, Please login to CorpPass again.");
                             return;
                         }
                     }
@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (i == Item.Count() - 1)
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.ERROR, strMessage);
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, strMessage);
                                 txtUserIC.Focus();
                                 return;
                             }
@@ -181,7 +181,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             catch (Exception ex)
             {
                 Log("btnValidate Process", ex);
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, ex.Message);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, ex.Message);
                 // After any failure, CorpPass and Submit stay disabled so nothing is submitted on
                 // an unvalidated batch.
                 this.btnCorPass.Enabled = false;
@@ -218,7 +218,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // offered again on a later postback.
                 Session["CheckList"] = null;
                 GenerateTextFile(CheckList.ToString(), "IrasCheckingList.txt");
-                MsgBoxPayroll(this.Page, MessageIcon.INFORMATION, "Completed!<br><br>Some of employee(s) missing Appendix " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Completed!<br><br>Some of employee(s) missing Appendix " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
             }
         }
 
@@ -271,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (CheckList != string.Empty)
                     {
                         GenerateTextFile(CheckList.ToString(), "IrasCheckingList.txt");
-                        MsgBoxPayroll(this.Page, MessageIcon.INFORMATION, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
                     }
 
                     // For status "0", submit_api is left as it is and the result messages below
@@ -301,13 +301,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (CheckList != string.Empty)
                         {
                             GenerateTextFile(CheckList.ToString(), "IrasCheckingList.txt");
-                            MsgBoxPayroll(this.Page, MessageIcon.INFORMATION, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
+                            MsgBoxPayroll(this.Page, MessageIcon.Info, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
                         }
                         else
-                            MsgBoxPayroll(this.Page, MessageIcon.SUCCESS, "API " + s + " successfully.");
+                            MsgBoxPayroll(this.Page, MessageIcon.Success, "API " + s + " successfully.");
                     }
                     else
-                        MsgBoxPayroll(this.Page, MessageIcon.WARNING, "Status: " + op + ". Fail. Please check detail errors.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Warning, "Status: " + op + ". Fail. Please check detail errors.");
                 }
 
                 if (s == "V" && op == "200")
@@ -392,7 +392,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, sFileName);
             else
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
         }
 
         protected void liViewIR8S_Click(object sender, EventArgs e)
@@ -405,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, sFileName);
             else
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
         }
 
         protected void liViewA8A_Click(object sender, EventArgs e)
@@ -418,7 +418,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, sFileName);
             else
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
         }
 
         protected void liViewA8B_Click(object sender, EventArgs e)
@@ -431,7 +431,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, sFileName);
             else
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
         }
 
         protected void liViewSupp_Click(object sender, EventArgs e)
@@ -444,7 +444,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, sFileName);
             else
-                MsgBoxPayroll(this.Page, MessageIcon.ERROR, "Data not found.");
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
         }
 
         #endregion

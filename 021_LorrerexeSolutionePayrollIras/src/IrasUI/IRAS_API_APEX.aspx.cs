@@ -377,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // disabled on every request.
                 if (ePayrollToken.SIsWageHIde == "Y")
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "You do not have access to view due to Hide Wage Query.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "You do not have access to view due to Hide Wage Query.");
                     btnGenerate.Enabled = false;
                     btnValidate.Enabled = false;
                     btnSubmit.Enabled = false;
@@ -385,7 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 JqueryConfirmDialog(MessageIcon.Warning, 300);
                 JqueryAlertBox(MessageIcon.Warning, "AlertUserToNotAllowed");
-                JqueryAlertBox(MessageIcon.Information, "AlertCorpassInfo");
+                JqueryAlertBox(MessageIcon.Info, "AlertCorpassInfo");
 
                 if (hidIsProduction.Value == "P")
                 {

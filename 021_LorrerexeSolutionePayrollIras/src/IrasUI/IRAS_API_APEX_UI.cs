@@ -537,7 +537,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, filename);
             else
-                MsgBoxPayroll(Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
 
             hidSubmitType.Value = string.Empty;
         }

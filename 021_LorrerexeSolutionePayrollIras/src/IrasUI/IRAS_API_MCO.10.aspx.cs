@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (sbdraw.Length > 0)
                 {
                     GenerateTextFile(sbdraw.ToString(), "InvalidData.txt");
-                    this.MsgBoxPayroll(Page, MessageIcon.warning, "IR8A Adjustment duplicate found!");
+                    this.MsgBoxPayroll(Page, MessageIcon.Warning, "IR8A Adjustment duplicate found!");
                     return;
                 }
             }
@@ -477,7 +477,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if ((object)xls != null)
                 ExportToPDF(xls, FileName);
             else
-                this.MsgBoxPayroll(Page, MessageIcon.information, "Data not found.");
+                this.MsgBoxPayroll(Page, MessageIcon.Info, "Data not found.");
 
             hidSubmitType.Value = string.Empty;
         }

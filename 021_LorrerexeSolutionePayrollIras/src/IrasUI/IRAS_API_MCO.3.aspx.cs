@@ -173,7 +173,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             MsgBoxPayroll(base.Page, MessageIcon.Warning, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
                         }
                         else
-                            MsgBoxPayroll(base.Page, MessageIcon.Confirmation, "API " + text + " successfully.");
+                            MsgBoxPayroll(base.Page, MessageIcon.Info, "API " + text + " successfully.");
                     }
                     else
                         MsgBoxPayroll(base.Page, MessageIcon.Info, "Status: " + status + ". Fail. Please check detail errors.");
@@ -261,7 +261,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, name);
             else
-                MsgBoxPayroll(base.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(base.Page, MessageIcon.Info, "Data not found.");
         }
 
         protected void liViewIR8S_Click(object sender, EventArgs e)
@@ -273,7 +273,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, name);
             else
-                MsgBoxPayroll(base.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(base.Page, MessageIcon.Info, "Data not found.");
         }
 
         protected void liViewA8A_Click(object sender, EventArgs e)
@@ -285,7 +285,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, name);
             else
-                MsgBoxPayroll(base.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(base.Page, MessageIcon.Info, "Data not found.");
         }
 
         protected void liViewA8B_Click(object sender, EventArgs e)
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, name);
             else
-                MsgBoxPayroll(base.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(base.Page, MessageIcon.Info, "Data not found.");
         }
 
         protected void liViewSupp_Click(object sender, EventArgs e)
@@ -309,7 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (xls != null)
                 ExportToPDF(xls, name);
             else
-                MsgBoxPayroll(base.Page, MessageIcon.Information, "Data not found.");
+                MsgBoxPayroll(base.Page, MessageIcon.Info, "Data not found.");
         }
 
         private string GetExcessFile()

@@ -453,7 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // submit. This check runs on every request, after the other setup.
             if (this.ePayrollToken.SIsWageHIde == "Y")
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, "You do not have access to view due to Hide Wage Query.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "You do not have access to view due to Hide Wage Query.");
                 this.btnGenerate.Enabled = false;
                 this.btnValidate.Enabled = false;
                 this.btnSubmit.Enabled = false;
@@ -462,7 +462,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // register JQuery
             JqueryConfirmDialog(MessageIcon.Warning, 300);
             JqueryAlertBox(MessageIcon.Warning, "AlertUserToNotAllowed");
-            JqueryAlertBox(MessageIcon.Information, "AlertCorpassInfo");
+            JqueryAlertBox(MessageIcon.Info, "AlertCorpassInfo");
 
             // The cut-off compares dates only, because the time is dropped by formatting then
             // re-parsing. For tax year 2024, submit stays disabled through 5 January 2024 and is

@@ -204,7 +204,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         formsAdapter = new FormsAdapter();
                         if (!formsAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                            MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                             CloseDB();
                             return;
                         }
@@ -216,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         formsAdapter = new FormsAdapter();
                         if (!formsAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", EMP_NO, "", ""))
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                            MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                             CloseDB();
                             return;
                         }
@@ -347,7 +347,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         lblTaxPartially.Attributes.Add("style", "display:block");
                         txtAmtBorne.Attributes.Add("style", "display:block");
-                        MsgBoxPayroll(this.Page, MessageIcon.Err, "Amount of employment income for which tax borne by employer canot be blank or zero.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, "Amount of employment income for which tax borne by employer canot be blank or zero.");
                         return;
                     }
                 }
@@ -358,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         lblTaxPartially.Attributes.Add("style", "display:block");
                         txtAmtBorne.Attributes.Add("style", "display:block");
-                        MsgBoxPayroll(this.Page, MessageIcon.Warn, "Fixed Amount of income tax liability for which tax borne by employee canot be blank or zero.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Warning, "Fixed Amount of income tax liability for which tax borne by employee canot be blank or zero.");
                         return;
                     }
                 }
@@ -480,7 +480,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!formsAdapter.IRDX8A_Update(ref DbConn, source, dicWhere, false, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, SESSION_REVISION))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
                         return;
                     }
@@ -512,7 +512,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (!RPT.GetAppendixParameter(ref DbConn, true, item, ref errMsg))
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Err, errMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, errMsg);
                                 return;
                             }
 
@@ -540,7 +540,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (!formsAdapter.UpdateTable(ref DbConn, true, "IR8A_ADJ", hdrVariance, wherePair, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, SESSION_REVISION))
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                                 DbConn.TransRollback();
                                 CloseDB();
                                 return;
@@ -574,7 +574,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!formsAdapter.IRDX8A_Insert(ref DbConn, source, null, true, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, SESSION_REVISION))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         DbConn.TransRollback();
                         CloseDB();
                         return;
@@ -615,7 +615,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                         if (!RPT.GetAppendixParameter(ref DbConn, true, item, ref errMsg))
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Err, errMsg);
+                            MsgBoxPayroll(this.Page, MessageIcon.Error, errMsg);
                             return;
                         }
 
@@ -647,7 +647,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (!formsAdapter.InsertTable(ref DbConn, true, "IR8A_ADJ", hdrVariance, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, SESSION_REVISION))
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                                 DbConn.TransRollback();
                                 CloseDB();
                                 return;
@@ -679,7 +679,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             if (!formsAdapter.UpdateTable(ref DbConn, true, "IR8A_ADJ", hdrVariance, wherePair, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, SESSION_REVISION))
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                                 DbConn.TransRollback();
                                 CloseDB();
                                 return;
@@ -712,13 +712,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             }
                             else
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.SAVERECORD_SUCCESS);
+                                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                             }
                             isRevised = true;
                         }
                         catch (Exception ex)
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Err, "Something wrong with saving record : " + ex.Message);
+                            MsgBoxPayroll(this.Page, MessageIcon.Error, "Something wrong with saving record : " + ex.Message);
                             CloseDB();
                             return;
                         }
@@ -731,7 +731,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (hasAmendment)
                     MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
                 else if (!isRevised)
-                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.SAVERECORD_SUCCESS);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
 
                 TabPanel1_DataBind();
                 CloseDB();
@@ -754,7 +754,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             catch (Exception ex)
             {
                 Log("IRAS_AdditionalRec : Save button click error details -" + ex.Message);
-                MsgBoxPayroll(this.Page, MessageIcon.Err, "Something wrong with saving record : " + ex.Message);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Something wrong with saving record : " + ex.Message);
                 CloseDB();
             }
         }
@@ -777,12 +777,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!formsAdapter.IRDX8A_Delete(ref DbConn, whereParam, false))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                 CloseDB();
                 return;
             }
 
-            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.DELETE_SUCCESS);
+            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             TabPanel1_DataBind();
 
             Lorrerex.eSolution.ePayroll.BO.Audit obj = new Lorrerex.eSolution.ePayroll.BO.Audit();
@@ -820,7 +820,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 FormsAdapter formsAdapter = new FormsAdapter();
                 if (!formsAdapter.GetAllEmployee(ref DbConn, false, item, ref dt))
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Err, DbConn.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                     return;
                 }
             }
@@ -858,7 +858,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             DataTable dt = new DataTable();
             if (!formsAdapter.GetAllEmployee(ref DbConn, false, item, ref dt))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Err, DbConn.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                 return;
             }
 
@@ -878,7 +878,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Year = sPeriod.Substring(0, 4).Trim();
                 if (!formsAdapter.IRDX8A_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), Year, "", "", "1", SESSION_BATCH, item.sCompanyCode, SESSION_REVISION))
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Err, formsAdapter.ErrMsg);
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                     CloseDB();
                     return;
                 }

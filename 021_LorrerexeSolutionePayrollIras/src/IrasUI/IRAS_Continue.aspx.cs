@@ -717,11 +717,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 // A non-empty result lists what was generated and is appended to
                                 // the success text.
                                 errMsg = "Generated "  + errMsg;
-                                MsgBoxPayroll(Page, MessageIcon.Information, "Save Successfully." + errMsg);
+                                MsgBoxPayroll(Page, MessageIcon.Info, "Save Successfully." + errMsg);
                             }
                             else
                             {
-                                MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccessful);
+                                MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
                             }
                             
                         }
@@ -748,9 +748,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // isInsertFailed is never set in this method, so the success message shows
                 // whenever the flow reaches here.
                 if (isInserted)
-                    MsgBoxPayroll(Page, MessageIcon.Information, "Save Successfully.<br>System will auto generate IR8A Amendment.");
+                    MsgBoxPayroll(Page, MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
                 else if (!isInsertFailed)
-                    MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccessful);
+                    MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
 
                 CloseDB();
                 btnSave.CommandArgument = "Edit";
@@ -791,7 +791,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 return;
             }
 
-            MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccessful);
+            MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Delete);
 
             // The audit is written after the rebind; the deleted values are not captured, only the
             // description.

@@ -42,7 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if ((PayrollSession.CompanyRegistrationNumber == string.Empty))
                     {
-                        base.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.Clip, JQueryUIEffectHide.Clip, "IRAS_UENSetup.aspx");
+                        base.JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.clip, JQueryUIEffectHide.clip, "IRAS_UENSetup.aspx");
                         return;
                     }
                 }
@@ -296,7 +296,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, DbConn.ErrMsg);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
             }
             // Selection boxes are cleared after every rebind so no stale ticks carry into the next
             // reset.
@@ -382,7 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                         if (!result)
                         {
-                            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, DbConn.ErrMsg);
+                            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                         }
 
                         // The audit records the resignation date under TERMINATION_DATE, the name
@@ -406,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         bool result = adapter.UpdateTable(ref DbConn, true, "IRAS_HIRED", parameters, where);
                         if (!result)
                         {
-                            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, DbConn.ErrMsg);
+                            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                         }
 
                         parameters["TERMINATION_DATE"] = parameters["RESIGNATION_DATE"];
@@ -430,11 +430,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 DbConn.TransCommit();
                 BindEmployee();
                 CloseDB();
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.UpdatedSuccessfully);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Update);
             }
             catch (Exception ex)
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, ex.Message);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, ex.Message);
             }
         }
 
@@ -496,7 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     bool result = adapter.DeleteTable(ref DbConn, true, "IRAS_HIRED", parameters);
                     if (!result)
                     {
-                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, DbConn.ErrMsg);
+                        base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
                     }
 
                     Lorrerex.eSolution.ePayroll.BO.Audit audit = new Lorrerex.eSolution.ePayroll.BO.Audit();
@@ -515,7 +515,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             DbConn.TransCommit();
             BindEmployee();
             CloseDB();
-            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, "Data is reset to current Hired Date / Resignation date.");
+            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Data is reset to current Hired Date / Resignation date.");
             chkCheckAll.Checked = false;
         }
 
@@ -589,7 +589,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!result)
             {
-                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Exclamation, DbConn.ErrMsg);
+                base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, DbConn.ErrMsg);
             }
 
             parameters["TERMINATION_DATE"] = parameters["RESIGNATION_DATE"];
@@ -605,7 +605,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             DbConn.TransCommit();
             BindEmployee();
             CloseDB();
-            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.UpdatedSuccessfully);
+            base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Update);
         }
     }
 }

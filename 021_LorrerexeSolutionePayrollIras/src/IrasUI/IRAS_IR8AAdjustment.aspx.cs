@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     formsAdapter = new FormsAdapter();
                     if (!formsAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
                         return;
                     }
@@ -438,7 +438,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     //check duplicate
                     if (!EMSglobal.CheckHasRecord(ref DbConn, false, ref boolean, "IR8A_ADJ", "BATCH_IND", "EMPCODE", "IRYEAR", "TYPE", "COMPANYCODE", ddlBatchIndicator.SelectedValue, ddlEmployee.SelectedValue, item.sYear, ddlIRASYear.SelectedValue, item.sCompanyCode))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, DbConn.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                         return;
                     }
                     if (boolean)
@@ -502,11 +502,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!formsAdapter.UpdateTable(ref DbConn, false, "IR8A_ADJ", dictInsert, dictUpdateCriteria, COMPANYCODE, item.sYear, ddlEmployee.SelectedValue, ddlBatchIndicator.SelectedValue, item.iRevision))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
                         return;
                     }
-                    MsgBoxPayroll(this.Page, MessageIcon.Confirmation, MsgBoxMessageType.ProcessSuccess);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Update);
 
                     //Audit Trails
 
@@ -523,7 +523,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (!formsAdapter.InsertTable(ref DbConn, false, "IR8A_ADJ", dictInsert, COMPANYCODE, item.sYear, ddlEmployee.SelectedValue, ddlBatchIndicator.SelectedValue, item.iRevision))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
                         return;
                     }
@@ -537,16 +537,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (!string.IsNullOrEmpty(strGenerate))
                         {
                             strGenerate =  "Generated " + strGenerate;
-                            MsgBoxPayroll(this.Page, MessageIcon.Confirmation, "Save Successfully." + strGenerate);
+                            MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully." + strGenerate);
                         }
                         else
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Confirmation, MsgBoxMessageType.SaveSuccess);
+                            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                         }
                     }
                     else
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Confirmation, MsgBoxMessageType.SaveSuccess);
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                     }
 
 
@@ -612,11 +612,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             Lorrerex.eSolution.ePayroll.Adapters.AuditAdapter auditAdapter = new Lorrerex.eSolution.ePayroll.Adapters.AuditAdapter(item.sUserID, item.sPeriod, item.sCycle, ddlEmployee.SelectedValue.Trim());
             if (!formsAdapter.DeleteTable(ref DbConn, false, "IR8A_ADJ", dictDeleteCriteria))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                 CloseDB();
                 return;
             }
-            MsgBoxPayroll(this.Page, MessageIcon.Confirmation, MsgBoxMessageType.DeleteSuccess);
+            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             TabPanel7_DataBind(1);
             //Audit Trails
             Lorrerex.eSolution.ePayroll.BO.Audit auditinsert = new Lorrerex.eSolution.ePayroll.BO.Audit();
@@ -786,7 +786,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             DataTable dtEmployee = new DataTable();
             if (!formsAdapter.GetAllEmployee(ref DbConn, false, item, ref dtEmployee))
             {
-                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Stop, DbConn.ErrMsg);
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
             }
             else
             {
@@ -985,7 +985,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!formsAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
             }
             else
             {
@@ -1059,7 +1059,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             formsAdapter = new FormsAdapter();
             if (!formsAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                 CloseDB();
                 return;
             }
@@ -1096,7 +1096,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!DbConn.FillTable(strSql, false, ref dt))
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Stop, DbConn.ErrMsg);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                 return;
             }
             try
@@ -1126,7 +1126,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     //check duplicate
                     if (!EMSglobal.CheckHasRecord(ref DbConn, false, ref boolean, "IR8A_ADJ", "BATCH_IND", "EMPCODE", "IRYEAR", "TYPE", "COMPANYCODE", "REVISION", ddlBatchIndicator.SelectedValue, EmpCode, item.sYear, ddlIRASYear.SelectedValue, item.sCompanyCode, item.iRevision.ToString()))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, DbConn.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                         return;
                     }
                     if (boolean)
@@ -1175,7 +1175,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!formsAdapter.InsertTable(ref DbConn, false, "IR8A_ADJ", dictInsert, COMPANYCODE, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, item.iRevision))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Stop, formsAdapter.ErrMsg);
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
                         return;
                     }
@@ -1184,13 +1184,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 }
 
-                MsgBoxPayroll(this.Page, MessageIcon.Confirmation, "Done");
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Done");
                 Session["ir8a_adjustment_type"] = "A";
                 Response.Redirect(String.Format("FormIndex.aspx?param=ADJ&Ir8aMain=Y"));
             }
             catch (System.Exception exc)
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Stop, exc.Message);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, exc.Message);
             }
             CloseDB();
 

@@ -471,7 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         CloseDB();
                         return;
                     }
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Update);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Update);
 
                     //Audit Trail
 
@@ -501,11 +501,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (!string.IsNullOrEmpty(recordType))
                             {
                                 recordType = "Generated " + recordType;
-                                MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully." + recordType);
+                                MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully." + recordType);
                             }
                             else
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Save);
+                                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                             }
                         }
                         catch (Exception ex)
@@ -517,7 +517,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     else
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Save);
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                     }
 
                     //Audit Trail
@@ -572,7 +572,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             else
             {
 
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.Delete);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
                 TabPanel7_DataBind(1);
 
                 //Audit Trail
@@ -1050,7 +1050,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         return;
                     }
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "Done");
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Done");
 
                 HttpContext.Current.Session["ir8a_adjustment_type"] = "A";
                 Response.Redirect(string.Format("FormIndex.aspx?param=ADJ&Ir8aMain=Y"));

@@ -105,7 +105,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (dtDocDetails == null || dtDocDetails.Rows.Count == 0)
             {
-                MsgBoxPayroll(Page, MessageIcon.NotFound, "Cannot get details from this ID");              
+                MsgBoxPayroll(Page, MessageIcon.Info, "Cannot get details from this ID");              
                 return null;
             }
 
@@ -155,7 +155,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (apiResObj == null || apiResObj.data == null)
                 {                   
-                    MsgBoxPayroll(Page, MessageIcon.NotFound, "Cannot get acknowledgement code from this ID");
+                    MsgBoxPayroll(Page, MessageIcon.Info, "Cannot get acknowledgement code from this ID");
 
                     return null;
                 }

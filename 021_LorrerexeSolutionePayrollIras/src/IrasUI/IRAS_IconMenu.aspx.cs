@@ -249,13 +249,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (PayrollSession.IsMcoVersion == "1")
                         {
                             if (Convert.ToInt32(Lorrerex.WebUtil.LoginSession.Year) < 2017)
-                            this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500, true);
+                            this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Please complete the IRAS Setting for company : " + PayrollSession.sCompanyCode, 500, true);
                             else 
-                            this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500, true);
+                            this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Please complete the IRAS Setting for Company Registration Number : " + PayrollSession.CompanyRegistrationNumber, 500, true);
 
                         }
                         else
-                            this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Please complete the IRAS Setting.", 400, true);
+                            this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Please complete the IRAS Setting.", 400, true);
                         this.CloseDB();
                     }
 
@@ -270,7 +270,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // passes the check, until loadAll clears it.
                         if (Session["hidInvalid"] != null)
                         {
-                            this.MsgBoxPayroll(this.Page, MessageIcon.Information, (string)Session["hidInvalid"]);
+                            this.MsgBoxPayroll(this.Page, MessageIcon.Info, (string)Session["hidInvalid"]);
                         }
                     }
 
@@ -324,7 +324,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // Also stored in a hidden field so client script can read the message.
                 hidIsValid.Value = "Invalid Tax Line mapping found in Allowance-Deduction Table. Tax Line:" + sIsTax;
-                this.MsgBoxPayroll(this.Page, MessageIcon.Information, sInvalidMsg);
+                this.MsgBoxPayroll(this.Page, MessageIcon.Info, sInvalidMsg);
                 this.CloseDB();
                 return;
             }

@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (PayrollSession.CompanyRegistrationNumber == string.Empty)
                     {
                         JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true,
-                                                 JQueryUIEffectShow.Blind, JQueryUIEffectHide.Blind, "IRAS_UENSetup.aspx");
+                                                 JQueryUIEffectShow.blind, JQueryUIEffectHide.blind, "IRAS_UENSetup.aspx");
                         return null;
                     }
                 }
@@ -414,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 throw;
             }
             // The success message appears only when the page validators pass.
-            if (Page.IsValid) MsgBoxPayroll(Page, MessageIcon.Information, "Generate successful.");
+            if (Page.IsValid) MsgBoxPayroll(Page, MessageIcon.Info, "Generate successful.");
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             if (Page.IsValid)
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccessful);
+                MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Save);
             }
         }
 
@@ -516,7 +516,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             if (Page.IsValid)
             {
-                MsgBoxPayroll(Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccessful);
+                MsgBoxPayroll(Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             }
         }
 

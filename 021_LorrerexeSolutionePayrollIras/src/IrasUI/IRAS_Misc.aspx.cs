@@ -605,11 +605,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (!string.IsNullOrEmpty(generatedMessage))
                             {
                                 generatedMessage = "Generated " + generatedMessage;
-                                MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully." + generatedMessage);
+                                MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully." + generatedMessage);
                             }
                             else
                             {
-                                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccess);
+                                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                             }
                             bRevision2Generated = true;
                         }
@@ -627,9 +627,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
 
                 if (bAdjGenerated)
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully.<br>System will auto generate IR8A Amendment.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
                 else if (!bRevision2Generated)
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SaveSuccess);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
 
                 CloseDB();
                 this.btnSave.CommandArgument = "Edit";
@@ -670,7 +670,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 return;
             }
 
-            MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccess);
+            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             TabPanel6_DataBind();
             Audit objAudit = new Audit();
             objAudit.NewValue = "";

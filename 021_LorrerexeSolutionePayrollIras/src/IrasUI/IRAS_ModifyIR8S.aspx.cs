@@ -404,7 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (rdoSelect.SelectedValue == "D")
                 {
                     UpdateData8S();
-                    MsgBoxPayroll(this.Page, MessageIcon.OK, MsgBoxMessageType.Save);
+                    MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
                 }
                 else
                 {
@@ -418,7 +418,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (Page.IsValid)
                     {
                         SaveIRRefund();
-                        MsgBoxPayroll(this.Page, MessageIcon.OK, MsgBoxMessageType.Addition);
+                        MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
                     }
                 }
 
@@ -495,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 GetIR8S();
                 GetIRRefundRecord();
-                MsgBoxPayroll(this.Page, MessageIcon.OK, MsgBoxMessageType.RecordDeleted);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Delete);
             }
             catch (Exception ex)
             {

@@ -346,7 +346,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         return;
                     }
 
-                    MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, PayrollBasePage.MsgBoxMessageType.Process);
+                    MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, PayrollBasePage.MsgBoxMessageType.Update);
 
                     //new audit
 
@@ -473,11 +473,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (!string.IsNullOrEmpty(msg))
                             {
                                 msg = "Generated " + msg;
-                                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, "Save Successfully." + msg);
+                                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, "Save Successfully." + msg);
                             }
                             else
                             {
-                                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, PayrollBasePage.MsgBoxMessageType.Nochange);
+                                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, PayrollBasePage.MsgBoxMessageType.Nochange);
                             }
                             IsGenerateRevision = true;
                         }
@@ -492,9 +492,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // Message precedence: the amendment notice wins, then a revision result
                     // already shown above; otherwise "no change" is shown.
                     if (IsGenerateAmendment)
-                        MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, "Save Successfully." + "<br>" + "System will auto generate IR8A Amendment.");
+                        MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, "Save Successfully." + "<br>" + "System will auto generate IR8A Amendment.");
                     else if (!IsGenerateRevision)
-                        MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, PayrollBasePage.MsgBoxMessageType.Nochange);
+                        MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, PayrollBasePage.MsgBoxMessageType.Nochange);
                     TabPanel5_DataBind();
                 }
                 // Storing the selected employee in all three session keys makes the next load
@@ -548,7 +548,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Information, PayrollBasePage.MsgBoxMessageType.Delete);
+                MsgBoxPayroll(Page, PayrollBasePage.MessageIcon.Info, PayrollBasePage.MsgBoxMessageType.Delete);
                 TabPanel5_DataBind();
                 Audit objLog = new Audit();
 

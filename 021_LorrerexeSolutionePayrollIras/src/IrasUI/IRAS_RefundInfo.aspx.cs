@@ -233,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     SaveIRRefund();
 
-                    MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.SaveUpdate);
+                    MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
                 }
 
                 DbConn.TransCommit();
@@ -272,7 +272,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             try
             {
                 GetIRRefundRecord();
-                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Information, EPayrollBasePage.MsgBoxMessageType.Deleted);
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Delete);
             }
             catch (Exception ex)
             {

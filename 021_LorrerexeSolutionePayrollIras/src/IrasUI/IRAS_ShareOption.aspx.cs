@@ -510,7 +510,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 if (item.sEmpNo == string.Empty)
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "There is no Employee.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "There is no Employee.");
                     return;
                 }
 
@@ -549,7 +549,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 if (item.sEmpNo == string.Empty)
                 {
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "There is no Employee.");
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "There is no Employee.");
                     return;
                 }
 
@@ -657,7 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 InsertAuditTrail(oAudit, AuditTrail);
 
                 GridDataBind();
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccess);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
                 CloseDB();
             }
         }
@@ -677,7 +677,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             if (isValid == false)
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Exclamation, "There is no data being selected for deletion.");
+                MsgBoxPayroll(this.Page, MessageIcon.Warning, "There is no data being selected for deletion.");
                 return false;
             }
             return true;
@@ -865,7 +865,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (!string.IsNullOrEmpty(DbConn.ErrMsg) && DbConn.ErrMsg.Trim() != "")
                                 MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                             else
-                                MsgBoxPayroll(this.Page, MessageIcon.Exclamation, sErrorMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Warning, sErrorMsg);
                             return;
                         }
                     }
@@ -879,7 +879,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (!string.IsNullOrEmpty(DbConn.ErrMsg) && DbConn.ErrMsg.Trim() != "")
                                 MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
                             else
-                                MsgBoxPayroll(this.Page, MessageIcon.Exclamation, sErrorMsg);
+                                MsgBoxPayroll(this.Page, MessageIcon.Warning, sErrorMsg);
                             return;
                         }
                     }
@@ -931,9 +931,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     GridDataBind();
                     if (Session["TempAPPD8B"] != null) UpdateChangedData();
                     if (IsGenIdj)
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, rdoSelect.SelectedItem.Text + " has been saved successfully." + "<br>IR8A Amendment also generated.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, rdoSelect.SelectedItem.Text + " has been saved successfully." + "<br>IR8A Amendment also generated.");
                     else
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, rdoSelect.SelectedItem.Text + " has been saved successfully.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, rdoSelect.SelectedItem.Text + " has been saved successfully.");
                     CloseDB();
                 }
             }
@@ -972,7 +972,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             oAudit.TableName = item.sTableName;
             InsertAuditTrail(oAudit, AuditTrail);
             GridDataBind();
-            MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccess);
+            MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             CloseDB();
         }
         protected void btnCancel_Click(object sender, EventArgs e)
@@ -1149,7 +1149,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     if (!pass)
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Exclamation, "Please Fill the blank record in 'Employee Stock Option' Grid.");
+                        MsgBoxPayroll(this.Page, MessageIcon.Warning, "Please Fill the blank record in 'Employee Stock Option' Grid.");
                         return pass;
                     }
                 }

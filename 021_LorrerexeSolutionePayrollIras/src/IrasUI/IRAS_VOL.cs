@@ -183,7 +183,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         JQueryDialogAppendIFrame(
                         "",
-                        "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.Explode, JQueryUIEffectHide.Explode,
+                        "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.explode, JQueryUIEffectHide.explode,
                         "IRAS_UENSetup.aspx");
                         return null;
                     }

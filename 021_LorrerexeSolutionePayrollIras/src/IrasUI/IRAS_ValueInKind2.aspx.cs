@@ -775,11 +775,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (!string.IsNullOrEmpty(sIRMessage))
                     {
                         sIRMessage = @"Generated " + sIRMessage;
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully." + sIRMessage);
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully." + sIRMessage);
                     }
                     else
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SAVE_OK);
+                        MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
                     }
                     isNothingToUpdate = false;
                 }
@@ -794,8 +794,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             if (Page.IsValid)
             {
-                if (isSendForProcessing) MsgBoxPayroll(this.Page, MessageIcon.Information, "Save Successfully.<br>System will auto generate IR8A Amendment.");
-                else if (!isNothingToUpdate) MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.SAVE_OK);
+                if (isSendForProcessing) MsgBoxPayroll(this.Page, MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
+                else if (!isNothingToUpdate) MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Save);
             }
             base.CloseDB();
             btnSave.CommandArgument = "Edit";
@@ -853,7 +853,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             TabPanel2_DataBind();
             base.CloseDB();
 
-            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DELETE_OK);
+            if (Page.IsValid) MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
         }
 
         protected void btnCancel_Click(object sender, EventArgs e)

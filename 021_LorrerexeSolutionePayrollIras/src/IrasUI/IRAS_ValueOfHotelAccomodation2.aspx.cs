@@ -812,7 +812,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     else
                     {
-                            MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.SaveSucceed);
+                            MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
                     }
 
                         // Stops the generic success message at the end from showing a second time.
@@ -843,7 +843,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (isGenNewAdjAmndt)
                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "Save Successfully.<br>System will auto generate IR8A Amendment.");
             else if (!isAddedNowAndRRevise)
-                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.SaveSucceed);
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, EPayrollBasePage.MsgBoxMessageType.Save);
 
 
             CloseDB();
@@ -883,7 +883,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, MsgBoxMessageType.DeleteSucceed);
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, MsgBoxMessageType.Delete);
                 TabPanel3_DataBind();
 
                 Audit audit = new Audit();

@@ -189,13 +189,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             Response.End();
                         }
                         else{
-                            this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Data not found.");
+                            this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Data not found.");
                             return;
                         }
 
                     else
                     {
-                        this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Data not found.");
+                        this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Data not found.");
                             return;
                     }
                 }
@@ -476,13 +476,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                     }
                                     else
                                     {
-                                        this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Data not found.");
+                                        this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Data not found.");
                                         return;
                                     }
                                     
                                 else
                                 {
-                                    this.MsgBoxPayroll(this.Page, MessageIcon.Information, "Data not found.");
+                                    this.MsgBoxPayroll(this.Page, MessageIcon.Info, "Data not found.");
                                     return;
                                 }
                             }
@@ -807,7 +807,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    this.MsgBoxPayroll(this.Page, MessageIcon.Stop, "Data not found.");
+                    this.MsgBoxPayroll(this.Page, MessageIcon.Error, "Data not found.");
                 }
             }
         }

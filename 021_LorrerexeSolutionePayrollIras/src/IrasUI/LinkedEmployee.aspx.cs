@@ -470,7 +470,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // Cleared so that Add New starts from a fresh table instead of the rows loaded
                 // before the delete.
                 ViewState["vEmpmerge"] = null;
-                MsgBoxPayroll(this.Page, MessageIcon.Information, MsgBoxMessageType.DeleteSuccess);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             }
 
         }
@@ -552,7 +552,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // The count is the number of detected rows, taken from dt before
                     // GetEmpMergeRecord refills it.
-                    MsgBoxPayroll(this.Page, MessageIcon.Information, "Link process done.\\nNumber of record(s) linked: " + dt.Rows.Count.ToString(), 430, false);
+                    MsgBoxPayroll(this.Page, MessageIcon.Info, "Link process done.\\nNumber of record(s) linked: " + dt.Rows.Count.ToString(), 430, false);
                 }
 
             }
@@ -603,7 +603,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (SaveGrid())
             {
-                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.SaveSuccess);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
             }
 
             GetEmpMergeRecord();

@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // one the setup dialog opens and the page stops loading.
                     if (PayrollSession.CompanyRegistrationNumber == string.Empty)
                     {
-                        JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.Scale, JQueryUIEffectHide.Scale, "IRAS_UENSetup.aspx");
+                        JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.scale, JQueryUIEffectHide.scale, "IRAS_UENSetup.aspx");
                         return;
                     }
                 }
@@ -177,7 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 DataTable dt = new DataTable();
                 if (!adapter.LoadCompanyByUEN(ref DbConn, false, ref dt, PayrollSession.CompanyRegistrationNumber))
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Information, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Info, DbConn.ErrMsg);
                     this.CloseDB();
                     return;
                 }
@@ -241,7 +241,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
             this.CloseDB();
-            MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.SavedSuccessfully);
+            MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
         }
 
         protected string GetRemoveEmployeeByQuery()

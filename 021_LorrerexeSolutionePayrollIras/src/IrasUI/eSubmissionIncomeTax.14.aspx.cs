@@ -291,7 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 // The warning names the missing record types and points the user to the checking
                 // list file.
-                MsgBoxPayroll(this.Page, MessageIcon.Critical, "Missing " + IsHasCheckingReport + " record.<br>Please check IrasCheckingList.txt for details.", 530, false);
+                MsgBoxPayroll(this.Page, MessageIcon.Error, "Missing " + IsHasCheckingReport + " record.<br>Please check IrasCheckingList.txt for details.", 530, false);
             }
             // This is cleared so the same warning does not appear again on the next postback.
             Session["IsHasCheckingReport"] = null;

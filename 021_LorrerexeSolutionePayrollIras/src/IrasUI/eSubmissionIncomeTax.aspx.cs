@@ -225,7 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (!bResult)
             {
-                MsgBoxPayroll(Page, MessageIcon.error, DbConn.ErrMsg);
+                MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
             }
 
             oComClient = null;
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // them.
             if (ePayrollToken.SIsWageHIde == "Y")
             {
-                MsgBoxPayroll(Page, MessageIcon.warning, "You do not have access to view " +
+                MsgBoxPayroll(Page, MessageIcon.Warning, "You do not have access to view " +
                      "due to Hide Wage Query.");
 
                 btnGenerate.Enabled = false;
@@ -335,7 +335,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 btnGenerate.Enabled = false;
 
-                MsgBoxPayroll(Page, MessageIcon.error, "Payroll data changes detected, Please kindly complete to Process Income Data.", 600, false);
+                MsgBoxPayroll(Page, MessageIcon.Error, "Payroll data changes detected, Please kindly complete to Process Income Data.", 600, false);
             }
             else
             {
@@ -344,7 +344,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     btnGenerate.Enabled = false;
 
-                    MsgBoxPayroll(Page, MessageIcon.error, "Some of the selected employees haven't process yet.\r\n" +
+                    MsgBoxPayroll(Page, MessageIcon.Error, "Some of the selected employees haven't process yet.\r\n" +
                          "Please kindly complete to Process Income Data.", 500, false);
                 }
             }

@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Succeed = adt.GetIr8ALine_D_AllownaceOnly(ref DbConn, true, item, ref tc);
                 if (!Succeed)
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
@@ -91,7 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Succeed = adt.GetIr8ALine_D_AllownaceOnly(ref DbConn, true, item, ref tc);
                 if (!Succeed)
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
@@ -106,7 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Succeed = cda.GetIr21CountOnly(ref DbConn, false, item, ref irasCount);
                 if (!Succeed)
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return null;
                 }
@@ -398,7 +398,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    MsgBoxPayroll(Page, MessageIcon.Stop, ex.Message);
+                    MsgBoxPayroll(Page, MessageIcon.Error, ex.Message);
                     return null;
                 }
             }

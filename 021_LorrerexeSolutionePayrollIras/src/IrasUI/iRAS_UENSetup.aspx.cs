@@ -178,7 +178,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
             if (callingForHR003 != string.Empty)
-                MsgBoxPayroll(this.Page, MessageIcon.Information, "Company Registration Number is not Set.<br>Please set in Company Setup Page accordingly.<br><br><br>" + callingForHR003);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, "Company Registration Number is not Set.<br>Please set in Company Setup Page accordingly.<br><br><br>" + callingForHR003);
         }
 
         protected void ddlUENNo_SelectedIndexChanged(object sender, EventArgs e)

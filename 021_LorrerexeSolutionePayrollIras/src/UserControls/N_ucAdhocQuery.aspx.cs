@@ -246,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
 
                 Session["zero_employee_count_first_tab"] = null;
 
-                MsgBoxPayroll(Page, MessageIcon.Information, "Query Activated.");
+                MsgBoxPayroll(Page, MessageIcon.Info, "Query Activated.");
             }
             else
             {
