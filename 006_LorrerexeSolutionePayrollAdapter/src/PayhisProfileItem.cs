@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     /// to another. Range ends, period bounds and flags are stored exactly as set, so any
     /// consistency between them is the caller's job.
     /// </summary>
-    public class PayhisProfileItem
+    public partial class PayhisProfileItem
     {
 
         #region Private Field

@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     /// periods, pay code, groupings) and the row values (amounts, wages, statutory contributions).
     /// Unset decimal fields read as 0 and unset strings as null.
     /// </summary>
-    public class PayrollProfileItem
+    public partial class PayrollProfileItem
     {
         /// <summary>
         /// Read-only short code of the first group-by level, derived from GB1 on each read.

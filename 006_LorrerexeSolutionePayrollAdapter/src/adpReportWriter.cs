@@ -88,7 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     /// and GroupbyOne-Four, NewPage1-4 and NewPageOne-Four, Group1Descr and Groupby1Desc). Each
     /// member has its own field, and none is kept in step with its partner.
     /// </summary>
-    public class ReportWriterProfileItem
+    public partial class ReportWriterProfileItem
     {
         private int iReportId;
         private int iQueryId;

@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         #endregion
     }
 
-    public class ReportEngine
+    public partial class ReportEngine
     {
         #region "Hide Wage"
 
