@@ -208,5 +208,42 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             ExecuteByParams("UPDATE ALLOWNCE SET TRNNO = @TRNNO WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR",
                 new Dictionary<string, object> { { "TRNNO", obj.TRNNO }, { "ALLOW_CODE", obj.Code }, { "YEAR", GetYear(obj) } }, dbconn);
         }
+        /// <summary>
+        /// Marks the allowance obj.Code of its year as prorated or not (isProRate) with its cross
+        /// rate, after its prorate setup (PPARA_PR) is written or removed.
+        /// </summary>
+        public void UpdateAllowanceFromProrateAllowance(Allowance obj, DbConnect dbconn)
+        {
+            ExecuteByParams("UPDATE ALLOWNCE SET IS_PRORATE = @IS_PRORATE, CROSS_RATE = @CROSS_RATE WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] = @YEAR",
+                new Dictionary<string, object> { { "IS_PRORATE", obj.isProRate }, { "CROSS_RATE", obj.CrossRate.Value }, { "ALLOW_CODE", obj.Code }, { "YEAR", GetYear(obj) } }, dbconn);
+        }
+
+        /// <summary>
+        /// The allowance row (ID, IS_TAX, DESC) of payCode in the latest year of the periods.
+        /// </summary>
+        public DataTable GetAllowancePivotTable(string payCode, List<Period> periodlst, DbConnect dbconn)
+        {
+            Dictionary<string, object> values = new Dictionary<string, object> { { "ALLOW_CODE", payCode } };
+            List<string> names = new List<string>();
+            foreach (Period period in periodlst ?? new List<Period>())
+            {
+                string year = !string.IsNullOrEmpty(period.Year) ? period.Year : ((period.Value ?? string.Empty).Length >= 4 ? period.Value.Substring(0, 4) : string.Empty);
+                if (year == string.Empty || values.ContainsValue(year)) continue;
+                names.Add("@YEAR" + names.Count);
+                values.Add("YEAR" + (names.Count - 1), year);
+            }
+            if (names.Count == 0) return new DataTable();
+            return FillByParams("SELECT TOP 1 ID, ISNULL(IS_TAX, 0) AS IS_TAX, [DESC] FROM ALLOWNCE WHERE ALLOW_CODE = @ALLOW_CODE AND [YEAR] IN (" + string.Join(", ", names) + ") ORDER BY [YEAR] DESC", values, dbconn);
+        }
+
+        /// <summary>
+        /// The description of payCode in the latest year of the periods, or payCode itself when it
+        /// is no allowance.
+        /// </summary>
+        public string GetAllownceDescriptionPivotTable(string payCode, List<Period> periodlst, DbConnect dbconn)
+        {
+            DataTable dt = GetAllowancePivotTable(payCode, periodlst, dbconn);
+            return dt.Rows.Count > 0 ? dt.Rows[0]["DESC"].ToString().Trim() : payCode;
+        }
     }
 }

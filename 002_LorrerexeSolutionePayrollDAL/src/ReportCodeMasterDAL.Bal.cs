@@ -78,5 +78,23 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "CAPTION", Caption}, {dbconn.ParamSyntax + "ID", FreeFieldID} });
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
+        /// <summary>
+        /// The in-use report-writer codes of the code type obj.CODETYPE, in the columns the report
+        /// writer's code list shows (LENGTH is given only for the back-pay groups the BAL adds).
+        /// </summary>
+        public DataTable GetReportCodeFromReportWriter(ReportCodeM obj, DbConnect dbconn)
+        {
+            return FillQuery("SELECT RTRIM(CODE) CODE, RTRIM(DESCRIPTION) DESCRIPTION, RTRIM(HEADER) HEADER, ISUSING, DATATYPE, CAST('' AS NVARCHAR(10)) AS LENGTH, CODETYPE FROM REPORTCODE_M WHERE ISUSING = '1' AND CODETYPE = @CODETYPE ORDER BY HEADER",
+                new Dictionary<string, object>{ {dbconn.ParamSyntax + "CODETYPE", obj.CODETYPE} }, dbconn);
+        }
+
+        /// <summary>
+        /// The in-use report-writer codes of every code type.
+        /// </summary>
+        public DataTable GetAllReportCodeFromReportWriter(ReportCodeM obj, DbConnect dbconn)
+        {
+            return FillQuery("SELECT RTRIM(CODE) CODE, RTRIM(DESCRIPTION) DESCRIPTION, RTRIM(HEADER) HEADER, ISUSING, DATATYPE, CAST('' AS NVARCHAR(10)) AS LENGTH, CODETYPE FROM REPORTCODE_M WHERE ISUSING = '1' ORDER BY CODETYPE, HEADER",
+                new Dictionary<string, object>(), dbconn);
+        }
     }
 }

@@ -434,5 +434,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             Execute("UPDATE REPORTDETAIL SET FIELDVALUE = @FIELDVALUE WHERE ID = @ID", P(dbconn, "FIELDVALUE", FieldValue, "ID", ID), dbconn);
         }
+        /// <summary>
+        /// The column headers of the reports of type reportUtil.ReportType, in field order (the
+        /// header texts of the columns LoadTMSReportHeader names).
+        /// </summary>
+        public DataTable LoadTMSPayrollDistHeader(ReportUtility reportUtil, DbConnect dbconn)
+        {
+            return Fill("SELECT HEADER AS Header FROM ReportDetail WHERE ReportId IN(SELECT ReportId FROM ReportMain WHERE ReportType=@ReportType)\r\nORDER BY FieldId",
+                new Dictionary<string, object> { { dbconn.ParamSyntax + "ReportType", reportUtil.ReportType } }, dbconn);
+        }
     }
 }
