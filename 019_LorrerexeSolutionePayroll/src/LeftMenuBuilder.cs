@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 
 
 using Lorrerex.eSolution.Class;
+using Lorrerex.eSolution.Controls;
 
 
 namespace Lorrerex.eSolution.ePayroll
