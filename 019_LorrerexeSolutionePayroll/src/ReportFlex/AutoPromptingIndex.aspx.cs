@@ -38,13 +38,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Data.Admin;
-using Lorrerex.eSolution.ePayroll.Data.PAY;
-using Lorrerex.eSolution.ePayroll.Data.Rpt;
-using Lorrerex.eSolution.ePayroll.UI;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.ePayroll.Data.Setup;
-using Lorrerex.eSolution.ePayroll.Data;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

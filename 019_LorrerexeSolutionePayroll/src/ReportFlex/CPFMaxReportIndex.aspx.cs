@@ -7,6 +7,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

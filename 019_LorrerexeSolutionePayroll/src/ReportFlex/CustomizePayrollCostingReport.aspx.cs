@@ -28,6 +28,7 @@ using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Summary description for CustomizePayrollCostingReport
     /// </summary>

@@ -19,7 +19,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.DAL;
 using FlexCel.Report;
-using DataUtil;
 using System.Text;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

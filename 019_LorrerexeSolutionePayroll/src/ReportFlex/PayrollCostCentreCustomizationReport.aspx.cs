@@ -13,8 +13,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Commond;
-using eSolution.DataAccess.SCOM.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

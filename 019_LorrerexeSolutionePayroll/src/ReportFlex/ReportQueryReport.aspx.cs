@@ -17,6 +17,8 @@ using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using FlexCel.Core;
 using System.Text;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

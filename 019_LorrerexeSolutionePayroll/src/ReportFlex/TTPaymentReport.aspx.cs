@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
-using Lorrerex.eSolution.ePayroll.ClassLib;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -25,7 +24,6 @@ using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using System.Collections.Generic;
-using Lorrerex.eSolution.ePayroll.AdapterCommon;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

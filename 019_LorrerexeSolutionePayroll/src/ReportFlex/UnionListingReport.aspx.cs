@@ -21,7 +21,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

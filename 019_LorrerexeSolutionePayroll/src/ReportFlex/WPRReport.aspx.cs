@@ -22,6 +22,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WPRReport : EPayrollBasePage
     {
         private User user = new User();

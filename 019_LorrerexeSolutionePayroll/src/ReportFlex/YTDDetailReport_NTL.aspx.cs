@@ -13,7 +13,6 @@ using FlexCel.Render;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.WebService;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;

@@ -10,7 +10,6 @@ using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Common;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia

@@ -24,7 +24,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 
-using Lorrerex.eSolution.Util;
 using Lorrerex.eSolution.ePayroll.DAL;
 
 using Lorrerex.Solution.Shared;
@@ -32,7 +31,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 
-using Lorrerex.Schedule.BO;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;

@@ -16,11 +16,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using Lorrerex.eSolution.ePayroll.ValidityService;
-using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.eSolution.ePayroll.Report;
 
-using Lorrerex.eSolution.ePayroll.PayrollTransService;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;

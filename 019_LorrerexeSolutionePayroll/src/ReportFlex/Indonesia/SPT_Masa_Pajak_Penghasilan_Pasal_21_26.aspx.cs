@@ -17,7 +17,6 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 
 
-using Lorrerex.eSolution.ePayroll.PayRollService;
 using FlexCel.Render;
 using FlexCel.Core;
 using FlexCel.Pdf;

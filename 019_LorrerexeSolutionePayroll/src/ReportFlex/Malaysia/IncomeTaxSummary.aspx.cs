@@ -21,6 +21,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class IncomeTaxSummary : EPayrollBasePage
     {
         public enum ReportFormat

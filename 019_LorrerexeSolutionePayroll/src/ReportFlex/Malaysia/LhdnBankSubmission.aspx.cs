@@ -16,7 +16,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Shared.Log;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.DropDown;
 using Lorrerex.Solution.Shared;
 using FlexCel.Core;
 using FlexCel.Render;

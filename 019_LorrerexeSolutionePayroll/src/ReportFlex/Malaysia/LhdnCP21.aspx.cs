@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.IO;
 using System.Data;
-using DataMF;
 #endregion
 
 #region Lorrerex Namespaces

@@ -19,7 +19,6 @@ using Lorrerex.eSolution.ePayroll.DormeLio.Repository;
 using Lorrerex.eSolution.ePayroll.DormeLio.Service;
 using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
 using Lorrerex.WebUtil;
-using WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 {

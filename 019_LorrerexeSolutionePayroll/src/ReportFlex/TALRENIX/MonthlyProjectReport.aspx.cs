@@ -17,7 +17,6 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.UserControls;
 using System.Data.SqlClient;
 using System.Text;
-using Lorrerex.eSolution.api;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;

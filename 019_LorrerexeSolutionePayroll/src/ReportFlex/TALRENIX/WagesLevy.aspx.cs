@@ -17,11 +17,9 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.DormeLio.DAO;
 using Lorrerex.eSolution.ePayroll.DormeLio.QueryModel;
 using Lorrerex.eSolution.ePayroll.DormeLio.Service;
 using Lorrerex.eSolution.ePayroll.DormeLio.ViewModel;
-using Lorrerex.eSolution.ePayroll.TP;
 using Lorrerex.WebUtil;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
 
