@@ -14,7 +14,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Text;
 
-using Lorrerex.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll;

@@ -32,6 +32,7 @@ using Lorrerex.eSolution.ePayroll.CompanyService;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class QuickEmployeeListingIndex : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region Report Format

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using ePayroll.General;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport
 {

@@ -20,7 +20,6 @@ using System.Data;
 using System.Text;
 using System.ComponentModel;
 
-using Lorrerex.eSolution.ePayroll.AccessControl;
 namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 {
     public partial class DepartmentSummary : EPayrollBasePage

@@ -20,6 +20,7 @@ using CustomDropDown;
 
 namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class TransactionListingReport : EPayrollBasePage
     {
         String speriod = "";

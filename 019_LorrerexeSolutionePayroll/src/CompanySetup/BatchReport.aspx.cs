@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -11,6 +10,8 @@ using FlexCel.Report;
 using FlexCel.Pdf;
 using System.IO;
 using System.Data;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.CompanySetup
 {
     public partial class BatchReport : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage

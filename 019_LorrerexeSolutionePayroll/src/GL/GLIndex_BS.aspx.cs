@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLIndex_BS : EPayrollBasePage
     {
         private Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken;

@@ -10,7 +10,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.Misc;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
-using Lorrerex.eSolution.ePayroll.Beans;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;

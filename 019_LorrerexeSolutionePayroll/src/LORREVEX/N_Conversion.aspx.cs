@@ -20,7 +20,6 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.eSolution.ePayroll.CodeService;
     using Lorrerex.eSolution.ePayroll.EmployeeService;
-    using Lorrerex.eSolution.ePayroll.Utilities;
     using System.Xml.Serialization;
     using System.ComponentModel;
     using Lorrerex.eSolution.ePayroll.Adapter;

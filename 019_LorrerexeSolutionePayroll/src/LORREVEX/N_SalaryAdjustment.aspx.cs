@@ -8,7 +8,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
-using ePayrollHelper;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

@@ -32,9 +32,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using System.IO;
     using System.Data.SqlClient;
     using ICSharpCode.SharpZipLib.Zip;
-    using Microsoft.SqlServer.Management.Smo;
-    using Microsoft.SqlServer.Management.Common;
-    using Microsoft.SqlServer.Management.Smo.Agent;
     using System.Globalization;
 
     /// <summary>

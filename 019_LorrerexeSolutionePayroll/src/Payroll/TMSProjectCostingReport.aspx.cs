@@ -21,8 +21,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using FlexCel.Report;
     using Lorrerex.eSolution.ePayroll.Core;
     using Lorrerex.WebUtil;
-    using Lorrerex.ePayrollControls;
-    using Lorrerex.eSolution.ePayroll.Related;
     using Lorrerex.eSolution.ePayroll.TMSProjectCostingService;
 
     public partial class TMSProjectCostingReport : EPayrollBasePage

@@ -14,7 +14,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.PayrollCore.BusinessLogic;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.CompanyCountryLockService;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 public class lockperiod : EPayrollBasePage
 {
    CompanyCountryLockBALClient companycountrylockBAL;

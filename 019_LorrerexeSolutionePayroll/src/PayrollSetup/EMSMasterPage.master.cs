@@ -1,7 +1,6 @@
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     using Adapter;
-    using eSolution.ePayroll.Common;
     using System;
     using System.Configuration;
     using System.Data;
@@ -12,9 +11,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
     using System.Web.UI.WebControls;
     using Lorrerex.Data;
     using Lorrerex.DbUtil;
-    using Lorrerex.eSolution.ePayroll.CustomMsg;
-    using Lorrerex.eSolution.WorkingFlow;
-    using Lorrerex.SendMail;
     using Lorrerex.Solution.Shared;
 
     public class EMSMasterPage : System.Web.UI.MasterPage

@@ -18,6 +18,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_EMS : System.Web.UI.MasterPage
     {
         public event EventHandler MasterNewButton_Click;

@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_PAYITEM : System.Web.UI.MasterPage
     {
         private bool m_NoRecordFound;

@@ -17,6 +17,7 @@ using FlexCel.Report;
 using Lorrerex.WebUtil;
 using System.Text;
 using Lorrerex.DataUtil;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Query
 {

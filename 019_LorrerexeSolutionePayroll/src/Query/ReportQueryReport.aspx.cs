@@ -25,6 +25,8 @@ using FlexCel.AspNet;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Pdf;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 
 

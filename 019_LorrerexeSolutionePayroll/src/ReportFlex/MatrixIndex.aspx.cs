@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using ePayrollDropDown;
 using System.Text;
 using System.IO;
 
@@ -27,8 +26,6 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using FlexCel.Render;
 
-using eSolution.EPayroll.PayrollReporting;
-using ePayroll.ReportFlex;
 using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

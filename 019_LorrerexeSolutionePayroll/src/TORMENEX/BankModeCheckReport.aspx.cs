@@ -7,7 +7,6 @@ using System.Text;
 using System.IO;
 using System.Data;
 using System.Data.OleDb;
-using Lorrerex.Util;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
@@ -20,6 +19,8 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using FlexCel.Pdf;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {

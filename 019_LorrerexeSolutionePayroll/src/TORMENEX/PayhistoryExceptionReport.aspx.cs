@@ -17,6 +17,8 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using FlexCel.AspNet;
 using FlexCel.Pdf;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.TORMENEX

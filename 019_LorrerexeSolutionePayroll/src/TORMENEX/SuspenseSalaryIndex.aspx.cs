@@ -18,11 +18,7 @@ using Newtonsoft.Json;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.Http;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Security;
-using Lorrerex.eSolution.ePayroll.SilverLight;
-using Lorrerex.eSolution.ePayroll.WebService;
 
 using EO.Web;
 using Aspose.Cells;

@@ -22,9 +22,9 @@ using Lorrerex.PayrollCore.Lib;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.PeriodService;
-using Lorrerex.eSolution.ePayroll.ClaimService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using RestSharp;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 /// <summary>
 /// Allow user to choose criteria on

@@ -11,7 +11,6 @@ using Lorrerex.DBUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.LeftMenuService;
 using Lorrerex.eSolution.ePayroll.UserService;
 using Lorrerex.eSolution.ePayroll.UserProfileSetup;
 using System.Xml;

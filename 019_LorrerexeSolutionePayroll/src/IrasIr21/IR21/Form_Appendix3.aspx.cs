@@ -14,9 +14,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.PayrollCore.Database;
 using System.Text;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {

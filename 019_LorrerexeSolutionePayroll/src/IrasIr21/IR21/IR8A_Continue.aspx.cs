@@ -14,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {

@@ -7,7 +7,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

@@ -13,7 +13,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 

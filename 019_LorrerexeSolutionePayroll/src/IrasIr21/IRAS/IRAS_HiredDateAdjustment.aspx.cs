@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;

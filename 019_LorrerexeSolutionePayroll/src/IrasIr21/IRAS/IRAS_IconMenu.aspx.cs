@@ -17,7 +17,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
     public partial class IRAS_IconMenu : EPayrollBasePage

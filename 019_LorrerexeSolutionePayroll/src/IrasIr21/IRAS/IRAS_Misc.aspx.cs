@@ -1,5 +1,4 @@
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.WebUtil;
 using System;
 using System.Data;

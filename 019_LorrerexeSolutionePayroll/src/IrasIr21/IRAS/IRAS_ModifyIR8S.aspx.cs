@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

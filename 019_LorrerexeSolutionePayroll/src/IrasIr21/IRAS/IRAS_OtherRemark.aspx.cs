@@ -11,8 +11,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Web;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

@@ -1,5 +1,4 @@
 using System;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Controls;
