@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.CSBO;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using System.Web.UI.HtmlControls;

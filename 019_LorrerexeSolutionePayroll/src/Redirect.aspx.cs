@@ -80,6 +80,8 @@ namespace Lorrerex.eSolution.ePayroll {
               target.SetValue(ePayrollToken, source.GetValue(payrollToken, null), null);
           }
           Session["EPayrollToken"] = ePayrollToken;
+          // The left menu: the nodes of the user's rights with the page each opens.
+          EPayrollSession.LeftMenu = new LeftMenuDataSet().GetMenuDataSet(loginToken.PayrollEntity.GroupId, loginToken.PayrollEntity.UserId, "EPAYROLL").Tables[0];
 
           Session["SignInToken"] = new SignInToken {
             UserId = loginToken.PayrollEntity.UserId, LoginId = loginToken.PayrollEntity.UserId, Company = company, Module = query["m"],

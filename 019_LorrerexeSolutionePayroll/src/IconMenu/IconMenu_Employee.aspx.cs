@@ -138,7 +138,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             if (Session["PayrollToken"] == null)
             {
                 OpenDB();
-                object inst = ReflectionUtilSingleton.Instance.CreateInstance("eSolution.ePayroll.Adapters", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", new object[] { this.DbConn, (LoginToken)Session["LoginToken"] });
+                object inst = ReflectionUtilSingleton.Instance.CreateInstance("Lorrerex.eSolution.ePayroll.Adapter", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", new object[] { this.DbConn, (LoginToken)Session["LoginToken"] });
                 ReflectionUtilSingleton.Instance.SetSessionInstance("PayrollToken", inst);
 
                 string strCallbackUrl = Lorrerex.WebUtil.ModuleUtil.ProcessRedirectWithQuery("eSolution.ePayroll.Adapters", DbConn);

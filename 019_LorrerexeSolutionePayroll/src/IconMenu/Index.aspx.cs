@@ -22,6 +22,8 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Newtonsoft.Json;
 using System.Reflection;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.IconMenu
 {
@@ -246,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             if (Session["PayrollToken"] == null)
             {
                 base.OpenDB();
-                object instance = ReflectionUtilSingleton.Instance.CreateInstance("eSolution.ePayroll.Adapters", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", new object[] { DbConn, ((LoginToken)Session["LoginToken"]) });
+                object instance = ReflectionUtilSingleton.Instance.CreateInstance("Lorrerex.eSolution.ePayroll.Adapter", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", new object[] { DbConn, ((LoginToken)Session["LoginToken"]) });
                 ReflectionUtilSingleton.Instance.SetSessionInstance("PayrollToken", instance);
                 string sMsg = ModuleUtil.ProcessRedirectWithQuery("eSolution.ePayroll.Adapters", DbConn);
                 if (!string.IsNullOrEmpty(sMsg))

@@ -1172,7 +1172,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             if (Session["PayrollToken"] == null)
             {
                 OpenDB();
-                object newPayrollToken = ReflectionUtilSingleton.Instance.CreateInstance("eSolution.ePayroll.Adapters", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", DbConn, Session["LoginToken"]);
+                object newPayrollToken = ReflectionUtilSingleton.Instance.CreateInstance("Lorrerex.eSolution.ePayroll.Adapter", "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken", DbConn, Session["LoginToken"]);
                 ReflectionUtilSingleton.Instance.SetSessionInstance("PayrollToken", newPayrollToken);
 
                 if (!string.IsNullOrEmpty(ModuleUtil.ProcessRedirectWithQuery("eSolution.ePayroll.Adapters", DbConn)))

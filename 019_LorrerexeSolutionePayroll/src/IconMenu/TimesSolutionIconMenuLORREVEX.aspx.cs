@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             if (Session["PayrollToken"] == null)
             {
                 base.OpenDB();
-                object payrollToken = ReflectionUtilSingleton.Instance.CreateInstance("eSolution.ePayroll.Adapters",
+                object payrollToken = ReflectionUtilSingleton.Instance.CreateInstance("Lorrerex.eSolution.ePayroll.Adapter",
                                                                                    "Lorrerex.eSolution.ePayroll.Adapters.PayrollToken",
                                                                                    new object[] { DbConn, (LoginToken)HttpContext.Current.Session["LoginToken"] });
                 ReflectionUtilSingleton.Instance.SetSessionInstance("PayrollToken", payrollToken);

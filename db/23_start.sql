@@ -1,0 +1,14 @@
+-- The start (sign-in, home page and left menu): the captions of the menu sections the administrator
+-- group's rights hold (GROUP_PROFILE_DETAILS, read into the session at sign-in, from which the left
+-- menu is built: each section opens the first of its pages the user may view).
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'User Setup' WHERE [NODE_ID] = 1001040
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Master User Setup' WHERE [NODE_ID] = 1001050
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Global Change' WHERE [NODE_ID] = 1002000
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Employee' WHERE [NODE_ID] = 1005010
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Payroll Setup' WHERE [NODE_ID] = 3005020
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Global Setup' WHERE [NODE_ID] = 4001030
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Company Setup' WHERE [NODE_ID] = 5001020
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Casual Pay' WHERE [NODE_ID] = 10070000
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Casual Report' WHERE [NODE_ID] = 10075000
+UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Job Costing' WHERE [NODE_ID] = 10080000
+GO
