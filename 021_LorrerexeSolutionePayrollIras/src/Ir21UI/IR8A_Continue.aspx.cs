@@ -7,7 +7,7 @@ using System.Data;
 using System.Web.Security;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using ePayrollDropDown;
+using CustomDropDown;
 using AjaxControlToolkit;
 using System.Collections.Generic;
 using System.Linq;

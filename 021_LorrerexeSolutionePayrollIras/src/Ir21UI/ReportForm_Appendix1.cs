@@ -18,7 +18,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Core;
 using FlexCel.Render;
 
-using ePayrollDropDown;
+using CustomDropDown;
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
     /// <summary>
     /// Page that fills the Appendix 1 template from the parameters stored in session and shows it

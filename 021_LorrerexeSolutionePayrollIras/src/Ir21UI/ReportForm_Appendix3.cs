@@ -19,7 +19,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Core;
 using FlexCel.Render;
 
-using ePayrollDropDown;
+using CustomDropDown;
 namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
     /// <summary>
     /// Page for Appendix 3; its workbook is cached under the same session key as Appendix 2, so

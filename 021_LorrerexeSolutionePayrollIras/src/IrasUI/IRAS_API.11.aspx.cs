@@ -19,7 +19,7 @@ using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.Web.Services;
-using ePayrollDropDown;
+using CustomDropDown;
 using System.Configuration;
 
 namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI

@@ -1,5 +1,5 @@
 using Aspose.Cells;
-using ePayrollDropDown;
+using CustomDropDown;
 using FlexCel.Core;
 using Newtonsoft.Json;
 using RestSharp;

@@ -3,7 +3,7 @@
 using System;
 using System.Data;
 using System.Web.Services;
-using ePayrollDropDown;
+using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.UserService;
