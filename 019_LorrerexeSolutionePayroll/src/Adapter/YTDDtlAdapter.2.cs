@@ -3,6 +3,7 @@ using System.Data;
 using System.Web;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

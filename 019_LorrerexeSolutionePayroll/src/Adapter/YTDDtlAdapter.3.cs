@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using System.Web;
 using Lorrerex.Solution.Shared;
 using Lorrerex.DbUtil;

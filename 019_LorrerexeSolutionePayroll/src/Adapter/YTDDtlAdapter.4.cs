@@ -4,6 +4,7 @@ using System.Data;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using Lorrerex.WebUtil;
 using System.Web;
 

@@ -3,6 +3,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter

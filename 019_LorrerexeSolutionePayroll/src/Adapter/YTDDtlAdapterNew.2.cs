@@ -5,9 +5,12 @@ using System.Linq;
 using System.Web;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class YTDDtlAdapterNew
     {
         private static string EscapeSqlLiteral(string value)
@@ -15,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return value == null ? null : value.Replace("'", "''");
         }
 
-        public bool OpenTrxTableByFilter(ref DbUtil.DbConnect DbConn, bool bWithTrans, Class.PayrollProfileItem itemPayroll, string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable)
+        public bool OpenTrxTableByFilter(ref DbUtil.DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable)
         {
             sPaycode_Wages = GetExcludePaycode_Wages(bWithTrans, ref DbConn);
             if (DbConn.ErrMsg != "") return false;

@@ -7,6 +7,7 @@ using System.Web;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
@@ -14,6 +15,8 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class YTDDtlAdapterNew
     {
         /// <summary>

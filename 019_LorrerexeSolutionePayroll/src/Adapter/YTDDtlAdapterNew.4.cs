@@ -6,10 +6,13 @@ using System.Web;
 using System.Web.UI;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class YTDDtlAdapterNew
     {
         public bool OpenTrxTableByGB1(ref DbConnect DbConn, bool bWithTrans,

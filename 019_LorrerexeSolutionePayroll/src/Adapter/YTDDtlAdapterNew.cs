@@ -3,11 +3,14 @@ using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayrollProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayrollProfileItem;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class YTDDtlAdapterNew
     {
         protected string sErrMsg;
