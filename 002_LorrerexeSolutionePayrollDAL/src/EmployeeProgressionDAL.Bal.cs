@@ -139,5 +139,16 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             return FillPros("SELECT DISTINCT P.OCCUPATION FROM EMP_PROS P INNER JOIN EMPLOYEE E ON E.EMP_NO = P.EMP_NO "
                 + " WHERE P.EMPLOYMENT_TYPE = @EMPLOYMENT_TYPE AND E.BENEFIT_SCHEME = @BENEFIT_SCHEME AND ISNULL(P.OCCUPATION, '') <> ''", dbconn);
         }
+        /// <summary>
+        /// The employees of XQuery with the salary of their latest career row effective on or
+        /// before LastDate (EMP_NO, EMP_NAME, NEW_SALARY; 0 when they have none).
+        /// </summary>
+        public DataTable GetSalarybyPayperiodAndEmpNo(MediSaveForm obj, string XQuery, DateTime LastDate, DbConnect dbconn)
+        {
+            param = new Dictionary<string, object> { { dbconn.ParamSyntax + "LASTDATE", LastDate } };
+            return FillPros("SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, ISNULL((SELECT TOP 1 " + Query.Decrypt("P.NEW_SALARY", dbconn.IsEncrypt) + " FROM EMP_PROS P "
+                + " WHERE P.EMP_NO = EMPLOYEE.EMP_NO AND P.PAY_EFFECTIVE_DATE <= @LASTDATE ORDER BY P.PAY_EFFECTIVE_DATE DESC, P.CAREERID DESC), 0) AS NEW_SALARY "
+                + " FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> ''" + XQuery + " ORDER BY EMPLOYEE.EMP_NO", dbconn);
+        }
     }
 }

@@ -8,7 +8,7 @@ using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class YTDEmployeeDAL
+    public partial class YTDEmployeeDAL
     {
         #region Field
         private Dictionary<string, object> param;
