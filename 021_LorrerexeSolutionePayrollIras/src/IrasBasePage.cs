@@ -397,7 +397,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras
             // The first four characters of the login period are used as the year, so the period
             // must start with a four-digit year or Substring throws.
             string nYear = d.Substring(0, 4).Trim();
-            if (!formsAdapter.IR8A_ADJ_GetByEMP_NO(ref DbConn, "Temp", EmpNo, nYear, "O", basePageItem.iRevision, irasYear, basePageItem.sCompanyCode))
+            if (!formsAdapter.IR8A_ADJ_GetByEMP_NO(ref DbConn, "Temp", EmpNo, nYear, "O", basePageItem.iRevision, irasYear, basePageItem.sCompanyCode, "", ""))
             {
                 CloseDB();
                 throw new Exception(formsAdapter.ErrMsg);

@@ -138,7 +138,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     {
                         irasAdapter = new IRASAdapter();
                         
-                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                             CloseDB();
@@ -173,7 +173,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         MoveButtonDisable();
 
                         irasAdapter = new IRASAdapter();
-                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                             CloseDB();
@@ -705,7 +705,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             OpenDB();
             irasAdapter = new IRASAdapter();
-            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
                 MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg);
                 CloseDB();
@@ -729,7 +729,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             irasAdapter = new IRASAdapter();
             
-            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                 CloseDB();
@@ -770,7 +770,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 MoveButtonDisable();
 
                 irasAdapter = new IRASAdapter();
-                if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+                if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
                 {
                     MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                     CloseDB();
@@ -838,7 +838,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             CloseDB();
             OpenDB();
             irasAdapter = new IRASAdapter();
-            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim()))
+            if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                 return;

@@ -286,7 +286,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
 
 
-                if (!irasAdapter.IRDX8A_Update(ref DbConn, dIRDX8A, dIRDX8Aparameter))
+                if (!irasAdapter.IRDX8A_Update(ref DbConn, dIRDX8A, dIRDX8Aparameter, false))
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg);
                     CloseDB();

@@ -126,7 +126,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             OpenDB();
             FilterParameter();
             CloseDB();
-            ShowDialogPopup(this.Page, "../Ir21UI/ReportForm_Appendix2.aspx", isForcedClose: true, isMinimum: true, isMaximum: true, isResizable: true, isModal: true, width: 800, height: 600);
+            ShowDialogPopup(this.Page, "../Ir21UI/ReportForm_Appendix2.aspx", true, true, true, true, true, 800, 600);
         }
 
         protected void btnEmploeeLoadData_Click(object sender, EventArgs e)
@@ -151,7 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             item.sEmpAll_SP = GetEmployeeRageForSP();
             item.sEmployeeList = GetEmployeeRange();
-            res = itmAdap.GetAllAllownace(ref DbConn, loadData: false, item);
+            res = itmAdap.GetAllAllownace(ref DbConn, bWithTrans: false, item);
             if (!res)
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
@@ -162,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sPayCodeBenefitInKind = GetBenefitInKind();
                 item.sPayCodeOtherFundContribution = GetOtherFundContribution();
 
-                res = itmAdap.GetAllAllownace_LY(ref DbConn, loadData: false, item);
+                res = itmAdap.GetAllAllownace_LY(ref DbConn, bWithTrans: false, item);
                 if (!res)
                 {
                     MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
@@ -236,7 +236,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             string sRefField = string.Empty;
 
             CommonAdapter itmAdap = new CommonAdapter();
-            if (!itmAdap.GetBenefitInKind(ref DbConn, loadData: true, item, ref sRef, ref sRefField))
+            if (!itmAdap.GetBenefitInKind(ref DbConn, bWithTrans: true, item, ref sRef, ref sRefField))
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
@@ -251,7 +251,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             string sRef = string.Empty;
 
             CommonAdapter itmAdap = new CommonAdapter();
-            if (!itmAdap.GetOtherFundContribution(ref DbConn, loadData: true, item, ref sRef))
+            if (!itmAdap.GetOtherFundContribution(ref DbConn, bWithTrans: true, item, ref sRef))
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
@@ -266,7 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             string sRefField = string.Empty;
 
             CommonAdapter itmAdap = new CommonAdapter();
-            if (!itmAdap.GetBenefitInKind_LY(ref DbConn, loadData: true, item, ref sRef, ref sRefField))
+            if (!itmAdap.GetBenefitInKind_LY(ref DbConn, bWithTrans: true, item, ref sRef, ref sRefField))
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
@@ -281,7 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             string sRef = string.Empty;
 
             CommonAdapter itmAdap = new CommonAdapter();
-            if (!itmAdap.GetOtherFundContribution_LY(ref DbConn, loadData: true, item, ref sRef))
+            if (!itmAdap.GetOtherFundContribution_LY(ref DbConn, bWithTrans: true, item, ref sRef))
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
@@ -298,7 +298,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             IR21_REPORT irAdap = new IR21_REPORT();
             OpenDB();
-            if (!irAdap.GetAppendix2(ref DbConn, loadData: false, item))
+            if (!irAdap.GetAppendix2(ref DbConn, bWithTrans: false, item))
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();

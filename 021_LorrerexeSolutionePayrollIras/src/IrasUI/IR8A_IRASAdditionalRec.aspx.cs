@@ -362,7 +362,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     dicWhere.Add("YEAR", item.sYear);
                     dicWhere.Add("REC_ID", "O");
 
-                    if (!irasAdapter.IRDX8A_Update(ref DbConn, dicCol, dicWhere))
+                    if (!irasAdapter.IRDX8A_Update(ref DbConn, dicCol, dicWhere, true))
                     {
                         MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                         CloseDB();
