@@ -7,6 +7,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
+using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 
 
 

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public class FlexReportAdapter
     {
         protected string sErrMsg;

@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using System.Data;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
