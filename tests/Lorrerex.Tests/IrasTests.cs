@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The IRAS module (021) on the SQL Server stand-in (stubs/SqlServer/run.sh, db/*.sql loaded) and a
+    /// document service on 127.0.0.1 run by the test.
+    /// </summary>
+    public class IrasTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        [Fact]
+        public void FormUploadPostsTheEmployeesFormToTheConfiguredServiceAndLogsTheCall()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            const string url = "http://127.0.0.1:18741/evvirio/documents/";
+            Assert.True(db.ExecuteNonQuery("DELETE FROM WEB_API_SETUP WHERE CLIENT = 'IRASTEST'", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("DELETE FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST'", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO WEB_API_SETUP (TYPE, CLIENT, API_NAME, URL, API_METHODS, AUTH_METHOD, APITOKEN) " +
+                "VALUES ('Iras', 'IRASTEST', 'Iras', '" + url + "', 'Post', 'APIKey', 'KEY-1')", false), db.ErrMsg);
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            string body = null, authorization = null;
+            Task service = Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                authorization = context.Request.Headers["Authorization"];
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                    body = reader.ReadToEnd();
+                byte[] reply = Encoding.UTF8.GetBytes("{\"status\":\"success\",\"unique_id\":\"DOC-77\"}");
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+                context.Response.Close();
+            });
+            try
+            {
+                var request = new EVVIRIOIrasAPIRequest("KEY-1", "IR01", "hr_letters", "IRAS", Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4")), "YA2025_IR8A", "pdf");
+                var adapter = new WebAPIAdapter("IRASTEST", db, new AccessToken("DEMO", "ADMIN"), "202512", "E", WebApiType.Iras);
+                WebApiResponse<EVVIRIOPayslipAPIResponse> response = adapter.SendRequest<EVVIRIOIrasAPIRequest, EVVIRIOPayslipAPIResponse>("Iras", WebApiRequestMethod.Post, request, WebApiContentType.Json, null, null);
+                Assert.True(service.Wait(10000));
+
+                Assert.Equal("KEY-1", authorization);
+                JObject sent = JObject.Parse(body);
+                Assert.Equal("IR01", (string)sent["employee_id"]);
+                Assert.Equal("YA2025_IR8A", (string)sent["file_name"]);
+                Assert.Equal("JVBERi0xLjQ=", (string)sent["file_content"]);
+                Assert.False(response.Errored, response.Message);
+                Assert.Equal("DOC-77", response.Object.UniqueId);
+
+                DataTable log = new DataTable();
+                Assert.True(db.FillTable("SELECT STATUS_CODE, ARGUMENT, PERIOD, USERID FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST'", false, ref log), db.ErrMsg);
+                Assert.Equal(1, log.Rows.Count);
+                Assert.Equal("200", log.Rows[0]["STATUS_CODE"].ToString());
+                Assert.Equal("IR01", (string)JObject.Parse(log.Rows[0]["ARGUMENT"].ToString())["employee_id"]);
+                Assert.Equal("ADMIN", log.Rows[0]["USERID"].ToString());
+            }
+            finally
+            {
+                listener.Stop();
+                db.CloseConnection();
+            }
+        }
+    }
+}
