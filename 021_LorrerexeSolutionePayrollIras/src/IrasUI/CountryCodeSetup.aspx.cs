@@ -112,7 +112,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 GetData();
                 this.CloseDB();
             }
-            Utility.SetFocusOnLoad(id_search);
+            AjaxControlToolkit.Utility.SetFocusOnLoad(id_search);
         }
 
         /// <summary>
