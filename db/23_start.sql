@@ -12,3 +12,20 @@ UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Casual Pay' WHERE [NODE_ID] 
 UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Casual Report' WHERE [NODE_ID] = 10075000
 UPDATE [dbo].[GROUP_PROFILE_DETAILS] SET [WORD] = N'Job Costing' WHERE [NODE_ID] = 10080000
 GO
+-- The database's script version, which the home page shows and its script update writes
+-- (Core.BaseAdapter GetTsVersion/InsertTsVersion), and the failures of the last update.
+CREATE TABLE [dbo].[TS_VERSION] (
+    [VERSION] NVARCHAR(50) NULL,
+    [MODIFY_DATE] DATETIME NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [TYPE] NVARCHAR(50) NULL
+)
+GO
+CREATE TABLE [dbo].[TS_VERSION_DETAIL] (
+    [VERSION] NVARCHAR(50) NULL,
+    [FILE_NAME] NVARCHAR(255) NULL,
+    [ERROR_DETAIL] NVARCHAR(MAX) NULL,
+    [USERID] NVARCHAR(255) NULL,
+    [CREATED_DATETIME] DATETIME NULL
+)
+GO
