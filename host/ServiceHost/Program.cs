@@ -57,6 +57,9 @@ namespace ePayrollServiceHost
                     host.AddServiceEndpoint(contract, binding, "");
                     host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
                     host.Description.Behaviors.Find<ServiceBehaviorAttribute>().MaxItemsInObjectGraph = int.MaxValue;
+                    // basicHttp has no sessions: a new BAL object per call, as the BAL classes expect (their connection
+                    // field is opened when null and only closed at the end of an operation). Mono's default keeps one.
+                    host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.PerCall;
                     host.Open();
                     hosts.Add(host);
                     Console.WriteLine("opened " + address + " (" + impl.FullName + ")");

@@ -1,7 +1,9 @@
 using System;
+using System.Data;
 using System.Linq;
 using System.ServiceModel;
 using System.Xml.Linq;
+using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.PeriodService;
 using Xunit;
@@ -9,7 +11,7 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The service layer as the web applications reach it: a generated proxy (021 PeriodBALClient) calls the running
+    /// The service layer as the web applications reach it: a generated proxy (021 PeriodBALClient, 019 AllowanceBALClient) calls the running
     /// service host (host/services-start.sh must have started it, and stubs/SqlServer/run.sh the database) at the address
     /// that host/ServiceHost/client-endpoints.config gives its contract.
     /// </summary>
@@ -17,13 +19,17 @@ namespace Lorrerex.Tests
     {
         private static PeriodBALClient Client()
         {
+            return new PeriodBALClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, Address("PeriodService.IPeriodBAL"));
+        }
+
+        private static EndpointAddress Address(string contract)
+        {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Lorrerex.ePayroll.sln")))
                 root = System.IO.Path.GetDirectoryName(root.TrimEnd('/', '\\'));
             XElement endpoint = XDocument.Load(System.IO.Path.Combine(root, "host", "ServiceHost", "client-endpoints.config"))
-                .Descendants("endpoint").Single(e => (string)e.Attribute("contract") == "PeriodService.IPeriodBAL");
-            return new PeriodBALClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue },
-                new EndpointAddress((string)endpoint.Attribute("address")));
+                .Descendants("endpoint").Single(e => (string)e.Attribute("contract") == contract);
+            return new EndpointAddress((string)endpoint.Attribute("address"));
         }
 
         private static AccessToken Token(string user)
@@ -55,6 +61,28 @@ namespace Lorrerex.Tests
             var fault = Assert.ThrowsAny<FaultException>(() => Client().LoadPeriodByEmpType("Z", Token("NOBODY")));
 
             Assert.Contains("Unauthorized User", fault.Message);
+        }
+
+        /// <summary>
+        /// The allowance allocation by years of service (019 AllowAllocation page): a band is added, an allowance gets
+        /// an amount in it, and the allowance's list of bands shows that amount against the band.
+        /// </summary>
+        [Fact]
+        public void AllowanceAmountOfAServiceBandIsKeptThroughTheService()
+        {
+            var client = new AllowanceBALClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, Address("AllowanceService.IAllowanceBAL"));
+            string band = "BAND" + DateTime.Now.Ticks;
+            client.SaveAllocationService(2, 5, band, 0, Token("ADMIN"));
+            int id = Convert.ToInt32(client.GetAllocationMaster(Token("ADMIN")).Tables[0].Rows.Cast<DataRow>()
+                .Single(r => r["SERVICE_DESCR"].ToString() == band)["ID"]);
+
+            client.SaveAllocationAllowance("TRN", 150, 0, id, Token("ADMIN"));
+
+            DataRow row = client.GetAllocationByAllowanceCode("TRN", Token("ADMIN")).Tables[0].Rows.Cast<DataRow>()
+                .Single(r => Convert.ToInt32(r["ID"]) == id);
+            Assert.Equal(150m, Convert.ToDecimal(row["AMOUNT"]));
+            Assert.Equal(id, Convert.ToInt32(row["ALSID"]));
+            client.DeleteAllocationService(id, Token("ADMIN"));
         }
     }
 }
