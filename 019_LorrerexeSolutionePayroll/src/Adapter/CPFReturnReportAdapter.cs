@@ -13,6 +13,8 @@ using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public class CPFReturnReportAdapter
     {            
        

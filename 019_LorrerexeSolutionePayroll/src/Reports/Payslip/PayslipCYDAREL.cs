@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 {

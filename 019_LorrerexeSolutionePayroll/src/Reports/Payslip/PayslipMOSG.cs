@@ -3,6 +3,7 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System;
 using System.Data;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 {

@@ -4,6 +4,7 @@ using FlexCel.XlsAdapter;
 using System;
 using System.Data;
 using System.Reflection;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 {

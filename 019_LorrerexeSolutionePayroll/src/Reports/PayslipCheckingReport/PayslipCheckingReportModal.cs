@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.PayslipCheckingReport
 {

@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             cReport.DataDefinition.FormulaFields["GROUP2FIELD"].Text = "'" + staticParams.ComboBox2.Trim().Replace("'", "''") + "'";
 
             cReport.DataDefinition.FormulaFields["COMPANY"].Text = "'" + Code.Replace("'", "''") + "'";
-            cReport.DataDefinition.FormulaFields["TITLE"].Text = "'Net Pay Summary for " +  BankExport.Controllers.GlobalMethods.getLongPeriod(staticParams.CPeriod.Trim(), true).Replace("'", "''") + "'";
+            cReport.DataDefinition.FormulaFields["TITLE"].Text = "'Net Pay Summary for " +  MethodsUtil.GlobalMethods.getLongPeriod(staticParams.CPeriod.Trim(), true).Replace("'", "''") + "'";
             cReport.DataDefinition.FormulaFields["USERID"].Text = "'USERID : " + staticParams.CUserId.Trim().Replace("'", "''") + "'";
             
             // convert cycle to human readable form

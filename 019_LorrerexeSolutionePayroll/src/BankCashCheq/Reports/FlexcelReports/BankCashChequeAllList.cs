@@ -118,7 +118,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
         {
             get
             {
-                List<BankCashChequeAllList> lists = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.CreateListFromTable<BankCashChequeAllList>(ds.Tables[0]);
+                List<BankCashChequeAllList> lists = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.CreateListFromTable<BankCashChequeAllList>(ds.Tables[0]);
                 // An empty table becomes one blank row, so the template always gets a row and
                 // AllTotal comes out as 1, not 0.
                 if (lists.Count > 0)
@@ -151,7 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
                 this.TTTotal = lists.Count(b => b.TTAMT > 0);
                 this.NegativeTotal = lists.Count(b => b.NEGATIVEAMT < 0);
                 this.AllTotal=lists.Count();
-                return Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.CreateDataTable<BankCashChequeAllList>(lists, "dtAllList");
+                return Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.CreateDataTable<BankCashChequeAllList>(lists, "dtAllList");
             }
         }
         public override Dictionary<string, string> ReportParam
@@ -164,10 +164,10 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
                     dic.Add("GroupBy1", GroupBy1);
                     dic.Add("GroupBy2", GroupBy2);
                     // Grouping 2 on a new page forces grouping 1 onto a new page as well.
-                    dic.Add("Group1NewPage", Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BooleanToString(Group2NewPage ? Group2NewPage : Group1NewPage));
-                    dic.Add("Group2NewPage", Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BooleanToString(Group2NewPage));
-                    dic.Add("Group1Subtotal", Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BooleanToString(Group1Subtotal));
-                    dic.Add("Group2Subtotal", Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BooleanToString(Group2Subtotal));
+                    dic.Add("Group1NewPage", Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BooleanToString(Group2NewPage ? Group2NewPage : Group1NewPage));
+                    dic.Add("Group2NewPage", Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BooleanToString(Group2NewPage));
+                    dic.Add("Group1Subtotal", Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BooleanToString(Group1Subtotal));
+                    dic.Add("Group2Subtotal", Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BooleanToString(Group2Subtotal));
                     dic.Add("BankTotal", this.BankTotal.ToString());
                     dic.Add("CashTotal", this.CashTotal.ToString());
                     dic.Add("ChequeTotal", this.ChequeTotal.ToString());
@@ -248,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
         public GroupBy GB2 { get; set; }
         protected override void BindParam(FlexCelReport fr)
         {
-            Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BindReportParameterToFlexCel(fr, ReportParam);
+            Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BindReportParameterToFlexCel(fr, ReportParam);
         }
         public override string GetTemplateFilePath()
         {

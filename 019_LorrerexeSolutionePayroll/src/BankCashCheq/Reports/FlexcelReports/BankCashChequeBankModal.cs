@@ -7,6 +7,7 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
 {

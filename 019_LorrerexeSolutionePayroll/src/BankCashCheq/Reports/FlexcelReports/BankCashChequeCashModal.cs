@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
 {
