@@ -1,5 +1,5 @@
 // The members of PayrollAdapter that only the ePayroll web application's copy (019 src/Adapter/
-// PayrollAdapter*.cs) held, joined here so that one PayrollAdapter serves the payroll report pages;
+// PayrollAdapter*.cs, PayrollAdapter_PaymentSummaryGroupby.cs) held, joined here so that one PayrollAdapter serves the payroll report pages;
 // that copy stays out of the 019 build.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class PayrollAdapter
     {
+        private bool isMultiCurrency;
+
         public DataTable LoadEmpNoForWorkingHourReport(ReportUtility reportUtil, Query query, DbConnect dbconn) {
             var dt = new DataTable();
 
@@ -2911,5 +2913,115 @@ public int DeleteOTDataSolraLor(int id, string modifiedBy, DbConnect dbconn)
             return output;
         }
 
-    }
+    
+        /// <summary>
+        /// Two-level count. cat1 follows GB1 and cat2 follows GB2, each independently. This one
+        /// always calls Payroll_EmployeeCountGB2 and never passes a user id.
+        /// </summary>
+        public bool OpenEmpCountbyGB2(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
+        {
+            isMultiCurrency = PayrollSession.sMultiCurrency.Trim().ToLower() == "multi";
+            var param = new Dictionary<string, object>();
+
+            string cat1 = string.Empty;
+            string cat2 = string.Empty;
+
+            if (itemPayroll.GB1 == "COSTCENTER")
+            {
+                cat1 = "CST";
+
+            }
+            else if (itemPayroll.GB1 == "CATEGORY")
+            {
+                cat1 = "CAT";
+
+            }
+            else if (itemPayroll.GB1 == "DEPARTMENT")
+            {
+                cat1 = "DEP";
+
+            }
+            else if (itemPayroll.GB1 == "COMPANY")
+            {
+                cat1 = "COM";
+            }
+            else if (itemPayroll.GB1 == "SECTION")
+            {
+                cat1 = "SEC";
+            }
+            else if (itemPayroll.GB1 == "DIVISION")
+            {
+                cat1 = "DIV";
+            }
+            else if (itemPayroll.GB1 == "OCCUPATION")
+            {
+                cat1 = "OCU";
+            }
+
+            // An unmatched GB2 leaves cat2 empty while cat1 may still be set.
+            if (itemPayroll.GB2 == "COSTCENTER")
+            {
+                cat2 = "CST";
+            }
+            else if (itemPayroll.GB2 == "CATEGORY")
+            {
+                cat2 = "CAT";
+            }
+            else if (itemPayroll.GB2 == "DEPARTMENT")
+            {
+                cat2 = "DEP";
+            }
+            else if (itemPayroll.GB2 == "COMPANY")
+            {
+                cat2 = "COM";
+            }
+            else if (itemPayroll.GB2 == "SECTION")
+            {
+                cat2 = "SEC";
+            }
+            else if (itemPayroll.GB2 == "DIVISION")
+            {
+                cat2 = "DIV";
+            }
+            else if (itemPayroll.GB2 == "OCCUPATION")
+            {
+                cat2 = "OCU";
+            }
+            param.Add("@LOGINPERIOD", itemPayroll.Period);
+            param.Add("@PERIODFROM", itemPayroll.Period);
+            param.Add("@PERIODTO", itemPayroll.Period);
+            param.Add("@EMPLOYEEFROM", itemPayroll.EmpNoFrom);
+            param.Add("@EMPLOYEETO", itemPayroll.EmpNoTo);
+            param.Add("@Cycle", itemPayroll.Cycle.Replace("'", ""));
+            param.Add("@DATETYPE", "");
+            param.Add("@CAT1", cat1);
+            param.Add("@CAT2", cat2);
+            param.Add("@GB1", itemPayroll.GB1 == "" ? itemPayroll.GB1 : "EMPSERV." + itemPayroll.GB1.Replace("COSTCENTER", "COST_CENTRE"));
+            param.Add("@GB2", itemPayroll.GB2 == "" ? itemPayroll.GB2 : "EMPSERV." + itemPayroll.GB2.Replace("COSTCENTER", "COST_CENTRE"));
+            param.Add("@ORDERBY", "");
+            param.Add("@HIDEWAGE", ReportEngine.HideWage());
+            param.Add("@XQUERY", ReportEngine.XQuery());
+            param.Add("@UQUERY", ReportEngine.UQuery(new Dictionary<string, string>
+                {
+                    { "EMPLOYEE.COMPANY_CODE", "P.COMPANY" },
+                    { "EMPLOYEE.COMPANYCODE", "P.COMPANY" },
+                }));
+            param.Add("@IsEncrypt", PayrollSession.IsEncrypt);
+            param.Add("@Department", itemPayroll.DepFromTo);
+            param.Add("@CostCentre", itemPayroll.CstFromTo);
+            param.Add("@ExcludeZeroStaff", HttpContext.Current.Session["ExcludeZeroStaff"].ToString() == "1" ? "1" : "0");
+            param.Add("@showOCU", "");
+            param.Add("@ReportType", "");
+            param.Add("@MultiCurrency", isMultiCurrency.ToString().ToUpper());
+
+
+            DataTable dt = new DataTable(sTableName);
+            bool load = DbConn.ExecuteStoredProcedure("Payroll_EmployeeCountGB2", ref dt, param);
+            if (!load)
+                throw new Exception(DbConn.ErrMsg);
+            DbConn.dbDataSet.Tables.Add(dt);
+
+            return true;
+        }
+}
 }
