@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using Lorrerex.PayrollCore.Core;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Xunit;
@@ -60,6 +62,82 @@ namespace Lorrerex.Tests
             Assert.Equal("F", days.Rows[2]["WORKCODE"].ToString().Trim());
             Assert.Equal("H", days.Rows[5]["WORKCODE"].ToString().Trim());
             Assert.Equal("O", days.Rows[6]["WORKCODE"].ToString().Trim());
+        }
+
+        private Dictionary<string, object> Keys(string period)
+        {
+            return new Dictionary<string, object> { { "@E", key }, { "@P", period } };
+        }
+
+        // The engine works on its own connection, so what it reads is committed first and
+        // removed again afterwards.
+        private void RunCommitted(string sql, string period)
+        {
+            var other = new DbConnect();
+            Assert.True(other.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 }), other.ErrMsg);
+            other.ParamSyntax = "@";
+            try { Assert.True(other.ExecuteNonQuery(sql, false, Keys(period)), other.ErrMsg); }
+            finally { other.CloseConnection(); }
+        }
+
+        /// <summary>
+        /// A Singapore end-of-month run for one employee, as the process page runs it: the engine
+        /// on its own connection with the page's run settings, the employee's row from the page's
+        /// list, Process per row. It writes the month's basic pay, and the CPF shares of the
+        /// employee's age band in the 2026 CPF table (db/19_payrun.sql) on it.
+        /// </summary>
+        [Fact(Skip = "Waits for Lorrerex.WebUtil's GetSessionInstanceValue to give null outside a request, as its engine callers expect (issue 6 report)")]
+        public void SingaporePayRunWritesBasicPayAndCpf()
+        {
+            const string period = "202603";
+            const double salary = 4000;
+            RunCommitted(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR)
+ VALUES (@E, 'PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', 'CLASS1', 'SG01', '', 5, 2288);
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, 4000);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', @E, '7171', '001', '0011234567', 100, 0, 'T');
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('2', @E, 'CASH', 'CASH', 0, 0, 'F');
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('3', @E, 'CHEQ', 'CHEQ', 0, 0, 'F');
+ INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", period);
+            try
+            {
+                var run = new PAYROLL_MAIN(period, "E", "DEMO", "epayroll", "ePayroll#2026", "127.0.0.1,1433");
+                run.ISENCRYPT = "F";
+                run.COUNTRY = "SINGAPORE";
+                run.CTYPE = "";
+                run.RECALC = false;
+                run.TRIAL_RUN = false;
+                run.BATCH_GROUP = "";
+                run.PROCESSTYPE = "0";
+                run.RELOADBASIC = true;
+                DataTable employees = new DataTable();
+                Assert.True(db.FillTable("SELECT EMPLOYEE.EMP_NO, 0 AS GENERATEDB4, EMPLOYEE.EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @E", db.dbTrans, employees, Keys(period)), db.ErrMsg);
+                bool processed = run.Process(employees.Rows[0]);
+                run.CONNECTIONS.Close();
+                Assert.True(processed, string.Join(" | ", run.ErrMsg));
+
+                // Aged 34 in March 2026: the first band of the citizens' table; above $750 a month
+                // the employee and employer shares apply in full, the total rounded to the dollar.
+                DataTable band = new DataTable();
+                Assert.True(db.FillTable("SELECT S5_AW_EE, S5_OW_ER FROM CPFNEW2 WHERE [YEAR] = '2026' AND CPF_CAT = 'S' AND AGE_FROM <= 34 AND AGE_TO >= 34", db.dbTrans, band, Keys(period)), db.ErrMsg);
+                double employee = Math.Floor(salary * Convert.ToDouble(band.Rows[0]["S5_AW_EE"]) / 100);
+                double employer = Math.Round(salary * (Convert.ToDouble(band.Rows[0]["S5_AW_EE"]) + Convert.ToDouble(band.Rows[0]["S5_OW_ER"])) / 100) - employee;
+
+                DataTable wages = new DataTable();
+                Assert.True(db.FillTable("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'", db.dbTrans, wages, Keys(period)), db.ErrMsg);
+                Func<string, string, double> amount = (code, column) => Convert.ToDouble(wages.Select("PAYCODE = '" + code + "'").Single()[column]);
+                Assert.Equal(salary, amount("BASIC", "AMT_EE"));
+                Assert.Equal(salary, amount("CPF_WAGE", "AMT_EE"));
+                Assert.Equal(-employee, amount("CPFEMP", "AMT_EE"));
+                Assert.Equal(employer, amount("CPFEMP", "AMT_ER"));
+                Assert.Equal(employee + employer, amount("TOTAL_CPF", "AMT_EE"));
+                Assert.Equal(salary - employee, amount("NETT_WAGE", "AMT_EE"));
+            }
+            finally
+            {
+                RunCommitted(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+ DELETE FROM CPFMAX WHERE EMPCODE = @E; DELETE FROM CPFTRX WHERE EMPCODE = @E; DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", period);
+            }
         }
     }
 }
