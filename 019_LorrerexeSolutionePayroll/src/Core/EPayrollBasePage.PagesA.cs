@@ -149,6 +149,23 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
+        /// The validation dialog of LoadValidationDialog for long lists of messages: its text
+        /// scrolls inside a box of fixed height.
+        /// </summary>
+        public void LoadValidationDialogWithVerticalScroll(int DialogWidth, bool bModal = true)
+        {
+            StringBuilder strImg = new StringBuilder();
+            strImg.Append("function ValidationDialog(dialogText, dialogTitle) {");
+            strImg.Append("$('<div style=\\'padding: 10px; word-wrap: break-word; max-height: 300px; overflow-y: auto;\\'>");
+            strImg.Append("<span style =\"float: left; margin:0 10px 0 0; width:50px; height:50px;\" class= \"warningImg\"></span><span class=\"msgbox-text\">' + dialogText + '</span></div>').dialog({");
+            strImg.Append("draggable: false, modal: " + (bModal ? "true" : "false") + ", resizable: false, width: " + DialogWidth + ", title: dialogTitle || 'Validation', minHeight: 85,");
+            strImg.Append("close: function(){$('body').css('overflow','auto'); }, ");
+            strImg.Append("buttons: { OK: function () { $(this).dialog('destroy'); } }");
+            strImg.Append("});}");
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "key_validation", strImg.ToString(), true);
+        }
+
+        /// <summary>
         /// Makes the div DivID a jQuery UI dialog that the button ButtonID opens (the click does not post back);
         /// with an iframe, the iframe loads Url when the dialog opens.
         /// </summary>
@@ -257,15 +274,45 @@ namespace Lorrerex.eSolution.ePayroll.Core
         /// When set, the browser asks before leaving the page once an input on it has changed
         /// (a submit of the page's own form does not ask).
         /// </summary>
-        public bool CheckForDataChanges { get; set; }
+        public bool CheckForDataChanges
+        {
+            get { return ViewState["CheckForDataChanges"] != null && (bool)ViewState["CheckForDataChanges"]; }
+            set { ViewState["CheckForDataChanges"] = value; }
+        }
+
+        /// <summary>
+        /// The ids of the controls (buttons, links, lists) whose click or change leaves the page
+        /// without asking, e.g. New, Save, Delete and Cancel.
+        /// </summary>
+        public string[] BypassPromptIds
+        {
+            get { return ViewState["BypassPromptIds"] as string[]; }
+            set { ViewState["BypassPromptIds"] = value; }
+        }
+
+        /// <summary>
+        /// The page's title in the browser (set on the first load).
+        /// </summary>
+        public string PageTitle
+        {
+            get { return ViewState["PageTitle"] as string; }
+            set { ViewState["PageTitle"] = value; }
+        }
 
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
+            if (!string.IsNullOrEmpty(PageTitle))
+                Title = PageTitle;
             if (CheckForDataChanges)
             {
+                StringBuilder bypass = new StringBuilder();
+                if (BypassPromptIds != null)
+                    foreach (string id in BypassPromptIds)
+                        bypass.Append(" $('[id$=\"" + id + "\"]').on('click change', function() { dataChanged = false; });");
                 string cstext = "$(document).ready(function() { var dataChanged = false;" +
                     " $(':input').on('change', function() { dataChanged = true; });" +
+                    bypass.ToString() +
                     " $('form:first').on('submit', function() { dataChanged = false; });" +
                     " window.onbeforeunload = function() { if (dataChanged) return 'The changes on this page are not saved.'; }; });";
                 ScriptManager.RegisterStartupScript(this, this.GetType(), "key_check_data_changes", cstext, true);

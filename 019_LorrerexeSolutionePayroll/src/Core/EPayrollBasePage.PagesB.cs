@@ -24,5 +24,40 @@ namespace Lorrerex.eSolution.ePayroll.Core
             }
             MsgBoxPayroll(page, IconType, CustomMessage, showConsole);
         }
+
+        /// <summary>
+        /// Rounds with the payroll engine's rule (halves away from zero).
+        /// </summary>
+        public static double FltRound(double P, int Decimals)
+        {
+            return Lorrerex.PayrollCore.Lib.Utils.FltRound(P, Decimals);
+        }
+
+        /// <summary>
+        /// The Malay name of a month ("01" .. "12"), as the Malaysian statutory forms print it.
+        /// </summary>
+        public string MonthsNameInMalaysia(string val)
+        {
+            return new Lorrerex.eSolution.ePayroll.BAL.ReportBAL().MonthsNameInMalaysia(val);
+        }
+
+        /// <summary>
+        /// The employee condition of the pages' queries for a period: employees still paid in the
+        /// period (no last payment date, or one on or after the period's first day), then the
+        /// ad-hoc and user query conditions.
+        /// </summary>
+        protected string GetAllQueryToLastPaymentDate(string Period, string xQuery, string UQuery)
+        {
+            DateTime periodStart = new DateTime(Convert.ToInt32(Period.Substring(0, 4)), Convert.ToInt32(Period.Substring(4, 2)), 1);
+            return " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + periodStart.ToString("yyyy-MM-dd") + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " + xQuery + UQuery;
+        }
+
+        /// <summary>
+        /// The active employees and those who left in the period's year (GetAllQuery).
+        /// </summary>
+        protected string GetAllQueryActiveAndThisYearResigned(string Period, string xQuery, string UQuery)
+        {
+            return GetAllQuery(Period, xQuery, UQuery);
+        }
     }
 }
