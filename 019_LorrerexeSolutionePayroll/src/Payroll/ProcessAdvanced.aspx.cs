@@ -12,14 +12,9 @@ using System.Data.SqlClient;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Payroll.BLL;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Diagnostics;
-using Microsoft.SqlServer.Management.Smo;
-using Lorrerex.eSolution.ePayroll.Pay;
-using Lorrerex.eSolution.ePayroll.FlexcelAdapter;
 using FlexCel.Render;
-using Lorrerex.eSolution.ePayroll.EPayrollServices;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 

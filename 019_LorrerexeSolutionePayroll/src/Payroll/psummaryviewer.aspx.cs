@@ -11,11 +11,8 @@ using System.Web.UI.WebControls.WebParts;
 
 using Lorrerex.eSolution.ePayroll.Core;
 
-using Lorrerex.Security;
 using Lorrerex.DbUtil;
 
-using Shared.Messaging;
-using Lorrerex.Messaging;
 
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Class;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.BO;
-using ReportLib;
 using Lorrerex.DataUtil;
 using System.Configuration;
 using Lorrerex.eSolution.ePayroll.ReportService;
@@ -20,11 +19,8 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
-using Lorrerex.eSolution.Classes;
-using Lorrerex.eSolution.ePayroll.GeneralRegService;
 using Lorrerex.eSolution.ePayroll.Core;
 using Renci.SshNet;
-using Lorrerex.eSolution.ePayroll.CreditService;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

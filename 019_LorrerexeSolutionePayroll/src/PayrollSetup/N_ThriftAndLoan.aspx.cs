@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.DataServices;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using System.Web.Services;

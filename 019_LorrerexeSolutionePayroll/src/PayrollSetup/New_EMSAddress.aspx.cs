@@ -13,10 +13,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Include;
-using Lorrerex.eSolution.ePayroll.Service;
 using Lorrerex.PayrollCore.BusinessLogic;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution;
-using Lorrerex.eSolution.ePayroll.Misc;
 using System.Diagnostics.CodeAnalysis;
 using Lorrerex.PayrollCore.BusinessLogic;
 

@@ -22,6 +22,7 @@ using FlexCel.Report;
 using System.Data.SqlClient;
 using System.Text;
 using Lorrerex.PayrollCore.Core;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

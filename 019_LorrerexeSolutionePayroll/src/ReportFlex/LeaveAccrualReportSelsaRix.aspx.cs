@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Render;

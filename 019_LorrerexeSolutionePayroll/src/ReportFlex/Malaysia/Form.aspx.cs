@@ -1,4 +1,3 @@
-using eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Report;

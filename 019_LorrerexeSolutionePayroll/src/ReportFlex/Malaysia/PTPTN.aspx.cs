@@ -12,33 +12,24 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.AnnouncementService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 
-using Lorrerex.eSolution.ePayroll.Mapping;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 
 using System.Drawing.Imaging;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.ePayroll.Statutory;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.PayrollSettingService;
-using Lorrerex.eSolution.ePayroll.MailService;
-using Lorrerex.eSolution.ePayroll.LeaveService;
-using Lorrerex.eSolution.ePayroll.GroupService;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.BankService;
 
 using Lorrerex.eSolution.ePayroll.MultiCurrencyService;
-using Lorrerex.eSolution.ePayroll.EmployeeTypeService;
 using System.Web;
 
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.ePayroll.DataSourceBinder;
 using System.Windows.Forms;
 using Lorrerex.eSolution.ePayroll.BankSubmissionService;
 using FlexCel.Render;
