@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
@@ -95,5 +96,122 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         #endregion
+        #region Global change (one column of one employee's row)
+
+        private void UpdateColumn(string table, string column, string empNoColumn, string empNo, object value, DbConnect dbconn)
+        {
+            string strSQL = "UPDATE [" + Identifier(table) + "] SET [" + Identifier(column) + "] = " + dbconn.ParamSyntax + "VALUE WHERE [" + Identifier(empNoColumn) + "] = " + dbconn.ParamSyntax + "EMP_NO";
+            dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, new Dictionary<string, object> { { dbconn.ParamSyntax + "VALUE", value ?? DBNull.Value }, { dbconn.ParamSyntax + "EMP_NO", empNo } });
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        private static object GlobalValue(string value)
+        {
+            return string.IsNullOrEmpty(value) ? (object)DBNull.Value : value;
+        }
+
+        /// <summary>
+        /// Sets obj.COLUMN_NAME of obj.TABLE_NAME to obj.COLUMN_VALUE (NULL when empty) for the
+        /// employee obj.EMP_NO_VALUE (in the column obj.EMP_NO_COLUMN).
+        /// </summary>
+        public void UpdateGlobalChange(GlobalChangeSchema obj, DbConnect dbconn)
+        {
+            UpdateColumn(obj.TABLE_NAME, obj.COLUMN_NAME, obj.EMP_NO_COLUMN, obj.EMP_NO_VALUE, GlobalValue(obj.COLUMN_VALUE), dbconn);
+        }
+
+        /// <summary>
+        /// The same change written to the column ColumnName of obj.TABLE_NAME (the EMPLOYEE copy of
+        /// a career code).
+        /// </summary>
+        public void UpdateGlobalChange(GlobalChangeSchema obj, string ColumnName, DbConnect dbconn)
+        {
+            UpdateColumn(obj.TABLE_NAME, ColumnName, obj.EMP_NO_COLUMN, obj.EMP_NO_VALUE, GlobalValue(obj.COLUMN_VALUE), dbconn);
+        }
+
+        /// <summary>
+        /// The education code, stored in EDUCATION_CODE whichever spelling the change names.
+        /// </summary>
+        public void UpdateGlobalEducationCode(GlobalChangeSchema obj, DbConnect dbconn)
+        {
+            UpdateColumn(obj.TABLE_NAME, "EDUCATION_CODE", obj.EMP_NO_COLUMN, obj.EMP_NO_VALUE, GlobalValue(obj.COLUMN_VALUE), dbconn);
+        }
+
+        /// <summary>
+        /// The employee's or employer's voluntary fund rate (Malaysia): a number, 0 when empty.
+        /// </summary>
+        public void UpdateGlobalEEERVoluntary(GlobalChangeSchema obj, DbConnect dbconn)
+        {
+            double rate;
+            double.TryParse(obj.COLUMN_VALUE, out rate);
+            UpdateColumn(obj.TABLE_NAME, obj.COLUMN_NAME, obj.EMP_NO_COLUMN, obj.EMP_NO_VALUE, rate, dbconn);
+        }
+
+        /// <summary>
+        /// The semi-monthly payment follows the mid-month percent: IS_SEMI_MTH "T" when it is above
+        /// 0, else "F".
+        /// </summary>
+        public void UpdateGlobalChangeSemimonth(GlobalChangeSchema obj, DbConnect dbconn)
+        {
+            double percent;
+            double.TryParse(obj.COLUMN_VALUE, out percent);
+            UpdateColumn(obj.TABLE_NAME, "IS_SEMI_MTH", obj.EMP_NO_COLUMN, obj.EMP_NO_VALUE, percent > 0 ? "T" : "F", dbconn);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The import logics named PLName with their import headers and the template headers of
+        /// their conditions (PLID, PHID, THID; 0 where a logic has none).
+        /// </summary>
+        public DataTable LoadByPLogicName(string PLName, DbConnect dbconn)
+        {
+            return Fill("SELECT DISTINCT P.PLID, ISNULL(H.PHID, 0) AS PHID, ISNULL(C.THID, 0) AS THID FROM PLOGIC P LEFT JOIN PHEADER H ON H.PLID = P.PLID "
+                + "LEFT JOIN PDETAIL D ON D.PHID = H.PHID LEFT JOIN TCONDITION C ON C.TCID = D.TCID WHERE P.PLNAME = " + dbconn.ParamSyntax + "PLNAME",
+                new Dictionary<string, object> { { dbconn.ParamSyntax + "PLNAME", PLName } }, dbconn);
+        }
+
+        /// <summary>
+        /// An empty P_HTRX (the pay history's columns), without its ID column unless withID.
+        /// </summary>
+        public DataTable LoadEmptyPhTrx(bool withID, DbConnect dbconn)
+        {
+            DataTable dt = Fill("SELECT * FROM P_HTRX WHERE 1 = 0", null, dbconn);
+            if (!withID && dt.Columns.Contains("ID")) dt.Columns.Remove("ID");
+            return dt;
+        }
+
+        /// <summary>
+        /// An empty YTDEMPL (the year-to-date columns, Malaysia's included).
+        /// </summary>
+        public DataTable LoadEmptyYtd_MY(DbConnect dbconn)
+        {
+            return Fill("SELECT * FROM YTDEMPL WHERE 1 = 0", null, dbconn);
+        }
+
+        /// <summary>
+        /// The identity-management import (IDAM): every row of dt updates the row of the table
+        /// dt.TableName whose key, dt's first column, holds the same value; the other columns take
+        /// the row's values. Returns the import log, one line per row.
+        /// </summary>
+        public string exporttotableIDAMUpdate(DataTable dt, DbConnect dbconn)
+        {
+            System.Text.StringBuilder log = new System.Text.StringBuilder();
+            if (dt.Columns.Count < 2) return string.Empty;
+            string key = dt.Columns[0].ColumnName;
+            List<string> sets = new List<string>();
+            for (int c = 1; c < dt.Columns.Count; c++)
+                sets.Add("[" + Identifier(dt.Columns[c].ColumnName) + "] = " + dbconn.ParamSyntax + "C" + c.ToString());
+            string strSQL = "UPDATE [" + Identifier(dt.TableName) + "] SET " + string.Join(", ", sets) + " WHERE [" + Identifier(key) + "] = " + dbconn.ParamSyntax + "C0";
+            foreach (DataRow dr in dt.Rows)
+            {
+                Dictionary<string, object> param = new Dictionary<string, object>();
+                for (int c = 0; c < dt.Columns.Count; c++)
+                    param.Add(dbconn.ParamSyntax + "C" + c.ToString(), dr[c] == null || dr[c].ToString() == string.Empty ? DBNull.Value : dr[c]);
+                dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+                log.Append("Update " + dt.TableName + " Where " + key + " = " + dr[0].ToString() + Environment.NewLine);
+            }
+            return log.ToString();
+        }
     }
 }
