@@ -12,6 +12,9 @@ ALTER TABLE [dbo].[EMP_ALW] ADD [IS_NPITEM] NVARCHAR(255) NULL
 GO
 ALTER TABLE [dbo].[CPFTRX] ADD [ID] INT IDENTITY(1,1) NOT NULL
 GO
+-- The work table of the turbo run holds the same columns as P_HTRX.
+ALTER TABLE [dbo].[P_HTRX_TRAX] ADD [NO] NVARCHAR(255) NULL
+GO
 -- Pay items of 2026 the Singapore run posts to besides BASIC (17_start): back pay with and without CPF, back-dated OT.
 INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC], [IS_FUND], [IS_OT], [IS_NPL], [IS_GRP], [IS_TAX]) VALUES (N'BACK', N'2026', N'Back Pay', N'T', N'F', N'F', N'F', 1)
 GO

@@ -64,6 +64,36 @@ namespace Lorrerex.Tests
             Assert.Equal("O", days.Rows[6]["WORKCODE"].ToString().Trim());
         }
 
+        /// <summary>
+        /// The turbo run works on P_HTRX_TRAX: the employee's rows of the period and last period's
+        /// carried rows (absent, no-pay, overtime, rest day) are staged there, and after the
+        /// calculation they replace the employee's rows of those periods in P_HTRX.
+        /// </summary>
+        [Fact]
+        public void TurboRunStagesThePeriodAndCarriedRowsAndWritesThemBack()
+        {
+            const string insert = "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE) VALUES (@P, 'E', @E, @C, @T, @A)";
+            Execute(insert, new Dictionary<string, object> { { "@P", "202603" }, { "@E", key }, { "@C", "BASIC" }, { "@T", "WAGES" }, { "@A", 4000 } });
+            Execute(insert, new Dictionary<string, object> { { "@P", "202602" }, { "@E", key }, { "@C", "BASIC" }, { "@T", "WAGES" }, { "@A", 3900 } });
+            Execute(insert, new Dictionary<string, object> { { "@P", "202602" }, { "@E", key }, { "@C", "OT15" }, { "@T", "OVERTIME" }, { "@A", 100 } });
+            var dal = new Lorrerex.eSolution.ePayroll.DAL.PayrollRunDAL();
+            DbConnect conn = db;
+
+            dal.SetDataToP_HtrxTrax(ref conn, "202603", "202602", key, false);
+            DataTable staged = new DataTable();
+            Assert.True(db.FillTable("SELECT PERIOD, PAYCODE FROM P_HTRX_TRAX WHERE EMPCODE = @E ORDER BY PERIOD", db.dbTrans, staged, Keys("")), db.ErrMsg);
+            Assert.Equal(new[] { "202602/OT15", "202603/BASIC" }, staged.Select().Select(r => r[0] + "/" + r[1]).ToArray());
+
+            Execute("UPDATE P_HTRX_TRAX SET AMT_EE = 4100 WHERE EMPCODE = @E AND PAYCODE = 'BASIC'", Keys(""));
+            Execute("UPDATE P_HTRX_TRAX SET AMT_EE = 150 WHERE EMPCODE = @E AND PAYCODE = 'OT15'", Keys(""));
+            dal.SetDataToP_Htrx(ref conn, "202603", "202602", key, false);
+            DataTable written = new DataTable();
+            Assert.True(db.FillTable("SELECT PERIOD, PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = @E ORDER BY PERIOD, PAYCODE", db.dbTrans, written, Keys("")), db.ErrMsg);
+            Assert.Equal(new[] { "202602/BASIC/3900", "202602/OT15/150", "202603/BASIC/4100" }, written.Select().Select(r => r[0] + "/" + r[1] + "/" + r[2]).ToArray());
+            Assert.True(db.FillTable("SELECT PAYCODE FROM P_HTRX_TRAX WHERE EMPCODE = @E", db.dbTrans, staged, Keys("")), db.ErrMsg);
+            Assert.Equal(0, staged.Rows.Count);
+        }
+
         private Dictionary<string, object> Keys(string period)
         {
             return new Dictionary<string, object> { { "@E", key }, { "@P", period } };
