@@ -17,6 +17,7 @@ using System.Linq;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class BankTrxAdapter
     {
         DataTable dtDropCent;

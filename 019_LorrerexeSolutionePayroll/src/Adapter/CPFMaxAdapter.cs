@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
 	public class CPFMaxAdapter
 	{
 		protected string sErrMsg;

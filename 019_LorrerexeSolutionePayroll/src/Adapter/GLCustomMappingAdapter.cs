@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.MappingService;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 	/// <summary>
 	/// Builds the GL export table from payroll transactions and GL mappings.

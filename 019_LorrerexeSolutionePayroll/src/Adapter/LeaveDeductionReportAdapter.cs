@@ -6,6 +6,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class LeaveDeductionReportAdapter
     {
         #region "Declaration"

@@ -9,6 +9,8 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public class NplShiftAbsOtAdapter
     {
         protected string sErrMsg;

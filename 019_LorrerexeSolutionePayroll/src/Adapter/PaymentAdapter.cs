@@ -17,6 +17,8 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public class PaymentAdapter
     {
         protected string sErrMsg;

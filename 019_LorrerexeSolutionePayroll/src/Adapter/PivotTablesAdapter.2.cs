@@ -11,6 +11,8 @@ using System.Data.Common;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public partial class PivotTablesAdapter
     {
         /// <summary>

@@ -7,6 +7,9 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class SalaryReconciliationAdapter
     {
         #region AccessLayer class declarations

@@ -13,6 +13,7 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class SetupAdapter
     {
         protected string sErrMsg;

@@ -10,6 +10,8 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     /// <summary>
     /// Builds staff movement report tables into the caller's DbConnect data set. ErrMsg is set only
     /// when a grouping choice is rejected.

@@ -11,6 +11,8 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class TotalPaidOutAdapter
     {
         protected string sErrMsg;
