@@ -211,6 +211,9 @@ static class Sql
         // UPDATE x SET ... FROM t x JOIN ... : the target row is the FROM clause's x (PostgreSQL's UPDATE .. FROM
         // would join a second copy of t)
         if (t.Count > 3 && t[0].Is("UPDATE") && t[1].Kind is K.Word or K.Quoted && t[2].Is("SET")) UpdateFrom(t);
+        // WITH c(cols) AS (SELECT ... FROM t ...) DELETE FROM c WHERE ...: PostgreSQL deletes from no CTE, so the rows
+        // of t that the CTE selects are deleted by their ctid
+        if (t.Count > 8 && t[0].Is("WITH") && t[1].Kind is K.Word or K.Quoted) CteDelete(t);
         // UPDATE t SET t.col = ... : PostgreSQL takes the bare column name as the target
         if (t.Count > 0 && t[0].Is("UPDATE"))
         {
@@ -428,6 +431,76 @@ static class Sql
         return o.ToString();
     }
 
+    // UPDATE b SET ... FROM t1 a [INNER] JOIN t2 b ON cond [WHERE w]: the target is the joined table, so it becomes
+    // UPDATE t2 b SET ... FROM t1 a WHERE (cond) AND (w)
+    static void UpdateJoined(List<Tok> t, int from, int where)
+    {
+        int k = from + 2;
+        if (k < where && t[k].Is("AS")) k++;
+        if (k < where && !FromWords.Contains(t[k].T) && t[k].Kind is K.Word or K.Quoted) k++;
+        int first = k;
+        if (k < where && t[k].Is("INNER")) k++;
+        if (k >= where || !t[k].Is("JOIN")) return;
+        int j = k + 1, a = j + 1;
+        if (a < where && t[a].Is("AS")) a++;
+        if (a >= where || !t[a].T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase) || a + 1 >= where || !t[a + 1].Is("ON")) return;
+        for (int q = a + 2, d = 0; q < where; q++)
+        {
+            if (t[q].IsOp("(")) d++;
+            else if (t[q].IsOp(")")) d--;
+            else if (d == 0 && t[q].Kind == K.Word && t[q].T.ToUpperInvariant() is "JOIN" or "LEFT" or "RIGHT" or "FULL" or "CROSS") return;
+        }
+        var r = new List<Tok> { t[0], t[j], new Tok(K.Word, "AS"), t[a] };
+        r.AddRange(t.GetRange(2, from - 2));
+        r.AddRange(t.GetRange(from, first - from));
+        r.Add(new Tok(K.Word, "WHERE"));
+        r.Add(new Tok(K.Op, "("));
+        r.AddRange(t.GetRange(a + 2, where - a - 2));
+        r.Add(new Tok(K.Op, ")"));
+        if (where < t.Count)
+        {
+            r.Add(new Tok(K.Word, "AND"));
+            r.Add(new Tok(K.Op, "("));
+            r.AddRange(t.GetRange(where + 1, t.Count - where - 1));
+            r.Add(new Tok(K.Op, ")"));
+        }
+        t.Clear();
+        t.AddRange(r);
+    }
+
+    static void CteDelete(List<Tok> t)
+    {
+        int i = 2;
+        List<Tok> cols = null;
+        if (t[i].IsOp("(")) { int c = Close(t, i); cols = t.GetRange(i + 1, c - i - 1); i = c + 1; }
+        if (i + 1 >= t.Count || !t[i].Is("AS") || !t[i + 1].IsOp("(")) return;
+        int e = Close(t, i + 1), f = e + 2;
+        if (f + 1 >= t.Count || !t[e + 1].Is("DELETE")) return;
+        if (t[f].Is("FROM")) f++;
+        if (f >= t.Count || !t[f].T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) return;
+        var body = t.GetRange(i + 2, e - i - 2);
+        int from = -1;
+        for (int q = 1, d = 0; q < body.Count && from < 0; q++)
+        {
+            if (body[q].IsOp("(")) d++;
+            else if (body[q].IsOp(")")) d--;
+            else if (d == 0 && body[q].Is("FROM")) from = q;
+        }
+        if (!body[0].Is("SELECT") || from < 0 || from + 1 >= body.Count || body[from + 1].Kind is not (K.Word or K.Quoted)) return;
+        var ctid = new Tok(K.Word, "ctid");
+        var r = new List<Tok> { t[e + 1], new Tok(K.Word, "FROM"), body[from + 1], new Tok(K.Word, "WHERE"), ctid, new Tok(K.Word, "IN"),
+            new Tok(K.Op, "("), new Tok(K.Word, "SELECT"), ctid, new Tok(K.Word, "FROM"), new Tok(K.Op, "("), body[0], ctid, new Tok(K.Op, ",") };
+        r.AddRange(body.GetRange(1, body.Count - 1));
+        r.Add(new Tok(K.Op, ")"));
+        r.Add(new Tok(K.Word, "AS"));
+        r.Add(t[1]);
+        if (cols != null) { r.Add(new Tok(K.Op, "(")); r.Add(ctid); r.Add(new Tok(K.Op, ",")); r.AddRange(cols); r.Add(new Tok(K.Op, ")")); }
+        r.AddRange(t.GetRange(f + 1, t.Count - f - 1));
+        r.Add(new Tok(K.Op, ")"));
+        t.Clear();
+        t.AddRange(r);
+    }
+
     static readonly HashSet<string> FromWords = new(StringComparer.OrdinalIgnoreCase)
         { "FROM", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "OUTER", "CROSS", "ON", "WHERE", "AND", "OR" };
 
@@ -446,7 +519,7 @@ static class Sql
         int j = from + 1, a = j + 1;
         if (a < where && t[a].Is("AS")) a++;
         Tok alias = a < where && t[a].Kind is K.Word or K.Quoted && !FromWords.Contains(t[a].T) ? t[a] : null;
-        if (!(alias ?? t[j]).T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) return;
+        if (!(alias ?? t[j]).T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) { UpdateJoined(t, from, where); return; }
         int rest = alias == null ? j + 1 : a + 1;
         var r = new List<Tok> { t[0], t[j] };
         if (alias != null) { r.Add(new Tok(K.Word, "AS")); r.Add(alias); }
