@@ -96,5 +96,43 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             return FillQuery("SELECT RTRIM(CODE) CODE, RTRIM(DESCRIPTION) DESCRIPTION, RTRIM(HEADER) HEADER, ISUSING, DATATYPE, CAST('' AS NVARCHAR(10)) AS LENGTH, CODETYPE FROM REPORTCODE_M WHERE ISUSING = '1' ORDER BY CODETYPE, HEADER",
                 new Dictionary<string, object>(), dbconn);
         }
+        private void ExecuteCodeM(string strSQL, Dictionary<string, object> param, DbConnect dbconn)
+        {
+            dbconn.ExecuteNonQuery(strSQL.Replace("@", dbconn.ParamSyntax), dbconn.dbTrans, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+        }
+
+        /// <summary>
+        /// Points the code master row obj.ID at the pay code obj.CODETYPE (the new name of its
+        /// pay code) and nothing else.
+        /// </summary>
+        public void UpdateByPayCodeOnly(ReportCodeM obj, DbConnect dbconn)
+        {
+            ExecuteCodeM("UPDATE REPORTCODE_M SET PAYCODE = @PAYCODE WHERE ID = @ID", new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "PAYCODE", obj.CODETYPE}, {dbconn.ParamSyntax + "ID", obj.ID} }, dbconn);
+        }
+
+        /// <summary>
+        /// Points the code master row obj.ID at the pay code obj.CODETYPE with its rebuilt code,
+        /// header and description.
+        /// </summary>
+        public void UpdateByPayCode(ReportCodeM obj, DbConnect dbconn)
+        {
+            ExecuteCodeM("UPDATE REPORTCODE_M SET PAYCODE = @PAYCODE, CODE = @CODE, HEADER = @HEADER, DESCRIPTION = @DESCRIPTION WHERE ID = @ID", new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "PAYCODE", obj.CODETYPE}, {dbconn.ParamSyntax + "CODE", obj.CODE}, {dbconn.ParamSyntax + "HEADER", obj.HEADER},
+                        {dbconn.ParamSyntax + "DESCRIPTION", obj.DESCRIPTION}, {dbconn.ParamSyntax + "ID", obj.ID} }, dbconn);
+        }
+
+        /// <summary>
+        /// The code master rows of field type fieldType of a renamed pay code (found by the new
+        /// raw name plus suffix, oldData, or by the old pay code) get the normalized code newData,
+        /// the header and description oldData and the pay code newPayCode.
+        /// </summary>
+        public void UpdateForReportWriter(string newData, string oldData, string oldPayCode, string newPayCode, string fieldType, DbConnect dbconn)
+        {
+            ExecuteCodeM("UPDATE REPORTCODE_M SET CODE = @NEWDATA, HEADER = @OLDDATA, DESCRIPTION = @OLDDATA, PAYCODE = @NEWPAYCODE WHERE (CODE = @OLDDATA OR PAYCODE = @OLDPAYCODE) AND FIELDTYPE = @FIELDTYPE",
+                new Dictionary<string, object>{ {dbconn.ParamSyntax + "NEWDATA", newData}, {dbconn.ParamSyntax + "OLDDATA", oldData},
+                        {dbconn.ParamSyntax + "NEWPAYCODE", newPayCode}, {dbconn.ParamSyntax + "OLDPAYCODE", oldPayCode}, {dbconn.ParamSyntax + "FIELDTYPE", fieldType} }, dbconn);
+        }
     }
 }

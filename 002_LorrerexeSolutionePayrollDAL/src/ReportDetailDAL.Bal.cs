@@ -443,5 +443,24 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             return Fill("SELECT HEADER AS Header FROM ReportDetail WHERE ReportId IN(SELECT ReportId FROM ReportMain WHERE ReportType=@ReportType)\r\nORDER BY FieldId",
                 new Dictionary<string, object> { { dbconn.ParamSyntax + "ReportType", reportUtil.ReportType } }, dbconn);
         }
+        /// <summary>
+        /// The report columns of a renamed OT or shift pay code: COLUMNNAME originalCode becomes
+        /// newCode with the header newHeader.
+        /// </summary>
+        public void UpdateFromOTAndShiftChangeDesc(string newCode, string newHeader, string originalCode, DbConnect dbconn)
+        {
+            Execute("UPDATE REPORTDETAIL SET COLUMNNAME = @NEWCODE, HEADER = @HEADER WHERE COLUMNNAME = @OLDCODE",
+                P(dbconn, "NEWCODE", newCode, "HEADER", newHeader, "OLDCODE", originalCode), dbconn);
+        }
+
+        /// <summary>
+        /// The report columns of a renamed pay code: COLUMNNAME oldCode (the old description in
+        /// normalized form) becomes newCode, headed header.
+        /// </summary>
+        public void UpdateForReportWriter(string oldCode, string newCode, string header, DbConnect dbconn)
+        {
+            Execute("UPDATE REPORTDETAIL SET COLUMNNAME = @NEWCODE, HEADER = @HEADER WHERE COLUMNNAME = @OLDCODE",
+                P(dbconn, "NEWCODE", newCode, "HEADER", header, "OLDCODE", oldCode), dbconn);
+        }
     }
 }
