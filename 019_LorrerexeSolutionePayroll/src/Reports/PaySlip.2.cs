@@ -15,9 +15,12 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.ServiceModel;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
+using Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers.Config;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     internal partial class PaySlip : CReport
     {
         private void PrepareData(string LPeriodYear, string LPeriodMonth, ref int DetailRecordsPerPage, string xPeriod)

@@ -10,6 +10,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.eSolution.ePayroll.Core;
     using Lorrerex.WebUtil;
+    using Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers.Config;
     using Lorrerex.Misc.Utils;
 
     #endregion

@@ -8,6 +8,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollCore;
 using CrystalDecisions.CrystalReports.Engine;
+using Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers.Config;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
