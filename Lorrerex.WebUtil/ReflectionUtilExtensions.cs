@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using System.Web;
 
@@ -9,15 +10,19 @@ namespace Lorrerex.WebUtil
     public static class ReflectionUtilExtensions
     {
         /// <summary>
-        /// The property of the object kept in Session[sessionKey]; null without the object or the
-        /// property.
+        /// The static property propertyName of the session class className (as EPayrollSession reads
+        /// its token from Session[sessionKey]); null outside a request, without the token, or when the
+        /// class or property cannot be found.
         /// </summary>
         public static object GetSessionInstanceValue(this ReflectionUtil util, string sessionKey, string assemblyName, string className, string propertyName)
         {
-            object instance = HttpContext.Current.Session[sessionKey];
-            if (instance == null) return null;
-            PropertyInfo property = instance.GetType().GetProperty(propertyName);
-            return property == null ? null : property.GetValue(instance, null);
+            HttpContext context = HttpContext.Current;
+            if (context == null || context.Session == null || context.Session[sessionKey] == null) return null;
+            Type type;
+            try { type = Assembly.Load(assemblyName).GetType(className, false); }
+            catch (Exception) { return null; }
+            PropertyInfo property = type == null ? null : type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+            return property == null ? null : property.GetValue(null, null);
         }
     }
 }

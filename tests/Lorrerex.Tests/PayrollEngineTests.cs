@@ -110,13 +110,55 @@ namespace Lorrerex.Tests
             finally { other.CloseConnection(); }
         }
 
+        // The engine reads its settings (DateFormat, ...) from the process's appSettings, which Mono's
+        // ConfigurationManager no longer gives once another test has made an HttpContext: the run has
+        // a domain of its own.
+        private static bool ProcessInOwnDomain(string period, string empNo, out string errors)
+        {
+            AppDomain domain = AppDomain.CreateDomain("payrun", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("period", period);
+                domain.SetData("empNo", empNo);
+                domain.DoCallBack(RunEngine);
+                errors = (string)domain.GetData("errors");
+                return (bool)domain.GetData("processed");
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        private static void RunEngine()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            var run = new PAYROLL_MAIN((string)domain.GetData("period"), "E", "DEMO", "epayroll", "ePayroll#2026", "127.0.0.1,1433");
+            run.ISENCRYPT = "F";
+            run.COUNTRY = "SINGAPORE";
+            run.CTYPE = "";
+            run.RECALC = false;
+            run.TRIAL_RUN = false;
+            run.BATCH_GROUP = "";
+            run.PROCESSTYPE = "0";
+            run.RELOADBASIC = true;
+            var db = new DbConnect();
+            db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 });
+            db.ParamSyntax = "@";
+            DataTable employees = new DataTable();
+            db.FillTable("SELECT EMPLOYEE.EMP_NO, 0 AS GENERATEDB4, EMPLOYEE.EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @E", false, ref employees,
+                new Dictionary<string, object> { { "@E", domain.GetData("empNo") } });
+            db.CloseConnection();
+            bool processed = employees.Rows.Count == 1 && run.Process(employees.Rows[0]);
+            run.CONNECTIONS.Close();
+            domain.SetData("processed", processed);
+            domain.SetData("errors", db.ErrMsg + " " + string.Join(" | ", run.ErrMsg));
+        }
+
         /// <summary>
         /// A Singapore end-of-month run for one employee, as the process page runs it: the engine
         /// on its own connection with the page's run settings, the employee's row from the page's
         /// list, Process per row. It writes the month's basic pay, and the CPF shares of the
         /// employee's age band in the 2026 CPF table (db/19_payrun.sql) on it.
         /// </summary>
-        [Fact(Skip = "Waits for Lorrerex.WebUtil's GetSessionInstanceValue to give null outside a request, as its engine callers expect (issue 6 report)")]
+        [Fact]
         public void SingaporePayRunWritesBasicPayAndCpf()
         {
             const string period = "202603";
@@ -130,20 +172,8 @@ namespace Lorrerex.Tests
  INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", period);
             try
             {
-                var run = new PAYROLL_MAIN(period, "E", "DEMO", "epayroll", "ePayroll#2026", "127.0.0.1,1433");
-                run.ISENCRYPT = "F";
-                run.COUNTRY = "SINGAPORE";
-                run.CTYPE = "";
-                run.RECALC = false;
-                run.TRIAL_RUN = false;
-                run.BATCH_GROUP = "";
-                run.PROCESSTYPE = "0";
-                run.RELOADBASIC = true;
-                DataTable employees = new DataTable();
-                Assert.True(db.FillTable("SELECT EMPLOYEE.EMP_NO, 0 AS GENERATEDB4, EMPLOYEE.EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @E", db.dbTrans, employees, Keys(period)), db.ErrMsg);
-                bool processed = run.Process(employees.Rows[0]);
-                run.CONNECTIONS.Close();
-                Assert.True(processed, string.Join(" | ", run.ErrMsg));
+                string errors;
+                Assert.True(ProcessInOwnDomain(period, key, out errors), errors);
 
                 // Aged 34 in March 2026: the first band of the citizens' table; above $750 a month
                 // the employee and employer shares apply in full, the total rounded to the dollar.
