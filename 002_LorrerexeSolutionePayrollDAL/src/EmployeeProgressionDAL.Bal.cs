@@ -150,5 +150,38 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 + " WHERE P.EMP_NO = EMPLOYEE.EMP_NO AND P.PAY_EFFECTIVE_DATE <= @LASTDATE ORDER BY P.PAY_EFFECTIVE_DATE DESC, P.CAREERID DESC), 0) AS NEW_SALARY "
                 + " FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> ''" + XQuery + " ORDER BY EMPLOYEE.EMP_NO", dbconn);
         }
+        /// <summary>
+        /// The leave cost's employees of XQuery: their personal, fund and organisation columns, the
+        /// salary of their latest career row effective on or before EndDate (NEW_SALARY, 0 when
+        /// none) and HAS_CPF (false, for the caller to set).
+        /// </summary>
+        private DataTable LoadLeaveCostEmployees(string XQuery, DateTime EndDate, DbConnect dbconn)
+        {
+            param = new Dictionary<string, object> { { dbconn.ParamSyntax + "ENDDATE", EndDate } };
+            return FillPros("SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.NEW_IC, EMPLOYEE.DOB, EMPLOYEE.HIRED_DATE, EMPLOYEE.TERMINATION_DATE, EMPLOYEE.PR_APPROVE_DATE, "
+                + " EMPLOYEE.FUND_LEVY, CAST(0 AS BIT) AS HAS_CPF, EMPLOYEE.COMPANYCODE, EMPLOYEE.PAY_GROUP, EMPLOYEE.PAY_TYPE, EMPLOYEE.DIVISION_CODE AS DIVISION, "
+                + " EMPLOYEE.DEPARTMENT_CODE AS DEPARTMENT, EMPLOYEE.SECTION_CODE AS SECTION, (SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = 'SEC' AND CODE = EMPLOYEE.SECTION_CODE) AS SECTION_DESC, "
+                + " EMPLOYEE.COST_CENTRE_CODE AS COST_CENTRE, (SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = 'CST' AND CODE = EMPLOYEE.COST_CENTRE_CODE) AS COST_CENTER_DESC, "
+                + " ISNULL((SELECT TOP 1 " + Query.Decrypt("P.NEW_SALARY", dbconn.IsEncrypt) + " FROM EMP_PROS P WHERE P.EMP_NO = EMPLOYEE.EMP_NO AND P.PAY_EFFECTIVE_DATE <= @ENDDATE "
+                + " ORDER BY P.PAY_EFFECTIVE_DATE DESC, P.CAREERID DESC), 0) AS NEW_SALARY "
+                + " FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> ''" + XQuery + " ORDER BY EMPLOYEE.EMP_NO", dbconn);
+        }
+
+        /// <summary>
+        /// The employees of the leave accrual report (LeaveCostBAL) with their salary at the end
+        /// of the period.
+        /// </summary>
+        public DataTable GetSalarybyPayperiodAndEmpNo(string XQuery, DateTime EndDate, DbConnect dbconn, Period period)
+        {
+            return LoadLeaveCostEmployees(XQuery, EndDate, dbconn);
+        }
+
+        /// <summary>
+        /// The employees of the leave accrual by section (LeaveCostBAL) with their salary at EndDate.
+        /// </summary>
+        public DataTable GetSalarybyPayperiodAndEmpNo2(string XQuery, DateTime EndDate, DbConnect dbconn)
+        {
+            return LoadLeaveCostEmployees(XQuery, EndDate, dbconn);
+        }
     }
 }
