@@ -8,9 +8,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.OleDb;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.PayhistoryService;
 using Lorrerex.eSolution.ePayroll.CycleService;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 
 
-using Lorrerex.eSolution.ePayroll.ProcessService;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     public partial class PayItemSetup : EPayrollBasePage

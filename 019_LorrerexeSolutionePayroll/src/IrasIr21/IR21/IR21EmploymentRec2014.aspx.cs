@@ -17,8 +17,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
-using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
-using Lorrerex.eSolution.ePayroll.ReportAdapter;
 using Lorrerex.WebUtil;
 using CustomDropDown;
 

@@ -17,15 +17,16 @@ using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.BE;
 using System.Linq;
 using System.IO;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollDepartmentRptMGMT : EPayrollBasePage
     {
         PeriodAdapter adpPeriod = new PeriodAdapter();

@@ -11,7 +11,6 @@ using CustomDropDown;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Adapters.Portal;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.BankSubmissionService;
 using Lorrerex.eSolution.ePayroll.BAL;

@@ -25,8 +25,8 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Aspose.Cells;
-using ePayrollService;
 using DataTable = System.Data.DataTable;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
 {
