@@ -29,3 +29,22 @@ CREATE TABLE [dbo].[TS_VERSION_DETAIL] (
     [CREATED_DATETIME] DATETIME NULL
 )
 GO
+-- The mails the home page's notices sent (AutoPromptAdapter LoadLogMain/InsertLogMail): the retention notice
+-- goes once a month.
+CREATE TABLE [dbo].[LOG_MAIL] (
+    [STATUS] NVARCHAR(50) NULL,
+    [DATE] DATETIME NULL,
+    [TIME] DATETIME NULL,
+    [FROM] NVARCHAR(255) NULL,
+    [TO] NVARCHAR(MAX) NULL,
+    [SUBJECT] NVARCHAR(MAX) NULL,
+    [BODY] NVARCHAR(MAX) NULL,
+    [MODULE] NVARCHAR(50) NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [USER_ID] NVARCHAR(255) NULL
+)
+GO
+-- The company entry ALL: a user not tied to one company works on all of them (TokenManager gives him the
+-- company ALL), and the home page shows its name.
+INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [Description], [PROFILECODE]) VALUES (N'ALL', N'All Companies', N'All Companies', N'DEFAULT')
+GO

@@ -42,7 +42,7 @@ namespace Lorrerex.Tests
             return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true });
         }
 
-        [Fact(Skip = "Issue 10 is open: the home page (IconMenu/Index) and MasterDBLogin are not in 019's build yet (EMSGlobal, EmployeeAdapter and the head-count members of BaseAdapter stand nowhere)")]
+        [Fact(Skip = "Issue 10 is open: the home page (IconMenu/Index) waits for EmployeeAdapter.5 (CheckTenderDate), which waits for Leave_Handler.EnterpriseCalculateEntitlement; PAYPARA1.RETENTION_YEAR must be a number for its retention count")]
         public void SignInReachesTheHomePage()
         {
             using (HttpClient client = Browser())
@@ -51,8 +51,15 @@ namespace Lorrerex.Tests
                 Assert.Contains("SubMenu.aspx", index);
                 Assert.Contains("ePayrollMain.aspx", index);
 
+                // The left menu: the sections of the user's rights in the database, each opening a page.
+                string menu = client.GetStringAsync(Site + "SubMenu.aspx?IconNodeId=0").Result;
+                Assert.Contains("Payroll Setup", menu);
+                Assert.Contains("PayrollSetup/N_E_Payroll.aspx", menu);
+
+                // The home page greets the user; with no licence (no HEADCOUNT) it shows the licence message.
                 string home = client.GetStringAsync(Site + "IconMenu/Index.aspx").Result;
                 Assert.Matches("Good (Morning|Afternoon|Evening) ADMIN", home);
+                Assert.Contains("HEADCOUNT table is missing", home);
             }
         }
 
