@@ -48,22 +48,24 @@ namespace Lorrerex.eSolution.ePayroll {
         try {
           // The pay period worked on is the latest cycle still open.
           dbConn.FillTable("SELECT PERIOD, CYCLE FROM CYCLE WHERE FLAG = @FLAG ORDER BY PERIOD DESC", false, ref dtCycle, new Dictionary<string, object> { { "@FLAG", "N" } });
-          dbConn.FillTable("SELECT PW_EXPIRY_DATE FROM USER_PROFILE WHERE USERID = @USERID", false, ref dtUser, new Dictionary<string, object> { { "@USERID", userId } });
+          dbConn.FillTable("SELECT PW_EXPIRY_DATE, PW_LAST_CHANGE FROM USER_PROFILE WHERE USERID = @USERID", false, ref dtUser, new Dictionary<string, object> { { "@USERID", userId } });
         } finally {
           dbConn.CloseConnection();
         }
         if (dtCycle.Rows.Count == 0)
           throw new Exception("Initialize new year haven't done.");
 
-        // PwdChange "2": the password has expired and must be changed (Utility/ChangePassword).
+        // PwdChange "2": the password has expired and must be changed (Utility/ChangePassword);
+        // PwdChangeDate: when it was last changed.
         string pwdChange = "0";
         string pwdChangeDate = string.Empty;
         if (dtUser.Rows.Count > 0 && dtUser.Rows[0]["PW_EXPIRY_DATE"] != DBNull.Value) {
           DateTime expiry = Convert.ToDateTime(dtUser.Rows[0]["PW_EXPIRY_DATE"]);
-          pwdChangeDate = expiry.ToString("yyyy-MM-dd");
           if (expiry.Date < DateTime.Today)
             pwdChange = "2";
         }
+        if (dtUser.Rows.Count > 0 && dtUser.Rows[0]["PW_LAST_CHANGE"] != DBNull.Value)
+          pwdChangeDate = Convert.ToDateTime(dtUser.Rows[0]["PW_LAST_CHANGE"]).ToString("yyyy-MM-dd");
 
         // Login leaves the MD5 digest of the password in the token: the hand-off carries that,
         // never the password.

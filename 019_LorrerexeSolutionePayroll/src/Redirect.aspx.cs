@@ -65,6 +65,7 @@ namespace Lorrerex.eSolution.ePayroll {
           if (loginToken.PayrollEntity.dtUserAccess == null)
             throw new Exception("You do not have accesses to Payroll. \r\n Invalid User/Password.");
           loginToken.NeedChangePwd = p.Length > 1 ? p[1] : string.Empty;
+          loginToken.LastChangePwd = p.Length > 2 ? p[2] : string.Empty;
           loginToken.PayrollEntity.CompanyProfileCode = current.ProfileID;
           Session["LoginToken"] = loginToken;
           Session["DbToken"] = tokenManager.TargetDbToken;
