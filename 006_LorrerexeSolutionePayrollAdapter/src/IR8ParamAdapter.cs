@@ -127,5 +127,26 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             return bResult;
         }
+
+        /// <summary>
+        /// Whether the table holds a row whose column equals the value (e.g. an IR8APARA row for a YEAR).
+        /// </summary>
+        public bool IsExistRecord(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sColumnName, string sValue,
+                                    ref bool bExist)
+        {
+            Dictionary<string, object> dicParam = new Dictionary<string, object>();
+            dicParam.Add(DbConn.ParamSyntax + "VALUE", sValue);
+
+            bResult = DbConn.OpenTable("SELECT TOP 1 * FROM [" + sTableName + "] WHERE [" + sColumnName + "]=" + DbConn.ParamSyntax + "VALUE",
+                                    bWithTrans, "tblIsExistRecord", dicParam);
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
+
+            bExist = DbConn.dbDataSet.Tables["tblIsExistRecord"] != null && DbConn.dbDataSet.Tables["tblIsExistRecord"].Rows.Count > 0;
+            return bResult;
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string EmpNo_MCO { get; set; } = string.Empty;
         public string FORMAT { get; set; } = string.Empty;
         public string FromPeriod_MCO { get; set; } = string.Empty;
+        public string FormName { get; set; } = string.Empty;
         public bool ISOverWriteHomeLeavePassageFromPayroll { get; set; }
         public bool ISSUPP { get; set; }
         public bool ISXML { get; set; }
@@ -51,6 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string NSP_CODE1 { get; set; } = string.Empty;
         public string NSP_CODE2 { get; set; } = string.Empty;
         public string ReportType { get; set; } = string.Empty;
+        public string RevisedCopy { get; set; } = string.Empty;
         public string SORTBY { get; set; } = string.Empty;
         public StringBuilder Sb { get; set; }
         public string ShareOptionEmployee { get; set; } = string.Empty;
@@ -64,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public bool bIsPrintEmpNo { get; set; }
         public bool bIsRound { get; set; }
         public bool bShowZeroSalary { get; set; }
-        public DateTime dFormIR21Date { get; set; }
+        public object dFormIR21Date { get; set; }
         public DateTime dFromDate { get; set; }
         public DateTime dToDate { get; set; }
         public int iDaysInYear { get; set; }
@@ -73,6 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public int iIrasYear { get; set; }
         public int iLastYear { get; set; }
         public int iRevision { get; set; }
+        public string sAdjIrasYear { get; set; } = string.Empty;
         public string sBatchIndicator { get; set; } = string.Empty;
         public string sBfield { get; set; } = string.Empty;
         public string sCompanyCode { get; set; } = string.Empty;
@@ -128,9 +131,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     /// </summary>
     public class TotalCount
     {
+        public string Ir21Count { get; set; } = string.Empty;
+        public string PayHistoryCount { get; set; } = string.Empty;
         public string Total8A { get; set; } = string.Empty;
         public string TotalAdjustment { get; set; } = string.Empty;
         public string TotalAdjustmentOriginal { get; set; } = string.Empty;
+        public string ZeroPayHistoryCount { get; set; } = string.Empty;
     }
 
     /// <summary>
@@ -157,20 +163,24 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string DESIGNATION { get; set; } = string.Empty;
         public string DIRECTOR_APPROVAL { get; set; } = string.Empty;
         public string EMAIL_ADDR { get; set; } = string.Empty;
-        public string ERIS_DATE { get; set; } = string.Empty;
+        public DateTime? ERIS_DATE { get; set; }
         public string GROUPID { get; set; } = string.Empty;
         public string INCLUDE1 { get; set; } = string.Empty;
         public string INCLUDE2 { get; set; } = string.Empty;
         public string INCOME_TAX { get; set; } = string.Empty;
         public string IS_CONVERTED { get; set; } = string.Empty;
+        public bool IS_CONV_NEGATIVE { get; set; }
+        public string LOGIN_COMPANYCODE { get; set; } = string.Empty;
+        public string LOGIN_COUNTRY { get; set; } = string.Empty;
         public string METHOD { get; set; } = string.Empty;
         public string NSP1 { get; set; } = string.Empty;
         public string NSP2 { get; set; } = string.Empty;
         public string PAID_1997_1998 { get; set; } = string.Empty;
         public string PAYER_ID { get; set; } = string.Empty;
         public string YEAR { get; set; } = string.Empty;
+        public string YEAR_LOGIN { get; set; } = string.Empty;
         public string d1997_BONUS_DECLARED { get; set; } = string.Empty;
-        public string d1998_BONUS_DECLARED { get; set; } = string.Empty;
+        public DateTime? d1998_BONUS_DECLARED { get; set; }
         public string s1998_BONUS_PAYMENT { get; set; } = string.Empty;
     }
 
@@ -188,6 +198,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public string MOBILE { get; set; } = string.Empty;
         public string TELEPHONE { get; set; } = string.Empty;
         public string USERID { get; set; } = string.Empty;
+        public string USERID_LOGIN { get; set; } = string.Empty;
+        public string YEAR_LOGIN { get; set; } = string.Empty;
     }
 
     /// <summary>
@@ -245,6 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public DateTime? DATE_DEPARTURE { get; set; }
         public DateTime? DATE_REG_TENDERED { get; set; }
         public string DDL_REASONMONEYNOWITHHELD { get; set; } = string.Empty;
+        public string EMP_NO { get; set; } = string.Empty;
         public string FULLY_BORNE { get; set; } = string.Empty;
         public DateTime? LAST_DATE_PAYMENT { get; set; }
         public string LAST_PERIOD { get; set; } = string.Empty;

@@ -58,6 +58,22 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         }
 
         /// <summary>
+        /// The token itself; null with no token.
+        /// </summary>
+        public static PayrollToken PayrollToken
+        {
+            get
+            {
+                if (HttpContext.Current.Session[SessionName] != null && HttpContext.Current.Session[SessionName].ToString() != "")
+                {
+                    return (PayrollToken)HttpContext.Current.Session[SessionName];
+                }
+                else
+                    return null;
+            }
+        }
+
+        /// <summary>
         /// Backed by the token member EnableRateFreqBasic, which has no "s" prefix. "" with no
         /// token.
         /// </summary>

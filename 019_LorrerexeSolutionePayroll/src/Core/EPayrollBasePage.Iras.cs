@@ -22,6 +22,11 @@ namespace Lorrerex.eSolution.ePayroll.Core
             RecordDeleted = MsgBoxMessageType.Delete,
         }
 
+        /// <summary>
+        /// The page's last error message (IR21 parameter setup: the missing user id).
+        /// </summary>
+        protected string ErrMsg;
+
         public void MsgBoxPayroll(Page page, MessageIcon IconType, string CustomMessage, int width, bool showConsole)
         {
             MsgBoxPayroll(page, IconType, CustomMessage, width, 0, showConsole);

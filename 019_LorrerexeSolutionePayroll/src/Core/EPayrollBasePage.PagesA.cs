@@ -19,6 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             Save,
             Update,
             Delete,
+            Nochange,
         }
 
         public enum JQueryUIEffectShow
@@ -26,12 +27,29 @@ namespace Lorrerex.eSolution.ePayroll.Core
             None,
             fade,
             highlight,
+            blind,
+            clip,
+            drop,
+            explode,
+            fadeIn,
+            fold,
+            scale,
+            slideDown,
         }
 
         public enum JQueryUIEffectHide
         {
             None,
             fade,
+            blind,
+            clip,
+            drop,
+            explode,
+            fadeOut,
+            fold,
+            puff,
+            scale,
+            slideUp,
         }
 
         /// <summary>

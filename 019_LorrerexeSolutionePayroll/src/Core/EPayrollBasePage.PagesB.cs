@@ -9,12 +9,12 @@ namespace Lorrerex.eSolution.ePayroll.Core
     public partial class EPayrollBasePage
     {
         /// <summary>
-        /// The saved/updated/deleted message in the message box: the done message with the Success
-        /// icon, the not-done message with any other.
+        /// The saved/updated/deleted message in the message box: the done message with any icon
+        /// but Error, the not-done message with the Error icon.
         /// </summary>
         public void MsgBoxPayroll(Page page, MessageIcon IconType, MsgBoxMessageType MessageType, bool showConsole = false)
         {
-            bool bSuccess = IconType == MessageIcon.Success;
+            bool bSuccess = IconType != MessageIcon.Error;
             string CustomMessage;
             switch (MessageType)
             {

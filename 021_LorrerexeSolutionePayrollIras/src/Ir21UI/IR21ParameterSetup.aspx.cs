@@ -17,6 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
     using IR8ParamItem = Lorrerex.eSolution.ePayroll.Adapters.IR8ParamItem;
     using IR21ParamAdapter = Lorrerex.eSolution.ePayroll.Adapters.IR21ParamAdapter;
     using IR8ParamAdapter = Lorrerex.eSolution.ePayroll.Adapters.IR8ParamAdapter;
+    using IRASMsgUtil = Lorrerex.eSolution.ePayroll.ImportModule.Class.ImportUtil.MessageUtil;
 
     public partial class IR21ParameterSetup : EPayrollBasePage
     {

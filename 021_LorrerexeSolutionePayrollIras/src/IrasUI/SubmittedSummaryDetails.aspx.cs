@@ -217,9 +217,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             lblOrgantionName.Text = string.Empty;
             lblOrganizationID.Text = documentData.orgAndSubmissionInfo.employerTaxRefNumber;
 
-            // The totals are Int64 so sums across many employees do not overflow. Employees
+            // The totals are decimal, as the amounts are. Employees
             // without an ir8a block add nothing.
-            Int64 salary = 0, bonus = 0, directorfee = 0, otherincome = 0, cpfordesignatedfund = 0, donationdeductedthroughsalaries = 0, mosquefund = 0;
+            decimal salary = 0, bonus = 0, directorfee = 0, otherincome = 0, cpfordesignatedfund = 0, donationdeductedthroughsalaries = 0, mosquefund = 0;
             foreach (var person in documentData.employeePersonalParticulars)
             {
                 if (person.ir8a != null)
