@@ -6,6 +6,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using System.Diagnostics;
 using System.Web;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
 {

@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using System.Web;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
 {
