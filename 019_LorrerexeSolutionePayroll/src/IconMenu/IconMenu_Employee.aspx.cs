@@ -25,7 +25,6 @@ using System.Linq;
 
 
 
-using Lorrerex.eSolution.ePayroll.Service.ePayrollService;
 namespace Lorrerex.eSolution.ePayroll.IconMenu
 {
     public partial class IconMenu_Employee : EPayrollBasePage

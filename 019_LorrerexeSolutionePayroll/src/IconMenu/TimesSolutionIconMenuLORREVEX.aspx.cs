@@ -18,7 +18,6 @@ using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 
 
-using Lorrerex.eSolution.ePayroll.Bank.APTBulk;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Linq.Expressions;
@@ -27,7 +26,6 @@ using System.Text;
 using Lorrerex.eSolution.ePayroll.Class;
 
 
-using Lorrerex.eSolution.ePayroll.BO.EmployeeBO;
 namespace Lorrerex.eSolution.ePayroll.IconMenu
 {
     public partial class TimesSolutionIconMenuLORREVEX : EPayrollBasePage

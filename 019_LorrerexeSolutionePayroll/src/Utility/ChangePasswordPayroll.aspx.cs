@@ -12,7 +12,6 @@ using Lorrerex.eSolution.ePayroll.PayPara1Service;
 using Lorrerex.eSolution.ePayroll.UserService;
 using Lorrerex.eSolution.ePayroll.PasswordService;
 using System.Data.SqlClient;
-using EpayrollServiceLibrary.DataClasses;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.WebUtil;

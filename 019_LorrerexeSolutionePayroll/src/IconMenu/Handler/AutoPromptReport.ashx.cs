@@ -44,7 +44,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             Lorrerex.eSolution.ePayroll.Class.AutoPromptProfileItem _items = new Lorrerex.eSolution.ePayroll.Class.AutoPromptProfileItem();
             _items.UserId = sUserId;
             _items.Period = Lorrerex.WebUtil.LoginSession.Period;
-            _items.UQUERY = Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+            _items.UQUERY = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
             _items.XQUERY = EPayrollSession.XQuery;
             int Count = 0;
             AutoPromptAdapter AutoP = new AutoPromptAdapter();

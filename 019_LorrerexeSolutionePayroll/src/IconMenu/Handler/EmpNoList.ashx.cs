@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using PayrollRunAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
 {
@@ -39,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             dicColumns.Add("BATCH_GROUP", _sBatchGroup);
 
             DataTable dtblMain = new DataTable();
-            string strXquery = GetAllQueryCondition(_sPeriod, EPayrollSession.XQuery, ePayroll.Adapter.EMSGlobal.UserQuery());
+            string strXquery = GetAllQueryCondition(_sPeriod, EPayrollSession.XQuery, ePayroll.Adapters.EMSGlobal.UserQuery());
             try
             {
                 // A failure here is swallowed and leaves dtblMain empty, so all counts stay zero.

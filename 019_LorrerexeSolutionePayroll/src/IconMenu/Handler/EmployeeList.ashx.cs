@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             DataTable dtemp = new DataTable();
 
             List<Employee> empList = new List<Employee>();
-            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapter.EMSGlobal.UserQuery());
+            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapters.EMSGlobal.UserQuery());
             string strQry = "SELECT RTRIM(EMP_NO)NO, RTRIM(EMP_NAME)NAME,PHOTOGRAPH,HIRED_DATE,TERMINATION_DATE FROM EMPLOYEE " +
                             "WHERE EMP_NO<>''" + strXquery;
 
@@ -135,7 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             dic.Add("BATCH_GROUP", "DEFAULT");
 
 
-            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapter.EMSGlobal.UserQuery());
+            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapters.EMSGlobal.UserQuery());
             string strQry = @"SELECT RTRIM(EMP_NO)NO, RTRIM(EMP_NAME)NAME,PHOTOGRAPH,HIRED_DATE,TERMINATION_DATE 
  FROM   YTDEMPL P, 
         EMPLOYEE 
@@ -193,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             DataTable dtemp = new DataTable();
 
             List<Employee> empList = new List<Employee>();
-            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapter.EMSGlobal.UserQuery());
+            string strXquery = GetAllQueryCondition(LoginSession.Period, EPayrollSession.XQuery, ePayroll.Adapters.EMSGlobal.UserQuery());
 
             // DATE_OTHER and AUTOPROMPTDATE are empty placeholder columns, filled later from the
             // matching prompt row.
@@ -210,7 +210,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
             ePayroll.Class.AutoPromptProfileItem profileItem = new ePayroll.Class.AutoPromptProfileItem();
             profileItem.UserId = userID;
             profileItem.Period = LoginSession.Period;
-            profileItem.UQUERY = ePayroll.Adapter.EMSGlobal.UserQuery();
+            profileItem.UQUERY = ePayroll.Adapters.EMSGlobal.UserQuery();
             profileItem.XQUERY = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
             int noOfRecords = 0;

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="AutoPromptReport.ashx.cs" Class="Lorrerex.eSolution.ePayroll.IconMenu.Handler.AutoPromptReport" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="EmpNoList.ashx.cs" Class="Lorrerex.eSolution.ePayroll.IconMenu.Handler.ProcessedEmpNos" %>
