@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.Web.UI;
+using System.Web.UI.HtmlControls;
 
 namespace Lorrerex.eSolution.ePayroll.Core
 {
@@ -58,6 +60,32 @@ namespace Lorrerex.eSolution.ePayroll.Core
         protected string GetAllQueryActiveAndThisYearResigned(string Period, string xQuery, string UQuery)
         {
             return GetAllQuery(Period, xQuery, UQuery);
+        }
+
+        /// <summary>
+        /// The message box on this page.
+        /// </summary>
+        public void MsgBoxPayroll(MessageIcon IconType, string CustomMessage)
+        {
+            MsgBoxPayroll(this, IconType, CustomMessage);
+        }
+
+        /// <summary>
+        /// The signed-in user's rights on the menu node NodeId, for the page's scripts: the node's
+        /// ALLOW_ADD, ALLOW_EDIT, ALLOW_VIEW and ALLOW_DELETE flags (T/F) in that order, comma
+        /// separated; empty when the user's profile does not hold the node.
+        /// </summary>
+        public void AccessRight(string NodeId, HtmlInputHidden hdnAccessRight)
+        {
+            hdnAccessRight.Value = string.Empty;
+            EPayrollToken token = Session["EPayrollToken"] as EPayrollToken;
+            if (token == null || token.DtUserAccess == null)
+                return;
+            DataView dv = new DataView(token.DtUserAccess);
+            dv.RowFilter = "NODE_ID = '" + NodeId.Replace("'", "''") + "'";
+            if (dv.Count > 0)
+                hdnAccessRight.Value = dv[0]["ALLOW_ADD"].ToString().Trim() + "," + dv[0]["ALLOW_EDIT"].ToString().Trim() + "," +
+                    dv[0]["ALLOW_VIEW"].ToString().Trim() + "," + dv[0]["ALLOW_DELETE"].ToString().Trim();
         }
     }
 }
