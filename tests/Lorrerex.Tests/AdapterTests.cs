@@ -3,20 +3,24 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
+using System.Text;
+using System.Web;
+using System.Web.SessionState;
 using FlexCel.Core;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.InterfaceReport.Application;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
+using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace Lorrerex.Tests
 {
-    // The bank file adapters of 006: the XML bank file builder (BankExportEngine.GenerateBankXML) and the
+    // The bank file adapters of 006: the GIRO text file from the bank template (BankExportEngine.processBankExport),
+    // the XML bank file builder's checks (BankExportEngine.GenerateBankXML) and the
     // bank submission listing filled from a FlexCel template (BankExportModal.GenerateReport); the IR21
     // employer contact setup (IR21ParamAdapter); the key employment terms report data of 022
     // (KETSERVICE.GetDataSetForKETInformation).
@@ -53,24 +57,50 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
-        public void GiroXmlFilePutsTheHeaderAndOneTransactionBlockPerEmployeeUnderThePaymentInfo()
+        public void GiroFileHasTheCompanyHeaderOneRecordPerPaidAccountOfTheCycleAndTheControlTotals()
         {
-            XDocument doc = new BankExportEngine().GenerateBankXML(GiroFile());
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO IN ('GIRO1', 'GIRO2')", "DELETE FROM EMP_BNK WHERE EMP_NO IN ('GIRO1', 'GIRO2')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('GIRO1', 'GIRO2')", "DELETE FROM COMPANIES_BANKS WHERE CompanyCode = 'GIROCO'",
+                "DELETE FROM COMPANIES WHERE CompanyCode = 'GIROCO'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('GIROCO', 'Giro Test Pte Ltd')",
+                "INSERT INTO COMPANIES_BANKS (BANK_ID, BANK_BRANCH, CompanyCode, AccountNumber) VALUES ('7171', '001', 'GIROCO', '0721234567')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, PAY_GROUP, COMPANYCODE) VALUES ('GIRO1', 'Tan Ah Kow', 'S1234567D', 'PG', 'GIROCO'), ('GIRO2', 'Lim Mei', 'S7654321A', 'PG', 'GIROCO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('GIRO1', '7171', '081', '1111111111', 100), ('GIRO2', '7339', '501', '2222222222', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('GIRO1', '202403', 'M', '7171', '1111111111', 1500.5, 1500.5), " +
+                "('GIRO2', '202403', 'M', '7339', '2222222222', 800, 800), ('GIRO2', '202403', 'B', '7339', '2222222222', 100, 100), ('GIRO2', '202403', 'M', 'CASH', '', 50, 50)");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Bank/Default.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            try
+            {
+                // The end-of-month cycle without bonus: the bonus and cash transactions stay out.
+                var sp = new StaticParams { CSelectCompany = "GIROCO", CPeriod = "202403", PBankCode = "DBS", Cycle = 0, DateEdit1 = new DateTime(2024, 3, 28) };
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                string[] lines = Encoding.UTF8.GetString(new BankExportEngine().processBankExport(sp, ref conn).ToArray())
+                    .Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-            XElement root = doc.Root;
-            Assert.Equal("Document", root.Name.LocalName);
-            Assert.Equal("urn:iso:std:iso:20022:tech:xsd:pain.001.001.03", root.Attribute("Xmlns").Value);
-            XElement init = root.Element("CstmrCdtTrfInitn");
-            Assert.Equal("GIRO202403", init.Element("GrpHdr").Element("MsgId").Value);
-            XElement pmtInf = init.Element("PmtInf");
-            Assert.Equal("0721234567", pmtInf.Element("DbtrAcct").Element("Id").Element("Othr").Element("Id").Value);
-            List<XElement> txs = pmtInf.Elements("CdtTrfTxInf").ToList();
-            Assert.Equal(2, txs.Count);
-            XElement amount = txs[0].Element("Amt").Element("InstdAmt");
-            Assert.Equal("1500.50", amount.Value);
-            Assert.Equal("SGD", amount.Attribute("Ccy").Value);
-            Assert.Equal(new[] { "TAN AH KOW", "LIM MEI" }, txs.Select(t => t.Element("Cdtr").Element("Nm").Value).ToArray());
-            Assert.Equal("2222222222", txs[1].Element("CdtrAcct").Element("Id").Element("Othr").Element("Id").Value);
+                Assert.Equal(4, lines.Length);
+                Assert.Equal("020240328" + "0721234567 " + "GIRO TEST PTE LTD", lines[0].TrimEnd());
+                Assert.Equal("1" + "1111111111".PadRight(15) + "TAN AH KOW".PadRight(30) + "00001500.50" + "GIRO1", lines[1].TrimEnd());
+                Assert.Equal("1" + "2222222222".PadRight(15) + "LIM MEI".PadRight(30) + "00000800.00" + "GIRO2", lines[2].TrimEnd());
+                Assert.Equal("9" + "0000002" + "0000000230050" + "000003333333333", lines[3]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
         }
 
         [Fact]
