@@ -546,7 +546,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     }
                 }
 
-                SqlBulkCopy bulk = new SqlBulkCopy(DbConn.dbConn, SqlBulkCopyOptions.Default, DbConn.dbTrans);
+                SqlBulkCopy bulk = new SqlBulkCopy((SqlConnection)DbConn.dbConn, SqlBulkCopyOptions.Default, (SqlTransaction)DbConn.dbTrans);
                 bulk.DestinationTableName = "EXPORT_SALARY_DETAIL";
                 foreach (var col in dtFinal.Columns)
                 {
