@@ -19,6 +19,9 @@ using Lorrerex.eSolution.ePayroll.CpfService;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     /// <summary>
     /// To Generate CDAC cum CPF payment file
     /// </summary>

@@ -11,6 +11,7 @@ using Renci.SshNet;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public partial class GLAdapter
     {
         void SplitInsert_PartTime(DbConnect DbConn, Dictionary<string, object> Parameter, DataTable dt, DataTable dtTemp4, DataRow drTemp3, DataRow drTemp2, DataRow drTemp1, string CODE)

@@ -12,6 +12,7 @@ using Lorrerex.Solution.Shared.Items;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class InterfaceToOtherModule
     {
         Dictionary<string, object> param;

@@ -8,6 +8,8 @@ using Lorrerex.eSolution.ePayroll.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class PayHisVarianceAdapter
     {
         private static string EscapeSqlLiteral(string sValue)

@@ -14,6 +14,7 @@ using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapt
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Adapter for the pay history variance.

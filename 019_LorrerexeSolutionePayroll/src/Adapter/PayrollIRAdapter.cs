@@ -14,6 +14,7 @@ using Lorrerex.eSolution;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class PayrollIRAdapter
     {
         private IDbConnection _CONNECTIONS;

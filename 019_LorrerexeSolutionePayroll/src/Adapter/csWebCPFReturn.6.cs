@@ -9,6 +9,7 @@ using System.Data;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class csWebCPFReturn
     {
         private static string CPFVolSqlNumber(string value)

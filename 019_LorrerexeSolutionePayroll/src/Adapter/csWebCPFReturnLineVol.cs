@@ -13,6 +13,7 @@ using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class csWebCPFReturnLineVol
     {
         #region PAYREG

@@ -20,6 +20,7 @@ using FlexCel.Report;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {	
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Builds the CPF PAL / voluntary submission file and the CPF payment advice report.

@@ -16,6 +16,8 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class csWebRptEmployeeDataRec
     {
         public enum ReportFormat

@@ -12,6 +12,8 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class csWebRptEmployeeMainInfo
     {
         Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient companyBAL;

@@ -15,6 +15,8 @@ using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 	public class csWebRptSDFFWL
 	{
 

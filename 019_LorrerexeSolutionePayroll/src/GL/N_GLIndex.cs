@@ -17,6 +17,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public partial class N_GLIndex : EPayrollBasePage
     {
         private Lorrerex.eSolution.ePayroll.AuditService.AuditBALClient AuditBAL = new Lorrerex.eSolution.ePayroll.AuditService.AuditBALClient();

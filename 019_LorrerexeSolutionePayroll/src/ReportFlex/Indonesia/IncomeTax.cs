@@ -22,6 +22,8 @@ using System.Globalization;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class IncomeTax : EPayrollBasePage
     {

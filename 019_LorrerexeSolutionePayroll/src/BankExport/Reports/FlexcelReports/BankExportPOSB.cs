@@ -8,6 +8,7 @@ using System.Linq;
 using System.Web;
 
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
 {
