@@ -8,8 +8,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Utilities;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.DataUtil;
 using Lorrerex.PayrollCore.BusinessLogic;
 

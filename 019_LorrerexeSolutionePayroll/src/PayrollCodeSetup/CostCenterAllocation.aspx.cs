@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.WebUtil;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 #endregion
 

@@ -10,12 +10,10 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 
-using Lorrerex.eSolution.ePayroll.ClassLib;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
-using Lorrerex.eSolution.ePayroll.WebUtil;
 
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;

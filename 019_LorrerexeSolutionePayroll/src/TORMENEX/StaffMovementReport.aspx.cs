@@ -23,9 +23,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Security;
-using Lorrerex.eSolution.ePayroll.SilverLight;
-using Lorrerex.eSolution.ePayroll.WebService;
 
 using EO.Web;
 using Aspose.Cells;

@@ -14,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc;
-using Lorrerex.Solution.BasePage;
 using Lorrerex.eSolution.ePayroll.Core;
 
 

@@ -7,19 +7,15 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Util;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BankService;
 using Lorrerex.eSolution.ePayroll.ReportService;
-using Lorrerex.eSolution.ePayroll.ReportEngineService;
 using Lorrerex.eSolution.ePayroll.BO;
-using EpayrollControls;
 using Lorrerex.eSolution.ePayroll.UserControls;
-using Lorrerex.eSolution.ePayroll.ReportFlex.Payroll;
-using Lorrerex.eSolution.ePayroll.Adapters.EMS;
 using System.Text.RegularExpressions;
 using FlexCel.Core;
+using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {

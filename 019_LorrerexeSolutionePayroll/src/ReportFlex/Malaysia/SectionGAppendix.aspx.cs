@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.IncomeTaxReportService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 
-using Lorrerex.eSolution.ePayroll.Core.DataAccess;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {
     public partial class SectionGAppendix : EPayrollBasePage

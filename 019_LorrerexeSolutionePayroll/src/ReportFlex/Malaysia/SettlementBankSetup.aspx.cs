@@ -4,17 +4,13 @@ using System.Data;
 
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Statutory;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Mapping;
 using Lorrerex.eSolution.ePayroll.MultiCurrencyService;
-using Lorrerex.eSolution.ePayroll.MasterLookUpService;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
-using Lorrerex.eSolution.ePayroll.Breeze;
 using System.Web.Services;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using System.Web;
