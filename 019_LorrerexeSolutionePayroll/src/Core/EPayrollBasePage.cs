@@ -92,6 +92,14 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
+        /// Gives the column of the table the type newtype (the employee-list handler's conversion).
+        /// </summary>
+        public bool ChangeColumnDataType(System.Data.DataTable table, string columnname, Type newtype)
+        {
+            return new Lorrerex.eSolution.ePayroll.IconMenu.Handler.EmployeeList().ChangeColumnDataType(table, columnname, newtype);
+        }
+
+        /// <summary>
         /// The message and the exception in the application's error log.
         /// </summary>
         protected void WriteLog(string sMessage, Exception ex)

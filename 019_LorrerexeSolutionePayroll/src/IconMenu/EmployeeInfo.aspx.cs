@@ -6,6 +6,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
+using PayrollRunAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Data;
 using Lorrerex.eSolution.Adapter;
