@@ -10,11 +10,9 @@ using System.IO;
 using System.Data;
 using System.Configuration;
 using System.Drawing;
-using System.Linq.Dynamic;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Exceptions;
 using Lorrerex.eSolution.ePayroll.Core;
 using FlexCel.Core;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -29,6 +27,7 @@ using System.Threading;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_Epassword : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region"init"

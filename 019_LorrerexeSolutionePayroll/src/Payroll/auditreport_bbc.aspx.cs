@@ -28,12 +28,12 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.EpayrollBusiness;
 
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Summary description for auditReport.
     /// </summary>
