@@ -60,5 +60,17 @@ namespace Lorrerex.Engine.Leave
             }
             return balance;
         }
+
+        /// <summary>
+        /// The leave module's entitlement run for one employee (pages call it after a career, exit or
+        /// leave-benefit change when the session's RuneLeave names that module). The leave module and its
+        /// entitlement tables are not part of this program: plain stand-in, the run is refused with
+        /// ErrMsg set, so the callers report the calculation as not done.
+        /// </summary>
+        public bool EnterpriseCalculateEntitlement(string EMP_NO, string Period, string Company, string Year, string DeptMapField)
+        {
+            sErrMsg = "The leave module's entitlement engine is not installed.";
+            return false;
+        }
     }
 }
