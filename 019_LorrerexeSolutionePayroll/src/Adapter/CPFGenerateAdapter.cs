@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.CpfService;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using PayrollRunAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;

@@ -14,6 +14,9 @@ using EO.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {    
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 	public class csWebCPFReturnLine
 	{
         protected string FileWriterProcess;//For Export formatting file & BNM

@@ -13,6 +13,8 @@ using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     public class csWebCPFReturnLineVol
     {
@@ -43,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                         if (cpfpayment.Statutory.StatutoryCode.Code == "MSOACCNO")
                         {
-                            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter objBa = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
+                            Lorrerex.eSolution.ePayroll.Core.BaseAdapter objBa = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
                             DataTable dt = objBa.LoadPayPara1ByProfile("DEFAULT", "PayPara1");
                             if (dt != null && dt.Rows.Count > 0)
                             {
@@ -100,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             commonds.TableName = "TBLSETUP";
 
             //to get the CPF Code
-            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Core.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
             string strEmplrCpfBy = ba1.LoadSetupParam("employer_cpf_by", "ePayroll");
             cpfpayment.Statutory.Company.Code =
                 strEmplrCpfBy == "COM" ? companybo.Code :
@@ -1590,7 +1592,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.isExcludeFWL = isFWLExclude;
             this.sddlDateID = ddlDateID;
 
-            Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter();
+            Lorrerex.eSolution.ePayroll.Core.BaseAdapter ba1 = new Lorrerex.eSolution.ePayroll.Core.BaseAdapter();
             string strEmplrCpfBy = ba1.LoadSetupParam("employer_cpf_by", "ePayroll");
 			string TYPE = strEmplrCpfBy == "COM" ? "COM" : CPFType;
 			string CODE = strEmplrCpfBy == "COM" ? sComCode : this.saccno;

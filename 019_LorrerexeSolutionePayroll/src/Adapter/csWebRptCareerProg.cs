@@ -1,4 +1,7 @@
 namespace Lorrerex.eSolution.ePayroll.Adapter {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
+    using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
     using System;
     using System.Data;
     using System.Web.UI.WebControls;
