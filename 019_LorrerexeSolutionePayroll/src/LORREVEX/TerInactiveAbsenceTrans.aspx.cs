@@ -37,6 +37,7 @@ using FlexCel.XlsAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_TerInactiveAbsenceTrans : EPayrollBasePage
     {
         string _page = string.Empty;
