@@ -42,7 +42,7 @@ namespace Lorrerex.Tests
             return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true });
         }
 
-        [Fact(Skip = "Issue 10 is open: the home page (IconMenu/Index) waits for EmployeeAdapter.5 (CheckTenderDate), which waits for Leave_Handler.EnterpriseCalculateEntitlement; PAYPARA1.RETENTION_YEAR must be a number for its retention count")]
+        [Fact]
         public void SignInReachesTheHomePage()
         {
             using (HttpClient client = Browser())
