@@ -87,5 +87,34 @@ namespace Lorrerex.eSolution.ePayroll.Core
                 hdnAccessRight.Value = dv[0]["ALLOW_ADD"].ToString().Trim() + "," + dv[0]["ALLOW_EDIT"].ToString().Trim() + "," +
                     dv[0]["ALLOW_VIEW"].ToString().Trim() + "," + dv[0]["ALLOW_DELETE"].ToString().Trim();
         }
+
+        /// <summary>
+        /// The amount column in a statement: decrypted when selected, encrypted when written,
+        /// where the company keeps amounts encrypted (PayrollRunAdapter's rule).
+        /// </summary>
+        public string DoEncryptDecrypt(string column, bool IsSelect)
+        {
+            return Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter.DoEncryptDecrypt(column, IsSelect);
+        }
+
+        /// <summary>
+        /// The amount column as an operand (in a comparison): decrypted when selected, encrypted
+        /// when written, without an alias.
+        /// </summary>
+        public string DoEncryptDecryptForOperator(string column, bool IsSelect)
+        {
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt == "T")
+                return IsSelect ? Lorrerex.eSolution.ePayroll.BO.Query.Decrypt(column, Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt)
+                    : Lorrerex.eSolution.ePayroll.BO.Query.Encrypt(column, Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt);
+            return column;
+        }
+
+        /// <summary>
+        /// The amount column inside SUM(): decrypted where the company keeps amounts encrypted.
+        /// </summary>
+        public string DoSumDecrypt(string column)
+        {
+            return Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter.DoSumDecrypt(column);
+        }
     }
 }
