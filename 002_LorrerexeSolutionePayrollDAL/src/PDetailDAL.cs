@@ -122,5 +122,25 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
         }
+
+        /// <summary>
+        /// The processes that run a template: one row per step whose condition belongs to the template,
+        /// with its process header, logic and condition.
+        /// </summary>
+        public DataTable LoadAllByTHeaderID(THeader theader, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT PH.PHID, PH.PHName, PH.PHFileName, PH.PHRun, PH.PHAutomated, PL.PLID, PL.PLName, PD.PDID, PD.PDExternalTableName, PD.PDRun, PD.PDAutomated, TC.TCID, TC.TCName, TC.Condition, TH.THID, TH.THName " +
+                " FROM PDetail AS PD INNER JOIN PHeader AS PH ON PH.PHID = PD.PHID INNER JOIN PLogic AS PL ON PL.PLID = PH.PLID " +
+                " INNER JOIN TCondition AS TC ON TC.TCID = PD.TCID INNER JOIN THeader AS TH ON TH.THID = TC.THID " +
+                " WHERE TH.THID = @THID ORDER BY PD.PDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "THID", theader.THID}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
     }
 }
