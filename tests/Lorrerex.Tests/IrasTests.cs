@@ -75,5 +75,31 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void ParameterSetupFindsTheYearsIr8aParameterRowBeforeChoosingInsertOrUpdate()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("DELETE FROM IR8APARA WHERE [YEAR] IN ('2091', '2092')", false), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO IR8APARA ([YEAR], AUTHORISED_PERSON) VALUES ('2091', 'O''Neil')", false), db.ErrMsg);
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapters.IR8ParamAdapter();
+                bool exist = false;
+
+                Assert.True(adapter.IsExistRecord(ref db, false, "IR8APARA", "YEAR", "2091", ref exist), adapter.ErrMsg);
+                Assert.True(exist);
+                Assert.True(adapter.IsExistRecord(ref db, false, "IR8APARA", "YEAR", "2092", ref exist), adapter.ErrMsg);
+                Assert.False(exist);
+                Assert.True(adapter.IsExistRecord(ref db, false, "IR8APARA", "AUTHORISED_PERSON", "O'Neil", ref exist), adapter.ErrMsg);
+                Assert.True(exist);
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM IR8APARA WHERE [YEAR] = '2091'", false);
+                db.CloseConnection();
+            }
+        }
     }
 }
