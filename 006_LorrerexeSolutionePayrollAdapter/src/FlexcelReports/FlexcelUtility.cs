@@ -38,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
         /// <summary>
         /// One column per public property (nullable types as their underlying type), one row per item.
         /// </summary>
-        public static DataTable CreateDataTable<T>(IEnumerable<T> list, string tableName = null)
+        public static DataTable CreateDataTable<T>(this IEnumerable<T> list, string tableName = null)
         {
             PropertyInfo[] properties = typeof(T).GetProperties();
             DataTable table = new DataTable();
@@ -55,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
             return table;
         }
 
-        public static List<T> CreateListFromTable<T>(DataTable tbl) where T : new()
+        public static List<T> CreateListFromTable<T>(this DataTable tbl) where T : new()
         {
             List<T> lst = new List<T>();
             foreach (DataRow r in tbl.Rows)
@@ -90,7 +90,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
             return item;
         }
 
-        public static string BooleanToString(bool val)
+        public static string BooleanToString(this bool val)
         {
             if (val) return "TRUE";
             else return "FALSE";
