@@ -61,17 +61,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected Label lblPeriodInfo;
         protected DropDownList DropDownList1;
         protected TextBox txtEdit1;
-        protected DropDownList ddlAllowanceList;
-        protected DropDownList ddlEmployeeList;
-        protected Button btnTemplate;
-        protected Button btnImportFile;
-        protected Button btnTblRef;
-        protected Button btnLog;
         protected Button btnTblRefPerm;
-        protected Button btnTimeCard;
-        protected Button btnMapCode;
         protected HtmlIframe framecustom;
-        protected MultiView MultiView1;
         protected View View1;
         protected HtmlGenericControl DivNavigator;
         protected Button btnFirst;
@@ -81,7 +72,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected Label lblPage;
         protected Label lblStatus;
         protected Panel Panel1;
-        protected DropDownList DDLType;
         protected TextBox txtType;
         protected DropDownList DDLTempID;
         protected TextBox txtTempID;
@@ -186,7 +176,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected HtmlGenericControl divSearch;
         protected Label Label7;
         protected DropDownList ddlSearchByTblRef;
-        protected TextBox txtSearchTblRef;
         protected Button btnSearchTblRef;
         protected HtmlGenericControl divGvTableRef;
         protected GridView gvTableRef;
@@ -222,7 +211,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected HtmlGenericControl divSearchRef;
         protected Label lblFilterPerm;
         protected HtmlGenericControl div6;
-        protected GridView gvTableRefPerm;
         protected HiddenField hfCurrentIDPerm;
         protected Panel Panel11;
         protected HtmlGenericControl div5;
@@ -250,8 +238,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected Button btnEditRefPerm;
         protected Button btnSavePerm;
         protected Button btnCancelPerm;
-        protected HiddenField hfRefIndexPerm;
-        protected HiddenField hfRowIndexRefPerm;
         protected View View5;
         protected Panel Panel6;
         protected DropDownList ddlDocTimeCard;
@@ -262,7 +248,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected Button btnSearchTC;
         protected HtmlGenericControl div7;
         protected Label lblFilterTCInfo;
-        protected HiddenField hfEventTC;
         protected GridView gvTimeCard;
         protected Panel pnlBtnEditTC;
         protected HtmlGenericControl div2;
@@ -325,7 +310,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected HiddenField hfAllowID;
         protected HiddenField hfFakeCancel;
         protected HiddenField hfFakeOk;
-        protected HiddenField hfMPIndex;
         protected Button Button2;
         protected AjaxControlToolkit.ModalPopupExtender mpeEmpAlloDeduc;
         protected AjaxControlToolkit.ModalPopupExtender ModalPopupExtender2;
@@ -344,12 +328,10 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected HtmlTableCell TableView;
         protected HiddenField hfReportActive;
         protected HiddenField hfDocumentActive;
-        protected HiddenField hfEvent;
         protected HtmlGenericControl divResultProcess;
         protected ListBox lsdResult;
         protected HtmlGenericControl divResultOK;
         protected Button btnResultOK;
-        protected HtmlGenericControl divPeriodConfirm;
         protected Label lblPeriode;
         protected TextBox txtPeriod;
         protected DropDownList ddlCycle;
@@ -382,16 +364,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected HtmlGenericControl divFootSearchFunc;
         protected Button btnOKSearch;
         protected Button btnCancelSearch;
-        protected HtmlGenericControl divSearchFunc2;
-        protected TextBox txtSrcEmpTC1;
-        protected TextBox txtSrcEmpTC2;
         protected CheckBox chkSrcEmpTC;
-        protected TextBox txtSrcWSTC1;
-        protected TextBox txtSrcWSTC2;
         protected CheckBox chkSrcWSTC;
         protected Label Label11;
-        protected Infragistics.WebUI.WebSchedule.WebDateChooser txtsrcDateTransTC1;
-        protected Infragistics.WebUI.WebSchedule.WebDateChooser txtsrcDateTransTC2;
         protected CheckBox chkDateTransTC;
         protected HtmlGenericControl div10;
         protected Button btnOKSearchTC;

@@ -27,6 +27,7 @@ using Lorrerex.Web.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class _Default : EPayrollBasePage
     {
         private readonly CycleService.CycleBALClient _cycleBAL = new CycleService.CycleBALClient();

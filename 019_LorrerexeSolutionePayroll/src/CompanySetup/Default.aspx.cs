@@ -17,6 +17,7 @@ using Lorrerex.Payroll.Core;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using AjaxControlToolkit;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 using Lorrerex.eSolution.ePayroll.CommissionSchemeMaitenance;
 

@@ -21,6 +21,7 @@ using Lorrerex.eSolution.ePayroll.ReportService;
 
 namespace Lorrerex.eSolution.ePayroll.CompanySetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_SystemSetting : EPayrollBasePage
     {
         private string sProfileCode = string.Empty;

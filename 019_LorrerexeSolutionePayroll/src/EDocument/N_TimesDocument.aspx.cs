@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.EDocument
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     using EDocument = Lorrerex.eSolution.ePayroll.BO.EDocument;
 
     public partial class N_TimesDocument : EPayrollBasePage

@@ -30,6 +30,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.EDocument
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 	public partial class N_eDocument : EPayrollBasePage
     {
         public string isSaveToAzure = String.Empty;

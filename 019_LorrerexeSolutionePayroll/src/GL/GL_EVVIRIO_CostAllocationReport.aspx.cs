@@ -19,6 +19,7 @@ using AjaxControlToolkit;
 using System.Text.RegularExpressions;
 using Lorrerex.eSolution.Adapter;
 using FlexCel.Core;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {

@@ -56,15 +56,9 @@ namespace Lorrerex.eSolution.ePayroll.GL
         Period period;
         ReportFooterMsgAdapter FooterMsg = new ReportFooterMsgAdapter();
 
-        GLOutputFormat glOutputFormat;
-        bool isStandardReport;
         int Month;
         int OriginalRUNID;
-        int fileRunningNo;
-        bool IS_SFTP_EXPORT;
 
-        GLOutputTextBALClient glOutputText;
-        GLOutputExcelBALClient glOutputExcel;
 
 
         private object CreateReport(ReportFormat reportFormat)

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 public partial class N_GLIndex : EPayrollBasePage
 {
   

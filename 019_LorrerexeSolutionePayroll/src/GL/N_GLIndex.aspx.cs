@@ -22,6 +22,7 @@ using Lorrerex.PayrollScript;
 using Lorrerex.eSolution.ePayroll.ExportFTP;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.UserControls;
+using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {
@@ -30,18 +31,11 @@ namespace Lorrerex.eSolution.ePayroll.GL
     public partial class N_GLIndex : EPayrollBasePage
     {
         #region Decleration
-        AccessToken accesstoken;
-        User userObj;
-        Cycle cycleObj;
         Query queryObj;
-        GL glObj;
-        ReportUtility reportUtil;
         CompanyService.CompanyBALClient companyBAL;
-        GLService.GLBALClient glBAL;
         #endregion
 
         #region Controls
-        protected MultiSelectDropDownList mtsddlCompany;
         protected MultiSelectDropDownList mtsddlJobGrade;
         protected MultiSelectDropDownList mtsddlCategory;
         protected MultiSelectDropDownList mtsddlQuery;
@@ -54,20 +48,14 @@ namespace Lorrerex.eSolution.ePayroll.GL
         protected Label lblTitle;
         protected Panel Panel2;
         protected Label Label5;
-        protected DropDownList ddlCompany;
         protected Label Label8;
         protected Label Label9;
         protected CheckBox chkGroup;
         protected Label lblGLJournalID;
-        protected TextBox txtGLJournalID;
         protected Label lblHeader;
-        protected TextBox txtHeader;
         protected Label lblJournalType;
-        protected DropDownList ddlJournalType;
         protected Label lblAccountMonth;
-        protected TextBox txtAccountMonth;
         protected Label lblReversal;
-        protected DropDownList ddlReversal;
         protected Label lblGLReportFor;
         protected DropDownList ddlGLReportFor;
         protected Label lblGLReportType;
@@ -79,21 +67,14 @@ namespace Lorrerex.eSolution.ePayroll.GL
         protected Label Label6;
         protected DropDownList ddl3rdOrderBy;
         protected Label lblPosting;
-        protected TextBox txtPostingDate;
         protected Label lblDocDate;
-        protected TextBox txtDocDate;
         protected Label lblEntryDesc;
-        protected TextBox txtEntryDesc;
         protected Label lblNote;
         protected Label lblEntryDesc1;
-        protected TextBox txtEntryDesc1;
         protected Label Label7;
         protected Label lblCustomTxt;
-        protected TextBox txtCustomTxt;
         protected Label lblCustomTxt2;
-        protected TextBox txtCustomTxt2;
         protected Label lblCustomTxt3;
-        protected TextBox txtCustomTxt3;
         protected Label Label2;
         protected Label lblPeriod;
         protected DropDownList ddlFromPeriod;
@@ -258,10 +239,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
 
         private int year;
-        private int Month;
         private DateTime FromDate;
         private DateTime ToDate;
-        private int OriginalRUNID;
 
 
         private void GetValue(string GLtype)

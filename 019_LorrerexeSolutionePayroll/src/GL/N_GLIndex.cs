@@ -26,7 +26,6 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
         private EMSGlobal adtEmsGlobal = new EMSGlobal();
         HttpCookie glCookie = new HttpCookie("GLInterfaceCookies");
-        ReportFooterMsgAdapter FooterMsg = new ReportFooterMsgAdapter();
 
         private Lorrerex.eSolution.ePayroll.GLOutputTextService.GLOutputTextBALClient glOutputText = new Lorrerex.eSolution.ePayroll.GLOutputTextService.GLOutputTextBALClient();
 

@@ -30,6 +30,7 @@ using FlexCel.Render;
 using System.Net;
 using System.Configuration;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.MailMerge
 {

@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.WebUtil;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -30,6 +30,7 @@ using Lorrerex.eSolution.ePayroll.Adapters.WSController;
 using Lorrerex.eSolution.ePayroll.BO.WSController;
 using Lorrerex.PayrollCore.BusinessLogic.ArrayListEx;
 using Lorrerex.eSolution.ePayroll.Bank;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

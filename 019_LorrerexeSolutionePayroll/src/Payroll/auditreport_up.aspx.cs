@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 
 
     public partial class auditreport_up : EPayrollBasePage

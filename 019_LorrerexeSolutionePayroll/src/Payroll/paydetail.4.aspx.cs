@@ -12,7 +12,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     public partial class paydetail : EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {
-        protected System.Web.UI.WebControls.Button btnNewAllow;
 
         /// <summary>
         /// Clears the current employee's pay record for PERIOD and CYCLE, writes an audit row, then

@@ -67,13 +67,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
 
         private myDBConnect DB = null;
-        protected System.Web.UI.WebControls.Button btnNPLABS;
-        protected System.Web.UI.WebControls.GridView gridviewnpl;
-        protected AjaxControlToolkit.ModalPopupExtender mpeNPLABS;
-        protected System.Web.UI.WebControls.Button btnRestday;
-        protected System.Web.UI.WebControls.GridView gridviewrestday;
-        protected AjaxControlToolkit.ModalPopupExtender mpRestday;
-        protected System.Web.UI.WebControls.CheckBox chkIsAdjustBasic;
         IDbConnection CONNECTIONS;
         IDbTransaction TRANSACTIONS;
         public Adapters.PayrollRunAdapter RunObj { get; set; }

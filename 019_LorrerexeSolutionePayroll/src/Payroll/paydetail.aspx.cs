@@ -38,6 +38,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class paydetail : EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {
 
@@ -58,7 +59,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         TimeSpan TIMING, REFRESHING;
         DateTime STARTTIME, REFRESHTIME;
 
-        DataTable dtEmployeeName;
         private bool _bMultiCur;
 
         private string _BATCH_GROUP, _BQUERY;
@@ -76,8 +76,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// The connection and transaction are kept as fields so that several writes can commit or
         /// roll back together. The transaction must be opened on this same connection.
         /// </summary>
-        IDbConnection CONNECTIONS;
-        IDbTransaction TRANSACTIONS;
 
         string  XQUERY, UQUERY, WQUERY;
 
@@ -89,7 +87,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         bool LOCKBASICSALARY = false;
 
-        string HIDEWAGE;
 
         /// <summary>
         /// Each flag records whether its grid (overtime, unpaid leave, rest day, shift, allowance)
@@ -97,8 +94,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// markup can read them.
         /// </summary>
         bool _OTInEditMode;
-        bool _NPLInEditMode;
-        bool _RDInEditMode;
         bool _SFInEditMode;
         bool _ALLOWInEditMode;
 
@@ -119,13 +114,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         DataTable nplheaders = new DataTable();
 
-        DataRow payrow;
 
         private bool SCRIPT_EMP_RUN = false;
 
         string EMPCODE, EMPNAME, PERIOD, CPFREFERENCE, CYCLE, IS_SEMI_MTH, PAY_TYPE, FUND_LEVY, PAYGROUP, LOCAL_CURR_CODE, FCURR_CODE, SCURR_CODE;
         DateTime DOB, PR_APPROVE_DATE, HIREDATE, TERMINATIONDATE, LASTPAYMENTDATE;
-        char TRIALMODE;
         string EMPLOYER_CPF_REF, CATEGORY_CODE, DEPARTMENT_CODE, COST_CENTER_CODE, COMPANY_CODE;
 
         DateTime _TRANSFER_DATE;

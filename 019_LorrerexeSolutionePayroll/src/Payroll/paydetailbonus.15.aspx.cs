@@ -29,7 +29,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         string PERIOD;
         string CYCLE;
         char TRIALMODE ;
-        private double dF_CPFEE;
         private double dF_CPFER;
         private double dF_FWL;
         private double dF_SDF;

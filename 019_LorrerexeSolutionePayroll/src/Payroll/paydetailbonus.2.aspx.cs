@@ -33,6 +33,7 @@ using ePayrollDropDown;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class paydetailbonus : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {
         protected void Page_Load(object sender, EventArgs e)

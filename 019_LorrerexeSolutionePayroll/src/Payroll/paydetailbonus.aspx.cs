@@ -39,7 +39,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         private string _sDBName;
         private string _sCompanyCode;
         private string _sCompanyName;
-        private string _sCountry;
         private bool _bMultiCur;
 
         /// <summary>
@@ -316,8 +315,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// stay open across postbacks and has to be committed or rolled back in the same request.
         /// </summary>
         myDBConnect DB;
-        IDbConnection CONNECTIONS;
-        IDbTransaction TRANSACTIONS;
 
         string UserID;
 
@@ -342,12 +339,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// SCRIPT_EMP_RUN is explicitly false at the start of every request.
         /// </summary>
         bool SCRIPT_EMP_RUN = false;
-        string HIDEWAGE;
-        string EMPCODE;
         string EMPNAME;
-        string PERIOD;
         string CPFREFERENCE;
-        string CYCLE;
 
         string IS_SEMI_MTH;       
         string PAY_TYPE;
@@ -370,7 +363,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// TRIALMODE is a char and defaults to '\0'. That value matches no printable mode letter,
         /// so a check that expects one will fall through.
         /// </summary>
-        char TRIALMODE;
 
         string EMPLOYER_CPF_REF;
 

@@ -28,6 +28,7 @@ using TABLECONSTANT = Lorrerex.PayrollCore.DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class paydetailspecial : EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {
         /// <summary>

@@ -10,6 +10,8 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

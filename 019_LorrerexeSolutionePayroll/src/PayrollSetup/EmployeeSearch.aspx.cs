@@ -28,7 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         private string sEmployeeCompany = string.Empty;
         private string sQueryString = string.Empty;
         private int intCurIndex = 0;
-        Lorrerex.eSolution.ePayroll.Adapter.EmployeeSearchPaging empsp = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeSearchPaging();
+        Lorrerex.eSolution.ePayroll.Adapters.EmployeeSearchPaging empsp = new Lorrerex.eSolution.ePayroll.Adapters.EmployeeSearchPaging();
         Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtGlobal = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         private Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter adtComp = new Lorrerex.eSolution.ePayroll.Adapters.CompanyAdapter();
         private string PRperiod = string.Empty;

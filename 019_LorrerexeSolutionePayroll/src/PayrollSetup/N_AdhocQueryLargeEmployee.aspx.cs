@@ -9,6 +9,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
+using EmployeeSearchPaging = Lorrerex.eSolution.ePayroll.Adapters.EmployeeSearchPaging;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

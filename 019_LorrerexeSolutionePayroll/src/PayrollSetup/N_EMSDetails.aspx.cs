@@ -41,6 +41,7 @@ using EO.Web;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class N_EMSDetails : EPayrollBasePage
     {
         private string empID;

@@ -32,6 +32,7 @@ using System.Web.Services;
 using DbCompanySetup = Lorrerex.eSolution.ePayroll.BO.DbCompanySetup;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     /// <summary>
     /// Partial Class for EMS Detail (Personal Details)
     /// </summary>

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Engine.Leave;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

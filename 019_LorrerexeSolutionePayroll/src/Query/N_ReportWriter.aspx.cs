@@ -633,7 +633,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         }
         private bool AddNewRecord()
         {
-            Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter rc = new Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter();
+            Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter rc = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
             base.OpenDB();
             Lorrerex.eSolution.ePayroll.BO.ERROR_OBJ errObj = new Lorrerex.eSolution.ePayroll.BO.ERROR_OBJ();
 
@@ -975,7 +975,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 }
 
                 base.OpenDB();
-                Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter rw = new Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter rw = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
 
                 //Get date and description (MM/YYYY) of preview from 'ReportDetail' table
                 //Default value set in Control.Visible = false (Moved from codebehind to controls.aspx) 
@@ -1207,7 +1207,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             if (param["FieldCalculation"].ToString() == "T")
             {
-                Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter rc = new Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter rc = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
                 Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem wp = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
 
                 Lorrerex.DbUtil.DbConnect DbConn = new DbConnect();
@@ -1383,7 +1383,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             if (blnSQLExecution)
             {
                 //Step1. Get all Excel report lists from ReportMain
-                Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter adt = new Lorrerex.eSolution.ePayroll.Adapter.ReportWriterAdapter();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter adt = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
                 Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem rwch = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
 
                 rwch.sCountryCode = COUNTRYCODE;

@@ -15,6 +15,7 @@ using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Query
 {

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.Solution.Shared.Util;
 using Lorrerex.eSolution.Class;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.Query

@@ -10,8 +10,10 @@ using System.Linq;
 using Lorrerex.eSolution.ePayroll.Class;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
 using System.Data;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 #endregion
 namespace Lorrerex.eSolution.ePayroll.Query
 {
@@ -41,20 +43,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected DropDownList ddlSortby2;
         protected DropDownList ddlSortby3;
         protected DropDownList ddlSortby4;
-        protected Label lblFromDate;
-        protected Label lblToDate;
         protected DropDownList ddlFormat;
         protected DropDownList ddlAllowAmtType;
-        private ReportWriterAdapter adpReportWriter;
-        private string sCountryCode;
-        private static string FirstTable;
-        private static string FirstColum;
-        private static string SecondTable;
-        private static string SecondColum;
-        private static string ThirdTable;
-        private static string ThirdColum;
-        private static string ForthTable;
-        private static string ForthColum;
         #endregion
         #region Method
 

@@ -35,6 +35,7 @@ using Lorrerex.eSolution.ePayroll.FlowManager;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Query

@@ -30,6 +30,8 @@ using Lorrerex.Solution.Shared.Services;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Misc;
 using Lorrerex.PayrollCore.Lib;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Query
 {

@@ -23,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterReport_NTL : Core.EPayrollBasePage
     {
-        private Adapter.ReportWriterAdapter adpReportWriter = new Adapter.ReportWriterAdapter();
+        private Adapters.ReportWriterAdapter adpReportWriter = new Adapters.ReportWriterAdapter();
         private Adapters.CompanynameAdapter adpCompanyname = new Adapters.CompanynameAdapter();
         private Adapter.FlexReportAdapter adpFlexReport = new Adapter.FlexReportAdapter();
         private ReportWriterAdapterNew ReportWriterAdapterNew = new ReportWriterAdapterNew();

@@ -34,6 +34,7 @@ using TSDormeLio.OleDb;
 
 namespace Lorrerex.eSolution.ePayroll.Report
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class WebRptEmployeeMainInfo : EPayrollBasePage
     {
         #region "Declarations."

@@ -26,6 +26,7 @@ using DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class ClaimableLeaveReport : EPayrollBasePage
     {
         #region Local Variable

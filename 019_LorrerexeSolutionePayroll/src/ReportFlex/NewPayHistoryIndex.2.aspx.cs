@@ -27,6 +27,7 @@ using Lorrerex.eSolution.Core.Common.API.AdminService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.Util;
 using Lorrerex.eSolution.ePayroll.TransactionService;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

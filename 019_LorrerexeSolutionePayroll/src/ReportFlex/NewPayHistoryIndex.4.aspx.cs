@@ -37,6 +37,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class NewPayHistoryIndex : EPayrollBasePage
     {
         /// <summary>

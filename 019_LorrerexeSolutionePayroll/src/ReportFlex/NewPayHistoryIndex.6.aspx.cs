@@ -19,11 +19,13 @@ using EO.Web;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Web.Script.Serialization;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class NewPayHistoryIndex : EPayrollBasePage
     {
 

@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.ReportFlex;
@@ -16,6 +17,7 @@ using Lorrerex.eSolution.Class;
 using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using Aspose.Cells;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -54,15 +56,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         #endregion
 
         #region Define Var
-        private PayhistoryAdapter adpPayhis;
-        private FlexReportAdapter adpFlexReport;
-        protected string strYear;
-        protected string strCycle;
-        protected string strMonth;
-        protected string sUserId;
-        protected string sPageFlag;
-        private string sPrintby;
-        private string sPrintByValue;
 
         /// <summary>
         /// Moves the BANK, CASH, CHEQ and OTHER AMOUNT columns so they follow the nett wages column

@@ -25,6 +25,8 @@ using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.WebUtil;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using BaseAdapter = Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

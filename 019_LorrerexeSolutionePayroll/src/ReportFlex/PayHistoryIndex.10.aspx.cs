@@ -23,6 +23,8 @@ using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Bank.BankFileGenerator;
 using System.Data.SqlClient;
 using eSolution.ePayroll.AdapterUI;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

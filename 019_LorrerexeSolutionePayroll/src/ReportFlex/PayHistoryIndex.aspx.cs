@@ -12,6 +12,8 @@ using FlexCel.Pdf;
 using FlexCel.Render;
 using System.Web.UI;
 using System.Linq;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -38,7 +40,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected string strPeriodFrom = string.Empty;
         protected string strPeriodTo = string.Empty;
         protected string strYear = string.Empty;
-        protected string strCycle = string.Empty;
         protected string strMonth = string.Empty;
         protected string strOrderby = string.Empty;
         protected string strGroupby1 = string.Empty;

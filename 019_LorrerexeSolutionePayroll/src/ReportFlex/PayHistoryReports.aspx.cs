@@ -21,6 +21,8 @@ using FlexCel.Render;
 using FlexCel.Report;
 using Aspose.Cells;
 using System.Windows.Forms;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

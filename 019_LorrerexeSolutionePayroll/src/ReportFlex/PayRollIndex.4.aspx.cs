@@ -37,6 +37,7 @@ using Microsoft.SqlServer.Management.Smo;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         private System.Data.DataSet LoadData_LSummary()

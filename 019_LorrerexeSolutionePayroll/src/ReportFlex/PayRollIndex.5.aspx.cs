@@ -11,6 +11,7 @@ using System.Configuration;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         private DataSet LoadData(bool isNewMethod)

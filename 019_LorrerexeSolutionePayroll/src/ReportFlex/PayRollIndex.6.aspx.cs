@@ -15,6 +15,7 @@ using Lorrerex.eSolution.WCFService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         private DataSet LoadData_Portrait(bool isNewMethod)

@@ -16,6 +16,8 @@ using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

@@ -1,5 +1,6 @@
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using Aspose.Cells;
     using Aspose.Cells.Drawing;
 

@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.Constants;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         #region Privates

@@ -32,6 +32,8 @@ using System.Web.UI.WebControls;
 
 using AjaxControlToolkit;
 using Aspose.Cells;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

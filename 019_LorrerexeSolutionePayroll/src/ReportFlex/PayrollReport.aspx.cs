@@ -25,9 +25,11 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Aspose.Cells;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayrollReport : EPayrollBasePage
     {
         #region Declaration

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.ePayroll;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class PayRollIndex : EPayrollBasePage
     {
         private void GetCappedCPFOWAW_SUMMARY(DataTable dtTransaction, string sPeriod,string sCycle)

@@ -17,9 +17,11 @@ using System.Data;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Staff_Reimbursement_Payment_Advice_Report : Core.EPayrollBasePage
     {
         private const string PDF_FILE_NAME = "ReimbursementPaymentAdvice.pdf";

@@ -261,7 +261,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 bool isSummary = reportUtil.ReportName == "WorkingHour_Summary";
                 OpenDB();
 
-                Lorrerex.eSolution.ePayroll.Adapter.PayrollAdapter BAL = new Lorrerex.eSolution.ePayroll.Adapter.PayrollAdapter();
+                Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter BAL = new Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter();
                 LorrevexDAL lorrevexDAL = new LorrevexDAL();
 
                 reportUtil.UserID = EPayrollSession.sUserId;

@@ -23,6 +23,7 @@ using Aspose.Cells;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
+using HttpCookie = System.Web.HttpCookie;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {

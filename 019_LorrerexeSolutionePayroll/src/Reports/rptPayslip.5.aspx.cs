@@ -26,6 +26,7 @@ using eSolution.ePayroll.Adapters;
 using DataAccess;
 using ICSharpCode.SharpZipLib;
 using System.Data.OleDb;
+using HttpCookie = System.Web.HttpCookie;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {

@@ -29,6 +29,7 @@ using Lorrerex.eSolution.ePayroll.PayParaMstService;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class rptPayslip : EPayrollBasePage
     {
 

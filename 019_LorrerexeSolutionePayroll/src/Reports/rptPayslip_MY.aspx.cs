@@ -31,6 +31,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class rptPayslip_MY : Core.EPayrollBasePage
     {
         #region Variable

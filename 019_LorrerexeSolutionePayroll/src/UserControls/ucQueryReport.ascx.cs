@@ -16,6 +16,8 @@ using FlexCel.Render;
 using FlexCel.Report;
 using System.IO;
 using FlexCel.Pdf;
+using ReportWriterAdapter = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter;
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.UserControls
 {

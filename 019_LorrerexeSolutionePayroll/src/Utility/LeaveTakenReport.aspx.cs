@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.BasePage;
 using Lorrerex.eSolution.Class;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {

@@ -39,11 +39,13 @@ using static Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 using AccessRightAdapter = Lorrerex.eSolution.ePayroll.Adapter.AccessRightAdapter;
 using System.Linq.Expressions;
 using Lorrerex.Misc;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 
 
 namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class OverTimeDataEntry: Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         private decimal totalHourDay = 0.00m;

@@ -14,6 +14,7 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Core;
 using FlexCel.XlsAdapter;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Customization.SolraLor
 {

@@ -1,5 +1,6 @@
 using System;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using MessageIcon = Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon;

@@ -17,6 +17,7 @@ using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.Configuration;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21

@@ -20,6 +20,7 @@ using Aspose.Cells;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Security.Cryptography;
 using Lorrerex.WebUtil;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 {

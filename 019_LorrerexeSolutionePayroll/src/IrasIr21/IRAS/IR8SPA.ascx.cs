@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Runtime.CompilerServices;
 using AjaxControlToolkit;
 using Lorrerex.Solution.Shared;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

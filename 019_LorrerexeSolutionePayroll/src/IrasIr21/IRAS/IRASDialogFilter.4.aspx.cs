@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.EA;
 using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 
 

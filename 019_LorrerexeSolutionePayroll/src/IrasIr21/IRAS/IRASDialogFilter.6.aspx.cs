@@ -34,6 +34,9 @@ using System.Collections.Generic;
 using Lorrerex.Core;
 using System.Diagnostics;
 using System.Drawing;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 
 

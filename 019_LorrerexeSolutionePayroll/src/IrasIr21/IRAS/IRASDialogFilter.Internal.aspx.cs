@@ -23,7 +23,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected GridView gvCostCentre;
         CommonClass item;
 
-        DataTable empDT;
 
         protected void BindEmployee(DropDownList ddl1, DropDownList ddl2, CommonClass item)
         {

@@ -74,9 +74,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected global::AjaxControlToolkit.TabContainer tabDialog;
         protected global::AjaxControlToolkit.TabPanel tabEmployee;
         protected global::System.Web.UI.WebControls.Label lblSortBy;
-        protected global::System.Web.UI.WebControls.DropDownList ddlSortBy;
-        protected global::CustomDropDown.ePayrollDropDown ddlEmployeeFrom;
-        protected global::CustomDropDown.ePayrollDropDown ddlEmployeeTo;
         protected global::System.Web.UI.WebControls.Panel pnlFilter;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl fbonus;
         protected global::System.Web.UI.WebControls.Label lbl4CurrentYear;
@@ -109,7 +106,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected global::System.Web.UI.WebControls.Label lblNameOfCPF;
         protected global::System.Web.UI.WebControls.DropDownList ddlNameofCpf;
         protected global::System.Web.UI.WebControls.Label lblBatchIndicator;
-        protected global::System.Web.UI.WebControls.DropDownList ddlBatchIndi;
         protected global::System.Web.UI.WebControls.TextBox txtPrintDate;
         protected global::System.Web.UI.HtmlControls.HtmlTable tblIr8sOnly;
         protected global::System.Web.UI.WebControls.CheckBox chkIr8sOnly;
@@ -132,10 +128,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         protected global::System.Web.UI.WebControls.TextBox txtPrintDate2;
         protected global::AjaxControlToolkit.TabPanel tabDepartment;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl div1;
-        protected global::System.Web.UI.WebControls.GridView gvDepartment;
         protected global::AjaxControlToolkit.TabPanel tabCostCentre;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl div2;
-        protected global::System.Web.UI.WebControls.GridView gvCostCentre;
         protected global::System.Web.UI.WebControls.Label lblTotalCount;
         protected global::System.Web.UI.WebControls.Button btnDiagnostic;
         protected global::System.Web.UI.WebControls.Button btnPrint;

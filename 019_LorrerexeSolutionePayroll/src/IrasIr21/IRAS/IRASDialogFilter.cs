@@ -40,6 +40,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Arguments;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 
 

@@ -17,6 +17,7 @@ using ePayrollLayer;
 using Lorrerex.eSolution.ePayroll.DDL;
 using Lorrerex.eSolution.ePayroll.IrasIr21.HTML;
 using Lorrerex.eSolution.InterfaceReport;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -22,6 +22,8 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using System.Threading;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

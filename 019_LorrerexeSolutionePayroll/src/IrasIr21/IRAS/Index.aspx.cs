@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Infragistics.WebUI.UltraWebTab;
 using System.Collections;
+using Lorrerex.WebUtil;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

@@ -18,6 +18,7 @@ using Lorrerex.Solution.Web.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

@@ -15,6 +15,7 @@ using Aspose.Cells;
 using System.Windows.Forms;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -22,6 +22,7 @@ using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using es.Payroll.Websvc.Ir21Directory;
 using RestSharp;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -13,6 +13,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

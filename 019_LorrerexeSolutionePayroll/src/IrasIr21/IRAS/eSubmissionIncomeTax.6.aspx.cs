@@ -12,6 +12,7 @@ using System.Text;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -12,6 +12,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.IRAS.Reports;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS

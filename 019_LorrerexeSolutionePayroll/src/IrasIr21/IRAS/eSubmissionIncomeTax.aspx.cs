@@ -68,14 +68,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             , MOA725 = 0, MOA726 = 0, MOA727 = 0, MOA728 = 0, MOA729 = 0;
         #endregion
         #region Declaration
-        string sCompnayCode;
         string sYear, sCompanyCode;
         string sFormat = string.Empty;
         Lorrerex.eSolution.ePayroll.IrasIr21.Class.IR8ParamItem itemIR8 = new Lorrerex.eSolution.ePayroll.IrasIr21.Class.IR8ParamItem();
         Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal adtEG = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
         Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass item = new Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass();
-        string ZerorizeList = string.Empty;
-        public string IsSupp;
         #endregion
 
         #region Handles

@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.WebUtil;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

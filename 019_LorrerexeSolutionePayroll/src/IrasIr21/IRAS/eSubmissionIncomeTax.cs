@@ -7,6 +7,9 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Adapter;
 using Lorrerex.eSolution.ePayroll.IrasIr21.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using IR8ATrailer = Lorrerex.eSolution.ePayroll.Adapters.IR8ATrailer;
+using eIR8AItem = Lorrerex.eSolution.ePayroll.Adapters.eIR8AItem;
+using eIncomeTaxItem = Lorrerex.eSolution.ePayroll.Adapters.eIncomeTaxItem;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

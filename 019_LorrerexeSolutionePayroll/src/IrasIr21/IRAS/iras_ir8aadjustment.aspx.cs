@@ -16,6 +16,9 @@ using CustomDropDown;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
+using IRAS_REPORT = Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT;
+using eIR8AItem = Lorrerex.eSolution.ePayroll.Adapters.eIR8AItem;
+using eIncomeTaxItem = Lorrerex.eSolution.ePayroll.Adapters.eIncomeTaxItem;
 
 namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {

@@ -28,6 +28,8 @@ using FlexCel.Report;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.EmpServService;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 {

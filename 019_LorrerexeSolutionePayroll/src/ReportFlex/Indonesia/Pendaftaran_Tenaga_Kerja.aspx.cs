@@ -17,6 +17,7 @@ using System.Data;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class Pendaftaran_Tenaga_Kerja : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         public Pendaftaran_Tenaga_Kerja()

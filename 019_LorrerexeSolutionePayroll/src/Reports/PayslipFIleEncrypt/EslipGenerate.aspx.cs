@@ -22,6 +22,7 @@ using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class EslipGenerate : EPayrollBasePage
     {
         public string isSaveToAzure = string.Empty;

@@ -31,6 +31,8 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.ClaimService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
 {

@@ -25,10 +25,13 @@ using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.eSolution.Class;
 using System.Diagnostics;
 using System.Web.UI;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using PayhistoryAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter;
 
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
 {
+    using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class WELLERIAPayHistoryIndex : EPayrollBasePage
     {
         PeriodAdapter adpPeriod = new PeriodAdapter();

@@ -9,6 +9,7 @@ using Lorrerex.velteRia.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Web.Configuration;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.velteRia.ePayroll.TORMENEX
 {
