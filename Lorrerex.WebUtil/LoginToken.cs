@@ -64,6 +64,8 @@ namespace Lorrerex.WebUtil
 
         // the other modules and the user's access in them
         public string EApplication { get; set; } = string.Empty;
+        // the module a cross-module visit came from (its database stands in Session["CrossDbToken"])
+        public string CrossEApplication { get; set; } = string.Empty;
         public string RuneLeave { get; set; } = string.Empty;
         public string RuneClaim { get; set; } = string.Empty;
         public string RuneRecruit { get; set; } = string.Empty;

@@ -13,6 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     {
         protected string sErrMsg = string.Empty;
         protected bool bResult;
+        protected string sSQL = string.Empty;
         protected WriterAdapter adpWriter = new WriterAdapter();
         public string ErrMsg
         {
@@ -67,6 +68,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("@KEY", sKey);
             bool bResult = DbConn.OpenTable("SELECT * FROM " + sTable + " WHERE " + sKeyCol + " = @KEY", bWithTrans, sDtName, parameters);
+            if (!bResult) sErrMsg = DbConn.ErrMsg;
+            return bResult;
+        }
+
+        /// <summary>
+        /// Puts the rows of sTable whose sKeyCol equals sKey and sKeyCol2 equals sKey2 into
+        /// DbConn.dbDataSet under sDtName.
+        /// </summary>
+        protected bool Open(ref DbConnect DbConn, bool bWithTrans, string sDtName, string sTable, string sKeyCol, string sKey, string sKeyCol2, string sKey2)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("@KEY", sKey);
+            parameters.Add("@KEY2", sKey2);
+            bool bResult = DbConn.OpenTable("SELECT * FROM " + sTable + " WHERE " + sKeyCol + " = @KEY AND " + sKeyCol2 + " = @KEY2", bWithTrans, sDtName, parameters);
             if (!bResult) sErrMsg = DbConn.ErrMsg;
             return bResult;
         }

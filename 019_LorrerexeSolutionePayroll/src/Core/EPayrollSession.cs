@@ -39,5 +39,18 @@ namespace Lorrerex.eSolution.ePayroll
             get { return HttpContext.Current.Session["EmsApproval"] as string ?? string.Empty; }
             set { HttpContext.Current.Session["EmsApproval"] = value; }
         }
+
+        /// <summary>
+        /// "1" when multi-currency reports show the local amounts (the EPayrollToken's setting);
+        /// "" when the session holds no EPayrollToken.
+        /// </summary>
+        public static string sMultiCurrencyFollowLocalAmt
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.sMultiCurrencyFollowLocalAmt ?? string.Empty : string.Empty;
+            }
+        }
     }
 }
