@@ -52,5 +52,18 @@ namespace Lorrerex.eSolution.ePayroll
                 return token != null ? token.sMultiCurrencyFollowLocalAmt ?? string.Empty : string.Empty;
             }
         }
+
+        /// <summary>
+        /// "code" when drop-down lists show the code before the description (the EPayrollToken's
+        /// setting); "" when the session holds no EPayrollToken.
+        /// </summary>
+        public static string DisplayDropdownBy
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.DisplayDropdownBy ?? string.Empty : string.Empty;
+            }
+        }
     }
 }
