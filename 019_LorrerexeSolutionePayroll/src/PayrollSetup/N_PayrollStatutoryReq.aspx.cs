@@ -8,20 +8,16 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BALFactory;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CodeService;
-using Lorrerex.eSolution.ePayroll.TimerecordService;
 using System.ServiceModel;
 using Lorrerex.WebUtil;
 using System.Web.Script.Services;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

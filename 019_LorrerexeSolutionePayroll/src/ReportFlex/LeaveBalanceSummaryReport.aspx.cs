@@ -25,7 +25,6 @@ using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
-using Lorrerex.BusinessFacade.eSolution.ePayroll;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
