@@ -2,8 +2,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     public partial class LabourCostingReport
     {
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlDepartment;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlEmployee;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlDepartment;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlEmployee;
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         protected global::System.Web.UI.ScriptManager ScriptManager;
         protected global::System.Web.UI.HtmlControls.HtmlInputHidden TokenValue;

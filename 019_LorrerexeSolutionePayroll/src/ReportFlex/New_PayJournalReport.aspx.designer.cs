@@ -2,13 +2,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     public partial class New_PayJournalReport
     {
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlDepartment;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCostCentre;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlDivision;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlSection;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCategory;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlOccupation;
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCompany;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlDepartment;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlCostCentre;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlDivision;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlSection;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlCategory;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlOccupation;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlCompany;
         protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         protected global::System.Web.UI.ScriptManager ScriptManager;

@@ -74,7 +74,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             LoadCodeAndBindDropDown(dt, mtsddlOccupation, "OCU");
         }
 
-        private void LoadCodeAndBindDropDown(DataTable dt, Lorrerex.eSolution.Controls.MultiSelectDropDownList ddl, string CodeType)
+        private void LoadCodeAndBindDropDown(DataTable dt, Lorrerex.eSolution.ePayroll.MultiSelectDropDownList ddl, string CodeType)
         {
             EnumerableRowCollection<DataRow> query = from myRow in dt.AsEnumerable()
                                                      where myRow.Field<string>("CATEGORY").Trim().ToUpper() == CodeType

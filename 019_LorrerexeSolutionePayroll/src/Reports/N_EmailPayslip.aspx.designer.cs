@@ -2,7 +2,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 {
     public partial class N_EmailPayslip
     {
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList MultipleSelection1;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList MultipleSelection1;
         protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         protected global::System.Web.UI.ScriptManager ScriptManager1;

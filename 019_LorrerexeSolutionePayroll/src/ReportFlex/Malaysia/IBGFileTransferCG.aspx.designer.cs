@@ -2,7 +2,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 {
     public partial class IBGFileTransferCG
     {
-        protected global::Lorrerex.eSolution.Controls.MultiSelectDropDownList mtsddlCycle;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList mtsddlCycle;
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
         protected global::System.Web.UI.ScriptManager ScriptManager1;
         protected global::System.Web.UI.WebControls.Label lblErrUserProfileSetup;
