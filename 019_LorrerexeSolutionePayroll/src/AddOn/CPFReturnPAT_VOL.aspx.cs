@@ -8,15 +8,10 @@ using System.Web.UI.WebControls;
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
     using Lorrerex.eSolution.ePayroll.Core;
-    using Lorrerex.eSolution.ePayroll.WebUtil;
     using Lorrerex.WebUtil;
     using Lorrerex.eSolution.Class;
     using Lorrerex.Solution.Shared.Services;
-    using Lorrerex.eSolution.ePayroll.Adapter.Services;
     using Lorrerex.eSolution.ePayroll.BO;
-    using Lorrerex.eSolution.ePayroll.PayrollServices;
-    using Lorrerex.eSolution.ePayroll.MedicalLetterConverter.CHQService;
-    using Lorrerex.eSolution.ePayroll.MedicalLetterConverter.CommonListService;
     using System.Data.SqlClient;
     using System.Data;
     using Lorrerex.eSolution.ePayroll.Adapter;

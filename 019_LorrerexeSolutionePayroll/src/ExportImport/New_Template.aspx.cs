@@ -21,7 +21,6 @@ using System.Text;
 using FlexCel.AspNet;
 using Lorrerex.eSolution.ePayroll.CategoryService;
 using Lorrerex.eSolution.ePayroll.CodeService;
-using Lorrerex.eSolution.ePayroll.DataAccess;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ExportImport

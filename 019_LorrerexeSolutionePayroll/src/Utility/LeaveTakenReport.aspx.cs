@@ -16,7 +16,6 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.Solution.BasePage;
 using Lorrerex.eSolution.Class;
 using WebControl = Lorrerex.WebUtil.WebControl;
 
