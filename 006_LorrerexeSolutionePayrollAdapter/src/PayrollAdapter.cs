@@ -332,7 +332,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
         #region Private Method
 
-        private string GetDesc(string Desc)
+        protected string GetDesc(string Desc)
         {
             if (PayrollSession.Country == "INDONESIA")
             {

@@ -2741,5 +2741,88 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 return LeaveCode;
         }
 
+        /// <summary>
+        /// LOCK of the company's period in COMPANIES_COUNTRIES_LOCK: 1 when the period is locked, 0
+        /// when it is open or has no lock row.
+        /// </summary>
+        public int GetLockPeriodValue(string sCompanyCode, string sCountry, string sPeriod)
+        {
+            string sValue = string.Empty;
+
+            Dictionary<string, object> LocalSqlParam = new Dictionary<string, object>();
+            LocalSqlParam.Add("COMPANY_CODE", sCompanyCode);
+            LocalSqlParam.Add("COUNTRY", sCountry);
+            LocalSqlParam.Add("PERIOD", sPeriod);
+
+            DB.ExecuteScalar("SELECT LOCK FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE=" + DB.GetParamSyntax() + "COMPANY_CODE AND COUNTRY=" + DB.GetParamSyntax() + "COUNTRY AND LOCKPERIOD=" + DB.GetParamSyntax() + "PERIOD", false, ref sValue, LocalSqlParam);
+
+            if (!string.IsNullOrEmpty(sValue) && (sValue.Trim().ToUpper() == "TRUE" || sValue.Trim() == "1"))
+                return 1;
+            return 0;
+        }
+
+        /// <summary>
+        /// The employees whose wages the user may not see (EMP_NO of EMPLOYEE under the user's wage
+        /// query, the "Q" hide-wage mode).
+        /// </summary>
+        public bool GetHideWageEmployees(string sWQuery, ref DataTable dtHideWageEmployees)
+        {
+            dtHideWageEmployees = new DataTable();
+            return DB.FillTable("SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sWQuery, false, ref dtHideWageEmployees);
+        }
+
+        /// <summary>
+        /// true when the employee's wages are hidden: hide-wage mode "Y" hides every employee's,
+        /// "Q" those listed in dtHideWageEmployees.
+        /// </summary>
+        public bool GetHideWageChars(string sHideWage, DataTable dtHideWageEmployees, string sEmpCode)
+        {
+            if (sHideWage == null)
+                return false;
+            if (sHideWage.ToUpper().Trim() == "Y")
+                return true;
+            if (sHideWage.ToUpper().Trim() == "Q" && dtHideWageEmployees != null)
+            {
+                foreach (DataRow dr in dtHideWageEmployees.Rows)
+                {
+                    if (dr["EMP_NO"].ToString().Trim() == (sEmpCode ?? string.Empty).Trim())
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The value as shown to the user: "*****" when the employee's wages are hidden.
+        /// </summary>
+        public string GetHideWageChars(string sHideWage, DataTable dtHideWageEmployees, string sEmpCode, string sValue)
+        {
+            return GetHideWageChars(sHideWage, dtHideWageEmployees, sEmpCode) ? "*****" : sValue;
+        }
+
+        /// <summary>
+        /// A copy of the table with the given wage columns as text showing "*****".
+        /// </summary>
+        public DataTable GetHideWageTable(List<string> columnsToHide, DataTable dtSource)
+        {
+            DataTable dtHidden = dtSource.Clone();
+            foreach (string sColumn in columnsToHide)
+            {
+                if (dtHidden.Columns.Contains(sColumn))
+                    dtHidden.Columns[sColumn].DataType = typeof(string);
+            }
+            foreach (DataRow dr in dtSource.Rows)
+            {
+                if (dr.RowState == DataRowState.Deleted)
+                    continue;
+                DataRow drNew = dtHidden.NewRow();
+                foreach (DataColumn dc in dtSource.Columns)
+                    drNew[dc.ColumnName] = columnsToHide.Contains(dc.ColumnName) ? "*****" : dr[dc.ColumnName];
+                dtHidden.Rows.Add(drNew);
+            }
+            dtHidden.AcceptChanges();
+            return dtHidden;
+        }
+
 }
 }

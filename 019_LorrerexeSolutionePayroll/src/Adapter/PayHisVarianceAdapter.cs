@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     /// <summary>
     /// Adapter for the pay history variance.
     /// </summary>
-    public partial class PayHisVarianceAdapter
+    public partial class PayHisVarianceAdapter : Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter
     {
         #region class variables
         protected string sErrMsg;
@@ -242,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     " WHERE P.PERIOD BETWEEN '" + SqlText(itemPayhis.PeriodFrom) + "' AND '" + SqlText(itemPayhis.PeriodTo) + "' AND P.TRIAL_RUN<>'T' \r\n " +
                     " AND DEPARTMENT IN ('" + SqlTextList(itemPayhis.Department) + "')" + query.XQuery + query.WQuery + query.UQuery;
 
-            bResult = MultiCurrencyHelper.OpenTable(DbConn, sSelectQuery, tableEmp);
+            bResult = MultiCurrencyHelper.OpenTable(DbConn, sSelectQuery, ref tableEmp);
             if (!bResult)
                 return null;
 

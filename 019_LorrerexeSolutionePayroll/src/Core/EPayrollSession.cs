@@ -65,5 +65,44 @@ namespace Lorrerex.eSolution.ePayroll
                 return token != null ? token.DisplayDropdownBy ?? string.Empty : string.Empty;
             }
         }
+
+        /// <summary>
+        /// The module name of the ePayroll setup parameters (CFG_PARAM MODULE).
+        /// </summary>
+        public const string PROGRAM = "ePayroll";
+
+        /// <summary>
+        /// true when the user's access profile masks NRIC numbers (MaskNricByUserId of the PayrollToken).
+        /// </summary>
+        public static bool IsMaskNricByUserId
+        {
+            get { return MaskNricByUserId; }
+        }
+
+        /// <summary>
+        /// The comma-separated tables the Malaysian import offers (the EPayrollToken's setting);
+        /// "" when the session holds no EPayrollToken.
+        /// </summary>
+        public static string MYImportTableList
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.MYImportTableList ?? string.Empty : string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// "1" when the payroll report offers the second landscape layout (the EPayrollToken's setting);
+        /// "" when the session holds no EPayrollToken.
+        /// </summary>
+        public static string PayrollReport_Landscape2
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.PayrollReport_Landscape2 ?? string.Empty : string.Empty;
+            }
+        }
     }
 }
