@@ -5,7 +5,6 @@ using System.Web.Security;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.Security;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -257,7 +256,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             var companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
             Company compObj = new Company();
             // The company code is upper-cased before the name lookup.
-            compObj.Code = ((ePayroll.BO.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.ToString().ToUpper();
+            compObj.Code = ((ePayroll.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.ToString().ToUpper();
             return companyBAL.LoadNamebyCode(compObj, accesstoken);
         }
 

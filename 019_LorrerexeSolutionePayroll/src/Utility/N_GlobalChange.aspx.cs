@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 using EO.Web;
 using System.Web.UI.WebControls;
+using CodeItem = Lorrerex.eSolution.ePayroll.BO.CodeItem;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {

@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Chart
         protected global::System.Web.UI.WebControls.Label lblNewPeriodTo;
         protected global::System.Web.UI.WebControls.DropDownList ddlNewPeriodTo;
         protected global::System.Web.UI.WebControls.Label lblNewCycle;
-        protected global::Lorrerex.eSolution.ePayroll.UserControls.MultiSelectDropDownList ddlNewCycle;
+        protected global::Lorrerex.eSolution.ePayroll.MultiSelectDropDownList ddlNewCycle;
         protected global::System.Web.UI.WebControls.Label lblChartType;
         protected global::System.Web.UI.WebControls.DropDownList ddlChartType;
         protected global::System.Web.UI.UpdatePanel UpdateProfileParameter;
