@@ -59,3 +59,12 @@ GO
 -- the audit trail's reference to the audited row (AuditDAL.Insert writes RowID)
 ALTER TABLE [dbo].[AUDITMAIN] ADD [ROWID] NVARCHAR(255) NULL
 GO
+
+-- the NSP report's formula category (EmployeePaygroupDetailDAL.LoadWeekWorkDaysCategory): days worked per week
+-- of the pay group's five-day week and of the two weeks of its seven-day rota ("5.0", "5.5", "6.0")
+ALTER TABLE [dbo].[PAYGROUPMASTER] ADD [WEEKWORK5DAY] DECIMAL(4,1) NULL
+GO
+ALTER TABLE [dbo].[PAYGROUPMASTER] ADD [WEEKWORK7DAY_1] DECIMAL(4,1) NULL
+GO
+ALTER TABLE [dbo].[PAYGROUPMASTER] ADD [WEEKWORK7DAY_2] DECIMAL(4,1) NULL
+GO

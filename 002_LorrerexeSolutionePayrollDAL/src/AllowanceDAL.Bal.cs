@@ -245,5 +245,49 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = GetAllowancePivotTable(payCode, periodlst, dbconn);
             return dt.Rows.Count > 0 ? dt.Rows[0]["DESC"].ToString().Trim() : payCode;
         }
+
+        #region NSP (National Service make-up pay report)
+
+        /// <summary>
+        /// The allowances of the year period.Year with their NSP and shift flags (ALLOW_CODE, DESCRIPTION, IS_SHIFT, IS_NSP).
+        /// </summary>
+        public DataTable LoadAllowanceByNSPReport(Period period, DbConnect dbconn)
+        {
+            return FillByParams("SELECT ALLOW_CODE, [DESC] AS DESCRIPTION, IS_SHIFT, IS_NSP FROM ALLOWNCE WHERE [YEAR] = @YEAR ORDER BY ALLOW_CODE",
+                new Dictionary<string, object> { { "YEAR", period.Year } }, dbconn);
+        }
+
+        /// <summary>
+        /// The employee's NSP allowances paid in the six months of nspObj.PeriodArray (latest first), one row each:
+        /// YTD01 to YTD06 the monthly amounts, oldest first, YTD07 their total, YTD09 to YTD11 nDay, NService and lnDay,
+        /// DESC12 the allowance's shift flag.
+        /// </summary>
+        public DataTable GetAllowanceNSP(nsp nspObj, DbConnect dbconn)
+        {
+            string amt = "CONVERT(DECIMAL(18,2)," + Query.Decrypt("H.AMT_EE", dbconn.IsEncrypt) + ")";
+            string strSQL = "SELECT H.EMPCODE, '1' AS ID, A.ALLOW_CODE, A.[DESC] AS ALLOW_DESC";
+            for (int i = 1; i <= 6; i++)
+                strSQL += ", SUM(CASE WHEN H.PERIOD = @P" + i + " THEN " + amt + " ELSE 0 END) AS YTD0" + i;
+            strSQL += ", SUM(" + amt + ") AS YTD07, 0 AS YTD08, A.IS_SHIFT AS DESC12 FROM P_HTRX H INNER JOIN ALLOWNCE A ON A.ALLOW_CODE = H.PAYCODE AND A.[YEAR] = @YEAR"
+                + " WHERE H.TRANSTYPE = 'ALLOW' AND H.TRIAL_RUN <> 'T' AND H.EMPCODE = @EMPCODE AND H.PERIOD BETWEEN @P1 AND @P6 AND A.IS_NSP = 'T'"
+                + " GROUP BY H.EMPCODE, A.ALLOW_CODE, A.[DESC], A.IS_SHIFT ORDER BY A.ALLOW_CODE";
+            Dictionary<string, object> values = new Dictionary<string, object> { { "EMPCODE", nspObj.EmpNo }, { "YEAR", nspObj.PeriodArray[0].Substring(0, 4) } };
+            for (int i = 1; i <= 6; i++) values.Add("P" + i, nspObj.PeriodArray[6 - i]);
+            DataTable dt = FillByParams(strSQL, values, dbconn);
+            dt.Columns.Add("USER_ID");
+            dt.Columns.Add("YTD09");
+            dt.Columns.Add("YTD10");
+            dt.Columns.Add("YTD11");
+            foreach (DataRow dr in dt.Rows)
+            {
+                dr["USER_ID"] = nspObj.UserID;
+                dr["YTD09"] = nspObj.nDay.ToString();
+                dr["YTD10"] = nspObj.NService.ToString();
+                dr["YTD11"] = nspObj.lnDay.ToString();
+            }
+            return dt;
+        }
+
+        #endregion
     }
 }

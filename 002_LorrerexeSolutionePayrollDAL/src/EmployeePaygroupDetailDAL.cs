@@ -54,6 +54,26 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             return dt;
         }
 
+        /// <summary>
+        /// The employee's week rows of the year nspObj.year with the days worked per week of their
+        /// pay group's patterns: WEEKWORK5DAY (five-day week) and WEEKWORK7DAY_1/_2 (the two weeks of a seven-day
+        /// rota), beside its STARTDATE and the rows' DAY6 and DAY7.
+        /// </summary>
+        public DataTable LoadWeekWorkDaysCategory(nsp nspObj, DbConnect dbconn)
+        {
+            DataTable dt = new DataTable();
+            string strSQL = "SELECT M.STARTDATE, M.WEEKWORK5DAY, M.WEEKWORK7DAY_1, M.WEEKWORK7DAY_2, D.DAY6, D.DAY7, D.WEEKNUMBER FROM EMPLOYEEPAYGROUPDETAILS D " +
+                " INNER JOIN PAYGROUPMASTER M ON M.PAYGROUP = D.PAYGROUP AND M.[YEAR] = D.[YEAR] WHERE D.EMP_NO = @EMP_NO AND D.[YEAR] = @YEAR ORDER BY D.PAYGROUP, D.WEEKNUMBER";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            Dictionary<string, object> param = new Dictionary<string, object>{
+                        {dbconn.ParamSyntax + "EMP_NO", nspObj.EmpNo}
+                        ,{dbconn.ParamSyntax + "YEAR", nspObj.year}
+            };
+            dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
+            return dt;
+        }
+
         public void InsertEmployeePayGroupDetails(PayGroup paygroup, DbConnect dbconn)
         {
             string strSQL = "INSERT INTO EMPLOYEEPAYGROUPDETAILS ([EMP_NO],[PAYGROUP],[YEAR],[WEEKNUMBER],[DAY1],[DAY2],[DAY3],[DAY4],[DAY5],[DAY6],[DAY7],[DAY8],[DAY9],[DAY10]) " +

@@ -131,6 +131,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
+        /// The employee and pay effective date of one career row (EMP_NO, PAY_EFFECTIVE_DATE).
+        /// </summary>
+        public DataTable GetEmpNoPayEffectiveDateByCarrerID(int CareerID, DbConnect dbconn)
+        {
+            param = new Dictionary<string, object> { { dbconn.ParamSyntax + "CAREERID", CareerID } };
+            return FillPros("SELECT EMP_NO, PAY_EFFECTIVE_DATE FROM EMP_PROS WHERE CAREERID = @CAREERID", dbconn);
+        }
+
+        /// <summary>
         /// The occupations held in careers of the employment type by employees of the benefit scheme.
         /// </summary>
         public DataTable GetOccupationByEmployment(string EmploymentType, string SchemeID, DbConnect dbconn)

@@ -34,6 +34,17 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
+        /// The START_DATE of the pay group's row for paygroup.Period.sPeriod into sDate; false when the period has no row.
+        /// </summary>
+        public bool GetStartDate(PayGroup paygroup, ref string sDate, DbConnect dbconn)
+        {
+            DataTable dt = GetStartDate(paygroup, dbconn);
+            if (dt.Rows.Count == 0) return false;
+            sDate = dt.Rows[0]["START_DATE"].ToString();
+            return true;
+        }
+
+        /// <summary>
         /// Fills the pay group's dates and working days from its row for paygroup.Period.sPeriod.
         /// Returns false when the period has no row.
         /// </summary>

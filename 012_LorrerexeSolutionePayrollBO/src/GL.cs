@@ -600,6 +600,16 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         /// <summary>
+        /// The pay codes kept out of the cost-centre split, each in quotes ('CODE','CODE2').
+        /// </summary>
+        [DataMember]
+        public string CouncilItemExcldList
+        {
+            get { return _councilItemExcldList; }
+            set { _councilItemExcldList = value; }
+        }
+
+        /// <summary>
         /// The database name travels with each line. A client that omits it gets null after
         /// deserialization, not string.Empty.
         /// </summary>
@@ -873,6 +883,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         /// Holding value for GLReportType for custom report.
         /// </summary>
         private string _customGLReportType = string.Empty;
+        private string _councilItemExcldList = string.Empty;
 
         private string _noCostCentre = string.Empty;
         private string _bonusv = string.Empty;

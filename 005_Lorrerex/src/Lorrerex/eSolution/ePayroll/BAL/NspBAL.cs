@@ -618,7 +618,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             var payGroupTrx = new PayGroup();
 
             payGroupTrx.Code = rowTableEmployee["PAY_GROUP"].ToString().Trim();
-            payGroupTrx.Period.Value = period.Value;
+            payGroupTrx.Period.sPeriod = period.Value;
             rsRow = payGroupTrxDAL.GetStartDate(payGroupTrx, dbconn);
             if (last == "C")
             {
@@ -905,7 +905,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             var payGroupTrx = new PayGroup();
 
             payGroupTrx.Code = rowTableEmployee["PAY_GROUP"].ToString().Trim();
-            payGroupTrx.Period.Value = getLastPeriod(period.Value);
+            payGroupTrx.Period.sPeriod = getLastPeriod(period.Value);
             // Looks first for the pay group's start date in the previous period. If none is found
             // it uses the current period, and the career salary is read as of that date.
             bool isFnd = payGroupTrxDAL.GetStartDate(payGroupTrx, ref sDate, dbconn);
@@ -924,7 +924,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 payGroupTrx = new PayGroup();
                 payGroupTrx.Code = rowTableEmployee["PAY_GROUP"].ToString().Trim();
-                payGroupTrx.Period.Value = period.Value.Trim();
+                payGroupTrx.Period.sPeriod = period.Value.Trim();
                 payGroupTrxDAL.GetStartDate(payGroupTrx, ref sDate, dbconn);
                 try
                 {

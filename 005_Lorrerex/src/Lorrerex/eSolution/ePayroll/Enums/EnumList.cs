@@ -27,7 +27,11 @@ namespace Lorrerex.eSolution.ePayroll.Enums
         /// </summary>
         Excel = 1,
         Text = 2,
-        Csv = 3
+        Csv = 3,
+        /// <summary>
+        /// No format chosen yet.
+        /// </summary>
+        None = 0
     }
 
     /// <summary>
