@@ -17,6 +17,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
+    using PayrollRunAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter;
+    using StopWatches = Lorrerex.eSolution.ePayroll.Class.StopWatches;
 	public class csWebCPFReturnLine
 	{
         protected string FileWriterProcess;//For Export formatting file & BNM

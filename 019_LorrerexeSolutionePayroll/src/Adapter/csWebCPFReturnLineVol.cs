@@ -16,6 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using EMSGlobal = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
+    using PayrollRunAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter;
     public class csWebCPFReturnLineVol
     {
         #region PAYREG

@@ -256,7 +256,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             string cSelectedCompanies = "";
 
-            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.csReportFlex.GetCompanyNameLogon();
+            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.Adapter.csReportFlex.GetCompanyNameLogon();
             string cQueryCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryCode.ToString().TrimEnd();
             if (cQueryCode == "") cQueryCode = "ALL";
             string cCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.ToString().TrimEnd();

@@ -60,7 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             string cSelectedCompanies = "";
 
-            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.csReportFlex.GetCompanyNameLogon();
+            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.Adapter.csReportFlex.GetCompanyNameLogon();
             string cCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.ToString().TrimEnd();
             String cCountry = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country.ToString().TrimEnd();
             if (cCountry == "") cCountry = "SINGAPORE";
@@ -138,7 +138,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             string cSelectedCompanies = "";
 
-            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.csReportFlex.GetCompanyNameLogon();
+            string cCompanyNameLogon = Lorrerex.eSolution.ePayroll.Adapter.csReportFlex.GetCompanyNameLogon();
             string cCompanyCode = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.ToString().TrimEnd();
             String cCountry = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).Country.ToString().TrimEnd();
             if (cCountry == "") cCountry = "SINGAPORE";
