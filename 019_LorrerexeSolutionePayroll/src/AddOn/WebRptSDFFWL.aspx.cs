@@ -12,10 +12,8 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.ePayroll.StatutoryIncremSummaryService;
 using Lorrerex.eSolution.ePayroll.StatutoryCodeService;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
-using Lorrerex.eSolution.ePayroll.EmpService;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
@@ -25,10 +23,8 @@ using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.Render;
 using Lorrerex.WebUtil;
-using ePayrollBAL;
 using System.Web.UI.WebControls.WebParts;
 
-using Lorrerex.eSolution.ePayroll.EmpPayService;
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
@@ -135,7 +131,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // requests.
             if (Session["DbToken"] == null)
             {
-                _DbToken = Adapter.csReportFlex.GetDataConnToken();
+                _DbToken = ePayroll.Adapter.csReportFlex.GetDataConnToken();
                 Session["DbToken"] = _DbToken;
             }
             else

@@ -5,10 +5,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.PayrollCore.Framework;
 using System.Data;
 using System.Threading;
-using Lorrerex.eSolution.ePayroll.TimeScript.Payroll;
 using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
