@@ -6,6 +6,8 @@ using System.Xml.Linq;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.PeriodService;
+using Lorrerex.eSolution.ePayroll.NspBALService;
+using Lorrerex.DbUtil;
 using Xunit;
 
 namespace Lorrerex.Tests
@@ -83,6 +85,42 @@ namespace Lorrerex.Tests
             Assert.Equal(150m, Convert.ToDecimal(row["AMOUNT"]));
             Assert.Equal(id, Convert.ToInt32(row["ALSID"]));
             client.DeleteAllocationService(id, Token("ADMIN"));
+        }
+
+        /// <summary>
+        /// The NSP make-up pay report (019 nspreport_new) takes each NSP allowance of the employee with its amounts of the
+        /// six months before the period, oldest first, and their total; an allowance without the NSP flag stays out.
+        /// </summary>
+        [Fact]
+        public void NspAllowancesOfTheSixMonthsComeThroughTheService()
+        {
+            string emp = "N" + DateTime.Now.Ticks.ToString().Substring(8);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 }), db.ErrMsg);
+            db.ParamSyntax = "@";
+            string sql = "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_NSP, IS_SHIFT) VALUES ('NSPA', '2024', 'Site', 'T', 'F'), ('NSPB', '2024', 'Meal', 'F', 'F');"
+                + "INSERT INTO P_HTRX (PERIOD, EMPCODE, TRANSTYPE, PAYCODE, AMT_EE, TRIAL_RUN) VALUES ('202401', @E, 'ALLOW', 'NSPA', 100, 'F'), ('202406', @E, 'ALLOW', 'NSPA', 50, 'F'), ('202406', @E, 'ALLOW', 'NSPB', 70, 'F')";
+            db.ExecuteNonQuery(sql, false, new System.Collections.Generic.Dictionary<string, object> { { "@E", emp } });
+            Assert.Equal("", db.ErrMsg.Trim());
+            try
+            {
+                var client = new NspBALClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, Address("NspBALService.INspBAL"));
+                var nsp = new nsp { EmpNo = emp, UserID = "ADMIN", PeriodArray = new[] { "202406", "202405", "202404", "202403", "202402", "202401" } };
+
+                var rows = client.getAllowanceforNSP(Token("ADMIN"), nsp).Tables[0].Rows;
+
+                Assert.Equal(1, rows.Count);
+                Assert.Equal("NSPA", rows[0]["ALLOW_CODE"].ToString().Trim());
+                Assert.Equal(100m, Convert.ToDecimal(rows[0]["YTD01"]));
+                Assert.Equal(50m, Convert.ToDecimal(rows[0]["YTD06"]));
+                Assert.Equal(150m, Convert.ToDecimal(rows[0]["YTD07"]));
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE IN ('NSPA', 'NSPB')", false,
+                    new System.Collections.Generic.Dictionary<string, object> { { "@E", emp } });
+                db.CloseConnection();
+            }
         }
     }
 }
