@@ -1221,7 +1221,6 @@ GO
 CREATE TABLE [dbo].[COMPANIES] (
     [CompanyCode] NVARCHAR(255) NULL,
     [CompanyName] NVARCHAR(255) NULL,
-    [PHOTOGRAPH] VARBINARY(MAX) NULL,
     [RegistrationNumber] NVARCHAR(255) NULL,
     [PhoneNumber] NVARCHAR(255) NULL,
     [FaxNumber] NVARCHAR(255) NULL,
@@ -1243,7 +1242,7 @@ CREATE TABLE [dbo].[COMPANIES] (
     [Account5] NVARCHAR(255) NULL,
     [Account6] NVARCHAR(255) NULL,
     [IncomeTax] NVARCHAR(255) NULL,
-    [Photograph] NVARCHAR(MAX) NULL,
+    [Photograph] VARBINARY(MAX) NULL,
     [PROFILECODE] NVARCHAR(255) NULL,
     [COMPANY] NVARCHAR(255) NULL
 )
