@@ -453,19 +453,7 @@ static class Sql
         var r = new List<Tok> { t[0], t[j], new Tok(K.Word, "AS"), t[a] };
         r.AddRange(t.GetRange(2, from - 2));
         r.AddRange(t.GetRange(from, first - from));
-        r.Add(new Tok(K.Word, "WHERE"));
-        r.Add(new Tok(K.Op, "("));
-        r.AddRange(t.GetRange(a + 2, where - a - 2));
-        r.Add(new Tok(K.Op, ")"));
-        if (where < t.Count)
-        {
-            r.Add(new Tok(K.Word, "AND"));
-            r.Add(new Tok(K.Op, "("));
-            r.AddRange(t.GetRange(where + 1, t.Count - where - 1));
-            r.Add(new Tok(K.Op, ")"));
-        }
-        t.Clear();
-        t.AddRange(r);
+        FinishWhere(t, r, t.GetRange(a + 2, where - a - 2), where);
     }
 
     static void CteDelete(List<Tok> t)
@@ -552,6 +540,12 @@ static class Sql
             else return;
             if (k < where) { r.Add(new Tok(K.Word, "FROM")); r.AddRange(t.GetRange(k, where - k)); }
         }
+        FinishWhere(t, r, cond, where);
+    }
+
+    // r, then WHERE (cond) AND (the condition of t's own WHERE at index where), becomes the statement t
+    static void FinishWhere(List<Tok> t, List<Tok> r, List<Tok> cond, int where)
+    {
         if (cond.Count > 0 || where < t.Count) r.Add(new Tok(K.Word, "WHERE"));
         if (cond.Count > 0) { r.Add(new Tok(K.Op, "(")); r.AddRange(cond); r.Add(new Tok(K.Op, ")")); }
         if (where < t.Count)
