@@ -10,7 +10,7 @@ namespace Lorrerex.WebUtil
     /// </summary>
     public class ReflectionUtil
     {
-        private Type FindType(string assemblyName, string className)
+        internal Type FindType(string assemblyName, string className)
         {
             try
             {

@@ -18,9 +18,7 @@ namespace Lorrerex.WebUtil
         {
             HttpContext context = HttpContext.Current;
             if (context == null || context.Session == null || context.Session[sessionKey] == null) return null;
-            Type type;
-            try { type = Assembly.Load(assemblyName).GetType(className, false); }
-            catch (Exception) { return null; }
+            Type type = util.FindType(assemblyName, className);
             PropertyInfo property = type == null ? null : type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
             return property == null ? null : property.GetValue(null, null);
         }
