@@ -57,15 +57,21 @@ namespace Lorrerex.eSolution.ePayroll.Core
         /// </summary>
         public void JqueryMsgBox(Page page, bool bSuccess, MsgBoxMessageType MessageType, string Title, bool showConsole = false)
         {
-            string CustomMessage;
+            JqueryMsgBox(page, bSuccess, RecordMessage(MessageType, bSuccess), Title, showConsole);
+        }
+
+        /// <summary>
+        /// The done or not-done message of a save, update or delete.
+        /// </summary>
+        private static string RecordMessage(MsgBoxMessageType MessageType, bool bSuccess)
+        {
             switch (MessageType)
             {
-                case MsgBoxMessageType.Save: CustomMessage = bSuccess ? "Record saved successfully." : "Record could not be saved."; break;
-                case MsgBoxMessageType.Update: CustomMessage = bSuccess ? "Record updated successfully." : "Record could not be updated."; break;
-                case MsgBoxMessageType.Nochange: CustomMessage = "No changes were made."; break;
-                default: CustomMessage = bSuccess ? "Record deleted successfully." : "Record could not be deleted."; break;
+                case MsgBoxMessageType.Save: return bSuccess ? "Record saved successfully." : "Record could not be saved.";
+                case MsgBoxMessageType.Update: return bSuccess ? "Record updated successfully." : "Record could not be updated.";
+                case MsgBoxMessageType.Nochange: return "No changes were made.";
+                default: return bSuccess ? "Record deleted successfully." : "Record could not be deleted.";
             }
-            JqueryMsgBox(page, bSuccess, CustomMessage, Title, showConsole);
         }
 
         public void JqueryMsgBox(Page page, bool bSuccess, string CustomMessage, string Title, bool showConsole = false)

@@ -17,15 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
         public void MsgBoxPayroll(Page page, MessageIcon IconType, MsgBoxMessageType MessageType, bool showConsole = false)
         {
             bool bSuccess = IconType != MessageIcon.Error;
-            string CustomMessage;
-            switch (MessageType)
-            {
-                case MsgBoxMessageType.Save: CustomMessage = bSuccess ? "Record saved successfully." : "Record could not be saved."; break;
-                case MsgBoxMessageType.Update: CustomMessage = bSuccess ? "Record updated successfully." : "Record could not be updated."; break;
-                case MsgBoxMessageType.Nochange: CustomMessage = "No changes were made."; break;
-                default: CustomMessage = bSuccess ? "Record deleted successfully." : "Record could not be deleted."; break;
-            }
-            MsgBoxPayroll(page, IconType, CustomMessage, showConsole);
+            MsgBoxPayroll(page, IconType, RecordMessage(MessageType, bSuccess), showConsole);
         }
 
         /// <summary>
