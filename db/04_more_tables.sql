@@ -974,7 +974,8 @@ GO
 -- leave allocation allowances, leave taken, other-code effective dates, the code table of bonus categories, tax exemption limits, API transactions (engine _ALLOCATE, _LEAV_TRX, _BONUSTRX, GROSSRATEPAY, _TABLE_REF)
 CREATE TABLE [dbo].[ALLO_ALLOW] (
     [ALS_ID] INT NULL,
-    [ALLOW_CODE] NVARCHAR(255) NULL
+    [ALLOW_CODE] NVARCHAR(255) NULL,
+    [AMOUNT] FLOAT NULL
 )
 GO
 
@@ -1046,9 +1047,9 @@ GO
 
 CREATE TABLE [dbo].[ALLO_SERVICE] (
     [ID] INT IDENTITY(1,1) NOT NULL,
-    [AMOUNT] FLOAT NULL,
     [SERVICE_FROM] FLOAT NULL,
-    [SERVICE_TO] FLOAT NULL
+    [SERVICE_TO] FLOAT NULL,
+    [SERVICE_DESCR] NVARCHAR(255) NULL
 )
 GO
 
