@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace Lorrerex.eSolution.ePayroll.BO
 {
     [DataContract]
-    public class ImportModule
+    public partial class ImportModule
     {
         [DataMember]
         public BANK_OBJ BK_OBJ { get; set; } = new BANK_OBJ();
