@@ -69,13 +69,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 List<CODE_OBJ> codeDeactive = new List<CODE_OBJ>();
 
                 List<DataRow> importDataInvalid = new List<DataRow>();
-                List<AMPLCustomizeTempFile> importDataFile = new List<AMPLCustomizeTempFile>();
+                List<SELVONEXCustomizeTempFile> importDataFile = new List<SELVONEXCustomizeTempFile>();
                 // All temp-file records from this run share one timestamp, taken once before the
                 // loop.
-                JsonFileStorage<AMPLCustomizeTempFile>.FileCreated = DateTime.Now;
+                JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated = DateTime.Now;
                 // The CSV files sitting in the import file's directory are recorded with each
                 // invalid employee for that interface.
-                string[] fileNames = JsonFileStorage<AMPLCustomizeTempFile>.SetTempFilePath(Directory.GetFiles(System.IO.Path.GetDirectoryName(pheader.PHFileName), "*.csv"));
+                string[] fileNames = JsonFileStorage<SELVONEXCustomizeTempFile>.SetTempFilePath(Directory.GetFiles(System.IO.Path.GetDirectoryName(pheader.PHFileName), "*.csv"));
                 for (var i = 0; i < importData.Rows.Count; i++)
                 {
                     emp_name = string.Empty;
@@ -761,7 +761,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         importDataInvalid.Add(importData.Rows[i]);
                     else if (pheader.InterfaceCompanies == "AMPL" && pheader.PHName.Contains("NVALID") && (importErrorMessage != string.Empty || hasImportErrorFlag))
                     {
-                        importDataFile.Add(new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = emp_name, FileName = fileNames });
+                        importDataFile.Add(new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = emp_name, FileName = fileNames });
                         importDataInvalid.Add(importData.Rows[i]);
                     }
                     else if (excludeErrorEmp == "1" && (importErrorMessage != string.Empty || hasImportErrorFlag))

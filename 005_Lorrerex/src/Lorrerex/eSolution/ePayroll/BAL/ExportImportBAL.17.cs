@@ -391,7 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (fromDate.Year > 1900 && toDate.Year > 1900)
                 {
 
-                    EmployeeList = sqlDAL.GetEmpCldByDateRange(fromDate, toDate, pheader);
+                    EmployeeList = sqlDAL.GetEmpCldByDateRange(fromDate, toDate, DbConn);
 
                     DataView rview = new DataView(importData);
                     DataTable distinctEmpNo = rview.ToTable(true, new string[] { "EMP_NO" });

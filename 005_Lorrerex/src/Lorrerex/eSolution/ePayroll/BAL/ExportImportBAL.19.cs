@@ -402,7 +402,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             // For AMPL, existing bank records are deleted before they are
                             // reloaded, so the checks below only see what is left after the
                             // delete.
-                            dalEmployeeBank.DeleteEmpBank(EMP_NO, pheader.LoginCoCode);
+                            dalEmployeeBank.DeleteEmpBank(EMP_NO, DbConn);
                         }
 
                         #region check existing banking

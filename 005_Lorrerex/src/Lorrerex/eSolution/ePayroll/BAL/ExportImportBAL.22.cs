@@ -68,8 +68,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     bool isImportOracle = pheader.PLogic.PLName.ToString().ToUpper() == "PEOPLESOFT IMPORT";
                     DataTable dt_season_pay = new DataTable();
-                    List<AMPLCustomizeTempFile> datafiles = new();
-                    string[] datafile = JsonFileStorage<AMPLCustomizeTempFile>.SetTempFilePath(Directory.GetFiles(Path.GetDirectoryName(pheader.PHFileName)!, "*.csv"));
+                    List<SELVONEXCustomizeTempFile> datafiles = new();
+                    string[] datafile = JsonFileStorage<SELVONEXCustomizeTempFile>.SetTempFilePath(Directory.GetFiles(Path.GetDirectoryName(pheader.PHFileName)!, "*.csv"));
                     var employeebal = new EmployeeBAL(db);
                     ePayroll.DAL.ImportModuleDAL importmoduledal = new ePayroll.DAL.ImportModuleDAL();
                     var edal = new ePayroll.DAL.ESETUP0DAL();
@@ -2092,7 +2092,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (tablename.Trim().ToUpper() == "EMPLOYEE")
                                     {
                                         datafiles.Add(
-                                        new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
+                                        new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
                                     }
                                     statusresult += " Error:" + Ex.Message;
                                     errobj.ERROR_MSG1 = statusresult;
@@ -2375,7 +2375,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (tablename.Trim().ToUpper() == "EMPLOYEE")
                                     {
                                         datafiles.Add(
-                                        new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
+                                        new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
                                     }
                                     statusresult += " Error:" + Ex.Message;
                                     errobj.ERROR_MSG1 = statusresult;
@@ -2440,7 +2440,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             if (tablename.Trim().ToUpper() == "EMPLOYEE")
                                             {
                                                 datafiles.Add(
-                                                new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
+                                                new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
                                             }
                                         }
                                         if (compEmpNo.Trim() != string.Empty)
@@ -2640,7 +2640,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (tablename.Trim().ToUpper() == "EMPLOYEE")
                                     {
                                         datafiles.Add(
-                                        new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
+                                        new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
                                     }
                                     statusresult += " Error:" + Ex.Message;
                                     errobj.ERROR_MSG1 = statusresult;
@@ -2817,7 +2817,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (tablename.Trim().ToUpper() == "EMPLOYEE")
                                 {
                                     datafiles.Add(
-                                    new AMPLCustomizeTempFile { ImportDate = JsonFileStorage<AMPLCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
+                                    new SELVONEXCustomizeTempFile { ImportDate = JsonFileStorage<SELVONEXCustomizeTempFile>.FileCreated, Emp_No = compEmpNo, FileName = datafile });
                                 }
                                 statusresult += " Error:" + Ex.Message;
                                 errobj.ERROR_MSG1 = statusresult;
@@ -2879,7 +2879,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             dt.Rows.Add(dr);
 
                                             var sqlResult = SqlGenerator.GenerateParameterizedUpdateScript(dt, tableName1, columnName1);
-                                            var Sql = sqlResult.sqlScript;
+                                            var Sql = sqlResult.sql;
                                             var Parameters = sqlResult.parameters;
                                             var counter = 0;
                                             foreach (DataColumn column in dt.Columns)
@@ -2914,7 +2914,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             string tableName = "EMPMISC";
                             string columnName = "EMP_NO";
                             var sqlResult = SqlGenerator.GenerateParameterizedUpdateScript(dt_season_pay, tableName, columnName);
-                            var Sql = sqlResult.sqlScript;
+                            var Sql = sqlResult.sql;
                             var Parameters = sqlResult.parameters;
                             foreach (DataRow row in dt_season_pay.Rows)
                             {

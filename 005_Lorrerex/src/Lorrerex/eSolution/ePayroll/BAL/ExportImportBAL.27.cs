@@ -40,15 +40,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 Lorrerex.eSolution.ePayroll.DAL.ImportModuleDAL importModuleDAL = new Lorrerex.eSolution.ePayroll.DAL.ImportModuleDAL();
                 Lorrerex.eSolution.ePayroll.DAL.EmploymentDAL dalemt = new Lorrerex.eSolution.ePayroll.DAL.EmploymentDAL();
                 Lorrerex.eSolution.ePayroll.DAL.EmpMiscDAL dalEmpMisc = new Lorrerex.eSolution.ePayroll.DAL.EmpMiscDAL();
-                string nolowericl = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "no_autolower_emailadd", Config.DbConnection);
+                string nolowericl = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "no_autolower_emailadd", DbConn);
 
-                string sequenceOfName = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "seq_of_name", Config.DbConnection);
-                string entryStartYear = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "ent_start_year", Config.DbConnection);
+                string sequenceOfName = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "seq_of_name", DbConn);
+                string entryStartYear = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "ent_start_year", DbConn);
 
-                string entityPwdEncrypt = objeset0DAL.GetValueByParameterAndCategory("System", "pwd_encrypt", Config.DbConnection);
-                string entityEncryptEPayslip = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "encrypt_epayslip", Config.DbConnection);
+                string entityPwdEncrypt = objeset0DAL.GetValueByParameterAndCategory("System", "pwd_encrypt", DbConn);
+                string entityEncryptEPayslip = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "encrypt_epayslip", DbConn);
 
-                string donotAutofillLogic = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "donot_autofill_confirmation_on", Config.DbConnection);
+                string donotAutofillLogic = objeset0DAL.GetValueByParameterAndCategory("ePayroll", "donot_autofill_confirmation_on", DbConn);
                 string catListString = "PRO','DEP','CAT','OCU','CST','SEC','CLS','JOB','DIV','TER','TEN";
                 // Loads the code tables for every category the import checks, so lookups run in
                 // memory and not once per row. The string already has its inner quotes, so it can
@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataTable allCodes = objCodeDAL.LoadAllCode(catListString, DbConn);
                 BO.Company company = new BO.Company();
                 company.CompanyCountry.Country.Code = "SINGAPORE";
-                DataTable compTable = _dalComp.LoadCodeandNamebyCountryCode(company, Config.DbConnection);
+                DataTable compTable = _dalComp.LoadCodeandNamebyCountryCode(company, DbConn);
 
                 // These columns are never copied into EMP_PROS by the generated insert or update.
                 // They are written to the employee and employment tables by separate calls further
@@ -211,7 +211,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             PayPara1DAL payPara1DAL = new PayPara1DAL();
                             Profile profile = new Profile();
                             profile.Code = "DEFAULT";
-                            DataTable dtDefaultProfile = payPara1DAL.LoadAllProfileByProfileCode(profile, Config.DbConnection);
+                            DataTable dtDefaultProfile = payPara1DAL.LoadAllProfileByProfileCode(profile, DbConn);
                             if (dtDefaultProfile != null && dtDefaultProfile.Rows.Count > 0)
                             {
                                 DataRow drDefaultProfile = dtDefaultProfile.Rows[0];
@@ -246,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         // The code below treats Rows[0] as the employee's latest career record. It
                         // relies on this load returning rows newest first.
-                        DataTable dtEmpPros = importModuleDAL.LOAD_ALL_EMP_PROS_BY_EMPNO(key, Config.DbConnection, "");
+                        DataTable dtEmpPros = importModuleDAL.LOAD_ALL_EMP_PROS_BY_EMPNO(key, DbConn, "");
                         DataTable dtSearchResult = new DataTable();
 
                         //if previous rows exist
@@ -378,7 +378,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // This audit line is written before the insert, whether or not it
                                 // succeeds. A successful insert then writes the same EMP_NO line
                                 // again below.
-                                InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", Config.DbConnection, UserID);
+                                InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", DbConn, UserID);
                                 bool success;
                                 if (dtEmpPros != null && dtEmpPros.Rows.Count > 0)
                                 {
@@ -407,10 +407,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     row["IMPORT_STATUS"] = "Success";
                                     row["IMPORT_MESSAGE"] = "INSERT - " + empNo;
-                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", Config.DbConnection, UserID);
-                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "CODE", "", "", whereValArray[1], "", Config.DbConnection, UserID);
-                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "PROGRESSION_DATE", "", "", whereValArray[2], "", Config.DbConnection, UserID);
-                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "PAY_EFFECTIVE_DATE", "", "", whereValArray[3], "", Config.DbConnection, UserID);
+                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", DbConn, UserID);
+                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "CODE", "", "", whereValArray[1], "", DbConn, UserID);
+                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "PROGRESSION_DATE", "", "", whereValArray[2], "", DbConn, UserID);
+                                    InserAndDeleteAuditCaputreByLine("API", true, empNo, "EMP_PROS", "PAY_EFFECTIVE_DATE", "", "", whereValArray[3], "", DbConn, UserID);
                                 }
                                 #region "new employee setup"
                                 //settup other table if needed
@@ -491,7 +491,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         obje.Confirm_on_date = new DateTime();
                                     }
 
-                                    _dalemp.UpdateEmployeeFromCareerApi(obje, Config.DbConnection);
+                                    _dalemp.UpdateEmployeeFromCareerApi(obje, DbConn);
                                     objModule.EE_OBJ.COST_CENTRE_CODE = cc;
                                     objModule.EE_OBJ.DEPARTMENT_CODE = dept;
                                     // A blank "no_autolower_emailadd" setting is treated as 0.
@@ -499,7 +499,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             (nolowericl.Trim() == "" ? 0 : Convert.ToInt32(nolowericl)),
                                             sequenceOfName,
                                             AccessTokenConvert(acc),
-                                            Config.DbConnection);
+                                            DbConn);
                                 }
                                 #endregion
 
@@ -514,7 +514,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (cpfNumber != string.Empty)
                                     {
                                         obj.Employer_cpf_ref = cpfNumber;
-                                        _dalemp.UpdateEmployerCpfRef(obj, Config.DbConnection);
+                                        _dalemp.UpdateEmployerCpfRef(obj, DbConn);
                                     }
                                     // Confirmation dates are written here only if both were
                                     // supplied or filled in. The employment update converts them
@@ -527,7 +527,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             obj.Confirm_on_date = Convert.ToDateTime(confirmOn);
                                         if (confirmDue != string.Empty && Convert.ToDateTime(confirmDue).Year > 1900)
                                             obj.Confirm_due_date = Convert.ToDateTime(confirmDue);
-                                        _dalemp.UpdateConfirmOnDue(obj, Config.DbConnection);
+                                        _dalemp.UpdateConfirmOnDue(obj, DbConn);
 
 
                                         obj.Employment.Probation_prd = Convert.ToInt32(probationPeriod);
@@ -535,7 +535,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         obj.Employment.Employee.No = (empNo);
                                         obj.Employment.Confirm_due_date = Convert.ToDateTime(confirmDue);
                                         obj.Employment.Confirm_on_date = Convert.ToDateTime(confirmOn);
-                                        dalemt.UpdateConfirmationOnDue(obj.Employment, Config.DbConnection);
+                                        dalemt.UpdateConfirmationOnDue(obj.Employment, DbConn);
                                     }
 
 
@@ -549,11 +549,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     obj.DIVISION_CODE = row["DIVISION"].ToString().Trim().ToUpper();
                                     obj.COMPANY_CODE = row["COMPANYCODE"].ToString().Trim().ToUpper();
                                     obj.CATEGORY_CODE = row["CATEGORY"].ToString().Trim().ToUpper();
-                                    _dalemp.UpdateEmployeeCodeFromCareerApiUpdate(obj, Config.DbConnection);
+                                    _dalemp.UpdateEmployeeCodeFromCareerApiUpdate(obj, DbConn);
 
                                     //  Generate employee service summary, i.e. employee service header and employee service (unit services)
                                     if (whereValArray[1].ToString() != "FJOIN" && whereValArray[1] != "FSTART")
-                                        objBal.GenerateEmployeeServeFromEmpPros(empNo, key.PAY_EFFECTIVE_DATE, "FLEXAPI", Config.DbConnection);
+                                        objBal.GenerateEmployeeServeFromEmpPros(empNo, key.PAY_EFFECTIVE_DATE, "FLEXAPI", DbConn);
                                 }
 
                                 // Termination is applied whenever the code is RESIGNED, even if
@@ -571,7 +571,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (empObje.LAST_PAYMENT_DATE.Year < 1900)
                                         empObje.LAST_PAYMENT_DATE = empObje.TERMINATION_DATE;
                                     empObje.REASON_TERMINATE_CODE = row["REASON_TERMINATE_CODE"].ToString().Trim();
-                                    importModuleDAL.UpdateEmployeeByEmpNoFromTermination(empObje, Config.DbConnection);
+                                    importModuleDAL.UpdateEmployeeByEmpNoFromTermination(empObje, DbConn);
 
                                     int termID = 0;
                                     TERMINATION_OBJ terminationEmpObj = new TERMINATION_OBJ();
@@ -592,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     || (dept != string.Empty && oldpt != string.Empty && dept != oldpt)
                                     )
                                 {
-                                    EmployeeCostCentreBAL empCCBAL = new EmployeeCostCentreBAL(Config.DbConnection);
+                                    EmployeeCostCentreBAL empCCBAL = new EmployeeCostCentreBAL(DbConn);
 
                                     Lorrerex.eSolution.ePayroll.BO.EmployeeCostCentre obj = new Lorrerex.eSolution.ePayroll.BO.EmployeeCostCentre(); ;
                                     string EffectiveNewPeriod = Convert.ToDateTime(whereValArray[3]).Year.ToString() + Convert.ToDateTime(whereValArray[3]).Month.ToString().PadLeft(2, '0');
@@ -645,7 +645,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 
                                 //insert isreursive update
-                                Tuple<int, int> updateResult = UpdateAuditCaptureByRow("API", row, cols, empNo, searchInnerjoinList, "EMP_PROS", "", "", "", Config.DbConnection, UserID);
+                                Tuple<int, int> updateResult = UpdateAuditCaptureByRow("API", row, cols, empNo, searchInnerjoinList, "EMP_PROS", "", "", "", DbConn, UserID);
 
                                 // Marked Success before the write. A failed write below sets it
                                 // back to Fail.
@@ -688,11 +688,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     time.No = empNo;
                                     time.Hireddate = Convert.ToDateTime(whereValArray[3].ToString());
                                     time.OriginalHireddate = Convert.ToDateTime(whereValArray[3].ToString());
-                                    _dalemp.UpdateEmployeeHiredDateFromCareerApi(time, Config.DbConnection);
+                                    _dalemp.UpdateEmployeeHiredDateFromCareerApi(time, DbConn);
 
                                     time.Employment.Effective_Date = time.Hireddate;
                                     time.Employment.Employee.No = empNo;
-                                    dalemt.UpdateEffectiveDateByEmpNo(time.Employment, Config.DbConnection);
+                                    dalemt.UpdateEffectiveDateByEmpNo(time.Employment, DbConn);
                                 }
 
                                 #endregion
@@ -706,7 +706,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (cpfNumber != string.Empty)
                                     {
                                         obj.Employer_cpf_ref = cpfNumber;
-                                        _dalemp.UpdateEmployerCpfRef(obj, Config.DbConnection);
+                                        _dalemp.UpdateEmployerCpfRef(obj, DbConn);
                                     }
                                     if (confirmOn != string.Empty && confirmDue != string.Empty)
                                     {
@@ -716,18 +716,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             obj.Confirm_on_date = Convert.ToDateTime(confirmOn);
                                         if (confirmDue != string.Empty && Convert.ToDateTime(confirmDue).Year > 1900)
                                             obj.Confirm_due_date = Convert.ToDateTime(confirmDue);
-                                        _dalemp.UpdateConfirmOnDue(obj, Config.DbConnection);
+                                        _dalemp.UpdateConfirmOnDue(obj, DbConn);
 
                                         obj.Employment.Probation_prd = Convert.ToInt32(probationPeriod);
                                         obj.Employment.LastUpdateDate = DateTime.Now;
                                         obj.Employment.Employee.No = empNo;
                                         obj.Employment.Confirm_due_date = Convert.ToDateTime(confirmDue);
                                         obj.Employment.Confirm_on_date = Convert.ToDateTime(confirmOn);
-                                        dalemt.UpdateConfirmationOnDue(obj.Employment, Config.DbConnection);
+                                        dalemt.UpdateConfirmationOnDue(obj.Employment, DbConn);
                                     }
                                     obj.Employment.Tenure_serv = tenureServ;
                                     obj.Employment.Festival_advance = festivalAdvance;
-                                    dalemt.UpdateTenureServNFestivalAdvanceByEmpNo(obj.Employment, Config.DbConnection);
+                                    dalemt.UpdateTenureServNFestivalAdvanceByEmpNo(obj.Employment, DbConn);
 
                                     obj.COST_CENTRE_CODE = row["COST_CENTRE"].ToString().Trim().ToUpper();
                                     obj.DEPARTMENT_CODE = row["DEPARTMENT"].ToString().Trim().ToUpper();
@@ -740,9 +740,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     obj.COMPANY_CODE = row["COMPANYCODE"].ToString().Trim().ToUpper();
                                     obj.CATEGORY_CODE = row["CATEGORY"].ToString().Trim().ToUpper();
 
-                                    _dalemp.UpdateEmployeeCodeFromCareerApiUpdate(obj, Config.DbConnection);
+                                    _dalemp.UpdateEmployeeCodeFromCareerApiUpdate(obj, DbConn);
                                     //  Generate employee service summary, i.e. employee service header and employee service (unit services)
-                                    objBal.GenerateEmployeeServeFromEmpPros(empNo, key.PAY_EFFECTIVE_DATE, "FLEX", Config.DbConnection);
+                                    objBal.GenerateEmployeeServeFromEmpPros(empNo, key.PAY_EFFECTIVE_DATE, "FLEX", DbConn);
                                 }
 
                                 // Unlike the NEW branch, this code check is case-sensitive. It
@@ -758,7 +758,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         empObje.LAST_PAYMENT_DATE = Convert.ToDateTime(row["LAST_PAYMENT_DATE"]);
                                     if (empObje.LAST_PAYMENT_DATE.Year < 1900)
                                         empObje.LAST_PAYMENT_DATE = empObje.TERMINATION_DATE;
-                                    importModuleDAL.UpdateEmployeeByEmpNoFromTermination(empObje, Config.DbConnection);
+                                    importModuleDAL.UpdateEmployeeByEmpNoFromTermination(empObje, DbConn);
 
                                     int termID = 0;
                                     TERMINATION_OBJ terminationEmpObj = new TERMINATION_OBJ();
@@ -774,7 +774,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // comparison of cost centre or department.
                                 if (updateResult.Item1 == 1)
                                 {
-                                    EmployeeCostCentreBAL empCCBAL = new EmployeeCostCentreBAL(Config.DbConnection);
+                                    EmployeeCostCentreBAL empCCBAL = new EmployeeCostCentreBAL(DbConn);
 
                                     Lorrerex.eSolution.ePayroll.BO.EmployeeCostCentre obj = new Lorrerex.eSolution.ePayroll.BO.EmployeeCostCentre(); ;
                                     string EffectiveNewPeriod = Convert.ToDateTime(whereValArray[3]).Year.ToString() + Convert.ToDateTime(whereValArray[3]).Month.ToString().PadLeft(2, '0');
@@ -817,12 +817,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     TerminationDAL deltdal = new TerminationDAL();
                                     // Any termination rows tied to this career ID are removed
                                     // before the career row itself is deleted.
-                                    deltdal.DeleteByCareerId(emppros, Config.DbConnection);
+                                    deltdal.DeleteByCareerId(emppros, DbConn);
                                     EmployeeProgressionDAL empDel = new EmployeeProgressionDAL();
-                                    empDel.DeleteEmpPros(emppros, Config.DbConnection);
+                                    empDel.DeleteEmpPros(emppros, DbConn);
                                     row["IMPORT_STATUS"] = "Success";
                                     row["IMPORT_MESSAGE"] = empMode + " - " + empNo;
-                                    InserAndDeleteAuditCaputreByLine("API", false, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", Config.DbConnection, UserID);
+                                    InserAndDeleteAuditCaputreByLine("API", false, empNo, "EMP_PROS", "EMP_NO", "", "", empNo, "", DbConn, UserID);
 
                                     EMPPROS_OBJ objCareerProg = new EMPPROS_OBJ();
                                     objCareerProg.PERIOD = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString().PadLeft(2, '0');
@@ -846,7 +846,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     objEmp.LastPaymentDate = new DateTime();
                                     objEmp.Notice_period = "0";
                                     objEmp.Notice_by = string.Empty;
-                                    empolyeeDal.UpdateFromDeleteTermination(objEmp, Config.DbConnection); 
+                                    empolyeeDal.UpdateFromDeleteTermination(objEmp, DbConn); 
                                     #endregion
                                 }
                                 #endregion
@@ -860,14 +860,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             Lorrerex.eSolution.ePayroll.BO.Employment obje = new Lorrerex.eSolution.ePayroll.BO.Employment();
                             obje.Employee.No = empNo;
                             obje.Festival_advance = festivalAdvance;
-                            dalemt.UpdateFestivalAdvancedByEmpNo(obje, Config.DbConnection);
+                            dalemt.UpdateFestivalAdvancedByEmpNo(obje, DbConn);
                         }
                         if (tenureServ != string.Empty)
                         {
                             Lorrerex.eSolution.ePayroll.BO.Employment obje = new Lorrerex.eSolution.ePayroll.BO.Employment();
                             obje.Employee.No = empNo;
                             obje.Tenure_serv = tenureServ;
-                            dalemt.UpdateTenureServByEmpNo(obje, Config.DbConnection);
+                            dalemt.UpdateTenureServByEmpNo(obje, DbConn);
                         }
                         // DELETE rows leave the IR21 and SDF flags untouched.
                         if (empMode == "NEW" || empMode == "UPDATE")
@@ -876,8 +876,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             emisc.Employee.No = empNo;
                             emisc.IsIr21 = excludeIR21 ? "1" : "0";
                             emisc.No_sdf = excludeSDF ? "T" : "F";
-                            dalEmpMisc.UpdateEmpMisc(emisc, Config.DbConnection);
-                            dalEmpMisc.UpdateIR21(emisc, Config.DbConnection);
+                            dalEmpMisc.UpdateEmpMisc(emisc, DbConn);
+                            dalEmpMisc.UpdateIR21(emisc, DbConn);
 
                         }
 

@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 EMPLOYEE_OBJ emp = new EMPLOYEE_OBJ();
                 emp.EMP_NO = TerObj.EMP_NO;
-                table = idal.LOAD_EMPLOYEE_ALL_BY_EMPNO(emp, accessToken);
+                table = idal.LOAD_EMPLOYEE_ALL_BY_EMPNO(emp, dbconn);
                 // TerID is reset before any lookup, so an update on the non-Oracle path or a
                 // missing employee leaves it at 0.
                 TerID = 0;
@@ -83,7 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 ImportModule EpsObj = new ImportModule();
                 ImportModuleDAL Epsdal = new ImportModuleDAL();
                 EpsObj.EP_OBJ.COMPANYCODE = emp.COMPANY_CODE;
-                DataTable CompDefaultTable = Epsdal.LOAD_COMPANY_DEFAULT(EpsObj.EP_OBJ, accessToken);
+                DataTable CompDefaultTable = Epsdal.LOAD_COMPANY_DEFAULT(EpsObj.EP_OBJ, dbconn);
                 if (CompDefaultTable != null && CompDefaultTable.Rows.Count > 0)
                 {
                     // A blank retirement age becomes 0. With no company-default row, RETIRE_AGE
@@ -114,10 +114,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 // An existing termination for this employee and date is updated instead of
                 // inserted again.
-                DataTable TerminatedDT = idal.LOAD_BY_EMP_NO_AND_TERMINATION_DATE(emp, accessToken);
+                DataTable TerminatedDT = idal.LOAD_BY_EMP_NO_AND_TERMINATION_DATE(emp, dbconn);
                 if (TerminatedDT != null && TerminatedDT.Rows.Count > 0)
                 {
-                    idal.UPDATE_TERMINATION(TerObj, accessToken);
+                    idal.UPDATE_TERMINATION(TerObj, dbconn);
                     // After an update, the employee, progression and service rows are rebuilt only
                     // on the Oracle path.
                     isStatusTemi = false;
@@ -130,17 +130,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
                 else
-                    idal.INSERT_TERMINATION(TerObj, ref TerID, accessToken, bUpdateSubCode);
+                    idal.INSERT_TERMINATION(TerObj, ref TerID, dbconn, bUpdateSubCode);
 
                 // On the Oracle path this runs even for a future-dated termination.
                 if (isStatusTemi || IsOracle)
                 {
-                    idal.UPDATE_EMPLOYEE_BY_TERMINATION(emp, accessToken);
+                    idal.UPDATE_EMPLOYEE_BY_TERMINATION(emp, dbconn);
 
                     EMPPROS_OBJ obj = new EMPPROS_OBJ();
                     obj.EMP_NO = TerObj.EMP_NO;
                     table = new DataTable();
-                    table = idal.LOAD_TOP_EMP_PROS_BY_EMP_NO(obj, accessToken);
+                    table = idal.LOAD_TOP_EMP_PROS_BY_EMP_NO(obj, dbconn);
                     if (table != null && table.Rows.Count > 0)
                     {
                         DataRow dr = table.Rows[0];
@@ -157,7 +157,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // row is updated, so no second terminal progression is added.
                         if (obj.CODE.ToUpper() == "RESIGNED" || obj.CODE.ToUpper() == "PURGE" || obj.CODE.ToUpper() == "TERM")
                         {
-                            idal.UPDATE_TERMINATE_EMP_PROS(obj, accessToken);
+                            idal.UPDATE_TERMINATE_EMP_PROS(obj, dbconn);
                         }
                         else
                         {
@@ -218,7 +218,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             obj.IS_TORMENEX_APPLICATION = TerObj.IS_TORMENEX_APPLICATION;
                             obj.TER_ID = TerID;
 
-                            idal.INSERT_EMPPROS_COMPLETE(obj, accessToken);
+                            idal.INSERT_EMPPROS_COMPLETE(obj, dbconn);
                         }
                     }
 
@@ -228,7 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // The period is yyyyMM, e.g. a termination on 5 March 2021 gives "202103".
                     obj.PERIOD = emp.TERMINATION_DATE.Year.ToString() + emp.TERMINATION_DATE.Month.ToString().PadLeft(2, '0');
                     obj.RESIGN_CREATION_DATE = emp.TERMINATION_DATE;
-                    idal.UPDATE_RESIGN_CREATE_EMPSERV(obj, accessToken);
+                    idal.UPDATE_RESIGN_CREATE_EMPSERV(obj, dbconn);
 
                     // When the termination falls on a day other than today, service rows after
                     // December of the termination year are removed. For 2021 the boundary period
@@ -236,7 +236,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (emp.TERMINATION_DATE != Convert.ToDateTime(DateTime.Now.ToShortDateString()))
                     {
                         emp.PERIOD = emp.TERMINATION_DATE.Year.ToString() + "12";
-                        idal.DELETE_EMPSERV_NEXT_BY_EMP_NO_AND_PERIOD(emp, accessToken);
+                        idal.DELETE_EMPSERV_NEXT_BY_EMP_NO_AND_PERIOD(emp, dbconn);
 
                         // When the last payment falls in a later year than the termination, that
                         // whole later year of service rows is deleted and rebuilt from the latest
@@ -257,7 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             System.Collections.Generic.List<Period> PeriodObj = new System.Collections.Generic.List<Period>();
                             PeriodObj = idal.PERIOD_IN_YEAR_RANGE(emp.LAST_PAYMENT_DATE.Year, emp.LAST_PAYMENT_DATE.Year);
                             // Runs the lookup with obj, whose EMP_NO identifies the employee.
-                            table = idal.LOAD_TOP_EMPSERV_BY_EMPNO(obj, accessToken);
+                            table = idal.LOAD_TOP_EMPSERV_BY_EMPNO(obj, dbconn);
                             if (table != null && table.Rows.Count > 0)
                             {
                                 // An empty period list leaves the existing rows untouched, because
@@ -268,7 +268,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     obj.PERIOD2 = PeriodObj[PeriodObj.Count - 1].Value;
                                     // The delete spans the first through last period of the year,
                                     // so the loop below re-inserts every period exactly once.
-                                    idal.DELETE_EMPSERV_PERIOD_FROM_TO_EMP_NO(obj, accessToken);
+                                    idal.DELETE_EMPSERV_PERIOD_FROM_TO_EMP_NO(obj, dbconn);
 
                                     for (int i = 0; i < PeriodObj.Count; i++)
                                     {
@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         // Age is evaluated for each period, so it can change
                                         // within the rebuilt year.
                                         obj.AGE = idal.GET_AGE_DOB(emp.DOB, PeriodObj[i].Value);
-                                        idal.INSERT_EMPSERV_COMPLTE(obj, accessToken);
+                                        idal.INSERT_EMPSERV_COMPLTE(obj, dbconn);
                                     }
                                 }
                             }

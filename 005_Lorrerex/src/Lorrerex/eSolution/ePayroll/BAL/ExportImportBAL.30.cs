@@ -315,7 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     // reactivated with this row's data.
                                     string existEmpNo = nricCheckDs.Tables[0].Rows[0].Field<string>("EMP_NO");
                                     string reactivateResult = string.Empty;
-                                    reactivateResult = BELBENIXReactivateEmployeeMasterAPI(dr, existEmpNo, access);
+                                    reactivateResult = HNFReactivateEmployeeMasterAPI(dr, existEmpNo, access);
 
                                     if (reactivateResult == "Success")
                                     {

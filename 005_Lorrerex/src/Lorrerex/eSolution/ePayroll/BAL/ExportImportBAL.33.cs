@@ -810,7 +810,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 Key_Values[3] = EmpProsKey.PAY_EFFECTIVE_DATE.ToString("yyyy-MM-dd");
                             }
-                            DataTable dtnew = importDAL.LOAD_ALL_EMP_PROS_BY_EMPNO(EmpProsKey, pheader, CustomizeCompany);
+                            DataTable dtnew = importDAL.LOAD_ALL_EMP_PROS_BY_EMPNO(EmpProsKey, db, CustomizeCompany);
 
                             DataTable dtnew1 = new DataTable();
                             if (dtnew != null && dtnew.Rows.Count > 0)
@@ -862,7 +862,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 }
 
                                 //to track ANY changes in imported Employee Data
-                                AuditImportEmpros(dt, dtnew1, tablename, importUser, pheader.PERIOD, pheader.CYCLE);
+                                AuditImportEmpros(dt, dtnew1, tablename, importUser, pheader.PERIOD, pheader.CYCLE, db);
                             }
                         }
 
@@ -881,13 +881,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             if (pheader.CUSTOMIZE_COMPANY == "APBS")
                             {
-                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY3(obj_AlwKey, pheader);
+                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY3(obj_AlwKey, db);
                             }
                             else
                             {
                                 Key_Columns[3] = "STARTDATE";
                                 Key_Values[3] = obj_AlwKey.STARTDATE.ToString("yyyy-MM-dd");
-                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY(obj_AlwKey, pheader);
+                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY(obj_AlwKey, db);
                             }
 
                             if (dtnew != null && dtnew.Rows.Count > 0)
@@ -902,7 +902,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             if (pheader.CUSTOMIZE_COMPANY == "APBS")
                             {
-                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY2(obj_AlwKey, pheader);
+                                dtnew = importDAL.LOAD_EMP_ALW_BY_KEY2(obj_AlwKey, db);
                                 if (dtnew != null && dtnew.Rows.Count > 0)
                                 {
                                     for (int j = 0; j < dtnew.Rows.Count; j++)
@@ -919,7 +919,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             {
                                                 EMP_ALW_OBJECT consolidate = new EMP_ALW_OBJECT();
                                                 consolidate.ID = Convert.ToInt32(dtnew.Rows[j]["ALLOWANCEID"]);
-                                                importDAL.DELETE_EMPALW2(consolidate, pheader);
+                                                importDAL.DELETE_EMPALW2(consolidate, db);
                                             }
                                             else
                                             {
@@ -928,7 +928,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 {
                                                     consolidate.ENDDATE = Convert.ToDateTime(obj_AlwKey.EFFDATE.AddDays(-1).ToString("yyyy-MM-dd"));
                                                     consolidate.ID = Convert.ToInt32(dtnew.Rows[j]["ALLOWANCEID"]);
-                                                    importDAL.UPDATE_EMPALW2(consolidate, pheader);
+                                                    importDAL.UPDATE_EMPALW2(consolidate, db);
                                                 }
                                             }
                                         }
@@ -947,7 +947,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 {
                                                     consolidate.ENDDATE = Convert.ToDateTime(obj_AlwKey.EFFDATE.AddDays(-1).ToString("yyyy-MM-dd"));
                                                     consolidate.ID = Convert.ToInt32(dtnew.Rows[j]["ALLOWANCEID"]);
-                                                    importDAL.UPDATE_EMPALW2(consolidate, pheader);
+                                                    importDAL.UPDATE_EMPALW2(consolidate, db);
                                                 }
                                             }
                                         }
@@ -976,7 +976,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             Code objCode = new Code();
                             objCode.CODE = objCodeKey.CODE;
                             objCode.Category.Code = objCodeKey.CATEGORY;
-                            if (objCodeDAL.LoadByCodeAndCategory(objCode, pheader) > 0)   //WFLOW041
+                            if (objCodeDAL.LoadByCodeAndCategory(objCode, db) > 0)   //WFLOW041
                             {
                                 isEmpNoExist = true;   //WFLOW042
                             }
@@ -1001,7 +1001,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             objAllowance.Code = allowCode;
                             objAllowance.Period.Year = s_Year;
-                            if (dalAllowance.GetRowCountByCodeAndYear(objAllowance, pheader) > 0)   //WFLOW041
+                            if (dalAllowance.GetRowCountByCodeAndYear(objAllowance, db) > 0)   //WFLOW041
                             {
                                 isEmpNoExist = true;   //WFLOW042
                             }
@@ -1027,13 +1027,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     objEmpmtKey.EMPLOYMENT_STATUS = "AC";
                                     Key_Values[1] = "AC";
                                 }
-                                validemployment = importDAL.LoadIDEmploymentByEmpNoStatus(objEmpmtKey, pheader);
+                                validemployment = importDAL.LoadIDEmploymentByEmpNoStatus(objEmpmtKey, db);
                             }
                             else
                             {
                                 Key_Columns[2] = "EFFECTIVE_DATE";
                                 Key_Values[2] = objEmpmtKey.EFFECTIVE_DATE.ToString("yyyy-MM-dd");
-                                validemployment = importDAL.LoadIDEmploymentByEmpNoStatusAndDate(objEmpmtKey, pheader);
+                                validemployment = importDAL.LoadIDEmploymentByEmpNoStatusAndDate(objEmpmtKey, db);
                             }
 
                             if (validemployment > 0)   //WFLOW041
@@ -1068,7 +1068,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 }
                             }
                             Key_Columns[3] = "TYPE"; Key_Values[3] = globalType;
-                            if (importDAL.LoadLeaveBenefit(objLevBefKey, pheader) > 0)//WFLOW047
+                            if (importDAL.LoadLeaveBenefit(objLevBefKey, db) > 0)//WFLOW047
                             {
                                 if (globalAction == "N") //WFLOW048
                                 {
@@ -1078,9 +1078,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                     objLvBumBf.Employee.No = s_EmpNo;
 
-                                    objLvBfDAL.DeleteByEmpNo(objLvBumBf, pheader);
+                                    objLvBfDAL.DeleteByEmpNo(objLvBumBf, db);
 
-                                    objLvBuDAL.Delete(objLvBumBf, pheader);
+                                    objLvBuDAL.Delete(objLvBumBf, db);
 
                                     isEmpNoExist = false;
                                 }
@@ -1102,7 +1102,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             objBnk.BANK_BRANCH = Key_Values[1];
                             objBnk.BANK_ID = Key_Values[2];
                             objBnk.BANK_AC_NO = Key_Values[3];
-                            DataTable dtBnk = importDAL.LoadEmployeeBank(objBnk, pheader);
+                            DataTable dtBnk = importDAL.LoadEmployeeBank(objBnk, db);
                             if (dtBnk != null && dtBnk.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
@@ -1405,7 +1405,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     objAppd8B.EMP_NO = objAppd8BKey.EMP_NO;
                                     objAppd8B.YEAR = objAppd8BKey.YEAR;
                                     objAppd8B.COMPANYCODE = objAppd8BKey.COMPANYCODE;
-                                    ImportShareOption(objAppd8B, pheader.IsA8BNoPaging);
+                                    ImportShareOption(objAppd8B, pheader.IsA8BNoPaging, db);
                                 }
                             }
 
@@ -1444,9 +1444,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             if (tablename.Trim().ToUpper() == "EMPLOYMT") //WFLOW064aa
                             {
-                                dtInfoAfterImport = importDAL.LoadTopEmploymentByEmpNoStatusAndDate(objEmpmtKey, pheader);
+                                dtInfoAfterImport = importDAL.LoadTopEmploymentByEmpNoStatusAndDate(objEmpmtKey, db);
 
-                                UpdateEmployeeFromEmployment(dtInfoAfterImport, pheader);
+                                UpdateEmployeeFromEmployment(dtInfoAfterImport, db);
 
                                 if (accesstoken.Customize_Company == "RES")
                                 {
@@ -1472,7 +1472,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (accesstoken.Customize_Company == "DXE")//WFLOW098
                                 {
                                     AddressDAL objaddressDAL = new AddressDAL();
-                                    objaddressDAL.UpdateMobileNumberFromEmployee("'1'", objAddress.Emp_no, pheader);
+                                    objaddressDAL.UpdateMobileNumberFromEmployee("'1'", objAddress.Emp_no, db);
                                 }
 
                             }
@@ -1485,7 +1485,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 empobj.TERMINATION_STATUS = "TD";
                                 empobj.LAST_PAYMENT_DATE = dt.Columns.Contains("LAST_PAYMENT_DATE") ? !string.IsNullOrEmpty(dt.Rows[0]["LAST_PAYMENT_DATE"].ToString().Trim()) && dt.Rows[0]["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(dt.Rows[0]["LAST_PAYMENT_DATE"]) : DateTime.MinValue : empobj.TERMINATION_DATE;
                                 empobj.REASON_TERMINATE_CODE = dt.Columns.Contains("REASON_TERMINATE_CODE") ? dt.Rows[0]["REASON_TERMINATE_CODE"].ToString() : "";
-                                importDAL.UpdateEmployeeByEmpNoFromTermination(empobj, pheader);
+                                importDAL.UpdateEmployeeByEmpNoFromTermination(empobj, db);
                                 int employeeinsert = 0;
                                 TERMINATION_OBJ tmnobj = new TERMINATION_OBJ();
                                 tmnobj.EMP_NO = s_EmpNo;
@@ -1499,7 +1499,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (tablename.Trim().ToUpper() == "COSTCTR") //WFLOW099
                             {
                                 EmployeeDAL employeeDAL = new EmployeeDAL();
-                                DataTable employmentCareer = employeeDAL.LoadCareerDataForModifyPage(objCostCenterKey.EmpCode);
+                                DataTable employmentCareer = employeeDAL.LoadCareerDataForModifyPage(objCostCenterKey.EmpCode, db);
                                 if (employmentCareer == null || employmentCareer.Rows.Count == 0)
                                 {
                                     continue;
@@ -1536,7 +1536,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 else
                                 {
                                     int diffCount = 1;
-                                    string periodChange = importDAL.DeleteCostCenterByEmpNoAndPeriod(objCostCenterKey.EmpCode, pheader.PERIOD);
+                                    string periodChange = importDAL.DeleteCostCenterByEmpNoAndPeriod(objCostCenterKey.EmpCode, pheader.PERIOD, db);
 
                                     if (periodChange == string.Empty)
                                     {
@@ -1674,12 +1674,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // update empbank for cheque and cash for apbs
                                 if (CustomizeCompany == "APBS" && BankID == "CHEQ" && BankBranch.Trim() == string.Empty && BankAcNo.Trim() == string.Empty)
                                 {
-                                    UpdateBankApbs(s_EmpNo, accesstoken.User, pheader.PERIOD, pheader.CYCLE);
+                                    UpdateBankApbs(s_EmpNo, accesstoken.User, pheader.PERIOD, pheader.CYCLE, db);
                                 }
                                 // for ultipro only can pass blank value
                                 else if (BankID == "CHEQ" && BankBranch.Trim() == "000" && BankAcNo.Trim() == string.Empty)
                                 {
-                                    UpdateBankApbs(s_EmpNo, accesstoken.User, pheader.PERIOD, pheader.CYCLE);
+                                    UpdateBankApbs(s_EmpNo, accesstoken.User, pheader.PERIOD, pheader.CYCLE, db);
                                 }
                                 else if (isBank)
                                 {
@@ -1688,7 +1688,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         isMultiCurrency = "T";
                                     if (BankID != "CHEQ" && BankID != "CASH" && BankID.Trim() != "")
                                         UpdateBankInfo(s_EmpNo, BankAcNo, BankID, BankBranch, isMultiCurrency,
-                                            accesstoken.Country, accesstoken.User, pheader.PERIOD, pheader.CYCLE);
+                                            accesstoken.Country, accesstoken.User, pheader.PERIOD, pheader.CYCLE, db);
                                 }
 
                                 if (isEmpTerminationDate)
@@ -1706,7 +1706,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         Employee termEmp = new Employee();
                                         TerminationDAL termDAL = new TerminationDAL();
                                         termEmp.No = s_EmpNo;
-                                        DataTable termRecord = termDAL.LoadTerminationRecordByEmpNo(termEmp);
+                                        DataTable termRecord = termDAL.LoadTerminationRecordByEmpNo(termEmp, db);
                                         if(termRecord.Rows.Count > 0)
                                         {
                                             object Value = termRecord.Rows[0]["ID"];
@@ -1746,7 +1746,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 empobj.TERMINATION_STATUS = "TD";
                                 empobj.LAST_PAYMENT_DATE = dt.Columns.Contains("LAST_PAYMENT_DATE") ? !string.IsNullOrEmpty(dt.Rows[0]["LAST_PAYMENT_DATE"].ToString().Trim()) && dt.Rows[0]["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(dt.Rows[0]["LAST_PAYMENT_DATE"]) : DateTime.MinValue : empobj.TERMINATION_DATE;
                                 empobj.REASON_TERMINATE_CODE = dt.Columns.Contains("REASON_TERMINATE_CODE") ? dt.Rows[0]["REASON_TERMINATE_CODE"].ToString() : "";
-                                importDAL.UpdateEmployeeByEmpNoFromTermination(empobj, pheader);
+                                importDAL.UpdateEmployeeByEmpNoFromTermination(empobj, db);
 
                                 int employeeinsert = 0;
                                 TERMINATION_OBJ tmnobj = new TERMINATION_OBJ();
@@ -1834,20 +1834,20 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (accesstoken.Customize_Company == "DXE")
                                 {
                                     AddressDAL objaddressDAL = new AddressDAL();
-                                    objaddressDAL.UpdateMobileNumberFromEmployee("'1'", objAddress.Emp_no, pheader);
+                                    objaddressDAL.UpdateMobileNumberFromEmployee("'1'", objAddress.Emp_no, db);
                                 }
 
                             }
 
                             if (tablename.Trim().ToUpper() == "EMPLOYMT" && pheader.InterfaceCompanies != "Oracle") //WFLOW064aa
                             {
-                                dtInfoAfterImport = importDAL.LoadTopEmploymentByEmpNoStatusAndDate(objEmpmtKey, pheader);
+                                dtInfoAfterImport = importDAL.LoadTopEmploymentByEmpNoStatusAndDate(objEmpmtKey, db);
 
                                 int latest_idValue = Convert.ToInt32(dtInfoAfterImport.Rows[0]["ID"]);
 
                                 if (latest_idValue >= validemployment)
                                 {
-                                    UpdateEmployeeFromEmployment(dtInfoAfterImport, pheader);
+                                    UpdateEmployeeFromEmployment(dtInfoAfterImport, db);
                                 }
                             }
 
@@ -1879,7 +1879,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             EmployeeDAL employeeDAL = new EmployeeDAL();
 
                             DataTable dtInfoAfterImport_OLD1 = new DataTable();
-                            dtInfoAfterImport_OLD1 = objLevBf_DAL_OLD.LoadTopOneLeaveBenefit(s_EmpNo);
+                            dtInfoAfterImport_OLD1 = objLevBf_DAL_OLD.LoadTopOneLeaveBenefit(s_EmpNo, db);
 
                             if (dtInfoAfterImport_OLD1 != null && dtInfoAfterImport_OLD1.Rows.Count > 0)
                             {
@@ -1891,7 +1891,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 objLevBf_OLD.OLD_LV_SCHEME = dt.Rows[0]["OLD_LV_SCHEME"].ToString().Trim();
                                 if (dt.Rows[0]["ACTION_CODE"].ToString().Trim() == "N" && UpdateStatus == 2)
                                 {
-                                    objLevBf_OLD.LV_EFF_DATE = employeeDAL.GetHiredDateByEmpNo(objLevBf_OLD.Employee.No);
+                                    objLevBf_OLD.LV_EFF_DATE = employeeDAL.GetHiredDateByEmpNo(objLevBf_OLD.Employee.No, db);
                                 }
                                 LeaveBenefitScheme objLvBf_OLD = new LeaveBenefitScheme();
                                 objLvBf_OLD.LV_EFF_DATE = objLevBf_OLD.LV_EFF_DATE;
@@ -1899,12 +1899,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 objLvBf_OLD.LEAVE_SCHEME = objLevBf_OLD.LEAVE_SCHEME;
                                 objLvBf_OLD.FK_LV = latest_idValue_OLD1;
                                 if (!isEmpNoExist)
-                                    objLeavePromoteDAL_OLD.Insert(objLvBf_OLD);
+                                    objLeavePromoteDAL_OLD.Insert(objLvBf_OLD, db);
                                 //ACTION_CODE "N" changes the effective date in the employee table as well
                                 if (dt.Rows[0]["ACTION_CODE"].ToString().Trim() == "N")
-                                    employeeDAL.UpdateLeaveScheme(objLevBf_OLD);
+                                    employeeDAL.UpdateLeaveScheme(objLevBf_OLD, db);
                                 else
-                                    employeeDAL.UpdateLeaveSchemeNoChangeDate(objLevBf_OLD);
+                                    employeeDAL.UpdateLeaveSchemeNoChangeDate(objLevBf_OLD, db);
                             }
                         }
                         else if (tablename.Trim().ToUpper() == "LEV_BEF_SCHEME" && globalType == "B")
@@ -1921,7 +1921,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 objLevBf_OLD.BF_EFF_DATE = string.IsNullOrEmpty(dt.Rows[0]["BF_EFF_DATE"].ToString().Trim()) || dt.Rows[0]["BF_EFF_DATE"].ToString() == "01/01/1900" ? DateTime.MinValue : Convert.ToDateTime(dt.Rows[0]["BF_EFF_DATE"]);
                             else objLevBf_OLD.BF_EFF_DATE = DateTime.MinValue;
 
-                            employeeDAL.UpdateBenefitScheme(objLevBf_OLD);
+                            employeeDAL.UpdateBenefitScheme(objLevBf_OLD, db);
                         }
 
                         if ((tablename == "EMP_BNK" && (pheader.InterfaceCompanies == "Oracle" || pheader.InterfaceCompanies == "darwinbox")) && isBank)
@@ -1930,7 +1930,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (pheader.IsMultiCurrency)
                                 isMultiCurrency = "T";
                             if (BankID != "CHEQ" && BankID != "CASH" && BankID.Trim() != "")
-                                UpdateBankInfo(s_EmpNo, BankAcNo, BankID, BankBranch, isMultiCurrency, AssignInterfaceCompany, importUser, pheader.PERIOD, pheader.CYCLE);
+                                UpdateBankInfo(s_EmpNo, BankAcNo, BankID, BankBranch, isMultiCurrency, AssignInterfaceCompany, importUser, pheader.PERIOD, pheader.CYCLE, db);
                         }
 
                         if (UpdateStatus == 0)

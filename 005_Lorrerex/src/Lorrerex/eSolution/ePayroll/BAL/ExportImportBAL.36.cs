@@ -422,7 +422,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // The bulk copy uses the open connection and transaction, so the audit rows commit
                 // or roll back together with the clear. Constraints are checked and triggers fire
                 // as they would for normal inserts.
-                Microsoft.Data.SqlClient.SqlBulkCopy bulk = new Microsoft.Data.SqlClient.SqlBulkCopy((Microsoft.Data.SqlClient.SqlConnection)DbConn.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.CheckConstraints | Microsoft.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (Microsoft.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
+                System.Data.SqlClient.SqlBulkCopy bulk = new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)DbConn.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.CheckConstraints | System.Data.SqlClient.SqlBulkCopyOptions.FireTriggers, (System.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
                 bulk.DestinationTableName = "AUDITMAIN";
                 foreach (object c in dtAudit.Columns)
                     bulk.ColumnMappings.Add(c.ToString(), c.ToString());
