@@ -104,7 +104,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
             DataTable dtDepartment = new DataTable();
 
 
-            dtDepartment = objUser.GetDepartmentByUserID("DEFAULT", Lorrerex.eSolution.ePayroll.Core.EPayrollSession.sUserId, dbtoken).Tables[0];
+            dtDepartment = objUser.GetDepartmentByUserID("DEFAULT", Lorrerex.eSolution.ePayroll.EPayrollSession.sUserId, dbtoken).Tables[0];
 
             if (dtDepartment != null && dtDepartment.Rows.Count > 0)
             {

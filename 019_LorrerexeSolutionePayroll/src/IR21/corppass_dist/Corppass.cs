@@ -4,6 +4,7 @@ using RestSharp;
 using System;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Core;
 
 namespace IR21.corppass_dist
 {
