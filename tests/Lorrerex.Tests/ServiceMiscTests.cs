@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BAL;
+using Lorrerex.eSolution.ePayroll.BO;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// Service jobs of 005 called in-process against the SQL Server stand-in: the Malaysian bank submission
+    /// file (BankSubmissionBAL.Generate over the OUT_D_D layout). MiscBAL reads the company database from
+    /// bin/auth.config, which BalTests writes.
+    /// </summary>
+    public class ServiceMiscTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        static ServiceMiscTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BalTests).TypeHandle);
+        }
+
+        private static void Run(params string[] sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            foreach (string s in sql)
+                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void PtptnFileHasOneLinePerEmployeeDeductionOfThePeriodLaidOutByTheBankFormat()
+        {
+            Run("DELETE FROM OUT_D_D WHERE CODE = 'PTPTN'", "DELETE FROM P_HTRX WHERE COMPANY = 'PTNCO'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('PTN1', 'PTN2')", "DELETE FROM STATUTORY WHERE COMPANYCODE = 'PTNCO'");
+            Run("INSERT INTO OUT_D_D (CODE, RECORDTYPE, FORMULA_CODE, [VALUE], COL_TO, ALIGNMENT) VALUES " +
+                "('PTPTN', 'D01', 'EMPNO', NULL, 6, NULL), ('PTPTN', 'D02', 'NAM', NULL, 12, NULL), ('PTPTN', 'D03', 'PTPTN', NULL, 8, NULL), " +
+                "('PTPTN', 'F01', 'FIX', 'END', 5, 'R')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('PTN1', 'Ali Bin Abu', '800101145555', 'PTNCO'), ('PTN2', 'Siti Aminah', '900202146666', 'PTNCO')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE) VALUES ('PTNCO', 'CPTPTN_NO', 'P0001')",
+                "INSERT INTO P_HTRX (EMPCODE, PAYCODE, TRANSTYPE, PERIOD, CYCLE, COMPANY, AMT_EE) VALUES " +
+                "('PTN1', 'PTPTN', 'ALLOW', '202403', 'M', 'PTNCO', -150.5), ('PTN2', 'PTPTN', 'ALLOW', '202403', 'M', 'PTNCO', -80), " +
+                "('PTN2', 'PTPTN', 'ALLOW', '202402', 'M', 'PTNCO', -80)");
+            var param = new Dictionary<string, object>
+            {
+                { "Query", "" }, { "IsHideWage", "N" }, { "WQuery", "" }, { "CompanyCode", "PTNCO" }, { "Period", "202403" },
+                { "PayCode", "PTPTN" }, { "CODE", "PTPTN" }, { "Year", "2024" }, { "StartDate", new DateTime(2024, 1, 1) },
+                { "EndDate", new DateTime(2024, 12, 31) }, { "GenerateType", "PTPTN" },
+            };
+
+            string file = new BankSubmissionBAL().Generate(param, null, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).ToString();
+
+            // employee number and name padded right to their widths (the name cut to 12), the amount in cents zero-filled
+            Assert.Equal("PTN1  Ali Bin Abu 00015050" + Environment.NewLine + "PTN2  Siti Aminah 00008000" + Environment.NewLine + "END  ", file);
+        }
+    }
+}
