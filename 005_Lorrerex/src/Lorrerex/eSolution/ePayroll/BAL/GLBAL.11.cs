@@ -2192,7 +2192,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     else if ((GLObj.CODE == "ACCOR" || GLObj.CODE == "QANTAS") && GLObj.IsCustomGLReport && GLObj.CustomGLReportType.Trim().ToUpper() == "PAYROLL")
                     {
-                        PerformSDFRoundingForAccor(ref dt, period, GLObj, ref glErrorLogDAL, cycle, query, accesstoken);
+                        PerformSDFRoundingForSolvator(ref dt, period, GLObj, ref glErrorLogDAL, cycle, query, accesstoken);
                     }
                     else
                     {

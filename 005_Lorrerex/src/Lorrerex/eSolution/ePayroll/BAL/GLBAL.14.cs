@@ -320,7 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             PHtrxDAL phtrDal = new PHtrxDAL();
             DataTable DT = null;
             if (GLObj.CODE == "SOLVATOR")
-                DT = phtrDal.GetAMT_ER_Solvator(period.Value, "SDF", cycle.sCycle, query, zo);
+                DT = phtrDal.GetAMT_ER_Accor(period.Value, "SDF", cycle.sCycle, query, zo);
             else if (GLObj.CODE == "DRAVOVEX")
                 DT = phtrDal.GetAMT_ERbyGroup(period.Value, "COMPANY, COSTCENTER", "SDF", cycle.sCycle, query, zo);
 
