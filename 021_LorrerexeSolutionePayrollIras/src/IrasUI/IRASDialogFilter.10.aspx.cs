@@ -257,10 +257,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // case and surrounding spaces.
             adapter.MultiCurrencyHelper = new Lorrerex.DbUtil.MultiCurrencyFAMOUNTHelper(Lorrerex.eSolution.ePayroll.Adapters.PayrollSession.sMultiCurrency.Trim().ToLower() == "multi");
             //Load Employee Table
-            bool b_loadEmp = adapter.OpenEmpTable(ref this.DbConn, false, "EMPTABLE", itemPayhis, true);
+            bool b_loadEmp = adapter.OpenEmpTable(ref this.DbConn, false, "EMPTABLE", itemPayhis, true, eo: null);
 
             //Load Monthly Pay Table
-            bool b_loadPay = adapter.OpenTempPaymentTable(ref this.DbConn, false, "PAYTABLE", "PAYTABLE2", itemPayhis, true, false);
+            bool b_loadPay = adapter.OpenTempPaymentTable(ref this.DbConn, false, "PAYTABLE", "PAYTABLE2", itemPayhis, true, false, eo: null);
 
             adapter.GetStatutoryInfo(ref this.DbConn, "STATUTORY");
 

@@ -348,15 +348,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
-        /// Single quotes are doubled for use inside SQL string literals, so O'Neil becomes O''Neil.
-        /// A null value is returned as null.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Sorting by name picks the name-ordered template. Any other sort falls back to the
         /// employee-number template.
         /// </summary>
