@@ -2,6 +2,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using System;
 using System.Data;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;

@@ -1,6 +1,7 @@
 using CrystalDecisions.CrystalReports.Engine;
 using System;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;

@@ -3,6 +3,7 @@ using System;
 using CrystalDecisions.CrystalReports.Engine;
 
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;

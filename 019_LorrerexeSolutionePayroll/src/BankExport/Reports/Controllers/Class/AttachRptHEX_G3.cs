@@ -6,6 +6,7 @@ using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using CrystalDecisions.CrystalReports.Engine;
 
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;

@@ -3,6 +3,7 @@ using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 using System.Web;
 using System;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;

@@ -8,6 +8,7 @@ using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 
 
 using CrystalDecisions.CrystalReports.Engine;

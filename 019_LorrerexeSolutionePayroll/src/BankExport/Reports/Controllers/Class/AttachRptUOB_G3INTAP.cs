@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
 using Lorrerex.DbUtil;
+using MethodsUtil;
 
 
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
