@@ -28,7 +28,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (linkToken.Mode.ToString() == "3")
                     dbToken.ParamSyntax = ":";
                 dbToken.DbSource = Convert.ToInt16(linkToken.Mode.ToString().Trim());
-                System.Configuration.ConfigurationManager.AppSettings["PayrollEncrypt"] = linkToken.Encrypt.ToString().Trim();
+                // AppSettings is a read-only NameValueCollection: its non-public IsReadOnly flag is cleared first
+                System.Collections.Specialized.NameValueCollection appSettings = System.Configuration.ConfigurationManager.AppSettings;
+                typeof(System.Collections.Specialized.NameValueCollection).GetProperty("IsReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(appSettings, false, null);
+                appSettings["PayrollEncrypt"] = linkToken.Encrypt.ToString().Trim();
                 flag = true;
                 zo = new Lorrerex.DbUtil.DbConnect();
                 zo.OpenConnection(dbToken);
