@@ -283,6 +283,9 @@ namespace Lorrerex.PayrollCore.Core
         protected void YTDEmployeeUpdate(double EMPLOYEECPFPAY, double EMPLOYERCPFPAY)
         {
             _MY_YTDEMPL table = new _MY_YTDEMPL(CONNECTIONS, TRANSACTIONS);
+            // The columns this run does not set (overtime wage, no-pay wage, ...) are written with
+            // their defaults, as after every Save.
+            table.InitializeParam();
             if (!table.LoadByKey(EMPCODE, PERIOD, CYCLE))
                 table.AddNew();
             table.EMP_CODE = EMPCODE;

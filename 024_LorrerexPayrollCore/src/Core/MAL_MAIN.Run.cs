@@ -176,7 +176,9 @@ namespace Lorrerex.PayrollCore.Core
             Company = CompanyCode;
             EMPLOYER_CPF_REF = oEMP.EMPLOYER_CPF_REF.Trim();
             Is_Semi_Mth = oEMP.IS_SEMI_MTH.Trim();
-            string sPayType = oEMP.PAY_TYPE.Trim().ToUpper();
+            Pay_Group = oEMP.PAY_GROUP.Trim();
+            Pay_Type = oEMP.PAY_TYPE.Trim();
+            string sPayType = Pay_Type.ToUpper();
             IsMonthlyStaff = sPayType.Length == 0 || sPayType.Substring(0, 1) == "M";
             IsDailyStaff = sPayType.Length > 0 && sPayType.Substring(0, 1) == "D";
             IsHourlyStaff = sPayType.Length > 0 && sPayType.Substring(0, 1) == "H";
@@ -246,6 +248,8 @@ namespace Lorrerex.PayrollCore.Core
             BasicSalaryObj.IsDailyStaff = IsDailyStaff;
             BasicSalaryObj.IsHourlyStaff = IsHourlyStaff;
             BasicSalaryObj.IsSemiMonthlyStaff = IsSemiMonthlyStaff;
+            BasicSalaryObj.Pay_Group = Pay_Group;
+            BasicSalaryObj.Pay_Type = Pay_Type;
             BasicSalaryObj.FCurr_Code = FCurr_Code;
             BasicSalaryObj.CompanyCode = CompanyCode;
             BasicSalaryObj.Company = Company;

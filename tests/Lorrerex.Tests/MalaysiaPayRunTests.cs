@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Lorrerex.PayrollCore.Core;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The Malaysian engine (024 MAL_MAIN) against the SQL Server stand-in, as the process page
+    /// (019 Payroll/process) runs it. The engine works on its own connection, so the rows it reads
+    /// are committed first and removed again afterwards.
+    /// </summary>
+    public class MalaysiaPayRunTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+        private readonly string key = "M" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        private DataTable Run(string sql, string period, bool query = false)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
+            var param = new Dictionary<string, object> { { "@E", key }, { "@P", period }, { "@C", "CUSTOM" + key } };
+            DataTable table = new DataTable();
+            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
+            finally { db.CloseConnection(); }
+            return table;
+        }
+
+        // The engine reads its settings from the process's appSettings, which Mono's
+        // ConfigurationManager no longer gives once another test has made an HttpContext: the run
+        // has a domain of its own (as in PayrollEngineTests).
+        private static bool ProcessInOwnDomain(string period, string empNo, out string errors)
+        {
+            AppDomain domain = AppDomain.CreateDomain("malpayrun", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("period", period);
+                domain.SetData("empNo", empNo);
+                domain.DoCallBack(RunEngine);
+                errors = (string)domain.GetData("errors");
+                return (bool)domain.GetData("processed");
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        // The process page's calls: the engine on its own connection with the page's run
+        // settings, then Process for the employee's row of the page's list.
+        private static void RunEngine()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            var pCore = new MAL_MAIN((string)domain.GetData("period"), "E", "DEMO", "epayroll", "ePayroll#2026", "127.0.0.1,1433");
+            pCore.Country = "MALAYSIA";
+            pCore.cType = "";
+            pCore.ReCalc = false;
+            pCore.TRIAL_RUN = false;
+            pCore.BATCH_GROUP = "";
+            pCore.IsTimesSolution = "0";
+            pCore.IS_MULTI_CURRENCY = "";
+            pCore.ProcessType = "0";
+            pCore.ReloadBasic = true;
+            var db = new DbConnect();
+            db.OpenConnection(Token);
+            db.ParamSyntax = "@";
+            DataTable employees = new DataTable();
+            db.FillTable("SELECT EMPLOYEE.EMP_NO, 0 AS GENERATEDB4, EMPLOYEE.EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @E", false, ref employees,
+                new Dictionary<string, object> { { "@E", domain.GetData("empNo") } });
+            db.CloseConnection();
+            string errors = "";
+            bool processed = false;
+            try { processed = employees.Rows.Count == 1 && pCore.Process(employees.Rows[0]); }
+            catch (Exception ex) { errors = ex.ToString(); }
+            pCore.CONNECTIONS.Close();
+            domain.SetData("processed", processed);
+            domain.SetData("errors", errors + " " + string.Join(" | ", pCore.ErrMsg ?? new List<string>()));
+        }
+
+        /// <summary>
+        /// An end-of-month run for one employee earning RM4,000: the basic pay, and the EPF shares
+        /// of the employee's EPF class and age band (up to RM5,000: 11% employee, 13% employer, on
+        /// the Third Schedule wage band) on it, the employee's share as a deduction.
+        /// </summary>
+        [Fact]
+        public void MalaysianPayRunWritesBasicPayAndEpf()
+        {
+            const string period = "202603";
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR)
+ VALUES (@E, 'MY PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', 'NONE', 'MY01', '', 5, 2288);
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, 4000);
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, EPF_CLASS, SOCSO_CLASS, EIS_CLASS, IS_MID_DEDUCT_EPF, IS_HRD) VALUES (@E, @C, 0, 0, 'F', 'F');
+ INSERT INTO EPF ([YEAR], EPF_DESC, AGE_CODE, EPF_AGE_TYPE, SALARY_FROM1, SALARY_TO1, AGE_FROM, AGE_TO, EMP_EE1, EMP_ER1, EMP_EE2, EMP_ER2, EPF_CLASS)
+ VALUES ('2026', 'BELOW 60', 'P', '1', 0, 5000, 0, 59, 11, 12, 11, 13, @C);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', @E, '7171', '001', '0011234567', 100, 0, 'T');
+ INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", period);
+            try
+            {
+                string errors;
+                Assert.True(ProcessInOwnDomain(period, key, out errors), errors);
+
+                DataTable wages = Run("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'", period, true);
+                Func<string, string, double> amount = (code, column) => Convert.ToDouble(wages.Select("PAYCODE = '" + code + "'").Single()[column]);
+                Assert.Equal(4000, amount("BASIC", "AMT_EE"));
+                Assert.Equal(-440, amount("EPF_EMP", "AMT_EE"));
+                Assert.Equal(520, amount("EPF_EMP", "AMT_ER"));
+            }
+            finally
+            {
+                Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+ DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EPF WHERE EPF_CLASS = @C;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", period);
+            }
+        }
+    }
+}
