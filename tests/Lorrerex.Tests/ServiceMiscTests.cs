@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -9,7 +11,8 @@ namespace Lorrerex.Tests
 {
     /// <summary>
     /// Service jobs of 005 called in-process against the SQL Server stand-in: the Malaysian bank submission
-    /// file (BankSubmissionBAL.Generate over the OUT_D_D layout). MiscBAL reads the company database from
+    /// file (BankSubmissionBAL.Generate over the OUT_D_D layout) and the steps of a template process
+    /// (PDetailBAL.GetPlogicByTheader, the scheduler's detail). MiscBAL reads the company database from
     /// bin/auth.config, which BalTests writes.
     /// </summary>
     public class ServiceMiscTests
@@ -54,6 +57,30 @@ namespace Lorrerex.Tests
 
             // employee number and name padded right to their widths (the name cut to 12), the amount in cents zero-filled
             Assert.Equal("PTN1  Ali Bin Abu 00015050" + Environment.NewLine + "PTN2  Siti Aminah 00008000" + Environment.NewLine + "END  ", file);
+        }
+
+        [Fact]
+        public void SchedulerDetailListsTheStepsOfAProcessWithTheirTemplateAndCondition()
+        {
+            Run("DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'SVC_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'SVC PROCESS'",
+                "DELETE FROM TCONDITION WHERE TCNAME = 'SVC CONDITION'", "DELETE FROM THEADER WHERE THNAME = 'SVC TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'SVC EXPORT SQL'");
+            Run("INSERT INTO THEADER (THNAME, THTABLE) VALUES ('SVC TEMPLATE', 'EMPLOYEE')",
+                "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'SVC CONDITION', 'ACTIVE = 1' FROM THEADER WHERE THNAME = 'SVC TEMPLATE'",
+                "INSERT INTO PLOGIC (PLNAME) VALUES ('SVC EXPORT SQL')",
+                "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'SVC PROCESS', 'F', 'T', 'out.csv' FROM PLOGIC WHERE PLNAME = 'SVC EXPORT SQL'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'SVC CONDITION'), 'SVC_STEP', 'T', 'F' FROM PHEADER WHERE PHNAME = 'SVC PROCESS'");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            int phid = 0;
+            Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'SVC PROCESS'", false, ref phid), db.ErrMsg);
+            db.CloseConnection();
+
+            var steps = new PDetailBAL().GetPlogicByTheader(phid, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).Tables["Scheduler"];
+
+            DataRow step = Assert.Single(steps.Rows.Cast<DataRow>());
+            Assert.Equal("SVC TEMPLATE", step["THName"].ToString().Trim());
+            Assert.Equal("SVC CONDITION", step["TCName"].ToString().Trim());
+            Assert.Equal("ACTIVE = 1", step["Condition"].ToString().Trim());
         }
     }
 }
