@@ -86,9 +86,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             LoadDepartment(query, period);
 
             string popupPage = "../Indonesia/Form1721_A2.aspx";
-            this.JQueryDialogAppendAutoIFrameID(btnForm1721A2.ID, "Form1721-A2 SETTING", 750, 400, false, false, JQueryUIEffectShow.fade, EPayrollBasePage.JQueryUIEffectHide.fade, popupPage, false);
+            this.JQueryDialogAppendIFrame(btnForm1721A2.ID, "Form1721-A2 SETTING", 750, 400, false, false, JQueryUIEffectShow.fade, EPayrollBasePage.JQueryUIEffectHide.fade, popupPage, false);
             popupPage = "../Indonesia/Form1721_A1.aspx";
-            this.JQueryDialogAppendAutoIFrameID(btnForm1721A1.ID, "Form1721-A1 SETTING", 750, 400, false, false, JQueryUIEffectShow.fade, EPayrollBasePage.JQueryUIEffectHide.fade, popupPage, false);
+            this.JQueryDialogAppendIFrame(btnForm1721A1.ID, "Form1721-A1 SETTING", 750, 400, false, false, JQueryUIEffectShow.fade, EPayrollBasePage.JQueryUIEffectHide.fade, popupPage, false);
 
 
             // Visibility is recomputed on every request from the selected report. Value "7" shows
