@@ -11,9 +11,9 @@ namespace Lorrerex.Tests
 {
     /// <summary>
     /// Service jobs of 005 called in-process against the SQL Server stand-in: the Malaysian bank submission
-    /// file (BankSubmissionBAL.Generate over the OUT_D_D layout) and the steps of a template process
-    /// (PDetailBAL.GetPlogicByTheader, the scheduler's detail). MiscBAL reads the company database from
-    /// bin/auth.config, which BalTests writes.
+    /// file (BankSubmissionBAL.Generate over the OUT_D_D layout), the steps of a template process
+    /// (PDetailBAL.GetPlogicByTheader, the scheduler's detail) and the rows of its query steps
+    /// (CircleEnterpriseBAL.RetrieveData). MiscBAL reads the company database from bin/auth.config, which BalTests writes.
     /// </summary>
     public class ServiceMiscTests
     {
@@ -60,6 +60,16 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void BankFileOfACodeWithoutLayoutIsRefused()
+        {
+            Run("DELETE FROM OUT_D_D WHERE CODE = 'NOLAYOUT'");
+            var param = new Dictionary<string, object> { { "CODE", "NOLAYOUT" }, { "GenerateType", "PTPTN" } };
+
+            var ex = Assert.Throws<Exception>(() => new BankSubmissionBAL().Generate(param, null, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }));
+            Assert.Equal("There is no data in OUT_D_D table for this Code : \"NOLAYOUT\"", ex.Message);
+        }
+
+        [Fact]
         public void SchedulerDetailListsTheStepsOfAProcessWithTheirTemplateAndCondition()
         {
             Run("DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'SVC_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'SVC PROCESS'",
@@ -81,6 +91,31 @@ namespace Lorrerex.Tests
             Assert.Equal("SVC TEMPLATE", step["THName"].ToString().Trim());
             Assert.Equal("SVC CONDITION", step["TCName"].ToString().Trim());
             Assert.Equal("ACTIVE = 1", step["Condition"].ToString().Trim());
+        }
+
+        [Fact]
+        public void CircleEnterpriseRetrievesTheRowsOfEachQueryStepOfAProcess()
+        {
+            Run("DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'CIRC_OUT'", "DELETE FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", "DELETE FROM TCONDITION WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'CIRC TEMPLATE')",
+                "DELETE FROM TDETAIL WHERE TDTABLENAME = 'CIRC'", "DELETE FROM THEADER WHERE THNAME = 'CIRC TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'CIRC SQL'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('CIRC1', 'CIRC2')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('CIRC1', 'Circle One', 'CIRCO'), ('CIRC2', 'Circle Two', 'OTHER')",
+                "INSERT INTO THEADER (THNAME, THTABLE) VALUES ('CIRC TEMPLATE', 'EMPLOYEE')",
+                "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDFORMULA) SELECT THID, 'CIRC', 'EMP_NO', 'SELECT EMP_NO, EMP_NAME FROM EMPLOYEE WHERE COMPANYCODE = ''CIRCO''' FROM THEADER WHERE THNAME = 'CIRC TEMPLATE'",
+                "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'COMPLEXQUERY', '' FROM THEADER WHERE THNAME = 'CIRC TEMPLATE'",
+                "INSERT INTO PLOGIC (PLNAME) VALUES ('CIRC SQL')",
+                "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'CIRC PROCESS', 'True', 'True', '' FROM PLOGIC WHERE PLNAME = 'CIRC SQL'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION INNER JOIN THEADER ON THEADER.THID = TCONDITION.THID WHERE THNAME = 'CIRC TEMPLATE'), 'CIRC_OUT', 'True', 'True' FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            int phid = 0;
+            Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", false, ref phid), db.ErrMsg);
+            db.CloseConnection();
+
+            DataSet ds = new CircleEnterpriseBAL().RetrieveData(new PHeader { PHID = phid }, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } });
+
+            DataRow row = Assert.Single(ds.Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal("CIRC1", row["EMP_NO"].ToString().Trim());
         }
     }
 }
