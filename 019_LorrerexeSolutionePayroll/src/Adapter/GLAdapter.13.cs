@@ -472,7 +472,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (Category.Substring(0, Category.Length < 6 ? Category.Length : 6) == "CLAIM_" && economyType == "SNCF")
             {
-                InsertSNCF_ClaimHardCode_GLHeaderNew(ref DbConn, Category);
+                InsertOBLAZA_ClaimHardCode_GLHeaderNew(ref DbConn, Category);
             }
             else
             {

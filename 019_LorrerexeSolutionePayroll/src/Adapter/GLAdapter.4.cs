@@ -289,7 +289,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 DataTable dtNEW = CreateTable();
                 DataTable dt1 = Get_1(FromToEmpSQL, DbConn, parameter_Employee);
-                DataTable dtBanktrx = Get_2_MICHAEL(FromToEmpSQL, DbConn, parameter_FullTime_Transaction);
+                DataTable dtBanktrx = Get_2_GARNONO(FromToEmpSQL, DbConn, parameter_FullTime_Transaction);
 
                 if (dt1 == null || dt1.Rows.Count == 0)
                 {

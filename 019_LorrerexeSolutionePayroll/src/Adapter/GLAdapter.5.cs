@@ -5,6 +5,7 @@ using System.Data.OracleClient;
 using System.Linq;
 using System.Web;
 using Lorrerex.DbUtil;
+using IEFAdapter = Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

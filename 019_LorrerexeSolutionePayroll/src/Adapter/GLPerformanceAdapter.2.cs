@@ -10,6 +10,7 @@ using Lorrerex.eSolution.ePayroll.BAL;
 using System.Globalization;
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Lorrerex.eSolution.ePayroll.Adapter.GLRows;
     using GL = Lorrerex.eSolution.ePayroll.BO.GL;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public partial class GLPerformanceAdapter

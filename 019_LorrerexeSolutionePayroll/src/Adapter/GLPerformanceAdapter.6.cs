@@ -235,11 +235,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 // other fields that require further processing,filtering
                 // check is_split
-                bool isSplit = getSELTADEXIsSplitByEmployee(ref dr, drGLHeaderNew);
-                dr["ACCOUNT_NUMBER"] = renderSELTADEXAccount(drEmployee, drGLHeaderNew, isSplit, dr["Debit_Credit"].ToString().Trim(), dr["GLType"].ToString().Trim(), dr["DR_VENDOR_CODE"].ToString().Trim(), dr["CR_VENDOR_CODE"].ToString().Trim());
-                renderSELTADEXSubledgerType(ref dr, isSplit);
-                renderSELTADEXSubledger(ref dr, drEmployee, isSplit);
-                renderSELTADEXRemark(ref dr, period);
+                bool isSplit = getDMESIsSplitByEmployee(ref dr, drGLHeaderNew);
+                dr["ACCOUNT_NUMBER"] = renderDMESAccount(drEmployee, drGLHeaderNew, isSplit, dr["Debit_Credit"].ToString().Trim(), dr["GLType"].ToString().Trim(), dr["DR_VENDOR_CODE"].ToString().Trim(), dr["CR_VENDOR_CODE"].ToString().Trim());
+                renderDMESSubledgerType(ref dr, isSplit);
+                renderDMESSubledger(ref dr, drEmployee, isSplit);
+                renderDMESRemark(ref dr, period);
 
             }
         }
