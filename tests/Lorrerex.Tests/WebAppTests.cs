@@ -115,5 +115,26 @@ namespace Lorrerex.Tests
             Assert.Equal(DBNull.Value, rows.Rows[0]["NVC"]);
             Assert.Equal(new object[] { 99002, 4.5, 4.5, 90.0, 81.0 }, rows.Rows[1].ItemArray.Select(v => v is int ? v : (object)Convert.ToDouble(v)));
         }
+
+        [Fact]
+        public void PayslipCheckingReportListsEachEmployeeOnceAndGivesEveryEmployeeAtLeastOneEarningsRow()
+        {
+            var ds = new DataSet();
+            var emp = ds.Tables.Add("dtEmployee");
+            emp.Columns.Add("EMPCODE");
+            emp.Columns.Add("EMP_NAME");
+            emp.Rows.Add("E1", "Tan");
+            emp.Rows.Add("E1", "Tan");
+            emp.Rows.Add("E2", "Lim");
+            var mid = ds.Tables.Add("dtMid");
+            mid.Columns.Add("EMPCODE");
+            mid.Columns.Add("DESC");
+            mid.Columns.Add("AMT", typeof(decimal));
+            mid.Rows.Add("E1", "BASIC", 2000m);
+            var modal = new Lorrerex.eSolution.ePayroll.Reports.PayslipCheckingReport.PayslipCheckingReportModal(ds);
+
+            Assert.Equal(new[] { "E1", "E2" }, modal.Employee.Rows.Cast<DataRow>().Select(r => (string)r["EMPCODE"]));
+            Assert.Equal(new[] { "E1:BASIC:2000", "E2::0" }, modal.Mid.Rows.Cast<DataRow>().Select(r => r["EMPCODE"] + ":" + r["DESC"] + ":" + r["AMT"]));
+        }
     }
 }
