@@ -358,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 objSearch.SearchParam = s_EmpNo;
                                                 objSearch.SearchType = "EMP_NO";
                                                 lSearch.Add(objSearch);
-                                                hasrecord = objDAL.HasRecord(pheader, lSearch, "EMPLOYEE");
+                                                hasrecord = objDAL.HasRecord(db, lSearch, "EMPLOYEE");
                                                 if (!hasrecord)
                                                 {
                                                     isEmpnoExistTermTBL = true;
@@ -377,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         objSearch.SearchParam = s_EmpNo;
                                         objSearch.SearchType = "EMP_NO";
                                         lSearch.Add(objSearch);
-                                        var emp_info = objDAL.HasRecord_Dt(pheader, lSearch, "EMPLOYEE");
+                                        var emp_info = objDAL.HasRecord_Dt(db, lSearch, "EMPLOYEE");
                                         if (emp_info != null && emp_info.Rows.Count > 0)
                                         {
                                             isEmpNoExist = true;
@@ -420,7 +420,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 lSearch.Add(objSearch);
                                                 Key_Values[1] = Convert.ToDateTime(dr[i]).ToString("yyyy-MM-dd"); Key_Columns[1] = "TERMINATION_DATE";
 
-                                                hasrecord = objDAL.HasRecord(pheader, lSearch, "TERMINATION");
+                                                hasrecord = objDAL.HasRecord(db, lSearch, "TERMINATION");
                                                 if (!hasrecord)
                                                 {
                                                     isEmpNoExist = false;
@@ -1127,7 +1127,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             lSearch.Add(new Search { SearchParam = objAddress.Type.ToString(), SearchType = "ADDRESSTYPE" });
                             objSearch = new Search();
 
-                            dtresult = objDAL.HasRecordDetails(pheader, lSearch, "ADDRESSES");
+                            dtresult = objDAL.HasRecordDetails(db, lSearch, "ADDRESSES");
                             if (dtresult != null && dtresult.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
@@ -1169,7 +1169,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 lSearch.Add(objSearch);
                                 objSearch = new Search();
                             }
-                            dtresult = objDAL.HasRecordDetails(pheader, lSearch, "EMP_BNK");
+                            dtresult = objDAL.HasRecordDetails(db, lSearch, "EMP_BNK");
                             if (dtresult != null && dtresult.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
@@ -1189,7 +1189,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             objSearch.SearchType = "AppliedExpenseId";
                             lSearch.Add(objSearch);
                             objSearch = new Search();
-                            dtresult = objDAL.HasRecordDetails(pheader, lSearch, "REIMBURSEMENTLIST");
+                            dtresult = objDAL.HasRecordDetails(db, lSearch, "REIMBURSEMENTLIST");
                             if (dtresult != null && dtresult.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
@@ -1206,7 +1206,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             objSearch.SearchType = "ExpenseItemId";
                             lSearch.Add(objSearch);
                             objSearch = new Search();
-                            dtresult = objDAL.HasRecordDetails(pheader, lSearch, "REIMBURSEMENTLIST_ITEM");
+                            dtresult = objDAL.HasRecordDetails(db, lSearch, "REIMBURSEMENTLIST_ITEM");
                             if (dtresult != null && dtresult.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
@@ -1235,7 +1235,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             objSearch.SearchType = "Cycle";
                             lSearch.Add(objSearch);
                             objSearch = new Search();
-                            dtresult = objDAL.HasRecordDetails(pheader, lSearch, "TABLE_REF_API");
+                            dtresult = objDAL.HasRecordDetails(db, lSearch, "TABLE_REF_API");
                             if (dtresult != null && dtresult.Rows.Count > 0)
                             {
                                 isEmpNoExist = true;
