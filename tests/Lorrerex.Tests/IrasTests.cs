@@ -3,9 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Iras.IrasUI;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter;
 using Newtonsoft.Json.Linq;
@@ -100,6 +106,87 @@ namespace Lorrerex.Tests
                 db.ExecuteNonQuery("DELETE FROM IR8APARA WHERE [YEAR] = '2091'", false);
                 db.CloseConnection();
             }
+        }
+
+        [Fact]
+        public void PrintDialogAllowanceSelectionSplitsLineDByTypeWithAFillerRowWhereAnEmployeeHasNone()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE IN ('IRT1', 'IRT2')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('IRT1', 'IRT2')",
+                "DELETE FROM ALLOWNCE WHERE [YEAR] = '2089'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('IRT1', 'Tan Ah Kow', 'IRCO'), ('IRT2', 'Lim Mei', 'IRCO')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX) VALUES ('TPT', '2089', 'Transport', 61), ('OTH', '2089', 'Phone', 63)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, COMPANY, TRANSTYPE) VALUES " +
+                "('208903', 'M', 'IRT1', 'TPT', 100, 'IRCO', 'ALLOW'), ('208904', 'M', 'IRT1', 'TPT', 200, 'IRCO', 'ALLOW'), " +
+                "('208904', 'M', 'IRT1', 'OTH', 50, 'IRCO', 'ALLOW'), ('208905', 'M', 'IRT2', 'OTH', 80, 'IRCO', 'ALLOW'), ('209001', 'M', 'IRT2', 'OTH', 999, 'IRCO', 'ALLOW')");
+            // The page is made before the request context: its cookie field reads the web configuration, which a hand-made context lacks.
+            var selection = new CommonClass
+            {
+                sPARAM = "AR", sYear = "2089", sFromPeriod = "208901", sToPeriod = "208912", sBatchIndicator = "O", sCompanyCode = "IRCO",
+                sEmployeeList = "IRT1','IRT2", sPayCodeTransPort = "TPT", sPayCOdeEntertainment = "ENT", sPayCodeOther = "OTH",
+            };
+            var pageDb = new DbConnect();
+            Assert.True(pageDb.OpenConnection(Token), pageDb.ErrMsg);
+            var dialog = new PrintDialog(pageDb, selection);
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", "param=AR"), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try
+            {
+                DataSet ds = dialog.Select("AR");
+
+                Assert.True(ds != null, pageDb.ErrMsg);
+                DataRow transport = Assert.Single(ds.Tables["dtIr8ALineD_61"].Select("EMP_NO = 'IRT1'"));
+                Assert.Equal(300m, Convert.ToDecimal(transport["TOTAL_AMOUNT"]));
+                Assert.Equal(0m, Convert.ToDecimal(Assert.Single(ds.Tables["dtIr8ALineD_61"].Select("EMP_NO = 'IRT2'"))["TOTAL_AMOUNT"]));
+                Assert.Equal(2, ds.Tables["dtIr8ALineD_62"].Select("TOTAL_AMOUNT = 0").Length);
+                Assert.Equal(80m, Convert.ToDecimal(Assert.Single(ds.Tables["dtIr8ALineD_63"].Select("EMP_NO = 'IRT2'"))["TOTAL_AMOUNT"]));
+                Assert.Equal(50m, Convert.ToDecimal(Assert.Single(ds.Tables["dtIr8ALineD_63"].Select("EMP_NO = 'IRT1'"))["TOTAL_AMOUNT"]));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+                pageDb.CloseConnection();
+            }
+        }
+
+        /// <summary>
+        /// The IR8A print dialog with the choices its form and Page_Load would give it: the original
+        /// batch, IR21 employees kept, and the selection the page keeps in its private field item.
+        /// </summary>
+        private sealed class PrintDialog : IRASDialogFilter
+        {
+            public PrintDialog(DbConnect db, CommonClass selection)
+            {
+                DbConn = db;
+                ddlBatchIndi = new DropDownList();
+                ddlBatchIndi.Items.Add(new ListItem("Original", "O"));
+                chkExclude21 = new CheckBox();
+                txtPrintDate = new TextBox { Text = DateTime.Today.ToShortDateString() };
+                typeof(IRASDialogFilter).GetField("item", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, selection);
+            }
+
+            public DataSet Select(string reportType)
+            {
+                DataSet ds = new DataSet();
+                ProcessEngine(ref ds, string.Empty, new IRAS_REPORT(), reportType);
+                return ds;
+            }
+        }
+
+        private static void Run(DbConnect db, params string[] sql)
+        {
+            foreach (string statement in sql)
+                Assert.True(db.ExecuteNonQuery(statement, false), db.ErrMsg + " " + statement);
         }
     }
 }
