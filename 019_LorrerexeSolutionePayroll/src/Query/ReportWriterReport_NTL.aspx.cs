@@ -5,12 +5,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Net.Mail;
-using Lorrerex.eSolution.ePayroll.Class.QueryBuilder;
-using Lorrerex.eSolution.ePayroll.Class.ReportWriter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Cls;
 using System.Data.OracleClient;
 using System.IO;
 using System.Diagnostics;
@@ -26,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         private Adapters.ReportWriterAdapter adpReportWriter = new Adapters.ReportWriterAdapter();
         private Adapters.CompanynameAdapter adpCompanyname = new Adapters.CompanynameAdapter();
         private Adapter.FlexReportAdapter adpFlexReport = new Adapter.FlexReportAdapter();
-        private ReportWriterAdapterNew ReportWriterAdapterNew = new ReportWriterAdapterNew();
+        private Lorrerex.eSolution.ePayroll.BAL.ReportWriterBAL ReportWriterAdapterNew = new Lorrerex.eSolution.ePayroll.BAL.ReportWriterBAL();
         private BO.ReportWriter itemReportWriter;
         private BO.AccessToken accesstoken;
         protected void Page_Load(object sender, EventArgs e)
