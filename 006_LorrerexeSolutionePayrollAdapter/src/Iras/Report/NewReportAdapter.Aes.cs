@@ -72,11 +72,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 			// The employee's CPF share of each month.
 			Dictionary<string, object> paramCpf = AesParameters(DbConn, item);
-			sSQL = "SELECT " + (bCompany ? "Y.COMPANYCODE AS COMPANY," : "Y.EMP_CODE AS EMPCODE,") + AesMonthColumns("Y.PERIOD", Query.Decrypt("Y.EMPLOYEECPF", PayrollSession.IsEncrypt), true) +
-				   " FROM YTDEMPL Y WHERE Y.EMP_CODE IN (" + AesInList(DbConn, "EMP", item.sEmployeeList, paramCpf) + ")" +
-				   (item.IsMcoVersion ? " AND Y.COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY" : string.Empty) +
+			sSQL = "SELECT " + (bCompany ? "E.COMPANYCODE AS COMPANY," : "Y.EMP_CODE AS EMPCODE,") + AesMonthColumns("Y.PERIOD", Query.Decrypt("Y.EMPLOYEECPF", PayrollSession.IsEncrypt), true) +
+				   " FROM YTDEMPL Y INNER JOIN EMPLOYEE E ON E.EMP_NO = Y.EMP_CODE WHERE Y.EMP_CODE IN (" + AesInList(DbConn, "EMP", item.sEmployeeList, paramCpf) + ")" +
+				   (item.IsMcoVersion ? " AND E.COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY" : string.Empty) +
 				   " AND Y.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD" +
-				   " GROUP BY " + (bCompany ? "Y.COMPANYCODE" : "Y.EMP_CODE");
+				   " GROUP BY " + (bCompany ? "E.COMPANYCODE" : "Y.EMP_CODE");
 			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME_EMPLOYEECPF", paramCpf);
 			if (!bResult)
 			{
