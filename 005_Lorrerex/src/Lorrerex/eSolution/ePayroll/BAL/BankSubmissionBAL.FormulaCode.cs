@@ -36,7 +36,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// Appends the fields of the layout rows in dt (one record) to sb, in the rows' order: FIX
         /// writes the row's VALUE, SPC nothing but its padding, and every other code the run value
         /// in param (see FormulaCodeSource); ReturnAppendString then cleans, pads (to COL_TO, as the
-        /// LHDN layouts do) and delimits it for the bank in param["CODE"].
+        /// LHDN layouts do) and delimits it for the bank in param["CODE"]. A line that asks for
+        /// HASH_NEW_IC gets the identity field it wrote there.
         /// </summary>
         public StringBuilder GetFormulaCode(Dictionary<string, object> param, DataTable dt, StringBuilder sb)
         {
@@ -63,7 +64,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         appendVal = Convert.ToString(param["EMPCODE"]);
                 }
 
+                int start = sb.Length;
                 sb = ReturnAppendString(appendVal ?? string.Empty, param["CODE"].ToString(), formulaCode, dr[columnName].ToString(), totalWidth, padType, param["GenerateType"].ToString(), sb, param);
+                // The identity number as written (NRIC, old IC or passport, by the bank's setup) is
+                // what the zakat hash of the line reads back.
+                if (param.ContainsKey("HASH_NEW_IC") && formulaCode.StartsWith("IC"))
+                    param["HASH_NEW_IC"] = sb.ToString(start, sb.Length - start);
             }
             return sb;
         }
