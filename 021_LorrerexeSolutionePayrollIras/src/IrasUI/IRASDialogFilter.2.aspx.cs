@@ -35,7 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     for (int i = 0; i < table.Rows.Count; i++)
                     {
-                        else_empno_queue += EscapeSqlLiteral(table.Rows[i]["EMP_NO"].ToString().Trim()) + "','";
+                        else_empno_queue += EscapeSqlValue(table.Rows[i]["EMP_NO"].ToString().Trim()) + "','";
                     }
                     if (else_empno_queue != string.Empty)
                         else_empno_queue = else_empno_queue.Substring(0, else_empno_queue.Length - 3);
@@ -156,7 +156,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         {
                             foreach (DataRow row in dtemp.Rows)
                             {
-                                DataRow[] filteredRows = table.Select("EMP_NO='" + EscapeSqlLiteral(row["EMP_NO"].ToString().Trim()) + "'");
+                                DataRow[] filteredRows = table.Select("EMP_NO='" + EscapeSqlValue(row["EMP_NO"].ToString().Trim()) + "'");
                                 if (filteredRows.Length > 0)
                                 {
                                     removeList.Add(row);
@@ -221,7 +221,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ddl2.Items.Add(new ListItem(sVal, sData));
                 }
                 ddl2.SelectedIndex = ddl2.Items.Count - 1;
-                lstEmpNo = string.Join("','", table.AsEnumerable().Select(row => EscapeSqlLiteral(row.Field<string>("EMP_NO"))));
+                lstEmpNo = string.Join("','", table.AsEnumerable().Select(row => EscapeSqlValue(row.Field<string>("EMP_NO"))));
             }
             else
             {
@@ -258,11 +258,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             
         }
 
-        private static string EscapeSqlLiteral(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
-        }
-
         protected void DepartmentDataBind(ref DbConnect DbConn, bool bWithTrans, CommonClass item)
         {
             string sUquery = item.sUquery;
@@ -277,8 +272,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                        + " AND (LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM-dd-yyyy")
                        + "' OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900' OR LAST_PAYMENT_DATE = '') "
                        + "AND HIRED_DATE <= '" + item.dToDate.ToString("MM-dd-yyyy") + "' AND (Code = DEPARTMENT_CODE AND CODE.CATEGORY='DEP') "
-                       + (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlLiteral(item.sFromPeriod)
-                       + "' AND '" + EscapeSqlLiteral(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlLiteral(item.sCompanyCode) + "'" : "");
+                       + (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlValue(item.sFromPeriod)
+                       + "' AND '" + EscapeSqlValue(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlValue(item.sCompanyCode) + "'" : "");
             if (item.IsMcoVersion)
             {
                 sSqlString = @"WITH FilteredRecords AS ( 
@@ -287,8 +282,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
      ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC) AS RowNum 
  FROM 
      EMP_PROS 
- WHERE PAY_EFFECTIVE_DATE <= '"+ EscapeSqlLiteral(item.sYear) + @"-12-31' AND 
-     EMP_NO IN('"+ lstEmpNo + @"') "+(item.sCompanyCode.ToUpper() != "ALL" ? "AND COMPANYCODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'":"") + @"
+ WHERE PAY_EFFECTIVE_DATE <= '"+ EscapeSqlValue(item.sYear) + @"-12-31' AND 
+     EMP_NO IN('"+ lstEmpNo + @"') "+(item.sCompanyCode.ToUpper() != "ALL" ? "AND COMPANYCODE='" + EscapeSqlValue(item.sCompanyCode) + "'":"") + @"
  ) 
  SELECT 
      DISTINCT FilteredRecords.DEPARTMENT AS DEPARTMENT_CODE,  
@@ -311,11 +306,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sSqlString += (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? ",EMPSERV " : "");
                 sSqlString += @" WHERE 
  IRAS_HIRED.HIRED_DATE<= '" + item.dToDate.ToString("MM-dd-yyyy") + @"'
- AND IRAS_HIRED.IRYEAR = '" + EscapeSqlLiteral(item.sYear) + @"'
+ AND IRAS_HIRED.IRYEAR = '" + EscapeSqlValue(item.sYear) + @"'
  AND EMPLOYEE.EMP_NO <>''" + item.sXquery + item.sUquery + @"
  AND CODE.Code = DEPARTMENT_CODE AND CODE.CATEGORY='DEP' " +
-                 (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlLiteral(item.sFromPeriod)
-                       + "' AND '" + EscapeSqlLiteral(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlLiteral(item.sCompanyCode) + "'" : "") + @"
+                 (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlValue(item.sFromPeriod)
+                       + "' AND '" + EscapeSqlValue(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlValue(item.sCompanyCode) + "'" : "") + @"
  AND EMPLOYEE.EMP_NO = IRAS_HIRED.EMP_NO  ";
 
                 status = DbConn.FillTable(sSqlString, bWithTrans, ref dtage);
@@ -343,9 +338,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 {
                                     if (dtcompany != null && dtcompany.Rows.Count > 0)
                                     {
-                                        if (dtcompany.Select("DEPARTMENT_CODE='" + EscapeSqlLiteral(mcotable.Rows[i]["DEPARTMENT_CODE"]?.ToString()) + "'").Length > 0)
+                                        if (dtcompany.Select("DEPARTMENT_CODE='" + EscapeSqlValue(mcotable.Rows[i]["DEPARTMENT_CODE"]?.ToString()) + "'").Length > 0)
                                         {
-                                            dtcompany.Select("DEPARTMENT_CODE='" + EscapeSqlLiteral(mcotable.Rows[i]["DEPARTMENT_CODE"]?.ToString()) + "'")[0].Delete();
+                                            dtcompany.Select("DEPARTMENT_CODE='" + EscapeSqlValue(mcotable.Rows[i]["DEPARTMENT_CODE"]?.ToString()) + "'")[0].Delete();
                                             dtcompany.AcceptChanges();
                                         }
                                     }
@@ -407,8 +402,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
      ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC) AS RowNum 
  FROM 
      EMP_PROS 
- WHERE PAY_EFFECTIVE_DATE <= '" + EscapeSqlLiteral(item.sYear) + @"-12-31' AND 
-     EMP_NO IN('" + lstEmpNo + @"') " + (item.sCompanyCode.ToUpper() != "ALL" ? "AND COMPANYCODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : "") + @"
+ WHERE PAY_EFFECTIVE_DATE <= '" + EscapeSqlValue(item.sYear) + @"-12-31' AND 
+     EMP_NO IN('" + lstEmpNo + @"') " + (item.sCompanyCode.ToUpper() != "ALL" ? "AND COMPANYCODE='" + EscapeSqlValue(item.sCompanyCode) + "'" : "") + @"
  ) 
  SELECT 
      DISTINCT FilteredRecords.COST_CENTRE AS COST_CENTRE_CODE,  
@@ -432,11 +427,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sSqlString += @"
   WHERE 
  IRAS_HIRED.HIRED_DATE<= '" + item.dToDate.ToString("MM-dd-yyyy") + @"'
- AND IRAS_HIRED.IRYEAR = '" + EscapeSqlLiteral(item.sYear) + @"'
+ AND IRAS_HIRED.IRYEAR = '" + EscapeSqlValue(item.sYear) + @"'
  AND EMPLOYEE.EMP_NO <>''" + item.sXquery + item.sUquery + @"
  AND CODE.Code = COST_CENTRE_CODE AND CODE.CATEGORY='CST' " +
-                 (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlLiteral(item.sFromPeriod)
-                       + "' AND '" + EscapeSqlLiteral(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlLiteral(item.sCompanyCode) + "'" : "") + @"
+                 (item.sPARAM != "PAYHIS" && item.IsMcoVersion ? " AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD BETWEEN '" + EscapeSqlValue(item.sFromPeriod)
+                       + "' AND '" + EscapeSqlValue(item.sToPeriod) + "' AND EMPSERV.COMPANY = '" + EscapeSqlValue(item.sCompanyCode) + "'" : "") + @"
  AND EMPLOYEE.EMP_NO = IRAS_HIRED.EMP_NO  ";
 
                 status = DbConn.FillTable(sSqlString, bWithTrans, ref dtage);
@@ -462,9 +457,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             {
                                 if (dtcompany != null && dtcompany.Rows.Count > 0)
                                 {
-                                    if (dtcompany.Select("COST_CENTRE_CODE='" + EscapeSqlLiteral(mcotable.Rows[i]["COST_CENTRE_CODE"]?.ToString()) + "'").Length > 0)
+                                    if (dtcompany.Select("COST_CENTRE_CODE='" + EscapeSqlValue(mcotable.Rows[i]["COST_CENTRE_CODE"]?.ToString()) + "'").Length > 0)
                                     {
-                                        dtcompany.Select("COST_CENTRE_CODE='" + EscapeSqlLiteral(mcotable.Rows[i]["COST_CENTRE_CODE"]?.ToString()) + "'")[0].Delete();
+                                        dtcompany.Select("COST_CENTRE_CODE='" + EscapeSqlValue(mcotable.Rows[i]["COST_CENTRE_CODE"]?.ToString()) + "'")[0].Delete();
                                         dtcompany.AcceptChanges();
                                     }
 
@@ -536,7 +531,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 CheckBox cb = (CheckBox)gvDepartment.Rows[i].FindControl("chkSelectedDepartment");
                 if (cb.Checked) // IF CHECKBOX TICKED
                 {
-                    sDep = sDep + EscapeSqlLiteral(gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim()) + "','";
+                    sDep = sDep + EscapeSqlValue(gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim()) + "','";
                     checked2 = true;
                 }
             }
@@ -555,7 +550,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 CheckBox cb = (CheckBox)gvCostCentre.Rows[i].FindControl("chkSelectedCostCentre");
                 if (cb.Checked) // IF CHECKBOX TICKED
                 {
-                    sCC = sCC + EscapeSqlLiteral(gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim()) + "','";
+                    sCC = sCC + EscapeSqlValue(gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim()) + "','";
                     checked3 = true;
                 }
             }

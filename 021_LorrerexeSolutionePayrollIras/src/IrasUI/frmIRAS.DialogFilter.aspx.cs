@@ -320,8 +320,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                         // Substring throws if sPeriod is shorter than four
                                         // characters. The result of this DELETE is overwritten by
                                         // the INSERT result and is never checked.
-                                        Succeed = DbConn.ExecuteNonQuery("DELETE FROM E_IRAS WHERE EMPNO='" + SqlText(dt.Rows[i]["EMP_NO"]) + "' AND YEAR ='" + SqlText(item.sPeriod.Substring(0, 4)) + "' AND TYPE IN ('7') AND COMPANY_CODE='" + SqlText(item.sCompanyCode) + "'", false);
-                                        string sqlInvoice = "INSERT INTO E_IRAS(EMPNO, YEAR, TYPE, USERID, REPORT,COMPANY_CODE) VALUES('" + SqlText(dt.Rows[i]["EMP_NO"]) + "','" + SqlText(item.sPeriod.Substring(0, 4)) + "','" + sFormType + "','" + SqlText(PayrollSession.sUserId) + "'," + content + ",'" + SqlText(item.sCompanyCode) + "')";
+                                        Succeed = DbConn.ExecuteNonQuery("DELETE FROM E_IRAS WHERE EMPNO='" + EscapeSqlValue(dt.Rows[i]["EMP_NO"]) + "' AND YEAR ='" + EscapeSqlValue(item.sPeriod.Substring(0, 4)) + "' AND TYPE IN ('7') AND COMPANY_CODE='" + EscapeSqlValue(item.sCompanyCode) + "'", false);
+                                        string sqlInvoice = "INSERT INTO E_IRAS(EMPNO, YEAR, TYPE, USERID, REPORT,COMPANY_CODE) VALUES('" + EscapeSqlValue(dt.Rows[i]["EMP_NO"]) + "','" + EscapeSqlValue(item.sPeriod.Substring(0, 4)) + "','" + sFormType + "','" + EscapeSqlValue(PayrollSession.sUserId) + "'," + content + ",'" + EscapeSqlValue(item.sCompanyCode) + "')";
 
                                         Succeed = DbConn.ExecuteNonQuery(sqlInvoice, false);
                                         if (!Succeed)
@@ -340,13 +340,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
             return DbConn.dbDataSet;
-        }
-
-        private static string SqlText(object value)
-        {
-            // Doubles each single quote so the value can sit inside a quoted SQL literal, so
-            // O'Neil becomes O''Neil. A null value yields an empty string.
-            return Convert.ToString(value)?.Replace("'", "''") ?? string.Empty;
         }
 
         private ExcelFile CreateReportAES(DataSet dataSet)
