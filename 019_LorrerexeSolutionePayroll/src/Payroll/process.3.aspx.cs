@@ -1,5 +1,4 @@
 using EO.Web;
-using eSolution.ePayroll.Adapters;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -14,7 +13,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Engine;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Core;

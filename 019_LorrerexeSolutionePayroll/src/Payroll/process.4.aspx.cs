@@ -9,17 +9,11 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.DataAccess;
-using Lorrerex.eSolution.ePayroll.UI;
-using Lorrerex.eSolution.ePayroll.Utilitys;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.eSettingsService;
 using EO.Web;
 using System.Data;
 using System.Configuration;
-using Lorrerex.eSolution.ePayroll.Payroll.PaycutBulk;
 using System.Data.OleDb;
 using Lorrerex.PayrollCore.DataAccess;
 using System.Diagnostics;
@@ -1083,7 +1077,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // The leave calculation is called by reflection with the login company
                             // and year. A null result counts as success, and only an explicit
                             // false counts as failure.
-                            object oResult = ReflectionUtilSingleton.Instance.InvokeMethod("Lorrerex.Solution.Leave", "Lorrerex.Solution.Leave.Reflection.Calculate", "Compute", LoginSession.Company, EMP_NO, LoginSession.Year);
+                            object oResult = ReflectionUtilSingleton.Instance.InvokeMethod("Lorrerex.Solution.Leave", "Lorrerex.Solution.Leave.Reflection.Calculate", "Compute", new object[] { LoginSession.Company, EMP_NO, LoginSession.Year });
 
                             if (oResult != null && !(bool)oResult)
                             {

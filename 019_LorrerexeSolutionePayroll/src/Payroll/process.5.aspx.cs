@@ -3,15 +3,10 @@ using System.Data;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Microsoft.SqlServer.Management.Smo;
 using Lorrerex.eSolution.ePayroll.Core;
-using eSolution.Core.DataFactory.DAL;
-using eSolution.Core.DataFactory;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.Payroll;
-using ePayrollDropDown;
 using EpayrollServiceLibrary;
 using System.Security.Policy;
 using System.Windows.Forms;
@@ -20,7 +15,6 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Helpers;
 using AjaxControlToolkit;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Bank;
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     public partial class process : EPayrollBasePage

@@ -16,7 +16,6 @@ using System.Text;
 using System.Data.SqlClient;
 using EO.Web;
 
-using eSolution.ePayroll.Adapters;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.Adapter;

@@ -87,6 +87,26 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
 
         /// <summary>
+        /// Lists the employees whose pay rows lie after their last payment date (or who are paid
+        /// in a period before their hire), within the ad-hoc and user queries, so they can be
+        /// cleared before the run; the grid shows only when there are any.
+        /// </summary>
+        protected void CheckIncorrectPayroll()
+        {
+            DataTable dt = new DataTable();
+            string strQuery = EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            PayrollRunAdapter RunObj = new PayrollRunAdapter();
+            RunObj.OpenDB();
+            if (RunObj.GetIncorrectPayrollEmployee(string.IsNullOrEmpty(BATCH_GROUP) ? "DEFAULT" : BATCH_GROUP, PERIOD, CYCLE, ref dt, strQuery, strQuery, false))
+            {
+                gvIncorrect.DataSource = dt;
+                gvIncorrect.DataBind();
+            }
+            RunObj.CloseDB();
+            divGrid.Visible = gvIncorrect.Rows.Count > 0;
+        }
+
+        /// <summary>
         /// Clicking anywhere on a data row calls the same client function as the checkbox, so row
         /// and checkbox selection stay in step by row index.
         /// </summary>

@@ -19,9 +19,7 @@ using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollScript;
 using Lorrerex.WebUtil;
-using AmplPayroll;
 using Newtonsoft.Json;
-using Lorrerex.eSolution.Storage;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

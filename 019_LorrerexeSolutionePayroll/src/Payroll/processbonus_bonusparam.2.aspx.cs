@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Transactions;
 using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -7,11 +7,7 @@ using System.Data;
 using System.Collections.Generic;
 
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.PayrollCore.Payroll;
-using Lorrerex.PayrollCore.Common;
-using Lorrerex.PayrollCore.Query;
 using Lorrerex.DbUtil;
 
 using Lorrerex.eSolution.ePayroll.Adapter;

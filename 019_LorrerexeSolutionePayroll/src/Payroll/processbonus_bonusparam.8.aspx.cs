@@ -20,7 +20,6 @@ using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Lib;
 using AjaxControlToolkit;
-using CheckBoxListEx;
 using Lorrerex.PayrollCore.DataAccess;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
