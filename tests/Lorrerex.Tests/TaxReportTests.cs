@@ -84,6 +84,11 @@ namespace Lorrerex.Tests
             Assert.Equal("222", dt.Rows[0]["NPWP_PEMOTONG"].ToString().Trim());
         }
 
+        private DataSet Report(ReportWriter writer)
+        {
+            return new ReportWriterBAL(db).OpenTempTransTable(new Period { Value = "202403" }, writer, new Query { XQuery = " AND EMPLOYEE.EMP_NO = '" + code + "'" }, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } });
+        }
+
         /// <summary>
         /// The report writer's result: one row per employee in service with the report's columns, a pay code summed over
         /// the report's period range, and the grand total; a column the code master does not hold goes to the error log.
@@ -99,8 +104,7 @@ namespace Lorrerex.Tests
             Execute("INSERT INTO REPORTCODE_M (CODE, CODETYPE, ISUSING, HEADER, PAYCODE, FIELDTYPE) VALUES ('EMP_NAME', 'EMP', '1', 'Name', '', ''), ('RWBASIC', 'TRX', '1', 'Basic', '', 'AMT_EE')");
             Execute("INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, TABLENAME, HEADER) VALUES ('" + report + "', '1', 'EMP_NAME', 'EMPLOYEE', 'Name'), ('" + report + "', '2', 'RWBASIC', 'P_HTRX', 'Basic'), ('" + report + "', '3', 'NO_SUCH', 'EMPLOYEE', 'None')");
 
-            var writer = new ReportWriter { ReportId = report, PeriodFrom = "202402", Period = "202403", IncludeZero = "1" };
-            DataSet ds = new ReportWriterBAL(db).OpenTempTransTable(new Period { Value = "202403" }, writer, new Query { XQuery = " AND EMPLOYEE.EMP_NO = '" + code + "'" }, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } });
+            DataSet ds = Report(new ReportWriter { ReportId = report, PeriodFrom = "202402", Period = "202403", IncludeZero = "1" });
 
             DataTable result = ds.Tables["Result"];
             Assert.Single(result.Rows);
@@ -108,6 +112,24 @@ namespace Lorrerex.Tests
             Assert.Equal(6100m, Convert.ToDecimal(result.Rows[0]["RWBASIC"]));
             Assert.Equal(6100m, Convert.ToDecimal(ds.Tables["GTotal"].Rows[0]["RWBASIC"]));
             Assert.Contains("NO_SUCH", ds.Tables["dtErrorLog"].Rows[0]["Message"].ToString());
+        }
+
+        /// <summary>
+        /// An employee whose last payment fell in the report's month is left out of the report writer's result unless
+        /// the report includes the month's resignations (CM).
+        /// </summary>
+        [Fact]
+        public void ReportWriterLeavesOutTheMonthsResignationsUnlessIncluded()
+        {
+            Assert.True(db.TransBegin(), db.ErrMsg);
+            int report = new Random().Next(900000, 999999);
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, LAST_PAYMENT_DATE) VALUES (@CODE, 'LIM MEI', '2024-03-15')");
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES (@CODE, '202403', 'DEMO')");
+            Execute("INSERT INTO REPORTCODE_M (CODE, CODETYPE, ISUSING, HEADER, PAYCODE, FIELDTYPE) VALUES ('EMP_NAME', 'EMP', '1', 'Name', '', '')");
+            Execute("INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, TABLENAME, HEADER) VALUES ('" + report + "', '1', 'EMP_NAME', 'EMPLOYEE', 'Name')");
+
+            Assert.Empty(Report(new ReportWriter { ReportId = report, Period = "202403" }).Tables["Result"].Rows);
+            Assert.Single(Report(new ReportWriter { ReportId = report, Period = "202403", IncludeResign = "CM" }).Tables["Result"].Rows);
         }
     }
 }
