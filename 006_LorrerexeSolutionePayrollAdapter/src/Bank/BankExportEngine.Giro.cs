@@ -129,30 +129,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 "ORDER BY BANKTRX.EMP_NO, BANKTRX.BANK_AC_NO";
         }
 
-        /// <summary>
-        /// Text export of one bank's template (the text path of the page's processBankExport).
-        /// </summary>
-        public MemoryStream processBankExport(StaticParams sp, ref DbConnect dbconn)
-        {
-            setStaticParams(sp);
-            _memoryStream = new MemoryStream();
-            _streamWriter = new StreamWriter(_memoryStream);
-            try
-            {
-                preparePayPara();
-                _engineParams.sMainQuery = getMainQry();
-                loopQuery(dbconn);
-                if (dbconn.ErrMsg != "")
-                    return null;
-            }
-            finally
-            {
-                // Closing the writer also closes _memoryStream: callers use ToArray.
-                _streamWriter.Close();
-            }
-            return _memoryStream;
-        }
-
         private void loopQuery(DbConnect dbconn)
         {
             loopHeaderControl(ref dbconn);
@@ -217,12 +193,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             dic.Add("CODE", _staticParams.PBankCode);
             dic.Add("TYPE", type);
             DataTable dtField = new DataTable();
-            dbconn.OpenTable("SELECT FIELDTYPE, FORMULA_CODE, [VALUE], COL_FROM, COL_TO, ALIGNMENT, CHARACTERCASE, REPLICATEVALUE, NUMFORMAT, DATEFORMAT " +
+            dbconn.OpenTable("SELECT FIELDTYPE, FORMULA_CODE, [VALUE], COL_FROM, COL_TO, ALIGNMENT, CHARACTERCASE, REPLICATEVALUE, NUMFORMAT, DATEFORMAT, [DESC] " +
                 "FROM OUTDSK_D WHERE CODE = @CODE AND LEFT(FIELDTYPE, 1) = @TYPE ORDER BY FIELDTYPE", dtField, dic);
             if (dtField.Rows.Count == 0)
                 return lines;
 
             StringBuilder line = new StringBuilder();
+            List<string> values = new List<string>();
             foreach (DataRow field in dtField.Rows)
             {
                 int colFrom = field["COL_FROM"] == DBNull.Value ? line.Length + 1 : Convert.ToInt32(field["COL_FROM"]);
@@ -233,6 +210,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 string value = getFieldValue(field, dbconn);
                 if (field["CHARACTERCASE"].ToString().Trim() == "U")
                     value = value.ToUpper();
+                // An XML file takes each field as "tag path|value", the tag path in the row's DESC.
+                if (_staticParams.FileFormat == "XML")
+                {
+                    lines.Add(field["DESC"].ToString().Trim() + "|" + value);
+                    continue;
+                }
+                values.Add(value.Trim());
                 value = field["ALIGNMENT"].ToString().Trim() == "R" ? value.PadLeft(width, fillChar) : value.PadRight(width, fillChar);
                 if (value.Length > width)
                     value = value.Substring(0, width);
@@ -241,9 +225,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 line.Remove(colFrom - 1, Math.Min(width, line.Length - (colFrom - 1)));
                 line.Insert(colFrom - 1, value);
             }
+            if (_staticParams.FileFormat == "XML")
+                return lines;
             lines.Add(line.ToString());
-            if (_staticParams.FileFormat != "XML")
+            if (_streamWriter != null)
                 _streamWriter.WriteLine(line.ToString());
+            else
+            {
+                // The workbook formats: one row per record, one cell per field.
+                int row = cell.MaxDataRow + 1;
+                for (int col = 0; col < values.Count; col++)
+                    cell[row, col].PutValue(values[col]);
+            }
             return lines;
         }
 
