@@ -12,6 +12,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {

@@ -7,7 +7,6 @@ using FlexCel.AspNet;
 using System.IO;
 using FlexCel.Render;
 using System.Web;
-using Lorrerex.eSolution.Components;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
