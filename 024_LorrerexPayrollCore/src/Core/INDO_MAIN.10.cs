@@ -24,7 +24,7 @@ namespace Lorrerex.PayrollCore.Core
         /// Spliced straight into the DELETE statements of the Clear_ methods, so it must hold a
         /// table name before any of them is called.
         /// </summary>
-        private string tablename;
+        private string tablename = (System.Configuration.ConfigurationManager.AppSettings["TriggerTurboProcess"] != null && System.Configuration.ConfigurationManager.AppSettings["TriggerTurboProcess"] == "1") ? "P_HTRX_TRAX" : "P_HTRX";
 
         public DateTime TERMINATION_DATE { get; set; }
 

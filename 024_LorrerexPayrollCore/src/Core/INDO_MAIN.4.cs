@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -161,6 +161,9 @@ namespace Lorrerex.PayrollCore.Core
                     Com.NPL_HOURLYRATE_FOLLOW_WORKCODEFORMUL = NPL_HOURLYRATE_FOLLOW_WORKCODEFORMUL;
                     Com.CUSTOMIZE_COMPANY = CUSTOMIZE_COMPANY;
                     //INIT
+                    Init.Com = Com;
+                    Init.lib = lib;
+                    Bonus_Special.Com = Com;
                     Init.PAY_GROUP = PAY_GROUP;
                     Init.TERMINATION_DATE = TERMINATION_DATE;
                     Init.HIRED_DATE = HIRED_DATE;
@@ -186,6 +189,14 @@ namespace Lorrerex.PayrollCore.Core
                     Validation.PAY_TYPE = PAY_TYPE;
                     Validation.ISSEMIMONTHLYSTAFF = ISSEMIMONTHLYSTAFF;
                     Validation.HRSWORKPERYEAR = HRS_WORK_PERYEAR;
+                    Validation.Com = Com;
+                    Validation.CTYPE = _CTYPE;
+                    Validation.CUSTOMID = _CUSTOMID;
+                    Validation.dtBonusTable = BONUSTABLE;
+                    Validation.TRIAL_RUN = TRIAL_RUN;
+                    Validation.XMONTH_EMPLOYEE = _XMONTH_EMPLOYEE;
+                    Validation.IS_XMONTH = _XMONTH_ENABLED;
+                    Validation.LASTPERIOD = Com.GetLastPeriod(PERIOD);
                     //Basic Salary
                     Basic.PROCESSTYPE = _PROCESSTYPE;
                     Basic.PAY_GROUP = PAY_GROUP;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.PayrollCore.DataAccess;
 
@@ -21,6 +22,9 @@ namespace Lorrerex.PayrollCore.Core
         {
             TimeSpan[] runTotals = { TOTALINITIALIZATION, TOTALBASIC, CALCNPLOTGRP, B4PAYTRX, TOTALCPF, TOTALGRP, TOTALALLOW, TOTALLEAVE, TOTALOT, TEST };
             int errorsBefore = ERRORCOUNT;
+            // EntryPoint1 adds the employee's error to the list, which has to stand for it to be kept.
+            if (sErrMsg == null)
+                sErrMsg = new List<string>();
 
             // The 2024 income tax rates apply from the year 2024 on, when E_SETUP0 turns them on.
             _E_SETUP0 setup = new _E_SETUP0(CONNECTIONS, TRANSACTIONS);
@@ -120,6 +124,7 @@ namespace Lorrerex.PayrollCore.Core
                 GRPSTART = DateTime.Now;
                 ISCPF = false;
                 GRP.SCRIPT_RUN = _SCRIPT_RUN;
+                GRP.COMPANYOTTABLE = COMPANYOTTABLE;
                 GRP.GeneratePayTransaction(_CTYPE);
                 GRPEND = DateTime.Now;
 
@@ -174,6 +179,15 @@ namespace Lorrerex.PayrollCore.Core
             Cpf.NTOTAL_NPL_FREQ = NTOTAL_NPL_FREQ;
             Cpf.NTOTAL_ABSENT_FREQ = NTOTAL_ABSENT_FREQ;
             Cpf.SCRIPT_RUN = _SCRIPT_RUN;
+            Cpf.TRIAL_RUN = _TRIAL_RUN;
+            Cpf.BATCH_GROUP = _BATCH_GROUP;
+            Cpf.RELOADBASIC = _RELOADBASIC;
+            Cpf.RECALC = _RECALC;
+            Cpf.ISENCRYPT = ISENCRYPT;
+            Cpf.IS_CHG_FUND = _IS_CHG_FUND;
+            Cpf.TaxRefund = TaxRefund;
+            Cpf.IncoByMonthly = IncoByMonthly;
+            Cpf.RetiredAgeDate = RetiredAgeDate;
             Cpf.GeneratePayTransaction(_CTYPE);
             CPFEND = DateTime.Now;
         }
