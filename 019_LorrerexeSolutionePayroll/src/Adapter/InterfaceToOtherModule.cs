@@ -12,6 +12,7 @@ using Lorrerex.Solution.Shared.Items;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     public class InterfaceToOtherModule
     {

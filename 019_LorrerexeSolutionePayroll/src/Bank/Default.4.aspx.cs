@@ -13,9 +13,7 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.Data;
-using Lorrerex.Common.DataTemplate.Provider;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.ePayroll.CheckList.Services;
 
 using EO.Web;
 using System.IO;
@@ -27,25 +25,17 @@ using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;
 
 using System.Data.SqlClient;
-using eSolution.ePayroll.Enquiry.ePayroll2;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.WeekDef.Services;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Model;
 using System.Data.OleDb;
-using Lorrerex.eSolution.ePayroll.Core.Common;
-using Lorrerex.eSolution.ePayroll.TXParameters;
 using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Parameters;
 
-using Lorrerex.Engine.Payroll;
 using System.ServiceModel;
 using Lorrerex.eSolution.ePayroll.Reports;
 using Lorrerex.Web.Misc;
 using System.Data.SqlTypes;
 using CrystalDecisions.Web;
-using Lorrerex.eSolution.ePayroll.Bank.TemplateEngine;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;

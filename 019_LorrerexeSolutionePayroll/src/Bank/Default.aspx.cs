@@ -6,7 +6,6 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using Lorrerex.DbUtil;
 using System.Collections.Generic;
-using eSolution.ePayroll.Adapters;
 using System.Security.Cryptography;
 using Lorrerex.eSolution.Class;
 using FlexCel.Core;
@@ -17,15 +16,10 @@ using System.Web;
 using System.Web.Services;
 using System.Web.Script.Services;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.ServiceReference_Payroll_Core;
-using Lorrerex.eSolution.ePayroll.BO.Bank;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.ePayrollUtil;
-using Lorrerex.eSolution.ePayroll.Utils;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.ePayroll.BalRenderEngine;
 using Lorrerex.WebUtil;
 #endregion
 

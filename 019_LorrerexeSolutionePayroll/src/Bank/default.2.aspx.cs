@@ -26,19 +26,7 @@ using System.Globalization;
 using System.Web.UI;
 using ICSharpCode.SharpZipLib.Zip;
 using Lorrerex.Solution.Shared.Common.Query;
-using Lorrerex.eSolution.Controls.ePayrollControls.Workspace;
-using Lorrerex.eSolution.ePayroll.Bank.GIRO;
-using Lorrerex.eSolution.ePayroll.Bank.JPM.OES;
-using Lorrerex.eSolution.ePayroll.Bank.JPM.SGP;
-using Lorrerex.eSolution.ePayroll.Bank.JPM.MYS;
-using Lorrerex.eSolution.ePayroll.Bank.JPM.THA;
-using Lorrerex.eSolution.ePayroll.Bank.JPM.APAC;
-using Lorrerex.Security.Cryptography;
-using Lorrerex.eSolution.ePayroll.BankCashCheq.Classes.GIRO_BNPP;
-using Lorrerex.eSolution.ePayroll.Bank.GIRO.BOTM;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.Bank.DBS;
-using Microsoft.SqlServer.Management.Smo;
 
 namespace Lorrerex.eSolution.ePayroll.Bank
 {

@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.CompanyService
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     [GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [ServiceContract(ConfigurationName = "CompanyService.ICompanyBAL")]

@@ -13,13 +13,11 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.Payroll.Core;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using AjaxControlToolkit;
 using WebControl = Lorrerex.WebUtil.WebControl;
 
-using Lorrerex.eSolution.ePayroll.CommissionSchemeMaitenance;
 
 
 namespace Lorrerex.eSolution.ePayroll.CompanySetup

@@ -1,4 +1,3 @@
-using ePayrollDropDown;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -22,6 +21,7 @@ using Lorrerex.PayrollCore.Lib;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.ProrateAllowanceService;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using EmployeeAdapter = Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.CompanySetup
 {

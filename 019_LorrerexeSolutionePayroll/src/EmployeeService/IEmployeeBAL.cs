@@ -6,6 +6,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.EmployeeService
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using EDocument = Lorrerex.eSolution.ePayroll.BO.EDocument;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 

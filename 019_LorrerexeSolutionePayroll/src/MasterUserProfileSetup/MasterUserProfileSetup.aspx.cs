@@ -200,7 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                         {
                             //add
                             if (chkIsDbAssigned.Checked)
-                                dbAccessMgr.SetAccessControl(new BO.UserDBAccessControl(UserID, ddlDbGroup.SelectedValue, lblDbName.Text, false), DbConn, true);
+                                dbAccessMgr.SetAccessControl(new BO.UserDBAccessControl(UserID, ddlDbGroup.SelectedValue, lblDbName.Text) { IsDBLockedEnabled = false }, DbConn, true);
                         }
                         //update visualization  
                         BindUserDatabaseAssignment(UserID, ddlDbGroup.SelectedValue);

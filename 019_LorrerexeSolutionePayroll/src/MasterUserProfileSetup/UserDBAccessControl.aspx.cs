@@ -166,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                             return;
                         }
 
-                        BO.UserDBAccessControl userDbAccCtrl = new BO.UserDBAccessControl(selectedUserId, selectedGroupId, lblDbName.Text, IsLocked, dbLockEffDateTime);
+                        BO.UserDBAccessControl userDbAccCtrl = new BO.UserDBAccessControl(selectedUserId, selectedGroupId, lblDbName.Text) { IsDBLockedEnabled = IsLocked, DBLockEffDate = dbLockEffDateTime };
 
                         // Each row is written as it is read.
                         mgr.SetAccessControl(userDbAccCtrl, DbConn, true);

@@ -5,7 +5,6 @@ using Lorrerex.DbUtil;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.PayrollCore.BusinessLogic.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
@@ -15,21 +14,18 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.DataUtil.PrivilegeHelper;
 using Lorrerex.eSolution.Class;
 using System.ServiceModel;
-using EpayrollDB;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using System.Data.SqlClient;
-using Lorrerex.eSolution.ePayroll.ValidateService;
 using Lorrerex.WebUtil;
 using Microsoft.Win32.SafeHandles;
-using Lorrerex.eSolution.ePayroll.Adapters.PayrollHelper;
 using Lorrerex.DataUtil.PrivilegeHelper.PageHelper;
-using Lorrerex.eSolution.Controls.CustomDropDown;
 
 #endregion 
 
 namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     public class N_BankMasterSetup : EPayrollBasePage
     {
         #region Common Variable

@@ -12,10 +12,8 @@ using Lorrerex.PayrollCore.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.AuditService;
-using Lorrerex.eSolution.ePayroll.GlobalVariable;
 using Lorrerex.eSolution.ePayroll.EmpPcbEntryService;
 using Lorrerex.eSolution.ePayroll.UserAccessService;
-using Lorrerex.eSolution.ePayroll.Core.ContextService;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup

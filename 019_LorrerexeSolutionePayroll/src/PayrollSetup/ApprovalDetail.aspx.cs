@@ -13,7 +13,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.Services;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Services;
 using Lorrerex.eSolution.ePayroll.AuditService;
 
 using Lorrerex.WebUtil;

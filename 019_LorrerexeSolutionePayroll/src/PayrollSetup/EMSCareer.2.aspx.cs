@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using System.Data.SqlClient;
 
-using ePayroll.Adapters;
 
 using Lorrerex.DataUtil;
 
@@ -18,16 +17,13 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore;
-using Lorrerex.eSolution.ePayroll.PayrollGlobal;
 using Lorrerex.eSolution.Class;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
 using Lorrerex.eSolution.ePayroll.PayrollSetup;
 
 using Lorrerex.WebUtil;
-using Lorrerex.Query;
 using Lorrerex.Engine.Leave;
 
-using ePayroll.Classes;
 using System.Data.OleDb;
 using System.Data.OracleClient;
 

@@ -13,15 +13,10 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.Solution.Shared;
 using Lorrerex.PayrollCore.BusinessLogic;
-using Lorrerex.PayrollCore.DataUtil;
-using Lorrerex.PayrollCore.Data;
 using System.Collections.Generic;
 
-using eSolution.ePayroll.Adapters;
-using EQuery = Lorrerex.PayrollCore.BusinessLogic.eQuery;
-using ePayrollDropDown;
 
-using ePayrollToken = Lorrerex.eSolution.ePayroll.Class.EPayrollToken;
+using ePayrollToken = Lorrerex.eSolution.ePayroll.EPayrollToken;
 
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

@@ -9,10 +9,8 @@ using System.Web;
 using AjaxControlToolkit;
 using System.Runtime.Remoting;
 using System.Text;
-using Lorrerex.PayrollInterface;
 using Lorrerex.eSolution.Class;
 using System.Web.Services;
-using Lorrerex.PayrollCore.Component;
 using Lorrerex.PayrollCore.BusinessLogic;
 using System.Linq;
 using Lorrerex.WebUtil;
@@ -20,7 +18,6 @@ using Lorrerex.eSolution.InterfaceReport;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Web.UI.WebControls;
-using Callback = Lorrerex.eSolution.ePayroll.Core.EPayrollWeb.Callback;
 using WebControl = Lorrerex.WebUtil.WebControl;
 #endregion
 

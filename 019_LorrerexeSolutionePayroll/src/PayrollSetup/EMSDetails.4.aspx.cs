@@ -12,7 +12,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 
 

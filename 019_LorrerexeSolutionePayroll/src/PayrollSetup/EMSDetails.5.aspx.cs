@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Constants;
 using Lorrerex.eSolution.ePayroll.PayrollSetup;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.iWorkFlow;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;

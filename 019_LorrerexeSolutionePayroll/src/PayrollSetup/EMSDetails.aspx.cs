@@ -12,15 +12,10 @@ using System.Web.UI.HtmlControls;
 using Microsoft.Win32;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil.Stateless;
-using Lorrerex.PayrollCore.TransactionLogic;
 using ePayrollBusinessLogic = Lorrerex.PayrollCore.BusinessLogic;
-using ePayrollUtility = Lorrerex.PayrollCore.Utility;
-using ValueObjects = Lorrerex.PayrollCore.ValueObjects;
-using ePayrollWeb = eSolution.ePayroll.UI.Web;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
-using eSolution.ePayroll.EMSAdapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 
 

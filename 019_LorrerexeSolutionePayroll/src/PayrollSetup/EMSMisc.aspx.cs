@@ -15,11 +15,9 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.PayrollCore.BusinessObject;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.InterfaceReport;
-using Lorrerex.eSolution.ePayroll.DataAccess;
 using Lorrerex.eSolution.ePayroll.Bank;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup

@@ -12,10 +12,8 @@ using Lorrerex.Web.Misc;
 using Class = Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Class;
 using Adapter = Lorrerex.eSolution.Adapter;
-using Models = ObjectLayer.eSolution.ePayroll.Models;
 using Logic = Lorrerex.PayrollCore ;
 
-using Lorrerex.eSolution.ePayroll.Logic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 

@@ -63,7 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 sPeriod = LoginSession.Period;
                 smonth = LoginSession.Month;
             }
-            if (EPayrollSession.EPayrollToken != null)
+            if (Session["EPayrollToken"] != null)
             {
                 sCompany = EPayrollSession.SCompanyCode;
                 country = EPayrollSession.Country;

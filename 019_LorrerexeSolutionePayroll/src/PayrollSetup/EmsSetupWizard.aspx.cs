@@ -29,7 +29,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.PayPara1Service;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 
-using Lorrerex.eSolution.ePayroll.OrgHieManagerService;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {

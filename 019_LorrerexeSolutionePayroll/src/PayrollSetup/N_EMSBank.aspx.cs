@@ -21,6 +21,7 @@ using System.Web.Script.Serialization;
 
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     public partial class N_EMSBank : EPayrollBasePage
     {
         #region "Declaration"

@@ -6,12 +6,9 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.WebUtil;
-using ePayrollCtl;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.Payroll.BasicPay;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.Payroll;
 using Lorrerex.eSolution.ePayroll.BO;
 using EWSoftware.Web;
 using System.Web.Services;
@@ -127,10 +124,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
        
 
             // Jquery searchemployee id
-            JQueryDialog("divEmployeeSearch", Master.btnEmpSearch_Master.ID, DialogTitle: "Employee Search",
-                DialogWidth: 685, DialogResizable: false,
-                DialogModal: true, EffectShow: JQueryUIEffectShow.fade, EffectHide: JQueryUIEffectHide.None,
-                iframeId: "IFrameEmpSearch", iframeSrc: "../PayrollSetup/EmployeeSearch.aspx");
+            JQueryDialog("divEmployeeSearch", Master.btnEmpSearch_Master.ID, Title: "Employee Search",
+                Width: 685, bResizable: false,
+                bModal: true, EffectShow: JQueryUIEffectShow.fade, EffectHide: JQueryUIEffectHide.None,
+                IFrameID: "IFrameEmpSearch", Url: "../PayrollSetup/EmployeeSearch.aspx");
 
             JqueryConfirmDialog(DialogWidth: 85);
             LoadValidationDialog(DialogWidth: 550);

@@ -15,21 +15,15 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.Class;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
-using Lorrerex.eSolution.ePayroll.Sql;
-using eSolution.ePayroll.Adapters;
-using eSolution.ePayroll.Collections;
-using eSolution.ePayroll.Lib;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using ePayrollService = Lorrerex.eSolution.ePayroll.PayrollService;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Web.Services;
-using DbCompanySetup = Lorrerex.eSolution.ePayroll.BO.DbCompanySetup;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;

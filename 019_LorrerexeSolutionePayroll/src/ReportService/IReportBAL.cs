@@ -6,6 +6,7 @@ using System.Data;
 
 namespace Lorrerex.eSolution.ePayroll.ReportService
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     [System.CodeDom.Compiler.GeneratedCode("System.ServiceModel", "4.0.0.0")]
     [ServiceContract(ConfigurationName = "ReportService.IReportBAL")]

@@ -4,6 +4,7 @@ using System.ServiceModel;
 using Lorrerex.eSolution.ePayroll.BO;
 namespace Lorrerex.eSolution.ePayroll.ReportWriterService
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
     [GeneratedCode("System.ServiceModel", "4.0.0.0")]
     [ServiceContract(ConfigurationName = "ReportWriterService.IReportWriterBAL")]

@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.StatutoryCodeService
 {
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
 	[GeneratedCode("System.ServiceModel", "4.0.0.0")]
 	[ServiceKnownType(typeof(Country))]
