@@ -413,7 +413,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             else
             {
-                EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Data not found.", false);
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Data not found.", false);
             }
         }
         #endregion

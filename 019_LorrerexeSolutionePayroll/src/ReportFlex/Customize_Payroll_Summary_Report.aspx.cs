@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             accesstoken = GetAccessToken();
 
             query = new Query();
-            query.XQuery = this.EPayrollSession.XQuery;
+            query.XQuery = EPayrollSession.XQuery;
             query.UQuery = EMSGlobal.UserQuery();
             query.WQuery = ReportEngine.HideWage();
 
@@ -231,7 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         fr.SetValue("Months", DateTime.Now.Month.ToString());
                         fr.SetValue("Years", DateTime.Now.Year.ToString());
                         fr.SetValue("Time", DateTime.Now.ToLongTimeString());
-                        fr.SetValue("UserId", this.EPayrollSession.sUserId);
+                        fr.SetValue("UserId", EPayrollSession.sUserId);
                         // Shows "ALL" when no query selection is stored in the session.
                         fr.SetValue("QuerySelection", Session["QuerySelection"] == null ? "ALL" : Session["QuerySelection"].ToString().Trim());
                         fr.SetValue("FromEMP", ddlFromEmployee.SelectedValue);

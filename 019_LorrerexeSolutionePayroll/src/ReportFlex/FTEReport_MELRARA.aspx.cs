@@ -1,4 +1,3 @@
-using ObjectLayer.EPayroll;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,14 +16,12 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.Shared.Core;
 using System.Data.OleDb;
 using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Microsoft.SqlServer.Server;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Controller;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;

@@ -9,7 +9,6 @@ using System.Web.Security;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.Security;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared.Tokens;
 using System.Web.UI.WebControls;

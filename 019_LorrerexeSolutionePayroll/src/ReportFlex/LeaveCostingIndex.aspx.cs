@@ -11,7 +11,6 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex;
 using Lorrerex.eSolution;
-using Lorrerex.ReportFlex;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -778,7 +777,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             int _startRow = 0;
 
-            int ClosedActiveXVersion = !String.IsNullOrEmpty(Core.UtilConfig.DLLVersion("FlexCel.AspNet")) ? Convert.ToInt32(Core.UtilConfig.DLLVersion("FlexCel.AspNet")) : 0;
+            int ClosedActiveXVersion = !String.IsNullOrEmpty(Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) ? Convert.ToInt32(Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) : 0;
 
             _startRow = reportutil.ReportType == "S" ? 9 : 11;
             

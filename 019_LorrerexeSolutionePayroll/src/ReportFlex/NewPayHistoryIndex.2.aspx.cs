@@ -9,24 +9,15 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Core.Common.BO;
-using Lorrerex.eSolution.Core.Common.BAL;
-using Lorrerex.eSolution.Core.Common.BLL;
-using Lorrerex.eSolution.Core.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using ePayrollMini.ePayrollModel;
-using Lorrerex.eSolution.ePayroll.Constant;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.ReportFlex;
 using Lorrerex.eSolution.ePayroll.BLL;
-using Lorrerex.eSolution.Core.Common.API.AdminService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using Lorrerex.eSolution.Util;
-using Lorrerex.eSolution.ePayroll.TransactionService;
 using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

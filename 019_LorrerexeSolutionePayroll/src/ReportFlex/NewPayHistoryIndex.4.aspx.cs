@@ -8,29 +8,22 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Lorrerex.eSolution.ePayroll.ReportEngine;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Text;
 using Lorrerex.eSolution.ePayroll.BO;
-using AmplPayroll;
 using Lorrerex.PayrollCore;
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.BO.eSubmission;
 
 using System.Data.SqlClient;
 
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Core.eSubmission;
 
 using System.IO;
 using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.XlsAdapter;
-using Crypto = Lorrerex.eSolution.ePayroll.Core.ClientServices.Crypto;
-using Lorrerex.eSolution.ePayroll.Core.ClientServices;
 using FlexCel.Render;
-using CryptoEncryLib.Crypto;
 using Lorrerex.eSolution.Class;
 
 #endregion

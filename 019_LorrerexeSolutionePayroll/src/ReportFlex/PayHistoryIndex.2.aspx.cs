@@ -16,7 +16,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.Adapter.PayCalc;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;

@@ -5,15 +5,12 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.eSolution.ePayroll.Base;
-using Lorrerex.eSolution.ePayroll.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 using FlexCel.Core;
 using System.Web.UI.HtmlControls;
-using Resources;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

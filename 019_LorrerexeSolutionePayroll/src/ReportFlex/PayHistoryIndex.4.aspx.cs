@@ -7,10 +7,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.DALObject;
-using Lorrerex.eSolution.ePayroll.LorrerexObject;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using Lorrerex.eSolution.ePayroll.DepartmentService;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.eSolution.ePayroll.Class;
@@ -18,7 +15,6 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.PayrollCore.LocalBankRules;
 using Lorrerex.eSolution.Adapter;
 using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 

@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.ePayroll.ObjectLayer;
 using Lorrerex.Solution.Shared;
 using FlexCel.Core;
 using FlexCel.Report;

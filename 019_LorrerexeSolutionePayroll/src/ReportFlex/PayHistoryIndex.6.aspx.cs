@@ -9,8 +9,6 @@ using System.Web;
 
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.ReportFlex.FlexCeAdaptors;
-using Lorrerex.eSolution.ePayroll.Misc;
 
 using Lorrerex.WebUtil;
 

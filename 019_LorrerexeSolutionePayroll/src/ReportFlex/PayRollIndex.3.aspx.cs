@@ -6,11 +6,9 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using Lorrerex.eSolution.ePayroll.Misc;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
-using eSolution.PR.ePayrollDLL;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.Render;
@@ -18,7 +16,6 @@ using FlexCel.XlsAdapter;
 using System.Xml.Serialization;
 using Aspose.Cells;
 using System.Web.Configuration;
-using Lorrerex.Email;
 using Microsoft.Win32;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex

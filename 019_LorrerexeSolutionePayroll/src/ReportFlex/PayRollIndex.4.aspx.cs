@@ -13,11 +13,8 @@ using System.Collections.Generic;
 
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Adapter.DataSet.PayrollTableAdapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.DataSet;
-using Lorrerex.eSolution.ePayroll.DataSet.PayrollTableAdapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -27,13 +24,11 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions;
 
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.Adapters.CustomReport;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using System.Drawing.Drawing2D;
 using System.Web.Script.Serialization;
-using Microsoft.SqlServer.Management.Smo;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

@@ -11,7 +11,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.WCFService;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {

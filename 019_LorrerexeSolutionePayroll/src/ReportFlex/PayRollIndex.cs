@@ -2,9 +2,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     using Aspose.Cells;
-    using Aspose.Cells.Drawing;
 
-    using ePayrollDropDown;
     using EpayrollServiceLibrary;
     using System;
     using System.Collections.Generic;
@@ -17,16 +15,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
     using System.Web.UI.WebControls.WebParts;
     using Lorrerex.DbUtil;
     using Lorrerex.eSolution.ePayroll.Adapter;
-    using Lorrerex.eSolution.ePayroll.Bank;
     using Lorrerex.eSolution.ePayroll.BO;
     using Lorrerex.eSolution.ePayroll.Core;
-    using Lorrerex.eSolution.ePayroll.COREEngine;
     using Lorrerex.WebUtil;
-    using ReportAppSingleton;
     using Lorrerex.eSolution.ePayroll.Adapters;
     using Lorrerex.Web.Misc;
     using Lorrerex.eSolution.ePayroll.Class;
-    using Lorrerex.eSolution.BO.ePayroll;
     using System.Web.SessionState;
     using System.Data.SqlClient;
     using Newtonsoft.Json;

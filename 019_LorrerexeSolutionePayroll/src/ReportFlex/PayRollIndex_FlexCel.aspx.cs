@@ -10,8 +10,6 @@ using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.Payroll.BO;
-using Lorrerex.Common.CommonFunction;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;

@@ -13,10 +13,8 @@ using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.eSolution.ePayroll.PayrollReportService;
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.eSolution.ePayroll.UserControls;
-using Lorrerex.eSolution.Control.Global;
 using Lorrerex.WebUtil;
 
 using System;

@@ -42,7 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {        
             accesstoken = GetAccessToken();
             accesstokenDB = GetAccessTokenDB();
-            query.XQuery = this.EPayrollSession.XQuery;
+            query.XQuery = EPayrollSession.XQuery;
             query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine.UQuery();
             if (!Page.IsPostBack)
             {
@@ -358,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 searchCriterias.Add(rdoType.SelectedValue);
                 DataSet dsResult = new DataSet();
                 dsResult = employeeBAL.GetLorrevexReEmploymentDueListReport(searchCriterias,
-                                                                       GetAllQuery(LoginSession.Period, this.EPayrollSession.XQuery, EMSGlobal.UserQuery()), GetAccessToken());
+                                                                       GetAllQuery(LoginSession.Period, EPayrollSession.XQuery, EMSGlobal.UserQuery()), GetAccessToken());
                 dsResult.Tables[0].TableName = "Result";
                 GenerateFile(dsResult, ReportFormat.Excel);
             }

@@ -15,10 +15,8 @@ using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.VO;
 using System.Data;
 
-using ePayrollFlexCel.ePayroll;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;

@@ -17,7 +17,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using BaseAdapter = Lorrerex.eSolution.ePayroll.Core.BaseAdapter;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.DbUtil;

@@ -7,7 +7,6 @@ using System.Data;
 
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Helper;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using FlexCel.Core;
 using FlexCel.Report;

@@ -7,7 +7,6 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.Common;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 

@@ -16,17 +16,10 @@ using System.Data.SqlClient;
 using Ionic.Zlib;
 using Lorrerex.PayrollScript;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
-using Lorrerex.eSolution.ePayroll.LeaveService;
 using System.ServiceModel;
-using Lorrerex.eSolution.ePayroll.PayrollService;
-using Lorrerex.CrystalReport;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
-using Lorrerex.eSolution.ePayroll.ReportFlex.Resource;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using static Lorrerex.eSolution.ePayroll.SystemService.PrintingHelper;
-using Lorrerex.eSolution.ePayroll.ParameterService;
-using Lorrerex.eSolution.ePayroll.SystemService;
-using Lorrerex.eSolution.ePayroll.ESupport;
+using static Lorrerex.DataUtil.PathUtil;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 {

@@ -20,8 +20,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.StatutoryService;
 using Lorrerex.eSolution.ePayroll.ReportService;
 using Lorrerex.eSolution.ePayroll.CodeService;
-using static Lorrerex.eSolution.ePayroll.EPayrollService;
-using Lorrerex.eSolution.Controls.Form.AjaxControlToolkit;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapters;

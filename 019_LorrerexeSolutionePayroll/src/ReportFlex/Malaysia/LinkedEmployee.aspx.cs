@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.SqlServer.Server;
-using ePayrollDropDown;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using FlexCel.Core;
@@ -24,7 +23,6 @@ using FlexCel.Pdf;
 using Ionic.Zlib;
 using Ionic.Zip;
 
-using eSolution.ePayroll.Adapters;
 using ObjectLayer;
 using CrystalDecisions.Shared;
 using Lorrerex.eSolution.ePayroll.Core;

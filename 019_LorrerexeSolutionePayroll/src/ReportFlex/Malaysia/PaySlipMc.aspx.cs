@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             // View and Surpress Payslip Password
             const string strPwdUrl = "../../Utility/N_PaySlipPasswordSetting.aspx";
-            JQueryDialogAppendAutoIFrameID(btnPayslipPass.ID, "PAYSLIP PASSWORD", 700, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, strPwdUrl, false);
+            JQueryDialogAppendIFrame(btnPayslipPass.ID, "PAYSLIP PASSWORD", 700, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, strPwdUrl, false);
             strSubDir = "../../Reports/ViewEpayslip.aspx";
             JQueryDialogAppendIFrame(btnView.ID, "E-PAYSLIP LISTING", 750, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, strSubDir, false, null);
 

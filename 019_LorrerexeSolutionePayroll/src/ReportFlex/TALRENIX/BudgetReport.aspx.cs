@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Shared;
 using Lorrerex.WebUtil;

@@ -14,7 +14,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.BO;
-using ObjectLayer.Class;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;

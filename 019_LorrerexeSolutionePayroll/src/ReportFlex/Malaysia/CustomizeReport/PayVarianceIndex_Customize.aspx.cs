@@ -20,16 +20,13 @@ using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using Lorrerex.PayrollCore.Extension;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 
-using Lorrerex.eSolution.ePayroll.LeaveService;
 using Lorrerex.eSolution.Class;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
-using Lorrerex.eSolution.ePayroll.ClaimService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;

@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.WebUtil;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 using Lorrerex.eSolution.ePayroll.BO;
 
 using Lorrerex.eSolution.ePayroll.Adapter;

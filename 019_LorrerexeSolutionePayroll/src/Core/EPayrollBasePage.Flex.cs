@@ -1,0 +1,20 @@
+using System;
+
+namespace Lorrerex.eSolution.ePayroll.Core
+{
+    /// <summary>
+    /// The FlexCel report pages' members of the base page.
+    /// </summary>
+    public partial class EPayrollBasePage
+    {
+        /// <summary>
+        /// A named value the report pages hand to the report (a header text such as the company
+        /// name, the period or the user): the report's variable of that name shows it.
+        /// </summary>
+        public class VariableClass
+        {
+            public string variableName { get; set; }
+            public string variable { get; set; }
+        }
+    }
+}
