@@ -106,13 +106,19 @@ namespace Lorrerex.Tests
         [Fact]
         public void GiroXmlFileWithoutVersionOrWithAnUnknownTransactionPositionIsRefused()
         {
+            // The bank code the builder reads comes from the page's parameters, made in a session.
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Bank/Default.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
             BankExportXMLBase noVersion = GiroFile();
             noVersion.XmlVersion = " ";
-            Assert.Equal("Invalid XML Version!", Assert.Throws<Exception>(() => new BankExportEngine().GenerateBankXML(noVersion)).Message);
+            Assert.Equal("Invalid XML Version!", Assert.Throws<Exception>(() => new BankExportEngine(new StaticParams(), new EngineParams()).GenerateBankXML(noVersion)).Message);
 
             BankExportXMLBase noPosition = GiroFile();
             noPosition.TransactionStartingTagPosition = "";
-            Assert.Equal("Invalid Transaction Postion Tag!", Assert.Throws<Exception>(() => new BankExportEngine().GenerateBankXML(noPosition)).Message);
+            Assert.Equal("Invalid Transaction Postion Tag!", Assert.Throws<Exception>(() => new BankExportEngine(new StaticParams(), new EngineParams()).GenerateBankXML(noPosition)).Message);
+            HttpContext.Current = null;
         }
 
         private class BankListing : BankExportModal

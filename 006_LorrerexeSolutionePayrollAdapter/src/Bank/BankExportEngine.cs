@@ -99,7 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 {
                     Queue<string> q = new Queue<string>();
                     q = SpliteTag(t.XmlTag);
-                    UpdateOrCreateXmlNode(NewNode2, q, t.XmlValue, t.AttrName, t.AttrValue);
+                    UpdateOrCreateXmlNode(NewNode2, q, t.XmlValue, t.AttrName, t.AttrValue, _staticParams.PBankCode);
                 }
 
                 //XML Transaction
@@ -110,7 +110,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                     {
                         Queue<string> q = new Queue<string>();
                         q = SpliteTag(t.XmlTag);
-                        UpdateOrCreateXmlNode(NewNodeForEmployee, q, t.XmlValue, t.AttrName, t.AttrValue);
+                        UpdateOrCreateXmlNode(NewNodeForEmployee, q, t.XmlValue, t.AttrName, t.AttrValue, _staticParams.PBankCode);
                     }
                     Queue<string> WhereToAdd = new Queue<string>();
                     WhereToAdd = SpliteTag(Para.TransactionStartingTagPosition);
@@ -191,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             }
             return RTQueue;
         }
-        private static XElement UpdateOrCreateXmlNode(XElement ele, Queue<string> nodes, string value, string attr1Name = null, string attr1Val = null)
+        private static XElement UpdateOrCreateXmlNode(XElement ele, Queue<string> nodes, string value, string attr1Name = null, string attr1Val = null, string pbankCode = "")
         {
             int nodesCount = nodes.Count;
             for (int i = 0; i < nodesCount; i++)
@@ -199,7 +199,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 var currNode = nodes.Dequeue();
                 var newNode = GetNode(currNode);
                 var foundNode = ele.Elements(newNode.Name).FirstOrDefault();
-                if (foundNode == null)
+
+                // if field is address line cannot be blank - BNP 
+                if (foundNode != null && newNode.Name == "AdrLine" && pbankCode == "BNPXML" && string.IsNullOrEmpty(value))
+                {
+                    return ele;
+                }
+
+                // For these two bank codes every AdrLine gets a new sibling element instead of
+                // reusing the first one, so repeated address lines stay separate in order.
+                if (foundNode == null || (newNode.Name == "AdrLine" && (pbankCode == "BNPXML" || pbankCode == "UOBXML")))
                 {
                     ele.Add(newNode);
                     ele = newNode;
@@ -257,7 +266,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         {
             string result = string.Empty;
             result = FixValue;
-            if (_staticParams.PBankCode == "HSBCXML")
+            // make period follow payslip
+            if (_staticParams.PBankCode == "HSBCXML" || _staticParams.PBankCode == "HXMLBSG" || _staticParams.PBankCode == "UOBXML")
             {
                 result = result.Replace("{PERIOD}", _staticParams.CPeriod);
             }

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.SessionState;
+using System.Xml.Linq;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
+using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    // The bank export engine of 006 beyond the GIRO text file (AdapterTests): the XML payment file
+    // (BankExportEngine.processBankExportXML) from the bank's template.
+    public class BankExportTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(DbConnect db, params string[] sql)
+        {
+            foreach (string s in sql)
+                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+        }
+
+        [Fact]
+        public void XmlFileHasTheHeaderTagsAndOneTransactionPerPaidAccountUnderItsPosition()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO IN ('XML1', 'XML2')", "DELETE FROM EMP_BNK WHERE EMP_NO IN ('XML1', 'XML2')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('XML1', 'XML2')", "DELETE FROM COMPANIES WHERE CompanyCode = 'XMLCO'",
+                "DELETE FROM OUTDSK_D WHERE CODE = 'UOBXML'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('XMLCO', 'Xml Test Pte Ltd')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, PAY_GROUP, COMPANYCODE) VALUES ('XML1', 'Tan Ah Kow', 'S1234567D', 'PG', 'XMLCO'), ('XML2', 'Lim Mei', 'S7654321A', 'PG', 'XMLCO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('XML1', '7171', '081', '1111111111', 100), ('XML2', '7339', '501', '2222222222', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('XML1', '202403', 'M', '7171', '1111111111', 1200, 1200), " +
+                "('XML2', '202403', 'M', '7339', '2222222222', 750.25, 750.25)",
+                "INSERT INTO OUTDSK_D (CODE, FIELDTYPE, FORMULA_CODE, [VALUE], NUMFORMAT, [DESC]) VALUES " +
+                "('UOBXML', 'X0', NULL, '1.0|UTF-8', NULL, NULL), ('UOBXML', 'X1', NULL, 'urn:test', NULL, NULL), ('UOBXML', 'X2', NULL, 'CstmrCdtTrfInitn', NULL, NULL), " +
+                "('UOBXML', 'X3', NULL, 'CdtTrfTxInf', NULL, NULL), ('UOBXML', 'X4', NULL, '<PmtInf>', NULL, NULL), ('UOBXML', 'X5', NULL, '<PmtId><EndToEndId>', NULL, NULL), " +
+                "('UOBXML', 'H01', 'CONAME', NULL, NULL, '<GrpHdr><InitgPty><Nm>'), ('UOBXML', 'H02', NULL, 'SAL{PERIOD}', NULL, '<PmtInf><PmtInfId>'), " +
+                "('UOBXML', 'D01', 'EMPCODE', NULL, NULL, '<PmtId><EndToEndId>'), ('UOBXML', 'D02', 'NETT', NULL, '0.00', '<Amt><InstdAmt>'), ('UOBXML', 'D03', 'EMPNAME', NULL, NULL, '<Cdtr><Nm>')");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Bank/Default.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            try
+            {
+                var sp = new StaticParams { CSelectCompany = "XMLCO", CPeriod = "202403", PBankCode = "UOBXML", Cycle = 0 };
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                MemoryStream file = new BankExportEngine().processBankExportXML(sp, conn);
+                Assert.NotNull(file);
+                XDocument doc = XDocument.Parse(Encoding.ASCII.GetString(file.ToArray()));
+                XNamespace ns = "urn:test";
+
+                XElement root2 = doc.Root.Element(ns + "CstmrCdtTrfInitn");
+                Assert.Equal("XML TEST PTE LTD", root2.Element(ns + "GrpHdr").Element(ns + "InitgPty").Element(ns + "Nm").Value.ToUpper());
+                XElement pmtInf = root2.Element(ns + "PmtInf");
+                // The period placeholder is filled for this bank.
+                Assert.Equal("SAL202403", pmtInf.Element(ns + "PmtInfId").Value);
+                var trx = pmtInf.Elements(ns + "CdtTrfTxInf").Select(t => t.Element(ns + "PmtId").Element(ns + "EndToEndId").Value + " " +
+                    t.Element(ns + "Amt").Element(ns + "InstdAmt").Value + " " + t.Element(ns + "Cdtr").Element(ns + "Nm").Value).ToArray();
+                Assert.Equal(new[] { "XML1 1200.00 Tan Ah Kow", "XML2 750.25 Lim Mei" }, trx);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+    }
+}
