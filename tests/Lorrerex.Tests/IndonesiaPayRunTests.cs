@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Lorrerex.PayrollCore.Core;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The Indonesian engine (024 INDO_MAIN) against the SQL Server stand-in, as the process page
+    /// (019 Payroll/process) runs it. The engine works on its own connection, so the rows it reads
+    /// are committed first and removed again afterwards.
+    /// </summary>
+    public class IndonesiaPayRunTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+        private readonly string key = "I" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        private DataTable Run(string sql, string period, bool query = false)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
+            var param = new Dictionary<string, object> { { "@E", key }, { "@P", period } };
+            DataTable table = new DataTable();
+            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
+            finally { db.CloseConnection(); }
+            return table;
+        }
+
+        // The engine reads its settings from the process's appSettings, which Mono's
+        // ConfigurationManager no longer gives once another test has made an HttpContext: the run
+        // has a domain of its own (as in PayrollEngineTests).
+        private static bool ProcessInOwnDomain(string period, string empNo, out string errors)
+        {
+            AppDomain domain = AppDomain.CreateDomain("indopayrun", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("period", period);
+                domain.SetData("empNo", empNo);
+                domain.DoCallBack(RunEngine);
+                errors = (string)domain.GetData("errors");
+                return (bool)domain.GetData("processed");
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        // The process page's calls (process.6): the engine on its own connection with the page's
+        // run settings, then Process for the employee's row of the page's list.
+        private static void RunEngine()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            var oIndo = new INDO_MAIN((string)domain.GetData("period"), "E", "DEMO", "epayroll", "ePayroll#2026", "127.0.0.1,1433");
+            oIndo.COUNTRY = "INDONESIA";
+            oIndo.ISENCRYPT = "F";
+            oIndo.LOGIN_USER = "TEST";
+            oIndo.CTYPE = "";
+            oIndo.RECALC = false;
+            oIndo.TRIAL_RUN = false;
+            oIndo.BATCH_GROUP = "";
+            oIndo.PROCESSTYPE = "0";
+            oIndo.IsTimesSolution = "0";
+            oIndo.RELOADBASIC = true;
+            oIndo.IsSkipTransactionInProcess = false;
+            oIndo.PAYTRXGENERATEDB4 = false;
+            var db = new DbConnect();
+            db.OpenConnection(Token);
+            db.ParamSyntax = "@";
+            DataTable employees = new DataTable();
+            db.FillTable("SELECT EMPLOYEE.EMP_NO, 0 AS GENERATEDB4, EMPLOYEE.EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @E", false, ref employees,
+                new Dictionary<string, object> { { "@E", domain.GetData("empNo") } });
+            db.CloseConnection();
+            // The page reads the run's failures from ERRORCOUNT and ErrMsg after its loop.
+            bool processed = employees.Rows.Count == 1 && oIndo.Process(employees.Rows[0]) && oIndo.ERRORCOUNT == 0;
+            oIndo.CONNECTIONS.Close();
+            domain.SetData("processed", processed);
+            domain.SetData("errors", db.ErrMsg + " " + string.Join(" | ", oIndo.ErrMsg));
+        }
+
+        /// <summary>
+        /// An Indonesian end-of-month run for one employee writes the month's basic pay and the
+        /// BPJS health (JKN) shares: the employee's and the employer's percentages of the salary.
+        /// </summary>
+        [Fact]
+        public void IndonesianPayRunWritesBasicPayAndBpjsHealth()
+        {
+            const string period = "202603";
+            const double salary = 8000000;
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, TAX_STATUS, DEPENDENT_CHILD, JKN_EE, JKN_ER)
+ VALUES (@E, 'INDO PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', '', 'ID01', '', 5, 2080, 'TK', 0, '1', '4');
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, 8000000);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', @E, '7171', '001', '0011234567', 100, 0, 'T');
+ INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", period);
+            try
+            {
+                string errors;
+                Assert.True(ProcessInOwnDomain(period, key, out errors), errors);
+
+                DataTable wages = Run("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'", period, true);
+                Func<string, string, double> amount = (code, column) => Convert.ToDouble(wages.Select("PAYCODE = '" + code + "'").Single()[column]);
+                Assert.Equal(salary, amount("BASIC", "AMT_EE"));
+                Assert.Equal(-salary * 1 / 100, amount("JKN", "AMT_EE"));
+                Assert.Equal(salary * 4 / 100, amount("JKN", "AMT_ER"));
+            }
+            finally
+            {
+                Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+ DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", period);
+            }
+        }
+    }
+}
