@@ -7,7 +7,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 
 
-using Lorrerex.eSolution.ePayroll.GLBO;
 namespace Lorrerex.eSolution.ePayroll.GL
 {
     public partial class N_GLIndex : EPayrollBasePage

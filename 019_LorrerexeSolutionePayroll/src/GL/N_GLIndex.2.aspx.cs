@@ -13,13 +13,11 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.AddOn;
 using Lorrerex.eSolution.ePayroll.GLOutputTextService;
 using Lorrerex.eSolution.ePayroll.GLOutputExcelService;
-using Lorrerex.eSolution.ePayroll.BALL;
 using Lorrerex.eSolution.ePayroll.BO;
 using FlexCel.Core;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.BALLFactory;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 
@@ -53,7 +51,6 @@ namespace Lorrerex.eSolution.ePayroll.GL
         protected TextBox txtCustomTxt2;
         protected TextBox txtCustomTxt3;
 
-        Period period;
         ReportFooterMsgAdapter FooterMsg = new ReportFooterMsgAdapter();
 
         int Month;

@@ -21,11 +21,9 @@ using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.Enums;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.CompanyService;
-using Lorrerex.eSolution.ePayroll.GLLogicService;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.GLOutputTextService;
 using Lorrerex.eSolution.ePayroll.GLOutputExcelService;
-using Lorrerex.eSolution.ePayroll.AccessService;
 using System.Data.OleDb;
 using ICSharpCode.SharpZipLib;
 using FlexCel.Pdf;
@@ -35,7 +33,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.Xml.Schema;
-using Lorrerex.eSolution.ePayroll.TAS;
 #endregion
 namespace Lorrerex.eSolution.ePayroll.GL
 {

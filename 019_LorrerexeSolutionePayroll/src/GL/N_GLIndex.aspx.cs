@@ -12,14 +12,12 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.Web.Misc;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Class;
-using OESLib.CommonClass;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.AddOn;
 using Lorrerex.eSolution.ePayroll.Enums;
 using Lorrerex.PayrollScript;
-using Lorrerex.eSolution.ePayroll.ExportFTP;
 using System.IO;
 using Lorrerex.eSolution.ePayroll.UserControls;
 using Lorrerex.WebUtil;
@@ -182,7 +180,6 @@ namespace Lorrerex.eSolution.ePayroll.GL
             }
         }
 
-        protected Dictionary<string, string> Message { get; set; }
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
