@@ -6,7 +6,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class CompanynameAdapter
+    public partial class CompanynameAdapter
     {
         /// <summary>
         /// Set only when a query fails and never cleared on success, so it can still hold an

@@ -21,10 +21,7 @@ using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.DataAccess;
 
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.BusinessObject;
-using Lorrerex.PayrollCore.Query;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Controls;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;

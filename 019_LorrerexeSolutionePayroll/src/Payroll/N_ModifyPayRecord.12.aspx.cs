@@ -5,11 +5,9 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Xml.Xsl;
-using DrpDownList;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Payroll;
 #endregion

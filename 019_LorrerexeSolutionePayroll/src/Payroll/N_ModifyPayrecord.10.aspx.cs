@@ -14,7 +14,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.WebUtil;
-using Iso;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Payroll;
@@ -24,10 +23,7 @@ using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.Solution.Shared.LanguageResource;
 using System.Web.Services;
-using Lorrerex.eSolution.ePayroll.Core.Generic;
-using Lorrerex.PayrollScript.EmployeeValuesGetter;
 using Lorrerex.PayrollScript.Core;
-using Lorrerex.PayrollCore.Functions;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

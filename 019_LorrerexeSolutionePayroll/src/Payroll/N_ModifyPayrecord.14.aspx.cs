@@ -1,4 +1,3 @@
-using Microsoft.SqlServer.Management.Smo;
 using System;
 using System.Web;
 using System.Data;

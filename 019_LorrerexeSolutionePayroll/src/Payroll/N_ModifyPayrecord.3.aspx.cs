@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Gateway;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.Web.Misc;

@@ -18,7 +18,6 @@ using Lorrerex.PayrollCore;
 using System.Collections.Generic;
 using System.Web.Services.Description;
 using System.Globalization;
-using Lorrerex.eSolution.ePayroll.MY;
 using Lorrerex.PayrollScript;
 using Lorrerex.Misc;
 

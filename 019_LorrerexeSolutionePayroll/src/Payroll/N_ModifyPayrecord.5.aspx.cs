@@ -9,12 +9,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Collections.Generic;
 using System.ServiceModel;
-using L = UtilDal;
-using Lorrerex.eSolution.Adapters;
 using Lorrerex.eSolution.Controls;
 // additional 2013-08-21 STARTS HERE
-using Microsoft.SqlServer.Management.Smo;
-using Microsoft.SqlServer.Management.Common;
 using System.Security.Principal;
 
 // additional 2013-08-21 ENDS HERE

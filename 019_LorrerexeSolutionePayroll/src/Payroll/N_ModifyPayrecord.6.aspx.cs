@@ -8,9 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Collections.Generic;
 
-using Lorrerex.eSolution.ePayroll.BLL.ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
-using DataObjectLayer;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

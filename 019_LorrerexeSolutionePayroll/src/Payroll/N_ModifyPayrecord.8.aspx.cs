@@ -5,11 +5,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using EO.Web;
 
-using Lorrerex.Base;
-using Lorrerex.Base.Miscellaneous;
 using Lorrerex.WebUtil;
 
-using DBIOConn;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.BO;

@@ -10,8 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 
-using Lorrerex.eSolution.ePayroll.Component;
-using Lorrerex.eSolution.ePayroll.Component.PayrollTableAdapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Shared;
 using Payroll;

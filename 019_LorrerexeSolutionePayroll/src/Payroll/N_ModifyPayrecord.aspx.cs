@@ -7,10 +7,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.CustomControl;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.eSolution.ePayroll.BO.Login;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

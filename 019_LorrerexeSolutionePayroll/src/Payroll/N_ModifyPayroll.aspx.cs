@@ -12,9 +12,7 @@ using System.Web.SessionState;
 using CustomDropDown;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.EPayrollService;
 using Lorrerex.eSolution.ePayroll.SingaporePayEngineService;
-using Lorrerex.eSolution.Helpers;
 #endregion
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -16,28 +16,19 @@ using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Core;
-using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.eSolution.Class.DAL;
-using Lorrerex.eSolution.Adapter.DAL;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using Lorrerex.eSolution.Class;
-using Microsoft.SqlServer.Management.Smo;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.SingaporePayEngineService;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.Bank.Bank.Bank.SCB;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.PayrollScript.Model;
-using static AScriptRunner.ScriptRunner;
 using EO.Web;
-using Lorrerex.CustomUtil;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.ReportEngine;
-using Lorrerex.eSolution.ePayroll.Engine.Lib;
 
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
@@ -102,7 +93,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         }
                 }
             }
-            base.JqueryConfirmDialog((int)ConfirmMessages.Transfer);
+            base.JqueryConfirmDialog();
         }
 
         private void BindApiStatus()

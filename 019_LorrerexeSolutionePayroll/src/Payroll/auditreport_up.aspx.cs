@@ -7,7 +7,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using DbConn = Lorrerex.PayrollCore.Connection.myDBConnect;
-using eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;

@@ -441,9 +441,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             sEMPCODE = (string)Session["EMPCODE"];
 
-            if (Lorrerex.eSolution.EPayrollSession.sIsResUser == "Y")
+            if (Lorrerex.eSolution.ePayroll.EPayrollSession.sIsResUser == "Y")
             {
-                if (Lorrerex.eSolution.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim())
+                if (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim())
                 {
                     MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;

@@ -10,7 +10,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using Lorrerex.PayrollCore.Connection;
     using Lorrerex.PayrollCore.Core;
     using System.Data;
-    using ePayrollDropDown;
     using System.Globalization;
     using Lorrerex.PayrollCore.Lib;
     using Lorrerex.Solution.Shared;

@@ -9,14 +9,11 @@ using System.Web.UI.WebControls.WebParts;
 using System.Globalization;
 using AjaxControlToolkit;
 
-using Lorrerex.PayrollCore.DBase ;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.Connection ;
 using Lorrerex.PayrollCore.Lib ;
 using Lorrerex.PayrollCore.Core ;
 using Lorrerex.PayrollCore.DataAccess ;
-using Lorrerex.PayrollCore.BusinessLogic.Salary.Interface;
-using Lorrerex.PayrollCore.Lib.Salary;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;

@@ -1,6 +1,5 @@
 #region Using directives
 
-using ePayrollDropDown;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -11,7 +10,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Utility;
-using Lorrerex.eSolution.WebUtil;
 using Lorrerex.Solution.Shared;
 
 #endregion Using directives

@@ -12,12 +12,10 @@ using System.Security.Cryptography;
 using System.Globalization;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Core;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Adapter.Central;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

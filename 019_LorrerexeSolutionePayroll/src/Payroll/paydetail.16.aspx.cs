@@ -9,21 +9,14 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.OnlinePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.DataAccess;
-using Lorrerex.eSolution.ePayroll.BusinessLogic;
 
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Class;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
 
-using Lorrerex.Common.DataManager;
 
-using Lorrerex.eSolution.ePayroll.Exporter;
-using Lorrerex.eSolution.ePayroll.eLeave;
 
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;

@@ -22,9 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using System.Diagnostics;
     using System.Security.Principal;
     using System.Transactions;
-    using Lorrerex.Payroll;
     using System.Data.SqlClient;
-    using Lorrerex.eSolution.ePayroll.Core.Presentation;
 
     public partial class paydetail : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {

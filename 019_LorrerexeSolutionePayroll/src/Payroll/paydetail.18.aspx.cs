@@ -21,7 +21,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollScript.Core;
 using Lorrerex.Web.Misc;
 using Lorrerex.WebUtil;
-using Lorrerex.PayrollScript.BusinessLogic;
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     public partial class paydetail : EPayrollBasePage

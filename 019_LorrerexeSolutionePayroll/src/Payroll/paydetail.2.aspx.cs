@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using eSolution.ePayroll.Adapters;
 using AjaxControlToolkit;
 using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll.BO;

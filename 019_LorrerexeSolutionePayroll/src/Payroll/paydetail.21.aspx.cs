@@ -11,14 +11,12 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore.DataAccess;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution;
 using System.Globalization;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.DbUtil;
 using System.Text;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.AppLib;
 
 using Lorrerex.WebUtil;
 using System.Net.Mail;
@@ -31,12 +29,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.AuditService;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Bank;
-using Lorrerex.eSolution.ePayroll.InterfaceLib;
-using Lorrerex.eSolution.ePayroll.PayrollEngine;
-using Lorrerex.eSolution.Controls.ePayrollUserControls;
 using Lorrerex.eSolution.ePayroll.SingaporePayEngineService;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.eSolution.ePayroll.MalaysiaPayEngineService;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -16,9 +16,7 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Windows.Forms;
-using Lorrerex.eSolution.ePayroll.Admin;
 using System.Data.OleDb;
-using Lorrerex.PayrollCore.DataTypes;
 using Lorrerex.PayrollCore.Lib;
 using Infragistics.WebUI.UltraWebChart;
 

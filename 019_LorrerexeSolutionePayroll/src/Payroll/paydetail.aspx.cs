@@ -11,22 +11,17 @@ using System.Web.UI.WebControls.WebParts;
 // Business Logic Layer Classes
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;
-using Lorrerex.PayrollCore.CPF;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Util;
 
 //Extension Business Logic Layer Classes
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.RBO;
 
 //Class Layer
 using Lorrerex.eSolution.Class.Misc;
 
 //script engine
-using Lorrerex.PayrollCore.PayrollScript;
 
 //Tab Strip
-using TabStrip;
 
 //class_recalculate
 using Lorrerex.Engine.Leave;

@@ -8,22 +8,12 @@ using FlexCel.Report;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Lorrerex.PayrollCore.BusinessLogic;
-using Lorrerex.PayrollCore.BusinessEntity;
-using Lorrerex.PayrollCore.BusinessFacade;
-using Lorrerex.PayrollCore.ADODB;
-using Lorrerex.PayrollCore.FileHelper;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.ImportExcel;
-using Lorrerex.PayrollCore.Util;
-using ePayroll.util;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.Log;
-using Lorrerex.i18n;
-using Lorrerex.PayrollCore.Constants;
 using Lorrerex.eSolution.ePayroll.Core;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -13,7 +13,6 @@ using Lorrerex.PayrollCore.Connection;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.Engine.Lib;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

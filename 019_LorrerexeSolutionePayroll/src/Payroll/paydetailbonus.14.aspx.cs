@@ -7,21 +7,15 @@ using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil.Web.UI.WebControls;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.Common;
 
 using Lorrerex.Solution.Shared;
-using Lorrerex.PayrollCore.DataAccess.Exceptions;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.DbUtil;
-using Framework.Config;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
-using Lorrerex.PayrollCore.DataAccess.Collections;
 using Lorrerex.PayrollCore;
 using FlexCel.Core;
 using FlexCel;
-using Securit;
-using Lorrerex.eSolution.ePayroll.Web;
 using Lorrerex.eSolution.ePayroll.Adapter;
 
 

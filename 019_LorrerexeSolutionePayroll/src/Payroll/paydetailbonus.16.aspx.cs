@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Web.UI.WebControls;
 using System.Web.Security;
-using Lorrerex.eSolution.BusinessCore;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Payroll.Allowance;
 using Lorrerex.eSolution.ePayroll.Payroll;
 using Lorrerex.PayrollCore.Core;
 using System.Web.UI;
@@ -26,7 +25,6 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.Web.UI;
 
 using System.Configuration;
-using ePayroll.Payroll.Allowance;
 
 using Lorrerex.PayrollCore;
 using Lorrerex.eSolution.ePayroll.Adapter;
@@ -43,20 +41,15 @@ using Lorrerex.PayrollCore.Lib;
 using System.Collections.Generic;
 
 using Lorrerex.eSolution.Controls;
-using FlexCel.UI;
 
 using System.Net.Mail;
-using Lorrerex.Payroll.ePayroll.Common;
 
 using System.Data.OracleClient;
 
-using DbUtil;
 
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.Infrastructure;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Reports;
 
 
 

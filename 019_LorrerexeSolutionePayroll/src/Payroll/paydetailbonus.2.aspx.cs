@@ -8,7 +8,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.BusinessLogic;
-using Lorrerex.PayrollCore.BusinessLogic.ReportGen;
 using Lorrerex.WebUtil;
 using Infragistics.WebUI.WebDataInput;
 using Infragistics.WebUI.WebSchedule;
@@ -20,16 +19,11 @@ using CrystalDecisions.CrystalReports;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.ReportSource;
 
-using CheckBoxListControl;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.ePayroll.DataAccess;
-using Lorrerex.eSolution.ePayroll.Core.ePayroll;
-using Lorrerex.PayrollCore.BusinessLogic.Payroll;
 using System.Drawing;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using ePayrollDropDown;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -12,16 +12,10 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Net.NetworkInformation;
-using Lorrerex.eSolution.ePayroll.ObjectLayer;
-using Lorrerex.eSolution.ePayroll.BusinessRule.PayrollRun;
-using Lorrerex.eSolution.ePayroll.BusinessRule.EmployeeMasterFile;
-using Lorrerex.eSolution.ePayroll.ObjectLayer.Payroll.OveridePayment;
 using System.Web.Services;
-using Lorrerex.eSolution.ePayroll.ObjectLayer.Payroll;
 using Lorrerex.PayrollScript;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
-using Lorrerex.eSolution.ePayroll.ObjectLayer.Payroll.Reporting;
 using System.Dynamic;
 
 

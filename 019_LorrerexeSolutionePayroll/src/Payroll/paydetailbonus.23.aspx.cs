@@ -11,16 +11,12 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Bank;
 
-using Lorrerex.PayrollCore.Class;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.PayrollCore.DataElements;
-using Lorrerex.PayrollCore.StagingEntity;
 using System.Web;
 using System.Web.UI;
 using System.Collections.Generic;
 
-using Lorrerex.eSolution.ePayroll.WageCompute;
 using DAO = Lorrerex.eSolution.ePayroll.BO;
 using System.Web.Services.Description;
 

@@ -18,11 +18,8 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using Infragistics.WebUI.UltraWebGrid; 
-using CheckBoxListExCtrl; 
 using Lorrerex.eSolution.Adapter; 
 using Lorrerex.DbUtil;
-using ePayrollDropDown;
-using SmartDateInput;
 using Lorrerex.PayrollCore.BusinessLogic;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -17,9 +17,6 @@ using Infragistics.WebUI.Shared;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.DbUtil;
-using AmplPayroll;
-using Lorrerex.eSolution.ePayroll.Core.Leave;
-using Lorrerex.PayrollCore.Dataset;
 using EO.Web;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

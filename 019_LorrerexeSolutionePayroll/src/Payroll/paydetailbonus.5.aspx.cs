@@ -5,7 +5,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Infragistics.WebUI.UltraWebChart;
 using System.Data;
-using ePayrollDropDown;
 using Lorrerex.DbUtil;
 using Lorrerex.Web.Misc;
 using Lorrerex.PayrollCore;

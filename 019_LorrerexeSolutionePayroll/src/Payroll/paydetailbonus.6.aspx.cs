@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using AjaxControlToolkit;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore;
-using Lorrerex.PayrollCore.Script;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Shared;
 using Lorrerex.eSolution.Class;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;

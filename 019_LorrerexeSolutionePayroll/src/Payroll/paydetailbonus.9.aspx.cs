@@ -13,7 +13,6 @@ using Lorrerex.eSolution.Class;
 using ObjectLayer;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.Util;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.ePayroll.Class.EsRun;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;

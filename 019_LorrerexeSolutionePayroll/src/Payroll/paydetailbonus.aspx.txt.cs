@@ -19,8 +19,6 @@ using Lorrerex.Solution.WebCtrl.BaseControl;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
 
-using Lorrerex.PayrollCore.BusinessLogic.VO;
-using Lorrerex.PayrollCore.BusinessLogic.Common;
 using Lorrerex.PayrollCore.BusinessLogic;
 
 using Lorrerex.eSolution.ePayroll.Core;
@@ -28,7 +26,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using _CONSTANTS = Lorrerex.PayrollScript.DataAccess._CONSTANTS;
 
 using Lorrerex.PayrollCore.Core;
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -1,4 +1,3 @@
-using Amplifier.Payroll.Data;
 using Aspose.Cells;
 using System;
 using System.Linq;
@@ -12,13 +11,9 @@ using System.Globalization;
 using Lorrerex.WebUtil;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollCore.Connection;
-using Lorrerex.PayrollCore.Common;
-using eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Common;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.Classes;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

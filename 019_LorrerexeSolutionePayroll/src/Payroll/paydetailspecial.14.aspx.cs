@@ -14,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollScript.Core;
 
-using eInterface.Payroll;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -13,13 +13,10 @@ using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Shared.Base;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.SystemSupervisor;
 
-using Lorrerex.eSolution.Base;
 using Lorrerex.eSolution.ePayroll.Core;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.ScriptExecute;
 using System.Collections.Generic;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.Core;
@@ -28,7 +25,6 @@ using Lorrerex.PayrollCore.DataAccess;
 
 using System.Globalization;
 using System.Linq;
-using Lorrerex.PayrollScript.Calculation;
 
 
 using System.IO.Compression;

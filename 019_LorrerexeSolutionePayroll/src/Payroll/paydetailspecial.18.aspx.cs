@@ -8,14 +8,11 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.Payroll.Lib;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Web;
 using Lorrerex.PayrollScript;
 using Lorrerex.Web.Misc;
 using EO.Web;
-using Lorrerex.eSolution.ePayroll.Adapters.Admin_Security;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {

@@ -9,22 +9,16 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.DataAccess;
-using Lorrerex.eSolution.ePayroll.Control.PayrollControl;
-using Lorrerex.PayrollCore.Framework;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Text;
-using Lorrerex.AdapterGeneral;
 using System.Linq;
-using Lorrerex.eSolution.ePayroll.TimeScriptEngine;
-using Lorrerex.AdapterInterface;
 using Lorrerex.eSolution.Class;
 using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Pdf;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.TimeScript.Payroll;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll 
 {

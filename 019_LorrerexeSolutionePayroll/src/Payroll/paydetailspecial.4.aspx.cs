@@ -14,7 +14,6 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using System.Web.SessionState;
 using Lorrerex.PayrollCore.Lib;
 using System.Net.Mail;
-using eSolution.ePayroll.Adapters;
 using Infragistics.WebUI.WebDataInput;
 using System.Web.UI.HtmlControls;
 

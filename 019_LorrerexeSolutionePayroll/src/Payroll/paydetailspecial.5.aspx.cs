@@ -15,7 +15,6 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Payroll;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.Services;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -12,13 +12,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using System.Web.UI.HtmlControls;
     using Lorrerex.PayrollCore.DataAccess;
     using Lorrerex.DbUtil;
-    using Lorrerex.PayrollFramework;
     using Lorrerex.PayrollCore.Connection;
     using Lorrerex.PayrollCore.Lib;
-    using EPayroll.Lib;
     using System.Globalization;
     using System.Data.SqlClient;
-    using Lorrerex.Payroll;
     using Lorrerex.eSolution.Class;
     using System.Data.OracleClient;
     using Lorrerex.eSolution.ePayroll.Adapter;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Xml.Xsl;
 using System.Web.Script.Serialization;
 
-using Lorrerex.Payroll.Web;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 using System.Web.Configuration;

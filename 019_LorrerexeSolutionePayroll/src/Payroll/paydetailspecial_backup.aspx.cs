@@ -23,7 +23,6 @@ using Lorrerex.eSolution.Class;
 using System.Text;
 using Lorrerex.PayrollCore.Connection;
 using Lorrerex.PayrollCore.DataAccess;
-using ePayroll;
 
 
 namespace Lorrerex.eSolution.ePayroll.Payroll

@@ -27,7 +27,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     using Lorrerex.PayrollCore.DataAccess;
     using Lorrerex.PayrollCore.BusinessLogic;
     using Lorrerex.PayrollCore.Core;
-    using Lorrerex.PayrollCore.DataObject;
     using Lorrerex.PayrollCore.Connection;
     using Lib = Lorrerex.PayrollCore.Lib;
     using System.Threading;

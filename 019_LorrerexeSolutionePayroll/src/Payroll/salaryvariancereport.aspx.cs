@@ -26,8 +26,6 @@ using System.Linq;
 using System.IO;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.eSolution.ePayroll.PayrollProcess;
-using static Lorrerex.eSolution.ePayroll.Core.ValidationBase;
 
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
