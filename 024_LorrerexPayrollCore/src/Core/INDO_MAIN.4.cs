@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -417,10 +417,11 @@ namespace Lorrerex.PayrollCore.Core
                             else
                                 DoPayrollNoCPF();
 
-                            // In recalculation mode the computed pay is always rolled back. Only
-                            // the in-memory figures reach Store, and the database is left as it
-                            // was.
-                            if (_RECALC == false)
+                            // In recalculation mode the computed pay is rolled back, unless the
+                            // new modify page asked for it (it saves its recalculation). Otherwise
+                            // only the in-memory figures reach Store, and the database is left as
+                            // it was.
+                            if (_RECALC == false || NEW_MODIFY_PAGE)
                                 Commit();
                             else
                                 Rollback();

@@ -1619,5 +1619,30 @@ namespace Lorrerex.PayrollCore.Core
 
         private int _ENCASH_ID = 0;
 
+        public DataTable BONUSTRX
+        {
+            get { return _BONUSTRX; }
+            set { _BONUSTRX = value; }
+        }
+
+        public int NCUSTOM
+        {
+            get { return _NCUSTOM; }
+            set { _NCUSTOM = value; }
+        }
+
+        public string SNPVP
+        {
+            get { return _SNPVP; }
+            set { _SNPVP = value; }
+        }
+
+        public bool NEW_MODIFY_PAGE
+        {
+            get { return _NEW_MODIFY_PAGE; }
+            set { _NEW_MODIFY_PAGE = value; }
+        }
+
+        private bool _NEW_MODIFY_PAGE = false;
     }
 }

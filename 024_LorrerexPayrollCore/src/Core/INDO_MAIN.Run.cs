@@ -185,6 +185,8 @@ namespace Lorrerex.PayrollCore.Core
             Cpf.RECALC = _RECALC;
             Cpf.ISENCRYPT = ISENCRYPT;
             Cpf.IS_CHG_FUND = _IS_CHG_FUND;
+            Cpf.SET_FUNDS = _SET_FUNDS;
+            Cpf.IsRecalcuateInco = IsRecalcuateInco;
             Cpf.TaxRefund = TaxRefund;
             Cpf.IncoByMonthly = IncoByMonthly;
             Cpf.RetiredAgeDate = RetiredAgeDate;

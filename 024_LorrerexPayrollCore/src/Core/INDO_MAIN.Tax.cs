@@ -48,5 +48,9 @@ namespace Lorrerex.PayrollCore.Core
         /// 0 rounds down to the thousand.
         /// </summary>
         public int TaxableIncomeRoundingOff = 0;
+        /// <summary>
+        /// Set by the modify pages on a fund change when the income tax is to be worked out again.
+        /// </summary>
+        public bool IsRecalcuateInco = false;
     }
 }
