@@ -10,6 +10,7 @@ using AjaxControlToolkit;
 using System.Runtime.Remoting;
 using System.Text;
 using Lorrerex.eSolution.Class;
+using Lorrerex.DbUtil;
 using System.Web.Services;
 using Lorrerex.PayrollCore.BusinessLogic;
 using System.Linq;
@@ -54,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empddlDatabinding();
                     return;
                 }
-                if (ePayroll.ePayrollToken.IsUserLogin == "1")
+                if (EPayrollSession.IsUserLogin == "1")
                 {
                     empddlDatabinding();
                     return;

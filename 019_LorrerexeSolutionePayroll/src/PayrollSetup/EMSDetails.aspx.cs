@@ -795,7 +795,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// </summary>
         protected void AutoPromtReport()
         {
-            ePayroll.Class.AutoPromptProfileItem item = new AutoPromptProfileItem();
+            Lorrerex.eSolution.ePayroll.Class.AutoPromptProfileItem item = new AutoPromptProfileItem();
             item.UserId = ((EPayrollToken)this.Session["EPayrollToken"]).SUserId;
             // The period is read from the login token in the session, so a session without it
             // fails here.
