@@ -8,11 +8,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Configuration;
-using EPayrollService = Lorrerex.eSolution.ePayroll.PayrollService;
 
 using EO.Web;
 using FlexCel.XlsAdapter;
-using Lorrerex.PayrollScript.Connection;
+using Lorrerex.PayrollCore.Connection;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -30,8 +29,6 @@ using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.DataUtil;
 using System.Data.SqlClient;
-using Omegacall.BaseClass;
-using Lorrerex.eSolution.ePayroll.WebserviceCommonData;
 
 namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 {
@@ -255,7 +252,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                     { "UserID", EPayrollSession.sUserId },
                     { "ErrorCount", dtErrorLog.Rows.Count.ToString() },
                 };
-                Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.BindReportParameterToFlexCel(report, reportParameters);
+                Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.BindReportParameterToFlexCel(report, reportParameters);
 
                 //Add Tables
                 report.AddTable("dtErrorLog", dtErrorLog);

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
-using ePayrollDropDown;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore;
 using Lorrerex.PayrollCore.DataAccess;
@@ -18,7 +17,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Linq;
 
