@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -22,6 +23,72 @@ namespace Lorrerex.Tests
         {
             foreach (string s in sql)
                 Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+        }
+
+        private static void InSession(Action action)
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Bank/Default.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            try { action(); }
+            finally { HttpContext.Current = null; }
+        }
+
+        private static string[] TextFile(StaticParams sp, out string error)
+        {
+            DbConnect conn = new DbConnect();
+            Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+            MemoryStream file = new BankExportEngine().processBankExport(sp, ref conn);
+            error = conn.ErrMsg;
+            return file == null ? null : Encoding.UTF8.GetString(file.ToArray()).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        // The claim GIRO run (CLMGIRO "1") pays the approved claims not yet paid, marks them paid in
+        // the period, and leaves the unapproved ones; an account paid by bank without an account
+        // number stops the file with the employee named.
+        [Fact]
+        public void ClaimGiroPaysTheApprovedClaimsOfThePeriodAndAMissingAccountNumberStopsTheFile()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM MEDICAL WHERE EMPCODE IN ('CLM1', 'CLM2')", "DELETE FROM EMP_BNK WHERE EMP_NO IN ('CLM1', 'CLM2')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('CLM1', 'CLM2')", "DELETE FROM COMPANIES WHERE CompanyCode = 'CLMCO'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('CLMCO', 'Claim Test Pte Ltd')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, PAY_GROUP, COMPANYCODE) VALUES ('CLM1', 'Tan Ah Kow', 'S1234567D', 'PG', 'CLMCO'), ('CLM2', 'Lim Mei', 'S7654321A', 'PG', 'CLMCO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('CLM1', '7171', '081', '1111111111', 100), ('CLM2', '7339', '501', '2222222222', 100)",
+                "INSERT INTO MEDICAL (EMPCODE, CLAIM_APPROVED, APPROVED_DATE, EMPLOYER_AMOUNT) VALUES ('CLM1', 1, '2024-03-10', 120.5), ('CLM1', 1, '2024-03-12', 30), ('CLM2', 0, NULL, 99)");
+            try
+            {
+                InSession(() =>
+                {
+                    var sp = new StaticParams { CSelectCompany = "CLMCO", CPeriod = "202403", PBankCode = "DBS", Cycle = 0, CLMGIRO = "1", LoginCycle = "M", DateEdit1 = new DateTime(2024, 3, 28) };
+                    string error;
+                    string[] lines = TextFile(sp, out error);
+                    Assert.True(lines != null, error);
+                    Assert.Equal(3, lines.Length);
+                    Assert.Equal("1" + "1111111111".PadRight(15) + "TAN AH KOW".PadRight(30) + "00000150.50" + "CLM1", lines[1].TrimEnd());
+                    Assert.Equal("9" + "0000001" + "0000000015050" + "000001111111111", lines[2]);
+                    DataTable paid = new DataTable();
+                    Assert.True(db.OpenTable("SELECT EMPCODE FROM MEDICAL WHERE PERIOD_TO_TRANSFER = '202403' AND ALLW_DED_CODE = '$CLMGIRO' AND TRANSFER_TO_PAYROLL = 1", paid), db.ErrMsg);
+                    Assert.Equal(new[] { "CLM1", "CLM1" }, paid.Rows.Cast<DataRow>().Select(r => r["EMPCODE"].ToString().Trim()).ToArray());
+
+                    Run(db, "UPDATE EMP_BNK SET BANK_AC_NO = '' WHERE EMP_NO = 'CLM1'");
+                    Assert.Null(TextFile(sp, out error));
+                    Assert.Contains("CLM1", error);
+                });
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
         }
 
         [Fact]

@@ -17,7 +17,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
     /// </summary>
     public partial class BankExportEngine
     {
-        private Workbook tcWorkBook = new Workbook();
+        private Workbook _tcWorkBook;
+        // Made when a workbook format first needs it (ExcelOpen).
+        private Workbook tcWorkBook { get { return _tcWorkBook ?? (_tcWorkBook = new Workbook()); } }
         private Worksheets tcWorkSheets;
         private Worksheet tcWorkSheet;
         private Cells cell;
