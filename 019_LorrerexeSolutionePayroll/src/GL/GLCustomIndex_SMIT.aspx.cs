@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
     using Lorrerex.eSolution.ePayroll.PeriodService;
     using Lorrerex.eSolution.ePayroll.AddOn;
     using Lorrerex.eSolution.ePayroll.CompanyService;
-    using Adapters = Lorrerex.eSolution.ePayroll.Adapter;
+    using Adapters = Lorrerex.eSolution.ePayroll.Adapters;
     using Lorrerex.eSolution.ePayroll.EmployeeService;
     using FlexCel.Core;
     using FlexCel.Pdf;
@@ -864,7 +864,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 else
                 {
                     if (glOutputFormat == GLOutputFormat.Excel) ExportReport(ReportFormat.Excel);		//Standard Report
-                    else if (glOutputFormat == GLOutputFormat.Text || glOutputFormat == GLOutputFormat.CSV) ExportReport(ReportFormat.Text);
+                    else if (glOutputFormat == GLOutputFormat.Text || glOutputFormat == GLOutputFormat.Csv) ExportReport(ReportFormat.Text);
                 }
             }
         }
