@@ -271,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             period = new BO.Period();
             // Period here is a member of the base page, not the drop-down value.
-            period.Value = Period;
+            period.Value = LoginSession.Period;
 
             dsPeriod = objPeriodClient.BindDDLPeriod(period, accessToken);
 
@@ -280,7 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             ddlPeriod.DataValueField = "PERIOD";
             ddlPeriod.DataBind();
 
-            ddlPeriod.SelectedValue = Period;
+            ddlPeriod.SelectedValue = LoginSession.Period;
         }
 
 
@@ -351,7 +351,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     }
                     else
                     {
-                        MsgBoxPayroll(Page, MessageIcon.Information, "Status Code: " + status + ": " + message);
+                        MsgBoxPayroll(Page, MessageIcon.Info, "Status Code: " + status + ": " + message);
                     }
                 }
             }

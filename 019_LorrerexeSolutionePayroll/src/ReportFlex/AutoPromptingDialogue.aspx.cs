@@ -57,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 item.SelectParam = Request.QueryString["param"];
 
                 int numRows = 0;
-                bool getTable = adpAutoPrompt.OpenDataTablebyDateField_Thet(ref base.DbConn, false, item, ref numRows, null);
+                bool getTable = adpAutoPrompt.OpenDataTablebyDateField_Thet(ref base.DbConn, false, item, ref numRows, null) != null;
                 // The template name decides both whether the adapter writes to Excel here and
                 // which template CreateReport opens later. It reads TempTable1, so it must come
                 // after OpenDataTablebyDateField_Thet has filled the data set.

@@ -8,6 +8,7 @@ using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.XlsAdapter;

@@ -197,7 +197,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
                 // Unlike LoadData, the HideWage clause is not appended here, so clearing can reach
                 // more employees than generation loaded.
-                parameters.Add("Query", EPayrollSession.XQuery + DAL.EMSGlobal.UserQuery());
+                parameters.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery());
                 parameters.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
                 parameters.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
                 // The selected value is a pipe-separated string. Index 0 is the company code, 1 is
@@ -378,9 +378,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         {
             var parameters = new Dictionary<string, object>();
 
-            parameters.Add("Query", EPayrollSession.XQuery + DAL.EMSGlobal.UserQuery() + DAL.ReportEngine.HideWage());
+            parameters.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery() + Adapters.ReportEngine.HideWage());
             parameters.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
-            parameters.Add("WQuery", DAL.ReportEngine.HideWage());
+            parameters.Add("WQuery", Adapters.ReportEngine.HideWage());
             parameters.Add("CompanyCode", ddlCompanyAndEPF.SelectedValue.Split('|')[0].ToString());
             parameters.Add("LoginUserId", EPayrollSession.sUserId);
             parameters.Add("LoginYear", LoginSession.Year);
@@ -527,7 +527,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             var parameters = new Dictionary<string, object>();
             parameters.Add("Country", EPayrollSession.Country);
-            parameters.Add("Query", EPayrollSession.XQuery + DAL.EMSGlobal.UserQuery() + DAL.ReportEngine.HideWage());
+            parameters.Add("Query", EPayrollSession.XQuery + Adapters.EMSGlobal.UserQuery() + Adapters.ReportEngine.HideWage());
 
             IStatutoryBAL _bal = new StatutoryBALClient();
             DataTable dt = _bal.Statutory_Get_Various_Fields_By_Param(dbTo, parameters);

@@ -144,8 +144,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             parameter.Add("COMPANYCODE", ddlCompany.SelectedValue.Split('|')[0]);
             parameter.Add("Query", EPayrollSession.XQuery + EMSGlobal.UserQuery());
             // This throws if the session has no EPayrollToken, such as after the session expires.
-            parameter.Add("IsHideWage", (Session[UserAuthentication.EPayrollToken] as EPayrollToken).SIsWageHIde);
-            parameter.Add("WQuery", (Session[UserAuthentication.EPayrollToken] as EPayrollToken).WQUERY);
+            parameter.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
+            parameter.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             parameter.Add("CSOCSO_NO", ddlCompany.SelectedValue.Split('|')[4].ToString().Trim());
 
             AccessTokenDB accessToken = GetAccessTokenDB();

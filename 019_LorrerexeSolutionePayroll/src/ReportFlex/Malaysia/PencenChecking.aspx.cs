@@ -138,8 +138,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             parameter.Add("COMPANYCODE", ddlCompany.SelectedValue.Split('|')[0]);
             parameter.Add("Query", EPayrollSession.XQuery + EMSGlobal.UserQuery());
-            parameter.Add("IsHideWage", (Session[UserAuthentication.EPayrollToken] as EPayrollToken).SIsWageHIde);
-            parameter.Add("WQuery", (Session[UserAuthentication.EPayrollToken] as EPayrollToken).WQUERY);
+            parameter.Add("IsHideWage", (Session["EPayrollToken"] as EPayrollToken).SIsWageHIde);
+            parameter.Add("WQuery", (Session["EPayrollToken"] as EPayrollToken).WQUERY);
             // Index 4 of the '|'-separated selected value is the SOCSO number; unlike Pencen, it
             // is not trimmed here.
             parameter.Add("CSOCSO_NO", ddlCompany.SelectedValue.Split('|')[4]);
