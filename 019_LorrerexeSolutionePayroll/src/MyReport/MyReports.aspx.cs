@@ -15,7 +15,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.MyReport
 {
-    public partial class MyReports : BasePage
+    public partial class MyReports : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
         #region "Variable"
 

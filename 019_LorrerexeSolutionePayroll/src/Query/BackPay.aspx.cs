@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.ControlPanel;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using System.Text.RegularExpressions;
@@ -47,7 +46,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected void btnAddBackPay_Click(object sender, EventArgs e)
         {
             reportWriterAdapter = new ReportWriterAdapter();
-            IDictionary iDict = new Dictionary<string, object>();
+            Dictionary<string, object> iDict = new Dictionary<string, object>();
             iDict.Add("PAYCODE", ddlPAYCODE.SelectedValue);
             iDict.Add("DESCRIPTION", txtDESCRIPTION.Text.Trim());
             iDict.Add("GROUP", txtGROUP.Text.Trim());
@@ -67,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             }
             else
             {
-                IDictionary iKeyParams = new Dictionary<string, object>();
+                Dictionary<string, object> iKeyParams = new Dictionary<string, object>();
                 // The record key comes from the currently selected grid row. This branch therefore
                 // depends on the selection set in gvBackPay_SelectedIndexChanged and not cleared
                 // since.
@@ -177,7 +176,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             // DataKeys entry holding the record ID.
             GridViewRow gRow = (GridViewRow)((sender as Button).NamingContainer);
             int IdNo = gvBackPay.DataKeys[gRow.RowIndex].Values["ID"].ToInt();
-            IDictionary iKeyParams = new Dictionary<string, object>();
+            Dictionary<string, object> iKeyParams = new Dictionary<string, object>();
             iKeyParams.Add("ID", IdNo);
             OpenDB();
             if (!reportWriterAdapter.BACKPAY_Delete(ref DbConn, iKeyParams, true))

@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             PayrollRunAdapter payrollRunAdapter = new PayrollRunAdapter();
             payrollRunAdapter.OpenDB();
 
-            string XQuery = GetAllQuery(LoginSession.Period, this.EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
+            string XQuery = GetAllQuery(LoginSession.Period, EPayrollSession.XQuery, Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery());
 
             System.Data.DataTable dt = payrollRunAdapter.GetShortFallEmployeeList(XQuery, LoginSession.Period, EPayrollSession.sIsWageHIde == "Q" ? true : false);
 

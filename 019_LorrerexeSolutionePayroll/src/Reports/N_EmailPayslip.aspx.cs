@@ -55,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             Core.BaseAdapter BA = new Core.BaseAdapter();
             ShowFromEmail = BA.LoadSetupParam("enable_from_email", EPayrollSession.PROGRAM);
             IsUsePersonalEmail = BA.LoadSetupParamDescNoUpper("email_payslip", EPayrollSession.PROGRAM).ToLower().Trim();
-            imageUrl = BA.LoadSetupParamNoUpper("email_signature", Core.EPayrollBasePage.EPayrollSession.PROGRAM);
+            imageUrl = BA.LoadSetupParamNoUpper("email_signature", EPayrollSession.PROGRAM);
 
             if (EmailType == "P" || EmailType == "PEN")
             {

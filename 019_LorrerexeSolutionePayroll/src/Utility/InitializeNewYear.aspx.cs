@@ -928,8 +928,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                             adtEmp.DELETE_EMPCLD_BY_DATE_EMPNO(objPGM, ref  DbConn);
 
 
-                            Microsoft.Data.SqlClient.SqlBulkCopy bulkCopy =
-                            new Microsoft.Data.SqlClient.SqlBulkCopy(DbConn.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.Default, DbConn.dbTrans);
+                            System.Data.SqlClient.SqlBulkCopy bulkCopy =
+                            new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)DbConn.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.Default, (System.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
 
                             // Set the database table name.
                             bulkCopy.DestinationTableName = "EMP_CLD";
@@ -2245,7 +2245,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
 
                                 // The bulk copy runs inside the current transaction, so the cancel
                                 // rollback also removes these rows.
-                                Microsoft.Data.SqlClient.SqlBulkCopy bulkcopy = new Microsoft.Data.SqlClient.SqlBulkCopy(DbConn.dbConn, Microsoft.Data.SqlClient.SqlBulkCopyOptions.Default, DbConn.dbTrans);
+                                System.Data.SqlClient.SqlBulkCopy bulkcopy = new System.Data.SqlClient.SqlBulkCopy((System.Data.SqlClient.SqlConnection)DbConn.dbConn, System.Data.SqlClient.SqlBulkCopyOptions.Default, (System.Data.SqlClient.SqlTransaction)DbConn.dbTrans);
                                 bulkcopy.DestinationTableName = "EMPSERV";
 
                                 foreach (var itm in dtnew.Columns)

@@ -22,6 +22,7 @@ using System.Text.RegularExpressions;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {
+    using EDocument = Lorrerex.eSolution.ePayroll.BO.EDocument;
     public partial class N_eDocumentMassUpload : EPayrollBasePage
     {
         public string isSaveToAzure = string.Empty;
