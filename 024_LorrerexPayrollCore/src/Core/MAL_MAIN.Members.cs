@@ -16,7 +16,7 @@ namespace Lorrerex.PayrollCore.Core
         public bool IsSkipTransactionInProcess = false;
         public string EmployerCpfRefExisting = string.Empty;
 
-        public string ENCASH_EMP_NO { get; set; }
+        public string ENCASH_EMP_NO { get; set; } = string.Empty;
         public int ENCASH_ID { get; set; }
         public string IS_MULTI_CURRENCY { get; set; }
         public string IsCurrencyPO { get; set; }

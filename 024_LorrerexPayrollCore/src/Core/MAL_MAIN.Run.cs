@@ -142,7 +142,15 @@ namespace Lorrerex.PayrollCore.Core
                 IsSuccess = false;
                 ErrorCount++;
                 ErrorMessages.Add("EMPLOYEE# " + EMPCODE + " " + ex.Message);
-                if (bOwnTransaction) TRANSACTIONS.Rollback();
+                if (bOwnTransaction)
+                {
+                    TRANSACTIONS.Rollback();
+                    TRANSACTIONS = null;
+                }
+                // The pages' error report lists the run's message log entries.
+                BusinessLogic.MESSAGELOG LOG = new BusinessLogic.MESSAGELOG(CONNECTIONS, TRANSACTIONS);
+                LOG.LogThis(ex.Message + " EMP_NO: " + EMPCODE, 0, "MAL_MAIN.CS", PERIOD, CYCLE, "SYSTEM-P_HTRX", "PROCESS");
+                LOG = null;
                 throw;
             }
             finally
