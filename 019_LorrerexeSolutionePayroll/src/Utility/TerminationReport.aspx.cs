@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.WebUtil.Crystal;
-using Lorrerex.eSolution.ePayroll.Base;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
