@@ -214,8 +214,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         private void BindGridview()
         {
-            BankMasterSetup bankSetupObj = new BankMasterSetup();
-            List<BankMasterSetup> bankSetupList = new List<BankMasterSetup>();
+            BO.BankMasterSetup bankSetupObj = new BO.BankMasterSetup();
+            List<BO.BankMasterSetup> bankSetupList = new List<BO.BankMasterSetup>();
             Lorrerex.eSolution.ePayroll.BankService.BankBALClient bankBAL = new Lorrerex.eSolution.ePayroll.BankService.BankBALClient();
             bankSetupObj.COUNTRY = EPayrollSession.Country;
             bankSetupObj.AutoGenerateBranchCode = AutoGenerateBaranch;
@@ -648,7 +648,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 DropdownDataBindIBG();
             btnAddNew.CommandArgument = "";
             sId = hfID.Value;
-            GetBankMasterByID(Class.Extensions.ToInt((object)sId));
+            GetBankMasterByID(Lorrerex.eSolution.Class.Extensions.ToInt((object)sId));
             btnSaveAndAddAnother.Visible = false;
             mvMain.ActiveViewIndex = 1;
             ShowNewHeader(false);
