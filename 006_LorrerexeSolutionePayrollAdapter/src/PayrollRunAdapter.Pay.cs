@@ -43,5 +43,28 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DB.ExecuteScalar(sql, false, ref sBankName, paraDict);
             return sBankName ?? string.Empty;
         }
+
+        /// <summary>
+        /// The employees with transactions in the period and cycle (GetEmployee_TrxTable) for the pay
+        /// entry pages, within the page's hide-wage filter (sWQuery). The list is in employee number order.
+        /// </summary>
+        public bool GetEmployee_TrxTableWithoutRestrict(string ALLQUERY, string PERIOD, string CYCLE, char TRIAL, string sOrderBy, string sWQuery, ref DataTable dtEmployee)
+        {
+            return GetEmployee_TrxTable(ALLQUERY + sWQuery, PERIOD, CYCLE, TRIAL, ref dtEmployee);
+        }
+
+        /// <summary>
+        /// As GetEmployee_TrxTableWithoutRestrict, for a restricted-access user: the user's own employee
+        /// record (sEmpNo) is left out, as a restricted user may not modify it.
+        /// </summary>
+        public bool GetEmployee_TrxTableWithRestrict(string ALLQUERY, string PERIOD, string CYCLE, char TRIAL, string sOrderBy, string sEmpNo, string sWQuery, ref DataTable dtEmployee)
+        {
+            if (!GetEmployee_TrxTable(ALLQUERY + sWQuery, PERIOD, CYCLE, TRIAL, ref dtEmployee))
+                return false;
+            foreach (DataRow dr in dtEmployee.Select())
+                if (dr["EMP_NO"].ToString().Trim().ToUpper() == (sEmpNo ?? "").Trim().ToUpper())
+                    dtEmployee.Rows.Remove(dr);
+            return true;
+        }
     }
 }

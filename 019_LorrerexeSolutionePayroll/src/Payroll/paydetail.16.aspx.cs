@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 using Lorrerex.PayrollCore.Lib;
+using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.DataAccess;
 
@@ -626,7 +627,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         double dBasicFreq = (lib.isNumeric(tblAllowance.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(tblAllowance.Rows[i]["FREQUENCY"]) : 0;
                         // When CasualLabourSystem is "1", the edited BASIC amount is ignored and
                         // the old value is written back. Only the frequency change takes effect.
-                        if (Common.DataManager.EPayrollSession.CasualLabourSystem == "1")
+                        if (EPayrollSession.CasualLabourSystem == "1")
                         {
                             dBasicAmtEE = (lib.isNumeric(tblAllowance.Rows[i]["OLDVALUE"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(tblAllowance.Rows[i]["OLDVALUE"]) : 0;
                         }
@@ -726,7 +727,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // For the TPL customisation, the rest-day rate is rounded to 2 places,
                             // away from zero. The second rounding then leaves that 2-place value
                             // unchanged. Other companies keep the rate as entered.
-                            if (Common.DataManager.EPayrollSession.Customize_Company == "TPL")
+                            if (EPayrollSession.Customize_Company == "TPL")
                             {
                                 Rd.RATE = (lib.isNumeric(tblRD.Rows[Index]["RATE"].ToString(), System.Globalization.NumberStyles.Float)) ? Math.Round(Math.Round(Convert.ToDouble(tblRD.Rows[Index]["RATE"]), 2, MidpointRounding.AwayFromZero), 2, MidpointRounding.ToEven) : Rd.RATE;
                             }
@@ -890,12 +891,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // The country must match exactly. For any country other than these two, the data is
             // saved but no payroll re-run takes place.
-            if (Common.DataManager.EPayrollSession.Country == "SINGAPORE")
+            if (EPayrollSession.Country == "SINGAPORE")
             {
                 this.SingaporePayrollMain();
             }
 
-            if (Common.DataManager.EPayrollSession.Country == "INDONESIA")
+            if (EPayrollSession.Country == "INDONESIA")
             {
                 this.IndonesiaPayrollMain();
             }

@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             RunObj.CloseDB();
             // The box shows a warning icon when any log row was read, even if every message was
             // empty; otherwise it shows an information icon.
-            MsgBoxPayroll(Page, WARNING_MSG != string.Empty ? MessageIcon.Warning : MessageIcon.Information, sSaveMessage, false, null);
+            MsgBoxPayroll(Page, WARNING_MSG != string.Empty ? MessageIcon.Warning : MessageIcon.Info, sSaveMessage, false, null);
         }
 
     }

@@ -21,6 +21,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollScript.Core;
 using Lorrerex.Web.Misc;
 using Lorrerex.WebUtil;
+using Lorrerex.eSolution.ePayroll.Reports;
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
     public partial class paydetail : EPayrollBasePage
@@ -676,11 +677,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         NSP nsp = new NSP(e.GetDataSet.Tables[0].Rows[0], 0, "", p.CONNECTIONS, p.TRANSACTIONS);
                         GlobalParam gp = new GlobalParam();
                         gp.cCompany = sCompanyCode;
-                        gp.profileCode = sProfileCode;
+                        gp.profilecode = sProfileCode;
                         gp.sCompanyCode = sCompanyCode;
                         gp.sCycle = this.CYCLE;
                         nsp.gParam = gp;
-                        nsp.GeneratePayTransaction();
+                        nsp.ProcessNSP_2022Sep();
                     }
 
                     over.RELOADBASIC = true;

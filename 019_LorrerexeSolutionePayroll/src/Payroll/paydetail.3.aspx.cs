@@ -1070,7 +1070,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             MsgBoxPayroll
             (
                 Page,
-                _sMessage != string.Empty ? MessageIcon.information : MessageIcon.success,
+                _sMessage != string.Empty ? MessageIcon.Info : MessageIcon.Success,
                 sSaveMessage
             );
             return "1";

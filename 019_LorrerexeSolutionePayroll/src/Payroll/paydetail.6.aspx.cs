@@ -66,38 +66,15 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             return isShowScript;
         }
 
-        private myDBConnect DB = null;
         IDbConnection CONNECTIONS;
         IDbTransaction TRANSACTIONS;
-        public Adapters.PayrollRunAdapter RunObj { get; set; }
-        public string BATCH_GROUP { get; set; }
-        public DataTable dtHideWageEmployees { get; set; }
         protected string HIDEWAGE = string.Empty;
 
         private bool _NPLInEditMode;
         private bool _RDInEditMode;
-        private DataTable npltable = null;
-        private DataTable overtimetable = null;
-        private DataTable restdaytable = null;
-        private DataTable shifttable = null;
-        private DataTable allowtable = null;
-        private DataTable tbldeletedallow = null;
-        private DataTable currencycodes = null;
-        private DataTable dtCodes = null;
-        private DataTable nplheaders = null;
         private DataRow payrow = null;
 
-        private string EMPCODE = "";
-        private string PERIOD = "";
-        private string CYCLE = "";
-        private string IS_SEMI_MTH = "";
-        private string PAY_TYPE = "";
-        private string FUND_LEVY = "";
-        private string FCURR_CODE = "";
-        private string SCURR_CODE = "";
 
-        private DateTime DOB;
-        private DateTime PR_APPROVE_DATE;
 
         /// <summary>
         /// TRIALMODE starts as 'X' and is passed as the TRIAL_RUN key in every lookup on this page.

@@ -63,10 +63,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         DataTable _dtHideWageEmployees;
 
         /// <summary>
-        /// Connection and audit providers are bound to the "ePayroll"/"Payroll" configuration
-        /// entries; both must name the same database so that audit rows match the data written.
+        /// Connection and audit both use the configured payroll connection, so that audit rows
+        /// match the data written.
         /// </summary>
-        myDBConnect DB = new myDBConnect("ePayroll", "Payroll");
+        myDBConnect DB = new myDBConnect();
         /// <summary>
         /// The connection and transaction are kept as fields so that several writes can commit or
         /// roll back together. The transaction must be opened on this same connection.
@@ -74,7 +74,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         string  XQUERY, UQUERY, WQUERY;
 
-        _AUDIT audit = new _AUDIT(myDBConnect.GetProvider("ePayroll", "Payroll"));
+        _AUDIT audit = new _AUDIT();
         AUDIT auditmain = new AUDIT();
         /// <summary>
         /// Starts false. When true, the basic salary is meant to be held fixed while the other pay
