@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Threading;
-using ePayroll;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.Solution.Common;
 using Lorrerex.eSolution.ePayroll.Adapter;

@@ -20,8 +20,6 @@ using Lorrerex.eSolution.Class;
 using System.Text;
 using System.Xml.Serialization;
 using System.IO.Compression;
-using eSolutionPageValidation;
-using ePayrollPageValidation;
 using Lorrerex.eSolution.ePayroll.StatutoryCodeService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.ReportService;

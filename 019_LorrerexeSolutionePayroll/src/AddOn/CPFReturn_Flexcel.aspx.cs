@@ -14,13 +14,11 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Text;
 
-using Lorrerex.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Plugins;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;

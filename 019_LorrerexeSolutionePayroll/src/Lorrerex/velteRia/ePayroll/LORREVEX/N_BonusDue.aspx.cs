@@ -8,8 +8,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using Lorrerex.WebUtil;
-using Lorrerex.velteRia.ePayroll.EmployeeService;
-using Lorrerex.velteRia.ePayroll.Core.Definition;
+using Lorrerex.eSolution.ePayroll.EmployeeService;
 using System.Drawing;
 using FlexCel.Core;
 using System.IO;
@@ -22,10 +21,10 @@ using System.Web.Script.Serialization;
 
 #region NameSpace Created
 
-using Lorrerex.velteRia.ePayroll.Core;
-using BO = Lorrerex.velteRia.ePayroll.BO;
-using Lorrerex.velteRia.ePayroll.SingaporePayEngineService;
-using Lorrerex.velteRia.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.Core;
+using BO = Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.SingaporePayEngineService;
+using Lorrerex.eSolution.ePayroll.BO;
 
 #endregion NameSpace Created
 
@@ -41,7 +40,7 @@ using Lorrerex.velteRia.ePayroll.BO;
 
 #endregion HRP
 
-namespace Lorrerex.velteRia.ePayroll.LORREVEX
+namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {
     public partial class N_BonusDue : EPayrollBasePage
     {

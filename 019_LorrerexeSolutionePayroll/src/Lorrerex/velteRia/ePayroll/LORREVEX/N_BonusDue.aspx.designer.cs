@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.LORREVEX
+namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {
     public partial class N_BonusDue
     {

@@ -10,19 +10,19 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Linq;
-using Lorrerex.velteRia.ePayroll;
+using Lorrerex.eSolution.ePayroll;
 using Lorrerex.WebUtil;
-using Lorrerex.velteRia.ePayroll.BO;
-using Lorrerex.velteRia.ePayroll.CodeService;
-using Lorrerex.velteRia;
-using Lorrerex.velteRia.Controls;
-using Lorrerex.velteRia.ePayroll.PayrollSetup;
-using Lorrerex.velteRia.ePayroll.Core;
-using Lorrerex.velteRia.ePayroll.BatchService;
-using Lorrerex.velteRia.ePayroll.EmployeeService;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.CodeService;
+using Lorrerex.eSolution;
+using Lorrerex.eSolution.Controls;
+using Lorrerex.eSolution.ePayroll.PayrollSetup;
+using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.BatchService;
+using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.DataUtil;
 
-namespace Lorrerex.velteRia.ePayroll.PayrollSetup
+namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     public partial class N_E_Payroll : EPayrollBasePage
     {
@@ -126,7 +126,7 @@ namespace Lorrerex.velteRia.ePayroll.PayrollSetup
                     Payslip_MSG4.Visible = true;
                     Payslip_MSG5.Visible = true;
                     accesstokenDB = GetAccessTokenDB(); // Load AccessToken
-                    Lorrerex.velteRia.ePayroll.ReportService.ReportBALClient clientReport = new Lorrerex.velteRia.ePayroll.ReportService.ReportBALClient();
+                    Lorrerex.eSolution.ePayroll.ReportService.ReportBALClient clientReport = new Lorrerex.eSolution.ePayroll.ReportService.ReportBALClient();
                     string errorMessage = clientReport.CheckColumnsExist(accesstokenDB);
                     if (!string.IsNullOrEmpty(errorMessage))
                     {
@@ -156,7 +156,7 @@ namespace Lorrerex.velteRia.ePayroll.PayrollSetup
             // form "EMP_NO - EMP_NAME - SRNO".
             if (HttpContext.Current.Session["employeedata_session"] != null)
             {
-                List<Lorrerex.velteRia.ePayroll.BO.EmployeeAutoComplete> list = (List<Lorrerex.velteRia.ePayroll.BO.EmployeeAutoComplete>)
+                List<Lorrerex.eSolution.ePayroll.BO.EmployeeAutoComplete> list = (List<Lorrerex.eSolution.ePayroll.BO.EmployeeAutoComplete>)
                 HttpContext.Current.Session["employeedata_session"];
                 
                 for (int i = 0; i < list.Count; i++)
@@ -705,7 +705,7 @@ namespace Lorrerex.velteRia.ePayroll.PayrollSetup
             if (EPayrollSession.Country == "INDONESIA" && EPayrollSession.Customize_Company == "PPS")
             {
                 accesstokenDB = GetAccessTokenDB(); // Load AccessToken
-                Lorrerex.velteRia.ePayroll.ReportService.ReportBALClient clientReport = new Lorrerex.velteRia.ePayroll.ReportService.ReportBALClient();
+                Lorrerex.eSolution.ePayroll.ReportService.ReportBALClient clientReport = new Lorrerex.eSolution.ePayroll.ReportService.ReportBALClient();
                 string errorMessage = clientReport.CheckColumnsExist(accesstokenDB);
                 if (!string.IsNullOrEmpty(errorMessage))
                 {

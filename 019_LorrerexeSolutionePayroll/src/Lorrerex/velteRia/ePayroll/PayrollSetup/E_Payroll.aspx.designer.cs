@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.PayrollSetup
+namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     public partial class N_E_Payroll
     {

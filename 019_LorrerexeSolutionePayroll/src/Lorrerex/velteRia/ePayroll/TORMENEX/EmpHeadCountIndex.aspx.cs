@@ -5,15 +5,15 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.velteRia.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data.SqlClient;
-using Lorrerex.velteRia.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Web.Configuration;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 
-namespace Lorrerex.velteRia.ePayroll.TORMENEX
+namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {
     public partial class EmpHeadCountIndex : EPayrollBasePage
     {

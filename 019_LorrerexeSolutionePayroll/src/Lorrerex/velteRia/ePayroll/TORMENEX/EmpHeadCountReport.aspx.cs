@@ -11,13 +11,13 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.velteRia.ePayroll.Adapter;
-using Lorrerex.velteRia.ePayroll.Class;
-using Lorrerex.velteRia.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Class;
+using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
-namespace Lorrerex.velteRia.ePayroll.TORMENEX
+namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {
     public partial class EmpHeadCountReport : EPayrollBasePage
     {

@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.TORMENEX
+namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {
     public partial class EmpHeadCountReport
     {

@@ -3,15 +3,15 @@ using System.Data;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.velteRia.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapter;
 using System.Data.SqlClient;
-using Lorrerex.velteRia.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Web.Configuration;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using WebControl = Lorrerex.WebUtil.WebControl;
 
-namespace Lorrerex.velteRia.ePayroll.TORMENEX
+namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {
     public partial class PayhistoryExceptionIndex : EPayrollBasePage
     {

@@ -9,16 +9,13 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.Tableau.Script;
-using Lorrerex.velteRia.ePayroll.Core;
-using Lorrerex.Script.Calculation;
-using Lorrerex.velteRia.ePayroll.Adapter;
-using SPACodeGenerator;
-using Lorrerex.velteRia.ePayroll.BLL;
+using Lorrerex.eSolution.ePayroll.Core;
+using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.BLL;
 using Lorrerex.PayrollCore.BusinessLogic;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
-namespace Lorrerex.velteRia.ePayroll.Utility
+namespace Lorrerex.eSolution.ePayroll.Utility
 {
     /// <summary>
     /// Global Department Grouping Change Section Code and Division Code.

@@ -1,4 +1,4 @@
-namespace Lorrerex.velteRia.ePayroll.Utility
+namespace Lorrerex.eSolution.ePayroll.Utility
 {
     public partial class GlobalSectionCodeChange
     {
