@@ -16,5 +16,13 @@ namespace Lorrerex.eSolution.ePayroll.Core
             public string variableName { get; set; }
             public string variable { get; set; }
         }
+
+        /// <summary>
+        /// The signed-in user's token (the sign-in leaves it in the session); null without a sign-in.
+        /// </summary>
+        protected Lorrerex.Solution.Shared.Tokens.SignInToken SignInToken
+        {
+            get { return Session["SignInToken"] as Lorrerex.Solution.Shared.Tokens.SignInToken; }
+        }
     }
 }
