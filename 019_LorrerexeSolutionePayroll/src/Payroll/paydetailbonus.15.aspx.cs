@@ -18,8 +18,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
     public partial class paydetailbonus : EPayrollBasePage, System.Web.UI.ICallbackEventHandler
     {
         #region "Variables"
-        public PayrollRunAdapter RunObj { get; set; }
-        public DataTable dtHideWageEmployees { get; set; }
 
         string  _sCountry;
         System.Data.IDbConnection CONNECTIONS;
@@ -29,11 +27,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         string PERIOD;
         string CYCLE;
         char TRIALMODE ;
-        private double dF_CPFER;
-        private double dF_FWL;
-        private double dF_SDF;
-        private double dF_TOTALALW;
-        private double dF_TOTALDED;
         #endregion
 
         #region "Methods"

@@ -18,6 +18,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.PayrollCore.Core;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.PayrollScript.Core;
+using Lorrerex.eSolution.ePayroll.Reports;
 #endregion
 namespace Lorrerex.eSolution.ePayroll.Payroll
 {
@@ -674,11 +675,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         NSP NSP_1 = new NSP(employee.GetDataSet.Tables[0].Rows[0], 0, "", payroll_Main.CONNECTIONS, payroll_Main.TRANSACTIONS);
                         GlobalParam gParam = new GlobalParam();
                         gParam.cCompany = sCompCode;
-                        gParam.profileCode = sProfileCode;
+                        gParam.profilecode = sProfileCode;
                         gParam.sCompanyCode = sCompCode;
                         gParam.sCycle = CYCLE;
                         NSP_1.gParam = gParam;
-                        NSP_1.GeneratePayTransaction();
+                        NSP_1.ProcessNSP_2022Sep();
                     }
                     /*End:NPL Handling*/
 

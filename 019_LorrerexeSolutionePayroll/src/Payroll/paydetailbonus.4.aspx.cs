@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     SysAudit.FIELDNAME = "CLEAR EMPLOYEE";
                     SysAudit.OLD_VALUE = SysAudit.OLD_VALUE;
                     SysAudit.NEW_VALUE = SysAudit.NEW_VALUE;
-                    SysAudit.USERID = ((EPayrollSession.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId;
+                    SysAudit.USERID = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId;
                     SysAudit.TRANSTAMP = DateTime.Now;
                     SysAudit.EMP_NO = EMPCODE;
 
@@ -206,7 +206,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Either the company level lock or the employee level lock is enough to treat the
             // period as locked.
-            if (RunObj.GetLockPeriodValue(((EPayrollSession.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode, ((EPayrollSession.EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country, PERIOD, EMPCODE) ||
+            if (RunObj.GetLockPeriodValue(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode, ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country, PERIOD, EMPCODE) ||
                 RunObj.GetLockPeriodValueByEmpNo(CYCLE, PERIOD, EMPCODE))
             {
                 btnCancel.Visible = false;
