@@ -249,7 +249,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             isFound = this.adtCpfReturnRpt.GenerateEmployeeStatus(ref DbConn, this.ddlPeriod.SelectedItem.Text, this.sCpfReference, "VOL");
             if (!isFound)
             {
-                MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: DbConn.ErrMsg, showConsole: false, excp: null);
+                MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: DbConn.ErrMsg, showConsole: false, excp: null);
                 CloseDB();
             }
 
@@ -316,7 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
                 else
                 {
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Warning, msgString: "Invalid file path for template!", showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Warning, CustomMessage: "Invalid file path for template!", showConsole: false, excp: null);
                     return null;
                 }
             }
@@ -327,12 +327,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 if (ex.Message.IndexOf("OutOfMemoryException") >= 0)
                 {
                     System.GC.Collect();
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: "The Data Size is too large, please shorten the date range!", showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: "The Data Size is too large, please shorten the date range!", showConsole: false, excp: null);
                     return null;
                 }
                 else
                 {
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: ex.Message, showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: ex.Message, showConsole: false, excp: null);
                     return null;
                 }
             }
@@ -350,14 +350,14 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             isFound = this.adtCpfReturnRpt.GetCPFReturn(ref DbConn, false, Type, selection, "VOLUNTARY", this.sPeriod);
             if (!isFound)
             {
-                MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: DbConn.ErrMsg, showConsole: false, excp: null);
+                MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: DbConn.ErrMsg, showConsole: false, excp: null);
                 CloseDB();
             }
             //Lookup CPF Return Fund
             isFound = this.adtCpfReturnRpt.GetCPFReturnFund(ref DbConn, false, Type, selection, "VOLUNTARY", this.sPeriod);
             if (!isFound)
             {
-                MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: DbConn.ErrMsg, showConsole: false, excp: null);
+                MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: DbConn.ErrMsg, showConsole: false, excp: null);
                 CloseDB();
             }
             // The row counts are saved to fields before the local DataViews below reuse the same
@@ -409,7 +409,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             isFound = this.adtCpfReturnRpt.GetCPFReturn_L(ref DbConn, false, Type, selection, "VOLUNTARY", this.sPeriod, false, new List<KeyValuePair<string, string>>());
             if (!isFound)
             {
-                MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: DbConn.ErrMsg, showConsole: false, excp: null);
+                MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: DbConn.ErrMsg, showConsole: false, excp: null);
                 CloseDB();
             }
 
@@ -507,7 +507,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
                 else
                 {
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Warning, msgString: "Invalid file path for template!", showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Warning, CustomMessage: "Invalid file path for template!", showConsole: false, excp: null);
                     return null;
                 }
             }
@@ -516,12 +516,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 if (ex.Message.IndexOf("OutOfMemoryException") >= 0)
                 {
                     System.GC.Collect();
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: "The Data Size is too large, please shorten the date range!", showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: "The Data Size is too large, please shorten the date range!", showConsole: false, excp: null);
                     return null;
                 }
                 else
                 {
-                    MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: ex.Message, showConsole: false, excp: null);
+                    MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: ex.Message, showConsole: false, excp: null);
                     return null;
                 }
             }
@@ -616,7 +616,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
             }
             else
-                MsgBoxPayroll(sender: this.Page, msgType: MessageIcon.Error, msgString: "No CPF Return data for period " + this.sMonthLong.ToUpper(), showConsole: false, excp: null);
+                MsgBoxPayroll(page: this.Page, IconType: MessageIcon.Error, CustomMessage: "No CPF Return data for period " + this.sMonthLong.ToUpper(), showConsole: false, excp: null);
         }
         #endregion
 

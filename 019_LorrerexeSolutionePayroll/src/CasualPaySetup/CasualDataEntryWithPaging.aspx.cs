@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.IO;
 using Lorrerex.eSolution.Class;
+using Lorrerex.Helper.Utilities;
 using RestSharp;
 using System.Text;
 using System.Web.Script.Serialization;

@@ -473,7 +473,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 
                             if (rodReportType.SelectedValue == "P")
                             {
-                                dtSummary = DistinctColumns(ds.Tables[0], null, new List<string>() { "AMOUNT", "ALLOWANCE", "TOTAL_AMOUNT" });
+                                dtSummary = Lorrerex.eSolution.ePayroll.BAL.MiscBAL.DistinctColumns(ds.Tables[0], null, new List<string>() { "AMOUNT", "ALLOWANCE", "TOTAL_AMOUNT" });
 
                                 ds = new DataSet();
                                 dtSummary.TableName = "dt_Report";

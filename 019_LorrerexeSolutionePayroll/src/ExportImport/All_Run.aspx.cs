@@ -24,7 +24,6 @@ using Lorrerex.eSolution.ePayroll.PDetailService;
 using Lorrerex.eSolution.ePayroll.PLogicService;
 using Lorrerex.eSolution.ePayroll.SQLService;
 using Lorrerex.eSolution.ePayroll.TableRefService;
-using Lorrerex.eSolution.ePayroll.OTPeriodService;
 using Lorrerex.eSolution.ePayroll.EmployeeService;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using Lorrerex.eSolution.ePayroll.AuditService;
@@ -51,11 +50,8 @@ using System.Data.SqlClient;
 using Lorrerex.PayrollScript;
 
 using System.Net.Mail;
-using Lorrerex.eSolution.ePayroll.LeaveService;
-using Lorrerex.eSolution.ePayroll.MemoService;
 using Lorrerex.eSolution.Class.Account;
 using System.Runtime.InteropServices;
-using Lorrerex.PayrollScript.Global;
 using System.Collections;
 
 
@@ -1281,8 +1277,8 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                         // false result is reported as a failure. A null result,
                                         // such as a method with no return value, is logged as
                                         // success.
-                                        object const_i = ReflectionUtilSingleton.Instance.InvokeMethod("Lorrerex.Solution.Leave", "Lorrerex.Solution.Leave.Reflection.Calculate", "Compute",
-                                                            LoginSession.Company, sEmpNo, LoginSession.Year);
+                                        object const_i = ReflectionUtilSingleton.Instance.InvokeMethod("Lorrerex.Solution.Leave", "Lorrerex.Solution.Leave.Reflection.Calculate", "Compute", new object[] {
+                                                            LoginSession.Company, sEmpNo, LoginSession.Year });
 
                                         if (const_i != null && (bool)const_i == false)
                                         {

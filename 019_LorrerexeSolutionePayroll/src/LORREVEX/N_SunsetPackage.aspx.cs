@@ -7,6 +7,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.AllowanceService;
 using Lorrerex.WebUtil;
+using ePayrollHelper = Lorrerex.eSolution.ePayroll;
 
 namespace Lorrerex.eSolution.ePayroll.LORREVEX
 {

@@ -1021,7 +1021,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
                         //Create New MailMerge Id
                         string EmailID = EPayrollSession.sUserId + "_" + listMergeFile.SelectedItem.Text + "_" + DateTime.Now.ToString("yyyyMMddhhmmss");
 
-                        List<EDocument> MailMerge = new List<EDocument>();
+                        List<BO.EDocument> MailMerge = new List<BO.EDocument>();
 
                         if (DbConn.dbDataSet.Tables["MailCount"].Rows.Count > 0)
                         {
@@ -1146,7 +1146,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
                                         string srcFilePath = (srcAttachment + "\\" + fileName + ".pdf");
 
 
-                                        EDocument MailMergeIDDoc = new EDocument();
+                                        BO.EDocument MailMergeIDDoc = new BO.EDocument();
                                         MailMergeIDDoc.ZipFileName = "";
                                         MailMergeIDDoc.FileName = fileName;
                                         // File names longer than 250 characters are cut to their

@@ -16,6 +16,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.TORMENEX
 {
