@@ -3,15 +3,17 @@ using System.Data;
 using System.Globalization;
 using System.Web;
 
-using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
+using MethodsUtil;
 using System.Data.SqlClient;
 using FlexCel.XlsAdapter;
 using System.Web.UI;
-using Flexcel = Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports;
+using Flexcel = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
+using EPayrollSession = Lorrerex.eSolution.ePayroll.Adapters.PayrollSession;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers
+namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 {
 	/// <summary>
 	/// Consist of bank export engine.

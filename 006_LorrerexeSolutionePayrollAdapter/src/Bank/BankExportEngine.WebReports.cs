@@ -2,6 +2,7 @@ using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using MethodsUtil;
+using EPayrollSession = Lorrerex.eSolution.ePayroll.Adapters.PayrollSession;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 {
@@ -51,7 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                     rptDoc = new Reports.Controllers.Class.AttachRptKPP().GenerateReport(this._staticParams, this._engineParams);
                     break;
                 case "CHS":
-                    rptDoc = new global::BankExport.Reports.Controllers.Class.AttachRptCHS().GenerateReport(this._staticParams, this._engineParams);
+                    rptDoc = new Reports.Controllers.Class.AttachRptCHS().GenerateReport(this._staticParams, this._engineParams);
                     break;
                 case "AME1":
                     rptDoc = new Reports.Controllers.Class.AttachRptBOA().GenerateReport(this._staticParams, this._engineParams);
@@ -77,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         {
             // modalReport stays null unless the company is TJAS and the bank is TKM1, so any other
             // input throws at GenerateReport.
-            Reports.FlexcelReports.BankExportModal modalReport = null;
+            FlexcelReports.BankExportModal modalReport = null;
             PrepareBankExportParam(sp);
 
             _staticParams.MaskNRIC = sp.MaskNRIC;
@@ -100,11 +101,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 connComName.ExecuteScalar("SELECT CompanyName FROM COMPANIES WHERE CompanyCode='" + (this._staticParams.CSelectCompany ?? string.Empty).Replace("'", "''") + "'", false, ref lsComName);
                 connComName.CloseConnection();
 
-                modalReport = new Reports.FlexcelReports.BankExportTKM1(this.GetDataTableForBankExport_TJAS(), Reports.FlexcelReports.BankExportModal.Sorting.Default)
+                modalReport = new FlexcelReports.BankExportTKM1(this.GetDataTableForBankExport_TJAS(), FlexcelReports.BankExportModal.Sorting.Default)
                     {
                         COMPANY = lsComName.Replace("'", "''").Trim(),
                         PERIOD = this._staticParams.CPeriod,
-                        CycleType = (Reports.FlexcelReports.BankExportModal.Cycle)this._staticParams.Cycle,
+                        CycleType = (FlexcelReports.BankExportModal.Cycle)this._staticParams.Cycle,
                         QUERY = string.IsNullOrEmpty(QueryCode) ? "ALL" : QueryCode,
                         HidePeriodCycleQuery = !this._staticParams.cbxPeriodCycleQuery,
                         ValueDate = this._staticParams.DateEdit1.ToString("dd/MM/yyyy"),

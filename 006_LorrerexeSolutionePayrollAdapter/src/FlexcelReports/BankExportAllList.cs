@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
             REC = string.Empty;
             EMPCODE = string.Empty;
             EMP_NAME = string.Empty;
+            EMP_ALIAS = string.Empty;
             BANK_AC_NO = string.Empty;
             BANK_ID = string.Empty;
             BANK_BRANCH = string.Empty;
@@ -19,6 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
         public string REC { get; set; }
         public string EMPCODE { get; set; }
         public string EMP_NAME { get; set; }
+        public string EMP_ALIAS { get; set; }
         public double ACTUALNETTWAGE { get; set; }
         public string BANK_AC_NO { get; set; }
         public string BANK_ID { get; set; }

@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     public class BankExportDBS : BankExportModal
     {
+        public string CustomizeCompany { get; set; }
         public BankExportDBS() : base(new DataTable(), Sorting.Default)
         {
             ORGANIZATION = string.Empty;
@@ -23,7 +24,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
             get
             {
                 if (System.Web.HttpContext.Current != null)
-                    return System.Web.HttpContext.Current.Server.MapPath("FlexcelReports\\DBS\\DBS.xls");
+                    return System.Web.HttpContext.Current.Server.MapPath("FlexcelReports\\DBS\\" + (CustomizeCompany == "RES" ? "DBS-RES.xls" : "DBS.xls"));
                 else
                 {
                     string filename = new System.Diagnostics.StackTrace(true).GetFrame(0).GetFileName();
@@ -39,11 +40,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
                 Dictionary<string, string> Result = new Dictionary<string, string>();
                 Result.Add("ORGANIZATION", ORGANIZATION);
                 while (COMPANYCODE.Length < 5) COMPANYCODE += " ";
+                if (CustomizeCompany == "RES")
+                {
+                    while (COMPANYCODE.Length < 6) COMPANYCODE += " ";
+                }
                 Result.Add("COMPANYCODE_1", COMPANYCODE[0].ToString());
                 Result.Add("COMPANYCODE_2", COMPANYCODE[1].ToString());
                 Result.Add("COMPANYCODE_3", COMPANYCODE[2].ToString());
                 Result.Add("COMPANYCODE_4", COMPANYCODE[3].ToString());
                 Result.Add("COMPANYCODE_5", COMPANYCODE[4].ToString());
+                if (CustomizeCompany == "RES")
+                {
+                    Result.Add("COMPANYCODE_6", COMPANYCODE[5].ToString());
+                }
                 while (BATCHNO.Length < 5) BATCHNO += " ";
                 Result.Add("BATCHNO_1", BATCHNO[0].ToString());
                 Result.Add("BATCHNO_2", BATCHNO[1].ToString());

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using System.Web;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     /// <summary>
     /// Lists employees with company bank columns in "dtKPP", counting rows and totalling net wages.

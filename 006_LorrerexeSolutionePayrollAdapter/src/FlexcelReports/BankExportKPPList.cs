@@ -1,4 +1,4 @@
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     /// <summary>
     /// A KPP row carries the company bank details on every employee line.

@@ -6,10 +6,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     /// <summary>
     /// Fills the MIZ spreadsheet template with one row per payment and header values such as the

@@ -5,6 +5,7 @@ using FlexCel.XlsAdapter;
 using System.Data;
 using FlexCel.Report;
 using System.Web;
+using EPayrollSession = Lorrerex.eSolution.ePayroll.Adapters.PayrollSession;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
@@ -46,11 +47,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
             get
             {
                 if (HttpContext.Current != null)
-                    return HttpContext.Current.Server.MapPath("FlexcelReports\\All.xls");
+                    return HttpContext.Current.Server.MapPath(EPayrollSession.Customize_Company == "SCC" ? "FlexcelReports\\All_SCC.xls" : "FlexcelReports\\All.xls");
                 else
                 {
                     string filename = new System.Diagnostics.StackTrace(true).GetFrame(0).GetFileName();
-                    return filename.Substring(0, filename.LastIndexOf("\\")) + "\\All.xls";
+                    return filename.Substring(0, filename.LastIndexOf("\\")) + (EPayrollSession.Customize_Company == "SCC" ? "\\All_SCC.xls" : "\\All.xls");
                 }
             }
         }

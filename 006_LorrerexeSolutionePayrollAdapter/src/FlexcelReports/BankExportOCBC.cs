@@ -6,10 +6,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     /// <summary>
     /// Fills the OCBC spreadsheet template with payment rows plus company bank id, company code,

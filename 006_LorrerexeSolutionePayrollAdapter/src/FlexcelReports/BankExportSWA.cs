@@ -7,10 +7,9 @@ using System.Data;
 using System.Linq;
 using System.Web;
 
-using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
+namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
 {
     /// <summary>
     /// Fills the SWA spreadsheet template with payment rows and a header total of net wages.

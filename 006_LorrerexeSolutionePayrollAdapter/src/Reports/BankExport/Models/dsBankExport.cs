@@ -1,4 +1,4 @@
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Models
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Models
 {
     /// <summary>
     /// Holds no members apart from an empty private nested table type.

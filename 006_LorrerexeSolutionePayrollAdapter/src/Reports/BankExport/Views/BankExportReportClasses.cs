@@ -1,6 +1,6 @@
 using CrystalDecisions.CrystalReports.Engine;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Views
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Views
 {
     /// <summary>
     /// Typed report class of the CRAll.rpt layout, created by this name; the layout itself

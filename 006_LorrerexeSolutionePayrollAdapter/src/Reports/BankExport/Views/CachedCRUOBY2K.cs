@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Views
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Views
 {
     /// <summary>
     /// Wraps a new report instance so the Crystal cache can build and store it; each request gets

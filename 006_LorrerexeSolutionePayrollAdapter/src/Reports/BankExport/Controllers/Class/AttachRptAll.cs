@@ -4,11 +4,11 @@ using System.Data;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
     class AttachRptAll : CReport
     {

@@ -1,14 +1,14 @@
 using System;
 using CrystalDecisions.CrystalReports.Engine;
 
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
  /// <summary>
  /// Fills the bank cover sheet one character per formula field, so each value must be padded or

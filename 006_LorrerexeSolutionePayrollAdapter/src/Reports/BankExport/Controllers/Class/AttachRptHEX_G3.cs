@@ -2,14 +2,14 @@ using System;
 using System.Data;
 using CrystalDecisions.CrystalReports.Engine;
 
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
  /// <summary>
  /// Builds the full listing for this bank, one row per employee, with the company name and batch

@@ -3,14 +3,14 @@ using System.Data;
 using System.Web;
 using CrystalDecisions.CrystalReports.Engine;
 
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
  /// <summary>
  /// Builds the listing for this bank, filling record count and net pay totals as side effects for

@@ -10,11 +10,11 @@ using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
     /// <summary>
     /// Builds the summary report for the OCBC layout; the company name is looked up by code before

@@ -1,6 +1,6 @@
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.DbUtil;
 using MethodsUtil;
@@ -8,7 +8,7 @@ using System.Web;
 using System;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
     /// <summary>
     /// Builds the UOB report from control values only; no data source is set, so the rows come from

@@ -5,8 +5,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 
@@ -14,7 +14,7 @@ using MethodsUtil;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
     /// <summary>
     /// Builds the UOB Y2K report. The DESC1 parameter switches between the two file types by bank

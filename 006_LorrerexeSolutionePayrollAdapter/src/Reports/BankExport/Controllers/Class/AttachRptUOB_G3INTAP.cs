@@ -1,18 +1,18 @@
 using System;
 using System.Windows.Forms;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Views;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Views;
 using Lorrerex.DbUtil;
 using MethodsUtil;
 
 
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config;
 using System.Web;
 
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Class
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
 {
     /// <summary>
     /// Builds the G3INTAP variant of the UOB report, where the originator defaults to "1".

@@ -2,10 +2,10 @@ using CrystalDecisions.CrystalReports.Engine;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
-using Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers;
+using Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config
 {
     /// <summary>
     /// Base for report builders; subclasses override GenerateReport, and the base version returns

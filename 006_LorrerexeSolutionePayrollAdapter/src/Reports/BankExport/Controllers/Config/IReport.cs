@@ -2,7 +2,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 
-namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.Controllers.Config
+namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Config
 {
     /// <summary>
     /// Builds a Crystal ReportDocument from static and engine parameters; no DataSet overload here.
