@@ -30,7 +30,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
         private string _company = "";
 
 
-        Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken _ePayrollToken;
+        Lorrerex.eSolution.ePayroll.EPayrollToken _ePayrollToken;
         public enum ReportType
         {
             GetStarted,
@@ -50,10 +50,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             this.DivReportSelection.Visible = true;
             // The session token is read once here. When it is missing, the company stays empty and
             // the label shows "NONE".
-            _ePayrollToken = Session["EPayrollToken"] as ESupport.EPayrollToken;
+            _ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
             if (Session["EPayrollToken"] != null)
             {
-                _company = ((ESupport.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
+                _company = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
 
                 // A company code of "ALL" means no single company is chosen, so the selection
                 // dialog opens and the page stops before the labels are filled.
@@ -174,14 +174,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 // Session["EPayrollToken"] must be set here, because the cast result is
                 // dereferenced. A missing token throws an exception, and the catch below turns it
                 // into a message.
-                q.XQuery = ((Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                q.WageQuery = ((Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+                q.XQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
+                q.WageQuery = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
 
                 Period p = new Period() { Value = ((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Period };
                 // The company code is trimmed at the end for the name lookup but passed untrimmed
                 // for the statutory lookup, so the two may be called with different strings.
-                Company c = new Company() { Code = ((Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.TrimEnd() };
-                StatutoryObj.Company.Code = ((Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
+                Company c = new Company() { Code = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.TrimEnd() };
+                StatutoryObj.Company.Code = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
                 // The company's "NPWP" statutory value is printed in the template's com_jst_number
                 // field.
                 StatutoryObj.StatutoryCode.Code = "NPWP";
@@ -257,7 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
         {
             // This reads the company again at click time, because the selection dialog may have
             // changed the session since the page loaded.
-            _company = ((Lorrerex.eSolution.ePayroll.ESupport.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
+            _company = ((Lorrerex.eSolution.ePayroll.EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
 
             if (_company.ToUpper() == "ALL")
             {

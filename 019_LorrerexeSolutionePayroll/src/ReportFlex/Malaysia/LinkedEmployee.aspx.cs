@@ -44,7 +44,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         /// Carries company, year and query filters into the adapters. Each request starts with a
         /// fresh instance, so Page_Load has to refill it before any click handler runs.
         /// </summary>
-        CommonsClass item = new CommonsClass();
+        CommonClass item = new CommonClass();
         DataTable dt = null;
         string sErrorMsg = "";
         bool bResult = false;
@@ -343,7 +343,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             {
                 // Refilled for each row. The delete and insert below take company and year from
                 // the last row's values, so with no rows they come from the page-level item.
-                item = new CommonsClass();
+                item = new CommonClass();
                 HtmlInputText tEmpno = (HtmlInputText)gvLinkedEmp.Rows[i].FindControl("inputEmpNo");
                 HtmlInputText tEmpNoOld = (HtmlInputText)gvLinkedEmp.Rows[i].FindControl("inputLinkedToEmp");
                 TextBox tHiredDate = (TextBox)gvLinkedEmp.Rows[i].FindControl("txtHiredDate");
