@@ -1487,12 +1487,12 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             // can be put inside a quoted IN list.
             nspObj.EmpFromTo = mtsddlEmployee.Value.Replace("'", "''").Replace(",", "','");
             nspObj.Method = ddlMethod.SelectedValue.ToString().Trim();
-            nspObj.Country = ePayrollUtil.GetTokenValue("Country").ToString().Trim();
+            nspObj.Country = EPayrollSession.Country.ToString().Trim();
             // Taken from sLockingPeriod, the login token's Year+Month, not from
             // LoginSession.Period.
             nspObj.LastPeriod = getLastPeriod(sLockingPeriod.Trim());
             nspObj.UserID = EPayrollSession.sUserId.ToString().Trim();
-            nspObj.Country = ePayrollUtil.GetTokenValue("Country").ToString().Trim();
+            nspObj.Country = EPayrollSession.Country.ToString().Trim();
             return nspObj;
         }
 

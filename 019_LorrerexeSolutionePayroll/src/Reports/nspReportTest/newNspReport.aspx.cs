@@ -161,7 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
             newNspObj.year = (int)Convert.ToInt16(LoginSession.Year); // since LoginSession.Month is string 
             newNspObj.month = (int)Convert.ToInt16(LoginSession.Month);
             newNspObj.EmpFromTo = mtsddlEmployee.Value.Replace("'", "''").Replace(",", "','");
-            newNspObj.Country = ePayrollUtil.GetTokenValue("Country").ToString().Trim();
+            newNspObj.Country = EPayrollSession.Country.ToString().Trim();
             newNspObj.UserID = EPayrollSession.sUserId.ToString().Trim();
             return newNspObj;
         }
