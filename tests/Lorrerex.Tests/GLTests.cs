@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -10,7 +11,8 @@ namespace Lorrerex.Tests
 {
     /// <summary>
     /// The GL interface (005 GLBAL, GL output builders) in-process against the SQL Server stand-in: the GL file's
-    /// name from the ledger's FILENAME parameter, with its running number. MiscBAL reads the company database from
+    /// name from the ledger's FILENAME parameter, with its running number,
+    /// and the FLOGIC template field that picks a line's value by a condition on its row. MiscBAL reads the company database from
     /// bin/auth.config, which BalTests writes.
     /// </summary>
     public class GLTests
@@ -52,6 +54,20 @@ namespace Lorrerex.Tests
 
             Assert.Equal("GLDEMO_PAYROLL_007", output.GetFileName(Token(), "PAYROLL"));
             Assert.Equal("8", Parameter("GL_RUNID"));
+        }
+
+        [Fact]
+        public void LogicFieldTakesTheColumnOrTextItsConditionPicksAndNothingOtherwise()
+        {
+            DataTable lines = new DataTable();
+            lines.Columns.Add("GLType");
+            lines.Columns.Add("Cost_Centre");
+            GLOutputTemplate field = new GLOutputTemplate("TGL") { FormulaCode = "FLOGIC", FieldType = "D", Value = "[GLType=P:Cost_Centre,B:BANK]" };
+            GLOutputTextBAL output = new GLOutputTextBAL();
+
+            Assert.Equal("CC01", output.GetValue(field, lines.Rows.Add("P", "CC01")));
+            Assert.Equal("BANK", output.GetValue(field, lines.Rows.Add("B", "CC01")));
+            Assert.Equal("", output.GetValue(field, lines.Rows.Add("L", "CC01")));
         }
     }
 }
