@@ -47,6 +47,7 @@ using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.Render;
 using System.Drawing.Printing;
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 namespace Lorrerex.eSolution.ePayroll.Bank
 {
     public partial class Default : EPayrollBasePage

@@ -28,6 +28,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using Lorrerex.Solution.Shared.Common.Query;
 using Lorrerex.eSolution.Class;
 
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 namespace Lorrerex.eSolution.ePayroll.Bank
 {
     public partial class Default : EPayrollBasePage

@@ -20,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 
+using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 namespace Lorrerex.eSolution.ePayroll.Bank
 {
     public partial class Default : EPayrollBasePage
