@@ -734,6 +734,7 @@ GO
 
 -- BO (012): GL output templates and mappings, database groups and per-user database access, GL code mappings, run numbers ([Table]/[Field] of the BO classes)
 CREATE TABLE [dbo].[GL_OUTPUT_TEMPLATE] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
     [CELL] NVARCHAR(255) NULL,
     [CODE] NVARCHAR(255) NULL,
     [COLUMN_FROM] INT NULL,

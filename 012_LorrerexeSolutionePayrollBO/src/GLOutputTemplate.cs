@@ -18,6 +18,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         [DataMember]
+        [Field("ID", "DEFAULT", IsIdentity = true)]
+        public int ID { get; set; }
+
+        [DataMember]
         [Field("CELL", "DEFAULT")]
         public string Cell { get; set; } = string.Empty;
 
