@@ -18,6 +18,15 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
+        /// The names of the tables the report service hands back (ReportBAL names its template
+        /// header table Header).
+        /// </summary>
+        public enum ReportTable
+        {
+            Header
+        }
+
+        /// <summary>
         /// The signed-in user's token (the sign-in leaves it in the session); null without a sign-in.
         /// </summary>
         protected Lorrerex.Solution.Shared.Tokens.SignInToken SignInToken
