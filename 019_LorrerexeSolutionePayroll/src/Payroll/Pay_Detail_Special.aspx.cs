@@ -433,7 +433,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         var dbcon = new DbConnect();
                         dbcon.dbConn = CONNECTIONS;
                         dbcon.dbTrans = TRANSACTIONS;
-                        dbcon.DbSource = DbSourceType.EPAYROLL_MAIN;
+                        dbcon.DbSource = DbConnect.DBSource.SQLServer;
                         try
                         {
                             // The amount goes in after DoEncryptDecrypt with false, as part of the
@@ -750,7 +750,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 var dbcon_1 = new DbConnect();
                 dbcon_1.dbConn = CONNECTIONS;
                 dbcon_1.dbTrans = TRANSACTIONS;
-                dbcon_1.DbSource = DbSourceType.EPAYROLL_MAIN;
+                dbcon_1.DbSource = DbConnect.DBSource.SQLServer;
                 // YEAR is the first four characters of PERIOD, so PERIOD must be at least four
                 // characters long.
                 param_1.Add("YEAR", PERIOD.Substring(0, 4));
@@ -1015,7 +1015,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 var db_ = new DbConnect();
                 db_.dbConn = CONNECTIONS;
                 db_.dbTrans = TRANSACTIONS;
-                db_.DbSource = DbSourceType.EPAYROLL_MAIN;
+                db_.DbSource = DbConnect.DBSource.SQLServer;
                 Dictionary<string, object> param_ = new Dictionary<string, object>();
                 param_.Add("PERIOD", PERIOD);
                 param_.Add("CYCLE", CYCLE);
@@ -1124,7 +1124,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         var dbcon = new DbConnect();
                         dbcon.dbConn = CONNECTIONS;
                         dbcon.dbTrans = TRANSACTIONS;
-                        dbcon.DbSource = DbSourceType.EPAYROLL_MAIN;
+                        dbcon.DbSource = DbConnect.DBSource.SQLServer;
                         try
                         {
                             dbcon.ExecuteNonQuery("UPDATE  " + SQL_SECURE_TABLE + "  SET " +

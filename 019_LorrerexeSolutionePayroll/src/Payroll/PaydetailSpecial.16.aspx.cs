@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             sSaveMessage = "Data Prorated Successfully! ...";
 
             #region TStudio v2.1.0.0
-            NewConnection(purgeData: true);
+            NewConnection(true);
             RunObj = RunObj ?? new Adapters.PayrollRunAdapter();
 
             RunObj.DB.dbConn = CONNECTIONS;
@@ -88,7 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             #region TStudio v2.1.0.0
             RunObj = RunObj ?? new Adapters.PayrollRunAdapter();
-            NewConnection(purgeData: false);
+            NewConnection(false);
 
             RunObj.CONNECTIONS = CONNECTIONS;
             RunObj.DB.dbConn = CONNECTIONS;

@@ -123,12 +123,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // ALLOW rows with an amount < 0. A zero amount therefore counts as an
                     // allowance. Amounts are decrypted inside SQL before they are compared or
                     // summed.
-                    dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                    dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                         + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                         + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " >= 0 "
                         + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " IS NOT NULL AND P_HTRX.TRIAL_RUN='T' AND P_HTRX.PAYCODE NOT LIKE 'BONU%' AND (ALLOWNCE.YEAR=" + dbconn.GetParamSyntax() + "YEAR OR ALLOWNCE.YEAR IS NULL) "
                         + " AND (ALLOWNCE.IS_NPITEM <> 'T' OR ALLOWNCE.IS_NPITEM IS NULL);", false, ref dTOTALALLOW, sqlparam);
-                    dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                    dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                         + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                         + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " < 0 "
                         + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " IS NOT NULL AND P_HTRX.TRIAL_RUN='T' AND P_HTRX.PAYCODE NOT LIKE 'BONU%' "
@@ -139,12 +139,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // F_TOTALALW and F_TOTALDED stay 0.
                     if (EPayrollSession.sMultiCurrency == "MULTI")
                     {
-                        dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                        dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                            + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                            + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " >= 0 "
                            + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " IS NOT NULL AND P_HTRX.TRIAL_RUN='T' AND P_HTRX.PAYCODE NOT LIKE 'BONU%' AND (ALLOWNCE.YEAR=" + dbconn.GetParamSyntax() + "YEAR OR ALLOWNCE.YEAR IS NULL) "
                            + " AND (ALLOWNCE.IS_NPITEM <> 'T' OR ALLOWNCE.IS_NPITEM IS NULL);", false, ref dFTOTALALW, sqlparam);
-                        dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                        dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                            + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                            + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " < 0 "
                            + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " IS NOT NULL AND P_HTRX.TRIAL_RUN='T' AND P_HTRX.PAYCODE NOT LIKE 'BONU%' "
@@ -154,13 +154,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
                 else
                 {
-                    dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                    dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                         + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                         + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " >= 0 "
                         + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " IS NOT NULL AND (P_HTRX.TRIAL_RUN<>'T' OR P_HTRX.TRIAL_RUN IS NULL) "
                         + "AND P_HTRX.PAYCODE NOT LIKE 'BONU%' AND (ALLOWNCE.YEAR=" + dbconn.GetParamSyntax() + "YEAR OR ALLOWNCE.YEAR IS NULL) "
                         + " AND (ALLOWNCE.IS_NPITEM <> 'T' OR ALLOWNCE.IS_NPITEM IS NULL);", false, ref dTOTALALLOW, sqlparam);
-                    dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                    dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.AMT_EE") + ")AMT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                         + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                         + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " < 0 "
                         + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.AMT_EE", true) + " IS NOT NULL "                        
@@ -170,14 +170,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     if (EPayrollSession.sMultiCurrency == "MULTI")
                     {
-                        dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                        dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ")FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                            + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                            + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " >= 0 "
                            + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " IS NOT NULL AND (P_HTRX.TRIAL_RUN<>'T' OR P_HTRX.TRIAL_RUN IS NULL) AND P_HTRX.PAYCODE NOT LIKE 'BONU%' "
                            + "AND (ALLOWNCE.YEAR=" + dbconn.GetParamSyntax() + "YEAR OR ALLOWNCE.YEAR IS NULL) "
                            + " AND (ALLOWNCE.IS_NPITEM <> 'T' OR ALLOWNCE.IS_NPITEM IS NULL);", false, ref dFTOTALALW, sqlparam);
 
-                        dbconn.ExecuteScalar("SELECT SUM(" + this.DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ") FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
+                        dbconn.ExecuteScalar("SELECT SUM(" + DoSumDecrypt("P_HTRX.FAMOUNT_EE") + ") FAMOUNT_EE FROM P_HTRX LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE WHERE "
                            + "P_HTRX.PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND P_HTRX.CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND P_HTRX.EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND P_HTRX.TRANSTYPE='ALLOW' AND "
                            + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " < 0 "
                            + "AND " + this.DoEncryptDecryptForOperator("P_HTRX.FAMOUNT_EE", true) + " IS NOT NULL "
@@ -192,48 +192,48 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // These single-value reads filter on TRIAL_RUN = the TRIALMODE parameter. In a
                     // final run, a row whose TRIAL_RUN is NULL does not match here, unlike in the
                     // allowance sums above.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFCPFEE, sqlparam);
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFCPFER, sqlparam);
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='FWL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFFWL, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFCPFEE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFCPFER, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='FWL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFFWL, sqlparam);
                     // The ANLV_BAL pay code feeds the MSO and F_MSO columns.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='ANLV_BAL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFMSO, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='ANLV_BAL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFMSO, sqlparam);
                     // SDF is read from the employer amount (FAMOUNT_ER / AMT_ER), not the employee
                     // amount.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='SDF' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFSDF, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='SDF' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFSDF, sqlparam);
                     // CV_CPFWAGE is taken from the CV_AMT_EE column, and only when multi-currency
                     // is on. Otherwise it stays 0.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("CV_AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCVCPFWAGE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("CV_AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCVCPFWAGE, sqlparam);
                 }
 
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFEE, sqlparam);
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFER, sqlparam);
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='FWL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFWL, sqlparam);
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='ANLV_BAL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dMSO, sqlparam);
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='SDF' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dSDF, sqlparam);
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='GROSS_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", true, ref dGROSSWAGE, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFEE, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPFEMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFER, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='FWL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dFWL, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='ANLV_BAL' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dMSO, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='SDF' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dSDF, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='GROSS_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", true, ref dGROSSWAGE, sqlparam);
 
                 if (EPayrollSession.sMultiCurrency == "MULTI")
                 {
                     // In multi-currency mode, CPFWAGE holds the foreign amount FAMOUNT_EE. In
                     // single-currency mode it holds AMT_EE, so the meaning of the CPFWAGE column
                     // depends on the currency mode.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFWAGE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("FAMOUNT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFWAGE, sqlparam);
                 }
                 else
                 {
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFWAGE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='CPF_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dCPFWAGE, sqlparam);
                 }
 
-                dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dNETTWAGE, sqlparam);
+                dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dNETTWAGE, sqlparam);
 
                 if (EPayrollSession.Country == "INDONESIA")
                 {
                     // JKN and JMP each store the employee share in AMT_EE and the employer share
                     // in AMT_ER, so each pay code is read twice.
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JKN' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJKNEE, sqlparam);
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JKN' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJKNER, sqlparam);
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJPEE, sqlparam);
-                    dbconn.ExecuteScalar("SELECT " + this.DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJPER, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JKN' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJKNEE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JKN' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJKNER, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJPEE, sqlparam);
+                    dbconn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_ER", true) + " FROM P_HTRX WHERE PERIOD=" + dbconn.GetParamSyntax() + "PERIOD AND CYCLE=" + dbconn.GetParamSyntax() + "CYCLE AND EMPCODE=" + dbconn.GetParamSyntax() + "EMPCODE AND TRANSTYPE='WAGES' AND PAYCODE='JMP' AND TRIAL_RUN=" + dbconn.GetParamSyntax() + "TRIAL_RUN;", false, ref dJPER, sqlparam);
                 }
             }
             catch (Exception err)

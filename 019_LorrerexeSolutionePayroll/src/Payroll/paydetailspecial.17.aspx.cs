@@ -717,13 +717,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     if (cEmployee.GetDataSet.Tables[0].Rows.Count > 0)
                     {
                         Lorrerex.PayrollCore.Core.NSP cNsp = new Lorrerex.PayrollCore.Core.NSP(cEmployee.GetDataSet.Tables[0].Rows[0], 0, "", main.CONNECTIONS, main.TRANSACTIONS);
-                        Lorrerex.PayrollCore.Core.GlobalParam cGlobParam = new Lorrerex.PayrollCore.Core.GlobalParam();
+                        Lorrerex.eSolution.ePayroll.Reports.GlobalParam cGlobParam = new Lorrerex.eSolution.ePayroll.Reports.GlobalParam();
                         cGlobParam.cCompany = sEmployeeCompanyCode;
-                        cGlobParam.profileCode = sPayParaProf;
+                        cGlobParam.profilecode = sPayParaProf;
                         cGlobParam.sCompanyCode = sEmployeeCompanyCode;
                         cGlobParam.sCycle = CYCLE;
                         cNsp.gParam = cGlobParam;
-                        cNsp.GeneratePayTransaction();
+                        cNsp.ProcessNSP_2022Sep();
                     }
 
                     cOt.COUNTRY = sWhatCountry;
