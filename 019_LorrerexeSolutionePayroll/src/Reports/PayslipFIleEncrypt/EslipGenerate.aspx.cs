@@ -1135,7 +1135,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
         protected HtmlGenericControl divIras;
         protected GridView gvIRAS;
         #endregion
-        protected ProgressBar pbProcessStatus;
+        protected EO.Web.ProgressBar pbProcessStatus;
         protected Label lblProcessStatus;
         protected TextBox txtLogMessageBox;
         #region "Hidden Fields"
