@@ -11,7 +11,6 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.DataUtil;
 using Lorrerex.PayrollCore.BusinessLogic;
-using Lorrerex.PayrollCore.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.EDocument
 {

@@ -20,10 +20,7 @@ using Lorrerex.eSolution.ePayroll.BankCashCheq.Controllers;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.MAS.Controllers;
-using Lorrerex.Eservice.Class.Key;
 using Lorrerex.Misc.Utils;
-using Lorrerex.PayrollCore.Class;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.WebUtil;
 

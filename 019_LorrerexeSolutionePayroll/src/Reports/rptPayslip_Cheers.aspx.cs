@@ -15,12 +15,10 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 
-using WM = Lorrerex.eSolution.ePayroll.WebMethod;
 using CRD = CrystalDecisions.CrystalReports.Engine;
 using System.Web;
 using System.Data.SqlClient;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
-using static Lorrerex.PayrollCore.Core.DataFormat;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
@@ -111,7 +109,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             JQueryDialogAppendIFrame(btnPayslipPass.ID, "PAYSLIP PASSWORD", 700, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, URL, false, null);
 
             string URL2 = "../Reports/ViewEpayslip.aspx";
-            JQueryDialogAppendAutoIFrameID(btnEmpPopup.ID, "E-PAYSLIP LISTING", 750, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, URL2, false);
+            JQueryDialogAppendIFrame(btnEmpPopup.ID, "E-PAYSLIP LISTING", 750, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, URL2, false);
 
             // For company "LORREVEX", the rate is always printed and cannot be turned off. Non-admin
             // users also have the listed option cells hidden.

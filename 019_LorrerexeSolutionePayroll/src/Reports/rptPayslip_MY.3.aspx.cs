@@ -13,10 +13,8 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
-using eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using System.Data;
-using Lorrerex.eSolution.ePayroll.BO.Payroll;
 using Aspose.Cells;
 
 namespace Lorrerex.eSolution.ePayroll.Reports

@@ -23,7 +23,6 @@ using FlexCel.Report;
 using FlexCel.Render;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.ReportService;
-using Lorrerex.eSolution.ePayroll.BO.QueryUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {

@@ -18,11 +18,8 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.PageFieldDefaultService;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Resources;
 using System.Web.UI.WebControls;
-using Connection = Lorrerex.eSolution.ePayroll.Dao.ConnectionHandler.DBConnection;
 using System.Linq;
-using Lorrerex.Core.Class.Constant;
 using System.Xml;
 using Lorrerex.DbUtil;
 using FlexCel.XlsAdapter;
@@ -253,7 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 d = "../Reports/ViewEpayslipMY.aspx";
             }
 
-            JQueryDialogAppendAutoIFrameID(btnEmpPopup.ID, "E-PAYSLIP LISTING", width, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, d, false);
+            JQueryDialogAppendIFrame(btnEmpPopup.ID, "E-PAYSLIP LISTING", width, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, d, false);
 
             JqueryConfirmDialog(85);
 
@@ -313,7 +310,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
             // The HRD option is shown only for the MSELMY custom company. It is hidden for all
             // others, but its checked state is still saved.
-            if (Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.EPayrollSession.Customize_Company == "MSELMY")
+            if (EPayrollSession.Customize_Company == "MSELMY")
                 chkHRD.Visible = true;
             else
                 chkHRD.Visible = false;

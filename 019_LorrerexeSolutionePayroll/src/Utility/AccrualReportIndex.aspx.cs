@@ -11,7 +11,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using Lorrerex.eSolution.ePayroll.Adapters;

@@ -11,7 +11,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.Reports;
 using Lorrerex.PayrollCore.BusinessLogic;
 using System.IO;
 using System.Collections.Generic;

@@ -13,8 +13,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Base;
-using Lorrerex.eSolution.ePayroll.BusinessLogic;
 using Lorrerex.Solution.Shared;
 
 
