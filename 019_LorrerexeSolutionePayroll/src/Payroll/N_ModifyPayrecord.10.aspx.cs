@@ -801,16 +801,16 @@ public partial class N_ModifyPayrecord : EPayrollBasePage
                     // NSP runs only when the employee row exists, using the first row.
                     NSP nsp = new NSP(oEmp.GetDataSet.Tables[0].Rows[0], 0, "", oDLL.CONNECTIONS, oDLL.TRANSACTIONS);
 
-                    GlobalParam gParam = new GlobalParam();
+                    Lorrerex.eSolution.ePayroll.Reports.GlobalParam gParam = new Lorrerex.eSolution.ePayroll.Reports.GlobalParam();
 
                     gParam.cCompany = COMPANYCODE;
-                    gParam.profileCode = PROFILECODE;
+                    gParam.profilecode = PROFILECODE;
                     gParam.sCompanyCode = COMPANYCODE;
                     gParam.sCycle = CYCLE;
 
                     nsp.gParam = gParam;
 
-                    nsp.GeneratePayTransaction();
+                    nsp.ProcessNSP_2022Sep();
 
                 }
 
