@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
 {
     public partial class EmailMerge : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
     {
-        Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem itemReportWriter = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+        Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem itemReportWriter = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
         Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient companyBAL;
         Lorrerex.eSolution.ePayroll.ReportMainService.ReportMainBALClient reportmainBAL;
         Lorrerex.eSolution.ePayroll.FlexReportService.FlexReportBALClient flexreportBAL;
@@ -190,7 +190,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
         {
             string uiFlexTemplateID = ddlMergeFile.SelectedItem.Value.ToString();
 
-            itemReportWriter = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+            itemReportWriter = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
             itemReportWriter.Period = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToString();
             itemReportWriter.Cycle = "E";
             itemReportWriter.ReportId = int.Parse(ddlRptName.SelectedItem.Value.ToString());
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
         {
             string UIFLEXID = ddlMergeFile.SelectedItem.Value.ToString();
 
-            itemReportWriter = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+            itemReportWriter = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
             itemReportWriter.Period = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToString();
             itemReportWriter.Cycle = "E";
             itemReportWriter.ReportId = int.Parse(ddlRptName.SelectedItem.Value.ToString());
@@ -519,7 +519,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
             String filename = "";
             string uiFlexTemplateName = ddlMergeFile.SelectedItem.Value.ToString();
 
-            itemReportWriter = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+            itemReportWriter = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
             itemReportWriter.Period = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToString();
             itemReportWriter.Cycle = "E";
             itemReportWriter.ReportId = int.Parse(ddlRptName.SelectedItem.Value.ToString());
