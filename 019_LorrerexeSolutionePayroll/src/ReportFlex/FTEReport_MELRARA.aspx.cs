@@ -22,6 +22,7 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Microsoft.SqlServer.Server;
 using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.Class;
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
@@ -39,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             query.UQuery = ((EPayrollToken)Session["EPayrollToken"]).UQUERY;
             query.XQuery = ((EPayrollToken)Session["EPayrollToken"]).XQuery;
             query.AccessQuery = ((Lorrerex.WebUtil.LoginToken)Session["LoginToken"]).PayrollEntity.AccessQuery;
-            sUserID = Lorrerex.WebUtil.EPayrollSession.sUserId;
+            sUserID = Lorrerex.eSolution.ePayroll.EPayrollSession.sUserId;
             accesstoken = GetAccessToken();
             // The leave grid is bound only on the first load. Rebinding on a postback would reset
             // the checkboxes before btnSave_Click reads them.
