@@ -1,0 +1,67 @@
+using System.Data;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    // The pay pages of 019 (src/Payroll): the bank transaction split of an employee's pay (banktrx, N_BankTrax)
+    // loads its saved splits and each split's bank name through PayrollRunAdapter.
+    public class PayPageTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(DbConnect db, params string[] sql)
+        {
+            foreach (string s in sql)
+                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+        }
+
+        [Fact]
+        public void BankSplitLoadsTheCycleSplitsInOrderWithTheNameOfTheEmployeesBank()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = 'PAYT1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'PAYT1'", "DELETE FROM BANKMASTER WHERE BANK_ID = 'PTB1'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO BANKMASTER (BANK_ID, BankName) VALUES ('PTB1', 'Pay Test Bank')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_) VALUES ('PAYT1', 'PTB1', '111', 60)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, TRXID, BANK_ID, BANK_AC_NO, CURR_CODE, TRAN_AMT, BANK_AMT, EX_RATE) VALUES " +
+                "('PAYT1', '202405', 'M', 2, 'CASH', '', 'SGD', 400, 400, 1), ('PAYT1', '202405', 'M', 1, 'PTB1', '111', 'SGD', 600, 600, 1), " +
+                "('PAYT1', '202405', 'B', 1, 'PTB1', '111', 'SGD', 90, 90, 1)");
+            // The adapter is a Page: made outside the request context (a Page made inside one reads the site's web.config).
+            var run = new PayrollRunAdapter();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Payroll/banktrx.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            try
+            {
+                run.OpenDB();
+                DataTable dt = new DataTable();
+                Assert.True(run.GetBankTRXData("202405", "M", "PAYT1", ref dt));
+                Assert.Equal(2, dt.Rows.Count);
+                Assert.Equal("PTB1", dt.Rows[0]["BANK_ID"].ToString().Trim());
+                Assert.Equal(600d, System.Convert.ToDouble(dt.Rows[0]["TRAN_AMT"]));
+                Assert.Equal("Pay Test Bank", run.GetBankName("PAYT1", "PTB1", "111"));
+                // An account the employee no longer holds has no name (the page shows "-->NONE").
+                Assert.Equal("", run.GetBankName("PAYT1", "PTB1", "999"));
+            }
+            finally
+            {
+                run.CloseDB();
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+    }
+}
