@@ -14,6 +14,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using EWSoftware.Web;
+using static EWSoftware.Web.BasePageEWS;
+using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.WebUtil;
 using System.ServiceModel;
 using System.Linq;
@@ -824,7 +826,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             string queryString = " AND EMPLOYEE.HIRED_DATE <= '" + toDate.ToString("yyyy-MM-dd") + "' " +
                 " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + fromDate.ToString("yyyy-MM-dd") +
                 "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " +
-                EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
 
 
@@ -864,7 +866,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
 
             string queryString = " AND EMPLOYEE.HIRED_DATE <= '" + toDate.ToString("yyyy-MM-dd") + "' " +
                 " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + fromDate.ToString("yyyy-MM-dd") + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " +
-                EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapter.EMSGlobal.UserQuery();
+                EPayrollSession.XQuery + Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
 
 
             string sSQL = "SELECT COUNT(EMPLOYEE.COMPANYCODE)COUNTS" +
@@ -1237,13 +1239,13 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                             return;
                         }
 
-                        if (Lorrerex.eSolution.ePayroll.Class.EPayrollSession.HeadCountByNewIC == "1")
+                        if (EPayrollSession.HeadCountByNewIC == "1")
                         {
                             DateTime scurr = DateTime.Today;
                             int monthDays = DateTime.DaysInMonth(scurr.Year, scurr.Month);
                             // With SaaS headcount the count covers the current calendar month.
                             // Otherwise it covers the login year set above.
-                            if (Lorrerex.eSolution.ePayroll.Class.EPayrollSession.SaasHeadCount == "1")
+                            if (EPayrollSession.SaasHeadCount == "1")
                             {
                                 FromDate = new DateTime(scurr.Year, scurr.Month, 1);
                                 ToDate = new DateTime(scurr.Year, scurr.Month, monthDays);
@@ -1257,7 +1259,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                         }
                         else
                         {
-                            if (Lorrerex.eSolution.ePayroll.Class.EPayrollSession.SaasHeadCount == "1")
+                            if (EPayrollSession.SaasHeadCount == "1")
                             {
                                 DateTime scurr = DateTime.Today;
                                 int monthDays = DateTime.DaysInMonth(scurr.Year, scurr.Month);
