@@ -16,18 +16,14 @@ using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using System.Data.Common;
-using Lorrerex.eSolution.ePayroll.PayrollService;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.ProcessService;
 using Lorrerex.eSolution.ePayroll.BO;
 using System.Globalization;
 using Lorrerex.eSolution.ePayroll.CasualAllowanceService;
 using System.Web.Services;
 using System.Web.Script.Services;
 using System.Web.Script.Serialization;
-using static Lorrerex.eSolution.ePayroll.Core.ePayroll_Ancestor;
 
-using Lorrerex.eSolution.ePayroll.AccessRightService;
 using FlexCel.Core;
 using FlexCel.Report;
 using FlexCel.Render;
@@ -36,7 +32,6 @@ using System.Text;
 using FlexCel.XlsAdapter;
 using static Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal;
 
-using AccessRightAdapter = Lorrerex.eSolution.ePayroll.Adapter.AccessRightAdapter;
 using System.Linq.Expressions;
 using Lorrerex.Misc;
 using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
