@@ -6,7 +6,7 @@ namespace Lorrerex.eSolution.Class
     /// Base of the ePayroll pages and of the adapters that run inside a page request
     /// (PayrollRunAdapter): a WebForms page.
     /// </summary>
-    public class BasePage : Page
+    public partial class BasePage : Page
     {
     }
 }
