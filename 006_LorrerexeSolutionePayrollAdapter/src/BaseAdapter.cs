@@ -9,7 +9,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     /// Base of the ePayroll adapters: the module setup values (CFG_PARAM, by code and module) and
     /// the load of one table's rows by a key column into the connection's data set.
     /// </summary>
-    public class BaseAdapter
+    public partial class BaseAdapter
     {
         protected string sErrMsg = string.Empty;
         protected bool bResult;

@@ -7,7 +7,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
-    public class CompanyAdapter
+    public partial class CompanyAdapter
     {
         protected string sErrMsg;
         public string ErrMsg
