@@ -1,7 +1,7 @@
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-namespace Lorrerex.eSolution.ePayroll.Adapter
+namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     /// <summary>
     /// An enumeration that represents type of action in the DAL

@@ -1,4 +1,4 @@
-namespace Lorrerex.eSolution.ePayroll.Adapter
+namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public class EmployeeOTData
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lorrerex.eSolution.ePayroll.Adapter
+namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public class OTDataModel
     {

@@ -1,3 +1,5 @@
+using Lorrerex.eSolution.ePayroll.Adapters;
+
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     public class OTDATAWrapper
