@@ -26,6 +26,10 @@ namespace Lorrerex.PayrollCore.Core
         public string WEEKLY_PAYROLL_CUSTOM { get; set; }
         public string ISENCRYPT { get; set; }
         public string TransferByPeriodAndCycle { get; set; }
+        public string CODE10 { get; set; }
+        public double DaysPerUser { get; set; }
+        // The Malaysian run has no OT period stage, so its time stays zero.
+        public TimeSpan TOTALPRO_OT { get; set; }
 
         // The employee's statutory settings and the pages' run settings over MAL_MAIN's own
         // backing fields, which stood without their properties.
@@ -94,5 +98,15 @@ namespace Lorrerex.PayrollCore.Core
         public TimeSpan CALCNPLOTGRP { get { return timeCalc_NPL_OT_GRP; } }
         public TimeSpan TEST { get { return timeTest; } }
         public TimeSpan CLEANUP { get { return timeCleanUp; } }
+
+        /// <summary>
+        /// Removes the allowance rows of one pay code (a bonus code the bonus page clears) from
+        /// the employee's transactions of the engine's period and cycle.
+        /// </summary>
+        public bool Clear_Allw_Rec(string sAllwCode, System.Data.DataRow dr)
+        {
+            DataAccess._P_DTRXAW oDTRXAW = new DataAccess._P_DTRXAW(CONNECTIONS, TRANSACTIONS);
+            return oDTRXAW.DeleteEndCycleTransForMidAdvance(PERIOD, CYCLE, dr["EMP_NO"].ToString().Trim(), sAllwCode.Trim());
+        }
     }
 }
