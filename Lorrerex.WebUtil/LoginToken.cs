@@ -9,7 +9,7 @@ namespace Lorrerex.WebUtil
     /// may reach and the sign-in details. LoginSession reads it for the pages.
     /// </summary>
     [Serializable]
-    public class LoginToken
+    public partial class LoginToken
     {
         public LoginToken()
         {
