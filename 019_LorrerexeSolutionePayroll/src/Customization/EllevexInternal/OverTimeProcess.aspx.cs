@@ -10,6 +10,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
     using System.Windows.Forms;
     using FlexCel.Report;
     using FlexCel.XlsAdapter;
+    using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
     using EO.Web;
     using Lorrerex.DbUtil;
     using Lorrerex.PayrollCore.BusinessLogic;
@@ -17,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
     using Lorrerex.PayrollCore.Lib;
 
     using Lorrerex.WebUtil;
-    using Lorrerex.PayrollScript.Connection;
+    using Lorrerex.PayrollCore.Connection;
     using Lorrerex.eSolution.ePayroll.Adapter;
     using Lorrerex.PayrollCore.Core;
     using Lorrerex.eSolution.ePayroll.Core;
