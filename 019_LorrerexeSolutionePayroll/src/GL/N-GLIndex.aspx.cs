@@ -244,7 +244,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                             // it produced, which replaces fPath. For Text output that path is the
                             // method's result, and the template copy is not deleted on that
                             // return.
-                            if (glOutputFormat == Enums.GLOutputFormat.Text || glOutputFormat == Enums.GLOutputFormat.CSV)
+                            if (glOutputFormat == Enums.GLOutputFormat.Text || glOutputFormat == Enums.GLOutputFormat.Csv)
                                 fPath = (string)glOutputText.GenerateByCodesGLUserDefinedDataPeriod(codes.ToArray(), tmpDs, pmData, Lorrerex.WebUtil.LoginSession.Period, accesstoken, fPath);
                             else
                                 fPath = (string)glOutputExcel.GenerateByCodesGLUserDefinedDataPeriod(codes.ToArray(), tmpDs, pmData, Lorrerex.WebUtil.LoginSession.Period, accesstoken, fPath);
@@ -436,7 +436,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                 codes.Add("SELDEVO" + n.ToString() + dr["DIVISION"].ToString().Trim());
                             }
 
-                            if (glOutputFormat == Enums.GLOutputFormat.Text || glOutputFormat == Enums.GLOutputFormat.CSV)
+                            if (glOutputFormat == Enums.GLOutputFormat.Text || glOutputFormat == Enums.GLOutputFormat.Csv)
                                 fPath = (string)glOutputText.GenerateByCodesGLUserDefinedDataPeriod(codes.ToArray(), ds, pmData, Lorrerex.WebUtil.LoginSession.Period, accesstoken, fPath);
                             else
                                 fPath = (string)glOutputExcel.GenerateByCodesGLUserDefinedDataPeriod(codes.ToArray(), ds, pmData, Lorrerex.WebUtil.LoginSession.Period, accesstoken, fPath);

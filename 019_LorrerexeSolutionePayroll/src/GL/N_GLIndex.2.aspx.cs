@@ -496,7 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                 // from here on.
                                 string outputFolder = HttpContext.Current.Server.MapPath(reportFileURL);
 
-                                if (glOutputFormat == GLOutputFormat.Text || glOutputFormat == GLOutputFormat.CSV)
+                                if (glOutputFormat == GLOutputFormat.Text || glOutputFormat == GLOutputFormat.Csv)
                                     outputFolder = (string)glOutputText.GenerateByCodeGLUserDefinedDataPeriod(glObj.CODE, ds, dictionaryObject, LoginSession.Period, accesstoken, outputFolder);
                                 else
                                     outputFolder = (string)glOutputExcel.GenerateByCodeGLUserDefinedDataPeriod(glObj.CODE, ds, dictionaryObject, LoginSession.Period, accesstoken, outputFolder);

@@ -774,7 +774,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             {
                 // Clients without an explicit rule take their name from the text or Excel output
                 // service, keyed by the selected company.
-                if (this.glOutputFormat == GLOutputFormat.Text || this.glOutputFormat == GLOutputFormat.CSV)
+                if (this.glOutputFormat == GLOutputFormat.Text || this.glOutputFormat == GLOutputFormat.Csv)
                     rptName = this.glOutputText.GetFileName(this.accesstoken, this.ddlCompany.SelectedValue.Trim());
                 else
                     rptName = this.glOutputExcel.GetFileName(this.accesstoken, this.ddlCompany.SelectedValue.Trim());

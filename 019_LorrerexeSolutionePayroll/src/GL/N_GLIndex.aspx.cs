@@ -229,7 +229,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 }
                 if (glOutputFormat == GLOutputFormat.ExcelRaw)
                     ExportReport(ReportFormat.Excel);
-                else if (glOutputFormat == GLOutputFormat.TextRaw || glOutputFormat == GLOutputFormat.CSV)
+                else if (glOutputFormat == GLOutputFormat.TextRaw || glOutputFormat == GLOutputFormat.Csv)
                     ExportReport(ReportFormat.Text);
             }
         }

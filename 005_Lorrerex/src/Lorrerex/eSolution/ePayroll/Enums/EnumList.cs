@@ -28,6 +28,12 @@ namespace Lorrerex.eSolution.ePayroll.Enums
         Excel = 1,
         Text = 2,
         Csv = 3,
+        Standard = 4,
+        TextRaw = 5,
+        ExcelRaw = 6,
+        TextStandard = 7,
+        TextCustom = 8,
+        ExcelStandard = 9,
         /// <summary>
         /// No format chosen yet.
         /// </summary>
