@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll
     /// PayrollSession (the PayrollToken in Session["PayrollToken"]) under the names the ePayroll
     /// pages use.
     /// </summary>
-    public class EPayrollSession : Lorrerex.eSolution.ePayroll.Adapters.PayrollSession
+    public partial class EPayrollSession : Lorrerex.eSolution.ePayroll.Adapters.PayrollSession
     {
         /// <summary>
         /// The menu nodes of the user's profile (NODE_ID, PARENT_ID, WORD, CONTROL ...).

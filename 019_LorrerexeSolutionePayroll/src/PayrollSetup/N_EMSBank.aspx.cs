@@ -225,7 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
                 {
                     IsPageRefresh = false;
-                    Master.DisableAndEnable(true);
+                    Master.DisableAndEnable(true, "");
                     MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;
                 }
@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             else
             {
                 if (btnNew.CommandArgument != "AddNew")
-                    Master.DisableAndEnable(true);
+                    Master.DisableAndEnable(true, "");
             }
 
 
