@@ -718,7 +718,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                         if (PAYROLL_MAY.SCRIPT_RUN)
                         {
-                            if (PROCESS_ADP.IsFormulaRunEmployee(strEmpNo, PAY_PERIOD, CYCLE, PAYROLL_MAY.BATCH_GROUP))
+                            if (PROCESS_ADP.IsFormulaRunEmployee(strEmpNo, PAY_PERIOD, CYCLE, PAYROLL_MAY.BATCH_GROUP, false, false))
                             {
                                 // When the employee is flagged for a formula run, the same row is
                                 // processed a second time. ProcessedEmployees is saved first and
@@ -793,7 +793,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                         if (PAYROLL.SCRIPT_RUN)
                         {
-                            if (PROCESS_ADP.IsFormulaRunEmployee(strEmpNo, PAY_PERIOD, CYCLE, PAYROLL.BATCH_GROUP))
+                            if (PROCESS_ADP.IsFormulaRunEmployee(strEmpNo, PAY_PERIOD, CYCLE, PAYROLL.BATCH_GROUP, false, false))
                             {
                                 // When the employee is flagged for a formula run, the same row is
                                 // processed a second time. ProcessedEmployees is saved first and

@@ -481,7 +481,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // the choice is locked to the first item, "YES".
             if (Enabled_fundContributionDropdown != "1")
             {
-                if (Run_Obj.GetTRXTableDataCount(PERIOD, "E", out iContribute))
+                if (Run_Obj.GetTRXTableDataCount(PERIOD, "E", ref iContribute))
                 {
                     if (iContribute > 0)
                     {
@@ -918,7 +918,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     e.UpdateProgress(0, "Data validation in progress..\r\n----------------------------------------");
                     sb.Append("Payroll Engine Data Validation Check/ Error log.\r\n===============================\r\n");
-                    if (!Run_Obj.ValidateEmployeeBeforeProcess(tblEmployee, out ds, PERIOD, EPayrollSession.Country, EPayrollSession.sMultiCurrency, false, CYCLE))
+                    if (!Run_Obj.ValidateEmployeeBeforeProcess(tblEmployee, ref ds, PERIOD, EPayrollSession.Country, EPayrollSession.sMultiCurrency, false, CYCLE))
                     {
                         Run_Obj.CloseDB();
                         throw new Exception(Run_Obj.ErrMsg);
@@ -926,7 +926,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     if (dtReconciLog != null && dtReconciLog.Rows.Count > 0)
                     {
-                        if (!Run_Obj.ValidateEmployeeBeforeProcess(dtReconciLog, out dsDept, PERIOD, EPayrollSession.Country, EPayrollSession.sMultiCurrency, false, CYCLE))
+                        if (!Run_Obj.ValidateEmployeeBeforeProcess(dtReconciLog, ref dsDept, PERIOD, EPayrollSession.Country, EPayrollSession.sMultiCurrency, false, CYCLE))
                         {
                             Run_Obj.CloseDB();
                             throw new Exception(Run_Obj.ErrMsg);
@@ -938,7 +938,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     if (EPayrollSession.Customize_Company == "CHEERS")
                     {
                         DataTable dtOTDateIsNull = new DataTable();
-                        if (!Run_Obj.VaildateOTDate(out dtOTDateIsNull, PERIOD, false))
+                        if (!Run_Obj.VaildateOTDate(ref dtOTDateIsNull, PERIOD, false))
                         {
                             Run_Obj.CloseDB();
                             throw new Exception(Run_Obj.ErrMsg);
@@ -1121,7 +1121,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     if (tblAlow != null && tblAlow.Rows.Count > 0)
                     {
-                        if (!Run_Obj.IsValidAllowanceCodeByBatch(tblAlow, out invalidAlwCode, out invalidBonusCode, out invalidAlwCode2, PERIOD, CYCLE, EPayrollSession.sProfileID,false))
+                        if (!Run_Obj.IsValidAllowanceCodeByBatch(tblAlow, ref invalidAlwCode, ref invalidBonusCode, ref invalidAlwCode2, PERIOD, CYCLE, EPayrollSession.sProfileID,false))
                         {
                             Run_Obj.CloseDB();
                             throw new Exception(Run_Obj.ErrMsg);
@@ -1158,12 +1158,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     {
                         DataTable dtInvalidAudit_nr = new DataTable();
                         Session["invalid_audit_approval_lorrevex"] = null;
-                        if (!Run_Obj.GetValidForProcessEmployeeFromAuditMain(tblEmployee, out dtAuditPending, false, EPayrollSession.EmsApproval == "Y" ? true : false))
+                        if (!Run_Obj.GetValidForProcessEmployeeFromAuditMain(tblEmployee, ref dtAuditPending, false, EPayrollSession.EmsApproval == "Y" ? true : false))
                         {
                             Run_Obj.CloseDB();
                             throw new Exception(Run_Obj.ErrMsg);
                         }
-                        if (!Run_Obj.GetValidForProcessEmployeeFromAuditMain(dtReconciLog, out dtInvalidAudit_nr, false, EPayrollSession.EmsApproval == "Y" ? true : false))
+                        if (!Run_Obj.GetValidForProcessEmployeeFromAuditMain(dtReconciLog, ref dtInvalidAudit_nr, false, EPayrollSession.EmsApproval == "Y" ? true : false))
                         {
                             Run_Obj.CloseDB();
                             throw new Exception(Run_Obj.ErrMsg);
