@@ -9,7 +9,7 @@ namespace Lorrerex.eSolution.ePayroll
     /// pages. Most switches are kept as raw strings as read from setup, so callers compare text
     /// rather than booleans.
     /// </summary>
-    public class EPayrollToken : Lorrerex.Solution.Shared.Tokens.BaseToken
+    public partial class EPayrollToken : Lorrerex.Solution.Shared.Tokens.BaseToken
     {
         public string SUserId { get; set; }
         /// <summary>

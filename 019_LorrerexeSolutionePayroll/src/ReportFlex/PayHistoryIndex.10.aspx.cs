@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             return adptBase.LoadSetupParam(miscParam, "ePayroll");
         }
         
-        public string GetTempEmployeeQuery(Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem payHistItem)
+        public string GetTempEmployeeQuery(PayhisProfileItem payHistItem)
         {
             Lorrerex.eSolution.ePayroll.BO.Query query = new Lorrerex.eSolution.ePayroll.BO.Query();
             // Remaps both spellings of the employee company column to EMPSERV.COMPANY for the user
