@@ -38,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public Period Period { get; set; } = new Period();
 
         [DataMember]
-        public string Query { get; set; } = string.Empty;
+        public Query Query { get; set; } = new Query();
 
         [DataMember]
         public string SCHEME { get; set; } = string.Empty;
