@@ -33,13 +33,14 @@ namespace Lorrerex.Tests
         // The engine reads its settings from the process's appSettings, which Mono's
         // ConfigurationManager no longer gives once another test has made an HttpContext: the run
         // has a domain of its own (as in PayrollEngineTests).
-        private static bool ProcessInOwnDomain(string period, string empNo, out string errors)
+        private static bool ProcessInOwnDomain(string period, string empNo, out string errors, bool transfer = false)
         {
             AppDomain domain = AppDomain.CreateDomain("malpayrun", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 domain.SetData("period", period);
                 domain.SetData("empNo", empNo);
+                domain.SetData("transfer", transfer);
                 domain.DoCallBack(RunEngine);
                 errors = (string)domain.GetData("errors");
                 return (bool)domain.GetData("processed");
@@ -71,7 +72,15 @@ namespace Lorrerex.Tests
             db.CloseConnection();
             string errors = "";
             bool processed = false;
-            try { processed = employees.Rows.Count == 1 && pCore.Process(employees.Rows[0]); }
+            int iProcessed = 0, iNotProcessed = 0;
+            try
+            {
+                // The transfer page's call: the employee's staged items into P_HTRX, then the run.
+                if ((bool)domain.GetData("transfer"))
+                    processed = employees.Rows.Count == 1 && pCore.TransferStart(ref iProcessed, ref iNotProcessed, employees.Rows[0]["EMP_NO"].ToString());
+                else
+                    processed = employees.Rows.Count == 1 && pCore.Process(employees.Rows[0]);
+            }
             catch (Exception ex) { errors = ex.ToString(); }
             pCore.CONNECTIONS.Close();
             domain.SetData("processed", processed);
@@ -86,6 +95,21 @@ namespace Lorrerex.Tests
         [Fact]
         public void MalaysianPayRunWritesBasicPayAndEpf()
         {
+            PayRun(false);
+        }
+
+        /// <summary>
+        /// The transfer page's run: an allowance staged for the employee (TABLE_REF) is moved into
+        /// the period's transactions and leaves the staging table, and the run follows it.
+        /// </summary>
+        [Fact]
+        public void MalaysianTransferMovesStagedAllowanceAndRuns()
+        {
+            PayRun(true);
+        }
+
+        private void PayRun(bool transfer)
+        {
             const string period = "202603";
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR)
  VALUES (@E, 'MY PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', 'NONE', 'MY01', '', 5, 2288);
@@ -98,7 +122,15 @@ namespace Lorrerex.Tests
             try
             {
                 string errors;
-                Assert.True(ProcessInOwnDomain(period, key, out errors), errors);
+                if (transfer)
+                    Run(@"INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@C, '2026', 'TRANSFER TEST');
+ INSERT INTO TABLE_REF (TABLE_NAME, FIELD, EMP_NO, VALUE_EE, VALUE_ER, FREQUENCY, RATE, ID) VALUES ('ALLOWNCE', @C, @E, 150, 0, 0, 0, '1')", period);
+                Assert.True(ProcessInOwnDomain(period, key, out errors, transfer), errors);
+                if (transfer)
+                {
+                    Assert.Equal(150, Convert.ToDouble(Run("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND PAYCODE = @C AND TRANSTYPE = 'ALLOW'", period, true).Rows.Cast<DataRow>().Single()[0]));
+                    Assert.Empty(Run("SELECT ID FROM TABLE_REF WHERE EMP_NO = @E", period, true).Rows);
+                }
 
                 DataTable wages = Run("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'", period, true);
                 Func<string, string, double> amount = (code, column) => Convert.ToDouble(wages.Select("PAYCODE = '" + code + "'").Single()[column]);
@@ -108,7 +140,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+                Run(@"DELETE FROM TABLE_REF WHERE EMP_NO = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @C; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
  DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EPF WHERE EPF_CLASS = @C;
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", period);
             }

@@ -65,6 +65,10 @@ namespace Lorrerex.PayrollCore.Core
             DataRow objDataRow = null;
 
             bPROCESSTRANSFER = true;
+            // The transfer pages set no local currency on the engine; the rows then carry none, as
+            // in PAYROLL_MAIN's transfer.
+            if (this.Local_Curr_Code == null)
+                this.Local_Curr_Code = string.Empty;
 
             objEmployee.COUNTRY = this.COUNTRY;
 

@@ -15,7 +15,7 @@ namespace Lorrerex.PayrollCore.Core
         private bool _TRANSFERBASIC = false;
 
         /// <summary>
-        /// The employee row's pay type and category, the period's service record (company,
+        /// The employee row's pay type, category and employer reference, the period's service record (company,
         /// department, cost centre, category; "NONE" when there is none) and the company's profile
         /// for the country ("DEFAULT" when the company has none).
         /// </summary>
@@ -24,6 +24,7 @@ namespace Lorrerex.PayrollCore.Core
             EMPCODE = dataRow["EMP_NO"].ToString().Trim();
             _Pay_Type = dataRow["PAY_TYPE"].ToString().Trim();
             _CategoryCode = dataRow["CATEGORY_CODE"].ToString().Trim();
+            _EMPLOYER_CPF_REF = dataRow["EMPLOYER_CPF_REF"].ToString().Trim();
 
             _EMPSERV cEMPSERV = new _EMPSERV(CONNECTIONS, TRANSACTIONS);
             if (EMPCODE != "" && cEMPSERV.LoadByKey("", EMPCODE, PERIOD))
