@@ -30,7 +30,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
             if (Session["EPayrollToken"] != null)
             {
-                dt = ((Lorrerex.eSolution.ePayroll.Core.CommNode.EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
+                dt = ((EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
 
                 DataView dv = new DataView(dt);
 
