@@ -19,6 +19,7 @@ using Lorrerex.eSolution.ePayroll.ReportFlex;
 using Lorrerex.eSolution.ePayroll.BLL;
 using Lorrerex.eSolution.ePayroll.CompanyService;
 using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
+using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -170,7 +171,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             if (eo != null) eo.UpdateProgress(12);
 
-            bool two = adpPayhis.OpenTempPaymentTable(ref DbConn, false, "PAYTABLE", "PAYTABLE2", item, true, isNonPivot: isNonPivot, sqlTempEmp: sqlTempEmp, isNewPayHist: isNewPayHist, eo: eo);
+            bool two = adpPayhis.OpenTempPaymentTable(ref DbConn, false, "PAYTABLE", "PAYTABLE2", item, true, isNonPivot: isNonPivot, sqlTempEmp: sqlTempEmp, isNewPayHis: isNewPayHist, eo: eo);
             
             
             if (eo != null) eo.UpdateProgress(13);

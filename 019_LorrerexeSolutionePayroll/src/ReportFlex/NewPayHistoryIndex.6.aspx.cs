@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             return Base_Obj.LoadSetupParam(miscParam, "ePayroll");
         }
 
-        public string GetTempEmployeeQuery(Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem payHistItem)
+        public string GetTempEmployeeQuery(Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem payHistItem)
         {
             Query sqlQuery = new Query();
 

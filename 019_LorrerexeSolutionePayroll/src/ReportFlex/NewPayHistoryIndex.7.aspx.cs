@@ -1002,7 +1002,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             // This overload passes no connection or progress object, unlike the
                             // cost centre and company summaries.
                             dtResult = adpPayhis.GenerateTransposedTable(dtPAYTABLE, "Results", strXMLTag1, colExclude, ddlPeriodFrom.SelectedItem.Text.ToString().Trim(),
-                                ddlPeriodTo.SelectedItem.Text.ToString().Trim(), chkShowYTD.Checked);
+                                ddlPeriodTo.SelectedItem.Text.ToString().Trim(), chkShowYTD.Checked, false);
 
                             if (eo != null) eo.UpdateProgress(41);
                             #region SHOW ALLOW/DEDUCT/CODE
