@@ -122,5 +122,43 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// The pay history of a period for the reports (PayhistoryBAL.LoadData, called in-process): the posted rows of
+        /// the employee in the cycle come back, a trial-run row and a row of another period stay out.
+        /// </summary>
+        [Fact]
+        public void PayHistoryOfThePeriodIsLoaded()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BalTests).TypeHandle);
+            string emp = "H" + DateTime.Now.Ticks.ToString().Substring(8);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 }), db.ErrMsg);
+            db.ParamSyntax = "@";
+            var param = new System.Collections.Generic.Dictionary<string, object> { { "@E", emp } };
+            db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES (@E, 'Tan');"
+                + "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES (@E, '202403', 'DEMO'), (@E, '202404', 'DEMO');"
+                + "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('202404', 'M', @E, 'BASIC', 3000, 0, 'F'),"
+                + " ('202404', 'M', @E, 'CPF', 0, 510, 'F'), ('202404', 'M', @E, 'BONUS', 800, 0, 'T'), ('202403', 'M', @E, 'BASIC', 2900, 0, 'F')", false, param);
+            Assert.Equal("", db.ErrMsg.Trim());
+            try
+            {
+                Period period = new Period { Value = "202404" };
+                DataSet ds = new Lorrerex.eSolution.ePayroll.BAL.PayhistoryBAL().LoadData(period, new Cycle { sCycle = "M" }, new Company { Code = "DEMO" },
+                    new System.Collections.Generic.List<Period> { period, period }, null, null, null, new ReportUtility(),
+                    new Query { XQuery = "and EMPLOYEE.EMP_NO = '" + emp + "'" }, Token("ADMIN"));
+
+                var rows = ds.Tables["P_HTRX"].Rows.Cast<DataRow>().OrderBy(r => r["PAYCODE"].ToString()).ToList();
+                Assert.Equal(new[] { "BASIC", "CPF" }, rows.Select(r => r["PAYCODE"].ToString()).ToArray());
+                Assert.Equal(3000m, Convert.ToDecimal(rows[0]["AMT_EE"]));
+                Assert.Equal(510m, Convert.ToDecimal(rows[1]["AMT_ER"]));
+                Assert.All(rows, r => Assert.Equal("202404", r["PERIOD"].ToString()));
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", false, param);
+                db.CloseConnection();
+            }
+        }
     }
 }
