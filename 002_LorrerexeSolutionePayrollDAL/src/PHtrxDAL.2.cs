@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 "where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO and B.EMP_NO=EMPLOYEE.EMP_NO \r\n" +
                 "and P_HTRX.PERIOD=B.PERIOD \r\n" +
                 "and B.PERIOD between @FromPeriod and @ToPeriod \r\n" +
-                "and Cycle in ('" + cycle.sCycle + @"') \r\n" +
+                "and Cycle in ('" + cycle.sCycle + "') \r\n" +
                 "and (P_HTRX.AMT_EE <> 0 OR P_HTRX.AMT_ER <> 0) \r\n" +
                 "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n";
 
@@ -38,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             "where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO and B.EMP_NO=EMPLOYEE.EMP_NO \r\n" +
             "and P_HTRX.PERIOD=B.PERIOD \r\n" +
             "and B.PERIOD between @FromPeriod and @ToPeriod \r\n" +
-            "and Cycle in ('" + cycle.sCycle + @"') \r\n" +
+            "and Cycle in ('" + cycle.sCycle + "') \r\n" +
             "AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
             "";
             if (query.WageQuery == "Y") sql += "and EMPLOYEE.EMP_NO=''" + " \r\n";
