@@ -43,8 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
         /// </summary>
         protected string GetAllQueryToLastPaymentDate(string Period, string xQuery, string UQuery)
         {
-            DateTime periodStart = new DateTime(Convert.ToInt32(Period.Substring(0, 4)), Convert.ToInt32(Period.Substring(4, 2)), 1);
-            return " AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + periodStart.ToString("yyyy-MM-dd") + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') " + xQuery + UQuery;
+            return GetAllQueryToLastPaymentDateStatic(Period, xQuery, UQuery);
         }
 
         /// <summary>
