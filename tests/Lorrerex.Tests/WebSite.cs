@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// A browser on the started program (host/start.sh): signs in to a site as a user does, opens its pages and
+    /// posts their forms back with the page's own hidden state (view state, event validation).
+    /// </summary>
+    public sealed class WebSite : IDisposable
+    {
+        public const string EPayroll = "http://127.0.0.1:8080/ePayroll/";
+
+        private readonly string site;
+        private readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true });
+
+        public WebSite(string site = EPayroll)
+        {
+            this.site = site;
+            client.Timeout = TimeSpan.FromMinutes(5);
+        }
+
+        /// <summary>Signs ADMIN (or the given user) in to the ePayroll site; returns the page the sign-in leads to.</summary>
+        public string SignIn(string password = "Admin#2026", string user = "ADMIN", string company = "DEMO")
+        {
+            return Post("Login.aspx", new Dictionary<string, string>
+            {
+                { "txtCompany", company }, { "txtUserId", user }, { "txtPassword", password }, { "btnLogin", "Sign In" },
+            });
+        }
+
+        public string Get(string path)
+        {
+            HttpResponseMessage response = client.GetAsync(site + path).Result;
+            return Read(response);
+        }
+
+        /// <summary>Opens the page, then posts its form back with the given fields over its hidden ones.</summary>
+        public string Post(string path, IDictionary<string, string> fields)
+        {
+            return PostBack(path, Get(path), fields);
+        }
+
+        /// <summary>Posts the form of a page already opened (its html) back with the given fields.</summary>
+        public string PostBack(string path, string html, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            return Read(client.PostAsync(site + path, new FormUrlEncodedContent(form)).Result);
+        }
+
+        /// <summary>The response's bytes, for a file the page sends.</summary>
+        public HttpResponseMessage Send(HttpRequestMessage request)
+        {
+            return client.SendAsync(request).Result;
+        }
+
+        private static string Read(HttpResponseMessage response)
+        {
+            string body = response.Content.ReadAsStringAsync().Result;
+            if (!response.IsSuccessStatusCode)
+                throw new HttpRequestException((int)response.StatusCode + " " + response.RequestMessage.RequestUri + "\n" + body);
+            return body;
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+        }
+    }
+}
