@@ -145,5 +145,22 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void BankListingAskedForByEmployeeNumberComesInEmployeeCodeOrder()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("EMPCODE");
+            dt.Columns.Add("EMP_NAME");
+            dt.Columns.Add("BANK_AC_NO");
+            dt.Rows.Add("E003", "Alice", "111");
+            dt.Rows.Add("E001", "Carol", "333");
+            dt.Rows.Add("E002", "Bob", "222");
+
+            DataTable byNo = new Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.BankExportModal(dt,
+                Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.BankExportModal.Sorting.EmployeeNo).AllList;
+
+            Assert.Equal(new[] { "E001", "E002", "E003" }, byNo.Rows.Cast<DataRow>().Select(r => r["EMPCODE"].ToString()).ToArray());
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports
                 {
                     switch (SortBy)
                     {
-                        case Sorting.EmployeeNo: allList = allList.OrderBy(l => l.BANK_AC_NO).ToList(); break;
+                        case Sorting.EmployeeNo: allList = allList.OrderBy(l => l.EMPCODE).ToList(); break;
                         case Sorting.EmployeeName: allList = allList.OrderBy(l => l.EMP_NAME).ToList(); break;
                         case Sorting.Default: break;
                         default:
