@@ -1,6 +1,7 @@
 -- The sign-in (Redirect.aspx through TokenManager and PayrollToken): what it reads of the user tables.
 -- USER_ACCESS_PROFILE as TokenManager and UserBAL read it (LOCK_BASIC a bit) with the columns PayrollToken
--- reads (REPORT_WAGEID, IS_HIDE_WAGE_ENTRY, IS_ALLOW_API, MASKED_NRIC); the seeded user ADMIN's row again.
+-- reads (REPORT_WAGEID, IS_HIDE_WAGE_ENTRY, IS_ALLOW_API, MASKED_NRIC) and the EMS approval right the sign-in reads
+-- (IS_EMS_APPROVAL, "Y" for a user who may approve every employee change); the seeded user ADMIN's row again.
 DROP TABLE [dbo].[USER_ACCESS_PROFILE]
 GO
 CREATE TABLE [dbo].[USER_ACCESS_PROFILE] (
@@ -28,7 +29,8 @@ CREATE TABLE [dbo].[USER_ACCESS_PROFILE] (
     [SHOW_AUTOPROMT_BY] NVARCHAR(255) NULL,
     [IS_HIDE_WAGE_ENTRY] NVARCHAR(1) NULL,
     [IS_ALLOW_API] NVARCHAR(1) NULL,
-    [MASKED_NRIC] NVARCHAR(1) NULL
+    [MASKED_NRIC] NVARCHAR(1) NULL,
+    [IS_EMS_APPROVAL] NVARCHAR(1) NULL
 )
 GO
 INSERT INTO [dbo].[USER_ACCESS_PROFILE] ([USERID], [PROFILE_ID], [EMP_NO], [ACCESS_QUERY], [WAGE_QUERY], [ACCESS_QUERY_TEXT], [WAGE_QUERY_TEXT], [IS_RESTRICT_USRE], [LOCK_BASIC], [IS_AUTOPROMT_RPT], [DISABLE_UPDATE_SALARY], [IS_SHOW_AGAIN], [IS_LEAVE_ADMIN], [IS_CLAIM_ADMIN], [MODULE_ADMIN], [IS_AUDIT_TRAIL], [IS_HIDE_WAGE_ENTRY], [IS_ALLOW_API], [MASKED_NRIC])

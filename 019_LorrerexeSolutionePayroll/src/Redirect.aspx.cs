@@ -80,6 +80,17 @@ namespace Lorrerex.eSolution.ePayroll {
             if (target.CanWrite && source != null && source.CanRead && target.PropertyType.IsAssignableFrom(source.PropertyType))
               target.SetValue(ePayrollToken, source.GetValue(payrollToken, null), null);
           }
+          // What the pages read from EPayrollToken that PayrollToken does not hold: the user's right to
+          // approve every employee change (USER_ACCESS_PROFILE.IS_EMS_APPROVAL, as UserAccessDAL writes it),
+          // where approval mails go (the e-mail payslip setting, as N_EmailPayslip reads it) and the
+          // additional bank clearing codes of the employee bank page.
+          DataTable dtAccess = new DataTable();
+          dbConn.FillTable("SELECT IS_EMS_APPROVAL FROM USER_ACCESS_PROFILE WHERE USERID = @USERID", false, ref dtAccess,
+            new Dictionary<string, object> { { "@USERID", userId } });
+          ePayrollToken.EmsApprovalAdmin = dtAccess.Rows.Count > 0 && dtAccess.Rows[0]["IS_EMS_APPROVAL"].ToString().Trim() == "Y";
+          Core.BaseAdapter setup = new Core.BaseAdapter();
+          ePayrollToken.EmsApprovalEmail = setup.LoadSetupParamDesc("email_payslip", "ePayroll").ToLower().Trim();
+          ePayrollToken.Additional_BankClearCode = setup.LoadSetupParam("additional_bankclearcode", "ePayroll");
           Session["EPayrollToken"] = ePayrollToken;
           // The left menu: the nodes of the user's rights with the page each opens.
           EPayrollSession.LeftMenu = new LeftMenuDataSet().GetMenuDataSet(loginToken.PayrollEntity.GroupId, loginToken.PayrollEntity.UserId, "EPAYROLL").Tables[0];

@@ -60,6 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             token.Customize_Company = Lorrerex.eSolution.ePayroll.EPayrollSession.Customize_Company;
             token.IsLargeEmpCount = Lorrerex.eSolution.ePayroll.EPayrollSession.IsLargeEmpCount;
             token.IsTimesSolution = Lorrerex.eSolution.ePayroll.EPayrollSession.IsTimesSolution;
+            token.IsEmsApprovalAdmin = Lorrerex.eSolution.ePayroll.EPayrollSession.IsEmsApprovalAdmin;
             return token;
         }
 
