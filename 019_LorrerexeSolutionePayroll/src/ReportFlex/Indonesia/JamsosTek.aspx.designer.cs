@@ -16,6 +16,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 
         protected global::System.Web.UI.WebControls.RadioButton report5;
 
-        protected global::System.Web.UI.HtmlControls.HtmlIframe iframeJomsosTek;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl iframeJomsosTek;
     }
 }

@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia.Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="DivReportSelection" runat="server"></div>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel2" runat="server" />
+        <asp:Label ID="lblCompanySelect" runat="server" />
+        <asp:Label ID="lblXQuery" runat="server" />
+        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />
+        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" />
+        <asp:Label ID="lblFooterMsg" runat="server" />
+        <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
+    </form>
+</body>
+</html>

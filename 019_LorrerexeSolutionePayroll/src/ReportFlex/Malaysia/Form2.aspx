@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Form2.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.Form2" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>Form2</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Label ID="lblErrUserProfileSetup" runat="server" />
+        <asp:Label ID="lblMsgUserProfileSetup" runat="server" />
+        <asp:Label ID="labCompanyAndEPF" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
+        <asp:Label ID="labQuery" runat="server" />
+        <asp:Panel ID="pnlOption" runat="server" />
+        rdoList <asp:RadioButtonList ID="rdoList" runat="server" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
+        <input type="hidden" id="TokenValue" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Form8A.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.Form8A" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>Form8A</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Label ID="lblErrUserProfileSetup" runat="server" />
+        <asp:Label ID="lblMsgUserProfileSetup" runat="server" />
+        <asp:Label ID="labCompanyAndEPF" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
+        txtChequeNo <asp:TextBox ID="txtChequeNo" runat="server" />
+        txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
+        <input type="hidden" id="TokenValue" runat="server" />
+    </form>
+</body>
+</html>
