@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="MenuPayroll.ascx.cs" Inherits="Lorrerex.eSolution.ePayroll.MenuPayroll" %>
+

@@ -1,0 +1,13 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="MultiSelectDropdownList.ascx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserControls.MultiSelectDropDownList" %>
+<div id="divMain" runat="server"></div>
+<div id="dvDisplay" runat="server"></div>
+txtText <asp:TextBox ID="txtText" runat="server" />
+<asp:HiddenField ID="txtValue" runat="server" />
+<asp:ImageButton ID="btnShow" runat="server" />
+<div id="Container" runat="server"></div>
+<div id="dvBtnHeader" runat="server"></div>
+chkbSelectAll <input type="checkbox" id="chkbSelectAll" runat="server" />
+TxTSearch <input type="text" id="TxTSearch" runat="server" />
+<asp:ImageButton ID="lnkbtnSelect" runat="server" OnClick="lnkbtnSelect_Click" />
+<div id="divList" runat="server"></div>
+<asp:DataList ID="dltControl" runat="server" OnItemDataBound="dltControl_ItemDataBound" />
