@@ -674,12 +674,13 @@ CREATE TABLE [dbo].[AUDITDET] (
 )
 GO
 
--- Portals (029/026): payslips kept for the payslip portal (TPayslipDAL, PayslipDAL)
+-- Portals (029/026): payslips kept for the payslip portal (TPayslipDAL, PayslipDAL); TPAYSLIP holds the PDF
+-- (the reports' bytes, written as a 0x literal), PAYSLIP the HTML form
 CREATE TABLE [dbo].[TPAYSLIP] (
     [EMPCODE] NVARCHAR(255) NULL,
     [PERIOD] NVARCHAR(255) NULL,
     [CYCLE] NVARCHAR(255) NULL,
-    [TPAYSLIP] NVARCHAR(MAX) NULL,
+    [TPAYSLIP] VARBINARY(MAX) NULL,
     [USERID] NVARCHAR(255) NULL,
     [VIEW_DATE] DATETIME NULL,
     [COMPANYCODE] NVARCHAR(255) NULL,
@@ -687,7 +688,7 @@ CREATE TABLE [dbo].[TPAYSLIP] (
 )
 GO
 
--- IRAS forms kept for the e-IRAS portal
+-- IRAS forms kept for the e-IRAS portal (REPORT: the form's bytes, a PDF or an HTML page; the portal's viewers read bytes)
 CREATE TABLE [dbo].[E_IRAS] (
     [ID] INT IDENTITY(1,1) NOT NULL,
     [EMPNO] NVARCHAR(255) NULL,
@@ -695,7 +696,7 @@ CREATE TABLE [dbo].[E_IRAS] (
     [YEAR] NVARCHAR(255) NULL,
     [TYPE] NVARCHAR(255) NULL,
     [USERID] NVARCHAR(255) NULL,
-    [REPORT] NVARCHAR(MAX) NULL
+    [REPORT] VARBINARY(MAX) NULL
 )
 GO
 
