@@ -1,0 +1,47 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IR21_Appendix3.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Iras.Ir21UI.IR21_Appendix3" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>IR21_Appendix3</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <input type="hidden" id="inputQuery" runat="server" />
+        <asp:ValidationSummary ID="vsSum" runat="server" />
+        <asp:CustomValidator ID="CustomValidator" runat="server" ErrorMessage="CustomValidator" />
+        <div id="css3menu1" runat="server"></div>
+        <table id="Table1" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Label ID="Label2" runat="server" />
+        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <asp:CheckBox ID="chkIsPopuplateRCBNo" runat="server" Text="chkIsPopuplateRCBNo" />
+        <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" />
+        <asp:Button ID="btnPreviousNPO" runat="server" Text="btnPreviousNPO" />
+        ddlNextPageNo <asp:DropDownList ID="ddlNextPageNo" runat="server" OnSelectedIndexChanged="ddlNextPageNo_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnNextNPO" runat="server" Text="btnNextNPO" />
+        <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
+        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Panel ID="pnl1" runat="server" />
+        <asp:GridView ID="gvEmpSO" runat="server" />
+        <asp:Panel ID="pnl2" runat="server" />
+        <asp:GridView ID="gvEESO" runat="server" />
+        <asp:Panel ID="pnl3" runat="server" />
+        <asp:GridView ID="gvCSO" runat="server" />
+        <asp:Panel ID="pnl4" runat="server" />
+        <asp:GridView ID="gvSUO" runat="server" />
+        <asp:Panel ID="pnl5" runat="server" />
+        txtRemark1 <asp:TextBox ID="txtRemark1" runat="server" />
+        txtRemark2 <asp:TextBox ID="txtRemark2" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,82 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IRAS_API_MCO.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Iras.IrasUI.IRAS_API_MCO" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>IRAS_API_MCO</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        txtAppendix8A <asp:TextBox ID="txtAppendix8A" runat="server" />
+        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" OnSelectedIndexChanged="ddlBatchIndi_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:ScriptManager ID="scriptmanger1" runat="server" />
+        <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <input type="hidden" id="hidApiRefresh" runat="server" />
+        <input type="hidden" id="BlockSubmit" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <input type="hidden" id="hidIsProduction" runat="server" />
+        <input type="hidden" id="hidByPass" runat="server" />
+        <input type="hidden" id="hidProxyUrl" runat="server" />
+        <asp:Label ID="lblHeader" runat="server" />
+        <asp:Label ID="lblApiUrl" runat="server" />
+        <asp:Label ID="lblCompany" runat="server" />
+        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" OnSelectedIndexChanged="ddlCompanyCodeByRcbNo_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblIdOfPerson" runat="server" />
+        <asp:CheckBox ID="chkByTaxAgent" runat="server" Text="chkByTaxAgent" />
+        txtUserIC <asp:TextBox ID="txtUserIC" runat="server" />
+        <asp:CheckBox ID="chkIR8A" runat="server" Text="chkIR8A" />
+        txtIR8A <asp:TextBox ID="txtIR8A" runat="server" />
+        <asp:Label ID="lblTotalIR8A" runat="server" />
+        <asp:Label ID="lbl1" runat="server" />
+        <asp:LinkButton ID="liViewIR8ASummary" runat="server" Text="liViewIR8ASummary" OnClick="liViewIR8ASummary_Click" />
+        <asp:LinkButton ID="liViewIR8A" runat="server" Text="liViewIR8A" OnClick="liViewIR8A_Click" />
+        <asp:CheckBox ID="chkIR8S" runat="server" Text="chkIR8S" />
+        txtIR8S <asp:TextBox ID="txtIR8S" runat="server" />
+        <asp:Label ID="lblTotalIR8S" runat="server" />
+        <asp:Label ID="lbl2" runat="server" />
+        <asp:LinkButton ID="liViewIR8S" runat="server" Text="liViewIR8S" OnClick="liViewIR8S_Click" />
+        <asp:CheckBox ID="chkA8A" runat="server" Text="chkA8A" />
+        <asp:Label ID="lblTotalA8A" runat="server" />
+        <asp:Label ID="lbl3" runat="server" />
+        <asp:LinkButton ID="liViewA8A" runat="server" Text="liViewA8A" OnClick="liViewA8A_Click" />
+        <asp:CheckBox ID="chkA8B" runat="server" Text="chkA8B" />
+        txtAppendix8B <asp:TextBox ID="txtAppendix8B" runat="server" />
+        <asp:Label ID="lblTotalA8B" runat="server" />
+        <asp:Label ID="lbl4" runat="server" />
+        <asp:LinkButton ID="liViewA8B" runat="server" Text="liViewA8B" OnClick="liViewA8B_Click" />
+        <asp:CheckBox ID="chkSupp" runat="server" Text="chkSupp" />
+        txtSupp <asp:TextBox ID="txtSupp" runat="server" />
+        <asp:Label ID="lblTotalSupp" runat="server" />
+        <asp:Label ID="lbl5" runat="server" />
+        <asp:LinkButton ID="liViewSupp" runat="server" Text="liViewSupp" OnClick="liViewSupp_Click" />
+        <div id="tableSubmittedBatch" runat="server"></div>
+        ddlSubmittedBatch <asp:DropDownList ID="ddlSubmittedBatch" runat="server" OnSelectedIndexChanged="ddlSubmittedBatch_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:LinkButton ID="btnSubmittedReportSummary" runat="server" Text="btnSubmittedReportSummary" OnClick="btnSubmittedReportSummary_Click" />
+        <asp:LinkButton ID="btnSubmittedIrasReport" runat="server" Text="btnSubmittedIrasReport" OnClick="btnSubmittedIrasReport_Click" />
+        <div id="fieldGenerate" runat="server"></div>
+        <asp:CheckBox ID="chkGeneratePayZero" runat="server" Text="chkGeneratePayZero" />
+        <asp:CheckBox ID="chkExclude21" runat="server" Text="chkExclude21" />
+        <table id="tableBatch" runat="server"><tr><td></td></tr></table>
+        <asp:CheckBox ID="chkIsNegative" runat="server" Text="chkIsNegative" />
+        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" />
+        <asp:LinkButton ID="btnDetailMessage" runat="server" Text="btnDetailMessage" OnClick="btnDetailMessage_Click" />
+        <div id="fieldProxy" runat="server"></div>
+        <table id="table1" runat="server"><tr><td></td></tr></table>
+        txtProxyDomain <asp:TextBox ID="txtProxyDomain" runat="server" />
+        txtProxyUser <asp:TextBox ID="txtProxyUser" runat="server" />
+        txtProxyPassword <asp:TextBox ID="txtProxyPassword" runat="server" />
+        <table id="tableGenerate" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
+        <asp:Label ID="lblStep2" runat="server" />
+        <asp:Button ID="btnValidate" runat="server" Text="btnValidate" OnClick="btnValidate_Click" />
+        <table><tr><td id="tdCorpPass" runat="server"></td></tr></table>
+        <asp:Button ID="btnCorPass" runat="server" Text="btnCorPass" OnClick="btnCorPass_Click" />
+        <asp:Label ID="lblStep4" runat="server" />
+        <asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click" />
+        <asp:Label ID="lblCorpPassExpired" runat="server" />
+        <asp:Label ID="lblCountExpired" runat="server" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <asp:Button ID="btnLoadCallBack" runat="server" Text="btnLoadCallBack" OnClick="btnLoadCallBack_Click" />
+        <asp:HiddenField ID="hidSubmitType" runat="server" />
+    </form>
+</body>
+</html>

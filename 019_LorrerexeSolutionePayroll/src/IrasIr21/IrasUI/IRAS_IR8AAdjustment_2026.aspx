@@ -1,0 +1,56 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IRAS_IR8AAdjustment_2026.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Iras.IrasUI.IRAS_IR8AAdjustment_2026" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>IRAS_IR8AAdjustment_2026</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:ValidationSummary ID="vsDetail" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        ddlIRASYear <asp:DropDownList ID="ddlIRASYear" runat="server" OnSelectedIndexChanged="ddlIRASYear_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBatchIndicator <asp:DropDownList ID="ddlBatchIndicator" runat="server" OnSelectedIndexChanged="ddlBatchIndicator_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblRevision" runat="server" />
+        <asp:Button ID="btnFirstIR8" runat="server" Text="btnFirstIR8" />
+        <asp:Button ID="btnPreviousIR8" runat="server" Text="btnPreviousIR8" />
+        <asp:Button ID="btnNextIR8" runat="server" Text="btnNextIR8" />
+        <asp:Button ID="btnLastIR8" runat="server" Text="btnLastIR8" />
+        <asp:Label ID="Label2" runat="server" />
+        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnQuery" runat="server" Text="btnQuery" OnClick="btnQuery_Click" />
+        txtBatchID <asp:TextBox ID="txtBatchID" runat="server" />
+        <asp:Button ID="btnQueryByBatchID" runat="server" Text="btnQueryByBatchID" OnClick="btnQueryByBatchID_Click" />
+        <asp:Label ID="lblCompany" runat="server" />
+        <asp:Label ID="lblSelectedCompany" runat="server" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <asp:Panel ID="pnlMain" runat="server" />
+        txtGrossSalary <asp:TextBox ID="txtGrossSalary" runat="server" />
+        txtBonus <asp:TextBox ID="txtBonus" runat="server" />
+        txtDirectorFees <asp:TextBox ID="txtDirectorFees" runat="server" />
+        txtAllowEnterain <asp:TextBox ID="txtAllowEnterain" runat="server" />
+        txtGrossComission <asp:TextBox ID="txtGrossComission" runat="server" />
+        txtLumpSumpPaymentGratuity <asp:TextBox ID="txtLumpSumpPaymentGratuity" runat="server" />
+        txtCompensationOfLoassOffice <asp:TextBox ID="txtCompensationOfLoassOffice" runat="server" />
+        txtExcessVol <asp:TextBox ID="txtExcessVol" runat="server" />
+        txtShareOptionB <asp:TextBox ID="txtShareOptionB" runat="server" />
+        txtShareOtionG <asp:TextBox ID="txtShareOtionG" runat="server" />
+        txtValueofBenefit <asp:TextBox ID="txtValueofBenefit" runat="server" />
+        txtEmpComplusoryContribut <asp:TextBox ID="txtEmpComplusoryContribut" runat="server" />
+        txtDonationDeduct <asp:TextBox ID="txtDonationDeduct" runat="server" />
+        txtContributionDeduct <asp:TextBox ID="txtContributionDeduct" runat="server" />
+        txtLifeInsurance <asp:TextBox ID="txtLifeInsurance" runat="server" />
+        txtNSP <asp:TextBox ID="txtNSP" runat="server" />
+        <input type="hidden" id="hidID" runat="server" />
+    </form>
+</body>
+</html>

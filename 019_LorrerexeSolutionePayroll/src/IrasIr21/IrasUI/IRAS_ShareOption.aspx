@@ -1,0 +1,50 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IRAS_ShareOption.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Iras.IrasUI.IRAS_ShareOption" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>IRAS_ShareOption</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <input type="hidden" id="inputQuery" runat="server" />
+        <asp:ValidationSummary ID="vsSum" runat="server" />
+        <asp:CustomValidator ID="CustomValidator" runat="server" ErrorMessage="CustomValidator" />
+        <div id="css3menu1" runat="server"></div>
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="lbAdd" runat="server" Text="lbAdd" />
+        <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+        <asp:Button ID="lbDel" runat="server" Text="lbDel" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Label ID="lblRecordType" runat="server" />
+        <asp:Label ID="lblSelectedCompany" runat="server" />
+        <input type="button" id="closeA8B" runat="server" value="closeA8B" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:CheckBox ID="chkIsPopuplateRCBNo" runat="server" Text="chkIsPopuplateRCBNo" />
+        <table><tr><td id="SecPageNo" runat="server"></td></tr></table>
+        <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" />
+        <asp:Button ID="btnPreviousNPO" runat="server" Text="btnPreviousNPO" />
+        ddlNextPageNo <asp:DropDownList ID="ddlNextPageNo" runat="server" OnSelectedIndexChanged="ddlNextPageNo_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnNextNPO" runat="server" Text="btnNextNPO" />
+        <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Panel ID="pnl1" runat="server" />
+        <div id="divCodeSetupDetail" runat="server"></div>
+        <asp:GridView ID="gvEmpSO" runat="server" />
+        <asp:HiddenField ID="hfID" runat="server" />
+        <asp:Panel ID="pnl5" runat="server" />
+        <div id="Div5" runat="server"></div>
+        txtIncNo <asp:TextBox ID="txtIncNo" runat="server" />
+        txtRemark1 <asp:TextBox ID="txtRemark1" runat="server" />
+        txtRemark2 <asp:TextBox ID="txtRemark2" runat="server" />
+    </form>
+</body>
+</html>
