@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="OverTimeSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Customization.EllevexInternal.OverTimeSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>OverTimeSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <a id="menu_otsetup" runat="server">menu_otsetup</a>
+        <a id="menu_dataentry" runat="server">menu_dataentry</a>
+        <a id="menu_process" runat="server">menu_process</a>
+        <a id="menu_batch" runat="server">menu_batch</a>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        txtFromPdate <asp:TextBox ID="txtFromPdate" runat="server" />
+        <asp:GridView ID="gvEmployeeOT" runat="server" OnRowDataBound="gvEmployeeOT_RowDataBound" OnPreRender="gvEmployeeOT_PreRender" />
+        <asp:HiddenField ID="hdnIsDirty" runat="server" />
+        <asp:Button ID="btnCopy" runat="server" Text="btnCopy" OnClick="btnCopy_Click" />
+    </form>
+</body>
+</html>

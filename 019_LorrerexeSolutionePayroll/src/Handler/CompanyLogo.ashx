@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CompanyLogo.ashx.cs" Class="Lorrerex.eSolution.ePayroll.Handler.CompanyLogo" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="UploadPhoto.ashx.cs" Class="Lorrerex.eSolution.ePayroll.Handler.UploadPhoto" %>

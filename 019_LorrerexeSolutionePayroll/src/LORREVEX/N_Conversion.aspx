@@ -1,0 +1,62 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_Conversion.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.N_Conversion" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>N_Conversion</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:HiddenField ID="hfMinDate" runat="server" />
+        <asp:HiddenField ID="hfMaxDate" runat="server" />
+        <input type="hidden" id="hfPage" runat="server" />
+        <input type="hidden" id="hfOldCareer" runat="server" />
+        <input type="hidden" id="hfOldOccu" runat="server" />
+        <input type="hidden" id="hfOldScheme" runat="server" />
+        <input type="hidden" id="hfScheme" runat="server" />
+        <input type="hidden" id="hfLastIncrementDate" runat="server" />
+        <input type="hidden" id="hfEffectiveDate" runat="server" />
+        <input type="hidden" id="hfOldSalary" runat="server" />
+        <input type="hidden" id="hfDepTier" runat="server" />
+        <input type="hidden" id="hfEducation" runat="server" />
+        <input type="hidden" id="hfBonusDue" runat="server" />
+        <input type="hidden" id="hfLastBonusDue" runat="server" />
+        <input type="hidden" id="hfCategory" runat="server" />
+        <asp:Button ID="btnLoadByEmployee" runat="server" Text="btnLoadByEmployee" OnClick="btnLoadByEmployee_Click" />
+        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
+        rdolistSearchBy <asp:RadioButtonList ID="rdolistSearchBy" runat="server" OnSelectedIndexChanged="rdolistSearchBy_SelectedIndexChanged" AutoPostBack="true" />
+        txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
+        <asp:Button ID="btnEmpPopupSearch" runat="server" Text="btnEmpPopupSearch" />
+        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblHireDate" runat="server" />
+        <asp:Label ID="lblOldAppraisalGrade" runat="server" />
+        <asp:Label ID="lblOldProgressionCode" runat="server" />
+        <asp:Label ID="lblOldTier" runat="server" />
+        <asp:Label ID="lblOldProgressionDate" runat="server" />
+        <asp:Label ID="lblOldEducation" runat="server" />
+        <asp:Label ID="lblOldOccuaption" runat="server" />
+        <asp:Label ID="lblOldJobGrade" runat="server" />
+        <asp:Panel ID="pnlTranfer" runat="server" />
+        <asp:Label ID="lblProgressionCode" runat="server" />
+        txtWageMinSalary <asp:TextBox ID="txtWageMinSalary" runat="server" />
+        txtWageMaxSalary <asp:TextBox ID="txtWageMaxSalary" runat="server" />
+        txtNewProgressionDate <asp:TextBox ID="txtNewProgressionDate" runat="server" />
+        txtNewIC <asp:TextBox ID="txtNewIC" runat="server" />
+        txtICApproved <asp:TextBox ID="txtICApproved" runat="server" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" />
+        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" />
+        <asp:Label ID="lblFund" runat="server" />
+        <asp:Label ID="lblFund2" runat="server" />
+        ddlSRCpfLevy <asp:DropDownList ID="ddlSRCpfLevy" runat="server" />
+        <asp:Label ID="lblNewDivision" runat="server" />
+        <asp:Label ID="lblNewCostCenter" runat="server" />
+        txtNewWage <asp:TextBox ID="txtNewWage" runat="server" />
+        <asp:Label ID="lblNewSection" runat="server" />
+        <table id="tblHeader" runat="server"><tr><td></td></tr></table>
+        <asp:GridView ID="gvCurrentInfo" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,12 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="RGM_Approval.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.RGM_Approval" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>RGM_Approval</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+
+    </form>
+</body>
+</html>

@@ -1,0 +1,61 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SalarySetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.SalarySetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>SalarySetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager2" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <a id="HRRT" runat="server">HRRT</a>
+        <a id="HRMT" runat="server">HRMT</a>
+        <a id="SEQS" runat="server">SEQS</a>
+        <a id="FRS" runat="server">FRS</a>
+        <asp:UpdatePanel ID="upBankMaster" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <input type="hidden" id="hidEmpType" runat="server" />
+        <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <asp:Button ID="btnPopup" runat="server" Text="btnPopup" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" OnSelectedIndexChanged="ddlEmploymt_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="Label6" runat="server" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+        rdoWageType <asp:RadioButtonList ID="rdoWageType" runat="server" OnSelectedIndexChanged="rdoWageType_SelectedIndexChanged" AutoPostBack="true" />
+        <table id="tblOccupation" runat="server"><tr><td></td></tr></table>
+        <asp:Label ID="Label7" runat="server" />
+        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblSalaried" runat="server" />
+        <asp:Label ID="lblsalariedT1" runat="server" />
+        <asp:Label ID="lblsalariedT2" runat="server" />
+        <asp:Label ID="lblsalariedT3" runat="server" />
+        <asp:Label ID="lblsalariedT4" runat="server" />
+        <asp:Label ID="lblDesc" runat="server" />
+        <asp:Label ID="lblTier1" runat="server" />
+        <asp:Label ID="lblT1Min" runat="server" />
+        <asp:Label ID="lblT1Mid" runat="server" />
+        <asp:Label ID="lblT1Max" runat="server" />
+        <asp:Label ID="lblTier2" runat="server" />
+        <asp:Label ID="lblT2Min" runat="server" />
+        <asp:Label ID="lblT2Mid" runat="server" />
+        <asp:Label ID="lblT2Max" runat="server" />
+        <asp:Label ID="lblTier3" runat="server" />
+        <asp:Label ID="lblT3Min" runat="server" />
+        <asp:Label ID="lblT3Mid" runat="server" />
+        <asp:Label ID="lblT3Max" runat="server" />
+        <asp:Label ID="lblTier4" runat="server" />
+        <asp:Label ID="lblT4Min" runat="server" />
+        <asp:Label ID="lblT4Mid" runat="server" />
+        <asp:Label ID="lblT4Max" runat="server" />
+        <div id="divTerAbsence" runat="server"></div>
+        <asp:GridView ID="gvWageSetup" runat="server" />
+        txtSR <asp:TextBox ID="txtSR" runat="server" />
+        txtSP <asp:TextBox ID="txtSP" runat="server" />
+        txtEP <asp:TextBox ID="txtEP" runat="server" />
+        txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
+        txtToDate <asp:TextBox ID="txtToDate" runat="server" />
+        <asp:Button ID="btnSaveSpecialAI" runat="server" Text="btnSaveSpecialAI" OnClick="btnSaveSpecialAI_Click" />
+    </form>
+</body>
+</html>

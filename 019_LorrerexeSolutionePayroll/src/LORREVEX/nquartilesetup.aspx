@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="nquartilesetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.N_QuartileSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>N_QuartileSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager2" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <a id="HRRT" runat="server">HRRT</a>
+        <a id="HRMT" runat="server">HRMT</a>
+        <a id="SEQS" runat="server">SEQS</a>
+        <asp:UpdatePanel ID="upQuartile" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <input type="hidden" id="hidEmpType" runat="server" />
+        <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" />
+        <asp:Label ID="Label6" runat="server" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+        rdoWageType <asp:RadioButtonList ID="rdoWageType" runat="server" OnSelectedIndexChanged="rdoWageType_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblDesc" runat="server" />
+        <asp:Label ID="lblTier1" runat="server" />
+        <asp:Label ID="lblTier2" runat="server" />
+        <asp:Label ID="lblTier3" runat="server" />
+        <asp:Label ID="lblTier4" runat="server" />
+        <div id="divTerAbsence" runat="server"></div>
+        <asp:GridView ID="gvWageSetup" runat="server" />
+    </form>
+</body>
+</html>

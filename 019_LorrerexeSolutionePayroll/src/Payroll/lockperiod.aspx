@@ -1,0 +1,25 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="lockperiod.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Payroll.lockperiod" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>lockperiod</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="scriptManager" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSaveLock" runat="server" Text="btnSaveLock" OnClick="btnSaveLock_Click" />
+        <asp:Button ID="btnCancelLock" runat="server" Text="btnCancelLock" OnClick="btnCancelLock_Click" />
+        <asp:Label ID="lblCompanySelected" runat="server" />
+        txtCompanySelected <asp:TextBox ID="txtCompanySelected" runat="server" />
+        <asp:Label ID="lblYear" runat="server" />
+        ddlYear <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
+        <asp:GridView ID="gvLockPeriod" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancelLock" PopupControlID="pnlPopup" />
+        <asp:Panel ID="pnlPopup" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PayhistoryExceptionReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.TORMENEX.PayhistoryExceptionReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>PayhistoryExceptionReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <asp:Panel ID="pancelRpt" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <asp:Button ID="btnExportTXT" runat="server" Text="btnExportTXT" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalRename.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_GlobalRename" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_GlobalRename</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click" />
+        <input type="hidden" id="HiddenCodeType" runat="server" />
+        <input type="hidden" id="HiddenValue" runat="server" />
+        <asp:HiddenField ID="hfTableName" runat="server" />
+        <asp:HiddenField ID="hfColumn" runat="server" />
+        fuLoadData <asp:FileUpload ID="fuLoadData" runat="server" />
+        <asp:Button ID="btnUpdate" runat="server" Text="btnUpdate" OnClick="btnUpdate_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" />
+        rbHDR <asp:RadioButtonList ID="rbHDR" runat="server" />
+        ddlOperation <asp:DropDownList ID="ddlOperation" runat="server" />
+        <asp:Label ID="lblCode1" runat="server" />
+        <asp:Label ID="lblCodeDesc" runat="server" />
+        <asp:Label ID="lblCPF" runat="server" />
+        <asp:Label ID="lblTAX" runat="server" />
+        <asp:Label ID="lblGLDI" runat="server" />
+        <asp:Label ID="lblPGD" runat="server" />
+        <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
+        <asp:GridView ID="gvGlobalTable" runat="server" />
+        <asp:Label ID="lblProcessStatus" runat="server" />
+        txtStatus <asp:TextBox ID="txtStatus" runat="server" />
+    </form>
+</body>
+</html>
