@@ -1,0 +1,37 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WebCPFReturnLineMSO.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.AddOn.WebCPFReturnLineMSO" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>WebCPFReturnLineMSO</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClick="btnGen_Click" />
+        <asp:Panel ID="pnlForm" runat="server" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
+        <asp:Label ID="lblMSOAccNo" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
+        <asp:Label ID="lblInterestFWLevy" runat="server" />
+        WebNumFWLLate <lc:WebNumericEdit ID="WebNumFWLLate" runat="server" />
+        <asp:Label ID="lblInterestCPFContribution" runat="server" />
+        WebNumCPFLate <lc:WebNumericEdit ID="WebNumCPFLate" runat="server" />
+        <asp:Label ID="lblAdditionalFWL" runat="server" />
+        WebNumAddFWL <lc:WebNumericEdit ID="WebNumAddFWL" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        txtAdviceCode <asp:TextBox ID="txtAdviceCode" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        ddlDateID <asp:DropDownList ID="ddlDateID" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        WebNumChestFactor <lc:WebNumericEdit ID="WebNumChestFactor" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
+        <asp:Label ID="Label5" runat="server" />
+        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server" />
+        txtFileName <asp:TextBox ID="txtFileName" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <input type="hidden" id="hidMediSaveScheme" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,31 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WebRptSDFFWL.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.AddOn.WebRptSDFFWL" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>WebRptSDFFWL</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />
+        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" />
+        <asp:Panel ID="Panel2" runat="server" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
+        <asp:Label ID="lblSortBy" runat="server" />
+        DDLSortBy <asp:DropDownList ID="DDLSortBy" runat="server" />
+        TextBox1 <asp:TextBox ID="TextBox1" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server" />
+        <asp:Label ID="lblPrintBy" runat="server" />
+        DDLPrintBy <asp:DropDownList ID="DDLPrintBy" runat="server" />
+        <asp:Label ID="lblFormat" runat="server" />
+        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnOpenSelection" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+    </form>
+</body>
+</html>

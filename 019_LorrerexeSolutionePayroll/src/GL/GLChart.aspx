@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLChart.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLChart" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>GLChart</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <asp:GridView ID="GridView1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLCodeReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLCodeReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>GLCodeReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" />
+    </form>
+</body>
+</html>

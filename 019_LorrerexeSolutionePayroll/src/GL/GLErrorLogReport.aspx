@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLErrorLogReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLErrorLogReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>GLErrorLogReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <input type="hidden" id="TokenValue" runat="server" />
+        <input type="hidden" id="RedirectFromPage" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <asp:Button ID="btnDownloadGLReport" runat="server" Text="btnDownloadGLReport" OnClick="btnDownloadGLReport_Click" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLHeader_NewReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLHeader_NewReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>GLHeader_NewReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+    </form>
+</body>
+</html>

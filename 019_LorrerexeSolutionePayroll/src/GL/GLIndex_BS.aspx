@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLIndex_BS.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLIndex_BS" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>GLIndex_BS</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:ValidationSummary ID="vsCaree" runat="server" />
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel2" runat="server" />
+        <asp:Label ID="Label5" runat="server" />
+        <asp:Label ID="Label7" runat="server" />
+        <asp:Label ID="lblPosting" runat="server" />
+        txtPostingDate <asp:TextBox ID="txtPostingDate" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        txtBaseLineDate <asp:TextBox ID="txtBaseLineDate" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        <asp:Label ID="lblPeriod" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        <asp:Label ID="lblQuerySelect" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        <asp:Label ID="lblCycleSelect" runat="server" />
+        <asp:Button ID="btnStartPreview" runat="server" Text="btnStartPreview" />
+        <asp:Button ID="btnStandard" runat="server" Text="btnStandard" OnClick="btnStandard_Click" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
+        ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
+    </form>
+</body>
+</html>
