@@ -85,11 +85,15 @@ namespace Lorrerex.WebUtil
         }
 
         /// <summary>
-        /// Each message gets its own key so several on one page all show.
+        /// Each message gets its own key so several on one page all show. A page without a ScriptManager
+        /// gets it through its ClientScript (Mono's ScriptManager drops it there).
         /// </summary>
         private static void Register(Page page, string script)
         {
-            ScriptManager.RegisterStartupScript(page, page.GetType(), "MsgBox" + Guid.NewGuid().ToString("N"), script, true);
+            if (ScriptManager.GetCurrent(page) == null)
+                page.ClientScript.RegisterStartupScript(page.GetType(), "MsgBox" + Guid.NewGuid().ToString("N"), script, true);
+            else
+                ScriptManager.RegisterStartupScript(page, page.GetType(), "MsgBox" + Guid.NewGuid().ToString("N"), script, true);
         }
     }
 }
