@@ -9,8 +9,8 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         ddlYear <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-        ddlUENNo <asp:DropDownList ID="ddlUENNo" runat="server" OnSelectedIndexChanged="ddlUENNo_SelectedIndexChanged" AutoPostBack="true" />
-        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" />
+        ddlUENNo <asp:DropDownList ID="ddlUENNo" runat="server" DataTextField="UEN" DataValueField="UEN" OnSelectedIndexChanged="ddlUENNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Button ID="btnOK" runat="server" Text="btnOK" OnClick="btnOK_Click" />
         <asp:GridView ID="gvMain" runat="server" />
     </form>
