@@ -200,7 +200,7 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
             string[] objarray = network.Split('\\');
 
             var domain = ((string)objarray[0]).ToTrim();
-            var sUserID = ((string)objarray[1]).ToTrim();
+            var sUserID = ((string)objarray[objarray.Length - 1]).ToTrim();
             PaySlipToken.WinId = sUserID;
 
             txtID.Enabled = false;

@@ -221,6 +221,19 @@ namespace Lorrerex.Solution.PaySlip.Adapters
             return iRes > 0 ? true : false;
         }
 
+        public bool ChangePassword(string sId, string sPassword, bool intPass)
+        {
+            var conditions = new Dictionary<string, object>();
+            conditions.Add("ID", sId);
+            conditions.Add("PASSWORD", sPassword);
+
+            string sql = intPass
+                ? "update INTPASS set PASSWORD = {0}PASSWORD where ID = {0}ID"
+                : "update EMPLOYEE set E_PASS = {0}PASSWORD where EMP_NO = {0}ID";
+
+            return ExecuteNonQuery(sql, conditions) > 0;
+        }
+
         public string OpenCompanyLogo(string sLogoEndName)
         {
             var conditions = new Dictionary<string, object>();

@@ -221,6 +221,16 @@ namespace Lorrerex.Solution.PaySlip.Handlers
         }
 
         /// <summary>
+        /// Sets the employee's password: INTPASS.PASSWORD when intPass, else EMPLOYEE.E_PASS (called by
+        /// the portal's ChangePassword page). True when a row took it.
+        /// </summary>
+        public bool ChangePassword(string sEmpNo, string password, bool intPass)
+        {
+            PaySlipAdapter psa = new PaySlipAdapter(DbPointer);
+            return psa.ChangePassword(sEmpNo, password, intPass);
+        }
+
+        /// <summary>
         /// [Common]得到公司Logo地址
         /// </summary>
         /// <param name="sLogoEndName"></param>

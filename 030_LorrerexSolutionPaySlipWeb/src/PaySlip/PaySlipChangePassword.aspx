@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.PaySlip.Web.Base.BasePaySlipChangePassword" %>
