@@ -146,7 +146,7 @@ namespace Lorrerex.Solution.Iras.Web.Base
             string login = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
             string[] LDomainName = login.Split('\\');
             string Domain = LDomainName[0].ToString();
-            string UserName = LDomainName[1].ToString().Trim();
+            string UserName = LDomainName[LDomainName.Length - 1].ToString().Trim();
             IrasToken.WinId = UserName;
 
             txtID.Enabled = false;
