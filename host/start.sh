@@ -16,6 +16,9 @@ site=$root/019_LorrerexeSolutionePayroll/src
 mkdir -p "$site/ePayroll/bin"
 cp "$site/bin/DebenuPDFLibrary64DLL0911.dll" "$site/ePayroll/bin/"
 apps="/ePayroll:$site"
+# The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
+# pages of 031) and IRAS (027's src, pages of 028).
+apps="$apps,/ePaySlip:$root/030_LorrerexSolutionPaySlipWeb/src,/eIRAS:$root/027_LorrerexSolutionIrasWeb/src"
 nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
     /logfile="$root/host/run/fastcgi.log" >host/run/fastcgi.out 2>&1 &
 echo $! >host/run/fastcgi.pid
@@ -24,4 +27,4 @@ for i in $(seq 1 60); do
     curl -s -o /dev/null http://127.0.0.1:8080/ePayroll/Login.aspx && break
     sleep 1
 done
-echo "Serving http://127.0.0.1:8080/ePayroll/Login.aspx (stop with host/stop.sh)"
+echo "Serving http://127.0.0.1:8080/ePayroll/Login.aspx, the portals http://127.0.0.1:8080/ePaySlip/Login.aspx and http://127.0.0.1:8080/eIRAS/Login.aspx (stop with host/stop.sh)"
