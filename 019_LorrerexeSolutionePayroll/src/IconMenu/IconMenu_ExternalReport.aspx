@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IconMenu_ExternalReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.IconMenu.IconMenu_ExternalReport" %>
+<%@ Assembly Name="Lorrerex.eSolution.ePayroll.Adapter" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>IconMenu_ExternalReport</title>
+</head>
+<body>
+    <form id="formElem" runat="server">
+
+    </form>
+</body>
+</html>

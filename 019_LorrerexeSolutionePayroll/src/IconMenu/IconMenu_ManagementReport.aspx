@@ -1,0 +1,12 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="~/eSolution/ePayroll/IconMenu/IconMenu_ManagementReport.aspx.cs" Inherits="eSolution.ePayroll.IconMenu.IconMenu_ManagementReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>IconMenu_ManagementReport</title>
+</head>
+<body>
+    <form id="formElem" runat="server">
+
+    </form>
+</body>
+</html>
