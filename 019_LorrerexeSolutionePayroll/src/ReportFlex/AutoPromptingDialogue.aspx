@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AutoPromptingDialogue.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.AutoPromptingDialogue" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>AutoPromptingDialogue</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Panel ID="pancelRpt" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
+    </form>
+</body>
+</html>

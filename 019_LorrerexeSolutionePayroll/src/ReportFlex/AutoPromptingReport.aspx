@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AutoPromptingReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.AutoPromptingReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>AutoPromptingReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
+    </form>
+</body>
+</html>

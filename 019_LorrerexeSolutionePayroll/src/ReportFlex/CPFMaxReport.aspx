@@ -1,0 +1,20 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CPFMaxReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.CPFMaxReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>CPFMaxReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Panel ID="pancelRpt" runat="server" />
+        <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
+        <asp:Panel ID="Panel1" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,61 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GraphicDesktop.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Chart.GraphicDesktop" %>
+<%@ Register Src="~/MultiSelectDropDownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>GraphicDesktop</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
+        <asp:Button ID="btnProfileSetting" runat="server" Text="btnProfileSetting" OnClick="btnProfileSetting_Click" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupProfileSetting" runat="server" TargetControlID="btnProfileSetting" PopupControlID="PanelProfileSetting" />
+        <asp:Panel ID="PanelProfileSetting" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        <asp:GridView ID="GridProfileSetting" runat="server" />
+        <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
+        <asp:Button ID="btnSaveProfile" runat="server" Text="btnSaveProfile" OnClick="btnSaveProfile_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupNewProfile" runat="server" TargetControlID="btnCancel" PopupControlID="PanelNewProfile" />
+        <asp:Panel ID="PanelNewProfile" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        <asp:Label ID="lblGroup" runat="server" />
+        ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="SelectAxisX" runat="server" />
+        ddlAxisX <asp:DropDownList ID="ddlAxisX" runat="server" OnSelectedIndexChanged="ddlAxisX_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblNewPeriodFrom" runat="server" />
+        ddlNewPeriodFrom <asp:DropDownList ID="ddlNewPeriodFrom" runat="server" />
+        <asp:Label ID="lblNewPeriodTo" runat="server" />
+        ddlNewPeriodTo <asp:DropDownList ID="ddlNewPeriodTo" runat="server" />
+        <asp:Label ID="lblNewCycle" runat="server" />
+        <uc:MultiSelectDropDownList ID="ddlNewCycle" runat="server" />
+        <asp:Label ID="lblChartType" runat="server" />
+        ddlChartType <asp:DropDownList ID="ddlChartType" runat="server" />
+        <asp:UpdatePanel ID="UpdateProfileParameter" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="PanelProfileParameter" runat="server" />
+        <asp:GridView ID="GridAxisX" runat="server" />
+        <asp:Button ID="btnSaveNewProfile" runat="server" Text="btnSaveNewProfile" OnClick="btnSaveNewProfile_Click" />
+        <asp:Button ID="btnClose" runat="server" Text="btnClose" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupEditItem" runat="server" TargetControlID="btnClose" PopupControlID="PanelEditItem" />
+        <asp:Panel ID="PanelEditItem" runat="server" />
+        <asp:Label ID="lblEditItem" runat="server" />
+        <asp:Label ID="lblEditPeriodFrom" runat="server" />
+        HTEditCode <asp:TextBox ID="HTEditCode" runat="server" />
+        HTEditRange <asp:TextBox ID="HTEditRange" runat="server" />
+        HTEditGroupId <asp:TextBox ID="HTEditGroupId" runat="server" />
+        HTEditOptions <asp:TextBox ID="HTEditOptions" runat="server" />
+        ddlEditPeriodFrom <asp:DropDownList ID="ddlEditPeriodFrom" runat="server" />
+        <asp:Label ID="lblEditPeriodTo" runat="server" />
+        ddlEditPeriodTo <asp:DropDownList ID="ddlEditPeriodTo" runat="server" />
+        <asp:Label ID="lblEditChartType" runat="server" />
+        ddlEditChartType <asp:DropDownList ID="ddlEditChartType" runat="server" />
+        <asp:UpdatePanel ID="UpdateAxisXProfile" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="PanelAxisXProfile" runat="server" />
+        <asp:GridView ID="GridAxisXProfile" runat="server" OnDataBound="GridAxisXProfile_DataBound" />
+        <asp:HiddenField ID="HFGridIndex" runat="server" />
+        <asp:Button ID="btnSaveEditItem" runat="server" Text="btnSaveEditItem" Onclick="btnSaveEditItem_click" />
+        <asp:Button ID="btnCloseEdit" runat="server" Text="btnCloseEdit" />
+    </form>
+</body>
+</html>

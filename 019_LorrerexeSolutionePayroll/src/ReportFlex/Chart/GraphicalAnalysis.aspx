@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GraphicalAnalysis.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Chart.GraphicalAnalysis" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>GraphicalAnalysis</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCycle" runat="server" />
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        ddlChartOption <asp:DropDownList ID="ddlChartOption" runat="server" />
+        ddlChartType <asp:DropDownList ID="ddlChartType" runat="server" />
+        <asp:Button ID="btnRange" runat="server" Text="btnRange" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupRange" runat="server" TargetControlID="btnRange" PopupControlID="PanelRange" />
+        <asp:Panel ID="PanelRange" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        <asp:Label ID="lblPeriodFrom" runat="server" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" />
+        <asp:Label ID="lblPeriodTo" runat="server" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
+        <asp:Label ID="lblCycle" runat="server" />
+        <asp:Label ID="lblType" runat="server" />
+        ddlType <asp:DropDownList ID="ddlType" runat="server" OnSelectedIndexChanged="ddlType_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblDepFrom" runat="server" />
+        <asp:Label ID="lblIsCompareData" runat="server" />
+        <asp:CheckBox ID="chkIsCompareData" runat="server" Text="chkIsCompareData" />
+        <asp:Button ID="btnOK" runat="server" Text="btnOK" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,47 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ClaimableLeaveReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.ClaimableLeaveReport" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>ClaimableLeaveReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <a id="ReportParam" runat="server">ReportParam</a>
+        <a id="LeaveMapping" runat="server">LeaveMapping</a>
+        <asp:UpdatePanel ID="upLeaveCost" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel3" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        ddlLeave <asp:DropDownList ID="ddlLeave" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <asp:Label ID="lblPaycodeFrom" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
+        <asp:Panel ID="pnlOption" runat="server" />
+        <asp:MultiView ID="mvFilter" runat="server">
+            <asp:View ID="vDate" runat="server"></asp:View>
+        </asp:MultiView>
+        <table id="tblDate" runat="server"><tr><td></td></tr></table>
+        txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
+        <asp:Button ID="btnStartDate" runat="server" Text="btnStartDate" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtStartDate" ErrorMessage="RegularExpressionValidator1" />
+        txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
+        <asp:Button ID="btnEndDate" runat="server" Text="btnEndDate" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
+        <asp:Panel ID="pnlSortBy" runat="server" />
+        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server" />
+        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,39 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CustomizePayrollCostingReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.CustomizePayrollCostingReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>CustomizePayrollCostingReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:UpdatePanel ID="upProjectCost" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel3" runat="server" />
+        <asp:Label ID="lblPeriodFrom" runat="server" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
+        <asp:Panel ID="Panel1" runat="server" />
+        <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
+        <asp:Panel ID="pnlEmpSearch" runat="server" />
+        <asp:Label ID="lblEmpSearch" runat="server" />
+        <asp:Button ID="Button2" runat="server" Text="Button2" />
+        <asp:HiddenField ID="hfGetEmpNo" runat="server" />
+        <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+    </form>
+</body>
+</html>

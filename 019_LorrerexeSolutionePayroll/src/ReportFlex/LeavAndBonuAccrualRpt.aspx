@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LeavAndBonuAccrualRpt.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.LeavAndBonuAccrualRpt" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>LeavAndBonuAccrualRpt</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCostCentre" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server" />
+        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnGenerate" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,20 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LeaveCodeAndLeaveTypeMapping.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.LeaveCodeAndLeaveTypeMapping" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>LeaveCodeAndLeaveTypeMapping</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <div id="css3menu1" runat="server"></div>
+        <a id="ReportParam" runat="server">ReportParam</a>
+        <a id="LeaveMapping" runat="server">LeaveMapping</a>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:UpdatePanel ID="upLeaveMapping" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <table id="tbltitle" runat="server"><tr><td></td></tr></table>
+        <asp:GridView ID="gvLeaveMappingSetup" runat="server" OnDataBound="gvLeaveMappingSetup_DataBound" />
+    </form>
+</body>
+</html>

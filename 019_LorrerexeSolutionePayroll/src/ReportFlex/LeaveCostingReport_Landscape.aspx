@@ -1,0 +1,35 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LeaveCostingReport_Landscape.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.LeaveCostingReport_Landscape" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>LeaveCostingReport_Landscape</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:UpdatePanel ID="upLeaveCost" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="pnlPrintBy" runat="server" />
+        <asp:Label ID="lblFirstGroup" runat="server" />
+        ddlFirstGroup <asp:DropDownList ID="ddlFirstGroup" runat="server" />
+        <asp:Label ID="lblSecondGroup" runat="server" />
+        ddlSecondGroup <asp:DropDownList ID="ddlSecondGroup" runat="server" />
+        <asp:Label ID="lblOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        <asp:Label ID="lblReportFormat" runat="server" />
+        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server" />
+        <asp:Panel ID="pnlOption" runat="server" />
+        <asp:CheckBox ID="chkIncludeBFLeave" runat="server" Text="chkIncludeBFLeave" />
+        <asp:CheckBox ID="chkIncludeServicePoint" runat="server" Text="chkIncludeServicePoint" />
+        <asp:CheckBox ID="chkIncludeOffInLieu" runat="server" Text="chkIncludeOffInLieu" />
+        <asp:CheckBox ID="chkExcludeResignedStaff" runat="server" Text="chkExcludeResignedStaff" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+    </form>
+</body>
+</html>

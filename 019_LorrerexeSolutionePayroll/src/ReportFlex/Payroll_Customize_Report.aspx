@@ -1,0 +1,26 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Payroll_Customize_Report.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Payroll_Customize_Report" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>Payroll_Customize_Report</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:ValidationSummary ID="vsCaree" runat="server" />
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel2" runat="server" />
+        <asp:Label ID="Label5" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsPayType" runat="server" />
+        <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        <asp:Button ID="btnExport" runat="server" Text="btnExport" />
+    </form>
+</body>
+</html>

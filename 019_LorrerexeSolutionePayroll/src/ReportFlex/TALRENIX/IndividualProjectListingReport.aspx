@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IndividualProjectListingReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX.IndividualProjectListingReport" %>
+<%@ Register Src="~/MultiSelectDropDownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>IndividualProjectListingReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:UpdatePanel ID="upIndividualProjectListingReport" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel1" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlSection" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCategory" runat="server" />
+        <asp:Panel ID="Panel2" runat="server" />
+        <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
+    </form>
+</body>
+</html>

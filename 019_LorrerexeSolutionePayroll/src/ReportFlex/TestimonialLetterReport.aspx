@@ -1,0 +1,32 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TestimonialLetterReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.TestimonialLetterReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>TestimonialLetterReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <div id="divMain" runat="server"></div>
+        <input type="hidden" id="TokenValue" runat="server" />
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel3" runat="server" />
+        <asp:Label ID="lblPeriod" runat="server" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        txtHRName <asp:TextBox ID="txtHRName" runat="server" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExcel" PopupControlID="pnlEmpSearch" />
+        <asp:Panel ID="pnlEmpSearch" runat="server" />
+        <asp:Label ID="lblEmpSearch" runat="server" />
+        <asp:Button ID="Button2" runat="server" Text="Button2" />
+        <asp:HiddenField ID="hfGetEmpNo" runat="server" />
+        <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,30 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WagePlanningReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.WagePlanningReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>WagePlanningReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Label ID="lblDepartment" runat="server" />
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Label ID="lblFilterDepartment" runat="server" />
+        ddlFromDept <asp:DropDownList ID="ddlFromDept" runat="server" />
+        ddltoDept <asp:DropDownList ID="ddltoDept" runat="server" />
+        <asp:Label ID="lblFilterOccupation" runat="server" />
+        ddlFromOcu <asp:DropDownList ID="ddlFromOcu" runat="server" />
+        ddlToOcu <asp:DropDownList ID="ddlToOcu" runat="server" />
+        <asp:Label ID="lblFilterPeriod" runat="server" />
+        ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" />
+        ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
+        <asp:GridView ID="gvInfo" runat="server" />
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <input type="hidden" id="TokenValue" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnPreview" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,52 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="YTDDetailReport_NTL.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.YTDDetailReport_NTL" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>YTDDetailReport_NTL</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnShowDialog" runat="server" Text="btnShowDialog" OnClick="btnShowDialog_Click" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
+        <div id="divMain" runat="server"></div>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        <asp:Panel ID="Panel3" runat="server" />
+        <asp:Label ID="lblPeriodFrom" runat="server" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" />
+        <asp:Label ID="Label1" runat="server" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
+        <asp:Label ID="Label3" runat="server" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
+        <asp:Label ID="Label4" runat="server" />
+        ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
+        <asp:Panel ID="Panel1" runat="server" />
+        <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        <asp:Panel ID="Panel2" runat="server" />
+        <asp:Label ID="lblGroupby1" runat="server" />
+        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
+        <asp:Label ID="lblGroupby2" runat="server" />
+        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
+        <asp:Label ID="lblOrderby1" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
+        <asp:Label ID="lblNewPage2" runat="server" />
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
+        <asp:Panel ID="pnlEmpSearch" runat="server" />
+        <asp:Label ID="lblEmpSearch" runat="server" />
+        <asp:Button ID="Button2" runat="server" Text="Button2" />
+        <asp:HiddenField ID="hfGetEmpNo" runat="server" />
+        <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+    </form>
+</body>
+</html>
