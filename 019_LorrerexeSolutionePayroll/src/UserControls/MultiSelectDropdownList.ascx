@@ -10,4 +10,6 @@ chkbSelectAll <input type="checkbox" id="chkbSelectAll" runat="server" />
 TxTSearch <input type="text" id="TxTSearch" runat="server" />
 <asp:ImageButton ID="lnkbtnSelect" runat="server" OnClick="lnkbtnSelect_Click" />
 <div id="divList" runat="server"></div>
-<asp:DataList ID="dltControl" runat="server" OnItemDataBound="dltControl_ItemDataBound" />
+<asp:DataList ID="dltControl" runat="server" OnItemDataBound="dltControl_ItemDataBound">
+    <ItemTemplate><asp:CheckBox ID="chkbItem" runat="server" Text='<%# Eval(TextFieldName) %>' /><asp:HiddenField ID="ValueItem" runat="server" Value='<%# Eval(ValueFieldName) %>' /></ItemTemplate>
+</asp:DataList>
