@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IBGFileTransfer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.IBGFileTransfer" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -12,6 +13,7 @@
         <asp:Label ID="labErr" runat="server" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCycle" runat="server" />
         ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" />
         <asp:Label ID="labDate1" runat="server" />
         txtDate1 <asp:TextBox ID="txtDate1" runat="server" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IBGFileTransferCG.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.IBGFileTransferCG" %>
+<%@ Register Src="~/MultiSelectDropDownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -6,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <uc:MultiSelectDropDownList ID="mtsddlCycle" runat="server" />
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblErrUserProfileSetup" runat="server" />
         <asp:Label ID="lblMsgUserProfileSetup" runat="server" />

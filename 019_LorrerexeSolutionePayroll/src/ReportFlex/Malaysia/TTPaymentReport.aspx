@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TTPaymentReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.TTPaymentReport" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -6,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <uc:MultiSelectDropDownList ID="mtsddlCycle" runat="server" />
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" OnSelectedIndexChanged="ddlCompanyAndEPF_SelectedIndexChanged" AutoPostBack="true" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />

@@ -1,0 +1,28 @@
+-- Malaysian and Indonesian statutory pages (019 ReportFlex/Malaysia, ReportFlex/Indonesia).
+-- EMPLOYER_BANK: the employer's paying bank accounts of the IBG file pages (002 EmployerBankDAL: the account,
+-- its bank and branch, the company name a Malaysian account carries, the country it belongs to).
+CREATE TABLE [dbo].[EMPLOYER_BANK] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [ER_BANK_CODE] NVARCHAR(255) NULL,
+    [BANK_ID] NVARCHAR(255) NULL,
+    [BANK_BRANCH] NVARCHAR(255) NULL,
+    [BANK_NAME] NVARCHAR(255) NULL,
+    [CompanyName] NVARCHAR(255) NULL,
+    [ACCOUNT_NO] NVARCHAR(255) NULL,
+    [COUNTRY] NVARCHAR(255) NULL
+)
+GO
+-- Settlement: a company's settlement bank accounts per currency, of the settlement bank setup and TT payment
+-- pages (002 MultiCurrencyDAL: Settlement_Save/Update/Delete and the loads joined to BANKMASTER on bank and branch).
+CREATE TABLE [dbo].[Settlement] (
+    [AutoID] INT IDENTITY(1,1) NOT NULL,
+    [Country] NVARCHAR(255) NULL,
+    [CompanyCode] NVARCHAR(255) NULL,
+    [BankCode] NVARCHAR(255) NULL,
+    [BankBranch] NVARCHAR(255) NULL,
+    [SettlementAcNo] NVARCHAR(255) NULL,
+    [CurrencyCode] NVARCHAR(255) NULL,
+    [SwiftCode] NVARCHAR(255) NULL,
+    [BankAddress] NVARCHAR(255) NULL
+)
+GO
