@@ -163,6 +163,7 @@ sealed partial class Session
                 var prev = t[p - 1];
                 string u = x.T.ToUpperInvariant();
                 if (k == "MERGE") continue;
+                if (k == "ALTER" && u == "DROP" && p + 1 < t.Count && (t[p + 1].Is("COLUMN") || t[p + 1].Is("CONSTRAINT"))) continue;
                 if (u == "SELECT" && prev.Is("FOR") && k == "DECLARE") continue;
                 if (u == "SELECT" && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT"))) continue;
                 if (u == "SELECT" && k == "INSERT" && !selectSeen) { selectSeen = true; continue; }
