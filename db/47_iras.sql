@@ -19,3 +19,7 @@ GO
 -- the country of company DEMO (Companies_Countries), which the company lists join to
 INSERT INTO COUNTRIES (COUNTRY, COUNTRYCODE) VALUES ('SINGAPORE', 'SG')
 GO
+-- ACTIVE is a column of the submission's detail rows (IrasApiDAL writes and cancels it on IRASAPI_DTL);
+-- IRASAPI itself has none, so the submitted-employee lookups that join the two name it unqualified.
+ALTER TABLE [dbo].[IRASAPI] DROP COLUMN [ACTIVE]
+GO

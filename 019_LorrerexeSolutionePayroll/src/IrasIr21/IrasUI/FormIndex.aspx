@@ -24,11 +24,11 @@
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnDownload" runat="server" Text="btnDownload" OnClick="btnDownload_Click" />
         <asp:Label ID="lblDownloadGuide" runat="server" />
-        ddlControlType <asp:DropDownList ID="ddlControlType" runat="server" />
+        ddlControlType <asp:DropDownList ID="ddlControlType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="RefreshFilter"><asp:ListItem Value="A8A" /><asp:ListItem Value="ADJ" /><asp:ListItem Value="A8B" /><asp:ListItem Value="IRREFUND" /></asp:DropDownList>
         <asp:Label ID="lblCompanyCode" runat="server" />
-        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" />
+        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblBatchIndecator" runat="server" />
-        ddlBatchIndicator <asp:DropDownList ID="ddlBatchIndicator" runat="server" />
+        ddlBatchIndicator <asp:DropDownList ID="ddlBatchIndicator" runat="server" AutoPostBack="true" OnSelectedIndexChanged="RefreshFilter"><asp:ListItem Value="O" /><asp:ListItem Value="A" /><asp:ListItem Value="R" /></asp:DropDownList>
         <asp:Label ID="lblRevision" runat="server" />
         ddlRevision <asp:DropDownList ID="ddlRevision" runat="server" />
         txtBatchID <asp:TextBox ID="txtBatchID" runat="server" />
