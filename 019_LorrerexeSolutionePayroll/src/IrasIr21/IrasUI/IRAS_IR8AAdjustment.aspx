@@ -18,8 +18,8 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        ddlIRASYear <asp:DropDownList ID="ddlIRASYear" runat="server" OnSelectedIndexChanged="ddlIRASYear_SelectedIndexChanged" AutoPostBack="true" />
-        ddlBatchIndicator <asp:DropDownList ID="ddlBatchIndicator" runat="server" OnSelectedIndexChanged="ddlBatchIndicator_SelectedIndexChanged" AutoPostBack="true" />
+        ddlIRASYear <asp:DropDownList ID="ddlIRASYear" runat="server" OnSelectedIndexChanged="ddlIRASYear_SelectedIndexChanged" AutoPostBack="true" ><asp:ListItem Value="" /><asp:ListItem Value="C" /></asp:DropDownList>
+        ddlBatchIndicator <asp:DropDownList ID="ddlBatchIndicator" runat="server" OnSelectedIndexChanged="ddlBatchIndicator_SelectedIndexChanged" AutoPostBack="true" ><asp:ListItem Value="O" /><asp:ListItem Value="A" /></asp:DropDownList>
         <asp:Label ID="lblRevision" runat="server" />
         <asp:Button ID="btnFirstIR8" runat="server" Text="btnFirstIR8" />
         <asp:Button ID="btnPreviousIR8" runat="server" Text="btnPreviousIR8" />
