@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EffectiveDate.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.EffectiveDate" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>EffectiveDate</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:Button ID="btnSaveEffDate" runat="server" Text="btnSaveEffDate" OnClick="btnSaveEffDate_Click" />
+        <asp:Label ID="lblSuccess" runat="server" />
+        <asp:GridView ID="gvOtherCodePayEffective" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,52 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_Mal_CompanyMiscParameter.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.N_Mal_CompanyMiscParameter" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_Mal_CompanyMiscParameter</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+        txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Button ID="btnEADESC" runat="server" Text="btnEADESC" />
+        <div id="Fieldset1" runat="server"></div>
+        ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" />
+        ddlNPLDailyRate <asp:DropDownList ID="ddlNPLDailyRate" runat="server" />
+        ddlAbsentDailyRate <asp:DropDownList ID="ddlAbsentDailyRate" runat="server" />
+        ddlOTDailyRate <asp:DropDownList ID="ddlOTDailyRate" runat="server" />
+        <asp:Label ID="lblWorkingDayRoundingMethod" runat="server" />
+        ddlWorkingDayRoundingMethod <asp:DropDownList ID="ddlWorkingDayRoundingMethod" runat="server" />
+        <asp:Label ID="lblGrpFormulaRoundingMethod" runat="server" />
+        ddlGRPRounding <asp:DropDownList ID="ddlGRPRounding" runat="server" />
+        <asp:CheckBox ID="chkEnableNPLEntry" runat="server" Text="chkEnableNPLEntry" />
+        <asp:CheckBox ID="chkEnableNPLHourEntry" runat="server" Text="chkEnableNPLHourEntry" />
+        <asp:CheckBox ID="chkEnableAbsentEntry" runat="server" Text="chkEnableAbsentEntry" />
+        <asp:CheckBox ID="chkOTRDForAllCycle" runat="server" Text="chkOTRDForAllCycle" />
+        <div id="filedgs" runat="server"></div>
+        txtHoursWorkPerYr <asp:TextBox ID="txtHoursWorkPerYr" runat="server" />
+        <asp:Label ID="lblHoursWorkPerYr" runat="server" />
+        <asp:GridView ID="gvHoursDay" runat="server" />
+        <div id="Fieldset2" runat="server"></div>
+        <asp:GridView ID="gvOTRateSetup" runat="server" />
+        <asp:CheckBox ID="chkEnableOtEntry" runat="server" Text="chkEnableOtEntry" />
+        ddlRoundingMethod <asp:DropDownList ID="ddlRoundingMethod" runat="server" />
+        <asp:CheckBox ID="chkPreMthOTRorDrEmp" runat="server" Text="chkPreMthOTRorDrEmp" />
+        ddlOTRateSetting <asp:DropDownList ID="ddlOTRateSetting" runat="server" />
+        <asp:Label ID="lblOtHourCelling" runat="server" />
+        txtOTHourCelling <asp:TextBox ID="txtOTHourCelling" runat="server" />
+        <asp:Label ID="lblotHourCelling2" runat="server" />
+        <div id="Fieldset3" runat="server"></div>
+        <asp:GridView ID="gvShitSetup" runat="server" />
+        <asp:CheckBox ID="chkEnableShiftEntry" runat="server" Text="chkEnableShiftEntry" />
+        ddlAvgShiftMonth <asp:DropDownList ID="ddlAvgShiftMonth" runat="server" />
+        <div id="Fieldset4" runat="server"></div>
+        <asp:GridView ID="gvRestDaySetup" runat="server" />
+        <asp:CheckBox ID="chkEnableResdayEntry" runat="server" Text="chkEnableResdayEntry" />
+        ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" />
+        ddlRDRound <asp:DropDownList ID="ddlRDRound" runat="server" />
+        ddlRestDayRate <asp:DropDownList ID="ddlRestDayRate" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DatabaseAssignment.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.DatabaseAssignment" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>DatabaseAssignment</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:HiddenField ID="hfNew" runat="server" />
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        ddlDbGroup <asp:DropDownList ID="ddlDbGroup" runat="server" OnSelectedIndexChanged="ddlDbGroup_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:GridView ID="gvDbAssignment" runat="server" />
+        <asp:HiddenField ID="hfGroupId" runat="server" />
+    </form>
+</body>
+</html>

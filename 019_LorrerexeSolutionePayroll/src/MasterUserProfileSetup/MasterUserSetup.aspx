@@ -1,0 +1,46 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserSetup" MasterPageFile="~/MappingMaster.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpMapping" runat="server">
+    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+    <asp:HiddenField ID="hfParentID" runat="server" />
+    <asp:HiddenField ID="hfNew" runat="server" />
+    <table id="tblModify" runat="server"><tr><td></td></tr></table>
+    <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
+    <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+    <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+    <asp:Button ID="btnCacel" runat="server" Text="btnCacel" OnClick="btnCacel_Click" />
+    <asp:GridView ID="gvUserSetup" runat="server" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged" />
+    ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
+    <input type="button" id="btnMappingRole" runat="server" value="btnMappingRole" />
+    <asp:Label ID="lblSupervisor" runat="server" />
+    ddlSuperviosr <asp:DropDownList ID="ddlSuperviosr" runat="server" />
+    ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" />
+    <input type="button" id="btnAddRole" runat="server" value="btnAddRole" />
+    txtUserId <asp:TextBox ID="txtUserId" runat="server" />
+    <asp:CheckBox ID="chkIsLockUser" runat="server" Text="chkIsLockUser" />
+    txtUserName <asp:TextBox ID="txtUserName" runat="server" />
+    txtPassword <asp:TextBox ID="txtPassword" runat="server" />
+    txtConfirmPassword <asp:TextBox ID="txtConfirmPassword" runat="server" />
+    <asp:CheckBox ID="chckRestPw" runat="server" Text="chckRestPw" />
+    <asp:Label ID="lblPw" runat="server" />
+    txtRenewCount <asp:TextBox ID="txtRenewCount" runat="server" />
+    txtEffectiveDate <asp:TextBox ID="txtEffectiveDate" runat="server" />
+    txtExpiryDate <asp:TextBox ID="txtExpiryDate" runat="server" />
+    txtLastChange <asp:TextBox ID="txtLastChange" runat="server" />
+    txtAccessDate <asp:TextBox ID="txtAccessDate" runat="server" />
+    <asp:HiddenField ID="hfEmpNo" runat="server" />
+    <asp:HiddenField ID="hfUserID" runat="server" />
+    <asp:HiddenField ID="hfErrorCount" runat="server" />
+    <asp:Button ID="btnReloadRole" runat="server" Text="btnReloadRole" OnClick="btnReloadRole_Click" />
+    <asp:Button ID="btnCopyUserID" runat="server" Text="btnCopyUserID" OnClick="btnCopyUserID_Click" />
+    <asp:HiddenField ID="hidCopyUserID" runat="server" />
+    txtRoleID <asp:TextBox ID="txtRoleID" runat="server" />
+    txtRoleDescription <asp:TextBox ID="txtRoleDescription" runat="server" />
+    <asp:Label ID="lblMessaeg" runat="server" />
+    <asp:Label ID="lblError" runat="server" />
+    dllMapProfile <asp:DropDownList ID="dllMapProfile" runat="server" />
+    lbFrom <asp:ListBox ID="lbFrom" runat="server" />
+    lblTo <asp:ListBox ID="lblTo" runat="server" />
+    <asp:Label ID="lblMapSuccess" runat="server" />
+    <asp:Label ID="lblMapError" runat="server" />
+    ddlExistingUserID <cdd:ePayrollDropDown ID="ddlExistingUserID" runat="server" />
+</asp:Content>

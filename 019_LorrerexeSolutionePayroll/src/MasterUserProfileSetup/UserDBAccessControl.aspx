@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserDBAccessControl.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.UserDBAccessControl" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>UserDBAccessControl</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Label ID="lblUserId" runat="server" />
+        ddlUser <asp:DropDownList ID="ddlUser" runat="server" OnSelectedIndexChanged="ddlUser_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblGroupId" runat="server" />
+        ddlDbGroup <asp:DropDownList ID="ddlDbGroup" runat="server" OnSelectedIndexChanged="ddlDbGroup_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        chkAreAllLocked <input type="checkbox" id="chkAreAllLocked" runat="server" />
+        txtHDbLockEffDate <asp:TextBox ID="txtHDbLockEffDate" runat="server" />
+        <div id="divUserDBAccCtrl" runat="server"></div>
+        <asp:GridView ID="gvUserDbAccCtrl" runat="server" />
+        <asp:HiddenField ID="hfUserId" runat="server" />
+        <asp:HiddenField ID="hfDbGroupId" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeUserSearch" runat="server" TargetControlID="btnCancel" PopupControlID="pnlUserSearch" />
+        <asp:Panel ID="pnlUserSearch" runat="server" />
+        <asp:Label ID="lblUserSearch" runat="server" />
+        <asp:Button ID="Button2" runat="server" Text="Button2" />
+        <asp:HiddenField ID="hfGetUserNo" runat="server" />
+        <asp:Button ID="btnFakeUserSearch" runat="server" Text="btnFakeUserSearch" />
+    </form>
+</body>
+</html>

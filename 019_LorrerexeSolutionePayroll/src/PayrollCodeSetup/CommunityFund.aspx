@@ -1,0 +1,39 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CommunityFund.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.CommunityFund" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>CommunityFund</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <ajaxToolkit:TabContainer ID="TabContainer1" runat="server">
+            <ajaxToolkit:TabPanel ID="TabPanel1" runat="server" HeaderText="TabPanel1"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
+            <ajaxToolkit:TabPanel ID="TabPanel2" runat="server" HeaderText="TabPanel2"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
+            <ajaxToolkit:TabPanel ID="TabPanel3" runat="server" HeaderText="TabPanel3"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
+        </ajaxToolkit:TabContainer>
+        <asp:GridView ID="gvCDACFund" runat="server" />
+        <asp:GridView ID="gvSINDAFund" runat="server" />
+        <asp:GridView ID="gvEUCFFund" runat="server" />
+        <asp:GridView ID="gvMOSQFund" runat="server" />
+        txtSDFPercent <asp:TextBox ID="txtSDFPercent" runat="server" />
+        txtMaxSalary <asp:TextBox ID="txtMaxSalary" runat="server" />
+        txtMinimumContribution <asp:TextBox ID="txtMinimumContribution" runat="server" />
+        <asp:HiddenField ID="hfSDFId" runat="server" />
+        <asp:GridView ID="gvUnion" runat="server" />
+        <asp:GridView ID="gvUni" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnPopupOk" PopupControlID="pnlPopupConfirm" />
+        <ajaxToolkit:ConfirmButtonExtender ID="confirmDeleteExt" runat="server" TargetControlID="btnPopupOk" />
+        <asp:Panel ID="pnlPopupConfirm" runat="server" />
+        <asp:Label ID="lblMsg" runat="server" />
+        <asp:Label ID="lblConfirmMsg" runat="server" />
+        <asp:Button ID="btnPopupOk" runat="server" Text="btnPopupOk" />
+        <asp:Button ID="btnPopupCancel" runat="server" Text="btnPopupCancel" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_OnClick" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_OnClick" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancel" PopupControlID="pnlPopup" />
+        <asp:Panel ID="pnlPopup" runat="server" />
+    </form>
+</body>
+</html>

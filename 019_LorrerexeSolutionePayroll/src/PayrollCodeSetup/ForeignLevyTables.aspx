@@ -1,0 +1,40 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ForeignLevyTables.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.ForeignLevyTables" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>ForeignLevyTables</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        <div id="divForeignLevySetup" runat="server"></div>
+        <div id="divSearch" runat="server"></div>
+        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound" />
+        <asp:HiddenField ID="hfCode" runat="server" />
+        <asp:HiddenField ID="hfID" runat="server" />
+        <asp:HiddenField ID="hidBtnId" runat="server" />
+        <asp:Label ID="lblErrorMessage" runat="server" />
+        <asp:Label ID="lblFooter" runat="server" />
+        <asp:Label ID="lblPageCount" runat="server" />
+        <asp:Label ID="lblPageSize" runat="server" />
+        <asp:Label ID="lblSuccessMessage" runat="server" />
+        <asp:MultiView ID="mvMain" runat="server">
+        </asp:MultiView>
+        txtClass <asp:TextBox ID="txtClass" runat="server" />
+        txtDailyRate <asp:TextBox ID="txtDailyRate" runat="server" />
+        txtDescription <asp:TextBox ID="txtDescription" runat="server" />
+        txtMaxPerMonth <asp:TextBox ID="txtMaxPerMonth" runat="server" />
+        txtPeriodPart <asp:TextBox ID="txtPeriodPart" runat="server" />
+        txtSearch <asp:TextBox ID="txtSearch" runat="server" OnTextChanged="txtSearch_TextChanged" AutoPostBack="true" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,38 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="FormulaSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.FormulaSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>FormulaSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:ValidationSummary ID="vsDetail" runat="server" />
+        <asp:Label ID="lblSuccessMsg" runat="server" />
+        <asp:Label ID="lblErrMsg" runat="server" />
+        <asp:Label ID="lblCode1" runat="server" />
+        <asp:Label ID="lblCodeDesc" runat="server" />
+        <asp:Label ID="lblCPF" runat="server" />
+        <asp:Label ID="lblTAX" runat="server" />
+        <asp:Label ID="lblGLDI" runat="server" />
+        <asp:Label ID="lblPGD" runat="server" />
+        <asp:GridView ID="gvFormulaCode" runat="server" OnRowDataBound="gvFormulaCode_OnRowDataBound" />
+        <asp:Panel ID="pnlFormulaCode" runat="server" />
+        txtFormulaCode <asp:TextBox ID="txtFormulaCode" runat="server" />
+        <asp:RequiredFieldValidator ID="rfFormulaCode" runat="server" ControlToValidate="txtFormulaCode" ErrorMessage="rfFormulaCode" />
+        <input type="button" id="btnPopupAllowanceDeduction" runat="server" value="btnPopupAllowanceDeduction" />
+        txtFormulaDesc <asp:TextBox ID="txtFormulaDesc" runat="server" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_OnClick" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_OnClick" />
+        <asp:Button ID="btnFakeID" runat="server" Text="btnFakeID" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeAllowDeduct" runat="server" TargetControlID="btnFakeID" PopupControlID="plnAllowDeduct" />
+        <asp:Panel ID="plnAllowDeduct" runat="server" />
+        <asp:Label ID="Label2" runat="server" />
+        <asp:Button ID="Button4" runat="server" Text="Button4" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="Button4" PopupControlID="pnlPopup" />
+        <asp:Panel ID="pnlPopup" runat="server" />
+        <asp:Label ID="lblPleaseWait" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_CostcentreSetupReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.N_CostcentreSetupReport" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>N_CostcentreSetupReport</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="divContent" runat="server"></div>
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,41 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_ForeignLevyTables.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.N_ForeignLevyTables" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_ForeignLevyTables</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnNormalSearch" runat="server" Text="btnNormalSearch" OnClick="btnNormalSearch_Click" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
+        <div id="css3menu1" runat="server"></div>
+        ddlIDType <asp:DropDownList ID="ddlIDType" runat="server" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        <div id="divForeignLevySetup" runat="server"></div>
+        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound" />
+        <asp:HiddenField ID="hfCode" runat="server" />
+        <asp:HiddenField ID="hfID" runat="server" />
+        <asp:Label ID="lblPageCount" runat="server" />
+        <asp:Label ID="lblPageSize" runat="server" />
+        <asp:MultiView ID="mvMain" runat="server">
+        </asp:MultiView>
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <table id="tblNew" runat="server"><tr><td></td></tr></table>
+        txtClass <asp:TextBox ID="txtClass" runat="server" />
+        txtDailyRate <asp:TextBox ID="txtDailyRate" runat="server" />
+        txtDescription <asp:TextBox ID="txtDescription" runat="server" />
+        txtMaxPerMonth <asp:TextBox ID="txtMaxPerMonth" runat="server" />
+        txtNormalSearch <asp:TextBox ID="txtNormalSearch" runat="server" />
+        txtPeriodPart <asp:TextBox ID="txtPeriodPart" runat="server" />
+        txtSmartSearch <asp:TextBox ID="txtSmartSearch" runat="server" OnTextChanged="txtSmartSearch_TextChanged" AutoPostBack="true" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_WorkCodeSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollCodeSetup.N_WorkCodeSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_WorkCodeSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:GridView ID="gvYrCode" runat="server" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
+        txtYear <asp:TextBox ID="txtYear" runat="server" />
+        txtCode <asp:TextBox ID="txtCode" runat="server" />
+        txtDescription <asp:TextBox ID="txtDescription" runat="server" />
+        txtValue <asp:TextBox ID="txtValue" runat="server" />
+        <asp:HiddenField ID="hfID" runat="server" />
+        <asp:HiddenField ID="hfCODE" runat="server" />
+        <asp:HiddenField ID="hfYear" runat="server" />
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
+        <div id="divAddNew" runat="server"></div>
+        <div id="divUpdate" runat="server"></div>
+    </form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CPFAutocomplete.ashx.cs" Class="Lorrerex.eSolution.ePayroll.PayrollSetup.CPFAutocomplete" %>

@@ -1,0 +1,40 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EmployeeSearch.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EmployeeSearch" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>EmployeeSearch</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:HiddenField ID="hfIsEnter" runat="server" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" />
+        txtSearchCriterier <asp:TextBox ID="txtSearchCriterier" runat="server" OnTextChanged="txtSearchCriterier_TextChanged" AutoPostBack="true" />
+        <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
+        <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <table id="tblEmpHeader" runat="server"><tr><td></td></tr></table>
+        <asp:Label ID="lbl" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_OnChanged" AutoPostBack="true" />
+        <asp:Label ID="lblFilterBy" runat="server" />
+        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblSearchBy" runat="server" />
+        ddlCategorizedBy <asp:DropDownList ID="ddlCategorizedBy" runat="server" OnSelectedIndexChanged="ddlCategorizedBy_SelectedIndexChanged" AutoPostBack="true" />
+        <div id="divEmpSearch" runat="server"></div>
+        <asp:GridView ID="grdSearch" runat="server" OnSeletedIndexChanged="grdSearch_SeletedIndexChanged" OnRowDataBound="grdSearch_RowDataBound" OnDataBound="grdSearch_DataBound" />
+        <asp:HiddenField ID="hfValue" runat="server" />
+        <asp:Label ID="lblFooter" runat="server" />
+        <asp:Label ID="lblFoundRecord" runat="server" />
+        <asp:Label ID="lblPageSize" runat="server" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblPageCount" runat="server" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <input type="hidden" id="hidBtnId" runat="server" />
+        <input type="hidden" id="hidColumnName" runat="server" />
+    </form>
+</body>
+</html>

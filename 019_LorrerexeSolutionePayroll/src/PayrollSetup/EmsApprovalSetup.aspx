@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EmsApprovalSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EmsApprovalSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>EmsApprovalSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        listboxCompany <asp:ListBox ID="listboxCompany" runat="server" OnSelectedIndexChanged="listboxCompany_SelectedIndexChanged" AutoPostBack="true" />
+        listUserID <asp:ListBox ID="listUserID" runat="server" />
+        <asp:GridView ID="gvDeparmentMapping" runat="server" />
+    </form>
+</body>
+</html>

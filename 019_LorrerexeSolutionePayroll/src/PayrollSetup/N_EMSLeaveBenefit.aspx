@@ -1,0 +1,29 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_EMSLeaveBenefit.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_EMSLeaveBenefit" MasterPageFile="~/PayrollSetup/N_EMS.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
+    ddlActionCode <asp:DropDownList ID="ddlActionCode" runat="server" />
+    ddlBenefitScheme <asp:DropDownList ID="ddlBenefitScheme" runat="server" />
+    ddlHoliday <asp:DropDownList ID="ddlHoliday" runat="server" />
+    ddlLeaveScheme <asp:DropDownList ID="ddlLeaveScheme" runat="server" />
+    ddlPRGen <asp:DropDownList ID="ddlPRGen" runat="server" />
+    ddlPreBenefitScheme <asp:DropDownList ID="ddlPreBenefitScheme" runat="server" />
+    ddlPreLeaveScheme <asp:DropDownList ID="ddlPreLeaveScheme" runat="server" />
+    ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
+    dtpAnnualLeaveEffective <asp:TextBox ID="dtpAnnualLeaveEffective" runat="server" />
+    dtpBenefitSchecmeEffective <asp:TextBox ID="dtpBenefitSchecmeEffective" runat="server" />
+    <asp:GridView ID="gvBenefit" runat="server" OnRowDataBound="gvBenefit_RowDataBound" OnSelectedIndexChanged="gvBenefit_SelectedIndexChanged" />
+    <asp:GridView ID="gvLeave" runat="server" OnRowDataBound="gvLeave_RowDataBound" OnSelectedIndexChanged="gvLeave_SelectedIndexChanged" />
+    <asp:HiddenField ID="hfAddNew" runat="server" />
+    <asp:HiddenField ID="hfBenefit" runat="server" />
+    <asp:HiddenField ID="hfBenefitScheme" runat="server" />
+    <asp:HiddenField ID="hfCodeAdd" runat="server" />
+    <asp:HiddenField ID="hfCodeType" runat="server" />
+    <asp:HiddenField ID="hfEmpID" runat="server" />
+    <asp:HiddenField ID="hfLeave" runat="server" />
+    <asp:HiddenField ID="hfLeaveScheme" runat="server" />
+    <asp:HiddenField ID="hfNewSelectedValue" runat="server" />
+    <asp:HiddenField ID="hfgvLeaveRowCount" runat="server" />
+    <asp:Label ID="lblPRGen" runat="server" />
+    <asp:Panel ID="pnlBenefitScheme" runat="server" />
+    <asp:Panel ID="pnlLeaveScheme" runat="server" />
+    rdoListLeaveBenefit <asp:RadioButtonList ID="rdoListLeaveBenefit" runat="server" OnSelectedIndexChanged="rdoListLeaveBenefit_SelectedIndexChanged" AutoPostBack="true" />
+</asp:Content>

@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalUpdateMidMonthPay.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_GlobalUpdateMidMonthPay" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_GlobalUpdateMidMonthPay</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnDeleteClient" runat="server" Text="btnDeleteClient" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        <asp:Button ID="btnProcessClient" runat="server" Text="btnProcessClient" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+        <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
+        <asp:CheckBox ID="chkAll" runat="server" Text="chkAll" />
+        <asp:GridView ID="gvCodeTable" runat="server" />
+        <input type="hidden" id="hfCode" runat="server" />
+    </form>
+</body>
+</html>

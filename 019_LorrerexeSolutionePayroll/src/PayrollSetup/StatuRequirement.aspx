@@ -1,0 +1,80 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StatuRequirement.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.StatuRequirement" MasterPageFile="~/PayrollSetup/N_PAYITEM.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
+    <asp:Button ID="btnCalcuateExpireDate" runat="server" Text="btnCalcuateExpireDate" OnClick="btnCalcuateExpireDate_Click" />
+    <asp:HiddenField ID="hfIsUpdate" runat="server" />
+    <asp:HiddenField ID="hfStatuType" runat="server" />
+    rdoControlType <asp:RadioButtonList ID="rdoControlType" runat="server" />
+    ddlEPFClass <asp:DropDownList ID="ddlEPFClass" runat="server" />
+    <asp:CheckBox ID="chkEPFAge" runat="server" Text="chkEPFAge" />
+    txtEPFAC <asp:TextBox ID="txtEPFAC" runat="server" />
+    txtEPFIn <asp:TextBox ID="txtEPFIn" runat="server" />
+    ddlEPFAC <asp:DropDownList ID="ddlEPFAC" runat="server" />
+    txtNk <asp:TextBox ID="txtNk" runat="server" />
+    ddlSOCSO <asp:DropDownList ID="ddlSOCSO" runat="server" />
+    txtSOCSO <asp:TextBox ID="txtSOCSO" runat="server" />
+    ddlSOCSOEmpStatus <asp:DropDownList ID="ddlSOCSOEmpStatus" runat="server" />
+    txtSecurityID <asp:TextBox ID="txtSecurityID" runat="server" />
+    TXTSSFW <asp:TextBox ID="TXTSSFW" runat="server" />
+    ddlEmployerSOCSO <asp:DropDownList ID="ddlEmployerSOCSO" runat="server" />
+    ddlRaceCode <asp:DropDownList ID="ddlRaceCode" runat="server" />
+    ddlContriSOCSO <asp:DropDownList ID="ddlContriSOCSO" runat="server" />
+    ddlEisClass <asp:DropDownList ID="ddlEisClass" runat="server" />
+    rdoVEPF <asp:RadioButtonList ID="rdoVEPF" runat="server" />
+    txtEMPER <asp:TextBox ID="txtEMPER" runat="server" />
+    txtEMPEE <asp:TextBox ID="txtEMPEE" runat="server" />
+    ddlUnionWorker <asp:DropDownList ID="ddlUnionWorker" runat="server" />
+    txtJoinDate <asp:TextBox ID="txtJoinDate" runat="server" />
+    txtLeftDate <asp:TextBox ID="txtLeftDate" runat="server" />
+    ddlIncometaxS <asp:DropDownList ID="ddlIncometaxS" runat="server" />
+    txtNonResTaxPeriod <asp:TextBox ID="txtNonResTaxPeriod" runat="server" />
+    txtExpertPeriod <asp:TextBox ID="txtExpertPeriod" runat="server" />
+    ddlMaritalStatus <asp:DropDownList ID="ddlMaritalStatus" runat="server" />
+    ddlDisabledIndividual <asp:DropDownList ID="ddlDisabledIndividual" runat="server" />
+    <table><tr><td id="lblDisabledSpouse" runat="server"></td></tr></table>
+    ddlDisabledSpouse <asp:DropDownList ID="ddlDisabledSpouse" runat="server" />
+    txtIncomeTaxNo <asp:TextBox ID="txtIncomeTaxNo" runat="server" />
+    txtIncomeTaxBranch <asp:TextBox ID="txtIncomeTaxBranch" runat="server" />
+    ddlIncomeTaxNo <asp:DropDownList ID="ddlIncomeTaxNo" runat="server" />
+    <asp:Label ID="lblDependentChild" runat="server" />
+    ddlCTaxEmployer <asp:DropDownList ID="ddlCTaxEmployer" runat="server" />
+    ddlEmployeeStatus <asp:DropDownList ID="ddlEmployeeStatus" runat="server" />
+    ddlExcludeFormE <asp:DropDownList ID="ddlExcludeFormE" runat="server" />
+    ddlIDIncomeTax <asp:DropDownList ID="ddlIDIncomeTax" runat="server" />
+    ddlIDBank <asp:DropDownList ID="ddlIDBank" runat="server" />
+    ddlIDSOCSO <asp:DropDownList ID="ddlIDSOCSO" runat="server" />
+    ddlIDASB <asp:DropDownList ID="ddlIDASB" runat="server" />
+    ddlIDEPF <asp:DropDownList ID="ddlIDEPF" runat="server" />
+    ddlIDtabungHaji <asp:DropDownList ID="ddlIDtabungHaji" runat="server" />
+    ddlIDEis <asp:DropDownList ID="ddlIDEis" runat="server" />
+    txtASBAccNo <asp:TextBox ID="txtASBAccNo" runat="server" />
+    txtTHAccNo <asp:TextBox ID="txtTHAccNo" runat="server" />
+    txtZakatAccNo <asp:TextBox ID="txtZakatAccNo" runat="server" />
+    txtPTPTNAccNo <asp:TextBox ID="txtPTPTNAccNo" runat="server" />
+    txtEmpPass <asp:TextBox ID="txtEmpPass" runat="server" />
+    TXTArrivalDate <asp:TextBox ID="TXTArrivalDate" runat="server" />
+    ddlHolder <asp:DropDownList ID="ddlHolder" runat="server" />
+    txtIssueDate <asp:TextBox ID="txtIssueDate" runat="server" />
+    ddlEPCat <asp:DropDownList ID="ddlEPCat" runat="server" />
+    txtEffectiveDate <asp:TextBox ID="txtEffectiveDate" runat="server" />
+    ddlWPRenewal <asp:DropDownList ID="ddlWPRenewal" runat="server" />
+    txtValidity <asp:TextBox ID="txtValidity" runat="server" />
+    txtFWLDate <asp:TextBox ID="txtFWLDate" runat="server" />
+    txtExpDate <asp:TextBox ID="txtExpDate" runat="server" />
+    txtPRApprovalDate <asp:TextBox ID="txtPRApprovalDate" runat="server" />
+    txtCancelDate <asp:TextBox ID="txtCancelDate" runat="server" />
+    txtFomenaWorker <asp:TextBox ID="txtFomenaWorker" runat="server" />
+    txtImmigrationFile <asp:TextBox ID="txtImmigrationFile" runat="server" />
+    ddlNationalCode <asp:DropDownList ID="ddlNationalCode" runat="server" />
+    txta1 <asp:TextBox ID="txta1" runat="server" />
+    txta2 <asp:TextBox ID="txta2" runat="server" />
+    txtb1 <asp:TextBox ID="txtb1" runat="server" />
+    txtb2 <asp:TextBox ID="txtb2" runat="server" />
+    txtc1 <asp:TextBox ID="txtc1" runat="server" />
+    txtc2 <asp:TextBox ID="txtc2" runat="server" />
+    txtd1 <asp:TextBox ID="txtd1" runat="server" />
+    txtd2 <asp:TextBox ID="txtd2" runat="server" />
+    txte1 <asp:TextBox ID="txte1" runat="server" />
+    txte2 <asp:TextBox ID="txte2" runat="server" />
+    <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
+    <asp:HiddenField ID="hdnEMP_NO" runat="server" />
+</asp:Content>

@@ -1,0 +1,32 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AdhocQuery.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserControls.AdhocQuery" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>AdhocQuery</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:Panel ID="pnlForm" runat="server" />
+        <asp:Label ID="lblTitle" runat="server" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true" />
+        <asp:Label ID="lblQuery" runat="server" />
+        <div id="col3" runat="server"></div>
+        <div id="col1" runat="server"></div>
+        <div id="col2" runat="server"></div>
+        <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
+        <asp:Label ID="lblCol1" runat="server" />
+        <asp:Label ID="lblCol2" runat="server" />
+        <div id="divAdhocQuery" runat="server"></div>
+        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" />
+        <asp:Button ID="btnUseQuery" runat="server" Text="btnUseQuery" OnClick="btnUseQuery_Click" />
+        <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
+        <asp:Label ID="lblCompanySelected" runat="server" />
+        <asp:Label ID="lblTotalCount" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnUseQuery" PopupControlID="pnlPopup" />
+        <asp:Panel ID="pnlPopup" runat="server" />
+        <asp:Label ID="lblPleaseWait" runat="server" />
+    </form>
+</body>
+</html>

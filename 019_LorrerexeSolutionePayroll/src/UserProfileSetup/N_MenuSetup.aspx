@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_MenuSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_MenuSetup" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_MenuSetup</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCacel" runat="server" Text="btnCacel" OnClick="btnCacel_Click" />
+        <asp:Button ID="btnCopy" runat="server" Text="btnCopy" OnClick="btnCopy_Click" />
+        ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:CheckBox ID="chkAdd" runat="server" Text="chkAdd" />
+        <asp:CheckBox ID="chkEdit" runat="server" Text="chkEdit" />
+        <asp:CheckBox ID="chkView" runat="server" Text="chkView" />
+        <asp:CheckBox ID="chkDelete" runat="server" Text="chkDelete" />
+        <asp:Label ID="lblApproval" runat="server" />
+        <asp:GridView ID="gvMenu" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        ddlCopy <asp:DropDownList ID="ddlCopy" runat="server" OnSelectedIndexChanged="ddlCopy_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Button ID="btnCopyData" runat="server" Text="btnCopyData" OnClick="btnCopyData_Click" />
+    </form>
+</body>
+</html>

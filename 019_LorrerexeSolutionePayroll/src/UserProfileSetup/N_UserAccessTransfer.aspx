@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_UserAccessTransfer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_UserAccessTranfer" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>N_UserAccessTranfer</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:HiddenField ID="hfParentID" runat="server" />
+        <asp:HiddenField ID="hfHierarchy" runat="server" />
+        <asp:HiddenField ID="hfProfileCode" runat="server" />
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnCacel" runat="server" Text="btnCacel" />
+        ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFromUser <cdd:ePayrollDropDown ID="ddlFromUser" runat="server" OnSelectedIndexChanged="ddlFromUser_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblFromSupervisor" runat="server" />
+        <asp:Label ID="lblRole" runat="server" />
+        rdoChangeType <asp:RadioButtonList ID="rdoChangeType" runat="server" />
+        ddlProfileTo <asp:DropDownList ID="ddlProfileTo" runat="server" OnSelectedIndexChanged="ddlProfileTo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSupervisor <cdd:ePayrollDropDown ID="ddlSupervisor" runat="server" OnSelectedIndexChanged="ddlSupervisor_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblNewSupervisorRole" runat="server" />
+    </form>
+</body>
+</html>
