@@ -7,6 +7,9 @@ namespace Lorrerex.eSolution.ePayroll.BO
     public class EmployerBankSetup
     {
         [DataMember]
+        public string ACC_NO_BANK_ID { get; set; } = string.Empty;
+
+        [DataMember]
         public string ACCOUNT_NO { get; set; } = string.Empty;
 
         [DataMember]
