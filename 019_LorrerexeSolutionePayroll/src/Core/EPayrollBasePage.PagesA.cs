@@ -199,6 +199,22 @@ namespace Lorrerex.eSolution.ePayroll.Core
             RegisterDivDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, true, "$('#" + IFrameID + "').attr('src', '" + Url + "');");
         }
 
+        /// <summary>
+        /// As above; the employee pages pass last whether their long section shows, which the dialog does not use.
+        /// </summary>
+        public void JQueryDialog(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, string IFrameID, string Url, bool bLongPage)
+        {
+            JQueryDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, IFrameID, Url);
+        }
+
+        /// <summary>
+        /// A dialog (as JQueryDialog) whose content scrolls when it is higher than the window.
+        /// </summary>
+        public void JQueryDialogWithOverFlow(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, bool bPostBack, bool bLongPage)
+        {
+            RegisterDivDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, !bPostBack, "$(this).css({ 'max-height': $(window).height() - 100, 'overflow': 'auto' });");
+        }
+
         public void JQueryDialog(string DivID, string ButtonID, string Title, int Width, bool bResizable, bool bModal, JQueryUIEffectShow EffectShow, JQueryUIEffectHide EffectHide, bool bPostBack = false)
         {
             RegisterDivDialog(DivID, ButtonID, Title, Width, bResizable, bModal, EffectShow, EffectHide, !bPostBack, string.Empty);
