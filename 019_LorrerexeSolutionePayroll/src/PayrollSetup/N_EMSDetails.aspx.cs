@@ -39,6 +39,7 @@ using EO.Web;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     public partial class N_EMSDetails : EPayrollBasePage
     {
         private string empID;
