@@ -17,9 +17,9 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Label ID="lblMessageCodeSetup" runat="server" />
-        ddlTypeOfOrganisation <asp:DropDownList ID="ddlTypeOfOrganisation" runat="server" />
-        ddlPayerIDType <asp:DropDownList ID="ddlPayerIDType" runat="server" />
-        ddlGrossCommissionPaymentBy <asp:DropDownList ID="ddlGrossCommissionPaymentBy" runat="server" />
+        ddlTypeOfOrganisation <asp:DropDownList ID="ddlTypeOfOrganisation" runat="server" ><asp:ListItem Value="" /><asp:ListItem Value="1" /><asp:ListItem Value="4" /><asp:ListItem Value="5" /><asp:ListItem Value="6" /><asp:ListItem Value="8" /><asp:ListItem Value="9" /></asp:DropDownList>
+        ddlPayerIDType <asp:DropDownList ID="ddlPayerIDType" runat="server" ><asp:ListItem Value="" /><asp:ListItem Value="7" /><asp:ListItem Value="8" /><asp:ListItem Value="A" /><asp:ListItem Value="I" /><asp:ListItem Value="G" /><asp:ListItem Value="U" /></asp:DropDownList>
+        ddlGrossCommissionPaymentBy <asp:DropDownList ID="ddlGrossCommissionPaymentBy" runat="server" ><asp:ListItem Value="" /><asp:ListItem Value="M" /><asp:ListItem Value="O" /><asp:ListItem Value="B" /></asp:DropDownList>
         txtBonusDeclarationDate <asp:TextBox ID="txtBonusDeclarationDate" runat="server" />
         txtDirectorApprovalDate <asp:TextBox ID="txtDirectorApprovalDate" runat="server" />
         ddlDirectoryAppPeriod <asp:DropDownList ID="ddlDirectoryAppPeriod" runat="server" />
