@@ -15,6 +15,16 @@ host/services-start.sh
 site=$root/019_LorrerexeSolutionePayroll/src
 mkdir -p "$site/ePayroll/bin"
 cp "$site/bin/DebenuPDFLibrary64DLL0911.dll" "$site/ePayroll/bin/"
+# The e-mail pages keep their texts at ~/ePayroll/Upload/ and make its folders as the site's /ePayroll/Upload/:
+# both are the application's one Upload folder.
+ln -sfn ../Upload "$site/ePayroll/Upload"
+# The payslip and mail-merge e-mails go by SMTP to the server their settings name (web.config SMTPServer,
+# E_SETUP0 smtp_port): Debian's python3-aiosmtpd receives them on 127.0.0.1:2525 and keeps each message as a
+# file of the Maildir host/run/mail.
+mkdir -p host/run/mail/cur host/run/mail/new host/run/mail/tmp
+nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$root/host/run/mail" \
+    >host/run/smtp.out 2>&1 &
+echo $! >host/run/smtp.pid
 apps="/ePayroll:$site"
 # The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
 # pages of 031) and IRAS (027's src, pages of 028).
