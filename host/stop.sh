@@ -4,6 +4,8 @@ cd "$(dirname "$0")/.."
 [ -f host/run/nginx.pid ] && nginx -p "$PWD/host/" -c nginx.conf -s stop
 [ -f host/run/fastcgi.pid ] && kill "$(cat host/run/fastcgi.pid)" 2>/dev/null
 rm -f host/run/fastcgi.pid
+[ -f host/run/smtp.pid ] && kill "$(cat host/run/smtp.pid)" 2>/dev/null
+rm -f host/run/smtp.pid
 host/services-stop.sh
 stubs/SqlServer/stop.sh
 exit 0
