@@ -14,17 +14,17 @@
     <asp:CheckBox ID="chkExcludeAllow9" runat="server" Text="chkExcludeAllow9" />
     <asp:CheckBox ID="chkIsEnableCrossMonth" runat="server" Text="chkIsEnableCrossMonth" />
     <asp:CheckBox ID="chkSemiMonth" runat="server" Text="chkSemiMonth" />
-    ddlDefaultCompanyCode <asp:DropDownList ID="ddlDefaultCompanyCode" runat="server" />
+    ddlDefaultCompanyCode <asp:DropDownList ID="ddlDefaultCompanyCode" runat="server"><asp:ListItem Value="ALL" Text="ALL" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" />
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
-    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server" />
+    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:GridView ID="gvIsMVC" runat="server" />
     <asp:GridView ID="gvMvcAmount" runat="server" />
     <asp:Label ID="lblErrMsg" runat="server" />
     <asp:Label ID="lblSuccessMsg" runat="server" />
     <ajaxToolkit:ModalPopupExtender ID="mpeConfirmChageMVC" runat="server" TargetControlID="" PopupControlID="" />
-    rdoSelection <asp:RadioButtonList ID="rdoSelection" runat="server" OnSelectedIndexChanged="rdoSelection_SelectedIndexChanged" AutoPostBack="true" />
+    rdoSelection <asp:RadioButtonList ID="rdoSelection" runat="server" OnSelectedIndexChanged="rdoSelection_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="2" Text="2" /></asp:RadioButtonList>
     txtALlowAnnualLEDesc <asp:TextBox ID="txtALlowAnnualLEDesc" runat="server" />
     txtAllow10 <asp:TextBox ID="txtAllow10" runat="server" />
     txtAllow11 <asp:TextBox ID="txtAllow11" runat="server" />

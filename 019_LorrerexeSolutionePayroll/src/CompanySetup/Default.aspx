@@ -11,19 +11,19 @@
     <asp:Label ID="lblErrMsg" runat="server" />
     <asp:Panel ID="pnlSystemSetting" runat="server" />
     <asp:Label ID="lblLocalCurrency" runat="server" />
-    ddlDateFormat <asp:DropDownList ID="ddlDateFormat" runat="server" />
-    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server" />
+    ddlDateFormat <asp:DropDownList ID="ddlDateFormat" runat="server"><asp:ListItem Value="DD/MM/YYYY" Text="DD/MM/YYYY" /></asp:DropDownList>
+    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SGD" Text="SGD" /></asp:DropDownList>
     txtProbationPeriod <asp:TextBox ID="txtProbationPeriod" runat="server" />
     <asp:Label ID="lblProbationBy" runat="server" />
-    ddlLinkLeaveToModifyRecord <asp:DropDownList ID="ddlLinkLeaveToModifyRecord" runat="server" />
+    ddlLinkLeaveToModifyRecord <asp:DropDownList ID="ddlLinkLeaveToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     txtRetiredAge <asp:TextBox ID="txtRetiredAge" runat="server" />
     <asp:Label ID="lblYear" runat="server" />
     txtHiredAge <asp:TextBox ID="txtHiredAge" runat="server" />
     <asp:Label ID="Label2" runat="server" />
     <asp:Label ID="lblLCMR" runat="server" />
-    ddlLinkClaimToModifyRecord <asp:DropDownList ID="ddlLinkClaimToModifyRecord" runat="server" />
+    ddlLinkClaimToModifyRecord <asp:DropDownList ID="ddlLinkClaimToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     txtBonusFactor <asp:TextBox ID="txtBonusFactor" runat="server" />
-    ddlCPFMaxFormula <asp:DropDownList ID="ddlCPFMaxFormula" runat="server" />
+    ddlCPFMaxFormula <asp:DropDownList ID="ddlCPFMaxFormula" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
     txtNSPCode <asp:TextBox ID="txtNSPCode" runat="server" />
     <input type="button" id="btnNspCode" runat="server" value="btnNspCode" />
     txtPayslipMessage1 <asp:TextBox ID="txtPayslipMessage1" runat="server" />
@@ -41,7 +41,7 @@
     <asp:CheckBox ID="chkMidMonthCPFFactor" runat="server" Text="chkMidMonthCPFFactor" />
     <asp:CheckBox ID="chkAddAdditionalCom" runat="server" Text="chkAddAdditionalCom" />
     <asp:Panel ID="pnlMvcSetting" runat="server" />
-    ddlMVCScheme <asp:DropDownList ID="ddlMVCScheme" runat="server" />
+    ddlMVCScheme <asp:DropDownList ID="ddlMVCScheme" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
     ddlMSOScheme <asp:DropDownList ID="ddlMSOScheme" runat="server" />
     ddlMVCMethod <asp:DropDownList ID="ddlMVCMethod" runat="server" />
     txtMSOMax <asp:TextBox ID="txtMSOMax" runat="server" />
@@ -50,8 +50,8 @@
     txtMVCMax <asp:TextBox ID="txtMVCMax" runat="server" />
     txtDefMvc <asp:TextBox ID="txtDefMvc" runat="server" />
     <asp:Panel ID="pnlFormulaSetup" runat="server" />
-    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server" />
-    ddlMethod <asp:DropDownList ID="ddlMethod" runat="server" />
+    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server"><asp:ListItem Value="01" Text="01" /></asp:DropDownList>
+    ddlMethod <asp:DropDownList ID="ddlMethod" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
     <asp:CheckBox ID="chkProreateNewHired" runat="server" Text="chkProreateNewHired" />
     <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />

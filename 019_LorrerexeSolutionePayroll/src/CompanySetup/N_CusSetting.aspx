@@ -11,7 +11,7 @@
         ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
         txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtProfileName" ErrorMessage="RequiredFieldValidator2" />
-        rdoSelection <asp:RadioButtonList ID="rdoSelection" runat="server" OnSelectedIndexChanged="rdoSelection_SelectedIndexChanged" AutoPostBack="true" />
+        rdoSelection <asp:RadioButtonList ID="rdoSelection" runat="server" OnSelectedIndexChanged="rdoSelection_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="2" Text="2" /></asp:RadioButtonList>
         <asp:Label ID="lblSuccessMsg" runat="server" />
         <asp:Label ID="lblErrMsg" runat="server" />
         <asp:MultiView ID="MultiView1" runat="server">
@@ -79,7 +79,7 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="Label10" runat="server" />
         <asp:Label ID="lblTenureService" runat="server" />
-        ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server" />
+        ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
         <asp:Label ID="lblDefaultCompany" runat="server" />
         ddlDefaultCompanyCode <asp:DropDownList ID="ddlDefaultCompanyCode" runat="server" />
         <asp:Label ID="lblSemiMonth" runat="server" />

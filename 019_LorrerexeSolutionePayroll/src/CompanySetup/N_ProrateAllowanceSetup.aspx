@@ -9,10 +9,10 @@
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
     <asp:Label ID="Label7" runat="server" />
     ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
-    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
     <asp:Button ID="btnOtherCodeEffective" runat="server" Text="btnOtherCodeEffective" />
-    ddlProrateFormula <asp:DropDownList ID="ddlProrateFormula" runat="server" />
+    ddlProrateFormula <asp:DropDownList ID="ddlProrateFormula" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:CheckBox ID="chkNPLAbsent" runat="server" Text="chkNPLAbsent" />
     <asp:CheckBox ID="chkIsFixOT" runat="server" Text="chkIsFixOT" />

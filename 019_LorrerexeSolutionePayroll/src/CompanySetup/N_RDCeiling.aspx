@@ -6,7 +6,7 @@
     <asp:HiddenField ID="hfNewSelectedValue" runat="server" />
     <asp:HiddenField ID="hfCodeType" runat="server" />
     <asp:HiddenField ID="hfID" runat="server" />
-    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlRDCelling <asp:DropDownList ID="ddlRDCelling" runat="server" />
     <asp:Label ID="lblRDCeiliingMin" runat="server" />
     txtRDCellingMin <asp:TextBox ID="txtRDCellingMin" runat="server" />

@@ -31,23 +31,23 @@
     <asp:CheckBox ID="chkPaySubComFund" runat="server" Text="chkPaySubComFund" />
     <asp:CheckBox ID="chkProreateNewHired" runat="server" Text="chkProreateNewHired" />
     ddlCPFMaxFormula <asp:DropDownList ID="ddlCPFMaxFormula" runat="server" />
-    ddlDateFormat <asp:DropDownList ID="ddlDateFormat" runat="server" />
+    ddlDateFormat <asp:DropDownList ID="ddlDateFormat" runat="server"><asp:ListItem Value="DD/MM/YYYY" Text="DD/MM/YYYY" /></asp:DropDownList>
     ddlEmsApproval <asp:DropDownList ID="ddlEmsApproval" runat="server" />
-    ddlEncashMethod <asp:DropDownList ID="ddlEncashMethod" runat="server" />
-    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server" />
+    ddlEncashMethod <asp:DropDownList ID="ddlEncashMethod" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
+    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server"><asp:ListItem Value="01" Text="01" /></asp:DropDownList>
     ddlIncomeTax <asp:DropDownList ID="ddlIncomeTax" runat="server" />
     ddlJKK_JHT_JKM <asp:DropDownList ID="ddlJKK_JHT_JKM" runat="server" />
     ddlJamsosEE <asp:DropDownList ID="ddlJamsosEE" runat="server" />
     ddlJobTitle <asp:DropDownList ID="ddlJobTitle" runat="server" />
-    ddlLinkClaimToModifyRecord <asp:DropDownList ID="ddlLinkClaimToModifyRecord" runat="server" />
-    ddlLinkLeaveToModifyRecord <asp:DropDownList ID="ddlLinkLeaveToModifyRecord" runat="server" />
-    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server" />
-    ddlMSOScheme <asp:DropDownList ID="ddlMSOScheme" runat="server" />
-    ddlMVC <asp:DropDownList ID="ddlMVC" runat="server" />
+    ddlLinkClaimToModifyRecord <asp:DropDownList ID="ddlLinkClaimToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlLinkLeaveToModifyRecord <asp:DropDownList ID="ddlLinkLeaveToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="" Text=" " /><asp:ListItem Value="IDR" Text="IDR" /></asp:DropDownList>
+    ddlMSOScheme <asp:DropDownList ID="ddlMSOScheme" runat="server"><asp:ListItem Value="3" Text="3" /></asp:DropDownList>
+    ddlMVC <asp:DropDownList ID="ddlMVC" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     ddlMVCMethod <asp:DropDownList ID="ddlMVCMethod" runat="server" />
     ddlMVCScheme <asp:DropDownList ID="ddlMVCScheme" runat="server" />
-    ddlMethod <asp:DropDownList ID="ddlMethod" runat="server" />
-    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlMethod <asp:DropDownList ID="ddlMethod" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlProrateTax <asp:DropDownList ID="ddlProrateTax" runat="server" />
     ddlRoundingFormula <asp:DropDownList ID="ddlRoundingFormula" runat="server" />
     ddlTaxAdjustment <asp:DropDownList ID="ddlTaxAdjustment" runat="server" />
@@ -56,7 +56,7 @@
     <asp:HiddenField ID="hfMvcMaxValue" runat="server" />
     <asp:HiddenField ID="hfProfileName" runat="server" />
     <asp:HiddenField ID="hfTaxRefund" runat="server" />
-    <asp:HiddenField ID="hifReCalculateMVC" runat="server" />
+    <asp:HiddenField ID="hifReCalculateMVC" runat="server" Value="0" />
     <asp:Label ID="lblAnnualSalaryMonth" runat="server" />
     <asp:Label ID="lblCpfMaxFormula" runat="server" />
     <asp:Label ID="lblLocalCurrency" runat="server" />

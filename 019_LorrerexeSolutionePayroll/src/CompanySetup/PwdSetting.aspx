@@ -7,7 +7,7 @@
     <asp:Label ID="lblSuccessMsg" runat="server" />
     <asp:Label ID="lblErrMsg" runat="server" />
     <asp:CheckBox ID="chkIsComplexPwd" runat="server" Text="chkIsComplexPwd" OnCheckedChanged="chkIsComplexPwd_CheckedChanged" AutoPostBack="true" />
-    chkComplexItems <asp:CheckBoxList ID="chkComplexItems" runat="server" />
+    chkComplexItems <asp:CheckBoxList ID="chkComplexItems" runat="server"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /></asp:CheckBoxList>
     <asp:Label ID="lblNoOfTries" runat="server" />
     txtNoOfTries <asp:TextBox ID="txtNoOfTries" runat="server" />
     <asp:Label ID="lblMinPwChar" runat="server" />

@@ -10,12 +10,12 @@
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
         txtMinSize <asp:TextBox ID="txtMinSize" runat="server" />
-        ddlQueryType <asp:DropDownList ID="ddlQueryType" runat="server" OnSelectedIndexChanged="ddlQueryType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlQueryType <asp:DropDownList ID="ddlQueryType" runat="server" OnSelectedIndexChanged="ddlQueryType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <input type="button" id="btnProcess" runat="server" value="btnProcess" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <cdd:ePayrollDropDown ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <cdd:ePayrollDropDown ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="1" Text="1" /></cdd:ePayrollDropDown>
         <asp:HiddenField ID="hfEmployeeID" runat="server" />
         hiddenEmpNo <input type="text" id="hiddenEmpNo" runat="server" />
         <asp:HiddenField ID="hfFileSize" runat="server" />

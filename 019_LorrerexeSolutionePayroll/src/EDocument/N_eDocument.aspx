@@ -28,7 +28,7 @@
         <asp:Label ID="lblQuery_Selection" runat="server" />
         <asp:Label ID="lblQuerySelection" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <cdd:ePayrollDropDown ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <cdd:ePayrollDropDown ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></cdd:ePayrollDropDown>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <asp:HiddenField ID="hfEmployeeID" runat="server" />
         <asp:Button ID="btnEmpPopupSearch" runat="server" Text="btnEmpPopupSearch" />

@@ -9,7 +9,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblUserID" runat="server" />
         txtUserId <asp:TextBox ID="txtUserId" runat="server" />
-        ddlSearch <asp:DropDownList ID="ddlSearch" runat="server" />
+        ddlSearch <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="DBName" Text="DBName" /><asp:ListItem Value="DBGroupId" Text="DBGroupId" /></asp:DropDownList>
         txtSearch <asp:TextBox ID="txtSearch" runat="server" OnTextChanged="txtSearch_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnHidSearch" runat="server" Text="btnHidSearch" OnClick="btnHidSearch_Click" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

@@ -10,7 +10,7 @@
         <asp:Panel ID="pnlSearch" runat="server" />
         <div id="divSearch" runat="server"></div>
         <asp:Label ID="Label7" runat="server" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="D" Text="D" /><asp:ListItem Value="C" Text="C" /></asp:DropDownList>
         txtSearchAllowance <asp:TextBox ID="txtSearchAllowance" runat="server" OnTextChanged="txtSearchAllowance_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
         <asp:Button ID="btnShowAll" runat="server" Text="btnShowAll" OnClick="btnShowAll_Click" />
@@ -45,16 +45,16 @@
         <asp:ValidationSummary ID="vsAlloDeduc" runat="server" />
         txtAllowDeducCode <asp:TextBox ID="txtAllowDeducCode" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtAllowDeducCode" ErrorMessage="RequiredFieldValidator1" />
-        ddlAllowDeducCPF <asp:DropDownList ID="ddlAllowDeducCPF" runat="server" />
+        ddlAllowDeducCPF <asp:DropDownList ID="ddlAllowDeducCPF" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
         txtAllowDeducDescription <asp:TextBox ID="txtAllowDeducDescription" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtAllowDeducDescription" ErrorMessage="RequiredFieldValidator2" />
-        ddlAllowDeducBenefitInKind <asp:DropDownList ID="ddlAllowDeducBenefitInKind" runat="server" />
+        ddlAllowDeducBenefitInKind <asp:DropDownList ID="ddlAllowDeducBenefitInKind" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Button ID="btnBrowseBenefitInKind" runat="server" Text="btnBrowseBenefitInKind" />
-        ddlTax <asp:DropDownList ID="ddlTax" runat="server" />
-        ddlAllowDeducGRPFormula <asp:DropDownList ID="ddlAllowDeducGRPFormula" runat="server" />
+        ddlTax <asp:DropDownList ID="ddlTax" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlAllowDeducGRPFormula <asp:DropDownList ID="ddlAllowDeducGRPFormula" runat="server"><asp:ListItem Value="99" Text="99" /></asp:DropDownList>
         <asp:Button ID="btnBrowseGrpFormula" runat="server" Text="btnBrowseGrpFormula" />
         txtAllowDeducGLDefaultIdentifier <asp:TextBox ID="txtAllowDeducGLDefaultIdentifier" runat="server" />
-        ddlAllowDeducGrosswage <asp:DropDownList ID="ddlAllowDeducGrosswage" runat="server" />
+        ddlAllowDeducGrosswage <asp:DropDownList ID="ddlAllowDeducGrosswage" runat="server"><asp:ListItem Value="A" Text="A" /></asp:DropDownList>
         txtAllowDeducPayslipGruopCode <asp:TextBox ID="txtAllowDeducPayslipGruopCode" runat="server" />
         ddlAllowDeducBackPayAllowance <asp:DropDownList ID="ddlAllowDeducBackPayAllowance" runat="server" />
         <asp:Button ID="btnBrowseAlloDecu" runat="server" Text="btnBrowseAlloDecu" />
@@ -82,19 +82,19 @@
         <asp:Label ID="lblCrossProFormula" runat="server" />
         ddlCrossGrpFormula <asp:DropDownList ID="ddlCrossGrpFormula" runat="server" />
         <asp:Label ID="Label10" runat="server" />
-        ddlCalculationType <asp:DropDownList ID="ddlCalculationType" runat="server" />
+        ddlCalculationType <asp:DropDownList ID="ddlCalculationType" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:Label ID="lblFactorUnit" runat="server" />
         txtFactorUnit <asp:TextBox ID="txtFactorUnit" runat="server" />
         <asp:CheckBox ID="chkIsDeduction" runat="server" Text="chkIsDeduction" />
         <asp:Label ID="lblRateType" runat="server" />
-        ddlRateType <asp:DropDownList ID="ddlRateType" runat="server" />
+        ddlRateType <asp:DropDownList ID="ddlRateType" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Panel ID="allowDeducPopup" runat="server" />
         <asp:Label ID="Label8" runat="server" />
         <asp:Label ID="Label9" runat="server" />
-        ddlAllowSearchPopup <asp:DropDownList ID="ddlAllowSearchPopup" runat="server" />
+        ddlAllowSearchPopup <asp:DropDownList ID="ddlAllowSearchPopup" runat="server"><asp:ListItem Value="D" Text="D" /><asp:ListItem Value="C" Text="C" /></asp:DropDownList>
         txtSearchAllowDeduc <asp:TextBox ID="txtSearchAllowDeduc" runat="server" />
         <asp:Button ID="btnSearchAllowDeduc" runat="server" Text="btnSearchAllowDeduc" OnClick="btnSearchAllowDeduc_Click" />
         <asp:Label ID="Label3" runat="server" />

@@ -9,7 +9,7 @@
         <asp:ScriptManager ID="ScriptManager2" runat="server" />
         <div id="divSearch" runat="server"></div>
         <asp:Label ID="Label7" runat="server" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="BID" Text="BID" /><asp:ListItem Value="BRID" Text="BRID" /><asp:ListItem Value="BNAME" Text="BNAME" /></asp:DropDownList>
         txtSearchBankMaster <asp:TextBox ID="txtSearchBankMaster" runat="server" OnTextChanged="txtSearchBankMaster_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnShowAll" runat="server" Text="btnShowAll" OnClick="btnShowAll_Click" />
         <asp:UpdatePanel ID="upBankMaster" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -46,7 +46,7 @@
         txtBankId <asp:TextBox ID="txtBankId" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtBankId" ErrorMessage="RequiredFieldValidator1" />
         <asp:HiddenField ID="hfBankID" runat="server" />
-        ddlBankCountry <asp:DropDownList ID="ddlBankCountry" runat="server" />
+        ddlBankCountry <asp:DropDownList ID="ddlBankCountry" runat="server"><asp:ListItem Value="SG" Text="SG" /></asp:DropDownList>
         txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtBankBranch" ErrorMessage="RequiredFieldValidator2" />
         <asp:HiddenField ID="hfBankBranch" runat="server" />

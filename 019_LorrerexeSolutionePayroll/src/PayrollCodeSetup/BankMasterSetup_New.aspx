@@ -31,7 +31,7 @@
         <asp:GridView ID="gvBankMaster" runat="server" OnDataBound="gvBankMaster_DataBound" />
         <asp:Button ID="btnHiddenSearch" runat="server" Text="btnHiddenSearch" OnClick="btnHiddenSearch_OnClick" />
         <table><tr id="ddlIBGControl" runat="server"><td></td></tr></table>
-        ddlIBGList <cdd:ePayrollDropDown ID="ddlIBGList" runat="server" />
+        ddlIBGList <cdd:ePayrollDropDown ID="ddlIBGList" runat="server"><asp:ListItem Value="-1" Text="-1" /></cdd:ePayrollDropDown>
         txtBankId <asp:TextBox ID="txtBankId" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtBankId" ErrorMessage="RequiredFieldValidator1" />
         <asp:Label ID="lblAccountLength" runat="server" />

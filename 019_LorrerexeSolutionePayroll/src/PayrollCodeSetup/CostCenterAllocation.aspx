@@ -10,7 +10,7 @@
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="lblSuccessMsg" runat="server" />
         <asp:Label ID="lblErrMsg" runat="server" />
-        ddlEmployeeNo <asp:DropDownList ID="ddlEmployeeNo" runat="server" OnSelectedIndexChanged="ddlEmployeeNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeNo <asp:DropDownList ID="ddlEmployeeNo" runat="server" OnSelectedIndexChanged="ddlEmployeeNo_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         ddlEmployeeName <asp:DropDownList ID="ddlEmployeeName" runat="server" OnSelectedIndexChanged="ddlEmployeeName_SelectedIndexChanged" AutoPostBack="true" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
@@ -84,7 +84,7 @@
         <asp:Label ID="Label1" runat="server" />
         ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" />
         ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
-        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server" />
         <asp:Button ID="btnOkReport" runat="server" Text="btnOkReport" OnClick="btnOkReport_Click" />

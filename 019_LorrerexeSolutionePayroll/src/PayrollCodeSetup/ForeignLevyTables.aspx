@@ -15,7 +15,7 @@
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="C" Text="C" /><asp:ListItem Value="D" Text="D" /></asp:DropDownList>
         <div id="divForeignLevySetup" runat="server"></div>
         <div id="divSearch" runat="server"></div>
         <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound" />

@@ -12,7 +12,7 @@
         <asp:CheckBox ID="chkShift" runat="server" Text="chkShift" />
         <asp:CheckBox ID="chkRestDay" runat="server" Text="chkRestDay" />
         <asp:Label ID="lblFormula" runat="server" />
-        ddlFormula <asp:DropDownList ID="ddlFormula" runat="server" />
+        ddlFormula <asp:DropDownList ID="ddlFormula" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="Label1" runat="server" />

@@ -44,22 +44,22 @@
         <asp:HiddenField ID="hfSection" runat="server" />
         <asp:HiddenField ID="hfOccupation" runat="server" />
         <asp:HiddenField ID="hfCompany" runat="server" />
-        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" />
+        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <input type="button" id="CodeSetupCostCenter" runat="server" value="CodeSetupCostCenter" />
         <table><tr id="trDepartment" runat="server"><td></td></tr></table>
-        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" />
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trClassification" runat="server"><td></td></tr></table>
-        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server" />
+        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trCategory" runat="server"><td></td></tr></table>
-        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" />
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trDivision" runat="server"><td></td></tr></table>
-        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server" />
+        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trSection" runat="server"><td></td></tr></table>
-        ddlSection <asp:DropDownList ID="ddlSection" runat="server" />
+        ddlSection <asp:DropDownList ID="ddlSection" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trOccupation" runat="server"><td></td></tr></table>
-        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" />
+        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trCompany" runat="server"><td></td></tr></table>
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Button ID="btnAddCostCenter" runat="server" Text="btnAddCostCenter" OnClick="btnAddCostCenter_Click" />
         <asp:Button ID="btnAddCostCtrCancel" runat="server" Text="btnAddCostCtrCancel" OnClick="btnAddCostCtrCancel_Click" />
         <asp:HiddenField ID="hfID" runat="server" />

@@ -15,10 +15,10 @@
         <asp:Button ID="btnFixTheMissing" runat="server" Text="btnFixTheMissing" OnClick="btnFixTheMissing_Click" />
         <asp:Button ID="btnGenerateDefault" runat="server" Text="btnGenerateDefault" OnClick="btnGenerateDefault_Click" />
         <input type="hidden" id="hidLastTab" runat="server" />
-        rdoIncomeTax <asp:RadioButtonList ID="rdoIncomeTax" runat="server" OnSelectedIndexChanged="rdoIncomeTax_SelectedIndexChanged" AutoPostBack="true" />
+        rdoIncomeTax <asp:RadioButtonList ID="rdoIncomeTax" runat="server" OnSelectedIndexChanged="rdoIncomeTax_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="R" Text="R" /><asp:ListItem Value="N" Text="N" /><asp:ListItem Value="T" Text="T" /></asp:RadioButtonList>
         <asp:Button ID="btnNew" runat="server" Text="btnNew" />
         <asp:GridView ID="gvIncomeTax" runat="server" />
-        rdoTaxCategory <asp:RadioButtonList ID="rdoTaxCategory" runat="server" OnSelectedIndexChanged="rdoTaxCategory_SelectedIndexChanged" AutoPostBack="true" />
+        rdoTaxCategory <asp:RadioButtonList ID="rdoTaxCategory" runat="server" OnSelectedIndexChanged="rdoTaxCategory_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /></asp:RadioButtonList>
         <asp:GridView ID="gvIncomeTax2024" runat="server" />
         <table><tr><td id="tdPersonalRelief" runat="server"></td></tr></table>
         <asp:GridView ID="gvPersonalRelief" runat="server" />
@@ -50,37 +50,37 @@
         <asp:HiddenField ID="hfJkkMaxWages" runat="server" />
         txtJKMMaxWages <asp:TextBox ID="txtJKMMaxWages" runat="server" />
         <asp:HiddenField ID="hfJkmMaxWages" runat="server" />
-        ddlC8 <asp:DropDownList ID="ddlC8" runat="server" />
+        ddlC8 <asp:DropDownList ID="ddlC8" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC8" runat="server" />
-        ddlC1 <asp:DropDownList ID="ddlC1" runat="server" />
+        ddlC1 <asp:DropDownList ID="ddlC1" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC1" runat="server" />
-        ddlC10 <asp:DropDownList ID="ddlC10" runat="server" />
+        ddlC10 <asp:DropDownList ID="ddlC10" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC10" runat="server" />
-        ddlC12 <asp:DropDownList ID="ddlC12" runat="server" />
+        ddlC12 <asp:DropDownList ID="ddlC12" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC12" runat="server" />
-        ddlC6 <asp:DropDownList ID="ddlC6" runat="server" />
+        ddlC6 <asp:DropDownList ID="ddlC6" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC6" runat="server" />
-        ddlC7 <asp:DropDownList ID="ddlC7" runat="server" />
+        ddlC7 <asp:DropDownList ID="ddlC7" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC7" runat="server" />
-        ddlJpFullBasic <asp:DropDownList ID="ddlJpFullBasic" runat="server" />
+        ddlJpFullBasic <asp:DropDownList ID="ddlJpFullBasic" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfJpFullBasic" runat="server" />
-        ddlC9 <asp:DropDownList ID="ddlC9" runat="server" />
+        ddlC9 <asp:DropDownList ID="ddlC9" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC9" runat="server" />
-        ddlC5 <asp:DropDownList ID="ddlC5" runat="server" />
+        ddlC5 <asp:DropDownList ID="ddlC5" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC5" runat="server" />
-        ddlC3 <asp:DropDownList ID="ddlC3" runat="server" />
+        ddlC3 <asp:DropDownList ID="ddlC3" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC3" runat="server" />
-        ddlFunction <asp:DropDownList ID="ddlFunction" runat="server" />
+        ddlFunction <asp:DropDownList ID="ddlFunction" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfFunction" runat="server" />
-        ddlC15 <asp:DropDownList ID="ddlC15" runat="server" />
+        ddlC15 <asp:DropDownList ID="ddlC15" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC15" runat="server" />
-        ddlApplyNplRD <asp:DropDownList ID="ddlApplyNplRD" runat="server" />
+        ddlApplyNplRD <asp:DropDownList ID="ddlApplyNplRD" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfNplRd" runat="server" />
-        ddlC11 <asp:DropDownList ID="ddlC11" runat="server" />
+        ddlC11 <asp:DropDownList ID="ddlC11" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfC11" runat="server" />
         txtJKNMapCap <asp:TextBox ID="txtJKNMapCap" runat="server" />
         <asp:HiddenField ID="hfJKMMax" runat="server" />
-        ddlJpMaxCap <asp:DropDownList ID="ddlJpMaxCap" runat="server" />
+        ddlJpMaxCap <asp:DropDownList ID="ddlJpMaxCap" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfJpMaxCap" runat="server" />
         txtJPMaxCap <asp:TextBox ID="txtJPMaxCap" runat="server" />
         <asp:HiddenField ID="hfJPMax" runat="server" />
@@ -88,7 +88,7 @@
         <asp:HiddenField ID="hfJKKminimumCapping" runat="server" />
         txtJKMminimumCapping <asp:TextBox ID="txtJKMminimumCapping" runat="server" />
         <asp:HiddenField ID="hfJKMminimumCapping" runat="server" />
-        ddlJKNCondition <asp:DropDownList ID="ddlJKNCondition" runat="server" />
+        ddlJKNCondition <asp:DropDownList ID="ddlJKNCondition" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:HiddenField ID="hfJKNCondition" runat="server" />
         txtFromAmount <asp:TextBox ID="txtFromAmount" runat="server" />
         txtToAmount <asp:TextBox ID="txtToAmount" runat="server" />

@@ -12,13 +12,13 @@
         ddlClassification <asp:DropDownList ID="ddlClassification" runat="server" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" />
-        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="G&A" Text="G&A" /></asp:DropDownList>
         ddlDivision <asp:DropDownList ID="ddlDivision" runat="server" />
-        ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="HRRT" Text="HRRT" /><asp:ListItem Value="SAEE" Text="SAEE" /><asp:ListItem Value="MRRT" Text="MRRT" /></asp:DropDownList>
         ddlJobGrade <asp:DropDownList ID="ddlJobGrade" runat="server" />
         ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
         ddlPayGroupDropdown <asp:DropDownList ID="ddlPayGroupDropdown" runat="server" />
-        ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server" />
+        ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" />
         ddlSection <asp:DropDownList ID="ddlSection" runat="server" />
         ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" />

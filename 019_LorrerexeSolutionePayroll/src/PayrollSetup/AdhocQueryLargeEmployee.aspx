@@ -13,7 +13,7 @@
         <div id="divContainer" runat="server"></div>
         <div id="divHeader" runat="server"></div>
         <asp:Label ID="lblTitle" runat="server" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="ENA" Text="ENA" /><asp:ListItem Value="NRIC" Text="NRIC" /><asp:ListItem Value="PAYGROUP" Text="PAYGROUP" /><asp:ListItem Value="ENR" Text="ENR" /></asp:DropDownList>
         <asp:Label ID="lblQuery" runat="server" />
         txtSearchCriterier <asp:TextBox ID="txtSearchCriterier" runat="server" OnTextChanged="txtSearchCriterier_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />

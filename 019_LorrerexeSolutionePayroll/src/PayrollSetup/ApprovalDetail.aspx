@@ -7,12 +7,12 @@
 <body>
     <form id="form1" runat="server">
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        ddlFormEmployee <asp:DropDownList ID="ddlFormEmployee" runat="server" OnSelectedIndexChanged="ddlFormEmployee_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFormEmployee <asp:DropDownList ID="ddlFormEmployee" runat="server" OnSelectedIndexChanged="ddlFormEmployee_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" OnSelectedIndexChanged="ddlToEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:GridView ID="gvApprovalDetail" runat="server" OnRowDataBound="gvApprovalDetail_RowDataBound" />
         <asp:HiddenField ID="hidApprovalStatus" runat="server" />
         <asp:HiddenField ID="hidIsLoginApproval" runat="server" />
-        rdoApproval <asp:RadioButtonList ID="rdoApproval" runat="server" OnSelectedIndexChanged="rdoApproval_SelectedIndexChanged" AutoPostBack="true" />
+        rdoApproval <asp:RadioButtonList ID="rdoApproval" runat="server" OnSelectedIndexChanged="rdoApproval_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="S" Text="S" /></asp:RadioButtonList>
     </form>
 </body>
 </html>

@@ -13,7 +13,7 @@
             <ajaxToolkit:TabPanel ID="tabSystemSetting" runat="server" HeaderText="tabSystemSetting"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
         </ajaxToolkit:TabContainer>
         <asp:Label ID="lblCompanySetupMesage" runat="server" />
-        ddlRegion <asp:DropDownList ID="ddlRegion" runat="server" />
+        ddlRegion <asp:DropDownList ID="ddlRegion" runat="server"><asp:ListItem Value="ASIA" Text="ASIA" /></asp:DropDownList>
         ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />
         txtCompRegistration <asp:TextBox ID="txtCompRegistration" runat="server" />
         txtComSetupTelNo <asp:TextBox ID="txtComSetupTelNo" runat="server" />

@@ -18,7 +18,7 @@
         <asp:HiddenField ID="hfEmpName" runat="server" />
         <asp:ValidationSummary ID="vsAddress" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         <asp:Label ID="lblHeaderName" runat="server" />
@@ -26,10 +26,10 @@
         txtEmployeeSearchName <asp:TextBox ID="txtEmployeeSearchName" runat="server" />
         <asp:Label ID="lbHeaderPayGroup" runat="server" />
         <asp:Label ID="lblEmpPayGroup" runat="server" />
-        ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true" />
-        ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" OnSelectedIndexChanged="ddlCountry_SelectedIndexChanged" AutoPostBack="true" />
+        ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="5" Text="5" /><asp:ListItem Value="6" Text="6" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" OnSelectedIndexChanged="ddlCountry_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="SGP" Text="SGP" /></asp:DropDownList>
         <div id="divLocalAddressSelector" runat="server"></div>
-        rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true" />
+        rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="U" Text="U" /></asp:RadioButtonList>
         <div id="singapore" runat="server"></div>
         <asp:Label ID="lblLoacalAddress" runat="server" />
         <asp:Label ID="lblMessageResident" runat="server" />

@@ -8,16 +8,16 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:HiddenField ID="hfIsEnter" runat="server" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="ENA" Text="ENA" /><asp:ListItem Value="ENR" Text="ENR" /><asp:ListItem Value="ALI" Text="ALI" /></asp:DropDownList>
         txtSearchCriterier <asp:TextBox ID="txtSearchCriterier" runat="server" OnTextChanged="txtSearchCriterier_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <table id="tblEmpHeader" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="lbl" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_OnChanged" AutoPostBack="true" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_OnChanged" AutoPostBack="true"><asp:ListItem Value="ALL" Text="ALL" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
         <asp:Label ID="lblFilterBy" runat="server" />
-        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="ET" Text="ET" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Label ID="lblSearchBy" runat="server" />
         ddlCategorizedBy <asp:DropDownList ID="ddlCategorizedBy" runat="server" OnSelectedIndexChanged="ddlCategorizedBy_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divEmpSearch" runat="server"></div>

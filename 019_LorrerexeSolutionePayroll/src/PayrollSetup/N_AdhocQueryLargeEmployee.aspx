@@ -15,7 +15,7 @@
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="ENA" Text="ENA" /><asp:ListItem Value="NRIC" Text="NRIC" /><asp:ListItem Value="PAYGROUP" Text="PAYGROUP" /></asp:DropDownList>
         <asp:GridView ID="grdSearch" runat="server" OnDataBound="grdSearch_DataBound" OnRowDataBound="grdSearch_RowDataBound" />
         <asp:HiddenField ID="hfSelectedEmpNo" runat="server" />
         <asp:Label ID="lblCol1" runat="server" />

@@ -4,8 +4,8 @@
     <asp:CheckBox ID="chkCopyEc1" runat="server" Text="chkCopyEc1" />
     <asp:CheckBox ID="chkCopyEc2" runat="server" Text="chkCopyEc2" />
     <asp:CheckBox ID="chkCopySpousAddress" runat="server" Text="chkCopySpousAddress" />
-    ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true" />
-    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />
+    ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="5" Text="5" /><asp:ListItem Value="6" Text="6" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="SGP" Text="SGP" /></asp:DropDownList>
     ddlEc1Relationship <asp:DropDownList ID="ddlEc1Relationship" runat="server" />
     ddlEc2Relationship <asp:DropDownList ID="ddlEc2Relationship" runat="server" />
     <div id="divLocalAddressSelector" runat="server"></div>
@@ -30,7 +30,7 @@
     <asp:Label ID="lblState" runat="server" />
     <div id="others" runat="server"></div>
     <div id="oversea" runat="server"></div>
-    rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true" />
+    rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="U" Text="U" /><asp:ListItem Value="F" Text="F" /></asp:RadioButtonList>
     <div id="singapore" runat="server"></div>
     <div id="spouse" runat="server"></div>
     txtEc1Address1 <asp:TextBox ID="txtEc1Address1" runat="server" />

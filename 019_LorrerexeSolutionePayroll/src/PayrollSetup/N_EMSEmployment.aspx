@@ -23,7 +23,7 @@
     txtHiredDate <asp:TextBox ID="txtHiredDate" runat="server" />
     <asp:Label ID="lblProbationPeriod" runat="server" />
     txtProbationPeriod <asp:TextBox ID="txtProbationPeriod" runat="server" />
-    ddlProbationBy <asp:DropDownList ID="ddlProbationBy" runat="server" />
+    ddlProbationBy <asp:DropDownList ID="ddlProbationBy" runat="server"><asp:ListItem Value="M" Text="M" /><asp:ListItem Value="W" Text="W" /></asp:DropDownList>
     <asp:Label ID="lblNoticePeriod" runat="server" />
     txtNoticePeriod <asp:TextBox ID="txtNoticePeriod" runat="server" />
     <asp:Label ID="Label7" runat="server" />
@@ -53,30 +53,30 @@
     <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="RegularExpressionValidator3" />
     <asp:HiddenField ID="hfEffectiveDate" runat="server" />
     <asp:Label ID="lblSubstatntiveDesignation" runat="server" />
-    ddlSubStantiveDesignation <asp:DropDownList ID="ddlSubStantiveDesignation" runat="server" />
+    ddlSubStantiveDesignation <asp:DropDownList ID="ddlSubStantiveDesignation" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDemeritPointIndicator" runat="server" />
     ddlDemeritPointIndicator <asp:DropDownList ID="ddlDemeritPointIndicator" runat="server" />
     <asp:Label ID="lblDateReappointed" runat="server" />
     dtpDateReappointed <asp:TextBox ID="dtpDateReappointed" runat="server" />
     <asp:RegularExpressionValidator ID="regValidatorDateReapp" runat="server" ControlToValidate="dtpDateReappointed" ErrorMessage="regValidatorDateReapp" />
     <asp:Label ID="lblServiceGrade" runat="server" />
-    ddlServiceGrade <asp:DropDownList ID="ddlServiceGrade" runat="server" />
+    ddlServiceGrade <asp:DropDownList ID="ddlServiceGrade" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDateReemployed" runat="server" />
     dtpDateReemployed <asp:TextBox ID="dtpDateReemployed" runat="server" />
     <asp:RegularExpressionValidator ID="regValidatorDateReemp" runat="server" ControlToValidate="dtpDateReemployed" ErrorMessage="regValidatorDateReemp" />
     <asp:Label ID="lblNsServiceSatus" runat="server" />
-    ddlNSServiceStatus <asp:DropDownList ID="ddlNSServiceStatus" runat="server" />
+    ddlNSServiceStatus <asp:DropDownList ID="ddlNSServiceStatus" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="lblRestraintClause" runat="server" />
-    ddlRestraintClause <asp:DropDownList ID="ddlRestraintClause" runat="server" />
+    ddlRestraintClause <asp:DropDownList ID="ddlRestraintClause" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="lblTenureofService" runat="server" />
-    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server" />
+    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblUnit" runat="server" />
-    ddlUnit <asp:DropDownList ID="ddlUnit" runat="server" />
+    ddlUnit <asp:DropDownList ID="ddlUnit" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblTenureExpireDate" runat="server" />
     dtpTenureExpiryDate <asp:TextBox ID="dtpTenureExpiryDate" runat="server" />
     <asp:RegularExpressionValidator ID="regValidtorTenuExp" runat="server" ControlToValidate="dtpTenureExpiryDate" ErrorMessage="regValidtorTenuExp" />
     <asp:Label ID="lblCurrencyCode" runat="server" />
-    ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server" />
+    ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
     <input type="button" id="CodeSetupCUR" runat="server" value="CodeSetupCUR" />
     <asp:Label ID="Label3" runat="server" />
     ddlWorkingExperience <asp:DropDownList ID="ddlWorkingExperience" runat="server" />

@@ -1,13 +1,13 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_EMSLeaveBenefit.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_EMSLeaveBenefit" MasterPageFile="~/PayrollSetup/N_EMS.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
-    ddlActionCode <asp:DropDownList ID="ddlActionCode" runat="server" />
-    ddlBenefitScheme <asp:DropDownList ID="ddlBenefitScheme" runat="server" />
+    ddlActionCode <asp:DropDownList ID="ddlActionCode" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlBenefitScheme <asp:DropDownList ID="ddlBenefitScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlHoliday <asp:DropDownList ID="ddlHoliday" runat="server" />
-    ddlLeaveScheme <asp:DropDownList ID="ddlLeaveScheme" runat="server" />
+    ddlLeaveScheme <asp:DropDownList ID="ddlLeaveScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPRGen <asp:DropDownList ID="ddlPRGen" runat="server" />
-    ddlPreBenefitScheme <asp:DropDownList ID="ddlPreBenefitScheme" runat="server" />
+    ddlPreBenefitScheme <asp:DropDownList ID="ddlPreBenefitScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPreLeaveScheme <asp:DropDownList ID="ddlPreLeaveScheme" runat="server" />
-    ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
+    ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
     dtpAnnualLeaveEffective <asp:TextBox ID="dtpAnnualLeaveEffective" runat="server" />
     dtpBenefitSchecmeEffective <asp:TextBox ID="dtpBenefitSchecmeEffective" runat="server" />
     <asp:GridView ID="gvBenefit" runat="server" OnRowDataBound="gvBenefit_RowDataBound" OnSelectedIndexChanged="gvBenefit_SelectedIndexChanged" />
@@ -25,5 +25,5 @@
     <asp:Label ID="lblPRGen" runat="server" />
     <asp:Panel ID="pnlBenefitScheme" runat="server" />
     <asp:Panel ID="pnlLeaveScheme" runat="server" />
-    rdoListLeaveBenefit <asp:RadioButtonList ID="rdoListLeaveBenefit" runat="server" OnSelectedIndexChanged="rdoListLeaveBenefit_SelectedIndexChanged" AutoPostBack="true" />
+    rdoListLeaveBenefit <asp:RadioButtonList ID="rdoListLeaveBenefit" runat="server" OnSelectedIndexChanged="rdoListLeaveBenefit_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="L" Text="L" /></asp:RadioButtonList>
 </asp:Content>

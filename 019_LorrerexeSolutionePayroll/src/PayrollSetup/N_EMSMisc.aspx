@@ -35,7 +35,7 @@
     ddlExcudeSDFFundContribute <asp:DropDownList ID="ddlExcudeSDFFundContribute" runat="server" />
     <asp:Panel ID="pnlOtherClass" runat="server" />
     <asp:Label ID="lblMediSaveScheme" runat="server" />
-    ddlMediSaveScheme <asp:DropDownList ID="ddlMediSaveScheme" runat="server" />
+    ddlMediSaveScheme <asp:DropDownList ID="ddlMediSaveScheme" runat="server"><asp:ListItem Value="A" Text="A" /></asp:DropDownList>
     <asp:Label ID="lblCPFIndicator" runat="server" />
     ddlCPFIndicator <asp:DropDownList ID="ddlCPFIndicator" runat="server" />
     <asp:Label ID="lblEffectiveDate" runat="server" />
@@ -66,10 +66,10 @@
     <asp:Label ID="lblFirstHlafPercent" runat="server" />
     txtFirstHalfPercent <asp:TextBox ID="txtFirstHalfPercent" runat="server" />
     <asp:Label ID="lblLocation" runat="server" />
-    ddlLocation <asp:DropDownList ID="ddlLocation" runat="server" />
+    ddlLocation <asp:DropDownList ID="ddlLocation" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <input type="button" id="CodeSetupLocation" runat="server" value="CodeSetupLocation" />
     <asp:Label ID="Label1" runat="server" />
-    ddlBranch <asp:DropDownList ID="ddlBranch" runat="server" />
+    ddlBranch <asp:DropDownList ID="ddlBranch" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <input type="button" id="CodeSetupBranch" runat="server" value="CodeSetupBranch" />
     <asp:Panel ID="pnlCropId" runat="server" />
     <asp:Label ID="lblCropId" runat="server" />

@@ -6,7 +6,7 @@
     <asp:Label ID="lblF1PersonalEmailFormat" runat="server" />
     txtPersonalEmailFormat <asp:TextBox ID="txtPersonalEmailFormat" runat="server" />
     <asp:CheckBox ID="chkIsSumbitLocalAddressToIras" runat="server" Text="chkIsSumbitLocalAddressToIras" />
-    rdoFormatType <asp:RadioButtonList ID="rdoFormatType" runat="server" />
+    rdoFormatType <asp:RadioButtonList ID="rdoFormatType" runat="server"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="U" Text="U" /></asp:RadioButtonList>
     <asp:Label ID="lblF1FormatPostalCodeFinder" runat="server" />
     txtSgPostalCode <asp:TextBox ID="txtSgPostalCode" runat="server" />
     <asp:Label ID="lblF1BlockNo" runat="server" />

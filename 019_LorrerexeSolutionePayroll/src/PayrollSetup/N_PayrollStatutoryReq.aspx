@@ -38,7 +38,7 @@
     ddlEmployerCPFAc <asp:DropDownList ID="ddlEmployerCPFAc" runat="server" />
     <asp:Label ID="employercpf_company" runat="server" />
     txtEmployerCPFAc <asp:TextBox ID="txtEmployerCPFAc" runat="server" />
-    ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server" />
+    ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
     <div id="div4" runat="server"></div>
     <asp:Label ID="lblNRIC" runat="server" />
     txtSRNRIC <asp:TextBox ID="txtSRNRIC" runat="server" />
@@ -84,7 +84,7 @@
     txtJKNEmployee <asp:TextBox ID="txtJKNEmployee" runat="server" />
     txtJpEmployee <asp:TextBox ID="txtJpEmployee" runat="server" />
     txtJkkEmployer <asp:TextBox ID="txtJkkEmployer" runat="server" />
-    ddlTaxRefund <asp:DropDownList ID="ddlTaxRefund" runat="server" />
+    ddlTaxRefund <asp:DropDownList ID="ddlTaxRefund" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     txtJkmEmployer <asp:TextBox ID="txtJkmEmployer" runat="server" />
     <asp:Label ID="Label9" runat="server" />
     <asp:Label ID="Label4" runat="server" />

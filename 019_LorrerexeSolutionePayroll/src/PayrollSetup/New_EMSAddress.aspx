@@ -31,7 +31,7 @@
         <asp:HiddenField ID="hfEmpName" runat="server" />
         <asp:ValidationSummary ID="vsAddress" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         <asp:Label ID="lblHeaderName" runat="server" />
@@ -39,9 +39,9 @@
         txtEmployeeSearchName <asp:TextBox ID="txtEmployeeSearchName" runat="server" />
         <asp:Label ID="lbHeaderPayGroup" runat="server" />
         <asp:Label ID="lblEmpPayGroup" runat="server" />
-        rdoAddressSelector <asp:RadioButtonList ID="rdoAddressSelector" runat="server" />
+        rdoAddressSelector <asp:RadioButtonList ID="rdoAddressSelector" runat="server"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /></asp:RadioButtonList>
         <div id="fieldSetESubmission" runat="server"></div>
-        rdoIrasAddress <asp:RadioButtonList ID="rdoIrasAddress" runat="server" />
+        rdoIrasAddress <asp:RadioButtonList ID="rdoIrasAddress" runat="server"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="" Text=" " /></asp:RadioButtonList>
         <asp:Label ID="lblAddressSelected" runat="server" />
         <div id="localInfo" runat="server"></div>
         <asp:RadioButton ID="rdoFormatted" runat="server" Text="rdoFormatted" />
@@ -50,7 +50,7 @@
         txtSgApartmentNo <asp:TextBox ID="txtSgApartmentNo" runat="server" />
         txtSgStreetName <asp:TextBox ID="txtSgStreetName" runat="server" />
         txtSgBuilding <asp:TextBox ID="txtSgBuilding" runat="server" />
-        ddlSGCountry <asp:DropDownList ID="ddlSGCountry" runat="server" />
+        ddlSGCountry <asp:DropDownList ID="ddlSGCountry" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PostalCodelbl" runat="server" />
         txtSgPostalCode <asp:TextBox ID="txtSgPostalCode" runat="server" />
         txtSgEmail <asp:TextBox ID="txtSgEmail" runat="server" />
@@ -64,7 +64,7 @@
         txtOtherAddress1 <asp:TextBox ID="txtOtherAddress1" runat="server" />
         txtOtherAddress2 <asp:TextBox ID="txtOtherAddress2" runat="server" />
         txtOtherAddress3 <asp:TextBox ID="txtOtherAddress3" runat="server" />
-        ddlOtherCountry <asp:DropDownList ID="ddlOtherCountry" runat="server" />
+        ddlOtherCountry <asp:DropDownList ID="ddlOtherCountry" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PClblO" runat="server" />
         txtOtherPostalCode <asp:TextBox ID="txtOtherPostalCode" runat="server" />
         <asp:Label ID="lblState" runat="server" />
@@ -82,7 +82,7 @@
         txtSpAddress1 <asp:TextBox ID="txtSpAddress1" runat="server" />
         txtSpAddress2 <asp:TextBox ID="txtSpAddress2" runat="server" />
         txtSpAddress3 <asp:TextBox ID="txtSpAddress3" runat="server" />
-        ddlSpouseCountry <asp:DropDownList ID="ddlSpouseCountry" runat="server" />
+        ddlSpouseCountry <asp:DropDownList ID="ddlSpouseCountry" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PClblSp" runat="server" />
         txtSpPostalCode <asp:TextBox ID="txtSpPostalCode" runat="server" />
         txtSpEmail <asp:TextBox ID="txtSpEmail" runat="server" />
@@ -95,7 +95,7 @@
         txtOsAddress1 <asp:TextBox ID="txtOsAddress1" runat="server" />
         txtOsAddress2 <asp:TextBox ID="txtOsAddress2" runat="server" />
         txtOsAddress3 <asp:TextBox ID="txtOsAddress3" runat="server" />
-        ddlOverCountry <asp:DropDownList ID="ddlOverCountry" runat="server" />
+        ddlOverCountry <asp:DropDownList ID="ddlOverCountry" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PClblOs" runat="server" />
         txtOsPostalCode <asp:TextBox ID="txtOsPostalCode" runat="server" />
         txtOsEmail <asp:TextBox ID="txtOsEmail" runat="server" />
@@ -111,7 +111,7 @@
         txtEc1Address1 <asp:TextBox ID="txtEc1Address1" runat="server" />
         txtEc1Address2 <asp:TextBox ID="txtEc1Address2" runat="server" />
         txtEc1Address3 <asp:TextBox ID="txtEc1Address3" runat="server" />
-        ddlEc1Country <asp:DropDownList ID="ddlEc1Country" runat="server" />
+        ddlEc1Country <asp:DropDownList ID="ddlEc1Country" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PClblec1" runat="server" />
         txtEc1PostalCode <asp:TextBox ID="txtEc1PostalCode" runat="server" />
         txtEc1Email <asp:TextBox ID="txtEc1Email" runat="server" />
@@ -124,7 +124,7 @@
         txtEc2Address1 <asp:TextBox ID="txtEc2Address1" runat="server" />
         txtEc2Address2 <asp:TextBox ID="txtEc2Address2" runat="server" />
         txtEc2Address3 <asp:TextBox ID="txtEc2Address3" runat="server" />
-        ddlEc2Country <asp:DropDownList ID="ddlEc2Country" runat="server" />
+        ddlEc2Country <asp:DropDownList ID="ddlEc2Country" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /></asp:DropDownList>
         <asp:Label ID="PClblec2" runat="server" />
         txtEc2PostalCode <asp:TextBox ID="txtEc2PostalCode" runat="server" />
         txtEc2Email <asp:TextBox ID="txtEc2Email" runat="server" />

@@ -17,7 +17,7 @@
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
         <asp:HiddenField ID="hfEmpName" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         <asp:Label ID="lblHeaderName" runat="server" />
@@ -28,7 +28,7 @@
         <asp:Label ID="lblMessageNotice" runat="server" />
         <asp:Label ID="lblErrorMessage" runat="server" />
         <asp:ValidationSummary ID="vsDetail" runat="server" />
-        ddlStopPayment <asp:DropDownList ID="ddlStopPayment" runat="server" />
+        ddlStopPayment <asp:DropDownList ID="ddlStopPayment" runat="server"><asp:ListItem Value="E" Text="E" /></asp:DropDownList>
         dtpStopPayEffDate <asp:TextBox ID="dtpStopPayEffDate" runat="server" />
         <asp:ImageButton ID="imgStopPaymentEffDate" runat="server" />
         <ajaxToolkit:CalendarExtender ID="CEStopPayEffDate" runat="server" TargetControlID="dtpStopPayEffDate" />

@@ -19,16 +19,16 @@
     ddlRaceCode <asp:DropDownList ID="ddlRaceCode" runat="server" />
     ddlContriSOCSO <asp:DropDownList ID="ddlContriSOCSO" runat="server" />
     ddlEisClass <asp:DropDownList ID="ddlEisClass" runat="server" />
-    rdoVEPF <asp:RadioButtonList ID="rdoVEPF" runat="server" />
+    rdoVEPF <asp:RadioButtonList ID="rdoVEPF" runat="server"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="P" Text="P" /><asp:ListItem Value="1" Text="1" /></asp:RadioButtonList>
     txtEMPER <asp:TextBox ID="txtEMPER" runat="server" />
     txtEMPEE <asp:TextBox ID="txtEMPEE" runat="server" />
     ddlUnionWorker <asp:DropDownList ID="ddlUnionWorker" runat="server" />
     txtJoinDate <asp:TextBox ID="txtJoinDate" runat="server" />
     txtLeftDate <asp:TextBox ID="txtLeftDate" runat="server" />
-    ddlIncometaxS <asp:DropDownList ID="ddlIncometaxS" runat="server" />
+    ddlIncometaxS <asp:DropDownList ID="ddlIncometaxS" runat="server"><asp:ListItem Value="NRES" Text="NRES" /><asp:ListItem Value="REP" Text="REP" /></asp:DropDownList>
     txtNonResTaxPeriod <asp:TextBox ID="txtNonResTaxPeriod" runat="server" />
     txtExpertPeriod <asp:TextBox ID="txtExpertPeriod" runat="server" />
-    ddlMaritalStatus <asp:DropDownList ID="ddlMaritalStatus" runat="server" />
+    ddlMaritalStatus <asp:DropDownList ID="ddlMaritalStatus" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
     ddlDisabledIndividual <asp:DropDownList ID="ddlDisabledIndividual" runat="server" />
     <table><tr><td id="lblDisabledSpouse" runat="server"></td></tr></table>
     ddlDisabledSpouse <asp:DropDownList ID="ddlDisabledSpouse" runat="server" />

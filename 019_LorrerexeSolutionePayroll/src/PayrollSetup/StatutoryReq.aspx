@@ -26,7 +26,7 @@
         <asp:Button ID="btnPromtNo" runat="server" Text="btnPromtNo" OnClick="btnPromtNo_Click" />
         <asp:Button ID="btnFakePrompt" runat="server" Text="btnFakePrompt" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         <asp:Label ID="lblHeaderName" runat="server" />
@@ -44,7 +44,7 @@
         txtSRNRIC <asp:TextBox ID="txtSRNRIC" runat="server" />
         txtFinNo <asp:TextBox ID="txtFinNo" runat="server" />
         txtReligion <asp:TextBox ID="txtReligion" runat="server" />
-        ddlSRCpfLevy <asp:DropDownList ID="ddlSRCpfLevy" runat="server" />
+        ddlSRCpfLevy <asp:DropDownList ID="ddlSRCpfLevy" runat="server"><asp:ListItem Value="CLASS1" Text="CLASS1" /><asp:ListItem Value="PR" Text="PR" /><asp:ListItem Value="PR_ER" Text="PR_ER" /></asp:DropDownList>
         <asp:RequiredFieldValidator ID="RequiredFieldValidator6" runat="server" ControlToValidate="ddlSRCpfLevy" ErrorMessage="RequiredFieldValidator6" />
         ddlSRFund1 <asp:DropDownList ID="ddlSRFund1" runat="server" />
         <asp:Button ID="btnBrowseFund1" runat="server" Text="btnBrowseFund1" />
@@ -53,7 +53,7 @@
         <asp:Button ID="btnBrowseFund2" runat="server" Text="btnBrowseFund2" />
         ddlSRWPEPHolder <asp:DropDownList ID="ddlSRWPEPHolder" runat="server" />
         <asp:Button ID="btnBrowseEPHolder" runat="server" Text="btnBrowseEPHolder" />
-        ddlSRFestivalAdvanced <asp:DropDownList ID="ddlSRFestivalAdvanced" runat="server" />
+        ddlSRFestivalAdvanced <asp:DropDownList ID="ddlSRFestivalAdvanced" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
         <asp:Button ID="btnBrowseFesAdv" runat="server" Text="btnBrowseFesAdv" />
         ddlSREPCategory <asp:DropDownList ID="ddlSREPCategory" runat="server" />
         dtpSRPRApprovedDate <asp:TextBox ID="dtpSRPRApprovedDate" runat="server" />
@@ -102,7 +102,7 @@
         ddlSRWpRenewal <asp:DropDownList ID="ddlSRWpRenewal" runat="server" />
         txtSRWorkingCodeSalaryMonth <asp:TextBox ID="txtSRWorkingCodeSalaryMonth" runat="server" />
         ddlSRWorkingCode <asp:DropDownList ID="ddlSRWorkingCode" runat="server" />
-        ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server" />
+        ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         <asp:Button ID="btnSRSave" runat="server" Text="btnSRSave" OnClick="btnSRSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:HiddenField ID="hfNationality" runat="server" />

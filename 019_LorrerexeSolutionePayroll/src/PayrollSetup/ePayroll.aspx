@@ -17,7 +17,7 @@
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
         <asp:HiddenField ID="hfEmpName" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />
-        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeID <asp:DropDownList ID="ddlEmployeeID" runat="server" OnSelectedIndexChanged="ddlEmployeeID_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
         <asp:Label ID="lblHeaderName" runat="server" />
@@ -40,10 +40,10 @@
         txtBonusFactor <asp:TextBox ID="txtBonusFactor" runat="server" />
         <asp:CheckBox ID="chkSemiMonth" runat="server" Text="chkSemiMonth" />
         txtIncrement <asp:TextBox ID="txtIncrement" runat="server" />
-        ddlDailyRateFormula <asp:DropDownList ID="ddlDailyRateFormula" runat="server" />
+        ddlDailyRateFormula <asp:DropDownList ID="ddlDailyRateFormula" runat="server"><asp:ListItem Value="12" Text="12" /></asp:DropDownList>
         <asp:Button ID="btnBrowseDailyRateFormula" runat="server" Text="btnBrowseDailyRateFormula" />
         txtNewSalary <asp:TextBox ID="txtNewSalary" runat="server" />
-        ddlNPLDailyFormula <asp:DropDownList ID="ddlNPLDailyFormula" runat="server" />
+        ddlNPLDailyFormula <asp:DropDownList ID="ddlNPLDailyFormula" runat="server"><asp:ListItem Value="12" Text="12" /></asp:DropDownList>
         <asp:Button ID="btnBrowseNPLDailyFormula" runat="server" Text="btnBrowseNPLDailyFormula" />
         txtDailyRate <asp:TextBox ID="txtDailyRate" runat="server" />
         ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" />

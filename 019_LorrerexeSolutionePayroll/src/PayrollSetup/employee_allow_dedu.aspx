@@ -31,11 +31,11 @@
     <asp:RegularExpressionValidator ID="revPayDate" runat="server" ControlToValidate="dtpAlloPaymentDate" ErrorMessage="revPayDate" />
     <asp:CustomValidator ID="CustomValidator1" runat="server" ErrorMessage="CustomValidator1" />
     <asp:Label ID="Label7" runat="server" />
-    ddlAlloType <asp:DropDownList ID="ddlAlloType" runat="server" />
+    ddlAlloType <asp:DropDownList ID="ddlAlloType" runat="server"><asp:ListItem Value="A" Text="A" /></asp:DropDownList>
     <asp:Label ID="Label15" runat="server" />
     txtRecurring <asp:TextBox ID="txtRecurring" runat="server" OnTextChanged="txtRecurring_OnTextChanged" AutoPostBack="true" />
     <asp:Label ID="Label8" runat="server" />
-    ddlAlloCurrency <asp:DropDownList ID="ddlAlloCurrency" runat="server" />
+    ddlAlloCurrency <asp:DropDownList ID="ddlAlloCurrency" runat="server"><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Button ID="btnBrowseCurrency" runat="server" Text="btnBrowseCurrency" />
     <asp:Label ID="Label10" runat="server" />
     dtpAlloEndDate <asp:TextBox ID="dtpAlloEndDate" runat="server" OnTextChanged="dtpAlloEndDate_TextChanged" AutoPostBack="true" />
@@ -49,7 +49,7 @@
     <asp:Label ID="Label12" runat="server" />
     txtAlloEmpTotalAmount <input type="text" id="txtAlloEmpTotalAmount" runat="server" />
     <asp:Label ID="Label13" runat="server" />
-    ddlAlloCycle <asp:DropDownList ID="ddlAlloCycle" runat="server" />
+    ddlAlloCycle <asp:DropDownList ID="ddlAlloCycle" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="T" Text="T" /></asp:DropDownList>
     <asp:CheckBox ID="chkEffectiveByLastPaymentDate" runat="server" Text="chkEffectiveByLastPaymentDate" />
     <asp:Label ID="Label14" runat="server" />
     txtIncrement <input type="text" id="txtIncrement" runat="server" />

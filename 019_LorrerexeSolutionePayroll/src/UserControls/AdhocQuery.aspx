@@ -10,7 +10,7 @@
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="CLS" Text="CLS" /><asp:ListItem Value="DEP" Text="DEP" /><asp:ListItem Value="CST" Text="CST" /><asp:ListItem Value="CAT" Text="CAT" /><asp:ListItem Value="DIV" Text="DIV" /><asp:ListItem Value="OCU" Text="OCU" /><asp:ListItem Value="JOB" Text="JOB" /><asp:ListItem Value="SEC" Text="SEC" /><asp:ListItem Value="LSC" Text="LSC" /><asp:ListItem Value="BEN" Text="BEN" /><asp:ListItem Value="FLV" Text="FLV" /><asp:ListItem Value="TEN" Text="TEN" /><asp:ListItem Value="SVS" Text="SVS" /><asp:ListItem Value="PAT" Text="PAT" /></asp:DropDownList>
         <asp:Label ID="lblQuery" runat="server" />
         <div id="col3" runat="server"></div>
         <div id="col1" runat="server"></div>

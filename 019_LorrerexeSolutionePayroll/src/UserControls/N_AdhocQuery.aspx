@@ -13,7 +13,7 @@
         <div id="divContainer" runat="server"></div>
         <div id="divHeader" runat="server"></div>
         <asp:Label ID="lblTitle" runat="server" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true"><asp:ListItem Value="NRIC" Text="NRIC" /><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="COMPANY" Text="COMPANY" /></asp:DropDownList>
         <asp:RadioButton ID="Rdo_ActiveCode" runat="server" Text="Rdo_ActiveCode" OnCheckedChanged="Rdo_ActiveCode_CheckedChanged" AutoPostBack="true" />
         <asp:RadioButton ID="Rdo_All" runat="server" Text="Rdo_All" />
         <asp:Button ID="btnUseQuery" runat="server" Text="btnUseQuery" OnClick="btnUseQuery_Click" />

@@ -18,7 +18,7 @@
         ddlFromUser <cdd:ePayrollDropDown ID="ddlFromUser" runat="server" OnSelectedIndexChanged="ddlFromUser_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblFromSupervisor" runat="server" />
         <asp:Label ID="lblRole" runat="server" />
-        rdoChangeType <asp:RadioButtonList ID="rdoChangeType" runat="server" />
+        rdoChangeType <asp:RadioButtonList ID="rdoChangeType" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="C" Text="C" /></asp:RadioButtonList>
         ddlProfileTo <asp:DropDownList ID="ddlProfileTo" runat="server" OnSelectedIndexChanged="ddlProfileTo_SelectedIndexChanged" AutoPostBack="true" />
         ddlSupervisor <cdd:ePayrollDropDown ID="ddlSupervisor" runat="server" OnSelectedIndexChanged="ddlSupervisor_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblNewSupervisorRole" runat="server" />

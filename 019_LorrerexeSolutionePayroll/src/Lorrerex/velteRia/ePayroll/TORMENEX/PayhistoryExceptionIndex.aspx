@@ -15,7 +15,7 @@
         <asp:Label ID="Label5" runat="server" />
         ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         <asp:Label ID="Label4" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Label ID="Label1" runat="server" />

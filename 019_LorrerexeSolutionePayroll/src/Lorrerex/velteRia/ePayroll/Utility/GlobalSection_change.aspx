@@ -15,7 +15,7 @@
         <asp:Label ID="lblErrMsg" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="Label17" runat="server" />
-        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
         <asp:Button ID="btnPopupCategoryGroup" runat="server" Text="btnPopupCategoryGroup" />
         <asp:Label ID="Label1" runat="server" />
         dtpEffectiveDate <asp:TextBox ID="dtpEffectiveDate" runat="server" />
@@ -24,7 +24,7 @@
         <ajaxToolkit:CalendarExtender ID="ceEffectiveDate" runat="server" TargetControlID="dtpEffectiveDate" />
         <asp:RequiredFieldValidator ID="rfvEffectiveDate" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="rfvEffectiveDate" />
         <asp:Label ID="lblGlobalGroup" runat="server" />
-        rdoGlobalGroupBy <asp:RadioButtonList ID="rdoGlobalGroupBy" runat="server" OnSelectedIndexChanged="rdoGlobalGroupBy_OnSelectedChanged" AutoPostBack="true" />
+        rdoGlobalGroupBy <asp:RadioButtonList ID="rdoGlobalGroupBy" runat="server" OnSelectedIndexChanged="rdoGlobalGroupBy_OnSelectedChanged" AutoPostBack="true"><asp:ListItem Value="ALL" Text="ALL" /><asp:ListItem Value="MT" Text="MT" /></asp:RadioButtonList>
         chkHDelete <input type="checkbox" id="chkHDelete" runat="server" />
         <asp:GridView ID="gvDepartmentGroup" runat="server" OnPreRender="gvDepartmentGroup_PreRender" OnRowCreated="gvDepartmentGroup_RowCreated" />
         <asp:HiddenField ID="hfSectionCode" runat="server" />

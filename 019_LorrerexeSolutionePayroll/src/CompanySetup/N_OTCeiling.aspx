@@ -1,0 +1,30 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="OTCeiling.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.N_OTCeiling" MasterPageFile="~/CompanySetup/GlobalSettingPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpCompany" runat="server">
+    <asp:UpdatePanel ID="up" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+    <asp:Button ID="btnLoadDropdown" runat="server" Text="btnLoadDropdown" OnClick="btnLoadDropdown_Click" />
+    <asp:HiddenField ID="hfCodeAdd" runat="server" />
+    <asp:HiddenField ID="hfNewSelectedValue" runat="server" />
+    <asp:HiddenField ID="hfCodeType" runat="server" />
+    <asp:HiddenField ID="hfID" runat="server" />
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlOTCelling <asp:DropDownList ID="ddlOTCelling" runat="server" />
+    <asp:Label ID="lblOTCeiliingMin" runat="server" />
+    txtOTCellingMin <asp:TextBox ID="txtOTCellingMin" runat="server" />
+    txtOTCellingMax <asp:TextBox ID="txtOTCellingMax" runat="server" />
+    <asp:Button ID="btnOTCeiling" runat="server" Text="btnOTCeiling" OnClick="btnOTCeiling_Click" />
+    <div id="divUpdate" runat="server"></div>
+    <table id="tblNew" runat="server"><tr><td></td></tr></table>
+    <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
+    <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+    <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
+    ddlCode <asp:DropDownList ID="ddlCode" runat="server" />
+    ddlOTCeiling <asp:DropDownList ID="ddlOTCeiling" runat="server" />
+    txtCeilingMin <asp:TextBox ID="txtCeilingMin" runat="server" />
+    txtCeilingMax <asp:TextBox ID="txtCeilingMax" runat="server" />
+    txtFixRate <asp:TextBox ID="txtFixRate" runat="server" />
+    txtMaxBasicSalary <asp:TextBox ID="txtMaxBasicSalary" runat="server" />
+    <table><tr id="trOtFormula" runat="server"><td></td></tr></table>
+    ddlOTFormuala <asp:DropDownList ID="ddlOTFormuala" runat="server" />
+    <asp:GridView ID="gvOTCeiling" runat="server" />
+    <asp:HiddenField ID="hfCODE" runat="server" />
+</asp:Content>
