@@ -16,7 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         [DataMember]
-        public Company Company { get; set; }
+        public Company Company { get; set; } = new Company();
 
         [DataMember]
         public Country Country { get; set; } = new Country();
