@@ -17,7 +17,14 @@
         <asp:Label ID="lblYear" runat="server" />
         ddlYear <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvLockPeriod" runat="server" />
+        <asp:GridView ID="gvLockPeriod" runat="server" AutoGenerateColumns="false">
+            <Columns>
+                <asp:TemplateField HeaderText="Company"><ItemTemplate><asp:Label ID="lblCompanyCode" runat="server" Text='<%# Eval("COMPANY_CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="COMPANYNAME" HeaderText="Name" />
+                <asp:TemplateField HeaderText="Period"><ItemTemplate><asp:Label ID="lblPeriod" runat="server" Text='<%# Eval("LOCKPERIOD") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Lock"><ItemTemplate><asp:CheckBox ID="chkLock" runat="server" Checked='<%# Convert.ToBoolean(Eval("LOCK")) %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancelLock" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
     </form>

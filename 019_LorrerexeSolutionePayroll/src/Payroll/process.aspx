@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>process</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -13,16 +14,25 @@
         <asp:HiddenField ID="hfSkipApproval" runat="server" />
         <asp:Button ID="Button1" runat="server" Text="Button1" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
-        <div id="divGrid" runat="server"></div>
-        <asp:GridView ID="gvIncorrect" runat="server" OnRowCreated="gvIncorrect_RowCreated" OnPreRender="gvIncorrect_PreRender" />
+        <div id="divGrid" runat="server">
+        <asp:GridView ID="gvIncorrect" runat="server" DataKeyNames="EMP_NO,PERIOD,CYCLE" OnRowCreated="gvIncorrect_RowCreated" OnPreRender="gvIncorrect_PreRender">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
+        </div>
         <asp:Button ID="btnProcessTest" runat="server" Text="btnProcessTest" OnClick="btnProcessTest_Click" />
-        <input type="button" id="btnProcess" runat="server" value="btnProcess" />
+        <input type="button" id="btnProcess" runat="server" value="btnProcess" onclick="RunProcess()" />
         <input type="button" id="btnStop" runat="server" value="btnStop" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" />
         <asp:Button ID="btnAdHoc" runat="server" Text="btnAdHoc" />
         <asp:Label ID="lblHeader" runat="server" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
-        rblist1 <asp:RadioButtonList ID="rblist1" runat="server" />
+        rblist1 <asp:RadioButtonList ID="rblist1" runat="server">
+            <asp:ListItem Value="0">0</asp:ListItem>
+            <asp:ListItem Value="1">1</asp:ListItem>
+            <asp:ListItem Value="2">2</asp:ListItem>
+        </asp:RadioButtonList>
         <table id="tblImportantNote" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="lblIm" runat="server" />
         <asp:Label ID="lblImportantNote" runat="server" />

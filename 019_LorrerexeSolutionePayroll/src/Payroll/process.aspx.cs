@@ -561,6 +561,34 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             dic.Add("BATCH_GROUP", BATCH_GROUP);
         }
 
+        /// <summary>
+        /// Every request: the run adapter, the period, cycle and queries of the session, the
+        /// controls (first load only), the last run's results and the lock; then the employees of
+        /// the period's batch group, kept in Session["dtEmployee"] for the run task.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            IsSkipTransactionInProcess = System.Configuration.ConfigurationManager.AppSettings["SkipTransactionInProcess"] == "1";
+            DO_SPEED_UP_CPF = System.Configuration.ConfigurationManager.AppSettings["do_speed_up_cpf"] == "1";
+            Lorrerex.PayrollCore.DataAccess._EMP_PROS.CustomizeCompany = EPayrollSession.Customize_Company;
+
+            RunObj = new PayrollRunAdapter();
+            RunObj.OpenDB();
+            RetrieveSessionData();
+            if (!IsPostBack)
+                InitializeControls();
+            ReInitiliazeControls();
+            CheckLockPeriod();
+
+            tblEmployee = new DataTable();
+            RunObj.GetEmployeeTable(XQUERY, UQUERY, BQUERY, ref tblEmployee, dic);
+            Session["dtEmployee"] = tblEmployee;
+            iTotalCntr = tblEmployee.Rows.Count;
+            hfPeriod.Value = PERIOD;
+            hfCycle.Value = CYCLE;
+            pbProcessStatus.Maximum = 100;
+        }
+
         protected void RetrieveSessionData()
         {
             if (ddlBatchGroup != null && ddlBatchGroup.SelectedIndex >= 0)

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalChange.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_GlobalChange" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>N_GlobalChange</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalChange.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_GlobalChange" MasterPageFile="~/Utility/Site.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpGlobalChange" runat="server">
         <input type="hidden" id="hidCallerID" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <input type="hidden" id="HiddenCodeType" runat="server" />
@@ -41,6 +34,4 @@
         ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
         <asp:Label ID="lblProcessStatus" runat="server" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

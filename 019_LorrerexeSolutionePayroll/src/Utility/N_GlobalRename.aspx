@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalRename.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_GlobalRename" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>N_GlobalRename</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_GlobalRename.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_GlobalRename" MasterPageFile="~/Utility/Site.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpGlobalChange" runat="server">
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click" />
         <input type="hidden" id="HiddenCodeType" runat="server" />
@@ -28,6 +21,4 @@
         <asp:GridView ID="gvGlobalTable" runat="server" />
         <asp:Label ID="lblProcessStatus" runat="server" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>
