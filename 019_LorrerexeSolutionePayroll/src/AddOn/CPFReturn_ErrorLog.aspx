@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CPFReturn_ErrorLog.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.AddOn.CPFReturn_ErrorLog" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -10,6 +11,7 @@
         <div id="divContent" runat="server"></div>
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnGeneratePDF_Click" />
         <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnGenerateExcel_Click" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
     </form>
 </body>

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="QuickEmployeeListingIndex.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.AddOn.QuickEmployeeListingIndex" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -12,6 +13,7 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="Label3" runat="server" />
+        mtsddlEmployee <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblMethod" runat="server" />
         ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />

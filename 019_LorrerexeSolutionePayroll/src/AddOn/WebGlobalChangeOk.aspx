@@ -66,23 +66,23 @@
         <div id="DivButton1" runat="server"></div>
         <table id="TblBtn1" runat="server"><tr><td></td></tr></table>
         <table><tr><td id="TableNext1" runat="server"></td></tr></table>
-        <asp:Button ID="btnNext1" runat="server" Text="btnNext1" Ononclick="btnNext1_onclick" />
-        <asp:Button ID="btnGlobalChange" runat="server" Text="btnGlobalChange" Ononclick="btnGlobalChange_onclick" />
-        <asp:Button ID="btnRemoveProcessImport" runat="server" Text="btnRemoveProcessImport" Ononclick="btnRemoveProcessImport_onclick" />
+        <asp:Button ID="btnNext1" runat="server" Text="btnNext1" OnClick="btnNext1_onclick" />
+        <asp:Button ID="btnGlobalChange" runat="server" Text="btnGlobalChange" OnClick="btnGlobalChange_onclick" />
+        <asp:Button ID="btnRemoveProcessImport" runat="server" Text="btnRemoveProcessImport" OnClick="btnRemoveProcessImport_onclick" />
         <div id="DivButton2" runat="server"></div>
         <table id="TblButtonSelectionField" runat="server"><tr><td></td></tr></table>
-        <asp:Button ID="btnBackSelection" runat="server" Text="btnBackSelection" Ononclick="btnBackSelection_onclick" />
-        <asp:Button ID="btnNextSelection" runat="server" Text="btnNextSelection" Ononclick="btnNextSelection_onclick" />
-        <asp:Button ID="btnAdd" runat="server" Text="btnAdd" Ononclick="btnAdd_onclick" />
-        <asp:Button ID="btnRemoveField" runat="server" Text="btnRemoveField" Ononclick="btnRemoveField_onclick" />
-        <asp:Button ID="btnProcessChanges" runat="server" Text="btnProcessChanges" Ononclick="btnProcessChanges_onclick" />
+        <asp:Button ID="btnBackSelection" runat="server" Text="btnBackSelection" OnClick="btnBackSelection_onclick" />
+        <asp:Button ID="btnNextSelection" runat="server" Text="btnNextSelection" OnClick="btnNextSelection_onclick" />
+        <asp:Button ID="btnAdd" runat="server" Text="btnAdd" OnClick="btnAdd_onclick" />
+        <asp:Button ID="btnRemoveField" runat="server" Text="btnRemoveField" OnClick="btnRemoveField_onclick" />
+        <asp:Button ID="btnProcessChanges" runat="server" Text="btnProcessChanges" OnClick="btnProcessChanges_onclick" />
         <div id="divBtnSalChange1" runat="server"></div>
-        <asp:Button ID="btnBackSalaryChange1" runat="server" Text="btnBackSalaryChange1" Ononclick="btnBackSalaryChange1_onclick" />
+        <asp:Button ID="btnBackSalaryChange1" runat="server" Text="btnBackSalaryChange1" OnClick="btnBackSalaryChange1_onclick" />
         <asp:Button ID="btnNextSalaryChange1" runat="server" Text="btnNextSalaryChange1" OnClick="btnNextSalaryChange1_Click" />
-        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" Ononclick="btnExcel_onclick" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_onclick" />
         <asp:Button ID="BTNUPLOADIMPORT" runat="server" Text="BTNUPLOADIMPORT" />
         <div id="divChangeResult" runat="server"></div>
-        <asp:Button ID="btnBackResult" runat="server" Text="btnBackResult" Ononclick="btnBackResult_onclick" />
+        <asp:Button ID="btnBackResult" runat="server" Text="btnBackResult" OnClick="btnBackResult_onclick" />
         <asp:Button ID="btnRemoveData" runat="server" Text="btnRemoveData" OnClick="btnRemoveData_Click" />
         <asp:Button ID="btnOtherFile" runat="server" Text="btnOtherFile" OnClick="btnOtherFile_Click" />
         <asp:Button ID="btnCloseParam" runat="server" Text="btnCloseParam" />

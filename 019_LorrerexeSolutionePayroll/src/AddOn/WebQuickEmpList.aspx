@@ -1,4 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WebQuickEmpList.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.AddOn.WebQuickEmpList" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
+<%@ Assembly Name="Lorrerex.eSolution.ePayroll.Adapter" %>
 <%@ Register Src="~/UserControls/TrxParameters.ascx" TagPrefix="uc" TagName="TrxParameters" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
@@ -16,12 +18,13 @@
         DDLBy <asp:DropDownList ID="DDLBy" runat="server" OnSelectedIndexChanged="DDLBy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label1" runat="server" />
         <div id="divButtonPreview" runat="server"></div>
-        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" Ononclick="btnPreview_onclick" />
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_onclick" />
         <asp:Button ID="btnParam" runat="server" Text="btnParam" OnClick="btnParam_Click" />
         <div id="divButtonPreviewRpt" runat="server"></div>
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" Ononclick="btnExportExcel_onclick" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" Ononclick="btnExportPDF_onclick" />
-        <asp:Button ID="btnBack" runat="server" Text="btnBack" Ononclick="btnBack_onclick" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_onclick" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_onclick" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_onclick" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewerEmpList" runat="server" />
         <div id="DivPreview" runat="server"></div>
         <table id="TableReportPreview" runat="server"><tr><td></td></tr></table>
         <table><tr><td id="TableView" runat="server"></td></tr></table>

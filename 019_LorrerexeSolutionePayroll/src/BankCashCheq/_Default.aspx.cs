@@ -24,10 +24,12 @@ using Lorrerex.WebUtil;
 using System.Configuration;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
 using Lorrerex.Web.Misc;
+using MethodsUtil;
 
 namespace Lorrerex.eSolution.ePayroll.BankCashCheq
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using Bank = Lorrerex.eSolution.ePayroll.BO.Bank;
     public class _Default : EPayrollBasePage
     {
         private readonly CycleService.CycleBALClient _cycleBAL = new CycleService.CycleBALClient();
@@ -1188,13 +1190,13 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
             switch (EPayrollSession.Country)
             {
                 case ("SINGAPORE"):
-                    rpt.Country = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.Country.Singapore;
+                    rpt.Country = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.Country.Singapore;
                     break;
                 case ("MALAYSIA"):
-                    rpt.Country = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.Country.Malaysia;
+                    rpt.Country = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.Country.Malaysia;
                     break;
                 case ("INDONESIA"):
-                    rpt.Country = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.Country.Indonesia;
+                    rpt.Country = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.Country.Indonesia;
                     break;
                 default:
                     throw new Exception("Country is not define Singapore/Malaysia/Indonesia");

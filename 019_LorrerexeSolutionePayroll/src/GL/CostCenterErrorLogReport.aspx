@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CostCenterErrorLogReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.CostCenterErrorLogReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -6,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
     </form>

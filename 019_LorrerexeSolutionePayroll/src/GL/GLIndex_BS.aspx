@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLIndex_BS.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLIndex_BS" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -24,6 +25,8 @@
         <asp:Label ID="lblQuerySelect" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblCycleSelect" runat="server" />
+        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
+        mtsddlDepartment <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <asp:Button ID="btnStartPreview" runat="server" Text="btnStartPreview" />
         <asp:Button ID="btnStandard" runat="server" Text="btnStandard" OnClick="btnStandard_Click" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="GLIndex_StAD.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.GL.GLIndex_StAD" %>
+<%@ Register Src="~/UserControls/MultiSelectDropdownList.ascx" TagPrefix="uc" TagName="MultiSelectDropDownList" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -6,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:ValidationSummary ID="vsCaree" runat="server" />
