@@ -208,6 +208,10 @@ static class Sql
                 i = from - 1;
             }
         }
+        // (SELECT ...) AS d PIVOT (AGG(v) FOR c IN (a, b)) p: PostgreSQL has no PIVOT, so the derived table is grouped by
+        // its other columns with one AGG(CASE WHEN c = 'a' THEN v END) AS a per listed value
+        for (int i = 0; i < t.Count; i++)
+            if (t[i].Is("PIVOT") && i + 1 < t.Count && t[i + 1].IsOp("(")) Pivot(t, i);
         // UPDATE x SET ... FROM t x JOIN ... : the target row is the FROM clause's x (PostgreSQL's UPDATE .. FROM
         // would join a second copy of t)
         if (t.Count > 3 && t[0].Is("UPDATE") && t[1].Kind is K.Word or K.Quoted && t[2].Is("SET")) UpdateFrom(t);
@@ -454,6 +458,65 @@ static class Sql
         r.AddRange(t.GetRange(2, from - 2));
         r.AddRange(t.GetRange(from, first - from));
         FinishWhere(t, r, t.GetRange(a + 2, where - a - 2), where);
+    }
+
+    static void Pivot(List<Tok> t, int p)
+    {
+        // the derived table: ( SELECT list FROM ... ) [AS] d just before PIVOT
+        int a = p - 1;
+        if (a < 1 || t[a].Kind is not (K.Word or K.Quoted)) return;
+        int close = t[a - 1].Is("AS") ? a - 2 : a - 1;
+        if (close < 0 || !t[close].IsOp(")")) return;
+        int open = close;
+        for (int d = 0; open >= 0; open--)
+        {
+            if (t[open].IsOp(")")) d++;
+            else if (t[open].IsOp("(") && --d == 0) break;
+        }
+        if (open < 0 || !t[open + 1].Is("SELECT")) return;
+        // its output columns: each top-level item's alias, else its last name
+        var names = new List<Tok>();
+        Tok last = null;
+        for (int q = open + 2, d = 0; q < close; q++)
+        {
+            if (t[q].IsOp("(")) d++;
+            else if (t[q].IsOp(")")) d--;
+            else if (d == 0 && (t[q].IsOp(",") || t[q].Is("FROM"))) { if (last != null) names.Add(last); last = null; if (t[q].Is("FROM")) break; continue; }
+            if (d == 0 && t[q].Kind is K.Word or K.Quoted) last = t[q];
+        }
+        // PIVOT ( AGG ( v ) FOR c IN ( x, y ) ) [AS] name
+        int pc = Close(t, p + 1);
+        var body = t.GetRange(p + 2, pc - p - 2);
+        int forAt = body.FindIndex(x => x.Is("FOR"));
+        if (forAt < 4 || forAt + 3 >= body.Count || !body[forAt + 2].Is("IN")) return;
+        var agg = body[0];
+        var value = body.GetRange(2, forAt - 3);
+        var column = body[forAt + 1];
+        var values = body.GetRange(forAt + 4, body.Count - forAt - 5).Where(x => !x.IsOp(",")).ToList();
+        string Name(Tok x) => x.T;
+        var keep = names.Where(x => !x.T.Equals(column.T, StringComparison.OrdinalIgnoreCase)
+            && !(value.Count == 1 && x.T.Equals(value[0].T, StringComparison.OrdinalIgnoreCase))).ToList();
+        var r = new List<Tok> { new Tok(K.Op, "("), new Tok(K.Word, "SELECT") };
+        foreach (var k in keep) { r.Add(k); r.Add(new Tok(K.Op, ",")); }
+        for (int v = 0; v < values.Count; v++)
+        {
+            if (v > 0) r.Add(new Tok(K.Op, ","));
+            r.AddRange(new[] { agg, new Tok(K.Op, "("), new Tok(K.Word, "CASE"), new Tok(K.Word, "WHEN"), column, new Tok(K.Op, "="),
+                new Tok(K.Str, Name(values[v])), new Tok(K.Word, "THEN") });
+            r.AddRange(value);
+            r.AddRange(new[] { new Tok(K.Word, "END"), new Tok(K.Op, ")"), new Tok(K.Word, "AS"), values[v] });
+        }
+        r.Add(new Tok(K.Word, "FROM"));
+        r.AddRange(t.GetRange(open, a - open + 1));
+        if (keep.Count > 0)
+        {
+            r.Add(new Tok(K.Word, "GROUP"));
+            r.Add(new Tok(K.Word, "BY"));
+            for (int k = 0; k < keep.Count; k++) { if (k > 0) r.Add(new Tok(K.Op, ",")); r.Add(keep[k]); }
+        }
+        r.Add(new Tok(K.Op, ")"));
+        t.RemoveRange(open, pc - open + 1);
+        t.InsertRange(open, r);
     }
 
     static void CteDelete(List<Tok> t)
