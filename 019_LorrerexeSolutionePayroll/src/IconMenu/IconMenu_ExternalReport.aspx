@@ -7,7 +7,10 @@
 </head>
 <body>
     <form id="formElem" runat="server">
-
+        <ul>
+            <li><a href="../Report/ApiSubmissionOED_ePayroll_.aspx">OED Submission</a></li>
+            <li><a href="../Report/WebRptLabourSurvey.aspx">Labour Survey</a></li>
+        </ul>
     </form>
 </body>
 </html>

@@ -7,7 +7,18 @@
 <body>
     <form id="formElem" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <div id="menuAll" runat="server"></div>
+        <ul id="menuAll" runat="server">
+            <li><a href="../Reports/rptPayslip.aspx">Payslip</a></li>
+            <li><a href="../Reports/N_EmailPayslip.aspx">E-mail Payslip</a></li>
+            <li><a href="../Report/WebRptAllowanceList.aspx">Allowance and Deduction List</a></li>
+            <li><a href="../Report/WebRptBankList.aspx">Bank List</a></li>
+            <li><a href="../Report/WebRptCareerProg.aspx">Career Progression</a></li>
+            <li><a href="../Report/WebRptCodeFlex.aspx">Code Listing</a></li>
+            <li><a href="../Report/WebRptEmployeeDataRec.aspx">Employee Data Record</a></li>
+            <li><a href="../Report/RecurringAllowDeduct.aspx">Recurring Allowance and Deduction</a></li>
+            <li><a href="../Report/ShortfallsReportIndex.aspx">Shortfalls Report</a></li>
+            <li><a href="../Report/KeyEmploymentTermsReport.aspx">Key Employment Terms</a></li>
+        </ul>
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />

@@ -6,7 +6,11 @@
 </head>
 <body>
     <form id="formElem" runat="server">
-
+        <ul>
+            <li><a href="../MyReport/MyReports.aspx">My Reports</a></li>
+            <li><a href="../Query/N_New_QueryExpert.aspx">Query Expert</a></li>
+            <li><a href="../Query/QueryReport.aspx">Query Report</a></li>
+        </ul>
     </form>
 </body>
 </html>

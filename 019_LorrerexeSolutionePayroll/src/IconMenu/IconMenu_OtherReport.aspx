@@ -6,7 +6,11 @@
 </head>
 <body>
     <form id="formElem" runat="server">
-
+        <ul>
+            <li><a href="../MailMerge/MailMerge.aspx">Mail Merge</a></li>
+            <li><a href="../EmailMerge/EmailMerge.aspx">E-mail Merge</a></li>
+            <li><a href="../Query/BackPay.aspx">Back Pay</a></li>
+        </ul>
     </form>
 </body>
 </html>

@@ -7,33 +7,38 @@
 <body>
     <form id="formElem" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <div id="menuAll" runat="server"></div>
-        <div id="menuCompanySetup" runat="server"></div>
-        <div id="menuPayrollSetup" runat="server"></div>
-        <div id="menuStatutorySetup" runat="server"></div>
-        <div id="menuUtilitySetup" runat="server"></div>
-        <div id="libatchgroup" runat="server"></div>
-        <div id="licompaniessetup" runat="server"></div>
-        <div id="liglobalsetup" runat="server"></div>
-        <div id="liuserprofilesetup" runat="server"></div>
-        <div id="liallowdeduc" runat="server"></div>
-        <div id="libankmaster" runat="server"></div>
-        <div id="licodesetup" runat="server"></div>
-        <div id="licostcentre" runat="server"></div>
-        <div id="liformulasetup" runat="server"></div>
-        <div id="lipaygroupsetup" runat="server"></div>
-        <div id="liworkcodesetup" runat="server"></div>
-        <div id="licommunityfund" runat="server"></div>
-        <div id="licpfsetup" runat="server"></div>
-        <div id="liforeignlevy" runat="server"></div>
-        <div id="liuglobalchange" runat="server"></div>
-        <div id="liuininewyear" runat="server"></div>
-        <div id="liufilebackup" runat="server"></div>
-        <div id="liufilerestore" runat="server"></div>
-        <div id="liuterinactivestaff" runat="server"></div>
-        <div id="liuchangesectioncode" runat="server"></div>
-        <div id="liuimportmodule" runat="server"></div>
-        <div id="liuleavetakenrpt" runat="server"></div>
+        <ul id="menuAll" runat="server">
+            <li id="menuCompanySetup" runat="server">Company Setup<ul>
+                <li id="libatchgroup" runat="server"><a href="../CompanySetup/BatchReport.aspx">Batch Group</a></li>
+                <li id="licompaniessetup" runat="server"><a href="../CompanySetup/CompanyGeneral.aspx">Companies Setup</a></li>
+                <li id="liglobalsetup" runat="server"><a href="../CompanySetup/N_SystemSetting.aspx">Global Setup</a></li>
+                <li id="liuserprofilesetup" runat="server"><a href="../UserProfileSetup/UserProfileSetup.aspx">User Profile Setup</a></li>
+            </ul></li>
+            <li id="menuPayrollSetup" runat="server">Payroll Setup<ul>
+                <li id="liallowdeduc" runat="server"><a href="../PayrollSetup/N_PayRollAllowDeduc.aspx">Allowance and Deduction</a></li>
+                <li id="libankmaster" runat="server"><a href="../PayrollCodeSetup/BankMasterSetup.aspx">Bank Master</a></li>
+                <li id="licodesetup" runat="server"><a href="../PayrollCodeSetup/N_CodeSetup.aspx">Code Setup</a></li>
+                <li id="licostcentre" runat="server"><a href="../PayrollCodeSetup/N_CostCenterAllocation.aspx">Cost Centre</a></li>
+                <li id="liformulasetup" runat="server"><a href="../PayrollCodeSetup/FormulaSetup.aspx">Formula Setup</a></li>
+                <li id="lipaygroupsetup" runat="server"><a href="../LORREVEX/PayGroupMapping.aspx">Pay Group Setup</a></li>
+                <li id="liworkcodesetup" runat="server"><a href="../PayrollCodeSetup/N_WorkCodeSetup.aspx">Work Code Setup</a></li>
+            </ul></li>
+            <li id="menuStatutorySetup" runat="server">Statutory Setup<ul>
+                <li id="licommunityfund" runat="server"><a href="../PayrollCodeSetup/CommunityFund.aspx">Community Fund</a></li>
+                <li id="licpfsetup" runat="server"><a href="../PayrollSetup/N_PayrollStatutoryReq.aspx">CPF Setup</a></li>
+                <li id="liforeignlevy" runat="server"><a href="../PayrollCodeSetup/N_ForeignLevyTables.aspx">Foreign Levy</a></li>
+            </ul></li>
+            <li id="menuUtilitySetup" runat="server">Utility<ul>
+                <li id="liuglobalchange" runat="server"><a href="../Utility/N_GlobalChange.aspx">Global Change</a></li>
+                <li id="liuininewyear" runat="server"><a href="../Utility/N_InitializeNewYear.aspx">Initialize New Year</a></li>
+                <li id="liufilebackup" runat="server">File Backup</li>
+                <li id="liufilerestore" runat="server">File Restore</li>
+                <li id="liuterinactivestaff" runat="server"><a href="../LORREVEX/N_TerInactiveAbsence.aspx">Terminate Inactive Staff</a></li>
+                <li id="liuchangesectioncode" runat="server"><a href="../Utility/N_GlobalRename.aspx">Change Section Code</a></li>
+                <li id="liuimportmodule" runat="server"><a href="../AddOn/WebImportMod.aspx">Import Module</a></li>
+                <li id="liuleavetakenrpt" runat="server"><a href="../Utility/LeaveTakenReport.aspx">Leave Taken Report</a></li>
+            </ul></li>
+        </ul>
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />
