@@ -58,3 +58,25 @@ CREATE TABLE [dbo].[AUDITMAINIRAS] (
     [TRANS_ID] NVARCHAR(255) NULL
 )
 GO
+-- the IR8A parameter's company address comes from ADDRESSES (ADDRESSTYPE 'C'); IR8APARA has no ADDRESSTYPE
+-- of its own, so the parameter and address join that names it unqualified runs
+ALTER TABLE [dbo].[IR8APARA] DROP COLUMN [ADDRESSTYPE]
+GO
+-- the address country code mapping (IRAS setups: AddressCountryCodeMapping): each country of the
+-- employees' and companies' addresses against the IRAS country the e-submission writes
+CREATE TABLE [dbo].[IRAS_ADDRESS_COUNTRY] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [EmpAddressCountry] NVARCHAR(255) NULL,
+    [IrasCountry] NVARCHAR(255) NULL
+)
+GO
+-- IRAS's country list the mapping offers, and company DEMO's address and year setting for income year 2026
+INSERT INTO IRAS_NAT_2007 (COUNTRY, IRAS_NAT_CODE, NATIONALITY) VALUES ('SINGAPORE', '301', 'SINGAPORE CITIZEN')
+GO
+INSERT INTO ADDRESSES (COMPANYCODE, ADDRESSTYPE, ADDRESS1, ADDRESS2, ADDRESS3, POSTAL, COUNTRY) VALUES ('DEMO', 'C', '1 EXAMPLE ROAD', '', '', '000001', 'SINGAPORE')
+GO
+INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, BLOCK_NO, STREETNAME, UNIT, LEVEL, POSTAL, COUNTRY) VALUES ('IRS00001', 'L', '10', 'EXAMPLE AVENUE', '01', '05', '000010', 'SINGAPORE')
+GO
+INSERT INTO IR8APARA ([YEAR], CO_REG, COMPANY_TYPE, PAYER_ID, COMM_PAYMENT, AUTHORISED_PERSON, DESIGNATION, TELNO, EMAIL_ADDR, AUTO_COMPUTE_RESIDENCE, COPY_COMPANY_ADDRESS, PAID_1997_1998, BONUS_PAID_1999, METHOD, NSP1, NSP2)
+VALUES ('2026', '200000001D', '6', '7', 'M', 'TAN AH HOCK', 'DIRECTOR', '61234567', 'payroll@demo.example', 'F', 'F', 'F', 'F', 'F', '', '')
+GO

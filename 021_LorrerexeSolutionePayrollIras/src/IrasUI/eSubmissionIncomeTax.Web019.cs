@@ -11,10 +11,63 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
     /// <summary>
     /// The members of the e-submission page that the older copy of this page (019 IrasIr21) holds and
     /// this one calls: the share-option (ESOP) records of Appendix 8B, the pay-code getters, the
-    /// future hired-date check and the text-file download.
+    /// future hired-date check, the text-file download and the generate button.
     /// </summary>
     public partial class eSubmissionIncomeTax : EPayrollBasePage
     {
+        #region Button Event
+        /// <summary>
+        /// Generates the e-submission text file of the ticked forms (IR8A, A8A, IR8S, A8B, IR8A
+        /// supplementary). Both file formats need at least one form type ticked before any database work.
+        /// </summary>
+        protected void btnGenerate_Click(object sender, EventArgs e)
+        {
+            string ReportType = "TEXT";
+
+            try
+            {
+                // Per-form totals and residence value are reset on every generate so counts from
+                // an earlier run in the session are not carried over.
+                this.Session["total_ir8a"] = "0";
+                this.Session["total_a8a"] = "0";
+                this.Session["total_8s"] = "0";
+                this.Session["total_8asupp"] = "0";
+                this.Session["total_8b"] = "0";
+                this.Session["sb_residence_value"] = null;
+
+                if (sFormat.ToUpper() == "EINCOMETAX" || sFormat.ToUpper() == "EINCOMEPAT")
+                {
+                    if (!chkA8A.Checked && !chkIR8A.Checked && !chkIR8S.Checked && !chkA8B.Checked && !chkIR8ASupplement.Checked)
+                    {
+                        MsgBoxPayroll(Page, MessageIcon.Info, "Please select file type before generate.", false, null);
+                        return;
+                    }
+                }
+
+                base.OpenDB();
+                // Timeout 0 lets the long yearly queries run without a command time limit.
+                DbConn.Timeout = 0;
+
+                ProcessMainEngine(ReportType);
+
+                base.CloseDB();
+            }
+            catch (Exception ex)
+            {
+                // Compares against the message thrown in MainQuery; the two strings must stay
+                // identical for the fund-code prompt to appear.
+                if (ex.Message == "Fund Error.")
+                {
+                    MsgBoxPayroll(Page, MessageIcon.Error, "Some of system reserve fund contribution code ('CDAC',MOSQ','SINDA','EUCF','COMC') was wrongly set as Tax 99.<br>Tax line should be '0'. Please amend accordingly", false, null);
+                }
+                else
+                {
+                    MsgBoxPayroll(Page, MessageIcon.Error, ex.Message, false, null);
+                }
+            }
+        }
+        #endregion
+
         /// <summary>
         /// Emits share-option records for the slice [rowStartIndex, rowEndIndex) of this employee's
         /// rows, ordered by GRPID, then totals gains into MOA304/305/351/352. rowEndIndex must not

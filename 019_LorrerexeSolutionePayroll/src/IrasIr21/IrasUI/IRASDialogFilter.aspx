@@ -14,7 +14,7 @@
         <asp:CheckBox ID="chkShowNRIC" runat="server" Text="chkShowNRIC" />
         <asp:CheckBox ID="chkNonPayItem" runat="server" Text="chkNonPayItem" />
         <asp:CheckBox ID="chkExclude21" runat="server" Text="chkExclude21" />
-        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" />
+        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" ><asp:ListItem Value="O" /><asp:ListItem Value="A" /></asp:DropDownList>
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
         <asp:Label ID="lblIR8AoriginalCount" runat="server" />
         <asp:Label ID="lblIR8AAdjustmentOriginal" runat="server" />
@@ -78,7 +78,7 @@
         <asp:CheckBox ID="chkAESNRIC" runat="server" Text="chkAESNRIC" />
         <table id="tblCpf" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="lblNameOfCPF" runat="server" />
-        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" />
+        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" ><asp:ListItem Value="0" Text="CENTRAL PROVIDENT FUND" /></asp:DropDownList>
         <table id="tblBatchInd" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="lblBatchIndicator" runat="server" />
         <asp:Label ID="lblRevision" runat="server" />

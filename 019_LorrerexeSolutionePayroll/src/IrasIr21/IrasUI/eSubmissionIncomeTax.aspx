@@ -27,13 +27,13 @@
         <asp:Label ID="lblTotalIR8ASupp" runat="server" />
         <asp:CheckBox ID="chkGeneratePayZero" runat="server" Text="chkGeneratePayZero" />
         <asp:CheckBox ID="chkExclude21" runat="server" Text="chkExclude21" />
-        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" />
+        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" ><asp:ListItem Value="O" /><asp:ListItem Value="A" /></asp:DropDownList>
         <asp:CheckBox ID="chkIsNegative" runat="server" Text="chkIsNegative" />
-        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" />
+        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" ><asp:ListItem Value="0" Text="CENTRAL PROVIDENT FUND" /></asp:DropDownList>
         <table><tr><td id="tdDate" runat="server"></td></tr></table>
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
         <asp:Label ID="lblMessage" runat="server" />
-        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" />
+        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:Button ID="btnXML" runat="server" Text="btnXML" />
     </form>
 </body>
