@@ -6,16 +6,11 @@ using Lorrerex.Solution.PaySlip.Web.Base.m;
 
 namespace Lorrerex.Solution.PaySlip.Web.m
 {
+    /// <summary>
+    /// The page's controls are BaseView's fields, which its code fills and reads (a second declaration
+    /// here would hide them and leave BaseView's null).
+    /// </summary>
     public class View : BaseView
     {
-        protected HiddenField hidId;
-        protected Button btnAction;
-        protected Label lblPassword;
-        protected TextBox txtPassword;
-        protected Label lblPeriod;
-        protected DropDownList ddlYear;
-        protected DropDownList ddlPeriod;
-        protected Label lblType;
-        protected DropDownList ddlType;
     }
 }
