@@ -148,6 +148,12 @@ namespace Lorrerex.Solution.Iras.Web.Base
                 else
                     imgCompanyLogo.Style.Add("display", string.Empty);
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                // Response.End after the PDF: under Mono the abort is not always raised again at the end of
+                // the catch below, and the page was then written after the PDF.
+                throw;
+            }
             catch (Exception ex)
             {
                 MsgBox.Prompt(this, ex.Message, PromptTypes.Informative, null, PromptActions.Go, null, null);
