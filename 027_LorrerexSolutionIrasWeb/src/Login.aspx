@@ -8,7 +8,7 @@
     <form id="form1" runat="server">
         <h3>e-IRAS</h3>
         <div>Company <asp:TextBox ID="txtCompany" runat="server" /></div>
-        <div>Employee No <asp:TextBox ID="txtEmpNo" runat="server" /></div>
+        <div>Employee No <asp:TextBox ID="txtUserId" runat="server" /></div>
         <div>Password <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" /></div>
         <asp:Button ID="btnLogin" runat="server" Text="Sign In" OnClick="btnLogin_Click" />
         <asp:Label ID="lblMessage" runat="server" ForeColor="Red" />

@@ -20,7 +20,7 @@ namespace Lorrerex.Solution.Iras.Web
     public class Login : Page
     {
         protected TextBox txtCompany;
-        protected TextBox txtEmpNo;
+        protected TextBox txtUserId;
         protected TextBox txtPassword;
         protected Button btnLogin;
         protected Label lblMessage;
@@ -34,7 +34,7 @@ namespace Lorrerex.Solution.Iras.Web
         protected void btnLogin_Click(object sender, EventArgs e)
         {
             string company = txtCompany.Text.Trim();
-            string empNo = txtEmpNo.Text.Trim();
+            string empNo = txtUserId.Text.Trim();
             try
             {
                 CredentialToken credential = new CredentialToken { Company = company, EmpNo = empNo, LoginId = empNo, Role = "emp" };
