@@ -8,6 +8,8 @@ root=$PWD
 dotnet build Lorrerex.ePayroll.sln -nologo -v:q
 mkdir -p host/run/tmp
 export MONO_IOMAP=all
+# the site has one web.config lookup per folder of pages, more than Mono's default cache of 100 holds
+export MONO_ASPNET_WEBCONFIG_CACHESIZE=5000
 host/stop.sh >/dev/null 2>&1 || true
 stubs/SqlServer/run.sh
 host/services-start.sh
