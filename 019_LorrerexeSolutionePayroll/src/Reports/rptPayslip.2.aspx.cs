@@ -13,7 +13,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.WebUtil;
-using eSolution.ePayroll.Adapters;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Core;
 using ObjectLayer;

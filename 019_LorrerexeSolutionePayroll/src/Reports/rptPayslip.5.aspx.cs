@@ -22,7 +22,6 @@ using CrystalDecisions.CrystalReports.Engine;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using FlexCel.Report;
-using eSolution.ePayroll.Adapters;
 using DataAccess;
 using ICSharpCode.SharpZipLib;
 using System.Data.OleDb;

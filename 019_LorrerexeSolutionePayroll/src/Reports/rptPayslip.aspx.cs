@@ -25,7 +25,6 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.EmpServService;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.ePayroll.PayParaMstService;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
