@@ -15,12 +15,34 @@
         <asp:Label ID="lblPeriodText" runat="server" />
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="lblReportType" runat="server" />
-        DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1SelectedIndexChanged" />
+        DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1SelectedIndexChanged">
+            <asp:ListItem Value="BANK">Bank Listing</asp:ListItem>
+            <asp:ListItem Value="CASH">Cash Listing</asp:ListItem>
+            <asp:ListItem Value="CHEQ">Cheq Listing</asp:ListItem>
+            <asp:ListItem Value="TT">TT Listing</asp:ListItem>
+            <asp:ListItem Value="ALL">Bank, Cash, Cheq Listing</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
-        ddlSort <asp:DropDownList ID="ddlSort" runat="server" />
+        ddlSort <asp:DropDownList ID="ddlSort" runat="server">
+            <asp:ListItem Value="BANK_AC_NO">Bank Account No</asp:ListItem>
+            <asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem>
+            <asp:ListItem Value="EMPCODE">Employee Code</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="lblbankCharges" runat="server" />
         txtbankCharges <asp:TextBox ID="txtbankCharges" runat="server" />
-        gbCycle <asp:RadioButtonList ID="gbCycle" runat="server" />
+        gbCycle <asp:RadioButtonList ID="gbCycle" runat="server">
+            <asp:ListItem Value="0">Mid Month</asp:ListItem>
+            <asp:ListItem Value="1">End Month</asp:ListItem>
+            <asp:ListItem Value="2">Mid and End Month</asp:ListItem>
+            <asp:ListItem Value="3">Special Period</asp:ListItem>
+            <asp:ListItem Value="4">Bonus Period</asp:ListItem>
+            <asp:ListItem Value="5">Full Month</asp:ListItem>
+            <asp:ListItem Value="6">Week 1</asp:ListItem>
+            <asp:ListItem Value="7">Week 2</asp:ListItem>
+            <asp:ListItem Value="8">Week 3</asp:ListItem>
+            <asp:ListItem Value="9">Week 4</asp:ListItem>
+            <asp:ListItem Value="10">Week 5</asp:ListItem>
+        </asp:RadioButtonList>
         <asp:CheckBox ID="bonusBox" runat="server" Text="bonusBox" />
         <asp:CheckBox ID="specBox" runat="server" Text="specBox" />
         <asp:Panel ID="pnlBank" runat="server" />
