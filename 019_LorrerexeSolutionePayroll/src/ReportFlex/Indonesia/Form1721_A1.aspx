@@ -9,7 +9,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="Label2" runat="server" />
-        ddlCompany <cdd:ePayrollDropDown ID="ddlCompany" runat="server" OnonChanged="ddlCompany_onChanged" />
+        ddlCompany <cdd:ePayrollDropDown ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_onChanged" AutoPostBack="true" />
         <asp:Label ID="lblName" runat="server" />
         txtName <asp:TextBox ID="txtName" runat="server" />
         <asp:Label ID="lblNPWP" runat="server" />

@@ -8,7 +8,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="Label2" runat="server" />
-        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnonChanged="ddlEmployee_onChanged" />
+        ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_onChanged" AutoPostBack="true" />
         <asp:Label ID="lblWife" runat="server" />
         txtWife <asp:TextBox ID="txtWife" runat="server" />
         <asp:Label ID="lblChild" runat="server" />

@@ -12,7 +12,7 @@
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
         <asp:Label ID="labGenerateType" runat="server" />
-        rdoOptionList <asp:RadioButtonList ID="rdoOptionList" runat="server" />
+        rdoOptionList <asp:RadioButtonList ID="rdoOptionList" runat="server"><asp:ListItem Value="SO">SOCSO</asp:ListItem><asp:ListItem Value="SE">SOCSO + EIS</asp:ListItem></asp:RadioButtonList>
         txtChequeNo <asp:TextBox ID="txtChequeNo" runat="server" />
         txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
