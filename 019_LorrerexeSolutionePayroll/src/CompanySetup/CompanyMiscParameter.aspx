@@ -6,7 +6,9 @@
     <asp:Label ID="lblMiscParamter" runat="server" />
     <asp:Label ID="lblErrorMsg" runat="server" />
     <asp:Panel ID="pnlHoursDay" runat="server" />
-    <asp:GridView ID="gvHoursDay" runat="server" />
+    <asp:GridView ID="gvHoursDay" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtHour" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     txtHoursWorkPerYr <asp:TextBox ID="txtHoursWorkPerYr" runat="server" />
     <asp:Panel ID="pnlSelectFormula" runat="server" />
     ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" />
@@ -19,7 +21,9 @@
     <asp:CheckBox ID="chkEnableAbsentEntry" runat="server" Text="chkEnableAbsentEntry" />
     <asp:Button ID="btnNSPsetup" runat="server" Text="btnNSPsetup" />
     <asp:Panel ID="pnlOtRateSetup" runat="server" />
-    <asp:GridView ID="gvOTRateSetup" runat="server" />
+    <asp:GridView ID="gvOTRateSetup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtDescription" runat="server" /><asp:TextBox ID="txtFactor" runat="server" /><asp:TextBox ID="txtStatus" runat="server" /><asp:DropDownList ID="ddlCPF" runat="server" /><asp:TextBox ID="txtTax" runat="server" /><asp:CheckBox ID="chkIsGrp" runat="server" /><asp:CheckBox ID="chkNpl" runat="server" /><asp:CheckBox ID="chkMso" runat="server" /><asp:TextBox ID="txtMinOT" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     ddlOTCelling <asp:DropDownList ID="ddlOTCelling" runat="server" />
     txtOTCellingMin <asp:TextBox ID="txtOTCellingMin" runat="server" />
     ddlRoundingMethod <asp:DropDownList ID="ddlRoundingMethod" runat="server" />
@@ -28,11 +32,15 @@
     <asp:CheckBox ID="chkEnableOtEntry" runat="server" Text="chkEnableOtEntry" />
     ddlOTRateSetting <asp:DropDownList ID="ddlOTRateSetting" runat="server" />
     <asp:Panel ID="pnlShitSetup" runat="server" />
-    <asp:GridView ID="gvShitSetup" runat="server" />
+    <asp:GridView ID="gvShitSetup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtShiftDesc" runat="server" /><asp:TextBox ID="txtRATE" runat="server" /><asp:DropDownList ID="ddlCPF" runat="server" /><asp:TextBox ID="txtTax" runat="server" /><asp:CheckBox ID="chkIsOT" runat="server" /><asp:CheckBox ID="chkIsGRP" runat="server" /><asp:CheckBox ID="chkIsNPL" runat="server" /><asp:CheckBox ID="chkIsMos" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:CheckBox ID="chkEnableShiftEntry" runat="server" Text="chkEnableShiftEntry" />
     ddlAvgShiftMonth <asp:DropDownList ID="ddlAvgShiftMonth" runat="server" />
     <asp:Panel ID="pnlRestDaySetup" runat="server" />
-    <asp:GridView ID="gvRestDaySetup" runat="server" />
+    <asp:GridView ID="gvRestDaySetup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtTax" runat="server" /><asp:DropDownList ID="ddlCPF" runat="server" /><asp:CheckBox ID="chkIsOT" runat="server" /><asp:CheckBox ID="chkIsNPL" runat="server" /><asp:CheckBox ID="chkIsMOS" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:CheckBox ID="chkEnableResdayEntry" runat="server" Text="chkEnableResdayEntry" />
     ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" />
     ddlRestDayRate <asp:DropDownList ID="ddlRestDayRate" runat="server" />

@@ -8,7 +8,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:ValidationSummary ID="vsAlloDeduc" runat="server" />
-        ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+        ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
         txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtProfileName" ErrorMessage="RequiredFieldValidator2" />
         rdoSelection <asp:RadioButtonList ID="rdoSelection" runat="server" OnSelectedIndexChanged="rdoSelection_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="2" Text="2" /></asp:RadioButtonList>
@@ -24,10 +24,14 @@
         <asp:CheckBox ID="chkIsEnableCrossMonth" runat="server" Text="chkIsEnableCrossMonth" />
         <asp:Panel ID="pnlIsMvc" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvIsMVC" runat="server" />
+        <asp:GridView ID="gvIsMVC" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsMvc" runat="server" /><asp:HiddenField ID="hidIsMvc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Panel ID="pnlMVCPercent" runat="server" />
         <div id="divMvcAmount" runat="server"></div>
-        <asp:GridView ID="gvMvcAmount" runat="server" />
+        <asp:GridView ID="gvMvcAmount" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtMVCPERCENT" runat="server" /><asp:HiddenField ID="hidMVCPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="lblAllowHoliday" runat="server" />

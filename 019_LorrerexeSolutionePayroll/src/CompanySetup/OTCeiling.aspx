@@ -6,7 +6,7 @@
     <asp:HiddenField ID="hfNewSelectedValue" runat="server" />
     <asp:HiddenField ID="hfCodeType" runat="server" />
     <asp:HiddenField ID="hfID" runat="server" />
-    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlOTCelling <asp:DropDownList ID="ddlOTCelling" runat="server" />
     <asp:Label ID="lblOTCeiliingMin" runat="server" />
     txtOTCellingMin <asp:TextBox ID="txtOTCellingMin" runat="server" />
@@ -25,6 +25,8 @@
     txtMaxBasicSalary <asp:TextBox ID="txtMaxBasicSalary" runat="server" />
     <table><tr id="trOtFormula" runat="server"><td></td></tr></table>
     ddlOTFormuala <asp:DropDownList ID="ddlOTFormuala" runat="server" />
-    <asp:GridView ID="gvOTCeiling" runat="server" />
+    <asp:GridView ID="gvOTCeiling" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" /><asp:Button ID="imgDelete" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
     <asp:HiddenField ID="hfCODE" runat="server" />
 </asp:Content>

@@ -14,7 +14,7 @@
     <asp:RequiredFieldValidator ID="rfCompanyCode" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="rfCompanyCode" />
     <asp:RegularExpressionValidator ID="ReqValContactPerson_SpecialChars" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="ReqValContactPerson_SpecialChars" />
     ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
-    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" />
+    ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" />
     txtCompanyName <asp:TextBox ID="txtCompanyName" runat="server" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCompanyName" ErrorMessage="RequiredFieldValidator2" />
     ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />

@@ -54,7 +54,9 @@
         <asp:Button ID="BtnDeleteChk" runat="server" Text="BtnDeleteChk" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:Button ID="Button1" runat="server" Text="Button1" />
-        <asp:GridView ID="gvDocument" runat="server" />
+        <asp:GridView ID="gvDocument" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkDelete" runat="server" /><asp:HiddenField ID="IHiddenFileID" runat="server" /><asp:CheckBox ID="chkDownload" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Label ID="lblTotalSize" runat="server" />
     </form>
 </body>

@@ -19,11 +19,13 @@
         <asp:Label ID="lblErrorMessageAllowDeduc" runat="server" />
         <asp:Label ID="lblMessageAllowDeduc" runat="server" />
         <div id="divAllowDeducSetup" runat="server"></div>
-        <asp:GridView ID="gvAllowDeducCode" runat="server" OnRowDataBound="gvAllowDeducCode_RowDataBound" OnDataBound="gvAllowDeducCode_DataBound" />
+        <asp:GridView ID="gvAllowDeducCode" runat="server" OnRowDataBound="gvAllowDeducCode_RowDataBound" OnDataBound="gvAllowDeducCode_DataBound">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSDF" runat="server" /><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNSP" runat="server" /><asp:CheckBox ID="chkNspAllowRecoverable" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkGRP" runat="server" /><asp:CheckBox ID="chkMSO" runat="server" /><asp:CheckBox ID="chkUnion" runat="server" /><asp:CheckBox ID="chkIsDeduction" runat="server" /><asp:Button ID="imgSelectToDDL" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Label ID="lblFooter" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
@@ -104,7 +106,9 @@
         <asp:Label ID="lblCodeOT" runat="server" />
         <asp:Label ID="lblCodeNPL" runat="server" />
         <asp:Label ID="lblCodeGRP" runat="server" />
-        <asp:GridView ID="gvAllowDeducPopup" runat="server" OnRowDataBound="gvAllowDeducPopup_RowDataBound" />
+        <asp:GridView ID="gvAllowDeducPopup" runat="server" OnRowDataBound="gvAllowDeducPopup_RowDataBound">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkGRP" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:Button ID="btnAllowpupCancel" runat="server" Text="btnAllowpupCancel" />
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="Label6" runat="server" />

@@ -21,11 +21,13 @@
         <asp:Label ID="lblErrorMessageBankMaster" runat="server" />
         <asp:Label ID="lblMessageBankMaster" runat="server" />
         <div id="divBankMasterSetup" runat="server"></div>
-        <asp:GridView ID="gvBankMaster" runat="server" OnRowDataBound="gvBankMaster_RowDataBound" OnDataBound="gvBankMaster_DataBound" />
+        <asp:GridView ID="gvBankMaster" runat="server" OnRowDataBound="gvBankMaster_RowDataBound" OnDataBound="gvBankMaster_DataBound">
+        <Columns><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Label ID="lblFooter" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />

@@ -28,7 +28,9 @@
         </asp:MultiView>
         <table id="titleSG" runat="server"><tr><td></td></tr></table>
         <table id="titleMYS" runat="server"><tr><td></td></tr></table>
-        <asp:GridView ID="gvBankMaster" runat="server" OnDataBound="gvBankMaster_DataBound" />
+        <asp:GridView ID="gvBankMaster" runat="server" OnDataBound="gvBankMaster_DataBound">
+        <Columns><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:Button ID="btnHiddenSearch" runat="server" Text="btnHiddenSearch" OnClick="btnHiddenSearch_OnClick" />
         <table><tr id="ddlIBGControl" runat="server"><td></td></tr></table>
         ddlIBGList <cdd:ePayrollDropDown ID="ddlIBGList" runat="server"><asp:ListItem Value="-1" Text="-1" /></cdd:ePayrollDropDown>

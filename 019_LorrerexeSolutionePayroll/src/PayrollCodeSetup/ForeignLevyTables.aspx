@@ -13,12 +13,14 @@
         <asp:Button ID="btnNext" runat="server" Text="btnNext" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
         ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="C" Text="C" /><asp:ListItem Value="D" Text="D" /></asp:DropDownList>
         <div id="divForeignLevySetup" runat="server"></div>
         <div id="divSearch" runat="server"></div>
-        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound" />
+        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
+        <Columns><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:HiddenField ID="hfCode" runat="server" />
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:HiddenField ID="hidBtnId" runat="server" />

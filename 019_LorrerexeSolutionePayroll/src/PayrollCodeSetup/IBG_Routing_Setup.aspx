@@ -18,7 +18,9 @@
         <input type="hidden" id="hfCode" runat="server" />
         <table id="divGridHeader" runat="server"><tr><td></td></tr></table>
         <div id="divGridView" runat="server"></div>
-        <asp:GridView ID="gvCodeTable" runat="server" />
+        <asp:GridView ID="gvCodeTable" runat="server">
+        <Columns><asp:BoundField /></Columns>
+    </asp:GridView>
     </form>
 </body>
 </html>

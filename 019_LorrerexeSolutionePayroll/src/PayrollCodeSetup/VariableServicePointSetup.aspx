@@ -15,7 +15,9 @@
         <asp:Label ID="lblPercent" runat="server" />
         <asp:Label ID="lblModifyDate" runat="server" />
         <asp:Label ID="lblUserID" runat="server" />
-        <asp:GridView ID="gvSvsPeriod" runat="server" />
+        <asp:GridView ID="gvSvsPeriod" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblPeriod" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /><asp:Label ID="lblUserID" runat="server" /><asp:HiddenField ID="hfPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     </form>
 </body>

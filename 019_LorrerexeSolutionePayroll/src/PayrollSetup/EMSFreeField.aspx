@@ -68,7 +68,9 @@
     <asp:Button ID="btnFreeFieldDescAndIndicator" runat="server" Text="btnFreeFieldDescAndIndicator" />
     <asp:Panel ID="pnlFreeFieldDescIndi" runat="server" />
     <asp:Label ID="Label2" runat="server" />
-    <asp:GridView ID="gvDescIndic" runat="server" />
+    <asp:GridView ID="gvDescIndic" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCaption" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:Label ID="lblDescIndi" runat="server" />
     <asp:Button ID="btnSaveDescIndi" runat="server" Text="btnSaveDescIndi" OnClick="btnSaveDescIndi_Click" />
     <asp:Button ID="btnDescIndi" runat="server" Text="btnDescIndi" />
@@ -119,7 +121,9 @@
     <asp:Button ID="btnPopupDescIndi2" runat="server" Text="btnPopupDescIndi2" />
     <asp:Panel ID="pnlDescIndi2" runat="server" />
     <asp:Label ID="Label24" runat="server" />
-    <asp:GridView ID="gvDescIndi2" runat="server" />
+    <asp:GridView ID="gvDescIndi2" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCaption2" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:Label ID="lblDescIndi2" runat="server" />
     <asp:Button ID="btnDescIndiOk2" runat="server" Text="btnDescIndiOk2" OnClick="btnDescIndiOk2_Click" />
     <asp:Button ID="btnDescIndiClose2" runat="server" Text="btnDescIndiClose2" />
@@ -201,7 +205,9 @@
     <asp:Button ID="btnFeelFieldNumericAndDate" runat="server" Text="btnFeelFieldNumericAndDate" />
     <asp:Panel ID="pnlPopupDateNum" runat="server" />
     <asp:Label ID="Label1" runat="server" />
-    <asp:GridView ID="gvNumDate" runat="server" />
+    <asp:GridView ID="gvNumDate" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCaption" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:Label ID="lblDateNum" runat="server" />
     <asp:Button ID="btnSaveNumDate" runat="server" Text="btnSaveNumDate" OnClick="btnSaveNumDate_Click" />
     <asp:Button ID="btnCloseNumDate" runat="server" Text="btnCloseNumDate" />
@@ -283,7 +289,9 @@
     <asp:Button ID="btnFeelFieldNumericAndDate2" runat="server" Text="btnFeelFieldNumericAndDate2" />
     <asp:Panel ID="pnlPopupDateNum2" runat="server" />
     <asp:Label ID="Labsdfsel1" runat="server" />
-    <asp:GridView ID="gvNumDate2" runat="server" />
+    <asp:GridView ID="gvNumDate2" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCaption2" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:Label ID="lblDateNum2" runat="server" />
     <asp:Button ID="btnSaveNumDate2" runat="server" Text="btnSaveNumDate2" OnClick="btnSaveNumDate2_Click" />
     <asp:Button ID="btnCloseNumDate2" runat="server" Text="btnCloseNumDate2" />

@@ -21,12 +21,14 @@
         <asp:Label ID="lblSearchBy" runat="server" />
         ddlCategorizedBy <asp:DropDownList ID="ddlCategorizedBy" runat="server" OnSelectedIndexChanged="ddlCategorizedBy_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divEmpSearch" runat="server"></div>
-        <asp:GridView ID="grdSearch" runat="server" OnSeletedIndexChanged="grdSearch_SeletedIndexChanged" OnRowDataBound="grdSearch_RowDataBound" OnDataBound="grdSearch_DataBound" />
+        <asp:GridView ID="grdSearch" runat="server" OnSeletedIndexChanged="grdSearch_SeletedIndexChanged" OnRowDataBound="grdSearch_RowDataBound" OnDataBound="grdSearch_DataBound">
+        <Columns><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:HiddenField ID="hfValue" runat="server" />
         <asp:Label ID="lblFooter" runat="server" />
         <asp:Label ID="lblFoundRecord" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />

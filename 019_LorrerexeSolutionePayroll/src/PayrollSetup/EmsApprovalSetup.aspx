@@ -8,7 +8,9 @@
     <form id="form1" runat="server">
         listboxCompany <asp:ListBox ID="listboxCompany" runat="server" OnSelectedIndexChanged="listboxCompany_SelectedIndexChanged" AutoPostBack="true" />
         listUserID <asp:ListBox ID="listUserID" runat="server" />
-        <asp:GridView ID="gvDeparmentMapping" runat="server" />
+        <asp:GridView ID="gvDeparmentMapping" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtApprover1" runat="server" /><asp:TextBox ID="txtApprover2" runat="server" /><asp:TextBox ID="txtApprover3" runat="server" /><asp:TextBox ID="txtApprover4" runat="server" /><asp:Label ID="lblDepartmentCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     </form>
 </body>
 </html>

@@ -13,7 +13,7 @@
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
         <asp:CheckBox ID="checkedRetrieveSelected" runat="server" Text="checkedRetrieveSelected" OnCheckedChanged="checkedRetrieveSelected_CheckedChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
         ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="ENA" Text="ENA" /><asp:ListItem Value="NRIC" Text="NRIC" /><asp:ListItem Value="PAYGROUP" Text="PAYGROUP" /></asp:DropDownList>
         <asp:GridView ID="grdSearch" runat="server" OnDataBound="grdSearch_DataBound" OnRowDataBound="grdSearch_RowDataBound" />

@@ -35,9 +35,13 @@
     ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Label ID="lblTotalWorkingDay" runat="server" />
     <asp:Label ID="lblWorkingCldMessage" runat="server" />
-    <asp:GridView ID="gvEmpWeekSetting" runat="server" />
+    <asp:GridView ID="gvEmpWeekSetting" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Literal ID="liWeek" runat="server" /><asp:DropDownList ID="ddlDay1" runat="server" /><asp:DropDownList ID="ddlDay2" runat="server" /><asp:DropDownList ID="ddlDay3" runat="server" /><asp:DropDownList ID="ddlDay4" runat="server" /><asp:DropDownList ID="ddlDay5" runat="server" /><asp:DropDownList ID="ddlDay6" runat="server" /><asp:DropDownList ID="ddlDay7" runat="server" /><asp:DropDownList ID="ddlDay8" runat="server" /><asp:DropDownList ID="ddlDay9" runat="server" /><asp:DropDownList ID="ddlDay10" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
     <asp:HiddenField ID="hfOldStartDate" runat="server" />
     <asp:HiddenField ID="hfOldEndDate" runat="server" />
     <asp:Panel ID="pnlYearlyCalendar" runat="server" />
-    <asp:GridView ID="gvEmpCalendarAll" runat="server" />
+    <asp:GridView ID="gvEmpCalendarAll" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Literal ID="liMonth" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
 </asp:Content>

@@ -78,5 +78,7 @@
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lblCodeCPF" runat="server" />
     <asp:Label ID="lblCodeOT" runat="server" />
-    <asp:GridView ID="gvFwLevy" runat="server" />
+    <asp:GridView ID="gvFwLevy" runat="server">
+        <Columns><asp:BoundField /></Columns>
+    </asp:GridView>
 </asp:Content>

@@ -88,5 +88,7 @@
     <asp:Label ID="Label15" runat="server" />
     <asp:Label ID="lblDescription" runat="server" />
     <asp:Label ID="lblDays" runat="server" />
-    <asp:GridView ID="gvWorkingCode" runat="server" />
+    <asp:GridView ID="gvWorkingCode" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" /><asp:Label ID="lblDesc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
 </asp:Content>

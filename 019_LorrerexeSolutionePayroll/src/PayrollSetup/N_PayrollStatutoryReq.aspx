@@ -90,5 +90,7 @@
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lblCodeCPF" runat="server" />
     <asp:Label ID="lblCodeOT" runat="server" />
-    <asp:GridView ID="gvFwLevy" runat="server" />
+    <asp:GridView ID="gvFwLevy" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" /><asp:Label ID="lblDesc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
 </asp:Content>

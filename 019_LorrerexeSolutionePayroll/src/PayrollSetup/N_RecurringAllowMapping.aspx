@@ -20,7 +20,9 @@
         ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server"><asp:ListItem Value="E" Text="E" /></asp:DropDownList>
         ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="P" Text="P" /></asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
-        <asp:GridView ID="gvTDetail" runat="server" />
+        <asp:GridView ID="gvTDetail" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCode" runat="server" /><asp:TextBox ID="txtDescription" runat="server" /><asp:TextBox ID="txtEffectiveDate" runat="server" /><asp:TextBox ID="txtEndDate" runat="server" /><asp:DropDownList ID="ddlType" runat="server" /><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Label ID="Label9" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="Label4" runat="server" />
@@ -29,7 +31,9 @@
         <asp:Label ID="lblCodeOT" runat="server" />
         <asp:Label ID="lblCodeNPL" runat="server" />
         <asp:Label ID="lblCodeGRP" runat="server" />
-        <asp:GridView ID="gvAllowDeducPopup" runat="server" />
+        <asp:GridView ID="gvAllowDeducPopup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="Label6" runat="server" />
     </form>

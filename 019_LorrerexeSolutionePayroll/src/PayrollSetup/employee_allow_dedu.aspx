@@ -60,7 +60,9 @@
     <asp:HiddenField ID="hfMaxDate" runat="server" />
     rdoSorting <asp:RadioButtonList ID="rdoSorting" runat="server" OnSelectedIndexChanged="rdoSorting_SelectedIndexChanged" AutoPostBack="true" />
     <asp:HiddenField ID="hfIsClickSave" runat="server" />
-    <asp:GridView ID="gvEmpAllowDedu" runat="server" OnRowDataBound="gvEmpAllowDedu_RowDataBound" OnSelectedIndexChanged="gvEmpAllowDedu_SelectedIndexChanged" OnRowDeleting="gvEmpAllowDedu_RowDeleting" />
+    <asp:GridView ID="gvEmpAllowDedu" runat="server" OnRowDataBound="gvEmpAllowDedu_RowDataBound" OnSelectedIndexChanged="gvEmpAllowDedu_SelectedIndexChanged" OnRowDeleting="gvEmpAllowDedu_RowDeleting">
+        <Columns><asp:BoundField /></Columns>
+    </asp:GridView>
     <asp:Label ID="Label9" runat="server" />
     <div id="headerNormal" runat="server"></div>
     <asp:Label ID="Label3" runat="server" />
@@ -88,8 +90,12 @@
     <asp:Label ID="Label40" runat="server" />
     <asp:Label ID="Label31" runat="server" />
     <asp:Label ID="Label30" runat="server" />
-    <asp:GridView ID="gvAllowDeducPopup" runat="server" />
-    <asp:GridView ID="gvAllowDeducPopupMY" runat="server" />
+    <asp:GridView ID="gvAllowDeducPopup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /><input type="hidden" id="hfMinAmt" runat="server" /><input type="hidden" id="hfMaxAmt" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
+    <asp:GridView ID="gvAllowDeducPopupMY" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+    </asp:GridView>
     <asp:Label ID="Label5" runat="server" />
     <asp:Label ID="Label6" runat="server" />
 </asp:Content>

@@ -19,7 +19,9 @@
         <asp:Label ID="lblCol1" runat="server" />
         <asp:Label ID="lblCol2" runat="server" />
         <div id="divAdhocQuery" runat="server"></div>
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" />
+        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /><asp:Label ID="lblCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Button ID="btnUseQuery" runat="server" Text="btnUseQuery" OnClick="btnUseQuery_Click" />
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         <asp:Label ID="lblCompanySelected" runat="server" />

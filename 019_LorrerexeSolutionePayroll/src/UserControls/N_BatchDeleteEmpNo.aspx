@@ -17,7 +17,9 @@
         txtPassword <asp:TextBox ID="txtPassword" runat="server" />
         <asp:Button ID="btnDeleteEmployee" runat="server" Text="btnDeleteEmployee" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" OnDataBound="gvMain_DataBound" />
+        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" OnDataBound="gvMain_DataBound">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /><asp:Label ID="lblCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <eo:ProgressBar ID="pbProgress" runat="server" OnRunTask="pbProgress_RunTask" />
         <asp:Label ID="lblProcessStatus" runat="server" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />

@@ -18,7 +18,9 @@
         <asp:CheckBox ID="chkView" runat="server" Text="chkView" />
         <asp:CheckBox ID="chkDelete" runat="server" Text="chkDelete" />
         <asp:Label ID="lblApproval" runat="server" />
-        <asp:GridView ID="gvMenu" runat="server" />
+        <asp:GridView ID="gvMenu" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkGridAdd" runat="server" /><asp:CheckBox ID="chkGridEdit" runat="server" /><asp:CheckBox ID="chkGridView" runat="server" /><asp:CheckBox ID="chkGridDelete" runat="server" /><asp:Label ID="hdnId" runat="server" /><asp:CheckBox ID="chkApproval" runat="server" /><asp:Image ID="imgExpend" runat="server" /><asp:Image ID="imgMenu" runat="server" /><asp:Label ID="lblGridWord" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         ddlCopy <asp:DropDownList ID="ddlCopy" runat="server" OnSelectedIndexChanged="ddlCopy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnCopyData" runat="server" Text="btnCopyData" OnClick="btnCopyData_Click" />

@@ -16,7 +16,9 @@
         <asp:Label ID="lblMsgUserProfileSetup" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
-        <asp:GridView ID="gvUserProfileSetup" runat="server" />
+        <asp:GridView ID="gvUserProfileSetup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtModuleAdmin" runat="server" /><asp:Label ID="btnModuleAdmin" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnGpSetupCancel" runat="server" Text="btnGpSetupCancel" OnClick="btnGpSetupCancel_Click" />
         <asp:Label ID="lblFooter" runat="server" />

@@ -31,7 +31,9 @@
         <div id="tdCheckWdith" runat="server"></div>
         <table><tr><td id="tdCheckPay" runat="server"></td></tr></table>
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsPayment" runat="server" /><asp:HiddenField ID="hfBonusDueAmt" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:HiddenField ID="hfPopup" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnMappingSetup" PopupControlID="pnlProgress" />
         <asp:Panel ID="pnlProgress" runat="server" />

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text.RegularExpressions;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The setup and employee master pages over HTTP on the started program (host/start.sh), signed in as
+    /// ADMIN: each job's main action posted from its page, as a browser posts it.
+    /// </summary>
+    public class SetupSiteTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
+        private static Dictionary<string, string> Form(string html)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input\\b[^>]*>"))
+            {
+                string tag = m.Value;
+                Match name = Regex.Match(tag, "name=\"([^\"]+)\"");
+                if (!name.Success)
+                    continue;
+                string type = Regex.Match(tag, "type=\"(\\w+)\"").Groups[1].Value.ToLower();
+                Match value = Regex.Match(tag, "value=\"([^\"]*)\"");
+                string v = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                if (type == "submit" || type == "button" || type == "image" || type == "reset" || type == "file")
+                    continue;
+                if ((type == "checkbox" || type == "radio") && !tag.Contains("checked"))
+                    continue;
+                form[name.Groups[1].Value] = (type == "checkbox" || type == "radio") && v == "" ? "on" : v;
+            }
+            foreach (Match m in Regex.Matches(html, "(?s)<select\\b[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>"))
+            {
+                MatchCollection options = Regex.Matches(m.Groups[2].Value, "<option\\b([^>]*)value=\"([^\"]*)\"");
+                foreach (Match o in options)
+                    if (o.Groups[1].Value.Contains("selected") || !form.ContainsKey(m.Groups[1].Value))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(o.Groups[2].Value);
+            }
+            foreach (Match m in Regex.Matches(html, "(?s)<textarea\\b[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</textarea>"))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            return form;
+        }
+
+        /// <summary>The posted name of the control whose ID is id (inside a master page it is prefixed).</summary>
+        private static string NameOf(string html, string id)
+        {
+            Match m = Regex.Match(html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"");
+            return m.Success ? m.Groups[1].Value : id;
+        }
+
+        /// <summary>Posts the page's form with the fields (by control ID) changed, clicking the button (by ID) if one is named.</summary>
+        private static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
+        {
+            var form = Form(html);
+            if (fields != null)
+                foreach (KeyValuePair<string, string> f in fields)
+                    form[NameOf(html, f.Key)] = f.Value;
+            if (button != null)
+                form[NameOf(html, button)] = button;
+            return site.PostBack(path, html, form);
+        }
+
+        private static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+        }
+
+        private static object Scalar(string sql, Dictionary<string, object> p)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var dt = new System.Data.DataTable();
+                db.FillTable(sql, null, dt, p);
+                return dt.Rows.Count > 0 ? dt.Rows[0][0] : null;
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void SystemSettingSavesThePayslipMessage()
+        {
+            string message = Unique("MSG");
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "CompanySetup/N_SystemSetting.aspx";
+                string page = site.Get(path);
+                string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
+                Assert.Contains("Record updated successfully.", saved);
+                Assert.Contains(message, site.Get(path));
+                Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+            }
+        }
+    }
+}
