@@ -219,3 +219,9 @@ CREATE FUNCTION tsql_blank(bigint) RETURNS bigint LANGUAGE sql IMMUTABLE AS $$ S
 CREATE FUNCTION tsql_blank(numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$ SELECT 0::numeric $$;
 CREATE FUNCTION tsql_blank(double precision) RETURNS double precision LANGUAGE sql IMMUTABLE AS $$ SELECT 0::double precision $$;
 CREATE FUNCTION tsql_blank(boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT false $$;
+
+-- integer compared with text (MONTH(d) = SUBSTRING(@Period, 5, 2)): T-SQL converts the text to the integer.
+CREATE FUNCTION tsql_int_eq_text(integer, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 = $2::integer $$;
+CREATE FUNCTION tsql_text_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer = $2 $$;
+CREATE OPERATOR = (LEFTARG = integer, RIGHTARG = text, FUNCTION = tsql_int_eq_text);
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_eq_int);
