@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 
 namespace Lorrerex.eSolution.ePayroll.BO
 {
+    [Serializable]
     [DataContract]
     public class StatutoryEntity_for_ddl
     {
