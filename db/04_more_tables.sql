@@ -200,8 +200,8 @@ GO
 
 -- export/import templates: header, detail columns, conditions; process header and detail (THeaderDAL, TDetailDAL, TConditionDAL, PHeaderDAL, PDetailDAL)
 CREATE TABLE [dbo].[THEADER] (
-    [THNAME] NVARCHAR(255) NULL,
     [THID] INT IDENTITY(1,1) NOT NULL,
+    [THNAME] NVARCHAR(255) NULL,
     [THTABLE] NVARCHAR(255) NULL,
     [IsDisabledFileExport] NVARCHAR(255) NULL
 )
