@@ -1,12 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="RGM_Approval.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.RGM_Approval" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>RGM_Approval</title>
-</head>
-<body>
-    <form id="form1" runat="server">
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="RGM_Approval.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.LORREVEX.RGM_Approval" MasterPageFile="~/LORREVEX/EMS_ApprovalMaster.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpApproval" runat="server">
 
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -13,7 +13,12 @@
         <asp:Button ID="btnRequestStart" runat="server" Text="btnRequestStart" OnClick="btnRequestStart_Click" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" />
         <asp:Label ID="lblEventLog" runat="server" />
-        rblist1 <asp:RadioButtonList ID="rblist1" runat="server" />
+        rblist1 <asp:RadioButtonList ID="rblist1" runat="server">
+            <asp:ListItem Value="0">0</asp:ListItem>
+            <asp:ListItem Value="1">1</asp:ListItem>
+            <asp:ListItem Value="2">2</asp:ListItem>
+            <asp:ListItem Value="3">3</asp:ListItem>
+        </asp:RadioButtonList>
         <asp:Label ID="lblBatchGroup" runat="server" />
         ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" />
         <asp:Label ID="lblSelectedQuery" runat="server" />
