@@ -27,6 +27,14 @@ mkdir -p host/run/mail/cur host/run/mail/new host/run/mail/tmp
 nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$root/host/run/mail" \
     >host/run/smtp.out 2>&1 &
 echo $! >host/run/smtp.pid
+# The export/import run's file transfer (ExportImport Run) goes by SFTP to Debian's openssh-server on
+# 127.0.0.1:22 (host/sftp/sshd_config, its host key made under host/run/sftp); the files land in the home folder of
+# the user epsftp (password ePayroll#2026), the login the company's SFTP_CREDENTIAL_SETTING rows name.
+mkdir -p /run/sshd host/run/sftp
+[ -f host/run/sftp/ssh_host_ed25519_key ] || ssh-keygen -q -t ed25519 -N '' -f host/run/sftp/ssh_host_ed25519_key
+id epsftp >/dev/null 2>&1 || useradd -m -s /bin/sh epsftp
+echo 'epsftp:ePayroll#2026' | chpasswd
+/usr/sbin/sshd -f "$root/host/sftp/sshd_config" -h "$root/host/run/sftp/ssh_host_ed25519_key" -o PidFile="$root/host/run/sftp.pid"
 apps="/ePayroll:$site"
 # The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
 # pages of 031) and IRAS (027's src, pages of 028).
