@@ -6,6 +6,8 @@ cd "$(dirname "$0")/.."
 rm -f host/run/fastcgi.pid
 [ -f host/run/smtp.pid ] && kill "$(cat host/run/smtp.pid)" 2>/dev/null
 rm -f host/run/smtp.pid
+[ -f host/run/sftp.pid ] && kill "$(cat host/run/sftp.pid)" 2>/dev/null
+rm -f host/run/sftp.pid
 host/services-stop.sh
 stubs/SqlServer/stop.sh
 exit 0
