@@ -21,3 +21,49 @@ CREATE TABLE [dbo].[AuditDtl_LORREVEX] (
     [REMARKS] NVARCHAR(MAX) NULL
 )
 GO
+
+-- INACTIVE: the inactive-absence terms (code, number of pay periods) the HR movement pages N_TerInactiveAbsence
+-- and TerInactiveAbsenceTrans list and set (InactiveDAL).
+CREATE TABLE [dbo].[INACTIVE] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CODE] NVARCHAR(50) NULL,
+    [PAY_PERIOD] INT NULL
+)
+GO
+
+-- FormData: a user's saved entries of a form (control, value), as the MSO process page reads them back (FormDataDAL).
+CREATE TABLE [dbo].[FormData] (
+    [Control] NVARCHAR(255) NULL,
+    [ControlValue] NVARCHAR(MAX) NULL,
+    [FormName] NVARCHAR(255) NULL,
+    [UserID] NVARCHAR(50) NULL
+)
+GO
+
+-- USER_DEPARTMENT: the departments a user may see, in order (UserAccessDAL; the casual transaction listing).
+CREATE TABLE [dbo].[USER_DEPARTMENT] (
+    [USERID] NVARCHAR(50) NULL,
+    [DEPARTMENT_CODE] NVARCHAR(50) NULL,
+    [DEP_SEQ] INT NULL
+)
+GO
+
+-- udf_TitleCase: the text with the first letter of each word in capitals and the rest in small letters, as the
+-- leave encashment setting and the approval lists show descriptions.
+CREATE FUNCTION [dbo].[udf_TitleCase] (@Text NVARCHAR(MAX))
+RETURNS NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @Result NVARCHAR(MAX) = LOWER(@Text)
+    DECLARE @i INT = 1
+    DECLARE @Prev NCHAR(1) = N' '
+    WHILE @i <= LEN(@Result)
+    BEGIN
+        IF @Prev = N' '
+            SET @Result = STUFF(@Result, @i, 1, UPPER(SUBSTRING(@Result, @i, 1)))
+        SET @Prev = SUBSTRING(@Result, @i, 1)
+        SET @i = @i + 1
+    END
+    RETURN @Result
+END
+GO

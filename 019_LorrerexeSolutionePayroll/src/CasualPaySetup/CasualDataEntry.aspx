@@ -9,7 +9,11 @@
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
     <asp:Button ID="btnShowTotalAmount" runat="server" Text="btnShowTotalAmount" />
     <asp:Label ID="lblPageSize" runat="server" />
-    ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+    ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem>10</asp:ListItem>
+            <asp:ListItem>20</asp:ListItem>
+            <asp:ListItem>50</asp:ListItem>
+        </asp:DropDownList>
     <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
     <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
     ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />

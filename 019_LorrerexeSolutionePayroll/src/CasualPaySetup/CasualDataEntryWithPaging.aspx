@@ -22,7 +22,11 @@
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
         ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem>10</asp:ListItem>
+            <asp:ListItem>20</asp:ListItem>
+            <asp:ListItem>50</asp:ListItem>
+        </asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />

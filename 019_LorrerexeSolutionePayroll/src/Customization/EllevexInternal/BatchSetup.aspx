@@ -19,7 +19,11 @@
         <asp:Button ID="btnIsActivate" runat="server" Text="btnIsActivate" OnClick="btnIsActivate_Click" />
         <asp:Label ID="lblFoundRecord" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem>10</asp:ListItem>
+            <asp:ListItem>20</asp:ListItem>
+            <asp:ListItem>50</asp:ListItem>
+        </asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
