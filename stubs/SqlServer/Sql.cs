@@ -187,6 +187,20 @@ static class Sql
         or "int" or "integer" or "bigint" or "money" or "smallmoney" or "decimal" or "numeric" or "float" or "real" or "uniqueidentifier"
         or "varbinary" or "binary" or "image" or "sysname" or "xml" or "sql_variant" or "datetimeoffset";
 
+    // the first token of the THEN branch that ends at the ELSE at index e (same parenthesis depth), or null
+    static int? ThenBranch(List<Tok> t, int e)
+    {
+        int depth = 0;
+        for (int j = e - 1; j >= 0; j--)
+        {
+            if (t[j].IsOp(")")) depth++;
+            else if (t[j].IsOp("(")) { if (--depth < 0) return null; }
+            else if (depth == 0 && (t[j].Is("ELSE") || t[j].Is("CASE") || t[j].Is("END"))) return null;
+            else if (depth == 0 && t[j].Is("THEN")) return j + 1 < e ? j + 1 : null;
+        }
+        return null;
+    }
+
     // Rewrites one T-SQL statement (variables already replaced) into PostgreSQL.
     public static string Rewrite(List<Tok> src)
     {
@@ -282,6 +296,9 @@ static class Sql
                 case K.Quoted: o.Append(Quote(k.T)); continue;
                 case K.Str:
                     if (i > 0 && t[i - 1].Is("AS")) o.Append(Quote(k.T));
+                    else if (k.T == "" && i > 1 && t[i - 1].Is("ELSE") && ThenBranch(t, i - 1) is int th)
+                        // CASE ... THEN x ELSE '' : '' read as x's type reads it (0 for a number), as SQL Server converts it
+                        o.Append("tsql_blank(").Append(Rewrite(t.GetRange(th, i - 1 - th))).Append(')');
                     else if (k.T == "" && i > 1 && t[i - 1].Kind == K.Op && t[i - 1].T is "=" or "<>" or "!=" && (t[i - 2].Kind is K.Word or K.Quoted && !IsKeyword(t[i - 2]) || t[i - 2].IsOp(")")))
                     {
                         // col = '' : '' read as the column's type reads it
@@ -325,6 +342,14 @@ static class Sql
                 {
                     string a = Rewrite(t.GetRange(p[0].s, p[0].e - p[0].s));
                     o.Append("COALESCE(").Append(a).Append(", tsql_blank(").Append(a).Append("))");
+                    i = c;
+                    continue;
+                }
+                // ISNULL(CONVERT(VARCHAR, x), 0.00): SQL Server reads the number as the text type of the first
+                if (p.Count == 2 && p[1].e - p[1].s == 1 && t[p[1].s].Kind == K.Num && p[0].e - p[0].s > 2 && t[p[0].s].Is("CONVERT")
+                    && t[p[0].s + 2].Kind == K.Word && t[p[0].s + 2].T.ToLowerInvariant() is "varchar" or "nvarchar" or "char" or "nchar")
+                {
+                    o.Append("COALESCE(").Append(Rewrite(t.GetRange(p[0].s, p[0].e - p[0].s))).Append(", ").Append(Literal(t[p[1].s].T)).Append(')');
                     i = c;
                     continue;
                 }
