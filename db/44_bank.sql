@@ -29,3 +29,30 @@ CREATE TABLE [dbo].[AllList] (
     [COMDESC] NVARCHAR(255) NULL
 )
 GO
+
+-- GL BrandAllocation: each category's share of pay per brand (CODE category F20) in a period (GLAdapter).
+CREATE TABLE [dbo].[BRAND_ALLOCATION_SETUP] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CATEGORY_CODE] NVARCHAR(50) NULL,
+    [BRAND_CODE] NVARCHAR(50) NULL,
+    [PERIOD] NVARCHAR(6) NULL,
+    [PERCENT] FLOAT NULL,
+    [CREATED_BY] NVARCHAR(50) NULL,
+    [CREATED_DATE] DATETIME NULL
+)
+GO
+
+-- GL GLCustomMappingSetup: a code of a category mapped to the ledger's own code (GLCustomMappingDAL);
+-- MAPCODE2 for the CALDAREN ledger.
+CREATE TABLE [dbo].[GL_CUSTOM_MAPPING] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CODE] NVARCHAR(50) NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [MAPCODE] NVARCHAR(255) NULL,
+    [MAPCODE2] NVARCHAR(255) NULL,
+    [CREATED_BY] NVARCHAR(50) NULL,
+    [CREATED_DATE] DATETIME NULL,
+    [CHANGED_BY] NVARCHAR(50) NULL,
+    [CHANGED_DATE] DATETIME NULL
+)
+GO

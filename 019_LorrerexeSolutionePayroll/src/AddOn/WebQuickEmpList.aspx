@@ -15,7 +15,10 @@
         <div id="DivReportSelection" runat="server"></div>
         DDLFrom <asp:DropDownList ID="DDLFrom" runat="server" />
         DDLTo <asp:DropDownList ID="DDLTo" runat="server" />
-        DDLBy <asp:DropDownList ID="DDLBy" runat="server" OnSelectedIndexChanged="DDLBy_SelectedIndexChanged" AutoPostBack="true" />
+        DDLBy <asp:DropDownList ID="DDLBy" runat="server" OnSelectedIndexChanged="DDLBy_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem Value="EMP_NO">Employee No</asp:ListItem>
+            <asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
         <div id="divButtonPreview" runat="server"></div>
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_onclick" />

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CodeMapping.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ExportImport.CodeMapping" MasterPageFile="~/ExportImport/ExportImportMasterPage.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cpEI" runat="server">
     <asp:Label ID="Label1" runat="server" />
-    DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
+    DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" DataTextField="CODEDESC" DataValueField="ID" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" />
     <asp:GridView ID="gvMapDetail" runat="server" />
     <div id="divChild1" runat="server"></div>
     <asp:Button ID="btnAddMapping" runat="server" Text="btnAddMapping" OnClick="btnAddMapping_Click" />

@@ -1,7 +1,23 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Template.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ExportImport.Template" MasterPageFile="~/ExportImport/ExportImportMasterPage.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cpEI" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-    <asp:GridView ID="gvTHeader" runat="server" OnRowCommand="gvTHeader_RowCommand" OnSelectedIndexChanged="gvTHeader_SelectedIndexChanged" AutoPostBack="true" />
+    <asp:GridView ID="gvTHeader" runat="server" OnRowCommand="gvTHeader_RowCommand" OnSelectedIndexChanged="gvTHeader_SelectedIndexChanged" AutoGenerateColumns="false" DataKeyNames="THID,THTable" ShowFooter="true">
+        <Columns>
+            <asp:TemplateField HeaderText="chkSelect"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="THName">
+                <ItemTemplate><asp:TextBox ID="txtTHName" runat="server" Text='<%# Eval("THNAME") %>' /> <asp:Button ID="Button1" runat="server" Text="Button1" CommandName="Select" /></ItemTemplate>
+                <FooterTemplate><asp:TextBox ID="txtTHName" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:TemplateField HeaderText="THTable">
+                <ItemTemplate><asp:Label ID="lblTableName" runat="server" Text='<%# Eval("THTABLE") %>' /> <asp:DropDownList ID="ddlTableName" runat="server" /></ItemTemplate>
+                <FooterTemplate><asp:DropDownList ID="ddlTableName" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:TemplateField HeaderText="IsDisabledFileExport">
+                <ItemTemplate><asp:CheckBox ID="chkIsExportDisabled" runat="server" Checked='<%# Eval("IsDisabledFileExport").ToString() == "T" %>' /></ItemTemplate>
+                <FooterTemplate><asp:CheckBox ID="chkIsExportDisabled" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+        </Columns>
+    </asp:GridView>
     <div id="divheader" runat="server"></div>
     <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
     <asp:Button ID="btnAddTH" runat="server" Text="btnAddTH" OnClick="btnAddTH_Click" />

@@ -18,7 +18,10 @@
         txtHeader <asp:TextBox ID="txtHeader" runat="server" />
         ddlJournalType <asp:DropDownList ID="ddlJournalType" runat="server" />
         txtAccountMonth <asp:TextBox ID="txtAccountMonth" runat="server" />
-        ddlReversal <asp:DropDownList ID="ddlReversal" runat="server" />
+        ddlReversal <asp:DropDownList ID="ddlReversal" runat="server">
+            <asp:ListItem Value="Y">Yes</asp:ListItem>
+            <asp:ListItem Value="N">No</asp:ListItem>
+        </asp:DropDownList>
         txtPostingDate <asp:TextBox ID="txtPostingDate" runat="server" />
         txtDocDate <asp:TextBox ID="txtDocDate" runat="server" />
         txtEntryDesc <asp:TextBox ID="txtEntryDesc" runat="server" />
@@ -45,11 +48,20 @@
         <asp:Label ID="lblGLReportType" runat="server" />
         ddlGLReportType <asp:DropDownList ID="ddlGLReportType" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        ddl1stOrderBy <asp:DropDownList ID="ddl1stOrderBy" runat="server" />
+        ddl1stOrderBy <asp:DropDownList ID="ddl1stOrderBy" runat="server">
+            <asp:ListItem Value="">None</asp:ListItem>
+            <asp:ListItem Value="Cost_Centre">Cost Centre</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="Label4" runat="server" />
-        ddl2ndOrderBy <asp:DropDownList ID="ddl2ndOrderBy" runat="server" />
+        ddl2ndOrderBy <asp:DropDownList ID="ddl2ndOrderBy" runat="server">
+            <asp:ListItem Value="">None</asp:ListItem>
+            <asp:ListItem Value="Cost_Centre">Cost Centre</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="Label6" runat="server" />
-        ddl3rdOrderBy <asp:DropDownList ID="ddl3rdOrderBy" runat="server" />
+        ddl3rdOrderBy <asp:DropDownList ID="ddl3rdOrderBy" runat="server">
+            <asp:ListItem Value="">None</asp:ListItem>
+            <asp:ListItem Value="Cost_Centre">Cost Centre</asp:ListItem>
+        </asp:DropDownList>
         <asp:Label ID="lblPosting" runat="server" />
         <asp:Label ID="lblDocDate" runat="server" />
         <asp:Label ID="lblEntryDesc" runat="server" />
@@ -68,8 +80,19 @@
         <asp:Label ID="lblQuerySelect" runat="server" />
         <asp:Panel ID="pancelCycle" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server">
+            <asp:ListItem Value="M">Mid Month</asp:ListItem>
+            <asp:ListItem Value="E">End Month</asp:ListItem>
+            <asp:ListItem Value="S">Special</asp:ListItem>
+            <asp:ListItem Value="B">Bonus</asp:ListItem>
+        </asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server">
+            <asp:ListItem Value="1">Week 1</asp:ListItem>
+            <asp:ListItem Value="2">Week 2</asp:ListItem>
+            <asp:ListItem Value="3">Week 3</asp:ListItem>
+            <asp:ListItem Value="4">Week 4</asp:ListItem>
+            <asp:ListItem Value="5">Week 5</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Button ID="btnStandardReportPdf" runat="server" Text="btnStandardReportPdf" OnClick="btnStandardReportPdf_Click" />
         <asp:Button ID="btnStandardReportExcel" runat="server" Text="btnStandardReportExcel" OnClick="btnStandardReportExcel_Click" />
         <asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExport_Click" />
