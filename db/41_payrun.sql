@@ -67,3 +67,24 @@ BEGIN
     RETURN @Result
 END
 GO
+
+-- GTABLE: the fields a global change may set, by table (the global change page lists them, three to a row, and
+-- looks the picked one up by its number): table, column, caption, type (STRING, FLOAT, INTEGER, DATE) and length.
+CREATE TABLE [dbo].[GTABLE] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [NO] NVARCHAR(10) NULL,
+    [TABLE_NAME] NVARCHAR(50) NULL,
+    [FIELD_NAME] NVARCHAR(50) NULL,
+    [FIELD_DESC] NVARCHAR(100) NULL,
+    [FIELD_TYPE] NVARCHAR(20) NULL,
+    [FIELD_LENGTH] NVARCHAR(10) NULL
+)
+GO
+INSERT INTO [dbo].[GTABLE] ([NO], [TABLE_NAME], [FIELD_NAME], [FIELD_DESC], [FIELD_TYPE], [FIELD_LENGTH]) VALUES
+(N'1', N'EMPLOYEE', N'EMP_ALIAS', N'Alias Name', N'STRING', N'50'),
+(N'2', N'EMPLOYEE', N'REMARK1', N'Remark 1', N'STRING', N'100'),
+(N'3', N'EMPLOYEE', N'REMARK2', N'Remark 2', N'STRING', N'100'),
+(N'4', N'EMPLOYEE', N'HRS_WORK_PERYEAR', N'Working Hours Per Year', N'FLOAT', N'12'),
+(N'5', N'EMPLOYEE', N'DAY_WORK_PERWEEK', N'Working Days Per Week', N'FLOAT', N'12'),
+(N'6', N'EMPLOYEE', N'CONFIRM_DUE_DATE', N'Confirmation Due Date', N'DATE', N'10')
+GO
