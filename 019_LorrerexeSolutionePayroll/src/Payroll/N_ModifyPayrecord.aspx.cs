@@ -412,7 +412,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected RadioButton rdoRemoveOnly;
         protected RadioButton rdoRemoveAndSave;
-        protected HtmlIframe IFrameEmpSearch;
+        protected HtmlGenericControl IFrameEmpSearch; // the frame: Mono has no HtmlIframe
         protected Label Label1;
         protected Label Label2;
         protected Label Label7;

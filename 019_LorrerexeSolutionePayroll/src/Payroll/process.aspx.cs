@@ -587,6 +587,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             hfPeriod.Value = PERIOD;
             hfCycle.Value = CYCLE;
             pbProcessStatus.Maximum = 100;
+            RunObj.CloseDB();
         }
 
         protected void RetrieveSessionData()

@@ -58,6 +58,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll {
         /// Auto-generated field.
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
-        protected global::System.Web.UI.HtmlControls.HtmlIframe IFrameLoadReport;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl IFrameLoadReport;
     }
 }
