@@ -86,7 +86,8 @@ namespace Lorrerex.WebUtil
         public string IsProfileAdminOfAllocation { get; set; } = string.Empty;
 
         // mail
-        public string SMTPServer { get; set; } = string.Empty;
+        // the mail server the pages send through: the SMTPServer setting of the web application
+        public string SMTPServer { get; set; } = System.Configuration.ConfigurationManager.AppSettings["SMTPServer"] ?? string.Empty;
         public string SMTPAuth { get; set; } = string.Empty;
         public string SMTPAuthID { get; set; } = string.Empty;
         public string SMTPAuthName { get; set; } = string.Empty;
