@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The IRAS module (021, served as /ePayroll/IrasIr21) over HTTP, as a user goes through it from the
+    /// income tax menu: the assessment year and company selection, the UEN setup, then the job's page.
+    /// Needs the host running (host/start.sh).
+    /// </summary>
+    public class IrasSiteTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+        private readonly string key = "I" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        private DataTable Run(string sql, bool query = false)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
+            var param = new Dictionary<string, object> { { "@E", key } };
+            DataTable table = new DataTable();
+            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
+            finally { db.CloseConnection(); }
+            return table;
+        }
+
+        /// <summary>Signs in and picks assessment year 2027 (income year 2026), company DEMO and its UEN.</summary>
+        private static WebSite OpenIncomeTax()
+        {
+            var site = new WebSite();
+            site.SignIn();
+            Assert.Contains("IR8A - Adjustment", site.Get("IrasIr21/IrasMenu.aspx"));
+
+            const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=iras";
+            string page = site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+            page = site.PostBack(selection, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } });
+            Assert.Contains("Selection successful.", page);
+
+            site.Post("IrasIr21/IrasUI/IRAS_UENSetup.aspx", new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+            return site;
+        }
+
+        /// <summary>
+        /// The IRAS setting of the income year (IRAS Setting in the menu's Setting group): saving it keeps the
+        /// year's IR8APARA row of the company's UEN with the payer and authorised person given, which the IR8A
+        /// loads then read.
+        /// </summary>
+        [Fact]
+        public void IrasSettingIsSavedForTheUen()
+        {
+            using (WebSite site = OpenIncomeTax())
+            {
+                const string setup = "IrasIr21/IrasUI/IRAS_ParameterSetup.aspx";
+                string page = site.Get(setup);
+                Assert.Contains("200000001D", page);
+                site.PostBack(setup, page, new Dictionary<string, string>
+                {
+                    { "ddlTypeOfOrganisation", "6" }, { "ddlPayerIDType", "7" }, { "ddlGrossCommissionPaymentBy", "M" },
+                    { "ddlDirectoryAppPeriod", "202612" }, { "ddlBonusForPeriodFrom", "202601" }, { "ddlBonusForPeriodTo", "202612" },
+                    { "ddlBonusUpTo", "202612" }, { "ddlPeriod", "202612" },
+                    { "txtAutorisedPerson", key }, { "txtDesignation", "DIRECTOR" }, { "txtEmail", "payroll@demo.example" },
+                    { "txtTelephoneNumber", "61234567" }, { "btnSave", "btnSave" }
+                });
+            }
+
+            DataTable saved = Run("SELECT [YEAR], CO_REG, PAYER_ID, COMPANY_TYPE, DESIGNATION FROM IR8APARA WHERE AUTHORISED_PERSON = @E", true);
+            Assert.Equal(1, saved.Rows.Count);
+            Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+            Assert.Equal("200000001D", saved.Rows[0]["CO_REG"].ToString().Trim());
+            Assert.Equal("7", saved.Rows[0]["PAYER_ID"].ToString().Trim());
+            Assert.Equal("6", saved.Rows[0]["COMPANY_TYPE"].ToString().Trim());
+        }
+
+        /// <summary>
+        /// Amending an employee's IR8A (IR8A - Adjustment, Add New from the form index): the amounts entered
+        /// are saved as the employee's original IR8A adjustment record of the income year for company DEMO.
+        /// </summary>
+        [Fact]
+        public void IR8AAdjustmentIsSaved()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IR8A AMEND TEST', '2020-01-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 5000)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string index = "IrasIr21/IrasUI/FormIndex.aspx?param=ADJ&Ir8aMain=Y";
+                    Assert.Contains("btnAddNew", site.Get(index));
+                    const string adjust = "IrasIr21/IrasUI/IRAS_IR8AAdjustment_2026.aspx?link=main&batch=O&ComCode=DEMO&revision=1";
+                    string page = site.PostBack(adjust, site.Get(adjust), new Dictionary<string, string> { { "__EVENTTARGET", "ddlIRASYear" }, { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "O" }, { "ddlEmployee", key } });
+                    page = site.PostBack(adjust, page, new Dictionary<string, string> { { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "O" }, { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(adjust, page, new Dictionary<string, string>
+                    {
+                        { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "O" }, { "ddlEmployee", key },
+                        { "txtGrossSalary", "61000" }, { "txtBonus", "5000" }, { "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("saved successfully", page, StringComparison.OrdinalIgnoreCase);
+                }
+
+                DataTable saved = Run("SELECT IRYEAR, [TYPE], BATCH_IND, COMPANYCODE, GROSSWAGE, BONUS FROM IR8A_ADJ WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["IRYEAR"].ToString().Trim());
+                Assert.Equal("C", saved.Rows[0]["TYPE"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal(61000, Convert.ToDouble(saved.Rows[0]["GROSSWAGE"]));
+                Assert.Equal(5000, Convert.ToDouble(saved.Rows[0]["BONUS"]));
+            }
+            finally
+            {
+                Run("DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+    }
+}
