@@ -11,8 +11,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
     public class mainrptframe : System.Web.UI.Page
     {
         protected HtmlForm form1;
-        protected HtmlIframe topframe;
-        protected HtmlIframe contentframe;
+        // the frames are plain HtmlGenericControls: Mono's System.Web has no HtmlIframe
+        protected HtmlGenericControl topframe;
+        protected HtmlGenericControl contentframe;
 
         protected void Page_Load(object sender, EventArgs e)
         {
