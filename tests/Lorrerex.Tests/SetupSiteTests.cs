@@ -86,6 +86,57 @@ namespace Lorrerex.Tests
             }
         }
 
+        private static void Execute(string sql, Dictionary<string, object> p)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery(sql, false, p), db.ErrMsg);
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void EmployeeMasterChangesAndDeletesAnEmployee()
+        {
+            // The employee is written here: adding one from the page is refused while no head-count licence is
+            // installed (the check stays in force).
+            string empNo = Unique("T");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'SETUP TEST', '1990-01-15', 'M', 'SG', @EMP, '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSDetails.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+
+                    // Choose the employee in the master page's list, change the name and save.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("value=\"SETUP TEST\"", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtFullName", "SETUP TEST CHANGED" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("SETUP TEST CHANGED", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+
+                    // Delete it (the master page's confirmed delete).
+                    string deleted = Click(site, path, saved, "btnConfirmSubmit");
+                    Assert.Contains("deleted successfully", deleted);
+                    Assert.Null(Scalar("SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
         [Fact]
         public void SystemSettingSavesThePayslipMessage()
         {

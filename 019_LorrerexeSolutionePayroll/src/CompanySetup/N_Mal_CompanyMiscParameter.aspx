@@ -1,11 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_Mal_CompanyMiscParameter.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.N_Mal_CompanyMiscParameter" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>N_Mal_CompanyMiscParameter</title>
-</head>
-<body>
-    <form id="form1" runat="server">
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_Mal_CompanyMiscParameter.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.N_Mal_CompanyMiscParameter"  MasterPageFile="~/CompanySetup/GlobalSettingPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpCompany" runat="server">
         ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
         txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
@@ -55,6 +49,4 @@
         ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" />
         ddlRDRound <asp:DropDownList ID="ddlRDRound" runat="server" />
         ddlRestDayRate <asp:DropDownList ID="ddlRestDayRate" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DatabaseAssignment.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.DatabaseAssignment" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>DatabaseAssignment</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DatabaseAssignment.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.DatabaseAssignment"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfNew" runat="server" />
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
@@ -16,6 +9,4 @@
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:GridView ID="gvDbAssignment" runat="server" />
         <asp:HiddenField ID="hfGroupId" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

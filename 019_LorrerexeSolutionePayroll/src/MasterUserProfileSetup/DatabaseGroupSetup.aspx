@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DatabaseGroupSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.DatabaseGroupSetup" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>DatabaseGroupSetup</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DatabaseGroupSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.DatabaseGroupSetup"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <input type="hidden" id="IsAddNew" runat="server" />
         <asp:HiddenField ID="hfNew" runat="server" />
@@ -19,6 +12,4 @@
         txtGroupId <asp:TextBox ID="txtGroupId" runat="server" />
         txtGroupName <asp:TextBox ID="txtGroupName" runat="server" />
         <asp:HiddenField ID="hfGroupId" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

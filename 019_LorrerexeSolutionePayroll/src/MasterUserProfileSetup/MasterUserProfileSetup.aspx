@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserProfileSetup" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>MasterUserProfileSetup</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserProfileSetup"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:HiddenField ID="hfNew" runat="server" />
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
@@ -21,6 +14,4 @@
         <asp:HiddenField ID="hfEmpNo" runat="server" />
         <asp:HiddenField ID="hfUserID" runat="server" />
         <asp:HiddenField ID="hfErrorCount" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserDBAccessControl.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.UserDBAccessControl" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>UserDBAccessControl</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserDBAccessControl.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.UserDBAccessControl"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
@@ -28,6 +21,4 @@
         <asp:Button ID="Button2" runat="server" Text="Button2" />
         <asp:HiddenField ID="hfGetUserNo" runat="server" />
         <asp:Button ID="btnFakeUserSearch" runat="server" Text="btnFakeUserSearch" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSAddress.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSAddress" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>EMSAddress</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSAddress.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSAddress"  MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEMS" runat="server">
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
         <asp:HiddenField ID="hfXQUERY" runat="server" />
@@ -142,6 +135,4 @@
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

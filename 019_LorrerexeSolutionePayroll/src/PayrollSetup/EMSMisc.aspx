@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSMisc.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSMisc" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>EMSMisc</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSMisc.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSMisc"  MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEMS" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
         <asp:HiddenField ID="hfXQUERY" runat="server" />
@@ -106,6 +99,4 @@
         <asp:Panel ID="plnAllowDeduct" runat="server" />
         <asp:Label ID="Label5" runat="server" />
         <asp:Button ID="Button6" runat="server" Text="Button6" />
-    </form>
-</body>
-</html>
+</asp:Content>

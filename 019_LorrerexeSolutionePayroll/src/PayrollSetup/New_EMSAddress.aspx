@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="New_EMSAddress.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.New_EMSAddress" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>New_EMSAddress</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="New_EMSAddress.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.New_EMSAddress"  MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEMS" runat="server">
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfAddressSelectorID" runat="server" />
         <asp:HiddenField ID="hfLocalAddress" runat="server" />
@@ -147,6 +140,4 @@
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnHidden" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

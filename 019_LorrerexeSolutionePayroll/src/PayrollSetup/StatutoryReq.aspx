@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StatutoryReq.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.StatutoryReq" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>StatutoryReq</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="StatutoryReq.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.StatutoryReq"  MasterPageFile="~/PayrollSetup/PayItemMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEpayroll" runat="server">
         <asp:UpdatePanel ID="UpdatePanelPayGroup" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfIcNumber" runat="server" />
         <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
@@ -123,6 +116,4 @@
         <asp:Label ID="Label2" runat="server" />
         <asp:Button ID="Button4" runat="server" Text="Button4" />
         <asp:HiddenField ID="fakeID" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ePayroll.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.ePayroll" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>ePayroll</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ePayroll.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.ePayroll"  MasterPageFile="~/PayrollSetup/PayItemMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEpayroll" runat="server">
         <asp:UpdatePanel ID="UpdatePanelPayGroup" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
         <asp:HiddenField ID="hfXQUERY" runat="server" />
@@ -85,6 +78,4 @@
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_MenuSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_MenuSetup" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>N_MenuSetup</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_MenuSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_MenuSetup"  MasterPageFile="~/UserProfileSetup/UserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
@@ -24,6 +17,4 @@
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         ddlCopy <asp:DropDownList ID="ddlCopy" runat="server" OnSelectedIndexChanged="ddlCopy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnCopyData" runat="server" Text="btnCopyData" OnClick="btnCopyData_Click" />
-    </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_UserAccessTransfer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_UserAccessTranfer" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>N_UserAccessTranfer</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_UserAccessTransfer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.N_UserAccessTranfer"  MasterPageFile="~/UserProfileSetup/UserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfParentID" runat="server" />
         <asp:HiddenField ID="hfHierarchy" runat="server" />
@@ -22,6 +15,4 @@
         ddlProfileTo <asp:DropDownList ID="ddlProfileTo" runat="server" OnSelectedIndexChanged="ddlProfileTo_SelectedIndexChanged" AutoPostBack="true" />
         ddlSupervisor <cdd:ePayrollDropDown ID="ddlSupervisor" runat="server" OnSelectedIndexChanged="ddlSupervisor_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblNewSupervisorRole" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

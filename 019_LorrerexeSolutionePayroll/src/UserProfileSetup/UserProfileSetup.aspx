@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.MenuProileSetup" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>MenuProileSetup</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.MenuProileSetup"  MasterPageFile="~/UserProfileSetup/UserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:GridView ID="Grd" runat="server">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="gvTabMenu" runat="server" /><asp:CheckBox ID="chkAdd" runat="server" /><asp:CheckBox ID="chkEdit" runat="server" /><asp:CheckBox ID="chkView" runat="server" /><asp:CheckBox ID="chkDelete" runat="server" /><asp:Label ID="lblOrderNo" runat="server" /><asp:Label ID="lblMenu" runat="server" /><asp:Label ID="lblParentID" runat="server" /><asp:Label ID="lblNodeID" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
@@ -30,6 +23,4 @@
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnHidden" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:GridView ID="Grd2" runat="server" />
-    </form>
-</body>
-</html>
+</asp:Content>

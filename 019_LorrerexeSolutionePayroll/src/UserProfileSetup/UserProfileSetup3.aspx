@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserProfileSetup3.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.UserProfileSetup3" %>
-<!DOCTYPE html>
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head runat="server">
-    <title>UserProfileSetup3</title>
-</head>
-<body>
-    <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserProfileSetup3.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserProfileSetup.UserProfileSetup3"  MasterPageFile="~/UserProfileSetup/UserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:Label ID="Label2" runat="server" />
         ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
         <asp:Button ID="btnShowAll" runat="server" Text="btnShowAll" OnClick="btnShowAll_Click" />
@@ -40,6 +33,4 @@
         <asp:Label ID="lblErrorMoudleAdim" runat="server" />
         <asp:Button ID="btnSelectModule" runat="server" Text="btnSelectModule" />
         <asp:Button ID="btnCloseMoudle" runat="server" Text="btnCloseMoudle" />
-    </form>
-</body>
-</html>
+</asp:Content>
