@@ -34,7 +34,7 @@ namespace FlexCel.Core
 
     public enum TFlxInsertMode { ShiftRangeDown, ShiftRangeRight, ShiftRowDown, ShiftColRight, ShiftDown, NoneDown, NoneRight }
 
-    public enum TAutofitMerged { Never, OnLastCell }
+    public enum TAutofitMerged { Never, OnLastCell, Balanced }
 
     public enum TXlsImgType { Unknown, Jpeg, Png, Bmp, Gif }
 
