@@ -1,0 +1,44 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="BatchNumberSetup.cs" Inherits="Lorrerex.eSolution.ePayroll.CasualPaySetup.BatchNumberSetup" MasterPageFile="~/CasualPaySetup/CasualMaster.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+        <asp:HiddenField ID="hfEditValue" runat="server" />
+        <table id="tblNew" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
+        <asp:Button ID="btnIsActivate" runat="server" Text="btnIsActivate" OnClick="btnIsActivate_Click" />
+        <asp:Label ID="lblFoundRecord" runat="server" />
+        <asp:Label ID="lblPageSize" runat="server" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem>10</asp:ListItem>
+            <asp:ListItem>20</asp:ListItem>
+            <asp:ListItem>50</asp:ListItem>
+        </asp:DropDownList>
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="lblPageCount" runat="server" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <table id="tblModify" runat="server"><tr><td></td></tr></table>
+        <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
+        <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
+        rdolist <asp:RadioButtonList ID="rdolist" runat="server" OnSelectedIndexChanged="rdolist_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:Label ID="Label7" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        txtNormalSearch <asp:TextBox ID="txtNormalSearch" runat="server" />
+        <asp:Button ID="btnNormalSearch" runat="server" Text="btnNormalSearch" OnClick="btnNormalSearch_Click" />
+        <input type="hidden" id="hfCode" runat="server" />
+        <div id="divCodeSetupDetail" runat="server"></div>
+        <asp:GridView ID="gvCodeTable" runat="server" OnDataBound="gvCodeTable_DataBound" />
+        <div id="divCodeSetup" runat="server"></div>
+        txtCode <asp:TextBox ID="txtCode" runat="server" />
+        <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCode" ErrorMessage="RequiredFieldValidator2" />
+        txtDescription <asp:TextBox ID="txtDescription" runat="server" />
+        <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtDescription" ErrorMessage="RequiredFieldValidator3" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
+        <asp:HiddenField ID="hfID" runat="server" />
+        <asp:HiddenField ID="hfCodeDesc" runat="server" />
+</asp:Content>
