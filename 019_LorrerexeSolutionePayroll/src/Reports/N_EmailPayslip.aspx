@@ -50,7 +50,14 @@
         <asp:Label ID="lblCol1" runat="server" />
         <asp:Label ID="lblCol2" runat="server" />
         <asp:Label ID="Label2" runat="server" />
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" />
+        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" AutoGenerateColumns="false" DataKeyNames="E_PASS">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblName" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblEmail" runat="server" Text='<%# Eval("EMAIL_AC_NO") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlEIras" runat="server" />
         <asp:CheckBox ID="chkAllIras" runat="server" Text="chkAllIras" />
         <asp:Label ID="Label5" runat="server" />
@@ -58,7 +65,14 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="Label8" runat="server" />
         <div id="div1" runat="server"></div>
-        <asp:GridView ID="gvIRAS" runat="server" OnRowCreated="gvIRAS_RowCreated" />
+        <asp:GridView ID="gvIRAS" runat="server" OnRowCreated="gvIRAS_RowCreated" AutoGenerateColumns="false" DataKeyNames="E_PASS,TYPE">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblName" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblEmail" runat="server" Text='<%# Eval("EMAIL_AC_NO") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         txtLogMessageBox <asp:TextBox ID="txtLogMessageBox" runat="server" />
         <asp:HiddenField ID="hfEmailType" runat="server" />
         <asp:HiddenField ID="hfCountry" runat="server" />
