@@ -20,9 +20,9 @@
         <asp:Label ID="lblDim2" runat="server" />
         ddlDIM2 <asp:DropDownList ID="ddlDIM2" runat="server" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPeriodTo" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblQuery" runat="server" />
         <asp:Label ID="lblQuerySelect" runat="server" />
         <asp:Panel ID="pancelCycle" runat="server" />
