@@ -517,5 +517,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             get { return _EMPNAME; }
             set { _EMPNAME = value; }
         }
+        // whether the employee is the one the page had selected (the PCB history page's list)
+        public bool isSelected { get; set; }
     } 
 }
