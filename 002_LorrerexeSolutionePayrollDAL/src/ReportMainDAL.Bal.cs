@@ -119,9 +119,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             Execute("UPDATE REPORTDETAIL SET USERID = @USERID WHERE REPORTID = @REPORTID", P(dbconn, "USERID", obj.USERID, "REPORTID", obj.REPORTID), dbconn);
         }
 
+        /// <summary>
+        /// The title rows of a report type: the pages read the heading as column 5 and its field id as column 6
+        /// (their title list shows "field id-heading") and add a blank row of eight columns.
+        /// </summary>
         public DataTable LoadHeadingTable(ReportUtility reportUtil, AccessToken accesstoken, DbConnect dbconn)
         {
-            return Fill("SELECT REPORTID AS ReportID, SEQUENCE, USERID AS UserId, QUERYSTRING, REPORTTYPE AS ReportType FROM REPORTMAIN WHERE REPORTTYPE = @REPORTTYPE ORDER BY SEQUENCE",
+            return Fill("SELECT REPORTID AS ReportID, REPORTNAME, USERID AS UserId, REPORTDESCR, REPORTTYPE AS ReportType, QUERYSTRING, SEQUENCE, ISSHARED FROM REPORTMAIN WHERE REPORTTYPE = @REPORTTYPE ORDER BY SEQUENCE",
                 P(dbconn, "REPORTTYPE", reportUtil.ReportType), dbconn);
         }
 
