@@ -38,7 +38,7 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="Label8" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        ddlTitle2 <asp:DropDownList ID="ddlTitle2" runat="server" />
+        ddlTitle2 <asp:DropDownList ID="ddlTitle2" runat="server" DataTextField="Title" DataValueField="Title" />
         <asp:GridView ID="GVDetails" runat="server" />
         <asp:Button ID="btnSaveGeneral" runat="server" Text="btnSaveGeneral" OnClick="btnSaveGeneral_Click" />
         <asp:Button ID="btnNewQuery" runat="server" Text="btnNewQuery" />

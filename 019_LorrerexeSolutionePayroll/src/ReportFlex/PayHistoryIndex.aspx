@@ -18,9 +18,9 @@
         ddlFontSize <asp:DropDownList ID="ddlFontSize" runat="server" />
         <asp:Label ID="lbl1" runat="server" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label2" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label3" runat="server" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         <asp:Label ID="Label4" runat="server" />

@@ -48,7 +48,7 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="Label8" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        ddlTitle2 <asp:DropDownList ID="ddlTitle2" runat="server" />
+        ddlTitle2 <asp:DropDownList ID="ddlTitle2" runat="server" DataTextField="Title" DataValueField="Title" />
         <asp:GridView ID="GVDetails" runat="server" />
         <asp:Button ID="btnNewQuery" runat="server" Text="btnNewQuery" />
         <asp:Button ID="btnSaveQuery" runat="server" Text="btnSaveQuery" OnClick="btnSaveQuery_Click" />

@@ -12,7 +12,7 @@
         <asp:Label ID="lblPeriod" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="lblSBankName" runat="server" />
-        ddlSBankName <asp:DropDownList ID="ddlSBankName" runat="server" />
+        ddlSBankName <asp:DropDownList ID="ddlSBankName" runat="server" DataTextField="List" DataValueField="List" />
         <asp:Panel ID="gbPayCycle" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" OnCheckedChanged="ckbFullMonth_CheckedChanged" AutoPostBack="true" />
         ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />

@@ -25,9 +25,9 @@
         <asp:Label ID="SelectAxisX" runat="server" />
         ddlAxisX <asp:DropDownList ID="ddlAxisX" runat="server" OnSelectedIndexChanged="ddlAxisX_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblNewPeriodFrom" runat="server" />
-        ddlNewPeriodFrom <asp:DropDownList ID="ddlNewPeriodFrom" runat="server" />
+        ddlNewPeriodFrom <asp:DropDownList ID="ddlNewPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblNewPeriodTo" runat="server" />
-        ddlNewPeriodTo <asp:DropDownList ID="ddlNewPeriodTo" runat="server" />
+        ddlNewPeriodTo <asp:DropDownList ID="ddlNewPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblNewCycle" runat="server" />
         <uc:MultiSelectDropDownList ID="ddlNewCycle" runat="server" />
         <asp:Label ID="lblChartType" runat="server" />
@@ -45,9 +45,9 @@
         HTEditRange <asp:TextBox ID="HTEditRange" runat="server" />
         HTEditGroupId <asp:TextBox ID="HTEditGroupId" runat="server" />
         HTEditOptions <asp:TextBox ID="HTEditOptions" runat="server" />
-        ddlEditPeriodFrom <asp:DropDownList ID="ddlEditPeriodFrom" runat="server" />
+        ddlEditPeriodFrom <asp:DropDownList ID="ddlEditPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblEditPeriodTo" runat="server" />
-        ddlEditPeriodTo <asp:DropDownList ID="ddlEditPeriodTo" runat="server" />
+        ddlEditPeriodTo <asp:DropDownList ID="ddlEditPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblEditChartType" runat="server" />
         ddlEditChartType <asp:DropDownList ID="ddlEditChartType" runat="server" />
         <asp:UpdatePanel ID="UpdateAxisXProfile" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

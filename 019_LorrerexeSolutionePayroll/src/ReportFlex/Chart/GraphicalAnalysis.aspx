@@ -17,9 +17,9 @@
         <asp:Panel ID="PanelRange" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblPeriodTo" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:Label ID="lblCycle" runat="server" />
         <asp:Label ID="lblType" runat="server" />
         ddlType <asp:DropDownList ID="ddlType" runat="server" OnSelectedIndexChanged="ddlType_SelectedIndexChanged" AutoPostBack="true" />
