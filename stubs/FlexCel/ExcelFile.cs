@@ -842,6 +842,12 @@ namespace FlexCel.Core
             AutofitRow(Sheet, row - 1, adjustment);
         }
 
+        /// <summary>The fuller form: the fixed adjustment, height limits and merged-cell handling are not applied.</summary>
+        public void AutofitRowsOnWorkbook(bool autofitNotAutofittingRows, bool keepSizesAutomatic, float adjustment, int adjustmentFixed, int minHeight, int maxHeight, TAutofitMerged autofitMerged)
+        {
+            AutofitRowsOnWorkbook(autofitNotAutofittingRows, keepSizesAutomatic, adjustment);
+        }
+
         public void AutofitRowsOnWorkbook(bool autofitNotAutofittingRows = true, bool keepSizesAutomatic = true, float adjustment = 1f)
         {
             for (int s = 0; s < Workbook.NumberOfSheets; s++)
