@@ -56,3 +56,16 @@ CREATE TABLE [dbo].[GL_CUSTOM_MAPPING] (
     [CHANGED_DATE] DATETIME NULL
 )
 GO
+
+-- GL EVVIRIO pay item grouping (GLAdapter.LoadAllowanceTableForEVVIRIO): the allowance and deduction codes of
+-- the year, each with its description.
+CREATE PROCEDURE [dbo].[SP_GET_PAYCODE]
+    @intYear INT
+AS
+BEGIN
+    SELECT RTRIM(ALLOW_CODE) AS PAYCODE, RTRIM([DESC]) AS PAYCODE_DESC
+    FROM ALLOWNCE
+    WHERE [YEAR] = CAST(@intYear AS NVARCHAR(10))
+    ORDER BY ALLOW_CODE
+END
+GO

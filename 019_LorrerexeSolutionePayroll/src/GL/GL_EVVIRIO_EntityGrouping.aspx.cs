@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Data;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
+using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.GL
 {

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using AjaxControlToolkit;
 using System.Data.SqlClient;
 using System.Data;
-using ePayrollDropDown;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
