@@ -196,12 +196,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The tables that hold the employee number, with that column (TABLE_NAME, COLUMN_NAME, DATA_TYPE):
+        /// The tables (not views) that hold the employee number, with that column (TABLE_NAME, COLUMN_NAME, DATA_TYPE):
         /// the employee deletes clear the employee's rows from each.
         /// </summary>
         public DataTable LoadTablesAndColumns(DbConnect dbconn)
         {
-            return Fill("SELECT TABLE_NAME, COLUMN_NAME, DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMN_NAME = 'EMP_NO' ORDER BY TABLE_NAME, ORDINAL_POSITION", null, dbconn);
+            return Fill("SELECT TABLE_NAME, COLUMN_NAME, DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMN_NAME = 'EMP_NO' AND TABLE_NAME IN (SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_TYPE = 'BASE TABLE') ORDER BY TABLE_NAME, ORDINAL_POSITION", null, dbconn);
         }
 
         public static DataTable LoadTablesAndColumns(DbToken token)
