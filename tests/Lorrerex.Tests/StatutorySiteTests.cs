@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Core;
 using Xunit;
@@ -30,6 +32,184 @@ namespace Lorrerex.Tests
             try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
             finally { db.CloseConnection(); }
             return table;
+        }
+
+        // A Malaysian end-of-month run of the open period (202601) for one employee of the signed-in company, as the
+        // engine (024 MAL_MAIN) leaves it: the service row, the pay rows of the final run (basic, EPF and its wage, SOCSO, EIS, SOCSO wage, PCB on
+        // a tax code of the test's own) and the employee's year-to-date statutory row; the employee's statutory items
+        // name the company's EPF and SOCSO employer numbers (db/45_statutory.sql).
+        private void MalaysianRun()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, EPF_AC_NO, EPF_INITIAL, INCOME_TAX_AC_NO, TAX_STATUS, ER_SOCSO_AC_NO, ER_EPF_ACC, IS_SOCSO_OLD, SOCSO_CLASS, EIS_CLASS)
+ VALUES (@E, '12345678', 'MY', 'SG1234567890', 'S', 'A12345678B', '012345678', '1', 1, 1);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX) VALUES (@E, '2026', 'PCB', 99);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'EPF_EMP', 'WAGES', -550, 650, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'SOCSO_EMP', 'WAGES', -24.75, 86.65, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'EIS_EMP', 'WAGES', -9.90, 9.90, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'SOCSO_WAGE', 'WAGES', 4950, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'EPF_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'WAGES', -110, 0, 'DEMO', 'F');
+ INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, GROSSWAGE, EPF_WAGE, EMPLOYEE_EPF, EMPLOYER_EPF, SOCSO_WAGE, SOCSO_EE, SOCSO_ER, EIS_WAGE, EIS_EE, EIS_ER, PCB_WAGE, PCB_RELIEF)
+ VALUES (@E, '202601', 'E', 5000, 5000, 550, 650, 4950, 24.75, 86.65, 4950, 9.90, 9.90, 5000, 333.33)");
+        }
+
+        private void RemoveMalaysianRun()
+        {
+            Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E;
+ DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+        }
+
+        // The value of the option of a page's select whose value holds the given text.
+        private static string Option(string html, string select, string holding)
+        {
+            Match list = Regex.Match(html, "<select[^>]*name=\"" + Regex.Escape(select) + "\".*?</select>", RegexOptions.Singleline);
+            foreach (Match o in Regex.Matches(list.Value, "<option[^>]*value=\"([^\"]*)\""))
+            {
+                string value = System.Net.WebUtility.HtmlDecode(o.Groups[1].Value);
+                if (value.Contains(holding)) return value;
+            }
+            throw new Exception("no option holding " + holding + " in " + select);
+        }
+
+        // The employee's line of a text file.
+        private string Line(string file)
+        {
+            return file.Split('\n').Single(l => l.Contains("MY " + key) || l.Contains(key));
+        }
+
+        /// <summary>
+        /// EPF Form A file (EPFFORM2A.txt) from its page: the employer's header with the month's shares (RM650 employer,
+        /// RM550 employee), the account's sub-header for the form's month (02/2026), and the employee's line with his
+        /// EPF number, name, shares and wage.
+        /// </summary>
+        [Fact]
+        public void EpfFormAFileCarriesTheRunsContributions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("ReportFlex/Malaysia/EPFDiskette.aspx");
+                    string file = site.PostBack("ReportFlex/Malaysia/EPFDiskette.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlMedia", "DSK" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    Assert.StartsWith("00EPF MONTHLY FORM A", file);
+                    Assert.Contains("\n010000000000012345678022026DSK00001", file);
+                    string line = Line(file);
+                    Assert.StartsWith("020000000000012345678", line);
+                    Assert.Contains("MY " + key, line);
+                    Assert.EndsWith("000065000000055000000000000500000", line.TrimEnd());
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// CP39 (the monthly PCB remittance file to LHDN) from its page: the header carries the employer's E number,
+        /// the period and the month's PCB total and count; the employee's line his tax number, name and RM110.00.
+        /// </summary>
+        [Fact]
+        public void Cp39FileCarriesTheRunsPcb()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("ReportFlex/Malaysia/CP39DisketteReturn.aspx");
+                    string file = site.PostBack("ReportFlex/Malaysia/CP39DisketteReturn.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "txtFileName", "CP39.txt" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    Assert.StartsWith("H91234567089123456708202601", file);
+                    string line = Line(file);
+                    Assert.StartsWith("D", line);
+                    Assert.Contains("MY " + key, line);
+                    Assert.Contains("00011000", line);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// SOCSO disk return from its page: the employee's line holds the employer code, his IC, name, the period
+        /// (012026) and his SOCSO contributions (RM24.75 + RM86.65 = 111.40); with EIS chosen, the SOCSO wage and the
+        /// SOCSO and EIS shares of employer and employee.
+        /// </summary>
+        [Fact]
+        public void SocsoAndEisDiskReturnsCarryTheRunsContributions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    foreach (string type in new[] { "SO", "SE" })
+                    {
+                        string page = site.Get("ReportFlex/Malaysia/SocsoDiskReturn.aspx");
+                        string file = site.PostBack("ReportFlex/Malaysia/SocsoDiskReturn.aspx", page, new Dictionary<string, string>
+                        {
+                            { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "rdoOptionList", type }, { "btnGenerate", "btnGenerate" },
+                        });
+                        string line = Line(file);
+                        Assert.StartsWith("A12345678B", line);
+                        Assert.Contains("900101145555MY " + key, line);
+                        if (type == "SO")
+                            Assert.EndsWith("01202600000000011140", line.TrimEnd());
+                        else
+                            Assert.Contains("012026        495000  8665  2475   990   990", line);
+                    }
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// Form 1721-A1 (the Indonesian annual withholding slip) from its page: the withholder (pemotong) saved for the
+        /// company and the login year is the one the page shows again, and saving again replaces it.
+        /// </summary>
+        [Fact]
+        public void Form1721A1WithholderIsSavedForTheCompanyAndYear()
+        {
+            var year = new Dictionary<string, object> { { "@Y", "2026" } };
+            DataTable before = Run("SELECT NPWP_PEMOTONG, NAME_PEMOTONG, DATE_TANGGAL, USER_ID FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y", true, year);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Indonesia/Form1721_A1.aspx";
+                    foreach (string name in new[] { "SITI " + key, "AGUS " + key })
+                    {
+                        // choosing the company shows its withholder, then the new one is saved
+                        string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompany" }, { "ddlCompany", "DEMO" } });
+                        string saved = site.PostBack(path, page, new Dictionary<string, string>
+                        {
+                            { "ddlCompany", "DEMO" }, { "txtName", name }, { "txtNPWP", "01.234.567.8-901.000" }, { "txtDate", "2026-12-31" }, { "btnSave", "btnSave" },
+                        });
+                        Assert.Contains("Save Successfully!", saved);
+                    }
+                    string shown = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompany" }, { "ddlCompany", "DEMO" } });
+                    Assert.Contains("value=\"AGUS " + key + "\"", shown);
+                }
+                DataTable rows = Run("SELECT NAME_PEMOTONG FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y", true, year);
+                Assert.Equal("AGUS " + key, rows.Rows.Cast<DataRow>().Single()[0].ToString());
+            }
+            finally
+            {
+                Run("DELETE FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y", false, year);
+                foreach (DataRow r in before.Rows)
+                    Run("INSERT INTO INDO1721_A1 (COMPANY_CODE, [YEAR], NPWP_PEMOTONG, NAME_PEMOTONG, DATE_TANGGAL, USER_ID) VALUES ('DEMO', @Y, @N, @M, @D, @U)", false,
+                        new Dictionary<string, object> { { "@Y", "2026" }, { "@N", r[0] }, { "@M", r[1] }, { "@D", r[2] }, { "@U", r[3] } });
+            }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@
         <asp:HiddenField ID="hdfCustomizeCompany" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" OnSelectedIndexChanged="ddlCompanyAndEPF_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblErr" runat="server" />
-        ddlMedia <asp:DropDownList ID="ddlMedia" runat="server" />
+        ddlMedia <asp:DropDownList ID="ddlMedia" runat="server"><asp:ListItem Value="DSK">DSK</asp:ListItem><asp:ListItem Value="DSB">DSB</asp:ListItem></asp:DropDownList>
         txtBorangA <asp:TextBox ID="txtBorangA" runat="server" />
         txtChequeNo <asp:TextBox ID="txtChequeNo" runat="server" />
         txtBank <asp:TextBox ID="txtBank" runat="server" />
