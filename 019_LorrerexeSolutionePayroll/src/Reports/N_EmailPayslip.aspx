@@ -39,12 +39,12 @@
         <asp:Label ID="Label1" runat="server" />
         <table id="tblFilter" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="lbl" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblGroupBy" runat="server" />
-        ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server" OnSelectedIndexChanged="ddlGroupBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlGroupBy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblSearch" runat="server" />
         <asp:Label ID="lblFilterBy" runat="server" />
-        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Panel ID="pnlEmailPayslip" runat="server" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:Label ID="lblCol1" runat="server" />
