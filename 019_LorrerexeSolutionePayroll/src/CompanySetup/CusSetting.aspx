@@ -19,10 +19,10 @@
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
     ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
-    <asp:GridView ID="gvIsMVC" runat="server">
+    <asp:GridView ID="gvIsMVC" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsMvc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-    <asp:GridView ID="gvMvcAmount" runat="server">
+    <asp:GridView ID="gvMvcAmount" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtMVCPERCENT" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:Label ID="lblErrMsg" runat="server" />

@@ -7,7 +7,7 @@
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
     ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />
     ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" />
-    <asp:GridView ID="gvEmployerBank" runat="server">
+    <asp:GridView ID="gvEmployerBank" runat="server" DataKeyNames="ID,ER_BANK_CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmployerBankCode" runat="server" /><asp:TextBox ID="txtBankID" runat="server" /><asp:TextBox ID="txtBankBranch" runat="server" /><asp:TextBox ID="txtAccountNo" runat="server" /><asp:TextBox ID="txtBankName" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
 </asp:Content>

@@ -24,12 +24,12 @@
         <asp:CheckBox ID="chkIsEnableCrossMonth" runat="server" Text="chkIsEnableCrossMonth" />
         <asp:Panel ID="pnlIsMvc" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvIsMVC" runat="server">
+        <asp:GridView ID="gvIsMVC" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsMvc" runat="server" /><asp:HiddenField ID="hidIsMvc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Panel ID="pnlMVCPercent" runat="server" />
         <div id="divMvcAmount" runat="server"></div>
-        <asp:GridView ID="gvMvcAmount" runat="server">
+        <asp:GridView ID="gvMvcAmount" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtMVCPERCENT" runat="server" /><asp:HiddenField ID="hidMVCPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Label ID="Label4" runat="server" />

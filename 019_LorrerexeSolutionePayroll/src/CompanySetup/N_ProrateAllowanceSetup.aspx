@@ -17,7 +17,7 @@
     <asp:CheckBox ID="chkNPLAbsent" runat="server" Text="chkNPLAbsent" />
     <asp:CheckBox ID="chkIsFixOT" runat="server" Text="chkIsFixOT" />
     <asp:CheckBox ID="chkGRPFormula" runat="server" Text="chkGRPFormula" />
-    <asp:GridView ID="gvProrateAllowance" runat="server">
+    <asp:GridView ID="gvProrateAllowance" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:HiddenField ID="hfProrateCode" runat="server" /><asp:TextBox ID="txtCode" runat="server" /><asp:CheckBox ID="chkIsNPL" runat="server" /><asp:CheckBox ID="chkIsAbsent" runat="server" /><asp:CheckBox ID="chkIsANL" runat="server" /><asp:CheckBox ID="chkISSIC" runat="server" /><asp:CheckBox ID="chkISNSP" runat="server" /><asp:TextBox ID="txtOther1" runat="server" /><asp:TextBox ID="txtOther2" runat="server" /><asp:TextBox ID="txtOther3" runat="server" /><asp:TextBox ID="txtOther4" runat="server" /><asp:TextBox ID="txtOther5" runat="server" /><asp:Button ID="imgDelete" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     txtSearch <asp:TextBox ID="txtSearch" runat="server" />
@@ -46,10 +46,10 @@
     <asp:Label ID="Label40" runat="server" />
     <asp:Label ID="Label31" runat="server" />
     <asp:Label ID="Label30" runat="server" />
-    <asp:GridView ID="gvAllowDeducPopup" runat="server">
+    <asp:GridView ID="gvAllowDeducPopup" runat="server" DataKeyNames="IS_PRORATE,IS_FORMULA">
         <Columns><asp:BoundField /></Columns>
     </asp:GridView>
-    <asp:GridView ID="gvAllowDeducPopupMY" runat="server">
+    <asp:GridView ID="gvAllowDeducPopupMY" runat="server" DataKeyNames="IS_ACTIVE,IS_DEDUCTION">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
     <asp:Label ID="Label5" runat="server" />

@@ -25,7 +25,7 @@
     txtMaxBasicSalary <asp:TextBox ID="txtMaxBasicSalary" runat="server" />
     <table><tr id="trOtFormula" runat="server"><td></td></tr></table>
     ddlOTFormuala <asp:DropDownList ID="ddlOTFormuala" runat="server" />
-    <asp:GridView ID="gvOTCeiling" runat="server">
+    <asp:GridView ID="gvOTCeiling" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" /><asp:Button ID="imgDelete" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
     <asp:HiddenField ID="hfCODE" runat="server" />

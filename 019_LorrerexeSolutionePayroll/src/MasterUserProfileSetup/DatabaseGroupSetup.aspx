@@ -8,7 +8,7 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        <asp:GridView ID="gvDbGroup" runat="server" OnRowDataBound="gvDbGroup_RowDataBound" OnSelectedIndexChanged="gvDbGroup_SelectedIndexChanged" />
+        <asp:GridView ID="gvDbGroup" runat="server" DataKeyNames="ID,GroupId,GroupName" OnRowDataBound="gvDbGroup_RowDataBound" OnSelectedIndexChanged="gvDbGroup_SelectedIndexChanged" />
         txtGroupId <asp:TextBox ID="txtGroupId" runat="server" />
         txtGroupName <asp:TextBox ID="txtGroupName" runat="server" />
         <asp:HiddenField ID="hfGroupId" runat="server" />

@@ -4,7 +4,7 @@
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <asp:GridView ID="gvUserSetup" runat="server" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged">
+        <asp:GridView ID="gvUserSetup" runat="server" DataKeyNames="USERID" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblUserId" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />

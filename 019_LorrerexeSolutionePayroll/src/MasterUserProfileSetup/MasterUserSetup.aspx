@@ -8,7 +8,7 @@
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
     <asp:Button ID="btnCacel" runat="server" Text="btnCacel" OnClick="btnCacel_Click" />
-    <asp:GridView ID="gvUserSetup" runat="server" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged">
+    <asp:GridView ID="gvUserSetup" runat="server" DataKeyNames="USERID" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblEmpCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />

@@ -18,11 +18,11 @@
         <asp:Label ID="lblFromYear" runat="server" />
         <asp:Label ID="lblToYear" runat="server" />
         <asp:Label ID="lblAmountPercent" runat="server" />
-        <asp:GridView ID="gvAllocationTable" runat="server">
+        <asp:GridView ID="gvAllocationTable" runat="server" DataKeyNames="ID,ALSID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <asp:GridView ID="gvServiceYear" runat="server" OnRowCancelingEdit="gvServiceYear_RowCancelingEdit" OnRowEditing="gvServiceYear_RowEditing" OnRowUpdating="gvServiceYear_RowUpdating" OnPageIndexChanging="gvServiceYear_PageIndexChanging">
+        <asp:GridView ID="gvServiceYear" runat="server" DataKeyNames="ID" OnRowCancelingEdit="gvServiceYear_RowCancelingEdit" OnRowEditing="gvServiceYear_RowEditing" OnRowUpdating="gvServiceYear_RowUpdating" OnPageIndexChanging="gvServiceYear_PageIndexChanging">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtServiceYearFrom" runat="server" /><asp:TextBox ID="txtServiceYearTo" runat="server" /><asp:TextBox ID="txtDesc" runat="server" /><asp:Label ID="lblServiceYearFrom" runat="server" /><asp:Label ID="lblServiceYearTo" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     </form>

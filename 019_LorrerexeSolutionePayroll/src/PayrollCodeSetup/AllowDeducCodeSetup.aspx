@@ -19,7 +19,7 @@
         <asp:Label ID="lblErrorMessageAllowDeduc" runat="server" />
         <asp:Label ID="lblMessageAllowDeduc" runat="server" />
         <div id="divAllowDeducSetup" runat="server"></div>
-        <asp:GridView ID="gvAllowDeducCode" runat="server" OnRowDataBound="gvAllowDeducCode_RowDataBound" OnDataBound="gvAllowDeducCode_DataBound">
+        <asp:GridView ID="gvAllowDeducCode" runat="server" DataKeyNames="ALLOW_CODE,IS_FORMULA,IS_PRORATE" OnRowDataBound="gvAllowDeducCode_RowDataBound" OnDataBound="gvAllowDeducCode_DataBound">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSDF" runat="server" /><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNSP" runat="server" /><asp:CheckBox ID="chkNspAllowRecoverable" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkGRP" runat="server" /><asp:CheckBox ID="chkMSO" runat="server" /><asp:CheckBox ID="chkUnion" runat="server" /><asp:CheckBox ID="chkIsDeduction" runat="server" /><asp:Button ID="imgSelectToDDL" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />

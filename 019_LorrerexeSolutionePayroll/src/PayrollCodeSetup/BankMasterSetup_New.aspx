@@ -28,7 +28,7 @@
         </asp:MultiView>
         <table id="titleSG" runat="server"><tr><td></td></tr></table>
         <table id="titleMYS" runat="server"><tr><td></td></tr></table>
-        <asp:GridView ID="gvBankMaster" runat="server" OnDataBound="gvBankMaster_DataBound">
+        <asp:GridView ID="gvBankMaster" runat="server" DataKeyNames="BANK_ID,BANK_BRANCH,BankName" OnDataBound="gvBankMaster_DataBound">
         <Columns><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:Button ID="btnHiddenSearch" runat="server" Text="btnHiddenSearch" OnClick="btnHiddenSearch_OnClick" />

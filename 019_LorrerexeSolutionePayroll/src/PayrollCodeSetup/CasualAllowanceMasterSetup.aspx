@@ -13,7 +13,7 @@
         <asp:Label ID="lblTotalCount" runat="server" />
         <table id="tbltitle" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="gvblbCPF" runat="server" />
-        <asp:GridView ID="gvAllowDeducCode" runat="server">
+        <asp:GridView ID="gvAllowDeducCode" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsUsed" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     </form>

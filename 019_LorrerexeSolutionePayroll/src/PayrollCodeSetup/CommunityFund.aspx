@@ -13,26 +13,26 @@
             <ajaxToolkit:TabPanel ID="TabPanel2" runat="server" HeaderText="TabPanel2"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
             <ajaxToolkit:TabPanel ID="TabPanel3" runat="server" HeaderText="TabPanel3"><ContentTemplate></ContentTemplate></ajaxToolkit:TabPanel>
         </ajaxToolkit:TabContainer>
-        <asp:GridView ID="gvCDACFund" runat="server">
+        <asp:GridView ID="gvCDACFund" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCDACFromSalary" runat="server" /><asp:TextBox ID="txtCDACToSalary" runat="server" /><asp:TextBox ID="txtCDACRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-        <asp:GridView ID="gvSINDAFund" runat="server">
+        <asp:GridView ID="gvSINDAFund" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtSINDAFromSalary" runat="server" /><asp:TextBox ID="txtSINDAToSalary" runat="server" /><asp:TextBox ID="txtSINDARate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-        <asp:GridView ID="gvEUCFFund" runat="server">
+        <asp:GridView ID="gvEUCFFund" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEUCFFromSalary" runat="server" /><asp:TextBox ID="txtEUCFToSalary" runat="server" /><asp:TextBox ID="txtEUCFRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-        <asp:GridView ID="gvMOSQFund" runat="server">
+        <asp:GridView ID="gvMOSQFund" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtMOSQFromSalary" runat="server" /><asp:TextBox ID="txtMOSQToSalary" runat="server" /><asp:TextBox ID="txtMOSQRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         txtSDFPercent <asp:TextBox ID="txtSDFPercent" runat="server" />
         txtMaxSalary <asp:TextBox ID="txtMaxSalary" runat="server" />
         txtMinimumContribution <asp:TextBox ID="txtMinimumContribution" runat="server" />
         <asp:HiddenField ID="hfSDFId" runat="server" />
-        <asp:GridView ID="gvUnion" runat="server">
+        <asp:GridView ID="gvUnion" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtUnionFromSalary" runat="server" /><asp:TextBox ID="txtUnionToSalary" runat="server" /><asp:TextBox ID="txtUnionRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-        <asp:GridView ID="gvUni" runat="server">
+        <asp:GridView ID="gvUni" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtUniFromSalary" runat="server" /><asp:TextBox ID="txtUniToSalary" runat="server" /><asp:TextBox ID="txtUniRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnPopupOk" PopupControlID="pnlPopupConfirm" />

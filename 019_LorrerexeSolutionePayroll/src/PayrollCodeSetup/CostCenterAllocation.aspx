@@ -20,7 +20,7 @@
         <asp:Label ID="lblCodeDesc" runat="server" />
         <asp:Label ID="lblDepartment" runat="server" />
         <asp:Label ID="lblPercent" runat="server" />
-        <asp:GridView ID="gvCostCenter" runat="server" OnRowDeleting="gvCostCenter_RowDeleting">
+        <asp:GridView ID="gvCostCenter" runat="server" DataKeyNames="ID,COSTCENTRE,DEPARTMENT,PERCENT" OnRowDeleting="gvCostCenter_RowDeleting">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCostCentre" runat="server" /><asp:Label ID="lblCostDesc" runat="server" /><asp:Label ID="lblDepartment" runat="server" /><asp:Button ID="imgDelete" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNewRecord" runat="server" Text="btnAddNewRecord" />

@@ -18,7 +18,7 @@
         ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="C" Text="C" /><asp:ListItem Value="D" Text="D" /></asp:DropDownList>
         <div id="divForeignLevySetup" runat="server"></div>
         <div id="divSearch" runat="server"></div>
-        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
+        <asp:GridView ID="gvForeignLevy" runat="server" DataKeyNames="CLASS,ID" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
         <Columns><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfCode" runat="server" />

@@ -34,7 +34,7 @@
         ddlEmployeeName <asp:DropDownList ID="ddlEmployeeName" runat="server" OnSelectedIndexChanged="ddlEmployeeName_SelectedIndexChanged" AutoPostBack="true" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divCostCenterSetup" runat="server"></div>
-        <asp:GridView ID="gvCostCenter" runat="server" OnRowDeleting="gvCostCenter_RowDeleting" OnRowDataBound="gvCostCenter_RowDataBound">
+        <asp:GridView ID="gvCostCenter" runat="server" DataKeyNames="ID,COSTCENTRE,DEPARTMENT,PERCENT,CLASSIFICATION,CATEGORY,DIVISION,SECTION,OCCUPATION,COMPANY" OnRowDeleting="gvCostCenter_RowDeleting" OnRowDataBound="gvCostCenter_RowDataBound">
         <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" /><asp:Label ID="lblCostCentre" runat="server" /><asp:Label ID="lblCostDesc" runat="server" /><asp:Label ID="lblDepartment" runat="server" /><asp:Label ID="lblClassification" runat="server" /><asp:Label ID="lblCategory" runat="server" /><asp:Label ID="lblDivision" runat="server" /><asp:Label ID="lblSection" runat="server" /><asp:Label ID="lblOccupation" runat="server" /><asp:Label ID="lblCompany" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfCostCentre" runat="server" />

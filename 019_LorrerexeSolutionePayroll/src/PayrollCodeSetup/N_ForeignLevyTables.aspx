@@ -20,7 +20,7 @@
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
         ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
         <div id="divForeignLevySetup" runat="server"></div>
-        <asp:GridView ID="gvForeignLevy" runat="server" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
+        <asp:GridView ID="gvForeignLevy" runat="server" DataKeyNames="ID,CLASS" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
         <Columns><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfCode" runat="server" />

@@ -17,15 +17,15 @@
         <input type="hidden" id="hidLastTab" runat="server" />
         rdoIncomeTax <asp:RadioButtonList ID="rdoIncomeTax" runat="server" OnSelectedIndexChanged="rdoIncomeTax_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="R" Text="R" /><asp:ListItem Value="N" Text="N" /><asp:ListItem Value="T" Text="T" /></asp:RadioButtonList>
         <asp:Button ID="btnNew" runat="server" Text="btnNew" />
-        <asp:GridView ID="gvIncomeTax" runat="server">
+        <asp:GridView ID="gvIncomeTax" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFromAmount" runat="server" /><asp:TextBox ID="txtToAmount" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         rdoTaxCategory <asp:RadioButtonList ID="rdoTaxCategory" runat="server" OnSelectedIndexChanged="rdoTaxCategory_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /></asp:RadioButtonList>
-        <asp:GridView ID="gvIncomeTax2024" runat="server">
+        <asp:GridView ID="gvIncomeTax2024" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAmountFrom" runat="server" /><asp:TextBox ID="txtAmountTo" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <table><tr><td id="tdPersonalRelief" runat="server"></td></tr></table>
-        <asp:GridView ID="gvPersonalRelief" runat="server">
+        <asp:GridView ID="gvPersonalRelief" runat="server" DataKeyNames="RATE,ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         txtJKNEe <asp:TextBox ID="txtJKNEe" runat="server" />

@@ -17,7 +17,7 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvNsp" runat="server">
+        <asp:GridView ID="gvNsp" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsNSP" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />

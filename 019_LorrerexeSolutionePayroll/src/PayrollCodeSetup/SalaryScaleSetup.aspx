@@ -15,7 +15,7 @@
         listBoxAllow <asp:ListBox ID="listBoxAllow" runat="server" OnSelectedIndexChanged="listBoxAllow_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblFromYear" runat="server" />
         <asp:Label ID="lblToYear" runat="server" />
-        <asp:GridView ID="gvSalaryScale" runat="server">
+        <asp:GridView ID="gvSalaryScale" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblStep" runat="server" /><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />

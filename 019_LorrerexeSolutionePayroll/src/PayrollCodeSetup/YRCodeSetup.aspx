@@ -17,7 +17,7 @@
         <asp:Label ID="lblCode" runat="server" />
         <asp:Label ID="lblDescription" runat="server" />
         <asp:Label ID="lblDays" runat="server" />
-        <asp:GridView ID="gvYrCode" runat="server" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
+        <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
         <asp:Button ID="btnNew" runat="server" Text="btnNew" />
         <asp:Panel ID="pnlAddNewPopup" runat="server" />
         <asp:Label ID="lblempsearchTitle" runat="server" />

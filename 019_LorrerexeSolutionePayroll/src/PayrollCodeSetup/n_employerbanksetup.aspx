@@ -12,7 +12,7 @@
         <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
-        <asp:GridView ID="gvEmployerBank" runat="server">
+        <asp:GridView ID="gvEmployerBank" runat="server" DataKeyNames="ID,ER_BANK_CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmployerBankCode" runat="server" /><asp:Button ID="imgDelete" runat="server" /><asp:TextBox ID="txtBankID" runat="server" /><asp:TextBox ID="txtBankBranch" runat="server" /><asp:TextBox ID="txtAccountNo" runat="server" /><asp:TextBox ID="txtBankName" runat="server" /><asp:TextBox ID="txtCompanyName" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
     </form>

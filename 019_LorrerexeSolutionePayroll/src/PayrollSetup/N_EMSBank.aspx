@@ -47,7 +47,7 @@
     <asp:Label ID="lblLocalBankTitle" runat="server" />
     <asp:Label ID="lblLocalBank" runat="server" />
     <asp:Label ID="lblErrorMessage" runat="server" />
-    <asp:GridView ID="gvEmpBank" runat="server">
+    <asp:GridView ID="gvEmpBank" runat="server" DataKeyNames="TRANSACTIONID,BANK_AC_NO,BANK_ID,BANK_BRANCH">
         <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" /><asp:Button ID="btnDelete" runat="server" /><asp:TextBox ID="txtAmount" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /><asp:CheckBox ID="chkGvIsDefault" runat="server" /><asp:TextBox ID="txtBankAccountNo" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:Label ID="lblBankId" runat="server" />

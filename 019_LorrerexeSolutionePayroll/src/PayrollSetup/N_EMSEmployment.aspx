@@ -80,7 +80,7 @@
     <input type="button" id="CodeSetupCUR" runat="server" value="CodeSetupCUR" />
     <asp:Label ID="Label3" runat="server" />
     ddlWorkingExperience <asp:DropDownList ID="ddlWorkingExperience" runat="server" />
-    <asp:GridView ID="gvEmployment" runat="server" OnRowDataBound="gvEmployment_RowDataBound" OnSelectedIndexChanged="gvEmployment_SelectedIndexChanged">
+    <asp:GridView ID="gvEmployment" runat="server" DataKeyNames="ID" OnRowDataBound="gvEmployment_RowDataBound" OnSelectedIndexChanged="gvEmployment_SelectedIndexChanged">
         <Columns><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
     <asp:HiddenField ID="hfCurrentID" runat="server" />

@@ -398,7 +398,7 @@
     <table><tr id="trHideFF30_30" runat="server"><td></td></tr></table>
     txtFFCode30 <asp:TextBox ID="txtFFCode30" runat="server" />
     ddlCode30 <asp:DropDownList ID="ddlCode30" runat="server" />
-    <asp:GridView ID="gvDepartment" runat="server">
+    <asp:GridView ID="gvDepartment" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtDepartmentCode" runat="server" /><asp:CheckBox ID="chkDelete" runat="server" /><asp:TextBox ID="txtRate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />

@@ -10,10 +10,10 @@
     ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
     dtpAnnualLeaveEffective <asp:TextBox ID="dtpAnnualLeaveEffective" runat="server" />
     dtpBenefitSchecmeEffective <asp:TextBox ID="dtpBenefitSchecmeEffective" runat="server" />
-    <asp:GridView ID="gvBenefit" runat="server" OnRowDataBound="gvBenefit_RowDataBound" OnSelectedIndexChanged="gvBenefit_SelectedIndexChanged">
+    <asp:GridView ID="gvBenefit" runat="server" DataKeyNames="ID,BENEFIT_SCHEME,OLD_BF_SCHEME,BF_EFF_DATE" OnRowDataBound="gvBenefit_RowDataBound" OnSelectedIndexChanged="gvBenefit_SelectedIndexChanged">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblbenefitscheme" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-    <asp:GridView ID="gvLeave" runat="server" OnRowDataBound="gvLeave_RowDataBound" OnSelectedIndexChanged="gvLeave_SelectedIndexChanged">
+    <asp:GridView ID="gvLeave" runat="server" DataKeyNames="ID,LEAVE_SCHEME,SHIFTWORKER,OLD_LV_SCHEME,LV_EFF_DATE,STATE,ActionCode,PR_GEN" OnRowDataBound="gvLeave_RowDataBound" OnSelectedIndexChanged="gvLeave_SelectedIndexChanged">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblLeaveScheme" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:HiddenField ID="hfAddNew" runat="server" />

@@ -20,7 +20,7 @@
         ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server"><asp:ListItem Value="E" Text="E" /></asp:DropDownList>
         ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="P" Text="P" /></asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
-        <asp:GridView ID="gvTDetail" runat="server">
+        <asp:GridView ID="gvTDetail" runat="server" DataKeyNames="ID">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCode" runat="server" /><asp:TextBox ID="txtDescription" runat="server" /><asp:TextBox ID="txtEffectiveDate" runat="server" /><asp:TextBox ID="txtEndDate" runat="server" /><asp:DropDownList ID="ddlType" runat="server" /><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Label ID="Label9" runat="server" />

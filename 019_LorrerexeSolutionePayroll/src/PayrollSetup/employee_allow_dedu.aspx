@@ -93,7 +93,7 @@
     <asp:GridView ID="gvAllowDeducPopup" runat="server">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /><input type="hidden" id="hfMinAmt" runat="server" /><input type="hidden" id="hfMaxAmt" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
-    <asp:GridView ID="gvAllowDeducPopupMY" runat="server">
+    <asp:GridView ID="gvAllowDeducPopupMY" runat="server" DataKeyNames="IS_ACTIVE,IS_DEDUCTION">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
     <asp:Label ID="Label5" runat="server" />

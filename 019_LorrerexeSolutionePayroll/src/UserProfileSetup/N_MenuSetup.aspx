@@ -11,7 +11,7 @@
         <asp:CheckBox ID="chkView" runat="server" Text="chkView" />
         <asp:CheckBox ID="chkDelete" runat="server" Text="chkDelete" />
         <asp:Label ID="lblApproval" runat="server" />
-        <asp:GridView ID="gvMenu" runat="server">
+        <asp:GridView ID="gvMenu" runat="server" DataKeyNames="PARENT_ID,NODE_ID,SUB_MENU,ORDER_NO">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkGridAdd" runat="server" /><asp:CheckBox ID="chkGridEdit" runat="server" /><asp:CheckBox ID="chkGridView" runat="server" /><asp:CheckBox ID="chkGridDelete" runat="server" /><asp:Label ID="hdnId" runat="server" /><asp:CheckBox ID="chkApproval" runat="server" /><asp:Image ID="imgExpend" runat="server" /><asp:Image ID="imgMenu" runat="server" /><asp:Label ID="lblGridWord" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

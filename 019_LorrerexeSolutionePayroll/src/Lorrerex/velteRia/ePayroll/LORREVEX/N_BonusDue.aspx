@@ -31,7 +31,7 @@
         <div id="tdCheckWdith" runat="server"></div>
         <table><tr><td id="tdCheckPay" runat="server"></td></tr></table>
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvWageSetup" runat="server">
+        <asp:GridView ID="gvWageSetup" runat="server" DataKeyNames="IS_PAYMENT,AUTOID,AWS_DATE,NEXT_AWS_DATE,EMP_NO,CAREERID">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsPayment" runat="server" /><asp:HiddenField ID="hfBonusDueAmt" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfPopup" runat="server" />

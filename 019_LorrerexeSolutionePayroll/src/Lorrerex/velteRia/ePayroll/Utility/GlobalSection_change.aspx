@@ -26,7 +26,7 @@
         <asp:Label ID="lblGlobalGroup" runat="server" />
         rdoGlobalGroupBy <asp:RadioButtonList ID="rdoGlobalGroupBy" runat="server" OnSelectedIndexChanged="rdoGlobalGroupBy_OnSelectedChanged" AutoPostBack="true"><asp:ListItem Value="ALL" Text="ALL" /><asp:ListItem Value="MT" Text="MT" /></asp:RadioButtonList>
         chkHDelete <input type="checkbox" id="chkHDelete" runat="server" />
-        <asp:GridView ID="gvDepartmentGroup" runat="server" OnPreRender="gvDepartmentGroup_PreRender" OnRowCreated="gvDepartmentGroup_RowCreated">
+        <asp:GridView ID="gvDepartmentGroup" runat="server" DataKeyNames="CODE,CATEGORY_GROUP" OnPreRender="gvDepartmentGroup_PreRender" OnRowCreated="gvDepartmentGroup_RowCreated">
         <Columns><asp:TemplateField><ItemTemplate><asp:DropDownList ID="ddlSectionCode" runat="server" /><asp:DropDownList ID="ddlArea" runat="server" /><asp:Label ID="lblSectionCode" runat="server" /><asp:Label ID="lblArea" runat="server" /><input type="checkbox" id="ChkValidate" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfSectionCode" runat="server" />
@@ -34,7 +34,7 @@
         <asp:Panel ID="pnlCategoryGrouping" runat="server" />
         <asp:Label ID="Label12" runat="server" />
         <div id="divGlobalSectionCode" runat="server"></div>
-        <asp:GridView ID="gvCategoryGroup" runat="server">
+        <asp:GridView ID="gvCategoryGroup" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:DropDownList ID="ddlGroupCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnSaveCategoryGroup" runat="server" Text="btnSaveCategoryGroup" OnClick="btnSaveCategoryGroup_Click" />
