@@ -35,6 +35,10 @@ mkdir -p /run/sshd host/run/sftp
 id epsftp >/dev/null 2>&1 || useradd -m -s /bin/sh epsftp
 echo 'epsftp:ePayroll#2026' | chpasswd
 /usr/sbin/sshd -f "$root/host/sftp/sshd_config" -h "$root/host/run/sftp/ssh_host_ed25519_key" -o PidFile="$root/host/run/sftp.pid"
+# The IRAS API and its CorpPass sign-in (IRASAPI_SETUP's addresses) are outside servers: stubs/IrasApi answers
+# their calls on 127.0.0.1:8790.
+nohup /usr/bin/python3 "$root/stubs/IrasApi/server.py" 8790 >host/run/irasapi.out 2>&1 &
+echo $! >host/run/irasapi.pid
 apps="/ePayroll:$site"
 # The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
 # pages of 031) and IRAS (027's src, pages of 028).
