@@ -8,6 +8,8 @@ rm -f host/run/fastcgi.pid
 rm -f host/run/smtp.pid
 [ -f host/run/sftp.pid ] && kill "$(cat host/run/sftp.pid)" 2>/dev/null
 rm -f host/run/sftp.pid
+[ -f host/run/irasapi.pid ] && kill "$(cat host/run/irasapi.pid)" 2>/dev/null
+rm -f host/run/irasapi.pid
 host/services-stop.sh
 stubs/SqlServer/stop.sh
 exit 0
