@@ -408,14 +408,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             {
                                 apiUrlFound = false;
 
-                                if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/AISUBMISSION/SUBMIT")
+                                if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/AISUBMISSION/SUBMIT")
                                 {
                                     this.lblApiUrl.Text = " ( API-Sandbox Testing )";
                                     this.lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699"); // normal
 
                                     break;
                                 }
-                                else if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/AISUBMISSION/SUBMIT")
+                                else if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/AISUBMISSION/SUBMIT")
                                 {
                                     this.lblApiUrl.Text = " ( API-Production )";
                                     this.lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699"); // normal
@@ -452,14 +452,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             {
                                 apiUrlFound = false;
 
-                                if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/EMPINCOMERECORDS/SUBMIT")
+                                if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/EMPINCOMERECORDS/SUBMIT")
                                 {
                                     this.lblApiUrl.Text = " ( API-Sandbox Testing - CorpPass )";
                                     this.lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699"); // normal
 
                                     break;
                                 }
-                                else if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/EMPINCOMERECORDS/SUBMIT")
+                                else if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/EMPINCOMERECORDS/SUBMIT")
                                 {
                                     this.lblApiUrl.Text = " ( API-Production - CorpPass )";
                                     this.lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699"); // normal

@@ -539,13 +539,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 // surrounding spaces in the setting do not matter; the sandbox and
                                 // production endpoints stop the scan, anything else disables the
                                 // buttons.
-                                if (dtSetting.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://SANDBOX.API.GOV.SG/IRAS/EMPLOYMENT-INCOME-RECORDS/V1/SUBMIT")
+                                if (IrasApiAddress.AsIras(dtSetting.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://SANDBOX.API.GOV.SG/IRAS/EMPLOYMENT-INCOME-RECORDS/V1/SUBMIT")
                                 {
                                     lblApiUrl.Text = " (Apex-API-Sandbox Testing - CorpPass )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
                                     break;
                                 }
-                                else if (dtSetting.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://PUBLIC.API.GOV.SG/IRAS/EMPLOYMENT-INCOME-RECORDS/V1/SUBMIT")
+                                else if (IrasApiAddress.AsIras(dtSetting.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://PUBLIC.API.GOV.SG/IRAS/EMPLOYMENT-INCOME-RECORDS/V1/SUBMIT")
                                 {
                                     lblApiUrl.Text = " (Apex-API-Production - CorpPass )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");

@@ -521,14 +521,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (dt.Rows[i]["CODE"].ToString().Trim() == "APEX_CORPPASS_IRAS_URL")
                         {
                             showActive = false;
-                            if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://sandbox.api.gov.sg/iras/employment-income-records/v1/submit".ToUpper())
+                            if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://sandbox.api.gov.sg/iras/employment-income-records/v1/submit".ToUpper())
                             {
                                 lblApiUrl.Text = " (Apex-API-Sandbox Testing - CorpPass )";
                                 lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
 
                                 break;
                             }
-                            if (dt.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://public.api.gov.sg/iras/employment-income-records/v1/submit".ToUpper())
+                            if (IrasApiAddress.AsIras(dt.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://public.api.gov.sg/iras/employment-income-records/v1/submit".ToUpper())
                             {
                                 lblApiUrl.Text = " (Apex-API-Production - CorpPass )";
                                 lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");

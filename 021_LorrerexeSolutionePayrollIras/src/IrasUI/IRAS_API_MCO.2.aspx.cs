@@ -471,7 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (dtapi.Rows[i]["CODE"].ToString().Trim() == "API_URL")
                             {
                                 flagUrl = false;
-                                if (dtapi.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/AISUBMISSION/SUBMIT")
+                                if (IrasApiAddress.AsIras(dtapi.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/AISUBMISSION/SUBMIT")
                                 {
                                     lblApiUrl.Text = " ( API-Sandbox Testing )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
@@ -480,7 +480,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                     // the rows.
                                     break;
                                 }
-                                else if (dtapi.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/AISUBMISSION/SUBMIT")
+                                else if (IrasApiAddress.AsIras(dtapi.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/AISUBMISSION/SUBMIT")
                                 {
                                     lblApiUrl.Text = " ( API-Production )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
@@ -515,13 +515,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (dtapi.Rows[i]["CODE"].ToString().Trim() == "API_URL_CORPPASS")
                             {
                                 flagUrl = false;
-                                if (dtapi.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/EMPINCOMERECORDS/SUBMIT")
+                                if (IrasApiAddress.AsIras(dtapi.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISANDBOX.IRAS.GOV.SG/IRAS/SB/EMPINCOMERECORDS/SUBMIT")
                                 {
                                     lblApiUrl.Text = " ( API-Sandbox Testing - CorpPass )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
                                     break;
                                 }
-                                else if (dtapi.Rows[i]["PARAMETER"].ToString().Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/EMPINCOMERECORDS/SUBMIT")
+                                else if (IrasApiAddress.AsIras(dtapi.Rows[i]["PARAMETER"].ToString()).Trim().ToUpper() == "HTTPS://APISERVICES.IRAS.GOV.SG/IRAS/PROD/EMPINCOMERECORDS/SUBMIT")
                                 {
                                     lblApiUrl.Text = " ( API-Production - CorpPass )";
                                     lblApiUrl.ForeColor = System.Drawing.ColorTranslator.FromHtml("#006699");
