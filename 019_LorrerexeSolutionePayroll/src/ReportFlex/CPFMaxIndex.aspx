@@ -23,8 +23,8 @@
         <asp:RadioButton ID="rdoEmpNo" runat="server" Text="rdoEmpNo" />
         <asp:RadioButton ID="rdoEmpName" runat="server" Text="rdoEmpName" />
         <asp:CheckBox ID="chkOnlyCPFVariance" runat="server" Text="chkOnlyCPFVariance" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportToPDF_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportToExcel_Click" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />

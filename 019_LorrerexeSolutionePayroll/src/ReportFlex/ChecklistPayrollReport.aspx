@@ -22,7 +22,7 @@
         ddlDepartmentTo <asp:DropDownList ID="ddlDepartmentTo" runat="server" />
         <asp:Label ID="lblCostCentreTo" runat="server" />
         ddlCostCentreTo <asp:DropDownList ID="ddlCostCentreTo" runat="server" />
-        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" />
+        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label1" runat="server" />

@@ -24,7 +24,7 @@
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
         ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
         ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />

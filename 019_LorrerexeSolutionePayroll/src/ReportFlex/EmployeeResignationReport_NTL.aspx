@@ -22,8 +22,8 @@
         ddlLeaveFormula <asp:DropDownList ID="ddlLeaveFormula" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         chkModule <asp:CheckBoxList ID="chkModule" runat="server" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />

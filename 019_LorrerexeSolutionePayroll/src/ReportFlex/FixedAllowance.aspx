@@ -27,7 +27,7 @@
         <asp:Label ID="sortby" runat="server" />
         rdoOrderBy <asp:RadioButtonList ID="rdoOrderBy" runat="server" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" OnClick="btnExportEXCEL_Click" Text="btnExportExcel" />
         <asp:Label ID="Label2" runat="server" />
         txtQuery <asp:TextBox ID="txtQuery" runat="server" />
         <asp:Label ID="lblQuery" runat="server" />

@@ -25,8 +25,8 @@
         <asp:CheckBox ID="chkIncludeServicePoint" runat="server" Text="chkIncludeServicePoint" />
         <asp:CheckBox ID="chkIncludeOffInLieu" runat="server" Text="chkIncludeOffInLieu" />
         <asp:CheckBox ID="chkExcludeResignedStaff" runat="server" Text="chkExcludeResignedStaff" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label4" runat="server" />

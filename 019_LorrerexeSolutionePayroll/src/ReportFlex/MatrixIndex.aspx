@@ -41,8 +41,8 @@
         <asp:Button ID="btnReset" runat="server" Text="btnReset" OnClick="btnReset_Click" />
         <asp:Button ID="btnSelect" runat="server" Text="btnSelect" OnClick="btnSelect_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderPrint" runat="server" TargetControlID="btnExportExcel" PopupControlID="PanelPrintDialog" />
         <asp:Panel ID="PanelPrintDialog" runat="server" />
         <asp:Label ID="Label3" runat="server" />

@@ -21,7 +21,7 @@
         ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
         <asp:Label ID="lblPaycodeFrom" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label4" runat="server" />

@@ -59,8 +59,8 @@
         <asp:CheckBox ID="chkShowDesc" runat="server" Text="chkShowDesc" />
         <asp:CheckBox ID="chkShowAllowCode" runat="server" Text="chkShowAllowCode" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <asp:Button ID="btnExportNonPivotExcel" runat="server" Text="btnExportNonPivotExcel" OnClick="btnExportNonPivotExcel_Click" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:Button ID="btnGenerateEA" runat="server" Text="btnGenerateEA" OnClick="btnGenerateEA_Click" />

@@ -40,7 +40,7 @@
         <asp:Label ID="lblReportType" runat="server" />
         ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" OnClick="btnExportEXCEL_Click" Text="btnExportExcel" />
         <asp:Button ID="btnGenerateCode" runat="server" Text="btnGenerateCode" OnClick="btnGenerateCode_Click" />
         <asp:Button ID="btnSaveGeneral" runat="server" Text="btnSaveGeneral" OnClick="btnSaveGeneral_Click" />
         <asp:Label ID="lblTotalCount" runat="server" />

@@ -59,7 +59,7 @@
         ddlWidth <asp:DropDownList ID="ddlWidth" runat="server" />
         <asp:Label ID="lblHeight" runat="server" />
         ddlHeight <asp:DropDownList ID="ddlHeight" runat="server" />
-        <asp:Button ID="btnPreviewOK" runat="server" Text="btnPreviewOK" />
+        <asp:Button ID="btnPreviewOK" runat="server" OnClick="btnPreviewOk_Click" Text="btnPreviewOK" />
         <asp:Button ID="btnPreviewCancel" runat="server" Text="btnPreviewCancel" />
     </form>
 </body>

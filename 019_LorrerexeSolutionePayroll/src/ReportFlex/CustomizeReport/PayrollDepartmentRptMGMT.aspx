@@ -25,7 +25,7 @@
         <asp:Panel ID="Panel2" runat="server" />
         radioBLPrintBy <asp:RadioButtonList ID="radioBLPrintBy" runat="server" />
         <asp:CheckBox ID="chkSummary" runat="server" Text="chkSummary" />
-        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" />
+        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />

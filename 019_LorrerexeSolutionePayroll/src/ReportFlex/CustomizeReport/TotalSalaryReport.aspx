@@ -16,7 +16,7 @@
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="lblReportType" runat="server" />
         ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label4" runat="server" />

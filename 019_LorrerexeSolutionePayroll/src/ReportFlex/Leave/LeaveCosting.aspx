@@ -10,8 +10,8 @@
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <asp:Panel ID="pancelRpt" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnShowDialog" runat="server" Text="btnShowDialog" OnClick="btnShowDialog_Click" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderDialogue" runat="server" TargetControlID="btnHidden" PopupControlID="PanelLeaveBalance" />
