@@ -156,3 +156,13 @@ CREATE TABLE [dbo].[EMP_CP22AC] (
     [MODIFIED_USER] NVARCHAR(255) NULL
 )
 GO
+-- EMPLINK: the Malaysian linked employee page's links (an employee number linked to the employee's earlier number)
+-- per company and year.
+CREATE TABLE [dbo].[EMPLINK] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [EMP_NO] NVARCHAR(255) NULL,
+    [EMP_NO_OLD] NVARCHAR(255) NULL,
+    [COMPANY_CODE] NVARCHAR(255) NULL,
+    [YEAR] NVARCHAR(255) NULL
+)
+GO
