@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The pay run, pay entry and utility pages of 019 over HTTP, signed in as ADMIN on the started program
+    /// (company DEMO, login period 202601, cycle E). Each test makes its own rows and removes them again.
+    /// </summary>
+    public class PayRunSiteTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(params string[] sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                foreach (string s in sql)
+                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        private static DataTable Read(string sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                DataTable dt = new DataTable();
+                Assert.True(db.FillTable(sql, false, ref dt), db.ErrMsg);
+                return dt;
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        private static readonly string[] RemovePayRunEmployee =
+        {
+            "DELETE FROM P_HTRX WHERE EMPCODE = 'PRSITE1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'PRSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'PRSITE1'",
+            "DELETE FROM CPFMAX WHERE EMPCODE = 'PRSITE1'", "DELETE FROM CPFTRX WHERE EMPCODE = 'PRSITE1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'PRSITE1'",
+            "DELETE FROM EMP_PROS WHERE EMP_NO = 'PRSITE1'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'PRSITE1'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'PRSITE1'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PRSITE1'",
+        };
+
+        /// <summary>
+        /// Process Payroll: the page lists the batch group's employees of the login period; its run (the progress
+        /// bar's task) validates them and runs the engine for each, showing each employee's status, and the
+        /// period's pay rows are written: the month's basic pay, CPF and nett wage.
+        /// </summary>
+        [Fact]
+        public void ProcessPageRunsThePayrollForThePeriod()
+        {
+            Run(RemovePayRunEmployee);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PRSITE1', 'PAY RUN SITE TEST', '1991-05-10', '2020-01-06', 'PRSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PRSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'PRSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PRSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PRSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Payroll/process.aspx");
+                    Assert.Contains("Process Payroll [202601/E]", page);
+
+                    string result = site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("Data validation process completed", result);
+                    Assert.Contains("Employee Code[PRSITE1] - OK!", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = 'PRSITE1' AND PERIOD = '202601' AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(4000d, amount("BASIC"));
+                Assert.Equal(4000d, amount("CPF_WAGE"));
+                Assert.Equal(4000d + amount("CPFEMP"), amount("NETT_WAGE"));
+                Assert.True(amount("CPFEMP") < 0);
+            }
+            finally
+            {
+                Run(RemovePayRunEmployee);
+            }
+        }
+
+        /// <summary>
+        /// Pay data entry (paydetail): an employee with pay rows in the period is picked by number (the search's
+        /// hidden button), and the payslip remarks typed for the employee's period are saved.
+        /// </summary>
+        [Fact]
+        public void PayDetailPageSavesTheRemarksOfAnEmployeesPeriod()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM PAYMESSAGE WHERE EMPCODE = 'PDSITE1'", "DELETE FROM P_HTRX WHERE EMPCODE = 'PDSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PDSITE1'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP) VALUES ('PDSITE1', 'PAY DETAIL SITE TEST', '2020-01-06', 'PDSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE) VALUES ('202601', 'E', 'PDSITE1', 'BASIC', 'WAGES', 3000)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get("Payroll/paydetail.aspx");
+                    html = site.PostBack("Payroll/paydetail.aspx", html, new Dictionary<string, string> { { "txtEmployee1", "PDSITE1" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    html = site.PostBack("Payroll/paydetail.aspx", html, new Dictionary<string, string>
+                    {
+                        { "txtEmployee1", "PDSITE1" }, { "ddlPeriod1", "202601" }, { "txtMessage1", "SITE REMARK ONE" }, { "txtMessage2", "SITE REMARK TWO" }, { "btnSaveRemark", "btnSaveRemark" },
+                    });
+                    Assert.Contains("Remark saved successfully.", html);
+                }
+                DataTable remark = Read("SELECT PERIOD, REMARK1, REMARK2 FROM PAYMESSAGE WHERE EMPCODE = 'PDSITE1'");
+                Assert.Equal(1, remark.Rows.Count);
+                Assert.Equal("202601", remark.Rows[0]["PERIOD"].ToString().Trim());
+                Assert.Equal("SITE REMARK ONE", remark.Rows[0]["REMARK1"].ToString().Trim());
+                Assert.Equal("SITE REMARK TWO", remark.Rows[0]["REMARK2"].ToString().Trim());
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Global Change: a field picked from the employee table's list (Alias Name) is set to the value typed for
+        /// every employee of the query, each listed in the run's status. Every employee's alias is put back after.
+        /// </summary>
+        [Fact]
+        public void GlobalChangePageSetsAFieldForTheEmployees()
+        {
+            const string c = "ctl00$cpGlobalChange$";
+            const string page = "Utility/N_GlobalChange.aspx";
+            Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'GCSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, EMP_ALIAS) VALUES ('GCSITE1', 'GLOBAL CHANGE SITE TEST', '2020-01-06', 'DEMO', 'OLD')");
+            DataTable aliases = Read("SELECT EMP_NO, EMP_ALIAS FROM EMPLOYEE WHERE EMP_NO <> 'GCSITE1'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get(page);
+                    Assert.Contains("ALIAS NAME", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { c + "ddlTableName", "EMPLOYEE" }, { c + "txtField", "1" }, { c + "btnLoadDropDownByClient", "x" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlTableName", "EMPLOYEE" }, { c + "txtField", "1" }, { c + "txtValue", "GC NEW" },
+                        { "__EVENTTARGET", c + "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Process start...", html);
+                    Assert.Contains("GCSITE1 - GLOBAL CHANGE SITE TEST", html);
+                }
+                Assert.Equal("GC NEW", Read("SELECT EMP_ALIAS FROM EMPLOYEE WHERE EMP_NO = 'GCSITE1'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                var restore = new List<string> { "DELETE FROM EMPLOYEE WHERE EMP_NO = 'GCSITE1'", "DELETE FROM AUDITMAIN WHERE EMP_NO = 'GCSITE1'" };
+                foreach (DataRow r in aliases.Rows)
+                    restore.Add("UPDATE EMPLOYEE SET EMP_ALIAS = " + (r["EMP_ALIAS"] == DBNull.Value ? "NULL" : "'" + r["EMP_ALIAS"].ToString().Replace("'", "''") + "'") +
+                        " WHERE EMP_NO = '" + r["EMP_NO"].ToString().Replace("'", "''") + "' AND EMP_ALIAS = 'GC NEW'");
+                Run(restore.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// Lock Period: the period picked in the list shows the company's lock row; saving it with its lock box
+        /// ticked locks the period, saving it unticked opens it again.
+        /// </summary>
+        [Fact]
+        public void LockPeriodPageLocksAndOpensAPeriod()
+        {
+            Func<string> lockOf = () => Read("SELECT LOCK FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'").Rows[0][0].ToString();
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                try
+                {
+                    string page = site.PostBack("Payroll/lockperiod.aspx", site.Get("Payroll/lockperiod.aspx"),
+                        new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "202612" } });
+                    Assert.Contains(">202612<", page);
+                    page = site.PostBack("Payroll/lockperiod.aspx", page,
+                        new Dictionary<string, string> { { "ddlYear", "202612" }, { "gvLockPeriod$ctl02$chkLock", "on" }, { "btnSaveLock", "btnSaveLock" } });
+                    Assert.Contains("Data Saved Successfully!", page);
+                    Assert.Equal("True", lockOf());
+
+                    site.PostBack("Payroll/lockperiod.aspx", page, new Dictionary<string, string> { { "ddlYear", "202612" }, { "btnSaveLock", "btnSaveLock" } });
+                    Assert.Equal("False", lockOf());
+                }
+                finally
+                {
+                    Run("UPDATE COMPANIES_COUNTRIES_LOCK SET LOCK = 0 WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'");
+                }
+            }
+        }
+    }
+}
