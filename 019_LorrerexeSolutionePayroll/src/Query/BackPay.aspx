@@ -20,7 +20,7 @@
         <asp:Label ID="lblErrorMessageCodeSetup" runat="server" />
         <asp:Label ID="lblMessageCodeSetup" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvBackPay" runat="server" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoPostBack="true" />
+        <asp:GridView ID="gvBackPay" runat="server" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoGenerateSelectButton="true" DataKeyNames="ID,PAYCODE,GROUP,DESCRIPTION,EXCLUDEFROM" />
         <div id="footer" runat="server"></div>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />

@@ -61,7 +61,7 @@
         <asp:Label ID="lblPopupHeaderSearch" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        <asp:GridView ID="gvHeaderPopup" runat="server" OnRowDataBound="gvHeaderPopup_RowDataBound" />
+        <asp:GridView ID="gvHeaderPopup" runat="server" OnRowDataBound="gvHeaderPopup_RowDataBound" DataKeyNames="TABLENAME,CODE,DATATYPE,CODETYPE,HEADER" />
         hidIsSearch <input type="text" id="hidIsSearch" runat="server" />
         ddlCode <asp:DropDownList ID="ddlCode" runat="server" />
         input_OldQuery <input type="text" id="input_OldQuery" runat="server" />

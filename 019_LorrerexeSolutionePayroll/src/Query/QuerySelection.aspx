@@ -13,7 +13,7 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:UpdatePanel ID="upReportSelection" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <asp:GridView ID="gvQueryCodes" runat="server" OnSelectedIndexChanged="gvQueryCodes_SelectedIndexChanged" OnRowDataBound="gvQueryCodes_RowDataBound" AutoPostBack="true" />
+        <asp:GridView ID="gvQueryCodes" runat="server" OnSelectedIndexChanged="gvQueryCodes_SelectedIndexChanged" OnRowDataBound="gvQueryCodes_RowDataBound" />
         <asp:Label ID="lblSummaryCodeText" runat="server" />
         txtSummary <asp:TextBox ID="txtSummary" runat="server" />
     </form>
