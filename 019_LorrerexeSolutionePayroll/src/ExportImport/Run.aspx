@@ -4,7 +4,7 @@
         <Columns>
             <asp:BoundField DataField="PHNAME" HeaderText="PHNAME" />
             <asp:TemplateField HeaderText="txtPHFileName"><ItemTemplate><asp:FileUpload ID="txtPHFileName" runat="server" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField HeaderText="txtDate" Visible="false"><ItemTemplate><asp:TextBox ID="txtDate" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="txtDate" Visible="false"><ItemTemplate><asp:TextBox ID="txtDate" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="chkPHRun"><ItemTemplate><asp:CheckBox ID="chkPHRun" runat="server" /></ItemTemplate></asp:TemplateField>
         </Columns>
     </asp:GridView>

@@ -504,7 +504,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
 
             // The full log, newest lines first, is written to processlog.txt under the
             // ExportImport download folder.
-            MiscBAL.LogFile(txtLog.Text, "processlog.txt", System.Web.HttpContext.Current.Server.MapPath("~\\ePayroll\\Resources\\Download\\ExportImport\\"));
+            MiscBAL.LogFile(txtLog.Text, "processlog.txt", System.Web.HttpContext.Current.Server.MapPath("~/ePayroll/Resources/Download/ExportImport/"));
         }
         protected void btnStart_Click(object sender, EventArgs e)
         {

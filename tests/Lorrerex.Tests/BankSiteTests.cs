@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The bank file, bank/cash/cheque listing, CPF, GL and import pages (019 Bank, BankCashCheq, AddOn, GL,
+    /// ExportImport) over HTTP on the started program (host/start.sh), signed in as ADMIN.
+    /// </summary>
+    public class BankSiteTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(params string[] sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                foreach (string s in sql)
+                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        /// <summary>The text of a PDF's content streams (deflated, as the report stand-in writes them).</summary>
+        private static string PdfText(byte[] pdf)
+        {
+            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var text = new StringBuilder();
+            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
+            {
+                int start = m.Index + m.Length;
+                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
+                using (var z = new DeflateStream(new MemoryStream(pdf, start + 2, end - start - 2), CompressionMode.Decompress))
+                using (var r = new StreamReader(z, Encoding.GetEncoding("ISO-8859-1")))
+                {
+                    try { text.Append(r.ReadToEnd()); } catch (InvalidDataException) { }
+                }
+            }
+            return text.ToString();
+        }
+
+        // The bank listing of BankCashCheq/_Default: the employee paid by bank in the login period's end-month
+        // run is listed with his account and amount in the report the page opens.
+        [Fact]
+        public void BankListingShowsTheEmployeePaidByBankInTheRun()
+        {
+            string emp = "BL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Listing Tan " + emp + "', 'S1234567D', 'DEMO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '3334445556', 100)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE) VALUES ('202601', 'E', '" + emp + "', 'NETT_WAGE', 'WAGES', 2345.6)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '3334445556', 2345.6, 2345.6)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Post("BankCashCheq/_Default.aspx", new Dictionary<string, string>
+                    {
+                        { "DropDownList1", "BANK" }, { "ddlSort", "EMPCODE" }, { "gbCycle", "1" }, { "Button1", "Button1" },
+                    });
+                    Assert.Contains("Reports/mainrptframe.aspx", page);
+
+                    HttpResponseMessage report = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Reports/rptCrystalViewer.aspx"));
+                    byte[] pdf = report.Content.ReadAsByteArrayAsync().Result;
+                    Assert.StartsWith("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
+                    string text = PdfText(pdf);
+                    Assert.Contains("BANK REPORT FOR THE MONTH OF JANUARY-2026", text);
+                    Assert.Contains("Listing Tan " + emp, text);
+                    Assert.Contains("3334445556", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The pay data import page of AddOn (WebImportMod) opens with its two lists: the import lists and
+        // the kinds of pay data to import.
+        [Fact]
+        public void PayDataImportPageOffersTheImportListsAndKinds()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string page = site.Get("AddOn/WebImportMod.aspx");
+                Assert.Contains("List1", page);
+                Assert.Contains("List2", page);
+                Assert.Contains("TimeClock", page);
+                Assert.Contains("Allowance", page);
+            }
+        }
+        // The export/import run (ExportImport/Run): the process ticked to run goes through its steps (an export
+        // of the employees its template's condition picks) and the page's log tells the steps and that it ended.
+        [Fact]
+        public void RunPageRunsTheTickedProcessAndLogsItsSteps()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'RUN21_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'RUN21 PROCESS'",
+                "DELETE FROM TCONDITION WHERE TCNAME = 'RUN21 CONDITION'", "DELETE FROM TDETAIL WHERE TDTABLENAME = 'RUN21'",
+                "DELETE FROM THEADER WHERE THNAME = 'RUN21 TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'RUN21 EXPORT SQL'",
+            };
+            Run(cleanup);
+            string file = Path.Combine(Path.GetTempPath(), "run21_" + Guid.NewGuid().ToString("N") + ".csv");
+            Run("INSERT INTO THEADER (THNAME, THTABLE) VALUES ('RUN21 TEMPLATE', 'EMPLOYEE')",
+                "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDEXTERNALCOLUMNNAME) SELECT THID, 'RUN21', 'EMP_NO', 'EMP_NO' FROM THEADER WHERE THNAME = 'RUN21 TEMPLATE'",
+                "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'RUN21 CONDITION', '' FROM THEADER WHERE THNAME = 'RUN21 TEMPLATE'",
+                "INSERT INTO PLOGIC (PLNAME) VALUES ('RUN21 EXPORT SQL')",
+                "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'RUN21 PROCESS', 0, 1, '" + file + "' FROM PLOGIC WHERE PLNAME = 'RUN21 EXPORT SQL'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'RUN21 CONDITION'), 'RUN21_STEP', 1, 0 FROM PHEADER WHERE PHNAME = 'RUN21 PROCESS'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("ExportImport/Run.aspx");
+                    Assert.Contains("RUN21 PROCESS", page);
+                    // the run box of the process's row
+                    Match row = Regex.Match(page, "RUN21 PROCESS</td>.*?name=\"([^\"]*chkPHRun)\"", RegexOptions.Singleline);
+                    Assert.True(row.Success);
+                    string log = site.PostBack("ExportImport/Run.aspx", page, new Dictionary<string, string>
+                    {
+                        { row.Groups[1].Value, "on" }, { "ctl00$cpEI$btnStart", "btnStart" },
+                    });
+                    Assert.Contains("Running PHName:RUN21 PROCESS", log);
+                    Assert.Contains("Process Complete", log);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                File.Delete(file);
+            }
+        }
+    }
+}
