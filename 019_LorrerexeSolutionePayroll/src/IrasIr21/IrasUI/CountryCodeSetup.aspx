@@ -15,7 +15,14 @@
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label16" runat="server" />
         id_search <input type="text" id="id_search" runat="server" />
-        <asp:GridView ID="gvIRasCountryCode" runat="server" OnRowDataBound="gvIRasCountryCode_RowDataBound" />
+        <asp:GridView ID="gvIRasCountryCode" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvIRasCountryCode_RowDataBound">
+            <Columns>
+                <asp:BoundField DataField="NATIONALITY" />
+                <asp:BoundField DataField="COUNTRY" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblClCode" runat="server" Text='<%# Eval("COUNTRY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblIrasCode" runat="server" Text='<%# Eval("IRAS_NAT_CODE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         hidTemplateID <input type="text" id="hidTemplateID" runat="server" />
         <asp:Button ID="fakeOk" runat="server" Text="fakeOk" />
     </form>
