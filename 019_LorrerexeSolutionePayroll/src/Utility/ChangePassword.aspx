@@ -51,7 +51,7 @@
         <asp:RequiredFieldValidator ID="revConfirmPwd" runat="server" ControlToValidate="txtConfirmPwd" Display="Dynamic" />
         <asp:CompareValidator ID="cvChangePwd" runat="server" ControlToCompare="txtNewPwd" ControlToValidate="txtConfirmPwd" Display="Dynamic" />
         <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
-        <asp:Button ID="btnSumitNormalPassword" runat="server" Text="Submit" />
+        <asp:Button ID="btnSumitNormalPassword" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
         <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" CausesValidation="false" />
         <input type="hidden" id="hidRelogin" runat="server" />
         <input type="hidden" id="hidOldLogin" runat="server" />
