@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The payslip, e-mail payslip and icon menu pages over HTTP on the started program (host/start.sh), signed
+    /// in as ADMIN. The payslips are those of RPS00001, the employee paid in 202601 that db/43_reports.sql seeds.
+    /// </summary>
+    public class ReportsSiteTests
+    {
+        private static readonly Dictionary<string, string> PayslipOf = new Dictionary<string, string>
+        {
+            { "ddlFromEmployee", "RPS00001" }, { "ddlToEmployee", "RPS00001" }, { "rblCycle", "E" }, { "rdoPaySlipType", "EMP_NO" },
+            { "rdoPayslipMsg", "None" }, { "ddlPayslipSize", "5.5" }, { "ddlMVCOpt", "MVC" }, { "txtExpiredDate", "31/01/2026" },
+        };
+
+        [Fact]
+        public void PayslipPreviewOpensTheViewerWithTheEmployeesPayslip()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                var fields = new Dictionary<string, string>(PayslipOf) { { "btnPreview", "btnPreview" } };
+                string page = site.Post("Reports/rptPayslip.aspx", fields);
+                Assert.Contains("mainrptframe.aspx", page);
+
+                Assert.Contains("rptCrystalViewer.aspx", site.Get("Reports/mainrptframe.aspx"));
+                HttpResponseMessage viewer = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Reports/rptCrystalViewer.aspx"));
+                Assert.Equal("application/pdf", viewer.Content.Headers.ContentType.MediaType);
+                string text = PdfText(viewer.Content.ReadAsByteArrayAsync().Result);
+                Assert.Contains("TAY PEI", text);
+                Assert.Contains("TRANSP", text);
+                Assert.Contains("150", text);
+            }
+        }
+
+        [Fact]
+        public void PayslipExportsAsPdfDownload()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string html = site.Get("Reports/rptPayslip.aspx");
+                var fields = new Dictionary<string, string>(PayslipOf) { { "btnExportPDF", "btnExportPDF" } };
+                HttpResponseMessage response = PostRaw(site, "Reports/rptPayslip.aspx", html, fields);
+                Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
+                Assert.Contains("TAY PEI", PdfText(response.Content.ReadAsByteArrayAsync().Result));
+            }
+        }
+
+        [Fact]
+        public void GeneratedEPayslipIsEmailedToTheEmployee()
+        {
+            string mailDir = Path.Combine(RepoRoot(), "host", "run", "mail", "new");
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                var fields = new Dictionary<string, string>(PayslipOf) { { "btnGeneratePayslip", "btnGeneratePayslip" } };
+                Assert.Contains("Generate E-Payslip Process Completed.", site.Post("Reports/rptPayslip.aspx", fields));
+
+                // The e-mail payslip page of the payslips (Email: "P", as the application encrypts it) lists the
+                // employees with a kept payslip; the send runs as the page's progress task.
+                string path = "Reports/N_EmailPayslip.aspx?Email=ptojicI6%2B0k%3D";
+                string page = site.Get(path);
+                Match row = Regex.Matches(page, "name=\"(gvMain\\$ctl\\d+)\\$chkSelectMain\"[\\s\\S]*?id=\"gvMain_ctl\\d+_lblCode_\\d+\">([^<]*)<")
+                    .Cast<Match>().First(m => m.Groups[2].Value.Trim() == "RPS00001");
+                string subject = "Payslip " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                string result = site.PostBack(path, page, new Dictionary<string, string>
+                {
+                    { row.Groups[1].Value + "$chkSelectMain", "on" }, { "ddlCycle", "E" },
+                    { "txtSubject", subject + " {#EMPNO} {#PERIOD}" }, { "txtBody", "Dear {#EMPNAME}" },
+                    { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                });
+
+                string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
+                    .Select(File.ReadAllText).FirstOrDefault(m => m.Contains(subject));
+                Assert.True(mail != null, "no mail with the subject arrived: " + result);
+                Assert.Contains("rps00001@demo.example", mail);
+                Assert.Contains(subject + " RPS00001 202601", mail);
+                // The attachment is the kept payslip, locked with the employee's payslip password.
+                Match pdf = Regex.Match(mail, "application/pdf[\\s\\S]*?\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
+                Assert.True(pdf.Success, mail);
+                string attachment = Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
+                Assert.StartsWith("%PDF", attachment);
+                Assert.Contains("/Encrypt", attachment);
+            }
+        }
+
+        [Fact]
+        public void ReportIconMenuLinksOpenTheirPages()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx" })
+                {
+                    var links = Regex.Matches(site.Get("IconMenu/" + menu), "<a href=\"\\.\\./([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                    Assert.NotEmpty(links);
+                    foreach (string link in links)
+                        Assert.DoesNotContain("Application Exception", site.Get(link));
+                }
+            }
+        }
+
+        /// <summary>The page's form posted back (its hidden fields and the given ones); the raw response.</summary>
+        private static HttpResponseMessage PostRaw(WebSite site, string path, string html, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            return site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path) { Content = new FormUrlEncodedContent(form) });
+        }
+
+        /// <summary>The text drawn in a PDF's (deflated) content streams.</summary>
+        private static string PdfText(byte[] pdf)
+        {
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
+            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var text = new StringBuilder();
+            foreach (Match m in Regex.Matches(raw, "stream\r?\n"))
+            {
+                int start = m.Index + m.Length;
+                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
+                if (end < 0) continue;
+                try
+                {
+                    using (var input = new MemoryStream(pdf, start + 2, end - start - 2))
+                    using (var inflate = new DeflateStream(input, CompressionMode.Decompress))
+                    using (var reader = new StreamReader(inflate, Encoding.GetEncoding("ISO-8859-1")))
+                        foreach (Match t in Regex.Matches(reader.ReadToEnd(), "\\((.*?)\\)\\s*Tj"))
+                            text.Append(t.Groups[1].Value).Append(' ');
+                }
+                catch (InvalidDataException) { }
+            }
+            return text.ToString();
+        }
+
+        private static string RepoRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Lorrerex.ePayroll.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+}
