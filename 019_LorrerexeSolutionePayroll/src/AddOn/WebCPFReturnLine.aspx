@@ -8,8 +8,8 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager2" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <asp:Button ID="btnGen" runat="server" Text="btnGen" />
-        <eo:ProgressBar ID="pbImportStatus" runat="server" />
+        <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClientClick="__doPostBack('pbImportStatus', ''); return false;" />
+        <eo:ProgressBar ID="pbImportStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         <asp:Label ID="lblProgress" runat="server" />
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
