@@ -104,11 +104,11 @@ namespace Lorrerex.Tests
         public void EmployeeMasterChangesAndDeletesAnEmployee()
         {
             // The employee is written here: adding one from the page is refused while no head-count licence is
-            // installed (the check stays in force).
+            // installed (the check stays in force). The page's save reads the NRIC in its S1234567D form.
             string empNo = Unique("T");
             var p = new Dictionary<string, object> { { "@EMP", empNo } };
             Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
-                "VALUES (@EMP, 'SETUP TEST', '1990-01-15', 'M', 'SG', @EMP, '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+                "VALUES (@EMP, 'SETUP TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
             try
             {
                 using (var site = new WebSite())
@@ -133,6 +133,44 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void EDocumentUploadsAFileOfTheEmployee()
+        {
+            string empNo = Unique("D");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@EMP, 'DOCUMENT TEST', @EMP, '2020-02-01', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "EDocument/N_eDocument.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+
+                    // The upload posts the form as a browser does with a file chosen (multipart).
+                    var form = Form(page);
+                    form[NameOf(page, "ddlEmployeeID")] = empNo;
+                    form[NameOf(page, "btnUpdate")] = "btnUpdate";
+                    var content = new System.Net.Http.MultipartFormDataContent();
+                    foreach (KeyValuePair<string, string> f in form)
+                        content.Add(new System.Net.Http.StringContent(f.Value), f.Key);
+                    content.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n1 0 obj<<>>endobj\ntrailer<<>>\n%%EOF\n")), "fileUpload", "payslip_note.pdf");
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path) { Content = content };
+                    string uploaded = site.Send(request).Content.ReadAsStringAsync().Result;
+
+                    Assert.Contains("Upload successful.", uploaded);
+                    Assert.Contains("payslip_note", uploaded);
+                    Assert.Equal(".pdf", Convert.ToString(Scalar("SELECT FILEEXTENSION FROM EDOCUMENT WHERE EMP_NO = @EMP AND FILENAME = 'payslip_note'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EDOCUMENT WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
