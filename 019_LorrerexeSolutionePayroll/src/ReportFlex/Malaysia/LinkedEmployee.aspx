@@ -15,7 +15,7 @@
         <asp:Button ID="btnClearAll" runat="server" Text="btnClearAll" OnClick="btnClearAll_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Label ID="lblCompanyCode" runat="server" />
-        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" OnSelectedIndexChanged="ddlCompanyCodeByRcbNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlCompanyCodeByRcbNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
