@@ -13,9 +13,9 @@
         <asp:HiddenField ID="hfMaxDate" runat="server" />
         <asp:Label ID="Label9" runat="server" />
         <asp:CheckBox ID="chkFullAction" runat="server" Text="chkFullAction" OnCheckedChanged="chkFullAction_CheckedChanged" AutoPostBack="true" />
-        chkAction <asp:CheckBoxList ID="chkAction" runat="server" OnSelectedIndexChanged="chkAction_SelectedIndexChanged" AutoPostBack="true" />
+        chkAction <asp:CheckBoxList ID="chkAction" runat="server" OnSelectedIndexChanged="chkAction_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="U">Update</asp:ListItem><asp:ListItem Value="N">Insert</asp:ListItem></asp:CheckBoxList>
         <asp:CheckBox ID="chkFullApproval" runat="server" Text="chkFullApproval" OnCheckedChanged="chkFullApproval_CheckedChanged" AutoPostBack="true" />
-        chkApproval <asp:CheckBoxList ID="chkApproval" runat="server" OnSelectedIndexChanged="chkApproval_SelectedIndexChanged" AutoPostBack="true" />
+        chkApproval <asp:CheckBoxList ID="chkApproval" runat="server" OnSelectedIndexChanged="chkApproval_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0">Pending</asp:ListItem><asp:ListItem Value="1">Approved 1</asp:ListItem><asp:ListItem Value="2">Approved 2</asp:ListItem><asp:ListItem Value="A">Approved</asp:ListItem><asp:ListItem Value="R">Rejected</asp:ListItem></asp:CheckBoxList>
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
         ddlFromUser <cdd:ePayrollDropDown ID="ddlFromUser" runat="server" OnSelectedIndexChanged="ddlFromUser_SelectedIndexChanged" AutoPostBack="true" />

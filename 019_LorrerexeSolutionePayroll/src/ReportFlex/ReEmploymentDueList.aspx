@@ -28,7 +28,7 @@
         <asp:Label ID="Label9" runat="server" />
         <asp:Label ID="Label10" runat="server" />
         <asp:Label ID="Label4" runat="server" />
-        <asp:UserControl ID="mtsddlCompany" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
     </form>
 </body>
