@@ -13,15 +13,6 @@ SELECT EMPSERV.EMP_NO, EMPLOYEE.EMP_NAME, EMPSERV.PERIOD, EMPSERV.DEPARTMENT AS 
 FROM EMPSERV INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO
 GO
 
--- AuditDtl_LORREVEX: the approval state of an employee's EMS change (its audit time), with the approver's remarks.
-CREATE TABLE [dbo].[AuditDtl_LORREVEX] (
-    [DATECREATED] DATETIME NULL,
-    [EMP_NO] NVARCHAR(255) NULL,
-    [STATUS] NVARCHAR(10) NULL,
-    [REMARKS] NVARCHAR(MAX) NULL
-)
-GO
-
 -- INACTIVE: the inactive-absence terms (code, number of pay periods) the HR movement pages N_TerInactiveAbsence
 -- and TerInactiveAbsenceTrans list and set (InactiveDAL).
 CREATE TABLE [dbo].[INACTIVE] (
