@@ -268,3 +268,14 @@ CREATE TABLE [dbo].[FORMIR21] (
     [OTHER_UNIT] FLOAT NULL
 )
 GO
+-- the background jobs the IRAS pages enqueue and BackgroundJobs lists (BackgroundJobAdapter)
+CREATE TABLE [dbo].[BackgroundJobs] (
+    [Id] UNIQUEIDENTIFIER NOT NULL,
+    [JobName] NVARCHAR(255) NULL,
+    [Status] NVARCHAR(50) NULL,
+    [EnqueuedAt] DATETIME NULL,
+    [StartedAt] DATETIME NULL,
+    [CompletedAt] DATETIME NULL,
+    [ErrorMessage] NVARCHAR(MAX) NULL
+)
+GO
