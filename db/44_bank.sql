@@ -69,3 +69,9 @@ BEGIN
     ORDER BY ALLOW_CODE
 END
 GO
+
+-- ExportImport: the process logic kinds a process (PHEADER) runs by, as PDetailBAL.RunPdetailLogic tells them
+-- apart by name (an SQL export, a CSV file import, a text file import); the Scheduler page lists them and
+-- starts its empty process list with the first.
+INSERT INTO [dbo].[PLOGIC] ([PLNAME]) VALUES (N'EXPORT SQL'), (N'CSVIMPORT'), (N'TEXTIMPORT')
+GO
