@@ -11,7 +11,7 @@
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
-        ddlEmployee <asp:DropDownList ID="ddlEmployee" runat="server" />
+        ddlEmployee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="EmpName" DataValueField="No" />
         <asp:Label ID="lblCompanySelect" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />

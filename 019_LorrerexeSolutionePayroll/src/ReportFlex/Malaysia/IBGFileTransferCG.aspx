@@ -12,7 +12,7 @@
         <asp:Label ID="lblErrUserProfileSetup" runat="server" />
         <asp:Label ID="lblMsgUserProfileSetup" runat="server" />
         <asp:Label ID="labErr" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="CompanyName" DataValueField="CompanyCode" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
         ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" />

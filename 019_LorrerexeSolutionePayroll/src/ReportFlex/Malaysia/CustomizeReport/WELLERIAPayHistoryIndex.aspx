@@ -15,9 +15,9 @@
         <asp:Label ID="lblCompany" runat="server" />
         ddlCompany <cdd:ePayrollDropDown ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPeriodTo" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodTo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label3" runat="server" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         <asp:Label ID="Label4" runat="server" />
