@@ -15,7 +15,7 @@
         <asp:Label ID="lblPeriodText" runat="server" />
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="lblReportType" runat="server" />
-        DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1SelectedIndexChanged">
+        DropDownList1 <asp:DropDownList ID="DropDownList1" runat="server" EnableViewState="false" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1SelectedIndexChanged">
             <asp:ListItem Value="BANK">Bank Listing</asp:ListItem>
             <asp:ListItem Value="CASH">Cash Listing</asp:ListItem>
             <asp:ListItem Value="CHEQ">Cheq Listing</asp:ListItem>
