@@ -12,8 +12,28 @@
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
         txtQuery <asp:TextBox ID="txtQuery" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
-        <asp:GridView ID="GridView1" runat="server" AllowPaging="true" AllowSorting="true" OnSelectedIndexChanged="Employee_SelectIndexChanged" OnPageIndexChanging="Employee_PageIndexChanging" OnSorting="Employee_Sorting" />
-        <asp:GridView ID="GridView2" runat="server" AllowPaging="true" OnSelectedIndexChanged="EmpByFilter_SelectIndexChanged" OnPageIndexChanging="EmpByFilter_PageIndexChanging" />
+        <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" AllowPaging="true" AllowSorting="true" OnSelectedIndexChanged="Employee_SelectIndexChanged" OnPageIndexChanging="Employee_PageIndexChanging" OnSorting="Employee_Sorting">
+            <Columns>
+                <asp:CommandField ShowSelectButton="true" />
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="ID" HeaderText="ID" SortExpression="ID" />
+                <asp:BoundField DataField="HEADER" HeaderText="HEADER" SortExpression="HEADER" />
+                <asp:BoundField DataField="DESCRIPTION" HeaderText="DESCRIPTION" SortExpression="DESCRIPTION" />
+                <asp:BoundField DataField="DATATYPE" HeaderText="DATATYPE" />
+                <asp:BoundField DataField="CODE" HeaderText="CODE" SortExpression="CODE" />
+            </Columns>
+        </asp:GridView>
+        <asp:GridView ID="GridView2" runat="server" AutoGenerateColumns="false" AllowPaging="true" OnSelectedIndexChanged="EmpByFilter_SelectIndexChanged" OnPageIndexChanging="EmpByFilter_PageIndexChanging">
+            <Columns>
+                <asp:CommandField ShowSelectButton="true" />
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="ID" HeaderText="ID" SortExpression="ID" />
+                <asp:BoundField DataField="HEADER" HeaderText="HEADER" SortExpression="HEADER" />
+                <asp:BoundField DataField="DESCRIPTION" HeaderText="DESCRIPTION" SortExpression="DESCRIPTION" />
+                <asp:BoundField DataField="DATATYPE" HeaderText="DATATYPE" />
+                <asp:BoundField DataField="CODE" HeaderText="CODE" SortExpression="CODE" />
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblResult" runat="server" />
         <asp:Button ID="btnNewQuery" runat="server" Text="btnNewQuery" OnClick="btnNewQuery_Click" />
         <asp:Button ID="btnNewQuerySave" runat="server" Text="btnNewQuerySave" OnClick="btnNewQuerySave_Click" />
