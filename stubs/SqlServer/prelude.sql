@@ -225,3 +225,6 @@ CREATE FUNCTION tsql_int_eq_text(integer, text) RETURNS boolean LANGUAGE sql IMM
 CREATE FUNCTION tsql_text_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer = $2 $$;
 CREATE OPERATOR = (LEFTARG = integer, RIGHTARG = text, FUNCTION = tsql_int_eq_text);
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_eq_int);
+
+-- DATEDIFF with an integer date: T-SQL reads the integer as days after 1900-01-01.
+CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
