@@ -35,10 +35,10 @@
         <asp:CheckBox ID="chkGB2PageBrake" runat="server" Text="chkGB2PageBrake" />
         <asp:CheckBox ID="chkGB2SubTotal" runat="server" Text="chkGB2SubTotal" />
         <asp:Label ID="lblGroupBy3" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkExcludeZero" runat="server" Text="chkExcludeZero" />
         <asp:Label ID="lblReportType" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="D">Detail</asp:ListItem><asp:ListItem Value="S">Summary</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" OnClick="btnExportEXCEL_Click" Text="btnExportExcel" />
         <asp:Button ID="btnGenerateCode" runat="server" Text="btnGenerateCode" OnClick="btnGenerateCode_Click" />
