@@ -164,3 +164,9 @@ ALTER TABLE [dbo].[CFG_DOC] ADD [GENRE] NVARCHAR(255) NULL
 ALTER TABLE [dbo].[CFG_DOC] ADD [NAME] NVARCHAR(255) NULL
 ALTER TABLE [dbo].[CFG_DOC] ADD [MODIFIED_DATE] DATETIME NULL
 GO
+
+-- The allowance/deduction code page's new code also writes its formula code for the year and its report
+-- code summed in the reports (AllowDeducCodeSetup.InsertFormulaCode / InsertReportCode).
+ALTER TABLE [dbo].[FORMULACODE] ADD [YEAR] INT NULL
+ALTER TABLE [dbo].[REPORTCODE_M] ADD [IS_SUM] NVARCHAR(255) NULL
+GO

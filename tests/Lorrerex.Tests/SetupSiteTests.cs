@@ -62,7 +62,18 @@ namespace Lorrerex.Tests
                     form[NameOf(html, f.Key)] = f.Value;
             if (button != null)
                 form[NameOf(html, button)] = button;
-            return site.PostBack(path, html, form);
+            // Encoded here: the pages' view state can be longer than FormUrlEncodedContent takes under Mono.
+            var body = new System.Text.StringBuilder();
+            foreach (KeyValuePair<string, string> f in form)
+                body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new System.Net.Http.StringContent(body.ToString(), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            };
+            System.Net.Http.HttpResponseMessage response = site.Send(request);
+            string page = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, (int)response.StatusCode + " " + path + "\n" + page);
+            return page;
         }
 
         private static string Unique(string prefix)
@@ -172,6 +183,32 @@ namespace Lorrerex.Tests
             {
                 Execute("DELETE FROM EDOCUMENT WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void AllowanceCodeSetupAddsACode()
+        {
+            string code = Unique("Z").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/AllowDeducCodeSetup.aspx";
+                    string page = Click(site, path, site.Get(path), "btnAddNew");
+                    string saved = Click(site, path, page, "btnSaveAndViewList", new Dictionary<string, string> { { "txtAllowDeducCode", code }, { "txtAllowDeducDescription", "SETUP ALLOWANCE" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("SETUP ALLOWANCE", Convert.ToString(Scalar("SELECT [DESC] FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", p)).Trim());
+                    Assert.Equal("SETUP ALLOWANCE", Convert.ToString(Scalar("SELECT DESCRIPTION FROM FORMULACODE WHERE CODE = @CODE", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", p);
+                Execute("DELETE FROM FORMULACODE WHERE CODE = @CODE", p);
+                Execute("DELETE FROM REPORTCODE_M WHERE PAYCODE = @CODE", p);
             }
         }
 
