@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="IconMenu_InternalReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.IconMenu.IconMenu_InternalReport" %>
+<%@ Assembly Name="Lorrerex.WebUtil" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -9,7 +10,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <ul id="menuAll" runat="server">
             <li><a href="../Reports/rptPayslip.aspx">Payslip</a></li>
-            <li><a href="../Reports/N_EmailPayslip.aspx">E-mail Payslip</a></li>
+            <li><a href="../Reports/N_EmailPayslip.aspx?Email=<%= Server.UrlEncode(Lorrerex.WebUtil.CryptorEngine.Encrypt("P", true)) %>">E-mail Payslip</a></li>
             <li><a href="../Report/WebRptAllowanceList.aspx">Allowance and Deduction List</a></li>
             <li><a href="../Report/WebRptBankList.aspx">Bank List</a></li>
             <li><a href="../Report/WebRptCareerProg.aspx">Career Progression</a></li>
