@@ -66,9 +66,10 @@ namespace Lorrerex.Tests
                 var fields = new Dictionary<string, string>(PayslipOf) { { "btnGeneratePayslip", "btnGeneratePayslip" } };
                 Assert.Contains("Generate E-Payslip Process Completed.", site.Post("Reports/rptPayslip.aspx", fields));
 
-                // The e-mail payslip page of the payslips (Email: "P", as the application encrypts it) lists the
-                // employees with a kept payslip; the send runs as the page's progress task.
-                string path = "Reports/N_EmailPayslip.aspx?Email=ptojicI6%2B0k%3D";
+                // The e-mail payslip page, opened from its icon menu entry (Email: "P", as the application
+                // encrypts it), lists the employees with a kept payslip; the send runs as the page's progress task.
+                string path = Regex.Match(site.Get("IconMenu/IconMenu_InternalReport.aspx"), "href=\"\\.\\./(Reports/N_EmailPayslip\\.aspx\\?Email=[^\"]+)\"").Groups[1].Value;
+                Assert.NotEqual("", path);
                 string page = site.Get(path);
                 Match row = Regex.Matches(page, "name=\"(gvMain\\$ctl\\d+)\\$chkSelectMain\"[\\s\\S]*?id=\"gvMain_ctl\\d+_lblCode_\\d+\">([^<]*)<")
                     .Cast<Match>().First(m => m.Groups[2].Value.Trim() == "RPS00001");
