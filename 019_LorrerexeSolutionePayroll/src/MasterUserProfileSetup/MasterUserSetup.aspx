@@ -1,5 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserSetup" MasterPageFile="~/MappingMaster.Master" %>
-<asp:Content ID="Content1" ContentPlaceHolderID="cpMapping" runat="server">
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserSetup" MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
     <asp:HiddenField ID="hfParentID" runat="server" />
     <asp:HiddenField ID="hfNew" runat="server" />
@@ -11,11 +11,11 @@
     <asp:GridView ID="gvUserSetup" runat="server" DataKeyNames="USERID" OnRowDataBound="gvUserSetup_RowDataBound" OnSelectedIndexChanged="gvUserSetup_SelectedIndexChanged">
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblEmpCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
-    ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
+    ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" DataTextField="PROFILE_ID" DataValueField="PROFILE_ID" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
     <input type="button" id="btnMappingRole" runat="server" value="btnMappingRole" />
     <asp:Label ID="lblSupervisor" runat="server" />
     ddlSuperviosr <asp:DropDownList ID="ddlSuperviosr" runat="server" />
-    ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" />
+    ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" DataTextField="GROUP_ID" DataValueField="GROUP_ID" />
     <input type="button" id="btnAddRole" runat="server" value="btnAddRole" />
     txtUserId <asp:TextBox ID="txtUserId" runat="server" />
     <asp:CheckBox ID="chkIsLockUser" runat="server" Text="chkIsLockUser" />

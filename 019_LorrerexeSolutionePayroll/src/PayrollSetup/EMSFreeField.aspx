@@ -1,5 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSFreeField.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSFreeField" MasterPageFile="~/MappingMaster.Master" %>
-<asp:Content ID="Content1" ContentPlaceHolderID="cpMapping" runat="server">
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSFreeField.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSFreeField" MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
+<asp:Content ID="Content1" ContentPlaceHolderID="cpEMS" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
     <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
     <asp:HiddenField ID="hfXQUERY" runat="server" />
