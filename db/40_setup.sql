@@ -170,3 +170,9 @@ GO
 ALTER TABLE [dbo].[FORMULACODE] ADD [YEAR] INT NULL
 ALTER TABLE [dbo].[REPORTCODE_M] ADD [IS_SUM] NVARCHAR(255) NULL
 GO
+
+-- GROUP_USER_PROFILE.HIERARCHY is the user's level, compared as a number by the user setup and transfer
+-- lists (UserDAL: ISNULL(GUP.HIERARCHY,0) against the signed-in user's); the seed leaves it empty.
+ALTER TABLE [dbo].[GROUP_USER_PROFILE] DROP COLUMN [HIERARCHY]
+ALTER TABLE [dbo].[GROUP_USER_PROFILE] ADD [HIERARCHY] INT NULL
+GO
