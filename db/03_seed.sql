@@ -1,7 +1,8 @@
 -- ePayroll company database: the smallest seed - the company DEMO (this database), its payroll profile
 -- DEFAULT (PAYPARA1), the current pay period 202601 with its end-of-month cycle E, the menu nodes of the
--- administrator group and one user who can sign in: ADMIN, whose USER_PW is the MD5 hex digest of his
--- password, as UserBAL.Login compares it. No licence is set.
+-- administrator group and one user who can sign in: ADMIN, whose USER_PW is his password 3DES-encrypted
+-- (MiscBAL.EncryptEpayroll / CryptorEngine.Encrypt with hashing), as the user setup pages store it and
+-- UserBAL.ChangePassword checks it, valid 12 months from each change (PW_RENEW_COUNT). No licence is set.
 
 INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE])
 VALUES (N'DEMO', N'Demo Company Pte Ltd', N'200000001D', N'1 Example Road', N'Singapore', N'000001', N'Demo Company', N'DEFAULT')
@@ -13,7 +14,7 @@ INSERT INTO [dbo].[MODULE] ([MODULE_ID], [ISACTIVE]) VALUES (N'EPAYROLL', N'1')
 GO
 
 INSERT INTO [dbo].[USER_PROFILE] ([USERID], [USER_NAME], [USER_PW], [PW_EXPIRY_DATE], [PW_EFF_DATE], [PW_LAST_CHANGE], [PW_RENEW_COUNT], [ISLOCK], [PW_ERR_COUNT], [SUPERVISOR], [USER_CREATE_DATE])
-VALUES (N'ADMIN', N'Administrator', N'8ef789f12d11d22df22a3f6a0dbe60e2', '20991231', '20260101', '20260101', 0, N'F', 0, N'', '20260101')
+VALUES (N'ADMIN', N'Administrator', N'sLoRGtgI67gfCGUzoxjBvw==', '20991231', '20260101', '20260101', 12, N'F', 0, N'', '20260101')
 INSERT INTO [dbo].[GROUP_PROFILE_MASTER] ([GROUP_ID], [DESCRIPTION]) VALUES (N'ADMIN', N'Administrator')
 INSERT INTO [dbo].[GROUP_PROFILE] ([PROFILE_ID], [GROUP_ID]) VALUES (N'DEFAULT', N'ADMIN')
 INSERT INTO [dbo].[GROUP_USER_PROFILE] ([USERID], [PROFILE_ID], [GROUP_ID], [IS_ACTIVE], [HIERARCHY]) VALUES (N'ADMIN', N'DEFAULT', N'ADMIN', N'1', N'')
