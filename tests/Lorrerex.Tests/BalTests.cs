@@ -58,14 +58,17 @@ namespace Lorrerex.Tests
         [Fact]
         public void SignInAcceptsTheSeededPasswordAndRefusesAWrongOne()
         {
-            // Login's status: 0 the password matches, 1 no such user or a wrong password, 2 now locked
+            // The sign-in's check (ChangePassword with no new password): 0 the password matches, 1 no such user
+            // or a wrong password, 2 now locked
             AccessToken right = Token("ADMIN");
             right.User.Password.Add(new Password("Admin#2026"));
+            right.User.Password.Add(new Password(string.Empty));
             AccessToken wrong = Token("ADMIN");
             wrong.User.Password.Add(new Password("Admin#2025"));
+            wrong.User.Password.Add(new Password(string.Empty));
 
-            Assert.Equal(0, new UserBAL().Login(ref right));
-            Assert.Equal(1, new UserBAL().Login(ref wrong));
+            Assert.Equal(0, new UserBAL().ChangePassword(ref right));
+            Assert.Equal(1, new UserBAL().ChangePassword(ref wrong));
         }
     }
 }
