@@ -10,7 +10,7 @@ using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.eSolution.ePayroll {
   /// <summary>
-  /// The sign-in: checks the company, user and password against the user tables (UserBAL.Login
+  /// The sign-in: checks the company, user and password against the user tables (UserBAL.ChangePassword
   /// through its service), then hands the user on to Redirect.aspx in the form MasterDBLogin uses
   /// (a=PayrollLogin&amp;c=company&amp;u=user&amp;p=P-n-PwdChange-n-PwdChangeDate&amp;x=period&amp;y=cycle
   /// ..., AesEncrypt'ed, valid for 10 seconds).
@@ -28,9 +28,13 @@ namespace Lorrerex.eSolution.ePayroll {
         AccessToken accessToken = new AccessToken(company, userId);
         accessToken.SqlServer = ConfigUtil.Key("SqlServer");
         accessToken.User.Password.Add(new Password(txtPassword.Text));
+        accessToken.User.Password.Add(new Password(string.Empty));
         UserBALClient userBALClient = new UserBALClient();
+        // UserBAL.ChangePassword checks the password in the form the program stores it (3DES, as the user
+        // setup and change-password pages write USER_PW), counting wrong tries and locking as Login does;
+        // with no new password it changes nothing. (UserBAL.Login compares an MD5 digest, a form nothing stores.)
         // 0: the password matches; 1: no such user or a wrong password; 2: the account is now locked.
-        int status = userBALClient.Login(ref accessToken);
+        int status = userBALClient.ChangePassword(ref accessToken);
         if (status == 2) {
           lblMessage.Text = "The UserID has been locked.\\nPlease contact your Administrator.!";
           return;
@@ -67,9 +71,9 @@ namespace Lorrerex.eSolution.ePayroll {
         if (dtUser.Rows.Count > 0 && dtUser.Rows[0]["PW_LAST_CHANGE"] != DBNull.Value)
           pwdChangeDate = Convert.ToDateTime(dtUser.Rows[0]["PW_LAST_CHANGE"]).ToString("yyyy-MM-dd");
 
-        // Login leaves the MD5 digest of the password in the token: the hand-off carries that,
+        // The hand-off carries the password in its stored form (TokenManager compares it with USER_PW),
         // never the password.
-        string pEncryption = String.Format("{0}-n-{1}-n-{2}-n-{3}", accessToken.User.Password[0].Value, pwdChange, pwdChangeDate, "");
+        string pEncryption = String.Format("{0}-n-{1}-n-{2}-n-{3}", Lorrerex.WebUtil.CryptorEngine.Encrypt(txtPassword.Text, true), pwdChange, pwdChangeDate, "");
         string pExpiredTime = DateTime.Now.AddSeconds(10).ToString("yyyy-MM-dd HH:mm:ss");
         var arg = $"a=PayrollLogin&c={company.Replace("&", "-n-")}&u={userId}&e=&p={pEncryption}&m=ePayroll&x={dtCycle.Rows[0]["PERIOD"].ToString().Trim()}&y={dtCycle.Rows[0]["CYCLE"].ToString().Trim()}&b=0&o={ConfigUtil.Key("LicenseCount")}&t={pExpiredTime}";
         Response.Redirect(@"~/Redirect.aspx?" + EncryptUtil.AesEncrypt(arg), false);
