@@ -213,6 +213,44 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The employee's PCB history (EmpPcbHistory) from its page: the history rows kept for the year (TAXCAL_F, as the
+        /// recomputation leaves them) come back from the page's grid load with the month's PCB, under the header row that
+        /// carries the employee's tax category (single: K1).
+        /// </summary>
+        [Fact]
+        public void PcbHistoryPageShowsTheYearsRows()
+        {
+            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DEPENDENT_CHILD) VALUES (@E, @E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', 0);
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, TAX_STATUS) VALUES (@E, 'S');
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, F_N, F_Y1, F_K1, F_P, GROSS_TAX_AMT, NETT_TAX_AMT, [STATUS])
+ VALUES ('202601', 'E', @E, 'N', 'K1', 5000, 11, 5000, 333.33, 47000.04, 110, 110, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    site.Get("ReportFlex/Malaysia/EmpPcbHistory.aspx");
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + "ReportFlex/Malaysia/EmpPcbHistory.aspx/gv_DataBind")
+                    {
+                        Content = new System.Net.Http.StringContent("{\"param\":{\"EMPCODE\":\"" + key + "\",\"PERIOD1\":\"202600\",\"PERIOD2\":\"202612\",\"LoginPeriod\":202601}}",
+                            System.Text.Encoding.UTF8, "application/json"),
+                    };
+                    System.Net.Http.HttpResponseMessage response = site.Send(request);
+                    string json = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.IsSuccessStatusCode, json);
+                    Assert.Contains("\\\"PART\\\":\\\"HEADER\\\"", json);
+                    Assert.Contains("\\\"TAX_CATEGORY\\\":\\\"K1\\\"", json);
+                    Assert.Contains("\\\"PERIOD\\\":\\\"202601\\\"", json);
+                    Assert.Contains("\\\"NETT_TAX\\\":\\\"110\\\"", json);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
         /// The PCB history of a year recomputed month by month (as the statutory setup page's "create history"
         /// does): RM5,000 a month with RM333.33 EPF relief, single (K1, self relief RM9,000), gives a
         /// chargeable income P of 12 x 4,666.67 - 9,000 = 47,000.04, a year's tax of 600 + 6% over 35,000, and
