@@ -1188,7 +1188,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // The bulk copy runs on the adapter's connection and transaction.
                             // Columns are mapped by name, so BONUS_RPT must have matching column
                             // names.
-                            SqlBulkCopy sqlBulk = new SqlBulkCopy(Run_Obj.CONNECTIONS, SqlBulkCopyOptions.Default, Run_Obj.TRANSACTIONS);
+                            SqlBulkCopy sqlBulk = new SqlBulkCopy((SqlConnection)Run_Obj.CONNECTIONS, SqlBulkCopyOptions.Default, (SqlTransaction)Run_Obj.TRANSACTIONS);
                             sqlBulk.DestinationTableName = "BONUS_RPT";
 
                             foreach (DataColumn col in BonusRpt.Columns)

@@ -563,7 +563,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             int i = -1;
             if (_dtBatch != null)
             {
-                for (int x = 0; x < dtBatch.Rows.Count; x++)
+                for (int x = 0; x < _dtBatch.Rows.Count; x++)
                 {
                     if (_dtBatch.Rows[x]["BATCH_GROUP"].ToString().Trim() == "DEFAULT")
                     {

@@ -825,7 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             else
             {
                 sMyBatchOption = " AND BATCH_GROUP='DEFAULT'";
-                // The default is written back to BATCH_GROUP so the later GetBatchF calls filter
+                // The default is written back to BATCH_GROUP so the later batch filter works
                 // on the same group as the employee query.
                 BATCH_GROUP = "DEFAULT";
             }
@@ -850,8 +850,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // path keeps the sorted employee query result as it is.
             if (DO_SPEED_UP_CPF == false)
             {
-                Run_Obj.GetBatchFEmployeeTable(PERIOD, CYCLE, BATCH_GROUP, ref _dtEmployee);
-                Run_Obj.GetBatchFTEmployeeTable(PERIOD, CYCLE, BATCH_GROUP, ref _dtEmployeeTrial);
+                // FilterBatch drops, from both tables, the employees that already have lines in
+                // another batch group of this period and cycle.
+                FilterBatch();
             }
             if (dtEmployee != null)
                 pbProcessStatus.Maximum = dtEmployee.Rows.Count;
@@ -916,13 +917,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
             // The trial table starts as a copy of the ordered employee list, so both tables keep
-            // sOrderBy's order unless the batch reload below replaces them.
+            // sOrderBy's order; the batch filter below only drops rows.
             _dtEmployeeTrial = _dtEmployee.Copy();
 
             if (DO_SPEED_UP_CPF == false)
             {
-                Run_Obj.GetBatchFEmployeeTable(PERIOD, CYCLE, BATCH_GROUP, ref _dtEmployee);
-                Run_Obj.GetBatchFTEmployeeTable(PERIOD, CYCLE, BATCH_GROUP, ref _dtEmployeeTrial);
+                // FilterBatch drops, from both tables, the employees that already have lines in
+                // another batch group of this period and cycle.
+                FilterBatch();
             }
 
             if (dtEmployee != null)

@@ -517,8 +517,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                         // These tables are written back to session so the next run on this page
                         // picks them up at the reads above.
-                        Session.Items["dtBonusTRX"] = BonusTRX;
-                        Session.Items["dtBonusTable"] = BonusTable;
+                        Session["dtBonusTRX"] = BonusTRX;
+                        Session["dtBonusTable"] = BonusTable;
 
                         clMain.RELOADBASIC = true;
 
