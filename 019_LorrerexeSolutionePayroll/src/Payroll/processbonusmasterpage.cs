@@ -98,7 +98,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll {
         /// Auto-generated field.
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
-        protected global::System.Web.UI.HtmlControls.HtmlIframe IFrameLoadReport;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl IFrameLoadReport;
 
         /// <summary>
         /// Nothing runs here on first load or postback. Unlike processbonus, it never sets the
