@@ -76,9 +76,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void Initialize()
         {
             InitializeAllTables();
-            InitializeAllDropdowns();
+            // The batch groups are read first: InitializeAllDropdowns closes and clears Run_Obj.
+            Run_Obj.OpenDB();
             GetBatch();
+            Run_Obj.CloseDB();
             InitializeBatch();
+            InitializeAllDropdowns();
             GetPagePresets();
         }
 
