@@ -296,6 +296,9 @@ static class Sql
                 case K.Quoted: o.Append(Quote(k.T)); continue;
                 case K.Str:
                     if (i > 0 && t[i - 1].Is("AS")) o.Append(Quote(k.T));
+                    else if (StrAlias(t, i))
+                        // SELECT expr 'alias', ...: T-SQL reads the string after a column as its alias
+                        o.Append("AS ").Append(Quote(k.T));
                     else if (k.T == "" && i > 1 && t[i - 1].Is("ELSE") && ThenBranch(t, i - 1) is int th)
                         // CASE ... THEN x ELSE '' : '' read as x's type reads it (0 for a number), as SQL Server converts it
                         o.Append("tsql_blank(").Append(Rewrite(t.GetRange(th, i - 1 - th))).Append(')');
@@ -651,6 +654,19 @@ static class Sql
         { "AND", "OR", "NOT", "WHERE", "ON", "SET", "WHEN", "THEN", "ELSE", "CASE", "END", "NULL", "IS", "SELECT", "AS" };
 
     static bool IsKeyword(Tok t) => t.Kind == K.Word && Keywords.Contains(t.T);
+
+    static readonly HashSet<string> NoAliasBefore = new(StringComparer.OrdinalIgnoreCase)
+        { "LIKE", "IN", "BETWEEN", "PRINT", "RETURN", "EXEC", "EXECUTE", "TOP", "ESCAPE", "DECLARE", "RAISERROR", "BY", "FROM", "VALUES", "N" };
+
+    // A string right after a column (a name, a bracketed name or a closing parenthesis) and before a comma or FROM
+    // is that column's alias, in a statement that is not a procedure call.
+    static bool StrAlias(List<Tok> t, int i)
+    {
+        if (i < 2 || i + 1 >= t.Count || t[0].Is("EXEC") || t[0].Is("EXECUTE")) return false;
+        if (!(t[i + 1].IsOp(",") || t[i + 1].Is("FROM"))) return false;
+        var b = t[i - 1];
+        return b.Kind == K.Quoted || b.IsOp(")") || b.Kind == K.Word && !IsKeyword(b) && !NoAliasBefore.Contains(b.T);
+    }
 
     static bool SelectInto(List<Tok> t, int i)
     {
