@@ -16,19 +16,26 @@
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkDoNotEncrypt" runat="server" Text="chkDoNotEncrypt" />
         <asp:Label ID="lbl" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblGroupBy" runat="server" />
-        ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server" OnSelectedIndexChanged="ddlGroupBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlGroupBy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblSearch" runat="server" />
         <asp:Label ID="lblFilterBy" runat="server" />
-        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterBy <asp:DropDownList ID="ddlFilterBy" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Panel ID="pnlEmailPayslip" runat="server" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:Label ID="lblCol1" runat="server" />
         <asp:Label ID="lblCol2" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        <asp:GridView ID="gvMain" runat="server" />
+        <asp:GridView ID="gvMain" runat="server" AutoGenerateColumns="false">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblName" runat="server" Text='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCycle" runat="server" Text='<%# Eval("CYCLE") == DBNull.Value ? "-" : Eval("CYCLE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlEIras" runat="server" />
         <asp:CheckBox ID="chkAllIras" runat="server" Text="chkAllIras" />
         <asp:Label ID="Label5" runat="server" />
