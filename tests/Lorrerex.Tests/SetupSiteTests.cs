@@ -213,6 +213,20 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void RestDayCeilingSavesTheProfilesCeiling()
+        {
+            string max = new Random().Next(2000, 9000).ToString();
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "CompanySetup/N_RDCeiling.aspx";
+                string saved = Click(site, path, site.Get(path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
+                Assert.Contains("Record updated successfully.", saved);
+                Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+            }
+        }
+
+        [Fact]
         public void SystemSettingSavesThePayslipMessage()
         {
             string message = Unique("MSG");
