@@ -17,3 +17,14 @@ CREATE TABLE [dbo].[P_HTRX_PRE] (
     [ENDDATE] DATETIME NULL
 )
 GO
+
+-- CUSTOMIZED_CODE: a report's own flags on the codes of a category (the MELRARA FTE report copies the leave codes,
+-- CATEGORY 'LEA', with MAPCODE1 'T' for a leave counted in the report, and reads and updates them).
+CREATE TABLE [dbo].[CUSTOMIZED_CODE] (
+    [CODE] NVARCHAR(255) NULL,
+    [CATEGORY] NVARCHAR(255) NULL,
+    [DESCR] NVARCHAR(255) NULL,
+    [MAPCODE1] NVARCHAR(255) NULL,
+    [MAPCODE2] NVARCHAR(255) NULL
+)
+GO
