@@ -279,3 +279,6 @@ CREATE TABLE [dbo].[BackgroundJobs] (
     [ErrorMessage] NVARCHAR(MAX) NULL
 )
 GO
+-- EMPVOL (an employee's voluntary CPF of a period, IRAS_VOL): its rows are saved and deleted by ID
+ALTER TABLE [dbo].[EMPVOL] ADD [ID] INT IDENTITY(1,1) NOT NULL
+GO
