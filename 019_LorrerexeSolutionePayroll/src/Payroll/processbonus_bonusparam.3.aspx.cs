@@ -882,8 +882,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // The lists are handed to later steps through the session. The code table goes into
             // the page session under "dtEmpCodes".
-            EPayrollSession.dtEmployees = _dtEmployee;
-            EPayrollSession.dtEmployeeTrials = _dtEmployeeTrial;
+            ((EPayrollToken)Session["EPayrollToken"]).dtEmployees = _dtEmployee; // kept in the token ReInitialize reads them from
+            ((EPayrollToken)Session["EPayrollToken"]).dtEmployeeTrials = _dtEmployeeTrial;
             Session["dtEmpCodes"] = _dtEmpCodes;
         }
 
@@ -933,8 +933,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (_dtEmployeeTrial != null)
                 pbProcessTrial.Maximum = _dtEmployeeTrial.Rows.Count;
 
-            EPayrollSession.dtEmployees = _dtEmployee;
-            EPayrollSession.dtEmployeeTrials = _dtEmployeeTrial;
+            ((EPayrollToken)Session["EPayrollToken"]).dtEmployees = _dtEmployee; // kept in the token ReInitialize reads them from
+            ((EPayrollToken)Session["EPayrollToken"]).dtEmployeeTrials = _dtEmployeeTrial;
         }
 
         /// <summary>
