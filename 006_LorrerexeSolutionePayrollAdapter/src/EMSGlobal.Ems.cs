@@ -204,6 +204,112 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             return bResult;
         }
 
+        public bool AddResignRecordEmloyment(ref DbConnect DbConn, bool bWithTrans, string empid, string sTerminateDate, string sEmploymentStatus, bool IsResigned)
+        {
+            DataTable dt = new DataTable();
+            Dictionary<string, object> htEmpParam;
+            Dictionary<string, object> htParam = new Dictionary<string, object>();
+
+
+
+            htEmpParam = new Dictionary<string, object>();
+            htEmpParam.Add(DbConn.ParamSyntax + "EMP_NO", empid);
+            sSQL = "SELECT TOP 1 * FROM EMPLOYMT WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC";
+            bResult = DbConn.OpenTable(sSQL, true, "sTblGetEmpt", htEmpParam);
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
+
+            if (bResult && DbConn.dbDataSet.Tables["sTblGetEmpt"] != null && DbConn.dbDataSet.Tables["sTblGetEmpt"].Rows.Count == 1)
+            {
+                dt = DbConn.dbDataSet.Tables["sTblGetEmpt"];
+                string empstatus = dt.Rows[0]["EMPLOYMENT_STATUS"].ToString().Trim().ToUpper();
+                if (IsResigned)
+                {
+                    if (empstatus == "RE" || empstatus == "RD" || empstatus == "TD")
+                    {
+                        dt = null;
+                        return bResult;
+                    } 
+                }
+                else
+                {
+                    if (empstatus == "REJOIN" || empstatus == "REHIRED")
+                    {
+                        dt = null;
+                        return bResult;
+                    }
+                }
+
+                if (!string.IsNullOrEmpty(sEmploymentStatus))
+                {
+                    htParam.Add("EMPLOYMENT_STATUS", sEmploymentStatus);
+                }
+                else
+                {
+                    htParam.Add("EMPLOYMENT_STATUS", "RE");
+                }
+                htParam.Add("EMP_NO", dt.Rows[0]["EMP_NO"].ToString());
+                htParam.Add("EFFECTIVE_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sTerminateDate));
+                htParam.Add("SUBTOCCP", dt.Rows[0]["SUBTOCCP"].ToString());
+                htParam.Add("JOBLEVEL", dt.Rows[0]["JOBLEVEL"].ToString());
+                htParam.Add("SERVICE_GRADE", dt.Rows[0]["SERVICE_GRADE"].ToString());
+                htParam.Add("UNIT", dt.Rows[0]["UNIT"].ToString());
+                htParam.Add("CURR_CODE", dt.Rows[0]["CURR_CODE"].ToString());
+                htParam.Add("NSS_STATUS", dt.Rows[0]["NSS_STATUS"].ToString());
+
+                string sReappoint = dt.Rows[0]["REAPPOINT_DATE"].ToString().Trim();
+                if (!string.IsNullOrEmpty(sReappoint))
+                {
+                    htParam.Add("REAPPOINT_DATE", Convert.ToDateTime(sReappoint));
+                }
+                else
+                {
+                    htParam.Add("REAPPOINT_DATE", System.DBNull.Value);
+                }
+
+                string sReemployed = dt.Rows[0]["REEMPLOY_DATE"].ToString().Trim();
+                if (sReemployed == string.Empty)
+                {
+
+                    htParam.Add("REEMPLOY_DATE", System.DBNull.Value);
+                }
+                else
+                {
+
+                    htParam.Add("REEMPLOY_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sReemployed));
+                }
+                htParam.Add("RESTRAINT", dt.Rows[0]["RESTRAINT"].ToString());
+                htParam.Add("TENURE_SERV", dt.Rows[0]["TENURE_SERV"].ToString());
+
+                string sExpirydt = dt.Rows[0]["EXPIRY_DATE"].ToString().Trim();
+                if (sExpirydt == string.Empty)
+                {
+                    htParam.Add("EXPIRY_DATE", System.DBNull.Value);
+                }
+                else
+                {
+                    htParam.Add("EXPIRY_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sExpirydt));
+                }
+
+
+                htParam.Add("IS_DELETE", 0);
+                htParam.Add("LASTUPDATEDATE", System.DateTime.Now);
+                // The EMPLOYMT insert of the pages' EmployeeAdapter.InsertEmployment (prepare, then the parameters).
+                string sInsert = DbConn.PrepareInsertStatement("EMPLOYMT", htParam);
+                bool bResult2 = DbConn.ExecuteNonQuery(sInsert, bWithTrans, DbConn.GetParamDictionary(htParam));
+                if (!bResult2)
+                {
+                    ErrMsg = DbConn.ErrMsg;
+                    return bResult;
+                }
+            }
+
+            return bResult;
+        }
+
         public bool GenerateTerReJoinRecord(ref DbConnect DbConn, string sempno, string speriod, string stermination)
         {
             try
