@@ -1,0 +1,46 @@
+-- Utility pages of 019 (Utility/TerminateInactiveStaff): the inactive staff list and what terminating them writes.
+
+-- The staff inactive for the given number of months (GlobalSetting_TORMENEX.GetInActiveStaff): employees not
+-- terminated who have no pay transaction (P_HTRX) in the @PURGECOUNT months up to the period @CURRENTPERIOD
+-- (YYYYMM), with the hire date, birth date and retirement age the termination reads and the department the
+-- list shows.
+CREATE PROCEDURE [dbo].[SP_RETRIEVE_PURGE_LIST]
+    @CURRENTPERIOD NVARCHAR(6),
+    @PURGECOUNT INT
+AS
+BEGIN
+    DECLARE @MONTHS INT = CAST(LEFT(@CURRENTPERIOD, 4) AS INT) * 12 + CAST(SUBSTRING(@CURRENTPERIOD, 5, 2) AS INT) - 1 - @PURGECOUNT
+    DECLARE @CUTOFF NVARCHAR(6) = CAST(@MONTHS / 12 AS NVARCHAR(4)) + RIGHT('0' + CAST(@MONTHS % 12 + 1 AS NVARCHAR(2)), 2)
+    SELECT E.EMP_NO, E.EMP_NAME, E.DEPARTMENT_CODE, E.HIRED_DATE, E.DOB, E.RETIRE_AGE
+    FROM EMPLOYEE E
+    WHERE E.TERMINATION_DATE IS NULL
+      AND NOT EXISTS (SELECT 1 FROM P_HTRX H WHERE H.EMPCODE = E.EMP_NO AND H.PERIOD > @CUTOFF AND H.PERIOD <= @CURRENTPERIOD)
+    ORDER BY E.EMP_NO
+END
+GO
+
+-- The age at termination the page writes to the employee (EMPLOYEE.AGE) and to the termination record.
+ALTER TABLE [dbo].[EMPLOYEE] ADD [AGE] INT NULL
+GO
+
+-- The termination record of an employee (EmployeeAdapter.InsertTermination from TerminateInactiveStaff).
+ALTER TABLE [dbo].[TERMINATION] ADD [TENDER_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [IS_WITHDRAWN] NVARCHAR(1) NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [IS_REEMPLOYMENT] NVARCHAR(1) NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [WITHDRAWN_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [REASON_TERMINATE_CODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [TERMINATION_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [LAST_PAYMENT_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [SERVICE_YEAR] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [AGE] INT NULL
+GO
+ALTER TABLE [dbo].[TERMINATION] ADD [PERIOD] NVARCHAR(6) NULL
+GO
