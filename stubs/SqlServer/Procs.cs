@@ -303,7 +303,8 @@ sealed partial class Session
             var pt = Sql.Tokenize(ps[n].Type);
             var sb = new StringBuilder();
             Sql.MapType(pt, 0, sb, false);
-            string ty = sb.ToString().StartsWith("varchar") ? "text" : sb.ToString();
+            // text parameters (not citext): PostgreSQL finds no function whose citext parameter takes a text argument
+            string ty = sb.ToString().StartsWith("varchar") || sb.ToString() == "citext" ? "text" : sb.ToString();
             if (n > 0) args.Append(", ");
             args.Append(ty);
             if (ps[n].Default != null) args.Append(" DEFAULT ").Append(Sql.Rewrite(ps[n].Default));
