@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.DbUtil;
 using Xunit;
 
 namespace Lorrerex.Tests
@@ -38,6 +41,42 @@ namespace Lorrerex.Tests
                 string page = site.SignIn("not-the-password");
                 Assert.Contains("Invalid User/Password.", page);
                 Assert.DoesNotContain("SubMenu.aspx", page);
+            }
+        }
+
+        [Fact]
+        public void UserWhoseAccessAllowsEmsApprovalIsTheApprovalAdminOfTheApprovalPage()
+        {
+            // A pending change of an employee whose department's approver is another user: only the
+            // approval admin sees the employee on the approval page.
+            string empNo = "AP" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 }), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Approval Test', @EMP, 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO AUDITAPPROVER (DEPARTMENT_CODE, COMPANY_CODE, APPROVER1) VALUES (@EMP, 'DEMO', 'SOMEONE')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO AUDITHEADER (EMP_NO, IS_APPROVED, UPDATE_BY) VALUES (@EMP, '0', 'SOMEONE')", false, p), db.ErrMsg);
+                foreach (bool admin in new[] { false, true })
+                {
+                    Assert.True(db.ExecuteNonQuery("UPDATE USER_ACCESS_PROFILE SET IS_EMS_APPROVAL = @A WHERE USERID = 'ADMIN'", false,
+                        new Dictionary<string, object> { { "@A", admin ? "Y" : "N" } }), db.ErrMsg);
+                    using (var site = new WebSite())
+                    {
+                        site.SignIn();
+                        string page = site.Get("PayrollSetup/ApprovalDetail.aspx?Page=0");
+                        Assert.Equal(admin, page.Contains("value=\"" + empNo + "\""));
+                    }
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("UPDATE USER_ACCESS_PROFILE SET IS_EMS_APPROVAL = NULL WHERE USERID = 'ADMIN'", false);
+                db.ExecuteNonQuery("DELETE FROM AUDITHEADER WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM AUDITAPPROVER WHERE DEPARTMENT_CODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
             }
         }
     }

@@ -52,7 +52,11 @@ namespace Lorrerex.Tests
                 form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
             foreach (KeyValuePair<string, string> f in fields)
                 form[f.Key] = f.Value;
-            return Read(client.PostAsync(site + path, new FormUrlEncodedContent(form)).Result);
+            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
+            var body = new System.Text.StringBuilder();
+            foreach (KeyValuePair<string, string> f in form)
+                body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            return Read(client.PostAsync(site + path, new StringContent(body.ToString(), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result);
         }
 
         /// <summary>The response's bytes, for a file the page sends.</summary>
