@@ -50,7 +50,28 @@ sealed partial class Session
             {
                 if (prefer) Names[t.T.ToLowerInvariant()] = t.T; else Names.TryAdd(t.T.ToLowerInvariant(), t.T);
             }
+        // each table's columns as CREATE TABLE / ALTER TABLE ADD spell them
+        for (int i = 0; i + 2 < toks.Count; i++)
+        {
+            if (!(toks[i].Is("CREATE") || toks[i].Is("ALTER")) || !toks[i + 1].Is("TABLE")) continue;
+            int j = i + 2; string table = null;
+            while (j < toks.Count && !toks[j].IsOp("(") && !toks[j].Is("ADD")) { if (toks[j].Kind is K.Word or K.Quoted) table = toks[j].T.ToLowerInvariant(); j++; }
+            if (table == null || j + 1 >= toks.Count) continue;
+            var cols = TableCols.GetOrAdd(table, _ => new ConcurrentDictionary<string, string>());
+            if (toks[j].Is("ADD")) { if (toks[j + 1].Kind is K.Word or K.Quoted) cols[toks[j + 1].T.ToLowerInvariant()] = toks[j + 1].T; continue; }
+            for (int d = 0, k = j; k + 1 < toks.Count; k++)
+            {
+                if (toks[k].IsOp(")") && --d == 0) break;
+                if (toks[k].IsOp("(")) d++;
+                if (d == 1 && (toks[k].IsOp("(") || toks[k].IsOp(",")) && toks[k + 1].Kind is K.Word or K.Quoted)
+                    cols[toks[k + 1].T.ToLowerInvariant()] = toks[k + 1].T;
+            }
+        }
     }
+
+    // Columns of each table as it declares them: a result of one table spells its columns so, as SQL Server
+    // does, where another table spells the same name otherwise (SqlBulkCopy matches column names by case).
+    static readonly ConcurrentDictionary<string, ConcurrentDictionary<string, string>> TableCols = new();
 
     public static void HarvestFiles(string dir)
     {
@@ -448,11 +469,20 @@ sealed partial class Session
     {
         var local = new Dictionary<string, string>();
         foreach (var t in query) if (t.Kind is K.Word or K.Quoted || (t.Kind == K.Str)) local.TryAdd(t.T.ToLowerInvariant(), t.T);
+        ConcurrentDictionary<string, string> tcols = null;
+        for (int j = 0; j + 1 < query.Count; j++)
+            if (query[j].Is("FROM") && query[j + 1].Kind is K.Word or K.Quoted)
+            {
+                string tb = query[j + 1].T;
+                for (int k = j + 2; k + 1 < query.Count && query[k].IsOp(".") && query[k + 1].Kind is K.Word or K.Quoted; k += 2) tb = query[k + 1].T;
+                TableCols.TryGetValue(tb.ToLowerInvariant(), out tcols);
+                break;
+            }
         for (int i = 0; i < cols.Count; i++)
         {
             var c = cols[i];
             if (c.Name == "?column?") c.Name = "";
-            else if (local.TryGetValue(c.Name, out var n) || Names.TryGetValue(c.Name, out n)) c.Name = n;
+            else if (local.TryGetValue(c.Name, out var n) || (tcols != null && tcols.TryGetValue(c.Name, out n)) || Names.TryGetValue(c.Name, out n)) c.Name = n;
             if (c.Kind == ColKind.Decimal && !c.ScaleFixed)
             {
                 int sc = 0;
