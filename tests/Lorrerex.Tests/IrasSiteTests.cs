@@ -170,5 +170,32 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Prepare the year's IR8A records from the payroll (IrasUI/ProcessIras.aspx, the IRAS menu's Process
+        /// entry): running it for all employees writes each employee's IR8A2022 row of the income year, not
+        /// dirty, and the page then tells it is done.
+        /// </summary>
+        [Fact]
+        public void IR8ARecordsAreProcessedFromThePayroll()
+        {
+            DateTime started = DateTime.Now.AddMinutes(-1);
+            using (WebSite site = OpenIncomeTax())
+            {
+                const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
+                site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+
+                const string process = "IrasIr21/IrasUI/ProcessIras.aspx";
+                site.PostBack(process, site.Get(process), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" }, { "rblist1", "0" } });
+                Assert.Contains("Done process", site.Get(process));
+            }
+
+            DataTable saved = Run("SELECT IRYEAR, COMPANYCODE, ISDIRTY, LASTUPDATE FROM IR8A2022 WHERE EMP_NO = 'IRS00001'", true);
+            Assert.Equal(1, saved.Rows.Count);
+            Assert.Equal("2026", saved.Rows[0]["IRYEAR"].ToString().Trim());
+            Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+            Assert.Equal("0", saved.Rows[0]["ISDIRTY"].ToString().Trim());
+            Assert.True(Convert.ToDateTime(saved.Rows[0]["LASTUPDATE"]) >= started);
+        }
     }
 }

@@ -9,7 +9,11 @@
         <asp:ScriptManager ID="scriptmanger1" runat="server" />
         <asp:HiddenField ID="hfSelectQuery" runat="server" />
         <asp:Button ID="btnReloadButton" runat="server" Text="btnReloadButton" OnClick="btnReloadButton_Click" />
-        rblist1 <asp:RadioButtonList ID="rblist1" runat="server" />
+        rblist1 <asp:RadioButtonList ID="rblist1" runat="server">
+            <asp:ListItem Value="0" Selected="True">All employees</asp:ListItem>
+            <asp:ListItem Value="1">Changed employees</asp:ListItem>
+            <asp:ListItem Value="2">Unprocessed employees</asp:ListItem>
+        </asp:RadioButtonList>
         <asp:Button ID="btnProcessIRAS" runat="server" Text="btnProcessIRAS" OnClick="btnProcessIRAS_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Label ID="lblProcessStatus" runat="server" />
