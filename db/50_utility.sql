@@ -44,3 +44,8 @@ ALTER TABLE [dbo].[TERMINATION] ADD [AGE] INT NULL
 GO
 ALTER TABLE [dbo].[TERMINATION] ADD [PERIOD] NVARCHAR(6) NULL
 GO
+
+-- The job level of a career record, which EMSGlobal.LoadLatestRecordByEmpNoOrderByEffDateAndID reads before a
+-- termination's career record is added.
+ALTER TABLE [dbo].[EMP_PROS] ADD [JOBLEVEL] NVARCHAR(255) NULL
+GO
