@@ -222,6 +222,10 @@ static class Sql
                 i = from - 1;
             }
         }
+        // CREATE INDEX x ON x (...): SQL Server names an index within its table, PostgreSQL within the schema, so an
+        // index named as its own table is left to PostgreSQL to name.
+        int ix = t.FindIndex(x => x.Is("INDEX"));
+        if (t.Count > 0 && t[0].Is("CREATE") && ix > 0 && ix + 3 < t.Count && t[ix + 2].Is("ON") && t[ix + 1].T.Equals(t[ix + 3].T, StringComparison.OrdinalIgnoreCase)) t.RemoveAt(ix + 1);
         // (SELECT ...) AS d PIVOT (AGG(v) FOR c IN (a, b)) p: PostgreSQL has no PIVOT, so the derived table is grouped by
         // its other columns with one AGG(CASE WHEN c = 'a' THEN v END) AS a per listed value
         for (int i = 0; i < t.Count; i++)
