@@ -151,5 +151,54 @@ namespace Lorrerex.Tests
                 File.Delete(file);
             }
         }
+
+        // The CPF e-submission line file (AddOn/WebCPFReturnLine): for the CPF account chosen, the progress task
+        // gathers the period's CPF rows through V_Employee_Status, and the next post sends the file, with the
+        // employee's name record (NAD, his fund account and name) and the closing total and result records.
+        [Fact]
+        public void CpfLineFileHoldsTheEmployeeOfTheAccount()
+        {
+            string emp = "CL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string acc = "CPF" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'",
+                "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + emp + "'", "DELETE FROM STATUTORY WHERE TRANSVALUE = '" + acc + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, FUND_AC_NO, HIRED_DATE) VALUES ('" + emp + "', 'Line Lim " + emp + "', '" + emp + "', 'DEMO', 'DEMO', '" + acc + "', 'S7654321A', '2020-01-01')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', '" + acc + "', 'SINGAPORE')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, YEAR, PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('" + emp + "', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES ('" + emp + "', '202601', 'E', 5000, 0, 1000, 850)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE) VALUES ('202601', 'E', '" + emp + "', 'TOTAL_CPF', 'CPF', 1000, 850, '" + acc + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/WebCPFReturnLine.aspx");
+                    Match account = Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
+                    Assert.True(account.Success, "account " + acc + " not offered");
+                    var fields = new Dictionary<string, string>
+                    {
+                        { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "WebNumCPFLate", "0" },
+                        { "WebNumFWLLate", "0" }, { "WebNumAddFWL", "0" }, { "WebNumChestFactor", "1" },
+                    };
+                    fields["__EVENTTARGET"] = "pbImportStatus";
+                    string ran = site.PostBack("AddOn/WebCPFReturnLine.aspx", page, fields);
+                    fields["__EVENTTARGET"] = "";
+                    string file = site.PostBack("AddOn/WebCPFReturnLine.aspx", ran, fields);
+                    Assert.Contains("NAD  PE S7654321A", file);
+                    Assert.Contains("LINE LIM " + emp, file.ToUpper());
+                    Assert.Contains("CNT  128", file);
+                    Assert.Contains("RES  ZZ", file);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
