@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ReportForm_IR21.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.IrasIr21.IR21.ReportForm_IR21" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>ReportForm_IR21</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager" runat="server" />
+        <asp:Panel ID="pancelRpt" runat="server" />
+        <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
+        <asp:Panel ID="Panel1" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+    </form>
+</body>
+</html>
