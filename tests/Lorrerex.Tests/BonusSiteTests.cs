@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The bonus processing page of 019 (Payroll/processbonus_bonusparam.aspx) over HTTP, signed in as ADMIN on the
+    /// started program (company DEMO, login period 202601). The test makes its own employee and removes it again.
+    /// </summary>
+    public class BonusSiteTests
+    {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(params string[] sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                foreach (string s in sql)
+                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        private static DataTable Read(string sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                DataTable dt = new DataTable();
+                Assert.True(db.FillTable(sql, false, ref dt), db.ErrMsg);
+                return dt;
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        private static readonly string[] RemoveBonusEmployee =
+        {
+            "DELETE FROM P_HTRX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'BNSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'BNSITE1'",
+            "DELETE FROM CPFMAX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM CPFTRX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'BNSITE1'",
+            "DELETE FROM EMP_PROS WHERE EMP_NO = 'BNSITE1'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'BNSITE1'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'BNSITE1'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'BNSITE1'",
+        };
+
+        /// <summary>
+        /// Bonus processing: the page lists the period's employees; its run (the progress bar's task) runs the
+        /// engine's bonus process for each, with the page's bonus code (BONU) paid in the bonus period, and the
+        /// employee's bonus cycle pay rows are written with that code.
+        /// </summary>
+        [Fact]
+        public void BonusPageRunsTheBonusForThePeriod()
+        {
+            Run(RemoveBonusEmployee);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('BNSITE1', 'BONUS SITE TEST', '1991-05-10', '2020-01-06', 'BNSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('BNSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'BNSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('BNSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('BNSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/processbonus_bonusparam.aspx";
+                    const string c = "ctl00$cphProcessBonus$";
+                    string html = site.Get(page);
+                    Assert.Contains("Bonus Period", html);
+
+                    string result = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { c + "txtBonusCode", "BONU" }, { c + "txtUnionCode", "" }, { c + "txtBonusFactor", "1" },
+                        { c + "ddlPeriodBonusPay", "3" }, { c + "ddlBonusMethod", "1" }, { c + "ddlBonusPaymentBy", "1" }, { c + "ddlBonusCalculation", "1" },
+                        { c + "ddlCPFRate", "1" }, { c + "ddlBatchGroup", "DEFAULT" },
+                        { c + "txtStartMonth", "01" }, { c + "txtStartYear", "2026" }, { c + "txtEndMonth", "01" }, { c + "txtEndYear", "2026" },
+                        { "__EVENTTARGET", c + "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Processing Finished!", result);
+                }
+
+                DataTable bonus = Read("SELECT PAYCODE, TRANSTYPE FROM P_HTRX WHERE EMPCODE = 'BNSITE1' AND PERIOD = '202601' AND CYCLE = 'B' AND PAYCODE = 'BONU'");
+                Assert.Equal(1, bonus.Rows.Count);
+                Assert.Equal("ALLOW", bonus.Rows[0]["TRANSTYPE"].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemoveBonusEmployee);
+            }
+        }
+    }
+}
