@@ -108,3 +108,55 @@ FROM EMPLOYEE E
 JOIN PGRP_TRX P ON P.PAY_GROUP = ISNULL(NULLIF(E.PAY_GROUP, ''), 'STD')
 LEFT JOIN PGRP_TRX L ON L.PAY_GROUP = P.PAY_GROUP AND DATEADD(DAY, -1, P.START_DATE) BETWEEN L.START_DATE AND L.END_DATE
 GO
+
+-- GL interface, full time (EmployeeDAL.getGL_Employee, GLBAL): the employees paid in the period's chosen cycles
+-- (@Cycle: the cycles joined by ','), of the chosen employees (@FROMTOSQL: quoted codes, none for all) and
+-- companies (@COMPANY: "AND P.COMPANY IN (...)"), with the user's access conditions (@XQUERY, @UQUERY); each
+-- with his company, category, division, cost centre and hiring date, as the GL run reads them.
+CREATE PROCEDURE [dbo].[GL_FULLTIME_SELECT_EMPLOYEE]
+    @FROMTOSQL NVARCHAR(MAX),
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @DEPARTMENT NVARCHAR(100)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO EMP_CODE, P.COMPANY, P.CATEGORY, EMPSERV.DIVISION, EMPSERV.COST_CENTRE COSTCENTER, EMPLOYEE.HIRED_DATE '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (''' + @Cycle + N''') AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
+        + ISNULL(@COMPANY, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' GROUP BY EMPLOYEE.EMP_NO, P.COMPANY, P.CATEGORY, EMPSERV.DIVISION, EMPSERV.COST_CENTRE, EMPLOYEE.HIRED_DATE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
+
+-- GL interface, full time (PHtrxDAL.getGL_Transaction, GLBAL): the same employees' pay items of the period's
+-- chosen cycles, summed per employee, company, category, department, cycle and pay code.
+CREATE PROCEDURE [dbo].[SP_SELECTTRANSACTION_FULLTIME]
+    @FROMTOSQL NVARCHAR(MAX),
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200),
+    @CYCLE_CHECK NVARCHAR(200),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @DEPARTMENT NVARCHAR(100),
+    @IsEncrypt BIT
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, '
+        + N'SUM(ISNULL(P.AMT_EE, 0)) AMT_EE, SUM(ISNULL(P.AMT_ER, 0)) AMT_ER '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (''' + @Cycle + N''') AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
+        + ISNULL(@COMPANY, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' GROUP BY P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
