@@ -54,7 +54,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         protected void Page_Load(object sender, EventArgs e)
         {
             loginToken = Session["LoginToken"] as LoginToken;
-            DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
 
             this.item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             // With the "ALL" company code no single company's employees can be listed, so the

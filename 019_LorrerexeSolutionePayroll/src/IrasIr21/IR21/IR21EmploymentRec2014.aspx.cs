@@ -79,7 +79,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         {
             #region [Common implementation in all pages]
             loginToken = Session["LoginToken"] as LoginToken;
-            DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
             #endregion
 
             // A company code of "ALL" means no single company is chosen, so the page only opens

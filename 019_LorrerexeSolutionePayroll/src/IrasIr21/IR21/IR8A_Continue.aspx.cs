@@ -98,8 +98,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             HtmlAnchor menuTab = (HtmlAnchor)Master.FindControl("tab4");
             menuTab.Attributes.Add("class", "pressed");
 
-            //Added for Encrypt & Decrypt the Value
-            DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
 
             loginToken = Session["LoginToken"] as LoginToken;
             EPayrollToken t = Session["EPayrollToken"] as EPayrollToken;

@@ -94,7 +94,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 				loginToken = Session["LoginToken"] as LoginToken;
 				ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
-				DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
 				EMSGlobal emsGlobal = new EMSGlobal();
 				item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
 

@@ -41,7 +41,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         protected void Page_Load(object sender, EventArgs e)
         {
             ((System.Web.UI.HtmlControls.HtmlAnchor)Master.FindControl("tab2")).Attributes.Add("class", "pressed");
-            DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
 
