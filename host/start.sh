@@ -48,7 +48,7 @@ nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
 echo $! >host/run/fastcgi.pid
 nginx -p "$root/host/" -c nginx.conf
 for i in $(seq 1 60); do
-    curl -s -o /dev/null http://127.0.0.1:8080/ePayroll/Login.aspx && break
+    curl -sf -o /dev/null --max-time 60 http://127.0.0.1:8080/ePayroll/Login.aspx && break
     sleep 1
 done
 echo "Serving http://127.0.0.1:8080/ePayroll/Login.aspx, the portals http://127.0.0.1:8080/ePaySlip/Login.aspx and http://127.0.0.1:8080/eIRAS/Login.aspx (stop with host/stop.sh)"
