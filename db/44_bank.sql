@@ -112,7 +112,7 @@ GO
 -- GL interface, full time (EmployeeDAL.getGL_Employee, GLBAL): the employees paid in the period's chosen cycles
 -- (@Cycle: the cycles joined by ','), of the chosen employees (@FROMTOSQL: quoted codes, none for all) and
 -- companies (@COMPANY: "AND P.COMPANY IN (...)"), with the user's access conditions (@XQUERY, @UQUERY); each
--- with his company, category, division, cost centre and hiring date, as the GL run reads them.
+-- with his company, category, department, division, cost centre and hiring date, as the GL run reads them.
 CREATE PROCEDURE [dbo].[GL_FULLTIME_SELECT_EMPLOYEE]
     @FROMTOSQL NVARCHAR(MAX),
     @Period NVARCHAR(6),
@@ -124,13 +124,13 @@ CREATE PROCEDURE [dbo].[GL_FULLTIME_SELECT_EMPLOYEE]
 AS
 BEGIN
     DECLARE @SQL NVARCHAR(MAX)
-    SET @SQL = N'SELECT EMPLOYEE.EMP_NO EMP_CODE, P.COMPANY, P.CATEGORY, EMPSERV.DIVISION, EMPSERV.COST_CENTRE COSTCENTER, EMPLOYEE.HIRED_DATE '
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO EMP_CODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, EMPSERV.DIVISION, EMPSERV.COST_CENTRE COSTCENTER, EMPLOYEE.HIRED_DATE '
         + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
         + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (''' + @Cycle + N''') AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
         + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
         + ISNULL(@COMPANY, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
-        + N' GROUP BY EMPLOYEE.EMP_NO, P.COMPANY, P.CATEGORY, EMPSERV.DIVISION, EMPSERV.COST_CENTRE, EMPLOYEE.HIRED_DATE'
+        + N' GROUP BY EMPLOYEE.EMP_NO, P.COMPANY, P.CATEGORY, P.DEPARTMENT, EMPSERV.DIVISION, EMPSERV.COST_CENTRE, EMPLOYEE.HIRED_DATE'
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
 END
 GO
