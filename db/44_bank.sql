@@ -136,7 +136,8 @@ END
 GO
 
 -- GL interface, full time (PHtrxDAL.getGL_Transaction, GLBAL): the same employees' pay items of the period's
--- chosen cycles, summed per employee, company, category, department, cycle and pay code.
+-- chosen cycles, summed per employee, company, category, department, cycle and pay code, each selected ([SELECT] 1)
+-- with its trial-run mark, as the run copies them.
 CREATE PROCEDURE [dbo].[SP_SELECTTRANSACTION_FULLTIME]
     @FROMTOSQL NVARCHAR(MAX),
     @Period NVARCHAR(6),
@@ -150,13 +151,13 @@ CREATE PROCEDURE [dbo].[SP_SELECTTRANSACTION_FULLTIME]
 AS
 BEGIN
     DECLARE @SQL NVARCHAR(MAX)
-    SET @SQL = N'SELECT P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, '
+    SET @SQL = N'SELECT P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, P.TRIAL_RUN, ''1'' [SELECT], '
         + N'SUM(ISNULL(P.AMT_EE, 0)) AMT_EE, SUM(ISNULL(P.AMT_ER, 0)) AMT_ER '
         + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (''' + @Cycle + N''') AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
         + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
         + ISNULL(@COMPANY, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
-        + N' GROUP BY P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE'
+        + N' GROUP BY P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, P.TRIAL_RUN'
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
 END
 GO
