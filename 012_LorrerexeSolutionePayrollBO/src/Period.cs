@@ -12,8 +12,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public DateTime EndDate { get; set; }
 
+        private DateTime firstDateOfYear;
+
+        /// <summary>1 January of the year; where none was set, that of Year.</summary>
         [DataMember]
-        public DateTime FirstDateOfYear { get; set; }
+        public DateTime FirstDateOfYear
+        {
+            get { int y; return firstDateOfYear == DateTime.MinValue && int.TryParse(Year, out y) && y > 0 ? new DateTime(y, 1, 1) : firstDateOfYear; }
+            set { firstDateOfYear = value; }
+        }
 
         [DataMember]
         public int IniYear { get; set; }
@@ -48,7 +55,14 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public string XPeriod { get; set; } = string.Empty;
 
+        private string year = string.Empty;
+
+        /// <summary>The year; where none was set, the first four characters of Value (yyyyMM).</summary>
         [DataMember]
-        public string Year { get; set; } = string.Empty;
+        public string Year
+        {
+            get { return string.IsNullOrEmpty(year) && Value != null && Value.Length >= 4 ? Value.Substring(0, 4) : year; }
+            set { year = value; }
+        }
     }
 }

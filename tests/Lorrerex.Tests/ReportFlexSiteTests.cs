@@ -27,5 +27,17 @@ namespace Lorrerex.Tests
                 Assert.Contains("Report field " + code, page);
             }
         }
+
+        [Fact]
+        public void PayHistoryPageOffersThePeriodsOfTheLoginYearAndTheYearBefore()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string page = site.Get("ReportFlex/PayHistoryIndex.aspx");
+                Assert.Contains("<option selected=\"selected\" value=\"202601\">202601</option>", page);
+                Assert.Contains("<option value=\"202512\">202512</option>", page);
+            }
+        }
     }
 }
