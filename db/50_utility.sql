@@ -19,10 +19,6 @@ BEGIN
 END
 GO
 
--- The age at termination the page writes to the employee (EMPLOYEE.AGE) and to the termination record.
-ALTER TABLE [dbo].[EMPLOYEE] ADD [AGE] INT NULL
-GO
-
 -- The termination record of an employee (EmployeeAdapter.InsertTermination from TerminateInactiveStaff).
 ALTER TABLE [dbo].[TERMINATION] ADD [TENDER_DATE] DATETIME NULL
 GO
