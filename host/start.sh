@@ -20,6 +20,8 @@ cp "$site/bin/DebenuPDFLibrary64DLL0911.dll" "$site/ePayroll/bin/"
 # The e-mail pages keep their texts at ~/ePayroll/Upload/ and make its folders as the site's /ePayroll/Upload/:
 # both are the application's one Upload folder.
 ln -sfn ../Upload "$site/ePayroll/Upload"
+# The export/import run keeps its transfer files in ~/Upload/MassTranfer.
+mkdir -p "$site/Upload/MassTranfer"
 # The payslip and mail-merge e-mails go by SMTP to the server their settings name (web.config SMTPServer,
 # E_SETUP0 smtp_port): Debian's python3-aiosmtpd receives them on 127.0.0.1:2525 and keeps each message as a
 # file of the Maildir host/run/mail.

@@ -76,6 +76,13 @@ namespace Lorrerex.Tests
             return page;
         }
 
+        /// <summary>Opens the page with the profile DEFAULT chosen in its profile list (other tests add profiles).</summary>
+        private static string DefaultProfile(WebSite site, string path)
+        {
+            string page = site.Get(path);
+            return Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", "DEFAULT" }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+        }
+
         private static string Unique(string prefix)
         {
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
@@ -220,7 +227,7 @@ namespace Lorrerex.Tests
             {
                 site.SignIn();
                 const string path = "CompanySetup/N_RDCeiling.aspx";
-                string saved = Click(site, path, site.Get(path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
+                string saved = Click(site, path, DefaultProfile(site, path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
                 Assert.Contains("Record updated successfully.", saved);
                 Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
             }
@@ -234,7 +241,7 @@ namespace Lorrerex.Tests
             {
                 site.SignIn();
                 const string path = "CompanySetup/N_SystemSetting.aspx";
-                string page = site.Get(path);
+                string page = DefaultProfile(site, path);
                 string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
                 Assert.Contains("Record updated successfully.", saved);
                 Assert.Contains(message, site.Get(path));
