@@ -153,7 +153,7 @@ namespace Lorrerex.Tests
                     HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + generator) { Content = new FormUrlEncodedContent(form) });
                     string text = response.Content.ReadAsStringAsync().Result;
                     Assert.True(response.Content.Headers.ContentDisposition != null, text);
-                    Assert.Equal("IR8A.txt", response.Content.Headers.ContentDisposition.FileName);
+                    Assert.True(response.Content.Headers.ContentDisposition.FileName == "IR8A.txt", text);
 
                     string[] lines = text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     Assert.StartsWith("0", lines[0]);
