@@ -244,7 +244,7 @@ namespace Lorrerex.Tests
                 string page = DefaultProfile(site, path);
                 string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
                 Assert.Contains("Record updated successfully.", saved);
-                Assert.Contains(message, site.Get(path));
+                Assert.Contains(message, DefaultProfile(site, path));
                 Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
             }
         }
