@@ -23,6 +23,15 @@ namespace Lorrerex.Tests
             client.Timeout = TimeSpan.FromMinutes(5);
         }
 
+        /// <summary>Signs ADMIN in to the ePayroll site; fails with the sign-in's message where it is refused.</summary>
+        public string SignIn()
+        {
+            string page = SignIn("Admin#2026");
+            if (!page.Contains("SubMenu.aspx"))
+                throw new InvalidOperationException("ADMIN's sign-in was refused: " + Regex.Match(page, "id=\"lblMessage\"[^>]*>([^<]*)").Groups[1].Value);
+            return page;
+        }
+
         /// <summary>Signs ADMIN (or the given user) in to the ePayroll site; returns the page the sign-in leads to.</summary>
         public string SignIn(string password = "Admin#2026", string user = "ADMIN", string company = "DEMO")
         {
