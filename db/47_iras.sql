@@ -73,6 +73,11 @@ GO
 -- IRAS's country list the mapping offers, and company DEMO's address and year setting for income year 2026
 INSERT INTO IRAS_NAT_2007 (COUNTRY, IRAS_NAT_CODE, NATIONALITY) VALUES ('SINGAPORE', '301', 'SINGAPORE CITIZEN')
 GO
+-- the mapping of DEMO's own address country: the IR8A loads join each employee's default address through it
+-- (ADDRESSES.COUNTRY to IrasCountry, then IRAS_NAT_2007), so an address whose country has no mapping is read
+-- as none ("Address cannot be blank")
+INSERT INTO IRAS_ADDRESS_COUNTRY (EmpAddressCountry, IrasCountry) VALUES ('SINGAPORE', 'SINGAPORE')
+GO
 INSERT INTO ADDRESSES (COMPANYCODE, ADDRESSTYPE, ADDRESS1, ADDRESS2, ADDRESS3, POSTAL, COUNTRY) VALUES ('DEMO', 'C', '1 EXAMPLE ROAD', '', '', '000001', 'SINGAPORE')
 GO
 INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, UNIT, [LEVEL], POSTAL, COUNTRY) VALUES ('IRS00001', '1', 'T', '10', 'EXAMPLE AVENUE', '01', '05', '123456', 'SINGAPORE')

@@ -121,6 +121,57 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The IR8A e-submission file (IRAS Generator, income tax format): an employee paid in the income year is
+        /// written as a detail record (type 1, the NRIC, name, local address and the year's gross pay from the pay
+        /// history) under the header of DEMO's UEN, and the file is sent as an attachment.
+        /// </summary>
+        [Fact]
+        public void IR8AESubmissionFileHasTheEmployeesPay()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+   VALUES (@E, 'IR8A FILE TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string generator = "IrasIr21/IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX";
+                    string page = site.Get(generator);
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["chkIR8A"] = "on";
+                    form["txtIR8A"] = "IR8A.txt";
+                    form["chkExclude21"] = "on";
+                    form["ddlBatchIndi"] = "O";
+                    form["ddlNameofCpf"] = "0";
+                    form["txtPrintDate"] = "01/03/2027";
+                    form["btnGenerate"] = "btnGenerate";
+                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + generator) { Content = new FormUrlEncodedContent(form) });
+                    string text = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.Content.Headers.ContentDisposition != null, text);
+                    Assert.True(response.Content.Headers.ContentDisposition.FileName == "IR8A.txt", text);
+
+                    string[] lines = text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.StartsWith("0", lines[0]);
+                    Assert.Contains("200000001D", lines[0]);
+                    string detail = lines.Single(l => l.Contains("IR8A FILE TEST"));
+                    Assert.StartsWith("1", detail);
+                    Assert.Contains("S7654321F", detail);
+                    Assert.Contains("654321", detail);
+                    Assert.Contains("000000004000", detail);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
         /// Prepare the year's IR8A records from the payroll (IrasUI/ProcessIras.aspx, the IRAS menu's Process
         /// entry): running it for all employees writes each employee's IR8A2022 row of the income year, not
         /// dirty, and the page then tells it is done.
