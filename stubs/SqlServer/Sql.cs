@@ -230,6 +230,9 @@ static class Sql
         // its other columns with one AGG(CASE WHEN c = 'a' THEN v END) AS a per listed value
         for (int i = 0; i < t.Count; i++)
             if (t[i].Is("PIVOT") && i + 1 < t.Count && t[i + 1].IsOp("(")) Pivot(t, i);
+        // SELECT name = expr, ...: T-SQL's alias form of a select item, PostgreSQL's expr AS name
+        for (int i = 0; i < t.Count; i++)
+            if (t[i].Is("SELECT")) EqAliases(t, i);
         // UPDATE x SET ... FROM t x JOIN ... : the target row is the FROM clause's x (PostgreSQL's UPDATE .. FROM
         // would join a second copy of t)
         if (t.Count > 3 && t[0].Is("UPDATE") && t[1].Kind is K.Word or K.Quoted && t[2].Is("SET")) UpdateFrom(t);
@@ -549,6 +552,45 @@ static class Sql
         r.Add(new Tok(K.Op, ")"));
         t.RemoveRange(open, pc - open + 1);
         t.InsertRange(open, r);
+    }
+
+    static readonly HashSet<string> ItemsEnd = new(StringComparer.OrdinalIgnoreCase)
+        { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "EXCEPT", "INTERSECT", "SELECT", "INSERT", "UPDATE",
+          "DELETE", "SET", "IF", "BEGIN", "END", "ELSE", "RETURN", "WHILE", "DECLARE", "EXEC", "EXECUTE", "OPTION", "FOR" };
+
+    static void EqAliases(List<Tok> t, int sel)
+    {
+        int i = sel + 1;
+        if (i < t.Count && (t[i].Is("DISTINCT") || t[i].Is("ALL"))) i++;
+        if (i < t.Count && t[i].Is("TOP"))
+        {
+            i++;
+            if (i < t.Count && t[i].IsOp("(")) i = Close(t, i) + 1; else i++;
+            if (i < t.Count && t[i].Is("PERCENT")) i++;
+            if (i + 1 < t.Count && t[i].Is("WITH") && t[i + 1].Is("TIES")) i += 2;
+        }
+        while (i < t.Count)
+        {
+            // one item: up to a top-level comma or the end of the list
+            int e = i, d = 0;
+            for (; e < t.Count; e++)
+            {
+                if (t[e].IsOp("(")) d++;
+                else if (t[e].IsOp(")")) { if (--d < 0) break; }
+                else if (d == 0 && (t[e].IsOp(",") || t[e].IsOp(";") || t[e].Kind == K.Word && ItemsEnd.Contains(t[e].T))) break;
+            }
+            if (e - i > 2 && t[i].Kind is K.Word or K.Quoted or K.Str && !(t[i].Kind == K.Word && IsKeyword(t[i])) && t[i + 1].IsOp("="))
+            {
+                var name = t[i].Kind == K.Str ? new Tok(K.Quoted, t[i].T) : t[i];
+                t.RemoveRange(i, 2);
+                e -= 2;
+                t.Insert(e, new Tok(K.Word, "AS"));
+                t.Insert(e + 1, name);
+                e += 2;
+            }
+            if (e >= t.Count || !t[e].IsOp(",")) break;
+            i = e + 1;
+        }
     }
 
     static void CteDelete(List<Tok> t)
