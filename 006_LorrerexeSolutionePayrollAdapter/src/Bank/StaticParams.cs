@@ -71,6 +71,9 @@ namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers
         
         public bool MaskNRIC { get; set; } = false;
 
+        /// <summary>"1": the cover report's masked NRIC keeps no leading letter (setting skip_nric_alphabet).</summary>
+        public string skipNricAlphabet { get; set; }
+
         public bool MidMonthCycle { get; set; }
 
         public bool EndMonthCycle { get; set; }
