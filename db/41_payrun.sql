@@ -79,3 +79,63 @@ INSERT INTO [dbo].[GTABLE] ([NO], [TABLE_NAME], [FIELD_NAME], [FIELD_DESC], [FIE
 (N'5', N'EMPLOYEE', N'DAY_WORK_PERWEEK', N'Working Days Per Week', N'FLOAT', N'12'),
 (N'6', N'EMPLOYEE', N'CONFIRM_DUE_DATE', N'Confirmation Due Date', N'DATE', N'10')
 GO
+
+-- Casual labour pay (CasualPaySetup/CasualDataEntry, 002 CasualDAL): each casual row's total of its amount and
+-- allowances, and its OT hours and amount, which the rows' load, insert and update read and write.
+ALTER TABLE [dbo].[CASUAL] ADD [TOTAL_AMOUNT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[CASUAL] ADD [OTHOURS] FLOAT NULL
+GO
+ALTER TABLE [dbo].[CASUAL] ADD [OTAMOUNT] FLOAT NULL
+GO
+
+-- OTPERIOD: each employee's normal hours and fixed OT hours (OT1..OT8) of a period, as the OT setup page
+-- (Customization/EllevexInternal/OverTimeSetup, 006 PayrollAdapter.OT.cs) lists, copies and reports them.
+CREATE TABLE [dbo].[OTPERIOD] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [PERIOD] NVARCHAR(6) NULL,
+    [EMPCODE] NVARCHAR(255) NULL,
+    [NORMAL] FLOAT NULL,
+    [OT1] FLOAT NULL,
+    [OT2] FLOAT NULL,
+    [OT3] FLOAT NULL,
+    [OT4] FLOAT NULL,
+    [OT5] FLOAT NULL,
+    [OT6] FLOAT NULL,
+    [OT7] FLOAT NULL,
+    [OT8] FLOAT NULL
+)
+GO
+
+-- usp_GetEmployeeOTData: every employee of the query (@QueryString, the page's AND ... conditions) with the period's
+-- hours (0 where none are kept) and whether the period holds a row for the employee.
+CREATE PROCEDURE [dbo].[usp_GetEmployeeOTData]
+    @Period NVARCHAR(6),
+    @QueryString NVARCHAR(MAX) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO AS EmpNo, EMPLOYEE.EMP_NAME AS EmpName, ISNULL(o.NORMAL, 0) AS Hours, '
+        + N'ISNULL(o.OT1, 0) AS FixOT1, ISNULL(o.OT2, 0) AS FixOT2, ISNULL(o.OT3, 0) AS FixOT3, ISNULL(o.OT4, 0) AS FixOT4, '
+        + N'ISNULL(o.OT5, 0) AS FixOT5, ISNULL(o.OT6, 0) AS FixOT6, ISNULL(o.OT7, 0) AS FixOT7, '
+        + N'CAST(CASE WHEN o.EMPCODE IS NULL THEN 0 ELSE 1 END AS BIT) AS HasOTRecord '
+        + N'FROM EMPLOYEE LEFT JOIN OTPERIOD o ON o.EMPCODE = EMPLOYEE.EMP_NO AND o.PERIOD = @Period '
+        + N'WHERE EMPLOYEE.EMP_NO <> N'''' ' + ISNULL(@QueryString, N'') + N' ORDER BY EMPLOYEE.EMP_NO'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
+
+-- usp_GetEmployeeOTDataByEmpNoAndPeriod: one employee's hours of the period (0 where none are kept), with the
+-- employee's department, section and name.
+CREATE PROCEDURE [dbo].[usp_GetEmployeeOTDataByEmpNoAndPeriod]
+    @Period NVARCHAR(6),
+    @EmpNo NVARCHAR(255)
+AS
+BEGIN
+    SELECT ISNULL(o.NORMAL, 0) AS Hours, ISNULL(o.OT1, 0) AS FixOT1, ISNULL(o.OT2, 0) AS FixOT2, ISNULL(o.OT3, 0) AS FixOT3,
+        ISNULL(o.OT4, 0) AS FixOT4, ISNULL(o.OT5, 0) AS FixOT5, ISNULL(o.OT6, 0) AS FixOT6, ISNULL(o.OT7, 0) AS FixOT7,
+        EMPLOYEE.DEPARTMENT_CODE AS DEPT, EMPLOYEE.SECTION_CODE AS SEC, EMPLOYEE.EMP_NAME
+    FROM EMPLOYEE LEFT JOIN OTPERIOD o ON o.EMPCODE = EMPLOYEE.EMP_NO AND o.PERIOD = @Period
+    WHERE EMPLOYEE.EMP_NO = @EmpNo
+END
+GO
