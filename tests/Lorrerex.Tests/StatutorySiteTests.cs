@@ -80,6 +80,42 @@ namespace Lorrerex.Tests
             return file.Split('\n').Single(l => l.Contains("MY " + key) || l.Contains(key));
         }
 
+        // Posts a page's form back (as WebSite.PostBack does) and returns the file it sends, as bytes.
+        private static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded"),
+            };
+            System.Net.Http.HttpResponseMessage response = site.Send(request);
+            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, System.Text.Encoding.UTF8.GetString(bytes));
+            return bytes;
+        }
+
+        // The cells of a workbook's first sheet, a line per row with its cells' texts tab-separated.
+        private static string Sheet(byte[] workbook)
+        {
+            Assert.False(System.Text.Encoding.UTF8.GetString(workbook, 0, Math.Min(200, workbook.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(workbook));
+            var xls = new FlexCel.XlsAdapter.XlsFile(true);
+            xls.Open(new System.IO.MemoryStream(workbook));
+            xls.ActiveSheet = 1;
+            var text = new System.Text.StringBuilder();
+            for (int r = 1; r <= xls.RowCount; r++)
+            {
+                for (int c = 1; c <= xls.ColCount; c++)
+                    text.Append(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture)).Append('\t');
+                text.Append('\n');
+            }
+            return text.ToString();
+        }
+
         /// <summary>
         /// EPF Form A file (EPFFORM2A.txt) from its page: the employer's header with the month's shares (RM650 employer,
         /// RM550 employee), the account's sub-header for the form's month (02/2026), and the employee's line with his
@@ -295,6 +331,42 @@ namespace Lorrerex.Tests
             {
                 Run(@"DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E;
  DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM PCB_F_MY WHERE [YEAR] = '2031' AND TAX_CATEGORY = 'K1'");
+            }
+        }
+
+        /// <summary>
+        /// TT payment report from its page: the run's bank transfer of the employee (RM4,340.25 to his account) is listed
+        /// under the company, with his bank, account, currency and amount, for all banks of the company.
+        /// </summary>
+        [Fact]
+        public void TtPaymentReportListsTheRunsBankTransfers()
+        {
+            MalaysianRun();
+            Run(@"INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, CURR_CODE, TRAN_AMT, BANK_AMT, TRXID) VALUES (@E, '202601', 'E', 'MBB', '514012345678', 'MYR', 4340.25, 4340.25, 1);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, CURR_CODE) VALUES ('1', @E, 'MBB', '5140', '514012345678', 100, 'MYR')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/TTPaymentReport.aspx";
+                    string page = site.Get(path);
+                    string company = Option(page, "ddlCompanyAndEPF", "DEMO|");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyAndEPF" }, { "ddlCompanyAndEPF", company } });
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", company }, { "chkAllBank", "on" }, { "txtPayDate", "31/01/2026" }, { "ddlSortBy", "EMP_NO" },
+                        { "mtsddlCycle$txtValue", "E" }, { "btnGenerate", "btnGenerate" },
+                    }));
+                    Assert.Contains("31-01-2026", sheet);
+                    string line = sheet.Split('\n').Single(l => l.StartsWith(key + "\t"));
+                    Assert.Equal(new[] { key, "MY " + key, "MBB", "5140", "514012345678", "MYR", "4340.25" }, line.Split('\t').Take(7));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM BANKTRX WHERE EMP_NO = @E; DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_BKDS WHERE EMPCODE = @E");
+                RemoveMalaysianRun();
             }
         }
     }

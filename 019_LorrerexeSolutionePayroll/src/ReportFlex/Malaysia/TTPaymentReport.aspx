@@ -14,7 +14,8 @@
         ddlSettlementBankName <asp:DropDownList ID="ddlSettlementBankName" runat="server" />
         <asp:CheckBox ID="chkAllBank" runat="server" Text="chkAllBank" />
         txtPayDate <asp:TextBox ID="txtPayDate" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
+        <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
     </form>
 </body>
