@@ -35,7 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadIDandNamebyType(FlexReport obj, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT REPORTID, RPTNAME FROM FLEXREPORT WHERE RPTTYPE = @RPTTYPE ORDER BY RPTNAME";
+            string strSQL = "SELECT REPORTID, RPTNAME, ADD_USER FROM FLEXREPORT WHERE RPTTYPE = @RPTTYPE ORDER BY RPTNAME";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> param = new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "RPTTYPE", obj.Type}
