@@ -89,6 +89,55 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Payroll Transfer: the pay items imported into the reference table (TABLE_REF) for the period and cycle are
+        /// paid by the page's run (the progress bar's task) through the engine: the imported allowance is written
+        /// with the month's basic pay and counted in the gross and nett wage, and the imported rows are used up.
+        /// </summary>
+        [Fact]
+        public void PayrollTransferPageRunsTheImportedPayItems()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "PTSITE1"));
+            Run(remove);
+            Run("DELETE FROM TABLE_REF WHERE EMP_NO = 'PTSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PTSITE1', 'PAY TRANSFER SITE TEST', '1991-05-10', '2020-01-06', 'PTSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PTSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'PTSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PTSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PTSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO TABLE_REF (USERID, TABLE_NAME, FIELD, EMP_NO, RATE, FREQUENCY, VALUE_EE, VALUE_ER, TempType, Period, Cycle) VALUES ('ADMIN', 'ALLOWNCE', 'BONU', 'PTSITE1', 250, 1, 250, 0, 'ALLOWANCE', '202601', 'E')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Payroll/payrolltransfer.aspx");
+                    Assert.Contains("Total Transfer Employee(s)", page);
+
+                    string result = site.PostBack("Payroll/payrolltransfer.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlBatchGroup", "DEFAULT" }, { "ddlPeriod1", "202601" }, { "ddlCycle", "E" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Employee Code[PTSITE1] - OK!", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, TRANSTYPE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PTSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal("ALLOW", pay.Select("PAYCODE = 'BONU'")[0]["TRANSTYPE"].ToString().Trim());
+                Assert.Equal(250d, amount("BONU"));
+                Assert.Equal(4000d, amount("BASIC"));
+                Assert.Equal(4250d, amount("GROSS_WAGE"));
+                Assert.Equal(4250d + amount("CPFEMP"), amount("NETT_WAGE"));
+                Assert.Equal(0, Read("SELECT EMP_NO FROM TABLE_REF WHERE EMP_NO = 'PTSITE1'").Rows.Count);
+            }
+            finally
+            {
+                Run(remove);
+                Run("DELETE FROM TABLE_REF WHERE EMP_NO = 'PTSITE1'");
+            }
+        }
+
+        /// <summary>
         /// Pay data entry (paydetail): an employee with pay rows in the period is picked by number (the search's
         /// hidden button), and the payslip remarks typed for the employee's period are saved.
         /// </summary>
