@@ -248,5 +248,39 @@ namespace Lorrerex.Tests
                 Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
             }
         }
+        [Fact]
+        public void MenuSetupSavesTheRolesRights()
+        {
+            // A role of its own, in the DEFAULT profile the page lists roles of.
+            string role = Unique("MR");
+            var p = new Dictionary<string, object> { { "@G", role } };
+            Execute("INSERT INTO GROUP_PROFILE_MASTER (GROUP_ID, [DESCRIPTION]) VALUES (@G, 'MENU TEST')", p);
+            Execute("INSERT INTO GROUP_PROFILE (GROUP_ID, PROFILE_ID) VALUES (@G, 'DEFAULT')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "UserProfileSetup/N_MenuSetup.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlGroup", role }, { "__EVENTTARGET", NameOf(page, "ddlGroup") } });
+
+                    // Tick View on the grid's first two rows (the user setup section's pages) and save.
+                    MatchCollection views = Regex.Matches(page, "name=\"([^\"]*\\$chkGridView)\"");
+                    Assert.True(views.Count > 2, page);
+                    var form = new Dictionary<string, string> { { views[0].Groups[1].Value, "on" }, { views[1].Groups[1].Value, "on" } };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("T", Convert.ToString(Scalar("SELECT ALLOW_VIEW FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100010", p)).Trim());
+                    Assert.Equal("F", Convert.ToString(Scalar("SELECT ALLOW_ADD FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100010", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G", p);
+                Execute("DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", p);
+                Execute("DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G", p);
+            }
+        }
     }
 }
