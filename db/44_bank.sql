@@ -161,3 +161,24 @@ BEGIN
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
 END
 GO
+
+-- Bank Default (the GIRO file page): the inputs a user typed for a bank format and company, kept when the file
+-- is made and shown again next time (006 BankExportParameter; one row per value, SEQ in the order of the
+-- format's OUTDSK_UI components).
+CREATE TABLE [dbo].[BANK_EXPORT_PARAMETER] (
+    [CODE] NVARCHAR(50) NULL,
+    [COMPANYCODE] NVARCHAR(50) NULL,
+    [SEQ] INT NULL,
+    [VALUE] NVARCHAR(255) NULL
+)
+GO
+
+-- The DBS GIRO format's input on the page (db/21_adapters.sql holds its layout): the value date of its header
+-- (OUTDSK_FML VALDATE reads DateEdit1), which the page also records as the bank export date.
+INSERT INTO OUTDSK_UI (COMPONENT, CODE, COMPONENTVALUE, LABELTEXT) VALUES ('dateEdit1', 'DBS', '', 'Value Date :')
+GO
+
+-- ExportImport CodeMapping: the mapping categories the page lists (CodeBAL.LoadCodeSetup: PAY CODE lists the
+-- year's pay codes, ALLOWANCE the allowance codes, any other the CODE rows of its category).
+INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES ('PAYCODE', 'PAY CODE', 'T'), ('ALLOWANCE', 'ALLOWANCE', 'T')
+GO

@@ -200,5 +200,58 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The GIRO file page (Bank/Default): the DBS format chosen for the company, the end-of-month cycle and a value
+        // date makes the file through 006's BankExportEngine.processBankExport: the company's header with the value
+        // date, a record for the account paid by bank in the login period's cycle, and the control totals.
+        [Fact]
+        public void GiroFileOfTheChosenBankAndCompanyHoldsItsPaidAccounts()
+        {
+            string emp = "GF" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Giro Goh " + emp + "', 'S2345678B', 'DEMO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '4445556667', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '4445556667', 2100.25, 2100.25)");
+            // the page records the value date as the bank export date of the DEFAULT profile: put it back after
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            var before = new System.Data.DataTable();
+            db.FillTable("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'", false, ref before);
+            db.CloseConnection();
+            object exportDate = before.Rows.Count > 0 ? before.Rows[0][0] : DBNull.Value;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Bank/Default.aspx");
+                    Assert.Contains("value=\"DBS\"", page);
+                    Assert.Contains("value=\"DEMO\"", page);
+                    string file = site.PostBack("Bank/Default.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ListBox1", "DBS" }, { "ddlComp", "DEMO" }, { "gbCycle", "1" }, { "textBox0", "DBS.txt" },
+                        { "dateEdit1", "2026-01-28" }, { "cboSort", "Default" }, { "Button1", "Button1" },
+                    });
+                    string[] lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.True(lines.Length >= 3 && lines[0].StartsWith("020260128"), file.Length > 2000 ? file.Substring(0, 2000) : file);
+                    Assert.Contains("DEMO COMPANY PTE LTD", lines[0]);
+                    Assert.Contains("1" + "4445556667".PadRight(15) + ("GIRO GOH " + emp).PadRight(30) + "00002100.25" + emp, Array.ConvertAll(lines, l => l.TrimEnd()));
+                    Assert.StartsWith("9", lines[lines.Length - 1]);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                db = new DbConnect();
+                Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                db.ExecuteNonQuery("UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'", false, new Dictionary<string, object> { { "@D", exportDate } });
+                db.CloseConnection();
+            }
+        }
     }
 }

@@ -102,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                             // stays set even if a later step fails.
                             sqlStr = "UPDATE PAYPARA1 SET BANK_EXPORT_DATE='" + this.dateEdit1.Text.Replace("'", "''") + "' WHERE PROFILECODE = 'DEFAULT'";
                             DbConnect connDb = new DbConnect();
-                            connDb.OpenConnection(); connDb.ExecuteNonQuery(sqlStr);
+                            connDb.OpenConnection(); connDb.ExecuteNonQuery(sqlStr, false);
                             connDb.CloseConnection();
                             Response.Clear();
 

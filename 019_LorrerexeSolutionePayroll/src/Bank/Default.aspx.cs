@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                 }
 
                 EmployerBankSetup objGetEmployerBankSetup = new EmployerBankSetup();
-                Query objGetDataByQuery = new Query();
+                BO.Query objGetDataByQuery = new BO.Query();
 
                 List<EmployerBankSetup> ebsList = new List<EmployerBankSetup>();
                 BankService.BankBALClient objbankbalclient = new BankService.BankBALClient();

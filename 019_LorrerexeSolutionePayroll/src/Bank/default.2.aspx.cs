@@ -332,7 +332,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                                         if (this.ListBox1.Items[this.ListBox1.SelectedIndex].Value.ToString().Trim() == "DBSIHH" && EPayrollSession.Customize_Company == "ESPLANADE")
                                         {
                                             string orgid = string.Empty;
-                                            DbConnect DBConn = new DbConnect();
+                                            DBConn = new DbConnect();
                                             DBConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
                                             DBConn.ExecuteScalar("SELECT [VALUE] FROM OUTDSK_D WHERE CODE='DBSIHH' AND FORMULA_CODE = 'FRID'", false, ref orgid);
                                             tempFilename = tempFilename.Replace("*BATCHID*", orgid);

@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
         {
             BankExportEngine exp = new BankExportEngine();
             DataTable dtCredential = new DataTable();
-            globalParams = new GlobalParams();
+            globalParams = new BankCashCheq.Controllers.GlobalParams();
             string DebugPath = string.Empty;
             StaticParams staticParams = new StaticParams();
             staticParams = getStaticParams();
@@ -227,7 +227,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
             {
                 BankExportEngine exp = new BankExportEngine();
                 byte[] byteArray = null;
-                globalParams = new GlobalParams();
+                globalParams = new BankCashCheq.Controllers.GlobalParams();
                 string SFTPFolderPath = string.Empty;
                 string ENCFolderPath = string.Empty;
                 string BATFilePath = string.Empty;
