@@ -28,3 +28,64 @@ CREATE TABLE [dbo].[CUSTOMIZED_CODE] (
     [MAPCODE2] NVARCHAR(255) NULL
 )
 GO
+
+-- GET_ETS_PEAK_INCENTIVES_HEADER (PHtrxDAL.LoadETSTemplateHeader, ReportBAL.ETSTemplateHeader): the heading lines of
+-- a report template of the given type ('S' for the standard reports: demographic, pay journal, working hours),
+-- which the pages add to the report data as its table Header.
+CREATE TABLE [dbo].[ETS_PEAK_INCENTIVES_HEADER] (
+    [TYPE] NVARCHAR(10) NULL,
+    [HEADER] NVARCHAR(255) NULL
+)
+GO
+
+CREATE PROCEDURE [dbo].[GET_ETS_PEAK_INCENTIVES_HEADER]
+    @TYPE NVARCHAR(10)
+AS
+BEGIN
+    SELECT [HEADER] FROM ETS_PEAK_INCENTIVES_HEADER WHERE [TYPE] = @TYPE
+END
+GO
+
+-- SP_Get_Demographic (PHtrxDAL.LoadDemographicReport, ReportFlex/DemographicReport): each employee paid in the
+-- period's chosen cycles (@CYCLE is the page's in-list, E','M for the full month) with his personal particulars and
+-- where he works; @DEPFROMTO ... @COMPANY are the page's in-lists of the chosen codes (an employee without the code
+-- is kept), @XQuery/@UQuery the user's employee queries, @ORDERBY the column the rows are sorted by.
+CREATE PROCEDURE [dbo].[SP_Get_Demographic]
+    @Period NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.SEX, EMPLOYEE.DOB, '
+        + N'DATEDIFF(YEAR, EMPLOYEE.DOB, GETDATE()) AS AGE, EMPLOYEE.MARITAL_STATUS, EMPLOYEE.RACE_CODE, '
+        + N'EMPLOYEE.NATIONAL_CODE, EMPLOYEE.RELIGION_CODE, EMPLOYEE.CITIZEN_CODE, EMPLOYEE.HIRED_DATE, '
+        + N'P.COMPANY, P.DEPARTMENT, P.COSTCENTER, P.DIVISION, P.SECTION, P.CATEGORY, EMPSERV.OCCUPATION '
+        + N'FROM (SELECT EMPCODE, MAX(COMPANY) COMPANY, MAX(DEPARTMENT) DEPARTMENT, MAX(COSTCENTER) COSTCENTER, '
+        + N'MAX(DIVISION) DIVISION, MAX(SECTION) SECTION, MAX(CATEGORY) CATEGORY FROM P_HTRX '
+        + N'WHERE PERIOD = @Period AND CYCLE IN (''' + @CYCLE + N''') AND (TRIAL_RUN <> ''T'' OR TRIAL_RUN IS NULL) '
+        + N'GROUP BY EMPCODE) P '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = @Period '
+        + N'WHERE 1 = 1 '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPSERV.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN ISNULL(@ORDERBY, N'') = N'' THEN N'EMPLOYEE.EMP_NO' ELSE N'EMPLOYEE.' + @ORDERBY END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO

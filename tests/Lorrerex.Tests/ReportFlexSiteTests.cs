@@ -1,5 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Lorrerex.DbUtil;
+using NPOI.SS.UserModel;
 using Xunit;
 
 namespace Lorrerex.Tests
@@ -10,6 +16,96 @@ namespace Lorrerex.Tests
     /// </summary>
     public class ReportFlexSiteTests
     {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
+        private static void Run(params string[] sql)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                foreach (string s in sql)
+                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        /// <summary>An employee of company DEMO paid in the login period 202601 (cycle E), and the SQL that removes him.</summary>
+        private static string[] PaidEmployee(string emp, string name, params string[] payRows)
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            var sql = new List<string> { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, SEX, DOB, HIRED_DATE) VALUES ('" + emp + "', '" + name + "', 'S7654321D', 'DEMO', 'M', '1980-05-01', '2015-03-01')" };
+            foreach (string row in payRows)
+                sql.Add("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', " + row + ")");
+            Run(sql.ToArray());
+            return cleanup;
+        }
+
+        /// <summary>The page opened and its form posted back with the given fields; the raw response (a file the page sends).</summary>
+        private static HttpResponseMessage PostFile(WebSite site, string path, IDictionary<string, string> fields)
+        {
+            string html = site.Get(path);
+            var form = new StringBuilder();
+            var values = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                values[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                values[f.Key] = f.Value;
+            foreach (KeyValuePair<string, string> f in values)
+                form.Append(form.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            return site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new StringContent(form.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"),
+            });
+        }
+
+        /// <summary>The workbook a report page sent (xls or xlsx), its cells' text row by row, tab-separated.</summary>
+        private static string WorkbookText(HttpResponseMessage response)
+        {
+            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+            Assert.True(response.Content.Headers.ContentType != null && response.Content.Headers.ContentType.MediaType.Contains("excel"),
+                "no workbook came back: " + Encoding.UTF8.GetString(bytes, 0, Math.Min(bytes.Length, 3000)));
+            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
+            var text = new StringBuilder();
+            for (int s = 0; s < wb.NumberOfSheets; s++)
+                foreach (IRow row in wb.GetSheetAt(s))
+                {
+                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    text.Append('\n');
+                }
+            return text.ToString();
+        }
+
+        // The demographic report (DemographicReport, Excel): the employee paid in the chosen period and cycle is
+        // listed with his particulars in the workbook the page sends.
+        [Fact]
+        public void DemographicReportListsTheEmployeePaidInThePeriod()
+        {
+            string emp = "DG" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = PaidEmployee(emp, "Demographic Tan " + emp, "'BASIC', 'WAGES', 3100, 0");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/DemographicReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("DEMOGRAPHIC REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tDemographic Tan " + emp + "\tM\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
