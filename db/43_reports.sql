@@ -130,3 +130,22 @@ GO
 INSERT INTO E_SETUP0 ([PARAM], [VALUE], [CATEGORY]) VALUES ('smtp_port', '2525', 'System')
 INSERT INTO E_SETUP0 ([PARAM], [VALUE], [CATEGORY]) VALUES ('mail_sender', 'payroll@demo.example', 'ePayroll')
 GO
+
+-- FLEXREPORT.ADD_DATE holds text: the pages write DateTime.Now.ToString() in the site's culture (en-SG,
+-- "13/12/2026 9:10:27 PM": the mail merge's standard template, the saved flex reports) and the saved-report
+-- list reads left(ADD_DATE,16).
+ALTER TABLE [dbo].[FLEXREPORT] DROP COLUMN [ADD_DATE]
+GO
+ALTER TABLE [dbo].[FLEXREPORT] ADD [ADD_DATE] NVARCHAR(255) NULL
+GO
+
+-- MMG00001: an employee of company DEMO in service in period 202601 with a career record (the mail merge
+-- lists the employees of the period with their latest EMP_PROS row), an e-mail address and a PDF password:
+-- the one the mail merge letter is previewed for and e-mailed to.
+INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, EMAIL_AC_NO, E_PASS)
+VALUES ('MMG00001', 'LIM MEI LING', 'S', '2021-03-01', 'DEMO', 'DEMO', 'S8123456B', 'SG', '1', '1988-07-14', 'F', 'mmg00001@demo.example', 'S8123456B')
+GO
+INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, OCCUPATION, CATEGORY, NEW_SALARY, OLD_SALARY) VALUES ('MMG00001', '202601', 'DEMO', 'CLERK', 'LOCAL', 2800, 2800)
+GO
+INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, CATEGORY) VALUES ('MMG00001', 1, '2021-03-01', 'LOCAL')
+GO

@@ -15,8 +15,8 @@
         <asp:Button ID="btnNextEmployee" runat="server" Text="btnNextEmployee" OnClick="btnNextEmployee_Click" />
         <asp:Button ID="btnPrivious" runat="server" Text="btnPrivious" />
         <asp:CheckBox ID="chkTerminateStuff" runat="server" Text="chkTerminateStuff" />
-        ddlMergeFile <asp:DropDownList ID="ddlMergeFile" runat="server" />
-        ddlRptName <asp:DropDownList ID="ddlRptName" runat="server" />
+        ddlMergeFile <asp:DropDownList ID="ddlMergeFile" runat="server" DataTextField="RPTNAME" DataValueField="REPORTID" />
+        ddlRptName <asp:DropDownList ID="ddlRptName" runat="server" DataTextField="REPORTNAME" DataValueField="REPORTID" />
         <asp:LinkButton ID="linkbtnDelete" runat="server" Text="linkbtnDelete" OnClick="linkbtnDelete_Click" />
         txtDescr <asp:TextBox ID="txtDescr" runat="server" />
     </form>

@@ -1,4 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MailMerge.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MailMerge.NewMailMerge" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="MailMerge.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MailMerge.NewMailMerge" %>
+<%-- Event validation is off: under Mono the list boxes' posted choice fails validation (ListBox.LoadPostData) though they rendered it. --%>
 <%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
@@ -12,8 +13,8 @@
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         txtDescr <asp:TextBox ID="txtDescr" runat="server" />
         txtSearch <asp:TextBox ID="txtSearch" runat="server" />
-        listRptName <asp:ListBox ID="listRptName" runat="server" OnSelectedIndexChanged="listRptName_SelectedIndexChanged" AutoPostBack="true" />
-        listMergeFile <asp:ListBox ID="listMergeFile" runat="server" OnSelectedIndexChanged="listMergeFile_SelectedIndexChanged" AutoPostBack="true" />
+        listRptName <asp:ListBox ID="listRptName" runat="server" DataTextField="REPORTNAME" DataValueField="REPORTID" OnSelectedIndexChanged="listRptName_SelectedIndexChanged" AutoPostBack="true" />
+        listMergeFile <asp:ListBox ID="listMergeFile" runat="server" DataTextField="RPTNAME" DataValueField="REPORTID" OnSelectedIndexChanged="listMergeFile_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblSelectedTemplate" runat="server" />
         <asp:Button ID="btnDownload" runat="server" Text="btnDownload" OnClick="btnDownload_Click" />
         <asp:Button ID="btnDownloadTemplate" runat="server" Text="btnDownloadTemplate" Onclick="btnDownloadTemplate_click" />
