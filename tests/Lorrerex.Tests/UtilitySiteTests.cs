@@ -22,6 +22,77 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void ChangedPasswordSignsTheUserIn()
+        {
+            // A user of its own in the administrator group (ADMIN's password stays as the other tests sign in with it),
+            // its password stored as the user setup stores it.
+            string user = "PW" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var p = new Dictionary<string, object> { { "@USERID", user }, { "@PW", MiscBAL.EncryptEpayroll("Start#2026", true) } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO USER_PROFILE (USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_EFF_DATE, PW_LAST_CHANGE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) VALUES (@USERID, 'Password Test', @PW, '20991231', '20260101', '20260101', 12, 'F', 0, '', '20260101')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES (@USERID, 'DEFAULT', 'ADMIN', '1', '')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, ACCESS_QUERY, WAGE_QUERY, ACCESS_QUERY_TEXT, WAGE_QUERY_TEXT, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, DISABLE_UPDATE_SALARY, IS_SHOW_AGAIN, IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN, IS_AUDIT_TRAIL) VALUES (@USERID, 'DEFAULT', '', '', '', '', '', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F')", false, p), db.ErrMsg);
+
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", user));
+                    string page = site.Post("Utility/ChangePassword.aspx", new Dictionary<string, string>
+                    {
+                        { "txtOldPwd", "Start#2026" }, { "txtNewPwd", "Next#2026x" }, { "txtConfirmPwd", "Next#2026x" }, { "btnSumitNormalPassword", "Submit" },
+                    });
+                    Assert.Contains("Password changed successfully", page);
+                }
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("Invalid User/Password.", site.SignIn("Start#2026", user));
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Next#2026x", user));
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM GROUP_USER_PROFILE WHERE USERID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM USER_PROFILE WHERE USERID = @USERID", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void InitializeNewYearCopiesTheAllowancesIntoTheNextYear()
+        {
+            // An allowance of its own in the signed-in year (2026): the new year's initialization copies the year's
+            // allowance table into 2027, which no row holds yet.
+            string code = "NY" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            DbConnect db = Open();
+            DataTable before = new DataTable();
+            Assert.True(db.FillTable("SELECT COUNT(*) FROM ALLOWNCE WHERE [YEAR] = '2027'", false, ref before), db.ErrMsg);
+            Assert.True(Convert.ToInt32(before.Rows[0][0]) == 0, "the allowance table already holds the year 2027");
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@CODE, '2026', 'New Year Test')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string page = site.Post("Utility/N_InitializeNewYear.aspx", new Dictionary<string, string> { { "chkIniAllowance", "on" }, { "btnOK", "btnOK" } });
+                    Assert.Contains("Initialization successful.", page);
+                }
+                DataTable copied = new DataTable();
+                Assert.True(db.FillTable("SELECT [DESC] FROM ALLOWNCE WHERE ALLOW_CODE = @CODE AND [YEAR] = '2027'", false, ref copied, p), db.ErrMsg);
+                Assert.Equal(1, copied.Rows.Count);
+                Assert.Equal("New Year Test", copied.Rows[0]["DESC"].ToString().Trim());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE [YEAR] = '2027'", false);
+                db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void TerminateInactiveStaffTerminatesTheTickedEmployee()
         {
             // An employee of its own without pay: listed as inactive, ticked alone and terminated.
