@@ -328,7 +328,8 @@ static class Sql
             }
             string w = k.T, u = w.ToUpperInvariant();
             bool call = i + 1 < t.Count && t[i + 1].IsOp("(");
-            if (w.StartsWith('#')) { o.Append(Quote(w)); continue; }
+            // A temporary table, or a name with # inside (T-SQL's Row#), which PostgreSQL takes only quoted.
+            if (w.Contains('#')) { o.Append(Quote(w)); continue; }
             if (i + 1 < t.Count && t[i + 1].IsOp(".") && u is "SYS" or "INFORMATION_SCHEMA") { o.Append("tds_" + u.ToLowerInvariant()); continue; }
             if (u is "SYSOBJECTS" or "SYSCOLUMNS") { o.Append("tds_sys." + u.ToLowerInvariant()); continue; }
             if (createTable && i == 1) { o.Append(t[2].T.StartsWith('#') ? "TEMP TABLE" : "TABLE"); continue; }
