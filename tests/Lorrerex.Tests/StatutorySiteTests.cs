@@ -369,5 +369,54 @@ namespace Lorrerex.Tests
                 RemoveMalaysianRun();
             }
         }
+
+        // An Indonesian month (202601) of one employee of the signed-in company in a department of the test's own, as the
+        // engine (024's Indonesian run) leaves it: the gross wage and back pay rows of the final run, the BPJS shares and
+        // the PPh 21 tax (INCO).
+        private void IndonesianRun()
+        {
+            Run(@"INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@E, 'DEPT ' + @E, 'DEP', 1);
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE, DOB, MARITAL_STATUS, TAX_STATUS, DEPENDENT_CHILD, INCOME_TAX_AC_NO, NATIONAL_CODE)
+ VALUES (@E, 'ID ' + @E, 'DEMO', 'DEMO', @E, '2020-01-01', '1990-01-01', 'S', 'S', 0, '01.234.567.8-901.000', 'INDO');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 8000000, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 7500000, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BACK', 'WAGES', 500000, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'Gross_wage', 'WAGES', 8000000, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'JKK', 'WAGES', 0, 19200, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'JMP', 'WAGES', -80000, 160000, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'INCO', 'WAGES', -250000, 0, 'DEMO', 'F')");
+        }
+
+        private void RemoveIndonesianRun()
+        {
+            Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'DEP'");
+        }
+
+        /// <summary>
+        /// The BPJS workforce contribution detail (Rincian Iuran Tenaga Kerja) from its page: the chosen department's
+        /// employee of an Indonesian run is listed with his tax number, name, wage (Rp8,000,000) and back pay (Rp500,000).
+        /// </summary>
+        [Fact]
+        public void BpjsContributionDetailListsTheDepartmentsWages()
+        {
+            IndonesianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
+                    string sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlDeparment", key }, { "btnGenerateExcel", "btnGenerateExcel" },
+                    }));
+                    Assert.Contains(key + "\t", sheet.Split('\n')[3]);
+                    string line = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t"));
+                    Assert.Equal(new[] { "01.234.567.8-901.000", key, "ID " + key }, line.Split('\t').Take(3));
+                    Assert.Equal(new[] { "8000000", "500000", "S" }, line.Split('\t').Skip(4).Take(3));
+                }
+            }
+            finally { RemoveIndonesianRun(); }
+        }
     }
 }

@@ -171,7 +171,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             {
                 var xlsFile = new XlsFile(true);
 
-                string templatepath = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\Form PPh-21-Final.xls");
+                string templatepath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Form PPh-21-Final.xls");
                 _employeeBAL = new EmployeeBAL();
                 _companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
                 var access = GetAccessToken();

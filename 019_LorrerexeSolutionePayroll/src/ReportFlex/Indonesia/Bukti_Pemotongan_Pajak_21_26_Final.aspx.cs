@@ -161,7 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 // Fills the fixed slip template with the evidence rows for the login period.
                 // Returns null on any error after showing a message.
                 XlsFile xlsFile = new XlsFile(true);
-                string fileTemplate = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\Form PPh-2126-final.xls");
+                string fileTemplate = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Form PPh-2126-final.xls");
                 _employeeBAL = new EmployeeBALClient();
                 var accesstoken = GetAccessToken();
                 Query query = new Query();

@@ -175,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             {
                 var xlsFile = new XlsFile(true);
 
-                string templatepath = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-A1.xlsx");
+                string templatepath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Form 1721-A1.xlsx");
                 _employeeBAL = new EmployeeBAL();
                 _companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
                 _statutoryBAL = new Lorrerex.eSolution.ePayroll.StatutoryService.StatutoryBALClient();

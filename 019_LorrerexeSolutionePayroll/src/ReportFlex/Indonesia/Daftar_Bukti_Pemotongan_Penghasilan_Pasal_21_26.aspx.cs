@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             {
                 // true lets FlexCel overwrite existing files when saving.
                 XlsFile xfile = new XlsFile(true);
-                string FlexPath = Server.MapPath("~" + "\\epayroll\\upload\\reportflex\\indonesia\\Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26.xls");
+                string FlexPath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26.xls");
                 _employeeBAL = new EmployeeService.EmployeeBALClient();
 
 

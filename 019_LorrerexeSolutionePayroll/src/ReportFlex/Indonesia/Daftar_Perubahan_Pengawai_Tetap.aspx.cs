@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             try
             {
                 XlsFile xfile = new XlsFile(true);
-                string FlexPath = Server.MapPath("~" + "\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-II.xls");
+                string FlexPath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Form 1721-II.xls");
                 _employeeBAL = new EmployeeService.EmployeeBALClient();
                 _companyBAL = new CompanyService.CompanyBALClient();
 

@@ -11,7 +11,7 @@
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
-        ddlDeparment <asp:DropDownList ID="ddlDeparment" runat="server" />
+        ddlDeparment <asp:DropDownList ID="ddlDeparment" runat="server" DataTextField="DESC" DataValueField="CODE" />
         <asp:Label ID="lblCompanySelect" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />

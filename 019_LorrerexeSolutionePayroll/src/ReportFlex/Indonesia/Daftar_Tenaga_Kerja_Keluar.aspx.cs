@@ -165,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             try
             {
                 XlsFile xfile = new XlsFile(true);
-                string FlexPath = Server.MapPath("~" + "\\epayroll\\upload\\reportflex\\indonesia\\Keluar.xls");
+                string FlexPath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Keluar.xls");
                 _employeeBAL = new EmployeeService.EmployeeBALClient();
                 _companyBAL = new CompanyService.CompanyBALClient();
 

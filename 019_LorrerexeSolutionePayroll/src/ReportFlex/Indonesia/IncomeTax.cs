@@ -272,16 +272,16 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             switch (ddlReportS.SelectedValue)
             {
                 case "0":
-                    xls = this.CreateReport("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721.xls");
+                    xls = this.CreateReport("~/epayroll/upload/reportflex/indonesia/Form 1721.xls");
                     reportName = "SPT_Masa_Pajak_Penghasilan_Pasal_21_26";
                     break;
                 case "1":
-                    xls = this.CreateReport1("~\\epayroll\\upload\\reportflex\\indonesia\\Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26.xls");
+                    xls = this.CreateReport1("~/epayroll/upload/reportflex/indonesia/Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26.xls");
                     reportName = "Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26";
                     break;
 
                 case "2": //Form 1721-II
-                    xls = this.CreateReport2("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-II.xls");
+                    xls = this.CreateReport2("~/epayroll/upload/reportflex/indonesia/Form 1721-II.xls");
                     reportName = "Form 1721-II";
                     break;
 
@@ -290,40 +290,40 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                     // set the flag; otherwise it uses the _NEW template.
                     if (IS_Excel_Format == "T")
                     {
-                        xls = this.CreateReport3("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-A1_Excel.xls");
+                        xls = this.CreateReport3("~/epayroll/upload/reportflex/indonesia/Form 1721-A1_Excel.xls");
                         reportName = "Form 1721-A1_Excel";
                     }
                     else
                     {
-                        xls = this.CreateReport3("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-A1_NEW.xls");
+                        xls = this.CreateReport3("~/epayroll/upload/reportflex/indonesia/Form 1721-A1_NEW.xls");
                         reportName = "Form 1721-A1";
                     }
                     break;
                 case "4": //Form 1721A2
-                    xls = this.CreateReport4("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-A2.xls");
+                    xls = this.CreateReport4("~/epayroll/upload/reportflex/indonesia/Form 1721-A2.xls");
                     reportName = "Form 1721-A2";
                     break;
                 case "5": //Form 1721T
-                    xls = this.CreateReport5("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721-T.xls");
+                    xls = this.CreateReport5("~/epayroll/upload/reportflex/indonesia/Form 1721-T.xls");
                     reportName = "Form 1721-T";
                     break;
 
                 case "6": //Form PPH2126final
-                    xls = this.CreateReport6("~\\epayroll\\upload\\reportflex\\indonesia\\Form PPh-2126-final.xls");
+                    xls = this.CreateReport6("~/epayroll/upload/reportflex/indonesia/Form PPh-2126-final.xls");
                     reportName = "Form PPh-2126-final";
                     break;
 
                 case "7": //For PPH21 Final
-                    xls = this.CreateReport7("~\\epayroll\\upload\\reportflex\\indonesia\\Form PPh-21-Final.xls");
+                    xls = this.CreateReport7("~/epayroll/upload/reportflex/indonesia/Form PPh-21-Final.xls");
                     reportName = "Form PPh-21-Final";
                     break;
 
                 case "8": //2022-12-16 3d001 Daftar Bukti Pemotongan PPh 21/26
-                    xls = this.CreateReport8("~\\epayroll\\upload\\reportflex\\indonesia\\Daftar Bukti PPh-2126.xls");
+                    xls = this.CreateReport8("~/epayroll/upload/reportflex/indonesia/Daftar Bukti PPh-2126.xls");
                     reportName = "Daftar Bukti Pemotongan PPH21_26";
                     break;
                 case "9": //2024-05-03 3d001 Report format 4.1 SSP
-                    xls = this.CreateReport9("~\\epayroll\\upload\\reportflex\\indonesia\\Formulir Surat Setoran Pajak (SSP).xls");
+                    xls = this.CreateReport9("~/epayroll/upload/reportflex/indonesia/Formulir Surat Setoran Pajak (SSP).xls");
                     reportName = "Formulir Surat Setoran Pajak (SSP)";
                     break;
             }

@@ -159,7 +159,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
 
                 ef = new XlsFile(true);
 
-                string _Template = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\Rekap_TK_Masuk.xls");
+                string _Template = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Rekap_TK_Masuk.xls");
                 _employeeBAL = new EmployeeBALClient();
                 _companyBAL = new CompanyBALClient();
                 _statutoryBAL = new StatutoryBALClient();

@@ -213,7 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 // The true argument lets the XlsFile overwrite existing files, which matters on a
                 // server that writes the same template names again and again.
                 XlsFile xls = new XlsFile(true);//always use this one in a server
-                string templatePath = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\FLA.xls");
+                string templatePath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/FLA.xls");
                 _employeeBAL = new Lorrerex.eSolution.ePayroll.EmployeeService.EmployeeBALClient();
                 _companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
                 AccessToken ACCESS_TOKEN = GetAccessToken();

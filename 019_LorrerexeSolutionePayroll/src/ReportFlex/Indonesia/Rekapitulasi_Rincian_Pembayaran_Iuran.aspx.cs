@@ -164,7 +164,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             try
             {
                 XlsFile xls = new XlsFile(true);
-                string filePath = Server.MapPath(@"~\epayroll\upload\reportflex\indonesia\Rekapitulasi_Rincian.xls");
+                string filePath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Rekapitulasi_Rincian.xls");
 
                 this._employeeBAL = new EmployeeBALClient();
                 this._companyBAL = new CompanyBALClient();

@@ -146,7 +146,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             try
             {
                 XlsFile xls = new XlsFile(true);
-                string filePath = Server.MapPath(@"~\epayroll\upload\reportflex\indonesia\Rincian_Iuran_Tenaga_Kerja.xls");
+                string filePath = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Rincian_Iuran_Tenaga_Kerja.xls");
                 this._employeeBAL = new EmployeeBALClient();
                 this._companyBAL = new CompanyBALClient();
                 this._statutoryBAL = new StatutoryBALClient();

@@ -225,7 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             try
             {
                 XlsFile xlsFile = new XlsFile(true);
-                String url = Server.MapPath("~\\epayroll\\upload\\reportflex\\indonesia\\Form 1721_2.xls");
+                String url = Server.MapPath("~/epayroll/upload/reportflex/indonesia/Form 1721_2.xls");
                 _employeeBAL = new EmployeeBALClient();
                 _companyBAL = new CompanyBALClient();
                 _statutoryBAL = new StatutoryBALClient();
