@@ -138,6 +138,49 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Casual labour pay (CasualPaySetup/CasualProcess): the period's casual rows are moved into the reference
+        /// table and paid by the page's run through the engine: the casual amount as the basic pay and the row's
+        /// allowance with it, in the gross wage.
+        /// </summary>
+        [Fact]
+        public void CasualProcessPagePaysThePeriodsCasualRows()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "CPSITE1"));
+            Run(remove);
+            Run("DELETE FROM CASUAL WHERE EMPCODE = 'CPSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('CPSITE1', 'CASUAL PROCESS SITE TEST', '1991-05-10', '2020-01-06', 'CPSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('CPSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'CPSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('CPSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('CPSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, RATE, [HOUR], AMOUNT, ALLOW_CODE1, AMOUNT1, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CPSITE1', '202601', 'E', 'CPSITE1', '2026-01-10', 10, 30, 300, 'BONU', 50, 350, 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/CasualProcess.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("menu_process", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "__EVENTTARGET", "ctl00$ContentPlaceHolder1$pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("Employee Code[CPSITE1] - OK!", html);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'CPSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(300d, amount("BASIC"));
+                Assert.Equal(50d, amount("BONU"));
+                Assert.Equal(350d, amount("GROSS_WAGE"));
+            }
+            finally
+            {
+                Run(remove);
+                Run("DELETE FROM CASUAL WHERE EMPCODE = 'CPSITE1'", "DELETE FROM TABLE_REF WHERE EMP_NO = 'CPSITE1'");
+            }
+        }
+
+        /// <summary>
         /// Pay data entry (paydetail): an employee with pay rows in the period is picked by number (the search's
         /// hidden button), and the payslip remarks typed for the employee's period are saved.
         /// </summary>
