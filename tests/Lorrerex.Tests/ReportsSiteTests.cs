@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using Lorrerex.DbUtil;
 using Xunit;
 
 namespace Lorrerex.Tests
@@ -16,6 +17,8 @@ namespace Lorrerex.Tests
     /// </summary>
     public class ReportsSiteTests
     {
+        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
+
         private static readonly Dictionary<string, string> PayslipOf = new Dictionary<string, string>
         {
             { "ddlFromEmployee", "RPS00001" }, { "ddlToEmployee", "RPS00001" }, { "rblCycle", "E" }, { "rdoPaySlipType", "EMP_NO" },
@@ -93,6 +96,57 @@ namespace Lorrerex.Tests
                 string attachment = Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
                 Assert.StartsWith("%PDF", attachment);
                 Assert.Contains("/Encrypt", attachment);
+            }
+        }
+
+        [Fact]
+        public void MailMergeLetterIsPreviewedAndEmailedToTheEmployee()
+        {
+            // A report writer report of one field (the employee's name) to merge: the mail merge lists the
+            // report writer's reports of type T.
+            string reportId = (93000 + new Random().Next(5000)).ToString();
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE, SELECTION, USERID, ISSHARED) VALUES ('" + reportId + "', 'MMT" + reportId + "', 'T', '', 'ADMIN', '0')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, DELFLAG, TABLENAME, CODEFLAG, FIELDTYPE, COLUMNDESCR) VALUES ('" + reportId + "', '1', 'EMP_NAME', '0', 'EMPLOYEE', '0', 'NVARCHAR', 'Name')", false), db.ErrMsg);
+            string mailDir = Path.Combine(RepoRoot(), "host", "run", "mail", "new");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MailMerge/MailMerge.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains(">MMT" + reportId + "<", page);
+                    // The standard template, stored by the page's first opening.
+                    string template = Regex.Match(page, "<option value=\"([^\"]+)\">StandardTemplate \\(").Groups[1].Value;
+                    Assert.NotEqual("", template);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "listRptName", reportId }, { "listMergeFile", "0" }, { "__EVENTTARGET", "listRptName" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "listRptName", reportId }, { "listMergeFile", template }, { "__EVENTTARGET", "listMergeFile" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "listRptName", reportId }, { "listMergeFile", template }, { "btnPreview", "btnPreview" } });
+                    // The letter of the first employee: the company's name and the employee's row.
+                    Assert.Contains("Demo Company Pte Ltd", page);
+                    Assert.Matches("<input type=\"submit\" name=\"btnSend\" value=\"btnSend\" id=\"btnSend\"", page);
+
+                    DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                    string result = site.PostBack(path, page, new Dictionary<string, string> { { "listRptName", reportId }, { "listMergeFile", template }, { "btnSend", "btnSend" } });
+                    Assert.Contains("Email sent successfully.", result);
+                    string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
+                        .Select(File.ReadAllText).FirstOrDefault(m => m.Contains("mmg00001@demo.example"));
+                    Assert.True(mail != null, "no letter for MMG00001 arrived: " + result);
+                    // The attachment is the employee's letter, locked with the employee's PDF password.
+                    Match pdf = Regex.Match(mail, "application/pdf[\\s\\S]*?\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
+                    Assert.True(pdf.Success, mail);
+                    string attachment = Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
+                    Assert.StartsWith("%PDF", attachment);
+                    Assert.Contains("/Encrypt", attachment);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID = '" + reportId + "'", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTID = '" + reportId + "'", false);
+                db.CloseConnection();
             }
         }
 
