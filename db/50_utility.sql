@@ -45,3 +45,19 @@ GO
 -- termination's career record is added.
 ALTER TABLE [dbo].[EMP_PROS] ADD [JOBLEVEL] NVARCHAR(255) NULL
 GO
+
+-- The employer's CPF rate (%) of an employee in a period (EMPLOYER_MAX): the highest employer rate of the
+-- employee's CPF rows of the period (CPFTRX), no row when the period has none. The leave accrual report
+-- (019 Adapter/LeaveAccrual) and the leave cost reports (EmpLvtxDAL, LeaveCostLandscapeDAL) take it as the
+-- employer CPF percentage of the leave amount.
+CREATE PROCEDURE [dbo].[SP_RETRIEVE_EMPLOYER_MAX]
+    @EMP_NO NVARCHAR(255),
+    @PERIOD NVARCHAR(6)
+AS
+BEGIN
+    SELECT TOP 1 CPF_RATE_ER AS EMPLOYER_MAX
+    FROM CPFTRX
+    WHERE EMPCODE = @EMP_NO AND PERIOD = @PERIOD
+    ORDER BY CPF_RATE_ER DESC
+END
+GO

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.IO.Compression;
+using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
@@ -88,6 +92,66 @@ namespace Lorrerex.Tests
             {
                 db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE [YEAR] = '2027'", false);
                 db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        /// <summary>The text drawn in a PDF's (deflated) content streams.</summary>
+        private static string PdfText(byte[] pdf)
+        {
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
+            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var text = new StringBuilder();
+            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
+            {
+                int start = m.Index + m.Length;
+                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
+                using (var z = new DeflateStream(new MemoryStream(pdf, start + 2, end - start - 2), CompressionMode.Decompress))
+                using (var r = new StreamReader(z, Encoding.GetEncoding("ISO-8859-1")))
+                {
+                    try { text.Append(r.ReadToEnd()); } catch (InvalidDataException) { }
+                }
+            }
+            return text.ToString();
+        }
+
+        [Fact]
+        public void AccrualReportShowsTheEmployeesDailyRateAndEmployerCpfRate()
+        {
+            // An employee of its own with a December pay run (BASIC at a daily rate of 123.456) and a CPF row at the
+            // employer rate of 17%: the year's leave accrual report, as PDF, lists him with both.
+            string empNo = "AC" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Accrual Test', 'ADM', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, DAILYRATE) VALUES ('202612', 'E', @EMP, 'BASIC', 123.456)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CPFTRX (PERIOD, EMPCODE, CPF_RATE_ER) VALUES ('202612', @EMP, 17)", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "Utility/AccrualReportIndex.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["ddlFromEmployee"] = empNo;
+                    form["ddlToEmployee"] = empNo;
+                    form["btnPDF"] = "btnPDF";
+                    HttpResponseMessage report = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path) { Content = new FormUrlEncodedContent(form) });
+                    Assert.Equal("application/pdf", report.Content.Headers.ContentType.MediaType);
+                    string text = PdfText(report.Content.ReadAsByteArrayAsync().Result);
+                    Assert.Contains(empNo, text);
+                    Assert.Contains("123.46", text);
+                    Assert.Contains("17", text);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM CPFTRX WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM P_HTRX WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
                 db.CloseConnection();
             }
         }
