@@ -347,3 +347,12 @@ ALTER TABLE [dbo].[IRFUND2022] ADD [FUND1] DECIMAL(10,2) NULL
 GO
 ALTER TABLE [dbo].[IRFUND2022] ADD [FUND2] DECIMAL(10,2) NULL
 GO
+-- IrasBankNameMapByBankId: the name of the bank of a bank id (BANKMASTER), which the IR8A print's employee
+-- load shows beside the bank the employee is paid through
+CREATE FUNCTION [dbo].[IrasBankNameMapByBankId] (@BankId NVARCHAR(255))
+RETURNS NVARCHAR(255)
+AS
+BEGIN
+    RETURN (SELECT TOP 1 BankName FROM BANKMASTER WHERE BANK_ID = @BankId)
+END
+GO

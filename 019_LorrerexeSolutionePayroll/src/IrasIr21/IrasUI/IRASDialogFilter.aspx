@@ -96,13 +96,17 @@
         <asp:Label ID="lblOrderByName" runat="server" />
         <asp:CheckBox ID="chkOrderByName" runat="server" Text="chkOrderByName" />
         <div id="div1" runat="server"></div>
-        <asp:GridView ID="gvDepartment" runat="server" OnRowCreated="gvDepartment_RowCreated" OnPreRender="gvDepartment_PreRender" />
+        <asp:GridView ID="gvDepartment" runat="server" DataKeyNames="DEPARTMENT_CODE" OnRowCreated="gvDepartment_RowCreated" OnPreRender="gvDepartment_PreRender">
+            <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectedDepartment" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        </asp:GridView>
         <div id="div2" runat="server"></div>
-        <asp:GridView ID="gvCostCentre" runat="server" OnRowCreated="gvCostCentre_RowCreated" OnPreRender="gvCostCentre_PreRender" />
+        <asp:GridView ID="gvCostCentre" runat="server" DataKeyNames="COST_CENTRE_CODE" OnRowCreated="gvCostCentre_RowCreated" OnPreRender="gvCostCentre_PreRender">
+            <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectedCostCentre" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        </asp:GridView>
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:Button ID="btnDiagnostic" runat="server" Text="btnDiagnostic" />
         <asp:Button ID="btnPrint" runat="server" Text="btnPrint" />
-        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnEXCEL" runat="server" Text="btnEXCEL" />
         <asp:Button ID="btnGenerateEIras" runat="server" Text="btnGenerateEIras" />
         <asp:Button ID="btnPopupApiStatus" runat="server" Text="btnPopupApiStatus" />
