@@ -172,6 +172,79 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The IR8A form print (IR8A in the menu's Print group, IrasUI/IRASDialogFilter.aspx?param=IR8A): printing
+        /// one employee's form as PDF fills the IR8A template with the employee (number, name, NRIC, address)
+        /// and the year's gross salary from the pay history, under company DEMO's name.
+        /// </summary>
+        [Fact]
+        public void IR8AFormIsPrintedWithTheEmployeesPay()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE)
+   VALUES (@E, 'IR8A PRINT TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321', '', '');
+ INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, COMPANYCODE, DEPARTMENT, COST_CENTRE) VALUES (@E, '2020-01-01', 'DEMO', '', '');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=IR8A";
+                    string page = site.Get(print);
+                    Assert.Contains(key, page);
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["ddlEmployeeFrom"] = key;
+                    form["ddlEmployeeTo"] = key;
+                    form["rdoEmployee"] = "rdoEmployee";
+                    form["ddlBatchIndi"] = "O";
+                    form["ddlNameofCpf"] = "0";
+                    form["txtPrintDate"] = "01/03/2027";
+                    form["btnPDF"] = "btnPDF";
+                    string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + print)
+                    {
+                        Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+                    });
+                    byte[] pdf = response.Content.ReadAsByteArrayAsync().Result;
+                    string text = PdfText(pdf);
+                    Assert.True(response.Content.Headers.ContentDisposition != null, System.Text.Encoding.UTF8.GetString(pdf));
+                    Assert.Equal("IR8A.pdf", response.Content.Headers.ContentDisposition.FileName);
+                    Assert.Contains("(IR8A PRINT TEST)", text);
+                    Assert.Contains("(S7654321F)", text);
+                    Assert.Contains("(654321)", text);
+                    Assert.Contains("(4000)", text);
+                    Assert.Contains("(Demo Company Pte)", text);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>The text a PDF draws: its content streams, inflated (zlib, the two header bytes skipped).</summary>
+        private static string PdfText(byte[] pdf)
+        {
+            string raw = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var text = new System.Text.StringBuilder();
+            foreach (Match m in Regex.Matches(raw, "stream\r?\n"))
+            {
+                int end = raw.IndexOf("endstream", m.Index + m.Length, StringComparison.Ordinal);
+                if (end < 0) continue;
+                try
+                {
+                    using (var inflate = new System.IO.Compression.DeflateStream(new System.IO.MemoryStream(pdf, m.Index + m.Length + 2, end - m.Index - m.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+                    using (var reader = new System.IO.StreamReader(inflate, System.Text.Encoding.GetEncoding("ISO-8859-1")))
+                        text.Append(reader.ReadToEnd());
+                }
+                catch (System.IO.InvalidDataException) { }
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
         /// Prepare the year's IR8A records from the payroll (IrasUI/ProcessIras.aspx, the IRAS menu's Process
         /// entry): running it for all employees writes each employee's IR8A2022 row of the income year, not
         /// dirty, and the page then tells it is done.
