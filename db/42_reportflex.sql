@@ -89,3 +89,45 @@ BEGIN
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
 END
 GO
+
+-- SP_Get_PayJournal (PHtrxDAL.LoadPayJournalReport, ReportFlex/PayJournalReport): the pay journal of the six
+-- months up to the chosen period (@PERIOD6 to @Period): each pay item paid to each employee in the chosen cycle
+-- (@SHOWENDCYCLEONLY: the page has put the end cycle in @CYCLE), with where he works; the code lists, queries and
+-- order as SP_Get_Demographic takes them.
+CREATE PROCEDURE [dbo].[SP_Get_PayJournal]
+    @Period NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100),
+    @PERIOD6 NVARCHAR(6),
+    @SHOWENDCYCLEONLY BIT
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT P.PERIOD, P.CYCLE, EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.COMPANY, P.DEPARTMENT, P.COSTCENTER, '
+        + N'P.DIVISION, P.SECTION, P.CATEGORY, P.TRANSTYPE, P.PAYCODE, P.AMT_EE, P.AMT_ER '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'WHERE P.PERIOD BETWEEN @PERIOD6 AND @Period AND P.CYCLE IN (''' + @CYCLE + N''') '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPSERV.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN ISNULL(@ORDERBY, N'') = N'' THEN N'EMPLOYEE.EMP_NO' ELSE N'EMPLOYEE.' + @ORDERBY END
+        + N', P.PERIOD, P.TRANSTYPE, P.PAYCODE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @PERIOD6 NVARCHAR(6)', @Period, @PERIOD6
+END
+GO

@@ -106,6 +106,33 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The pay journal (PayJournalReport, Excel): the employee's pay items of the chosen period and cycle are
+        // listed with their amounts in the workbook the page sends.
+        [Fact]
+        public void PayJournalReportListsTheEmployeesPayItems()
+        {
+            string emp = "PJ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = PaidEmployee(emp, "Journal Lee " + emp, "'BASIC', 'WAGES', 4321.5, 0", "'TRANSP', 'ALLOW', 175, 0");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayJournalReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("PAY JOURNAL REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tJournal Lee " + emp + "\t.*\tBASIC\t4321.5\t", book);
+                    Assert.Matches(emp + "\tJournal Lee " + emp + "\t.*\tTRANSP\t175\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {

@@ -16,7 +16,7 @@
         <asp:Label ID="lblPeriod" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="Label7" runat="server" />
-        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
+        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem></asp:DropDownList>
         <asp:HiddenField ID="hidSelectedCycle" runat="server" />
         <asp:CheckBox ID="chkShowEndCycleOnly" runat="server" Text="chkShowEndCycleOnly" />
         <asp:Label ID="Label1" runat="server" />
