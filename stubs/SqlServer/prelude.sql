@@ -229,3 +229,8 @@ CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_eq_i
 
 -- DATEDIFF with an integer date: T-SQL reads the integer as days after 1900-01-01.
 CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
+
+-- DATEDIFF/DATEADD with the integer date 0 (DATEADD(m, DATEDIFF(m, 0, d) + 1, 0), the first of the next month, as the
+-- Indonesian 1721-A1 list takes it): T-SQL reads the integer as days after 1900-01-01.
+CREATE FUNCTION datediff(text, integer, text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, timestamp '1900-01-01' + $2 * interval '1 day', $3::timestamp) $$;
+CREATE FUNCTION dateadd(text, numeric, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
