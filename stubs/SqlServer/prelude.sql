@@ -11,6 +11,9 @@ CREATE CAST (numeric AS citext) WITH INOUT AS IMPLICIT;
 
 CREATE FUNCTION tsql_concat(text, text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 || $2 $$;
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = tsql_concat);
+-- unary + before a string (SELECT +'Company: ' + name): the string itself
+CREATE FUNCTION tsql_plus(text) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 $$;
+CREATE OPERATOR + (RIGHTARG = text, FUNCTION = tsql_plus);
 CREATE FUNCTION tsql_adddays(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 + $2 * interval '1 day' $$;
 CREATE FUNCTION tsql_subdays(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 - $2 * interval '1 day' $$;
 CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = tsql_adddays);
