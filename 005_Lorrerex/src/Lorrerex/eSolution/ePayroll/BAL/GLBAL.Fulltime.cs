@@ -52,6 +52,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (dtTransaction.Select("PAYCODE='BONUSV'").Length == 0)
                     GLObj.BONUSV = "BONU";
                 this.dtGLHeader = new GlheadernewDAL().GLHeaderNew_GetAll(GLObj, zo);
+                // The pay codes' GL identifiers, which the posting-key swap of each line reads (as the performance process loads them).
+                dtAllowanceForSwap = new AllowanceBAL().GetFieldValues(new System.Collections.Generic.List<string> { "GL_IDENTIFIER", "ALLOW_CODE" }, new System.Collections.Generic.Dictionary<string, object> { { "YEAR", period.Year } }, accesstoken);
                 if ((dtEmp == null || dtEmp.Rows.Count == 0))
                     throw new Exception("No Payroll Transaction Found.");
 
