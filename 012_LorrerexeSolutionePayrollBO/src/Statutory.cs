@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public int AgeType { get; set; }
 
         [DataMember]
-        public Company Company { get; set; }
+        public Company Company { get; set; } = new Company();
 
         [DataMember]
         public string ControlName { get; set; } = string.Empty;
