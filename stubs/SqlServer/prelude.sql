@@ -31,6 +31,8 @@ BEGIN RETURN lastval(); EXCEPTION WHEN object_not_in_prerequisite_state THEN RET
 CREATE FUNCTION db_name() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
 CREATE FUNCTION suser_sname() RETURNS text LANGUAGE sql STABLE AS $$ SELECT current_user::text $$;
 CREATE FUNCTION len(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length(rtrim($1)) $$;
+-- (LEN of a number counts the characters of its text, as SQL Server converts it)
+CREATE FUNCTION len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT length($1::text) $$;
 CREATE FUNCTION datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT octet_length($1) $$;
 CREATE FUNCTION charindex(text, text, integer DEFAULT 1) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
     SELECT CASE WHEN strpos(substr(lower($2), greatest($3, 1)), lower($1)) = 0 THEN 0
