@@ -50,14 +50,15 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Bonus processing: the page lists the period's employees; its run (the progress bar's task) runs the
         /// engine's bonus process for each, with the page's bonus code (BONU) paid in the bonus period, and the
-        /// employee's bonus cycle pay rows are written with that code.
+        /// employee's bonus cycle pay rows are written with that code: a salaried employee's (pay type S) new base
+        /// salary times the bonus factor 1, for the one service month of the window.
         /// </summary>
         [Fact]
         public void BonusPageRunsTheBonusForThePeriod()
         {
             Run(RemoveBonusEmployee);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
-                "VALUES ('BNSITE1', 'BONUS SITE TEST', '1991-05-10', '2020-01-06', 'BNSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "VALUES ('BNSITE1', 'BONUS SITE TEST', '1991-05-10', '2020-01-06', 'BNSITE1', 'S', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
                 "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('BNSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
                 "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'BNSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
                 "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('BNSITE1', '2026-01-01', 'W')",
@@ -83,9 +84,10 @@ namespace Lorrerex.Tests
                     Assert.Contains("Processing Finished!", result);
                 }
 
-                DataTable bonus = Read("SELECT PAYCODE, TRANSTYPE FROM P_HTRX WHERE EMPCODE = 'BNSITE1' AND PERIOD = '202601' AND CYCLE = 'B' AND PAYCODE = 'BONU'");
+                DataTable bonus = Read("SELECT PAYCODE, TRANSTYPE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'BNSITE1' AND PERIOD = '202601' AND CYCLE = 'B' AND PAYCODE = 'BONU'");
                 Assert.Equal(1, bonus.Rows.Count);
                 Assert.Equal("ALLOW", bonus.Rows[0]["TRANSTYPE"].ToString().Trim());
+                Assert.Equal(4000d, System.Convert.ToDouble(bonus.Rows[0]["AMT_EE"]));
             }
             finally
             {
