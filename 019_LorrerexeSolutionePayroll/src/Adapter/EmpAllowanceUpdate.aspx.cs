@@ -15,11 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 {
 	public partial class YTDDtlAdapter
 	{
-		private static string EscapeSqlLiteral(string value)
-		{
-			return value == null ? value : value.Replace("'", "''");
-		}
-
+		// EscapeSqlLiteral stands in YTDDtlAdapter.7.cs (the same body).
 		private static string EscapeSqlLiteralList(string value)
 		{
 			if (value == null) return value;
