@@ -356,3 +356,9 @@ BEGIN
     RETURN (SELECT TOP 1 BankName FROM BANKMASTER WHERE BANK_ID = @BankId)
 END
 GO
+-- RPS00001 (db/43_reports.sql), paid by DEMO in 2026 too: her default address and postal code, which the year's
+-- IR8A e-submission and API batch of DEMO check for every employee paid in the year
+UPDATE EMPLOYEE SET POSTAL_CODE = '654321' WHERE EMP_NO = 'RPS00001'
+GO
+INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES ('RPS00001', '1', 'T', '21', 'EXAMPLE CRESCENT', '654321', 'SINGAPORE')
+GO

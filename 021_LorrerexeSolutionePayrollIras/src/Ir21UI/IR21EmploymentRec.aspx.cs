@@ -49,7 +49,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             loginToken = this.Session["LoginToken"] as LoginToken;
 
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
 
             item.sCompanyCode = ((PayrollToken)this.Session["PayrollToken"]).SCompanyCode.ToString().Trim();
             if (item.sCompanyCode.ToUpper() == "ALL")

@@ -66,7 +66,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             loginToken = Session["LoginToken"] as LoginToken;
 
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
 
             item.sCompanyCode = ((PayrollToken)Session["PayrollToken"]).SCompanyCode.ToString().Trim();
             // Company code "ALL" does not name a single company, so a selection dialog is shown

@@ -62,7 +62,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             HtmlAnchor div = (HtmlAnchor)Master.FindControl("tab4");
             div.Attributes.Add("class", "pressed");
 
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
             loginToken = Session["LoginToken"] as LoginToken;
             PayrollToken payrollutil = Session["PayrollToken"] as PayrollToken;
             EMSGlobal ems = new EMSGlobal();

@@ -82,7 +82,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             HtmlAnchor oHAnchor = (HtmlAnchor)Master.FindControl("tab7");
             oHAnchor.Attributes.Add("class", "pressed");
 
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
 
             loginToken = Session["LoginToken"] as LoginToken;
             PayrollToken payrollToken = Session["PayrollToken"] as PayrollToken;

@@ -165,7 +165,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 loginToken = Session["LoginToken"] as LoginToken;
                 ePayrollToken = Session["PayrollToken"] as PayrollToken;
-                DbConn.IsEncrypt = PayrollSession.IsEncrypt;
                 EMSGlobal org_eMSGlobal = new EMSGlobal();
                 item.sCompanyCode = ((PayrollToken)Session["PayrollToken"]).SCompanyCode.ToString().Trim();
 

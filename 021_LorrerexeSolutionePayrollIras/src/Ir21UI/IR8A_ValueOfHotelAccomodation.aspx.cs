@@ -42,7 +42,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             HtmlAnchor anchor = (HtmlAnchor)Master.FindControl("tab3");
             anchor.Attributes.Add("class", "pressed");
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["PayrollToken"] as PayrollToken;
             EMSGlobal gbe2 = new EMSGlobal();

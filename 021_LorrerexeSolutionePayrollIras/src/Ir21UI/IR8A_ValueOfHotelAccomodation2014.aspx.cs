@@ -73,7 +73,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             HtmlAnchor a = (HtmlAnchor)Master.FindControl("tab6");
             a.Attributes.Add("class", "pressed");
-            DbConn.IsEncrypt = PayrollSession.IsEncrypt;
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["PayrollToken"] as PayrollToken;
 

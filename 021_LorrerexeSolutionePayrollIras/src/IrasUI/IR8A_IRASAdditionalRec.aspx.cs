@@ -108,7 +108,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 loginToken = Session["LoginToken"] as LoginToken;
                 ePayrollToken = Session["PayrollToken"] as PayrollToken;
-                DbConn.IsEncrypt = PayrollSession.IsEncrypt;
 
                 EMSGlobal glb = new EMSGlobal();
 

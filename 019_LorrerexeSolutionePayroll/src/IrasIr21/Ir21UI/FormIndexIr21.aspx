@@ -24,7 +24,7 @@
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnDownload" runat="server" Text="btnDownload" OnClick="btnDownload_Click" />
-        ddlControlType <asp:DropDownList ID="ddlControlType" runat="server" OnSelectedIndexChanged="ddlControlType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlControlType <asp:DropDownList ID="ddlControlType" runat="server" OnSelectedIndexChanged="ddlControlType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="IR21" /><asp:ListItem Value="O" /><asp:ListItem Value="A" /><asp:ListItem Value="APPDX2" /><asp:ListItem Value="APPDX3" /></asp:DropDownList>
         <asp:Label ID="lblCompanyCode" runat="server" />
         ddlCompanyCodeByRcbNo <asp:DropDownList ID="ddlCompanyCodeByRcbNo" runat="server" OnSelectedIndexChanged="ddlCompanyCodeByRcbNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" />

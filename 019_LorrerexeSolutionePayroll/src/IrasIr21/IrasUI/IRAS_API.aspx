@@ -7,7 +7,7 @@
 <body>
     <form id="form1" runat="server">
         txtAppendix8B <asp:TextBox ID="txtAppendix8B" runat="server" />
-        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" OnSelectedIndexChanged="ddlBatchIndi_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBatchIndi <asp:DropDownList ID="ddlBatchIndi" runat="server" OnSelectedIndexChanged="ddlBatchIndi_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="O" /><asp:ListItem Value="A" /></asp:DropDownList>
         <asp:ScriptManager ID="scriptmanger1" runat="server" />
         <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <input type="hidden" id="hidApiRefresh" runat="server" />
@@ -56,7 +56,7 @@
         <asp:CheckBox ID="chkExclude21" runat="server" Text="chkExclude21" />
         <table id="tableBatch" runat="server"><tr><td></td></tr></table>
         <asp:CheckBox ID="chkIsNegative" runat="server" Text="chkIsNegative" />
-        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server" />
+        ddlNameofCpf <asp:DropDownList ID="ddlNameofCpf" runat="server"><asp:ListItem Value="0" Text="CENTRAL PROVIDENT FUND" /></asp:DropDownList>
         <asp:LinkButton ID="btnDetailMessage" runat="server" Text="btnDetailMessage" OnClick="btnDetailMessage_Click" />
         <div id="fieldProxy" runat="server"></div>
         <table id="table1" runat="server"><tr><td></td></tr></table>
