@@ -21,9 +21,9 @@
         <asp:Label ID="lblCategory" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlCategory" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
-        rdoReportType <asp:RadioButtonList ID="rdoReportType" runat="server" />
+        rdoReportType <asp:RadioButtonList ID="rdoReportType" runat="server"><asp:ListItem Value="F" Selected="True">FTE</asp:ListItem><asp:ListItem Value="H">Head Count</asp:ListItem></asp:RadioButtonList>
         <asp:Panel ID="Panel3" runat="server" />
-        rdoReportSort <asp:RadioButtonList ID="rdoReportSort" runat="server" />
+        rdoReportSort <asp:RadioButtonList ID="rdoReportSort" runat="server"><asp:ListItem Value="1" Selected="True">Employee</asp:ListItem><asp:ListItem Value="2">Department</asp:ListItem></asp:RadioButtonList>
         <div id="DivButtonPreview" runat="server"></div>
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
