@@ -282,5 +282,115 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G", p);
             }
         }
+        [Fact]
+        public void EmployeeMiscTabSavesTheVoluntaryFund()
+        {
+            string empNo = Unique("M");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'MISC TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSMisc.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtVoluntaryFund", "VOLUNTARY " + empNo } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("VOLUNTARY " + empNo, Convert.ToString(Scalar("SELECT VOLNTRY_DESC FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void EmployerBankSetupAddsTheCompanysBankAccount()
+        {
+            string code = Unique("B");
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_CompanyEmployerBankSetup.aspx";
+                    string page = Click(site, path, site.Get(path), "btnNew");
+
+                    // The new row is the grid's last one.
+                    MatchCollection rows = Regex.Matches(page, "name=\"([^\"]*\\$)txtEmployerBankCode\"");
+                    Assert.True(rows.Count > 0, page);
+                    string row = rows[rows.Count - 1].Groups[1].Value;
+                    var form = new Dictionary<string, string>
+                    {
+                        { row + "txtEmployerBankCode", code }, { row + "txtBankID", "7171" }, { row + "txtBankBranch", "001" },
+                        { row + "txtAccountNo", "1234567890" }, { row + "txtBankName", "SETUP BANK" },
+                    };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Contains("value=\"" + code + "\"", saved);
+                    Assert.Equal("1234567890", Convert.ToString(Scalar("SELECT ACCOUNT_NO FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @CODE AND COMPANYCODE = 'DEMO'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @CODE", p);
+            }
+        }
+        [Fact]
+        public void PasswordSettingSavesTheProfilesReuseCycle()
+        {
+            // A profile of its own: the password policy of DEFAULT is the one every sign-in reads.
+            string profile = Unique("PW");
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_PwdSetting.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    // Ticking the re-use check box posts back and opens its field.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "chkIsReUsePwCycle", "on" }, { "__EVENTTARGET", NameOf(page, "chkIsReUsePwCycle") } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtReUsePwdCycle", "5" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("5", Convert.ToString(Scalar("SELECT REUSE_PW_CYCLE FROM PAYPARA1 WHERE PROFILECODE = @P", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            }
+        }
+        [Fact]
+        public void OTCeilingSavesTheProfilesCeiling()
+        {
+            string profile = Unique("OT");
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_OTCeiling.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    string saved = Click(site, path, page, "btnOTCeiling", new Dictionary<string, string> { { "txtOTCellingMin", "12" }, { "txtOTCellingMax", "4321" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal(4321m, Convert.ToDecimal(Scalar("SELECT OT_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            }
+        }
     }
 }
