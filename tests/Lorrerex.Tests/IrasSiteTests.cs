@@ -224,6 +224,52 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21 Record, Add New): the
+        /// employee who leaves in the selected month is offered, and the form's dates and last salary are saved
+        /// as the employee's FORMIR21 row.
+        /// </summary>
+        [Fact]
+        public void IR21FormOfALeavingEmployeeIsSaved()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 LEAVER TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                    const string index = "IrasIr21/Ir21UI/FormIndexIr21.aspx?param=IR21";
+                    string page = site.Post(index, new Dictionary<string, string> { { "ddlControlType", "IR21" }, { "btnAddNew", "btnAddNew" } });
+                    Assert.Contains(key, page);
+                    const string record = "IrasIr21/Ir21UI/IR21EmploymentRec2014.aspx?link=main&batch=A&ComCode=DEMO";
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string>
+                    {
+                        { "ddlEmployee", key }, { "txtDateArrivalInSg", "01/01/2020" }, { "txtDateOfDepature", "20/12/2026" },
+                        { "txtAmtLastSalaryPaid", "6000" }, { "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("saved successfully", page, StringComparison.OrdinalIgnoreCase);
+                }
+
+                DataTable saved = Run("SELECT DATE_ARRIVAL, DATE_DEPARTURE, LAST_SALARY FROM FORMIR21 WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(new DateTime(2020, 1, 1), Convert.ToDateTime(saved.Rows[0]["DATE_ARRIVAL"]));
+                Assert.Equal(new DateTime(2026, 12, 20), Convert.ToDateTime(saved.Rows[0]["DATE_DEPARTURE"]));
+                Assert.Equal(6000, Convert.ToDouble(saved.Rows[0]["LAST_SALARY"]));
+            }
+            finally
+            {
+                Run("DELETE FROM FORMIR21 WHERE EMPCODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
         /// <summary>The text a PDF draws: its content streams, inflated (zlib, the two header bytes skipped).</summary>
         private static string PdfText(byte[] pdf)
         {
