@@ -239,3 +239,7 @@ CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql 
 -- Indonesian 1721-A1 list takes it): T-SQL reads the integer as days after 1900-01-01.
 CREATE FUNCTION datediff(text, integer, text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, timestamp '1900-01-01' + $2 * interval '1 day', $3::timestamp) $$;
 CREATE FUNCTION dateadd(text, numeric, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
+
+-- A date compared with a text (MIN(HIRED_DATE) <= @year + '-01-01' of the 1721-A2 list): T-SQL converts the text to the date.
+CREATE FUNCTION tsql_ts_le_text(timestamp, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 <= $2::timestamp $$;
+CREATE OPERATOR <= (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = tsql_ts_le_text);
