@@ -418,5 +418,69 @@ namespace Lorrerex.Tests
             }
             finally { RemoveIndonesianRun(); }
         }
+
+        /// <summary>
+        /// Form 1721-A1 (the employee's annual PPh 21 slip) from the Indonesian tax forms page: with the company's
+        /// withholder of the year set, the Indonesian run's employee is listed with his tax number, basic salary and back pay
+        /// (Rp8,000,000), pension share (Rp80,000) and the tax withheld (Rp250,000), under the withholder's name.
+        /// </summary>
+        [Fact]
+        public void Form1721A1ListsTheRunsTaxedEmployee()
+        {
+            var year = new Dictionary<string, object> { { "@Y", "2026" } };
+            DataTable before = Run("SELECT NPWP_PEMOTONG, NAME_PEMOTONG, DATE_TANGGAL, USER_ID FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y", true, year);
+            IndonesianRun();
+            Run(@"DELETE FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y;
+ INSERT INTO INDO1721_A1 (COMPANY_CODE, [YEAR], NPWP_PEMOTONG, NAME_PEMOTONG, DATE_TANGGAL, USER_ID) VALUES ('DEMO', @Y, '09.876.543.2-109.000', 'SITI ' + @E, '2026-12-31', 'ADMIN')", false, year);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Indonesia/IncomeTax.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", "3" } });
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string> { { "ddlReportS", "3" }, { "btnExportExcel", "btnExportExcel" } }));
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "ID " + key, "012345678-901000" }, cells.Skip(1).Take(3));
+                    Assert.Equal("8000000", cells[8]);
+                    Assert.Equal("80000", cells[15]);
+                    Assert.Equal("250000", cells[18]);
+                    Assert.Equal("SITI " + key, cells[20]);
+                }
+            }
+            finally
+            {
+                RemoveIndonesianRun();
+                Run("DELETE FROM INDO1721_A1 WHERE COMPANY_CODE = 'DEMO' AND [YEAR] = @Y", false, year);
+                foreach (DataRow r in before.Rows)
+                    Run("INSERT INTO INDO1721_A1 (COMPANY_CODE, [YEAR], NPWP_PEMOTONG, NAME_PEMOTONG, DATE_TANGGAL, USER_ID) VALUES ('DEMO', @Y, @N, @M, @D, @U)", false,
+                        new Dictionary<string, object> { { "@Y", "2026" }, { "@N", r[0] }, { "@M", r[1] }, { "@D", r[2] }, { "@U", r[3] } });
+            }
+        }
+
+        /// <summary>
+        /// Form 1721-A2 from the Indonesian tax forms page: the Indonesian run's employee is listed with his gross wage of
+        /// the year (Rp8,000,000) and the tax withheld (the INCO rows of the year as the run keeps them, a deduction: -Rp250,000).
+        /// </summary>
+        [Fact]
+        public void Form1721A2ListsTheRunsEmployee()
+        {
+            IndonesianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Indonesia/IncomeTax.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", "4" } });
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string> { { "ddlReportS", "4" }, { "btnExportExcel", "btnExportExcel" } }));
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
+                    Assert.Equal(key, cells[1]);
+                    Assert.Equal("8000000", cells[7]);
+                    Assert.Equal("-250000", cells[21]);
+                }
+            }
+            finally { RemoveIndonesianRun(); }
+        }
     }
 }
