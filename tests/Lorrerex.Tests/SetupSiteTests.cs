@@ -392,5 +392,29 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
             }
         }
+        [Fact]
+        public void ProrateSetupSavesTheProfilesFixedNoPayLeave()
+        {
+            string profile = Unique("PR");
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD, IS_FIX_NPL) VALUES (@P, '6', 'F', 'F')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_ProrateAllowanceSetup.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "chkNPLAbsent", "on" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("T", Convert.ToString(Scalar("SELECT IS_FIX_NPL FROM PAYPARA1 WHERE PROFILECODE = @P", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            }
+        }
     }
 }
