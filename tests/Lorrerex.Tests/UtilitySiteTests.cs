@@ -64,6 +64,47 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void ForgotPasswordLinkSetsTheNewPassword()
+        {
+            // A user of its own with a forgot-password link still valid (INTPASS.LINK_DATETIME an hour ahead, as the
+            // page that sends the link would write it): the link's page sets the new password, and the user signs in
+            // with it.
+            string user = "FP" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var p = new Dictionary<string, object> { { "@USERID", user }, { "@PW", MiscBAL.EncryptEpayroll("Start#2026", true) }, { "@LINK", DateTime.Now.AddHours(1) } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO USER_PROFILE (USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_EFF_DATE, PW_LAST_CHANGE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) VALUES (@USERID, 'Forgot Password Test', @PW, '20991231', '20260101', '20260101', 12, 'F', 0, '', '20260101')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES (@USERID, 'DEFAULT', 'ADMIN', '1', '')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, ACCESS_QUERY, WAGE_QUERY, ACCESS_QUERY_TEXT, WAGE_QUERY_TEXT, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, DISABLE_UPDATE_SALARY, IS_SHOW_AGAIN, IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN, IS_AUDIT_TRAIL) VALUES (@USERID, 'DEFAULT', '', '', '', '', '', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO INTPASS (ID, COMPANY, LINK_DATETIME) VALUES (@USERID, 'DEMO', @LINK)", false, p), db.ErrMsg);
+
+                using (var site = new WebSite())
+                {
+                    string page = site.Post("Utility/ChangePasswordPayroll.aspx?e=" + user + "&c=DEMO", new Dictionary<string, string>
+                    {
+                        { "txtPwd", "Reset#2026x" }, { "txtConfirmPwd", "Reset#2026x" }, { "btnChange", "btnChange" },
+                    });
+                    Assert.Contains("Password changed successfully.", page);
+                }
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("Invalid User/Password.", site.SignIn("Start#2026", user));
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Reset#2026x", user));
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM INTPASS WHERE ID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM USER_PASSWORD WHERE USERID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM GROUP_USER_PROFILE WHERE USERID = @USERID", false, p);
+                db.ExecuteNonQuery("DELETE FROM USER_PROFILE WHERE USERID = @USERID", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void InitializeNewYearCopiesTheAllowancesIntoTheNextYear()
         {
             // An allowance of its own in the signed-in year (2026): the new year's initialization copies the year's

@@ -19,6 +19,7 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Utility
 {
