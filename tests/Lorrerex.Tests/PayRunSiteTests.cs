@@ -181,6 +181,37 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Service point award (ProcessServicePoint): the page lists the employees with service points; its
+        /// calculation, at an amount per point, fills each employee's gross and nett award.
+        /// </summary>
+        [Fact]
+        public void ServicePointPageCalculatesTheAwardPerPoint()
+        {
+            Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'SPSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, COMPANYCODE, SERVICE_POINT) VALUES ('SPSITE1', 'SERVICE POINT SITE TEST', '2020-01-06', 'S', 'DEMO', 3)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/ProcessServicePoint.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("SERVICE POINT SITE TEST", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtServicePointCode", "BONU" }, { "ddlCalcuationMethod", "A" }, { "txtCalculation", "50" }, { "ddlProrateServicePoint", "0" },
+                        { "txtWorkingDay", "31" }, { "rdoPayCycle", "E" }, { "btnCalculate", "btnCalculate" },
+                    });
+                    Assert.Matches("SPSITE1</td><td>SERVICE POINT SITE TEST</td><td>3</td><td><input type=\"text\" value=\"150.00\"[^>]*txtGrossAmt[^>]*/></td><td><input type=\"text\" value=\"150.00\"[^>]*txtNettAmt", html);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'SPSITE1'");
+            }
+        }
+
+        /// <summary>
         /// Pay data entry (paydetail): an employee with pay rows in the period is picked by number (the search's
         /// hidden button), and the payslip remarks typed for the employee's period are saved.
         /// </summary>
