@@ -66,8 +66,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     "ISSHARED", obj.IsShared ? "1" : "0", "SELECTION", obj.Selection, "FPERIODFROM", obj.FPERIODFROM, "FPERIODTO", obj.FPERIODTO, "FCYCLE", obj.FCYCLE), dbconn);
         }
 
+        /// <summary>
+        /// Adds the report under the next free id, which the caller reads back from obj.ID (the report
+        /// writer page selects the new report by it).
+        /// </summary>
         public void ReportMain_Insert(ReportMain obj, DbConnect dbconn)
         {
+            obj.ID = obj.ReportID = GetNewReportID(dbconn);
             Insert(obj, dbconn);
         }
 
