@@ -627,8 +627,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     dr["ShowFormat"] = ((TextBox)oItem.FindControl("txtgv1ShowFormat")).Text;
                     dr["ColumnName"] = txtColumnname.Text;
                     // Stores the full table name resolved from the chosen code, not the code
-                    // itself.
-                    dr["TableName"] = ReportWriterAdapterNew.GetFullTableName(ddlTableName.SelectedValue);
+                    // itself (the report writer service's GetFullTableName, as gv1_DataBind resolves it).
+                    dr["TableName"] = new ReportWriterBALClient().GetFullTableName(ddlTableName.SelectedValue);
                     dr["Width"] = txtWidth.Text;
                     dr["DataType"] = txtDataType.Text;
                     // New columns start with format flag "0".

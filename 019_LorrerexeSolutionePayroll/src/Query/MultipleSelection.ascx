@@ -1,0 +1,1 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="MultipleSelection.ascx.cs" Inherits="Lorrerex.eSolution.ePayroll.UserControls.MultipleSelection" %>
