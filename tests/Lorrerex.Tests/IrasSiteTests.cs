@@ -270,6 +270,51 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// API data download (IrasUI/ApiDataDownload.aspx): a batch submitted through the IRAS API by ADMIN in the
+        /// income year is listed among the submitted batches, and its download link sends the batch's JSON as
+        /// data_&lt;record id&gt;.json.
+        /// </summary>
+        [Fact]
+        public void SubmittedApiBatchIsDownloadedAsItsJson()
+        {
+            string json = "{\"employer\":{\"batch\":\"" + key + "\"}}";
+            Run(@"INSERT INTO IRASAPI ([YEAR], DOCUMENT_IND, SUB_STATUS, USERID, COMPANY_CODE, DOCUMENTID, REVISION, RCB_NO, BATCH, DOCUMENTDATA, TOTAL, IRAS_STATUSCODE, SUB_DATE)
+   VALUES ('2026', 'O', 'Y', 'ADMIN', 'DEMO', 'IR8A', '1', '200000001D', @E, '" + json + "', 1, '10', '2027-01-05')");
+            try
+            {
+                string id = Run("SELECT RECORDID FROM IRASAPI WHERE BATCH = @E", true).Rows[0]["RECORDID"].ToString();
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string download = "IrasIr21/IrasUI/ApiDataDownload.aspx";
+                    var choice = new Dictionary<string, string> { { "ddlValidateSubmitted", "S" }, { "ddlBatchIndi", "O" }, { "ddlUserID", "ADMIN" } };
+                    string page = site.PostBack(download, site.Get(download), new Dictionary<string, string>(choice) { { "__EVENTTARGET", "ddlValidateSubmitted" } });
+                    Match row = Regex.Match(page, "<td>" + id + "</td>.*?__doPostBack\\(&#39;([^&]*btnDownload)&#39;", RegexOptions.Singleline);
+                    Assert.True(row.Success, page);
+
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    foreach (KeyValuePair<string, string> f in choice)
+                        form[f.Key] = f.Value;
+                    form["__EVENTTARGET"] = row.Groups[1].Value;
+                    string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + download)
+                    {
+                        Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+                    });
+                    string text = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.Content.Headers.ContentDisposition != null, text);
+                    Assert.Equal("data_" + id + ".json", response.Content.Headers.ContentDisposition.FileName);
+                    Assert.StartsWith(json, text);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM IRASAPI WHERE BATCH = @E");
+            }
+        }
+
         /// <summary>The text a PDF draws: its content streams, inflated (zlib, the two header bytes skipped).</summary>
         private static string PdfText(byte[] pdf)
         {
