@@ -176,3 +176,7 @@ GO
 ALTER TABLE [dbo].[GROUP_USER_PROFILE] DROP COLUMN [HIERARCHY]
 ALTER TABLE [dbo].[GROUP_USER_PROFILE] ADD [HIERARCHY] INT NULL
 GO
+-- The user profiles that the user setup, master user and user transfer pages list (GroupProfileDAL
+-- LoadProfileIDandProfileName: CODE rows of category UPF); DEFAULT is the profile of the seed's roles.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY]) VALUES (N'DEFAULT', N'Default', N'UPF')
+GO
