@@ -166,3 +166,37 @@ CREATE TABLE [dbo].[EMPLINK] (
     [YEAR] NVARCHAR(255) NULL
 )
 GO
+
+-- EAForm (IncomeTaxReportDAL.GetEAForm, the EA form page ReportFlex/Malaysia/EAFormSetup): the year's EA statement
+-- rows, one per employee paid in the final runs from @Period1 (January) to @Period3 (December), with his particulars
+-- and the year's amounts the form shows: salary (BASIC and back pay), the taxable allowances (pay codes of the year
+-- taxed, IS_TAX other than 0 and the PCB code 99), overtime, and the EPF, SOCSO/EIS, PCB and zakat deducted.
+CREATE PROCEDURE [dbo].[EAForm]
+    @LoginPeriod NVARCHAR(6),
+    @LoginYear NVARCHAR(4),
+    @Period1 NVARCHAR(6),
+    @Period3 NVARCHAR(6)
+AS
+BEGIN
+    SELECT RTRIM(EMPLOYEE.EMP_NO) AS EMP_NO, RTRIM(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(EMPLOYEE.NEW_IC) AS NEW_IC,
+        RTRIM(EMPLOYEE.PASSPORT_NO) AS PASSPORT_NO, EMPLOYEE.HIRED_DATE, RTRIM(EMP_PAYITEM_MY.INCOME_TAX_AC_NO) AS INCOME_TAX_AC_NO,
+        RTRIM(EMP_PAYITEM_MY.EPF_AC_NO) AS EPF_AC_NO, @LoginYear AS [YEAR],
+        T.SALARY, T.ALLOWANCE, T.OT, T.SALARY + T.ALLOWANCE + T.OT AS GROSS, T.EPF, T.SOCSO, T.PCB, T.ZAKAT
+    FROM (
+        SELECT P.EMPCODE,
+            SUM(CASE WHEN P.PAYCODE IN ('BASIC', 'BACK') THEN P.AMT_EE ELSE 0 END) AS SALARY,
+            SUM(CASE WHEN P.PAYCODE NOT IN ('BASIC', 'BACK', 'PCB', 'CP39', 'ZAKAT') AND A.IS_TAX <> 0 AND A.IS_TAX <> 99 AND P.AMT_EE > 0 THEN P.AMT_EE ELSE 0 END) AS ALLOWANCE,
+            SUM(CASE WHEN P.PAYCODE = 'OTAMT' THEN P.AMT_EE ELSE 0 END) AS OT,
+            -SUM(CASE WHEN P.PAYCODE = 'EPF_EMP' THEN P.AMT_EE ELSE 0 END) AS EPF,
+            -SUM(CASE WHEN P.PAYCODE IN ('SOCSO_EMP', 'EIS_EMP') THEN P.AMT_EE ELSE 0 END) AS SOCSO,
+            -SUM(CASE WHEN P.PAYCODE IN ('PCB', 'CP39') OR A.IS_TAX = 99 THEN P.AMT_EE ELSE 0 END) AS PCB,
+            -SUM(CASE WHEN P.PAYCODE = 'ZAKAT' OR A.IS_ZAKAT = 'T' THEN P.AMT_EE ELSE 0 END) AS ZAKAT
+        FROM P_HTRX P
+        LEFT JOIN ALLOWNCE A ON A.ALLOW_CODE = P.PAYCODE AND A.[YEAR] = @LoginYear
+        WHERE P.PERIOD BETWEEN @Period1 AND @Period3 AND P.TRIAL_RUN = 'F'
+        GROUP BY P.EMPCODE) T
+    JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = T.EMPCODE
+    LEFT JOIN EMP_PAYITEM_MY ON EMP_PAYITEM_MY.EMP_NO = EMPLOYEE.EMP_NO
+    ORDER BY EMPLOYEE.EMP_NO
+END
+GO

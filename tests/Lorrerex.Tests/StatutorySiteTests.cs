@@ -482,5 +482,48 @@ namespace Lorrerex.Tests
             }
             finally { RemoveIndonesianRun(); }
         }
+
+        /// <summary>
+        /// The EA form (the employee's yearly statement of remuneration) from its page, as Excel: the zip holds the EA form and
+        /// its check list, each with the Malaysian run's employee, his salary (RM5,000), EPF (RM550), SOCSO/EIS (RM34.65)
+        /// and PCB (RM110) of the year, under the company's name.
+        /// </summary>
+        [Fact]
+        public void EaFormCarriesTheYearsPayAndDeductions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/EAFormSetup.aspx";
+                    string page = site.Get(path);
+                    byte[] zip = PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlVersion", "2024" }, { "btnExcel", "btnExcel" },
+                    });
+                    var entries = new Dictionary<string, string>();
+                    using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                        while ((entry = zin.GetNextEntry()) != null)
+                        {
+                            var copy = new System.IO.MemoryStream();
+                            zin.CopyTo(copy);
+                            entries[entry.Name] = Sheet(copy.ToArray());
+                        }
+                    }
+                    Assert.Equal(2, entries.Count);
+                    foreach (string sheet in entries.Values)
+                    {
+                        string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
+                        Assert.Equal(new[] { key, "MY " + key, "900101145555", "SG1234567890", "12345678", "5000" }, cells.Take(6));
+                        Assert.Equal(new[] { "550", "34.65", "110" }, cells.Skip(9).Take(3));
+                    }
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
