@@ -226,6 +226,10 @@ static class Sql
         // index named as its own table is left to PostgreSQL to name.
         int ix = t.FindIndex(x => x.Is("INDEX"));
         if (t.Count > 0 && t[0].Is("CREATE") && ix > 0 && ix + 3 < t.Count && t[ix + 2].Is("ON") && t[ix + 1].T.Equals(t[ix + 3].T, StringComparison.OrdinalIgnoreCase)) t.RemoveAt(ix + 1);
+        // (SELECT ...) d UNPIVOT (v FOR c IN (a, b)) p: PostgreSQL has no UNPIVOT, so each row of d is joined to one
+        // (c, v) row per listed column, those whose value is NULL left out, as SQL Server leaves them out
+        for (int i = 0; i < t.Count; i++)
+            if (t[i].Is("UNPIVOT") && i + 1 < t.Count && t[i + 1].IsOp("(")) Unpivot(t, i);
         // (SELECT ...) AS d PIVOT (AGG(v) FOR c IN (a, b)) p: PostgreSQL has no PIVOT, so the derived table is grouped by
         // its other columns with one AGG(CASE WHEN c = 'a' THEN v END) AS a per listed value
         for (int i = 0; i < t.Count; i++)
@@ -494,6 +498,47 @@ static class Sql
         r.AddRange(t.GetRange(2, from - 2));
         r.AddRange(t.GetRange(from, first - from));
         FinishWhere(t, r, t.GetRange(a + 2, where - a - 2), where);
+    }
+
+    static void Unpivot(List<Tok> t, int p)
+    {
+        // the derived table: ( SELECT ... ) [AS] d just before UNPIVOT
+        int a = p - 1;
+        if (a < 1 || t[a].Kind is not (K.Word or K.Quoted)) return;
+        int close = t[a - 1].Is("AS") ? a - 2 : a - 1;
+        if (close < 0 || !t[close].IsOp(")")) return;
+        int open = close;
+        for (int d = 0; open >= 0; open--)
+        {
+            if (t[open].IsOp(")")) d++;
+            else if (t[open].IsOp("(") && --d == 0) break;
+        }
+        if (open < 0) return;
+        // UNPIVOT ( v FOR c IN ( x, y ) ) [AS] name
+        int pc = Close(t, p + 1);
+        var body = t.GetRange(p + 2, pc - p - 2);
+        if (body.Count < 6 || !body[1].Is("FOR") || !body[3].Is("IN") || !body[4].IsOp("(")) return;
+        Tok value = body[0], column = body[2], d0 = t[a];
+        var cols = body.GetRange(5, body.Count - 6).Where(x => !x.IsOp(",")).ToList();
+        int end = pc + 1;
+        if (end < t.Count && t[end].Is("AS")) end++;
+        Tok alias = end < t.Count && t[end].Kind is K.Word or K.Quoted && !IsKeyword(t[end]) ? t[end] : new Tok(K.Word, "tds_unpivot");
+        if (alias != null && end < t.Count && ReferenceEquals(alias, t[end])) end++;
+        var u = new Tok(K.Word, "tds_u");
+        var r = new List<Tok> { new Tok(K.Op, "("), new Tok(K.Word, "SELECT"), d0, new Tok(K.Op, "."), new Tok(K.Op, "*"), new Tok(K.Op, ","),
+            u, new Tok(K.Op, "."), column, new Tok(K.Op, ","), u, new Tok(K.Op, "."), value, new Tok(K.Word, "FROM") };
+        r.AddRange(t.GetRange(open, a - open + 1));
+        r.AddRange(new[] { new Tok(K.Word, "CROSS"), new Tok(K.Word, "JOIN"), new Tok(K.Word, "LATERAL"), new Tok(K.Op, "("), new Tok(K.Word, "VALUES") });
+        for (int v = 0; v < cols.Count; v++)
+        {
+            if (v > 0) r.Add(new Tok(K.Op, ","));
+            r.AddRange(new[] { new Tok(K.Op, "("), new Tok(K.Str, cols[v].T), new Tok(K.Op, ","), d0, new Tok(K.Op, "."), cols[v], new Tok(K.Op, ")") });
+        }
+        r.AddRange(new[] { new Tok(K.Op, ")"), u, new Tok(K.Op, "("), column, new Tok(K.Op, ","), value, new Tok(K.Op, ")"),
+            new Tok(K.Word, "WHERE"), u, new Tok(K.Op, "."), value, new Tok(K.Word, "IS"), new Tok(K.Word, "NOT"), new Tok(K.Word, "NULL"),
+            new Tok(K.Op, ")"), alias });
+        t.RemoveRange(open, end - open);
+        t.InsertRange(open, r);
     }
 
     static void Pivot(List<Tok> t, int p)
