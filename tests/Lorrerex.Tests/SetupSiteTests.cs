@@ -416,5 +416,35 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
             }
         }
+        [Fact]
+        public void MasterUserSetupAddsAUser()
+        {
+            string user = Unique("U");
+            var p = new Dictionary<string, object> { { "@U", user } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/MasterUserSetup.aspx";
+                    string page = Click(site, path, site.Get(path), "btnNew");
+                    var form = new Dictionary<string, string>
+                    {
+                        { "txtUserId", user }, { "txtUserName", "MASTER USER TEST" }, { "txtPassword", "Abc#12345" }, { "txtConfirmPassword", "Abc#12345" },
+                        { "txtExpiryDate", "31/12/2030" }, { "txtRenewCount", "90" }, { "ddlGroup", "ADMIN" },
+                    };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("MASTER USER TEST", Convert.ToString(Scalar("SELECT USER_NAME FROM USER_PROFILE WHERE USERID = @U", p)).Trim());
+                    Assert.Equal("ADMIN", Convert.ToString(Scalar("SELECT GROUP_ID FROM GROUP_USER_PROFILE WHERE USERID = @U AND PROFILE_ID = 'DEFAULT'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @U", p);
+                Execute("DELETE FROM GROUP_USER_PROFILE WHERE USERID = @U", p);
+                Execute("DELETE FROM USER_PROFILE WHERE USERID = @U", p);
+            }
+        }
     }
 }
