@@ -139,3 +139,28 @@ BEGIN
     WHERE EMPLOYEE.EMP_NO = @EmpNo
 END
 GO
+
+-- WAGE_MATRIX_H: the wage matrix headers of the LORREVEX salary setups (LORREVEX/SalarySetup, nquartilesetup,
+-- HourlyToMonthly; 002 WageHeaderDAL): one per employment type, scheme, occupation (or education / job grade) and
+-- wage type, its tiers' minimum, mid and maximum amounts in WAGE_MATRIX_D by WAGE_ID.
+CREATE TABLE [dbo].[WAGE_MATRIX_H] (
+    [WAGE_ID] INT IDENTITY(1,1) NOT NULL,
+    [EMPLOYMENT_TYPE] NVARCHAR(255) NULL,
+    [SCHEME] NVARCHAR(255) NULL,
+    [OCCUPATION_CODE] NVARCHAR(255) NULL,
+    [EDUCATION_CODE] NVARCHAR(255) NULL,
+    [JOB_GRADE] NVARCHAR(255) NULL,
+    [WAGE_TYPE] NVARCHAR(255) NULL
+)
+GO
+
+-- WAGE_TENURE_ADJ: a scheme's tenure adjustments of the three tiers (LORREVEX/HourlyToMonthly; 002 WageHeaderDAL
+-- InsertWTA, UpdateWTA, LoadWTAByScheme).
+CREATE TABLE [dbo].[WAGE_TENURE_ADJ] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [SCHEME] NVARCHAR(255) NULL,
+    [TIER1] SMALLINT NULL,
+    [TIER2] SMALLINT NULL,
+    [TIER3] SMALLINT NULL
+)
+GO
