@@ -68,7 +68,7 @@ namespace Lorrerex.Tests
         {
             byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
             Assert.True(response.Content.Headers.ContentType != null && response.Content.Headers.ContentType.MediaType.Contains("excel"),
-                "no workbook came back: " + Encoding.UTF8.GetString(bytes, 0, Math.Min(bytes.Length, 3000)));
+                "no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<[^>]+>", " "), "\\s+", " "));
             IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
             var text = new StringBuilder();
             for (int s = 0; s < wb.NumberOfSheets; s++)
@@ -159,6 +159,41 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("HEADCOUNT REPORT 2026", book);
                     Assert.Contains("Head count dept " + id + "\t\t" + emp + "\tCount Ng " + emp + "\t\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The CPF max report (CPFMaxIndex, detail, Excel): the employee's CPF wages and contributions of the login
+        // period, from his year-to-date record, are listed in the workbook the page sends.
+        [Fact]
+        public void CpfMaxReportListsTheEmployeesCpfWagesOfThePeriod()
+        {
+            string emp = "CM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM CPFMAX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Max Ong " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202601', 'E', 5432, 0, 1086.4, 923.44, 0)",
+                "INSERT INTO CPFMAX (EMPCODE, [YEAR], EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES ('" + emp + "', '2026', 'Max Ong " + emp + "', 5432, 0, 102000, 5432)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CPFMaxIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" },
+                        { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("January 2026", book);
+                    Assert.Matches(emp + "\tMax Ong " + emp + "\t202601\t01/03/2015\t.*\t5432\t.*\t1086.4\t923.44\t", book);
                 }
             }
             finally
