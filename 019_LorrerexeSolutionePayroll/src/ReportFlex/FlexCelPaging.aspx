@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="FlexCelPaging.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.FlexCelPaging" %>
+<%@ Assembly Name="Lorrerex.eSolution.ePayroll.Adapter" %>
 <%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
