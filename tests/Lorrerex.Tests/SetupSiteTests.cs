@@ -446,5 +446,38 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM USER_PROFILE WHERE USERID = @U", p);
             }
         }
+        [Fact]
+        public void UserAccessTransferChangesTheUsersSupervisor()
+        {
+            // Two users one level below ADMIN (parent 0, level 1), the ones ADMIN's transfer page lists.
+            string user = Unique("TA"), supervisor = Unique("TB");
+            var p = new Dictionary<string, object> { { "@A", user }, { "@B", supervisor } };
+            foreach (string u in new[] { "@A", "@B" })
+            {
+                Execute("INSERT INTO USER_PROFILE (USERID, USER_NAME, ISLOCK) VALUES (" + u + ", 'TRANSFER TEST', 'F')", p);
+                Execute("INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, PARENT_ID, HIERARCHY) VALUES (" + u + ", 'DEFAULT', 'ADMIN', '1', 0, 1)", p);
+            }
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "UserProfileSetup/N_UserAccessTransfer.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlFromUser", user }, { "__EVENTTARGET", NameOf(page, "ddlFromUser") } });
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlSupervisor", supervisor }, { "__EVENTTARGET", NameOf(page, "ddlSupervisor") } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "rdoChangeType", "C" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal(supervisor, Convert.ToString(Scalar("SELECT SUPERVISOR FROM USER_PROFILE WHERE USERID = @A", p)).Trim());
+                    Assert.Equal(2, Convert.ToInt32(Scalar("SELECT HIERARCHY FROM GROUP_USER_PROFILE WHERE USERID = @A", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM USER_ACCESS_PROFILE WHERE USERID IN (@A, @B)", p);
+                Execute("DELETE FROM GROUP_USER_PROFILE WHERE USERID IN (@A, @B)", p);
+                Execute("DELETE FROM USER_PROFILE WHERE USERID IN (@A, @B)", p);
+            }
+        }
     }
 }
