@@ -182,3 +182,14 @@ GO
 -- year's pay codes, ALLOWANCE the allowance codes, any other the CODE rows of its category).
 INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES ('PAYCODE', 'PAY CODE', 'T'), ('ALLOWANCE', 'ALLOWANCE', 'T')
 GO
+
+-- ExportImport CodeMapping: a code of a mapping category (CATEGORYTABLE ID as MCID) mapped to its value in the
+-- other system (MappingDAL; CustomField1 for SELBETIA).
+CREATE TABLE [dbo].[MAPPING] (
+    [MID] INT IDENTITY(1,1) NOT NULL,
+    [MCID] INT NULL,
+    [FIRSTVALUE] NVARCHAR(255) NULL,
+    [SECONDVALUE] NVARCHAR(255) NULL,
+    [CUSTOMFIELD1] NVARCHAR(255) NULL
+)
+GO

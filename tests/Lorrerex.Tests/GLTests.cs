@@ -69,5 +69,60 @@ namespace Lorrerex.Tests
             Assert.Equal("BANK", output.GetValue(field, lines.Rows.Add("B", "CC01")));
             Assert.Equal("", output.GetValue(field, lines.Rows.Add("L", "CC01")));
         }
+
+        // The GL interface page (GL/N_GLIndex), its standard Excel report: the run (GLBAL.Fulltime_GLProcess) of the
+        // ledger set up (E_SETUP0 GLID, its GLFORMAT) takes the employee paid in the login period's end-month cycle,
+        // his cost centre allocation (COSTCTR) and the ledger accounts of his category's pay code (GLHEADER_NEW), and
+        // the report lists the debit and credit lines.
+        [Fact]
+        public void GLReportOfThePageHoldsTheDebitAndCreditLinesOfThePaidEmployee()
+        {
+            string emp = "GL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            // the ledger the run takes (E_SETUP0 GLID) and its output format: its own, the one set put back after
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            var ledger = new DataTable();
+            db.FillTable("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'", false, ref ledger);
+            db.CloseConnection();
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + emp + "')",
+                "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GLFORMAT', '" + emp + "', 'Excel')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Ledger Lee', 'DEMO', '2020-01-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CATEGORY, COMPANY) VALUES ('" + emp + "', '202601', 100, 'CC" + emp + "', '" + emp + "', 'DEMO')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/N_GLIndex.aspx");
+                    Assert.Contains("value=\"" + emp + "\"", page);
+                    string report = site.PostBack("GL/N_GLIndex.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlCompany", "DEMO" }, { "ckbCycle1$1", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "btnStandardReportExcel", "btnStandardReportExcel" },
+                    });
+                    // the workbook's strings: the employee, his cost centre and the two accounts
+                    Assert.True(report.Contains("D" + emp), System.Text.RegularExpressions.Regex.Match(report, "alert\\('[^']*'\\)|Exception[^<]*").Value);
+                    Assert.Contains("C" + emp, report);
+                    Assert.Contains("CC" + emp, report);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run("DELETE FROM GLPARA WHERE CODE = '" + emp + "'", "DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }

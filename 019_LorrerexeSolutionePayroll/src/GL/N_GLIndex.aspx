@@ -12,7 +12,7 @@
         mtsddlJobGrade <uc1:MultiSelectDropDownList ID="mtsddlJobGrade" runat="server" />
         mtsddlCategory <uc1:MultiSelectDropDownList ID="mtsddlCategory" runat="server" />
         mtsddlQuery <uc1:MultiSelectDropDownList ID="mtsddlQuery" runat="server" />
-        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
+        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" Visible="false" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         txtGLJournalID <asp:TextBox ID="txtGLJournalID" runat="server" />
         txtHeader <asp:TextBox ID="txtHeader" runat="server" />
