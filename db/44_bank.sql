@@ -178,9 +178,9 @@ GO
 INSERT INTO OUTDSK_UI (COMPONENT, CODE, COMPONENTVALUE, LABELTEXT) VALUES ('dateEdit1', 'DBS', '', 'Value Date :')
 GO
 
--- ExportImport CodeMapping: the mapping categories the page lists (CodeBAL.LoadCodeSetup: PAY CODE lists the
--- year's pay codes, ALLOWANCE the allowance codes, any other the CODE rows of its category).
-INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES ('PAYCODE', 'PAY CODE', 'T'), ('ALLOWANCE', 'ALLOWANCE', 'T')
+-- ExportImport CodeMapping: the mapping category the page lists (CodeBAL.LoadCodeSetup: PAY CODE lists the
+-- year's pay codes with the built-in ones).
+INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES ('PAYCODE', 'PAY CODE', 'T')
 GO
 
 -- ExportImport CodeMapping: a code of a mapping category (CATEGORYTABLE ID as MCID) mapped to its value in the
