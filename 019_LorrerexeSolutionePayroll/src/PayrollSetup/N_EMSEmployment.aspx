@@ -44,7 +44,7 @@
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Label ID="lblErrorMsg" runat="server" />
     <asp:Label ID="lblEmpStatus" runat="server" />
-    ddlEmploymentStatus <asp:DropDownList ID="ddlEmploymentStatus" runat="server" />
+    ddlEmploymentStatus <asp:DropDownList ID="ddlEmploymentStatus" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:HiddenField ID="hfEmpStatus" runat="server" />
     <asp:Button ID="btnBrowseEmpStatus" runat="server" Text="btnBrowseEmpStatus" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlEmploymentStatus" ErrorMessage="RequiredFieldValidator1" />
@@ -53,14 +53,14 @@
     <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="RegularExpressionValidator3" />
     <asp:HiddenField ID="hfEffectiveDate" runat="server" />
     <asp:Label ID="lblSubstatntiveDesignation" runat="server" />
-    ddlSubStantiveDesignation <asp:DropDownList ID="ddlSubStantiveDesignation" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlSubStantiveDesignation <asp:DropDownList ID="ddlSubStantiveDesignation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDemeritPointIndicator" runat="server" />
     ddlDemeritPointIndicator <asp:DropDownList ID="ddlDemeritPointIndicator" runat="server" />
     <asp:Label ID="lblDateReappointed" runat="server" />
     dtpDateReappointed <asp:TextBox ID="dtpDateReappointed" runat="server" />
     <asp:RegularExpressionValidator ID="regValidatorDateReapp" runat="server" ControlToValidate="dtpDateReappointed" ErrorMessage="regValidatorDateReapp" />
     <asp:Label ID="lblServiceGrade" runat="server" />
-    ddlServiceGrade <asp:DropDownList ID="ddlServiceGrade" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlServiceGrade <asp:DropDownList ID="ddlServiceGrade" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDateReemployed" runat="server" />
     dtpDateReemployed <asp:TextBox ID="dtpDateReemployed" runat="server" />
     <asp:RegularExpressionValidator ID="regValidatorDateReemp" runat="server" ControlToValidate="dtpDateReemployed" ErrorMessage="regValidatorDateReemp" />
@@ -69,14 +69,14 @@
     <asp:Label ID="lblRestraintClause" runat="server" />
     ddlRestraintClause <asp:DropDownList ID="ddlRestraintClause" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="lblTenureofService" runat="server" />
-    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblUnit" runat="server" />
-    ddlUnit <asp:DropDownList ID="ddlUnit" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlUnit <asp:DropDownList ID="ddlUnit" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblTenureExpireDate" runat="server" />
     dtpTenureExpiryDate <asp:TextBox ID="dtpTenureExpiryDate" runat="server" />
     <asp:RegularExpressionValidator ID="regValidtorTenuExp" runat="server" ControlToValidate="dtpTenureExpiryDate" ErrorMessage="regValidtorTenuExp" />
     <asp:Label ID="lblCurrencyCode" runat="server" />
-    ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
+    ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
     <input type="button" id="CodeSetupCUR" runat="server" value="CodeSetupCUR" />
     <asp:Label ID="Label3" runat="server" />
     ddlWorkingExperience <asp:DropDownList ID="ddlWorkingExperience" runat="server" />
