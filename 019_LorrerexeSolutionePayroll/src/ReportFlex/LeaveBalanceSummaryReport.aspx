@@ -26,11 +26,11 @@
         ddlCostCentreTo <asp:DropDownList ID="ddlCostCentreTo" runat="server" />
         <asp:Panel ID="PBPanel" runat="server" />
         <asp:Label ID="lblGroupby1" runat="server" />
-        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
+        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEPARTMENT">DEPARTMENT</asp:ListItem><asp:ListItem Value="COSTCENTRE">COST CENTRE</asp:ListItem><asp:ListItem Value="SECTION">SECTION</asp:ListItem><asp:ListItem Value="COMPANY">COMPANY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGroupby2" runat="server" />
-        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
+        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEPARTMENT">DEPARTMENT</asp:ListItem><asp:ListItem Value="COSTCENTRE">COST CENTRE</asp:ListItem><asp:ListItem Value="SECTION">SECTION</asp:ListItem><asp:ListItem Value="COMPANY">COMPANY</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="OBPanel" runat="server" />
-        rdoOrderBy <asp:RadioButtonList ID="rdoOrderBy" runat="server" />
+        rdoOrderBy <asp:RadioButtonList ID="rdoOrderBy" runat="server"><asp:ListItem Value="EMP_NO" Selected="True">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:RadioButtonList>
         <asp:Panel ID="chkOptionPanel" runat="server" />
         <asp:CheckBox ID="chkIncludedTerminatedStaff" runat="server" Text="chkIncludedTerminatedStaff" />
         <asp:CheckBox ID="chkPrintGrandTotal" runat="server" Text="chkPrintGrandTotal" />
