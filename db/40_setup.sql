@@ -180,3 +180,8 @@ GO
 -- LoadProfileIDandProfileName: CODE rows of category UPF); DEFAULT is the profile of the seed's roles.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY]) VALUES (N'DEFAULT', N'Default', N'UPF')
 GO
+-- GROUP_USER_PROFILE.ID is the row's key, which the role mapping page (UserProfileSetup3) reads as a
+-- number and updates the user's role by (UserProfileAdapter.UpdateUserProfile ... WHERE ID = @ID).
+ALTER TABLE [dbo].[GROUP_USER_PROFILE] DROP COLUMN [ID]
+ALTER TABLE [dbo].[GROUP_USER_PROFILE] ADD [ID] INT IDENTITY(1,1) NOT NULL
+GO

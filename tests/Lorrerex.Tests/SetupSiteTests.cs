@@ -479,5 +479,39 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM USER_PROFILE WHERE USERID IN (@A, @B)", p);
             }
         }
+        [Fact]
+        public void RoleMappingChangesTheUsersRole()
+        {
+            string user = Unique("RM"), role = Unique("RG");
+            var p = new Dictionary<string, object> { { "@U", user }, { "@G", role } };
+            Execute("INSERT INTO USER_PROFILE (USERID, USER_NAME, ISLOCK) VALUES (@U, 'ROLE MAPPING TEST', 'F')", p);
+            Execute("INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, PARENT_ID, HIERARCHY) VALUES (@U, 'DEFAULT', 'ADMIN', '1', 0, 1)", p);
+            Execute("INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO) VALUES (@U, 'DEFAULT', '')", p);
+            Execute("INSERT INTO GROUP_PROFILE_MASTER (GROUP_ID, [DESCRIPTION]) VALUES (@G, 'ROLE MAPPING TEST')", p);
+            Execute("INSERT INTO GROUP_PROFILE (GROUP_ID, PROFILE_ID) VALUES (@G, 'DEFAULT')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "UserProfileSetup/UserProfileSetup3.aspx";
+                    string page = site.Get(path);
+                    // The user's row: its role box follows the user id cell.
+                    Match row = Regex.Match(page, "(?s)<td>" + user + "</td>.*?name=\"([^\"]*\\$txtGroupID)\"");
+                    Assert.True(row.Success, page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { row.Groups[1].Value, role } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal(role, Convert.ToString(Scalar("SELECT GROUP_ID FROM GROUP_USER_PROFILE WHERE USERID = @U", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @U", p);
+                Execute("DELETE FROM GROUP_USER_PROFILE WHERE USERID = @U", p);
+                Execute("DELETE FROM USER_PROFILE WHERE USERID = @U", p);
+                Execute("DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", p);
+                Execute("DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G", p);
+            }
+        }
     }
 }

@@ -9,8 +9,13 @@
         <asp:Label ID="lblMsgUserProfileSetup" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
-        <asp:GridView ID="gvUserProfileSetup" runat="server">
-        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtModuleAdmin" runat="server" /><asp:Label ID="btnModuleAdmin" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <asp:GridView ID="gvUserProfileSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,EMP_NO">
+        <Columns>
+            <asp:BoundField DataField="USERID" HeaderText="User ID" />
+            <asp:BoundField DataField="USER_NAME" HeaderText="User Name" />
+            <asp:TemplateField HeaderText="Role"><ItemTemplate><asp:TextBox ID="txtGroupID" runat="server" Text='<%# Eval("GROUP_ID") %>' /><asp:Label ID="lblGroupDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="Module Admin"><ItemTemplate><asp:TextBox ID="txtModuleAdmin" runat="server" Text='<%# Eval("MODULE_ADMIN") %>' /><input type="button" id="btnModuleAdmin" runat="server" value="..." /></ItemTemplate></asp:TemplateField>
+        </Columns>
     </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnGpSetupCancel" runat="server" Text="btnGpSetupCancel" OnClick="btnGpSetupCancel_Click" />
