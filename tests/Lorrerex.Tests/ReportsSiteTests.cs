@@ -104,7 +104,7 @@ namespace Lorrerex.Tests
         {
             // A report writer report of one field (the employee's name) to merge: the mail merge lists the
             // report writer's reports of type T.
-            string reportId = (93000 + new Random().Next(5000)).ToString();
+            string reportId = (20000 + new Random().Next(5000)).ToString();
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Token), db.ErrMsg);
             Assert.True(db.ExecuteNonQuery("INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE, SELECTION, USERID, ISSHARED) VALUES ('" + reportId + "', 'MMT" + reportId + "', 'T', '', 'ADMIN', '0')", false), db.ErrMsg);
