@@ -51,6 +51,24 @@ namespace Lorrerex.Tests
             return text.ToString();
         }
 
+        /// <summary>Posts the page's form back (its hidden fields and the given ones) and returns the file it sends.</summary>
+        private static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            var body = new StringBuilder();
+            foreach (KeyValuePair<string, string> f in form)
+                body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            var request = new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new StringContent(body.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"),
+            };
+            return site.Send(request).Content.ReadAsByteArrayAsync().Result;
+        }
+
         // The bank listing of BankCashCheq/_Default: the employee paid by bank in the login period's end-month
         // run is listed with his account and amount in the report the page opens.
         [Fact]
@@ -251,6 +269,36 @@ namespace Lorrerex.Tests
                 Assert.True(db.OpenConnection(Token), db.ErrMsg);
                 db.ExecuteNonQuery("UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'", false, new Dictionary<string, object> { { "@D", exportDate } });
                 db.CloseConnection();
+            }
+        }
+
+        // The quick employee listing (AddOn/QuickEmployeeListingIndex): with no employee picked the PDF lists every
+        // employee of the login period (EMPSERV), each with his department.
+        [Fact]
+        public void QuickEmployeeListingListsTheEmployeesOfThePeriod()
+        {
+            string emp = "QL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Quick Quek', 'S1111111A', 'DEMO')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 'D" + emp.Substring(2) + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/QuickEmployeeListingIndex.aspx");
+                    Assert.Contains(emp, page);
+                    byte[] pdf = PostForFile(site, "AddOn/QuickEmployeeListingIndex.aspx", page, new Dictionary<string, string> { { "ddlOrderBy", "EMP_NO" }, { "btnExportPDF", "btnExportPDF" } });
+                    Assert.StartsWith("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
+                    string text = PdfText(pdf);
+                    Assert.Contains("(" + emp + ")", text);
+                    Assert.Contains("(D" + emp.Substring(2) + ")", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
             }
         }
     }

@@ -13,15 +13,14 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        mtsddlEmployee <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        mtsddlEmployee <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="Show" ValueFieldName="EMP_NO" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblMethod" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
-        <asp:Panel ID="pnlBlockUI" runat="server" />
-        <asp:Label ID="Label1" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" DataTextField="textvalue" DataValueField="valuevalue" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="Label1" PopupControlID="pnlBlockUI" />
+        <asp:Panel ID="pnlBlockUI" runat="server"><asp:Label ID="Label1" runat="server" /></asp:Panel>
     </form>
 </body>
 </html>
