@@ -8,8 +8,8 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" />
-        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnGeneratePDF_Click" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnGenerateExcel_Click" />
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlAccountType <asp:DropDownList ID="ddlAccountType" runat="server" OnSelectedIndexChanged="ddlAccountType_SelectedIndexChanged" AutoPostBack="true" />

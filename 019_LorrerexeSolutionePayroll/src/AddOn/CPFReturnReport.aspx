@@ -9,8 +9,8 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnCloseSelection" runat="server" Text="btnCloseSelection" OnClick="btnCloseSelection_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" />
-        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnGeneratePDF_Click" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnGenerateExcel_Click" />
         <asp:Panel ID="Panel2" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />

@@ -10,8 +10,8 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
         <asp:Panel ID="PanelRpt" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>

@@ -8,8 +8,8 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" />
-        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnExportPDF_onclick" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExportExcel_onclick" />
         <asp:Panel ID="Panel2" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />

@@ -8,8 +8,8 @@
 <body>
     <form id="form1" runat="server">
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
     </form>
 </body>
 </html>

@@ -7,8 +7,8 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <asp:GridView ID="GridView1" runat="server" />

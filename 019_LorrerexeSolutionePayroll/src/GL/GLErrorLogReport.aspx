@@ -10,8 +10,8 @@
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <input type="hidden" id="RedirectFromPage" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <asp:Button ID="btnDownloadGLReport" runat="server" Text="btnDownloadGLReport" OnClick="btnDownloadGLReport_Click" />
     </form>
