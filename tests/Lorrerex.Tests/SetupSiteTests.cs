@@ -353,9 +353,14 @@ namespace Lorrerex.Tests
                 using (var site = new WebSite())
                 {
                     site.SignIn();
+                    // The global setting tabs share the chosen profile (session "profileCode"), and this page
+                    // opens on it: the profile is chosen on the prorate tab, whose list keeps a choice.
+                    const string prorate = "CompanySetup/N_ProrateAllowanceSetup.aspx";
+                    string tab = site.Get(prorate);
+                    Click(site, prorate, tab, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(tab, "ddlProfileCode") } });
                     const string path = "CompanySetup/N_PwdSetting.aspx";
                     string page = site.Get(path);
-                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    Assert.Contains("<option selected=\"selected\" value=\"" + profile + "\"", page);
                     // Ticking the re-use check box posts back and opens its field.
                     page = Click(site, path, page, null, new Dictionary<string, string> { { "chkIsReUsePwCycle", "on" }, { "__EVENTTARGET", NameOf(page, "chkIsReUsePwCycle") } });
                     string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtReUsePwdCycle", "5" } });
