@@ -54,7 +54,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         /// </summary>
         public int GetNewReportID(DbConnect dbconn)
         {
-            object result = Scalar("SELECT ISNULL(MAX(REPORTID), 0) + 1 FROM REPORTMAIN", P(dbconn), dbconn);
+            // REPORTID holds the id as text: the highest is taken as a number.
+            object result = Scalar("SELECT ISNULL(MAX(CAST(REPORTID AS INT)), 0) + 1 FROM REPORTMAIN", P(dbconn), dbconn);
             return Convert.ToInt32(result);
         }
 
