@@ -8,27 +8,14 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using Lorrerex.Base.ExceptionBase;
-using Lorrerex.Common;
-using Lorrerex.Common.TSMessageBox;
 using Lorrerex.eSolution;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Common;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.BO;
-using Lorrerex.eSolution.ePayroll.BO.AppSystem;
-using Lorrerex.eSolution.ePayroll.BO.ClassEntity;
-using Lorrerex.eSolution.ePayroll.BAL.AppSystem;
-using Lorrerex.eSolution.ePayroll.BAL.AppSystem.Package;
-using Lorrerex.eSolution.ePayroll.BAL.Import;
-using Lorrerex.eSolution.ePayroll.BAL.SupportClasses;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.DAL;
-using Lorrerex.eSolution.Controls.Base;
-using Lorrerex.eSolution.Controls.Ajax;
-using Lorrerex.eSolution.Controls.DataControls.Base;
-using Lorrerex.eSolution.Controls.Utility;
 using Lorrerex.Misc.Collections;
 using Lorrerex.Web.Controls.AjaxTab;
 
