@@ -18,7 +18,7 @@
         ddlIDType <asp:DropDownList ID="ddlIDType" runat="server" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="C" Text="Class" /><asp:ListItem Value="D" Text="Description" /></asp:DropDownList>
         <div id="divForeignLevySetup" runat="server"></div>
         <asp:GridView ID="gvForeignLevy" runat="server" DataKeyNames="ID,CLASS" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
         <Columns><asp:BoundField /></Columns>
