@@ -22,8 +22,15 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAmount" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <asp:GridView ID="gvServiceYear" runat="server" DataKeyNames="ID" OnRowCancelingEdit="gvServiceYear_RowCancelingEdit" OnRowEditing="gvServiceYear_RowEditing" OnRowUpdating="gvServiceYear_RowUpdating" OnPageIndexChanging="gvServiceYear_PageIndexChanging">
-        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtServiceYearFrom" runat="server" /><asp:TextBox ID="txtServiceYearTo" runat="server" /><asp:TextBox ID="txtDesc" runat="server" /><asp:Label ID="lblServiceYearFrom" runat="server" /><asp:Label ID="lblServiceYearTo" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <asp:GridView ID="gvServiceYear" runat="server" AutoGenerateColumns="false" ShowFooter="true" DataKeyNames="ID" OnRowCancelingEdit="gvServiceYear_RowCancelingEdit" OnRowEditing="gvServiceYear_RowEditing" OnRowUpdating="gvServiceYear_RowUpdating" OnPageIndexChanging="gvServiceYear_PageIndexChanging">
+        <Columns>
+            <asp:TemplateField HeaderText="Service Year">
+                <ItemTemplate><asp:Label ID="lblServiceYearFrom" runat="server" Text='<%# Eval("SERVICE_FROM") %>' /> - <asp:Label ID="lblServiceYearTo" runat="server" Text='<%# Eval("SERVICE_TO") %>' /> <%# Eval("SERVICE_DESCR") %></ItemTemplate>
+                <EditItemTemplate><asp:TextBox ID="txtServiceYearFrom" runat="server" Text='<%# Eval("SERVICE_FROM") %>' /><asp:TextBox ID="txtServiceYearTo" runat="server" Text='<%# Eval("SERVICE_TO") %>' /><asp:TextBox ID="txtDesc" runat="server" Text='<%# Eval("SERVICE_DESCR") %>' /></EditItemTemplate>
+                <FooterTemplate><asp:TextBox ID="txtNewServiceYearFrom" runat="server" /><asp:TextBox ID="txtNewServiceYearTo" runat="server" /><asp:TextBox ID="txtNewDesc" runat="server" /><asp:Button ID="btnAddNewService" runat="server" Text="btnAddNewService" OnClick="btnAddNewService_Click" /><asp:Button ID="btnCancelService" runat="server" Text="btnCancelService" OnClick="btnCancelService_Click" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:CommandField ShowEditButton="true" />
+        </Columns>
     </asp:GridView>
     </form>
 </body>
