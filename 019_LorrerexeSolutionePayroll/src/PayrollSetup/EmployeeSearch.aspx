@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EmployeeSearch.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EmployeeSearch" %>
+<%@ Page Language="C#" EnableEventValidation="false" AutoEventWireup="true" CodeBehind="EmployeeSearch.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EmployeeSearch" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -21,7 +21,7 @@
         <asp:Label ID="lblSearchBy" runat="server" />
         ddlCategorizedBy <asp:DropDownList ID="ddlCategorizedBy" runat="server" OnSelectedIndexChanged="ddlCategorizedBy_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divEmpSearch" runat="server"></div>
-        <asp:GridView ID="grdSearch" runat="server" DataKeyNames="EMP_NO,EMP_NAME" OnSeletedIndexChanged="grdSearch_SeletedIndexChanged" OnRowDataBound="grdSearch_RowDataBound" OnDataBound="grdSearch_DataBound">
+        <asp:GridView ID="grdSearch" runat="server" AllowPaging="true" DataKeyNames="EMP_NO,EMP_NAME" OnSelectedIndexChanged="grdSearch_SeletedIndexChanged" OnRowDataBound="grdSearch_RowDataBound" OnDataBound="grdSearch_DataBound">
         <Columns><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfValue" runat="server" />
