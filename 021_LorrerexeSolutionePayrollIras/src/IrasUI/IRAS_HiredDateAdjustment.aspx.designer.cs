@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected global::AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
         protected global::System.Web.UI.WebControls.Panel pnlEmpSearch;
         protected global::System.Web.UI.WebControls.Label Label11;
-        protected global::System.Web.UI.HtmlControls.HtmlIframe IFrameEmpSearch;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl IFrameEmpSearch; // the frame: Mono has no HtmlIframe
         protected global::System.Web.UI.WebControls.Button Button5;
         protected global::System.Web.UI.WebControls.Button btnFakeEmpSearch;
     }

@@ -38,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         protected AjaxControlToolkit.ModalPopupExtender mpeEmpSearch;
         protected Panel pnlEmpSearch;
         protected Label Label11;
-        protected HtmlIframe IFrameEmpSearch;
+        protected HtmlGenericControl IFrameEmpSearch; // the frame: Mono has no HtmlIframe
         protected Button Button5;
         protected Button btnFakeEmpSearch;
 
