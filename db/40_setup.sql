@@ -185,3 +185,9 @@ GO
 ALTER TABLE [dbo].[GROUP_USER_PROFILE] DROP COLUMN [ID]
 ALTER TABLE [dbo].[GROUP_USER_PROFILE] ADD [ID] INT IDENTITY(1,1) NOT NULL
 GO
+-- ADDRESSES.ADDRESSID is the address row's number, by which the employee master's address tab loads, updates
+-- and deletes an address (AddressDAL ... WHERE ADDRESSID = @ADDRESSID, read back as an int); the insert
+-- leaves it to the table, and an address saved without one made the tab fail on open (DBNull cast).
+ALTER TABLE [dbo].[ADDRESSES] DROP COLUMN [ADDRESSID]
+ALTER TABLE [dbo].[ADDRESSES] ADD [ADDRESSID] INT IDENTITY(1,1) NOT NULL
+GO

@@ -518,5 +518,35 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G", p);
             }
         }
+        [Fact]
+        public void EmployeeAddressTabSavesTheResidentialAddress()
+        {
+            string empNo = Unique("A");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'ADDRESS TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSAddress.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    // The residential address as free lines (unformatted, U) rather than block and street.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "rdoLocalAddress", "U" }, { "__EVENTTARGET", NameOf(page, "rdoLocalAddress") } });
+                    var form = new Dictionary<string, string> { { "ddlAddressSelector", "1" }, { "rdoLocalAddress", "U" }, { "txtOtherAddress1", "18 SETUP STREET" }, { "txtOtherPostalCode", "654321" } };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Contains("18 SETUP STREET", saved);
+                    Assert.Equal("654321", Convert.ToString(Scalar("SELECT POSTAL FROM ADDRESSES WHERE EMP_NO = @EMP AND ADDRESS1 = '18 SETUP STREET'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM ADDRESSES WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
