@@ -131,3 +131,9 @@ BEGIN
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @PERIOD6 NVARCHAR(6)', @Period, @PERIOD6
 END
 GO
+
+-- The rest-day pay setting of profile DEFAULT (PPARA_RD): the pay history report lists each employee's rest-day pay
+-- under it and stops ("There is no data in [PPARA_RD] Table") while a Singapore or Malaysia profile has none.
+INSERT INTO [dbo].[PPARA_RD] ([PROFILECODE], [RD_STATUS], [RESTDAY_TYPE], [RESTDAY_DESC], [RD_DESC], [RESTDAY_FUND], [RESTDAY_TAX], [FACTOR], [ID])
+VALUES (N'DEFAULT', 1, N'R', N'REST DAY', N'REST DAY', N'Y', N'Y', 1.5, 1)
+GO

@@ -202,6 +202,44 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The pay history report (PayHistoryIndex, by employee, Excel): the employee paid in the chosen periods is
+        // listed with his pay items and their amounts in the workbook the page sends.
+        [Fact]
+        public void PayHistoryReportListsTheEmployeesPayOfThePeriods()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PH" + id;
+            string[] cleanup = PaidEmployee(emp, "History Lim " + emp, "'BASIC', 'WAGES', 3456, 0");
+            var all = new List<string>(cleanup)
+            {
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'",
+            };
+            // The page lists departments and cost centres to choose from: one of each is there.
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'History dept', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'History cost centre', 'CST', 1)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 'D" + id + "', 3456)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayHistoryIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbFullMonth", "on" }, { "ddlFromEmployee", emp },
+                        { "ddlToEmployee", emp }, { "RadioBtnEmployee", "RadioBtnEmployee" }, { "ddlSortBy", "EMP_NO" },
+                        { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("From Period 202601 To Period 202601", book);
+                    Assert.Contains(emp + "\tHistory Lim " + emp + "\t", book);
+                    Assert.Matches(emp + "\t[A-Z ]+\t[A-Z]*\t3456\t3456\t", book);
+                }
+            }
+            finally
+            {
+                Run(all.ToArray());
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {

@@ -15,7 +15,7 @@
         <table><tr><td id="lblFS" runat="server"></td></tr></table>
         <asp:Label ID="lblFontSize" runat="server" />
         <table><tr><td id="ddlFS" runat="server"></td></tr></table>
-        ddlFontSize <asp:DropDownList ID="ddlFontSize" runat="server" />
+        ddlFontSize <asp:DropDownList ID="ddlFontSize" runat="server"><asp:ListItem Value="S">Small</asp:ListItem><asp:ListItem Value="M">Medium</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lbl1" runat="server" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
         ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
@@ -38,7 +38,7 @@
         ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:RadioButton ID="RadioBtnEmployee" runat="server" Text="RadioBtnEmployee" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:RadioButton ID="RadioBtnDepartment" runat="server" Text="RadioBtnDepartment" />
         <asp:RadioButton ID="RadioBtnDepartmentDetailed" runat="server" Text="RadioBtnDepartmentDetailed" />
         <asp:RadioButton ID="RadioBtnCompany" runat="server" Text="RadioBtnCompany" />
@@ -46,7 +46,7 @@
         <asp:RadioButton ID="RadioBtnCostCentreDetailed" runat="server" Text="RadioBtnCostCentreDetailed" />
         <asp:RadioButton ID="RadioButtonPrintAll" runat="server" Text="RadioButtonPrintAll" />
         <asp:Label ID="lblReportType" runat="server" />
-        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server" />
+        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="L">Landscape</asp:ListItem><asp:ListItem Value="P">Portrait</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="Panel3" runat="server" />
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
         <asp:CheckBox ID="chkInclGrandTotal" runat="server" Text="chkInclGrandTotal" />
