@@ -525,5 +525,34 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The Malaysian customised pay variance report from its page: between December 2025 (basic RM4,800) and the
+        /// Malaysian run of January 2026 (basic RM5,000) the employee's basic pay line shows both months and the RM200 rise.
+        /// </summary>
+        [Fact]
+        public void PayVarianceShowsTheRiseBetweenTwoRuns()
+        {
+            MalaysianRun();
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202512', 'E', @E, 'BASIC', 'WAGES', 4800, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/CustomizeReport/PayVarianceIndex_Customize.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", Option(page, "ddlPeriodFrom", "202512") }, { "ddlPeriodTo", Option(page, "ddlPeriodTo", "202601") },
+                        { "ddlFromEmployee", key }, { "ddlToEmployee", key }, { "ckbFullMonth", "on" }, { "btnNewExcel", "btnNewExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t") && l.Contains("\tBASIC\t")).Split('\t');
+                    Assert.Equal("MY " + key, cells[1]);
+                    Assert.Equal(new[] { "Basic Pay", "4800", "5000", "200" }, cells.Skip(8).Take(4));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }

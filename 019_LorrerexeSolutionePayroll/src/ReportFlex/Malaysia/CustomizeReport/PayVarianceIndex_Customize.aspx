@@ -13,9 +13,9 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" OnSelectedIndexChanged="ddlPeriodFrom_OnChange" AutoPostBack="true" />
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_OnChange" AutoPostBack="true" />
         <asp:Label ID="Label2" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" OnSelectedIndexChanged="ddlPeriodTo_OnChange" AutoPostBack="true" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodTo_OnChange" AutoPostBack="true" />
         <asp:Label ID="Label3" runat="server" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         <asp:Label ID="Label4" runat="server" />
