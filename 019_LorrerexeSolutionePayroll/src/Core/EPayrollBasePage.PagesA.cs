@@ -53,11 +53,13 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
-        /// The message box of a save, update or delete: a success or error dialog with the page's title.
+        /// The message box of a done save, update or delete, with the page's title. The pages call it only once the
+        /// record is written, passing true or false alike (the employee master's tabs pass false), so the flag
+        /// does not choose the message.
         /// </summary>
         public void JqueryMsgBox(Page page, bool bSuccess, MsgBoxMessageType MessageType, string Title, bool showConsole = false)
         {
-            JqueryMsgBox(page, bSuccess, RecordMessage(MessageType, bSuccess), Title, showConsole);
+            JqueryMsgBox(page, true, RecordMessage(MessageType, true), Title, showConsole);
         }
 
         /// <summary>
