@@ -28,11 +28,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     {
         /// <summary>
         /// The report's columns as the report writer's working table holds them (Sort, ColumnName,
-        /// TableName, Width, Heading, Description, Cycle, DataType, CodeFlag), in FieldId order.
+        /// TableName, Width, Heading, Description, ShowFormat, Cycle, DataType, CodeFlag), in FieldId order;
+        /// ShowFormat, which REPORTDETAIL does not keep, is 0 (the page adds its chosen columns, with their ShowFormat, to this table).
         /// </summary>
         public DataTable GetReportDtl(ReportDetail obj, DbConnect dbconn)
         {
-            return Fill("SELECT CAST(FIELDID AS INT) AS Sort, COLUMNNAME AS ColumnName, TABLENAME AS TableName, WIDTH AS Width, HEADER AS Heading, COLUMNDESCR AS Description, CYCLE AS Cycle, FIELDTYPE AS DataType, CODEFLAG AS CodeFlag FROM REPORTDETAIL WHERE REPORTID = @REPORTID ORDER BY CAST(FIELDID AS INT)",
+            return Fill("SELECT CAST(FIELDID AS INT) AS Sort, COLUMNNAME AS ColumnName, TABLENAME AS TableName, WIDTH AS Width, HEADER AS Heading, COLUMNDESCR AS Description, '0' AS ShowFormat, CYCLE AS Cycle, FIELDTYPE AS DataType, CODEFLAG AS CodeFlag FROM REPORTDETAIL WHERE REPORTID = @REPORTID ORDER BY CAST(FIELDID AS INT)",
                 P(dbconn, "REPORTID", obj.ReportMain.ID), dbconn);
         }
     }

@@ -38,7 +38,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dtErrorLog = new DataTable("ErrorLog");
             dtErrorLog.Columns.Add("Message", typeof(string));
 
-            string periodTo = !string.IsNullOrEmpty(ReportWriterObj.Period) ? ReportWriterObj.Period.Trim() : period.Value.Trim();
+            // The report's period is the caller's: ReportWriter.Period is the heading text the report writer page
+            // sets (" FOR PERIOD January 2026").
+            string periodTo = period.Value.Trim();
             string periodFrom = !string.IsNullOrEmpty(ReportWriterObj.PeriodFrom) ? ReportWriterObj.PeriodFrom.Trim() : periodTo;
             DateTime monthStart = new DateTime(Convert.ToInt32(periodTo.Substring(0, 4)), Convert.ToInt32(periodTo.Substring(4, 2)), 1);
 
