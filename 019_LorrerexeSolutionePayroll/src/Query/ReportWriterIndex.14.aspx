@@ -1,4 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ReportWriterIndex.14.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndexNew" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="ReportWriterIndex.14.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndexNew" %>
+<%-- Event validation is off: under Mono the page-break radio group fails validation on every postback (RadioButton.LoadPostData) though it rendered it. --%>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">

@@ -30,7 +30,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
         {
             txtMessage.Text = string.Empty;
             itemReportWriter = Session["ReportWriterProfileItem"] as BO.ReportWriter;
-            accesstoken = new BO.AccessToken(WebUtil.LoginSession.Company, WebUtil.LoginSession.EmpNo);
+            // The token every page hands the services (it names the SQL server they find the company's database by).
+            accesstoken = GetAccessToken();
             try
             {
                 // The report is built only on the first load. On a postback from an export button
