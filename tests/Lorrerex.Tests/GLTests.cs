@@ -85,14 +85,14 @@ namespace Lorrerex.Tests
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
             };
             Run(cleanup);
-            // the ledger the run takes (E_SETUP0 GLID) and its output format: its own, the one set put back after
+            // the ledger the run takes (E_SETUP0 GLID), its output format and file name: its own, the one set put back after
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Db), db.ErrMsg);
             var ledger = new DataTable();
             db.FillTable("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'", false, ref ledger);
             db.CloseConnection();
             Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + emp + "')",
-                "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GLFORMAT', '" + emp + "', 'Excel')");
+                "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GLFORMAT', '" + emp + "', 'Excel'), ('FILENAME', '" + emp + "', 'GL+[CODE]')");
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Ledger Lee', 'DEMO', '2020-01-01')",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO')",
