@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
@@ -74,6 +78,65 @@ namespace Lorrerex.Tests
             Assert.Single(db.dbDataSet.Tables["T"].Rows);
             Assert.Equal("BASIC", db.dbDataSet.Tables["T"].Rows[0]["PAYCODE"].ToString().Trim());
             Assert.Single(grid.Rows);
+        }
+
+        /// <summary>
+        /// The report writer over HTTP on the started program, signed in as ADMIN: a new report is defined with two
+        /// employee columns, saved, run for the login period (end of month) and exported as a workbook.
+        /// </summary>
+        [Fact]
+        public void ReportWriterDefinesRunsAndExportsAReport()
+        {
+            string name = "RWT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            const string path = "Query/ReportWriterIndex.14.aspx";
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "txtReportName", name }, { "txtDescription", "report writer test" }, { "ddlReportType", "T" }, { "ddlShared", "0" },
+                        { "btnNewReportSave", "btnNewReportSave" },
+                    });
+                    Assert.Contains("Report is saved successful.", page);
+                    Assert.Matches("<option selected=\"selected\" value=\"\\d+\">" + name + "<", page);
+
+                    // The employee number and name, ticked in the column list with their order.
+                    var add = new Dictionary<string, string> { { "btnAdd", "btnAdd" } };
+                    foreach (Match m in Regex.Matches(page, "<input[^>]*value=\"(EMP_NO|EMP_NAME)\"[^>]*name=\"(gv1\\$ctl\\d+)\\$txtgv1ColumnName\""))
+                    {
+                        add[m.Groups[2].Value + "$chkIDelete"] = "on";
+                        add[m.Groups[2].Value + "$txt"] = m.Groups[1].Value == "EMP_NO" ? "1" : "2";
+                    }
+                    Assert.Equal(5, add.Count);
+                    page = site.PostBack(path, page, add);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "btnSave", "btnSave" } });
+                    Assert.Contains("Report is saved successful.", page);
+
+                    // Run: the report opens in the viewer with the employees in service in the login period.
+                    string report = site.PostBack(path, page, new Dictionary<string, string> { { "ckbCycle1$1", "E" }, { "btnPreview", "btnPreview" } });
+                    Assert.Contains("ReportWriterReport_NTL", report);
+                    Assert.Contains("MMG00001", report);
+                    Assert.Contains("LIM MEI LING", report);
+
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(report, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["btnExcel"] = "btnExcel";
+                    HttpResponseMessage export = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + "Query/ReportWriterReport_NTL.aspx") { Content = new FormUrlEncodedContent(form) });
+                    byte[] xls = export.Content.ReadAsByteArrayAsync().Result;
+                    Assert.True(xls.Length > 8 && xls[0] == 0xD0 && xls[1] == 0xCF, export.Content.Headers.ContentType + " " + Encoding.UTF8.GetString(xls, 0, Math.Min(xls.Length, 300)));
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
         }
     }
 }
