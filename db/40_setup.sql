@@ -191,3 +191,7 @@ GO
 ALTER TABLE [dbo].[ADDRESSES] DROP COLUMN [ADDRESSID]
 ALTER TABLE [dbo].[ADDRESSES] ADD [ADDRESSID] INT IDENTITY(1,1) NOT NULL
 GO
+-- FREEFIELD.DESCRIPTION: the free field's description, which the employee master's free field tab reads with
+-- its caption for the field labels (FreeFieldDAL).
+ALTER TABLE [dbo].[FREEFIELD] ADD [DESCRIPTION] NVARCHAR(255) NULL
+GO
