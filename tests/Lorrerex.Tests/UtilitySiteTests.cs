@@ -161,7 +161,8 @@ namespace Lorrerex.Tests
         {
             // An employee of its own with a December pay run (BASIC at a daily rate of 123.456) and a CPF row at the
             // employer rate of 17%: the year's leave accrual report, as PDF, lists him with both.
-            string empNo = "AC" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            // (eight characters: the report's cells wrap longer text)
+            string empNo = "AC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             var p = new Dictionary<string, object> { { "@EMP", empNo } };
             DbConnect db = Open();
             try
