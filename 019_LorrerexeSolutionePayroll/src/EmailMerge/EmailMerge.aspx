@@ -13,12 +13,20 @@
         <asp:HiddenField ID="HiddenFieldEmployee" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderReport" runat="server" TargetControlID="btnNextEmployee" PopupControlID="" />
         <asp:Button ID="btnNextEmployee" runat="server" Text="btnNextEmployee" OnClick="btnNextEmployee_Click" />
-        <asp:Button ID="btnPrivious" runat="server" Text="btnPrivious" />
+        <asp:Button ID="btnPrivious" runat="server" Text="btnPrivious" OnClick="btnPreviousEmployee_Click" />
         <asp:CheckBox ID="chkTerminateStuff" runat="server" Text="chkTerminateStuff" />
         ddlMergeFile <asp:DropDownList ID="ddlMergeFile" runat="server" DataTextField="RPTNAME" DataValueField="REPORTID" />
         ddlRptName <asp:DropDownList ID="ddlRptName" runat="server" DataTextField="REPORTNAME" DataValueField="REPORTID" />
         <asp:LinkButton ID="linkbtnDelete" runat="server" Text="linkbtnDelete" OnClick="linkbtnDelete_Click" />
         txtDescr <asp:TextBox ID="txtDescr" runat="server" />
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
+        <asp:Button ID="btnSend" runat="server" Text="btnSend" OnClick="btnSend_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_onclick" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_onclick" />
+        <asp:Button ID="btnUpload" runat="server" Text="btnUpload" OnClick="btnUpload_Click" />
+        <asp:LinkButton ID="linkbtnDownloadTemplate" runat="server" Text="linkbtnDownloadTemplate" OnClick="linkbtnDownloadTemplate_Click" />
+        <asp:LinkButton ID="linkbtnUploadTemplate" runat="server" Text="linkbtnUploadTemplate" OnClick="linkbtnUploadTemplate_Click" />
+        <asp:Button ID="btnClose" runat="server" Text="btnClose" OnClick="btnClose_Click" />
     </form>
 </body>
 </html>
