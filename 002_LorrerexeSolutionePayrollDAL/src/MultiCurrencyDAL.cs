@@ -20,8 +20,8 @@ SELECT @maxLength = MAX(DATALENGTH(RTRIM(BankCode))) FROM dbo.Settlement WHERE C
 
 SELECT
     dbo.Settlement.AutoID, dbo.Settlement.Country, dbo.Settlement.CompanyCode, BankCode, dbo.BankMaster.BANK_BRANCH, RTRIM(dbo.BankMaster.BankName) AS BankName, SettlementAcNo, CurrencyCode, SwiftCode, BankAddress,
-    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(BankName), ''), 'N/A') + ']' AS BankCode_BankName,
-    RTRIM(BankCode) + '|' + RTRIM(BankName) + '|' + RTRIM(SettlementAcNo) + '|' + RTRIM(BankAddress) + '|' + RTRIM(BANK_BRANCH) + '|' + CurrencyCode + '|' + SwiftCode AS DataValueField
+    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(dbo.BankMaster.BankName), ''), 'N/A') + ']' AS BankCode_BankName,
+    RTRIM(BankCode) + '|' + RTRIM(dbo.BankMaster.BankName) + '|' + RTRIM(SettlementAcNo) + '|' + RTRIM(BankAddress) + '|' + RTRIM(BANK_BRANCH) + '|' + CurrencyCode + '|' + SwiftCode AS DataValueField
 FROM
     dbo.Settlement
     --INNER JOIN dbo.EMPLOYEE ON dbo.Settlement.CompanyCode = EMPLOYEE.COMPANY_CODE
@@ -50,8 +50,8 @@ SELECT @maxLength = MAX(DATALENGTH(RTRIM(BankCode))) FROM dbo.Settlement WHERE C
 
 SELECT DISTINCT 
     dbo.Settlement.Country, dbo.Settlement.CompanyCode, BankCode, dbo.BankMaster.BANK_BRANCH, RTRIM(dbo.BankMaster.BankName) AS BankName, 
-    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(BankName), ''), 'N/A') + ']' AS BankCode_BankName,
-    RTRIM(BankCode) + '|' + RTRIM(BankName) + '|' + RTRIM(BANK_BRANCH)  AS DataValueField
+    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(dbo.BankMaster.BankName), ''), 'N/A') + ']' AS BankCode_BankName,
+    RTRIM(BankCode) + '|' + RTRIM(dbo.BankMaster.BankName) + '|' + RTRIM(BANK_BRANCH)  AS DataValueField
 FROM
     dbo.Settlement
     --INNER JOIN dbo.EMPLOYEE ON dbo.Settlement.CompanyCode = EMPLOYEE.COMPANY_CODE
