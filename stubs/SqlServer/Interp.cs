@@ -167,7 +167,7 @@ sealed partial class Session
             }
             if (k is "RETURN" && p < t.Count && t[p].Kind == K.Word && Starts.Contains(t[p].T) && !t[p].Is("SELECT")) return;
             int depth = 0, cases = 0;
-            bool selectSeen = k == "SELECT", setSeen = false, mainSeen = false;
+            bool selectSeen = k == "SELECT", setSeen = false, mainSeen = false, valuesSeen = false;
             for (; p < t.Count; p++)
             {
                 var x = t[p];
@@ -179,6 +179,8 @@ sealed partial class Session
                 if (x.Is("CASE")) { cases++; continue; }
                 if (x.Is("END") && cases > 0) { cases--; continue; }
                 if (x.Is("ELSE") && cases > 0) continue;
+                // INSERT ... VALUES (...) ends at its values: a SELECT after them starts the next statement
+                if (x.Is("VALUES")) valuesSeen = true;
                 if (!Starts.Contains(x.T)) continue;
                 if (cond) return;
                 var prev = t[p - 1];
@@ -187,7 +189,7 @@ sealed partial class Session
                 if (k == "ALTER" && u == "DROP" && p + 1 < t.Count && (t[p + 1].Is("COLUMN") || t[p + 1].Is("CONSTRAINT"))) continue;
                 if (u == "SELECT" && prev.Is("FOR") && k == "DECLARE") continue;
                 if (u == "SELECT" && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT"))) continue;
-                if (u == "SELECT" && k == "INSERT" && !selectSeen) { selectSeen = true; continue; }
+                if (u == "SELECT" && k == "INSERT" && !selectSeen && !valuesSeen) { selectSeen = true; continue; }
                 if (u is "SELECT" or "INSERT" or "UPDATE" or "DELETE" && k == "WITH" && !mainSeen) { mainSeen = true; if (u == "UPDATE") k = "UPDATE"; if (u == "INSERT") k = "INSERT"; continue; }
                 if (u == "SET" && k == "UPDATE" && !setSeen) { setSeen = true; continue; }
                 if (u is "EXEC" or "EXECUTE" && k == "INSERT" && !selectSeen) { selectSeen = true; continue; }
