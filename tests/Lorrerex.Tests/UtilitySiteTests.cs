@@ -199,6 +199,40 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void BankModeCheckReportListsThePayToAnotherBank()
+        {
+            // An employee of its own whose bank is B1 but whose pay of 202601 (cycle E) went to B2: the bank mode
+            // check report of TORMENEX lists him with both banks.
+            string empNo = "BM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Bank Mode Test', 'ADM', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_BNK (EMP_NO, BANK_ID, PERCENT_, IS_DELETE) VALUES (@EMP, 'BMBANK1', 100, '0')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, TRAN_AMT, BANK_ID) VALUES (@EMP, '202601', 'E', 100, 'BMBANK2')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string report = site.Post("TORMENEX/BankModeCheckingIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "rbCycle", "E" }, { "txtEmpNoFrom", empNo }, { "txtEmpNoTo", empNo }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains(empNo, report);
+                    Assert.Contains("BMBANK1", report);
+                    Assert.Contains("BMBANK2", report);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM BANKTRX WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void TerminateInactiveStaffTerminatesTheTickedEmployee()
         {
             // An employee of its own without pay: listed as inactive, ticked alone and terminated.

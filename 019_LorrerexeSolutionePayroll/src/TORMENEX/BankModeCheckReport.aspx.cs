@@ -153,9 +153,9 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                         fr.SetValue("EmpNoFrom", strEmpNoFrom);
                         fr.SetValue("EmpNoTo", strEmpNoTo);
                         fr.SetValue("Month", strMonth);
-                        // Count is read from the shared connection's dataset after LoadData has
-                        // closed the connection, so it relies on the BANK table staying filled.
-                        fr.SetValue("Count", DbConn.dbDataSet.Tables["BANK"].Rows.Count.ToString());
+                        // Count is read from the dataset LoadData returned: GetCompanyName opens a
+                        // new connection, whose dataset does not hold the BANK table.
+                        fr.SetValue("Count", dsResult.Tables["BANK"].Rows.Count.ToString());
                         fr.Run(xls);
                         return xls;
                     }
