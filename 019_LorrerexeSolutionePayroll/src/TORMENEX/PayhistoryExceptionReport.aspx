@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PayhistoryExceptionReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.TORMENEX.PayhistoryExceptionReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -12,6 +13,7 @@
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <asp:Button ID="btnExportTXT" runat="server" Text="btnExportTXT" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>
 </body>
 </html>

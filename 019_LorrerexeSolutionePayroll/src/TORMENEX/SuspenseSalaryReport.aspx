@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SuspenseSalaryReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.TORMENEX.SuspenseSalaryReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -11,6 +12,7 @@
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>
 </body>
 </html>

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_PaySlipNoEmailAndPassword.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.N_PaySlipNoEmailAndPassword" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
@@ -11,6 +12,7 @@
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnGeneratePDF_Click" />
         <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnGenerateExcel_Click" />
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>
 </body>
 </html>

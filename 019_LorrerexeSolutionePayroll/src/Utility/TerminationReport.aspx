@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TerminationReport.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Utility.TerminationReport" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -11,6 +12,7 @@
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>
 </body>
 </html>
