@@ -26,6 +26,23 @@ CREATE TABLE [dbo].[Settlement] (
     [BankAddress] NVARCHAR(255) NULL
 )
 GO
+-- The TT payment report (ReportFlex/TTPaymentReport, BankDAL.LoadSettlement) reads the settlement accounts under
+-- the names of its own query (ID, BRANCHCODE, SETTLEMENT_AC_NO, CURR_CODE, BANKNAME, ADDR, COMPANYNAME beside
+-- BANKCODE, SWIFTCODE, COUNTRY).
+ALTER TABLE [dbo].[Settlement] ADD [ID] INT NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [BRANCHCODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [SETTLEMENT_AC_NO] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [CURR_CODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [BANKNAME] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [ADDR] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[Settlement] ADD [COMPANYNAME] NVARCHAR(255) NULL
+GO
 -- The company's Malaysian statutory account numbers (STATUTORY, one row per TRANSTYPE, as the statutory pages
 -- pivot them): EPF employer number, SOCSO employer code, LHDN employer (E) number, zakat number.
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'DEMO', N'CFUND_NO', N'012345678', N'MALAYSIA')
