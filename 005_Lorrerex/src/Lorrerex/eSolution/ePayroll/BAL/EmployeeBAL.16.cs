@@ -893,6 +893,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     zo.TransBegin();
                 }
                 zo.IsEncrypt = accesstoken.IsEncrypt;
+                // The record is the employee's: the employment tab sends the employee number on the employee only.
+                empobj.Employment.Employee.No = empobj.No;
 
                 if (empobj.Employment.ID == 0)
                 {
