@@ -548,5 +548,35 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        [Fact]
+        public void EmployeeEmploymentTabAddsAnEmploymentRecord()
+        {
+            string empNo = Unique("E"), status = Unique("S").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@S", status } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'EMPLOYMENT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            // An employment status code of its own (CODE category ESS, active), which the tab lists.
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@S, 'EMPLOYMENT TEST STATUS', 'ESS', 'T')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSEmployment.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    page = Click(site, path, page, "btnNew");
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlEmploymentStatus", status }, { "dtpEffectiveDate", "01/02/2026" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal(status, Convert.ToString(Scalar("SELECT EMPLOYMENT_STATUS FROM EMPLOYMT WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM CODE WHERE CODE = @S AND CATEGORY = 'ESS'", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
