@@ -578,5 +578,32 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        [Fact]
+        public void EmployeeLeaveBenefitTabSavesTheBenefitScheme()
+        {
+            string empNo = Unique("L");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'LEAVE BENEFIT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSLeaveBenefit.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    // The tab opens on the benefit scheme; its save writes the employee's first benefit record.
+                    string saved = Click(site, path, page, "btnSave");
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("NONE", Convert.ToString(Scalar("SELECT BENEFIT_SCHEME FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'B'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
