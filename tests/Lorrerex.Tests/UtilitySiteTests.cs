@@ -211,6 +211,8 @@ namespace Lorrerex.Tests
                 Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Bank Mode Test', 'ADM', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
                 Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_BNK (EMP_NO, BANK_ID, PERCENT_, IS_DELETE) VALUES (@EMP, 'BMBANK1', 100, '0')", false, p), db.ErrMsg);
                 Assert.True(db.ExecuteNonQuery("INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, TRAN_AMT, BANK_ID) VALUES (@EMP, '202601', 'E', 100, 'BMBANK2')", false, p), db.ErrMsg);
+                // The page's period lists hold the pay groups' periods (PGRP_TRX).
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
                 using (var site = new WebSite())
                 {
                     Assert.Contains("SubMenu.aspx", site.SignIn());
@@ -225,6 +227,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
                 db.ExecuteNonQuery("DELETE FROM BANKTRX WHERE EMP_NO = @EMP", false, p);
                 db.ExecuteNonQuery("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", false, p);
                 db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
