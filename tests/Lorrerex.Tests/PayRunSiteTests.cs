@@ -181,6 +181,59 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Casual data entry (CasualPaySetup/CasualDataEntry): with a batch picked, the page's new rows take the
+        /// casual pay of an employee (date, hours, rate, amount) and its save writes the row into the batch of the
+        /// period and cycle, which the page then lists.
+        /// </summary>
+        [Fact]
+        public void CasualDataEntryPageAddsACasualRowToTheBatch()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            const string row = c + "gvDataEntry$ctl02$";
+            string[] cleanup =
+            {
+                "DELETE FROM CASUAL WHERE EMPCODE = 'CDSITE1'", "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CDSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CDSITE1'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CDSITE1', 'CASUAL ENTRY SITE TEST', '2020-01-06', 'MONTHLY', 'DEMO', 'DEMO')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CDSITE1', 'CASUAL ENTRY SITE BATCH', 'BAT', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/CasualDataEntry.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("menu_casualentry", html);
+                    var period = new Dictionary<string, string> { { c + "ddlPeriod", "202601" }, { c + "ddlCycle", "E" }, { c + "ddlPageSize", "10" } };
+                    html = site.PostBack(page, html, new Dictionary<string, string>(period) { { "__EVENTTARGET", c + "ddlBatchNo" }, { c + "ddlBatchNo", "CDSITE1" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>(period) { { c + "ddlBatchNo", "CDSITE1" }, { c + "btnNew", "btnNew" } });
+                    Assert.Contains(row + "txtEmpCode", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>(period)
+                    {
+                        { c + "ddlBatchNo", "CDSITE1" }, { row + "txtEmpCode", "CDSITE1" }, { row + "txtPdate", "2026-01-12" }, { row + "txtVoucher", "V1" },
+                        { row + "txtDepartmentCode", "NONE" }, { row + "txtSection", "NONE" }, { row + "txtHourDay", "8" }, { row + "txtRATE", "12.5" }, { row + "txtAmount", "100" },
+                        { row + "txtAmount1", "0" }, { row + "txtAmount2", "0" }, { row + "txtAmount3", "0" }, { row + "txtAmount4", "0" }, { row + "txtAmount5", "0" },
+                        { row + "txtTotalAmount", "0" }, { c + "btnSave", "btnSave" },
+                    });
+                    Assert.Contains("Record saved successfully.", html);
+                    Assert.Contains("CASUAL ENTRY SITE TEST", html);
+                }
+                DataTable casual = Read("SELECT PERIOD, CYCLE, BATCHNO, [HOUR], RATE, AMOUNT, TOTAL_AMOUNT FROM CASUAL WHERE EMPCODE = 'CDSITE1'");
+                Assert.Equal(1, casual.Rows.Count);
+                Assert.Equal("202601", casual.Rows[0]["PERIOD"].ToString().Trim());
+                Assert.Equal("E", casual.Rows[0]["CYCLE"].ToString().Trim());
+                Assert.Equal("CDSITE1", casual.Rows[0]["BATCHNO"].ToString().Trim());
+                Assert.Equal(100d, System.Convert.ToDouble(casual.Rows[0]["AMOUNT"]));
+                Assert.Equal(100d, System.Convert.ToDouble(casual.Rows[0]["TOTAL_AMOUNT"]));
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
         /// Service point award (ProcessServicePoint): the page lists the employees with service points; its
         /// calculation, at an amount per point, fills each employee's gross and nett award.
         /// </summary>
