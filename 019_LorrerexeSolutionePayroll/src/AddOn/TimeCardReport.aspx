@@ -27,10 +27,22 @@
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtEndDate" ErrorMessage="RequiredFieldValidator2" />
         <asp:Panel ID="Panel1" runat="server" />
-        ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" />
-        ddlReport <asp:DropDownList ID="ddlReport" runat="server" />
-        ddlFilter <asp:DropDownList ID="ddlFilter" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlGroup <asp:DropDownList ID="ddlGroup" runat="server">
+            <asp:ListItem Value="DEP" Text="Department" />
+            <asp:ListItem Value="SEC" Text="Section" />
+            <asp:ListItem Value="DIV" Text="Division" />
+        </asp:DropDownList>
+        ddlReport <asp:DropDownList ID="ddlReport" runat="server">
+            <asp:ListItem Value="DAILY" Text="Daily" />
+            <asp:ListItem Value="SUMMARY" Text="Summary" />
+        </asp:DropDownList>
+        ddlFilter <asp:DropDownList ID="ddlFilter" runat="server">
+            <asp:ListItem Value="ALL" Text="All" />
+        </asp:DropDownList>
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server">
+            <asp:ListItem Value="EMPLOYEENO" Text="Employee No" />
+            <asp:ListItem Value="EMP_NAME" Text="Employee Name" />
+        </asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportPDF" PopupControlID="pnlEmpSearch" />
