@@ -217,3 +217,15 @@ BEGIN
     ORDER BY EMPLOYEE.EMP_NO
 END
 GO
+
+-- The zakat bank file (ReportFlex/Malaysia/ZAKATBankSubmission, BankSubmissionBAL.Generate with GenerateType ZAKAT):
+-- the format the page offers (OUT_D_H, IS_BANKSUB Z) and its layout (OUT_D_D), in its plainest form: a detail
+-- line per employee with a zakat deduction, his number, name, NRIC and the amount (ZAKATPYT), as ProcessDetailZAKAT
+-- writes them; no header or footer rows.
+INSERT INTO [dbo].[OUT_D_H] ([CODE], [DESC], [IS_BANKSUB]) VALUES (N'MBBZ', N'MAYBANK ZAKAT', N'Z')
+INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
+    (N'MBBZ', N'D01', N'EMPNO', NULL, 1, 12, NULL),
+    (N'MBBZ', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'MBBZ', N'D03', N'ICNEW', NULL, 53, 12, NULL),
+    (N'MBBZ', N'D04', N'ZAKATPYT', NULL, 65, 12, NULL)
+GO

@@ -370,6 +370,43 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The zakat bank file (Maybank, MBBZ, the layout db/45_statutory.sql seeds) from its page: the employee's line
+        /// of the open period (202601) carries his number, name, NRIC and the zakat deducted under the test's own zakat
+        /// pay code (RM150).
+        /// </summary>
+        [Fact]
+        public void ZakatBankFileCarriesTheEmployeesDeduction()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_ZAKAT) VALUES (@E, '2026', 'ZAKAT', 'T');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'WAGES', -150, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/ZAKATBankSubmission.aspx";
+                    string page = site.Get(path);
+                    string file = System.Text.Encoding.UTF8.GetString(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlBank", "MBBZ" }, { "ddlZakatCode", key },
+                        { "txtDate1", "31/01/2026" }, { "btnGenerate", "btnGenerate" },
+                    }));
+                    string line = Line(file);
+                    Assert.StartsWith(key, line);
+                    Assert.Contains("MY " + key, line);
+                    Assert.Contains("900101145555", line);
+                    Assert.EndsWith("150", line.TrimEnd());
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
         // An Indonesian month (202601) of one employee of the signed-in company in a department of the test's own, as the
         // engine (024's Indonesian run) leaves it: the gross wage and back pay rows of the final run, the BPJS shares and
         // the PPh 21 tax (INCO).

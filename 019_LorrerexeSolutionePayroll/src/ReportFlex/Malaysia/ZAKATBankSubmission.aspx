@@ -11,7 +11,7 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
-        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="labDate1" runat="server" />
         txtDate1 <asp:TextBox ID="txtDate1" runat="server" />
         <asp:Label ID="lblEmpBank" runat="server" />
@@ -33,7 +33,7 @@
         txtText4 <input type="text" id="txtText4" runat="server" />
         <asp:Label ID="lblTxtMBB" runat="server" />
         <asp:Label ID="labPayCycle" runat="server" />
-        ddlZakatCode <asp:DropDownList ID="ddlZakatCode" runat="server" />
+        ddlZakatCode <asp:DropDownList ID="ddlZakatCode" runat="server" DataTextField="DESC" DataValueField="ALLOW_CODE" />
         <asp:CheckBox ID="chkSendForTesting" runat="server" Text="chkSendForTesting" />
         txtCompanyAccountNumber <input type="text" id="txtCompanyAccountNumber" runat="server" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
