@@ -205,3 +205,49 @@ ALTER TABLE [dbo].[EMPLOYEE] ADD [RETIRE_AGE_DATE] DATETIME NULL
 ALTER TABLE [dbo].[EMPLOYEE] DROP COLUMN [PROBATION_PRD]
 ALTER TABLE [dbo].[EMPLOYEE] ADD [PROBATION_PRD] FLOAT NULL
 GO
+-- The employee master's free field tab (N_EMSFreeField): its text and indicator view shows ten captions from each
+-- of FREEFIELD lines 1 and 3 (slots 1-10) and 5 and 7 (slots 11-20), keeps each row's ID in the page and saves
+-- the captions back by those IDs (Convert.ToInt32 of each); with no rows the tab had no ids and saved nothing.
+-- CTLFIELD names the EMPMISC column a row labels (FIELDn for CHARn, BOOLn for BOOLEANn: FreeFieldDAL).
+INSERT INTO [dbo].[FREEFIELD] ([LINE], [CTLFIELD], [MODULE], [CAPTION]) VALUES
+(N'1', N'FIELD1', N'EMS', N'Free Field 1'),
+(N'1', N'FIELD2', N'EMS', N'Free Field 2'),
+(N'1', N'FIELD3', N'EMS', N'Free Field 3'),
+(N'1', N'FIELD4', N'EMS', N'Free Field 4'),
+(N'1', N'FIELD5', N'EMS', N'Free Field 5'),
+(N'1', N'FIELD6', N'EMS', N'Free Field 6'),
+(N'1', N'FIELD7', N'EMS', N'Free Field 7'),
+(N'1', N'FIELD8', N'EMS', N'Free Field 8'),
+(N'1', N'FIELD9', N'EMS', N'Free Field 9'),
+(N'1', N'FIELD10', N'EMS', N'Free Field 10'),
+(N'3', N'BOOL1', N'EMS', N'Indicator 1'),
+(N'3', N'BOOL2', N'EMS', N'Indicator 2'),
+(N'3', N'BOOL3', N'EMS', N'Indicator 3'),
+(N'3', N'BOOL4', N'EMS', N'Indicator 4'),
+(N'3', N'BOOL5', N'EMS', N'Indicator 5'),
+(N'3', N'BOOL6', N'EMS', N'Indicator 6'),
+(N'3', N'BOOL7', N'EMS', N'Indicator 7'),
+(N'3', N'BOOL8', N'EMS', N'Indicator 8'),
+(N'3', N'BOOL9', N'EMS', N'Indicator 9'),
+(N'3', N'BOOL10', N'EMS', N'Indicator 10'),
+(N'5', N'FIELD11', N'EMS', N'Free Field 11'),
+(N'5', N'FIELD12', N'EMS', N'Free Field 12'),
+(N'5', N'FIELD13', N'EMS', N'Free Field 13'),
+(N'5', N'FIELD14', N'EMS', N'Free Field 14'),
+(N'5', N'FIELD15', N'EMS', N'Free Field 15'),
+(N'5', N'FIELD16', N'EMS', N'Free Field 16'),
+(N'5', N'FIELD17', N'EMS', N'Free Field 17'),
+(N'5', N'FIELD18', N'EMS', N'Free Field 18'),
+(N'5', N'FIELD19', N'EMS', N'Free Field 19'),
+(N'5', N'FIELD20', N'EMS', N'Free Field 20'),
+(N'7', N'BOOL11', N'EMS', N'Indicator 11'),
+(N'7', N'BOOL12', N'EMS', N'Indicator 12'),
+(N'7', N'BOOL13', N'EMS', N'Indicator 13'),
+(N'7', N'BOOL14', N'EMS', N'Indicator 14'),
+(N'7', N'BOOL15', N'EMS', N'Indicator 15'),
+(N'7', N'BOOL16', N'EMS', N'Indicator 16'),
+(N'7', N'BOOL17', N'EMS', N'Indicator 17'),
+(N'7', N'BOOL18', N'EMS', N'Indicator 18'),
+(N'7', N'BOOL19', N'EMS', N'Indicator 19'),
+(N'7', N'BOOL20', N'EMS', N'Indicator 20')
+GO

@@ -309,6 +309,68 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void EmployeeFreeFieldTabSavesAFreeFieldValue()
+        {
+            // The employee and its misc record are written here (adding an employee from the page is refused
+            // while no head-count licence is installed); the tab's captions come from db/40_setup.sql's FREEFIELD rows.
+            string empNo = Unique("F");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'FREE FIELD TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            Execute("INSERT INTO EMPMISC (EMP_NO) VALUES (@EMP)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSFreeField.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtFFDescValue1", "FREE " + empNo } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("FREE " + empNo, Convert.ToString(Scalar("SELECT CHAR1 FROM EMPMISC WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void EmployeeBankTabAddsABankRecord()
+        {
+            // The employee and the bank master row the tab checks the bank ID and branch against are written here.
+            string empNo = Unique("K");
+            string bankId = Unique("");
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@BANK", bankId } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'BANK TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            Execute("INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BANKNAME) VALUES (@BANK, '001', 'EMS BANK TEST')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSBank.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    page = Click(site, path, page, "btnNew");
+                    string saved = Click(site, path, page, "btnAddNewRecord", new Dictionary<string, string> { { "txtBank", bankId }, { "txtBranch", "001" }, { "txtAccount", "998877" } });
+                    Assert.Equal("998877", Convert.ToString(Scalar("SELECT BANK_AC_NO FROM EMP_BNK WHERE EMP_NO = @EMP AND BANK_ID = @BANK", p)).Trim());
+                    Assert.Contains("998877", saved);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM BANKMASTER WHERE BANK_ID = @BANK", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
         public void EmployerBankSetupAddsTheCompanysBankAccount()
         {
             string code = Unique("B");

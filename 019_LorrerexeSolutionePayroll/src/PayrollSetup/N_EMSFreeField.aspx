@@ -19,9 +19,9 @@
     <asp:HiddenField ID="hfValidateFreeField30" runat="server" />
     <asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" />
     <asp:Label ID="lblFreeFieldHeader" runat="server" />
-    rdoControlType <asp:RadioButtonList ID="rdoControlType" runat="server" OnSelectedIndexChanged="rdoControlType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /></asp:RadioButtonList>
+    rdoControlType <asp:RadioButtonList ID="rdoControlType" runat="server" OnSelectedIndexChanged="rdoControlType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" Selected="True" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /></asp:RadioButtonList>
     rdoNumberofDisplay <asp:RadioButtonList ID="rdoNumberofDisplay" runat="server" OnSelectedIndexChanged="rdoNumberofDisplay_SelectedIndexChanged" AutoPostBack="true" />
-    <asp:MultiView ID="mvFreeField" runat="server">
+    <asp:MultiView ID="mvFreeField" runat="server" ActiveViewIndex="0">
         <asp:View ID="vDescIndicOne" runat="server"></asp:View>
         <asp:View ID="vNumericDateOne" runat="server"></asp:View>
         <asp:View ID="vCodeAndDescription" runat="server"></asp:View>
