@@ -234,6 +234,10 @@ CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_eq_i
 -- text plus an integer (EL1.MONTH = EL2.MONTH + 1 on an nvarchar month): T-SQL converts the text to the integer.
 CREATE FUNCTION tsql_text_plus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer + $2 $$;
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_plus_int);
+-- text divided by an integer (ES.LEN_OF_SVS_MTH/12 on an nvarchar month count, the leave balance summary's service
+-- years): T-SQL converts the text to the integer and divides as integers.
+CREATE FUNCTION tsql_text_div_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer / $2 $$;
+CREATE OPERATOR / (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_div_int);
 
 -- DATEDIFF with an integer date: T-SQL reads the integer as days after 1900-01-01.
 CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
