@@ -301,5 +301,47 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The time card report (AddOn/TimeCardReport): the summary of the chosen employees and department over the
+        // date range, opened as Excel by TimeCardReportFlexCel, lists the employee with his hours and a column for
+        // each pay code he holds in those periods (TIMECARD_SELECTPAYCODE, TIMECARD_SUMMARY_GETTABLEREFPERM).
+        [Fact]
+        public void TimeCardSummaryListsTheEmployeeWithHisPayCodes()
+        {
+            string emp = "TC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string dep = "D" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM TIMECARD WHERE EMP_NO = '" + emp + "'", "DELETE FROM TABLE_REFPERM WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = '" + dep + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Card Chua " + emp + "', 'DEMO', '" + dep + "', '2020-01-01')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Dept " + dep + "', 'DEP', 1)",
+                "INSERT INTO TIMECARD (RUNSEQ, EMP_NO, TRANS_DATE, TOT_HR, T10_HR, Period) VALUES (1, '" + emp + "', '2026-01-05', 8, 8, '202601')",
+                "INSERT INTO TABLE_REFPERM (FIELD, EMP_NO, PERIOD, VALUE_EE) VALUES ('PAY_" + emp + "', '" + emp + "', '202601', 12.5)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/TimeCardReport.aspx");
+                    Assert.Contains("value=\"" + emp + "\"", page);
+                    byte[] xls = PostForFile(site, "AddOn/TimeCardReport.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlDepFrom", dep }, { "ddlDepTo", dep },
+                        { "txtStartDate", "01/01/2026" }, { "txtEndDate", "31/01/2026" }, { "ddlGroup", "DEP" },
+                        { "ddlReport", "SUMMARY" }, { "ddlFilter", "ALL" }, { "ddlSortBy", "EMPLOYEENO" }, { "btnReport", "btnReport" },
+                    });
+                    string text = Encoding.GetEncoding("ISO-8859-1").GetString(xls);
+                    Assert.Contains("Card Chua " + emp, text);
+                    Assert.Contains("PAY " + emp, text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
