@@ -23,6 +23,26 @@ GO
 -- IRASAPI itself has none, so the submitted-employee lookups that join the two name it unqualified.
 ALTER TABLE [dbo].[IRASAPI] DROP COLUMN [ACTIVE]
 GO
+-- IRASAPI_DTL.ID is the employee's ID (NEW_IC) that the batch's detail rows carry (IrasApiDAL.InsertHeader
+-- writes it, the Generate's bulk copy maps IrasApiDetail.ID, a string, onto it), not a numbered key
+ALTER TABLE [dbo].[IRASAPI_DTL] DROP COLUMN [ID]
+GO
+ALTER TABLE [dbo].[IRASAPI_DTL] ADD [ID] NVARCHAR(255) NULL
+GO
+-- the batch summary's IR8S, A8A and IR8B are the employee's Y/N flags for those forms (ApiSummaryDetail
+-- holds them as text), not amounts
+ALTER TABLE [dbo].[API_SUMMARY_DTL] DROP COLUMN [IR8S]
+GO
+ALTER TABLE [dbo].[API_SUMMARY_DTL] DROP COLUMN [A8A]
+GO
+ALTER TABLE [dbo].[API_SUMMARY_DTL] DROP COLUMN [IR8B]
+GO
+ALTER TABLE [dbo].[API_SUMMARY_DTL] ADD [IR8S] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[API_SUMMARY_DTL] ADD [A8A] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[API_SUMMARY_DTL] ADD [IR8B] NVARCHAR(255) NULL
+GO
 -- the IRAS setting (IRAS_ParameterSetup) of a year: the columns its save writes that IR8APARA lacked
 ALTER TABLE [dbo].[IR8APARA] ADD [BOOLEAN1] BIT NULL
 GO
