@@ -138,3 +138,9 @@ GO
 INSERT INTO [dbo].[PPARA_RD] ([PROFILECODE], [RD_STATUS], [RESTDAY_TYPE], [RESTDAY_DESC], [RD_DESC], [RESTDAY_FUND], [RESTDAY_TAX], [FACTOR], [RESTDAY_SALARY_TYPE], [RESTDAY_RATE_TYPE], [ID])
 VALUES (N'DEFAULT', 1, N'R', N'REST DAY', N'REST DAY', N'Y', N'Y', 1.5, N'B', N'C', 1)
 GO
+
+-- ADMIN sees every wage: WAGE_QUERY 'N' (the value the user setup writes for "no", UserBAL's default for a blank
+-- one). The sign-in hands it on as the hide-wage flag (EPayrollToken.SIsWageHIde), which the leave balance summary
+-- (LeaveBalanceSummaryAdapter) turns into its HIDEWAGE column; the blank value of the start seed left none.
+UPDATE [dbo].[USER_ACCESS_PROFILE] SET [WAGE_QUERY] = N'N' WHERE [USERID] = N'ADMIN' AND ISNULL([WAGE_QUERY], N'') = N''
+GO

@@ -240,6 +240,40 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave balance summary (LeaveBalanceSummaryReport, run in the background by its progress bar, then
+        // fetched): the employee in service in the login period is listed with his annual leave of the year.
+        [Fact]
+        public void LeaveBalanceSummaryListsTheEmployeesAnnualLeave()
+        {
+            string emp = "LB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, COMPANY_CODE, SEX, DOB, HIRED_DATE, DAY_WORK_PERWEEK) VALUES ('" + emp + "', 'Leave Ong " + emp + "', 'S7654321D', 'DEMO', 'DEMO', 'F', '1985-02-01', '2016-04-01', 5)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, LEN_OF_SVS_YRS, LEN_OF_SVS_MTH) VALUES ('" + emp + "', '202601', 'DEMO', 3800, '9', '9')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, YEAR, MONTH, [DESC], TXTOTAL, TXBF, TXBF2, TXTAKE, TXBALANCE, ENTITLE_DAY) VALUES ('" + emp + "', 'ANNU', '2026', '01', 'Jan', 14, 0, 0, 3, 11, 14)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string page = "ReportFlex/LeaveBalanceSummaryReport.aspx";
+                    var range = new Dictionary<string, string> { { "ddlFromEmployee", emp }, { "ddlToEmployee", emp } };
+                    site.Post(page, new Dictionary<string, string>(range) { { "__EVENTTARGET", "ProgressBar1" } });
+                    string book = WorkbookText(PostFile(site, page, new Dictionary<string, string>(range) { { "btnHiddenLoadReport", "btnHiddenLoadReport" } }));
+                    Assert.Contains("LEAVE BALANCE SUMMARY REPORT", book);
+                    Assert.Matches(emp + "\tLeave Ong " + emp + "\t01/04/2016\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
