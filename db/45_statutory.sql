@@ -229,3 +229,8 @@ INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL
     (N'MBBZ', N'D03', N'ICNEW', NULL, 53, 12, NULL),
     (N'MBBZ', N'D04', N'ZAKATPYT', NULL, 65, 12, NULL)
 GO
+-- The BPJS recap (ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran, EmployeeBAL.LoadHeadCountbyQueryandPeriod)
+-- reads the company's JKK (work accident) rate of the year from INCOMETB (FORWHAT JKK, _PERCENT) and fails without
+-- one: the demo company's rate for 2026, the lowest risk group's 0.24%.
+INSERT INTO [dbo].[INCOMETB] ([COMPANY_CODE], [YEAR], [FORWHAT], [FM_AMOUNT], [_PERCENT], [TO_AMOUNT]) VALUES (N'DEMO', N'2026', N'JKK', 0, 0.24, 0)
+GO

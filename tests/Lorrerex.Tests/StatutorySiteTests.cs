@@ -407,6 +407,26 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The BPJS contribution recap (Rekapitulasi Rincian Pembayaran Iuran) from its page: the workbook of the open
+        /// period (202601) names the company, its registration number and its JKK rate of the year (0.24%, db/45_statutory.sql).
+        /// Its head counts and wages are totals over every employee of the database, which other tests' rows change, so
+        /// they are not checked here.
+        /// </summary>
+        [Fact]
+        public void BpjsRecapCarriesTheCompanyAndItsJkkRate()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran.aspx";
+                string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
+                Assert.Contains(sheet, l => Regex.IsMatch(l, "Periode\t+202601\t"));
+                Assert.Contains(sheet, l => Regex.IsMatch(l, "No. Pendaftaran\t+200000001D\t"));
+                Assert.Equal(new[] { "JKK", "0.24" }, sheet.Single(l => l.StartsWith("JKK")).Split('\t').Take(2));
+            }
+        }
+
         // An Indonesian month (202601) of one employee of the signed-in company in a department of the test's own, as the
         // engine (024's Indonesian run) leaves it: the gross wage and back pay rows of the final run, the BPJS shares and
         // the PPh 21 tax (INCO).

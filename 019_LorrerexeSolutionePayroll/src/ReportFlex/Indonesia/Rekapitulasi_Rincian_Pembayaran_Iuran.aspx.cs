@@ -178,6 +178,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 {
                   Value  = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period
                 };
+                // The new, leaving and raised head counts read the month's first and last days.
+                p.StartDate = DateTime.ParseExact(p.Value + "01", "yyyyMMdd", CultureInfo.InvariantCulture);
+                p.EndDate = p.StartDate.AddMonths(1).AddDays(-1);
                 Company c = new Company()
                 {
                     Code = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.TrimEnd()
