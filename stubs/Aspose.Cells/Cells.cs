@@ -470,7 +470,8 @@ namespace Aspose.Cells
                 s.OnChanged = (st, flag) => SetStyle(st);
                 return s;
             }
-            set { SetStyle(value); }
+            // Style = null puts the cell back to the workbook's default format (the time card report does so before a date format)
+            set { if (value == null) Get(true).CellStyle = owner.Owner.Book.GetCellStyleAt(0); else SetStyle(value); }
         }
 
         /// <summary>A detached copy of the cell's format.</summary>
