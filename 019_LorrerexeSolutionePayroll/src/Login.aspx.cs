@@ -76,7 +76,8 @@ namespace Lorrerex.eSolution.ePayroll {
         string pEncryption = String.Format("{0}-n-{1}-n-{2}-n-{3}", Lorrerex.WebUtil.CryptorEngine.Encrypt(txtPassword.Text, true), pwdChange, pwdChangeDate, "");
         string pExpiredTime = DateTime.Now.AddSeconds(10).ToString("yyyy-MM-dd HH:mm:ss");
         var arg = $"a=PayrollLogin&c={company.Replace("&", "-n-")}&u={userId}&e=&p={pEncryption}&m=ePayroll&x={dtCycle.Rows[0]["PERIOD"].ToString().Trim()}&y={dtCycle.Rows[0]["CYCLE"].ToString().Trim()}&b=0&o={ConfigUtil.Key("LicenseCount")}&t={pExpiredTime}";
-        Response.Redirect(@"~/Redirect.aspx?" + EncryptUtil.AesEncrypt(arg), false);
+        // Escaped: Mono's Redirect folds a "//" of the Base64 text into "/", which then no longer decodes.
+        Response.Redirect(@"~/Redirect.aspx?" + Uri.EscapeDataString(EncryptUtil.AesEncrypt(arg)), false);
       } catch (Exception ex) {
         lblMessage.Text = ex.Message;
       }
