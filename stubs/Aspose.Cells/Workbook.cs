@@ -45,7 +45,7 @@ namespace Aspose.Cells
 
         public void Open(string fileName)
         {
-            using (var fs = new FileStream(OnDisk(fileName), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var fs = new FileStream(FlexCel.Core.TemplatePath.OnDisk(fileName), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 Open(fs);
         }
 
@@ -62,32 +62,8 @@ namespace Aspose.Cells
         /// <summary>Saves in the workbook's own format (the file read back by content, whatever its extension).</summary>
         public void Save(string fileName)
         {
-            using (var fs = new FileStream(OnDisk(fileName), FileMode.Create, FileAccess.Write))
+            using (var fs = new FileStream(FlexCel.Core.TemplatePath.OnDisk(fileName), FileMode.Create, FileAccess.Write))
                 Book.Write(fs, true);
-        }
-
-        // The program names its templates as Windows finds them, whatever the case ("../upload/reportflex/X.xls" for
-        // Upload/ReportFlex/X.xls): a file not found as written is looked up folder by folder ignoring case (a new
-        // file keeps the name as written).
-        private static string OnDisk(string path)
-        {
-            if (File.Exists(path) || !Path.IsPathRooted(path)) return path;
-            string[] parts = path.Substring(Path.GetPathRoot(path).Length).Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
-            return OnDisk(Path.GetPathRoot(path), parts, 0) ?? path;
-        }
-
-        private static string OnDisk(string folder, string[] parts, int i)
-        {
-            if (i == parts.Length) return File.Exists(folder) ? folder : null;
-            if (!Directory.Exists(folder)) return null;
-            if (parts[i] == "..") return OnDisk(Path.GetDirectoryName(folder.TrimEnd('/')), parts, i + 1);
-            foreach (string entry in Directory.EnumerateFileSystemEntries(folder))
-                if (string.Equals(Path.GetFileName(entry), parts[i], StringComparison.OrdinalIgnoreCase))
-                {
-                    string found = OnDisk(entry, parts, i + 1);
-                    if (found != null) return found;
-                }
-            return null;
         }
 
         public void Save(Stream stream, FileFormatType format)
