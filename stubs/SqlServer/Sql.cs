@@ -500,19 +500,28 @@ static class Sql
         FinishWhere(t, r, t.GetRange(a + 2, where - a - 2), where);
     }
 
-    static void Unpivot(List<Tok> t, int p)
+    // The derived table ( ... ) [AS] d just before t[p] (PIVOT, UNPIVOT): the index of its opening parenthesis, or -1;
+    // close is that of its closing one.
+    static int DerivedTable(List<Tok> t, int p, out int close)
     {
-        // the derived table: ( SELECT ... ) [AS] d just before UNPIVOT
+        close = -1;
         int a = p - 1;
-        if (a < 1 || t[a].Kind is not (K.Word or K.Quoted)) return;
-        int close = t[a - 1].Is("AS") ? a - 2 : a - 1;
-        if (close < 0 || !t[close].IsOp(")")) return;
+        if (a < 1 || t[a].Kind is not (K.Word or K.Quoted)) return -1;
+        close = t[a - 1].Is("AS") ? a - 2 : a - 1;
+        if (close < 0 || !t[close].IsOp(")")) return -1;
         int open = close;
         for (int d = 0; open >= 0; open--)
         {
             if (t[open].IsOp(")")) d++;
             else if (t[open].IsOp("(") && --d == 0) break;
         }
+        return open;
+    }
+
+    static void Unpivot(List<Tok> t, int p)
+    {
+        // the derived table: ( SELECT ... ) [AS] d just before UNPIVOT
+        int a = p - 1, open = DerivedTable(t, p, out _);
         if (open < 0) return;
         // UNPIVOT ( v FOR c IN ( x, y ) ) [AS] name
         int pc = Close(t, p + 1);
@@ -523,7 +532,7 @@ static class Sql
         int end = pc + 1;
         if (end < t.Count && t[end].Is("AS")) end++;
         Tok alias = end < t.Count && t[end].Kind is K.Word or K.Quoted && !IsKeyword(t[end]) ? t[end] : new Tok(K.Word, "tds_unpivot");
-        if (alias != null && end < t.Count && ReferenceEquals(alias, t[end])) end++;
+        if (end < t.Count && ReferenceEquals(alias, t[end])) end++;
         var u = new Tok(K.Word, "tds_u");
         var r = new List<Tok> { new Tok(K.Op, "("), new Tok(K.Word, "SELECT"), d0, new Tok(K.Op, "."), new Tok(K.Op, "*"), new Tok(K.Op, ","),
             u, new Tok(K.Op, "."), column, new Tok(K.Op, ","), u, new Tok(K.Op, "."), value, new Tok(K.Word, "FROM") };
@@ -544,16 +553,7 @@ static class Sql
     static void Pivot(List<Tok> t, int p)
     {
         // the derived table: ( SELECT list FROM ... ) [AS] d just before PIVOT
-        int a = p - 1;
-        if (a < 1 || t[a].Kind is not (K.Word or K.Quoted)) return;
-        int close = t[a - 1].Is("AS") ? a - 2 : a - 1;
-        if (close < 0 || !t[close].IsOp(")")) return;
-        int open = close;
-        for (int d = 0; open >= 0; open--)
-        {
-            if (t[open].IsOp(")")) d++;
-            else if (t[open].IsOp("(") && --d == 0) break;
-        }
+        int a = p - 1, open = DerivedTable(t, p, out int close);
         if (open < 0 || !t[open + 1].Is("SELECT")) return;
         // its output columns: each top-level item's alias, else its last name
         var names = new List<Tok>();
