@@ -15,15 +15,25 @@
         <asp:CheckBox ID="chkByTaxAgent" runat="server" Text="chkByTaxAgent" />
         txtUserIC <asp:TextBox ID="txtUserIC" runat="server" />
         <asp:CheckBox ID="chkIR8A" runat="server" Text="chkIR8A" />
+        <asp:Label ID="lblTotalIR8A" runat="server" />
+        <asp:Label ID="lbl1" runat="server" />
         <asp:LinkButton ID="liViewIR8ASummary" runat="server" Text="liViewIR8ASummary" />
         <asp:LinkButton ID="liViewIR8A" runat="server" Text="liViewIR8A" OnClick="liViewIR8A_Click" />
         <asp:CheckBox ID="chkIR8S" runat="server" Text="chkIR8S" />
+        <asp:Label ID="lblTotalIR8S" runat="server" />
+        <asp:Label ID="lbl2" runat="server" />
         <asp:LinkButton ID="liViewIR8S" runat="server" Text="liViewIR8S" OnClick="liViewIR8S_Click" />
         <asp:CheckBox ID="chkA8A" runat="server" Text="chkA8A" />
+        <asp:Label ID="lblTotalA8A" runat="server" />
+        <asp:Label ID="lbl3" runat="server" />
         <asp:LinkButton ID="liViewA8A" runat="server" Text="liViewA8A" OnClick="liViewA8A_Click" />
         <asp:CheckBox ID="chkA8B" runat="server" Text="chkA8B" />
+        <asp:Label ID="lblTotalA8B" runat="server" />
+        <asp:Label ID="lbl4" runat="server" />
         <asp:LinkButton ID="liViewA8B" runat="server" Text="liViewA8B" OnClick="liViewA8B_Click" />
         <asp:CheckBox ID="chkSupp" runat="server" Text="chkSupp" />
+        <asp:Label ID="lblTotalSupp" runat="server" />
+        <asp:Label ID="lbl5" runat="server" />
         <asp:LinkButton ID="liViewSupp" runat="server" Text="liViewSupp" OnClick="liViewSupp_Click" />
         ddlSubmittedBatch <asp:DropDownList ID="ddlSubmittedBatch" runat="server" />
         <asp:LinkButton ID="btnSubmittedReportSummary" runat="server" Text="btnSubmittedReportSummary" />

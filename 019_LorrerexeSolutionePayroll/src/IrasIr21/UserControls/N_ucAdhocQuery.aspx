@@ -8,7 +8,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnOnSelectedChanged="ddlSearchCriterier_OnSelectedChanged" />
+        ddlSearchCriterier <asp:DropDownList ID="ddlSearchCriterier" runat="server" OnSelectedIndexChanged="ddlSearchCriterier_OnSelectedChanged" AutoPostBack="true"><asp:ListItem Value="ENO" Text="ENO" /><asp:ListItem Value="NRIC" Text="NRIC" /><asp:ListItem Value="CLS" Text="CLS" /><asp:ListItem Value="DEP" Text="DEP" /><asp:ListItem Value="CST" Text="CST" /><asp:ListItem Value="CAT" Text="CAT" /><asp:ListItem Value="DIV" Text="DIV" /><asp:ListItem Value="OCU" Text="OCU" /><asp:ListItem Value="JOB" Text="JOB" /><asp:ListItem Value="SEC" Text="SEC" /><asp:ListItem Value="LSC" Text="LSC" /><asp:ListItem Value="BEN" Text="BEN" /><asp:ListItem Value="FLV" Text="FLV" /><asp:ListItem Value="TEN" Text="TEN" /><asp:ListItem Value="SVS" Text="SVS" /><asp:ListItem Value="PAT" Text="PAT" /></asp:DropDownList>
         <asp:Button ID="btnUseQuery" runat="server" Text="btnUseQuery" OnClick="btnUseQuery_Click" />
         <asp:Label ID="lblQuery" runat="server" />
         <div id="col3" runat="server"></div>
@@ -18,7 +18,9 @@
         <asp:Label ID="lblCol1" runat="server" />
         <asp:Label ID="lblCol2" runat="server" />
         <div id="divAdhocQuery" runat="server"></div>
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" />
+        <asp:GridView ID="gvMain" runat="server" AutoGenerateColumns="false" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender">
+            <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /><asp:Label ID="lblCode" runat="server" Text='<%# Eval("No") %>' /> <asp:Label ID="lblDesc" runat="server" Text='<%# Eval("EmpName") %>' /></ItemTemplate></asp:TemplateField></Columns>
+        </asp:GridView>
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         <asp:Label ID="lblCompanySelected" runat="server" />
         <asp:Label ID="lblTotalCount" runat="server" />
