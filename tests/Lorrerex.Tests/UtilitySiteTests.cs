@@ -274,5 +274,94 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void CurrencySetupSavesTheMonthsExchangeRate()
+        {
+            // Two currencies of its own: loading the pair gives the signed-in year's twelve months at the default rate
+            // of 1; the first month's rate typed in is saved.
+            string src = "S" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            string dst = "T" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@SRC", src }, { "@DST", dst } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@SRC, 'Source Test', 'CUR', 1), (@DST, 'Target Test', 'CUR', 1)", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Utility/CurrencySetup.aspx";
+                    var pair = new Dictionary<string, string> { { "ddlSourceCurrency", src }, { "ddlTargetCurrency", dst } };
+                    string loaded = site.PostBack(path, site.Get(path), new Dictionary<string, string>(pair) { { "btnLoadData", "btnLoadData" } });
+                    MatchCollection rates = Regex.Matches(loaded, "name=\"(gvExRate\\$[^\"]*\\$txtExRate)\"");
+                    Assert.Equal(12, rates.Count);
+                    string saved = site.PostBack(path, loaded, new Dictionary<string, string>(pair) { { rates[0].Groups[1].Value, "1.2345" }, { "btnSave", "btnSave" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                }
+                DataTable rate = new DataTable();
+                Assert.True(db.FillTable("SELECT PERIOD, EX_RATE FROM EXRATE WHERE CURR = @SRC AND EXCODE = @DST ORDER BY PERIOD", false, ref rate, p), db.ErrMsg);
+                Assert.Equal(12, rate.Rows.Count);
+                Assert.Equal(1.2345, Convert.ToDouble(rate.Rows[0]["EX_RATE"]), 6);
+                Assert.Equal(1.0, Convert.ToDouble(rate.Rows[1]["EX_RATE"]), 6);
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EXRATE WHERE CURR = @SRC AND EXCODE = @DST", false, p);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CATEGORY = 'CUR' AND CODE IN (@SRC, @DST)", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void CompanyLogoHandlerSendsTheCompanysLogo()
+        {
+            // A company of its own with a logo: Handler/CompanyLogo.ashx sends its bytes as a JPEG.
+            string company = "LG" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            byte[] logo = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4, 0xFF, 0xD9 };
+            var p = new Dictionary<string, object> { { "@CODE", company }, { "@LOGO", logo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO COMPANIES (CompanyCode, CompanyName, PHOTOGRAPH) VALUES (@CODE, 'Logo Test', @LOGO)", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    HttpResponseMessage image = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Handler/CompanyLogo.ashx?compCode=" + company));
+                    Assert.Equal("image/jpeg", image.Content.Headers.ContentType.MediaType);
+                    Assert.Equal(logo, image.Content.ReadAsByteArrayAsync().Result);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM COMPANIES WHERE CompanyCode = @CODE", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void UploadPhotoHandlerSendsTheEmployeesPhoto()
+        {
+            // An employee of its own with a photograph: Handler/UploadPhoto.ashx sends its bytes as a JPEG.
+            string empNo = "PH" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            byte[] photo = { 0xFF, 0xD8, 0xFF, 0xE0, 9, 8, 7, 0xFF, 0xD9 };
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@PHOTO", photo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, PHOTOGRAPH) VALUES (@EMP, 'Photo Test', 'DEMO', 'DEMO', @PHOTO)", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    HttpResponseMessage image = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Handler/UploadPhoto.ashx?empID=" + empNo));
+                    Assert.Equal("image/jpeg", image.Content.Headers.ContentType.MediaType);
+                    Assert.Equal(photo, image.Content.ReadAsByteArrayAsync().Result);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }

@@ -15,7 +15,13 @@
         <asp:Button ID="btnLoadData" runat="server" Text="btnLoadData" OnClick="btnLoadData_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <div id="divCurrency" runat="server"></div>
-        <asp:GridView ID="gvExRate" runat="server" />
+        <asp:GridView ID="gvExRate" runat="server" AutoGenerateColumns="false" DataKeyNames="ID">
+            <Columns>
+                <asp:BoundField DataField="PERIOD" HeaderText="PERIOD" />
+                <asp:TemplateField HeaderText="EXCHANGE RATE"><ItemTemplate><asp:TextBox ID="txtExRate" runat="server" Text='<%# Eval("EX_RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="BOOK KEEPING RATE" Visible="false"><ItemTemplate><asp:TextBox ID="txtBookRate" runat="server" Text='<%# Eval("BOOK_RATE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />

@@ -317,7 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 {
                     // Rows are sorted by PERIOD so months show January to December. The text form
                     // "YYYYMM" sorts in date order.
-                    DataView view = dtExRate.AsDataView();
+                    DataView view = new DataView(dtExRate); // AsDataView: not implemented on Mono
                     view.Sort = "PERIOD";
                     gvExRate.DataSource = view.ToTable();
                     gvExRate.DataBind();
