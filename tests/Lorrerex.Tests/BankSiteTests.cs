@@ -273,11 +273,12 @@ namespace Lorrerex.Tests
         }
 
         // The quick employee listing (AddOn/QuickEmployeeListingIndex): with no employee picked the PDF lists every
-        // employee of the login period (EMPSERV), each with his department.
+        // employee of the login period (EMPSERV), each with his department. The codes are digits: the PDF's columns are
+        // narrow, and a code with wide letters (QLDDDDDD) is broken over two lines, which the text search misses.
         [Fact]
         public void QuickEmployeeListingListsTheEmployeesOfThePeriod()
         {
-            string emp = "QL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "QL" + new Random().Next(1000000).ToString("D6");
             string[] cleanup = { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
             Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Quick Quek', 'S1111111A', 'DEMO')",
