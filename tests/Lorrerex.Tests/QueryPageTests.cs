@@ -138,5 +138,55 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// The query expert (the management report menu's "Query Expert") over HTTP, signed in as ADMIN: a new saved
+        /// query of one line (employee number = MMG00001) is saved, listed and previewed.
+        /// </summary>
+        [Fact]
+        public void QueryExpertSavesAQueryAndPreviewsItsEmployees()
+        {
+            string name = "QET" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            const string path = "Query/N_New_QueryExpert.aspx";
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnNewQuery", "btnNewQuery" } });
+                    var rows = new List<string>();
+                    foreach (Match m in Regex.Matches(page, "name=\"(gvQueryBuilder\\$ctl\\d+)\\$txtTableName\""))
+                        rows.Add(m.Groups[1].Value);
+                    Assert.Equal(8, rows.Count);
+                    var save = new Dictionary<string, string>
+                    {
+                        { "txtNewQueryName", name }, { "txtNewQueryDescr", "query expert test" }, { "ddlIsShared", "0" }, { "hfAddNew", "addnew" },
+                        { rows[0] + "$txtTableName", "EMPLOYEE" }, { rows[0] + "$txtColumnName", "EMP_NO" }, { rows[0] + "$txtHeader", "Employee No" },
+                        { rows[0] + "$txtDataType", "NVARCHAR" }, { rows[0] + "$txtFieldValue", "MMG00001" }, { "btnSaveQuery", "btnSaveQuery" },
+                    };
+                    foreach (string row in rows)
+                    {
+                        save[row + "$ddlOp"] = "=";
+                        save[row + "$ddlRel"] = row == rows[rows.Count - 1] ? "---" : "AND";
+                    }
+                    page = site.PostBack(path, page, save);
+                    Assert.Matches("<option selected=\"selected\" value=\"\\d+\">" + name + "<", page);
+
+                    string preview = site.PostBack(path, page, new Dictionary<string, string> { { "btnPreview", "btnPreview" } });
+                    string grid = preview.Substring(preview.IndexOf("id=\"gvPreview\"", StringComparison.Ordinal));
+                    grid = grid.Substring(0, grid.IndexOf("</table>", StringComparison.Ordinal));
+                    Assert.Contains("MMG00001", grid);
+                    Assert.Contains("LIM MEI LING", grid);
+                    Assert.DoesNotContain("RPS00001", grid);
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
+        }
     }
 }
