@@ -1160,9 +1160,9 @@ SET NOCOUNT OFF;";
             // Companies row, so this can return fewer rows than GetAddress for the same input.
             string strSQL = @"SET NOCOUNT ON;
                 SELECT DISTINCT
-                ISNULL(RTRIM(Address1), '') AS Address1, ISNULL(RTRIM(Address2), '') AS Address2, ISNULL(RTRIM(Address3), '') AS Address3, ISNULL(RTRIM(Postal), '') AS Postal,
-                ISNULL(UPPER(RTRIM(EmergencyContact)), '') AS EmergencyContact, ISNULL(RTRIM(DESIGNATION), '') AS DESIGNATION, ISNULL(RTRIM(PhoneNumber), '') AS PhoneNumber,
-                ISNULL(RTRIM(Email), '') AS Email, ISNULL(RTRIM(FaxNumber), '') AS FaxNumber, ISNULL(RTRIM(LTRIM(OFFICEPHONE)), '') AS OFFICEPHONE,
+                ISNULL(RTRIM(dbo.Addresses.Address1), '') AS Address1, ISNULL(RTRIM(dbo.Addresses.Address2), '') AS Address2, ISNULL(RTRIM(dbo.Addresses.Address3), '') AS Address3, ISNULL(RTRIM(Postal), '') AS Postal,
+                ISNULL(UPPER(RTRIM(EmergencyContact)), '') AS EmergencyContact, ISNULL(RTRIM(DESIGNATION), '') AS DESIGNATION, ISNULL(RTRIM(dbo.Addresses.PhoneNumber), '') AS PhoneNumber,
+                ISNULL(RTRIM(Email), '') AS Email, ISNULL(RTRIM(dbo.Addresses.FaxNumber), '') AS FaxNumber, ISNULL(RTRIM(LTRIM(OFFICEPHONE)), '') AS OFFICEPHONE,
                 ISNULL(RTRIM(LTRIM(dbo.Addresses.COMPANYCODE)), '') AS COMPANYCODE, ISNULL(RTRIM(PagerNumber), '') AS PagerNumber,
                 (SELECT RTRIM([DESC]) FROM dbo.CODE WHERE dbo.Addresses.DESIGNATION = dbo.CODE.CODE AND dbo.Addresses.COMPANYCODE IN (@COMPANYCODE) AND CATEGORY = 'OCU') AS DesignationDesc,
                 Comps.RegistrationNumber
