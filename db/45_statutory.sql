@@ -234,3 +234,33 @@ GO
 -- one: the demo company's rate for 2026, the lowest risk group's 0.24%.
 INSERT INTO [dbo].[INCOMETB] ([COMPANY_CODE], [YEAR], [FORWHAT], [FM_AMOUNT], [_PERCENT], [TO_AMOUNT]) VALUES (N'DEMO', N'2026', N'JKK', 0, 0.24, 0)
 GO
+
+-- The EPF, SOCSO, EIS and LHDN (PCB) bank files (ReportFlex/Malaysia EPFBankSubmission, SOCSOBankSubmission,
+-- EisBankSubmission, LhdnBankSubmission; BankSubmissionBAL.Generate with GenerateType EPF, SOCSO, EIS, LHDN): a
+-- format each page offers (OUT_D_H, IS_BANKSUB T, S, E, L) and its layout (OUT_D_D), in the plainest form, as the
+-- zakat file's above: a detail line per employee with his number, name, NRIC (LHDN: income tax number) and the
+-- amounts the detail step hands over (EPF wage, employee's and employer's shares; SOCSO and EIS shares; PCB).
+INSERT INTO [dbo].[OUT_D_H] ([CODE], [DESC], [IS_BANKSUB]) VALUES (N'CIMBT', N'CIMB EPF', N'T'), (N'MBBS', N'MAYBANK SOCSO', N'S'),
+    (N'MBBE', N'MAYBANK EIS', N'E'), (N'MBBL', N'MAYBANK LHDN', N'L')
+INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
+    (N'CIMBT', N'D01', N'EMPNO', NULL, 1, 12, NULL),
+    (N'CIMBT', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'CIMBT', N'D03', N'ICNEW', NULL, 53, 12, NULL),
+    (N'CIMBT', N'D04', N'WAGE', NULL, 65, 10, NULL),
+    (N'CIMBT', N'D05', N'EMPEE', NULL, 75, 10, NULL),
+    (N'CIMBT', N'D06', N'EMPER', NULL, 85, 10, NULL),
+    (N'MBBS', N'D01', N'EMPNO', NULL, 1, 12, NULL),
+    (N'MBBS', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'MBBS', N'D03', N'ICNEW', NULL, 53, 12, NULL),
+    (N'MBBS', N'D04', N'EMPEE', NULL, 65, 10, NULL),
+    (N'MBBS', N'D05', N'EMPER', NULL, 75, 10, NULL),
+    (N'MBBE', N'D01', N'EMPNO', NULL, 1, 12, NULL),
+    (N'MBBE', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'MBBE', N'D03', N'ICNEW', NULL, 53, 12, NULL),
+    (N'MBBE', N'D04', N'EMPEE', NULL, 65, 10, NULL),
+    (N'MBBE', N'D05', N'EMPER', NULL, 75, 10, NULL),
+    (N'MBBL', N'D01', N'EMPNO', NULL, 1, 12, NULL),
+    (N'MBBL', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'MBBL', N'D03', N'RUJ', NULL, 53, 12, NULL),
+    (N'MBBL', N'D04', N'SumPCB', NULL, 65, 10, NULL)
+GO

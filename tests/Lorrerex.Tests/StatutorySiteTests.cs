@@ -611,5 +611,112 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        // The employee's line of a Malaysian statutory bank file, generated from its page for the company's first
+        // account under the given format (db/45_statutory.sql) on the Malaysian run of the open period.
+        private string BankFileLine(string page, string bank, string dateField)
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string path = "ReportFlex/Malaysia/" + page + ".aspx";
+                    string html = site.Get(path);
+                    string file = System.Text.Encoding.UTF8.GetString(PostForFile(site, path, html, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(html, "ddlCompanyAndEPF", "DEMO|") }, { "ddlBank", bank },
+                        { dateField, "31/01/2026" }, { "btnGenerate", "btnGenerate" },
+                    }));
+                    return Line(file).TrimEnd();
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// The EPF bank file (CIMB EPF layout) from its page: the employee's line carries his number, name, NRIC,
+        /// EPF wage (RM5,000) and the employee's and employer's shares (RM550, RM650).
+        /// </summary>
+        [Fact]
+        public void EpfBankFileCarriesTheRunsShares()
+        {
+            string line = BankFileLine("EPFBankSubmission", "CIMBT", "txtPaymentDate");
+            Assert.StartsWith(key, line);
+            Assert.Contains("MY " + key, line);
+            Assert.EndsWith("900101145555" + "5000" + "550" + "650", line);
+        }
+
+        /// <summary>
+        /// The SOCSO bank file (Maybank SOCSO layout) from its page: the employee's line carries his NRIC and the
+        /// employee's and employer's SOCSO shares (RM24.75, RM86.65).
+        /// </summary>
+        [Fact]
+        public void SocsoBankFileCarriesTheRunsShares()
+        {
+            string line = BankFileLine("SOCSOBankSubmission", "MBBS", "txtDate1");
+            Assert.StartsWith(key, line);
+            Assert.EndsWith("900101145555" + "24.75" + "86.65", line);
+        }
+
+        /// <summary>
+        /// The EIS bank file (Maybank EIS layout) from its page: the employee's line carries his NRIC and the
+        /// employee's and employer's EIS shares (RM9.90 each).
+        /// </summary>
+        [Fact]
+        public void EisBankFileCarriesTheRunsShares()
+        {
+            string line = BankFileLine("EisBankSubmission", "MBBE", "txtDate1");
+            Assert.StartsWith(key, line);
+            Assert.EndsWith("900101145555" + "9.9" + "9.9", line);
+        }
+
+        /// <summary>
+        /// The LHDN (PCB) bank file (Maybank LHDN layout) from its page: the employee's line carries his name, his
+        /// income tax number (digits only) and the month's PCB under the test's tax code (RM110 deducted).
+        /// </summary>
+        [Fact]
+        public void LhdnBankFileCarriesTheRunsPcb()
+        {
+            string line = BankFileLine("LhdnBankSubmission", "MBBL", "txtPaymentDate");
+            Assert.StartsWith(key, line);
+            Assert.Contains("MY " + key, line);
+            Assert.EndsWith("110", line);
+            Assert.Contains("1234567890", line);
+        }
+
+        /// <summary>
+        /// The zakat form (W.Persekutuan's salary deduction form) from its page: the workbook lists the employee of the
+        /// open period (202601) with his name, NRIC and the RM150 zakat deducted under the test's own zakat pay code.
+        /// </summary>
+        [Fact]
+        public void ZakatFormListsTheEmployeesDeduction()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_ZAKAT) VALUES (@E, '2026', 'ZAKAT', 'T');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'WAGES', -150, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/ZAKATFormSubmission.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlZakatAccount", Option(page, "ddlZakatAccount", "DEMO|") }, { "ddlZakatBranch", "WP" }, { "ddlZakatCode", key },
+                        { "btnExcel", "btnExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "900101145555", "150" }, cells.Skip(1).Take(4));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

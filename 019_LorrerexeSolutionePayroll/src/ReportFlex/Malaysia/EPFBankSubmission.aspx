@@ -9,7 +9,7 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
-        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lab1" runat="server" />
         txtPaymentDate <asp:TextBox ID="txtPaymentDate" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPaymentDate" ErrorMessage="RegularExpressionValidator1" />

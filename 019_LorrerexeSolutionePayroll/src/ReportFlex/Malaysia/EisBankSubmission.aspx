@@ -9,7 +9,7 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
-        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="labDate1" runat="server" />
         txtDate1 <asp:TextBox ID="txtDate1" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDate1" ErrorMessage="RegularExpressionValidator1" />

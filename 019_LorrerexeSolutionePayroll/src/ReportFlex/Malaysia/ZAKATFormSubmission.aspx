@@ -13,7 +13,7 @@
         ddlZakatBranch <asp:DropDownList ID="ddlZakatBranch" runat="server" />
         <asp:RequiredFieldValidator ID="rfvZakatBranch" runat="server" ControlToValidate="ddlZakatBranch" ErrorMessage="rfvZakatBranch" />
         <asp:Label ID="labZakatCode" runat="server" />
-        ddlZakatCode <asp:DropDownList ID="ddlZakatCode" runat="server" />
+        ddlZakatCode <asp:DropDownList ID="ddlZakatCode" runat="server" DataTextField="DESC" DataValueField="ALLOW_CODE" />
         <asp:Label ID="labChequeNo" runat="server" />
         txtChequeNo <input type="text" id="txtChequeNo" runat="server" />
         <asp:Label ID="labBankName" runat="server" />
@@ -27,6 +27,8 @@
         <asp:Label ID="labBranchAddrs2" runat="server" />
         txtBranchAddrs2 <input type="text" id="txtBranchAddrs2" runat="server" />
         <asp:Label ID="labSortBy" runat="server" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
+        <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
     </form>
 </body>
