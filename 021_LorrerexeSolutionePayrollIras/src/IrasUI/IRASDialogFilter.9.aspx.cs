@@ -305,7 +305,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             }
                             // The padding loop runs once for each distinct EMP_NO in dt_Main.
                             // Employees that appear only in dt_AESOP are not padded.
-                            DataTable distinctEmp = dt_Main.AsDataView().ToTable(true, "EMP_NO");
+                            // DefaultView, not AsDataView(): Mono's DataSetExtensions throws
+                            // PlatformNotSupportedException on AsDataView; the distinct table is the same.
+                            DataTable distinctEmp = dt_Main.DefaultView.ToTable(true, "EMP_NO");
                             if (distinctEmp != null)
                             {
                                 for (int i = 0; i < distinctEmp.Rows.Count; i++)
@@ -652,7 +654,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if ((chkEIrasV || GenerateEBtn))
                     {
                         //Generate E-IRAS13FFF
-                        DataTable distinctEmpNo = dataset.Tables["EMPTABLE"].AsDataView().ToTable(true, "EMP_NO");
+                        // DefaultView, not AsDataView(), which Mono does not support (as for App8B above).
+                        DataTable distinctEmpNo = dataset.Tables["EMPTABLE"].DefaultView.ToTable(true, "EMP_NO");
 
                         if (distinctEmpNo != null && distinctEmpNo.Rows.Count > 0)
                         {
