@@ -241,6 +241,9 @@ CREATE OPERATOR / (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_div_
 
 -- DATEDIFF with an integer date: T-SQL reads the integer as days after 1900-01-01.
 CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
+-- DATEDIFF(m, HIRED_DATE, '20260101') with a date column and a string date (the employee main information report's
+-- service years): the string is the date (without this the (timestamp, timestamp) and (timestamp, integer) forms tie).
+CREATE FUNCTION datediff(text, timestamp, text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, $3::timestamp) $$;
 
 -- DATEDIFF/DATEADD with the integer date 0 (DATEADD(m, DATEDIFF(m, 0, d) + 1, 0), the first of the next month, as the
 -- Indonesian 1721-A1 list takes it): T-SQL reads the integer as days after 1900-01-01.
