@@ -363,5 +363,43 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void CodeMappingSavesTheCompanysPayingCode()
+        {
+            // A company code mapping of its own (category COM): its paying, charging code and profit centre typed in
+            // the grid are saved.
+            string code = "CM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CODE_MAPPING (CATEGORY, CODE, PAYINGCODE) VALUES ('COM', @CODE, 'OLD')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Utility/CodeMapping.aspx";
+                    string page = site.Get(path);
+                    Match row = Regex.Match(page, "id=\"gvCodeMapping_(ctl\\d+)_lblCode[^\"]*\">" + code + "<");
+                    Assert.True(row.Success, "the mapping is not listed");
+                    string prefix = "gvCodeMapping$" + row.Groups[1].Value + "$";
+                    string saved = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { prefix + "txtPayingCode", "PAYNEW" }, { prefix + "txtChargingCode", "CHG1" }, { prefix + "txtProfitCentre", "PC1" }, { "btnSave", "btnSave" },
+                    });
+                    Assert.Contains("Record saved successfully.", saved);
+                }
+                DataTable mapping = new DataTable();
+                Assert.True(db.FillTable("SELECT PAYINGCODE, CHARGINGCODE, PROFITCENTRE FROM CODE_MAPPING WHERE CODE = @CODE", false, ref mapping, p), db.ErrMsg);
+                Assert.Equal("PAYNEW", mapping.Rows[0]["PAYINGCODE"].ToString());
+                Assert.Equal("CHG1", mapping.Rows[0]["CHARGINGCODE"].ToString());
+                Assert.Equal("PC1", mapping.Rows[0]["PROFITCENTRE"].ToString());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM CODE_MAPPING WHERE CODE = @CODE", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }
