@@ -59,10 +59,13 @@ namespace Aspose.Cells
             StyleCache.Clear();
         }
 
-        /// <summary>Saves in the workbook's own format (the file read back by content, whatever its extension).</summary>
+        /// <summary>Saves in the workbook's own format (the file read back by content, whatever its extension).
+        /// A file that exists is overwritten in place (Truncate): with MONO_IOMAP=all, Create writes a folder that
+        /// differs only in case (upload/ beside Upload/) when one exists, and the page then reads back the old file.</summary>
         public void Save(string fileName)
         {
-            using (var fs = new FileStream(FlexCel.Core.TemplatePath.OnDisk(fileName), FileMode.Create, FileAccess.Write))
+            string path = FlexCel.Core.TemplatePath.OnDisk(fileName);
+            using (var fs = new FileStream(path, File.Exists(path) ? FileMode.Truncate : FileMode.Create, FileAccess.Write))
                 Book.Write(fs, true);
         }
 
