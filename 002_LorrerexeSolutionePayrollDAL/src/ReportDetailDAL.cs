@@ -16,12 +16,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public ReportDetailDAL() { }
 
         /// <summary>
-        /// The column names of the reports of type reportUtil.ReportType, in field order.
+        /// The column names of the reports of type reportUtil.ReportType and their headers, in field order.
         /// </summary>
         public DataTable LoadTMSReportHeader(ReportUtility reportUtil, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT ColumnName FROM ReportDetail WHERE ReportId IN(SELECT ReportId FROM ReportMain WHERE ReportType=@ReportType)\r\nORDER BY FieldId";
+            string strSQL = "SELECT ColumnName, Header FROM ReportDetail WHERE ReportId IN(SELECT ReportId FROM ReportMain WHERE ReportType=@ReportType)\r\nORDER BY FieldId";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> param = new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "ReportType", reportUtil.ReportType}
