@@ -401,5 +401,51 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void StaffMovementReportCountsTheMonthsHire()
+        {
+            // An employee of its own hired on 10 January 2026 into a cost centre of its own (non-managerial: company
+            // NONE): TORMENEX's staff movement workbook of 202601 counts one non-managerial hire for that cost centre.
+            string empNo = "SM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Movement Test', '20260110', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, COST_CENTRE, SECTION) VALUES (@EMP, '202601', 'NONE', @EMP, 'SEC')", false, p), db.ErrMsg);
+                // The page's period list holds the pay groups' periods (PGRP_TRX).
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "TORMENEX/StaffMovementReport.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["ddlPeriod"] = "202601";
+                    form["btnPreview"] = "btnPreview";
+                    HttpResponseMessage report = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path) { Content = new FormUrlEncodedContent(form) });
+                    Assert.Equal("application/ms-excel", report.Content.Headers.ContentType.MediaType);
+                    var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new MemoryStream(report.Content.ReadAsByteArrayAsync().Result)).GetSheetAt(0);
+                    NPOI.SS.UserModel.IRow row = null;
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r) != null && sheet.GetRow(r).GetCell(1) != null && sheet.GetRow(r).GetCell(1).ToString() == empNo)
+                            row = sheet.GetRow(r);
+                    Assert.True(row != null, "the cost centre is not in the report");
+                    Assert.Equal("NONE", row.GetCell(0).ToString());
+                    Assert.Equal(1, row.GetCell(3).NumericCellValue);
+                    Assert.Equal(0, row.GetCell(4).NumericCellValue);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }
