@@ -718,5 +718,65 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// The CP39 form (the PCB remittance form to LHDN) from its page: the workbook of January 2026 names the
+        /// employer's E number and lists the employee with his tax number and RM110 PCB.
+        /// </summary>
+        [Fact]
+        public void Cp39FormListsTheRunsPcb()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Form.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "DEMO|") }, { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" },
+                        { "txtChequeDate", "31/01/2026" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("E 9123456708", sheet);
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "900101145555", "SG1234567890", "110" }, cells.Skip(1).Take(5));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// Linked employees from their page: after the company's registration number is chosen (the UEN dialog the
+        /// page opens), generating links an employee rehired in 2026 to his earlier number under the same income
+        /// tax number, and keeps the link in EMPLINK for the company and year.
+        /// </summary>
+        [Fact]
+        public void LinkedEmployeesJoinTheRehiredEmployeesNumbers()
+        {
+            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, INCOME_TAX_AC_NO) VALUES
+ (990001, @E + 'A', 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', @E), (990002, @E + 'B', 'MY ' + @E, 'DEMO', 'DEMO', '2026-01-05', '1990-01-01', @E)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
+                    string page = site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+                    site.PostBack(uen, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+
+                    const string path = "ReportFlex/Malaysia/LinkedEmployee.aspx";
+                    page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } });
+                    Assert.Contains("Link process done.", page);
+                }
+                DataTable link = Run("SELECT EMP_NO_OLD, COMPANY_CODE, [YEAR] FROM EMPLINK WHERE EMP_NO = @E + 'B'", true);
+                Assert.Equal(new[] { key + "A", "DEMO", "2026" }, link.Rows.Cast<DataRow>().Single().ItemArray.Select(v => v.ToString().Trim()));
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLINK WHERE EMP_NO LIKE @E + '%'; DELETE FROM EMPLOYEE WHERE EMP_NO LIKE @E + '%'");
+            }
+        }
     }
 }

@@ -19,7 +19,7 @@
         txtForwardAdd2 <asp:TextBox ID="txtForwardAdd2" runat="server" />
         txtForwardAdd3 <asp:TextBox ID="txtForwardAdd3" runat="server" />
         txtForwardAdd4 <asp:TextBox ID="txtForwardAdd4" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="dbo.EMPLOYEE.EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
