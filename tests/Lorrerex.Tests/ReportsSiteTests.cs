@@ -151,12 +151,91 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void EmailMergeLetterIsPreviewedAndEmailedToTheEmployee()
+        {
+            // The shared report writer report EMPLOYEE LIST (db/43_reports.sql) merged into the standard template.
+            string mailDir = Path.Combine(RepoRoot(), "host", "run", "mail", "new");
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "EmailMerge/EmailMerge.aspx";
+                string page = site.Get(path);
+                string report = Regex.Match(page, "<option value=\"(\\d+)\">EMPLOYEE LIST<").Groups[1].Value;
+                string template = Regex.Match(page, "<option value=\"([^\"]+)\">StandardTemplate<").Groups[1].Value;
+                Assert.NotEqual("", report);
+                Assert.NotEqual("", template);
+                var fields = new Dictionary<string, string> { { "ddlRptName", report }, { "ddlMergeFile", template } };
+                page = site.PostBack(path, page, new Dictionary<string, string>(fields) { { "btnPreview", "btnPreview" } });
+                Assert.Contains("Demo Company Pte Ltd", page);
+
+                DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                string result = site.PostBack(path, page, new Dictionary<string, string>(fields) { { "btnSend", "btnSend" } });
+                Assert.Contains("Email sent successfully.", result);
+                string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
+                    .Select(File.ReadAllText).FirstOrDefault(m => m.Contains("mmg00001@demo.example") && m.Contains("ePayroll-Mail Merge"));
+                Assert.True(mail != null, "no letter for MMG00001 arrived: " + result);
+                Match pdf = Regex.Match(mail, "application/pdf[\\s\\S]*?\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
+                Assert.True(pdf.Success, mail);
+                Assert.StartsWith("%PDF", Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", ""))));
+            }
+        }
+
+        [Fact]
+        public void DashboardEmployeeListShowsTheEmployeesHiredInTheLoginPeriod()
+        {
+            // An employee of this test's own hired in the login period (the latest open cycle's, as the sign-in takes it).
+            string empNo = "DSH" + new Random().Next(10000, 99999);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.OpenTable("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC", "P"), db.ErrMsg);
+            string period = db.dbDataSet.Tables["P"].Rows[0]["PERIOD"].ToString().Trim();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DOB, SEX) VALUES ('" + empNo
+                + "', 'DASH NEWHIRE', 'S', '" + period.Substring(0, 4) + "-" + period.Substring(4, 2) + "-05', 'DEMO', 'DEMO', '1990-01-01', 'M')", false), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string hired = site.Get("IconMenu/EmployeeInfo.aspx?status=N");
+                    Assert.Matches(empNo + "</td><td>Dash Newhire</td>", hired);
+                    Assert.DoesNotContain(empNo, site.Get("IconMenu/EmployeeInfo.aspx?status=R"));
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void EmployeeMainInformationReportListsTheEmployees()
+        {
+            // No employee picked: the report takes them all (the list's "check all").
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "Report/WebRptEmployeeMainInfo.aspx";
+                HttpResponseMessage response = PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } });
+                byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+                Assert.True(response.Content.Headers.ContentType.MediaType.Contains("excel"), Encoding.UTF8.GetString(bytes));
+                NPOI.SS.UserModel.ISheet sheet = NPOI.SS.UserModel.WorkbookFactory.Create(new MemoryStream(bytes)).GetSheetAt(0);
+                var rows = new List<string>();
+                foreach (NPOI.SS.UserModel.IRow row in sheet)
+                    rows.Add(string.Join("\t", row.Cells.Select(c => c.ToString())));
+                Assert.Contains("Demo Company Pte Ltd", rows);
+                Assert.Contains("MMG00001\tLIM MEI LING", rows);
+                Assert.Contains("RPS00001\tTAY PEI SHAN", rows);
+            }
+        }
+
+        [Fact]
         public void ReportIconMenuLinksOpenTheirPages()
         {
             using (var site = new WebSite())
             {
                 site.SignIn();
-                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx" })
+                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx", "IconMenu_OtherReport.aspx" })
                 {
                     var links = Regex.Matches(site.Get("IconMenu/" + menu), "<a href=\"\\.\\./([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
                     Assert.NotEmpty(links);

@@ -9,7 +9,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="Show" ValueFieldName="EMP_NO" />
         DDLGROUPBy1 <asp:DropDownList ID="DDLGROUPBy1" runat="server"><asp:ListItem Value="NA">NA</asp:ListItem><asp:ListItem Value="DEP">DEP</asp:ListItem><asp:ListItem Value="CST">CST</asp:ListItem><asp:ListItem Value="COM">COM</asp:ListItem></asp:DropDownList>
         DDLGROUPBy2 <asp:DropDownList ID="DDLGROUPBy2" runat="server"><asp:ListItem Value="EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="cbConfirm" runat="server" Text="cbConfirm" />
