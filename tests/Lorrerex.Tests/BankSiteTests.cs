@@ -303,6 +303,57 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The SDF/FWL report (AddOn/WebRptSDFFWL) of a CPF account, as Excel: the page filters the period's pay on the
+        // account's text as the list shows it ("ACC " before its "["), and lists the employee with his SDF and FWL.
+        [Fact]
+        public void SdfFwlReportListsTheEmployeeOfTheAccountWithHisLevies()
+        {
+            string emp = "SF" + new Random().Next(1000000).ToString("D6");
+            string acc = "CPF" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + emp + "'", "DELETE FROM STATUTORY WHERE TRANSVALUE = '" + acc + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, EMP_PASS_AC_NO, HIRED_DATE) VALUES ('" + emp + "', 'Levy Lee " + emp + "', '" + emp + "', 'DEMO', 'DEMO', '" + acc + "', 'WP" + emp + "', '2020-01-01')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', '" + acc + "', 'SINGAPORE')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, YEAR, PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('" + emp + "', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE) VALUES ('202601', 'E', '" + emp + "', 'SDF', 'CPF', 0, 11.25, '" + acc + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE) VALUES ('202601', 'E', '" + emp + "', 'FWL', 'CPF', 0, 300, '" + acc + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/WebRptSDFFWL.aspx");
+                    Match account = Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
+                    Assert.True(account.Success, "account " + acc + " not offered");
+                    byte[] xlsx = PostForFile(site, "AddOn/WebRptSDFFWL.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "DDLSortBy", "EMP_NO" },
+                        { "DDLPrintBy", "SDF_FWL" }, { "ddlFormat", "L" }, { "ddlGroupby", "" }, { "btnGenerateExcel", "btnGenerateExcel" },
+                    });
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(new MemoryStream(xlsx)).GetSheetAt(0);
+                    NPOI.SS.UserModel.IRow row = null;
+                    for (int r = 0; r <= sheet.LastRowNum && row == null; r++)
+                        if (sheet.GetRow(r)?.GetCell(0)?.ToString() == emp) row = sheet.GetRow(r);
+                    Assert.True(row != null, "no row for " + emp);
+                    var values = new List<string>();
+                    foreach (NPOI.SS.UserModel.ICell cell in row.Cells) values.Add(cell.ToString());
+                    Assert.Contains("Levy Lee " + emp, values);
+                    Assert.Contains("11.25", values);
+                    Assert.Contains("300", values);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The time card report (AddOn/TimeCardReport): the summary of the chosen employees and department over the
         // date range, opened as Excel by TimeCardReportFlexCel, lists the employee with his hours and a column for
         // each pay code he holds in those periods (TIMECARD_SELECTPAYCODE, TIMECARD_SUMMARY_GETTABLEREFPERM).
