@@ -47,7 +47,8 @@ namespace Lorrerex.WebUtil
         /// The employees within the user's filters (XQuery, UQuery: " AND ..." conditions on
         /// EMPLOYEE) who were employed at some time between startDate and endDate (hired by the end,
         /// not terminated before the start; 01/01/1900 stands for no termination), ordered by the
-        /// text column. With isColSame the text column is also given as EMPNO.
+        /// text column. With isColSame the text column is also given as EMPNO. SRNO is each employee's place
+        /// (from 0) in EMP_NO order, the order the employee master pages sort the list in and move through.
         /// </summary>
         public static void FillDropDownList(string sColVal, string sColText, string XQuery, string UQuery, DbConnect DbConn, DropDownList ddlParam,
             DateTime startDate, DateTime endDate, bool isColSame, string loginYear)
@@ -79,7 +80,7 @@ namespace Lorrerex.WebUtil
                 { DbConn.GetParamSyntax() + "STARTDATE", startDate.Date },
                 { DbConn.GetParamSyntax() + "ENDDATE", endDate.Date }
             };
-            return "SELECT [" + sColVal + "], [" + sColText + "]" + (isColSame ? " AS EMPNO" : "") + " FROM EMPLOYEE WHERE EMP_NO<>'' " + XQuery + UQuery
+            return "SELECT [" + sColVal + "], [" + sColText + "]" + (isColSame ? ", [" + sColText + "] AS EMPNO" : "") + ", ROW_NUMBER() OVER (ORDER BY EMP_NO) - 1 AS SRNO FROM EMPLOYEE WHERE EMP_NO<>'' " + XQuery + UQuery
                 + " AND (HIRED_DATE IS NULL OR HIRED_DATE <= " + DbConn.GetParamSyntax() + "ENDDATE)"
                 + " AND (TERMINATION_DATE >= " + DbConn.GetParamSyntax() + "STARTDATE OR TERMINATION_DATE IS NULL OR TERMINATION_DATE = '01/01/1900')"
                 + " ORDER BY [" + sColText + "]";
