@@ -6,8 +6,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
     [DataContract]
     public class PayparaDayRate
     {
+        /// <summary>A new setting row has a profile of its own, which callers fill in (Profile.Code).</summary>
         public PayparaDayRate()
         {
+            Profile = new Profile();
         }
 
         public PayparaDayRate(Profile profile)

@@ -6,8 +6,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
     [DataContract]
     public class PayparaOverTime
     {
+        /// <summary>A new setting row has a profile of its own, which callers fill in (Profile.Code).</summary>
         public PayparaOverTime()
         {
+            Profile = new Profile();
         }
 
         public PayparaOverTime(Profile profile)

@@ -6,8 +6,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
     [DataContract]
     public class PayparaRestDay
     {
+        /// <summary>A new setting row has a profile of its own, which callers fill in (Profile.Code).</summary>
         public PayparaRestDay()
         {
+            Profile = new Profile();
         }
 
         public PayparaRestDay(Profile profile)
