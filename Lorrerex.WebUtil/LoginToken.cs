@@ -74,6 +74,27 @@ namespace Lorrerex.WebUtil
         public string EAppraisalAccess { get; set; } = string.Empty;
         public string ETrainingAccess { get; set; } = string.Empty;
         public string EBookingAccess { get; set; } = string.Empty;
+        public string EHRAccess { get; set; } = string.Empty;
+        public string EJobAccess { get; set; } = string.Empty;
+        public string ECrewAccess { get; set; } = string.Empty;
+        public string EAttendanceAccess { get; set; } = string.Empty;
+        // "1": the user is an administrator of the modules (the misc setup page); UserAdmSetup "1" lets him set
+        // the user administrators
+        public string IsUserAdmin { get; set; } = string.Empty;
+        public string UserAdmSetup { get; set; } = string.Empty;
+        // the names the other modules run under (blank: the module is not run)
+        public string RuneTraining { get; set; } = string.Empty;
+        public string RuneTimeClock { get; set; } = string.Empty;
+        public string RuneAppraisal { get; set; } = string.Empty;
+        public string RuneHR { get; set; } = string.Empty;
+        public string RuneEmployee { get; set; } = string.Empty;
+        public string RuneCasualLabor { get; set; } = string.Empty;
+        public string RuneDutyRoster { get; set; } = string.Empty;
+        public string RuneJob { get; set; } = string.Empty;
+        public string RunePaySlip { get; set; } = string.Empty;
+        public string RuneIras { get; set; } = string.Empty;
+        public string RuneSharing { get; set; } = string.Empty;
+        public string RuneTicket { get; set; } = string.Empty;
         public string IsProfileAdmin { get; set; } = string.Empty;
         public string IsProfileAdminOfeClaim { get; set; } = string.Empty;
         public string IsProfileAdminOfClaim { get; set; } = string.Empty;
