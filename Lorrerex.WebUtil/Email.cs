@@ -77,7 +77,7 @@ namespace Lorrerex.WebUtil
         /// sAuth "1" sends with the login (sAuthId, sAuthPwd).
         /// </summary>
         public Email(string sServer, string sPort, bool bSSL, string sFrom, string sTo, string sCC, string sSubject, string sBody,
-            string sAuth, string sAuthId, string sAuthName, string sAuthPwd, string sAttachment)
+            string sAuth, string sAuthId, string sAuthName, string sAuthPwd, string sAttachment = "")
         {
             _parameter = new Parameter
             {
