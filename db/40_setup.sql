@@ -12,6 +12,9 @@ ALTER TABLE [dbo].[PAYPARA1] ADD [DEDUCT_MID_JST] NVARCHAR(255) NULL
 ALTER TABLE [dbo].[PAYPARA1] ADD [JAMSOS_EE] NVARCHAR(255) NULL
 ALTER TABLE [dbo].[PAYPARA1] ADD [JAMSOS_ER] NVARCHAR(255) NULL
 ALTER TABLE [dbo].[PAYPARA1] ADD [JAMSOS_IT] NVARCHAR(255) NULL
+-- The customised setting tab, the company misc parameter page and the section code change list the profiles
+-- in their order (CompanyAdapter.OpenTablePaypara1: ORDER BY ID).
+ALTER TABLE [dbo].[PAYPARA1] ADD [ID] INT IDENTITY(1,1) NOT NULL
 GO
 
 -- The employee master (N_EMSDetails and its tabs), the user setup and the e-document pages read and write these
@@ -250,4 +253,10 @@ INSERT INTO [dbo].[FREEFIELD] ([LINE], [CTLFIELD], [MODULE], [CAPTION]) VALUES
 (N'7', N'BOOL18', N'EMS', N'Indicator 18'),
 (N'7', N'BOOL19', N'EMS', N'Indicator 19'),
 (N'7', N'BOOL20', N'EMS', N'Indicator 20')
+GO
+
+-- PPARA_RD.RESTDAY_OT holds the rest day's OT flag Y/N, as the company misc parameter page saves it
+-- (PayparaRestDaySgDAL.UpdateRestDay) and the engine selects it (GROSSRATEPAY: RESTDAY_OT = 'Y'); it was a number.
+ALTER TABLE [dbo].[PPARA_RD] DROP COLUMN [RESTDAY_OT]
+ALTER TABLE [dbo].[PPARA_RD] ADD [RESTDAY_OT] NVARCHAR(255) NULL
 GO

@@ -667,5 +667,37 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void CompanyMiscParameterSavesTheProfilesHoursAndRestDayFactor()
+        {
+            // A profile of its own with one Singapore rest-day row, which the page's rest-day grid lists and saves.
+            string profile = Unique("MP");
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')", p);
+            Execute("INSERT INTO PPARA_RD (PROFILECODE, RD_STATUS, RESTDAY_TYPE, RESTDAY_DESC, RD_DESC, RESTDAY_FUND, RESTDAY_TAX, FACTOR, RESTDAY_SALARY_TYPE, RESTDAY_RATE_TYPE) " +
+                "VALUES (@P, 1, 'R', 'REST DAY', 'REST DAY', 'O', 'Y', 1.5, 'B', 'C')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_CompanyMiscParameter.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    Match factor = Regex.Match(page, "name=\"([^\"]*gvRestDayNew[^\"]*\\$txtFactor)\"");
+                    Assert.True(factor.Success, page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtHoursWorkPerYr", "2290" }, { factor.Groups[1].Value, "2" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("2290", Convert.ToString(Scalar("SELECT HRS_WRK_PERYR FROM PAYPARA1 WHERE PROFILECODE = @P", p)).Trim());
+                    Assert.Equal(2d, Convert.ToDouble(Scalar("SELECT FACTOR FROM PPARA_RD WHERE PROFILECODE = @P", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM PPARA_RD WHERE PROFILECODE = @P", p);
+                Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            }
+        }
     }
 }

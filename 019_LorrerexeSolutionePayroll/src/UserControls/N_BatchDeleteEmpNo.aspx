@@ -9,7 +9,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="lblQuery" runat="server" />
-        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="3" Text="3" /></asp:DropDownList>
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /></asp:DropDownList>
         <asp:Button ID="btnLoad" runat="server" Text="btnLoad" OnClick="btnLoad_Click" />
         <asp:Label ID="lblLastPaymentDate" runat="server" />
         <asp:Label ID="lblvalidate" runat="server" />
