@@ -154,3 +154,33 @@ INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER],
 GO
 INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER], [USERID]) VALUES (N'42001', N'2', N'NETT WAGE', N'NETT PAY', N'ADMIN')
 GO
+
+-- The salary reconciliation report (SalaryReconciliationAdapter, standard and landscape formats): each employee's
+-- basic pay (P_HTRX BASIC, final runs) in the last and in the current period, one row per employee and period
+-- (EMP_NO, EMP_NAME, PERIOD, AMOUNT1, DEPARTMENT_CODE, OCCUPATION_CODE), filtered by the session's hide-wage,
+-- user and extra queries and ordered by @orderby. The rows are left in the table TEMP, which the caller drops.
+CREATE PROCEDURE [dbo].[SalaryReconsilation_Select]
+    @sLastPeriod NVARCHAR(6),
+    @sCurrentPeriod NVARCHAR(6),
+    @HideWage NVARCHAR(MAX),
+    @WQuery NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @XQUERY NVARCHAR(MAX),
+    @Encrypt NVARCHAR(10),
+    @orderby NVARCHAR(50)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.PERIOD, SUM(ISNULL(P.AMT_EE, 0)) AS AMOUNT1, '
+        + N'MAX(EMPLOYEE.DEPARTMENT_CODE) AS DEPARTMENT_CODE, MAX(EMPLOYEE.OCCUPATION_CODE) AS OCCUPATION_CODE INTO TEMP '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'WHERE P.PERIOD IN (@sLastPeriod, @sCurrentPeriod) AND P.PAYCODE = ''BASIC'' '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@UQUERY, N'') + N' ' + ISNULL(@XQUERY, N'')
+        + N' GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.PERIOD'
+    EXEC sp_executesql @SQL, N'@sLastPeriod NVARCHAR(6), @sCurrentPeriod NVARCHAR(6)', @sLastPeriod, @sCurrentPeriod
+    SET @SQL = N'SELECT * FROM TEMP ORDER BY '
+        + CASE WHEN ISNULL(@orderby, N'') = N'Emp_Name' THEN N'EMP_NAME' ELSE N'EMP_NO' END + N', PERIOD'
+    EXEC sp_executesql @SQL
+END
+GO

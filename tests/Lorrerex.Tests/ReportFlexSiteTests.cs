@@ -274,6 +274,41 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The salary reconciliation report (SalaryReconciliationReport, standard format, Excel): the employee's basic
+        // pay of the month before the login period is listed beside his salary of the login period, with the change.
+        [Fact]
+        public void SalaryReconciliationListsTheEmployeesBasicPayChangeFromTheLastMonth()
+        {
+            string emp = "SR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Recon Goh " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 3250)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202512', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3000, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3250, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/SalaryReconciliationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFormat", "S" }, { "rdoSortBy", "Emp_No" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("SALARY RECONCILIATION REPORT FROM December 2025 TO January 2026", book);
+                    Assert.Matches(emp + "\tRecon Goh " + emp + "\tLess:Existing\tDecember 2025\t.*3000\t3250\t250\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {

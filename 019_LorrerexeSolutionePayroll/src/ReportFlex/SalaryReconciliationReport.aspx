@@ -14,9 +14,9 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server" />
+        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server"><asp:ListItem Value="S">Standard</asp:ListItem><asp:ListItem Value="L">Landscape</asp:ListItem><asp:ListItem Value="J">Landscape (joined employees)</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label2" runat="server" />
-        rdoSortBy <asp:RadioButtonList ID="rdoSortBy" runat="server" />
+        rdoSortBy <asp:RadioButtonList ID="rdoSortBy" runat="server"><asp:ListItem Value="Emp_No" Selected="True">Employee No</asp:ListItem><asp:ListItem Value="Emp_Name">Employee Name</asp:ListItem></asp:RadioButtonList>
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
