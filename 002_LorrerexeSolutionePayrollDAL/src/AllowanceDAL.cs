@@ -212,7 +212,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetDescriptionByAllowCodeAndYear(Allowance obj, DbConnect dbconn)
         {
-            return LoadColumnsByCodeAndYear(obj, "ALLOW_CODE, [DESC], BMDESC", dbconn);
+            return LoadColumnsByCodeAndYear(obj, "ALLOW_CODE, [DESC], BMDESC, IS_TAX, IS_FUND, IS_EIS, IS_SOCSO, IS_DEDUCTION, IS_PRORATE, IS_FORMULA", dbconn);
         }
 
         /// <summary>
