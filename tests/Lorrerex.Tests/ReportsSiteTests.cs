@@ -216,16 +216,25 @@ namespace Lorrerex.Tests
             {
                 site.SignIn();
                 const string path = "Report/WebRptEmployeeMainInfo.aspx";
-                HttpResponseMessage response = PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } });
-                byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
-                Assert.True(response.Content.Headers.ContentType.MediaType.Contains("excel"), Encoding.UTF8.GetString(bytes));
-                NPOI.SS.UserModel.ISheet sheet = NPOI.SS.UserModel.WorkbookFactory.Create(new MemoryStream(bytes)).GetSheetAt(0);
-                var rows = new List<string>();
-                foreach (NPOI.SS.UserModel.IRow row in sheet)
-                    rows.Add(string.Join("\t", row.Cells.Select(c => c.ToString())));
+                List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
                 Assert.Contains("Demo Company Pte Ltd", rows);
                 Assert.Contains("MMG00001\tLIM MEI LING", rows);
                 Assert.Contains("RPS00001\tTAY PEI SHAN", rows);
+            }
+        }
+
+        [Fact]
+        public void BankListReportListsTheBanks()
+        {
+            // No bank picked: the report takes them all; the banks are the seeded bank master's (db/14_webapp.sql).
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "Report/WebRptBankList.aspx";
+                List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                Assert.Contains("Demo Company Pte Ltd", rows);
+                Assert.Contains(rows, r => r.StartsWith("7171\t001\tDBS BANK LTD"));
+                Assert.Contains(rows, r => r.StartsWith("7375\t001\tUNITED OVERSEAS BANK"));
             }
         }
 
@@ -243,6 +252,17 @@ namespace Lorrerex.Tests
                         Assert.DoesNotContain("Application Exception", site.Get(link));
                 }
             }
+        }
+
+        /// <summary>The rows of the first sheet of the workbook a report page sent, each its cells' text tab-separated.</summary>
+        private static List<string> WorkbookRows(HttpResponseMessage response)
+        {
+            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+            Assert.True(response.Content.Headers.ContentType.MediaType.Contains("excel"), Encoding.UTF8.GetString(bytes));
+            var rows = new List<string>();
+            foreach (NPOI.SS.UserModel.IRow row in NPOI.SS.UserModel.WorkbookFactory.Create(new MemoryStream(bytes)).GetSheetAt(0))
+                rows.Add(string.Join("\t", row.Cells.Select(c => c.ToString())));
+            return rows;
         }
 
         /// <summary>The page's form posted back (its hidden fields and the given ones); the raw response.</summary>

@@ -8,7 +8,7 @@
 <body>
     <form id="KeyEmploymentTermForm" runat="server">
         <asp:ScriptManager ID="smKeyEmploymentTermsReport" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="EMP_NAME" ValueFieldName="EMP_NO" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />

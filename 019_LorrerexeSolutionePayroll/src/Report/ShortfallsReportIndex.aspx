@@ -8,7 +8,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="Show" ValueFieldName="EMPCODE" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:CheckBox ID="chkSplitEachEmployee" runat="server" Text="chkSplitEachEmployee" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />

@@ -10,7 +10,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer_AllowRpt" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlAllowance" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlAllowance" runat="server" TextFieldName="Show" ValueFieldName="ALLOW_CODE" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:UpdatePanel ID="upAllowCode" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <div id="divmain" runat="server"></div>

@@ -8,7 +8,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlBank" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlBank" runat="server" TextFieldName="Show" ValueFieldName="Bank_ID" />
         <input type="hidden" id="TokenValue" runat="server" />
         <div id="divmain" runat="server"></div>
         <table id="TableReportSelection" runat="server"><tr><td></td></tr></table>

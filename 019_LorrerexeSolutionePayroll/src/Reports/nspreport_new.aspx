@@ -8,7 +8,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="Show" ValueFieldName="EMP_NO" />
         <asp:HiddenField ID="hfIsDirtyCodeTable" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:UpdatePanel ID="upNSP" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
