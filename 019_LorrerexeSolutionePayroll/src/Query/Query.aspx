@@ -18,12 +18,12 @@
         <asp:Label ID="lblQEStatusMessage" runat="server" />
         <table><tr><td id="tdNew" runat="server"></td></tr></table>
         <asp:Label ID="lblQueryList" runat="server" />
-        ddlExistedReport <asp:DropDownList ID="ddlExistedReport" runat="server" />
+        ddlExistedReport <asp:DropDownList ID="ddlExistedReport" runat="server" DataTextField="REPORTNAME" DataValueField="REPORTID" AutoPostBack="true" OnSelectedIndexChanged="ddlExistedQuerys_SelectedIndexChanged" />
         txtNewQueryName <asp:TextBox ID="txtNewQueryName" runat="server" />
         txtNewQueryDescr <asp:TextBox ID="txtNewQueryDescr" runat="server" />
         <asp:HiddenField ID="hfqueryname" runat="server" />
         <table><tr><td id="tdIsShare" runat="server"></td></tr></table>
-        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server" />
+        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList>
         <div id="divTop" runat="server"></div>
         <asp:Label ID="lblResult" runat="server" />
         <asp:Button ID="btnSaveAs" runat="server" Text="btnSaveAs" />
@@ -37,7 +37,21 @@
         <asp:Label ID="lblGrid3Rel" runat="server" />
         <asp:Label ID="Label6" runat="server" />
         <div id="dvQueryExpertDetails" runat="server"></div>
-        <asp:GridView ID="gvQueryBuilder" runat="server" />
+        <asp:GridView ID="gvQueryBuilder" runat="server" AutoGenerateColumns="false">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:HiddenField ID="hiddenID" runat="server" Value='<%# Eval("FIELDID") %>' /><asp:HiddenField ID="hiddenAutoID" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="FIELDID" />
+                <asp:TemplateField><ItemTemplate>txtLeftFlag <asp:TextBox ID="txtLeftFlag" runat="server" Text='<%# Eval("LEFTFLAG") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate>txtHeader <asp:TextBox ID="txtHeader" runat="server" Text='<%# Eval("HEADER") %>' />
+                    txtTableName <asp:TextBox ID="txtTableName" runat="server" Text='<%# Eval("TABLENAME") %>' /> txtColumnName <asp:TextBox ID="txtColumnName" runat="server" Text='<%# Eval("COLUMNNAME") %>' />
+                    txtDataType <asp:TextBox ID="txtDataType" runat="server" Text='<%# Eval("DATATYPE") %>' /> txtCodeType <asp:TextBox ID="txtCodeType" runat="server" Text='<%# Eval("CODETYPE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate>ddlOp <asp:DropDownList ID="ddlOp" runat="server" SelectedValue='<%# Eval("OPERATEFLAG") %>'><asp:ListItem>=</asp:ListItem><asp:ListItem Value="<>" Text="<>" /><asp:ListItem Value=">" Text=">" /><asp:ListItem Value=">=" Text=">=" /><asp:ListItem Value="<" Text="<" /><asp:ListItem Value="<=" Text="<=" /><asp:ListItem>Like</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate>txtFieldValue <asp:TextBox ID="txtFieldValue" runat="server" Text='<%# Eval("FIELDVALUE") %>' /> <asp:HiddenField ID="hfFieldValue" runat="server" Value='<%# Eval("FIELDVALUE") %>' /> <asp:Button ID="btnItem" runat="server" Text="btnItem" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate>txtRightFlag <asp:TextBox ID="txtRightFlag" runat="server" Text='<%# Eval("RIGHTFLAG") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate>ddlRel <asp:DropDownList ID="ddlRel" runat="server" SelectedValue='<%# Eval("RELTYPE") %>'><asp:ListItem>AND</asp:ListItem><asp:ListItem>OR</asp:ListItem><asp:ListItem>---</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnDeleteQueryRowCode" runat="server" Text="btnDeleteQueryRowCode" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblRptName" runat="server" />
         <asp:Label ID="lblRptDescr" runat="server" />
         <asp:Label ID="lblColumnID" runat="server" />
