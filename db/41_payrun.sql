@@ -164,3 +164,15 @@ CREATE TABLE [dbo].[WAGE_TENURE_ADJ] (
     [TIER3] SMALLINT NULL
 )
 GO
+
+-- The standard pay group STD of the seed's pay year (the engine's and the employee pages' default pay group):
+-- its year (1 January to 31 December), five working days and 2288 hours a year, 8 hours a day, and its week
+-- (Monday to Friday full days, Saturday and Sunday off). The seeded employees belong to it (db/49_bonus.sql, after
+-- the files that seed them): the modify pay record page reads the pay group of the employee it shows, and the
+-- employee calendar page (PayrollSetup/N_EMSCalendar) the pay group's dates of the login year.
+INSERT INTO [dbo].[PAYGROUPMASTER] ([PayGroup], [Year], [StartDate], [EndDate], [DayWorkPerWeek], [HourWorkPerYear], [AlternateWeekSame], [AdvancedSetting], [WeekSetting], [WorkingHours], [TotalWeek], [TotalDay], [PAYGROUPDESC])
+VALUES (N'STD', 2026, '2026-01-01', '2026-12-31', 5, 2288, N'T', N'F', N'1', N'8', 1, 7, N'Standard')
+GO
+INSERT INTO [dbo].[PAYGROUPDETAILS] ([PayGroup], [Year], [WeekNumber], [Day1], [Day2], [Day3], [Day4], [Day5], [Day6], [Day7])
+VALUES (N'STD', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
+GO

@@ -304,6 +304,54 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Modify Pay Record: the period's processed employee picked in the list shows his pay items; an allowance typed
+        /// on the empty line is saved and the employee's pay is run again through the engine: the allowance is paid
+        /// with the basic pay and counted in the gross and nett wage.
+        /// </summary>
+        [Fact]
+        public void ModifyPayRecordPageSavesAnAllowanceAndRecalculatesThePay()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "MPSITE1"));
+            Run(remove);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('MPSITE1', 'MODIFY PAY SITE TEST', '1991-05-10', '2020-01-06', 'MPSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('MPSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'MPSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('MPSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('MPSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP) VALUES ('202601', 'E', 'MPSITE1', 'BASIC', 'WAGES', 4000, 0, 4000, 1, 'DEMO', 'DEFAULT')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/N_ModifyPayrecord.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("MPSITE1 [MODIFY PAY SITE TEST]", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlEmpNo", "MPSITE1" }, { "btnLoadEmployee", "x" } });
+                    // The pay items' grid: the employee's basic pay, then the empty line for a new item.
+                    Assert.Contains("value=\"BASIC\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "ddlEmpNo", "MPSITE1" }, { "gvAdhocAllowance$ctl03$txtCode", "BONU" }, { "gvAdhocAllowance$ctl03$txtLocalAmount", "250" }, { "btnSave", "x" },
+                    });
+                    Assert.Contains("Saved Successfully.", html);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'MPSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(250d, amount("BONU"));
+                Assert.Equal(4250d, amount("GROSS_WAGE"));
+                Assert.True(amount("CPFEMP") < 0);
+                Assert.Equal(4250d + amount("CPFEMP"), amount("NETT_WAGE"));
+            }
+            finally
+            {
+                Run(remove);
+            }
+        }
+
+        /// <summary>
         /// Global Change: a field picked from the employee table's list (Alias Name) is set to the value typed for
         /// every employee of the query, each listed in the run's status. Every employee's alias is put back after.
         /// </summary>

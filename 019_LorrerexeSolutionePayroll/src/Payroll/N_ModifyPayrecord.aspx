@@ -116,7 +116,23 @@
         <table><tr><td id="tdAmount" runat="server"></td></tr></table>
         <div id="divSingleCurrencyAdHocHeader" runat="server"></div>
         <table><tr><td id="tdAmount2" runat="server"></td></tr></table>
-        <asp:GridView ID="gvAdhocAllowance" runat="server" />
+        <asp:GridView ID="gvAdhocAllowance" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO,PAYCODE,AMT_EE,IS_PRORATE,IS_FORMULA">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" /> <asp:HiddenField ID="hfGvRowState" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCode" runat="server" Text='<%# Eval("PAYCODE") %>' /> <asp:Button ID="btnPopupAllowance" runat="server" Text="btnPopupAllowance" /> <asp:HiddenField ID="hfIsDeduction" runat="server" Value='<%# Eval("IS_DEDUCTION") %>' /> <asp:TextBox ID="txtDescription" runat="server" Text='<%# Eval("ALLOW_DESC") %>' /> <asp:Button ID="btnUemsPopup" runat="server" Text="btnUemsPopup" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblSocso" runat="server" Text='<%# Eval("IS_SOCSO") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblEis" runat="server" Text='<%# Eval("IS_EIS") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCPF" runat="server" Text='<%# Eval("IS_FUND") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblTax" runat="server" Text='<%# Eval("IS_TAX") %>' ToolTip='<%# Eval("TAX_DESC") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtTransactCur" runat="server" Text='<%# Eval("SCURR_CODE") %>' /> <asp:Button ID="btnTransactCur" runat="server" Text="btnTransactCur" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtallowexchange" runat="server" Text='<%# Eval("EXCHANGE_RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSplitAmt" runat="server" Checked='<%# Eval("SPLIT_AMT").ToString() == "T" %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtContractAmt" runat="server" Text='<%# Eval("FAMOUNT_EE") %>' /> <asp:TextBox ID="txtLocalAmount" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtallowamount" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <div id="Span6" runat="server"></div>
         <asp:Panel ID="pnlSingaporeWages" runat="server" />
         <div id="divIndonsiaJKN" runat="server"></div>
@@ -218,22 +234,50 @@
         <asp:Label ID="Label11" runat="server" />
         <asp:Label ID="Label12" runat="server" />
         <asp:Label ID="Label13" runat="server" />
-        <asp:GridView ID="gvNplAbsent" runat="server" />
+        <asp:GridView ID="gvNplAbsent" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO,PAYCODE,TRANSTYPE">
+            <Columns>
+                <asp:BoundField DataField="PAYCODE" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblTotalNpl" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="Label8" runat="server" />
         <asp:Label ID="Label14" runat="server" />
         <asp:Label ID="Label15" runat="server" />
         <asp:Label ID="Label16" runat="server" />
-        <asp:GridView ID="gvOverTime" runat="server" />
+        <asp:GridView ID="gvOverTime" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO,OT_TYPE,DESCR,PAYCODE,TRANSTYPE">
+            <Columns>
+                <asp:BoundField DataField="PAYCODE" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblTotalOT" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="Label17" runat="server" />
         <asp:Label ID="Label18" runat="server" />
         <asp:Label ID="Label19" runat="server" />
         <asp:Label ID="Label20" runat="server" />
-        <asp:GridView ID="gvRestDay" runat="server" />
+        <asp:GridView ID="gvRestDay" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO,PAYCODE,TRANSTYPE">
+            <Columns>
+                <asp:BoundField DataField="PAYCODE" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblTotalRd" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="Label21" runat="server" />
         <asp:Label ID="Label22" runat="server" />
         <asp:Label ID="Label23" runat="server" />
         <asp:Label ID="Label24" runat="server" />
-        <asp:GridView ID="gvShift" runat="server" />
+        <asp:GridView ID="gvShift" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO,PAYCODE,TRANSTYPE">
+            <Columns>
+                <asp:BoundField DataField="PAYCODE" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblTotalSF" runat="server" Text='<%# Eval("AMT_EE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         txtRecalCpfWage <asp:TextBox ID="txtRecalCpfWage" runat="server" />
         txtRecalCPFEE <asp:TextBox ID="txtRecalCPFEE" runat="server" />
         txtRecalCPFER <asp:TextBox ID="txtRecalCPFER" runat="server" />
@@ -307,11 +351,25 @@
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Label ID="Label7" runat="server" />
-        <asp:GridView ID="gvCodeSetup" runat="server" />
+        <asp:GridView ID="gvCodeSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="CODE">
+            <Columns>
+                <asp:BoundField DataField="CATEGORY" />
+                <asp:BoundField DataField="CODE" />
+                <asp:BoundField DataField="DESC_CODE" />
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnClearByEmpNo" runat="server" Text="btnClearByEmpNo" OnClick="btnClearByEmpNo_Click" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <div id="divGrid" runat="server"></div>
-        <asp:GridView ID="gvIncorrect" runat="server" OnRowCreated="gvIncorrect_RowCreated" OnPreRender="gvIncorrect_PreRender" />
+        <asp:GridView ID="gvIncorrect" runat="server" AutoGenerateColumns="false" DataKeyNames="EMP_NO,PERIOD,CYCLE,NOPAY" OnRowCreated="gvIncorrect_RowCreated" OnPreRender="gvIncorrect_PreRender">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="EMP_NO" />
+                <asp:BoundField DataField="EMP_NAME" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblHiredDate" runat="server" Text='<%# Eval("HIRED_DATE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblLastPaymentDate" runat="server" Text='<%# Eval("LAST_PAYMENT_DATE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="Label9" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="Label4" runat="server" />
@@ -337,8 +395,45 @@
         <asp:Label ID="Label40" runat="server" />
         <asp:Label ID="Label31" runat="server" />
         <asp:Label ID="Label30" runat="server" />
-        <asp:GridView ID="gvAllowDeducPopup" runat="server" />
-        <asp:GridView ID="gvAllowDeducPopupMY" runat="server" />
+        <asp:GridView ID="gvAllowDeducPopup" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,IS_ACTIVE,IS_DEDUCTION">
+            <Columns>
+                <asp:BoundField DataField="ID" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" Text='<%# Eval("ALLOW_CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="DESC" />
+                <asp:BoundField DataField="IS_DEDUCTION" />
+                <asp:BoundField DataField="IS_OT" />
+                <asp:BoundField DataField="IS_RD" />
+                <asp:BoundField DataField="IS_NPL" />
+                <asp:BoundField DataField="IS_GRP" />
+                <asp:BoundField DataField="IS_PRORATE" />
+                <asp:BoundField DataField="IS_TAX" />
+                <asp:BoundField DataField="IS_FUND" />
+            </Columns>
+        </asp:GridView>
+        <asp:GridView ID="gvAllowDeducPopupMY" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,IS_ACTIVE,IS_DEDUCTION">
+            <Columns>
+                <asp:BoundField DataField="ID" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" Text='<%# Eval("ALLOW_CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="DESC" />
+                <asp:BoundField DataField="IS_DEDUCTION" />
+                <asp:BoundField DataField="IS_EIS" />
+                <asp:BoundField DataField="IS_SOCSO" />
+                <asp:BoundField DataField="IS_VOL" />
+                <asp:BoundField DataField="IS_PCB" />
+                <asp:BoundField DataField="IS_PCB_FREQ" />
+                <asp:BoundField DataField="IS_ADDEPF" />
+                <asp:BoundField DataField="IS_BONUS" />
+                <asp:BoundField DataField="IS_HRD" />
+                <asp:BoundField DataField="IS_ZAKAT" />
+                <asp:BoundField DataField="IS_OT" />
+                <asp:BoundField DataField="IS_RD" />
+                <asp:BoundField DataField="IS_GRP" />
+                <asp:BoundField DataField="IS_NPL" />
+                <asp:BoundField DataField="IS_PRORATE" />
+                <asp:BoundField DataField="IS_TAX" />
+                <asp:BoundField DataField="IS_EPF" />
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="Label6" runat="server" />
         txtMessage1 <asp:TextBox ID="txtMessage1" runat="server" />
