@@ -28,8 +28,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public DateTime LastDateOfYear { get; set; }
 
+        private string month = string.Empty;
+
+        /// <summary>The month; where none was set, the fifth and sixth characters of Value (yyyyMM).</summary>
         [DataMember]
-        public string Month { get; set; } = string.Empty;
+        public string Month
+        {
+            get { return string.IsNullOrEmpty(month) && Value != null && Value.Length >= 6 ? Value.Substring(4, 2) : month; }
+            set { month = value; }
+        }
 
         [DataMember]
         public string MonthName { get; set; } = string.Empty;
