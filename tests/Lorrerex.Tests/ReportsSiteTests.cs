@@ -239,6 +239,43 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
+        {
+            // An employee and a recurring allowance of this test's own, the allowance defined for the login year.
+            string id = new Random().Next(10000, 99999).ToString();
+            string empNo = "RAD" + id, code = "RA" + id;
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.OpenTable("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC", "P"), db.ErrMsg);
+            string year = db.dbDataSet.Tables["P"].Rows[0]["PERIOD"].ToString().Substring(0, 4);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DOB, SEX) VALUES ('" + empNo + "', 'RECUR TAN', 'S', '2020-01-05', 'DEMO', 'DEMO', '1990-01-01', 'M')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + code + "', '" + year + "', 'RECURRING TEST')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, AMT, IS_PAY_MONTHLY) VALUES ('" + empNo + "', '" + code + "', 123.45, 'T')", false), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/RecurringAllowDeduct.aspx";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", empNo }, { "ddlToEmployee", empNo }, { "ddlPaycodeFrom", code }, { "ddlPaycodeTo", code },
+                        { "ddlGroupby1", "None" }, { "ddlOrderBy", "Employee No" }, { "ddlReportFormat", "PORTRAIT" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("Demo Company Pte Ltd", rows);
+                    Assert.Contains(empNo + "\t" + code + "\tRECURRING TEST\t123.45", rows);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EMP_ALW WHERE EMP_NO = '" + empNo + "'", false);
+                db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'", false);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void ReportIconMenuLinksOpenTheirPages()
         {
             using (var site = new WebSite())

@@ -22,13 +22,13 @@
         ddlPaycodeTo <asp:DropDownList ID="ddlPaycodeTo" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="lblGroupby1" runat="server" />
-        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
+        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server"><asp:ListItem>None</asp:ListItem><asp:ListItem>Department</asp:ListItem><asp:ListItem>Cost Centre</asp:ListItem><asp:ListItem>Company</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkexcludeRecord" runat="server" Text="chkexcludeRecord" />
         <asp:Label ID="lblOrderby1" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem>Employee No</asp:ListItem><asp:ListItem>Employee Name</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkAll" runat="server" Text="chkAll" />
         <asp:Label ID="lblReportFormat" runat="server" />
-        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server" />
+        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="PORTRAIT">Portrait</asp:ListItem><asp:ListItem Value="LANDSCAPE">Landscape</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_onclick" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_onclick" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
