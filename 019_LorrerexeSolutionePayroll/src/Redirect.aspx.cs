@@ -67,6 +67,8 @@ namespace Lorrerex.eSolution.ePayroll {
           loginToken.NeedChangePwd = p.Length > 1 ? p[1] : string.Empty;
           loginToken.LastChangePwd = p.Length > 2 ? p[2] : string.Empty;
           loginToken.PayrollEntity.CompanyProfileCode = current.ProfileID;
+          // The module the user signed in to (the misc setup page gives ePayroll's users its settings).
+          loginToken.EApplication = "ePayroll";
           Session["LoginToken"] = loginToken;
           Session["DbToken"] = tokenManager.TargetDbToken;
 
