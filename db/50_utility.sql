@@ -61,3 +61,12 @@ BEGIN
     ORDER BY CPF_RATE_ER DESC
 END
 GO
+
+-- The mail server and web domain of the older module setup (Utility/miscsetup reads SMTP_ADD and DOMAIN from its
+-- first row while E_SETUP0 holds no smtp_add/domain parameter of the System category; the test mail reads SMTP_ADD).
+CREATE TABLE [dbo].[E_SETUP2] (
+    [SMTP_ADD] NVARCHAR(255) NULL,
+    [DOMAIN] NVARCHAR(255) NULL,
+    [DOMAIN2] NVARCHAR(255) NULL
+)
+GO

@@ -447,5 +447,39 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void MiscSetupSavesTheMailServerAndDomain()
+        {
+            // The system settings of the misc setup page: the mail server and a web domain of its own are saved as
+            // E_SETUP0 parameters of the System category. The parameters the save writes are put back as they were.
+            string domain = "ms" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".example";
+            const string saved = "[PARAM] IN ('smtp_add', 'domain', 'complex_pwd', 'stop_app', 'apply_lv_msg', 'smtp_port')";
+            DbConnect db = Open();
+            DataTable before = new DataTable();
+            Assert.True(db.FillTable("SELECT [PARAM], [VALUE], MEMO, CATEGORY, SUB_CATEGORY, SORT_ORDER FROM E_SETUP0 WHERE " + saved, false, ref before), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Post("Utility/miscsetup.aspx", new Dictionary<string, string> { { "txtSMTPAdd", "127.0.0.1" }, { "txtDomain", domain }, { "btnSave", "btnSave" } });
+                    Assert.Contains("The setting has been saved.", page);
+                }
+                DataTable setting = new DataTable();
+                Assert.True(db.FillTable("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'System' AND [PARAM] IN ('smtp_add', 'domain') ORDER BY [PARAM]", false, ref setting), db.ErrMsg);
+                Assert.Equal(2, setting.Rows.Count);
+                Assert.Equal(domain, setting.Rows[0]["VALUE"].ToString());
+                Assert.Equal("127.0.0.1", setting.Rows[1]["VALUE"].ToString());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM E_SETUP0 WHERE " + saved, false);
+                foreach (DataRow row in before.Rows)
+                    db.ExecuteNonQuery("INSERT INTO E_SETUP0 ([PARAM], [VALUE], MEMO, CATEGORY, SUB_CATEGORY, SORT_ORDER) VALUES (@PARAM, @VALUE, @MEMO, @CATEGORY, @SUB_CATEGORY, @SORT_ORDER)", false,
+                        new Dictionary<string, object> { { "@PARAM", row["PARAM"] }, { "@VALUE", row["VALUE"] }, { "@MEMO", row["MEMO"] }, { "@CATEGORY", row["CATEGORY"] }, { "@SUB_CATEGORY", row["SUB_CATEGORY"] }, { "@SORT_ORDER", row["SORT_ORDER"] } });
+                db.CloseConnection();
+            }
+        }
     }
 }
