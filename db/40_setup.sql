@@ -260,3 +260,9 @@ GO
 ALTER TABLE [dbo].[PPARA_RD] DROP COLUMN [RESTDAY_OT]
 ALTER TABLE [dbo].[PPARA_RD] ADD [RESTDAY_OT] NVARCHAR(255) NULL
 GO
+
+-- EMP_ALW.ALLOWANCEID numbers each employee allowance/deduction: the pay item page's grid keys its rows by it and
+-- updates and deletes by it (EmployeeAllowanceDAL); the inserts name no ALLOWANCEID, so the table gives it.
+ALTER TABLE [dbo].[EMP_ALW] DROP COLUMN [ALLOWANCEID]
+ALTER TABLE [dbo].[EMP_ALW] ADD [ALLOWANCEID] INT IDENTITY(1,1) NOT NULL
+GO

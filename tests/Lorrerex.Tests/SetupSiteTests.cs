@@ -699,5 +699,72 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
             }
         }
+
+        [Fact]
+        public void StatutoryRequirementSavesTheIncomeTaxNumber()
+        {
+            // The employee, with its CPF class (the save refuses a blank one) and misc record (the tab's load joins EMPMISC).
+            string empNo = Unique("R");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, FUND_LEVY) " +
+                "VALUES (@EMP, 'STATUTORY TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'CLASS1')", p);
+            Execute("INSERT INTO EMPMISC (EMP_NO) VALUES (@EMP)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_PayrollStatutoryReq.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("value=\"CLASS1\"", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtSRIncomeTaxFinNo", "FIN" + empNo } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("FIN" + empNo, Convert.ToString(Scalar("SELECT INCOME_TAX_AC_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void PayItemAllowanceAddsTheEmployeesAllowance()
+        {
+            // The employee, in a category of its own (the pay item grid lists an employee's allowances with its category).
+            string empNo = Unique("W"), category = Unique("C").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@CAT", category } };
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@CAT, 'PAY ITEM TEST', 'CAT', 'T')", p);
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, CATEGORY_CODE) " +
+                "VALUES (@EMP, 'PAY ITEM TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', @CAT)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_PayRollAllowDeduc.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    page = Click(site, path, page, "btnNew");
+                    var form = new Dictionary<string, string>
+                    {
+                        { "txtEmpAlloCode", "BASIC" }, { "txtAlloEmpAmount", "150" }, { "txtRecurring", "1" },
+                        { "dtpAlloEffDate", "01/01/2026" }, { "dtpAlloPaymentDate", "01/01/2026" },
+                    };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Matches("BASIC</td><td>Basic Salary</td>", saved);
+                    Assert.Equal(150d, Convert.ToDouble(Scalar("SELECT AMT FROM EMP_ALW WHERE EMP_NO = @EMP AND ALLOW_CODE = 'BASIC'", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMP_ALW WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM CODE WHERE CODE = @CAT AND CATEGORY = 'CAT'", p);
+            }
+        }
     }
 }

@@ -60,8 +60,8 @@
     <asp:HiddenField ID="hfMaxDate" runat="server" />
     rdoSorting <asp:RadioButtonList ID="rdoSorting" runat="server" OnSelectedIndexChanged="rdoSorting_SelectedIndexChanged" AutoPostBack="true" />
     <asp:HiddenField ID="hfIsClickSave" runat="server" />
-    <asp:GridView ID="gvEmpAllowDedu" runat="server" OnRowDataBound="gvEmpAllowDedu_RowDataBound" OnSelectedIndexChanged="gvEmpAllowDedu_SelectedIndexChanged" OnRowDeleting="gvEmpAllowDedu_RowDeleting">
-        <Columns><asp:BoundField /></Columns>
+    <asp:GridView ID="gvEmpAllowDedu" runat="server" AutoGenerateColumns="false" DataKeyNames="ALLOWANCEID" OnRowDataBound="gvEmpAllowDedu_RowDataBound" OnSelectedIndexChanged="gvEmpAllowDedu_SelectedIndexChanged" OnRowDeleting="gvEmpAllowDedu_RowDeleting">
+        <Columns><asp:CommandField ShowSelectButton="true" /><asp:BoundField DataField="ALLOW_CODE" /><asp:BoundField DataField="ALLOWDESC" /><asp:BoundField DataField="IS_PCB" /><asp:BoundField DataField="CURR_CODE" /><asp:BoundField DataField="CYCLE" /><asp:BoundField DataField="EFFDATE" DataFormatString="{0:dd/MM/yyyy}" /><asp:BoundField DataField="STARTDATE" DataFormatString="{0:dd/MM/yyyy}" /><asp:BoundField DataField="ENDDATE" DataFormatString="{0:dd/MM/yyyy}" /><asp:BoundField DataField="REPAYMENT_TIMES" /><asp:BoundField DataField="AMT" DataFormatString="{0:n2}" /><asp:BoundField DataField="TAMT" DataFormatString="{0:n2}" /></Columns>
     </asp:GridView>
     <asp:Label ID="Label9" runat="server" />
     <div id="headerNormal" runat="server"></div>
