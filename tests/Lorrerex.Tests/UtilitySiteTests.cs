@@ -481,5 +481,36 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void TerminationReportListsTheEmployeeTerminatedAsInactive()
+        {
+            // An employee of its own terminated as inactive (PURGE) in the signed-in period: the termination report
+            // that the inactive staff page leads to lists him under his department.
+            string empNo = "TR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            DbConnect db = Open();
+            try
+            {
+                DataTable cycle = new DataTable();
+                Assert.True(db.FillTable("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC", false, ref cycle), db.ErrMsg);
+                p["@PERIOD"] = cycle.Rows[0]["PERIOD"].ToString().Trim();
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, TERMINATION_DATE, REASON_TERMINATE_CODE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Termination Test', @EMP, '20200101', '20260131', 'PURGE', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO TERMINATION (EMP_NO, PERIOD, TERMINATION_DATE) VALUES (@EMP, @PERIOD, '20260131')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string report = site.Get("Utility/TerminationReport.aspx?sortby=EMP_NO&sorting=ASC");
+                    string text = Regex.Replace(Regex.Replace(report, "<[^>]*>", " "), "\\s+", " ");
+                    Assert.Contains(empNo + " " + empNo + " Termination Test", text);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM TERMINATION WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }
