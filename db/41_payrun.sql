@@ -176,3 +176,10 @@ GO
 INSERT INTO [dbo].[PAYGROUPDETAILS] ([PayGroup], [Year], [WeekNumber], [Day1], [Day2], [Day3], [Day4], [Day5], [Day6], [Day7])
 VALUES (N'STD', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
 GO
+
+-- AUDITDTL_LORREVEX: who approved an employee's pay master change and when, as the pay master approval page
+-- (LORREVEX/Approval_PayMaster; AuditDAL.GetAuditHeaderAll and its approve/reject updates) lists and sets them.
+ALTER TABLE [dbo].[AUDITDTL_LORREVEX] ADD [APPROVED_BY] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[AUDITDTL_LORREVEX] ADD [APPROVED_DATE] DATETIME NULL
+GO

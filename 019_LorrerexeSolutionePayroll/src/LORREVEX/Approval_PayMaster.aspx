@@ -28,9 +28,9 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <input type="button" id="btnToEmployee" runat="server" value="btnToEmployee" />
         <asp:Label ID="lblDeptFrom" runat="server" />
-        ddlDeptFrom <asp:DropDownList ID="ddlDeptFrom" runat="server" />
+        ddlDeptFrom <asp:DropDownList ID="ddlDeptFrom" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblDeptTo" runat="server" />
-        ddlDeptTo <asp:DropDownList ID="ddlDeptTo" runat="server" />
+        ddlDeptTo <asp:DropDownList ID="ddlDeptTo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Button ID="btnQuery" runat="server" Text="btnQuery" OnClick="btnQuery_Click" />
         <asp:CheckBox ID="cbSelectAll" runat="server" Text="cbSelectAll" />
         <asp:GridView ID="gvMaster" runat="server" />

@@ -49,7 +49,25 @@
         <asp:Label ID="lblT4Mid" runat="server" />
         <asp:Label ID="lblT4Max" runat="server" />
         <div id="divTerAbsence" runat="server"></div>
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="CODE,JOBGRADE">
+            <Columns>
+                <asp:BoundField DataField="CODE" />
+                <asp:BoundField DataField="CODEDESC" />
+                <asp:BoundField DataField="JOBGRADE" />
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Min" runat="server" Text='<%# Eval("MIN_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Mid" runat="server" Text='<%# Eval("MID_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Max" runat="server" Text='<%# Eval("MAX_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Min" runat="server" Text='<%# Eval("MIN_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Mid" runat="server" Text='<%# Eval("MID_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Max" runat="server" Text='<%# Eval("MAX_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Min" runat="server" Text='<%# Eval("MIN_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Mid" runat="server" Text='<%# Eval("MID_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Max" runat="server" Text='<%# Eval("MAX_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Min" runat="server" Text='<%# Eval("MIN_4") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Mid" runat="server" Text='<%# Eval("MID_4") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Max" runat="server" Text='<%# Eval("MAX_4") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         txtSR <asp:TextBox ID="txtSR" runat="server" />
         txtSP <asp:TextBox ID="txtSP" runat="server" />
         txtEP <asp:TextBox ID="txtEP" runat="server" />
