@@ -778,5 +778,101 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM EMPLINK WHERE EMP_NO LIKE @E + '%'; DELETE FROM EMPLOYEE WHERE EMP_NO LIKE @E + '%'");
             }
         }
+
+        // The Indonesian run's employee's line of a workbook an Indonesian page sends for its Excel button.
+        private string[] IndonesianSheetLine(string page, Dictionary<string, string> fields = null)
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                string path = "ReportFlex/Indonesia/" + page + ".aspx";
+                var form = new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } };
+                if (fields != null)
+                    foreach (var f in fields) form[f.Key] = f.Value;
+                string sheet = Sheet(PostForFile(site, path, site.Get(path), form));
+                return sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
+            }
+        }
+
+        /// <summary>
+        /// The list of PPh 21/26 withholding slips of the year (Daftar Bukti Pemotongan) from its page: the permanent
+        /// employee of the Indonesian run is listed with his tax number and gross wage of the year (Rp8,000,000).
+        /// </summary>
+        [Fact]
+        public void WithholdingSlipListCarriesTheYearsGrossWage()
+        {
+            IndonesianRun();
+            Run("INSERT INTO EMPLOYMT (EMP_NO, EFFECTIVE_DATE, TENURE_SERV) VALUES (@E, '2020-01-01', 'PERM')");
+            try
+            {
+                string[] cells = IndonesianSheetLine("Daftar_Bukti_Pemotongan_Penghasilan_Pasal_21_26");
+                Assert.Equal(new[] { "01.234.567.8-901.000", key, "ID " + key, "8000000" }, cells.Skip(1).Take(4));
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLOYMT WHERE EMP_NO = @E");
+                RemoveIndonesianRun();
+            }
+        }
+
+        /// <summary>
+        /// The final PPh 21/26 withholding slips of the month (Bukti Pemotongan Pajak 21/26 Final) from their page: the
+        /// Indonesian run's employee with his tax number, the month's gross wage (Rp8,000,000) and tax (the INCO row, -Rp250,000).
+        /// </summary>
+        [Fact]
+        public void FinalWithholdingSlipsCarryTheMonthsWageAndTax()
+        {
+            IndonesianRun();
+            try
+            {
+                string[] cells = IndonesianSheetLine("Bukti_Pemotongan_Pajak_21_26_Final");
+                Assert.Equal(new[] { "01.234.567.8-901.000", "ID " + key, "8000000", "-250000" }, cells.Skip(1).Take(4));
+            }
+            finally { RemoveIndonesianRun(); }
+        }
+
+        /// <summary>
+        /// One employee's final PPh 21 slip (Bukti Pemotongan PPh Pasal 21 Final) from its page: the chosen employee's
+        /// name, his tax number a character per box, and the month's gross wage (Rp8,000,000).
+        /// </summary>
+        [Fact]
+        public void FinalPph21SlipCarriesTheEmployeesWage()
+        {
+            IndonesianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Indonesia/Bukti_Pemotongan_PPh_Pasal_21_Final.aspx";
+                    string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlEmployee", key }, { "btnGenerateExcel", "btnGenerateExcel" },
+                    })).Split('\n');
+                    Assert.Contains(sheet, l => l.Contains("\tID " + key + "\t"));
+                    Assert.Contains(sheet, l => l.Contains("\t0\t1\t.\t2\t3\t4\t"));
+                    Assert.Contains(sheet, l => l.Contains("\t8000000\t"));
+                }
+            }
+            finally { RemoveIndonesianRun(); }
+        }
+
+        /// <summary>
+        /// The BPJS list of leavers (Daftar Tenaga Kerja Keluar) from its page: the chosen department's employee who
+        /// left in January 2026 is listed with his termination reason.
+        /// </summary>
+        [Fact]
+        public void LeaversListCarriesTheMonthsLeaver()
+        {
+            IndonesianRun();
+            Run("UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-20', REASON_TERMINATE_CODE = 'RES' WHERE EMP_NO = @E");
+            try
+            {
+                string[] cells = IndonesianSheetLine("Daftar_Tenaga_Kerja_Keluar", new Dictionary<string, string> { { "ddlDeparment", key } });
+                Assert.Equal(key, cells[1]);
+                Assert.Equal("RES", cells[5]);
+            }
+            finally { RemoveIndonesianRun(); }
+        }
     }
 }

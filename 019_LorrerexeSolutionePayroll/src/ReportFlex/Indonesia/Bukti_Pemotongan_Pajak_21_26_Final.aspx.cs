@@ -170,6 +170,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
                 query.WageQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
                 Period Period = new Period() { Value = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period };
+                // The evidence query reads the month's first and last days (its employment changes of the month).
+                Period.StartDate = DateTime.ParseExact(Period.Value + "01", "yyyyMMdd", CultureInfo.InvariantCulture);
+                Period.EndDate = Period.StartDate.AddMonths(1).AddDays(-1);
 
                 // The template file is not checked for existence here. A missing file makes Open
                 // throw, and the catch below handles it.

@@ -14,8 +14,8 @@
         ddlEmployee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="EmpName" DataValueField="No" />
         <asp:Label ID="lblCompanySelect" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
-        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />
-        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" />
+        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnExportPDF_onclick" />
+        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnExportExcel_onclick" />
         <asp:Label ID="lblFooterMsg" runat="server" />
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
     </form>

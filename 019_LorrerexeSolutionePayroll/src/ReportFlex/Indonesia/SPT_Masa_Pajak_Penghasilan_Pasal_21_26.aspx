@@ -14,8 +14,8 @@
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="lblCompanySelect" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
-        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" />
-        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" />
+        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnExportPDF_onclick" />
+        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnExportExcel_onclick" />
         <asp:Label ID="lblFooterMsg" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnGenerateExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
