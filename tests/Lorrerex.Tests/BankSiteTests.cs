@@ -272,6 +272,82 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The GIRO file page's PGP encryption (Bank/Default, setting BankEncryption "DBS,PGP"): with the format's
+        // encryption box ticked (an OUTDSK_UI component of DBS), the file comes encrypted to the public key kept in
+        // BankEncryptFilePath (named by the customised company, none here: ".asc"), and decrypts to the GIRO file.
+        [Fact]
+        public void GiroFileIsEncryptedToTheCompanysPgpKey()
+        {
+            string emp = "GP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string folder = Path.Combine(Path.GetTempPath(), "pgp21_" + Guid.NewGuid().ToString("N"));
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM OUTDSK_UI WHERE COMPONENT = 'cbxEncryption' AND CODE = 'DBS'",
+                "DELETE FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'",
+            };
+            // the settings this test sets: put back after as they were
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            var settings = new System.Data.DataTable();
+            db.FillTable("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'", false, ref settings);
+            db.CloseConnection();
+            Run(cleanup);
+
+            // the company's key pair; the page reads the public key, the test keeps the secret one
+            var rsa = new Org.BouncyCastle.Crypto.Generators.RsaKeyPairGenerator();
+            rsa.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(new Org.BouncyCastle.Security.SecureRandom(), 2048));
+            var pair = new Org.BouncyCastle.Bcpg.OpenPgp.PgpKeyPair(Org.BouncyCastle.Bcpg.PublicKeyAlgorithmTag.RsaGeneral, rsa.GenerateKeyPair(), DateTime.UtcNow);
+            var secret = new Org.BouncyCastle.Bcpg.OpenPgp.PgpSecretKey(Org.BouncyCastle.Bcpg.OpenPgp.PgpSignature.DefaultCertification, pair, "bank@demo",
+                Org.BouncyCastle.Bcpg.SymmetricKeyAlgorithmTag.Null, new char[0], true, null, null, new Org.BouncyCastle.Security.SecureRandom());
+            Directory.CreateDirectory(folder);
+            using (FileStream f = File.Create(Path.Combine(folder, ".asc")))
+            using (var armored = new Org.BouncyCastle.Bcpg.ArmoredOutputStream(f))
+                secret.PublicKey.Encode(armored);
+
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Pgp Poh " + emp + "', 'S2345678B', 'DEMO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '5556667778', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '5556667778', 1200.5, 1200.5)",
+                "INSERT INTO OUTDSK_UI (COMPONENT, CODE, COMPONENTVALUE, LABELTEXT) VALUES ('cbxEncryption', 'DBS', '', 'Encryption :')",
+                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryption', 'ePayroll', 'DBS,PGP')",
+                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryptFilePath', 'ePayroll', '" + folder + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Bank/Default.aspx");
+                    Assert.Contains("name=\"cbxEncryption\"", page);
+                    byte[] file = PostForFile(site, "Bank/Default.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ListBox1", "DBS" }, { "ddlComp", "DEMO" }, { "gbCycle", "1" }, { "textBox0", "DBS.txt" },
+                        { "dateEdit1", "2026-01-28" }, { "cboSort", "Default" }, { "cbxEncryption", "on" }, { "Button1", "Button1" },
+                    });
+                    Assert.DoesNotContain("PGP POH", Encoding.ASCII.GetString(file));
+                    var encrypted = new Org.BouncyCastle.Bcpg.OpenPgp.PgpObjectFactory(Org.BouncyCastle.Bcpg.OpenPgp.PgpUtilities.GetDecoderStream(new MemoryStream(file)));
+                    object first = encrypted.NextPgpObject();
+                    var list = first as Org.BouncyCastle.Bcpg.OpenPgp.PgpEncryptedDataList ?? (Org.BouncyCastle.Bcpg.OpenPgp.PgpEncryptedDataList)encrypted.NextPgpObject();
+                    Org.BouncyCastle.Bcpg.OpenPgp.PgpPublicKeyEncryptedData data = null;
+                    foreach (Org.BouncyCastle.Bcpg.OpenPgp.PgpPublicKeyEncryptedData d in list.GetEncryptedDataObjects())
+                        data = d;
+                    object message = new Org.BouncyCastle.Bcpg.OpenPgp.PgpObjectFactory(data.GetDataStream(secret.ExtractPrivateKey(new char[0]))).NextPgpObject();
+                    if (message is Org.BouncyCastle.Bcpg.OpenPgp.PgpCompressedData compressed)
+                        message = new Org.BouncyCastle.Bcpg.OpenPgp.PgpObjectFactory(compressed.GetDataStream()).NextPgpObject();
+                    string text = new StreamReader(((Org.BouncyCastle.Bcpg.OpenPgp.PgpLiteralData)message).GetInputStream()).ReadToEnd();
+                    Assert.StartsWith("020260128", text);
+                    Assert.Contains("5556667778", text);
+                    Assert.Contains(("PGP POH " + emp).PadRight(30) + "00001200.50" + emp, text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                foreach (System.Data.DataRow row in settings.Rows)
+                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1].ToString().Replace("'", "''") + "')");
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The quick employee listing (AddOn/QuickEmployeeListingIndex): with no employee picked the PDF lists every
         // employee of the login period (EMPSERV), each with his department. The codes are digits: the PDF's columns are
         // narrow, and a code with wide letters (QLDDDDDD) is broken over two lines, which the text search misses.
