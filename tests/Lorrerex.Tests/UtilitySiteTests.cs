@@ -512,5 +512,39 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void SuspenseSalaryReportListsTheUnpaidMonthsSinceThePayChange()
+        {
+            // An employee of its own whose salary of 3210 took effect on 1 November 2025 and who has had no BASIC pay
+            // since: TORMENEX's suspense salary report up to 202601 lists 202511, 202512 and 202601 at 3210.
+            string empNo = "SS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Suspense Test', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_PROS (EMP_NO, CAREERID, IS_DELETE, NEW_SALARY, PAY_EFFECTIVE_DATE) VALUES (@EMP, 1, '0', 3210, '20251101')", false, p), db.ErrMsg);
+                // The page's period list holds the pay groups' periods (PGRP_TRX).
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string report = site.Post("TORMENEX/SuspenseSalaryIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "txtEmpNoFrom", empNo }, { "txtEmpNoTo", empNo }, { "btnPreview", "btnPreview" },
+                    });
+                    string text = Regex.Replace(Regex.Replace(report, "<[^>]*>", " "), "\\s+", " ");
+                    Assert.Contains(empNo + " 202511 3210 " + empNo + " 202512 3210 " + empNo + " 202601 3210", text);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }
