@@ -241,7 +241,23 @@ namespace Lorrerex.Tests
         [Fact]
         public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
         {
-            // An employee and a recurring allowance of this test's own, the allowance defined for the login year.
+            AllowanceReportListsTheEmployeesItem("Report/RecurringAllowDeduct.aspx", "ddlFromEmployee", "ddlToEmployee", "ddlPaycodeFrom", "ddlPaycodeTo",
+                new Dictionary<string, string> { { "ddlGroupby1", "None" }, { "ddlOrderBy", "Employee No" }, { "ddlReportFormat", "PORTRAIT" } });
+        }
+
+        [Fact]
+        public void EmployeeDataReportListsTheEmployeesAllowance()
+        {
+            AllowanceReportListsTheEmployeesItem("Report/WebRptEmployeeDataRec.aspx", "DDLEMP_NO1", "DDLEMP_NO2", "DDLCode1", "DDLCode2",
+                new Dictionary<string, string> { { "DDLGROUPBy1", "None" }, { "DDLGROUPBy2", "Employee No" } });
+        }
+
+        /// <summary>
+        /// An employee and a recurring allowance of the test's own (the allowance defined for the login year): the
+        /// page's workbook, for that employee and code, lists the employee's allowance.
+        /// </summary>
+        private static void AllowanceReportListsTheEmployeesItem(string path, string empFrom, string empTo, string codeFrom, string codeTo, Dictionary<string, string> fields)
+        {
             string id = new Random().Next(10000, 99999).ToString();
             string empNo = "RAD" + id, code = "RA" + id;
             var db = new DbConnect();
@@ -256,12 +272,12 @@ namespace Lorrerex.Tests
                 using (var site = new WebSite())
                 {
                     site.SignIn();
-                    const string path = "Report/RecurringAllowDeduct.aspx";
-                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string>
-                    {
-                        { "ddlFromEmployee", empNo }, { "ddlToEmployee", empNo }, { "ddlPaycodeFrom", code }, { "ddlPaycodeTo", code },
-                        { "ddlGroupby1", "None" }, { "ddlOrderBy", "Employee No" }, { "ddlReportFormat", "PORTRAIT" }, { "btnExportExcel", "btnExportExcel" },
-                    }));
+                    fields[empFrom] = empNo;
+                    fields[empTo] = empNo;
+                    fields[codeFrom] = code;
+                    fields[codeTo] = code;
+                    fields["btnExportExcel"] = "btnExportExcel";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), fields));
                     Assert.Contains("Demo Company Pte Ltd", rows);
                     Assert.Contains(empNo + "\t" + code + "\tRECURRING TEST\t123.45", rows);
                 }

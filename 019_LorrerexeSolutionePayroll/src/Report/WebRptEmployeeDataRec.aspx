@@ -20,8 +20,8 @@
         DDLCode1 <asp:DropDownList ID="DDLCode1" runat="server" />
         DDLCode2 <asp:DropDownList ID="DDLCode2" runat="server" />
         <table id="TableOrderBy" runat="server"><tr><td></td></tr></table>
-        DDLGROUPBy1 <asp:DropDownList ID="DDLGROUPBy1" runat="server" />
-        DDLGROUPBy2 <asp:DropDownList ID="DDLGROUPBy2" runat="server" />
+        DDLGROUPBy1 <asp:DropDownList ID="DDLGROUPBy1" runat="server"><asp:ListItem>None</asp:ListItem><asp:ListItem>Department</asp:ListItem><asp:ListItem>Cost Centre</asp:ListItem><asp:ListItem>Company</asp:ListItem></asp:DropDownList>
+        DDLGROUPBy2 <asp:DropDownList ID="DDLGROUPBy2" runat="server"><asp:ListItem>Employee No</asp:ListItem><asp:ListItem>Employee Name</asp:ListItem></asp:DropDownList>
         <div id="DivPreviewButton" runat="server"></div>
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_onclick" />
         <asp:Button ID="btnParam" runat="server" Text="btnParam" OnClick="btnParam_Click" />
