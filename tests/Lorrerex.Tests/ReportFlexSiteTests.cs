@@ -309,6 +309,77 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The payroll checklist (ChecklistPayrollReport, Excel): the pay transaction entered for the chosen period,
+        // before the run posts it, is listed with its department, cost centre and amount.
+        [Fact]
+        public void ChecklistPayrollReportListsThePeriodsEnteredPayItem()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CL" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Checklist dept " + id + "', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Checklist cost centre " + id + "', 'CST', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Check Lee " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX_PRE (EMPNO, PERIOD, PAYCODE, DEPARTMENT, COSTCENTRE, QTY, RATE, AMT, CURRENCY, STARTDATE, ENDDATE) VALUES ('" + emp + "', '202601', 'BASIC', 'D" + id + "', 'C" + id + "', 1, 2750, 2750, 'SGD', '2026-01-01', '2026-01-31')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/ChecklistPayrollReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlDepartmentFrom", "D" + id }, { "ddlDepartmentTo", "D" + id },
+                        { "ddlCostCentreFrom", "C" + id }, { "ddlCostCentreTo", "C" + id }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains("Period: 202601", book);
+                    Assert.Contains(emp + "\tCheck Lee " + emp + "\t202601\t\tBASIC\tBASIC\tD" + id + "\tC" + id + "\t1\t2750\t2750\tSGD\t01/01/2026\t31/01/2026\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The common law report (CommonLawReport, Excel): the company's basic salaries of the login period are summed
+        // by wage band (from 1600, below 1600, industrial); the test's industrial worker is the company's only one.
+        [Fact]
+        public void CommonLawReportSumsTheIndustrialWorkersSalary()
+        {
+            string emp = "LW" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Law " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, CATEGORY) VALUES ('" + emp + "', '202601', 'DEMO', 1234, 'IND')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 1234, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CommonLawReport.aspx", new Dictionary<string, string>
+                    {
+                        { "mtsddlCompany$txtValue", "DEMO" }, { "ddlHeaderName", "Common Law Report" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("COMMON LAW REPORT AS AT", book);
+                    Assert.Matches("Demo Company Pte Ltd\t[0-9.]+\t[0-9.]+\t1234\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {

@@ -13,7 +13,7 @@
         <asp:Label ID="lblCompanyFrom" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        ddlHeaderName <asp:DropDownList ID="ddlHeaderName" runat="server" />
+        ddlHeaderName <asp:DropDownList ID="ddlHeaderName" runat="server"><asp:ListItem>Common Law Report</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
     </form>
