@@ -352,6 +352,50 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Special pay detail: the employee's pay items of the special cycle are listed in the pay-item grid; an amount
+        /// changed there is saved and the employee's special run again through the engine: the item is paid at the
+        /// new amount and counted in the gross and nett wage.
+        /// </summary>
+        [Fact]
+        public void SpecialPayDetailPageSavesAChangedAmount()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "PSSITE1"));
+            Run(remove);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PSSITE1', 'PAY DETAIL SPECIAL SITE TEST', '1991-05-10', '2020-01-06', 'PSSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PSSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'PSSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PSSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PSSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP) VALUES ('202601', 'S', 'PSSITE1', 'BONU', 'ALLOW', 1000, 0, 1000, 1, 'DEMO', 'DEFAULT')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/paydetailspecial.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    Assert.Contains("value=\"BONU\" name=\"gridviewallowsingle$ctl02$txtCode\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "gridviewallowsingle$ctl02$txtRate", "1500" }, { "gridviewallowsingle$ctl02$txtallowamount", "1500" }, { "btnOK", "btnOK" },
+                    });
+                    Assert.Contains("Record saved successfully.", html);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PSSITE1' AND PERIOD = '202601' AND CYCLE = 'S'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(1500d, amount("BONU"));
+                Assert.Equal(1500d, amount("GROSS_WAGE"));
+                Assert.Equal(1500d + amount("CPFEMP"), amount("NETT_WAGE"));
+            }
+            finally
+            {
+                Run(remove);
+            }
+        }
+
+        /// <summary>
         /// Global Change: a field picked from the employee table's list (Alias Name) is set to the value typed for
         /// every employee of the query, each listed in the run's status. Every employee's alias is put back after.
         /// </summary>
