@@ -874,5 +874,51 @@ namespace Lorrerex.Tests
             }
             finally { RemoveIndonesianRun(); }
         }
+
+        /// <summary>
+        /// The monthly list of permanent employees' changes (Daftar Perubahan Pegawai Tetap) from its page: the Indonesian
+        /// run's employee hired in January 2026 is listed among the new employees with his tax number and status.
+        /// </summary>
+        [Fact]
+        public void PermanentEmployeeChangesListTheMonthsNewEmployee()
+        {
+            IndonesianRun();
+            Run("UPDATE EMPLOYEE SET HIRED_DATE = '2026-01-05' WHERE EMP_NO = @E");
+            try
+            {
+                string[] cells = IndonesianSheetLine("Daftar_Perubahan_Pengawai_Tetap");
+                Assert.Equal(new[] { "01.234.567.8-901.000", "ID " + key, "S", "0" }, cells.Skip(1).Take(4));
+            }
+            finally { RemoveIndonesianRun(); }
+        }
+
+        /// <summary>
+        /// The monthly PPh 21/26 return (SPT Masa) from its page: the workbook names the company and the month (01/2026),
+        /// and its permanent employees' line carries at least the Indonesian run's permanent employee's gross wage.
+        /// </summary>
+        [Fact]
+        public void MonthlyPph21ReturnTotalsThePermanentEmployees()
+        {
+            IndonesianRun();
+            Run("INSERT INTO EMPLOYMT (EMP_NO, EFFECTIVE_DATE, TENURE_SERV) VALUES (@E, '2020-01-01', 'PERM')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Indonesia/SPT_Masa_Pajak_Penghasilan_Pasal_21_26.aspx";
+                    string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
+                    Assert.Contains(sheet, l => l.Contains("\tDemo Company Pte Ltd\t"));
+                    Assert.Contains(sheet, l => l.Contains("\t01\t") && l.Contains("\t2026\t"));
+                    string[] perm = sheet.Single(l => l.StartsWith("PERM\t")).Split('\t');
+                    Assert.True(decimal.Parse(perm[2], System.Globalization.CultureInfo.InvariantCulture) >= 8000000m, perm[2]);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLOYMT WHERE EMP_NO = @E");
+                RemoveIndonesianRun();
+            }
+        }
     }
 }

@@ -178,6 +178,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                 {
                     Value = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period
                 };
+                // The new employees and new tax accounts are those of the month's first to last day.
+                period.StartDate = DateTime.ParseExact(period.Value + "01", "yyyyMMdd", CultureInfo.InvariantCulture);
+                period.EndDate = period.StartDate.AddMonths(1).AddDays(-1);
 
                 if (!string.IsNullOrEmpty(FlexPath))
                 {
