@@ -546,5 +546,48 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        [Fact]
+        public void LeaveTakenReportTemplateAddsAnExportLayout()
+        {
+            // A leave taken export layout of its own (CSV, comma-delimited, with a heading line) typed in the
+            // layout grid's new row is saved with the user who saved it.
+            string module = "LT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            var p = new Dictionary<string, object> { { "@MODULE", module } };
+            DbConnect db = Open();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Utility/LeaveTakenReportTemplate.aspx";
+                    string page = site.Get(path);
+                    // With layouts already saved, Add opens the new row; with none the page opens with it.
+                    if (!Regex.IsMatch(page, "<input[^>]*name=\"btnAdd\"[^>]*disabled"))
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "btnAdd", "btnAdd" } });
+                    string row = Regex.Match(page, "name=\"(gvReportTemplate\\$ctl\\d+\\$)txtNewModule\"").Groups[1].Value;
+                    Assert.False(string.IsNullOrEmpty(row), "the grid has no new row");
+                    string saved = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { row + "txtNewModule", module }, { row + "txtNewSection", "TMSLVS" }, { row + "txtNewDescription", "Leave Export Test" },
+                        { row + "ddlNewExtension", "CSV" }, { row + "ddlNewDelimiter", "C" }, { row + "ddlNewWithHeader", "T" }, { "btnSave", "btnSave" },
+                    });
+                    Assert.Contains("Record saved successfully.", saved);
+                }
+                DataTable layout = new DataTable();
+                Assert.True(db.FillTable("SELECT SECTION, DESCRIPTION, EXTENSION, DELIMITER, WITHHEADER, USERID FROM EXPORT_RPT_TEMPLATE WHERE MODULE = @MODULE", false, ref layout, p), db.ErrMsg);
+                Assert.Equal(1, layout.Rows.Count);
+                Assert.Equal("Leave Export Test", layout.Rows[0]["DESCRIPTION"].ToString());
+                Assert.Equal("CSV", layout.Rows[0]["EXTENSION"].ToString());
+                Assert.Equal("C", layout.Rows[0]["DELIMITER"].ToString());
+                Assert.Equal("T", layout.Rows[0]["WITHHEADER"].ToString());
+                Assert.Equal("ADMIN", layout.Rows[0]["USERID"].ToString());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EXPORT_RPT_TEMPLATE WHERE MODULE = @MODULE", false, p);
+                db.CloseConnection();
+            }
+        }
     }
 }
