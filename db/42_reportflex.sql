@@ -184,3 +184,8 @@ BEGIN
     EXEC sp_executesql @SQL
 END
 GO
+
+-- CODE.LEAVE_TYPE: the leave type a leave code (CATEGORY 'LEA') counts as (CHILDLVE, MATE, OIL, ...), which the
+-- claimable leave report and the leave costing (LeaveCostBAL) select leave codes by.
+ALTER TABLE [dbo].[CODE] ADD [LEAVE_TYPE] NVARCHAR(255) NULL
+GO

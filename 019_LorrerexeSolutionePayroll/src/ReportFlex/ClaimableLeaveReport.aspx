@@ -17,7 +17,7 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        ddlLeave <asp:DropDownList ID="ddlLeave" runat="server" />
+        ddlLeave <asp:DropDownList ID="ddlLeave" runat="server"><asp:ListItem Value="CHILDLVE">Childcare Leave</asp:ListItem><asp:ListItem Value="ECHILD">Extended Childcare Leave</asp:ListItem><asp:ListItem Value="EMATE">Extended Maternity Leave</asp:ListItem><asp:ListItem Value="PATE">Government Paid Paternity Leave</asp:ListItem><asp:ListItem Value="SPATE">Shared Parental Leave</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
         <asp:Label ID="lblPaycodeFrom" runat="server" />
