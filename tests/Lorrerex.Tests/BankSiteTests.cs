@@ -52,7 +52,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>Posts the page's form back (its hidden fields and the given ones) and returns the file it sends.</summary>
-        private static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
+        internal static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
         {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))

@@ -124,5 +124,70 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
+
+        // The GARVILIO GL interface page (GL/GLIndex_GARVILIO), its Excel report (the start-preview button): with the
+        // GARVILIO ledger set up (E_SETUP0 GLID), the companies and departments of the lists (all, as none is ticked)
+        // and the employee range, the run lists the employee's debit and credit lines with his cost centre.
+        [Fact]
+        public void GarvilioGLReportListsTheDebitAndCreditLinesOfThePaidEmployee()
+        {
+            string emp = "GV" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = 'D" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            // the ledger the run takes (E_SETUP0 GLID) and the GARVILIO output format: the ones set put back after
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            var ledger = new DataTable();
+            db.FillTable("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'", false, ref ledger);
+            var para = new DataTable();
+            db.FillTable("SELECT [KEY], PARAMETER FROM GLPARA WHERE CODE = 'GARVILIO'", false, ref para);
+            db.CloseConnection();
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', 'GARVILIO')",
+                "DELETE FROM GLPARA WHERE CODE = 'GARVILIO'", "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GLFORMAT', 'GARVILIO', 'Excel')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Ledger Lim', 'DEMO', '2020-01-01')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + emp + "', 'Dept " + emp + "', 'DEP', 1)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY, DEPARTMENT) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "', 'D" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CATEGORY, COMPANY) VALUES ('" + emp + "', '202601', 100, 'CC" + emp + "', '" + emp + "', 'DEMO')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLIndex_GARVILIO.aspx");
+                    Assert.Contains("value=\"" + emp + "\"", page);
+                    byte[] xls = BankSiteTests.PostForFile(site, "GL/GLIndex_GARVILIO.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnStartPreview", "btnStartPreview" },
+                    });
+                    Assert.True(xls.Length > 4 && xls[0] == 0xD0, System.Text.Encoding.UTF8.GetString(xls, 0, Math.Min(xls.Length, 2000)));
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(xls)).GetSheetAt(0);
+                    var lines = new System.Collections.Generic.List<string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                    {
+                        NPOI.SS.UserModel.IRow row = sheet.GetRow(r);
+                        if (row != null && row.GetCell(0)?.ToString() == emp)
+                            lines.Add(row.GetCell(2) + " " + row.GetCell(4) + " " + row.GetCell(6) + " " + row.GetCell(9));
+                    }
+                    Assert.Contains("CC" + emp + " D" + emp + " D 4321", lines);
+                    Assert.Contains("CC" + emp + " C" + emp + " C 4321", lines);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run("DELETE FROM GLPARA WHERE CODE = 'GARVILIO'", "DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in para.Rows)
+                    Run("INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('" + row[0].ToString().Replace("'", "''") + "', 'GARVILIO', '" + row[1].ToString().Replace("'", "''") + "')");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }

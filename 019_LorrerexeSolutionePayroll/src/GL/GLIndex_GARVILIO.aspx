@@ -7,8 +7,8 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
-        mtsddlDepartment <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
+        mtsddlCompany <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" TextFieldName="CompanyName" ValueFieldName="CompanyCode" />
+        mtsddlDepartment <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" TextFieldName="DESC" ValueFieldName="CODE" />
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <asp:ValidationSummary ID="vsCaree" runat="server" />
         <asp:Panel ID="pnlForm" runat="server" />
@@ -22,8 +22,8 @@
         <asp:Label ID="lblQuerySelect" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblCycleSelect" runat="server" />
-        <asp:Button ID="btnStart" runat="server" Text="btnStart" />
-        <asp:Button ID="btnStartPreview" runat="server" Text="btnStartPreview" />
+        <asp:Button ID="btnStart" runat="server" Text="btnStart" OnClick="btnBAPI_Click" />
+        <asp:Button ID="btnStartPreview" runat="server" Text="btnStartPreview" OnClick="btnExcel_Click" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
     </form>
