@@ -920,5 +920,21 @@ namespace Lorrerex.Tests
                 RemoveIndonesianRun();
             }
         }
+
+        /// <summary>
+        /// The employees' PPh 21 slips of the year (Bukti Pemotongan Pajak Penghasilan Pasal 21) from their page: the
+        /// Indonesian run's employee with his tax number (as the form prints it) and gross wage of the year (Rp8,000,000).
+        /// </summary>
+        [Fact]
+        public void Pph21SlipsCarryTheYearsGrossWage()
+        {
+            IndonesianRun();
+            try
+            {
+                string[] cells = IndonesianSheetLine("Bukti_Pemotongan_Pajak_Penghasilan_Pasal_21");
+                Assert.Equal(new[] { key, "ID " + key, "012345678-901000", "8000000" }, cells.Skip(1).Take(4));
+            }
+            finally { RemoveIndonesianRun(); }
+        }
     }
 }
