@@ -188,5 +188,27 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// The change of period (Query/N_ChangePeriod) over HTTP: the signed-in session moves to the next month of the
+        /// login year, which the page then shows as chosen. Only this test's own session changes.
+        /// </summary>
+        [Fact]
+        public void ChangePeriodMovesTheSessionToTheChosenMonth()
+        {
+            const string path = "Query/N_ChangePeriod.aspx";
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string page = site.Get(path);
+                string year = Regex.Match(page, "name=\"ddlYear\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{4})\"").Groups[1].Value;
+                int month = int.Parse(Regex.Match(page, "name=\"ddlMonth\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{2})\"").Groups[1].Value);
+                string next = (month % 12 + 1).ToString("D2");
+                string result = site.PostBack(path, page, new Dictionary<string, string> { { "ddlYear", year }, { "ddlMonth", next }, { "ddlChangeCycle", "E" }, { "btn", "btn" } });
+                Assert.Contains("Change successful!", result);
+                Assert.Contains("refreshTopFrameValues(" + year + "," + next + ")", result);
+                Assert.Matches("name=\"ddlMonth\"[\\s\\S]*?<option selected=\"selected\" value=\"" + next + "\"", site.Get(path));
+            }
+        }
     }
 }

@@ -6,11 +6,12 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblChangePeriodHeader" runat="server" />
         ddlYear <asp:DropDownList ID="ddlYear" runat="server" />
         ddlMonth <asp:DropDownList ID="ddlMonth" runat="server" />
         ddlChangeCycle <asp:DropDownList ID="ddlChangeCycle" runat="server" />
-        <asp:Button ID="btn" runat="server" Text="btn" />
+        <asp:Button ID="btn" runat="server" Text="btn" OnClick="btnChange_Click" />
     </form>
 </body>
 </html>
