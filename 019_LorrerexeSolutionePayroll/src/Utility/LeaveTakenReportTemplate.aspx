@@ -23,14 +23,22 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCacel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeItemTemplate" runat="server" TargetControlID="fakeOk" PopupControlID="pnlFilter" />
-        <asp:Panel ID="pnlFilter" runat="server" />
-        <asp:Label ID="Label1" runat="server" />
-        <asp:GridView ID="gvItemTemplate" runat="server" />
-        <asp:Button ID="btnItemAdd" runat="server" Text="btnItemAdd" OnClick="btnItemAdd_Click" />
-        <asp:Button ID="btnItemSave" runat="server" Text="btnItemSave" OnClick="btnItemSave_Click" />
-        <asp:Button ID="btnItemCancel" runat="server" Text="btnItemCancel" OnClick="btnItemCancel_Click" />
-        <asp:Button ID="fakeOk" runat="server" Text="fakeOk" />
-        <asp:Label ID="lblItemMessage" runat="server" />
+        <asp:Panel ID="pnlFilter" runat="server">
+            <asp:Label ID="Label1" runat="server" />
+            <asp:GridView ID="gvItemTemplate" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" ShowFooter="true">
+                    <Columns>
+                        <asp:TemplateField HeaderText="FIELD NAME"><ItemTemplate><asp:TextBox ID="txtFieldName" runat="server" Text='<%# Eval("FIELDNAME") %>' /></ItemTemplate><FooterTemplate><asp:TextBox ID="txtNewFieldName" runat="server" /></FooterTemplate></asp:TemplateField>
+                        <asp:TemplateField HeaderText="DATA TYPE"><ItemTemplate><asp:DropDownList ID="ddlDataType" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="D" Text="D" /></asp:DropDownList></ItemTemplate><FooterTemplate><asp:DropDownList ID="ddlnewDataType" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="D" Text="D" /></asp:DropDownList></FooterTemplate></asp:TemplateField>
+                        <asp:TemplateField HeaderText="SIZE"><ItemTemplate><asp:TextBox ID="txtSize" runat="server" Text='<%# Eval("SIZE") %>' /></ItemTemplate><FooterTemplate><asp:TextBox ID="txtNewSize" runat="server" /></FooterTemplate></asp:TemplateField>
+                        <asp:TemplateField><ItemTemplate><asp:Button ID="imgItemDelete" runat="server" Text="imgItemDelete" OnClick="imgItemDelete_Click" /></ItemTemplate></asp:TemplateField>
+                    </Columns>
+                </asp:GridView>
+            <asp:Button ID="btnItemAdd" runat="server" Text="btnItemAdd" OnClick="btnItemAdd_Click" />
+            <asp:Button ID="btnItemSave" runat="server" Text="btnItemSave" OnClick="btnItemSave_Click" />
+            <asp:Button ID="btnItemCancel" runat="server" Text="btnItemCancel" OnClick="btnItemCancel_Click" />
+            <asp:Button ID="fakeOk" runat="server" Text="fakeOk" />
+            <asp:Label ID="lblItemMessage" runat="server" />
+        </asp:Panel>
         hidTemplateID <input type="text" id="hidTemplateID" runat="server" />
     </form>
 </body>
