@@ -114,7 +114,10 @@ static class Sql
         switch (v)
         {
             case null: case DBNull: return "NULL";
-            case string s: return Literal(s);
+            case string s:
+                // yyyy/M/d H:m:s:mmm, SQL Server's date text with a colon before the milliseconds (which PostgreSQL refuses)
+                var ms = System.Text.RegularExpressions.Regex.Match(s, @"^(\d{4}[/-]\d{1,2}[/-]\d{1,2} \d{1,2}:\d{1,2}:\d{1,2}):(\d{1,3})$");
+                return Literal(ms.Success ? ms.Groups[1].Value + "." + ms.Groups[2].Value.PadLeft(3, '0') : s);
             case bool b: return b ? "1" : "0";
             case int or long or short or byte: return "(" + Convert.ToString(v, CultureInfo.InvariantCulture) + ")";
             case decimal d: return "(" + d.ToString(CultureInfo.InvariantCulture) + "::numeric)";
