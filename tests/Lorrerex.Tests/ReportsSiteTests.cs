@@ -292,6 +292,39 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void MyReportsDownloadsAndDeletesASavedReport()
+        {
+            // A saved report of this test's own (FLEXREPORT of no report type, as the report pages keep them).
+            string id = "MYR" + new Random().Next(10000, 99999);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO FLEXREPORT (REPORTID, RPTNAME, ADD_USER, RPTDESCR, RPTCODE, RPTFORMAT, IS_SHARE, ADD_DATE) VALUES ('" + id + "', '" + id
+                + "', 'ADMIN', 'my report test', '" + Convert.ToBase64String(Encoding.ASCII.GetBytes("saved " + id)) + "', 'EXCEL', '0', '2026-01-05 10:00')", false), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MyReport/MyReports.aspx";
+                    string page = site.Get(path);
+                    Match rowOf = Regex.Matches(System.Net.WebUtility.HtmlDecode(page), "<tr>[\\s\\S]*?</tr>").Cast<Match>().FirstOrDefault(m => m.Value.Contains(">" + id + "<"));
+                    Assert.True(rowOf != null, "the saved report is not listed");
+                    string index = Regex.Match(rowOf.Value, "Select\\$(\\d+)").Groups[1].Value;
+                    HttpResponseMessage file = PostRaw(site, path, page, new Dictionary<string, string> { { "__EVENTTARGET", "GridSavedReport" }, { "__EVENTARGUMENT", "Select$" + index } });
+                    Assert.Equal("saved " + id, Encoding.ASCII.GetString(file.Content.ReadAsByteArrayAsync().Result));
+
+                    site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "GridSavedReport" }, { "__EVENTARGUMENT", "DeleteCommand$" + index } });
+                    Assert.DoesNotContain(">" + id + "<", site.Get(path));
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM FLEXREPORT WHERE REPORTID = '" + id + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void ReportIconMenuLinksOpenTheirPages()
         {
             using (var site = new WebSite())

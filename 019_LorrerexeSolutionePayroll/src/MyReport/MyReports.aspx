@@ -9,7 +9,17 @@
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <div id="divMain" runat="server"></div>
         <asp:Panel ID="PanelMain" runat="server" />
-        <asp:GridView ID="GridSavedReport" runat="server" />
+        <asp:GridView ID="GridSavedReport" runat="server" AutoGenerateColumns="false" AllowSorting="true" OnRowCommand="GridReports_RowCommand" OnSelectedIndexChanged="GridReports_SelectedIndexChanged" OnSorting="GridReports_Sorting">
+            <Columns>
+                <asp:CommandField ShowSelectButton="true" SelectText="Open" />
+                <asp:BoundField DataField="RPTNAME" HeaderText="RPTNAME" SortExpression="RPTNAME" />
+                <asp:BoundField DataField="REPORTID" HeaderText="REPORTID" SortExpression="REPORTID" />
+                <asp:BoundField DataField="RPTDESCR" HeaderText="RPTDESCR" />
+                <asp:BoundField DataField="ADD_DATE" HeaderText="ADD_DATE" SortExpression="ADD_DATE" />
+                <asp:ButtonField CommandName="SendCommand" Text="Send" />
+                <asp:ButtonField CommandName="DeleteCommand" Text="Delete" />
+            </Columns>
+        </asp:GridView>
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderMail" runat="server" TargetControlID="btnHidden" PopupControlID="PanelMail" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
         <asp:Panel ID="PanelMail" runat="server" />
