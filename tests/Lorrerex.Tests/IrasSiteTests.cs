@@ -271,6 +271,55 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// IR21 appendix 3 of a leaving employee (IR21 menu, Appendix 3, Add New): New makes the employee's page of
+        /// share plan rows and remarks (APPD3X) under the company, and saving the remarks section keeps them.
+        /// </summary>
+        [Fact]
+        public void IR21AppendixThreeRemarksAreSaved()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 APPENDIX TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                    const string index = "IrasIr21/Ir21UI/FormIndexIr21.aspx?param=APPDX3";
+                    string page = site.Post(index, new Dictionary<string, string> { { "ddlControlType", "APPDX3" }, { "btnAddNew", "btnAddNew" } });
+                    Assert.Contains(key, page);
+                    const string record = "IrasIr21/Ir21UI/IR21_Appendix3.aspx?link=main&batch=A&ComCode=DEMO";
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "__EVENTTARGET", "rdoSelect" }, { "rdoSelect", "5" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string>
+                    {
+                        { "ddlEmployee", key }, { "rdoSelect", "5" }, { "txtRemark1", "SHARES VESTED ON LEAVING" }, { "txtRemark2", "NO OTHER PLAN" }, { "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record updated successfully.", page);
+                    Assert.Contains("SHARES VESTED ON LEAVING", page);
+                }
+
+                DataTable saved = Run("SELECT COMPANYCODE, [YEAR], GRPID, REMARK1, REMARK2 FROM APPD3X WHERE EMP_NO = @E AND [TYPE] = 'REM'", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString());
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString());
+                Assert.Equal("1", saved.Rows[0]["GRPID"].ToString());
+                Assert.Equal("SHARES VESTED ON LEAVING", saved.Rows[0]["REMARK1"].ToString());
+                Assert.Equal("NO OTHER PLAN", saved.Rows[0]["REMARK2"].ToString());
+                Assert.Equal(12, Convert.ToInt32(Run("SELECT COUNT(*) N FROM APPD3X WHERE EMP_NO = @E AND [TYPE] <> 'REM'", true).Rows[0]["N"]));
+            }
+            finally
+            {
+                Run("DELETE FROM APPD3X WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
         /// API data download (IrasUI/ApiDataDownload.aspx): a batch submitted through the IRAS API by ADMIN in the
         /// income year is listed among the submitted batches, and its download link sends the batch's JSON as
         /// data_&lt;record id&gt;.json.
@@ -361,6 +410,162 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>The text a PDF draws: its content streams, inflated (zlib, the two header bytes skipped).</summary>
+        /// <summary>
+        /// Seeds the test's employee as the IR8A print test does (paid BASIC 4000 in 202603), with a department
+        /// and cost centre, which the CPF reports' employee filter needs; extra inserts follow.
+        /// </summary>
+        private void SeedPrintEmployee(string name, string extra)
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE)
+   VALUES (@E, '" + name + @"', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321', 'IRD', 'IRC');
+ INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, COMPANYCODE, DEPARTMENT, COST_CENTRE) VALUES (@E, '2020-01-01', 'DEMO', 'IRD', 'IRC');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES');
+" + extra);
+        }
+
+        private void RemovePrintEmployee(string extra)
+        {
+            Run(extra + " DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+        }
+
+        /// <summary>
+        /// Prints the test's employee from the form print dialog (IrasUI/IRASDialogFilter.aspx?param=...), as the
+        /// menu's Print entries open it: the PDF button with the employee as both ends of the range, batch O.
+        /// Returns the Content-Disposition header the file is sent with, and the file's text.
+        /// </summary>
+        private string PrintForm(WebSite site, string param, out string text)
+        {
+            string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=" + param;
+            string page = site.Get(print);
+            Assert.Contains(key, page);
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            form["ddlEmployeeFrom"] = key;
+            form["ddlEmployeeTo"] = key;
+            form["rdoEmployee"] = "rdoEmployee";
+            form["ddlBatchIndi"] = "O";
+            form["ddlNameofCpf"] = "0";
+            form["txtPrintDate"] = "01/03/2027";
+            form["btnPDF"] = "btnPDF";
+            string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+            HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + print)
+            {
+                Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            });
+            byte[] pdf = response.Content.ReadAsByteArrayAsync().Result;
+            // Read as sent: a name such as "Excess/Short Report.pdf" goes unquoted, which the typed header refuses.
+            IEnumerable<string> disposition;
+            Assert.True(response.Content.Headers.TryGetValues("Content-Disposition", out disposition), System.Text.Encoding.UTF8.GetString(pdf));
+            text = PdfText(pdf);
+            return string.Join(";", disposition);
+        }
+
+        /// <summary>
+        /// Appendix 8A (A8A-Benefits In Kind in the menu's Print group): the employee's benefits-in-kind record of
+        /// the income year (IRDX8A, batch O) is printed with its residence value and total.
+        /// </summary>
+        [Fact]
+        public void AppendixEightAIsPrintedWithTheEmployeesBenefits()
+        {
+            SeedPrintEmployee("A8A PRINT", @"INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, REC_ID, COMPANYCODE, ADDR1, POSTAL, RESIDENCE_VALUE, TOTAL_BENEFIT, REVISION)
+   VALUES (@E, '2026', 'O', '1', 'DEMO', '8 ROAD', '111222', 13579, 13579, 0)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=Appendix8A.pdf", PrintForm(site, "A", out text));
+                    Assert.Contains("(13579)", text);
+                    Assert.Contains("111222", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// Appendix 8B (A8B - Share Option in the menu's Print group): the employee's share option exercised in the
+        /// income year (APPD8B, A_ESOP, batch O) is printed with its plan's company, shares and gross amount.
+        /// </summary>
+        [Fact]
+        public void AppendixEightBIsPrintedWithTheEmployeesShareOption()
+        {
+            SeedPrintEmployee("A8B PRINT", @"INSERT INTO APPD8B (EMP_NO, [YEAR], [TYPE], GRPID, NUM_SHARE_ACQ, SHARE_TYPE, COMPANYCODE, DATE_SOG, DATE_ESO, REC_ID, RCB_NO, COMPY_NAME, PRICE_SO, MKT_VAL_ESO, GROSS_NQTE, REVISION)
+   VALUES (@E, '2026', 'A_ESOP', '1', 531, 'ESOP', 'DEMO', '2024-01-02', '2026-05-04', 'O', '200000001D', 'SHARECO', 1.5, 3.5, 24680, '0')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=APP8B.pdf", PrintForm(site, "APP8B", out text));
+                    Assert.Contains("(SHARECO)", text);
+                    Assert.Contains("(531)", text);
+                    Assert.Contains("(24680)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM APPD8B WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
+        /// CPF excess/short report (CPF Excess-Short Report in the menu's CPF group): the employee's CPF of the
+        /// income year (YTDEMPL) is listed with the employee and employer shares and their total.
+        /// </summary>
+        [Fact]
+        public void CpfExcessShortReportListsTheEmployeesContributions()
+        {
+            SeedPrintEmployee("EXCESS PRINT", @"INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID, NSPDAILY, NSPRATE)
+   VALUES (@E, '202603', 'E', 4000, 0, 813, 687, 0, 0, 0)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=Excess/Short Report.pdf", PrintForm(site, "EXCESS", out text));
+                    Assert.Contains("(813)", text);
+                    Assert.Contains("(687)", text);
+                    Assert.Contains("(1500)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM YTDEMPL WHERE EMP_CODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// Voluntary contribution report (CPF Voluntary Report in the menu's CPF group, period Detail): the
+        /// employee's voluntary CPF of the income year (YTDEMPL NSPDAILY/NSPRATE) is listed with its total.
+        /// </summary>
+        [Fact]
+        public void VoluntaryContributionReportListsTheEmployeesVoluntaryCpf()
+        {
+            SeedPrintEmployee("VOL PRINT", @"INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID, NSPDAILY, NSPRATE)
+   VALUES (@E, '202603', 'E', 4000, 0, 800, 680, 0, 57, 23)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=VoluntaryReport.pdf", PrintForm(site, "VOL", out text));
+                    Assert.Contains("(57)", text);
+                    Assert.Contains("(23)", text);
+                    Assert.Contains("(80)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM YTDEMPL WHERE EMP_CODE = @E;");
+            }
+        }
+
         private static string PdfText(byte[] pdf)
         {
             string raw = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);

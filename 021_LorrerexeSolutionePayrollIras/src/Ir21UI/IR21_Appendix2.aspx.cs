@@ -885,6 +885,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 Dictionary<string, object> dicDetail = new Dictionary<string, object>();
                 dicDetail.Add("EMP_NO", item.sEmpNo);
                 dicDetail.Add("YEAR", item.sYear);
+                // The page reads its rows back by company (GetAPPD8BByPage), so they are written with it.
+                dicDetail.Add("COMPANYCODE", item.sCompanyCode);
                 dicDetail.Add("TYPE", GetType(sotype));
                 // GRPID is taken from the page list, so the rows land on the page that is
                 // currently shown.

@@ -823,6 +823,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 colValue1.Add("EMP_NO", item.sEmpNo);
                 colValue1.Add("YEAR", item.sYear);
+                // The page reads its rows back by company (GetAPPD8BByPage), so they are written with it.
+                colValue1.Add("COMPANYCODE", item.sCompanyCode);
                 colValue1.Add("TYPE", GetType(sotype));
                 // GRPID is read straight from the dropdown, so it matches the group that
                 // GridDataBind reads back.

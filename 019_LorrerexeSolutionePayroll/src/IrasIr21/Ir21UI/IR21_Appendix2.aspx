@@ -13,10 +13,10 @@
         <asp:CustomValidator ID="CustomValidator" runat="server" ErrorMessage="CustomValidator" />
         <div id="css3menu1" runat="server"></div>
         <table id="Table1" runat="server"><tr><td></td></tr></table>
-        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
-        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" CommandArgument="first" OnCommand="Paginate" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" CommandArgument="prev" OnCommand="Paginate" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" CommandArgument="next" OnCommand="Paginate" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" CommandArgument="last" OnCommand="Paginate" />
         <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
@@ -24,13 +24,13 @@
         <asp:Label ID="Label2" runat="server" />
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkIsPopuplateRCBNo" runat="server" Text="chkIsPopuplateRCBNo" />
-        <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" />
-        <asp:Button ID="btnPreviousNPO" runat="server" Text="btnPreviousNPO" />
+        <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" CommandArgument="first" OnCommand="MoveRecord" />
+        <asp:Button ID="btnPreviousNPO" runat="server" Text="btnPreviousNPO" CommandArgument="previous" OnCommand="MoveRecord" />
         ddlNextPageNo <asp:DropDownList ID="ddlNextPageNo" runat="server" OnSelectedIndexChanged="ddlNextPageNo_SelectedIndexChanged" AutoPostBack="true" ><asp:ListItem Value="1" /><asp:ListItem Value="2" /><asp:ListItem Value="3" /><asp:ListItem Value="4" /><asp:ListItem Value="5" /><asp:ListItem Value="6" /><asp:ListItem Value="7" /><asp:ListItem Value="8" /><asp:ListItem Value="9" /><asp:ListItem Value="10" /><asp:ListItem Value="11" /><asp:ListItem Value="12" /><asp:ListItem Value="13" /><asp:ListItem Value="14" /><asp:ListItem Value="15" /></asp:DropDownList>
-        <asp:Button ID="btnNextNPO" runat="server" Text="btnNextNPO" />
-        <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
+        <asp:Button ID="btnNextNPO" runat="server" Text="btnNextNPO" CommandArgument="next" OnCommand="MoveRecord" />
+        <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" CommandArgument="last" OnCommand="MoveRecord" />
         <asp:Label ID="lblTotalCount" runat="server" />
-        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true" />
+        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Selected="True" /><asp:ListItem Value="2" /><asp:ListItem Value="3" /><asp:ListItem Value="4" /><asp:ListItem Value="5" /></asp:RadioButtonList>
         <asp:Panel ID="pnl1" runat="server" />
         <asp:GridView ID="gvEmpSO" runat="server" />
         <asp:Panel ID="pnl2" runat="server" />
