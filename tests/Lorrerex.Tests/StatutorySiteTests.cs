@@ -936,5 +936,32 @@ namespace Lorrerex.Tests
             }
             finally { RemoveIndonesianRun(); }
         }
+
+        /// <summary>
+        /// The EPF return (Borang A) from its page: the workbook names the employer's EPF number and lists the Malaysian
+        /// run's employee with his EPF number, wage (RM5,000) and the employer's and employee's shares (RM650, RM550).
+        /// </summary>
+        [Fact]
+        public void EpfReturnListsTheRunsShares()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/EPFReturn.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("\t012345678\t", sheet);
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "", "12345678", "5000", "650", "550" }, cells.Skip(1).Take(7));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }

@@ -11,7 +11,7 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" OnSelectedIndexChanged="ddlCompanyAndEPF_SelectedIndexChanged" AutoPostBack="true" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="dbo.EMPLOYEE.EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="dbo.EMPLOYEE.EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
         txtNoBorangA <asp:TextBox ID="txtNoBorangA" runat="server" />
         txtChequeNo <asp:TextBox ID="txtChequeNo" runat="server" />
         txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
