@@ -138,6 +138,50 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Payroll Transfer by query: the imported pay items (TABLE_REF) of the period and cycle are paid by the
+        /// page's run for the employees of the batch group and the user's query, through the engine: the imported
+        /// allowance is written with the basic pay and counted in the gross and nett wage.
+        /// </summary>
+        [Fact]
+        public void PayrollTransferByQueryPageRunsTheImportedPayItems()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "PQSITE1"));
+            Run(remove);
+            Run("DELETE FROM TABLE_REF WHERE EMP_NO = 'PQSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PQSITE1', 'PAY TRANSFER QUERY SITE TEST', '1991-05-10', '2020-01-06', 'PQSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PQSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'PQSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PQSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PQSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO TABLE_REF (USERID, TABLE_NAME, FIELD, EMP_NO, RATE, FREQUENCY, VALUE_EE, VALUE_ER, TempType, Period, Cycle) VALUES ('ADMIN', 'ALLOWNCE', 'BONU', 'PQSITE1', 250, 1, 250, 0, 'ALLOWANCE', '202601', 'E')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string result = site.PostBack("Payroll/PayrollTransferByQuery.aspx", site.Get("Payroll/PayrollTransferByQuery.aspx"), new Dictionary<string, string>
+                    {
+                        { "ddlBatchGroup", "DEFAULT" }, { "ddlPeriod1", "202601" }, { "ddlCycle", "E" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Employee Code[PQSITE1] - OK!", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PQSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(250d, amount("BONU"));
+                Assert.Equal(4000d, amount("BASIC"));
+                Assert.Equal(4250d, amount("GROSS_WAGE"));
+                Assert.Equal(4250d + amount("CPFEMP"), amount("NETT_WAGE"));
+            }
+            finally
+            {
+                Run(remove);
+                Run("DELETE FROM TABLE_REF WHERE EMP_NO = 'PQSITE1'");
+            }
+        }
+
+        /// <summary>
         /// Casual labour pay (CasualPaySetup/CasualProcess): the period's casual rows are moved into the reference
         /// table and paid by the page's run through the engine: the casual amount as the basic pay and the row's
         /// allowance with it, in the gross wage.
