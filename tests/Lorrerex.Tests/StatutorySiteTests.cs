@@ -963,5 +963,33 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The SOCSO contribution form (Borang 8A) from its page: the Malaysian run's employee is listed with his NRIC and
+        /// the month's SOCSO contribution (RM24.75 + RM86.65 = RM111.40), the form's month and year a digit per box.
+        /// </summary>
+        [Fact]
+        public void SocsoForm8AListsTheRunsContribution()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Form8A.aspx";
+                    string page = site.Get(path);
+                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
+                    })).Split('\n');
+                    Assert.Contains(sheet, l => l.StartsWith("Bulan\t0\t1\tTahun\t2\t0\t2\t6\t"));
+                    string[] cells = sheet.Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "900101145555" }, cells.Skip(1).Take(3));
+                    Assert.Equal(111.40m, decimal.Parse(cells[5], System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
