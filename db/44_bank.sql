@@ -231,3 +231,50 @@ BEGIN
     GROUP BY RTRIM(FIELD)
 END
 GO
+
+-- GL EVVIRIO pages (GL_EVVIRIO_EntityGrouping, _LineItemMapping, _PayItemGrouping; GLAdapter's EVVIRIO loads):
+-- the cost centres grouped under a company and an entity category (CODE ECG, by its ID), the report's line items
+-- (line header and item with their SAP account and MRI codes, in SortNo order) and the pay codes grouped under a
+-- line item, each with who made and last changed it.
+CREATE TABLE [dbo].[GL_EVVIRIO_EntityGrouping] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CompanyCode] NVARCHAR(50) NULL,
+    [CategoryID] INT NULL,
+    [CostCenterCode] NVARCHAR(50) NULL,
+    [SortNo] INT NULL,
+    [FLAG] NVARCHAR(10) NULL,
+    [CreatedUserID] NVARCHAR(50) NULL,
+    [CreatedDate] DATETIME NULL,
+    [ChangedUserID] NVARCHAR(50) NULL,
+    [ChangedDate] DATETIME NULL
+)
+GO
+
+CREATE TABLE [dbo].[GL_EVVIRIO_LineItemMapping] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [LineHeader] NVARCHAR(100) NULL,
+    [LineItem] NVARCHAR(255) NULL,
+    [SAPCode] NVARCHAR(50) NULL,
+    [MRI_MCST] NVARCHAR(50) NULL,
+    [MRI_MCH] NVARCHAR(50) NULL,
+    [SortNo] INT NULL,
+    [FLAG] NVARCHAR(10) NULL,
+    [CreatedUserID] NVARCHAR(50) NULL,
+    [CreatedDate] DATETIME NULL,
+    [ChangedUserID] NVARCHAR(50) NULL,
+    [ChangedDate] DATETIME NULL
+)
+GO
+
+CREATE TABLE [dbo].[GL_EVVIRIO_PayItemGrouping] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [LineItemMapId] INT NULL,
+    [PAYCODE] NVARCHAR(50) NULL,
+    [PAYCODE_DESC] NVARCHAR(255) NULL,
+    [FLAG] NVARCHAR(10) NULL,
+    [CreatedUserID] NVARCHAR(50) NULL,
+    [CreatedDate] DATETIME NULL,
+    [ChangedUserID] NVARCHAR(50) NULL,
+    [ChangedDate] DATETIME NULL
+)
+GO

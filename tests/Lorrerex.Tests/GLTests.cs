@@ -189,5 +189,53 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
+
+        // The EVVIRIO entity grouping page (GL/GL_EVVIRIO_EntityGrouping): a cost centre not yet grouped is offered, and
+        // saving it under the company and entity category (CODE ECG, by its ID) stores the grouping, which the page's
+        // grid of that company and category then lists with the cost centre's description.
+        [Fact]
+        public void EvvirioEntityGroupingSavesTheCostCentreUnderTheCompanyAndCategory()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string category = "ECG" + tag, costCentre = "CC" + tag;
+            string[] cleanup =
+            {
+                "DELETE FROM GL_EVVIRIO_EntityGrouping WHERE CostCenterCode = '" + costCentre + "'",
+                "DELETE FROM CODE WHERE (CATEGORY = 'ECG' AND CODE = '" + category + "') OR (CATEGORY = 'CST' AND CODE = '" + costCentre + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + category + "', 'Entity " + tag + "', 'ECG', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + costCentre + "', 'Centre " + tag + "', 'CST', 1)");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            var id = new DataTable();
+            db.FillTable("SELECT ID FROM CODE WHERE CATEGORY = 'ECG' AND CODE = '" + category + "'", false, ref id);
+            db.CloseConnection();
+            string categoryId = id.Rows[0][0].ToString();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GL_EVVIRIO_EntityGrouping.aspx");
+                    Assert.Contains("<option value=\"" + costCentre + "\"", page);
+                    string saved = site.PostBack("GL/GL_EVVIRIO_EntityGrouping.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlTopCompany", "DEMO" }, { "ddlTopCategory", categoryId }, { "hdnCompanyValue", "DEMO" }, { "hdnCategoryValue", categoryId },
+                        { "ddlCostCenter", costCentre }, { "hdnSelectedCostCenter", costCentre }, { "btnSave", "btnSave" },
+                    });
+                    string grid = saved.Substring(saved.IndexOf("id=\"gvEntityGrouping\""));
+                    grid = grid.Substring(0, grid.IndexOf("</table>"));
+                    Assert.Contains(costCentre, grid);
+                    Assert.Contains("Centre " + tag, grid);
+                    // no longer offered for grouping
+                    Assert.DoesNotContain("<option value=\"" + costCentre + "\"", saved);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
