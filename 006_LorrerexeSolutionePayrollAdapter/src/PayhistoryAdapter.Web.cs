@@ -4092,9 +4092,10 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 if (eo != null) eo.UpdateProgress(112);
                 SQLPayAmt = SQLPayAmt + " GROUP BY P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.PAYCODE,P_HTRX.TRANSTYPE,P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,EMPLOYEE.PR_APPROVE_DATE,EMPLOYER_CPF_REF";
 
-                SQLPayAmt += (itemPayhis.IncludeNextYearBONUSP ? "UNION ALL \r\n " + SQLPayAmt2 : string.Empty);
+                SQLPayAmt += (itemPayhis.IncludeNextYearBONUSP ? " UNION ALL \r\n " + SQLPayAmt2 : string.Empty);
 
-                SQLPayAmt += (itemPayhis.Module == "IRAS" ? "UNION ALL \r\n " + SQLPayAmt3 : string.Empty);
+                // A space before UNION: the GROUP BY above ends on a column name, which the UNION ran into.
+                SQLPayAmt += (itemPayhis.Module == "IRAS" ? " UNION ALL \r\n " + SQLPayAmt3 : string.Empty);
 
                 SQLPayAmt = SQLPayAmt + " order by EMPCODE";
 
