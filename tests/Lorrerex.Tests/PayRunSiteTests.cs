@@ -440,6 +440,51 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Pay master approval (LORREVEX/Approval_PayMaster, opened with its approval page's code): the pending
+        /// changes of the employees whose job grade the page's code maps lists the picked employee's change; ticked
+        /// and approved, it is marked approved by the user.
+        /// </summary>
+        [Fact]
+        public void PayMasterApprovalPageApprovesAPendingChange()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'APSITE1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'APSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'APSITE1'",
+                "DELETE FROM OCCU_MAP WHERE MAP_CODE1 = 'APSITE' AND MAP_TYPE = 'EMS_AP'", "DELETE FROM CODE WHERE CODE = 'APDEPT1' AND CATEGORY = 'DEP'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('APDEPT1', 'Approval site dept', 'DEP', 1)",
+                "INSERT INTO OCCU_MAP (MAP_CODE1, MAP_TYPE, MAP_CODE2) VALUES ('APSITE', 'EMS_AP', 'APGRADE1')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, JOB_GRADE_CODE) VALUES ('APSITE1', 'APPROVAL SITE TEST', '2020-01-06', 'DEMO', 'DEMO', 'APDEPT1', 'APGRADE1')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('APSITE1', '202601', 'DEMO', 'APDEPT1')",
+                "INSERT INTO AUDITDTL_LORREVEX (EMP_NO, DATECREATED, STATUS, REMARKS) VALUES ('APSITE1', '2026-01-15', 'P', '')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/Approval_PayMaster.aspx?Page=APSITE";
+                    var query = new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", "APSITE1" }, { "ddlToEmployee", "APSITE1" }, { "ddlDeptFrom", "APDEPT1" }, { "ddlDeptTo", "APDEPT1" }, { "ddlStatus", "P" },
+                    };
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>(query) { { "btnQuery", "x" } });
+                    Assert.Contains("gvMaster$ctl02$cbSelectAll_item", html);
+                    Assert.Contains("15/01/2026", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>(query) { { "gvMaster$ctl02$cbSelectAll_item", "on" }, { "btnApproved", "x" } });
+                    Assert.Contains("Update Successfully.", html);
+                }
+                DataTable row = Read("SELECT STATUS, APPROVED_BY FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'APSITE1'");
+                Assert.Equal("A", row.Rows[0]["STATUS"].ToString().Trim());
+                Assert.Equal("ADMIN", row.Rows[0]["APPROVED_BY"].ToString().Trim());
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
         /// Global Change: a field picked from the employee table's list (Alias Name) is set to the value typed for
         /// every employee of the query, each listed in the run's status. Every employee's alias is put back after.
         /// </summary>
