@@ -991,5 +991,32 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The SOCSO form of leavers (Borang 3) from its page: the Malaysian employee who left in January 2026 is listed
+        /// with his NRIC under the month.
+        /// </summary>
+        [Fact]
+        public void SocsoForm3ListsTheMonthsLeaver()
+        {
+            MalaysianRun();
+            Run("UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-20' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Form3.aspx";
+                    string page = site.Get(path);
+                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
+                    })).Split('\n');
+                    Assert.Contains(sheet, l => l.Contains("\tJanuary 2026\t"));
+                    Assert.Equal("900101145555", sheet.Single(l => l.Contains("\tMY " + key + "\t")).Split('\t')[2]);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
