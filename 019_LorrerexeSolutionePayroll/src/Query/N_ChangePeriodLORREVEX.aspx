@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         ddlYear <asp:DropDownList ID="ddlYear" runat="server" />
         ddlMonth <asp:DropDownList ID="ddlMonth" runat="server" />
         ddlChangeCycle <asp:DropDownList ID="ddlChangeCycle" runat="server" />
