@@ -12,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     /// <summary>
     /// The members of the print dialog that its pieces call and that stood nowhere: the Appendix 8A
-    /// template and workbook, the IR8A checking and grand total loads, the password of the split
+    /// template and workbook, the IR8A checking and grand total loads and workbooks, the password of the split
     /// PDFs, and the Line D type tables' filler rows.
     /// </summary>
     public partial class IRASDialogFilter : IrasBasePage
@@ -99,6 +99,53 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             catch (Exception ex)
             {
                 this.Log("CreateReport_Appendix_8A method error.", ex);
+                MsgBoxPayroll(this.Page, MessageIcon.Info, ex.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Builds the IR8A checking workbook (sent as .xls, FormIR8ECheckingReport) from the checking load's
+        /// tables (dt_EmpInfo and the IRAS addresses), with the year, print date and company values the
+        /// other print workbooks set. Errors are logged and shown, and null is returned.
+        /// </summary>
+        private ExcelFile CreateReportIR8ACHECK(DataSet dataSet)
+        {
+            return CreateReportFromTemplate("../IrasTemplate/FormIR8ECheckingReport.xls", dataSet, "CreateReportIR8ACHECK");
+        }
+
+        /// <summary>
+        /// Builds the company grand total of the IR8A figures (GrandTotalForCompany) from the IR8A load's
+        /// tables, which the template adds up, with the same values as the checking workbook.
+        /// </summary>
+        private ExcelFile CreateIR8AGrandTotal(DataSet dataSet)
+        {
+            return CreateReportFromTemplate("../IrasTemplate/GrandTotalCompany.xls", dataSet, "CreateIR8AGrandTotal");
+        }
+
+        private ExcelFile CreateReportFromTemplate(string template, DataSet dataSet, string builder)
+        {
+            try
+            {
+                FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
+                xls.Open(MapPath(template));
+                using (FlexCelReport fr = new FlexCelReport())
+                {
+                    if (dataSet != null)
+                    {
+                        fr.AddTable(dataSet);
+                    }
+                    fr.SetValue("dt_Year", item.sYear);
+                    fr.SetValue("dt_LoginYear", item.iIrasYear.ToString());
+                    fr.SetValue("dt_Date", Convert.ToDateTime(txtPrintDate.Text).ToShortDateString());
+                    fr.SetValue("Name_Employer", item.sCompanyName);
+                    fr.Run(xls);
+                    return xls;
+                }
+            }
+            catch (Exception ex)
+            {
+                this.Log(builder + " method error.", ex);
                 MsgBoxPayroll(this.Page, MessageIcon.Info, ex.Message);
                 return null;
             }

@@ -36,10 +36,20 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 xls = CreateReportIR8A(ds);
                 strSoftRef = "IR8A";
             }
+            if (item.sPARAM == "IR8ACHECK")
+            {
+                xls = CreateReportIR8ACHECK(ds);
+                strSoftRef = "FormIR8ECheckingReport";
+            }
             if (item.sPARAM == "IR8ASUPP")
             {
                 xls = CreateReportSupplemetary(ds);
                 strSoftRef = "IR8ESupplementary";
+            }
+            if (item.sPARAM == "IR8AGRANDTOTAL")
+            {
+                xls = CreateIR8AGrandTotal(ds);
+                strSoftRef = "GrandTotalForCompany";
             }
             if (item.sPARAM == "APP8B")
             {
