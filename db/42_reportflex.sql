@@ -148,11 +148,11 @@ GO
 -- plainest two columns, basic pay and nett pay. LoadTMSPayrollSummary builds its column list from them (each
 -- column's pay code and header) and stopped with "Length cannot be less than zero" while there were none.
 INSERT INTO [dbo].[REPORTMAIN] ([REPORTID], [REPORTNAME], [REPORTTYPE], [USERID], [ISSHARED], [REPORTDESCR], [SEQUENCE], [QUERYSTRING])
-VALUES (N'42001', N'Payroll', N'TMS_P', N'ADMIN', N'0', N'Payroll Summary Report', 1, N'PAY')
+VALUES (N'2', N'Payroll', N'TMS_P', N'ADMIN', N'0', N'Payroll Summary Report', 1, N'PAY')
 GO
-INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER], [USERID]) VALUES (N'42001', N'1', N'BASIC', N'BASIC PAY', N'ADMIN')
+INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER], [USERID]) VALUES (N'2', N'1', N'BASIC', N'BASIC PAY', N'ADMIN')
 GO
-INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER], [USERID]) VALUES (N'42001', N'2', N'NETT WAGE', N'NETT PAY', N'ADMIN')
+INSERT INTO [dbo].[REPORTDETAIL] ([REPORTID], [FIELDID], [COLUMNNAME], [HEADER], [USERID]) VALUES (N'2', N'2', N'NETT WAGE', N'NETT PAY', N'ADMIN')
 GO
 
 -- The salary reconciliation report (SalaryReconciliationAdapter, standard and landscape formats): each employee's
