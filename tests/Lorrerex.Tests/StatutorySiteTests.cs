@@ -1018,5 +1018,33 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The SOCSO registration form of new employees (Borang 2) from its page: the Malaysian employee hired in January
+        /// 2026 is listed with his NRIC and the employer's SOCSO number.
+        /// </summary>
+        [Fact]
+        public void SocsoForm2ListsTheMonthsNewEmployee()
+        {
+            MalaysianRun();
+            Run("UPDATE EMPLOYEE SET HIRED_DATE = '2026-01-05' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Form2.aspx";
+                    string page = site.Get(path);
+                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "rdoList", "N" }, { "btnExcel", "btnExcel" },
+                    })).Split('\n');
+                    string[] cells = sheet.Single(l => l.Contains("\tMY " + key + "\t")).Split('\t');
+                    Assert.Equal("900101145555", cells[2]);
+                    Assert.Equal("A12345678B", cells[6]);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }

@@ -13,7 +13,7 @@
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
         <asp:Label ID="labQuery" runat="server" />
         <asp:Panel ID="pnlOption" runat="server" />
-        rdoList <asp:RadioButtonList ID="rdoList" runat="server" />
+        rdoList <asp:RadioButtonList ID="rdoList" runat="server"><asp:ListItem Value="N" Selected="True">N</asp:ListItem><asp:ListItem Value="A">A</asp:ListItem></asp:RadioButtonList>
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
