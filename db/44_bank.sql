@@ -278,3 +278,29 @@ CREATE TABLE [dbo].[GL_EVVIRIO_PayItemGrouping] (
     [ChangedDate] DATETIME NULL
 )
 GO
+
+-- GL picklists (019 SetupAdapter.GetPicklistDataTable, SP_GET_Picklist): the items of a list (SETCODE: LINEHEADER, the
+-- EVVIRIO report's line headers; GLCATEGORY, the GL code categories) for the ledger (TENANTCODE, the E_SETUP0 GLID)
+-- and company it is asked for, or for all where none is given, as ItemCode/ItemLabel in their order.
+CREATE TABLE [dbo].[PICKLIST] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [SETCODE] NVARCHAR(50) NULL,
+    [TENANTCODE] NVARCHAR(50) NULL,
+    [COMPANYCODE] NVARCHAR(50) NULL,
+    [ITEMCODE] NVARCHAR(100) NULL,
+    [ITEMLABEL] NVARCHAR(255) NULL,
+    [SORTNO] INT NULL
+)
+GO
+
+CREATE PROCEDURE [dbo].[SP_GET_Picklist]
+    @SetCode NVARCHAR(50), @TenantCode NVARCHAR(50) = NULL, @CompanyCode NVARCHAR(50) = NULL
+AS
+BEGIN
+    SELECT RTRIM(ITEMCODE) AS ItemCode, RTRIM(ITEMLABEL) AS ItemLabel FROM PICKLIST
+    WHERE SETCODE = @SetCode
+      AND (@TenantCode IS NULL OR TENANTCODE IS NULL OR TENANTCODE = @TenantCode)
+      AND (@CompanyCode IS NULL OR COMPANYCODE IS NULL OR COMPANYCODE = @CompanyCode)
+    ORDER BY SORTNO, ITEMCODE
+END
+GO
