@@ -12,6 +12,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Progression = new EmployeeProgression(this);
             Employment = new Employment(this);
             EmpMisc = new EmployeeMisc(this);
+            PayGroup = new PayGroup(this);
+            Calendar = new Calendar(this);
         }
 
         public Employee(Address address) : this()
@@ -29,6 +31,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Progression = progression;
             Employment = new Employment(this);
             EmpMisc = new EmployeeMisc(this);
+            PayGroup = new PayGroup(this);
+            Calendar = new Calendar(this);
         }
 
         public Employee(Employment employment)
@@ -36,6 +40,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Progression = new EmployeeProgression(this);
             Employment = employment;
             EmpMisc = new EmployeeMisc(this);
+            PayGroup = new PayGroup(this);
+            Calendar = new Calendar(this);
         }
 
         [DataMember]
