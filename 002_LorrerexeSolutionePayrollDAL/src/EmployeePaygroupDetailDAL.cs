@@ -35,13 +35,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The employee's week rows of the year with the start and end dates of their pay group's
-        /// year.
+        /// The employee's week rows of the year with the start and end dates, weeks and days of their
+        /// pay group's year.
         /// </summary>
         public DataTable LoadWeeklySetting(PayGroup paygroup, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT D.ID, D.PAYGROUP, D.[YEAR], D.WEEKNUMBER, M.STARTDATE, M.ENDDATE, D.DAY1, D.DAY2, D.DAY3, D.DAY4, D.DAY5, " +
+            string strSQL = "SELECT D.ID, D.PAYGROUP, D.[YEAR], D.WEEKNUMBER, M.STARTDATE, M.ENDDATE, M.TOTALWEEK, M.TOTALDAY, D.DAY1, D.DAY2, D.DAY3, D.DAY4, D.DAY5, " +
                 " D.DAY6, D.DAY7, D.DAY8, D.DAY9, D.DAY10 FROM EMPLOYEEPAYGROUPDETAILS D LEFT JOIN PAYGROUPMASTER M ON M.PAYGROUP = D.PAYGROUP " +
                 " AND M.[YEAR] = D.[YEAR] WHERE D.EMP_NO = @EMP_NO AND D.[YEAR] = @YEAR ORDER BY D.PAYGROUP, D.WEEKNUMBER";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
