@@ -766,5 +766,43 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM CODE WHERE CODE = @CAT AND CATEGORY = 'CAT'", p);
             }
         }
+
+        [Fact]
+        public void EmployeeCalendarTabChangesThePayGroup()
+        {
+            // The employee in the standard pay group STD, and a pay group of its own for the year to move to.
+            string empNo = Unique("G"), group = Unique("PG").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@PG", group } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'CALENDAR TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO PAYGROUPMASTER (PAYGROUP, [YEAR], STARTDATE, ENDDATE, DAYWORKPERWEEK, HOURWORKPERYEAR, ALTERNATEWEEKSAME, ADVANCEDSETTING, WEEKSETTING, WORKINGHOURS, TOTALWEEK, TOTALDAY, PAYGROUPDESC) " +
+                "VALUES (@PG, 2026, '2026-01-01', '2026-12-31', 5, 2288, 'T', 'F', '1', '8', 1, 7, 'CALENDAR TEST')", p);
+            Execute("INSERT INTO PAYGROUPDETAILS (PAYGROUP, [YEAR], WEEKNUMBER, DAY1, DAY2, DAY3, DAY4, DAY5, DAY6, DAY7) VALUES (@PG, 2026, 1, 'F', 'F', 'F', 'F', 'F', 'O', 'O')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    // The employee is chosen on the misc tab; the calendar tab opens on the tabs' chosen employee.
+                    const string misc = "PayrollSetup/N_EMSMisc.aspx";
+                    string tab = site.Get(misc);
+                    Click(site, misc, tab, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    const string path = "PayrollSetup/N_EMSCalendar.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("<option selected=\"selected\" value=\"STD\">", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlEmpPayGroup", group }, { "is_change_pg", "T" } });
+                    Assert.Contains("Calendar setting changed successful.", saved);
+                    Assert.Equal(group, Convert.ToString(Scalar("SELECT PAY_GROUP FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMP_CLD WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM PAYGROUPDETAILS WHERE PAYGROUP = @PG", p);
+                Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
+            }
+        }
     }
 }
