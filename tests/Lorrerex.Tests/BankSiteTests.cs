@@ -323,6 +323,8 @@ namespace Lorrerex.Tests
                         { "ListBox1", "DBS" }, { "ddlComp", "DEMO" }, { "gbCycle", "1" }, { "textBox0", "DBS.txt" },
                         { "dateEdit1", "2026-01-28" }, { "cboSort", "Default" }, { "cbxEncryption", "on" }, { "Button1", "Button1" },
                     });
+                    string head = Encoding.UTF8.GetString(file, 0, Math.Min(file.Length, 3000));
+                    Assert.False(head.Contains("<html") || head.Contains("<?xml"), head);
                     Assert.DoesNotContain("PGP POH", Encoding.ASCII.GetString(file));
                     var encrypted = new Org.BouncyCastle.Bcpg.OpenPgp.PgpObjectFactory(Org.BouncyCastle.Bcpg.OpenPgp.PgpUtilities.GetDecoderStream(new MemoryStream(file)));
                     object first = encrypted.NextPgpObject();
