@@ -1046,5 +1046,32 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The Tabung Haji (pilgrims fund) contribution form from its page: the employee's deduction of the open period
+        /// under the test's own Tabung Haji pay code (RM200) is listed with his NRIC.
+        /// </summary>
+        [Fact]
+        public void TabungHajiFormListsTheEmployeesDeduction()
+        {
+            MalaysianRun();
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'ALLOW', -200, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/TabungHaji.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "ddlTabungHjiCode", key }, { "btnExcel", "btnExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "900101145555", "200" }, cells.Skip(1).Take(4));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
