@@ -1073,5 +1073,32 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The SOCSO pension (invalidity) contribution statement (Pencen) from its page: the Malaysian run's employee has a
+        /// line for each of the twelve months up to January 2026, that month's with his SOCSO wage (RM4,950) and contribution
+        /// (RM111.40).
+        /// </summary>
+        [Fact]
+        public void PensionStatementCarriesTheYearsContributions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Pencen.aspx";
+                    string page = site.Get(path);
+                    string[] lines = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
+                    })).Split('\n').Where(l => l.StartsWith(key + "\t")).ToArray();
+                    Assert.Equal(12, lines.Length);
+                    Assert.Equal(new[] { "Januari 2026", "4950", "111.4" }, lines.Single(l => l.Contains("\tJanuari 2026\t")).Split('\t').Skip(1).Take(3));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
