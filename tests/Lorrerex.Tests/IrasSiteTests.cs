@@ -566,6 +566,30 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// IR8A grand total (IR8A Grand Total in the menu's Print group): the company total of the selected
+        /// employees' IR8A income, here one employee and the year's gross salary from the pay history.
+        /// </summary>
+        [Fact]
+        public void IR8AGrandTotalAddsUpTheEmployeesPay()
+        {
+            SeedPrintEmployee("GRAND TOTAL", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=GrandTotalForCompany.pdf", PrintForm(site, "IR8AGRANDTOTAL", out text));
+                    Assert.Contains("(1)", text);
+                    Assert.Contains("(4000)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("");
+            }
+        }
+
         private static string PdfText(byte[] pdf)
         {
             string raw = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
