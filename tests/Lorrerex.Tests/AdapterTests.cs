@@ -17,6 +17,8 @@ using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     // The bank file adapters of 006: the GIRO text file from the bank template (BankExportEngine.processBankExport),
@@ -173,7 +175,6 @@ namespace Lorrerex.Tests
             File.Delete(template);
         }
     
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static void Run(DbConnect db, params string[] sql)
         {

@@ -11,13 +11,14 @@ using Lorrerex.eSolution.ePayroll.Adapters.Bank;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     // The bank export engine of 006 beyond the GIRO text file (AdapterTests): the XML payment file
     // (BankExportEngine.processBankExportXML) from the bank's template.
     public class BankExportTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static void Run(DbConnect db, params string[] sql)
         {

@@ -8,6 +8,9 @@ using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+using static Lorrerex.Tests.WebSite;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -16,58 +19,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class BankSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
-
-        private static void Run(params string[] sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            try
-            {
-                foreach (string s in sql)
-                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
-            }
-            finally
-            {
-                db.CloseConnection();
-            }
-        }
-
-        /// <summary>The text of a PDF's content streams (deflated, as the report stand-in writes them).</summary>
-        private static string PdfText(byte[] pdf)
-        {
-            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
-            var text = new StringBuilder();
-            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
-            {
-                int start = m.Index + m.Length;
-                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
-                using (var z = new DeflateStream(new MemoryStream(pdf, start + 2, end - start - 2), CompressionMode.Decompress))
-                using (var r = new StreamReader(z, Encoding.GetEncoding("ISO-8859-1")))
-                {
-                    try { text.Append(r.ReadToEnd()); } catch (InvalidDataException) { }
-                }
-            }
-            return text.ToString();
-        }
-
-        /// <summary>Posts the page's form back (its hidden fields and the given ones) and returns the file it sends.</summary>
-        internal static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
-            foreach (KeyValuePair<string, string> f in fields)
-                form[f.Key] = f.Value;
-            var body = new StringBuilder();
-            foreach (KeyValuePair<string, string> f in form)
-                body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
-            var request = new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path)
-            {
-                Content = new StringContent(body.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"),
-            };
-            return site.Send(request).Content.ReadAsByteArrayAsync().Result;
-        }
 
         // The bank listing of BankCashCheq/_Default: the employee paid by bank in the login period's end-month
         // run is listed with his account and amount in the report the page opens.
@@ -318,7 +269,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     string page = site.Get("Bank/Default.aspx");
                     Assert.Contains("name=\"cbxEncryption\"", page);
-                    byte[] file = PostForFile(site, "Bank/Default.aspx", page, new Dictionary<string, string>
+                    byte[] file = site.PostBackForFile("Bank/Default.aspx", page, new Dictionary<string, string>
                     {
                         { "ListBox1", "DBS" }, { "ddlComp", "DEMO" }, { "gbCycle", "1" }, { "textBox0", "DBS.txt" },
                         { "dateEdit1", "2026-01-28" }, { "cboSort", "Default" }, { "cbxEncryption", "on" }, { "Button1", "Button1" },
@@ -368,7 +319,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     string page = site.Get("AddOn/QuickEmployeeListingIndex.aspx");
                     Assert.Contains(emp, page);
-                    byte[] pdf = PostForFile(site, "AddOn/QuickEmployeeListingIndex.aspx", page, new Dictionary<string, string> { { "ddlOrderBy", "EMP_NO" }, { "btnExportPDF", "btnExportPDF" } });
+                    byte[] pdf = site.PostBackForFile("AddOn/QuickEmployeeListingIndex.aspx", page, new Dictionary<string, string> { { "ddlOrderBy", "EMP_NO" }, { "btnExportPDF", "btnExportPDF" } });
                     Assert.StartsWith("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
                     string text = PdfText(pdf);
                     Assert.Contains("(" + emp + ")", text);
@@ -409,7 +360,7 @@ namespace Lorrerex.Tests
                     string page = site.Get("AddOn/WebRptSDFFWL.aspx");
                     Match account = Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
                     Assert.True(account.Success, "account " + acc + " not offered");
-                    byte[] xlsx = PostForFile(site, "AddOn/WebRptSDFFWL.aspx", page, new Dictionary<string, string>
+                    byte[] xlsx = site.PostBackForFile("AddOn/WebRptSDFFWL.aspx", page, new Dictionary<string, string>
                     {
                         { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "DDLSortBy", "EMP_NO" },
                         { "DDLPrintBy", "SDF_FWL" }, { "ddlFormat", "L" }, { "ddlGroupby", "" }, { "btnGenerateExcel", "btnGenerateExcel" },
@@ -457,7 +408,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     string page = site.Get("AddOn/TimeCardReport.aspx");
                     Assert.Contains("value=\"" + emp + "\"", page);
-                    byte[] xls = PostForFile(site, "AddOn/TimeCardReport.aspx", page, new Dictionary<string, string>
+                    byte[] xls = site.PostBackForFile("AddOn/TimeCardReport.aspx", page, new Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlDepFrom", dep }, { "ddlDepTo", dep },
                         { "txtStartDate", "01/01/2026" }, { "txtEndDate", "31/01/2026" }, { "ddlGroup", "DEP" },

@@ -7,6 +7,8 @@ using Lorrerex.eSolution.ePayroll.Enums;
 using EpayrollServiceLibrary;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -17,20 +19,10 @@ namespace Lorrerex.Tests
     /// </summary>
     public class GLTests
     {
-        private static readonly DbToken Db = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         static GLTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BalTests).TypeHandle);
-        }
-
-        private static void Run(params string[] sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Db), db.ErrMsg);
-            foreach (string s in sql)
-                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
-            db.CloseConnection();
         }
 
         private static string Parameter(string key)
@@ -87,7 +79,7 @@ namespace Lorrerex.Tests
             Run(cleanup);
             // the ledger the run takes (E_SETUP0 GLID), its output format and file name: its own, the one set put back after
             var db = new DbConnect();
-            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
             var ledger = new DataTable();
             db.FillTable("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'", false, ref ledger);
             db.CloseConnection();
@@ -141,7 +133,7 @@ namespace Lorrerex.Tests
             Run(cleanup);
             // the ledger the run takes (E_SETUP0 GLID) and the GARVILIO output format: the ones set put back after
             var db = new DbConnect();
-            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
             var ledger = new DataTable();
             db.FillTable("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'", false, ref ledger);
             var para = new DataTable();
@@ -162,7 +154,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     string page = site.Get("GL/GLIndex_GARVILIO.aspx");
                     Assert.Contains("value=\"" + emp + "\"", page);
-                    byte[] xls = BankSiteTests.PostForFile(site, "GL/GLIndex_GARVILIO.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    byte[] xls = site.PostBackForFile("GL/GLIndex_GARVILIO.aspx", page, new System.Collections.Generic.Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnStartPreview", "btnStartPreview" },
                     });
@@ -207,7 +199,7 @@ namespace Lorrerex.Tests
             Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + category + "', 'Entity " + tag + "', 'ECG', 1)",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + costCentre + "', 'Centre " + tag + "', 'CST', 1)");
             var db = new DbConnect();
-            Assert.True(db.OpenConnection(Db), db.ErrMsg);
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
             var id = new DataTable();
             db.FillTable("SELECT ID FROM CODE WHERE CATEGORY = 'ECG' AND CODE = '" + category + "'", false, ref id);
             db.CloseConnection();

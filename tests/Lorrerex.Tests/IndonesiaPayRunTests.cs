@@ -6,6 +6,8 @@ using Lorrerex.PayrollCore.Core;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -15,7 +17,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class IndonesiaPayRunTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
         private readonly string key = "I" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
         private DataTable Run(string sql, string period, bool query = false)

@@ -7,6 +7,9 @@ using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+using static Lorrerex.Tests.WebSite;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -16,7 +19,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class IrasSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
         private readonly string key = "I" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
         private DataTable Run(string sql, bool query = false)
@@ -588,25 +590,6 @@ namespace Lorrerex.Tests
             {
                 RemovePrintEmployee("");
             }
-        }
-
-        private static string PdfText(byte[] pdf)
-        {
-            string raw = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
-            var text = new System.Text.StringBuilder();
-            foreach (Match m in Regex.Matches(raw, "stream\r?\n"))
-            {
-                int end = raw.IndexOf("endstream", m.Index + m.Length, StringComparison.Ordinal);
-                if (end < 0) continue;
-                try
-                {
-                    using (var inflate = new System.IO.Compression.DeflateStream(new System.IO.MemoryStream(pdf, m.Index + m.Length + 2, end - m.Index - m.Length - 2), System.IO.Compression.CompressionMode.Decompress))
-                    using (var reader = new System.IO.StreamReader(inflate, System.Text.Encoding.GetEncoding("ISO-8859-1")))
-                        text.Append(reader.ReadToEnd());
-                }
-                catch (System.IO.InvalidDataException) { }
-            }
-            return text.ToString();
         }
 
         /// <summary>

@@ -17,6 +17,8 @@ using Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -25,7 +27,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class IrasTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         [Fact]
         public void FormUploadPostsTheEmployeesFormToTheConfiguredServiceAndLogsTheCall()

@@ -2,6 +2,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -10,7 +12,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class OvertimePageTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         [Fact]
         public void SavedOTSetupIsTheCurrentOneWithItsCodesDescribedForTheYearAndAnUpdateChangesIt()

@@ -6,13 +6,14 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     // The pay pages of 019 (src/Payroll): the bank transaction split of an employee's pay (banktrx, N_BankTrax)
     // loads its saved splits and each split's bank name through PayrollRunAdapter.
     public class PayPageTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static void Run(DbConnect db, params string[] sql)
         {

@@ -4,6 +4,8 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -12,32 +14,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class PayRunSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
-
-        private static void Run(params string[] sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            try
-            {
-                foreach (string s in sql)
-                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
-            }
-            finally { db.CloseConnection(); }
-        }
-
-        private static DataTable Read(string sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            try
-            {
-                DataTable dt = new DataTable();
-                Assert.True(db.FillTable(sql, false, ref dt), db.ErrMsg);
-                return dt;
-            }
-            finally { db.CloseConnection(); }
-        }
 
         private static readonly string[] RemovePayRunEmployee =
         {

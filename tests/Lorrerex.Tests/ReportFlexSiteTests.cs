@@ -8,6 +8,8 @@ using Lorrerex.DbUtil;
 using NPOI.SS.UserModel;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -16,22 +18,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class ReportFlexSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
-
-        private static void Run(params string[] sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            try
-            {
-                foreach (string s in sql)
-                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
-            }
-            finally
-            {
-                db.CloseConnection();
-            }
-        }
 
         /// <summary>An employee of company DEMO paid in the login period 202601 (cycle E), and the SQL that removes him.</summary>
         private static string[] PaidEmployee(string emp, string name, params string[] payRows)

@@ -9,6 +9,8 @@ using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -17,7 +19,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class ReportsSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static readonly Dictionary<string, string> PayslipOf = new Dictionary<string, string>
         {

@@ -7,6 +7,8 @@ using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -17,20 +19,10 @@ namespace Lorrerex.Tests
     /// </summary>
     public class ServiceMiscTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         static ServiceMiscTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BalTests).TypeHandle);
-        }
-
-        private static void Run(params string[] sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            foreach (string s in sql)
-                Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
-            db.CloseConnection();
         }
 
         [Fact]

@@ -8,6 +8,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.Core;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -17,7 +19,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class StatutorySiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
         private readonly string key = "S" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
         private DataTable Run(string sql, bool query = false, Dictionary<string, object> more = null)
@@ -81,24 +82,6 @@ namespace Lorrerex.Tests
         }
 
         // Posts a page's form back (as WebSite.PostBack does) and returns the file it sends, as bytes.
-        private static byte[] PostForFile(WebSite site, string path, string html, IDictionary<string, string> fields)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
-            foreach (KeyValuePair<string, string> f in fields)
-                form[f.Key] = f.Value;
-            string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
-            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path)
-            {
-                Content = new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded"),
-            };
-            System.Net.Http.HttpResponseMessage response = site.Send(request);
-            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
-            Assert.True(response.IsSuccessStatusCode, System.Text.Encoding.UTF8.GetString(bytes));
-            return bytes;
-        }
-
         // The cells of a workbook's first sheet, a line per row with its cells' texts tab-separated.
         private static string Sheet(byte[] workbook)
         {
@@ -353,7 +336,7 @@ namespace Lorrerex.Tests
                     string page = site.Get(path);
                     string company = Option(page, "ddlCompanyAndEPF", "DEMO|");
                     page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyAndEPF" }, { "ddlCompanyAndEPF", company } });
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndEPF", company }, { "chkAllBank", "on" }, { "txtPayDate", "31/01/2026" }, { "ddlSortBy", "EMP_NO" },
                         { "mtsddlCycle$txtValue", "E" }, { "btnGenerate", "btnGenerate" },
@@ -389,7 +372,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "ReportFlex/Malaysia/ZAKATBankSubmission.aspx";
                     string page = site.Get(path);
-                    string file = System.Text.Encoding.UTF8.GetString(PostForFile(site, path, page, new Dictionary<string, string>
+                    string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlBank", "MBBZ" }, { "ddlZakatCode", key },
                         { "txtDate1", "31/01/2026" }, { "btnGenerate", "btnGenerate" },
@@ -420,7 +403,7 @@ namespace Lorrerex.Tests
             {
                 site.SignIn();
                 const string path = "ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran.aspx";
-                string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
+                string[] sheet = Sheet(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
                 Assert.Contains(sheet, l => Regex.IsMatch(l, "Periode\t+202601\t"));
                 Assert.Contains(sheet, l => Regex.IsMatch(l, "No. Pendaftaran\t+200000001D\t"));
                 Assert.Equal(new[] { "JKK", "0.24" }, sheet.Single(l => l.StartsWith("JKK")).Split('\t').Take(2));
@@ -463,7 +446,7 @@ namespace Lorrerex.Tests
                 {
                     site.SignIn();
                     const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
-                    string sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
                     {
                         { "ddlDeparment", key }, { "btnGenerateExcel", "btnGenerateExcel" },
                     }));
@@ -496,7 +479,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "ReportFlex/Indonesia/IncomeTax.aspx";
                     string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", "3" } });
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string> { { "ddlReportS", "3" }, { "btnExportExcel", "btnExportExcel" } }));
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlReportS", "3" }, { "btnExportExcel", "btnExportExcel" } }));
                     string[] cells = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
                     Assert.Equal(new[] { key, "ID " + key, "012345678-901000" }, cells.Skip(1).Take(3));
                     Assert.Equal("8000000", cells[8]);
@@ -530,7 +513,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "ReportFlex/Indonesia/IncomeTax.aspx";
                     string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", "4" } });
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string> { { "ddlReportS", "4" }, { "btnExportExcel", "btnExportExcel" } }));
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlReportS", "4" }, { "btnExportExcel", "btnExportExcel" } }));
                     string[] cells = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
                     Assert.Equal(key, cells[1]);
                     Assert.Equal("8000000", cells[7]);
@@ -556,7 +539,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "ReportFlex/Malaysia/EAFormSetup.aspx";
                     string page = site.Get(path);
-                    byte[] zip = PostForFile(site, path, page, new Dictionary<string, string>
+                    byte[] zip = site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlVersion", "2024" }, { "btnExcel", "btnExcel" },
                     });
@@ -599,7 +582,7 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "ReportFlex/Malaysia/CustomizeReport/PayVarianceIndex_Customize.aspx";
                     string page = site.Get(path);
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlPeriodFrom", Option(page, "ddlPeriodFrom", "202512") }, { "ddlPeriodTo", Option(page, "ddlPeriodTo", "202601") },
                         { "ddlFromEmployee", key }, { "ddlToEmployee", key }, { "ckbFullMonth", "on" }, { "btnNewExcel", "btnNewExcel" },
@@ -624,7 +607,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     string path = "ReportFlex/Malaysia/" + page + ".aspx";
                     string html = site.Get(path);
-                    string file = System.Text.Encoding.UTF8.GetString(PostForFile(site, path, html, new Dictionary<string, string>
+                    string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, html, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndEPF", Option(html, "ddlCompanyAndEPF", "DEMO|") }, { "ddlBank", bank },
                         { dateField, "31/01/2026" }, { "btnGenerate", "btnGenerate" },
@@ -704,7 +687,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/ZAKATFormSubmission.aspx";
                     string page = site.Get(path);
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlZakatAccount", Option(page, "ddlZakatAccount", "DEMO|") }, { "ddlZakatBranch", "WP" }, { "ddlZakatCode", key },
                         { "btnExcel", "btnExcel" },
@@ -734,7 +717,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/Form.aspx";
                     string page = site.Get(path);
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "DEMO|") }, { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" },
                         { "txtChequeDate", "31/01/2026" }, { "btnExcel", "btnExcel" },
@@ -789,7 +772,7 @@ namespace Lorrerex.Tests
                 var form = new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } };
                 if (fields != null)
                     foreach (var f in fields) form[f.Key] = f.Value;
-                string sheet = Sheet(PostForFile(site, path, site.Get(path), form));
+                string sheet = Sheet(site.PostBackForFile(path, site.Get(path), form));
                 return sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
             }
         }
@@ -845,7 +828,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Indonesia/Bukti_Pemotongan_PPh_Pasal_21_Final.aspx";
-                    string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string>
+                    string[] sheet = Sheet(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
                     {
                         { "ddlEmployee", key }, { "btnGenerateExcel", "btnGenerateExcel" },
                     })).Split('\n');
@@ -907,7 +890,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Indonesia/SPT_Masa_Pajak_Penghasilan_Pasal_21_26.aspx";
-                    string[] sheet = Sheet(PostForFile(site, path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
+                    string[] sheet = Sheet(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } })).Split('\n');
                     Assert.Contains(sheet, l => l.Contains("\tDemo Company Pte Ltd\t"));
                     Assert.Contains(sheet, l => l.Contains("\t01\t") && l.Contains("\t2026\t"));
                     string[] perm = sheet.Single(l => l.StartsWith("PERM\t")).Split('\t');
@@ -952,7 +935,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/EPFReturn.aspx";
                     string page = site.Get(path);
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "btnExcel", "btnExcel" },
                     }));
@@ -979,7 +962,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/Form8A.aspx";
                     string page = site.Get(path);
-                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string[] sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
                     })).Split('\n');
@@ -1008,7 +991,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/Form3.aspx";
                     string page = site.Get(path);
-                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string[] sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
                     })).Split('\n');
@@ -1035,7 +1018,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/Form2.aspx";
                     string page = site.Get(path);
-                    string[] sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string[] sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "rdoList", "N" }, { "btnExcel", "btnExcel" },
                     })).Split('\n');
@@ -1063,7 +1046,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/TabungHaji.aspx";
                     string page = site.Get(path);
-                    string sheet = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "ddlTabungHjiCode", key }, { "btnExcel", "btnExcel" },
                     }));
@@ -1090,7 +1073,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn());
                     const string path = "ReportFlex/Malaysia/Pencen.aspx";
                     string page = site.Get(path);
-                    string[] lines = Sheet(PostForFile(site, path, page, new Dictionary<string, string>
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
                     })).Split('\n').Where(l => l.StartsWith(key + "\t")).ToArray();

@@ -3,6 +3,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -11,7 +13,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class UnlockPageTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static void Run(DbConnect db, params string[] sql)
         {

@@ -10,6 +10,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Xunit;
 
+using static Lorrerex.Tests.WebSite;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -135,25 +137,6 @@ namespace Lorrerex.Tests
                 db.ExecuteNonQuery("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", false, p);
                 db.CloseConnection();
             }
-        }
-
-        /// <summary>The text drawn in a PDF's (deflated) content streams.</summary>
-        private static string PdfText(byte[] pdf)
-        {
-            Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
-            string raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
-            var text = new StringBuilder();
-            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
-            {
-                int start = m.Index + m.Length;
-                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
-                using (var z = new DeflateStream(new MemoryStream(pdf, start + 2, end - start - 2), CompressionMode.Decompress))
-                using (var r = new StreamReader(z, Encoding.GetEncoding("ISO-8859-1")))
-                {
-                    try { text.Append(r.ReadToEnd()); } catch (InvalidDataException) { }
-                }
-            }
-            return text.ToString();
         }
 
         [Fact]

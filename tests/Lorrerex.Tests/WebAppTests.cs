@@ -10,6 +10,8 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.PayrollSetup;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -79,7 +81,6 @@ namespace Lorrerex.Tests
             Assert.All(menu.Rows.Cast<DataRow>(), r => Assert.Equal("PayrollSetup/N_EMSBank.aspx", r["CONTROL"]));
         }
 
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static DbConnect Open(params string[] sql)
         {

@@ -56,6 +56,22 @@ namespace Lorrerex.Tests
         /// <summary>Posts the form of a page already opened (its html) back with the given fields.</summary>
         public string PostBack(string path, string html, IDictionary<string, string> fields)
         {
+            return Read(client.PostAsync(site + path, FormContent(html, fields)).Result);
+        }
+
+        /// <summary>Posts the form of a page already opened back and returns the file the page sends.</summary>
+        public byte[] PostBackForFile(string path, string html, IDictionary<string, string> fields)
+        {
+            HttpResponseMessage response = client.PostAsync(site + path, FormContent(html, fields)).Result;
+            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+            if (!response.IsSuccessStatusCode)
+                throw new HttpRequestException((int)response.StatusCode + " " + response.RequestMessage.RequestUri + "\n" + System.Text.Encoding.UTF8.GetString(bytes));
+            return bytes;
+        }
+
+        /// <summary>The page's hidden fields (view state, event validation) with the given fields over them, form-encoded.</summary>
+        private static HttpContent FormContent(string html, IDictionary<string, string> fields)
+        {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
@@ -65,7 +81,28 @@ namespace Lorrerex.Tests
             var body = new System.Text.StringBuilder();
             foreach (KeyValuePair<string, string> f in form)
                 body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
-            return Read(client.PostAsync(site + path, new StringContent(body.ToString(), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result);
+            return new StringContent(body.ToString(), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+        }
+
+        /// <summary>The text of a PDF's content streams (deflated), where its strings stand as "(text) Tj".</summary>
+        public static string PdfText(byte[] pdf)
+        {
+            string raw = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var text = new System.Text.StringBuilder();
+            foreach (Match m in Regex.Matches(raw, "(?<!end)stream\r?\n"))
+            {
+                int start = m.Index + m.Length;
+                int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
+                if (end < 0) continue;
+                try
+                {
+                    using (var inflate = new System.IO.Compression.DeflateStream(new System.IO.MemoryStream(pdf, start + 2, end - start - 2), System.IO.Compression.CompressionMode.Decompress))
+                    using (var reader = new System.IO.StreamReader(inflate, System.Text.Encoding.GetEncoding("ISO-8859-1")))
+                        text.Append(reader.ReadToEnd());
+                }
+                catch (System.IO.InvalidDataException) { }
+            }
+            return text.ToString();
         }
 
         /// <summary>The response's bytes, for a file the page sends.</summary>
