@@ -8,6 +8,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.CompanySetup;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -16,7 +18,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class SetupPageTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         private static DbConnect Open(params string[] sql)
         {

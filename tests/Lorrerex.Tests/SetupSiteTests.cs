@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Xunit;
 
+using static Lorrerex.Tests.TestDatabase;
+
 namespace Lorrerex.Tests
 {
     /// <summary>
@@ -13,7 +15,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class SetupSiteTests
     {
-        private static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
         private static Dictionary<string, string> Form(string html)
