@@ -266,3 +266,19 @@ GO
 ALTER TABLE [dbo].[EMP_ALW] DROP COLUMN [ALLOWANCEID]
 ALTER TABLE [dbo].[EMP_ALW] ADD [ALLOWANCEID] INT IDENTITY(1,1) NOT NULL
 GO
+
+-- THRIFTLOAN: an employee's thrift and loan amounts under a deduction code, as the pay item thrift and loan page
+-- saves and loads them (ThrifAndLoanDAL: inserts without ID, updates and deletes by ID, loads by EMP_NO) and the
+-- TMS thrift and loan report lists them (EmployeeDAL.TMSThriftLoan).
+CREATE TABLE [dbo].[THRIFTLOAN] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CODE] NVARCHAR(255) NULL,
+    [EMP_NO] NVARCHAR(255) NULL,
+    [SUBSCRIPT] DECIMAL(18,2) NULL,
+    [LOAN] DECIMAL(18,2) NULL,
+    [INTEREST] DECIMAL(18,2) NULL,
+    [DEPOSIT] DECIMAL(18,2) NULL,
+    [TOTAL] DECIMAL(18,2) NULL,
+    [PERIOD] NVARCHAR(255) NULL
+)
+GO

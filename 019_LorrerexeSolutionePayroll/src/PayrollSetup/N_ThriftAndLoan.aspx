@@ -3,7 +3,7 @@
     <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
     <div id="div3" runat="server"></div>
     <asp:HiddenField ID="hfID" runat="server" />
-    ddlDeductionCode <asp:DropDownList ID="ddlDeductionCode" runat="server" />
+    ddlDeductionCode <asp:DropDownList ID="ddlDeductionCode" runat="server" DataTextField="Show" DataValueField="ALLOW_CODE" />
     <input type="button" id="btnPopup" runat="server" value="btnPopup" />
     txtLoanAmount <asp:TextBox ID="txtLoanAmount" runat="server" />
     txtInterestAmount <asp:TextBox ID="txtInterestAmount" runat="server" />
