@@ -305,10 +305,12 @@ namespace Lorrerex.Tests
             string[] cleanup =
             {
                 "DELETE FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
-                "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'",
+                "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + emp + "'",
             };
             Run(cleanup);
-            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Checklist dept " + id + "', 'DEP', 1)",
+            // The period list holds the periods of the pay groups' years (PGRP_TRX), which a pay group's setup writes.
+            Run("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('" + emp + "', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 22, 0, 22)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Checklist dept " + id + "', 'DEP', 1)",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Checklist cost centre " + id + "', 'CST', 1)",
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Check Lee " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
                 "INSERT INTO P_HTRX_PRE (EMPNO, PERIOD, PAYCODE, DEPARTMENT, COSTCENTRE, QTY, RATE, AMT, CURRENCY, STARTDATE, ENDDATE) VALUES ('" + emp + "', '202601', 'BASIC', 'D" + id + "', 'C" + id + "', 1, 2750, 2750, 'SGD', '2026-01-01', '2026-01-31')");
