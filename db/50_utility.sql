@@ -93,3 +93,6 @@ CREATE TABLE [dbo].[EXPORT_RPT_TEMPLATE_ITEM] (
     [SIZE] NVARCHAR(10) NULL
 )
 GO
+-- Leave Deduction Report (Utility/LeaveDeductionReport): the approval date of each no-pay/absent leave it lists
+ALTER TABLE [dbo].[EMPLEAVE] ADD [APPROVED_DATE] DATETIME NULL
+GO

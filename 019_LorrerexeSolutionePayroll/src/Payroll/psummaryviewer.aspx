@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="psummaryviewer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Payroll.psummaryviewer" %>
+<%@ Register Assembly="FlexCel" Namespace="FlexCel.AspNet" TagPrefix="flx" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -10,8 +11,9 @@
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="txtName" />
         <asp:Panel ID="pancelRpt" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnSaveReport" runat="server" Text="btnSaveReport" OnClick="btnSaveReport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />

@@ -19,7 +19,11 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         ddlToDepartment <asp:DropDownList ID="ddlToDepartment" runat="server" />
         <asp:Panel ID="pnlOption" runat="server" />
-        rdoList <asp:RadioButtonList ID="rdoList" runat="server" OnSelectedIndexChanged="rdoList_SelectedIndexChanged" AutoPostBack="true" />
+        rdoList <asp:RadioButtonList ID="rdoList" runat="server" OnSelectedIndexChanged="rdoList_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem Value="P" Text="Period" Selected="True" />
+            <asp:ListItem Value="D" Text="Leave Date" />
+            <asp:ListItem Value="N" Text="None" />
+        </asp:RadioButtonList>
         <asp:MultiView ID="mvFilter" runat="server">
             <asp:View ID="vPeriod" runat="server"></asp:View>
             <asp:View ID="vDate" runat="server"></asp:View>
@@ -38,11 +42,14 @@
         <table id="tblNone" runat="server"><tr><td></td></tr></table>
         <asp:CheckBox ID="CheckBox1" runat="server" Text="CheckBox1" />
         <asp:Panel ID="pnlSortBy" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
-        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server">
+            <asp:ListItem Value="DEN" Text="Department, Employee No, Name" />
+            <asp:ListItem Value="DNE" Text="Department, Name, Employee No" />
+        </asp:DropDownList>
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnReport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

@@ -9,8 +9,8 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divContent" runat="server"></div>
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <ajaxToolkit:AlwaysVisibleControlExtender ID="AlwaysVisibleControlExtender1" runat="server" TargetControlID="" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
