@@ -253,3 +253,10 @@ CREATE FUNCTION dateadd(text, numeric, integer) RETURNS timestamp LANGUAGE sql I
 -- A date compared with a text (MIN(HIRED_DATE) <= @year + '-01-01' of the 1721-A2 list): T-SQL converts the text to the date.
 CREATE FUNCTION tsql_ts_le_text(timestamp, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 <= $2::timestamp $$;
 CREATE OPERATOR <= (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = tsql_ts_le_text);
+
+-- DATEDIFF(m, 0, d) with the integer date 0 and a date (the first of a month as Indonesia's Pendaftaran_Tenaga_Kerja
+-- takes it, DATEADD(m, DATEDIFF(m, 0, CAST(@d AS date)) + 1, 0)): T-SQL reads the integer as days after 1900-01-01.
+CREATE FUNCTION datediff(text, integer, timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, timestamp '1900-01-01' + $2 * interval '1 day', $3) $$;
+-- DATEADD on a string date (DATEADD(month, 1, '20260101')): the string is the date (without this the (.., timestamp)
+-- and (.., integer) forms tie).
+CREATE FUNCTION dateadd(text, numeric, text) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd($1, $2, $3::timestamp) $$;
