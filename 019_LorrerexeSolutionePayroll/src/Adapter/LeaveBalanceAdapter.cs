@@ -62,11 +62,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool OpenLeaveCodeTable(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sSortType)
         {
             string strSQL="";
+            // The report pages bind CodeDesc (code - description) as the drop-down text; CODE has no
+            // such column, so the query makes it (here and in OpenDepartmentTable).
             // Any value other than "AZ" sorts descending.
             if (sSortType=="AZ")
-                strSQL = "select * from CODE where CATEGORY ='LEA' order by Code";
+                strSQL = "select *, RTRIM(CODE) + ' - ' + RTRIM([DESC]) AS CodeDesc from CODE where CATEGORY ='LEA' order by Code";
             else
-                strSQL = "select * from CODE where CATEGORY ='LEA' order by Code desc";
+                strSQL = "select *, RTRIM(CODE) + ' - ' + RTRIM([DESC]) AS CodeDesc from CODE where CATEGORY ='LEA' order by Code desc";
 
             bool rc = DbConn.OpenTable(strSQL, bWithTrans, sTableName);
             if (!rc)
@@ -78,9 +80,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             string strSQL="";
             if (sSortType=="AZ")
-                strSQL = "select * from CODE where CATEGORY ='DEP' order by Code";
+                strSQL = "select *, RTRIM(CODE) + ' - ' + RTRIM([DESC]) AS CodeDesc from CODE where CATEGORY ='DEP' order by Code";
             else
-                strSQL = "select * from CODE where CATEGORY ='DEP' order by Code desc";
+                strSQL = "select *, RTRIM(CODE) + ' - ' + RTRIM([DESC]) AS CodeDesc from CODE where CATEGORY ='DEP' order by Code desc";
 
             bool rc = DbConn.OpenTable(strSQL, bWithTrans, sTableName);
             if (!rc)
@@ -390,11 +392,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 		{
             string sYear=((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Year;
 
+			// DESC, DEPARTMENT and CATEGORY are named with their table: EMP_LVTX, EMPSERV and EMPLOYEE
+			// have columns of the same names, which left them ambiguous.
 			string strSQL="select EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,EMPLOYEE.DAY_WORK_PERWEEK, LEAV_TRX.LEAVE_CODE,[DATE],LEAV_TRX.PERIOD,LEAV_TRX.DAY,APPROVED, EMPSERV.NEW_SALARY,"
-				+"EMPSERV.DEPARTMENT,TXBALANCE, [DESC] from CODE, LEAV_TRX left outer join EMP_LVTX on LEAV_TRX.EMPCODE=EMP_LVTX.EMPCODE and "
+				+"EMPSERV.DEPARTMENT,TXBALANCE, CODE.[DESC] from CODE, LEAV_TRX left outer join EMP_LVTX on LEAV_TRX.EMPCODE=EMP_LVTX.EMPCODE and "
 				+"LEAV_TRX.PERIOD=EMP_LVTX.[YEAR]+EMP_LVTX.[MONTH]and LEAV_TRX.LEAVE_CODE=EMP_LVTX.LEAVE_CODE left outer join EMPSERV on LEAV_TRX.EMPCODE=EMPSERV.EMP_NO "
-                +"and LEAV_TRX.PERIOD=EMPSERV.PERIOD left outer join EMPLOYEE on LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO where CODE.Code=DEPARTMENT and CATEGORY = 'DEP' "
-				+"and LEAV_TRX.LEAVE_CODE between '"+EscapeSql(sCodeFrom)+"' and '"+EscapeSql(sCodeTo)+"' and DEPARTMENT between '"+EscapeSql(sDepFrom)+"' and '"+EscapeSql(sDepTo)+"' ";
+                +"and LEAV_TRX.PERIOD=EMPSERV.PERIOD left outer join EMPLOYEE on LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO where CODE.Code=EMPSERV.DEPARTMENT and CODE.CATEGORY = 'DEP' "
+				+"and LEAV_TRX.LEAVE_CODE between '"+EscapeSql(sCodeFrom)+"' and '"+EscapeSql(sCodeTo)+"' and EMPSERV.DEPARTMENT between '"+EscapeSql(sDepFrom)+"' and '"+EscapeSql(sDepTo)+"' ";
 
 			if (sTerminationFlag=="0")
 				strSQL+="and TERMINATION_DATE is null ";
