@@ -368,6 +368,48 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave costing report (Leave/LeaveCosting, Excel): the employee's leave taken in the login period, in the
+        // chosen leave code and department ranges, is costed at his daily rate (salary * 12 / 52 / days a week) with
+        // the value of his leave balance.
+        [Fact]
+        public void LeaveCostingReportCostsTheEmployeesLeaveOfThePeriod()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LC" + id, leave = "LV" + id, dep = "DP" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE IN ('" + leave + "', '" + dep + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + leave + "', 'Costed leave', 'LEA')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Costing dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DOB, HIRED_DATE, DAY_WORK_PERWEEK) VALUES ('" + emp + "', 'Leave Cost Lim " + emp + "', 'DEMO', 'DEMO', '1985-02-01', '2016-04-01', 5)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 2600, '" + dep + "')",
+                "INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], PERIOD, [DAY], APPROVED) VALUES ('" + emp + "', '" + leave + "', '2026-01-12', '202601', 1.5, 'Y')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXBALANCE) VALUES ('" + emp + "', '" + leave + "', '2026', '01', 10)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/Leave/LeaveCosting.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlLvCodeFrom", leave }, { "ddlLvCodeTo", leave }, { "ddlDepFrom", dep }, { "ddlDepTo", dep },
+                        { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LEAVE COSTING REPORT", book);
+                    // 2600 * 12 / 52 / 5 = 120 a day: 1.5 days cost 180, the balance of 10 days 1200.
+                    Assert.Contains(dep + "\tCosting dept\t" + emp + "\tLeave Cost Lim " + emp + "\t" + leave + "\t1.5\t180\t1.5\t180\t10\t1200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
