@@ -416,6 +416,18 @@ sealed partial class Session
                 Query(sql.Substring(0, e.Position - 1) + blank + sql.Substring(e.Position + 1), onRows, out affected);
                 return;
             }
+            // ISNULL(x, 0) with x a date or text (ISNULL(TERMINATION_DATE, 0), ISNULL(LEN_OF_SVS_YRS, 0) on an nvarchar):
+            // T-SQL converts the number to x's type, a date reading it as days after 1900-01-01
+            var cm = System.Text.RegularExpressions.Regex.Match(e.MessageText, @"^COALESCE types (.+) and (integer|numeric) cannot be matched$");
+            var nm = cm.Success && e.Position > 0 && e.Position <= sql.Length
+                ? System.Text.RegularExpressions.Regex.Match(sql.Substring(e.Position - 1), @"^(-\s*)?[0-9]+(\.[0-9]+)?\b") : null;
+            if (nm is { Success: true } && cm.Groups[1].Value is "citext" or "text" or "character varying" or "timestamp without time zone" or "date")
+            {
+                string n = nm.Value.Replace(" ", ""), v = cm.Groups[1].Value is "timestamp without time zone" or "date"
+                    ? $"(timestamp '1900-01-01' + interval '1 day' * ({n}))" : Sql.Literal(n);
+                Query(sql.Substring(0, e.Position - 1) + v + sql.Substring(e.Position - 1 + nm.Length), onRows, out affected);
+                return;
+            }
             Log("error: " + e.MessageText + " | " + sql);
             throw Map(e);
         }

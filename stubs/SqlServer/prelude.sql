@@ -260,3 +260,7 @@ CREATE FUNCTION datediff(text, integer, timestamp) RETURNS integer LANGUAGE sql 
 -- DATEADD on a string date (DATEADD(month, 1, '20260101')): the string is the date (without this the (.., timestamp)
 -- and (.., integer) forms tie).
 CREATE FUNCTION dateadd(text, numeric, text) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT dateadd($1, $2, $3::timestamp) $$;
+-- A date compared (=) with an integer (ISNULL(TERMINATION_DATE, 0) = 0 of the labour survey): T-SQL reads the integer
+-- as days after 1900-01-01.
+CREATE FUNCTION tsql_ts_eq_int(timestamp, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 = timestamp '1900-01-01' + $2 * interval '1 day' $$;
+CREATE OPERATOR = (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_ts_eq_int);
