@@ -14,7 +14,7 @@
         <asp:RequiredFieldValidator ID="rfvCompanyAndIncomeTax" runat="server" ControlToValidate="ddlCompanyAndIncomeTax" ErrorMessage="rfvCompanyAndIncomeTax" />
         ddlEmpFrom <cdd:ePayrollDropDown ID="ddlEmpFrom" runat="server" />
         ddlEmpTo <cdd:ePayrollDropDown ID="ddlEmpTo" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="dbo.EMPLOYEE.EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="dbo.EMPLOYEE.EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
         <asp:RadioButton ID="rdbtnSummary" runat="server" Text="rdbtnSummary" />
         <asp:RadioButton ID="rdbtnTaxCalculation" runat="server" Text="rdbtnTaxCalculation" />
         <asp:RadioButton ID="rdbtnDetailComputation" runat="server" Text="rdbtnDetailComputation" />
