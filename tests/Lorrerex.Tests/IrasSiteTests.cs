@@ -439,6 +439,15 @@ namespace Lorrerex.Tests
         /// </summary>
         private string PrintForm(WebSite site, string param, out string text)
         {
+            byte[] file;
+            string disposition = PrintFile(site, param, "btnPDF", out file);
+            text = PdfText(file);
+            return disposition;
+        }
+
+        /// <summary>The print dialog's file for the test's employee (as PrintForm), as bytes, through the given button.</summary>
+        private string PrintFile(WebSite site, string param, string button, out byte[] file)
+        {
             string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=" + param;
             string page = site.Get(print);
             Assert.Contains(key, page);
@@ -451,17 +460,16 @@ namespace Lorrerex.Tests
             form["ddlBatchIndi"] = "O";
             form["ddlNameofCpf"] = "0";
             form["txtPrintDate"] = "01/03/2027";
-            form["btnPDF"] = "btnPDF";
+            form[button] = button;
             string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
             HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + print)
             {
                 Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
             });
-            byte[] pdf = response.Content.ReadAsByteArrayAsync().Result;
+            file = response.Content.ReadAsByteArrayAsync().Result;
             // Read as sent: a name such as "Excess/Short Report.pdf" goes unquoted, which the typed header refuses.
             IEnumerable<string> disposition;
-            Assert.True(response.Content.Headers.TryGetValues("Content-Disposition", out disposition), System.Text.Encoding.UTF8.GetString(pdf));
-            text = PdfText(pdf);
+            Assert.True(response.Content.Headers.TryGetValues("Content-Disposition", out disposition), System.Text.Encoding.UTF8.GetString(file));
             return string.Join(";", disposition);
         }
 
@@ -584,6 +592,39 @@ namespace Lorrerex.Tests
                     Assert.Contains("filename=GrandTotalForCompany.pdf", PrintForm(site, "IR8AGRANDTOTAL", out text));
                     Assert.Contains("(1)", text);
                     Assert.Contains("(4000)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("");
+            }
+        }
+
+        /// <summary>
+        /// The IR8A checking report (IR8A - Checking in the menu's Print group, IRASDialogFilter.aspx?param=IR8ACHECK):
+        /// generating it for the test's employee sends FormIR8ECheckingReport.xls with the employee's row and the
+        /// year's gross salary from the pay history.
+        /// </summary>
+        [Fact]
+        public void IR8ACheckingReportListsTheEmployeesPay()
+        {
+            SeedPrintEmployee("IR8A CHECK TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    byte[] file;
+                    Assert.Contains("filename=FormIR8ECheckingReport.xls", PrintFile(site, "IR8ACHECK", "btnPDF", out file));
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    xls.ActiveSheet = 1;
+                    var cells = new List<string>();
+                    for (int r = 1; r <= xls.RowCount; r++)
+                        for (int c = 1; c <= xls.ColCount; c++)
+                            cells.Add(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture));
+                    Assert.Contains("IR8A CHECK TEST", cells);
+                    Assert.Contains("4000", cells);
                 }
             }
             finally
