@@ -240,6 +240,67 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CodeListReportListsTheCodesOfAGroup()
+        {
+            // A code category of the test's own (CATEGORYTABLE) and a code of it under a group of its own: the
+            // page's tree holds the group, ticked as it opens, and the workbook lists the code under it.
+            string id = new Random().Next(10000, 99999).ToString();
+            string category = "CLC" + id, group = "CLG" + id, code = "CL" + id;
+            Run("INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES ('" + category + "', 'LIST TEST', 'T')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, GROUPCODE) VALUES ('" + code + "', 'CODE LIST TEST', '" + category + "', 1, '" + group + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptCodeFlex.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains(group, page);
+                    var fields = new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } };
+                    // The tree's ticks, posted as a browser posts its ticked boxes.
+                    foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"checkbox\"[^>]*>"))
+                        if (m.Value.Contains("checked"))
+                            fields[Regex.Match(m.Value, "name=\"([^\"]+)\"").Groups[1].Value] = "on";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, page, fields));
+                    Assert.Contains("Demo Company Pte Ltd", rows);
+                    Assert.Contains(group + "\t" + category + " - CODE LIST TEST\t" + code + "\tCODE LIST TEST", rows);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = '" + category + "'",
+                    "DELETE FROM CATEGORYTABLE WHERE CODE = '" + category + "'");
+            }
+        }
+
+        [Fact]
+        public void AllowanceListReportListsTheYearsAllowances()
+        {
+            // An allowance of the test's own, defined for the login year; no allowance picked: the report takes
+            // them all (the list's "check all").
+            string code = "AL" + new Random().Next(10000, 99999);
+            string year = Read("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC").Rows[0]["PERIOD"].ToString().Substring(0, 4);
+            Run("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + code + "', '" + year + "', 'ALLOWANCE LIST TEST')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptAllowanceList.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains(code, page);
+                    List<string> rows = WorkbookRows(PostRaw(site, path, page, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                    Assert.Contains("Demo Company Pte Ltd", rows);
+                    Assert.Contains(rows, r => r.StartsWith(code + "\tALLOWANCE LIST TEST"));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'");
+            }
+        }
+
+        [Fact]
         public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
         {
             AllowanceReportListsTheEmployeesItem("Report/RecurringAllowDeduct.aspx", "ddlFromEmployee", "ddlToEmployee", "ddlPaycodeFrom", "ddlPaycodeTo",
