@@ -304,3 +304,59 @@ BEGIN
     ORDER BY SORTNO, ITEMCODE
 END
 GO
+
+-- CPF return report (AddOn/CPFReturnReport, CPFReturnReportAdapter): udf_GetTokenString gives the hash number of
+-- a CPF fund account (HASH_FUN_AC, a float the report adds up): here the sum of each character's code times its
+-- position.
+CREATE FUNCTION [dbo].[udf_GetTokenString] (@Text NVARCHAR(100))
+RETURNS FLOAT
+AS
+BEGIN
+    DECLARE @Result FLOAT = 0
+    DECLARE @i INT = 1
+    WHILE @i <= LEN(ISNULL(@Text, N''))
+    BEGIN
+        SET @Result = @Result + ASCII(SUBSTRING(@Text, @i, 1)) * @i
+        SET @i = @i + 1
+    END
+    RETURN @Result
+END
+GO
+
+-- SP_REUPDATE_EMP_STATUS_EMPSERV_TBL: before the CPF return reads EMPSERV's status of the period, each employee
+-- paid in the period under the CPF reference (@CPFREFERENCE; all where none) gets his EMPSERV row of the period
+-- (added where missing) with his status: NH hired in the period, RE left in it, AC else.
+CREATE PROCEDURE [dbo].[SP_REUPDATE_EMP_STATUS_EMPSERV_TBL]
+    @PERIOD NVARCHAR(6),
+    @CPFREFERENCE NVARCHAR(50) = NULL,
+    @TYPE NVARCHAR(20) = NULL
+AS
+BEGIN
+    INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY)
+    SELECT E.EMP_NO, @PERIOD, E.COMPANY_CODE FROM EMPLOYEE E
+    WHERE E.EMP_NO IN (SELECT EMPCODE FROM P_HTRX WHERE PERIOD = @PERIOD
+                       AND (ISNULL(@CPFREFERENCE, '') = '' OR CPFREFERENCE = @CPFREFERENCE))
+      AND E.EMP_NO NOT IN (SELECT EMP_NO FROM EMPSERV WHERE PERIOD = @PERIOD)
+
+    UPDATE EMPSERV SET EMP_STATUS =
+        CASE WHEN (SELECT CAST(YEAR(HIRED_DATE) * 100 + MONTH(HIRED_DATE) AS NVARCHAR(6)) FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO = EMPSERV.EMP_NO) = @PERIOD THEN 'NH'
+             WHEN (SELECT CAST(YEAR(TERMINATION_DATE) * 100 + MONTH(TERMINATION_DATE) AS NVARCHAR(6)) FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO = EMPSERV.EMP_NO) = @PERIOD THEN 'RE'
+             ELSE 'AC' END
+    WHERE PERIOD = @PERIOD
+      AND EMP_NO IN (SELECT EMPCODE FROM P_HTRX WHERE PERIOD = @PERIOD
+                     AND (ISNULL(@CPFREFERENCE, '') = '' OR CPFREFERENCE = @CPFREFERENCE))
+END
+GO
+
+-- SP_GET_EMPLOYEE_STATUS_LASTPAYMENTDATE: the employees last paid in the period (EMPLOYEE.LAST_PAYMENT_DATE in
+-- it) are resigned (RE) in their EMPSERV row of the period, but those hired in it.
+CREATE PROCEDURE [dbo].[SP_GET_EMPLOYEE_STATUS_LASTPAYMENTDATE]
+    @PERIOD NVARCHAR(6)
+AS
+BEGIN
+    UPDATE EMPSERV SET EMP_STATUS = 'RE'
+    WHERE PERIOD = @PERIOD AND ISNULL(EMP_STATUS, '') <> 'NH'
+      AND EMP_NO IN (SELECT EMP_NO FROM EMPLOYEE
+                     WHERE CAST(YEAR(LAST_PAYMENT_DATE) * 100 + MONTH(LAST_PAYMENT_DATE) AS NVARCHAR(6)) = @PERIOD)
+END
+GO

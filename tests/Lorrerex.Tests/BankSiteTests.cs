@@ -332,6 +332,60 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The CPF return report (AddOn/CPFReturnReport), portrait, as Excel: for the CPF account chosen, the period's
+        // employee paid under it (his EMPSERV status set by SP_REUPDATE_EMP_STATUS_EMPSERV_TBL) is listed as active
+        // with his fund account, CPF contribution and wages.
+        // Skipped: the adapter's SQL needs two things the SQL Server stand-in does not do yet: text minus an integer
+        // (ForcedToResigned's CONVERT(CHAR(4), HIRED_DATE, 120) + ... - 202601) and a quoted column alias
+        // (GetSQL's CASE ... END 'TERMINATION_DATE').
+        [Fact(Skip = "SQL Server stand-in: text - integer and a quoted column alias ('TERMINATION_DATE')")]
+        public void CpfReturnReportListsTheEmployeeOfTheAccountWithHisContribution()
+        {
+            string emp = "CR" + new Random().Next(1000000).ToString("D6");
+            string acc = "CPF" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM STATUTORY WHERE TRANSVALUE = '" + acc + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, FUND_AC_NO, FUND_LEVY, HIRED_DATE) VALUES ('" + emp + "', 'Return Rao " + emp + "', 'DEMO', 'DEMO', '" + acc + "', 'S" + emp.Substring(2) + "Z', 'CLASS1', '2020-01-01')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', '" + acc + "', 'SINGAPORE')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES ('" + emp + "', '202601', 'E', 4200, 0, 840, 714)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY) VALUES ('202601', 'E', '" + emp + "', 'TOTAL_CPF', 'WAGES', 1554, 714, '" + acc + "', 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY) VALUES ('202601', 'E', '" + emp + "', 'CPF_WAGE', 'WAGES', 4200, 0, '" + acc + "', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/CPFReturnReport.aspx");
+                    Match account = Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
+                    Assert.True(account.Success, "account " + acc + " not offered");
+                    byte[] xlsx = site.PostBackForFile("AddOn/CPFReturnReport.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "ddlSortedBy", "EMPCODE" },
+                        { "ddlFormat", "P" }, { "ddlGroupBy1", "" }, { "ddlGroupBy2", "" }, { "btnExcel", "btnExcel" },
+                    });
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(new MemoryStream(xlsx)).GetSheetAt(0);
+                    NPOI.SS.UserModel.IRow row = null;
+                    for (int r = 0; r <= sheet.LastRowNum && row == null; r++)
+                        if (sheet.GetRow(r)?.GetCell(0)?.ToString() == emp) row = sheet.GetRow(r);
+                    Assert.True(row != null, "no row for " + emp);
+                    var values = new List<string>();
+                    foreach (NPOI.SS.UserModel.ICell cell in row.Cells) values.Add(cell.ToString());
+                    Assert.Contains("Return Rao " + emp, values);
+                    Assert.Contains("1554", values);
+                    Assert.Contains("4200", values);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The SDF/FWL report (AddOn/WebRptSDFFWL) of a CPF account, as Excel: the page filters the period's pay on the
         // account's text as the list shows it ("ACC " before its "["), and lists the employee with his SDF and FWL.
         [Fact]
