@@ -622,12 +622,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 		{
 			string sYear=((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Year;
 
+			// DESC and DEPARTMENT are named with their table, as in OpenLeaveCostingTablebyDep.
 			string strSQL="select EMPCODE,EMP_NAME,LEAVE_CODE,YEAR,MONTH,TXENTITLE,TXBALANCE,ENTITLE_DAY,TXTAKE,"
-                +"EMPSERV.PERIOD, EMPSERV.DEPARTMENT,EMPSERV.NEW_SALARY,EMPLOYEE.DAY_WORK_PERWEEK, [DESC] "
+                +"EMPSERV.PERIOD, EMPSERV.DEPARTMENT,EMPSERV.NEW_SALARY,EMPLOYEE.DAY_WORK_PERWEEK, CODE.[DESC] "
                 +"from CODE, EMP_LVTX left outer join EMPLOYEE on EMP_LVTX.EMPCODE=EMPLOYEE.EMP_NO left outer join EMPSERV "
 				+"on EMP_LVTX.EMPCODE=EMPSERV.EMP_NO and EMPSERV.PERIOD=EMP_LVTX.YEAR+EMP_LVTX.MONTH "
-				+"where LEAVE_CODE='ANNU' and CODE.CODE=DEPARTMENT and CODE.CATEGORY='DEP' and YEAR='"+EscapeSql(sYear)+"' "
-				+"and DEPARTMENT between '"+EscapeSql(sDepFrom)+"' and '"+EscapeSql(sDepTo)+"' ";
+				+"where LEAVE_CODE='ANNU' and CODE.CODE=EMPSERV.DEPARTMENT and CODE.CATEGORY='DEP' and YEAR='"+EscapeSql(sYear)+"' "
+				+"and EMPSERV.DEPARTMENT between '"+EscapeSql(sDepFrom)+"' and '"+EscapeSql(sDepTo)+"' ";
 			
 			bool rc = DbConn.OpenTable(strSQL, bWithTrans, "CostTemp");
 
