@@ -410,6 +410,44 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The annual leave costing report (Leave/LeaveCosting2, Excel): the employee of the chosen departments is listed
+        // with his annual leave of the login month (brought forward, earned, taken, carried forward) valued at his
+        // daily rate (salary * 12 / 52 / days a week).
+        [Fact]
+        public void AnnualLeaveCostingReportValuesTheEmployeesAnnualLeave()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LA" + id, dep = "DA" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Annual dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DOB, HIRED_DATE, DAY_WORK_PERWEEK) VALUES ('" + emp + "', 'Annual Cost Ng " + emp + "', 'DEMO', 'DEMO', '1985-02-01', '2016-04-01', 5)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 2600, '" + dep + "')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, ENTITLE_DAY, TXTAKE, TXBALANCE) VALUES ('" + emp + "', 'ANNU', '2026', '01', 14, 1.5, -2, 12)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/Leave/LeaveCosting2.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlDepFrom", dep }, { "ddlDepTo", dep }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("ANNUAL LEAVE COSTING REPORT", book);
+                    // 120 a day: 12 days brought forward 1440, 1.5 days earned 180; 2 days taken, 14 carried forward.
+                    Assert.Contains(dep + "\tAnnual dept\t" + emp + "\tAnnual Cost Ng " + emp + "\t2600\t0\t0\t12\t1440\t1.5\t180\t2\t0\t14\t12\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
