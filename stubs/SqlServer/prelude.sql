@@ -264,3 +264,7 @@ CREATE FUNCTION dateadd(text, numeric, text) RETURNS timestamp LANGUAGE sql IMMU
 -- as days after 1900-01-01.
 CREATE FUNCTION tsql_ts_eq_int(timestamp, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 = timestamp '1900-01-01' + $2 * interval '1 day' $$;
 CREATE OPERATOR = (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_ts_eq_int);
+-- text minus an integer ((CONVERT(CHAR(4), HIRED_DATE, 120) + CONVERT(CHAR(2), HIRED_DATE, 101)) - 202601 on the hired
+-- yyyymm, the CPF return report's employees hired the month before): T-SQL converts the text to the integer.
+CREATE FUNCTION tsql_text_minus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer - $2 $$;
+CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minus_int);
