@@ -324,6 +324,45 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Pay summary (pay detail's summary button, psummaryviewer): the employee's period summary is filled into the
+        /// summary template and shown; its Excel export carries the employee, the basic pay and the nett wage.
+        /// </summary>
+        [Fact]
+        public void PaySummaryViewerExportsTheEmployeesPeriodSummary()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'PSSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PSSITE1'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP) VALUES ('PSSITE1', 'Pay Summary Site Test', '2020-01-06', 'PSSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, TRIAL_RUN) VALUES ('202601', 'E', 'PSSITE1', 'BASIC', 'WAGES', 3000, 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, TRIAL_RUN) VALUES ('202601', 'E', 'PSSITE1', 'NETT_WAGE', 'WAGES', 2400, 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string html = site.Get("Payroll/paydetail.aspx");
+                    html = site.PostBack("Payroll/paydetail.aspx", html, new Dictionary<string, string> { { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    html = site.PostBack("Payroll/paydetail.aspx", html, new Dictionary<string, string> { { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "btnHelpAllInfo", "btnHelpAllInfo" } });
+                    Assert.Contains("PAY SUMMARY SITE TEST", html);
+                    byte[] xls = site.PostBackForFile("Payroll/psummaryviewer.aspx", html, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } });
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(xls)).GetSheetAt(0);
+                    var cells = new List<string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r) != null)
+                            foreach (NPOI.SS.UserModel.ICell cell in sheet.GetRow(r).Cells) cells.Add(cell.ToString().Trim());
+                    Assert.Contains("PSSITE1", cells);
+                    Assert.Contains("PAY SUMMARY SITE TEST", cells);
+                    Assert.Contains("BASIC SALARY", cells);
+                    Assert.Contains("2400", cells);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
         /// Modify Pay Record: the period's processed employee picked in the list shows his pay items; an allowance typed
         /// on the empty line is saved and the employee's pay is run again through the engine: the allowance is paid
         /// with the basic pay and counted in the gross and nett wage.

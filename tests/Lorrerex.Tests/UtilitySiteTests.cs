@@ -572,5 +572,48 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// Leave Deduction Report: the no-pay leave of the test's own employee and department, chosen by leave date,
+        /// is listed by the preview (LeaveDeductionReport_ReportFlex) with its date and days.
+        /// </summary>
+        [Fact]
+        public void LeaveDeductionReportListsTheNoPayLeaveOfTheDates()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE = 'LDSITE1'", "DELETE FROM EMPLEAVE WHERE EMPCODE = 'LDSITE1'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'LDSITE1'", "DELETE FROM CODE WHERE CODE = 'LDSITE' AND CATEGORY = 'DEP'",
+            };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('LDSITE', 'LEAVE DEDUCTION SITE DEPT', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, ID, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE, BATCH_GROUP) VALUES ('LDSITE1', 'LDSITE1', 'LEAVE DEDUCTION SITE TEST', 'LDSITE', '2020-01-06', 'LDSITE1', 'MONTHLY', 'DEMO', 'DEFAULT')",
+                "INSERT INTO EMPLEAVE (EMPCODE, LEAVE_CODE, START_DATE, END_DATE, APPROVED_DATE) VALUES ('LDSITE1', 'NPL', '2026-01-14', '2026-01-15', '2026-01-10')",
+                "INSERT INTO LEAV_TRX (ID, EMPCODE, LEAVE_CODE, [DATE], [DAY], [HOUR], APPROVED) SELECT MAX(ID), 'LDSITE1', 'NPL', '2026-01-14', 1.5, 0, 'Y' FROM EMPLEAVE WHERE EMPCODE = 'LDSITE1'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Utility/LeaveDeductionReport.aspx";
+                    string html = site.Get(page);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "__EVENTTARGET", "rdoList$1" }, { "rdoList", "D" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "rdoList", "D" }, { "txtStartDate", "2026-01-01" }, { "txtEndDate", "2026-01-31" },
+                        { "ddlFromEmployee", "LDSITE1" }, { "ddlToEmployee", "LDSITE1" }, { "ddlFromDepartment", "LDSITE" }, { "ddlToDepartment", "LDSITE" },
+                        { "ddlSortBy", "DEN" }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains("LEAVE DEDUCTION SITE TEST", html);
+                    Assert.Contains("LDSITE1", html);
+                    Assert.Contains("1.5", html);
+                    Assert.Contains("LEAVE DATE", html);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
     }
 }
