@@ -332,6 +332,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataSet ds = new DataSet();
                 DataTable dtReport = dal.GetTransactionForSlipJawapan(dbconn, param);
                 CheckError();
+                // The page (its e-EA per employee) and GetAddress read the employee as EMP_NO.
+                dtReport.Columns["EMPCODE"].ColumnName = "EMP_NO";
                 Named(ds, dtReport, "Report");
                 Named(ds, dal.GetSLIPJWP(dbconn, param), "SLIPJWP");
                 CheckError();
