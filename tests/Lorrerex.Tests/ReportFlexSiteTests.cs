@@ -448,6 +448,40 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The group code setup (TALRENIX/GroupCodeSetup): a pay code typed in the grid's new line under the chosen group
+        // code is saved to that group's codes and listed.
+        [Fact]
+        public void GroupCodeSetupSavesAPayCodeUnderTheGroupCode()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string group = "GR" + id, allow = "AC" + id;
+            string[] cleanup = { "DELETE FROM GROUPCODE_SETUP WHERE GROUP_CODE = '" + group + "'", "DELETE FROM CODE WHERE CODE = '" + group + "'" };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + group + "', 'Group of pay codes', 'GRC')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string page = "ReportFlex/TALRENIX/GroupCodeSetup.aspx";
+                    string html = site.Post(page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlGroupCode" }, { "ddlGroupCode", group } });
+                    MatchCollection boxes = Regex.Matches(html, "name=\"([^\"]*txtAllowCode)\"");
+                    Assert.NotEmpty(boxes);
+                    // The last pay code box is the grid's new (footer) line.
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "ddlGroupCode", group }, { boxes[boxes.Count - 1].Groups[1].Value, allow }, { "btnUpdateMapping", "btnUpdateMapping" },
+                    });
+                    Assert.Equal(allow, Read("SELECT ALLOW_CODE FROM GROUPCODE_SETUP WHERE GROUP_CODE = '" + group + "'").Rows[0][0].ToString());
+                    Assert.Contains("value=\"" + allow + "\"", html);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         [Fact]
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
