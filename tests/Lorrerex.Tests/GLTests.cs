@@ -229,5 +229,46 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The EVVIRIO line item mapping page (GL/GL_EVVIRIO_LineItemMapping): a line item saved under a line header
+        // (PICKLIST LINEHEADER) with its SAP account (GLCODE of category "SAP Account") is stored, and the page's
+        // grid of that header then lists it with the account and sort number.
+        [Fact]
+        public void EvvirioLineItemMappingSavesTheLineItemUnderTheHeader()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string header = "LH" + tag, item = "Item " + tag, sap = "SAP" + tag;
+            string[] cleanup =
+            {
+                "DELETE FROM GL_EVVIRIO_LineItemMapping WHERE LineHeader = '" + header + "'",
+                "DELETE FROM PICKLIST WHERE SETCODE = 'LINEHEADER' AND ITEMCODE = '" + header + "'",
+                "DELETE FROM GLCODE WHERE GLCODE = '" + sap + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO PICKLIST (SETCODE, ITEMCODE, ITEMLABEL, SORTNO) VALUES ('LINEHEADER', '" + header + "', 'Header " + tag + "', 0)",
+                "INSERT INTO GLCODE (GLCODE, [DESC], GLCATEGORY) VALUES ('" + sap + "', 'Account " + tag + "', 'SAP Account')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GL_EVVIRIO_LineItemMapping.aspx");
+                    Assert.Contains("<option value=\"" + sap + "\"", page);
+                    string saved = site.PostBack("GL/GL_EVVIRIO_LineItemMapping.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlLineHeader", header }, { "txtLineItemEntry", item }, { "txtSortNoEntry", "7" },
+                        { "ddlSAPAccount", sap }, { "hdnEditId", "" }, { "btnSave", "btnSave" },
+                    });
+                    string grid = saved.Substring(saved.IndexOf("id=\"gvLineItemMapping\""));
+                    grid = grid.Substring(0, grid.IndexOf("</table>"));
+                    Assert.Contains("<td>" + header + "</td><td>" + item + "</td><td>" + sap + "</td>", grid);
+                    Assert.Contains("<td>7</td>", grid);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -14,18 +14,18 @@
         <asp:GridView ID="gvLineItemMapping" runat="server" OnRowEditing="gvLineItemMapping_RowEditing" />
         <asp:HiddenField ID="hdnEditId" runat="server" />
         <asp:HiddenField ID="hdnLastSortNo" runat="server" />
-        <asp:ValidationSummary ID="valSum" runat="server" />
+        <asp:ValidationSummary ID="valSum" runat="server" ValidationGroup="AddItem" />
         txtID <asp:TextBox ID="txtID" runat="server" />
         txtLineHeaderEntry <asp:TextBox ID="txtLineHeaderEntry" runat="server" />
         txtLineItemEntry <asp:TextBox ID="txtLineItemEntry" runat="server" />
         txtSortNoEntry <asp:TextBox ID="txtSortNoEntry" runat="server" />
-        <asp:RequiredFieldValidator ID="rfvSortNo" runat="server" ControlToValidate="txtSortNoEntry" ErrorMessage="rfvSortNo" />
-        <asp:RegularExpressionValidator ID="revSortNo" runat="server" ControlToValidate="txtSortNoEntry" ErrorMessage="revSortNo" />
+        <asp:RequiredFieldValidator ID="rfvSortNo" runat="server" ControlToValidate="txtSortNoEntry" ErrorMessage="rfvSortNo" ValidationGroup="AddItem" />
+        <asp:RegularExpressionValidator ID="revSortNo" runat="server" ControlToValidate="txtSortNoEntry" ErrorMessage="revSortNo" ValidationExpression="\d+" ValidationGroup="AddItem" />
         ddlSAPAccount <asp:DropDownList ID="ddlSAPAccount" runat="server" />
-        <asp:RequiredFieldValidator ID="rfvSAP" runat="server" ControlToValidate="ddlSAPAccount" ErrorMessage="rfvSAP" />
+        <asp:RequiredFieldValidator ID="rfvSAP" runat="server" ControlToValidate="ddlSAPAccount" ErrorMessage="rfvSAP" ValidationGroup="AddItem" />
         ddlMCST <asp:DropDownList ID="ddlMCST" runat="server" />
         ddlMCH <asp:DropDownList ID="ddlMCH" runat="server" />
-        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" ValidationGroup="AddItem" />
         <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label1" runat="server" />
