@@ -301,6 +301,42 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CareerProgressionReportListsTheEmployeesCareerRecord()
+        {
+            // An employee of the test's own, of a pay group of its own whose login period it seeds, with a career
+            // record of a progression code and a department of the test's own.
+            string id = new Random().Next(10000, 99999).ToString();
+            string emp = "CPR" + id, pro = "PR" + id, dep = "DP" + id, grp = "CPG" + id;
+            string period = Read("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC").Rows[0]["PERIOD"].ToString();
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, PAY_GROUP, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, DOB, SEX) VALUES ('" + emp + "', 'CAREER LIM', 'S', '" + grp + "', '2020-01-05', 'DEMO', 'DEMO', '" + dep + "', '1990-01-01', 'M')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, CODE, DEPARTMENT, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, NEW_SALARY, OLD_SALARY, INCREMENT_AMT) VALUES ('" + emp + "', 1, '" + pro + "', '" + dep + "', '2020-01-05', '2020-01-05', 3100, 0, 0)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + pro + "', 'CAREER TEST PROMOTION', 'PRO', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'CAREER TEST DEPT', 'DEP', 1)",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, END_DATE) VALUES ('" + grp + "', '" + period.Substring(0, 4) + "', '" + period + "', '" + period.Substring(0, 4) + "-" + period.Substring(4, 2) + "-01', '" + period.Substring(0, 4) + "-" + period.Substring(4, 2) + "-28')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptCareerProg.aspx";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "DDLCodeFrom", pro }, { "DDLCodeTo", pro },
+                        { "DDLDeptFrom", dep }, { "DDLDeptTo", dep }, { "DDLGroup1", "NA" }, { "DDLGroup2", "NA" }, { "DDLGroup3", "EMP_NO" },
+                        { "DDLPrintBy", "ALL" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("Demo Company Pte Ltd", rows);
+                    Assert.Contains(rows, r => r.StartsWith(emp + "\tCAREER LIM\tCAREER TEST PROMOTION\tCAREER TEST DEPT\t3100"));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                    "DELETE FROM CODE WHERE CODE IN ('" + pro + "', '" + dep + "')", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + grp + "'");
+            }
+        }
+
+        [Fact]
         public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
         {
             AllowanceReportListsTheEmployeesItem("Report/RecurringAllowDeduct.aspx", "ddlFromEmployee", "ddlToEmployee", "ddlPaycodeFrom", "ddlPaycodeTo",
