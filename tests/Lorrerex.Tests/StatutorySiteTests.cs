@@ -1083,5 +1083,138 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The PTPTN (study loan) deduction form from its page: the employee's deduction of the open period under the
+        /// test's own PTPTN pay code (RM150) is listed with his NRIC on the form's first page.
+        /// </summary>
+        [Fact]
+        public void PtptnFormListsTheEmployeesDeduction()
+        {
+            MalaysianRun();
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'ALLOW', -150, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/PTPTN.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "ddlPTPTNCode", key }, { "btnExcel", "btnExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.Contains("\t" + key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "900101145555", "150" }, cells.Skip(1).Take(4));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// The income tax (PCB) summary from its page, as Excel: the Malaysian run's employee, under the company's income tax
+        /// number, is listed with his tax category, taxable wage (RM5,000) and the month's PCB (RM110) from the engine's
+        /// calculation row.
+        /// </summary>
+        [Fact]
+        public void IncomeTaxSummaryListsTheMonthsPcb()
+        {
+            MalaysianRun();
+            Run(@"UPDATE EMP_PAYITEM_MY SET ER_INCO_NO = 'E 9123456708' WHERE EMP_NO = @E;
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, [STATUS]) VALUES ('202601', 'E', @E, 'N', '1', 5000, 110, 0, 110, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/IncomeTaxSummary.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "E 9123456708") }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnSummary", "rdbtnSummary" }, { "btnExcel", "btnExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "1", "5000", "110", "0", "110" }, cells.Take(7));
+                }
+            }
+            finally { Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E"); RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// The PCB reply slip (Slip Jawapan PCB) from its page, as PDF: the Malaysian run's employee is listed with the month
+        /// (202601) and the PCB deducted (RM110) under the company's income tax number, and the company's receipt of the year
+        /// with its number.
+        /// </summary>
+        [Fact]
+        public void PcbReplySlipListsTheMonthsPcbAndReceipt()
+        {
+            MalaysianRun();
+            Run("INSERT INTO SLIPJWP ([YEAR], DIGIT_M, [MONTH], AMOUNT_REMIT, NO_RESIT, DATE_RESIT, COMPANY_CODE) VALUES ('2026', 1, 'JANUARI', 110, @E, '2026-02-10', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/SlipJawapanPCB.aspx";
+                    string page = site.Get(path);
+                    byte[] pdf = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "E 9123456708") }, { "btnGenerateReport", "btnGenerateReport" },
+                    });
+                    Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+                    string text = WebSite.PdfText(pdf);
+                    Assert.Equal(2, Regex.Matches(text, Regex.Escape("(" + key + ")")).Count);
+                    Assert.Contains("(202601)", text);
+                    Assert.Contains("(-110)", text);
+                    Assert.Contains("(JANUARI)", text);
+                }
+            }
+            finally { Run("DELETE FROM SLIPJWP WHERE NO_RESIT = @E"); RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// The BPJS list of new employees (Pendaftaran Tenaga Kerja) from its page: the Indonesian run's employee hired in
+        /// January 2026 is listed with his KPJ (tax) number and name.
+        /// </summary>
+        [Fact]
+        public void WorkforceRegistrationListsTheMonthsNewEmployee()
+        {
+            IndonesianRun();
+            Run("UPDATE EMPLOYEE SET HIRED_DATE = '2026-01-05' WHERE EMP_NO = @E");
+            try
+            {
+                string[] cells = IndonesianSheetLine("Pendaftaran_Tenaga_Kerja");
+                Assert.Equal(new[] { key, "01.234.567.8-901.000", "ID " + key }, cells.Skip(1).Take(3));
+            }
+            finally { RemoveIndonesianRun(); }
+        }
+
+        /// <summary>
+        /// The SOCSO pension (invalidity) check list (Pencen Ilat) from its page: the Malaysian run's employee has a line for
+        /// each of the twelve months up to January 2026, that month's with his SOCSO wage (RM4,950), his and the employer's
+        /// shares and their total (RM111.40).
+        /// </summary>
+        [Fact]
+        public void PensionCheckListCarriesTheYearsContributions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/PencenChecking.aspx";
+                    string page = site.Get(path);
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
+                    })).Split('\n').Where(l => l.Contains("\t" + key + "\t")).ToArray();
+                    Assert.Equal(12, lines.Length);
+                    Assert.Equal(new[] { "Januari", "2026", "4950", "-24.75", "86.65", "111.4" }, lines.Single(l => l.Contains("\tJanuari\t")).Split('\t').Skip(2).Take(6));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }
