@@ -448,6 +448,44 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave attendance report (Leave/LeaveAttendance, detail, Excel): the employee's approved leave of the login
+        // year is marked with its code (first three letters) on its day of the month's line.
+        [Fact]
+        public void LeaveAttendanceReportMarksTheEmployeesLeaveDay()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LT" + id, leave = "AT" + id, dep = "DT" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE IN ('" + leave + "', '" + dep + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + leave + "', 'Attended leave', 'LEA')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Attendance dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Attendance Koh " + emp + "', 'DEMO', 'DEMO', '" + dep + "', '2016-04-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', '" + dep + "')",
+                "INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], [YEAR], [MONTH], PERIOD, [DAY], APPROVED) VALUES ('" + emp + "', '" + leave + "', '2026-01-12', 2026, 1, '202601', 1, 'Y')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/Leave/LeaveAttendance.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlLvCodeFrom", leave }, { "ddlLvCodeTo", leave }, { "ddlDepFrom", dep }, { "ddlDepTo", dep },
+                        { "txtEmpCodeFrom", emp }, { "txtEmpCodeTo", emp }, { "rblPrintOption", "D" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LEAVE ATTENDANCE REPORT", book);
+                    Assert.Matches(emp + "\tJan\t(-\t){11}" + leave.Substring(0, 3) + "\t-\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The group code setup (TALRENIX/GroupCodeSetup): a pay code typed in the grid's new line under the chosen group
         // code is saved to that group's codes and listed.
         [Fact]

@@ -30,7 +30,10 @@
         ddlDepFrom <asp:DropDownList ID="ddlDepFrom" runat="server" />
         ddlDepTo <asp:DropDownList ID="ddlDepTo" runat="server" />
         <asp:Panel ID="PanelOption" runat="server" />
-        rblPrintOption <asp:RadioButtonList ID="rblPrintOption" runat="server" />
+        rblPrintOption <asp:RadioButtonList ID="rblPrintOption" runat="server">
+            <asp:ListItem Value="D" Text="Detail" Selected="True" />
+            <asp:ListItem Value="S" Text="Summary" />
+        </asp:RadioButtonList>
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderEmployee" runat="server" TargetControlID="btnCancel" PopupControlID="PanelEmployee" />
