@@ -270,5 +270,57 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The EVVIRIO pay item grouping page (GL/GL_EVVIRIO_PayItemGrouping): a pay code of the login year 2026 (ALLOWNCE)
+        // saved under a line item of a header (picked in turn, each list posting back) is listed by the line item's
+        // grid with the pay code's description.
+        [Fact]
+        public void EvvirioPayItemGroupingSavesThePayCodeUnderTheLineItem()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string header = "PH" + tag, code = "PG" + tag;
+            string[] cleanup =
+            {
+                "DELETE FROM GL_EVVIRIO_PayItemGrouping WHERE PAYCODE = '" + code + "'",
+                "DELETE FROM GL_EVVIRIO_LineItemMapping WHERE LineHeader = '" + header + "'",
+                "DELETE FROM PICKLIST WHERE SETCODE = 'LINEHEADER' AND ITEMCODE = '" + header + "'",
+                "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO PICKLIST (SETCODE, ITEMCODE, ITEMLABEL, SORTNO) VALUES ('LINEHEADER', '" + header + "', 'Header " + tag + "', 0)",
+                "INSERT INTO GL_EVVIRIO_LineItemMapping (LineHeader, LineItem, SortNo) VALUES ('" + header + "', 'Item " + tag + "', 1)",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [DESC], [YEAR]) VALUES ('" + code + "', 'Allowance " + tag + "', '2026')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GL_EVVIRIO_PayItemGrouping.aspx");
+                    Assert.Contains("<option value=\"" + code + "\"", page);
+                    var fields = new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlLineHeader", header }, { "ddlPayCode", code }, { "__EVENTTARGET", "ddlLineHeader" },
+                    };
+                    page = site.PostBack("GL/GL_EVVIRIO_PayItemGrouping.aspx", page, fields);
+                    var item = System.Text.RegularExpressions.Regex.Match(page, "<option value=\"(\\d+)\">Item " + tag);
+                    Assert.True(item.Success, "line item not offered");
+                    fields["ddlLineItem"] = item.Groups[1].Value;
+                    fields["__EVENTTARGET"] = "ddlLineItem";
+                    page = site.PostBack("GL/GL_EVVIRIO_PayItemGrouping.aspx", page, fields);
+                    fields["__EVENTTARGET"] = "";
+                    fields["hdnSelectedPayCode"] = code;
+                    fields["hdnEditId"] = "";
+                    fields["btnSave"] = "btnSave";
+                    string saved = site.PostBack("GL/GL_EVVIRIO_PayItemGrouping.aspx", page, fields);
+                    string grid = saved.Substring(saved.IndexOf("id=\"gvPayItemGrouping\""));
+                    grid = grid.Substring(0, grid.IndexOf("</table>"));
+                    Assert.Contains("<td>" + item.Groups[1].Value + "</td><td>" + code + "</td><td>Allowance " + tag + "</td>", grid);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
