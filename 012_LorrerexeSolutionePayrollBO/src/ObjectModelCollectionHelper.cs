@@ -140,6 +140,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
                     FieldAttribute field = GetField(property);
                     string column = field != null && table.Columns.Contains(field.Name) ? field.Name : property.Name;
                     if (!table.Columns.Contains(column) || row[column] == DBNull.Value) continue;
+                    // Columns match case-insensitively: a column spelt exactly as another property (PERIOD beside Period) is that one's.
+                    if (table.Columns[column].ColumnName != property.Name && typeof(T).GetProperty(table.Columns[column].ColumnName) != null) continue;
                     property.SetValue(item, ChangeType(row[column], property.PropertyType), null);
                 }
                 list.Add(item);
