@@ -1216,5 +1216,34 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The income tax (PCB) history from the summary page's history choice, as Excel: the Malaysian run's employee's
+        /// calculation row of January 2026 is listed with its type, taxable wage (RM5,000) and PCB (RM110).
+        /// </summary>
+        [Fact]
+        public void IncomeTaxHistoryListsTheYearsPcbRows()
+        {
+            MalaysianRun();
+            Run(@"UPDATE EMP_PAYITEM_MY SET ER_INCO_NO = 'E 9123456708' WHERE EMP_NO = @E;
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, TAX_YEAR_AMT, [STATUS]) VALUES ('202601', 'E', @E, 'N', '1', 5000, 110, 0, 110, 0, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/IncomeTaxSummary.aspx";
+                    string page = site.Get(path);
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "E 9123456708") }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnHistory", "rdbtnHistory" }, { "btnExcel", "btnExcel" },
+                    }));
+                    string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "202601", "N", "1", "5000", "110", "0", "110" }, cells.Take(9));
+                }
+            }
+            finally { Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E"); RemoveMalaysianRun(); }
+        }
     }
 }
