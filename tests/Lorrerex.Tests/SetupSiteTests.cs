@@ -805,5 +805,67 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
             }
         }
+
+        [Fact]
+        public void ThriftAndLoanSavesTheEmployeesLoan()
+        {
+            string empNo = Unique("L");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'THRIFT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_ThriftAndLoan.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    var form = new Dictionary<string, string>
+                    {
+                        { "ddlDeductionCode", "BASIC" }, { "txtLoanAmount", "1000" }, { "txtInterestAmount", "50" },
+                        { "txtDepositeAmount", "0" }, { "txtSubscriptionAmount", "20" }, { "txtTotalAmount", "1070" },
+                    };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Contains("value=\"1,000.00\"", saved);
+                    Assert.Equal(1000m, Convert.ToDecimal(Scalar("SELECT LOAN FROM THRIFTLOAN WHERE EMP_NO = @EMP AND CODE = 'BASIC'", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM THRIFTLOAN WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void StopPaymentSavesTheEmployeesExclusion()
+        {
+            string empNo = Unique("S");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'STOP PAY TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_StopPayment.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    // Dates that read the same day-first or month-first.
+                    var form = new Dictionary<string, string> { { "ddlStopPayment", "E" }, { "dtpStopPayEffDate", "01/01/2026" }, { "dtpStopPayEndDate", "12/12/2026" } };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("E", Convert.ToString(Scalar("SELECT STOP_IND FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                    Assert.Equal(new DateTime(2026, 12, 12), Convert.ToDateTime(Scalar("SELECT STOP_ENDDATE FROM EMPLOYEE WHERE EMP_NO = @EMP", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
