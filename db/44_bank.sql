@@ -360,3 +360,25 @@ BEGIN
                      WHERE CAST(YEAR(LAST_PAYMENT_DATE) * 100 + MONTH(LAST_PAYMENT_DATE) AS NVARCHAR(6)) = @PERIOD)
 END
 GO
+
+-- CheckESERV (PHtrxDAL.CheckESERV; the CPF return report checks it before it reports): the employees paid in the
+-- period under the report's condition (@Condition: "AND CPFREFERENCE='..'") and the user's access conditions
+-- (@XQuery, @UQuery) who have no EMPSERV row of the period, each with the error; the report sends these as its
+-- error log instead of the return.
+CREATE PROCEDURE [dbo].[CheckESERV]
+    @Period NVARCHAR(6),
+    @Condition NVARCHAR(MAX),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @WQuery NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, N''NO EMPLOYEE SERVICE RECORD (EMPSERV) FOR PERIOD '' + @Period AS ERROR '
+        + N'FROM P_HTRX JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE '
+        + N'WHERE P_HTRX.PERIOD = @Period AND (P_HTRX.TRIAL_RUN <> ''T'' OR P_HTRX.TRIAL_RUN IS NULL) '
+        + N'AND P_HTRX.EMPCODE NOT IN (SELECT EMP_NO FROM EMPSERV WHERE PERIOD = @Period) '
+        + ISNULL(@Condition, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
