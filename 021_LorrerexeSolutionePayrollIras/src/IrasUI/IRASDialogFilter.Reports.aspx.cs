@@ -76,32 +76,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// </summary>
         private ExcelFile CreateReport_Appendix_8A(DataSet dataSet)
         {
-            try
+            return CreateReportFromTemplate(GetGenerateFilename_Appendix8A(), dataSet, "CreateReport_Appendix_8A", fr =>
             {
-                FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
-                xls.Open(MapPath(GetGenerateFilename_Appendix8A()));
-                using (FlexCelReport fr = new FlexCelReport())
-                {
-                    if (dataSet != null)
-                    {
-                        fr.AddTable(dataSet);
-                    }
-                    fr.SetValue("dt_Year", item.sYear);
-                    fr.SetValue("dt_LoginYear", item.iIrasYear.ToString());
-                    fr.SetValue("dt_Date", Convert.ToDateTime(txtPrintDate.Text).ToShortDateString());
-                    fr.SetValue("bIsPrintEmpNo", item.bIsPrintEmpNo ? "T" : "F");
-                    fr.SetValue("form_name", item.FormName);
-                    fr.SetValue("RevisedCopy", item.RevisedCopy);
-                    fr.Run(xls);
-                    return xls;
-                }
-            }
-            catch (Exception ex)
-            {
-                this.Log("CreateReport_Appendix_8A method error.", ex);
-                MsgBoxPayroll(this.Page, MessageIcon.Info, ex.Message);
-                return null;
-            }
+                fr.SetValue("bIsPrintEmpNo", item.bIsPrintEmpNo ? "T" : "F");
+                fr.SetValue("form_name", item.FormName);
+                fr.SetValue("RevisedCopy", item.RevisedCopy);
+            });
         }
 
         /// <summary>
@@ -111,7 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// </summary>
         private ExcelFile CreateReportIR8ACHECK(DataSet dataSet)
         {
-            return CreateReportFromTemplate("../IrasTemplate/FormIR8ECheckingReport.xls", dataSet, "CreateReportIR8ACHECK");
+            return CreateReportFromTemplate("../IrasTemplate/FormIR8ECheckingReport.xls", dataSet, "CreateReportIR8ACHECK", fr => fr.SetValue("Name_Employer", item.sCompanyName));
         }
 
         /// <summary>
@@ -120,10 +100,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// </summary>
         private ExcelFile CreateIR8AGrandTotal(DataSet dataSet)
         {
-            return CreateReportFromTemplate("../IrasTemplate/GrandTotalCompany.xls", dataSet, "CreateIR8AGrandTotal");
+            return CreateReportFromTemplate("../IrasTemplate/GrandTotalCompany.xls", dataSet, "CreateIR8AGrandTotal", fr => fr.SetValue("Name_Employer", item.sCompanyName));
         }
 
-        private ExcelFile CreateReportFromTemplate(string template, DataSet dataSet, string builder)
+        /// <summary>
+        /// Fills the template with the tables of the load, the year and print date values every print workbook
+        /// sets and the builder's own values; errors are logged under the builder's name and shown, and null is
+        /// returned.
+        /// </summary>
+        private ExcelFile CreateReportFromTemplate(string template, DataSet dataSet, string builder, Action<FlexCelReport> setValues)
         {
             try
             {
@@ -138,7 +123,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     fr.SetValue("dt_Year", item.sYear);
                     fr.SetValue("dt_LoginYear", item.iIrasYear.ToString());
                     fr.SetValue("dt_Date", Convert.ToDateTime(txtPrintDate.Text).ToShortDateString());
-                    fr.SetValue("Name_Employer", item.sCompanyName);
+                    setValues(fr);
                     fr.Run(xls);
                     return xls;
                 }
