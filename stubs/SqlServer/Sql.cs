@@ -776,14 +776,14 @@ static class Sql
     static readonly HashSet<string> NoAliasBefore = new(StringComparer.OrdinalIgnoreCase)
         { "LIKE", "IN", "BETWEEN", "PRINT", "RETURN", "EXEC", "EXECUTE", "TOP", "ESCAPE", "DECLARE", "RAISERROR", "BY", "FROM", "VALUES", "N" };
 
-    // A string right after a column (a name, a bracketed name, a closing parenthesis, a string or a number not of a TOP)
+    // A string right after a column (a name, a bracketed name, a closing parenthesis, a CASE's END, a string or a number not of a TOP)
     // and before a comma or FROM is that column's alias, in a statement that is not a procedure call.
     static bool StrAlias(List<Tok> t, int i)
     {
         if (i < 2 || i + 1 >= t.Count || t[0].Is("EXEC") || t[0].Is("EXECUTE")) return false;
         if (!(t[i + 1].IsOp(",") || t[i + 1].Is("FROM"))) return false;
         var b = t[i - 1];
-        return b.Kind is K.Quoted or K.Str || b.Kind == K.Num && !t[i - 2].Is("TOP") || b.IsOp(")") || b.Kind == K.Word && !IsKeyword(b) && !NoAliasBefore.Contains(b.T);
+        return b.Kind is K.Quoted or K.Str || b.Kind == K.Num && !t[i - 2].Is("TOP") || b.IsOp(")") || b.Is("END") || b.Kind == K.Word && !IsKeyword(b) && !NoAliasBefore.Contains(b.T);
     }
 
     static bool SelectInto(List<Tok> t, int i)
