@@ -1245,5 +1245,52 @@ namespace Lorrerex.Tests
             }
             finally { Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E"); RemoveMalaysianRun(); }
         }
+
+        // The index of the employee's row among a grid's rows that hold the given text box (its select argument).
+        private int GridRow(string html, string grid, string box)
+        {
+            string[] rows = Regex.Matches(html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Select(m => m.Value).Where(r => r.Contains("name=\"" + grid + "$") && r.Contains("$" + box + "\"")).ToArray();
+            return Array.FindIndex(rows, r => r.Contains(">" + key + "<"));
+        }
+
+        /// <summary>
+        /// The LHDN CP22 form (a new employee) from its page: the employee hired in January 2026 is listed by the grid with
+        /// his starting salary (RM5,000); once selected, his CP22 details (leave pay RM300, expected stay) are saved, and the
+        /// form's workbook lists him with his NRIC, tax number, salary and the saved details.
+        /// </summary>
+        [Fact]
+        public void Cp22FormListsTheMonthsNewEmployeeWithHisSavedDetails()
+        {
+            MalaysianRun();
+            Run(@"UPDATE EMPLOYEE SET HIRED_DATE = '2026-01-05', NATIONAL_CODE = @E, SEX = 'M', MARITAL_STATUS = 'S' WHERE EMP_NO = @E;
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, NEW_SALARY) VALUES (@E, 'FJOIN', '2026-01-05', 5000);
+ INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (@E, 'NAT', 'MALAYSIAN')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/LhdnCP22.aspx";
+                    string page = site.Get(path);
+                    string account = Option(page, "ddlCompany", "DEMO|");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "ddlCompany" } });
+                    int row = GridRow(page, "gvEmployee", "txtSalary");
+                    Assert.True(row >= 0, "the new employee is not in the grid");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "gvEmployee" }, { "__EVENTARGUMENT", "Select$" + row } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", account }, { "txtLeavePay", "300" }, { "txtExpectedDuration", "2 years" }, { "btnSave", "btnSave" },
+                    });
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "btnExcel", "btnExcel" } }))
+                        .Split('\n').Where(l => l.StartsWith(key + "\t")).ToArray();
+                    Assert.Equal(2, lines.Length);
+                    Assert.Equal(new[] { key, "MY " + key, "", "900101145555", "SG1234567890", "05/01/2026" }, lines[0].Split('\t').Take(6));
+                    Assert.Equal("5000", lines[0].Split('\t')[11]);
+                    Assert.Equal(new[] { "2 YEARS", "0", "300" }, lines[1].Split('\t').Skip(3).Take(3));
+                }
+            }
+            finally { Run("DELETE FROM EMP_CP22 WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'NAT'"); RemoveMalaysianRun(); }
+        }
     }
 }

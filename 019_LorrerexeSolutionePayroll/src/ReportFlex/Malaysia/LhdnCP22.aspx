@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LhdnCP22.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP22" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="LhdnCP22.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP22" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -19,7 +19,18 @@
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator6" />
-        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoPostBack="true" />
+        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
+            <Columns>
+                <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
+                <asp:BoundField DataField="EMP_NAME" HeaderText="EMP_NAME" />
+                <asp:BoundField DataField="HIRED_DATE" HeaderText="HIRED_DATE" />
+                <asp:BoundField DataField="NEW_IC" HeaderText="NEW_IC" />
+                <asp:BoundField DataField="PASSPORT_NO" HeaderText="PASSPORT_NO" />
+                <asp:TemplateField HeaderText="NEW_SALARY">
+                    <ItemTemplate><asp:TextBox ID="txtSalary" runat="server" Text='<%# Eval("NEW_SALARY") %>' /></ItemTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlDetail" runat="server" />
         txtPassportNo <asp:TextBox ID="txtPassportNo" runat="server" />
         txtRegPassportNo <asp:TextBox ID="txtRegPassportNo" runat="server" />
