@@ -96,3 +96,7 @@ GO
 -- Leave Deduction Report (Utility/LeaveDeductionReport): the approval date of each no-pay/absent leave it lists
 ALTER TABLE [dbo].[EMPLEAVE] ADD [APPROVED_DATE] DATETIME NULL
 GO
+-- Leave Taken Report (Utility/LeaveTakenReport): the HR step of each leave application the report filters by
+-- ('0' pending, '1' recommended, '2' verified; APRROVED 'Y' once approved)
+ALTER TABLE [dbo].[EMPLEAVE] ADD [HR_RECOMMEND] NVARCHAR(10) NULL
+GO

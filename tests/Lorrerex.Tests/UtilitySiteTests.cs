@@ -615,5 +615,54 @@ namespace Lorrerex.Tests
                 TestDatabase.Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// Leave Taken Report: with an export layout of the test's own (employee, leave code, date, days) chosen, the
+        /// report of every status lists the test employee's approved leave day of the dates (LeaveTakenReport_Flexcel).
+        /// </summary>
+        [Fact]
+        public void LeaveTakenReportListsTheEmployeesLeaveDayInTheLayoutsFields()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE = 'LTSITE1'", "DELETE FROM EMPLEAVE WHERE EMPCODE = 'LTSITE1'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'LTSITE1'", "DELETE FROM CODE WHERE CODE = 'LTSITE' AND CATEGORY IN ('DEP', 'LEA')",
+                "DELETE FROM EXPORT_RPT_TEMPLATE_ITEM WHERE ITEM_TEMPLATEID = 'LTSITE'", "DELETE FROM EXPORT_RPT_TEMPLATE WHERE TEMPLATEID = 'LTSITE'",
+            };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('LTSITE', 'LEAVE TAKEN SITE DEPT', 'DEP')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('LTSITE', 'LEAVE TAKEN SITE LEAVE', 'LEA')",
+                "INSERT INTO EMPLOYEE (EMP_NO, ID, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE, BATCH_GROUP) VALUES ('LTSITE1', 'LTSITE1', 'LEAVE TAKEN SITE TEST', 'LTSITE', '2020-01-06', 'LTSITE1', 'MONTHLY', 'DEMO', 'DEFAULT')",
+                "INSERT INTO EMPLEAVE (EMPCODE, LEAVE_CODE, START_DATE, END_DATE, APRROVED, HR_RECOMMEND) VALUES ('LTSITE1', 'LTSITE', '2026-01-14', '2026-01-14', 'Y', '2')",
+                "INSERT INTO LEAV_TRX (ID, EMPCODE, LEAVE_CODE, [DATE], [DAY], [HOUR], APPROVED) SELECT MAX(ID), 'LTSITE1', 'LTSITE', '2026-01-14', 0.5, 0, 'Y' FROM EMPLEAVE WHERE EMPCODE = 'LTSITE1'",
+                "INSERT INTO EXPORT_RPT_TEMPLATE (TEMPLATEID, MODULE, SECTION, DESCRIPTION, EXTENSION, DELIMITER, WITHHEADER, USERID) VALUES ('LTSITE', 'LTSITE', 'TMSLVS', 'Leave Taken Site Test', 'CSV', 'C', 'T', 'ADMIN')",
+                "INSERT INTO EXPORT_RPT_TEMPLATE_ITEM (ITEM_TEMPLATEID, FIELDNAME, DATATYPE, SIZE) VALUES ('LTSITE', 'EMPCODE', 'S', '10')",
+                "INSERT INTO EXPORT_RPT_TEMPLATE_ITEM (ITEM_TEMPLATEID, FIELDNAME, DATATYPE, SIZE) VALUES ('LTSITE', 'DATE', 'D', '10')",
+                "INSERT INTO EXPORT_RPT_TEMPLATE_ITEM (ITEM_TEMPLATEID, FIELDNAME, DATATYPE, SIZE) VALUES ('LTSITE', 'DAY', 'N', '5')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Utility/LeaveTakenReport.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("value=\"LTSITE\"", html);
+                    site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "ddlReportTemplate", "LTSITE" }, { "ddlLeaveCodeFrom", "LTSITE" }, { "ddlLaeveCodeTo", "LTSITE" },
+                        { "ddlFromEmployee", "LTSITE1" }, { "ddlToEmployee", "LTSITE1" }, { "ddlFromDepartment", "LTSITE" }, { "ddlToDepartment", "LTSITE" },
+                        { "txtStartDate", "2026-01-01" }, { "txtEndDate", "2026-01-31" }, { "chkAll", "on" }, { "ddlSort", "EMPCODE" }, { "btnReport", "btnReport" },
+                    });
+                    string report = site.Get("Utility/LeaveTakenReport_Flexcel.aspx");
+                    Assert.Contains("LTSITE1", report);
+                    Assert.Contains("14/01/2026", report);
+                    Assert.Contains("0.5", report);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
     }
 }

@@ -29,9 +29,18 @@
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="chkAll" runat="server" Text="chkAll" OnCheckedChanged="chkAll_CheckedChanged" AutoPostBack="true" />
-        chkReportType <asp:CheckBoxList ID="chkReportType" runat="server" />
+        chkReportType <asp:CheckBoxList ID="chkReportType" runat="server">
+            <asp:ListItem Value="P">Pending</asp:ListItem>
+            <asp:ListItem Value="R">Recommended</asp:ListItem>
+            <asp:ListItem Value="V">Verify</asp:ListItem>
+            <asp:ListItem Value="A">Approved</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Panel ID="Panel3" runat="server" />
-        ddlSort <asp:DropDownList ID="ddlSort" runat="server" />
+        ddlSort <asp:DropDownList ID="ddlSort" runat="server">
+            <asp:ListItem Value="EMPCODE">EMPCODE</asp:ListItem>
+            <asp:ListItem Value="LEAVE_CODE">LEAVE_CODE</asp:ListItem>
+            <asp:ListItem Value="START_DATE">START_DATE</asp:ListItem>
+        </asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Label ID="lblFooterMsg" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mpeTemplatePopup" runat="server" TargetControlID="btnReport" PopupControlID="pnlTemplate" />
