@@ -338,7 +338,7 @@ namespace Lorrerex.eSolution.InterfaceReport.DataAccess.KET
 
                     if (row["WorkingHours"] != DBNull.Value) { payGroupMaster.WorkingHours = (string)row["WorkingHours"]; }
                     if (row["DayWorkPerWeek"] != DBNull.Value) { payGroupMaster.DayWorkPerWeek = (double)row["DayWorkPerWeek"]; }
-                    if (row["HourWorkPerYear"] != DBNull.Value) { payGroupMaster.HourWorkPerYear = (decimal)row["HourWorkPerYear"]; }
+                    if (row["HourWorkPerYear"] != DBNull.Value) { payGroupMaster.HourWorkPerYear = Convert.ToDecimal(row["HourWorkPerYear"]); }
                     if (row["PAYGROUP"] != DBNull.Value)
                     {
                         payGroupMaster.PAYGROUP = (string)row["PAYGROUP"];
@@ -946,7 +946,7 @@ namespace Lorrerex.eSolution.InterfaceReport.DataAccess.KET
 
                     if (row["EMPCODE"] != DBNull.Value) { medical.EMP_CODE = row["EMPCODE"].ToString().Trim(); }
                     if (row["MEDICAL_CODE"] != DBNull.Value) { medical.MEDICAL_CODE = (string)row["MEDICAL_CODE"]; }
-                    if (row["EMPLOYER_AMOUNT"] != DBNull.Value) { medical.EMPLOYER_AMOUNT = (double)row["EMPLOYER_AMOUNT"]; }
+                    if (row["EMPLOYER_AMOUNT"] != DBNull.Value) { medical.EMPLOYER_AMOUNT = Convert.ToDouble(row["EMPLOYER_AMOUNT"]); }
 
 
 
@@ -1000,7 +1000,7 @@ namespace Lorrerex.eSolution.InterfaceReport.DataAccess.KET
 
                     if (row["PayGroup"] != DBNull.Value) { payGroupDetails.PayGroup = row["PayGroup"].ToString().Trim(); }
                     if (row["Year"] != DBNull.Value) { payGroupDetails.Year = row["Year"].ToString().Trim(); }
-                    if (row["WeekNumber"] != DBNull.Value) { payGroupDetails.WeekNumber = (double)row["WeekNumber"]; }
+                    if (row["WeekNumber"] != DBNull.Value) { payGroupDetails.WeekNumber = Convert.ToDouble(row["WeekNumber"]); }
                     if (row["Day1"] != DBNull.Value) { payGroupDetails.Day1 = (string)row["Day1"]; }
                     if (row["Day2"] != DBNull.Value) { payGroupDetails.Day2 = (string)row["Day2"]; }
                     if (row["Day3"] != DBNull.Value) { payGroupDetails.Day3 = (string)row["Day3"]; }
