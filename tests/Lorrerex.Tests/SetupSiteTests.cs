@@ -867,5 +867,42 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void EPayrollTabShowsTheCareerSalaryAndSavesThePayslipMessage()
+        {
+            // The employee in the standard pay group STD, with a salary change of his career before the login period.
+            string empNo = Unique("E");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EPAYROLL TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMP_PROS (CAREERID, EMP_NO, PAY_EFFECTIVE_DATE, OLD_SALARY, INCREMENT_AMT, NEW_SALARY) VALUES (1, @EMP, '2025-06-01', 2800, 200, 3000)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_E_Payroll.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("value=\"2,800.00\" name=\"" + NameOf(page, "txtBasicSalary") + "\"", page);
+                    Assert.Contains("value=\"3,000.00\" name=\"" + NameOf(page, "txtNewSalary") + "\"", page);
+
+                    var form = new Dictionary<string, string>
+                    {
+                        { "txtPayslipMsg1", "EPAYROLL MESSAGE" }, { "txtRemark1", "EPAYROLL REMARK" }, { "txtHrWorkYr", "2288" }, { "txtDayWorkWk", "5" },
+                    };
+                    string saved = Click(site, path, page, "btnSave", form);
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("EPAYROLL MESSAGE", Convert.ToString(Scalar("SELECT MESSAGE1 FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                    Assert.Equal("EPAYROLL REMARK", Convert.ToString(Scalar("SELECT REMARK1 FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
