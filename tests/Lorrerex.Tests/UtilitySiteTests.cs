@@ -664,5 +664,48 @@ namespace Lorrerex.Tests
                 TestDatabase.Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// e-Document mass upload: a file named for the test's employee (EmpNo_FileName) is uploaded into the user's
+        /// staging list, and the progress task saves it as the employee's e-document, which the refresh reports.
+        /// </summary>
+        [Fact]
+        public void EDocumentMassUploadSavesTheFileAsTheEmployeesDocument()
+        {
+            string[] cleanup = { "DELETE FROM EDOCUMENT WHERE EMP_NO = 'EDMUSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'EDMUSITE1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, ID, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('EDMUSITE1', 'EDMUSITE1', 'MASS UPLOAD SITE TEST', 'EDMUSITE1', '2020-02-01', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Utility/N_eDocumentMassUpload.aspx";
+                    string page = site.Get(path);
+
+                    // The upload posts the form as a browser does with a file chosen (multipart).
+                    var content = new MultipartFormDataContent();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        content.Add(new StringContent(System.Net.WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+                    content.Add(new StringContent("btnUpdate"), "btnUpdate");
+                    content.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("%PDF-1.4\n1 0 obj<<>>endobj\ntrailer<<>>\n%%EOF\n")), "fuLoadData", "EDMUSITE1_Contract.pdf");
+                    string listed = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path) { Content = content }).Content.ReadAsStringAsync().Result;
+                    Assert.Contains("EDMUSITE1", listed);
+                    Assert.Contains("Contract.pdf", listed);
+
+                    string ran = site.PostBack(path, listed, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    string shown = site.PostBack(path, ran, new Dictionary<string, string> { { "btnRefreshData", "btnRefreshData" } });
+                    Assert.Contains("Emp No: EDMUSITE1 Document import Ok!", shown);
+                }
+                DataTable doc = TestDatabase.Read("SELECT FILENAME, FILEEXTENSION FROM EDOCUMENT WHERE EMP_NO = 'EDMUSITE1'");
+                Assert.Equal(1, doc.Rows.Count);
+                Assert.Equal("Contract", doc.Rows[0]["FILENAME"].ToString().Trim());
+                Assert.Equal(".pdf", doc.Rows[0]["FILEEXTENSION"].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
     }
 }

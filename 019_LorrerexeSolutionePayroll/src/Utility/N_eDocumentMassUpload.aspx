@@ -10,7 +10,7 @@
         <asp:HiddenField ID="hfFileSize" runat="server" />
         <asp:HiddenField ID="hfDocType" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click" />
+        <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click1" />
         <div id="css3menu1" runat="server"></div>
         <a id="linkEDocument" runat="server">linkEDocument</a>
         <a id="linkTimesDocument" runat="server">linkTimesDocument</a>
@@ -25,7 +25,15 @@
         <asp:CheckBox ID="chkUploadAzure" runat="server" Text="chkUploadAzure" />
         <asp:CheckBox ID="chkHead" runat="server" Text="chkHead" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
-        <asp:DataList ID="dlMassUpload" runat="server" />
+        <asp:DataList ID="dlMassUpload" runat="server">
+            <ItemTemplate>
+                <asp:HiddenField ID="hfFileName" runat="server" Value='<%# Eval("FileName") %>' />
+                <asp:Label ID="lblEmployeeID" runat="server" Text='<%# Eval("EMP_NO") %>' />
+                <asp:Label ID="lblFileName" runat="server" Text='<%# Eval("DocName") %>' />
+                <asp:CheckBox ID="chkIsPublishToTimes" runat="server" />
+                <asp:Button ID="btnDeleteFile" runat="server" Text="btnDeleteFile" CommandArgument='<%# Eval("FullPath") %>' OnClick="DeleteFile" />
+            </ItemTemplate>
+        </asp:DataList>
         <asp:Label ID="lblProcessStatus" runat="server" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
     </form>
