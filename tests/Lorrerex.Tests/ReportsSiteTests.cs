@@ -337,6 +337,39 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void KeyEmploymentTermsReportGivesTheEmployeesOvertimeRateFromHisPayGroupsYearlyHours()
+        {
+            // An employee of the login period (EMPSERV) in a pay group of the test's own whose year has 2080 working
+            // hours (PAYGROUPMASTER.HourWorkPerYear, an INT), paid 2080 a month: his overtime rate is 2080 * 12 / 2080.
+            string id = new Random().Next(10000, 99999).ToString();
+            string emp = "KET" + id, grp = "KPG" + id;
+            string period = Read("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC").Rows[0]["PERIOD"].ToString();
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, PAY_GROUP, HIRED_DATE, COMPANYCODE) VALUES ('" + emp + "', 'TERMS ONG', 'S', '" + grp + "', '2020-01-05', 'DEMO')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '" + period + "', 'DEMO')",
+                "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], DayWorkPerWeek, HourWorkPerYear, WorkingHours) VALUES ('" + grp + "', " + period.Substring(0, 4) + ", 5, 2080, '8')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, NEW_SALARY, PAY_EFFECTIVE_DATE, PROGRESSION_DATE) VALUES ('" + emp + "', 1, 2080, '2020-01-05', '2020-01-05')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/KeyEmploymentTermsReport.aspx";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "mtsddlEmployee$txtValue", emp }, { "btnStandardReportExcel", "btnStandardReportExcel" },
+                    }));
+                    Assert.Contains(rows, r => r.StartsWith(emp + "\tDemo Company Pte Ltd\t\tTERMS ONG"));
+                    Assert.Contains(rows, r => r.StartsWith(emp + "\t") && r.Contains("\t2080\t12.00\t"));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                    "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM PAYGROUPMASTER WHERE PayGroup = '" + grp + "'");
+            }
+        }
+
+        [Fact]
         public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
         {
             AllowanceReportListsTheEmployeesItem("Report/RecurringAllowDeduct.aspx", "ddlFromEmployee", "ddlToEmployee", "ddlPaycodeFrom", "ddlPaycodeTo",
