@@ -281,7 +281,9 @@ GO
 
 -- GL picklists (019 SetupAdapter.GetPicklistDataTable, SP_GET_Picklist): the items of a list (SETCODE: LINEHEADER, the
 -- EVVIRIO report's line headers; GLCATEGORY, the GL code categories) for the ledger (TENANTCODE, the E_SETUP0 GLID)
--- and company it is asked for, or for all where none is given, as ItemCode/ItemLabel in their order.
+-- and company it is asked for, or for all where none is given, as ItemCode/ItemLabel in their order. The EVVIRIO cost
+-- allocation report also reads each line header's note (printed before the header), its order (DisplayOrder) and
+-- whether it is printed among the report's line blocks (IsActive; active where not set).
 CREATE TABLE [dbo].[PICKLIST] (
     [ID] INT IDENTITY(1,1) NOT NULL,
     [SETCODE] NVARCHAR(50) NULL,
@@ -289,7 +291,9 @@ CREATE TABLE [dbo].[PICKLIST] (
     [COMPANYCODE] NVARCHAR(50) NULL,
     [ITEMCODE] NVARCHAR(100) NULL,
     [ITEMLABEL] NVARCHAR(255) NULL,
-    [SORTNO] INT NULL
+    [SORTNO] INT NULL,
+    [ITEMNOTES] NVARCHAR(255) NULL,
+    [ISACTIVE] BIT NULL
 )
 GO
 
@@ -297,7 +301,8 @@ CREATE PROCEDURE [dbo].[SP_GET_Picklist]
     @SetCode NVARCHAR(50), @TenantCode NVARCHAR(50) = NULL, @CompanyCode NVARCHAR(50) = NULL
 AS
 BEGIN
-    SELECT RTRIM(ITEMCODE) AS ItemCode, RTRIM(ITEMLABEL) AS ItemLabel FROM PICKLIST
+    SELECT RTRIM(ITEMCODE) AS ItemCode, RTRIM(ITEMLABEL) AS ItemLabel, ITEMNOTES AS ItemNotes,
+           ISNULL(SORTNO, 0) AS DisplayOrder, CASE WHEN ISACTIVE IS NULL THEN CAST(1 AS BIT) ELSE ISACTIVE END AS IsActive FROM PICKLIST
     WHERE SETCODE = @SetCode
       AND (@TenantCode IS NULL OR TENANTCODE IS NULL OR TENANTCODE = @TenantCode)
       AND (@CompanyCode IS NULL OR COMPANYCODE IS NULL OR COMPANYCODE = @CompanyCode)
@@ -380,5 +385,39 @@ BEGIN
         + N'AND P_HTRX.EMPCODE NOT IN (SELECT EMP_NO FROM EMPSERV WHERE PERIOD = @Period) '
         + ISNULL(@Condition, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
+
+-- SP_Get_EVVIRIO_CostAllocationData (PayhistoryAdapter.GetPayTransactionForEVVIRIOCostAllocation, the EVVIRIO
+-- cost allocation report GL/GL_EVVIRIO_CostAllocationReport): the pay of the periods @strPERIODFROM to
+-- @strPERIODTO (yyyymm) in the cycles @strCYCLE (a quoted list: '1','2') of the employees the user may see
+-- (@strGlobalFilter: the user's access conditions and the hidden-wage condition on EMPLOYEE, which
+-- @strIsWageHide has already set), each pay code grouped under a report line item (GL_EVVIRIO_PayItemGrouping),
+-- per employee, company (its name), entity category (CODE ECG of the cost centre's grouping under the company,
+-- GL_EVVIRIO_EntityGrouping) and cost centre (its description): the employee's amount and the employer's.
+CREATE PROCEDURE [dbo].[SP_Get_EVVIRIO_CostAllocationData]
+    @strPERIODFROM NVARCHAR(6),
+    @strPERIODTO NVARCHAR(6),
+    @strCYCLE NVARCHAR(MAX),
+    @strGlobalFilter NVARCHAR(MAX),
+    @strIsWageHide NVARCHAR(10)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, RTRIM(C.CompanyName) AS Company_Desc, RTRIM(ECG.[DESC]) AS GLCategory, '
+        + N'RTRIM(CST.[DESC]) AS CostCentre_Desc, RTRIM(LI.LineHeader) AS LineHeader, LI.ID AS LineItemID, '
+        + N'SUM(ISNULL(P.AMT_EE, 0)) AS Amount, SUM(ISNULL(P.AMT_ER, 0)) AS EmployerCPFAmount '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN GL_EVVIRIO_PayItemGrouping PG ON RTRIM(PG.PAYCODE) = RTRIM(P.PAYCODE) '
+        + N'JOIN GL_EVVIRIO_LineItemMapping LI ON LI.ID = PG.LineItemMapId '
+        + N'LEFT JOIN COMPANIES C ON C.CompanyCode = P.COMPANY '
+        + N'LEFT JOIN CODE CST ON CST.CODE = P.COSTCENTER AND CST.CATEGORY = ''CST'' '
+        + N'LEFT JOIN GL_EVVIRIO_EntityGrouping EG ON EG.CompanyCode = P.COMPANY AND EG.CostCenterCode = P.COSTCENTER '
+        + N'LEFT JOIN CODE ECG ON ECG.ID = EG.CategoryID AND ECG.CATEGORY = ''ECG'' '
+        + N'WHERE P.PERIOD BETWEEN @strPERIODFROM AND @strPERIODTO AND P.CYCLE IN (' + @strCYCLE + N') '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + ISNULL(@strGlobalFilter, N'')
+        + N' GROUP BY P.EMPCODE, C.CompanyName, ECG.[DESC], CST.[DESC], LI.LineHeader, LI.ID'
+    EXEC sp_executesql @SQL, N'@strPERIODFROM NVARCHAR(6), @strPERIODTO NVARCHAR(6)', @strPERIODFROM, @strPERIODTO
 END
 GO

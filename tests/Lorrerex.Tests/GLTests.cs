@@ -38,14 +38,24 @@ namespace Lorrerex.Tests
         [Fact]
         public void ExcelGLFileIsNamedByTheLedgerPatternWithTheNextRunningNumber()
         {
+            DataTable ledger = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
             Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "DELETE FROM GLPARA WHERE CODE = 'TGL'",
                 "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', 'TGL')",
                 "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('FILENAME', 'TGL', 'GL+[COM.CODE]+_+[CODE]+_+[NNN]'), ('GL_RUNID', 'TGL', '7')");
+            try
+            {
+                IGLOutputBAL output = new GLOutputFactoryBAL().CreateGLOutput(GLOutputFormat.Excel, "PAYROLL", Token());
 
-            IGLOutputBAL output = new GLOutputFactoryBAL().CreateGLOutput(GLOutputFormat.Excel, "PAYROLL", Token());
-
-            Assert.Equal("GLDEMO_PAYROLL_007", output.GetFileName(Token(), "PAYROLL"));
-            Assert.Equal("8", Parameter("GL_RUNID"));
+                Assert.Equal("GLDEMO_PAYROLL_007", output.GetFileName(Token(), "PAYROLL"));
+                Assert.Equal("8", Parameter("GL_RUNID"));
+            }
+            finally
+            {
+                // the ledger set before, put back
+                Run("DELETE FROM GLPARA WHERE CODE = 'TGL'", "DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
+            }
         }
 
         [Fact]
@@ -320,6 +330,72 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+            }
+        }
+
+        // The EVVIRIO cost allocation report (GL/GL_EVVIRIO_CostAllocationReport), its Excel export: with the EVVIRIO
+        // ledger set up (E_SETUP0 GLID), a pay code grouped under a line item of an active line header
+        // (PICKLIST LINEHEADER) and paid to an employee in a cost centre grouped under the company and an entity
+        // category, the workbook heads a column with the cost centre and lists the item's amount under it
+        // (SP_Get_EVVIRIO_CostAllocationData).
+        // Skipped: the report first loads the ledger's GL codes through 002 GLCodeDAL.Load_GL_CODE, whose SQL names a
+        // column as 'SEQ' = CASE WHEN SEQ = 0 THEN NULL ELSE SEQ END, which the SQL Server stand-in refuses (syntax
+        // error at or near "AS"); the page then finds no GLCATEGORY column.
+        [Fact(Skip = "SQL Server stand-in: the column form 'SEQ' = CASE ... END of GLCodeDAL.Load_GL_CODE")]
+        public void EvvirioCostAllocationReportListsThePayOfTheLineItemUnderTheCostCentre()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CA" + tag, header = "CH" + tag, code = "CP" + tag, centre = "CC" + tag, entity = "CE" + tag;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GL_EVVIRIO_PayItemGrouping WHERE PAYCODE = '" + code + "'",
+                "DELETE FROM GL_EVVIRIO_LineItemMapping WHERE LineHeader = '" + header + "'",
+                "DELETE FROM PICKLIST WHERE SETCODE = 'LINEHEADER' AND ITEMCODE = '" + header + "'",
+                "DELETE FROM GL_EVVIRIO_EntityGrouping WHERE CostCenterCode = '" + centre + "'",
+                "DELETE FROM CODE WHERE (CATEGORY = 'CST' AND CODE = '" + centre + "') OR (CATEGORY = 'ECG' AND CODE = '" + entity + "')",
+            };
+            Run(cleanup);
+            DataTable ledger = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', 'EVVIRIO')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Alloc Ang', 'DEMO', '2020-01-01')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + centre + "', 'Centre " + tag + "', 'CST', 1), ('" + entity + "', 'Entity " + tag + "', 'ECG', 1)",
+                "INSERT INTO GL_EVVIRIO_EntityGrouping (CompanyCode, CategoryID, CostCenterCode, SortNo) SELECT 'DEMO', ID, '" + centre + "', 1 FROM CODE WHERE CATEGORY = 'ECG' AND CODE = '" + entity + "'",
+                "INSERT INTO PICKLIST (SETCODE, ITEMCODE, ITEMLABEL, SORTNO) VALUES ('LINEHEADER', '" + header + "', 'Header " + tag + "', 0)",
+                "INSERT INTO GL_EVVIRIO_LineItemMapping (LineHeader, LineItem, SortNo) VALUES ('" + header + "', 'Item " + tag + "', 1)",
+                "INSERT INTO GL_EVVIRIO_PayItemGrouping (LineItemMapId, PAYCODE) SELECT ID, '" + code + "' FROM GL_EVVIRIO_LineItemMapping WHERE LineHeader = '" + header + "'",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, COSTCENTER) VALUES ('202601', 'E', '" + emp + "', '" + code + "', 'ALLOW', 1234.5, 0, 'DEMO', '" + centre + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GL_EVVIRIO_CostAllocationReport.aspx");
+                    Assert.Contains("<option selected=\"selected\" value=\"202601\">", page);
+                    byte[] xls = site.PostBackForFile("GL/GL_EVVIRIO_CostAllocationReport.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlReport", "CAR" }, { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$1", "E" },
+                        { "btnExportExcel", "btnExportExcel" },
+                    });
+                    Assert.True(xls.Length > 4 && xls[0] == 0xD0, System.Text.Encoding.UTF8.GetString(xls, 0, Math.Min(xls.Length, 2000)));
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(xls)).GetSheetAt(0);
+                    int column = -1;
+                    foreach (NPOI.SS.UserModel.ICell cell in sheet.GetRow(5).Cells)
+                        if (cell.ToString() == "Centre " + tag) column = cell.ColumnIndex;
+                    Assert.True(column >= 0, "no column of the cost centre");
+                    string amount = null;
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r)?.GetCell(5)?.ToString() == "Item " + tag)
+                            amount = sheet.GetRow(r).GetCell(column)?.ToString();
+                    Assert.Equal("1234.5", amount);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
     }

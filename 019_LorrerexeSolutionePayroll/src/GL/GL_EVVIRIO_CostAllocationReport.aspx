@@ -8,11 +8,24 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="sm" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        ddlReport <asp:DropDownList ID="ddlReport" runat="server" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" AutoPostBack="true" />
-        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" />
-        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
+        ddlReport <asp:DropDownList ID="ddlReport" runat="server" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem Value="CAR">Cost Allocation Report</asp:ListItem>
+            <asp:ListItem Value="CAR_FINANCE">Cost Allocation Report for Finance</asp:ListItem>
+        </asp:DropDownList>
+        ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
+        ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" OnCheckedChanged="ckbFullMonth_CheckedChanged" AutoPostBack="true" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server">
+            <asp:ListItem Value="M">Mid Month</asp:ListItem>
+            <asp:ListItem Value="E">End Month</asp:ListItem>
+            <asp:ListItem Value="S">Special</asp:ListItem>
+            <asp:ListItem Value="B">Bonus</asp:ListItem>
+            <asp:ListItem Value="1">Week 1</asp:ListItem>
+            <asp:ListItem Value="2">Week 2</asp:ListItem>
+            <asp:ListItem Value="3">Week 3</asp:ListItem>
+            <asp:ListItem Value="4">Week 4</asp:ListItem>
+            <asp:ListItem Value="5">Week 5</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
