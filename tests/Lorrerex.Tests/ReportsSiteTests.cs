@@ -337,6 +337,45 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CareerProgressionGroupedLayoutsListTheEmployeeUnderHisGroups()
+        {
+            // As above, the career record also of a category of the test's own: grouped by department alone the
+            // report takes its one-group layout, by department and category its two-group layout.
+            string id = new Random().Next(10000, 99999).ToString();
+            string emp = "CPG" + id, pro = "PG" + id, dep = "DG" + id, cat = "CG" + id, grp = "CGG" + id;
+            string period = Read("SELECT PERIOD FROM CYCLE WHERE FLAG = 'N' ORDER BY PERIOD DESC").Rows[0]["PERIOD"].ToString();
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, PAY_GROUP, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, DOB, SEX) VALUES ('" + emp + "', 'GROUP LIM', 'S', '" + grp + "', '2020-01-05', 'DEMO', 'DEMO', '" + dep + "', '1990-01-01', 'M')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, CODE, DEPARTMENT, CATEGORY, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, NEW_SALARY, OLD_SALARY, INCREMENT_AMT) VALUES ('" + emp + "', 1, '" + pro + "', '" + dep + "', '" + cat + "', '2020-01-05', '2020-01-05', 3300, 0, 0)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + pro + "', 'GROUP TEST PROMOTION', 'PRO', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'GROUP TEST DEPT', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + cat + "', 'GROUP TEST CATEGORY', 'CAT', 1)",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, END_DATE) VALUES ('" + grp + "', '" + period.Substring(0, 4) + "', '" + period + "', '" + period.Substring(0, 4) + "-" + period.Substring(4, 2) + "-01', '" + period.Substring(0, 4) + "-" + period.Substring(4, 2) + "-28')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptCareerProg.aspx";
+                    foreach (string[] groups in new[] { new[] { "DEPARTMENT", "NA", "GROUP TEST DEPT\t\t" }, new[] { "DEPARTMENT", "CATEGORY", "GROUP TEST DEPT\tGROUP TEST CATEGORY\t" } })
+                    {
+                        List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string>
+                        {
+                            { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "DDLCodeFrom", pro }, { "DDLCodeTo", pro },
+                            { "DDLDeptFrom", dep }, { "DDLDeptTo", dep }, { "DDLGroup1", groups[0] }, { "DDLGroup2", groups[1] }, { "DDLGroup3", "EMP_NO" },
+                            { "DDLPrintBy", "ALL" }, { "btnExportExcel", "btnExportExcel" },
+                        }));
+                        Assert.Contains(rows, r => r.StartsWith(groups[2] + emp + "\tGROUP LIM\tGROUP TEST PROMOTION\tGROUP TEST DEPT\t3300"));
+                    }
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                    "DELETE FROM CODE WHERE CODE IN ('" + pro + "', '" + dep + "', '" + cat + "')", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + grp + "'");
+            }
+        }
+
+        [Fact]
         public void KeyEmploymentTermsReportGivesTheEmployeesOvertimeRateFromHisPayGroupsYearlyHours()
         {
             // An employee of the login period (EMPSERV) in a pay group of the test's own whose year has 2080 working
