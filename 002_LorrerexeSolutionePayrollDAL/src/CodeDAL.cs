@@ -126,11 +126,22 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The codes of the category; with an empty category every code.
+        /// The codes of the categories listed in Category (quoted and joined as an IN list: "BAT','DEP', 'SEC");
+        /// with an empty category every code.
         /// </summary>
         public DataTable LoadAllCode(string Category, DbConnect dbconn)
         {
-            return Fill("SELECT * FROM CODE WHERE (@CATEGORY = '' OR CATEGORY = @CATEGORY) ORDER BY CATEGORY, CODE", P(dbconn, "CATEGORY", Category ?? string.Empty), dbconn);
+            if (string.IsNullOrEmpty(Category))
+                return Fill("SELECT * FROM CODE ORDER BY CATEGORY, CODE", new Dictionary<string, object>(), dbconn);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            List<string> names = new List<string>();
+            string[] categories = Category.Split(',');
+            for (int i = 0; i < categories.Length; i++)
+            {
+                names.Add("@CATEGORY" + i.ToString());
+                param.Add(dbconn.ParamSyntax + "CATEGORY" + i.ToString(), categories[i].Trim(' ', '\''));
+            }
+            return Fill("SELECT * FROM CODE WHERE CATEGORY IN (" + string.Join(",", names) + ") ORDER BY CATEGORY, CODE", param, dbconn);
         }
 
         public DataTable LoadAllCode(DbConnect dbconn)

@@ -311,6 +311,16 @@ sealed partial class Session
                 int o = t.Count > 2 && t[1].Is("OR") ? 3 : 1;
                 if (t[o].Is("PROC") || t[o].Is("PROCEDURE")) { CreateProc(t, o, st.Source); return; }
                 if (t[o].Is("FUNCTION")) { CreateFunction(t, o); return; }
+                if (t[o].Is("TYPE"))
+                {
+                    // CREATE TYPE x AS TABLE (columns): an empty table tds_type_x that a table-valued parameter copies
+                    int at = o + 1;
+                    while (!t[at].Is("AS")) at++;
+                    var def = new List<Tok> { t[0], new(K.Word, "TABLE"), new(K.Quoted, "tds_type_" + t[at - 1].T.ToLowerInvariant()) };
+                    def.AddRange(t.GetRange(at + 2, t.Count - at - 2));
+                    Data(def, s, 0, Sql.Rewrite(def));
+                    return;
+                }
                 if (t[o].Is("VIEW")) { Data(t, s, 0, "CREATE OR REPLACE " + Sql.Rewrite(t.GetRange(o, t.Count - o))); return; }
                 if (t[o].Is("TRIGGER")) throw new SqlError(50000, "CREATE TRIGGER is not supported by this server.");
                 break;

@@ -6,7 +6,7 @@ using Npgsql;
 
 namespace SqlServer;
 
-sealed class PDecl { public string Name, Type; public List<Tok> Default; public bool Output; }
+sealed class PDecl { public string Name, Type; public List<Tok> Default; public bool Output, ReadOnly; }
 sealed class ProcDef { public string Name; public List<PDecl> Params = new(); public Block Body; }
 sealed class Arg { public string Name; public object Value; public bool Output; public Var Target; public bool IsDefault; }
 
@@ -25,11 +25,14 @@ sealed partial class Session
         foreach (var (a, b) in Sql.Split(t, s, e))
         {
             if (a >= b || t[a].Kind != K.Var) continue;
-            var d = new PDecl { Name = t[a].T, Type = t[a + 1].Is("AS") ? t[a + 2].T.ToLowerInvariant() : t[a + 1].T.ToLowerInvariant() };
+            int ty = t[a + 1].Is("AS") ? a + 2 : a + 1;
+            while (ty + 2 < b && t[ty + 1].IsOp(".")) ty += 2;
+            var d = new PDecl { Name = t[a].T, Type = t[ty].T.ToLowerInvariant() };
             for (int i = a + 1; i < b; i++)
             {
                 if (t[i].IsOp("=")) { int j = i + 1; while (j < b && !t[j].Is("OUTPUT") && !t[j].Is("OUT") && !t[j].Is("READONLY")) j++; d.Default = t.GetRange(i + 1, j - i - 1); i = j - 1; }
                 else if (t[i].Is("OUTPUT") || t[i].Is("OUT")) d.Output = true;
+                else if (t[i].Is("READONLY")) d.ReadOnly = true;
             }
             r.Add(d);
         }
@@ -114,6 +117,7 @@ sealed partial class Session
             var a = args.FirstOrDefault(x => x.Name != null && x.Name.Equals(p.Name, StringComparison.OrdinalIgnoreCase))
                     ?? (i < args.Count && args[i].Name == null ? args[i] : null);
             var v = new Var { Type = p.Type };
+            if (p.ReadOnly) continue;
             if (a != null && !a.IsDefault) v.Value = Coerce(p.Type, a.Value);
             else if (p.Default != null) v.Value = Coerce(p.Type, Eval(p.Default, s));
             else throw new SqlError(201, $"Procedure or function '{def.Name}' expects parameter '{p.Name}', which was not supplied.");
@@ -121,6 +125,19 @@ sealed partial class Session
         }
         procDepth++;
         tempFrames.Push(new List<string>());
+        // a table-valued parameter: a table of its table type's columns (CREATE TYPE ... AS TABLE) holding its rows,
+        // none where it is not given
+        foreach (var p in def.Params.Where(x => x.ReadOnly))
+        {
+            string table = Sql.Quote(p.Name);
+            Query("DROP TABLE IF EXISTS " + table, null, out _);
+            Query($"CREATE TEMP TABLE {table} (LIKE {Sql.Quote("tds_type_" + p.Type)})", null, out _);
+            var tvp = args.FirstOrDefault(x => x.Name != null && x.Name.Equals(p.Name, StringComparison.OrdinalIgnoreCase))?.Value as Tvp;
+            foreach (var row in tvp?.Rows ?? new List<object[]>())
+                Query($"INSERT INTO {table} VALUES ({string.Join(", ", row.Select(Sql.ValueSql))})", null, out _);
+            s.Vars[p.Name] = new Var { Table = true };
+            tempFrames.Peek().Add(p.Name);
+        }
         try { Run(def.Body, s); }
         catch (ReturnSignal) { }
         finally { procDepth--; EndFrame(); }

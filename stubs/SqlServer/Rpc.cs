@@ -54,7 +54,10 @@ sealed partial class Session
         return (ti.Col, ReadValue(r, ti));
     }
 
-    sealed class TypeInfo { public int Type, Max, Scale; public Column Col = new(); }
+    sealed class TypeInfo { public int Type, Max, Scale; public Column Col = new(); public List<TypeInfo> Cols; }
+
+    // A table-valued parameter's rows, their values in the order of the table type's columns
+    public sealed class Tvp { public List<object[]> Rows = new(); }
 
     static TypeInfo ReadTypeInfo(TdsReader r)
     {
@@ -84,6 +87,21 @@ sealed partial class Session
             case 0x3D: c.Kind = ColKind.DateTime; break;
             case 0x3C: case 0x7A: c.Kind = ColKind.Decimal; c.Scale = 4; break;
             case 0x1F: c.Kind = ColKind.NVarChar; break;
+            case 0xF3:
+            {
+                // TVP_TYPENAME (database, schema, type), then each column's user type, flags, TYPE_INFO and name
+                r.BVarChar(); r.BVarChar(); r.BVarChar();
+                int n = r.U16();
+                ti.Cols = new List<TypeInfo>();
+                for (int i = 0; n != 0xFFFF && i < n; i++) { r.I32(); r.U16(); ti.Cols.Add(ReadTypeInfo(r)); r.BVarChar(); }
+                // optional ordering tokens up to the end token
+                for (int tok; (tok = r.U8()) != 0;)
+                {
+                    int m = r.U16();
+                    r.Bytes(m * (tok == 0x10 ? 3 : 2));
+                }
+                break;
+            }
             default: throw new SqlError(8016, $"The incoming request has an unsupported data type 0x{ti.Type:X2}.");
         }
         return ti;
@@ -152,6 +170,12 @@ sealed partial class Session
             case 0x32: return r.U8() != 0;
             case 0x3E: return BitConverter.ToDouble(r.Bytes(8));
             case 0x3B: return (double)BitConverter.ToSingle(r.Bytes(4));
+            case 0xF3:
+            {
+                var tvp = new Tvp();
+                while (r.U8() == 0x01) tvp.Rows.Add(ti.Cols.Select(c => ReadValue(r, c)).ToArray());
+                return tvp;
+            }
             default: return null;
         }
     }

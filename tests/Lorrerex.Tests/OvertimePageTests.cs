@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Xunit;
@@ -36,6 +37,39 @@ namespace Lorrerex.Tests
             db.CloseConnection();
 
             Assert.Equal(new object[] { current.OTSETUP_ID, 1.75m, "OTX", "OTY" }, new object[] { updated.OTSETUP_ID, updated.RATE1, updated.CreatedBy, updated.ModifiedBy });
+        }
+
+        [Fact]
+        public void OTDataEntrySavesTheNewRowsHoursUnderTheBatchAndListsItBack()
+        {
+            string batch = "OB" + System.DateTime.Now.Ticks % 100000, empNo = "OTE" + System.DateTime.Now.Ticks % 100000;
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + batch + "', 'OT batch', 'BAT', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE) VALUES ('" + empNo + "', 'OT ENTRY TEST', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/EllevexInternal/OverTimeDataEntry.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlBatchNo" }, { "ddlBatchNo", batch } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlBatchNo", batch }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlBatchNo", batch }, { "btnSave", "btnSave" }, { "GridView1$ctl02$txtEmpCode", empNo },
+                        { "GridView1$ctl02$txtStartDate", "2026-12-01" }, { "GridView1$ctl02$txtEndDate", "2026-12-02" },
+                        { "GridView1$ctl02$hfOTFreq", "1.5|2|0|0|0|0|0" }, { "GridView1$ctl02$txtRemark", "late shift" },
+                    });
+
+                    var saved = Read("SELECT FIX1_FREQ, FIX2_FREQ, REMARK FROM OTDATA WHERE BATCHNO = '" + batch + "' AND EMP_NO = '" + empNo + "'");
+                    Assert.Equal(1, saved.Rows.Count);
+                    Assert.Equal(new object[] { 1.5m, 2m, "late shift" }, saved.Rows[0].ItemArray);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM OTDATA WHERE BATCHNO = '" + batch + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", "DELETE FROM CODE WHERE CODE = '" + batch + "'");
+            }
         }
     }
 }

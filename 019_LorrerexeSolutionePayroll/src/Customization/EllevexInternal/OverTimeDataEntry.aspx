@@ -17,15 +17,36 @@
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
-        ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
-        <asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" OnPreRender="GridView1_PreRender" />
+        <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" ShowFooter="true" OnRowDataBound="GridView1_RowDataBound" OnPreRender="GridView1_PreRender">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField>
+                    <ItemTemplate>
+                        <asp:TextBox ID="txtEmpCode" runat="server" Text='<%# Eval("EMP_NO") %>' />
+                        <asp:TextBox ID="txtEmpName" runat="server" Text='<%# Eval("EMP_NAME") %>' />
+                        <asp:TextBox ID="txtDepartment" runat="server" Text='<%# Eval("DEPT") %>' />
+                        <asp:TextBox ID="txtSection" runat="server" Text='<%# Eval("SECTION") %>' />
+                        <asp:TextBox ID="txtStartDate" runat="server" Text='<%# Eval("START_DATE", "{0:yyyy-MM-dd}") %>' />
+                        <asp:TextBox ID="txtEndDate" runat="server" Text='<%# Eval("END_DATE", "{0:yyyy-MM-dd}") %>' />
+                        <asp:TextBox ID="txtTimeIn" runat="server" Text='<%# Eval("TIMEIN") %>' />
+                        <asp:TextBox ID="txtTimeOut" runat="server" Text='<%# Eval("TIMEOUT") %>' />
+                        <input type="hidden" id="hfOTRate" runat="server" value='<%# Eval("OT_RATE_ALL") %>' />
+                        <input type="hidden" id="hfOTFreq" runat="server" value='<%# Eval("OT_FREQ_ALL") %>' />
+                        <asp:TextBox ID="txtTotalHours" runat="server" Text='<%# Eval("TOTAL_FREQ") %>' />
+                        <asp:TextBox ID="txtRemark" runat="server" Text='<%# Eval("REMARK") %>' />
+                    </ItemTemplate>
+                    <FooterTemplate><asp:Label ID="lblHourDayTotal" runat="server" /></FooterTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:HiddenField ID="txtEmpCode" runat="server" />
         <input type="hidden" id="hdnCaller" runat="server" />
         txtBatchRename <asp:TextBox ID="txtBatchRename" runat="server" />
         ddlRenamePeriod <asp:DropDownList ID="ddlRenamePeriod" runat="server" />
         ddlRenameCycle <asp:DropDownList ID="ddlRenameCycle" runat="server" />
-        ddlCopyNewBatchNo <asp:DropDownList ID="ddlCopyNewBatchNo" runat="server" />
+        ddlCopyNewBatchNo <asp:DropDownList ID="ddlCopyNewBatchNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:HiddenField ID="hdnIsDirty" runat="server" />
         <asp:Label ID="lblHourMonthly" runat="server" />
         <asp:Label ID="lblOTRate1" runat="server" />
