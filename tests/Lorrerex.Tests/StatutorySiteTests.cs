@@ -1292,5 +1292,45 @@ namespace Lorrerex.Tests
             }
             finally { Run("DELETE FROM EMP_CP22 WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'NAT'"); RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The LHDN CP22A form (an employee ceasing employment) from its page: the employee who left in January 2026 is
+        /// listed by the grid with the month's nett wage (RM4,200) as the amount withheld; once selected, his CP22A details
+        /// (reason, leave pay RM250) are saved, and the form's workbook lists him with his tax number, the withheld amount
+        /// and the saved details.
+        /// </summary>
+        [Fact]
+        public void Cp22aFormListsTheMonthsLeaverWithHisSavedDetails()
+        {
+            MalaysianRun();
+            Run(@"UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-20', LAST_PAYMENT_DATE = '2026-01-20', REASON_TERMINATE_CODE = @E WHERE EMP_NO = @E;
+ INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (@E, 'TER', 'RESIGNED');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 4200, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/LhdnCP22A.aspx";
+                    string page = site.Get(path);
+                    string account = Option(page, "ddlCompany", "DEMO|");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "ddlCompany" } });
+                    int row = GridRow(page, "gvEmployee", "txtWithheldAmt");
+                    Assert.True(row >= 0, "the leaver is not in the grid");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "gvEmployee" }, { "__EVENTARGUMENT", "Select$" + row } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", account }, { "txtReason", "RESIGNED" }, { "txtGajiLeavePay", "250" }, { "btnSave", "btnSave" },
+                    });
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "btnExcel", "btnExcel" } }))
+                        .Split('\n').Where(l => l.StartsWith(key + "\t")).ToArray();
+                    Assert.Equal(2, lines.Length);
+                    Assert.Equal(new[] { key, "MY " + key, "", "SG1234567890" }, lines[0].Split('\t').Take(4));
+                    Assert.Equal("4200", lines[0].Split('\t')[13]);
+                    Assert.Equal(new[] { "RESIGNED", "", "0", "250" }, lines[1].Split('\t').Skip(1).Take(4));
+                }
+            }
+            finally { Run("DELETE FROM EMP_CP22A WHERE EMP_NO = @E; DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'TER'"); RemoveMalaysianRun(); }
+        }
     }
 }

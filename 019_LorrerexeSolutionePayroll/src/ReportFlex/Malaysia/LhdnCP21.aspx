@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LhdnCP21.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP21" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="LhdnCP21.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP21" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -15,7 +15,15 @@
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator6" />
-        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoPostBack="true" />
+        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
+            <Columns>
+                <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
+                <asp:BoundField DataField="EMP_NAME" HeaderText="EMP_NAME" />
+                <asp:TemplateField HeaderText="NETT_WAGE">
+                    <ItemTemplate><asp:TextBox ID="txtWithheldAmt" runat="server" Text='<%# Eval("NETT_WAGE") %>' /></ItemTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlDetail" runat="server" />
         txtReason <asp:TextBox ID="txtReason" runat="server" />
         txtLeaveDate <asp:TextBox ID="txtLeaveDate" runat="server" />
@@ -45,7 +53,17 @@
         txtIncomeYear <asp:TextBox ID="txtIncomeYear" runat="server" />
         txtIncomeTotal <asp:TextBox ID="txtIncomeTotal" runat="server" />
         txtContribution <asp:TextBox ID="txtContribution" runat="server" />
-        <asp:GridView ID="gvEmpCP21C" runat="server" OnRowDataBound="gvEmpCP21C_RowDataBound" OnSelectedIndexChanged="gvEmpCP21C_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:GridView ID="gvEmpCP21C" runat="server" OnRowDataBound="gvEmpCP21C_RowDataBound" OnSelectedIndexChanged="gvEmpCP21C_SelectedIndexChanged" AutoGenerateColumns="false" DataKeyNames="ID">
+            <Columns>
+                <asp:BoundField DataField="RowNo" HeaderText="RowNo" />
+                <asp:BoundField DataField="YEAR" HeaderText="YEAR" />
+                <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
+                <asp:BoundField DataField="INCOME_TYPE" HeaderText="INCOME_TYPE" />
+                <asp:BoundField DataField="INCOME_YEAR" HeaderText="INCOME_YEAR" />
+                <asp:BoundField DataField="INCOME_TOTAL" HeaderText="INCOME_TOTAL" />
+                <asp:BoundField DataField="CONTRIBUTION" HeaderText="CONTRIBUTION" />
+            </Columns>
+        </asp:GridView>
         txtWithHeld <asp:TextBox ID="txtWithHeld" runat="server" />
         txtCaruman <asp:TextBox ID="txtCaruman" runat="server" />
         txtElaun <asp:TextBox ID="txtElaun" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="LhdnCP22A.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP22A" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="LhdnCP22A.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.LhdnCP22A" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -20,7 +20,17 @@
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator6" />
-        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoPostBack="true" />
+        <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
+            <Columns>
+                <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
+                <asp:BoundField DataField="EMP_NAME" HeaderText="EMP_NAME" />
+                <asp:BoundField DataField="TERMINATION_DATE" HeaderText="TERMINATION_DATE" />
+                <asp:BoundField DataField="LAST_PAYMENT_DATE" HeaderText="LAST_PAYMENT_DATE" />
+                <asp:TemplateField HeaderText="NETT_WAGE">
+                    <ItemTemplate><asp:TextBox ID="txtWithheldAmt" runat="server" Text='<%# Eval("NETT_WAGE") %>' /></ItemTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlDetail" runat="server" />
         ddlRetirementType <asp:DropDownList ID="ddlRetirementType" runat="server" />
         ddlNotiStatus <asp:DropDownList ID="ddlNotiStatus" runat="server" />
@@ -75,7 +85,17 @@
         txtIncomeYear <asp:TextBox ID="txtIncomeYear" runat="server" />
         txtIncomeTotal <asp:TextBox ID="txtIncomeTotal" runat="server" />
         txtContribution <asp:TextBox ID="txtContribution" runat="server" />
-        <asp:GridView ID="gvEmpCP22AC" runat="server" OnRowDataBound="gvEmpCP22AC_RowDataBound" OnSelectedIndexChanged="gvEmpCP22AC_SelectedIndexChanged" AutoPostBack="true" />
+        <asp:GridView ID="gvEmpCP22AC" runat="server" OnRowDataBound="gvEmpCP22AC_RowDataBound" OnSelectedIndexChanged="gvEmpCP22AC_SelectedIndexChanged" AutoGenerateColumns="false" DataKeyNames="ID">
+            <Columns>
+                <asp:BoundField DataField="RowNo" HeaderText="RowNo" />
+                <asp:BoundField DataField="YEAR" HeaderText="YEAR" />
+                <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
+                <asp:BoundField DataField="INCOME_TYPE" HeaderText="INCOME_TYPE" />
+                <asp:BoundField DataField="INCOME_YEAR" HeaderText="INCOME_YEAR" />
+                <asp:BoundField DataField="INCOME_TOTAL" HeaderText="INCOME_TOTAL" />
+                <asp:BoundField DataField="CONTRIBUTION" HeaderText="CONTRIBUTION" />
+            </Columns>
+        </asp:GridView>
         txtWithHeld <asp:TextBox ID="txtWithHeld" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
     </form>
