@@ -320,7 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             foreach (DataRow dr in Dt.Rows)
             {
-                var result = ht.AsEnumerable().Where(x => x["EMP_NO"].ToString().Trim().ToUpper() == dr["EMP_NO"].ToString().Trim().ToUpper()).AsDataView();
+                var result = ht.AsEnumerable().Where(x => x["EMP_NO"].ToString().Trim().ToUpper() == dr["EMP_NO"].ToString().Trim().ToUpper()).ToList();
                 if (result.Count == 0)
                 {
                     emp = emp + dr["EMP_NO"].ToString().Trim() + ",";

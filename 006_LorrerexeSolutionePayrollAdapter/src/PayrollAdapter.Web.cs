@@ -1833,7 +1833,7 @@ public int DeleteOTDataSolraLor(int id, string modifiedBy, DbConnect dbconn)
                                where myRow["EMP_NO"].ToString().Trim().ToUpper() == dr["EMP_NO"].ToString().Trim().ToUpper()
                                select myRow;
 
-                if (results2.AsDataView().Count == 0)
+                if (results2.Count() == 0)
                 {
                     sResult = sResult + dr["EMP_NO"].ToString().Trim() + ",";
                 }

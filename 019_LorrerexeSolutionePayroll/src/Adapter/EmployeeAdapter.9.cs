@@ -1490,7 +1490,7 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
 
                 DataRow drowstc;
                 drowstc = cstDT.NewRow();
-                drowstc["COSTCTR_COUNT"] = (trxdt != null && trxdt.Rows.Count > 0) ? trxdt.AsDataView().ToTable(true, new string[] { "GB1" }).Rows.Count : 0;
+                drowstc["COSTCTR_COUNT"] = (trxdt != null && trxdt.Rows.Count > 0) ? new DataView(trxdt).ToTable(true, new string[] { "GB1" }).Rows.Count : 0;
 
                 cstDT.Rows.Add(drowstc);
                 ReportData.Tables.Add(cstDT);

@@ -1624,7 +1624,7 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
 
                     //For Cost Centre Count
                     DataRow drCostCenterCount = dtTotalCostCenterCount.NewRow();
-                    drCostCenterCount["COSTCTR_COUNT"] = (dtTransaction != null && dtTransaction.Rows.Count > 0) ? dtTransaction.AsDataView().ToTable(true, new string[] { "GB1" }).Rows.Count : 0;
+                    drCostCenterCount["COSTCTR_COUNT"] = (dtTransaction != null && dtTransaction.Rows.Count > 0) ? new DataView(dtTransaction).ToTable(true, new string[] { "GB1" }).Rows.Count : 0;
                     dtTotalCostCenterCount.Rows.Add(drCostCenterCount);
                     dsDetailReport.Tables.Add(dtTotalCostCenterCount);
 

@@ -657,7 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     // Each employee in the file is refreshed once, whatever the number of their
                     // rows, including employees whose rows failed.
-                    var sourceList = dt.AsDataView().ToTable(true, "EMP_NO").AsEnumerable().Select(row => row["EMP_NO"].ToString().Trim()).ToList();
+                    var sourceList = new DataView(dt).ToTable(true, "EMP_NO").AsEnumerable().Select(row => row["EMP_NO"].ToString().Trim()).ToList();
 
                     foreach (string emp in sourceList)
                     {

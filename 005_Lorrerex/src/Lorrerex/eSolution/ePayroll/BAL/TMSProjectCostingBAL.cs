@@ -182,7 +182,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dtTRANSTIMESHEET = Processdal.GetTMSTransJobsData(param, this.zo);
                     // Distinct employee, job and activity triples; each becomes one set of rows
                     // with hours summed per code.
-                    DataTable jobauditcode = dtTRANSTIMESHEET.AsDataView().ToTable(true, new string[] { "EMP_NO", "JOB_NO", "ACTIVITY_NO" });
+                    DataTable jobauditcode = new DataView(dtTRANSTIMESHEET).ToTable(true, new string[] { "EMP_NO", "JOB_NO", "ACTIVITY_NO" });
                     foreach (DataRow jobcode in jobauditcode.Rows)
                     {
                         RPTRX2 = new Lorrerex.eSolution.ePayroll.BO.RPTRX2();
