@@ -409,6 +409,33 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void KeyEmploymentTermsPageSavesATenureCodesFullOrPartTimeChoice()
+        {
+            // A tenure code (CODE category TEN) of the test's own: the page lists it with its choice, and its save
+            // keeps the part-time choice (COL_VAL2) in the code's APY_MSG.
+            string code = "KT" + new Random().Next(10000, 99999);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('" + code + "', 'KET TEST TENURE', 'TEN', 1, '')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/KeyEmploymentTermsReport.aspx";
+                    string id = Read("SELECT ID FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = 'TEN'").Rows[0]["ID"].ToString();
+                    string html = site.Get(path);
+                    string select = Regex.Match(html, "<select name=\"(gvCodeTable\\$ctl\\d+\\$linkbtnapydesc)\"[^>]*title=\"" + id + "\"").Groups[1].Value;
+                    Assert.NotEqual("", select);
+                    site.PostBack(path, html, new Dictionary<string, string> { { select, "COL_VAL2" }, { "btnSave", "btnSave" } });
+                    Assert.Equal("COL_VAL2", Read("SELECT APY_MSG FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = 'TEN'").Rows[0]["APY_MSG"].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = 'TEN'");
+            }
+        }
+
+        [Fact]
         public void RecurringAllowanceReportListsTheEmployeesRecurringItem()
         {
             AllowanceReportListsTheEmployeesItem("Report/RecurringAllowDeduct.aspx", "ddlFromEmployee", "ddlToEmployee", "ddlPaycodeFrom", "ddlPaycodeTo",

@@ -21,7 +21,15 @@
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label9" runat="server" />
         <asp:Label ID="lblCodeTax" runat="server" />
-        <asp:GridView ID="gvCodeTable" runat="server" />
+        <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false">
+            <Columns>
+                <asp:BoundField DataField="Code" HeaderText="Code" />
+                <asp:BoundField DataField="Desc" HeaderText="Desc" />
+                <asp:TemplateField HeaderText="APY_MSG">
+                    <ItemTemplate><asp:DropDownList ID="linkbtnapydesc" runat="server" DataSource='<%# LoadTable() %>' DataTextField="DESC" DataValueField="APY_MSG" ToolTip='<%# Eval("ID") %>' SelectedValue='<%# Eval("APY_MSG") %>' /></ItemTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
