@@ -569,5 +569,87 @@ namespace Lorrerex.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// TORMENEX pay history exception report: the index page's preview lists, for the periods and employees
+        /// picked, the employees hired in those periods who have no pay history yet, in the report's viewer.
+        /// </summary>
+        [Fact]
+        public void PayhistoryExceptionReportListsTheNewHireWithoutPay()
+        {
+            Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'PXSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('PXSITE1', 'EXCEPTION SITE TEST', '2026-01-15', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string index = site.Get("Lorrerex/velteRia/ePayroll/TORMENEX/PayhistoryExceptionIndex.aspx");
+                    string report = site.PostBack("Lorrerex/velteRia/ePayroll/TORMENEX/PayhistoryExceptionIndex.aspx", index, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlFromEmployee", "PXSITE1" }, { "ddlToEmployee", "PXSITE1" }, { "btnPreview", "btnPreview" },
+                    });
+                    string text = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(report, "<[^>]*>", " "), "\\s+", " ");
+                    Assert.True(text.Contains("PXSITE1 EXCEPTION SITE TEST"), report);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'PXSITE1'");
+            }
+        }
+
+        /// <summary>
+        /// Transfer Claim (standard): the page's cycle list offers the pay cycles; its run (the progress bar's task)
+        /// pays the employee's approved claim for the period and cycle picked as an allowance under the claim's pay
+        /// code, and stamps the claim as transferred in that period and cycle.
+        /// </summary>
+        [Fact]
+        public void TransferClaimPagePaysTheApprovedClaim()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "TCSITE1"));
+            Run(remove);
+            // The claims' cut-off is the end date of the EAPP pay group's period.
+            bool addCutOff = Read("SELECT PERIOD FROM PGRP_TRX WHERE PAY_GROUP = 'EAPP' AND PERIOD = '202601'").Rows.Count == 0;
+            if (addCutOff)
+                Run("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('EAPP', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')");
+            Run("DELETE FROM MEDICAL WHERE EMPCODE = 'TCSITE1'",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('TCSITE1', 'CLAIM TRANSFER SITE TEST', '1991-05-10', '2020-01-06', 'TCSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('TCSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'TCSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('TCSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('TCSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO MEDICAL (EMPCODE, MEDICAL_CODE, MEDICAL_DATE, CLAIM_AMOUNT, CLAIM_APPROVED, EMPLOYER_AMOUNT, EMPLOYEE_AMOUNT, TRANSFER_TO_PAYROLL, ALLW_DED_CODE, IS_ALLOWANCE, IS_DEDUCT, APPROVED_DATE, CURRENCY_CODE, DAYALLOW, OTTYPE, OTTYPE1) " +
+                "VALUES ('TCSITE1', 'MED', '2026-01-10', 120, 1, 120, 0, 0, 'BONU', 1, 0, '2026-01-10', '', '', 0, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Payroll/TransferClaimStandard.aspx");
+                    Assert.Contains("value=\"E\" checked=\"checked\"", page);
+
+                    string result = site.PostBack("Payroll/TransferClaimStandard.aspx", page, new Dictionary<string, string>
+                    {
+                        { "rbList", "E" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Data validation process completed", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, TRANSTYPE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'TCSITE1' AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BONU'");
+                Assert.Equal(120d, System.Convert.ToDouble(pay.Rows[0]["AMT_EE"]));
+                DataTable claim = Read("SELECT TRANSFER_TO_PAYROLL, PERIOD_TO_TRANSFER, CYCLE FROM MEDICAL WHERE EMPCODE = 'TCSITE1'");
+                Assert.Equal("202601", claim.Rows[0]["PERIOD_TO_TRANSFER"].ToString().Trim());
+                Assert.Equal("E", claim.Rows[0]["CYCLE"].ToString().Trim());
+            }
+            finally
+            {
+                Run(remove);
+                Run("DELETE FROM MEDICAL WHERE EMPCODE = 'TCSITE1'");
+                if (addCutOff)
+                    Run("DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'EAPP' AND PERIOD = '202601'");
+            }
+        }
     }
 }

@@ -18,7 +18,7 @@
         <asp:Label ID="lblCompanySelection" runat="server" />
         <asp:Label ID="lblQuerySelection" runat="server" />
         <asp:Label ID="lblClaimPeriod" runat="server" />
-        rbList <asp:RadioButtonList ID="rbList" runat="server" />
+        rbList <asp:RadioButtonList ID="rbList" runat="server"><asp:ListItem Value="E" Text="E" /><asp:ListItem Value="M" Text="M" /><asp:ListItem Value="S" Text="S" /></asp:RadioButtonList>
         <asp:CheckBox ID="chkIsProrate" runat="server" Text="chkIsProrate" />
         <div id="divPerformance" runat="server"></div>
         <asp:GridView ID="gvPerformance" runat="server" />

@@ -101,6 +101,9 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                     xls.Open(MapPath(s_Filename));
                     using (FlexCelReport fr = new FlexCelReport())
                     {
+                        // The company name is read first: GetCompanyName's OpenDB gives DbConn a new
+                        // dataset, so after LoadData it would drop the PAYEX table read below.
+                        fr.SetValue("CompanyName", GetCompanyName());
                         DataSet dsExport = new DataSet();
                         dsExport = LoadData();
                         if (dsExport != null)
@@ -108,7 +111,6 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                             fr.AddTable(dsExport);
                         }
                         // These names must match the tags used in the template.
-                        fr.SetValue("CompanyName", GetCompanyName());
                         fr.SetValue("Days", DateTime.Now.Day.ToString());
                         fr.SetValue("Months", DateTime.Now.Month.ToString());
                         fr.SetValue("Years", DateTime.Now.Year.ToString());
