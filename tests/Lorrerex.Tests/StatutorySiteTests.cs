@@ -1332,5 +1332,63 @@ namespace Lorrerex.Tests
             }
             finally { Run("DELETE FROM EMP_CP22A WHERE EMP_NO = @E; DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'TER'"); RemoveMalaysianRun(); }
         }
+
+        /// <summary>
+        /// The FOMEMA (foreign workers' medical examination) form from its page: under the chosen sector (S) the company's
+        /// foreign employee is listed with his passport, arrival date and FOMEMA number.
+        /// </summary>
+        [Fact]
+        public void FomemaFormListsTheForeignEmployee()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, PASSPORT_NO, SEX) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2025-06-01', 'P1234567', 'M');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, FOMEMA_AC_NO, IMMIGRATION_ARRIVAL_DATE) VALUES (@E, 'F998877', '2025-05-20')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/Fomema.aspx";
+                    string page = site.Get(path);
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "rdoSector", "S" }, { "btnExcel", "btnExcel" },
+                    })).Split('\n');
+                    Assert.Equal(new[] { "0", "1", "0" }, lines.Single(l => l.StartsWith("Sektor\t")).Split('\t').Skip(1).Take(3));
+                    string[] cells = lines.Single(l => l.StartsWith(key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "P1234567", "M" }, cells.Take(4));
+                    Assert.Equal("F998877", cells[6]);
+                }
+            }
+            finally { Run("DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+        }
+
+        /// <summary>
+        /// The immigration payment form from its page: the foreign employee whose work permit expires within the chosen
+        /// dates (March 2026) is listed with his passport and the permit's expiry, under the levy amount and file number
+        /// entered.
+        /// </summary>
+        [Fact]
+        public void ImmigrationPaymentListsThePermitsExpiringInTheDates()
+        {
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, PASSPORT_NO, SEX, EMP_PASS_EXPIRY) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2025-06-01', 'P7654321', 'F', '2026-03-15')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/ImmigrationPayment.aspx";
+                    string page = site.Get(path);
+                    string[] lines = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "txtFromDate", "2026-03-01" }, { "txtToDate", "2026-03-31" },
+                        { "txtLeviAmount", "1850" }, { "txtFileRefNo", key }, { "btnExcel", "btnExcel" },
+                    })).Split('\n');
+                    Assert.Equal(key, lines.Single(l => l.StartsWith("No. Fail\t")).Split('\t')[1]);
+                    Assert.Equal("1850", lines.Single(l => l.StartsWith("Levi\t")).Split('\t')[1]);
+                    Assert.Equal(new[] { key, "MY " + key, "P7654321" }, lines.Single(l => l.StartsWith(key + "\t")).Split('\t').Take(3));
+                }
+            }
+            finally { Run("DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+        }
     }
 }

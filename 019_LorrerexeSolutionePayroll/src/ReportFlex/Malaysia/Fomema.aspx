@@ -11,7 +11,14 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
-        rdoSector <asp:RadioButtonList ID="rdoSector" runat="server" />
+        rdoSector <asp:RadioButtonList ID="rdoSector" runat="server">
+            <asp:ListItem Value="D" Selected="True">D</asp:ListItem>
+            <asp:ListItem Value="S">S</asp:ListItem>
+            <asp:ListItem Value="M">M</asp:ListItem>
+            <asp:ListItem Value="E">E</asp:ListItem>
+            <asp:ListItem Value="A">A</asp:ListItem>
+            <asp:ListItem Value="C">C</asp:ListItem>
+        </asp:RadioButtonList>
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
         <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtFromDate" ErrorMessage="RegularExpressionValidator1" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
