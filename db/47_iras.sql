@@ -451,3 +451,16 @@ CREATE TABLE [dbo].[APPD3X] (
     [REMARK2] NVARCHAR(255) NULL
 )
 GO
+
+-- dbo.GET_CPFPERCENT_EMPEEER(employee, period): the employee's and employer's CPF rates (%) of an employee in a
+-- period (EMPLOYEE_MAX, EMPLOYER_MAX): the highest rates of the employee's CPF rows of the period (CPFTRX), no
+-- row when the period has none. The pay history loads (PayhistoryAdapter: the IRAS e-pay history print, the pay
+-- history reports) and GLBAL's CPF rate getters read them with TOP 1, as CPFEMPEE_PERCENT/CPFEMPER_PERCENT.
+CREATE FUNCTION [dbo].[GET_CPFPERCENT_EMPEEER] (@EMP_NO NVARCHAR(255), @PERIOD NVARCHAR(6))
+RETURNS TABLE
+AS
+RETURN (SELECT MAX(CPF_RATE_EE) AS EMPLOYEE_MAX, MAX(CPF_RATE_ER) AS EMPLOYER_MAX
+        FROM CPFTRX
+        WHERE EMPCODE = @EMP_NO AND PERIOD = @PERIOD
+        HAVING COUNT(*) > 0)
+GO

@@ -42,7 +42,7 @@
         <asp:RadioButton ID="rdoCompany" runat="server" Text="rdoCompany" OnCheckedChanged="rdoCompany_CheckedChanged" AutoPostBack="true" />
         <asp:Label ID="lblCompany" runat="server" />
         <asp:Label ID="lblSortBy" runat="server" />
-        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server" />
+        ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="pnlFilter" runat="server" />
         <div id="fbonus" runat="server"></div>
         <asp:Label ID="lbl4CurrentYear" runat="server" />
