@@ -1046,8 +1046,8 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 }
                 else
                 {
-                    pathOrginal = Server.MapPath(DataUtil.PathUtil.GetPayrollPath() + "~/Document/Upload/" + LoginSession.Company + "/Emp/");
-                    physicalPath = Server.MapPath(DataUtil.PathUtil.GetPayrollPath() + "~/Document/Upload/" + LoginSession.Company + "/Emp/Resize/");
+                    pathOrginal = Server.MapPath(DataUtil.PathUtil.GetPayrollPath() + "/Document/Upload/" + LoginSession.Company + "/Emp/");
+                    physicalPath = Server.MapPath(DataUtil.PathUtil.GetPayrollPath() + "/Document/Upload/" + LoginSession.Company + "/Emp/Resize/");
                 }
 
                 if (ConfigurationManager.AppSettings["ApiUrl"] != null)
