@@ -39,9 +39,15 @@
         <asp:Label ID="lblGroupby1" runat="server" />
         ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
         <asp:Label ID="lblGroupby2" runat="server" />
-        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
+        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server">
+            <asp:ListItem Value="EMPSERV.DEPARTMENT" Text="Department" />
+            <asp:ListItem Value="EMP_LVTX.EMPCODE" Text="Employee" />
+        </asp:DropDownList>
         <asp:Label ID="lblGroupby3" runat="server" />
-        ddlGroupby3 <asp:DropDownList ID="ddlGroupby3" runat="server" />
+        ddlGroupby3 <asp:DropDownList ID="ddlGroupby3" runat="server">
+            <asp:ListItem Value="EMP_LVTX.EMPCODE" Text="Employee" />
+            <asp:ListItem Value="EMPSERV.DEPARTMENT" Text="Department" />
+        </asp:DropDownList>
         <asp:Label ID="lblOption1" runat="server" />
         <asp:CheckBox ID="chb1" runat="server" Text="chb1" />
         <asp:Label ID="lblOption2" runat="server" />
@@ -52,8 +58,8 @@
         <asp:CheckBox ID="chb4" runat="server" Text="chb4" />
         <asp:Label ID="Label2" runat="server" />
         <asp:CheckBox ID="chb5" runat="server" Text="chb5" />
-        <ajaxToolkit:CalendarExtender ID="CalendarExtender1" runat="server" TargetControlID="ddlGroupby3" />
-        <ajaxToolkit:CalendarExtender ID="CalendarExtender2" runat="server" TargetControlID="ddlGroupby3" />
+        <ajaxToolkit:CalendarExtender ID="CalendarExtender1" runat="server" TargetControlID="txtDateFrom" />
+        <ajaxToolkit:CalendarExtender ID="CalendarExtender2" runat="server" TargetControlID="txtDateTo" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderEmployee" runat="server" TargetControlID="btnCancel" PopupControlID="PanelEmployee" />
