@@ -32,13 +32,53 @@
         <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" CommandArgument="last" OnCommand="MoveRecord" />
         rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Selected="True" /><asp:ListItem Value="2" /><asp:ListItem Value="3" /><asp:ListItem Value="4" /><asp:ListItem Value="5" /></asp:RadioButtonList>
         <asp:Panel ID="pnl1" runat="server" />
-        <asp:GridView ID="gvEmpSO" runat="server" />
+        <asp:GridView ID="gvEmpSO" runat="server" AutoGenerateColumns="False" DataKeyNames="INC_NO"><Columns>
+            <asp:TemplateField HeaderText="RCB_NO"><ItemTemplate><asp:TextBox ID="txtRCBNo" runat="server" Text='<%# Eval("RCB_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPY_NAME"><ItemTemplate><asp:TextBox ID="txtCompName" runat="server" Text='<%# Eval("COMPY_NAME") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SHARE_TYPE"><ItemTemplate><asp:DropDownList ID="ddlPlanType" runat="server" SelectedValue='<%# Eval("SHARE_TYPE").ToString().Trim() %>'><asp:ListItem Value="" /><asp:ListItem Value="ESOP" /><asp:ListItem Value="ESOW" /></asp:DropDownList></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_SOG"><ItemTemplate><asp:TextBox ID="txtESOP_ESOW_GrantedDate" runat="server" Text='<%# Eval("DATE_SOG", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PRICE_SO"><ItemTemplate><asp:TextBox ID="txtExercise_Price_SO" runat="server" Text='<%# Eval("PRICE_SO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_SOG"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_SO_Grant" runat="server" Text='<%# Eval("MKT_VAL_SOG") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_ESO"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_Exercise_StockOption" runat="server" Text='<%# Eval("MKT_VAL_ESO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="NUM_SHARE_ACQ"><ItemTemplate><input type="text" id="txtNumber_Share_Acquired" runat="server" value='<%# Eval("NUM_SHARE_ACQ") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_EXP"><ItemTemplate><asp:TextBox ID="txtDate_ExpiredDate" runat="server" Text='<%# Eval("DATE_EXP", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:Panel ID="pnl2" runat="server" />
-        <asp:GridView ID="gvEESO" runat="server" />
+        <asp:GridView ID="gvEESO" runat="server" AutoGenerateColumns="False" DataKeyNames="INC_NO"><Columns>
+            <asp:TemplateField HeaderText="RCB_NO"><ItemTemplate><asp:TextBox ID="txtRCBNo" runat="server" Text='<%# Eval("RCB_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPY_NAME"><ItemTemplate><asp:TextBox ID="txtCompName" runat="server" Text='<%# Eval("COMPY_NAME") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SHARE_TYPE"><ItemTemplate><asp:DropDownList ID="ddlPlanType" runat="server" SelectedValue='<%# Eval("SHARE_TYPE").ToString().Trim() %>'><asp:ListItem Value="" /><asp:ListItem Value="ESOP" /><asp:ListItem Value="ESOW" /></asp:DropDownList></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_SOG"><ItemTemplate><asp:TextBox ID="txtESOP_ESOW_GrantedDate" runat="server" Text='<%# Eval("DATE_SOG", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PRICE_SO"><ItemTemplate><asp:TextBox ID="txtExercise_Price_SO" runat="server" Text='<%# Eval("PRICE_SO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_SOG"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_SO_Grant" runat="server" Text='<%# Eval("MKT_VAL_SOG") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_ESO"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_Exercise_StockOption" runat="server" Text='<%# Eval("MKT_VAL_ESO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="NUM_SHARE_ACQ"><ItemTemplate><input type="text" id="txtNumber_Share_Acquired" runat="server" value='<%# Eval("NUM_SHARE_ACQ") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_EXP"><ItemTemplate><asp:TextBox ID="txtDate_ExpiredDate" runat="server" Text='<%# Eval("DATE_EXP", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:Panel ID="pnl3" runat="server" />
-        <asp:GridView ID="gvCSO" runat="server" />
+        <asp:GridView ID="gvCSO" runat="server" AutoGenerateColumns="False" DataKeyNames="INC_NO"><Columns>
+            <asp:TemplateField HeaderText="RCB_NO"><ItemTemplate><asp:TextBox ID="txtRCBNo" runat="server" Text='<%# Eval("RCB_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPY_NAME"><ItemTemplate><asp:TextBox ID="txtCompName" runat="server" Text='<%# Eval("COMPY_NAME") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SHARE_TYPE"><ItemTemplate><asp:DropDownList ID="ddlPlanType" runat="server" SelectedValue='<%# Eval("SHARE_TYPE").ToString().Trim() %>'><asp:ListItem Value="" /><asp:ListItem Value="ESOP" /><asp:ListItem Value="ESOW" /></asp:DropDownList></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_SOG"><ItemTemplate><asp:TextBox ID="txtESOP_ESOW_GrantedDate" runat="server" Text='<%# Eval("DATE_SOG", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PRICE_SO"><ItemTemplate><asp:TextBox ID="txtExercise_Price_SO" runat="server" Text='<%# Eval("PRICE_SO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_SOG"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_SO_Grant" runat="server" Text='<%# Eval("MKT_VAL_SOG") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_ESO"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_Exercise_StockOption" runat="server" Text='<%# Eval("MKT_VAL_ESO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="NUM_SHARE_ACQ"><ItemTemplate><input type="text" id="txtNumber_Share_Acquired" runat="server" value='<%# Eval("NUM_SHARE_ACQ") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_EXP"><ItemTemplate><asp:TextBox ID="txtDate_ExpiredDate" runat="server" Text='<%# Eval("DATE_EXP", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:Panel ID="pnl4" runat="server" />
-        <asp:GridView ID="gvSUO" runat="server" />
+        <asp:GridView ID="gvSUO" runat="server" AutoGenerateColumns="False" DataKeyNames="INC_NO"><Columns>
+            <asp:TemplateField HeaderText="RCB_NO"><ItemTemplate><asp:TextBox ID="txtRCBNo" runat="server" Text='<%# Eval("RCB_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPY_NAME"><ItemTemplate><asp:TextBox ID="txtCompName" runat="server" Text='<%# Eval("COMPY_NAME") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SHARE_TYPE"><ItemTemplate><asp:DropDownList ID="ddlPlanType" runat="server" SelectedValue='<%# Eval("SHARE_TYPE").ToString().Trim() %>'><asp:ListItem Value="" /><asp:ListItem Value="ESOP" /><asp:ListItem Value="ESOW" /></asp:DropDownList></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_SOG"><ItemTemplate><asp:TextBox ID="txtESOP_ESOW_GrantedDate" runat="server" Text='<%# Eval("DATE_SOG", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PRICE_SO"><ItemTemplate><asp:TextBox ID="txtExercise_Price_SO" runat="server" Text='<%# Eval("PRICE_SO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_SOG"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_SO_Grant" runat="server" Text='<%# Eval("MKT_VAL_SOG") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_ESO"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_Exercise_StockOption" runat="server" Text='<%# Eval("MKT_VAL_ESO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="NUM_SHARE_ACQ"><ItemTemplate><input type="text" id="txtNumber_Share_Acquired" runat="server" value='<%# Eval("NUM_SHARE_ACQ") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_EXP"><ItemTemplate><asp:TextBox ID="txtDate_ExpiredDate" runat="server" Text='<%# Eval("DATE_EXP", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:Panel ID="pnl5" runat="server" />
         txtRemark1 <asp:TextBox ID="txtRemark1" runat="server" />
         txtRemark2 <asp:TextBox ID="txtRemark2" runat="server" />
