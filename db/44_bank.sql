@@ -421,3 +421,45 @@ BEGIN
     EXEC sp_executesql @SQL, N'@strPERIODFROM NVARCHAR(6), @strPERIODTO NVARCHAR(6)', @strPERIODFROM, @strPERIODTO
 END
 GO
+
+-- GARVILIO GL posting (GL/GLIndex_GARVILIO, its start button, Prepare_GARVILIO_SAP_Format and SAVE_TO_SAP): the
+-- document the run posts to SAP, kept here as it is sent: per company its header (category EPAYROLL, company,
+-- document and posting dates, document type, reference, header text, business activity, and SAP's reply message
+-- set after), and per line, linked to the header by its ID, the GL line (item number, account, text, cost centre,
+-- profit centre) and its amount (currency type, currency, amount; credits negative).
+CREATE TABLE [dbo].[SAP_HEADER] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [COMP] NVARCHAR(50) NULL,
+    [DOC_DATE] DATETIME NULL,
+    [PSTNG_DATE] DATETIME NULL,
+    [DO_TYPE] NVARCHAR(10) NULL,
+    [REF_DOC_NO] NVARCHAR(50) NULL,
+    [HEADER_TXT] NVARCHAR(255) NULL,
+    [BUS_ACT] NVARCHAR(10) NULL,
+    [MESSAGE] NVARCHAR(MAX) NULL
+)
+GO
+
+CREATE TABLE [dbo].[SAP_GL] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [LINK_ID] INT NULL,
+    [ITEMNO_ACC] INT NULL,
+    [GL_ACCOUNT] NVARCHAR(50) NULL,
+    [ITEM_TEXT] NVARCHAR(255) NULL,
+    [COSTCENTER] NVARCHAR(50) NULL,
+    [PROFIT_CTR] NVARCHAR(50) NULL
+)
+GO
+
+CREATE TABLE [dbo].[SAP_AMT] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CATEGORY] NVARCHAR(50) NULL,
+    [LINK_ID] INT NULL,
+    [ITEMNO_ACC] INT NULL,
+    [CURR_TYPE] NVARCHAR(10) NULL,
+    [CURRENCY] NVARCHAR(10) NULL,
+    [AMT_DOCCUR] FLOAT NULL
+)
+GO

@@ -335,9 +335,7 @@ namespace Lorrerex.Tests
         // The CPF return report (AddOn/CPFReturnReport), portrait, as Excel: for the CPF account chosen, the period's
         // employee paid under it (his EMPSERV status set by SP_REUPDATE_EMP_STATUS_EMPSERV_TBL) is listed as active
         // with his fund account, CPF contribution and wages.
-        // Skipped: the adapter's SQL names a column with a quoted alias after CASE ... END (GetSQL's
-        // END 'TERMINATION_DATE'), which the SQL Server stand-in does not yet read as the alias.
-        [Fact(Skip = "SQL Server stand-in: a quoted column alias after CASE ... END ('TERMINATION_DATE')")]
+        [Fact]
         public void CpfReturnReportListsTheEmployeeOfTheAccountWithHisContribution()
         {
             string emp = "CR" + new Random().Next(1000000).ToString("D6");

@@ -192,6 +192,75 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The GARVILIO GL interface page's posting (GL/GLIndex_GARVILIO, its start button): with the pay period's GL
+        // posting date (pay group GL of the login period), the run of the employee's debit and credit lines keeps the
+        // document it posts to SAP: the company's header with the department's text and the posting date, and each
+        // line's account, cost centre and amount (the credit negative), linked to the header.
+        [Fact]
+        public void GarvilioGLPostingKeepsTheSapDocumentOfThePaidEmployee()
+        {
+            string emp = "GS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM SAP_GL WHERE LINK_ID IN (SELECT ID FROM SAP_HEADER WHERE HEADER_TXT LIKE '%" + emp + "%')",
+                "DELETE FROM SAP_AMT WHERE LINK_ID IN (SELECT ID FROM SAP_HEADER WHERE HEADER_TXT LIKE '%" + emp + "%')",
+                "DELETE FROM SAP_HEADER WHERE HEADER_TXT LIKE '%" + emp + "%'",
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = 'D" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            // the ledger the run takes (E_SETUP0 GLID), the GARVILIO parameters and the GL posting date: put back after
+            DataTable ledger = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+            DataTable para = Read("SELECT [KEY], PARAMETER FROM GLPARA WHERE CODE = 'GARVILIO'");
+            bool postingDate = Read("SELECT PERIOD FROM PGRP_TRX WHERE PAY_GROUP = 'GL' AND PERIOD = '202601'").Rows.Count == 0;
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', 'GARVILIO')",
+                "DELETE FROM GLPARA WHERE CODE = 'GARVILIO'", "INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GLFORMAT', 'GARVILIO', 'Excel')");
+            if (postingDate)
+                Run("INSERT INTO PGRP_TRX (PAY_GROUP, YEAR, PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('GL', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Posting Poh', 'DEMO', '2020-01-01')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + emp + "', 'Dept " + emp + "', 'DEP', 1)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY, DEPARTMENT) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "', 'D" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CATEGORY, COMPANY) VALUES ('" + emp + "', '202601', 100, 'CC" + emp + "', '" + emp + "', 'DEMO')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLIndex_GARVILIO.aspx");
+                    Assert.Contains("value=\"" + emp + "\"", page);
+                    string posted = site.PostBack("GL/GLIndex_GARVILIO.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnStart", "btnStart" },
+                    });
+                    Assert.Contains("Export Successfully.", posted);
+                    DataTable header = Read("SELECT ID, COMP, PSTNG_DATE, REF_DOC_NO FROM SAP_HEADER WHERE HEADER_TXT = 'DEMO_D" + emp + "_PAYROLL_202601F'");
+                    Assert.Equal(1, header.Rows.Count);
+                    Assert.Equal(new DateTime(2026, 1, 31), Convert.ToDateTime(header.Rows[0]["PSTNG_DATE"]));
+                    Assert.Equal("202601F", header.Rows[0]["REF_DOC_NO"].ToString());
+                    DataTable lines = Read("SELECT G.GL_ACCOUNT, G.COSTCENTER, A.AMT_DOCCUR FROM SAP_GL G JOIN SAP_AMT A ON A.LINK_ID = G.LINK_ID AND A.ITEMNO_ACC = G.ITEMNO_ACC WHERE G.LINK_ID = " + header.Rows[0]["ID"] + " ORDER BY G.ITEMNO_ACC");
+                    var posting = new System.Collections.Generic.List<string>();
+                    foreach (DataRow row in lines.Rows)
+                        posting.Add(row[0] + " " + row[1] + " " + Convert.ToDecimal(row[2]));
+                    Assert.Contains("0000D" + emp + " CC" + emp + " 4321", posting);
+                    Assert.Contains("0000C" + emp + " CC" + emp + " -4321", posting);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                if (postingDate)
+                    Run("DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'GL' AND PERIOD = '202601'");
+                Run("DELETE FROM GLPARA WHERE CODE = 'GARVILIO'", "DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in para.Rows)
+                    Run("INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('" + row[0].ToString().Replace("'", "''") + "', 'GARVILIO', '" + row[1].ToString().Replace("'", "''") + "')");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
+            }
+        }
+
         // The EVVIRIO entity grouping page (GL/GL_EVVIRIO_EntityGrouping): a cost centre not yet grouped is offered, and
         // saving it under the company and entity category (CODE ECG, by its ID) stores the grouping, which the page's
         // grid of that company and category then lists with the cost centre's description.

@@ -299,7 +299,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         private void GenerateEmpStatus()
         {
             sCpfReference = ddlCpfAccount.SelectedValue.Contains("[") ? ddlCpfAccount.SelectedValue.Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedValue;
-            sCompanyCode = ddlCpfAccount.SelectedValue.Contains("[") ? ddlCpfAccount.SelectedValue.Replace("]", "").Split('[')[1].Trim() : EPayrollSession.sCompanyCode;
+            sCompanyCode = ddlCpfAccount.SelectedItem.Text.Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : EPayrollSession.sCompanyCode;
 
             bool bResult = adtCpfReturnRpt.GenerateEmployeeStatus(ref DbConn, sPeriod, sCpfReference, "CPF");
 

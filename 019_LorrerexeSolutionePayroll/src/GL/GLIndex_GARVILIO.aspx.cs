@@ -545,7 +545,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 bool res = false;
 
 
-                DbConn.OpenConnection();
+                OpenDB();
                 string filename = String.Empty;
                 for (int cnt = 0; cnt < dt.Rows.Count; cnt++)
                 {
