@@ -628,12 +628,14 @@ static class Sql
         while (i < t.Count)
         {
             // one item: up to a top-level comma or the end of the list
-            int e = i, d = 0;
+            int e = i, d = 0, cases = 0;
             for (; e < t.Count; e++)
             {
                 if (t[e].IsOp("(")) d++;
                 else if (t[e].IsOp(")")) { if (--d < 0) break; }
-                else if (d == 0 && (t[e].IsOp(",") || t[e].IsOp(";") || t[e].Kind == K.Word && ItemsEnd.Contains(t[e].T))) break;
+                else if (t[e].Is("CASE")) cases++;
+                else if (cases > 0 && t[e].Is("END")) cases--;
+                else if (d == 0 && cases == 0 && (t[e].IsOp(",") || t[e].IsOp(";") || t[e].Kind == K.Word && ItemsEnd.Contains(t[e].T))) break;
             }
             if (e - i > 2 && t[i].Kind is K.Word or K.Quoted or K.Str && !(t[i].Kind == K.Word && IsKeyword(t[i])) && t[i + 1].IsOp("="))
             {
