@@ -904,5 +904,58 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void TimesDocumentPublishesTheEmployeesUploadedDocument()
+        {
+            string empNo = Unique("M");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@EMP, 'TIMES DOCUMENT TEST', @EMP, '2020-02-01', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "EDocument/N_TimesDocument.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+
+                    // The upload posts the form as a browser does with a file chosen (multipart).
+                    var form = Form(page);
+                    form[NameOf(page, "ddlEmployeeID")] = empNo;
+                    form[NameOf(page, "btnUpdate")] = "btnUpdate";
+                    var content = new System.Net.Http.MultipartFormDataContent();
+                    foreach (KeyValuePair<string, string> f in form)
+                        content.Add(new System.Net.Http.StringContent(f.Value), f.Key);
+                    content.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n1 0 obj<<>>endobj\ntrailer<<>>\n%%EOF\n")), "fuLoadData", "times_note.pdf");
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path) { Content = content };
+                    string uploaded = site.Send(request).Content.ReadAsStringAsync().Result;
+                    Assert.Contains("Upload successful.", uploaded);
+                    Assert.Contains("times_note", uploaded);
+
+                    // Publishing the document to Times (its row's box ticked, then save) zips it and files it in CFG_DOC.
+                    string saved = Click(site, path, uploaded, "btnSave", new Dictionary<string, string> { { "chkIsPublishToTimes", "on" } });
+                    Assert.Contains("Save successful.", saved);
+                    Assert.Matches("chkIsPublishToTimes\" checked=\"checked\"", saved);
+                    Assert.StartsWith("DOC_" + empNo + "_", Convert.ToString(Scalar("SELECT [FILE] FROM CFG_DOC WHERE EMP_NO = @EMP", p)).Trim());
+                    Assert.Equal(Convert.ToString(Scalar("SELECT ID FROM CFG_DOC WHERE EMP_NO = @EMP", p)),
+                        Convert.ToString(Scalar("SELECT FK_CFG_DOC FROM EDOCUMENT WHERE EMP_NO = @EMP AND FILENAME = 'times_note'", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM CFG_DOC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EDOCUMENT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+                // The published zip, written beside the site's uploads.
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (dir != null && !System.IO.Directory.Exists(System.IO.Path.Combine(dir, "019_LorrerexeSolutionePayroll")))
+                    dir = System.IO.Path.GetDirectoryName(dir);
+                string uploads = dir == null ? null : System.IO.Path.Combine(dir, "019_LorrerexeSolutionePayroll", "src", "Document", "Upload", "DEMO", "Emp");
+                if (uploads != null && System.IO.Directory.Exists(uploads))
+                    foreach (string zip in System.IO.Directory.GetFiles(uploads, "DOC_" + empNo + "_*.zip"))
+                        System.IO.File.Delete(zip);
+            }
+        }
     }
 }
