@@ -108,6 +108,11 @@ static class Sql
     public static string Quote(string name) => "\"" + name.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
     public static string Literal(string s) => "'" + s.Replace("'", "''") + "'";
 
+    // The text of a string literal (a string of the batch or a variable's text put in its place), else null.
+    static string StrLit(Tok k) =>
+        k.Kind == K.Str ? k.T
+        : k.Kind == K.Raw && System.Text.RegularExpressions.Regex.IsMatch(k.T, "^'(?:[^']|'')*'$") ? k.T[1..^1].Replace("''", "'") : null;
+
     // PostgreSQL text of a T-SQL value.
     public static string ValueSql(object v)
     {
@@ -225,6 +230,17 @@ static class Sql
                 i = from - 1;
             }
         }
+        // 'a' + 'b' (a parameter's text + '-01-01'): T-SQL joins the two strings; joined into one literal, PostgreSQL reads
+        // it as the type beside it, as SQL Server converts it (HIRED_DATE < @Year + '-01-01', CASE ... THEN @Year + '-01-01')
+        for (int i = 0; i + 2 < t.Count; i++)
+            if (StrLit(t[i]) is string a && t[i + 1].IsOp("+") && StrLit(t[i + 2]) is string b
+                && !(i > 0 && t[i - 1].Kind == K.Op && t[i - 1].T is "+" or "-" or "*" or "/" or "%")
+                && !(i + 3 < t.Count && t[i + 3].Kind == K.Op && t[i + 3].T is "*" or "/" or "%"))
+            {
+                t[i] = new Tok(K.Str, a + b, t[i].Start, t[i + 2].End);
+                t.RemoveRange(i + 1, 2);
+                i--;
+            }
         // CREATE INDEX x ON x (...): SQL Server names an index within its table, PostgreSQL within the schema, so an
         // index named as its own table is left to PostgreSQL to name.
         int ix = t.FindIndex(x => x.Is("INDEX"));
