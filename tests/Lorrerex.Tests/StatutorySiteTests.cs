@@ -1390,5 +1390,82 @@ namespace Lorrerex.Tests
             }
             finally { Run("DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
         }
+
+        // A PDF's printed text, its strings joined as they stand (the stand-in's PDF wraps a cell's text into lines).
+        private static string PrintedText(byte[] pdf)
+        {
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+            return string.Concat(Regex.Matches(WebSite.PdfText(pdf), @"\((.*?)\)\s*Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
+        /// <summary>
+        /// The Section G (tax exempt allowances) checking report from the Section G appendix page, as PDF: the employee's
+        /// allowance of January 2026 under its tax exemption code is listed with the code's description, the amount (RM300)
+        /// and the code's ceiling (RM6,000).
+        /// </summary>
+        [Fact]
+        public void SectionGCheckingListsTheTaxExemptAllowance()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, INCOME_TAX_AC_NO) VALUES (@E, 'SG1234567890');
+ INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX, TAX_EXEMPT_CODE) VALUES (@E, '2026', 'PETROL', 3, @E);
+ INSERT INTO TAXEXMP_TBL (TAX_EXEMPT_CODE, [YEAR], [DESCRIPTION], MAX_EXEMPTION) VALUES (@E, '2026', 'PETROL CARD', 6000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, @E, 'ALLOW', 300, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/SectionGAppendix.aspx";
+                    string page = site.Get(path);
+                    string text = PrintedText(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "btnChecking", "btnChecking" },
+                    }));
+                    Assert.Contains("SG1234567890202601" + key + "PETROLCARD" + key + "PETROL3006000", text);
+                }
+            }
+            finally { Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM TAXEXMP_TBL WHERE TAX_EXEMPT_CODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+        }
+
+        /// <summary>
+        /// The benefit-in-kind checking reports from their page (a zip of two workbooks): the employee's EA benefits of 2026
+        /// (EA line 1 RM1,200, PCB RM110, the benefit's description) and his allowance line (RM1,200 under the allowance's
+        /// description) are listed.
+        /// </summary>
+        [Fact]
+        public void BenefitInKindCheckingListsTheEmployeesBenefits()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01');
+ INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX) VALUES (@E, '2026', 'CAR BENEFIT', 1);
+ INSERT INTO EABenefit (EMPCODE, [YEAR], EA01AMT, EAPCBAMT, BENEFIT_IN_KIND) VALUES (@E, '2026', 1200, 110, 'CAR');
+ INSERT INTO EABenefitDetail (EMPCODE, [YEAR], ALLOWANCE_CODE, AMOUNT) VALUES (@E, '2026', @E, 1200)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/BenefitInKindCheckingReport.aspx";
+                    byte[] zip = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } });
+                    var entries = new Dictionary<string, string>();
+                    using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                        while ((entry = zin.GetNextEntry()) != null)
+                        {
+                            var copy = new System.IO.MemoryStream();
+                            zin.CopyTo(copy);
+                            entries[entry.Name] = Sheet(copy.ToArray());
+                        }
+                    }
+                    string[] benefit = entries["BenefitInKindChecking.xlsx"].Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "", "2026", "1200" }, benefit.Take(5));
+                    Assert.Equal(new[] { "110", "0", "CAR" }, benefit.Skip(14).Take(3));
+                    string[] detail = entries["Section[TaxExemptAllowances]CheckingReport.xlsx"].Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
+                    Assert.Equal(new[] { key, "MY " + key, "", key, "CAR BENEFIT", "1200" }, detail.Take(6));
+                }
+            }
+            finally { Run("DELETE FROM EABenefitDetail WHERE EMPCODE = @E; DELETE FROM EABenefit WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+        }
     }
 }
