@@ -13,7 +13,7 @@
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlAccountType <asp:DropDownList ID="ddlAccountType" runat="server" OnSelectedIndexChanged="ddlAccountType_SelectedIndexChanged" AutoPostBack="true" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         WebNumInterestFWL <lc:WebNumericEdit ID="WebNumInterestFWL" runat="server" />

@@ -12,7 +12,7 @@
         <asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click" />
         <asp:Button ID="btnQR" runat="server" Text="btnQR" OnClick="btnQR_Click" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Label ID="lblInterestCPFContribution" runat="server" />
         WebNumFWLLate <lc:WebNumericEdit ID="WebNumFWLLate" runat="server" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
@@ -26,7 +26,10 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
         <asp:Label ID="Label2" runat="server" />
-        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server" />
+        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server">
+            <asp:ListItem Value="N">New</asp:ListItem>
+            <asp:ListItem Value="O">Old</asp:ListItem>
+        </asp:DropDownList>
         <table><tr id="trPaymentMode" runat="server"><td></td></tr></table>
         <asp:Label ID="Label5" runat="server" />
         ddlPaymentMode <asp:DropDownList ID="ddlPaymentMode" runat="server" OnOnChanged="ddlPaymentMode_OnChanged" />

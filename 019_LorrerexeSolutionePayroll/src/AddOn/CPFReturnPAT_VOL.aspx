@@ -10,7 +10,7 @@
         <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClick="btnGen_Click" />
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         WebNumCPFLate <lc:WebNumericEdit ID="WebNumCPFLate" runat="server" />
         <asp:Label ID="lblInterestCPFContribution" runat="server" />
@@ -26,7 +26,10 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
         <asp:Label ID="Label5" runat="server" />
-        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server" />
+        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server">
+            <asp:ListItem Value="N">New</asp:ListItem>
+            <asp:ListItem Value="O">Old</asp:ListItem>
+        </asp:DropDownList>
         txtFileName <asp:TextBox ID="txtFileName" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
     </form>

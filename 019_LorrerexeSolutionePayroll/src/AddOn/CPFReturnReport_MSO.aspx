@@ -14,7 +14,7 @@
         <asp:Panel ID="Panel2" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="lblMSOAccNo" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" />
         ddlSortedBy <asp:DropDownList ID="ddlSortedBy" runat="server" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />

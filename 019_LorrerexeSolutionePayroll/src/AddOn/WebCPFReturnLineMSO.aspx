@@ -11,7 +11,7 @@
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="lblMSOAccNo" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         WebNumFWLLate <lc:WebNumericEdit ID="WebNumFWLLate" runat="server" />
@@ -28,7 +28,10 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
         <asp:Label ID="Label5" runat="server" />
-        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server" />
+        ddlVersion <asp:DropDownList ID="ddlVersion" runat="server">
+            <asp:ListItem Value="N">New</asp:ListItem>
+            <asp:ListItem Value="O">Old</asp:ListItem>
+        </asp:DropDownList>
         txtFileName <asp:TextBox ID="txtFileName" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <input type="hidden" id="hidMediSaveScheme" runat="server" />

@@ -11,7 +11,7 @@
         <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClick="btnGen_Click" />
         <asp:Panel ID="Panel2" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         WebNumInterestFWL <lc:WebNumericEdit ID="WebNumInterestFWL" runat="server" />

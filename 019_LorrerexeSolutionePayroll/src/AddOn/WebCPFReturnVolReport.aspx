@@ -12,7 +12,7 @@
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExportExcel_onclick" />
         <asp:Panel ID="Panel2" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         ddlFormat <asp:DropDownList ID="ddlFormat" runat="server" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />

@@ -10,7 +10,7 @@
         <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClick="btnGen_Click" />
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
-        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" />
+        ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         WebNumCPFLate <lc:WebNumericEdit ID="WebNumCPFLate" runat="server" />
