@@ -322,6 +322,132 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Opens the IR21 appendix page (2 or 3) of the test's own leaving employee as the IR21 form index's Add New
+        /// leads to it, makes the employee's default rows (New) and picks the given section.
+        /// </summary>
+        private string OpenIR21Appendix(WebSite site, string appendix, string section)
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 SHARE OPTION TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES')");
+            site.SignIn();
+            const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+            Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+            string index = "IrasIr21/Ir21UI/FormIndexIr21.aspx?param=APPDX" + appendix;
+            string page = site.Post(index, new Dictionary<string, string> { { "ddlControlType", "APPDX" + appendix }, { "btnAddNew", "btnAddNew" } });
+            Assert.Contains(key, page);
+            string record = "IrasIr21/Ir21UI/IR21_Appendix" + appendix + ".aspx?link=main&batch=A&ComCode=DEMO";
+            page = site.PostBack(record, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+            page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+            // The grid's boxes go back with the section's post, as a browser sends them.
+            var form = GridInputs(page);
+            form["ddlEmployee"] = key;
+            form["__EVENTTARGET"] = "rdoSelect";
+            form["rdoSelect"] = section;
+            return site.PostBack(record, page, form);
+        }
+
+        /// <summary>The grid's row inputs (text boxes, selected list items) as the page shows them, to post back.</summary>
+        private static Dictionary<string, string> GridInputs(string page)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input[^>]*name=\"(gv\\w+\\$ctl\\d+\\$[^\"]+)\"[^>]*value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            return form;
+        }
+
+        /// <summary>
+        /// IR21 appendix 3 (share options not yet exercised, IR21 form index APPDX3): the first row of the employee
+        /// share option section is saved with its plan's company, type, dates, prices and shares (APPD3X).
+        /// </summary>
+        [Fact]
+        public void IR21AppendixThreeShareOptionIsSaved()
+        {
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    string page = OpenIR21Appendix(site, "3", "1");
+                    var form = GridInputs(page);
+                    form["ddlEmployee"] = key;
+                    form["rdoSelect"] = "1";
+                    form["btnSave"] = "btnSave";
+                    form["gvEmpSO$ctl02$txtRCBNo"] = "199900001A";
+                    form["gvEmpSO$ctl02$txtCompName"] = "APPENDIX THREE PLAN CO";
+                    form["gvEmpSO$ctl02$ddlPlanType"] = "ESOP";
+                    form["gvEmpSO$ctl02$txtESOP_ESOW_GrantedDate"] = "02/01/2024";
+                    form["gvEmpSO$ctl02$txtExercise_Price_SO"] = "1.5";
+                    form["gvEmpSO$ctl02$txtMktVal_Time_SO_Grant"] = "2";
+                    form["gvEmpSO$ctl02$txtMktVal_Time_Exercise_StockOption"] = "3.5";
+                    form["gvEmpSO$ctl02$txtNumber_Share_Acquired"] = "531";
+                    form["gvEmpSO$ctl02$txtDate_ExpiredDate"] = "31/12/2030";
+                    page = site.PostBack("IrasIr21/Ir21UI/IR21_Appendix3.aspx?link=main&batch=A&ComCode=DEMO", page, form);
+                    Assert.Contains("Record updated successfully.", page);
+                    Assert.Contains("APPENDIX THREE PLAN CO", page);
+                }
+
+                DataTable saved = Run("SELECT RCB_NO, SHARE_TYPE, DATE_SOG, DATE_EXP, PRICE_SO, NUM_SHARE_ACQ FROM APPD3X WHERE EMP_NO = @E AND COMPY_NAME = 'APPENDIX THREE PLAN CO'", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("199900001A", saved.Rows[0]["RCB_NO"].ToString());
+                Assert.Equal("ESOP", saved.Rows[0]["SHARE_TYPE"].ToString());
+                Assert.Equal(new DateTime(2024, 1, 2), Convert.ToDateTime(saved.Rows[0]["DATE_SOG"]));
+                Assert.Equal(new DateTime(2030, 12, 31), Convert.ToDateTime(saved.Rows[0]["DATE_EXP"]));
+                Assert.Equal(1.5, Convert.ToDouble(saved.Rows[0]["PRICE_SO"]));
+                Assert.Equal(531, Convert.ToDouble(saved.Rows[0]["NUM_SHARE_ACQ"]));
+            }
+            finally
+            {
+                Run("DELETE FROM APPD3X WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// IR21 appendix 2 (share options exercised, IR21 form index APPDX2): the first row of the EESOP section is
+        /// saved with its exercise date and type, gross amounts and the section's own scheme amount (APPD2X EESOP).
+        /// </summary>
+        [Fact]
+        public void IR21AppendixTwoShareOptionIsSaved()
+        {
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    string page = OpenIR21Appendix(site, "2", "2");
+                    var form = GridInputs(page);
+                    form["ddlEmployee"] = key;
+                    form["rdoSelect"] = "2";
+                    form["btnSave"] = "btnSave";
+                    form["gvEESO$ctl02$txtCompName"] = "APPENDIX TWO PLAN CO";
+                    form["gvEESO$ctl02$ddlPlanType"] = "ESOP";
+                    form["gvEESO$ctl02$ddlTypeOfExecise"] = "1";
+                    form["gvEESO$ctl02$txtDate_Exercise_StockOption"] = "04/05/2026";
+                    form["gvEESO$ctl02$txtNumber_Share_Acquired"] = "531";
+                    form["gvEESO$ctl02$txtGross_Amt_Qualify_TaxExemption"] = "1000";
+                    form["gvEESO$ctl02$txtGross_Amt_StockOption_Gain"] = "1062";
+                    form["gvEESO$ctl02$txtEESOP_Scheme"] = "777";
+                    page = site.PostBack("IrasIr21/Ir21UI/IR21_Appendix2.aspx?link=main&batch=A&ComCode=DEMO", page, form);
+                    Assert.Contains("Record saved successfully.", page);
+                    Assert.Contains("APPENDIX TWO PLAN CO", page);
+                }
+
+                DataTable saved = Run("SELECT [TYPE], EXERCISE_TYPE, DATE_ESO, GROSS_NQTE, GROSS_SOG, EESOP FROM APPD2X WHERE EMP_NO = @E AND COMPY_NAME = 'APPENDIX TWO PLAN CO'", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("B_EESOP", saved.Rows[0]["TYPE"].ToString());
+                Assert.Equal("1", saved.Rows[0]["EXERCISE_TYPE"].ToString());
+                Assert.Equal(new DateTime(2026, 5, 4), Convert.ToDateTime(saved.Rows[0]["DATE_ESO"]));
+                Assert.Equal(1000, Convert.ToDouble(saved.Rows[0]["GROSS_NQTE"]));
+                Assert.Equal(1062, Convert.ToDouble(saved.Rows[0]["GROSS_SOG"]));
+                Assert.Equal(777, Convert.ToDouble(saved.Rows[0]["EESOP"]));
+            }
+            finally
+            {
+                Run("DELETE FROM APPD2X WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
         /// API data download (IrasUI/ApiDataDownload.aspx): a batch submitted through the IRAS API by ADMIN in the
         /// income year is listed among the submitted batches, and its download link sends the batch's JSON as
         /// data_&lt;record id&gt;.json.
@@ -630,6 +756,63 @@ namespace Lorrerex.Tests
             finally
             {
                 RemovePrintEmployee("");
+            }
+        }
+
+        /// <summary>
+        /// E-pay history (Generate E-Pay History in the menu's Print group, IRASDialogFilter.aspx?param=PAYHIS): the
+        /// employee's pay of the income year is printed month by month, here March's basic salary, with the CPF rates
+        /// of each period (dbo.GET_CPFPERCENT_EMPEEER over CPFTRX) that the pay history load reads.
+        /// </summary>
+        [Fact]
+        public void EPayHistoryListsTheEmployeesPay()
+        {
+            SeedPrintEmployee("PAY HISTORY PRINT", @"INSERT INTO CPFTRX (PERIOD, EMPCODE, CPF_RATE_EE, CPF_RATE_ER, CPFWAGE, CPFEE, CPFER) VALUES ('202603', @E, 20, 17, 4000, 800, 680)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=PayHistory.pdf", PrintForm(site, "PAYHIS", out text));
+                    Assert.Contains("(PAY HISTORY PRINT)", text);
+                    Assert.Contains("(BASIC SALARY)", text);
+                    Assert.Contains("(4000)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM CPFTRX WHERE EMPCODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// IR8A supplementary (IR8A - Supplementary in the menu's Print group, IRASDialogFilter.aspx?param=IR8ASUPP):
+        /// with the year's IRAS setting paying a bonus up to its bonus period (IR8APARA PAID_1997_1998 T, BONUS_PERIOD),
+        /// the employee's bonus (an allowance of IR8A tax line 2) is printed on the supplementary form.
+        /// </summary>
+        [Fact]
+        public void IR8ASupplementaryIsPrintedWithTheEmployeesBonus()
+        {
+            DataTable para = Run("SELECT PAID_1997_1998, BONUS_PERIOD FROM IR8APARA WHERE [YEAR] = '2026' AND CO_REG = '200000001D'", true);
+            Assert.Equal(1, para.Rows.Count);
+            Func<object, string> literal = v => v == DBNull.Value ? "NULL" : "'" + v.ToString().Replace("'", "''") + "'";
+            SeedPrintEmployee("SUPPLEMENTARY PRINT", @"INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX) VALUES (@E, '2026', 'SUPPLEMENTARY BONUS', '2');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202606', 'E', @E, @E, 2468, 0, 0, 'DEMO', 'ALLOW');
+ UPDATE IR8APARA SET PAID_1997_1998 = 'T', BONUS_PERIOD = '202612' WHERE [YEAR] = '2026' AND CO_REG = '200000001D'");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=IR8ESupplementary.pdf", PrintForm(site, "IR8ASUPP", out text));
+                    Assert.Contains("(SUPPLEMENTARY PRINT)", text);
+                    Assert.Contains("(2468)", text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("UPDATE IR8APARA SET PAID_1997_1998 = " + literal(para.Rows[0]["PAID_1997_1998"]) + ", BONUS_PERIOD = " + literal(para.Rows[0]["BONUS_PERIOD"])
+                    + " WHERE [YEAR] = '2026' AND CO_REG = '200000001D'; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E;");
             }
         }
 
