@@ -35,10 +35,23 @@
         <asp:Button ID="btnNextNPO" runat="server" Text="btnNextNPO" />
         <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
         <asp:Label ID="lblTotalCount" runat="server" />
-        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true" />
+        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="Employee Stock Option" Selected="True" /><asp:ListItem Value="5" Text="Remarks" /></asp:RadioButtonList>
         <asp:Panel ID="pnl1" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvEmpSO" runat="server" />
+        <asp:GridView ID="gvEmpSO" runat="server" AutoGenerateColumns="False" DataKeyNames="INC_NO"><Columns>
+            <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIDelete" runat="server" /><asp:Label ID="lblID" runat="server" Text='<%# Eval("INC_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="RCB_NO"><ItemTemplate><asp:TextBox ID="txtRCBNo" runat="server" Text='<%# Eval("RCB_NO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPY_NAME"><ItemTemplate><asp:TextBox ID="txtCompName" runat="server" Text='<%# Eval("COMPY_NAME") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SHARE_TYPE"><ItemTemplate><asp:DropDownList ID="ddlPlanType" runat="server" SelectedValue='<%# ProcessExerciseType(Eval("SHARE_TYPE")) %>'><asp:ListItem Value="" /><asp:ListItem Value="ESOP" /><asp:ListItem Value="ESOW" /></asp:DropDownList></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_SOG"><ItemTemplate><asp:TextBox ID="txtESOP_ESOW_GrantedDate" runat="server" Text='<%# Eval("DATE_SOG", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="DATE_ESO"><ItemTemplate><asp:TextBox ID="txtDate_Exercise_StockOption" runat="server" Text='<%# Eval("DATE_ESO", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PRICE_SO"><ItemTemplate><asp:TextBox ID="txtExercise_Price_SO" runat="server" Text='<%# Eval("PRICE_SO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_SOG"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_SO_Grant" runat="server" Text='<%# Eval("MKT_VAL_SOG") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MKT_VAL_ESO"><ItemTemplate><asp:TextBox ID="txtMktVal_Time_Exercise_StockOption" runat="server" Text='<%# Eval("MKT_VAL_ESO") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="NUM_SHARE_ACQ"><ItemTemplate><asp:TextBox ID="txtNumber_Share_Acquired" runat="server" Text='<%# Eval("NUM_SHARE_ACQ") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="GROSS_NQTE"><ItemTemplate><input type="text" id="txtGross_Amt_Qualify_TaxExemption" runat="server" value='<%# Eval("GROSS_NQTE") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="GROSS_SOG"><ItemTemplate><input type="text" id="txtGross_Amt_StockOption_Gain" runat="server" value='<%# Eval("GROSS_SOG") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:Panel ID="pnl5" runat="server" />
         <div id="Div5" runat="server"></div>
