@@ -9,6 +9,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public EmployeeProgression()
         {
             Employee = new Employee(this);
+            // The record's cost centre: callers set and read Employee.EmployeeCostCentre[0] of a new progression.
+            Employee.EmployeeCostCentre.Add(new EmployeeCostCentre());
         }
 
         public EmployeeProgression(Employee employee)
