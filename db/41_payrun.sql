@@ -183,3 +183,8 @@ ALTER TABLE [dbo].[AUDITDTL_LORREVEX] ADD [APPROVED_BY] NVARCHAR(255) NULL
 GO
 ALTER TABLE [dbo].[AUDITDTL_LORREVEX] ADD [APPROVED_DATE] DATETIME NULL
 GO
+
+-- EMP_PROS SCHEME: the career record's scheme, which the LORREVEX movements (N-Transfer, N_Promotion, N_Conversion,
+-- ...: EmployeeDAL.GetCaeerRecordByEmpNoLORREVEX, EmployeeBAL.TansferLORREVEX) read and carry to the new record.
+ALTER TABLE [dbo].[EMP_PROS] ADD [SCHEME] NVARCHAR(255) NULL
+GO

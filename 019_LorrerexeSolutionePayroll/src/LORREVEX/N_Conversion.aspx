@@ -25,7 +25,7 @@
         <input type="hidden" id="hfCategory" runat="server" />
         <asp:Button ID="btnLoadByEmployee" runat="server" Text="btnLoadByEmployee" OnClick="btnLoadByEmployee_Click" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
-        rdolistSearchBy <asp:RadioButtonList ID="rdolistSearchBy" runat="server" OnSelectedIndexChanged="rdolistSearchBy_SelectedIndexChanged" AutoPostBack="true" />
+        rdolistSearchBy <asp:RadioButtonList ID="rdolistSearchBy" runat="server" OnSelectedIndexChanged="rdolistSearchBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="S" Text="S" Selected="True" /><asp:ListItem Value="M" Text="M" /></asp:RadioButtonList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <asp:Button ID="btnEmpPopupSearch" runat="server" Text="btnEmpPopupSearch" />
         ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" />
