@@ -1467,5 +1467,45 @@ namespace Lorrerex.Tests
             }
             finally { Run("DELETE FROM EABenefitDetail WHERE EMPCODE = @E; DELETE FROM EABenefit WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
         }
+
+        /// <summary>
+        /// The e-Form (Borang E) part A details from its page (a zip of PDFs, with the chosen C.P. 8D reference report's
+        /// heading): the Malaysian run's employee is listed among the year's employees (A1) and among those taxed (A2) with
+        /// the year's PCB (RM110).
+        /// </summary>
+        [Fact]
+        public void EFormA1AndA2ListTheRunsEmployee()
+        {
+            MalaysianRun();
+            Run("UPDATE EMP_PAYITEM_MY SET EXCLUDE_FORM_E = '2' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/EForm.aspx";
+                    string page = site.Get(path);
+                    byte[] zip = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "chkA1", "on" }, { "chkA2", "on" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    var entries = new Dictionary<string, string>();
+                    using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                        while ((entry = zin.GetNextEntry()) != null)
+                        {
+                            var copy = new System.IO.MemoryStream();
+                            zin.CopyTo(copy);
+                            entries[entry.Name] = PrintedText(copy.ToArray());
+                        }
+                    }
+                    Assert.Equal(new[] { "Details For A1.pdf", "Details For A2.pdf", "Form E Reference Report Pin 2024.pdf" }, entries.Keys.OrderBy(k => k));
+                    Assert.Matches(Regex.Escape(key) + "MY ?" + Regex.Escape(key), entries["Details For A1.pdf"]);
+                    Assert.Matches(Regex.Escape(key) + "MY ?" + Regex.Escape(key) + "110", entries["Details For A2.pdf"]);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
     }
 }

@@ -15,7 +15,10 @@
         <asp:CheckBox ID="chkA3" runat="server" Text="chkA3" />
         <asp:CheckBox ID="chkA4" runat="server" Text="chkA4" />
         <asp:CheckBox ID="chkA5" runat="server" Text="chkA5" />
-        ddlReportLHDNM <asp:DropDownList ID="ddlReportLHDNM" runat="server" />
+        ddlReportLHDNM <asp:DropDownList ID="ddlReportLHDNM" runat="server">
+            <asp:ListItem Value="Y">Y</asp:ListItem>
+            <asp:ListItem Value="N">N</asp:ListItem>
+        </asp:DropDownList>
         ddlFormEReferenceReport <asp:DropDownList ID="ddlFormEReferenceReport" runat="server" />
         <asp:CheckBox ID="chkLinkEmp" runat="server" Text="chkLinkEmp" />
         <asp:CheckBox ID="chkCheckListing" runat="server" Text="chkCheckListing" />
