@@ -817,6 +817,53 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// A8B share option (IrasUI/IRAS_ShareOption.aspx, from the form index's A8B entry): a new record of the test's
+        /// employee is made (New) and the first employee stock option row saved with its plan, dates, shares and
+        /// gross amounts (APPD8B, A_ESOP, batch O).
+        /// </summary>
+        [Fact]
+        public void AppendixEightBShareOptionIsSaved()
+        {
+            SeedPrintEmployee("A8B SHARE OPTION", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    Assert.Contains("btnAddNew", site.Get("IrasIr21/IrasUI/FormIndex.aspx?param=A8B&Ir8aMain=Y"));
+                    const string record = "IrasIr21/IrasUI/IRAS_ShareOption.aspx?ComCode=DEMO&batch=O&revision=1";
+                    string page = site.PostBack(record, site.Get(record), new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    var form = GridInputs(page);
+                    form["ddlEmployee"] = key;
+                    form["rdoSelect"] = "1";
+                    form["btnSave"] = "btnSave";
+                    form["gvEmpSO$ctl02$txtCompName"] = "A8B PLAN CO";
+                    form["gvEmpSO$ctl02$ddlPlanType"] = "ESOP";
+                    form["gvEmpSO$ctl02$txtESOP_ESOW_GrantedDate"] = "02/01/2024";
+                    form["gvEmpSO$ctl02$txtDate_Exercise_StockOption"] = "04/05/2026";
+                    form["gvEmpSO$ctl02$txtNumber_Share_Acquired"] = "531";
+                    form["gvEmpSO$ctl02$txtGross_Amt_StockOption_Gain"] = "1062";
+                    page = site.PostBack(record, page, form);
+                    Assert.Contains("Employee Stock Option has been saved successfully.", page);
+                    Assert.Contains("A8B PLAN CO", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], REC_ID, SHARE_TYPE, DATE_ESO, NUM_SHARE_ACQ, GROSS_SOG FROM APPD8B WHERE EMP_NO = @E AND [TYPE] = 'A_ESOP' AND COMPY_NAME = 'A8B PLAN CO'", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["REC_ID"].ToString().Trim());
+                Assert.Equal("ESOP", saved.Rows[0]["SHARE_TYPE"].ToString().Trim());
+                Assert.Equal(new DateTime(2026, 5, 4), Convert.ToDateTime(saved.Rows[0]["DATE_ESO"]));
+                Assert.Equal(531, Convert.ToDouble(saved.Rows[0]["NUM_SHARE_ACQ"]));
+                Assert.Equal(1062, Convert.ToDouble(saved.Rows[0]["GROSS_SOG"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM APPD8B WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
         /// Prepare the year's IR8A records from the payroll (IrasUI/ProcessIras.aspx, the IRAS menu's Process
         /// entry): running it for all employees writes each employee's IR8A2022 row of the income year, not
         /// dirty, and the page then tells it is done.
