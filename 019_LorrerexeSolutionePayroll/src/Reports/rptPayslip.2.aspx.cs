@@ -109,6 +109,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             oGlobalParam.cEmpFrom = ddlFromEmployee.SelectedValue;
             oGlobalParam.cEmpTo = ddlToEmployee.SelectedValue;
             oGlobalParam.FromToQuery = getFromToQuery();
+            // The employee condition the payslip queries append (PaySlip's gParam.sSQL): the chosen
+            // employee range.
+            oGlobalParam.sSQL = "AND EMPLOYEE.EMP_NO IN(" + oGlobalParam.FromToQuery + ") ";
             oGlobalParam.PrintAnnuLeave = chkPrintAnnualLeave.Checked;
             oGlobalParam.PrintSickLeave = chkPrintSickLeave.Checked;
             // Occupation printing is switched on when either the occupation box or the cost center
