@@ -14,6 +14,23 @@ using TS;
 namespace Lorrerex.eSolution.ePayroll.Adapters {
     public partial class PayrollAdapter
     {
+        // Set by the payroll report page (ReportFlex PayRollIndex) for multi-currency amounts.
+        public MultiCurrencyFAMOUNTHelper MultiCurrencyHelper { get; set; }
+
+        /// <summary>
+        /// The second group-by load (both groupings chosen on the payroll report). The parts hold
+        /// no own body for it: it runs the first group-by load on GB1, so the rows are totalled by
+        /// the first grouping and GB2 stays empty.
+        /// </summary>
+        public bool OpenTrxTableByGB2(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,
+                                   string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable, string ZeroEMP)
+        {
+            string sGB2 = itemPayroll.GB2;
+            itemPayroll.GB2 = "";
+            try { return OpenTrxTableByGB1(ref DbConn, bWithTrans, itemPayroll, sTableName, sTotalTableName, sADTableName, sCampanyTotalTable, sADTotalTable, ZeroEMP); }
+            finally { itemPayroll.GB2 = sGB2; }
+        }
+
 
         public bool OpenTrxTableByGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,
                                    string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable, string ZeroEMP)
