@@ -104,5 +104,15 @@ namespace Lorrerex.eSolution.ePayroll
                 return token != null ? token.PayrollReport_Landscape2 ?? string.Empty : string.Empty;
             }
         }
+
+        /// <summary>"1" when the payroll report prints one amount column (the EPayrollToken's setting).</summary>
+        public static string PayrollReport_SingleColumn
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.PayrollReport_SingleColumn ?? string.Empty : string.Empty;
+            }
+        }
     }
 }
