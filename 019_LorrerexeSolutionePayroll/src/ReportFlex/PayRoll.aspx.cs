@@ -11,6 +11,8 @@ using FlexCel.Core;
 using FlexCel.Pdf;
 using FlexCel.Render;
 using FlexCel.Report;
+using Aspose.Cells;
+using Lorrerex.eSolution.ePayroll.Class;
 
 namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
@@ -238,5 +240,236 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             return false;
         }
         #endregion
+
+        #region GenerateFilename
+        private string GetGenerateFilename()
+        {
+            string Version = "_5_5_0";
+            string Version1 = "_5_1_0";
+            int flexVersion = !String.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) ? Convert.ToInt32(Lorrerex.eSolution.ePayroll.Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) : 0;
+            if (Session["ReportFormat"].ToString() == "L")
+            {
+                if (Session["ReportType"].ToString() == "D")
+                {
+                    if (strGroupBy1 == "" && strGroupBy2 == "")
+                        // Landscape Report
+                        return "Template/PayrollReport" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                    else if (strGroupBy1 != "" && strGroupBy2 == "")
+                        // Landscape Report BY1
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollReport_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollReport_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                    else if (strGroupBy1 == "" && strGroupBy2 != "")
+                        // Landscape Report BY2 ComboBox1 = DEPARTMENT
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollReport_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollReport_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                    else
+                        // Landscape Report BY2
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollReport_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollReport_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                }
+                else
+                {
+                    if (strGroupBy1 == "" && strGroupBy2 == "")
+                        // Landscape Summary Report
+                        return "Template/PayrollReportSummary.xls";
+                    else if (strGroupBy1 != "" && strGroupBy2 == "")
+                        // Landscaome Summary Report BY1
+                        return "Template/PayrollReportSummary_BY1.xls";
+                    else if (strGroupBy1 == "" && strGroupBy2 != "")
+                        // Landscape Summary Report BY2 ComboBox1 = DEPARTMENT
+                        return "Template/PayrollReportSummary_BY1.xls";
+                    else if (strGroupBy1 != "" && strGroupBy2 != "")
+                        // Landscape Summary Report BY2
+                        return "Template/PayrollReportSummary_BY2.xls";
+                    else
+                        // Landscape Report BY2
+                        return "Template/PayrollReport_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                }
+            }
+            else
+            {
+                if (Session["ReportType"].ToString() == "S")
+                {
+                    if (strGroupBy1 != string.Empty && strGroupBy2 != string.Empty)
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollReport_Portrait_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollReport_Portrait_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                    else if (strGroupBy1 == string.Empty && strGroupBy2 == string.Empty)
+                    {
+                        return string.Empty;
+                    }
+                    else
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollReport_Portrait_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollReport_Portrait_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                }
+                else
+                {
+                    if (strGroupBy1 != string.Empty && strGroupBy2 != string.Empty)
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollDetailReport_Portrait_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollDetailReport_Portrait_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                    else if (strGroupBy1 == string.Empty && strGroupBy2 == string.Empty)
+                        return string.Empty;
+                    else
+                        if (EPayrollSession.Country == "INDONESIA")
+                            return "Template/PayrollDetailReport_Portrait_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                        else
+                            return "Template/PayrollDetailReport_Portrait_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls";
+                }
+            }
+        }
+        #endregion
+
+
+        private void PutPaging(string ReportFormat, string sExcelPath, string sGroupPageBreak, string sCompanyPageBreak)
+        {
+            int rowGB = 0;
+            int colGB = 0;
+
+            string Version = "_5_5_0";
+            string Version1 = "_5_1_0";
+
+            int flexVersion = !String.IsNullOrEmpty(Lorrerex.eSolution.ePayroll.Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) ? Convert.ToInt32(Lorrerex.eSolution.ePayroll.Adapters.UtilConfig.DLLVersion("FlexCel.AspNet")) : 0;
+
+            if (sExcelPath.ToString() == "Template/PayrollReport" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 21;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReport_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollReport_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 24;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReport_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollReport_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 25;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReportSummary" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 11;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReportSummary_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 19;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReportSummary_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 20;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReport_Portrait_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollReport_Portrait_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 16;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollReport_Portrait_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollReport_Portrait_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 20;
+                colGB = 0;
+            }
+
+            else if (sExcelPath.ToString() == "Template/PayrollDetailReport_Portrait_BY1" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollDetailReport_Portrait_BY2" + (flexVersion >= 55 ? Version : Version1) + ".xls" ||
+                     sExcelPath.ToString() == "Template/PayrollDetailReport_Portrait_BY1_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls" || sExcelPath.ToString() == "Template/PayrollDetailReport_Portrait_BY2_INDO" + (flexVersion >= 55 ? Version : Version1) + ".xls")
+            {
+                rowGB = 21;
+                colGB = 0;
+            }
+
+            //Open an existing workbook with at least one worksheet
+            Workbook workBook = new Workbook();
+            workBook.Open(MapPath(sExcelPath));
+            Worksheets worksheets = workBook.Worksheets;
+            Worksheet workSheet = worksheets[0];
+            Cells cell = workSheet.Cells;
+
+            if (strGroupBy1 == "" && strGroupBy2 == "")
+            {
+                if (sCompanyPageBreak.Trim().ToString() == "0")
+                {
+                    cell[rowGB, colGB].PutValue(".", true);
+                }
+                else
+                {
+                    cell[rowGB, colGB].PutValue("<#page break>", true);
+                }
+            }
+            else
+            {
+                if (sGroupPageBreak.Trim().ToString() == "0" && sCompanyPageBreak.Trim().ToString() == "0")
+                {
+                    cell[rowGB, colGB].PutValue(".", true);
+                }
+                else if (sGroupPageBreak.Trim().ToString() == "0" && sCompanyPageBreak.Trim().ToString() == "1")
+                {
+                    if (ReportFormat == "L")
+                        cell[rowGB, colGB].PutValue("<#if(<#LastGroup> = <#GB1TABLE.GB1>;<#page break>;)>", true);
+                    else
+                        cell[rowGB, colGB].PutValue("<#if(<#LastGroup> = <#Main.GB1>;<#page break>;)>", true);
+                }
+                else if (sGroupPageBreak.Trim().ToString() == "1" && sCompanyPageBreak.Trim().ToString() == "0")
+                {
+                    if (ReportFormat == "L")
+                        cell[rowGB, colGB].PutValue("<#if(AND(<#LastGroup> = <#GB1TABLE.GB1>,trim(<#Paging>)=\"P\");\".\";<#page break>;)>", true);
+                    else
+                        cell[rowGB, colGB].PutValue("<#if(AND(<#LastGroup> = <#Main.GB1>,trim(<#Paging>)=\"P\");\".\";<#page break>;)>", true);
+                }
+                else if (sGroupPageBreak.Trim().ToString() == "1" && sCompanyPageBreak.Trim().ToString() == "1")
+                {
+                    cell[rowGB, colGB].PutValue("<#if(trim(<#Paging>)=\"\";\".\";<#page break>)>", true);
+                }
+                else
+                {
+                    cell[rowGB, colGB].PutValue(".", true);
+                }
+            }
+
+            workBook.Save(MapPath(sExcelPath));
+
+            KillProcess("Excel");
+
+        }
+
+        public void KillProcess(string processName)
+        {
+            System.Diagnostics.Process myProc = new System.Diagnostics.Process();
+
+            try
+            {
+                foreach (System.Diagnostics.Process thisProc in System.Diagnostics.Process.GetProcessesByName(processName))
+                {
+                    if (!thisProc.CloseMainWindow())
+                    {
+                        thisProc.Kill();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+        }
+
+
     }
 }

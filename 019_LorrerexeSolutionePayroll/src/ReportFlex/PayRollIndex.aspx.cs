@@ -136,6 +136,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected Panel pnlBlockUI;
         protected Label Label2;
 
+        public enum ReportFormat { Excel = 1, PDF = 2 };
+
         protected void Page_Load(object sender, EventArgs e)
         {
 
@@ -606,5 +608,146 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             Session["DepQueryString"] = strQueryString;
             #endregion
         }
+
+        #region Members the report pieces call
+        // Footer text of the exported report (GetFooterMessageStyle).
+        private Lorrerex.eSolution.ePayroll.Adapter.ReportFooterMsgAdapter FooterMsg = new Lorrerex.eSolution.ePayroll.Adapter.ReportFooterMsgAdapter();
+        private CompanynameAdapter adpCompanyname = new CompanynameAdapter();
+        // Three-letter code of each grouping, set in CreateReport for the template.
+        protected string strGroupByCode1 = string.Empty;
+        protected string strGroupByCode2 = string.Empty;
+        // "1" when each group starts a new page, "1" when each company does (PutPaging).
+        protected string sPageFlag = string.Empty;
+        protected string sCompanyBrake = string.Empty;
+        // "T" selects the customised landscape load; nothing on this page sets it.
+        private string New_Function = string.Empty;
+
+        // ddlCurrencyType: "S" source currency, "L" local currency.
+        private static class MultiCurrency
+        {
+            public const string LocalCurrency = "L";
+        }
+
+        protected void btnExcelExport_Click(object sender, EventArgs e)
+        {
+            RunReport(ReportFormat.Excel);
+        }
+
+        protected void btnPDFExport_Click(object sender, EventArgs e)
+        {
+            RunReport(ReportFormat.PDF);
+        }
+
+        /// <summary>
+        /// Keeps the selection (GetPageValue) and the session values the loaders read, then
+        /// streams the report.
+        /// </summary>
+        private void RunReport(ReportFormat reportFormat)
+        {
+            mycookie = new HttpCookie("PayRollCookies");
+            mycookie.Expires = DateTime.Now.AddYears(1);
+            GetPageValue();
+            Session["strCompanyCycle"] = strCycle.Replace("'", "");
+            Session["FROMTODEP"] = CodesInRange(ddlDepartmentFrom, ddlDepartmentTo);
+            Session["FROMTOCST"] = CodesInRange(ddlCostCentreFrom, ddlCostCentreTo);
+            Session["ExcludeZeroStaff"] = chkExcludeZero.Checked ? "1" : "0";
+            sPageFlag = chkboxGroup.Checked ? "1" : "0";
+            sCompanyBrake = chkCompanyNewPage.Checked ? "1" : "0";
+            ExportReport(reportFormat);
+        }
+
+        // The quoted codes of a From/To list pair, from the From item to the To item ("" when
+        // the list is empty).
+        private static string CodesInRange(DropDownList ddlFrom, DropDownList ddlTo)
+        {
+            List<string> codes = new List<string>();
+            for (int i = ddlFrom.SelectedIndex; i >= 0 && i <= ddlTo.SelectedIndex; i++)
+                if (ddlFrom.Items[i].Value != "")
+                    codes.Add("'" + ddlFrom.Items[i].Value.Replace("'", "''") + "'");
+            return string.Join(",", codes.ToArray());
+        }
+
+        private void CheckBoxList_AutoSelect()
+        {
+            // Cycles matching the login cycle are ticked by default in both lists.
+            string cycle = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToString().Trim();
+            for (int i = 0; i < ckbCycle1.Items.Count; i++)
+            {
+                if (ckbCycle1.Items[i].Value == cycle) ckbCycle1.Items[i].Selected = true;
+            }
+            for (int i = 0; i < ckbCycle2.Items.Count; i++)
+            {
+                if (ckbCycle2.Items[i].Value == cycle) ckbCycle2.Items[i].Selected = true;
+            }
+        }
+
+        /// <summary>
+        /// The ticked cycles joined for an IN ('...') list ("E','M"), and their texts in strMonth
+        /// ("E/M"); full month gives every cycle.
+        /// </summary>
+        private string GetCycle_New()
+        {
+            List<string> cycles = new List<string>();
+            List<string> months = new List<string>();
+            foreach (CheckBoxList list in new CheckBoxList[] { ckbCycle1, ckbCycle2 })
+                foreach (ListItem it in list.Items)
+                    if (it.Selected)
+                    {
+                        cycles.Add(it.Value);
+                        months.Add(it.Text);
+                    }
+            strMonth = string.Join("/", months.ToArray());
+            if (ckbFullMonth.Checked)
+            {
+                cycles = new List<string>("E,M,S,B,1,2,3,4,5".Split(','));
+                strMonth = "Full Month";
+            }
+            return string.Join("','", cycles.ToArray());
+        }
+
+        // The portrait layouts keep the same cycle list in strCycle.
+        private void GetCycle()
+        {
+            strCycle = GetCycle_New();
+            Session["strMonth"] = strMonth;
+        }
+
+        private string GetEmployeeInQuery(string period, string empFrom, string empTo)
+        {
+            return adpPayRoll.GetEmployeeInQuery(period, empFrom, empTo);
+        }
+
+        // True when a grouping is chosen and a loaded row has no code for it.
+        private bool CheckError()
+        {
+            if (strGroupBy1 == "" && strGroupBy2 == "") return false;
+            foreach (DataTable dt in DbConn.dbDataSet.Tables)
+                if (dt.TableName == "TRXTABLE" && dt.Columns.Contains("GB1"))
+                    foreach (DataRow dr in dt.Rows)
+                        if (dr["GB1"].ToString().Trim() == "") return true;
+            return false;
+        }
+
+        protected string GetCompanyName()
+        {
+            base.OpenDB();
+
+            string strCompanyName = string.Empty;
+            bool bFlag = adpCompanyname.OpenTableCompanyProfile(ref DbConn, false, "CompanyTable");
+            if (!bFlag) return "";
+            DataRow drCompanyProfile = DbConn.dbDataSet.Tables["CompanyTable"].Rows[0];
+            strCompanyName = drCompanyProfile["COMPANY"].ToString().Trim();
+
+            return strCompanyName;
+        }
+
+        protected string GetMonthAndYear()
+        {
+            string sYear = strPeriod.Substring(0, 4);
+            int iMonth = int.Parse(strPeriod.Substring(strPeriod.Length - 2));
+            string[] months = { "", "JANUARY", "FEBRUARY ", "MARCH", "APRIL", "MAY", "JUNE", "JULY", "AUGUST", "SEPTEMBER", "OCTOBER", "NOVEMBER", "DECEMBER" };
+            return (iMonth >= 1 && iMonth <= 12 ? months[iMonth] : "") + " " + sYear;
+        }
+        #endregion
     }
 }

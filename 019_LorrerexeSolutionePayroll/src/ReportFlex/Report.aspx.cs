@@ -510,5 +510,58 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             return DbConn.dbDataSet;
         }
+
+        // The CPF ordinary-wage ceiling of a period, from the pay-history adapter's table.
+        private class CpfCeiling : Lorrerex.eSolution.ePayroll.Adapters.PayhistoryAdapter
+        {
+            public double Of(string sPeriod) { return GetCPFParameter(sPeriod); }
+        }
+
+        private double GetCPFParameter(string sPeriod)
+        {
+            return new CpfCeiling().Of(sPeriod);
+        }
+
+        /// <summary>
+        /// Detail rows: CPFWAGE becomes the employee's ordinary wage, capped at the period's
+        /// ceiling, plus additional wage (YTDEMPL), in the employee's currency.
+        /// </summary>
+        private void GetCappedCPFOWAW(DataTable dtTransaction, string sPeriod, string sCycle)
+        {
+            DataTable dtExrate = new DataTable("dtExrate");
+            DbConn.OpenTable("SELECT EX_RATE, EXCODE FROM EXRATE WHERE PERIOD = @PERIOD AND CURR = 'SGD'", dtExrate, new Dictionary<string, object> { { "@PERIOD", sPeriod } });
+            foreach (DataRow dr in dtTransaction.Rows)
+            {
+                DataTable dtWage = new DataTable("dtCapCPFWage");
+                DbConn.OpenTable("SELECT SUM(ISNULL(CPFOWWAGE,0)) AS CPFOWWAGE, SUM(ISNULL(ACTUAL_AW_PAID,0)) AS ACTUAL_AW_PAID FROM YTDEMPL WHERE PERIOD = @PERIOD AND CYCLE IN (SELECT * FROM dbo.GetCycle(@CYCLE)) AND EMP_CODE = @EMP",
+                    dtWage, new Dictionary<string, object> { { "@PERIOD", sPeriod }, { "@CYCLE", sCycle.Replace("'", "") }, { "@EMP", dr["EMPCODE"].ToString().Trim() } });
+                if (dtWage.Rows.Count == 0 || dtWage.Rows[0]["CPFOWWAGE"] == DBNull.Value) continue;
+                double dOW = Math.Min(Convert.ToDouble(dtWage.Rows[0]["CPFOWWAGE"]), GetCPFParameter(sPeriod));
+                double dTotal = dOW + Convert.ToDouble(dtWage.Rows[0]["ACTUAL_AW_PAID"]);
+                if (dtTransaction.Columns.Contains("FCURR_CODE"))
+                    foreach (DataRow drRate in dtExrate.Rows)
+                        if (drRate["EXCODE"].ToString().Trim() == dr["FCURR_CODE"].ToString().Trim())
+                            dTotal = Math.Round(dTotal * Convert.ToDouble(drRate["EX_RATE"]), 2);
+                dr["CPFWAGE"] = dTotal;
+            }
+        }
+
+        // Malaysia detail report: nothing in the parts tells what it changes in the rows
+        // (see README); the rows stay as loaded.
+        private void UpdateTransaction(DataTable dtTransaction, DataTable dtCompanyTotal, string sPeriod, string sCycle)
+        {
+        }
+
+        // The customised landscape load (New_Function "T", which nothing sets) takes the
+        // landscape load.
+        private DataSet LoadData_Zenririo()
+        {
+            return LoadData();
+        }
+
+        private DataSet LoadData_Zenririo(bool isNewMethod)
+        {
+            return LoadData(isNewMethod);
+        }
     }
 }
