@@ -399,3 +399,10 @@ CREATE TABLE [dbo].[EABenefitDetail] (
     [AMOUNT] DECIMAL(18, 2) NULL
 )
 GO
+-- The bank transfer formats' bank group (BankSubmissionDAL.Get_OUTDSK_IBG_H_By_Code; ReportBAL's AAB and RHB Reflex
+-- files read it), and those two formats, which the IBG file page offers and fills from its templates AAB_IBG.xlsx and
+-- RHBREFLEX.xlsx.
+ALTER TABLE [dbo].[OUTDSK_IBG_H] ADD [IBG_BANK_GROUP] NVARCHAR(255) NULL
+GO
+INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'AAB', N'ALLIANCE BANK'), (N'RHBREFLEX', N'RHB REFLEX')
+GO

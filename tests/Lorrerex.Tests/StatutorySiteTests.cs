@@ -1507,5 +1507,62 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+
+        // The employee's line of a bank transfer workbook from the IBG file page (through its confirmation's yes button,
+        // which generates the file): the test's employer bank account, the employee paid RM4,340.25 by transfer in 202601.
+        private string[] IbgWorkbookLine(string bank, Dictionary<string, string> fields)
+        {
+            Run(@"INSERT INTO EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH, BANK_NAME, ACCOUNT_NO, COUNTRY) VALUES (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'MALAYSIA'), (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'SINGAPORE');
+ INSERT INTO COMPANY_EMPLOYER_BANK (BANK_ID, BANK_BRANCH, ER_BANK_CODE, COUNTRY, COMPANYCODE, ACCOUNT_NO) VALUES ('MBB', '5140', @E, 'MALAYSIA', 'DEMO', '5140999');
+ INSERT INTO BankMaster (BANK_ID, BANK_BRANCH, BANKNAME, IBG_BANKCODE) VALUES (@E, '5140', 'BANK', 'MBB');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC, ER_BANK_CODE, BANK_ID) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555', @E, 'RHB');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, IS_BNK_OLD) VALUES (@E, '1');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, CURR_CODE, TRAN_AMT, BANK_AMT, TRXID) VALUES (@E, '202601', 'E', @E, '514012345678', 'MYR', 4340.25, 4340.25, 1);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, CURR_CODE) VALUES ('1', @E, @E, '5140', '514012345678', 100, 'MYR')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/IBGFileTransfer.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string>
+                    {
+                        { "ddlCompany", "DEMO" }, { "ddlBank", bank }, { "ddlEmployerBank", Option(page, "ddlEmployerBank", key) },
+                        { "txtCompanyAccountNumber", "5140999" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
+                    };
+                    foreach (var f in fields) form[f.Key] = f.Value;
+                    return Sheet(site.PostBackForFile(path, page, form)).Split('\n').Single(l => l.Contains("\tMY " + key + "\t") || l.StartsWith("MY " + key + "\t")).Split('\t');
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E;
+ DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM BankMaster WHERE BANK_ID = @E; DELETE FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @E; DELETE FROM EMPLOYER_BANK WHERE ER_BANK_CODE = @E");
+            }
+        }
+
+        /// <summary>
+        /// The Alliance Bank (AAB) transfer workbook from the IBG file page: the employee's transfer (account, name,
+        /// RM4,340.25) with the recipient reference and payment details entered.
+        /// </summary>
+        [Fact]
+        public void AabTransferWorkbookListsTheEmployeesTransfer()
+        {
+            string[] cells = IbgWorkbookLine("AAB", new Dictionary<string, string> { { "txtText1", "SALARY" }, { "txtText3", "JAN" } });
+            Assert.Equal(new[] { "514012345678", "MY " + key, "4340.25", "SALARY", "JAN" }, cells.Skip(2).Take(5));
+        }
+
+        /// <summary>
+        /// The RHB Reflex transfer workbook from the IBG file page: the RHB employee's transfer (name, NRIC, account,
+        /// RM4,340.25) under the file reference entered.
+        /// </summary>
+        [Fact]
+        public void RhbReflexWorkbookListsTheEmployeesTransfer()
+        {
+            string[] cells = IbgWorkbookLine("RHBREFLEX", new Dictionary<string, string> { { "txtText3", "JAN" } });
+            Assert.Equal(new[] { "MY " + key, "900101145555", "514012345678", "4340.25", "", "", "JAN" }, cells.Take(7));
+        }
     }
 }
