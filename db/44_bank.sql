@@ -463,3 +463,39 @@ CREATE TABLE [dbo].[SAP_AMT] (
     [AMT_DOCCUR] FLOAT NULL
 )
 GO
+
+-- CPF_FORMAT (019 CPFGenerateAdapter.GetCPF_FORMAT; the CPF PAT file of AddOn/CPFReturnPAT): the fields of each line
+-- of a CPF file layout (CPFTYPE: PAT, PATVOL, ...) in their order: the line part (FILEDTYPE: H header, MOA/QTY
+-- summary amounts and counts, D/DMOA/D1 each employee, F footer), where its value comes from (VALUETYPE FIX: the
+-- text in VALUE; CURDATE: today in VALUE's format; else the named value, e.g. CPFREFNO, PERIOD, FUND_AC_NO,
+-- EMP_NAME, CPFAMT, LINEBR a line break) and its columns, length and padding (PAT_TYPE L: left with PAT_CHAR, else
+-- right with spaces). PAT is seeded with the plainest layout the builder fills (not CPF Board's own): a header line
+-- of the CPF reference and period and one line per employee of his fund account, name, CPF amount in cents and
+-- ordinary and additional wages.
+CREATE TABLE [dbo].[CPF_FORMAT] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CPFTYPE] NVARCHAR(20) NULL,
+    [FILEDTYPE] NVARCHAR(10) NULL,
+    [VALUETYPE] NVARCHAR(20) NULL,
+    [VALUE] NVARCHAR(100) NULL,
+    [COL_FROM] INT NULL,
+    [COL_TO] INT NULL,
+    [MAXCHAR] INT NULL,
+    [PAT_TYPE] NVARCHAR(1) NULL,
+    [PAT_CHAR] NVARCHAR(1) NULL
+)
+GO
+
+INSERT INTO [dbo].[CPF_FORMAT] ([CPFTYPE], [FILEDTYPE], [VALUETYPE], [VALUE], [COL_FROM], [COL_TO], [MAXCHAR], [PAT_TYPE], [PAT_CHAR]) VALUES
+    ('PAT', 'H', 'FIX', 'PAT', 1, 3, 3, 'R', ' '),
+    ('PAT', 'H', 'DATA', 'CPFREFNO', 4, 23, 20, 'R', ' '),
+    ('PAT', 'H', 'DATA', 'PERIOD', 24, 29, 6, 'R', ' '),
+    ('PAT', 'H', 'DATA', 'LINEBR', 30, 30, 2, 'R', ' '),
+    ('PAT', 'D', 'DATA', 'FUND_AC_NO', 1, 9, 9, 'R', ' '),
+    ('PAT', 'D', 'DATA', 'EMP_NAME', 10, 75, 66, 'R', ' '),
+    ('PAT', 'D', 'DATA', 'CPFAMT', 76, 87, 12, 'L', '0'),
+    ('PAT', 'D', 'DATA', 'CPFOWAGE', 88, 99, 12, 'L', '0'),
+    ('PAT', 'D', 'DATA', 'CPFAWAGE', 100, 111, 12, 'L', '0'),
+    ('PAT', 'D', 'DATA', 'LINEBR', 112, 112, 2, 'R', ' '),
+    ('PAT', 'F', 'FIX', 'END', 1, 3, 3, 'R', ' ')
+GO
