@@ -3,7 +3,9 @@
 // <#Name> (a SetValue value), <#Table.Field>, <#Table.#RowCount>, bands named __Table__ (rows repeated once per
 // record, nested bands filtered through the DataSet's relations), <#if(cond;then;else)> with trim/AND/OR/NOT and
 // comparisons, <#Aggregate(sum|avg|min|max|count;Table.Field)>, <#delete row>, <#delete range(A1:B2;__)>,
-// <#page break> and <#format cell(General)>.
+// <#page break> and <#format cell(General)>. A sheet named <#Config> (dropped from the result) lists further tables
+// under the titles "Table Name" and "Source Name" (then "Filter" and "Sort"): a table added by the program, or
+// DISTINCT(Table, Field, ...), the field values once each, sorted, which bands nested in its band filter on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -125,6 +127,7 @@ namespace FlexCel.Report
         {
             IWorkbook wb = workbook.Workbook;
             int active = wb.ActiveSheetIndex;
+            active -= ReadConfig(wb, active);
             for (int s = 0; s < wb.NumberOfSheets; s++)
             {
                 var run = new SheetRun(this, wb, wb.GetSheetAt(s));
@@ -336,7 +339,66 @@ namespace FlexCel.Report
                         DataColumn[] pc = rel.ParentColumns, cc = rel.ChildColumns;
                         rows = rows.Where(r => Enumerable.Range(0, pc.Length).All(i => Equals(parent[pc[i]], r[cc[i]]))).ToList();
                     }
+            // A DISTINCT table of the config sheet is the master of the tables that hold all its fields.
+            for (Context c = ctx; c != null; c = c.Parent)
+            {
+                string[] keys;
+                if (!distinctKeys.TryGetValue(c.Name, out keys) || !keys.All(k => src.Table.Columns.Contains(k))) continue;
+                DataRow parent = c.Row;
+                rows = rows.Where(r => keys.All(k => Convert.ToString(parent[k]) == Convert.ToString(r[k]))).ToList();
+            }
             return rows.ToList();
+        }
+
+        // ---------------------------------------------------------------- config sheet
+
+        /// <summary>The fields of each table the config sheet makes with DISTINCT.</summary>
+        private readonly Dictionary<string, string[]> distinctKeys = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Adds the tables the <#Config> sheet lists and removes that sheet; returns how many sheets before
+        /// the active one were removed.</summary>
+        private int ReadConfig(IWorkbook wb, int active)
+        {
+            int removedBefore = 0;
+            for (int s = wb.NumberOfSheets - 1; s >= 0; s--)
+            {
+                ISheet sheet = wb.GetSheetAt(s);
+                if (!string.Equals(sheet.SheetName, "<#Config>", StringComparison.OrdinalIgnoreCase)) continue;
+                ICell title = null;
+                foreach (IRow row in sheet)
+                {
+                    title = row.Cells.FirstOrDefault(c => c.CellType == CellType.String && string.Equals(c.StringCellValue.Trim(), "Table Name", StringComparison.OrdinalIgnoreCase));
+                    if (title != null) break;
+                }
+                for (int r = title == null ? int.MaxValue : title.RowIndex + 1; r <= sheet.LastRowNum; r++)
+                {
+                    IRow row = sheet.GetRow(r);
+                    Func<int, string> text = i => row == null || row.GetCell(title.ColumnIndex + i) == null ? "" : row.GetCell(title.ColumnIndex + i).ToString().Trim();
+                    if (text(0) == "") break;
+                    AddConfigTable(text(0), text(1), text(2), text(3));
+                }
+                wb.RemoveSheetAt(s);
+                if (s < active) removedBefore++;
+            }
+            return removedBefore;
+        }
+
+        private void AddConfigTable(string name, string source, string filter, string sort)
+        {
+            string[] keys = null;
+            if (source.StartsWith("DISTINCT(", StringComparison.OrdinalIgnoreCase) && source.EndsWith(")"))
+            {
+                string[] args = source.Substring(9, source.Length - 10).Split(',').Select(a => a.Trim()).ToArray();
+                source = args[0];
+                keys = args.Skip(1).ToArray();
+            }
+            TableSource src = GetTable(source);
+            DataTable table = src.Table.Clone();
+            foreach (DataRow row in src.Rows) table.ImportRow(row);
+            DataView view = new DataView(table, filter, keys != null && sort == "" ? string.Join(",", keys) : sort, DataViewRowState.CurrentRows);
+            DataTable result = keys != null ? view.ToTable(name, true, keys) : view.ToTable(name);
+            tables[name] = new TableSource(result, result.Rows.Cast<DataRow>().ToList());
+            if (keys != null) distinctKeys[name] = keys;
         }
 
         /// <summary>The enclosing bands less those of one table.</summary>

@@ -24,8 +24,19 @@
         <asp:Label ID="Label5" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" OnCheckedChanged="ckbFullMonth_CheckedChanged" AutoPostBack="true" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server">
+            <asp:ListItem Value="E">End Month</asp:ListItem>
+            <asp:ListItem Value="M">Mid Month</asp:ListItem>
+            <asp:ListItem Value="S">Special Period</asp:ListItem>
+            <asp:ListItem Value="B">Bonus Period</asp:ListItem>
+        </asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server">
+            <asp:ListItem Value="1">Period 1</asp:ListItem>
+            <asp:ListItem Value="2">Period 2</asp:ListItem>
+            <asp:ListItem Value="3">Period 3</asp:ListItem>
+            <asp:ListItem Value="4">Period 4</asp:ListItem>
+            <asp:ListItem Value="5">Period 5</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Label ID="lblGroupBy1" runat="server" />
         ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
         <asp:CheckBox ID="chkGB1PageBrake" runat="server" Text="chkGB1PageBrake" />
