@@ -957,5 +957,40 @@ namespace Lorrerex.Tests
                         System.IO.File.Delete(zip);
             }
         }
+
+        [Fact]
+        public void HeadCountReportCountsTheDepartmentsNewHire()
+        {
+            // A department of its own, with an employee hired into it in the login period.
+            string empNo = Unique("H"), dept = Unique("D").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@DEP", dept } };
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@DEP, 'HEAD COUNT TEST', 'DEP', 1)", p);
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE) VALUES (@EMP, 'HEAD COUNT TEST', @EMP, '2026-01-05', 'DEMO', 'DEMO', @DEP)", p);
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT) VALUES (@EMP, '202601', @DEP)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Lorrerex/velteRia/ePayroll/TORMENEX/EmpHeadCountIndex.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlDepFrom", dept }, { "ddlDepTo", dept },
+                    };
+                    string report = Click(site, path, page, "btnPreview", form);
+                    Assert.Contains("From 202601 to 202601", report);
+                    // The department's row of new hires: one in January, one in all.
+                    string text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(report, "<[^>]+>", " ")), "\\s+", " ");
+                    Assert.Contains(dept + "(HEAD COUNT TEST) 1 0 0 0 0 0 0 0 0 0 0 0 1", text);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM CODE WHERE CODE = @DEP AND CATEGORY = 'DEP'", p);
+            }
+        }
     }
 }
