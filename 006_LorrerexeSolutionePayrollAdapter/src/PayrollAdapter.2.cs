@@ -425,9 +425,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     strSQL += "and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
 
                 // for specific company selected
-                if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" &&
-                    ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
-                    strSQL = strSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "'";
+                if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" &&
+                    ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
+                    strSQL = strSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "'";
 
                 strSQL = strSQL + " group by EMP_CODE";
 
@@ -679,14 +679,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             strSQL += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
 
             if (sHideWage == "Y") // to hide wage
             {
@@ -719,14 +719,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             strSQL += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y") // to hide wage
             {
                 strSQL += " and EMPLOYEE.EMP_NO='' ";
@@ -866,8 +866,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 "B.[DESC],IS_FUND from EMPLOYEE,P_HTRX,ALLOWNCE B where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PAYCODE=B.ALLOW_CODE " +
                 "and P_HTRX.PERIOD='" + EscapeSqlValue(itemPayroll.Period) + "' and P_HTRX.CYCLE in ('" + itemPayroll.Cycle + "') " + (itemPayroll.isNonPayrollItem == "0" ? " AND (B.IS_NPITEM<>'T' OR B.IS_NPITEM IS NULL) " : "");
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
 
             if (sHideWage == "Y") // to hide wage
             {
@@ -881,11 +881,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             strSQL += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
-                strSQL += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
+                strSQL += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
             if (!string.IsNullOrEmpty(itemPayroll.EmpNoFrom))
             {

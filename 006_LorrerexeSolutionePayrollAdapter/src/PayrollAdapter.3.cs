@@ -461,8 +461,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                 }
                 if (itemPayroll.DepFromTo != "")
                     sSQlRow = sSQlRow + "and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
-                if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
-                    sSQlRow = sSQlRow + "and EMPSERV.COMPANY='" + ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode + "'";
+                if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
+                    sSQlRow = sSQlRow + "and EMPSERV.COMPANY='" + ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode + "'";
                 if (itemPayroll.GB1 == "COSTCENTER")
                     sSQlRow += " group by EMP_CODE,COST_CENTRE";
                 else
@@ -867,12 +867,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                 "FROM \r\n" +
                 "(\r\n" +
                 "select EMPCODE,\r\n" +
-                (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : "(case WHEN TRANSTYPE in ('OVERTIME','SHIFT') then  Convert(decimal(18,2), SUM(FREQUENCY)) end)") + "[HOUR] \r\n" +
-                "," + (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : "(case WHEN TRANSTYPE in ('RESTDAY') then  \r\n" +
+                (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : "(case WHEN TRANSTYPE in ('OVERTIME','SHIFT') then  Convert(decimal(18,2), SUM(FREQUENCY)) end)") + "[HOUR] \r\n" +
+                "," + (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : "(case WHEN TRANSTYPE in ('RESTDAY') then  \r\n" +
                                  "      case when Convert(decimal(18,2), SUM(FREQUENCY))=0.00 then null\r\n" +
                                  "      else Convert(decimal(18,2), SUM(FREQUENCY)) end \r\nend) ") +
                 " \r\n [DAY]," +
-                (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "''" :
+                (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "''" :
                                 "case when \r\n(case WHEN TRANSTYPE in ('NPL_DAY','NPL_HOUR') then  \r\n" +
                                  "      Convert(decimal(18,2), SUM(FREQUENCY)) \r\n" +
                                  "end) is not null \r\n" +
@@ -917,8 +917,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
             sSQlRow = sSQlRow + "and P_HTRX.CYCLE in ('" + itemPayroll.Cycle + "')";
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sSQlRow += " and EMPLOYEE.EMP_NO='' ";
@@ -932,8 +932,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
             }
 
             sSQlRow += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
             if (System.Web.HttpContext.Current.Session["ExcludeZeroStaff"].ToString() == "1")
                 sSQlRow += " AND EMPLOYEE.EMP_NO NOT IN ( SELECT EMPCODE FROM @ZEROPAYSTAFF )";
 
@@ -993,8 +993,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                 + ") AS AMT_EE,B.[DESC] DESCRIPTION,IS_FUND,P_HTRX." + itemPayroll.GB1.Trim() + " as GB1 from EMPLOYEE,P_HTRX,ALLOWNCE B "
                  + "where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PAYCODE=B.ALLOW_CODE and P_HTRX.PERIOD='" + itemPayroll.Period
                + "' " + (itemPayroll.isNonPayrollItem == "0" ? " AND (B.IS_NPITEM<>'T' OR B.IS_NPITEM IS NULL) " : "");
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sSQlRow += " and EMPLOYEE.EMP_NO='' ";
@@ -1008,8 +1008,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
             }
 
             sSQlRow += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
             if (!string.IsNullOrEmpty(itemPayroll.EmpNoFrom))
             {
@@ -1033,8 +1033,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                               + "where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PAYCODE=B.ALLOW_CODE and P_HTRX.PERIOD='" + itemPayroll.Period
                               + "' " + (itemPayroll.isNonPayrollItem == "0" ? " AND (B.IS_NPITEM<>'T' OR B.IS_NPITEM IS NULL) " : "");
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sSQlRow += " and EMPLOYEE.EMP_NO='' ";
@@ -1047,8 +1047,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
             {
             }
             sSQlRow += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sSQlRow += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
             if (!string.IsNullOrEmpty(itemPayroll.EmpNoFrom))
             {
@@ -1233,8 +1233,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
                 if (IsNewMethod)
                     sAD = sAD + " AND P_HTRX.USERID = '" + PayrollSession.sUserId + "' ";
-                sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-                WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+                sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+                WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
                 if (sHideWage == "Y")
                 {
                     sAD += " and EMPLOYEE.EMP_NO='' ";
@@ -1247,8 +1247,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                 {
                 }
                 sAD += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
-                if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sAD += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-                if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sAD += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+                if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sAD += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+                if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "") sAD += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
                 if (!string.IsNullOrEmpty(itemPayroll.EmpNoFrom))
                 {
                     sAD = sAD + "AND P_HTRX.EMPCODE IN (" + itemPayroll.EmployeeIn + ") ";

@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         private string getGBTempSQL(PayrollProfileItem itemPayroll, string ZeroEMP, string reportGB)
         {
             string sql = string.Empty;
-            itemPayroll.Company = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
+            itemPayroll.Company = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
 
             if (!String.IsNullOrEmpty(itemPayroll.EmpNoFrom))
             {
@@ -112,12 +112,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             sql += @"
 select P_HTRX.EMPCODE,
-" + (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : @"(case WHEN (TRANSTYPE in ('OVERTIME','SHIFT') OR (P_HTRX.PAYCODE='BASIC' AND PAY_TYPE LIKE 'H%')) then  Convert(decimal(18,2), SUM(FREQUENCY)) end)") + @"[HOUR] 
-," + (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : @"(case WHEN (TRANSTYPE in ('RESTDAY') OR (P_HTRX.PAYCODE='BASIC' AND PAY_TYPE LIKE 'D%')) then  
+" + (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : @"(case WHEN (TRANSTYPE in ('OVERTIME','SHIFT') OR (P_HTRX.PAYCODE='BASIC' AND PAY_TYPE LIKE 'H%')) then  Convert(decimal(18,2), SUM(FREQUENCY)) end)") + @"[HOUR] 
+," + (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "0" : @"(case WHEN (TRANSTYPE in ('RESTDAY') OR (P_HTRX.PAYCODE='BASIC' AND PAY_TYPE LIKE 'D%')) then  
       case when Convert(decimal(18,2), SUM(FREQUENCY))=0.00 then null
       else Convert(decimal(18,2), SUM(FREQUENCY)) end 
 end) ") + @" 
- [DAY]," + (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "''" : @"case when 
+ [DAY]," + (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1" ? "''" : @"case when 
 (case WHEN TRANSTYPE in ('NPL_DAY','NPL_HOUR') then  
       Convert(decimal(18,2), SUM(FREQUENCY)) 
 end) is not null 
@@ -174,8 +174,8 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
             sql += " AND ( P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS', 'RESTAMT','TOTAL_GROSS_WAGE','CPFEMP','VOLCPF') OR (P_HTRX.PAYCODE='VOLCPF' AND TRANSTYPE='ALLOW') ) \r\n";
             if (itemPayroll.DepFromTo != "") sql += @"and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
             sql += @"and P_HTRX.CYCLE in ('" + SqlText(itemPayroll.Cycle) + @"')";
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sql += " and EMPLOYEE.EMP_NO='' ";
@@ -190,10 +190,10 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
 
             sql += ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
             if (HttpContext.Current.Session["ExcludeZeroStaff"].ToString() == "1")
                 sql += " AND EMPLOYEE.EMP_NO NOT IN ( SELECT EMPCODE FROM @ZEROPAYSTAFF  )";
 
@@ -239,8 +239,8 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
 
             if (itemPayroll.DepFromTo != "") sql += @"and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
             sql += @"and P_HTRX.CYCLE in ('" + SqlText(itemPayroll.Cycle) + @"')";
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sql += " and EMPLOYEE.EMP_NO='' ";
@@ -255,10 +255,10 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
 
             sql += ReportEngine.UQuery(new Dictionary<string, string> { { "EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" } });
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamTRX;
 
 
             if (HttpContext.Current.Session["ExcludeZeroStaff"].ToString() == "1")
@@ -338,8 +338,8 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
             sql = "SELECT BANKTRX.EMP_NO,BANKTRX.PERIOD,CYCLE,"
                 + Query.Decrypt("BANKTRX.TRAN_AMT", PayrollSession.IsEncrypt) + @" TRAN_AMT,BANKTRX.BANK_ID FROM EMPLOYEE LEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and EMPSERV.PERIOD='" + SqlText(itemPayroll.Period) + @"' left join BANKTRX ON EMPLOYEE.EMP_NO = BANKTRX.EMP_NO and BANKTRX.PERIOD='" + SqlText(itemPayroll.Period) + @"' WHERE BANKTRX.CYCLE IN (SELECT * FROM dbo.GetCycle('" + itemPayroll.Cycle.Replace("'", "") + "')) ";
 
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sql += " and EMPLOYEE.EMP_NO='' ";
@@ -356,12 +356,12 @@ SUM(" + Query.Decrypt("AMT_ER", PayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE,
 
 
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
 
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV != "")
-                sql += ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV;
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV != "")
+                sql += ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV;
 
             if (itemPayroll.EmpNoFrom != "") sql += @"AND EMPLOYEE.EMP_NO >= '" + (itemPayroll.EmpNoFrom ?? "").Replace("'", "''") + @"' ";
             if (itemPayroll.EmpNoTo != "") sql += @"AND EMPLOYEE.EMP_NO <='" + (itemPayroll.EmpNoTo ?? "").Replace("'", "''") + @"'";

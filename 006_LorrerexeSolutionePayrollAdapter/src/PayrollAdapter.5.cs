@@ -16,8 +16,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sSQL = Query1(itemPayroll);
             sSQL += ReportEngine.UQuery();
             sSQL += ReportEngine.XQuery();
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sSQL = sSQL + " and EMPLOYEE.EMP_NO='' ";
@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 sSQL = sSQL + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQuery + ") ";
             }
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL") sSQL = sSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' ";
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL") sSQL = sSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' ";
             if (itemPayroll.EmpNoFrom != "") sSQL = sSQL + "and EMPSERV.EMP_NO >='" + EscapeSqlValue(itemPayroll.EmpNoFrom) + "' ";
             if (itemPayroll.EmpNoTo != "") sSQL = sSQL + "and EMPSERV.EMP_NO <='" + EscapeSqlValue(itemPayroll.EmpNoTo) + "'";
 
@@ -245,8 +245,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sSQL = Query1(itemPayroll);
             sSQL += ReportEngine.UQuery();
             sSQL += ReportEngine.XQuery();
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sSQL = sSQL + " and EMPLOYEE.EMP_NO='' ";
@@ -255,7 +255,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 sSQL = sSQL + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQuery + ") ";
             }
-            if (((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL") sSQL = sSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' ";
+            if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL") sSQL = sSQL + "and EMPSERV.COMPANY='" + EscapeSqlValue(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' ";
             if (itemPayroll.EmpNoFrom != "") sSQL = sSQL + "and EMPSERV.EMP_NO >='" + EscapeSqlValue(itemPayroll.EmpNoFrom) + "' ";
             if (itemPayroll.EmpNoTo != "") sSQL = sSQL + "and EMPSERV.EMP_NO <='" + EscapeSqlValue(itemPayroll.EmpNoTo) + "'";
 

@@ -14,8 +14,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     {
         public bool OpenEmpCountbyGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
-            sHideWage = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             
             string CAT1 = String.Empty;
             string CAT2 = String.Empty;
@@ -269,7 +269,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             Query query = new Query();
             query.UQuery = ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
-            query.XQuery = ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            query.XQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery;
             query.WageQuery = ReportEngine.HideWage();
             query.Period = period.Trim();
 

@@ -67,11 +67,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (itemPayroll.DepFromTo != "") sTemp = sTemp + "and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
             sTemp += ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" } });
             //added for security
-            if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sTemp += ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
-            if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV != "") sTemp += ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV;
+            if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "") sTemp += ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV != "") sTemp += ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV;
             //added for wage
-            sHideWage = ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            WQuery = ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY;
+            sHideWage = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            WQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY;
             if (sHideWage == "Y")
             {
                 sTemp += " and EMPLOYEE.EMP_NO='' ";
