@@ -499,3 +499,24 @@ INSERT INTO [dbo].[CPF_FORMAT] ([CPFTYPE], [FILEDTYPE], [VALUETYPE], [VALUE], [C
     ('PAT', 'D', 'DATA', 'LINEBR', 112, 112, 2, 'R', ' '),
     ('PAT', 'F', 'FIX', 'END', 1, 3, 3, 'R', ' ')
 GO
+
+-- The plainest PAL layout the CPF PAL builder (CPFGenerateAdapter.GeneratePAL, AddOn/CPFReturnPAL) fills, not CPF
+-- Board's own: a header line of the CPF reference and period, a summary line per fund (its line number, amount in
+-- cents and count of employees), a line per employee and fund (line number, fund account, CPF amount in cents,
+-- name) and a footer of the line count. The builder starts each summary, employee and footer line itself.
+INSERT INTO [dbo].[CPF_FORMAT] ([CPFTYPE], [FILEDTYPE], [VALUETYPE], [VALUE], [COL_FROM], [COL_TO], [MAXCHAR], [PAT_TYPE], [PAT_CHAR]) VALUES
+    ('PAL', 'H', 'FIX', 'PAL', 1, 3, 3, 'R', ' '),
+    ('PAL', 'H', 'DATA', 'CPFREFNO', 4, 23, 20, 'R', ' '),
+    ('PAL', 'H', 'DATA', 'PERIOD', 24, 29, 6, 'R', ' '),
+    ('PAL', 'HD', 'FIX', 'S', 1, 1, 1, 'R', ' '),
+    ('PAL', 'HD', 'DATA', 'LINENO', 2, 3, 2, 'R', ' '),
+    ('PAL', 'HD', 'DATA', 'FUNDAMT', 4, 15, 12, 'L', '0'),
+    ('PAL', 'HD', 'DATA', 'FUNDCOUNT', 16, 22, 7, 'L', '0'),
+    ('PAL', 'D', 'FIX', 'D', 1, 1, 1, 'R', ' '),
+    ('PAL', 'D', 'DATA', 'PAYCODEIDX', 2, 3, 2, 'R', ' '),
+    ('PAL', 'D', 'DATA', 'FUND_AC_NO', 4, 12, 9, 'R', ' '),
+    ('PAL', 'D', 'DATA', 'CPFAMT', 13, 24, 12, 'L', '0'),
+    ('PAL', 'D', 'DATA', 'EMP_NAME', 25, 90, 66, 'R', ' '),
+    ('PAL', 'F', 'FIX', 'F', 1, 1, 1, 'R', ' '),
+    ('PAL', 'F', 'DATA', 'LINECNT', 2, 8, 7, 'L', '0')
+GO

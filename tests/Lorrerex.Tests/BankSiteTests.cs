@@ -448,6 +448,70 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The CPF PAL file (AddOn/CPFReturnPAL): for the CPF account chosen, the period's file is built on the PAL layout
+        // (CPF_FORMAT) and the page hands on to the pay advice viewer, whose export sends the file: the account and
+        // period in its header, the CPF summary line with the account's total in cents, and the employee's line of his
+        // fund account, CPF amount and name.
+        [Fact]
+        public void CpfPalFileHoldsTheAccountsTotalAndTheEmployeesLine()
+        {
+            string emp = "CL" + new Random().Next(1000000).ToString("D6");
+            string acc = "CPF" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM STATUTORY WHERE TRANSVALUE = '" + acc + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, FUND_AC_NO, FUND_LEVY, HIRED_DATE) VALUES ('" + emp + "', 'Pal Pang " + emp + "', 'DEMO', 'DEMO', '" + acc + "', 'S" + emp.Substring(2) + "Z', 'CLASS1', '2020-01-01')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', '" + acc + "', 'SINGAPORE')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES ('" + emp + "', '202601', 'E', 4200, 0, 840, 714)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', '" + emp + "', 'TOTAL_CPF', 'WAGES', 1554, 714, '" + acc + "', 'DEMO', 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', '" + emp + "', 'CPFEMP', 'WAGES', -840, 714, '" + acc + "', 'DEMO', 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', '" + emp + "', 'CPF_WAGE', 'WAGES', 4200, 0, '" + acc + "', 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/CPFReturnPAL.aspx");
+                    Match account = Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
+                    Assert.True(account.Success, "account " + acc + " not offered");
+                    string stayed = null;
+                    try
+                    {
+                        stayed = site.PostBack("AddOn/CPFReturnPAL.aspx", page, new Dictionary<string, string>
+                        {
+                            { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "WebNumCPFLate", "0" }, { "WebNumFWLLate", "0" },
+                            { "WebNumAddFWL", "0" }, { "WebNumChestFactor", "0" }, { "btnGen", "btnGen" },
+                        });
+                    }
+                    catch (System.Net.Http.HttpRequestException e)
+                    {
+                        // the redirect to the viewer, which this client follows without the referrer a browser sends
+                        Assert.Contains("AddOn/CPFPayAdvise_Viewer.aspx", e.Message.Split('\n')[0]);
+                    }
+                    Assert.True(stayed == null, Regex.Match(stayed ?? "", "msgbox-text[^>]*>([^<]*)").Groups[1].Value);
+                    var open = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, WebSite.EPayroll + "AddOn/CPFPayAdvise_Viewer.aspx");
+                    open.Headers.Referrer = new Uri(WebSite.EPayroll + "AddOn/CPFReturnPAL.aspx");
+                    System.Net.Http.HttpResponseMessage viewed = site.Send(open);
+                    string viewer = viewed.Content.ReadAsStringAsync().Result;
+                    Assert.True(viewed.IsSuccessStatusCode, viewer);
+                    Assert.Contains(acc, viewer);
+                    string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile("AddOn/CPFPayAdvise_Viewer.aspx", viewer, new Dictionary<string, string> { { "btnexport", "btnexport" } }));
+                    Assert.StartsWith("PAL" + acc, file);
+                    Assert.Contains("202601", file);
+                    Assert.Contains("S01000000155400", file);
+                    Assert.Contains("D01S" + emp.Substring(2) + "Z 000000155400Pal Pang " + emp, file);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The SDF/FWL report (AddOn/WebRptSDFFWL) of a CPF account, as Excel: the page filters the period's pay on the
         // account's text as the list shows it ("ACC " before its "["), and lists the employee with his SDF and FWL.
         [Fact]
