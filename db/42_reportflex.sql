@@ -193,6 +193,6 @@ GO
 -- The leave report pages (Leave/Leavebalance, LeaveAttendance, LeaveCosting) preselect the first and last leave code
 -- (CODE category LEA) and department (category DEP) on opening, so they open only where one of each stands: the
 -- plainest ones, annual leave (ANNU, the code the payroll run counts as annual leave) and a general department.
-INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY]) VALUES (N'ANNU', N'Annual Leave', N'LEA')
-INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY]) VALUES (N'GEN', N'General', N'DEP')
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'ANNU', N'Annual Leave', N'LEA', 1)
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'GEN', N'General', N'DEP', 1)
 GO

@@ -486,6 +486,79 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave balance report (Leave/Leavebalance, Excel): the employee's leave of the login month is listed under
+        // his department with what he brought forward, was entitled to and took, and the balance left.
+        [Fact]
+        public void LeaveBalanceReportListsTheEmployeesLeaveOfTheMonth()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LV" + id, leave = "LB" + id, dep = "DB" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Balance Goh " + emp + "', 'DEMO', 'DEMO', '2016-04-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', '" + dep + "')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], P_PERIOD, TXADJU, TXBF, TXENTITLE, TXTOTAL, TXTAKE, TXBALANCE) VALUES ('" + emp + "', '" + leave + "', '2026', '01', '202601', 0, 2, 14, 16, 3, 13)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/Leave/Leavebalance.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlGroupby2", "EMPSERV.DEPARTMENT" }, { "ddlGroupby3", "EMP_LVTX.EMPCODE" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LEAVE BALANCE REPORT", book);
+                    // 2 brought forward, 14 entitled (16 in all), 3 taken in January: 13 left.
+                    Assert.Contains(dep + "\t" + emp + "\t" + emp + "\tBalance Goh " + emp + "\t" + leave + "\t2\t0\t14\t16\t3\t", book);
+                    Assert.Contains("\t3\t13\t13\t", book.Substring(book.IndexOf(leave + "\t2\t")));
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The payroll summary report (PayrollSummaryReport, grouped by department, detail, Excel): the template's config
+        // sheet makes the department bands; the employee paid in the login period is listed with his basic and nett
+        // pay under his department, with the department's head count and the grand total.
+        [Fact]
+        public void PayrollSummaryReportListsTheEmployeeUnderHisDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PS" + id, dep = "DS" + id;
+            string[] cleanup = PaidEmployee(emp, "Summary Teo " + emp, "'BASIC', 'WAGES', 3100, 0", "'NETT_WAGE', 'NETT', 2480, 0");
+            var sql = new List<string>(cleanup) { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + dep + "'" };
+            cleanup = sql.ToArray();
+            Run("UPDATE P_HTRX SET TRIAL_RUN = 'F' WHERE EMPCODE = '" + emp + "'",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Summary dept', 'DEP', 1)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 3100, '" + dep + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayrollSummaryReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlGroupby1", "DEP" }, { "ddlGroupby2", "" },
+                        { "mtsddlCompany$txtValue", "DEMO" }, { "mtsddlDepartment$txtValue", dep }, { "mtsddlEmployee$txtValue", emp },
+                        { "ddlReportType", "D" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("PAYROLL SUMMARY REPORT FOR", book);
+                    // The department's band (its code and description), the employee on his line, his pay on the next.
+                    Assert.Contains("\n" + dep + " (Summary dept)\t\n" + emp + "\tSummary Teo " + emp + "\t\n3100\t2480\t\nTotal Employee : 1\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The group code setup (TALRENIX/GroupCodeSetup): a pay code typed in the grid's new line under the chosen group
         // code is saved to that group's codes and listed.
         [Fact]
