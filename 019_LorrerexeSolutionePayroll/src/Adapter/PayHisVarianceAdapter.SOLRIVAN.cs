@@ -12,7 +12,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         /// per employee and pay code of the final runs of the chosen cycles, the amount of the first period
         /// (itemPayhis.PeriodFrom, AMOUNT1), of the second (itemPayhis.PeriodTo, AMOUNT2) and AMOUNT1 - AMOUNT2
         /// (VARIANCES); the statutory contributions come as their employee (EPF_E, SOCSO_E, EIS_E) and employer shares
-        /// (EPF_R, SOCSO_R, EIS_R, EPFVOL_R), the PCB as PCB, and AMT_ER holds the employer share of each pay code. The
+        /// (EPF_R, SOCSO_R, EIS_R, EPFVOL_R), the PCB as PCB, and AMT_ER holds the employer share of each pay code, CODEDESCR its
+        /// allowance description (else the code) and INTSORT 0, which the page keeps for pay codes it has no label for. The
         /// rows go into DbConn.dbDataSet as sTableName.
         /// </summary>
         public DataSet OpenTrxTableByEmpNO_Andrew_SOLRIVAN(ref DbConnect DbConn, bool bWithTrans, PayhisProfileItem itemPayhis, PayhisProfileItem itemPayhis2, string sTableName, bool IsNewMethodeTempTable)
@@ -31,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sSql = @"SELECT RTRIM(EMPLOYEE.EMP_NO) AS EMPNO, RTRIM(EMPLOYEE.EMP_NAME) AS EMP_NAME, T.PAYCODE,
  SUM(CASE WHEN T.PERIOD = @PERIOD1 THEN T.AMT_EE ELSE 0 END) AS AMOUNT1, SUM(CASE WHEN T.PERIOD = @PERIOD2 THEN T.AMT_EE ELSE 0 END) AS AMOUNT2,
  SUM(CASE WHEN T.PERIOD = @PERIOD1 THEN T.AMT_EE ELSE 0 END) - SUM(CASE WHEN T.PERIOD = @PERIOD2 THEN T.AMT_EE ELSE 0 END) AS VARIANCES,
- SUM(T.AMT_ER) AS AMT_ER
+ SUM(T.AMT_ER) AS AMT_ER, ISNULL((SELECT TOP 1 RTRIM(ALLOWNCE.[DESC]) FROM ALLOWNCE WHERE ALLOWNCE.ALLOW_CODE = T.PAYCODE), T.PAYCODE) AS CODEDESCR, 0 AS INTSORT
  FROM (" + sTrx + @") T JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = T.EMPCODE
  WHERE 1 = 1";
             if (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom)) sSql += " AND EMPLOYEE.EMP_NO IN ('" + EscapeListValues(itemPayhis.EmpNoFrom) + "')";
