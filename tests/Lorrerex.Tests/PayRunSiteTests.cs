@@ -651,5 +651,47 @@ namespace Lorrerex.Tests
                     Run("DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'EAPP' AND PERIOD = '202601'");
             }
         }
+
+        /// <summary>
+        /// EMS change approval (LORREVEX/PayMaster_Approval on the approval master): the query lists the pending employee
+        /// master change of the picked employee and department with its audit date, its status and the link to the
+        /// employee master's page of that change. (Approving it saves nothing: AuditBAL.InsertAuditDetailsLORREVEX builds
+        /// each row and writes none.)
+        /// </summary>
+        [Fact]
+        public void EmsApprovalPageListsAnEmployeesPendingChange()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'EASITE1'", "DELETE FROM AUDITMAIN WHERE EMP_NO = 'EASITE1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'EASITE1'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'EASITE1'", "DELETE FROM CODE WHERE CODE = 'EADEPT1' AND CATEGORY = 'DEP'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('EADEPT1', 'Approval master site dept', 'DEP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE) VALUES ('EASITE1', 'EMS APPROVAL SITE TEST', '2020-01-06', 'DEMO', 'DEMO', 'EADEPT1')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('EASITE1', '202601', 'DEMO', 'EADEPT1')",
+                "INSERT INTO AUDITMAIN (TRANSTAMP, TABLENAME, FIELDNAME, NEW_VALUE, OLD_VALUE, USERID, EMP_NO, OP, OP_DESC, PERIOD, CYCLE) " +
+                "VALUES ('2026-01-15 10:20:00', 'EMPLOYEE', 'EMP_NAME', 'EMS APPROVAL SITE TEST', 'X', 'ADMIN', 'EASITE1', 'UPDATE', 'UPDATE EMS-DETAILS', '202601', 'E')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/PayMaster_Approval.aspx";
+                    var query = new Dictionary<string, string>
+                    {
+                        { "ctl00$ddlFromEmployee", "EASITE1" }, { "ctl00$ddlToEmployee", "EASITE1" }, { "ctl00$ddlDeptFrom", "EADEPT1" }, { "ctl00$ddlDeptTo", "EADEPT1" }, { "ctl00$ddlStatus", "P" },
+                    };
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>(query) { { "ctl00$btnQuery", "x" } });
+                    Assert.Contains("2026-01-15 10:20:00", html);
+                    Assert.Contains("N_EMSDetails.aspx?approval_emp_no=EASITE1", html);
+                    Assert.Contains("<span id=\"ctl00_gvApproval_ctl02_lblStatus_0\">P</span>", html);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
