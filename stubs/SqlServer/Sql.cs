@@ -100,6 +100,13 @@ static class Sql
                 if (two is "<=" or ">=" or "<>" or "!=" or "!<" or "!>" or "+=" or "-=" or "*=" or "/=" or "::" or "||") op = two;
             }
             i += op.Length;
+            // > = with white space between (TERMINATION_DATE > = CONVERT(...)): T-SQL reads one comparison
+            if (op is ">" or "<" or "!")
+            {
+                int j = i;
+                while (j < n && char.IsWhiteSpace(s[j])) j++;
+                if (j > i && j < n && (s[j] == '=' || op == "<" && s[j] == '>')) { op += s[j]; i = j + 1; }
+            }
             r.Add(new Tok(K.Op, op, st, i));
         }
         return r;
