@@ -196,3 +196,28 @@ GO
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'ANNU', N'Annual Leave', N'LEA', 1)
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'GEN', N'General', N'DEP', 1)
 GO
+
+-- SP_Get_TestimonialLetter (ReportFlex/TestimonialLetterReport, table dtMain): the employees of the company who left
+-- in the chosen period, one letter each: number, name, identity number, occupation, and the hire and last days as
+-- 'Mon dd, yyyy' (the page spells the month out); @XQUERY/@UQUERY are the user's employee queries, @ORDERBY the
+-- column the letters are sorted by.
+CREATE PROCEDURE [dbo].[SP_Get_TestimonialLetter]
+    @PERIOD NVARCHAR(6),
+    @ORDERBY NVARCHAR(100),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @COMPANY NVARCHAR(50)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.NEW_IC, '
+        + N'(SELECT TOP 1 C.[DESC] FROM CODE C WHERE C.CODE = EMPLOYEE.OCCUPATION_CODE AND C.CATEGORY = ''OCU'') AS OCCUPATION, '
+        + N'CONVERT(NVARCHAR(12), EMPLOYEE.HIRED_DATE, 107) AS HIRED_DATE, '
+        + N'CONVERT(NVARCHAR(12), EMPLOYEE.TERMINATION_DATE, 107) AS TERMINATION_DATE '
+        + N'FROM EMPLOYEE WHERE EMPLOYEE.COMPANYCODE = @COMPANY '
+        + N'AND CONVERT(NVARCHAR(6), EMPLOYEE.TERMINATION_DATE, 112) = @PERIOD '
+        + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' ORDER BY EMPLOYEE.' + CASE WHEN @ORDERBY = N'EMP_NAME' THEN N'EMP_NAME' ELSE N'EMP_NO' END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @COMPANY NVARCHAR(50)', @PERIOD, @COMPANY
+END
+GO

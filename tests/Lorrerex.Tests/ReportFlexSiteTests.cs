@@ -559,6 +559,35 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The testimonial letter (TestimonialLetterReport, Excel): the employee who left in the chosen period gets his
+        // letter, with his name and the first and last days of his service, signed by the HR name typed.
+        [Fact]
+        public void TestimonialLetterCertifiesTheServiceOfTheEmployeeWhoLeftInThePeriod()
+        {
+            string emp = "TL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, HIRED_DATE, TERMINATION_DATE) VALUES ('" + emp + "', 'Leaver Chua " + emp + "', 'S7654321D', 'DEMO', '2016-04-01', '2026-01-15')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/TestimonialLetterReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "txtHRName", "Hana Rahman" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("TESTIMONIAL LETTER", book);
+                    Assert.Contains("This is to certify that\tLeaver Chua " + emp + "\tS7654321D\t", book);
+                    Assert.Contains("from\tApril 01, 2016\tto\tJanuary 15, 2026\t\nHana Rahman\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The group code setup (TALRENIX/GroupCodeSetup): a pay code typed in the grid's new line under the chosen group
         // code is saved to that group's codes and listed.
         [Fact]
