@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using NPOI.SS.UserModel;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The payroll report (019 ReportFlex/PayRollIndex) over HTTP on the started program (host/start.sh), signed in
+    /// as ADMIN.
+    /// </summary>
+    public class PayrollReportSiteTests
+    {
+        // The payroll report (landscape, detail, no grouping, Excel) of the login period 202601, cycle E, for one
+        // employee of a department and cost centre of his own: his pay items are listed with their amounts, and the
+        // company total of each item and of each payment mode.
+        [Fact(Skip = "SQL Server stand-in: LEFT(202601,4) <= YEAR(LAST_PAYMENT_DATE) (an int argument to LEFT and a varchar compared with an int) in PayrollAdapter.GetEmployeeInQuery")]
+        public void PayrollReportListsTheEmployeesPayOfThePeriod()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE IN ('" + dep + "', '" + cst + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Payroll dept', 'DEP')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + cst + "', 'Payroll cost centre', 'CST')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE, SEX, DOB, HIRED_DATE) VALUES ('" + emp + "', 'Payroll Lim " + emp + "', 'S7654321D', 'DEMO', 'DEMO', '" + dep + "', '" + cst + "', 'M', '1980-05-01', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT, COST_CENTRE) VALUES ('" + emp + "', '202601', 'DEMO', 3200, '" + dep + "', '" + cst + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'BASIC', 'WAGES', 3200, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'GROSS_WAGE', 'WAGES', 3200, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'BANKAMT', 'WAGES', 3200, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst },
+                        { "ddlGroupby1", "" }, { "ddlGroupby2", "" }, { "ddlReportType", "D" }, { "ddlReportFormat", "L" },
+                        { "btnExcelExport", "btnExcelExport" },
+                    }));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
+                    Assert.Contains(emp + "\tBasic Salary\t3200\t", book);
+                    Assert.Matches("BANKAMT\t+3200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>Posts a page's form (its hidden fields and the given fields) and gives the response.</summary>
+        private static HttpResponseMessage PostFile(WebSite site, string path, IDictionary<string, string> fields)
+        {
+            string html = site.Get(path);
+            var values = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                values[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                values[f.Key] = f.Value;
+            var form = new StringBuilder();
+            foreach (KeyValuePair<string, string> f in values)
+                form.Append(form.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            return site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new StringContent(form.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"),
+            });
+        }
+
+        /// <summary>The workbook the page sent, its cells' text row by row, tab-separated.</summary>
+        private static string WorkbookText(HttpResponseMessage response)
+        {
+            byte[] bytes = response.Content.ReadAsByteArrayAsync().Result;
+            Assert.True(response.Content.Headers.ContentType != null && response.Content.Headers.ContentType.MediaType.Contains("excel"),
+                "no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<[^>]+>", " "), "\\s+", " "));
+            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
+            var text = new StringBuilder();
+            for (int s = 0; s < wb.NumberOfSheets; s++)
+                foreach (IRow row in wb.GetSheetAt(s))
+                {
+                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    text.Append('\n');
+                }
+            return text.ToString();
+        }
+    }
+}
