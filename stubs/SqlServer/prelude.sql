@@ -73,8 +73,10 @@ CREATE FUNCTION datediff(text, timestamp, timestamp) RETURNS integer LANGUAGE sq
         WHEN 'second' THEN extract(epoch FROM date_trunc('second', $3) - date_trunc('second', $2))
         WHEN 'millisecond' THEN extract(epoch FROM $3 - $2) * 1000
         ELSE $3::date - $2::date END::integer $$;
+-- (the second and millisecond parts as T-SQL counts them: PostgreSQL's second holds the fraction, its millisecond the seconds)
 CREATE FUNCTION datepart(text, timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$
-    SELECT CASE tsql_part($1) WHEN 'dow' THEN extract(dow FROM $2) + 1 ELSE date_part(tsql_part($1), $2) END::integer $$;
+    SELECT CASE tsql_part($1) WHEN 'dow' THEN extract(dow FROM $2) + 1 WHEN 'second' THEN floor(date_part('second', $2))
+        WHEN 'millisecond' THEN floor(date_part('milliseconds', $2))::integer % 1000 ELSE date_part(tsql_part($1), $2) END::integer $$;
 CREATE FUNCTION datename(text, timestamp) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$
     SELECT CASE tsql_part($1) WHEN 'month' THEN trim(to_char($2, 'Month')) WHEN 'dow' THEN trim(to_char($2, 'Day'))
         ELSE datepart($1, $2)::text END $$;
