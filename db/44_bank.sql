@@ -394,7 +394,8 @@ GO
 -- (@strGlobalFilter: the user's access conditions and the hidden-wage condition on EMPLOYEE, which
 -- @strIsWageHide has already set), each pay code grouped under a report line item (GL_EVVIRIO_PayItemGrouping),
 -- per employee, company (its name), entity category (CODE ECG of the cost centre's grouping under the company,
--- GL_EVVIRIO_EntityGrouping) and cost centre (its description): the employee's amount and the employer's.
+-- GL_EVVIRIO_EntityGrouping) and cost centre (its description), with the line item's GL codes and their
+-- descriptions: the employee's amount and the employer's.
 CREATE PROCEDURE [dbo].[SP_Get_EVVIRIO_CostAllocationData]
     @strPERIODFROM NVARCHAR(6),
     @strPERIODTO NVARCHAR(6),
@@ -405,7 +406,10 @@ AS
 BEGIN
     DECLARE @SQL NVARCHAR(MAX)
     SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, RTRIM(C.CompanyName) AS Company_Desc, RTRIM(ECG.[DESC]) AS GLCategory, '
-        + N'RTRIM(CST.[DESC]) AS CostCentre_Desc, RTRIM(LI.LineHeader) AS LineHeader, LI.ID AS LineItemID, '
+        + N'RTRIM(CST.[DESC]) AS CostCentre_Desc, RTRIM(LI.LineHeader) AS LineHeader, RTRIM(LI.LineItem) AS LineItem, LI.ID AS LineItemID, '
+        + N'RTRIM(LI.MRI_MCST) AS MCST_GLCODE, RTRIM(LI.MRI_MCH) AS MCH_GLCODE, RTRIM(LI.SAPCode) AS SAP_GLCODE, '
+        + N'(SELECT TOP 1 RTRIM(G.[DESC]) FROM GLCODE G WHERE G.GLCODE = LI.MRI_MCST) AS MCST_GLCODE_DESC, '
+        + N'(SELECT TOP 1 RTRIM(G.[DESC]) FROM GLCODE G WHERE G.GLCODE = LI.SAPCode) AS SAP_GLCODE_DESC, '
         + N'SUM(ISNULL(P.AMT_EE, 0)) AS Amount, SUM(ISNULL(P.AMT_ER, 0)) AS EmployerCPFAmount '
         + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'JOIN GL_EVVIRIO_PayItemGrouping PG ON RTRIM(PG.PAYCODE) = RTRIM(P.PAYCODE) '
@@ -417,7 +421,7 @@ BEGIN
         + N'WHERE P.PERIOD BETWEEN @strPERIODFROM AND @strPERIODTO AND P.CYCLE IN (' + @strCYCLE + N') '
         + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
         + ISNULL(@strGlobalFilter, N'')
-        + N' GROUP BY P.EMPCODE, C.CompanyName, ECG.[DESC], CST.[DESC], LI.LineHeader, LI.ID'
+        + N' GROUP BY P.EMPCODE, C.CompanyName, ECG.[DESC], CST.[DESC], LI.LineHeader, LI.LineItem, LI.ID, LI.MRI_MCST, LI.MRI_MCH, LI.SAPCode'
     EXEC sp_executesql @SQL, N'@strPERIODFROM NVARCHAR(6), @strPERIODTO NVARCHAR(6)', @strPERIODFROM, @strPERIODTO
 END
 GO

@@ -407,10 +407,7 @@ namespace Lorrerex.Tests
         // (PICKLIST LINEHEADER) and paid to an employee in a cost centre grouped under the company and an entity
         // category, the workbook heads a column with the cost centre and lists the item's amount under it
         // (SP_Get_EVVIRIO_CostAllocationData).
-        // Skipped: the report first loads the ledger's GL codes through 002 GLCodeDAL.Load_GL_CODE, whose SQL names a
-        // column as 'SEQ' = CASE WHEN SEQ = 0 THEN NULL ELSE SEQ END, which the SQL Server stand-in refuses (syntax
-        // error at or near "AS"); the page then finds no GLCATEGORY column.
-        [Fact(Skip = "SQL Server stand-in: the column form 'SEQ' = CASE ... END of GLCodeDAL.Load_GL_CODE")]
+        [Fact]
         public void EvvirioCostAllocationReportListsThePayOfTheLineItemUnderTheCostCentre()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
@@ -446,8 +443,8 @@ namespace Lorrerex.Tests
                         { "ddlReport", "CAR" }, { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$1", "E" },
                         { "btnExportExcel", "btnExportExcel" },
                     });
-                    Assert.True(xls.Length > 4 && xls[0] == 0xD0, System.Text.Encoding.UTF8.GetString(xls, 0, Math.Min(xls.Length, 2000)));
-                    NPOI.SS.UserModel.ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(xls)).GetSheetAt(0);
+                    Assert.True(xls.Length > 4 && (xls[0] == 0xD0 || xls[0] == (byte)'P'), System.Text.Encoding.UTF8.GetString(xls, 0, Math.Min(xls.Length, 2000)));
+                    NPOI.SS.UserModel.ISheet sheet = NPOI.SS.UserModel.WorkbookFactory.Create(new System.IO.MemoryStream(xls)).GetSheetAt(0);
                     int column = -1;
                     foreach (NPOI.SS.UserModel.ICell cell in sheet.GetRow(5).Cells)
                         if (cell.ToString() == "Centre " + tag) column = cell.ColumnIndex;

@@ -1334,6 +1334,42 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The LHDN CP21 form (an employee leaving Malaysia) from its page: the month's leaver is listed, his departure
+        /// details saved from the page, and the workbook gives him with his saved reason and leave pay.
+        /// </summary>
+        [Fact]
+        public void Cp21FormListsTheLeaverWithHisSavedDeparture()
+        {
+            MalaysianRun();
+            Run(@"UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-20', LAST_PAYMENT_DATE = '2026-01-20' WHERE EMP_NO = @E;
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 4200, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/LhdnCP21.aspx";
+                    string page = site.Get(path);
+                    string account = Option(page, "ddlCompany", "DEMO|");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "ddlCompany" } });
+                    int row = GridRow(page, "gvEmployee", "txtWithheldAmt");
+                    Assert.True(row >= 0, "the leaver is not in the grid");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "gvEmployee" }, { "__EVENTARGUMENT", "Select$" + row } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", account }, { "txtReason", "RELOCATION" }, { "txtLeaveDate", "25/01/2026" }, { "txtGajiLeavePay", "250" }, { "btnSave", "btnSave" },
+                    });
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "btnExcel", "btnExcel" } }));
+                    string[] lines = sheet.Split('\n').Where(l => l.StartsWith(key + "\t")).ToArray();
+                    Assert.Equal(2, lines.Length);
+                    Assert.Equal(new[] { key, "MY " + key, "", "SG1234567890" }, lines[0].Split('\t').Take(4));
+                    Assert.Equal(new[] { "RELOCATION", "", "25/01/2026", "0", "250" }, lines[1].Split('\t').Skip(1).Take(5));
+                }
+            }
+            finally { Run("DELETE FROM EMP_CP21 WHERE EMP_NO = @E"); RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
         /// The FOMEMA (foreign workers' medical examination) form from its page: under the chosen sector (S) the company's
         /// foreign employee is listed with his passport, arrival date and FOMEMA number.
         /// </summary>
