@@ -270,3 +270,9 @@ CREATE OPERATOR = (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_ts_e
 -- yyyymm, the CPF return report's employees hired the month before): T-SQL converts the text to the integer.
 CREATE FUNCTION tsql_text_minus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer - $2 $$;
 CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minus_int);
+
+-- LEFT of a number compared with a number (LEFT(202601,4) <= YEAR(LAST_PAYMENT_DATE), PayrollAdapter.GetEmployeeInQuery):
+-- T-SQL takes the number's text, then converts that text back to compare it with the number.
+CREATE FUNCTION left(integer, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT left($1::text, $2) $$;
+CREATE FUNCTION tsql_text_le_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer <= $2 $$;
+CREATE OPERATOR <= (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_le_int);

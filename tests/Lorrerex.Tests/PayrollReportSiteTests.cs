@@ -20,7 +20,7 @@ namespace Lorrerex.Tests
         // The payroll report (landscape, detail, no grouping, Excel) of the login period 202601, cycle E, for one
         // employee of a department and cost centre of his own: his pay items are listed with their amounts, and the
         // company total of each item and of each payment mode.
-        [Fact(Skip = "SQL Server stand-in: LEFT(202601,4) <= YEAR(LAST_PAYMENT_DATE) (an int argument to LEFT and a varchar compared with an int) in PayrollAdapter.GetEmployeeInQuery")]
+        [Fact]
         public void PayrollReportListsTheEmployeesPayOfThePeriod()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
