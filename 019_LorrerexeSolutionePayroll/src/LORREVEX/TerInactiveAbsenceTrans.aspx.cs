@@ -378,7 +378,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             {
                 if (dtInactiveEmpRecords.Rows.Count > 0)
                 {
-                    DataView dataView = dtInactiveEmpRecords.AsDataView();
+                    DataView dataView = new DataView(dtInactiveEmpRecords);
                     // Distinct employee codes; each is then filtered in turn through the one
                     // shared view.
                     DataTable dtEmpCode = dataView.ToTable(true, new string[] { "EMPCODE" });

@@ -394,10 +394,10 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 // text box unchanged.
                 var nameRows = dt.AsEnumerable().Where(c => c.Field<string>("CODE") == "APEX_MOM_REQ_NAME");
                 if (nameRows.Any())
-                    this.txtReqName.Text = nameRows.AsDataView()[0]["PARAMETER"].ToString();
+                    this.txtReqName.Text = nameRows.First()["PARAMETER"].ToString();
                 var emailRows = dt.AsEnumerable().Where(c => c.Field<string>("CODE") == "APEX_MOM_REQ_EMAIL");
                 if (emailRows.Any())
-                    this.txtReqEmail.Text = emailRows.AsDataView()[0]["PARAMETER"].ToString();
+                    this.txtReqEmail.Text = emailRows.First()["PARAMETER"].ToString();
             }
             this.CloseDB();
         }

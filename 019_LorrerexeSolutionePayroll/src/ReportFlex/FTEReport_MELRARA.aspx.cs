@@ -578,7 +578,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 // GL_CODE comes from the unfiltered mapping, using the first row for this code.
                 EnumerableRowCollection<DataRow> glCodeRows1 = dtGLCode.AsEnumerable().Where(c => c.Field<string>("CODE").ToTrim() == cct);
                 if (glCodeRows1.Any())
-                    r["GL_CODE"] = glCodeRows1.AsDataView()[0]["COSTCTR"].ToTrim();
+                    r["GL_CODE"] = glCodeRows1.First()["COSTCTR"].ToTrim();
                 r["MGT_COUNT"] = MT;
                 r["NONMGT_COUNT"] = NM;
                 r["TOTAL_OT_HRS"] = TotalOTHrs;
@@ -871,7 +871,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 );
                 EnumerableRowCollection<DataRow> glCodeRows1 = dtGLCode.AsEnumerable().Where(c => c.Field<string>("CODE").ToTrim() == cct);
                 if (glCodeRows1.Any())
-                    r["GL_CODE"] = glCodeRows1.AsDataView()[0]["COSTCTR"].ToTrim();
+                    r["GL_CODE"] = glCodeRows1.First()["COSTCTR"].ToTrim();
                 r["GS_COUNT"] = GS;
                 r["TL_COUNT"] = TL;
                 r["AM_COUNT"] = AM;
