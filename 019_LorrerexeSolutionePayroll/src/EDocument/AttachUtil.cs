@@ -4,6 +4,8 @@ using Ionic.Zip;
 namespace Lorrerex.Misc.Utils
 {
     /// <summary>
+    /// Lorrerex.Misc's attachment helper, which came with no part; it stands here beside its only caller, as
+    /// 019 holds the zip library (DotNetZip) it writes with.
     /// Attachments the pages keep on disk as password-protected zips (the Times e-document page's
     /// published documents, DOC_{employee}_{time}.zip beside the uploads).
     /// </summary>
