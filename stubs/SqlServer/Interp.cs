@@ -438,6 +438,21 @@ sealed partial class Session
                 Query(sql.Substring(0, e.Position - 1) + v + sql.Substring(e.Position - 1 + nm.Length), onRows, out affected);
                 return;
             }
+            // INSERT INTO t VALUES (...) into a table with an IDENTITY column: T-SQL fills the other columns in their order
+            var im = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+VALUES\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (im.Success && e.SqlState is "22P02" or "42804" or "22007" or "22008")
+            {
+                string name = im.Groups[1].Value, table = Sql.Literal(name.StartsWith('"') ? name.Trim('"') : name.ToLowerInvariant()), cols = null;
+                Query("SELECT string_agg(quote_ident(column_name), ', ' ORDER BY ordinal_position) FROM information_schema.columns WHERE table_name = "
+                    + table + " AND is_identity = 'NO' HAVING COUNT(*) < (SELECT COUNT(*) FROM information_schema.columns WHERE table_name = " + table + ")",
+                    (c, rows) => cols = rows.Count > 0 ? rows[0][0] as string : null, out _);
+                if (cols != null)
+                {
+                    int at = im.Index + im.Length - "VALUES".Length;
+                    Query(sql.Substring(0, at) + "(" + cols + ") " + sql.Substring(at), onRows, out affected);
+                    return;
+                }
+            }
             Log("error: " + e.MessageText + " | " + sql);
             throw Map(e);
         }

@@ -154,7 +154,7 @@ namespace Lorrerex.Tests
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Ledger Lim', 'DEMO', '2020-01-01')",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + emp + "', 'Dept " + emp + "', 'DEP', 1)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY, DEPARTMENT) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "', 'D" + emp + "')",
-                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT, CATEGORY) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "', '" + emp + "')",
                 "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CATEGORY, COMPANY) VALUES ('" + emp + "', '202601', 100, 'CC" + emp + "', '" + emp + "', 'DEMO')",
                 "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
             try
@@ -221,7 +221,7 @@ namespace Lorrerex.Tests
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Posting Poh', 'DEMO', '2020-01-01')",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + emp + "', 'Dept " + emp + "', 'DEP', 1)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY, DEPARTMENT) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "', 'D" + emp + "')",
-                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, DEPARTMENT, CATEGORY) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO', 'D" + emp + "', '" + emp + "')",
                 "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CATEGORY, COMPANY) VALUES ('" + emp + "', '202601', 100, 'CC" + emp + "', '" + emp + "', 'DEMO')",
                 "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
             try
