@@ -707,7 +707,7 @@ namespace Lorrerex.eSolution.ePayroll
                 dvAccessRight.RowFilter = expresion;
                 if (dvAccessRight.Count > 0)
                 {
-                    sUrl = PathUtil.GetPayrollPath() + "/Customization/EllevexInternal/OverTimeEntry.aspx";
+                    sUrl = PathUtil.GetPayrollPath() + "/Customization/EllevexInternal/OverTimeDataEntry.aspx";
                     return sUrl;
                 }
                 else
