@@ -9,8 +9,8 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <div id="css3menu1" runat="server"></div>
-        <a id="linkEDocument" runat="server">linkEDocument</a>
-        <a id="linkEDocumentMassUpload" runat="server">linkEDocumentMassUpload</a>
+        <a id="linkEDocument" runat="server" href="N_eDocument.aspx">linkEDocument</a>
+        <a id="linkEDocumentMassUpload" runat="server" href="../Utility/N_eDocumentMassUpload.aspx">linkEDocumentMassUpload</a>
         <input type="hidden" id="messsage_type" runat="server" />
         <input type="hidden" id="hidFlag" runat="server" />
         <input type="hidden" id="hidFlagShowDropdown" runat="server" />

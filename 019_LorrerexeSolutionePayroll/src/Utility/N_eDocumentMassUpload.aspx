@@ -12,9 +12,9 @@
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click1" />
         <div id="css3menu1" runat="server"></div>
-        <a id="linkEDocument" runat="server">linkEDocument</a>
-        <a id="linkTimesDocument" runat="server">linkTimesDocument</a>
-        <a id="linkEDocumentMassUpload" runat="server">linkEDocumentMassUpload</a>
+        <a id="linkEDocument" runat="server" href="../EDocument/N_eDocument.aspx">linkEDocument</a>
+        <a id="linkTimesDocument" runat="server" href="../EDocument/N_TimesDocument.aspx">linkTimesDocument</a>
+        <a id="linkEDocumentMassUpload" runat="server" href="N_eDocumentMassUpload.aspx">linkEDocumentMassUpload</a>
         fuLoadData <asp:FileUpload ID="fuLoadData" runat="server" />
         <asp:Button ID="btnUpdate" runat="server" Text="btnUpdate" OnClick="btnUpdate_Click" />
         ddlDocTypeSave <asp:DropDownList ID="ddlDocTypeSave" runat="server" />
