@@ -111,13 +111,14 @@ sealed partial class Session
     int CallProc(ProcDef def, List<Arg> args, Scope caller)
     {
         var s = new Scope();
+        var tvps = new List<(PDecl p, Tvp rows)>();
         for (int i = 0; i < def.Params.Count; i++)
         {
             var p = def.Params[i];
             var a = args.FirstOrDefault(x => x.Name != null && x.Name.Equals(p.Name, StringComparison.OrdinalIgnoreCase))
                     ?? (i < args.Count && args[i].Name == null ? args[i] : null);
+            if (p.ReadOnly) { tvps.Add((p, a?.Value as Tvp)); continue; }
             var v = new Var { Type = p.Type };
-            if (p.ReadOnly) continue;
             if (a != null && !a.IsDefault) v.Value = Coerce(p.Type, a.Value);
             else if (p.Default != null) v.Value = Coerce(p.Type, Eval(p.Default, s));
             else throw new SqlError(201, $"Procedure or function '{def.Name}' expects parameter '{p.Name}', which was not supplied.");
@@ -127,12 +128,11 @@ sealed partial class Session
         tempFrames.Push(new List<string>());
         // a table-valued parameter: a table of its table type's columns (CREATE TYPE ... AS TABLE) holding its rows,
         // none where it is not given
-        foreach (var p in def.Params.Where(x => x.ReadOnly))
+        foreach (var (p, tvp) in tvps)
         {
             string table = Sql.Quote(p.Name);
             Query("DROP TABLE IF EXISTS " + table, null, out _);
             Query($"CREATE TEMP TABLE {table} (LIKE {Sql.Quote("tds_type_" + p.Type)})", null, out _);
-            var tvp = args.FirstOrDefault(x => x.Name != null && x.Name.Equals(p.Name, StringComparison.OrdinalIgnoreCase))?.Value as Tvp;
             foreach (var row in tvp?.Rows ?? new List<object[]>())
                 Query($"INSERT INTO {table} VALUES ({string.Join(", ", row.Select(Sql.ValueSql))})", null, out _);
             s.Vars[p.Name] = new Var { Table = true };
