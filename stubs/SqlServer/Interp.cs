@@ -329,8 +329,8 @@ sealed partial class Session
                 if (t.Count > 2 && (t[1].Is("PROC") || t[1].Is("PROCEDURE"))) { DropProc(t); return; }
                 if (t.Count > 2 && t[1].Is("FUNCTION"))
                 {
-                    var names = t.Skip(2).Where(x => x.Kind is K.Word or K.Quoted && !x.Is("IF") && !x.Is("EXISTS") && !x.T.Equals("dbo", StringComparison.OrdinalIgnoreCase)).Select(x => Sql.Quote(x.T));
-                    Data(t, s, 0, "DROP FUNCTION IF EXISTS " + string.Join(", ", names));
+                    var names = t.Skip(2).Where(x => x.Kind is K.Word or K.Quoted && !x.Is("IF") && !x.Is("EXISTS") && !x.T.Equals("dbo", StringComparison.OrdinalIgnoreCase)).Select(x => DropFunctions(Sql.Quote(x.T)));
+                    Data(t, s, 0, string.Join("; ", names));
                     return;
                 }
                 break;

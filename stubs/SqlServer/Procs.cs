@@ -313,6 +313,7 @@ sealed partial class Session
         if (!t[i].Is("RETURNS")) throw new SqlError(102, "Incorrect syntax near CREATE FUNCTION: RETURNS expected.");
         i++;
         var args = new StringBuilder();
+        var types = new List<string>();
         var nulls = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         var pos = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         for (int n = 0; n < ps.Count; n++)
@@ -324,6 +325,7 @@ sealed partial class Session
             string ty = sb.ToString().StartsWith("varchar") || sb.ToString() == "citext" ? "text" : sb.ToString();
             if (n > 0) args.Append(", ");
             args.Append(ty);
+            types.Add(ty);
             if (ps[n].Default != null) args.Append(" DEFAULT ").Append(Sql.Rewrite(ps[n].Default));
             nulls[ps[n].Name] = "CAST(NULL AS " + ty + ")";
             pos[ps[n].Name] = "$" + (n + 1);
@@ -387,8 +389,9 @@ sealed partial class Session
                 var names = new Dictionary<string, string>(pos.Keys.ToDictionary(k => k, k => pos[k]), StringComparer.OrdinalIgnoreCase);
                 var decl = new StringBuilder();
                 string code = PlBlock(new Parser(t.GetRange(r + 1, end - r - 1), "").All(), names, decl);
-                Query($"DROP FUNCTION IF EXISTS {name}", null, out _);
+                Query(DropFunctions(name), null, out _);
                 Query($"CREATE FUNCTION {name}({args}) RETURNS {returns} LANGUAGE plpgsql STABLE AS $tds_f$ DECLARE {decl} BEGIN {code} RETURN NULL; END $tds_f$", null, out _);
+                NumberOverloads(name, types, returns);
                 w.Done(procDepth > 0 ? 0xFF : 0xFD, TdsWriter.DoneMore, 0, 0);
                 return;
             }
@@ -397,8 +400,30 @@ sealed partial class Session
             while (last > r && !t[last].Is("END")) last--;
             body = "SELECT " + Sql.Rewrite(Params(t.GetRange(r + 1, last - r - 1), pos));
         }
-        Query($"DROP FUNCTION IF EXISTS {name}", null, out _);
+        Query(DropFunctions(name), null, out _);
         Query($"CREATE FUNCTION {name}({args}) RETURNS {returns} LANGUAGE sql STABLE AS $tds_f$ {body} $tds_f$", null, out _);
+        NumberOverloads(name, types, returns);
         w.Done(procDepth > 0 ? 0xFF : 0xFD, TdsWriter.DoneMore, 0, 0);
     }
+
+    // SQL Server converts a number passed to a character parameter; PostgreSQL finds no function for it. Each mix of
+    // numeric in place of the text parameters (up to three) gets an overload that hands the call on as text.
+    void NumberOverloads(string name, List<string> types, string returns)
+    {
+        var txt = Enumerable.Range(0, types.Count).Where(n => types[n] == "text").ToList();
+        if (txt.Count == 0 || txt.Count > 3) return;
+        for (int m = 1; m < 1 << txt.Count; m++)
+        {
+            var ty = types.ToList();
+            for (int b = 0; b < txt.Count; b++) if ((m >> b & 1) != 0) ty[txt[b]] = "numeric";
+            string call = string.Join(", ", ty.Select((x, n) => "$" + (n + 1) + (x == "numeric" ? "::text" : "")));
+            string sel = returns.StartsWith("TABLE") ? $"SELECT * FROM {name}({call})" : $"SELECT {name}({call})";
+            Query($"CREATE FUNCTION {name}({string.Join(", ", ty)}) RETURNS {returns} LANGUAGE sql STABLE AS $tds_f$ {sel} $tds_f$", null, out _);
+        }
+    }
+
+    // Drops a function with all its overloads.
+    public static string DropFunctions(string name) =>
+        "DO $tds_d$ DECLARE f regprocedure; BEGIN FOR f IN SELECT oid FROM pg_proc WHERE proname = " + Sql.Literal(name[1..^1].Replace("\"\"", "\""))
+        + " AND pronamespace = 'public'::regnamespace LOOP EXECUTE 'DROP FUNCTION ' || f; END LOOP; END $tds_d$";
 }
