@@ -232,3 +232,67 @@ BEGIN
     END
 END
 GO
+
+-- usp_OTDATA_CopyBatch: the OT data entry's batch copy (OverTimeDataEntry.ProcessFormData "Copy", 006
+-- PayrollAdapter.CopyBatchData): the rows of one batch, period and cycle copied under the new batch number, period
+-- and cycle; @RowsCopied the rows copied.
+CREATE PROCEDURE [dbo].[usp_OTDATA_CopyBatch]
+    @ExistingBatchNo NVARCHAR(50),
+    @ExistingPeriod NVARCHAR(6),
+    @ExistingCycle NVARCHAR(10),
+    @NewBatchNo NVARCHAR(50),
+    @NewPeriod NVARCHAR(6),
+    @NewCycle NVARCHAR(10),
+    @RowsCopied INT = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    INSERT INTO OTDATA ([EMP_NO], [PERIOD], [CYCLE], [START_DATE], [END_DATE], [TIMEIN], [TIMEOUT], [DEPT], [SECTION], [FIX1_FREQ], [FIX2_FREQ], [FIX3_FREQ], [FIX4_FREQ], [FIX5_FREQ], [FIX6_FREQ], [FIX7_FREQ], [FIX8_FREQ], [FIX9_FREQ], [FIX10_FREQ], [REMARK], [BATCHNO])
+    SELECT [EMP_NO], @NewPeriod, @NewCycle, [START_DATE], [END_DATE], [TIMEIN], [TIMEOUT], [DEPT], [SECTION], [FIX1_FREQ], [FIX2_FREQ], [FIX3_FREQ], [FIX4_FREQ], [FIX5_FREQ], [FIX6_FREQ], [FIX7_FREQ], [FIX8_FREQ], [FIX9_FREQ], [FIX10_FREQ], [REMARK], @NewBatchNo
+    FROM OTDATA
+    WHERE [BATCHNO] = @ExistingBatchNo AND [PERIOD] = @ExistingPeriod AND [CYCLE] = @ExistingCycle
+    ORDER BY [ID]
+    SET @RowsCopied = @@ROWCOUNT
+END
+GO
+
+-- usp_OTDATA_RenameBatch: the OT data entry's batch rename (ProcessFormData "Rename", PayrollAdapter.RenameBatchData):
+-- the rows of one batch, period and cycle take the new batch number; @RowsAffected the rows renamed.
+CREATE PROCEDURE [dbo].[usp_OTDATA_RenameBatch]
+    @ExistingBatchNo NVARCHAR(50),
+    @ExistingPeriod NVARCHAR(6),
+    @ExistingCycle NVARCHAR(10),
+    @NewBatchNo NVARCHAR(50),
+    @RowsAffected INT = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    UPDATE OTDATA SET [BATCHNO] = @NewBatchNo
+    WHERE [BATCHNO] = @ExistingBatchNo AND [PERIOD] = @ExistingPeriod AND [CYCLE] = @ExistingCycle
+    SET @RowsAffected = @@ROWCOUNT
+END
+GO
+
+-- usp_OTDATA_GetEmployeeHoursSummary: the OT data entry's summary (GetSummary, PayrollAdapter.GetEmployeeHoursSummary):
+-- a batch's hours of the period and cycle summed by employee at FIX1..FIX7, with their total, for the employees of
+-- @QueryString (the page's AND ... conditions).
+CREATE PROCEDURE [dbo].[usp_OTDATA_GetEmployeeHoursSummary]
+    @Period NVARCHAR(6),
+    @BatchNo NVARCHAR(50),
+    @Cycle NVARCHAR(10),
+    @QueryString NVARCHAR(MAX) = N''
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT D.EMP_NO, EMPLOYEE.EMP_NAME, '
+        + N'ISNULL(SUM(D.FIX1_FREQ), 0) AS FIX1_FREQ, ISNULL(SUM(D.FIX2_FREQ), 0) AS FIX2_FREQ, ISNULL(SUM(D.FIX3_FREQ), 0) AS FIX3_FREQ, '
+        + N'ISNULL(SUM(D.FIX4_FREQ), 0) AS FIX4_FREQ, ISNULL(SUM(D.FIX5_FREQ), 0) AS FIX5_FREQ, ISNULL(SUM(D.FIX6_FREQ), 0) AS FIX6_FREQ, '
+        + N'ISNULL(SUM(D.FIX7_FREQ), 0) AS FIX7_FREQ, '
+        + N'ISNULL(SUM(ISNULL(D.FIX1_FREQ, 0) + ISNULL(D.FIX2_FREQ, 0) + ISNULL(D.FIX3_FREQ, 0) + ISNULL(D.FIX4_FREQ, 0) + ISNULL(D.FIX5_FREQ, 0) + ISNULL(D.FIX6_FREQ, 0) + ISNULL(D.FIX7_FREQ, 0)), 0) AS TOTAL_FREQ '
+        + N'FROM OTDATA D INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = D.EMP_NO '
+        + N'WHERE D.BATCHNO = @BatchNo AND D.PERIOD = @Period AND D.CYCLE = @Cycle AND EMPLOYEE.EMP_NO <> N'''' ' + ISNULL(@QueryString, N'')
+        + N' GROUP BY D.EMP_NO, EMPLOYEE.EMP_NAME ORDER BY D.EMP_NO'
+    EXEC sp_executesql @SQL, N'@BatchNo NVARCHAR(50), @Period NVARCHAR(6), @Cycle NVARCHAR(10)', @BatchNo, @Period, @Cycle
+END
+GO

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -69,6 +70,55 @@ namespace Lorrerex.Tests
             finally
             {
                 Run("DELETE FROM OTDATA WHERE BATCHNO = '" + batch + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", "DELETE FROM CODE WHERE CODE = '" + batch + "'");
+            }
+        }
+
+        /// <summary>
+        /// The OT data entry's batch copy and rename (its ProcessFormData page method) and its hours summary
+        /// (GetSummary): a copied batch holds the rows again under the new number, a renamed one moves them, and the
+        /// summary sums each employee's hours of the batch.
+        /// </summary>
+        [Fact]
+        public void OTDataEntryCopiesAndRenamesABatchAndSumsItsHoursByEmployee()
+        {
+            string key = (System.DateTime.Now.Ticks % 100000).ToString(), batch = "OC" + key, copy = "OD" + key, renamed = "OR" + key, empNo = "OTC" + key;
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE) VALUES ('" + empNo + "', 'OT COPY TEST', 'DEMO', 'DEMO')",
+                "INSERT INTO OTDATA (EMP_NO, PERIOD, CYCLE, FIX1_FREQ, FIX2_FREQ, BATCHNO) VALUES ('" + empNo + "', '202601', 'E', 1.5, 2, '" + batch + "'), ('" + empNo + "', '202601', 'E', 3, 0.5, '" + batch + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("OverTimeDataEntry", site.SignIn() + site.Get("Customization/EllevexInternal/OverTimeDataEntry.aspx"));
+                    Func<string, string, string> call = (method, json) =>
+                    {
+                        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + "Customization/EllevexInternal/OverTimeDataEntry.aspx/" + method)
+                        {
+                            Content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json"),
+                        };
+                        System.Net.Http.HttpResponseMessage response = site.Send(request);
+                        string body = response.Content.ReadAsStringAsync().Result;
+                        Assert.True(response.IsSuccessStatusCode, method + ": " + body);
+                        return body;
+                    };
+
+                    call("ProcessFormData", "{\"batchNo\":\"" + batch + "\",\"period\":\"202601\",\"cycle\":\"E\",\"newBatchNo\":\"" + copy + "\",\"caller\":\"Copy\"}");
+                    Assert.Equal(2, Read("SELECT ID FROM OTDATA WHERE BATCHNO = '" + batch + "'").Rows.Count);
+                    Assert.Equal(2, Read("SELECT ID FROM OTDATA WHERE BATCHNO = '" + copy + "' AND PERIOD = '202601' AND CYCLE = 'E' AND EMP_NO = '" + empNo + "'").Rows.Count);
+
+                    call("ProcessFormData", "{\"batchNo\":\"" + copy + "\",\"period\":\"202601\",\"cycle\":\"E\",\"newBatchNo\":\"" + renamed + "\",\"caller\":\"Rename\"}");
+                    Assert.Equal(0, Read("SELECT ID FROM OTDATA WHERE BATCHNO = '" + copy + "'").Rows.Count);
+                    Assert.Equal(2, Read("SELECT ID FROM OTDATA WHERE BATCHNO = '" + renamed + "'").Rows.Count);
+
+                    string summary = call("GetSummary", "{\"batchNo\":\"" + renamed + "\"}");
+                    Assert.Contains("\"EMP_NO\":\"" + empNo + "\"", summary);
+                    Assert.Contains("\"FIX1_FREQ\":4.5", summary);
+                    Assert.Contains("\"FIX2_FREQ\":2.5", summary);
+                    Assert.Contains("\"TOTAL_FREQ\":7", summary);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM OTDATA WHERE BATCHNO IN ('" + batch + "', '" + copy + "', '" + renamed + "')", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'");
             }
         }
     }
