@@ -100,3 +100,117 @@ GO
 -- ('0' pending, '1' recommended, '2' verified; APRROVED 'Y' once approved)
 ALTER TABLE [dbo].[EMPLEAVE] ADD [HR_RECOMMEND] NVARCHAR(10) NULL
 GO
+
+-- The new year's initialization of the older page (Utility/InitializeNewYear, through Adapter/UtilityPayRoll):
+-- each copies the previous year's rows of its table into the year @YEAR (the login year plus one).
+
+-- Pay group masters (IniPayGroupMaster): the year's masters are replaced by the previous year's, their start and
+-- end dates a year later; returns the number of masters the year then holds (0: the previous year had none).
+CREATE PROCEDURE [dbo].[s_Initialize_MasterPayGroup]
+    @YEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DELETE FROM PAYGROUPMASTER WHERE [Year] = @YEAR
+    INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, NPLFormula, DailyRateFormula, OTFormula, DayWorkPerWeek,
+        HourWorkPerYear, AlternateWeekSame, AdvancedSetting, WeekSetting, CustomDays, WorkingHours, TotalWeek, TotalDay,
+        PAYGROUPDESC, WEEKWORK5DAY, WEEKWORK7DAY_1, WEEKWORK7DAY_2)
+    SELECT PayGroup, [Year] + 1, DATEADD(year, 1, StartDate), DATEADD(year, 1, EndDate), NPLFormula, DailyRateFormula, OTFormula,
+        DayWorkPerWeek, HourWorkPerYear, AlternateWeekSame, AdvancedSetting, WeekSetting, CustomDays, WorkingHours, TotalWeek,
+        TotalDay, PAYGROUPDESC, WEEKWORK5DAY, WEEKWORK7DAY_1, WEEKWORK7DAY_2
+    FROM PAYGROUPMASTER WHERE [Year] = @YEAR - 1
+    SELECT CAST(COUNT(*) AS INT) FROM PAYGROUPMASTER WHERE [Year] = @YEAR
+END
+GO
+
+-- Pay group week rows (IniPayGroupDetails): the year's rows are replaced by the previous year's; returns the
+-- number of rows the year then holds.
+CREATE PROCEDURE [dbo].[s_Initialize_PaygroupDetails]
+    @YEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DELETE FROM PAYGROUPDETAILS WHERE [Year] = @YEAR
+    INSERT INTO PAYGROUPDETAILS (PayGroup, [Year], WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7, Day8, Day9, Day10)
+    SELECT PayGroup, [Year] + 1, WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7, Day8, Day9, Day10
+    FROM PAYGROUPDETAILS WHERE [Year] = @YEAR - 1
+    SELECT CAST(COUNT(*) AS INT) FROM PAYGROUPDETAILS WHERE [Year] = @YEAR
+END
+GO
+
+-- The CPF rate table of the years after 2010 (IniCPFNew): the year's rows are replaced by the previous year's;
+-- returns the number of rows the year then holds (0: the previous year had none, the page says "CPF not found").
+CREATE PROCEDURE [dbo].[s_initialize_cpfnew2]
+    @YEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @TOYEAR NVARCHAR(4) = CAST(@YEAR AS NVARCHAR(4))
+    DECLARE @FROMYEAR NVARCHAR(4) = CAST(@YEAR - 1 AS NVARCHAR(4))
+    DELETE FROM CPFNEW2 WHERE [YEAR] = @TOYEAR
+    INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, AGE_CODE, [DESCRIPTION], SALARY_TO1, SALARY_TO2,
+        SALARY_TO3, SALARY_TO4, SALARY_TO5, S1_EE, S1_ER, S1_MINUS_EE, S1_MINUS_ER, S1_ADD_EE, S1_ADD_ER, S2_EE, S2_ER,
+        S2_MINUS_EE, S2_MINUS_ER, S2_ADD_EE, S2_ADD_ER, S3_EE, S3_ER, S3_MINUS_EE, S3_MINUS_ER, S3_ADD_EE, S3_ADD_ER, S4_EE,
+        S4_ER, S4_MINUS_EE, S4_MINUS_ER, S4_ADD_EE, S4_ADD_ER, S5_AW_EE, S5_AW_ER, S5_OW_EE, S5_OW_ER, S5_MAXWAGE_EE, S5_MAXWAGE_ER)
+    SELECT @TOYEAR, CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, AGE_CODE, [DESCRIPTION], SALARY_TO1, SALARY_TO2,
+        SALARY_TO3, SALARY_TO4, SALARY_TO5, S1_EE, S1_ER, S1_MINUS_EE, S1_MINUS_ER, S1_ADD_EE, S1_ADD_ER, S2_EE, S2_ER,
+        S2_MINUS_EE, S2_MINUS_ER, S2_ADD_EE, S2_ADD_ER, S3_EE, S3_ER, S3_MINUS_EE, S3_MINUS_ER, S3_ADD_EE, S3_ADD_ER, S4_EE,
+        S4_ER, S4_MINUS_EE, S4_MINUS_ER, S4_ADD_EE, S4_ADD_ER, S5_AW_EE, S5_AW_ER, S5_OW_EE, S5_OW_ER, S5_MAXWAGE_EE, S5_MAXWAGE_ER
+    FROM CPFNEW2 WHERE [YEAR] = @FROMYEAR
+    SELECT CAST(COUNT(*) AS INT) FROM CPFNEW2 WHERE [YEAR] = @TOYEAR
+END
+GO
+
+-- The batch groups of each pay period and cycle (IniBatchQuery, the misc tables): the year's rows are replaced by
+-- the previous year's rows of the same month.
+CREATE PROCEDURE [dbo].[SP_REPOPULATE_BATCH]
+    @YEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @TOYEAR NVARCHAR(4) = CAST(@YEAR AS NVARCHAR(4))
+    DECLARE @FROMYEAR NVARCHAR(4) = CAST(@YEAR - 1 AS NVARCHAR(4))
+    DELETE FROM BATCH WHERE PERIOD BETWEEN @TOYEAR + '01' AND @TOYEAR + '12'
+    INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, TRANSACTIONDATE, QUERY_DATA)
+    SELECT BATCH_GROUP, [DESCRIPTION], @TOYEAR + RIGHT(PERIOD, 2), CYCLE, TRANSACTIONDATE, QUERY_DATA
+    FROM BATCH WHERE PERIOD BETWEEN @FROMYEAR + '01' AND @FROMYEAR + '12'
+END
+GO
+
+-- The lock periods of the year (IniLockCompany, the misc tables): the twelve periods of the year, unlocked, for
+-- every company (but ALL and NONE) and the country, where missing.
+CREATE PROCEDURE [dbo].[InsertLockPeriodsAllCompanies]
+    @sYear NVARCHAR(4),
+    @sCountry NVARCHAR(50)
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @MONTH INT = 1
+    DECLARE @PERIOD NVARCHAR(6)
+    WHILE @MONTH <= 12
+    BEGIN
+        SET @PERIOD = @sYear + RIGHT('0' + CAST(@MONTH AS VARCHAR(2)), 2)
+        INSERT INTO COMPANIES_COUNTRIES_LOCK (COMPANY_CODE, COUNTRY, LOCKPERIOD, LOCK)
+        SELECT DISTINCT C.CompanyCode, @sCountry, @PERIOD, 0
+        FROM COMPANIES C
+        WHERE C.CompanyCode <> 'ALL' AND C.CompanyCode <> 'NONE'
+          AND NOT EXISTS (SELECT 1 FROM COMPANIES_COUNTRIES_LOCK L
+                          WHERE L.COMPANY_CODE = C.CompanyCode AND L.COUNTRY = @sCountry AND L.LOCKPERIOD = @PERIOD)
+        SET @MONTH = @MONTH + 1
+    END
+END
+GO
+
+-- The skills development levy rate (IniSDF, the misc tables): where no SDF row covers the year's first period,
+-- the latest earlier row's rate, minimum and maximum for the periods of the year.
+CREATE PROCEDURE [dbo].[s_initialize_SDF]
+    @YEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF NOT EXISTS (SELECT 1 FROM SDF WHERE @YEAR * 100 + 1 BETWEEN PeriodStart AND PeriodEnd)
+        INSERT INTO SDF (PeriodStart, PeriodEnd, SDF, SDF_MIN, SDF_MAX)
+        SELECT TOP 1 @YEAR * 100 + 1, @YEAR * 100 + 12, SDF, SDF_MIN, SDF_MAX
+        FROM SDF WHERE PeriodStart < @YEAR * 100 + 1 ORDER BY PeriodStart DESC
+END
+GO

@@ -707,5 +707,62 @@ namespace Lorrerex.Tests
                 TestDatabase.Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// The older new year page (Utility/InitializeNewYear): its run (the progress bar's task) with the pay group,
+        /// CPF/levy and misc tables ticked copies the login year's (2026) pay group master and week rows, CPF rates
+        /// and batch groups into 2027, gives the company the twelve lock periods of 2027 and generates the pay group's
+        /// 2027 periods. The year 2027 holds no such rows before the run: they are all removed after it.
+        /// </summary>
+        [Fact]
+        public void InitializeNewYearPageCopiesThePayGroupsCpfRatesAndBatchGroupsIntoTheNextYear()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM PAYGROUPMASTER WHERE [Year] = 2027", "DELETE FROM PAYGROUPDETAILS WHERE [Year] = 2027",
+                "DELETE FROM PGRP_TRX WHERE [YEAR] = '2027'", "DELETE FROM CPFNEW2 WHERE [YEAR] = '2027'", "DELETE FROM FW_LEVY WHERE [YEAR] = '2027'",
+                "DELETE FROM LEAVESET WHERE PERIOD = 2027", "DELETE FROM BATCH WHERE PERIOD LIKE '2027%'",
+                "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE LOCKPERIOD LIKE '2027%'",
+                "DELETE FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE'", "DELETE FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE'",
+                "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE'", "DELETE FROM BATCH WHERE BATCH_GROUP = 'NYPAGE'",
+            };
+            TestDatabase.Run(cleanup);
+            bool sdfCovered = TestDatabase.Read("SELECT 1 FROM SDF WHERE 202701 BETWEEN PeriodStart AND PeriodEnd").Rows.Count > 0;
+            TestDatabase.Run(
+                "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, DayWorkPerWeek, HourWorkPerYear, AdvancedSetting, WeekSetting, PAYGROUPDESC) VALUES ('NYPAGE', 2026, '2026-01-01', '2026-12-31', 5, 2288, 'F', '0', 'New Year Page')",
+                "INSERT INTO PAYGROUPDETAILS (PayGroup, [Year], WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7) VALUES ('NYPAGE', 2026, 1, 'W', 'W', 'W', 'W', 'W', 'O', 'R')",
+                "INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, [DESCRIPTION], S1_ER) VALUES ('2026', 'NYPAGE', '1', 0, 55, 'New Year Page', 17)",
+                "INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, QUERY_DATA) VALUES ('NYPAGE', 'New Year Page', '202603', 'E', 'NYPAGE1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "Utility/InitializeNewYear.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"2027\"", page);
+                    site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "__EVENTTARGET", "pbProgress" }, { "__EVENTARGUMENT", "" },
+                        { "chkIniPayGroup", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" },
+                    });
+                }
+                DataTable master = TestDatabase.Read("SELECT StartDate, EndDate, PAYGROUPDESC FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE' AND [Year] = 2027");
+                Assert.Equal(1, master.Rows.Count);
+                Assert.Equal(new DateTime(2027, 1, 1), Convert.ToDateTime(master.Rows[0]["StartDate"]));
+                Assert.Equal(new DateTime(2027, 12, 31), Convert.ToDateTime(master.Rows[0]["EndDate"]));
+                Assert.Equal("W", TestDatabase.Read("SELECT Day1 FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE' AND [Year] = 2027 AND WeekNumber = 1").Rows[0]["Day1"].ToString().Trim());
+                Assert.Equal(12, TestDatabase.Read("SELECT PERIOD FROM PGRP_TRX WHERE PAY_GROUP = 'NYPAGE' AND [YEAR] = '2027'").Rows.Count);
+                Assert.Equal(17d, Convert.ToDouble(TestDatabase.Read("SELECT S1_ER FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE' AND [YEAR] = '2027'").Rows[0]["S1_ER"]));
+                Assert.Equal("NYPAGE1", TestDatabase.Read("SELECT QUERY_DATA FROM BATCH WHERE BATCH_GROUP = 'NYPAGE' AND PERIOD = '202703' AND CYCLE = 'E'").Rows[0]["QUERY_DATA"].ToString().Trim());
+                Assert.Equal(12, TestDatabase.Read("SELECT LOCKPERIOD FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD LIKE '2027%'").Rows.Count);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                if (!sdfCovered)
+                    TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202701");
+            }
+        }
     }
 }
