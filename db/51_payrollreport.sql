@@ -81,3 +81,176 @@ BEGIN
         @Period, @Cycle, @FromEmployee, @ToEmployee
 END
 GO
+
+-- The payroll report's summary layout (PayRollIndex LoadData_LSummary; the portrait loads call them too): the
+-- employee and department counts of the selection. Each takes the report's parameters as above, and
+-- @ZeroPayFilter, an "AND ... EMP_NO NOT IN (...)" fragment leaving out the zero-pay staff when asked; the
+-- parameters a caller passes that a count does not need (@Code1/@CodeType1 the grouping column and its code
+-- category, @IncludePayItem, @ExcludeFund, @CompanyProfile, @IsZeroPayStaff) are taken and left unused.
+
+-- PayrollReport_Portrait_GetAllEmployeeCountNew (table AllEmployeeCount, its Count read by the pages): the
+-- number of the chosen employees paid in the period's chosen cycles.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetAllEmployeeCountNew]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @SQL = N'SELECT COUNT(*) AS [Count] FROM (SELECT EMPLOYEE.EMP_NO FROM EMPLOYEE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period '
+        + N'WHERE EXISTS (SELECT 1 FROM P_HTRX P WHERE P.EMPCODE = EMPLOYEE.EMP_NO AND P.PERIOD = @Period '
+        + N'AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL)) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N') E WHERE 1 = 1 ' + ISNULL(@ZeroPayFilter, N'') + N' '
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee
+END
+GO
+
+-- PayrollReport_Portrait_GetAllDepartmentCount (table AllDepartmentCount): the number of departments
+-- (EMPSERV.DEPARTMENT of the period) the chosen employees paid in the period belong to.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetAllDepartmentCount]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @SQL = N'SELECT COUNT(DISTINCT EMPSERV.DEPARTMENT) AS [Count] FROM EMPLOYEE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period '
+        + N'WHERE EXISTS (SELECT 1 FROM P_HTRX P WHERE P.EMPCODE = EMPLOYEE.EMP_NO AND P.PERIOD = @Period '
+        + N'AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL)) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee
+END
+GO
+
+-- PayrollReport_Portrait_GetTheWholeEmployeeCount (table TheWholeEmployeeCount): the number of the chosen
+-- employees in service in the period (an EMPSERV row of the period), paid or not.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetTheWholeEmployeeCount]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT COUNT(*) AS [Count] FROM EMPLOYEE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period WHERE 1 = 1 '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50)',
+        @Period, @FromEmployee, @ToEmployee
+END
+GO
+
+-- PayrollReport_GetGroupByEmployeeCount (table GroupByEmployeeCount, Singapore): the number of the chosen
+-- employees paid in the period in each group: @GB1/@GB2 the grouping columns of EMPSERV (DEPARTMENT,
+-- COST_CENTRE, CATEGORY, COMPANY; none: the company), @Type1/@Type2 their CODE categories, whose description is
+-- given beside each group's code.
+CREATE PROCEDURE [dbo].[PayrollReport_GetGroupByEmployeeCount]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N'',
+    @GB1 NVARCHAR(100) = N'',
+    @GB2 NVARCHAR(100) = N'',
+    @Type1 NVARCHAR(10) = N'',
+    @Type2 NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @COL1 NVARCHAR(200), @COL2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @COL1 = N'EMPSERV.' + CASE WHEN ISNULL(@GB1, N'') = N'' THEN N'COMPANY' ELSE REPLACE(@GB1, N'EMPSERV.', N'') END
+    SET @COL2 = CASE WHEN ISNULL(@GB2, N'') = N'' THEN N'''''' ELSE N'EMPSERV.' + REPLACE(@GB2, N'EMPSERV.', N'') END
+    SET @SQL = N'SELECT G.GB1, MAX(C1.[DESC]) AS DESCRIPTION1, G.GB2, MAX(C2.[DESC]) AS DESCRIPTION2, COUNT(*) AS [Count] FROM ('
+        + N'SELECT ' + @COL1 + N' AS GB1, ' + @COL2 + N' AS GB2 FROM EMPLOYEE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period '
+        + N'WHERE EXISTS (SELECT 1 FROM P_HTRX P WHERE P.EMPCODE = EMPLOYEE.EMP_NO AND P.PERIOD = @Period '
+        + N'AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL)) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.EMP_NO <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+        + N') G LEFT JOIN CODE C1 ON C1.CODE = G.GB1 AND C1.CATEGORY = @Type1 '
+        + N'LEFT JOIN CODE C2 ON C2.CODE = G.GB2 AND C2.CATEGORY = @Type2 '
+        + N'GROUP BY G.GB1, G.GB2 ORDER BY G.GB1, G.GB2'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @Type1 NVARCHAR(10), @Type2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @Type1, @Type2
+END
+GO

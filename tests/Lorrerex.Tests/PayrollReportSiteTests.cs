@@ -24,6 +24,59 @@ namespace Lorrerex.Tests
         public void PayrollReportListsTheEmployeesPayOfThePeriod()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id;
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", Selection(id, "D", "L")));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
+                    Assert.Contains(emp + "\tBasic Salary\t3200\t", book);
+                    Assert.Matches("BANKAMT\t+3200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The payroll report's landscape summary (no grouping) of the same selection: the company total of each pay
+        // item and payment mode, and the counts of the employees paid, their departments and the employees in
+        // service in the period.
+        [Fact]
+        public void PayrollReportSummaryTotalsThePeriodsPayAndCountsTheStaff()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", Selection(id, "S", "L")));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - SUMMARY)", book);
+                    Assert.Contains("BASIC\tBasic Salary\t3200\t", book);
+                    Assert.Matches("BANKAMT\t+3200\t", book);
+                    Assert.Matches("EMPLOYEES PAID\t+1\t", book);
+                    Assert.Matches("DEPARTMENTS\t+1\t", book);
+                    Assert.Matches("EMPLOYEES IN SERVICE\t+1\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
+        /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
+        /// </summary>
+        private static string[] SeedEmployeePaid(string id)
+        {
             string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
             string[] cleanup =
             {
@@ -38,27 +91,20 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'BASIC', 'WAGES', 3200, 0)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'GROSS_WAGE', 'WAGES', 3200, 0)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'BANKAMT', 'WAGES', 3200, 0)");
-            try
+            return cleanup;
+        }
+
+        /// <summary>The report page's fields choosing period 202601, cycle E and the seeded employee's own range.</summary>
+        private static Dictionary<string, string> Selection(string id, string reportType, string reportFormat)
+        {
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
+            return new Dictionary<string, string>
             {
-                using (var site = new WebSite())
-                {
-                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
-                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", new Dictionary<string, string>
-                    {
-                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
-                        { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst },
-                        { "ddlGroupby1", "" }, { "ddlGroupby2", "" }, { "ddlReportType", "D" }, { "ddlReportFormat", "L" },
-                        { "btnExcelExport", "btnExcelExport" },
-                    }));
-                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
-                    Assert.Contains(emp + "\tBasic Salary\t3200\t", book);
-                    Assert.Matches("BANKAMT\t+3200\t", book);
-                }
-            }
-            finally
-            {
-                Run(cleanup);
-            }
+                { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst },
+                { "ddlGroupby1", "" }, { "ddlGroupby2", "" }, { "ddlReportType", reportType }, { "ddlReportFormat", reportFormat },
+                { "btnExcelExport", "btnExcelExport" },
+            };
         }
 
         /// <summary>Posts a page's form (its hidden fields and the given fields) and gives the response.</summary>
