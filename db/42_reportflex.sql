@@ -221,3 +221,128 @@ BEGIN
     EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @COMPANY NVARCHAR(50)', @PERIOD, @COMPANY
 END
 GO
+
+-- SP_Get_RecurrentTransaction (PHtrxDAL.LoadRecurrentReport, ReportFlex/RecurrentTransactionReport, table Result):
+-- the recurring allowances (EMP_ALW, the fixed allowances the pay run pays each period) in force in the chosen period
+-- @PERIODFROM (started by its month, not ended before it), one row per employee and allowance, with where the employee
+-- works. @DEPFROMTO ... @COMPANY are the page's in-lists of the chosen codes, matched on the employee's codes (an
+-- employee without the code is kept); @XQuery/@UQuery the user's employee queries; @ORDERBY the page's sort column
+-- under its alias V (the employee). @PERIODTO (the login year) and @CYCLE are passed; an allowance has no cycle.
+CREATE PROCEDURE [dbo].[SP_Get_RecurrentTransaction]
+    @PERIODFROM NVARCHAR(6),
+    @PERIODTO NVARCHAR(6),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @CYCLE NVARCHAR(200),
+    @ORDERBY NVARCHAR(100),
+    @COMPANY NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.DEPARTMENT_CODE, EMPLOYEE.COST_CENTRE_CODE, '
+        + N'A.ALLOW_CODE, ISNULL(A.DESCRIPTION, ALLOWNCE.[DESC]) AS DESCRIPTION, A.AMT, A.STARTDATE, A.ENDDATE '
+        + N'FROM EMP_ALW A JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = A.EMP_NO '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ID = A.ALLOWANCEID '
+        + N'WHERE (A.STARTDATE IS NULL OR CONVERT(NVARCHAR(6), A.STARTDATE, 112) <= @PERIODFROM) '
+        + N'AND (A.ENDDATE IS NULL OR CONVERT(NVARCHAR(6), A.ENDDATE, 112) >= @PERIODFROM) '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DEPARTMENT_CODE, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COST_CENTRE_CODE, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DIVISION_CODE, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.SECTION_CODE, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.CATEGORY_CODE, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.OCCUPATION_CODE, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COMPANYCODE, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END + N', A.ALLOW_CODE'
+    EXEC sp_executesql @SQL, N'@PERIODFROM NVARCHAR(6)', @PERIODFROM
+END
+GO
+
+-- SP_Get_WPR (PHtrxDAL.LOADWPRReport, ReportFlex/WPRReport, table Result): the foreign employees paid in the chosen
+-- period and cycle: @TYPE 1 (the WPR report) those holding a work pass (EMPLOYEE.WP_TYPE), with its number and
+-- dates; any other type (the PR report) the permanent residents (a PR approval date). The code lists, queries and
+-- order (alias V, the employee) as SP_Get_Demographic takes them; @YEAR (the login year) is passed and not needed.
+CREATE PROCEDURE [dbo].[SP_Get_WPR]
+    @PERIOD NVARCHAR(6),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @CYCLE NVARCHAR(200),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100),
+    @TYPE INT,
+    @YEAR NVARCHAR(4)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.NEW_IC, EMPLOYEE.PASSPORT_NO, EMPLOYEE.NATIONAL_CODE, '
+        + N'EMPLOYEE.WP_TYPE, EMPLOYEE.EMP_PASS_AC_NO, EMPLOYEE.EMP_PASS_ISSUE_DATE, EMPLOYEE.EMP_PASS_EXPIRY, '
+        + N'EMPLOYEE.PR_APPROVE_DATE, EMPLOYEE.HIRED_DATE, P.DEPARTMENT, P.WAGES '
+        + N'FROM (SELECT EMPCODE, MAX(COMPANY) COMPANY, MAX(DEPARTMENT) DEPARTMENT, MAX(COSTCENTER) COSTCENTER, '
+        + N'MAX(DIVISION) DIVISION, MAX(SECTION) SECTION, MAX(CATEGORY) CATEGORY, '
+        + N'SUM(CASE WHEN TRANSTYPE = ''WAGES'' THEN ISNULL(AMT_EE, 0) ELSE 0 END) WAGES FROM P_HTRX '
+        + N'WHERE PERIOD = @PERIOD AND CYCLE IN (''' + @CYCLE + N''') AND (TRIAL_RUN <> ''T'' OR TRIAL_RUN IS NULL) '
+        + N'GROUP BY EMPCODE) P '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = @PERIOD '
+        + CASE WHEN @TYPE = 1 THEN N'WHERE ISNULL(EMPLOYEE.WP_TYPE, '''') <> '''' ' ELSE N'WHERE EMPLOYEE.PR_APPROVE_DATE IS NOT NULL ' END
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPSERV.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6)', @PERIOD
+END
+GO
+
+-- SP_Get_TimeSheetTransfer (PHtrxDAL.LoadTimeSheetTransferReport, ReportFlex/TimeSheetTransferReport, table Result):
+-- the timesheet days (TMS_TRANS, alias T) from @DATEFROM to @DATETO (yyyyMMdd), with the hours and leave of each day
+-- and the pay period and cycle each was transferred to, one row per employee and day. The code lists are matched on
+-- the employee's codes; queries as SP_Get_Demographic takes them; @ORDERBY is T.EMP_NO or V.EMP_NAME (V, the employee).
+CREATE PROCEDURE [dbo].[SP_Get_TimeSheetTransfer]
+    @DATEFROM NVARCHAR(8),
+    @DATETO NVARCHAR(8),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT T.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.DEPARTMENT_CODE, CONVERT(NVARCHAR(10), T.[DATE], 103) AS [DATE], '
+        + N'T.SHIFT, T.TIMEIN, T.TIMEOUT, T.NM_HRS, T._OT1 AS OT1, T._OT2 AS OT2, T._OT3 AS OT3, T.LV, T.PAY_PERIOD, T.PAY_CYCLE '
+        + N'FROM TMS_TRANS T JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = T.EMP_NO '
+        + N'WHERE CONVERT(NVARCHAR(8), T.[DATE], 112) BETWEEN @DATEFROM AND @DATETO '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DEPARTMENT_CODE, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COST_CENTRE_CODE, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DIVISION_CODE, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.SECTION_CODE, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.CATEGORY_CODE, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.OCCUPATION_CODE, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COMPANYCODE, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'T.EMP_NO' END + N', T.[DATE]'
+    EXEC sp_executesql @SQL, N'@DATEFROM NVARCHAR(8), @DATETO NVARCHAR(8)', @DATEFROM, @DATETO
+END
+GO

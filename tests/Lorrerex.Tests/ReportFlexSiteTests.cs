@@ -651,5 +651,100 @@ namespace Lorrerex.Tests
                 Assert.Contains("<option value=\"202512\">202512</option>", page);
             }
         }
+
+        // The recurrent transaction report (RecurrentTransactionReport, Excel): the employee's recurring allowance in
+        // force in the chosen period is listed with its amount; one that ended before the period is not.
+        [Fact]
+        public void RecurrentTransactionReportListsTheAllowanceInForceInThePeriod()
+        {
+            string emp = "RT" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM EMP_ALW WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Recurrent Ong " + emp + "', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, DESCRIPTION, AMT, STARTDATE, ENDDATE) VALUES ('" + emp + "', 'TRANSP', 'Transport', 230, '2025-07-01', '2026-06-30')",
+                "INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, DESCRIPTION, AMT, STARTDATE, ENDDATE) VALUES ('" + emp + "', 'MEAL', 'Meal', 90, '2025-01-01', '2025-12-31')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/RecurrentTransactionReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("RECURRENT TRANSACTION REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tRecurrent Ong " + emp + "\t.*TRANSP\tTransport\t230\t", book);
+                    Assert.DoesNotContain("\tMEAL\t", book.Substring(book.IndexOf(emp)));
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The WPR report (WPRReport, work pass holders, Excel): the work pass holder paid in the chosen period is listed
+        // with his pass number; the PR report lists the permanent resident instead.
+        [Fact]
+        public void WprReportListsTheWorkPassHolderPaidInThePeriod()
+        {
+            string emp = "WP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = PaidEmployee(emp, "Permit Kumar " + emp, "'BASIC', 'WAGES', 1800, 0");
+            Run("UPDATE EMPLOYEE SET WP_TYPE = 'WP', EMP_PASS_AC_NO = 'G" + emp + "' WHERE EMP_NO = '" + emp + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/WPRReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlReportType", "1" }, { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("WPR REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tPermit Kumar " + emp + "\t.*\tWP\tG" + emp + "\t.*\t1800\t", book);
+                    string pr = WorkbookText(PostFile(site, "ReportFlex/WPRReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlReportType", "2" }, { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("PR REPORT AS AT JANUARY 2026", pr);
+                    Assert.DoesNotContain(emp, pr);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The timesheet transfer report (TimeSheetTransferReport, Excel): the employee's timesheet day within the dates
+        // typed is listed with its hours and the pay period it went to; a day after them is not.
+        [Fact]
+        public void TimeSheetTransferReportListsTheTimesheetDaysOfTheDates()
+        {
+            string emp = "TS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM TMS_TRANS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Timesheet Goh " + emp + "', 'DEMO', '2015-03-01')",
+                "INSERT INTO TMS_TRANS ([DATE], EMP_NO, SHIFT, TIMEIN, TIMEOUT, NM_HRS, _OT1, PAY_PERIOD, PAY_CYCLE) VALUES ('2026-01-20', '" + emp + "', 'DAY', '0800', '1900', 8, 2.5, '202601', 'E')",
+                "INSERT INTO TMS_TRANS ([DATE], EMP_NO, SHIFT, TIMEIN, TIMEOUT, NM_HRS, _OT1, PAY_PERIOD, PAY_CYCLE) VALUES ('2026-02-03', '" + emp + "', 'DAY', '0800', '1700', 8, 0, '202602', 'E')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/TimeSheetTransferReport.aspx", new Dictionary<string, string>
+                    {
+                        { "txtDateFrom", "16/01/2026" }, { "txtDateTo", "31/01/2026" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("TIMESHEET TRANSFER REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tTimesheet Goh " + emp + "\t.*20/01/2026\tDAY\t0800\t1900\t8\t2.5\t.*202601\tE\t", book);
+                    Assert.DoesNotContain("03/02/2026", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -14,11 +14,11 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="lblReportType" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="1">WPR</asp:ListItem><asp:ListItem Value="2">PR</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblPeriod" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="Label7" runat="server" />
-        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
+        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <asp:Label ID="Label5" runat="server" />
