@@ -282,3 +282,35 @@ CREATE TABLE [dbo].[THRIFTLOAN] (
     [PERIOD] NVARCHAR(255) NULL
 )
 GO
+
+-- The custom prorate allowance setup (PayrollCodeSetup/CustomProrateAllownaceSetup, SetupAdapter): each row of an
+-- allowance code's day ranges and their percentage is saved one at a time, ID 0 for a row with no stored record
+-- (SaveCustomProrateSetup), and a stored row deleted by its ID (DeleteCustomProratSetup).
+CREATE PROCEDURE [dbo].[usp_UpsertCustomAllocate]
+    @ID INT,
+    @CODE NVARCHAR(255),
+    @FROM_RANGES DECIMAL(18,4),
+    @TO_RANGES DECIMAL(18,4),
+    @VALUE DECIMAL(18,4),
+    @FEATURE_ID INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF @ID = 0
+        INSERT INTO CUSTOM_ALLOCATE (FEATURE_ID, CODE, FROM_RANGES, TO_RANGES, VALUE)
+        VALUES (@FEATURE_ID, @CODE, @FROM_RANGES, @TO_RANGES, @VALUE)
+    ELSE
+        UPDATE CUSTOM_ALLOCATE SET FEATURE_ID = @FEATURE_ID, CODE = @CODE, FROM_RANGES = @FROM_RANGES,
+            TO_RANGES = @TO_RANGES, VALUE = @VALUE
+        WHERE ID = @ID
+END
+GO
+
+CREATE PROCEDURE [dbo].[usp_DeleteCustomAllocate]
+    @ID INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DELETE FROM CUSTOM_ALLOCATE WHERE ID = @ID
+END
+GO

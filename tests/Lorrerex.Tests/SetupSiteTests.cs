@@ -992,5 +992,42 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM CODE WHERE CODE = @DEP AND CATEGORY = 'DEP'", p);
             }
         }
+
+        [Fact]
+        public void CustomProrateAllowanceSetupSavesAndDeletesTheCodesRange()
+        {
+            // An allowance code of the login year's of its own, listed in the page's allowance list.
+            string code = Unique("CP").Substring(0, 8);
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            Execute("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@CODE, '2026', 'PRORATE TEST')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/CustomProrateAllownaceSetup.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlAllowCode", code }, { "__EVENTTARGET", "ddlAllowCode" } });
+
+                    // The first row of the grid: 1 to 10 days at 50 percent.
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string>
+                    {
+                        { "gvDataEntry$ctl02$txtFromDays", "1" }, { "gvDataEntry$ctl02$txtToDays", "10" }, { "gvDataEntry$ctl02$txtPercenTage", "50" },
+                    });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal(50m, Convert.ToDecimal(Scalar("SELECT VALUE FROM CUSTOM_ALLOCATE WHERE CODE = @CODE AND FROM_RANGES = 1 AND TO_RANGES = 10", p)));
+                    Assert.Contains("value=\"10.0000\"", saved);
+
+                    // Its delete button removes the stored row.
+                    Click(site, path, saved, "gvDataEntry$ctl02$imgDelete");
+                    Assert.Null(Scalar("SELECT ID FROM CUSTOM_ALLOCATE WHERE CODE = @CODE", p));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM CUSTOM_ALLOCATE WHERE CODE = @CODE", p);
+                Execute("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", p);
+            }
+        }
     }
 }
