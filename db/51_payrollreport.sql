@@ -254,3 +254,504 @@ BEGIN
         @Period, @Cycle, @FromEmployee, @ToEmployee, @Type1, @Type2
 END
 GO
+
+-- The payroll report's portrait layouts (PayRollIndex LoadData_Portrait, one grouping): the procedures its load
+-- calls, from the parameters it passes (as above, and @Code1/@CodeType1 the first grouping's EMPSERV column and
+-- CODE category, @strOrderby the order chosen, @IncludePayItem, @ExcludeFund "T" leaving out the fund items).
+-- Each reads the period's pay rows (P_HTRX, no trial run) of the chosen employees and cycles; EMPSERV is joined
+-- without its EMP_NO, so that the zero-pay filter's bare EMP_NO names the employee's.
+
+-- PayrollReport_Portrait_GetTransaction_GB1 (portrait summary, table Transaction): each chosen employee's pay of
+-- the period by its kind (basic, OT, no-pay leave, shift, rest day, bonus, allowances, gross, deductions, CPF of
+-- employee and employer, SDF, FWL, CPF wage, net pay: the pay items the payroll run writes for them), with his
+-- group (@Code1, the EMPSERV column of the first grouping; GB1) and its description (CODE of @CodeType1), in the
+-- order of @strOrderby.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetTransaction_GB1]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(' + @GB1 + N') AS GB1, '
+        + N'MAX(CODE.[DESC]) AS DESCRIPTION, ' + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN P.AMT_EE ELSE 0 END) AS BASIC, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN P.AMT_EE ELSE 0 END) AS NPL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN P.AMT_EE ELSE 0 END) AS Shift, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN P.AMT_EE ELSE 0 END) AS RestDay, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN P.AMT_EE ELSE 0 END) AS Bonus, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN P.AMT_EE ELSE 0 END) AS Allowances, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) AS GrossWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN P.AMT_EE ELSE 0 END) AS Deductions, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_EE ELSE 0 END) AS CPFEE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_ER ELSE 0 END) AS CPFER, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN P.AMT_ER ELSE 0 END) AS SDF, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN P.AMT_EE ELSE 0 END) AS FWL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN P.AMT_EE ELSE 0 END) AS CPFWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN P.AMT_EE ELSE 0 END) AS NetPay ' + @FROM
+        + N'GROUP BY P.EMPCODE, ' + @GB1 + N' ORDER BY GB1, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'EMP_NAME' ELSE N'EMPCODE' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_Detail_GetTransaction_GB1 (portrait detail, table Transaction): as
+-- PayrollReport_Portrait_GetTransaction_GB1, each chosen employee's pay of the period by its kind, in his group.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_Detail_GetTransaction_GB1]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(' + @GB1 + N') AS GB1, '
+        + N'MAX(CODE.[DESC]) AS DESCRIPTION, ' + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN P.AMT_EE ELSE 0 END) AS BASIC, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN P.AMT_EE ELSE 0 END) AS NPL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN P.AMT_EE ELSE 0 END) AS Shift, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN P.AMT_EE ELSE 0 END) AS RestDay, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN P.AMT_EE ELSE 0 END) AS Bonus, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN P.AMT_EE ELSE 0 END) AS Allowances, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) AS GrossWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN P.AMT_EE ELSE 0 END) AS Deductions, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_EE ELSE 0 END) AS CPFEE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_ER ELSE 0 END) AS CPFER, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN P.AMT_ER ELSE 0 END) AS SDF, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN P.AMT_EE ELSE 0 END) AS FWL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN P.AMT_EE ELSE 0 END) AS CPFWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN P.AMT_EE ELSE 0 END) AS NetPay ' + @FROM
+        + N'GROUP BY P.EMPCODE, ' + @GB1 + N' ORDER BY GB1, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'EMP_NAME' ELSE N'EMPCODE' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetCompanyTotal (table CompanyTotal): the company total of each kind of pay of
+-- PayrollReport_Portrait_GetTransaction_GB1 over the chosen employees.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetCompanyTotal]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT ' + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN P.AMT_EE ELSE 0 END) AS BASIC, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN P.AMT_EE ELSE 0 END) AS NPL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN P.AMT_EE ELSE 0 END) AS Shift, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN P.AMT_EE ELSE 0 END) AS RestDay, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN P.AMT_EE ELSE 0 END) AS Bonus, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN P.AMT_EE ELSE 0 END) AS Allowances, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) AS GrossWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN P.AMT_EE ELSE 0 END) AS Deductions, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_EE ELSE 0 END) AS CPFEE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_ER ELSE 0 END) AS CPFER, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN P.AMT_ER ELSE 0 END) AS SDF, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN P.AMT_EE ELSE 0 END) AS FWL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN P.AMT_EE ELSE 0 END) AS CPFWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN P.AMT_EE ELSE 0 END) AS NetPay ' + @FROM
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetMainCount (table MainCount): the number of the chosen employees paid in each group
+-- of the first grouping (GB1, its description).
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetMainCount]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, MAX(CODE.[DESC]) AS DESCRIPTION, COUNT(DISTINCT P.EMPCODE) AS [Count] ' + @FROM
+        + N'GROUP BY ' + @GB1 + N' ORDER BY GB1'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetSubCount_GB1 (table SubCount, one grouping): the number of the chosen employees
+-- paid in each group (GB1, its description), as PayrollReport_Portrait_GetMainCount.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetSubCount_GB1]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, MAX(CODE.[DESC]) AS DESCRIPTION, COUNT(DISTINCT P.EMPCODE) AS [Count] ' + @FROM
+        + N'GROUP BY ' + @GB1 + N' ORDER BY GB1'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetAllowance (table Allowance): each group's total of each allowance (an ALLOW item paid), with the
+-- item's description and IS_FUND (the page pairs them into AllowanceAndDeduction by GB1); @IncludePayItem "0"
+-- leaves out the non-payroll items.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetAllowance]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
+        + N'SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE > 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + N'GROUP BY ' + @GB1 + N', P.PAYCODE ORDER BY GB1, Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetDeduction (table Deduction): each group's total of each deduction (an ALLOW item taken back, its amount below 0), with the
+-- item's description and IS_FUND (the page pairs them into AllowanceAndDeduction by GB1); @IncludePayItem "0"
+-- leaves out the non-payroll items.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetDeduction]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
+        + N'SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE < 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + N'GROUP BY ' + @GB1 + N', P.PAYCODE ORDER BY GB1, Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetCompanyTotalAllowance (table CompanyTotalAllowance): the company total of each allowance over
+-- the chosen employees, with its description and IS_FUND; @ExcludeFund "T" leaves out the fund items.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetCompanyTotalAllowance]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
+        + N'SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE > 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + CASE WHEN @ExcludeFund = N'T' THEN N'AND (ALLOWNCE.IS_FUND <> ''T'' OR ALLOWNCE.IS_FUND IS NULL) ' ELSE N'' END
+        + N'GROUP BY P.PAYCODE ORDER BY Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetCompanyTotalDeduction (table CompanyTotalDeduction): the company total of each deduction over
+-- the chosen employees, with its description and IS_FUND; @ExcludeFund "T" leaves out the fund items.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetCompanyTotalDeduction]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
+        + N'SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE < 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + CASE WHEN @ExcludeFund = N'T' THEN N'AND (ALLOWNCE.IS_FUND <> ''T'' OR ALLOWNCE.IS_FUND IS NULL) ' ELSE N'' END
+        + N'GROUP BY P.PAYCODE ORDER BY Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+

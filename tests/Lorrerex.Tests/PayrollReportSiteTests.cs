@@ -71,6 +71,63 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The payroll report's portrait summary grouped by department (the report type is changed first, as the
+        // list posts back, then the portrait layout chosen): the employee's pay of the period by its kind beside his
+        // department and its description, the department's employee count and the company total.
+        [Fact]
+        public void PayrollReportPortraitSummaryListsThePayByDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string page = site.Post("ReportFlex/PayRollIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "__EVENTTARGET", "ddlReportType" }, { "ddlPeriod", "202601" }, { "ddlReportType", "S" },
+                    });
+                    Assert.Contains("PORTRAIT", page);
+                    Dictionary<string, string> fields = Selection(id, "S", "P");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields, page));
+                    Assert.Contains("PAYROLL REPORT (PORTRAIT - SUMMARY)", book);
+                    Assert.Contains("DP" + id + "\tPayroll dept\tPR" + id + "\tPayroll Lim PR" + id + "\t3200\t", book);
+                    Assert.Contains("DP" + id + "\tEMPLOYEES\t1\t", book);
+                    Assert.Matches("COMPANY TOTAL\t+3200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The portrait detail grouped by department: the employee's pay by its kind in his department.
+        [Fact]
+        public void PayrollReportPortraitDetailListsTheEmployeeInHisDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    Dictionary<string, string> fields = Selection(id, "D", "P");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (PORTRAIT - DETAIL)", book);
+                    Assert.Contains("DP" + id + "\tPayroll dept\tPR" + id + "\tPayroll Lim PR" + id + "\t3200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
@@ -108,9 +165,9 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>Posts a page's form (its hidden fields and the given fields) and gives the response.</summary>
-        private static HttpResponseMessage PostFile(WebSite site, string path, IDictionary<string, string> fields)
+        private static HttpResponseMessage PostFile(WebSite site, string path, IDictionary<string, string> fields, string html = null)
         {
-            string html = site.Get(path);
+            html = html ?? site.Get(path);
             var values = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
                 values[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
