@@ -252,7 +252,8 @@ COMPANIES_COUNTRIES_LOCK.LOCKPERIOD= @Year
             int result = 0;
 
             param = new Dictionary<string, object>();
-            param.Add(dbconn.ParamSyntax + "sYear", period.IniYear);
+            // The year as text: the script builds each period as @sYear + '0' + month.
+            param.Add(dbconn.ParamSyntax + "sYear", period.IniYear.ToString());
             param.Add(dbconn.ParamSyntax + "sCountry", country.Name);
             string strqry = "DECLARE @iMonthStart    INT; " +
                 " DECLARE @iMonthEnd    INT; " +
