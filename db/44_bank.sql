@@ -524,3 +524,128 @@ INSERT INTO [dbo].[CPF_FORMAT] ([CPFTYPE], [FILEDTYPE], [VALUETYPE], [VALUE], [C
     ('PAL', 'F', 'FIX', 'F', 1, 1, 1, 'R', ' '),
     ('PAL', 'F', 'DATA', 'LINECNT', 2, 8, 7, 'L', '0')
 GO
+
+-- GL part-time report (019 GLAdapter.GL_REPORT_PARTTIME_THET3, the GL report page GL/GLReport reached from
+-- GLIndex_Cheer when the ledger's STATUS is not F): the employees paid in the period's chosen cycles (@CYCLE: the
+-- cycles joined by ','), of the chosen employees (@FromToEmployee: their codes joined by ','; none for all), with
+-- the user's access conditions (@XQUERY, @UQUERY); each with the company and category of his pay rows.
+CREATE PROCEDURE [dbo].[GL_EMPLOYEESELECT]
+    @FromToEmployee NVARCHAR(MAX),
+    @PERIOD NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT RTRIM(EMPLOYEE.EMP_NO) EMPCODE, RTRIM(P.COMPANY) COMPANY, RTRIM(P.CATEGORY) CATEGORY '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON P.EMPCODE = EMPLOYEE.EMP_NO '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'WHERE P.PERIOD = @PERIOD AND CHARINDEX('','' + P.CYCLE + '','', '','' + @CYCLE + '','') > 0 '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + N'AND (@FromToEmployee = '''' OR CHARINDEX('','' + EMPLOYEE.EMP_NO + '','', '','' + @FromToEmployee + '','') > 0) '
+        + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' GROUP BY EMPLOYEE.EMP_NO, P.COMPANY, P.CATEGORY ORDER BY EMPLOYEE.EMP_NO'
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @CYCLE NVARCHAR(200), @FromToEmployee NVARCHAR(MAX)', @PERIOD, @CYCLE, ISNULL(@FromToEmployee, N'')
+END
+GO
+
+-- The same run's pay rows (GLAdapter.GL_REPORT_PARTTIME_THET3, which filters them per employee and category): the
+-- pay items of the period's chosen cycles (@CYCLE as above) of the chosen employees (@FROMTOSQL: their quoted codes
+-- joined by ','; none for all), summed per employee, category, pay code, pay type and cost centre, without the
+-- totals and rates the pay run also keeps and without trial-run rows; the amount posted is the employee's (the
+-- employer's for SDF), and FREQUENCY is the hours the time card split is checked against.
+CREATE PROCEDURE [dbo].[GL_SELECTTRANSACTION]
+    @EMPCODE NVARCHAR(50),
+    @PERIOD NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @FROMTOSQL NVARCHAR(MAX)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) EMPCODE, RTRIM(P.CATEGORY) CATEGORY, RTRIM(P.PAYCODE) PAYCODE, '
+        + N'SUM(ISNULL(P.AMT_EE, 0)) AMT_EE, SUM(ISNULL(P.AMT_ER, 0)) AMT_ER, '
+        + N'CASE WHEN P.PAYCODE = ''SDF'' THEN SUM(ISNULL(P.AMT_ER, 0)) ELSE SUM(ISNULL(P.AMT_EE, 0)) END TRANSACTIONAMOUNT, '
+        + N'ISNULL(RTRIM(P.TRANSTYPE), '''') TRANSTYPE, ISNULL(RTRIM(P.COSTCENTER), '''') COSTCENTRE, SUM(ISNULL(P.FREQUENCY, 0)) FREQUENCY '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON P.EMPCODE = EMPLOYEE.EMP_NO '
+        + N'WHERE P.PERIOD = @PERIOD AND CHARINDEX('','' + P.CYCLE + '','', '','' + @CYCLE + '','') > 0 '
+        + N'AND P.PAYCODE NOT IN (''BASICNVC'', ''CPF_WAGE'', ''DAILY_RATE'', ''GROSS_WAGE'', ''HOURLY_RATE'', ''NETT_WAGE'', ''TOTAL_ALLOWANCE'', ''TOTAL_BONUS'', ''TOTAL_CPF'', ''TOTAL_DEDUCTION'', ''NVC'', ''NPL Day-C'', ''NPL Day-L'', ''NPL Day-N'', ''NPL Day-O'', ''NPL Hr-C'', ''NPL Hr-L'', ''OTAMT'', ''ANLV_YTD'', ''TOTAL_NPL'', ''FIXED_SDF'', ''FIXED_CPF_EE'', ''FIXED_CPF_ER'', ''FIXED_FWL'', ''TOTAL_GROSS_WAGE'') '
+        + N'AND (P.AMT_EE <> 0 OR P.AMT_ER <> 0) AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
+        + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' GROUP BY P.EMPCODE, P.CATEGORY, P.PAYCODE, P.TRANSTYPE, P.COSTCENTER'
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @CYCLE NVARCHAR(200)', @PERIOD, @CYCLE
+END
+GO
+
+-- The employee's time card hours of the period per working store (GLAdapter.TIMECARD splits a pay row's amount over
+-- the stores by the hours of its pay code's column: BASIC the normal hours, OT1.5C, OT1.0C and OT2.0C the overtime
+-- ones). TIMECARD keeps no cycle: @CYCLE is taken and not used.
+CREATE PROCEDURE [dbo].[GL_SELECTTIMECARD]
+    @EMPCODE NVARCHAR(50),
+    @PERIOD NVARCHAR(6),
+    @CYCLE NVARCHAR(200)
+AS
+BEGIN
+    SELECT RTRIM(TC.WORKING_STORE) COSTCENTRE, SUM(ISNULL(TC.TOT_HR, 0)) TOT_HR, SUM(ISNULL(TC.T10_HR, 0)) [BASIC],
+           SUM(ISNULL(TC.T15_HR, 0)) [OT1.5C], SUM(ISNULL(TC.TPH_HR, 0)) [OT1.0C], SUM(ISNULL(TC.T20_HR, 0)) [OT2.0C]
+    FROM TIMECARD TC
+    WHERE TC.[Period] = @PERIOD AND TC.EMP_NO = @EMPCODE
+    GROUP BY TC.WORKING_STORE
+END
+GO
+
+-- The employee's allowance (@PAYCODE) of the period's chosen cycles per working store, from the time card upload
+-- (TABLE_REFPERM; GLAdapter.TABLEREFPERM splits the allowance over the stores by it).
+CREATE PROCEDURE [dbo].[GL_SELECTTABLEREFPERM]
+    @EMPCODE NVARCHAR(50),
+    @PERIOD NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @PAYCODE NVARCHAR(50)
+AS
+BEGIN
+    SELECT RTRIM(T.WORKING_STORE) COSTCENTRE, SUM(ISNULL(T.VALUE_EE, 0)) VALUE_EE, SUM(ISNULL(T.FREQUENCY, 0)) FREQUENCY
+    FROM TABLE_REFPERM T
+    WHERE T.FIELD = @PAYCODE AND T.PERIOD = @PERIOD AND CHARINDEX(',' + T.CYCLE + ',', ',' + @CYCLE + ',') > 0
+      AND T.EMP_NO = @EMPCODE AND T.VALUE_EE <> 0
+    GROUP BY T.WORKING_STORE
+END
+GO
+
+-- The ledger accounts of a category's pay code (GLHEADER_NEW), with each account's description and type (GLCODE),
+-- and the empty columns the report's debit and credit lines are then made in (GLAdapter.GL_REPORT_PARTTIME_THET3).
+CREATE PROCEDURE [dbo].[GL_SELECTGLHEADER]
+    @CATEGORY NVARCHAR(50),
+    @PAYCODE NVARCHAR(50)
+AS
+BEGIN
+    SELECT RTRIM(GHN.CATEGORY) CATEGORY, RTRIM(GHN.DR_ACCOUNT) GLCODE_DR, RTRIM(GC1.[DESC]) GLCODE_DR_DESC, RTRIM(GC1.GLTYPE) GLCODE_DR_GLTYPE,
+           RTRIM(GHN.CR_ACCOUNT) GLCODE_CR, RTRIM(GC2.[DESC]) GLCODE_CR_DESC, RTRIM(GC2.GLTYPE) GLCODE_CR_GLTYPE,
+           CAST('' AS NVARCHAR(50)) GLCODE, CAST('' AS NVARCHAR(255)) GLCodeDesc, CAST('' AS NVARCHAR(1)) DEBIT_CREDIT,
+           CAST('' AS NVARCHAR(10)) GLTYPE, CAST('' AS NVARCHAR(50)) LINE, CAST('' AS NVARCHAR(255)) LineDesc
+    FROM GLHEADER_NEW GHN
+    LEFT JOIN GLCODE GC1 ON GHN.DR_ACCOUNT = GC1.GLCODE
+    LEFT JOIN GLCODE GC2 ON GHN.CR_ACCOUNT = GC2.GLCODE
+    WHERE GHN.CATEGORY = @CATEGORY AND GHN.ALLOW_CODE = @PAYCODE
+END
+GO
+
+-- The same with debit and credit exchanged (GLAdapter.GL_REPORT_PARTTIME_THET3 reads it for a statutory item whose
+-- amount runs the other way: a negative employer CPF, SDF or FWL, a positive employee CPF, CDAC, MOSQ, SINDA or EUCF).
+CREATE PROCEDURE [dbo].[GL_SELECT_SWAP_GLHEADER]
+    @CATEGORY NVARCHAR(50),
+    @PAYCODE NVARCHAR(50)
+AS
+BEGIN
+    SELECT RTRIM(GHN.CATEGORY) CATEGORY, RTRIM(GHN.CR_ACCOUNT) GLCODE_DR, RTRIM(GC2.[DESC]) GLCODE_DR_DESC, RTRIM(GC2.GLTYPE) GLCODE_DR_GLTYPE,
+           RTRIM(GHN.DR_ACCOUNT) GLCODE_CR, RTRIM(GC1.[DESC]) GLCODE_CR_DESC, RTRIM(GC1.GLTYPE) GLCODE_CR_GLTYPE,
+           CAST('' AS NVARCHAR(50)) GLCODE, CAST('' AS NVARCHAR(255)) GLCodeDesc, CAST('' AS NVARCHAR(1)) DEBIT_CREDIT,
+           CAST('' AS NVARCHAR(10)) GLTYPE, CAST('' AS NVARCHAR(50)) LINE, CAST('' AS NVARCHAR(255)) LineDesc
+    FROM GLHEADER_NEW GHN
+    LEFT JOIN GLCODE GC1 ON GHN.DR_ACCOUNT = GC1.GLCODE
+    LEFT JOIN GLCODE GC2 ON GHN.CR_ACCOUNT = GC2.GLCODE
+    WHERE GHN.CATEGORY = @CATEGORY AND GHN.ALLOW_CODE = @PAYCODE
+END
+GO

@@ -464,5 +464,67 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
+            // The CHEER GL interface page (GL/GLIndex_Cheer), its preview: with a ledger of no STATUS F set up (E_SETUP0 GLID),
+        // the report page it hands on to (GL/GLReport) runs the part-time GL (GLAdapter.GL_REPORT_PARTTIME_THET3): the
+        // employee's basic pay is split over the working stores of his time card by their hours, and each store gets
+        // the debit and credit lines of his category's pay code accounts.
+        [Fact]
+        public void CheerGLPreviewSplitsThePayOverTheTimeCardStoresByTheirHours()
+        {
+            string emp = "GC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM TIMECARD WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'", "DELETE FROM GLCODE WHERE GLCODE IN ('D" + emp + "', 'C" + emp + "')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            // the ledger the run takes (E_SETUP0 GLID): its own, the one set put back after
+            DataTable ledger = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'", "INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + emp + "')");
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Store Soh', 'DEMO', '2020-01-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, FREQUENCY, COSTCENTER, COMPANY, CATEGORY) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 1000, 0, 10, 'HQ', 'DEMO', '" + emp + "')",
+                "INSERT INTO TIMECARD (EMP_NO, WORKING_STORE, [Period], TOT_HR, T10_HR, T15_HR, T20_HR, TPH_HR) VALUES ('" + emp + "', 'S1" + emp + "', '202601', 6, 6, 0, 0, 0), ('" + emp + "', 'S2" + emp + "', '202601', 4, 4, 0, 0, 0)",
+                "INSERT INTO GLCODE (GLCODE, GLTYPE, [DESC]) VALUES ('D" + emp + "', 'P', 'Wages " + emp + "'), ('C" + emp + "', 'P', 'Accrued " + emp + "')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLIndex_Cheer.aspx");
+                    Assert.Contains("value=\"" + emp + "\"", page);
+                    byte[] xls = site.PostBackForFile("GL/GLIndex_Cheer.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "txtPostingDate", "2026-01-31" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnStartPreview", "btnStartPreview" },
+                    });
+                    Assert.True(xls.Length > 4 && xls[0] == 0xD0, System.Text.RegularExpressions.Regex.Match(System.Text.Encoding.UTF8.GetString(xls), "alert\\([^)]*\\)|Prompt\\([^)]*\\)|Exception[^<]*").Value);
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(new System.IO.MemoryStream(xls)).GetSheetAt(0);
+                    var lines = new System.Collections.Generic.List<string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                    {
+                        NPOI.SS.UserModel.IRow row = sheet.GetRow(r);
+                        if (row == null || row.GetCell(0)?.ToString() != emp)
+                            continue;
+                        var cells = new System.Collections.Generic.List<string>();
+                        foreach (NPOI.SS.UserModel.ICell cell in row.Cells)
+                            cells.Add(cell.ToString());
+                        lines.Add(string.Join(" ", cells));
+                    }
+                    Assert.True(lines.Count == 4, string.Join("\n", lines));
+                    Assert.Contains(lines, l => l.Contains("S1" + emp) && l.Contains("D" + emp + " ") && l.Contains(" D ") && l.Contains("600"));
+                    Assert.Contains(lines, l => l.Contains("S1" + emp) && l.Contains("C" + emp + " ") && l.Contains(" C ") && l.Contains("600"));
+                    Assert.Contains(lines, l => l.Contains("S2" + emp) && l.Contains("D" + emp + " ") && l.Contains(" D ") && l.Contains("400"));
+                    Assert.Contains(lines, l => l.Contains("S2" + emp) && l.Contains("C" + emp + " ") && l.Contains(" C ") && l.Contains("400"));
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'GLID'");
+                foreach (DataRow row in ledger.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }
