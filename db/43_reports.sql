@@ -170,3 +170,23 @@ ALTER TABLE [dbo].[EMPLOYEE] ADD [SPOUSE_NEW_IC] NVARCHAR(50) NULL
 GO
 ALTER TABLE [dbo].[EMPLOYEE] ADD [SPOUSE_INCOME_TAX] NVARCHAR(50) NULL
 GO
+
+-- The labour market survey (Report/WebRptLabourSurvey, csWebRptLabourSurvey.LoadData): an employee's annual
+-- leave entitlement in days as at a date, which its part 4 counts the employees by (6 days or less, 7 to 14,
+-- 15 to 21, more than 21): the full-year entitlement (TXTOTAL) of his latest EMP_LVTX row of the annual leave
+-- code (PAYPARA1.ANNUALCODE, else ANNU as the leave reports name it) in that date's year, up to that month;
+-- 0 where he has none. The hire date the caller passes is not needed: the row holds the entitlement earned.
+CREATE FUNCTION [dbo].[udf_GetAlloc_Lv] (@HiredDate DATETIME, @DateAt DATETIME, @EmpNo NVARCHAR(255))
+RETURNS FLOAT
+AS
+BEGIN
+    DECLARE @LeaveCode NVARCHAR(255) = (SELECT TOP 1 ANNUALCODE FROM PAYPARA1)
+    IF ISNULL(@LeaveCode, N'') = N''
+        SET @LeaveCode = N'ANNU'
+    DECLARE @Days FLOAT = (SELECT TOP 1 TXTOTAL FROM EMP_LVTX
+        WHERE EMPCODE = @EmpNo AND LEAVE_CODE = @LeaveCode AND [YEAR] = CAST(YEAR(@DateAt) AS NVARCHAR(4))
+          AND CAST([MONTH] AS INT) <= MONTH(@DateAt)
+        ORDER BY CAST([MONTH] AS INT) DESC)
+    RETURN ISNULL(@Days, 0)
+END
+GO

@@ -489,6 +489,56 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void LabourSurveyCountsTheEmployeeByHisAnnualLeaveEntitlement()
+        {
+            // An employee of the test's own, hired in 1979 (before every other employee, so the survey dates of
+            // January 1980 count only him): a Singapore citizen of an occupation and a tenure mapped to the first
+            // column, with 14 days of annual leave in 1980.
+            string id = new Random().Next(10000, 99999).ToString();
+            string empNo = "LMS" + id, occu = "LMO" + id, tenure = "LMT" + id;
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.OpenTable("SELECT ANNUALCODE FROM PAYPARA1", "A"), db.ErrMsg);
+            string leave = db.dbDataSet.Tables["A"].Rows.Count > 0 ? db.dbDataSet.Tables["A"].Rows[0]["ANNUALCODE"].ToString().Trim() : "";
+            if (leave == "") leave = "ANNU";
+            Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('" + occu + "', 'SURVEY OCCUPATION', 'OCU', 1, 'COL_VAL1')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('" + tenure + "', 'SURVEY TENURE', 'TEN', 1, 'COL_VAL1')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DOB, SEX, FUND_LEVY, OCCUPATION_CODE) VALUES ('"
+                + empNo + "', 'SURVEY TAN', 'S', '1979-06-01', 'DEMO', 'DEMO', '1950-01-01', 'M', 'CLASS1', '" + occu + "')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('" + empNo + "', '" + tenure + "', '1979-06-01')", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXTOTAL) VALUES ('" + empNo + "', '" + leave + "', '1980', '01', 14)", false), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptLabourSurvey.aspx";
+                    var dates = new Dictionary<string, string>
+                    {
+                        { "WebDateA", "1980-01-31" }, { "WebDateBC1", "1980-01-01" }, { "WebDateBC2", "1980-01-31" },
+                        { "WebDateSickA", "1980-01-01" }, { "WebDateSickB", "1980-01-31" },
+                    };
+                    string preview = site.PostBack(path, site.Get(path), new Dictionary<string, string>(dates) { { "btnPreview", "btnPreview" } });
+                    Assert.DoesNotContain("Please do mapping", preview);
+                    List<string> rows = WorkbookRows(PostRaw(site, path, preview, new Dictionary<string, string>(dates) { { "btnExportExcel", "btnExportExcel" } }));
+                    Assert.Contains("Company\tDemo Company Pte Ltd", rows);
+                    Assert.Contains("PART1A_SGCol1\t1", rows);
+                    // 14 days: counted among 7 to 14 days, not among 6 days or less.
+                    Assert.Contains("Part4_2c_Col1\t1", rows);
+                    Assert.Contains("Part4_2b_Col1\t0", rows);
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM EMP_LVTX WHERE EMPCODE = '" + empNo + "'", false);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYMT WHERE EMP_NO = '" + empNo + "'", false);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", false);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE IN ('" + occu + "', '" + tenure + "')", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void MyReportsDownloadsAndDeletesASavedReport()
         {
             // A saved report of this test's own (FLEXREPORT of no report type, as the report pages keep them).
