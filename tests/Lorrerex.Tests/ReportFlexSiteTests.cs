@@ -746,5 +746,39 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The group report (GrpReport, Excel): the employee's group figures of the login period (YTDEMPL GRP_*, which
+        // the pay run's CPF step writes) are listed, with his daily and hourly rates worked out from his pay type's
+        // daily hours (PPARA_DR of profile DEFAULT; a daily-rated pay type, D..., takes the total as the daily rate).
+        [Fact]
+        public void GroupReportListsTheEmployeesGroupFiguresWithHisRates()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "GR" + id, payType = "D" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM PPARA_DR WHERE DAY_DESC = '" + payType + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, PAY_TYPE) VALUES ('" + emp + "', 'Group Tay " + emp + "', 'DEMO', '2015-03-01', '" + payType + "')",
+                "INSERT INTO PPARA_DR (PROFILECODE, DAY_DESC, DAILY_HOUR) VALUES ('DEFAULT', '" + payType + "', 8)",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, GRP_BASIC, GRP_ALLOWANCE, GRP_TOTAL, GRP_C_SHIFT, GRP_1_SHIFT, GRP_2_SHIFT, GRP_3_SHIFT, GRP_4_SHIFT, GRP_5_SHIFT, GRP_6_SHIFT, GRP_AVG_SHIFT, GRP_D_RATE, GRP_H_RATE) " +
+                "VALUES ('" + emp + "', '202601', 'E', 2400, 160, 2560, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/GrpReport.aspx", new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } }));
+                    Assert.Contains("GROUP REPORT", book);
+                    Assert.Contains(emp + "\tGroup Tay " + emp + "\t202601\t2400\t160\t0\t0\t0\t0\t0\t0\t0\t2560\t2560\t320\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
