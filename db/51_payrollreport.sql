@@ -755,3 +755,195 @@ BEGIN
 END
 GO
 
+
+-- The portrait layouts grouped by two fields (LoadData_Portrait, both groupings chosen): the employees' pay and
+-- counts by the first and second grouping; the other loads of that path are the procedures above.
+
+-- PayrollReport_Portrait_GetTransaction_GB2 (portrait summary, both groupings, table Transaction): as
+-- PayrollReport_Portrait_GetTransaction_GB1, each chosen employee's pay of the period by its kind, with his groups
+-- of the first and second grouping (@Code1/@Code2, GB1/GB2) and their descriptions.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetTransaction_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200), @GB2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @GB2 = CASE WHEN ISNULL(@Code2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code2 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @GB2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(' + @GB1 + N') AS GB1, '
+        + N'MAX(CODE.[DESC]) AS DESCRIPTION, RTRIM(' + @GB2 + N') AS GB2, MAX(CODE2.[DESC]) AS DESCRIPTION2, ' + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN P.AMT_EE ELSE 0 END) AS BASIC, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN P.AMT_EE ELSE 0 END) AS NPL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN P.AMT_EE ELSE 0 END) AS Shift, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN P.AMT_EE ELSE 0 END) AS RestDay, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN P.AMT_EE ELSE 0 END) AS Bonus, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN P.AMT_EE ELSE 0 END) AS Allowances, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) AS GrossWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN P.AMT_EE ELSE 0 END) AS Deductions, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_EE ELSE 0 END) AS CPFEE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_ER ELSE 0 END) AS CPFER, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN P.AMT_ER ELSE 0 END) AS SDF, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN P.AMT_EE ELSE 0 END) AS FWL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN P.AMT_EE ELSE 0 END) AS CPFWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN P.AMT_EE ELSE 0 END) AS NetPay ' + @FROM
+        + N'GROUP BY P.EMPCODE, ' + @GB1 + N', ' + @GB2 + N' ORDER BY GB1, GB2, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'EMP_NAME' ELSE N'EMPCODE' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
+
+-- PayrollReport_Portrait_Detail_GetTransaction_GB2 (portrait detail, both groupings, table Transaction): as
+-- PayrollReport_Portrait_GetTransaction_GB2.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_Detail_GetTransaction_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200), @GB2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @GB2 = CASE WHEN ISNULL(@Code2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code2 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @GB2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(' + @GB1 + N') AS GB1, '
+        + N'MAX(CODE.[DESC]) AS DESCRIPTION, RTRIM(' + @GB2 + N') AS GB2, MAX(CODE2.[DESC]) AS DESCRIPTION2, ' + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN P.AMT_EE ELSE 0 END) AS BASIC, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN P.AMT_EE ELSE 0 END) AS NPL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN P.AMT_EE ELSE 0 END) AS Shift, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN P.AMT_EE ELSE 0 END) AS RestDay, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN P.AMT_EE ELSE 0 END) AS Bonus, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN P.AMT_EE ELSE 0 END) AS Allowances, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) AS GrossWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN P.AMT_EE ELSE 0 END) AS Deductions, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_EE ELSE 0 END) AS CPFEE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN P.AMT_ER ELSE 0 END) AS CPFER, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN P.AMT_ER ELSE 0 END) AS SDF, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN P.AMT_EE ELSE 0 END) AS FWL, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN P.AMT_EE ELSE 0 END) AS CPFWage, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN P.AMT_EE ELSE 0 END) AS NetPay ' + @FROM
+        + N'GROUP BY P.EMPCODE, ' + @GB1 + N', ' + @GB2 + N' ORDER BY GB1, GB2, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'EMP_NAME' ELSE N'EMPCODE' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
+
+-- PayrollReport_Portrait_GetSubCount_GB2 (table SubCount, both groupings): the number of the chosen employees
+-- paid in each group of the second grouping within the first (GB1, GB2, their descriptions).
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetSubCount_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200), @GB2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @GB2 = CASE WHEN ISNULL(@Code2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code2 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @GB2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, MAX(CODE.[DESC]) AS DESCRIPTION, RTRIM(' + @GB2 + N') AS GB2, '
+        + N'MAX(CODE2.[DESC]) AS DESCRIPTION2, COUNT(DISTINCT P.EMPCODE) AS [Count] ' + @FROM
+        + N'GROUP BY ' + @GB1 + N', ' + @GB2 + N' ORDER BY GB1, GB2'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
+

@@ -128,6 +128,38 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The portrait summary grouped by department and then cost centre: the employee's pay beside both his groups
+        // and their descriptions, and the employee count of the cost centre within the department.
+        [Fact]
+        public void PayrollReportPortraitSummaryGroupsByDepartmentAndCostCentre()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string page = site.Post("ReportFlex/PayRollIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "__EVENTTARGET", "ddlReportType" }, { "ddlPeriod", "202601" }, { "ddlReportType", "S" },
+                    });
+                    Assert.Contains("PORTRAIT", page);
+                    Dictionary<string, string> fields = Selection(id, "S", "P");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    fields["ddlGroupby2"] = "COSTCENTRE";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields, page));
+                    Assert.Contains("DP" + id + "\tPayroll dept\tPR" + id + "\tPayroll Lim PR" + id + "\t3200\t", book);
+                    Assert.Matches("\tCP" + id + "\tPayroll cost centre\t\n", book);
+                    Assert.Matches("DP" + id + "\tEMPLOYEES\t1\t+CP" + id + "\tPayroll cost centre\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
