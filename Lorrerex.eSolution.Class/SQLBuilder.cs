@@ -7,7 +7,8 @@ namespace Lorrerex.eSolution.Class
     /// Builds one statement on a model's table from the parts a derived builder fills in:
     /// PassInColumns (select list, "[COL]=@COL" assignments or insert columns), InsertValues,
     /// Query (the WHERE conditions, joined by AND) and the order. SqlType 1 selects, 2 updates,
-    /// 3 inserts and 4 deletes. Parameter values go to sqlParameters under the names the text
+    /// 3 inserts (then selects the new identity) and 4 deletes. Parameter values go to
+    /// sqlParameters under the names the text
     /// uses after "@".
     /// </summary>
     public class SQLBuilder<TModel>
@@ -41,7 +42,9 @@ namespace Lorrerex.eSolution.Class
                     case 3:
                         sql.Append("INSERT INTO ").Append(TableName)
                            .Append(" (").Append(string.Join(", ", PassInColumns)).Append(")")
-                           .Append(" VALUES (").Append(string.Join(", ", InsertValues)).Append(")");
+                           .Append(" VALUES (").Append(string.Join(", ", InsertValues)).Append(")")
+                           // the new row's identity, which the adapters' inserts read back as an int (DatabaseGroupAdapter.Insert)
+                           .Append("; SELECT CAST(SCOPE_IDENTITY() AS INT)");
                         break;
                     case 4:
                         sql.Append("DELETE FROM ").Append(TableName);
