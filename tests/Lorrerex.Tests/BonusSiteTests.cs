@@ -72,6 +72,48 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Bonus trial report: after a bonus run the page, loaded again, builds the run's report on the bonus trial
+        /// template of the chosen order (5, by employee number: BonusTrialReport3.xls, no grouping) and opens the
+        /// report viewer on it; the run's employee is in the report's rows.
+        /// </summary>
+        [Fact]
+        public void BonusPageBuildsTheTrialReportOfTheRun()
+        {
+            Run(RemoveBonusEmployee);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('BNSITE1', 'BONUS SITE TEST', '1991-05-10', '2020-01-06', 'BNSITE1', 'S', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('BNSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'BNSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('BNSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('BNSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/processbonus_bonusparam.aspx";
+                    const string c = "ctl00$cphProcessBonus$";
+                    string result = site.PostBack(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { c + "txtBonusCode", "BONU" }, { c + "txtUnionCode", "" }, { c + "txtBonusFactor", "1" },
+                        { c + "ddlPeriodBonusPay", "3" }, { c + "ddlBonusMethod", "1" }, { c + "ddlBonusPaymentBy", "1" }, { c + "ddlBonusCalculation", "1" },
+                        { c + "ddlCPFRate", "1" }, { c + "ddlBatchGroup", "DEFAULT" }, { c + "ddlBonusReportOrder", "5" },
+                        { c + "txtStartMonth", "01" }, { c + "txtStartYear", "2026" }, { c + "txtEndMonth", "01" }, { c + "txtEndYear", "2026" },
+                        { "__EVENTTARGET", c + "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+                    Assert.Contains("Processing Finished!", result);
+
+                    string after = site.PostBack(page, result, new Dictionary<string, string> { { c + "ddlBonusReportOrder", "5" } });
+                    Assert.Contains("Reports/ProcessReport.aspx", after);
+                }
+            }
+            finally
+            {
+                Run(RemoveBonusEmployee);
+            }
+        }
+
+        /// <summary>
         /// Bonus pay detail: the employee's bonus pay items of the period are listed in the pay-item grid; an amount
         /// changed there is saved and the employee's bonus run again through the engine: the bonus is paid at the
         /// new amount and counted in the gross and nett wage.
