@@ -889,5 +889,98 @@ namespace Lorrerex.Tests
             Assert.Equal("0", saved.Rows[0]["ISDIRTY"].ToString().Trim());
             Assert.True(Convert.ToDateTime(saved.Rows[0]["LASTUPDATE"]) >= started);
         }
+
+        /// <summary>The name a control of a page on the IRAS record master page (IrasUI/IRASMasterPage) is posted under.</summary>
+        private const string Content = "ctl00$ContentPlaceHolder1$";
+
+        /// <summary>
+        /// Opens the IR8A record of the test's employee (IrasUI/IRAS_AdditionalRec.aspx, batch O, as the form index's
+        /// Add New opens it) and picks the employee, then follows the record's tab to the given page.
+        /// </summary>
+        private string OpenRecordTab(WebSite site, string tab)
+        {
+            const string record = "IrasIr21/IrasUI/IRAS_AdditionalRec.aspx?link=main&batch=O&ComCode=DEMO&revision=1";
+            string page = site.PostBack(record, site.Get(record), new Dictionary<string, string> { { "__EVENTTARGET", Content + "ddlEmployee" }, { Content + "ddlEmployee", key } });
+            Assert.Contains("href=\"" + tab + "\"", page);
+            page = site.Get("IrasIr21/IrasUI/" + tab);
+            Assert.Contains(key, page);
+            return page;
+        }
+
+        /// <summary>
+        /// The other remarks of an employee's IR8A (the record's remark tab, IrasUI/IRAS_OtherRemark.aspx): New and
+        /// Save keep the remarks as the employee's IRDX8A row of the income year, batch O, under company DEMO.
+        /// </summary>
+        [Fact]
+        public void IR8AOtherRemarksAreSaved()
+        {
+            SeedPrintEmployee("IR8A REMARK TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string remark = "IrasIr21/IrasUI/IRAS_OtherRemark.aspx";
+                    string page = OpenRecordTab(site, "IRAS_OtherRemark.aspx");
+                    page = site.PostBack(remark, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(remark, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "txtGratuityCompensation", "GRATUITY ON RETIREMENT" },
+                        { Content + "txtGainsProfit", "NA" }, { Content + "txtReasonPayment", "NA" }, { Content + "txtBasicOfArriving", "NA" },
+                        { Content + "txtYesandPartial", "NA" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("GRATUITY ON RETIREMENT", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], BATCH_IND, COMPANYCODE, GRATUITY_REMARK, TAX_REMARK FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal("GRATUITY ON RETIREMENT", saved.Rows[0]["GRATUITY_REMARK"].ToString().Trim());
+                Assert.Equal("NA", saved.Rows[0]["TAX_REMARK"].ToString().Trim());
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// The hotel accommodation value of an employee's IR8A (the record's hotel tab,
+        /// IrasUI/IRAS_ValueOfHotelAccomodation2.aspx): New and Save keep the value and the amount the employee
+        /// paid in the employee's IRDX8A row of the income year, batch O.
+        /// </summary>
+        [Fact]
+        public void HotelAccommodationValueIsSaved()
+        {
+            SeedPrintEmployee("IR8A HOTEL TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string hotel = "IrasIr21/IrasUI/IRAS_ValueOfHotelAccomodation2.aspx";
+                    string page = OpenRecordTab(site, "IRAS_ValueOfHotelAccomodation2.aspx");
+                    page = site.PostBack(hotel, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(hotel, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "txtHotelAccommodation", "3000" }, { Content + "txtHotelAmount", "500" },
+                        { Content + "txtInterestPayment", "0" }, { Content + "txtFreeorSubsidised", "0" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], BATCH_IND, COMPANYCODE, HOTEL_ACCOMMODATION, HOTEL_AMT FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal(3000, Convert.ToDouble(saved.Rows[0]["HOTEL_ACCOMMODATION"]));
+                Assert.Equal(500, Convert.ToDouble(saved.Rows[0]["HOTEL_AMT"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E;");
+            }
+        }
     }
 }
