@@ -1029,5 +1029,31 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @CODE", p);
             }
         }
+
+        [Fact]
+        public void DatabaseGroupSetupAddsAGroup()
+        {
+            string group = Unique("DG");
+            var p = new Dictionary<string, object> { { "@G", group } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/DatabaseGroupSetup.aspx";
+                    string page = Click(site, path, site.Get(path), "btnNew");
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtGroupId", group }, { "txtGroupName", "SETUP GROUP" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Contains(group, saved);
+                    Assert.Equal("SETUP GROUP", Convert.ToString(Scalar("SELECT GROUPNAME FROM DATABASE_GROUP WHERE GROUPID = @G", p)));
+                    Assert.Equal(group, Convert.ToString(Scalar("SELECT NEW_VALUE FROM AUDITMAIN WHERE TABLENAME = 'DATABASE_GROUP' AND NEW_VALUE = @G", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
+                Execute("DELETE FROM AUDITMAIN WHERE TABLENAME = 'DATABASE_GROUP' AND NEW_VALUE = @G", p);
+            }
+        }
     }
 }
