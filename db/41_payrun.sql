@@ -193,3 +193,47 @@ GO
 -- ...: EmployeeDAL.GetCaeerRecordByEmpNoLORREVEX, EmployeeBAL.TansferLORREVEX) read and carry to the new record.
 ALTER TABLE [dbo].[EMP_PROS] ADD [SCHEME] NVARCHAR(255) NULL
 GO
+
+-- OTPeriodTableType: the rows the OT setup page saves and copies (006 PayrollAdapter.BulkManageOTPERIOD), in the
+-- order of its table: the employee and the period's normal and fixed OT hours (sent as text).
+CREATE TYPE [dbo].[OTPeriodTableType] AS TABLE (
+    [EmpNo] NVARCHAR(255) NULL,
+    [Hours] NVARCHAR(50) NULL,
+    [FixOT1] NVARCHAR(50) NULL,
+    [FixOT2] NVARCHAR(50) NULL,
+    [FixOT3] NVARCHAR(50) NULL,
+    [FixOT4] NVARCHAR(50) NULL,
+    [FixOT5] NVARCHAR(50) NULL,
+    [FixOT6] NVARCHAR(50) NULL,
+    [FixOT7] NVARCHAR(50) NULL
+)
+GO
+
+-- usp_BulkManageOTPERIOD: the OT setup page's save (UPSERT: the period's rows of the listed employees updated, the
+-- others inserted) and its copy from another period (INSERT); UPDATE and DELETE for the listed employees.
+-- @Result 1 when done.
+CREATE PROCEDURE [dbo].[usp_BulkManageOTPERIOD]
+    @Action NVARCHAR(20),
+    @Period NVARCHAR(6),
+    @OTData [dbo].[OTPeriodTableType] READONLY,
+    @Result INT = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF @Action = 'DELETE'
+        DELETE FROM OTPERIOD WHERE PERIOD = @Period AND EMPCODE IN (SELECT EmpNo FROM @OTData)
+    IF @Action = 'UPDATE' OR @Action = 'UPSERT'
+        UPDATE O SET [NORMAL] = CAST(T.[Hours] AS FLOAT), [OT1] = CAST(T.[FixOT1] AS FLOAT), [OT2] = CAST(T.[FixOT2] AS FLOAT),
+            [OT3] = CAST(T.[FixOT3] AS FLOAT), [OT4] = CAST(T.[FixOT4] AS FLOAT), [OT5] = CAST(T.[FixOT5] AS FLOAT),
+            [OT6] = CAST(T.[FixOT6] AS FLOAT), [OT7] = CAST(T.[FixOT7] AS FLOAT)
+        FROM OTPERIOD O INNER JOIN @OTData T ON T.[EmpNo] = O.[EMPCODE]
+        WHERE O.[PERIOD] = @Period
+    IF @Action = 'INSERT' OR @Action = 'UPSERT'
+        INSERT INTO OTPERIOD ([PERIOD], [EMPCODE], [NORMAL], [OT1], [OT2], [OT3], [OT4], [OT5], [OT6], [OT7])
+        SELECT @Period, T.[EmpNo], CAST(T.[Hours] AS FLOAT), CAST(T.[FixOT1] AS FLOAT), CAST(T.[FixOT2] AS FLOAT), CAST(T.[FixOT3] AS FLOAT),
+            CAST(T.[FixOT4] AS FLOAT), CAST(T.[FixOT5] AS FLOAT), CAST(T.[FixOT6] AS FLOAT), CAST(T.[FixOT7] AS FLOAT)
+        FROM @OTData T
+        WHERE NOT EXISTS (SELECT 1 FROM OTPERIOD O WHERE O.[PERIOD] = @Period AND O.[EMPCODE] = T.[EmpNo])
+    SET @Result = 1
+END
+GO

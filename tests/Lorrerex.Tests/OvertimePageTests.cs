@@ -121,5 +121,48 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM OTDATA WHERE BATCHNO IN ('" + batch + "', '" + copy + "', '" + renamed + "')", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'");
             }
         }
+
+        /// <summary>
+        /// OT setup (Customization/EllevexInternal/OverTimeSetup): the grid lists the query's employees; the hours typed
+        /// in an employee's row are saved as the login period's OTPERIOD row (usp_BulkManageOTPERIOD), and saved again
+        /// they replace it.
+        /// </summary>
+        [Fact]
+        public void OTSetupPageSavesAnEmployeesHoursOfThePeriodAndASecondSaveReplacesThem()
+        {
+            string empNo = "OTS" + System.DateTime.Now.Ticks % 100000;
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE) VALUES ('" + empNo + "', 'OT SETUP TEST', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/EllevexInternal/OverTimeSetup.aspx";
+                    string page = site.Get(path);
+                    var row = System.Text.RegularExpressions.Regex.Match(page, "<input[^>]*value=\"" + empNo + "\"[^>]*name=\"([^\"]+)\\$txtEmpNo\"");
+                    Assert.True(row.Success, "the employee's row is not in the grid");
+                    string r = row.Groups[1].Value + "$";
+                    Func<string, string, string> save = (hours, ot1) => site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { r + "txtEmpNo", empNo }, { r + "txtEmpName", "OT SETUP TEST" }, { r + "txtHours", hours }, { r + "txtFixOT1", ot1 }, { r + "txtFixOT3", "4" },
+                        { "btnSave", "btnSave" },
+                    });
+
+                    page = save("160", "2.5");
+                    var saved = Read("SELECT NORMAL, OT1, OT2, OT3 FROM OTPERIOD WHERE EMPCODE = '" + empNo + "' AND PERIOD = '202601'");
+                    Assert.Equal(1, saved.Rows.Count);
+                    Assert.Equal(new object[] { 160d, 2.5d, 0d, 4d }, saved.Rows[0].ItemArray);
+
+                    page = save("150", "3");
+                    saved = Read("SELECT NORMAL, OT1 FROM OTPERIOD WHERE EMPCODE = '" + empNo + "'");
+                    Assert.Equal(1, saved.Rows.Count);
+                    Assert.Equal(new object[] { 150d, 3d }, saved.Rows[0].ItemArray);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM OTPERIOD WHERE EMPCODE = '" + empNo + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'");
+            }
+        }
     }
 }

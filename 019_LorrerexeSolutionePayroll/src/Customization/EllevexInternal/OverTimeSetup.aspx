@@ -13,7 +13,24 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         txtFromPdate <asp:TextBox ID="txtFromPdate" runat="server" />
-        <asp:GridView ID="gvEmployeeOT" runat="server" OnRowDataBound="gvEmployeeOT_RowDataBound" OnPreRender="gvEmployeeOT_PreRender" />
+        <asp:GridView ID="gvEmployeeOT" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvEmployeeOT_RowDataBound" OnPreRender="gvEmployeeOT_PreRender">
+            <Columns>
+                <asp:TemplateField>
+                    <ItemTemplate>
+                        <asp:TextBox ID="txtEmpNo" runat="server" Text='<%# Eval("EmpNo") %>' />
+                        <asp:TextBox ID="txtEmpName" runat="server" Text='<%# Eval("Emp_Name") %>' />
+                        <asp:TextBox ID="txtHours" runat="server" />
+                        <asp:TextBox ID="txtFixOT1" runat="server" />
+                        <asp:TextBox ID="txtFixOT2" runat="server" />
+                        <asp:TextBox ID="txtFixOT3" runat="server" />
+                        <asp:TextBox ID="txtFixOT4" runat="server" />
+                        <asp:TextBox ID="txtFixOT5" runat="server" />
+                        <asp:TextBox ID="txtFixOT6" runat="server" />
+                        <asp:TextBox ID="txtFixOT7" runat="server" />
+                    </ItemTemplate>
+                </asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:HiddenField ID="hdnIsDirty" runat="server" />
         <asp:Button ID="btnCopy" runat="server" Text="btnCopy" OnClick="btnCopy_Click" />
     </form>
