@@ -1055,5 +1055,33 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM AUDITMAIN WHERE TABLENAME = 'DATABASE_GROUP' AND NEW_VALUE = @G", p);
             }
         }
+
+        [Fact]
+        public void DatabaseAssignmentAssignsTheDatabaseToAGroup()
+        {
+            // A database group of its own; the company database DEMO (web.config's SqlDatabase) is listed while no group holds it.
+            string group = Unique("DA");
+            var p = new Dictionary<string, object> { { "@G", group } };
+            Execute("INSERT INTO DATABASE_GROUP (GROUPID, GROUPNAME) VALUES (@G, 'ASSIGN TEST')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/DatabaseAssignment.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlDbGroup", group }, { "__EVENTTARGET", NameOf(page, "ddlDbGroup") } });
+                    Assert.Contains(">DEMO</span>", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "gvDbAssignment$ctl02$chkIsDbInGroup", "on" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("DEMO", Convert.ToString(Scalar("SELECT DBNAME FROM DB_IN_DB_GROUP WHERE DBGROUPID = @G", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM DB_IN_DB_GROUP WHERE DBGROUPID = @G", p);
+                Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
+            }
+        }
     }
 }
