@@ -947,3 +947,97 @@ BEGIN
 END
 GO
 
+
+-- The payroll report's landscape layouts grouped by one or two fields (Report.aspx.cs LoadData): the total of each
+-- payment mode in each group. They are reached once the group-by load before them (PayrollAdapter.OpenTrxTableByGB1)
+-- runs; parameters as PayrollReport_Portrait_GetPayTable, and @GB1/@GB2 the EMPSERV columns of the groupings,
+-- @CodeType1/@CodeType2 their CODE categories.
+
+-- PayrollReport_Portrait_GetPayTable_GB1 (table PAYTABLE): each group's total paid by bank, cash and cheque (the
+-- BANKAMT, CASHAMT and CHEQAMT items), with the group's description.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetPayTable_GB1]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N'',
+    @GB1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @COL1 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @COL1 = CASE WHEN ISNULL(@GB1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @GB1 END
+    SET @SQL = N'SELECT RTRIM(' + @COL1 + N') AS GB1, MAX(CODE.[DESC]) AS DESCRIPTION, RTRIM(P.PAYCODE) AS PAYTYPE, SUM(P.AMT_EE) AS AMOUNT '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @COL1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND P.PAYCODE IN (''BANKAMT'', ''CASHAMT'', ''CHEQAMT'') '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' GROUP BY ' + @COL1 + N', P.PAYCODE ORDER BY GB1, PAYTYPE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- PayrollReport_Portrait_GetPayTable_GB2 (table PAYTABLEGB2): each second group's total of each payment mode
+-- within the first, with both groups' descriptions.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetPayTable_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N'',
+    @GB1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @GB2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @COL1 NVARCHAR(200), @COL2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @COL1 = CASE WHEN ISNULL(@GB1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @GB1 END
+    SET @COL2 = CASE WHEN ISNULL(@GB2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @GB2 END
+    SET @SQL = N'SELECT RTRIM(' + @COL1 + N') AS GB1, MAX(CODE.[DESC]) AS DESCRIPTION, RTRIM(' + @COL2 + N') AS GB2, '
+        + N'MAX(CODE2.[DESC]) AS DESCRIPTION2, RTRIM(P.PAYCODE) AS PAYTYPE, SUM(P.AMT_EE) AS AMOUNT '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @COL1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @COL2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND P.PAYCODE IN (''BANKAMT'', ''CASHAMT'', ''CHEQAMT'') '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' GROUP BY ' + @COL1 + N', ' + @COL2 + N', P.PAYCODE ORDER BY GB1, GB2, PAYTYPE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
