@@ -346,3 +346,47 @@ BEGIN
     EXEC sp_executesql @SQL, N'@DATEFROM NVARCHAR(8), @DATETO NVARCHAR(8)', @DATEFROM, @DATETO
 END
 GO
+
+-- SP_Get_OTComparison (PHtrxDAL.LoadOTComparison, ReportFlex/OTComparison, table Result): each employee's overtime
+-- hours from @FROMDATE to @TODATE (yyyy-MM-dd) counted two ways from his timesheet days (TMS_TRANS, worked hours
+-- WK_HRS): by the day (the hours above 8 of each day, OT_HRS_D) and by the week (the hours above 44 of each week from
+-- Monday, OT_HRS_W), with his pay type and category. ReportBAL.LoadOTComparison prices both at 1.5 times his hourly
+-- rate from the pay engine and fills HOURLY_B, MONTHLY_B, OT_AMT_D, OT_AMT_W and F_OT_AMT (the greater), which come
+-- back as 0 here. The code lists are matched on the employee's codes; queries and order as SP_Get_Demographic takes them.
+CREATE PROCEDURE [dbo].[SP_Get_OTComparison]
+    @FROMDATE NVARCHAR(10),
+    @TODATE NVARCHAR(10),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.DEPARTMENT_CODE, EMPLOYEE.PAY_TYPE, EMPLOYEE.CATEGORY_CODE, '
+        + N'W.OT_HRS_D, W.OT_HRS_W, CAST(0 AS FLOAT) AS HOURLY_B, CAST(0 AS FLOAT) AS MONTHLY_B, '
+        + N'CAST(0 AS FLOAT) AS OT_AMT_D, CAST(0 AS FLOAT) AS OT_AMT_W, CAST(0 AS FLOAT) AS F_OT_AMT '
+        + N'FROM (SELECT EMP_NO, SUM(DAY_OT) AS OT_HRS_D, SUM(CASE WHEN WEEK_HRS > 44 THEN WEEK_HRS - 44 ELSE 0 END) AS OT_HRS_W '
+        + N'FROM (SELECT EMP_NO, DATEDIFF(DAY, CAST(''1900-01-01'' AS DATETIME), [DATE]) / 7 AS WEEK_NO, '
+        + N'SUM(CASE WHEN ISNULL(WK_HRS, 0) > 8 THEN ISNULL(WK_HRS, 0) - 8 ELSE 0 END) AS DAY_OT, SUM(ISNULL(WK_HRS, 0)) AS WEEK_HRS '
+        + N'FROM TMS_TRANS WHERE [DATE] BETWEEN CONVERT(DATETIME, @FROMDATE, 120) AND CONVERT(DATETIME, @TODATE, 120) '
+        + N'GROUP BY EMP_NO, DATEDIFF(DAY, CAST(''1900-01-01'' AS DATETIME), [DATE]) / 7) D GROUP BY EMP_NO) W '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = W.EMP_NO WHERE 1 = 1 '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DEPARTMENT_CODE, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COST_CENTRE_CODE, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.DIVISION_CODE, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.SECTION_CODE, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.CATEGORY_CODE, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.OCCUPATION_CODE, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPLOYEE.COMPANYCODE, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@FROMDATE NVARCHAR(10), @TODATE NVARCHAR(10)', @FROMDATE, @TODATE
+END
+GO

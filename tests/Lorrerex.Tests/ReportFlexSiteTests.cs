@@ -780,5 +780,51 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The OT comparison report (OTComparison, Excel): the employee's overtime of the dates typed is counted by the day
+        // (hours above 8 a day) and by the week (hours above 44 a week), each priced at 1.5 times his hourly rate from
+        // the pay engine, and the greater is paid.
+        [Fact]
+        public void OtComparisonReportPricesTheEmployeesDailyAndWeeklyOvertime()
+        {
+            string emp = "OC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM TMS_TRANS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            var sql = new List<string>
+            {
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, PAY_GROUP, PAY_TYPE, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR) VALUES ('" + emp + "', 'Overtime Lim " + emp + "', 'DEMO', '2020-01-06', 'STD', 'SALARY', 5, 2288)",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('" + emp + "', 'NEW', '2020-01-06', '2020-01-06', 0, 2288)",
+            };
+            // Monday 5 to Saturday 10 January: four days of 10 hours (8 hours above the day's 8), then 7 and 6 hours: 53
+            // hours in the week, 9 above its 44.
+            string[] days = { "05", "06", "07", "08", "09", "10" };
+            int[] hours = { 10, 10, 10, 10, 7, 6 };
+            for (int i = 0; i < days.Length; i++)
+                sql.Add("INSERT INTO TMS_TRANS ([DATE], EMP_NO, WK_HRS) VALUES ('2026-01-" + days[i] + "', '" + emp + "', " + hours[i] + ")");
+            Run(sql.ToArray());
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/OTComparison.aspx", new Dictionary<string, string>
+                    {
+                        { "txtDateFrom", "01/01/2026" }, { "txtDateTo", "31/01/2026" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("OT Comparison REPORT AS AT JANUARY 2026", book);
+                    // A salaried employee's hourly rate is his yearly basic over his pay group's yearly hours (STD: 2288):
+                    // 2288 x 12 / 2288 = 12; 8 daily and 9 weekly overtime hours at 18 an hour.
+                    Assert.Contains(emp + "\tOvertime Lim " + emp + "\t\tSALARY\t\t8\t9\t12\t2288\t144\t162\t162\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
