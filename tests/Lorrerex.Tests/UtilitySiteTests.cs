@@ -721,7 +721,7 @@ namespace Lorrerex.Tests
             {
                 "DELETE FROM PAYGROUPMASTER WHERE [Year] = 2027", "DELETE FROM PAYGROUPDETAILS WHERE [Year] = 2027",
                 "DELETE FROM PGRP_TRX WHERE [YEAR] = '2027'", "DELETE FROM CPFNEW2 WHERE [YEAR] = '2027'", "DELETE FROM FW_LEVY WHERE [YEAR] = '2027'",
-                "DELETE FROM LEAVESET WHERE PERIOD = 2027", "DELETE FROM BATCH WHERE PERIOD LIKE '2027%'",
+                "DELETE FROM LEAVESET WHERE PERIOD = '2027'", "DELETE FROM BATCH WHERE PERIOD LIKE '2027%'",
                 "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE LOCKPERIOD LIKE '2027%'",
                 "DELETE FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE'", "DELETE FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE'",
                 "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE'", "DELETE FROM BATCH WHERE BATCH_GROUP = 'NYPAGE'",
@@ -755,6 +755,49 @@ namespace Lorrerex.Tests
                 Assert.Equal(12, TestDatabase.Read("SELECT PERIOD FROM PGRP_TRX WHERE PAY_GROUP = 'NYPAGE' AND [YEAR] = '2027'").Rows.Count);
                 Assert.Equal(17d, Convert.ToDouble(TestDatabase.Read("SELECT S1_ER FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE' AND [YEAR] = '2027'").Rows[0]["S1_ER"]));
                 Assert.Equal("NYPAGE1", TestDatabase.Read("SELECT QUERY_DATA FROM BATCH WHERE BATCH_GROUP = 'NYPAGE' AND PERIOD = '202703' AND CYCLE = 'E'").Rows[0]["QUERY_DATA"].ToString().Trim());
+                Assert.Equal(12, TestDatabase.Read("SELECT LOCKPERIOD FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD LIKE '2027%'").Rows.Count);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                if (!sdfCovered)
+                    TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202701");
+            }
+        }
+
+        /// <summary>
+        /// The menu's new year page (Utility/N_InitializeNewYear) with the CPF/levy and misc tables ticked: the login
+        /// year's (2026) CPF rates, leave settings and exchange rates are copied into 2027, and the company gets the
+        /// twelve lock periods of 2027. The year 2027 holds no such rows before the run: they are all removed after it.
+        /// </summary>
+        [Fact]
+        public void NewYearMenuPageCopiesTheCpfRatesLeaveSettingsAndExchangeRates()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM CPFNEW2 WHERE [YEAR] = '2027'", "DELETE FROM FW_LEVY WHERE [YEAR] = '2027'", "DELETE FROM LEAVESET WHERE PERIOD = '2027'",
+                "DELETE FROM EXRATE WHERE PERIOD LIKE '2027%'", "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE LOCKPERIOD LIKE '2027%'",
+                "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYMENU'", "DELETE FROM LEAVESET WHERE SCHEME = 'NYMENU'", "DELETE FROM EXRATE WHERE CURR = 'NYMENU'",
+            };
+            TestDatabase.Run(cleanup);
+            bool sdfCovered = TestDatabase.Read("SELECT 1 FROM SDF WHERE 202701 BETWEEN PeriodStart AND PeriodEnd").Rows.Count > 0;
+            TestDatabase.Run(
+                "INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, [DESCRIPTION], S1_ER) VALUES ('2026', 'NYMENU', '1', 0, 55, 'New Year Menu', 17)",
+                "INSERT INTO LEAVESET (PERIOD, SCHEME, START_DATE, END_DATE, LEAVE_CODE, LEAVE_ENTITLEMENT) VALUES ('2026', 'NYMENU', '2026-01-01', '2026-12-31', 'AL', '14')",
+                "INSERT INTO EXRATE (PERIOD, EX_RATE, CURR, EXCODE) VALUES ('202605', 1.35, 'NYMENU', 'NYMENU')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string page = site.Post("Utility/N_InitializeNewYear.aspx", new Dictionary<string, string> { { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "btnOK", "btnOK" } });
+                    Assert.Contains("Initialization successful.", page);
+                }
+                Assert.Equal(17d, Convert.ToDouble(TestDatabase.Read("SELECT S1_ER FROM CPFNEW2 WHERE CPF_CAT = 'NYMENU' AND [YEAR] = '2027'").Rows[0]["S1_ER"]));
+                DataTable leave = TestDatabase.Read("SELECT START_DATE FROM LEAVESET WHERE SCHEME = 'NYMENU' AND PERIOD = '2027'");
+                Assert.Equal(1, leave.Rows.Count);
+                Assert.Equal(new DateTime(2027, 1, 1), Convert.ToDateTime(leave.Rows[0]["START_DATE"]));
+                Assert.Equal(1.35d, Convert.ToDouble(TestDatabase.Read("SELECT EX_RATE FROM EXRATE WHERE CURR = 'NYMENU' AND PERIOD = '202705'").Rows[0]["EX_RATE"]));
                 Assert.Equal(12, TestDatabase.Read("SELECT LOCKPERIOD FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD LIKE '2027%'").Rows.Count);
             }
             finally
