@@ -37,7 +37,7 @@
         txtGLCODE <asp:TextBox ID="txtGLCODE" runat="server" />
         <asp:RequiredFieldValidator ID="rfvGLCODE" runat="server" ControlToValidate="txtGLCODE" ErrorMessage="rfvGLCODE" />
         txtDESC <asp:TextBox ID="txtDESC" runat="server" />
-        ddlGLTYPE <asp:DropDownList ID="ddlGLTYPE" runat="server" />
+        ddlGLTYPE <asp:DropDownList ID="ddlGLTYPE" runat="server"><asp:ListItem Value="P" Text="Profit and Loss" /><asp:ListItem Value="B" Text="Balance Sheet" /></asp:DropDownList>
         txtSEQ <asp:TextBox ID="txtSEQ" runat="server" />
         txtCONTROL <asp:TextBox ID="txtCONTROL" runat="server" />
         <asp:Label ID="lblTaxCode" runat="server" />
