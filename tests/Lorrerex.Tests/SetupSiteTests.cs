@@ -1083,5 +1083,68 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
             }
         }
+
+        [Fact]
+        public void MasterUserProfileSetupAssignsTheUsersDatabase()
+        {
+            // A database group of its own holding DEMO; the page opens on the signed-in user ADMIN.
+            string group = Unique("UG");
+            var p = new Dictionary<string, object> { { "@G", group } };
+            Execute("INSERT INTO DATABASE_GROUP (GROUPID, GROUPNAME) VALUES (@G, 'USER DB TEST')", p);
+            Execute("INSERT INTO DB_IN_DB_GROUP (DBGROUPID, DBNAME) VALUES (@G, 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/MasterUserProfileSetup.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlDbGroup", group }, { "__EVENTTARGET", NameOf(page, "ddlDbGroup") } });
+                    Assert.Contains(">DEMO</span>", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "gvUserDbAssignment$ctl02$chkIsDbAssigned", "on" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("DEMO", Convert.ToString(Scalar("SELECT DBNAME FROM USER_DB_ACCESS_CONTROL WHERE USERID = 'ADMIN' AND DBGROUPID = @G", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM USER_DB_ACCESS_CONTROL WHERE DBGROUPID = @G", p);
+                Execute("DELETE FROM DB_IN_DB_GROUP WHERE DBGROUPID = @G", p);
+                Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
+            }
+        }
+
+        [Fact]
+        public void UserDbAccessControlLocksTheUsersDatabaseFromADate()
+        {
+            // ADMIN's access to DEMO in a database group of its own, locked here from a date far ahead.
+            string group = Unique("UL");
+            var p = new Dictionary<string, object> { { "@G", group } };
+            Execute("INSERT INTO DATABASE_GROUP (GROUPID, GROUPNAME) VALUES (@G, 'USER LOCK TEST')", p);
+            Execute("INSERT INTO DB_IN_DB_GROUP (DBGROUPID, DBNAME) VALUES (@G, 'DEMO')", p);
+            Execute("INSERT INTO USER_DB_ACCESS_CONTROL (USERID, DBGROUPID, DBNAME, ISDBLOCKEDENABLED) VALUES ('ADMIN', @G, 'DEMO', 0)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/UserDBAccessControl.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlUser", "ADMIN" }, { "__EVENTTARGET", NameOf(page, "ddlUser") } });
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlDbGroup", group }, { "__EVENTTARGET", NameOf(page, "ddlDbGroup") } });
+                    Assert.Contains(">DEMO</span>", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "gvUserDbAccCtrl$ctl02$chkIsLocked", "on" }, { "txtHDbLockEffDate", "31/12/2099" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.True(Convert.ToBoolean(Scalar("SELECT ISDBLOCKEDENABLED FROM USER_DB_ACCESS_CONTROL WHERE USERID = 'ADMIN' AND DBGROUPID = @G", p)));
+                    Assert.Equal(new DateTime(2099, 12, 31), Convert.ToDateTime(Scalar("SELECT DBLOCKEFFDATE FROM USER_DB_ACCESS_CONTROL WHERE USERID = 'ADMIN' AND DBGROUPID = @G", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM USER_DB_ACCESS_CONTROL WHERE DBGROUPID = @G", p);
+                Execute("DELETE FROM DB_IN_DB_GROUP WHERE DBGROUPID = @G", p);
+                Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
+            }
+        }
     }
 }

@@ -5,14 +5,16 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Label ID="lblUserId" runat="server" />
-        ddlUser <asp:DropDownList ID="ddlUser" runat="server" OnSelectedIndexChanged="ddlUser_SelectedIndexChanged" AutoPostBack="true" />
+        ddlUser <asp:DropDownList ID="ddlUser" runat="server" DataTextField="USER_NAME" DataValueField="USERID" OnSelectedIndexChanged="ddlUser_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblGroupId" runat="server" />
-        ddlDbGroup <asp:DropDownList ID="ddlDbGroup" runat="server" OnSelectedIndexChanged="ddlDbGroup_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDbGroup <asp:DropDownList ID="ddlDbGroup" runat="server" DataTextField="GroupName" DataValueField="GroupId" OnSelectedIndexChanged="ddlDbGroup_SelectedIndexChanged" AutoPostBack="true" />
         <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         chkAreAllLocked <input type="checkbox" id="chkAreAllLocked" runat="server" />
         txtHDbLockEffDate <asp:TextBox ID="txtHDbLockEffDate" runat="server" />
         <div id="divUserDBAccCtrl" runat="server"></div>
-        <asp:GridView ID="gvUserDbAccCtrl" runat="server" />
+        <asp:GridView ID="gvUserDbAccCtrl" runat="server" AutoGenerateColumns="false">
+            <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblDbGroupId" runat="server" Text='<%# Eval("DBGroupId") %>' /> <asp:Label ID="lblDbName" runat="server" Text='<%# Eval("DBName") %>' /> <input type="checkbox" id="chkIsLocked" runat="server" value='<%# Eval("IsDBLockedEnabled") %>' /> txtDbLockEffDate <asp:TextBox ID="txtDbLockEffDate" runat="server" Text='<%# Eval("DBLockEffDate", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField></Columns>
+        </asp:GridView>
         <asp:HiddenField ID="hfUserId" runat="server" />
         <asp:HiddenField ID="hfDbGroupId" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mpeUserSearch" runat="server" TargetControlID="btnCancel" PopupControlID="pnlUserSearch" />
