@@ -464,3 +464,42 @@ RETURN (SELECT MAX(CPF_RATE_EE) AS EMPLOYEE_MAX, MAX(CPF_RATE_ER) AS EMPLOYER_MA
         WHERE EMPCODE = @EMP_NO AND PERIOD = @PERIOD
         HAVING COUNT(*) > 0)
 GO
+
+-- IRDX8A's overseas posting dates (OVERSEA_FROM, OVERSEA_TO) are dates: the IR8A additional record pages save
+-- them as dates (IR8A_IRASAdditionalRec), the IR8S file and the IR21 form read them as dates (CONVERT style 103).
+ALTER TABLE [dbo].[IRDX8A] DROP COLUMN [OVERSEA_FROM]
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OVERSEA_FROM] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] DROP COLUMN [OVERSEA_TO]
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OVERSEA_TO] DATETIME NULL
+GO
+
+-- IRDX8A's date of payment (a date, as IR8A_IRASAdditionalRec saves it), the total of furniture (the IR21
+-- additional record's employer contribution adjustment) and the furniture value the IR21 form's benefits in kind
+-- subtract (VALUE_OF_FURNITURE1), which the IR21 form's income load reads.
+ALTER TABLE [dbo].[IRDX8A] ADD [DATEPAYMENT] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [TOTAL_OF_FURNITURE] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [VALUE_OF_FURNITURE1] FLOAT NULL
+GO
+
+-- SP_GetEmp_Childs(@EMP_NO): the children of the employees of the IR21 form (IR21_REPORT.GetForm21Parameter,
+-- table dt_IR21_Child), @EMP_NO being the print range as a plain comma list (EMSGlobal.SetFromTo_SP_Para): each
+-- son or daughter of the employee's family rows (FAMILY, keyed by EMP_CODE, as the form's spouse section reads
+-- them), with the name, relationship and date of birth (dd/mm/yyyy, as the form's other dates), eldest first.
+CREATE PROCEDURE [dbo].[SP_GetEmp_Childs]
+    @EMP_NO NVARCHAR(MAX)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT F.EMP_CODE AS EMP_NO, F.NAME AS CHILD_NAME, F.RELATIONSHIP,
+        CONVERT(VARCHAR, F.BIRTH_DATE, 103) AS CHILD_DOB
+    FROM FAMILY F
+    WHERE F.EMP_CODE IN (SELECT [Item] FROM dbo.GetCycle(@EMP_NO))
+        AND F.RELATIONSHIP IN ('SON', 'DAUGHTER')
+    ORDER BY F.EMP_CODE, F.BIRTH_DATE
+END
+GO

@@ -982,5 +982,63 @@ namespace Lorrerex.Tests
                 RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E;");
             }
         }
+
+        /// <summary>
+        /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21UI/IndexForm_IR21.aspx, the
+        /// original form exported as a workbook for the employee as both ends of the range): the workbook carries
+        /// the employer, the employee with his dates of commencement and cessation, his child from his family rows
+        /// (SP_GetEmp_Childs), his pay of the income year and the signatory of the user's IR21 parameters.
+        /// </summary>
+        [Fact]
+        public void IR21FormIsExportedWithTheLeaversChildAndPay()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 FORM TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO FAMILY (EMP_CODE, RELATIONSHIP, NAME, BIRTH_DATE) VALUES (@E, 'SON', 'CHILD OF ' + @E, '2015-03-04');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6100, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO IR21PARAM (USERID, TELEPHONE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL) VALUES ('ADMIN', '61234567', @E, 'DIRECTOR', @E, 'payroll@demo.example')");
+            try
+            {
+                string sheet;
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                    const string form = "IrasIr21/Ir21UI/IndexForm_IR21.aspx";
+                    string page = site.Get(form);
+                    Assert.Contains(key, page);
+                    byte[] file = site.PostBackForFile(form, page, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", key }, { "ddlToEmployee", key }, { "rdoTypeOfForm", "0" }, { "btnExportExcel", "btnExportExcel" }
+                    });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    var text = new System.Text.StringBuilder();
+                    for (int r = 1; r <= xls.RowCount; r++)
+                    {
+                        for (int c = 1; c <= xls.ColCount; c++)
+                            text.Append(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture)).Append('\t');
+                        text.Append('\n');
+                    }
+                    sheet = text.ToString();
+                }
+
+                Assert.Contains("Original X", sheet);
+                Assert.Contains("200000001D", sheet);
+                Assert.Contains(key + "\tIR21 FORM TEST\tG1234567X\t", sheet);
+                Assert.Contains(key + "\t01/01/2020\t15/12/2026\t", sheet);
+                Assert.Contains(key + "\tCHILD OF " + key + "\tSON\t04/03/2015\t", sheet);
+                Assert.Contains(key + "\t6100\t", sheet);
+                Assert.Contains("Authorised person\t", sheet);
+            }
+            finally
+            {
+                Run("DELETE FROM IR21PARAM WHERE USERID = 'ADMIN' AND AUTHORISED_PERSON = @E; DELETE FROM FAMILY WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

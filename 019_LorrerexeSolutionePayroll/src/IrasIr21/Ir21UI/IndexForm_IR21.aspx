@@ -16,7 +16,7 @@
         <asp:Label ID="Label4" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
-        rdoTypeOfForm <asp:RadioButtonList ID="rdoTypeOfForm" runat="server" />
+        rdoTypeOfForm <asp:RadioButtonList ID="rdoTypeOfForm" runat="server" AutoPostBack="true" OnSelectedIndexChanged="rdoTypeOfForm_OnChanged"><asp:ListItem Value="0" Text="Original" /><asp:ListItem Value="1" Text="Additional" /><asp:ListItem Value="2" Text="Amended" /></asp:RadioButtonList>
         <div id="datespan" runat="server"></div>
         txtFromIR21Dated <asp:TextBox ID="txtFromIR21Dated" runat="server" />
         <asp:Button ID="btntxtFromIR21Dated" runat="server" Text="btntxtFromIR21Dated" />
@@ -27,7 +27,7 @@
         <asp:CheckBox ID="chkincludeonlyemployee" runat="server" Text="chkincludeonlyemployee" />
         <asp:CheckBox ID="chkIncludePRforIR21" runat="server" Text="chkIncludePRforIR21" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportEXCEL_Click" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
