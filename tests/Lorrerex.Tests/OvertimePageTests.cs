@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Xunit;
@@ -162,6 +163,55 @@ namespace Lorrerex.Tests
             finally
             {
                 Run("DELETE FROM OTPERIOD WHERE EMPCODE = '" + empNo + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'");
+            }
+        }
+
+        private static readonly string[] RemoveOTProcessEmployee =
+        {
+            "DELETE FROM P_HTRX WHERE EMPCODE = 'OPSITE1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'OPSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'OPSITE1'",
+            "DELETE FROM CPFMAX WHERE EMPCODE = 'OPSITE1'", "DELETE FROM CPFTRX WHERE EMPCODE = 'OPSITE1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'OPSITE1'",
+            "DELETE FROM EMP_PROS WHERE EMP_NO = 'OPSITE1'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'OPSITE1'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'OPSITE1'",
+            "DELETE FROM OTDATA WHERE EMP_NO = 'OPSITE1'", "DELETE FROM OTPERIOD WHERE EMPCODE = 'OPSITE1'", "DELETE FROM TABLE_REF WHERE EMP_NO = 'OPSITE1'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'OPSITE1'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE IN ('FIXOT1', 'FIXOT2') AND [DESC] = 'OT PROCESS SITE TEST'",
+        };
+
+        /// <summary>
+        /// OT process (Customization/EllevexInternal/OverTimeProcess): the run (the progress bar's task) turns the
+        /// period's OT data entry hours, summed by batch, into the pay items FIXOT1..7 at the employee's OT setup rates
+        /// of the period (OTPERIOD) and runs them through the engine with the month's pay.
+        /// </summary>
+        [Fact]
+        public void OTProcessPagePaysThePeriodsOvertimeAtTheSetupRates()
+        {
+            Run(RemoveOTProcessEmployee);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('OPSITE1', 'OT PROCESS SITE TEST', '1991-05-10', '2020-01-06', 'OPSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('OPSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'OPSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('OPSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('OPSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND, IS_OT, IS_NPL, IS_GRP, IS_TAX, IS_ACTIVE) VALUES ('FIXOT1', '2026', 'OT PROCESS SITE TEST', 'T', 'F', 'F', 'F', 1, 'T'), ('FIXOT2', '2026', 'OT PROCESS SITE TEST', 'T', 'F', 'F', 'F', 1, 'T')",
+                "INSERT INTO OTPERIOD (PERIOD, EMPCODE, NORMAL, OT1, OT2, OT3, OT4, OT5, OT6, OT7) VALUES ('202601', 'OPSITE1', 0, 10, 15, 0, 0, 0, 0, 0)",
+                "INSERT INTO OTDATA (EMP_NO, PERIOD, CYCLE, FIX1_FREQ, FIX2_FREQ, BATCHNO) VALUES ('OPSITE1', '202601', 'E', 3, 2, 'OPB1'), ('OPSITE1', '202601', 'E', 1, 0, 'OPB1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/EllevexInternal/OverTimeProcess.aspx";
+                    string result = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("Employee Code[OPSITE1] - OK!", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, TRANSTYPE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'OPSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(40d, amount("FIXOT1"));
+                Assert.Equal(30d, amount("FIXOT2"));
+                Assert.Equal(4070d, amount("GROSS_WAGE"));
+            }
+            finally
+            {
+                Run(RemoveOTProcessEmployee);
             }
         }
     }
