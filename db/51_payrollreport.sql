@@ -1041,3 +1041,58 @@ BEGIN
         @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
 END
 GO
+
+-- Payroll_EmployeeCount (006 PayrollAdapter.OpenEmpCountbyPeriod/OpenEmpCountbyGB1, tables EMPCOUNT, EMPCOUNT1 and
+-- EMPCOUNTGB1 of the payroll report; 019 PayrollAdapter's payment summary): the number of employees paid in the
+-- periods @PERIODFROM to @PERIODTO (the cycles @Cycle, no trial run), in the employee range @EMPLOYEEFROM to
+-- @EMPLOYEETO and the quoted department/cost-centre lists @Department/@CostCentre, under the user's conditions
+-- (@HIDEWAGE, @XQUERY, @UQUERY: "AND ..." fragments, P the pay rows); by @GB1/@GB2, the EMPSERV columns of the
+-- groupings (none: one count). The other parameters the adapters pass (@LOGINPERIOD, @DATETYPE, @CAT1, @CAT2,
+-- @ORDERBY, @IsEncrypt, @ExcludeZeroStaff, @showOCU, @ReportType, @MultiCurrency, @UserId) are taken and left unused.
+CREATE PROCEDURE [dbo].[Payroll_EmployeeCount]
+    @LOGINPERIOD NVARCHAR(6) = N'',
+    @PERIODFROM NVARCHAR(6),
+    @PERIODTO NVARCHAR(6),
+    @EMPLOYEEFROM NVARCHAR(50) = N'',
+    @EMPLOYEETO NVARCHAR(50) = N'',
+    @Cycle NVARCHAR(200) = N'',
+    @DATETYPE NVARCHAR(10) = N'',
+    @CAT1 NVARCHAR(10) = N'',
+    @CAT2 NVARCHAR(10) = N'',
+    @GB1 NVARCHAR(100) = N'',
+    @GB2 NVARCHAR(100) = N'',
+    @ORDERBY NVARCHAR(100) = N'',
+    @HIDEWAGE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Department NVARCHAR(MAX) = N'',
+    @CostCentre NVARCHAR(MAX) = N'',
+    @ExcludeZeroStaff NVARCHAR(1) = N'0',
+    @showOCU NVARCHAR(10) = N'',
+    @ReportType NVARCHAR(10) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @UserId NVARCHAR(50) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @COL1 NVARCHAR(200), @COL2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @COL1 = CASE WHEN ISNULL(@GB1, N'') = N'' THEN N'''''' ELSE @GB1 END
+    SET @COL2 = CASE WHEN ISNULL(@GB2, N'') = N'' THEN N'''''' ELSE @GB2 END
+    SET @SQL = N'SELECT RTRIM(' + @COL1 + N') AS GB1, RTRIM(' + @COL2 + N') AS GB2, COUNT(DISTINCT P.EMPCODE) AS EMPCOUNT '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'WHERE P.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@EMPLOYEEFROM, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @EMPLOYEEFROM ' END
+        + CASE WHEN ISNULL(@EMPLOYEETO, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @EMPLOYEETO ' END
+        + CASE WHEN ISNULL(@Department, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @Department + N') ' END
+        + CASE WHEN ISNULL(@CostCentre, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @CostCentre + N') ' END
+        + ISNULL(@HIDEWAGE, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + CASE WHEN ISNULL(@GB1, N'') = N'' AND ISNULL(@GB2, N'') = N'' THEN N''
+               ELSE N' GROUP BY ' + CASE WHEN ISNULL(@GB1, N'') = N'' THEN @COL2 WHEN ISNULL(@GB2, N'') = N'' THEN @COL1 ELSE @COL1 + N', ' + @COL2 END
+                   + N' ORDER BY GB1, GB2' END
+    EXEC sp_executesql @SQL, N'@PERIODFROM NVARCHAR(6), @PERIODTO NVARCHAR(6), @Cycle NVARCHAR(200), @EMPLOYEEFROM NVARCHAR(50), @EMPLOYEETO NVARCHAR(50)',
+        @PERIODFROM, @PERIODTO, @Cycle, @EMPLOYEEFROM, @EMPLOYEETO
+END
+GO
