@@ -222,3 +222,37 @@ BEGIN
         FROM SDF WHERE PeriodStart < @YEAR * 100 + 1 ORDER BY PeriodStart DESC
 END
 GO
+
+-- The employee's service record of a period (EMPSERV): the increment, service award and last-pay figures and the
+-- profession and job band codes (now and before) that the new year's service records of the older page
+-- (Utility/InitializeNewYear) carry from the previous December into each month of the year, and that 002
+-- EmpServDAL writes and copies; the table had none of them, so the step failed with "Column 'NVCAMT' does not
+-- belong to table".
+ALTER TABLE [dbo].[EMPSERV] ADD [NVCAMT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [ANNUALINC] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [AIPERCENT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [NVCPERCENT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [NVCACCUM] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [NVCMAX] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [SVC] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [SVCTOTAL] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [LAST_SALARY] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [LAST_INCREMENT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [PROFESSION_CODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [JOB_BAND_CODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [OLD_PROFESSION_CODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPSERV] ADD [OLD_JOB_BAND_CODE] NVARCHAR(255) NULL
+GO

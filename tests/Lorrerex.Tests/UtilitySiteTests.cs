@@ -710,12 +710,12 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The older new year page (Utility/InitializeNewYear): its run (the progress bar's task) with the pay group,
-        /// CPF/levy and misc tables ticked copies the login year's (2026) pay group master and week rows, CPF rates
-        /// and batch groups into 2027, gives the company the twelve lock periods of 2027 and generates the pay group's
-        /// 2027 periods. The year 2027 holds no such rows before the run: they are all removed after it.
+        /// CPF/levy, misc and service record tables ticked copies the login year's (2026) pay group master and week
+        /// rows, CPF rates and batch groups into 2027, gives the company the twelve lock periods of 2027, generates the
+        /// pay group's 2027 periods and the employee's twelve 2027 service records from his career. The year 2027 holds no such rows before the run: they are all removed after it.
         /// </summary>
         [Fact]
-        public void InitializeNewYearPageCopiesThePayGroupsCpfRatesAndBatchGroupsIntoTheNextYear()
+        public void InitializeNewYearPageCopiesThePayGroupsCpfRatesBatchGroupsAndServiceRecordsIntoTheNextYear()
         {
             string[] cleanup =
             {
@@ -725,6 +725,7 @@ namespace Lorrerex.Tests
                 "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE LOCKPERIOD LIKE '2027%'",
                 "DELETE FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE'", "DELETE FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE'",
                 "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE'", "DELETE FROM BATCH WHERE BATCH_GROUP = 'NYPAGE'",
+                "DELETE FROM EMPSERV WHERE PERIOD LIKE '2027%'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'NYPAGE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'NYPAGE1'",
             };
             TestDatabase.Run(cleanup);
             bool sdfCovered = TestDatabase.Read("SELECT 1 FROM SDF WHERE 202701 BETWEEN PeriodStart AND PeriodEnd").Rows.Count > 0;
@@ -732,7 +733,9 @@ namespace Lorrerex.Tests
                 "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, DayWorkPerWeek, HourWorkPerYear, AdvancedSetting, WeekSetting, PAYGROUPDESC) VALUES ('NYPAGE', 2026, '2026-01-01', '2026-12-31', 5, 2288, 'F', '0', 'New Year Page')",
                 "INSERT INTO PAYGROUPDETAILS (PayGroup, [Year], WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7) VALUES ('NYPAGE', 2026, 1, 'W', 'W', 'W', 'W', 'W', 'O', 'R')",
                 "INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, [DESCRIPTION], S1_ER) VALUES ('2026', 'NYPAGE', '1', 0, 55, 'New Year Page', 17)",
-                "INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, QUERY_DATA) VALUES ('NYPAGE', 'New Year Page', '202603', 'E', 'NYPAGE1')");
+                "INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, QUERY_DATA) VALUES ('NYPAGE', 'New Year Page', '202603', 'E', 'NYPAGE1')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, COMPANYCODE, COMPANY_CODE) VALUES ('NYPAGE1', 'New Year Page', '1990-06-15', '2020-01-06', 'NYPAGE', 'DEMO', 'DEMO')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, DEPARTMENT) VALUES ('NYPAGE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000, 'ADM')");
             try
             {
                 using (var site = new WebSite())
@@ -744,7 +747,7 @@ namespace Lorrerex.Tests
                     site.PostBack(path, page, new Dictionary<string, string>
                     {
                         { "__EVENTTARGET", "pbProgress" }, { "__EVENTARGUMENT", "" },
-                        { "chkIniPayGroup", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" },
+                        { "chkIniPayGroup", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "chkIniEmpServ", "on" },
                     });
                 }
                 DataTable master = TestDatabase.Read("SELECT StartDate, EndDate, PAYGROUPDESC FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE' AND [Year] = 2027");
@@ -756,6 +759,12 @@ namespace Lorrerex.Tests
                 Assert.Equal(17d, Convert.ToDouble(TestDatabase.Read("SELECT S1_ER FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE' AND [YEAR] = '2027'").Rows[0]["S1_ER"]));
                 Assert.Equal("NYPAGE1", TestDatabase.Read("SELECT QUERY_DATA FROM BATCH WHERE BATCH_GROUP = 'NYPAGE' AND PERIOD = '202703' AND CYCLE = 'E'").Rows[0]["QUERY_DATA"].ToString().Trim());
                 Assert.Equal(12, TestDatabase.Read("SELECT LOCKPERIOD FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD LIKE '2027%'").Rows.Count);
+                DataTable service = TestDatabase.Read("SELECT PERIOD, NEW_SALARY, DEPARTMENT, EMP_STATUS FROM EMPSERV WHERE EMP_NO = 'NYPAGE1' AND PERIOD LIKE '2027%' ORDER BY PERIOD");
+                Assert.Equal(12, service.Rows.Count);
+                Assert.Equal("202701", service.Rows[0]["PERIOD"].ToString().Trim());
+                Assert.Equal(4000d, Convert.ToDouble(service.Rows[0]["NEW_SALARY"]));
+                Assert.Equal("ADM", service.Rows[0]["DEPARTMENT"].ToString().Trim());
+                Assert.Equal("AC", service.Rows[0]["EMP_STATUS"].ToString().Trim());
             }
             finally
             {
