@@ -1096,3 +1096,118 @@ BEGIN
         @PERIODFROM, @PERIODTO, @Cycle, @EMPLOYEEFROM, @EMPLOYEETO
 END
 GO
+
+-- The portrait summary's option showing the allowances and deductions by the second grouping as well.
+
+-- PayrollReport_Portrait_GetAllowance_GB2 (table AllowanceGB2, the portrait summary's "allowances by the second grouping"
+-- option): each second group's total of each allowance within the first (GB1, GB2), with the item's description and
+-- IS_FUND, as PayrollReport_Portrait_GetAllowance.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetAllowance_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200), @GB2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @GB2 = CASE WHEN ISNULL(@Code2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code2 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @GB2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, RTRIM(' + @GB2 + N') AS GB2, RTRIM(P.PAYCODE) AS PAYCODE, '
+        + N'MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE > 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + N'GROUP BY ' + @GB1 + N', ' + @GB2 + N', P.PAYCODE ORDER BY GB1, GB2, Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
+
+-- PayrollReport_Portrait_GetDeduction_GB2 (table DeductionGB2, the portrait summary's "allowances by the second grouping"
+-- option): each second group's total of each deduction within the first (GB1, GB2), with the item's description and
+-- IS_FUND, as PayrollReport_Portrait_GetDeduction.
+CREATE PROCEDURE [dbo].[PayrollReport_Portrait_GetDeduction_GB2]
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0',
+    @ExcludeFund NVARCHAR(1) = N'',
+    @MultiCurrency NVARCHAR(10) = N'',
+    @CompanyProfile NVARCHAR(50) = N'',
+    @IsZeroPayStaff NVARCHAR(10) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @GB1 NVARCHAR(200), @GB2 NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @GB1 = CASE WHEN ISNULL(@Code1, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code1 END
+    SET @GB2 = CASE WHEN ISNULL(@Code2, N'') IN (N'', N'EMPSERV.') THEN N'EMPSERV.COMPANY' ELSE @Code2 END
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'LEFT JOIN CODE ON CODE.CODE = ' + @GB1 + N' AND CODE.CATEGORY = @CodeType1 '
+        + N'LEFT JOIN CODE CODE2 ON CODE2.CODE = ' + @GB2 + N' AND CODE2.CATEGORY = @CodeType2 '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.COST_CENTRE_CODE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+        + ISNULL(@ZeroPayFilter, N'') + N' '
+    SET @SQL = N'SELECT RTRIM(' + @GB1 + N') AS GB1, RTRIM(' + @GB2 + N') AS GB2, RTRIM(P.PAYCODE) AS PAYCODE, '
+        + N'MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, SUM(P.AMT_EE) AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+        + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE < 0 '
+        + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+        + N'GROUP BY ' + @GB1 + N', ' + @GB2 + N', P.PAYCODE ORDER BY GB1, GB2, Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
+END
+GO
+
