@@ -13,11 +13,11 @@
     txtCompanyCode <asp:TextBox ID="txtCompanyCode" runat="server" />
     <asp:RequiredFieldValidator ID="rfCompanyCode" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="rfCompanyCode" />
     <asp:RegularExpressionValidator ID="ReqValContactPerson_SpecialChars" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="ReqValContactPerson_SpecialChars" />
-    ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" />
     txtCompanyName <asp:TextBox ID="txtCompanyName" runat="server" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCompanyName" ErrorMessage="RequiredFieldValidator2" />
-    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />
+    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" DataTextField="Country" DataValueField="Country" />
     txtCompRegistration <asp:TextBox ID="txtCompRegistration" runat="server" />
     txtComSetupTelNo <asp:TextBox ID="txtComSetupTelNo" runat="server" />
     txtCompSetupTexExt <asp:TextBox ID="txtCompSetupTexExt" runat="server" />
@@ -39,7 +39,7 @@
     <asp:Label ID="Label1" runat="server" />
     txtContactName <asp:TextBox ID="txtContactName" runat="server" />
     txtNric <asp:TextBox ID="txtNric" runat="server" />
-    ddlDesignation <asp:DropDownList ID="ddlDesignation" runat="server" />
+    ddlDesignation <asp:DropDownList ID="ddlDesignation" runat="server" DataTextField="DESC" DataValueField="CODE" />
     txtTelNo <asp:TextBox ID="txtTelNo" runat="server" />
     txtEmail <asp:TextBox ID="txtEmail" runat="server" />
     <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEmail" ErrorMessage="RegularExpressionValidator1" />
