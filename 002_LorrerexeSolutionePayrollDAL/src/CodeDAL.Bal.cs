@@ -50,22 +50,23 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The data-item screen keeps its message in CODE.APY_MSG: the column is added when the
-        /// database lacks it.
+        /// The data-item screen keeps its mapping in CODE.MAPCODE_DATAITEM (Report/DataItems reads it,
+        /// as 008's ADTReportHelper does): the column is added when the database lacks it.
         /// </summary>
         public void CheckForNewColumn(DbConnect dbconn)
         {
-            object result = Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'CODE' AND COLUMN_NAME = 'APY_MSG'", P(dbconn), dbconn);
+            object result = Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'CODE' AND COLUMN_NAME = 'MAPCODE_DATAITEM'", P(dbconn), dbconn);
             if (Convert.ToInt32(result) == 0)
-                Execute("ALTER TABLE CODE ADD APY_MSG NVARCHAR(255) NULL", P(dbconn), dbconn);
+                Execute("ALTER TABLE CODE ADD MAPCODE_DATAITEM NVARCHAR(255) NULL", P(dbconn), dbconn);
         }
 
         /// <summary>
-        /// The codes of the category with their data-item message.
+        /// The codes of the category with their data-item mapping; MAPCODE_DATAITEM_2 and _3 are
+        /// filled by the page from a premise-type mapping's three parts.
         /// </summary>
         public DataTable LoadCodeForDataItem(Category category, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], APY_MSG FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], MAPCODE_DATAITEM, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_2, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_3 FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
         }
     }
 }

@@ -479,7 +479,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateApyMsgbyIDForDataItem(Code obj, DbConnect dbconn)
         {
-            UpdateApyMsgbyID(obj, dbconn);
+            Execute("UPDATE CODE SET MAPCODE_DATAITEM = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
         }
 
         public void UpdateWithSalary(Code obj, DbConnect dbconn)
