@@ -390,3 +390,46 @@ BEGIN
     EXEC sp_executesql @SQL, N'@FROMDATE NVARCHAR(10), @TODATE NVARCHAR(10)', @FROMDATE, @TODATE
 END
 GO
+
+-- SP_Get_Exception (PHtrxDAL.LOADExceptionReport, ReportFlex/ExceptionReport, table Result): the employees paid in the
+-- chosen period and cycles (@CYCLE is the page's in-list, E','M for the full month) whose pay needs a look: a nett
+-- wage (P_HTRX NETT_WAGE) of nothing or below, listed with their basic pay and nett wage. The code lists,
+-- queries and order (alias B, the employee) as SP_Get_Demographic takes them; @PERIODTO (the login year) is not needed.
+CREATE PROCEDURE [dbo].[SP_Get_Exception]
+    @PERIOD NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.DEPARTMENT, P.BASIC, P.NETT_WAGE '
+        + N'FROM (SELECT EMPCODE, MAX(COMPANY) COMPANY, MAX(DEPARTMENT) DEPARTMENT, MAX(COSTCENTER) COSTCENTER, '
+        + N'MAX(DIVISION) DIVISION, MAX(SECTION) SECTION, MAX(CATEGORY) CATEGORY, '
+        + N'SUM(CASE WHEN PAYCODE = ''BASIC'' THEN ISNULL(AMT_EE, 0) ELSE 0 END) BASIC, '
+        + N'SUM(CASE WHEN PAYCODE = ''NETT_WAGE'' THEN ISNULL(AMT_EE, 0) ELSE 0 END) NETT_WAGE FROM P_HTRX '
+        + N'WHERE PERIOD = @PERIOD AND CYCLE IN (''' + @CYCLE + N''') AND (TRIAL_RUN <> ''T'' OR TRIAL_RUN IS NULL) '
+        + N'GROUP BY EMPCODE) P '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = @PERIOD '
+        + N'WHERE P.NETT_WAGE <= 0 '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPSERV.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6)', @PERIOD
+END
+GO

@@ -826,5 +826,35 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The exception report (ExceptionReport, Excel, full month): the employee paid in the chosen period whose nett wage
+        // came to nothing is listed with his basic pay; an employee with a nett wage is not.
+        [Fact]
+        public void ExceptionReportListsTheEmployeeWithNoNettWage()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            string emp = "EX" + id, paid = "EY" + id;
+            string[] cleanup = PaidEmployee(emp, "Exception Ho " + emp, "'BASIC', 'WAGES', 1500, 0", "'NETT_WAGE', 'WAGES', 0, 0");
+            string[] cleanupPaid = PaidEmployee(paid, "Paid Ho " + paid, "'BASIC', 'WAGES', 1500, 0", "'NETT_WAGE', 'WAGES', 1200, 0");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/ExceptionReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "F" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("EXCEPTION REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tException Ho " + emp + "\t.*1500\t0\t", book);
+                    Assert.DoesNotContain(paid, book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run(cleanupPaid);
+            }
+        }
     }
 }
