@@ -190,3 +190,8 @@ BEGIN
     RETURN ISNULL(@Days, 0)
 END
 GO
+-- The data-item mapping (Report/DataItems): the code's data-item value, which the page saves and lists
+-- (CodeDAL.LoadCodeForDataItem/UpdateApyMsgbyIDForDataItem) and 008's ADTReportHelper reads for the
+-- automated data transfer; a premise-type mapping keeps its three parts joined by ':;;:'.
+ALTER TABLE [dbo].[CODE] ADD [MAPCODE_DATAITEM] NVARCHAR(255) NULL
+GO

@@ -539,6 +539,40 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void DataItemsSavesTheEducationCodesMapping()
+        {
+            // An education code of the test's own: the data items page opens on the highest education category,
+            // lists the code with its mapping list, and saves the mapping chosen for it.
+            string code = "DI" + new Random().Next(10000, 99999);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + code + "', 'DATA ITEM EDUCATION', 'EDU', 1)", false), db.ErrMsg);
+            try
+            {
+                Assert.True(db.OpenTable("SELECT ID FROM CODE WHERE CODE = '" + code + "'", "C"), db.ErrMsg);
+                string id = db.dbDataSet.Tables["C"].Rows[0]["ID"].ToString();
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/DataItems.aspx";
+                    string page = site.Get(path);
+                    Assert.DoesNotContain("Application Exception", page);
+                    Match list = Regex.Match(page, "<select name=\"([^\"]+linkbtnapydesc)\"[^>]*title=\"" + id + "\"");
+                    Assert.True(list.Success, "the code is not listed");
+                    site.PostBack(path, page, new Dictionary<string, string> { { list.Groups[1].Value, "1. Primary" }, { "btnSave", "btnSave" } });
+
+                    Assert.True(db.OpenTable("SELECT MAPCODE_DATAITEM FROM CODE WHERE CODE = '" + code + "'", "M"), db.ErrMsg);
+                    Assert.Equal("1. Primary", db.dbDataSet.Tables["M"].Rows[0]["MAPCODE_DATAITEM"].ToString());
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE = '" + code + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void MyReportsDownloadsAndDeletesASavedReport()
         {
             // A saved report of this test's own (FLEXREPORT of no report type, as the report pages keep them).
