@@ -1146,5 +1146,37 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM DATABASE_GROUP WHERE GROUPID = @G", p);
             }
         }
+
+        [Fact]
+        public void CustomisedSettingSavesTheProfilesDefaultShiftWorker()
+        {
+            // The profile DEFAULT's default settings (PAYPARA1), put back as they were afterwards.
+            var p = new Dictionary<string, object> { { "@P", "DEFAULT" } };
+            object shiftWorker = Scalar("SELECT SHIFT_WORKER FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            object semiMonth = Scalar("SELECT DEFAULT_SEMI_MONTH FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            object company = Scalar("SELECT DEFAULT_COMPANY FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            object tenure = Scalar("SELECT DEFAULT_TENURE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            object payType = Scalar("SELECT DEFAULT_PAYTYPE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/CusSetting.aspx";
+                    string page = site.Get(path);
+                    // The default settings' choice of the page's selection, then its save.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "rdoSelection", "2" }, { "__EVENTTARGET", NameOf(page, "rdoSelection") + "$2" } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "rdoSelection", "2" }, { "ddlShitWorker", "T" }, { "ddlDefaultCompanyCode", "DEMO" } });
+                    Assert.Contains("SAVE SUCCESSFUL", saved);
+                    Assert.Equal("T", Convert.ToString(Scalar("SELECT SHIFT_WORKER FROM PAYPARA1 WHERE PROFILECODE = @P", p)));
+                    Assert.Equal("DEMO", Convert.ToString(Scalar("SELECT DEFAULT_COMPANY FROM PAYPARA1 WHERE PROFILECODE = @P", p)));
+                }
+            }
+            finally
+            {
+                Execute("UPDATE PAYPARA1 SET SHIFT_WORKER = @S, DEFAULT_SEMI_MONTH = @M, DEFAULT_COMPANY = @C, DEFAULT_TENURE = @T, DEFAULT_PAYTYPE = @Y WHERE PROFILECODE = @P",
+                    new Dictionary<string, object> { { "@P", "DEFAULT" }, { "@S", shiftWorker ?? DBNull.Value }, { "@M", semiMonth ?? DBNull.Value }, { "@C", company ?? DBNull.Value }, { "@T", tenure ?? DBNull.Value }, { "@Y", payType ?? DBNull.Value } });
+            }
+        }
     }
 }

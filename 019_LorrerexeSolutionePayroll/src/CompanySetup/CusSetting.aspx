@@ -1,7 +1,11 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CusSetting.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CompanySetup.CusSetting" MasterPageFile="~/CompanySetup/GlobalSettingPage.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cpCompany" runat="server">
     <asp:MultiView ID="MultiView1" runat="server">
+        <asp:View ID="vwMVC" runat="server" /><asp:View ID="vwAllowance" runat="server" /><asp:View ID="vwDefault" runat="server" />
     </asp:MultiView>
+    <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
+    <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
+    <asp:Button ID="btnYesChangeMVC" runat="server" Text="btnYesChangeMVC" OnClick="btnYesChangeMVC_Click" />
     <asp:CheckBox ID="chkExcludeAllow10" runat="server" Text="chkExcludeAllow10" />
     <asp:CheckBox ID="chkExcludeAllow11" runat="server" Text="chkExcludeAllow11" />
     <asp:CheckBox ID="chkExcludeAllow12" runat="server" Text="chkExcludeAllow12" />
@@ -17,7 +21,7 @@
     ddlDefaultCompanyCode <asp:DropDownList ID="ddlDefaultCompanyCode" runat="server"><asp:ListItem Value="ALL" Text="ALL" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" />
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
-    ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
+    ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="T" Text="T" /></asp:DropDownList>
     ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:GridView ID="gvIsMVC" runat="server" DataKeyNames="CODE">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsMvc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
