@@ -433,3 +433,48 @@ BEGIN
     EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6)', @PERIOD
 END
 GO
+
+-- SP_Get_CrewAccountability (PHtrxDAL.CrewAccountability, ReportFlex/CrewAccountabilityReport, table Result): the crew
+-- paid in the chosen period and cycles (@CYCLE is the page's in-list, E','M for the full month), one row per
+-- employee, accounted for by where he works: department, category and occupation, his hire date, the days or hours
+-- his basic pay was paid for (P_HTRX BASIC FREQUENCY) and that basic pay. The code lists, queries and order (alias A,
+-- the employee) as SP_Get_Demographic takes them.
+CREATE PROCEDURE [dbo].[SP_Get_CrewAccountability]
+    @PERIOD NVARCHAR(6),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @ORDERBY NVARCHAR(100),
+    @CYCLE NVARCHAR(200)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.DEPARTMENT, P.CATEGORY, EMPSERV.OCCUPATION, EMPLOYEE.HIRED_DATE, '
+        + N'P.WORKED, P.BASIC '
+        + N'FROM (SELECT EMPCODE, MAX(COMPANY) COMPANY, MAX(DEPARTMENT) DEPARTMENT, MAX(COSTCENTER) COSTCENTER, '
+        + N'MAX(DIVISION) DIVISION, MAX(SECTION) SECTION, MAX(CATEGORY) CATEGORY, '
+        + N'SUM(CASE WHEN PAYCODE = ''BASIC'' THEN ISNULL(FREQUENCY, 0) ELSE 0 END) WORKED, '
+        + N'SUM(CASE WHEN PAYCODE = ''BASIC'' THEN ISNULL(AMT_EE, 0) ELSE 0 END) BASIC FROM P_HTRX '
+        + N'WHERE PERIOD = @PERIOD AND CYCLE IN (''' + @CYCLE + N''') AND (TRIAL_RUN <> ''T'' OR TRIAL_RUN IS NULL) '
+        + N'GROUP BY EMPCODE) P '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'LEFT JOIN EMPSERV ON EMPSERV.EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = @PERIOD '
+        + N'WHERE 1 = 1 '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(EMPSERV.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(P.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' ORDER BY ' + CASE WHEN @ORDERBY LIKE N'%EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6)', @PERIOD
+END
+GO

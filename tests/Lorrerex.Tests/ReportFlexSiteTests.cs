@@ -856,5 +856,32 @@ namespace Lorrerex.Tests
                 Run(cleanupPaid);
             }
         }
+
+        // The crew accountability report (CrewAccountabilityReport, Excel, full month): the employee paid in the chosen
+        // period is accounted for with the days his basic pay was paid for and that pay.
+        [Fact]
+        public void CrewAccountabilityReportAccountsForTheEmployeePaidInThePeriod()
+        {
+            string emp = "CA" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = PaidEmployee(emp, "Crew Ng " + emp, "'BASIC', 'WAGES', 2100, 0");
+            Run("UPDATE P_HTRX SET FREQUENCY = 21 WHERE EMPCODE = '" + emp + "' AND PAYCODE = 'BASIC'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CrewAccountabilityReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "F" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("CREW ACCOUNTABILITY REPORT AS AT JANUARY 2026", book);
+                    Assert.Matches(emp + "\tCrew Ng " + emp + "\t.*\t21\t2100\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
