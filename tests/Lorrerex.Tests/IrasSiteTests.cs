@@ -992,44 +992,14 @@ namespace Lorrerex.Tests
         [Fact]
         public void IR21FormIsExportedWithTheLeaversChildAndPay()
         {
-            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
-   VALUES (@E, 'IR21 FORM TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
- INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
- INSERT INTO FAMILY (EMP_CODE, RELATIONSHIP, NAME, BIRTH_DATE) VALUES (@E, 'SON', 'CHILD OF ' + @E, '2015-03-04');
- INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6100, 0, 0, 'DEMO', 'WAGES');
- INSERT INTO IR21PARAM (USERID, TELEPHONE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL) VALUES ('ADMIN', '61234567', @E, 'DIRECTOR', @E, 'payroll@demo.example')");
+            SeedIR21Leaver("INSERT INTO FAMILY (EMP_CODE, RELATIONSHIP, NAME, BIRTH_DATE) VALUES (@E, 'SON', 'CHILD OF ' + @E, '2015-03-04')");
             try
             {
-                string sheet;
-                using (var site = new WebSite())
-                {
-                    site.SignIn();
-                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
-                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
-
-                    const string form = "IrasIr21/Ir21UI/IndexForm_IR21.aspx";
-                    string page = site.Get(form);
-                    Assert.Contains(key, page);
-                    byte[] file = site.PostBackForFile(form, page, new Dictionary<string, string>
-                    {
-                        { "ddlFromEmployee", key }, { "ddlToEmployee", key }, { "rdoTypeOfForm", "0" }, { "btnExportExcel", "btnExportExcel" }
-                    });
-                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
-                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
-                    xls.Open(new System.IO.MemoryStream(file));
-                    var text = new System.Text.StringBuilder();
-                    for (int r = 1; r <= xls.RowCount; r++)
-                    {
-                        for (int c = 1; c <= xls.ColCount; c++)
-                            text.Append(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture)).Append('\t');
-                        text.Append('\n');
-                    }
-                    sheet = text.ToString();
-                }
+                string sheet = ExportIR21Print("IrasIr21/Ir21UI/IndexForm_IR21.aspx", new Dictionary<string, string> { { "rdoTypeOfForm", "0" } });
 
                 Assert.Contains("Original X", sheet);
                 Assert.Contains("200000001D", sheet);
-                Assert.Contains(key + "\tIR21 FORM TEST\tG1234567X\t", sheet);
+                Assert.Contains(key + "\tIR21 PRINT TEST\tG1234567X\t", sheet);
                 Assert.Contains(key + "\t01/01/2020\t15/12/2026\t", sheet);
                 Assert.Contains(key + "\tCHILD OF " + key + "\tSON\t04/03/2015\t", sheet);
                 Assert.Contains(key + "\t6100\t", sheet);
@@ -1037,7 +1007,136 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run("DELETE FROM IR21PARAM WHERE USERID = 'ADMIN' AND AUTHORISED_PERSON = @E; DELETE FROM FAMILY WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+                RemoveIR21Leaver("DELETE FROM FAMILY WHERE EMP_CODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// Selects month 202612 of DEMO for IR21, opens the IR21 print page (the form or an appendix) and exports
+        /// the test's employee, as both ends of the range, as a workbook with its Excel button; returns the cells of
+        /// the workbook's sheet, a line per row, tab-separated.
+        /// </summary>
+        private string ExportIR21Print(string print, Dictionary<string, string> fields)
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                string page = site.Get(print);
+                Assert.Contains(key, page);
+                fields["ddlFromEmployee"] = key;
+                fields["ddlToEmployee"] = key;
+                fields["btnExportExcel"] = "btnExportExcel";
+                byte[] file = site.PostBackForFile(print, page, fields);
+                Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                xls.Open(new System.IO.MemoryStream(file));
+                var text = new System.Text.StringBuilder();
+                for (int r = 1; r <= xls.RowCount; r++)
+                {
+                    for (int c = 1; c <= xls.ColCount; c++)
+                        text.Append(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture)).Append('\t');
+                    text.Append('\n');
+                }
+                return text.ToString();
+            }
+        }
+
+        /// <summary>The test's leaving employee, with the user's IR21 parameters (ADMIN's signatory, named after the test).</summary>
+        private void SeedIR21Leaver(string extra)
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 PRINT TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6100, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO IR21PARAM (USERID, TELEPHONE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL) VALUES ('ADMIN', '61234567', @E, 'DIRECTOR', @E, 'payroll@demo.example');
+" + extra);
+        }
+
+        private void RemoveIR21Leaver(string extra)
+        {
+            Run(extra + " DELETE FROM IR21PARAM WHERE USERID = 'ADMIN' AND AUTHORISED_PERSON = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+        }
+
+        /// <summary>
+        /// IR21 appendix 3 print (Ir21UI/indexForm_Appendix3.aspx, Excel): the leaving employee's share option not yet
+        /// exercised (APPD3X, A ESOP) is listed with its plan's company, dates, price and shares.
+        /// </summary>
+        [Fact]
+        public void IR21AppendixThreeIsExportedWithTheEmployeesShareOption()
+        {
+            SeedIR21Leaver(@"INSERT INTO APPD3X (EMP_NO, [YEAR], COMPANYCODE, [TYPE], GRPID, RCB_NO, COMPY_NAME, SHARE_TYPE, DATE_SOG, DATE_EXP, PRICE_SO, NUM_SHARE_ACQ)
+   VALUES (@E, '2026', 'DEMO', 'A_ESOP', '1', '199900001A', 'PLAN CO ' + @E, 'ESOP', '2024-01-02', '2030-12-31', 1.5, 531)");
+            try
+            {
+                string sheet = ExportIR21Print("IrasIr21/Ir21UI/indexForm_Appendix3.aspx", new Dictionary<string, string>());
+                Assert.Contains("Year 2026", sheet);
+                Assert.Contains(key + "\tIR21 PRINT TEST\tG1234567X\t", sheet);
+                Assert.True(sheet.Contains(key + "\t199900001A\tPLAN CO " + key + "\tESOP\t" + new DateTime(2024, 1, 2).ToOADate() + "\t" + new DateTime(2030, 12, 31).ToOADate() + "\t1.5\t531\t"), sheet);
+            }
+            finally
+            {
+                RemoveIR21Leaver("DELETE FROM APPD3X WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
+        /// IR21 appendix 2 print (Ir21UI/indexForm_Appendix2.aspx, Excel): the leaving employee's exercised share option
+        /// (APPD2X, B EESOP) is listed with its plan's company, exercise type and date, shares and gross amounts.
+        /// </summary>
+        [Fact]
+        public void IR21AppendixTwoIsExportedWithTheEmployeesExercisedOption()
+        {
+            SeedIR21Leaver(@"INSERT INTO APPD2X (EMP_NO, [YEAR], COMPANYCODE, [TYPE], GRPID, RCB_NO, COMPY_NAME, SHARE_TYPE, EXERCISE_TYPE, DATE_ESO, NUM_SHARE_ACQ, GROSS_NQTE, GROSS_SOG)
+   VALUES (@E, '2026', 'DEMO', 'B_EESOP', '1', '199900001A', 'PLAN CO ' + @E, 'ESOP', '1', '2026-05-04', 531, 1000, 1062)");
+            try
+            {
+                string sheet = ExportIR21Print("IrasIr21/Ir21UI/indexForm_Appendix2.aspx", new Dictionary<string, string>());
+                Assert.Contains(key + "\tIR21 PRINT TEST\tG1234567X\t", sheet);
+                Assert.True(sheet.Contains(key + "\t199900001A\tPLAN CO " + key + "\tESOP\tActual\t" + new DateTime(2026, 5, 4).ToOADate() + "\t531\t1000\t1062\t"), sheet);
+            }
+            finally
+            {
+                RemoveIR21Leaver("DELETE FROM APPD2X WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
+        /// The address country code mapping (IRAS setting, IrasUI/AddressCountryCodeMapping.aspx): a country that an
+        /// address names is listed for mapping, and saving the IRAS country code typed in its row keeps it as that
+        /// country's IRAS_ADDRESS_COUNTRY row.
+        /// </summary>
+        [Fact]
+        public void AddressCountryIsMappedToItsIrasCode()
+        {
+            Run("INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, COUNTRY) VALUES (@E, '1', @E)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string mapping = "IrasIr21/IrasUI/AddressCountryCodeMapping.aspx";
+                    string page = site.Get(mapping);
+                    Match row = Regex.Match(page, "id=\"gvAddressCountry_(ctl\\d+)_lblEmpAddrCountry_\\d+\">" + key + "<");
+                    Assert.True(row.Success, page);
+                    // Every row's code goes back as a browser sends it; the save writes each row.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"(gvAddressCountry\\$ctl\\d+\\$txIrasCode)\""))
+                        form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    form["gvAddressCountry$" + row.Groups[1].Value + "$txIrasCode"] = "273";
+                    form["btnSave"] = "btnSave";
+                    page = site.PostBack(mapping, page, form);
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT IrasCountry FROM IRAS_ADDRESS_COUNTRY WHERE EmpAddressCountry = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("273", saved.Rows[0]["IrasCountry"].ToString());
+            }
+            finally
+            {
+                Run("DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM IRAS_ADDRESS_COUNTRY WHERE EmpAddressCountry = @E");
             }
         }
     }

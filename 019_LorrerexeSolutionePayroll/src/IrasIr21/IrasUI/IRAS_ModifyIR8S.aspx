@@ -25,10 +25,21 @@
         <input type="button" id="closeIr8s" runat="server" value="closeIr8s" />
         <input type="button" id="closeIr8s_Amend" runat="server" value="closeIr8s_Amend" />
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true" />
+        rdoSelect <asp:RadioButtonList ID="rdoSelect" runat="server" OnSelectedIndexChanged="rdoSelect_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="D" Text="IR8S details" /><asp:ListItem Value="R" Text="Refund" /></asp:RadioButtonList>
         <asp:Label ID="lblTotalCount" runat="server" />
-        <asp:Panel ID="pnlDetail" runat="server" />
-        <asp:GridView ID="gv8s" runat="server" />
+        <asp:Panel ID="pnlDetail" runat="server">
+        <asp:GridView ID="gv8s" runat="server" AutoGenerateColumns="false" DataKeyNames="EMPCODE">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblPerid" runat="server" Text='<%# Eval("PERIOD") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtOWage" runat="server" Text='<%# Eval("CPFOWWAGE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtOCPFEr" runat="server" Text='<%# Eval("OWCPFEMPER") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtOCPFEe" runat="server" Text='<%# Eval("OWCPFEMPEE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtACPFWage" runat="server" Text='<%# Eval("CPFAWWAGE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtACPFEr" runat="server" Text='<%# Eval("AWCPFEMPER") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtACPFEe" runat="server" Text='<%# Eval("AWCPFEMPEE") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
+        </asp:Panel>
         <asp:Panel ID="pnlRefund" runat="server" />
         <asp:GridView ID="gvRefund" runat="server" OnPreRender="gvRefund_PreRender" />
     </form>
