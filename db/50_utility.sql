@@ -299,3 +299,32 @@ BEGIN
     END
 END
 GO
+
+-- The employees' cost centre split of the new year (IniEmployeeCostCentreAllocation, the older new year page when no
+-- employee query is set; EMSGlobal.GenerateAdvanceYear): the year @TOYEAR's rows are replaced by each employee's
+-- split of December of @FROMYEAR, for each month of @TOYEAR, for the employees still paid after @FROMYEAR (as
+-- EmployeeCostCentreDAL.GetCostCenterByEndPeriod picks them); returns the number of rows the year then holds.
+CREATE PROCEDURE [dbo].[s_initialize_costctr]
+    @FROMYEAR INT,
+    @TOYEAR INT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @FROM NVARCHAR(4) = CAST(@FROMYEAR AS NVARCHAR(4))
+    DECLARE @TO NVARCHAR(4) = CAST(@TOYEAR AS NVARCHAR(4))
+    DECLARE @MONTH INT = 1
+    DELETE FROM COSTCTR WHERE PERIOD BETWEEN @TO + '01' AND @TO + '12'
+    WHILE @MONTH <= 12
+    BEGIN
+        INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, DEPARTMENT, CATEGORY, CLASSIFICATION, DIVISION, SECTION,
+            OCCUPATION, COMPANY, MAN_DAYS, [PERCENT])
+        SELECT C.EMPCODE, @TO + RIGHT('0' + CAST(@MONTH AS VARCHAR(2)), 2), C.D_PERCENT, C.COST_CENTRE, C.DEPARTMENT, C.CATEGORY,
+            C.CLASSIFICATION, C.DIVISION, C.SECTION, C.OCCUPATION, C.COMPANY, C.MAN_DAYS, C.[PERCENT]
+        FROM COSTCTR C INNER JOIN EMPLOYEE E ON E.EMP_NO = C.EMPCODE
+        WHERE C.PERIOD = @FROM + '12'
+          AND (E.LAST_PAYMENT_DATE IS NULL OR E.LAST_PAYMENT_DATE = '19000101' OR YEAR(E.LAST_PAYMENT_DATE) > @FROMYEAR)
+        SET @MONTH = @MONTH + 1
+    END
+    SELECT CAST(COUNT(*) AS INT) FROM COSTCTR WHERE PERIOD BETWEEN @TO + '01' AND @TO + '12'
+END
+GO
