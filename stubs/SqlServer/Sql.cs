@@ -263,6 +263,10 @@ static class Sql
         // SELECT name = expr, ...: T-SQL's alias form of a select item, PostgreSQL's expr AS name
         for (int i = 0; i < t.Count; i++)
             if (t[i].Is("SELECT")) EqAliases(t, i);
+        // SELECT b.x y FROM t b ... UNION SELECT ... ORDER BY b.x: SQL Server finds the ordering's column among the first
+        // select's items; PostgreSQL orders a union by its output names only, so b.x becomes that item's name (y)
+        for (int i = 0; i < t.Count; i++)
+            if (t[i].Is("SELECT") && !(i > 0 && (t[i - 1].Is("UNION") || t[i - 1].Is("ALL")))) UnionOrder(t, i);
         // UPDATE x SET ... FROM t x JOIN ... : the target row is the FROM clause's x (PostgreSQL's UPDATE .. FROM
         // would join a second copy of t)
         if (t.Count > 3 && t[0].Is("UPDATE") && t[1].Kind is K.Word or K.Quoted && t[2].Is("SET")) UpdateFrom(t);
@@ -636,6 +640,50 @@ static class Sql
     static readonly HashSet<string> ItemsEnd = new(StringComparer.OrdinalIgnoreCase)
         { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "EXCEPT", "INTERSECT", "SELECT", "INSERT", "UPDATE",
           "DELETE", "SET", "IF", "BEGIN", "END", "ELSE", "RETURN", "WHILE", "DECLARE", "EXEC", "EXECUTE", "OPTION", "FOR" };
+
+    static void UnionOrder(List<Tok> t, int sel)
+    {
+        // the statement's clauses at the first select's depth: its FROM, the last UNION and the ORDER BY after it
+        int d = 0, from = -1, union = -1, order = -1, end = t.Count;
+        for (int q = sel + 1; q < t.Count; q++)
+        {
+            if (t[q].IsOp("(")) d++;
+            else if (t[q].IsOp(")")) { if (--d < 0) { end = q; break; } }
+            else if (d == 0 && t[q].IsOp(";")) { end = q; break; }
+            else if (d == 0 && t[q].Is("FROM") && from < 0 && union < 0) from = q;
+            else if (d == 0 && t[q].Is("UNION")) { union = q; order = -1; }
+            else if (d == 0 && t[q].Is("ORDER") && union > 0 && q + 1 < t.Count && t[q + 1].Is("BY")) order = q + 2;
+        }
+        if (union < 0 || order < 0 || from < 0) return;
+        // the first select's items: qualified column (q.c) -> the item's output name
+        var names = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        int i = sel + 1;
+        while (i < from)
+        {
+            int e = i;
+            for (int dd = 0; e < from; e++)
+            {
+                if (t[e].IsOp("(")) dd++;
+                else if (t[e].IsOp(")")) dd--;
+                else if (dd == 0 && t[e].IsOp(",")) break;
+            }
+            if (e - i >= 3 && t[i].Kind is K.Word or K.Quoted && t[i + 1].IsOp(".") && t[i + 2].Kind is K.Word or K.Quoted)
+            {
+                int a = i + 3 < e && t[i + 3].Is("AS") ? i + 4 : i + 3;
+                if (a == e) names[t[i].T + "." + t[i + 2].T] = t[i + 2].T;
+                else if (a + 1 == e && t[a].Kind is K.Word or K.Quoted) names[t[i].T + "." + t[i + 2].T] = t[a].T;
+            }
+            i = e + 1;
+        }
+        for (int q = order; q + 2 < end; q++)
+            if (t[q].Kind is K.Word or K.Quoted && t[q + 1].IsOp(".") && t[q + 2].Kind is K.Word or K.Quoted
+                && (q == order || t[q - 1].IsOp(",")) && names.TryGetValue(t[q].T + "." + t[q + 2].T, out var name))
+            {
+                t.RemoveRange(q, 3);
+                t.Insert(q, new Tok(K.Quoted, name));
+                end -= 2;
+            }
+    }
 
     static void EqAliases(List<Tok> t, int sel)
     {
