@@ -314,3 +314,16 @@ BEGIN
     DELETE FROM CUSTOM_ALLOCATE WHERE ID = @ID
 END
 GO
+
+-- The employee bank tab's bank list where bank branches are generated (CFG_PARAM generate_bank_branch = 1,
+-- N_EMSBank.BindddlBank): one item per bank ID of the bank master, with its name.
+CREATE PROCEDURE [dbo].[Sp_EmpBank_BankIDGroupByList]
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT BANK_ID, MAX(BankName) AS BANK_NAME
+    FROM BANKMASTER
+    GROUP BY BANK_ID
+    ORDER BY MAX(BankName)
+END
+GO

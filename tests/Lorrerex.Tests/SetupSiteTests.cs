@@ -1178,5 +1178,42 @@ namespace Lorrerex.Tests
                     new Dictionary<string, object> { { "@P", "DEFAULT" }, { "@S", shiftWorker ?? DBNull.Value }, { "@M", semiMonth ?? DBNull.Value }, { "@C", company ?? DBNull.Value }, { "@T", tenure ?? DBNull.Value }, { "@Y", payType ?? DBNull.Value } });
             }
         }
+
+        [Fact]
+        public void EmployeeBankTabWithGeneratedBranchesSavesTheBankChosenFromItsList()
+        {
+            // Bank branches generated from the account number (CFG_PARAM generate_bank_branch = 1, taken back after):
+            // the tab lists the bank master's banks by ID, and the branch is the bank's one the account starts with.
+            string empNo = Unique("B");
+            string bankId = Unique("");
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@BANK", bankId } };
+            Assert.Null(Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'generate_bank_branch' AND MODULE = 'ePayroll'", p));
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'BANK LIST TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            Execute("INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BANKNAME) VALUES (@BANK, '001', 'EMS BANK LIST TEST')", p);
+            Execute("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('generate_bank_branch', 'ePayroll', '1')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSBank.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("value=\"" + bankId + "\">EMS BANK LIST TEST</option>", page);
+                    page = Click(site, path, page, "btnNew");
+                    string saved = Click(site, path, page, "btnAddNewRecord", new Dictionary<string, string> { { "ddlBANK", bankId }, { "txtAccount", "0017766" } });
+                    Assert.Equal("001", Convert.ToString(Scalar("SELECT BANK_BRANCH FROM EMP_BNK WHERE EMP_NO = @EMP AND BANK_ID = @BANK AND BANK_AC_NO = '0017766'", p)).Trim());
+                    Assert.Contains("0017766", saved);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM CFG_PARAM WHERE CODE = 'generate_bank_branch' AND MODULE = 'ePayroll'", p);
+                Execute("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM BANKMASTER WHERE BANK_ID = @BANK", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
