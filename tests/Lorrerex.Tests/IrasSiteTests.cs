@@ -1139,5 +1139,51 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM IRAS_ADDRESS_COUNTRY WHERE EmpAddressCountry = @E");
             }
         }
+
+        /// <summary>
+        /// Amending an employee's IR8S (IrasUI/IRAS_ModifyIR8S.aspx, batch O): New makes the employee's twelve
+        /// monthly IR8S rows of the income year, and saving the details keeps the ordinary wage and CPF entered
+        /// for March.
+        /// </summary>
+        [Fact]
+        public void IR8SMonthIsAmended()
+        {
+            SeedPrintEmployee("IR8S AMEND TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string ir8s = "IrasIr21/IrasUI/IRAS_ModifyIR8S.aspx?batch=O&ComCode=DEMO";
+                    string page = site.PostBack(ir8s, site.Get(ir8s), new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key }, { "rdoSelect", "D" } });
+                    page = site.PostBack(ir8s, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "rdoSelect", "D" }, { "btnNew", "btnNew" } });
+                    Match march = Regex.Match(page, "id=\"gv8s_(ctl\\d+)_lblPerid_\\d+\">202603<");
+                    Assert.True(march.Success, page);
+                    // Every month's boxes go back as a browser sends them; the save writes each month.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"(gv8s\\$ctl\\d+\\$\\w+)\""))
+                        form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    string row = "gv8s$" + march.Groups[1].Value + "$";
+                    form[row + "txtOWage"] = "4000";
+                    form[row + "txtOCPFEr"] = "680";
+                    form[row + "txtOCPFEe"] = "800";
+                    form["ddlEmployee"] = key;
+                    form["rdoSelect"] = "D";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record saved successfully.", site.PostBack(ir8s, page, form));
+                }
+
+                DataTable saved = Run("SELECT PERIOD, REC_ID, CPFOWWAGE, OWCPFEMPER, OWCPFEMPEE FROM IR8S WHERE EMPCODE = @E ORDER BY PERIOD", true);
+                Assert.Equal(12, saved.Rows.Count);
+                DataRow marchRow = saved.Select("PERIOD = '202603'").Single();
+                Assert.Equal("O", marchRow["REC_ID"].ToString().Trim());
+                Assert.Equal(4000, Convert.ToDouble(marchRow["CPFOWWAGE"]));
+                Assert.Equal(680, Convert.ToDouble(marchRow["OWCPFEMPER"]));
+                Assert.Equal(800, Convert.ToDouble(marchRow["OWCPFEMPEE"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IR8S WHERE EMPCODE = @E; DELETE FROM IRREFUND WHERE EMPCODE = @E;");
+            }
+        }
     }
 }
