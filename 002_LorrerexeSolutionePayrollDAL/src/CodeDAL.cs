@@ -479,7 +479,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateApyMsgbyIDForDataItem(Code obj, DbConnect dbconn)
         {
-            Execute("UPDATE CODE SET MAPCODE_DATAITEM = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
+            // The OCCUPATION - MAIN DUTY category (OCU_MD) maps the occupation codes' main duty, which ADTReportHelper
+            // reads from MAPCODE_EXTRA1; the other categories map MAPCODE_DATAITEM.
+            string column = obj.CAT == "OCU_MD" ? "MAPCODE_EXTRA1" : "MAPCODE_DATAITEM";
+            Execute("UPDATE CODE SET " + column + " = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
         }
 
         public void UpdateWithSalary(Code obj, DbConnect dbconn)
@@ -663,11 +666,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The casual batch codes with their department (MAPCODE).
+        /// The casual batch codes with their department (MAPCODE, also as DEPARTMENT), period (N1CLAIM) and active flag,
+        /// the keys and status the batch setup pages' grids read.
         /// </summary>
         public DataTable LoadCasualBatch(Code obj, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE FROM CODE WHERE CATEGORY = 'BAT' " +
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE, RTRIM(MAPCODE) DEPARTMENT, RTRIM(N1CLAIM) N1CLAIM, ISACTIVE FROM CODE WHERE CATEGORY = 'BAT' " +
                 " AND (@CODE = '' OR CODE = @CODE) ORDER BY CODE", P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
         }
 
