@@ -62,11 +62,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// The codes of the category with their data-item mapping; MAPCODE_DATAITEM_2 and _3 are
-        /// filled by the page from a premise-type mapping's three parts.
+        /// filled by the page from a premise-type mapping's three parts; MAPCODE_EXTRA1 is an
+        /// occupation's main duty.
         /// </summary>
         public DataTable LoadCodeForDataItem(Category category, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], MAPCODE_DATAITEM, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_2, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_3 FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], MAPCODE_DATAITEM, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_2, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_3, MAPCODE_EXTRA1 FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
         }
     }
 }
