@@ -195,3 +195,13 @@ GO
 -- automated data transfer; a premise-type mapping keeps its three parts joined by ':;;:'.
 ALTER TABLE [dbo].[CODE] ADD [MAPCODE_DATAITEM] NVARCHAR(255) NULL
 GO
+
+-- The automated data transfer of the data items page (008 ADTReportHelper.LoadEmployee/LoadEmploymt): the
+-- identity type of the foreign worker levy class, an occupation's main duty (the data items page's
+-- OCCUPATION - MAIN DUTY mapping, txtMapCode_Extra1) and whether an employment is a re-hire.
+ALTER TABLE [dbo].[FW_LEVY] ADD [ID_TYPE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[CODE] ADD [MAPCODE_EXTRA1] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPLOYMT] ADD [RE_HIRED] NVARCHAR(255) NULL
+GO

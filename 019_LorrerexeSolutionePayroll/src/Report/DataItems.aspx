@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         ddlCompanySelect <asp:DropDownList ID="ddlCompanySelect" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ckbFullMonth <asp:CheckBox ID="ckbFullMonth" runat="server" OnCheckedChanged="ckbFullMonth_CheckedChanged" AutoPostBack="true" />
@@ -52,7 +53,7 @@
                         <ItemTemplate><asp:TextBox ID="txtapydesc2" runat="server" Text='<%# Eval("MAPCODE_DATAITEM_3") %>' /></ItemTemplate>
                     </asp:TemplateField>
                     <asp:TemplateField HeaderText="Main Duty">
-                        <ItemTemplate><asp:TextBox ID="txtMapCode_Extra1" runat="server" Text='<%# Eval("MAPCODE_DATAITEM") %>' /></ItemTemplate>
+                        <ItemTemplate><asp:TextBox ID="txtMapCode_Extra1" runat="server" Text='<%# Eval("MAPCODE_EXTRA1") %>' /></ItemTemplate>
                     </asp:TemplateField>
                 </Columns>
             </asp:GridView>
