@@ -369,7 +369,7 @@ static class Sql
             if (w.Contains('#')) { o.Append(Quote(w)); continue; }
             if (i + 1 < t.Count && t[i + 1].IsOp(".") && u is "SYS" or "INFORMATION_SCHEMA") { o.Append("tds_" + u.ToLowerInvariant()); continue; }
             if (u is "SYSOBJECTS" or "SYSCOLUMNS") { o.Append("tds_sys." + u.ToLowerInvariant()); continue; }
-            if (createTable && i == 1) { o.Append(t[2].T.StartsWith('#') ? "TEMP TABLE" : "TABLE"); continue; }
+            if (createTable && i == 1) { o.Append(t[2].T.StartsWith('#') && t[0].Is("CREATE") ? "TEMP TABLE" : "TABLE"); continue; }
             if (create && (u is "CLUSTERED" or "NONCLUSTERED" || (u is "ASC" or "DESC" && createTable))) { o.Length -= sep.Length; continue; }
             if (create && u == "ON" && i + 1 < t.Count && (t[i + 1].Is("PRIMARY") || t[i + 1].T.Equals("PRIMARY", StringComparison.OrdinalIgnoreCase)) && (i + 2 >= t.Count || !t[i + 2].IsOp("(")))
             { o.Length -= sep.Length; i++; continue; }
