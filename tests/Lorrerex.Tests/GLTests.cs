@@ -526,5 +526,31 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('GLID', '" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
+            // The GL code setup page's preview (GL/GLCodeSetup, its preview button): the GL code report it hands on to
+        // (GL/GLCodeReport) shows the ledger's codes with their description, type and sequence.
+        [Fact]
+        public void GLCodePreviewListsTheCodeWithItsDescriptionAndType()
+        {
+            string code = "GK" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'",
+                "INSERT INTO GLCODE (GLCODE, [DESC], GLTYPE, SEQ, [CONTROL]) VALUES ('" + code + "', 'Salaries " + code + "', 'B', 7, 'C')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLCodeSetup.aspx");
+                    Assert.Contains("Salaries " + code, page);
+                    string report = site.PostBack("GL/GLCodeSetup.aspx", page, new System.Collections.Generic.Dictionary<string, string> { { "btnPreview", "btnPreview" } });
+                    Assert.Contains("GL Code Report", report);
+                    var row = System.Text.RegularExpressions.Regex.Match(report, "<tr>(?:(?!</tr>).)*" + code + "(?:(?!</tr>).)*</tr>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
+                    Assert.True(row.Contains("Salaries " + code) && row.Contains(">B<") && row.Contains(">7<"), row.Length > 0 ? row : System.Text.RegularExpressions.Regex.Match(report, "alert\\([^)]*\\)|Prompt\\([^)]*\\)|Exception[^<]*").Value);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            }
+        }
     }
 }

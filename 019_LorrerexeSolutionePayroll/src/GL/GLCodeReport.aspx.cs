@@ -166,6 +166,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
         private void OpenDB()
         {
+            // The base page's connection stands only once its own OpenDB has run, which this page never calls.
+            if (DbConn == null) DbConn = new DbConnect();
             DbConn.OpenConnection((DbToken)Session["DbToken"]);
         }
 

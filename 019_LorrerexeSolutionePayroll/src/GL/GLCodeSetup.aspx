@@ -12,9 +12,9 @@
         <asp:Label ID="lblGLCategory" runat="server" />
         ddlGLCategory <asp:DropDownList ID="ddlGLCategory" runat="server" OnSelectedIndexChanged="ddlGLCategory_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label5" runat="server" />
-        ddlSortyBy <asp:DropDownList ID="ddlSortyBy" runat="server" OnSelectedIndexChanged="ddlSortyBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSortyBy <asp:DropDownList ID="ddlSortyBy" runat="server" OnSelectedIndexChanged="ddlSortyBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="GLCODE" Text="GL Code" /><asp:ListItem Value="DESC" Text="Description" /><asp:ListItem Value="GLTYPE" Text="GL Type" /></asp:DropDownList>
         <asp:Label ID="Label2" runat="server" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="GLCODE" Text="GL Code" /><asp:ListItem Value="DESC" Text="Description" /><asp:ListItem Value="GLTYPE" Text="GL Type" /></asp:DropDownList>
         txtSearch <asp:TextBox ID="txtSearch" runat="server" OnTextChanged="txtSearch_TextChanged" AutoPostBack="true" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="lblTitle" runat="server" />
