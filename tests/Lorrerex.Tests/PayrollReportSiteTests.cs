@@ -71,6 +71,37 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The landscape detail and summary grouped by department: the detail lists the employee's pay beside his
+        // department and its description, and each payment mode's total of the department; the summary counts the
+        // department's employees.
+        [Fact]
+        public void PayrollReportLandscapeGroupsThePayByDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    Dictionary<string, string> fields = Selection(id, "D", "L");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
+                    Assert.Contains("DP" + id + "(Payroll dept)\tPR" + id + "\tBasic Salary\t3200\t", book);
+                    Assert.Contains("DP" + id + "\tPayroll dept\tBANKAMT\t3200\t", book);
+                    fields["ddlReportType"] = "S";
+                    book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - SUMMARY)", book);
+                    Assert.Contains("DP" + id + "\tPayroll dept\t1\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The payroll report's portrait summary grouped by department (the report type is changed first, as the
         // list posts back, then the portrait layout chosen): the employee's pay of the period by its kind beside his
         // department and its description, the department's employee count and the company total.
