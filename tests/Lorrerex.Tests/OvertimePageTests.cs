@@ -214,5 +214,33 @@ namespace Lorrerex.Tests
                 Run(RemoveOTProcessEmployee);
             }
         }
+
+        /// <summary>
+        /// OT batch setup (Customization/EllevexInternal/BatchSetup): a new batch code saved from the page stands as
+        /// an active code of the batch category (BAT), which the OT data entry lists, and the page's list shows it.
+        /// </summary>
+        [Fact]
+        public void OTBatchSetupPageSavesANewBatchCode()
+        {
+            string batch = "OS" + System.DateTime.Now.Ticks % 100000;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/EllevexInternal/BatchSetup.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "txtCode", batch }, { "txtDescription", "ot batch test" }, { "btnSaveAndViewList", "btnSaveAndViewList" } });
+                    Assert.Contains(">" + batch + "<", page);
+                }
+                DataTable saved = Read("SELECT [DESC], CATEGORY, ISACTIVE FROM CODE WHERE CODE = '" + batch + "'");
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(new object[] { "OT BATCH TEST", "BAT", "1" }, new object[] { saved.Rows[0][0].ToString().Trim(), saved.Rows[0][1].ToString().Trim(), System.Convert.ToInt32(saved.Rows[0][2]).ToString() });
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CODE = '" + batch + "'");
+            }
+        }
     }
 }

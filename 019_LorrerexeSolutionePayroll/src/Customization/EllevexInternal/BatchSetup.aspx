@@ -42,7 +42,18 @@
         <asp:Button ID="btnNormalSearch" runat="server" Text="btnNormalSearch" OnClick="btnNormalSearch_Click" />
         <input type="hidden" id="hfCode" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvCodeTable" runat="server" OnDataBound="gvCodeTable_DataBound" />
+        <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE,DESC,DEPARTMENT,N1CLAIM" OnDataBound="gvCodeTable_DataBound">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="Edit" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="CODE" HeaderText="Code" />
+                <asp:BoundField DataField="DESC" HeaderText="Description" />
+                <asp:BoundField DataField="DEPARTMENT" HeaderText="Department" />
+                <asp:BoundField DataField="N1CLAIM" HeaderText="Period" />
+                <asp:BoundField DataField="ID" HeaderText="ID" />
+                <asp:TemplateField HeaderText="Active"><ItemTemplate><asp:CheckBox ID="chkIsActive" runat="server" Checked='<%# Eval("ISACTIVE").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <div id="divCodeSetup" runat="server"></div>
         txtCode <asp:TextBox ID="txtCode" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtCode" ErrorMessage="RequiredFieldValidator2" />
