@@ -552,5 +552,33 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
             }
         }
+            // The GL line setup page (GL/GLLineSetup): a new line (its add-new entry, saved with "save and view list") is
+        // kept in GLLINE, whose lines the GL headers' debit and credit lines name, and the page's list shows it.
+        [Fact]
+        public void GLLineSetupSavesTheNewLineAndListsIt()
+        {
+            string line = "Line " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            Run("DELETE FROM GLLINE WHERE [DESC] = '" + line + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLLineSetup.aspx");
+                    string entry = site.PostBack("GL/GLLineSetup.aspx", page, new System.Collections.Generic.Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    string saved = site.PostBack("GL/GLLineSetup.aspx", entry, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "txtDescription", line }, { "btnSaveAndViewList", "btnSaveAndViewList" },
+                    });
+                    Assert.True(Read("SELECT ID FROM GLLINE WHERE [DESC] = '" + line + "'").Rows.Count == 1,
+                        System.Text.RegularExpressions.Regex.Match(saved, "alert\\([^)]*\\)|Prompt\\([^)]*\\)|Exception[^<]*").Value);
+                    Assert.Contains(line, saved);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM GLLINE WHERE [DESC] = '" + line + "'");
+            }
+        }
     }
 }
