@@ -178,7 +178,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable LoadDistinctCodeAndDescription(Code obj, DbConnect dbconn)
         {
-            return Fill("SELECT DISTINCT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+            // RCOUNT: how many rows of the category hold the code, which the leave costing page reads to flag a code
+            // that stands twice.
+            return Fill("SELECT DISTINCT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], (SELECT COUNT(*) FROM CODE C WHERE C.CATEGORY = CODE.CATEGORY AND C.CODE = CODE.CODE) RCOUNT FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
                 P(dbconn, "CATEGORY", obj.Category.Code), dbconn);
         }
 
