@@ -18,28 +18,24 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
         public MultiCurrencyFAMOUNTHelper MultiCurrencyHelper { get; set; }
 
         /// <summary>
-        /// The second group-by load (both groupings chosen on the payroll report). The parts hold
-        /// no own body for it: it runs the first group-by load on GB1, so the rows are totalled by
-        /// the first grouping and GB2 stays empty.
+        /// The second group-by load (both groupings chosen on the payroll report): the first group-by load, its rows
+        /// read by both groupings, each row given its employee's second group (GB2) as well.
         /// </summary>
         public bool OpenTrxTableByGB2(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,
                                    string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable, string ZeroEMP)
         {
-            string sGB2 = itemPayroll.GB2;
-            itemPayroll.GB2 = "";
-            try { return OpenTrxTableByGB1(ref DbConn, bWithTrans, itemPayroll, sTableName, sTotalTableName, sADTableName, sCampanyTotalTable, sADTotalTable, ZeroEMP); }
-            finally { itemPayroll.GB2 = sGB2; }
+            return OpenTrxTableByGB1(ref DbConn, bWithTrans, itemPayroll, sTableName, sTotalTableName, sADTableName, sCampanyTotalTable, sADTotalTable, ZeroEMP, "GB2");
         }
 
 
         public bool OpenTrxTableByGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,
-                                   string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable, string ZeroEMP)
+                                   string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable, string ZeroEMP, string reportGB = "GB1")
         {
             this.sPaycode_Wages = this.GetExcludePaycode_Wages(bWithTrans, ref DbConn);
             if (DbConn.ErrMsg != "") return false;
 
             string sSQlRow = string.Empty;
-            sSQlRow = getGBTempSQL(itemPayroll, ZeroEMP, "GB1");
+            sSQlRow = getGBTempSQL(itemPayroll, ZeroEMP, reportGB);
             
             if (IsNewMethod)
                 sSQlRow = sSQlRow.Replace("P_HTRX", "P_HTRX_TEMP");
@@ -732,6 +728,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                 }
             }
 
+            if (reportGB == "GB2")
+                foreach (DataRow drGB2 in newDTB.Rows)
+                    foreach (DataRow drPeriod in DbConn.dbDataSet.Tables["GB1Temp"].Select("EMPCODE='" + drGB2["EMPCODE"].ToString().Trim().Replace("'", "''") + "'"))
+                        drGB2["GB2"] = drPeriod["GB2"].ToString().Trim();
             DbConn.dbDataSet.Tables.Add(newDTB);
             string sFieldNameGB1 = "";
             string sFieldNameGB2 = "";
@@ -939,7 +939,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
 
             sSQlRow = sSQlRow + " group by EMPCODE,P_HTRX.PAYCODE,[DESC],TRANSTYPE,P_HTRX." + itemPayroll.GB1.Trim() +
-                        " ,P_HTRX.AMT_EE,P_HTRX.AMT_ER)Temp group by PAYCODE,TRANSTYPE,GB1,AMT_EE\r\n" +
+                        " ,P_HTRX.AMT_EE,P_HTRX.AMT_ER" + (itemPayroll.GB2.Trim() != "" ? ",P_HTRX." + itemPayroll.GB2.Trim() : "") + ")Temp group by PAYCODE,TRANSTYPE,GB1,AMT_EE\r\n" +
                         ")A group by GB1";
 
             if (IsNewMethod)
