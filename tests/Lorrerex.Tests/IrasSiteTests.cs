@@ -1185,5 +1185,55 @@ namespace Lorrerex.Tests
                 RemovePrintEmployee("DELETE FROM IR8S WHERE EMPCODE = @E; DELETE FROM IRREFUND WHERE EMPCODE = @E;");
             }
         }
+
+        /// <summary>
+        /// The IR21 parameters (Ir21UI/IR21ParameterSetup.aspx): saving them keeps the signatory, contact and e-mail
+        /// as the signed-in user's IR21PARAM row, which the IR21 prints read. ADMIN's own row, if any, is put back.
+        /// </summary>
+        [Fact]
+        public void IR21ParametersAreSavedForTheUser()
+        {
+            DataTable before = Run("SELECT TELEPHONE, FAX, MOBILE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL, ERIS_DATE FROM IR21PARAM WHERE USERID = 'ADMIN'", true);
+            Run("DELETE FROM IR21PARAM WHERE USERID = 'ADMIN'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+                    site.Post("IrasIr21/Ir21UI/IR21ParameterSetup.aspx", new Dictionary<string, string>
+                    {
+                        { "txtFullName", key }, { "txtContactPerson", "IR21 CONTACT" }, { "txtDesignation", "HR MANAGER" },
+                        { "txtTelePhone", "61230000" }, { "txtEmail", "hr@demo.example" }, { "btnSave", "btnSave" }
+                    });
+                }
+
+                DataTable saved = Run("SELECT CONTACTNAME, DESIGNATION, TELEPHONE, EMAIL FROM IR21PARAM WHERE USERID = 'ADMIN' AND AUTHORISED_PERSON = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("IR21 CONTACT", saved.Rows[0]["CONTACTNAME"].ToString());
+                Assert.Equal("HR MANAGER", saved.Rows[0]["DESIGNATION"].ToString());
+                Assert.Equal("61230000", saved.Rows[0]["TELEPHONE"].ToString());
+                Assert.Equal("hr@demo.example", saved.Rows[0]["EMAIL"].ToString());
+            }
+            finally
+            {
+                Run("DELETE FROM IR21PARAM WHERE USERID = 'ADMIN'");
+                foreach (DataRow row in before.Rows)
+                {
+                    var db = new DbConnect();
+                    Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                    db.ParamSyntax = "@";
+                    var param = new Dictionary<string, object>();
+                    foreach (DataColumn c in before.Columns)
+                        param["@" + c.ColumnName] = row[c];
+                    try
+                    {
+                        Assert.True(db.ExecuteNonQuery("INSERT INTO IR21PARAM (USERID, TELEPHONE, FAX, MOBILE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL, ERIS_DATE) VALUES ('ADMIN', @TELEPHONE, @FAX, @MOBILE, @CONTACTNAME, @DESIGNATION, @AUTHORISED_PERSON, @EMAIL, @ERIS_DATE)", false, param), db.ErrMsg);
+                    }
+                    finally { db.CloseConnection(); }
+                }
+            }
+        }
     }
 }

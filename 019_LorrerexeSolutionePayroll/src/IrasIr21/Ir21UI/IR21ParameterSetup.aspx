@@ -22,7 +22,7 @@
         txtMobliePhone <asp:TextBox ID="txtMobliePhone" runat="server" />
         txtFax <asp:TextBox ID="txtFax" runat="server" />
         txtEmail <asp:TextBox ID="txtEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEmail" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEmail" ErrorMessage="RegularExpressionValidator1" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" />
         txtERISStartUpDate <asp:TextBox ID="txtERISStartUpDate" runat="server" />
         <asp:CheckBox ID="chkConvertFromPaySw" runat="server" Text="chkConvertFromPaySw" />
         ddlConvertuptoPeriod <asp:DropDownList ID="ddlConvertuptoPeriod" runat="server" />
