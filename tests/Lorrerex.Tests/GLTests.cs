@@ -580,5 +580,48 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM GLLINE WHERE [DESC] = '" + line + "'");
             }
         }
+            // The GL category map page (GL/CategoryMap): the ledger accounts of the source category's pay codes
+        // (GLHEADER_NEW) are copied to the target category, both picked from the categories of the ledger's GL type
+        // (GLPARA GL_TYPE: the CODE category listed).
+        [Fact]
+        public void CategoryMapCopiesThePayCodeAccountsToTheTargetCategory()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            DataTable glType = Read("SELECT PARAMETER FROM GLPARA WHERE [KEY] = 'GL_TYPE'");
+            string category = glType.Rows.Count > 0 ? glType.Rows[0][0].ToString().Trim() : "CAT";
+            string[] cleanup =
+            {
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY IN ('S" + tag + "', 'T" + tag + "')",
+                "DELETE FROM CODE WHERE CATEGORY = '" + category + "' AND CODE IN ('S" + tag + "', 'T" + tag + "')",
+            };
+            Run(cleanup);
+            if (glType.Rows.Count == 0)
+                Run("INSERT INTO GLPARA ([KEY], CODE, PARAMETER) VALUES ('GL_TYPE', 'GLT" + tag + "', 'CAT')");
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('S" + tag + "', 'Source " + tag + "', '" + category + "', 1), ('T" + tag + "', 'Target " + tag + "', '" + category + "', 1)",
+                "INSERT INTO GLHEADER_NEW (CATEGORY, ALLOW_CODE, [DESCRIPTION], DR_ACCOUNT, CR_ACCOUNT) VALUES ('S" + tag + "', 'BASIC', 'Basic', 'D" + tag + "', 'C" + tag + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/CategoryMap.aspx");
+                    Assert.Contains("value=\"T" + tag + "\"", page);
+                    string copied = site.PostBack("GL/CategoryMap.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "ddlSourceCategory", "S" + tag }, { "ddlTargetCategory", "T" + tag }, { "btnOK", "btnOK" },
+                    });
+                    Assert.Contains("Copy Successful.", copied);
+                    DataTable target = Read("SELECT ALLOW_CODE, DR_ACCOUNT, CR_ACCOUNT FROM GLHEADER_NEW WHERE CATEGORY = 'T" + tag + "'");
+                    Assert.Equal(1, target.Rows.Count);
+                    Assert.Equal("BASIC D" + tag + " C" + tag, target.Rows[0][0].ToString().Trim() + " " + target.Rows[0][1].ToString().Trim() + " " + target.Rows[0][2].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                if (glType.Rows.Count == 0)
+                    Run("DELETE FROM GLPARA WHERE [KEY] = 'GL_TYPE' AND CODE = 'GLT" + tag + "'");
+            }
+        }
     }
 }

@@ -9,8 +9,8 @@
         <asp:Label ID="lblErrorMessage" runat="server" />
         <asp:Label ID="lblMessage" runat="server" />
         <asp:Panel ID="pnlCode" runat="server" />
-        ddlSourceCategory <asp:DropDownList ID="ddlSourceCategory" runat="server" />
-        ddlTargetCategory <asp:DropDownList ID="ddlTargetCategory" runat="server" />
+        ddlSourceCategory <asp:DropDownList ID="ddlSourceCategory" runat="server" DataTextField="SHOW" DataValueField="Code" />
+        ddlTargetCategory <asp:DropDownList ID="ddlTargetCategory" runat="server" DataTextField="SHOW" DataValueField="Code" />
         <asp:Button ID="btnOK" runat="server" Text="btnOK" OnClick="btnOK_Click" />
     </form>
 </body>
