@@ -1211,3 +1211,37 @@ BEGIN
 END
 GO
 
+
+-- Payroll_EmployeeCountGB2 (006 PayrollAdapter.OpenEmpCountbyGB2, table EMPCOUNTGB2 of the payroll report grouped by
+-- two fields): the number of employees paid by the first and second grouping (GB1, GB2, EMPCOUNT); it takes the
+-- parameters of Payroll_EmployeeCount and counts as it does.
+CREATE PROCEDURE [dbo].[Payroll_EmployeeCountGB2]
+    @LOGINPERIOD NVARCHAR(6) = N'',
+    @PERIODFROM NVARCHAR(6),
+    @PERIODTO NVARCHAR(6),
+    @EMPLOYEEFROM NVARCHAR(50) = N'',
+    @EMPLOYEETO NVARCHAR(50) = N'',
+    @Cycle NVARCHAR(200) = N'',
+    @DATETYPE NVARCHAR(10) = N'',
+    @CAT1 NVARCHAR(10) = N'',
+    @CAT2 NVARCHAR(10) = N'',
+    @GB1 NVARCHAR(100) = N'',
+    @GB2 NVARCHAR(100) = N'',
+    @ORDERBY NVARCHAR(100) = N'',
+    @HIDEWAGE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Department NVARCHAR(MAX) = N'',
+    @CostCentre NVARCHAR(MAX) = N'',
+    @ExcludeZeroStaff NVARCHAR(1) = N'0',
+    @showOCU NVARCHAR(10) = N'',
+    @ReportType NVARCHAR(10) = N'',
+    @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[Payroll_EmployeeCount] @LOGINPERIOD = @LOGINPERIOD, @PERIODFROM = @PERIODFROM, @PERIODTO = @PERIODTO,
+        @EMPLOYEEFROM = @EMPLOYEEFROM, @EMPLOYEETO = @EMPLOYEETO, @Cycle = @Cycle, @GB1 = @GB1, @GB2 = @GB2,
+        @HIDEWAGE = @HIDEWAGE, @XQUERY = @XQUERY, @UQUERY = @UQUERY, @Department = @Department, @CostCentre = @CostCentre
+END
+GO

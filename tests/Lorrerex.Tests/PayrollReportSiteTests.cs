@@ -102,6 +102,33 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The landscape detail grouped by department and then cost centre: each of the employee's pay items beside
+        // both his groups with their descriptions, and each payment mode's total of the cost centre in the department.
+        [Fact]
+        public void PayrollReportLandscapeGroupsThePayByDepartmentAndCostCentre()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    Dictionary<string, string> fields = Selection(id, "D", "L");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    fields["ddlGroupby2"] = "COSTCENTRE";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
+                    Assert.Contains("DP" + id + "(Payroll dept)\tPR" + id + "\tBasic Salary\t3200\t\t\tCP" + id + "(Payroll cost centre)\t", book);
+                    Assert.Contains("DP" + id + "\tPayroll dept\tBANKAMT\t3200\tCP" + id + "\tPayroll cost centre\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The payroll report's portrait summary grouped by department (the report type is changed first, as the
         // list posts back, then the portrait layout chosen): the employee's pay of the period by its kind beside his
         // department and its description, the department's employee count and the company total.
