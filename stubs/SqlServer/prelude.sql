@@ -276,3 +276,8 @@ CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minu
 CREATE FUNCTION left(integer, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT left($1::text, $2) $$;
 CREATE FUNCTION tsql_text_le_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer <= $2 $$;
 CREATE OPERATOR <= (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_le_int);
+
+-- A float times a text (ROUND(PG.DayWorkPerWeek * PG.WorkingHours, 1) on the nvarchar hours of PAYGROUPMASTER, 008
+-- ADTReportHelper.LoadEmployee): T-SQL converts the text to the float.
+CREATE FUNCTION tsql_float_mul_text(double precision, text) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 * $2::double precision $$;
+CREATE OPERATOR * (LEFTARG = double precision, RIGHTARG = text, FUNCTION = tsql_float_mul_text);
