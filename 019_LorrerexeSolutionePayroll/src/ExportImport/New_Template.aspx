@@ -31,16 +31,16 @@
         <asp:Button ID="btnLoadGridviewDetail" runat="server" Text="btnLoadGridviewDetail" OnClick="btnLoadGridviewDetail_Click" />
         <asp:Button ID="btnPopupSchedular1" runat="server" Text="btnPopupSchedular1" />
         txtSchedulerName <asp:TextBox ID="txtSchedulerName" runat="server" />
-        ddlSchedulerName <asp:DropDownList ID="ddlSchedulerName" runat="server" OnSelectedIndexChanged="ddlSchedulerName_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSchedulerName <asp:DropDownList ID="ddlSchedulerName" runat="server" DataTextField="PHName" DataValueField="PHID" OnSelectedIndexChanged="ddlSchedulerName_SelectedIndexChanged" AutoPostBack="true" />
         txtFileName <asp:TextBox ID="txtFileName" runat="server" />
-        ddlPLogic <asp:DropDownList ID="ddlPLogic" runat="server" />
+        ddlPLogic <asp:DropDownList ID="ddlPLogic" runat="server" DataTextField="PLNAME" DataValueField="PLID" />
         <asp:CheckBox ID="chkRun" runat="server" Text="chkRun" />
         <asp:CheckBox ID="chkAutoMated" runat="server" Text="chkAutoMated" />
         <asp:Button ID="btnAddNewTempl" runat="server" Text="btnAddNewTempl" OnClick="btnAddNewTempl_Click" />
         <asp:HiddenField ID="hfNewChecking" runat="server" />
         <asp:GridView ID="gvPdetail" runat="server" OnRowDeleting="gvPdetail_RowDeleting" OnRowCommand="gvPdetail_RowCommand" />
         <table><tr id="MainTemplateDetailRow" runat="server"><td></td></tr></table>
-        ddlTDTableName <asp:DropDownList ID="ddlTDTableName" runat="server" OnSelectedIndexChanged="ddlTDTableName_SelectedIndexChanged" AutoPostBack="true" />
+        ddlTDTableName <asp:DropDownList ID="ddlTDTableName" runat="server" DataTextField="import_name" DataValueField="table_name" OnSelectedIndexChanged="ddlTDTableName_SelectedIndexChanged" AutoPostBack="true" />
         <asp:GridView ID="gvColumns" runat="server" OnRowDataBound="gvColumns_RowDataBound" />
         <asp:GridView ID="gvTDetail" runat="server" />
         <asp:GridView ID="gvColumnPopup" runat="server" OnRowDataBound="gvColumnPopup_RowDataBound" />
@@ -56,7 +56,7 @@
         ddlMapping <asp:DropDownList ID="ddlMapping" runat="server" />
         <asp:UpdatePanel ID="updatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <table><tr id="trTName" runat="server"><td></td></tr></table>
-        ddlTemplateAndConditionName <asp:DropDownList ID="ddlTemplateAndConditionName" runat="server" OnSelectedIndexChanged="ddlTemplateAndConditionName_SelectedIndexChanged" AutoPostBack="true" />
+        ddlTemplateAndConditionName <asp:DropDownList ID="ddlTemplateAndConditionName" runat="server" DataTextField="THName" DataValueField="THID" OnSelectedIndexChanged="ddlTemplateAndConditionName_SelectedIndexChanged" AutoPostBack="true" />
         <table><tr id="trNewTName" runat="server"><td></td></tr></table>
         txtNewTemplateName <asp:TextBox ID="txtNewTemplateName" runat="server" />
         txtNewTCName <asp:TextBox ID="txtNewTCName" runat="server" />
