@@ -242,5 +242,39 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM CODE WHERE CODE = '" + batch + "'");
             }
         }
+
+        /// <summary>
+        /// SolraLor OT setup (Customization/SolraLor/OTSetup): the pay codes and rates typed on the page are saved as
+        /// the current OT setup and shown back with the codes' descriptions of the login year. The active setups
+        /// that stood before are set aside for the test and put back.
+        /// </summary>
+        [Fact]
+        public void SolraLorOTSetupPageSavesTheCodesAndRatesAsTheCurrentSetup()
+        {
+            string code = "OQ" + System.DateTime.Now.Ticks % 100000;
+            DataTable before = Read("SELECT OTSETUP_ID FROM OTSETUP WHERE IsActive = 1");
+            int last = System.Convert.ToInt32(Read("SELECT ISNULL(MAX(OTSETUP_ID), 0) FROM OTSETUP").Rows[0][0]);
+            Run("UPDATE OTSETUP SET IsActive = 0 WHERE IsActive = 1",
+                "INSERT INTO YRCODE (CODE, [DESC], YRCODE) VALUES ('" + code + "', 'OT SOLRALOR 1.5', '2026')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/SolraLor/OTSetup.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "txtFixOT1", code }, { "txtRate1", "1.5" }, { "btnSave", "btnSave" } });
+                    Assert.Contains("OT SOLRALOR 1.5", page);
+                }
+                DataTable saved = Read("SELECT FIX1, RATE1, IsActive FROM OTSETUP WHERE OTSETUP_ID > " + last);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(new object[] { code, 1.5m, true }, saved.Rows[0].ItemArray);
+            }
+            finally
+            {
+                Run("DELETE FROM OTSETUP WHERE OTSETUP_ID > " + last, "DELETE FROM YRCODE WHERE CODE = '" + code + "'");
+                foreach (DataRow row in before.Rows)
+                    Run("UPDATE OTSETUP SET IsActive = 1 WHERE OTSETUP_ID = " + row[0]);
+            }
+        }
     }
 }
