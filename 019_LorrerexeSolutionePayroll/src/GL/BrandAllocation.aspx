@@ -22,7 +22,7 @@
         <input type="button" id="btnSave" runat="server" value="btnSave" />
         <asp:Button ID="btnAddNewCancel" runat="server" Text="btnAddNewCancel" OnClick="btnAddNewCancel_Click" />
         ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
-        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divBrandSetup" runat="server"></div>
         <asp:GridView ID="gvBrand" runat="server" OnRowDataBound="gvBrand_RowDataBound" OnRowDeleting="gvBrand_RowDeleting" />
         <asp:HiddenField ID="hfBrandCode" runat="server" />

@@ -13,7 +13,7 @@
         txtSearch <asp:TextBox ID="txtSearch" runat="server" OnTextChanged="txtSearch_TextChanged" AutoPostBack="true" />
         <div id="divCompany" runat="server"></div>
         <asp:Label ID="lblDesc" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="CompanyName" DataValueField="CompanyCode" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
         <div id="Div3" runat="server"></div>
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="lblTitle" runat="server" />
