@@ -328,3 +328,12 @@ BEGIN
     SELECT CAST(COUNT(*) AS INT) FROM COSTCTR WHERE PERIOD BETWEEN @TO + '01' AND @TO + '12'
 END
 GO
+
+-- The employee calendar's day status, supervisor and location (Utility/InitializeNewYear's employee calendar step
+-- keeps them from the employee's existing calendar days and bulk-copies its rows into EMP_CLD by these names).
+ALTER TABLE [dbo].[EMP_CLD] ADD [STATUS] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMP_CLD] ADD [SUP1] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMP_CLD] ADD [LOCATION] NVARCHAR(255) NULL
+GO

@@ -710,9 +710,10 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The older new year page (Utility/InitializeNewYear): its run (the progress bar's task) with the pay group,
-        /// CPF/levy, misc and service record tables ticked copies the login year's (2026) pay group master and week
-        /// rows, CPF rates and batch groups into 2027, gives the company the twelve lock periods of 2027, generates the
-        /// pay group's 2027 periods and the employee's twelve 2027 service records from his career. The year 2027 holds no such rows before the run: they are all removed after it.
+        /// employee calendar, CPF/levy, misc and service record tables ticked copies the login year's (2026) pay group
+        /// master and week rows, CPF rates and batch groups into 2027, gives the company the twelve lock periods of 2027,
+        /// generates the pay group's 2027 periods, the employee's 2027 calendar from the pay group's week (F full day,
+        /// H half day, others off; 1 January 2027 is a Friday) and his twelve 2027 service records from his career. The year 2027 holds no such rows before the run: they are all removed after it.
         /// </summary>
         [Fact]
         public void InitializeNewYearPageCopiesThePayGroupsCpfRatesBatchGroupsAndServiceRecordsIntoTheNextYear()
@@ -726,12 +727,13 @@ namespace Lorrerex.Tests
                 "DELETE FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE'", "DELETE FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE'",
                 "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE'", "DELETE FROM BATCH WHERE BATCH_GROUP = 'NYPAGE'",
                 "DELETE FROM EMPSERV WHERE PERIOD LIKE '2027%'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'NYPAGE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'NYPAGE1'",
+                "DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE [YEAR] = 2027", "DELETE FROM EMP_CLD WHERE [DATE] >= '2027-01-01' AND [DATE] < '2028-01-01'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'NYPAGE1'",
             };
             TestDatabase.Run(cleanup);
             bool sdfCovered = TestDatabase.Read("SELECT 1 FROM SDF WHERE 202701 BETWEEN PeriodStart AND PeriodEnd").Rows.Count > 0;
             TestDatabase.Run(
-                "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, DayWorkPerWeek, HourWorkPerYear, AdvancedSetting, WeekSetting, PAYGROUPDESC) VALUES ('NYPAGE', 2026, '2026-01-01', '2026-12-31', 5, 2288, 'F', '0', 'New Year Page')",
-                "INSERT INTO PAYGROUPDETAILS (PayGroup, [Year], WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7) VALUES ('NYPAGE', 2026, 1, 'W', 'W', 'W', 'W', 'W', 'O', 'R')",
+                "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, DayWorkPerWeek, HourWorkPerYear, AdvancedSetting, WeekSetting, PAYGROUPDESC, TOTALDAY) VALUES ('NYPAGE', 2026, '2026-01-01', '2026-12-31', 5, 2288, 'F', '0', 'New Year Page', 7)",
+                "INSERT INTO PAYGROUPDETAILS (PayGroup, [Year], WeekNumber, Day1, Day2, Day3, Day4, Day5, Day6, Day7) VALUES ('NYPAGE', 2026, 1, 'F', 'F', 'F', 'F', 'H', 'O', 'O')",
                 "INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, [DESCRIPTION], S1_ER) VALUES ('2026', 'NYPAGE', '1', 0, 55, 'New Year Page', 17)",
                 "INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, QUERY_DATA) VALUES ('NYPAGE', 'New Year Page', '202603', 'E', 'NYPAGE1')",
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, COMPANYCODE, COMPANY_CODE) VALUES ('NYPAGE1', 'New Year Page', '1990-06-15', '2020-01-06', 'NYPAGE', 'DEMO', 'DEMO')",
@@ -744,18 +746,24 @@ namespace Lorrerex.Tests
                     const string path = "Utility/InitializeNewYear.aspx";
                     string page = site.Get(path);
                     Assert.Contains("value=\"2027\"", page);
-                    site.PostBack(path, page, new Dictionary<string, string>
+                    string done = site.PostBack(path, page, new Dictionary<string, string>
                     {
                         { "__EVENTTARGET", "pbProgress" }, { "__EVENTARGUMENT", "" },
-                        { "chkIniPayGroup", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "chkIniEmpServ", "on" },
+                        { "chkIniPayGroup", "on" }, { "chkIniEmpCal", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "chkIniEmpServ", "on" },
                     });
+                    Assert.DoesNotContain("Already Initialized", done);
                 }
                 DataTable master = TestDatabase.Read("SELECT StartDate, EndDate, PAYGROUPDESC FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE' AND [Year] = 2027");
                 Assert.Equal(1, master.Rows.Count);
                 Assert.Equal(new DateTime(2027, 1, 1), Convert.ToDateTime(master.Rows[0]["StartDate"]));
                 Assert.Equal(new DateTime(2027, 12, 31), Convert.ToDateTime(master.Rows[0]["EndDate"]));
-                Assert.Equal("W", TestDatabase.Read("SELECT Day1 FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE' AND [Year] = 2027 AND WeekNumber = 1").Rows[0]["Day1"].ToString().Trim());
+                Assert.Equal("F", TestDatabase.Read("SELECT Day1 FROM PAYGROUPDETAILS WHERE PayGroup = 'NYPAGE' AND [Year] = 2027 AND WeekNumber = 1").Rows[0]["Day1"].ToString().Trim());
                 Assert.Equal(12, TestDatabase.Read("SELECT PERIOD FROM PGRP_TRX WHERE PAY_GROUP = 'NYPAGE' AND [YEAR] = '2027'").Rows.Count);
+                DataTable calendar = TestDatabase.Read("SELECT [DATE], WORKCODE FROM EMP_CLD WHERE EMP_NO = 'NYPAGE1' AND [DATE] >= '2027-01-01' AND [DATE] < '2028-01-01' ORDER BY [DATE]");
+                Assert.Equal(365, calendar.Rows.Count);
+                Assert.Equal("F", calendar.Rows[3]["WORKCODE"].ToString().Trim());
+                Assert.Equal("H", calendar.Rows[7]["WORKCODE"].ToString().Trim());
+                Assert.Equal("O", calendar.Rows[8]["WORKCODE"].ToString().Trim());
                 Assert.Equal(17d, Convert.ToDouble(TestDatabase.Read("SELECT S1_ER FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE' AND [YEAR] = '2027'").Rows[0]["S1_ER"]));
                 Assert.Equal("NYPAGE1", TestDatabase.Read("SELECT QUERY_DATA FROM BATCH WHERE BATCH_GROUP = 'NYPAGE' AND PERIOD = '202703' AND CYCLE = 'E'").Rows[0]["QUERY_DATA"].ToString().Trim());
                 Assert.Equal(12, TestDatabase.Read("SELECT LOCKPERIOD FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD LIKE '2027%'").Rows.Count);
