@@ -71,16 +71,21 @@ namespace Lorrerex.Tests
             }
         }
 
-        // The landscape detail and summary grouped by department: the detail lists the employee's pay beside his
-        // department and its description, and each payment mode's total of the department; the summary counts the
-        // department's employees.
+        // The landscape detail and summary grouped by department, the employee paid an allowance and a deduction as
+        // well: the detail lists his pay beside his department and its description, each payment mode's total of the
+        // department and the department's allowances and deductions; the summary counts the department's employees.
         [Fact]
         public void PayrollReportLandscapeGroupsThePayByDepartment()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
             string[] cleanup = SeedEmployeePaid(id);
             try
             {
+                Run("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND) VALUES ('AL" + id + "', '2026', 'Transport', 'F')",
+                    "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND) VALUES ('DD" + id + "', '2026', 'Loan', 'F')",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'AL" + id + "', 'ALLOW', 150, 0)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'DD" + id + "', 'ALLOW', -40, 0)");
                 using (var site = new WebSite())
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
@@ -90,6 +95,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("PAYROLL REPORT (LANDSCAPE - DETAIL)", book);
                     Assert.Contains("DP" + id + "(Payroll dept)\tPR" + id + "\tBasic Salary\t3200\t", book);
                     Assert.Contains("DP" + id + "\tPayroll dept\tBANKAMT\t3200\t", book);
+                    Assert.Contains("DP" + id + "(Payroll dept)\tTransport\t150\tLoan\t-40\t", book);
                     fields["ddlReportType"] = "S";
                     book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
                     Assert.Contains("PAYROLL REPORT (LANDSCAPE - SUMMARY)", book);
@@ -99,6 +105,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+                Run("DELETE FROM ALLOWNCE WHERE ALLOW_CODE IN ('AL" + id + "', 'DD" + id + "')");
             }
         }
 
