@@ -5,7 +5,8 @@
 // comparisons, <#Aggregate(sum|avg|min|max|count;Table.Field)>, <#delete row>, <#delete range(A1:B2;__)>,
 // <#page break> and <#format cell(General)>. A sheet named <#Config> (dropped from the result) lists further tables
 // under the titles "Table Name" and "Source Name" (then "Filter" and "Sort"): a table added by the program, or
-// DISTINCT(Table, Field, ...), the field values once each, sorted, which bands nested in its band filter on.
+// DISTINCT(Table, Field, ...), the field values once each, sorted, which bands nested in its band filter on; a Filter
+// of DISTINCT(Field;Field) makes the same of the source table.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -391,6 +392,12 @@ namespace FlexCel.Report
                 string[] args = source.Substring(9, source.Length - 10).Split(',').Select(a => a.Trim()).ToArray();
                 source = args[0];
                 keys = args.Skip(1).ToArray();
+            }
+            // DISTINCT(Field;Field) as the filter: the source's rows with those fields once each
+            if (filter.StartsWith("DISTINCT(", StringComparison.OrdinalIgnoreCase) && filter.EndsWith(")"))
+            {
+                keys = filter.Substring(9, filter.Length - 10).Split(';', ',').Select(a => a.Trim()).ToArray();
+                filter = "";
             }
             TableSource src = GetTable(source);
             DataTable table = src.Table.Clone();
