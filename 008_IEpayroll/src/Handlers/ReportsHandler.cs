@@ -164,6 +164,8 @@ namespace IEpayroll.Handlers
         private static void AddTable(DataSet ds, DataTable table, string name)
         {
             table.TableName = name;
+            // OpenTable hands back a table of the DataSet it filled; a table joins one DataSet only.
+            if (table.DataSet != null) table.DataSet.Tables.Remove(table);
             ds.Tables.Add(table);
         }
 
