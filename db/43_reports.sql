@@ -205,3 +205,8 @@ ALTER TABLE [dbo].[CODE] ADD [MAPCODE_EXTRA1] NVARCHAR(255) NULL
 GO
 ALTER TABLE [dbo].[EMPLOYMT] ADD [RE_HIRED] NVARCHAR(255) NULL
 GO
+
+-- Whether an allowance counts in the OED gross wage ('T') or is taken out of it ('F'), which the automated
+-- data transfer (008 ADTReportHelper.LoadPhtrx) reads beside IS_GROSS.
+ALTER TABLE [dbo].[ALLOWNCE] ADD [IS_OED_GROSSWAGE] NVARCHAR(255) NULL
+GO

@@ -573,6 +573,43 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void DataItemsExportSendsTheWorkbookWithTheEmployeesRow()
+        {
+            // An employee of the test's own, paid in the page's period by company DEMO: the OED export (automated
+            // data transfer) of DEMO's registration number lists him with his hire date as ddMMyyyy.
+            string empNo = "OED" + new Random().Next(10000, 99999);
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DOB, SEX, FUND_LEVY, NEW_IC) VALUES ('"
+                + empNo + "', 'OED LIM " + empNo + "', 'S', '2020-03-15', 'DEMO', 'DEMO', '1980-01-01', 'M', 'CLASS1', 'S80" + empNo + "')", false), db.ErrMsg);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/DataItems.aspx";
+                    string page = site.Get(path);
+                    Assert.DoesNotContain("Application Exception", page);
+                    string period = Regex.Match(page, "<select name=\"ddlPeriod\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{6})\"").Groups[1].Value;
+                    Assert.True(period != "", "no period is selected");
+                    string company = Regex.Match(page, "<option[^>]*value=\"([^\"]*_DEMO)\"").Groups[1].Value;
+                    Assert.True(company != "", "company DEMO is not listed");
+                    Assert.True(db.ExecuteNonQuery("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, COMPANY, FREQUENCY) VALUES ('" + period + "', 'E', '" + empNo + "', 'BASIC', 3000, 'DEMO', 22)", false), db.ErrMsg);
+                    List<string> rows = WorkbookRows(PostRaw(site, path, page, new Dictionary<string, string>
+                        { { "ddlCompanySelect", company }, { "ddlPeriod", period }, { "btnExportExcel", "btnExportExcel" } }));
+                    Assert.Contains("UEN\t" + company.Substring(0, company.IndexOf('_')), rows);
+                    Assert.Contains(rows, r => r.StartsWith("OED LIM " + empNo + "\t") && r.Contains("\tS80" + empNo + "\t15032020\t"));
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM P_HTRX WHERE EMPCODE = '" + empNo + "'", false);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void MyReportsDownloadsAndDeletesASavedReport()
         {
             // A saved report of this test's own (FLEXREPORT of no report type, as the report pages keep them).
