@@ -373,6 +373,10 @@ sealed partial class Session
     void Query(string sql, Action<List<Column>, List<object[]>> onRows, out long affected)
     {
         affected = -1;
+        // INSERT INTO t SELECT ... into a table with an IDENTITY column: T-SQL fills the other columns in their order
+        var ism = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+SELECT\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (ism.Success && NonIdentityColumns(ism.Groups[1].Value) is string icols)
+            sql = sql.Insert(ism.Index + ism.Length - "SELECT".Length, "(" + icols + ") ");
         bool sp = tranCount > 0;
         using var batch = new NpgsqlBatch(pg);
         if (sp) batch.BatchCommands.Add(new NpgsqlBatchCommand("SAVEPOINT tds_stmt"));
@@ -426,12 +430,12 @@ sealed partial class Session
                 Query(sql.Substring(0, e.Position - 1) + blank + sql.Substring(e.Position + 1), onRows, out affected);
                 return;
             }
-            // ISNULL(x, 0) with x a date or text (ISNULL(TERMINATION_DATE, 0), ISNULL(LEN_OF_SVS_YRS, 0) on an nvarchar):
+            // ISNULL(x, 0) with x a date, text or bit (ISNULL(TERMINATION_DATE, 0), ISNULL(LEN_OF_SVS_YRS, 0) on an nvarchar):
             // T-SQL converts the number to x's type, a date reading it as days after 1900-01-01
             var cm = System.Text.RegularExpressions.Regex.Match(e.MessageText, @"^COALESCE types (.+) and (integer|numeric) cannot be matched$");
             var nm = cm.Success && e.Position > 0 && e.Position <= sql.Length
                 ? System.Text.RegularExpressions.Regex.Match(sql.Substring(e.Position - 1), @"^(-\s*)?[0-9]+(\.[0-9]+)?\b") : null;
-            if (nm is { Success: true } && cm.Groups[1].Value is "citext" or "text" or "character varying" or "timestamp without time zone" or "date")
+            if (nm is { Success: true } && cm.Groups[1].Value is "citext" or "text" or "character varying" or "boolean" or "timestamp without time zone" or "date")
             {
                 string n = nm.Value.Replace(" ", ""), v = cm.Groups[1].Value is "timestamp without time zone" or "date"
                     ? $"(timestamp '1900-01-01' + interval '1 day' * ({n}))" : Sql.Literal(n);
@@ -442,10 +446,7 @@ sealed partial class Session
             var im = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+VALUES\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (im.Success && e.SqlState is "22P02" or "42804" or "22007" or "22008")
             {
-                string name = im.Groups[1].Value, table = Sql.Literal(name.StartsWith('"') ? name.Trim('"') : name.ToLowerInvariant()), cols = null;
-                Query("SELECT string_agg(quote_ident(column_name), ', ' ORDER BY ordinal_position) FROM information_schema.columns WHERE table_name = "
-                    + table + " AND is_identity = 'NO' HAVING COUNT(*) < (SELECT COUNT(*) FROM information_schema.columns WHERE table_name = " + table + ")",
-                    (c, rows) => cols = rows.Count > 0 ? rows[0][0] as string : null, out _);
+                string cols = NonIdentityColumns(im.Groups[1].Value);
                 if (cols != null)
                 {
                     int at = im.Index + im.Length - "VALUES".Length;
@@ -456,6 +457,16 @@ sealed partial class Session
             Log("error: " + e.MessageText + " | " + sql);
             throw Map(e);
         }
+    }
+
+    // The columns of a table other than its IDENTITY column, in their order; null where it has none.
+    string NonIdentityColumns(string name)
+    {
+        string table = Sql.Literal(name.StartsWith('"') ? name.Trim('"') : name.ToLowerInvariant()), cols = null;
+        Query("SELECT string_agg(quote_ident(column_name), ', ' ORDER BY ordinal_position) FROM information_schema.columns WHERE table_name = "
+            + table + " AND is_identity = 'NO' HAVING COUNT(*) < (SELECT COUNT(*) FROM information_schema.columns WHERE table_name = " + table + ")",
+            (c, rows) => cols = rows.Count > 0 ? rows[0][0] as string : null, out _);
+        return cols;
     }
 
     static SqlError Map(PostgresException e)
