@@ -552,6 +552,37 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
             }
         }
+            // The GL code setup page (GL/GLCodeSetup): a new code entered and saved ("btnAddGLCode") is kept in GLCODE
+        // with its description and type, stamped with the user and the date in GetTodayDateTimeFormat's form.
+        [Fact]
+        public void GLCodeSetupSavesTheNewCodeWithItsDescriptionAndType()
+        {
+            string code = "GS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLCodeSetup.aspx");
+                    string saved = site.PostBack("GL/GLCodeSetup.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "txtGLCODE", code }, { "txtDESC", "Wages " + code }, { "ddlGLTYPE", "B" }, { "txtSEQ", "3" },
+                        { "btnAddGLCode", "btnAddGLCode" },
+                    });
+                    DataTable row = Read("SELECT GLCODE, [DESC], GLTYPE, CREATEDUSERID FROM GLCODE WHERE GLCODE = '" + code + "'");
+                    Assert.True(row.Rows.Count == 1,
+                        System.Text.RegularExpressions.Regex.Match(saved, "alert\\([^)]*\\)|Prompt\\([^)]*\\)|Exception[^<]*").Value);
+                    Assert.Equal("Wages " + code, row.Rows[0]["DESC"].ToString().Trim());
+                    Assert.Equal("B", row.Rows[0]["GLTYPE"].ToString().Trim());
+                    Assert.Equal("ADMIN", row.Rows[0]["CREATEDUSERID"].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            }
+        }
             // The GL line setup page (GL/GLLineSetup): a new line (its add-new entry, saved with "save and view list") is
         // kept in GLLINE, whose lines the GL headers' debit and credit lines name, and the page's list shows it.
         [Fact]
