@@ -710,8 +710,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The older new year page (Utility/InitializeNewYear): its run (the progress bar's task) with the pay group,
-        /// employee calendar, CPF/levy, misc and service record tables ticked copies the login year's (2026) pay group
-        /// master and week rows, CPF rates and batch groups into 2027, gives the company the twelve lock periods of 2027,
+        /// employee calendar, CPF/levy, allowance, misc and service record tables ticked copies the login year's (2026) pay group
+        /// master and week rows, CPF rates, foreign worker levy rates, allowances and batch groups into 2027, gives the company the twelve lock periods of 2027,
         /// generates the pay group's 2027 periods, the employee's 2027 calendar from the pay group's week (F full day,
         /// H half day, others off; 1 January 2027 is a Friday) and his twelve 2027 service records from his career. The year 2027 holds no such rows before the run: they are all removed after it.
         /// </summary>
@@ -728,8 +728,11 @@ namespace Lorrerex.Tests
                 "DELETE FROM CPFNEW2 WHERE CPF_CAT = 'NYPAGE'", "DELETE FROM BATCH WHERE BATCH_GROUP = 'NYPAGE'",
                 "DELETE FROM EMPSERV WHERE PERIOD LIKE '2027%'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'NYPAGE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'NYPAGE1'",
                 "DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE [YEAR] = 2027", "DELETE FROM EMP_CLD WHERE [DATE] >= '2027-01-01' AND [DATE] < '2028-01-01'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'NYPAGE1'",
+                "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = 'NYPAGE'", "DELETE FROM FW_LEVY WHERE CLASS = 'NYPAGE'",
             };
             TestDatabase.Run(cleanup);
+            // The allowance copy adds every 2026 allowance that 2027 lacks: the rows above this ID are the run's own.
+            long lastAllowance = Convert.ToInt64(TestDatabase.Read("SELECT ISNULL(MAX(ID), 0) AS LAST FROM ALLOWNCE").Rows[0]["LAST"]);
             bool sdfCovered = TestDatabase.Read("SELECT 1 FROM SDF WHERE 202701 BETWEEN PeriodStart AND PeriodEnd").Rows.Count > 0;
             TestDatabase.Run(
                 "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, DayWorkPerWeek, HourWorkPerYear, AdvancedSetting, WeekSetting, PAYGROUPDESC, TOTALDAY) VALUES ('NYPAGE', 2026, '2026-01-01', '2026-12-31', 5, 2288, 'F', '0', 'New Year Page', 7)",
@@ -737,7 +740,9 @@ namespace Lorrerex.Tests
                 "INSERT INTO CPFNEW2 ([YEAR], CPF_CAT, CPF_AGE_TYPE, AGE_FROM, AGE_TO, [DESCRIPTION], S1_ER) VALUES ('2026', 'NYPAGE', '1', 0, 55, 'New Year Page', 17)",
                 "INSERT INTO BATCH (BATCH_GROUP, [DESCRIPTION], PERIOD, CYCLE, QUERY_DATA) VALUES ('NYPAGE', 'New Year Page', '202603', 'E', 'NYPAGE1')",
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, COMPANYCODE, COMPANY_CODE) VALUES ('NYPAGE1', 'New Year Page', '1990-06-15', '2020-01-06', 'NYPAGE', 'DEMO', 'DEMO')",
-                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, DEPARTMENT) VALUES ('NYPAGE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000, 'ADM')");
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, DEPARTMENT) VALUES ('NYPAGE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000, 'ADM')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_TAX, GLCODE) VALUES ('NYPAGE', '2026', 'New Year Page', 1, 'NYGL')",
+                "INSERT INTO FW_LEVY ([YEAR], CLASS, CATEGORY, [DESCRIPTION], DAILY_RATE, MAX_PER_MTH, PERIOD_PART) VALUES ('2026', 'NYPAGE', 'NYCAT', 'New Year Page', 10.5, 330, 'NY')");
             try
             {
                 using (var site = new WebSite())
@@ -749,9 +754,10 @@ namespace Lorrerex.Tests
                     string done = site.PostBack(path, page, new Dictionary<string, string>
                     {
                         { "__EVENTTARGET", "pbProgress" }, { "__EVENTARGUMENT", "" },
-                        { "chkIniPayGroup", "on" }, { "chkIniEmpCal", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "chkIniEmpServ", "on" },
+                        { "chkIniPayGroup", "on" }, { "chkIniEmpCal", "on" }, { "chkIniCpfLevy", "on" }, { "chkMisc", "on" }, { "chkIniEmpServ", "on" }, { "chkIniAllowance", "on" },
                     });
                     Assert.DoesNotContain("Already Initialized", done);
+                    Assert.DoesNotContain("Conversion failed", done);
                 }
                 DataTable master = TestDatabase.Read("SELECT StartDate, EndDate, PAYGROUPDESC FROM PAYGROUPMASTER WHERE PayGroup = 'NYPAGE' AND [Year] = 2027");
                 Assert.Equal(1, master.Rows.Count);
@@ -773,10 +779,23 @@ namespace Lorrerex.Tests
                 Assert.Equal(4000d, Convert.ToDouble(service.Rows[0]["NEW_SALARY"]));
                 Assert.Equal("ADM", service.Rows[0]["DEPARTMENT"].ToString().Trim());
                 Assert.Equal("AC", service.Rows[0]["EMP_STATUS"].ToString().Trim());
+                DataTable allowance = TestDatabase.Read("SELECT [DESC], IS_TAX, GLCODE FROM ALLOWNCE WHERE ALLOW_CODE = 'NYPAGE' AND [YEAR] = '2027'");
+                Assert.Equal(1, allowance.Rows.Count);
+                Assert.Equal("New Year Page", allowance.Rows[0]["DESC"].ToString().Trim());
+                Assert.Equal(1d, Convert.ToDouble(allowance.Rows[0]["IS_TAX"]));
+                Assert.Equal("NYGL", allowance.Rows[0]["GLCODE"].ToString().Trim());
+                DataTable levy = TestDatabase.Read("SELECT CATEGORY, [DESCRIPTION], DAILY_RATE, MAX_PER_MTH, PERIOD_PART FROM FW_LEVY WHERE CLASS = 'NYPAGE' AND [YEAR] = '2027'");
+                Assert.Equal(1, levy.Rows.Count);
+                Assert.Equal("NYCAT", levy.Rows[0]["CATEGORY"].ToString().Trim());
+                Assert.Equal("New Year Page", levy.Rows[0]["DESCRIPTION"].ToString().Trim());
+                Assert.Equal(10.5d, Convert.ToDouble(levy.Rows[0]["DAILY_RATE"]));
+                Assert.Equal(330d, Convert.ToDouble(levy.Rows[0]["MAX_PER_MTH"]));
+                Assert.Equal("NY", levy.Rows[0]["PERIOD_PART"].ToString().Trim());
             }
             finally
             {
                 TestDatabase.Run(cleanup);
+                TestDatabase.Run("DELETE FROM ALLOWNCE WHERE [YEAR] = '2027' AND ID > " + lastAllowance);
                 if (!sdfCovered)
                     TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202701");
             }
