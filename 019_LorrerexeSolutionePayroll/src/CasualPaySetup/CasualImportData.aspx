@@ -6,9 +6,9 @@
     <asp:Label ID="lblPeriod" runat="server" />
     <asp:Label ID="lblCycle" runat="server" />
     txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtStartDate" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     ddlOption <asp:DropDownList ID="ddlOption" runat="server" />
     <asp:CheckBox ID="chkExcludeNormal" runat="server" Text="chkExcludeNormal" />
     <asp:CheckBox ID="chkExcludeCasual" runat="server" Text="chkExcludeCasual" />

@@ -26,7 +26,7 @@
     txtSection <asp:TextBox ID="txtSection" runat="server" />
     txtVoucher <asp:TextBox ID="txtVoucher" runat="server" />
     txtPdate <asp:TextBox ID="txtPdate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtPdate" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtPdate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     txtHourDay <asp:TextBox ID="txtHourDay" runat="server" />
     txtRATE <asp:TextBox ID="txtRATE" runat="server" />
     txtAmount <asp:TextBox ID="txtAmount" runat="server" />

@@ -8,9 +8,9 @@
     ddlLocationFrom <asp:DropDownList ID="ddlLocationFrom" runat="server" />
     ddlLocationTo <asp:DropDownList ID="ddlLocationTo" runat="server" />
     txtDateFrom <asp:TextBox ID="txtDateFrom" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDateFrom" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDateFrom" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     txtDateTo <asp:TextBox ID="txtDateTo" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDateTo" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDateTo" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     ddlOption <asp:DropDownList ID="ddlOption" runat="server" />
     <div id="divCheck" runat="server"></div>
     <asp:CheckBox ID="chkExcludeCostCenter" runat="server" Text="chkExcludeCostCenter" />

@@ -12,7 +12,7 @@
     <asp:Label ID="lblErrorMsg" runat="server" />
     txtCompanyCode <asp:TextBox ID="txtCompanyCode" runat="server" />
     <asp:RequiredFieldValidator ID="rfCompanyCode" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="rfCompanyCode" />
-    <asp:RegularExpressionValidator ID="ReqValContactPerson_SpecialChars" runat="server" ControlToValidate="txtCompanyCode" ErrorMessage="ReqValContactPerson_SpecialChars" />
+    <asp:RegularExpressionValidator ID="ReqValContactPerson_SpecialChars" runat="server" ControlToValidate="txtCompanyCode" ValidationExpression="[A-Za-z0-9 ]*" ErrorMessage="ReqValContactPerson_SpecialChars" />
     ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" />
     txtCompanyName <asp:TextBox ID="txtCompanyName" runat="server" />
@@ -25,7 +25,7 @@
     txtComSetupFaxNo <asp:TextBox ID="txtComSetupFaxNo" runat="server" />
     txtAddress2 <asp:TextBox ID="txtAddress2" runat="server" />
     txtComSetupEmail <asp:TextBox ID="txtComSetupEmail" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtComSetupEmail" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtComSetupEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator2" />
     txtAddress3 <asp:TextBox ID="txtAddress3" runat="server" />
     txtHomePageUrl <asp:TextBox ID="txtHomePageUrl" runat="server" />
     txtPostalCode <asp:TextBox ID="txtPostalCode" runat="server" />
@@ -42,6 +42,6 @@
     ddlDesignation <asp:DropDownList ID="ddlDesignation" runat="server" DataTextField="DESC" DataValueField="CODE" />
     txtTelNo <asp:TextBox ID="txtTelNo" runat="server" />
     txtEmail <asp:TextBox ID="txtEmail" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEmail" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator1" />
     txtFaxNo <asp:TextBox ID="txtFaxNo" runat="server" />
 </asp:Content>

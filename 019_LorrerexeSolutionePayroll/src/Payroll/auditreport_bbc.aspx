@@ -17,11 +17,11 @@
         ddlToUserID <asp:DropDownList ID="ddlToUserID" runat="server" />
         <asp:CheckBox ID="chkAuditEmployee" runat="server" Text="chkAuditEmployee" />
         <asp:Label ID="lblStartDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revStartDate1" runat="server" ControlToValidate="ddlToUserID" ErrorMessage="revStartDate1" />
+        <asp:RegularExpressionValidator ID="revStartDate1" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revStartDate1" />
         txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
         <asp:CheckBox ID="chkIncludeDeleted" runat="server" Text="chkIncludeDeleted" />
         <asp:Label ID="lblEndDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revEndDate1" runat="server" ControlToValidate="txtStartDate" ErrorMessage="revEndDate1" />
+        <asp:RegularExpressionValidator ID="revEndDate1" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEndDate1" />
         txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
         <asp:CheckBox ID="chkIncludeDeletedEmployees" runat="server" Text="chkIncludeDeletedEmployees" />
         <asp:Label ID="lblFromEmployee" runat="server" />

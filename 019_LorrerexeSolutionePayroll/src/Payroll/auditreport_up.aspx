@@ -17,10 +17,10 @@
         ddlToUserID <asp:DropDownList ID="ddlToUserID" runat="server" />
         <asp:Label ID="lblStartDate" runat="server" />
         txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revStartDate1" runat="server" ControlToValidate="txtStartDate" ErrorMessage="revStartDate1" />
+        <asp:RegularExpressionValidator ID="revStartDate1" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revStartDate1" />
         <asp:Label ID="lblEndDate" runat="server" />
         txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revEndDate1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="revEndDate1" />
+        <asp:RegularExpressionValidator ID="revEndDate1" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEndDate1" />
         <asp:Label ID="lblFromEmployee" runat="server" />
         ddlFromEmployees <asp:DropDownList ID="ddlFromEmployees" runat="server" />
         <asp:Label ID="lblToEmployee" runat="server" />

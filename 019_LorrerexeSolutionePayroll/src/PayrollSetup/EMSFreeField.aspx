@@ -138,70 +138,70 @@
     <ajaxToolkit:CalendarExtender ID="ceDate1" runat="server" TargetControlID="txtNumeric1" />
     dtpDate1 <asp:TextBox ID="dtpDate1" runat="server" />
     <asp:ImageButton ID="imgDate1" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate1" runat="server" ControlToValidate="dtpDate1" ErrorMessage="revDate1" />
+    <asp:RegularExpressionValidator ID="revDate1" runat="server" ControlToValidate="dtpDate1" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate1" />
     <asp:Label ID="lblNumeric2" runat="server" />
     txtNumeric2 <asp:TextBox ID="txtNumeric2" runat="server" />
     <asp:Label ID="lblDate2" runat="server" />
     dtpDate2 <asp:TextBox ID="dtpDate2" runat="server" />
     <asp:ImageButton ID="imgDate2" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CEdate2" runat="server" TargetControlID="dtpDate2" />
-    <asp:RegularExpressionValidator ID="refDate2" runat="server" ControlToValidate="dtpDate2" ErrorMessage="refDate2" />
+    <asp:RegularExpressionValidator ID="refDate2" runat="server" ControlToValidate="dtpDate2" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate2" />
     <asp:Label ID="lblNumeric3" runat="server" />
     txtNumeric3 <asp:TextBox ID="txtNumeric3" runat="server" />
     <asp:Label ID="lblDate3" runat="server" />
     dtpDate3 <asp:TextBox ID="dtpDate3" runat="server" />
     <asp:ImageButton ID="imgDate3" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CEdate3" runat="server" TargetControlID="dtpDate3" />
-    <asp:RegularExpressionValidator ID="refDate3" runat="server" ControlToValidate="dtpDate3" ErrorMessage="refDate3" />
+    <asp:RegularExpressionValidator ID="refDate3" runat="server" ControlToValidate="dtpDate3" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate3" />
     <asp:Label ID="lblNumeric4" runat="server" />
     txtNumeric4 <asp:TextBox ID="txtNumeric4" runat="server" />
     <asp:Label ID="lblDate4" runat="server" />
     dtpDate4 <asp:TextBox ID="dtpDate4" runat="server" />
     <asp:ImageButton ID="imgDate4" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate4" runat="server" TargetControlID="dtpDate4" />
-    <asp:RegularExpressionValidator ID="revDate4" runat="server" ControlToValidate="dtpDate4" ErrorMessage="revDate4" />
+    <asp:RegularExpressionValidator ID="revDate4" runat="server" ControlToValidate="dtpDate4" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate4" />
     <asp:Label ID="lblNumeric5" runat="server" />
     txtNumeric5 <asp:TextBox ID="txtNumeric5" runat="server" />
     <asp:Label ID="lblDate5" runat="server" />
     dtpDate5 <asp:TextBox ID="dtpDate5" runat="server" />
     <asp:ImageButton ID="imgDate5" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate5" runat="server" TargetControlID="dtpDate5" />
-    <asp:RegularExpressionValidator ID="refDate5" runat="server" ControlToValidate="dtpDate5" ErrorMessage="refDate5" />
+    <asp:RegularExpressionValidator ID="refDate5" runat="server" ControlToValidate="dtpDate5" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate5" />
     <asp:Label ID="lblNumeric6" runat="server" />
     txtNumeric6 <asp:TextBox ID="txtNumeric6" runat="server" />
     <asp:Label ID="lblDate6" runat="server" />
     dtpDate6 <asp:TextBox ID="dtpDate6" runat="server" />
     <asp:ImageButton ID="imgDate6" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate6" runat="server" TargetControlID="dtpDate6" />
-    <asp:RegularExpressionValidator ID="revDate6" runat="server" ControlToValidate="dtpDate6" ErrorMessage="revDate6" />
+    <asp:RegularExpressionValidator ID="revDate6" runat="server" ControlToValidate="dtpDate6" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate6" />
     <asp:Label ID="lblNumeric7" runat="server" />
     txtNumeric7 <asp:TextBox ID="txtNumeric7" runat="server" />
     <asp:Label ID="lblDate7" runat="server" />
     dtpDate7 <asp:TextBox ID="dtpDate7" runat="server" />
     <asp:ImageButton ID="imgDate7" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate7" runat="server" TargetControlID="dtpDate7" />
-    <asp:RegularExpressionValidator ID="revDate7" runat="server" ControlToValidate="dtpDate7" ErrorMessage="revDate7" />
+    <asp:RegularExpressionValidator ID="revDate7" runat="server" ControlToValidate="dtpDate7" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate7" />
     <asp:Label ID="lblNumeric8" runat="server" />
     txtNumeric8 <asp:TextBox ID="txtNumeric8" runat="server" />
     <asp:Label ID="lblDate8" runat="server" />
     dtpDate8 <asp:TextBox ID="dtpDate8" runat="server" />
     <asp:ImageButton ID="imgDate8" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate8" runat="server" TargetControlID="dtpDate8" />
-    <asp:RegularExpressionValidator ID="revDate8" runat="server" ControlToValidate="dtpDate8" ErrorMessage="revDate8" />
+    <asp:RegularExpressionValidator ID="revDate8" runat="server" ControlToValidate="dtpDate8" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate8" />
     <asp:Label ID="lblNumeric9" runat="server" />
     txtNumeric9 <asp:TextBox ID="txtNumeric9" runat="server" />
     <asp:Label ID="lblDate9" runat="server" />
     dtpDate9 <asp:TextBox ID="dtpDate9" runat="server" />
     <asp:ImageButton ID="imgDate9" runat="server" />
     <ajaxToolkit:CalendarExtender ID="cdDate9" runat="server" TargetControlID="dtpDate9" />
-    <asp:RegularExpressionValidator ID="revDate9" runat="server" ControlToValidate="dtpDate9" ErrorMessage="revDate9" />
+    <asp:RegularExpressionValidator ID="revDate9" runat="server" ControlToValidate="dtpDate9" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate9" />
     <asp:Label ID="lblNumeric10" runat="server" />
     txtNumeric10 <asp:TextBox ID="txtNumeric10" runat="server" />
     <asp:Label ID="lblDate10" runat="server" />
     dtpDate10 <asp:TextBox ID="dtpDate10" runat="server" />
     <asp:ImageButton ID="imgDate10" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDate10" runat="server" TargetControlID="dtpDate10" />
-    <asp:RegularExpressionValidator ID="revDate10" runat="server" ControlToValidate="dtpDate10" ErrorMessage="revDate10" />
+    <asp:RegularExpressionValidator ID="revDate10" runat="server" ControlToValidate="dtpDate10" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate10" />
     <asp:Button ID="btnFeelFieldNumericAndDate" runat="server" Text="btnFeelFieldNumericAndDate" />
     <asp:Panel ID="pnlPopupDateNum" runat="server" />
     <asp:Label ID="Label1" runat="server" />
@@ -222,70 +222,70 @@
     <ajaxToolkit:CalendarExtender ID="cedate11" runat="server" TargetControlID="txtNumeric11" />
     dtpDate11 <asp:TextBox ID="dtpDate11" runat="server" />
     <asp:ImageButton ID="imgDate11" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDate11" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDate11" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     <asp:Label ID="lblNum12" runat="server" />
     txtNumeric12 <asp:TextBox ID="txtNumeric12" runat="server" />
     <asp:Label ID="lblDate12" runat="server" />
     dtpDate12 <asp:TextBox ID="dtpDate12" runat="server" />
     <asp:ImageButton ID="imgDate12" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender2" runat="server" TargetControlID="dtpDate12" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpDate12" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpDate12" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     <asp:Label ID="lblNum13" runat="server" />
     txtNumeric13 <asp:TextBox ID="txtNumeric13" runat="server" />
     <asp:Label ID="lblDate13" runat="server" />
     dtpDate13 <asp:TextBox ID="dtpDate13" runat="server" />
     <asp:ImageButton ID="imgDate13" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender3" runat="server" TargetControlID="dtpDate13" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpDate13" ErrorMessage="RegularExpressionValidator3" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpDate13" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
     <asp:Label ID="lblNum14" runat="server" />
     txtNumeric14 <asp:TextBox ID="txtNumeric14" runat="server" />
     <asp:Label ID="lblDate14" runat="server" />
     dtpDate14 <asp:TextBox ID="dtpDate14" runat="server" />
     <asp:ImageButton ID="imgDate14" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender4" runat="server" TargetControlID="dtpDate14" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpDate14" ErrorMessage="RegularExpressionValidator4" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpDate14" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
     <asp:Label ID="lblNum15" runat="server" />
     txtNumeric15 <asp:TextBox ID="txtNumeric15" runat="server" />
     <asp:Label ID="lblDate15" runat="server" />
     dtpDate15 <asp:TextBox ID="dtpDate15" runat="server" />
     <asp:ImageButton ID="imgDate15" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender5" runat="server" TargetControlID="dtpDate15" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="dtpDate15" ErrorMessage="RegularExpressionValidator5" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="dtpDate15" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator5" />
     <asp:Label ID="lblNum16" runat="server" />
     txtNumeric16 <asp:TextBox ID="txtNumeric16" runat="server" />
     <asp:Label ID="lblDate16" runat="server" />
     dtpDate16 <asp:TextBox ID="dtpDate16" runat="server" />
     <asp:ImageButton ID="imgDate16" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender6" runat="server" TargetControlID="dtpDate16" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpDate16" ErrorMessage="RegularExpressionValidator6" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpDate16" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
     <asp:Label ID="lblNum17" runat="server" />
     txtNumeric17 <asp:TextBox ID="txtNumeric17" runat="server" />
     <asp:Label ID="lblDate17" runat="server" />
     dtpDate17 <asp:TextBox ID="dtpDate17" runat="server" />
     <asp:ImageButton ID="imgDate17" runat="server" />
     <ajaxToolkit:CalendarExtender ID="CalendarExtender7" runat="server" TargetControlID="dtpDate17" />
-    <asp:RegularExpressionValidator ID="rsdfsevDate7" runat="server" ControlToValidate="dtpDate17" ErrorMessage="rsdfsevDate7" />
+    <asp:RegularExpressionValidator ID="rsdfsevDate7" runat="server" ControlToValidate="dtpDate17" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="rsdfsevDate7" />
     <asp:Label ID="lblNum18" runat="server" />
     txtNumeric18 <asp:TextBox ID="txtNumeric18" runat="server" />
     <asp:Label ID="lblDate18" runat="server" />
     dtpDate18 <asp:TextBox ID="dtpDate18" runat="server" />
     <asp:ImageButton ID="imgDate18" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDdfdate8" runat="server" TargetControlID="dtpDate18" />
-    <asp:RegularExpressionValidator ID="revDdfdate8" runat="server" ControlToValidate="dtpDate18" ErrorMessage="revDdfdate8" />
+    <asp:RegularExpressionValidator ID="revDdfdate8" runat="server" ControlToValidate="dtpDate18" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDdfdate8" />
     <asp:Label ID="lblNum19" runat="server" />
     txtNumeric19 <asp:TextBox ID="txtNumeric19" runat="server" />
     <asp:Label ID="lblDate19" runat="server" />
     dtpDate19 <asp:TextBox ID="dtpDate19" runat="server" />
     <asp:ImageButton ID="imgDate19" runat="server" />
     <ajaxToolkit:CalendarExtender ID="cdssDate9" runat="server" TargetControlID="dtpDate19" />
-    <asp:RegularExpressionValidator ID="revDssate9" runat="server" ControlToValidate="dtpDate19" ErrorMessage="revDssate9" />
+    <asp:RegularExpressionValidator ID="revDssate9" runat="server" ControlToValidate="dtpDate19" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDssate9" />
     <asp:Label ID="lblNum20" runat="server" />
     txtNumeric20 <asp:TextBox ID="txtNumeric20" runat="server" />
     <asp:Label ID="lblDate20" runat="server" />
     dtpDate20 <asp:TextBox ID="dtpDate20" runat="server" />
     <asp:ImageButton ID="imgDate20" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceDatffde10" runat="server" TargetControlID="dtpDate20" />
-    <asp:RegularExpressionValidator ID="revDadfdte10" runat="server" ControlToValidate="dtpDate20" ErrorMessage="revDadfdte10" />
+    <asp:RegularExpressionValidator ID="revDadfdte10" runat="server" ControlToValidate="dtpDate20" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte10" />
     <asp:Button ID="btnFeelFieldNumericAndDate2" runat="server" Text="btnFeelFieldNumericAndDate2" />
     <asp:Panel ID="pnlPopupDateNum2" runat="server" />
     <asp:Label ID="Labsdfsel1" runat="server" />

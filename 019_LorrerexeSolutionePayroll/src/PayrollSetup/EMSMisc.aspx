@@ -43,7 +43,7 @@
         <asp:ImageButton ID="imgEffDate" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <ajaxToolkit:CalendarExtender ID="CalendarExtender1" runat="server" TargetControlID="dtpEffectiveDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpEffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         <asp:Label ID="lblUniWorker" runat="server" />
         ddlUnionWorker <asp:DropDownList ID="ddlUnionWorker" runat="server" />
         <asp:Label ID="lblUnionJoinDate" runat="server" />
@@ -51,13 +51,13 @@
         <asp:ImageButton ID="imgUniJoinDate" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceUnionJoinDate" runat="server" TargetControlID="dtpUnionJoinDate" />
-        <asp:RegularExpressionValidator ID="revUnionJoinDate" runat="server" ControlToValidate="dtpUnionJoinDate" ErrorMessage="revUnionJoinDate" />
+        <asp:RegularExpressionValidator ID="revUnionJoinDate" runat="server" ControlToValidate="dtpUnionJoinDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revUnionJoinDate" />
         <asp:Label ID="lblUnionLeftDate" runat="server" />
         dtpUnionLeftDate <asp:TextBox ID="dtpUnionLeftDate" runat="server" />
         <asp:ImageButton ID="imgUnionLeftDate" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceUnionLeftDate" runat="server" TargetControlID="dtpUnionLeftDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpUnionLeftDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpUnionLeftDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:Panel ID="pnlServicePoint" runat="server" />
         <asp:Label ID="lblServicePoints" runat="server" />
         txtServicePoint <input type="text" id="txtServicePoint" runat="server" />

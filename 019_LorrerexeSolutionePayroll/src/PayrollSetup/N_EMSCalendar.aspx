@@ -27,10 +27,10 @@
     ddlEmpPayGroup <asp:DropDownList ID="ddlEmpPayGroup" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Button ID="btnResetDefault" runat="server" Text="btnResetDefault" />
     dtpEmpCalendarFromDate <asp:TextBox ID="dtpEmpCalendarFromDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revFromdate" runat="server" ControlToValidate="dtpEmpCalendarFromDate" ErrorMessage="revFromdate" />
+    <asp:RegularExpressionValidator ID="revFromdate" runat="server" ControlToValidate="dtpEmpCalendarFromDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFromdate" />
     <asp:RequiredFieldValidator ID="rfvFromdate" runat="server" ControlToValidate="dtpEmpCalendarFromDate" ErrorMessage="rfvFromdate" />
     dtpEmpCalendarToDate <asp:TextBox ID="dtpEmpCalendarToDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revToDate" runat="server" ControlToValidate="dtpEmpCalendarToDate" ErrorMessage="revToDate" />
+    <asp:RegularExpressionValidator ID="revToDate" runat="server" ControlToValidate="dtpEmpCalendarToDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revToDate" />
     <asp:RequiredFieldValidator ID="rfvToDate" runat="server" ControlToValidate="dtpEmpCalendarToDate" ErrorMessage="rfvToDate" />
     ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Label ID="lblTotalWorkingDay" runat="server" />

@@ -64,7 +64,7 @@
     txtMiddleName <asp:TextBox ID="txtMiddleName" runat="server" />
     <asp:Label ID="lblIssuedDate" runat="server" />
     dtpPassportIssueDate <asp:TextBox ID="dtpPassportIssueDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpPassportIssueDate" ErrorMessage="RegularExpressionValidator3" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpPassportIssueDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
     <table><tr><td id="IssuedCountryDT" runat="server"></td></tr></table>
     <asp:Label ID="lblIssuedCountry" runat="server" />
     <table><tr><td id="IssuedCountryDT2" runat="server"></td></tr></table>
@@ -77,7 +77,7 @@
     txtFullName <asp:TextBox ID="txtFullName" runat="server" />
     <asp:Label ID="lblExpiredDate" runat="server" />
     dtpPassportExpDate <asp:TextBox ID="dtpPassportExpDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpPassportExpDate" ErrorMessage="RegularExpressionValidator4" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpPassportExpDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
     <asp:Label ID="lblAlias" runat="server" />
     txtAlias <asp:TextBox ID="txtAlias" runat="server" />
     <asp:Label ID="lblPlaceofIssue" runat="server" />
@@ -101,19 +101,19 @@
     <asp:Label ID="lblHiredDate" runat="server" />
     dtpHiredDateDetail <asp:TextBox ID="dtpHiredDateDetail" runat="server" />
     <asp:Label ID="lblServiceYear" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpHiredDateDetail" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpHiredDateDetail" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     <asp:Label ID="lblNationality" runat="server" />
     ddlNationality <asp:DropDownList ID="ddlNationality" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SING" Text="SING" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /></asp:DropDownList>
     <asp:Label ID="lblOriginalHiredDate" runat="server" />
     dtpOriginalHiredDate <asp:TextBox ID="dtpOriginalHiredDate" runat="server" />
     <asp:Label ID="lblOriginalServiceYear" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpOriginalHiredDate" ErrorMessage="RegularExpressionValidator6" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpOriginalHiredDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
     <asp:Label ID="lblCitizenship" runat="server" />
     ddlCitizenship <asp:DropDownList ID="ddlCitizenship" runat="server"><asp:ListItem Value="SGP" Text="SGP" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDateofBirth" runat="server" />
     dtpDateofBirth <asp:TextBox ID="dtpDateofBirth" runat="server" />
     <asp:Label ID="lblAgeOfEmployee" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDateofBirth" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDateofBirth" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     txtValidAge <asp:TextBox ID="txtValidAge" runat="server" />
     <asp:Label ID="lblCountryOfBirth" runat="server" />
     ddlCountryofBirth <asp:DropDownList ID="ddlCountryofBirth" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="INDONESIA" Text="INDONESIA" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>

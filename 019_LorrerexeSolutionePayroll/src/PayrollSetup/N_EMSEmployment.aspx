@@ -30,16 +30,16 @@
     ddlNoticePeriod <asp:DropDownList ID="ddlNoticePeriod" runat="server" />
     <asp:Label ID="lblConfirmationDue" runat="server" />
     txtConfirmationDue <asp:TextBox ID="txtConfirmationDue" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtConfirmationDue" ErrorMessage="RegularExpressionValidator2" />
-    <asp:RegularExpressionValidator ID="revConfirmationDue" runat="server" ControlToValidate="txtConfirmationDue" ErrorMessage="revConfirmationDue" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtConfirmationDue" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="revConfirmationDue" runat="server" ControlToValidate="txtConfirmationDue" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revConfirmationDue" />
     <asp:Label ID="lblRetiredAGe" runat="server" />
     txtRetiredAge <asp:TextBox ID="txtRetiredAge" runat="server" />
     <asp:Label ID="lblRetirementDate" runat="server" />
     txtRetirementDate <asp:TextBox ID="txtRetirementDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtRetirementDate" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtRetirementDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     <asp:Label ID="lblConfirmationOn" runat="server" />
     txtConfirmationOn <asp:TextBox ID="txtConfirmationOn" runat="server" />
-    <asp:RegularExpressionValidator ID="revConfirmationOn" runat="server" ControlToValidate="txtConfirmationOn" ErrorMessage="revConfirmationOn" />
+    <asp:RegularExpressionValidator ID="revConfirmationOn" runat="server" ControlToValidate="txtConfirmationOn" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revConfirmationOn" />
     <asp:Label ID="lblEmployemntTitle" runat="server" />
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Label ID="lblErrorMsg" runat="server" />
@@ -50,7 +50,7 @@
     <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlEmploymentStatus" ErrorMessage="RequiredFieldValidator1" />
     <asp:Label ID="lblEffectiveDate" runat="server" />
     dtpEffectiveDate <asp:TextBox ID="dtpEffectiveDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="RegularExpressionValidator3" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpEffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
     <asp:HiddenField ID="hfEffectiveDate" runat="server" />
     <asp:Label ID="lblSubstatntiveDesignation" runat="server" />
     ddlSubStantiveDesignation <asp:DropDownList ID="ddlSubStantiveDesignation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
@@ -58,12 +58,12 @@
     ddlDemeritPointIndicator <asp:DropDownList ID="ddlDemeritPointIndicator" runat="server" />
     <asp:Label ID="lblDateReappointed" runat="server" />
     dtpDateReappointed <asp:TextBox ID="dtpDateReappointed" runat="server" />
-    <asp:RegularExpressionValidator ID="regValidatorDateReapp" runat="server" ControlToValidate="dtpDateReappointed" ErrorMessage="regValidatorDateReapp" />
+    <asp:RegularExpressionValidator ID="regValidatorDateReapp" runat="server" ControlToValidate="dtpDateReappointed" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="regValidatorDateReapp" />
     <asp:Label ID="lblServiceGrade" runat="server" />
     ddlServiceGrade <asp:DropDownList ID="ddlServiceGrade" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDateReemployed" runat="server" />
     dtpDateReemployed <asp:TextBox ID="dtpDateReemployed" runat="server" />
-    <asp:RegularExpressionValidator ID="regValidatorDateReemp" runat="server" ControlToValidate="dtpDateReemployed" ErrorMessage="regValidatorDateReemp" />
+    <asp:RegularExpressionValidator ID="regValidatorDateReemp" runat="server" ControlToValidate="dtpDateReemployed" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="regValidatorDateReemp" />
     <asp:Label ID="lblNsServiceSatus" runat="server" />
     ddlNSServiceStatus <asp:DropDownList ID="ddlNSServiceStatus" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="lblRestraintClause" runat="server" />
@@ -74,7 +74,7 @@
     ddlUnit <asp:DropDownList ID="ddlUnit" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblTenureExpireDate" runat="server" />
     dtpTenureExpiryDate <asp:TextBox ID="dtpTenureExpiryDate" runat="server" />
-    <asp:RegularExpressionValidator ID="regValidtorTenuExp" runat="server" ControlToValidate="dtpTenureExpiryDate" ErrorMessage="regValidtorTenuExp" />
+    <asp:RegularExpressionValidator ID="regValidtorTenuExp" runat="server" ControlToValidate="dtpTenureExpiryDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="regValidtorTenuExp" />
     <asp:Label ID="lblCurrencyCode" runat="server" />
     ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" AppendDataBoundItems="true"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
     <input type="button" id="CodeSetupCUR" runat="server" value="CodeSetupCUR" />

@@ -168,162 +168,162 @@
     txtNumeric1 <asp:TextBox ID="txtNumeric1" runat="server" />
     txtFFDate1 <asp:TextBox ID="txtFFDate1" runat="server" />
     dtpDate1 <asp:TextBox ID="dtpDate1" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate1" runat="server" ControlToValidate="dtpDate1" ErrorMessage="revDate1" />
+    <asp:RegularExpressionValidator ID="revDate1" runat="server" ControlToValidate="dtpDate1" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate1" />
     txtFFNum2 <asp:TextBox ID="txtFFNum2" runat="server" />
     txtNumeric2 <asp:TextBox ID="txtNumeric2" runat="server" />
     txtFFDate2 <asp:TextBox ID="txtFFDate2" runat="server" />
     dtpDate2 <asp:TextBox ID="dtpDate2" runat="server" />
-    <asp:RegularExpressionValidator ID="refDate2" runat="server" ControlToValidate="dtpDate2" ErrorMessage="refDate2" />
+    <asp:RegularExpressionValidator ID="refDate2" runat="server" ControlToValidate="dtpDate2" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate2" />
     txtFFNum3 <asp:TextBox ID="txtFFNum3" runat="server" />
     txtNumeric3 <asp:TextBox ID="txtNumeric3" runat="server" />
     txtFFDate3 <asp:TextBox ID="txtFFDate3" runat="server" />
     dtpDate3 <asp:TextBox ID="dtpDate3" runat="server" />
-    <asp:RegularExpressionValidator ID="refDate3" runat="server" ControlToValidate="dtpDate3" ErrorMessage="refDate3" />
+    <asp:RegularExpressionValidator ID="refDate3" runat="server" ControlToValidate="dtpDate3" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate3" />
     txtFFNum4 <asp:TextBox ID="txtFFNum4" runat="server" />
     txtNumeric4 <asp:TextBox ID="txtNumeric4" runat="server" />
     txtFFDate4 <asp:TextBox ID="txtFFDate4" runat="server" />
     dtpDate4 <asp:TextBox ID="dtpDate4" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate4" runat="server" ControlToValidate="dtpDate4" ErrorMessage="revDate4" />
+    <asp:RegularExpressionValidator ID="revDate4" runat="server" ControlToValidate="dtpDate4" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate4" />
     txtFFNum5 <asp:TextBox ID="txtFFNum5" runat="server" />
     txtNumeric5 <asp:TextBox ID="txtNumeric5" runat="server" />
     txtFFDate5 <asp:TextBox ID="txtFFDate5" runat="server" />
     dtpDate5 <asp:TextBox ID="dtpDate5" runat="server" />
-    <asp:RegularExpressionValidator ID="refDate5" runat="server" ControlToValidate="dtpDate5" ErrorMessage="refDate5" />
+    <asp:RegularExpressionValidator ID="refDate5" runat="server" ControlToValidate="dtpDate5" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refDate5" />
     txtFFNum6 <asp:TextBox ID="txtFFNum6" runat="server" />
     txtNumeric6 <asp:TextBox ID="txtNumeric6" runat="server" />
     txtFFDate6 <asp:TextBox ID="txtFFDate6" runat="server" />
     dtpDate6 <asp:TextBox ID="dtpDate6" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate6" runat="server" ControlToValidate="dtpDate6" ErrorMessage="revDate6" />
+    <asp:RegularExpressionValidator ID="revDate6" runat="server" ControlToValidate="dtpDate6" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate6" />
     txtFFNum7 <asp:TextBox ID="txtFFNum7" runat="server" />
     txtNumeric7 <asp:TextBox ID="txtNumeric7" runat="server" />
     txtFFDate7 <asp:TextBox ID="txtFFDate7" runat="server" />
     dtpDate7 <asp:TextBox ID="dtpDate7" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate7" runat="server" ControlToValidate="dtpDate7" ErrorMessage="revDate7" />
+    <asp:RegularExpressionValidator ID="revDate7" runat="server" ControlToValidate="dtpDate7" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate7" />
     txtFFNum8 <asp:TextBox ID="txtFFNum8" runat="server" />
     txtNumeric8 <asp:TextBox ID="txtNumeric8" runat="server" />
     txtFFDate8 <asp:TextBox ID="txtFFDate8" runat="server" />
     dtpDate8 <asp:TextBox ID="dtpDate8" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate8" runat="server" ControlToValidate="dtpDate8" ErrorMessage="revDate8" />
+    <asp:RegularExpressionValidator ID="revDate8" runat="server" ControlToValidate="dtpDate8" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate8" />
     txtFFNum9 <asp:TextBox ID="txtFFNum9" runat="server" />
     txtNumeric9 <asp:TextBox ID="txtNumeric9" runat="server" />
     txtFFDate9 <asp:TextBox ID="txtFFDate9" runat="server" />
     dtpDate9 <asp:TextBox ID="dtpDate9" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate9" runat="server" ControlToValidate="dtpDate9" ErrorMessage="revDate9" />
+    <asp:RegularExpressionValidator ID="revDate9" runat="server" ControlToValidate="dtpDate9" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate9" />
     txtFFNum10 <asp:TextBox ID="txtFFNum10" runat="server" />
     txtNumeric10 <asp:TextBox ID="txtNumeric10" runat="server" />
     txtFFDate10 <asp:TextBox ID="txtFFDate10" runat="server" />
     dtpDate10 <asp:TextBox ID="dtpDate10" runat="server" />
-    <asp:RegularExpressionValidator ID="revDate10" runat="server" ControlToValidate="dtpDate10" ErrorMessage="revDate10" />
+    <asp:RegularExpressionValidator ID="revDate10" runat="server" ControlToValidate="dtpDate10" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDate10" />
     txtFFNum11 <asp:TextBox ID="txtFFNum11" runat="server" />
     txtNumeric11 <asp:TextBox ID="txtNumeric11" runat="server" />
     txtFFDate11 <asp:TextBox ID="txtFFDate11" runat="server" />
     dtpDate11 <asp:TextBox ID="dtpDate11" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDate11" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDate11" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     txtFFNum12 <asp:TextBox ID="txtFFNum12" runat="server" />
     txtNumeric12 <asp:TextBox ID="txtNumeric12" runat="server" />
     txtFFDate12 <asp:TextBox ID="txtFFDate12" runat="server" />
     dtpDate12 <asp:TextBox ID="dtpDate12" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpDate12" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpDate12" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     txtFFNum13 <asp:TextBox ID="txtFFNum13" runat="server" />
     txtNumeric13 <asp:TextBox ID="txtNumeric13" runat="server" />
     txtFFDate13 <asp:TextBox ID="txtFFDate13" runat="server" />
     dtpDate13 <asp:TextBox ID="dtpDate13" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpDate13" ErrorMessage="RegularExpressionValidator3" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="dtpDate13" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
     txtFFNum14 <asp:TextBox ID="txtFFNum14" runat="server" />
     txtNumeric14 <asp:TextBox ID="txtNumeric14" runat="server" />
     txtFFDate14 <asp:TextBox ID="txtFFDate14" runat="server" />
     dtpDate14 <asp:TextBox ID="dtpDate14" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpDate14" ErrorMessage="RegularExpressionValidator4" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="dtpDate14" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
     txtFFNum15 <asp:TextBox ID="txtFFNum15" runat="server" />
     txtNumeric15 <asp:TextBox ID="txtNumeric15" runat="server" />
     txtFFDate15 <asp:TextBox ID="txtFFDate15" runat="server" />
     dtpDate15 <asp:TextBox ID="dtpDate15" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="dtpDate15" ErrorMessage="RegularExpressionValidator5" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="dtpDate15" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator5" />
     txtFFNum16 <asp:TextBox ID="txtFFNum16" runat="server" />
     txtNumeric16 <asp:TextBox ID="txtNumeric16" runat="server" />
     txtFFDate16 <asp:TextBox ID="txtFFDate16" runat="server" />
     dtpDate16 <asp:TextBox ID="dtpDate16" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpDate16" ErrorMessage="RegularExpressionValidator6" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpDate16" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
     txtFFNum17 <asp:TextBox ID="txtFFNum17" runat="server" />
     txtNumeric17 <asp:TextBox ID="txtNumeric17" runat="server" />
     txtFFDate17 <asp:TextBox ID="txtFFDate17" runat="server" />
     dtpDate17 <asp:TextBox ID="dtpDate17" runat="server" />
-    <asp:RegularExpressionValidator ID="rsdfsevDate7" runat="server" ControlToValidate="dtpDate17" ErrorMessage="rsdfsevDate7" />
+    <asp:RegularExpressionValidator ID="rsdfsevDate7" runat="server" ControlToValidate="dtpDate17" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="rsdfsevDate7" />
     txtFFNum18 <asp:TextBox ID="txtFFNum18" runat="server" />
     txtNumeric18 <asp:TextBox ID="txtNumeric18" runat="server" />
     txtFFDate18 <asp:TextBox ID="txtFFDate18" runat="server" />
     dtpDate18 <asp:TextBox ID="dtpDate18" runat="server" />
-    <asp:RegularExpressionValidator ID="revDdfdate8" runat="server" ControlToValidate="dtpDate18" ErrorMessage="revDdfdate8" />
+    <asp:RegularExpressionValidator ID="revDdfdate8" runat="server" ControlToValidate="dtpDate18" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDdfdate8" />
     txtFFNum19 <asp:TextBox ID="txtFFNum19" runat="server" />
     txtNumeric19 <asp:TextBox ID="txtNumeric19" runat="server" />
     txtFFDate19 <asp:TextBox ID="txtFFDate19" runat="server" />
     dtpDate19 <asp:TextBox ID="dtpDate19" runat="server" />
-    <asp:RegularExpressionValidator ID="revDssate9" runat="server" ControlToValidate="dtpDate19" ErrorMessage="revDssate9" />
+    <asp:RegularExpressionValidator ID="revDssate9" runat="server" ControlToValidate="dtpDate19" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDssate9" />
     txtFFNum20 <asp:TextBox ID="txtFFNum20" runat="server" />
     txtNumeric20 <asp:TextBox ID="txtNumeric20" runat="server" />
     txtFFDate20 <asp:TextBox ID="txtFFDate20" runat="server" />
     dtpDate20 <asp:TextBox ID="dtpDate20" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte10" runat="server" ControlToValidate="dtpDate20" ErrorMessage="revDadfdte10" />
+    <asp:RegularExpressionValidator ID="revDadfdte10" runat="server" ControlToValidate="dtpDate20" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte10" />
     <table><tr id="trHideFF30_11" runat="server"><td></td></tr></table>
     txtFFNum21 <asp:TextBox ID="txtFFNum21" runat="server" />
     txtNumeric21 <asp:TextBox ID="txtNumeric21" runat="server" />
     txtFFDate21 <asp:TextBox ID="txtFFDate21" runat="server" />
     dtpDate21 <asp:TextBox ID="dtpDate21" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte21" runat="server" ControlToValidate="dtpDate21" ErrorMessage="revDadfdte21" />
+    <asp:RegularExpressionValidator ID="revDadfdte21" runat="server" ControlToValidate="dtpDate21" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte21" />
     <table><tr id="trHideFF30_12" runat="server"><td></td></tr></table>
     txtFFNum22 <asp:TextBox ID="txtFFNum22" runat="server" />
     txtNumeric22 <asp:TextBox ID="txtNumeric22" runat="server" />
     txtFFDate22 <asp:TextBox ID="txtFFDate22" runat="server" />
     dtpDate22 <asp:TextBox ID="dtpDate22" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte22" runat="server" ControlToValidate="dtpDate22" ErrorMessage="revDadfdte22" />
+    <asp:RegularExpressionValidator ID="revDadfdte22" runat="server" ControlToValidate="dtpDate22" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte22" />
     <table><tr id="trHideFF30_13" runat="server"><td></td></tr></table>
     txtFFNum23 <asp:TextBox ID="txtFFNum23" runat="server" />
     txtNumeric23 <asp:TextBox ID="txtNumeric23" runat="server" />
     txtFFDate23 <asp:TextBox ID="txtFFDate23" runat="server" />
     dtpDate23 <asp:TextBox ID="dtpDate23" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte23" runat="server" ControlToValidate="dtpDate23" ErrorMessage="revDadfdte23" />
+    <asp:RegularExpressionValidator ID="revDadfdte23" runat="server" ControlToValidate="dtpDate23" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte23" />
     <table><tr id="trHideFF30_14" runat="server"><td></td></tr></table>
     txtFFNum24 <asp:TextBox ID="txtFFNum24" runat="server" />
     txtNumeric24 <asp:TextBox ID="txtNumeric24" runat="server" />
     txtFFDate24 <asp:TextBox ID="txtFFDate24" runat="server" />
     dtpDate24 <asp:TextBox ID="dtpDate24" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte24" runat="server" ControlToValidate="dtpDate24" ErrorMessage="revDadfdte24" />
+    <asp:RegularExpressionValidator ID="revDadfdte24" runat="server" ControlToValidate="dtpDate24" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte24" />
     <table><tr id="trHideFF30_15" runat="server"><td></td></tr></table>
     txtFFNum25 <asp:TextBox ID="txtFFNum25" runat="server" />
     txtNumeric25 <asp:TextBox ID="txtNumeric25" runat="server" />
     txtFFDate25 <asp:TextBox ID="txtFFDate25" runat="server" />
     dtpDate25 <asp:TextBox ID="dtpDate25" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte25" runat="server" ControlToValidate="dtpDate25" ErrorMessage="revDadfdte25" />
+    <asp:RegularExpressionValidator ID="revDadfdte25" runat="server" ControlToValidate="dtpDate25" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte25" />
     <table><tr id="trHideFF30_16" runat="server"><td></td></tr></table>
     txtFFNum26 <asp:TextBox ID="txtFFNum26" runat="server" />
     txtNumeric26 <asp:TextBox ID="txtNumeric26" runat="server" />
     txtFFDate26 <asp:TextBox ID="txtFFDate26" runat="server" />
     dtpDate26 <asp:TextBox ID="dtpDate26" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte26" runat="server" ControlToValidate="dtpDate26" ErrorMessage="revDadfdte26" />
+    <asp:RegularExpressionValidator ID="revDadfdte26" runat="server" ControlToValidate="dtpDate26" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte26" />
     <table><tr id="trHideFF30_17" runat="server"><td></td></tr></table>
     txtFFNum27 <asp:TextBox ID="txtFFNum27" runat="server" />
     txtNumeric27 <asp:TextBox ID="txtNumeric27" runat="server" />
     txtFFDate27 <asp:TextBox ID="txtFFDate27" runat="server" />
     dtpDate27 <asp:TextBox ID="dtpDate27" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte27" runat="server" ControlToValidate="dtpDate27" ErrorMessage="revDadfdte27" />
+    <asp:RegularExpressionValidator ID="revDadfdte27" runat="server" ControlToValidate="dtpDate27" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte27" />
     <table><tr id="trHideFF30_18" runat="server"><td></td></tr></table>
     txtFFNum28 <asp:TextBox ID="txtFFNum28" runat="server" />
     txtNumeric28 <asp:TextBox ID="txtNumeric28" runat="server" />
     txtFFDate28 <asp:TextBox ID="txtFFDate28" runat="server" />
     dtpDate28 <asp:TextBox ID="dtpDate28" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte28" runat="server" ControlToValidate="dtpDate28" ErrorMessage="revDadfdte28" />
+    <asp:RegularExpressionValidator ID="revDadfdte28" runat="server" ControlToValidate="dtpDate28" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte28" />
     <table><tr id="trHideFF30_19" runat="server"><td></td></tr></table>
     txtFFNum29 <asp:TextBox ID="txtFFNum29" runat="server" />
     txtNumeric29 <asp:TextBox ID="txtNumeric29" runat="server" />
     txtFFDate29 <asp:TextBox ID="txtFFDate29" runat="server" />
     dtpDate29 <asp:TextBox ID="dtpDate29" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte29" runat="server" ControlToValidate="dtpDate29" ErrorMessage="revDadfdte29" />
+    <asp:RegularExpressionValidator ID="revDadfdte29" runat="server" ControlToValidate="dtpDate29" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte29" />
     <table><tr id="trHideFF30_20" runat="server"><td></td></tr></table>
     txtFFNum30 <asp:TextBox ID="txtFFNum30" runat="server" />
     txtNumeric30 <asp:TextBox ID="txtNumeric30" runat="server" />
     txtFFDate30 <asp:TextBox ID="txtFFDate30" runat="server" />
     dtpDate30 <asp:TextBox ID="dtpDate30" runat="server" />
-    <asp:RegularExpressionValidator ID="revDadfdte30" runat="server" ControlToValidate="dtpDate30" ErrorMessage="revDadfdte30" />
+    <asp:RegularExpressionValidator ID="revDadfdte30" runat="server" ControlToValidate="dtpDate30" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDadfdte30" />
     <table id="tblCodeDesc1" runat="server"><tr><td></td></tr></table>
     <asp:Label ID="lblCodeValue" runat="server" />
     txtFFCode1 <asp:TextBox ID="txtFFCode1" runat="server" />

@@ -40,15 +40,15 @@
     ddlCPFIndicator <asp:DropDownList ID="ddlCPFIndicator" runat="server" />
     <asp:Label ID="lblEffectiveDate" runat="server" />
     dtpEffectiveDate <asp:TextBox ID="dtpEffectiveDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpEffectiveDate" ErrorMessage="RegularExpressionValidator2" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpEffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     <asp:Label ID="lblUniWorker" runat="server" />
     ddlUnionWorker <asp:DropDownList ID="ddlUnionWorker" runat="server" />
     <asp:Label ID="lblUnionJoinDate" runat="server" />
     dtpUnionJoinDate <asp:TextBox ID="dtpUnionJoinDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revUnionJoinDate" runat="server" ControlToValidate="dtpUnionJoinDate" ErrorMessage="revUnionJoinDate" />
+    <asp:RegularExpressionValidator ID="revUnionJoinDate" runat="server" ControlToValidate="dtpUnionJoinDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revUnionJoinDate" />
     <asp:Label ID="lblUnionLeftDate" runat="server" />
     dtpUnionLeftDate <asp:TextBox ID="dtpUnionLeftDate" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpUnionLeftDate" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpUnionLeftDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     <asp:Panel ID="pnlServicePoint" runat="server" />
     <asp:Label ID="lblServicePoints" runat="server" />
     txtServicePoint <input type="text" id="txtServicePoint" runat="server" />

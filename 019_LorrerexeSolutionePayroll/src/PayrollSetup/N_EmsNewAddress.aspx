@@ -102,7 +102,7 @@
     <asp:Label ID="lblS3DOB" runat="server" />
     dtpDateofBirth <asp:TextBox ID="dtpDateofBirth" runat="server" />
     <asp:Label ID="lblAgeOfEmployee" runat="server" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDateofBirth" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDateofBirth" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     <asp:CheckBox ID="CheckBox1" runat="server" Text="CheckBox1" />
     <asp:Label ID="lblE4ContactPerson" runat="server" />
     txtEc1ContactPerson <asp:TextBox ID="txtEc1ContactPerson" runat="server" />

@@ -17,7 +17,7 @@
         txtDeparment <asp:TextBox ID="txtDeparment" runat="server" />
         txtADID <asp:TextBox ID="txtADID" runat="server" />
         txtEmail <asp:TextBox ID="txtEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmail" ErrorMessage="regexEmailValid" />
+        <asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="regexEmailValid" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCacenl" runat="server" Text="btnCacenl" OnClick="btnCacenl_Click" />
     </form>

@@ -23,8 +23,8 @@
     ddlToMonth <asp:DropDownList ID="ddlToMonth" runat="server" />
     <asp:Label ID="Label3" runat="server" />
     dtpStopPayEffDate <asp:TextBox ID="dtpStopPayEffDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revStoppayeff" runat="server" ControlToValidate="dtpStopPayEffDate" ErrorMessage="revStoppayeff" />
+    <asp:RegularExpressionValidator ID="revStoppayeff" runat="server" ControlToValidate="dtpStopPayEffDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revStoppayeff" />
     <asp:Label ID="Label4" runat="server" />
     dtpStopPayEndDate <asp:TextBox ID="dtpStopPayEndDate" runat="server" />
-    <asp:RegularExpressionValidator ID="refStopPayEnd" runat="server" ControlToValidate="dtpStopPayEndDate" ErrorMessage="refStopPayEnd" />
+    <asp:RegularExpressionValidator ID="refStopPayEnd" runat="server" ControlToValidate="dtpStopPayEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refStopPayEnd" />
 </asp:Content>

@@ -25,12 +25,12 @@
     txtCpfFundLevy <asp:TextBox ID="txtCpfFundLevy" runat="server" />
     <asp:HiddenField ID="hfCpfFundLevy" runat="server" />
     dtpSRPRApprovedDate <asp:TextBox ID="dtpSRPRApprovedDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revPRApproveDate" runat="server" ControlToValidate="dtpSRPRApprovedDate" ErrorMessage="revPRApproveDate" />
+    <asp:RegularExpressionValidator ID="revPRApproveDate" runat="server" ControlToValidate="dtpSRPRApprovedDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revPRApproveDate" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator6" runat="server" ControlToValidate="dtpSRPRApprovedDate" ErrorMessage="RequiredFieldValidator6" />
     <div id="spanPrstatus" runat="server"></div>
     <asp:Label ID="lblPRStatus" runat="server" />
     dtpSRFWLtoPRdate <asp:TextBox ID="dtpSRFWLtoPRdate" runat="server" />
-    <asp:RegularExpressionValidator ID="revFWLtoPR" runat="server" ControlToValidate="dtpSRFWLtoPRdate" ErrorMessage="revFWLtoPR" />
+    <asp:RegularExpressionValidator ID="revFWLtoPR" runat="server" ControlToValidate="dtpSRFWLtoPRdate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFWLtoPR" />
     txtSRIncomeTaxFinNo <asp:TextBox ID="txtSRIncomeTaxFinNo" runat="server" />
     <asp:CheckBox ID="chkApp8A" runat="server" Text="chkApp8A" />
     txtFundAccNo <asp:TextBox ID="txtFundAccNo" runat="server" />
@@ -54,19 +54,19 @@
     txtlevyCancelDate <asp:TextBox ID="txtlevyCancelDate" runat="server" />
     ddlSRWPEPHolder <asp:DropDownList ID="ddlSRWPEPHolder" runat="server" />
     dtpSRIssueDate <asp:TextBox ID="dtpSRIssueDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revIssueDate" runat="server" ControlToValidate="dtpSRIssueDate" ErrorMessage="revIssueDate" />
+    <asp:RegularExpressionValidator ID="revIssueDate" runat="server" ControlToValidate="dtpSRIssueDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revIssueDate" />
     txtSRWorkPermitEpNo <asp:TextBox ID="txtSRWorkPermitEpNo" runat="server" />
     dtpSREffectiveDate <asp:TextBox ID="dtpSREffectiveDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revEffDate" runat="server" ControlToValidate="dtpSREffectiveDate" ErrorMessage="revEffDate" />
+    <asp:RegularExpressionValidator ID="revEffDate" runat="server" ControlToValidate="dtpSREffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEffDate" />
     ddlSREPCategory <asp:DropDownList ID="ddlSREPCategory" runat="server" />
     txtSRValidYears <asp:TextBox ID="txtSRValidYears" runat="server" />
     dtpSRFWLtoEPDate <asp:TextBox ID="dtpSRFWLtoEPDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revFWLtoEP" runat="server" ControlToValidate="dtpSRFWLtoEPDate" ErrorMessage="revFWLtoEP" />
+    <asp:RegularExpressionValidator ID="revFWLtoEP" runat="server" ControlToValidate="dtpSRFWLtoEPDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFWLtoEP" />
     ddlSRWpRenewal <asp:DropDownList ID="ddlSRWpRenewal" runat="server" />
     dtpSRExpiryDate <asp:TextBox ID="dtpSRExpiryDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revExpiryDate" runat="server" ControlToValidate="dtpSRExpiryDate" ErrorMessage="revExpiryDate" />
+    <asp:RegularExpressionValidator ID="revExpiryDate" runat="server" ControlToValidate="dtpSRExpiryDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revExpiryDate" />
     dtpSRCancelDate <asp:TextBox ID="dtpSRCancelDate" runat="server" />
-    <asp:RegularExpressionValidator ID="revCancelDate" runat="server" ControlToValidate="dtpSRCancelDate" ErrorMessage="revCancelDate" />
+    <asp:RegularExpressionValidator ID="revCancelDate" runat="server" ControlToValidate="dtpSRCancelDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revCancelDate" />
     <asp:Panel ID="pnlIndonesia" runat="server" />
     <div id="div3" runat="server"></div>
     ddlTaxStatus <asp:DropDownList ID="ddlTaxStatus" runat="server" />

@@ -47,7 +47,7 @@
         <asp:Label ID="PostalCodelbl" runat="server" />
         txtSgPostalCode <asp:TextBox ID="txtSgPostalCode" runat="server" />
         txtSgEmail <asp:TextBox ID="txtSgEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtSgEmail" ErrorMessage="RegularExpressionValidator6" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtSgEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator6" />
         txtSgHomePhone <asp:TextBox ID="txtSgHomePhone" runat="server" />
         txtSgMobileNo <asp:TextBox ID="txtSgMobileNo" runat="server" />
         txtSgOfficePhoneNo <asp:TextBox ID="txtSgOfficePhoneNo" runat="server" />
@@ -63,7 +63,7 @@
         <asp:Label ID="lblState" runat="server" />
         txtState <asp:TextBox ID="txtState" runat="server" />
         txtOtherEmail <asp:TextBox ID="txtOtherEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtOtherEmail" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtOtherEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator1" />
         txtOtherHomePhone <asp:TextBox ID="txtOtherHomePhone" runat="server" />
         txtOtherMobilePhone <asp:TextBox ID="txtOtherMobilePhone" runat="server" />
         txtOtherOfficePhone <asp:TextBox ID="txtOtherOfficePhone" runat="server" />
@@ -79,7 +79,7 @@
         <asp:Label ID="PClblSp" runat="server" />
         txtSpPostalCode <asp:TextBox ID="txtSpPostalCode" runat="server" />
         txtSpEmail <asp:TextBox ID="txtSpEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtSpEmail" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtSpEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator2" />
         txtSpHomePhoneNo <asp:TextBox ID="txtSpHomePhoneNo" runat="server" />
         txtSpMobileNo <asp:TextBox ID="txtSpMobileNo" runat="server" />
         txtSpOfficePhoneNo <asp:TextBox ID="txtSpOfficePhoneNo" runat="server" />
@@ -92,7 +92,7 @@
         <asp:Label ID="PClblOs" runat="server" />
         txtOsPostalCode <asp:TextBox ID="txtOsPostalCode" runat="server" />
         txtOsEmail <asp:TextBox ID="txtOsEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtOsEmail" ErrorMessage="RegularExpressionValidator3" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtOsEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator3" />
         txtOsHomePhoneNo <asp:TextBox ID="txtOsHomePhoneNo" runat="server" />
         txtOsMobileNo <asp:TextBox ID="txtOsMobileNo" runat="server" />
         txtOsOfficePhoneNo <asp:TextBox ID="txtOsOfficePhoneNo" runat="server" />
@@ -108,7 +108,7 @@
         <asp:Label ID="PClblec1" runat="server" />
         txtEc1PostalCode <asp:TextBox ID="txtEc1PostalCode" runat="server" />
         txtEc1Email <asp:TextBox ID="txtEc1Email" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtEc1Email" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtEc1Email" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator4" />
         txtEc1HomePhoneNO <asp:TextBox ID="txtEc1HomePhoneNO" runat="server" />
         txtEc1MobileNo <asp:TextBox ID="txtEc1MobileNo" runat="server" />
         <asp:CheckBox ID="chkCopyEc2" runat="server" Text="chkCopyEc2" OnCheckedChanged="chkCopyEc2_CheckedChanged" AutoPostBack="true" />
@@ -121,7 +121,7 @@
         <asp:Label ID="PClblec2" runat="server" />
         txtEc2PostalCode <asp:TextBox ID="txtEc2PostalCode" runat="server" />
         txtEc2Email <asp:TextBox ID="txtEc2Email" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="txtEc2Email" ErrorMessage="RegularExpressionValidator5" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="txtEc2Email" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="RegularExpressionValidator5" />
         txtEc2HomePhoneNo <asp:TextBox ID="txtEc2HomePhoneNo" runat="server" />
         txtEc2MobileNo <asp:TextBox ID="txtEc2MobileNo" runat="server" />
         <asp:Button ID="btnAddSave" runat="server" Text="btnAddSave" OnClick="btnAddSave_Click" />

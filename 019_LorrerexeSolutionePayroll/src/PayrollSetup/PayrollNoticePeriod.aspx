@@ -25,11 +25,11 @@
         dtpStopPayEffDate <asp:TextBox ID="dtpStopPayEffDate" runat="server" />
         <asp:ImageButton ID="imgStopPaymentEffDate" runat="server" />
         <ajaxToolkit:CalendarExtender ID="CEStopPayEffDate" runat="server" TargetControlID="dtpStopPayEffDate" />
-        <asp:RegularExpressionValidator ID="revStoppayeff" runat="server" ControlToValidate="dtpStopPayEffDate" ErrorMessage="revStoppayeff" />
+        <asp:RegularExpressionValidator ID="revStoppayeff" runat="server" ControlToValidate="dtpStopPayEffDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revStoppayeff" />
         dtpStopPayEndDate <asp:TextBox ID="dtpStopPayEndDate" runat="server" />
         <asp:ImageButton ID="imgStopPayEndDate" runat="server" />
         <ajaxToolkit:CalendarExtender ID="CEStopPayEndDate" runat="server" TargetControlID="dtpStopPayEndDate" />
-        <asp:RegularExpressionValidator ID="refStopPayEnd" runat="server" ControlToValidate="dtpStopPayEndDate" ErrorMessage="refStopPayEnd" />
+        <asp:RegularExpressionValidator ID="refStopPayEnd" runat="server" ControlToValidate="dtpStopPayEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="refStopPayEnd" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />

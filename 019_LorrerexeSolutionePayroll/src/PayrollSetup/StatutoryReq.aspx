@@ -53,42 +53,42 @@
         <asp:Button ID="btnPRApprovedDate" runat="server" Text="btnPRApprovedDate" />
         <asp:Label ID="Label5" runat="server" />
         <ajaxToolkit:CalendarExtender ID="prApprovedDate" runat="server" TargetControlID="dtpSRPRApprovedDate" />
-        <asp:RegularExpressionValidator ID="revPRApproveDate" runat="server" ControlToValidate="dtpSRPRApprovedDate" ErrorMessage="revPRApproveDate" />
+        <asp:RegularExpressionValidator ID="revPRApproveDate" runat="server" ControlToValidate="dtpSRPRApprovedDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revPRApproveDate" />
         <div id="spanPrstatus" runat="server"></div>
         <asp:Label ID="lblPRStatus" runat="server" />
         dtpSRIssueDate <asp:TextBox ID="dtpSRIssueDate" runat="server" />
         <asp:Button ID="btnIssueDate" runat="server" Text="btnIssueDate" />
         <asp:Label ID="Label1" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceIssueDate" runat="server" TargetControlID="dtpSRIssueDate" />
-        <asp:RegularExpressionValidator ID="revIssueDate" runat="server" ControlToValidate="dtpSRIssueDate" ErrorMessage="revIssueDate" />
+        <asp:RegularExpressionValidator ID="revIssueDate" runat="server" ControlToValidate="dtpSRIssueDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revIssueDate" />
         dtpSRFWLtoPRdate <asp:TextBox ID="dtpSRFWLtoPRdate" runat="server" />
         <asp:Button ID="btnFwlToPRDate" runat="server" Text="btnFwlToPRDate" />
         <asp:Label ID="Label4" runat="server" />
         <ajaxToolkit:CalendarExtender ID="fwltoPRdate" runat="server" TargetControlID="dtpSRFWLtoPRdate" />
-        <asp:RegularExpressionValidator ID="revFWLtoPR" runat="server" ControlToValidate="dtpSRFWLtoPRdate" ErrorMessage="revFWLtoPR" />
+        <asp:RegularExpressionValidator ID="revFWLtoPR" runat="server" ControlToValidate="dtpSRFWLtoPRdate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFWLtoPR" />
         dtpSREffectiveDate <asp:TextBox ID="dtpSREffectiveDate" runat="server" />
         <asp:Button ID="btnEffective" runat="server" Text="btnEffective" />
         <asp:Label ID="Label6" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceEffectiveDate" runat="server" TargetControlID="dtpSREffectiveDate" />
-        <asp:RegularExpressionValidator ID="revEffDate" runat="server" ControlToValidate="dtpSREffectiveDate" ErrorMessage="revEffDate" />
+        <asp:RegularExpressionValidator ID="revEffDate" runat="server" ControlToValidate="dtpSREffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEffDate" />
         dtpSRFWLtoEPDate <asp:TextBox ID="dtpSRFWLtoEPDate" runat="server" />
         <asp:Button ID="btnFWLtoEPDate" runat="server" Text="btnFWLtoEPDate" />
         <asp:Label ID="Label7" runat="server" />
         <ajaxToolkit:CalendarExtender ID="FwltoEpDate" runat="server" TargetControlID="dtpSRFWLtoEPDate" />
-        <asp:RegularExpressionValidator ID="revFWLtoEP" runat="server" ControlToValidate="dtpSRFWLtoEPDate" ErrorMessage="revFWLtoEP" />
+        <asp:RegularExpressionValidator ID="revFWLtoEP" runat="server" ControlToValidate="dtpSRFWLtoEPDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFWLtoEP" />
         ddlSRValidYears <asp:DropDownList ID="ddlSRValidYears" runat="server" OnSelectedIndexChanged="ddlSRValidYears_SelectedIndexChanged" AutoPostBack="true" />
         txtSRIncomeTaxFinNo <asp:TextBox ID="txtSRIncomeTaxFinNo" runat="server" />
         dtpSRExpiryDate <asp:TextBox ID="dtpSRExpiryDate" runat="server" />
         <asp:Button ID="btnExpiryDate" runat="server" Text="btnExpiryDate" />
         <asp:Label ID="Label8" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceExpiryDate" runat="server" TargetControlID="dtpSRExpiryDate" />
-        <asp:RegularExpressionValidator ID="revExpiryDate" runat="server" ControlToValidate="dtpSRExpiryDate" ErrorMessage="revExpiryDate" />
+        <asp:RegularExpressionValidator ID="revExpiryDate" runat="server" ControlToValidate="dtpSRExpiryDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revExpiryDate" />
         txtFundAccNo <asp:TextBox ID="txtFundAccNo" runat="server" />
         dtpSRCancelDate <asp:TextBox ID="dtpSRCancelDate" runat="server" />
         <asp:Button ID="btnCancellationDate" runat="server" Text="btnCancellationDate" />
         <asp:Label ID="Label9" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceCancellationDate" runat="server" TargetControlID="dtpSRCancelDate" />
-        <asp:RegularExpressionValidator ID="revCancelDate" runat="server" ControlToValidate="dtpSRCancelDate" ErrorMessage="revCancelDate" />
+        <asp:RegularExpressionValidator ID="revCancelDate" runat="server" ControlToValidate="dtpSRCancelDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revCancelDate" />
         ddlEmployerCPFAc <asp:DropDownList ID="ddlEmployerCPFAc" runat="server" />
         <asp:Label ID="employercpf_company" runat="server" />
         txtEmployerCPFAc <asp:TextBox ID="txtEmployerCPFAc" runat="server" />

@@ -47,7 +47,7 @@
         txtPayslipMsg2 <asp:TextBox ID="txtPayslipMsg2" runat="server" />
         txtDayWorkWk <asp:TextBox ID="txtDayWorkWk" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtDayWorkWk" ErrorMessage="RequiredFieldValidator2" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDayWorkWk" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDayWorkWk" ValidationExpression="\d+(\.\d+)?" ErrorMessage="RegularExpressionValidator1" />
         txtRemark1 <asp:TextBox ID="txtRemark1" runat="server" />
         txtRemark2 <asp:TextBox ID="txtRemark2" runat="server" />
         <asp:CheckBox ID="chkChangeCPFFWLSDF" runat="server" Text="chkChangeCPFFWLSDF" />

@@ -22,13 +22,13 @@
     <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtEmpAlloCode" ErrorMessage="RequiredFieldValidator4" />
     <asp:Label ID="Label16" runat="server" />
     dtpAlloEffDate <asp:TextBox ID="dtpAlloEffDate" runat="server" OnTextChanged="dtpAlloEffDate_OnTextChanged" AutoPostBack="true" />
-    <asp:RegularExpressionValidator ID="revAllEff" runat="server" ControlToValidate="dtpAlloEffDate" ErrorMessage="revAllEff" />
+    <asp:RegularExpressionValidator ID="revAllEff" runat="server" ControlToValidate="dtpAlloEffDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revAllEff" />
     <asp:Label ID="Label17" runat="server" />
     txtEmpAllDesc <asp:TextBox ID="txtEmpAllDesc" runat="server" />
     <asp:Label ID="Label18" runat="server" />
     dtpAlloPaymentDate <asp:TextBox ID="dtpAlloPaymentDate" runat="server" />
     <asp:CompareValidator ID="CompareValidator2" runat="server" ControlToValidate="dtpAlloPaymentDate" ErrorMessage="CompareValidator2" />
-    <asp:RegularExpressionValidator ID="revPayDate" runat="server" ControlToValidate="dtpAlloPaymentDate" ErrorMessage="revPayDate" />
+    <asp:RegularExpressionValidator ID="revPayDate" runat="server" ControlToValidate="dtpAlloPaymentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revPayDate" />
     <asp:CustomValidator ID="CustomValidator1" runat="server" ErrorMessage="CustomValidator1" />
     <asp:Label ID="Label7" runat="server" />
     ddlAlloType <asp:DropDownList ID="ddlAlloType" runat="server"><asp:ListItem Value="A" Text="A" /></asp:DropDownList>
@@ -40,7 +40,7 @@
     <asp:Label ID="Label10" runat="server" />
     dtpAlloEndDate <asp:TextBox ID="dtpAlloEndDate" runat="server" OnTextChanged="dtpAlloEndDate_TextChanged" AutoPostBack="true" />
     <asp:CompareValidator ID="CompareValidator3" runat="server" ControlToValidate="dtpAlloEndDate" ErrorMessage="CompareValidator3" />
-    <asp:RegularExpressionValidator ID="revEndDate" runat="server" ControlToValidate="dtpAlloEndDate" ErrorMessage="revEndDate" />
+    <asp:RegularExpressionValidator ID="revEndDate" runat="server" ControlToValidate="dtpAlloEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEndDate" />
     <asp:Label ID="Label11" runat="server" />
     txtAlloEmpAmount <input type="text" id="txtAlloEmpAmount" runat="server" />
     <div id="spanMinMax" runat="server"></div>

@@ -14,11 +14,11 @@
         txtDateArrivalInSg <asp:TextBox ID="txtDateArrivalInSg" runat="server" />
         <asp:Button ID="btnDateArrivalInSing" runat="server" Text="btnDateArrivalInSing" />
         <ajaxToolkit:CalendarExtender ID="ceStartDate" runat="server" TargetControlID="txtDateArrivalInSg" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDateArrivalInSg" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDateArrivalInSg" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtDateOfDepature <asp:TextBox ID="txtDateOfDepature" runat="server" />
         <asp:Button ID="btnDateofDepa" runat="server" Text="btnDateofDepa" />
         <ajaxToolkit:CalendarExtender ID="CalendarExtender1" runat="server" TargetControlID="txtDateOfDepature" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDateOfDepature" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDateOfDepature" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         txtDateOfResignationTendered <asp:TextBox ID="txtDateOfResignationTendered" runat="server" />
         <asp:Button ID="btnDateofResignTender" runat="server" Text="btnDateofResignTender" />
         <ajaxToolkit:CalendarExtender ID="CalendarExtender2" runat="server" TargetControlID="txtDateOfResignationTendered" />
@@ -30,7 +30,7 @@
         txtDateofPayment <asp:TextBox ID="txtDateofPayment" runat="server" />
         <asp:Button ID="btnDateofPayment" runat="server" Text="btnDateofPayment" />
         <ajaxToolkit:CalendarExtender ID="CalendarExtender3" runat="server" TargetControlID="txtDateofPayment" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtDateofPayment" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtDateofPayment" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         txtAmtWithheldPendingClearance <asp:TextBox ID="txtAmtWithheldPendingClearance" runat="server" />
         txtNewEmpName <asp:TextBox ID="txtNewEmpName" runat="server" />
         txtNewEmpTelNo <asp:TextBox ID="txtNewEmpTelNo" runat="server" />

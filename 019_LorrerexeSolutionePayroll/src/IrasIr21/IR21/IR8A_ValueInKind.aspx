@@ -9,12 +9,12 @@
     <asp:Button ID="btnOCCP_FROM" runat="server" Text="btnOCCP_FROM" />
     <asp:Label ID="Label4" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceOCCP_FROM" runat="server" TargetControlID="txtOCCP_FROM" />
-    <asp:RegularExpressionValidator ID="revOCCP_FROM" runat="server" ControlToValidate="txtOCCP_FROM" ErrorMessage="revOCCP_FROM" />
+    <asp:RegularExpressionValidator ID="revOCCP_FROM" runat="server" ControlToValidate="txtOCCP_FROM" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revOCCP_FROM" />
     txtOCCP_TO <asp:TextBox ID="txtOCCP_TO" runat="server" />
     <asp:Button ID="btnOCCP_TO" runat="server" Text="btnOCCP_TO" />
     <asp:Label ID="Label2" runat="server" />
     <ajaxToolkit:CalendarExtender ID="ceOCCP_TO" runat="server" TargetControlID="txtOCCP_TO" />
-    <asp:RegularExpressionValidator ID="revOCCP_TO" runat="server" ControlToValidate="txtOCCP_TO" ErrorMessage="revOCCP_TO" />
+    <asp:RegularExpressionValidator ID="revOCCP_TO" runat="server" ControlToValidate="txtOCCP_TO" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revOCCP_TO" />
     txtNO_OF_DAY <asp:TextBox ID="txtNO_OF_DAY" runat="server" />
     txtADDR1 <asp:TextBox ID="txtADDR1" runat="server" />
     txtRESIDENCE_VALUE <asp:TextBox ID="txtRESIDENCE_VALUE" runat="server" />

@@ -25,7 +25,7 @@
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:Panel ID="Panel3" runat="server" />
         txtIR21_DirectorFeeDate <asp:TextBox ID="txtIR21_DirectorFeeDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtIR21_DirectorFeeDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtIR21_DirectorFeeDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtIR21_DIRECTOR_FEE <asp:TextBox ID="txtIR21_DIRECTOR_FEE" runat="server" />
         txtIR21_Retirement <asp:TextBox ID="txtIR21_Retirement" runat="server" />
         txtIR21_AmountAccuredTo <asp:TextBox ID="txtIR21_AmountAccuredTo" runat="server" />
@@ -38,7 +38,7 @@
         <div id="div1" runat="server"></div>
         ddlIR21_BonusPayment <asp:DropDownList ID="ddlIR21_BonusPayment" runat="server" />
         txtIR21_BonusDeclaredDate <asp:TextBox ID="txtIR21_BonusDeclaredDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revBonus" runat="server" ControlToValidate="txtIR21_BonusDeclaredDate" ErrorMessage="revBonus" />
+        <asp:RegularExpressionValidator ID="revBonus" runat="server" ControlToValidate="txtIR21_BonusDeclaredDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revBonus" />
         <div id="div2" runat="server"></div>
         <asp:CheckBox ID="chkIR21_VoluntaryContribution" runat="server" Text="chkIR21_VoluntaryContribution" />
         <div id="divIR21_Contribute" runat="server"></div>

@@ -22,7 +22,7 @@
         <asp:Button ID="btntxtFromIR21Dated" runat="server" Text="btntxtFromIR21Dated" />
         <asp:Label ID="Label2" runat="server" />
         <ajaxToolkit:CalendarExtender ID="ceOCCP_TO" runat="server" TargetControlID="txtFromIR21Dated" />
-        <asp:RegularExpressionValidator ID="revOCCP_TO" runat="server" ControlToValidate="txtFromIR21Dated" ErrorMessage="revOCCP_TO" />
+        <asp:RegularExpressionValidator ID="revOCCP_TO" runat="server" ControlToValidate="txtFromIR21Dated" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revOCCP_TO" />
         <asp:CheckBox ID="chkcompleteappendix" runat="server" Text="chkcompleteappendix" />
         <asp:CheckBox ID="chkincludeonlyemployee" runat="server" Text="chkincludeonlyemployee" />
         <asp:CheckBox ID="chkIncludePRforIR21" runat="server" Text="chkIncludePRforIR21" />

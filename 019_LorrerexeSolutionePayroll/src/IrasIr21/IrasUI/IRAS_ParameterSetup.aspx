@@ -56,7 +56,7 @@
         txtAutorisedPerson <asp:TextBox ID="txtAutorisedPerson" runat="server" />
         txtDesignation <asp:TextBox ID="txtDesignation" runat="server" />
         txtEmail <asp:TextBox ID="txtEmail" runat="server" />
-        <asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmail" ErrorMessage="regexEmailValid" />
+        <asp:RegularExpressionValidator ID="regexEmailValid" runat="server" ControlToValidate="txtEmail" ValidationExpression="\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*" ErrorMessage="regexEmailValid" />
         txtTelephoneNumber <asp:TextBox ID="txtTelephoneNumber" runat="server" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
     </form>

@@ -9,7 +9,7 @@
         <asp:Label ID="lblTotalRecordCount" runat="server" />
         ddlEmpNo <cdd:ePayrollDropDown ID="ddlEmpNo" runat="server" />
         txtDocDate <asp:TextBox ID="txtDocDate" runat="server" />
-        <asp:RegularExpressionValidator ID="revDocDate" runat="server" ControlToValidate="txtDocDate" ErrorMessage="revDocDate" />
+        <asp:RegularExpressionValidator ID="revDocDate" runat="server" ControlToValidate="txtDocDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revDocDate" />
         <table id="tdInformation" runat="server"><tr><td></td></tr></table>
         <table><tr><td id="lblForeignerTax" runat="server"></td></tr></table>
         chkForeignerTax <input type="checkbox" id="chkForeignerTax" runat="server" />

@@ -23,7 +23,7 @@
         txtSectionFDescEA22 <asp:TextBox ID="txtSectionFDescEA22" runat="server" />
         txtSectionFDescEA23 <asp:TextBox ID="txtSectionFDescEA23" runat="server" />
         txtPrintingDate <asp:TextBox ID="txtPrintingDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtPrintingDate" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtPrintingDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         <asp:CheckBox ID="chkPrintSerial" runat="server" Text="chkPrintSerial" />
         ddlPrintSerialGroup <asp:DropDownList ID="ddlPrintSerialGroup" runat="server" />
         txtPrintSerial <asp:TextBox ID="txtPrintSerial" runat="server" />

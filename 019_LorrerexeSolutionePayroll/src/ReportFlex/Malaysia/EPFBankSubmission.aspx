@@ -12,7 +12,7 @@
         ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lab1" runat="server" />
         txtPaymentDate <asp:TextBox ID="txtPaymentDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPaymentDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPaymentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:Label ID="lblEmpBank" runat="server" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
         txtEmpBankAcc <input type="text" id="txtEmpBankAcc" runat="server" />
@@ -33,7 +33,7 @@
         <input type="hidden" id="hfEBankMark2" runat="server" />
         txtCompanyBankCode <input type="text" id="txtCompanyBankCode" runat="server" />
         txtDate2 <asp:TextBox ID="txtDate2" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDate2" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDate2" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         ddlState <asp:DropDownList ID="ddlState" runat="server" />
         txtPaymentIndicator <input type="text" id="txtPaymentIndicator" runat="server" />
         txtSequenceNumber <input type="text" id="txtSequenceNumber" runat="server" />

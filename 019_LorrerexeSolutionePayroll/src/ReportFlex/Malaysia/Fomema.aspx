@@ -20,16 +20,16 @@
             <asp:ListItem Value="C">C</asp:ListItem>
         </asp:RadioButtonList>
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtFromDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtFromDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtToDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtToDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         ddlClinicCode <asp:DropDownList ID="ddlClinicCode" runat="server" />
         txtDoctorName <asp:TextBox ID="txtDoctorName" runat="server" />
         txtClinicName <asp:TextBox ID="txtClinicName" runat="server" />
         txtTown <asp:TextBox ID="txtTown" runat="server" />
         txtDoctorCode <asp:TextBox ID="txtDoctorCode" runat="server" />
         txtReportDate <asp:TextBox ID="txtReportDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtReportDate" ErrorMessage="RegularExpressionValidator3" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtReportDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <input type="hidden" id="TokenValue" runat="server" />

@@ -13,7 +13,7 @@
         <asp:RequiredFieldValidator ID="rfvCompanyAndIncomeTax" runat="server" ControlToValidate="ddlCompanyAndIncomeTax" ErrorMessage="rfvCompanyAndIncomeTax" />
         txtChequeNo <asp:TextBox ID="txtChequeNo" runat="server" />
         txtChequeDate <asp:TextBox ID="txtChequeDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtChequeDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtChequeDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
         txtForwardAdd1 <asp:TextBox ID="txtForwardAdd1" runat="server" />
         txtForwardAdd2 <asp:TextBox ID="txtForwardAdd2" runat="server" />

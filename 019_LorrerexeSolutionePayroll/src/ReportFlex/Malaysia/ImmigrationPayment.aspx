@@ -14,9 +14,9 @@
         rdoForm <asp:RadioButtonList ID="rdoForm" runat="server" />
         txtFileRefNo <asp:TextBox ID="txtFileRefNo" runat="server" />
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtFromDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtFromDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtToDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtToDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         txtName <asp:TextBox ID="txtName" runat="server" />
         txtDesignation <asp:TextBox ID="txtDesignation" runat="server" />
         txtICNo <asp:TextBox ID="txtICNo" runat="server" />

@@ -11,7 +11,7 @@
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
         ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         txtPaymentDate <asp:TextBox ID="txtPaymentDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPaymentDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPaymentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:Label ID="lblEmpBank" runat="server" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
         txtEmpBankAcc <input type="text" id="txtEmpBankAcc" runat="server" />
@@ -31,7 +31,7 @@
         <input type="hidden" id="hfEmpBank2" runat="server" />
         <input type="hidden" id="hfEBankMark2" runat="server" />
         txtUploadDate <asp:TextBox ID="txtUploadDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtUploadDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtUploadDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         chkSendForTesting <input type="checkbox" id="chkSendForTesting" runat="server" />
         chkConfidentialIndicator <input type="checkbox" id="chkConfidentialIndicator" runat="server" />
         txtCompanyAccountNumber <asp:TextBox ID="txtCompanyAccountNumber" runat="server" />

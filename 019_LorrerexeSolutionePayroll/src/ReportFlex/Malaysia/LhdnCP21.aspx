@@ -14,7 +14,7 @@
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator6" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
         <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
             <Columns>
                 <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
@@ -27,9 +27,9 @@
         <asp:Panel ID="pnlDetail" runat="server" />
         txtReason <asp:TextBox ID="txtReason" runat="server" />
         txtLeaveDate <asp:TextBox ID="txtLeaveDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLeaveDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLeaveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         txtReturnDate <asp:TextBox ID="txtReturnDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtReturnDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtReturnDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         rdbPhoneNo <asp:RadioButtonList ID="rdbPhoneNo" runat="server" />
         <asp:CheckBox ID="chkIscorresAddrs" runat="server" Text="chkIscorresAddrs" />
         txtGajiSalary <asp:TextBox ID="txtGajiSalary" runat="server" />

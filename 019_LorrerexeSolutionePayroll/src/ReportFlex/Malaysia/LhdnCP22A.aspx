@@ -19,7 +19,7 @@
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator6" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
         <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
             <Columns>
                 <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />
@@ -37,9 +37,9 @@
         ddlAcceptOfferScheme <asp:DropDownList ID="ddlAcceptOfferScheme" runat="server" />
         txtReason <asp:TextBox ID="txtReason" runat="server" />
         txtLeaveDate <asp:TextBox ID="txtLeaveDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLeaveDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtLeaveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         txtReturnDate <asp:TextBox ID="txtReturnDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtReturnDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtReturnDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         rdbPhoneNo <asp:RadioButtonList ID="rdbPhoneNo" runat="server" />
         <asp:CheckBox ID="chkIscorresAddrs" runat="server" Text="chkIscorresAddrs" />
         txtFullName <asp:TextBox ID="txtFullName" runat="server" />
@@ -53,7 +53,7 @@
         txtMailingAddr5 <asp:TextBox ID="txtMailingAddr5" runat="server" />
         txtTelephoneNum <asp:TextBox ID="txtTelephoneNum" runat="server" />
         txtNotificationDate <asp:TextBox ID="txtNotificationDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator7" runat="server" ControlToValidate="txtNotificationDate" ErrorMessage="RegularExpressionValidator7" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator7" runat="server" ControlToValidate="txtNotificationDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator7" />
         txtGajiSalary <asp:TextBox ID="txtGajiSalary" runat="server" />
         txtGajiLeavePay <asp:TextBox ID="txtGajiLeavePay" runat="server" />
         txtCommission <asp:TextBox ID="txtCommission" runat="server" />
@@ -69,13 +69,13 @@
         txtOtherPaymentDesc <asp:TextBox ID="txtOtherPaymentDesc" runat="server" />
         txtOtherPayments <asp:TextBox ID="txtOtherPayments" runat="server" />
         txtTarikhOpsyenDiberi <asp:TextBox ID="txtTarikhOpsyenDiberi" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtTarikhOpsyenDiberi" ErrorMessage="RegularExpressionValidator3" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtTarikhOpsyenDiberi" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
         txtJumlahManfaat <asp:TextBox ID="txtJumlahManfaat" runat="server" />
         txtTarikhOpsyenBolehDilaksana <asp:TextBox ID="txtTarikhOpsyenBolehDilaksana" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="txtTarikhOpsyenBolehDilaksana" ErrorMessage="RegularExpressionValidator5" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator5" runat="server" ControlToValidate="txtTarikhOpsyenBolehDilaksana" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator5" />
         txtBakiYang <asp:TextBox ID="txtBakiYang" runat="server" />
         txtTarikhOpsyenDilaksana <asp:TextBox ID="txtTarikhOpsyenDilaksana" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtTarikhOpsyenDilaksana" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtTarikhOpsyenDilaksana" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         txtBilanganSahamLayak <asp:TextBox ID="txtBilanganSahamLayak" runat="server" />
         <asp:HiddenField ID="hidCId" runat="server" />
         <asp:Button ID="btnClear_SectionC" runat="server" Text="btnClear_SectionC" OnClick="btnClear_SectionC_Click" />

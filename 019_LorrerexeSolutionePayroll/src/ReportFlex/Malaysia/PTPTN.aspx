@@ -18,15 +18,15 @@
         <asp:RadioButton ID="rdoBtn2" runat="server" Text="rdoBtn2" />
         <table id="tblContent" runat="server"><tr><td></td></tr></table>
         txtTransferDate <asp:TextBox ID="txtTransferDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtTransferDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtTransferDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtReferenceNo <asp:TextBox ID="txtReferenceNo" runat="server" />
         txtBankBranch <asp:TextBox ID="txtBankBranch" runat="server" />
         txtCheqNo <asp:TextBox ID="txtCheqNo" runat="server" />
         txtChequeDate <asp:TextBox ID="txtChequeDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtChequeDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtChequeDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         txtChequeSentDate <asp:TextBox ID="txtChequeSentDate" runat="server" />
         <asp:CheckBox ID="chkSentToBankIslam" runat="server" Text="chkSentToBankIslam" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtChequeSentDate" ErrorMessage="RegularExpressionValidator3" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator3" runat="server" ControlToValidate="txtChequeSentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator3" />
         <div id="footerButton1" runat="server"></div>
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />

@@ -12,7 +12,7 @@
         ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" OnSelectedIndexChanged="ddlBank_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="labDate1" runat="server" />
         txtDate1 <asp:TextBox ID="txtDate1" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDate1" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDate1" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:Label ID="lblEmpBank" runat="server" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
         txtEmpBankAcc <input type="text" id="txtEmpBankAcc" runat="server" />
@@ -39,7 +39,7 @@
         <input type="hidden" id="hfEBankMark2" runat="server" />
         <asp:Label ID="labDate2" runat="server" />
         txtDate2 <asp:TextBox ID="txtDate2" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDate2" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtDate2" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         ddlState <asp:DropDownList ID="ddlState" runat="server" />
         <asp:CheckBox ID="chkSendForTesting" runat="server" Text="chkSendForTesting" />
         <asp:CheckBox ID="chkConfidentialIndicator" runat="server" Text="chkConfidentialIndicator" />

@@ -11,7 +11,7 @@
         ddlCompanyAndEPF <asp:DropDownList ID="ddlCompanyAndEPF" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompanyAndEPF" runat="server" ControlToValidate="ddlCompanyAndEPF" ErrorMessage="rfvCompanyAndEPF" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPrintDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtPrintDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:Button ID="btnAppendix" runat="server" Text="btnAppendix" OnClick="btnAppendix_Click" />
         <asp:Button ID="btnChecking" runat="server" Text="btnChecking" OnClick="btnChecking_Click" />
         <asp:Button ID="btnGenerateEA" runat="server" Text="btnGenerateEA" OnClick="btnGenerateEA_Click" />

@@ -18,7 +18,7 @@
         <uc:MultiSelectDropDownList ID="mtsddlSection" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlAccom" runat="server" />
         txtDate <asp:TextBox ID="txtDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtDate" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtDate" ErrorMessage="RequiredFieldValidator4" />
         <asp:Panel ID="Panel2" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />

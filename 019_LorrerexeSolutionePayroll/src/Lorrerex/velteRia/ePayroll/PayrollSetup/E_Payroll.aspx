@@ -45,7 +45,7 @@
     <asp:Label ID="Label5" runat="server" />
     txtDayWorkWk <asp:TextBox ID="txtDayWorkWk" runat="server" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txtDayWorkWk" ErrorMessage="RequiredFieldValidator2" />
-    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDayWorkWk" ErrorMessage="RegularExpressionValidator1" />
+    <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtDayWorkWk" ValidationExpression="\d+(\.\d+)?" ErrorMessage="RegularExpressionValidator1" />
     <asp:Label ID="Label6" runat="server" />
     txtSRWorkingCodeSalaryMonth <asp:TextBox ID="txtSRWorkingCodeSalaryMonth" runat="server" />
     <div id="div4" runat="server"></div>
