@@ -46,7 +46,7 @@
         txtExpiredDate <asp:TextBox ID="txtExpiredDate" runat="server" />
         <asp:Button ID="btnExpiredDate" runat="server" Text="btnExpiredDate" />
         <ajaxToolkit:CalendarExtender ID="ceHiredDateDetail" runat="server" TargetControlID="txtExpiredDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtExpiredDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtExpiredDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         <asp:CheckBox ID="chkPrintDMDirect" runat="server" Text="chkPrintDMDirect" />
         <asp:CheckBox ID="chkPrintMSO" runat="server" Text="chkPrintMSO" />
         <asp:CheckBox ID="chkSumAllow" runat="server" Text="chkSumAllow" />
