@@ -358,9 +358,10 @@ static class Sql
                     else if (Compared(t, i) && k.T.TrimEnd(' ') is { Length: > 0 } trimmed && trimmed.Length < k.T.Length)
                         // col = 'A1 ' : SQL Server ignores trailing spaces when it compares text with = or <>
                         o.Append(Literal(trimmed));
-                    else if (System.Text.RegularExpressions.Regex.IsMatch(k.T, @"^\d{4}[-/]\d{1,2}[-/]\d{1,2} \d{1,2}:\d{2}:\d{2}:\d{1,3}$"))
-                        // '2026/12/14 06:27:38:221': SQL Server reads the milliseconds after a colon, PostgreSQL after a point
-                        o.Append(Literal(k.T.Substring(0, k.T.LastIndexOf(':')) + "." + k.T.Substring(k.T.LastIndexOf(':') + 1)));
+                    else if (System.Text.RegularExpressions.Regex.IsMatch(k.T, @"^\d{4}[-/]\d{1,2}[-/]\d{1,2} \d{1,2}:\d{1,2}:\d{1,2}:\d{1,3}$"))
+                        // '2026/12/14 06:27:38:221' or '2026/12/14 07:5:3:45': SQL Server reads thousandths of a second after a colon,
+                        // PostgreSQL a fraction after a point
+                        o.Append(Literal(k.T.Substring(0, k.T.LastIndexOf(':')) + "." + k.T.Substring(k.T.LastIndexOf(':') + 1).PadLeft(3, '0')));
                     else o.Append(Literal(k.T));
                     continue;
                 case K.Num: case K.Raw: case K.Var: case K.Op:
