@@ -18,7 +18,7 @@
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <ajaxToolkit:CalendarExtender ID="CEPassportExpDate" runat="server" TargetControlID="txtCurrentDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtCurrentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="RequiredFieldValidator4" />
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="CompareValidator1" />
         <asp:Label ID="Label2" runat="server" />

@@ -18,7 +18,7 @@
         txtPostingDate <asp:TextBox ID="txtPostingDate" runat="server" />
         txtCurrentDate <asp:TextBox ID="txtCurrentDate" runat="server" />
         <asp:Label ID="Label6" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtCurrentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="RequiredFieldValidator4" />
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="lblQuerySelect" runat="server" />

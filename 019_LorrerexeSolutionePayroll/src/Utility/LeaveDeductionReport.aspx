@@ -34,10 +34,10 @@
         <table id="tblDate" runat="server"><tr><td></td></tr></table>
         txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
         <asp:Button ID="btnStartDate" runat="server" Text="btnStartDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtStartDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
         <asp:Button ID="btnEndDate" runat="server" Text="btnEndDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
         <table id="tblNone" runat="server"><tr><td></td></tr></table>
         <asp:CheckBox ID="CheckBox1" runat="server" Text="CheckBox1" />

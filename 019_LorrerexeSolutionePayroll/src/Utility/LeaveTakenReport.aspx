@@ -21,11 +21,11 @@
         txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
         <asp:Button ID="btnStartDate" runat="server" Text="btnStartDate" />
         <ajaxToolkit:CalendarExtender ID="ceStartDate" runat="server" TargetControlID="txtStartDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtStartDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
         <asp:Button ID="btnEndDate" runat="server" Text="btnEndDate" />
         <ajaxToolkit:CalendarExtender ID="CalendarExtender1" runat="server" TargetControlID="txtEndDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ErrorMessage="RegularExpressionValidator2" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="chkAll" runat="server" Text="chkAll" OnCheckedChanged="chkAll_CheckedChanged" AutoPostBack="true" />
