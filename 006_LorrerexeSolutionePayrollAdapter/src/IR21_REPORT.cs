@@ -2099,7 +2099,7 @@ END
                                 sSQL = @"
  SELECT TOP 1 E.EMP_NO,A.REMARK1,A.REMARK2,A.GRPID 
  FROM EMPLOYEE E, APPD3X A
- WHERE E.EMP_NO IN ('" + item.sEmployeeList + @"') AND [TYPE]='REM' AND A.[YEAR]='" + item.sYear + @"'";
+ WHERE E.EMP_NO = A.EMP_NO AND E.EMP_NO IN ('" + item.sEmployeeList + @"') AND [TYPE]='REM' AND A.[YEAR]='" + item.sYear + @"'";
                                 bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_REMARK");
                                 if (bResult == false)
                                 {
