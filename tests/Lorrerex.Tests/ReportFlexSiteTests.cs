@@ -883,5 +883,49 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The man hour report (ManHourReport, Excel, detail grouped by department): the employee of the chosen
+        // department is listed with his hours of the login period, his basic pay's days times his pay group's
+        // working hours a day (PAYGROUPMASTER.WorkingHours, NVARCHAR) and his annual leave taken priced the same way.
+        [Fact]
+        public void ManHourReportListsTheEmployeesHoursByDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "MH" + id, dep = "DM" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM PAYGROUPMASTER WHERE PayGroup = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Man hour dept', 'DEP', 1)",
+                "INSERT INTO PAYGROUPMASTER (PayGroup, [Year], WorkingHours) VALUES ('" + emp + "', 2026, '8')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, PAY_GROUP, PAY_TYPE) VALUES ('" + emp + "', 'Hour Tan " + emp + "', 'DEMO', 'DEMO', '2015-03-01', '" + emp + "', 'M')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', '" + dep + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, FREQUENCY, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 22, 3000, 0)",
+                "INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], PERIOD, [DAY], APPROVED) VALUES ('" + emp + "', 'ANNU', '2026-01-13', '202601', 1, 'Y')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/ManHourReport.aspx", new Dictionary<string, string>
+                    {
+                        { "txtFromDate", "01/01/2026" }, { "txtToDate", "31/01/2026" }, { "ddlGroupby1", "DEP" }, { "ddlGroupby2", "" },
+                        { "ddlReportType", "D" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("MAN HOUR REPORT by DEPARTMENT", book);
+                    Assert.Contains(dep + " (Man hour dept)", book);
+                    // 22 days of 8 hours: 176, of which 8 were annual leave (1 day); public holidays of the month are
+                    // taken out of the hours worked and added back, so the total stays 176.
+                    Assert.Matches(emp + "\tHour Tan " + emp + "\t" + dep + " \\(Man hour dept\\)\t[0-9.]+\t0\t8\t0\t[0-9.]+\t0\t0\t176\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

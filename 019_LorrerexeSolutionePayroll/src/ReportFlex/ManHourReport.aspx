@@ -26,7 +26,7 @@
         <asp:Label ID="lblGroupby2" runat="server" />
         ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
         <asp:Label ID="lblOrderby1" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="D">Detail</asp:ListItem><asp:ListItem Value="S">Summary</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
         <asp:Label ID="lblNewPage2" runat="server" />
         <asp:CheckBox ID="chkExcludeOTHour" runat="server" Text="chkExcludeOTHour" />
