@@ -14,11 +14,11 @@
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="Label5" runat="server" />
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtFromDate" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtFromDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtFromDate" ErrorMessage="RequiredFieldValidator4" />
         <asp:Label ID="Label9" runat="server" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtToDate" ErrorMessage="RegularExpressionValidator1" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtToDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtToDate" ErrorMessage="RequiredFieldValidator1" />
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtToDate" ErrorMessage="CompareValidator1" />
         <asp:Label ID="lblGroupby1" runat="server" />
