@@ -1164,7 +1164,11 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "CompanySetup/CusSetting.aspx";
                     string page = site.Get(path);
-                    // The default settings' choice of the page's selection, then its save.
+                    // The profile DEFAULT (other tests' profiles may come first in the list; the page keeps the chosen one
+                    // and lists its companies when opened again), the default settings' choice of the page's selection,
+                    // then its save.
+                    Click(site, path, page, null, new Dictionary<string, string> { { "ddlProfileCode", "DEFAULT" }, { "__EVENTTARGET", NameOf(page, "ddlProfileCode") } });
+                    page = site.Get(path);
                     page = Click(site, path, page, null, new Dictionary<string, string> { { "rdoSelection", "2" }, { "__EVENTTARGET", NameOf(page, "rdoSelection") + "$2" } });
                     string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "rdoSelection", "2" }, { "ddlShitWorker", "T" }, { "ddlDefaultCompanyCode", "DEMO" } });
                     Assert.Contains("SAVE SUCCESSFUL", saved);
