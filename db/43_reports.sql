@@ -210,3 +210,14 @@ GO
 -- data transfer (008 ADTReportHelper.LoadPhtrx) reads beside IS_GROSS.
 ALTER TABLE [dbo].[ALLOWNCE] ADD [IS_OED_GROSSWAGE] NVARCHAR(255) NULL
 GO
+
+-- The number of days in the month of a date (ReportFlexAdapter.GetDaysInMonth: the last day of the login period,
+-- up to which the career progression and employee data reports list the employees hired; without it the
+-- adapter took 28).
+CREATE FUNCTION [dbo].[udf_getDaysInMonth] (@Date DATETIME)
+RETURNS INT
+AS
+BEGIN
+    RETURN DAY(DATEADD(d, -1, DATEADD(m, DATEDIFF(m, 0, @Date) + 1, 0)))
+END
+GO
