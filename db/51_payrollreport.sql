@@ -1245,3 +1245,28 @@ BEGIN
         @HIDEWAGE = @HIDEWAGE, @XQUERY = @XQUERY, @UQUERY = @UQUERY, @Department = @Department, @CostCentre = @CostCentre
 END
 GO
+
+-- TMS_TRANS_JOB: the timesheet's job lines, one per employee, day and job (LINK_ID: the TMS_TRANS row),
+-- with the hours booked to the job (normal, OT1-OT4) and the day-rate flags _DR1.._DR3. The labour costing
+-- report (LabourCostNewAdapter) prices them from EMPMISC; the project costing loads read them too.
+CREATE TABLE [dbo].[TMS_TRANS_JOB] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [LINK_ID] INT NULL,
+    [DATE] DATETIME NULL,
+    [EMP_NO] NVARCHAR(255) NULL,
+    [JOB_NO] NVARCHAR(255) NULL,
+    [ACTIVITY_NO] NVARCHAR(255) NULL,
+    [TASK_NO] NVARCHAR(255) NULL,
+    [REF_NO] NVARCHAR(255) NULL,
+    [WK_HRS] FLOAT NULL,
+    [NM_HRS] FLOAT NULL,
+    [_OT1] FLOAT NULL,
+    [_OT2] FLOAT NULL,
+    [_OT3] FLOAT NULL,
+    [_OT4] FLOAT NULL,
+    [_DR1] FLOAT NULL,
+    [_DR2] FLOAT NULL,
+    [_DR3] FLOAT NULL,
+    [WORKDAY] FLOAT NULL
+)
+GO

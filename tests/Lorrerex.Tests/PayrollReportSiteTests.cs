@@ -12,7 +12,7 @@ using static Lorrerex.Tests.TestDatabase;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The payroll report (019 ReportFlex/PayRollIndex) over HTTP on the started program (host/start.sh), signed in
+    /// The payroll report (019 ReportFlex/PayRollIndex) and the other ReportFlex report pages of issue 19 over HTTP on the started program (host/start.sh), signed in
     /// as ADMIN.
     /// </summary>
     public class PayrollReportSiteTests
@@ -217,6 +217,46 @@ namespace Lorrerex.Tests
                     Assert.Contains("DP" + id + "\tPayroll dept\tPR" + id + "\tPayroll Lim PR" + id + "\t3200\t", book);
                     Assert.Matches("\tCP" + id + "\tPayroll cost centre\t\n", book);
                     Assert.Matches("DP" + id + "\tEMPLOYEES\t1\t+CP" + id + "\tPayroll cost centre\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The labour costing report (ReportFlex/LabourCostingReport, Excel) of January 2026 for one employee of his
+        // own department: his timesheet's job line is listed with its job, hours and cost, normal hours at his
+        // EMPMISC NUMERIC1 rate plus OT2 hours at NUMERIC2 (8 x 12.5 + 2 x 18.75 = 137.5), and his day rate 1.
+        [Fact]
+        public void LabourCostingReportPricesTheEmployeesJobHours()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LC" + id, dep = "DL" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM TMS_TRANS_JOB WHERE EMP_NO = '" + emp + "'", "DELETE FROM TMS_TRANS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPMISC WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Labour dept', 'DEP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, DEPARTMENT_CODE) VALUES ('" + emp + "', 'Labour Lim " + emp + "', 'DEMO', 'DEMO', '2015-03-01', '" + dep + "')",
+                "INSERT INTO EMPMISC (EMP_NO, NUMERIC1, NUMERIC2, NUMERIC5) VALUES ('" + emp + "', 12.5, 18.75, 30)",
+                "INSERT INTO TMS_TRANS ([DATE], EMP_NO, NM_HRS, WK_HRS) VALUES ('2026-01-13', '" + emp + "', 8, 10)",
+                "INSERT INTO TMS_TRANS_JOB ([DATE], EMP_NO, JOB_NO, ACTIVITY_NO, TASK_NO, WK_HRS, NM_HRS, _OT2, _DR1) VALUES ('2026-01-13', '" + emp + "', 'J" + id + "', 'A1', 'T1', 10, 8, 2, 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/LabourCostingReport.aspx", new Dictionary<string, string>
+                    {
+                        { "txtFromDate", "01/01/2026" }, { "txtToDate", "31/01/2026" }, { "mtsddlEmployee$txtValue", emp },
+                        { "mtsddlDepartment$txtValue", dep }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LABOUR COST REPORT", book);
+                    Assert.Contains("PAYROLL SGP\tJan2026\t13-Jan-2026\t13-Jan-2026\t" + emp + "\tSINGAPORE ADMIN\tJ" + id + "\tA1\tT1\t10\t137.5\tLabour Lim " + emp + "\t30\t", book);
                 }
             }
             finally
