@@ -803,7 +803,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             param.Add(DbConn.ParamSyntax + "EMPCODE", itemEmployee.EmpNo);
             param.Add(DbConn.ParamSyntax + "PERIOD", itemEmployee.Period);
 
-            string sSQLCmd = "select EMPCODE,PERIOD,COST_CENTRE Costcentre, [DESC], D_PERCENT [Percent],COSTCTR.DEPARTMENT,MAN_DAYS from COSTCTR, CODE where COST_CENTRE=Code AND CODE.CATEGORY='CST' and EMPCODE=" + DbConn.ParamSyntax + "EMPCODE and PERIOD=" + DbConn.ParamSyntax + "PERIOD";
+            string sSQLCmd = "select EMPCODE,PERIOD,COST_CENTRE Costcentre, [DESC] Description, D_PERCENT [Percent],COSTCTR.DEPARTMENT,MAN_DAYS from COSTCTR, CODE where COST_CENTRE=Code AND CODE.CATEGORY='CST' and EMPCODE=" + DbConn.ParamSyntax + "EMPCODE and PERIOD=" + DbConn.ParamSyntax + "PERIOD";
 
             bool bRet = DbConn.OpenTable(sSQLCmd, bWithTrans, sTableName, param);
 
