@@ -219,6 +219,67 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CostCentreAllocationPageSavesTheEmployeesSplitOfThePeriod()
+        {
+            // An employee of its own with 100% of 202601 on cost centre A: the TORMENEX allocation page loads that row
+            // (with A's description), a second row of 40% on B is added beside A cut to 60%, and Save stores the split.
+            string empNo = "CA" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string cstA = empNo + "A", cstB = empNo + "B", dep = empNo + "D";
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@A", cstA }, { "@B", cstB }, { "@DEP", dep } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@A, 'Alloc Centre A', 'CST', 1), (@B, 'Alloc Centre B', 'CST', 1), (@DEP, 'Alloc Dept', 'DEP', 1)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Allocation Test', @DEP, '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO COSTCTR (EMPCODE, PERIOD, COST_CENTRE, DEPARTMENT, D_PERCENT) VALUES (@EMP, '202601', @A, @DEP, 100)", false, p), db.ErrMsg);
+                // The page's period lists hold the pay groups' periods (PGRP_TRX).
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "TORMENEX/CostCentreAllocation.aspx";
+                    Func<Dictionary<string, string>> form = () => new Dictionary<string, string>
+                    {
+                        { "txtEmpNo", empNo }, { "ddlPeriod", "202601" }, { "ddlCostcentre", cstB }, { "ddlDepartment", dep }, { "txtPercent", "40" },
+                    };
+                    var load = form();
+                    load["btnEmpNo"] = "btnEmpNo";
+                    string loaded = site.PostBack(path, site.Get(path), load);
+                    Assert.Contains("Alloc Centre A", loaded);
+
+                    var add = form();
+                    add["GridAllocate$ctl02$txtPercent"] = "60";
+                    add["btnAdd"] = "btnAdd";
+                    string added = site.PostBack(path, loaded, add);
+                    Assert.Contains("Alloc Centre B", added);
+
+                    // The added row comes first, the loaded one second.
+                    var save = form();
+                    save["GridAllocate$ctl02$txtPercent"] = "40";
+                    save["GridAllocate$ctl03$txtPercent"] = "60";
+                    save["btnSave"] = "btnSave";
+                    Assert.Contains("Saved successfully!", site.PostBack(path, added, save));
+                }
+                DataTable rows = new DataTable();
+                Assert.True(db.OpenTable("SELECT COST_CENTRE, DEPARTMENT, D_PERCENT FROM COSTCTR WHERE EMPCODE = @EMP AND PERIOD = '202601' ORDER BY COST_CENTRE", rows, p), db.ErrMsg);
+                Assert.Equal(2, rows.Rows.Count);
+                Assert.Equal(cstA, rows.Rows[0]["COST_CENTRE"].ToString().Trim());
+                Assert.Equal(60d, Convert.ToDouble(rows.Rows[0]["D_PERCENT"]));
+                Assert.Equal(cstB, rows.Rows[1]["COST_CENTRE"].ToString().Trim());
+                Assert.Equal(40d, Convert.ToDouble(rows.Rows[1]["D_PERCENT"]));
+                Assert.Equal(dep, rows.Rows[1]["DEPARTMENT"].ToString().Trim());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM COSTCTR WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE IN (@A, @B, @DEP)", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void TerminateInactiveStaffTerminatesTheTickedEmployee()
         {
             // An employee of its own without pay: listed as inactive, ticked alone and terminated.
