@@ -19,5 +19,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 ErrMsg = DbConn.ErrMsg;
             return blnResult;
         }
+
+        /// <summary>
+        /// Deletes the career progression rows (EMP_PROS) that match param (the exit record's withdrawal: EMP_NO,
+        /// CODE RESIGNED and the PROGRESSION_DATE of the resignation).
+        /// </summary>
+        public bool DeleteCarrerProgression(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> param)
+        {
+            string sSQL = DbConn.PrepareDeleteStatement("EMP_PROS", param);
+            Dictionary<string, object> dParam = DbConn.GetParamDictionary(param, DbConn.ConditionText);
+            bool BSuccess = DbConn.ExecuteNonQuery(sSQL, bWithTrans, dParam);
+            if (!BSuccess)
+                ErrMsg = DbConn.ErrMsg;
+            return BSuccess;
+        }
     }
 }
