@@ -310,6 +310,113 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             return bResult;
         }
 
+        public bool UpdateRecordByResignDate(ref DbConnect DbConn, bool bWithTrans, string sEmpNo, string sNewResignedDate)
+        {
+            string sSQL = string.Empty;
+            bResult = false;
+            bool bAlreadyUpdate = false;
+            Dictionary<string, object> htParam, htEmpParam;
+            Dictionary<string, object> htSelParam = new Dictionary<string, object>();
+            htSelParam.Add(DbConn.ParamSyntax + "EMP_NO", sEmpNo);
+
+            string sCode = string.Empty;
+            int sCareerID = 0;
+
+            sSQL = "SELECT CAREERID, CODE FROM EMP_PROS WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC, CAREERID DESC";
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "sTempEmpPros", htSelParam);
+            if (!bResult)
+            {
+                sErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
+
+            if (DbConn.dbDataSet.Tables["sTempEmpPros"] != null && DbConn.dbDataSet.Tables["sTempEmpPros"].Rows.Count > 0)
+            {
+                for (int i = 0; i < DbConn.dbDataSet.Tables["sTempEmpPros"].Rows.Count; i++)
+                {
+                    sCode = DbConn.dbDataSet.Tables["sTempEmpPros"].Rows[i]["CODE"].ToString().ToUpper().Trim();
+                    sCareerID = Convert.ToInt32(DbConn.dbDataSet.Tables["sTempEmpPros"].Rows[i]["CAREERID"]);
+                    if (sCode == "RESIGNED" || sCode == "PURGE")
+                    {
+                        htEmpParam = new Dictionary<string, object>();
+                        htParam = new Dictionary<string, object>();
+                        htEmpParam.Add("CAREERID", sCareerID);
+                        htParam.Add("PROGRESSION_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sNewResignedDate));
+                        htParam.Add("PAY_EFFECTIVE_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sNewResignedDate));
+
+                        // The EMP_PROS update of the pages' EmployeeAdapter.UpdateCareerProgression.
+                        bResult = DbConn.ExecuteNonQuery(DbConn.PrepareUpdateStatement("EMP_PROS", htParam, htEmpParam), bWithTrans, DbConn.GetParamDictionary(htParam, htEmpParam, DbConn.ConditionText));
+                        if (!bResult)
+                        {
+                            ErrMsg = DbConn.ErrMsg;
+                            return bResult;
+                        }
+                        else
+                        {
+                            bAlreadyUpdate = true;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            sSQL = string.Empty;
+            sCode = string.Empty;
+            sCareerID = 0;
+            sSQL = "SELECT ID, EMPLOYMENT_STATUS FROM EMPLOYMT WHERE EMP_NO = " + DbConn.ParamSyntax + "EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC";
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "sTempEmpEmpT", htSelParam);
+            if (!bResult)
+            {
+                sErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
+
+            if (DbConn.dbDataSet.Tables["sTempEmpEmpT"] != null && DbConn.dbDataSet.Tables["sTempEmpEmpT"].Rows.Count > 0)
+            {
+                for (int i = 0; i < DbConn.dbDataSet.Tables["sTempEmpEmpT"].Rows.Count; i++)
+                {
+                    sCode = DbConn.dbDataSet.Tables["sTempEmpEmpT"].Rows[i]["EMPLOYMENT_STATUS"].ToString().ToUpper().Trim();
+                    sCareerID = Convert.ToInt32(DbConn.dbDataSet.Tables["sTempEmpEmpT"].Rows[i]["ID"]);
+                    if (sCode == "RE" || sCode == "RD" || sCode == "TD")
+                    {
+                        htEmpParam = new Dictionary<string, object>();
+                        htParam = new Dictionary<string, object>();
+                        htEmpParam.Add("ID", sCareerID);
+                        htParam.Add("EFFECTIVE_DATE", Lorrerex.DataUtil.ConvertUtil.ConvertObjToDateTime(sNewResignedDate));
+                        // The EMPLOYMT update of the pages' EmployeeAdapter.UpdateEmployment.
+                        bool bResult1 = DbConn.ExecuteNonQuery(DbConn.PrepareUpdateStatement("EMPLOYMT", htParam, htEmpParam), bWithTrans, DbConn.GetParamDictionary(htParam, htEmpParam, DbConn.ConditionText));
+                        if (!bResult1)
+                        {
+                            ErrMsg = DbConn.ErrMsg;
+                            return bResult;
+                        }
+                        else
+                        {
+                            bAlreadyUpdate = true;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            if (bAlreadyUpdate)
+            {
+                string d = sNewResignedDate;
+                string sMonth = d.Substring(3, 2);
+                string sYear = d.Substring(6, 4);
+                d = sYear + sMonth;
+
+                bResult = GenerateTerReJoinRecord(ref DbConn, sEmpNo, d, sNewResignedDate);
+                if (!bResult)
+                {
+                    ErrMsg = DbConn.ErrMsg;
+                    return bResult;
+                }
+            }
+
+            return bResult;
+        }
+
         public bool GenerateTerReJoinRecord(ref DbConnect DbConn, string sempno, string speriod, string stermination)
         {
             try
