@@ -334,6 +334,16 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
+        /// The ids of the inputs whose change does not count as unsaved data (e.g. lists that only
+        /// recalculate another field).
+        /// </summary>
+        public string[] SkipDataCheckIds
+        {
+            get { return ViewState["SkipDataCheckIds"] as string[]; }
+            set { ViewState["SkipDataCheckIds"] = value; }
+        }
+
+        /// <summary>
         /// The page's title in the browser (set on the first load).
         /// </summary>
         public string PageTitle
@@ -353,8 +363,12 @@ namespace Lorrerex.eSolution.ePayroll.Core
                 if (BypassPromptIds != null)
                     foreach (string id in BypassPromptIds)
                         bypass.Append(" $('[id$=\"" + id + "\"]').on('click change', function() { dataChanged = false; });");
+                StringBuilder skip = new StringBuilder();
+                if (SkipDataCheckIds != null)
+                    foreach (string id in SkipDataCheckIds)
+                        skip.Append(".not('[id$=\"" + id + "\"]')");
                 string cstext = "$(document).ready(function() { var dataChanged = false;" +
-                    " $(':input').on('change', function() { dataChanged = true; });" +
+                    " $(':input')" + skip.ToString() + ".on('change', function() { dataChanged = true; });" +
                     bypass.ToString() +
                     " $('form:first').on('submit', function() { dataChanged = false; });" +
                     " window.onbeforeunload = function() { if (dataChanged) return 'The changes on this page are not saved.'; }; });";
