@@ -1267,6 +1267,63 @@ CREATE TABLE [dbo].[TMS_TRANS_JOB] (
     [_DR1] FLOAT NULL,
     [_DR2] FLOAT NULL,
     [_DR3] FLOAT NULL,
-    [WORKDAY] FLOAT NULL
+    [WORKDAY] FLOAT NULL,
+    [_ALW2] FLOAT NULL,
+    [TIMEIN] NVARCHAR(10) NULL,
+    [TIMEOUT] NVARCHAR(10) NULL
 )
+GO
+
+-- SP_GET_LEAVECOSTING_FORMAT1 (002 LeaveCostLandscapeDAL.LeaveCostingReport1, ReportFlex/LeaveCostingReport_Landscape,
+-- table EmpDetails; every report format runs it): the leave (@LeaveCode, ANNU) of each employee in service in the
+-- login period (EMPSERV of @Period), as his EMP_LVTX row of that year and month holds it: brought forward (TXBF),
+-- entitled (TXENTITLE), taken (TXTAKE) and balance (TXBALANCE), the balance valued at his daily rate (salary x 12 /
+-- 52 / his days a week, 5 when none is set), as the annual leave costing report values it. Without "include B/F
+-- leave" (@isBroughtForward other than True) the brought-forward days are left out of the balance. GB1/GB2 are the
+-- page's groupings (DEP, CST, CAT, SEC, COMPANY: the EMPSERV code) with their code descriptions; the DAL adds the
+-- employer CPF of format 1 from SP_RETRIEVE_EMPLOYER_MAX. @CompanyCode and @ExcludeResignedStaff are SQL conditions
+-- the DAL builds (on EMPSERV and EMPLOYEE), as are the queries. Service points and off-in-lieu are not added in.
+CREATE PROCEDURE [dbo].[SP_GET_LEAVECOSTING_FORMAT1]
+    @Period NVARCHAR(6),
+    @CompanyCode NVARCHAR(MAX) = N'',
+    @LeaveCode NVARCHAR(20) = N'ANNU',
+    @GroupBy1 NVARCHAR(20) = N'',
+    @GroupBy2 NVARCHAR(20) = N'',
+    @OrderBy NVARCHAR(100) = N'',
+    @iSServicePoint NVARCHAR(10) = N'',
+    @isOffInLieu NVARCHAR(10) = N'',
+    @isBroughtForward NVARCHAR(10) = N'',
+    @IYear NVARCHAR(4),
+    @IMonth NVARCHAR(2),
+    @Desc NVARCHAR(20) = N'',
+    @ReportFormat NVARCHAR(10) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @WQUERY NVARCHAR(MAX) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @ExcludeResignedStaff NVARCHAR(MAX) = N''
+AS
+BEGIN
+    DECLARE @GB1 NVARCHAR(100) = CASE @GroupBy1 WHEN N'DEP' THEN N'EMPSERV.DEPARTMENT' WHEN N'CST' THEN N'EMPSERV.COST_CENTRE'
+        WHEN N'CAT' THEN N'EMPSERV.CATEGORY' WHEN N'SEC' THEN N'EMPSERV.SECTION' WHEN N'COMPANY' THEN N'EMPSERV.COMPANY' ELSE N'''''' END
+    DECLARE @GB2 NVARCHAR(100) = CASE @GroupBy2 WHEN N'DEP' THEN N'EMPSERV.DEPARTMENT' WHEN N'CST' THEN N'EMPSERV.COST_CENTRE'
+        WHEN N'CAT' THEN N'EMPSERV.CATEGORY' WHEN N'SEC' THEN N'EMPSERV.SECTION' WHEN N'COMPANY' THEN N'EMPSERV.COMPANY' ELSE N'''''' END
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT ISNULL(' + @GB1 + N', '''') GB1, ISNULL(C1.[DESC], '''') GB1_DESC, ISNULL(' + @GB2 + N', '''') GB2, '
+        + N'ISNULL(C2.[DESC], '''') GB2_DESC, EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPLOYEE.HIRED_DATE, EMPSERV.NEW_SALARY SALARY, '
+        + N'ROUND(ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / 52 / CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN EMPLOYEE.DAY_WORK_PERWEEK ELSE 5 END, 2) DAILY_RATE, '
+        + N'ISNULL(L.TXBF, 0) LEAV_BF, ISNULL(L.TXENTITLE, 0) LEAV_ENTITLE, ISNULL(L.TXTAKE, 0) LEAV_TAKEN, '
+        + N'ISNULL(L.TXBALANCE, 0) - CASE WHEN @isBroughtForward = ''True'' THEN 0 ELSE ISNULL(L.TXBF, 0) END LEAV_BAL, '
+        + N'ROUND((ISNULL(L.TXBALANCE, 0) - CASE WHEN @isBroughtForward = ''True'' THEN 0 ELSE ISNULL(L.TXBF, 0) END) '
+        + N'* ROUND(ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / 52 / CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN EMPLOYEE.DAY_WORK_PERWEEK ELSE 5 END, 2), 2) LEAV_BAL_AMT '
+        + N'FROM EMPLOYEE JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period '
+        + N'LEFT JOIN EMP_LVTX L ON L.EMPCODE = EMPLOYEE.EMP_NO AND L.LEAVE_CODE = @LeaveCode AND L.[YEAR] = @IYear AND L.[MONTH] = @IMonth '
+        + N'LEFT JOIN CODE C1 ON C1.CODE = ' + @GB1 + N' AND C1.CATEGORY = ' + CASE WHEN @GroupBy1 = N'COMPANY' THEN N'''CPY''' ELSE N'''' + @GroupBy1 + N'''' END + N' '
+        + N'LEFT JOIN CODE C2 ON C2.CODE = ' + @GB2 + N' AND C2.CATEGORY = ' + CASE WHEN @GroupBy2 = N'COMPANY' THEN N'''CPY''' ELSE N'''' + @GroupBy2 + N'''' END + N' '
+        + N'WHERE 1 = 1 ' + ISNULL(@CompanyCode, N'') + N' ' + ISNULL(@ExcludeResignedStaff, N'') + N' '
+        + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'') + N' ' + ISNULL(@WQUERY, N'')
+        + N' ORDER BY 1, 3, ' + CASE WHEN @OrderBy = N'EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @LeaveCode NVARCHAR(20), @IYear NVARCHAR(4), @IMonth NVARCHAR(2), @isBroughtForward NVARCHAR(10)',
+        @Period, @LeaveCode, @IYear, @IMonth, @isBroughtForward
+END
 GO

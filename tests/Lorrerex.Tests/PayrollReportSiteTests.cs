@@ -265,6 +265,47 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave costing report, landscape (ReportFlex/LeaveCostingReport_Landscape, format 1 grouped by department,
+        // B/F leave included, Excel): the employee's annual leave of the login month (EMP_LVTX) is listed under his
+        // department, its balance of 15 days valued at his daily rate (2600 x 12 / 52 / 5 = 120: 1800) and the employer
+        // CPF on it at his CPF rate of the period (17%: 306).
+        [Fact]
+        public void LeaveCostingLandscapeValuesTheEmployeesLeaveBalanceByDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LX" + id, dep = "DX" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM CPFTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Landscape dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DOB, HIRED_DATE, DAY_WORK_PERWEEK) VALUES ('" + emp + "', 'Landscape Ng " + emp + "', 'DEMO', 'DEMO', '1985-02-01', '2016-04-01', 5)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 2600, '" + dep + "')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXBF, TXENTITLE, TXTAKE, TXBALANCE) VALUES ('" + emp + "', 'ANNU', '2026', '01', 3, 14, -2, 15)",
+                "INSERT INTO CPFTRX (EMPCODE, PERIOD, CPF_RATE_ER) VALUES ('" + emp + "', '202601', 17)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/LeaveCostingReport_Landscape.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFirstGroup", "DEP" }, { "ddlSecondGroup", "" }, { "ddlReportFormat", "1" }, { "ddlOrderBy", "EMP_NO" },
+                        { "chkIncludeBFLeave", "on" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LEAVE COSTING REPORT", book);
+                    Assert.Contains(dep + "\tLandscape dept\t" + emp + "\tLandscape Ng " + emp + "\t2600\t120\t3\t14\t-2\t15\t1800\t306\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.

@@ -13,13 +13,13 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="pnlPrintBy" runat="server" />
         <asp:Label ID="lblFirstGroup" runat="server" />
-        ddlFirstGroup <asp:DropDownList ID="ddlFirstGroup" runat="server" />
+        ddlFirstGroup <asp:DropDownList ID="ddlFirstGroup" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEP">DEPARTMENT</asp:ListItem><asp:ListItem Value="CST">COST CENTRE</asp:ListItem><asp:ListItem Value="CAT">CATEGORY</asp:ListItem><asp:ListItem Value="SEC">SECTION</asp:ListItem><asp:ListItem Value="COMPANY">COMPANY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblSecondGroup" runat="server" />
-        ddlSecondGroup <asp:DropDownList ID="ddlSecondGroup" runat="server" />
+        ddlSecondGroup <asp:DropDownList ID="ddlSecondGroup" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEP">DEPARTMENT</asp:ListItem><asp:ListItem Value="CST">COST CENTRE</asp:ListItem><asp:ListItem Value="CAT">CATEGORY</asp:ListItem><asp:ListItem Value="SEC">SECTION</asp:ListItem><asp:ListItem Value="COMPANY">COMPANY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblOrderBy" runat="server" />
         ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
         <asp:Label ID="lblReportFormat" runat="server" />
-        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server" />
+        ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="1">FORMAT 1</asp:ListItem><asp:ListItem Value="2">FORMAT 2</asp:ListItem><asp:ListItem Value="3">FORMAT 3</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="pnlOption" runat="server" />
         <asp:CheckBox ID="chkIncludeBFLeave" runat="server" Text="chkIncludeBFLeave" />
         <asp:CheckBox ID="chkIncludeServicePoint" runat="server" Text="chkIncludeServicePoint" />
