@@ -172,7 +172,11 @@ GO
 -- checks and writes
 INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('SG', 'SINGAPOREAN', 'NAT')
 GO
-INSERT INTO IR8ACODE (NATIONAL_CODE, CODE, SORTING) VALUES ('SG', '301', 1)
+-- IR8ACODE has no SORTING column of its own: IRASAdapter.GetCountryCode selects a computed SORTING beside its
+-- columns (SELECT CASE ... AS SORTING, * FROM IR8ACODE ORDER BY SORTING), which a second SORTING makes ambiguous
+ALTER TABLE [dbo].[IR8ACODE] DROP COLUMN [SORTING]
+GO
+INSERT INTO IR8ACODE (NATIONAL_CODE, CODE) VALUES ('SG', '301')
 GO
 -- the IRAS API and CorpPass addresses (IRASAPI_SETUP), on the stand-in stubs/IrasApi (127.0.0.1:8790) that
 -- host/start.sh starts; the client id and secret are this installation's own
@@ -502,4 +506,12 @@ BEGIN
         AND F.RELATIONSHIP IN ('SON', 'DAUGHTER')
     ORDER BY F.EMP_CODE, F.BIRTH_DATE
 END
+GO
+
+-- IR8ACODE's IRAS code and description, which the nationality code setup (IrasUI/CountryCodeSetup) saves for
+-- each nationality (IRASCODE, DESC) and its grid shows (IRASAdapter.GetCountryCode fills DESC of the
+-- nationalities not yet mapped); CODE stays the IRAS nationality code the IR8A loads read.
+ALTER TABLE [dbo].[IR8ACODE] ADD [IRASCODE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IR8ACODE] ADD [DESC] NVARCHAR(255) NULL
 GO

@@ -1141,6 +1141,52 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The nationality code setup (IrasUI/CountryCodeSetup.aspx): a nationality not yet mapped is listed with
+        /// its description, and picking IRAS's nationality code for it (what the list's GetValue puts in the row's
+        /// IRAS code and code fields) saves its IR8ACODE row, whose CODE the IR8A loads read.
+        /// </summary>
+        [Fact]
+        public void NationalityIsMappedToItsIrasCode()
+        {
+            DataTable before = Run("SELECT NATIONAL_CODE FROM IR8ACODE", true);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES (@E, 'NATIONALITY TEST', 'NAT')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string setup = "IrasIr21/IrasUI/CountryCodeSetup.aspx";
+                    string page = site.Get(setup);
+                    Match row = Regex.Match(page, "id=\"gvCountryCode_(ctl\\d+)_lblNalCode_\\d+\">" + key + "<");
+                    Assert.True(row.Success, page);
+                    Assert.Contains("NATIONALITY TEST", page);
+                    // Every row's IRAS code goes back as a browser sends it; the save writes each row.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input(?: type=\"text\")?(?: value=\"([^\"]*)\")? name=\"(gvCountryCode\\$ctl\\d+\\$txIrasCode)\""))
+                        form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    form["gvCountryCode$" + row.Groups[1].Value + "$txIrasCode"] = "273";
+                    form["gvCountryCode$" + row.Groups[1].Value + "$txNatCode"] = "273";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record updated successfully.", site.PostBack(setup, page, form));
+                }
+
+                DataTable saved = Run("SELECT CODE, IRASCODE, [DESC] FROM IR8ACODE WHERE NATIONAL_CODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("273", saved.Rows[0]["CODE"].ToString());
+                Assert.Equal("273", saved.Rows[0]["IRASCODE"].ToString());
+                Assert.Equal("NATIONALITY TEST", saved.Rows[0]["DESC"].ToString());
+            }
+            finally
+            {
+                // The save also wrote a row for each other nationality not yet mapped: those go again.
+                var kept = new List<string>();
+                foreach (DataRow r in before.Rows)
+                    kept.Add("'" + r["NATIONAL_CODE"].ToString().Replace("'", "''") + "'");
+                Run("DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'NAT'; DELETE FROM IR8ACODE WHERE NATIONAL_CODE = @E"
+                    + (kept.Count > 0 ? " OR NATIONAL_CODE NOT IN (" + string.Join(",", kept) + ")" : " OR 1 = 1"));
+            }
+        }
+
+        /// <summary>
         /// Amending an employee's IR8S (IrasUI/IRAS_ModifyIR8S.aspx, batch O): New makes the employee's twelve
         /// monthly IR8S rows of the income year, and saving the details keeps the ordinary wage and CPF entered
         /// for March.
