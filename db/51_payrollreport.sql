@@ -1327,3 +1327,84 @@ BEGIN
         @Period, @LeaveCode, @IYear, @IMonth, @isBroughtForward
 END
 GO
+
+-- SP_GET_GENERAL_LEAVE_EMP_FORMAT3 (002 EmpLvtxDAL.LoadCostingReport3, ReportFlex/LeaveCostingIndex format 3, table
+-- EmployeeData): each employee in service in the login period (EMPSERV of @PERIOD) with his grouping (GB1/GB2: the
+-- EMPSERV code of @GB1/@GB2 (DEP, CST, SEC, COM, CAT) followed by its code description, as the DAL spells it), his
+-- department, basic salary, days worked a week (DAY_WORK_PERWEEK, which the BAL checks), the hours of his working day
+-- (his pay group's PAYGROUPMASTER.WorkingHours of @Year, 8 when none) and his daily rate by the page's formula
+-- (@Formula: 1 salary x 12 / 52 / days a week; 2 the period's GRP hourly rate (YTDEMPL) x the day's hours; 3 salary
+-- / 26; 4 salary / the working days of an average month, days a week x 52 / 12). The department list, company, resigned
+-- staff filter and queries are SQL conditions the page builds on EMPLOYEE and EMPSERV.
+CREATE PROCEDURE [dbo].[SP_GET_GENERAL_LEAVE_EMP_FORMAT3]
+    @GB1 NVARCHAR(20) = N'',
+    @GB2 NVARCHAR(20) = N'',
+    @COLUMNNAME1 NVARCHAR(100) = N'',
+    @COLUMNNAME2 NVARCHAR(100) = N'',
+    @COMPANYCODE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @WQUERY NVARCHAR(MAX) = N'',
+    @PERIOD NVARCHAR(6),
+    @Formula INT = 1,
+    @DefaultDate NVARCHAR(20) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @Year NVARCHAR(4) = N'',
+    @LeaveCode NVARCHAR(MAX) = N'',
+    @STRDEPLIST NVARCHAR(MAX) = N'',
+    @IncludeFlag NVARCHAR(MAX) = N'',
+    @OrderBy NVARCHAR(100) = N''
+AS
+BEGIN
+    DECLARE @C1 NVARCHAR(100) = CASE @GB1 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @C2 NVARCHAR(100) = CASE @GB2 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT '
+        + CASE WHEN @C1 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C1 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB1 + N''' AND CODE = EMPSERV.' + @C1 + N'), '''') ' END + N'GB1, '
+        + CASE WHEN @C2 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C2 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB2 + N''' AND CODE = EMPSERV.' + @C2 + N'), '''') ' END + N'GB2, '
+        + N'EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EMPSERV.DEPARTMENT, ISNULL(EMPSERV.NEW_SALARY, 0) BASIC_SALARY, EMPLOYEE.DAY_WORK_PERWEEK, '
+        + N'CAST(ISNULL((SELECT TOP 1 CAST(G.WorkingHours AS FLOAT) FROM PAYGROUPMASTER G WHERE G.PayGroup = EMPLOYEE.PAY_GROUP AND G.[Year] = CAST(@Year AS INT)), 8) AS FLOAT) WORKINGHOURS, '
+        + N'CAST(ROUND(CASE @Formula '
+        + N'WHEN 2 THEN ISNULL((SELECT TOP 1 Y.GRP_H_RATE FROM YTDEMPL Y WHERE Y.EMP_CODE = EMPLOYEE.EMP_NO AND Y.PERIOD = @PERIOD), 0) '
+        + N'* ISNULL((SELECT TOP 1 CAST(G.WorkingHours AS FLOAT) FROM PAYGROUPMASTER G WHERE G.PayGroup = EMPLOYEE.PAY_GROUP AND G.[Year] = CAST(@Year AS INT)), 8) '
+        + N'WHEN 3 THEN ISNULL(EMPSERV.NEW_SALARY, 0) / 26 '
+        + N'WHEN 4 THEN CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / (EMPLOYEE.DAY_WORK_PERWEEK * 52) ELSE 0 END '
+        + N'ELSE CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / 52 / EMPLOYEE.DAY_WORK_PERWEEK ELSE 0 END END, 2) AS FLOAT) DAILYRATE '
+        + N'FROM EMPLOYEE JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @PERIOD '
+        + N'WHERE 1 = 1 ' + ISNULL(@COMPANYCODE, N'') + N' ' + ISNULL(@STRDEPLIST, N'') + N' ' + ISNULL(@IncludeFlag, N'') + N' '
+        + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'') + N' ' + ISNULL(@HideWage, N'') + N' ' + ISNULL(@WQUERY, N'')
+        + N' ORDER BY 1, 2, ' + CASE WHEN @OrderBy = N'EMP_NAME' THEN N'EMPLOYEE.EMP_NAME' ELSE N'EMPLOYEE.EMP_NO' END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @Year NVARCHAR(4), @Formula INT', @PERIOD, @Year, @Formula
+END
+GO
+
+-- SP_GET_GENERAL_LEAVE_LEV_FORMAT3 (002 EmpLvtxDAL.LoadCostingReport3, table LeaveData): each employee's leave of the
+-- chosen codes (@LeaveCode, the page's in-list, ANNU','MC) as his EMP_LVTX row of the login month (EL1: @Year and the
+-- month of @PERIOD, or its [DESC] @CurrDesc, e.g. Jan/2026) holds it, against his row of the month before (EL2):
+-- brought forward (TXBF2, else TXBF), earned in the year (TXENTITLE) and in the month (its rise since the month
+-- before), taken in the year (TXTAKE) and in the month (its rise), and the balance carried forward (TXBALANCE).
+-- LEAVE_TAKEN_CURR_H is left 0: the DAL fills it from the day's working hours. @XQUERY names the employee as EL1.EMPCODE.
+CREATE PROCEDURE [dbo].[SP_GET_GENERAL_LEAVE_LEV_FORMAT3]
+    @PERIOD NVARCHAR(6),
+    @Year NVARCHAR(4),
+    @CurrDesc NVARCHAR(20) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @LeaveCode NVARCHAR(MAX) = N''
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT EL1.EMPCODE, EL1.LEAVE_CODE, CAST(ISNULL(EL1.TXBF2, ISNULL(EL1.TXBF, 0)) AS FLOAT) LEAVE_BALANCE_BF, '
+        + N'CAST(ISNULL(EL1.TXENTITLE, 0) AS FLOAT) LEAVE_EARNED_YTD, CAST(ISNULL(EL1.TXENTITLE, 0) - ISNULL(EL2.TXENTITLE, 0) AS FLOAT) LEAVE_EARNED_CURR, '
+        + N'CAST(ISNULL(EL1.TXTAKE, 0) AS FLOAT) LEAVE_TAKEN_YTD, CAST(ISNULL(EL1.TXTAKE, 0) - ISNULL(EL2.TXTAKE, 0) AS FLOAT) LEAVE_TAKEN_CURR_D, '
+        + N'CAST(0 AS FLOAT) LEAVE_TAKEN_CURR_H, CAST(ISNULL(EL1.TXBALANCE, 0) AS FLOAT) LEAVE_BALANCE_CF '
+        + N'FROM EMP_LVTX EL1 LEFT JOIN EMP_LVTX EL2 ON EL2.EMPCODE = EL1.EMPCODE AND EL2.LEAVE_CODE = EL1.LEAVE_CODE AND EL2.[YEAR] = EL1.[YEAR] '
+        + N'AND CAST(EL2.[MONTH] AS INT) = CAST(EL1.[MONTH] AS INT) - 1 '
+        + N'WHERE EL1.[YEAR] = @Year AND (CAST(EL1.[MONTH] AS INT) = CAST(RIGHT(@PERIOD, 2) AS INT) OR EL1.[DESC] = @CurrDesc) '
+        + N'AND EL1.LEAVE_CODE IN (''' + ISNULL(@LeaveCode, N'') + N''') ' + ISNULL(@XQUERY, N'')
+        + N' ORDER BY EL1.EMPCODE, EL1.LEAVE_CODE'
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @Year NVARCHAR(4), @CurrDesc NVARCHAR(20)', @PERIOD, @Year, @CurrDesc
+END
+GO

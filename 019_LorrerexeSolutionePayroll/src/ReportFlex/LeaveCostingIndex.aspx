@@ -28,7 +28,7 @@
         <asp:Label ID="lblOrderby1" runat="server" />
         ddlThirdGroup <asp:DropDownList ID="ddlThirdGroup" runat="server" />
         <asp:Label ID="lblOrderby2" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="D">DETAIL</asp:ListItem><asp:ListItem Value="S">SUMMARY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label2" runat="server" />
         ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server" />
         <table><tr id="trEncashmentCapping" runat="server"><td></td></tr></table>
