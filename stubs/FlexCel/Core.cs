@@ -148,6 +148,14 @@ namespace FlexCel.Core
         public int ColCount { get { return Right - Left + 1; } }
     }
 
+    /// <summary>A defined name: Name, the 1-based sheet it belongs to (0: the workbook), and the cells it refers to
+    /// (a formula such as "=Sheet1!$6:$6"). A name __Table__ makes its rows a band of FlexCelReport.</summary>
+    public class TXlsNamedRange
+    {
+        public string Name; public int NameSheetIndex; public int OptionFlags; public string RangeFormula;
+        public TXlsNamedRange(string name, int nameSheetIndex, int optionFlags, string rangeFormula) { Name = name; NameSheetIndex = nameSheetIndex; OptionFlags = optionFlags; RangeFormula = rangeFormula; }
+    }
+
     /// <summary>Page margins in inches.</summary>
     public class TXlsMargins
     {

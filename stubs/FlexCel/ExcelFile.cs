@@ -85,6 +85,15 @@ namespace FlexCel.Core
 
         // ---------------------------------------------------------------- files
 
+        /// <summary>Adds or replaces a defined name (see TXlsNamedRange).</summary>
+        public void SetNamedRange(TXlsNamedRange range)
+        {
+            int sheetIndex = range.NameSheetIndex - 1;
+            IName name = Workbook.GetName(range.Name);
+            if (name == null || name.SheetIndex != sheetIndex) { name = Workbook.CreateName(); name.NameName = range.Name; if (sheetIndex >= 0) name.SheetIndex = sheetIndex; }
+            name.RefersToFormula = range.RangeFormula.TrimStart('=');
+        }
+
         public void NewFile() { NewFile(1); }
 
         public void NewFile(int sheetCount)
