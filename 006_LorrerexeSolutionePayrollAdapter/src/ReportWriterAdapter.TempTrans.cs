@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+
+namespace Lorrerex.eSolution.ePayroll.Adapters
+{
+    public partial class ReportWriterAdapter
+    {
+        /// <summary>
+        /// Builds the working tables that OpenEmpTraxTable and the sum tables read for the report of
+        /// itemReportWriter.ReportId: "ReportField" and iTrxFlag (GetTrxFlag), "ColumnTable" (the report's
+        /// columns in FieldId order, a repeated column numbered in IDX), "dtBACKPAYGROUP" (the BACKPAY groups),
+        /// "GTOTAL" (Count and one column per numeric report column) and sTableName (EMPTRAX). With P_HTRX
+        /// columns, EMPTRAX holds one row per employee (EMPCODE) with each P_HTRX column summed over his pay
+        /// records (AMT_EE of the column's REPORTCODE_M pay code, else the column name) from PeriodFrom to
+        /// PeriodTo in the report's cycles, trial runs left out; without, it is empty and OpenEmpTraxTable
+        /// fills it from EMPTABLE. dtSQL, dtDateFromTo and the group-bys are read by OpenEmpTraxTable.
+        /// </summary>
+        public bool OpenTempTransTable(DataTable dtSQL, DataTable dtDateFromTo, ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter, string sGroupBy1, string sGroupBy2, string sGroupBy3, string sGroupBy4, string sTableName)
+        {
+            iTrxFlag = GetTrxFlag(ref DbConn, bWithTrans, itemReportWriter.ReportId);
+
+            if (!OpenReportDetailTable(ref DbConn, bWithTrans, itemReportWriter, "ColumnTable"))
+                return false;
+            DataTable dtColumn = DbConn.dbDataSet.Tables["ColumnTable"];
+            if (!dtColumn.Columns.Contains("IDX")) dtColumn.Columns.Add("IDX", typeof(int));
+            foreach (DataRow dr in dtColumn.Rows)
+            {
+                string name = dr["COLUMNNAME"].ToString().Trim().Replace("[", "").Replace("]", "");
+                DataRow[] same = dtColumn.Select("COLUMNNAME = '" + name.Replace("'", "''") + "' OR COLUMNNAME = '[" + name.Replace("'", "''") + "]'", "ColumnMFlag,FieldId");
+                dr["IDX"] = Array.IndexOf(same, dr) + 1;
+            }
+
+            if (!BACKPAY_GetAll(ref DbConn, "dtBACKPAYGROUP"))
+                return false;
+
+            DataTable dtGTotal = new DataTable("GTOTAL");
+            dtGTotal.Columns.Add("Count", typeof(int));
+            foreach (DataRow dr in dtColumn.Rows)
+            {
+                string fieldType = dr["FieldType"].ToString().Trim().ToUpper();
+                string name = dr["ColumnName"].ToString().Trim().Replace(" ", "_").Replace("[", "").Replace("]", "");
+                if ((fieldType.Contains("FLOAT") || fieldType.Contains("DOUBLE") || fieldType.Contains("SINGLE") || fieldType.Contains("DECIMAL")) && !dtGTotal.Columns.Contains(name))
+                    dtGTotal.Columns.Add(name, typeof(decimal));
+            }
+            if (DbConn.dbDataSet.Tables.Contains("GTOTAL")) DbConn.dbDataSet.Tables.Remove("GTOTAL");
+            DbConn.dbDataSet.Tables.Add(dtGTotal);
+
+            DataRow[] trxColumns = dtColumn.Select("TableName = 'P_HTRX'");
+            IsP_HTRXInclude = trxColumns.Length > 0;
+            if (DbConn.dbDataSet.Tables.Contains(sTableName)) DbConn.dbDataSet.Tables.Remove(sTableName);
+            if (!IsP_HTRXInclude)
+            {
+                DbConn.dbDataSet.Tables.Add(new DataTable(sTableName));
+                return true;
+            }
+
+            string sPeriodFrom = !string.IsNullOrEmpty(itemReportWriter.PeriodFrom) ? itemReportWriter.PeriodFrom : itemReportWriter.Period;
+            string sPeriodTo = !string.IsNullOrEmpty(itemReportWriter.PeriodTo) ? itemReportWriter.PeriodTo : itemReportWriter.Period;
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add(DbConn.ParamSyntax + "PERIODFROM", sPeriodFrom);
+            param.Add(DbConn.ParamSyntax + "PERIODTO", sPeriodTo);
+
+            string sCycleIn = string.Empty;
+            string[] cycles = (itemReportWriter.Cycle ?? string.Empty).Split(new string[] { "','", "," }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                param.Add(DbConn.ParamSyntax + "CYCLE" + i, cycles[i].Trim().Trim('\''));
+                sCycleIn += (i > 0 ? "," : "") + DbConn.ParamSyntax + "CYCLE" + i;
+            }
+
+            DataTable dtReportCode = new DataTable();
+            DbConn.FillTable("SELECT CODE, PAYCODE FROM REPORTCODE_M WHERE ISUSING = '1'", bWithTrans, ref dtReportCode);
+
+            string sColumns = string.Empty;
+            List<string> added = new List<string>();
+            for (int i = 0; i < trxColumns.Length; i++)
+            {
+                string name = trxColumns[i]["ColumnName"].ToString().Trim().Replace(" ", "_").Replace("[", "").Replace("]", "");
+                if (added.Contains(name)) continue;
+                added.Add(name);
+                param.Add(DbConn.ParamSyntax + "PAYCODE" + i, RetrieveReportCodePaycode(dtReportCode, trxColumns[i]["ColumnName"].ToString().Trim()));
+                sColumns += ", SUM(CASE WHEN T.PAYCODE = " + DbConn.ParamSyntax + "PAYCODE" + i + " THEN ISNULL(" + DecryptColumn("T.AMT_EE", "P_HTRX") + ", 0) ELSE 0 END) AS [" + name + "]";
+            }
+
+            string sSQL = "SELECT T.EMPCODE" + sColumns
+                + " FROM P_HTRX T WHERE T.PERIOD >= " + DbConn.ParamSyntax + "PERIODFROM AND T.PERIOD <= " + DbConn.ParamSyntax + "PERIODTO"
+                + " AND ISNULL(T.TRIAL_RUN, '') <> 'T'"
+                + (sCycleIn != string.Empty ? " AND T.CYCLE IN (" + sCycleIn + ")" : string.Empty)
+                + " GROUP BY T.EMPCODE ORDER BY T.EMPCODE";
+
+            bool bResult = DbConn.OpenTable(sSQL, bWithTrans, sTableName, param);
+            if (!bResult) ErrMsg = DbConn.ErrMsg;
+            return bResult;
+        }
+    }
+}
