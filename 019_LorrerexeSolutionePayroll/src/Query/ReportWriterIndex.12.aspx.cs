@@ -13,6 +13,7 @@ using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.ePayroll.Core;
 #endregion
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : EPayrollBasePage

@@ -125,17 +125,16 @@ namespace Lorrerex.eSolution.ePayroll.Query
         }
 
         /// <summary>
-        /// These are static, so they are shared by every request and user of this page in the
-        /// application domain, not held per page instance.
+        /// The page's other pieces read them as its own (this.FirstTable); nothing on this page sets them.
         /// </summary>
-        private static string FirstTable = string.Empty;
-        private static string FirstColum = string.Empty;
-        private static string SecondTable = string.Empty;
-        private static string SecondColum = string.Empty;
-        private static string ThirdTable = string.Empty;
-        private static string ThirdColum = string.Empty;
-        private static string ForthTable = string.Empty;
-        private static string ForthColum = string.Empty;
+        private string FirstTable = string.Empty;
+        private string FirstColum = string.Empty;
+        private string SecondTable = string.Empty;
+        private string SecondColum = string.Empty;
+        private string ThirdTable = string.Empty;
+        private string ThirdColum = string.Empty;
+        private string ForthTable = string.Empty;
+        private string ForthColum = string.Empty;
 
         private string MaskNRIC(string nric)
         {

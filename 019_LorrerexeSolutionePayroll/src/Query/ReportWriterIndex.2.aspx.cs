@@ -11,6 +11,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
+using ReportCodeProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportCodeProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : EPayrollBasePage

@@ -23,7 +23,6 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected System.Web.UI.WebControls.Label lblResult;
               
         protected HtmlTableCell DESC;
-        protected HtmlTableCell Header;
         protected HtmlTableCell Width;
         protected HtmlTableCell USQL;
 
@@ -33,7 +32,6 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected System.Web.UI.WebControls.Label lblGrid3RWFromToDate;
 
         protected System.Web.UI.HtmlControls.HtmlTableCell PeriodFromTo;
-        protected System.Web.UI.HtmlControls.HtmlTableCell Cycle;
         protected System.Web.UI.HtmlControls.HtmlTableCell Format;
         protected System.Web.UI.HtmlControls.HtmlTableCell DisplayHeader;
         protected GridView GridView3;
@@ -43,8 +41,6 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected DropDownList ddlSortby2;
         protected DropDownList ddlSortby3;
         protected DropDownList ddlSortby4;
-        protected DropDownList ddlFormat;
-        protected DropDownList ddlAllowAmtType;
         #endregion
         #region Method
 

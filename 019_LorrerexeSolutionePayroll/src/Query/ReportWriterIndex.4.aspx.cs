@@ -8,18 +8,13 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.Engine;
-using MoreLinq;
 using System.Security.Cryptography;
-using MyServerFunction;
 
 using Lorrerex.eSolution.ePayroll.Class;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Misc;
 using Lorrerex.eSolution.Adapter;
 using CustomDropDown;
 using Lorrerex.Misc;
-using Lorrerex.eSolution.FlexCel;
 using FlexCel.Core;
 using FlexCel.Report;
 
@@ -30,22 +25,16 @@ using FlexCel.Report;
 
 
 using eAdapter = Lorrerex.eSolution.ePayroll.Adapter;
-using eManual = Lorrerex.eSolution.ePayroll.ManualAccess;
-using FileDb = eSolution.ePayroll.Database.FlatFile;
 
 using System.Data.Common;
 using System.Data.SqlClient;
 using Infragistics.WebUI.UltraWebGrid;
-using Lorrerex.PayrollCore.EngineCalculation.Loader;
-using CheckBoxListExCtrl;
-using VBPayroll;
 using Lorrerex.Web.Misc.Utility;
 
 
-using OS = Lorrerex.Misc.SystemHandling;
-using Lorrerex.eSolution.Middleware;
 using FlexCel.Pdf;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : EPayrollBasePage

@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.Solution.Shared;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : Core.EPayrollBasePage

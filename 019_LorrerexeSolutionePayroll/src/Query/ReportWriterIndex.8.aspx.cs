@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web.UI.WebControls;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage
@@ -13,7 +14,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             if (bFirst && bSecond)
             {
-                Class.ReportWriterProfileItem item = new Class.ReportWriterProfileItem();
+                ReportWriterProfileItem item = new ReportWriterProfileItem();
                 item.sCountryCode = this.sCountryCode;
                 item.UserId = this.sUserId;
                 item.ReportType = "T','F";
@@ -107,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     this.Page.ClientScript.RegisterStartupScript(this.GetType(), "a", "<script language='javascript'>ddlChange();</script>");
                     this.Session["sReportId"] = dr["ReportId"].ToString();
                     this.Session["sReportType"] = dr["ReportType"].ToString();
-                    item = new Class.ReportWriterProfileItem();
+                    item = new ReportWriterProfileItem();
                     item.sCountryCode = this.sCountryCode;
                     item.UserId = EPayrollSession.sUserId;
                     item.ReportId = int.Parse(dr["ReportId"].ToString());
@@ -349,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     fNewPage4 = ((this.Session["NewPage4"] != null) && (!string.IsNullOrEmpty(this.Session["NewPage4"].ToString()))) ? this.Session["NewPage4"].ToString() : "";
 
                     this.DbConn.Timeout = 0;
-                    item= new Class.ReportWriterProfileItem();
+                    item= new ReportWriterProfileItem();
 
                     item.PeriodFrom = sPeriodFrom;
                     item.PeriodTo = sPeriodTo;

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Enums;
 using Lorrerex.eSolution.ePayroll.Managers;
 using Lorrerex.eSolution.ePayroll.BO;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : EPayrollBasePage

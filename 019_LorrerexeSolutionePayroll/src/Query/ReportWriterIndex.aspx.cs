@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 
 using AjaxControlToolkit;
 
-using ePayrollClassLibrary;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 
@@ -21,6 +20,7 @@ using Lorrerex.eSolution.ePayroll.Adapter;
 
 
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterIndex : EPayrollBasePage
@@ -181,6 +181,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected CheckBox chkThird;
         protected CheckBox chkFourth;
         protected CheckBox chkFifth;
+        protected Label lblFromDate;
+        protected Label lblToDate;
         protected TextBox txtStartDate;
         protected Button btnStartDate;
         protected RegularExpressionValidator RegularExpressionValidator1;
@@ -527,7 +529,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     // must be set together, because the title is read without a null check.
                     if (Session["ReportId_Back"] != null)
                     {
-                        Class.ReportWriterProfileItem rwPrf = new Class.ReportWriterProfileItem();
+                        ReportWriterProfileItem rwPrf = new ReportWriterProfileItem();
                         rwPrf.sCountryCode = this.sCountryCode;
 
                         // int.Parse throws if the stored id is not a plain integer.
