@@ -7,3 +7,8 @@ GO
 -- STD (db/41_payrun.sql), as the modify pay record and employee calendar pages read it.
 UPDATE [dbo].[EMPLOYEE] SET [PAY_GROUP] = N'STD' WHERE [EMP_NO] IN (N'P00106RJ', N'RPS00001', N'MMG00001', N'PS00001', N'IRS00001') AND [PAY_GROUP] IS NULL
 GO
+
+-- P_HTRX_PRE's line number (here, after db/42 creates the table): Selvonex's pre-payroll pages (Customization/SelvonexPayroll ModifyList, ModifyEdit)
+-- list, open, update and delete a line by its ID (SelvonexService).
+ALTER TABLE [dbo].[P_HTRX_PRE] ADD [ID] INT IDENTITY(1,1) NOT NULL
+GO

@@ -693,5 +693,63 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// Selvonex's pre-payroll data (Customization/SelvonexPayroll): the list page shows an employee's line of the
+        /// login period, its Edit opens the line on the edit page, whose save stores the new quantity, rate and amount;
+        /// the list's Delete removes the line.
+        /// </summary>
+        [Fact]
+        public void PrePayrollModifyPagesEditAndDeleteAnEmployeesLine()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "SV" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE IN ('D" + id + "', 'C" + id + "', 'R" + id + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Pre Dept', 'DEP', 1), ('C" + id + "', 'Pre Centre', 'CST', 1), ('R" + id + "', 'Pre Currency', 'CUR', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, DEPARTMENT_CODE, COST_CENTRE_CODE, FCURR_CODE, COMPANY_CODE, COMPANYCODE) VALUES ('" + emp + "', 'PRE PAYROLL TEST', '2020-01-01', 'D" + id + "', 'C" + id + "', 'R" + id + "', 'DEMO', 'DEMO')",
+                "INSERT INTO P_HTRX_PRE (EMPNO, PERIOD, PAYCODE, DEPARTMENT, COSTCENTRE, QTY, RATE, AMT, CURRENCY, STARTDATE, ENDDATE) VALUES ('" + emp + "', '202601', 'BASIC', 'D" + id + "', 'C" + id + "', 2, 50, 100, 'R" + id + "', '2026-01-01', '2026-01-31')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string list = "Customization/SelvonexPayroll/ModifyList.aspx";
+                    string page = site.PostBack(list, site.Get(list), new Dictionary<string, string> { { "ddlEmpNo", emp }, { "__EVENTTARGET", "ddlEmpNo" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("D" + id, page);
+
+                    // Edit of the line redirects to the edit page with it.
+                    string edit = site.PostBack(list, page, new Dictionary<string, string> { { "ddlEmpNo", emp }, { "__EVENTTARGET", "gvRecords" }, { "__EVENTARGUMENT", "Edit$0" } });
+                    Assert.Contains("ModifyEdit", edit);
+                    Assert.Contains("value=\"100\"", edit);
+                    long lineId = Convert.ToInt64(Read("SELECT ID FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'").Rows[0]["ID"]);
+                    string saved = site.PostBack("Customization/SelvonexPayroll/ModifyEdit.aspx?id=" + lineId, edit, new Dictionary<string, string>
+                    {
+                        { "txtId", lineId.ToString() }, { "txtEmpNo", emp }, { "txtEmpName", "PRE PAYROLL TEST" }, { "txtPeriod", "202601" },
+                        { "ddlPayCode", "BASIC" }, { "ddlDepartment", "D" + id }, { "ddlCostCentre", "C" + id }, { "ddlCurr", "R" + id },
+                        { "txtStartDate", "2026-01-01" }, { "txtEndDate", "2026-01-31" }, { "txtQty", "3" }, { "txtRate", "60" }, { "txtAmt", "180" },
+                        { "btnSave", "btnSave" },
+                    });
+                    Assert.Contains("Record saved successfully.", saved);
+                    DataTable line = Read("SELECT QTY, RATE, AMT FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'");
+                    Assert.Equal(1, line.Rows.Count);
+                    Assert.Equal(3d, Convert.ToDouble(line.Rows[0]["QTY"]));
+                    Assert.Equal(180d, Convert.ToDouble(line.Rows[0]["AMT"]));
+
+                    page = site.PostBack(list, site.Get(list), new Dictionary<string, string> { { "ddlEmpNo", emp }, { "__EVENTTARGET", "ddlEmpNo" }, { "__EVENTARGUMENT", "" } });
+                    string deleted = site.PostBack(list, page, new Dictionary<string, string> { { "ddlEmpNo", emp }, { "__EVENTTARGET", "gvRecords" }, { "__EVENTARGUMENT", "Delete$0" } });
+                    Assert.Contains("Data deleted successfully!", deleted);
+                    Assert.Equal(0, Read("SELECT ID FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'").Rows.Count);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
