@@ -10,7 +10,6 @@ using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
-using DbInfo;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using Infragistics.WebUI.WebDataInput;

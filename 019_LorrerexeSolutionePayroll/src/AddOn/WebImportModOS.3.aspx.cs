@@ -11,9 +11,6 @@ using Infragistics.WebUI.WebDataInput;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.ePayroll.Util;
-using Lorrerex.eSolution.ePayroll.GenericService;
-using Lorrerex.eSolution.ePayroll.Shared;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
@@ -554,7 +551,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         }
         protected void wdcTransDate_OnValueChanged(object sender, EventArgs e)
         {
-            txtAmountRefPerm_OnValueChange(this.gvTableRefPerm.Rows[Convert.ToInt32(hfRowIndexRefPerm.Value)].FindControl("txtAmountRefPerm") as WebNumericEdit, null);
+            ddlPayCodeRefPerm_OnSelectedIndexChanged(this.gvTableRefPerm.Rows[Convert.ToInt32(hfRowIndexRefPerm.Value)].FindControl("txtAmountRefPerm") as WebNumericEdit, null);
         }
     }
 }

@@ -16,7 +16,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Shared;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.Controller;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {
@@ -351,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnAddRef_Click(object sender, EventArgs e)
         {
-            string UID = ((Lorrerex.eSolution.ePayroll.Class.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper();
+            string UID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper();
 
             base.OpenDB();
             Lorrerex.eSolution.ePayroll.Adapter.ReportFlexAdapter flexAdp = new Lorrerex.eSolution.ePayroll.Adapter.ReportFlexAdapter();
@@ -467,7 +466,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         {
             string sCat = ddlCategoryCode.SelectedValue.ToString().TrimEnd();
 
-            string UID = ((Lorrerex.eSolution.ePayroll.Class.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper();
+            string UID = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper();
 
             if (sCat != "")
             {

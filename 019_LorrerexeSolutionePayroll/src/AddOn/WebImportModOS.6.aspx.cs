@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.IO;
-using System.Web.UI.DataVisualization.Charting;
 using System.Web.Configuration;
 using System.Net.Mail;
 using System.Web.Services;
@@ -26,23 +25,18 @@ using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using FlexCel.AspNet;
 
-using IKVM.Internal;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapter;
-using Lorrerex.eSolution.Utilities;
 using Lorrerex.WebUtil;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Interface;
 using Lorrerex.Solution.Shared.Constant;
 using Lorrerex.Solution.Shared.Util;
 using Lorrerex.eSolution.Class;
-using Lorrerex.DalUtil;
-using Lorrerex.eSolution.ePayroll.Core.Datasets;
 using Lorrerex.eSolution.ePayroll.Bank;
-using Lorrerex.eSolution.ePayroll.Process;
 
 using System.Linq;
 
@@ -50,7 +44,6 @@ using DataSet = System.Data.DataSet;
 
 using System.Web.Script.Serialization;
 using Renci.SshNet;
-using eSolution.ePayroll.Adapters;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 

@@ -11,8 +11,6 @@ using System.Data.Sql;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.dbconn;
-using Lorrerex.eSolution.ePayroll.ClassMisc;
 
 namespace Lorrerex.eSolution.ePayroll.AddOn
 {

@@ -403,11 +403,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             return TotalFreq;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
         protected void BindgvTableRef()
         {
             if (hfMPIndex.Value != "2")

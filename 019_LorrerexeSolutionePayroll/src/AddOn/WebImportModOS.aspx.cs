@@ -9,16 +9,11 @@ using System.Data;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Lorrerex.Controls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Bank;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.eSolution.ePayroll.ReportPayroll;
-using Lorrerex.Payroll.Core;
-using Lorrerex.Payroll.Utility;
-using Lorrerex.Util;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.ExceptionHandling;
 
@@ -62,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected DropDownList DropDownList1;
         protected TextBox txtEdit1;
         protected Button btnTblRefPerm;
-        protected HtmlIframe framecustom;
+        protected HtmlGenericControl framecustom; // the frame: Mono has no HtmlIframe
         protected View View1;
         protected HtmlGenericControl DivNavigator;
         protected Button btnFirst;
@@ -380,64 +375,17 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         #region "Event Page"
         /// <summary>
-        /// Runs on every request. The first load sets access rights, the pay period label and the
-        /// template table. Later postbacks restore the timecard id from session and reload the
-        /// import process grid.
-        /// </summary>
-        protected void Page_Load(object sender, EventArgs e)
-        {
-            // Access rights are applied only on the first load. The Enabled and Visible states set
-            // here are expected to survive postbacks through view state.
-            if (!IsPostBack)
-            {
-                SetControlsForValidateAccess(btnEdit, mlAccessRight.Amendment);
-                SetControlsForValidateAccess(btnDeleteHeader, mlAccessRight.Delete);
-                SetControlsForValidateAccess(btnPreviewTC, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnPreviewTemplate, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnPreviewRef, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnPreviewRefPerm, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToExcelTemplate, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToExcelRef, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportExcelTC, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToExcelRefPerm, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToPDFTemplate, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToPDFRef, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportPDFTC, mlAccessRight.Read);
-                SetControlsForValidateAccess(btnExportToPDFRefPerm, mlAccessRight.Read);
-                LoadPayPeriod(enumPayPeriodType.PayProc, lblPeriodInfo, null, null, null, null);
-                View1.Visible = true;
-                LoadTable();
-            }
-            else
-            {
-                // The process-run id is kept in session, so it outlives this page's view state. A
-                // value that is not an integer makes int.Parse throw and aborts the postback.
-                if (Session["ProcessRun"] != null)
-                {
-                    timecardID = int.Parse(Session["ProcessRun"].ToString());
-                }
-
-                // An empty hfProcess means no import has been picked yet, so the process grid is
-                // rebuilt on every postback until one is chosen.
-                if (StringUtility.IsEmptyOrSpace(hfProcess.Value))
-                {
-                    LoadDataImportProcess();
-                }
-            }
-
-            // Cleared on every request so that a remove action chosen earlier is not replayed by a
-            // later OK click in the remove dialog.
-            hfRemove.Value = string.Empty;
-        }
-
-        /// <summary>
         /// Builds the status and file labels just before rendering, after all event handlers have
         /// changed view state.
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
-            // Assumes ViewState["StatusMode"] is always set before the first render. If it is
-            // null, ToString throws here.
+            // Only the column setup handlers of this file set ViewState["StatusMode"]; the header
+            // modes of the other pieces (InsertMode, EditMode, BrowseMode) keep their own status
+            // text in lblStatus, which btnSave_Click reads back, so the labels are left as they are
+            // until StatusMode is set.
+            if (ViewState["StatusMode"] == null)
+                return;
             lblStatus.Text = GetFieldLabel("Status") + ": " + ViewState["StatusMode"].ToString();
             // The internal mode "Edit" is shown to the user under the label "Amendment". The other
             // modes are shown by their raw name.
@@ -454,7 +402,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         #region "Event Declaration"
         protected void ddlAllowanceList_SelectedIndexChanged(object sender, EventArgs e)
         {
-            LoadTable(ddlAllowanceList.SelectedValue);
+            gvImportDetailDataBind();
         }
 
         /// <summary>
@@ -465,85 +413,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         {
             hfEvent.Value = "PAYCODE";
             SetAllowanceToPayCode();
-        }
-
-        /// <summary>
-        /// Switches the header to edit mode. Save and Cancel are shown, and New, Edit and Delete
-        /// are hidden, so only one action is possible at a time.
-        /// </summary>
-        protected void btnEdit_Click(object sender, EventArgs e)
-        {
-            btnSave.Visible = true;
-            btnEdit.Visible = false;
-            btnNew.Visible = false;
-            btnDeleteHeader.Visible = false;
-            btnCancel.Visible = true;
-            ViewState["StatusMode"] = "Edit";
-            // The stored file name is cleared, so any file must be attached again while editing.
-            ViewState["FileName"] = string.Empty;
-            DDLType.Enabled = true;
-            // Template id and format stay locked once chosen. They can be edited only while the
-            // "-1" placeholder is still selected.
-            DDLTempID.Enabled = DDLTempID.SelectedValue == "-1" ? true : false;
-            txtTempName.Enabled = true;
-            DDLFormat.Enabled = DDLFormat.SelectedValue == "-1" ? true : false;
-            txtFileName.Text = string.Empty;
-            ddlWS.Enabled = true;
-            ddlFormatFormula.Enabled = true;
-            chkActive.Enabled = true;
-
-            BindData();
-        }
-
-        /// <summary>
-        /// Cancelling reloads the page from scratch instead of undoing each field, which drops all
-        /// view state for this page.
-        /// </summary>
-        protected void btnCancel_Click(object sender, EventArgs e)
-        {
-            Response.Redirect("WebImportModOS.aspx", false);
-        }
-
-        /// <summary>
-        /// Starts a new template. ImportValueID -1 marks a record not yet saved, and the detail
-        /// grids are rebound before the header fields are locked.
-        /// </summary>
-        protected void btnNew_Click(object sender, EventArgs e)
-        {
-            btnSave.Visible = true;
-            btnEdit.Visible = false;
-            btnNew.Visible = false;
-            btnDeleteHeader.Visible = false;
-            btnCancel.Visible = true;
-            btnGenerate.Visible = true;
-            ViewState["StatusMode"] = "New";
-            ViewState["ImportValueID"] = -1;
-
-            BindTableRef();
-            BindImportModCode();
-            BindImportModCodeSetup();
-            LoadTable(ddlAllowanceList.SelectedValue);
-
-            // Type, name, sheet, format formula and pay code stay disabled in New mode. Only
-            // template id and format can still change, and only while "-1" is selected.
-            DDLType.Enabled = false;
-            DDLTempID.Enabled = DDLTempID.SelectedValue == "-1" ? true : false;
-            txtTempName.Enabled = false;
-            DDLFormat.Enabled = DDLFormat.SelectedValue == "-1" ? true : false;
-            ddlWS.Enabled = false;
-            ddlFormatFormula.Enabled = false;
-            ddlPayCode.Enabled = false;
-        }
-
-        protected void btnSave_Click(object sender, EventArgs e)
-        {
-            Save();
-        }
-
-        protected void btnGenerate_Click(object sender, EventArgs e)
-        {
-            BindImportModCode();
-            BindImportModCodeSetup();
         }
 
         /// <summary>
@@ -580,10 +449,10 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // reload it from.
             if (ViewState["StatusMode"].ToString() == "New")
             {
-                BindTableRef();
+                BindgvTableRef();
             }
 
-            LoadTable(ddlAllowanceList.SelectedValue);
+            gvImportDetailDataBind();
         }
 
         protected void btnBack_Click(object sender, EventArgs e)
@@ -619,114 +488,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         }
 
         /// <summary>
-        /// Loads one column mapping into the setup popup. A -1 code id means no grid row is
-        /// selected, and the user is warned.
-        /// </summary>
-        protected void btnEditMapCode_Click(object sender, EventArgs e)
-        {
-            string codeid = StringUtility.CheckValueExt(hfCurrentCode.Value, -1).ToString();
-
-            if (codeid.Equals("-1"))
-            {
-                Alert(GetMessage(enumMessage.Warning), GetMessage(enumMessage.notSelected));
-                return;
-            }
-
-            EmptyImportCodeSetupHeaderForm();
-            TblCodeSetup.Visible = false;
-            divBtnSaveSetup.Visible = true;
-            btnGoCancel.Visible = true;
-            div3.Visible = false;
-            divMapCode.Visible = false;
-            ViewState["StatusMode"] = "EditSetup";
-            ViewState["SelectedID"] = StringUtility.CheckValueExt(hfCurrentCode.Value);
-            ViewState["codeindex"] = StringUtility.CheckValueExt(hfCodeIndex.Value);
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("SECTIONID", int.Parse(StringUtility.CheckValue(ddlAllowanceList.SelectedValue)));
-            param.Add("CODEINDEX", StringUtility.CheckValueExt(hfCurrentCode.Value));
-            // Assumes the procedure returns at least one row for the selected code. With an empty
-            // result, Rows[0] throws.
-            DataTable data = PayConnection.ExecuteProc("EIMPORTMODCODESETUP_LOADHEADER", param);
-            data = PayConnection.CleanTypeDate(data, new string[] { "CONVERTEDDATE" });
-
-            txtColumnDesc.Text = data.Rows[0]["TEMPDESC"].ToString();
-            ddlColumn.SelectedValue = StringUtility.CheckValueExt(data.Rows[0]["TXNCODE"]);
-            ddlColumnCode.SelectedValue = data.Rows[0]["ColumnCode"].ToString();
-            ddlTableType.SelectedValue = data.Rows[0]["TABLETYPE"].ToString();
-            // The table type must be set and bound before ddlFieldCode is assigned, because the
-            // field list depends on it.
-            BindTableTypeSetup();
-            ddlFieldCode.SelectedValue = data.Rows[0]["CONNAME"].ToString();
-            ddlTCMap.SelectedValue = data.Rows[0]["TCMAP"].ToString();
-            txtDefaultValue.Text = data.Rows[0]["DEFAULTVALUE"].ToString();
-            // ConvertCode is stored as the text "1" for true. Any other value leaves the box
-            // unchecked.
-            chkCode.Checked = data.Rows[0]["ConvertCode"].ToString() == "1" ? true : false;
-
-            // PAY columns map to a pay code and a rate. Every other column maps to an allowance or
-            // deduction category.
-            if (data.Rows[0]["TXNCODE"].ToString() == "PAY")
-            {
-                ddlPayCode.SelectedValue = data.Rows[0]["PAYCODE"].ToString();
-                // Rebuilds ddlRate for the chosen pay code before the stored rate is selected.
-                SetAllowanceToPayCode();
-
-                // The stored rate is selected only if it still exists in the rebuilt list, so a
-                // stale code cannot throw.
-                if (ddlRate.Items.FindByValue(data.Rows[0]["ALLOWDEDUCCODE"].ToString()) != null)
-                {
-                    ddlRate.SelectedValue = data.Rows[0]["ALLOWDEDUCCODE"].ToString();
-                }
-
-                // "FREQUENCY" has no rate code of its own and is stored in DEFAULTVALUE. It is
-                // restored here when no rate matched.
-                if (ddlRate.SelectedValue == "-1" && data.Rows[0]["DEFAULTVALUE"].ToString() == "FREQUENCY")
-                {
-                    ddlRate.SelectedValue = "FREQUENCY";
-                }
-            }
-            else
-            {
-                ddlCategory.SelectedValue = data.Rows[0]["ALLOWDEDUCCATEGORY"].ToString();
-            }
-
-            ViewState["TableSetup"] = data;
-            EmptyMapCodeForm();
-
-            TblPayCode.Visible = false;
-            ddlPayCode.Visible = false;
-            TBLDEFAULT.Visible = false;
-            txtDefaultValue.Visible = false;
-
-            // CODETABLE mappings hide both the pay code and default value sections. Otherwise PAY
-            // shows the pay code and everything else shows the default value.
-            if (ddlTableType.SelectedValue == "CODETABLE")
-            {
-                TblPayCode.Visible = false;
-                ddlPayCode.Visible = false;
-                TBLDEFAULT.Visible = false;
-                txtDefaultValue.Visible = false;
-            }
-            else
-            {
-                if (ddlColumn.SelectedValue == "PAY")
-                {
-                    TblPayCode.Visible = true;
-                    ddlPayCode.Visible = true;
-                }
-                else
-                {
-                    TBLDEFAULT.Visible = true;
-                    txtDefaultValue.Visible = true;
-                }
-            }
-
-            ModalPopupExtender3.Show();
-        }
-
-        /// <summary>
         /// Only asks for confirmation. The real delete happens in btnPopupOk_Click under
         /// CommandArgument "Setup".
         /// </summary>
@@ -757,16 +518,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             ModalPopupExtender3.Show();
         }
 
-        /// <summary>
-        /// The level id stored in view state tells the shared allowance and deduction popup which
-        /// list to load. This path uses 3, while Browse and Search use 4.
-        /// </summary>
-        protected void btnGetPayCode_Click(object sender, EventArgs e)
-        {
-            ViewState["AllowDeducLevelID"] = 3;
-            BindAllowDeducPopup();
-        }
-                
         /// <summary>
         /// A PAY column needs a pay code and a DEDUC column needs a category. A missing value opens
         /// the popup in error mode instead of saving.
@@ -803,12 +554,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
             }
 
-            SaveSetup();
-        }
-
-        protected void btnSaveAndAddAnother_Click(object sender, EventArgs e)
-        {
-            SaveSetup();
+            btnSaveAndAddAnother_Click(sender, e);
         }
 
         /// <summary>
@@ -838,9 +584,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     param.Add("DELETEEMPCODE", "DELETEEMPCODE");
                     PayConnection.ExecuteNonQueryProc("EIMPORTMODCODESETUP_DELETEDETAIL", param);
 
-                    LoadTable(ddlAllowanceList.SelectedValue);
-                    BindImportModCode();
-                    BindImportModCodeSetup();
+                    gvImportDetailDataBind();
+                    gvImportDetailDataBind();
+                    BindgvMapCode();
                 }
             }
         }
@@ -850,7 +596,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         /// </summary>
         protected void btnGetEmployees_Click(object sender, EventArgs e)
         {
-            ReloadData();
+            gvImportDetailDataBind();
 
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("COMPID", CurrentCompanyID());
@@ -890,7 +636,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnGetAllowCode_Click(object sender, EventArgs e)
         {
-            ReloadData();
+            gvImportDetailDataBind();
 
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("COMPID", CurrentCompanyID());
@@ -914,12 +660,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
         }
 
-        protected void btnAllowDeducBrowse_Click(object sender, EventArgs e)
-        {
-            ViewState["AllowDeducLevelID"] = 4;
-            BindAllowDeducPopup();
-        }
-
         protected void btnSearchAllowDeduc_Click(object sender, EventArgs e)
         {
             ViewState["AllowDeducLevelID"] = 4;
@@ -930,256 +670,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         #region "Event New Import"
 
         #region "Process Page"
-        /// <summary>
-        /// Removes an imported file for the current period and cycle. Both pRetVal "0" and the
-        /// remove-success code are needed before redirecting.
-        /// </summary>
-        protected void btnRemove_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-            param.Add("IMPORTID", Convert.ToInt32(ddlFileImport.SelectedValue));
-            // Session["filenameimport"] must be set by an earlier upload or selection. If it is
-            // null, ToString throws.
-            param.Add("FILENAME", Session["filenameimport"].ToString());
-            param.Add("TEMPID", tempid);
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("ERUNSDPROCESSIMPORT_REMOVE", param);
-
-            // Assigning Message lets QueryMsg derive ErrNumber, which the checks below compare
-            // with the success codes.
-            QueryMsg.Message = result["vResultMsg"].ToString();
-
-            // pRetVal "0" means the procedure ran. Even then, the message code decides between
-            // success and a reported error.
-            if (result["pRetVal"].ToString() == "0")
-            {
-                if (QueryMsg.ErrNumber == MessagesCodes.ERR_REMOVE_SUCCESS)
-                {
-                    isError = false;
-                    Response.Redirect("WebImportMod.aspx");
-                }
-                else
-                {
-                    Alert(GetMessage(enumMessage.Error), GetMessage(QueryMsg.ErrNumber), isError);
-                }
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
-        }
-
-        /// <summary>
-        /// Removes a time-card document. On success the selector is reset to "-1" and every button
-        /// that needs a loaded document is disabled.
-        /// </summary>
-        protected void btnRemoveTimeCard_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("TIMECARDID", Convert.ToInt32(ddlDocTimeCard.SelectedValue));
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("EPROCESSIMPORTMATCHING_REMOVE", param);
-
-            QueryMsg.Message = result["vResultMsg"].ToString();
-
-            if (result["pRetVal"].ToString() == "0")
-            {
-                if (QueryMsg.ErrNumber == MessagesCodes.ERR_REMOVE_SUCCESS)
-                {
-                    isError = false;
-                    ddlDocTimeCard.SelectedValue = "-1";
-                    ddlDocTimeCard.Enabled = false;
-                    btnRemoveTimeCard.Enabled = false;
-                    btnProcessPayroll.Enabled = false;
-                    btnRemDataTblRefPerm.Enabled = false;
-                    btnProcessPayrollPerm.Enabled = false;
-                    popupProcess(GetMessage(QueryMsg.ErrNumber), GetMessage(enumMessage.Information));
-                    LoadTableTimeCard();
-                }
-                else
-                {
-                    Alert(GetMessage(enumMessage.Error), GetMessage(QueryMsg.ErrNumber), isError);
-                }
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
-        }
-
-        /// <summary>
-        /// Removes imported data. On success the screen returns to the import step, with import and
-        /// map enabled and the review tabs disabled. A reported error reverses those states.
-        /// </summary>
-        protected void btnRemDataTblRef_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-            param.Add("IMPORTID", Convert.ToInt32(ddlFileImportView.SelectedValue));
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("ERUNSDPROCESSIMPORT_REMDATA", param);
-
-            QueryMsg.Message = result["vResultMsg"].ToString();
-
-            if (result["pRetVal"].ToString() == "0")
-            {
-                if (QueryMsg.ErrNumber == MessagesCodes.ERR_REMOVE_SUCCESS)
-                {
-                    isError = false;
-                    popupProcess(GetMessage(QueryMsg.ErrNumber), GetMessage(enumMessage.Information));
-                    BindGridView();
-                    btnImportFile.Enabled = true;
-                    btnTblRef.Enabled = false;
-                    btnLog.Enabled = false;
-                    btnTblRefPerm.Enabled = false;
-                    btnTimeCard.Enabled = false;
-                    btnMapCode.Enabled = true;
-                }
-                else
-                {
-                    Alert(GetMessage(enumMessage.Error), GetMessage(QueryMsg.ErrNumber), isError);
-                    btnImportFile.Enabled = false;
-                    btnTblRef.Enabled = true;
-                    btnLog.Enabled = true;
-                    btnTblRefPerm.Enabled = true;
-                    btnTimeCard.Enabled = true;
-                    btnMapCode.Enabled = false;
-                }
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
-        }
-
-        protected void btnRemDataTblRefPerm_Click(object sender, EventArgs e)
-        {
-            popupConfirm("Are you sure want to <b>REMOVE</b> this data. ?", "REMOVEPERM");
-        }
-
         protected void btnRemDataTblRef3_Click(object sender, EventArgs e)
         {
             popupConfirmDelete("Are you sure want to <b>REMOVE</b> this data. ?", "REMOVEPERM");
-        }
-
-        /// <summary>
-        /// The terminate, service, address and terminate-bank handlers all send the same parameters
-        /// with DOCUMENT "^SDP". They differ only in the procedure called and the page they go to.
-        /// </summary>
-        protected void btnProcTerminate_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("DOCUMENT", "^SDP");
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-
-            param.Add("IMPORTID", Convert.ToInt32(ddlFileImport.SelectedValue));
-            param.Add("FILENAME", Session["filenameimport"].ToString());
-            param.Add("TEMPID", tempid);
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("EPROCESSIMPORTMODTERMINATE_LOADPERIOD", param);
-            if (result["pRetVal"].ToString() == "0")
-            {
-                isError = false;
-                // The redirect uses endResponse true, which ends the request here, so nothing
-                // after it runs.
-                Response.Redirect("WebTimeCardMod.aspx", true);
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
-        }
-
-        protected void btnProcessEmpServ_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("DOCUMENT", "^SDP");
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-
-            param.Add("IMPORTID", Convert.ToInt32(ddlFileImport.SelectedValue));
-            param.Add("FILENAME", Session["filenameimport"].ToString());
-            param.Add("TEMPID", tempid);
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("EPROCESSIMPORTMODEMPSERV_LOADPERIOD", param);
-            if (result["pRetVal"].ToString() == "0")
-            {
-                // The procedure's vReturn is passed to the next page through a session key scoped
-                // to this company and user.
-                Session["ALWDEDUCID_" + CurrentCompanyID() + "_" + CurrentUserID()] = StringUtility.CheckValue(result["vReturn"].ToString());
-                isError = false;
-                Response.Redirect("WebEmployeeTimeCardMod.aspx", true);
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
-        }
-
-        protected void btnProcAddress_Click(object sender, EventArgs e)
-        {
-            isError = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("DOCUMENT", "^SDP");
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-
-            param.Add("IMPORTID", Convert.ToInt32(ddlFileImport.SelectedValue));
-            param.Add("FILENAME", Session["filenameimport"].ToString());
-            param.Add("TEMPID", tempid);
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("EPROCESSIMPORTMODADDRESS_LOADPERIOD", param);
-            if (result["pRetVal"].ToString() == "0")
-            {
-                Session["ALWDEDUCID_" + CurrentCompanyID() + "_" + CurrentUserID()] = StringUtility.CheckValue(result["vReturn"].ToString());
-                isError = false;
-                Response.Redirect("WebEmployeeTimeCardMod.aspx", true);
-            }
-            else
-            {
-                isError = true;
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber), isError);
-            }
         }
 
         protected void btnProcTerminateBank_Click(object sender, EventArgs e)
@@ -1212,18 +705,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
         }
 
-        /// <summary>
-        /// Both process buttons are disabled and the checkbox cleared before loading, so the same
-        /// import cannot be started twice from one render.
-        /// </summary>
-        protected void btnProcessImport_Click(object sender, EventArgs e)
-        {
-            btnRemove.Enabled = false;
-            btnProcessImport.Enabled = false;
-            chkProcess.Checked = false;
-            LoadDataImportProcess();
-        }
-
         protected void btnProcessForForm_Click(object sender, EventArgs e)
         {
             btnRemove.Enabled = false;
@@ -1234,78 +715,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         #endregion
 
         #region "Page Load"
-        /// <summary>
-        /// Opens the page that belongs to the selected import's screen id. Unknown ids stay on this
-        /// page.
-        /// </summary>
-        protected void ddlFileImport_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            Dictionary<string, object> param1 = new Dictionary<string, object>();
-            param1.Add("COMPID", CurrentCompanyID());
-            param1.Add("DOCUMENT", "^SDP");
-            param1.Add("IMPORTID", Convert.ToInt32(ddlFileImport.SelectedValue));
-            DataTable dt1 = PayConnection.ExecuteProc("EIMPORTMODHDR_LOADHEADER", param1);
-
-            // Assumes the header query returns a row. The null check does not cover a DBNull value
-            // or an empty result.
-            string screenID = dt1.Rows[0]["SCREENID"] != null ? dt1.Rows[0]["SCREENID"].ToString() : "";
-
-            switch (screenID)
-            {
-                case "VFRM":
-                    Response.Redirect("WebImportMod.aspx", false);
-                    break;
-                case "VEEP":
-                    Response.Redirect("WebEmployeeImportMod.aspx", false);
-                    break;
-                case "VADD":
-                    Response.Redirect("WebEmployeeImportMod.aspx", false);
-                    break;
-                case "VSDP":
-                    Response.Redirect("WebEmployeeTimeCardMod.aspx", false);
-                    break;
-                case "VTBP":
-                    Response.Redirect("WebEmployeeTimeCardMod.aspx", false);
-                    break;
-            }
-        }
         #endregion
 
         #region "Upload File"
-        protected void btnUploadFile_Click(object sender, EventArgs e)
-        {
-            UploadFile();
-        }
         #endregion
 
         #region "Process Data Import"
-        protected void btnCancelRemove_Click(object sender, EventArgs e)
-        {
-            DivRemoveDoc.Visible = false;
-        }
-
-        /// <summary>
-        /// Sends the confirmed remove to the handler for the action stored in hfRemove. Page_Load
-        /// clears hfRemove on every request.
-        /// </summary>
-        protected void btnOKRemove_Click(object sender, EventArgs e)
-        {
-            switch (hfRemove.Value)
-            {
-                case "PROCESS":
-                    btnRemove_Click(null, null);
-                    break;
-                case "REMOVE":
-                    btnRemDataTblRef_Click(null, null);
-                    break;
-                case "REMOVEPERM":
-                    btnRemDataTblRefPerm_Click(null, null);
-                    break;
-                case "TIMECARD":
-                    btnRemoveTimeCard_Click(null, null);
-                    break;
-            }
-        }
         #endregion
 
         #region "Validation Data Table Ref"
@@ -1320,12 +735,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPages.SelectedIndex < ddlPages.Items.Count - 2)
             {
                 ddlPages.SelectedIndex = ddlPages.SelectedIndex + 1;
-                BindTableRef();
+                BindgvTableRef();
             }
             else
             {
                 ddlPages.SelectedIndex = ddlPages.Items.Count - 2;
-                BindTableRef();
+                BindgvTableRef();
                 btnNextRef.Enabled = false;
                 btnLastRef.Enabled = false;
             }
@@ -1336,7 +751,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPages.SelectedIndex > 0)
             {
                 ddlPages.SelectedIndex = ddlPages.SelectedIndex - 1;
-                BindTableRef();
+                BindgvTableRef();
                 if (ddlPages.SelectedIndex <= 0)
                 {
                     btnNextRef.Enabled = true;
@@ -1355,7 +770,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if ((ddlPages.SelectedIndex <= ddlPages.Items.Count - 1) || (ddlPages.SelectedIndex <= 0))
             {
                 ddlPages.SelectedIndex = 0;
-                BindTableRef();
+                BindgvTableRef();
                 btnNextRef.Enabled = true;
                 btnLastRef.Enabled = true;
             }
@@ -1366,7 +781,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPages.SelectedIndex <= ddlPages.Items.Count - 1)
             {
                 ddlPages.SelectedIndex = ddlPages.Items.Count - 1;
-                BindTableRef();
+                BindgvTableRef();
                 btnNextRef.Enabled = false;
                 btnLastRef.Enabled = false;
                 btnFirstRef.Enabled = true;
@@ -1374,48 +789,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
         }
 
-        protected void ddlPages_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            btnFirstRef.Enabled = true;
-            btnPrevRef.Enabled = true;
-            btnNextRef.Enabled = true;
-            btnLastRef.Enabled = true;
-            if (ddlPages.SelectedIndex == ddlPages.Items.Count - 1)
-            {
-                btnNextRef.Enabled = false;
-                btnLastRef.Enabled = false;
-            }
-            if (ddlPages.SelectedIndex == 0)
-            {
-                btnFirstRef.Enabled = false;
-                btnPrevRef.Enabled = false;
-            }
-            BindTableRef();
-        }
-
-        /// <summary>
-        /// A new page size makes the page list stale. The list is rebuilt from page 0, and all
-        /// buttons are disabled when only one page is left.
-        /// </summary>
-        protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            ViewState["currentpage"] = "0";
-            addListPages();
-            btnNextRef.Enabled = true;
-            btnLastRef.Enabled = true;
-            btnFirstRef.Enabled = false;
-            btnPrevRef.Enabled = false;
-
-            if (ddlPages.Items.Count == 1)
-            {
-                btnFirstRef.Enabled = false;
-                btnPrevRef.Enabled = false;
-                btnNextRef.Enabled = false;
-                btnLastRef.Enabled = false;
-            }
-
-            BindTableRef();
-        }
         #endregion
 
         #region "Edit Data Table Perm"
@@ -1426,12 +799,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPagesPerm.SelectedIndex < ddlPagesPerm.Items.Count - 2)
             {
                 ddlPagesPerm.SelectedIndex = ddlPagesPerm.SelectedIndex + 1;
-                BindTableRefPerm();
+                BindgvTableRefPerm();
             }
             else
             {
                 ddlPagesPerm.SelectedIndex = ddlPagesPerm.Items.Count - 2;
-                BindTableRefPerm();
+                BindgvTableRefPerm();
                 btnNextPerm.Enabled = false;
                 btnLastPerm.Enabled = false;
             }
@@ -1442,7 +815,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPagesPerm.SelectedIndex > 0)
             {
                 ddlPagesPerm.SelectedIndex = ddlPagesPerm.SelectedIndex - 1;
-                BindTableRefPerm();
+                BindgvTableRefPerm();
                 if (ddlPagesPerm.SelectedIndex <= 0)
                 {
                     btnNextPerm.Enabled = true;
@@ -1460,7 +833,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if ((ddlPagesPerm.SelectedIndex <= ddlPagesPerm.Items.Count - 1) || (ddlPagesPerm.SelectedIndex <= 0))
             {
                 ddlPagesPerm.SelectedIndex = 0;
-                BindTableRefPerm();
+                BindgvTableRefPerm();
                 btnNextPerm.Enabled = true;
                 btnLastPerm.Enabled = true;
             }
@@ -1471,7 +844,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (ddlPagesPerm.SelectedIndex <= ddlPagesPerm.Items.Count - 1)
             {
                 ddlPagesPerm.SelectedIndex = ddlPagesPerm.Items.Count - 1;
-                BindTableRefPerm();
+                BindgvTableRefPerm();
                 btnNextPerm.Enabled = false;
                 btnLastPerm.Enabled = false;
                 btnFirstPerm.Enabled = true;
@@ -1479,29 +852,10 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
         }
 
-        protected void ddlPagesPerm_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            btnFirstPerm.Enabled = true;
-            btnPrevPerm.Enabled = true;
-            btnNextPerm.Enabled = true;
-            btnLastPerm.Enabled = true;
-            if (ddlPagesPerm.SelectedIndex == ddlPagesPerm.Items.Count - 1)
-            {
-                btnNextPerm.Enabled = false;
-                btnLastPerm.Enabled = false;
-            }
-            if (ddlPagesPerm.SelectedIndex == 0)
-            {
-                btnFirstPerm.Enabled = false;
-                btnPrevPerm.Enabled = false;
-            }
-            BindTableRefPerm();
-        }
-
         protected void ddlPageSizePerm_SelectedIndexChanged(object sender, EventArgs e)
         {
             ViewState["currentpage"] = "0";
-            addListPagesPerm();
+            GetPagePerm();
             btnNextPerm.Enabled = true;
             btnLastPerm.Enabled = true;
             btnFirstPerm.Enabled = false;
@@ -1515,71 +869,11 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 btnLastPerm.Enabled = false;
             }
 
-            BindTableRefPerm();
+            BindgvTableRefPerm();
         }
         #endregion
 
         #region "Edit Data Table Perm"
-        protected void btnCancelPerm_Click(object sender, EventArgs e)
-        {
-            divEditRP.Visible = false;
-            btnAddRefPerm.Enabled = true;
-            btnDelRefPerm.Enabled = true;
-
-            clearEditRP();
-            BindTableRefPerm();
-        }
-
-        /// <summary>
-        /// Save is disabled first, to stop double submits while the update runs. The action sent is
-        /// the edit panel's CSS class, upper-cased.
-        /// </summary>
-        protected void btnSavePerm_Click(object sender, EventArgs e)
-        {
-            btnSavePerm.Enabled = false;
-
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("COMPID", CurrentCompanyID());
-            param.Add("PERIOD", CurrentPeriod());
-            param.Add("CYCLE", CurrentCycle());
-            param.Add("USERID", CurrentUserID());
-            param.Add("ACTION", divEditRP.Attributes["class"].ToString().ToUpper());
-            // hfProcess must hold the current import id. int.Parse throws if it is empty.
-            param.Add("IMPORTID", int.Parse(hfProcess.Value));
-            param.Add("SEQNO", Convert.ToInt32(hfCurrentIDPerm.Value));
-            param.Add("EMPCODE", txtEmpNoPerm.Text);
-            param.Add("TXNDATE", wdcTransDatePerm.Value);
-            param.Add("ALLOWCODE", txtPayCodePerm.Text);
-            param.Add("PROGCODE", ddlRTPermEdit.SelectedValue);
-            // An empty or DBNull amount or frequency is sent as 0 rather than null.
-            param.Add("EEAMOUNT", txtEEAmtPerm.Value == null || txtEEAmtPerm.Value.Equals(DBNull.Value) ? 0 : txtEEAmtPerm.Value);
-            param.Add("FREQUENCY", txtFreqPerm.Value == null || txtFreqPerm.Value.Equals(DBNull.Value) ? 0 : txtFreqPerm.Value);
-
-            Hashtable result = new Hashtable();
-            result = PayConnection.ExecuteProcOutput("ESAVEDDATA_UPDATE", param);
-
-            QueryMsg.Message = result["vResultMsg"].ToString();
-
-            if (result["pRetVal"].ToString() == "0")
-            {
-                if ((QueryMsg.ErrNumber == MessagesCodes.ERR_UPDATE_SUCCESS) || (QueryMsg.ErrNumber == MessagesCodes.ERR_INSERT_SUCCESS))
-                {
-                    popupProcess(GetMessage(QueryMsg.ErrNumber), GetMessage(enumMessage.Information));
-                }
-                else
-                {
-                    Alert(GetMessage(enumMessage.Error), GetMessage(QueryMsg.ErrNumber));
-                }
-            }
-            else
-            {
-                Alert(GetMessage(enumMessage.Warning), GetMessage(QueryMsg.ErrNumber));
-            }
-
-            // The popup is shown again whatever the result, so the message appears over the edit
-            // dialog.
-            ModalPopupExtender2.Show();
-        }
         #endregion
         #endregion
     }

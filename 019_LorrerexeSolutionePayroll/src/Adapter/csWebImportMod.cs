@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.UI.WebControls;
+using FlexCel.Core;
+using FlexCel.Report;
+using FlexCel.XlsAdapter;
+using Lorrerex.DbUtil;
+using Lorrerex.WebUtil;
+
+namespace Lorrerex.eSolution.ePayroll.Adapter
+{
+    /// <summary>
+    /// Adapter of the data import page (AddOn/WebImportModOS): the import templates (IMPORTTRXHD with
+    /// their columns in IMPORTTRXDT), the uploaded files (IMPFLLOG, each loaded into its own table) and
+    /// the lists the page fills. Written from the page's calls; the imports that csWebExportMod holds
+    /// are run from there.
+    /// </summary>
+    public class csWebImportMod
+    {
+        private static string Sql(string value)
+        {
+            return (value ?? "").Replace("'", "''");
+        }
+
+        private static string Period()
+        {
+            return ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToUpper().TrimEnd();
+        }
+
+        #region "SQL of the page's lists and grids"
+        /// <summary>
+        /// The files not yet processed of a template (IMPFileName, TempTable); with no template, the
+        /// documents imported into TABLE_REF (DOCNAME).
+        /// </summary>
+        public string GetSQLDDLImportFile(string tempid)
+        {
+            if (string.IsNullOrEmpty(tempid))
+                return "Select distinct RTRIM(DOCNAME) as DOCNAME from TABLE_REF Where DOCNAME is not null order by RTRIM(DOCNAME)";
+            return "Select IMPFileName, TempTable from IMPFLLOG Where TEMPID='" + Sql(tempid) + "' and isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED' order by IMPFileName";
+        }
+
+        /// <summary>The documents imported into TABLE_REFPERM (DOCNAME), of the cycle when one is given.</summary>
+        public string GetSQLDDLImportFileAlw(string tempid, string cycle)
+        {
+            string where = "DOCNAME is not null";
+            if (!string.IsNullOrEmpty(cycle))
+                where += " and RTRIM(CYCLE)='" + Sql(cycle) + "'";
+            return "Select distinct RTRIM(DOCNAME) as DOCNAME from TABLE_REFPERM Where " + where + " order by RTRIM(DOCNAME)";
+        }
+
+        /// <summary>The rows of an uploaded file, from the table it was loaded into.</summary>
+        public string GetSQLGridImportFile(string tempTable)
+        {
+            return "Select * from [" + (tempTable ?? "").Replace("]", "]]") + "]";
+        }
+
+        /// <summary>Rows pstart..pend of a document's TABLE_REF rows, with the page's filter.</summary>
+        public string GetSQLGridImportRef2(string docname, string filter, string pstart, string pend)
+        {
+            return "Select * from (Select ROW_NUMBER() OVER (ORDER BY EMP_NO, FIELD) as ROWNUM, * from TABLE_REF Where RTRIM(DOCNAME)='" + Sql(docname) + "' " + filter + ") T Where ROWNUM between " + Convert.ToInt32(pstart) + " and " + Convert.ToInt32(pend) + " order by ROWNUM";
+        }
+
+        /// <summary>Rows pstart..pend of a document's TABLE_REFPERM rows, with the page's filter.</summary>
+        public string GetSQLGridImportRefPerm2(string docname, string filter, string pstart, string pend)
+        {
+            return "Select * from (Select ROW_NUMBER() OVER (ORDER BY EMP_NO, FIELD) as ROWNUM, * from TABLE_REFPERM Where RTRIM(DOCNAME)='" + Sql(docname) + "' " + filter + ") T Where ROWNUM between " + Convert.ToInt32(pstart) + " and " + Convert.ToInt32(pend) + " order by ROWNUM";
+        }
+
+        /// <summary>
+        /// The statements that load a csv/txt file into tempTable: one text column per
+        /// column of the file's first line, one row per further line.
+        /// </summary>
+        public string GetSQLCSVTXT(int iWorksheet, string tempTable, string path, string filename, string tempid, string compCode)
+        {
+            // The page hands over the saved file's full path, or its folder.
+            string file = File.Exists(path) ? path : Path.Combine(path, Path.GetFileName(filename));
+            string[] lines = File.ReadAllLines(file);
+            if (lines.Length == 0)
+                throw new InvalidDataException("The file " + filename + " is empty.");
+            char sep = filename.ToUpper().EndsWith(".TXT") && lines[0].Contains("\t") ? '\t' : ',';
+            string[] head = lines[0].Split(sep);
+            StringBuilder sql = new StringBuilder("CREATE TABLE [" + tempTable + "] (");
+            for (int i = 0; i < head.Length; i++)
+                sql.Append((i > 0 ? ", " : "") + "[" + head[i].Trim().Trim('"').Replace("]", "]]") + "] NVARCHAR(255) NULL");
+            sql.Append(")");
+            for (int l = 1; l < lines.Length; l++)
+            {
+                if (lines[l].Trim() == "") continue;
+                string[] cells = lines[l].Split(sep);
+                sql.Append("; INSERT INTO [" + tempTable + "] VALUES (");
+                for (int i = 0; i < head.Length; i++)
+                    sql.Append((i > 0 ? ", " : "") + (i < cells.Length ? "'" + Sql(cells[i].Trim().Trim('"')) + "'" : "NULL"));
+                sql.Append(")");
+            }
+            return sql.ToString();
+        }
+
+        /// <summary>Records the uploaded file of a template in IMPFLLOG, not yet processed.</summary>
+        public string GetSQLFileStatus(string tempTable, string orifilename, string tempid, string compCode)
+        {
+            return "Insert into IMPFLLOG (TEMPID, IMPFILENAME, TempTable, UserID, UploadDate, IsProcess, StatusImport, StatusFile) Values ('" + Sql(tempid) + "', '" + Sql(orifilename) + "', '" + Sql(tempTable) + "', '" + Sql(compCode) + "', GetDate(), 'F', 'UPLOADED', 'UPLOADED')";
+        }
+        #endregion
+
+        #region "Templates"
+        public bool InsertHeaderData(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> param)
+        {
+            string sql = DbConn.PrepareInsertStatement("IMPORTTRXHD", param, false);
+            return DbConn.ExecuteNonQuery(sql, bWithTrans, DbConn.GetParamDictionary(param));
+        }
+
+        public bool UpdateHeaderData(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> param, Dictionary<string, object> condition)
+        {
+            string sql = DbConn.PrepareUpdateStatement("IMPORTTRXHD", param, condition);
+            return DbConn.ExecuteNonQuery(sql, bWithTrans, DbConn.GetParamDictionary(param, condition, DbConn.ConditionText));
+        }
+
+        public bool InsertDetailData(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> param)
+        {
+            string sql = DbConn.PrepareInsertStatement("IMPORTTRXDT", param, false);
+            return DbConn.ExecuteNonQuery(sql, bWithTrans, DbConn.GetParamDictionary(param));
+        }
+
+        public bool UpdateDetailData(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> param, Dictionary<string, object> condition)
+        {
+            string sql = DbConn.PrepareUpdateStatement("IMPORTTRXDT", param, condition);
+            return DbConn.ExecuteNonQuery(sql, bWithTrans, DbConn.GetParamDictionary(param, condition, DbConn.ConditionText));
+        }
+
+        /// <summary>Adds to PSMAPCODE the time-sheet codes of the category that it does not map yet.</summary>
+        public bool InsertPSMAPCode(ref DbConnect DbConn, string category)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("CATEGORYCODE", category);
+            return DbConn.ExecuteNonQuery("Insert into PSMAPCODE (CategoryCode, TSCODE) Select distinct " + DbConn.GetParamSyntax() + "CATEGORYCODE, PAYCODE from IMPORTTRXDT Where isnull(PAYCODE,space(0)) <> space(0) and PAYCODE not in (Select TSCODE from PSMAPCODE Where CategoryCode=" + DbConn.GetParamSyntax() + "CATEGORYCODE)", false, DbConn.GetParamDictionary(param));
+        }
+        #endregion
+
+        #region "Uploaded files and imported data"
+        /// <summary>Drops the table an uploaded file was loaded into and marks the file deleted.</summary>
+        public bool DeleteImportFile(ref DbConnect DbConn, string tempid, string tempTable)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempid);
+            param.Add("TEMPTABLE", tempTable);
+            DbConn.ExecuteNonQuery("Drop table [" + (tempTable ?? "").Replace("]", "]]") + "]", false);
+            return DbConn.ExecuteNonQuery("Update IMPFLLOG Set StatusFile='DELETED' Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID and TempTable=" + DbConn.GetParamSyntax() + "TEMPTABLE", false, DbConn.GetParamDictionary(param));
+        }
+
+        /// <summary>Removes a document's rows from TABLE_REF.</summary>
+        public bool DeleteTableRefData(ref DbConnect DbConn, string docname)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("DOCNAME", docname);
+            return DbConn.ExecuteNonQuery("Delete from TABLE_REF Where RTRIM(DOCNAME)=" + DbConn.GetParamSyntax() + "DOCNAME", false, DbConn.GetParamDictionary(param));
+        }
+
+        /// <summary>isClose = 1 when the login period is locked (COMPANIES_COUNTRIES_LOCK).</summary>
+        public void GetCheckPeriod(ref DbConnect DbConn, ref int isClose)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("PERIOD", Period());
+            int count = 0;
+            DbConn.RecordCount("Select * from COMPANIES_COUNTRIES_LOCK Where LOCKPERIOD=" + DbConn.GetParamSyntax() + "PERIOD and LOCK=1", ref count, DbConn.GetParamDictionary(param));
+            isClose = count > 0 ? 1 : 0;
+        }
+
+        /// <summary>
+        /// The workbook of a template (TEMPLATE: its columns), a document's TABLE_REF, TABLE_REFPERM or
+        /// TIMECARD rows, or a file's rows (RESIGN), filled into the template file as table "Data".
+        /// </summary>
+        public ExcelFile CreateReport(ref DbConnect DbConn, string templatePath, string docName, string importType)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("DOC", docName);
+            string p = DbConn.GetParamSyntax() + "DOC";
+            string sql;
+            switch (importType)
+            {
+                case "TEMPLATE": sql = "Select * from IMPORTTRXDT Where TEMPID=" + p + " order by COLUMNSEQ"; break;
+                case "TABLEREF": sql = "Select * from TABLE_REF Where RTRIM(DOCNAME)=" + p + " order by EMP_NO"; break;
+                case "TABLEREFPERM": sql = "Select * from TABLE_REFPERM Where RTRIM(DOCNAME)=" + p + " order by EMP_NO"; break;
+                case "TIMECARD": sql = "Select * from TIMECARD Where RTRIM(DOC_NAME)=" + p + " order by EMP_NO"; break;
+                default: sql = "Select * from [" + (docName ?? "").Replace("]", "]]") + "]"; param = null; break;
+            }
+            DataTable dt = new DataTable("Data");
+            if (!DbConn.FillTable(sql, false, ref dt, param == null ? null : DbConn.GetParamDictionary(param)))
+                return null;
+            dt.TableName = "Data";
+            XlsFile xls = new XlsFile(true);
+            xls.Open(templatePath);
+            using (FlexCelReport report = new FlexCelReport(true))
+            {
+                report.AddTable("Data", dt);
+                report.SetValue("DocName", docName);
+                report.Run(xls);
+            }
+            return xls;
+        }
+        #endregion
+
+        #region "Lists"
+        private static void Fill(DropDownList ddl, DataTable dt, string textField, string valueField, bool blank)
+        {
+            ddl.Items.Clear();
+            if (blank) ddl.Items.Add(new ListItem("", ""));
+            foreach (DataRow r in dt.Rows)
+                ddl.Items.Add(new ListItem(r[textField].ToString().TrimEnd(), r[valueField].ToString().TrimEnd()));
+        }
+
+        private static DataTable Table(ref DbConnect DbConn, string sql, string tableName)
+        {
+            DataTable dt = new DataTable(tableName);
+            DbConn.FillTable(sql, false, ref dt);
+            return dt;
+        }
+
+        public void FillDDLCategoryCode(ref DbConnect DbConn, DropDownList ddl, string tableName)
+        {
+            Fill(ddl, Table(ref DbConn, "Select distinct CategoryCode from PSMAPCODE order by CategoryCode", tableName), "CategoryCode", "CategoryCode", false);
+        }
+
+        /// <summary>The rate types the imported rows carry: daily rate and allowance table.</summary>
+        public void FillInDDLRateType(ref DbConnect DbConn, DropDownList ddl)
+        {
+            ddl.Items.Clear();
+            ddl.Items.Add(new ListItem("", ""));
+            ddl.Items.Add(new ListItem("DAILY RATE", "DR"));
+            ddl.Items.Add(new ListItem("ALLOWANCE TABLE", "AT"));
+        }
+
+        public void FillDDLAllowanceList(ref DbConnect DbConn, bool blank, string tableName, DropDownList ddl)
+        {
+            Fill(ddl, Table(ref DbConn, "Select distinct ALLOW_CODE, RTRIM(ALLOW_CODE) + ' - ' + RTRIM(isnull([DESC],space(0))) as ALLOWDESC from ALLOWNCE Where RTRIM(YEAR)='" + Sql(Period().Substring(0, 4)) + "' order by ALLOW_CODE", tableName), "ALLOWDESC", "ALLOW_CODE", blank);
+        }
+
+        public void FillDDLEmployeeList(ref DbConnect DbConn, bool blank, string tableName, DropDownList ddl)
+        {
+            Fill(ddl, Table(ref DbConn, "Select EMP_NO, RTRIM(EMP_NO) + ' - ' + RTRIM(isnull(EMP_NAME,space(0))) as EMPDESC from EMPLOYEE order by EMP_NO", tableName), "EMPDESC", "EMP_NO", blank);
+        }
+
+        public void FillDDLAllowance(ref DbConnect DbConn, DropDownList ddl)
+        {
+            FillDDLAllowanceList(ref DbConn, true, "TBLALLOWANCE", ddl);
+        }
+
+        /// <summary>The time-card hour columns an OT column maps to.</summary>
+        public void FillDDLOT(ref DbConnect DbConn, DropDownList ddl)
+        {
+            ddl.Items.Clear();
+            ddl.Items.Add(new ListItem("", ""));
+            foreach (string code in new string[] { "T10_HR", "T15_HR", "T20_HR", "TPH_HR" })
+                ddl.Items.Add(new ListItem(code, code));
+        }
+
+        public void FillDDLRestDay(DropDownList ddl)
+        {
+            ddl.Items.Clear();
+            ddl.Items.Add(new ListItem("", ""));
+            ddl.Items.Add(new ListItem("REST DAY", "RESTDAY"));
+        }
+
+        public void FillDDLLeave(DropDownList ddl)
+        {
+            ddl.Items.Clear();
+            ddl.Items.Add(new ListItem("", ""));
+            ddl.Items.Add(new ListItem("ANNUAL LEAVE", "AL"));
+            ddl.Items.Add(new ListItem("NO PAY LEAVE", "NPL"));
+            ddl.Items.Add(new ListItem("SICK LEAVE", "SL"));
+        }
+
+        public void FillDDLShift(ref DbConnect DbConn, DropDownList ddl)
+        {
+            Fill(ddl, Table(ref DbConn, "Select distinct RTRIM(SHIFT_CODE) as SHIFT_CODE from SHIFTMASTER order by 1", "TBLSHIFT"), "SHIFT_CODE", "SHIFT_CODE", true);
+        }
+        #endregion
+
+        #region "Imports"
+        /// <summary>The allowance import stands in csWebExportMod; it opens its own connection.</summary>
+        public string ProcessFileImportAllowance(ref DbConnect DbConn, string tempid, Label lblProgress)
+        {
+            return csWebExportMod.ProcessFileImportAllowance(tempid, lblProgress);
+        }
+
+        /// <summary>The career import stands in csWebExportMod; it opens its own connection.</summary>
+        public string ProcessFileImportCareer(ref DbConnect DbConn, string tempid, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport)
+        {
+            return csWebExportMod.ProcessFileImportCareer(tempid, lblProgress);
+        }
+
+        /// <summary>The employee import stands in csWebExportMod (ProcessFileImportEmployee).</summary>
+        public string ProcessFileImportEmployeeNew(ref DbConnect DbConn, string tempid, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, HiddenField hfProcess, ref List<string> listprocessimport)
+        {
+            return csWebExportMod.ProcessFileImportEmployee(tempid, lblProgress);
+        }
+        /// <summary>The time-card transfer stands in ImportModule's TableTimeCardAdapter.</summary>
+        public string ProcessTCToPayroll(ref DbConnect DbConn, string docname, string period)
+        {
+            return new Lorrerex.eSolution.ePayroll.ImportModule.Adapter.TableTimeCardAdapter().ProcessTCToPayroll(ref DbConn, docname, period);
+        }
+        #endregion
+
+        #region "Runs whose code came with no part"
+        // The page calls these, but their code stands nowhere and their callers show only what they
+        // take and that they answer "PASSED" when done; each answers that it is not available.
+        private static string NotAvailable(string name)
+        {
+            return name + " is not available in this build.";
+        }
+
+        public bool CheckResigneeHiredBefore(ref DbConnect DbConn, string tempid, string userid) { return false; }
+        public string ProcessFileImportOT(ref DbConnect DbConn, string tempid, string filename, string tempname, bool process, bool timecard, string headTable, string detailTable, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The OT/payroll import"); }
+        public string ProcessFileImportIncentive(ref DbConnect DbConn, string tempid, bool trial, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The incentive import"); }
+        public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable) { return NotAvailable("The dynamic payroll template"); }
+        public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
+        public string ProcessTerminateStaff(ref DbConnect DbConn) { return NotAvailable("The termination run"); }
+        public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
+        public string ProcessEmpServ(ref DbConnect DbConn) { return NotAvailable("The EMPSERV run"); }
+        public string ProcessAddress(ref DbConnect DbConn) { return NotAvailable("The address run"); }
+        public string ProcessDDLAllocCost(ref DbConnect DbConn, string docname) { return NotAvailable("The cost allocation run"); }
+        public void ReProcessTableRefAlw(ref DbConnect DbConn, string docname) { }
+        #endregion
+    }
+}
