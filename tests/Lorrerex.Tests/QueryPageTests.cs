@@ -211,5 +211,30 @@ namespace Lorrerex.Tests
                 Assert.Matches("name=\"ddlMonth\"[\\s\\S]*?<option selected=\"selected\" value=\"" + next + "\"", site.Get(path));
             }
         }
+        /// <summary>
+        /// The older report writer (Query/ReportWriterIndex): a new report saved from its new-report box is
+        /// kept in REPORTMAIN and becomes the page's selected report.
+        /// </summary>
+        [Fact]
+        public void ReportWriterIndexNewReportIsSavedAndSelected()
+        {
+            const string path = "Query/ReportWriterIndex.aspx";
+            string name = "QPT" + DateTime.Now.ToString("HHmmssfff");
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string result = site.Post(path, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
+                Assert.Contains("Selected report : " + name + "(Test report)", result);
+            }
+            var db = Open();
+            try
+            {
+                string count = "";
+                Assert.True(db.ExecuteScalar("SELECT COUNT(*) FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false, ref count), db.ErrMsg);
+                Assert.Equal("1", count);
+                Assert.True(db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false), db.ErrMsg);
+            }
+            finally { db.CloseConnection(); }
+        }
     }
 }

@@ -16,7 +16,7 @@
         <table><tr><td id="PeriodFromTo" runat="server"></td></tr></table>
         <table><tr><td id="Format" runat="server"></td></tr></table>
         <table><tr><td id="DisplayHeader" runat="server"></td></tr></table>
-        <asp:GridView ID="GridView3" runat="server" OnRowEditing="GridView3_RowEditing" />
+        <asp:GridView ID="GridView3" runat="server" OnRowEditing="GridView3_RowEditing" OnRowCommand="GridField_RowCommand" OnRowCreated="GridField_RowCreated" OnRowDataBound="GridRowDataBound" />
         <asp:Label ID="lblRptType" runat="server" />
         <asp:Label ID="lblRptID" runat="server" />
         ddlSortby1 <asp:DropDownList ID="ddlSortby1" runat="server" />
@@ -31,7 +31,7 @@
         <asp:Label ID="lblModuleName" runat="server" />
         DDLMODULE <asp:DropDownList ID="DDLMODULE" runat="server" OnSelectedIndexChanged="DDLMODULE_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblTableName" runat="server" />
-        ddlTableName <asp:DropDownList ID="ddlTableName" runat="server" />
+        ddlTableName <asp:DropDownList ID="ddlTableName" runat="server" OnSelectedIndexChanged="DDLTABLE_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnContent" runat="server" Text="btnContent" OnClick="btnContent_Click" />
         <asp:Button ID="btnFind" runat="server" Text="btnFind" OnClick="btnFind_Click" />
         txtQuery <asp:TextBox ID="txtQuery" runat="server" />
@@ -39,10 +39,10 @@
         <asp:Label ID="lblRWISearchDescription" runat="server" />
         <asp:Label ID="lblRWISearchHeading" runat="server" />
         <asp:GridView ID="GridView1" runat="server" />
-        <asp:Button ID="btnNewParameter" runat="server" Text="btnNewParameter" />
+        <asp:Button ID="btnNewParameter" runat="server" Text="btnNewParameter" OnClick="btnNewReport_Click" />
         <asp:Button ID="btnSaveReport" runat="server" Text="btnSaveReport" OnClick="btnSaveReport_Click" />
         <asp:Button ID="btnExistedReport" runat="server" Text="btnExistedReport" OnClick="btnExistedReport_Click" />
-        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" />
+        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreviewReport_Click" />
         <asp:Button ID="btnReSort" runat="server" Text="btnReSort" OnClick="btnReSort_Click" />
         <asp:Button ID="btnTroubleshoot" runat="server" Text="btnTroubleshoot" OnClick="btnTroubleshoot_Click" />
         <asp:Button ID="btnSyncReport" runat="server" Text="btnSyncReport" OnClick="btnSyncReport_Click" />
@@ -72,7 +72,7 @@
         <asp:Label ID="lblPeriodFrom" runat="server" />
         ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" />
         <asp:Label ID="lblPrintRptName" runat="server" />
-        ddlReportSelect <asp:DropDownList ID="ddlReportSelect" runat="server" />
+        ddlReportSelect <asp:DropDownList ID="ddlReportSelect" runat="server" OnSelectedIndexChanged="ReportSelect_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Panel ID="PanelPrint" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
         ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
@@ -139,7 +139,7 @@
         <asp:Label ID="Label24" runat="server" />
         <asp:CheckBox ID="chkPrintAllEmployees" runat="server" Text="chkPrintAllEmployees" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
-        <asp:Button ID="btnOK" runat="server" Text="btnOK" />
+        <asp:Button ID="btnOK" runat="server" Text="btnOK" OnClick="btnPrintOK_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
         <a id="lnkReportPrint" runat="server">lnkReportPrint</a>
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderFieldDetail" runat="server" TargetControlID="lnkFieldDetail" PopupControlID="PanelFieldDetail" />
@@ -222,9 +222,9 @@
         <asp:Label ID="lblDescr" runat="server" />
         txtDescription <asp:TextBox ID="txtDescription" runat="server" />
         <asp:Label ID="lblType" runat="server" />
-        ddlRptType <asp:DropDownList ID="ddlRptType" runat="server" />
+        ddlRptType <asp:DropDownList ID="ddlRptType" runat="server"><asp:ListItem Value="T">Transaction</asp:ListItem><asp:ListItem Value="F">Financial</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblShared" runat="server" />
-        ddlNewShare <asp:DropDownList ID="ddlNewShare" runat="server" />
+        ddlNewShare <asp:DropDownList ID="ddlNewShare" runat="server"><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="pnlPresetsNew" runat="server" />
         <table><tr id="trPeriodFrom" runat="server"><td></td></tr></table>
         <asp:Label ID="lblNewPeriodFrom" runat="server" />
@@ -240,7 +240,7 @@
         <asp:CheckBox ID="chkCycleNew7" runat="server" Text="chkCycleNew7" />
         <asp:CheckBox ID="chkCycleNew8" runat="server" Text="chkCycleNew8" />
         <asp:CheckBox ID="chkCycleNew9" runat="server" Text="chkCycleNew9" />
-        <asp:Button ID="btnNewSave" runat="server" Text="btnNewSave" />
+        <asp:Button ID="btnNewSave" runat="server" Text="btnNewSave" OnClick="btnReportNewSave_Click" />
         <asp:Button ID="btnNewCancel" runat="server" Text="btnNewCancel" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderReportList" runat="server" TargetControlID="lnkReportList" PopupControlID="PanelReportList" />
         <a id="lnkReportList" runat="server">lnkReportList</a>
@@ -249,11 +249,11 @@
         <asp:Label ID="Label1" runat="server" />
         <div id="dvExistedVerticalScroll" runat="server"></div>
         <asp:Label ID="lblRWListQueryName" runat="server" />
-        ddlExistedReport <asp:DropDownList ID="ddlExistedReport" runat="server" />
+        ddlExistedReport <asp:DropDownList ID="ddlExistedReport" runat="server" OnSelectedIndexChanged="ddlExistedReports_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblRWListDescription" runat="server" />
         txtEDescr <asp:TextBox ID="txtEDescr" runat="server" />
         <asp:Label ID="lblESharedTo" runat="server" />
-        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server" />
+        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server"><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblUserId" runat="server" />
         txtUserId <asp:TextBox ID="txtUserId" runat="server" />
         <asp:Panel ID="pnlPresetsExisted" runat="server" />
@@ -271,10 +271,10 @@
         <asp:CheckBox ID="chkCycleExisted7" runat="server" Text="chkCycleExisted7" />
         <asp:CheckBox ID="chkCycleExisted8" runat="server" Text="chkCycleExisted8" />
         <asp:CheckBox ID="chkCycleExisted9" runat="server" Text="chkCycleExisted9" />
-        <asp:Button ID="btnRptOK" runat="server" Text="btnRptOK" />
-        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" />
-        <asp:Button ID="btnESave" runat="server" Text="btnESave" />
-        <asp:Button ID="btnClose" runat="server" Text="btnClose" />
+        <asp:Button ID="btnRptOK" runat="server" Text="btnRptOK" OnClick="btnExistedReportOK_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnExistedReportDelete_Click" />
+        <asp:Button ID="btnESave" runat="server" Text="btnESave" OnClick="btnExistedReportSave_Click" />
+        <asp:Button ID="btnClose" runat="server" Text="btnClose" OnClick="btnExistedReportClose_Click" />
         <asp:Label ID="lblReportIdData" runat="server" />
         txtEReportName <asp:TextBox ID="txtEReportName" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderCycle" runat="server" TargetControlID="lnkExtenderCycle" PopupControlID="PanelCycle" />
@@ -298,7 +298,7 @@
         <asp:Label ID="Label9" runat="server" />
         txtSyncReportDescr <asp:TextBox ID="txtSyncReportDescr" runat="server" />
         <asp:Label ID="Label10" runat="server" />
-        ddlSyncReportIsShared <asp:DropDownList ID="ddlSyncReportIsShared" runat="server" />
+        ddlSyncReportIsShared <asp:DropDownList ID="ddlSyncReportIsShared" runat="server"><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="pnlSyncReportPeriods" runat="server" />
         <table><tr id="tr1" runat="server"><td></td></tr></table>
         <asp:Label ID="Label11" runat="server" />
@@ -336,9 +336,9 @@
         <asp:Label ID="Label17" runat="server" />
         txtSaveAsReportDescr <asp:TextBox ID="txtSaveAsReportDescr" runat="server" />
         <asp:Label ID="lblSaveAsReportType" runat="server" />
-        ddlSaveAsRptType <asp:DropDownList ID="ddlSaveAsRptType" runat="server" />
+        ddlSaveAsRptType <asp:DropDownList ID="ddlSaveAsRptType" runat="server"><asp:ListItem Value="T">Transaction</asp:ListItem><asp:ListItem Value="F">Financial</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label18" runat="server" />
-        ddlSaveAsIsShared <asp:DropDownList ID="ddlSaveAsIsShared" runat="server" />
+        ddlSaveAsIsShared <asp:DropDownList ID="ddlSaveAsIsShared" runat="server"><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="pnlSaveAsPeriods" runat="server" />
         <table><tr id="tr3" runat="server"><td></td></tr></table>
         <asp:Label ID="Label19" runat="server" />
