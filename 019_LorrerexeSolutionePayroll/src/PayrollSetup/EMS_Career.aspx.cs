@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         {
             if (Session["EPayrollToken"] != null)
             {
-                dtUserAccess = ((Lorrerex.eSolution.Class.EPayrollToken)(this.Session["EPayrollToken"])).DtUserAccess;
+                dtUserAccess = ((EPayrollToken)(this.Session["EPayrollToken"])).DtUserAccess;
                 DataView dv = new DataView(dtUserAccess);
                 dv.RowFilter = "NODE_ID = '200011'";
                 if (dv != null && dv.Count > 0)
@@ -306,8 +306,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// </summary>
         private void IsHideWage(string empid)
         {
-            sHideWage = ((Lorrerex.eSolution.Class.EPayrollToken)(this.Session["EPayrollToken"])).SIsWageHIde;
-            WQuery = ((Lorrerex.eSolution.Class.EPayrollToken)(this.Session["EPayrollToken"])).WQUERY;
+            sHideWage = ((EPayrollToken)(this.Session["EPayrollToken"])).SIsWageHIde;
+            WQuery = ((EPayrollToken)(this.Session["EPayrollToken"])).WQUERY;
             isHideWage.Value = "";
             if (sHideWage == "Y")
             {

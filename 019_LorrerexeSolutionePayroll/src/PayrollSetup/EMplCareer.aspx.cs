@@ -55,6 +55,141 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         private void CareerFillDateTime()
         {
         }
+
+        /// <summary>
+        /// Shows the career record carrierID (a row of dtEmpCareer, which ProgressionGVDataBind has loaded) on the
+        /// form, and keeps the values the save compares against (hidden fields) and the record's key.
+        /// </summary>
+        private void LoadCareer(int carrierID)
+        {
+            DataRow dr = null;
+            foreach (DataRow row in DbConn.dbDataSet.Tables["dtEmpCareer"].Rows)
+            {
+                if (row["CAREERID"] != DBNull.Value && Convert.ToInt32(row["CAREERID"]) == carrierID)
+                {
+                    dr = row;
+                    break;
+                }
+            }
+            if (dr == null)
+                return;
+
+            SelectCareerCode(ddlProgressionCode, dr["CODE"]);
+            SelectCareerCode(ddlDepartment, dr["DEPARTMENT"]);
+            SelectCareerCode(ddlSection, dr["SECTION"]);
+            SelectCareerCode(ddlCategory, dr["CATEGORY"]);
+            SelectCareerCode(ddlJobGrade, dr["JOBGRADE"]);
+            SelectCareerCode(ddlOccupation, dr["OCCUPATION"]);
+            SelectCareerCode(ddlAppraisalGrade, dr["GRADE"]);
+            SelectCareerCode(ddlCostCenter, dr["COST_CENTRE"]);
+            SelectCareerCode(ddlDivisionCode, dr["DIVISION"]);
+            SelectCareerCode(ddlClassification, dr["CLASSIFICATION_CODE"]);
+            SelectCareerCode(ddlSalaryRange, dr["SALARY_SCALE"]);
+            SelectCareerCode(ddlSalaryType, dr["SALTYPE"]);
+            SelectCareerCode(ddlCompany, dr["COMPANYCODE"]);
+
+            dtpIncreEffDate.Text = CareerDate(dr["PROGRESSION_DATE"]);
+            dtpIncrePaidDate.Text = CareerDate(dr["PAY_EFFECTIVE_DATE"]);
+            dtpIncreRevDate.Text = CareerDate(dr["INCRE_REVIEW_DATE"]);
+            dtpTransferPromotionRev.Text = CareerDate(dr["NEXT_INCR_DATE"]);
+
+            txtOldSalary.Value = CareerAmount(dr["OLD_SALARY"]);
+            txtIncrement.Value = CareerAmount(dr["INCREMENT_AMT"]);
+            txtNewSalary.Value = CareerAmount(dr["NEW_SALARY"]);
+            txtSalaryTypePercent.Text = dr["PERCENTAMT"].ToString().Trim();
+            txtReason.Text = dr["REASONS"].ToString().Trim();
+            txtRemark.Text = dr["REMARKS"].ToString().Trim();
+
+            textMvcIncrementAmount.Value = dr["NVC"].ToString().Trim();
+            textMVCAccumAmount.Value = dr["NVCACCUM"].ToString().Trim();
+            textMVCIncrePercent.Value = dr["NVCPERCENT"].ToString().Trim();
+            textAIncrePercent.Value = dr["AIPERCENT"].ToString().Trim();
+            textAIncrementAmount.Value = dr["ANNUALINC"].ToString().Trim();
+            textMVCAccumPercent.Value = dr["NVCMAX"].ToString().Trim();
+
+            txtGrossRate.Value = dr["GROSS_PAY"].ToString().Trim();
+            txtNewSalaryGr.Value = txtNewSalary.Value;
+            txtHolidayEncashment.Value = dr["EXTRA_SALARY1"].ToString().Trim();
+            txtAnnualLeaveEncashment.Value = dr["EXTRA_SALARY2"].ToString().Trim();
+            HtmlInputText[] allowances = { txtAllow3, txtAllow4, txtAllow5, txtAllow6, txtAllow7, txtAllow8, txtAllow9, txtAllow10, txtAllow11, txtAllow12 };
+            for (int i = 0; i < allowances.Length; i++)
+                allowances[i].Value = dr["EXTRA_SALARY" + (i + 3)].ToString().Trim();
+
+            empCategory = dr["CATEGORY"].ToString().Trim();
+
+            hfCarrerID.Value = carrierID.ToString();
+            this.ViewState["carrierID"] = carrierID;
+            hfProCode.Value = dr["CODE"].ToString().Trim();
+            hfIncrement.Value = txtIncrement.Value;
+            hfNewSalary.Value = txtNewSalary.Value;
+            hfProgressDate.Value = dtpIncreEffDate.Text;
+            hfPayEffDate.Value = dtpIncrePaidDate.Text;
+            hfCostCtr.Value = dr["COST_CENTRE"].ToString().Trim();
+            hfCategory.Value = dr["CATEGORY"].ToString().Trim();
+            hfDepartment.Value = dr["DEPARTMENT"].ToString().Trim();
+            hfCompany.Value = dr["COMPANYCODE"].ToString().Trim();
+            hidCompany.Value = dr["COMPANYCODE"].ToString().Trim();
+            hidResignationCreateDate.Value = CareerDate(dr["CREATION_DATE"]);
+        }
+
+        private static void SelectCareerCode(DropDownList ddl, object value)
+        {
+            ListItem item = ddl.Items.FindByValue(value.ToString().Trim());
+            if (item != null)
+                ddl.SelectedValue = item.Value;
+        }
+
+        private static string CareerDate(object value)
+        {
+            return value == DBNull.Value ? string.Empty : Convert.ToDateTime(value).ToShortDateString();
+        }
+
+        private static string CareerAmount(object value)
+        {
+            return value == DBNull.Value || value.ToString().Trim() == string.Empty ? "0.00" : Convert.ToDouble(value).ToString("0.00");
+        }
+
+        /// <summary>
+        /// Clears the page's unsaved-changes flag, so that it does not prompt after a save or a move.
+        /// </summary>
+        public void SetDirtyOff()
+        {
+            string script = "";
+            script = "var dty=document.getElementById('BP_bIsDirty');\r\n";
+            script += "if (dty != null) { dty.value='false';isClean=false; }\r\n";
+            ScriptManager.RegisterStartupScript(this.Page, typeof(string), "setdirtyoff", script, true);
+        }
+
+        /// <summary>
+        /// Enables the first/previous/next/last buttons from the current employee's place in the list.
+        /// </summary>
+        private void MoveButtonDisable()
+        {
+            if (sShowDropdownList != "F")
+            {
+                intCurIndex = ddlEmployeeID.SelectedIndex;
+                intTotalcount = ddlEmployeeID.Items.Count;
+            }
+            else
+            {
+                if (ViewState["intCurIndex"] == null)
+                    return;
+                intCurIndex = (int)ViewState["intCurIndex"];
+                intTotalcount = (int)ViewState["intTotalcount"];
+            }
+            bool first = intCurIndex == 0 || intCurIndex == -1;
+            bool last = intCurIndex == intTotalcount - 1 || (sShowDropdownList == "F" && intCurIndex == intTotalcount);
+            if (intTotalcount == 1)
+                first = last = true;
+            btnFirst.Enabled = !first;
+            btnFirst.CssClass = first ? "moveFirstBw" : "moveFirst";
+            btnPrevious.Enabled = !first;
+            btnPrevious.CssClass = first ? "movePreviousBw" : "movePrevious";
+            btnLast.Enabled = !last;
+            btnLast.CssClass = last ? "moveLastBw" : "moveLast";
+            btnNext.Enabled = !last;
+            btnNext.CssClass = last ? "moveNextBw" : "moveNext";
+        }
         #endregion
 
 
