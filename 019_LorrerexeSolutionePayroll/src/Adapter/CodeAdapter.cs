@@ -32,5 +32,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sql = sql.Replace("@", DbConn.ParamSyntax);
             return DbConn.OpenTable(sql, sTableName, new Dictionary<string, object> { { DbConn.ParamSyntax + "CATEGORY", parameter.Query.Category } });
         }
+
+        /// <summary>
+        /// The project codes (CODE category PRJ, as the report writer names the project codes) into
+        /// conn.dbDataSet.Tables["CODETABLE"] with their CODE and DESC (TALRENIX PayrollCostingReport's project list).
+        /// </summary>
+        public bool OpenTMSProjectCode(ref DbConnect DbConn)
+        {
+            return Open(ref DbConn, "CODETABLE", new Parameter { Query = new Query { Category = "PRJ" }, Field = Field.CODE, OrderBy = OrderBy.Asc });
+        }
     }
 }
