@@ -927,5 +927,47 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The TALRENIX payroll costing report (TALRENIX/PayrollCostingReport, Excel): the monthly-paid employee's basic
+        // pay and employer CPF of the period are split over the projects of his timesheet days by man-days.
+        [Fact]
+        public void PayrollCostingReportSplitsTheEmployeesPayOverHisProjectsByManDays()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PC" + id, projA = "PA" + id, projB = "PB" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM TMS_TRANS_OES WHERE EMP_NO = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'PRJ' AND CODE IN ('" + projA + "', '" + projB + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + projA + "', 'Project A " + id + "', 'PRJ')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + projB + "', 'Project B " + id + "', 'PRJ')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Costing Lim " + id + "', 'S', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, OCCUPATION) VALUES ('" + emp + "', '202601', 'DEMO', 'FITTER')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'A', 3000, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'D', 600, 510)",
+                "INSERT INTO TMS_TRANS_OES (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES ('" + emp + "', '2026-01-05', '" + projA + "', 'GW', 10, 80, 'A')",
+                "INSERT INTO TMS_TRANS_OES (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES ('" + emp + "', '2026-01-19', '" + projB + "', 'GW', 20, 160, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/TALRENIX/PayrollCostingReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "mtsddlProject$txtValue", projA + "," + projB }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    // A third of his man-days fall on project A: 1000 of the basic and 170 of the employer CPF.
+                    Assert.Matches(emp + "\tCosting Lim " + id + "\tFITTER\t" + projA + "\tGW\t1000\t170\t", book);
+                    Assert.Matches(emp + "\tCosting Lim " + id + "\tFITTER\t" + projB + "\tGW\t2000\t340\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
