@@ -22,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             // Only the value "Y" blanks repeated group totals further down. With no session token,
             // or an empty flag, the string is "" and every total is summed normally.
-            String SisWageHIde = (System.Web.HttpContext.Current.Session["EPayrollToken"] != null && (!string.IsNullOrEmpty(((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde)) ? ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "");
+            String SisWageHIde = (System.Web.HttpContext.Current.Session["EPayrollToken"] != null && (!string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde)) ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "");
 
             // table2 and table are built with the same key and description columns and filled by
             // the same rules. The caller tells them apart by the names passed in sTableLevel2 and
@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             // Only "Y" blanks repeated group totals. A missing token or an empty flag leaves sums
             // as normal.
-            String SisWageHIde = (System.Web.HttpContext.Current.Session["EPayrollToken"] != null && (!string.IsNullOrEmpty(((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde)) ? ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "");
+            String SisWageHIde = (System.Web.HttpContext.Current.Session["EPayrollToken"] != null && (!string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde)) ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "");
 
 
             DataTable table2 = new DataTable();

@@ -35,8 +35,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sTable3 = DbConn.dbDataSet.Tables["ColumnTable"] != null && DbConn.dbDataSet.Tables["ColumnTable"].Rows.Count > 2 ? DbConn.dbDataSet.Tables["ColumnTable"].Rows[2]["TableName"].ToString().Trim() : "";
             string sTable4 = DbConn.dbDataSet.Tables["ColumnTable"] != null && DbConn.dbDataSet.Tables["ColumnTable"].Rows.Count > 3 ? DbConn.dbDataSet.Tables["ColumnTable"].Rows[3]["TableName"].ToString().Trim() : "";
 
-            string sHideWages = ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
-            string xQuery = ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY)) ? "SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> '' " + ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY : "";
+            string sHideWages = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
+            string xQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY)) ? "SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> '' " + ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).WQUERY : "";
             string prRetrieveLatestRecord = System.Web.HttpContext.Current.Session["ReportWriterRetrieveLatestRecord"] != null && !string.IsNullOrEmpty(System.Web.HttpContext.Current.Session["ReportWriterRetrieveLatestRecord"].ToString()) ? System.Web.HttpContext.Current.Session["ReportWriterRetrieveLatestRecord"].ToString().Trim() : "";
 
   
@@ -1060,13 +1060,13 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + " AND (EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE='1900-01-01' OR EMPLOYEE.LAST_PAYMENT_DATE > '" + this.GetEndDate(((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Period) + "') ";
 
 
-                if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
-                    sSQL = sSQL + " and EMPLOYEE.COMPANYCODE='" + ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.Replace("'", "''") + "' ";
+                if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
+                    sSQL = sSQL + " and EMPLOYEE.COMPANYCODE='" + ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.Replace("'", "''") + "' ";
 
                 sSQL += EMSGlobal.UserQuery();
 
-                if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                    sSQL += ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
+                if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                    sSQL += ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
 
 
 
@@ -2348,14 +2348,14 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + " AND (EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE='1900-01-01' OR EMPLOYEE.LAST_PAYMENT_DATE > '" + this.GetEndDate(((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Period) + "') ";
                 }
 
-                if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
-                    sSQL = sSQL + " and EMPLOYEE.COMPANYCODE='" + ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.Replace("'", "''") + "' ";
+                if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
+                    sSQL = sSQL + " and EMPLOYEE.COMPANYCODE='" + ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode.Replace("'", "''") + "' ";
 
                 sSQL += EMSGlobal.UserQuery();
 
                 string sXQuery = "";
-                if (((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
-                    sXQuery = ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
+                if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                    sXQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
                 if (sXQuery == " AND(EMPLOYEE.EMP_NO IN (SELECT DISTINCT EMP_NO FROM EMPSERV WHERE EMPSERV.EMP_NO <> '' AND  EMPSERV.AGE < 16  ) )")
                     sSQL += "AND(EMPLOYEE.EMP_NO IN (SELECT DISTINCT EMP_NO FROM EMPSERV WHERE EMPSERV.EMP_NO <> '' AND  EMPLOYEE.AGE < 16  ) )";
                 else

@@ -34,7 +34,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             // "Q" masks only employees whose EMP_NO is returned by WQuery. Any other value, a
             // missing token or an empty flag leaves Temp unchanged, apart from the column widening
             // below.
-            string value1 = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((PayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
+            string value1 = System.Web.HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
 
             StringBuilder newTemp = new StringBuilder(Temp);
             // CreateTempTable is upper-cased before any replacement, so the bracketed "FLOAT"

@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             // Reads the wage-hide flag from the session token. It is "" when there is no token or
             // the flag is empty, and in that case the totals are shown.
-            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
+            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
             DataTable dtTableSum = new DataTable();
             dtTableSum.TableName = sTableName;
             // The table is added to the DataSet before it is filled, so the caller reads it by
@@ -177,7 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         // create table for download Excel
         public bool OpenTranSumTableByGroup1(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sGroupby1, DataTable dt)
         {
-            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
+            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
 
             DataTable dtTableSum = new DataTable();
             dtTableSum.TableName = sTableName;
@@ -289,7 +289,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         // create table for download Excel
         public bool OpenTranSumTableByGroup12(ref DbConnect DbConn, bool bWithTrans, string sTableLevel2, string sTableLevel1, string sGroupby1, string sGroupby2, DataTable dt)
         {
-            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
+            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
 
             DataTable dtLevel2 = new DataTable();
             dtLevel2.TableName = sTableLevel2;
@@ -502,7 +502,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         /// </summary>
         public bool OpenTranSumTableByGroup11(ref DbConnect DbConn, bool bWithTrans, string sTableLevel2, string sTableLevel1, string sGroupby1, DataTable dt)
         {
-            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((PayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
+            string sIsWageHideOrNotPaydate = HttpContext.Current.Session["EPayrollToken"] != null && !string.IsNullOrEmpty(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde) ? ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde : "";
 
             DataTable dtLevel2 = new DataTable();
             dtLevel2.TableName = sTableLevel2;
