@@ -1219,5 +1219,49 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void ExitRecordSavesTheEmployeesResignation()
+        {
+            // An employee with a career row of the company (the page reads him through it) and a service row of the
+            // resignation's month; he resigns ten days ago, so the save also writes his RESIGNED career row.
+            DateTime resign = DateTime.Today.AddDays(-10);
+            string empNo = Unique("X"), date = resign.ToString("dd/MM/yyyy"), period = resign.ToString("yyyyMM");
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@PERIOD", period } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EXIT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, COMPANYCODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, PAY_GROUP) VALUES (@EMP, 'NEW', 'DEMO', '2020-02-01', '2020-02-01', 0, 4000, 'STD')", p);
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, EMP_STATUS) VALUES (@EMP, @PERIOD, 'AC')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSExitRecord.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    page = Click(site, path, page, "btnGeneralNew");
+                    string saved = Click(site, path, page, "btnGeneralSave", new Dictionary<string, string>
+                    {
+                        { "dtpTenderDate", date }, { "txtNoticePeriod", "0" }, { "txtResignationDate", date },
+                        { "dtpLastPaymentDate", date }, { "txtRemark", "EXIT TEST" }
+                    });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("EXIT TEST", Convert.ToString(Scalar("SELECT REMARK FROM TERMINATION WHERE EMP_NO = @EMP", p)));
+                    Assert.Equal(resign, Convert.ToDateTime(Scalar("SELECT TERMINATION_DATE FROM EMPLOYEE WHERE EMP_NO = @EMP", p)));
+                    Assert.Equal(resign, Convert.ToDateTime(Scalar("SELECT PROGRESSION_DATE FROM EMP_PROS WHERE EMP_NO = @EMP AND CODE = 'RESIGNED'", p)));
+                    Assert.Equal("RE", Convert.ToString(Scalar("SELECT EMP_STATUS FROM EMPSERV WHERE EMP_NO = @EMP AND PERIOD = @PERIOD", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM TERMINATION WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
