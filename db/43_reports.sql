@@ -152,9 +152,10 @@ GO
 
 -- The report writer (Query/ReportWriterIndex.14, ReportWriterIndexNew): the employee columns its column list
 -- offers (REPORTCODE_M of code type EMP: the employee's number and name), and one shared report, EMPLOYEE
--- LIST, of those two columns; the page opens on the first report of the list.
-INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, DATATYPE, TABLENAME) VALUES (9101, 'EMP_NO', 'EMP', '1', 'Employee No', 'Employee number', 'NVARCHAR', 'EMPLOYEE')
-INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, DATATYPE, TABLENAME) VALUES (9102, 'EMP_NAME', 'EMP', '1', 'Employee Name', 'Employee name', 'NVARCHAR', 'EMPLOYEE')
+-- LIST, of those two columns; the page opens on the first report of the list. The older report writer
+-- (Query/ReportWriterIndex) lists a table's columns of the company's country (COUNTRY, SG unless Malaysia/Indonesia).
+INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, DATATYPE, TABLENAME, COUNTRY) VALUES (9101, 'EMP_NO', 'EMP', '1', 'Employee No', 'Employee number', 'NVARCHAR', 'EMPLOYEE', 'SG')
+INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, DATATYPE, TABLENAME, COUNTRY) VALUES (9102, 'EMP_NAME', 'EMP', '1', 'Employee Name', 'Employee name', 'NVARCHAR', 'EMPLOYEE', 'SG')
 GO
 INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE, SELECTION, USERID, ISSHARED, REPORTDESCR) VALUES ('1', 'EMPLOYEE LIST', 'T', '', 'ADMIN', '1', 'Employees and their names')
 GO

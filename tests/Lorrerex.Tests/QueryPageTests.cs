@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -235,6 +236,59 @@ namespace Lorrerex.Tests
                 Assert.True(db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false), db.ErrMsg);
             }
             finally { db.CloseConnection(); }
+        }
+        /// <summary>
+        /// The older report writer (Query/ReportWriterIndex): a new report gets the employee number and name columns
+        /// picked from the EMPLOYEE table's column list (found by their description), and its Excel export lists
+        /// db/43's employee MMG00001 under those headings.
+        /// </summary>
+        [Fact]
+        public void ReportWriterIndexReportDefinedOnThePageExportsItsColumns()
+        {
+            const string path = "Query/ReportWriterIndex.aspx";
+            string name = "QPX" + DateTime.Now.ToString("HHmmssfff");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    string period = Regex.Match(page, "name=\"ddlFromPeriod\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{6})\"").Groups[1].Value;
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
+                    Assert.Contains("Selected report : " + name, page);
+                    foreach (string column in new[] { "Employee number", "Employee name" })
+                    {
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", "EMPLOYEE" }, { "txtQuery", column }, { "btnFind", "btnFind" } });
+                        Assert.Contains(">" + column + "<", page);
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", "EMPLOYEE" }, { "__EVENTTARGET", "GridView1" }, { "__EVENTARGUMENT", "Select$0" } });
+                    }
+                    var form = new Dictionary<string, string> { { "ddlFromPeriod", period }, { "ddlToPeriod", period }, { "ckbFullMonth", "on" }, { "btnExportExcel", "btnExportExcel" } };
+                    byte[] book = site.PostBackForFile(path, page, form);
+                    string text = string.Join("\t", Regex.Matches(Encoding.UTF8.GetString(Unzip(book, "xl/sharedStrings.xml")), "<t[^>]*>([^<]*)</t>").Cast<Match>().Select(m => m.Groups[1].Value));
+                    Assert.Contains("Employee No\tEmployee Name", text);
+                    Assert.Contains("MMG00001", text);
+                    Assert.Contains("LIM MEI LING", text);
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        private static byte[] Unzip(byte[] zip, string entry)
+        {
+            using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zip)))
+            using (var stream = archive.GetEntry(entry).Open())
+            using (var copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
         }
     }
 }

@@ -19,17 +19,17 @@
         <asp:GridView ID="GridView3" runat="server" OnRowEditing="GridView3_RowEditing" OnRowCommand="GridField_RowCommand" OnRowCreated="GridField_RowCreated" OnRowDataBound="GridRowDataBound" />
         <asp:Label ID="lblRptType" runat="server" />
         <asp:Label ID="lblRptID" runat="server" />
-        ddlSortby1 <asp:DropDownList ID="ddlSortby1" runat="server" />
-        ddlSortby2 <asp:DropDownList ID="ddlSortby2" runat="server" />
-        ddlSortby3 <asp:DropDownList ID="ddlSortby3" runat="server" />
-        ddlSortby4 <asp:DropDownList ID="ddlSortby4" runat="server" />
+        ddlSortby1 <asp:DropDownList ID="ddlSortby1" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
+        ddlSortby2 <asp:DropDownList ID="ddlSortby2" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
+        ddlSortby3 <asp:DropDownList ID="ddlSortby3" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
+        ddlSortby4 <asp:DropDownList ID="ddlSortby4" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblFromDate1" runat="server" />
         <asp:Label ID="lblToDate1" runat="server" />
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <div id="divMain" runat="server"></div>
         <asp:Label ID="lblModuleName" runat="server" />
-        DDLMODULE <asp:DropDownList ID="DDLMODULE" runat="server" OnSelectedIndexChanged="DDLMODULE_SelectedIndexChanged" AutoPostBack="true" />
+        DDLMODULE <asp:DropDownList ID="DDLMODULE" runat="server" OnSelectedIndexChanged="DDLMODULE_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="EMPLOYEE">EMPLOYEE</asp:ListItem><asp:ListItem Value="PAYROLL">PAYROLL</asp:ListItem><asp:ListItem Value="LEAVE">LEAVE</asp:ListItem><asp:ListItem Value="HRIS">HRIS</asp:ListItem><asp:ListItem Value="CLAIM">CLAIM</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblTableName" runat="server" />
         ddlTableName <asp:DropDownList ID="ddlTableName" runat="server" OnSelectedIndexChanged="DDLTABLE_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnContent" runat="server" Text="btnContent" OnClick="btnContent_Click" />
@@ -38,7 +38,18 @@
         <asp:Label ID="lblQuery" runat="server" />
         <asp:Label ID="lblRWISearchDescription" runat="server" />
         <asp:Label ID="lblRWISearchHeading" runat="server" />
-        <asp:GridView ID="GridView1" runat="server" />
+        <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" AllowPaging="true" AllowSorting="true" OnSelectedIndexChanged="Employee_SelectIndexChanged" OnPageIndexChanging="Employee_PageIndexChanging" OnSorting="Employee_Sorting" OnRowDataBound="GridEmpRowDataBound">
+            <Columns>
+                <asp:CommandField ShowSelectButton="true" />
+                <asp:TemplateField />
+                <asp:BoundField DataField="ID" HeaderText="ID" SortExpression="ID" />
+                <asp:BoundField DataField="CODE" HeaderText="CODE" SortExpression="CODE" />
+                <asp:BoundField DataField="DESCRIPTION" HeaderText="DESCRIPTION" SortExpression="DESCRIPTION" />
+                <asp:BoundField DataField="HEADER" HeaderText="HEADER" SortExpression="HEADER" />
+                <asp:BoundField DataField="DATATYPE" HeaderText="DATATYPE" />
+                <asp:BoundField DataField="LENGTH" HeaderText="LENGTH" />
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnNewParameter" runat="server" Text="btnNewParameter" OnClick="btnNewReport_Click" />
         <asp:Button ID="btnSaveReport" runat="server" Text="btnSaveReport" OnClick="btnSaveReport_Click" />
         <asp:Button ID="btnExistedReport" runat="server" Text="btnExistedReport" OnClick="btnExistedReport_Click" />
@@ -75,19 +86,19 @@
         ddlReportSelect <asp:DropDownList ID="ddlReportSelect" runat="server" OnSelectedIndexChanged="ReportSelect_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Panel ID="PanelPrint" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">Special Period</asp:ListItem><asp:ListItem Value="B">Bonus Period</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server"><asp:ListItem Value="1">Week 1</asp:ListItem><asp:ListItem Value="2">Week 2</asp:ListItem><asp:ListItem Value="3">Week 3</asp:ListItem><asp:ListItem Value="4">Week 4</asp:ListItem><asp:ListItem Value="5">Week 5</asp:ListItem></asp:CheckBoxList>
         <asp:Label ID="lblPeriodTo" runat="server" />
         ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblGroupby1" runat="server" />
-        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
+        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGroupby2" runat="server" />
-        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
+        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGroupby3" runat="server" />
-        ddlGroupby3 <asp:DropDownList ID="ddlGroupby3" runat="server" />
+        ddlGroupby3 <asp:DropDownList ID="ddlGroupby3" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGroupby4" runat="server" />
-        ddlGroupby4 <asp:DropDownList ID="ddlGroupby4" runat="server" />
+        ddlGroupby4 <asp:DropDownList ID="ddlGroupby4" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="lblNewPage1" runat="server" />
         txtNewPage1 <asp:TextBox ID="txtNewPage1" runat="server" />
@@ -107,9 +118,9 @@
         <asp:Label ID="lblSortby3" runat="server" />
         <asp:Label ID="lblSortby4" runat="server" />
         <asp:Label ID="lblOrderBy" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblReportType" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="D">Detail</asp:ListItem><asp:ListItem Value="S">Summary</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGrandTotalOption" runat="server" />
         <asp:CheckBox ID="chbGrandTotal" runat="server" Text="chbGrandTotal" />
         <asp:Label ID="Label22" runat="server" />
@@ -282,8 +293,8 @@
         <asp:Panel ID="PanelCycle" runat="server" />
         <asp:Label ID="Label6" runat="server" />
         <asp:Panel ID="pancelCycle" runat="server" />
-        ckbCycle3 <asp:CheckBoxList ID="ckbCycle3" runat="server" />
-        ckbCycle4 <asp:CheckBoxList ID="ckbCycle4" runat="server" />
+        ckbCycle3 <asp:CheckBoxList ID="ckbCycle3" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">Special Period</asp:ListItem><asp:ListItem Value="B">Bonus Period</asp:ListItem></asp:CheckBoxList>
+        ckbCycle4 <asp:CheckBoxList ID="ckbCycle4" runat="server"><asp:ListItem Value="1">Week 1</asp:ListItem><asp:ListItem Value="2">Week 2</asp:ListItem><asp:ListItem Value="3">Week 3</asp:ListItem><asp:ListItem Value="4">Week 4</asp:ListItem><asp:ListItem Value="5">Week 5</asp:ListItem></asp:CheckBoxList>
         <asp:Label ID="lblLine" runat="server" />
         <asp:Button ID="btnCycleOK" runat="server" Text="btnCycleOK" OnClick="btnCycleOK_Click" />
         <asp:Button ID="btnCycleCancel" runat="server" Text="btnCycleCancel" />
