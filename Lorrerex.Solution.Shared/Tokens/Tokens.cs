@@ -60,6 +60,8 @@ namespace Lorrerex.Solution.Shared.Tokens
     {
         public string Company { get; set; } = string.Empty;
         public string Year { get; set; } = string.Empty;
+        public string Period { get; set; } = string.Empty;
+        public string Cycle { get; set; } = string.Empty;
         public string EmpNo { get; set; } = string.Empty;
         public string LoginId { get; set; } = string.Empty;
         public string LoginMethod { get; set; } = string.Empty;
