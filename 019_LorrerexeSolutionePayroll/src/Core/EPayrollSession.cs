@@ -11,6 +11,12 @@ namespace Lorrerex.eSolution.ePayroll
     public partial class EPayrollSession : Lorrerex.eSolution.ePayroll.Adapters.PayrollSession
     {
         /// <summary>
+        /// The customers whose names customised pages compare Customize_Company with
+        /// (CustomizeReport/CostCenterAllocationReport).
+        /// </summary>
+        public enum CompanyCustomize { ZENDETEC }
+
+        /// <summary>
         /// The menu nodes of the user's profile (NODE_ID, PARENT_ID, WORD, CONTROL ...).
         /// </summary>
         public static DataTable LeftMenu
