@@ -57,11 +57,17 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         }
 
         /// <summary>
-        /// Shows the career record carrierID (a row of dtEmpCareer, which ProgressionGVDataBind has loaded) on the
-        /// form, and keeps the values the save compares against (hidden fields) and the record's key.
+        /// Shows the career record carrierID (a row of the employee's dtEmpCareer, which ProgressionGVDataBind loads;
+        /// read here where this request has not loaded it, as for New) on the form, and keeps the values the save
+        /// compares against (hidden fields) and the record's key.
         /// </summary>
         private void LoadCareer(int carrierID)
         {
+            if (DbConn.dbDataSet.Tables["dtEmpCareer"] == null && !adtEmp.GetAllProgressionData(ref DbConn, true, "dtEmpCareer", empID, "DESC"))
+            {
+                MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
+                return;
+            }
             DataRow dr = null;
             foreach (DataRow row in DbConn.dbDataSet.Tables["dtEmpCareer"].Rows)
             {
