@@ -280,6 +280,46 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CostCentreAllocationPageCopiesThePeriodsSplitToTheLaterPeriods()
+        {
+            // An employee of its own with 202601 on cost centre A: the allocate dialog of the TORMENEX allocation page
+            // copies that split to each later period up to 202603.
+            string empNo = "CB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string cst = empNo + "A";
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@A", cst } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Allocate Test', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO COSTCTR (EMPCODE, PERIOD, COST_CENTRE, DEPARTMENT, D_PERCENT) VALUES (@EMP, '202601', @A, 'ADM', 100)", false, p), db.ErrMsg);
+                // The page's period lists hold the pay groups' periods (PGRP_TRX).
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31'), (@EMP, '2026', '202602', '2026-02-01', '2026-02-15', '2026-02-28'), (@EMP, '2026', '202603', '2026-03-01', '2026-03-15', '2026-03-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "TORMENEX/CostCentreAllocation.aspx";
+                    string dialog = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "txtEmpNo", empNo }, { "ddlPeriod", "202601" }, { "btnAllocate", "btnAllocate" } });
+                    string done = site.PostBack(path, dialog, new Dictionary<string, string> { { "txtEmpNo", empNo }, { "ddlPeriod", "202601" }, { "ddlAPeriodTo", "202603" }, { "btnAllocate2", "btnAllocate2" } });
+                    Assert.Contains("Allocated successfully!", done);
+                }
+                DataTable rows = new DataTable();
+                Assert.True(db.OpenTable("SELECT PERIOD, COST_CENTRE, D_PERCENT FROM COSTCTR WHERE EMPCODE = @EMP ORDER BY PERIOD", rows, p), db.ErrMsg);
+                Assert.Equal(3, rows.Rows.Count);
+                Assert.Equal("202602", rows.Rows[1]["PERIOD"].ToString().Trim());
+                Assert.Equal("202603", rows.Rows[2]["PERIOD"].ToString().Trim());
+                Assert.Equal(cst, rows.Rows[2]["COST_CENTRE"].ToString().Trim());
+                Assert.Equal(100d, Convert.ToDouble(rows.Rows[2]["D_PERCENT"]));
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM COSTCTR WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void TerminateInactiveStaffTerminatesTheTickedEmployee()
         {
             // An employee of its own without pay: listed as inactive, ticked alone and terminated.
