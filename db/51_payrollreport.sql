@@ -1526,3 +1526,119 @@ BEGIN
         @ReportFormat = @ReportFormat, @OrderBy = @OrderBy, @EncashmentCap = @EncashmentCap
 END
 GO
+
+-- SP_GET_GENERAL_LEAVE_FORMAT2 (002 EmpLvtxDAL.LoadCostingReport2, ReportFlex/LeaveCostingIndex format 2): the same
+-- employees, leave and daily rate as format 1 (SP_GET_GENERAL_LEAVE_FORMAT1), laid out as a movement of the month:
+-- the year's full entitlement (LEV_ENT_DAY: TXTOTAL, else TXENTITLE), the balance brought forward (LEV_BAL: the month
+-- before's TXBALANCE, or the year's B/F in its first month), earned in the month (LEV_ERN_DAY), taken in the month
+-- (CurM_LEV_Day) and the balance carried forward (LEV_BAL_CF_D: TXBALANCE, capped at @EncashmentCap), each with its
+-- amount, and the basic salary. @ReportFormat D, S, O and Sub as in format 1; @XPeriod (the year before's December)
+-- is not needed.
+CREATE PROCEDURE [dbo].[SP_GET_GENERAL_LEAVE_FORMAT2]
+    @GB1 NVARCHAR(20) = N'',
+    @GB2 NVARCHAR(20) = N'',
+    @COLUMNNAME1 NVARCHAR(100) = N'',
+    @COLUMNNAME2 NVARCHAR(100) = N'',
+    @COMPANYCODE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @WQUERY NVARCHAR(MAX) = N'',
+    @ZeroPay NVARCHAR(MAX) = N'',
+    @PERIOD NVARCHAR(6),
+    @ServicePoint NVARCHAR(10) = N'',
+    @Formula INT = 1,
+    @CYCLE NVARCHAR(10) = N'',
+    @Desc NVARCHAR(20) = N'',
+    @DefaultDate NVARCHAR(20) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @Year NVARCHAR(4) = N'',
+    @LeaveCode NVARCHAR(MAX) = N'',
+    @STRDEPLIST NVARCHAR(MAX) = N'',
+    @IncludeFlag NVARCHAR(MAX) = N'',
+    @ReportFormat NVARCHAR(10) = N'D',
+    @OrderBy NVARCHAR(100) = N'',
+    @EncashmentCap FLOAT = 0,
+    @XPeriod NVARCHAR(6) = N''
+AS
+BEGIN
+    DECLARE @C1 NVARCHAR(100) = CASE @GB1 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @C2 NVARCHAR(100) = CASE @GB2 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @A NVARCHAR(MAX) = N'SELECT '
+        + CASE WHEN @C1 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C1 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB1 + N''' AND CODE = EMPSERV.' + @C1 + N'), '''') ' END + N'GB1, '
+        + CASE WHEN @C2 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C2 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB2 + N''' AND CODE = EMPSERV.' + @C2 + N'), '''') ' END + N'GB2, '
+        + N'EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EL1.LEAVE_CODE, ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''LEA'' AND CODE = EL1.LEAVE_CODE), EL1.LEAVE_CODE) LEAVE_CODE_D, '
+        + N'ROUND(CASE @Formula '
+        + N'WHEN 2 THEN ISNULL((SELECT TOP 1 Y.GRP_H_RATE FROM YTDEMPL Y WHERE Y.EMP_CODE = EMPLOYEE.EMP_NO AND Y.PERIOD = @PERIOD), 0) '
+        + N'* ISNULL((SELECT TOP 1 CAST(G.WorkingHours AS FLOAT) FROM PAYGROUPMASTER G WHERE G.PayGroup = EMPLOYEE.PAY_GROUP AND G.[Year] = CAST(@Year AS INT)), 8) '
+        + N'WHEN 3 THEN ISNULL(EMPSERV.NEW_SALARY, 0) / 26 '
+        + N'WHEN 4 THEN CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / (EMPLOYEE.DAY_WORK_PERWEEK * 52) ELSE 0 END '
+        + N'ELSE CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / 52 / EMPLOYEE.DAY_WORK_PERWEEK ELSE 0 END END, 2) DAILY_RATE, '
+        + N'ISNULL(EMPSERV.NEW_SALARY, 0) BASIC_SALARY, ISNULL(EL1.TXTOTAL, ISNULL(EL1.TXENTITLE, 0)) ENT_FULL, '
+        + N'CASE WHEN EL2.EMPCODE IS NULL THEN ISNULL(EL1.TXBF2, ISNULL(EL1.TXBF, 0)) ELSE ISNULL(EL2.TXBALANCE, 0) END LEV_BAL, '
+        + N'ISNULL(EL1.TXENTITLE, 0) - ISNULL(EL2.TXENTITLE, 0) ENT_M, '
+        + N'ISNULL(EL1.TXTAKE, 0) - ISNULL(EL2.TXTAKE, 0) LEV_M, '
+        + N'CASE WHEN @EncashmentCap > 0 AND ISNULL(EL1.TXBALANCE, 0) > @EncashmentCap THEN @EncashmentCap ELSE ISNULL(EL1.TXBALANCE, 0) END BAL_CF '
+        + N'FROM EMPLOYEE JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @PERIOD '
+        + N'JOIN EMP_LVTX EL1 ON EL1.EMPCODE = EMPLOYEE.EMP_NO AND EL1.[YEAR] = @Year AND (CAST(EL1.[MONTH] AS INT) = CAST(RIGHT(@PERIOD, 2) AS INT) OR EL1.[DESC] = @Desc) '
+        + N'LEFT JOIN EMP_LVTX EL2 ON EL2.EMPCODE = EL1.EMPCODE AND EL2.LEAVE_CODE = EL1.LEAVE_CODE AND EL2.[YEAR] = EL1.[YEAR] AND CAST(EL2.[MONTH] AS INT) = CAST(EL1.[MONTH] AS INT) - 1 '
+        + N'WHERE EL1.LEAVE_CODE IN (''' + ISNULL(@LeaveCode, N'') + N''') ' + ISNULL(@COMPANYCODE, N'') + N' ' + ISNULL(@STRDEPLIST, N'') + N' '
+        + ISNULL(@IncludeFlag, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'') + N' ' + ISNULL(@WQUERY, N'') + N' ' + ISNULL(@HideWage, N'')
+    DECLARE @SQL NVARCHAR(MAX) = CASE @ReportFormat
+        WHEN N'S' THEN N'SELECT A.GB1, A.GB2, A.LEAVE_CODE_D, SUM(A.BASIC_SALARY) Basic_Salary, SUM(A.ENT_FULL) LEV_ENT_DAY, SUM(ROUND(A.ENT_FULL * A.DAILY_RATE, 2)) LEV_ENT_AMT, '
+            + N'SUM(A.LEV_BAL) LEV_BAL, SUM(ROUND(A.LEV_BAL * A.DAILY_RATE, 2)) LEV_BAL_AMT, SUM(A.ENT_M) LEV_ERN_DAY, SUM(ROUND(A.ENT_M * A.DAILY_RATE, 2)) LEV_ERN_AMT, '
+            + N'SUM(A.LEV_M) CurM_LEV_Day, SUM(ROUND(A.LEV_M * A.DAILY_RATE, 2)) CurM_LEV_AMT, SUM(A.BAL_CF) LEV_BAL_CF_D, SUM(ROUND(A.BAL_CF * A.DAILY_RATE, 2)) LEV_BAL_CF_D_AMT '
+            + N'FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'') + N' GROUP BY A.GB1, A.GB2, A.LEAVE_CODE_D ORDER BY A.GB1, A.GB2, A.LEAVE_CODE_D'
+        WHEN N'O' THEN N'SELECT A.GB1, A.GB2, A.LEAVE_CODE_D, COUNT(*) EMPCOUNT FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'')
+            + N' GROUP BY A.GB1, A.GB2, A.LEAVE_CODE_D ORDER BY A.GB1, A.GB2, A.LEAVE_CODE_D'
+        WHEN N'Sub' THEN N'SELECT A.GB1, A.GB2, COUNT(DISTINCT A.EMP_NO) EMPCOUNT FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'')
+            + N' GROUP BY A.GB1, A.GB2 ORDER BY A.GB1, A.GB2'
+        ELSE N'SELECT A.GB1, A.GB2, A.EMP_NO, A.EMP_NAME, A.LEAVE_CODE, A.LEAVE_CODE_D, A.BASIC_SALARY Basic_Salary, A.DAILY_RATE, '
+            + N'A.ENT_FULL LEV_ENT_DAY, ROUND(A.ENT_FULL * A.DAILY_RATE, 2) LEV_ENT_AMT, A.LEV_BAL, ROUND(A.LEV_BAL * A.DAILY_RATE, 2) LEV_BAL_AMT, '
+            + N'A.ENT_M LEV_ERN_DAY, ROUND(A.ENT_M * A.DAILY_RATE, 2) LEV_ERN_AMT, A.LEV_M CurM_LEV_Day, ROUND(A.LEV_M * A.DAILY_RATE, 2) CurM_LEV_AMT, '
+            + N'A.BAL_CF LEV_BAL_CF_D, ROUND(A.BAL_CF * A.DAILY_RATE, 2) LEV_BAL_CF_D_AMT '
+            + N'FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'') + N' ORDER BY A.GB1, A.GB2, '
+            + CASE WHEN @OrderBy = N'EMP_NAME' THEN N'A.EMP_NAME' ELSE N'A.EMP_NO' END
+        END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @Year NVARCHAR(4), @Desc NVARCHAR(20), @Formula INT, @EncashmentCap FLOAT',
+        @PERIOD, @Year, @Desc, @Formula, @EncashmentCap
+END
+GO
+
+-- SP_GET_LIEU_LEAVE_FORMAT2 (EmpLvtxDAL.LoadCostingReport2): format 2's figures for the off-in-lieu leave codes the page
+-- chose, which the DAL adds to the other leave's rows.
+CREATE PROCEDURE [dbo].[SP_GET_LIEU_LEAVE_FORMAT2]
+    @GB1 NVARCHAR(20) = N'',
+    @GB2 NVARCHAR(20) = N'',
+    @COLUMNNAME1 NVARCHAR(100) = N'',
+    @COLUMNNAME2 NVARCHAR(100) = N'',
+    @COMPANYCODE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @WQUERY NVARCHAR(MAX) = N'',
+    @ZeroPay NVARCHAR(MAX) = N'',
+    @PERIOD NVARCHAR(6),
+    @ServicePoint NVARCHAR(10) = N'',
+    @Formula INT = 1,
+    @CYCLE NVARCHAR(10) = N'',
+    @Desc NVARCHAR(20) = N'',
+    @DefaultDate NVARCHAR(20) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @Year NVARCHAR(4) = N'',
+    @LeaveCode NVARCHAR(MAX) = N'',
+    @STRDEPLIST NVARCHAR(MAX) = N'',
+    @IncludeFlag NVARCHAR(MAX) = N'',
+    @ReportFormat NVARCHAR(10) = N'D',
+    @OrderBy NVARCHAR(100) = N'',
+    @EncashmentCap FLOAT = 0
+AS
+BEGIN
+    EXEC [dbo].[SP_GET_GENERAL_LEAVE_FORMAT2] @GB1 = @GB1, @GB2 = @GB2, @COMPANYCODE = @COMPANYCODE, @XQUERY = @XQUERY,
+        @UQUERY = @UQUERY, @WQUERY = @WQUERY, @ZeroPay = @ZeroPay, @PERIOD = @PERIOD, @Formula = @Formula, @Desc = @Desc,
+        @HideWage = @HideWage, @Year = @Year, @LeaveCode = @LeaveCode, @STRDEPLIST = @STRDEPLIST, @IncludeFlag = @IncludeFlag,
+        @ReportFormat = @ReportFormat, @OrderBy = @OrderBy, @EncashmentCap = @EncashmentCap
+END
+GO

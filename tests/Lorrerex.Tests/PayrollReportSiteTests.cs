@@ -388,6 +388,44 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave costing report's format 2 (ReportFlex/LeaveCostingIndex, summary by department, annual leave, Excel):
+        // the month's movement of the department's annual leave at 120 a day: 3 days brought forward (360), 1.5 earned
+        // (180), 2 taken (240) and 2.5 carried forward (300), with the salary, and the company total.
+        [Fact]
+        public void LeaveCostingFormat2ShowsTheMonthsLeaveMovementByDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LM" + id, dep = "DM" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Format two dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DOB, HIRED_DATE, DAY_WORK_PERWEEK, DEPARTMENT_CODE) VALUES ('" + emp + "', 'Format Lee " + emp + "', 'DEMO', 'DEMO', '1985-02-01', '2016-04-01', 5, '" + dep + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 2600, '" + dep + "')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXBF2, TXENTITLE, TXTAKE, TXBALANCE) VALUES ('" + emp + "', 'ANNU', '2026', '01', 3, 1.5, 2, 2.5)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/LeaveCostingIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "mtsddlLeaveType$txtValue", "ANNU" }, { "mtsddlDepartment$txtValue", dep }, { "ddlFirstGroup", "DEP" },
+                        { "ddlSecondGroup", "" }, { "ddlThirdGroup", "EMP_NO" }, { "ddlFormula", "1" }, { "ddlReportType", "S" },
+                        { "ddlReportFormat", "2" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains(dep + "Format two dept\tAnnual Leave\t2600\t1.5\t3\t360\t1.5\t180\t2\t240\t2.5\t300\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
