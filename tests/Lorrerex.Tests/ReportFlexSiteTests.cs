@@ -969,5 +969,46 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The cost centre allocation report (CustomizeReport/CostCenterAllocationReport, Excel): the employee's basic pay
+        // of the period is split over the cost centres of his allocation (COSTCTR) by their percentages.
+        [Fact]
+        public void CostCenterAllocationReportSplitsTheBasicPayOverTheEmployeesCostCentres()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CA" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Alloc Tan " + id + "', 'S1234567A', 'DEMO', 'GEN', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 'GEN')",
+                "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, DEPARTMENT, JOBGRADE, CATEGORY, OCCUPATION, NEW_SALARY) VALUES ('" + emp + "', '2025-01-01', 'GEN', 'G1', 'CAT1', 'CLERK', 4000)",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE) VALUES ('" + emp + "', '202601', 60, 'CA" + id + "')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE) VALUES ('" + emp + "', '202601', 40, 'CB" + id + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 4000, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'TRANSP', 'ALLOW', 200, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CustomizeReport/CostCenterAllocationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "ddlGroupby1", "DEP" }, { "ddlReportType", "D" }, { "ddlReportFormat", "1" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Matches(emp + "\\tAlloc Tan " + id + "\\t.*\\tCA" + id + "\\t60\\tCLERK\\tG1\\t2400\\t", book);
+                    Assert.Matches(emp + "\\tAlloc Tan " + id + "\\t.*\\tCB" + id + "\\t40\\tCLERK\\tG1\\t1600\\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
