@@ -113,6 +113,29 @@ namespace Lorrerex.PayrollCore.DataAccess
 				"AND ([DATE] <= " + GetParamSyntax() + "ENDDATE) ORDER BY [DATE];", parameters);
 		}
 
+		/// <summary>
+		/// The employee's latest calendar date within the year SYEAR. MAX over no rows still yields one row
+		/// (a NULL DATE), as in _EMPLOYEECALENDARTEMP.LoadMaxInYear.
+		/// </summary>
+		public virtual bool LoadMaxInYear(string EMP_NO, string SYEAR) {
+			Dictionary<String,Object> parameters = new Dictionary<String, Object>();
+			parameters.Add(GetParamSyntax()+"EMP_NO",	EMP_NO);
+			parameters.Add(GetParamSyntax()+"SYEAR",	SYEAR);
+			return Load("SELECT MAX([DATE]) AS DATE FROM EMP_CLD WHERE EMP_NO = " + GetParamSyntax() + "EMP_NO " +
+				"AND YEAR([DATE]) = " + GetParamSyntax() + "SYEAR;", parameters);
+		}
+
+		/// <summary>
+		/// The employee's earliest calendar date within the year SYEAR (one row, a NULL DATE when none).
+		/// </summary>
+		public virtual bool LoadMinInYear(string EMP_NO, string SYEAR) {
+			Dictionary<String,Object> parameters = new Dictionary<String, Object>();
+			parameters.Add(GetParamSyntax()+"EMP_NO",	EMP_NO);
+			parameters.Add(GetParamSyntax()+"SYEAR",	SYEAR);
+			return Load("SELECT MIN([DATE]) AS DATE FROM EMP_CLD WHERE EMP_NO = " + GetParamSyntax() + "EMP_NO " +
+				"AND YEAR([DATE]) = " + GetParamSyntax() + "SYEAR;", parameters);
+		}
+
 		private bool Load(string sql, Dictionary<String,Object> parameters) {
 			bool isLoaded = false;
 			IDbCommand cmd = CreateParameters(parameters);
