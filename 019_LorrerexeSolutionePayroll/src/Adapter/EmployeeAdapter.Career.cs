@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
@@ -32,6 +34,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (!BSuccess)
                 ErrMsg = DbConn.ErrMsg;
             return BSuccess;
+        }
+
+        /// <summary>
+        /// The employee's current career row: the one of the latest pay effective date (the newest CAREERID among
+        /// rows of that date); 0 when he has none. The older calendar page sets its PAY_GROUP when the pay group changes.
+        /// </summary>
+        public bool GetTopCareerIDWithPayEffDate(ref DbConnect DbConn, bool bWithTrans, string empNo, ref int careerID)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add(DbConn.ParamSyntax + "EMP_NO", empNo);
+            string sSQL = "SELECT TOP 1 CAREERID FROM EMP_PROS WHERE EMP_NO = " + DbConn.ParamSyntax + "EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC, CAREERID DESC";
+            if (!DbConn.OpenTable(sSQL, bWithTrans, "sTopCareerID", param))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
+            DataTable dt = DbConn.dbDataSet.Tables["sTopCareerID"];
+            careerID = dt.Rows.Count > 0 && dt.Rows[0][0] != DBNull.Value ? Convert.ToInt32(dt.Rows[0][0]) : 0;
+            return true;
         }
     }
 }
