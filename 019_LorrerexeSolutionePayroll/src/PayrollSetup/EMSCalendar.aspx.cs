@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (empID == null || empID == string.Empty)
                 {
-                    EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Employee record not found.");
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Employee record not found.");
                 }
                 else
                 {
@@ -1154,7 +1154,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             MoveButtonDisable();
             CloseDB();
 
-            EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Pay Group Change Successfully.");
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Pay Group Change Successfully.");
         }
 
         private void CustomizeEmpPayGroup()
@@ -1234,7 +1234,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 throw new Exception(ex.Message);
             }
 
-            EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Customize Employee Calendar Successfully.");
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Customize Employee Calendar Successfully.");
 
             ddlPeriodDataBind();
 
@@ -1279,7 +1279,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                     if (!adtEmp.UpdateEmpCalendar(ref DbConn, true, Data, whereclause))
                     {
-                        EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
+                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                         DbConn.TransRollback();
                         return;
                     }
@@ -1393,7 +1393,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 dtpEmpCalendarToDate.Enabled = true;
             }
 
-            EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Generate successfully.");
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Generate successfully.");
             ddlPeriodDataBind();
             if (Page.IsValid)
                 SetDirtyOff();
@@ -1432,7 +1432,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 //Default Setting
                 if (!DefaultSettingCalendar(true))
                 {
-                    EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Error found during generating Calendar.");
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Error found during generating Calendar.");
                     return;
                 }
 
@@ -1449,7 +1449,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 Session["paygroup"] = ddlEmpPayGroup.SelectedValue.Trim();
                 getEmpPayGroup(empID);
 
-                EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Pay Group Change Successfully.");
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Success, "Pay Group Change Successfully.");
                 ddlPeriodDataBind();
 
                 CloseDB();
@@ -1476,7 +1476,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (!CheckEmployeePayGroupDetails())
                 {
-                    EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     return false;
                 }
 
@@ -1519,7 +1519,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             if (!DefaultSettingCalendar(true))
             {
-                EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Error found during generating Calendar.");
+                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Error found during generating Calendar.");
                 CloseDB();
                 return;
             }
@@ -1530,7 +1530,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             string sOldPayGroup = (string)Session["paygroup"];
             auditmain = new AUDIT(DbConn.dbConn, DbConn.dbTrans);
             auditmain.Generate("EMPLOYEE", "PAY_GORUP", sOldPayGroup, ddlEmpPayGroup.SelectedValue, userID, DateTime.Now, empID, "UPDATE", "SET GLOBAL DEFAULT CALENDAR", "", sPeriod, sCycle);
-            EPayrollBasePage.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Default Setting Completed.");
+            MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Info, "Default Setting Completed.");
             btnEdit.CommandArgument = string.Empty;
             MoveButtonDisable();
             CloseDB();
