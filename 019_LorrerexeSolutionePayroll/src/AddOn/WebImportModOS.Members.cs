@@ -371,18 +371,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             btnDelMapCode.Enabled = true;
         }
 
-        /// <summary>Clears the column setup form.</summary>
-        protected void EmptyImportCodeSetupHeaderForm()
-        {
-            txtColumnDesc.Text = "";
-            txtDefaultValue.Text = "";
-            chkCode.Checked = false;
-            if (ddlColumn.Items.Count > 0) ddlColumn.SelectedIndex = 0;
-            if (ddlTableType.Items.Count > 0) ddlTableType.SelectedIndex = 0;
-            ddlFieldCode.Items.Clear();
-            ddlPayCode.Items.Clear();
-        }
-
         /// <summary>A column with no description takes the pay code's.</summary>
         protected void SetAllowanceToPayCode()
         {

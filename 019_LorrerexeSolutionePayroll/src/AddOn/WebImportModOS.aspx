@@ -99,7 +99,7 @@
         ddlColumn <asp:DropDownList ID="ddlColumn" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="ddlColumn" ErrorMessage="RequiredFieldValidator3" />
         ddlTableType <asp:DropDownList ID="ddlTableType" runat="server" OnSelectedIndexChanged="ddlTableType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="OT">OT</asp:ListItem><asp:ListItem Value="RESTDAY">RESTDAY</asp:ListItem><asp:ListItem Value="LEAVE">LEAVE</asp:ListItem><asp:ListItem Value="ALLOWANCE">ALLOWANCE</asp:ListItem><asp:ListItem Value="SHIFT">SHIFT</asp:ListItem></asp:DropDownList>
-        ddlFieldCode <asp:DropDownList ID="ddlFieldCode" runat="server" OnSelectedIndexChanged="ddlFieldCode_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFieldCode <asp:DropDownList ID="ddlFieldCode" runat="server" OnSelectedIndexChanged="ddlFieldCode_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
         ddlTCMap <asp:DropDownList ID="ddlTCMap" runat="server" />
         <table id="TBLDEFAULT" runat="server"><tr><td></td></tr></table>
         txtDefaultValue <asp:TextBox ID="txtDefaultValue" runat="server" />
@@ -122,7 +122,7 @@
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:Panel ID="pnlBtnDetail" runat="server" />
         <div id="divBtnDetail" runat="server"></div>
-        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
+        <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" CommandArgument="AddNew" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnPreviewTemplate" runat="server" Text="btnPreviewTemplate" OnClick="btnPreviewTemplate_Click" />
         <asp:Button ID="btnExportToExcelTemplate" runat="server" Text="btnExportToExcelTemplate" OnClick="btnExportToExcelTemplate_Click" />

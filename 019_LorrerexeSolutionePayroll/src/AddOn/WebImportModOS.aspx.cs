@@ -466,7 +466,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         /// </summary>
         protected void btnAddNew_Click(object sender, EventArgs e)
         {
-            EmptyImportCodeSetupHeaderForm();
+            PopulateNewData();
             TblCodeSetup.Visible = false;
             divBtnSaveSetup.Visible = true;
             btnGoCancel.Visible = true;
