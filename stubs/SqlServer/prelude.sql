@@ -124,11 +124,15 @@ CREATE VIEW tds_sys.tables AS SELECT name, object_id, type FROM tds_sys.objects 
 CREATE VIEW tds_sys.views AS SELECT name, object_id, type FROM tds_sys.objects WHERE type = 'V';
 CREATE VIEW tds_sys.procedures AS SELECT name, object_id, type FROM tds_sys.objects WHERE type = 'P';
 CREATE VIEW tds_sys.columns AS
-    SELECT a.attname::citext AS name, tds_object_id(c.relname) AS object_id, a.attnum::integer AS column_id
+    SELECT a.attname::citext AS name, tds_object_id(c.relname) AS object_id, a.attnum::integer AS column_id,
+           (CASE format_type(a.atttypid, NULL) WHEN 'citext' THEN 231 WHEN 'text' THEN 231 WHEN 'integer' THEN 56
+                WHEN 'bigint' THEN 127 WHEN 'smallint' THEN 52 WHEN 'double precision' THEN 62 WHEN 'real' THEN 59
+                WHEN 'numeric' THEN 106 WHEN 'boolean' THEN 104 WHEN 'date' THEN 40 WHEN 'bytea' THEN 165 WHEN 'uuid' THEN 36
+                WHEN 'time without time zone' THEN 41 ELSE 61 END)::smallint AS system_type_id
     FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace s ON s.oid = c.relnamespace
     WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'v', 'p') AND (s.nspname = 'public' OR s.oid = pg_my_temp_schema());
 CREATE VIEW tds_sys.sysobjects AS SELECT name, object_id AS id, type AS xtype, type FROM tds_sys.objects;
-CREATE VIEW tds_sys.syscolumns AS SELECT name, object_id AS id, column_id AS colid FROM tds_sys.columns;
+CREATE VIEW tds_sys.syscolumns AS SELECT name, object_id AS id, column_id AS colid, system_type_id AS xtype FROM tds_sys.columns;
 CREATE SCHEMA tds_information_schema;
 CREATE VIEW tds_information_schema.tables AS
     SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, name AS table_name,
