@@ -7,6 +7,7 @@ using System.Web;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Class;
 
+using ReportWriterProfileItem = Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem;
 namespace Lorrerex.eSolution.ePayroll.Query
 {
     public partial class ReportWriterReport : EPayrollBasePage

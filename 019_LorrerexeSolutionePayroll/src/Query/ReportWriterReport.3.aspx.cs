@@ -18,9 +18,7 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Data;
 
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.PayrollCore.Controller;
 using Lorrerex.PayrollCore.Lib;
-using Lorrerex.PayrollCore.FlowManager;
 
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
@@ -29,9 +27,6 @@ using Lorrerex.Web.Misc;
 
 using Lorrerex.DbUtil;
 
-using eSolution.ePayroll.Adapters;
-using Lorrerex.eSolution.ePayroll.Connectivity.Controller;
-using Lorrerex.eSolution.ePayroll.FlowManager;
 
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
