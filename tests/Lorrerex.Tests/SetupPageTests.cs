@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI.WebControls;
@@ -90,6 +92,78 @@ namespace Lorrerex.Tests
             Assert.True(db.FillTable("SELECT ERROR_LOCK_COUNT, MIN_PW_CHAR, REUSE_PW_CYCLE, IS_COMPLEX_PWD, HAS_UPPERCASE, HAS_LOWERCASE, HAS_NUMBERS, HAS_SYMBOLS FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'", false, ref rows), db.ErrMsg);
             db.CloseConnection();
             Assert.Equal(new object[] { 3, "8", "4", "T", "T", "F", "T", "F" }, rows.Rows[0].ItemArray);
+        }
+
+        /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
+        private static Dictionary<string, string> Form(string html)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input\\b[^>]*>"))
+            {
+                Match name = Regex.Match(m.Value, "name=\"([^\"]+)\"");
+                string type = Regex.Match(m.Value, "type=\"(\\w+)\"").Groups[1].Value.ToLower();
+                if (!name.Success || type == "submit" || type == "button" || type == "image" || type == "file" || ((type == "checkbox" || type == "radio") && !m.Value.Contains("checked")))
+                    continue;
+                Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+                form[name.Groups[1].Value] = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+            }
+            foreach (Match m in Regex.Matches(html, "(?s)<select\\b[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>"))
+                foreach (Match o in Regex.Matches(m.Groups[2].Value, "<option\\b([^>]*)value=\"([^\"]*)\""))
+                    if (o.Groups[1].Value.Contains("selected") || !form.ContainsKey(m.Groups[1].Value))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(o.Groups[2].Value);
+            return form;
+        }
+
+        /// <summary>Posts the career page's form (its controls inside the master's cpEMS) with the fields changed, clicking the button if one is named.</summary>
+        private static string PostCareer(WebSite site, string html, string button, Dictionary<string, string> fields)
+        {
+            var form = Form(html);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key.StartsWith("__") ? f.Key : "ctl00$cpEMS$" + f.Key] = f.Value;
+            if (button != null)
+                form["ctl00$cpEMS$" + button] = button;
+            return site.PostBack("PayrollSetup/N_Career.aspx", html, form);
+        }
+
+        [Fact]
+        public void EmployeeCareerPageAddsAProgressionRecordAndMovesTheEmployee()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CR" + id, code = "PR" + id, dept = "DP" + id;
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP, DEPARTMENT_CODE) " +
+                "VALUES ('" + emp + "', 'CAREER TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-01-01', '1', 'S', 'DEMO', 'DEMO', 'STD', 'GEN')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + code + "', 'CAREER TEST INCREMENT', 'PRO', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dept + "', 'CAREER TEST DEPARTMENT', 'DEP', 1)",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, OLD_SALARY, INCREMENT_AMT, NEW_SALARY, DEPARTMENT, COMPANYCODE) " +
+                "VALUES ('" + emp + "', 'FJOIN', '2020-01-01', '2020-01-01', 0, 0, 4000, 'GEN', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("PayrollSetup/N_Career.aspx");
+                    page = PostCareer(site, page, null, new Dictionary<string, string> { { "ddlEmployeeID", emp }, { "__EVENTTARGET", "ctl00$cpEMS$ddlEmployeeID" } });
+                    page = PostCareer(site, page, "btnNew", new Dictionary<string, string>());
+                    // New shows the newest record (its salary carried over) for the new one.
+                    Assert.Contains("value=\"4000.00\"", page);
+                    page = PostCareer(site, page, "btnSave", new Dictionary<string, string>
+                    {
+                        { "ddlProgressionCode", code }, { "ddlDepartment", dept }, { "ddlCompany", "DEMO" },
+                        { "dtpIncreEffDate", "01/03/2026" }, { "dtpIncrePaidDate", "01/03/2026" }, { "txtIncrement", "500" }, { "txtNewSalary", "4500" },
+                    });
+                    Assert.Contains("SAVE SUCCESSFUL.", page);
+                }
+                var saved = Read("SELECT NEW_SALARY, OLD_SALARY, DEPARTMENT, PAY_GROUP FROM EMP_PROS WHERE EMP_NO = '" + emp + "' AND CODE = '" + code + "'");
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(new object[] { 4500.0, 4000.0, dept, "STD" }, new object[] { Convert.ToDouble(saved.Rows[0][0]), Convert.ToDouble(saved.Rows[0][1]), saved.Rows[0][2].ToString().Trim(), saved.Rows[0][3].ToString().Trim() });
+                // The new record carries the latest pay date, so the employee moves to its department.
+                Assert.Equal(dept, Read("SELECT DEPARTMENT_CODE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run("DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                    "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE IN ('" + code + "', '" + dept + "')");
+            }
         }
     }
 }

@@ -102,6 +102,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             txtOldSalary.Value = CareerAmount(dr["OLD_SALARY"]);
             txtIncrement.Value = CareerAmount(dr["INCREMENT_AMT"]);
             txtNewSalary.Value = CareerAmount(dr["NEW_SALARY"]);
+            if (btnNew.CommandArgument == "AddNew")
+            {
+                // A new record starts from the salary the shown one ends at, with no increment yet.
+                txtOldSalary.Value = txtNewSalary.Value;
+                txtIncrement.Value = CareerAmount(DBNull.Value);
+            }
             txtSalaryTypePercent.Text = dr["PERCENTAMT"].ToString().Trim();
             txtReason.Text = dr["REASONS"].ToString().Trim();
             txtRemark.Text = dr["REMARKS"].ToString().Trim();
