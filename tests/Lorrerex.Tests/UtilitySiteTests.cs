@@ -320,6 +320,49 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CostCentreAllocationPrintListsTheEmployeesSplitByPeriod()
+        {
+            // An employee of its own with 202601 split 70/30 over cost centres A and B: the print dialog of the TORMENEX
+            // allocation page opens the cost-centre listing (CostcentreSetupReport), which shows both rows with their
+            // descriptions, and its Excel export sends the workbook.
+            string empNo = "CP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string cstA = empNo + "A", cstB = empNo + "B";
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@A", cstA }, { "@B", cstB } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@A, 'Print Centre A', 'CST', 1), (@B, 'Print Centre B', 'CST', 1)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Allocation Print Test', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO COSTCTR (EMPCODE, PERIOD, COST_CENTRE, DEPARTMENT, D_PERCENT) VALUES (@EMP, '202601', @A, 'ADM', 70), (@EMP, '202601', @B, 'ADM', 30)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "TORMENEX/CostCentreAllocation.aspx";
+                    string report = site.PostBack(path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "txtEmpFrom", empNo }, { "txtEmpTo", empNo }, { "ddlGroupby", "COST_CENTRE" }, { "btnPrintOk", "btnPrintOk" },
+                    });
+                    Assert.Contains("Allocation Print Test", report);
+                    Assert.Contains(cstA + "(Print Centre A)", report);
+                    Assert.Contains(cstB + "(Print Centre B)", report);
+                    Assert.True(report.IndexOf(cstA + "(Print Centre A)") < report.IndexOf(cstB + "(Print Centre B)"), "the rows are not ordered by cost centre");
+
+                    byte[] xls = site.PostBackForFile("TORMENEX/CostcentreSetupReport.aspx", report, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } });
+                    Assert.True(xls.Length > 512 && xls[0] == 0xD0 && xls[1] == 0xCF, "the export is no xls workbook");
+                }
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM COSTCTR WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE IN (@A, @B)", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void TerminateInactiveStaffTerminatesTheTickedEmployee()
         {
             // An employee of its own without pay: listed as inactive, ticked alone and terminated.

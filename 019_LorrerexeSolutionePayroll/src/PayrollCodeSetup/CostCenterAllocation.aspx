@@ -88,7 +88,7 @@
         ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
-        ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server" />
+        ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server"><asp:ListItem Value="EMPCODE">Employee No</asp:ListItem><asp:ListItem Value="PERIOD">Period</asp:ListItem><asp:ListItem Value="COST_CENTRE">Cost Centre</asp:ListItem><asp:ListItem Value="DEPARTMENT">Department</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnOkReport" runat="server" Text="btnOkReport" OnClick="btnOkReport_Click" />
         <asp:Button ID="btnOkClose" runat="server" Text="btnOkClose" OnClick="btnOkClose_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnOkClose" PopupControlID="pnlPopup" />

@@ -63,7 +63,7 @@
         txtEmpTo <asp:TextBox ID="txtEmpTo" runat="server" />
         <asp:Button ID="btnEmpTo" runat="server" Text="btnEmpTo" OnClick="btnEmpTo_Click" />
         <asp:Label ID="lblGroupby" runat="server" />
-        ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server" />
+        ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server"><asp:ListItem Value="EMPCODE">Employee No</asp:ListItem><asp:ListItem Value="PERIOD">Period</asp:ListItem><asp:ListItem Value="COST_CENTRE">Cost Centre</asp:ListItem><asp:ListItem Value="DEPARTMENT">Department</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnPrintOk" runat="server" Text="btnPrintOk" OnClick="btnPrintOk_Click" />
         <asp:Button ID="btnClose" runat="server" Text="btnClose" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
