@@ -239,8 +239,8 @@ namespace Lorrerex.Tests
         }
         /// <summary>
         /// The older report writer (Query/ReportWriterIndex): a new report gets the employee number and name columns
-        /// picked from the EMPLOYEE table's column list (found by their description), and its Excel export lists
-        /// db/43's employee MMG00001 under those headings.
+        /// picked from the EMPLOYEE table's column list (found by their description), and its Excel export and its print
+        /// preview (ReportWriterReport) list db/43's employee MMG00001 under those headings.
         /// </summary>
         [Fact]
         public void ReportWriterIndexReportDefinedOnThePageExportsItsColumns()
@@ -268,6 +268,13 @@ namespace Lorrerex.Tests
                     Assert.Contains("Employee No\tEmployee Name", text);
                     Assert.Contains("MMG00001", text);
                     Assert.Contains("LIM MEI LING", text);
+
+                    // The print box's OK opens the same report in the print preview (ReportWriterReport).
+                    form.Remove("btnExportExcel");
+                    form["btnOK"] = "btnOK";
+                    string preview = site.PostBack(path, page, form);
+                    Assert.Contains("Employee No", preview);
+                    Assert.Contains("MMG00001", preview);
                 }
             }
             finally
