@@ -304,6 +304,97 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
         #endregion
 
+        #region "Runs written from the page's calls"
+        /// <summary>
+        /// Before a resignee template's (RESIGNEE/RESIGN/RESIGNED) files are imported into EMPLOYEE: true when a row
+        /// of an unprocessed file of the template gives a termination date (the column mapped to TERMINATION_DATE)
+        /// earlier than the employee's hire date (the file's HIRED_DATE column, else EMPLOYEE.HIRED_DATE); the page
+        /// then refuses the import ("invalid resignee date"). A file's columns map to the template's columns
+        /// (IMPORTTRXDT) in COLUMNSEQ order, as the employee and career imports read them.
+        /// </summary>
+        public bool CheckResigneeHiredBefore(ref DbConnect DbConn, string tempid, string userid)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempid);
+            DataTable dtCols = new DataTable("TBLCOLS");
+            DbConn.FillTable("Select FIELDCODE from IMPORTTRXDT Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID order by COLUMNSEQ", false, ref dtCols, DbConn.GetParamDictionary(param));
+            int idxEmp = -1, idxTerm = -1, idxHired = -1;
+            for (int i = 0; i < dtCols.Rows.Count; i++)
+            {
+                string field = dtCols.Rows[i]["FIELDCODE"].ToString().Trim().ToUpper();
+                if (field == "EMP_NO") idxEmp = i;
+                else if (field == "TERMINATION_DATE") idxTerm = i;
+                else if (field == "HIRED_DATE") idxHired = i;
+            }
+            if (idxEmp < 0 || idxTerm < 0)
+                return false;
+
+            DataTable dtEmp = new DataTable("TBLEMPHIRED");
+            DbConn.FillTable("Select EMP_NO, HIRED_DATE from EMPLOYEE", false, ref dtEmp);
+            Dictionary<string, DateTime> hired = new Dictionary<string, DateTime>();
+            foreach (DataRow r in dtEmp.Rows)
+                if (r["HIRED_DATE"] != DBNull.Value)
+                    hired[r["EMP_NO"].ToString().Trim().ToUpper()] = Convert.ToDateTime(r["HIRED_DATE"]);
+
+            DataTable dtFiles = new DataTable("TBLFILES");
+            DbConn.FillTable("Select TempTable from IMPFLLOG Where isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED' and TempID=" + DbConn.GetParamSyntax() + "TEMPID", false, ref dtFiles, DbConn.GetParamDictionary(param));
+            foreach (DataRow f in dtFiles.Rows)
+            {
+                DataTable dtData = new DataTable("TBLRESIGNEE");
+                if (!DbConn.FillTable(GetSQLGridImportFile(f["TempTable"].ToString().TrimEnd()), false, ref dtData))
+                    continue;
+                if (dtData.Columns.Count <= Math.Max(idxEmp, Math.Max(idxTerm, idxHired)))
+                    continue;
+                foreach (DataRow r in dtData.Rows)
+                {
+                    DateTime term, hire;
+                    if (r[idxTerm] == DBNull.Value || !DateTime.TryParse(r[idxTerm].ToString(), out term))
+                        continue;
+                    if (idxHired >= 0 && r[idxHired] != DBNull.Value && DateTime.TryParse(r[idxHired].ToString(), out hire)) { }
+                    else if (!hired.TryGetValue(r[idxEmp].ToString().Trim().ToUpper(), out hire))
+                        continue;
+                    if (term.Date < hire.Date)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The terminated-staff run (the page's terminate button, after resignees are imported into EMPLOYEE): each
+        /// employee with a termination date and no TERMINATION record gets one, and his service records (EMPSERV)
+        /// take his status from the termination's period, as the exit record page does (EMSGlobal.GenerateTerReJoinRecord).
+        /// </summary>
+        public string ProcessTerminateStaff(ref DbConnect DbConn)
+        {
+            DataTable dt = new DataTable("TBLTERMINATE");
+            if (!DbConn.FillTable("Select EMP_NO, TERMINATION_DATE from EMPLOYEE Where TERMINATION_DATE is not null and EMP_NO not in (Select EMP_NO from TERMINATION Where EMP_NO is not null)", false, ref dt))
+                return DbConn.ErrMsg;
+            Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal ems = new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal();
+            foreach (DataRow r in dt.Rows)
+            {
+                string empno = r["EMP_NO"].ToString().TrimEnd();
+                DateTime term = Convert.ToDateTime(r["TERMINATION_DATE"]);
+                Dictionary<string, object> param = new Dictionary<string, object>();
+                param.Add("EMP_NO", empno);
+                if (!DbConn.ExecuteNonQuery("Insert into TERMINATION (EMP_NO) Values (" + DbConn.GetParamSyntax() + "EMP_NO)", false, DbConn.GetParamDictionary(param)))
+                    return DbConn.ErrMsg;
+                if (!ems.GenerateTerReJoinRecord(ref DbConn, empno, term.ToString("yyyyMM"), term.ToString("yyyy-MM-dd")))
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
+        }
+
+        /// <summary>
+        /// Process to payroll of a permanent allowance document: its TABLE_REFPERM rows replace the document's
+        /// TABLE_REF rows (TableRefPermAdapter.ProcessToPayrollAllowance).
+        /// </summary>
+        public void ReProcessTableRefAlw(ref DbConnect DbConn, string docname)
+        {
+            new Lorrerex.eSolution.ePayroll.ImportModule.Adapter.TableRefPermAdapter().ProcessToPayrollAllowance(ref DbConn, false, docname);
+        }
+        #endregion
+
         #region "Runs whose code came with no part"
         // The page calls these, but their code stands nowhere and their callers show only what they
         // take and that they answer "PASSED" when done; each answers that it is not available.
@@ -312,17 +403,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return name + " is not available in this build.";
         }
 
-        public bool CheckResigneeHiredBefore(ref DbConnect DbConn, string tempid, string userid) { return false; }
         public string ProcessFileImportOT(ref DbConnect DbConn, string tempid, string filename, string tempname, bool process, bool timecard, string headTable, string detailTable, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The OT/payroll import"); }
         public string ProcessFileImportIncentive(ref DbConnect DbConn, string tempid, bool trial, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The incentive import"); }
         public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable) { return NotAvailable("The dynamic payroll template"); }
         public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
-        public string ProcessTerminateStaff(ref DbConnect DbConn) { return NotAvailable("The termination run"); }
         public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
         public string ProcessEmpServ(ref DbConnect DbConn) { return NotAvailable("The EMPSERV run"); }
         public string ProcessAddress(ref DbConnect DbConn) { return NotAvailable("The address run"); }
         public string ProcessDDLAllocCost(ref DbConnect DbConn, string docname) { return NotAvailable("The cost allocation run"); }
-        public void ReProcessTableRefAlw(ref DbConnect DbConn, string docname) { }
         #endregion
     }
 }
