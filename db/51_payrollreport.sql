@@ -1642,3 +1642,71 @@ BEGIN
         @ReportFormat = @ReportFormat, @OrderBy = @OrderBy, @EncashmentCap = @EncashmentCap
 END
 GO
+
+-- SP_GET_LEAVE_BF_ACCRUAL (002 EmpLvtxDAL.LoadCostingReport_BFACCRUAL, ReportFlex/LeaveCostingIndex format 4, annual
+-- leave only): the leave each employee in service in the login period brought forward into the year (his EMP_LVTX row
+-- of the login month: TXBF2, else TXBF) and its value at his daily rate by the page's formula (BF_LEV_BAL_AMT), with his
+-- grouping (as format 1) and department. @ReportFormat: D one row per employee, S the totals per grouping, O the
+-- employees per grouping (EMPCOUNT). Employer_CPF and Total_AMT are left 0: the DAL fills them.
+CREATE PROCEDURE [dbo].[SP_GET_LEAVE_BF_ACCRUAL]
+    @GB1 NVARCHAR(20) = N'',
+    @GB2 NVARCHAR(20) = N'',
+    @COLUMNNAME1 NVARCHAR(100) = N'',
+    @COLUMNNAME2 NVARCHAR(100) = N'',
+    @COMPANYCODE NVARCHAR(MAX) = N'',
+    @XQUERY NVARCHAR(MAX) = N'',
+    @UQUERY NVARCHAR(MAX) = N'',
+    @WQUERY NVARCHAR(MAX) = N'',
+    @ZeroPay NVARCHAR(MAX) = N'',
+    @PERIOD NVARCHAR(6),
+    @ServicePoint NVARCHAR(10) = N'',
+    @Formula INT = 1,
+    @CYCLE NVARCHAR(10) = N'',
+    @Desc NVARCHAR(20) = N'',
+    @DefaultDate NVARCHAR(20) = N'',
+    @IsEncrypt NVARCHAR(10) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @Year NVARCHAR(4) = N'',
+    @LeaveCode NVARCHAR(MAX) = N'',
+    @STRDEPLIST NVARCHAR(MAX) = N'',
+    @IncludeFlag NVARCHAR(MAX) = N'',
+    @ReportFormat NVARCHAR(10) = N'D',
+    @OrderBy NVARCHAR(100) = N'',
+    @EncashmentCap FLOAT = 0
+AS
+BEGIN
+    DECLARE @C1 NVARCHAR(100) = CASE @GB1 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @C2 NVARCHAR(100) = CASE @GB2 WHEN N'DEP' THEN N'DEPARTMENT' WHEN N'CST' THEN N'COST_CENTRE' WHEN N'SEC' THEN N'SECTION'
+        WHEN N'COM' THEN N'COMPANY' WHEN N'CAT' THEN N'CATEGORY' ELSE N'' END
+    DECLARE @A NVARCHAR(MAX) = N'SELECT '
+        + CASE WHEN @C1 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C1 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB1 + N''' AND CODE = EMPSERV.' + @C1 + N'), '''') ' END + N'GB1, '
+        + CASE WHEN @C2 = N'' THEN N''''' ' ELSE N'ISNULL(TRIM(EMPSERV.' + @C2 + N'), '''') + ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''' + @GB2 + N''' AND CODE = EMPSERV.' + @C2 + N'), '''') ' END + N'GB2, '
+        + N'EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, EL1.LEAVE_CODE, ISNULL((SELECT TOP 1 [DESC] FROM CODE WHERE CATEGORY = ''LEA'' AND CODE = EL1.LEAVE_CODE), EL1.LEAVE_CODE) LEAVE_CODE_D, '
+        + N'ROUND(CASE @Formula '
+        + N'WHEN 2 THEN ISNULL((SELECT TOP 1 Y.GRP_H_RATE FROM YTDEMPL Y WHERE Y.EMP_CODE = EMPLOYEE.EMP_NO AND Y.PERIOD = @PERIOD), 0) '
+        + N'* ISNULL((SELECT TOP 1 CAST(G.WorkingHours AS FLOAT) FROM PAYGROUPMASTER G WHERE G.PayGroup = EMPLOYEE.PAY_GROUP AND G.[Year] = CAST(@Year AS INT)), 8) '
+        + N'WHEN 3 THEN ISNULL(EMPSERV.NEW_SALARY, 0) / 26 '
+        + N'WHEN 4 THEN CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / (EMPLOYEE.DAY_WORK_PERWEEK * 52) ELSE 0 END '
+        + N'ELSE CASE WHEN ISNULL(EMPLOYEE.DAY_WORK_PERWEEK, 0) > 0 THEN ISNULL(EMPSERV.NEW_SALARY, 0) * 12 / 52 / EMPLOYEE.DAY_WORK_PERWEEK ELSE 0 END END, 2) DAILY_RATE, '
+        + N'EMPSERV.DEPARTMENT, ISNULL(EL1.TXBF2, ISNULL(EL1.TXBF, 0)) LEV_BAL '
+        + N'FROM EMPLOYEE JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @PERIOD '
+        + N'JOIN EMP_LVTX EL1 ON EL1.EMPCODE = EMPLOYEE.EMP_NO AND EL1.[YEAR] = @Year AND (CAST(EL1.[MONTH] AS INT) = CAST(RIGHT(@PERIOD, 2) AS INT) OR EL1.[DESC] = @Desc) '
+        + N'LEFT JOIN EMP_LVTX EL2 ON EL2.EMPCODE = EL1.EMPCODE AND EL2.LEAVE_CODE = EL1.LEAVE_CODE AND EL2.[YEAR] = EL1.[YEAR] AND CAST(EL2.[MONTH] AS INT) = CAST(EL1.[MONTH] AS INT) - 1 '
+        + N'WHERE EL1.LEAVE_CODE IN (''' + ISNULL(@LeaveCode, N'') + N''') ' + ISNULL(@COMPANYCODE, N'') + N' ' + ISNULL(@STRDEPLIST, N'') + N' '
+        + ISNULL(@IncludeFlag, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'') + N' ' + ISNULL(@WQUERY, N'') + N' ' + ISNULL(@HideWage, N'')
+    DECLARE @SQL NVARCHAR(MAX) = CASE @ReportFormat
+        WHEN N'S' THEN N'SELECT A.GB1, A.GB2, SUM(A.LEV_BAL) LEV_BAL, SUM(ROUND(A.LEV_BAL * A.DAILY_RATE, 2)) BF_LEV_BAL_AMT, '
+            + N'CAST(0 AS FLOAT) Employer_CPF, CAST(0 AS FLOAT) Total_AMT FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'')
+            + N' GROUP BY A.GB1, A.GB2 ORDER BY A.GB1, A.GB2'
+        WHEN N'O' THEN N'SELECT A.GB1, A.GB2, COUNT(DISTINCT A.EMP_NO) EMPCOUNT FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'')
+            + N' GROUP BY A.GB1, A.GB2 ORDER BY A.GB1, A.GB2'
+        ELSE N'SELECT A.GB1, A.GB2, A.DEPARTMENT, A.EMP_NO, A.EMP_NAME, A.LEAVE_CODE, A.LEAVE_CODE_D, A.DAILY_RATE, A.LEV_BAL, '
+            + N'ROUND(A.LEV_BAL * A.DAILY_RATE, 2) BF_LEV_BAL_AMT, CAST(0 AS FLOAT) Employer_CPF, CAST(0 AS FLOAT) Total_AMT '
+            + N'FROM (' + @A + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPay, N'') + N' ORDER BY A.GB1, A.GB2, '
+            + CASE WHEN @OrderBy = N'EMP_NAME' THEN N'A.EMP_NAME' ELSE N'A.EMP_NO' END
+        END
+    EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @Year NVARCHAR(4), @Desc NVARCHAR(20), @Formula INT, @EncashmentCap FLOAT',
+        @PERIOD, @Year, @Desc, @Formula, @EncashmentCap
+END
+GO

@@ -426,6 +426,47 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave costing report's B/F accrual (ReportFlex/LeaveCostingIndex format 4, detail by department, Excel): the
+        // annual leave the employee brought into the year (3 days at 120 a day: 360), the employer CPF on it at his CPF
+        // rate of the period (17%: 61) and their total (421).
+        [Fact]
+        public void LeaveCostingBfAccrualValuesTheLeaveBroughtForward()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LB" + id, dep = "DB" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM CPFTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = '" + dep + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + dep + "', 'Accrual dept', 'DEP')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DOB, HIRED_DATE, DAY_WORK_PERWEEK, DEPARTMENT_CODE) VALUES ('" + emp + "', 'Accrual Goh " + emp + "', 'DEMO', 'DEMO', '1985-02-01', '2016-04-01', 5, '" + dep + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES ('" + emp + "', '202601', 'DEMO', 2600, '" + dep + "')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXBF2, TXENTITLE, TXTAKE, TXBALANCE) VALUES ('" + emp + "', 'ANNU', '2026', '01', 3, 1.5, 2, 2.5)",
+                "INSERT INTO CPFTRX (EMPCODE, PERIOD, CPF_RATE_ER) VALUES ('" + emp + "', '202601', 17)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/LeaveCostingIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "mtsddlLeaveType$txtValue", "ANNU" }, { "mtsddlDepartment$txtValue", dep }, { "ddlFirstGroup", "DEP" },
+                        { "ddlSecondGroup", "" }, { "ddlThirdGroup", "EMP_NO" }, { "ddlFormula", "1" }, { "ddlReportType", "D" },
+                        { "ddlReportFormat", "4" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("LEAVE B/F ACCRUAL REPORT", book);
+                    Assert.Contains(dep + "\t" + emp + "\tAccrual Goh " + emp + "\t" + dep + "Accrual dept\t3\t360\t61\t421\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
