@@ -386,6 +386,26 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         /// <summary>
+        /// The page's EMPSERV button ("EMPSERV has been generated."): every employee's monthly service records
+        /// (EMPSERV) from January of the login period's year up to its month, from his career records, by the
+        /// procedure the career and employee pages use for one employee (EmployeeAdapter.CreateEmpServ, EmployeeServer_C).
+        /// </summary>
+        public string ProcessEmpServ(ref DbConnect DbConn)
+        {
+            string period = Period();
+            DataTable dt = new DataTable("TBLEMPSERV");
+            if (!DbConn.FillTable("Select EMP_NO, PAY_GROUP from EMPLOYEE order by EMP_NO", false, ref dt))
+                return DbConn.ErrMsg;
+            EmployeeAdapter adtEmp = new EmployeeAdapter();
+            foreach (DataRow r in dt.Rows)
+            {
+                if (!adtEmp.CreateEmpServ(ref DbConn, r["EMP_NO"].ToString().TrimEnd(), period.Substring(0, 4), r["PAY_GROUP"].ToString().TrimEnd(), Convert.ToInt32(period.Substring(4, 2)), DateTime.Now))
+                    return adtEmp.ErrMsg;
+            }
+            return "PASSED";
+        }
+
+        /// <summary>
         /// Process to payroll of a permanent allowance document: its TABLE_REFPERM rows replace the document's
         /// TABLE_REF rows (TableRefPermAdapter.ProcessToPayrollAllowance).
         /// </summary>
@@ -408,7 +428,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable) { return NotAvailable("The dynamic payroll template"); }
         public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
         public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
-        public string ProcessEmpServ(ref DbConnect DbConn) { return NotAvailable("The EMPSERV run"); }
         public string ProcessAddress(ref DbConnect DbConn) { return NotAvailable("The address run"); }
         public string ProcessDDLAllocCost(ref DbConnect DbConn, string docname) { return NotAvailable("The cost allocation run"); }
         #endregion
