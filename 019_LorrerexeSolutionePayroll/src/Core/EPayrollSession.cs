@@ -47,6 +47,19 @@ namespace Lorrerex.eSolution.ePayroll
         }
 
         /// <summary>
+        /// "1" when the cost centre report uses its new templates (the EPayrollToken's setting);
+        /// "" when the session holds no EPayrollToken.
+        /// </summary>
+        public static string CostCentreReport_New
+        {
+            get
+            {
+                EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+                return token != null ? token.CostCentreReport_New ?? string.Empty : string.Empty;
+            }
+        }
+
+        /// <summary>
         /// "1" when multi-currency reports show the local amounts (the EPayrollToken's setting);
         /// "" when the session holds no EPayrollToken.
         /// </summary>
