@@ -18,5 +18,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public string ISRESTRICTUSER { get; set; }
         public string USERID { get; set; }
         public string EMPNO { get; set; }
+        public string EMPNAME { get; set; }
+        /// <summary>The chosen employee's place in the list and the list's length (the move buttons).</summary>
+        public int INTCURINDEX { get; set; }
+        public int INTTOTALCOUNT { get; set; }
+        /// <summary>The employee's e-document file chosen (EDOCUMENT's FILEID and FILENAME).</summary>
+        public Int64 FILEID { get; set; }
+        public string FILENAME { get; set; }
     }
 }
