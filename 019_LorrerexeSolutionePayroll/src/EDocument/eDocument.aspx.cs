@@ -168,7 +168,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 String status = "Uploading...";
                 string fileName = string.Format("{0}", ud.FileName);
                 string progress = string.Format("{0} of {1} Bytes", percent, totalBytes);
-                return new aj<int, string, string, string>(uploadedPercent, status, fileName, progress);
+                return new { uploadedPercent, status, fileName, progress };
             }
             return null;
         }
