@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The code setup jobs of the ePayroll site (019 PayrollCodeSetup and the setup menu's code pages) over HTTP,
+    /// signed in as ADMIN. Needs the host running (host/start.sh).
+    /// </summary>
+    public class CodeSetupSiteTests
+    {
+        private static DbConnect Open()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 }), db.ErrMsg);
+            return db;
+        }
+
+        [Fact]
+        public void CodeSetupAddsADepartmentCode()
+        {
+            // The code setup page (PayrollCodeSetup/N_CodeSetup): with the department category chosen, Add New and Save
+            // store a code of its own in CODE under that category, active.
+            string code = "CS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            DbConnect db = Open();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_CodeSetup.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("DEPARTMENT [DEP]", page);
+                    string add = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCategory", "DEP" }, { "btnAddNew", "btnAddNew" } });
+                    string saved = site.PostBack(path, add, new Dictionary<string, string>
+                    {
+                        { "ddlCategory", "DEP" }, { "txtCode", code }, { "txtDescription", "Sweep Department" }, { "btnSaveAndViewList", "btnSaveAndViewList" },
+                    });
+                    Assert.Contains("successfully", saved);
+                }
+                DataTable rows = new DataTable();
+                Assert.True(db.OpenTable("SELECT [DESC], CATEGORY, ISACTIVE FROM CODE WHERE CODE = @CODE", rows, p), db.ErrMsg);
+                Assert.Single(rows.Rows);
+                Assert.Equal("Sweep Department", rows.Rows[0]["DESC"].ToString().Trim());
+                Assert.Equal("DEP", rows.Rows[0]["CATEGORY"].ToString().Trim());
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE = @CODE", false, p);
+                db.CloseConnection();
+            }
+        }
+    }
+}
