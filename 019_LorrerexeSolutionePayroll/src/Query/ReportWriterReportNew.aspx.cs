@@ -23,7 +23,6 @@ using FlexCel.AspNet;
 using DataAccess;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Core;
-using Lorrerex.Resource.ePayroll.Report;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Class;
