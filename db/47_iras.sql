@@ -515,3 +515,166 @@ ALTER TABLE [dbo].[IR8ACODE] ADD [IRASCODE] NVARCHAR(255) NULL
 GO
 ALTER TABLE [dbo].[IR8ACODE] ADD [DESC] NVARCHAR(255) NULL
 GO
+-- SP_CopyRecordWithOverride: the revised batch R copy of an employee's IRAS record (IrasBasePage.GenerateRevisedRecord,
+-- after an amendment of batch R): unless a row of @ExistWhereClause already stands in @TableName, the rows of
+-- @WhereClause (the original batch O record) are copied into it with @OverrideColumn set to @NewValue; the table's
+-- identity column (IR8A_ADJ.ID, IRDX8A.ID, APPD8B.INC_NO) is left to number the copies. @Result '1' when rows were
+-- copied (the caller then logs the table), '0' when not.
+CREATE PROCEDURE [dbo].[SP_CopyRecordWithOverride]
+    @TableName NVARCHAR(128),
+    @WhereClause NVARCHAR(MAX),
+    @ExistWhereClause NVARCHAR(MAX),
+    @OverrideColumn NVARCHAR(128),
+    @NewValue NVARCHAR(255),
+    @Result NVARCHAR(10) = NULL OUTPUT
+AS
+BEGIN
+    SET NOCOUNT ON
+    DECLARE @SQL NVARCHAR(MAX), @Count INT, @Column NVARCHAR(128), @Columns NVARCHAR(MAX), @Values NVARCHAR(MAX)
+    SET @Result = '0'
+
+    SET @SQL = N'SELECT @Count = COUNT(*) FROM ' + N'[' + @TableName + N']' + N' WHERE ' + @ExistWhereClause
+    EXEC sp_executesql @SQL, N'@Count INT OUTPUT', @Count = @Count OUTPUT
+    IF @Count > 0
+        RETURN
+
+    SET @SQL = N'SELECT @Count = COUNT(*) FROM ' + N'[' + @TableName + N']' + N' WHERE ' + @WhereClause
+    EXEC sp_executesql @SQL, N'@Count INT OUTPUT', @Count = @Count OUTPUT
+    IF @Count = 0
+        RETURN
+
+    SET @Columns = N''
+    SET @Values = N''
+    DECLARE cols CURSOR LOCAL FOR
+        SELECT c.name FROM sys.columns c
+        WHERE c.object_id = OBJECT_ID(@TableName) AND COLUMNPROPERTY(c.object_id, c.name, 'IsIdentity') = 0
+        ORDER BY c.column_id
+    OPEN cols
+    FETCH NEXT FROM cols INTO @Column
+    WHILE @@FETCH_STATUS = 0
+    BEGIN
+        IF @Columns <> N''
+        BEGIN
+            SET @Columns = @Columns + N', '
+            SET @Values = @Values + N', '
+        END
+        SET @Columns = @Columns + N'[' + @Column + N']'
+        IF UPPER(@Column) = UPPER(@OverrideColumn)
+            SET @Values = @Values + N'@NewValue'
+        ELSE
+            SET @Values = @Values + N'[' + @Column + N']'
+        FETCH NEXT FROM cols INTO @Column
+    END
+    CLOSE cols
+    DEALLOCATE cols
+
+    SET @SQL = N'INSERT INTO ' + N'[' + @TableName + N']' + N' (' + @Columns + N') SELECT ' + @Values
+        + N' FROM ' + N'[' + @TableName + N']' + N' WHERE ' + @WhereClause
+    EXEC sp_executesql @SQL, N'@NewValue NVARCHAR(255)', @NewValue = @NewValue
+    SET @Result = '1'
+END
+GO
+
+-- IRDX8A's columns that the IR8A record tabs' load (FormsAdapter.IRDX8A_GetByEMP_NO) selects and stood nowhere, so
+-- every tab's load failed ("Invalid column name 'NAME1'"): the names and the voluntary CPF / cessation choices as
+-- text (IRAS_AdditionalRec and IRAS_Misc save their list values), the director's dates as dates, the days, persons and
+-- amounts as numbers.
+ALTER TABLE [dbo].[IRDX8A] ADD [FROM_DIRECTOR] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [TO_DIRECTOR] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [NAME1] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [NAME2] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [RETIRE_NAME] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [FILLER_2] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [CESSATION_PROVISIONS] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OTHER_CONTRIBUTE] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OCCP_DAY] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OVERSEA_CONT_ER] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [EXCESS_EMPLOYER] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [8A6D3_DAY] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [VALUE_SWIMMING] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [UNIT_SWIMMING] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [DAY_SWIMMING] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [TOTAL_ACCUM] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [PERSONSELF] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [DAYSELF] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [PERSON8TO20YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [DAY8TO20YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [PERSON3TO7YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [DAY3TO7YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [PERSONL3YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [DAYL3YEAROLD] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [PROFIT] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [SUPP_EE] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [SUPP_ER] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [VOL_EE] FLOAT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [VOL_ER] FLOAT NULL
+GO
+-- SP_CREATE_IR8_EMP(@EMPLOYEE_LIST, @EMPLOYEE_NLIST, @PERIOD_LIST): the IR8S monthly CPF rows (table dt_CPF) of the
+-- employees of the IR8S print, e-submission and API (IRAS_REPORT.GetIR8SParameter) whose CPF shows a capping,
+-- variance or refund and who have no IR8S rows of their own (those come from IR8S, @EMPLOYEE_NLIST, and are merged in
+-- after): for each employee of @EMPLOYEE_LIST and each period of @PERIOD_LIST (the twelve months of the income year,
+-- as comma lists) one row, in the columns of the IR8S rows it is merged with, from the employee's pay history
+-- (YTDEMPL), as the IR8S amendment's own load (IRAS_ModifyIR8S.GetYTDEMPByEmpNo) reads it: the ordinary wage, the
+-- employer's and employee's CPF on it (the whole CPF less that on the additional wage), the additional wage (the AW
+-- paid where above the AW subject to CPF) and the CPF on it; a month without pay gives zeros. The e-submission writes
+-- the twelve rows of an employee in period order.
+CREATE PROCEDURE [dbo].[SP_CREATE_IR8_EMP]
+    @EMPLOYEE_LIST NVARCHAR(MAX),
+    @EMPLOYEE_NLIST NVARCHAR(MAX),
+    @PERIOD_LIST NVARCHAR(MAX)
+AS
+BEGIN
+    SET NOCOUNT ON
+    SELECT E.[Item] AS EMP_CODE, P.[Item] AS PERIODN,
+        CASE SUBSTRING(P.[Item], 5, 2) WHEN '01' THEN 'JAN' WHEN '02' THEN 'FEB' WHEN '03' THEN 'MAR' WHEN '04' THEN 'APR'
+            WHEN '05' THEN 'MAY' WHEN '06' THEN 'JUN' WHEN '07' THEN 'JUL' WHEN '08' THEN 'AUG' WHEN '09' THEN 'SEP'
+            WHEN '10' THEN 'OCT' WHEN '11' THEN 'NOV' WHEN '12' THEN 'DEC' END AS PERIODT,
+        CAST(ISNULL(Y.CPFOWAGE, 0) AS FLOAT) AS CPFOWAGE, CAST(ISNULL(Y.ERCPF, 0) AS FLOAT) AS ERCPF,
+        CAST(ISNULL(Y.EECPF, 0) AS FLOAT) AS EECPF, CAST(ISNULL(Y.CPFAWAGE, 0) AS FLOAT) AS CPFAWAGE,
+        CAST(ISNULL(Y.CPFAER, 0) AS FLOAT) AS CPFAER, CAST(ISNULL(Y.CPFAEE, 0) AS FLOAT) AS CPFAEE
+    FROM dbo.GetCycle(@EMPLOYEE_LIST) E
+        CROSS JOIN dbo.GetCycle(@PERIOD_LIST) P
+        LEFT JOIN (
+            SELECT EMP_CODE, PERIOD,
+                COALESCE(SUM(CPFOWWAGE), 0) AS CPFOWAGE,
+                ABS(COALESCE(SUM(EMPLOYERCPF), 0)) - ABS(COALESCE(SUM(AWCPFEMPER), 0)) AS ERCPF,
+                ABS(COALESCE(SUM(EMPLOYEECPF), 0)) - ABS(COALESCE(SUM(AWCPFEMPEE), 0)) AS EECPF,
+                CASE WHEN COALESCE(SUM(ACTUAL_AW_PAID), 0) > COALESCE(SUM(CPFAWWAGE), 0)
+                    THEN COALESCE(SUM(ACTUAL_AW_PAID), 0) ELSE COALESCE(SUM(CPFAWWAGE), 0) END AS CPFAWAGE,
+                ABS(COALESCE(SUM(AWCPFEMPER), 0)) AS CPFAER,
+                ABS(COALESCE(SUM(AWCPFEMPEE), 0)) AS CPFAEE
+            FROM YTDEMPL
+            GROUP BY EMP_CODE, PERIOD
+        ) Y ON Y.EMP_CODE = E.[Item] AND Y.PERIOD = P.[Item]
+    WHERE E.[Item] <> '' AND E.[Item] NOT IN (SELECT [Item] FROM dbo.GetCycle(ISNULL(@EMPLOYEE_NLIST, '')))
+    ORDER BY E.[Item], P.[Item]
+END
+GO
