@@ -1263,5 +1263,51 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void OlderCalendarPageChangesThePayGroup()
+        {
+            // EMSCalendar (no link reaches it; N_EMSCalendar is its newer copy): the employee in STD with his career
+            // row, and a pay group of his own for the year to move to.
+            string empNo = Unique("Y"), group = Unique("PG").Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@PG", group } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'OLD CALENDAR TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, COMPANYCODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, PAY_GROUP) VALUES (@EMP, 'NEW', 'DEMO', '2020-02-01', '2020-02-01', 0, 4000, 'STD')", p);
+            Execute("INSERT INTO PAYGROUPMASTER (PAYGROUP, [YEAR], STARTDATE, ENDDATE, DAYWORKPERWEEK, HOURWORKPERYEAR, ALTERNATEWEEKSAME, ADVANCEDSETTING, WEEKSETTING, WORKINGHOURS, TOTALWEEK, TOTALDAY, PAYGROUPDESC) " +
+                "VALUES (@PG, 2026, '2026-01-01', '2026-12-31', 5, 2288, 'T', 'F', '1', '8', 1, 7, 'OLD CALENDAR TEST')", p);
+            Execute("INSERT INTO PAYGROUPDETAILS (PAYGROUP, [YEAR], WEEKNUMBER, DAY1, DAY2, DAY3, DAY4, DAY5, DAY6, DAY7) VALUES (@PG, 2026, 1, 'F', 'F', 'F', 'F', 'F', 'O', 'O')", p);
+            // The older page takes the calendar's dates from the pay group's periods.
+            Execute("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, END_DATE) VALUES (@PG, '2026', '01', '2026-01-01', '2026-01-31'), (@PG, '2026', '12', '2026-12-01', '2026-12-31')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    // The employee is chosen on the exit record tab of the same master: the calendar page opens on the
+                    // tabs' chosen employee and pay group.
+                    const string misc = "PayrollSetup/N_EMSExitRecord.aspx";
+                    string tab = site.Get(misc);
+                    Click(site, misc, tab, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(tab, "ddlEmployeeID") } });
+                    const string path = "PayrollSetup/EMSCalendar.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("selected=\"selected\" value=\"" + empNo + "\"", page);
+                    string saved = Click(site, path, page, "btnChangePaygroup", new Dictionary<string, string> { { "ddlEmpPayGroup", group } });
+                    Assert.Contains("Pay Group Change Successfully.", saved);
+                    Assert.Equal(group, Convert.ToString(Scalar("SELECT PAY_GROUP FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                    Assert.Equal(group, Convert.ToString(Scalar("SELECT PAY_GROUP FROM EMP_PROS WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMP_CLD WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @PG", p);
+                Execute("DELETE FROM PAYGROUPDETAILS WHERE PAYGROUP = @PG", p);
+                Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
+            }
+        }
     }
 }
