@@ -406,6 +406,52 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         /// <summary>
+        /// The time card page's allocate button: each employee of the document's time cards gets his cost centre split
+        /// (COSTCTR) of the time cards' period from them: one row per working store (the cost centre the GL reads from a
+        /// time card), its share of his hours as D_PERCENT and its days as MAN_DAYS; his earlier split of that period is
+        /// replaced. A time card with no period takes the login period.
+        /// </summary>
+        public string ProcessDDLAllocCost(ref DbConnect DbConn, string docname)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("DOC", docname);
+            DataTable dt = new DataTable("TBLALLOCCOST");
+            if (!DbConn.FillTable("Select EMP_NO, Period, RTRIM(WORKING_STORE) as WORKING_STORE, SUM(isnull(TOT_HR,0)) as HRS, COUNT(distinct TRANS_DATE) as DAYS from TIMECARD Where RTRIM(DOC_NAME)=" + DbConn.GetParamSyntax() + "DOC and isnull(WORKING_STORE,space(0)) <> space(0) group by EMP_NO, Period, RTRIM(WORKING_STORE)", false, ref dt, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            if (dt.Rows.Count == 0)
+                return "There is no time card with a working store in " + docname + ".";
+            Dictionary<string, double> total = new Dictionary<string, double>();
+            foreach (DataRow r in dt.Rows)
+            {
+                string key = r["EMP_NO"].ToString().TrimEnd() + "|" + (r["Period"] == DBNull.Value || r["Period"].ToString().Trim() == "" ? Period() : r["Period"].ToString().Trim());
+                total[key] = (total.ContainsKey(key) ? total[key] : 0) + Convert.ToDouble(r["HRS"]);
+            }
+            foreach (string key in total.Keys)
+            {
+                Dictionary<string, object> del = new Dictionary<string, object>();
+                del.Add("EMPCODE", key.Split('|')[0]);
+                del.Add("PERIOD", key.Split('|')[1]);
+                if (!DbConn.ExecuteNonQuery("Delete from COSTCTR Where EMPCODE=" + DbConn.GetParamSyntax() + "EMPCODE and PERIOD=" + DbConn.GetParamSyntax() + "PERIOD", false, DbConn.GetParamDictionary(del)))
+                    return DbConn.ErrMsg;
+            }
+            foreach (DataRow r in dt.Rows)
+            {
+                string key = r["EMP_NO"].ToString().TrimEnd() + "|" + (r["Period"] == DBNull.Value || r["Period"].ToString().Trim() == "" ? Period() : r["Period"].ToString().Trim());
+                if (total[key] == 0)
+                    continue;
+                Dictionary<string, object> ins = new Dictionary<string, object>();
+                ins.Add("EMPCODE", key.Split('|')[0]);
+                ins.Add("PERIOD", key.Split('|')[1]);
+                ins.Add("COST_CENTRE", r["WORKING_STORE"].ToString());
+                ins.Add("D_PERCENT", Math.Round(Convert.ToDouble(r["HRS"]) * 100 / total[key], 2));
+                ins.Add("MAN_DAYS", Convert.ToDouble(r["DAYS"]));
+                if (!DbConn.ExecuteNonQuery(DbConn.PrepareInsertStatement("COSTCTR", ins, false), false, DbConn.GetParamDictionary(ins)))
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
+        }
+
+        /// <summary>
         /// Process to payroll of a permanent allowance document: its TABLE_REFPERM rows replace the document's
         /// TABLE_REF rows (TableRefPermAdapter.ProcessToPayrollAllowance).
         /// </summary>
@@ -429,7 +475,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
         public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
         public string ProcessAddress(ref DbConnect DbConn) { return NotAvailable("The address run"); }
-        public string ProcessDDLAllocCost(ref DbConnect DbConn, string docname) { return NotAvailable("The cost allocation run"); }
         #endregion
     }
 }
