@@ -64,7 +64,8 @@ static class Sql
                     if (s[i] == close) { if (i + 1 < n && s[i + 1] == close) { sb.Append(close); i += 2; continue; } i++; break; }
                     sb.Append(s[i++]);
                 }
-                r.Add(new Tok(K.Quoted, sb.ToString(), st, i));
+                // SQL Server compares names without their trailing blanks ([AGE ] is the column AGE)
+                r.Add(new Tok(K.Quoted, c == '[' ? sb.ToString().TrimEnd(' ') : sb.ToString(), st, i));
                 continue;
             }
             if (c == '0' && i + 1 < n && (s[i + 1] == 'x' || s[i + 1] == 'X'))
