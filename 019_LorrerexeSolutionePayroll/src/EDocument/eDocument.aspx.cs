@@ -561,19 +561,23 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
         }
         protected void ddlEmployeeID_SelectedIndexChanged(object sender, EventArgs e)
         {
+            OpenDB();
             ddlEmployeeName.SelectedValue = ddlEmployeeID.SelectedValue;
             ud.EMPNO = ddlEmployeeID.SelectedValue;
             LoadUploadedFiles();
             getEmpPayGroup(ud.EMPNO);
+            CloseDB();
 
             RestrictedUser(ud.EMPNO);
         }
         protected void ddlEmployeeName_SelectedIndexChanged(object sender, EventArgs e)
         {
+            OpenDB();
             ddlEmployeeID.SelectedValue = ddlEmployeeName.SelectedValue;
             ud.EMPNO = ddlEmployeeID.SelectedValue;
             LoadUploadedFiles();
             getEmpPayGroup(ud.EMPNO);
+            CloseDB();
 
             RestrictedUser(ud.EMPNO);
         }
