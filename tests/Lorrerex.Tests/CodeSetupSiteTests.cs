@@ -41,6 +41,8 @@ namespace Lorrerex.Tests
                         { "ddlCategory", "DEP" }, { "txtCode", code }, { "txtDescription", "Sweep Department" }, { "btnSaveAndViewList", "btnSaveAndViewList" },
                     });
                     Assert.Contains("successfully", saved);
+                    // the list shown after the save holds the new code and its description in the grid's columns
+                    Assert.Matches("<td>" + code + "</td>\\s*<td>Sweep Department</td>", saved);
                 }
                 DataTable rows = new DataTable();
                 Assert.True(db.OpenTable("SELECT [DESC], CATEGORY, ISACTIVE FROM CODE WHERE CODE = @CODE", rows, p), db.ErrMsg);

@@ -29,7 +29,40 @@
         rdoListSort <asp:RadioButtonList ID="rdoListSort" runat="server" OnSelectedIndexChanged="rdoListSort_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divCodeSetupDetail" runat="server"></div>
         <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE,DESC,BMDESC,METHOD,SOCSO_CODE" OnRowDataBound="gvCodeTable_RowDataBound">
-        <Columns><asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" /><asp:CheckBox ID="cbSelectAllActive" runat="server" /><asp:CheckBox ID="cbSelectAllIDAM" runat="server" /><asp:CheckBox ID="chkDropCentAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /><asp:CheckBox ID="chkIsActive" runat="server" /><asp:TextBox ID="txtProfitCenter" runat="server" /><asp:TextBox ID="txtMapCode" runat="server" /><asp:CheckBox ID="chkIsIDAM" runat="server" /><asp:CheckBox ID="chkDropCent" runat="server" /><asp:DropDownList ID="ddlPayGroup" runat="server" /><asp:Button ID="imgSelectToDDL" runat="server" /><asp:Button ID="imgSelect" runat="server" /><asp:CheckBox ID="chkIsTimeKeeperRequired" runat="server" /><asp:TextBox ID="txtMaxSalary" runat="server" /><asp:CheckBox ID="chkCrossMonth" runat="server" /><asp:TextBox ID="txtMinSalary" runat="server" /><asp:DropDownList ID="ddlESSMapCode" runat="server" /><asp:Label ID="lblMidSalary" runat="server" /><asp:TextBox ID="txtMVC" runat="server" /><asp:TextBox ID="txtBranchProfit" runat="server" /><asp:TextBox ID="txtGlMapping" runat="server" /><asp:TextBox ID="txtMapCode2" runat="server" /><asp:DropDownList ID="ddlMapCode" runat="server" /><asp:DropDownList ID="ddlCompany" runat="server" /><asp:DropDownList ID="ddlTier" runat="server" /><asp:DropDownList ID="ddlSunsetTier" runat="server" /><asp:TextBox ID="txtDepRptPwd" runat="server" /><asp:TextBox ID="txtCountryCode" runat="server" /><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+        <Columns>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="Select" /><asp:Button ID="imgSelect" runat="server" Text="Edit" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate>ACTIVE <asp:CheckBox ID="cbSelectAllActive" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkIsActive" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="CODE" HeaderText="CODE" />
+            <asp:BoundField DataField="DESC" HeaderText="DESCRIPTION" />
+            <asp:BoundField DataField="METHOD" HeaderText="CP39" />
+            <asp:BoundField DataField="SOCSO_CODE" HeaderText="SOCSO" />
+            <asp:BoundField DataField="ApyMsg" HeaderText="IBG BANK CODE" />
+            <asp:TemplateField HeaderText="PAYGROUP"><ItemTemplate><asp:DropDownList ID="ddlPayGroup" runat="server" /><asp:TextBox ID="txtCountryCode" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="CROSS MONTH"><ItemTemplate><asp:CheckBox ID="chkCrossMonth" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField HeaderText="MAPPING" />
+            <asp:BoundField HeaderText="MAPPING 2" />
+            <asp:TemplateField HeaderText="MIN"><ItemTemplate><asp:TextBox ID="txtMinSalary" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MAX"><ItemTemplate><asp:TextBox ID="txtMaxSalary" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="BRANCH PROFIT"><ItemTemplate><asp:TextBox ID="txtBranchProfit" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="GL MAPPING"><ItemTemplate><asp:TextBox ID="txtGlMapping" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="COMPANY"><ItemTemplate><asp:DropDownList ID="ddlCompany" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="TIER"><ItemTemplate><asp:DropDownList ID="ddlTier" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SUNSET TIER"><ItemTemplate><asp:DropDownList ID="ddlSunsetTier" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MAP CODE"><ItemTemplate><asp:TextBox ID="txtMapCode" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MID"><ItemTemplate><asp:Label ID="lblMidSalary" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="TIME KEEPER"><ItemTemplate><asp:CheckBox ID="chkIsTimeKeeperRequired" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="ENTERED DATE IN REQ"><ItemTemplate><asp:TextBox ID="txtMVC" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PROFIT CENTER"><ItemTemplate><asp:TextBox ID="txtProfitCenter" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="MAP CODE"><ItemTemplate><asp:DropDownList ID="ddlMapCode" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="BMDESC" HeaderText="BM DESCRIPTION" />
+            <asp:TemplateField HeaderText="ESS MAP CODE"><ItemTemplate><asp:DropDownList ID="ddlESSMapCode" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate>IDAM <asp:CheckBox ID="cbSelectAllIDAM" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkIsIDAM" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate>DROP CENTS <asp:CheckBox ID="chkDropCentAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkDropCent" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="GL MAPPING 2"><ItemTemplate><asp:TextBox ID="txtMapCode2" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="REPORT PASSWORD"><ItemTemplate><asp:TextBox ID="txtDepRptPwd" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="SELECTED"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+        </Columns>
     </asp:GridView>
         <input type="hidden" id="hfCode" runat="server" />
         <div id="divCodeSetup" runat="server"></div>
