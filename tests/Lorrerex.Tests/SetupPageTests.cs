@@ -165,5 +165,39 @@ namespace Lorrerex.Tests
                     "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE IN ('" + code + "', '" + dept + "')");
             }
         }
+
+        [Fact]
+        public void OlderEDocumentPageDownloadsAndDeletesTheEmployeesFile()
+        {
+            string emp = "ED" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var db = Open("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES ('" + emp + "', 'EDOCUMENT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-01-01', '1', 'S', 'DEMO', 'DEMO', 'STD')");
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EDOCUMENT (EMP_NO, FILENAME, FILEEXTENSION, FILESIZE, FILECONTENT, COMPANYCODE, UPLOAD_DATE) " +
+                    "VALUES (@EMP_NO, 'contract.txt', '.txt', 5, @FILECONTENT, 'DEMO', '2026-01-05')", false,
+                    new Dictionary<string, object> { { "@EMP_NO", emp }, { "@FILECONTENT", System.Text.Encoding.ASCII.GetBytes("Hello") } }), db.ErrMsg);
+                db.CloseConnection();
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "EDocument/eDocument.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployeeID" }, { "ddlEmployeeID", emp } });
+                    Assert.Contains("contract.txt", page);
+                    string link = Regex.Match(page, "gvNewFiles\\$ctl\\d+\\$lnkDownload").Value;
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string> { { "__EVENTTARGET", link } });
+                    Assert.Equal("Hello", System.Text.Encoding.ASCII.GetString(file));
+
+                    string delete = link.Replace("lnkDownload", "imgDelete");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { delete + ".x", "3" }, { delete + ".y", "3" } });
+                    Assert.Contains("Record deleted successfully.", page);
+                }
+                Assert.Equal(0, Convert.ToInt32(Read("SELECT COUNT(*) FROM EDOCUMENT WHERE EMP_NO = '" + emp + "'").Rows[0][0]));
+            }
+            finally
+            {
+                Run("DELETE FROM EDOCUMENT WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'");
+            }
+        }
     }
 }
