@@ -22,6 +22,8 @@ cp "$site/bin/DebenuPDFLibrary64DLL0911.dll" "$site/ePayroll/bin/"
 ln -sfn ../Upload "$site/ePayroll/Upload"
 # The export/import run keeps its transfer files in ~/Upload/MassTranfer.
 mkdir -p "$site/Upload/MassTranfer"
+# The older e-document page writes a file it sends to ~/Upload/eDocument/ first.
+mkdir -p "$site/Upload/eDocument"
 # The mail merge keeps its previews and each employee's letter (PDF) in ~/ePayroll/MailMerge/MailExcelTemplate.
 mkdir -p "$site/ePayroll/MailMerge/MailExcelTemplate"
 # The payslip and mail-merge e-mails go by SMTP to the server their settings name (web.config SMTPServer,
