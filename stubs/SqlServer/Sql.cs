@@ -391,6 +391,23 @@ static class Sql
             }
             if (createTable && IsTypeName(k) && i > 0 && (t[i - 1].Kind is K.Word or K.Quoted) && !t[i - 1].Is("CONSTRAINT"))
             { i = MapType(t, i, o, true) - 1; continue; }
+            // BINARY_CHECKSUM(*): a hash of the whole row of the statement's (first) FROM table, as the IRAS record saves
+            // compare CHECKSUM_AGG(BINARY_CHECKSUM(*)) before and after they write
+            if (u == "BINARY_CHECKSUM" && call && i + 3 < t.Count && t[i + 2].IsOp("*") && t[i + 3].IsOp(")"))
+            {
+                int f = i + 4;
+                while (f < t.Count && !t[f].Is("FROM")) f++;
+                if (f + 1 < t.Count)
+                {
+                    var name = t[f + 1];
+                    if (f + 2 < t.Count && t[f + 2].Kind is K.Word or K.Quoted && !(t[f + 2].Kind == K.Word && t[f + 2].T.ToUpperInvariant() is
+                        "WITH" or "WHERE" or "GROUP" or "ORDER" or "JOIN" or "INNER" or "LEFT" or "RIGHT" or "CROSS" or "UNION" or "HAVING"))
+                        name = t[f + 2].Is("AS") && f + 3 < t.Count ? t[f + 3] : t[f + 2];
+                    o.Append("hashtext(ROW(").Append(Quote(name.T)).Append(".*)::text)");
+                    i += 3;
+                    continue;
+                }
+            }
             if (u == "ISNULL" && call)
             {
                 int c = Close(t, i + 1);

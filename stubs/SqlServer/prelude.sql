@@ -157,6 +157,12 @@ GRANT SELECT ON ALL TABLES IN SCHEMA tds_sys, tds_information_schema TO PUBLIC;
 -- search path, so these come before the built-in ones)
 CREATE AGGREGATE sum(integer) (SFUNC = int4pl, STYPE = integer);
 CREATE AGGREGATE sum(bigint) (SFUNC = int8pl, STYPE = bigint);
+-- QUOTENAME(name[, quote]): the name between brackets (or the quote given), its closing quote doubled
+CREATE FUNCTION quotename(text, text DEFAULT '[') RETURNS text LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE $2 WHEN '''' THEN '''' || replace($1, '''', '''''') || '''' WHEN '"' THEN '"' || replace($1, '"', '""') || '"'
+        ELSE '[' || replace($1, ']', ']]') || ']' END $$;
+-- CHECKSUM_AGG: the checksums of a group folded together (exclusive or), as T-SQL's
+CREATE AGGREGATE checksum_agg(integer) (SFUNC = int4xor, STYPE = integer);
 
 -- FORMAT(value, '.NET format'[, culture]) for dates ('dd/MM/yyyy', 'MMM yyyy', ...) and numbers ('#,0.00', '#0', 'N2')
 CREATE FUNCTION format(timestamp, text, text DEFAULT NULL) RETURNS text LANGUAGE plpgsql IMMUTABLE AS $$
