@@ -678,3 +678,11 @@ BEGIN
     ORDER BY E.[Item], P.[Item]
 END
 GO
+
+-- dbo.SPLIT(list, delimiter): the items of a delimited list as rows (VAL); the IR8S amendment's load joins the
+-- year's periods ('202601,202602,...') to the employee's IR8S rows with it (IRAS_REPORT dt_Modify8S).
+CREATE FUNCTION [dbo].[SPLIT] (@List NVARCHAR(MAX), @Delimiter NVARCHAR(10))
+RETURNS TABLE
+AS
+RETURN (SELECT LTRIM(RTRIM([value])) AS [VAL] FROM STRING_SPLIT(@List, @Delimiter))
+GO
