@@ -1,12 +1,48 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using FlexCel.Core;
+using FlexCel.XlsAdapter;
 using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     public partial class ReportWriterAdapter
     {
+        /// <summary>
+        /// Writes the layout of the report whose working tables OpenTempTransTable built into the template at sPath,
+        /// which the report writer's export and print preview then fill: the heading values in rows 1-4, each report
+        /// column's header in row 5 and its EMPTRAX tag in row 6, row 6 named __EMPTRAX__ so that it is repeated for
+        /// each employee, and the employee count under it.
+        /// </summary>
+        public static void WriteEmpTraxTemplate(DataSet ds, string sPath)
+        {
+            XlsFile xls = new XlsFile(true);
+            xls.NewFile(1);
+            xls.SetCellValue(1, 1, "<#Report>");
+            xls.SetCellValue(2, 1, "<#CompanyName>");
+            xls.SetCellValue(3, 1, "<#Period>");
+            xls.SetCellValue(4, 1, "<#Cycle>");
+
+            DataTable dtColumn = ds.Tables["ColumnTable"];
+            DataTable dtEmpTrax = ds.Tables["EMPTRAX"];
+            int col = 1;
+            foreach (DataRow dr in dtColumn.Rows)
+            {
+                string name = dr["ColumnName"].ToString().Trim().Replace(" ", "_").Replace("[", "").Replace("]", "");
+                if (!dtEmpTrax.Columns.Contains(name)) continue;
+                xls.SetCellValue(5, col, string.IsNullOrEmpty(dr["Header"].ToString().Trim()) ? name : dr["Header"].ToString().Trim());
+                xls.SetCellValue(6, col, "<#EMPTRAX." + name + ">");
+                col++;
+            }
+            xls.SetNamedRange(new TXlsNamedRange("__EMPTRAX__", 0, 0, "=Sheet1!$6:$6"));
+            xls.SetCellValue(7, 1, "<#ReportCount>");
+
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            xls.Save(sPath);
+        }
+
         /// <summary>
         /// Builds the working tables that OpenEmpTraxTable and the sum tables read for the report of
         /// itemReportWriter.ReportId: "ReportField" and iTrxFlag (GetTrxFlag), "ColumnTable" (the report's

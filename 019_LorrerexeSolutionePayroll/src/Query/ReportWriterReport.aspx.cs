@@ -423,36 +423,13 @@ namespace Lorrerex.eSolution.ePayroll.Query
             }
         }
         /// <summary>
-        /// Writes the report's layout into its template (GetGenerateFilename), which CreateReport then fills:
-        /// the heading values in rows 1-4, each report column's header in row 5 and its EMPTRAX tag in row 6,
-        /// row 6 named __EMPTRAX__ so that it is repeated for each employee, and the employee count under it.
+        /// Writes the report's layout into its template (GetGenerateFilename), which CreateReport then fills
+        /// (ReportWriterAdapter.WriteEmpTraxTemplate).
         /// </summary>
         private void WriteToExcel(ref DbConnect DbConn, string sGroupby1, string sGroupby2, string sReportType)
         {
-            string sPath = Server.MapPath(GetGenerateFilename(sGroupby1, sGroupby2, sGroupby3, sGroupby4));
-            XlsFile xls = new XlsFile(true);
-            xls.NewFile(1);
-            xls.SetCellValue(1, 1, "<#Report>");
-            xls.SetCellValue(2, 1, "<#CompanyName>");
-            xls.SetCellValue(3, 1, "<#Period>");
-            xls.SetCellValue(4, 1, "<#Cycle>");
-
-            DataTable dtColumn = DbConn.dbDataSet.Tables["ColumnTable"];
-            DataTable dtEmpTrax = DbConn.dbDataSet.Tables["EMPTRAX"];
-            int col = 1;
-            foreach (DataRow dr in dtColumn.Rows)
-            {
-                string name = dr["ColumnName"].ToString().Trim().Replace(" ", "_").Replace("[", "").Replace("]", "");
-                if (!dtEmpTrax.Columns.Contains(name)) continue;
-                xls.SetCellValue(5, col, string.IsNullOrEmpty(dr["Header"].ToString().Trim()) ? name : dr["Header"].ToString().Trim());
-                xls.SetCellValue(6, col, "<#EMPTRAX." + name + ">");
-                col++;
-            }
-            xls.SetNamedRange(new TXlsNamedRange("__EMPTRAX__", 0, 0, "=Sheet1!$6:$6"));
-            xls.SetCellValue(7, 1, "<#ReportCount>");
-
-            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
-            xls.Save(sPath);
+            Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter.WriteEmpTraxTemplate(DbConn.dbDataSet,
+                Server.MapPath(GetGenerateFilename(sGroupby1, sGroupby2, sGroupby3, sGroupby4)));
         }
     }
 }
