@@ -41,13 +41,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         /// <summary>
-        /// The employee's miscellaneous details (EMPMISC); null when the employee has none or the read fails.
+        /// The employee's miscellaneous details, as the older misc page (EMSMisc) shows and saves them: his EMPLOYEE
+        /// row with NO_SDF of EMPMISC and UNION_JOIN/UNION_LEFT of EMPLOYMT; null when there is no such employee or
+        /// the read fails.
         /// </summary>
         public DataRow GetOneMiscData(ref DbConnect DbConn, bool bWithTrans, string tableName, string empNo)
         {
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add(DbConn.ParamSyntax + "EMP_NO", empNo);
-            if (!DbConn.OpenTable("SELECT * FROM EMPMISC WHERE EMP_NO = " + DbConn.ParamSyntax + "EMP_NO", bWithTrans, tableName, param))
+            string sSql = "SELECT E.*, M.NO_SDF, T.UNION_JOIN, T.UNION_LEFT FROM EMPLOYEE E"
+                + " LEFT JOIN EMPMISC M ON M.EMP_NO = E.EMP_NO LEFT JOIN EMPLOYMT T ON T.EMP_NO = E.EMP_NO"
+                + " WHERE E.EMP_NO = " + DbConn.ParamSyntax + "EMP_NO";
+            if (!DbConn.OpenTable(sSql, bWithTrans, tableName, param))
             {
                 ErrMsg = DbConn.ErrMsg;
                 return null;
