@@ -1309,5 +1309,36 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
             }
         }
+
+        [Fact]
+        public void OlderMiscPageSavesTheVoluntaryFund()
+        {
+            // EMSMisc (the older misc page): the employee's EMPLOYEE row, with EMPMISC's and EMPLOYMT's fields it shows
+            // and saves beside it.
+            string empNo = Unique("Q");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, VOLNTRY_DESC) " +
+                "VALUES (@EMP, 'OLD MISC TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'FUND BEFORE')", p);
+            Execute("INSERT INTO EMPMISC (EMP_NO) VALUES (@EMP)", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/EMSMisc.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Contains("FUND BEFORE", page);
+                    string saved = Click(site, path, page, "btnEmpMisc", new Dictionary<string, string> { { "txtVoluntaryFund", "VOLUNTARY " + empNo } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("VOLUNTARY " + empNo, Convert.ToString(Scalar("SELECT VOLNTRY_DESC FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
