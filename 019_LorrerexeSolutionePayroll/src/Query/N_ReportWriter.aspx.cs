@@ -922,7 +922,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 Lorrerex.eSolution.ePayroll.ReportMainService.ReportMainBALClient ReportMainBAL = new Lorrerex.eSolution.ePayroll.ReportMainService.ReportMainBALClient();
                 ReportMainBAL.UpdateReportWriterPreviewFilter(ReportObj, aToken);
 
-                Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem wp = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem wp = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
                 wp.sCountryCode = COUNTRYCODE;
                 wp.UserId = EPayrollSession.sUserId;
                 wp.ReportId = int.Parse(ddlReportList.SelectedValue);
@@ -1208,7 +1208,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             if (param["FieldCalculation"].ToString() == "T")
             {
                 Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter rc = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
-                Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem wp = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem wp = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
 
                 Lorrerex.DbUtil.DbConnect DbConn = new DbConnect();
                 DbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
@@ -1384,7 +1384,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             {
                 //Step1. Get all Excel report lists from ReportMain
                 Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter adt = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterAdapter();
-                Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem rwch = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+                Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem rwch = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
 
                 rwch.sCountryCode = COUNTRYCODE;
                 rwch.UserId = this.sUserId;
@@ -1485,7 +1485,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     Session["sReportId"] = dr["ReportId"].ToString();
                     Session["sReportType"] = dr["ReportType"].ToString();
 
-                    rwch = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+                    rwch = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
                     rwch.sCountryCode = COUNTRYCODE;
                     rwch.UserId = EPayrollSession.sUserId;
                     rwch.ReportId = int.Parse(dr["ReportId"].ToString());
@@ -1700,7 +1700,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                     DbConn.Timeout = 0;
 
-                    rwch = new Lorrerex.eSolution.ePayroll.Class.ReportWriterProfileItem();
+                    rwch = new Lorrerex.eSolution.ePayroll.Adapters.ReportWriterProfileItem();
                     rwch.PeriodFrom = sPeriodFrom;
                     rwch.PeriodTo = sPeriodTo;
                     rwch.Cycle = sCycle;
