@@ -1281,5 +1281,63 @@ namespace Lorrerex.Tests
                 }
             }
         }
+
+        /// <summary>Posts a page's form back (its hidden fields, then the given ones) and returns the response as sent.</summary>
+        private static HttpResponseMessage PostBackRaw(WebSite site, string path, string page, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+            return site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            });
+        }
+
+        /// <summary>
+        /// The revised batch R copy (IR8A - Adjustment's form index, batch R, "Query by batch"): an employee of DEMO whose
+        /// original IR8A went to IRAS through the API gets his original IR8A adjustment and appendix 8A rows copied as
+        /// batch R (SP_CopyRecordWithOverride), and the page sends the log naming him and the tables copied.
+        /// </summary>
+        [Fact]
+        public void RevisedBatchCopiesTheOriginalRecord()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IR8A REVISED TEST', '2020-01-01', 'DEMO', 'DEMO');
+ INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, [TYPE], REVISION, GROSSWAGE, BONUS) VALUES (@E, '2026', 'O', 'DEMO', 'C', '1', 61000, 5000);
+ INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, REC_ID, COMPANYCODE, ADDR1, RESIDENCE_VALUE, REVISION) VALUES (@E, '2026', 'O', '1', 'DEMO', '8 ROAD', 13579, 1);
+ INSERT INTO IRASAPI ([YEAR], DOCUMENT_IND, SUB_STATUS, USERID, COMPANY_CODE, DOCUMENTID, REVISION, RCB_NO, BATCH) VALUES ('2026', 'O', 'Y', 'ADMIN', 'DEMO', 'IR8A', '1', '200000001D', @E);
+ INSERT INTO IRASAPI_DTL (RECORDID, EMPCODE) SELECT RECORDID, @E FROM IRASAPI WHERE BATCH = @E");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string index = "IrasIr21/IrasUI/FormIndex.aspx?param=ADJ";
+                    string page = site.PostBack(index, site.Get(index), new Dictionary<string, string> { { "__EVENTTARGET", "ddlBatchIndicator" }, { "ddlBatchIndicator", "R" } });
+                    Assert.Contains("ddlRevision", page);
+                    HttpResponseMessage response = PostBackRaw(site, index, page, new Dictionary<string, string> { { "ddlBatchIndicator", "R" }, { "ddlRevision", "1" }, { "btnQueryByBatchID", "btnQueryByBatchID" } });
+                    string log = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.Content.Headers.ContentDisposition != null, log);
+                    Assert.Equal("AutoGenerateLog.txt", response.Content.Headers.ContentDisposition.FileName);
+                    Assert.Contains("Employee (" + key + ") : ", log);
+                    Assert.Contains("[Ir8a][Appendix8a]", log);
+                }
+
+                DataTable ir8a = Run("SELECT BATCH_IND, REVISION, GROSSWAGE, BONUS FROM IR8A_ADJ WHERE EMPCODE = @E ORDER BY BATCH_IND", true);
+                Assert.Equal(2, ir8a.Rows.Count);
+                Assert.Equal("R", ir8a.Rows[1]["BATCH_IND"].ToString().Trim());
+                Assert.Equal(61000, Convert.ToDouble(ir8a.Rows[1]["GROSSWAGE"]));
+                Assert.Equal(5000, Convert.ToDouble(ir8a.Rows[1]["BONUS"]));
+                DataTable a8a = Run("SELECT RESIDENCE_VALUE FROM IRDX8A WHERE EMPCODE = @E AND BATCH_IND = 'R'", true);
+                Assert.Equal(1, a8a.Rows.Count);
+                Assert.Equal(13579, Convert.ToDouble(a8a.Rows[0]["RESIDENCE_VALUE"]));
+            }
+            finally
+            {
+                Run("DELETE FROM IRASAPI_DTL WHERE EMPCODE = @E; DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }
