@@ -295,6 +295,71 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The salary reconciliation report's joined format (J, SalaryReconsilation_SelectJoinEMP): one row per
+        // employee with his basic pay of the last and of the login month side by side; a rise is an "Add" on the
+        // login month.
+        [Fact]
+        public void SalaryReconciliationJoinedFormatShowsBothMonthsOnTheEmployeesRow()
+        {
+            string emp = "SJ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Joined Tan " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202512', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 2800, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3100, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/SalaryReconciliationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFormat", "J" }, { "rdoSortBy", "Emp_No" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Matches(emp + "\tJoined Tan " + emp + "\t.*Add:Existing\tJanuary 2026\t.*2800\t3100\t.*300\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The total salary report (CustomizeReport/TotalSalaryReport, TotalSalaryReport): each pay item of the
+        // employee in the chosen period per cost centre, and his grand total per cost centre, where an allowance
+        // marked negative (CUSTOMIZED_INDICATOR N) is shown and counted as a deduction.
+        [Fact]
+        public void TotalSalaryReportTotalsTheEmployeesPayItemsPerCostCentre()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "TS" + id, deduct = "TSD" + id;
+            string[] cleanup = PaidEmployee(emp, "Total Sim " + emp, "'BASIC', 'WAGES', 3100, 0", "'" + deduct + "', 'ALLOW', 200, 0");
+            cleanup = new[] { cleanup[0], cleanup[1], "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + deduct + "'" };
+            Run("INSERT INTO ALLOWNCE (ALLOW_CODE, YEAR, [DESC], CUSTOMIZED_INDICATOR) VALUES ('" + deduct + "', '2026', 'Uniform deduction', 'N')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CustomizeReport/TotalSalaryReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("Total Salary Report (Summary)", book);
+                    Assert.Contains(emp + "\t202601\tDEMO\t\t\tBASIC\t3100\t", book);
+                    Assert.Contains(emp + "\t202601\tDEMO\t\t\t" + deduct + "\t-200\t", book);
+                    Assert.Contains(emp + "\t202601\tDEMO\t\t\tGrand Total\t2900\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The payroll checklist (ChecklistPayrollReport, Excel): the pay transaction entered for the chosen period,
         // before the run posts it, is listed with its department, cost centre and amount.
         [Fact]
