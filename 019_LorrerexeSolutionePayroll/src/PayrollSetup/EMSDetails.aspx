@@ -48,7 +48,7 @@
         <asp:Label ID="lblLastName" runat="server" />
         txtLastName <asp:TextBox ID="txtLastName" runat="server" />
         <asp:Label ID="lblValidYear" runat="server" />
-        ddlValidYear <asp:DropDownList ID="ddlValidYear" runat="server" OnSelectedIndexChanged="ddlValidYear_SelectedIndexChanged" AutoPostBack="true" />
+        ddlValidYear <asp:DropDownList ID="ddlValidYear" runat="server" OnSelectedIndexChanged="ddlValidYear_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="5" Text="5" /><asp:ListItem Value="6" Text="6" /><asp:ListItem Value="7" Text="7" /><asp:ListItem Value="8" Text="8" /><asp:ListItem Value="9" Text="9" /><asp:ListItem Value="10" Text="10" /></asp:DropDownList>
         <asp:Label ID="lblFullName" runat="server" />
         txtFullName <asp:TextBox ID="txtFullName" runat="server" />
         <asp:Label ID="lblExpiredDate" runat="server" />
@@ -68,7 +68,7 @@
         <asp:Label ID="lblTitleGender" runat="server" />
         ddlTitle <asp:DropDownList ID="ddlTitle" runat="server" />
         <asp:Button ID="btnBrowseTitle" runat="server" Text="btnBrowseTitle" />
-        ddlGender <asp:DropDownList ID="ddlGender" runat="server" />
+        ddlGender <asp:DropDownList ID="ddlGender" runat="server"><asp:ListItem Value="M" Text="M" /><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
         <asp:Label ID="lblRace" runat="server" />
         ddlRace <asp:DropDownList ID="ddlRace" runat="server" />
         <asp:Label ID="lblMaritalStatus" runat="server" />

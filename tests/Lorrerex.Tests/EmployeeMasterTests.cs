@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Lorrerex.DbUtil;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The older employee master pages of PayrollSetup (EMSDetails and its pieces) over HTTP on the started
+    /// program (host/start.sh), signed in as ADMIN: each job's main action posted from its page, as a browser posts it.
+    /// </summary>
+    public class EmployeeMasterTests
+    {
+        /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
+        private static Dictionary<string, string> Form(string html)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input\\b[^>]*>"))
+            {
+                string tag = m.Value;
+                Match name = Regex.Match(tag, "name=\"([^\"]+)\"");
+                if (!name.Success)
+                    continue;
+                string type = Regex.Match(tag, "type=\"(\\w+)\"").Groups[1].Value.ToLower();
+                Match value = Regex.Match(tag, "value=\"([^\"]*)\"");
+                string v = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                if (type == "submit" || type == "button" || type == "image" || type == "reset" || type == "file")
+                    continue;
+                if ((type == "checkbox" || type == "radio") && !tag.Contains("checked"))
+                    continue;
+                form[name.Groups[1].Value] = (type == "checkbox" || type == "radio") && v == "" ? "on" : v;
+            }
+            foreach (Match m in Regex.Matches(html, "(?s)<select\\b[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>"))
+            {
+                foreach (Match o in Regex.Matches(m.Groups[2].Value, "<option\\b([^>]*)value=\"([^\"]*)\""))
+                    if (o.Groups[1].Value.Contains("selected") || !form.ContainsKey(m.Groups[1].Value))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(o.Groups[2].Value);
+            }
+            return form;
+        }
+
+        /// <summary>The posted name of the control whose ID is id (inside a master page it is prefixed).</summary>
+        private static string NameOf(string html, string id)
+        {
+            Match m = Regex.Match(html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"");
+            return m.Success ? m.Groups[1].Value : id;
+        }
+
+        /// <summary>Posts the page's form with the fields (by control ID) changed, clicking the button (by ID) if one is named.</summary>
+        private static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
+        {
+            var form = Form(html);
+            if (fields != null)
+                foreach (KeyValuePair<string, string> f in fields)
+                    form[NameOf(html, f.Key)] = f.Value;
+            if (button != null)
+                form[NameOf(html, button)] = button;
+            var body = new System.Text.StringBuilder();
+            foreach (KeyValuePair<string, string> f in form)
+                body.Append(body.Length > 0 ? "&" : "").Append(System.Net.WebUtility.UrlEncode(f.Key)).Append('=').Append(System.Net.WebUtility.UrlEncode(f.Value));
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path)
+            {
+                Content = new System.Net.Http.StringContent(body.ToString(), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            };
+            System.Net.Http.HttpResponseMessage response = site.Send(request);
+            string page = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, (int)response.StatusCode + " " + path + "\n" + page);
+            return page;
+        }
+
+        private static object Scalar(string sql, Dictionary<string, object> p)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var dt = new System.Data.DataTable();
+                db.FillTable(sql, null, dt, p);
+                return dt.Rows.Count > 0 ? dt.Rows[0][0] : null;
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        private static void Execute(string sql, Dictionary<string, object> p)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery(sql, false, p), db.ErrMsg);
+            }
+            finally
+            {
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void OlderEmployeeMasterChangesAndDeletesAnEmployee()
+        {
+            // The employee is written here: the page's add is refused while no head-count licence is installed
+            // (the check stays in force), which the first click shows.
+            string empNo = "EM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EMS OLD TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/EMSDetails.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+
+                    string refused = Click(site, path, page, "btnDetailNew");
+                    Assert.Contains("maximum headcount", refused);
+
+                    // Choose the employee in the list, change the name and save.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "ddlEmployeeName", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Contains("value=\"EMS OLD TEST\"", page);
+                    string saved = Click(site, path, page, "btnDetailSave", new Dictionary<string, string> { { "txtFullName", "EMS OLD CHANGED" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("EMS OLD CHANGED", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+
+                    // Delete it.
+                    string deleted = Click(site, path, saved, "btnDetailDelete");
+                    Assert.Contains("Record deleted successfully.", deleted);
+                    Assert.Null(Scalar("SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+    }
+}
