@@ -751,5 +751,43 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// Period listing (Customization/GaldalorSalaryApi/GaldalorPeriodListing): for a year with no periods its setup
+        /// lists the twelve open periods of the year (sp_SetupPayPeriods); once the login period's salary export has run
+        /// (state "P"), its lock marks the period locked (sp_LockUnlockPeriod) and writes the audit row of the lock.
+        /// </summary>
+        [Fact]
+        public void PeriodListingPageSetsUpTheYearsPeriodsAndLocksTheRunPeriod()
+        {
+            const string page = "Customization/GaldalorSalaryApi/GaldalorPeriodListing.aspx";
+            long lastAudit = Convert.ToInt64(Read("SELECT ISNULL(MAX(ID), 0) AS LAST FROM AUDIT_GALDALOR").Rows[0]["LAST"]);
+            Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string html = site.Get(page);
+                    Assert.DoesNotContain(">202601<", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlYear", "2026" }, { "btnSetupPeriods", "btnSetupPeriods" } });
+                    Assert.Contains(">202601<", html);
+                    Assert.Contains(">202612<", html);
+                    Assert.Equal(12, Read("SELECT PERIOD FROM PERIOD_LISTING WHERE [YEAR] = '2026' AND LOCKED IS NULL").Rows.Count);
+
+                    Run("UPDATE PERIOD_LISTING SET LOCKED = 'P' WHERE PERIOD = '202601'");
+                    html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "ddlYear", "2026" }, { "btnLockPeriod", "btnLockPeriod" } });
+                    Assert.Contains(">202601</td><td>L<", html);
+                }
+                DataTable period = Read("SELECT LOCKED, USERID FROM PERIOD_LISTING WHERE PERIOD = '202601'");
+                Assert.Equal("L", period.Rows[0]["LOCKED"].ToString().Trim());
+                Assert.Equal("ADMIN", period.Rows[0]["USERID"].ToString().Trim());
+                Assert.Equal(1, Read("SELECT ID FROM AUDIT_GALDALOR WHERE ID > " + lastAudit + " AND PERIOD = '202601' AND OPERATION = 'LOCK PERIOD - EXPORT PAYROLL DETAILS'").Rows.Count);
+            }
+            finally
+            {
+                Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'", "DELETE FROM AUDIT_GALDALOR WHERE ID > " + lastAudit);
+            }
+        }
     }
 }

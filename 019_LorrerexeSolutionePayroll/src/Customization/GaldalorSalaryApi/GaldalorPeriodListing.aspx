@@ -12,7 +12,7 @@
         <asp:Button ID="btnSetupPeriods" runat="server" Text="btnSetupPeriods" OnClick="btnSetupPeriods_Click" />
         <asp:Button ID="btnRun" runat="server" Text="btnRun" OnClick="btnRun_Click" />
         <asp:Button ID="btnLockPeriod" runat="server" Text="btnLockPeriod" OnClick="btnLockPeriod_Click" />
-        <asp:GridView ID="gvPeriods" runat="server" />
+        <asp:GridView ID="gvPeriods" runat="server" DataKeyNames="PERIOD,LOCKED" />
     </form>
 </body>
 </html>
