@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="scriptManager" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="lblCompany" runat="server" />
         ddlFromEmpNo <cdd:ePayrollDropDown ID="ddlFromEmpNo" runat="server" />
@@ -14,20 +15,20 @@
         <asp:RequiredFieldValidator ID="rfvPayDate" runat="server" ControlToValidate="txtPayDate" ErrorMessage="rfvPayDate" />
         <table><tr id="trPayViewDate" runat="server"><td></td></tr></table>
         txtPayViewDate <asp:TextBox ID="txtPayViewDate" runat="server" />
-        rdoCycle <asp:RadioButtonList ID="rdoCycle" runat="server" />
-        chkBonusSpecial <asp:CheckBoxList ID="chkBonusSpecial" runat="server" />
-        rdoPayslipMsg <asp:RadioButtonList ID="rdoPayslipMsg" runat="server" />
+        rdoCycle <asp:RadioButtonList ID="rdoCycle" runat="server"><asp:ListItem Value="M">M</asp:ListItem><asp:ListItem Value="E" Selected="True">E</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem><asp:ListItem Value="F">F</asp:ListItem></asp:RadioButtonList>
+        chkBonusSpecial <asp:CheckBoxList ID="chkBonusSpecial" runat="server"><asp:ListItem Value="B">B</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem></asp:CheckBoxList>
+        rdoPayslipMsg <asp:RadioButtonList ID="rdoPayslipMsg" runat="server"><asp:ListItem Value="None" Selected="True">None</asp:ListItem><asp:ListItem Value="Employee">Employee</asp:ListItem><asp:ListItem Value="Global">Global</asp:ListItem></asp:RadioButtonList>
         <asp:Label ID="Label7" runat="server" />
-        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server" />
+        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server"><asp:ListItem Value="">NONE</asp:ListItem><asp:ListItem Value="COMPANYCODE">COMPANY</asp:ListItem><asp:ListItem Value="DEPARTMENT" Selected="True">DEPARTMENT</asp:ListItem><asp:ListItem Value="COSTCENTER">COST CENTRE</asp:ListItem><asp:ListItem Value="CATEGORY">CATEGORY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label8" runat="server" />
-        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server" />
+        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server"><asp:ListItem Value="">NONE</asp:ListItem><asp:ListItem Value="COMPANYCODE">COMPANY</asp:ListItem><asp:ListItem Value="DEPARTMENT">DEPARTMENT</asp:ListItem><asp:ListItem Value="COSTCENTER">COST CENTRE</asp:ListItem><asp:ListItem Value="CATEGORY">CATEGORY</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label9" runat="server" />
-        ddlSortBy3 <asp:DropDownList ID="ddlSortBy3" runat="server" />
+        ddlSortBy3 <asp:DropDownList ID="ddlSortBy3" runat="server"><asp:ListItem Value="OCCUPATION">OCCUPATION</asp:ListItem><asp:ListItem Value="CATEGORY">CATEGORY</asp:ListItem><asp:ListItem Value="COSTCENTER">COST CENTRE</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="lblempCount" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
-        ddlLogoPos <asp:DropDownList ID="ddlLogoPos" runat="server" />
+        ddlLogoPos <asp:DropDownList ID="ddlLogoPos" runat="server"><asp:ListItem Value="L">L</asp:ListItem><asp:ListItem Value="M">M</asp:ListItem><asp:ListItem Value="R">R</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkHideOT" runat="server" Text="chkHideOT" />
         <asp:CheckBox ID="chkSDFHRD" runat="server" Text="chkSDFHRD" />
         <asp:CheckBox ID="chkAnnual" runat="server" Text="chkAnnual" />
