@@ -130,21 +130,23 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The report writer's reports the user owns or that are shared.
+        /// The report writer's reports the user owns or that are shared: of the type asked, or, where none is
+        /// asked (N_ReportWriter asks none and lists both), its tabular (T) and financial (F) reports.
         /// </summary>
         public DataTable LoadReportWriterList(ReportCodeM obj, DbConnect dbconn)
         {
-            return Fill("SELECT REPORTID, REPORTNAME, REPORTDESCR, REPORTTYPE, ISSHARED, USERID, FPERIODFROM, FPERIODTO, FCYCLE FROM REPORTMAIN WHERE REPORTTYPE = @REPORTTYPE AND (USERID = @USERID OR ISSHARED = '1') ORDER BY REPORTNAME",
+            return Fill("SELECT REPORTID, REPORTNAME, REPORTDESCR, REPORTTYPE, ISSHARED, USERID, FPERIODFROM, FPERIODTO, FCYCLE FROM REPORTMAIN WHERE (REPORTTYPE = @REPORTTYPE OR (@REPORTTYPE = '' AND REPORTTYPE IN ('T', 'F'))) AND (USERID = @USERID OR ISSHARED = '1') ORDER BY REPORTNAME",
                 P(dbconn, "REPORTTYPE", obj.REPORTYTPE, "USERID", obj.USERID), dbconn);
         }
 
         /// <summary>
-        /// The paid periods (payroll history) of the year obj.PERIOD (its first four characters).
+        /// The paid periods (the payroll transaction history, P_HTRX) of the year obj.PERIOD (its first four
+        /// characters). (P_HIST1 is a report's per-user work table, with no paid periods in it.)
         /// </summary>
         public DataTable GetPeriodByYear(ReportCodeM obj, DbConnect dbconn)
         {
             string year = (obj.PERIOD ?? string.Empty).Length >= 4 ? obj.PERIOD.Substring(0, 4) : obj.PERIOD;
-            return Fill("SELECT DISTINCT PERIOD FROM P_HIST1 WHERE LEFT(PERIOD, 4) = @YEAR ORDER BY PERIOD", P(dbconn, "YEAR", year), dbconn);
+            return Fill("SELECT DISTINCT PERIOD FROM P_HTRX WHERE LEFT(PERIOD, 4) = @YEAR ORDER BY PERIOD", P(dbconn, "YEAR", year), dbconn);
         }
 
         /// <summary>
