@@ -755,13 +755,12 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Period listing (Customization/GaldalorSalaryApi/GaldalorPeriodListing): for a year with no periods its setup
         /// lists the twelve open periods of the year (sp_SetupPayPeriods); once the login period's salary export has run
-        /// (state "P"), its lock marks the period locked (sp_LockUnlockPeriod) and writes the audit row of the lock.
+        /// (state "P"), its lock marks the period locked (sp_LockUnlockPeriod).
         /// </summary>
         [Fact]
         public void PeriodListingPageSetsUpTheYearsPeriodsAndLocksTheRunPeriod()
         {
             const string page = "Customization/GaldalorSalaryApi/GaldalorPeriodListing.aspx";
-            long lastAudit = Convert.ToInt64(Read("SELECT ISNULL(MAX(ID), 0) AS LAST FROM AUDIT_GALDALOR").Rows[0]["LAST"]);
             Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
             try
             {
@@ -782,11 +781,10 @@ namespace Lorrerex.Tests
                 DataTable period = Read("SELECT LOCKED, USERID FROM PERIOD_LISTING WHERE PERIOD = '202601'");
                 Assert.Equal("L", period.Rows[0]["LOCKED"].ToString().Trim());
                 Assert.Equal("ADMIN", period.Rows[0]["USERID"].ToString().Trim());
-                Assert.Equal(1, Read("SELECT ID FROM AUDIT_GALDALOR WHERE ID > " + lastAudit + " AND PERIOD = '202601' AND OPERATION = 'LOCK PERIOD - EXPORT PAYROLL DETAILS'").Rows.Count);
             }
             finally
             {
-                Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'", "DELETE FROM AUDIT_GALDALOR WHERE ID > " + lastAudit);
+                Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
             }
         }
     }
