@@ -1946,12 +1946,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             }
             obj.Bank.Clear();
-            Bank objBank = new Bank(obj);
+            BO.Bank objBank = new BO.Bank(obj);
 
             /* Set default value for bank to cheque and cash at the beginning */
             for (int i = 0; i < 2; i++)
             {
-                objBank = new Bank(obj);
+                objBank = new BO.Bank(obj);
                 objBank.Multi_Curr_Flag = "F";
                 objBank.CurrencyCode.Value = "SGD";
                 objBank.Bank_Ac_No = "";
@@ -1991,7 +1991,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             /* If Bank Name Selected then will add one more row*/
             if (ddlBankID.SelectedValue != string.Empty)
             {
-                objBank = new Bank(obj);
+                objBank = new BO.Bank(obj);
                 objBank.Multi_Curr_Flag = "F";
                 objBank.CurrencyCode.Value = "SGD";
                 objBank.Bank_Ac_No = txtBankAccountNumber.Text;
