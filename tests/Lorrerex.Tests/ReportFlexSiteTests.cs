@@ -360,6 +360,35 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The guaranteed OT checking report (GuaranteedOTCheckingReport): the employee with a guaranteed overtime
+        // amount (EMPMISC NUMERIC1) is listed with the overtime and the guarantee top-up paid in the period, and
+        // what is still short of his guarantee.
+        [Fact]
+        public void GuaranteedOtCheckingReportShowsWhatIsShortOfTheEmployeesGuarantee()
+        {
+            string emp = "GO" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] paid = PaidEmployee(emp, "Guarantee Ong " + emp, "'OT1.5', 'OVERTIME', 320, 0", "'OTALLW2', 'ALLOW', 100, 0");
+            string[] cleanup = { paid[0], paid[1], "DELETE FROM EMPMISC WHERE EMP_NO = '" + emp + "'" };
+            Run("INSERT INTO EMPMISC (EMP_NO, NUMERIC1) VALUES ('" + emp + "', 500)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/GuaranteedOTCheckingReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "btnExport", "btnExport" },
+                    }));
+                    Assert.Contains("Period 202601", book);
+                    Assert.Contains(emp + "\tGuarantee Ong " + emp + "\t\t500\t320\t100\t80\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The payroll checklist (ChecklistPayrollReport, Excel): the pay transaction entered for the chosen period,
         // before the run posts it, is listed with its department, cost centre and amount.
         [Fact]

@@ -111,8 +111,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         private DataSet LoadData()
         {
             bool result = false;
-            // Clearing the shared DataSet first stops rows from an earlier load being added to the
-            // report.
+            // The connection is opened first: on a postback the page holds none yet (the base page
+            // makes it in OpenDB). Clearing the shared DataSet stops rows from an earlier load
+            // being added to the report.
+            OpenDB();
             DbConn.dbDataSet.Clear();
 
             Dictionary<string, Object> parameters = new Dictionary<string, Object>();
@@ -122,7 +124,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             parameters.Add("WQuery", WQuery);
             parameters.Add("Cycle", sCycle);
 
-            OpenDB();
             result = adpGOTCReport.getData(ref DbConn, false, parameters, "GuaranteedOTChecking");
             CloseDB();
 
