@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using NPOI.SS.UserModel;
+using Lorrerex.eSolution.ePayroll.BAL;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -222,6 +223,76 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+            }
+        }
+
+        // The detail layout Malaysia lists as "LANDSCAPE 2" (value P, the portrait loads) grouped by department, signed
+        // in to a Malaysian payroll profile: the Malaysian path loads each department's and the company's EPF/SOCSO
+        // contributions (PayrollReport_Portrait_GetContribution,
+        // _GetCompanyTotalContribution, _GetTotalContribution) beside the allowances and deductions; the report comes
+        // out with the employee's pay in his department and the company total (the report stopped on a Contribution
+        // table with no GB1 column while the loads were missing).
+        [Fact]
+        public void PayrollReportLandscape2DetailRunsForAMalaysianProfile()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
+            string[] cleanup = SeedEmployeePaid(id);
+            string[] user = SeedCountryUser(id, "MALAYSIA");
+            try
+            {
+                Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'EPF_EMP', 'WAGES', -352, 416)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'SOCSO_EMP', 'WAGES', -15.75, 55.15)");
+                Assert.Equal(dep + " EPF EMPLOYEE 352|" + dep + " EPF EMPLOYER 416|" + dep + " SOCSO EMPLOYEE 15.75|" + dep + " SOCSO EMPLOYER 55.15", Rows(
+                    "EXEC PayrollReport_Portrait_GetContribution @FromEmployee = '" + emp + "', @ToEmployee = '" + emp + "', @Period = '202601', @Cycle = 'E', @Code1 = 'EMPSERV.DEPARTMENT', @CodeType1 = 'DEP'"));
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
+                    Dictionary<string, string> fields = Selection(id, "D", "P");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (DETAIL)", book);
+                    Assert.Contains(dep + "\tPayroll dept\t" + emp + "\tPayroll Lim " + emp + "\t3200\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run(user);
+            }
+        }
+
+        // The same layout ("LANDSCAPE 2", value P) grouped by department, signed in to an Indonesian payroll profile:
+        // each BPJS share of the department (PayrollReport_Landscape2_GetContribution) stands beside its allowances and
+        // deductions, and each share's company total (_Landscape2_GetCompanyTotalContribution) beside the company's.
+        [Fact]
+        public void PayrollReportLandscape2DetailListsTheBpjsSharesForAnIndonesianProfile()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id;
+            string[] cleanup = SeedEmployeePaid(id);
+            string[] user = SeedCountryUser(id, "INDONESIA");
+            try
+            {
+                Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'JHT', 'WAGES', -64, 118.4)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'JKN', 'WAGES', -32, 128)");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
+                    Dictionary<string, string> fields = Selection(id, "D", "P");
+                    fields["ddlGroupby1"] = "DEPARTMENT";
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains("PAYROLL REPORT (LANDSCAPE 2 - DETAIL)", book);
+                    Assert.Contains(dep + "\tPayroll dept\t" + emp + "\tPayroll Lim " + emp + "\t3200\t", book);
+                    Assert.Matches(dep + "\t+JHT EMPLOYEE\t64\t", book);
+                    Assert.Matches(dep + "\t+JHT EMPLOYER\t118.4\t", book);
+                    Assert.Matches("\t+JKN EMPLOYER\t128\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run(user);
             }
         }
 
@@ -488,6 +559,44 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'GROSS_WAGE', 'WAGES', 3200, 0)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'BANKAMT', 'WAGES', 3200, 0)");
             return cleanup;
+        }
+
+        /// <summary>
+        /// Seeds user "U" + id (password Start#2026, administrator group) of a payroll profile "P" + id of the company
+        /// DEMO in the given country (PAYPARA1, COMPANIES_COUNTRIES, the administrator group's menu rights copied from
+        /// DEFAULT), so that signing in as him gives a session of that country; gives the statements that remove them.
+        /// </summary>
+        private static string[] SeedCountryUser(string id, string country)
+        {
+            string user = "U" + id, profile = "P" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM USER_ACCESS_PROFILE WHERE USERID = '" + user + "'", "DELETE FROM GROUP_USER_PROFILE WHERE USERID = '" + user + "'",
+                "DELETE FROM USER_PROFILE WHERE USERID = '" + user + "'", "DELETE FROM GROUP_PROFILE_DETAILS WHERE PROFILE_ID = '" + profile + "'",
+                "DELETE FROM GROUP_PROFILE WHERE PROFILE_ID = '" + profile + "'", "DELETE FROM COMPANIES_COUNTRIES WHERE PROFILECODE = '" + profile + "'",
+                "DELETE FROM PAYPARA1 WHERE PROFILECODE = '" + profile + "'",
+            };
+            Run("INSERT INTO PAYPARA1 (PROFILECODE, PROFILEDESC, CURR_YEAR, [YEAR], COMPANY, DEFAULT_COMPANY, USE_COUNTRY) VALUES ('" + profile + "', 'Payroll report " + country + "', 2026, '2026', 'DEMO', 'DEMO', '" + country + "')",
+                "INSERT INTO COMPANIES_COUNTRIES (CompanyCode, Country, PROFILECODE) VALUES ('DEMO', '" + country + "', '" + profile + "')",
+                "INSERT INTO GROUP_PROFILE (PROFILE_ID, GROUP_ID) VALUES ('" + profile + "', 'ADMIN')",
+                "INSERT INTO GROUP_PROFILE_DETAILS (ORDER_NO, WORD, PARENT_ID, NODE_ID, ALLOW_ADD, ALLOW_EDIT, ALLOW_VIEW, ALLOW_DELETE, PROFILE_ID, GROUP_ID) SELECT ORDER_NO, WORD, PARENT_ID, NODE_ID, ALLOW_ADD, ALLOW_EDIT, ALLOW_VIEW, ALLOW_DELETE, '" + profile + "', GROUP_ID FROM GROUP_PROFILE_DETAILS WHERE PROFILE_ID = 'DEFAULT'",
+                "INSERT INTO USER_PROFILE (USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_EFF_DATE, PW_LAST_CHANGE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) VALUES ('" + user + "', 'Payroll report test', '" + MiscBAL.EncryptEpayroll("Start#2026", true) + "', '20991231', '20260101', '20260101', 12, 'F', 0, '', '20260101')",
+                "INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES ('" + user + "', '" + profile + "', 'ADMIN', '1', '')",
+                "INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, ACCESS_QUERY, WAGE_QUERY, ACCESS_QUERY_TEXT, WAGE_QUERY_TEXT, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, DISABLE_UPDATE_SALARY, IS_SHOW_AGAIN, IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN, IS_AUDIT_TRAIL) VALUES ('" + user + "', '" + profile + "', '', '', '', '', '', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F')");
+            return cleanup;
+        }
+
+        /// <summary>The rows a statement gives, each its cells' text space-separated, joined by "|".</summary>
+        private static string Rows(string sql)
+        {
+            var rows = new List<string>();
+            foreach (System.Data.DataRow row in Read(sql).Rows)
+            {
+                var cells = new List<string>();
+                foreach (object cell in row.ItemArray) cells.Add(Convert.ToString(cell, System.Globalization.CultureInfo.InvariantCulture));
+                rows.Add(string.Join(" ", cells));
+            }
+            return string.Join("|", rows);
         }
 
         /// <summary>The report page's fields choosing period 202601, cycle E and the seeded employee's own range.</summary>
