@@ -18,6 +18,15 @@ CREATE FUNCTION tsql_adddays(timestamp, numeric) RETURNS timestamp LANGUAGE sql 
 CREATE FUNCTION tsql_subdays(timestamp, numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 - $2 * interval '1 day' $$;
 CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = tsql_adddays);
 CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = tsql_subdays);
+-- CAST(n AS DATETIME) is the date n days after 1900-01-01; CAST(date AS FLOAT) is that number of days.
+CREATE FUNCTION tsql_daystodate(integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT timestamp '1900-01-01' + $1 * interval '1 day' $$;
+CREATE FUNCTION tsql_daystodate(numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT timestamp '1900-01-01' + $1 * interval '1 day' $$;
+CREATE FUNCTION tsql_daystodate(double precision) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT timestamp '1900-01-01' + $1 * interval '1 day' $$;
+CREATE FUNCTION tsql_datetodays(timestamp) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(epoch FROM $1 - timestamp '1900-01-01') / 86400 $$;
+CREATE CAST (integer AS timestamp) WITH FUNCTION tsql_daystodate(integer);
+CREATE CAST (numeric AS timestamp) WITH FUNCTION tsql_daystodate(numeric);
+CREATE CAST (double precision AS timestamp) WITH FUNCTION tsql_daystodate(double precision);
+CREATE CAST (timestamp AS double precision) WITH FUNCTION tsql_datetodays(timestamp);
 
 -- stored procedures, kept as their T-SQL text and run by the server
 CREATE TABLE tds_procedure (name text PRIMARY KEY, definition text NOT NULL);
