@@ -1339,5 +1339,46 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRASAPI_DTL WHERE EMPCODE = @E; DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// The IR8S batch of the IRAS API (IrasUI/IRAS_API.aspx?param=V, IR8S ticked, batch O): an employee with additional
+        /// wages to report (IRREFUND) and no IR8S rows of his own gets his twelve monthly CPF blocks from his pay history
+        /// (SP_CREATE_IR8_EMP); the batch kept for submission carries March's ordinary wage and the CPF on it.
+        /// </summary>
+        [Fact]
+        public void IR8SBatchCarriesTheMonthlyCpfFromThePayHistory()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+   VALUES (@E, 'IR8S API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES (@E, '202603', 'E', 4000, 0, 800, 680);
+ INSERT INTO IRREFUND (EMPCODE, YEAR1, REC_ID, COMPANYCODE, EE_REFUND, ER_REFUND, ADD_WAGES, EE_INT, ER_INT, ADD_FROM_DATE, ADD_TO_DATE, ADD_PAY_DATE) VALUES (@E, '2026', 'O', 'DEMO', 0, 0, 1500, 0, 0, '2026-01-01', '2026-12-31', '2026-03-31');
+ INSERT INTO IRREFUND (EMPCODE, YEAR1, REC_ID, COMPANYCODE, EE_REFUND, ER_REFUND, ADD_WAGES, EE_INT, ER_INT) VALUES (@E, '2026', 'O', 'DEMO', 0, 0, 0, 0, 0);
+ INSERT INTO IRREFUND (EMPCODE, YEAR1, REC_ID, COMPANYCODE, EE_REFUND, ER_REFUND, ADD_WAGES, EE_INT, ER_INT) VALUES (@E, '2026', 'O', 'DEMO', 0, 0, 0, 0, 0)");
+            const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string api = "IrasIr21/IrasUI/IRAS_API.aspx?param=V";
+                    var choice = new Dictionary<string, string> { { "ddlBatchIndi", "O" }, { "txtUserIC", "S1234567D" }, { "chkIR8S", "on" }, { "txtIR8S", "IR8S" }, { "chkExclude21", "on" }, { "ddlNameofCpf", "0" } };
+                    site.PostBack(api, site.Get(api), new Dictionary<string, string>(choice) { { "btnGenerate", "btnGenerate" } });
+                }
+
+                DataTable batch = Run("SELECT DOCUMENTDATA FROM IRASAPI WHERE DOCUMENTID = 'IR8S' AND RECORDID IN " + mine, true);
+                string detail = batch.Rows.Cast<DataRow>().SelectMany(r => r["DOCUMENTDATA"].ToString().Split(new[] { "\\r\\n" }, StringSplitOptions.RemoveEmptyEntries))
+                    .Single(l => l.Contains("IR8S API TEST"));
+                Assert.StartsWith("1", detail);
+                Assert.Contains("S7654321F", detail);
+                // March's block (columns 203-229): ordinary wage 4000.00, employer's CPF 680.00, employee's CPF 800.00
+                Assert.Equal("000400000000068000000080000", detail.Substring(202, 27));
+            }
+            finally
+            {
+                Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }
