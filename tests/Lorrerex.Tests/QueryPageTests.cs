@@ -287,6 +287,64 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The newer report writer (Query/N_ReportWriter) over HTTP: a new tabular report gets the employee number and
+        /// name columns picked from the EMPLOYEE table's column list, is run for the login period's end of month in the
+        /// print preview (ReportWriterReport), which lists db/43's employee MMG00001, and is exported as a workbook.
+        /// </summary>
+        [Fact]
+        public void NewReportWriterDefinesRunsAndExportsAReport()
+        {
+            const string path = "Query/N_ReportWriter.aspx";
+            string name = "NRW" + DateTime.Now.ToString("HHmmssfff");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    string period = Regex.Match(page, "name=\"ddlPeriod\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{6})\"").Groups[1].Value;
+                    Assert.NotEqual("", period);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "btnNewQuery", "btnNewQuery" } });
+                    string report = "";
+                    foreach (string[] column in new[] { new[] { "EMP_NO", "Employee Number", "Employee No" }, new[] { "EMP_NAME", "Employee Name", "Employee Name" } })
+                    {
+                        var add = new Dictionary<string, string>
+                        {
+                            { "hfTableSelected", "EMPLOYEE" }, { "hfCode", column[0] }, { "hfColumnDescr", column[1] }, { "hfHeader", column[2] },
+                            { "hfDataType", "NVARCHAR" }, { "hfLenght", "20" }, { "ddlRptType", "T" }, { "btnAddNew", "btnAddNew" },
+                        };
+                        if (report == "") { add["txtNewQueryName"] = name; add["txtDescription"] = "report writer test"; }
+                        else add["ddlReportList"] = report;
+                        page = site.PostBack(path, page, add);
+                        report = Regex.Match(page, "<option selected=\"selected\" value=\"(\\d+)\">" + name + "<").Groups[1].Value;
+                        Assert.NotEqual("", report);
+                    }
+                    Assert.Contains(">EMP_NAME<", Regex.Match(page, "id=\"gvTabular\"[\\s\\S]*?</table>").Value);
+
+                    string preview = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlReportList", report }, { "ddlPeriod", period }, { "ckbCycle1$0", "E" }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains("Employee No", preview);
+                    Assert.Contains("MMG00001", preview);
+
+                    byte[] book = site.PostBackForFile("Query/ReportWriterReport.aspx?sGVFilteredDateCol=&sDdlFilter=", preview, new Dictionary<string, string> { { "btnExcel", "btnExcel" } });
+                    string text = Encoding.UTF8.GetString(Unzip(book, "xl/sharedStrings.xml"));
+                    Assert.Contains("MMG00001", text);
+                    Assert.Contains("LIM MEI LING", text);
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
+        }
+
         private static byte[] Unzip(byte[] zip, string entry)
         {
             using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zip)))

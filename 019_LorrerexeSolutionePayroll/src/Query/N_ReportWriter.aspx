@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_ReportWriter.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.N_ReportWriter" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="N_ReportWriter.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.N_ReportWriter" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">

@@ -1051,6 +1051,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                 Session["IncludeZero"] = this.chkIncludeZero.Checked ? "1" : "0";
                 Session["ExcludeZeroValue"] = this.chkExcludeZeroVal.Checked ? "1" : "0";
+                // ReportWriterReport reads these two as ReportWriterIndex sets them; this page has neither option.
+                Session["IncludeDataBeforeHired"] = "0";
+                Session["PrintAllEmployees"] = "0";
 
                 Session["NewPage1"] = null;
                 Session["NewPage2"] = null;
@@ -1094,7 +1097,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                 Session["CallFromNewReportWriter"] = "1";
 
-                Response.Redirect("ReportWriterReport.aspx");
+                // ReportWriterReport reads both filter values from the query string, as ReportWriterIndex passes them; this page filters on no date column.
+                Response.Redirect("ReportWriterReport.aspx?sGVFilteredDateCol=&sDdlFilter=");
             }
             catch (Exception ex)
             {
