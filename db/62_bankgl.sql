@@ -5,3 +5,23 @@
 -- weekly cycle's by its number; the engine writes no week, so its rows stand as 0.
 ALTER TABLE [dbo].[P_HTRX] ADD [WEEKNUMBER] INT NULL DEFAULT 0
 GO
+
+-- The CIMB transfer text file (ReportFlex/Malaysia/IBGFileTransfer, bank CIMB_PNE, CIMB_AUTOPAY.txt), in its
+-- plainest working layout (not the bank's own): a header of the company's account, the value date and the page's
+-- two header texts (H11 the payment reference, H12 the client code, which the page writes into their rows before
+-- each run and reads back as its defaults), and a line per paid account (the account, the employee's name and
+-- number, the nett pay).
+INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'CIMB_PNE', N'CIMB AUTOPAY')
+GO
+INSERT INTO [dbo].[OUTDSK_IBG_D] ([CODE], [FIELDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
+ (N'CIMB_PNE', N'H01', N'FIX', N'01', 1, 2, N'L'),
+ (N'CIMB_PNE', N'H02', N'COMAC', N'', 3, 22, N'L'),
+ (N'CIMB_PNE', N'H03', N'YMD1', N'', 23, 32, N'L'),
+ (N'CIMB_PNE', N'H11', N'FIX', N'', 33, 52, N'L'),
+ (N'CIMB_PNE', N'H12', N'FIX', N'', 53, 72, N'L'),
+ (N'CIMB_PNE', N'D01', N'FIX', N'02', 1, 2, N'L'),
+ (N'CIMB_PNE', N'D02', N'BANK_AC_NO', N'', 3, 22, N'L'),
+ (N'CIMB_PNE', N'D03', N'NAM', N'', 23, 62, N'L'),
+ (N'CIMB_PNE', N'D04', N'EMPCODE', N'', 63, 82, N'L'),
+ (N'CIMB_PNE', N'D05', N'NETT_WAGE', N'', 83, 97, N'R')
+GO

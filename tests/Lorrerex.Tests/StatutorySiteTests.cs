@@ -1548,6 +1548,13 @@ namespace Lorrerex.Tests
         // which generates the file): the test's employer bank account, the employee paid RM4,340.25 by transfer in 202601.
         private string[] IbgWorkbookLine(string bank, Dictionary<string, string> fields)
         {
+            return Sheet(IbgFile(bank, fields)).Split('\n').Single(l => l.Contains("\tMY " + key + "\t") || l.StartsWith("MY " + key + "\t")).Split('\t');
+        }
+
+        // The file the IBG file page sends for the bank (its format code) and the page's entries, with one paid employee
+        // (RM4,340.25 to his account 514012345678).
+        private byte[] IbgFile(string bank, Dictionary<string, string> fields)
+        {
             Run(@"INSERT INTO EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH, BANK_NAME, ACCOUNT_NO, COUNTRY) VALUES (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'MALAYSIA'), (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'SINGAPORE');
  INSERT INTO COMPANY_EMPLOYER_BANK (BANK_ID, BANK_BRANCH, ER_BANK_CODE, COUNTRY, COMPANYCODE, ACCOUNT_NO) VALUES ('MBB', '5140', @E, 'MALAYSIA', 'DEMO', '5140999');
  INSERT INTO BankMaster (BANK_ID, BANK_BRANCH, BANKNAME, IBG_BANKCODE) VALUES (@E, '5140', 'BANK', 'MBB');
@@ -1569,7 +1576,7 @@ namespace Lorrerex.Tests
                         { "txtCompanyAccountNumber", "5140999" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
                     };
                     foreach (var f in fields) form[f.Key] = f.Value;
-                    return Sheet(site.PostBackForFile(path, page, form)).Split('\n').Single(l => l.Contains("\tMY " + key + "\t") || l.StartsWith("MY " + key + "\t")).Split('\t');
+                    return site.PostBackForFile(path, page, form);
                 }
             }
             finally
@@ -1599,6 +1606,39 @@ namespace Lorrerex.Tests
         {
             string[] cells = IbgWorkbookLine("RHBREFLEX", new Dictionary<string, string> { { "txtText3", "JAN" } });
             Assert.Equal(new[] { "MY " + key, "900101145555", "514012345678", "4340.25", "", "", "JAN" }, cells.Take(7));
+        }
+
+        /// <summary>
+        /// The CIMB transfer text file (bank CIMB_PNE) from the IBG file page: the header with the company's account, the
+        /// value date and the payment reference and client code entered (kept as the format's header texts), and the
+        /// employee's line with his account, name, number and RM4,340.25.
+        /// </summary>
+        [Fact]
+        public void CimbTransferFileCarriesTheHeaderTextsAndTheEmployeesTransfer()
+        {
+            DataTable texts = Run("SELECT FIELDTYPE, [VALUE] FROM OUTDSK_IBG_D WHERE CODE = 'CIMB_PNE' AND FIELDTYPE IN ('H11', 'H12')", true);
+            try
+            {
+                string file = System.Text.Encoding.UTF8.GetString(IbgFile("CIMB_PNE", new Dictionary<string, string>
+                {
+                    { "txtDate1", "31/01/2026" }, { "txtText1", "SALARY JAN" }, { "txtText2", "CLIENT7" },
+                }));
+                string[] lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.StartsWith("015140999", lines[0]);
+                Assert.Contains("SALARY JAN", lines[0]);
+                Assert.EndsWith("CLIENT7", lines[0].TrimEnd());
+                string line = lines.Single(l => l.Contains("MY " + key));
+                Assert.StartsWith("02514012345678", line);
+                Assert.EndsWith("4340.25", line.TrimEnd());
+                Assert.Equal("SALARY JAN", Run("SELECT [VALUE] FROM OUTDSK_IBG_D WHERE CODE = 'CIMB_PNE' AND FIELDTYPE = 'H11'", true).Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                // the format's header texts as they were
+                foreach (DataRow text in texts.Rows)
+                    Run("UPDATE OUTDSK_IBG_D SET [VALUE] = @V WHERE CODE = 'CIMB_PNE' AND FIELDTYPE = @T", false,
+                        new Dictionary<string, object> { { "@V", text["VALUE"] }, { "@T", text["FIELDTYPE"] } });
+            }
         }
     }
 }
