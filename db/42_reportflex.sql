@@ -157,7 +157,8 @@ GO
 
 -- The salary reconciliation report (SalaryReconciliationAdapter, standard and landscape formats): each employee's
 -- basic pay (P_HTRX BASIC, final runs) in the last and in the current period, one row per employee and period
--- (EMP_NO, EMP_NAME, PERIOD, AMOUNT1, DEPARTMENT_CODE, OCCUPATION_CODE), filtered by the session's hide-wage,
+-- (EMP_NO, EMP_NAME, PERIOD, AMOUNT1, DEPARTMENT_CODE, OCCUPATION_CODE, and PAY_TYPE: the landscape format shows
+-- the current month's wage of pay types SE/SN), filtered by the session's hide-wage,
 -- user and extra queries and ordered by @orderby. The rows are left in the table TEMP, which the caller drops.
 CREATE PROCEDURE [dbo].[SalaryReconsilation_Select]
     @sLastPeriod NVARCHAR(6),
@@ -172,7 +173,8 @@ AS
 BEGIN
     DECLARE @SQL NVARCHAR(MAX)
     SET @SQL = N'SELECT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, P.PERIOD, SUM(ISNULL(P.AMT_EE, 0)) AS AMOUNT1, '
-        + N'MAX(EMPLOYEE.DEPARTMENT_CODE) AS DEPARTMENT_CODE, MAX(EMPLOYEE.OCCUPATION_CODE) AS OCCUPATION_CODE INTO TEMP '
+        + N'MAX(EMPLOYEE.DEPARTMENT_CODE) AS DEPARTMENT_CODE, MAX(EMPLOYEE.OCCUPATION_CODE) AS OCCUPATION_CODE, '
+        + N'MAX(EMPLOYEE.PAY_TYPE) AS PAY_TYPE INTO TEMP '
         + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'WHERE P.PERIOD IN (@sLastPeriod, @sCurrentPeriod) AND P.PAYCODE = ''BASIC'' '
         + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
