@@ -1340,5 +1340,50 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void FreeFieldTabWithThirtySlotsSavesSlotsBeyondTwenty()
+        {
+            // The free field tab with 30 slots (CFG_PARAM freefield30 = 1, taken back after): slots 21 to 30 are the
+            // employee's EMP_FREEFIELD rows, one per free field of FREEFIELD lines 5 and 7 (db/56_setup2.sql), whose
+            // IDs the page keeps for each slot. (It takes a slot's free field by its place in its line's rows as
+            // FreeFieldDAL reads them, with no ORDER BY; the stand-in gives them in PostgreSQL's order, which changes
+            // as captions are saved, so the slot's free field is read from the page here.)
+            string empNo = Unique("T");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Assert.Null(Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'freefield30' AND MODULE = 'ePayroll'", p));
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'FREE FIELD 30 TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            Execute("INSERT INTO EMPMISC (EMP_NO) VALUES (@EMP)", p);
+            Execute("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('freefield30', 'ePayroll', '1')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSFreeField.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.DoesNotContain("Not found 21 to 30 free fields", page);
+                    string id21 = Regex.Match(page, "hfFFDescId21\"[^>]*value=\"(\\d+)\"").Groups[1].Value;
+                    Assert.NotEqual("", id21);
+                    p["@ID"] = Convert.ToInt32(id21);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtFFDescValue21", "FREE21 " + empNo } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("FREE21 " + empNo, Convert.ToString(Scalar("SELECT FF_DESC FROM EMP_FREEFIELD WHERE EMP_NO = @EMP AND FREEFIELD_ID = @ID", p)).Trim());
+                    // Opened again, the tab shows the saved value.
+                    page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("FREE21 " + empNo, page);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM CFG_PARAM WHERE CODE = 'freefield30' AND MODULE = 'ePayroll'", p);
+                Execute("DELETE FROM EMP_FREEFIELD WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
