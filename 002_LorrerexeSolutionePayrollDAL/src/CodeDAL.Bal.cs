@@ -37,7 +37,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
             if (names.Count == 0)
                 names.Add("''");
-            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) CODE_DESC, CATEGORY FROM CODE WHERE CATEGORY IN (" + string.Join(", ", names) + ") ORDER BY CATEGORY, CODE", param, dbconn);
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) DESC_CODE, CATEGORY FROM CODE WHERE CATEGORY IN (" + string.Join(", ", names) + ") ORDER BY CATEGORY, CODE", param, dbconn);
         }
 
         /// <summary>
