@@ -27,6 +27,7 @@ using System.Web.Services;
 namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 {
     using Query = Lorrerex.eSolution.ePayroll.BO.Query;
+    using CodeItem = Lorrerex.eSolution.ePayroll.BO.CodeItem;
     /// <summary>
     /// Partial Class for EMS Detail (Personal Details)
     /// </summary>
@@ -130,7 +131,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             ShowDialog = 0;
             Master.PageAccess = "200010";
 
-            ((HtmlAnchor)Master.FindControl("linkedNewEmsDetail")).Attributes.Add("class", "pressed");
+            ((HtmlAnchor)Master.FindControl("linkEms")).Attributes.Add("class", "pressed");
 
             Master.hidPage_Master.Value = "ems_detail";
 
