@@ -686,3 +686,19 @@ RETURNS TABLE
 AS
 RETURN (SELECT LTRIM(RTRIM([value])) AS [VAL] FROM STRING_SPLIT(@List, @Delimiter))
 GO
+
+-- The IRAS API's submission marks on each form's rows (the batch's RECORDID and its submission date), which the
+-- cancellation of an employee's submitted record (IrasUI/CancellationAPI, IrasApiAdapter.CancelSubmittedData) clears
+-- on his IR8A adjustment, appendix 8A and appendix 8B rows; they stood nowhere, so every cancellation failed.
+ALTER TABLE [dbo].[IR8A_ADJ] ADD [RECORDID] INT NULL
+GO
+ALTER TABLE [dbo].[IR8A_ADJ] ADD [SUB_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [RECORDID] INT NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [SUB_DATE] DATETIME NULL
+GO
+ALTER TABLE [dbo].[APPD8B] ADD [RECORDID] INT NULL
+GO
+ALTER TABLE [dbo].[APPD8B] ADD [SUB_DATE] DATETIME NULL
+GO

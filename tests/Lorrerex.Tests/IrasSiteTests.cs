@@ -1380,5 +1380,46 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Cancellation of IRAS API (the API menu's entry, IrasUI/CancellationAPI.aspx): picking a submitted batch lists its
+        /// employees from the JSON sent; cancelling the test's employee marks him inactive in the batch and clears the
+        /// batch's mark on his IR8A adjustment row, so that he can be sent again.
+        /// </summary>
+        [Fact]
+        public void CancelledSubmissionFreesTheEmployeesRecord()
+        {
+            string json = "{\"orgAndSubmissionInfo\":{\"incomeYear\":2026,\"employerTaxRefNumber\":\"200000001D\"},\"employeePersonalParticulars\":[{\"recordId\":1,\"idType\":\"1\",\"idNumber\":\"" + key + "\",\"name\":\"IRAS CANCEL TEST\",\"commencementDate\":\"20200101\",\"ir8a\":{\"salary\":48000}}]}";
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC) VALUES (@E, 'IRAS CANCEL TEST', '2020-01-01', 'DEMO', 'DEMO', @E);
+ INSERT INTO IRASAPI ([YEAR], DOCUMENT_IND, SUB_STATUS, USERID, COMPANY_CODE, DOCUMENTID, REVISION, RCB_NO, BATCH, DOCUMENTDATA, TOTAL, IRAS_STATUSCODE, SUB_DATE)
+   VALUES ('2026', 'O', 'Y', 'ADMIN', 'DEMO', 'IRAS', '1', '200000001D', @E, '" + json + @"', 1, '10', '2027-01-05');
+ INSERT INTO IRASAPI_DTL (RECORDID, EMPCODE, ACTIVE) SELECT RECORDID, @E, 'Y' FROM IRASAPI WHERE BATCH = @E;
+ INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, [TYPE], REVISION, GROSSWAGE, RECORDID, SUB_DATE) SELECT @E, '2026', 'O', 'DEMO', 'C', '1', 48000, RECORDID, '2027-01-05' FROM IRASAPI WHERE BATCH = @E");
+            try
+            {
+                string id = Run("SELECT RECORDID FROM IRASAPI WHERE BATCH = @E", true).Rows[0]["RECORDID"].ToString();
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string cancel = "IrasIr21/IrasUI/CancellationAPI.aspx";
+                    string page = site.Get(cancel);
+                    Match batch = Regex.Match(page, "name=\"(gvSubmitted\\$ctl\\d+\\$btnEdit)\" value=\"" + id + "\"");
+                    Assert.True(batch.Success, page);
+                    page = site.PostBack(cancel, page, new Dictionary<string, string> { { batch.Groups[1].Value, id } });
+                    Match employee = Regex.Match(page, "name=\"(gvDetails\\$ctl\\d+)\\$cbSelectAll_item\"[^>]*>.*?>" + key + "<", RegexOptions.Singleline);
+                    Assert.True(employee.Success, page);
+                    page = site.PostBack(cancel, page, new Dictionary<string, string> { { employee.Groups[1].Value + "$cbSelectAll_item", "on" }, { "btnSave", "btnSave" } });
+                    Assert.Contains("Cancellation is successful", page);
+                }
+
+                Assert.Equal("N", Run("SELECT ACTIVE FROM IRASAPI_DTL WHERE EMPCODE = @E", true).Rows[0]["ACTIVE"].ToString().Trim());
+                DataTable ir8a = Run("SELECT RECORDID, SUB_DATE FROM IR8A_ADJ WHERE EMPCODE = @E", true);
+                Assert.Equal(DBNull.Value, ir8a.Rows[0]["RECORDID"]);
+                Assert.Equal(DBNull.Value, ir8a.Rows[0]["SUB_DATE"]);
+            }
+            finally
+            {
+                Run("DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM IRASAPI_DTL WHERE EMPCODE = @E; DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

@@ -9,7 +9,16 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <div id="divGrid" runat="server"></div>
-        <asp:GridView ID="gvSubmitted" runat="server" />
+        <asp:GridView ID="gvSubmitted" runat="server" AutoGenerateColumns="false" DataKeyNames="RECORDID,DOCUMENT_IND,REVISION">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnEdit" runat="server" Text='<%# Eval("RECORDID") %>' OnClick="btnEdit_Click" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><%# GetDocumentType(Eval("DOCUMENT_IND")) %></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="REVISION" />
+                <asp:BoundField DataField="RCB_NO" />
+                <asp:BoundField DataField="TOTAL" />
+                <asp:TemplateField><ItemTemplate><%# GetDateFormat(Eval("SUB_DATE")) %></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <div id="legnedEntry" runat="server"></div>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnFirstNPO" runat="server" Text="btnFirstNPO" />
@@ -20,7 +29,17 @@
         <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
         txtSearch <asp:TextBox ID="txtSearch" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
-        <asp:GridView ID="gvDetails" runat="server" OnDataBound="gvDetails_DataBound" />
+        <asp:GridView ID="gvDetails" runat="server" AutoGenerateColumns="false" OnDataBound="gvDetails_DataBound">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EmployeeNo") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="EmployeeName" />
+                <asp:BoundField DataField="IdType" />
+                <asp:BoundField DataField="HiredDate" />
+                <asp:BoundField DataField="TerminationDate" />
+                <asp:TemplateField><ItemTemplate><%# CheckActive(Eval("Active")) %></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
