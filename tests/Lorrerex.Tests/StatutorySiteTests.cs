@@ -1640,5 +1640,46 @@ namespace Lorrerex.Tests
                         new Dictionary<string, object> { { "@V", text["VALUE"] }, { "@T", text["FIELDTYPE"] } });
             }
         }
+
+        /// <summary>
+        /// The multi-currency payslip (ReportFlex/Malaysia/PaySlipMc, Preview): the employee's end-month pay of the
+        /// open period, paid partly in US dollars, printed on the payslip template as a PDF; with no pay in the
+        /// chosen range the page says "No data generated." instead.
+        /// </summary>
+        [Fact]
+        public void MultiCurrencyPayslipPrintsThePaidEmployee()
+        {
+            Run(@"INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WEEKNUMBER, START_DATE, END_DATE) VALUES (@E, '202601', '1', '2026-01-01', '2026-01-31');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC, PAY_GROUP, PAY_TYPE) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555', @E, 'M');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN, FCURR_CODE, FAMOUNT_EE) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F', 'USD', 1200);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/PaySlipMc.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string>
+                    {
+                        { "ddlFromEmpNo", Option(page, "ddlFromEmpNo", key) }, { "ddlToEmpNo", Option(page, "ddlToEmpNo", key) },
+                        { "txtPayDate", "31/01/2026" }, { "rdoCycle", "E" }, { "btnPreview", "btnPreview" },
+                    };
+                    byte[] pdf = site.PostBackForFile(path, page, form);
+                    string head = System.Text.Encoding.UTF8.GetString(pdf);
+                    Assert.True(head.StartsWith("%PDF"), Regex.Match(head, "msgbox-text[^<]*<").Value);
+
+                    // the cycle with no pay of his
+                    form["rdoCycle"] = "M";
+                    Assert.Contains("No data generated.", site.PostBack(path, page, form));
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E");
+            }
+        }
     }
 }
