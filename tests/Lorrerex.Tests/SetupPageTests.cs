@@ -167,6 +167,37 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void EmployeeCareerPageNextButtonShowsTheNextEmployee()
+        {
+            string emp = "CN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP, DEPARTMENT_CODE) " +
+                "VALUES ('" + emp + "', 'CAREER NEXT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-01-01', '1', 'S', 'DEMO', 'DEMO', 'STD', 'GEN')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("PayrollSetup/N_Career.aspx");
+                    string list = Regex.Match(page, "(?s)<select[^>]*ddlEmployeeID\"[^>]*>(.*?)</select>").Groups[1].Value;
+                    var ids = new List<string>();
+                    foreach (Match o in Regex.Matches(list, "value=\"([^\"]*)\""))
+                        ids.Add(o.Groups[1].Value);
+                    Assert.Contains(emp, ids);
+                    Assert.True(ids.Count >= 2, "one employee in the list");
+                    // From the first of the list, Next shows the second.
+                    page = PostCareer(site, page, null, new Dictionary<string, string> { { "ddlEmployeeID", ids[0] }, { "__EVENTTARGET", "ctl00$cpEMS$ddlEmployeeID" } });
+                    page = PostCareer(site, page, "btnNext", new Dictionary<string, string>());
+                    string chosen = Regex.Match(Regex.Match(page, "(?s)<select[^>]*ddlEmployeeID\"[^>]*>(.*?)</select>").Groups[1].Value, "selected=\"selected\" value=\"([^\"]*)\"").Groups[1].Value;
+                    Assert.Equal(ids[1], chosen);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'");
+            }
+        }
+
+        [Fact]
         public void OlderEDocumentPageDownloadsAndDeletesTheEmployeesFile()
         {
             string emp = "ED" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();

@@ -202,6 +202,67 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             btnNext.Enabled = !last;
             btnNext.CssClass = last ? "moveNextBw" : "moveNext";
         }
+
+        /// <summary>
+        /// The first/previous/next/last buttons: the employee at that place of the list whose place
+        /// MoveButtonDisable reads (the ID list, or the search mode's sorted dtTemp), shown as choosing him there shows him.
+        /// </summary>
+        protected void btnFirst_Click(object sender, EventArgs e)
+        {
+            MoveEmployee("First");
+        }
+
+        protected void btnPrevious_Click(object sender, EventArgs e)
+        {
+            MoveEmployee("Previous");
+        }
+
+        protected void btnNext_Click(object sender, EventArgs e)
+        {
+            MoveEmployee("Next");
+        }
+
+        protected void btnLast_Click(object sender, EventArgs e)
+        {
+            MoveEmployee("Last");
+        }
+
+        private static int MoveIndex(string move, int index, int count)
+        {
+            return move == "First" ? 0 : move == "Previous" ? index - 1 : move == "Next" ? index + 1 : count - 1;
+        }
+
+        private void MoveEmployee(string move)
+        {
+            if (sShowDropdownList != "F")
+            {
+                int index = MoveIndex(move, ddlEmployeeID.SelectedIndex, ddlEmployeeID.Items.Count);
+                if (index < 0 || index >= ddlEmployeeID.Items.Count)
+                    return;
+                ddlEmployeeID.SelectedIndex = index;
+                ddlEmployeeID_SelectedIndexChanged(ddlEmployeeID, EventArgs.Empty);
+            }
+            else
+            {
+                DataTable dt = (DataTable)ViewState["dtTemp"];
+                if (dt == null)
+                    return;
+                int current = -1;
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    if (dt.Rows[i]["EMP_NO"].ToString().Trim() == empID.Trim())
+                    {
+                        current = i;
+                        break;
+                    }
+                }
+                int index = MoveIndex(move, current, dt.Rows.Count);
+                if (index < 0 || index >= dt.Rows.Count)
+                    return;
+                txtEmployeeIDSearch.Text = dt.Rows[index]["EMP_NO"].ToString().Trim();
+                btnEmploeeLoadData_Click(txtEmployeeIDSearch, EventArgs.Empty);
+            }
+        }
         #endregion
 
 

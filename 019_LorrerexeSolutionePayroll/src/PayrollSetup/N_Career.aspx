@@ -140,10 +140,10 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" CausesValidation="false" />
-        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
-        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" OnClick="btnFirst_Click" CausesValidation="false" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnClick="btnPrevious_Click" CausesValidation="false" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" OnClick="btnNext_Click" CausesValidation="false" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" OnClick="btnLast_Click" CausesValidation="false" />
         <asp:GridView ID="gvEmpUpdateCareer" runat="server" AutoGenerateColumns="false" DataKeyNames="CAREERID">
             <Columns>
                 <asp:CommandField ShowSelectButton="true" />
