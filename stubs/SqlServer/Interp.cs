@@ -304,6 +304,7 @@ sealed partial class Session
             case "ROLLBACK": Rollback(); return;
             case "SAVE": return;
             case "USE": Use(t[1].T); return;
+            case "BACKUP": Backup(t); return;
             case "EXEC": case "EXECUTE": ExecStatement(t, s); return;
             case "RAISERROR": case "THROW": Raise(t, s); return;
             case "CREATE": case "ALTER":

@@ -17,6 +17,7 @@ static class Program
             if (args[i] == "--pg-port") Session.PgPort = int.Parse(args[i + 1]);
             if (args[i] == "--names") Session.HarvestFiles(args[i + 1]);
         }
+        Directory.CreateDirectory(Session.FilesDir);
         var l = new TcpListener(IPAddress.Loopback, port);
         l.Start();
         Session.Log($"listening on 127.0.0.1:{port}, PostgreSQL on {Session.PgHost}:{Session.PgPort}");

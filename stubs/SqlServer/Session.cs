@@ -158,6 +158,25 @@ sealed partial class Session
         database = db;
     }
 
+    // the folder of the databases' files (sys.master_files) beside the server's own
+    public static string FilesDir = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "files"));
+
+    // BACKUP DATABASE [x] TO DISK = N'file' WITH ...: the database's dump (pg_dump's custom format) in that file
+    void Backup(List<Tok> t)
+    {
+        int d = t.FindIndex(x => x.Is("DISK"));
+        if (t.Count < 3 || !t[1].Is("DATABASE") || d < 0 || d + 2 >= t.Count) throw new SqlError(102, "Incorrect syntax near 'BACKUP'.", 15);
+        string file = t[d + 2].T;
+        string bin = Directory.GetDirectories("/usr/lib/postgresql").OrderBy(x => int.TryParse(Path.GetFileName(x), out var v) ? v : 0).Last();
+        var p = new System.Diagnostics.ProcessStartInfo(Path.Combine(bin, "bin", "pg_dump")) { RedirectStandardError = true };
+        foreach (var a in new[] { "-Fc", "-h", PgHost, "-p", PgPort.ToString(), "-U", user, "-d", t[2].T.ToLowerInvariant(), "-f", file }) p.ArgumentList.Add(a);
+        p.Environment["PGPASSWORD"] = password;
+        using var pr = System.Diagnostics.Process.Start(p);
+        string err = pr.StandardError.ReadToEnd();
+        pr.WaitForExit();
+        if (pr.ExitCode != 0) throw new SqlError(3201, $"Cannot open backup device '{file}'. {err.Trim()}", 16);
+    }
+
     // ---- requests ----
 
     void Batch(byte[] d)

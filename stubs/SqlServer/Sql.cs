@@ -372,6 +372,18 @@ static class Sql
             bool call = i + 1 < t.Count && t[i + 1].IsOp("(");
             // A temporary table, or a name with # inside (T-SQL's Row#), which PostgreSQL takes only quoted.
             if (w.Contains('#')) { o.Append(Quote(w)); continue; }
+            if (u == "SYS" && i + 2 < t.Count && t[i + 1].IsOp(".") && t[i + 2].T.Equals("MASTER_FILES", StringComparison.OrdinalIgnoreCase))
+            {
+                // sys.master_files: each database's data file (NAME.mdf) and log (NAME_log.ldf) in the server's files folder
+                string dbs = "FROM pg_database WHERE NOT datistemplate AND datname <> 'postgres'", dir = Literal(Session.FilesDir + "/");
+                o.Append($"(SELECT upper(datname)::citext AS name, ({dir} || upper(datname) || '.mdf')::citext AS physical_name, 0 AS type {dbs}"
+                    + $" UNION ALL SELECT (upper(datname) || '_log')::citext, ({dir} || upper(datname) || '_log.ldf')::citext, 1 {dbs})");
+                i += 2;
+                if (!(i + 1 < t.Count && t[i + 1].Kind is K.Word or K.Quoted && !(t[i + 1].Kind == K.Word && t[i + 1].T.ToUpperInvariant() is "WHERE" or "ORDER"
+                    or "GROUP" or "JOIN" or "INNER" or "LEFT" or "RIGHT" or "FULL" or "CROSS" or "UNION" or "HAVING" or "ON" or "OUTER" or "EXCEPT" or "INTERSECT")))
+                    o.Append(" tds_master_files");
+                continue;
+            }
             if (i + 1 < t.Count && t[i + 1].IsOp(".") && u is "SYS" or "INFORMATION_SCHEMA") { o.Append("tds_" + u.ToLowerInvariant()); continue; }
             if (u is "SYSOBJECTS" or "SYSCOLUMNS") { o.Append("tds_sys." + u.ToLowerInvariant()); continue; }
             if (createTable && i == 1) { o.Append(t[2].T.StartsWith('#') && t[0].Is("CREATE") ? "TEMP TABLE" : "TABLE"); continue; }

@@ -787,5 +787,23 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
             }
         }
+
+        /// <summary>
+        /// File Backup (Payroll/filebackup): its run (the progress bar's task) backs the company database up to DEMO.BAK
+        /// beside the database's data file, and the page's next request sends that backup, which holds the database's tables.
+        /// </summary>
+        [Fact]
+        public void FileBackupSendsTheCompanyDatabasesBackup()
+        {
+            const string page = "Payroll/filebackup.aspx";
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                string html = site.Get(page);
+                html = site.PostBack(page, html, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessBackup" }, { "__EVENTARGUMENT", "" } });
+                string backup = System.Text.Encoding.ASCII.GetString(site.PostBackForFile(page, html, new Dictionary<string, string>()));
+                Assert.Contains("CREATE TABLE public.employee", backup);
+            }
+        }
     }
 }
