@@ -222,3 +222,71 @@ BEGIN
     RETURN DAY(DATEADD(d, -1, DATEADD(m, DATEDIFF(m, 0, @Date) + 1, 0)))
 END
 GO
+
+-- The approval columns that ReportWriterAdapter.CreateCFG_APPROVAL_MAIN_VIEW's view reads of CFG_APPROVAL besides
+-- MODULE/FLOW/SUP_NO/EMP_NO: the approval category, the approver's level and his stand-in level (both converted
+-- to varchar(2) in the column name).
+ALTER TABLE [dbo].[CFG_APPROVAL] ADD [CATEGORY] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[CFG_APPROVAL] ADD [LEVEL] INT NULL
+GO
+ALTER TABLE [dbo].[CFG_APPROVAL] ADD [STANDIN_LEVEL] INT NULL
+GO
+
+-- The report writer's approval table (ReportWriterIndex, table "CFG APPROVAL", field type CFGAP): after
+-- ReportWriterAdapter.CreateCFG_APPROVAL_MAIN_VIEW has (re)made CFG_APPROVAL_MAIN_VIEW (one row per approver of an
+-- employee: EMP_NO, SUP_NO and the approver's column name, e.g. LV_APPROVER1), CFG_APPROVAL_PROC makes
+-- CFG_APPROVAL_VIEW of it: one row per employee (EMP_NO), one column per column name holding the approver (SUP_NO),
+-- which the report's SQL joins on EMPLOYEE.EMP_NO and reads as CFG_APPROVAL_VIEW.[column].
+CREATE PROCEDURE [dbo].[CFG_APPROVAL_PROC]
+AS
+BEGIN
+    DECLARE @COLS NVARCHAR(MAX) = ''
+    DECLARE @NAME NVARCHAR(255)
+    DECLARE @SQL NVARCHAR(MAX)
+    DECLARE names CURSOR LOCAL FOR
+        SELECT DISTINCT COLUMNNAME FROM CFG_APPROVAL_MAIN_VIEW WHERE COLUMNNAME <> '' ORDER BY COLUMNNAME
+    OPEN names
+    FETCH NEXT FROM names INTO @NAME
+    WHILE @@FETCH_STATUS = 0
+    BEGIN
+        SET @COLS = @COLS + ', MAX(CASE WHEN COLUMNNAME = ''' + REPLACE(@NAME, '''', '''''') + ''' THEN SUP_NO END) AS [' + @NAME + ']'
+        FETCH NEXT FROM names INTO @NAME
+    END
+    CLOSE names
+    DEALLOCATE names
+    IF EXISTS (SELECT * FROM sys.views WHERE name = 'CFG_APPROVAL_VIEW')
+        EXEC sp_executesql N'DROP VIEW [CFG_APPROVAL_VIEW]'
+    SET @SQL = N'CREATE VIEW [CFG_APPROVAL_VIEW] AS SELECT EMP_NO' + @COLS + N' FROM CFG_APPROVAL_MAIN_VIEW GROUP BY EMP_NO'
+    EXEC sp_executesql @SQL
+END
+GO
+
+-- Keeps the report writer's CFGAP column list (REPORTCODE_M of the country) in step with CFG_APPROVAL_VIEW's
+-- approver columns: codes whose column is gone are removed, new columns are added (header and description the
+-- column name, in use). @YEAR is passed by the caller and not needed for this.
+CREATE PROCEDURE [dbo].[SP_REFRESH_REPORTCODE_CFG_APPROVAL]
+    @COUNTRY NVARCHAR(10),
+    @YEAR NVARCHAR(10)
+AS
+BEGIN
+    DELETE FROM REPORTCODE_M WHERE CODETYPE = 'CFGAP' AND COUNTRY = @COUNTRY
+        AND CODE NOT IN (SELECT DISTINCT COLUMNNAME FROM CFG_APPROVAL_MAIN_VIEW WHERE COLUMNNAME <> '')
+    DECLARE @NAME NVARCHAR(255)
+    DECLARE @ID INT
+    DECLARE names CURSOR LOCAL FOR
+        SELECT DISTINCT COLUMNNAME FROM CFG_APPROVAL_MAIN_VIEW WHERE COLUMNNAME <> ''
+            AND COLUMNNAME NOT IN (SELECT CODE FROM REPORTCODE_M WHERE CODETYPE = 'CFGAP' AND COUNTRY = @COUNTRY)
+    OPEN names
+    FETCH NEXT FROM names INTO @NAME
+    WHILE @@FETCH_STATUS = 0
+    BEGIN
+        SELECT @ID = ISNULL(MAX(ID), 0) + 1 FROM REPORTCODE_M
+        INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, DATATYPE, TABLENAME, COUNTRY)
+            VALUES (@ID, @NAME, 'CFGAP', '1', @NAME, @NAME, 'NVARCHAR', 'CFG_APPROVAL_VIEW', @COUNTRY)
+        FETCH NEXT FROM names INTO @NAME
+    END
+    CLOSE names
+    DEALLOCATE names
+END
+GO
