@@ -1421,5 +1421,44 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM IRASAPI_DTL WHERE EMPCODE = @E; DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// API Submission Details (the API menu's entry, IrasUI/SubmittedSummaryDetails.aspx): a submitted batch is listed
+        /// with IRAS's acknowledgement and status read from the answer kept with it; picking it shows its employees and
+        /// totals from the JSON sent, and its status link sends IRAS's answer as a file.
+        /// </summary>
+        [Fact]
+        public void ApiSubmissionDetailsShowTheBatchAndItsStatus()
+        {
+            string json = "{\"orgAndSubmissionInfo\":{\"incomeYear\":2026,\"employerTaxRefNumber\":\"200000001D\"},\"employeePersonalParticulars\":[{\"recordId\":1,\"idType\":\"1\",\"idNumber\":\"" + key + "\",\"name\":\"IRAS STATUS TEST\",\"commencementDate\":\"20200101\",\"ir8a\":{\"salary\":48000}}]}";
+            string answer = "{\"returnCode\":10,\"data\":{\"acknowledgementCode\":\"ACK-" + key + "\"},\"info\":{\"message\":\"Submitted\"}}";
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC) VALUES (@E, 'IRAS STATUS TEST', '2020-01-01', 'DEMO', 'DEMO', @E);
+ INSERT INTO IRASAPI ([YEAR], DOCUMENT_IND, SUB_STATUS, USERID, COMPANY_CODE, DOCUMENTID, REVISION, RCB_NO, BATCH, DOCUMENTDATA, IRAS_MESSAGE, TOTAL, IRAS_STATUSCODE, SUB_DATE)
+   VALUES ('2026', 'O', 'Y', 'ADMIN', 'DEMO', 'IRAS', '1', '200000001D', @E, '" + json + "', '" + answer + @"', 1, '10', '2027-01-05')");
+            try
+            {
+                string id = Run("SELECT RECORDID FROM IRASAPI WHERE BATCH = @E", true).Rows[0]["RECORDID"].ToString();
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string details = "IrasIr21/IrasUI/SubmittedSummaryDetails.aspx";
+                    string page = site.Get(details);
+                    Match batch = Regex.Match(page, "name=\"(gvSubmitted\\$ctl\\d+\\$btnEdit)\" value=\"" + id + "\".*?ACK-" + key + ".*?>Pass<", RegexOptions.Singleline);
+                    Assert.True(batch.Success, page);
+                    string picked = site.PostBack(details, page, new Dictionary<string, string> { { batch.Groups[1].Value, id } });
+                    Assert.Contains("IRAS STATUS TEST", picked);
+                    Assert.Contains("$ 48,000", picked);
+
+                    HttpResponseMessage response = PostBackRaw(site, details, page, new Dictionary<string, string> { { "hfRecordId", id }, { "btnStatusCodeDownload", "btnStatusCodeDownload" } });
+                    string text = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.Content.Headers.ContentDisposition != null, text);
+                    Assert.Equal("IrasApiMessage_StatusCode.txt", response.Content.Headers.ContentDisposition.FileName);
+                    Assert.Equal(answer, text);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

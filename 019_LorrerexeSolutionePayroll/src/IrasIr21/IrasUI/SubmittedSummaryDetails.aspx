@@ -15,7 +15,18 @@
         <asp:Button ID="btnStatusCodeDownload" runat="server" Text="btnStatusCodeDownload" OnClick="btnStatusCodeDownload_Click" />
         <asp:HiddenField ID="hfRecordId" runat="server" />
         <asp:Label ID="lblUserId" runat="server" />
-        <asp:GridView ID="gvSubmitted" runat="server" />
+        <asp:GridView ID="gvSubmitted" runat="server" AutoGenerateColumns="false" DataKeyNames="RECORDID,DOCUMENT_IND,REVISION,TOTAL,ACKNOWLEDGEMENT_CODE">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnEdit" runat="server" Text='<%# Eval("RECORDID") %>' OnClick="btnEdit_Click" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><%# GetDocumentType(Eval("DOCUMENT_IND")) %></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="REVISION" />
+                <asp:TemplateField><ItemTemplate><%# GetDateFormat(Eval("SUB_DATE")) %></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="TOTAL" />
+                <asp:BoundField DataField="ACKNOWLEDGEMENT_CODE" />
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblDocumentID" runat="server" Text='<%# Eval("IRAS_STATUSCODE") %>' />
+                    <a href="#" onclick="document.getElementById('hfRecordId').value='<%# Eval("RECORDID") %>'; document.getElementById('btnStatusCodeDownload').click(); return false;">IRAS message</a></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblOrganizationID" runat="server" />
         <asp:Label ID="lblOrgantionName" runat="server" />
         <asp:Label ID="lblSalary" runat="server" />
@@ -36,7 +47,20 @@
         <asp:Button ID="btnLastNPO" runat="server" Text="btnLastNPO" />
         txtSearch <asp:TextBox ID="txtSearch" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
-        <asp:GridView ID="gvDetails" runat="server" OnDataBound="gvDetails_DataBound" />
+        <asp:GridView ID="gvDetails" runat="server" AutoGenerateColumns="false" OnDataBound="gvDetails_DataBound">
+            <Columns>
+                <asp:BoundField DataField="EmployeeNo" />
+                <asp:BoundField DataField="EmployeeName" />
+                <asp:BoundField DataField="IdType" />
+                <asp:BoundField DataField="HiredDate" />
+                <asp:BoundField DataField="TerminationDate" />
+                <asp:BoundField DataField="salary" />
+                <asp:BoundField DataField="bonus" />
+                <asp:BoundField DataField="directorFees" />
+                <asp:BoundField DataField="HaveA8A" />
+                <asp:BoundField DataField="HaveA8B" />
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
