@@ -1681,5 +1681,46 @@ namespace Lorrerex.Tests
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E");
             }
         }
+
+        /// <summary>
+        /// The multi-currency e-payslip (PaySlipMc, Generate; offered when the tpayslip setting is on): the employee's
+        /// payslip of the open period is kept as his e-payslip (TPAYSLIP: the PDF, under cycle E).
+        /// </summary>
+        [Fact]
+        public void MultiCurrencyEPayslipIsKeptForThePaidEmployee()
+        {
+            Run(@"INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WEEKNUMBER, START_DATE, END_DATE) VALUES (@E, '202601', '1', '2026-01-01', '2026-01-31');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC, PAY_GROUP, PAY_TYPE) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555', @E, 'M');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN, FCURR_CODE, FAMOUNT_EE) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F', 'USD', 1200);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F')");
+            DataTable setting = Run("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'", true);
+            Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'; INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', '1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/PaySlipMc.aspx";
+                    string page = site.Get(path);
+                    string done = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmpNo", Option(page, "ddlFromEmpNo", key) }, { "ddlToEmpNo", Option(page, "ddlToEmpNo", key) },
+                        { "txtPayDate", "31/01/2026" }, { "txtPayViewDate", "31/01/2026" }, { "rdoCycle", "E" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    Assert.True(done.Contains("Generate E-Payslip Process Completed"), Regex.Match(done, "msgbox-text[^<]*<").Value);
+                    DataTable kept = Run("SELECT CYCLE, TPAYSLIP FROM TPAYSLIP WHERE EMPCODE = @E AND PERIOD = '202601'", true);
+                    Assert.Equal("E", kept.Rows.Cast<DataRow>().Single()["CYCLE"].ToString().Trim());
+                    Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString((byte[])kept.Rows[0]["TPAYSLIP"], 0, 4));
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM TPAYSLIP WHERE EMPCODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'");
+                foreach (DataRow row in setting.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', @V)", false, new Dictionary<string, object> { { "@V", row[0] } });
+            }
+        }
     }
 }
