@@ -345,6 +345,56 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The older report writer's approval table (Query/ReportWriterIndex, table "CFG APPROVAL"): choosing it rebuilds
+        /// CFG_APPROVAL_VIEW and its column list from CFG_APPROVAL (CFG_APPROVAL_PROC, SP_REFRESH_REPORTCODE_CFG_APPROVAL),
+        /// so an approver set for db/43's employee MMG00001 (leave, a category of the test's own, level 1) is offered as
+        /// the column LV_category_APPROVER1, and a report with it exports the approver on the employee's row.
+        /// </summary>
+        [Fact]
+        public void ReportWriterIndexApprovalColumnExportsTheEmployeesApprover()
+        {
+            const string path = "Query/ReportWriterIndex.aspx";
+            string stamp = DateTime.Now.ToString("HHmmssfff");
+            string category = "QPA" + stamp, column = "LV_QPA" + stamp + "_APPROVER1", approver = "SUP" + stamp, name = "QPA" + stamp;
+            Open("INSERT INTO CFG_APPROVAL (MODULE, FLOW, SUP_NO, EMP_NO, CATEGORY, [LEVEL]) VALUES ('leave', 'LV', '" + approver + "', 'MMG00001', '" + category + "', 1)").CloseConnection();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    string period = Regex.Match(page, "name=\"ddlFromPeriod\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{6})\"").Groups[1].Value;
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
+                    Assert.Contains("Selected report : " + name, page);
+                    foreach (string[] pick in new[] { new[] { "EMPLOYEE", "Employee number" }, new[] { "CFG_APPROVAL_VIEW", column } })
+                    {
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", pick[0] }, { "txtQuery", pick[1] }, { "btnFind", "btnFind" } });
+                        string[] rows = Regex.Split(Regex.Match(page, "id=\"GridView1\"[\\s\\S]*?</table>").Value, "<tr").Skip(2).ToArray();
+                        int row = Array.FindIndex(rows, r => r.Contains(">" + pick[1] + "<"));
+                        Assert.True(row >= 0, pick[1] + " is not in the column list");
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", pick[0] }, { "__EVENTTARGET", "GridView1" }, { "__EVENTARGUMENT", "Select$" + row } });
+                    }
+                    byte[] book = site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlFromPeriod", period }, { "ddlToPeriod", period }, { "ckbFullMonth", "on" }, { "btnExportExcel", "btnExportExcel" } });
+                    Assert.True(book.Length > 2 && book[0] == 'P' && book[1] == 'K', Regex.Replace(Encoding.UTF8.GetString(book), "<[^>]+>", " "));
+                    string text = string.Join("\t", Regex.Matches(Encoding.UTF8.GetString(Unzip(book, "xl/sharedStrings.xml")), "<t[^>]*>([^<]*)</t>").Cast<Match>().Select(m => m.Groups[1].Value));
+                    Assert.Contains(column, text);
+                    Assert.Contains("MMG00001\t" + approver, text);
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM CFG_APPROVAL WHERE CATEGORY = '" + category + "'", false);
+                db.ExecuteNonQuery("EXEC CFG_APPROVAL_PROC", false);
+                db.ExecuteNonQuery("EXEC SP_REFRESH_REPORTCODE_CFG_APPROVAL 'SG', ''", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
+        }
+
         private static byte[] Unzip(byte[] zip, string entry)
         {
             using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zip)))
