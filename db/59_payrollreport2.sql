@@ -234,3 +234,176 @@ BEGIN
         @HideWage = @HideWage, @XQuery = @XQuery, @UQuery = @UQuery, @Result = N'FUND'
 END
 GO
+
+-- The cost centre allocation report (019 ReportFlex CostCenterAllocationReport, through 005 EmployeeBAL
+-- GetCostCenterReport and 002 EmployeeDAL): the chosen employees' pay of the period spread over the cost centres
+-- the period's COSTCTR rows give them, each share D_PERCENT of his pay, grouped by the COSTCTR column of the
+-- grouping (@Code1: EMPSERV. and the column, or the grouping's code CST, DEP, CAT, SEC, COM). GB1 is the group's
+-- code with its description in brackets, as the BAL's employee list (EmployeeDAL.OpenEmployeeTableByFilter) names
+-- it; the BAL keeps only the rows whose GB1 stands in that list. @FROMTOCST limits the allocated cost centres;
+-- @ZeroPayFilter is a condition on the employee's sums (A.GrossWage, A.NetPay, ...).
+
+-- CostCenterReport_Rows: the helper the procedures below call (@Result TRX: each employee's pay by its kind per
+-- group; SUBCOUNT: the employees of each group; ALLOW/DEDUCT: each group's total of each allowance/deduction).
+CREATE PROCEDURE [dbo].[CostCenterReport_Rows]
+    @Result NVARCHAR(20),
+    @FromEmployee NVARCHAR(50) = N'',
+    @ToEmployee NVARCHAR(50) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'',
+    @FROMTOCST NVARCHAR(MAX) = N'',
+    @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200) = N'',
+    @HideWage NVARCHAR(MAX) = N'',
+    @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'',
+    @Code1 NVARCHAR(100) = N'',
+    @CodeType1 NVARCHAR(10) = N'',
+    @strOrderby NVARCHAR(100) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0'
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @COL NVARCHAR(100), @GB1 NVARCHAR(MAX), @AMT NVARCHAR(200)
+    SET @Cycle = REPLACE(@Cycle, N'''', N'')
+    SET @COL = UPPER(REPLACE(ISNULL(@Code1, N''), N'EMPSERV.', N''))
+    SET @COL = CASE @COL WHEN N'CST' THEN N'COST_CENTRE' WHEN N'COSTCENTER' THEN N'COST_CENTRE' WHEN N'DEP' THEN N'DEPARTMENT'
+        WHEN N'CAT' THEN N'CATEGORY' WHEN N'SEC' THEN N'SECTION' WHEN N'COM' THEN N'COMPANY' WHEN N'' THEN N'COST_CENTRE' ELSE @COL END
+    SET @GB1 = N'RTRIM(COSTCTR.' + @COL + N') + ''('' + ISNULL((SELECT MAX(RTRIM(CODE.[DESC])) FROM CODE WHERE CODE.CODE = COSTCTR.' + @COL
+        + N' AND CODE.CATEGORY = @CodeType1), '''') + '')'''
+    SET @AMT = N'ISNULL(P.AMT_EE, 0) * ISNULL(COSTCTR.D_PERCENT, 0) / 100'
+    SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
+        + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
+        + N'JOIN COSTCTR ON COSTCTR.EMPCODE = P.EMPCODE AND COSTCTR.PERIOD = P.PERIOD '
+        + N'LEFT JOIN ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P.PAYCODE AND ALLOWNCE.[YEAR] = LEFT(@Period, 4) '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (SELECT * FROM dbo.GetCycle(@Cycle)) '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FromEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE >= @FromEmployee ' END
+        + CASE WHEN ISNULL(@ToEmployee, N'') = N'' THEN N'' ELSE N'AND P.EMPCODE <= @ToEmployee ' END
+        + CASE WHEN ISNULL(@FROMTODEP, N'') = N'' THEN N'' ELSE N'AND EMPLOYEE.DEPARTMENT_CODE IN (' + @FROMTODEP + N') ' END
+        + CASE WHEN ISNULL(@FROMTOCST, N'') = N'' THEN N'' ELSE N'AND COSTCTR.COST_CENTRE IN (' + @FROMTOCST + N') ' END
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
+    IF @Result IN (N'TRX', N'SUBCOUNT')
+    BEGIN
+        SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, ' + @GB1 + N' AS GB1, '
+            + N'MAX(COSTCTR.D_PERCENT) AS D_PERCENT, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN ' + @AMT + N' ELSE 0 END) AS BASIC, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN ' + @AMT + N' ELSE 0 END) AS OT, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''NPL_AMT'' THEN ' + @AMT + N' ELSE 0 END) AS NPL, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''SHIFTAMT'' THEN ' + @AMT + N' ELSE 0 END) AS Shift, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''RESTAMT'' THEN ' + @AMT + N' ELSE 0 END) AS RestDay, '
+            + N'SUM(CASE WHEN P.PAYCODE IN (''SHIFTAMT'', ''RESTAMT'') THEN ' + @AMT + N' ELSE 0 END) AS Shift_RestDay, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_BONUS'' THEN ' + @AMT + N' ELSE 0 END) AS Bonus, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_ALLOWANCE'' THEN ' + @AMT + N' ELSE 0 END) AS Allowances, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''GROSS_WAGE'' THEN ' + @AMT + N' ELSE 0 END) AS GrossWage, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''TOTAL_DEDUCTION'' THEN ' + @AMT + N' ELSE 0 END) AS Deductions, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN ' + @AMT + N' ELSE 0 END) AS CPFEE, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''CPFEMP'' THEN ISNULL(P.AMT_ER, 0) * ISNULL(COSTCTR.D_PERCENT, 0) / 100 ELSE 0 END) AS CPFER, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''SDF'' THEN ISNULL(P.AMT_ER, 0) * ISNULL(COSTCTR.D_PERCENT, 0) / 100 ELSE 0 END) AS SDF, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''FWL'' THEN ' + @AMT + N' ELSE 0 END) AS FWL, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''CPF_WAGE'' THEN ' + @AMT + N' ELSE 0 END) AS CPFWage, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''NSP'' THEN ' + @AMT + N' ELSE 0 END) AS NSP, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''CDAC'' THEN ' + @AMT + N' ELSE 0 END) AS CDAC, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''EUCF'' THEN ' + @AMT + N' ELSE 0 END) AS EUCF, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''SINDA'' THEN ' + @AMT + N' ELSE 0 END) AS SINDA, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''MOSQ'' THEN ' + @AMT + N' ELSE 0 END) AS MOSQ, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''MSO'' THEN ' + @AMT + N' ELSE 0 END) AS MSO, '
+            + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN ' + @AMT + N' ELSE 0 END) AS NetPay ' + @FROM
+            + N'GROUP BY P.EMPCODE, COSTCTR.' + @COL
+        SET @SQL = N'SELECT A.* FROM (' + @SQL + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPayFilter, N'') + N' '
+        IF @Result = N'SUBCOUNT'
+            SET @SQL = N'SELECT C.GB1, COUNT(DISTINCT C.EMPCODE) AS Count FROM (' + @SQL + N') C GROUP BY C.GB1 ORDER BY C.GB1'
+        ELSE
+            SET @SQL = @SQL + N'ORDER BY A.GB1, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'A.EMP_NAME' ELSE N'A.EMPCODE' END
+    END
+    ELSE
+        SET @SQL = N'SELECT ' + @GB1 + N' AS GB1, RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
+            + N'SUM(' + @AMT + N') AS Amount, MAX(ALLOWNCE.IS_FUND) AS IS_FUND ' + @FROM
+            + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE ' + CASE WHEN @Result = N'ALLOW' THEN N'> 0 ' ELSE N'< 0 ' END
+            + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
+            + N'GROUP BY COSTCTR.' + @COL + N', P.PAYCODE ORDER BY GB1, Description'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+END
+GO
+
+-- CostCenter_Portrait_GetTransaction_GB1 (summary, table Transaction) and CostCenter_Portrait_Detail_GetTransaction_GB1
+-- (detail): each chosen employee's share of his pay of the period by its kind (basic, OT, no-pay leave, shift, rest
+-- day, bonus, allowances, gross, deductions, CPF of employee and employer, SDF, FWL, CPF wage, the self-help funds,
+-- net pay) in each cost centre group of his (GB1), with his share (D_PERCENT), in the order of @strOrderby.
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_GetTransaction_GB1]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'TRX', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @strOrderby = @strOrderby, @IncludePayItem = @IncludePayItem
+END
+GO
+
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_Detail_GetTransaction_GB1]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'TRX', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @strOrderby = @strOrderby, @IncludePayItem = @IncludePayItem
+END
+GO
+
+-- CostCenter_Portrait_GetSubCount_GB1 (table SubCount): the employees of each cost centre group (GB1, Count).
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_GetSubCount_GB1]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'SUBCOUNT', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @strOrderby = @strOrderby, @IncludePayItem = @IncludePayItem
+END
+GO
+
+-- CostCenterReport_Portrait_GetAllowance / _GetDeduction (tables Allowance, Deduction): each cost centre group's
+-- share of each allowance / deduction (GB1, Description, Amount, IS_FUND); @IncludePayItem "0" leaves out the
+-- non-payroll items.
+CREATE PROCEDURE [dbo].[CostCenterReport_Portrait_GetAllowance]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'ALLOW', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @IncludePayItem = @IncludePayItem
+END
+GO
+
+CREATE PROCEDURE [dbo].[CostCenterReport_Portrait_GetDeduction]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @IncludePayItem NVARCHAR(1) = N'0', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'DEDUCT', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @IncludePayItem = @IncludePayItem
+END
+GO

@@ -296,6 +296,43 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The cost centre allocation report (ReportFlex/CostCenterAllocationReport, portrait summary grouped by cost
+        // centre, Excel): the employee's pay of the period spread over the cost centres his COSTCTR rows give him
+        // (60% and 40% of 3200), each share under its cost centre with the share and the cost centre's employee count.
+        [Fact]
+        public void CostCentreAllocationReportSpreadsThePayOverTheEmployeesCostCentres()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id, dep = "DP" + id, cst = "CP" + id, cst2 = "CQ" + id;
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('" + cst2 + "', 'Second cost centre', 'CST')",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, COSTCENTER, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + cst + "', 'NETT_WAGE', 'WAGES', 3200, 0)",
+                    "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, DEPARTMENT) VALUES ('" + emp + "', '202601', 60, '" + cst + "', '" + dep + "')",
+                    "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, DEPARTMENT) VALUES ('" + emp + "', '202601', 40, '" + cst2 + "', '" + dep + "')");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CostCenterAllocationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst2 },
+                        { "ddlGroupby1", "CST" }, { "ddlGroupby2", "" }, { "ddlReportType", "S" }, { "ddlReportFormat", "1" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("COST CENTRE REPORT (PORTRAIT - SUMMARY)", book);
+                    Assert.Contains(cst + "(Payroll cost centre)\t60\t" + emp + "\tPayroll Lim " + emp + "\t1920\t", book);
+                    Assert.Contains(cst2 + "(Second cost centre)\t40\t" + emp + "\tPayroll Lim " + emp + "\t1280\t", book);
+                    Assert.Contains(cst2 + "(Second cost centre)\tEMPLOYEES\t1\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                Run("DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + cst2 + "'");
+            }
+        }
+
         // The labour costing report (ReportFlex/LabourCostingReport, Excel) of January 2026 for one employee of his
         // own department: his timesheet's job line is listed with its job, hours and cost, normal hours at his
         // EMPMISC NUMERIC1 rate plus OT2 hours at NUMERIC2 (8 x 12.5 + 2 x 18.75 = 137.5), and his day rate 1.

@@ -67,6 +67,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             company.Code = EPayrollSession.sCompanyCode;
             period = new Period();
             period.Value = ddlPeriod.SelectedValue;
+            // The loads' employee list compares hire dates with the period's first and last day.
+            if (period.Value.Length == 6)
+            {
+                period.StartDate = DateTime.ParseExact(period.Value + "01", "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+                period.EndDate = period.StartDate.AddMonths(1).AddDays(-1);
+            }
             // Employee company columns are mapped onto the EMPSERV company column for every report
             // query made on this page.
             query.UQuery = ReportEngine.UQuery(new Dictionary<string, string> {
