@@ -500,7 +500,7 @@ namespace Lorrerex.eSolution.ePayroll
 
             var sFileName = "Template/LMS.template.xls";
             sFileName = this.MapPath(sFileName);
-            var excelFile = csWebLabelWizard.CreateReport(sFileName,this.ddlTemplateSelection);
+            var excelFile = CreateReport(ReportType.PivotTable);
 
             this.FlexCelAspViewerEmployee.Visible = true;
 
@@ -527,7 +527,7 @@ namespace Lorrerex.eSolution.ePayroll
         {
             var sFileName = "Template/LMS.template.xls";
             sFileName = this.MapPath(sFileName);
-            var excelFile = csWebLabelWizard.CreateReport(sFileName, this.ddlTemplateSelection);
+            var excelFile = CreateReport(reportType);
 
             if (excelFile != null)
             {
