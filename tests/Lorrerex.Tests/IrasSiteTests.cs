@@ -1460,5 +1460,82 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRASAPI WHERE BATCH = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// The e-submission file of one form (IRAS Generator, income tax format, IrasUI/eSubmissionIncomeTax.aspx): the
+        /// form's box ticked, batch O, the file it sends as an attachment under the name typed, as its lines.
+        /// </summary>
+        private static string[] ESubmissionFile(WebSite site, string box, string nameBox, string fileName)
+        {
+            const string generator = "IrasIr21/IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX";
+            HttpResponseMessage response = PostBackRaw(site, generator, site.Get(generator), new Dictionary<string, string>
+            {
+                { box, "on" }, { nameBox, fileName }, { "chkExclude21", "on" }, { "ddlBatchIndi", "O" }, { "ddlNameofCpf", "0" },
+                { "txtPrintDate", "01/03/2027" }, { "btnGenerate", "btnGenerate" }
+            });
+            string text = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.Content.Headers.ContentDisposition != null, text);
+            Assert.Equal(fileName, response.Content.Headers.ContentDisposition.FileName);
+            return text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>
+        /// The appendix 8A e-submission file: the employee's benefits-in-kind record of the income year (IRDX8A, batch O)
+        /// is written as a detail record with his NRIC, the residence's address and value, under DEMO's header.
+        /// </summary>
+        [Fact]
+        public void AppendixEightAESubmissionFileHasTheEmployeesBenefits()
+        {
+            SeedPrintEmployee("A8A FILE TEST", @"INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, REC_ID, COMPANYCODE, ADDR1, POSTAL, RESIDENCE_VALUE, TOTAL_BENEFIT, REVISION)
+   VALUES (@E, '2026', 'O', '1', 'DEMO', '8 ROAD', '111222', 13579, 13579, 0)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string[] lines = ESubmissionFile(site, "chkA8A", "txtAppendix8A", "A8A.txt");
+                    Assert.StartsWith("0", lines[0]);
+                    Assert.Contains("200000001D", lines[0]);
+                    string detail = lines.Single(l => l.Contains("A8A FILE TEST"));
+                    Assert.StartsWith("1", detail);
+                    Assert.Contains("S7654321F", detail);
+                    Assert.Contains("8 ROAD", detail);
+                    Assert.Contains("1357900", detail);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E;");
+            }
+        }
+
+        /// <summary>
+        /// The appendix 8B e-submission file: the employee's share option row of the income year (APPD8B, employee stock
+        /// option, batch O) is written as a detail record with his NRIC, the company, plan, dates, prices, shares and gain.
+        /// </summary>
+        [Fact]
+        public void AppendixEightBESubmissionFileHasTheEmployeesShareOption()
+        {
+            SeedPrintEmployee("A8B FILE TEST", @"INSERT INTO APPD8B (EMP_NO, [YEAR], [TYPE], GRPID, NUM_SHARE_ACQ, SHARE_TYPE, COMPANYCODE, DATE_SOG, DATE_ESO, REC_ID, RCB_NO, COMPY_NAME, PRICE_SO, MKT_VAL_ESO, MKT_VAL_SOG, GROSS_NQTE, GROSS_SOG, REVISION)
+   VALUES (@E, '2026', 'A_ESOP', '1', 531, 'ESOP', 'DEMO', '2024-01-02', '2026-05-04', 'O', '200000001D', 'SHARECO', 1.5, 3.5, 3.5, 24680, 0, '0')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string[] lines = ESubmissionFile(site, "chkA8B", "txtAppendix8B", "A8B.txt");
+                    Assert.StartsWith("0", lines[0]);
+                    Assert.Contains("A8B", lines[0]);
+                    string detail = lines.Single(l => l.Contains("A8B FILE TEST"));
+                    Assert.StartsWith("1", detail);
+                    Assert.Contains("S7654321F", detail);
+                    Assert.Contains("SHARECO", detail);
+                    // plan, grant and exercise dates, then the exercise price, the market values and the shares acquired
+                    Assert.Contains("ESOP2024010220260504000000150000000000350000000000350000000053100000002468000", detail);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM APPD8B WHERE EMP_NO = @E;");
+            }
+        }
     }
 }
