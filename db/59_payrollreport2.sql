@@ -244,7 +244,7 @@ GO
 -- @ZeroPayFilter is a condition on the employee's sums (A.GrossWage, A.NetPay, ...).
 
 -- CostCenterReport_Rows: the helper the procedures below call (@Result TRX: each employee's pay by its kind per
--- group; SUBCOUNT: the employees of each group; ALLOW/DEDUCT: each group's total of each allowance/deduction).
+-- group, and per second group (GB2) where @Code2 is given; SUBCOUNT: the employees of each group; ALLOW/DEDUCT: each group's total of each allowance/deduction).
 CREATE PROCEDURE [dbo].[CostCenterReport_Rows]
     @Result NVARCHAR(20),
     @FromEmployee NVARCHAR(50) = N'',
@@ -259,11 +259,14 @@ CREATE PROCEDURE [dbo].[CostCenterReport_Rows]
     @UQuery NVARCHAR(MAX) = N'',
     @Code1 NVARCHAR(100) = N'',
     @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'',
+    @CodeType2 NVARCHAR(10) = N'',
     @strOrderby NVARCHAR(100) = N'',
     @IncludePayItem NVARCHAR(1) = N'0'
 AS
 BEGIN
-    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @COL NVARCHAR(100), @GB1 NVARCHAR(MAX), @AMT NVARCHAR(200)
+    DECLARE @SQL NVARCHAR(MAX), @FROM NVARCHAR(MAX), @COL NVARCHAR(100), @GB1 NVARCHAR(MAX), @AMT NVARCHAR(200),
+        @COL2 NVARCHAR(100), @GB2 NVARCHAR(MAX), @GB2SEL NVARCHAR(MAX), @GB2GRP NVARCHAR(MAX)
     SET @Cycle = REPLACE(@Cycle, N'''', N'')
     SET @COL = UPPER(REPLACE(ISNULL(@Code1, N''), N'EMPSERV.', N''))
     SET @COL = CASE @COL WHEN N'CST' THEN N'COST_CENTRE' WHEN N'COSTCENTER' THEN N'COST_CENTRE' WHEN N'DEP' THEN N'DEPARTMENT'
@@ -271,6 +274,14 @@ BEGIN
     SET @GB1 = N'RTRIM(COSTCTR.' + @COL + N') + ''('' + ISNULL((SELECT MAX(RTRIM(CODE.[DESC])) FROM CODE WHERE CODE.CODE = COSTCTR.' + @COL
         + N' AND CODE.CATEGORY = @CodeType1), '''') + '')'''
     SET @AMT = N'ISNULL(P.AMT_EE, 0) * ISNULL(COSTCTR.D_PERCENT, 0) / 100'
+    -- The second grouping (@Code2, the EMPSERV column or the grouping's code) stays the employee's own (GB2).
+    SET @COL2 = UPPER(REPLACE(ISNULL(@Code2, N''), N'EMPSERV.', N''))
+    SET @COL2 = CASE @COL2 WHEN N'CST' THEN N'COST_CENTRE' WHEN N'COSTCENTER' THEN N'COST_CENTRE' WHEN N'DEP' THEN N'DEPARTMENT'
+        WHEN N'CAT' THEN N'CATEGORY' WHEN N'COM' THEN N'COMPANY' ELSE @COL2 END
+    SET @GB2 = N'RTRIM(EMPSERV.' + @COL2 + N') + ''('' + ISNULL((SELECT MAX(RTRIM(CODE.[DESC])) FROM CODE WHERE CODE.CODE = EMPSERV.' + @COL2
+        + N' AND CODE.CATEGORY = @CodeType2), '''') + '')'''
+    SET @GB2SEL = CASE WHEN @COL2 = N'' THEN N'' ELSE @GB2 + N' AS GB2, ' END
+    SET @GB2GRP = CASE WHEN @COL2 = N'' THEN N'' ELSE N', EMPSERV.' + @COL2 END
     SET @FROM = N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'JOIN (SELECT EMP_NO AS SERV_EMP_NO, PERIOD, COMPANY, DEPARTMENT, COST_CENTRE, CATEGORY FROM EMPSERV) EMPSERV '
         + N'ON EMPSERV.SERV_EMP_NO = P.EMPCODE AND EMPSERV.PERIOD = P.PERIOD '
@@ -285,7 +296,7 @@ BEGIN
         + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'') + N' '
     IF @Result IN (N'TRX', N'SUBCOUNT')
     BEGIN
-        SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, ' + @GB1 + N' AS GB1, '
+        SET @SQL = N'SELECT RTRIM(P.EMPCODE) AS EMPCODE, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, ' + @GB1 + N' AS GB1, ' + @GB2SEL
             + N'MAX(COSTCTR.D_PERCENT) AS D_PERCENT, '
             + N'SUM(CASE WHEN P.PAYCODE = ''BASIC'' THEN ' + @AMT + N' ELSE 0 END) AS BASIC, '
             + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN ' + @AMT + N' ELSE 0 END) AS OT, '
@@ -309,12 +320,13 @@ BEGIN
             + N'SUM(CASE WHEN P.PAYCODE = ''MOSQ'' THEN ' + @AMT + N' ELSE 0 END) AS MOSQ, '
             + N'SUM(CASE WHEN P.PAYCODE = ''MSO'' THEN ' + @AMT + N' ELSE 0 END) AS MSO, '
             + N'SUM(CASE WHEN P.PAYCODE = ''NETT_WAGE'' THEN ' + @AMT + N' ELSE 0 END) AS NetPay ' + @FROM
-            + N'GROUP BY P.EMPCODE, COSTCTR.' + @COL
+            + N'GROUP BY P.EMPCODE, COSTCTR.' + @COL + @GB2GRP
         SET @SQL = N'SELECT A.* FROM (' + @SQL + N') A WHERE 1 = 1 ' + ISNULL(@ZeroPayFilter, N'') + N' '
         IF @Result = N'SUBCOUNT'
-            SET @SQL = N'SELECT C.GB1, COUNT(DISTINCT C.EMPCODE) AS Count FROM (' + @SQL + N') C GROUP BY C.GB1 ORDER BY C.GB1'
+            SET @SQL = N'SELECT C.GB1, ' + CASE WHEN @COL2 = N'' THEN N'' ELSE N'C.GB2, ' END + N'COUNT(DISTINCT C.EMPCODE) AS Count FROM (' + @SQL
+                + N') C GROUP BY C.GB1' + CASE WHEN @COL2 = N'' THEN N'' ELSE N', C.GB2' END + N' ORDER BY C.GB1' + CASE WHEN @COL2 = N'' THEN N'' ELSE N', C.GB2' END
         ELSE
-            SET @SQL = @SQL + N'ORDER BY A.GB1, ' + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'A.EMP_NAME' ELSE N'A.EMPCODE' END
+            SET @SQL = @SQL + N'ORDER BY A.GB1, ' + CASE WHEN @COL2 = N'' THEN N'' ELSE N'A.GB2, ' END + CASE WHEN @strOrderby = N'EMP_NAME' THEN N'A.EMP_NAME' ELSE N'A.EMPCODE' END
     END
     ELSE
         SET @SQL = N'SELECT ' + @GB1 + N' AS GB1, RTRIM(P.PAYCODE) AS PAYCODE, MAX(ISNULL(ALLOWNCE.[DESC], P.PAYCODE)) AS Description, '
@@ -322,8 +334,8 @@ BEGIN
             + N'AND P.TRANSTYPE = ''ALLOW'' AND P.AMT_EE ' + CASE WHEN @Result = N'ALLOW' THEN N'> 0 ' ELSE N'< 0 ' END
             + CASE WHEN @IncludePayItem = N'0' THEN N'AND (ALLOWNCE.IS_NPITEM <> ''T'' OR ALLOWNCE.IS_NPITEM IS NULL) ' ELSE N'' END
             + N'GROUP BY COSTCTR.' + @COL + N', P.PAYCODE ORDER BY GB1, Description'
-    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10)',
-        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(200), @FromEmployee NVARCHAR(50), @ToEmployee NVARCHAR(50), @CodeType1 NVARCHAR(10), @CodeType2 NVARCHAR(10)',
+        @Period, @Cycle, @FromEmployee, @ToEmployee, @CodeType1, @CodeType2
 END
 GO
 
@@ -405,5 +417,73 @@ BEGIN
     EXEC [dbo].[CostCenterReport_Rows] @Result = N'DEDUCT', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
         @FROMTOCST = @FROMTOCST, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
         @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @IncludePayItem = @IncludePayItem
+END
+GO
+
+-- The cost centre report grouped by two fields: as the procedures above, each row also in the employee's group of
+-- the second grouping (GB2, @Code2/@CodeType2). CostCenter_Portrait_GetTransaction_GB2 (summary) and
+-- _Detail_GetTransaction_GB2 (detail): each employee's share of his pay by its kind per cost centre group and
+-- second group; _GetSubCount_GB2: the employees of each second group within each cost centre group (GB1, GB2,
+-- Count); _GetSubCount2_GB2: the employees of each cost centre group (GB1, Count).
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_GetTransaction_GB2]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'TRX', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @Code2 = @Code2, @CodeType2 = @CodeType2, @strOrderby = @strOrderby,
+        @IncludePayItem = @IncludePayItem
+END
+GO
+
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_Detail_GetTransaction_GB2]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'TRX', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @Code2 = @Code2, @CodeType2 = @CodeType2, @strOrderby = @strOrderby,
+        @IncludePayItem = @IncludePayItem
+END
+GO
+
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_GetSubCount_GB2]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'SUBCOUNT', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @Code2 = @Code2, @CodeType2 = @CodeType2, @strOrderby = @strOrderby,
+        @IncludePayItem = @IncludePayItem
+END
+GO
+
+CREATE PROCEDURE [dbo].[CostCenter_Portrait_GetSubCount2_GB2]
+    @FromEmployee NVARCHAR(50) = N'', @ToEmployee NVARCHAR(50) = N'', @EmployeeIn NVARCHAR(MAX) = N'',
+    @FROMTODEP NVARCHAR(MAX) = N'', @FROMTOCST NVARCHAR(MAX) = N'', @ZeroPayFilter NVARCHAR(MAX) = N'',
+    @Period NVARCHAR(6), @Cycle NVARCHAR(200) = N'', @HideWage NVARCHAR(MAX) = N'', @XQuery NVARCHAR(MAX) = N'',
+    @UQuery NVARCHAR(MAX) = N'', @IsEncrypt NVARCHAR(10) = N'', @Code1 NVARCHAR(100) = N'', @CodeType1 NVARCHAR(10) = N'',
+    @Code2 NVARCHAR(100) = N'', @CodeType2 NVARCHAR(10) = N'', @strOrderby NVARCHAR(100) = N'', @IncludePayItem NVARCHAR(1) = N'0',
+    @multiLevelCST NVARCHAR(20) = N'', @MultiCurrency NVARCHAR(10) = N''
+AS
+BEGIN
+    EXEC [dbo].[CostCenterReport_Rows] @Result = N'SUBCOUNT', @FromEmployee = @FromEmployee, @ToEmployee = @ToEmployee, @FROMTODEP = @FROMTODEP,
+        @FROMTOCST = @FROMTOCST, @ZeroPayFilter = @ZeroPayFilter, @Period = @Period, @Cycle = @Cycle, @HideWage = @HideWage, @XQuery = @XQuery,
+        @UQuery = @UQuery, @Code1 = @Code1, @CodeType1 = @CodeType1, @strOrderby = @strOrderby, @IncludePayItem = @IncludePayItem
 END
 GO

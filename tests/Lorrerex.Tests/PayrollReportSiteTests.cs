@@ -298,7 +298,8 @@ namespace Lorrerex.Tests
 
         // The cost centre allocation report (ReportFlex/CostCenterAllocationReport, portrait summary grouped by cost
         // centre, Excel): the employee's pay of the period spread over the cost centres his COSTCTR rows give him
-        // (60% and 40% of 3200), each share under its cost centre with the share and the cost centre's employee count.
+        // (60% and 40% of 3200), each share under its cost centre with the share and the cost centre's employee count;
+        // grouped by cost centre and department, each share also beside his department.
         [Fact]
         public void CostCentreAllocationReportSpreadsThePayOverTheEmployeesCostCentres()
         {
@@ -324,6 +325,15 @@ namespace Lorrerex.Tests
                     Assert.Contains(cst + "(Payroll cost centre)\t60\t" + emp + "\tPayroll Lim " + emp + "\t1920\t", book);
                     Assert.Contains(cst2 + "(Second cost centre)\t40\t" + emp + "\tPayroll Lim " + emp + "\t1280\t", book);
                     Assert.Contains(cst2 + "(Second cost centre)\tEMPLOYEES\t1\t", book);
+                    // Grouped by cost centre and then department: each share beside the employee's department as well.
+                    book = WorkbookText(PostFile(site, "ReportFlex/CostCenterAllocationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst2 },
+                        { "ddlGroupby1", "CST" }, { "ddlGroupby2", "DEP" }, { "ddlReportType", "S" }, { "ddlReportFormat", "1" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains(cst2 + "(Second cost centre)\t" + dep + "(Payroll dept)\t" + emp + "\tPayroll Lim " + emp + "\t1280\t", book);
+                    Assert.Contains(cst + "(Payroll cost centre)\t" + dep + "(Payroll dept)\tEMPLOYEES\t1\t", book);
                 }
             }
             finally
