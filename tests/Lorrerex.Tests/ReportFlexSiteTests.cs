@@ -328,6 +328,39 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The salary reconciliation report's landscape format (L): one row per employee and month of basic pay,
+        // the last month's as "Less" and the login month's as "Add" (it reads the employee's pay type).
+        [Fact]
+        public void SalaryReconciliationLandscapeFormatListsEachMonthsBasicPay()
+        {
+            string emp = "SL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, PAY_TYPE) VALUES ('" + emp + "', 'Land Lim " + emp + "', 'DEMO', 'DEMO', '2015-03-01', 'SE')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202512', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 2800, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3100, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/SalaryReconciliationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFormat", "L" }, { "rdoSortBy", "Emp_No" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Matches(emp + "\tLand Lim " + emp + "\t.*Less:Existing\tDecember 2025\t.*2800\t", book);
+                    Assert.Matches(emp + "\tLand Lim " + emp + "\t.*Add:Existing\tJanuary 2026\t.*3100\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The total salary report (CustomizeReport/TotalSalaryReport, TotalSalaryReport): each pay item of the
         // employee in the chosen period per cost centre, and his grand total per cost centre, where an allowance
         // marked negative (CUSTOMIZED_INDICATOR N) is shown and counted as a deduction.
