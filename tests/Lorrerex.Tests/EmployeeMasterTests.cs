@@ -141,5 +141,35 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        [Fact]
+        public void TestCopyOfTheEmployeeMasterSavesAChange()
+        {
+            string empNo = "EN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EMS COPY TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/Test_N_EMSDetails.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+
+                    // Choose the employee in the master page's list, change the name and save (the master's save).
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Contains("value=\"EMS COPY TEST\"", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtFullName", "EMS COPY CHANGED" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("EMS COPY CHANGED", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
