@@ -253,6 +253,11 @@ namespace Lorrerex.Tests
                     string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
                     Assert.Contains("PAYROLL REPORT (DETAIL)", book);
                     Assert.Contains(dep + "\tPayroll dept\t" + emp + "\tPayroll Lim " + emp + "\t3200\t", book);
+                    // Grouped by department and cost centre, the contributions come by the first grouping
+                    // (PayrollReport_Portrait_GetContribution_GroupBy).
+                    fields["ddlGroupby2"] = "COSTCENTRE";
+                    book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", fields));
+                    Assert.Contains(dep + "\tPayroll dept\t" + emp + "\tPayroll Lim " + emp + "\t3200\t", book);
                 }
             }
             finally
