@@ -41,12 +41,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The departments with their mapping; obj.SearchParam is the page's condition text
-        /// (" AND CODE LIKE ...").
+        /// The departments with their mapping (OCCU_MAP DEP_MAP: MAP_CODE2-4 the cost center, division
+        /// and section); ID is the mapping row's, 0 where the department has none, as
+        /// CodeBAL.SaveMappingBySingaleObject updates or inserts by it. obj.SearchParam is the page's
+        /// condition text (" AND CODE LIKE ...").
         /// </summary>
         public DataTable LoadDepartmentMapping(Search obj, DbConnect dbconn)
         {
-            return Fill("SELECT ID, CODE, [DESC], MAPCODE, MAPCODE2, MAPFIELD, COMPANY_CODE, ISACTIVE FROM CODE WHERE CATEGORY = 'DEPARTMENT'" + obj.SearchParam + " ORDER BY CODE", P(dbconn), dbconn);
+            return Fill("SELECT ISNULL(M.ID, 0) ID, RTRIM(C.CODE) CODE, RTRIM(C.[DESC]) [DESC], RTRIM(M.MAP_CODE2) MAP_CODE2, RTRIM(M.MAP_CODE3) MAP_CODE3, RTRIM(M.MAP_CODE4) MAP_CODE4, C.MAPCODE, C.MAPCODE2, C.MAPFIELD, C.COMPANY_CODE, C.ISACTIVE " +
+                "FROM CODE C LEFT JOIN OCCU_MAP M ON M.MAP_TYPE = 'DEP_MAP' AND M.MAP_CODE1 = C.CODE WHERE C.CATEGORY = 'DEPARTMENT'" + obj.SearchParam + " ORDER BY C.CODE", P(dbconn), dbconn);
         }
 
         /// <summary>
