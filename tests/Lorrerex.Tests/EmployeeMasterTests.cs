@@ -171,5 +171,41 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        [Fact]
+        public void OlderEmployeeMasterChangesTheEmployeeNumber()
+        {
+            // The change of number (SearchAReplaceLoopTable) renumbers the employee's rows in every table with EMP_NO.
+            string suffix = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string empNo = "EC" + suffix, newNo = "ED" + suffix;
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@NEW", newNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EMS NUMBER TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, EMP_STATUS) VALUES (@EMP, '202001', 'AC')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/EMSDetails.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + empNo + "\"", page);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "ddlEmployeeName", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Contains("value=\"EMS NUMBER TEST\"", page);
+                    string changed = Click(site, path, page, "btnChangeOk", new Dictionary<string, string> { { "txtNewEmployeeNo", newNo } });
+                    Assert.Contains("Employee ID Successfully Changed.", changed);
+                    Assert.Equal("EMS NUMBER TEST", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @NEW", p)).Trim());
+                    Assert.Equal("AC", Convert.ToString(Scalar("SELECT EMP_STATUS FROM EMPSERV WHERE EMP_NO = @NEW", p)).Trim());
+                    Assert.Null(Scalar("SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p));
+                }
+            }
+            finally
+            {
+                foreach (string no in new[] { "@EMP", "@NEW" })
+                {
+                    Execute("DELETE FROM EMPSERV WHERE EMP_NO = " + no, p);
+                    Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = " + no, p);
+                }
+            }
+        }
     }
 }
