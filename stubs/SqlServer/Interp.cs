@@ -378,6 +378,12 @@ sealed partial class Session
         var ism = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+SELECT\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         if (ism.Success && NonIdentityColumns(ism.Groups[1].Value) is string icols)
             sql = sql.Insert(ism.Index + ism.Length - "SELECT".Length, "(" + icols + ") ");
+        // A plain SELECT of one table with an IDENTITY column and no ORDER BY: SQL Server hands its rows back in the
+        // order they were added (the code reads some by their place), PostgreSQL in the order of their last change
+        if (System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bJOIN\b|\bDISTINCT\b|\bINTO\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bOVER\b|\bFOR\s+UPDATE\b|[;,]\s*$|\b(?:COUNT|SUM|MIN|MAX|AVG|STRING_AGG|ARRAY_AGG|BOOL_AND|BOOL_OR|EVERY)\s*\().)*?\bFROM\s+(""[^""]+""|\w+)(?:\s+(?:AS\s+)?(?!WHERE\b)\w+)?\s*(?:WHERE\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bFOR\s+UPDATE\b|;|\b(?:COUNT|SUM|MIN|MAX|AVG)\s*\().)*)?$",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline) is { Success: true } om
+            && IdentityColumn(om.Groups[1].Value) is { Length: > 0 } idc)
+            sql += " ORDER BY " + idc;
         bool sp = tranCount > 0;
         using var batch = new NpgsqlBatch(pg);
         if (sp) batch.BatchCommands.Add(new NpgsqlBatchCommand("SAVEPOINT tds_stmt"));
@@ -468,6 +474,18 @@ sealed partial class Session
             + table + " AND is_identity = 'NO' HAVING COUNT(*) < (SELECT COUNT(*) FROM information_schema.columns WHERE table_name = " + table + ")",
             (c, rows) => cols = rows.Count > 0 ? rows[0][0] as string : null, out _);
         return cols;
+    }
+
+    // The IDENTITY column of a table ("" where it has none), looked up once
+    static readonly ConcurrentDictionary<string, string> Identities = new();
+    string IdentityColumn(string name)
+    {
+        string table = name.StartsWith('"') ? name.Trim('"') : name.ToLowerInvariant();
+        if (Identities.TryGetValue(table, out var col)) return col;
+        col = "";
+        Query("SELECT quote_ident(column_name) FROM information_schema.columns WHERE table_schema = 'public' AND is_identity = 'YES' AND table_name = " + Sql.Literal(table),
+            (c, rows) => col = rows.Count > 0 ? rows[0][0] as string : "", out _);
+        return Identities[table] = col;
     }
 
     static SqlError Map(PostgresException e)
