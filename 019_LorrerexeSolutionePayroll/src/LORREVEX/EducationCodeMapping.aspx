@@ -15,9 +15,15 @@
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
+        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" DataTextField="DESC_CODE" DataValueField="Code" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvCodeTable" runat="server" OnRowDataBound="gvCodeTable_RowDataBound" />
+        <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvCodeTable_RowDataBound">
+            <Columns>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" Checked='<%# Eval("checkbox") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="CODE"><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("Code") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="Desc" HeaderText="DESCRIPTION" />
+            </Columns>
+        </asp:GridView>
         <input type="hidden" id="hfCode" runat="server" />
         <input type="hidden" id="hidBtnId" runat="server" />
     </form>

@@ -189,11 +189,12 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
 
             gvCodeTable.DataSource = dt;
             gvCodeTable.DataBind();
-            // Rows and DataKeys share the same index, so DataKeys[i] is the ID of row i.
+            // Rows and DataKeys share the same index, so DataKeys[i] is the ID of row i. The key is
+            // named as the table's column (Id, from OccuMap.Id): Mono's GridView matches it by case.
             for (int i = 0; i < gvCodeTable.Rows.Count; i++)
             {
                 DropDownList ddl = (DropDownList)gvCodeTable.Rows[i].FindControl("ddlJobGrade");
-                int ID = Convert.ToInt32(gvCodeTable.DataKeys[i]["ID"]);
+                int ID = Convert.ToInt32(gvCodeTable.DataKeys[i]["Id"]);
 
                 // An ID of 0 or less means the occupation has no stored mapping, so its grade
                 // stays blank.

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text.RegularExpressions;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The LORREVEX mapping pages (MappingMaster) over HTTP, signed in as ADMIN on the started program. Each test
+    /// makes its own codes (T18...) and removes them and their mappings again.
+    /// </summary>
+    public class LorrevexSiteTests
+    {
+        private static readonly string[] RemoveCodes =
+        {
+            "DELETE FROM OCCU_MAP WHERE MAP_CODE1 IN ('T18ETT', 'T18DEP')",
+            "DELETE FROM CODE WHERE CODE IN ('T18ETT', 'T18OCU', 'T18JG', 'T18DEP', 'T18CST', 'T18DIV', 'T18SEC', 'T18SEC2')",
+        };
+
+        /// <summary>The form name of the control whose name ends with the given ID.</summary>
+        private static string Name(string html, string id)
+        {
+            Match m = Regex.Match(html, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"");
+            Assert.True(m.Success, id + " is not on the page");
+            return m.Groups[1].Value;
+        }
+
+        /// <summary>The postback (event target and argument) of the grid button showing the text.</summary>
+        private static Dictionary<string, string> GridCommand(string html, string text)
+        {
+            Match m = Regex.Match(html, "value=\"" + text + "\" onclick=\"(?:javascript:)?__doPostBack\\(&#39;([^&]+)&#39;,&#39;([^&]*)&#39;\\)");
+            Assert.True(m.Success, "no " + text + " button");
+            return new Dictionary<string, string> { { "__EVENTTARGET", m.Groups[1].Value }, { "__EVENTARGUMENT", m.Groups[2].Value } };
+        }
+
+        /// <summary>The html of the grid row that shows the code.</summary>
+        private static string Row(string html, string code)
+        {
+            foreach (string row in html.Split(new[] { "<tr" }, StringSplitOptions.None))
+                if (row.Contains(">" + code + "<"))
+                    return row;
+            throw new Xunit.Sdk.XunitException(code + " is not in the grid");
+        }
+
+        /// <summary>
+        /// Employment type mapping: for the chosen employment type, the ticked occupations are saved with the job
+        /// grade picked in their row (OCCU_MAP ETT_OCU) by the master's Save, and the page shows them ticked again.
+        /// </summary>
+        [Fact]
+        public void EmploymentTypeMappingSavesTheTickedOccupationsWithTheirJobGrade()
+        {
+            Run(RemoveCodes);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18ETT', 'T18 Employment', 'ETT', 1), ('T18OCU', 'T18 Occupation', 'OCU', 1), ('T18JG', 'T18 Grade', 'JOB', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/Employment_TypeMapping.aspx";
+                    string html = site.Get(page);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { Name(html, "ddlEmploymt"), "T18ETT" }, { "__EVENTTARGET", Name(html, "ddlEmploymt") },
+                    });
+                    string row = Row(html, "T18OCU");
+                    Assert.DoesNotContain("checked", row);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { Name(html, "ddlEmploymt"), "T18ETT" }, { Name(row, "cbSelectAll_item"), "on" }, { Name(row, "ddlJobGrade"), "T18JG" },
+                        { Name(html, "btnMapping"), "btnMapping" },
+                    });
+
+                    DataTable saved = Read("SELECT MAP_CODE2, MAP_CODE3 FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_OCU' AND MAP_CODE1 = 'T18ETT'");
+                    Assert.Single(saved.Rows);
+                    Assert.Equal("T18OCU", saved.Rows[0]["MAP_CODE2"].ToString());
+                    Assert.Equal("T18JG", saved.Rows[0]["MAP_CODE3"].ToString());
+                    row = Row(html, "T18OCU");
+                    Assert.Contains("checked", row);
+                    Assert.True(Regex.IsMatch(row, "<option[^>]*selected[^>]*value=\"T18JG\"|<option[^>]*value=\"T18JG\"[^>]*selected"), row);
+                }
+            }
+            finally { Run(RemoveCodes); }
+        }
+
+        /// <summary>
+        /// Department mapping: a department row is edited and updated with its cost center, division and section
+        /// (OCCU_MAP DEP_MAP, inserted the first time, then updated by its row's ID), and the grid shows them.
+        /// The list is of CODE category DEPARTMENT, as the code selects it.
+        /// </summary>
+        [Fact]
+        public void DepartmentMappingSavesTheRowsCostCenterDivisionAndSection()
+        {
+            Run(RemoveCodes);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18DEP', 'T18 Department', 'DEPARTMENT', 1), ('T18CST', 'T18 Cost', 'CST', 1), " +
+                "('T18DIV', 'T18 Division', 'DIV', 1), ('T18SEC', 'T18 Section', 'SEC', 1), ('T18SEC2', 'T18 Section 2', 'SEC', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/DepartmentMapping.aspx";
+                    string html = site.Get(page);
+                    foreach (string section in new[] { "T18SEC", "T18SEC2" })
+                    {
+                        html = site.PostBack(page, html, GridCommand(Row(html, "T18DEP"), "Edit"));
+                        string row = Row(html, "T18DEP");
+                        Dictionary<string, string> update = GridCommand(row, "Update");
+                        update[Name(row, "ddlCostCenter")] = "T18CST";
+                        update[Name(row, "ddlDivision")] = "T18DIV";
+                        update[Name(row, "ddlSection")] = section;
+                        html = site.PostBack(page, html, update);
+
+                        DataTable saved = Read("SELECT MAP_CODE2, MAP_CODE3, MAP_CODE4 FROM OCCU_MAP WHERE MAP_TYPE = 'DEP_MAP' AND MAP_CODE1 = 'T18DEP'");
+                        Assert.Single(saved.Rows);
+                        Assert.Equal("T18CST", saved.Rows[0]["MAP_CODE2"].ToString());
+                        Assert.Equal("T18DIV", saved.Rows[0]["MAP_CODE3"].ToString());
+                        Assert.Equal(section, saved.Rows[0]["MAP_CODE4"].ToString());
+                        Assert.Contains(section + "<", Row(html, "T18DEP"));
+                    }
+                }
+            }
+            finally { Run(RemoveCodes); }
+        }
+    }
+}
