@@ -140,13 +140,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The paid periods (the payroll transaction history, P_HTRX) of the year obj.PERIOD (its first four
-        /// characters). (P_HIST1 is a report's per-user work table, with no paid periods in it.)
+        /// The pay periods of the year obj.PERIOD (its first four characters), from the pay groups' periods
+        /// (PGRP_TRX by its YEAR), as PayrollRunAdapter.GetPeriodByYear reads them.
         /// </summary>
         public DataTable GetPeriodByYear(ReportCodeM obj, DbConnect dbconn)
         {
             string year = (obj.PERIOD ?? string.Empty).Length >= 4 ? obj.PERIOD.Substring(0, 4) : obj.PERIOD;
-            return Fill("SELECT DISTINCT PERIOD FROM P_HTRX WHERE LEFT(PERIOD, 4) = @YEAR ORDER BY PERIOD", P(dbconn, "YEAR", year), dbconn);
+            return Fill("SELECT DISTINCT PERIOD FROM PGRP_TRX WHERE [YEAR] = @YEAR ORDER BY PERIOD", P(dbconn, "YEAR", year), dbconn);
         }
 
         /// <summary>
