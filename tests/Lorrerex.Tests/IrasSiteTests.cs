@@ -1537,5 +1537,55 @@ namespace Lorrerex.Tests
                 RemovePrintEmployee("DELETE FROM APPD8B WHERE EMP_NO = @E;");
             }
         }
+
+        /// <summary>
+        /// Refund Info (the Forms menu's entry, the form index's IRREFUND page IrasUI/IRAS_RefundInfo.aspx, batch O): picking
+        /// the employee and New make his three blank refund rows of the income year, and saving keeps the additional wages typed in
+        /// the first with their period and date of payment, which the IR8S then reports.
+        /// </summary>
+        [Fact]
+        public void RefundInfoKeepsTheEmployeesAdditionalWages()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IR8S REFUND TEST', '2020-01-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string refund = "IrasIr21/IrasUI/IRAS_RefundInfo.aspx?batch=O&ComCode=DEMO&revision=1";
+                    string page = site.PostBack(refund, site.Get(refund), new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+                    page = site.PostBack(refund, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    // Every row's boxes go back as a browser sends them; the first row gets the additional wages.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input [^>]*name=\"(gvRefund\\$ctl\\d+\\$\\w+)\"[^>]*>"))
+                    {
+                        Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+                        form[m.Groups[1].Value] = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                    }
+                    Assert.True(form.Count == 30, page);
+                    string row = form.Keys.First().Substring(0, form.Keys.First().LastIndexOf('$') + 1);
+                    form[row + "txtAddWages"] = "1500";
+                    form[row + "txtAddWageFromDate"] = "01/01/2026";
+                    form[row + "txtAddWageToDate"] = "31/03/2026";
+                    form[row + "txtAddWagePaidDate"] = "31/03/2026";
+                    form["ddlEmployee"] = key;
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record saved successfully.", site.PostBack(refund, page, form));
+                }
+
+                DataTable saved = Run("SELECT YEAR1, REC_ID, COMPANYCODE, ADD_WAGES, ADD_FROM_DATE, ADD_TO_DATE, ADD_PAY_DATE FROM IRREFUND WHERE EMPCODE = @E ORDER BY RECNO", true);
+                Assert.Equal(3, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR1"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["REC_ID"].ToString().Trim());
+                Assert.Equal(1500, Convert.ToDouble(saved.Rows[0]["ADD_WAGES"]));
+                Assert.Equal(new DateTime(2026, 1, 1), Convert.ToDateTime(saved.Rows[0]["ADD_FROM_DATE"]));
+                Assert.Equal(new DateTime(2026, 3, 31), Convert.ToDateTime(saved.Rows[0]["ADD_PAY_DATE"]));
+            }
+            finally
+            {
+                Run("DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

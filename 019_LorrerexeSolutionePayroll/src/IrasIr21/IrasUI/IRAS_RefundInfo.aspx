@@ -25,7 +25,20 @@
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:Panel ID="pnlRefund" runat="server" />
-        <asp:GridView ID="gvRefund" runat="server" OnPreRender="gvRefund_PreRender" />
+        <asp:GridView ID="gvRefund" runat="server" AutoGenerateColumns="false" DataKeyNames="RECNO" OnPreRender="gvRefund_PreRender">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAddWages" runat="server" Text='<%# Eval("ADD_WAGES") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAddWageFromDate" runat="server" Text='<%# Eval("ADD_FROM_DATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAddWageToDate" runat="server" Text='<%# Eval("ADD_TO_DATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAddWagePaidDate" runat="server" Text='<%# Eval("ADD_PAY_DATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmpRefund" runat="server" Text='<%# Eval("EE_REFUND") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmpIntRefund" runat="server" Text='<%# Eval("EE_INT") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmpRefundDate" runat="server" Text='<%# Eval("REFUND_EE_DATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmperRefund" runat="server" Text='<%# Eval("ER_REFUND") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmperInt" runat="server" Text='<%# Eval("ER_INT") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmperRefundDate" runat="server" Text='<%# Eval("REFUND_ER_DATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
