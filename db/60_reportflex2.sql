@@ -93,3 +93,38 @@ BEGIN
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6), @Cycle NVARCHAR(10)', @Period, @Cycle
 END
 GO
+
+-- SP_PIVOT_REPORT_NEW (PivotTablesAdapter.OpenTemplateTable_New, ReportFlex/PivotTableReport, table PT): the pay
+-- rows the page has just copied for the user into P_HTRX_TEMP (USERID, the chosen periods and cycles), one row per
+-- employee, period and pay item (final runs), with his name and identity number (NEW_IC, which the page masks),
+-- the company (CCODE), the pay item (PAYCODE, ALLOW_CODE), its amount (AMOUNT) and payment currency (P_FCURR_CODE),
+-- filtered by the session's hide-wage, user and extra queries on EMPLOYEE. The other parameters (period range and
+-- cycles already applied by the copy, encryption, country, decimals, currency options, customer) are taken as passed.
+CREATE PROCEDURE [dbo].[SP_PIVOT_REPORT_NEW]
+    @PeriodFrom NVARCHAR(6),
+    @PeriodTo NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @IsEncrypt NVARCHAR(10),
+    @HideWage NVARCHAR(MAX),
+    @Country NVARCHAR(50),
+    @PrefitDecimal NVARCHAR(10),
+    @MultiCurrency NVARCHAR(10),
+    @CustomizeCompany NVARCHAR(50),
+    @isMultiCurrencyParamOn BIT,
+    @USERID NVARCHAR(255)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT P.EMPCODE, EMPLOYEE.EMP_NAME, EMPLOYEE.NEW_IC, P.PERIOD, P.COMPANY AS CCODE, '
+        + N'P.PAYCODE, P.PAYCODE AS ALLOW_CODE, SUM(ISNULL(P.AMT_EE, 0)) AS AMOUNT, MAX(P.FCURR_CODE) AS P_FCURR_CODE '
+        + N'FROM P_HTRX_TEMP P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'WHERE P.USERID = @USERID AND P.PERIOD BETWEEN @PeriodFrom AND @PeriodTo '
+        + N'AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + ISNULL(@HideWage, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' GROUP BY P.EMPCODE, EMPLOYEE.EMP_NAME, EMPLOYEE.NEW_IC, P.PERIOD, P.COMPANY, P.PAYCODE '
+        + N'ORDER BY P.EMPCODE, P.PERIOD, P.PAYCODE'
+    EXEC sp_executesql @SQL, N'@USERID NVARCHAR(255), @PeriodFrom NVARCHAR(6), @PeriodTo NVARCHAR(6)', @USERID, @PeriodFrom, @PeriodTo
+END
+GO

@@ -21,13 +21,13 @@
         <div id="Standard_UI" runat="server"></div>
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server"><asp:ListItem Value="1">1</asp:ListItem><asp:ListItem Value="2">2</asp:ListItem><asp:ListItem Value="3">3</asp:ListItem><asp:ListItem Value="4">4</asp:ListItem><asp:ListItem Value="5">5</asp:ListItem></asp:CheckBoxList>
         <asp:Panel ID="Panel3" runat="server" />
         <asp:Label ID="lblType" runat="server" />
-        ddlType <asp:DropDownList ID="ddlType" runat="server" />
+        ddlType <asp:DropDownList ID="ddlType" runat="server"><asp:ListItem Value="T1">T1</asp:ListItem><asp:ListItem Value="T2">T2</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblFormat" runat="server" />
-        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server" />
+        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server"><asp:ListItem Value="D">Detail</asp:ListItem><asp:ListItem Value="S">Summary</asp:ListItem></asp:DropDownList>
         <div id="trCurrencyType" runat="server"></div>
         <asp:Label ID="lblCurrency" runat="server" />
         ddlCurrencyType <asp:DropDownList ID="ddlCurrencyType" runat="server" />
@@ -38,8 +38,8 @@
         <div id="TORMENEX_UI" runat="server"></div>
         <asp:Panel ID="Panel4" runat="server" />
         <asp:CheckBox ID="ckbFullMonth_Copy" runat="server" Text="ckbFullMonth_Copy" />
-        ckbCycle1_Copy <asp:CheckBoxList ID="ckbCycle1_Copy" runat="server" />
-        ckbCycle2_Copy <asp:CheckBoxList ID="ckbCycle2_Copy" runat="server" />
+        ckbCycle1_Copy <asp:CheckBoxList ID="ckbCycle1_Copy" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2_Copy <asp:CheckBoxList ID="ckbCycle2_Copy" runat="server"><asp:ListItem Value="1">1</asp:ListItem><asp:ListItem Value="2">2</asp:ListItem><asp:ListItem Value="3">3</asp:ListItem><asp:ListItem Value="4">4</asp:ListItem><asp:ListItem Value="5">5</asp:ListItem></asp:CheckBoxList>
         <asp:Button ID="btnExportToPDF" runat="server" Text="btnExportToPDF" />
         <asp:Button ID="btnExportToExcel_New" runat="server" Text="btnExportToExcel_New" />
         <asp:Button ID="btnExportToExcel_NewAsync" runat="server" Text="btnExportToExcel_NewAsync" />

@@ -455,15 +455,16 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         /// <returns></returns>
         private DataSet LoadData()
         {
-            // The shared dataset is cleared first so tables left from an earlier load on this
-            // connection do not mix into the report.
+            // The connection is opened first: on a postback the page holds none yet (the base page
+            // makes it in OpenDB). The shared dataset is cleared so tables left from an earlier load
+            // on this connection do not mix into the report.
+            OpenDB();
             DbConn.dbDataSet.Clear();
             if (EPayrollSession.Payroll_Custom_TORMENEX == "1")
                 GetPageValue_TORMENEX();
             else
                 GetPageValue();
 
-            OpenDB();
 
             #region Set Parameters
             PayhisProfileItem ppItem = new PayhisProfileItem();
