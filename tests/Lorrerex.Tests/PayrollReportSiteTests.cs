@@ -304,7 +304,7 @@ namespace Lorrerex.Tests
         // The cost centre allocation report (ReportFlex/CostCenterAllocationReport, portrait summary grouped by cost
         // centre, Excel): the employee's pay of the period spread over the cost centres his COSTCTR rows give him
         // (60% and 40% of 3200), each share under its cost centre with the share and the cost centre's employee count;
-        // grouped by cost centre and department, each share also beside his department.
+        // grouped by cost centre and department, each share also beside his department; the detail lists him under each.
         [Fact]
         public void CostCentreAllocationReportSpreadsThePayOverTheEmployeesCostCentres()
         {
@@ -339,6 +339,16 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains(cst2 + "(Second cost centre)\t" + dep + "(Payroll dept)\t" + emp + "\tPayroll Lim " + emp + "\t1280\t", book);
                     Assert.Contains(cst + "(Payroll cost centre)\t" + dep + "(Payroll dept)\tEMPLOYEES\t1\t", book);
+                    // The detail by cost centre lists the employee under each cost centre of his as well.
+                    book = WorkbookText(PostFile(site, "ReportFlex/CostCenterAllocationReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
+                        { "ddlDepartmentFrom", dep }, { "ddlDepartmentTo", dep }, { "ddlCostCentreFrom", cst }, { "ddlCostCentreTo", cst2 },
+                        { "ddlGroupby1", "CST" }, { "ddlGroupby2", "" }, { "ddlReportType", "D" }, { "ddlReportFormat", "1" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("COST CENTRE REPORT (PORTRAIT - DETAIL)", book);
+                    Assert.Contains(cst2 + "(Second cost centre)\t40\t" + emp + "\tPayroll Lim " + emp + "\t1280\t", book);
+                    Assert.Contains(cst2 + "(Second cost centre)\t40\t" + emp + "\tPayroll Lim " + emp + "\t\t", book);
                 }
             }
             finally
