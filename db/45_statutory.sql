@@ -406,3 +406,25 @@ ALTER TABLE [dbo].[OUTDSK_IBG_H] ADD [IBG_BANK_GROUP] NVARCHAR(255) NULL
 GO
 INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'AAB', N'ALLIANCE BANK'), (N'RHBREFLEX', N'RHB REFLEX')
 GO
+
+-- The e-CP8D text files of the e-Form page (ReportFlex/Malaysia/EForm, Data Praisi/e-CP8D; IncomeTaxReportBAL.
+-- PrepareReportForEForm hands each to BankSubmissionBAL.Generate with its GenerateType as CODE): their layouts
+-- (OUT_D_D) in the plainest form, as the bank files' above: the employer's file a header line with his income tax
+-- number and the year; the employees' files a detail line per employee with his name, income tax number, NRIC,
+-- passport, tax category and the year's PCB, as ProcessDetailEFormDiskette hands them over.
+INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
+    (N'EFormMaklumatDisketteMajikan', N'H01', N'ER_INCO_NO', NULL, 1, 20, NULL),
+    (N'EFormMaklumatDisketteMajikan', N'H02', N'CYEAR', NULL, 21, 4, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D01', N'NAM', NULL, 1, 60, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D02', N'RUJ', NULL, 61, 20, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D03', N'ICNEW', NULL, 81, 12, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D04', N'ICPAS', NULL, 93, 20, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D05', N'EE_Tax_Category', NULL, 113, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D06', N'INCOME_TAX_PCB', NULL, 114, 12, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D01', N'NAM', NULL, 1, 60, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D02', N'RUJ', NULL, 61, 20, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D03', N'ICNEW', NULL, 81, 12, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D04', N'ICPAS', NULL, 93, 20, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D05', N'EE_Tax_Category', NULL, 113, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D06', N'INCOME_TAX_PCB', NULL, 114, 12, NULL)
+GO

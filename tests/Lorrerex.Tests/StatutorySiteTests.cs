@@ -1544,6 +1544,52 @@ namespace Lorrerex.Tests
             finally { RemoveMalaysianRun(); }
         }
 
+        /// <summary>
+        /// The e-Form's Data Praisi/e-CP8D text files from its page: the employer's file carries his income tax number
+        /// and the year, the employees' file the Malaysian run's employee with his name, income tax number (its digits), NRIC and
+        /// the year's PCB (RM110).
+        /// </summary>
+        [Fact]
+        public void EFormCp8dTextFilesHoldTheRunsEmployee()
+        {
+            MalaysianRun();
+            Run("UPDATE EMP_PAYITEM_MY SET EXCLUDE_FORM_E = '2' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/EForm.aspx";
+                    string page = site.Get(path);
+                    string account = Option(page, "ddlCompanyAndEPF", "DEMO|");
+                    byte[] zip = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", account }, { "chkPrepare", "on" }, { "ddlSubmissionFormat", "MaklumatDiskette" },
+                        { "chkTxtMajikan", "on" }, { "txtMajikanFileName", "M" + key + ".txt" }, { "chkTxtPekerja", "on" }, { "txtPekerjaFileName", "P" + key + ".txt" },
+                        { "btnGenerate", "btnGenerate" },
+                    });
+                    var entries = new Dictionary<string, string>();
+                    using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                        while ((entry = zin.GetNextEntry()) != null)
+                        {
+                            var copy = new System.IO.MemoryStream();
+                            zin.CopyTo(copy);
+                            entries[entry.Name] = System.Text.Encoding.UTF8.GetString(copy.ToArray());
+                        }
+                    }
+                    Assert.Contains(account.Split('|')[3].Trim(), entries["M" + key + ".txt"]);
+                    Assert.Contains("2026", entries["M" + key + ".txt"]);
+                    string line = Line(entries["P" + key + ".txt"]);
+                    Assert.Contains("1234567890", line);
+                    Assert.Contains("900101145555", line);
+                    Assert.Contains("110.00", line);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
         // The employee's line of a bank transfer workbook from the IBG file page (through its confirmation's yes button,
         // which generates the file): the test's employer bank account, the employee paid RM4,340.25 by transfer in 202601.
         private string[] IbgWorkbookLine(string bank, Dictionary<string, string> fields)

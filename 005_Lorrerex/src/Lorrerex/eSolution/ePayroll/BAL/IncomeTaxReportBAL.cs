@@ -432,12 +432,55 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 Named(ds, dal.GetTerminatedEmpLeaveMYForEForm(dbconn, param), "TerminatedEmpLeave");
                 Named(ds, lst.Contains("A2") ? dal.GetTaxForEFormA2(dbconn, param) : dal.GetTaxForEForm(dbconn, param), "Tax");
                 CheckError();
-                return new EFormReturnTypes { ds = ds };
+                EFormReturnTypes r = new EFormReturnTypes { ds = ds };
+                if (lst.Any(x => x.StartsWith("Maklumat")))
+                {
+                    DataTable dtEmp = GetEFormDisketteEmployees(dal, param, ds.Tables["Tax"]);
+                    // Each text file is BankSubmissionBAL's e-Form generator on the layout (OUT_D_D) of its own name.
+                    foreach (string type in lst.Where(x => x.StartsWith("Maklumat")))
+                    {
+                        string generateType = type == "MaklumatDisketteMajikan" ? GenerateTypes.EFormMaklumatDisketteMajikan
+                            : type == "MaklumatDiskettePekerja" ? GenerateTypes.EFormMaklumatDiskettePekerja : GenerateTypes.EFormMaklumatFillingPekerj;
+                        Dictionary<string, object> p = new Dictionary<string, object>(param);
+                        p["GenerateType"] = generateType;
+                        p["CODE"] = generateType;
+                        string text = new BankSubmissionBAL().Generate(p, new object[] { dtEmp }, accessTokenDB).ToString();
+                        if (type == "MaklumatDisketteMajikan") r.sbDisketteMajikan = text;
+                        else if (type == "MaklumatDiskettePekerja") r.sbDiskettePekerja = text;
+                        else r.sbFillingPekerja = text;
+                    }
+                }
+                return r;
             }
             finally
             {
                 CloseDB();
             }
+        }
+
+        /// <summary>
+        /// The employees of the e-CP8D text files, with the columns BankSubmissionBAL.ProcessDetailEFormDiskette reads:
+        /// the year's employees of the Form E reference report (tax-by-employer flag and status under the detail's
+        /// names), their year's PCB (the e-Form's "Tax" rows) and TP1 reliefs (CTP1A); an amount no query gives is 0.
+        /// </summary>
+        private DataTable GetEFormDisketteEmployees(IncomeTaxReportDAL dal, Dictionary<string, object> param, DataTable dtTax)
+        {
+            DataTable dt = dal.GetEmpForFormEReferenceReport(dbconn, param);
+            CheckError();
+            DataTable dtTP1A = dal.GetCTP1A(dbconn, param);
+            CheckError();
+            dt.Columns["IS_CP8D_TAX_ER"].ColumnName = "CTaxByEmployer";
+            dt.Columns["EMPLOYEE_STATUS"].ColumnName = "EmployeeStatus";
+            foreach (string c in new[] { "TOTAL_AMT", "EA_BENEFIT_EXC", "INCOME_TAX_PCB", "INCOME_TAX_CP38", "ZAKAT", "CSocsoAmount", "CDependentChild", "CChildRelief",
+                "LIFE_STYLE", "EA17_AMT", "EA26_AMT", "CTP1A", "CTP1B", "TotalTax", "EA25_AMT", "EA51_AMT", "CEPFAmount" })
+                dt.Columns.Add(new DataColumn(c, typeof(string)) { DefaultValue = "0" });
+            foreach (DataRow dr in dt.Rows)
+            {
+                string empNo = dr["EMP_NO"].ToString().Trim();
+                dr["INCOME_TAX_PCB"] = dtTax.AsEnumerable().Where(t => t["EMP_NO"].ToString().Trim() == empNo).Sum(t => Convert.ToDecimal(t["SUM_TAX_AMT"])).ToString();
+                dr["CTP1A"] = dtTP1A.AsEnumerable().Where(t => t["EMPCODE"].ToString().Trim() == empNo).Sum(t => Convert.ToDecimal(t["AMOUNT"])).ToString();
+            }
+            return dt;
         }
 
         /// <summary>
