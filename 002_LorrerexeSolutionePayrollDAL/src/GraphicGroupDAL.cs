@@ -63,9 +63,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             return new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "GroupId", obj.GroupProfileMaster.Code}
-                        ,{dbconn.ParamSyntax + "Code", obj.ReportType}
+                        ,{dbconn.ParamSyntax + "Code", obj.GroupBy.SearchType}
                         ,{dbconn.ParamSyntax + "ChartType", obj.ChartType}
-                        ,{dbconn.ParamSyntax + "Options", obj.GroupBy.SearchType}
+                        ,{dbconn.ParamSyntax + "Options", obj.ReportType}
                         ,{dbconn.ParamSyntax + "Detail", obj.GroupBy.SearchParam}
                         ,{dbconn.ParamSyntax + "Range", obj.Cycles}
                         ,{dbconn.ParamSyntax + "PeriodFrom", obj.PeriodFrom.Value}
