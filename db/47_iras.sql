@@ -702,3 +702,11 @@ ALTER TABLE [dbo].[APPD8B] ADD [RECORDID] INT NULL
 GO
 ALTER TABLE [dbo].[APPD8B] ADD [SUB_DATE] DATETIME NULL
 GO
+
+-- IRAS_HIRED's record id and resignation date, which the hired/resigned date adjustment (IrasUI/IRAS_HiredDateAdjustment,
+-- CommonAdapter.GetIrasHiredDate) reads with each employee's adjusted hired date, and its save writes (an update by ID,
+-- an insert where the row has none); they stood nowhere, so every save failed.
+ALTER TABLE [dbo].[IRAS_HIRED] ADD [ID] INT IDENTITY(1,1) NOT NULL
+GO
+ALTER TABLE [dbo].[IRAS_HIRED] ADD [RESIGNATION_DATE] DATETIME NULL
+GO

@@ -1587,5 +1587,49 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Update Hired-Resigned (IrasUI/IRAS_HiredDateAdjustment.aspx, which the e-submission's invalid hired date list
+        /// points to): an employee paid in the income year but hired after it is listed with his hired date, and saving
+        /// the date typed for him keeps it as his IRAS_HIRED row of the year, which the IRAS forms then take.
+        /// </summary>
+        [Fact]
+        public void HiredDateOfAnEmployeePaidBeforeHisHireIsAdjusted()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IRAS HIRED TEST', '2027-02-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES (@E, '202603', 'E', 4000, 0, 800, 680)");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string hired = "IrasIr21/IrasUI/IRAS_HiredDateAdjustment.aspx";
+                    string page = site.Get(hired);
+                    Match row = Regex.Match(page, "name=\"(gvHiredDate\\$ctl\\d+)\\$chkSelectMain\"(?:(?!</tr>).)*>" + key + "<", RegexOptions.Singleline);
+                    Assert.True(row.Success, page);
+                    // Every row's date boxes go back as a browser sends them; the test's employee gets his hired date.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input [^>]*name=\"(gvHiredDate\\$ctl\\d+\\$txt\\w+)\"[^>]*>"))
+                    {
+                        Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+                        form[m.Groups[1].Value] = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                    }
+                    form[row.Groups[1].Value + "$txtHiredDate"] = "15/03/2026";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record updated successfully.", site.PostBack(hired, page, form));
+                }
+
+                DataTable saved = Run("SELECT IRYEAR, HIRED_DATE, RESIGNATION_DATE FROM IRAS_HIRED WHERE EMP_NO = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["IRYEAR"].ToString().Trim());
+                Assert.Equal(new DateTime(2026, 3, 15), Convert.ToDateTime(saved.Rows[0]["HIRED_DATE"]));
+                Assert.Equal(DBNull.Value, saved.Rows[0]["RESIGNATION_DATE"]);
+            }
+            finally
+            {
+                Run("DELETE FROM IRAS_HIRED WHERE EMP_NO = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

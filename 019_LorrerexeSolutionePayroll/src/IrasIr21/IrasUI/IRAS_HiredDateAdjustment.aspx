@@ -16,7 +16,16 @@
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:CheckBox ID="chkOriginal" runat="server" Text="chkOriginal" />
         <div id="divGrid" runat="server"></div>
-        <asp:GridView ID="gvHiredDate" runat="server" />
+        <asp:GridView ID="gvHiredDate" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnPreRender="gvIncorrect_PreRender" OnRowCreated="gvIncorrect_RowCreated">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /><asp:Button ID="btnNewEmpNo" runat="server" Text="btnNewEmpNo" Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="EMP_NAME" />
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkOriSelect" runat="server" /><asp:TextBox ID="txtOriHiredDate" runat="server" Text='<%# GetDateFormat(Eval("ORI_HIRED_DATE")) %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtHiredDate" runat="server" Text='<%# GetDateFormat(Eval("HIRED_DATE")) %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtTerminateDate" runat="server" Text='<%# GetDateFormat(Eval("TERMINATION_DATE")) %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnEmploeeLoadData" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
