@@ -124,5 +124,54 @@ namespace Lorrerex.Tests
             }
             finally { Run(RemoveCodes); }
         }
+
+        /// <summary>
+        /// Salary setup (LORREVEX/SalarySetup, opened as its tab links name it, ?SalaryPage=HRRT): for an employment
+        /// type, each occupation mapped to it (OCCU_MAP ETT_OCU, with its job grade) gets its four tiers' minimum,
+        /// mid and maximum pay; Save writes the wage matrix (WAGE_MATRIX_H, WAGE_MATRIX_D) and the grid shows it.
+        /// </summary>
+        [Fact]
+        public void SalarySetupSavesTheTiersOfTheEmploymentTypesOccupations()
+        {
+            string[] remove =
+            {
+                "DELETE FROM WAGE_MATRIX_D WHERE WAGE_ID IN (SELECT WAGE_ID FROM WAGE_MATRIX_H WHERE EMPLOYMENT_TYPE = 'T18S')",
+                "DELETE FROM WAGE_MATRIX_H WHERE EMPLOYMENT_TYPE = 'T18S'", "DELETE FROM OCCU_MAP WHERE MAP_CODE1 = 'T18S'",
+                "DELETE FROM CODE WHERE CODE IN ('T18S', 'T18SOCU', 'T18SJG')",
+            };
+            Run(remove);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18S', 'T18 Salaried', 'ETT', 1), ('T18SOCU', 'T18 Salaried Occupation', 'OCU', 1), ('T18SJG', 'T18 Salaried Grade', 'JOB', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'T18S', 'T18SOCU', 'T18SJG')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/SalarySetup.aspx?SalaryPage=HRRT";
+                    string html = site.Get(page);
+                    if (!html.Contains("selected=\"selected\" value=\"T18S\""))
+                        html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlEmploymt", "T18S" }, { "__EVENTTARGET", "ddlEmploymt" } });
+                    string row = Row(html, "T18SOCU");
+                    var form = new Dictionary<string, string> { { "ddlEmploymt", "T18S" }, { "ddlScheme", "F" }, { "rdoWageType", "1" }, { "btnSaveAndViewList", "btnSaveAndViewList" } };
+                    for (int tier = 1; tier <= 4; tier++)
+                    {
+                        form[Name(row, "T" + tier + "Min")] = (1000 + tier).ToString();
+                        form[Name(row, "T" + tier + "Mid")] = (1500 + tier).ToString();
+                        form[Name(row, "T" + tier + "Max")] = (2000 + tier).ToString();
+                    }
+                    html = site.PostBack(page, html, form);
+
+                    DataTable saved = Read("SELECT H.SCHEME, H.JOB_GRADE, H.WAGE_TYPE, D.TIER, D.MIN_AMT, D.MID_AMT, D.MAX_AMT FROM WAGE_MATRIX_H H JOIN WAGE_MATRIX_D D ON D.WAGE_ID = H.WAGE_ID " +
+                        "WHERE H.EMPLOYMENT_TYPE = 'T18S' AND H.OCCUPATION_CODE = 'T18SOCU' ORDER BY D.TIER");
+                    Assert.Equal(4, saved.Rows.Count);
+                    Assert.Equal("F", saved.Rows[0]["SCHEME"].ToString());
+                    Assert.Equal("T18SJG", saved.Rows[0]["JOB_GRADE"].ToString());
+                    Assert.Equal(1004m, Convert.ToDecimal(saved.Rows[3]["MIN_AMT"]));
+                    Assert.Equal(2004m, Convert.ToDecimal(saved.Rows[3]["MAX_AMT"]));
+                    Assert.Matches("value=\"1502(\\.0+)?\"", Row(html, "T18SOCU"));
+                }
+            }
+            finally { Run(remove); }
+        }
     }
 }

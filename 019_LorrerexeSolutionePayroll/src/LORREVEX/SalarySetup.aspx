@@ -19,9 +19,9 @@
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:Button ID="btnPopup" runat="server" Text="btnPopup" />
         <asp:Label ID="Label1" runat="server" />
-        ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" OnSelectedIndexChanged="ddlEmploymt_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" DataTextField="DESC_CODE" DataValueField="Code" OnSelectedIndexChanged="ddlEmploymt_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="Label6" runat="server" />
-        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F">F</asp:ListItem><asp:ListItem Value="L">L</asp:ListItem></asp:DropDownList>
         rdoWageType <asp:RadioButtonList ID="rdoWageType" runat="server" OnSelectedIndexChanged="rdoWageType_SelectedIndexChanged" AutoPostBack="true" />
         <table id="tblOccupation" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="Label7" runat="server" />
