@@ -1631,5 +1631,32 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRAS_HIRED WHERE EMP_NO = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Claim Code Mapping (the Forms menu's entry, IrasUI/ClaimCodeMapping.aspx): each medical claim code is listed
+        /// with a benefit-in-kind choice, and saving keeps the one picked for the test's claim code as its IRAS mapping.
+        /// </summary>
+        [Fact]
+        public void ClaimCodeIsMappedToItsBenefitInKind()
+        {
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES (@E, 'IRAS CLAIM TEST', 'MED')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string mapping = "IrasIr21/IrasUI/ClaimCodeMapping.aspx";
+                    string page = site.Get(mapping);
+                    Match row = Regex.Match(page, ">" + key + "<(?:(?!</tr>).)*name=\"(gvClaimCodeMapping\\$ctl\\d+\\$ddlBenefitInKind)\"", RegexOptions.Singleline);
+                    Assert.True(row.Success, page);
+                    Assert.Contains("Record saved successfully.", site.PostBack(mapping, page, new Dictionary<string, string> { { row.Groups[1].Value, "CAR_BENEFIT" }, { "btnSave", "btnSave" } }));
+                }
+
+                Assert.Equal("CAR_BENEFIT", Run("SELECT IRAS_MAPCODE FROM CODE WHERE CODE = @E", true).Rows[0]["IRAS_MAPCODE"].ToString().Trim());
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'MED'");
+            }
+        }
     }
 }

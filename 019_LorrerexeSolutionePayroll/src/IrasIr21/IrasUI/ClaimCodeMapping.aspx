@@ -9,7 +9,13 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <div id="divGrid" runat="server"></div>
-        <asp:GridView ID="gvClaimCodeMapping" runat="server" OnRowCreated="gvClaimCodeMapping_RowCreated" OnPreRender="gvClaimCodeMapping_PreRender" />
+        <asp:GridView ID="gvClaimCodeMapping" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowCreated="gvClaimCodeMapping_RowCreated" OnPreRender="gvClaimCodeMapping_PreRender">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="DESC" />
+                <asp:TemplateField><ItemTemplate><asp:HiddenField ID="hfBik" runat="server" Value='<%# Eval("IRAS_MAPCODE") %>' /><asp:DropDownList ID="ddlBenefitInKind" runat="server" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
