@@ -173,5 +173,54 @@ namespace Lorrerex.Tests
             }
             finally { Run(remove); }
         }
+
+        /// <summary>
+        /// Quartile setup (LORREVEX/nquartilesetup, its tab link ?SalaryPage=SEQS): the quartiles of the occupations
+        /// mapped to SAEE are saved for the scheme (WAGE_MATRIX_H of SEQS, wage type 5, and its four tiers).
+        /// </summary>
+        [Fact]
+        public void QuartileSetupSavesTheOccupationsQuartiles()
+        {
+            string[] remove =
+            {
+                "DELETE FROM WAGE_MATRIX_D WHERE WAGE_ID IN (SELECT WAGE_ID FROM WAGE_MATRIX_H WHERE OCCUPATION_CODE = 'T18QOCU')",
+                "DELETE FROM WAGE_MATRIX_H WHERE OCCUPATION_CODE = 'T18QOCU'", "DELETE FROM OCCU_MAP WHERE MAP_CODE2 = 'T18QOCU'", "DELETE FROM CODE WHERE CODE = 'T18QOCU'",
+            };
+            Run(remove);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18QOCU', 'T18 Quartile Occupation', 'OCU', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'SAEE', 'T18QOCU', '')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/nquartilesetup.aspx?SalaryPage=SEQS";
+                    string html = site.Get(page);
+                    var form = new Dictionary<string, string> { { "ddlScheme", "F" }, { "rdoWageType", "5" }, { "btnSaveAndViewList", "btnSaveAndViewList" } };
+                    // Every row of the grid is saved: other occupations keep the amounts they show.
+                    foreach (Match box in Regex.Matches(html, "<input type=\"text\" (?:value=\"([^\"]*)\" )?name=\"(gvWageSetup\\$[^\"]+)\""))
+                        form[box.Groups[2].Value] = box.Groups[1].Value == "" ? "0" : box.Groups[1].Value.Replace(",", "");
+                    string row = Row(html, "T18QOCU");
+                    for (int tier = 1; tier <= 4; tier++)
+                    {
+                        form[Name(row, "T" + tier + "Min")] = (100 + tier).ToString();
+                        form[Name(row, "T" + tier + "Mid")] = (150 + tier).ToString();
+                        form[Name(row, "T" + tier + "Max")] = (200 + tier).ToString();
+                    }
+                    html = site.PostBack(page, html, form);
+
+                    DataTable saved = Read("SELECT H.EMPLOYMENT_TYPE, H.SCHEME, H.WAGE_TYPE, D.TIER, D.MIN_AMT, D.MAX_AMT FROM WAGE_MATRIX_H H JOIN WAGE_MATRIX_D D ON D.WAGE_ID = H.WAGE_ID " +
+                        "WHERE H.OCCUPATION_CODE = 'T18QOCU' ORDER BY D.TIER");
+                    Assert.Equal(4, saved.Rows.Count);
+                    Assert.Equal("SEQS", saved.Rows[0]["EMPLOYMENT_TYPE"].ToString());
+                    Assert.Equal("F", saved.Rows[0]["SCHEME"].ToString());
+                    Assert.Equal(5, Convert.ToInt32(saved.Rows[0]["WAGE_TYPE"]));
+                    Assert.Equal(101m, Convert.ToDecimal(saved.Rows[0]["MIN_AMT"]));
+                    Assert.Equal(204m, Convert.ToDecimal(saved.Rows[3]["MAX_AMT"]));
+                    Assert.Matches("value=\"152(\\.0+)?\"", Row(html, "T18QOCU"));
+                }
+            }
+            finally { Run(remove); }
+        }
     }
 }

@@ -19,7 +19,7 @@
         <asp:Label ID="Label1" runat="server" />
         ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" />
         <asp:Label ID="Label6" runat="server" />
-        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F">F</asp:ListItem><asp:ListItem Value="L">L</asp:ListItem></asp:DropDownList>
         rdoWageType <asp:RadioButtonList ID="rdoWageType" runat="server" OnSelectedIndexChanged="rdoWageType_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblDesc" runat="server" />
         <asp:Label ID="lblTier1" runat="server" />
@@ -27,7 +27,25 @@
         <asp:Label ID="lblTier3" runat="server" />
         <asp:Label ID="lblTier4" runat="server" />
         <div id="divTerAbsence" runat="server"></div>
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="CODE">
+            <Columns>
+                <asp:BoundField DataField="CODE" />
+                <asp:BoundField DataField="CODEDESC" />
+                <asp:BoundField DataField="JOBGRADE" />
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Min" runat="server" Text='<%# Eval("MIN_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Mid" runat="server" Text='<%# Eval("MID_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T1Max" runat="server" Text='<%# Eval("MAX_1") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Min" runat="server" Text='<%# Eval("MIN_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Mid" runat="server" Text='<%# Eval("MID_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T2Max" runat="server" Text='<%# Eval("MAX_2") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Min" runat="server" Text='<%# Eval("MIN_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Mid" runat="server" Text='<%# Eval("MID_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T3Max" runat="server" Text='<%# Eval("MAX_3") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Min" runat="server" Text='<%# Eval("MIN_4") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Mid" runat="server" Text='<%# Eval("MID_4") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="T4Max" runat="server" Text='<%# Eval("MAX_4") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
