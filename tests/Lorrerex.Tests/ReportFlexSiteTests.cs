@@ -1137,5 +1137,73 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The pivot table report (PivotTableReport, summary format, Excel): the page copies the chosen periods' pay rows
+        // into the user's P_HTRX_TEMP and SP_PIVOT_REPORT_NEW lists each employee's pay items of the period.
+        [Fact]
+        public void PivotTableReportListsTheEmployeesPayItemsOfThePeriod()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PV" + id;
+            string[] cleanup = PaidEmployee(emp, "Pivot Ong " + id, "'BASIC', 'WAGES', 3100, 0", "'TRANSP', 'ALLOW', 150, 0");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PivotTableReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFormat", "S" },
+                        { "ddlType", "T1" }, { "chkNRIC", "on" }, { "btnExportToExcel2", "btnExportToExcel2" },
+                    }));
+                    Assert.Contains(emp + "\tPivot Ong " + id + "\tS7654321D\t202601\tDEMO\tBASIC\t3100\t", book);
+                    Assert.Contains(emp + "\tPivot Ong " + id + "\tS7654321D\t202601\tDEMO\tTRANSP\t150\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The chart desktop (Chart/GraphicDesktop): a new chart profile of the user's group, by department, for the
+        // departments ticked in the axis list, is saved (GRAPHIC_GROUP) with its periods and chart type.
+        [Fact]
+        public void ChartDesktopSavesANewChartProfileForTheTickedDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string dep = "GD" + id;
+            string[] cleanup = { "DELETE FROM GRAPHIC_GROUP WHERE DETAIL LIKE '%" + dep + "%'", "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = '" + dep + "'" };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Chart Dept " + id + "', 'DEP', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    const string page = "ReportFlex/Chart/GraphicDesktop.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "btnNew", "btnNew" } });
+                    Match box = Regex.Match(html, "name=\"(GridAxisX\\$ctl\\d+\\$itemCheckbox)\"(?:(?!</tr>).)*?<td>" + dep + "</td>", RegexOptions.Singleline);
+                    Assert.True(box.Success, "the department is not in the axis list");
+                    site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "ddlAxisX", "DEP" }, { "ddlNewPeriodFrom", "202601" }, { "ddlNewPeriodTo", "202601" }, { "ddlChartType", "2" },
+                        { box.Groups[1].Value, "on" }, { "btnSaveNewProfile", "btnSaveNewProfile" },
+                    });
+                    var rows = Read("SELECT GROUPID, CODE, DETAIL, CHARTTYPE, OPTIONS, PERIODFROM, PERIODTO FROM GRAPHIC_GROUP WHERE DETAIL LIKE '%" + dep + "%'");
+                    Assert.Equal(1, rows.Rows.Count);
+                    Assert.Equal("ADMIN", rows.Rows[0]["GROUPID"].ToString().Trim());
+                    Assert.Equal("DEP", rows.Rows[0]["CODE"].ToString().Trim());
+                    Assert.Equal("BASIC", rows.Rows[0]["OPTIONS"].ToString().Trim());
+                    Assert.Equal(dep + ",", rows.Rows[0]["DETAIL"].ToString().Trim());
+                    Assert.Equal("2", rows.Rows[0]["CHARTTYPE"].ToString().Trim());
+                    Assert.Equal("202601", rows.Rows[0]["PERIODFROM"].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
