@@ -1658,5 +1658,50 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM CODE WHERE CODE = @E AND CATEGORY = 'MED'");
             }
         }
+
+        /// <summary>
+        /// The MOSQ/MENDAKI fund setup (IrasUI/IRAS_MOSQSetup.aspx, the CPF menu's entry): the income year's fund row of an
+        /// employee of DEMO is listed, and saving it overwritten with the amounts typed keeps them, marked as adjusted,
+        /// which the IR8A then takes instead of the payroll's.
+        /// </summary>
+        [Fact]
+        public void MosqueFundContributionIsAdjusted()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IRAS MOSQ TEST', '2020-01-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO CONTR_FUND ([YEAR], EMP_NO, CATEGORY, CODE1_AMT, CODE2_AMT, TOTAL_AMT, ADJUST, COMPANY) VALUES ('2026', @E, 'MOSQ', 5, 0, 5, 'F', 'DEMO')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string setup = "IrasIr21/IrasUI/IRAS_MOSQSetup.aspx";
+                    string page = site.Get(setup);
+                    Match row = Regex.Match(page, ">" + key + "<(?:(?!</tr>).)*name=\"(gvTDetail\\$ctl\\d+)\\$chkOverwrite\"", RegexOptions.Singleline);
+                    Assert.True(row.Success, page);
+                    // Every row's amount boxes go back as a browser sends them; the test's row is overwritten.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input [^>]*name=\"(gvTDetail\\$ctl\\d+\\$txt\\w+)\"[^>]*>"))
+                    {
+                        Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+                        form[m.Groups[1].Value] = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                    }
+                    form[row.Groups[1].Value + "$chkOverwrite"] = "on";
+                    form[row.Groups[1].Value + "$txtMosq"] = "12.5";
+                    form[row.Groups[1].Value + "$txtMandaki"] = "3";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record saved successfully.", site.PostBack(setup, page, form));
+                }
+
+                DataTable saved = Run("SELECT CODE1_AMT, CODE2_AMT, ADJUST FROM CONTR_FUND WHERE EMP_NO = @E", true);
+                Assert.Equal(12.5, Convert.ToDouble(saved.Rows[0]["CODE1_AMT"]));
+                Assert.Equal(3, Convert.ToDouble(saved.Rows[0]["CODE2_AMT"]));
+                Assert.Equal("T", saved.Rows[0]["ADJUST"].ToString().Trim());
+            }
+            finally
+            {
+                Run("DELETE FROM CONTR_FUND WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }
