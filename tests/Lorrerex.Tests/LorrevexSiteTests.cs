@@ -222,5 +222,61 @@ namespace Lorrerex.Tests
             }
             finally { Run(remove); }
         }
+
+        /// <summary>
+        /// Hourly to monthly (LORREVEX/HourlyToMonthly, its tab link ?SalaryPage=HRMT): each occupation mapped to MRRT
+        /// gets its wage and three percentages (WAGE_MATRIX_H of HRMT, tier 0), saved with the scheme's tenure tiers
+        /// (WAGE_TENURE_ADJ), which the test posts as the page shows them.
+        /// </summary>
+        [Fact]
+        public void HourlyToMonthlySavesTheOccupationsWageAndPercentages()
+        {
+            string[] remove =
+            {
+                "DELETE FROM WAGE_MATRIX_D WHERE WAGE_ID IN (SELECT WAGE_ID FROM WAGE_MATRIX_H WHERE OCCUPATION_CODE = 'T18HOCU')",
+                "DELETE FROM WAGE_MATRIX_H WHERE OCCUPATION_CODE = 'T18HOCU'", "DELETE FROM OCCU_MAP WHERE MAP_CODE2 = 'T18HOCU'", "DELETE FROM CODE WHERE CODE = 'T18HOCU'",
+            };
+            Run(remove);
+            bool tenureKept = Read("SELECT ID FROM WAGE_TENURE_ADJ WHERE SCHEME = 'F'").Rows.Count > 0;
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18HOCU', 'T18 Hourly Occupation', 'OCU', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'MRRT', 'T18HOCU', '')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "LORREVEX/HourlyToMonthly.aspx?SalaryPage=HRMT";
+                    string html = site.Get(page);
+                    var form = new Dictionary<string, string> { { "ddlScheme", "F" }, { "btnSaveAndViewList", "btnSaveAndViewList" } };
+                    foreach (string tier in new[] { "txtFirstTier", "txtSecondTier", "txtThirdTier" })
+                        form[tier] = Regex.Match(html, "value=\"([^\"]*)\" name=\"" + tier + "\"").Groups[1].Value;
+                    // Every row of the grid is saved: other occupations keep the amounts they show.
+                    foreach (Match box in Regex.Matches(html, "<input type=\"text\" (?:value=\"([^\"]*)\" )?name=\"(gvWageSetup\\$[^\"]+)\""))
+                        form[box.Groups[2].Value] = box.Groups[1].Value == "" ? "0" : box.Groups[1].Value.Replace(",", "");
+                    string row = Row(html, "T18HOCU");
+                    form[Name(row, "txtWage")] = "9.5";
+                    form[Name(row, "txtOnePercent")] = "1";
+                    form[Name(row, "txtTwoPercent")] = "2";
+                    form[Name(row, "txtThreePercent")] = "3";
+                    html = site.PostBack(page, html, form);
+
+                    DataTable saved = Read("SELECT H.EMPLOYMENT_TYPE, H.SCHEME, D.TIER, D.MIN_AMT, D.MAX_AMT, D.WAGE FROM WAGE_MATRIX_H H JOIN WAGE_MATRIX_D D ON D.WAGE_ID = H.WAGE_ID " +
+                        "WHERE H.OCCUPATION_CODE = 'T18HOCU'");
+                    Assert.Single(saved.Rows);
+                    Assert.Equal("HRMT", saved.Rows[0]["EMPLOYMENT_TYPE"].ToString());
+                    Assert.Equal("F", saved.Rows[0]["SCHEME"].ToString());
+                    Assert.Equal(9.5m, Convert.ToDecimal(saved.Rows[0]["WAGE"]));
+                    Assert.Equal(3m, Convert.ToDecimal(saved.Rows[0]["MAX_AMT"]));
+                    Assert.Single(Read("SELECT ID FROM WAGE_TENURE_ADJ WHERE SCHEME = 'F'").Rows);
+                    Assert.Matches("value=\"9\\.50*\"", Row(html, "T18HOCU"));
+                }
+            }
+            finally
+            {
+                Run(remove);
+                if (!tenureKept)
+                    Run("DELETE FROM WAGE_TENURE_ADJ WHERE SCHEME = 'F'");
+            }
+        }
     }
 }

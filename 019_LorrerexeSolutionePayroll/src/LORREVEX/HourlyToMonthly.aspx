@@ -18,7 +18,7 @@
         <asp:Label ID="Label1" runat="server" />
         ddlEmploymt <asp:DropDownList ID="ddlEmploymt" runat="server" />
         <asp:Label ID="Label6" runat="server" />
-        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F">F</asp:ListItem><asp:ListItem Value="L">L</asp:ListItem></asp:DropDownList>
         <asp:HiddenField ID="hiddenWageTenureAdj" runat="server" />
         <asp:Label ID="lblTier1" runat="server" />
         txtFirstTier <asp:TextBox ID="txtFirstTier" runat="server" />
@@ -27,7 +27,16 @@
         <asp:Label ID="lblTier3" runat="server" />
         txtThirdTier <asp:TextBox ID="txtThirdTier" runat="server" />
         <div id="divTerAbsence" runat="server"></div>
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="CODE">
+            <Columns>
+                <asp:BoundField DataField="CODE" />
+                <asp:BoundField DataField="CODEDESC" />
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtWage" runat="server" Text='<%# Eval("WAGE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtOnePercent" runat="server" Text='<%# Eval("MIN") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtTwoPercent" runat="server" Text='<%# Eval("MID") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtThreePercent" runat="server" Text='<%# Eval("MAX") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
