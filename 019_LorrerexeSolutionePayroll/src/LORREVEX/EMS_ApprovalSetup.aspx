@@ -15,7 +15,13 @@
         <asp:Label ID="Label1" runat="server" />
         ddlApprovalGroup <asp:DropDownList ID="ddlApprovalGroup" runat="server" OnSelectedIndexChanged="ddlApprovalGroup_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="cbSelectAll" runat="server" Text="cbSelectAll" />
-        <asp:GridView ID="gvCodeTable" runat="server" OnRowDataBound="gvCodeTable_RowDataBound" />
+        <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvCodeTable_RowDataBound">
+            <Columns>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" Checked='<%# Eval("checkbox") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="CODE"><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("Code") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="Desc" HeaderText="DESCRIPTION" />
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
