@@ -15,7 +15,11 @@
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
         ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" DataKeyNames="CAREERID,NOWPR">
+            <Columns>
+            <asp:TemplateField HeaderText="PAYMENT"><ItemTemplate><asp:CheckBox ID="chkIsPayment" runat="server" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" />
         <asp:Label ID="lblMessaeg" runat="server" />
         ddlPerformanceRating <asp:DropDownList ID="ddlPerformanceRating" runat="server" />
