@@ -25,7 +25,11 @@
         <div id="tdCheckWdith" runat="server"></div>
         <table><tr><td id="tdCheckPay" runat="server"></td></tr></table>
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" DataKeyNames="AUTOID,EMP_NO,AWS_DATE,NEXT_AWS_DATE,CAREERID,IS_PAYMENT">
+            <Columns>
+            <asp:TemplateField HeaderText="PAYMENT"><ItemTemplate><asp:CheckBox ID="chkIsPayment" runat="server" /><asp:HiddenField ID="hfBonusDueAmt" runat="server" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         txtBonusAmount <asp:TextBox ID="txtBonusAmount" runat="server" />
         txtTotalWage <asp:TextBox ID="txtTotalWage" runat="server" />
         txtEmploymentType <asp:TextBox ID="txtEmploymentType" runat="server" />
