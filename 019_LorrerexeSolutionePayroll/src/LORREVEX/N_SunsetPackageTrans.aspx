@@ -17,7 +17,14 @@
         <div id="tdCheckWdith" runat="server"></div>
         <table><tr><td id="tdCheckPay" runat="server"></td></tr></table>
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
-        <asp:GridView ID="gvWageSetup" runat="server" />
+        <asp:GridView ID="gvWageSetup" runat="server" DataKeyNames="AUTOID">
+            <Columns>
+            <asp:TemplateField HeaderText="PAYMENT"><ItemTemplate><asp:CheckBox ID="chkIsPayment" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="EMP_NO"><ItemTemplate><asp:Label ID="lblEmpCode" runat="server" Text='<%# Eval("EMP_NO") %>' /><asp:Label ID="lblTotalWage" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="ALLOW_CODE"><ItemTemplate><asp:Label ID="lblAllowCode" runat="server" Text='<%# Eval("ALLOW_CODE") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="AMOUNT"><ItemTemplate><asp:Label ID="lblAmount" runat="server" Text='<%# Eval("AMOUNT") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         txtNationality <asp:TextBox ID="txtNationality" runat="server" />
         txtHiredDate <asp:TextBox ID="txtHiredDate" runat="server" />
         txtOccupation <asp:TextBox ID="txtOccupation" runat="server" />
