@@ -11,7 +11,13 @@
         <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <div id="divTerAbsence" runat="server"></div>
-        <asp:GridView ID="gvTerAbsence" runat="server" />
+        <asp:GridView ID="gvTerAbsence" runat="server" AutoGenerateColumns="false" DataKeyNames="ID">
+            <Columns>
+            <asp:BoundField DataField="ID" HeaderText="ID" />
+            <asp:BoundField DataField="CODE" HeaderText="CODE" />
+            <asp:TemplateField HeaderText="PAY CYCLE"><ItemTemplate><asp:TextBox ID="txtPayCycle" runat="server" Text='<%# Eval("PAY_PERIOD") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>
