@@ -19,7 +19,11 @@
         ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlTypeOfTermination <asp:DropDownList ID="ddlTypeOfTermination" runat="server" OnSelectedIndexChanged="ddlTypeOfTermination_SelectedIndexChanged" AutoPostBack="true" />
         txtProgressionDate <asp:TextBox ID="txtProgressionDate" runat="server" />
-        <asp:GridView ID="gvInActiveStaff" runat="server" />
+        <asp:GridView ID="gvInActiveStaff" runat="server">
+            <Columns>
+            <asp:TemplateField HeaderText="EMP_NO"><ItemTemplate><asp:Label ID="lblEmpCode" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlFilter" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="lblSortBy" runat="server" />
