@@ -3,6 +3,7 @@ using Lorrerex.DbUtil;
 using System.Data;
 using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {

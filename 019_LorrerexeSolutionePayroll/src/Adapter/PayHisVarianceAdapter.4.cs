@@ -7,6 +7,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using CompanynameAdapter = Lorrerex.eSolution.ePayroll.Adapters.CompanynameAdapter;
@@ -21,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
         public DataSet OpenTrxTableByDepartment(ref DbConnect DbConn, Boolean bWithTrans
-            , ePayroll.Class.PayhisProfileItem itemPayhis, string sTableName)
+            , PayhisProfileItem itemPayhis, string sTableName)
         {
             string sShowWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             string wquery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;

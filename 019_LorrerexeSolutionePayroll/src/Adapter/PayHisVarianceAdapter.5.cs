@@ -6,6 +6,7 @@ using System.Xml.XPath;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Class;
+using PayhisProfileItem = Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
