@@ -710,3 +710,13 @@ ALTER TABLE [dbo].[IRAS_HIRED] ADD [ID] INT IDENTITY(1,1) NOT NULL
 GO
 ALTER TABLE [dbo].[IRAS_HIRED] ADD [RESIGNATION_DATE] DATETIME NULL
 GO
+
+-- The linked employees of a year (IrasUI/LinkedEmployee, LinkedEmpNoAdapter.GetEmpMergeData): each row links an
+-- employee (EMP_NO) to the employee number he had before (EMP_NO2) with the hired date to report; the page's save
+-- writes these columns and its load reads them, and they stood nowhere, so no link could be saved.
+ALTER TABLE [dbo].[EMPMERGE] ADD [EMP_NO] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPMERGE] ADD [EMP_NO2] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[EMPMERGE] ADD [HIRED_DATE] DATETIME NULL
+GO

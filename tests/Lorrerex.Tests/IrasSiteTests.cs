@@ -1703,5 +1703,58 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM CONTR_FUND WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Linked Employee (IrasUI/LinkedEmployee.aspx, the Setting menu's entry): Add New and Save keep the test's new
+        /// employee number linked to his former one with the hired date typed, as DEMO's link of the income year. Saving
+        /// replaces the year's links of the company, so those standing before are put back after.
+        /// </summary>
+        [Fact]
+        public void EmployeeIsLinkedToHisFormerNumber()
+        {
+            string former = key + "F";
+            DataTable before = Run("SELECT EMP_NO, EMP_NO2, HIRED_DATE FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'", true);
+            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, @E, 'IRAS LINK NEW', '2026-06-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E + 'F', @E + 'F', 'IRAS LINK OLD', '2020-01-01', 'DEMO', 'DEMO')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string linked = "IrasIr21/IrasUI/LinkedEmployee.aspx";
+                    string page = site.PostBack(linked, site.Get(linked), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    Match row = Regex.Match(page, "name=\"(gvLinkedEmp\\$ctl\\d+)\\$inputEmpNo\"");
+                    Assert.True(row.Success, page);
+                    string prefix = row.Groups[1].Value + "$";
+                    Assert.Contains("Record saved successfully.", site.PostBack(linked, page, new Dictionary<string, string>
+                    {
+                        { prefix + "inputEmpNo", key }, { prefix + "inputEmpName", "" }, { prefix + "inputLinkedToEmp", former },
+                        { prefix + "inputLinkedToEmpname", "" }, { prefix + "txtHiredDate", "01/01/2020" }, { "btnSave", "btnSave" }
+                    }));
+                }
+
+                DataTable saved = Run("SELECT EMP_NO2, HIRED_DATE, COMPANYCODE, [YEAR] FROM EMPMERGE WHERE EMP_NO = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(former, saved.Rows[0]["EMP_NO2"].ToString().Trim());
+                Assert.Equal(new DateTime(2020, 1, 1), Convert.ToDateTime(saved.Rows[0]["HIRED_DATE"]));
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+            }
+            finally
+            {
+                Run("DELETE FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'; DELETE FROM EMPLOYEE WHERE EMP_NO IN (@E, @E + 'F')");
+                foreach (DataRow row in before.Rows)
+                {
+                    var db = new DbConnect();
+                    Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                    db.ParamSyntax = "@";
+                    try
+                    {
+                        Assert.True(db.ExecuteNonQuery("INSERT INTO EMPMERGE (COMPANYCODE, [YEAR], EMP_NO, EMP_NO2, HIRED_DATE) VALUES ('DEMO', '2026', @EMP_NO, @EMP_NO2, @HIRED_DATE)", false,
+                            new Dictionary<string, object> { { "@EMP_NO", row["EMP_NO"] }, { "@EMP_NO2", row["EMP_NO2"] }, { "@HIRED_DATE", row["HIRED_DATE"] } }), db.ErrMsg);
+                    }
+                    finally { db.CloseConnection(); }
+                }
+            }
+        }
     }
 }
