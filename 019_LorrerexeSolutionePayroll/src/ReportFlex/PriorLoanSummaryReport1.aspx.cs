@@ -190,8 +190,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         /// </summary>
         private DataSet LoadData()
         {
-            Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem PayhisItem = new Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem();
-            Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem voPayhisItem = new Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem();
+            Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem PayhisItem = new Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem();
+            Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem voPayhisItem = new Lorrerex.eSolution.ePayroll.Adapters.PayhisProfileItem();
             List<Lorrerex.eSolution.ePayroll.BO.Period> plstPeriod = (List<Lorrerex.eSolution.ePayroll.BO.Period>)Session["PeriodList"];
             // The first period goes in PeriodFrom and the second in PeriodTo on the main item.
             PayhisItem.PeriodFrom = plstPeriod[0].Value;
