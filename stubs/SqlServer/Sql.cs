@@ -379,8 +379,7 @@ static class Sql
                 o.Append($"(SELECT upper(datname)::citext AS name, ({dir} || upper(datname) || '.mdf')::citext AS physical_name, 0 AS type {dbs}"
                     + $" UNION ALL SELECT (upper(datname) || '_log')::citext, ({dir} || upper(datname) || '_log.ldf')::citext, 1 {dbs})");
                 i += 2;
-                if (!(i + 1 < t.Count && t[i + 1].Kind is K.Word or K.Quoted && !(t[i + 1].Kind == K.Word && t[i + 1].T.ToUpperInvariant() is "WHERE" or "ORDER"
-                    or "GROUP" or "JOIN" or "INNER" or "LEFT" or "RIGHT" or "FULL" or "CROSS" or "UNION" or "HAVING" or "ON" or "OUTER" or "EXCEPT" or "INTERSECT")))
+                if (!(i + 1 < t.Count && IsTableAlias(t[i + 1])))
                     o.Append(" tds_master_files");
                 continue;
             }
@@ -412,8 +411,7 @@ static class Sql
                 if (f + 1 < t.Count)
                 {
                     var name = t[f + 1];
-                    if (f + 2 < t.Count && t[f + 2].Kind is K.Word or K.Quoted && !(t[f + 2].Kind == K.Word && t[f + 2].T.ToUpperInvariant() is
-                        "WITH" or "WHERE" or "GROUP" or "ORDER" or "JOIN" or "INNER" or "LEFT" or "RIGHT" or "CROSS" or "UNION" or "HAVING"))
+                    if (f + 2 < t.Count && IsTableAlias(t[f + 2]))
                         name = t[f + 2].Is("AS") && f + 3 < t.Count ? t[f + 3] : t[f + 2];
                     o.Append("hashtext(ROW(").Append(Quote(name.T)).Append(".*)::text)");
                     i += 3;
@@ -791,6 +789,13 @@ static class Sql
 
     static readonly HashSet<string> FromWords = new(StringComparer.OrdinalIgnoreCase)
         { "FROM", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "OUTER", "CROSS", "ON", "WHERE", "AND", "OR" };
+
+    // The words that may follow a table of a FROM clause and are no alias of it
+    static readonly HashSet<string> AfterTableWords = new(StringComparer.OrdinalIgnoreCase)
+        { "WITH", "WHERE", "GROUP", "ORDER", "HAVING", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "OUTER", "CROSS", "ON", "UNION", "EXCEPT", "INTERSECT" };
+
+    // The name after a table in a FROM clause is its alias (FROM t x, FROM t AS x), not the clause that follows
+    static bool IsTableAlias(Tok x) => x.Kind == K.Quoted || (x.Kind == K.Word && !AfterTableWords.Contains(x.T));
 
     static void UpdateFrom(List<Tok> t)
     {
