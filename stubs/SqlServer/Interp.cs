@@ -378,11 +378,10 @@ sealed partial class Session
         var ism = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+SELECT\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         if (ism.Success && NonIdentityColumns(ism.Groups[1].Value) is string icols)
             sql = sql.Insert(ism.Index + ism.Length - "SELECT".Length, "(" + icols + ") ");
-        // A plain SELECT of one table with an IDENTITY column and no ORDER BY: SQL Server hands its rows back in the
-        // order they were added (the code reads some by their place), PostgreSQL in the order of their last change
-        if (System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bJOIN\b|\bDISTINCT\b|\bINTO\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bOVER\b|\bFOR\s+UPDATE\b|[;,]\s*$|\b(?:COUNT|SUM|MIN|MAX|AVG|STRING_AGG|ARRAY_AGG|BOOL_AND|BOOL_OR|EVERY)\s*\().)*?\bFROM\s+(""[^""]+""|\w+)(?:\s+(?:AS\s+)?(?!WHERE\b)\w+)?\s*(?:WHERE\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bFOR\s+UPDATE\b|;|\b(?:COUNT|SUM|MIN|MAX|AVG)\s*\().)*)?$",
-                System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline) is { Success: true } om
-            && IdentityColumn(om.Groups[1].Value) is { Length: > 0 } idc)
+        // A plain SELECT of one table with an IDENTITY column, no ORDER BY and no aggregate: SQL Server hands its rows back in
+        // the order they were added (the code reads some by their place), PostgreSQL in the order of their last change
+        if (PlainSelect.Match(sql) is { Success: true } om && IdentityColumn(om.Groups[1].Value) is { Length: > 0 } idc
+            && !System.Text.RegularExpressions.Regex.Matches(sql, @"\b(\w+)\s*\(").Any(m => Aggregates().Contains(m.Groups[1].Value)))
             sql += " ORDER BY " + idc;
         bool sp = tranCount > 0;
         using var batch = new NpgsqlBatch(pg);
@@ -474,6 +473,19 @@ sealed partial class Session
             + table + " AND is_identity = 'NO' HAVING COUNT(*) < (SELECT COUNT(*) FROM information_schema.columns WHERE table_name = " + table + ")",
             (c, rows) => cols = rows.Count > 0 ? rows[0][0] as string : null, out _);
         return cols;
+    }
+
+    static readonly System.Text.RegularExpressions.Regex PlainSelect = new(@"^\s*SELECT\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bJOIN\b|\bDISTINCT\b|\bINTO\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bOVER\b|\bFOR\s+UPDATE\b|[;,]\s*$).)*?\bFROM\s+(""[^""]+""|\w+)(?:\s+(?:AS\s+)?(?!WHERE\b)\w+)?\s*(?:WHERE\b(?:(?!\bSELECT\b|\bORDER\s+BY\b|\bGROUP\s+BY\b|\bLIMIT\b|\bUNION\b|\bEXCEPT\b|\bINTERSECT\b|\bHAVING\b|\bFOR\s+UPDATE\b|;).)*)?$",
+        System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+
+    // The names of the database's aggregate functions (the built-in ones and the prelude's), looked up once
+    static HashSet<string> aggregates;
+    HashSet<string> Aggregates()
+    {
+        if (aggregates != null) return aggregates;
+        var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        Query("SELECT DISTINCT proname::text FROM pg_proc WHERE prokind = 'a'", (c, rows) => { foreach (var r in rows) names.Add((string)r[0]); }, out _);
+        return aggregates = names;
     }
 
     // The IDENTITY column of a table ("" where it has none), looked up once
