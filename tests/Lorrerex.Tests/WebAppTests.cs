@@ -94,10 +94,10 @@ namespace Lorrerex.Tests
         [Fact]
         public void MvcGenerationWritesTheCategoryRateOfTheNewSalaryToTheLatestCareerRecord()
         {
-            var db = Open(
-                "DELETE FROM TORMENEX_MVC WHERE PROFILECODE = 'MVCP'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'MVC1'", "DELETE FROM EMPLOYMT WHERE EMP_NO = 'MVC1'",
+            string[] cleanup = { "DELETE FROM TORMENEX_MVC WHERE PROFILECODE = 'MVCP'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'MVC1'", "DELETE FROM EMPLOYMT WHERE EMP_NO = 'MVC1'",
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = 'MVC1'", "DELETE FROM PAYPARA1 WHERE PROFILECODE = 'MVCP'", "DELETE FROM COMPANIES_COUNTRIES WHERE CompanyCode = 'MVCCO'",
-                "DELETE FROM COMPANIES WHERE CompanyCode = 'MVCCO'",
+                "DELETE FROM COMPANIES WHERE CompanyCode = 'MVCCO'" };
+            var db = Open(cleanup.Concat(new[] {
                 "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('MVCCO', 'Mvc Test Pte Ltd')",
                 "INSERT INTO COMPANIES_COUNTRIES (CompanyCode, Country, PROFILECODE) VALUES ('MVCCO', 'MVCLAND', 'MVCP')",
                 "INSERT INTO PAYPARA1 (PROFILECODE, CODE9, NVCCAP, MVC, NVCROUND) VALUES ('MVCP', 'O', 3, 'T', 2)",
@@ -105,14 +105,21 @@ namespace Lorrerex.Tests
                 "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('MVC1', 'T1', '2024-01-01')",
                 "INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, CATEGORY, OLD_SALARY, NEW_SALARY, COMPANYCODE) VALUES ('MVC1', 99001, '2023-01-01', 'C1', 1500, 1600, 'MVCCO'), " +
                 "('MVC1', 99002, '2024-01-01', 'C1', 1800, 2000, 'MVCCO')",
-                "INSERT INTO TORMENEX_MVC (PROFILECODE, CODETYPE, MVC_CODE, MVC_AMT) VALUES ('MVCP', 'T', 'T1', NULL), ('MVCP', 'C', 'C1', 4.5)");
+                "INSERT INTO TORMENEX_MVC (PROFILECODE, CODETYPE, MVC_CODE, MVC_AMT) VALUES ('MVCP', 'T', 'T1', NULL), ('MVCP', 'C', 'C1', 4.5)" }).ToArray());
             var adapter = new GlobalSetting_TORMENEX();
-
-            Assert.True(adapter.GenerateMvcTormenex(ref db, "MVCLAND"), adapter.ErrMsg);
-
             var rows = new DataTable();
-            Assert.True(db.FillTable("SELECT CAREERID, NVCPERCENT, NVCMAX, NVCACCUM, NVC FROM EMP_PROS WHERE EMP_NO = 'MVC1' ORDER BY CAREERID", false, ref rows), db.ErrMsg);
-            db.CloseConnection();
+            try
+            {
+                Assert.True(adapter.GenerateMvcTormenex(ref db, "MVCLAND"), adapter.ErrMsg);
+                Assert.True(db.FillTable("SELECT CAREERID, NVCPERCENT, NVCMAX, NVCACCUM, NVC FROM EMP_PROS WHERE EMP_NO = 'MVC1' ORDER BY CAREERID", false, ref rows), db.ErrMsg);
+            }
+            finally
+            {
+                // The test's company stays nowhere: pages that read the first company's parameters (EMSDetails' save) would find it.
+                foreach (string s in cleanup)
+                    db.ExecuteNonQuery(s, false);
+                db.CloseConnection();
+            }
             Assert.Equal(DBNull.Value, rows.Rows[0]["NVC"]);
             Assert.Equal(new object[] { 99002, 4.5, 4.5, 90.0, 81.0 }, rows.Rows[1].ItemArray.Select(v => v is int ? v : (object)Convert.ToDouble(v)));
         }
