@@ -755,13 +755,15 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Period listing (Customization/GaldalorSalaryApi/GaldalorPeriodListing): for a year with no periods its setup
         /// lists the twelve open periods of the year (sp_SetupPayPeriods); once the login period's salary export has run
-        /// (state "P"), its lock marks the period locked (sp_LockUnlockPeriod).
+        /// (state "P"), its lock marks the period locked (sp_LockUnlockPeriod) and writes the lock's audit
+        /// (sp_UpsertAuditGALDALOR), which the audit page (GaldalorAudit) lists under its category and period.
         /// </summary>
         [Fact]
         public void PeriodListingPageSetsUpTheYearsPeriodsAndLocksTheRunPeriod()
         {
             const string page = "Customization/GaldalorSalaryApi/GaldalorPeriodListing.aspx";
             Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
+            string lastAudit = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM AUDITGMS").Rows[0]["ID"].ToString();
             try
             {
                 using (var site = new WebSite())
@@ -777,14 +779,19 @@ namespace Lorrerex.Tests
                     Run("UPDATE PERIOD_LISTING SET LOCKED = 'P' WHERE PERIOD = '202601'");
                     html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "ddlYear", "2026" }, { "btnLockPeriod", "btnLockPeriod" } });
                     Assert.Contains(">202601</td><td>L<", html);
+
+                    const string audit = "Customization/GaldalorSalaryApi/GaldalorAudit.aspx";
+                    html = site.PostBack(audit, site.Get(audit), new Dictionary<string, string> { { "ddlAuditPeriod", "202601" }, { "ddlAuditCategory", "E-PAYROLL" }, { "__EVENTTARGET", "ddlAuditCategory" } });
+                    Assert.Contains(">LOCK PERIOD - EXPORT PAYROLL DETAILS</td><td>202601</td><td>E-PAYROLL<", html);
                 }
+                Assert.Equal(1, Read("SELECT ID FROM AUDITGMS WHERE ID > " + lastAudit + " AND USERID = 'ADMIN' AND OPERATION = 'LOCK PERIOD - EXPORT PAYROLL DETAILS' AND PERIOD = '202601' AND CATEGORY = 'E-PAYROLL'").Rows.Count);
                 DataTable period = Read("SELECT LOCKED, USERID FROM PERIOD_LISTING WHERE PERIOD = '202601'");
                 Assert.Equal("L", period.Rows[0]["LOCKED"].ToString().Trim());
                 Assert.Equal("ADMIN", period.Rows[0]["USERID"].ToString().Trim());
             }
             finally
             {
-                Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'");
+                Run("DELETE FROM PERIOD_LISTING WHERE [YEAR] = '2026'", "DELETE FROM AUDITGMS WHERE ID > " + lastAudit);
             }
         }
 
