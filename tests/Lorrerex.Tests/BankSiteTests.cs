@@ -121,6 +121,61 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The export/import run's SFTP transfer (ExportImport/Run, customised company HNF): for a process named HNF
+        // whose file name is a folder, the run encrypts the folder's *_hnf.txt files (AES, with the AesPassword of the
+        // company's SFTP_CREDENTIAL_SETTING rows) into its OUT folder and sends them by SFTP to the server those rows
+        // name (host/start.sh's openssh-server on 127.0.0.1, user epsftp); the page's log tells the upload.
+        [Fact]
+        public void RunPageSendsTheEncryptedFileBySftp()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "sftp21_" + Guid.NewGuid().ToString("N"));
+            string name = "run21_" + Guid.NewGuid().ToString("N").Substring(0, 8) + "_hnf.txt";
+            string[] cleanup =
+            {
+                "DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'SFTP21_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'SFTP21 HNF PROCESS'",
+                "DELETE FROM TCONDITION WHERE TCNAME = 'SFTP21 CONDITION'", "DELETE FROM TDETAIL WHERE TDTABLENAME = 'SFTP21'",
+                "DELETE FROM THEADER WHERE THNAME = 'SFTP21 TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'SFTP21 EXPORT SQL'",
+                "DELETE FROM SFTP_CREDENTIAL_SETTING WHERE COMPANY = 'HNF'", "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+            };
+            System.Data.DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            Run(cleanup);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, name), "EMP_NO,EMP_NAME\r\nSF0001,Sftp Tan\r\n");
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'HNF')",
+                "INSERT INTO SFTP_CREDENTIAL_SETTING (COUNTRY, PROFILECODE, COMPANY, [DESC], PARM) VALUES ('SINGAPORE', 'DEFAULT', 'HNF', 'IP/Address', '127.0.0.1'), ('SINGAPORE', 'DEFAULT', 'HNF', 'User ID', 'epsftp'), ('SINGAPORE', 'DEFAULT', 'HNF', 'Password', 'ePayroll#2026'), ('SINGAPORE', 'DEFAULT', 'HNF', 'Location', ''), ('SINGAPORE', 'DEFAULT', 'HNF', 'AesPassword', 'Sftp#21')",
+                "INSERT INTO THEADER (THNAME, THTABLE) VALUES ('SFTP21 TEMPLATE', 'EMPLOYEE')",
+                "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDEXTERNALCOLUMNNAME) SELECT THID, 'SFTP21', 'EMP_NO', 'EMP_NO' FROM THEADER WHERE THNAME = 'SFTP21 TEMPLATE'",
+                "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'SFTP21 CONDITION', '' FROM THEADER WHERE THNAME = 'SFTP21 TEMPLATE'",
+                "INSERT INTO PLOGIC (PLNAME) VALUES ('SFTP21 EXPORT SQL')",
+                "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'SFTP21 HNF PROCESS', 0, 1, '" + folder + "' FROM PLOGIC WHERE PLNAME = 'SFTP21 EXPORT SQL'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'SFTP21 CONDITION'), 'SFTP21_STEP', 1, 0 FROM PHEADER WHERE PHNAME = 'SFTP21 HNF PROCESS'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("ExportImport/Run.aspx");
+                    Match row = Regex.Match(page, "SFTP21 HNF PROCESS</td>.*?name=\"([^\"]*chkPHRun)\"", RegexOptions.Singleline);
+                    Assert.True(row.Success, page.Length > 3000 ? page.Substring(0, 3000) : page);
+                    string log = site.PostBack("ExportImport/Run.aspx", page, new Dictionary<string, string>
+                    {
+                        { row.Groups[1].Value, "on" }, { "ctl00$cpEI$btnStart", "btnStart" },
+                    });
+                    Assert.Contains("sftp: uploaded " + name + ".aes", log);
+                    Assert.Contains("File successfully upload.", log);
+                    Assert.True(File.Exists("/home/epsftp/" + name + ".aes"), log);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+                File.Delete("/home/epsftp/" + name + ".aes");
+                Directory.Delete(folder, true);
+            }
+        }
+
         // The CPF e-submission line file (AddOn/WebCPFReturnLine): for the CPF account chosen, the progress task
         // gathers the period's CPF rows through V_Employee_Status, and the next post sends the file, with the
         // employee's name record (NAD, his fund account and name) and the closing total and result records.
