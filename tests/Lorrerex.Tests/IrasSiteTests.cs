@@ -984,6 +984,49 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The Appendix 8A residence of an employee's IR8A (the record's value-in-kind tab, IrasUI/IRAS_ValueInKind2.aspx):
+        /// New and Save of a rented place keep its address, period and the rent less what the employee paid as the
+        /// residence's value, as the employee's IRDX8A row of address 1, batch O.
+        /// </summary>
+        [Fact]
+        public void AppendixEightAResidenceIsSaved()
+        {
+            SeedPrintEmployee("A8A RESIDENCE TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string residence = "IrasIr21/IrasUI/IRAS_ValueInKind2.aspx";
+                    string page = OpenRecordTab(site, "IRAS_ValueInKind2.aspx");
+                    page = site.PostBack(residence, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(residence, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "ddlIrasAddress", "1" }, { Content + "ddlTypeofFurnished", "N" },
+                        { Content + "txtADDR1", "8 RESIDENCE ROAD" }, { Content + "txtPOSTAL", "123456" },
+                        { Content + "txtOCCP_FROM", "01/01/2026" }, { Content + "txtOCCP_TO", "31/12/2026" }, { Content + "txtNO_OF_DAY", "365" },
+                        { Content + "txtNO_OF_EMP_SHARE", "1" }, { Content + "txtRentPaidIncludeRental", "12000" }, { Content + "txtRentPaidByEmp", "2000" },
+                        { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], BATCH_IND, REC_ID, ADDR1, OCCP_FROM, FURNITURE_RENT, RESIDENCE_VALUE FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal("1", saved.Rows[0]["REC_ID"].ToString().Trim());
+                Assert.Equal("8 RESIDENCE ROAD", saved.Rows[0]["ADDR1"].ToString().Trim());
+                Assert.Equal(new DateTime(2026, 1, 1), Convert.ToDateTime(saved.Rows[0]["OCCP_FROM"]));
+                Assert.Equal(12000, Convert.ToDouble(saved.Rows[0]["FURNITURE_RENT"]));
+                Assert.Equal(10000, Convert.ToDouble(saved.Rows[0]["RESIDENCE_VALUE"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM AUDITMAIN WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
         /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21UI/IndexForm_IR21.aspx, the
         /// original form exported as a workbook for the employee as both ends of the range): the workbook carries
         /// the employer, the employee with his dates of commencement and cessation, his child from his family rows

@@ -19,7 +19,7 @@
     <asp:Label ID="Label2" runat="server" />
     ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
     <asp:Label ID="lblIrasAddress" runat="server" />
-    ddlIrasAddress <asp:DropDownList ID="ddlIrasAddress" runat="server" OnSelectedIndexChanged="ddlIrasAddress_SelectedIndexChanged" AutoPostBack="true" />
+    ddlIrasAddress <asp:DropDownList ID="ddlIrasAddress" runat="server" OnSelectedIndexChanged="ddlIrasAddress_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1">1</asp:ListItem></asp:DropDownList>
     <asp:Label ID="lblTotalCount" runat="server" />
     <asp:Panel ID="pnlMain" runat="server" />
     txtOCCP_FROM <asp:TextBox ID="txtOCCP_FROM" runat="server" OnTextChange="txtOCCP_FROM_TextChange" />
@@ -36,7 +36,7 @@
     txtPOSTAL <asp:TextBox ID="txtPOSTAL" runat="server" />
     <asp:CheckBox ID="chkIsAddress" runat="server" Text="chkIsAddress" OnCheckedChanged="chkIsAddress_CheckedChanged" AutoPostBack="true" />
     txtTaxableValue <asp:TextBox ID="txtTaxableValue" runat="server" />
-    ddlTypeofFurnished <asp:DropDownList ID="ddlTypeofFurnished" runat="server" />
+    ddlTypeofFurnished <asp:DropDownList ID="ddlTypeofFurnished" runat="server"><asp:ListItem Value="N">N</asp:ListItem><asp:ListItem Value="P">P</asp:ListItem><asp:ListItem Value="F">F</asp:ListItem></asp:DropDownList>
     txtRentPaidByEmp <asp:TextBox ID="txtRentPaidByEmp" runat="server" />
     <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
     <asp:Button ID="btnCalculate" runat="server" Text="btnCalculate" />

@@ -1,0 +1,12 @@
+-- IRAS module, third part (issue 24): schema corrections the IRAS pages need.
+
+-- Appendix 8A residence (IrasUI/IRAS_ValueInKind2): the period of occupation is saved and read as dates
+-- (DateTime.Parse of the page's From/To dates; ValueInKindDAL and the import compare them with DateTime).
+ALTER TABLE [dbo].[IRDX8A] DROP COLUMN [OCCP_FROM]
+GO
+ALTER TABLE [dbo].[IRDX8A] DROP COLUMN [OCCP_TO]
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OCCP_FROM] DATETIME NULL
+GO
+ALTER TABLE [dbo].[IRDX8A] ADD [OCCP_TO] DATETIME NULL
+GO
