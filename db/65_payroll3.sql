@@ -57,3 +57,58 @@ BEGIN
     ORDER BY ID DESC
 END
 GO
+
+-- OT_OTDATA (the SolraLor OT data: hours by OT rate in OT10_O_C..OT20_A_L, fixed-allowance counts in FIX1..FIX10)
+-- gets the columns the SolraLor OT process reads from usp_OT_OTDATA_CRUD's rows (006 PayrollAdapter.OT
+-- MapDataRowToOTData: ID, DEPT, SECT, NORAMT, REMARK and who made and changed the row).
+ALTER TABLE [dbo].[OT_OTDATA] ADD [ID] INT IDENTITY(1,1) NOT NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [DEPT] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [SECT] NVARCHAR(255) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [NORAMT] DECIMAL(18, 2) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [REMARK] NVARCHAR(MAX) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [CreatedBy] NVARCHAR(50) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [CreatedDate] DATETIME NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [ModifiedBy] NVARCHAR(50) NULL
+GO
+ALTER TABLE [dbo].[OT_OTDATA] ADD [ModifiedDate] DATETIME NULL
+GO
+
+-- usp_OT_OTDATA_CRUD, action GETBYPERIOD (006 PayrollAdapter.GetOTDataByPeriodSolraLor, the SolraLor OT process's
+-- transfer, Customization/SolraLor/OTProcess): the period and cycle's OT data of the employees of @QueryString (the
+-- page's AND ... conditions on EMPLOYEE), with the employee's name and the fixed-allowance codes and rates of the
+-- current (active) OT setup (OTSETUP, saved by Customization/SolraLor/OTSetup) as FIX1_CODE/FIX1_RATE ..
+-- FIX10_CODE/FIX10_RATE. Its other actions (UPSERT, GETBYID, GETBYEMPNOPERIOD, BATCHINSERT, BATCHUPDATE) are reached
+-- only by the SolraLor OT data entry, whose page is not in the parts; they are not written.
+CREATE PROCEDURE [dbo].[usp_OT_OTDATA_CRUD]
+    @Action NVARCHAR(20),
+    @PERIOD NVARCHAR(6) = NULL,
+    @CYCLE NVARCHAR(10) = NULL,
+    @QueryString NVARCHAR(MAX) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON
+    IF @Action = 'GETBYPERIOD'
+    BEGIN
+        DECLARE @SQL NVARCHAR(MAX)
+        SET @SQL = N'SELECT D.ID, D.EMP_NO, EMPLOYEE.EMP_NAME, D.PERIOD, D.CYCLE, D.[DATE], D.DEPT, D.SECT, '
+            + N'D.OT10_O_C, D.OT10_O_L, D.OT15_O_C, D.OT15_O_L, D.OT20_O_C, D.OT20_O_L, D.OT10_A_C, D.OT10_A_L, D.OT15_A_C, D.OT15_A_L, D.OT20_A_C, D.OT20_A_L, '
+            + N'D.FIX1, D.FIX2, D.FIX3, D.FIX4, D.FIX5, D.FIX6, D.FIX7, D.FIX8, D.FIX9, D.FIX10, '
+            + N'S.FIX1 AS FIX1_CODE, S.RATE1 AS FIX1_RATE, S.FIX2 AS FIX2_CODE, S.RATE2 AS FIX2_RATE, S.FIX3 AS FIX3_CODE, S.RATE3 AS FIX3_RATE, '
+            + N'S.FIX4 AS FIX4_CODE, S.RATE4 AS FIX4_RATE, S.FIX5 AS FIX5_CODE, S.RATE5 AS FIX5_RATE, S.FIX6 AS FIX6_CODE, S.RATE6 AS FIX6_RATE, '
+            + N'S.FIX7 AS FIX7_CODE, S.RATE7 AS FIX7_RATE, S.FIX8 AS FIX8_CODE, S.RATE8 AS FIX8_RATE, S.FIX9 AS FIX9_CODE, S.RATE9 AS FIX9_RATE, '
+            + N'S.FIX10 AS FIX10_CODE, S.RATE10 AS FIX10_RATE, '
+            + N'D.NORAMT, D.ISACTIVE AS IsActive, D.CreatedBy, D.CreatedDate, D.ModifiedBy, D.ModifiedDate, D.REMARK '
+            + N'FROM OT_OTDATA D INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = D.EMP_NO '
+            + N'LEFT JOIN OTSETUP S ON S.OTSETUP_ID = (SELECT MAX(OTSETUP_ID) FROM OTSETUP WHERE IsActive = 1) '
+            + N'WHERE D.PERIOD = @PERIOD AND D.CYCLE = @CYCLE AND EMPLOYEE.EMP_NO <> N'''' ' + ISNULL(@QueryString, N'') + N' ORDER BY D.ID'
+        EXEC sp_executesql @SQL, N'@PERIOD NVARCHAR(6), @CYCLE NVARCHAR(10)', @PERIOD, @CYCLE
+    END
+END
+GO

@@ -215,6 +215,62 @@ namespace Lorrerex.Tests
             }
         }
 
+        private static readonly string[] RemoveSolraLorOTEmployee =
+        {
+            "DELETE FROM P_HTRX WHERE EMPCODE = 'SLSITE1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'SLSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'SLSITE1'",
+            "DELETE FROM CPFMAX WHERE EMPCODE = 'SLSITE1'", "DELETE FROM CPFTRX WHERE EMPCODE = 'SLSITE1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'SLSITE1'",
+            "DELETE FROM EMP_PROS WHERE EMP_NO = 'SLSITE1'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'SLSITE1'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'SLSITE1'",
+            "DELETE FROM OT_OTDATA WHERE EMP_NO = 'SLSITE1'", "DELETE FROM TABLE_REF WHERE EMP_NO = 'SLSITE1'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'SLSITE1'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = 'SLFIX1' AND [DESC] = 'SOLRALOR OT PROCESS SITE TEST'",
+        };
+
+        /// <summary>
+        /// SolraLor OT process (Customization/SolraLor/OTProcess): the run (the progress bar's task) turns the period's
+        /// SolraLor OT data (OT_OTDATA, usp_OT_OTDATA_CRUD GETBYPERIOD) into pay items: each fixed-allowance count at the
+        /// code and rate of the current OT setup (OTSETUP), run through the engine with the month's pay. The active
+        /// setups that stood before are set aside for the test and put back.
+        /// </summary>
+        [Fact]
+        public void SolraLorOTProcessPagePaysTheFixedAllowancesAtTheCurrentSetupsRates()
+        {
+            Run(RemoveSolraLorOTEmployee);
+            DataTable before = Read("SELECT OTSETUP_ID FROM OTSETUP WHERE IsActive = 1");
+            int last = System.Convert.ToInt32(Read("SELECT ISNULL(MAX(OTSETUP_ID), 0) FROM OTSETUP").Rows[0][0]);
+            string lastAudit = Read("SELECT ISNULL(MAX(ID), 0) FROM AuditMain").Rows[0][0].ToString();
+            Run("UPDATE OTSETUP SET IsActive = 0 WHERE IsActive = 1",
+                "INSERT INTO OTSETUP (FIX1, RATE1, IsActive) VALUES ('SLFIX1', 12.5, 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('SLSITE1', 'SOLRALOR OT PROCESS SITE TEST', '1991-05-10', '2020-01-06', 'SLSITE1', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('SLSITE1', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'SLSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('SLSITE1', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('SLSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND, IS_OT, IS_NPL, IS_GRP, IS_TAX, IS_ACTIVE) VALUES ('SLFIX1', '2026', 'SOLRALOR OT PROCESS SITE TEST', 'T', 'F', 'F', 'F', 1, 'T')",
+                "INSERT INTO OT_OTDATA (EMP_NO, PERIOD, CYCLE, FIX1) VALUES ('SLSITE1', '202601', 'E', '4')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "Customization/SolraLor/OTProcess.aspx";
+                    string result = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("Employee Code[SLSITE1] - OK!", result);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'SLSITE1' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(50d, amount("SLFIX1"));
+                Assert.Equal(4050d, amount("GROSS_WAGE"));
+            }
+            finally
+            {
+                Run(RemoveSolraLorOTEmployee);
+                Run("DELETE FROM OTSETUP WHERE OTSETUP_ID > " + last, "DELETE FROM AuditMain WHERE ID > " + lastAudit + " AND OP_DESC = 'PROCESS CASUAL RUN' AND PERIOD = '202601'");
+                foreach (DataRow row in before.Rows)
+                    Run("UPDATE OTSETUP SET IsActive = 1 WHERE OTSETUP_ID = " + row[0]);
+            }
+        }
+
         /// <summary>
         /// OT batch setup (Customization/EllevexInternal/BatchSetup): a new batch code saved from the page stands as
         /// an active code of the batch category (BAT), which the OT data entry lists, and the page's list shows it.
