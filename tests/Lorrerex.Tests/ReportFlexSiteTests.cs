@@ -1205,5 +1205,40 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The graphical analysis (Chart/GraphicalAnalysis, its page method GetAllRecords, which the page's chart script
+        // calls): the basic pay of the period summed by department, one point per ticked department with its name.
+        [Fact]
+        public void GraphicalAnalysisChartsTheBasicPayOfTheTickedDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string dep = "GA" + id, emp = "GE" + id;
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = '" + dep + "'" };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Chart Dept " + id + "', 'DEP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, DEPARTMENT_CODE) VALUES ('" + emp + "', 'Chart Tan " + id + "', 'DEMO', '" + dep + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', 'BASIC', 'WAGES', 2750, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    Assert.Contains("GraphicalAnalysis", site.Get("ReportFlex/Chart/GraphicalAnalysis.aspx"));
+                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + "ReportFlex/Chart/GraphicalAnalysis.aspx/GetAllRecords")
+                    {
+                        Content = new StringContent("{\"param\":{\"codes\":\"" + dep + "\",\"type\":\"DEP\",\"cycles\":\"E\",\"group\":\"\",\"report\":\"BASIC\","
+                            + "\"from\":\"202601\",\"to\":\"202601\",\"compare\":\"false\"}}", Encoding.UTF8, "application/json"),
+                    });
+                    string body = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.IsSuccessStatusCode, body);
+                    Assert.Contains("\\\"ITEM\\\":\\\"Chart Dept " + id + "\\\",\\\"AMT\\\":2750", body);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
