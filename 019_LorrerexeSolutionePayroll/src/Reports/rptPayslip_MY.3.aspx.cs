@@ -14,6 +14,7 @@ using Lorrerex.eSolution.Controls;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using System.Data;
 using Aspose.Cells;
 
@@ -210,19 +211,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
                 if (ba.LoadSetupParam("PayslipVersion", "ePayroll").ToString().Trim().ToLower() == "flexcel")
                 {
-                    Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.ReportSize flexcelSize;
+                    Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.ReportSize flexcelSize;
 
                     switch (ddlSize.SelectedValue.ToString())
                     {
                         case "A4":
                         case "A4_V2":
-                            flexcelSize = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.ReportSize.A4;
+                            flexcelSize = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.ReportSize.A4;
                             break;
                         case "5.5":
-                            flexcelSize = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.ReportSize.FivePointFiveInch;
+                            flexcelSize = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.ReportSize.FivePointFiveInch;
                             break;
                         case "4.0":
-                            flexcelSize = Lorrerex.eSolution.ePayroll.Reports.Payslip.FlexcelUtility.ReportSize.FourInch;
+                            flexcelSize = Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports.FlexcelUtility.ReportSize.FourInch;
                             break;
                         default:
                             throw new Exception("Report size is not define under A4, 5.5\" or 4.0\"");

@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.WebUtil;
 using System.Collections.Generic;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using System.Linq;
 using Lorrerex.eSolution.Class;
 using System.Drawing.Imaging;

@@ -535,6 +535,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
         public bool PrintWorkDay { get; set; }
         public bool PrintStatuNum { get; set; }
         public bool isMegaCorp { get; set; }
+        public bool isJaldeVik { get; set; }
         public FlexcelUtility.Country Country { get; set; }
         public bool PrintMSO { get; set; }
         public bool PrintCPFType { get; set; }
