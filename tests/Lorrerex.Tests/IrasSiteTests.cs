@@ -537,6 +537,38 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// IRAS API submission of Appendix 8A (IrasUI/IRAS_API.aspx?param=V, A8A ticked): Generate writes the income
+        /// year's A8A batch from the employee's benefits-in-kind record (IRDX8A, batch O), an IRASAPI row holding his
+        /// NRIC and his residence's value.
+        /// </summary>
+        [Fact]
+        public void AppendixEightABatchIsGeneratedForTheApi()
+        {
+            SeedPrintEmployee("A8A API TEST", @"INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
+ INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, REC_ID, COMPANYCODE, ADDR1, POSTAL, RESIDENCE_VALUE, TOTAL_BENEFIT, REVISION)
+   VALUES (@E, '2026', 'O', '1', 'DEMO', '8 ROAD', '111222', 13579, 13579, 0)");
+            const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string api = "IrasIr21/IrasUI/IRAS_API.aspx?param=V";
+                    var choice = new Dictionary<string, string> { { "ddlBatchIndi", "O" }, { "txtUserIC", "S1234567D" }, { "chkA8A", "on" }, { "txtAppendix8A", "A8A" }, { "chkExclude21", "on" }, { "ddlNameofCpf", "0" }, { "btnGenerate", "btnGenerate" } };
+                    string page = site.PostBack(api, site.Get(api), choice);
+                    Assert.True(page.Contains("Completed!"), page);
+                }
+                DataTable batch = Run("SELECT DOCUMENTDATA FROM IRASAPI WHERE RECORDID IN " + mine + " AND DOCUMENTID = 'A8A'", true);
+                string data = string.Concat(batch.Rows.Cast<DataRow>().Select(r => r["DOCUMENTDATA"].ToString()));
+                Assert.Contains("S7654321F", data);
+                Assert.Contains("13579", data);
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM IRDX8A WHERE EMPCODE = @E;");
+            }
+        }
+
         /// <summary>The text a PDF draws: its content streams, inflated (zlib, the two header bytes skipped).</summary>
         /// <summary>
         /// Seeds the test's employee as the IR8A print test does (paid BASIC 4000 in 202603), with a department
@@ -1019,6 +1051,45 @@ namespace Lorrerex.Tests
                 Assert.Equal(new DateTime(2026, 1, 1), Convert.ToDateTime(saved.Rows[0]["OCCP_FROM"]));
                 Assert.Equal(12000, Convert.ToDouble(saved.Rows[0]["FURNITURE_RENT"]));
                 Assert.Equal(10000, Convert.ToDouble(saved.Rows[0]["RESIDENCE_VALUE"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM AUDITMAIN WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
+        /// The Appendix 8A other benefits of an employee's IR8A (the record's others tab, IrasUI/IRAS_Continue.aspx):
+        /// New and Save keep the education expenses, car benefit and life insurance as the employee's IRDX8A row of
+        /// the income year, batch O.
+        /// </summary>
+        [Fact]
+        public void AppendixEightAOtherBenefitsAreSaved()
+        {
+            SeedPrintEmployee("A8A OTHERS TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string others = "IrasIr21/IrasUI/IRAS_Continue.aspx";
+                    string page = OpenRecordTab(site, "IRAS_Continue.aspx");
+                    page = site.PostBack(others, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(others, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "txtEducationExpenses", "1500" }, { Content + "txtCarBenefit", "2400" },
+                        { Content + "txtLifeInsurance", "300" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], BATCH_IND, COMPANYCODE, EDUCATIOANL_EXPENSE, CAR_BENEFIT1, LIFE_INSURANCE FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal(1500, Convert.ToDouble(saved.Rows[0]["EDUCATIOANL_EXPENSE"]));
+                Assert.Equal(2400, Convert.ToDouble(saved.Rows[0]["CAR_BENEFIT1"]));
+                Assert.Equal(300, Convert.ToDouble(saved.Rows[0]["LIFE_INSURANCE"]));
             }
             finally
             {
