@@ -236,7 +236,7 @@ namespace Lorrerex.Tests
             Run(RemoveSolraLorOTEmployee);
             DataTable before = Read("SELECT OTSETUP_ID FROM OTSETUP WHERE IsActive = 1");
             int last = System.Convert.ToInt32(Read("SELECT ISNULL(MAX(OTSETUP_ID), 0) FROM OTSETUP").Rows[0][0]);
-            string lastAudit = Read("SELECT ISNULL(MAX(ID), 0) FROM AuditMain").Rows[0][0].ToString();
+            object lastAudit = Read("SELECT MAX(TRANSTAMP) FROM AuditMain WHERE OP_DESC = 'PROCESS CASUAL RUN'").Rows[0][0];
             Run("UPDATE OTSETUP SET IsActive = 0 WHERE IsActive = 1",
                 "INSERT INTO OTSETUP (FIX1, RATE1, IsActive) VALUES ('SLFIX1', 12.5, 1)",
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
@@ -265,7 +265,8 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(RemoveSolraLorOTEmployee);
-                Run("DELETE FROM OTSETUP WHERE OTSETUP_ID > " + last, "DELETE FROM AuditMain WHERE ID > " + lastAudit + " AND OP_DESC = 'PROCESS CASUAL RUN' AND PERIOD = '202601'");
+                Run("DELETE FROM OTSETUP WHERE OTSETUP_ID > " + last, "DELETE FROM AuditMain WHERE OP_DESC = 'PROCESS CASUAL RUN' AND PERIOD = '202601'" +
+                    (lastAudit == DBNull.Value ? "" : " AND TRANSTAMP > '" + ((DateTime)lastAudit).ToString("yyyy-MM-dd HH:mm:ss.fff") + "'"));
                 foreach (DataRow row in before.Rows)
                     Run("UPDATE OTSETUP SET IsActive = 1 WHERE OTSETUP_ID = " + row[0]);
             }
