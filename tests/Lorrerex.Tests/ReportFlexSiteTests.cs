@@ -1240,5 +1240,44 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The payroll department report (CustomizeReport/PayrollDepartmentRptMGMT, detail by department, Excel): the
+        // employee of the period is listed under his department with his basic and prorated salary (EMP_PROS) and the
+        // allowance paid in the period in the first pay item column.
+        [Fact]
+        public void PayrollDepartmentReportListsTheEmployeesSalaryAndAllowanceUnderHisDepartment()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string dep = "PD" + id, emp = "PE" + id, alw = "PA" + id;
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = '" + dep + "'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + alw + "'" };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Dept " + id + "', 'DEP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Dept Lee " + id + "', 'S1234567A', 'DEMO', '" + dep + "', '2015-03-01')",
+                "INSERT INTO EMPSERV (PERIOD, EMP_NO, COMPANY, DEPARTMENT) VALUES ('202601', '" + emp + "', 'DEMO', '" + dep + "')",
+                "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, LASTUPDATEDATE, DEPARTMENT, NEW_SALARY) VALUES ('" + emp + "', '2020-01-01', '2020-01-01', '" + dep + "', 4100)",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + alw + "', '2026', 'Allowance " + id + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', 'BASIC', 'WAGES', 4100, 0), "
+                    + "('202601', 'E', '" + emp + "', 'DEMO', '" + dep + "', '" + alw + "', 'ALLOW', 230, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CustomizeReport/PayrollDepartmentRptMGMT.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbFullMonth", "on" },
+                        { "radioBLPrintBy", "D" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains(dep + "\tDept " + id + "\t\t\t" + emp + "\tDept Lee " + id + "\tS1234567A\t", book);
+                    Assert.Contains("\t4100\t4100\t230\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
