@@ -227,6 +227,61 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             MoveEmployee("Last");
         }
 
+        /// <summary>
+        /// The grid's record pick: a click on a row posts back as that row's select (the select column itself is
+        /// hidden by HideSelectColumn), and the picked record is shown on the form.
+        /// </summary>
+        protected void gvEmpUpdateCareer_RowDataBound(object sender, GridViewRowEventArgs e)
+        {
+            if (e.Row.RowType == DataControlRowType.DataRow)
+                e.Row.Attributes["onclick"] = ClientScript.GetPostBackClientHyperlink(gvEmpUpdateCareer, "Select$" + e.Row.RowIndex.ToString());
+        }
+
+        protected void gvEmpUpdateCareer_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            OpenDB();
+            LoadCareer(Convert.ToInt32(gvEmpUpdateCareer.SelectedDataKey.Values[0]));
+            gvEmpUpdateCareer.SelectedRowStyle.CssClass = "GridDefaultSelectedRow";
+            CloseDB();
+            SetDirtyOff();
+        }
+
+        /// <summary>
+        /// Deletes the career record shown (hfCarrerID), once confirmed (confirmDeleteExt): the processed-payroll
+        /// check of its period (CheckPayrollRecord_Delete_New), the delete audit line (AuditTrailDelete), then its
+        /// EMP_PROS row; the employee's remaining records are shown again.
+        /// </summary>
+        protected void btnDelete_Click(object sender, EventArgs e)
+        {
+            if (!RestrictedUser())
+                return;
+            if (hfCarrerID.Value.Trim(new char[] { ',' }) == string.Empty)
+                return;
+            carrierID = Convert.ToInt32(hfCarrerID.Value.Trim(new char[] { ',' }));
+            OpenDB();
+            CheckPayrollRecord_Delete_New();
+            DbConn.TransBegin();
+            AuditTrailDelete();
+            System.Collections.Generic.Dictionary<string, object> primaryKeyCareer = new System.Collections.Generic.Dictionary<string, object>();
+            primaryKeyCareer.Add("CAREERID", carrierID);
+            primaryKeyCareer.Add("EMP_NO", empID);
+            if (!adtEmp.DeleteCarrerProgression(ref DbConn, true, primaryKeyCareer))
+            {
+                MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                DbConn.TransRollback();
+                CloseDB();
+                return;
+            }
+            DbConn.TransCommit();
+            hfCarrerID.Value = string.Empty;
+            ProgressionGVDataBind(empID);
+            lblCareerMessage.Text = "DELETE SUCCESSFUL.";
+            if (bIsProcess == true)
+                MsgBoxPayroll(this.Page, MessageIcon.Warning, "This employee already has payroll transaction for the Progression/Effective date changed, Please go to modify pay record and Save again, Period >= " + sEffectivePeriod, false);
+            CloseDB();
+            SetDirtyOff();
+        }
+
         private static int MoveIndex(string move, int index, int count)
         {
             return move == "First" ? 0 : move == "Previous" ? index - 1 : move == "Next" ? index + 1 : count - 1;

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EMSCareer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSCareer" MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="EMSCareer.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.EMSCareer" MasterPageFile="~/PayrollSetup/EMSMasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cpEMS" runat="server">
         <asp:UpdatePanel ID="updatePanelCareer" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfIncrement" runat="server" />
@@ -138,13 +138,13 @@
         <input type="hidden" id="hfMvcAccumPercent" runat="server" />
         <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" CausesValidation="false" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" />
+        <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" CausesValidation="false" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" CausesValidation="false" />
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" OnClick="btnFirst_Click" CausesValidation="false" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnClick="btnPrevious_Click" CausesValidation="false" />
         <asp:Button ID="btnNext" runat="server" Text="btnNext" OnClick="btnNext_Click" CausesValidation="false" />
         <asp:Button ID="btnLast" runat="server" Text="btnLast" OnClick="btnLast_Click" CausesValidation="false" />
-        <asp:GridView ID="gvEmpUpdateCareer" runat="server" AutoGenerateColumns="false" DataKeyNames="CAREERID">
+        <asp:GridView ID="gvEmpUpdateCareer" runat="server" AutoGenerateColumns="false" DataKeyNames="CAREERID" OnRowDataBound="gvEmpUpdateCareer_RowDataBound" OnSelectedIndexChanged="gvEmpUpdateCareer_SelectedIndexChanged">
             <Columns>
                 <asp:CommandField ShowSelectButton="true" />
                 <asp:BoundField DataField="CODE" HeaderText="CODE" />
