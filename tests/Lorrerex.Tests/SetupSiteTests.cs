@@ -1385,5 +1385,67 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void OlderCareerPagePicksARecordFromTheGridAndDeletesIt()
+        {
+            // N_Career (EMSCareer): a click on a grid row shows that record; Delete removes the record shown.
+            string empNo = Unique("CD"), older = Unique("PA"), newer = Unique("PB");
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@OLD", older }, { "@NEW", newer } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP, DEPARTMENT_CODE) " +
+                "VALUES (@EMP, 'CAREER DELETE TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-01-01', '1', 'S', 'DEMO', 'DEMO', 'STD', 'GEN')", p);
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@OLD, 'CAREER PICK OLDER', 'PRO', 1)", p);
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@NEW, 'CAREER PICK NEWER', 'PRO', 1)", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, OLD_SALARY, INCREMENT_AMT, NEW_SALARY, DEPARTMENT, COMPANYCODE) " +
+                "VALUES (@EMP, @OLD, '2020-01-01', '2020-01-01', 0, 0, 4000, 'GEN', 'DEMO')", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, OLD_SALARY, INCREMENT_AMT, NEW_SALARY, DEPARTMENT, COMPANYCODE) " +
+                "VALUES (@EMP, @NEW, '2021-01-01', '2021-01-01', 4000, 500, 4500, 'GEN', 'DEMO')", p);
+            string olderId = Convert.ToString(Scalar("SELECT CAREERID FROM EMP_PROS WHERE EMP_NO = @EMP AND CODE = @OLD", p));
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_Career.aspx";
+                    string page = site.Get(path);
+                    // The employee is chosen from the name list: the page takes the employee of that list.
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeName", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeName") } });
+                    // The grid lists the newest first and shows it; its second row is the older record.
+                    Assert.Equal(newer, Regex.Match(Regex.Match(page, "(?s)<select[^>]*ddlProgressionCode\"[^>]*>(.*?)</select>").Groups[1].Value, "selected=\"selected\" value=\"([^\"]*)\"").Groups[1].Value);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "__EVENTTARGET", NameOf(page, "ddlEmployeeName").Replace("ddlEmployeeName", "gvEmpUpdateCareer") }, { "__EVENTARGUMENT", "Select$1" } });
+                    Assert.Equal(older, Regex.Match(Regex.Match(page, "(?s)<select[^>]*ddlProgressionCode\"[^>]*>(.*?)</select>").Groups[1].Value, "selected=\"selected\" value=\"([^\"]*)\"").Groups[1].Value);
+                    Assert.Matches("hfCarrerID\"[^>]*value=\"" + olderId + "\"", page);
+                    page = Click(site, path, page, "btnDelete");
+                    Assert.Contains("DELETE SUCCESSFUL.", page);
+                }
+                Assert.Null(Scalar("SELECT CAREERID FROM EMP_PROS WHERE EMP_NO = @EMP AND CODE = @OLD", p));
+                Assert.NotNull(Scalar("SELECT CAREERID FROM EMP_PROS WHERE EMP_NO = @EMP AND CODE = @NEW", p));
+            }
+            finally
+            {
+                Execute("DELETE FROM AUDITMAIN WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM CODE WHERE CODE IN (@OLD, @NEW) AND CATEGORY = 'PRO'", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void UserAccessReportPreviewsTheUsersAccessRights()
+        {
+            // UserAccessReport's preview keeps the chosen users in the session and opens UserAccessFlexCel, which lays
+            // out one block per user (dtUserRight_<user>, dtMenuRight_<user>) in its template and fills it.
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "UserProfileSetup/UserAccessReport.aspx";
+                Click(site, path, site.Get(path), "btnPreview", new Dictionary<string, string> { { "txtValue", "ADMIN" } });
+                string report = site.Get("UserProfileSetup/UserAccessFlexCel.aspx");
+                Assert.Contains("USER ACCESS RIGHT REPORT", report);
+                Assert.Contains("Lock Access", report);
+                Assert.Contains("ADD ACCESS", report);
+                Assert.DoesNotContain("&lt;#", report);
+            }
+        }
     }
 }
