@@ -1098,6 +1098,44 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The miscellaneous tab of an employee's IR8A (IrasUI/IRAS_Misc.aspx): New and Save keep the supplementary and
+        /// voluntary CPF amounts as the employee's IRDX8A row of the income year, batch O.
+        /// </summary>
+        [Fact]
+        public void IR8AMiscellaneousCpfIsSaved()
+        {
+            SeedPrintEmployee("IR8A MISC TEST", "");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string misc = "IrasIr21/IrasUI/IRAS_Misc.aspx";
+                    string page = OpenRecordTab(site, "IRAS_Misc.aspx");
+                    page = site.PostBack(misc, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(misc, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "txtSupEmpCPF", "120" }, { Content + "txtAdjEmpCPF", "170" },
+                        { Content + "txtSupVoEECPF", "30" }, { Content + "txtSupVolERCPF", "40" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], BATCH_IND, SUPP_EE, SUPP_ER, VOL_EE, VOL_ER FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["BATCH_IND"].ToString().Trim());
+                Assert.Equal(120, Convert.ToDouble(saved.Rows[0]["SUPP_EE"]));
+                Assert.Equal(170, Convert.ToDouble(saved.Rows[0]["SUPP_ER"]));
+                Assert.Equal(30, Convert.ToDouble(saved.Rows[0]["VOL_EE"]));
+                Assert.Equal(40, Convert.ToDouble(saved.Rows[0]["VOL_ER"]));
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM AUDITMAIN WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
         /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21UI/IndexForm_IR21.aspx, the
         /// original form exported as a workbook for the employee as both ends of the range): the workbook carries
         /// the employer, the employee with his dates of commencement and cessation, his child from his family rows
