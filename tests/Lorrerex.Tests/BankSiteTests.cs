@@ -278,6 +278,60 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The GIRO file page's cover report (Bank/Default, ButtonExcel; CFG_PARAM BankExportVersion "flexcel"): for the DBS
+        // format and the company, 006 BankExportEngine.processBankExportAttachRpt_Flexcel fills the bank control report
+        // (Bank/FlexcelReports/DBS/DBS.xls) with the company's name, the value date and the run's transfer count and
+        // amount, which count the account paid by bank in the login period's cycle.
+        [Fact]
+        public void GiroCoverReportCarriesTheCompanyValueDateAndTransfers()
+        {
+            string emp = "GC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'",
+            };
+            System.Data.DataTable setting = Read("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'");
+            System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Cover Chan " + emp + "', 'S2345679B', 'DEMO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '4445556668', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '4445556668', 1900.50, 1900.50)",
+                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', 'flexcel')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Bank/Default.aspx");
+                    byte[] xlsx = site.PostBackForFile("Bank/Default.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ListBox1", "DBS" }, { "ddlComp", "DEMO" }, { "gbCycle", "1" }, { "textBox0", "DBS.txt" },
+                        { "dateEdit1", "2026-01-28" }, { "cboSort", "Default" }, { "ButtonExcel", "ButtonExcel" },
+                    });
+                    Assert.True(xlsx.Length > 2 && xlsx[0] == 'P' && xlsx[1] == 'K', Encoding.UTF8.GetString(xlsx, 0, Math.Min(xlsx.Length, 3000)));
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(new MemoryStream(xlsx)).GetSheetAt(0);
+                    var values = new Dictionary<string, string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r)?.GetCell(1) != null) values[sheet.GetRow(r).GetCell(0).ToString()] = sheet.GetRow(r).GetCell(1).ToString();
+                    Assert.Equal("Demo Company Pte Ltd", values["Organization"]);
+                    Assert.Equal("28012026", values["Value Date"]);
+                    Assert.True(int.Parse(values["No. of Transactions"]) >= 1, values["No. of Transactions"]);
+                    Assert.True(decimal.Parse(values["Amount"]) >= 1900.50m, values["Amount"]);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+                var db = new DbConnect();
+                Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                db.ExecuteNonQuery("UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'", false, new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } });
+                db.CloseConnection();
+            }
+        }
+
         // The GIRO file page's PGP encryption (Bank/Default, setting BankEncryption "DBS,PGP"): with the format's
         // encryption box ticked (an OUTDSK_UI component of DBS), the file comes encrypted to the public key kept in
         // BankEncryptFilePath (named by the customised company, none here: ".asc"), and decrypts to the GIRO file.
