@@ -600,6 +600,51 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The leave and bonus accrual report (ReportFlex/LeavAndBonuAccrualRpt, the MELRETRA accrual of LeaveCostBAL)
+        // for the employee of a department, cost centre and employee chosen: his annual leave of the year so far
+        // (1 of 14 days earned in January, 1 taken, 2 brought forward: 2 left, at 2600 x 12 / 260 = 120 a day, 240)
+        // and his bonus (EMPMISC NUMERIC1 10% of 12 months' 2600 = 3120 a year, 100% accrued over January's 31 days).
+        [Fact]
+        public void LeaveAndBonusAccrualReportValuesTheEmployeesLeaveAndBonusOfTheYear()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LA" + id, dep = "DA" + id, cst = "CA" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMPMISC WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE IN ('" + dep + "', '" + cst + "')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + dep + "', 'Accrual dept', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('" + cst + "', 'Accrual cost centre', 'CST', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE, PAY_GROUP, DOB, HIRED_DATE) VALUES ('" + emp + "', 'Accrual Teo " + emp + "', 'S7654321D', 'DEMO', 'DEMO', '" + dep + "', '" + cst + "', 'STD', '1985-02-01', '2016-04-01')",
+                "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY, CAREERID) VALUES ('" + emp + "', '2020-01-01', 2600, 1)",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], [DESC], TXTOTAL, TXBF2, TXTAKE, TXFORFEIT, TXADJU) VALUES ('" + emp + "', 'ANNU', '2026', '01', 'Jan/2026', 14, 2, 1, 0, 0)",
+                "INSERT INTO EMPMISC (EMP_NO, NUMERIC1, NUMERIC2) VALUES ('" + emp + "', 10, 100)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/LeavAndBonuAccrualRpt.aspx", new Dictionary<string, string>
+                    {
+                        { "mtsddlDepartment$txtValue", dep }, { "mtsddlCostCentre$txtValue", cst }, { "mtsddlEmployee$txtValue", emp },
+                        { "btnGenerate", "btnGenerate" },
+                    }));
+                    Assert.Contains("LEAVE ACCRUAL REPORT FOR END January 2026", book);
+                    Assert.Contains(emp + "\tAccrual Teo " + emp + "\t", book);
+                    Assert.Contains("Accrual cost centre\t2600\t2\t14\t1\t1\t0\t0\t2\t240\t0\t", book);
+                    Assert.Contains("\tSTD\tAccrual cost centre\t2600\t10\t100\t31\t3120\t264.98", book);
+                    Assert.Contains("Accrual cost centre (" + cst + ")\t3120\t2600\t0\t264.98", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
