@@ -73,5 +73,41 @@ namespace Lorrerex.Tests
             }
             finally { Exec("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
         }
+
+        /// <summary>
+        /// The same report in its portrait format (Excel): the employee's basic pay line of the two runs, on the
+        /// portrait template.
+        /// </summary>
+        [Fact]
+        public void PaymentVarianceByEmployeePortraitShowsBothRunsAmounts()
+        {
+            Exec(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB) VALUES (@E, 'VAR ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202512', 'DEMO', 4800, 'A');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5100, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202512', 'E', @E, 'BASIC', 'WAGES', 4800, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5100, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/PaymentVarianceIndex.aspx";
+                    string page = site.Get(path);
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", Option(page, "ddlPeriodFrom", "202512") }, { "ddlPeriodTo", Option(page, "ddlPeriodTo", "202601") },
+                        { "mtsddlEmployee$txtValue", key }, { "ckbFullMonth", "on" }, { "radioBLPrintBy", "E" }, { "ddlReportFormat", "P" },
+                        { "btnNewExcel", "btnNewExcel" },
+                    });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    xls.ActiveSheet = 1;
+                    int row = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 1)) == key && Convert.ToString(xls.GetCellValue(r, 4)) == "BASIC");
+                    Assert.Equal(new[] { "4800", "5100", "300" }, Enumerable.Range(6, 3).Select(c => Convert.ToString(xls.GetCellValue(row, c), System.Globalization.CultureInfo.InvariantCulture)));
+                }
+            }
+            finally { Exec("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+        }
     }
 }
