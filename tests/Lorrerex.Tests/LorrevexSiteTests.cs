@@ -278,5 +278,54 @@ namespace Lorrerex.Tests
                     Run("DELETE FROM WAGE_TENURE_ADJ WHERE SCHEME = 'F'");
             }
         }
+    
+
+        private static readonly string[] RemoveTransferEmployee =
+        {
+            "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18TRF'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18TRF'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18TRF'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18TRF'", "DELETE FROM CODE WHERE CODE IN ('T18TETT', 'T18TDEP') AND CATEGORY IN ('ETT', 'DEP')",
+            "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+        };
+
+        /// <summary>
+        /// Transfer (LORREVEX/N-Transfer): an employee found by number is loaded with the latest career record, and the
+        /// transfer saved from the page adds the employee's new career record with the new wage and cost centre
+        /// (EmployeeBAL.TansferLORREVEX) and the transfer request (REDESIGNATION_PROMO, type T). The company is made the
+        /// LORREVEX customer for the test (E_SETUP0 customize_company), whose career load has the columns the transfer
+        /// reads; the setting that stood before is put back.
+        /// </summary>
+        [Fact]
+        public void TransferPageSavesTheEmployeesNewCareerRecord()
+        {
+            DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            Run(RemoveTransferEmployee);
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18TETT', 'T18 Transfer Type', 'ETT', 1), ('T18TDEP', 'T18 Transfer Dept', 'DEP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP) VALUES ('T18TRF', 'T18 TRANSFER TEST', '1990-01-01', '2024-01-01', 'STD', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, EMPLOYMENT_TYPE, DEPARTMENT, COST_CENTRE, CATEGORY, INCREMENT_AMT) " +
+                "VALUES ('T18TRF', 'NEW', '2024-01-01', '2024-01-01', 0, 3000, 'T18TETT', 'T18TDEP', 'T18C1', 'LOCAL', 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "LORREVEX/N-Transfer.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployeeIDSearch", "T18TRF" }, { "btnLoadByEmployee", "btnLoadByEmployee" } });
+                    Assert.Contains(">T18TETT<", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "txtNewWage", "3200" }, { "inputNewCostCenter", "T18C2" }, { "btnGenerate", "btnGenerate" } });
+                }
+                DataTable career = Read("SELECT NEW_SALARY, COST_CENTRE FROM EMP_PROS WHERE EMP_NO = 'T18TRF' ORDER BY CAREERID DESC");
+                Assert.Equal(2, career.Rows.Count);
+                Assert.Equal(3200d, Convert.ToDouble(career.Rows[0]["NEW_SALARY"]));
+                Assert.Equal("T18C2", career.Rows[0]["COST_CENTRE"].ToString().Trim());
+                Assert.Equal("T", Read("SELECT PROMO_TYPE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18TRF'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemoveTransferEmployee);
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }
