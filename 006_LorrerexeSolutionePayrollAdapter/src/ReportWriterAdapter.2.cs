@@ -398,10 +398,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
 		public bool OpenReportDetailTempTable(ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter, string sDataTable, string sDataTableNullCheck) {
 			string sSQL;
-			if (itemReportWriter.Selection == "XQUERY") sSQL = "select b.ID, a.ReportId,b.FieldId,b.TableName,b.ColumnName,b.ColumnDescr,b.Header,b.Width,b.UserSQL,b.CodeFlag,ColumnMFlag,Cycle,PeriodFrom,PeriodTo,ReportType,FieldType,b.ALLOWAMT_TYPE,b.DateFrom,b.DateTo from ReportMain a,ReportDetail b where a.ReportId=b.ReportId " +
+			if (itemReportWriter.Selection == "XQUERY") sSQL = "select b.ID, a.ReportId,b.FieldId,b.TableName,b.ColumnName,b.ColumnDescr,b.Header,b.Width,b.UserSQL,b.UserSQL2,b.CodeFlag,ColumnMFlag,Cycle,PeriodFrom,PeriodTo,ReportType,FieldType,b.ALLOWAMT_TYPE,b.DateFrom,b.DateTo,b.DisplayHeader from ReportMain a,ReportDetail b where a.ReportId=b.ReportId " +
 				" and a.REPORTID=" + itemReportWriter.ReportId.ToString() + " and a.SELECTION='" + SqlText(itemReportWriter.Selection) + "' and b.DELFLAG='0' order by FIELDID";
 
-			else sSQL = "select b.ID, a.ReportId,b.FieldId,b.TableName,b.ColumnName,b.ColumnDescr,b.Header,b.Width,b.UserSQL,b.CodeFlag,ColumnMFlag,Cycle,PERIODFROM,PERIODTO,ReportType,FieldType,b.ALLOWAMT_TYPE,b.DateFrom,b.DateTo from ReportMain a,ReportDetail b where a.ReportId=b.ReportId " +
+			else sSQL = "select b.ID, a.ReportId,b.FieldId,b.TableName,b.ColumnName,b.ColumnDescr,b.Header,b.Width,b.UserSQL,b.UserSQL2,b.CodeFlag,ColumnMFlag,Cycle,PERIODFROM,PERIODTO,ReportType,FieldType,b.ALLOWAMT_TYPE,b.DateFrom,b.DateTo,b.DisplayHeader from ReportMain a,ReportDetail b where a.ReportId=b.ReportId " +
 				" and a.REPORTID=" + itemReportWriter.ReportId.ToString() + " and b.DELFLAG='0' order by FIELDID";
 
 			// The same rows are loaded into both table names, so the caller gets two independent
