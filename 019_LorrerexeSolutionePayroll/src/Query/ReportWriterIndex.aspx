@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ReportWriterIndex.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndex" %>
+<%@ Page EnableEventValidation="false" Language="C#" AutoEventWireup="true" CodeBehind="ReportWriterIndex.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndex" %>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
@@ -16,7 +16,25 @@
         <table><tr><td id="PeriodFromTo" runat="server"></td></tr></table>
         <table><tr><td id="Format" runat="server"></td></tr></table>
         <table><tr><td id="DisplayHeader" runat="server"></td></tr></table>
-        <asp:GridView ID="GridView3" runat="server" OnRowEditing="GridView3_RowEditing" OnRowCommand="GridField_RowCommand" OnRowCreated="GridField_RowCreated" OnRowDataBound="GridRowDataBound" />
+        <asp:GridView ID="GridView3" runat="server" AutoGenerateColumns="false" OnRowEditing="GridView3_RowEditing" OnRowCommand="GridField_RowCommand" OnRowCreated="GridField_RowCreated" OnRowDataBound="GridRowDataBound">
+            <Columns>
+                <asp:TemplateField HeaderText="NO"><ItemTemplate><asp:TextBox ID="txtFieldID" runat="server" Text='<%# Eval("FieldId") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnQEBtnSelect" runat="server" Text="btnQEBtnSelect" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="ColumnName" HeaderText="COLUMN" />
+                <asp:BoundField DataField="ColumnDescr" HeaderText="DESCRIPTION" />
+                <asp:BoundField DataField="Header" HeaderText="HEADER" />
+                <asp:BoundField DataField="Width" HeaderText="WIDTH" />
+                <asp:BoundField DataField="UserSQL" HeaderText="USER SQL" />
+                <asp:BoundField DataField="UserSQL2" HeaderText="FILTER" />
+                <asp:TemplateField HeaderText="FROM/TO DATE"><ItemTemplate><asp:Label ID="lblFromDate" runat="server" /> <asp:Label ID="lblToDate" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="PERIOD FROM/TO"><ItemTemplate><asp:TextBox ID="txtEditFrom" runat="server" /> <asp:TextBox ID="txtEditTo" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="CYCLE"><ItemTemplate><asp:TextBox ID="txtCycle" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="FORMAT"><ItemTemplate><asp:DropDownList ID="ddlFormat" runat="server"><asp:ListItem Value="0">Code</asp:ListItem><asp:ListItem Value="1">Description</asp:ListItem><asp:ListItem Value="2">Code - Description</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="DISPLAY HEADER"><ItemTemplate><asp:DropDownList ID="ddlDisplayHeader" runat="server"><asp:ListItem Value="0">No</asp:ListItem><asp:ListItem Value="1">Yes</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="AMOUNT TYPE"><ItemTemplate><asp:DropDownList ID="ddlAllowAmtType" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="RECURRING">RECURRING</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnDeleteRWRowCode" runat="server" Text="btnDeleteRWRowCode" OnClick="btnDeleteRWRowCode_Click" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblRptType" runat="server" />
         <asp:Label ID="lblRptID" runat="server" />
         ddlSortby1 <asp:DropDownList ID="ddlSortby1" runat="server"><asp:ListItem Value=""></asp:ListItem></asp:DropDownList>
@@ -202,7 +220,7 @@
         <asp:Label ID="lblMonthFilter" runat="server" />
         txtMonthFilter <asp:TextBox ID="txtMonthFilter" runat="server" />
         <asp:Label ID="lblFormat" runat="server" />
-        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server" />
+        ddlFormat <asp:DropDownList ID="ddlFormat" runat="server"><asp:ListItem Value="0">Code</asp:ListItem><asp:ListItem Value="1">Description</asp:ListItem><asp:ListItem Value="2">Code - Description</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label3" runat="server" />
         txtUSQL <asp:TextBox ID="txtUSQL" runat="server" />
         <table><tr id="tr_AlwCode" runat="server"><td></td></tr></table>
@@ -212,7 +230,7 @@
         txtID <asp:TextBox ID="txtID" runat="server" />
         <table><tr id="trAllowAmtType" runat="server"><td></td></tr></table>
         <asp:Label ID="lblAllowAmtType" runat="server" />
-        ddlAllowAmtType <asp:DropDownList ID="ddlAllowAmtType" runat="server" OnSelectedIndexChanged="ddlAllowAmtType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlAllowAmtType <asp:DropDownList ID="ddlAllowAmtType" runat="server" OnSelectedIndexChanged="ddlAllowAmtType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="RECURRING">RECURRING</asp:ListItem></asp:DropDownList>
         txtHeading <asp:TextBox ID="txtHeading" runat="server" />
         <asp:Button ID="btnFieldSave" runat="server" Text="btnFieldSave" OnClick="btnFieldSave_Click" />
         <asp:Button ID="btnFieldCancel" runat="server" Text="btnFieldCancel" OnClick="btnFieldCancel_Click" />
