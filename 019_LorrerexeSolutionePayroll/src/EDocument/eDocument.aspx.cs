@@ -564,6 +564,8 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             OpenDB();
             ddlEmployeeName.SelectedValue = ddlEmployeeID.SelectedValue;
             ud.EMPNO = ddlEmployeeID.SelectedValue;
+            // The upload frame (UploadEngine) stores the file against the session's employee, as the move buttons set it.
+            Session["empIDSelected"] = ud.EMPNO;
             LoadUploadedFiles();
             getEmpPayGroup(ud.EMPNO);
             CloseDB();
@@ -575,6 +577,8 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             OpenDB();
             ddlEmployeeID.SelectedValue = ddlEmployeeName.SelectedValue;
             ud.EMPNO = ddlEmployeeID.SelectedValue;
+            // The upload frame (UploadEngine) stores the file against the session's employee, as the move buttons set it.
+            Session["empIDSelected"] = ud.EMPNO;
             LoadUploadedFiles();
             getEmpPayGroup(ud.EMPNO);
             CloseDB();
