@@ -1447,5 +1447,44 @@ namespace Lorrerex.Tests
                 Assert.DoesNotContain("&lt;#", report);
             }
         }
+
+        [Fact]
+        public void EDocumentUploadFrameStoresTheChosenEmployeesFile()
+        {
+            // The older e-document page (eDocument) keeps the chosen employee and a new upload state in the session;
+            // its upload frame (UploadEngine) stores the posted file against that employee.
+            string empNo = Unique("UF");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@EMP, 'UPLOAD FRAME TEST', @EMP, '2020-02-01', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "EDocument/eDocument.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Contains("UPLOAD FRAME TEST", page);
+
+                    const string frame = "EDocument/UploadEngine.aspx";
+                    string engine = site.Get(frame);
+                    var content = new System.Net.Http.MultipartFormDataContent();
+                    foreach (KeyValuePair<string, string> f in Form(engine))
+                        content.Add(new System.Net.Http.StringContent(f.Value), f.Key);
+                    content.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.ASCII.GetBytes("frame upload")), "fileUpload", "frame_note.txt");
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + frame) { Content = content };
+                    string uploaded = site.Send(request).Content.ReadAsStringAsync().Result;
+
+                    Assert.Contains("File uploaded successfully.", uploaded);
+                    Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM EDOCUMENT WHERE EMP_NO = @EMP", p)));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM AUDITMAIN WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EDOCUMENT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
     }
 }
