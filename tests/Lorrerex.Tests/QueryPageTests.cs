@@ -395,6 +395,80 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The older report writer's column grid (GridView3, ReportWriterIndex): a new report's two EMPLOYEE columns
+        /// stand in it as rows, and the report's save keeps the format chosen in the last row (REPORTDETAIL.CODEFLAG).
+        /// </summary>
+        [Fact]
+        public void ReportWriterIndexColumnGridSavesTheFormatChosenInARow()
+        {
+            const string path = "Query/ReportWriterIndex.aspx";
+            string name = "QPG" + DateTime.Now.ToString("HHmmssfff");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
+                    Assert.Contains("Selected report : " + name, page);
+                    foreach (string column in new[] { "Employee number", "Employee name" })
+                    {
+                        page = site.PostBack(path, page, new Dictionary<string, string> { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", "EMPLOYEE" }, { "txtQuery", column }, { "btnFind", "btnFind" } });
+                        page = site.PostBack(path, page, new Dictionary<string, string>(GridFields(page)) { { "DDLMODULE", "EMPLOYEE" }, { "ddlTableName", "EMPLOYEE" }, { "__EVENTTARGET", "GridView1" }, { "__EVENTARGUMENT", "Select$0" } });
+                    }
+                    var db = Open();
+                    var detail = new List<string>();
+                    try
+                    {
+                        Assert.True(db.OpenTable("SELECT D.COLUMNNAME FROM REPORTDETAIL D JOIN REPORTMAIN M ON M.REPORTID = D.REPORTID WHERE M.REPORTNAME = '" + name + "' AND D.DELFLAG = '0' ORDER BY D.FIELDID", false, "QPG"), db.ErrMsg);
+                        foreach (System.Data.DataRow r in db.dbDataSet.Tables["QPG"].Rows)
+                            detail.Add(r[0].ToString().Trim());
+                    }
+                    finally { db.CloseConnection(); }
+                    Assert.Equal(2, detail.Count);
+                    var grid = GridFields(page);
+                    Assert.True(grid.Keys.Count(k => k.EndsWith("$txtFieldID")) >= 2, "the column grid has no rows");
+
+                    string format = grid.Keys.Where(k => k.EndsWith("$ddlFormat")).OrderBy(k => k).Last();
+                    grid[format] = "1";
+                    page = site.PostBack(path, page, new Dictionary<string, string>(grid) { { "btnSaveReport", "btnSaveReport" } });
+                    string flags = "";
+                    db = Open();
+                    try { Assert.True(db.ExecuteScalar("SELECT MAX(D.CODEFLAG) FROM REPORTDETAIL D JOIN REPORTMAIN M ON M.REPORTID = D.REPORTID WHERE M.REPORTNAME = '" + name + "' AND D.DELFLAG = '0' AND D.COLUMNNAME = '" + detail[1] + "'", false, ref flags), db.ErrMsg); }
+                    finally { db.CloseConnection(); }
+                    Assert.Equal("1", flags);
+                }
+            }
+            finally
+            {
+                var db = Open();
+                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
+        }
+
+        /// <summary>The column grid's (GridView3) text boxes and lists as a browser posts them: their values, each list's chosen option.</summary>
+        private static Dictionary<string, string> GridFields(string page)
+        {
+            var fields = new Dictionary<string, string>();
+            string grid = Regex.Match(page, "id=\"GridView3\"[\\s\\S]*?</table>").Value;
+            foreach (Match m in Regex.Matches(grid, "<input[^>]*>"))
+            {
+                Match field = Regex.Match(m.Value, "name=\"(GridView3\\$[^\"]+)\"");
+                if (field.Success && m.Value.Contains("type=\"text\""))
+                    fields[field.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            }
+            foreach (Match m in Regex.Matches(grid, "<select name=\"(GridView3\\$[^\"]+)\"[\\s\\S]*?</select>"))
+            {
+                Match chosen = Regex.Match(m.Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                fields[m.Groups[1].Value] = chosen.Success ? chosen.Groups[1].Value : Regex.Match(m.Value, "<option[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+            }
+            return fields;
+        }
+
         private static byte[] Unzip(byte[] zip, string entry)
         {
             using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zip)))
