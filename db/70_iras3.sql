@@ -10,3 +10,13 @@ ALTER TABLE [dbo].[IRDX8A] ADD [OCCP_FROM] DATETIME NULL
 GO
 ALTER TABLE [dbo].[IRDX8A] ADD [OCCP_TO] DATETIME NULL
 GO
+
+-- The IR8A item table (IRASAdapter.GetAll_IR8ATBL, IR8AREC_GetBy_EMPCODE_YEAR): each CODE gives an employee's
+-- IR8AREC row (its DESC) when his IR8A additional record is first saved; RATE is read with his rows.
+CREATE TABLE [dbo].[IR8ATBL] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [CODE] NVARCHAR(255) NULL,
+    [DESC] NVARCHAR(255) NULL,
+    [RATE] FLOAT NULL
+)
+GO

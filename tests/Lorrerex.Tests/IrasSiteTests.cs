@@ -1136,6 +1136,50 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The IR8A additional record of an IR21 leaver (IrasUI/IR8A_IRASAdditionalRec.aspx, opened for the employee in
+        /// the IR21 selection's month; it puts the record pages in IR21 appendix mode, where it is their first tab): New
+        /// and Save keep the director's fee with its approval date and the retirement fund as the employee's IRDX8A row
+        /// of the income year (record O).
+        /// </summary>
+        [Fact]
+        public void IR8AAdditionalRecordIsSaved()
+        {
+            SeedIR21Leaver("");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                    const string additional = "IrasIr21/IrasUI/IR8A_IRASAdditionalRec.aspx";
+                    string page = site.Get(additional + "?Edit_EmpNo=" + key);
+                    Assert.Contains("value=\"" + key + "\"", page);
+                    page = site.PostBack(additional, page, new Dictionary<string, string> { { Content + "ddlEmployee", key }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(additional, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", key }, { Content + "txtIR21_DIRECTOR_FEE", "5000" }, { Content + "txtIR21_DirectorFeeDate", "15/06/2026" },
+                        { Content + "txtIR21_Retirement", "STAFF FUND" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], REC_ID, DIRECTOR_FEE, OVERSEA_FROM, FUND_DESC FROM IRDX8A WHERE EMPCODE = @E", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["YEAR"].ToString().Trim());
+                Assert.Equal("O", saved.Rows[0]["REC_ID"].ToString().Trim());
+                Assert.Equal(5000, Convert.ToDouble(saved.Rows[0]["DIRECTOR_FEE"]));
+                Assert.Equal(new DateTime(2026, 6, 15), Convert.ToDateTime(saved.Rows[0]["OVERSEA_FROM"]));
+                Assert.Equal("STAFF FUND", saved.Rows[0]["FUND_DESC"].ToString().Trim());
+            }
+            finally
+            {
+                RemoveIR21Leaver("DELETE FROM IRDX8A WHERE EMPCODE = @E; DELETE FROM IR8AREC WHERE EMPCODE = @E; DELETE FROM AUDITMAIN WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
         /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21UI/IndexForm_IR21.aspx, the
         /// original form exported as a workbook for the employee as both ends of the range): the workbook carries
         /// the employer, the employee with his dates of commencement and cessation, his child from his family rows
