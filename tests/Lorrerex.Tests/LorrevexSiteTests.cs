@@ -283,6 +283,7 @@ namespace Lorrerex.Tests
         private static readonly string[] RemoveTransferEmployee =
         {
             "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18TRF'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18TRF'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18TRF'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18TRF'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18TRF'",
             "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18TRF'", "DELETE FROM CODE WHERE CODE IN ('T18TETT', 'T18TDEP') AND CATEGORY IN ('ETT', 'DEP')",
             "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
         };
@@ -323,6 +324,62 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(RemoveTransferEmployee);
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
+    
+        private static readonly string[] RemoveConversionEmployee =
+        {
+            "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18CNV'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18CNV'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18CNV'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18CNV'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18CNV'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18CNV'", "DELETE FROM CODE WHERE CODE IN ('T18CETT', 'T18CDEP', 'T18CWG') AND CATEGORY IN ('ETT', 'DEP', 'WGP')",
+            "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+        };
+
+        /// <summary>
+        /// Conversion (LORREVEX/N_Conversion): an employee loaded by number is converted with a new IC, its approval
+        /// date, work group and scheme; the save adds the new career record (scheme and work group of the conversion)
+        /// and writes the IC, approval date and work group to the employee (EmployeeDAL.UpdateConversionLORREVEX),
+        /// with the request (REDESIGNATION_PROMO, type C). The company is made the LORREVEX customer for the test.
+        /// </summary>
+        [Fact]
+        public void ConversionPageSavesTheEmployeesNewICAndCareerRecord()
+        {
+            DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            Run(RemoveConversionEmployee);
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18CETT', 'T18 Conversion Type', 'ETT', 1), ('T18CDEP', 'T18 Conversion Dept', 'DEP', 1), ('T18CWG', 'T18 Conversion Group', 'WGP', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP) VALUES ('T18CNV', 'T18 CONVERSION TEST', '1990-01-01', '2024-01-01', 'STD', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, EMPLOYMENT_TYPE, DEPARTMENT, COST_CENTRE, CATEGORY, INCREMENT_AMT) " +
+                "VALUES ('T18CNV', 'NEW', '2024-01-01', '2024-01-01', 0, 3000, 'T18CETT', 'T18CDEP', 'T18C1', 'LOCAL', 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "LORREVEX/N_Conversion.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployeeIDSearch", "T18CNV" }, { "btnLoadByEmployee", "btnLoadByEmployee" } });
+                    Assert.Contains(">T18CETT<", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18CNV" }, { "txtNewProgressionDate", "2026-01-16" }, { "txtNewWage", "3100" }, { "txtNewIC", "G1234567X" },
+                        { "txtICApproved", "2026-01-10" }, { "ddlScheme", "L" }, { "ddlWorkGroup", "T18CWG" }, { "ddlSRCpfLevy", "" }, { "btnGenerate", "btnGenerate" },
+                    });
+                }
+                DataTable career = Read("SELECT NEW_SALARY, SCHEME, WORKGROUP FROM EMP_PROS WHERE EMP_NO = 'T18CNV' ORDER BY CAREERID DESC");
+                Assert.Equal(2, career.Rows.Count);
+                Assert.Equal(3100d, Convert.ToDouble(career.Rows[0]["NEW_SALARY"]));
+                Assert.Equal("L", career.Rows[0]["SCHEME"].ToString().Trim());
+                DataTable employee = Read("SELECT NEW_IC, PR_APPROVE_DATE, WORKGROUP FROM EMPLOYEE WHERE EMP_NO = 'T18CNV'");
+                Assert.Equal("G1234567X", employee.Rows[0]["NEW_IC"].ToString().Trim());
+                Assert.Equal(new DateTime(2026, 1, 10), Convert.ToDateTime(employee.Rows[0]["PR_APPROVE_DATE"]));
+                Assert.Equal("T18CWG", employee.Rows[0]["WORKGROUP"].ToString().Trim());
+                Assert.Equal("C", Read("SELECT PROMO_TYPE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18CNV'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemoveConversionEmployee);
                 if (setting.Rows.Count > 0)
                     Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
             }

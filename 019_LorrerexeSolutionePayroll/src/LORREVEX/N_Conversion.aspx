@@ -28,8 +28,8 @@
         rdolistSearchBy <asp:RadioButtonList ID="rdolistSearchBy" runat="server" OnSelectedIndexChanged="rdolistSearchBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="S" Text="S" Selected="True" /><asp:ListItem Value="M" Text="M" /></asp:RadioButtonList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <asp:Button ID="btnEmpPopupSearch" runat="server" Text="btnEmpPopupSearch" />
-        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" />
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="Code" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblHireDate" runat="server" />
         <asp:Label ID="lblOldAppraisalGrade" runat="server" />
@@ -46,11 +46,11 @@
         txtNewProgressionDate <asp:TextBox ID="txtNewProgressionDate" runat="server" />
         txtNewIC <asp:TextBox ID="txtNewIC" runat="server" />
         txtICApproved <asp:TextBox ID="txtICApproved" runat="server" />
-        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" />
-        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" />
+        ddlScheme <asp:DropDownList ID="ddlScheme" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="F">F</asp:ListItem><asp:ListItem Value="L">L</asp:ListItem></asp:DropDownList>
+        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
         <asp:Label ID="lblFund" runat="server" />
         <asp:Label ID="lblFund2" runat="server" />
-        ddlSRCpfLevy <asp:DropDownList ID="ddlSRCpfLevy" runat="server" />
+        ddlSRCpfLevy <asp:DropDownList ID="ddlSRCpfLevy" runat="server" DataTextField="DESC" DataValueField="CODE" />
         <asp:Label ID="lblNewDivision" runat="server" />
         <asp:Label ID="lblNewCostCenter" runat="server" />
         txtNewWage <asp:TextBox ID="txtNewWage" runat="server" />
