@@ -642,13 +642,14 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>The report icon menus and the payroll icon menu (IconMenu): each of their links opens its page.</summary>
         [Fact]
         public void ReportIconMenuLinksOpenTheirPages()
         {
             using (var site = new WebSite())
             {
                 site.SignIn();
-                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx", "IconMenu_OtherReport.aspx" })
+                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx", "IconMenu_OtherReport.aspx", "IconMenu_Payroll.aspx" })
                 {
                     var links = Regex.Matches(site.Get("IconMenu/" + menu), "<a href=\"\\.\\./([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
                     Assert.NotEmpty(links);
