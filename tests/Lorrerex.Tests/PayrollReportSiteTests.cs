@@ -471,6 +471,15 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("LEAVE COSTING REPORT", book);
                     Assert.Contains(dep + "Format dept\t" + emp + "\tFormat Tan " + emp + "\tANNU\t2600\t120\t3\t360\t1.5\t1.5\t180\t2\t2\t16\t240\t2.5\t300\t", book);
+
+                    // The preview button hands the selection on to LeaveCostingReport, which shows the report (format 1) in the page.
+                    string preview = site.Post("ReportFlex/LeaveCostingIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "mtsddlLeaveType$txtValue", "ANNU" }, { "mtsddlDepartment$txtValue", dep }, { "ddlFirstGroup", "DEP" },
+                        { "ddlSecondGroup", "" }, { "ddlThirdGroup", "EMP_NO" }, { "ddlFormula", "1" }, { "ddlReportType", "D" },
+                        { "ddlReportFormat", "1" }, { "btnPreview", "Preview Report" },
+                    });
+                    Assert.Contains("Format Tan " + emp, preview);
                 }
             }
             finally

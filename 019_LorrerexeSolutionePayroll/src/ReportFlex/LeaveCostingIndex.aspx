@@ -41,7 +41,7 @@
         <asp:CheckBox ID="chkIncludeServicePoint" runat="server" Text="chkIncludeServicePoint" />
         <asp:CheckBox ID="chkPageBreak" runat="server" Text="chkPageBreak" />
         <asp:CheckBox ID="chkPrintSubtotal" runat="server" Text="chkPrintSubtotal" />
-        <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
+        <asp:Button ID="btnPreview" runat="server" Text="Preview Report" OnClick="btnPreview_Click" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />

@@ -255,6 +255,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Please choose the 1 Group By at least!')</script>");
                 return;
             }
+            // The preview page reads the selection from these session objects.
+            Session["Cycle"] = cycle; Session["Company"] = company; Session["Department"] = Department;
+            Session["Code"] = Code; Session["LeaveCost"] = LeaveCost; Session["ReportUtil"] = ReportUtil; Session["sUserId"] = EPayrollSession.sUserId;
             Response.Redirect("LeaveCostingReport.aspx");
         }
 
