@@ -794,10 +794,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         /// </summary>
         private DataTable LoadOccupationByJobGrade(WageHeader obj, string gradeOperator, DbConnect dbconn)
         {
+            // The LORREVEX movement pages pass the employment type, old job grade and mapping (ETT_OCU occupations,
+            // ETT_WG work groups) in OccuMap.
             return Fill("SELECT RTRIM(M.MAP_CODE2) CODE, RTRIM(C.[DESC]) [DESC], RTRIM(M.MAP_CODE3) JOBGRADE FROM OCCU_MAP M " +
-                " LEFT JOIN CODE C ON C.CODE = M.MAP_CODE2 AND C.CATEGORY = 'OCU' WHERE M.MAP_TYPE = 'ETT_OCU' AND M.MAP_CODE1 = @EMPLOYMENT_TYPE " +
+                " LEFT JOIN CODE C ON C.CODE = M.MAP_CODE2 AND C.CATEGORY = @CATEGORY WHERE M.MAP_TYPE = @MAP_TYPE AND M.MAP_CODE1 = @EMPLOYMENT_TYPE " +
                 (gradeOperator == string.Empty ? "" : " AND M.MAP_CODE3 " + gradeOperator + " @JOB_GRADE") + " ORDER BY M.MAP_CODE3, M.MAP_CODE2",
-                P(dbconn, "EMPLOYMENT_TYPE", obj.EMPLOYMENT_TYPE, "JOB_GRADE", obj.JOB_GRADE), dbconn);
+                P(dbconn, "EMPLOYMENT_TYPE", obj.OccuMap.Code, "JOB_GRADE", obj.OccuMap.Code3, "MAP_TYPE", obj.OccuMap.mapType,
+                    "CATEGORY", obj.OccuMap.mapType == "ETT_WG" ? "WGP" : "OCU"), dbconn);
         }
 
         public DataTable LoadOccupationForRedesignation(WageHeader obj, DbConnect dbconn)
