@@ -384,5 +384,75 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
             }
         }
+    
+        private static readonly string[] RemovePromotionEmployee =
+        {
+            "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18PRO'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18PRO'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18PRO'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18PRO'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18PRO'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18PRO'",
+            "DELETE FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_OCU' AND MAP_CODE2 = 'T18POCU'", "DELETE FROM CODE WHERE CODE IN ('T18POCU', 'T18PDEP') AND CATEGORY IN ('OCU', 'DEP')",
+            "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+        };
+
+        /// <summary>
+        /// Promotion (LORREVEX/N_Promotion): an hourly rated (HRRT) employee loaded by number is promoted to monthly
+        /// rated (MRRT), to an occupation of a higher job grade that the new type's occupation list offers (OCCU_MAP
+        /// ETT_OCU); the save adds the career record with the new type, occupation, job grade and wage (taken only
+        /// by the promotion, re-designation and demotion branch of EmployeeBAL.TansferLORREVEX), writes the new type and
+        /// job grade to the employee and the request (REDESIGNATION_PROMO, type P). The company is made the LORREVEX
+        /// customer for the test; the HRRT code is added only where it is missing.
+        /// </summary>
+        [Fact]
+        public void PromotionPageSavesTheEmployeesNewTypeOccupationAndWage()
+        {
+            DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            bool hrrtAdded = Read("SELECT CODE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'").Rows.Count == 0;
+            Run(RemovePromotionEmployee);
+            if (hrrtAdded)
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('HRRT', 'HOURLY RATED', 'ETT', 1)");
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18POCU', 'T18 Promoted Occupation', 'OCU', 1), ('T18PDEP', 'T18 Promotion Dept', 'DEP', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'MRRT', 'T18POCU', 'T18PJG2')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, EMP_TYPE) VALUES ('T18PRO', 'T18 PROMOTION TEST', '1990-01-01', '2024-01-01', 'STD', 'HOURLY', 'CLASS1', 'DEMO', 'DEFAULT', 'HRRT')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, EMPLOYMENT_TYPE, DEPARTMENT, COST_CENTRE, CATEGORY, INCREMENT_AMT, OCCUPATION, JOBGRADE) " +
+                "VALUES ('T18PRO', 'NEW', '2024-01-01', '2024-01-01', 0, 3000, 'HRRT', 'T18PDEP', 'T18C1', 'LOCAL', 0, 'T18OLD', 'T18PJG1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "LORREVEX/N_Promotion.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployeeIDSearch", "T18PRO" }, { "btnLoadByEmployee", "btnLoadByEmployee" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18PRO" }, { "ddlPromotionType", "HR" }, { "ddlNewEmploymentType", "MRRT" }, { "__EVENTTARGET", "ddlNewEmploymentType" },
+                    });
+                    Assert.Contains("value=\"T18POCU\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18PRO" }, { "ddlPromotionType", "HR" }, { "ddlNewEmploymentType", "MRRT" }, { "ddlNewOccupation", "T18POCU" },
+                        { "txtNewJobGrade", "T18PJG2" }, { "txtNewWage", "3500" }, { "txtNewProgressionDate", "2026-01-16" }, { "ddlPayGroup", "STD" },
+                        { "ddlCategory", "" }, { "ddlAppraisalRating", "" }, { "ddlWorkGroup", "" }, { "btnGenerate", "btnGenerate" },
+                    });
+                }
+                DataTable career = Read("SELECT NEW_SALARY, EMPLOYMENT_TYPE, OCCUPATION, JOBGRADE FROM EMP_PROS WHERE EMP_NO = 'T18PRO' ORDER BY CAREERID DESC");
+                Assert.Equal(2, career.Rows.Count);
+                Assert.Equal(3500d, Convert.ToDouble(career.Rows[0]["NEW_SALARY"]));
+                Assert.Equal("MRRT", career.Rows[0]["EMPLOYMENT_TYPE"].ToString().Trim());
+                Assert.Equal("T18POCU", career.Rows[0]["OCCUPATION"].ToString().Trim());
+                Assert.Equal("T18PJG2", career.Rows[0]["JOBGRADE"].ToString().Trim());
+                DataTable employee = Read("SELECT EMP_TYPE, JOB_GRADE_CODE FROM EMPLOYEE WHERE EMP_NO = 'T18PRO'");
+                Assert.Equal("MRRT", employee.Rows[0]["EMP_TYPE"].ToString().Trim());
+                Assert.Equal("T18PJG2", employee.Rows[0]["JOB_GRADE_CODE"].ToString().Trim());
+                Assert.Equal("P", Read("SELECT PROMO_TYPE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18PRO'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemovePromotionEmployee);
+                if (hrrtAdded)
+                    Run("DELETE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'");
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }
