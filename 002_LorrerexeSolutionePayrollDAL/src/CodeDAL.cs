@@ -344,11 +344,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The leave scheme of the employment type and work group, from their mapping.
+        /// The leave scheme of the employment type and work group, from their mapping. The scheme stands first: its
+        /// callers (the LORREVEX movement pages, EmployeeBAL's new-employee leave scheme) read the first column.
         /// </summary>
         public DataTable GetLeaveSchemeByEmploymentType(string EmploymentType, string WorkGroup, DbConnect dbconn)
         {
-            return Fill("SELECT RTRIM(CODE) CODE, RTRIM(LEAVE_SCHEME) LEAVE_SCHEME FROM CODE WHERE CATEGORY = 'ETT' AND CODE = @CODE " +
+            return Fill("SELECT RTRIM(LEAVE_SCHEME) LEAVE_SCHEME, RTRIM(CODE) CODE FROM CODE WHERE CATEGORY = 'ETT' AND CODE = @CODE " +
                 " AND (@WORKGROUP = '' OR MAPCODE = @WORKGROUP)", P(dbconn, "CODE", EmploymentType, "WORKGROUP", WorkGroup ?? string.Empty), dbconn);
         }
 
