@@ -20,6 +20,12 @@ namespace Lorrerex.Tests
             "DELETE FROM CODE WHERE CODE IN ('T18ETT', 'T18OCU', 'T18JG', 'T18DEP', 'T18CST', 'T18DIV', 'T18SEC', 'T18SEC2')",
         };
 
+        /// <summary>The SQL literal of a value read from the database (NULL for none).</summary>
+        private static string Literal(object value)
+        {
+            return value == DBNull.Value ? "NULL" : "'" + value.ToString().Replace("'", "''") + "'";
+        }
+
         /// <summary>The form name of the control whose name ends with the given ID.</summary>
         private static string Name(string html, string id)
         {
@@ -283,7 +289,7 @@ namespace Lorrerex.Tests
         private static readonly string[] RemoveTransferEmployee =
         {
             "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18TRF'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18TRF'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18TRF'",
-            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18TRF'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18TRF'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18TRF'", "DELETE FROM COSTCTR WHERE EMPCODE = 'T18TRF'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18TRF'",
             "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18TRF'", "DELETE FROM CODE WHERE CODE IN ('T18TETT', 'T18TDEP') AND CATEGORY IN ('ETT', 'DEP')",
             "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
         };
@@ -332,7 +338,7 @@ namespace Lorrerex.Tests
         private static readonly string[] RemoveConversionEmployee =
         {
             "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18CNV'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18CNV'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18CNV'",
-            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18CNV'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18CNV'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18CNV'", "DELETE FROM COSTCTR WHERE EMPCODE = 'T18CNV'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18CNV'",
             "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18CNV'", "DELETE FROM CODE WHERE CODE IN ('T18CETT', 'T18CDEP', 'T18CWG') AND CATEGORY IN ('ETT', 'DEP', 'WGP')",
             "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
         };
@@ -388,7 +394,7 @@ namespace Lorrerex.Tests
         private static readonly string[] RemovePromotionEmployee =
         {
             "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18PRO'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18PRO'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18PRO'",
-            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18PRO'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18PRO'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18PRO'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18PRO'", "DELETE FROM COSTCTR WHERE EMPCODE = 'T18PRO'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18PRO'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18PRO'",
             "DELETE FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_OCU' AND MAP_CODE2 = 'T18POCU'", "DELETE FROM CODE WHERE CODE IN ('T18POCU', 'T18PDEP') AND CATEGORY IN ('OCU', 'DEP')",
             "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
         };
@@ -450,6 +456,89 @@ namespace Lorrerex.Tests
                 Run(RemovePromotionEmployee);
                 if (hrrtAdded)
                     Run("DELETE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'");
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
+    
+        private static readonly string[] RemoveDemotionEmployee =
+        {
+            "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18DEM'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18DEM'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18DEM'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18DEM'", "DELETE FROM COSTCTR WHERE EMPCODE = 'T18DEM'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18DEM'", "DELETE FROM LEV_BEF_SCHEME WHERE EMP_NO = 'T18DEM'",
+            "DELETE FROM LV_PROMOTE WHERE EMPCODE = 'T18DEM'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18DEM'",
+            "DELETE FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_OCU' AND MAP_CODE2 = 'T18DOCU'", "DELETE FROM CODE WHERE CODE IN ('T18DOCU', 'T18DDEP') AND CATEGORY IN ('OCU', 'DEP')",
+            "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+        };
+
+        /// <summary>
+        /// Demotion (LORREVEX/N_Demotion): an hourly rated (HRRT) employee loaded by number is demoted to core crew
+        /// (HRCO), to an occupation of a lower job grade; the new type's leave scheme (CODE ETT LEAVE_SCHEME) differs
+        /// from the employee's, so the save also records the scheme change (LEV_BEF_SCHEME, with no old scheme for a
+        /// demotion) and gives the employee the new scheme effective from the hire date, as only a demotion does;
+        /// with the career record and the request (REDESIGNATION_PROMO, type D). The company is made the LORREVEX
+        /// customer for the test; the HRRT/HRCO codes are added where missing, else HRCO's leave scheme and pay group are put back.
+        /// </summary>
+        [Fact]
+        public void DemotionPageSavesTheNewCareerRecordAndLeaveSchemeFromTheHireDate()
+        {
+            DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            bool hrrtAdded = Read("SELECT CODE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'").Rows.Count == 0;
+            DataTable hrco = Read("SELECT LEAVE_SCHEME, PAYGROUP FROM CODE WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
+            Run(RemoveDemotionEmployee);
+            if (hrrtAdded)
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('HRRT', 'HOURLY RATED', 'ETT', 1)");
+            if (hrco.Rows.Count == 0)
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, LEAVE_SCHEME, PAYGROUP) VALUES ('HRCO', 'HOURLY RATED CORE CREW', 'ETT', 1, 'T18LSN', 'STD')");
+            else
+                Run("UPDATE CODE SET LEAVE_SCHEME = 'T18LSN', PAYGROUP = 'STD' WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18DOCU', 'T18 Demoted Occupation', 'OCU', 1), ('T18DDEP', 'T18 Demotion Dept', 'DEP', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'HRCO', 'T18DOCU', 'T18DJG1')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, EMP_TYPE, LEAVE_SCHEME) VALUES ('T18DEM', 'T18 DEMOTION TEST', '1990-01-01', '2024-01-01', 'STD', 'HOURLY', 'CLASS1', 'DEMO', 'DEFAULT', 'HRRT', 'T18LSO')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, EMPLOYMENT_TYPE, DEPARTMENT, COST_CENTRE, CATEGORY, INCREMENT_AMT, OCCUPATION, JOBGRADE) " +
+                "VALUES ('T18DEM', 'NEW', '2024-01-01', '2024-01-01', 0, 3000, 'HRRT', 'T18DDEP', 'T18C1', 'LOCAL', 0, 'T18OLD', 'T18DJG5')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "LORREVEX/N_Demotion.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployeeIDSearch", "T18DEM" }, { "btnLoadByEmployee", "btnLoadByEmployee" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18DEM" }, { "ddlDemotionType", "HR" }, { "ddlNewEmploymentType", "HRCO" }, { "__EVENTTARGET", "ddlNewEmploymentType" },
+                    });
+                    Assert.Contains("value=\"T18DOCU\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18DEM" }, { "ddlDemotionType", "HR" }, { "ddlNewEmploymentType", "HRCO" }, { "ddlNewOccupation", "T18DOCU" },
+                        { "txtNewJobGrade", "T18DJG1" }, { "txtNewWage", "2800" }, { "txtComputedWage", "2800" }, { "txtNewProgressionDate", "2026-01-16" }, { "ddlPayGroup", "STD" },
+                        { "ddlCategory", "" }, { "ddlAppraisalRating", "" }, { "ddlWorkGroup", "" }, { "btnGenerate", "btnGenerate" },
+                    });
+                }
+                DataTable career = Read("SELECT NEW_SALARY, EMPLOYMENT_TYPE, OCCUPATION FROM EMP_PROS WHERE EMP_NO = 'T18DEM' ORDER BY CAREERID DESC");
+                Assert.Equal(2, career.Rows.Count);
+                Assert.Equal(2800d, Convert.ToDouble(career.Rows[0]["NEW_SALARY"]));
+                Assert.Equal("HRCO", career.Rows[0]["EMPLOYMENT_TYPE"].ToString().Trim());
+                Assert.Equal("T18DOCU", career.Rows[0]["OCCUPATION"].ToString().Trim());
+                DataTable employee = Read("SELECT LEAVE_SCHEME, LV_EFF_DATE FROM EMPLOYEE WHERE EMP_NO = 'T18DEM'");
+                Assert.Equal("T18LSN", employee.Rows[0]["LEAVE_SCHEME"].ToString().Trim());
+                Assert.Equal(new DateTime(2024, 1, 1), Convert.ToDateTime(employee.Rows[0]["LV_EFF_DATE"]));
+                DataTable scheme = Read("SELECT LEAVE_SCHEME, OLD_LV_SCHEME FROM LEV_BEF_SCHEME WHERE EMP_NO = 'T18DEM'");
+                Assert.Single(scheme.Rows);
+                Assert.Equal("T18LSN", scheme.Rows[0]["LEAVE_SCHEME"].ToString().Trim());
+                Assert.Equal("", scheme.Rows[0]["OLD_LV_SCHEME"].ToString().Trim());
+                Assert.Equal("D", Read("SELECT PROMO_TYPE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18DEM'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemoveDemotionEmployee);
+                if (hrrtAdded)
+                    Run("DELETE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'");
+                if (hrco.Rows.Count == 0)
+                    Run("DELETE FROM CODE WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
+                else
+                    Run("UPDATE CODE SET LEAVE_SCHEME = " + Literal(hrco.Rows[0][0]) + ", PAYGROUP = " + Literal(hrco.Rows[0][1]) + " WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
                 if (setting.Rows.Count > 0)
                     Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
             }
