@@ -543,5 +543,76 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
             }
         }
+    
+        private static readonly string[] RemoveReDesignationEmployee =
+        {
+            "DELETE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18RDS'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'T18RDS'", "DELETE FROM AuditMain WHERE EMP_NO = 'T18RDS'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = 'T18RDS'", "DELETE FROM COSTCTR WHERE EMPCODE = 'T18RDS'", "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = 'T18RDS'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'T18RDS'",
+            "DELETE FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_OCU' AND MAP_CODE2 = 'T18ROCU'", "DELETE FROM CODE WHERE CODE IN ('T18ROCU', 'T18RDEP') AND CATEGORY IN ('OCU', 'DEP')",
+            "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'",
+        };
+
+        /// <summary>
+        /// Re-designation (LORREVEX/N_ReDesignation): an hourly rated (HRRT) employee loaded by number is re-designated
+        /// to core crew (HRCO), to an occupation of the same job grade (the list the re-designation asks for); the save
+        /// adds the career record with the new type and occupation and the reason "Re-designation from HRRT to HRCO",
+        /// and the request (REDESIGNATION_PROMO, type R). The company is made the LORREVEX customer for the test; the
+        /// HRRT/HRCO codes are added where missing.
+        /// </summary>
+        [Fact]
+        public void ReDesignationPageSavesTheNewCareerRecordWithItsReason()
+        {
+            DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'customize_company'");
+            bool hrrtAdded = Read("SELECT CODE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'").Rows.Count == 0;
+            bool hrcoAdded = Read("SELECT CODE FROM CODE WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'").Rows.Count == 0;
+            Run(RemoveReDesignationEmployee);
+            if (hrrtAdded)
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('HRRT', 'HOURLY RATED', 'ETT', 1)");
+            if (hrcoAdded)
+                Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, PAYGROUP) VALUES ('HRCO', 'HOURLY RATED CORE CREW', 'ETT', 1, 'STD')");
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('T18ROCU', 'T18 Re-designated Occupation', 'OCU', 1), ('T18RDEP', 'T18 Re-designation Dept', 'DEP', 1)",
+                "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('ETT_OCU', 'HRCO', 'T18ROCU', 'T18RJG')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, EMP_TYPE) VALUES ('T18RDS', 'T18 REDESIGNATION TEST', '1990-01-01', '2024-01-01', 'STD', 'HOURLY', 'CLASS1', 'DEMO', 'DEFAULT', 'HRRT')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, EMPLOYMENT_TYPE, DEPARTMENT, COST_CENTRE, CATEGORY, INCREMENT_AMT, OCCUPATION, JOBGRADE) " +
+                "VALUES ('T18RDS', 'NEW', '2024-01-01', '2024-01-01', 0, 3000, 'HRRT', 'T18RDEP', 'T18C1', 'LOCAL', 0, 'T18OLD', 'T18RJG')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "LORREVEX/N_ReDesignation.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployeeIDSearch", "T18RDS" }, { "btnLoadByEmployee", "btnLoadByEmployee" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18RDS" }, { "ddlPromotionType", "HR" }, { "ddlNewEmploymentType", "HRCO" }, { "__EVENTTARGET", "ddlNewEmploymentType" },
+                    });
+                    Assert.Contains("value=\"T18ROCU\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployeeIDSearch", "T18RDS" }, { "ddlPromotionType", "HR" }, { "ddlNewEmploymentType", "HRCO" }, { "ddlNewOccupation", "T18ROCU" },
+                        { "txtNewJobGrade", "T18RJG" }, { "txtNewWage", "3000" }, { "txtComputedWage", "3000" }, { "txtNewProgressionDate", "2026-01-16" }, { "ddlPayGroup", "STD" },
+                        { "ddlCategory", "" }, { "ddlAppraisalRating", "" }, { "ddlWorkGroup", "" }, { "btnGenerate", "btnGenerate" },
+                    });
+                }
+                DataTable career = Read("SELECT EMPLOYMENT_TYPE, OCCUPATION, REASONS FROM EMP_PROS WHERE EMP_NO = 'T18RDS' ORDER BY CAREERID DESC");
+                Assert.Equal(2, career.Rows.Count);
+                Assert.Equal("HRCO", career.Rows[0]["EMPLOYMENT_TYPE"].ToString().Trim());
+                Assert.Equal("T18ROCU", career.Rows[0]["OCCUPATION"].ToString().Trim());
+                Assert.StartsWith("Re-designation from HRRT to HRCO", career.Rows[0]["REASONS"].ToString());
+                Assert.Equal("R", Read("SELECT PROMO_TYPE FROM REDESIGNATION_PROMO WHERE EMP_NO = 'T18RDS'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(RemoveReDesignationEmployee);
+                if (hrrtAdded)
+                    Run("DELETE FROM CODE WHERE CODE = 'HRRT' AND CATEGORY = 'ETT'");
+                if (hrcoAdded)
+                    Run("DELETE FROM CODE WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
     }
 }

@@ -39,8 +39,8 @@
         rdolistSearchBy <asp:RadioButtonList ID="rdolistSearchBy" runat="server" OnSelectedIndexChanged="rdolistSearchBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="S" Text="S" Selected="True" /><asp:ListItem Value="M" Text="M" /></asp:RadioButtonList>
         txtEmployeeIDSearch <asp:TextBox ID="txtEmployeeIDSearch" runat="server" />
         <asp:Button ID="btnEmpPopupSearch" runat="server" Text="btnEmpPopupSearch" />
-        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" />
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="Code" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblHireDate" runat="server" />
         <asp:Label ID="lblOldAppraisalGrade" runat="server" />
@@ -53,7 +53,7 @@
         <asp:Panel ID="pnlTranfer" runat="server" />
         <asp:Label ID="lblProgressionCode" runat="server" />
         <asp:HiddenField ID="hfOldPayGroup" runat="server" />
-        ddlPayGroup <asp:DropDownList ID="ddlPayGroup" runat="server" />
+        ddlPayGroup <asp:DropDownList ID="ddlPayGroup" runat="server" DataTextField="PAYGROUP" DataValueField="PAYGROUP" />
         ddlPayGroup2 <asp:DropDownList ID="ddlPayGroup2" runat="server" />
         txtWageMinSalary <asp:TextBox ID="txtWageMinSalary" runat="server" />
         txtWageMaxSalary <asp:TextBox ID="txtWageMaxSalary" runat="server" />
@@ -71,12 +71,12 @@
         ddlNewEmploymentType <asp:DropDownList ID="ddlNewEmploymentType" runat="server" OnSelectedIndexChanged="ddlNewEmploymentType_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblNewDivision" runat="server" />
         <asp:Label ID="lblNewSection" runat="server" />
-        ddlNewOccupation <cdd:ePayrollDropDown ID="ddlNewOccupation" runat="server" />
+        ddlNewOccupation <cdd:ePayrollDropDown ID="ddlNewOccupation" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
         txtNewJobGrade <asp:TextBox ID="txtNewJobGrade" runat="server" />
-        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" />
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
         txtNewWage <asp:TextBox ID="txtNewWage" runat="server" />
-        ddlAppraisalRating <asp:DropDownList ID="ddlAppraisalRating" runat="server" />
-        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" AutoPostBack="true" />
+        ddlAppraisalRating <asp:DropDownList ID="ddlAppraisalRating" runat="server" DataTextField="DESC_CODE" DataValueField="Code" />
+        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" DataTextField="DESC_CODE" DataValueField="Code" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" AutoPostBack="true" />
         <table id="tblHeader" runat="server"><tr><td></td></tr></table>
         <asp:GridView ID="gvCurrentInfo" runat="server" />
     </form>
