@@ -78,7 +78,7 @@ namespace Lorrerex.Tests
             };
             TestDatabase.Run(cleanup);
             TestDatabase.Run(
-                "INSERT INTO EMPLOYEE (EMP_NO, ID, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', '" + code + "', 'IMPORT PAGE TEST', '" + code + "', '2020-02-01', 'DEMO', 'DEMO')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'IMPORT PAGE TEST', '" + code + "', '2020-02-01', 'DEMO', 'DEMO')",
                 "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + code + "', '2026', 'IMPORT PAGE ALLOWANCE')",
                 "INSERT INTO IMPORTTRXHD (TEMPID, TEMPTYPEID, TEMPNAME, TEMPFILEFORMAT, TEMPFORMAT, TEMPISACTIVE, TEMPWORKSHEET, TEMPFILENAME) VALUES ('" + t + "', 'ALLOWANCE', 'ALLOWANCE IMPORT TEST', '2', 'dd/MM/yyyy', 'T', '1', '')",
                 Column(t, 0, "Employee", "A", "EMP_NO"), Column(t, 1, "Allowance", "B", "ALLOW_CODE"), Column(t, 2, "From", "C", "EFFDATE"),

@@ -25,7 +25,7 @@ namespace Lorrerex.Tests
             };
             TestDatabase.Run(cleanup);
             TestDatabase.Run(
-                "INSERT INTO EMPLOYEE (EMP_NO, ID, EMP_NAME, NEW_IC, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', '" + code + "', 'TERMINATE RUN TEST', '" + code + "', '2020-02-01', '2026-03-15', 'DEMO', 'DEMO')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'TERMINATE RUN TEST', '" + code + "', '2020-02-01', '2026-03-15', 'DEMO', 'DEMO')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, EMP_STATUS) VALUES ('" + code + "', '202602', 'AC')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, EMP_STATUS) VALUES ('" + code + "', '202603', 'AC')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, EMP_STATUS) VALUES ('" + code + "', '202604', 'AC')");

@@ -1910,8 +1910,8 @@ namespace Lorrerex.Tests
         {
             string former = key + "F";
             DataTable before = Run("SELECT EMP_NO, EMP_NO2, HIRED_DATE FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'", true);
-            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, @E, 'IRAS LINK NEW', '2026-06-01', 'DEMO', 'DEMO');
- INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E + 'F', @E + 'F', 'IRAS LINK OLD', '2020-01-01', 'DEMO', 'DEMO')");
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IRAS LINK NEW', '2026-06-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E + 'F', 'IRAS LINK OLD', '2020-01-01', 'DEMO', 'DEMO')");
             try
             {
                 using (WebSite site = OpenIncomeTax())

@@ -239,7 +239,7 @@ namespace Lorrerex.Tests
         [Fact]
         public void PcbHistoryPageShowsTheYearsRows()
         {
-            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DEPENDENT_CHILD) VALUES (@E, @E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', 0);
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DEPENDENT_CHILD) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', 0);
  INSERT INTO EMP_PAYITEM_MY (EMP_NO, TAX_STATUS) VALUES (@E, 'S');
  INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, F_N, F_Y1, F_K1, F_P, GROSS_TAX_AMT, NETT_TAX_AMT, [STATUS])
  VALUES ('202601', 'E', @E, 'N', 'K1', 5000, 11, 5000, 333.33, 47000.04, 110, 110, 'A')");
@@ -738,8 +738,8 @@ namespace Lorrerex.Tests
         [Fact]
         public void LinkedEmployeesJoinTheRehiredEmployeesNumbers()
         {
-            Run(@"INSERT INTO EMPLOYEE (ID, EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, INCOME_TAX_AC_NO) VALUES
- (990001, @E + 'A', 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', @E), (990002, @E + 'B', 'MY ' + @E, 'DEMO', 'DEMO', '2026-01-05', '1990-01-01', @E)");
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, INCOME_TAX_AC_NO) VALUES
+ (@E + 'A', 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', @E), (@E + 'B', 'MY ' + @E, 'DEMO', 'DEMO', '2026-01-05', '1990-01-01', @E)");
             try
             {
                 using (var site = new WebSite())
