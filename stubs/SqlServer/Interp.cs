@@ -57,7 +57,6 @@ sealed partial class Session
             int j = i + 2; string table = null;
             while (j < toks.Count && !toks[j].IsOp("(") && !toks[j].Is("ADD")) { if (toks[j].Kind is K.Word or K.Quoted) table = toks[j].T.ToLowerInvariant(); j++; }
             if (table == null || j + 1 >= toks.Count) continue;
-            Identities.TryRemove(table, out _); // its IDENTITY column is looked up again after the change
             var cols = TableCols.GetOrAdd(table, _ => new ConcurrentDictionary<string, string>());
             if (toks[j].Is("ADD")) { if (toks[j + 1].Kind is K.Word or K.Quoted) cols[toks[j + 1].T.ToLowerInvariant()] = toks[j + 1].T; continue; }
             for (int d = 0, k = j; k + 1 < toks.Count; k++)
@@ -489,7 +488,7 @@ sealed partial class Session
         return aggregates = names;
     }
 
-    // The IDENTITY column of a table ("" where it has none), looked up once and again after a CREATE/ALTER TABLE of it
+    // The IDENTITY column of a table ("" where it has none), looked up once
     static readonly ConcurrentDictionary<string, string> Identities = new();
     string IdentityColumn(string name)
     {
