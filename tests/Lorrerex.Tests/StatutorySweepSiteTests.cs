@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// Statutory and IRAS jobs over HTTP that the other site tests do not drive, each from the page that leads to it.
+    /// Needs the host running (host/start.sh).
+    /// </summary>
+    public class StatutorySweepSiteTests
+    {
+        private readonly string key = "W" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        private DataTable Run(string sql, bool query = false)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
+            var param = new Dictionary<string, object> { { "@E", key } };
+            DataTable table = new DataTable();
+            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
+            finally { db.CloseConnection(); }
+            return table;
+        }
+
+        /// <summary>Signs in and picks assessment year 2027 (income year 2026), company DEMO and its UEN.</summary>
+        private static WebSite OpenIncomeTax()
+        {
+            var site = new WebSite();
+            site.SignIn();
+            site.Get("IrasIr21/IrasMenu.aspx");
+            const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=iras";
+            string page = site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+            page = site.PostBack(selection, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } });
+            Assert.Contains("Selection successful.", page);
+            site.Post("IrasIr21/IrasUI/IRAS_UENSetup.aspx", new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+            return site;
+        }
+
+        /// <summary>
+        /// The IR8A summary of an API batch (IRAS_API.aspx?param=V's "View IR8A Summary", IrasUI/IRAS_IR8ASummary.aspx):
+        /// after Generate, the summary lists the batch's employee with his salary.
+        /// </summary>
+        [Fact]
+        public void IR8ASummaryOfTheGeneratedApiBatchListsTheEmployee()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+   VALUES (@E, 'IR8A SUMMARY TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4321, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string api = "IrasIr21/IrasUI/IRAS_API.aspx?param=V";
+                    var choice = new Dictionary<string, string> { { "ddlBatchIndi", "O" }, { "txtUserIC", "S1234567D" }, { "chkIR8A", "on" }, { "txtIR8A", "IR8A" }, { "chkExclude21", "on" }, { "ddlNameofCpf", "0" } };
+                    string page = site.PostBack(api, site.Get(api), new Dictionary<string, string>(choice) { { "btnGenerate", "btnGenerate" } });
+                    Assert.True(page.Contains("Completed!"), page);
+                    site.PostBack(api, page, new Dictionary<string, string>(choice) { { "__EVENTTARGET", "liViewIR8ASummary" } });
+                    string summary = site.Get("IrasIr21/IrasUI/IRAS_IR8ASummary.aspx");
+                    Assert.Contains(key, summary);
+                    Assert.Contains("4321", summary);
+                }
+            }
+            finally
+            {
+                const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
+                Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+    }
+}
