@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Xunit;
 
@@ -73,6 +74,40 @@ namespace Lorrerex.Tests
             {
                 const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
                 Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+        /// <summary>
+        /// IRAS API submission of Appendix 8B (IrasUI/IRAS_API.aspx?param=V, A8B ticked): Generate writes the income
+        /// year's A8B batch from the employee's share option row (APPD8B, batch O), holding his NRIC and his gain.
+        /// </summary>
+        [Fact]
+        public void AppendixEightBBatchIsGeneratedForTheApi()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+   VALUES (@E, 'A8B API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO APPD8B (EMP_NO, [YEAR], [TYPE], GRPID, NUM_SHARE_ACQ, SHARE_TYPE, COMPANYCODE, DATE_SOG, DATE_ESO, REC_ID, RCB_NO, COMPY_NAME, PRICE_SO, MKT_VAL_ESO, MKT_VAL_SOG, GROSS_NQTE, GROSS_SOG, REVISION)
+   VALUES (@E, '2026', 'A_ESOP', '1', 531, 'ESOP', 'DEMO', '2024-01-02', '2026-05-04', 'O', '200000001D', 'SHARECO', 1.5, 3.5, 3.5, 24680, 0, '0')");
+            const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string api = "IrasIr21/IrasUI/IRAS_API.aspx?param=V";
+                    var choice = new Dictionary<string, string> { { "ddlBatchIndi", "O" }, { "txtUserIC", "S1234567D" }, { "chkA8B", "on" }, { "txtAppendix8B", "A8B" }, { "chkExclude21", "on" }, { "ddlNameofCpf", "0" }, { "btnGenerate", "btnGenerate" } };
+                    string page = site.PostBack(api, site.Get(api), choice);
+                    Assert.True(page.Contains("Completed!"), page);
+                }
+                DataTable batch = Run("SELECT DOCUMENTDATA FROM IRASAPI WHERE RECORDID IN " + mine + " AND DOCUMENTID = 'A8B'", true);
+                string data = string.Concat(batch.Rows.Cast<DataRow>().Select(r => r["DOCUMENTDATA"].ToString()));
+                Assert.Contains("S7654322D", data);
+                Assert.Contains("24680", data);
+            }
+            finally
+            {
+                Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM APPD8B WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
     }
