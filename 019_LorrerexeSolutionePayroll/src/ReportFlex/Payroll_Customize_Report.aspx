@@ -14,13 +14,13 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="Label5" runat="server" />
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="CompanyName" DataValueField="COMPANYCODE" />
         <asp:Label ID="Label1" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsPayType" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsPayType" runat="server" TextFieldName="Desc" ValueFieldName="Code" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
         ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
         ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
-        <asp:Button ID="btnExport" runat="server" Text="btnExport" />
+        <asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExcel_Click" />
     </form>
 </body>
 </html>
