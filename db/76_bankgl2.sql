@@ -1,0 +1,26 @@
+-- GL interface, full time, of a multi-currency payroll (PHtrxDAL.getGL_Transaction with the E_SETUP0 setting
+-- Currency = MULTI, GL/N_GLIndex): the same pay items as SP_SELECTTRANSACTION_FULLTIME, each with the contract
+-- currency it was paid in (FCURR_CODE), which the run's CPF and statutory splits carry on.
+CREATE OR ALTER PROCEDURE [dbo].[SP_SELECTTRANSACTION_FULLTIME_MULTICURRENCY]
+    @FROMTOSQL NVARCHAR(MAX),
+    @Period NVARCHAR(6),
+    @Cycle NVARCHAR(200),
+    @CYCLE_CHECK NVARCHAR(200),
+    @XQUERY NVARCHAR(MAX),
+    @UQUERY NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @DEPARTMENT NVARCHAR(100),
+    @IsEncrypt BIT
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, P.TRIAL_RUN, ''1'' [SELECT], '
+        + N'P.FCURR_CODE, SUM(ISNULL(P.AMT_EE, 0)) AMT_EE, SUM(ISNULL(P.AMT_ER, 0)) AMT_ER '
+        + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
+        + N'WHERE P.PERIOD = @Period AND P.CYCLE IN (''' + @Cycle + N''') AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) '
+        + CASE WHEN ISNULL(@FROMTOSQL, N'') <> N'' THEN N'AND EMPLOYEE.EMP_NO IN (' + @FROMTOSQL + N') ' ELSE N'' END
+        + ISNULL(@COMPANY, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
+        + N' GROUP BY P.EMPCODE, P.COMPANY, P.CATEGORY, P.DEPARTMENT, P.CYCLE, P.PAYCODE, P.TRANSTYPE, P.TRIAL_RUN, P.FCURR_CODE'
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO
