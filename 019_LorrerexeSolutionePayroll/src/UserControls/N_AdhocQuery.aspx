@@ -25,7 +25,9 @@
         <asp:Label ID="lblCol1" runat="server" />
         <asp:Label ID="lblCol2" runat="server" />
         <div id="divAdhocQuery" runat="server"></div>
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" />
+        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender">
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /><asp:Label ID="lblCode" runat="server" Text='<%# Eval("No") %>' /></ItemTemplate></asp:TemplateField></Columns>
+        </asp:GridView>
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         <asp:Label ID="lblCompanySelected" runat="server" />
         <asp:Label ID="lblTotalCount" runat="server" />
