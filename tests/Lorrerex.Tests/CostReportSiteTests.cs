@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using NPOI.SS.UserModel;
@@ -23,7 +24,9 @@ namespace Lorrerex.Tests
             for (int s = 0; s < wb.NumberOfSheets; s++)
                 foreach (IRow row in wb.GetSheetAt(s))
                 {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    foreach (ICell cell in row)
+                        text.Append(cell.CellType == CellType.Numeric && !DateUtil.IsCellDateFormatted(cell)
+                            ? cell.NumericCellValue.ToString(CultureInfo.InvariantCulture) : cell.ToString()).Append('\t');
                     text.Append('\n');
                 }
             return text.ToString();
@@ -60,6 +63,47 @@ namespace Lorrerex.Tests
                     string byType = book.Substring(book.LastIndexOf("Payroll Report by Pay Type", StringComparison.Ordinal));
                     foreach (string group in new[] { "BANK", "DEMO" })
                         Assert.Matches("\n" + group + "\t\n(?:[^\n]+\t[^\n]*\t[^\n]*\n)*" + emp + "\t", byType);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+        // The salary variance report (Payroll/salaryvariancereport, Excel, by department): the employee paid in the
+        // month before the login period and in it is listed in his department with each month's head count, basic,
+        // allowance (a column of its own), gross, CPF and nett wage and their changes.
+        [Fact]
+        public void SalaryVarianceReportListsTheEmployeesPayOfBothMonths()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "SV" + id, code = "ZS" + id, dept = "SV" + id;
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            var rows = new List<string> { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Variance Ho " + emp + "', 'DEMO', '" + dept + "', '2018-01-15')" };
+            foreach (string month in new[] { "202512", "202601" })
+                rows.Add("INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '" + month + "', 'DEMO', '" + dept + "')");
+            string[,] pay = { { "'BASIC', 'WAGES', 3000, 0", "'BASIC', 'WAGES', 3300, 0" }, { "'" + code + "', 'ALLOW', 120, 0", "'" + code + "', 'ALLOW', 180, 0" },
+                { "'GROSS_WAGE', 'WAGES', 3120, 0", "'GROSS_WAGE', 'WAGES', 3480, 0" }, { "'CPFEMP', 'WAGES', -600, 510", "'CPFEMP', 'WAGES', -660, 561" },
+                { "'NETT_WAGE', 'WAGES', 2520, 0", "'NETT_WAGE', 'WAGES', 2820, 0" } };
+            for (int i = 0; i < pay.GetLength(0); i++)
+                for (int m = 0; m < 2; m++)
+                    rows.Add("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('" + (m == 0 ? "202512" : "202601") + "', 'E', '" + emp + "', 'DEMO', " + pay[i, m] + ", 'F')");
+            Run(rows.ToArray());
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string book = Workbook(site, "Payroll/salaryvariancereport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlGrouping", "DEPARTMENT" }, { "ddlCurrency", "Source" }, { "btnGenerateExcel", "btnGenerateExcel" },
+                    });
+                    Assert.Contains("\t" + code + "\t" + code + "\tVariance\t", book);
+                    Assert.Matches("\n" + dept + "\t+\n" + emp + "\tVariance Ho " + emp + "\t1\t1\t0\t3000\t3300\t300\t", book);
+                    string line = book.Substring(book.IndexOf(emp + "\tVariance Ho", StringComparison.Ordinal)).Split('\n')[0];
+                    foreach (string figures in new[] { "\t120\t180\t60\t", "\t3120\t3480\t360\t", "\t-600\t-660\t-60\t", "\t2520\t2820\t300\t", "\t510\t561\t51\t" })
+                        Assert.Contains(figures, line);
                 }
             }
             finally
