@@ -30,9 +30,9 @@
         chkBonusSpecial <asp:CheckBoxList ID="chkBonusSpecial" runat="server"><asp:ListItem Value="B">B</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem></asp:CheckBoxList>
         rdoMessage <asp:RadioButtonList ID="rdoMessage" runat="server"><asp:ListItem Value="None" Selected="True">None</asp:ListItem><asp:ListItem Value="Employee">Employee</asp:ListItem><asp:ListItem Value="Global">Global</asp:ListItem></asp:RadioButtonList>
         <asp:Label ID="Label7" runat="server" />
-        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server" />
+        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server" DataTextField="Desc" DataValueField="Value" />
         <asp:Label ID="Label8" runat="server" />
-        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server" />
+        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server" DataTextField="Desc" DataValueField="Value" />
         <asp:Label ID="Label9" runat="server" />
         ddlSortBy3 <asp:DropDownList ID="ddlSortBy3" runat="server" />
         <asp:Label ID="Label6" runat="server" />
