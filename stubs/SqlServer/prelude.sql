@@ -111,7 +111,7 @@ CREATE FUNCTION tsql_todate(text, integer) RETURNS timestamp LANGUAGE sql IMMUTA
         WHEN 5 THEN to_timestamp($1, 'DD-MM-YYYY') WHEN 1 THEN to_timestamp($1, 'MM/DD/YYYY HH24:MI:SS')
         WHEN 12 THEN to_timestamp($1, 'YYYYMMDD') ELSE $1::timestamp END END::timestamp $$;
 
--- the catalog views the code probes (sys.objects/tables/columns, sysobjects/syscolumns, INFORMATION_SCHEMA);
+-- the catalog views the code probes (sys.objects/tables/columns/foreign_keys, sysobjects/syscolumns, INFORMATION_SCHEMA);
 -- the server reads sys.X as tds_sys.X and INFORMATION_SCHEMA.X as tds_information_schema.X
 CREATE FUNCTION tds_object_id(name text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT abs(hashtext(lower(name))) $$;
 CREATE FUNCTION object_id(name text, type text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS $$
@@ -142,6 +142,13 @@ CREATE VIEW tds_sys.columns AS
     WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'v', 'p') AND (s.nspname = 'public' OR s.oid = pg_my_temp_schema());
 CREATE VIEW tds_sys.sysobjects AS SELECT name, object_id AS id, type AS xtype, type FROM tds_sys.objects;
 CREATE VIEW tds_sys.syscolumns AS SELECT name, object_id AS id, column_id AS colid, system_type_id AS xtype FROM tds_sys.columns;
+CREATE VIEW tds_sys.foreign_keys AS
+    SELECT k.conname::citext AS name, tds_object_id(c.relname) AS parent_object_id, tds_object_id(f.relname) AS referenced_object_id,
+           0 AS is_disabled
+    FROM pg_constraint k JOIN pg_class c ON c.oid = k.conrelid JOIN pg_class f ON f.oid = k.confrelid
+    JOIN pg_namespace s ON s.oid = c.relnamespace WHERE k.contype = 'f' AND s.nspname = 'public';
+CREATE FUNCTION object_name(id integer) RETURNS citext LANGUAGE sql STABLE AS $$
+    SELECT name FROM tds_sys.objects WHERE object_id = id LIMIT 1 $$;
 CREATE SCHEMA tds_information_schema;
 CREATE VIEW tds_information_schema.tables AS
     SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, name AS table_name,
