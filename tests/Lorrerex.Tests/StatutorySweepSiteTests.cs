@@ -110,5 +110,37 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM APPD8B WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+        /// <summary>
+        /// The BPJS registration with family (JamsosTek's first report, ReportFlex/Indonesia/
+        /// Pendaftaran_Tenaga_Kerja_Lanvodex_Identitas_Tenaga_Kerja_Lanvodex_Susunan_Keluarga.aspx) as Excel: the chosen
+        /// employee's name box by box, and his wife's name and sex from his FAMILY row.
+        /// </summary>
+        [Fact]
+        public void BpjsFamilyRegistrationCarriesTheEmployeesSpouse()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, PAY_GROUP, HIRED_DATE, DOB, SEX, NATIONAL_CODE) VALUES (@E, 'ID ' + @E, 'DEMO', 'DEMO', 'STD', '2020-01-01', '1990-01-01', 'M', 'INDO');
+ INSERT INTO FAMILY (EMP_CODE, RELATIONSHIP, NAME, BIRTH_DATE, SEX) VALUES (@E, 'SPOUSE', 'WIFE', '1991-02-03', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Indonesia/Pendaftaran_Tenaga_Kerja_Lanvodex_Identitas_Tenaga_Kerja_Lanvodex_Susunan_Keluarga.aspx";
+                    byte[] file = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "ddlEmployee", key }, { "btnGenerateExcel", "btnGenerateExcel" } });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    Func<string, string> line = label => string.Concat(Enumerable.Range(1, xls.RowCount).Where(r => Convert.ToString(xls.GetCellValue(r, 1)) == label)
+                        .SelectMany(r => Enumerable.Range(2, xls.ColCount - 1).Select(c => Convert.ToString(xls.GetCellValue(r, c)))));
+                    Assert.Equal("ID " + key, line("Emp_Name"));
+                    Assert.Equal("WIFE", line("Spouse_Name"));
+                    Assert.Equal("F", line("Spouse_Sex"));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM FAMILY WHERE EMP_CODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }
