@@ -60,7 +60,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter oPayroll = new Lorrerex.eSolution.ePayroll.Adapters.PayrollRunAdapter();
             oPayroll.OpenDB();
 
-            DbConn.IsEncrypt = EPayrollSession.IsEncrypt;
             // The message log id is read before any processing and kept in session under
             // MESSAGELOGIDNORMAL.
             iMessageLogID = oPayroll.GetLastMessageLogID(false, "PROCESS", PERIOD, CYCLE);
