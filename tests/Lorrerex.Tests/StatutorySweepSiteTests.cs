@@ -142,5 +142,81 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM FAMILY WHERE EMP_CODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+        /// <summary>
+        /// The EIS contribution text file (Caruman SIP, ReportFlex/Malaysia/CarumanSIPText.aspx) from its page: the employee
+        /// of the company's SOCSO number paid EIS in the open period (202601) has his fixed-width line: employer number,
+        /// NRIC, name, period and the month's EIS shares in sen (RM9.90 + RM9.90).
+        /// </summary>
+        [Fact]
+        public void EisContributionTextFileCarriesTheRunsShares()
+        {
+            SeedEisRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/CarumanSIPText.aspx";
+                    string page = site.Get(path);
+                    string file = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", DemoCompany(page) }, { "btnExportToText", "btnExportToText" } });
+                    string line = file.Split('\n').Single(l => l.Contains("MY " + key));
+                    Assert.StartsWith("A12345678B" + new string(' ', 22) + "900101145555MY " + key, line);
+                    Assert.EndsWith("012026" + "1980".PadLeft(14, '0'), line.TrimEnd());
+                }
+            }
+            finally
+            {
+                RemoveEisRun();
+            }
+        }
+
+        /// <summary>
+        /// The EIS contribution schedule (Caruman SIP's Lampiran 1, ReportFlex/Malaysia/CarumanSIP.aspx) as Excel: the
+        /// employee paid EIS in the open period (202601) is listed with his NRIC, the month and the EIS shares (RM19.80).
+        /// </summary>
+        [Fact]
+        public void EisContributionScheduleListsTheRunsEmployee()
+        {
+            SeedEisRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/CarumanSIP.aspx";
+                    string page = site.Get(path);
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", DemoCompany(page) }, { "btnExcel", "btnExcel" } });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    int row = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 2)) == "MY " + key);
+                    Assert.Equal("900101145555", Convert.ToString(xls.GetCellValue(row, 3)));
+                    Assert.Equal("012026", Convert.ToString(xls.GetCellValue(row, 4)));
+                    Assert.Equal(19.8, Convert.ToDouble(xls.GetCellValue(row, 7)), 2);
+                }
+            }
+            finally
+            {
+                RemoveEisRun();
+            }
+        }
+
+        private void SeedEisRun()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, ER_SOCSO_AC_NO, IS_EIS_OLD) VALUES (@E, 'A12345678B', 1);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'EIS_EMP', 'WAGES', -9.90, 9.90, 'DEMO', 'F')");
+        }
+
+        private void RemoveEisRun()
+        {
+            Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+        }
+
+        // The company list's DEMO entry (code|name|...|SOCSO number), as the EIS pages post it.
+        private static string DemoCompany(string page)
+        {
+            return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<option[^>]*value=\"(DEMO\\|[^\"]*)\"").Groups[1].Value);
+        }
     }
 }

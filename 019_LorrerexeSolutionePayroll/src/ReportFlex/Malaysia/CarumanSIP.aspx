@@ -11,7 +11,7 @@
         <asp:Label ID="labCompanyAndEPF" runat="server" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
-        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" />
+        <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
     </form>
 </body>
