@@ -128,7 +128,7 @@ namespace Lorrerex.Tests
                 "DELETE FROM USER_ACCESS_PROFILE WHERE USERID = '" + user + "'", "DELETE FROM GROUP_USER_PROFILE WHERE USERID = '" + user + "'",
                 "DELETE FROM USER_PROFILE WHERE USERID = '" + user + "'", "DELETE FROM GROUP_PROFILE_DETAILS WHERE PROFILE_ID = '" + profile + "'",
                 "DELETE FROM GROUP_PROFILE WHERE PROFILE_ID = '" + profile + "'", "DELETE FROM COMPANIES_COUNTRIES WHERE PROFILECODE = '" + profile + "'",
-                "DELETE FROM PAYPARA1 WHERE PROFILECODE = '" + profile + "'",
+                "DELETE FROM PAYPARA1 WHERE PROFILECODE = '" + profile + "'", "DELETE FROM AuditMain WHERE USERID = '" + user + "'",
             };
         }
     }
