@@ -201,6 +201,37 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The EIS registration form of new employees (Borang SIP 2, ReportFlex/Malaysia/SIP2A.aspx, form SIP2, new
+        /// employees) as Excel: the employee hired in January 2026 is listed with his NRIC.
+        /// </summary>
+        [Fact]
+        public void EisRegistrationFormListsTheMonthsNewEmployee()
+        {
+            SeedEisRun();
+            Run("UPDATE EMPLOYEE SET HIRED_DATE = '2026-01-05' WHERE EMP_NO = @E; INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/SIP2A.aspx";
+                    string page = site.Get(path);
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", DemoCompany(page) }, { "ddlSIP", "1" }, { "rdoList", "N" }, { "btnExcel", "btnExcel" } });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    int row = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 2)) == "MY " + key);
+                    Assert.Equal("900101145555", Convert.ToString(xls.GetCellValue(row, 3)));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM EMPSERV WHERE EMP_NO = @E");
+                RemoveEisRun();
+            }
+        }
+
         private void SeedEisRun()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
