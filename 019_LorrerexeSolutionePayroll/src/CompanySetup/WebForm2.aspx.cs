@@ -756,6 +756,9 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                     company.Address.PhoneNumber = txtTelNo.Text.Trim();
                     company.Address.FaxNumber = txtFaxNo.Text.Trim();
                     company.Address.Type = 'C';
+                    company.Address.Company = company;
+                    company.CompanyCountry.Company = company;
+                    company.CompanyCountry.Profile = new Profile();
                     company.CompanyCountry.Profile.Code = ddlProfileCode.SelectedValue;
                     company.CompanyCountry.Country.Name = ddlCountry.SelectedValue;
                     company.Address.Period = LoginSession.Period;

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The company setup page (CompanySetup/CompanyGeneral, class WebForm2) over HTTP on the started program
+    /// (host/start.sh), signed in as ADMIN.
+    /// </summary>
+    public class CompanySetupSiteTests
+    {
+        // New, then Save with a code, name and address: the company, its 'C' address, its country row of the DEFAULT
+        // profile and its twelve period locks are saved (the add failed on its profile and on the parts' company).
+        [Fact]
+        public void CompanyGeneralAddsACompanyWithItsAddressAndCountry()
+        {
+            string code = "CS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string start = DateTime.Now.AddSeconds(-1).ToString("yyyyMMdd HH:mm:ss");
+            const string path = "CompanySetup/CompanyGeneral.aspx", p = "ctl00$cpCompany$";
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { p + "btnNew", "btnNew" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { p + "txtCompanyCode", code }, { p + "txtCompanyName", "Company " + code }, { p + "txtCompRegistration", "R" + code },
+                        { p + "txtAddress1", "1 Setup Road" }, { p + "txtPostalCode", "123456" }, { p + "btnSave", "btnSave" },
+                    });
+                    Assert.DoesNotContain("Object reference", page);
+                }
+                DataTable company = Read("SELECT c.CompanyName, c.RegistrationNumber, a.Address1, a.Postal, a.Country, cc.PROFILECODE FROM COMPANIES c"
+                    + " JOIN Addresses a ON a.CompanyCode = c.CompanyCode AND a.ADDRESSTYPE = 'C' JOIN Companies_Countries cc ON cc.CompanyCode = c.CompanyCode WHERE c.CompanyCode = '" + code + "'");
+                Assert.Equal(1, company.Rows.Count);
+                Assert.Equal("Company " + code + "|R" + code + "|1 Setup Road|123456|SINGAPORE|DEFAULT", string.Join("|", company.Rows[0].ItemArray));
+                Assert.Equal("12", Read("SELECT COUNT(*) FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = '" + code + "'").Rows[0][0].ToString());
+            }
+            finally
+            {
+                Run("DELETE FROM COMPANIES WHERE CompanyCode = '" + code + "'", "DELETE FROM Addresses WHERE CompanyCode = '" + code + "'",
+                    "DELETE FROM Companies_Countries WHERE CompanyCode = '" + code + "'", "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = '" + code + "'",
+                    "DELETE FROM Statutory WHERE CompanyCode = '" + code + "'", "DELETE FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = 'COM'",
+                    "DELETE FROM AUDITMAIN WHERE OP = 'INSERT' AND TABLENAME IN ('COMPANIES', 'ADDRESSES') AND USERID = 'ADMIN' AND TRANSTAMP >= '" + start + "'");
+            }
+        }
+    }
+}
