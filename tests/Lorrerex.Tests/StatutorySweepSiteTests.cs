@@ -232,6 +232,46 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The PCB calculation report (IncomeTaxSummary.aspx's tax calculation choice, as Excel): the employee's
+        /// calculation row of January 2026 is listed with its type, taxable wage (RM5,000) and PCB (RM110).
+        /// </summary>
+        [Fact]
+        public void PcbCalculationReportListsTheMonthsCalculation()
+        {
+            SeedEisRun();
+            Run(@"UPDATE EMP_PAYITEM_MY SET ER_INCO_NO = 'E 9123456708' WHERE EMP_NO = @E;
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, TAX_YEAR_AMT, [STATUS],
+   F_Y, F_K, F_Y1, F_K1, F_Y2, F_K2, F_YT, F_KT, F_N, F_D, F_S, F_DU, F_SU, F_C, F_ELP, F_LP1, F_P, F_M, F_R, F_B, F_Z, F_X)
+   VALUES ('202601', 'E', @E, 'N', '1', 5000, 110, 0, 110, 0, 'A', 5000, 0, 0, 0, 0, 0, 0, 0, 11, 9000, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/IncomeTaxSummary.aspx";
+                    string page = site.Get(path);
+                    string company = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<option[^>]*value=\"([^\"]*E 9123456708[^\"]*)\"").Groups[1].Value);
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndIncomeTax", company }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnTaxCalculation", "rdbtnTaxCalculation" }, { "btnExcel", "btnExcel" },
+                    });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    int row = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 1)) == key);
+                    Assert.Equal(new[] { "202601", "N", "1", "5000", "110" }, Enumerable.Range(3, 5).Select(c => Convert.ToString(xls.GetCellValue(row, c), System.Globalization.CultureInfo.InvariantCulture)));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E");
+                RemoveEisRun();
+            }
+        }
+
         private void SeedEisRun()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
