@@ -569,6 +569,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     company.Address.OfficePhone = dt.Rows[0]["OfficePhone"].ToString().Trim();
                     company.Address.PhoneNumber = dt.Rows[0]["PhoneNumber"].ToString().Trim();
                     company.Address.Postal = dt.Rows[0]["Postal"].ToString().Trim();
+                    company.CompanyCountry.Profile = new Profile();
                     company.CompanyCountry.Profile.Code = dt.Rows[0]["ProfileCode"].ToString().Trim();
                     company.Address.PagerNumber = dt.Rows[0]["PagerNumber"].ToString().Trim();
                     // Only modes "1" and "2" load a sequence. Mode "1" reads the shared sequence
