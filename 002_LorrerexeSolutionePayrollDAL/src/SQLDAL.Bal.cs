@@ -18,8 +18,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// Every table and column of the database (TABLE_NAME, COLUMN_NAME, DATA_TYPE) except the
-        /// tables listed in ExcludedTables (names joined by "','").
+        /// The tables (not views) that hold the employee number, with that column (TABLE_NAME, COLUMN_NAME,
+        /// DATA_TYPE), except the tables listed in ExcludedTables (names joined by "','").
         /// </summary>
         public static DataTable LoadTablesAndColumns2(string ExcludedTables, DbConnect dbconn)
         {
@@ -31,8 +31,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 names.Add(dbconn.ParamSyntax + "TABLE" + i.ToString());
                 param.Add(dbconn.ParamSyntax + "TABLE" + i.ToString(), tables[i]);
             }
-            return new SQLDAL().Fill("SELECT TABLE_NAME, COLUMN_NAME, DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS" +
-                (names.Count > 0 ? " WHERE TABLE_NAME NOT IN (" + string.Join(", ", names) + ")" : string.Empty) + " ORDER BY TABLE_NAME, ORDINAL_POSITION", param, dbconn);
+            return new SQLDAL().Fill("SELECT TABLE_NAME, COLUMN_NAME, DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE COLUMN_NAME = 'EMP_NO' AND TABLE_NAME IN (SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_TYPE = 'BASE TABLE')" +
+                (names.Count > 0 ? " AND TABLE_NAME NOT IN (" + string.Join(", ", names) + ")" : string.Empty) + " ORDER BY TABLE_NAME, ORDINAL_POSITION", param, dbconn);
         }
         #region Reimbursement listing (REIMBURSEMENTLIST and its items REIMBURSEMENTLIST_ITEM)
 
