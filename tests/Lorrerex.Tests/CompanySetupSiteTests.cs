@@ -13,8 +13,7 @@ namespace Lorrerex.Tests
     /// </summary>
     public class CompanySetupSiteTests
     {
-        // New, then Save with a code, name and address: the company, its 'C' address, its country row of the DEFAULT
-        // profile and its twelve period locks are saved (the add failed on its profile and on the parts' company).
+        // New, then Save: the company, its 'C' address, its DEFAULT profile country row and 12 period locks are saved.
         [Fact]
         public void CompanyGeneralAddsACompanyWithItsAddressAndCountry()
         {
