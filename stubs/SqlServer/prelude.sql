@@ -119,6 +119,9 @@ CREATE FUNCTION object_id(name text, type text DEFAULT NULL) RETURNS integer LAN
                   OR EXISTS (SELECT 1 FROM pg_proc p WHERE p.proname = n) OR EXISTS (SELECT 1 FROM tds_procedure d WHERE d.name = n)
                 THEN tds_object_id(n) END
     FROM (SELECT lower(replace(replace(regexp_replace(name, '^(tempdb)?\.?(dbo)?\.', '', 'i'), '[', ''), ']', '')) AS n) x $$;
+CREATE FUNCTION tds_object_regclass(name text) RETURNS regclass LANGUAGE sql STABLE AS $$
+    SELECT coalesce(to_regclass(quote_ident(n)), to_regclass(n))
+    FROM (SELECT lower(replace(replace(regexp_replace(name, '^(tempdb)?\.?(dbo)?\.', '', 'i'), '[', ''), ']', '')) AS n) x $$;
 CREATE SCHEMA tds_sys;
 CREATE VIEW tds_sys.objects AS
     SELECT c.relname::citext AS name, tds_object_id(c.relname) AS object_id,
@@ -149,6 +152,10 @@ CREATE VIEW tds_sys.foreign_keys AS
     JOIN pg_namespace s ON s.oid = c.relnamespace WHERE k.contype = 'f' AND s.nspname = 'public';
 CREATE FUNCTION object_name(id integer) RETURNS citext LANGUAGE sql STABLE AS $$
     SELECT name FROM tds_sys.objects WHERE object_id = id LIMIT 1 $$;
+-- COL_LENGTH: the column's width in bytes (-1 for a variable one), NULL where the table or column does not stand
+CREATE FUNCTION col_length(tbl text, col text) RETURNS integer LANGUAGE sql STABLE AS $$
+    SELECT (CASE WHEN a.attlen > 0 THEN a.attlen ELSE -1 END)::integer FROM pg_attribute a
+    WHERE a.attrelid = tds_object_regclass(tbl) AND a.attname = lower(col) AND a.attnum > 0 AND NOT a.attisdropped $$;
 CREATE SCHEMA tds_information_schema;
 CREATE VIEW tds_information_schema.tables AS
     SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, name AS table_name,
