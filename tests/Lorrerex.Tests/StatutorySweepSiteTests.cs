@@ -272,6 +272,20 @@ namespace Lorrerex.Tests
             }
         }
 
+        [Fact]
+        public void BpjsMenuFramesTheChosenReport()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "ReportFlex/Indonesia/JamsosTek.aspx";
+                string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "report2" }, { "report2", "report2" } });
+                string src = System.Text.RegularExpressions.Regex.Match(page, "<iframe[^>]*src=\"/ePayroll/([^\"]*)\"").Groups[1].Value;
+                Assert.EndsWith("ReportFlex/Indonesia/Pendaftaran_Tenaga_Kerja.aspx", src);
+                Assert.Contains("form", site.Get(src));
+            }
+        }
+
         private void SeedEisRun()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');
