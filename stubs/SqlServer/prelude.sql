@@ -303,6 +303,10 @@ CREATE OPERATOR = (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_ts_e
 -- yyyymm, the CPF return report's employees hired the month before): T-SQL converts the text to the integer.
 CREATE FUNCTION tsql_text_minus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer - $2 $$;
 CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minus_int);
+-- text compared (>) with an integer (SUBSTRING(@PERIOD,1,4)>2018 of the Malaysian PCB detail computation): T-SQL
+-- converts the text to the integer.
+CREATE FUNCTION tsql_text_gt_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer > $2 $$;
+CREATE OPERATOR > (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_gt_int);
 
 -- LEFT of a number compared with a number (LEFT(202601,4) <= YEAR(LAST_PAYMENT_DATE), PayrollAdapter.GetEmployeeInQuery):
 -- T-SQL takes the number's text, then converts that text back to compare it with the number.
