@@ -2,8 +2,8 @@
 -- (EmployeeDAL.27/.28), on the pay history the pay run keeps (P_HTRX, BANKTRX, EMP_LVTX). @EMPCODE is the
 -- employee list (A,B or A','B), @CYCLE the cycle list (E or E','B).
 
--- Allowance lines of the selected pay whose pay code has no allowance of the year: the payslip could not
--- describe them, so the page lists them as its error log instead of the payslip.
+-- Allowance lines of the selected pay whose allowance's group code is no allowance of the year (the older payslip
+-- page's check): the page lists them as its error log instead of the payslip.
 CREATE OR ALTER PROCEDURE [dbo].[PAYSLIP_CHECK_GROUP_ALW]
     @EMPCODE NVARCHAR(MAX),
     @PERIOD NVARCHAR(6),
@@ -11,12 +11,15 @@ CREATE OR ALTER PROCEDURE [dbo].[PAYSLIP_CHECK_GROUP_ALW]
     @HideWage NVARCHAR(MAX) = N''
 AS
 BEGIN
-    SELECT P.EMPCODE, P.PAYCODE, N'Allowance not set up for the year' AS REMARKS
-    FROM P_HTRX P
-    WHERE P.PERIOD = @PERIOD AND P.TRANSTYPE = 'ALLOW'
+    SELECT E.EMP_NO, A.GROUPCODE, A.[DESC],
+           'Emp No: ' + RTRIM(E.EMP_NO) + ' - ''' + RTRIM(A.[DESC]) + ''' Invalid Group Code' AS ErrorDescription
+    FROM P_HTRX P JOIN EMPLOYEE E ON E.EMP_NO = P.EMPCODE
+    JOIN ALLOWNCE A ON A.ALLOW_CODE = P.PAYCODE AND A.[YEAR] = LEFT(P.PERIOD, 4)
+    WHERE P.PERIOD = @PERIOD AND P.TRANSTYPE = 'ALLOW' AND ISNULL(A.GROUPCODE, '') <> ''
       AND CHARINDEX(',' + P.CYCLE + ',', ',' + REPLACE(@CYCLE, '''', '') + ',') > 0
       AND CHARINDEX(',' + P.EMPCODE + ',', ',' + REPLACE(@EMPCODE, '''', '') + ',') > 0
-      AND NOT EXISTS (SELECT 1 FROM ALLOWNCE A WHERE A.ALLOW_CODE = P.PAYCODE AND A.[YEAR] = LEFT(@PERIOD, 4))
+      AND NOT EXISTS (SELECT 1 FROM ALLOWNCE G WHERE G.ALLOW_CODE = A.GROUPCODE AND G.[YEAR] = LEFT(P.PERIOD, 4))
+    GROUP BY E.EMP_NO, A.GROUPCODE, A.[DESC]
 END
 GO
 

@@ -101,5 +101,45 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// Export PDF on the Malaysian payslip page (Reports/rptPayslip_MY) for an employee paid an allowance whose group code
+        /// is no allowance of the year (PAYSLIP_CHECK_GROUP_ALW) sends the payslip error log instead, with his row.
+        /// </summary>
+        [Fact]
+        public void MalaysianPayslipOfAnAllowanceWithAnInvalidGroupCodeSendsItsErrorLog()
+        {
+            string emp = "MYE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string code = "X" + emp.Substring(3);
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'" };
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE) VALUES ('" + emp + "', 'MY ERROR LOG TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], GROUPCODE) VALUES ('" + code + "', '2026', 'Grouped " + code + "', 'G" + code + "')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + code + "', 'ALLOW', 150, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get("Reports/rptPayslip_MY.aspx");
+                    byte[] xlsx = site.PostBackForFile("Reports/rptPayslip_MY.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
+                        { "hdPayDate", "2026-01-31" }, { "btnExportToPDF", "btnExportToPDF" },
+                    });
+                    Assert.True(xlsx.Length > 4 && xlsx[0] == (byte)'P', System.Text.Encoding.UTF8.GetString(xlsx, 0, Math.Min(xlsx.Length, 2000)));
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(new System.IO.MemoryStream(xlsx)).GetSheetAt(0);
+                    var rows = new List<string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r) != null)
+                            rows.Add(sheet.GetRow(r).GetCell(0) + " " + sheet.GetRow(r).GetCell(1));
+                    Assert.Contains("PAYSLIP ERROR LOG REPORT ", rows);
+                    Assert.Contains(emp + " G" + code, rows);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

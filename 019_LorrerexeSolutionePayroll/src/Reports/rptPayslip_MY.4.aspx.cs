@@ -30,6 +30,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             reportBAL = new eSolution.ePayroll.ReportService.ReportBALClient();
 
             DataSet dataSet = reportBAL.LoadPayslip(reportUtil, periodObj, cycleObj, query, accesstokenDB);
+            CheckGroupALW(dataSet);
             // LOGOPOS is added before any row is touched, so every row has the column even when
             // the employee table is empty. Rows without a logo get an empty string.
             dataSet.Tables["dtEmployee"].Columns.Add(new DataColumn("LOGOPOS", typeof(string)));
@@ -263,8 +264,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 }
             }
 
-            // CheckGroupALW runs after all logo rewriting and gets the whole dataset.
-            CheckGroupALW(dataSet);
             return dataSet;
         }
 
