@@ -57,6 +57,8 @@ CREATE FUNCTION str(double precision, integer DEFAULT 10, integer DEFAULT 0) RET
 CREATE FUNCTION round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT round($1::numeric, $2)::double precision $$;
 CREATE FUNCTION round(numeric, integer, integer) RETURNS numeric LANGUAGE sql IMMUTABLE STRICT AS $$
     SELECT CASE WHEN $3 = 0 THEN round($1, $2) ELSE trunc($1, $2) END $$;
+CREATE FUNCTION round(double precision, integer, integer) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$
+    SELECT round($1::numeric, $2, $3)::double precision $$;
 CREATE FUNCTION square(double precision) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 * $1 $$;
 CREATE FUNCTION string_split(text, text) RETURNS TABLE (value citext) LANGUAGE sql IMMUTABLE AS $$
     SELECT unnest(string_to_array($1, $2))::citext $$;
@@ -307,6 +309,9 @@ CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minu
 -- converts the text to the integer.
 CREATE FUNCTION tsql_text_gt_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer > $2 $$;
 CREATE OPERATOR > (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_gt_int);
+-- text compared (<) with an integer (SUBSTRING(@PERIOD,1,4)<2019 of the same computation's K2 value): likewise.
+CREATE FUNCTION tsql_text_lt_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer < $2 $$;
+CREATE OPERATOR < (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_lt_int);
 
 -- LEFT of a number compared with a number (LEFT(202601,4) <= YEAR(LAST_PAYMENT_DATE), PayrollAdapter.GetEmployeeInQuery):
 -- T-SQL takes the number's text, then converts that text back to compare it with the number.
