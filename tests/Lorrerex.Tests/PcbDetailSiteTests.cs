@@ -17,14 +17,7 @@ namespace Lorrerex.Tests
     {
         private readonly string key = "D" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
-        private void Run(string sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            db.ParamSyntax = "@";
-            try { Assert.True(db.ExecuteNonQuery(sql, false, new Dictionary<string, object> { { "@E", key } }), db.ErrMsg); }
-            finally { db.CloseConnection(); }
-        }
+        private void Run(string sql) => TestDatabase.Run(new Dictionary<string, object> { { "@E", key } }, sql);
 
         /// <summary>
         /// A month's TAXCAL_F row comes out worked: K2 by the after-2018 rule ((4000 - K) / n) and the month's PCB

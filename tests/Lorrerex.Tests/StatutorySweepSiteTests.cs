@@ -19,14 +19,11 @@ namespace Lorrerex.Tests
 
         private DataTable Run(string sql, bool query = false)
         {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            db.ParamSyntax = "@";
             var param = new Dictionary<string, object> { { "@E", key } };
-            DataTable table = new DataTable();
-            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
-            finally { db.CloseConnection(); }
-            return table;
+            if (query)
+                return TestDatabase.Read(sql, param);
+            TestDatabase.Run(param, sql);
+            return null;
         }
 
         /// <summary>Signs in and picks assessment year 2027 (income year 2026), company DEMO and its UEN.</summary>

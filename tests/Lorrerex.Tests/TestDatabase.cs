@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Xunit;
@@ -13,27 +14,32 @@ namespace Lorrerex.Tests
         public static readonly DbToken Token = new DbToken { Server = "127.0.0.1,1433", Database = "DEMO", User = "epayroll", Id = "ePayroll#2026", DbSource = 1 };
 
         /// <summary>Runs each statement; fails with the database's message where one fails.</summary>
-        public static void Run(params string[] sql)
+        public static void Run(params string[] sql) => Run(null, sql);
+
+        /// <summary>Runs each statement with the named parameters (@NAME).</summary>
+        public static void Run(Dictionary<string, object> param, params string[] sql)
         {
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
             try
             {
                 foreach (string s in sql)
-                    Assert.True(db.ExecuteNonQuery(s, false), db.ErrMsg);
+                    Assert.True(db.ExecuteNonQuery(s, false, param), db.ErrMsg);
             }
             finally { db.CloseConnection(); }
         }
 
-        /// <summary>The rows of a query.</summary>
-        public static DataTable Read(string sql)
+        /// <summary>The rows of a query, with the named parameters (@NAME) where given.</summary>
+        public static DataTable Read(string sql, Dictionary<string, object> param = null)
         {
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            db.ParamSyntax = "@";
             try
             {
                 DataTable dt = new DataTable();
-                Assert.True(db.FillTable(sql, false, ref dt), db.ErrMsg);
+                Assert.True(db.FillTable(sql, false, ref dt, param), db.ErrMsg);
                 return dt;
             }
             finally { db.CloseConnection(); }
