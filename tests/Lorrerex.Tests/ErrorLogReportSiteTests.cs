@@ -141,5 +141,42 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// The pivot table report split by cost centre (ReportFlex/PivotTableReport) of an employee paid in the period with no
+        /// cost centre allocation (no COSTCTR row) logs him in GLERRORLOG and leads to ReportFlex/CostCenterErrorLogReport,
+        /// which lists the log's row.
+        /// </summary>
+        [Fact]
+        public void PivotReportSplitByCostCentreOfAnUnallocatedEmployeeShowsItsErrorLog()
+        {
+            string emp = "CE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GLERRORLOG WHERE ERRORDESCRIPTION LIKE '%" + emp + "%'",
+            };
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Unallocated Ong', 'S7654321D', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3100, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("ReportFlex/PivotTableReport.aspx");
+                    string log = site.PostBack("ReportFlex/PivotTableReport.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFormat", "S" },
+                        { "ddlType", "T1" }, { "chkSplitCC", "on" }, { "btnExportToExcel2", "btnExportToExcel2" },
+                    });
+                    Assert.True(log.Contains("Cost Centre Error Log Report"), System.Text.RegularExpressions.Regex.Match(log, "alert\\('[^']*'\\)|Exception[^<]*").Value);
+                    Assert.Matches(">Cost Centre is not assigned for Employee: " + emp + " And Period:\\w+<", log);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
