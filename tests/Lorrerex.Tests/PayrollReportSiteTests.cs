@@ -654,6 +654,40 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The customised pay variance (ReportFlex/CustomizeReport/PayVarianceIndex_Customize, Excel) of the login period
+        // 202601 against 202512, final runs: the employee's basic pay (3000 to 3200) and his CPF split into the employee
+        // (600 to 640) and employer shares (510 to 544), each with both months and the change.
+        [Fact]
+        public void CustomisedPayVarianceSplitsTheCpfIntoItsShares()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PR" + id;
+            string[] cleanup = SeedEmployeePaid(id);
+            try
+            {
+                Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202512', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3000, 0)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202512', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'WAGES', -600, 510)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'WAGES', -640, 544)",
+                    "UPDATE P_HTRX SET TRIAL_RUN = 'F' WHERE EMPCODE = '" + emp + "'");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/CustomizeReport/PayVarianceIndex_Customize.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbFullMonth", "on" }, { "btnNewExcel", "btnNewExcel" },
+                    }));
+                    Assert.Contains(emp + "\tPayroll Lim " + emp + "\tCP" + id + "\tPayroll cost centre\t", book);
+                    Assert.Contains("\tBASIC\tBasic Pay\t3000\t3200\t200\t", book);
+                    Assert.Contains("\tCPFEMPE\tEmployee CPF\t-600\t-640\t-40\t", book);
+                    Assert.Contains("\tCPFEMPER\tEmployer CPF\t510\t544\t34\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
