@@ -366,11 +366,12 @@ BEGIN
 END
 GO
 
--- CheckESERV (PHtrxDAL.CheckESERV; the CPF return report checks it before it reports): the employees paid in the
--- period under the report's condition (@Condition: "AND CPFREFERENCE='..'") and the user's access conditions
--- (@XQuery, @UQuery) who have no EMPSERV row of the period, each with the error; the report sends these as its
--- error log instead of the return.
-CREATE PROCEDURE [dbo].[CheckESERV]
+-- CheckESERV (PHtrxDAL.CheckESERV; the CPF return report checks it before it reports, after its status run has given
+-- each employee paid in the period his EMPSERV row): the employees paid in the period under the report's condition
+-- (@Condition: "AND CPFREFERENCE='..'") and the user's access conditions (@XQuery, @UQuery) who have no EMPSERV row
+-- of the period or more than one (the return joins his pay to it), each a row of the GL error log template the
+-- report sends (ID, ERRORDESCRIPTION) instead of the return.
+CREATE OR ALTER PROCEDURE [dbo].[CheckESERV]
     @Period NVARCHAR(6),
     @Condition NVARCHAR(MAX),
     @XQuery NVARCHAR(MAX),
@@ -379,11 +380,14 @@ CREATE PROCEDURE [dbo].[CheckESERV]
 AS
 BEGIN
     DECLARE @SQL NVARCHAR(MAX)
-    SET @SQL = N'SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, N''NO EMPLOYEE SERVICE RECORD (EMPSERV) FOR PERIOD '' + @Period AS ERROR '
+    SET @SQL = N'SELECT ROW_NUMBER() OVER (ORDER BY X.EMP_NO) AS ID, N''Employee: '' + RTRIM(X.EMP_NO) + N'' '' + ISNULL(RTRIM(X.EMP_NAME), N'''') '
+        + N'+ N'' has '' + CAST(X.RECORDS AS NVARCHAR(10)) + N'' employee service records (EMPSERV) for period '' + @Period AS ERRORDESCRIPTION '
+        + N'FROM (SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, '
+        + N'(SELECT COUNT(*) FROM EMPSERV WHERE EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @Period) AS RECORDS '
         + N'FROM P_HTRX JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE '
         + N'WHERE P_HTRX.PERIOD = @Period AND (P_HTRX.TRIAL_RUN <> ''T'' OR P_HTRX.TRIAL_RUN IS NULL) '
-        + N'AND P_HTRX.EMPCODE NOT IN (SELECT EMP_NO FROM EMPSERV WHERE PERIOD = @Period) '
         + ISNULL(@Condition, N'') + N' ' + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N') X WHERE X.RECORDS <> 1'
     EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
 END
 GO

@@ -7,7 +7,7 @@ using static Lorrerex.Tests.TestDatabase;
 
 namespace Lorrerex.Tests
 {
-    /// <summary>The error logs the GL interface and the payslip show where their run stops, over HTTP as ADMIN.</summary>
+    /// <summary>The error logs the GL interface, the cost centre reports, the CPF return and the payslip show where their run stops, over HTTP as ADMIN.</summary>
     public class ErrorLogReportSiteTests
     {
         /// <summary>
@@ -171,6 +171,54 @@ namespace Lorrerex.Tests
                     });
                     Assert.True(log.Contains("Cost Centre Error Log Report"), System.Text.RegularExpressions.Regex.Match(log, "alert\\('[^']*'\\)|Exception[^<]*").Value);
                     Assert.Matches(">Cost Centre is not assigned for Employee: " + emp + " And Period:\\w+<", log);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Excel on the CPF return report (AddOn/CPFReturnReport) of an account whose paid employee has two service records
+        /// (EMPSERV) of the period, which the return joins his pay to, sends the CPF error log (CheckESERV's rows on the GL
+        /// error log template) instead of the return, with his row.
+        /// </summary>
+        [Fact]
+        public void CpfReturnOfAnEmployeeWithTwoServiceRecordsSendsItsErrorLog()
+        {
+            string emp = "CX" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string acc = "CPF" + emp;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM STATUTORY WHERE TRANSVALUE = '" + acc + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, HIRED_DATE) VALUES ('" + emp + "', 'Twice Tan', 'DEMO', 'DEMO', '" + acc + "', '2020-01-01')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', '" + acc + "', 'SINGAPORE')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY) VALUES ('202601', 'E', '" + emp + "', 'CPF_WAGE', 'WAGES', 4200, 0, '" + acc + "', 'DEMO')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO'), ('" + emp + "', '202601', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("AddOn/CPFReturnReport.aspx");
+                    var account = System.Text.RegularExpressions.Regex.Match(page, "<option[^>]*value=\"([^\"]*)\">" + acc + " \\[");
+                    Assert.True(account.Success, "account " + acc + " not offered");
+                    byte[] xlsx = site.PostBackForFile("AddOn/CPFReturnReport.aspx", page, new Dictionary<string, string>
+                    {
+                        { "ddlCpfAccount", account.Groups[1].Value }, { "ddlPeriod", "202601" }, { "ddlSortedBy", "EMPCODE" },
+                        { "ddlFormat", "P" }, { "ddlGroupBy1", "" }, { "ddlGroupBy2", "" }, { "btnExcel", "btnExcel" },
+                    });
+                    Assert.True(xlsx.Length > 4 && xlsx[0] == (byte)'P', System.Text.Encoding.UTF8.GetString(xlsx, 0, Math.Min(xlsx.Length, 2000)));
+                    NPOI.SS.UserModel.ISheet sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(new System.IO.MemoryStream(xlsx)).GetSheetAt(0);
+                    var rows = new List<string>();
+                    for (int r = 0; r <= sheet.LastRowNum; r++)
+                        if (sheet.GetRow(r) != null)
+                            rows.Add(sheet.GetRow(r).GetCell(0) + " " + sheet.GetRow(r).GetCell(1));
+                    Assert.Contains("ID Error Description", rows);
+                    Assert.Contains("1 Employee: " + emp + " Twice Tan has 2 employee service records (EMPSERV) for period 202601", rows);
                 }
             }
             finally
