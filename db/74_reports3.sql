@@ -56,12 +56,9 @@ END
 GO
 
 -- SP_GET_SALARYVARIANCE (Payroll/salaryvariancereport, table SalaryVariance, called for each month as @PERIOD_SELECTED):
--- the employees paid in @PERIOD_SELECTED (final runs, all its cycles), with their particulars and the group columns
--- of that month's service record (@GROUP_CODE's code and description as GBGBY1DESC), and each figure of @FROM_PERIOD
--- (_1), @TO_PERIOD (_2) and the change (_VARIANCE): head count (in service between @DATE1/@DATE2 and @DATE3/@DATE4),
--- basic, each allowance (A_, pay items paid above 0) and deduction (D_, below 0) named as the page names them, their
--- totals, gross and nett wage, the funds of each country (the page drops those of the others; the employer-only ones
--- SDF, FWL, HRD, JKK and JKM as _2) and GROSS_PERCENT_VARIANCE. @Encrypt and @MultiCurrency are taken as passed.
+-- the employees paid in @PERIOD_SELECTED (final runs) with that month's group columns (@GROUP_CODE's as GBGBY1DESC), head
+-- count (in service between @DATE1/@DATE2 and @DATE3/@DATE4) and each figure of @FROM_PERIOD (_1), @TO_PERIOD (_2) and the
+-- change (_VARIANCE), the page's names. @Encrypt and @MultiCurrency are taken as passed.
 CREATE OR ALTER PROCEDURE [dbo].[SP_GET_SALARYVARIANCE]
     @FROM_PERIOD NVARCHAR(6),
     @TO_PERIOD NVARCHAR(6),
@@ -78,53 +75,36 @@ CREATE OR ALTER PROCEDURE [dbo].[SP_GET_SALARYVARIANCE]
     @MultiCurrency NVARCHAR(10) = N''
 AS
 BEGIN
-    DECLARE @SQL NVARCHAR(MAX), @T NVARCHAR(MAX), @T2 NVARCHAR(MAX), @A NVARCHAR(MAX), @D NVARCHAR(MAX), @FINAL NVARCHAR(200)
-    SET @FINAL = N'(P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL)'
-    -- one figure: {C} the rows, {V} the amount, {N} the column
-    SET @T = N'SUM(CASE WHEN P.PERIOD = @FROM_PERIOD AND {C} THEN {V} ELSE 0 END) AS [{N}_1], '
-        + N'SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND {C} THEN {V} ELSE 0 END) AS [{N}_2], '
-        + N'SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND {C} THEN {V} WHEN {C} THEN -({V}) ELSE 0 END) AS [{N}_VARIANCE], '
-    SET @T2 = N'SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND {C} THEN {V} ELSE 0 END) AS [{N}_2], '
-    SELECT @A = STRING_AGG(REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = N''' + REPLACE(C.PAYCODE, N'''', N'''''') + N''' AND P.TRANSTYPE IN (''ALLOW'', ''OVERTIME'', ''RESTDAY'', ''SHIFT'') AND P.AMT_EE > 0'),
-            N'{V}', N'P.AMT_EE'), N'{N}', N'A_' + REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(C.PAYCODE, N' ', N''), N'.', N''), N'%', N''), N'&', N''), N')', N''), N'(', N'')), N'')
-    FROM (SELECT DISTINCT TOP 1000 RTRIM(PAYCODE) AS PAYCODE FROM P_HTRX WHERE PERIOD IN (@FROM_PERIOD, @TO_PERIOD)
-            AND TRANSTYPE IN (N'ALLOW', N'OVERTIME', N'RESTDAY', N'SHIFT') AND AMT_EE > 0 AND (TRIAL_RUN <> N'T' OR TRIAL_RUN IS NULL) ORDER BY 1) C
-    SELECT @D = STRING_AGG(REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = N''' + REPLACE(C.PAYCODE, N'''', N'''''') + N''' AND P.TRANSTYPE IN (''ALLOW'', ''ABSENT'', ''NPL_DAY'', ''NPL_HOUR'') AND P.AMT_EE < 0'),
-            N'{V}', N'P.AMT_EE'), N'{N}', N'D_' + REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(C.PAYCODE, N' ', N''), N'.', N''), N'%', N''), N'&', N''), N')', N''), N'(', N'')), N'')
-    FROM (SELECT DISTINCT TOP 1000 RTRIM(PAYCODE) AS PAYCODE FROM P_HTRX WHERE PERIOD IN (@FROM_PERIOD, @TO_PERIOD)
-            AND TRANSTYPE IN (N'ALLOW', N'ABSENT', N'NPL_DAY', N'NPL_HOUR') AND AMT_EE < 0 AND (TRIAL_RUN <> N'T' OR TRIAL_RUN IS NULL) ORDER BY 1) C
+    DECLARE @SQL NVARCHAR(MAX), @COLS NVARCHAR(MAX), @FINAL NVARCHAR(200) = N'(P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL)',
+        @ALLOW NVARCHAR(200) = N'P.TRANSTYPE IN (''ALLOW'', ''OVERTIME'', ''RESTDAY'', ''SHIFT'') AND P.AMT_EE > 0',
+        @DEDUCT NVARCHAR(200) = N'P.TRANSTYPE IN (''ALLOW'', ''ABSENT'', ''NPL_DAY'', ''NPL_HOUR'') AND P.AMT_EE < 0',
+        @T2 NVARCHAR(MAX) = N'SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND {C} THEN P.AMT_{V} ELSE 0 END) AS [{N}_2], '
+    -- a figure's columns: {C} its rows, {V} EE or ER, {N} its name; @T2 alone for the employer-only figures
+    DECLARE @T NVARCHAR(MAX) = N'SUM(CASE WHEN P.PERIOD = @FROM_PERIOD AND {C} THEN P.AMT_{V} ELSE 0 END) AS [{N}_1], ' + @T2
+        + N'SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND {C} THEN P.AMT_{V} WHEN {C} THEN -(P.AMT_{V}) ELSE 0 END) AS [{N}_VARIANCE], '
+    -- the figures in column order K; the allowances (2) and deductions (5) paid in either month by pay code
+    SELECT @COLS = STRING_AGG(REPLACE(REPLACE(REPLACE(F.T, N'{C}', F.C), N'{V}', F.V), N'{N}', F.N), N'')
+    FROM (SELECT TOP 1000 * FROM (SELECT *, N'' AS PAYCODE FROM (VALUES (1, N'P.PAYCODE = ''BASIC''', N'EE', N'BASIC', @T),
+            (3, @ALLOW, N'EE', N'TOTAL_ALLOWANCE', @T), (4, N'P.PAYCODE = ''GROSS_WAGE''', N'EE', N'GROSS_WAGE', @T),
+            (6, N'P.PAYCODE IN (''CPFEMP'', ''JHT'')', N'EE', N'CPFEMPEE', @T), (7, N'P.PAYCODE = ''JKN''', N'EE', N'JKNEE', @T), (8, N'P.PAYCODE = ''JP''', N'EE', N'JPEE', @T),
+            (9, N'P.PAYCODE = ''EPF_EMP''', N'EE', N'EPFEE', @T), (10, N'P.PAYCODE = ''EPFVOL_EMP''', N'EE', N'EPFVOLEE', @T), (11, N'P.PAYCODE = ''EIS_EMP''', N'EE', N'EISEE', @T),
+            (12, N'P.PAYCODE = ''SOCSO_EMP''', N'EE', N'SOCSOEE', @T), (13, @DEDUCT, N'EE', N'TOTAL_DEDUCTION', @T), (14, N'P.PAYCODE = ''NETT_WAGE''', N'EE', N'NETT_WAGE', @T),
+            (15, N'P.PAYCODE IN (''SDF'', ''JST'')', N'ER', N'SDF', @T2), (16, N'P.PAYCODE IN (''CPFEMP'', ''JHT'')', N'ER', N'CPFEMPER', @T), (17, N'P.PAYCODE = ''FWL''', N'EE', N'FWL', @T2),
+            (18, N'P.PAYCODE = ''JKK''', N'ER', N'JKK', @T2), (19, N'P.PAYCODE = ''JKM''', N'ER', N'JKM', @T2), (20, N'P.PAYCODE = ''JKN''', N'ER', N'JKNER', @T),
+            (21, N'P.PAYCODE = ''JP''', N'ER', N'JPER', @T), (22, N'P.PAYCODE = ''EPF_EMP''', N'ER', N'EPFER', @T), (23, N'P.PAYCODE = ''EPFVOL_EMP''', N'ER', N'EPFVOLER', @T),
+            (24, N'P.PAYCODE = ''EIS_EMP''', N'ER', N'EISER', @T), (25, N'P.PAYCODE = ''SOCSO_EMP''', N'ER', N'SOCSOER', @T), (26, N'P.PAYCODE = ''HRD''', N'ER', N'HRD', @T2)) V(K, C, V, N, T)
+        UNION ALL SELECT DISTINCT CASE WHEN AMT_EE > 0 THEN 2 ELSE 5 END, N'P.PAYCODE = N''' + REPLACE(RTRIM(PAYCODE), N'''', N'''''') + N''' AND ' + CASE WHEN AMT_EE > 0 THEN @ALLOW ELSE @DEDUCT END,
+            N'EE', CASE WHEN AMT_EE > 0 THEN N'A_' ELSE N'D_' END + REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(RTRIM(PAYCODE), N' ', N''), N'.', N''), N'%', N''), N'&', N''), N')', N''), N'(', N''), @T, RTRIM(PAYCODE)
+        FROM P_HTRX WHERE PERIOD IN (@FROM_PERIOD, @TO_PERIOD) AND (TRIAL_RUN <> N'T' OR TRIAL_RUN IS NULL)
+            AND (TRANSTYPE IN (N'ALLOW', N'OVERTIME', N'RESTDAY', N'SHIFT') AND AMT_EE > 0 OR TRANSTYPE IN (N'ALLOW', N'ABSENT', N'NPL_DAY', N'NPL_HOUR') AND AMT_EE < 0)) U
+        ORDER BY K, PAYCODE) F
     SET @SQL = N'SELECT E.EMP_NO, E.EMP_NAME, E.TERMINATION_DATE, E.LAST_PAYMENT_DATE, E.HIRED_DATE, E.DEPARTMENT, E.DEPARTMENT_DESC, '
         + N'E.COST_CENTRE, E.COST_CENTRE_DESC, E.CATEGORY, E.CATEGORY_DESC, E.COMPANY, E.COMPANY_DESC, E.GBGBY1DESC, '
         + N'CASE WHEN E.HIRED_DATE < @DATE2 AND (E.TERMINATION_DATE IS NULL OR E.TERMINATION_DATE >= @DATE1) THEN 1 ELSE 0 END AS HC_1, '
         + N'CASE WHEN E.HIRED_DATE < @DATE4 AND (E.TERMINATION_DATE IS NULL OR E.TERMINATION_DATE >= @DATE3) THEN 1 ELSE 0 END AS HC_2, '
         + N'CASE WHEN E.HIRED_DATE < @DATE4 AND (E.TERMINATION_DATE IS NULL OR E.TERMINATION_DATE >= @DATE3) THEN 1 ELSE 0 END '
         + N'- CASE WHEN E.HIRED_DATE < @DATE2 AND (E.TERMINATION_DATE IS NULL OR E.TERMINATION_DATE >= @DATE1) THEN 1 ELSE 0 END AS HC_VARIANCE, '
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''BASIC'''), N'{V}', N'P.AMT_EE'), N'{N}', N'BASIC')
-        + ISNULL(@A, N'')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.TRANSTYPE IN (''ALLOW'', ''OVERTIME'', ''RESTDAY'', ''SHIFT'') AND P.AMT_EE > 0'), N'{V}', N'P.AMT_EE'), N'{N}', N'TOTAL_ALLOWANCE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''GROSS_WAGE'''), N'{V}', N'P.AMT_EE'), N'{N}', N'GROSS_WAGE')
-        + ISNULL(@D, N'')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE IN (''CPFEMP'', ''JHT'')'), N'{V}', N'P.AMT_EE'), N'{N}', N'CPFEMPEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''JKN'''), N'{V}', N'P.AMT_EE'), N'{N}', N'JKNEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''JP'''), N'{V}', N'P.AMT_EE'), N'{N}', N'JPEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EPF_EMP'''), N'{V}', N'P.AMT_EE'), N'{N}', N'EPFEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EPFVOL_EMP'''), N'{V}', N'P.AMT_EE'), N'{N}', N'EPFVOLEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EIS_EMP'''), N'{V}', N'P.AMT_EE'), N'{N}', N'EISEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''SOCSO_EMP'''), N'{V}', N'P.AMT_EE'), N'{N}', N'SOCSOEE')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.TRANSTYPE IN (''ALLOW'', ''ABSENT'', ''NPL_DAY'', ''NPL_HOUR'') AND P.AMT_EE < 0'), N'{V}', N'P.AMT_EE'), N'{N}', N'TOTAL_DEDUCTION')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''NETT_WAGE'''), N'{V}', N'P.AMT_EE'), N'{N}', N'NETT_WAGE')
-        + REPLACE(REPLACE(REPLACE(@T2, N'{C}', N'P.PAYCODE IN (''SDF'', ''JST'')'), N'{V}', N'P.AMT_ER'), N'{N}', N'SDF')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE IN (''CPFEMP'', ''JHT'')'), N'{V}', N'P.AMT_ER'), N'{N}', N'CPFEMPER')
-        + REPLACE(REPLACE(REPLACE(@T2, N'{C}', N'P.PAYCODE = ''FWL'''), N'{V}', N'P.AMT_EE'), N'{N}', N'FWL')
-        + REPLACE(REPLACE(REPLACE(@T2, N'{C}', N'P.PAYCODE = ''JKK'''), N'{V}', N'P.AMT_ER'), N'{N}', N'JKK')
-        + REPLACE(REPLACE(REPLACE(@T2, N'{C}', N'P.PAYCODE = ''JKM'''), N'{V}', N'P.AMT_ER'), N'{N}', N'JKM')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''JKN'''), N'{V}', N'P.AMT_ER'), N'{N}', N'JKNER')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''JP'''), N'{V}', N'P.AMT_ER'), N'{N}', N'JPER')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EPF_EMP'''), N'{V}', N'P.AMT_ER'), N'{N}', N'EPFER')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EPFVOL_EMP'''), N'{V}', N'P.AMT_ER'), N'{N}', N'EPFVOLER')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''EIS_EMP'''), N'{V}', N'P.AMT_ER'), N'{N}', N'EISER')
-        + REPLACE(REPLACE(REPLACE(@T, N'{C}', N'P.PAYCODE = ''SOCSO_EMP'''), N'{V}', N'P.AMT_ER'), N'{N}', N'SOCSOER')
-        + REPLACE(REPLACE(REPLACE(@T2, N'{C}', N'P.PAYCODE = ''HRD'''), N'{V}', N'P.AMT_ER'), N'{N}', N'HRD')
+        + @COLS
         + N'CASE WHEN SUM(CASE WHEN P.PERIOD = @FROM_PERIOD AND P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) = 0 THEN 0 ELSE '
         + N'(SUM(CASE WHEN P.PERIOD = @TO_PERIOD AND P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END) '
         + N'- SUM(CASE WHEN P.PERIOD = @FROM_PERIOD AND P.PAYCODE = ''GROSS_WAGE'' THEN P.AMT_EE ELSE 0 END)) '
