@@ -153,9 +153,10 @@ namespace Lorrerex.Tests
             string emp = "CE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string[] cleanup =
             {
-                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
-                "DELETE FROM GLERRORLOG WHERE ERRORDESCRIPTION LIKE '%" + emp + "%'",
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM GLERRORLOG",
             };
+            // the run empties the shared log and logs every unallocated employee of the period: the log is put back after it
+            DataTable logged = Read("SELECT ERRORDESCRIPTION FROM GLERRORLOG ORDER BY ID");
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Unallocated Ong', 'S7654321D', 'DEMO', '2015-03-01')",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3100, 0)");
             try
@@ -176,6 +177,8 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+                foreach (DataRow row in logged.Rows)
+                    Run("INSERT INTO GLERRORLOG (ERRORDESCRIPTION) VALUES ('" + row[0].ToString().Replace("'", "''") + "')");
             }
         }
 
