@@ -72,7 +72,7 @@ namespace Lorrerex.Tests
         }
         // The salary variance report (Payroll/salaryvariancereport, Excel, by department): the employee paid in the
         // month before the login period and in it is listed in his department with each month's head count, basic,
-        // allowance (a column of its own), gross, CPF and nett wage and their changes.
+        // allowance and deduction (a column each), gross, CPF and nett wage and their changes, and the login month's SDF.
         [Fact]
         public void SalaryVarianceReportListsTheEmployeesPayOfBothMonths()
         {
@@ -85,7 +85,8 @@ namespace Lorrerex.Tests
                 rows.Add("INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('" + emp + "', '" + month + "', 'DEMO', '" + dept + "')");
             string[,] pay = { { "'BASIC', 'WAGES', 3000, 0", "'BASIC', 'WAGES', 3300, 0" }, { "'" + code + "', 'ALLOW', 120, 0", "'" + code + "', 'ALLOW', 180, 0" },
                 { "'GROSS_WAGE', 'WAGES', 3120, 0", "'GROSS_WAGE', 'WAGES', 3480, 0" }, { "'CPFEMP', 'WAGES', -600, 510", "'CPFEMP', 'WAGES', -660, 561" },
-                { "'NETT_WAGE', 'WAGES', 2520, 0", "'NETT_WAGE', 'WAGES', 2820, 0" } };
+                { "'NETT_WAGE', 'WAGES', 2520, 0", "'NETT_WAGE', 'WAGES', 2820, 0" }, { "'Z" + code + "', 'ALLOW', -50, 0", "'Z" + code + "', 'ALLOW', -70, 0" },
+                { "'SDF', 'WAGES', 0, 11.25", "'SDF', 'WAGES', 0, 12.25" } };
             for (int i = 0; i < pay.GetLength(0); i++)
                 for (int m = 0; m < 2; m++)
                     rows.Add("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('" + (m == 0 ? "202512" : "202601") + "', 'E', '" + emp + "', 'DEMO', " + pay[i, m] + ", 'F')");
@@ -102,7 +103,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("\t" + code + "\t" + code + "\tVariance\t", book);
                     Assert.Matches("\n" + dept + "\t+\n" + emp + "\tVariance Ho " + emp + "\t1\t1\t0\t3000\t3300\t300\t", book);
                     string line = book.Substring(book.IndexOf(emp + "\tVariance Ho", StringComparison.Ordinal)).Split('\n')[0];
-                    foreach (string figures in new[] { "\t120\t180\t60\t", "\t3120\t3480\t360\t", "\t-600\t-660\t-60\t", "\t2520\t2820\t300\t", "\t510\t561\t51\t" })
+                    foreach (string figures in new[] { "\t120\t180\t60\t", "\t3120\t3480\t360\t", "\t-600\t-660\t-60\t", "\t2520\t2820\t300\t", "\t510\t561\t51\t", "\t-50\t-70\t-20\t", "\t300\t12.25\t510\t" })
                         Assert.Contains(figures, line);
                 }
             }
