@@ -1166,6 +1166,38 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The pivot table report split by cost centre: an employee allocated 60/40 over two cost centres of the period
+        // gets his pay item once per cost centre, the last share taking what the rounded first one leaves.
+        [Fact]
+        public void PivotTableReportSplitByCostCentreSharesThePayItemOverTheAllocation()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "PS" + id;
+            var cleanup = new List<string>(PaidEmployee(emp, "Split Ong " + id, "'BASIC', 'WAGES', 3100.05, 0")) { "DELETE FROM COSTCTR WHERE CLASSIFICATION = '" + emp + "'" };
+            // the other employees paid in the period get a whole allocation for the run, else the split sends the error log
+            Run("INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CLASSIFICATION) VALUES ('" + emp + "', '202601', 60, 'CC1', '" + emp + "'), ('" + emp + "', '202601', 40, 'CC2', '" + emp + "')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CLASSIFICATION) SELECT DISTINCT EMPCODE, '202601', 100, 'CC1', '" + emp + "' FROM P_HTRX "
+                + "WHERE PERIOD = '202601' AND EMPCODE NOT IN (SELECT EMPCODE FROM COSTCTR WHERE PERIOD = '202601' AND D_PERCENT <> 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PivotTableReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFormat", "S" },
+                        { "ddlType", "T1" }, { "chkNRIC", "on" }, { "chkSplitCC", "on" }, { "btnExportToExcel2", "btnExportToExcel2" },
+                    }));
+                    Assert.Contains(emp + "\tSplit Ong " + id + "\tS7654321D\t202601\tDEMO\tBASIC\t1860.03\t", book);
+                    Assert.Contains(emp + "\tSplit Ong " + id + "\tS7654321D\t202601\tDEMO\tBASIC\t1240.02\t", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup.ToArray());
+            }
+        }
+
         // The chart desktop (Chart/GraphicDesktop): a new chart profile of the user's group, by department, for the
         // departments ticked in the axis list, is saved (GRAPHIC_GROUP) with its periods and chart type.
         [Fact]
