@@ -253,6 +253,19 @@ static class Sql
         // index named as its own table is left to PostgreSQL to name.
         int ix = t.FindIndex(x => x.Is("INDEX"));
         if (t.Count > 0 && t[0].Is("CREATE") && ix > 0 && ix + 3 < t.Count && t[ix + 2].Is("ON") && t[ix + 1].T.Equals(t[ix + 3].T, StringComparison.OrdinalIgnoreCase)) t.RemoveAt(ix + 1);
+        // STRING_AGG(x, sep) WITHIN GROUP (ORDER BY o): PostgreSQL takes the order inside the call, string_agg(x, sep ORDER BY o)
+        for (int i = 0; i + 1 < t.Count; i++)
+            if (t[i].Is("STRING_AGG") && t[i + 1].IsOp("("))
+            {
+                int c = Close(t, i + 1);
+                if (c + 3 < t.Count && t[c + 1].Is("WITHIN") && t[c + 2].Is("GROUP") && t[c + 3].IsOp("("))
+                {
+                    int e = Close(t, c + 3);
+                    List<Tok> order = t.GetRange(c + 4, e - c - 4);
+                    t.RemoveRange(c + 1, e - c);
+                    t.InsertRange(c, order);
+                }
+            }
         // (SELECT ...) d UNPIVOT (v FOR c IN (a, b)) p: PostgreSQL has no UNPIVOT, so each row of d is joined to one
         // (c, v) row per listed column, those whose value is NULL left out, as SQL Server leaves them out
         for (int i = 0; i < t.Count; i++)
