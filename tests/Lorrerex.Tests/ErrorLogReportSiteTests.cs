@@ -171,7 +171,7 @@ namespace Lorrerex.Tests
                         { "ddlType", "T1" }, { "chkSplitCC", "on" }, { "btnExportToExcel2", "btnExportToExcel2" },
                     });
                     Assert.True(log.Contains("Cost Centre Error Log Report"), System.Text.RegularExpressions.Regex.Match(log, "alert\\('[^']*'\\)|Exception[^<]*").Value);
-                    Assert.Matches(">Cost Centre is not assigned for Employee: " + emp + " And Period:\\w+<", log);
+                    Assert.Matches(">Cost Centre is not assigned for Employee: " + emp + " And Period:202601<", log);
                 }
             }
             finally
