@@ -52,6 +52,20 @@ namespace Lorrerex.eSolution.ePayroll.Report
         }
 
         #endregion Global Declaration
+
+        static New_WebRptLabourSurvey()
+        {
+            // 008's survey service counts by this site's rules (format 2's as-at date, from and to).
+            IEpayroll.Services.LabourMarketReportService.Format1Counts = m =>
+            {
+                DbConnect db = new DbConnect();
+                db.OpenConnection((DbToken)HttpContext.Current.Session["DbToken"]);
+                DateTime from = Convert.ToDateTime(m.date2), to = Convert.ToDateTime(m.date3);
+                DataTable counts = new csWebRptLabourSurvey().LoadData(ref db, from, to, Convert.ToDateTime(m.date1), from, to, m.uQuery, m.xQuery).Tables["LMSTable"];
+                db.CloseConnection();
+                return counts;
+            };
+        }
         
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -329,7 +343,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
 
             if (ddlreportFormat.SelectedValue == "1")
             {
-                strfile = MapPath("../upload/reportflex/LMS.template.xls");
+                strfile = MapPath("Template/LMS.template.xls");
                 DateTime sDate = ConvertUtil.ConvertObjToDateTime(WebDateBC1.Text);
                 DateTime eDate = ConvertUtil.ConvertObjToDateTime(WebDateBC2.Text);
                 DateTime wAsAtDate = ConvertUtil.ConvertObjToDateTime(WebDateA.Text);
