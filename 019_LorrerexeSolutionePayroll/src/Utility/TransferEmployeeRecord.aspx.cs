@@ -18,7 +18,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.PayrollCore.BusinessLogic;
 using EO.Web;
 using eSolution.ePayroll.Adapters;
-using ePayrollDropDown;
+using CustomDropDown;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll;
 using System.Linq;
