@@ -573,6 +573,11 @@ sealed partial class Session
             if (c.Kind == ColKind.NVarChar) c.Max = rows.Any(r => r[i] is string s && s.Length > 4000);
             if (c.Kind == ColKind.VarBinary) c.Max = rows.Any(r => r[i] is byte[] b && b.Length > 8000);
         }
+        // a catalog's names (sys.X, INFORMATION_SCHEMA.X) spelled as the schema files declare them, as SQL Server keeps them
+        if (query.Any(t => t.Is("SYS") || t.Is("INFORMATION_SCHEMA")))
+            for (int i = 0; i < cols.Count; i++)
+                if (cols[i].Name.ToLowerInvariant() is "name" or "table_name" or "column_name" or "routine_name")
+                    foreach (var r in rows) if (r[i] is string v && Names.TryGetValue(v.ToLowerInvariant(), out var spelled)) r[i] = spelled;
         w.ColMetadata(cols);
         foreach (var r in rows) w.Row(cols, r);
     }
