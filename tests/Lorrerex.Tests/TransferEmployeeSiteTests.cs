@@ -50,5 +50,76 @@ namespace Lorrerex.Tests
                 Run(numbers, cleanup);
             }
         }
+
+        // With leave ticked: the employee's leave application and its leave day stand under the new number, the day
+        // linked to the new application's ID.
+        [Fact]
+        public void TransferWithLeaveLinksTheLeaveDaysToTheNewApplications()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var numbers = new Dictionary<string, object> { { "@A", "TL" + id }, { "@B", "TM" + id } };
+            string[] cleanup =
+            {
+                "DELETE FROM LEAV_TRX WHERE EMPCODE IN (@A, @B)", "DELETE FROM EMPLEAVE WHERE EMPCODE IN (@A, @B)",
+                "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
+            };
+            Run(numbers, cleanup);
+            Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES (@A, 'Leave Tan', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPLEAVE (EMPCODE, LEAVE_CODE, START_DATE, END_DATE, APRROVED) VALUES (@A, 'ANNU', '2026-01-14', '2026-01-14', 'Y')",
+                "INSERT INTO LEAV_TRX (ID, EMPCODE, LEAVE_CODE, [DATE], [DAY], APPROVED) SELECT MAX(ID), @A, 'ANNU', '2026-01-14', 1, 'Y' FROM EMPLEAVE WHERE EMPCODE = @A");
+            try
+            {
+                Assert.Contains("Completed...", Transfer(numbers, "chkLeave", ""));
+                Assert.Equal(1, Read("SELECT * FROM EMPLEAVE L INNER JOIN LEAV_TRX T ON T.ID = L.ID AND T.EMPCODE = L.EMPCODE WHERE L.EMPCODE = @B AND L.LEAVE_CODE = 'ANNU' AND T.[DAY] = 1" +
+                    " AND L.ID > (SELECT MAX(ID) FROM EMPLEAVE WHERE EMPCODE = @A)", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM LEAV_TRX WHERE EMPCODE = @A", numbers).Rows.Count);
+            }
+            finally
+            {
+                Run(numbers, cleanup);
+            }
+        }
+
+        // With career ticked: a DBTRANS career record at the effective date from the latest service record, the service
+        // record's code, and the employment fields reset to the company's PAYPARA1 defaults (retire age and probation 0).
+        [Fact]
+        public void TransferWithCareerAddsTheTransferCareerRecord()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var numbers = new Dictionary<string, object> { { "@A", "TC" + id }, { "@B", "TD" + id } };
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_PROS WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPSERV WHERE EMP_NO IN (@A, @B)",
+                "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
+            };
+            Run(numbers, cleanup);
+            Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, RETIRE_AGE, PROBATION_PRD) VALUES (@A, 'Career Ong', 'DEMO', 'DEMO', '2015-03-01', 62, 3)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES (@A, '202602', 'DEMO', 5200, 'FIN')");
+            try
+            {
+                Assert.Contains("Completed...", Transfer(numbers, "chkCareer", "2026-02-01"));
+                Assert.Equal(1, Read("SELECT * FROM EMP_PROS WHERE EMP_NO = @B AND EMP_CODE = @B AND CODE = 'DBTRANS' AND PAY_EFFECTIVE_DATE = '2026-02-01' AND NEW_SALARY = 5200" +
+                    " AND DEPARTMENT = 'FIN' AND COMPANYCODE = 'DEMO'", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM EMPSERV WHERE EMP_NO = @B AND CODE = 'DBTRANS' AND EFFECTIVE_DATE = '2026-02-01'", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND RETIRE_AGE = 0 AND PROBATION_PRD = 0 AND CONFIRM_DUE_DATE = '2026-02-01'", numbers).Rows.Count);
+            }
+            finally
+            {
+                Run(numbers, cleanup);
+            }
+        }
+
+        private static string Transfer(Dictionary<string, object> numbers, string option, string effectiveDate)
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                return site.Post("Utility/TransferEmployeeRecord.aspx", new Dictionary<string, string>
+                {
+                    { "__EVENTTARGET", "pbProgress" }, { "ddlTargetDatabase", "DEMO" }, { "ddlCompany", "DEMO" }, { "ddlEmpNo", (string)numbers["@A"] },
+                    { "txtTargetEmpNo", (string)numbers["@B"] }, { option, "on" }, { "dtpEffectiveDate", effectiveDate },
+                });
+            }
+        }
     }
 }

@@ -99,14 +99,23 @@ namespace eSolution.ePayroll.Adapters
                 bWithTrans, ref dt, P(DbConn, "TABLE_NAME", sTable));
         }
 
-        /// <summary>Copies the source employee's rows of sTable (by sColumn) into the target under the new number.</summary>
-        private bool CopyRows(DbConnect DbConn, TransferEmpRecItem item, string sTable, string sColumn)
+        /// <summary>The non-identity columns of sTable, bracketed.</summary>
+        private bool Columns(DbConnect DbConn, string sTable, ref List<string> columns)
         {
             DataTable dt = new DataTable();
             if (!DbConn.FillTable("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + DbConn.ParamSyntax + "TABLE_NAME" +
                 " AND COLUMNPROPERTY(OBJECT_ID(TABLE_NAME), COLUMN_NAME, 'IsIdentity') = 0 ORDER BY ORDINAL_POSITION", true, ref dt, P(DbConn, "TABLE_NAME", sTable)))
                 return false;
-            List<string> columns = dt.AsEnumerable().Select(r => "[" + r["COLUMN_NAME"].ToString().Trim() + "]").ToList();
+            columns = dt.AsEnumerable().Select(r => "[" + r["COLUMN_NAME"].ToString().Trim() + "]").ToList();
+            return true;
+        }
+
+        /// <summary>Copies the source employee's rows of sTable (by sColumn) into the target under the new number.</summary>
+        private bool CopyRows(DbConnect DbConn, TransferEmpRecItem item, string sTable, string sColumn)
+        {
+            List<string> columns = null;
+            if (!Columns(DbConn, sTable, ref columns))
+                return false;
             string select = string.Join(", ", columns.Select(c => c.Trim('[', ']').Equals(sColumn, StringComparison.OrdinalIgnoreCase) ? DbConn.ParamSyntax + "DEST" : c));
             return DbConn.ExecuteNonQuery("INSERT INTO " + item.sDESTINATIONDB + ".dbo.[" + sTable + "] (" + string.Join(", ", columns) + ") SELECT " + select +
                 " FROM " + item.sSOURCEDB + ".dbo.[" + sTable + "] WHERE [" + sColumn + "] = " + DbConn.ParamSyntax + "SOURCE", true,
@@ -194,17 +203,95 @@ namespace eSolution.ePayroll.Adapters
                 table.Remove(key);
         }
 
-        // The leave, career, Malaysian statutory, ID-duplicate and timesheet/claim (e-module) steps: nothing tells what they do.
+        /// <summary>EMPLEAVE's ID is its identity here (it has no AUTOINC column), so the ID its child rows link by is set already.</summary>
+        public bool UpdateLeaveTableID(ref DbConnect DbConn, TransferEmpRecItem item)
+        {
+            return true;
+        }
+
+        /// <summary>The source rows of item's table whose employee column holds the source number.</summary>
+        public bool GetDataByTableNameAndColumnNameByValue(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item, ref DataTable dt)
+        {
+            dt = new DataTable();
+            return DbConn.FillTable("SELECT * FROM " + item.sSOURCEDB + ".dbo.[" + item.sTBLNAME + "] WHERE [" + item.EmployeeField + "] = " + DbConn.ParamSyntax + "EMP_NO",
+                bWithTrans, ref dt, P(DbConn, "EMP_NO", item.sSOURCEEMPNO));
+        }
+
+        /// <summary>
+        /// Inserts the rows of dt into the target's sTable under sEmpNo (sIdColumn set to oParent when given), and for each new
+        /// leave row the source's LV_APPROVAL/LEAV_TRX rows of its old sIdColumn, linked to its new identity.
+        /// </summary>
+        public bool LeaveInsertIntoDatabaseBAndCaptureAutoInc(ref DbConnect DbConn, bool bWithTrans, DataTable dt, string sEmpField, string sEmpNo, string sAutoInc, string sSourceDb,
+            string sDestinationDb, string sTable, string sIdColumn, object oParent)
+        {
+            List<string> columns = null;
+            if (!Columns(DbConn, sTable, ref columns))
+                return false;
+            columns.Remove("[" + sAutoInc + "]");
+            DataTable children = new DataTable();
+            if (oParent == null && !DbConn.FillTable("SELECT TABLE_NAME FROM " + sSourceDb + ".INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME IN ('LV_APPROVAL', 'LEAV_TRX') AND COLUMN_NAME = " +
+                DbConn.ParamSyntax + "COLUMN_NAME", bWithTrans, ref children, P(DbConn, "COLUMN_NAME", sIdColumn)))
+                return false;
+            foreach (DataRow dr in dt.Rows)
+            {
+                Dictionary<string, object> param = new Dictionary<string, object>();
+                for (int i = 0; i < columns.Count; i++)
+                {
+                    string column = columns[i].Trim('[', ']');
+                    param.Add(DbConn.ParamSyntax + "C" + i, column.Equals(sEmpField, StringComparison.OrdinalIgnoreCase) ? sEmpNo
+                        : oParent != null && column.Equals(sIdColumn, StringComparison.OrdinalIgnoreCase) ? oParent : dr[column]);
+                }
+                object newId = null;
+                if (!DbConn.ExecuteScalar("INSERT INTO " + sDestinationDb + ".dbo.[" + sTable + "] (" + string.Join(", ", columns) + ") VALUES (" + string.Join(", ", param.Keys) +
+                    "); SELECT SCOPE_IDENTITY()", bWithTrans, ref newId, param))
+                    return false;
+                foreach (DataRow child in children.Rows)
+                {
+                    DataTable dtChild = new DataTable();
+                    string sChild = child["TABLE_NAME"].ToString().Trim();
+                    if (!DbConn.FillTable("SELECT * FROM " + sSourceDb + ".dbo.[" + sChild + "] WHERE [" + sIdColumn + "] = " + DbConn.ParamSyntax + "ID", bWithTrans, ref dtChild,
+                        P(DbConn, "ID", dr[sIdColumn])) || !LeaveInsertIntoDatabaseBAndCaptureAutoInc(ref DbConn, bWithTrans, dtChild, sEmpField, sEmpNo, sAutoInc, sSourceDb,
+                        sDestinationDb, sChild, sIdColumn, newId))
+                        return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The new number's career record of item's code (DBTRANS) at the effective date, from its latest service record.</summary>
+        public bool InsertCareerRecord(ref DbConnect DbConn, TransferEmpRecItem item)
+        {
+            return DbConn.ExecuteNonQuery(("INSERT INTO " + item.sDESTINATIONDB + ".dbo.EMP_PROS (EMP_NO, EMP_CODE, CODE, COMPANYCODE, PROGRESSION_DATE, PAY_EFFECTIVE_DATE," +
+                " DEPARTMENT, COST_CENTRE, GRADE, CATEGORY, OCCUPATION, SECTION, DIVISION, JOBLEVEL, OLD_SALARY, INCREMENT_AMT, NEW_SALARY, CREATION_DATE, LASTUPDATEDATE)" +
+                " SELECT TOP 1 @EMP_NO, @EMP_NO, @CODE, @COMPANY, @EFFDATE, @EFFDATE, DEPARTMENT, COST_CENTRE, GRADE, CATEGORY, OCCUPATION, SECTION, DIVISION, JOBLEVEL," +
+                " NEW_SALARY, 0, NEW_SALARY, GETDATE(), GETDATE() FROM " + item.sDESTINATIONDB + ".dbo.EMPSERV WHERE EMP_NO = @EMP_NO ORDER BY PERIOD DESC").Replace("@", DbConn.ParamSyntax),
+                true, P(DbConn, "EMP_NO", item.sDESTINATIONEMPNO, "CODE", item.sCODE, "COMPANY", item.sDESTINATION_COMPANY,
+                "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
+        }
+
+        /// <summary>The new number's retired age and date, probation period and confirmation dates reset to the target company's PAYPARA1 defaults.</summary>
+        public bool GenerateGlobalData(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item)
+        {
+            string d = item.sDESTINATIONDB;
+            return DbConn.ExecuteNonQuery(("UPDATE E SET RETIRE_AGE = P.RETIRE_AGE, RETIRE_AGE_DATE = DATEADD(YEAR, P.RETIRE_AGE, E.DOB), PROBATION_PRD = P.PROBATION_PRD," +
+                " CONFIRM_DUE_DATE = DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE), CONFIRM_ON_DATE = NULL FROM " + d + ".dbo.EMPLOYEE E, " + d + ".dbo.Companies_Countries CC, " + d +
+                ".dbo.PAYPARA1 P WHERE E.EMP_NO = @EMP_NO AND CC.CompanyCode = @COMPANY AND P.PROFILECODE = CC.PROFILECODE").Replace("@", DbConn.ParamSyntax), bWithTrans,
+                P(DbConn, "EMP_NO", item.sDESTINATIONEMPNO, "COMPANY", item.sDESTINATION_COMPANY, "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
+        }
+
+        /// <summary>The new number's service records from the effective period on: the target company, the career code and effective date.</summary>
+        public bool UpdateEmpServ(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item)
+        {
+            return DbConn.ExecuteNonQuery(("UPDATE " + item.sDESTINATIONDB + ".dbo.EMPSERV SET OLD_COMPANY = COMPANY, COMPANY = @COMPANY, CODE = @CODE, EFFECTIVE_DATE = @EFFDATE" +
+                " WHERE EMP_NO = @EMP_NO AND PERIOD >= @PERIOD").Replace("@", DbConn.ParamSyntax), bWithTrans, P(DbConn, "COMPANY", item.sDESTINATION_COMPANY, "CODE", item.sCODE,
+                "EFFDATE", Convert.ToDateTime(item.dEFFDATE), "EMP_NO", item.sDESTINATIONEMPNO, "PERIOD", item.sFROMPERIOD));
+        }
+
+        // The Malaysian statutory, ID-duplicate and timesheet/claim (e-module) steps: nothing tells what they do.
         public bool GetTransferTables(string sModule, bool bWithTrans, ref DbConnect DbConn, ref DataTable dt) => throw new NotSupportedException("GetTransferTables: " + NotWritten);
         public bool UpdateSourceEmployeeNoWinID(ref DbConnect DbConn, bool bWithTrans, string sEmpNo) => throw new NotSupportedException("UpdateSourceEmployeeNoWinID: " + NotWritten);
         public bool UpdateId(ref DbConnect DbConn, string sDb, string sTable, string sParent, string sLink, bool bWithTrans, string sCondition, string sSubQuery) => throw new NotSupportedException("UpdateId: " + NotWritten);
-        public bool UpdateLeaveTableID(ref DbConnect DbConn, TransferEmpRecItem item) => throw new NotSupportedException("UpdateLeaveTableID: " + NotWritten);
-        public bool GetDataByTableNameAndColumnNameByValue(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item, ref DataTable dt) => throw new NotSupportedException("GetDataByTableNameAndColumnNameByValue: " + NotWritten);
-        public bool LeaveInsertIntoDatabaseBAndCaptureAutoInc(ref DbConnect DbConn, bool bWithTrans, DataTable dt, string sEmpField, string sEmpNo, string sAutoInc, string sSourceDb, string sDestinationDb, string sTable, string sIdColumn, object oParent) => throw new NotSupportedException("LeaveInsertIntoDatabaseBAndCaptureAutoInc: " + NotWritten);
         public bool UpdateEmpStatutory(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item) => throw new NotSupportedException("UpdateEmpStatutory: " + NotWritten);
-        public bool InsertCareerRecord(ref DbConnect DbConn, TransferEmpRecItem item) => throw new NotSupportedException("InsertCareerRecord: " + NotWritten);
-        public bool GenerateGlobalData(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item) => throw new NotSupportedException("GenerateGlobalData: " + NotWritten);
-        public bool UpdateEmpServ(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item) => throw new NotSupportedException("UpdateEmpServ: " + NotWritten);
         public bool TransferEModuleLink(ref DbConnect DbConn, TransferEmpRecItem item) => throw new NotSupportedException("TransferEModuleLink: " + NotWritten);
         public bool TransferEModule(ref DbConnect DbConn, TransferEmpRecItem item, bool bWithTrans) => throw new NotSupportedException("TransferEModule: " + NotWritten);
         public bool CreateTempIdColumn(ref DbConnect DbConn, bool bWithTrans, string sDb, string sTable, string sColumn, bool bCreate) => throw new NotSupportedException("CreateTempIdColumn: " + NotWritten);
