@@ -287,6 +287,31 @@ namespace eSolution.ePayroll.Adapters
                 "EFFDATE", Convert.ToDateTime(item.dEFFDATE), "EMP_NO", item.sDESTINATIONEMPNO, "PERIOD", item.sFROMPERIOD));
         }
 
+        /// <summary>Adds (bCreate) or drops the temporary id column sColumn of [sDb].dbo.sTable.</summary>
+        public bool CreateTempIdColumn(ref DbConnect DbConn, bool bWithTrans, string sDb, string sTable, string sColumn, bool bCreate)
+        {
+            string table = sDb + ".dbo.[" + sTable + "]";
+            return DbConn.ExecuteNonQuery(bCreate ? "ALTER TABLE " + table + " ADD [" + sColumn + "] INT NULL" : "IF EXISTS (SELECT 1 FROM " + sDb + ".INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " +
+                DbConn.ParamSyntax + "TABLE_NAME AND COLUMN_NAME = " + DbConn.ParamSyntax + "COLUMN_NAME) ALTER TABLE " + table + " DROP COLUMN [" + sColumn + "]", bWithTrans,
+                P(DbConn, "TABLE_NAME", sTable, "COLUMN_NAME", sColumn));
+        }
+
+        /// <summary>The source rows' TEMP_ID set to their identity (the old id the copied child rows link by), of the employee's rows where sEmpField is given.</summary>
+        public bool UpdateTempId(ref DbConnect DbConn, string sTable, string sEmpNo, bool bWithTrans, string sEmpField)
+        {
+            string id = null;
+            if (!DbConn.ExecuteScalar("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + DbConn.ParamSyntax + "TABLE_NAME" +
+                " AND COLUMNPROPERTY(OBJECT_ID(TABLE_NAME), COLUMN_NAME, 'IsIdentity') = 1", bWithTrans, ref id, P(DbConn, "TABLE_NAME", sTable)))
+                return false;
+            return DbConn.ExecuteNonQuery("UPDATE [" + sTable + "] SET TEMP_ID = [" + id + "]" + (sEmpField == null ? "" : " WHERE [" + sEmpField + "] = " + DbConn.ParamSyntax + "EMP_NO"),
+                bWithTrans, P(DbConn, "EMP_NO", sEmpNo));
+        }
+
+        public bool UpdateTempId(ref DbConnect DbConn, string sTable, bool bWithTrans)
+        {
+            return UpdateTempId(ref DbConn, sTable, null, bWithTrans, null);
+        }
+
         // The Malaysian statutory, ID-duplicate and timesheet/claim (e-module) steps: nothing tells what they do.
         public bool GetTransferTables(string sModule, bool bWithTrans, ref DbConnect DbConn, ref DataTable dt) => throw new NotSupportedException("GetTransferTables: " + NotWritten);
         public bool UpdateSourceEmployeeNoWinID(ref DbConnect DbConn, bool bWithTrans, string sEmpNo) => throw new NotSupportedException("UpdateSourceEmployeeNoWinID: " + NotWritten);
@@ -294,8 +319,5 @@ namespace eSolution.ePayroll.Adapters
         public bool UpdateEmpStatutory(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item) => throw new NotSupportedException("UpdateEmpStatutory: " + NotWritten);
         public bool TransferEModuleLink(ref DbConnect DbConn, TransferEmpRecItem item) => throw new NotSupportedException("TransferEModuleLink: " + NotWritten);
         public bool TransferEModule(ref DbConnect DbConn, TransferEmpRecItem item, bool bWithTrans) => throw new NotSupportedException("TransferEModule: " + NotWritten);
-        public bool CreateTempIdColumn(ref DbConnect DbConn, bool bWithTrans, string sDb, string sTable, string sColumn, bool bCreate) => throw new NotSupportedException("CreateTempIdColumn: " + NotWritten);
-        public bool UpdateTempId(ref DbConnect DbConn, string sTable, string sEmpNo, bool bWithTrans, string sEmpField) => throw new NotSupportedException("UpdateTempId: " + NotWritten);
-        public bool UpdateTempId(ref DbConnect DbConn, string sTable, bool bWithTrans) => throw new NotSupportedException("UpdateTempId: " + NotWritten);
     }
 }
