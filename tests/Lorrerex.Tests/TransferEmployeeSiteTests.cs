@@ -101,7 +101,7 @@ namespace Lorrerex.Tests
                 Assert.Equal(1, Read("SELECT * FROM EMP_PROS WHERE EMP_NO = @B AND EMP_CODE = @B AND CODE = 'DBTRANS' AND PAY_EFFECTIVE_DATE = '2026-02-01' AND NEW_SALARY = 5200" +
                     " AND DEPARTMENT = 'FIN' AND COMPANYCODE = 'DEMO'", numbers).Rows.Count);
                 Assert.Equal(1, Read("SELECT * FROM EMPSERV WHERE EMP_NO = @B AND CODE = 'DBTRANS' AND EFFECTIVE_DATE = '2026-02-01'", numbers).Rows.Count);
-                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND RETIRE_AGE = 0 AND PROBATION_PRD = 0 AND CONFIRM_DUE_DATE = '2026-02-01'", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND RETIRE_AGE = 0 AND PROBATION_PRD = 0 AND CONFIRM_ON_DATE = '2026-02-01' AND CONFIRM_DUE_DATE = '2026-01-31'", numbers).Rows.Count);
             }
             finally
             {

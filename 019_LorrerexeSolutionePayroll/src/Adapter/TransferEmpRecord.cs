@@ -269,14 +269,15 @@ namespace eSolution.ePayroll.Adapters
                 "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
         }
 
-        /// <summary>The new number's retired age and date, probation period and confirmation dates reset to the target company's PAYPARA1 defaults.</summary>
+        /// <summary>The new number's retired age and date, probation period and confirmation dates from the target company's PAYPARA1, as the career page sets them.</summary>
         public bool GenerateGlobalData(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item)
         {
             string d = item.sDESTINATIONDB;
             return DbConn.ExecuteNonQuery(("UPDATE E SET RETIRE_AGE = P.RETIRE_AGE, RETIRE_AGE_DATE = DATEADD(YEAR, P.RETIRE_AGE, E.DOB), PROBATION_PRD = P.PROBATION_PRD," +
-                " CONFIRM_DUE_DATE = DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE), CONFIRM_ON_DATE = NULL FROM " + d + ".dbo.EMPLOYEE E, " + d + ".dbo.Companies_Countries CC, " + d +
-                ".dbo.PAYPARA1 P WHERE E.EMP_NO = @EMP_NO AND CC.CompanyCode = @COMPANY AND P.PROFILECODE = CC.PROFILECODE").Replace("@", DbConn.ParamSyntax), bWithTrans,
-                P(DbConn, "EMP_NO", item.sDESTINATIONEMPNO, "COMPANY", item.sDESTINATION_COMPANY, "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
+                " CONFIRM_ON_DATE = DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE), CONFIRM_DUE_DATE = DATEADD(DAY, -1, DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE))" +
+                " FROM " + d + ".dbo.EMPLOYEE E, " + d + ".dbo.Companies_Countries CC, " + d + ".dbo.PAYPARA1 P WHERE E.EMP_NO = @EMP_NO AND CC.CompanyCode = @COMPANY AND CC.Country = @COUNTRY" +
+                " AND P.PROFILECODE = CC.PROFILECODE").Replace("@", DbConn.ParamSyntax), bWithTrans,
+                P(DbConn, "EMP_NO", item.sDESTINATIONEMPNO, "COMPANY", item.sDESTINATION_COMPANY, "COUNTRY", item.sCOUNTRY, "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
         }
 
         /// <summary>The new number's service records from the effective period on: the target company, the career code and effective date.</summary>
