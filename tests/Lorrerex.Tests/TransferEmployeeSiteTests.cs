@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -81,7 +82,7 @@ namespace Lorrerex.Tests
         }
 
         // With career ticked: a DBTRANS career record at the effective date from the latest service record, the service
-        // record's code, and the employment fields reset to the company's PAYPARA1 defaults (retire age and probation 0).
+        // record's code, and the employment fields reset to the company's PAYPARA1 defaults (retire age 63 and probation 6 months, for the test).
         [Fact]
         public void TransferWithCareerAddsTheTransferCareerRecord()
         {
@@ -93,19 +94,22 @@ namespace Lorrerex.Tests
                 "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
             };
             Run(numbers, cleanup);
+            DataRow profile = Read("SELECT RETIRE_AGE, PROBATION_PRD FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'").Rows[0];
             Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, RETIRE_AGE, PROBATION_PRD) VALUES (@A, 'Career Ong', 'DEMO', 'DEMO', '2015-03-01', 62, 3)",
-                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES (@A, '202602', 'DEMO', 5200, 'FIN')");
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, DEPARTMENT) VALUES (@A, '202602', 'DEMO', 5200, 'FIN')",
+                "UPDATE PAYPARA1 SET RETIRE_AGE = 63, PROBATION_PRD = 6 WHERE PROFILECODE = 'DEFAULT'");
             try
             {
                 Assert.Contains("Completed...", Transfer(numbers, "chkCareer", "2026-02-01"));
                 Assert.Equal(1, Read("SELECT * FROM EMP_PROS WHERE EMP_NO = @B AND EMP_CODE = @B AND CODE = 'DBTRANS' AND PAY_EFFECTIVE_DATE = '2026-02-01' AND NEW_SALARY = 5200" +
                     " AND DEPARTMENT = 'FIN' AND COMPANYCODE = 'DEMO'", numbers).Rows.Count);
                 Assert.Equal(1, Read("SELECT * FROM EMPSERV WHERE EMP_NO = @B AND CODE = 'DBTRANS' AND EFFECTIVE_DATE = '2026-02-01'", numbers).Rows.Count);
-                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND RETIRE_AGE = 0 AND PROBATION_PRD = 0 AND CONFIRM_ON_DATE = '2026-02-01' AND CONFIRM_DUE_DATE = '2026-01-31'", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND RETIRE_AGE = 63 AND PROBATION_PRD = 6 AND CONFIRM_ON_DATE = '2026-08-01' AND CONFIRM_DUE_DATE = '2026-07-31'", numbers).Rows.Count);
             }
             finally
             {
                 Run(numbers, cleanup);
+                Run(new Dictionary<string, object> { { "@R", profile["RETIRE_AGE"] }, { "@P", profile["PROBATION_PRD"] } }, "UPDATE PAYPARA1 SET RETIRE_AGE = @R, PROBATION_PRD = @P WHERE PROFILECODE = 'DEFAULT'");
             }
         }
 

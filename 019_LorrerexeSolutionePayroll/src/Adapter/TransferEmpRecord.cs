@@ -274,7 +274,7 @@ namespace eSolution.ePayroll.Adapters
         {
             string d = item.sDESTINATIONDB;
             return DbConn.ExecuteNonQuery(("UPDATE E SET RETIRE_AGE = P.RETIRE_AGE, RETIRE_AGE_DATE = DATEADD(YEAR, P.RETIRE_AGE, E.DOB), PROBATION_PRD = P.PROBATION_PRD," +
-                " CONFIRM_ON_DATE = DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE), CONFIRM_DUE_DATE = DATEADD(DAY, -1, DATEADD(MONTH, CAST(P.PROBATION_PRD AS INT), @EFFDATE))" +
+                " CONFIRM_ON_DATE = DATEADD(MONTH, CAST(ISNULL(P.PROBATION_PRD, 0) AS INT), @EFFDATE), CONFIRM_DUE_DATE = DATEADD(DAY, -1, DATEADD(MONTH, CAST(ISNULL(P.PROBATION_PRD, 0) AS INT), @EFFDATE))" +
                 " FROM " + d + ".dbo.EMPLOYEE E, " + d + ".dbo.Companies_Countries CC, " + d + ".dbo.PAYPARA1 P WHERE E.EMP_NO = @EMP_NO AND CC.CompanyCode = @COMPANY AND CC.Country = @COUNTRY" +
                 " AND P.PROFILECODE = CC.PROFILECODE").Replace("@", DbConn.ParamSyntax), bWithTrans,
                 P(DbConn, "EMP_NO", item.sDESTINATIONEMPNO, "COMPANY", item.sDESTINATION_COMPANY, "COUNTRY", item.sCOUNTRY, "EFFDATE", Convert.ToDateTime(item.dEFFDATE)));
