@@ -343,7 +343,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
 
             if (ddlreportFormat.SelectedValue == "1")
             {
-                strfile = MapPath("Template/LMS.template.xls");
+                strfile = MapPath("../upload/reportflex/LMS.template.xls");
                 DateTime sDate = ConvertUtil.ConvertObjToDateTime(WebDateBC1.Text);
                 DateTime eDate = ConvertUtil.ConvertObjToDateTime(WebDateBC2.Text);
                 DateTime wAsAtDate = ConvertUtil.ConvertObjToDateTime(WebDateA.Text);
