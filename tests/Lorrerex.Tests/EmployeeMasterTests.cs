@@ -110,6 +110,7 @@ namespace Lorrerex.Tests
             var p = new Dictionary<string, object> { { "@EMP", empNo } };
             Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
                 "VALUES (@EMP, 'EMS OLD TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, AGE) VALUES (@EMP, '202601', 'DEMO', '36')", p);
             try
             {
                 using (var site = new WebSite())
@@ -125,9 +126,11 @@ namespace Lorrerex.Tests
                     // Choose the employee in the list, change the name and save.
                     page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "ddlEmployeeName", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
                     Assert.Contains("value=\"EMS OLD TEST\"", page);
-                    string saved = Click(site, path, page, "btnDetailSave", new Dictionary<string, string> { { "txtFullName", "EMS OLD CHANGED" } });
+                    string saved = Click(site, path, page, "btnDetailSave", new Dictionary<string, string> { { "txtFullName", "EMS OLD CHANGED" }, { "dtpDateofBirth", "15/06/1980" } });
                     Assert.Contains("Record updated successfully.", saved);
                     Assert.Equal("EMS OLD CHANGED", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                    // a changed birth date gives the period's service record the age in months / 12: (2026*12+1) - (1980*12+6) + 1 = 548
+                    Assert.Equal(548 / 12.0, Convert.ToDouble(Scalar("SELECT AGE FROM EMPSERV WHERE EMP_NO = @EMP AND PERIOD = '202601'", p)), 6);
 
                     // Delete it.
                     string deleted = Click(site, path, saved, "btnDetailDelete");
