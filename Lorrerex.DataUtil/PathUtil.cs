@@ -15,6 +15,12 @@ namespace Lorrerex.DataUtil
             return path.TrimEnd('/');
         }
 
+        // No claim module stands beside this program; the caller then takes its own default path.
+        public static string GetClaimPath()
+        {
+            return string.Empty;
+        }
+
         public static string GetSolutionName()
         {
             return GetPayrollPath().Trim('/');

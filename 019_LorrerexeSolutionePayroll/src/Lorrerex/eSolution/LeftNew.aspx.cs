@@ -24,7 +24,7 @@ using Lorrerex.eSolution.ePayroll;
 
 namespace Lorrerex.eSolution
 {
-    public class LeftNew : Lorrerex.eSolution.Class.BasePage
+    public partial class LeftNew : Lorrerex.eSolution.Class.BasePage
     {
         protected System.Web.UI.HtmlControls.HtmlHead Head1;
         protected System.Web.UI.HtmlControls.HtmlForm form1;
@@ -1312,21 +1312,21 @@ namespace Lorrerex.eSolution
             {
                 if (ma.Action == "VisibleRoleMenu")
                 {
-                    // ActionValue1 must be "true" or "false", or Convert.ToBoolean throws. A null
+                    // Item must be "true" or "false", or Convert.ToBoolean throws. A null
                     // value gives false.
-                    VisibleRoleMenu(ma.Module, ma.Role, Convert.ToBoolean(ma.ActionValue1));
+                    VisibleRoleMenu(ma.Module, ma.Role, Convert.ToBoolean(ma.Item));
                 }
                 else if (ma.Action == "VisibleMenuItem")
                 {
-                    VisibleMenuItem(ma.Module, ma.Role, ma.ActionValue1, Convert.ToBoolean(ma.ActionValue2));
+                    VisibleMenuItem(ma.Module, ma.Role, ma.Item, Convert.ToBoolean(ma.Value));
                 }
                 else if (ma.Action == "SetRoleMenuName")
                 {
-                    SetRoleMenuName(ma.Module, ma.Role, ma.ActionValue1, ma.ActionValue2);
+                    SetRoleMenuName(ma.Module, ma.Role, ma.Item, ma.Value);
                 }
                 else if (ma.Action == "SetMenuItemName")
                 {
-                    SetMenuItemName(ma.Module, ma.Role, ma.ActionValue1, ma.ActionValue2);
+                    SetMenuItemName(ma.Module, ma.Role, ma.Item, ma.Value);
                 }
             }
         }
