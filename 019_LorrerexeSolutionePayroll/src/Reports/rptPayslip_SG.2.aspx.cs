@@ -13,11 +13,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.eSolution.ePayroll.BAL.API;
-using Lorrerex.eSolution.ePayroll.BAL.Session;
 using Lorrerex.eSolution.ePayroll.PageFieldDefaultService;
-using Lorrerex.eSolution.ePayroll.SessionService;
-using Lorrerex.eSolutions.Lib;
 using EO = Infragistics.WebUI.UltraWebGrid;
 
 namespace Lorrerex.eSolution.ePayroll.Reports

@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using Lorrerex.WebUtil;
 
 #endregion

@@ -28,7 +28,6 @@ using iTextSharp.text.pdf;
 using Path = System.IO.Path;
 using Image = iTextSharp.text.Image;
 using File = System.IO.File;
-using PdfDocument = PdfSharp.Pdf.PdfDocument;
 using System.Text.RegularExpressions;
 using Org.BouncyCastle.Crypto.Engines;
 

@@ -33,7 +33,7 @@ using Lorrerex.DbUtil;
 using System.Linq;
 using Ionic.Zlib;
 using Aspose.Cells;
-using static Lorrerex.WebUtil.EPayrollConstants;
+using HelperExtensions = Lorrerex.Helper.Utilities.HelperExtensions;
 
 namespace Lorrerex.eSolution.ePayroll.Reports
 {
@@ -776,13 +776,13 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     bool isCpfEmp = row["PAYCODE"].ToString().Trim() == "CPFEMP";
                     // The employee amount wins; the employer amount is used only when AMT_EE is
                     // empty, so rows holding only an employer contribution still export a value.
-                    decimal amount = String.IsNullOrEmpty(row["AMT_EE"].ToString()) ? row["AMT_ER"].ToDecimal() : row["AMT_EE"].ToDecimal();
+                    decimal amount = String.IsNullOrEmpty(row["AMT_EE"].ToString()) ? HelperExtensions.ToDecimal(row["AMT_ER"]) : HelperExtensions.ToDecimal(row["AMT_EE"]);
 
                     // A CPF row always exports the employee share under CPFEMPEE. The rename is
                     // written back into dtPayResult itself, so the caller's table is changed too.
                     if (row["PAYCODE"].ToString().Trim() == "CPFEMP")
                     {
-                        amount = row["AMT_EE"].ToDecimal();
+                        amount = HelperExtensions.ToDecimal(row["AMT_EE"]);
                         row["PAYCODE"] = "CPFEMPEE";
                     }
 
@@ -823,7 +823,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         // The cloned ItemArray copies the whole employee line, including batch,
                         // dates and gross/net. Only Amount and Code are then replaced.
                         drNewResultRowER.ItemArray = drNewResultRow.ItemArray.Clone() as object[];
-                        drNewResultRowER["Amount"] = row["AMT_ER"].ToDecimal();
+                        drNewResultRowER["Amount"] = HelperExtensions.ToDecimal(row["AMT_ER"]);
                         drNewResultRowER["Code"] = "CPFEMPER";
                         dtResult.Rows.Add(drNewResultRowER);
                     }

@@ -528,11 +528,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             UserAccess();
 
             string pagesetting = "../Utility/N_PaySlipPasswordSetting.aspx";
-            JQueryDialogAppendAutoIFrameID(btnPayslipPass.ID, "PAYSLIP PASSWORD", 700, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, pagesetting);
+            JQueryDialogAppendIFrame(btnPayslipPass.ID, "PAYSLIP PASSWORD", 700, 400, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, pagesetting);
 
 
             string empslip = "../Reports/ViewEpayslip.aspx";
-            JQueryDialogAppendAutoIFrameID(btnEmpPopup.ID, "E-PAYSLIP LISTING", 750, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, empslip);
+            JQueryDialogAppendIFrame(btnEmpPopup.ID, "E-PAYSLIP LISTING", 750, 400, false, false, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, empslip);
 
             if (ConfigurationManager.AppSettings["CompanyLogoPayslip"] == "1")
                 btnExtractLogo.Visible = true;

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>The Singapore payslip page (Reports/rptPayslip_SG) over HTTP, signed in as ADMIN.</summary>
+    public class PayslipSgSiteTests
+    {
+        /// <summary>
+        /// Export PDF for one employee paid in 202601 cycle E (basic $4,000, CPF 20%/17%): the PDF holds his basic wage,
+        /// the employer's CPF share and his nett wage.
+        /// </summary>
+        [Fact]
+        public void ExportPdfHoldsTheEmployeesNetPay()
+        {
+            string emp = "SGP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            try
+            {
+                Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE) VALUES ('" + emp + "', 'SG PAYSLIP TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO')",
+                    "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 4000, 0)",
+                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'WAGES', -800, 680)");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get("Reports/rptPayslip_SG.aspx?Report=0");
+                    Assert.Contains(emp, html);
+                    string text = WebSite.PdfText(site.PostBackForFile("Reports/rptPayslip_SG.aspx?Report=0", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
+                        { "btnExportToPDF", "btnExportToPDF" },
+                    }));
+                    Assert.Matches(@"\(BASIC\)Tj[\s\S]{0,120}\(4000\)Tj", text);
+                    Assert.Matches(@"\(" + emp + @"\)Tj[\s\S]{0,120}\(Employer CPF\)Tj[\s\S]{0,120}\(680\)Tj", text);
+                    Assert.Matches(@"\(" + emp + @"\)Tj[\s\S]{0,120}\(Nett Wage\)Tj[\s\S]{0,120}\(3200\)Tj", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+    }
+}
