@@ -14,7 +14,7 @@ namespace SelvonexPayroll.Service
     /// that have lines in a period, their lines, one line by its ID, its insert, update and delete, and the
     /// allowance, code and employee lists the edit page fills its lists from. Runs on the page's open connection.
     /// </summary>
-    public class SelvonexService
+    public partial class SelvonexService
     {
         private readonly DbConnect db;
 

@@ -11,7 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using System.Data;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.WebUtil;
-using LorreRex.eSolution.Controls;
+using Lorrerex.eSolution.Controls;
 using Lorrerex.DbUtil;
 using System.Text;
 using System.Configuration;

@@ -9,14 +9,12 @@ using System.Data;
 using System.Web.UI.HtmlControls;
 using Lorrerex.velteRia.briroFen.CodeService;
 using Lorrerex.velteRia.briroFen.BO;
-using Lorrerex.velteRia.briroFen.Adapter;
 using Lorrerex.velteRia.briroFen.Core;
 using Lorrerex.WebUtil;
 using Lorrerex.Web.Misc;
 using System.Text;
 using System.Web.Configuration;
 using Lorrerex.velteRia.briroFen.CompanyService;
-using Lorrerex.velteRia.briroFen.PolicyCalService;
 using System.IO;
 using System.Collections.Generic;
 using FlexCel.Report;
@@ -25,7 +23,6 @@ using FlexCel.XlsAdapter;
 using FlexCel.Render;
 using FlexCel.Core;
 using FlexCel.Pdf;
-using Lorrerex.velteRia.Core;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.velteRia.briroFen.Customization.SolraLor
