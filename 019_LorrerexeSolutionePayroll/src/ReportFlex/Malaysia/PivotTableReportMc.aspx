@@ -21,11 +21,11 @@
         ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server"><asp:ListItem Value="1">1</asp:ListItem><asp:ListItem Value="2">2</asp:ListItem><asp:ListItem Value="3">3</asp:ListItem><asp:ListItem Value="4">4</asp:ListItem><asp:ListItem Value="5">5</asp:ListItem></asp:CheckBoxList>
         <div id="divsplit" runat="server"></div>
         <asp:CheckBox ID="chkSplitCC" runat="server" Text="chkSplitCC" />
-        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" />
+        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
