@@ -9,27 +9,40 @@ namespace Lorrerex.Tests
     /// <summary>The Singapore payslip page (Reports/rptPayslip_SG) over HTTP, signed in as ADMIN.</summary>
     public class PayslipSgSiteTests
     {
-        /// <summary>
-        /// Export PDF for one employee paid in 202601 cycle E (basic $4,000, CPF 20%/17%): the PDF holds his basic wage,
-        /// the employer's CPF share and his nett wage.
-        /// </summary>
+        private const string Page = "Reports/rptPayslip_SG.aspx?Report=0";
+
+        /// <summary>An employee paid in 202601 cycle E: basic $4,000, CPF 20%/17%, so his nett wage is $3,200.</summary>
+        private static void Seed(string emp)
+        {
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE, E_PASS) VALUES ('" + emp + "', 'SG PAYSLIP TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO', 'pw" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 4000, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'WAGES', -800, 680)");
+        }
+
+        private static string[] Cleanup(string emp)
+        {
+            return new[]
+            {
+                "DELETE FROM TPAYSLIP WHERE EMPCODE = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+        }
+
+        /// <summary>Export PDF for the employee: the PDF holds his basic wage, the employer's CPF share and his nett wage.</summary>
         [Fact]
         public void ExportPdfHoldsTheEmployeesNetPay()
         {
             string emp = "SGP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
             try
             {
-                Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE) VALUES ('" + emp + "', 'SG PAYSLIP TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO')",
-                    "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')",
-                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 4000, 0)",
-                    "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'CPFEMP', 'WAGES', -800, 680)");
+                Seed(emp);
                 using (var site = new WebSite())
                 {
                     site.SignIn();
-                    string html = site.Get("Reports/rptPayslip_SG.aspx?Report=0");
+                    string html = site.Get(Page);
                     Assert.Contains(emp, html);
-                    string text = WebSite.PdfText(site.PostBackForFile("Reports/rptPayslip_SG.aspx?Report=0", html, new Dictionary<string, string>
+                    string text = WebSite.PdfText(site.PostBackForFile(Page, html, new Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
                         { "btnExportToPDF", "btnExportToPDF" },
@@ -41,7 +54,39 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run(cleanup);
+                Run(Cleanup(emp));
+            }
+        }
+
+        /// <summary>
+        /// Generate E-Payslip for the employee stores his payslip PDF as his e-payslip of the period (TPAYSLIP), which the
+        /// e-mail payslip page sends him.
+        /// </summary>
+        [Fact]
+        public void GenerateEPayslipStoresTheEmployeesPayslip()
+        {
+            string emp = "SGE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            try
+            {
+                Seed(emp);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get(Page);
+                    string page = site.PostBack(Page, html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
+                        { "btnGeneratePayslip", "btnGeneratePayslip" },
+                    });
+                    Assert.Contains("Generate E-Payslip Process Completed", page);
+                    var rows = Read("SELECT TPAYSLIP FROM TPAYSLIP WHERE EMPCODE = '" + emp + "' AND PERIOD = '202601' AND CYCLE = 'E'");
+                    Assert.Equal(1, rows.Rows.Count);
+                    Assert.Matches(@"\(Nett Wage\)Tj[\s\S]{0,120}\(3200\)Tj", WebSite.PdfText((byte[])rows.Rows[0][0]));
+                }
+            }
+            finally
+            {
+                Run(Cleanup(emp));
             }
         }
     }
