@@ -89,5 +89,51 @@ namespace Lorrerex.Tests
                 Run(Cleanup(emp));
             }
         }
+
+        /// <summary>
+        /// With the split PDF settings on (CFG_PARAM split_pdf, split_pdf_encrypt), Export PDF by employee zips one payslip
+        /// PDF for the employee, locked with his own password (EMPLOYEE.E_PASS), which opens it.
+        /// </summary>
+        [Fact]
+        public void SplitPdfZipsTheEmployeesPayslipLockedWithHisPassword()
+        {
+            string emp = "SGS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] settings = { "split_pdf", "split_pdf_encrypt" };
+            var kept = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('split_pdf', 'split_pdf_encrypt')");
+            try
+            {
+                Seed(emp);
+                foreach (string code in settings)
+                    Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'", "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + code + "', 'ePayroll', '1')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.Get(Page);
+                    byte[] zip = site.PostBackForFile(Page, html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
+                        { "btnExportToPDFSLIP", "btnExportToPDFSLIP" },
+                    });
+                    using (var archive = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(zip)))
+                    using (var pdf = new System.IO.MemoryStream())
+                    {
+                        var entry = Assert.Single(archive.Entries);
+                        Assert.Equal(emp + "_SG PAYSLIP TEST_202601E_Payslip.pdf", entry.FullName);
+                        entry.Open().CopyTo(pdf);
+                        Assert.Contains("/Encrypt", System.Text.Encoding.ASCII.GetString(pdf.ToArray()));
+                        var reader = new iTextSharp.text.pdf.PdfReader(pdf.ToArray(), System.Text.Encoding.ASCII.GetBytes("pw" + emp));
+                        Assert.Matches(@"\(Nett Wage\)Tj[\s\S]{0,120}\(3200\)Tj", System.Text.Encoding.ASCII.GetString(reader.GetPageContent(1)));
+                    }
+                }
+            }
+            finally
+            {
+                Run(Cleanup(emp));
+                foreach (string code in settings)
+                    Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'");
+                foreach (System.Data.DataRow row in kept.Rows)
+                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1] + "')");
+            }
+        }
     }
 }
