@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
     /// database) and the employees it is counted against; the database's script version (TS_VERSION,
     /// TS_VERSION_DETAIL) and the update scripts of ~/Maintain.
     /// </summary>
-    public class BaseAdapter : Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter
+    public partial class BaseAdapter : Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter
     {
         /// <summary>
         /// DESCRIPTION of the CFG_PARAM row of sCode in sModule, or "".
