@@ -53,6 +53,40 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// An employee paid in the period with no cost centre allocation (SP_PIVOT_MULTI_CHECKERR) is logged in GLERRORLOG
+        /// and the page leads to ReportFlex/CostCenterErrorLogReport, which lists his row, instead of the report.
+        /// </summary>
+        [Fact]
+        public void MultiCurrencyPivotReportOfAnUnallocatedEmployeeShowsItsErrorLog()
+        {
+            // the run empties the shared log: it is put back after it
+            System.Data.DataTable logged = TestDatabase.Read("SELECT ERRORDESCRIPTION FROM GLERRORLOG ORDER BY ID");
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC) VALUES (@E, 'Pivot MC ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5040, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/PivotTableReportMc.aspx";
+                    string log = site.PostBack(path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlCurrency", "MYR" }, { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbCycle1$0", "E" },
+                        { "btnExportToExcel", "btnExportToExcel" },
+                    });
+                    Assert.True(log.Contains("Cost Centre Error Log Report"), Regex.Match(log, "alert\\('[^']*'\\)|Exception[^<]*").Value);
+                    Assert.Contains(">202601: Cost Centre is not assigned for Employee: PM" + key + "<", log);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM GLERRORLOG");
+                foreach (System.Data.DataRow row in logged.Rows)
+                    TestDatabase.Run(new Dictionary<string, object> { { "@D", row[0] } }, "INSERT INTO GLERRORLOG (ERRORDESCRIPTION) VALUES (@D)");
+            }
+        }
+
         /// <summary>The workbook's cells' text row by row, tab-separated; the page's message where no workbook came back.</summary>
         private static string WorkbookText(byte[] file)
         {
