@@ -19,3 +19,10 @@ IF NOT EXISTS (SELECT 1 FROM [dbo].[OUT_D_H] WHERE [CODE] = N'AABL')
 IF NOT EXISTS (SELECT 1 FROM [dbo].[OUT_D_H] WHERE [CODE] = N'HLBBLCF')
     INSERT INTO [dbo].[OUT_D_H] ([CODE], [DESC], [IS_BANKSUB]) VALUES (N'HLBBLCF', N'HONG LEONG CONNECTFIRST LHDN', N'L')
 GO
+-- The IBG file page's Hong Leong ConnectFirst (HLBBCF, CMS_Bulk_Normal_Template.xlsx) and ICBC (ICBC_IBG_Template.xlsx)
+-- transfer workbooks (OUTDSK_IBG_H), filled by ReportBAL.GetConnectFirstBankSubmission's IBG table.
+IF NOT EXISTS (SELECT 1 FROM [dbo].[OUTDSK_IBG_H] WHERE [CODE] = N'HLBBCF')
+    INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'HLBBCF', N'HONG LEONG CONNECTFIRST')
+IF NOT EXISTS (SELECT 1 FROM [dbo].[OUTDSK_IBG_H] WHERE [CODE] = N'ICBC')
+    INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'ICBC', N'ICBC')
+GO

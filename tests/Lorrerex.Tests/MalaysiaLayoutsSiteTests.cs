@@ -95,5 +95,83 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
+            /// <summary>
+        /// The e-Form page's C.P. 8D reference report (Pin 2024, the page's default) and Bahagian B checking report (a zip
+        /// of PDFs): the C.P. 8D lists the Malaysian run's employee with his PCB of the year (RM110), the
+        /// Bahagian B check lists him among the year's Form E employees.
+        /// </summary>
+        [Fact]
+        public void EFormCp8dReferenceAndBahagianBListTheRunsEmployee()
+        {
+            MalaysianRun();
+            Run("UPDATE EMP_PAYITEM_MY SET EXCLUDE_FORM_E = '2' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/EForm.aspx";
+                    string page = site.Get(path);
+                    byte[] zip = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "chkBahagianB", "on" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    var entries = new Dictionary<string, string>();
+                    using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                        while ((entry = zin.GetNextEntry()) != null)
+                        {
+                            var copy = new System.IO.MemoryStream();
+                            zin.CopyTo(copy);
+                            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(copy.ToArray(), 0, 4));
+                            entries[entry.Name] = string.Concat(Regex.Matches(WebSite.PdfText(copy.ToArray()), @"\((.*?)\)\s*Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+                        }
+                    }
+                    Assert.Matches(Regex.Escape(key) + "MY ?" + Regex.Escape(key) + "110", entries["Form E Reference Report Pin 2024.pdf"]);
+                    Assert.Matches(Regex.Escape(key) + "MY ?" + Regex.Escape(key), entries["Bahagian B Checking Report.pdf"]);
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
+        /// The IBG file page's Hong Leong ConnectFirst (HLBBCF) and ICBC transfer workbooks (db/84_my_layouts.sql's
+        /// formats): the employee's transfer of the open period, his account, name and RM4,340.25.
+        /// </summary>
+        [Theory]
+        [InlineData("HLBBCF", "\t514012345678\tMY {0}\tMYR\t4340.25\t")]
+        [InlineData("ICBC", "\tMY {0}\tMalaysia\t\t514012345678\t4340.25\t")]
+        public void IbgTransferWorkbookListsTheEmployeesTransfer(string bank, string transfer)
+        {
+            Run(@"INSERT INTO EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH, BANK_NAME, ACCOUNT_NO, COUNTRY) VALUES (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'MALAYSIA'), (@E, 'MBB', '5140', 'MAYBANK', '5140999', 'SINGAPORE');
+ INSERT INTO COMPANY_EMPLOYER_BANK (BANK_ID, BANK_BRANCH, ER_BANK_CODE, COUNTRY, COMPANYCODE, ACCOUNT_NO) VALUES ('MBB', '5140', @E, 'MALAYSIA', 'DEMO', '5140999');
+ INSERT INTO BankMaster (BANK_ID, BANK_BRANCH, BANKNAME, IBG_BANKCODE) VALUES (@E, '5140', 'BANK', 'MBB');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC, ER_BANK_CODE, BANK_ID) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555', @E, 'RHB');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, IS_BNK_OLD) VALUES (@E, '1');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, CURR_CODE, TRAN_AMT, BANK_AMT, TRXID) VALUES (@E, '202601', 'E', @E, '514012345678', 'MYR', 4340.25, 4340.25, 1);
+ INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, CURR_CODE) VALUES ('1', @E, @E, '5140', '514012345678', 100, 'MYR')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/IBGFileTransfer.aspx";
+                    string page = site.Get(path);
+                    string[] rows = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", "DEMO" }, { "ddlBank", bank }, { "ddlEmployerBank", Option(page, "ddlEmployerBank", key) },
+                        { "txtCompanyAccountNumber", "5140999" }, { "txtText1", "SALARY" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
+                    }));
+                    Assert.Contains(string.Format(transfer, key), "\t" + rows.Single(r => r.Contains("\tMY " + key + "\t")) + "\t");
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E;
+ DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM BankMaster WHERE BANK_ID = @E; DELETE FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @E; DELETE FROM EMPLOYER_BANK WHERE ER_BANK_CODE = @E");
+            }
+        }
     }
 }
