@@ -157,7 +157,13 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             GetValue();
             reportBAL = new ReportBALClient();
             DataSet ds = reportBAL.LoadPayslipChecking_SG(ref reportUtil, periodObj, cycleObj, query, accesstokenDB);
-            if (ds == null || !ds.Tables.Contains("dtEmployee") || ds.Tables["dtEmployee"].Rows.Count == 0)
+            if (ds == null)
+            {
+                string[] remarks = reportUtil.Remarks.Split('|');
+                MsgBoxPayroll(Page, MessageIcon.Error, remarks.Length > 1 ? ReportEngine.TrackErrMsg(remarks[0], remarks[1]) : reportUtil.Remarks, false, null);
+                return;
+            }
+            if (ds.Tables["dtEmployee"].Rows.Count == 0)
             {
                 MsgBoxPayroll(Page, MessageIcon.Info, "No data generated.", false, null);
                 return;
