@@ -279,7 +279,7 @@ sealed class TdsWriter
             case ColKind.DateTime:
             {
                 if (nul) { U8(0); break; }
-                var dt = Convert.ToDateTime(v);
+                var dt = v is DateOnly d ? d.ToDateTime(TimeOnly.MinValue) : Convert.ToDateTime(v);
                 int days = (int)(dt.Date - Epoch).TotalDays;
                 long ticks = (long)Math.Round((dt - dt.Date).Ticks / (TimeSpan.TicksPerMillisecond * 10 / 3.0));
                 if (ticks >= 25920000) { days++; ticks = 0; }

@@ -96,6 +96,8 @@ CREATE FUNCTION month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT A
 CREATE FUNCTION day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT extract(day FROM $1)::integer $$;
 CREATE FUNCTION eomonth(timestamp, integer DEFAULT 0) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$
     SELECT (date_trunc('month', $1) + ($2 + 1) * interval '1 month' - interval '1 day')::timestamp $$;
+CREATE FUNCTION datefromparts(integer, integer, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$
+    SELECT make_date($1, $2, $3)::timestamp $$;
 
 -- CONVERT(type, value, style)
 CREATE FUNCTION tsql_style(timestamp, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$
