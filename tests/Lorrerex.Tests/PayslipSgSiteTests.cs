@@ -9,7 +9,7 @@ namespace Lorrerex.Tests
     /// <summary>The Singapore payslip page (Reports/rptPayslip_SG) over HTTP, signed in as ADMIN.</summary>
     public class PayslipSgSiteTests
     {
-        private const string Page = "Reports/rptPayslip_SG.aspx?Report=0";
+        private const string Page = "Reports/rptPayslip_SG.aspx";
 
         /// <summary>An employee paid in 202601 cycle E: basic $4,000, CPF 20%/17%, so his nett wage is $3,200.</summary>
         private static void Seed(string emp)

@@ -212,7 +212,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             if (Request.QueryString["Report"] != null && Server.UrlDecode(Request.QueryString["Report"].ToString().Substring(0, 1)) == "1")
                 currentPage = CurrentPage.PayslipCheckingReport;
             else
-                currentPage = (RequestQueryString().Substring(0, 1) == "1" || RequestQueryString().ToLower().Contains("checking")) ? CurrentPage.PayslipCheckingReport : CurrentPage.Payslip;
+                currentPage = (RequestQueryString().StartsWith("1") || RequestQueryString().ToLower().Contains("checking")) ? CurrentPage.PayslipCheckingReport : CurrentPage.Payslip;
 
             // The force_payslip setting overrides the URL, so a client with it set to "1" can
             // never reach the checking report from this page.
