@@ -96,7 +96,7 @@
         <asp:CheckBox ID="chkRate" runat="server" Text="chkRate" />
         <asp:CheckBox ID="chkFWL" runat="server" Text="chkFWL" />
         <asp:CheckBox ID="chkSick" runat="server" Text="chkSick" />
-        <asp:CheckBox ID="chkAddress" runat="server" Text="chkAddress" />
+        <asp:CheckBox ID="chkAddress" runat="server" Text="chkAddress" OnCheckedChanged="showAddress_SelectedIndexChanged" AutoPostBack="true" />
         <div id="PayslipAddress2" runat="server"></div>
         <asp:CheckBox ID="chkEmpDep" runat="server" Text="chkEmpDep" />
         <asp:CheckBox ID="chkCostCenter" runat="server" Text="chkCostCenter" />
@@ -114,7 +114,7 @@
         <asp:CheckBox ID="chkFixedRate" runat="server" Text="chkFixedRate" />
         <asp:CheckBox ID="chkPrintPeriod" runat="server" Text="chkPrintPeriod" />
         <asp:CheckBox ID="chkPrintSortBy" runat="server" Text="chkPrintSortBy" />
-        <asp:Button ID="btnExtractLogo" runat="server" Text="btnExtractLogo" />
+        <asp:Button ID="btnExtractLogo" runat="server" Text="btnExtractLogo" OnClick="btnGenerateCompanyLogo_Click" />
         <asp:Button ID="btnExportToPDF" runat="server" Text="btnExportToPDF" OnClick="btnExportToPDF_Click" />
         <asp:Button ID="btnExportToPDFSLIP" runat="server" Text="btnExportToPDFSLIP" OnClick="btnExportToPDFSLIP_Click" />
         <asp:Button ID="btnPrintPayslip" runat="server" Text="btnPrintPayslip" OnClick="btnPrintPayslip_Click" />
