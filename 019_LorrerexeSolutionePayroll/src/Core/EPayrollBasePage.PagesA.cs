@@ -96,7 +96,10 @@ namespace Lorrerex.eSolution.ePayroll.Core
                 " buttons: {\"OK\": function () {$(this).dialog(\"close\"); return false;}} });});";
             if (showConsole)
                 cstext += "console.log('" + CustomMessage + "');";
-            ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
+            if (ScriptManager.GetCurrent(page) == null) // as in EPayrollBasePage.RegisterMessageBox
+                page.ClientScript.RegisterClientScriptBlock(this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
+            else
+                ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
         }
 
         /// <summary>

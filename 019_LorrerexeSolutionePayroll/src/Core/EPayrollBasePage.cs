@@ -146,7 +146,11 @@ namespace Lorrerex.eSolution.ePayroll.Core
             if (showConsole)
                 cstext += "\r\nconsole.log('" + CustomMessage + (excp != null ? " " + excp.ToString().Replace("'", @"\'").Replace("\r", "").Replace("\n", " ") : "") + "');";
 
-            ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext, true);
+            // Mono's ScriptManager renders nothing on a page without one; .NET then falls back to the page's own scripts
+            if (ScriptManager.GetCurrent(page) == null)
+                page.ClientScript.RegisterClientScriptBlock(this.GetType(), "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext, true);
+            else
+                ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext, true);
         }
     }
 }
