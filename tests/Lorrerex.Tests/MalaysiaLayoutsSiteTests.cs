@@ -95,7 +95,8 @@ namespace Lorrerex.Tests
             }
             finally { RemoveMalaysianRun(); }
         }
-            /// <summary>
+
+        /// <summary>
         /// The e-Form page's C.P. 8D reference report (Pin 2024, the page's default) and Bahagian B checking report (a zip
         /// of PDFs): the C.P. 8D lists the Malaysian run's employee with his PCB of the year (RM110), the
         /// Bahagian B check lists him among the year's Form E employees.
