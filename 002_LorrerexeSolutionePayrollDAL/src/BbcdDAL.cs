@@ -12,6 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
     {
         public DataTable Get(DbConnect dbconn, Dictionary<string, object> param, string tableName)
         {
+            if (!param.ContainsKey("SortBy")) param["SortBy"] = "dbo.EMPLOYEE.EMP_NO"; // the BBCD page sends no sort
             return GetReport(dbconn, param, tableName);
         }
     }

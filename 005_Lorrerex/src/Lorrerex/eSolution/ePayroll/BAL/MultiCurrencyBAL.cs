@@ -308,7 +308,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             DataRow nr = dtSplitReport.NewRow();
                             foreach (DataColumn col in dt.Columns)
                             {
-                                bool numeric = col.DataType == typeof(decimal) || col.DataType == typeof(double) || col.DataType == typeof(float);
+                                bool numeric = !col.ColumnName.ToUpper().Contains("RATE") && (col.DataType == typeof(decimal) || col.DataType == typeof(double) || col.DataType == typeof(float));
                                 nr[col.ColumnName] = numeric && dr[col] != DBNull.Value
                                     ? Convert.ChangeType(Convert.ToDecimal(dr[col]) * Convert.ToDecimal(ratio["RATIO"]), col.DataType)
                                     : dr[col];
