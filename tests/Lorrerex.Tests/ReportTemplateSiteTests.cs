@@ -82,5 +82,38 @@ namespace Lorrerex.Tests
             }
             finally { Exec("DELETE FROM P_HTRX WHERE DEPARTMENT = @E; DELETE FROM EMPSERV WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPLOYEE WHERE DEPARTMENT_CODE = @E; DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = @E"); }
         }
+
+        /// <summary>
+        /// Payment variance by allowance (Excel): an employee of the test's department with basic pay 4,800 and a
+        /// transport allowance of 200 in October 2025, 5,000 and 250 in November; a line per pay code and their total.
+        /// </summary>
+        [Fact]
+        public void PaymentVarianceByAllowanceListsTheEmployeesAllowances()
+        {
+            try
+            {
+                Exec(@"INSERT INTO CODE (CATEGORY, CODE, [DESC], ISACTIVE) VALUES ('DEP', @E, 'DEPT ' + @E, 1);
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE, DOB) VALUES (@E, 'VAR ' + @E, 'DEMO', 'DEMO', @E, '2020-01-01', '1990-01-01');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, DEPARTMENT, TRIAL_RUN) VALUES
+ ('202510', 'E', @E, 'BASIC', 'WAGES', 4800, 0, 'DEMO', @E, 'F'), ('202511', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', @E, 'F'),
+ ('202510', 'E', @E, 'TRANSPRT', 'WAGES', 200, 0, 'DEMO', @E, 'F'), ('202511', 'E', @E, 'TRANSPRT', 'WAGES', 250, 0, 'DEMO', @E, 'F')");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/PaymentVarianceIndex.aspx";
+                    string page = site.Get(path);
+                    var xls = Workbook(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", Option(page, "ddlPeriodFrom", "202510") }, { "ddlPeriodTo", Option(page, "ddlPeriodTo", "202511") },
+                        { "mtsddlDepartment$txtValue", key }, { "ckbFullMonth", "on" }, { "radioBLPrintBy", "A" }, { "btnNewExcel", "btnNewExcel" },
+                    }));
+                    int line = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 1)) == key && Convert.ToString(xls.GetCellValue(r, 4)) == "TRANSPRT");
+                    Assert.Equal(new[] { "200", "250" }, Cells(xls, line, 6, 2));
+                    int total = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 5)) == "Total");
+                    Assert.Equal(new[] { "5000", "5250" }, Cells(xls, total, 6, 2));
+                }
+            }
+            finally { Exec("DELETE FROM P_HTRX WHERE DEPARTMENT = @E; DELETE FROM EMPLOYEE WHERE DEPARTMENT_CODE = @E; DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = @E"); }
+        }
     }
 }
