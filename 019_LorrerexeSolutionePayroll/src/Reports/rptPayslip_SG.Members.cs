@@ -8,6 +8,9 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
+using Lorrerex.eSolution.ePayroll.Reports.Payslip;
+using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.PageFieldDefaultService;
@@ -97,9 +100,47 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             new PageFieldDefaultBALClient().SavePageFieldDefault(accesstoken, CookieName, JsonConvert.SerializeObject(values));
         }
 
+        /// <summary>The FlexCel payslip of the Singapore or Indonesian layout (the Malaysian page's builder, PayslipModal).</summary>
         private FlexCel.Core.ExcelFile GetExcelPayslip(DataSet ds)
         {
-            return CreateReport(ds);
+            var size = ddlSize.SelectedValue == "5.5" ? FlexcelUtility.ReportSize.FivePointFiveInch : ddlSize.SelectedValue == "4.0" ? FlexcelUtility.ReportSize.FourInch : FlexcelUtility.ReportSize.A4;
+            var payslip = new PayslipModal(ds, txtPayDate.Text.ToDateTime(), size, EPayrollSession.Country == "INDONESIA" ? FlexcelUtility.Country.Indonesia : FlexcelUtility.Country.Singapore);
+            payslip.PrintYearly = chkYTD.Checked;
+            payslip.PrintLev = chkAnnu.Checked || chkSick.Checked;
+            payslip.PrintSick = chkSick.Checked;
+            payslip.PrintBank = chkBankAMt.Checked;
+            payslip.PrintOcc = chkOcu.Checked;
+            payslip.PrintCat = chkCat.Checked;
+            payslip.PrintNRIC = chkNRIC.Checked;
+            payslip.MaskNRIC = chkMaskNRIC.Checked;
+            payslip.PrintCostCenter = chkCostCenter.Checked;
+            payslip.PrintWorkDay = chkMonthlyWorkDay.Checked;
+            payslip.PrintAddr = chkAddress.Checked;
+            payslip.PrintCertify = chkCertify.Checked;
+            payslip.PrintSDF = chkSDF.Checked;
+            payslip.PrintFWL = chkFWL.Checked;
+            payslip.PrintRate = chkRate.Checked;
+            payslip.HideOT = chkHideOT.Checked;
+            payslip.PrintMSO = chkMSO.Checked;
+            payslip.PrintCPFType = chkCPFTYPE.Checked;
+            payslip.PrintEmpNo = chkEmpNo.Checked;
+            payslip.PrintApprovedReceivedBy = chkApprovedReceivedBy.Checked;
+            payslip.PrintLine = chkItemLine.Checked;
+            payslip.PrintPeriod = chkPrintPeriod.Checked;
+            payslip.PrintSortBy = chkPrintSortBy.Checked;
+            payslip.PrintSection = chkPrintSection.Checked;
+            payslip.PrintLogoPos = (PayslipModal.LogoPosition)Enum.Parse(typeof(PayslipModal.LogoPosition), ddlLogoPos.SelectedValue);
+            try
+            {
+                PrintPayslipSortByMapping(ref payslip, ref ds);
+                FlexCel.Core.ExcelFile xls = payslip.GenerateReport();
+                return getFontSize() > 0 ? replaceFontSize(xls) : xls;
+            }
+            catch (Exception ex)
+            {
+                MsgBoxPayroll(Page, MessageIcon.Error, ex.Message, false, null);
+                return null;
+            }
         }
 
         private void CrystalReportSetting(DataSet ds)
@@ -134,9 +175,50 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             return true;
         }
 
+        /// <summary>The payslip PDF of the layout the PayslipVersion setting picks: FlexCel's, else the Crystal layout.</summary>
+        private byte[] PayslipPdf(DataSet ds)
+        {
+            using (var ms = new MemoryStream())
+            {
+                if (Base_Obj.LoadSetupParam("PayslipVersion", "ePayroll").Trim().ToLower() == "flexcel")
+                {
+                    FlexCel.Core.ExcelFile xls = GetExcelPayslip(ds);
+                    if (xls == null) return null;
+                    using (var pdf = new FlexCel.Render.FlexCelPdfExport())
+                    {
+                        pdf.FontMapping = FlexCel.Pdf.TFontMapping.ReplaceAllFonts;
+                        pdf.Workbook = xls;
+                        pdf.Workbook.ActiveSheet = 1;
+                        pdf.BeginExport(ms);
+                        pdf.ExportSheet();
+                        pdf.EndExport();
+                    }
+                }
+                else
+                {
+                    CrystalReportSetting(ds);
+                    rpt.ExportToStream(ExportFormatType.PortableDocFormat).CopyTo(ms);
+                }
+                return ms.ToArray();
+            }
+        }
+
         private void ExportPayslipFlexcel(string reportFormat)
         {
-            exportReportExcel(LoadData());
+            DataSet ds = LoadData();
+            if (ds.Tables["dtEmployee"].Rows.Count == 0)
+            {
+                MsgBoxPayroll(Page, MessageIcon.Info, "No data generated.", false, null);
+                return;
+            }
+            byte[] pdf = PayslipPdf(ds);
+            if (pdf == null) return;
+            Response.Clear();
+            Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
+            Response.AddHeader("Content-Disposition", "attachment; filename=Payslip.pdf");
+            Response.ContentType = "application/pdf";
+            Response.BinaryWrite(pdf);
+            Response.End();
         }
 
         private void ExportPayslip()
@@ -204,13 +286,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (!table.Columns.Contains("EMPCODE") || r["EMPCODE"].ToString().Trim() == emp) part.ImportRow(r);
                     dsEmp.Tables.Add(part);
                 }
-                CrystalReportSetting(dsEmp);
-                using (var stream = new MemoryStream())
-                {
-                    rpt.ExportToStream(ExportFormatType.PortableDocFormat).CopyTo(stream);
-                    reportUtil.EmpNo = emp;
-                    reportUtil.sPdfData = "0x" + BitConverter.ToString(stream.ToArray()).Replace("-", string.Empty);
-                }
+                byte[] pdf = PayslipPdf(dsEmp);
+                if (pdf == null) return;
+                reportUtil.EmpNo = emp;
+                reportUtil.sPdfData = "0x" + BitConverter.ToString(pdf).Replace("-", string.Empty);
                 generated |= reportBAL.GenerateEPayslip(reportUtil, periodObj, accesstokenDB);
             }
             AuditTrail("GENERATE", "Generating E-Payslip", "GENERATE E-PAYSLIP RUN");
