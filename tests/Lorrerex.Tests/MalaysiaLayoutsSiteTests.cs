@@ -97,6 +97,31 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The EPF page's BBCD listing (Excel): the employee's row with his EPF number, wage (RM5,000), the employer's and
+        /// his shares (RM650, RM550) and their total.
+        /// </summary>
+        [Fact]
+        public void EpfBbcdListingCarriesTheEmployeesContributions()
+        {
+            MalaysianRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/EPFDiskette.aspx";
+                    string page = site.Get(path);
+                    string[] rows = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "DEMO|") }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.EndsWith("\t12345678\t5000\t650\t550\t1200", rows.Single(r => r.Contains("\tMY " + key + "\t")));
+                }
+            }
+            finally { RemoveMalaysianRun(); }
+        }
+
+        /// <summary>
         /// The e-Form page's C.P. 8D reference report (Pin 2024, the page's default) and Bahagian B checking report (a zip
         /// of PDFs): the C.P. 8D lists the Malaysian run's employee with his PCB of the year (RM110), the
         /// Bahagian B check lists him among the year's Form E employees.
