@@ -15,6 +15,7 @@ using Lorrerex.WebUtil;
 [WebService(Namespace = "http://tempuri.org/")]
 [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
 [System.ComponentModel.ToolboxItem(false)]
+[System.Web.Script.Services.ScriptService]
 public partial class EPayroll : System.Web.Services.WebService
 {
     public EPayroll()
@@ -32,8 +33,8 @@ public partial class EPayroll : System.Web.Services.WebService
             Lorrerex.eSolution.ePayroll.BO.ReportUtility reportUtil = null;
             Lorrerex.eSolution.ePayroll.BO.Query query = null;
 
-            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)Lorrerex.eSolution.ePayroll.BO.ReportUtility.GetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)Lorrerex.eSolution.ePayroll.BO.Query.GetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
+            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
 
             System.Data.DataSet ds = bal.GetPivotTableValue(Cycle, reportUtil, query, null, Accesstoken);
 
@@ -57,7 +58,7 @@ public partial class EPayroll : System.Web.Services.WebService
             Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
             Lorrerex.eSolution.ePayroll.BO.Query query = null;
 
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)Lorrerex.eSolution.ePayroll.BO.Query.GetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
 
             System.Data.DataSet ds = bal.GetPivotTableValue(null, null, query, null, Accesstoken);
             ds.DataSetName = "Report";
@@ -173,7 +174,7 @@ public partial class EPayroll : System.Web.Services.WebService
     {
         Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
         var lstParam = (ArrayList)obj;
-        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)Lorrerex.eSolution.ePayroll.BO.Query.GetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
         return WebBlock.DataTable2ArrayList(bal.RetrieveDeductionCount(Convert.ToString(lstParam[0]), Convert.ToString(lstParam[1]), Convert.ToBoolean(lstParam[2]), Convert.ToString(lstParam[3]), Accesstoken, query).Tables[0]);
     }
 
@@ -182,8 +183,8 @@ public partial class EPayroll : System.Web.Services.WebService
     {
         Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
         var lstParam = (ArrayList)obj;
-        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)Lorrerex.eSolution.ePayroll.BO.Query.GetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
-        bool isMultiCurrency = query.CmpyCtryFK == null;
+        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+        bool isMultiCurrency = WebBlock.CmpyCtryFK(query) == null;
         return WebBlock.DataTable2ArrayList(bal.RetrieveAllowanceCount(Convert.ToString(lstParam[0]), Convert.ToString(lstParam[1]), Convert.ToString(lstParam[2]), Convert.ToBoolean(lstParam[3]), Accesstoken, query, isMultiCurrency).Tables[0]);
     }
 
@@ -200,11 +201,11 @@ public partial class EPayroll : System.Web.Services.WebService
 
         if (Session["OUT_REPORT_UTIL_PK"] != null)
         {
-            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)Lorrerex.eSolution.ePayroll.BO.ReportUtility.GetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
+            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
         }
         if (Session["SAVED_QUERY_PK"] != null)
         {
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)Lorrerex.eSolution.ePayroll.BO.Query.GetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
         }
         
         Lorrerex.eSolution.ePayroll.BO.Period[] PayrollPeriod = new Lorrerex.eSolution.ePayroll.BO.Period[2];

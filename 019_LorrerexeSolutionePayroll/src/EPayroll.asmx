@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="EPayroll.asmx.cs" Class="EPayroll" %>
