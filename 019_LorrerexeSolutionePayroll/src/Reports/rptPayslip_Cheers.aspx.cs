@@ -11,6 +11,7 @@ using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
@@ -361,19 +362,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             using (System.Drawing.Printing.PrintDocument pdoc = new System.Drawing.Printing.PrintDocument())
             {
                 // A blank printer name in the session token is replaced by the literal
-                // "Default_Printer". The same rule is repeated for the report's PrinterName two
-                // lines below.
-                pdoc.PrinterSettings.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == ""
-                    ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
+                // "Default_Printer".
                 rpt.PrintOptions.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == ""
                     ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
+                // Mono throws on a printer that is not installed, where .NET's has no paper sizes
+                bool installed = System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains(rpt.PrintOptions.PrinterName);
+                if (installed) pdoc.PrinterSettings.PrinterName = rpt.PrintOptions.PrinterName;
 
                 // Margins are set on the PrintDocument only. The report gets its paper size from
                 // rawKind. If no paper named "PAYSLIP_6" exists, the report keeps the paper size
                 // stored in the .rpt file.
                 if (rawKind == 0)
                 {
-                    for (int p = 0; p <= pdoc.PrinterSettings.PaperSizes.Count - 1; p++)
+                    for (int p = 0; installed && p <= pdoc.PrinterSettings.PaperSizes.Count - 1; p++)
                     {
                         if (pdoc.PrinterSettings.PaperSizes[p].PaperName.ToString().ToUpper() == "PAYSLIP_6")
                         {
