@@ -824,10 +824,12 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 if (chkPrintDotMatrix.Checked.ToString().ToUpper() == "TRUE" && ddlPayslipSize.SelectedValue == "4.0")
                 {
                     System.Drawing.Printing.PrintDocument Setting = new System.Drawing.Printing.PrintDocument();
-                    Setting.PrinterSettings.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
+                    // Mono throws on a printer that is not installed, where .NET's has no paper sizes
+                    bool installed = System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains(((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim());
+                    if (installed) Setting.PrinterSettings.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
                     crRpt.PrintOptions.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
                     //iterates through all paper size objects  
-                    for (int i = 0; i <= Setting.PrinterSettings.PaperSizes.Count - 1; i++)
+                    for (int i = 0; installed && i <= Setting.PrinterSettings.PaperSizes.Count - 1; i++)
                     {
                         if (Setting.PrinterSettings.PaperSizes[i].PaperName.ToString().ToUpper() == "PAYSLIP")
                         {

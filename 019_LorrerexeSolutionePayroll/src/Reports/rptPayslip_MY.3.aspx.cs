@@ -660,10 +660,12 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     reportUtil.isEPFVOL = false;
                 }
                 System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
-                pd.PrinterSettings.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
+                // Mono throws on a printer that is not installed, where .NET's has no paper sizes
+                bool installed = System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().Contains(((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim());
+                if (installed) pd.PrinterSettings.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
                 rpt.PrintOptions.PrinterName = ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim() == "" ? "Default_Printer" : ((EPayrollToken)Session["EpayrollToken"]).sPrinterName.Trim();
 
-                for (int i = 0; i <= pd.PrinterSettings.PaperSizes.Count - 1; i++)
+                for (int i = 0; installed && i <= pd.PrinterSettings.PaperSizes.Count - 1; i++)
                 {
                     if ((ddlSize.SelectedValue == "5.5" && pd.PrinterSettings.PaperSizes[i].PaperName.ToString().ToUpper() == "PAYSLIP5")
                         ||
