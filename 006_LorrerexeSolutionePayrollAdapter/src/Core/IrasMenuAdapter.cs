@@ -390,11 +390,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
             Row[0] = 5025; Row[1] = 5000; Row[2] = 25; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/IRASDialogFilter.aspx?param=EXCESS";
             Row[5] = "CPF Excess-Short Report"; Row[6] = "5"; dt.Rows.Add(Row);
             Row = dt.NewRow();
-            Row[0] = 5030; Row[1] = 5000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "../IrasUI/IRAS_VOL.aspx";
+            Row[0] = 5030; Row[1] = 5000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/IRAS_VOL.aspx";
             Row[5] = "EE Vol Contribution Setup"; Row[6] = "5"; dt.Rows.Add(Row);
             Row = dt.NewRow();
 
-            Row[0] = 5040; Row[1] = 5000; Row[2] = 40; Row[3] = "Images/bullect.gif"; Row[4] = "../IrasUI/IRAS_MOSQSetup.aspx";
+            Row[0] = 5040; Row[1] = 5000; Row[2] = 40; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/IRAS_MOSQSetup.aspx";
             Row[5] = "MOSQ Setup"; Row[6] = "5"; dt.Rows.Add(Row);
             Row = dt.NewRow();
 
@@ -406,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
             if (PayrollSession.E_IRAS == "1")
             {
                 Row = dt.NewRow();
-                Row[0] = 5050; Row[1] = 5000; Row[2] = 50; Row[3] = "Images/bullect.gif"; Row[4] = "../IrasUI/RemoveEIRAS.aspx?param=e_remove";
+                Row[0] = 5050; Row[1] = 5000; Row[2] = 50; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/RemoveEIRAS.aspx?param=e_remove";
                 Row[5] = "Clear E-IRAS"; Row[6] = "5"; dt.Rows.Add(Row);
                 Row = dt.NewRow();
                 Row[0] = 5051; Row[1] = 5000; Row[2] = 51; Row[3] = "Images/bullect.gif"; Row[4] = "";
@@ -461,7 +461,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
 
             Row[0] = 2000; Row[1] = 0; Row[2] = 10; Row[3] = string.Empty; Row[4] = string.Empty; Row[5] = "Text File"; Row[6] = "2"; dt.Rows.Add(Row);
             Row = dt.NewRow();
-            Row[0] = 2030; Row[1] = 2000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "../UserControls/N_ucAdhocQuery.aspx?param=adhoc"; Row[5] = "Crimson Logic"; Row[6] = "2"; dt.Rows.Add(Row);
+            Row[0] = 2030; Row[1] = 2000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "UserControls/N_ucAdhocQuery.aspx?param=adhoc"; Row[5] = "Crimson Logic"; Row[6] = "2"; dt.Rows.Add(Row);
             Row = dt.NewRow();
 
             // When API submission is off, the row taken above is never added and is replaced in
