@@ -663,7 +663,7 @@ sealed partial class Session
                 case "bit": return v is string bs ? bs == "1" || bs.Equals("true", StringComparison.OrdinalIgnoreCase) : Convert.ToBoolean(v);
                 case "decimal": case "numeric": case "money": return Convert.ToDecimal(v, CultureInfo.InvariantCulture);
                 case "float": case "real": return Convert.ToDouble(v, CultureInfo.InvariantCulture);
-                case "datetime": case "date": case "smalldatetime": case "datetime2": return Convert.ToDateTime(v, CultureInfo.InvariantCulture);
+                case "datetime": case "date": case "smalldatetime": case "datetime2": return v is DateOnly d ? d.ToDateTime(TimeOnly.MinValue) : Convert.ToDateTime(v, CultureInfo.InvariantCulture);
                 case "nvarchar": case "varchar": case "nchar": case "char": case "ntext": case "text": case "sysname":
                     return v is DateTime dt ? dt.ToString("MMM d yyyy h:mmtt", CultureInfo.InvariantCulture) : v is bool b ? (b ? "1" : "0") : Convert.ToString(v, CultureInfo.InvariantCulture);
             }
