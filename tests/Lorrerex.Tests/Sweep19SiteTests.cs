@@ -40,22 +40,60 @@ namespace Lorrerex.Tests
                     html = site.PostBack(page, html, new Dictionary<string, string>(fields) { { "btnExportExcel", "btnExportExcel" } });
                     byte[] book = site.PostBackForFile(page, html, new Dictionary<string, string>(fields) { { "radioPrintOption", "A" }, { "btnPreview", "btnPreview" } });
 
-                    IWorkbook wb = WorkbookFactory.Create(new MemoryStream(book));
-                    var text = new StringBuilder();
-                    foreach (IRow row in wb.GetSheetAt(0))
-                    {
-                        foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                        text.Append('\n');
-                    }
+                    string text = Text(book);
                     // His department heads a column, and his category's row counts him once, under it alone.
-                    Assert.Matches("DEP\t(?:[^\t\n]+\t)*" + dep + "\t", text.ToString());
-                    Assert.Matches("CAT : " + cat + "\t(?:0\t)*1\t(?:0\t)*SUM\\(", text.ToString());
+                    Assert.Matches("DEP\t(?:[^\t\n]+\t)*" + dep + "\t", text);
+                    Assert.Matches("CAT : " + cat + "\t(?:0\t)*1\t(?:0\t)*SUM\\(", text);
                 }
             }
             finally
             {
                 Run(cleanup);
             }
+        }
+
+        // The CPF max report (CPFMaxReportIndex, summary, then CPFMaxReport's Excel export): the employee's CPF wages and
+        // contributions of the login period from his YTDEMPL row.
+        [Fact]
+        public void CpfMaxReportSummaryListsTheEmployeesCpfOfThePeriod()
+        {
+            string emp = "CM" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, FUND_LEVY, HIRED_DATE) VALUES ('" + emp + "', 'Cpfmax Ng', 'DEMO', 'CLASS1', '2015-03-01')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID, EMPLOYEECPF, EMPLOYERCPF) VALUES ('" + emp + "', '202601', 'E', 6000, 0, 0, 1200, 1020)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Post("ReportFlex/CPFMaxReportIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "S" }, { "btnPreview", "btnPreview" },
+                    });
+                    byte[] book = site.PostBackForFile("ReportFlex/CPFMaxReport.aspx", html, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } });
+                    string text = Text(book);
+                    Assert.Contains(emp + "\tCpfmax Ng\t", text);
+                    Assert.Contains(emp + "\t202601\t6000\t0\t0\t1200\t1020\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>A workbook's first sheet, its cells' text row by row, tab-separated.</summary>
+        private static string Text(byte[] book)
+        {
+            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(book));
+            var text = new StringBuilder();
+            foreach (IRow row in wb.GetSheetAt(0))
+            {
+                foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                text.Append('\n');
+            }
+            return text.ToString();
         }
     }
 }

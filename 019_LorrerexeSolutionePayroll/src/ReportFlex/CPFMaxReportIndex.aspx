@@ -16,7 +16,7 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblMethod" runat="server" />
-        ddlOption <asp:DropDownList ID="ddlOption" runat="server" />
+        ddlOption <asp:DropDownList ID="ddlOption" runat="server"><asp:ListItem Value="S">Summary</asp:ListItem><asp:ListItem Value="D">Detail</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
