@@ -22,9 +22,10 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
-        /// The page's connection; null until OpenDB. A field, since the adapters take it by ref.
+        /// The page's connection, opened by OpenDB; pages set its timeout and clear its data set before opening it.
+        /// A field, since the adapters take it by ref.
         /// </summary>
-        protected DbConnect DbConn;
+        protected DbConnect DbConn = new DbConnect();
 
         /// <summary>
         /// The session's payroll settings (the static members of EPayrollSession).

@@ -212,8 +212,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             // The shared dataset is cleared first so tables from an earlier use of this connection
             // don't get passed to the report.
-            this.OpenDB();
             DbConn.dbDataSet.Clear();
+            this.OpenDB();
 
             EmployeeProfileItem listCriteria = new EmployeeProfileItem();
 
