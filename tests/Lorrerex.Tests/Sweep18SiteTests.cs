@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -35,6 +36,41 @@ namespace Lorrerex.Tests
             finally
             {
                 Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'import_breakdown_cycle'");
+            }
+        }
+
+        /// <summary>
+        /// The casual allowance setup (CasualPaySetup/CasualAllowAndDeduct) lists the year's allowance codes and saves
+        /// the picked codes in CASUALALLOWANCE.
+        /// </summary>
+        [Fact]
+        public void CasualAllowanceSetupSavesThePickedAllowanceCodes()
+        {
+            DataTable before = Read("SELECT ID, ALLOW1, ALLOW2, BORNED_BY_EMP FROM CASUALALLOWANCE");
+            object lastId = Read("SELECT ISNULL(MAX(ID), 0) ID FROM CASUALALLOWANCE").Rows[0]["ID"];
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CasualPaySetup/CasualAllowAndDeduct.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("Bonus [BONU]", page);
+                    site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ctl00$ContentPlaceHolder1$ddlMeal", "BONU" }, { "ctl00$ContentPlaceHolder1$ddlShift", "BASIC" }, { "ctl00$ContentPlaceHolder1$btnSave", "btnSave" },
+                    });
+                }
+                DataTable saved = Read("SELECT ALLOW1, ALLOW2 FROM CASUALALLOWANCE");
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("BONU", saved.Rows[0]["ALLOW1"].ToString().Trim());
+                Assert.Equal("BASIC", saved.Rows[0]["ALLOW2"].ToString().Trim());
+            }
+            finally
+            {
+                Run("DELETE FROM CASUALALLOWANCE WHERE ID > " + lastId);
+                foreach (DataRow row in before.Rows)
+                    Run("UPDATE CASUALALLOWANCE SET ALLOW1 = '" + row["ALLOW1"] + "', ALLOW2 = '" + row["ALLOW2"] + "', BORNED_BY_EMP = '" + row["BORNED_BY_EMP"] + "' WHERE ID = " + row["ID"]);
             }
         }
     }

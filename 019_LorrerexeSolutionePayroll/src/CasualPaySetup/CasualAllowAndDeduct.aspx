@@ -7,10 +7,10 @@
     <asp:CheckBox ID="chkLumEEEr" runat="server" Text="chkLumEEEr" />
     <table><tr id="trCpfDeduct" runat="server"><td></td></tr></table>
     txtCompanyCode <asp:TextBox ID="txtCompanyCode" runat="server" />
-    ddlMeal <asp:DropDownList ID="ddlMeal" runat="server" />
-    ddlShift <asp:DropDownList ID="ddlShift" runat="server" />
-    ddlTpi <asp:DropDownList ID="ddlTpi" runat="server" />
-    ddlMisc <asp:DropDownList ID="ddlMisc" runat="server" />
-    ddlOther <asp:DropDownList ID="ddlOther" runat="server" />
+    ddlMeal <asp:DropDownList ID="ddlMeal" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
+    ddlShift <asp:DropDownList ID="ddlShift" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
+    ddlTpi <asp:DropDownList ID="ddlTpi" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
+    ddlMisc <asp:DropDownList ID="ddlMisc" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
+    ddlOther <asp:DropDownList ID="ddlOther" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
     <asp:HiddenField ID="hfID" runat="server" />
 </asp:Content>
