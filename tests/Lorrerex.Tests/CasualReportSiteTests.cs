@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The casual labour reports (CasualPaySetup), exported over HTTP signed in as ADMIN on casual rows the test adds.
+    /// </summary>
+    public class CasualReportSiteTests
+    {
+        private static readonly string[] Cleanup =
+        {
+            "DELETE FROM CASUAL WHERE EMPCODE = 'CRSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CRSITE1'",
+            "DELETE FROM CODE WHERE CODE = 'CRSITE1' AND CATEGORY IN ('DEP', 'SEC')",
+        };
+
+        private static void Seed()
+        {
+            Run(Cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, WORKER_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CRSITE1', 'CASUAL REPORT SITE TEST', '2020-01-06', 'MONTHLY', 'C', 'DEMO', 'DEMO')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CRSITE1', 'CASUAL REPORT DEPT', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CRSITE1', 'CASUAL REPORT LOCATION', 'SEC', 1)",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, DEPARTMENT_CODE, SECTION_CODE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CRSITE1', '202601', 'E', 'CRSITE1', '2026-01-10', 'CRSITE1', 'CRSITE1', 10, 8, 80, 80, 'DEMO')",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, DEPARTMENT_CODE, SECTION_CODE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CRSITE1', '202601', 'E', 'CRSITE1', '2026-01-11', 'CRSITE1', 'CRSITE1', 10, 4, 40, 45.5, 'DEMO')");
+        }
+
+        private static FlexCel.XlsAdapter.XlsFile Workbook(byte[] file)
+        {
+            Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+            var xls = new FlexCel.XlsAdapter.XlsFile(true);
+            xls.Open(new System.IO.MemoryStream(file));
+            xls.ActiveSheet = 1;
+            return xls;
+        }
+
+        /// <summary>
+        /// Overall cost centre summary (the casual menu's first report), by cost centre: the test's cost centre and
+        /// location list the casual worker once, with his 12 hours and 125.50 of the two days.
+        /// </summary>
+        [Fact]
+        public void OverallCostCenterSummarySumsTheCostCentresCasualPay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/OverallCostCenterSummaryReport.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT DEPT [CRSITE1]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlCostCentreFrom", "CRSITE1" }, { c + "ddlCostCentreTo", "CRSITE1" },
+                        { c + "ddlLocationFrom", "CRSITE1" }, { c + "ddlLocationTo", "CRSITE1" },
+                        { c + "txtDateFrom", "01/01/2026" }, { c + "txtDateTo", "31/01/2026" }, { c + "ddlOption", "0" },
+                        { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CASUAL REPORT DEPT", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal("CASUAL REPORT LOCATION", Convert.ToString(xls.GetCellValue(7, 2)));
+                    Assert.Equal(1d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(7, 5)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+    }
+}
