@@ -72,5 +72,40 @@ namespace Lorrerex.Tests
                 Run(Cleanup);
             }
         }
+
+        /// <summary>
+        /// Overall cost centre summary by date: a line per day of the test's cost centre (8 hours and 80, then 4 hours
+        /// and 45.50) and their total.
+        /// </summary>
+        [Fact]
+        public void OverallCostCenterSummaryByDateListsEachDaysCasualPay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/OverallCostCenterSummaryReport.aspx";
+                    var xls = Workbook(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { c + "ddlCostCentreFrom", "CRSITE1" }, { c + "ddlCostCentreTo", "CRSITE1" },
+                        { c + "ddlLocationFrom", "CRSITE1" }, { c + "ddlLocationTo", "CRSITE1" },
+                        { c + "txtDateFrom", "01/01/2026" }, { c + "txtDateTo", "31/01/2026" }, { c + "ddlOption", "1" },
+                        { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal(8d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(80d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(45.5d, Convert.ToDouble(xls.GetCellValue(8, 4)));
+                    Assert.Equal("Total", Convert.ToString(xls.GetCellValue(9, 1)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(9, 4)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
     }
 }
