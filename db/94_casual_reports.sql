@@ -1,4 +1,6 @@
--- Casual reports (CasualPaySetup): their given SQL groups CASUAL joined to EMPLOYEE by the unqualified WORKER_TYPE,
--- which is EMPLOYEE's; CASUAL has no such column (nothing reads or writes one there).
+-- Casual reports (CasualPaySetup): their given SQL joins CASUAL to EMPLOYEE naming EMPLOYEE's WORKER_TYPE and EMP_NO
+-- unqualified; CASUAL has no such columns (nothing reads or writes them there).
 IF COL_LENGTH('CASUAL', 'WORKER_TYPE') IS NOT NULL ALTER TABLE CASUAL DROP COLUMN WORKER_TYPE
+GO
+IF COL_LENGTH('CASUAL', 'EMP_NO') IS NOT NULL ALTER TABLE CASUAL DROP COLUMN EMP_NO
 GO

@@ -15,6 +15,7 @@ namespace Lorrerex.Tests
         {
             "DELETE FROM CASUAL WHERE EMPCODE = 'CRSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CRSITE1'",
             "DELETE FROM CODE WHERE CODE = 'CRSITE1' AND CATEGORY IN ('DEP', 'SEC')",
+            "DELETE FROM P_HTRX WHERE EMPCODE = 'CRSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'CRSITE1'",
         };
 
         private static void Seed()
@@ -100,6 +101,49 @@ namespace Lorrerex.Tests
                     Assert.Equal(45.5d, Convert.ToDouble(xls.GetCellValue(8, 4)));
                     Assert.Equal("Total", Convert.ToString(xls.GetCellValue(9, 1)));
                     Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(9, 4)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Transaction listing by department (the casual menu's second report), for period 202601 cycle E: the test's
+        /// department shows its casual worker, his 12 hours and the 120 basic amount of his two days,
+        /// the run's CPF (24) and his bank payment (96).
+        /// </summary>
+        [Fact]
+        public void TransactionListingByDepartmentListsTheDepartmentsCasualPay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            Run("INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'BASIC', 120, 0)",
+                "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'CPFEMP', -24, 20)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('CRSITE1', '202601', 'E', '7171', '0011234567', 96, 96)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/TransactionListingReport.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT LOCATION [CRSITE1]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "chkDepartmentRange", "on" }, { c + "ddlFromDepartment", "CRSITE1" }, { c + "ddlToDepartment", "CRSITE1" },
+                        { c + "ddlSectionFrom", "CRSITE1" }, { c + "ddlSectionTo", "CRSITE1" }, { c + "ddlBatchFrom", "CRSITE1" }, { c + "ddlBatchTo", "CRSITE1" },
+                        { c + "ddlPeriodFrom", "202601" }, { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "ddlGroup", "D" },
+                        { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CASUAL REPORT DEPT", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(1d, Convert.ToDouble(xls.GetCellValue(7, 2)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(24d, Convert.ToDouble(xls.GetCellValue(7, 6)));
+                    Assert.Equal(96d, Convert.ToDouble(xls.GetCellValue(7, 13)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(8, 4)));
                 }
             }
             finally
