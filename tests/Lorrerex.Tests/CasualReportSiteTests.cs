@@ -28,6 +28,15 @@ namespace Lorrerex.Tests
                 "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, DEPARTMENT_CODE, SECTION_CODE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CRSITE1', '202601', 'E', 'CRSITE1', '2026-01-11', 'CRSITE1', 'CRSITE1', 10, 4, 40, 45.5, 'DEMO')");
         }
 
+        /// <summary>The casual rows' pay run of 202601 E: basic 120, CPF 24 (employee) and 20 (employer), 96 paid to the bank.</summary>
+        private static void SeedRun()
+        {
+            Seed();
+            Run("INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'BASIC', 120, 0)",
+                "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'CPFEMP', -24, 20)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('CRSITE1', '202601', 'E', '7171', '0011234567', 96, 96)");
+        }
+
         private static FlexCel.XlsAdapter.XlsFile Workbook(byte[] file)
         {
             Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
@@ -118,10 +127,7 @@ namespace Lorrerex.Tests
         public void TransactionListingByDepartmentListsTheDepartmentsCasualPay()
         {
             const string c = "ctl00$ContentPlaceHolder1$";
-            Seed();
-            Run("INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'BASIC', 120, 0)",
-                "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER) VALUES ('CRSITE1', '202601', 'E', 'CPFEMP', -24, 20)",
-                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('CRSITE1', '202601', 'E', '7171', '0011234567', 96, 96)");
+            SeedRun();
             try
             {
                 using (var site = new WebSite())
@@ -143,6 +149,41 @@ namespace Lorrerex.Tests
                     Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
                     Assert.Equal(24d, Convert.ToDouble(xls.GetCellValue(7, 6)));
                     Assert.Equal(96d, Convert.ToDouble(xls.GetCellValue(7, 13)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(8, 4)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Summary report of employee, 202601 cycle E: the casual worker's line holds his 12 hours, 120 basic and the run's
+        /// CPF of both shares (44), and the totals line sums them.
+        /// </summary>
+        [Fact]
+        public void SummaryReportOfEmployeeListsTheWorkersHoursAmountAndCpf()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            SeedRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/SummaryReportsOfEmployee.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT SITE TEST [CRSITE1]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlFromEmployee", "CRSITE1" }, { c + "ddlToEmployee", "CRSITE1" }, { c + "ddlPeriodFrom", "202601" },
+                        { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "ddlSortBy", "EMPCODE" }, { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CRSITE1", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(44d, Convert.ToDouble(xls.GetCellValue(7, 5)));
                     Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(8, 4)));
                 }
             }
