@@ -192,5 +192,39 @@ namespace Lorrerex.Tests
                 Run(Cleanup);
             }
         }
+
+        /// <summary>
+        /// Transaction listing by section (its own loader), 202601 cycle E: the test's section shows its casual worker, his
+        /// 12 hours, the 120 basic amount and his bank payment (96).
+        /// </summary>
+        [Fact]
+        public void TransactionListingBySectionListsTheSectionsCasualPay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            SeedRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/TransactionListingReport.aspx";
+                    var xls = Workbook(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { c + "chkSectionRange", "on" }, { c + "ddlFromDepartment", "CRSITE1" }, { c + "ddlToDepartment", "CRSITE1" },
+                        { c + "ddlSectionFrom", "CRSITE1" }, { c + "ddlSectionTo", "CRSITE1" }, { c + "ddlBatchFrom", "CRSITE1" }, { c + "ddlBatchTo", "CRSITE1" },
+                        { c + "ddlPeriodFrom", "202601" }, { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "ddlGroup", "S" },
+                        { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CASUAL REPORT LOCATION", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(96d, Convert.ToDouble(xls.GetCellValue(7, 13)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
     }
 }
