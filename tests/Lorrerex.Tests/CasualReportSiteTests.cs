@@ -14,7 +14,7 @@ namespace Lorrerex.Tests
         private static readonly string[] Cleanup =
         {
             "DELETE FROM CASUAL WHERE EMPCODE = 'CRSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CRSITE1'",
-            "DELETE FROM CODE WHERE CODE = 'CRSITE1' AND CATEGORY IN ('DEP', 'SEC')",
+            "DELETE FROM CODE WHERE CODE = 'CRSITE1' AND CATEGORY IN ('DEP', 'SEC', 'BAT')",
             "DELETE FROM P_HTRX WHERE EMPCODE = 'CRSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'CRSITE1'",
         };
 
@@ -219,6 +219,40 @@ namespace Lorrerex.Tests
                     Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 3)));
                     Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
                     Assert.Equal(96d, Convert.ToDouble(xls.GetCellValue(7, 13)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+
+        /// <summary>
+        /// Transaction check list summary by batch (group B, its own loader), 202601 cycle E: the test's batch shows the 120
+        /// basic amount and 125.50 in all, and the totals line the same.
+        /// </summary>
+        [Fact]
+        public void TransactionListingByBatchSumsTheBatchsCasualPay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CRSITE1', 'CASUAL REPORT BATCH', 'BAT', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/TransactionListingReport.aspx";
+                    var xls = Workbook(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { c + "chkBatchRange", "on" }, { c + "ddlBatchFrom", "CRSITE1" }, { c + "ddlBatchTo", "CRSITE1" },
+                        { c + "ddlPeriodFrom", "202601" }, { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "ddlGroup", "B" },
+                        { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CRSITE1", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 2)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(8, 4)));
                 }
             }
             finally
