@@ -96,10 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
                 " buttons: {\"OK\": function () {$(this).dialog(\"close\"); return false;}} });});";
             if (showConsole)
                 cstext += "console.log('" + CustomMessage + "');";
-            if (ScriptManager.GetCurrent(page) == null) // as in EPayrollBasePage.RegisterMessageBox
-                page.ClientScript.RegisterClientScriptBlock(this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
-            else
-                ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_message_box_" + IconType, cstext, true);
+            RegisterScriptBlock(page, "epayroll_message_box_" + IconType, cstext);
         }
 
         /// <summary>

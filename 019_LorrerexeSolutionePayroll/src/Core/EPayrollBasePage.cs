@@ -147,11 +147,19 @@ namespace Lorrerex.eSolution.ePayroll.Core
             if (showConsole)
                 cstext += "\r\nconsole.log('" + CustomMessage + (excp != null ? " " + excp.ToString().Replace("'", @"\'").Replace("\r", "").Replace("\n", " ") : "") + "');";
 
-            // Mono's ScriptManager renders nothing on a page without one; .NET then falls back to the page's own scripts
+            RegisterScriptBlock(page, "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext);
+        }
+
+        /// <summary>
+        /// The script in the page through its ScriptManager; Mono's renders nothing on a page without one, where .NET
+        /// falls back to the page's own scripts, so such a page takes it directly.
+        /// </summary>
+        private void RegisterScriptBlock(Page page, string key, string script)
+        {
             if (ScriptManager.GetCurrent(page) == null)
-                page.ClientScript.RegisterClientScriptBlock(this.GetType(), "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext, true);
+                page.ClientScript.RegisterClientScriptBlock(this.GetType(), key, script, true);
             else
-                ScriptManager.RegisterClientScriptBlock(page, this.GetType(), "epayroll_new_message_box_with_Icon_" + Msgtitle, cstext, true);
+                ScriptManager.RegisterClientScriptBlock(page, this.GetType(), key, script, true);
         }
     }
 }
