@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <a id="menu_casualentry" runat="server">menu_casualentry</a>
         <a id="menu_import" runat="server">menu_import</a>
         <a id="menu_process" runat="server">menu_process</a>

@@ -7,6 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <input type="hidden" id="RedirectFromPage" runat="server" />

@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE,ROWID" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
         txtYear <asp:TextBox ID="txtYear" runat="server" />
         txtCode <asp:TextBox ID="txtCode" runat="server" />

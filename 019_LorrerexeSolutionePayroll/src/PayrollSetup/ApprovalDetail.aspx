@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         ddlFormEmployee <asp:DropDownList ID="ddlFormEmployee" runat="server" OnSelectedIndexChanged="ddlFormEmployee_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" OnSelectedIndexChanged="ddlToEmployee_SelectedIndexChanged" AutoPostBack="true" />

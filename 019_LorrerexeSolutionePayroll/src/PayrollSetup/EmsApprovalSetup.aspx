@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         listboxCompany <asp:ListBox ID="listboxCompany" runat="server" OnSelectedIndexChanged="listboxCompany_SelectedIndexChanged" AutoPostBack="true" />
         listUserID <asp:ListBox ID="listUserID" runat="server" />
         <asp:GridView ID="gvDeparmentMapping" runat="server">

@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         ddlreportFormat <asp:DropDownList ID="ddlreportFormat" runat="server" OnSelectedIndexChanged="ddlreportFormat_SelectedIndexChanged" AutoPostBack="true">
             <asp:ListItem Value="1">Format 1</asp:ListItem>
             <asp:ListItem Value="2">Format 2</asp:ListItem>

@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <a id="menu_otsetup" runat="server">menu_otsetup</a>
         <a id="menu_dataentry" runat="server">menu_dataentry</a>
         <a id="menu_process" runat="server">menu_process</a>

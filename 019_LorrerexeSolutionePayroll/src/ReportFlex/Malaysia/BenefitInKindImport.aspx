@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         ddlImportType <asp:DropDownList ID="ddlImportType" runat="server" />
         uploadTemplate <asp:FileUpload ID="uploadTemplate" runat="server" />
         <asp:Button ID="btnImport" runat="server" Text="btnImport" OnClick="btnImport_Click" />

@@ -6,6 +6,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="header" runat="server"></div>
         ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCountry" runat="server" ControlToValidate="ddlCountry" ErrorMessage="rfvCountry" />
