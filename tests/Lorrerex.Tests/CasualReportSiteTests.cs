@@ -260,5 +260,45 @@ namespace Lorrerex.Tests
                 Run(Cleanup);
             }
         }
+
+        /// <summary>
+        /// Transaction check list summary in its default layout (landscape, by department, batch and employee), 202601 cycle E:
+        /// a line per casual day of the test's worker (8 hours and 80, then 4 hours and 45.50 in all) and the grand totals.
+        /// </summary>
+        [Fact]
+        public void TransactionCheckListSummaryListsEachCasualDayWithGrandTotals()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, N1CLAIM) VALUES ('CRSITE1', 'CASUAL REPORT BATCH', 'BAT', 1, '202601')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/TransactionListingSummaryReport.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT SITE TEST [CRSITE1]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlFromEmployee", "CRSITE1" }, { c + "ddlToEmployee", "CRSITE1" }, { c + "ddlFromDepartment", "CRSITE1" },
+                        { c + "ddlToDepartment", "CRSITE1" }, { c + "ddlSectionFrom", "CRSITE1" }, { c + "ddlSectionTo", "CRSITE1" },
+                        { c + "ddlBatchFrom", "CRSITE1" }, { c + "ddlBatchTo", "CRSITE1" }, { c + "ddlPeriodFrom", "202601" },
+                        { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CASUAL REPORT DEPT", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal("CRSITE1", Convert.ToString(xls.GetCellValue(7, 2)));
+                    Assert.Equal(8d, Convert.ToDouble(xls.GetCellValue(7, 7)));
+                    Assert.Equal(80d, Convert.ToDouble(xls.GetCellValue(7, 10)));
+                    Assert.Equal(45.5d, Convert.ToDouble(xls.GetCellValue(8, 10)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(9, 7)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(9, 10)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
     }
 }
