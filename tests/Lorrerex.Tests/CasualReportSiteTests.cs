@@ -228,6 +228,80 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Department summary (the casual menu's third report), current month 202601 cycle E, casual workers: the test's
+        /// department shows its worker, his 12 hours, 120 basic, 125.50 in all and the run's CPF of 24 and 20.
+        /// </summary>
+        [Fact]
+        public void DepartmentSummarySumsTheDepartmentsCasualPayAndCpf()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            SeedRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/DepartmentSummary.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT DEPT [CRSITE1]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlFromDepartment", "CRSITE1" }, { c + "ddlToDepartment", "CRSITE1" }, { c + "ddlPrintMonth", "C" },
+                        { c + "ddlSelectType", "C" }, { c + "ckbCycle1$0", "E" }, { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CASUAL REPORT DEPT", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(1d, Convert.ToDouble(xls.GetCellValue(7, 2)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(7, 3)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(7, 4)));
+                    Assert.Equal(125.5d, Convert.ToDouble(xls.GetCellValue(7, 7)));
+                    Assert.Equal(24d, Convert.ToDouble(xls.GetCellValue(7, 8)));
+                    Assert.Equal(20d, Convert.ToDouble(xls.GetCellValue(7, 9)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+        /// <summary>
+        /// Transaction listing by employee (group E, ordered by employee#), 202601 cycle E: a line per casual day of the test's
+        /// worker (8 hours and 80, then 4 hours and 40) and the grand totals of hours, amount and bank payment.
+        /// </summary>
+        [Fact]
+        public void TransactionListingByEmployeeListsEachCasualDay()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            SeedRun();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/TransactionListingReport.aspx";
+                    var xls = Workbook(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { c + "chkEmployeeRange", "on" }, { c + "ddlFromEmployee", "CRSITE1" }, { c + "ddlToEmployee", "CRSITE1" },
+                        { c + "ddlFromDepartment", "CRSITE1" }, { c + "ddlToDepartment", "CRSITE1" }, { c + "ddlSectionFrom", "CRSITE1" },
+                        { c + "ddlSectionTo", "CRSITE1" }, { c + "ddlBatchFrom", "CRSITE1" }, { c + "ddlBatchTo", "CRSITE1" },
+                        { c + "ddlPeriodFrom", "202601" }, { c + "ddlPeriodTo", "202601" }, { c + "ckbCycle1$0", "E" }, { c + "ddlGroup", "E" },
+                        { c + "ddlOrderBy", "EMPCODE" }, { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal("CRSITE1", Convert.ToString(xls.GetCellValue(7, 1)));
+                    Assert.Equal(8d, Convert.ToDouble(xls.GetCellValue(7, 5)));
+                    Assert.Equal(80d, Convert.ToDouble(xls.GetCellValue(7, 6)));
+                    Assert.Equal(40d, Convert.ToDouble(xls.GetCellValue(8, 6)));
+                    Assert.Equal(12d, Convert.ToDouble(xls.GetCellValue(9, 5)));
+                    Assert.Equal(120d, Convert.ToDouble(xls.GetCellValue(9, 6)));
+                    Assert.Equal(96d, Convert.ToDouble(xls.GetCellValue(9, 15)));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
+
+        /// <summary>
         /// Transaction check list summary by batch (group B, its own loader), 202601 cycle E: the test's batch shows the 120
         /// basic amount and 125.50 in all, and the totals line the same.
         /// </summary>
