@@ -505,10 +505,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
                 if (EPayrollSession.Country != "MALAYSIA")
                 {
                     Dic.Add("PrintSortBy", FlexcelUtility.BooleanToString(this.PrintSortBy));
-                    // SortBy1Label and SortBy2Label must be set for countries other than Malaysia,
-                    // or ToString throws on null.
-                    Dic.Add("SortBy1Label", this.SortBy1Label.ToString().Trim());
-                    Dic.Add("SortBy2Label", this.SortBy2Label.ToString().Trim());
+                    Dic.Add("SortBy1Label", (this.SortBy1Label ?? "").Trim());
+                    Dic.Add("SortBy2Label", (this.SortBy2Label ?? "").Trim());
                     Dic.Add("PrintSection", FlexcelUtility.BooleanToString(this.PrintSection));
                 }
                 Dic.Add("PaymentFrom", this.PaymentFrom.ToString("dd-MM-yyyy"));
