@@ -1,0 +1,29 @@
+-- The auto-prompting reports (ReportFlex/AutoPromptingIndex, AutoPromptingDialogue; 019 Adapter/AutoPromptAdapter):
+-- each user's prompt items, by report type (SVS service years, OTH other dates, FREE free fields), the date field
+-- and table each looks at, whether it is on, the years (OPTIONS) and the months ahead (MONTHVALUE).
+IF OBJECT_ID('dbo.PROMPT') IS NULL
+CREATE TABLE [dbo].[PROMPT] (
+    [ID] INT IDENTITY(1,1) NOT NULL,
+    [USERID] NVARCHAR(20) NOT NULL,
+    [RPTTYPE] NVARCHAR(10) NOT NULL,
+    [REPCODE] NVARCHAR(10) NOT NULL,
+    [REPDESC] NVARCHAR(200) NULL,
+    [ENABLED] NVARCHAR(1) NULL,
+    [FIELDNAME] NVARCHAR(50) NULL,
+    [TABLENAME] NVARCHAR(50) NULL,
+    [OPTIONS] INT NULL,
+    [PRDMTH] INT NULL,
+    [MONTHVALUE] INT NULL
+)
+GO
+IF NOT EXISTS (SELECT 1 FROM PROMPT WHERE USERID = 'ADMIN')
+INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLENAME, OPTIONS, PRDMTH, MONTHVALUE) VALUES
+('ADMIN', 'SVS', '01', '5 Years Service Award', '0', 'HIRED_DATE', 'EMPLOYEE', 5, 0, 0),
+('ADMIN', 'SVS', '02', '10 Years Service Award', '0', 'HIRED_DATE', 'EMPLOYEE', 10, 0, 0),
+('ADMIN', 'OTH', '01', 'Birthday', '0', 'DOB', 'EMPLOYEE', 0, 0, 0),
+('ADMIN', 'OTH', '02', 'Contract Expiry', '0', 'EXPIRY_DATE', 'EMPLOYMT', 0, 0, 0),
+('ADMIN', 'OTH', '03', 'Passport Expiry', '0', 'PASSPORT_EXPIRE_DATE', 'EMPLOYEE', 0, 0, 0),
+('ADMIN', 'OTH', '04', 'Work Pass Expiry', '0', 'EMP_PASS_EXPIRY', 'EMPLOYEE', 0, 0, 0),
+('ADMIN', 'OTH', '15', 'Enhanced Child Care Leave', '0', 'ECHILD_DATE', 'LEAV_TRX', 0, 0, 0),
+('ADMIN', 'OTH', '16', 'Child Care Leave Taken', '0', 'dtTaken', 'EMP_LVTX', 0, 0, 0)
+GO
