@@ -45,7 +45,22 @@
         <asp:Button ID="btnDown" runat="server" Text="btnDown" OnClick="btnDown_Click" />
         <asp:Button ID="btnUndo" runat="server" Text="btnUndo" OnClick="btnUndo_Click" />
         <asp:Panel ID="Panel3" runat="server" />
-        <asp:GridView ID="GridView3" runat="server" OnSelectedIndexChanging="GridView3_SelectedIndexChanging" OnRowCreated="GridView3_RowCreated" />
+        <asp:GridView ID="GridView3" runat="server" AutoGenerateColumns="false" OnSelectedIndexChanging="GridView3_SelectedIndexChanging" OnRowCreated="GridView3_RowCreated" OnRowCommand="GridField_RowCommand">
+            <Columns>
+                <asp:CommandField ShowSelectButton="true" />
+                <asp:BoundField DataField="FIELDID" HeaderText="FIELDID" />
+                <asp:TemplateField HeaderText="txtLeftFlag"><ItemTemplate><asp:TextBox ID="txtLeftFlag" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="HEADER" HeaderText="HEADER" />
+                <asp:BoundField DataField="COLUMNDESCR" HeaderText="COLUMNDESCR" />
+                <asp:TemplateField HeaderText="ddlOp"><ItemTemplate><asp:DropDownList ID="ddlOp" runat="server"><asp:ListItem>=</asp:ListItem><asp:ListItem>&lt;&gt;</asp:ListItem><asp:ListItem>&gt;</asp:ListItem><asp:ListItem>&gt;=</asp:ListItem><asp:ListItem>&lt;</asp:ListItem><asp:ListItem>&lt;=</asp:ListItem><asp:ListItem>Like</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="txtFieldValue"><ItemTemplate><asp:TextBox ID="txtFieldValue" runat="server" /><asp:Button ID="btnItem" runat="server" Text="btnItem" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="txtRightFlag"><ItemTemplate><asp:TextBox ID="txtRightFlag" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="ddlRel"><ItemTemplate><asp:DropDownList ID="ddlRel" runat="server"><asp:ListItem>---</asp:ListItem><asp:ListItem>AND</asp:ListItem><asp:ListItem>OR</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:ButtonField CommandName="DeleteCommand" Text="Delete" />
+                <asp:BoundField DataField="FIELDTYPE" HeaderText="FIELDTYPE" />
+                <asp:BoundField DataField="COLUMNNAME" HeaderText="COLUMNNAME" />
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblRptName" runat="server" />
         <asp:Label ID="lblRptDescr" runat="server" />
         <asp:Label ID="lblColumnID" runat="server" />
@@ -71,7 +86,7 @@
         <asp:UpdatePanel ID="UpdatePanelQueryDesc" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         txtEDescr <asp:TextBox ID="txtEDescr" runat="server" />
         <asp:Label ID="lblESharedTo" runat="server" />
-        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server" />
+        ddlIsShared <asp:DropDownList ID="ddlIsShared" runat="server"><asp:ListItem Value="1">Yes</asp:ListItem><asp:ListItem Value="0">No</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblReportIdData" runat="server" />
         <asp:Button ID="btnRptOK" runat="server" Text="btnRptOK" OnClick="btnExistedQueryOK_Click" />
         <asp:Button ID="btnRptSave" runat="server" Text="btnRptSave" OnClick="btnExistedQuerySave_Click" />
@@ -85,7 +100,7 @@
         <asp:Label ID="lblSaveDescr" runat="server" />
         txtSaveDescr <asp:TextBox ID="txtSaveDescr" runat="server" />
         <asp:Label ID="lblSaveShare" runat="server" />
-        ddlSaveShare <asp:DropDownList ID="ddlSaveShare" runat="server" />
+        ddlSaveShare <asp:DropDownList ID="ddlSaveShare" runat="server"><asp:ListItem Value="1">Yes</asp:ListItem><asp:ListItem Value="0">No</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblUpdateReportId" runat="server" />
         <asp:Button ID="btnSaveAsSave" runat="server" Text="btnSaveAsSave" OnClick="btnSaveAsSave_Click" />
         <asp:Button ID="btnSaveCancel" runat="server" Text="btnSaveCancel" OnClick="btnSaveAsCancel_Click" />
