@@ -5,8 +5,8 @@
     <asp:HiddenField ID="hfCpfAcc" runat="server" />
     <asp:Label ID="lblSuccessMsg" runat="server" />
     <asp:Label ID="lblErrMsg" runat="server" />
-    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" OnSelectedIndexChanged="ddlCountry_SelectedIndexChanged" AutoPostBack="true" />
-    ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
+    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" DataTextField="COUNTRY" DataValueField="CountryCode" OnSelectedIndexChanged="ddlCountry_SelectedIndexChanged" AutoPostBack="true" />
+    ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" DataTextField="Show" DataValueField="CompanyCode" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
     <table id="tblDStatutory" runat="server"><tr><td></td></tr></table>
     <asp:Button ID="btnAutoPromtYes" runat="server" Text="btnAutoPromtYes" OnClick="btnAutoPromtYes_Click" />
     <asp:Button ID="btnAutoNo" runat="server" Text="btnAutoNo" OnClick="btnAutoNo_Click" />

@@ -12,7 +12,7 @@
     ddlProfileCode <asp:DropDownList ID="ddlProfileCode" runat="server" DataTextField="Code" DataValueField="Code" OnSelectedIndexChanged="ddlProfileCode_SelectedIndexChanged" AutoPostBack="true" />
     txtProfileName <asp:TextBox ID="txtProfileName" runat="server" />
     <asp:Button ID="btnOtherCodeEffective" runat="server" Text="btnOtherCodeEffective" />
-    ddlProrateFormula <asp:DropDownList ID="ddlProrateFormula" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlProrateFormula <asp:DropDownList ID="ddlProrateFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:CheckBox ID="chkNPLAbsent" runat="server" Text="chkNPLAbsent" />
     <asp:CheckBox ID="chkIsFixOT" runat="server" Text="chkIsFixOT" />
@@ -21,7 +21,7 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:HiddenField ID="hfProrateCode" runat="server" /><asp:TextBox ID="txtCode" runat="server" /><asp:CheckBox ID="chkIsNPL" runat="server" /><asp:CheckBox ID="chkIsAbsent" runat="server" /><asp:CheckBox ID="chkIsANL" runat="server" /><asp:CheckBox ID="chkISSIC" runat="server" /><asp:CheckBox ID="chkISNSP" runat="server" /><asp:TextBox ID="txtOther1" runat="server" /><asp:TextBox ID="txtOther2" runat="server" /><asp:TextBox ID="txtOther3" runat="server" /><asp:TextBox ID="txtOther4" runat="server" /><asp:TextBox ID="txtOther5" runat="server" /><asp:Button ID="imgDelete" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     txtSearch <asp:TextBox ID="txtSearch" runat="server" />
-    listLeaveCode <asp:ListBox ID="listLeaveCode" runat="server" />
+    listLeaveCode <asp:ListBox ID="listLeaveCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="Label3" runat="server" />
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lblCodeTax" runat="server" />
@@ -59,7 +59,7 @@
     <asp:Label ID="labelDescription" runat="server" />
     txtDesc <asp:TextBox ID="txtDesc" runat="server" />
     txtDeductionAmountCode <asp:TextBox ID="txtDeductionAmountCode" runat="server" />
-    ddlProrateFormualItem <asp:DropDownList ID="ddlProrateFormualItem" runat="server" />
+    ddlProrateFormualItem <asp:DropDownList ID="ddlProrateFormualItem" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:CheckBox ID="NPL" runat="server" Text="NPL" />
     <asp:CheckBox ID="ABS" runat="server" Text="ABS" />
     <asp:CheckBox ID="ANN" runat="server" Text="ANN" />
