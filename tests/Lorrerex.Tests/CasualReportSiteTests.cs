@@ -374,5 +374,47 @@ namespace Lorrerex.Tests
                 Run(Cleanup);
             }
         }
+
+        /// <summary>
+        /// Casual data entry (NewCasualDataEntry): picking the test's batch lists its casual entries of 202601 E (12 hours), and
+        /// a new entry of 5 hours at 10 saved from the page is stored in that batch and period and counted in the batch's totals.
+        /// </summary>
+        [Fact]
+        public void CasualDataEntryListsTheBatchAndSavesANewEntry()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            Seed();
+            Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, N1CLAIM) VALUES ('CRSITE1', 'CASUAL REPORT BATCH', 'BAT', 1, '202601')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/NewCasualDataEntry.aspx";
+                    var keep = new Dictionary<string, string> { { c + "ddlBatchNo", "CRSITE1" }, { c + "ddlPeriod", "202601" }, { c + "ddlCycle", "E" } };
+                    string html = site.Get(page);
+                    Assert.Contains("CASUAL REPORT BATCH [CRSITE1]", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>(keep) { { "__EVENTTARGET", c + "ddlBatchNo" } });
+                    Assert.Contains("CASUAL REPORT SITE TEST", html);
+                    Assert.Contains(">12.00<", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>(keep) { { c + "btnNew", "btnNew" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>(keep)
+                    {
+                        { c + "txtEmpCode", "CRSITE1" }, { c + "ddlDepartment", "CRSITE1" }, { c + "ddlSection", "CRSITE1" }, { c + "txtPdate", "13/01/2026" },
+                        { c + "txtHourDay", "5" }, { c + "txtRATE", "10" }, { c + "txtAmount", "50" }, { c + "btnSave", "ADD" },
+                    });
+                    Assert.Contains("Save successful.", html);
+                    Assert.Contains(">17.00<", html);
+                    var saved = Read("SELECT [HOUR], AMOUNT, TOTAL_AMOUNT FROM CASUAL WHERE EMPCODE = 'CRSITE1' AND BATCHNO = 'CRSITE1' AND PERIOD = '202601' AND CYCLE = 'E' AND PDATE = '2026-01-13'");
+                    Assert.Equal(1, saved.Rows.Count);
+                    Assert.Equal(5d, Convert.ToDouble(saved.Rows[0]["HOUR"]));
+                    Assert.Equal(50d, Convert.ToDouble(saved.Rows[0]["TOTAL_AMOUNT"]));
+                }
+            }
+            finally
+            {
+                Run(Cleanup);
+            }
+        }
     }
 }
