@@ -43,5 +43,49 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CBSITE1'");
             }
         }
+
+        /// <summary>
+        /// Casual data entry with paging (CasualPaySetup/CasualDataEntryWithPaging): with a batch picked, the page's new
+        /// row takes an employee's day, hours and rate, and its save writes the row into the batch of the login period
+        /// and the cycle, its amount the hours times the rate, which the page then lists with the employee's name.
+        /// </summary>
+        [Fact]
+        public void CasualDataEntryWithPagingPageSavesANewRowIntoTheBatch()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM CASUAL WHERE EMPCODE = 'CWSITE1'", "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CWSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CWSITE1'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CWSITE1', 'CASUAL PAGING SITE TEST', '2020-01-06', 'MONTHLY', 'DEMO', 'DEMO')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CWSITE1', 'CASUAL PAGING SITE BATCH', 'BAT', 1)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CasualPaySetup/CasualDataEntryWithPaging.aspx";
+                    const string row = "GridView1$ctl02$";
+                    var batch = new Dictionary<string, string> { { "ddlBatchNo", "CWSITE1" }, { "ddlCycle", "E" }, { "ddlPageSize", "10" } };
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string>(batch) { { "__EVENTTARGET", "ddlBatchNo" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>(batch) { { "btnNew", "btnNew" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>(batch)
+                    {
+                        { row + "txtEmpCode", "CWSITE1" }, { row + "txtDate", "12/01/2026" }, { row + "txtVoucher", "V1" }, { row + "txtDepartment", "NONE" },
+                        { row + "txtSection", "NONE" }, { row + "txtHourDay", "8" }, { row + "txtRate", "12.5" }, { "btnSave", "btnSave" },
+                    });
+                    Assert.Contains("CASUAL PAGING SITE TEST", page);
+                }
+                DataTable casual = Read("SELECT PERIOD, CYCLE, PDATE, [HOUR], RATE, AMOUNT, TOTAL_AMOUNT FROM CASUAL WHERE EMPCODE = 'CWSITE1' AND BATCHNO = 'CWSITE1'");
+                Assert.Equal(1, casual.Rows.Count);
+                DataRow r = casual.Rows[0];
+                Assert.Equal(new object[] { "202601", "E", new DateTime(2026, 1, 12), 8d, 12.5d, 100d, 100d },
+                    new object[] { r[0].ToString().Trim(), r[1].ToString().Trim(), Convert.ToDateTime(r[2]), Convert.ToDouble(r[3]), Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), Convert.ToDouble(r[6]) });
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

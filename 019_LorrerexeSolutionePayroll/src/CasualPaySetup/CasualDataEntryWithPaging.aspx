@@ -20,8 +20,8 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
-        ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem></asp:DropDownList>
+        ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPageSize" runat="server" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
             <asp:ListItem>10</asp:ListItem>
@@ -35,13 +35,28 @@
         <asp:Button ID="btnNext" runat="server" Text="btnNext" />
         <asp:Button ID="btnLast" runat="server" Text="btnLast" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
-        <asp:GridView ID="GridView1" runat="server" OnDataBound="GridView1_DataBound" OnRowDataBound="GridView1_RowDataBound" />
+        <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" ShowFooter="true" DataKeyNames="ID,EMPCODE" OnDataBound="GridView1_DataBound" OnRowDataBound="GridView1_RowDataBound">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Employee"><ItemTemplate><asp:TextBox ID="txtEmpCode" runat="server" Text='<%# Eval("EMPCODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Label ID="lblEmpName" runat="server" Text='<%# Eval("EMPNAME") %>' /><asp:TextBox ID="txtEmpName" runat="server" Text='<%# Eval("EMPNAME") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Date"><ItemTemplate><asp:TextBox ID="txtDate" runat="server" Text='<%# Eval("PDATE", "{0:dd/MM/yyyy}") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Voucher"><ItemTemplate><asp:TextBox ID="txtVoucher" runat="server" Text='<%# Eval("VOUCHER") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Department"><ItemTemplate><asp:TextBox ID="txtDepartment" runat="server" Text='<%# Eval("DEPARTMENT_CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Section"><ItemTemplate><asp:TextBox ID="txtSection" runat="server" Text='<%# Eval("SECTION_CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Hour/Day"><ItemTemplate><asp:TextBox ID="txtHourDay" runat="server" Text='<%# Eval("HOUR") %>' /></ItemTemplate><FooterTemplate><asp:Label ID="lblHourDayTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Rate"><ItemTemplate><asp:TextBox ID="txtRate" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate><FooterTemplate><asp:Label ID="lblRateTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Amount"><ItemTemplate><%# Eval("AMOUNT") %></ItemTemplate><FooterTemplate><asp:Label ID="lblAmountTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Allowance"><ItemTemplate><asp:TextBox ID="txtAllowance" runat="server" Text='<%# Eval("TOTAL_ALLOWAMT") %>' /><input type="hidden" id="hdnAllow1" runat="server" value='<%# Eval("ALLOW_CODE1") %>' /><input type="hidden" id="hdnAmount1" runat="server" value='<%# Eval("AMOUNT1") %>' /><input type="hidden" id="hdnAllow2" runat="server" value='<%# Eval("ALLOW_CODE2") %>' /><input type="hidden" id="hdnAmount2" runat="server" value='<%# Eval("AMOUNT2") %>' /><input type="hidden" id="hdnAllow3" runat="server" value='<%# Eval("ALLOW_CODE3") %>' /><input type="hidden" id="hdnAmount3" runat="server" value='<%# Eval("AMOUNT3") %>' /><input type="hidden" id="hdnAllow4" runat="server" value='<%# Eval("ALLOW_CODE4") %>' /><input type="hidden" id="hdnAmount4" runat="server" value='<%# Eval("AMOUNT4") %>' /><input type="hidden" id="hdnAllow5" runat="server" value='<%# Eval("ALLOW_CODE5") %>' /><input type="hidden" id="hdnAmount5" runat="server" value='<%# Eval("AMOUNT5") %>' /></ItemTemplate><FooterTemplate><asp:Label ID="lblAllowAmtTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Total"><ItemTemplate><asp:TextBox ID="txtTotalAmount" runat="server" Text='<%# Eval("TOTAL_AMOUNT") %>' /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalAmountTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:HiddenField ID="txtEmpCode" runat="server" />
         <input type="hidden" id="hdnCaller" runat="server" />
         txtBatchRename <asp:TextBox ID="txtBatchRename" runat="server" />
         ddlRenamePeriod <asp:DropDownList ID="ddlRenamePeriod" runat="server" />
         ddlRenameCycle <asp:DropDownList ID="ddlRenameCycle" runat="server" />
-        ddlCopyNewBatchNo <asp:DropDownList ID="ddlCopyNewBatchNo" runat="server" />
+        ddlCopyNewBatchNo <asp:DropDownList ID="ddlCopyNewBatchNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         txtEmpNo <asp:TextBox ID="txtEmpNo" runat="server" />
         txtEmpName <asp:TextBox ID="txtEmpName" runat="server" />
         txtDepartment <asp:TextBox ID="txtDepartment" runat="server" />
