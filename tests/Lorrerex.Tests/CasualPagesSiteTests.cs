@@ -87,5 +87,44 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// Casual import (CasualPaySetup/CasualImportData): the approved e-casual time rows of the login month are
+        /// imported as casual rows of the login period and cycle, in the batch of the period, cycle and worker type
+        /// (which the import adds), with their hours less the deducted ones, rate, pay and transport allowance, and the
+        /// time row is marked as paid in that period.
+        /// </summary>
+        [Fact]
+        public void CasualImportDataPageImportsTheApprovedTimeRows()
+        {
+            bool batchStood = Read("SELECT CODE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = '202601-E-C'").Rows.Count > 0;
+            string[] cleanup = { "DELETE FROM CASUAL WHERE EMPCODE = 'CISITE1'", "DELETE FROM OT_TRANS WHERE EMP_NO = 'CISITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CISITE1'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, WORKER_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CISITE1', 'CASUAL IMPORT SITE TEST', '2020-01-06', 'MONTHLY', 'C', 'DEMO', 'DEMO')",
+                "INSERT INTO OT_TRANS (EMP_NO, CDATE, DEPT, STATUS, NORMAL_AMT, NORMAL_HRS, DEDUCT_HRS, MEAL_ALLW, SHIFT_ALW, TPT_ALW, MISC_ALW, OTHER_ALW, OT1_RATE) " +
+                "VALUES ('CISITE1', '2026-01-14', 'GEN', 'APPROVED', 96, 9, 1, '0', '0', 7.5, '0', '0', 12)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CasualPaySetup/CasualImportData.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { C + "ddlOption", "W" }, { C + "btnImport", "btnImport" } });
+                    Assert.Contains("Import successful.", page);
+                }
+                DataTable casual = Read("SELECT PERIOD, CYCLE, BATCHNO, [HOUR], RATE, AMOUNT, AMOUNT3, TOTAL_AMOUNT, VOUCHER FROM CASUAL WHERE EMPCODE = 'CISITE1'");
+                Assert.Equal(1, casual.Rows.Count);
+                DataRow r = casual.Rows[0];
+                Assert.Equal(new object[] { "202601", "E", "202601-E-C", 8d, 12d, 96d, 7.5d, 103.5d, "EVOUCHER" },
+                    new object[] { r[0].ToString().Trim(), r[1].ToString().Trim(), r[2].ToString().Trim(), Convert.ToDouble(r[3]), Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), Convert.ToDouble(r[6]), Convert.ToDouble(r[7]), r[8].ToString().Trim() });
+                Assert.Equal("202601", Read("SELECT PAYPERIOD FROM OT_TRANS WHERE EMP_NO = 'CISITE1'").Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                Run(cleanup);
+                if (!batchStood)
+                    Run("DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = '202601-E-C'");
+            }
+        }
     }
 }

@@ -9,7 +9,10 @@
     <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtStartDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     txtEndDate <asp:TextBox ID="txtEndDate" runat="server" />
     <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
-    ddlOption <asp:DropDownList ID="ddlOption" runat="server" />
+    ddlOption <asp:DropDownList ID="ddlOption" runat="server">
+        <asp:ListItem Value="W">Batch by period, cycle and worker type</asp:ListItem>
+        <asp:ListItem Value="D">Batch by date</asp:ListItem>
+    </asp:DropDownList>
     <asp:CheckBox ID="chkExcludeNormal" runat="server" Text="chkExcludeNormal" />
     <asp:CheckBox ID="chkExcludeCasual" runat="server" Text="chkExcludeCasual" />
     <asp:CheckBox ID="chkExcludeContractStaff" runat="server" Text="chkExcludeContractStaff" />
