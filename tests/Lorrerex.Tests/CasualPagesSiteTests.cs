@@ -126,5 +126,49 @@ namespace Lorrerex.Tests
                     Run("DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = '202601-E-C'");
             }
         }
+
+        /// <summary>
+        /// Casual transfer to the payroll (CasualPaySetup/CasualTransferPayroll): with a full-time database and an
+        /// allowance code set up (here the company's own database), each internal worker's casual pay of the login
+        /// period and cycle is handed over as one allowance line of his total for the full-time payroll (TABLE_REF).
+        /// </summary>
+        [Fact]
+        public void CasualTransferPayrollPageHandsTheCasualPayOverAsAnAllowance()
+        {
+            DataTable settings = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('casual_targetdb', 'casual_target_allowcode')");
+            string[] cleanup =
+            {
+                "DELETE FROM TABLE_REF WHERE EMP_NO = 'CTSITE1'", "DELETE FROM CASUAL WHERE EMPCODE = 'CTSITE1'", "DELETE FROM EMPLOYMT WHERE EMP_NO = 'CTSITE1'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CTSITE1'", "DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('casual_targetdb', 'casual_target_allowcode')",
+            };
+            Run(cleanup);
+            Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('casual_targetdb', 'ePayroll', 'DEMO')",
+                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('casual_target_allowcode', 'ePayroll', 'BONU')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, WORKER_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CTSITE1', 'CASUAL TRANSFER SITE TEST', '2020-01-06', 'MONTHLY', 'C', 'DEMO', 'DEMO')",
+                "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('CTSITE1', 'INT', '2020-01-06')",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CTSITE1', '202601', 'E', 'CTSITE1', '2026-01-10', 10, 8, 80, 80, 'DEMO')",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CTSITE1', '202601', 'E', 'CTSITE1', '2026-01-11', 10, 4, 40, 45.5, 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CasualPaySetup/CasualTransferPayroll.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { C + "btnTransfer", "btnTransfer" } });
+                    Assert.Contains("Employee# CTSITE1 - OK", page);
+                }
+                DataTable line = Read("SELECT TABLE_NAME, FIELD, VALUE_EE, Period, Cycle, TempType FROM TABLE_REF WHERE EMP_NO = 'CTSITE1'");
+                Assert.Equal(1, line.Rows.Count);
+                DataRow r = line.Rows[0];
+                Assert.Equal(new object[] { "P_HTRX", "BONU", 125.5d, "202601", "E", "ALLOWANCE" },
+                    new object[] { r[0].ToString().Trim(), r[1].ToString().Trim(), Convert.ToDouble(r[2]), r[3].ToString().Trim(), r[4].ToString().Trim(), r[5].ToString().Trim() });
+            }
+            finally
+            {
+                Run(cleanup);
+                foreach (DataRow s in settings.Rows)
+                    Run(new Dictionary<string, object> { { "@CODE", s[0] }, { "@VALUE1", s[1] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES (@CODE, 'ePayroll', @VALUE1)");
+            }
+        }
     }
 }
