@@ -73,6 +73,14 @@ namespace Lorrerex.Tests
             Assert.Matches("CAT : MC" + id + "\t(?:0\t)*1\tSUM\\(", text);
         }
 
+        // A salary range axis: the employee's basic pay (4200) falls in the second of the ranges entered.
+        [Fact]
+        public void MatrixReportBySalaryRangeCountsInTheRangeOfTheBasicPay()
+        {
+            string text = Matrix("A", false, false, true, out string id, true);
+            Assert.Matches("SALARY : From 3000 To 6000\t1\tSUM\\(", text);
+        }
+
         // One grouping (section): the category rows stand under each section.
         [Fact]
         public void MatrixReportGroupedBySectionCountsUnderItsSection()
@@ -92,7 +100,7 @@ namespace Lorrerex.Tests
         /// <summary>Seeds an employee of his own department, category, section and occupation codes (and his basic pay of
         /// 202601 when pay is asked), runs the matrix report (X department, Y category) with only his codes ticked in the
         /// print option and groupings asked, and gives the workbook's text.</summary>
-        private static string Matrix(string option, bool bySection, bool byOccupation, bool pay, out string id)
+        private static string Matrix(string option, bool bySection, bool byOccupation, bool pay, out string id, bool bySalary = false)
         {
             id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string emp = "MX" + id;
@@ -110,11 +118,18 @@ namespace Lorrerex.Tests
                     const string page = "ReportFlex/MatrixIndex.aspx";
                     var fields = new Dictionary<string, string> { { "ddlAxisX", "DEP" }, { "ddlAxisY", "" }, { "ddlRow1", "" }, { "ddlRow2", "" } };
                     string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>(fields) { { "__EVENTTARGET", "ddlAxisX" } });
-                    foreach (var list in new[] { new[] { "ddlAxisY", "CAT" }, bySection ? new[] { "ddlRow1", "SEC" } : null, byOccupation ? new[] { "ddlRow2", "OCU" } : null })
+                    foreach (var list in new[] { new[] { "ddlAxisY", bySalary ? "SALARY" : "CAT" }, bySection ? new[] { "ddlRow1", "SEC" } : null, byOccupation ? new[] { "ddlRow2", "OCU" } : null })
                     {
                         if (list == null) continue;
                         fields[list[0]] = list[1];
                         html = site.PostBack(page, html, new Dictionary<string, string>(fields) { { "__EVENTTARGET", list[0] } });
+                    }
+                    if (bySalary)
+                    {
+                        for (int i = 0; i < 2; i++)
+                            html = site.PostBack(page, html, new Dictionary<string, string>(fields) { { "btnAdd", "btnAdd" } });
+                        fields["GridViewRange$ctl02$txtRange1"] = "0"; fields["GridViewRange$ctl02$txtRange2"] = "3000";
+                        fields["GridViewRange$ctl03$txtRange1"] = "3000"; fields["GridViewRange$ctl03$txtRange2"] = "6000";
                     }
                     foreach (Match m in Regex.Matches(html, "name=\"(Grid\\w+\\$ctl\\d+\\$itemCheckbox\\d)\"[^>]*/>\\s*</td>\\s*<td>M[DCSO]" + id + "</td>"))
                         fields[m.Groups[1].Value] = "on";

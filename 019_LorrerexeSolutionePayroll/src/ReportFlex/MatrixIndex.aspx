@@ -23,10 +23,10 @@
         <asp:Panel ID="Panel2" runat="server" />
         <asp:GridView ID="GridAxisY" runat="server" AutoGenerateColumns="false"><Columns><asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chbAxisY" runat="server" AutoPostBack="true" OnCheckedChanged="chbAxisY_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="itemCheckbox2" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField DataField="CODE" /></Columns></asp:GridView>
         <asp:Panel ID="panelRange" runat="server" />
-        <asp:Button ID="btnAdd" runat="server" Text="btnAdd" />
+        <asp:Button ID="btnAdd" runat="server" Text="btnAdd" OnClick="btnAddRange_Click" />
         <asp:UpdatePanel ID="UpdatePanel5" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Panel ID="PanelSalary" runat="server" />
-        <asp:GridView ID="GridViewRange" runat="server" />
+        <asp:GridView ID="GridViewRange" runat="server" AutoGenerateColumns="false"><Columns><asp:TemplateField><ItemTemplate><lc:WebNumericEdit ID="txtRange1" runat="server" Text='<%# Eval("FROM") %>' /><lc:WebNumericEdit ID="txtRange2" runat="server" Text='<%# Eval("TO") %>' /></ItemTemplate></asp:TemplateField></Columns></asp:GridView>
         <asp:Panel ID="panelRow1" runat="server" />
         ddlRow1 <asp:DropDownList ID="ddlRow1" runat="server" DataValueField="Value" DataTextField="Desc" OnSelectedIndexChanged="ddlRow1_SelectedIndexChanged" AutoPostBack="true" />
         <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
