@@ -110,8 +110,9 @@ CREATE FUNCTION tsql_style(timestamp, integer) RETURNS text LANGUAGE sql IMMUTAB
 CREATE FUNCTION tsql_style(numeric, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::text $$;
 CREATE FUNCTION tsql_style(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 $$;
 -- (an unseparated yyyymmdd string is read as such whatever the style, as SQL Server does)
+-- (a date or datetime column converted with a style is the same value: its text form is ISO's)
 CREATE FUNCTION tsql_todate(text, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS $$
-    SELECT CASE WHEN $1 ~ '^[0-9]{8}$' THEN to_timestamp($1, 'YYYYMMDD') ELSE CASE $2 % 100 WHEN 3 THEN to_timestamp($1, 'DD/MM/YYYY HH24:MI:SS') WHEN 4 THEN to_timestamp($1, 'DD.MM.YYYY')
+    SELECT CASE WHEN $1 ~ '^[0-9]{8}$' THEN to_timestamp($1, 'YYYYMMDD') WHEN $1 ~ '^[0-9]{4}-[0-9]{2}-[0-9]{2}' THEN $1::timestamp ELSE CASE $2 % 100 WHEN 3 THEN to_timestamp($1, 'DD/MM/YYYY HH24:MI:SS') WHEN 4 THEN to_timestamp($1, 'DD.MM.YYYY')
         WHEN 5 THEN to_timestamp($1, 'DD-MM-YYYY') WHEN 1 THEN to_timestamp($1, 'MM/DD/YYYY HH24:MI:SS')
         WHEN 12 THEN to_timestamp($1, 'YYYYMMDD') ELSE $1::timestamp END END::timestamp $$;
 
