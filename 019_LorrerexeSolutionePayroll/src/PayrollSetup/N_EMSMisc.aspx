@@ -53,7 +53,7 @@
     <asp:Label ID="lblServicePoints" runat="server" />
     txtServicePoint <input type="text" id="txtServicePoint" runat="server" />
     <asp:Label ID="lblAllowCode" runat="server" />
-    ddlAllowCode <asp:DropDownList ID="ddlAllowCode" runat="server" />
+    ddlAllowCode <asp:DropDownList ID="ddlAllowCode" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" />
     <input type="button" id="btnPopupAllowanceDeduction" runat="server" value="btnPopupAllowanceDeduction" />
     <asp:Label ID="lblCvpScheme" runat="server" />
     ddlCVPScheme <asp:DropDownList ID="ddlCVPScheme" runat="server" />

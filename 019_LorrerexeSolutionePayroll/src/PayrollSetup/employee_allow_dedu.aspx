@@ -35,7 +35,7 @@
     <asp:Label ID="Label15" runat="server" />
     txtRecurring <asp:TextBox ID="txtRecurring" runat="server" OnTextChanged="txtRecurring_OnTextChanged" AutoPostBack="true" />
     <asp:Label ID="Label8" runat="server" />
-    ddlAlloCurrency <asp:DropDownList ID="ddlAlloCurrency" runat="server"><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlAlloCurrency <asp:DropDownList ID="ddlAlloCurrency" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Button ID="btnBrowseCurrency" runat="server" Text="btnBrowseCurrency" />
     <asp:Label ID="Label10" runat="server" />
     dtpAlloEndDate <asp:TextBox ID="dtpAlloEndDate" runat="server" OnTextChanged="dtpAlloEndDate_TextChanged" AutoPostBack="true" />
