@@ -40,8 +40,8 @@
     <asp:Label ID="lblMessaeg" runat="server" />
     <asp:Label ID="lblError" runat="server" />
     dllMapProfile <asp:DropDownList ID="dllMapProfile" runat="server" />
-    lbFrom <asp:ListBox ID="lbFrom" runat="server" />
-    lblTo <asp:ListBox ID="lblTo" runat="server" />
+    lbFrom <asp:ListBox ID="lbFrom" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
+    lblTo <asp:ListBox ID="lblTo" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
     <asp:Label ID="lblMapSuccess" runat="server" />
     <asp:Label ID="lblMapError" runat="server" />
     ddlExistingUserID <cdd:ePayrollDropDown ID="ddlExistingUserID" runat="server" />
