@@ -11,7 +11,7 @@
         <asp:HiddenField ID="hfServiceYearID" runat="server" />
         <asp:Button ID="btnDeleteServiceYear" runat="server" Text="btnDeleteServiceYear" OnClick="btnDeleteServiceYear_Click" />
         txtSearch <asp:TextBox ID="txtSearch" runat="server" />
-        listBoxAllow <asp:ListBox ID="listBoxAllow" runat="server" OnSelectedIndexChanged="listBoxAllow_SelectedIndexChanged" AutoPostBack="true" />
+        listBoxAllow <asp:ListBox ID="listBoxAllow" runat="server" DataTextField="DESC_CODE" DataValueField="ALLOW_CODE" OnSelectedIndexChanged="listBoxAllow_SelectedIndexChanged" AutoPostBack="true" />
         <asp:HiddenField ID="hdnActiveTab" runat="server" />
         <asp:Label ID="lblTab2" runat="server" />
         <asp:Label ID="lblALlowcode" runat="server" />

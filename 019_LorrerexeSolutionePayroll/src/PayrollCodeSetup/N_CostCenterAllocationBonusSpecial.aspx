@@ -29,10 +29,10 @@
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         <asp:Button ID="btnNext" runat="server" Text="btnNext" />
         <asp:Button ID="btnLast" runat="server" Text="btnLast" />
-        ddlEmployeeNo <asp:DropDownList ID="ddlEmployeeNo" runat="server" OnSelectedIndexChanged="ddlEmployeeNo_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeNo <asp:DropDownList ID="ddlEmployeeNo" runat="server" DataTextField="EMP_NO" DataValueField="EMP_NO" OnSelectedIndexChanged="ddlEmployeeNo_SelectedIndexChanged" AutoPostBack="true" />
         <input type="button" id="btnEmployeeSearch" runat="server" value="btnEmployeeSearch" />
-        ddlEmployeeName <asp:DropDownList ID="ddlEmployeeName" runat="server" OnSelectedIndexChanged="ddlEmployeeName_SelectedIndexChanged" AutoPostBack="true" />
-        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmployeeName <asp:DropDownList ID="ddlEmployeeName" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" OnSelectedIndexChanged="ddlEmployeeName_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divCostCenterSetup" runat="server"></div>
         <asp:GridView ID="gvCostCenter" runat="server" DataKeyNames="ID,COSTCENTRE,DEPARTMENT,PERCENT,CLASSIFICATION,CATEGORY,DIVISION,SECTION,OCCUPATION,COMPANY" OnRowDeleting="gvCostCenter_RowDeleting" OnRowDataBound="gvCostCenter_RowDataBound">
         <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" /><asp:Label ID="lblCostCentre" runat="server" /><asp:Label ID="lblCostDesc" runat="server" /><asp:Label ID="lblDepartment" runat="server" /><asp:Label ID="lblClassification" runat="server" /><asp:Label ID="lblCategory" runat="server" /><asp:Label ID="lblDivision" runat="server" /><asp:Label ID="lblSection" runat="server" /><asp:Label ID="lblOccupation" runat="server" /><asp:Label ID="lblCompany" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
@@ -46,22 +46,22 @@
         <asp:HiddenField ID="hfSection" runat="server" />
         <asp:HiddenField ID="hfOccupation" runat="server" />
         <asp:HiddenField ID="hfCompany" runat="server" />
-        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <input type="button" id="CodeSetupCostCenter" runat="server" value="CodeSetupCostCenter" />
         <table><tr id="trDepartment" runat="server"><td></td></tr></table>
-        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trClassification" runat="server"><td></td></tr></table>
-        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trCategory" runat="server"><td></td></tr></table>
-        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trDivision" runat="server"><td></td></tr></table>
-        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trSection" runat="server"><td></td></tr></table>
-        ddlSection <asp:DropDownList ID="ddlSection" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlSection <asp:DropDownList ID="ddlSection" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trOccupation" runat="server"><td></td></tr></table>
-        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <table><tr id="trCompany" runat="server"><td></td></tr></table>
-        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
         <asp:Button ID="btnAddCostCenter" runat="server" Text="btnAddCostCenter" OnClick="btnAddCostCenter_Click" />
         <asp:Button ID="btnAddCostCtrCancel" runat="server" Text="btnAddCostCtrCancel" OnClick="btnAddCostCtrCancel_Click" />
         <asp:HiddenField ID="hfID" runat="server" />
@@ -73,10 +73,10 @@
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
         <asp:Button ID="btnDeleteOnePeriod" runat="server" Text="btnDeleteOnePeriod" OnClick="btnDeleteOnePeriod_Click" />
         <asp:Button ID="btnDeleteAllPeriod" runat="server" Text="btnDeleteAllPeriod" OnClick="btnDeleteAllPeriod_Click" />
-        ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" />
-        ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
-        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
-        ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
+        ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
+        ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" />
+        ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" DataTextField="EMP_NO" DataValueField="EMP_NO" />
+        ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" DataTextField="EMP_NO" DataValueField="EMP_NO" />
         ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server" />
         <asp:Button ID="btnOkReport" runat="server" Text="btnOkReport" OnClick="btnOkReport_Click" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />

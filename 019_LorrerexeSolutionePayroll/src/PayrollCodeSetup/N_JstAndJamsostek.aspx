@@ -10,7 +10,7 @@
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCompanyCode <asp:DropDownList ID="ddlCompanyCode" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" OnSelectedIndexChanged="ddlCompanyCode_SelectedIndexChanged" AutoPostBack="true" />
         txtShowParam <asp:TextBox ID="txtShowParam" runat="server" OnTextChanged="txtShowParam_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnFixTheMissing" runat="server" Text="btnFixTheMissing" OnClick="btnFixTheMissing_Click" />
         <asp:Button ID="btnGenerateDefault" runat="server" Text="btnGenerateDefault" OnClick="btnGenerateDefault_Click" />

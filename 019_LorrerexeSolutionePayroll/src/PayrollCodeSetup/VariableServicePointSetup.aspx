@@ -10,7 +10,7 @@
         <input type="hidden" id="hidLastTab" runat="server" />
         <asp:HiddenField ID="hfServiceYearID" runat="server" />
         txtSearch <asp:TextBox ID="txtSearch" runat="server" />
-        listboxCompany <asp:ListBox ID="listboxCompany" runat="server" OnSelectedIndexChanged="listboxCompany_SelectedIndexChanged" AutoPostBack="true" />
+        listboxCompany <asp:ListBox ID="listboxCompany" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" OnSelectedIndexChanged="listboxCompany_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="lblPercent" runat="server" />
         <asp:Label ID="lblModifyDate" runat="server" />
