@@ -10,7 +10,7 @@
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlCycle" runat="server" />
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        ddlChartOption <asp:DropDownList ID="ddlChartOption" runat="server" />
+        ddlChartOption <asp:DropDownList ID="ddlChartOption" runat="server" DataTextField="Desc" DataValueField="Value" />
         ddlChartType <asp:DropDownList ID="ddlChartType" runat="server" />
         <asp:Button ID="btnRange" runat="server" Text="btnRange" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupRange" runat="server" TargetControlID="btnRange" PopupControlID="PanelRange" />

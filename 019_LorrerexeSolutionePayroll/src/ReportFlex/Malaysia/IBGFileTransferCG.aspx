@@ -15,7 +15,7 @@
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="CompanyName" DataValueField="CompanyCode" />
         ddlEmployerBank <asp:DropDownList ID="ddlEmployerBank" runat="server" />
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
-        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" />
+        ddlBank <cdd:ePayrollDropDown ID="ddlBank" runat="server" DataTextField="DESC" DataValueField="CODE" />
         <asp:Label ID="labDate1" runat="server" />
         txtDate1 <asp:TextBox ID="txtDate1" runat="server" />
         <asp:Label ID="labDate2" runat="server" />
