@@ -22,7 +22,8 @@ namespace Lorrerex.eSolution.ePayroll.Core
         }
 
         /// <summary>
-        /// The page's connection, opened by OpenDB; pages set its timeout and clear its data set before opening it.
+        /// The page's connection, which OpenDB opens (again) with what the page has set and loaded in it: pages set its
+        /// timeout and clear its data set before opening it.
         /// A field, since the adapters take it by ref.
         /// </summary>
         protected DbConnect DbConn = new DbConnect();
@@ -37,7 +38,6 @@ namespace Lorrerex.eSolution.ePayroll.Core
 
         protected bool OpenDB()
         {
-            DbConn = new DbConnect();
             bool bResult = DbConn.OpenConnection(Session["DbToken"] as DbToken);
             if (Session["PayrollToken"] != null)
                 DbConn.IsEncrypt = Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt;

@@ -139,7 +139,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             flexReport.SetValue("Years", DateTime.Now.Year.ToString());
                             flexReport.SetValue("Time", DateTime.Now.ToLongTimeString());
                             flexReport.SetValue("QueryParameter", sQueryParam);
-                            flexReport.SetValue("EmpCount", ds.Tables["QueryTable"].Rows.Count);
+                            // This reads the row count from the connection's DataSet, so it
+                            // depends on LoadData having just filled "QueryTable".
+                            flexReport.SetValue("EmpCount", DbConn.dbDataSet.Tables["QueryTable"].Rows.Count);
 
                             flexReport.Run(xls);
 
