@@ -14,7 +14,7 @@
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
         <asp:Button ID="btnGenerateReport" runat="server" Text="btnGenerateReport" OnClick="btnGenerateReport_Click" />
         ddlViewRecordFrom <asp:DropDownList ID="ddlViewRecordFrom" runat="server" OnSelectedIndexChanged="ddlViewRecordFrom_SelectedIndexChanged" AutoPostBack="true" />
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true" />
         txtAllowanceCode <asp:TextBox ID="txtAllowanceCode" runat="server" />
         <asp:CheckBox ID="chkHiredAfter" runat="server" Text="chkHiredAfter" />

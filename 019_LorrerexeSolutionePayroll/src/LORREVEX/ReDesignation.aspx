@@ -24,9 +24,9 @@
         <input type="hidden" id="hfBonusDue" runat="server" />
         <input type="hidden" id="hfLastBonusDue" runat="server" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
-        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" />
+        ddlEmploymentType <cdd:ePayrollDropDown ID="ddlEmploymentType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblHireDate" runat="server" />
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblOldTier" runat="server" />
         ddlEmployee <cdd:ePayrollDropDown ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblWorkGroup" runat="server" />
@@ -34,7 +34,7 @@
         <asp:Label ID="lblJobGrade" runat="server" />
         <asp:Label ID="lblOldAppraisalGrade" runat="server" />
         <asp:Panel ID="pnlTranfer" runat="server" />
-        ddlProgressionCode <cdd:ePayrollDropDown ID="ddlProgressionCode" runat="server" />
+        ddlProgressionCode <cdd:ePayrollDropDown ID="ddlProgressionCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         txtWageMinSalary <asp:TextBox ID="txtWageMinSalary" runat="server" />
         txtWageMaxSalary <asp:TextBox ID="txtWageMaxSalary" runat="server" />
         <table><tr id="trPromotion" runat="server"><td></td></tr></table>
@@ -47,12 +47,12 @@
         ddlNewJobGrade <asp:DropDownList ID="ddlNewJobGrade" runat="server" />
         txtNewWage <asp:TextBox ID="txtNewWage" runat="server" />
         txtComputedWage <asp:TextBox ID="txtComputedWage" runat="server" />
-        ddlNewCostCenter <cdd:ePayrollDropDown ID="ddlNewCostCenter" runat="server" />
+        ddlNewCostCenter <cdd:ePayrollDropDown ID="ddlNewCostCenter" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         txtNewProgressionDate <asp:TextBox ID="txtNewProgressionDate" runat="server" />
         <div id="spanPbBonus" runat="server"></div>
         txtPbBonus <asp:TextBox ID="txtPbBonus" runat="server" />
-        ddlNewDivision <cdd:ePayrollDropDown ID="ddlNewDivision" runat="server" />
-        ddlNewSection <cdd:ePayrollDropDown ID="ddlNewSection" runat="server" />
+        ddlNewDivision <cdd:ePayrollDropDown ID="ddlNewDivision" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlNewSection <cdd:ePayrollDropDown ID="ddlNewSection" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <table id="tblHeader" runat="server"><tr><td></td></tr></table>
         <asp:GridView ID="gvCurrentInfo" runat="server" />
     </form>

@@ -16,7 +16,7 @@
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <asp:Label ID="lblTotalEmpCount" runat="server" />
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlTypeOfTermination <asp:DropDownList ID="ddlTypeOfTermination" runat="server" OnSelectedIndexChanged="ddlTypeOfTermination_SelectedIndexChanged" AutoPostBack="true" />
         txtProgressionDate <asp:TextBox ID="txtProgressionDate" runat="server" />
         <asp:GridView ID="gvInActiveStaff" runat="server">

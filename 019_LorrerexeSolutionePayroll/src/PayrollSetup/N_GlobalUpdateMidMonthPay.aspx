@@ -17,7 +17,7 @@
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
         <asp:CheckBox ID="chkAll" runat="server" Text="chkAll" />
         <asp:GridView ID="gvCodeTable" runat="server" DataKeyNames="ID">
-        <Columns><asp:TemplateField><ItemTemplate><asp:DropDownList ID="ddlDepartment" runat="server" /><asp:DropDownList ID="ddlBenefitScheme" runat="server" /><asp:Label ID="lblCode" runat="server" /><asp:Label ID="lblDesc" runat="server" /><asp:TextBox ID="txtMinSalary" runat="server" /><asp:TextBox ID="txtMaxSalary" runat="server" /><asp:TextBox ID="txtMidMonthAmount" runat="server" /><asp:CheckBox ID="chkChecked" runat="server" /><asp:Label ID="lblBenefitScheme" runat="server" /><asp:Label ID="lblBenefitDesc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" /><asp:DropDownList ID="ddlBenefitScheme" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" /><asp:Label ID="lblCode" runat="server" /><asp:Label ID="lblDesc" runat="server" /><asp:TextBox ID="txtMinSalary" runat="server" /><asp:TextBox ID="txtMaxSalary" runat="server" /><asp:TextBox ID="txtMidMonthAmount" runat="server" /><asp:CheckBox ID="chkChecked" runat="server" /><asp:Label ID="lblBenefitScheme" runat="server" /><asp:Label ID="lblBenefitDesc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <input type="hidden" id="hfCode" runat="server" />
     </form>

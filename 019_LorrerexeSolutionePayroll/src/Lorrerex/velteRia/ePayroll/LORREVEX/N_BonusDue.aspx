@@ -15,7 +15,7 @@
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
         <asp:Button ID="btnGenerateReport" runat="server" Text="btnGenerateReport" OnClick="btnGenerateReport_Click" />
         ddlViewRecordFrom <asp:DropDownList ID="ddlViewRecordFrom" runat="server" OnSelectedIndexChanged="ddlViewRecordFrom_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
-        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+        ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="IC" Text="IC" /><asp:ListItem Value="HR" Text="HR" /><asp:ListItem Value="ME" Text="ME" /><asp:ListItem Value="SE" Text="SE" /><asp:ListItem Value="ML" Text="ML" /></asp:DropDownList>
         txtAllowanceCode <asp:TextBox ID="txtAllowanceCode" runat="server" />
         txtRetentionBonus <asp:TextBox ID="txtRetentionBonus" runat="server" />
