@@ -7,21 +7,21 @@
 <body>
     <form id="form1" runat="server">
         <asp:HiddenField ID="IsEnableControlAutoCreate" runat="server" />
-        ddlAppraisalGrade <asp:DropDownList ID="ddlAppraisalGrade" runat="server" />
-        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" />
-        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server" />
+        ddlAppraisalGrade <asp:DropDownList ID="ddlAppraisalGrade" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlClassification <asp:DropDownList ID="ddlClassification" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
-        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" />
-        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="G&A" Text="G&A" /></asp:DropDownList>
-        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server" />
-        ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="HRRT" Text="HRRT" /><asp:ListItem Value="SAEE" Text="SAEE" /><asp:ListItem Value="MRRT" Text="MRRT" /></asp:DropDownList>
+        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlDepartment <asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="G&A" Text="G&A" /></asp:DropDownList>
+        ddlDivision <asp:DropDownList ID="ddlDivision" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="HRRT" Text="HRRT" /><asp:ListItem Value="SAEE" Text="SAEE" /><asp:ListItem Value="MRRT" Text="MRRT" /></asp:DropDownList>
         ddlJobGrade <asp:DropDownList ID="ddlJobGrade" runat="server" />
-        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
+        ddlOccupation <asp:DropDownList ID="ddlOccupation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlOccupation_SelectedIndexChanged" AutoPostBack="true" />
         ddlPayGroupDropdown <asp:DropDownList ID="ddlPayGroupDropdown" runat="server" />
         ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
         ddlScheme <asp:DropDownList ID="ddlScheme" runat="server" />
-        ddlSection <asp:DropDownList ID="ddlSection" runat="server" />
-        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" />
+        ddlSection <asp:DropDownList ID="ddlSection" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlWorkGroup <asp:DropDownList ID="ddlWorkGroup" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:HiddenField ID="hfBonusFactor" runat="server" />
         <asp:HiddenField ID="hfCPrdDate" runat="server" />
         <asp:HiddenField ID="hfComputedSalary" runat="server" />
