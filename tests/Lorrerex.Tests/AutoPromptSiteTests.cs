@@ -31,23 +31,63 @@ namespace Lorrerex.Tests
             PromptReportShowsTheContractExpiry(id, "U" + id, SeedCountryUser(id, "MALAYSIA"));
         }
 
+        // Service years (SVS, 5 years on HIRED_DATE): his hiring in the period's month five years back.
+        [Fact]
+        public void AutoPromptReportListsTheServiceYearsItemByHiredDate()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            WithPromptItem(id, "ADMIN", null, "'SVS', '" + id + "', 'Service award " + id + "', '1', 'HIRED_DATE', 'EMPLOYEE', 5", site =>
+                Assert.Matches("Service award " + id + " .*AP" + id + " Prompt Tan " + id + " \\d+ Years \\d+ month 15/01/2021 15/01/2021 ", PageText(site)));
+        }
+
+        // The dialogue's Excel export: the workbook holds the item's heading and his line.
+        [Fact]
+        public void AutoPromptReportExportsTheItemToExcel()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            WithPromptItem(id, "ADMIN", null, ContractExpiry(id), site =>
+            {
+                const string page = "ReportFlex/AutoPromptingDialogue.aspx?";
+                string text = Text(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                Assert.Matches("Contract expiry " + id + "\t[^\n]*\nAP" + id + "\tPrompt Tan " + id + "\t.*15/01/2021\t20/01/2026\t", text);
+            });
+        }
+
         private static void PromptReportShowsTheContractExpiry(string id, string user, string[] userCleanup)
+        {
+            // The item's heading, then his line: number, name, age, hired date and contract expiry.
+            WithPromptItem(id, user, userCleanup, ContractExpiry(id), site =>
+                Assert.Matches("Contract expiry " + id + " .*AP" + id + " Prompt Tan " + id + " \\d+ Years \\d+ month 15/01/2021 20/01/2026 ", PageText(site)));
+        }
+
+        private static string ContractExpiry(string id)
+        {
+            return "'OTH', '" + id + "', 'Contract expiry " + id + "', '1', 'EXPIRY_DATE', 'EMPLOYMT', 0";
+        }
+
+        /// <summary>The dialogue's page as text.</summary>
+        private static string PageText(WebSite site)
+        {
+            return Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(site.Get("ReportFlex/AutoPromptingDialogue.aspx?"), "<[^>]+>", " ")), "\\s+", " ");
+        }
+
+        /// <summary>Seeds employee "AP" + id (hired 15/01/2021, contract expiry 20/01/2026) and the user's prompt item
+        /// (RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLENAME, OPTIONS), signs the user in and runs the check.</summary>
+        private static void WithPromptItem(string id, string user, string[] userCleanup, string item, Action<WebSite> check)
         {
             string emp = "AP" + id;
             string[] cleanup = { "DELETE FROM PROMPT WHERE REPCODE = '" + id + "'", "DELETE FROM EMPLOYMT WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
             Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, DOB) VALUES ('" + emp + "', 'Prompt Tan " + id + "', 'DEMO', '2021-01-15', '1990-05-05')",
                 "INSERT INTO EMPLOYMT (EMP_NO, EXPIRY_DATE) VALUES ('" + emp + "', '2026-01-20')",
-                "INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLENAME, OPTIONS, PRDMTH, MONTHVALUE) VALUES ('" + user + "', 'OTH', '" + id + "', 'Contract expiry " + id + "', '1', 'EXPIRY_DATE', 'EMPLOYMT', 0, 0, 0)");
+                "INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLENAME, OPTIONS, PRDMTH, MONTHVALUE) VALUES ('" + user + "', " + item + ", 0, 0)");
             try
             {
                 using (var site = new WebSite())
                 {
                     if (userCleanup == null) Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     else Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", user));
-                    string text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(site.Get("ReportFlex/AutoPromptingDialogue.aspx?"), "<[^>]+>", " ")), "\\s+", " ");
-                    // The item's heading, then his line: number, name, age, hired date and contract expiry.
-                    Assert.Matches("Contract expiry " + id + " .*" + emp + " Prompt Tan " + id + " \\d+ Years \\d+ month 15/01/2021 20/01/2026 ", text);
+                    check(site);
                 }
             }
             finally
