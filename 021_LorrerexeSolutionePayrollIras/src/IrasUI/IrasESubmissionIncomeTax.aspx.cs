@@ -292,6 +292,33 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         }
                     }
 
+                    /* Submit IR8S */
+                    // IR8S has no Crimson Logic (PAT) generator, so it is written for the IRAS format only.
+                    if (chkIR8S.Checked && sFormat.ToUpper() == "EINCOMETAX")
+                    {
+                        DbConn.dbDataSet = new DataSet();
+                        dsResult = new DataSet();
+                        for (int i = 0; i < dtCompany.Rows.Count; i++)
+                        {
+                            item.sCompanyCode = dtCompany.Rows[i]["CODE"].ToString().Trim();
+                            MainQuery(mcoVersion, "IR8S");
+                            if (dsResult.Tables.Count == 0) dsResult = DbConn.dbDataSet.Clone();
+                            dsResult.Merge(DbConn.dbDataSet, true);
+                            DbConn.dbDataSet = new DataSet();
+                        }
+                        if (item.IsMcoVersion)
+                        {
+                            dsResult = irasReport.MergeDuplicateData(dsResult);
+                        }
+                        DbConn.dbDataSet = dsResult;
+                        if (!GetIR8S2015(item, null, null))
+                        {
+                            MsgBox.MsgPrompt(this.Page, "Error/Invalid data found. Please download the Error Log file.!!!");
+                            GenerateTextFile(sbErrLog, "ErrorLog.txt");
+                            return;
+                        }
+                    }
+
                     /* Submit A8B */
                     if (chkA8B.Checked)
                     {
@@ -546,6 +573,19 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             GenerateTextFile(sbErrLog, "ErrorLog.txt");
                             return;
                         }
+                    }
+                }
+
+                /* Submit IR8S */
+                if (chkIR8S.Checked && sFormat.ToUpper() == "EINCOMETAX")
+                {
+                    DbConn.dbDataSet = new DataSet();
+                    MainQuery(mcoVersion, "IR8S");
+                    if (!GetIR8S2015(item, null, null))
+                    {
+                        MsgBox.MsgPrompt(this.Page, "Error/Invalid data found. Please download the Error Log file.!!!");
+                        GenerateTextFile(sbErrLog, "ErrorLog.txt");
+                        return;
                     }
                 }
 
