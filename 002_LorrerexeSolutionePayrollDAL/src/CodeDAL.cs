@@ -409,8 +409,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void InsertWithDepartment(Code obj, DbConnect dbconn)
         {
-            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, DEPARTMENT) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @DEPARTMENT)",
-                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "DEPARTMENT", obj.MAPCODE), dbconn);
+            Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, MAPCODE, N1CLAIM) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @MAPCODE, @N1CLAIM)",
+                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE, "N1CLAIM", obj.PeriodFor), dbconn);
         }
 
         /// <summary>
@@ -520,8 +520,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateWithDepartment(Code obj, DbConnect dbconn)
         {
-            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, DEPARTMENT = @DEPARTMENT WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
-                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "DEPARTMENT", obj.MAPCODE, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            Execute("UPDATE CODE SET [DESC] = @DESC, ISACTIVE = @ISACTIVE, MAPCODE = @MAPCODE, N1CLAIM = @N1CLAIM WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+                P(dbconn, "DESC", obj.DESC, "ISACTIVE", obj.IsActive, "MAPCODE", obj.MAPCODE, "N1CLAIM", obj.PeriodFor, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
         }
 
         public void UpdateWithLORREVEXTier(Code obj, DbConnect dbconn)
@@ -660,22 +660,23 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         #region Casual batches (category BAT)
 
         /// <summary>
-        /// How many casual batch codes carry obj.CODE.
+        /// How many casual batch codes LoadCasualBatch lists (obj.CODE when given, the page's search obj.SearchBy).
         /// </summary>
         public int LoadCountBatch(Code obj, DbConnect dbconn)
         {
-            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'BAT' AND CODE = @CODE", P(dbconn, "CODE", obj.CODE), dbconn);
+            object result = Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'BAT' AND (@CODE = '' OR CODE = @CODE)" + (string.IsNullOrEmpty(obj.SearchBy) ? "" : " AND " + obj.SearchBy),
+                P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
             return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
         }
 
         /// <summary>
         /// The casual batch codes with their department (MAPCODE, also as DEPARTMENT), period (N1CLAIM) and active flag,
-        /// the keys and status the batch setup pages' grids read.
+        /// the keys and status the batch setup pages' grids read, narrowed by their search (obj.SearchBy).
         /// </summary>
         public DataTable LoadCasualBatch(Code obj, DbConnect dbconn)
         {
             return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE, RTRIM(MAPCODE) DEPARTMENT, RTRIM(N1CLAIM) N1CLAIM, ISACTIVE FROM CODE WHERE CATEGORY = 'BAT' " +
-                " AND (@CODE = '' OR CODE = @CODE) ORDER BY CODE", P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
+                " AND (@CODE = '' OR CODE = @CODE)" + (string.IsNullOrEmpty(obj.SearchBy) ? "" : " AND " + obj.SearchBy) + " ORDER BY CODE", P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
         }
 
         /// <summary>

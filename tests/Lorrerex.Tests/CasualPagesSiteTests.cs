@@ -16,13 +16,18 @@ namespace Lorrerex.Tests
         private const string C = "ctl00$ContentPlaceHolder1$";
 
         /// <summary>
-        /// Casual batch numbers (CasualPaySetup/BatchNumberSetup): a new batch number saved from the page stands as an
-        /// active code of the batch category (BAT) and the page lists it.
+        /// Casual batch numbers (CasualPaySetup/BatchNumberSetup), in the department mapping (casual_batch_mapping dep): a new
+        /// batch number saved from the page stands as an active code of the batch category (BAT) with its department and
+        /// period, which the page lists; its search by code with active only lists and counts it alone, not an inactive one.
         /// </summary>
         [Fact]
         public void BatchNumberSetupPageSavesANewBatchNumber()
         {
-            Run("DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CBSITE1'");
+            DataTable mapping = Read("SELECT VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'casual_batch_mapping'");
+            string[] cleanup = { "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE IN ('CBSITE1', 'CBSITE2')", "DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'casual_batch_mapping'" };
+            Run(cleanup);
+            Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('ePayroll', 'casual_batch_mapping', 'dep')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CBSITE2', 'CASUAL BATCH SITE OLD', 'BAT', 0)");
             try
             {
                 using (var site = new WebSite())
@@ -30,17 +35,30 @@ namespace Lorrerex.Tests
                     site.SignIn();
                     const string path = "CasualPaySetup/BatchNumberSetup.aspx";
                     string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { C + "btnAddNew", "btnAddNew" } });
-                    page = site.PostBack(path, page, new Dictionary<string, string> { { C + "txtCode", "cbsite1" }, { C + "txtDescription", "casual batch site" }, { C + "btnSaveAndViewList", "btnSaveAndViewList" } });
-                    Assert.Contains("<td>CBSITE1</td><td>CASUAL BATCH SITE</td>", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { C + "txtCode", "cbsite1" }, { C + "txtDescription", "casual batch site" }, { C + "ddlDepartment", "GEN" }, { C + "ddlPeriod", "202601" },
+                        { C + "btnSaveAndViewList", "btnSaveAndViewList" },
+                    });
+                    Assert.Contains("<td>CBSITE1</td><td>CASUAL BATCH SITE</td><td>GEN</td><td>202601</td>", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { C + "ddlSearchBy", "C" }, { C + "txtNormalSearch", "CBSITE" }, { C + "rdolist", "1" }, { C + "btnNormalSearch", "btnNormalSearch" },
+                    });
+                    Assert.Contains("<td>CBSITE1</td>", page);
+                    Assert.DoesNotContain("<td>CBSITE2</td>", page);
+                    Assert.Contains("lblFoundRecord\">1</span>", page);
                 }
-                DataTable saved = Read("SELECT [DESC], ISACTIVE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CBSITE1'");
+                DataTable saved = Read("SELECT [DESC], ISACTIVE, MAPCODE, N1CLAIM FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CBSITE1'");
                 Assert.Equal(1, saved.Rows.Count);
-                Assert.Equal("CASUAL BATCH SITE", saved.Rows[0][0].ToString().Trim());
-                Assert.Equal(1, Convert.ToInt32(saved.Rows[0][1]));
+                Assert.Equal(new object[] { "CASUAL BATCH SITE", 1, "GEN", "202601" },
+                    new object[] { saved.Rows[0][0].ToString().Trim(), Convert.ToInt32(saved.Rows[0][1]), saved.Rows[0][2].ToString().Trim(), saved.Rows[0][3].ToString().Trim() });
             }
             finally
             {
-                Run("DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CBSITE1'");
+                Run(cleanup);
+                if (mapping.Rows.Count > 0)
+                    Run(new Dictionary<string, object> { { "@VALUE1", mapping.Rows[0][0] } }, "INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('ePayroll', 'casual_batch_mapping', @VALUE1)");
             }
         }
 
