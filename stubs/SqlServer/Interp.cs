@@ -448,6 +448,12 @@ sealed partial class Session
                 Query(sql.Substring(0, e.Position - 1) + v + sql.Substring(e.Position - 1 + nm.Length), onRows, out affected);
                 return;
             }
+            var um = System.Text.RegularExpressions.Regex.Match(e.MessageText, @"^UNION types text and (.+) cannot be matched$");
+            if (um.Success && e.Position > 0 && Sql.UnionNulls(sql, e.Position - 1, um.Groups[1].Value) is string typed)
+            {
+                Query(typed, onRows, out affected);
+                return;
+            }
             // INSERT INTO t VALUES (...) into a table with an IDENTITY column: T-SQL fills the other columns in their order
             var im = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+VALUES\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (im.Success && e.SqlState is "22P02" or "42804" or "22007" or "22008")

@@ -113,6 +113,40 @@ static class Sql
         return r;
     }
 
+    // SELECT NULL a UNION SELECT NULL UNION SELECT 1.5: PostgreSQL types the first members' bare NULLs as text, then can't
+    // match the typed member whose item stands at pos; SQL Server takes the typed member's type, so those NULLs are cast to it
+    public static string UnionNulls(string sql, int pos, string type)
+    {
+        var t = Tokenize(sql);
+        var depth = new int[t.Count];
+        for (int i = 0, d = 0; i < t.Count; i++) { if (t[i].IsOp(")")) d--; depth[i] = d; if (t[i].IsOp("(")) d++; }
+        int at = t.FindIndex(x => x.Start >= pos), sel = at;
+        if (at < 0) return null;
+        int col = 0;
+        while (sel >= 0 && !(depth[sel] <= depth[at] && t[sel].Is("SELECT"))) sel--;
+        if (sel < 0) return null;
+        int dd = depth[sel];
+        for (int i = sel + 1; i < at; i++) if (depth[i] == dd && t[i].IsOp(",")) col++;
+        var o = new StringBuilder(sql);
+        bool edited = false;
+        for (int s = sel; ;)
+        {
+            int u = s - 1;
+            if (u >= 0 && t[u].Is("ALL")) u--;
+            if (u < 1 || depth[u] != dd || !t[u].Is("UNION")) break;
+            for (s = u - 1; s >= 0 && !(depth[s] == dd && t[s].Is("SELECT")); s--) { }
+            if (s < 0) break;
+            int i = t[s + 1].Is("DISTINCT") || t[s + 1].Is("ALL") ? s + 2 : s + 1;
+            for (int c = 0; c < col && i < u && !(depth[i] == dd && t[i].Is("FROM")); i++) if (depth[i] == dd && t[i].IsOp(",")) c++;
+            if (i < u && t[i].Is("NULL") && (i + 1 == u || t[i + 1].IsOp(",") || t[i + 1].Kind is K.Word or K.Quoted))
+            {
+                o.Remove(t[i].Start, t[i].End - t[i].Start).Insert(t[i].Start, "CAST(NULL AS " + type + ")");
+                edited = true;
+            }
+        }
+        return edited ? o.ToString() : null;
+    }
+
     public static string Quote(string name) => "\"" + name.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
     public static string Literal(string s) => "'" + s.Replace("'", "''") + "'";
 
