@@ -400,6 +400,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             lstPeriod[lstPeriod.Count - 1].Value = ddlPeriodTo.SelectedItem.Value;
             Session["PeriodList"] = lstPeriod;
             Session["DepFromTo"] = mtsddlDepartment.Value;
+            GetCycle();
+            Session["strCycle"] = strCycle.Replace(",", "','");
 
             Response.Redirect("PaymentVarianceReport.aspx");
         }

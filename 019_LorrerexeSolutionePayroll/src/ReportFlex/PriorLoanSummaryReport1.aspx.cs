@@ -196,6 +196,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // The first period goes in PeriodFrom and the second in PeriodTo on the main item.
             PayhisItem.PeriodFrom = plstPeriod[0].Value;
             PayhisItem.PeriodTo = plstPeriod[1].Value;
+            PayhisItem.Cycle = Session["strCycle"].ToString();
 
             this.OpenDB();
             // The employee layout sends two items. The second one carries the later period in its
