@@ -27,9 +27,9 @@
     ddlTenureService <asp:DropDownList ID="ddlTenureService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" />
     <div id="fieldIxnetra" runat="server"></div>
-    ddlCompanyCode <cdd:ePayrollDropDown ID="ddlCompanyCode" runat="server" />
+    ddlCompanyCode <cdd:ePayrollDropDown ID="ddlCompanyCode" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" />
     <div id="fieldSetEmsApproval" runat="server"></div>
-    ddlCompanyCode2 <cdd:ePayrollDropDown ID="ddlCompanyCode2" runat="server" />
+    ddlCompanyCode2 <cdd:ePayrollDropDown ID="ddlCompanyCode2" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" />
     ddlDepartment2 <cdd:ePayrollDropDown ID="ddlDepartment2" runat="server"><asp:ListItem Value="" Text=" " /></cdd:ePayrollDropDown>
     <asp:Label ID="lblTlePersonalDetail" runat="server" />
     <asp:Label ID="lblErrorMsg" runat="server" />

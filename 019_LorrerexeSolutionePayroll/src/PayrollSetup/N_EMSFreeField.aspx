@@ -404,7 +404,7 @@
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
     txtSearch <asp:TextBox ID="txtSearch" runat="server" />
-    listDepartment <asp:ListBox ID="listDepartment" runat="server" />
+    listDepartment <asp:ListBox ID="listDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:HiddenField ID="hfFFDescId1" runat="server" />
     <asp:HiddenField ID="hfFFDescId2" runat="server" />
     <asp:HiddenField ID="hfFFDescId3" runat="server" />
