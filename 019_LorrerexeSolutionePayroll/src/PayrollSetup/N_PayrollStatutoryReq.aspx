@@ -35,7 +35,7 @@
     <asp:CheckBox ID="chkApp8A" runat="server" Text="chkApp8A" />
     txtFundAccNo <asp:TextBox ID="txtFundAccNo" runat="server" />
     <asp:CheckBox ID="chkApp8B" runat="server" Text="chkApp8B" />
-    ddlEmployerCPFAc <asp:DropDownList ID="ddlEmployerCPFAc" runat="server" />
+    ddlEmployerCPFAc <asp:DropDownList ID="ddlEmployerCPFAc" runat="server" DataTextField="DESC" DataValueField="CODE" />
     <asp:Label ID="employercpf_company" runat="server" />
     txtEmployerCPFAc <asp:TextBox ID="txtEmployerCPFAc" runat="server" />
     ddlSRIR21Indicator <asp:DropDownList ID="ddlSRIR21Indicator" runat="server"><asp:ListItem Value="0" Text="0" /></asp:DropDownList>
