@@ -63,6 +63,42 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The casual data entry pages' Excel export (here CasualPaySetup/CasualDataEntryWithPaging; template
+        /// Upload/Template/CasualDataExport.xls): the picked batch's casual rows of the login period and the cycle come out
+        /// one line each, with the employee's name.
+        /// </summary>
+        [Fact]
+        public void CasualDataEntryWithPagingPageExportsTheBatchRowsToExcel()
+        {
+            string[] cleanup = { "DELETE FROM CASUAL WHERE EMPCODE = 'CXSITE1'", "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE = 'CXSITE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CXSITE1'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CXSITE1', 'CASUAL EXPORT SITE TEST', '2020-01-06', 'MONTHLY', 'DEMO', 'DEMO')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CXSITE1', 'CASUAL EXPORT SITE BATCH', 'BAT', 1)",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, VOUCHER, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CXSITE1', '202601', 'E', 'CXSITE1', '2026-01-12', 'V9', 12.5, 8, 100, 100, 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CasualPaySetup/CasualDataEntryWithPaging.aspx";
+                    var batch = new Dictionary<string, string> { { "ddlBatchNo", "CXSITE1" }, { "ddlCycle", "E" }, { "ddlPageSize", "10" } };
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string>(batch) { { "__EVENTTARGET", "ddlBatchNo" } });
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string>(batch) { { "btnExportToExcel", "btnExportToExcel" } });
+                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                    xls.Open(new System.IO.MemoryStream(file));
+                    Assert.Equal(new object[] { "CXSITE1", "CASUAL EXPORT SITE TEST", "CXSITE1", "V9", 8d, 12.5d, 100d, 100d, "" },
+                        new object[] { xls.GetCellValue(5, 1), xls.GetCellValue(5, 2), xls.GetCellValue(5, 4), xls.GetCellValue(5, 5), Convert.ToDouble(xls.GetCellValue(5, 8)),
+                            Convert.ToDouble(xls.GetCellValue(5, 9)), Convert.ToDouble(xls.GetCellValue(5, 10)), Convert.ToDouble(xls.GetCellValue(5, 21)), Convert.ToString(xls.GetCellValue(6, 1)) });
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
         /// Casual data entry with paging (CasualPaySetup/CasualDataEntryWithPaging): with a batch picked, the page's new
         /// row takes an employee's day, hours and rate, and its save writes the row into the batch of the login period
         /// and the cycle, its amount the hours times the rate, which the page then lists with the employee's name.
