@@ -27,3 +27,15 @@ INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLE
 ('ADMIN', 'OTH', '15', 'Enhanced Child Care Leave', '0', 'ECHILD_DATE', 'LEAV_TRX', 0, 0, 0),
 ('ADMIN', 'OTH', '16', 'Child Care Leave Taken', '0', 'dtTaken', 'EMP_LVTX', 0, 0, 0)
 GO
+-- The child-care leave item's entitlement of the month (AutoPromptAdapter's ECHILD_DATE load reads it as TXENTITLE).
+IF COL_LENGTH('dbo.EMP_LVTX', 'TXENTITLE_1') IS NULL
+ALTER TABLE [dbo].[EMP_LVTX] ADD [TXENTITLE_1] FLOAT NULL
+GO
+-- A date as the format's text (YYYY, MM, DD): the callers compare fnFormatDate(date, 'YYYYMM') with a period.
+CREATE OR ALTER FUNCTION [dbo].[fnFormatDate] (@Date DATETIME, @Format NVARCHAR(32))
+RETURNS NVARCHAR(32)
+AS
+BEGIN
+    RETURN REPLACE(REPLACE(REPLACE(@Format, 'YYYY', CAST(YEAR(@Date) AS NVARCHAR(4))), 'MM', RIGHT('0' + CAST(MONTH(@Date) AS NVARCHAR(2)), 2)), 'DD', RIGHT('0' + CAST(DAY(@Date) AS NVARCHAR(2)), 2))
+END
+GO

@@ -53,6 +53,36 @@ namespace Lorrerex.Tests
             });
         }
 
+        // Enhanced child-care leave (ECHILD_DATE on LEAV_TRX, the codes of E_SETUP0's ChildCareCode): his child-care days of
+        // the year, taken up to his month's entitlement (EMP_LVTX), and his line of the leave taken beside them.
+        [Fact]
+        public void AutoPromptReportListsTheChildCareLeaveTakenUpToTheEntitlement()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "AP" + id, code = "CX" + id;
+            const string param = "WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'ChildCareCode'";
+            System.Data.DataTable old = Read("SELECT VALUE FROM E_SETUP0 " + param);
+            string[] cleanup = { "DELETE FROM LEAV_TRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM CODE WHERE CODE = '" + code + "'",
+                old.Rows.Count == 0 ? "DELETE FROM E_SETUP0 " + param : "UPDATE E_SETUP0 SET VALUE = '" + old.Rows[0][0].ToString().Replace("'", "''") + "' " + param };
+            WithPromptItem(id, "ADMIN", null, "'OTH', '" + id + "', 'Child care " + id + "', '1', 'ECHILD_DATE', 'LEAV_TRX', 0", site =>
+            {
+                try
+                {
+                    Run("UPDATE EMPLOYEE SET TERMINATION_STATUS = '' WHERE EMP_NO = '" + emp + "'",
+                        "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, METHOD) VALUES ('" + code + "', 'Child care " + id + "', 'LEA', 1, 'D')",
+                        "INSERT INTO LEAV_TRX (LEAVE_CODE, EMPCODE, [DATE], [DAY], [HOUR], APPROVED) VALUES ('" + code + "', '" + emp + "', '2026-01-05', 6, 0, 'Y')",
+                        "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXTAKE, TXBALANCE, TXENTITLE_1) VALUES ('" + emp + "', '" + code + "', '2026', '01', 6, 0, 6)",
+                        old.Rows.Count == 0 ? "INSERT INTO E_SETUP0 ([PARAM], VALUE, CATEGORY) VALUES ('ChildCareCode', '" + code + "', 'ePayroll')" : "UPDATE E_SETUP0 SET VALUE = '" + code + "' " + param);
+                    Assert.Matches("Child care " + id + " .*" + emp + " Prompt Tan " + id + " \\d+ Years \\d+ month 15/01/2021 " + code + " - 05/01/2026 - 6.00 Total Records : 1 .*"
+                        + emp + " Prompt Tan " + id + " CHILD CARE " + id + " 6 6 0 ", PageText(site));
+                }
+                finally
+                {
+                    Run(cleanup);
+                }
+            });
+        }
+
         private static void PromptReportShowsTheContractExpiry(string id, string user, string[] userCleanup)
         {
             // The item's heading, then his line: number, name, age, hired date and contract expiry.
