@@ -14,7 +14,7 @@
     <div id="divTender" runat="server"></div>
     txtPayGroup <asp:TextBox ID="txtPayGroup" runat="server" />
     <asp:Label ID="lblBatch" runat="server" />
-    ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" />
+    ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" DataTextField="DESCRIPTION" DataValueField="BATCH_GROUP" />
     <asp:Label ID="lblPayType" runat="server" />
     ddlPayType <asp:DropDownList ID="ddlPayType" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Button ID="btnBrowsePayType" runat="server" Text="btnBrowsePayType" />
