@@ -37,7 +37,7 @@
     <asp:Panel ID="pnlGridView" runat="server" />
     <div id="divEmployerBank" runat="server"></div>
     <asp:Label ID="Label1" runat="server" />
-    ddlEmployerBankAccount <asp:DropDownList ID="ddlEmployerBankAccount" runat="server" />
+    ddlEmployerBankAccount <asp:DropDownList ID="ddlEmployerBankAccount" runat="server" DataTextField="ACCOUNT_NO" DataValueField="ER_BANK_CODE" />
     txtEmployerBankAccount <input type="text" id="txtEmployerBankAccount" runat="server" />
     <asp:Label ID="lblEmployerCompanyCode" runat="server" />
     <asp:HiddenField ID="hfErBankCode" runat="server" />
