@@ -1,5 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="CasualDataEntry.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.CasualPaySetup.CasualDataEntry" MasterPageFile="~/CasualPaySetup/CasualMaster.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <input type="hidden" id="TokenValue" runat="server" />
     <asp:HiddenField ID="hfGridView1SV" runat="server" />
     <asp:HiddenField ID="hfGridView1SH" runat="server" />
     <table id="tblNew" runat="server"><tr><td></td></tr></table>
