@@ -6,10 +6,10 @@
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
     <div id="div1" runat="server"></div>
-    ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" />
-    ddlNPLDailyRate <asp:DropDownList ID="ddlNPLDailyRate" runat="server" />
-    ddlAbsentDailyRate <asp:DropDownList ID="ddlAbsentDailyRate" runat="server" />
-    ddlOTDailyRate <asp:DropDownList ID="ddlOTDailyRate" runat="server" />
+    ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlNPLDailyRate <asp:DropDownList ID="ddlNPLDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlAbsentDailyRate <asp:DropDownList ID="ddlAbsentDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlOTDailyRate <asp:DropDownList ID="ddlOTDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblWorkingDayRoundingMethod" runat="server" />
     ddlWorkingDayRoundingMethod <asp:DropDownList ID="ddlWorkingDayRoundingMethod" runat="server" />
     <asp:Button ID="btnNSPsetup" runat="server" Text="btnNSPsetup" />
@@ -47,7 +47,7 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtDescription" runat="server" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtTax" runat="server" Text='<%# Eval("RESTDAY_TAX") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:DropDownList ID="ddlCPF" runat="server" SelectedValue='<%# GetIsFund(Eval("RESTDAY_FUND")) %>'><asp:ListItem Value="N" Text="N" /><asp:ListItem Value="O" Text="O" /><asp:ListItem Value="A" Text="A" /><asp:ListItem Value="Y" Text="Y" /></asp:DropDownList></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkJST" runat="server" Checked='<%# Convert.ToString(Eval("RESTDAY_FUND")).Trim() == "T" %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsOT" runat="server" Checked='<%# Convert.ToString(Eval("RESTDAY_OT")).Trim() == "T" %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsNPL" runat="server" Checked='<%# Convert.ToString(Eval("RESTDAY_NPL")).Trim() == "T" %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkIsMOS" runat="server" Checked='<%# Convert.ToString(Eval("IS_PREMIUM_GRP")).Trim() == "Y" %>' /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:CheckBox ID="chkEnableResdayEntry" runat="server" Text="chkEnableResdayEntry" />
-    ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" />
+    ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     ddlRDRound <asp:DropDownList ID="ddlRDRound" runat="server" />
     ddlRestDayRate <asp:DropDownList ID="ddlRestDayRate" runat="server" />
     <div id="div3" runat="server"></div>

@@ -6,10 +6,10 @@
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Button ID="btnEADESC" runat="server" Text="btnEADESC" />
         <div id="Fieldset1" runat="server"></div>
-        ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" />
-        ddlNPLDailyRate <asp:DropDownList ID="ddlNPLDailyRate" runat="server" />
-        ddlAbsentDailyRate <asp:DropDownList ID="ddlAbsentDailyRate" runat="server" />
-        ddlOTDailyRate <asp:DropDownList ID="ddlOTDailyRate" runat="server" />
+        ddlDailyRate <asp:DropDownList ID="ddlDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlNPLDailyRate <asp:DropDownList ID="ddlNPLDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlAbsentDailyRate <asp:DropDownList ID="ddlAbsentDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+        ddlOTDailyRate <asp:DropDownList ID="ddlOTDailyRate" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblWorkingDayRoundingMethod" runat="server" />
         ddlWorkingDayRoundingMethod <asp:DropDownList ID="ddlWorkingDayRoundingMethod" runat="server" />
         <asp:Label ID="lblGrpFormulaRoundingMethod" runat="server" />
@@ -46,7 +46,7 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtRestDay" runat="server" /><asp:TextBox ID="txtRATE" runat="server" /><asp:TextBox ID="txtStatus" runat="server" /><asp:CheckBox ID="chkIsEPF" runat="server" /><asp:TextBox ID="txtEANo" runat="server" /><asp:CheckBox ID="chkVol" runat="server" /><asp:CheckBox ID="chkSocSo" runat="server" /><asp:CheckBox ID="chkPCB" runat="server" /><asp:CheckBox ID="chkAddPay" runat="server" /><asp:CheckBox ID="chkSDF" runat="server" /><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkBAITULMAL" runat="server" /><asp:CheckBox ID="chkEis" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:CheckBox ID="chkEnableResdayEntry" runat="server" Text="chkEnableResdayEntry" />
-        ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" />
+        ddlRestDayFormula <asp:DropDownList ID="ddlRestDayFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         ddlRDRound <asp:DropDownList ID="ddlRDRound" runat="server" />
         ddlRestDayRate <asp:DropDownList ID="ddlRestDayRate" runat="server" />
 </asp:Content>
