@@ -83,13 +83,13 @@
         <asp:Label ID="Label7" runat="server" />
         <asp:Label ID="Label10" runat="server" />
         <asp:Label ID="lblTenureService" runat="server" />
-        ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+        ddlTenureOfService <asp:DropDownList ID="ddlTenureOfService" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
         <asp:Label ID="lblDefaultCompany" runat="server" />
         ddlDefaultCompanyCode <asp:DropDownList ID="ddlDefaultCompanyCode" runat="server" />
         <asp:Label ID="lblSemiMonth" runat="server" />
         <asp:CheckBox ID="chkSemiMonth" runat="server" Text="chkSemiMonth" />
         <asp:Label ID="lblPaytype" runat="server" />
-        ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" />
+        ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblShiftWorker" runat="server" />
         ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />

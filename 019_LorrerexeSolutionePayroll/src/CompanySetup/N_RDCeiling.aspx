@@ -17,7 +17,7 @@
     <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
-    ddlCode <asp:DropDownList ID="ddlCode" runat="server" />
+    ddlCode <asp:DropDownList ID="ddlCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     ddlRDCeilingFormula <asp:DropDownList ID="ddlRDCeilingFormula" runat="server" />
     txtCeilingMin <asp:TextBox ID="txtCeilingMin" runat="server" />
     txtCeilingMax <asp:TextBox ID="txtCeilingMax" runat="server" />

@@ -34,14 +34,14 @@
     ddlDateFormat <asp:DropDownList ID="ddlDateFormat" runat="server"><asp:ListItem Value="DD/MM/YYYY" Text="DD/MM/YYYY" /></asp:DropDownList>
     ddlEmsApproval <asp:DropDownList ID="ddlEmsApproval" runat="server" />
     ddlEncashMethod <asp:DropDownList ID="ddlEncashMethod" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
-    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server"><asp:ListItem Value="01" Text="01" /></asp:DropDownList>
+    ddlFormula <asp:DropDownList ID="ddlFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="01" Text="01" /></asp:DropDownList>
     ddlIncomeTax <asp:DropDownList ID="ddlIncomeTax" runat="server" />
     ddlJKK_JHT_JKM <asp:DropDownList ID="ddlJKK_JHT_JKM" runat="server" />
     ddlJamsosEE <asp:DropDownList ID="ddlJamsosEE" runat="server" />
     ddlJobTitle <asp:DropDownList ID="ddlJobTitle" runat="server" />
     ddlLinkClaimToModifyRecord <asp:DropDownList ID="ddlLinkClaimToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     ddlLinkLeaveToModifyRecord <asp:DropDownList ID="ddlLinkLeaveToModifyRecord" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
-    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="" Text=" " /><asp:ListItem Value="IDR" Text="IDR" /></asp:DropDownList>
+    ddlLocalCurrency <asp:DropDownList ID="ddlLocalCurrency" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SGD" Text="SGD" /><asp:ListItem Value="" Text=" " /><asp:ListItem Value="IDR" Text="IDR" /></asp:DropDownList>
     ddlMSOScheme <asp:DropDownList ID="ddlMSOScheme" runat="server"><asp:ListItem Value="3" Text="3" /></asp:DropDownList>
     ddlMVC <asp:DropDownList ID="ddlMVC" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     ddlMVCMethod <asp:DropDownList ID="ddlMVCMethod" runat="server" />

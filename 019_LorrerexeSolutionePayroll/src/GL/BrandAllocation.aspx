@@ -21,13 +21,13 @@
         <asp:Button ID="btnAddNewRecord" runat="server" Text="btnAddNewRecord" />
         <input type="button" id="btnSave" runat="server" value="btnSave" />
         <asp:Button ID="btnAddNewCancel" runat="server" Text="btnAddNewCancel" OnClick="btnAddNewCancel_Click" />
-        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divBrandSetup" runat="server"></div>
         <asp:GridView ID="gvBrand" runat="server" OnRowDataBound="gvBrand_RowDataBound" OnRowDeleting="gvBrand_RowDeleting" />
         <asp:HiddenField ID="hfBrandCode" runat="server" />
         <asp:HiddenField ID="hfPercent" runat="server" />
-        ddlBrandCode <asp:DropDownList ID="ddlBrandCode" runat="server" />
+        ddlBrandCode <asp:DropDownList ID="ddlBrandCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <input type="button" id="CodeSetupBrandCode" runat="server" value="CodeSetupBrandCode" />
         <asp:Button ID="btnAddBrandCode" runat="server" Text="btnAddBrandCode" OnClick="btnAddBrandCode_Click" />
         <asp:Button ID="btnAddCostCtrCancel" runat="server" Text="btnAddCostCtrCancel" />

@@ -16,9 +16,9 @@
         <asp:Label ID="lblCompnay" runat="server" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         <asp:Label ID="lblCostCentre" runat="server" />
-        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" />
+        ddlCostCentre <asp:DropDownList ID="ddlCostCentre" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblDim2" runat="server" />
-        ddlDIM2 <asp:DropDownList ID="ddlDIM2" runat="server" />
+        ddlDIM2 <asp:DropDownList ID="ddlDIM2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         <asp:Label ID="lblPeriodFrom" runat="server" />
         ddlPeriodFrom <asp:DropDownList ID="ddlPeriodFrom" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriodFrom_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPeriodTo" runat="server" />

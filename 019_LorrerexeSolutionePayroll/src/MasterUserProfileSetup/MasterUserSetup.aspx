@@ -39,7 +39,7 @@
     txtRoleDescription <asp:TextBox ID="txtRoleDescription" runat="server" />
     <asp:Label ID="lblMessaeg" runat="server" />
     <asp:Label ID="lblError" runat="server" />
-    dllMapProfile <asp:DropDownList ID="dllMapProfile" runat="server" />
+    dllMapProfile <asp:DropDownList ID="dllMapProfile" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     lbFrom <asp:ListBox ID="lbFrom" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
     lblTo <asp:ListBox ID="lblTo" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
     <asp:Label ID="lblMapSuccess" runat="server" />

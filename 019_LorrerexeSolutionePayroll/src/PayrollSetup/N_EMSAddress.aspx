@@ -4,10 +4,10 @@
     <asp:CheckBox ID="chkCopyEc1" runat="server" Text="chkCopyEc1" />
     <asp:CheckBox ID="chkCopyEc2" runat="server" Text="chkCopyEc2" />
     <asp:CheckBox ID="chkCopySpousAddress" runat="server" Text="chkCopySpousAddress" />
-    ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="5" Text="5" /><asp:ListItem Value="6" Text="6" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
-    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="SGP" Text="SGP" /></asp:DropDownList>
-    ddlEc1Relationship <asp:DropDownList ID="ddlEc1Relationship" runat="server" />
-    ddlEc2Relationship <asp:DropDownList ID="ddlEc2Relationship" runat="server" />
+    ddlAddressSelector <asp:DropDownList ID="ddlAddressSelector" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlAddressSelector_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /><asp:ListItem Value="3" Text="3" /><asp:ListItem Value="4" Text="4" /><asp:ListItem Value="5" Text="5" /><asp:ListItem Value="6" Text="6" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlCountry <asp:DropDownList ID="ddlCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="SGP" Text="SGP" /></asp:DropDownList>
+    ddlEc1Relationship <asp:DropDownList ID="ddlEc1Relationship" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlEc2Relationship <asp:DropDownList ID="ddlEc2Relationship" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <div id="divLocalAddressSelector" runat="server"></div>
     <div id="ec1" runat="server"></div>
     <div id="ec2" runat="server"></div>

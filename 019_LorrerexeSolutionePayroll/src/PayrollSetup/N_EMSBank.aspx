@@ -68,7 +68,7 @@
     txtBeneficiary <asp:TextBox ID="txtBeneficiary" runat="server" />
     <asp:CheckBox ID="chkIsDefault" runat="server" Text="chkIsDefault" />
     <asp:Label ID="lblCurrencyCode" runat="server" />
-    ddlCurrencyCode <asp:DropDownList ID="ddlCurrencyCode" runat="server" />
+    ddlCurrencyCode <asp:DropDownList ID="ddlCurrencyCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:CheckBox ID="chkMultipleCur" runat="server" Text="chkMultipleCur" />
     <table><tr id="trMalaysia" runat="server"><td></td></tr></table>
     txtBeneficiaryName <asp:TextBox ID="txtBeneficiaryName" runat="server" />
@@ -97,14 +97,14 @@
     <asp:Label ID="lblParticular2" runat="server" />
     txtParticular2 <asp:TextBox ID="txtParticular2" runat="server" />
     <asp:CheckBox ID="chkDefaultBank2" runat="server" Text="chkDefaultBank2" />
-    ddlB_Curreny <asp:DropDownList ID="ddlB_Curreny" runat="server"><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
+    ddlB_Curreny <asp:DropDownList ID="ddlB_Curreny" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="MYR" Text="MYR" /></asp:DropDownList>
     <asp:CheckBox ID="chkMultipleCur2" runat="server" Text="chkMultipleCur2" />
     txtI_BankSWIFT <asp:TextBox ID="txtI_BankSWIFT" runat="server" />
     txtI_BankName <asp:TextBox ID="txtI_BankName" runat="server" />
     txtI_BankAdd1 <asp:TextBox ID="txtI_BankAdd1" runat="server" />
     txtI_BankAdd2 <asp:TextBox ID="txtI_BankAdd2" runat="server" />
     txtI_BankAdd3 <asp:TextBox ID="txtI_BankAdd3" runat="server" />
-    ddlI_BankCountry <asp:DropDownList ID="ddlI_BankCountry" runat="server" />
+    ddlI_BankCountry <asp:DropDownList ID="ddlI_BankCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     ddlI_RoutMeth <asp:DropDownList ID="ddlI_RoutMeth" runat="server"><asp:ListItem Value="SWF" Text="SWF" /></asp:DropDownList>
     txtI_BankIdentifier <asp:TextBox ID="txtI_BankIdentifier" runat="server" />
     txtB_InterBankClearingCodeType <asp:TextBox ID="txtB_InterBankClearingCodeType" runat="server" />
@@ -115,7 +115,7 @@
     txtB_BankAdd1 <asp:TextBox ID="txtB_BankAdd1" runat="server" />
     txtB_BankAdd2 <asp:TextBox ID="txtB_BankAdd2" runat="server" />
     txtB_BankAdd3 <asp:TextBox ID="txtB_BankAdd3" runat="server" />
-    ddlB_CountryCode <asp:DropDownList ID="ddlB_CountryCode" runat="server" />
+    ddlB_CountryCode <asp:DropDownList ID="ddlB_CountryCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txtB_PartyIden <asp:TextBox ID="txtB_PartyIden" runat="server" />
     ddlB_InfoBeneRout <asp:DropDownList ID="ddlB_InfoBeneRout" runat="server"><asp:ListItem Value="SWF" Text="SWF" /></asp:DropDownList>
     <asp:CheckBox ID="chkB_Currency" runat="server" Text="chkB_Currency" />

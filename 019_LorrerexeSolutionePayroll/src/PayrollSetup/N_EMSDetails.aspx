@@ -24,13 +24,13 @@
     <input type="hidden" id="hidChangePayslipPw" runat="server" />
     <asp:HiddenField ID="hfEmpID" runat="server" />
     <div id="fieldCheers" runat="server"></div>
-    ddlTenureService <asp:DropDownList ID="ddlTenureService" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
-    ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" />
+    ddlTenureService <asp:DropDownList ID="ddlTenureService" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <div id="fieldIxnetra" runat="server"></div>
     ddlCompanyCode <cdd:ePayrollDropDown ID="ddlCompanyCode" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" />
     <div id="fieldSetEmsApproval" runat="server"></div>
     ddlCompanyCode2 <cdd:ePayrollDropDown ID="ddlCompanyCode2" runat="server" DataTextField="DESC_CODE" DataValueField="COMPANYCODE" />
-    ddlDepartment2 <cdd:ePayrollDropDown ID="ddlDepartment2" runat="server"><asp:ListItem Value="" Text=" " /></cdd:ePayrollDropDown>
+    ddlDepartment2 <cdd:ePayrollDropDown ID="ddlDepartment2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></cdd:ePayrollDropDown>
     <asp:Label ID="lblTlePersonalDetail" runat="server" />
     <asp:Label ID="lblErrorMsg" runat="server" />
     <asp:Label ID="lblDetailMessage" runat="server" />
@@ -68,7 +68,7 @@
     <table><tr><td id="IssuedCountryDT" runat="server"></td></tr></table>
     <asp:Label ID="lblIssuedCountry" runat="server" />
     <table><tr><td id="IssuedCountryDT2" runat="server"></td></tr></table>
-    ddlIssueCountry <asp:DropDownList ID="ddlIssueCountry" runat="server" />
+    ddlIssueCountry <asp:DropDownList ID="ddlIssueCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblLastName" runat="server" />
     txtLastName <asp:TextBox ID="txtLastName" runat="server" />
     <asp:Label ID="lblValidYear" runat="server" />
@@ -88,38 +88,38 @@
     emsPhotoUpload <asp:FileUpload ID="emsPhotoUpload" runat="server" />
     <asp:Label ID="lblUploadType" runat="server" />
     <asp:Label ID="lblTitleGender" runat="server" />
-    ddlTitle <asp:DropDownList ID="ddlTitle" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlTitle <asp:DropDownList ID="ddlTitle" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Button ID="btnBrowseTitle" runat="server" Text="btnBrowseTitle" />
     ddlGender <asp:DropDownList ID="ddlGender" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Label ID="lblRace" runat="server" />
-    ddlRace <asp:DropDownList ID="ddlRace" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlRace <asp:DropDownList ID="ddlRace" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblMaritalStatus" runat="server" />
-    ddlMartialStatus <asp:DropDownList ID="ddlMartialStatus" runat="server"><asp:ListItem Value="S" Text="S" /></asp:DropDownList>
+    ddlMartialStatus <asp:DropDownList ID="ddlMartialStatus" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="S" Text="S" /></asp:DropDownList>
     <asp:Label ID="lblReligion" runat="server" />
     <div id="redStarReligion" runat="server"></div>
-    ddlReligion <asp:DropDownList ID="ddlReligion" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlReligion <asp:DropDownList ID="ddlReligion" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblHiredDate" runat="server" />
     dtpHiredDateDetail <asp:TextBox ID="dtpHiredDateDetail" runat="server" />
     <asp:Label ID="lblServiceYear" runat="server" />
     <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="dtpHiredDateDetail" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
     <asp:Label ID="lblNationality" runat="server" />
-    ddlNationality <asp:DropDownList ID="ddlNationality" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SING" Text="SING" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /></asp:DropDownList>
+    ddlNationality <asp:DropDownList ID="ddlNationality" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="SING" Text="SING" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /></asp:DropDownList>
     <asp:Label ID="lblOriginalHiredDate" runat="server" />
     dtpOriginalHiredDate <asp:TextBox ID="dtpOriginalHiredDate" runat="server" />
     <asp:Label ID="lblOriginalServiceYear" runat="server" />
     <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="dtpOriginalHiredDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
     <asp:Label ID="lblCitizenship" runat="server" />
-    ddlCitizenship <asp:DropDownList ID="ddlCitizenship" runat="server"><asp:ListItem Value="SGP" Text="SGP" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlCitizenship <asp:DropDownList ID="ddlCitizenship" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="SGP" Text="SGP" /><asp:ListItem Value="INDO" Text="INDO" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblDateofBirth" runat="server" />
     dtpDateofBirth <asp:TextBox ID="dtpDateofBirth" runat="server" />
     <asp:Label ID="lblAgeOfEmployee" runat="server" />
     <asp:RegularExpressionValidator ID="RegularExpressionValidator1" runat="server" ControlToValidate="dtpDateofBirth" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator1" />
     txtValidAge <asp:TextBox ID="txtValidAge" runat="server" />
     <asp:Label ID="lblCountryOfBirth" runat="server" />
-    ddlCountryofBirth <asp:DropDownList ID="ddlCountryofBirth" runat="server"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="INDONESIA" Text="INDONESIA" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlCountryofBirth <asp:DropDownList ID="ddlCountryofBirth" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="SINGAPORE" Text="SINGAPORE" /><asp:ListItem Value="INDONESIA" Text="INDONESIA" /><asp:ListItem Value="MY" Text="MY" /><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:Label ID="lblEduction" runat="server" />
     <div id="spanEducationRequired" runat="server"></div>
-    ddlEducation <asp:DropDownList ID="ddlEducation" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /><asp:ListItem Value="E00" Text="E00" /></asp:DropDownList>
+    ddlEducation <asp:DropDownList ID="ddlEducation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /><asp:ListItem Value="E00" Text="E00" /></asp:DropDownList>
     <asp:Label ID="lblBatchNo" runat="server" />
     txtBatchNo <asp:TextBox ID="txtBatchNo" runat="server" />
     <asp:Label ID="lblADId" runat="server" />
@@ -128,10 +128,10 @@
     <asp:Label ID="lblmName" runat="server" />
     <asp:Label ID="lblGLEntityCode" runat="server" />
     txtmName <asp:TextBox ID="txtmName" runat="server" />
-    ddlGLEntityCode <asp:DropDownList ID="ddlGLEntityCode" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlGLEntityCode <asp:DropDownList ID="ddlGLEntityCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <input type="button" id="CodeSetupGLE" runat="server" value="CodeSetupGLE" />
     <asp:Label ID="lblBloodType" runat="server" />
-    ddlBloodType <asp:DropDownList ID="ddlBloodType" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlBloodType <asp:DropDownList ID="ddlBloodType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <asp:CheckBox ID="chkLanHob" runat="server" Text="chkLanHob" />
     <asp:HiddenField ID="hfRetiredAge" runat="server" />
     txtReEmploymentMedicalCheckup <asp:TextBox ID="txtReEmploymentMedicalCheckup" runat="server" />
@@ -142,17 +142,17 @@
     txtLanguageSpoken <asp:TextBox ID="txtLanguageSpoken" runat="server" />
     txtLanguageWritten <asp:TextBox ID="txtLanguageWritten" runat="server" />
     <asp:Label ID="lblspoken" runat="server" />
-    ddlSpoken1 <asp:DropDownList ID="ddlSpoken1" runat="server" />
-    ddlSpoken2 <asp:DropDownList ID="ddlSpoken2" runat="server" />
-    ddlSpoken3 <asp:DropDownList ID="ddlSpoken3" runat="server" />
+    ddlSpoken1 <asp:DropDownList ID="ddlSpoken1" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlSpoken2 <asp:DropDownList ID="ddlSpoken2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlSpoken3 <asp:DropDownList ID="ddlSpoken3" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblwritten" runat="server" />
-    ddlWritten1 <asp:DropDownList ID="ddlWritten1" runat="server" />
-    ddlWritten2 <asp:DropDownList ID="ddlWritten2" runat="server" />
-    ddlWritten3 <asp:DropDownList ID="ddlWritten3" runat="server" />
+    ddlWritten1 <asp:DropDownList ID="ddlWritten1" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlWritten2 <asp:DropDownList ID="ddlWritten2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlWritten3 <asp:DropDownList ID="ddlWritten3" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblhobby" runat="server" />
-    ddlHobby1 <asp:DropDownList ID="ddlHobby1" runat="server" />
-    ddlHobby2 <asp:DropDownList ID="ddlHobby2" runat="server" />
-    ddlHobby3 <asp:DropDownList ID="ddlHobby3" runat="server" />
+    ddlHobby1 <asp:DropDownList ID="ddlHobby1" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlHobby2 <asp:DropDownList ID="ddlHobby2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlHobby3 <asp:DropDownList ID="ddlHobby3" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:HiddenField ID="hfNationality" runat="server" />
     <asp:HiddenField ID="hfReligion" runat="server" />
     <asp:HiddenField ID="hfRace" runat="server" />

@@ -1,12 +1,12 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_EMSLeaveBenefit.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_EMSLeaveBenefit" MasterPageFile="~/PayrollSetup/N_EMS.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
     ddlActionCode <asp:DropDownList ID="ddlActionCode" runat="server"><asp:ListItem Value="" Text=" " /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
-    ddlBenefitScheme <asp:DropDownList ID="ddlBenefitScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
-    ddlHoliday <asp:DropDownList ID="ddlHoliday" runat="server" />
-    ddlLeaveScheme <asp:DropDownList ID="ddlLeaveScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlBenefitScheme <asp:DropDownList ID="ddlBenefitScheme" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlHoliday <asp:DropDownList ID="ddlHoliday" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlLeaveScheme <asp:DropDownList ID="ddlLeaveScheme" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     ddlPRGen <asp:DropDownList ID="ddlPRGen" runat="server" />
-    ddlPreBenefitScheme <asp:DropDownList ID="ddlPreBenefitScheme" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
-    ddlPreLeaveScheme <asp:DropDownList ID="ddlPreLeaveScheme" runat="server" />
+    ddlPreBenefitScheme <asp:DropDownList ID="ddlPreBenefitScheme" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlPreLeaveScheme <asp:DropDownList ID="ddlPreLeaveScheme" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
     dtpAnnualLeaveEffective <asp:TextBox ID="dtpAnnualLeaveEffective" runat="server" />
     dtpBenefitSchecmeEffective <asp:TextBox ID="dtpBenefitSchecmeEffective" runat="server" />

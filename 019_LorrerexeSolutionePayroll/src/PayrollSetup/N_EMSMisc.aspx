@@ -66,10 +66,10 @@
     <asp:Label ID="lblFirstHlafPercent" runat="server" />
     txtFirstHalfPercent <asp:TextBox ID="txtFirstHalfPercent" runat="server" />
     <asp:Label ID="lblLocation" runat="server" />
-    ddlLocation <asp:DropDownList ID="ddlLocation" runat="server"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
+    ddlLocation <asp:DropDownList ID="ddlLocation" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /></asp:DropDownList>
     <input type="button" id="CodeSetupLocation" runat="server" value="CodeSetupLocation" />
     <asp:Label ID="Label1" runat="server" />
-    ddlBranch <asp:DropDownList ID="ddlBranch" runat="server"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlBranch <asp:DropDownList ID="ddlBranch" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="NONE" Text="NONE" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <input type="button" id="CodeSetupBranch" runat="server" value="CodeSetupBranch" />
     <asp:Panel ID="pnlCropId" runat="server" />
     <asp:Label ID="lblCropId" runat="server" />

@@ -16,7 +16,7 @@
     <asp:Label ID="lblBatch" runat="server" />
     ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" DataTextField="DESCRIPTION" DataValueField="BATCH_GROUP" />
     <asp:Label ID="lblPayType" runat="server" />
-    ddlPayType <asp:DropDownList ID="ddlPayType" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Button ID="btnBrowsePayType" runat="server" Text="btnBrowsePayType" />
     <asp:Label ID="lblMidMonthPay" runat="server" />
     <asp:CheckBox ID="chkSemiMonth" runat="server" Text="chkSemiMonth" />
@@ -31,11 +31,11 @@
     <asp:Label ID="lblMidMonthDeductEis" runat="server" />
     ddlMidMonthDedEis <asp:DropDownList ID="ddlMidMonthDedEis" runat="server" />
     <asp:Label ID="lblDailyRateFormula" runat="server" />
-    ddlDailyRateFormula <asp:DropDownList ID="ddlDailyRateFormula" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlDailyRateFormula <asp:DropDownList ID="ddlDailyRateFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Label ID="Label1" runat="server" />
-    ddlNPLDailyFormula <asp:DropDownList ID="ddlNPLDailyFormula" runat="server"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
+    ddlNPLDailyFormula <asp:DropDownList ID="ddlNPLDailyFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Label ID="Label2" runat="server" />
-    ddlSRFestivalAdvanced <asp:DropDownList ID="ddlSRFestivalAdvanced" runat="server"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlSRFestivalAdvanced <asp:DropDownList ID="ddlSRFestivalAdvanced" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="Label3" runat="server" />
     txtHrWorkYr <asp:TextBox ID="txtHrWorkYr" runat="server" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtHrWorkYr" ErrorMessage="RequiredFieldValidator1" />

@@ -45,20 +45,20 @@
     txtNationality <asp:TextBox ID="txtNationality" runat="server" />
     txtRace <asp:TextBox ID="txtRace" runat="server" />
     txtReligion <asp:TextBox ID="txtReligion" runat="server" />
-    ddlSRFund1 <asp:DropDownList ID="ddlSRFund1" runat="server" />
-    ddlSRFund2 <asp:DropDownList ID="ddlSRFund2" runat="server" />
+    ddlSRFund1 <asp:DropDownList ID="ddlSRFund1" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
+    ddlSRFund2 <asp:DropDownList ID="ddlSRFund2" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txtSgDependentChild <asp:TextBox ID="txtSgDependentChild" runat="server" />
     txtOldLevyScheme <asp:TextBox ID="txtOldLevyScheme" runat="server" />
     <asp:HiddenField ID="hfOldLevySchemeCode" runat="server" />
     <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txtOldLevyScheme" ErrorMessage="RequiredFieldValidator1" />
     txtlevyCancelDate <asp:TextBox ID="txtlevyCancelDate" runat="server" />
-    ddlSRWPEPHolder <asp:DropDownList ID="ddlSRWPEPHolder" runat="server" />
+    ddlSRWPEPHolder <asp:DropDownList ID="ddlSRWPEPHolder" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     dtpSRIssueDate <asp:TextBox ID="dtpSRIssueDate" runat="server" />
     <asp:RegularExpressionValidator ID="revIssueDate" runat="server" ControlToValidate="dtpSRIssueDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revIssueDate" />
     txtSRWorkPermitEpNo <asp:TextBox ID="txtSRWorkPermitEpNo" runat="server" />
     dtpSREffectiveDate <asp:TextBox ID="dtpSREffectiveDate" runat="server" />
     <asp:RegularExpressionValidator ID="revEffDate" runat="server" ControlToValidate="dtpSREffectiveDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revEffDate" />
-    ddlSREPCategory <asp:DropDownList ID="ddlSREPCategory" runat="server" />
+    ddlSREPCategory <asp:DropDownList ID="ddlSREPCategory" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txtSRValidYears <asp:TextBox ID="txtSRValidYears" runat="server" />
     dtpSRFWLtoEPDate <asp:TextBox ID="dtpSRFWLtoEPDate" runat="server" />
     <asp:RegularExpressionValidator ID="revFWLtoEP" runat="server" ControlToValidate="dtpSRFWLtoEPDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revFWLtoEP" />
@@ -69,7 +69,7 @@
     <asp:RegularExpressionValidator ID="revCancelDate" runat="server" ControlToValidate="dtpSRCancelDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="revCancelDate" />
     <asp:Panel ID="pnlIndonesia" runat="server" />
     <div id="div3" runat="server"></div>
-    ddlTaxStatus <asp:DropDownList ID="ddlTaxStatus" runat="server" />
+    ddlTaxStatus <asp:DropDownList ID="ddlTaxStatus" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     ddlLocalForeign <asp:DropDownList ID="ddlLocalForeign" runat="server" />
     txtDependentChild <asp:TextBox ID="txtDependentChild" runat="server" />
     <asp:CheckBox ID="chkNoJobTitleTax" runat="server" Text="chkNoJobTitleTax" />

@@ -15,8 +15,8 @@
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Button ID="btnRowDelete" runat="server" Text="btnRowDelete" OnClick="btnRowDelete_Click" />
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
-        ddlEmpLoymentType <asp:DropDownList ID="ddlEmpLoymentType" runat="server" OnSelectedIndexChanged="ddlEmpLoymentType_SelectedIndexChanged" AutoPostBack="true" />
-        ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" OnSelectedIndexChanged="ddlPayType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlEmpLoymentType <asp:DropDownList ID="ddlEmpLoymentType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlEmpLoymentType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPayType <asp:DropDownList ID="ddlPayType" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlPayType_SelectedIndexChanged" AutoPostBack="true" />
         ddlGroupBy <asp:DropDownList ID="ddlGroupBy" runat="server"><asp:ListItem Value="E" Text="E" /></asp:DropDownList>
         ddlReportFormat <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="P" Text="P" /></asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />

@@ -52,9 +52,9 @@
     txtPTPTNAccNo <asp:TextBox ID="txtPTPTNAccNo" runat="server" />
     txtEmpPass <asp:TextBox ID="txtEmpPass" runat="server" />
     TXTArrivalDate <asp:TextBox ID="TXTArrivalDate" runat="server" />
-    ddlHolder <asp:DropDownList ID="ddlHolder" runat="server" />
+    ddlHolder <asp:DropDownList ID="ddlHolder" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txtIssueDate <asp:TextBox ID="txtIssueDate" runat="server" />
-    ddlEPCat <asp:DropDownList ID="ddlEPCat" runat="server" />
+    ddlEPCat <asp:DropDownList ID="ddlEPCat" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txtEffectiveDate <asp:TextBox ID="txtEffectiveDate" runat="server" />
     ddlWPRenewal <asp:DropDownList ID="ddlWPRenewal" runat="server" />
     txtValidity <asp:TextBox ID="txtValidity" runat="server" />
@@ -64,7 +64,7 @@
     txtCancelDate <asp:TextBox ID="txtCancelDate" runat="server" />
     txtFomenaWorker <asp:TextBox ID="txtFomenaWorker" runat="server" />
     txtImmigrationFile <asp:TextBox ID="txtImmigrationFile" runat="server" />
-    ddlNationalCode <asp:DropDownList ID="ddlNationalCode" runat="server" />
+    ddlNationalCode <asp:DropDownList ID="ddlNationalCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     txta1 <asp:TextBox ID="txta1" runat="server" />
     txta2 <asp:TextBox ID="txta2" runat="server" />
     txtb1 <asp:TextBox ID="txtb1" runat="server" />
