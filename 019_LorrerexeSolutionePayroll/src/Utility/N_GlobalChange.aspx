@@ -16,7 +16,7 @@
         ddlOperation <asp:DropDownList ID="ddlOperation" runat="server" />
         txtValueCalender <asp:TextBox ID="txtValueCalender" runat="server" />
         txtValue <asp:TextBox ID="txtValue" runat="server" />
-        ddlValue <cdd:ePayrollDropDown ID="ddlValue" runat="server" />
+        ddlValue <cdd:ePayrollDropDown ID="ddlValue" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
         ddlQuerySelection <cdd:ePayrollDropDown ID="ddlQuerySelection" runat="server" DataTextField="ReportDescription" DataValueField="ReportId" />
         txtField <asp:TextBox ID="txtField" runat="server" />
         txtDescription <asp:TextBox ID="txtDescription" runat="server" />
