@@ -39,7 +39,7 @@
     <asp:Label ID="lblU6OtherAddress3" runat="server" />
     txtOtherAddress3 <asp:TextBox ID="txtOtherAddress3" runat="server" />
     <asp:Label ID="lblU6OtherCountry" runat="server" />
-    ddlOtherCountry <asp:DropDownList ID="ddlOtherCountry" runat="server" />
+    ddlOtherCountry <asp:DropDownList ID="ddlOtherCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblU6State" runat="server" />
     txtState <asp:TextBox ID="txtState" runat="server" />
     <asp:Label ID="lblU6OtherHomePhoneNo" runat="server" />
@@ -60,7 +60,7 @@
     <asp:Label ID="lblO2Address3" runat="server" />
     txtOsAddress3 <asp:TextBox ID="txtOsAddress3" runat="server" />
     <asp:Label ID="lblO2Country" runat="server" />
-    ddlOverCountry <asp:DropDownList ID="ddlOverCountry" runat="server" />
+    ddlOverCountry <asp:DropDownList ID="ddlOverCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblO2HomePhoneNo" runat="server" />
     txtOsHomePhoneNo <asp:TextBox ID="txtOsHomePhoneNo" runat="server" />
     <asp:Label ID="lblO2MobileNo" runat="server" />
@@ -82,7 +82,7 @@
     <asp:Label ID="lblS3pAddress3" runat="server" />
     txtSpAddress3 <asp:TextBox ID="txtSpAddress3" runat="server" />
     <asp:Label ID="lblS3Country" runat="server" />
-    ddlSpouseCountry <asp:DropDownList ID="ddlSpouseCountry" runat="server" />
+    ddlSpouseCountry <asp:DropDownList ID="ddlSpouseCountry" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblS3Email" runat="server" />
     txtSpEmail <asp:TextBox ID="txtSpEmail" runat="server" />
     <asp:Label ID="lblS3HomePhone" runat="server" />
@@ -107,7 +107,7 @@
     <asp:Label ID="lblE4ContactPerson" runat="server" />
     txtEc1ContactPerson <asp:TextBox ID="txtEc1ContactPerson" runat="server" />
     <asp:Label ID="lblE4RelationShip" runat="server" />
-    ddlEc1Relationship <asp:DropDownList ID="ddlEc1Relationship" runat="server" />
+    ddlEc1Relationship <asp:DropDownList ID="ddlEc1Relationship" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblEc1PostalCodeFinder" runat="server" />
     txtEc1AutoPostalCode <asp:TextBox ID="txtEc1AutoPostalCode" runat="server" />
     <asp:Label ID="lblE4Address1" runat="server" />
@@ -117,7 +117,7 @@
     <asp:Label ID="lblE4Address3" runat="server" />
     txtEc1Address3 <asp:TextBox ID="txtEc1Address3" runat="server" />
     <asp:Label ID="lblE4Country" runat="server" />
-    ddlEc1Country <asp:DropDownList ID="ddlEc1Country" runat="server" />
+    ddlEc1Country <asp:DropDownList ID="ddlEc1Country" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblE4Email" runat="server" />
     txtEc1Email <asp:TextBox ID="txtEc1Email" runat="server" />
     <asp:Label ID="lblE4HomePhneNo" runat="server" />
@@ -128,7 +128,7 @@
     <asp:Label ID="lblE5ContactPerson" runat="server" />
     txtEc2ContactPerson <asp:TextBox ID="txtEc2ContactPerson" runat="server" />
     <asp:Label ID="lblE5RelationShip" runat="server" />
-    ddlEc2Relationship <asp:DropDownList ID="ddlEc2Relationship" runat="server" />
+    ddlEc2Relationship <asp:DropDownList ID="ddlEc2Relationship" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblE5Ec2PostalCodeFinder" runat="server" />
     txtEc2AutoPostalCode <asp:TextBox ID="txtEc2AutoPostalCode" runat="server" />
     <asp:Label ID="lblE5Address1" runat="server" />
@@ -138,7 +138,7 @@
     <asp:Label ID="lblE5Address3" runat="server" />
     txtEc2Address3 <asp:TextBox ID="txtEc2Address3" runat="server" />
     <asp:Label ID="lblE5Country" runat="server" />
-    ddlEc2Country <asp:DropDownList ID="ddlEc2Country" runat="server" />
+    ddlEc2Country <asp:DropDownList ID="ddlEc2Country" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
     <asp:Label ID="lblE5Email" runat="server" />
     txtEc2Email <asp:TextBox ID="txtEc2Email" runat="server" />
     <asp:Label ID="lblE5HomepHoneNo" runat="server" />
