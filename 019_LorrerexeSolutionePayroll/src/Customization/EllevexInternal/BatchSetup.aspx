@@ -35,9 +35,15 @@
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
-        rdolist <asp:RadioButtonList ID="rdolist" runat="server" OnSelectedIndexChanged="rdolist_SelectedIndexChanged" AutoPostBack="true" />
+        rdolist <asp:RadioButtonList ID="rdolist" runat="server" OnSelectedIndexChanged="rdolist_SelectedIndexChanged" AutoPostBack="true">
+            <asp:ListItem Value="0">All</asp:ListItem>
+            <asp:ListItem Value="1">Active</asp:ListItem>
+        </asp:RadioButtonList>
         <asp:Label ID="Label7" runat="server" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server">
+            <asp:ListItem Value="C">Code</asp:ListItem>
+            <asp:ListItem Value="D">Description</asp:ListItem>
+        </asp:DropDownList>
         txtNormalSearch <asp:TextBox ID="txtNormalSearch" runat="server" />
         <asp:Button ID="btnNormalSearch" runat="server" Text="btnNormalSearch" OnClick="btnNormalSearch_Click" />
         <input type="hidden" id="hfCode" runat="server" />
