@@ -19,17 +19,7 @@ namespace Lorrerex.Tests
     {
         private readonly string key = "I" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
-        private DataTable Run(string sql, bool query = false)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            db.ParamSyntax = "@";
-            var param = new Dictionary<string, object> { { "@E", key } };
-            DataTable table = new DataTable();
-            try { Assert.True(query ? db.FillTable(sql, false, ref table, param) : db.ExecuteNonQuery(sql, false, param), db.ErrMsg); }
-            finally { db.CloseConnection(); }
-            return table;
-        }
+        private Dictionary<string, object> E => new Dictionary<string, object> { { "@E", key } };
 
         /// <summary>
         /// With only IR8S ticked (batch O), an employee with additional wages to report (IRREFUND) gets his IR8S record:
@@ -39,7 +29,7 @@ namespace Lorrerex.Tests
         [Fact]
         public void IR8SESubmissionFileHasTheEmployeesMonthlyCpf()
         {
-            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+            Run(E, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
    VALUES (@E, 'IR8S FILE TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
  INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
  INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
@@ -87,7 +77,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run("DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+                Run(E, "DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
     }

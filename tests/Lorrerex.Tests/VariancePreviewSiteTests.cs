@@ -17,14 +17,7 @@ namespace Lorrerex.Tests
     {
         private readonly string key = "H" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
 
-        private void Exec(string sql)
-        {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            db.ParamSyntax = "@";
-            try { Assert.True(db.ExecuteNonQuery(sql, false, new Dictionary<string, object> { { "@E", key } }), db.ErrMsg); }
-            finally { db.CloseConnection(); }
-        }
+        private Dictionary<string, object> E => new Dictionary<string, object> { { "@E", key } };
 
         private static string Option(string html, string select, string holding)
         {
@@ -58,7 +51,7 @@ namespace Lorrerex.Tests
         {
             try
             {
-                Exec(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB) VALUES (@E, 'PV ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01');
+                Run(E, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB) VALUES (@E, 'PV ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01');
  INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202510', 'DEMO', 4800, 'A'), (@E, '202511', 'DEMO', 5000, 'A');
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES
  ('202510', 'E', @E, 'BASIC', 'WAGES', 4800, 0, 'DEMO', 'F'), ('202511', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F')");
@@ -77,7 +70,7 @@ namespace Lorrerex.Tests
                     Assert.Equal(new[] { "4800", "5000", "200" }, Cells(xls, line, 6, 3));
                 }
             }
-            finally { Exec("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
+            finally { Run(E, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
         }
     }
 }
