@@ -671,12 +671,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// The casual batch codes with their department (MAPCODE, also as DEPARTMENT), period (N1CLAIM) and active flag,
-        /// the keys and status the batch setup pages' grids read, narrowed by their search (obj.SearchBy).
+        /// the keys and status the batch setup pages' grids read, narrowed by their search (obj.SearchBy), rows obj.Start to obj.End.
         /// </summary>
         public DataTable LoadCasualBatch(Code obj, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE, RTRIM(MAPCODE) DEPARTMENT, RTRIM(N1CLAIM) N1CLAIM, ISACTIVE FROM CODE WHERE CATEGORY = 'BAT' " +
-                " AND (@CODE = '' OR CODE = @CODE)" + (string.IsNullOrEmpty(obj.SearchBy) ? "" : " AND " + obj.SearchBy) + " ORDER BY CODE", P(dbconn, "CODE", obj.CODE ?? string.Empty), dbconn);
+            return Fill("SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY CODE) AS [RANK], ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) DEPARTMENT_CODE, RTRIM(MAPCODE) DEPARTMENT, RTRIM(N1CLAIM) N1CLAIM, ISACTIVE FROM CODE WHERE CATEGORY = 'BAT' " +
+                " AND (@CODE = '' OR CODE = @CODE)" + (string.IsNullOrEmpty(obj.SearchBy) ? "" : " AND " + obj.SearchBy) + ") B WHERE [RANK] BETWEEN @START AND @END ORDER BY [RANK]",
+                P(dbconn, "CODE", obj.CODE ?? string.Empty, "START", obj.Start, "END", obj.End), dbconn);
         }
 
         /// <summary>
