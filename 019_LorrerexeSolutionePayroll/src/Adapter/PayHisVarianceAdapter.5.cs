@@ -114,7 +114,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sSql = "select DEPARTMENT, COUNT(*) Head1 from EMPLOYEE,EMPSERV where EMPLOYEE.EMP_NO=EMPSERV.EMP_NO and EMPSERV.PERIOD='"
                         + EscapeLiteral(itemPayhis.PeriodFrom)
                         + "'"
-                       + "  and Cycle IN ('" + CycleInList(itemPayhis.Cycle) + "') "
+                       + "  and EMPSERV.EMP_NO IN (SELECT EMPCODE FROM P_HTRX WHERE PERIOD=EMPSERV.PERIOD and Cycle IN ('" + CycleInList(itemPayhis.Cycle) + "')) "
                         + " and (TERMINATION_DATE is null or (TERMINATION_DATE between '"
                         + GetBeginDate(itemPayhis.PeriodFrom)
                         + "' and '"
@@ -149,7 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sSql = "select DEPARTMENT, COUNT(*) Head2 from EMPLOYEE,EMPSERV where EMPLOYEE.EMP_NO=EMPSERV.EMP_NO and EMPSERV.PERIOD='"
                         + EscapeLiteral(itemPayhis.PeriodTo)
                         + "'"
-                        + "  and Cycle IN ('" + CycleInList(itemPayhis.Cycle) + "') "
+                        + "  and EMPSERV.EMP_NO IN (SELECT EMPCODE FROM P_HTRX WHERE PERIOD=EMPSERV.PERIOD and Cycle IN ('" + CycleInList(itemPayhis.Cycle) + "')) "
                         + " and (TERMINATION_DATE is null or (TERMINATION_DATE between '"
                         + GetBeginDate(itemPayhis.PeriodTo)
                         + "' and '"

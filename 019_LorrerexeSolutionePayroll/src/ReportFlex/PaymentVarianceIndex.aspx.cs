@@ -1686,7 +1686,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             else if (sPrintOption == "HC")
             {
-                adpPayhisVariance.OpenHeadCountByPeriod(ref DbConn, false, oPayhisProfileItemDate, "HEADTABLE");
+                adpPayhisVariance.OpenHeadCountByPeriod(ref DbConn, false, oPayhisProfileItemDate, "TRXTABLE");
                 if (DbConn.ErrMsg != "")
                 {
                     MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
