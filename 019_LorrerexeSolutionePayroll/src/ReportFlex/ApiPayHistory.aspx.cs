@@ -15,6 +15,7 @@ using Lorrerex.eSolution.ePayroll.Adapters;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.PeriodService;
 using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.WebUtil;
 using static Lorrerex.WebUtil.LoginSession;
 using System.Web.Script.Serialization;
 

@@ -7,6 +7,8 @@ using System.Text;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Core;
 using Lorrerex.eSolution.ePayroll.Adapter;
+using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.Class;
 using Newtonsoft.Json;
 using Lorrerex.eSolution.ePayroll.CodeService;
 using Lorrerex.eSolution.ePayroll.DAL;
