@@ -461,6 +461,298 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
         #endregion
 
+        #region "Imports into TABLE_REF, TABLE_REFPERM and TIMECARD"
+        private static string UserId()
+        {
+            return ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper();
+        }
+
+        private static double Num(object value)
+        {
+            double d;
+            return double.TryParse(Convert.ToString(value).Trim(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        private static object Text(DataRow r, int i)
+        {
+            return i < 0 || r[i] == DBNull.Value || r[i].ToString().Trim() == "" ? DBNull.Value : (object)r[i].ToString().Trim();
+        }
+
+        private static object Date(DataRow r, int i)
+        {
+            DateTime d;
+            return i >= 0 && DateTime.TryParse(Convert.ToString(r[i]), out d) ? (object)d : DBNull.Value;
+        }
+
+        /// <summary>The position of a field code among the template's columns (COLUMNSEQ order), -1 where none.</summary>
+        private static int Column(DataTable cols, params string[] fields)
+        {
+            for (int i = 0; i < cols.Rows.Count; i++)
+                if (Array.IndexOf(fields, cols.Rows[i]["FIELDCODE"].ToString().Trim().ToUpper()) >= 0)
+                    return i;
+            return -1;
+        }
+
+        private static bool Insert(ref DbConnect DbConn, string table, Dictionary<string, object> values)
+        {
+            return DbConn.ExecuteNonQuery(DbConn.PrepareInsertStatement(table, values, false), false, DbConn.GetParamDictionary(values));
+        }
+
+        /// <summary>
+        /// An uploaded file's rows and its template's columns (detailTable, in COLUMNSEQ order; a file's columns
+        /// map to them by position, as the other imports read them). Rows of employees not in EMPLOYEE go to the
+        /// run's error log (IMPERRLOG{template}{user}, which the page lists); the answer is "PASSED" or the error.
+        /// </summary>
+        private static string Load(ref DbConnect DbConn, string detailTable, string tempid, string logTempid, string filename, string tempTable, ref DataTable cols, ref DataTable data, ref int iEmp)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempid);
+            cols = new DataTable("TBLIMPCOLS");
+            if (!DbConn.FillTable("Select * from " + detailTable + " Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID order by COLUMNSEQ", false, ref cols, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            data = new DataTable("TBLIMPDATA");
+            if (!DbConn.FillTable("Select * from [" + tempTable.Replace("]", "]]") + "]", false, ref data))
+                return DbConn.ErrMsg;
+            if (data.Columns.Count != cols.Rows.Count)
+                return "Column count in file " + filename + " [" + data.Columns.Count + "] does not match template " + logTempid + " [" + cols.Rows.Count + "].";
+            iEmp = Column(cols, "EMPCODE", "EMP_NO");
+            if (iEmp < 0)
+                return "Employee Code column was not defined in template " + logTempid + ".";
+            DataTable emp = new DataTable("TBLIMPEMP");
+            DbConn.FillTable("Select RTRIM(EMP_NO) as EMP_NO from EMPLOYEE", false, ref emp);
+            HashSet<string> known = new HashSet<string>();
+            foreach (DataRow r in emp.Rows)
+                known.Add(r["EMP_NO"].ToString().ToUpper());
+            string log = "IMPERRLOG" + (logTempid + UserId()).Replace(" ", "");
+            bool bad = false;
+            foreach (DataRow r in data.Rows)
+            {
+                string empno = r[iEmp].ToString().Trim();
+                if (empno == "" || known.Contains(empno.ToUpper()))
+                    continue;
+                if (!bad)
+                    DbConn.ExecuteNonQuery("Select * into " + log + " from IMPERRLOG Where 1=0", false);
+                bad = true;
+                Dictionary<string, object> err = new Dictionary<string, object>();
+                err.Add("FILEIMPNAME", filename);
+                err.Add("TEMPTBLNAME", tempTable);
+                err.Add("USERID", UserId());
+                err.Add("ERRORMSG", "Employee " + empno + " not found.");
+                Insert(ref DbConn, log, err);
+            }
+            return bad ? "Data error found in file import." : "PASSED";
+        }
+
+        /// <summary>Marks an uploaded file processed (IMPFLLOG), so the same file is not uploaded and imported again.</summary>
+        private static bool MarkProcessed(ref DbConnect DbConn, string tempTable)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("USERIDIMP", UserId());
+            param.Add("TEMPTABLE", tempTable);
+            return DbConn.ExecuteNonQuery("Update IMPFLLOG Set IsProcess='T', ProcessDate=GetDate(), UserIDImp=" + DbConn.GetParamSyntax() + "USERIDIMP, StatusImport='PROCESSED' Where TempTable=" + DbConn.GetParamSyntax() + "TEMPTABLE", false, DbConn.GetParamDictionary(param));
+        }
+
+        /// <summary>
+        /// The OT, payroll and dynamic payroll import of one uploaded file (filename, of template tempname; tempid
+        /// names its columns in detailTable): the file's earlier rows go, then each pay column (a PAYCODE with field
+        /// EMPLOYEE AMOUNT or FREQUENCY) of each row gives a TABLE_REF row (P_HTRX) of the employee, pay code and
+        /// value, with its table type, rate type and time-card map, in the login period and cycle, as the time-card
+        /// transfer writes them; rows with no time-card map are kept in TABLE_REFPERM too, from which the page's
+        /// process to payroll replaces them. With timecard, columns mapped to a time-card hour (T10_HR ...) go
+        /// into the row's TIMECARD line instead, for the page's time-card transfer.
+        /// </summary>
+        public string ProcessFileImportOT(ref DbConnect DbConn, string tempid, string filename, string tempname, bool process, bool timecard, string headTable, string detailTable, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempname);
+            param.Add("FILE", filename);
+            DataTable dtFile = new DataTable("TBLIMPFILE");
+            if (!DbConn.FillTable("Select TempTable from IMPFLLOG Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID and IMPFILENAME=" + DbConn.GetParamSyntax() + "FILE and isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED'", false, ref dtFile, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            if (dtFile.Rows.Count == 0)
+                return "The file " + filename + " is not uploaded for template " + tempname + ".";
+            string tempTable = dtFile.Rows[0]["TempTable"].ToString().TrimEnd();
+            DataTable cols = null, data = null;
+            int iEmp = -1;
+            string result = Load(ref DbConn, detailTable, tempid, tempname, filename, tempTable, ref cols, ref data, ref iEmp);
+            if (result != "PASSED")
+                return result;
+            int iStore = Column(cols, "WORKING STORE"), iDate = Column(cols, "TRANSACTION DATE"), iArea = Column(cols, "AREA");
+            int iHour = Column(cols, "TOTAL HOUR"), iAttd = Column(cols, "NO_GD_ATTD");
+
+            Dictionary<string, object> doc = new Dictionary<string, object>();
+            doc.Add("DOC", filename);
+            string p = DbConn.GetParamSyntax() + "DOC";
+            if (!DbConn.ExecuteNonQuery("Delete from TABLE_REF Where RTRIM(DOCNAME)=" + p + "; Delete from TABLE_REFPERM Where RTRIM(DOCNAME)=" + p + "; Delete from TIMECARD Where RTRIM(DOC_NAME)=" + p, false, DbConn.GetParamDictionary(doc)))
+                return DbConn.ErrMsg;
+
+            string period = Period();
+            string cycle = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToUpper().TrimEnd();
+            int seq = 0;
+            foreach (DataRow r in data.Rows)
+            {
+                string empno = r[iEmp].ToString().Trim();
+                if (empno == "")
+                    continue;
+                Dictionary<string, object> hours = new Dictionary<string, object>();
+                for (int i = 0; i < cols.Rows.Count; i++)
+                {
+                    DataRow c = cols.Rows[i];
+                    string field = c["FIELDCODE"].ToString().Trim().ToUpper(), paycode = c["PAYCODE"].ToString().Trim(), tcmap = c["TIMECARDMAP"].ToString().Trim();
+                    double value = Num(r[i]);
+                    if (paycode == "" || (field != "EMPLOYEE AMOUNT" && field != "FREQUENCY") || value == 0)
+                        continue;
+                    if (timecard && tcmap != "")
+                    {
+                        hours[tcmap] = (hours.ContainsKey(tcmap) ? (double)hours[tcmap] : 0) + value;
+                        continue;
+                    }
+                    Dictionary<string, object> row = new Dictionary<string, object>();
+                    row.Add("USERID", UserId());
+                    row.Add("TABLE_NAME", "P_HTRX");
+                    row.Add("FIELD", paycode);
+                    row.Add("EMP_NO", empno);
+                    row.Add("VALUE_EE", field == "EMPLOYEE AMOUNT" ? (object)value : DBNull.Value);
+                    row.Add("FREQUENCY", field == "FREQUENCY" ? (object)value : DBNull.Value);
+                    row.Add("RATE", 1);
+                    row.Add("CURR_CODE", "SGD");
+                    row.Add("DOCNAME", filename);
+                    row.Add("WORKING_STORE", Text(r, iStore));
+                    row.Add("TEMPTYPE", c["TABLETYPE"].ToString().Trim());
+                    row.Add("RATETYPE", c["RATETYPE"].ToString().Trim());
+                    row.Add("TCMAP", tcmap);
+                    row.Add("PERIOD", period);
+                    row.Add("CYCLE", cycle);
+                    if (tcmap == "" && !Insert(ref DbConn, "TABLE_REFPERM", row))
+                        return DbConn.ErrMsg;
+                    row.Add("TRANS_DATE", Date(r, iDate));
+                    if (!Insert(ref DbConn, "TABLE_REF", row))
+                        return DbConn.ErrMsg;
+                }
+                if (!timecard)
+                    continue;
+                Dictionary<string, object> tc = new Dictionary<string, object>();
+                tc.Add("RUNSEQ", ++seq);
+                tc.Add("WORKING_STORE", Text(r, iStore));
+                tc.Add("EMP_NO", empno);
+                tc.Add("TRANS_DATE", Date(r, iDate));
+                tc.Add("TOT_HR", iHour >= 0 ? (object)Num(r[iHour]) : DBNull.Value);
+                foreach (string map in new string[] { "T10_HR", "T15_HR", "T20_HR", "TPH_HR" })
+                    tc.Add(map, hours.ContainsKey(map) ? hours[map] : DBNull.Value);
+                tc.Add("TNO_GD_ATTD", Text(r, iAttd));
+                tc.Add("DOC_NAME", filename);
+                tc.Add("PERIOD", period);
+                tc.Add("CYCLE", cycle);
+                tc.Add("AREA", Text(r, iArea));
+                tc.Add("TEMPID", tempname);
+                if (!Insert(ref DbConn, "TIMECARD", tc))
+                    return DbConn.ErrMsg;
+            }
+            listprocessimport.Add(filename);
+            return MarkProcessed(ref DbConn, tempTable) ? "PASSED" : DbConn.ErrMsg;
+        }
+
+        /// <summary>
+        /// The incentive import: each unprocessed file of the template gives, for each row, a TABLE_REF row (P_HTRX,
+        /// table type INCENTIVES) of the employee with the row's incentive code as pay code, its employee amount as
+        /// VALUE_EE and its factor as RATE (1 where none), its working store and date, in the login period and cycle;
+        /// the file's earlier rows go. A trial run only checks the files.
+        /// </summary>
+        public string ProcessFileImportIncentive(ref DbConnect DbConn, string tempid, bool trial, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempid);
+            DataTable dtFiles = new DataTable("TBLIMPFILES");
+            if (!DbConn.FillTable("Select IMPFILENAME, TempTable from IMPFLLOG Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID and isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED'", false, ref dtFiles, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            string period = Period();
+            string cycle = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToUpper().TrimEnd();
+            foreach (DataRow f in dtFiles.Rows)
+            {
+                string filename = f["IMPFILENAME"].ToString().TrimEnd(), tempTable = f["TempTable"].ToString().TrimEnd();
+                DataTable cols = null, data = null;
+                int iEmp = -1;
+                string result = Load(ref DbConn, "IMPORTTRXDT", tempid, tempid, filename, tempTable, ref cols, ref data, ref iEmp);
+                if (result != "PASSED")
+                    return result;
+                int iCode = Column(cols, "INCENTIVE CODE"), iAmount = Column(cols, "EMPLOYEE AMOUNT"), iFactor = Column(cols, "FACTOR");
+                int iStore = Column(cols, "WORKING STORE"), iDate = Column(cols, "TRANSACTION DATE");
+                if (iCode < 0 || iAmount < 0)
+                    return "Incentive Code and Employee Amount columns must be defined in template " + tempid + ".";
+                if (trial)
+                    continue;
+                Dictionary<string, object> doc = new Dictionary<string, object>();
+                doc.Add("DOC", filename);
+                if (!DbConn.ExecuteNonQuery("Delete from TABLE_REF Where RTRIM(DOCNAME)=" + DbConn.GetParamSyntax() + "DOC", false, DbConn.GetParamDictionary(doc)))
+                    return DbConn.ErrMsg;
+                foreach (DataRow r in data.Rows)
+                {
+                    if (r[iEmp].ToString().Trim() == "" || r[iCode].ToString().Trim() == "")
+                        continue;
+                    Dictionary<string, object> row = new Dictionary<string, object>();
+                    row.Add("USERID", UserId());
+                    row.Add("TABLE_NAME", "P_HTRX");
+                    row.Add("FIELD", r[iCode].ToString().Trim());
+                    row.Add("EMP_NO", r[iEmp].ToString().Trim());
+                    row.Add("VALUE_EE", Num(r[iAmount]));
+                    row.Add("RATE", iFactor >= 0 && Num(r[iFactor]) != 0 ? Num(r[iFactor]) : 1);
+                    row.Add("FREQUENCY", 1);
+                    row.Add("CURR_CODE", "SGD");
+                    row.Add("DOCNAME", filename);
+                    row.Add("WORKING_STORE", Text(r, iStore));
+                    row.Add("TRANS_DATE", Date(r, iDate));
+                    row.Add("TEMPTYPE", "INCENTIVES");
+                    row.Add("PERIOD", period);
+                    row.Add("CYCLE", cycle);
+                    if (!Insert(ref DbConn, "TABLE_REF", row))
+                        return DbConn.ErrMsg;
+                }
+                listprocessimport.Add(filename);
+                if (!MarkProcessed(ref DbConn, tempTable))
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
+        }
+
+        /// <summary>
+        /// The address button ("Addresses has been updated."): each employee whose imported address (EMPLOYEE ADDR1-3,
+        /// POSTAL_CODE) is set gets it as his local residential address (ADDRESSES type 1, which the employee address
+        /// tab shows): his type 1 addresses take it, or one is added as his default where he has none.
+        /// </summary>
+        public string ProcessAddress(ref DbConnect DbConn)
+        {
+            DataTable dt = new DataTable("TBLIMPADDR");
+            if (!DbConn.FillTable("Select EMP_NO, ADDR1, ADDR2, ADDR3, POSTAL_CODE from EMPLOYEE Where isnull(ADDR1,space(0)) <> space(0) or isnull(POSTAL_CODE,space(0)) <> space(0)", false, ref dt))
+                return DbConn.ErrMsg;
+            foreach (DataRow r in dt.Rows)
+            {
+                Dictionary<string, object> addr = new Dictionary<string, object>();
+                addr.Add("ADDRESS1", r["ADDR1"]);
+                addr.Add("ADDRESS2", r["ADDR2"]);
+                addr.Add("ADDRESS3", r["ADDR3"]);
+                addr.Add("POSTAL", r["POSTAL_CODE"]);
+                Dictionary<string, object> cond = new Dictionary<string, object>();
+                cond.Add("EMP_NO", r["EMP_NO"]);
+                cond.Add("ADDRESSTYPE", "1");
+                int count = 0;
+                DbConn.RecordCount("Select EMP_NO from ADDRESSES Where EMP_NO=" + DbConn.GetParamSyntax() + "EMP_NO and ADDRESSTYPE='1'", ref count, DbConn.GetParamDictionary(cond));
+                bool ok;
+                if (count > 0)
+                    ok = DbConn.ExecuteNonQuery(DbConn.PrepareUpdateStatement("ADDRESSES", addr, cond), false, DbConn.GetParamDictionary(addr, cond, DbConn.ConditionText));
+                else
+                {
+                    foreach (KeyValuePair<string, object> c in cond)
+                        addr.Add(c.Key, c.Value);
+                    addr.Add("ISDEFAULT", "T");
+                    ok = Insert(ref DbConn, "ADDRESSES", addr);
+                }
+                if (!ok)
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
+        }
+        #endregion
+
         #region "Runs whose code came with no part"
         // The page calls these, but their code stands nowhere and their callers show only what they
         // take and that they answer "PASSED" when done; each answers that it is not available.
@@ -469,12 +761,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return name + " is not available in this build.";
         }
 
-        public string ProcessFileImportOT(ref DbConnect DbConn, string tempid, string filename, string tempname, bool process, bool timecard, string headTable, string detailTable, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The OT/payroll import"); }
-        public string ProcessFileImportIncentive(ref DbConnect DbConn, string tempid, bool trial, Label lblProgress, EO.Web.ProgressBar pbImportStatus, EO.Web.ProgressTaskEventArgs e, ref List<string> listprocessimport) { return NotAvailable("The incentive import"); }
         public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable) { return NotAvailable("The dynamic payroll template"); }
         public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
         public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
-        public string ProcessAddress(ref DbConnect DbConn) { return NotAvailable("The address run"); }
         #endregion
     }
 }
