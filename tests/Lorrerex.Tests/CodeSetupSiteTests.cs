@@ -56,5 +56,34 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// Cost centre allocation (PayrollCodeSetup/N_CostCenterAllocation): the employee and period the page opens on list
+        /// their allocation with its cost centre and percent, which each grid row keeps as its keys.
+        /// </summary>
+        [Fact]
+        public void CostCenterAllocationListsTheEmployeesAllocation()
+        {
+            string[] cleanup = { "DELETE FROM COSTCTR WHERE COST_CENTRE = 'CCSITE'", "DELETE FROM CODE WHERE CATEGORY = 'CST' AND CODE = 'CCSITE'" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/N_CostCenterAllocation.aspx";
+                    string page = site.Get(path);
+                    var selected = System.Text.RegularExpressions.Regex.Matches(page, "<select name=\"(ddlEmployeeNo|ddlPeriod)\"[^>]*>\\s*<option selected=\"selected\" value=\"([^\"]*)\"");
+                    Assert.Equal(2, selected.Count);
+                    TestDatabase.Run(new Dictionary<string, object> { { "EMP", selected[0].Groups[2].Value }, { "PERIOD", selected[1].Groups[2].Value } },
+                        "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('CCSITE', 'COST CENTRE SITE', 'CST')",
+                        "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, DEPARTMENT) VALUES (@EMP, @PERIOD, 60, 'CCSITE', 'GEN')");
+                    page = site.Get(path);
+                    Assert.Contains("COST CENTRE SITE", page);
+                    Assert.Contains("value=\"CCSITE\"", page);
+                }
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
     }
 }
