@@ -27,6 +27,13 @@ INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLE
 ('ADMIN', 'OTH', '15', 'Enhanced Child Care Leave', '0', 'ECHILD_DATE', 'LEAV_TRX', 0, 0, 0),
 ('ADMIN', 'OTH', '16', 'Child Care Leave Taken', '0', 'dtTaken', 'EMP_LVTX', 0, 0, 0)
 GO
+-- AutoPromptingIndex reads the child-care item (15) as the Others grid's eleventh row: items 05 to 10 stand before it.
+IF NOT EXISTS (SELECT 1 FROM PROMPT WHERE USERID = 'ADMIN' AND RPTTYPE = 'OTH' AND REPCODE = '05')
+INSERT INTO PROMPT (USERID, RPTTYPE, REPCODE, REPDESC, ENABLED, FIELDNAME, TABLENAME, OPTIONS, PRDMTH, MONTHVALUE) VALUES
+('ADMIN', 'OTH', '05', 'Confirmation Due', '0', 'CONFIRM_DUE_DATE', 'EMPLOYMT', 0, 0, 0), ('ADMIN', 'OTH', '06', 'Next Increment', '0', 'NEXT_INCR_DATE', 'EMP_PROS', 0, 0, 0),
+('ADMIN', 'OTH', '07', 'Retirement', '0', 'RETIRE_AGE_DATE', 'EMPLOYEE', 0, 0, 0), ('ADMIN', 'OTH', '08', 'IC Expiry', '0', 'IC_EXPIRED_DATE', 'EMPLOYEE', 0, 0, 0),
+('ADMIN', 'OTH', '09', 'Medical Check-up', '0', 'MED_CHECKUP_DATE', 'EMPLOYEE', 0, 0, 0), ('ADMIN', 'OTH', '10', 'Re-employment', '0', 'DATE_RE_EMPLOYMENT', 'EMPLOYEE', 0, 0, 0)
+GO
 -- The child-care leave item's entitlement of the month (AutoPromptAdapter's ECHILD_DATE load reads it as TXENTITLE).
 IF COL_LENGTH('dbo.EMP_LVTX', 'TXENTITLE_1') IS NULL
 ALTER TABLE [dbo].[EMP_LVTX] ADD [TXENTITLE_1] FLOAT NULL

@@ -83,6 +83,40 @@ namespace Lorrerex.Tests
             });
         }
 
+        // The index's Others grid (Singapore): the child-care item's row (15) ticked, the leave codes typed are saved as
+        // E_SETUP0's ChildCareCode.
+        [Fact]
+        public void AutoPromptIndexSavesTheChildCareCodesOfTheChildCareItem()
+        {
+            string code = "CC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code } };
+            const string param = "WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'ChildCareCode'";
+            System.Data.DataTable old = Read("SELECT VALUE FROM E_SETUP0 " + param), items = Read("SELECT ID, ENABLED FROM PROMPT WHERE USERID = 'ADMIN' AND RPTTYPE = 'OTH'");
+            try
+            {
+                Run(p, "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@C, 'Child care ' + @C, 'LEA', 1)");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/AutoPromptingIndex.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "__EVENTTARGET", "ddlSelection" }, { "ddlSelection", "3" } });
+                    var fields = new Dictionary<string, string> { { "ddlSelection", "3" }, { "txtChildCare", code }, { "btnSave", "btnSave" } };
+                    foreach (Match m in Regex.Matches(html, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"(GridOther[^\"]+)\""))
+                        fields[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    fields[Regex.Match(html, "<td>15</td>\\s*<td>\\s*<input[^>]*name=\"([^\"]+)\"").Groups[1].Value] = "on";
+                    site.PostBack(page, html, fields);
+                    Assert.Equal(code, Read("SELECT VALUE FROM E_SETUP0 " + param).Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM CODE WHERE CODE = @C AND CATEGORY = 'LEA'",
+                    old.Rows.Count == 0 ? "DELETE FROM E_SETUP0 " + param : "UPDATE E_SETUP0 SET VALUE = '" + old.Rows[0][0].ToString().Replace("'", "''") + "' " + param);
+                foreach (System.Data.DataRow r in items.Rows)
+                    Run(new Dictionary<string, object> { { "@I", r["ID"] }, { "@N", r["ENABLED"] } }, "UPDATE PROMPT SET ENABLED = @N WHERE ID = @I");
+            }
+        }
+
         private static void PromptReportShowsTheContractExpiry(string id, string user, string[] userCleanup)
         {
             // The item's heading, then his line: number, name, age, hired date and contract expiry.
