@@ -7,6 +7,7 @@ using System.Security.Principal;
 using System.Web;
 using System.Web.Services;
 using Lorrerex.eSolution.Class;
+using Lorrerex.eSolution.ePayroll;
 using Lorrerex.WebUtil;
 
 /// <summary>
@@ -21,6 +22,10 @@ public partial class EPayroll : System.Web.Services.WebService
     public EPayroll()
     {
     }
+
+    // The sign-in's cycle and period (its LoginToken), which the pay data entry works on.
+    private static Lorrerex.eSolution.ePayroll.BO.Cycle SignInCycle => new Lorrerex.eSolution.ePayroll.BO.Cycle { sCycle = LoginSession.Cycle };
+    private static Lorrerex.eSolution.ePayroll.BO.Period[] SignInPeriods => new[] { new Lorrerex.eSolution.ePayroll.BO.Period { Value = LoginSession.Period }, new Lorrerex.eSolution.ePayroll.BO.Period { Value = LoginSession.Period } };
     #region Download Data
     [WebMethod(EnableSession=true)]
     public byte[] Export_DownloadExcel(int id, Lorrerex.eSolution.ePayroll.BO.AccessToken Accesstoken)
@@ -29,14 +34,14 @@ public partial class EPayroll : System.Web.Services.WebService
         try
         {
             Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
-            Lorrerex.eSolution.ePayroll.BO.Cycle Cycle = (Lorrerex.eSolution.ePayroll.BO.Cycle)Session["CYCLE_Code"];
+            Lorrerex.eSolution.ePayroll.BO.Cycle Cycle = SignInCycle;
             Lorrerex.eSolution.ePayroll.BO.ReportUtility reportUtil = null;
             Lorrerex.eSolution.ePayroll.BO.Query query = null;
 
-            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Convert.ToString(Session["OUT_REPORT_UTIL_PK"]), Accesstoken);
+            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(EPayrollSession.QueryID, Accesstoken);
 
-            System.Data.DataSet ds = bal.GetPivotTableValue(Cycle, reportUtil, query, null, Accesstoken);
+            System.Data.DataSet ds = bal.GetPivotTableValue(Cycle, reportUtil, query, SignInPeriods, Accesstoken);
 
             ds.DataSetName = "Report";
 
@@ -58,9 +63,9 @@ public partial class EPayroll : System.Web.Services.WebService
             Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
             Lorrerex.eSolution.ePayroll.BO.Query query = null;
 
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(EPayrollSession.QueryID, Accesstoken);
 
-            System.Data.DataSet ds = bal.GetPivotTableValue(null, null, query, null, Accesstoken);
+            System.Data.DataSet ds = bal.GetPivotTableValue(SignInCycle, new Lorrerex.eSolution.ePayroll.BO.ReportUtility(), query, SignInPeriods, Accesstoken);
             ds.DataSetName = "Report";
 
             bytes = DBUtil.ExportExcel(ds, true, "/ePayroll/Template/ExcelReport.xls", HttpContext.Current.Server.MapPath("~"), "ReportSheet");
@@ -174,7 +179,7 @@ public partial class EPayroll : System.Web.Services.WebService
     {
         Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
         var lstParam = (ArrayList)obj;
-        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(EPayrollSession.QueryID, Accesstoken);
         return WebBlock.DataTable2ArrayList(bal.RetrieveDeductionCount(Convert.ToString(lstParam[0]), Convert.ToString(lstParam[1]), Convert.ToBoolean(lstParam[2]), Convert.ToString(lstParam[3]), Accesstoken, query).Tables[0]);
     }
 
@@ -183,7 +188,7 @@ public partial class EPayroll : System.Web.Services.WebService
     {
         Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
         var lstParam = (ArrayList)obj;
-        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
+        Lorrerex.eSolution.ePayroll.BO.Query query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(EPayrollSession.QueryID, Accesstoken);
         bool isMultiCurrency = WebBlock.CmpyCtryFK(query) == null;
         return WebBlock.DataTable2ArrayList(bal.RetrieveAllowanceCount(Convert.ToString(lstParam[0]), Convert.ToString(lstParam[1]), Convert.ToString(lstParam[2]), Convert.ToBoolean(lstParam[3]), Accesstoken, query, isMultiCurrency).Tables[0]);
     }
@@ -193,24 +198,14 @@ public partial class EPayroll : System.Web.Services.WebService
     {
         Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient bal = new Lorrerex.eSolution.ePayroll.PhtrxService.PhtrxBALClient();
 
-        Lorrerex.eSolution.ePayroll.BO.Period prd1 = (Lorrerex.eSolution.ePayroll.BO.Period)Session["PERIOD1Code"];
-        Lorrerex.eSolution.ePayroll.BO.Period prd2 = (Lorrerex.eSolution.ePayroll.BO.Period)Session["PERIOD2Code"];
-        Lorrerex.eSolution.ePayroll.BO.Cycle Cycle = (Lorrerex.eSolution.ePayroll.BO.Cycle)Session["CYCLE_Code"];
+        Lorrerex.eSolution.ePayroll.BO.Cycle Cycle = SignInCycle;
         Lorrerex.eSolution.ePayroll.BO.ReportUtility reportUtil = null;
         Lorrerex.eSolution.ePayroll.BO.Query query = null;
 
-        if (Session["OUT_REPORT_UTIL_PK"] != null)
-        {
-            reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Session["OUT_REPORT_UTIL_PK"].ToString(), Accesstoken);
-        }
-        if (Session["SAVED_QUERY_PK"] != null)
-        {
-            query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(Convert.ToInt32(Session["SAVED_QUERY_PK"]), Accesstoken);
-        }
-        
-        Lorrerex.eSolution.ePayroll.BO.Period[] PayrollPeriod = new Lorrerex.eSolution.ePayroll.BO.Period[2];
-        PayrollPeriod[0] = prd1;
-        PayrollPeriod[1] = prd2;
+        reportUtil = (Lorrerex.eSolution.ePayroll.BO.ReportUtility)WebBlock.ReportUtilityGetByPk(Convert.ToString(Session["OUT_REPORT_UTIL_PK"]), Accesstoken);
+        query = (Lorrerex.eSolution.ePayroll.BO.Query)WebBlock.QueryGetByPk(EPayrollSession.QueryID, Accesstoken);
+
+        Lorrerex.eSolution.ePayroll.BO.Period[] PayrollPeriod = SignInPeriods;
 
         DataSet ds = bal.GetPivotTableValue(Cycle, reportUtil, query, PayrollPeriod, Accesstoken);
         
