@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The customer API pages of ReportFlex over HTTP, signed in as ADMIN on the started program (login period 202601):
+    /// the pay history JSON (ApiPayHistory) and the departments' total salary (CustomizeReport/ApiPayrollSubmission),
+    /// each generated and posted to stubs/CustomerApi (127.0.0.1:8791, db/94's addresses), started here where it is
+    /// not running yet. Each test makes its own employee and removes it and the rows its run wrote again.
+    /// </summary>
+    public class CustomerApiSiteTests
+    {
+        private static Process StartCustomerApi()
+        {
+            try { using (new TcpClient("127.0.0.1", 8791)) return null; }
+            catch (SocketException) { }
+            string dir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "CustomerApi"))) dir = Path.GetDirectoryName(dir);
+            var api = Process.Start(new ProcessStartInfo("python3", Path.Combine(dir, "stubs", "CustomerApi", "server.py") + " 8791") { UseShellExecute = false });
+            for (int i = 0; i < 50; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", 8791)) return api; }
+                catch (SocketException) { System.Threading.Thread.Sleep(100); }
+            }
+            return api;
+        }
+
+        private static string[] RemoveEmployee(string emp) => new[]
+        {
+            "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'",
+            "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+        };
+
+        private static readonly string[] RemovePayHistory =
+        {
+            "DELETE FROM API_PAYHISTORY_LOG WHERE JSON_ID IN (SELECT ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601')",
+            "DELETE FROM API_PAYHIS_DETAIL WHERE JSON_ID IN (SELECT ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601')",
+            "DELETE FROM API_PAYHIS_HEADER WHERE PERIOD = '202601'",
+        };
+
+        /// <summary>
+        /// Pay history API: the page lists the JSON kept for the period with its employees; Call API posts it with the
+        /// vendor id and key of WEBAPIKEY, and the customer's answer is shown and logged as passed.
+        /// </summary>
+        [Fact]
+        public void ApiPayHistoryPostsThePeriodsJsonToTheCustomerApi()
+        {
+            Run(RemovePayHistory);
+            Run(RemoveEmployee("APIPH1"));
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, DEPARTMENT_CODE) VALUES ('APIPH1', 'PAY HISTORY API TEST', 'DEMO', '2020-01-06', 'GEN')",
+                "INSERT INTO API_PAYHIS_HEADER (PERIOD, USER_ID, JSON_DATA) VALUES ('202601', 'ADMIN', '{\"salary\":[{\"EmployeeCode\":\"APIPH1\"}]}')",
+                "INSERT INTO API_PAYHIS_DETAIL (EMP_NO, CYCLE, JSON_ID) SELECT 'APIPH1', 'E', ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601'");
+            Process api = StartCustomerApi();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/ApiPayHistory.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("<td>APIPH1</td><td>PAY HISTORY API TEST</td><td>General</td><td>E</td>", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnCallApi", "btnCallApi" } });
+                    Assert.Contains("Status Code: 200: 1 salary records of APIPH1 received", html);
+                    DataTable log = Read("SELECT API_STATUS FROM API_PAYHISTORY_LOG WHERE JSON_ID IN (SELECT ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601')");
+                    Assert.Equal("Pass", log.Rows[0]["API_STATUS"].ToString());
+                }
+            }
+            finally
+            {
+                if (api != null) { api.Kill(); api.Dispose(); }
+                Run(RemovePayHistory);
+                Run(RemoveEmployee("APIPH1"));
+            }
+        }
+
+        /// <summary>
+        /// Payroll submission to the CYVEFEN API: Generate sums the period's pay by department (man-hours apart) into
+        /// the total salary rows; Send posts each department's total, and the call is logged with what was sent.
+        /// </summary>
+        [Fact]
+        public void ApiPayrollSubmissionGeneratesAndSendsTheDepartmentsTotalSalary()
+        {
+            int lastTotal = Convert.ToInt32(Read("SELECT ISNULL(MAX(ID), 0) M FROM API_TOTAL_SALARY").Rows[0]["M"]);
+            int lastStatus = Convert.ToInt32(Read("SELECT ISNULL(MAX(ID), 0) M FROM WEB_API_STATUS").Rows[0]["M"]);
+            Run(RemoveEmployee("APIPS1"));
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, DEPARTMENT_CODE) VALUES ('APIPS1', 'PAYROLL SUBMISSION API TEST', 'DEMO', '2020-01-06', 'GEN')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, DEPARTMENT) VALUES ('202601', 'E', 'APIPS1', 'BASIC', 'WAGES', 3000, 0, 3000, 22, 'DEMO', 'GEN')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, DEPARTMENT) VALUES ('202601', 'E', 'APIPS1', 'MANHOUR', 'WAGES', 176, 0, 0, 1, 'DEMO', 'GEN')");
+            Process api = StartCustomerApi();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/CustomizeReport/ApiPayrollSubmission.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnGenerate", "btnGenerate" } });
+                    Assert.Contains("Generated successful.", html);
+                    DataTable total = Read("SELECT COMPANY, TOTAL_SALARY, FREQ FROM API_TOTAL_SALARY WHERE ID > " + lastTotal + " AND DEPARTMENT = 'GEN' AND PERIOD = '202601'");
+                    Assert.Equal(1, total.Rows.Count);
+                    Assert.Equal(3000m, Convert.ToDecimal(total.Rows[0]["TOTAL_SALARY"]));
+                    Assert.Equal(176m, Convert.ToDecimal(total.Rows[0]["FREQ"]));
+
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnCallApi", "btnCallApi" } });
+                    Assert.Contains("Data Sent.", html);
+                    Assert.Contains("Department :GEN", html);
+                    DataTable status = Read("SELECT MESSAGE FROM WEB_API_STATUS WHERE ID > " + lastStatus + " AND CLIENT = 'CYVEFEN' AND API_NAME = 'TotalSalary' AND STATUS_CODE = '200'");
+                    Assert.Contains(status.Rows.Cast<DataRow>(), r => r["MESSAGE"].ToString() == "Total salary 3000 of department GEN, period 202601 received");
+                }
+            }
+            finally
+            {
+                if (api != null) { api.Kill(); api.Dispose(); }
+                Run("DELETE FROM API_TOTAL_SALARY WHERE ID > " + lastTotal, "DELETE FROM WEB_API_STATUS WHERE ID > " + lastStatus + " AND CLIENT = 'CYVEFEN'");
+                Run(RemoveEmployee("APIPS1"));
+            }
+        }
+    }
+}
