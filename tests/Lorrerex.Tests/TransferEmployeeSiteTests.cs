@@ -113,6 +113,33 @@ namespace Lorrerex.Tests
             }
         }
 
+        // With AD ids held by one employee only (CFG_PARAM ad_id_duplicate_type 1): the new number keeps the AD id, the source
+        // employee gives his up.
+        [Fact]
+        public void TransferMovesTheAdIdToTheNewNumber()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var numbers = new Dictionary<string, object> { { "@A", "TW" + id }, { "@B", "TX" + id }, { "@W", "AD" + id } };
+            string[] cleanup =
+            {
+                "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
+                "DELETE FROM CFG_PARAM WHERE CODE = 'ad_id_duplicate_type' AND MODULE = 'ePayroll'",
+            };
+            Run(numbers, cleanup);
+            Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, WIN_ID) VALUES (@A, 'Ad Lee', 'DEMO', 'DEMO', '2015-03-01', @W)",
+                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('ad_id_duplicate_type', 'ePayroll', '1')");
+            try
+            {
+                Assert.Contains("Completed...", Transfer(numbers, "chkIsPayrollTrax", ""));
+                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B AND WIN_ID = @W", numbers).Rows.Count);
+                Assert.Equal(1, Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @A AND WIN_ID IS NULL", numbers).Rows.Count);
+            }
+            finally
+            {
+                Run(numbers, cleanup);
+            }
+        }
+
         private static string Transfer(Dictionary<string, object> numbers, string option, string effectiveDate)
         {
             using (var site = new WebSite())

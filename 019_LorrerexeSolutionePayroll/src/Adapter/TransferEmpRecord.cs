@@ -313,9 +313,14 @@ namespace eSolution.ePayroll.Adapters
             return UpdateTempId(ref DbConn, sTable, null, bWithTrans, null);
         }
 
-        // The Malaysian statutory, ID-duplicate and timesheet/claim (e-module) steps: nothing tells what they do.
+        /// <summary>With an AD id (WIN_ID) held by one employee only (ad_id_duplicate_type "1", as CheckAdId reads it), the source employee gives his up to the new number.</summary>
+        public bool UpdateSourceEmployeeNoWinID(ref DbConnect DbConn, bool bWithTrans, string sEmpNo)
+        {
+            return DbConn.ExecuteNonQuery("UPDATE EMPLOYEE SET WIN_ID = NULL WHERE EMP_NO = " + DbConn.ParamSyntax + "EMP_NO", bWithTrans, P(DbConn, "EMP_NO", sEmpNo));
+        }
+
+        // The Malaysian statutory and timesheet/claim (e-module) steps: nothing tells what they do.
         public bool GetTransferTables(string sModule, bool bWithTrans, ref DbConnect DbConn, ref DataTable dt) => throw new NotSupportedException("GetTransferTables: " + NotWritten);
-        public bool UpdateSourceEmployeeNoWinID(ref DbConnect DbConn, bool bWithTrans, string sEmpNo) => throw new NotSupportedException("UpdateSourceEmployeeNoWinID: " + NotWritten);
         public bool UpdateId(ref DbConnect DbConn, string sDb, string sTable, string sParent, string sLink, bool bWithTrans, string sCondition, string sSubQuery) => throw new NotSupportedException("UpdateId: " + NotWritten);
         public bool UpdateEmpStatutory(ref DbConnect DbConn, bool bWithTrans, TransferEmpRecItem item) => throw new NotSupportedException("UpdateEmpStatutory: " + NotWritten);
         public bool TransferEModuleLink(ref DbConnect DbConn, TransferEmpRecItem item) => throw new NotSupportedException("TransferEModuleLink: " + NotWritten);
