@@ -554,8 +554,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
  LEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.PERIOD = '" + EscapeQuote(itemPayroll.Period2) + @"'
  INNER JOIN P_HTRX P ON EMPLOYEE.EMP_NO = P.EMPCODE AND P.PERIOD BETWEEN '" + EscapeQuote(itemPayroll.Period) + @"' AND '"+ EscapeQuote(itemPayroll.Period2) + @"'
  WHERE EMPLOYEE.EMP_NO BETWEEN '" + EscapeQuote(itemPayroll.EmpNoFrom) + "' AND '" + EscapeQuote(itemPayroll.EmpNoTo) + @"'
- AND EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + @")
- AND EMPLOYEE.COST_CENTRE_CODE IN (" + itemPayroll.CstFromTo + @")
+" + (string.IsNullOrEmpty(itemPayroll.DepFromTo) ? "" : " AND EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ")") + @"
+" + (string.IsNullOrEmpty(itemPayroll.CstFromTo) ? "" : " AND EMPLOYEE.COST_CENTRE_CODE IN (" + itemPayroll.CstFromTo + ")") + @"
  AND(P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND PAYCODE IN('BASIC', 'GROSS_WAGE', 'NETT_WAGE', 'TOTAL_ALLOWANCE', 'TOTAL_DEDUCTION')
  -- AND(AMT_EE <> 0 OR AMT_ER <> 0)

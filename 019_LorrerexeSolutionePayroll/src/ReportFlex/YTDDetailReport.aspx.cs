@@ -228,6 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             PayrollProfileItem objPayrollProfile = new PayrollProfileItem();
             objPayrollProfile.EmpNoFrom = strEmpNoFrom;
             objPayrollProfile.EmpNoTo = strEmpNoTo;
+            objPayrollProfile.EmployeeList = (System.Collections.Generic.List<ListItem>)Session["YTDEmployeeList"];
             objPayrollProfile.Period = strPeriodFrom;
             objPayrollProfile.Period2 = strPeriodTo;
             // CurrentPeriod comes from the login token, not from the chosen range.

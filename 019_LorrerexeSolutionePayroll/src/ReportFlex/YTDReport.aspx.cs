@@ -146,8 +146,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         
         protected void Page_Load(object sender, EventArgs e)
         {
-            sUserId = EPayrollToken.SUserId.ToUpper().ToString();
-            year = LoginToken.Year.ToInt();
+            sUserId = EPayrollSession.sUserId.ToUpper().ToString();
+            year = LoginSession.Year.ToInt();
             // These strings are parsed with the current culture, so "31/12/yyyy" only converts
             // under a day-first culture.
             FromDate = Convert.ToDateTime("01/01/" + year.ToString());
@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 {
                     { "EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY" }, { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" }
                 });
-            query.XQuery = EPayrollToken.XQuery;
+            query.XQuery = EPayrollSession.XQuery;
             query.WageQuery = ReportEngine.HideWage();
             accessToken = GetAccessToken();
             // Only one pair of export buttons is shown. The async pair goes through the progress
@@ -193,12 +193,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (!Page.IsPostBack)
             {
                 Period period = new Period();
-                period.Value = LoginToken.Period;
+                period.Value = LoginSession.Period;
                 BindDDLPeriod(ddlPeriodFrom, period);
                 BindDDLPeriod(ddlPeriodTo, period);
                 query.Period = ddlPeriodTo.SelectedValue.Trim();
-                string periodYear = LoginToken.Year;
-                string periodMonth = LoginToken.Period;
+                string periodYear = LoginSession.Year;
+                string periodMonth = LoginSession.Period;
                 // Period values are yyyymm strings, so year + "01" selects January of the login
                 // year. For example, "2024" becomes "202401".
                 ddlPeriodFrom.SelectedValue = periodYear + "01";
@@ -215,7 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             // Rebuilt on every request because the field is not kept across postbacks. The export
             // handlers depend on it.
-            query.Period = LoginToken.Period.Trim();
+            query.Period = LoginSession.Period.Trim();
             query.PeriodIn = ReportEngine.GetPeriodRangeQueryString(ddlPeriodFrom.SelectedValue.ToString().Trim(), ddlPeriodTo.SelectedValue.ToString().Trim());
             adpPayRoll.MultiCurrencyHelper = new MultiCurrencyFAMOUNTHelper((EPayrollSession.sMultiCurrency.Trim().ToLower() == "multi") && (!(EPayrollSession.sMultiCurrencyFollowLocalAmt == "1")));
         }
@@ -552,7 +552,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 return;
             }
             else
+            {
+                Session["PeriodFrom"] = strPeriodFrom; Session["PeriodTo"] = strPeriodTo; Session["strMonth"] = strMonth;
+                Session["strEmpNoFrom"] = strEmpNoFrom; Session["strEmpNoTo"] = strEmpNoTo; Session["strGroupBy1"] = strGroupBy1;
+                Session["strGroupby2"] = strGroupBy2; Session["strOrderby"] = strOrderby; Session["PageFlag"] = chkboxGroup.Checked ? "1" : "0";
+                Session["QueryString"] = strQueryString; Session["sUserId"] = sUserId; Session["strCycle"] = strCycle.Replace("','", ",");
                 Response.Redirect("YTDDetailReport.aspx");
+            }
         }
 
         /// <summary>
@@ -560,7 +566,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         /// </summary>
         private void CheckBoxList_AutoSelect()
         {
-            string strCurrentCycleOfPeriod = LoginToken.Cycle.ToString().Trim();
+            string strCurrentCycleOfPeriod = LoginSession.Cycle.ToString().Trim();
             for (int i = 0; i < ckbCycle1.Items.Count; i++)
             {
                 if (ckbCycle1.Items[i].Value == strCurrentCycleOfPeriod)
@@ -926,7 +932,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             UpdateProgressBar(10);
 
             // An empty query code is shown as "ALL".
-            string strTitle = EPayrollToken.QueryCode;
+            string strTitle = EPayrollSession.QueryCode;
             strTitle = strTitle == "" ? "ALL" : strTitle;
 
             xls.Open(MapPath(strFilePath));
@@ -1112,7 +1118,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             criteria.EmployeeList = criteria.EmployeeList = Session["YTDEmployeeList"] != null ? (List<ListItem>)Session["YTDEmployeeList"] : criteria.EmployeeList;
             criteria.Period = strPeriodFrom;
             criteria.Period2 = strPeriodTo;
-            criteria.CurrentPeriod = LoginToken.Period.Trim();
+            criteria.CurrentPeriod = LoginSession.Period.Trim();
             criteria.Cycle = strCycle;
             criteria.GB1 = strGroupBy1 == "COSTCENTER" ? "COST_CENTRE" : strGroupBy1;
             criteria.GB2 = strGroupBy2 == "COSTCENTER" ? "COST_CENTRE" : strGroupBy2;
@@ -1529,7 +1535,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 {
                     string sGuid = Guid.NewGuid().ToString();
                     string outFile = "ytdDetail_" + sGuid;
-                    string sPath = Server.MapPath("~/ePayroll/Upload/ReportFlex/TempYtdDetail/" + EPayrollToken.SCompanyCode.ToUpper().ToString().Trim() + "/");
+                    string sPath = Server.MapPath("~/ePayroll/Upload/ReportFlex/TempYtdDetail/" + EPayrollSession.SCompanyCode.ToUpper().ToString().Trim() + "/");
                     outFile = reportFormat == ReportFormat.PDF ? outFile + ".pdf" : outFile + ".xlsx";
                     string fullPath = Path.Combine(sPath, outFile);
 
