@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 {
     public partial class BankExportEngine
     {
-        private DataTable ComputeAmountBySplitEmployee(DataTable dt, bool AllowDuplicateEmpNo = false)
+        protected DataTable ComputeAmountBySplitEmployee(DataTable dt, bool AllowDuplicateEmpNo = false)
         {
             DataTable dtNew = dt.Clone();
             DataTable dtEmps = new DataView(dt).ToTable(true, new string[] { "EMPCODE" });

@@ -19,19 +19,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
     {
         private Workbook _tcWorkBook;
         // Made when a workbook format first needs it (ExcelOpen).
-        private Workbook tcWorkBook { get { return _tcWorkBook ?? (_tcWorkBook = new Workbook()); } }
-        private Worksheets tcWorkSheets;
-        private Worksheet tcWorkSheet;
-        private Cells cell;
+        protected Workbook tcWorkBook { get { return _tcWorkBook ?? (_tcWorkBook = new Workbook()); } }
+        protected Worksheets tcWorkSheets;
+        protected Worksheet tcWorkSheet;
+        protected Cells cell;
 
-        private string ListEMPBICCode(List<string> empCodes)
+        protected string ListEMPBICCode(List<string> empCodes)
         {
             if (empCodes == null || empCodes.Count == 0)
                 return string.Empty;
             return "BIC code is empty for employee(s): " + string.Join(", ", empCodes.ToArray());
         }
 
-        private string ListEMPCodeBankAcc(List<string> empCodes)
+        protected string ListEMPCodeBankAcc(List<string> empCodes)
         {
             if (empCodes == null || empCodes.Count == 0)
                 return string.Empty;
@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// X0..X5: "version|encoding", the namespace, the second root tag, the transaction tag, the
         /// tag path the transactions go under and the tag that starts each transaction.
         /// </summary>
-        private List<string> LoadXML_BaseComponents(ref DbConnect dbconn)
+        protected List<string> LoadXML_BaseComponents(ref DbConnect dbconn)
         {
             List<string> components = new List<string>();
             Dictionary<string, object> dic = new Dictionary<string, object>();
@@ -61,7 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// A multi-page bank pays from the settlement account chosen on the page: its bank, branch
         /// and number (COMPANIES_BANKS) replace the company's first account.
         /// </summary>
-        private bool GetSettlementInfo(ref DbConnect dbconn)
+        protected bool GetSettlementInfo(ref DbConnect dbconn)
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
             dic.Add("COMPANYCODE", _engineParams.company ?? string.Empty);
@@ -90,11 +90,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// (TRANSFER_TO_PAYROLL, PERIOD_TO_TRANSFER, ALLW_DED_CODE $CLMGIRO), on the caller's
         /// connection and transaction.
         /// </summary>
-        private void UpdateClaimPaymentPeriod(ref IDbConnection DbConn, ref IDbTransaction dbTrans, string period)
+        protected void UpdateClaimPaymentPeriod(ref IDbConnection DbConn, ref IDbTransaction dbTrans, string period)
         {
             IDbCommand cmd = DbConn.CreateCommand();
             cmd.Transaction = dbTrans;
             cmd.CommandText = ClaimPeriodUpdate;
+            AddParameter(cmd, "PERIOD", period);
+            AddParameter(cmd, "CYCLE", _staticParams.LoginCycle ?? string.Empty);
+            cmd.ExecuteNonQuery();
+        }
+
+        /// <summary>The same marking; "pro3" marks only the claims already coded $CLMGIRO.</summary>
+        protected void UpdateClaimPaymentPeriod(ref IDbConnection DbConn, ref IDbTransaction dbTrans, string period, string solutionVersion)
+        {
+            if (solutionVersion != "pro3")
+            {
+                UpdateClaimPaymentPeriod(ref DbConn, ref dbTrans, period);
+                return;
+            }
+            IDbCommand cmd = DbConn.CreateCommand();
+            cmd.Transaction = dbTrans;
+            cmd.CommandText = ClaimPeriodUpdate.Replace("(ALLW_DED_CODE IS NULL OR ALLW_DED_CODE = '' OR ALLW_DED_CODE = '$CLMGIRO')", "ALLW_DED_CODE = '$CLMGIRO'");
             AddParameter(cmd, "PERIOD", period);
             AddParameter(cmd, "CYCLE", _staticParams.LoginCycle ?? string.Empty);
             cmd.ExecuteNonQuery();
@@ -109,7 +125,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         }
 
         /// <summary>The same marking for the login cycle only (its claims are queried by cycle).</summary>
-        private void UpdateClaimPaymentPeriodUNIX(ref DbConnect dbconn, string cycle, string period)
+        protected void UpdateClaimPaymentPeriodUNIX(ref DbConnect dbconn, string cycle, string period)
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
             dic.Add("PERIOD", period);
@@ -121,17 +137,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// One row per employee bank account with the claims paid by bank in the period (the
         /// columns of getMainQry; NETT_WAGE the sum of the claims' EMPLOYER_AMOUNT).
         /// </summary>
-        private string getMainQryClaim()
+        protected string getMainQryClaim()
         {
             return getMainQryClaim("");
         }
 
-        private string getMainQryClaimUNIX()
+        protected string getMainQryClaimUNIX()
         {
             return getMainQryClaim("AND MEDICAL.CYCLE = '" + (_staticParams.LoginCycle ?? string.Empty).Replace("'", "''") + "' ");
         }
 
-        private string getMainQryClaim(string cycleQry)
+        protected string getMainQryClaim(string cycleQry)
         {
             string companyQry = _staticParams.CSelectCompany == null || _staticParams.CSelectCompany == "ALL" ? "" :
                 "AND EMPLOYEE.COMPANYCODE = '" + _staticParams.CSelectCompany.Replace("'", "''") + "' ";
@@ -150,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// UOB CMS hash total: 0 starts it, 1 adds the current employee (the digits of the bank
         /// account number plus the amount in cents).
         /// </summary>
-        private void doHashTotalUOBCMS(int step)
+        protected void doHashTotalUOBCMS(int step)
         {
             if (step == 0)
             {

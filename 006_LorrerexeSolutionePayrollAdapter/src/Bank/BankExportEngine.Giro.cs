@@ -21,8 +21,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
     /// </summary>
     public partial class BankExportEngine
     {
-        private MemoryStream _memoryStream;
-        private StreamWriter _streamWriter;
+        protected MemoryStream _memoryStream;
+        protected StreamWriter _streamWriter;
         private DataRow _currentRow;
 
         public void setStaticParams(StaticParams sp)
@@ -88,7 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// The company and its paying bank account (COMPANIES, COMPANIES_BANKS; the employer
         /// account chosen on the page when there is one).
         /// </summary>
-        private bool preparePayPara()
+        protected bool preparePayPara()
         {
             DbConnect dbCon = new DbConnect();
             dbCon.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
@@ -115,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// One row per employee bank account paid in the period and cycles (BANKTRX), with the
         /// employee's name, NRIC, pay group and the account's branch, share and BIC (EMP_BNK).
         /// </summary>
-        private string getMainQry()
+        protected string getMainQry()
         {
             string companyQry = _staticParams.CSelectCompany == null || _staticParams.CSelectCompany == "ALL" ? "" :
                 "AND EMPLOYEE.COMPANYCODE = '" + _staticParams.CSelectCompany.Replace("'", "''") + "' ";
@@ -129,7 +129,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 "ORDER BY BANKTRX.EMP_NO, BANKTRX.BANK_AC_NO";
         }
 
-        private void loopQuery(DbConnect dbconn)
+        protected void loopQuery(DbConnect dbconn)
         {
             loopHeaderControl(ref dbconn);
             loopOtherDetail("A", ref dbconn);
@@ -138,28 +138,34 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             loopFooterDetail(ref dbconn);
         }
 
-        private List<string> loopHeaderControl(ref DbConnect dbconn)
+        protected List<string> loopHeaderControl(ref DbConnect dbconn)
         {
             return writeRecords("H", null, dbconn);
         }
 
-        private List<string> loopFooterDetail(ref DbConnect dbconn)
+        protected List<string> loopFooterDetail(ref DbConnect dbconn)
         {
             return writeRecords("F", null, dbconn);
         }
 
-        private List<string> loopOtherDetail(string type, ref DbConnect dbconn)
+        protected List<string> loopOtherDetail(string type, ref DbConnect dbconn)
         {
             return writeRecords(type, null, dbconn);
         }
 
         /// <summary>One detail record per employee bank account with a positive amount.</summary>
-        private List<string> loopDetailControl(ref DbConnect dbconn)
+        protected List<string> loopDetailControl(ref DbConnect dbconn)
         {
             List<string> lines = new List<string>();
             DataTable dtEmployee = new DataTable();
             if (!dbconn.OpenTable(_engineParams.sMainQuery, dtEmployee))
                 return lines;
+            return loopDetailRows(dtEmployee, dbconn);
+        }
+
+        protected List<string> loopDetailRows(DataTable dtEmployee, DbConnect dbconn)
+        {
+            List<string> lines = new List<string>();
             _engineParams.nRec = 0;
             foreach (DataRow dr in dtEmployee.Rows)
             {

@@ -8,8 +8,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
     /// </summary>
     public partial class BankExportEngine
     {
-        private StaticParams _staticParams;
-        private EngineParams _engineParams;
+        protected StaticParams _staticParams;
+        protected EngineParams _engineParams;
 
         public BankExportEngine()
         {

@@ -13,11 +13,39 @@ using Lorrerex.eSolution.ePayroll.Adapters.FlexcelReports;
 using System.Xml.Linq;
 using FlexCel.XlsAdapter;
 using Lorrerex.eSolution.ePayroll.BankExport.Controllers;
+using MethodsUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 {
-    public partial class BankExportEngineMYS
+    public partial class BankExportEngineMYS : BankExportEngine
     {
+        // A claim GIRO's rows, split by account share.
+        private DataTable tempdt;
+
+        private bool GetSettlementInfo()
+        {
+            DbConnect dbconn = new DbConnect();
+            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+            bool found = GetSettlementInfo(ref dbconn);
+            dbconn.CloseConnection();
+            return found;
+        }
+
+        /// <summary>The whole file; a claim GIRO's detail records come from tempdt.</summary>
+        private void loopQuery(DbConnect dbconn, bool claim)
+        {
+            if (!claim)
+            {
+                loopQuery(dbconn);
+                return;
+            }
+            loopHeaderControl(ref dbconn);
+            loopOtherDetail("A", ref dbconn);
+            loopDetailRows(tempdt, dbconn);
+            loopOtherDetail("Z", ref dbconn);
+            loopFooterDetail(ref dbconn);
+        }
+
         #region excel
         /// <summary>
         /// Loads Blank.xls as the template and clears its first 1000 rows, so a workbook left over

@@ -214,6 +214,9 @@ namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers
 
         public string LoginCycle { get; set; }
 
+        /// <summary>"pro3" (the API solution): a claim GIRO marks only the claims already coded $CLMGIRO.</summary>
+        public string SolutionVersion { get; set; }
+
 
         public bool cbxPeriodCycleQuery { get; set; }
 

@@ -120,7 +120,8 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     aud.TranStamp = DateTime.Now;
                     aud.Otherdesciption = EPayrollSession.XQuery != string.Empty ? "AD-HOC QUERY USED" : "";
                     bal.InsertAuditMain(aud, accesstoken);
-                    BankExportEngine script = new BankExportEngine();
+                    // A Malaysian payroll's file goes through the Malaysian engine, whose members hide the base's.
+                    dynamic script = EPayrollSession.Country == "MALAYSIA" ? new BankExportEngineMYS() : new BankExportEngine();
 
                     byte[] fileContentArr = null;
                     System.IO.MemoryStream strm = null;
