@@ -76,9 +76,9 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                if (api != null) { api.Kill(); api.Dispose(); }
                 Run(RemovePayHistory);
                 Run(RemoveEmployee("APIPH1"));
+                if (api != null) { api.Kill(); api.Dispose(); }
             }
         }
 
@@ -118,9 +118,9 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                if (api != null) { api.Kill(); api.Dispose(); }
                 Run("DELETE FROM API_TOTAL_SALARY WHERE ID > " + lastTotal, "DELETE FROM WEB_API_STATUS WHERE ID > " + lastStatus + " AND CLIENT = 'CYVEFEN'");
                 Run(RemoveEmployee("APIPS1"));
+                if (api != null) { api.Kill(); api.Dispose(); }
             }
         }
     }
