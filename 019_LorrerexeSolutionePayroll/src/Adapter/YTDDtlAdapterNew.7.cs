@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     using ReportEngine = Lorrerex.eSolution.ePayroll.Adapters.ReportEngine;
     public partial class YTDDtlAdapterNew
     {
-        private CompanynameAdapter adpCompanyName;
+        private CompanynameAdapter adpCompanyName = new CompanynameAdapter();
 
         public MultiCurrencyFAMOUNTHelper MultiCurrencyHelper { get; set; }
         private static string EscapeQuote(string sValue)
