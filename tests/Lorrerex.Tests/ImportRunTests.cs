@@ -124,6 +124,47 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The dynamic payroll import: the generate button gives the template a column for each allowance code of the year,
+        /// named by its code; a file whose headings name some of them in any order is imported by them into TABLE_REF.
+        /// </summary>
+        [Fact]
+        public void DynamicPayrollImportTakesTheFileColumnsByTheirHeadings()
+        {
+            string t = "D" + code, file = "DYN" + code + ".csv";
+            string[] cleanup = Cleanup(t, file, "IMPFL_ADMIN_DYN" + code).Concat(new[]
+            {
+                "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'",
+                "IF OBJECT_ID('IMPORTTRXDTDYN') IS NOT NULL DELETE FROM IMPORTTRXDTDYN WHERE TEMPID IN (SELECT TEMPID FROM IMPORTTRXHDDYN WHERE TEMPNAME = '" + t + "')",
+                "IF OBJECT_ID('IMPORTTRXHDDYN') IS NOT NULL DELETE FROM IMPORTTRXHDDYN WHERE TEMPNAME = '" + t + "'",
+            }).ToArray();
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run(
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'IMPORT RUN TEST', '" + code + "', '2020-02-01', 'DEMO', 'DEMO')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + code + "', '2026', 'DYNAMIC IMPORT ALLOWANCE')", Header(t, "DYNAMICPAYROLL"));
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "AddOn/WebImportModOS.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "__EVENTTARGET", "ddlTempIDProc" }, { "__EVENTARGUMENT", "" }, { "ddlTempIDProc", t } });
+                    Assert.Contains("Template column was generated successfully.", site.PostBack(path, page, new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } }));
+                }
+                Assert.Equal("EMPLOYEE AMOUNT", TestDatabase.Read("SELECT FIELDCODE FROM IMPORTTRXDT WHERE TEMPID = '" + t + "' AND COLUMNDESC = '" + code + "'").Rows[0][0].ToString().Trim());
+                Run(t, file, code + ",EMPCODE\n75," + code + "\n");
+                DataRow row = TestDatabase.Read("SELECT * FROM TABLE_REF WHERE DOCNAME = '" + file + "'").Rows.Cast<DataRow>().Single();
+                Assert.Equal(code, row["EMP_NO"].ToString().Trim());
+                Assert.Equal(code, row["FIELD"].ToString().Trim());
+                Assert.Equal(75.0, Convert.ToDouble(row["VALUE_EE"]));
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                DeleteUpload(file);
+            }
+        }
+
+        /// <summary>
         /// The address button: an employee whose imported address (EMPLOYEE ADDR1-3, POSTAL_CODE) is set and who has no
         /// local address gets it as his default type 1 address (ADDRESSES); the seeded addresses it rewrites are restored.
         /// </summary>
@@ -212,7 +253,7 @@ namespace Lorrerex.Tests
 
         private static string Header(string template, string type)
         {
-            return "INSERT INTO IMPORTTRXHD (TEMPID, TEMPTYPEID, TEMPNAME, TEMPFILEFORMAT, TEMPFORMAT, TEMPISACTIVE, TEMPWORKSHEET, TEMPFILENAME) VALUES ('" + template + "', '" + type + "', 'IMPORT RUN TEST', '2', 'dd/MM/yyyy', 'T', '1', '')";
+            return "INSERT INTO IMPORTTRXHD (TEMPID, TEMPTYPEID, TEMPNAME, TEMPFILEFORMAT, TEMPFORMAT, TEMPISACTIVE, TEMPWORKSHEET, TEMPFILENAME) VALUES ('" + template + "', '" + type + "', '" + template + "', '2', 'dd/MM/yyyy', 'T', '1', '')";
         }
 
         private static string Column(string template, int seq, string field, string paycode, string tableType, string rateType, string tcmap)

@@ -753,17 +753,108 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
         #endregion
 
-        #region "Runs whose code came with no part"
-        // The page calls these, but their code stands nowhere and their callers show only what they
-        // take and that they answer "PASSED" when done; each answers that it is not available.
-        private static string NotAvailable(string name)
+        #region "Dynamic payroll templates"
+        /// <summary>
+        /// The generate button of a dynamic payroll template: its master columns (IMPORTTRXDT), an EMPCODE column and an
+        /// EMPLOYEE AMOUNT column (table type ALLOWANCE) for each allowance code of the login period's year, each named by
+        /// its code; columns the template has already stay.
+        /// </summary>
+        public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname)
         {
-            return name + " is not available in this build.";
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempname);
+            param.Add("YEAR", Period().Substring(0, 4));
+            DataTable cols = new DataTable("TBLDYNCOLS"), codes = new DataTable("TBLDYNCODES");
+            if (!DbConn.FillTable("Select FIELDCODE, PAYCODE, COLUMNSEQ from IMPORTTRXDT Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID", false, ref cols, DbConn.GetParamDictionary(param))
+                || !DbConn.FillTable("Select distinct RTRIM(ALLOW_CODE) as ALLOW_CODE from ALLOWNCE Where RTRIM(YEAR)=" + DbConn.GetParamSyntax() + "YEAR order by 1", false, ref codes, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            HashSet<string> have = new HashSet<string>();
+            int seq = -1;
+            foreach (DataRow c in cols.Rows)
+            {
+                have.Add(c["FIELDCODE"].ToString().Trim() == "EMPCODE" ? "EMPCODE" : c["PAYCODE"].ToString().Trim());
+                if (c["COLUMNSEQ"] != DBNull.Value)
+                    seq = Math.Max(seq, Convert.ToInt32(c["COLUMNSEQ"]));
+            }
+            List<string> add = new List<string>();
+            if (!have.Contains("EMPCODE"))
+                add.Add("EMPCODE");
+            foreach (DataRow r in codes.Rows)
+                if (!have.Contains(r["ALLOW_CODE"].ToString()))
+                    add.Add(r["ALLOW_CODE"].ToString());
+            foreach (string code in add)
+            {
+                Dictionary<string, object> col = new Dictionary<string, object>();
+                col.Add("TEMPID", tempname);
+                col.Add("COLUMNSEQ", ++seq);
+                col.Add("COLUMNDESC", code);
+                col.Add("FIELDCODE", code == "EMPCODE" ? "EMPCODE" : "EMPLOYEE AMOUNT");
+                col.Add("PAYCODE", code == "EMPCODE" ? "" : code);
+                col.Add("TABLETYPE", code == "EMPCODE" ? "" : "ALLOWANCE");
+                col.Add("RATETYPE", "");
+                col.Add("TIMECARDMAP", "");
+                if (!Insert(ref DbConn, "IMPORTTRXDT", col))
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
         }
 
-        public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable) { return NotAvailable("The dynamic payroll template"); }
-        public string GenerateDynamicMasterTemplate(ref DbConnect DbConn, string tempname) { return NotAvailable("The dynamic master template"); }
-        public string ProcessMVC(ref DbConnect DbConn) { return NotAvailable("The MVC run"); }
+        /// <summary>
+        /// Before a dynamic payroll file is imported: the template of the file as uploaded, under the name dynTemp, in the
+        /// connection's tables headTable (the template's header) and detailTable (its columns): each column of the
+        /// template's unprocessed file is the master column whose name (COLUMNDESC) is the file's heading there, at
+        /// the file's position; a heading no master column has is refused.
+        /// </summary>
+        public string CreateDynamicMasterTempalte(ref DbConnect DbConn, string tempid, string dynTemp, string headTable, string detailTable)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("TEMPID", tempid);
+            string t = DbConn.GetParamSyntax() + "TEMPID";
+            DataTable dtFile = new DataTable("TBLDYNFILE"), head = new DataTable("TBLDYNHEAD"), master = new DataTable("TBLDYNMASTER");
+            if (!DbConn.FillTable("Select IMPFILENAME, TempTable from IMPFLLOG Where TEMPID=" + t + " and isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED'", false, ref dtFile, DbConn.GetParamDictionary(param))
+                || !DbConn.FillTable("Select * from IMPORTTRXHD Where TEMPID=" + t, false, ref head, DbConn.GetParamDictionary(param))
+                || !DbConn.FillTable("Select * from IMPORTTRXDT Where TEMPID=" + t, false, ref master, DbConn.GetParamDictionary(param)))
+                return DbConn.ErrMsg;
+            if (dtFile.Rows.Count == 0)
+                return "There is no uploaded file for template " + tempid + ".";
+            DataTable data = new DataTable("TBLDYNDATA");
+            if (!DbConn.FillTable("Select top 1 * from [" + dtFile.Rows[0]["TempTable"].ToString().TrimEnd().Replace("]", "]]") + "]", false, ref data))
+                return DbConn.ErrMsg;
+            // made with no parameters: a #table made by a parameterized statement goes when it ends
+            if (!DbConn.ExecuteNonQuery("Select * into " + headTable + " from IMPORTTRXHD Where 1=0; Select * into " + detailTable + " from IMPORTTRXDT Where 1=0", false))
+                return DbConn.ErrMsg;
+            foreach (DataRow h in head.Rows)
+            {
+                Dictionary<string, object> row = new Dictionary<string, object>();
+                foreach (DataColumn c in head.Columns)
+                    row.Add(c.ColumnName, h[c]);
+                row["TEMPID"] = dynTemp;
+                if (!Insert(ref DbConn, headTable, row))
+                    return DbConn.ErrMsg;
+            }
+            for (int i = 0; i < data.Columns.Count; i++)
+            {
+                DataRow col = null;
+                foreach (DataRow m in master.Rows)
+                    if (string.Equals(m["COLUMNDESC"].ToString().Trim(), data.Columns[i].ColumnName.Trim(), StringComparison.OrdinalIgnoreCase))
+                        col = m;
+                if (col == null)
+                    return "Column " + data.Columns[i].ColumnName + " of file " + dtFile.Rows[0]["IMPFILENAME"].ToString().TrimEnd() + " is not in template " + tempid + ".";
+                Dictionary<string, object> row = new Dictionary<string, object>();
+                foreach (DataColumn c in master.Columns)
+                    row.Add(c.ColumnName, col[c]);
+                row["TEMPID"] = dynTemp;
+                row["COLUMNSEQ"] = i;
+                if (!Insert(ref DbConn, detailTable, row))
+                    return DbConn.ErrMsg;
+            }
+            return "PASSED";
+        }
+        #endregion
+
+        #region "Runs whose code came with no part"
+        // The EMPSERV button calls this first and drops its answer; nothing shows what it computes or fills.
+        public string ProcessMVC(ref DbConnect DbConn) { return "The MVC run is not available in this build."; }
         #endregion
     }
 }
