@@ -454,6 +454,12 @@ sealed partial class Session
                 Query(typed, onRows, out affected);
                 return;
             }
+            var ut = System.Text.RegularExpressions.Regex.Match(e.MessageText, @"^UNION types (.+) and text cannot be matched$");
+            if (ut.Success && e.Position > 0 && Sql.UnionText(sql, e.Position - 1, ut.Groups[1].Value) is string cast)
+            {
+                Query(cast, onRows, out affected);
+                return;
+            }
             // INSERT INTO t VALUES (...) into a table with an IDENTITY column: T-SQL fills the other columns in their order
             var im = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*INSERT\s+INTO\s+(""[^""]+""|\w+)\s+VALUES\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (im.Success && e.SqlState is "22P02" or "42804" or "22007" or "22008")

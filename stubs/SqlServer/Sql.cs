@@ -147,6 +147,19 @@ static class Sql
         return edited ? o.ToString() : null;
     }
 
+    // SELECT 1.5 a UNION SELECT RTRIM(x) (or '0'): SQL Server converts the later member's text item to the type of the earlier
+    // ones (data type precedence), where PostgreSQL refuses; the call or string at pos is cast to that type
+    public static string UnionText(string sql, int pos, string type)
+    {
+        var t = Tokenize(sql);
+        int at = t.FindIndex(x => x.Start >= pos), end = at;
+        if (at < 0) return null;
+        if (t[at].Kind == K.Word && at + 1 < t.Count && t[at + 1].IsOp("("))
+            for (int d = 0, i = at + 1; i < t.Count; i++) { if (t[i].IsOp("(")) d++; else if (t[i].IsOp(")") && --d == 0) { end = i; break; } }
+        if (end == at && t[at].Kind != K.Str) return null;
+        return sql.Substring(0, t[at].Start) + "CAST(" + sql.Substring(t[at].Start, t[end].End - t[at].Start) + " AS " + type + ")" + sql.Substring(t[end].End);
+    }
+
     public static string Quote(string name) => "\"" + name.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
     public static string Literal(string s) => "'" + s.Replace("'", "''") + "'";
 

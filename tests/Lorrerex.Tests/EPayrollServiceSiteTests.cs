@@ -82,5 +82,29 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // Export_DownloadExcelDataEntry fills the plainest ExcelReport.xls with the pay lines of the sign-in's period and cycle.
+        [Fact]
+        public void DataEntryExportWritesThePeriodsPayLinesToExcel()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'IRS00001' AND PAYCODE = 'EPTESTX'" };
+            Run(cleanup);
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', 'IRS00001', 'EPTESTX', 'ALLOW', 90, 0, 'DEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string json = Call(site, "Export_DownloadExcelDataEntry", "{" + Token + "}");
+                    Assert.StartsWith("{\"d\":[208,207,17,224,", json);
+                    byte[] xls = System.Array.ConvertAll(json.Substring(6, json.Length - 8).Split(','), byte.Parse);
+                    Assert.Contains("EPTESTX", Encoding.ASCII.GetString(xls));
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
