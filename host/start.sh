@@ -45,6 +45,9 @@ echo 'epsftp:ePayroll#2026' | chpasswd
 # their calls on 127.0.0.1:8790.
 nohup /usr/bin/python3 "$root/stubs/IrasApi/server.py" 8790 >host/run/irasapi.out 2>&1 &
 echo $! >host/run/irasapi.pid
+# The customers' own web APIs (ReportFlex ApiPayHistory, CustomizeReport ApiPayrollSubmission): stubs/CustomerApi on 127.0.0.1:8791.
+nohup /usr/bin/python3 "$root/stubs/CustomerApi/server.py" 8791 >host/run/customerapi.out 2>&1 &
+echo $! >host/run/customerapi.pid
 apps="/ePayroll:$site"
 # The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
 # pages of 031) and IRAS (027's src, pages of 028).

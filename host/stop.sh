@@ -10,6 +10,8 @@ rm -f host/run/smtp.pid
 rm -f host/run/sftp.pid
 [ -f host/run/irasapi.pid ] && kill "$(cat host/run/irasapi.pid)" 2>/dev/null
 rm -f host/run/irasapi.pid
+[ -f host/run/customerapi.pid ] && kill "$(cat host/run/customerapi.pid)" 2>/dev/null
+rm -f host/run/customerapi.pid
 host/services-stop.sh
 stubs/SqlServer/stop.sh
 exit 0

@@ -48,17 +48,21 @@ namespace Lorrerex.Tests
         };
 
         /// <summary>
-        /// Pay history API: the page lists the JSON kept for the period with its employees; Call API posts it with the
-        /// vendor id and key of WEBAPIKEY, and the customer's answer is shown and logged as passed.
+        /// Pay history API: the run (the progress bar's task) builds the period's salary JSON from the employee's pay rows
+        /// (basic salary, nett pay, CPF) and keeps it with its employees; Call API posts it with the vendor id and key of
+        /// WEBAPIKEY, and the customer's answer is shown and logged as passed.
         /// </summary>
         [Fact]
-        public void ApiPayHistoryPostsThePeriodsJsonToTheCustomerApi()
+        public void ApiPayHistoryGeneratesAndPostsThePeriodsSalaryJson()
         {
             Run(RemovePayHistory);
             Run(RemoveEmployee("APIPH1"));
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, DEPARTMENT_CODE) VALUES ('APIPH1', 'PAY HISTORY API TEST', 'DEMO', '2020-01-06', 'GEN')",
-                "INSERT INTO API_PAYHIS_HEADER (PERIOD, USER_ID, JSON_DATA) VALUES ('202601', 'ADMIN', '{\"salary\":[{\"EmployeeCode\":\"APIPH1\"}]}')",
-                "INSERT INTO API_PAYHIS_DETAIL (EMP_NO, CYCLE, JSON_ID) SELECT 'APIPH1', 'E', ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601'");
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, COST_CENTRE, CATEGORY, OCCUPATION, SECTION, DEPARTMENT) VALUES ('APIPH1', '202601', 'DEMO', '', '', '', '', 'GEN')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, AWCPFEMPER, OWCPFEMPER, AWCPFEMPEE, OWCPFEMPEE) VALUES ('APIPH1', '202601', 'E', 0, 510, 0, 600)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY) VALUES ('202601', 'E', 'APIPH1', 'BASIC', 'WAGES', 3000, 0, 3000, 22, 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY) VALUES ('202601', 'E', 'APIPH1', 'CPFEMP', 'WAGES', -600, 510, 0, 1, 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY) VALUES ('202601', 'E', 'APIPH1', 'NETT_WAGE', 'WAGES', 2400, 0, 0, 1, 'DEMO')");
             Process api = StartCustomerApi();
             try
             {
@@ -66,7 +70,14 @@ namespace Lorrerex.Tests
                 {
                     site.SignIn();
                     const string page = "ReportFlex/ApiPayHistory.aspx";
-                    string html = site.Get(page);
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    string json = Read("SELECT JSON_DATA FROM API_PAYHIS_HEADER WHERE PERIOD = '202601'").Rows[0]["JSON_DATA"].ToString();
+                    Assert.Contains("\"EmployeeCode\":\"APIPH1\"", json);
+                    Assert.Contains("\"SalaryFixed\":3000.0", json);
+                    Assert.Contains("\"NetPay\":2400.0", json);
+                    Assert.Contains("\"TotalCPF\":1110.0", json);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnHiddenLoadReport", "btnHiddenLoadReport" } });
+                    Assert.Contains("Generated successful.", html);
                     Assert.Contains("<td>APIPH1</td><td>PAY HISTORY API TEST</td><td>General</td><td>E</td>", html);
                     html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnCallApi", "btnCallApi" } });
                     Assert.Contains("Status Code: 200: 1 salary records of APIPH1 received", html);
