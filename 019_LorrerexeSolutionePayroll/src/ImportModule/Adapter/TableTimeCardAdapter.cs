@@ -281,7 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.ImportModule.Adapter
 
             final = report.UpdateQuery2(ref dbConn, " Insert into TABLE_REF (USERID, TABLE_NAME, FIELD, VALUE_EE, EMP_NO, RATE, FREQUENCY, CURR_CODE, DOCNAME, temptype, ratetype, TCMAP , Period, Cycle )" +
                 "  Select '" + sUserId + "', 'P_HTRX', (" +
-                "Select top 1 PAYCODE from " + tablename + " AA Where RTRIM(AA.TempID)=RTRIM(TIMECARD." + tempIDFieldName + "))  and RTRIM(TIMECARDMAP)='T15_HR' and TEMPID='" + sTempId + "' )," +
+                "Select top 1 PAYCODE from " + tablename + " AA Where RTRIM(AA.TempID)=RTRIM(TIMECARD." + tempIDFieldName + ")  and RTRIM(TIMECARDMAP)='T15_HR' and TEMPID='" + sTempId + "' )," +
                 "  case when (Select top 1 fieldCode from " + tablename + " AA Where RTRIM(AA.TempID)=RTRIM(TIMECARD." + tempIDFieldName + ") and RTRIM(TIMECARDMAP)='T15_HR' and TEMPID='" + sTempId + "' ) = 'EMPLOYEE AMOUNT' then T15_HR else null end , " +
                 "  EMP_NO, 1, " +
                 "  case when " +
