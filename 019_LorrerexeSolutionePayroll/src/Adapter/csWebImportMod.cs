@@ -31,6 +31,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period.ToUpper().TrimEnd();
         }
 
+        private static string Cycle()
+        {
+            return ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToUpper().TrimEnd();
+        }
+
         #region "SQL of the page's lists and grids"
         /// <summary>
         /// The files not yet processed of a template (IMPFileName, TempTable); with no template, the
@@ -587,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 return DbConn.ErrMsg;
 
             string period = Period();
-            string cycle = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToUpper().TrimEnd();
+            string cycle = Cycle();
             int seq = 0;
             foreach (DataRow r in data.Rows)
             {
@@ -666,7 +671,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (!DbConn.FillTable("Select IMPFILENAME, TempTable from IMPFLLOG Where TEMPID=" + DbConn.GetParamSyntax() + "TEMPID and isnull(IsProcess,'F')='F' and isnull(StatusFile,space(0)) <> 'DELETED'", false, ref dtFiles, DbConn.GetParamDictionary(param)))
                 return DbConn.ErrMsg;
             string period = Period();
-            string cycle = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Cycle.ToUpper().TrimEnd();
+            string cycle = Cycle();
             foreach (DataRow f in dtFiles.Rows)
             {
                 string filename = f["IMPFILENAME"].ToString().TrimEnd(), tempTable = f["TempTable"].ToString().TrimEnd();
@@ -681,9 +686,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     return "Incentive Code and Employee Amount columns must be defined in template " + tempid + ".";
                 if (trial)
                     continue;
-                Dictionary<string, object> doc = new Dictionary<string, object>();
-                doc.Add("DOC", filename);
-                if (!DbConn.ExecuteNonQuery("Delete from TABLE_REF Where RTRIM(DOCNAME)=" + DbConn.GetParamSyntax() + "DOC", false, DbConn.GetParamDictionary(doc)))
+                if (!DeleteTableRefData(ref DbConn, filename))
                     return DbConn.ErrMsg;
                 foreach (DataRow r in data.Rows)
                 {
