@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             drNewRow1["Head2"] = dt.Compute("SUM(Head2)", "");
             drNewRow1["Resign2"] = dt.Compute("SUM(Resign2)", "");
 
-            if (dtTemp1.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
 
                 //-Grand Monthly-//

@@ -19,7 +19,7 @@
         <asp:Label ID="Label3" runat="server" />
         ddlLeave <asp:DropDownList ID="ddlLeave" runat="server"><asp:ListItem Value="CHILDLVE">Childcare Leave</asp:ListItem><asp:ListItem Value="ECHILD">Extended Childcare Leave</asp:ListItem><asp:ListItem Value="EMATE">Extended Maternity Leave</asp:ListItem><asp:ListItem Value="PATE">Government Paid Paternity Leave</asp:ListItem><asp:ListItem Value="SPATE">Shared Parental Leave</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
-        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlEmployee" runat="server" TextFieldName="Show" ValueFieldName="EMP_NO" />
         <asp:Label ID="lblPaycodeFrom" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <asp:Panel ID="pnlOption" runat="server" />
@@ -35,8 +35,8 @@
         <asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="txtEndDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator2" />
         <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtEndDate" ErrorMessage="CompareValidator1" />
         <asp:Panel ID="pnlSortBy" runat="server" />
-        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server" />
-        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server" />
+        ddlSortBy1 <asp:DropDownList ID="ddlSortBy1" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEPARTMENT">Department</asp:ListItem><asp:ListItem Value="COST_CENTRE">Cost Centre</asp:ListItem><asp:ListItem Value="COMPANY">Company</asp:ListItem><asp:ListItem Value="SECTION">Section</asp:ListItem><asp:ListItem Value="DIVISION">Division</asp:ListItem></asp:DropDownList>
+        ddlSortBy2 <asp:DropDownList ID="ddlSortBy2" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />

@@ -18,7 +18,7 @@
         <asp:Label ID="lblPeriodTo" runat="server" />
         ddlPeriodTo <asp:DropDownList ID="ddlPeriodTo" runat="server" />
         <asp:Label ID="lblReportType" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server"><asp:ListItem Value="OHA">Overtime Hours Analysis Report</asp:ListItem><asp:ListItem Value="OPA">Overtime Payment Analysis Report</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblPaycodeFrom" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />

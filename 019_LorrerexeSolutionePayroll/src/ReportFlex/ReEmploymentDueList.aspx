@@ -17,7 +17,7 @@
         <input type="hidden" id="hideCalendar" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        rdoType <asp:RadioButtonList ID="rdoType" runat="server" />
+        rdoType <asp:RadioButtonList ID="rdoType" runat="server"><asp:ListItem Value="D" Selected="True">Due</asp:ListItem><asp:ListItem Value="C">Completion</asp:ListItem></asp:RadioButtonList>
         <asp:Label ID="lblPeriod" runat="server" />
         txtFromDate <asp:TextBox ID="txtFromDate" runat="server" />
         txtToDate <asp:TextBox ID="txtToDate" runat="server" />
