@@ -208,8 +208,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             jobQuery.CategoryList = new List<string>();
             jobQuery.CategoryList.AddRange(categories.Split(',').ToList());
             jobQuery.PayCycleList = new List<string>();
-            // Splitting on commas keeps the quote characters from GetValue inside each item.
-            jobQuery.PayCycleList.AddRange(sCycle.Split(',').ToList());
+            jobQuery.PayCycleList.AddRange(sCycle.Split(',').Select(c => c.Trim('\'')).ToList());
             jobQuery.Period = ddlPeriod.SelectedValue.ToString().Trim();
             // The filter fragments are joined in this order: wage-hide, XQuery, WQUERY, company.
             // Each one carries its own leading AND.

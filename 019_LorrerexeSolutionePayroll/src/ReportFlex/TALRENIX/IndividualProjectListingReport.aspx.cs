@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             qry.SectionList.AddRange(sectionCode.Split(',').ToList());
 
             qry.PayCycleList = new List<string>();
-            qry.PayCycleList.AddRange(sCycle.Split(',').ToList());
+            qry.PayCycleList.AddRange(sCycle.Split(',').Select(c => c.Trim('\'')).ToList());
 
             qry.Period = ddlPeriod.SelectedValue.ToString().Trim();
             // The filter fragments are joined with no separator, so each one has to start with its

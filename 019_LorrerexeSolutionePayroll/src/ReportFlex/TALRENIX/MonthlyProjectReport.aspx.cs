@@ -238,7 +238,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             qry.SectionList.AddRange(sect.Split(',').ToList());
             sCycle.ToString().Trim();
             qry.PayCycleList = new List<string>();
-            qry.PayCycleList.AddRange(this.sCycle.Split(',').ToList());
+            qry.PayCycleList.AddRange(this.sCycle.Split(',').Select(c => c.Trim('\'')).ToList());
             qry.Period = ddlPeriod.SelectedValue.ToString().Trim();
             // These fragments are joined with no separator. Each one either starts with its own "
             // AND " or is empty.

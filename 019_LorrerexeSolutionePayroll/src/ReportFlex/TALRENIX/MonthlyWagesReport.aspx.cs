@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             query.SectionList = new List<string>();
             query.SectionList.AddRange(sSection.Split(',').ToList());
             query.PayCycleList = new List<string>();
-            query.PayCycleList.AddRange(this.sCycle.Split(',').ToList());
+            query.PayCycleList.AddRange(this.sCycle.Split(',').Select(c => c.Trim('\'')).ToList());
             query.Period = this.ddlPeriod.SelectedValue.ToString().Trim();
             query.UserQueries = SisWageHIde + wquery + wquery2 + wqueryCompany;
 

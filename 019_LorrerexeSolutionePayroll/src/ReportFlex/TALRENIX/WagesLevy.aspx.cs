@@ -209,7 +209,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             queryParams.CategoryList = new List<string>();
             queryParams.CategoryList.AddRange(sPay.Split(',').ToList());
             queryParams.PayCycleList = new List<string>();
-            queryParams.PayCycleList.AddRange(sCycle.Split(',').ToList());
+            queryParams.PayCycleList.AddRange(sCycle.Split(',').Select(c => c.Trim('\'')).ToList());
             queryParams.Period = ddlPeriod.SelectedValue.ToString().Trim();
             // These are joined as raw SQL fragments, so each one has to begin with its own AND.
             queryParams.UserQueries = strWageHide + sUserConnectString + sSQuery + strCompanyCode;
