@@ -34,6 +34,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             // The page values are read first so the preview page receives them.
             GetPageValue();
+            Session["PrintBy"] = sPrintby; Session["PageFlag"] = sPageFlag; Session["Cycle"] = strCycle; Session["Difference"] = Difference; Session["UserId"] = sUserId;
+            Session["EmpNoFrom"] = ddlFromEmployee.SelectedValue; Session["EmpNoTo"] = ddlToEmployee.SelectedValue;
+            Session["DepFrom"] = ddlDepFrom.SelectedValue; Session["DepTo"] = ddlDepTo.SelectedValue;
+            Session["CostCentreFrom"] = ddlCostcentreFrom.SelectedValue; Session["CostCentreTo"] = ddlCostcentreTo.SelectedValue;
+            Session["PeriodFrom"] = ddlPeriodFrom.SelectedItem.Text.Trim(); Session["PeriodTo"] = ddlPeriodTo.SelectedItem.Text.Trim();
+            Session["ReportFormat"] = ddlReportFormat.SelectedValue;
             Response.Redirect("PayHistoryReports.aspx");
         }
 

@@ -103,6 +103,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 // On first load the report is streamed straight out in the format picked on the
                 // previous page. Response.End stops the request, so the page itself never renders.
+                // It exports the chosen ranges as the export buttons do (a department, cost-centre or company load has no employee range).
+                sExportFlag = "1";
                 if (Session["ReportFormat"].ToString() == "Excel")
                     ExportReport(ReportFormat.Excel);
                 else
@@ -374,7 +376,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             empitem.ExportFlag = "0";
 
-            // Only the Export to Excel/PDF buttons set sExportFlag to "1". In that case the
+            // The first load and the Export to Excel/PDF buttons set sExportFlag to "1". Then the
             // session ranges replace any per-page range chosen above for every print mode.
             if (sExportFlag == "1")
             {
