@@ -25,7 +25,7 @@
         <asp:CheckBox ID="chkGB1PageBrake" runat="server" Text="chkGB1PageBrake" />
         <asp:CheckBox ID="chkGB1SubTotal" runat="server" Text="chkGB1SubTotal" />
         <asp:Label ID="sortby" runat="server" />
-        rdoOrderBy <asp:RadioButtonList ID="rdoOrderBy" runat="server" />
+        rdoOrderBy <asp:RadioButtonList ID="rdoOrderBy" runat="server"><asp:ListItem Value="EMP_NO" Selected="True">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:RadioButtonList>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" OnClick="btnExportEXCEL_Click" Text="btnExportExcel" />
         <asp:Label ID="Label2" runat="server" />

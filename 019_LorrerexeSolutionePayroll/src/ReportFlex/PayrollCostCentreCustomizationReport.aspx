@@ -7,7 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" />
+        <uc:MultiSelectDropDownList ID="mtsddlCompany" runat="server" TextFieldName="CompanyName" ValueFieldName="CompanyCode" />
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:Panel ID="pnlForm" runat="server" />
@@ -25,8 +25,19 @@
         <asp:CheckBox ID="chkHeader" runat="server" Text="chkHeader" />
         <asp:Panel ID="pancelCycle" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server">
+            <asp:ListItem Value="M">Mid Month</asp:ListItem>
+            <asp:ListItem Value="E">End Month</asp:ListItem>
+            <asp:ListItem Value="S">Special</asp:ListItem>
+            <asp:ListItem Value="B">Bonus</asp:ListItem>
+        </asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server">
+            <asp:ListItem Value="1">Week 1</asp:ListItem>
+            <asp:ListItem Value="2">Week 2</asp:ListItem>
+            <asp:ListItem Value="3">Week 3</asp:ListItem>
+            <asp:ListItem Value="4">Week 4</asp:ListItem>
+            <asp:ListItem Value="5">Week 5</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Button ID="btnExportCSV" runat="server" Text="btnExportCSV" OnClick="btnExportCSV_Click" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />

@@ -418,8 +418,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                             // Creates the upload folder from the mapped path's directory part on
                             // first use.
-                            if (!Directory.Exists(strPathName.Substring(0, strPathName.LastIndexOf("\\"))))
-                                Directory.CreateDirectory(strPathName.Substring(0, strPathName.LastIndexOf("\\")));
+                            if (!Directory.Exists(strPathName.Substring(0, strPathName.LastIndexOf(Path.DirectorySeparatorChar))))
+                                Directory.CreateDirectory(strPathName.Substring(0, strPathName.LastIndexOf(Path.DirectorySeparatorChar)));
                             using (var file = new FileStream(strPathName, FileMode.Create, FileAccess.ReadWrite))
                             {
                                 // The memory stream is rewound and flushed, then written to disk

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using NPOI.SS.UserModel;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The pay summary, allowance, approval and CPF reports of 019 ReportFlex over HTTP on the started program
+    /// (host/start.sh), signed in as ADMIN in the login period 202601 (cycle E).
+    /// </summary>
+    public class PayReportSiteTests
+    {
+        private static string Text(byte[] bytes)
+        {
+            IWorkbook wb;
+            try { wb = WorkbookFactory.Create(new MemoryStream(bytes)); }
+            catch (Exception) { throw new Exception("no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<script.*?</script>|<[^>]+>", " "), "\\s+", " ")); }
+            var text = new StringBuilder();
+            for (int s = 0; s < wb.NumberOfSheets; s++)
+                foreach (IRow row in wb.GetSheetAt(s))
+                {
+                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    text.Append('\n');
+                }
+            return text.ToString();
+        }
+
+        // The EMS approval report (EmsApprovalReport, Excel): an employee's pending change of the month, with its field's
+        // label, old and new value, is listed in the workbook the page sends.
+        [Fact]
+        public void EmsApprovalReportListsTheEmployeesPendingChange()
+        {
+            string emp = "EA" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM AUDITDETAIL WHERE FK_ID IN (SELECT ID FROM AUDITHEADER WHERE EMP_NO = '" + emp + "')",
+                "DELETE FROM AUDITHEADER WHERE EMP_NO = '" + emp + "'", "DELETE FROM AUDITSETTING WHERE PAGENAME = 'PAGE " + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Approval Goh', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO AUDITSETTING (PAGENAME, ISAUDIT, LABELNAME) VALUES ('PAGE " + emp + "', '1', 'Employee Name')",
+                "INSERT INTO AUDITHEADER (EMP_NO, IS_APPROVED, LAST_ACTION_BY, UPDATE_BY) VALUES ('" + emp + "', '0', 'ADMIN', 'ADMIN')",
+                "INSERT INTO AUDITDETAIL (STATUS, IS_APPROVED, FK_ID, DATECREATED, AUDITSETTING_ID, NEWVALUE, OLDVALUE) SELECT 'U', '0', H.ID, '2026-01-15 10:00', " +
+                "S.ID, 'Approval Goh Wei', 'Approval Goh' FROM AUDITHEADER H, AUDITSETTING S WHERE H.EMP_NO = '" + emp + "' AND S.PAGENAME = 'PAGE " + emp + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/EmsApprovalReport.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/EmsApprovalReport.aspx", html, new Dictionary<string, string>
+                    {
+                        { "chkFullAction", "on" }, { "chkFullApproval", "on" }, { "txtFromDate", "1/1/2026" }, { "txtToDate", "31/1/2026" },
+                        { "ddlFromUser", "ADMIN" }, { "ddlToUser", "ADMIN" }, { "ddlFormEmployee", emp }, { "ddlToEmployee", emp },
+                        { "btnGenerateAllType", "btnGenerateAllType" },
+                    }));
+                    Assert.Contains(emp + "\tApproval Goh\tPAGE " + emp + "\tEmployee Name\tApproval Goh\tApproval Goh Wei\tU\t0\tADMIN\t15/01/2026\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The fixed allowance report (FixedAllowance, Excel): the employee's basic pay of the period and his allowance under
+        // the report's heading, grouped as an existing employee and counted.
+        [Fact]
+        public void FixedAllowanceReportListsTheEmployeesAllowanceUnderItsHeading()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "FA" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM REPORTDETAIL WHERE COLUMNNAME = 'A" + id + "'", "DELETE FROM REPORTMAIN WHERE REPORTNAME = 'FA " + id + "'",
+                "DELETE FROM EMP_ALW WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Allowance Koh', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 'GEN', 4321)",
+                "INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, AMT, EFFDATE) VALUES ('" + emp + "', 'A" + id + "', 275, '2025-01-01')",
+                "INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE, USERID, ISSHARED, QUERYSTRING, SEQUENCE) SELECT ISNULL(MAX(REPORTID), 0) + 1, 'FA " + id + "', 'TMS_A', 'ADMIN', 0, 'Meal " + id + "', 1 FROM REPORTMAIN",
+                "INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, HEADER) SELECT REPORTID, 1, 'A" + id + "', 'Meal " + id + "' FROM REPORTMAIN WHERE REPORTNAME = 'FA " + id + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/FixedAllowance.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/FixedAllowance.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "mtsddlEmployee$txtValue", emp }, { "rdoOrderBy", "EMP_NO" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("EMP NO\tEMP NAME\tCOY\tBASIC\tMeal " + id + "\tFESTIVE CODE\t", text);
+                    Assert.Contains("EXISTING EMPLOYEE\t\n" + emp + "\tAllowance Koh\tDEMO\t4321\t275\t", text);
+                    Assert.Contains("TOTAL NO. OF EMPLOYEES LISTED: 1\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The CPF max report's preview (CPFMaxIndex's preview opens CPFMaxReportNew, detail, then its Excel export): the
+        // employee's CPF wages and contributions of the login period, from his year-to-date record.
+        [Fact]
+        public void CpfMaxPreviewExportsTheEmployeesCpfWagesOfThePeriod()
+        {
+            string emp = "CN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM CPFMAX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Preview Ong', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202601', 'E', 6543, 0, 1308.6, 1112.31, 0)",
+                "INSERT INTO CPFMAX (EMPCODE, [YEAR], EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES ('" + emp + "', '2026', 'Preview Ong', 6543, 0, 102000, 6543)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Post("ReportFlex/CPFMaxIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains("Preview Ong", html);
+                    string text = Text(site.PostBackForFile("ReportFlex/CPFMaxReportNew.aspx", html, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                    Assert.Contains("January 2026", text);
+                    Assert.Matches(emp + "\tPreview Ong\t202601\t01/03/2015\t.*\t6543\t.*\t1308.6\t1112.31\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The cost-centre payroll report (PayrollCostCentreCustomizationReport, CSV): the period's pay of the mapped pay
+        // item, summed by the employees' cost centres, under the item's description.
+        [Fact]
+        public void CostCentreReportSumsTheMappedPayItemByCostCentre()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CC" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM TEMPLATE_MAPPING_PAYITEM WHERE FIELDID = 'F" + id + "'", "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = 'C" + id + "' AND CATEGORY = 'CST'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Costing Lee', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'P" + id + "', 'ALLOW', 432.1, 0)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Costing centre', 'CST', 1)",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE) VALUES ('" + emp + "', '202601', 100, 'C" + id + "')",
+                "INSERT INTO TEMPLATE_MAPPING_PAYITEM (FIELDID, PAYITEM, DESCRIPTION) VALUES ('F" + id + "', 'P" + id + "', 'Item " + id + "')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/PayrollCostCentreCustomizationReport.aspx");
+                    string csv = Encoding.ASCII.GetString(site.PostBackForFile("ReportFlex/PayrollCostCentreCustomizationReport.aspx", html, new Dictionary<string, string>
+                    {
+                        { "txtCompanyID", "DEMO" }, { "txtPaymentDate", "2026-01-31" }, { "chkHeader", "on" }, { "ckbCycle1$1", "E" },
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnExportCSV", "btnExportCSV" },
+                    }));
+                    Assert.Contains("Cost Centre ID,Item " + id, csv);
+                    Assert.Contains("DEMO,31012026,", csv);
+                    Assert.Contains(",C" + id + ",432.10", csv);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+    }
+}
