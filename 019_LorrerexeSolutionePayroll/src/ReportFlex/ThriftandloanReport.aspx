@@ -28,7 +28,7 @@
         <asp:CheckBox ID="chkGB2PageBrake" runat="server" Text="chkGB2PageBrake" />
         <asp:CheckBox ID="chkGB2SubTotal" runat="server" Text="chkGB2SubTotal" />
         <asp:Label ID="lblOrderby1" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkGrandTotal" runat="server" Text="chkGrandTotal" />
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />

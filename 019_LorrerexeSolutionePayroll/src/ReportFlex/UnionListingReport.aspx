@@ -23,8 +23,8 @@
         <uc:MultiSelectDropDownList ID="mtsddlUnion" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" OnCheckedChanged="ckbFullMonth_CheckedChanged" AutoPostBack="true" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">Special Period</asp:ListItem><asp:ListItem Value="B">Bonus Period</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server"><asp:ListItem Value="1">Week 1</asp:ListItem><asp:ListItem Value="2">Week 2</asp:ListItem><asp:ListItem Value="3">Week 3</asp:ListItem><asp:ListItem Value="4">Week 4</asp:ListItem><asp:ListItem Value="5">Week 5</asp:ListItem></asp:CheckBoxList>
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="lblGroupby1" runat="server" />
         ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
@@ -36,7 +36,7 @@
         <asp:CheckBox ID="chkGB2PageBrake" runat="server" Text="chkGB2PageBrake" />
         <asp:CheckBox ID="chkGB2SubTotal" runat="server" Text="chkGB2SubTotal" />
         <asp:Label ID="lblOrderby1" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem Value="EMP_NO">Employee No</asp:ListItem><asp:ListItem Value="EMP_NAME">Employee Name</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkGrandTotal" runat="server" Text="chkGrandTotal" />
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />

@@ -19,7 +19,16 @@
         ddlFromPeriod <asp:DropDownList ID="ddlFromPeriod" runat="server" />
         ddlToPeriod <asp:DropDownList ID="ddlToPeriod" runat="server" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <asp:GridView ID="gvInfo" runat="server" />
+        <asp:GridView ID="gvInfo" runat="server" AutoGenerateColumns="false"><Columns>
+            <asp:TemplateField HeaderText="PERIOD"><ItemTemplate><asp:Label ID="valPeriod" runat="server" Text='<%# Eval("PERIOD") %>' /><asp:HiddenField ID="hidOcuCode" runat="server" Value='<%# Eval("JOBCODE") %>' /><asp:HiddenField ID="hidDeptCode" runat="server" Value='<%# Eval("DEPTCODE") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="OCCUPATION_DESC" HeaderText="OCCUPATION_DESC" />
+            <asp:TemplateField HeaderText="ACTWAGE"><ItemTemplate><asp:Label ID="valActWage" runat="server" Text='<%# Eval("ACTWAGE") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="ACTEMP"><ItemTemplate><asp:Label ID="valActEmp" runat="server" Text='<%# Eval("ACTEMP") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PLAN_WAGE"><ItemTemplate><asp:TextBox ID="txtPlanWage" runat="server" Text='<%# Eval("PLAN_WAGE") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="PLAN_EMP"><ItemTemplate><asp:TextBox ID="txtPlanEmp" runat="server" Text='<%# Eval("PLAN_EMP") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="VARIANCE_WAGE" HeaderText="VARIANCE_WAGE" />
+            <asp:BoundField DataField="VARIANCE_EMP" HeaderText="VARIANCE_EMP" />
+        </Columns></asp:GridView>
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnPreview" PopupControlID="pnlBlockUI" />
