@@ -49,7 +49,15 @@ namespace Lorrerex.Tests
                 sql.Add("INSERT INTO " + table + " (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES ('" + emp + "', '2026-01-05', 'PA" + id + "', 'G" + id + "', 10, 80, 'A')");
                 sql.Add("INSERT INTO " + table + " (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES ('" + emp + "', '2026-01-19', 'PB" + id + "', 'N" + id + "', 20, 160, 'A')");
             }
-            Run(sql.ToArray());
+            try
+            {
+                Run(sql.ToArray());
+            }
+            catch
+            {
+                Run(cleanup);
+                throw;
+            }
             return cleanup;
         }
 
