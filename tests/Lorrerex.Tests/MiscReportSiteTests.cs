@@ -175,5 +175,37 @@ namespace Lorrerex.Tests
                     Assert.Contains("Expiry " + e + " " + e + " Misc Tan " + e + " General 20/01/2026 Total Employee Count : 1 ", text);
                 }, out emp);
         }
+    
+
+        /// <summary>
+        /// Pay item setup: Generate lists the year's active allowances (an allowance the test adds among them) in
+        /// PAYITEM_SETUP_BYYEAR, and the save keeps the display tick of the one ticked.
+        /// </summary>
+        [Fact]
+        public void PayItemSetupGeneratesTheYearsItemsAndSavesTheDisplayTick()
+        {
+            string code = "PI" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var before = new List<string>();
+            foreach (System.Data.DataRow r in Read("SELECT PAYITEM FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2026'").Rows) before.Add("'" + r[0].ToString().Replace("'", "''") + "'");
+            try
+            {
+                Run("INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_ACTIVE) VALUES ('" + code + "', '2026', 'Pay item " + code + "', 'T')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/PayItemSetup.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } });
+                    var row = System.Text.RegularExpressions.Regex.Match(html, "name=\"(gvPayItemSetup\\$ctl\\d+\\$chkIsActive)\"[^>]*/>\\s*<label[^>]*>" + code + "<");
+                    Assert.True(row.Success, "no grid row of " + code);
+                    site.PostBack(page, html, new Dictionary<string, string> { { row.Groups[1].Value, "on" }, { "btnSave", "btnSave" } });
+                    Assert.Equal("1", Read("SELECT DISPLAY FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2026' AND PAYITEM = '" + code + "'").Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + code + "'",
+                    "DELETE FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2026'" + (before.Count > 0 ? " AND PAYITEM NOT IN (" + string.Join(", ", before) + ")" : ""));
+            }
+        }
     }
 }

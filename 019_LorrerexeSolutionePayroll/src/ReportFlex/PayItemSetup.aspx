@@ -12,7 +12,9 @@
         <div id="Div1" runat="server"></div>
         <asp:Label ID="Label2" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvPayItemSetup" runat="server" />
+        <asp:GridView ID="gvPayItemSetup" runat="server" AutoGenerateColumns="false" DataKeyNames="PAYITEM,DESC"><Columns>
+            <asp:TemplateField HeaderText="DISPLAY"><ItemTemplate><asp:CheckBox ID="chkIsActive" runat="server" Checked='<%# Eval("DISPLAY") %>' Text='<%# Eval("PAYITEM") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Label ID="lblFooter" runat="server" />
