@@ -186,5 +186,46 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The customised payroll costing report (CustomizePayrollCostingReport, Excel): the employee's pay items of the
+        // period spread over the jobs of his timesheet by the days worked on each.
+        [Fact]
+        public void PayrollCostingReportSpreadsThePayOverTheTimesheetJobs()
+        {
+            string emp = "PC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM TMS_TRANS_JOB WHERE EMP_NO = '" + emp + "'", "DELETE FROM TMS_TRANS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, PAY_TYPE, DEPARTMENT_CODE) VALUES ('" + emp + "', 'Costing Tan', 'DEMO', 'DEMO', '2015-03-01', 'SE', 'GEN')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 'GEN', 3000)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 3000, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'TRANSR', 'ALLOW', 90, 0)",
+                "INSERT INTO TMS_TRANS (DATE, EMP_NO, WK_HRS, NM_HRS, WDAY, ODD) VALUES ('2026-01-05', '" + emp + "', 8, 8, 'MON', '')",
+                "INSERT INTO TMS_TRANS (DATE, EMP_NO, WK_HRS, NM_HRS, WDAY, ODD) VALUES ('2026-01-20', '" + emp + "', 8, 8, 'TUE', '')",
+                "INSERT INTO TMS_TRANS_JOB (LINK_ID, DATE, EMP_NO, JOB_NO, _OT2, _ALW2, TIMEIN, TIMEOUT) SELECT ID, DATE, EMP_NO, " +
+                "CASE WHEN DAY(DATE) = 5 THEN 'JOBA' ELSE 'JOBB' END, 2, 5, '08:00', '17:00' FROM TMS_TRANS WHERE EMP_NO = '" + emp + "'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/CustomizePayrollCostingReport.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/CustomizePayrollCostingReport.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$1", "E" },
+                        { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains(emp + "\tCosting Tan\tSE\tGEN (General)\tJOBA\t1\t3000\t0\t0\t45\t", text);
+                    Assert.Contains(emp + "\tCosting Tan\tSE\tGEN (General)\tJOBB\t1\t3000\t0\t0\t45\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -22,8 +22,19 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server">
+            <asp:ListItem Value="M">Mid Month</asp:ListItem>
+            <asp:ListItem Value="E">End Month</asp:ListItem>
+            <asp:ListItem Value="S">Special</asp:ListItem>
+            <asp:ListItem Value="B">Bonus</asp:ListItem>
+        </asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server">
+            <asp:ListItem Value="1">Week 1</asp:ListItem>
+            <asp:ListItem Value="2">Week 2</asp:ListItem>
+            <asp:ListItem Value="3">Week 3</asp:ListItem>
+            <asp:ListItem Value="4">Week 4</asp:ListItem>
+            <asp:ListItem Value="5">Week 5</asp:ListItem>
+        </asp:CheckBoxList>
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
