@@ -374,7 +374,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetGovernmentLeaveCodeByCategory(string Category, DbConnect dbconn)
         {
-            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC] FROM CODE WHERE CATEGORY = @CATEGORY AND ISNULL(LEAVE_IND, '') <> '' ORDER BY CODE",
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(MAPCODE) MAPCODE FROM CODE WHERE CATEGORY = @CATEGORY AND ISNULL(LEAVE_IND, '') <> '' ORDER BY CODE",
                 P(dbconn, "CATEGORY", Category), dbconn);
         }
 

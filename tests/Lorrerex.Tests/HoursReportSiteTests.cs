@@ -176,7 +176,7 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// Leave code and leave type mapping (LeaveCodeAndLeaveTypeMapping): the save maps a government-paid leave code
-        /// (LEAVE_IND set) to the leave type chosen in its row (CODE.MAPCODE), which the claimable leave report reads.
+        /// (LEAVE_IND set) to the leave type chosen in its row (CODE.MAPCODE), which the claimable leave report reads, and the page shows it again.
         /// </summary>
         [Fact]
         public void LeaveMappingSavesTheLeaveTypeChosenForTheCode()
@@ -195,6 +195,7 @@ namespace Lorrerex.Tests
                     string saved = site.PostBack(page, html, new Dictionary<string, string> { { list, "EMATE" }, { "btnSave", "btnSave" } });
                     Assert.Contains("Record updated successfully", saved);
                     Assert.Equal("EMATE", Read("SELECT MAPCODE FROM CODE WHERE CATEGORY = 'LEA' AND CODE = '" + leave + "'").Rows[0][0].ToString().Trim());
+                    Assert.Matches(leave + "</span>.*?<option selected=\"selected\" value=\"EMATE\"", Regex.Replace(site.Get(page), "\\s+", " "));
                 }
             }
             finally

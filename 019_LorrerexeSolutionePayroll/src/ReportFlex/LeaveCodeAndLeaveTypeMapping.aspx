@@ -18,7 +18,7 @@
             <Columns>
                 <asp:TemplateField HeaderText="CODE"><ItemTemplate><asp:Label ID="lblLeaveCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="DESC"><ItemTemplate><asp:Label ID="lblLeaveDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField>
-                <asp:TemplateField HeaderText="MAPCODE"><ItemTemplate><asp:DropDownList ID="ddlLeave" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="CHILDLVE">Childcare Leave</asp:ListItem><asp:ListItem Value="ECHILD">Extended Childcare Leave</asp:ListItem><asp:ListItem Value="EMATE">Extended Maternity Leave</asp:ListItem><asp:ListItem Value="PATE">Government Paid Paternity Leave</asp:ListItem><asp:ListItem Value="SPATE">Shared Parental Leave</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="MAPCODE"><ItemTemplate><asp:DropDownList ID="ddlLeave" runat="server" SelectedValue='<%# GetMAPCODE(Eval("MAPCODE")) %>'><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="CHILDLVE">Childcare Leave</asp:ListItem><asp:ListItem Value="ECHILD">Extended Childcare Leave</asp:ListItem><asp:ListItem Value="EMATE">Extended Maternity Leave</asp:ListItem><asp:ListItem Value="PATE">Government Paid Paternity Leave</asp:ListItem><asp:ListItem Value="SPATE">Shared Parental Leave</asp:ListItem></asp:DropDownList></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
     </form>
