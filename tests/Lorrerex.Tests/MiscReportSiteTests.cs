@@ -207,5 +207,35 @@ namespace Lorrerex.Tests
                     "DELETE FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2026'" + (before.Count > 0 ? " AND PAYITEM NOT IN (" + string.Join(", ", before) + ")" : ""));
             }
         }
+    
+
+        /// <summary>
+        /// Pay item template setup: the add dialogue maps a field id to a pay item of the period (its description the pay
+        /// code's), and the grid lists the mapping.
+        /// </summary>
+        [Fact]
+        public void PayItemTemplateSetupAddsAFieldMapping()
+        {
+            string field = new Random().Next(90000, 99999).ToString();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/PayItemTemplateSetup.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "btnAddTDetail", "btnAddTDetail" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtFieldID", field }, { "ddlPayItemPopup", "Bonus" }, { "txtDescription", "Bonus" }, { "btnAddPAYITEM", "btnAddPAYITEM" },
+                    });
+                    Assert.Matches(">" + field + "</span>(.|\\s)*?value=\"BONU\"(.|\\s)*?>Bonus</span>", html);
+                    Assert.Equal("BONU", Read("SELECT PAYITEM FROM TEMPLATE_MAPPING_PAYITEM WHERE FIELDID = '" + field + "'").Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM TEMPLATE_MAPPING_PAYITEM WHERE FIELDID = '" + field + "'");
+            }
+        }
     }
 }
