@@ -1056,7 +1056,7 @@ namespace Lorrerex.Tests
         }
 
         // The TALRENIX payroll costing report (TALRENIX/PayrollCostingReport, Excel): the monthly-paid employee's basic
-        // pay and employer CPF of the period are split over the projects of his timesheet days by man-days.
+        // pay and employer CPF of the period (two cycles ticked) are split over the projects of his timesheet days by man-days.
         [Fact]
         public void PayrollCostingReportSplitsTheEmployeesPayOverHisProjectsByManDays()
         {
@@ -1084,7 +1084,7 @@ namespace Lorrerex.Tests
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string book = WorkbookText(PostFile(site, "ReportFlex/TALRENIX/PayrollCostingReport.aspx", new Dictionary<string, string>
                     {
-                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "mtsddlProject$txtValue", projA + "," + projB }, { "btnExportExcel", "btnExportExcel" },
+                        { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ckbCycle1$1", "M" }, { "mtsddlProject$txtValue", projA + "," + projB }, { "btnExportExcel", "btnExportExcel" },
                     }));
                     // A third of his man-days fall on project A: 1000 of the basic and 170 of the employer CPF.
                     Assert.Matches(emp + "\tCosting Lim " + id + "\tFITTER\t" + projA + "\tGW\t1000\t170\t", book);

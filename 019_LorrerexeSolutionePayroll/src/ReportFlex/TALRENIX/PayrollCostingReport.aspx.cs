@@ -207,7 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             _query.ProjList = new List<string>();
             _query.ProjList.AddRange( strProjectCode.Split( ',' ).ToList() );
             _query.PayCycleList = new List<string>();
-            _query.PayCycleList.AddRange( sCycle.Split( ',' ).ToList() );
+            _query.PayCycleList.AddRange( sCycle.Split( ',' ).Select( c => c.Trim( '\'' ) ).ToList() );
             _query.Period = ddlPeriod.SelectedValue.ToString().Trim();
             _query.UserQueries = tWage + xquery + query + tempCompanyQuery;
             var res = projectService.GetPayrollCostingReport( _query );
