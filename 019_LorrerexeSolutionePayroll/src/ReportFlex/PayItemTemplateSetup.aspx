@@ -10,8 +10,8 @@
         <asp:ValidationSummary ID="vsPayItem" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:GridView ID="gvTDetail" runat="server" OnRowEditing="gvTDetail_RowEditing" OnRowCreated="gvTDetail_RowCreated" OnRowUpdating="gvTDetail_RowUpdating" OnRowCancelingEdit="gvTDetail_RowCancelingEdit" OnRowDataBound="gvTDetail_RowDataBound" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
-            <asp:CommandField ShowEditButton="true" />
-            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:CommandField ShowEditButton="true" CausesValidation="false" />
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" CausesValidation="false" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="FIELDID"><ItemTemplate><asp:Label ID="lblFieldID" runat="server" Text='<%# Eval("FIELDID") %>' /></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtFieldID" runat="server" Text='<%# Eval("FIELDID") %>' /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="PAYITEM"><ItemTemplate><asp:TextBox ID="txtPAYITEM" runat="server" Text='<%# Eval("PAYITEM") %>' ReadOnly="true" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlPayItem" runat="server" OnSelectedIndexChanged="ddlPayItem_SelectedIndexChanged" AutoPostBack="true" /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="DESCRIPTION"><ItemTemplate><asp:Label ID="lblDescription" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtDescription" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></EditItemTemplate></asp:TemplateField>
