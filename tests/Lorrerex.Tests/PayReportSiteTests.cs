@@ -227,5 +227,47 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The customised payroll summary (Customize_Payroll_Summary_Report, Excel): the employee's negative nett pay, his pay
+        // by bank and cash and his SDF and FWL levies of the period, and how many employees have each.
+        [Fact]
+        public void PayrollSummaryListsTheEmployeesPaymentsAndLevies()
+        {
+            string emp = "PS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            var sql = new List<string>
+            {
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Summary Chua', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 'GEN', 2000)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', 'DBS', 1000, 1000)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', 'CASH', 200, 200)",
+            };
+            foreach (string row in new[] { "'NETT_WAGE', -50, 0", "'SDF', 0, 11.25", "'FWL', 0, 300" })
+                sql.Add("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', " + row + ")");
+            Run(sql.ToArray());
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/Customize_Payroll_Summary_Report.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/Customize_Payroll_Summary_Report.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains(emp + "\tSummary Chua\t-50\t1000\t200\t0\t11.25\t300\t", text);
+                    Assert.Matches("No. of employees\t(\t)?1\t1\t1\t0\t1\t1\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }
