@@ -237,5 +237,36 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM TEMPLATE_MAPPING_PAYITEM WHERE FIELDID = '" + field + "'");
             }
         }
+    
+
+        /// <summary>
+        /// Advanced graphic (ReportFlex/Chart/AdvancedGraphic): the department ticked on the X axis is added to the user
+        /// group's chart list (GRAPHIC_GROUP) as a column chart of the year's periods, and the list shows it. The post carries
+        /// both radio groups' ticks, as a browser sends them (the page refuses a post that leaves a group out).
+        /// </summary>
+        [Fact]
+        public void AdvancedGraphicAddsTheTickedDepartmentsToTheChartList()
+        {
+            object last = Read("SELECT MAX(ID) FROM GRAPHIC_GROUP").Rows[0][0];
+            string newRows = "DELETE FROM GRAPHIC_GROUP WHERE GROUPID = 'ADMIN'" + (last == DBNull.Value ? "" : " AND ID > " + last);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/Chart/AdvancedGraphic.aspx";
+                    string html = site.Get(page);
+                    var gen = System.Text.RegularExpressions.Regex.Match(html, "name=\"(GridAxisX\\$ctl\\d+\\$itemCheckbox)\"[^>]*/>\\s*</td><td>GEN</td>");
+                    Assert.True(gen.Success, "no GEN row on the X axis");
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { gen.Groups[1].Value, "on" }, { "ChartType", "rbCol" }, { "EditChartType", "RadioButton3" }, { "btnSave", "btnSave" } });
+                    Assert.Matches("value=\"DEP\" name=\"GridDetail\\$(ctl\\d+)\\$txtCode\"(.|\\s)*?value=\"GEN,\" name=\"GridDetail\\$\\1\\$txtDetail\"", html);
+                    Assert.Equal("1", Read(newRows.Replace("DELETE FROM", "SELECT CHARTTYPE FROM") + " AND DETAIL = 'GEN,'").Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(newRows);
+            }
+        }
     }
 }
