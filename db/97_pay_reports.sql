@@ -47,3 +47,71 @@ BEGIN
         @Period, @Cycle, @FromEmp, @ToEmp
 END
 GO
+
+-- The bonus tracking report (PHtrxDAL.LoadBonusDueReport, ReportFlex/BonusDueReport): each employee's BONUS_DUE
+-- amounts of the 23 period/cycles ReportBAL.GetPastPeriodsAndCycles heads (columns [1/23] to [23/23], the same
+-- order), with the groupings the page passes as "V.<field> GB1" or "NULL GB1" over the employee's EMPSERV row of
+-- the period (V), and the code lists, queries and order (EMP_NO or EMP_NAME) as SP_Get_Demographic takes them.
+CREATE OR ALTER PROCEDURE [dbo].[SP_Get_BonusDue]
+    @Period NVARCHAR(6),
+    @CYCLE NVARCHAR(200),
+    @XQuery NVARCHAR(MAX),
+    @UQuery NVARCHAR(MAX),
+    @DEPFROMTO NVARCHAR(MAX),
+    @CSTFROMTO NVARCHAR(MAX),
+    @DIVFROMTO NVARCHAR(MAX),
+    @SECFROMTO NVARCHAR(MAX),
+    @CATFROMTO NVARCHAR(MAX),
+    @OCUFROMTO NVARCHAR(MAX),
+    @COMPANY NVARCHAR(MAX),
+    @GB1 NVARCHAR(100),
+    @GB2 NVARCHAR(100),
+    @ORDERBY NVARCHAR(100),
+    @YEAR NVARCHAR(4)
+AS
+BEGIN
+    DECLARE @SQL NVARCHAR(MAX), @COLS NVARCHAR(MAX) = N'', @c INT = 0, @y INT, @m INT
+    SET @y = CAST(LEFT(@Period, 4) AS INT)
+    SET @m = CAST(SUBSTRING(@Period, 5, 2) AS INT) - 1
+    IF @CYCLE IN (N'E', N'F')
+    BEGIN
+        SET @COLS = N'SUM(CASE WHEN B.PERIOD = ''' + @Period + N''' AND B.CYCLE = ''M'' THEN ISNULL(B.BONUS_DUE_AMT, 0) ELSE 0 END) AS [23/23]'
+        SET @c = 1
+    END
+    WHILE @c < 23
+    BEGIN
+        IF @m <= 0
+        BEGIN
+            SET @m = 12
+            SET @y = CAST(LEFT(@Period, 4) AS INT) - 1
+        END
+        SET @COLS = N'SUM(CASE WHEN B.PERIOD = ''' + CAST(@y AS NVARCHAR(4)) + RIGHT(N'0' + CAST(@m AS NVARCHAR(2)), 2)
+            + N''' AND B.CYCLE = ''E'' THEN ISNULL(B.BONUS_DUE_AMT, 0) ELSE 0 END) AS [' + CAST(23 - @c AS NVARCHAR(2)) + N'/23]'
+            + CASE WHEN @COLS = N'' THEN N'' ELSE N', ' END + @COLS
+        SET @c = @c + 1
+        IF @c < 23
+        BEGIN
+            SET @COLS = N'SUM(CASE WHEN B.PERIOD = ''' + CAST(@y AS NVARCHAR(4)) + RIGHT(N'0' + CAST(@m AS NVARCHAR(2)), 2)
+                + N''' AND B.CYCLE = ''M'' THEN ISNULL(B.BONUS_DUE_AMT, 0) ELSE 0 END) AS [' + CAST(23 - @c AS NVARCHAR(2)) + N'/23], ' + @COLS
+            SET @c = @c + 1
+        END
+        SET @m = @m - 1
+    END
+    SET @SQL = N'SELECT EMPLOYEE.EMP_NO, MAX(EMPLOYEE.EMP_NAME) AS EMP_NAME, MAX(GB1) AS GB1, MAX(GB2) AS GB2, ' + @COLS + N' '
+        + N'FROM BONUS_DUE B JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = B.EMP_NO '
+        + N'LEFT JOIN (SELECT EMP_NO, COMPANY, DEPARTMENT, COST_CENTRE AS COSTCENTER, DIVISION, SECTION, CATEGORY, OCCUPATION, '
+        + N'EMPLOYMENT_TYPE FROM EMPSERV WHERE PERIOD = @Period) V ON V.EMP_NO = B.EMP_NO '
+        + N'CROSS APPLY (SELECT ' + @GB1 + N', ' + @GB2 + N') G '
+        + N'WHERE 1 = 1 '
+        + CASE WHEN ISNULL(@DEPFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.DEPARTMENT, '''') IN ('''', ''' + @DEPFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CSTFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.COSTCENTER, '''') IN ('''', ''' + @CSTFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@DIVFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.DIVISION, '''') IN ('''', ''' + @DIVFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@SECFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.SECTION, '''') IN ('''', ''' + @SECFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@CATFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.CATEGORY, '''') IN ('''', ''' + @CATFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@OCUFROMTO, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.OCCUPATION, '''') IN ('''', ''' + @OCUFROMTO + N''') ' END
+        + CASE WHEN ISNULL(@COMPANY, N'') = N'' THEN N'' ELSE N'AND ISNULL(V.COMPANY, '''') IN ('''', ''' + @COMPANY + N''') ' END
+        + ISNULL(@XQuery, N'') + N' ' + ISNULL(@UQuery, N'')
+        + N' GROUP BY EMPLOYEE.EMP_NO ORDER BY MAX(GB1), MAX(GB2), ' + CASE WHEN ISNULL(@ORDERBY, N'') = N'' THEN N'EMPLOYEE.EMP_NO' ELSE N'MAX(EMPLOYEE.' + @ORDERBY + N')' END
+    EXEC sp_executesql @SQL, N'@Period NVARCHAR(6)', @Period
+END
+GO

@@ -269,5 +269,47 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The bonus tracking report (BonusDueReport, Excel, grouped by section and cost centre): the employee's bonus due
+        // amounts under the period/cycles they fall in, of the eleven months before the login period and its mid cycle.
+        [Fact]
+        public void BonusTrackingReportListsTheBonusDueOfEachPeriod()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "BD" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM BONUS_DUE WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE IN ('S" + id + "', 'C" + id + "')", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Bonus Yeo', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('S" + id + "', 'Bonus section', 'SEC', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Bonus centre', 'CST', 1)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, SECTION, COST_CENTRE, NEW_SALARY) VALUES ('" + emp + "', '202601', 'DEMO', 'GEN', 'S" + id + "', 'C" + id + "', 5000)",
+                "INSERT INTO BONUS_DUE (EMP_NO, PERIOD, CYCLE, TOTAL_WAGE, BONUS_DUE_AMT) VALUES ('" + emp + "', '202512', 'E', 5000, 416.67)",
+                "INSERT INTO BONUS_DUE (EMP_NO, PERIOD, CYCLE, TOTAL_WAGE, BONUS_DUE_AMT) VALUES ('" + emp + "', '202601', 'M', 1200, 100)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/BonusDueReport.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/BonusDueReport.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "ddlFirstGroup", "SECTION" }, { "ddlSecondGroup", "COSTCENTER" }, { "ddlOrderBy", "EMP_NO" },
+                        { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("BONUS TRACKING REPORT AS AT JANUARY 2026", text);
+                    Assert.Contains("\t202512/M\t202512/E\t202601/M\t\n", text);
+                    Assert.Contains("S" + id + "\t\nC" + id + "\t\n" + emp + "\tBonus Yeo\t0\t", text);
+                    Assert.Contains("\t0\t416.67\t100\t\n", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -16,7 +16,7 @@
         <asp:Label ID="lblPeriod" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         <asp:Label ID="Label7" runat="server" />
-        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" />
+        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="F">Full Month</asp:ListItem></asp:DropDownList>
         <asp:Label ID="Label1" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsddlDepartment" runat="server" />
         <asp:Label ID="Label5" runat="server" />
