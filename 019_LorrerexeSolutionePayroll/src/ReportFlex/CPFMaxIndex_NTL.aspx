@@ -22,10 +22,10 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblMethod" runat="server" />
-        ddlOption <asp:DropDownList ID="ddlOption" runat="server" />
+        ddlOption <asp:DropDownList ID="ddlOption" runat="server"><asp:ListItem Value="D">Detail</asp:ListItem><asp:ListItem Value="S">Summary</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
-        <asp:RadioButton ID="rdoEmpNo" runat="server" Text="rdoEmpNo" />
-        <asp:RadioButton ID="rdoEmpName" runat="server" Text="rdoEmpName" />
+        <asp:RadioButton ID="rdoEmpNo" runat="server" Text="rdoEmpNo" GroupName="SortBy" />
+        <asp:RadioButton ID="rdoEmpName" runat="server" Text="rdoEmpName" GroupName="SortBy" />
         <asp:CheckBox ID="chkOnlyCPFVariance" runat="server" Text="chkOnlyCPFVariance" />
         <asp:Button ID="btnExportToPDF" runat="server" Text="btnExportToPDF" OnClick="btnExportToPDF_Click" />
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportToExcel_Click" />

@@ -18,8 +18,8 @@
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:CheckBox ID="ckbFullMonth" runat="server" Text="ckbFullMonth" />
-        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
-        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
+        ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem></asp:CheckBoxList>
+        ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server"><asp:ListItem Value="1">1</asp:ListItem><asp:ListItem Value="2">2</asp:ListItem><asp:ListItem Value="3">3</asp:ListItem><asp:ListItem Value="4">4</asp:ListItem><asp:ListItem Value="5">5</asp:ListItem></asp:CheckBoxList>
         <asp:Panel ID="Panel2" runat="server" />
         <asp:CheckBox ID="chbOT" runat="server" Text="chbOT" />
         <asp:CheckBox ID="chbRest" runat="server" Text="chbRest" />

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using NPOI.SS.UserModel;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The customers' ReportFlex report pages (the _NTL pack) over HTTP on the started program (host/start.sh),
+    /// signed in as ADMIN in the login period 202601 (cycle E).
+    /// </summary>
+    public class CustomerReportSiteTests
+    {
+        private static string Text(byte[] bytes)
+        {
+            IWorkbook wb;
+            try { wb = WorkbookFactory.Create(new MemoryStream(bytes)); }
+            catch (Exception) { throw new Exception("no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<script.*?</script>|<[^>]+>", " "), "\\s+", " ")); }
+            var text = new StringBuilder();
+            for (int s = 0; s < wb.NumberOfSheets; s++)
+                foreach (IRow row in wb.GetSheetAt(s))
+                {
+                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    text.Append('\n');
+                }
+            return text.ToString();
+        }
+
+        // A new employee of the period, paid one pay line of the given type; the cleanup removes him.
+        private static string[] AddEmployee(string emp, string name, string transType, decimal amount)
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM CPFMAX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', '" + name + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'OT15', '" + transType + "', " + amount + ", 0, 12.5, 3)");
+            return cleanup;
+        }
+
+        // CPFMaxIndex_NTL's footer Excel export (detail): the employee's CPF wages and contributions of the login period.
+        [Fact]
+        public void CpfMaxNtlExportsTheEmployeesCpfWagesOfThePeriod()
+        {
+            string emp = "CN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = AddEmployee(emp, "Ntl Ong", "BASIC", 6543);
+            Run("INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202601', 'E', 6543, 0, 1308.6, 1112.31, 0)",
+                "INSERT INTO CPFMAX (EMPCODE, [YEAR], EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES ('" + emp + "', '2026', 'Ntl Ong', 6543, 0, 102000, 6543)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Matches(emp + "\tNtl Ong\t202601\t.*\t6543\t.*\t1308.6\t1112.31\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // NPLShiftOTAbsentReport_NTL's Excel export, overtime ticked: the employee's overtime pay line of the period.
+        [Fact]
+        public void NplShiftOtAbsentReportListsTheOvertimePayLine()
+        {
+            string emp = "NO" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = AddEmployee(emp, "Overtime Tan", "OVERTIME", 187.5m);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$0", "E" }, { "chbOT", "on" },
+                        { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains("Report  2026 End Month", text);
+                    Assert.Matches(emp + "\tOvertime Tan\tOT15\tOVERTIME\t187.5\t12.5\t3\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+    }
+}
