@@ -98,5 +98,44 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // FTEReport_MELRARA's Excel export (FTE report): each cost centre of the period's employees with its GL code and
+        // counts; here one employee who resigned in the period (termination reason mapped to 9LEAVR) under the
+        // customer's 5.0DAYS pay group calendar.
+        [Fact]
+        public void FteReportCountsTheCostCentresResignation()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "FT" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE IN ('C" + id + "', 'R" + id + "')", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '5.0DAYS' AND PERIOD = '202601'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO PGRP_TRX (PAY_GROUP, YEAR, PERIOD, START_DATE, END_DATE) VALUES ('5.0DAYS', '2026', '202601', '2026-01-01', '2026-01-31')",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, MAPCODE, ISACTIVE) VALUES ('C" + id + "', 'Kitchen " + id + "', 'CST', 'GL" + id + "', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, MAPCODE, ISACTIVE) VALUES ('R" + id + "', 'Resigned', 'TER', '9LEAVR', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, TERMINATION_DATE, REASON_TERMINATE_CODE) VALUES ('" + emp + "', 'Leaving Goh', 'DEMO', 'DEMO', '2015-03-01', '2026-01-20', 'R" + id + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY, JOB_GRADE, JOBLEVEL) VALUES ('" + emp + "', '202601', 'C" + id + "', 'DEMO', '6', 'NONMGT')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/FTEReport_MELRARA.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlReportType", "FTE" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("FTE REPORT 202601", text);
+                    Assert.Matches("C" + id + "\tKitchen " + id + "\tGL" + id + "\t0\t0\t0\t0\t0\t0\t0\t0\t1\t0\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

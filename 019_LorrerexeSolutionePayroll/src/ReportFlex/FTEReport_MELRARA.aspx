@@ -13,7 +13,7 @@
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" OnSelectedIndexChanged="ddlReportType_SelectedIndexChanged" AutoPostBack="true" />
+        ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" OnSelectedIndexChanged="ddlReportType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="FTE">FTE Report</asp:ListItem><asp:ListItem Value="FTEW">FTE Working Report</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
         <asp:Button ID="btnLeaveSetup" runat="server" Text="btnLeaveSetup" OnClick="btnLeaveSetup_Click" />
         <asp:HiddenField ID="hdnField" runat="server" />
