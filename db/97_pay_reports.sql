@@ -75,7 +75,7 @@ BEGIN
     SET @m = CAST(SUBSTRING(@Period, 5, 2) AS INT) - 1
     IF @CYCLE IN (N'E', N'F')
     BEGIN
-        SET @COLS = N'SUM(CASE WHEN B.PERIOD = ''' + @Period + N''' AND B.CYCLE = ''M'' THEN ISNULL(B.BONUS_DUE_AMT, 0) ELSE 0 END) AS [23/23]'
+        SET @COLS = N'SUM(CASE WHEN B.PERIOD = @Period AND B.CYCLE = ''M'' THEN ISNULL(B.BONUS_DUE_AMT, 0) ELSE 0 END) AS [23/23]'
         SET @c = 1
     END
     WHILE @c < 23
