@@ -137,5 +137,43 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // EmployeeResignationReport_NTL's Excel export, benefits ticked: the leaver's clearance form lists the benefit he
+        // still holds (not returned by his last day), and drops the sections not ticked.
+        [Fact]
+        public void ResignationReportListsTheBenefitTheLeaverHolds()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "RS" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM BENEFIT WHERE EMP_CODE = '" + emp + "'", "DELETE FROM CODE WHERE CODE = 'B" + id + "' AND CATEGORY = 'BFF'",
+                "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, TERMINATION_DATE) VALUES ('" + emp + "', 'Resign Koh', 'DEMO', 'DEMO', '2015-03-01', '2026-01-20')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('" + emp + "', '202601', 4200)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('B" + id + "', 'Laptop " + id + "', 'BFF', 1)",
+                "INSERT INTO BENEFIT (EMP_CODE, BENEFIT_CODE, QUANTITY, ISSUED_DATE, AMOUNT) VALUES ('" + emp + "', 'B" + id + "', 2, '2024-05-02', 1850)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/EmployeeResignationReport_NTL.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/EmployeeResignationReport_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlLeaveFormula", "GRPR" }, { "chkModule$1", "B" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Matches(emp + "\t\nName\tResign Koh\t", text);
+                    Assert.Matches("B" + id + "\tLaptop " + id + "\t2\t02-May-2024\t\t1850\t", text);
+                    Assert.DoesNotContain("DEDUCTION RECORD", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -19,9 +19,9 @@
         <asp:Label ID="Label4" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
         <asp:Label ID="Label5" runat="server" />
-        ddlLeaveFormula <asp:DropDownList ID="ddlLeaveFormula" runat="server" />
+        ddlLeaveFormula <asp:DropDownList ID="ddlLeaveFormula" runat="server"><asp:ListItem Value="GRPR">GRPR</asp:ListItem><asp:ListItem Value="F1">F1</asp:ListItem><asp:ListItem Value="F2">F2</asp:ListItem></asp:DropDownList>
         <asp:Panel ID="Panel1" runat="server" />
-        chkModule <asp:CheckBoxList ID="chkModule" runat="server" />
+        chkModule <asp:CheckBoxList ID="chkModule" runat="server"><asp:ListItem Value="D">Deduction</asp:ListItem><asp:ListItem Value="B">Benefit</asp:ListItem><asp:ListItem Value="A">Assets</asp:ListItem><asp:ListItem Value="T">Training</asp:ListItem></asp:CheckBoxList>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
