@@ -175,5 +175,41 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // LeaveAccrualReportSelsaRix's Excel export (leave accrual summary): each section's accrual of the months up to
+        // the login period and the month's headcount, from the employees' annual leave records.
+        [Fact]
+        public void LeaveAccrualReportSumsTheSectionsAccrual()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "LA" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM EMP_LVTX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, DOB, SECTION_CODE, PAY_GROUP) VALUES ('" + emp + "', 'Accrual Ng', 'DEMO', 'DEMO', '2015-03-01', '1980-05-05', 'S" + id + "', 'STD')",
+                "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], [DESC], TXTOTAL, TXADJU, TXFORFEIT, TXBF2, TXTAKE) VALUES ('" + emp + "', 'ANNU', '2026', '01', 'Jan/2026', 14, 0, 0, 2, 1)",
+                "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY) VALUES ('" + emp + "', '2025-01-01', 5200)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/LeaveAccrualReportSelsaRix.aspx");
+                    string text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyList", "DEMO" }, { "rdoReportType", "L" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("LEAVE ACCRUAL REPORT END January 2026", text);
+                    Assert.Matches("\nS" + id + "\t\t[1-9][0-9.]*\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
-        rdoReportType <asp:RadioButtonList ID="rdoReportType" runat="server" />
+        rdoReportType <asp:RadioButtonList ID="rdoReportType" runat="server"><asp:ListItem Value="L" Selected="True">Leave Accrual</asp:ListItem><asp:ListItem Value="B">Bonus Accrual</asp:ListItem></asp:RadioButtonList>
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="lblBonusFactor" runat="server" />
         txtBonusFactor <asp:TextBox ID="txtBonusFactor" runat="server" />
