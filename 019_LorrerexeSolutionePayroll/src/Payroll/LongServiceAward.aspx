@@ -29,13 +29,18 @@
         txtFactor <asp:TextBox ID="txtFactor" runat="server" />
         txtFixAmount <asp:TextBox ID="txtFixAmount" runat="server" />
         txtAllowanceCode <asp:TextBox ID="txtAllowanceCode" runat="server" />
-        <asp:RadioButton ID="rdoByHiredDate" runat="server" Text="rdoByHiredDate" />
-        <asp:RadioButton ID="rdoOriginalHiredDate" runat="server" Text="rdoOriginalHiredDate" />
-        <asp:RadioButton ID="rdoFactor" runat="server" Text="rdoFactor" />
-        <asp:RadioButton ID="rdoAmount" runat="server" Text="rdoAmount" />
+        <asp:RadioButton ID="rdoByHiredDate" runat="server" GroupName="HiredDate" Text="rdoByHiredDate" />
+        <asp:RadioButton ID="rdoOriginalHiredDate" runat="server" GroupName="HiredDate" Text="rdoOriginalHiredDate" />
+        <asp:RadioButton ID="rdoFactor" runat="server" GroupName="AwardBy" Text="rdoFactor" />
+        <asp:RadioButton ID="rdoAmount" runat="server" GroupName="AwardBy" Text="rdoAmount" />
         <asp:Panel ID="pnlGrid" runat="server" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
-        <asp:GridView ID="gvLongServiceAward" runat="server" />
+        <asp:GridView ID="gvLongServiceAward" runat="server" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="imgSelect" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="LOS"><ItemTemplate><asp:TextBox ID="txtLengthOfService" runat="server" Text='<%# Eval("LOS") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="FACTOR"><ItemTemplate><asp:TextBox ID="txtFactor" runat="server" Text='<%# Eval("FACTOR") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="AMOUNT"><ItemTemplate><asp:TextBox ID="txtFixedAmount" runat="server" Text='<%# Eval("AMOUNT") %>' /></ItemTemplate></asp:TemplateField>
+        </Columns></asp:GridView>
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
         <asp:HiddenField ID="hfCODE" runat="server" />
