@@ -99,7 +99,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // FTEReport_MELRARA's Excel export (FTE report): each cost centre of the period's employees with its GL code and
+        // FTEReport_MELRARA's Excel export (FTE report, then the working report): each cost centre of the period's employees with its GL code and
         // counts; here one employee who resigned in the period (termination reason mapped to 9LEAVR) under the
         // customer's 5.0DAYS pay group calendar.
         [Fact]
@@ -130,6 +130,13 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("FTE REPORT 202601", text);
                     Assert.Matches("C" + id + "\tKitchen " + id + "\tGL" + id + "\t0\t0\t0\t0\t0\t0\t0\t0\t1\t0\t", text);
+                    // The working report: the same cost centre with the pay group calendar's days (31 in January).
+                    text = Text(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlReportType", "FTEW" }, { "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Contains("FTE WORKING REPORT 202601", text);
+                    Assert.Matches("C" + id + "\tKitchen " + id + "\tGL" + id + "\t.*\t31\t", text);
                 }
             }
             finally
