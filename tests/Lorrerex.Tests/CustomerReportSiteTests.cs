@@ -183,7 +183,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // LeaveAccrualReportSelsaRix's Excel export (leave accrual summary): each section's accrual of the months up to
+        // LeaveAccrualReportSelsaRix's Excel exports (leave accrual summary, then details): each section's accrual of the months up to
         // the login period and the month's headcount, from the employees' annual leave records.
         [Fact]
         public void LeaveAccrualReportSumsTheSectionsAccrual()
@@ -211,6 +211,12 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("LEAVE ACCRUAL REPORT END January 2026", text);
                     Assert.Matches("\nS" + id + "\t\t[1-9][0-9.]*\t", text);
+                    // The details: the employee's leave record of the month under his section.
+                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyList", "DEMO" }, { "rdoReportType", "L" }, { "btnExcelDetails", "btnExcelDetails" },
+                    }));
+                    Assert.Matches("202601\t" + emp + "\tAccrual Ng\tANNU\t14\t0\t0\t2\t", text);
                 }
             }
             finally
