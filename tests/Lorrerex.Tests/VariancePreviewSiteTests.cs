@@ -72,5 +72,53 @@ namespace Lorrerex.Tests
             }
             finally { Run(E, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E"); }
         }
+
+        /// <summary>
+        /// The preview's other layouts, two departments picked: by department (the employee's basic pay of the October
+        /// and November 2025 runs under his department), by company (his CPF ordinary wages under his pay records'
+        /// company), by salary (his basic pay), the head counts (his department's one paid employee in both periods) and
+        /// by allowance (his transport allowance), each with its variance.
+        /// </summary>
+        [Fact]
+        public void PaymentVariancePreviewExportsItsOtherLayouts()
+        {
+            try
+            {
+                Run(E, @"INSERT INTO CODE (CATEGORY, CODE, [DESC], ISACTIVE) VALUES ('DEP', @E, 'DEPT ' + @E, 1);
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE, DOB) VALUES (@E, 'PV ' + @E, 'DEMO', 'DEMO', @E, '2020-01-01', '1990-01-01');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT, NEW_SALARY, EMP_STATUS) VALUES (@E, '202510', @E, @E, 4800, 'A'), (@E, '202511', @E, @E, 5000, 'A');
+ INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID) VALUES (@E, '202510', 'E', 4800, 0, 0), (@E, '202511', 'E', 5000, 0, 0);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, DEPARTMENT, TRIAL_RUN) VALUES
+ ('202510', 'E', @E, 'BASIC', 'WAGES', 4800, 0, 'DEMO', @E, 'F'), ('202511', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', @E, 'F'),
+ ('202510', 'E', @E, 'TRANSPRT', 'WAGES', 200, 0, 'DEMO', @E, 'F'), ('202511', 'E', @E, 'TRANSPRT', 'WAGES', 250, 0, 'DEMO', @E, 'F')");
+                string dept = key + "(DEPT " + key + ")";
+                var layouts = new[]
+                {
+                    ("D", 1, dept, 2, "BASIC", 4, new[] { "4800", "5000", "200" }),
+                    ("C", 1, key, 2, "CPFOWWAGE", 4, new[] { "4800", "5000", "200" }),
+                    ("S", 1, key, 1, key, 6, new[] { "4800", "5000", "200" }),
+                    ("HC", 1, dept, 1, dept, 3, new[] { "1", "1", "0" }),
+                    ("A", 1, key, 4, "TRANSPRT", 6, new[] { "200", "250", "50" }),
+                };
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/PaymentVarianceIndex.aspx";
+                    foreach (var (option, col, value, col2, value2, first, expected) in layouts)
+                    {
+                        string page = site.Get(path);
+                        string preview = site.PostBack(path, page, new Dictionary<string, string>
+                        {
+                            { "ddlPeriodFrom", Option(page, "ddlPeriodFrom", "202510") }, { "ddlPeriodTo", Option(page, "ddlPeriodTo", "202511") },
+                            { "mtsddlDepartment$txtValue", "GEN," + key }, { "ckbFullMonth", "on" }, { "radioBLPrintBy", option }, { "btnPreview", "btnPreview" },
+                        });
+                        var xls = Workbook(site.PostBackForFile("ReportFlex/PaymentVarianceReport.aspx", preview, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                        int line = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, col)) == value && Convert.ToString(xls.GetCellValue(r, col2)) == value2);
+                        Assert.True(expected.SequenceEqual(Cells(xls, line, first, 3)), option + ": " + string.Join(" ", Cells(xls, line, 1, 8)));
+                    }
+                }
+            }
+            finally { Run(E, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = @E"); }
+        }
     }
 }

@@ -216,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             else if (Session["PrintOption"].ToString() == "D")
             {
-                PayhisItem.Department = Session["DepFromTo"].ToString();
+                PayhisItem.Department = Session["DepFromTo"].ToString().Replace(",", "','");
                 adpPayhisVariance.OpenTrxTableByDepartment(ref this.DbConn, false, PayhisItem, "TRXTABLE");
             }
             else if (Session["PrintOption"].ToString() == "S")
@@ -230,7 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             else
             {
-                PayhisItem.Department = Session["DepFromTo"].ToString();
+                PayhisItem.Department = Session["DepFromTo"].ToString().Replace(",", "','");
                 adpPayhisVariance.OpenTrxTableByAllowance_Thet(ref this.DbConn, PayhisItem);
             }
 
