@@ -183,7 +183,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // LeaveAccrualReportSelsaRix's Excel exports (leave accrual summary, then details): each section's accrual of the months up to
+        // LeaveAccrualReportSelsaRix's Excel exports (leave and bonus accrual, summary and details): each section's accrual of the months up to
         // the login period and the month's headcount, from the employees' annual leave records.
         [Fact]
         public void LeaveAccrualReportSumsTheSectionsAccrual()
@@ -217,6 +217,18 @@ namespace Lorrerex.Tests
                         { "ddlCompanyList", "DEMO" }, { "rdoReportType", "L" }, { "btnExcelDetails", "btnExcelDetails" },
                     }));
                     Assert.Matches("202601\t" + emp + "\tAccrual Ng\tANNU\t14\t0\t0\t2\t", text);
+                    // The bonus accrual at a factor of 1.5 months, by section and in details.
+                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyList", "DEMO" }, { "rdoReportType", "B" }, { "txtBonusFactor", "1.5" }, { "btnExcel", "btnExcel" },
+                    }));
+                    Assert.Contains("BONUS ACCRUAL REPORT END January 2026", text);
+                    Assert.Matches("\nS" + id + "\t\t[1-9][0-9.]*\t", text);
+                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyList", "DEMO" }, { "rdoReportType", "B" }, { "txtBonusFactor", "1.5" }, { "btnExcelDetails", "btnExcelDetails" },
+                    }));
+                    Assert.Matches("202601\t" + emp + "\tAccrual Ng\tS" + id + "\t.*\t5200\t[1-9][0-9.]*\t", text);
                 }
             }
             finally
