@@ -75,8 +75,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The preview's other layouts, two departments picked: by department (the employee's basic pay of the October
-        /// and November 2025 runs under his department), by company (his CPF ordinary wages under his pay records'
-        /// company), by salary (his basic pay), the head counts (his department's one paid employee in both periods) and
+        /// and November 2025 runs under his department), by company (his basic pay under his pay lines' company, his CPF ordinary wages under his
+        /// service record's company), by salary (his basic pay), the head counts (his department's one paid employee in both periods) and
         /// by allowance (his transport allowance), each with its variance.
         /// </summary>
         [Fact]
@@ -96,6 +96,7 @@ namespace Lorrerex.Tests
                 {
                     ("D", 1, dept, 2, "BASIC", 4, new[] { "4800", "5000", "200" }),
                     ("C", 1, key, 2, "CPFOWWAGE", 4, new[] { "4800", "5000", "200" }),
+                    ("C", 1, "DEMO(Demo Company Pte Ltd)", 2, "BASIC", 4, new[] { "4800", "5000", "200" }),
                     ("S", 1, key, 1, key, 6, new[] { "4800", "5000", "200" }),
                     ("HC", 1, dept, 1, dept, 3, new[] { "1", "1", "0" }),
                     ("A", 1, key, 4, "TRANSPRT", 6, new[] { "200", "250", "50" }),

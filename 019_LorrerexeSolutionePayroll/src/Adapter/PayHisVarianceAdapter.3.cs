@@ -247,7 +247,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
 
                     // Skips these pay codes. BASICNVC is skipped only when the company's MVC value
                     // is empty or "0".
-                    if (!(strPaycode == "VOLCPF" || strPaycode == "HOURLY_RATE" || strPaycode == "NPL_AMT" || strPaycode == "SHIFTAMT"
+                    if ((strPaycode == "VOLCPF" || strPaycode == "HOURLY_RATE" || strPaycode == "NPL_AMT" || strPaycode == "SHIFTAMT"
                         || strPaycode == "ABSENT_AMT" || strPaycode == "TOTAL_ALLOWANCE" || strPaycode == "TOTAL_DEDUCTION"
                         || strPaycode == "LATENESS_AMT" || strPaycode == "ANLV_YTD" || strPaycode == "ANLV_YTD" || strPaycode == "SICKLV_YTD"
                         || strPaycode == "TOTAL_NPL" || strPaycode == "DAILY_RATE" || strPaycode == "OTAMT" || strPaycode == "BANKAMT"
@@ -622,7 +622,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     decimal decAmt = dr1["AMT_EE"].ToString().Trim() == "" ? decimal.Zero : decimal.Parse(dr1["AMT_EE"].ToString().Trim());
                     decimal decError = dr1["AMT_ER"].ToString().Trim() == "" ? decimal.Zero : decimal.Parse(dr1["AMT_ER"].ToString().Trim());
 
-                    if (!(strPaycode == "VOLCPF" || strPaycode == "HOURLY_RATE" || strPaycode == "NPL_AMT" || strPaycode == "SHIFTAMT"
+                    if ((strPaycode == "VOLCPF" || strPaycode == "HOURLY_RATE" || strPaycode == "NPL_AMT" || strPaycode == "SHIFTAMT"
                         || strPaycode == "ABSENT_AMT" || strPaycode == "TOTAL_ALLOWANCE" || strPaycode == "TOTAL_DEDUCTION"
                         || strPaycode == "LATENESS_AMT" || strPaycode == "ANLV_YTD" || strPaycode == "ANLV_YTD" || strPaycode == "SICKLV_YTD"
                         || strPaycode == "TOTAL_NPL" || strPaycode == "DAILY_RATE" || strPaycode == "OTAMT" || strPaycode == "BANKAMT"

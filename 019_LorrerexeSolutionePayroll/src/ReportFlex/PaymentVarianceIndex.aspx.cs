@@ -1695,7 +1695,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             else
             {
-                oPayhisProfileItemDate.Department = sDeptFromTo;
+                oPayhisProfileItemDate.Department = sDeptFromTo.Replace(",", "','");
                 oPayhisProfileItemDate.Sort = int.Parse(ddlSortBy.SelectedValue);
 
                 if (New_Function)
