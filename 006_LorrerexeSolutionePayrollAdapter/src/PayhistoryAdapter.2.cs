@@ -311,7 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
 
-                DataTable dtc = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).ReportPaging;
+                DataTable dtc = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtc.Rows.Count > 0)
                 {
                     sCmd = sCmd + " and P_HTRX.COMPANY<>'' ";//getdata table
@@ -1034,7 +1034,7 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + ",0) CPFAWWAGE
 
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
-                DataTable dtc = ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).ReportPaging;
+                DataTable dtc = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtc.Rows.Count > 0)
                 {
                     sCmd = sCmd + " and P_HTRX.COMPANY<>'' ";

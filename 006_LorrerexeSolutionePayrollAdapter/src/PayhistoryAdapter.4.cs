@@ -261,7 +261,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
-                System.Data.DataTable dtCompanyReport = ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).ReportPaging;
+                System.Data.DataTable dtCompanyReport = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtCompanyReport.Rows.Count > 0)
                 {
                     strSQL += " and P_HTRX.COMPANY<>'' ";
@@ -893,7 +893,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
-                System.Data.DataTable dtCompanyReport = ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).ReportPaging;
+                System.Data.DataTable dtCompanyReport = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtCompanyReport.Rows.Count > 0)
                 {
                     strSQL += " and P_HTRX.COMPANY<>'' ";

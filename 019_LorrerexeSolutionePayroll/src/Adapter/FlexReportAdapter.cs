@@ -561,8 +561,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging = dtPaging;
             }
-            // 006's PayhistoryAdapter reads the company pages from the PayrollToken.
-            Lorrerex.eSolution.ePayroll.Adapters.PayrollSession.ReportPaging = ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
         }
 
 
