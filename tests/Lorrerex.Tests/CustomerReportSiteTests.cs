@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using System.Text.RegularExpressions;
-using NPOI.SS.UserModel;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -16,21 +12,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class CustomerReportSiteTests
     {
-        private static string Text(byte[] bytes)
-        {
-            IWorkbook wb;
-            try { wb = WorkbookFactory.Create(new MemoryStream(bytes)); }
-            catch (Exception) { throw new Exception("no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<script.*?</script>|<[^>]+>", " "), "\\s+", " ")); }
-            var text = new StringBuilder();
-            for (int s = 0; s < wb.NumberOfSheets; s++)
-                foreach (IRow row in wb.GetSheetAt(s))
-                {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                    text.Append('\n');
-                }
-            return text.ToString();
-        }
-
         // A new employee of the period, paid one pay line of the given type; the cleanup removes him.
         private static string[] AddEmployee(string emp, string name, string transType, decimal amount)
         {
@@ -59,7 +40,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
                     }));
@@ -84,7 +65,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$0", "E" }, { "chbOT", "on" },
                         { "btnExportToExcel", "btnExportToExcel" },
@@ -124,14 +105,14 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/FTEReport_MELRARA.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlReportType", "FTE" }, { "btnExportExcel", "btnExportExcel" },
                     }));
                     Assert.Contains("FTE REPORT 202601", text);
                     Assert.Matches("C" + id + "\tKitchen " + id + "\tGL" + id + "\t0\t0\t0\t0\t0\t0\t0\t0\t1\t0\t", text);
                     // The working report: the same cost centre with the pay group calendar's days (31 in January).
-                    text = Text(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
+                    text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/FTEReport_MELRARA.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlReportType", "FTEW" }, { "btnExportExcel", "btnExportExcel" },
                     }));
@@ -168,7 +149,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/EmployeeResignationReport_NTL.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/EmployeeResignationReport_NTL.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/EmployeeResignationReport_NTL.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlLeaveFormula", "GRPR" }, { "chkModule$1", "B" }, { "btnExportExcel", "btnExportExcel" },
                     }));
@@ -205,26 +186,26 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/LeaveAccrualReportSelsaRix.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlCompanyList", "DEMO" }, { "rdoReportType", "L" }, { "btnExcel", "btnExcel" },
                     }));
                     Assert.Contains("LEAVE ACCRUAL REPORT END January 2026", text);
                     Assert.Matches("\nS" + id + "\t\t[1-9][0-9.]*\t", text);
                     // The details: the employee's leave record of the month under his section.
-                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlCompanyList", "DEMO" }, { "rdoReportType", "L" }, { "btnExcelDetails", "btnExcelDetails" },
                     }));
                     Assert.Matches("202601\t" + emp + "\tAccrual Ng\tANNU\t14\t0\t0\t2\t", text);
                     // The bonus accrual at a factor of 1.5 months, by section and in details.
-                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlCompanyList", "DEMO" }, { "rdoReportType", "B" }, { "txtBonusFactor", "1.5" }, { "btnExcel", "btnExcel" },
                     }));
                     Assert.Contains("BONUS ACCRUAL REPORT END January 2026", text);
                     Assert.Matches("\nS" + id + "\t\t[1-9][0-9.]*\t", text);
-                    text = Text(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
+                    text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/LeaveAccrualReportSelsaRix.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlCompanyList", "DEMO" }, { "rdoReportType", "B" }, { "txtBonusFactor", "1.5" }, { "btnExcelDetails", "btnExcelDetails" },
                     }));

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
 using System.Text.RegularExpressions;
-using NPOI.SS.UserModel;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -16,19 +13,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class HoursReportSiteTests
     {
-        private static string WorkbookText(byte[] bytes)
-        {
-            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
-            var text = new StringBuilder();
-            for (int s = 0; s < wb.NumberOfSheets; s++)
-                foreach (IRow row in wb.GetSheetAt(s))
-                {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                    text.Append('\n');
-                }
-            return text.ToString();
-        }
-
         /// <summary>Adds an employee of GEN (his extra columns, his service periods), runs the job, then removes him and his rows.</summary>
         private static void WithEmployee(string columns, string values, string[] periods, string[] rows, string[] cleanup, Action<WebSite, string> job)
         {
@@ -69,7 +53,7 @@ namespace Lorrerex.Tests
             }, new[] { "DELETE FROM P_HTRX WHERE EMPCODE = '{emp}'" }, (site, e) =>
             {
                 const string page = "ReportFlex/OvertimeAnalysisReport.aspx";
-                string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                 {
                     { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlReportType", "OPA" }, { "btnExportExcel", "btnExportExcel" },
                 }));
@@ -92,7 +76,7 @@ namespace Lorrerex.Tests
             }, new[] { "DELETE FROM TMS_TRANS WHERE EMP_NO = '{emp}'" }, (site, e) =>
             {
                 const string page = "ReportFlex/NegativeWorkHourReport.aspx";
-                string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                 {
                     { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "btnExcel", "btnExcel" },
                 }));
@@ -113,7 +97,7 @@ namespace Lorrerex.Tests
             WithEmployee(", DOB", ", '" + dob + "'", new[] { "202601" }, new string[0], new string[0], (site, e) =>
             {
                 const string page = "ReportFlex/ReEmploymentDueList.aspx";
-                string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                 {
                     { "rdoType", "D" }, { "btnExcel", "btnExcel" },
                 }));
@@ -133,7 +117,7 @@ namespace Lorrerex.Tests
             WithEmployee(", TERMINATION_DATE", ", '2025-12-20'", new[] { "202512" }, new string[0], new string[0], (site, e) =>
             {
                 const string page = "ReportFlex/staff_mvt_report.aspx";
-                string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                 {
                     { "ddlOption", "S" }, { "ddlMethod", "L" }, { "ddlGroupby1", "COMPANY" }, { "ddlGroupby2", "DEPARTMENT" }, { "btnExportExcel", "btnExportExcel" },
                 }));
@@ -164,7 +148,7 @@ namespace Lorrerex.Tests
             }, (site, e) =>
             {
                 const string page = "ReportFlex/ClaimableLeaveReport.aspx";
-                string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                 {
                     { "ddlLeave", "CHILDLVE" }, { "btnExportExcel", "btnExportExcel" },
                 }));

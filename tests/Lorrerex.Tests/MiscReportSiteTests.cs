@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using NPOI.SS.UserModel;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -15,19 +12,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class MiscReportSiteTests
     {
-        private static string WorkbookText(byte[] bytes)
-        {
-            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
-            var text = new StringBuilder();
-            for (int s = 0; s < wb.NumberOfSheets; s++)
-                foreach (IRow row in wb.GetSheetAt(s))
-                {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                    text.Append('\n');
-                }
-            return text.ToString();
-        }
-
         /// <summary>Runs the job on an employee of GEN in period 202601 (his rows given by the test), then removes him.</summary>
         private static void WithEmployee(string[] rows, string[] cleanup, Action<WebSite, string> job, out string emp)
         {
@@ -66,7 +50,7 @@ namespace Lorrerex.Tests
                 new[] { "DELETE FROM THRIFTLOAN WHERE EMP_NO = '{emp}'" }, (site, e) =>
                 {
                     const string page = "ReportFlex/ThriftandloanReport.aspx";
-                    string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                     {
                         { "ddlGroupby1", "DEP" }, { "ddlGroupby2", "" }, { "chkGB1SubTotal", "on" }, { "chkGrandTotal", "on" }, { "btnExcel", "btnExcel" },
                     }));
@@ -88,7 +72,7 @@ namespace Lorrerex.Tests
                 new[] { "DELETE FROM P_HTRX WHERE EMPCODE = '{emp}'" }, (site, e) =>
                 {
                     const string page = "ReportFlex/UnionListingReport.aspx";
-                    string book = WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
                     {
                         { "ddlGroupby1", "DEP" }, { "ddlGroupby2", "" }, { "ckbCycle1$0", "E" }, { "chkGrandTotal", "on" }, { "btnExcel", "btnExcel" },
                     }));
@@ -118,7 +102,7 @@ namespace Lorrerex.Tests
                     {
                         { "ddlDepartment", "GEN" }, { prefix + "txtPlanWage", "4000" }, { prefix + "txtPlanEmp", "2" }, { "btnSave", "btnSave" },
                     });
-                    string book = WorkbookText(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    string book = WebSite.WorkbookText(site.PostBackForFile(page, html, new Dictionary<string, string>
                     {
                         { "ddlDepartment", "GEN" }, { "ddlFromDept", "GEN" }, { "ddltoDept", "GEN" }, { "ddlFromOcu", "" }, { "ddlToOcu", "" },
                         { "ddlFromPeriod", "202601" }, { "ddlToPeriod", "202601" }, { "btnPreview", "btnPreview" },

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
-using NPOI.SS.UserModel;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -16,21 +13,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class PayReportSiteTests
     {
-        private static string Text(byte[] bytes)
-        {
-            IWorkbook wb;
-            try { wb = WorkbookFactory.Create(new MemoryStream(bytes)); }
-            catch (Exception) { throw new Exception("no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<script.*?</script>|<[^>]+>", " "), "\\s+", " ")); }
-            var text = new StringBuilder();
-            for (int s = 0; s < wb.NumberOfSheets; s++)
-                foreach (IRow row in wb.GetSheetAt(s))
-                {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                    text.Append('\n');
-                }
-            return text.ToString();
-        }
-
         // The EMS approval report (EmsApprovalReport, Excel): an employee's pending change of the month, with its field's
         // label, old and new value, is listed in the workbook the page sends.
         [Fact]
@@ -55,7 +37,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/EmsApprovalReport.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/EmsApprovalReport.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/EmsApprovalReport.aspx", html, new Dictionary<string, string>
                     {
                         { "chkFullAction", "on" }, { "chkFullApproval", "on" }, { "txtFromDate", "1/1/2026" }, { "txtToDate", "31/1/2026" },
                         { "ddlFromUser", "ADMIN" }, { "ddlToUser", "ADMIN" }, { "ddlFormEmployee", emp }, { "ddlToEmployee", emp },
@@ -95,7 +77,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/FixedAllowance.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/FixedAllowance.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/FixedAllowance.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlPeriod", "202601" }, { "mtsddlEmployee$txtValue", emp }, { "rdoOrderBy", "EMP_NO" }, { "btnExportExcel", "btnExportExcel" },
                     }));
@@ -135,7 +117,7 @@ namespace Lorrerex.Tests
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnPreview", "btnPreview" },
                     });
                     Assert.Contains("Preview Ong", html);
-                    string text = Text(site.PostBackForFile("ReportFlex/CPFMaxReportNew.aspx", html, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxReportNew.aspx", html, new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
                     Assert.Contains("January 2026", text);
                     Assert.Matches(emp + "\tPreview Ong\t202601\t01/03/2015\t.*\t6543\t.*\t1308.6\t1112.31\t", text);
                 }
@@ -213,7 +195,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/CustomizePayrollCostingReport.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/CustomizePayrollCostingReport.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CustomizePayrollCostingReport.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$1", "E" },
                         { "btnExportExcel", "btnExportExcel" },
@@ -256,7 +238,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/Customize_Payroll_Summary_Report.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/Customize_Payroll_Summary_Report.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/Customize_Payroll_Summary_Report.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnExportExcel", "btnExportExcel" },
                     }));
@@ -295,7 +277,7 @@ namespace Lorrerex.Tests
                 {
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string html = site.Get("ReportFlex/BonusDueReport.aspx");
-                    string text = Text(site.PostBackForFile("ReportFlex/BonusDueReport.aspx", html, new Dictionary<string, string>
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/BonusDueReport.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlPeriod", "202601" }, { "ddlCycle", "E" }, { "ddlFirstGroup", "SECTION" }, { "ddlSecondGroup", "COSTCENTER" }, { "ddlOrderBy", "EMP_NO" },
                         { "btnExcel", "btnExcel" },

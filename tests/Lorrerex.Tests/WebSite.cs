@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
+using NPOI.SS.UserModel;
 
 namespace Lorrerex.Tests
 {
@@ -122,6 +125,22 @@ namespace Lorrerex.Tests
         public void Dispose()
         {
             client.Dispose();
+        }
+
+        /// <summary>The cells' text of a workbook the program sent, sheet by sheet and row by row, tab-separated (a page sent instead fails with its text).</summary>
+        public static string WorkbookText(byte[] bytes)
+        {
+            IWorkbook wb;
+            try { wb = WorkbookFactory.Create(new MemoryStream(bytes)); }
+            catch (Exception) { throw new Exception("no workbook came back: " + Regex.Replace(Regex.Replace(Encoding.UTF8.GetString(bytes), "(?s)<style.*?</style>|<script.*?</script>|<[^>]+>", " "), "\\s+", " ")); }
+            var text = new StringBuilder();
+            for (int s = 0; s < wb.NumberOfSheets; s++)
+                foreach (IRow row in wb.GetSheetAt(s))
+                {
+                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
+                    text.Append('\n');
+                }
+            return text.ToString();
         }
     }
 }

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using NPOI.SS.UserModel;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -15,20 +12,6 @@ namespace Lorrerex.Tests
     /// </summary>
     public class YtdReportSiteTests
     {
-        /// <summary>The cells' text of a workbook, row by row, tab-separated.</summary>
-        private static string WorkbookText(byte[] bytes)
-        {
-            IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
-            var text = new StringBuilder();
-            for (int s = 0; s < wb.NumberOfSheets; s++)
-                foreach (IRow row in wb.GetSheetAt(s))
-                {
-                    foreach (ICell cell in row) text.Append(cell.ToString()).Append('\t');
-                    text.Append('\n');
-                }
-            return text.ToString();
-        }
-
         /// <summary>
         /// The YTD report's Excel export (no grouping, full month, template Upload/ReportFlex/YTDReport_5_5_0.xls): the
         /// employee's bonus paid in two cycles of the period is one line with its sum.
@@ -53,7 +36,7 @@ namespace Lorrerex.Tests
                 {
                     site.SignIn();
                     const string path = "ReportFlex/YTDDetailReportIndex.aspx";
-                    string book = WorkbookText(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                    string book = WebSite.WorkbookText(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
                     {
                         { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp },
                         { "ckbFullMonth", "on" }, { "btnExportToExcel", "btnExportToExcel" },
