@@ -473,7 +473,7 @@ sealed partial class Session
                 }
             }
             Log("error: " + e.MessageText + " | " + sql);
-            throw Map(e);
+            throw Map(e, sql);
         }
     }
 
@@ -512,10 +512,12 @@ sealed partial class Session
         return Identities[table] = col;
     }
 
-    static SqlError Map(PostgresException e)
+    static SqlError Map(PostgresException e, string sql)
     {
         string q = Between(e.MessageText);
-        if (Names.TryGetValue(q, out var spelled)) q = spelled;
+        // SQL Server names the object as the failing statement spells it; else as another statement did
+        var own = System.Text.RegularExpressions.Regex.Match(sql, @"(?<![\w""#@])" + System.Text.RegularExpressions.Regex.Escape(q) + @"(?![\w""])", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (own.Success) q = own.Value; else if (Names.TryGetValue(q, out var spelled)) q = spelled;
         return e.SqlState switch
         {
             "42P01" => new SqlError(208, $"Invalid object name '{q}'."),
