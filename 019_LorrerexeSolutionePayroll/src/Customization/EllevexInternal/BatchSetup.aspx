@@ -7,10 +7,10 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <a id="menu_otsetup" runat="server">menu_otsetup</a>
-        <a id="menu_dataentry" runat="server">menu_dataentry</a>
-        <a id="menu_process" runat="server">menu_process</a>
-        <a id="menu_batch" runat="server">menu_batch</a>
+        <a id="menu_otsetup" runat="server" href="OverTimeSetup.aspx">menu_otsetup</a>
+        <a id="menu_dataentry" runat="server" href="OverTimeDataEntry.aspx">menu_dataentry</a>
+        <a id="menu_process" runat="server" href="OverTimeProcess.aspx">menu_process</a>
+        <a id="menu_batch" runat="server" href="BatchSetup.aspx">menu_batch</a>
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:HiddenField ID="hfEditValue" runat="server" />
         <table id="tblNew" runat="server"><tr><td></td></tr></table>

@@ -7,17 +7,17 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <a id="menu_otsetup" runat="server">menu_otsetup</a>
-        <a id="menu_dataentry" runat="server">menu_dataentry</a>
-        <a id="menu_process" runat="server">menu_process</a>
-        <a id="menu_batch" runat="server">menu_batch</a>
+        <a id="menu_otsetup" runat="server" href="OverTimeSetup.aspx">menu_otsetup</a>
+        <a id="menu_dataentry" runat="server" href="OverTimeDataEntry.aspx">menu_dataentry</a>
+        <a id="menu_process" runat="server" href="OverTimeProcess.aspx">menu_process</a>
+        <a id="menu_batch" runat="server" href="BatchSetup.aspx">menu_batch</a>
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportToExcel_Click" />
         <asp:HiddenField ID="hfIsNewAdded" runat="server" />
         <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
+        ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem></asp:DropDownList>
         ddlBatchNo <cdd:ePayrollDropDown ID="ddlBatchNo" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlBatchNo_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" ShowFooter="true" OnRowDataBound="GridView1_RowDataBound" OnPreRender="GridView1_PreRender">

@@ -8,10 +8,10 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="up" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <a id="menu_otsetup" runat="server">menu_otsetup</a>
-        <a id="menu_dataentry" runat="server">menu_dataentry</a>
-        <a id="menu_process" runat="server">menu_process</a>
-        <a id="menu_batch" runat="server">menu_batch</a>
+        <a id="menu_otsetup" runat="server" href="OverTimeSetup.aspx">menu_otsetup</a>
+        <a id="menu_dataentry" runat="server" href="OverTimeDataEntry.aspx">menu_dataentry</a>
+        <a id="menu_process" runat="server" href="OverTimeProcess.aspx">menu_process</a>
+        <a id="menu_batch" runat="server" href="BatchSetup.aspx">menu_batch</a>
         <asp:HiddenField ID="hfSelectQuery" runat="server" />
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />

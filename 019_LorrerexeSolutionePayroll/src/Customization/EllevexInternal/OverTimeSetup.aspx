@@ -6,10 +6,10 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <a id="menu_otsetup" runat="server">menu_otsetup</a>
-        <a id="menu_dataentry" runat="server">menu_dataentry</a>
-        <a id="menu_process" runat="server">menu_process</a>
-        <a id="menu_batch" runat="server">menu_batch</a>
+        <a id="menu_otsetup" runat="server" href="OverTimeSetup.aspx">menu_otsetup</a>
+        <a id="menu_dataentry" runat="server" href="OverTimeDataEntry.aspx">menu_dataentry</a>
+        <a id="menu_process" runat="server" href="OverTimeProcess.aspx">menu_process</a>
+        <a id="menu_batch" runat="server" href="BatchSetup.aspx">menu_batch</a>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         txtFromPdate <asp:TextBox ID="txtFromPdate" runat="server" />
