@@ -84,6 +84,42 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Overall cost centre summary on the seeded company's own codes, none added by the test: its department (GEN)
+        /// and the section that the casual data entry gives its casual workers (NONE), where the seed had no section
+        /// code and the report's section range came out empty.
+        /// </summary>
+        [Fact]
+        public void OverallCostCenterSummaryRunsOnTheSeededCompanysCodes()
+        {
+            const string c = "ctl00$ContentPlaceHolder1$";
+            string[] cleanup = { "DELETE FROM CASUAL WHERE EMPCODE = 'CRSITE2'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CRSITE2'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, WORKER_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CRSITE2', 'CASUAL SEEDED CODES TEST', '2020-01-06', 'MONTHLY', 'C', 'DEMO', 'DEMO')",
+                "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, DEPARTMENT_CODE, SECTION_CODE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CRSITE2', '202601', 'E', 'CRSITE2', '2026-01-14', 'GEN', 'NONE', 10, 6, 60, 60, 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "CasualPaySetup/OverallCostCenterSummaryReport.aspx";
+                    string html = site.Get(page);
+                    Assert.Contains("None [NONE]", html);
+                    var xls = Workbook(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { c + "ddlCostCentreFrom", "GEN" }, { c + "ddlCostCentreTo", "GEN" }, { c + "ddlLocationFrom", "NONE" }, { c + "ddlLocationTo", "NONE" },
+                        { c + "txtDateFrom", "01/01/2026" }, { c + "txtDateTo", "31/01/2026" }, { c + "ddlOption", "0" }, { c + "btnExportExcel", "btnExportExcel" },
+                    }));
+                    Assert.Equal(new object[] { "General", "None", 1d, 6d, 60d }, new object[] { Convert.ToString(xls.GetCellValue(7, 1)), Convert.ToString(xls.GetCellValue(7, 2)),
+                        Convert.ToDouble(xls.GetCellValue(7, 3)), Convert.ToDouble(xls.GetCellValue(7, 4)), Convert.ToDouble(xls.GetCellValue(7, 5)) });
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        /// <summary>
         /// Overall cost centre summary by date: a line per day of the test's cost centre (8 hours and 80, then 4 hours
         /// and 45.50) and their total.
         /// </summary>
