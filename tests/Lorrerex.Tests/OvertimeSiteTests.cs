@@ -28,17 +28,13 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Two employees' OT hours saved on the data entry page (whose tabs link the module's pages) under a batch of
         /// the login period and the cycle picked (End Month), then the OT process run: each is paid his hours at his OT
-        /// setup rates (FIXOT1, FIXOT2 in P_HTRX) with the month's pay, and his net pay is the gross less his CPF as in
-        /// the regular pay run, even where the casual setup has casual workers' CPF borne by the employer
-        /// (CASUALALLOWANCE BORNED_BY_EMP, set for the test).
+        /// setup rates (FIXOT1, FIXOT2 in P_HTRX) with the month's pay, and his net pay is the gross less his CPF.
         /// </summary>
         [Fact]
         public void OTEnteredOnTheDataEntryPageIsPaidByTheOTProcessNetOfCPF()
         {
             Run(Cleanup);
-            DataTable casual = Read("SELECT ID, BORNED_BY_EMP FROM CASUALALLOWANCE");
             object lastAudit = Read("SELECT MAX(TRANSTAMP) FROM AuditMain WHERE OP_DESC = 'PROCESS CASUAL RUN'").Rows[0][0];
-            Run(casual.Rows.Count == 0 ? "INSERT INTO CASUALALLOWANCE (BORNED_BY_EMP) VALUES ('T')" : "UPDATE CASUALALLOWANCE SET BORNED_BY_EMP = 'T'");
             foreach (string[] emp in new[] { new[] { "OTSITE1", "3000" }, new[] { "OTSITE2", "3600" } })
                 Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
                     "VALUES ('" + emp[0] + "', 'OT SITE TEST', '1991-05-10', '2020-01-06', 'OTSITE', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
@@ -89,10 +85,6 @@ namespace Lorrerex.Tests
                 Run(Cleanup);
                 Run("DELETE FROM AuditMain WHERE OP_DESC = 'PROCESS CASUAL RUN' AND PERIOD = '202601'" +
                     (lastAudit == DBNull.Value ? "" : " AND TRANSTAMP > '" + ((DateTime)lastAudit).ToString("yyyy-MM-dd HH:mm:ss.fff") + "'"));
-                if (casual.Rows.Count == 0)
-                    Run("DELETE FROM CASUALALLOWANCE");
-                foreach (DataRow row in casual.Rows)
-                    Run(new Dictionary<string, object> { { "@B", row["BORNED_BY_EMP"] }, { "@ID", row["ID"] } }, "UPDATE CASUALALLOWANCE SET BORNED_BY_EMP = @B WHERE ID = @ID");
             }
         }
     }

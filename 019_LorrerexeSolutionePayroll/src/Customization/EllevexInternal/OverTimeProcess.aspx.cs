@@ -568,6 +568,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                     Session["ERRORMSG"] = "INVALID EMPLOYEE";
                 }
 
+                string sBornedByEr = string.Empty;
                 string sBornedByEe = string.Empty;
                 string sLumpEEER = string.Empty;
                 CasualAllowanceDAL casualAllowDAL = new CasualAllowanceDAL();
@@ -577,6 +578,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
+                    sBornedByEr = dt.Rows[0]["BORNED_BY_EMP"].ToString();
                     sBornedByEe = dt.Rows[0]["CPF_DEDUCT"].ToString();
                     if (dt.Columns.Contains("LUMP_EE_ER"))
                         sLumpEEER = dt.Rows[0]["LUMP_EE_ER"].ToString().Trim();
@@ -624,8 +626,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                     // percentage and not an employee count. With 40 employees and 10 reconcile
                     // employees, i = 20 gives 20 * 100 / 50 = 40.
                     pbProcessStatus.Maximum = 100;
-                    // The run pays the company's own employees (CTYPE ""), so their nett is gross less their CPF as
-                    // in the regular pay run: the casual setup's CPF borne by employer (BORNED_BY_EMP) is not handed on.
+                    PAY_MAIN._CPF_BORNED_BY_ER = sBornedByEr;
                     PAY_MAIN._CPF_BORNED_BY_EE = sBornedByEe;
                     PAY_MAIN.LumpSumEeAndEr = sLumpEEER; //LUMP SUM EE and ER
 
