@@ -13,7 +13,14 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:UpdatePanel ID="upReportSelection" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <asp:GridView ID="gvQueryCodes" runat="server" OnSelectedIndexChanged="gvQueryCodes_SelectedIndexChanged" OnRowDataBound="gvQueryCodes_RowDataBound" />
+        <asp:GridView ID="gvQueryCodes" runat="server" AutoGenerateColumns="false" OnSelectedIndexChanged="gvQueryCodes_SelectedIndexChanged" OnRowDataBound="gvQueryCodes_RowDataBound">
+            <Columns>
+                <asp:BoundField DataField="REPORTNAME" />
+                <asp:BoundField DataField="REPORTDESCR" />
+                <asp:BoundField DataField="REPORTID" />
+                <asp:CommandField ShowSelectButton="true" />
+            </Columns>
+        </asp:GridView>
         <asp:Label ID="lblSummaryCodeText" runat="server" />
         txtSummary <asp:TextBox ID="txtSummary" runat="server" />
     </form>

@@ -167,6 +167,14 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 payrollToken.QueryID = reportMain.ID;
                 payrollToken.QueryCode = EPayrollSession.QueryCode;
                 payrollToken.QueryDescr = EPayrollSession.QueryDescr;
+
+                // EPayrollSession is the PayrollToken's; the pages (and this page's load and the
+                // employee filter below) read the chosen query from the EPayrollToken.
+                EPayrollToken ePayrollToken = (EPayrollToken)Session["EPayrollToken"];
+                ePayrollToken.XQuery = xqueryfilter;
+                ePayrollToken.QueryID = reportMain.ID;
+                ePayrollToken.QueryCode = EPayrollSession.QueryCode;
+                ePayrollToken.QueryDescr = EPayrollSession.QueryDescr;
             }
 
             //Avoid Error when empty data is selected
