@@ -314,7 +314,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
         {
             OpenDB();
 
-            if (listMergeFile.SelectedIndex.ToString() == "")
+            if (listMergeFile.SelectedIndex <= 0)
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Please choose template!");
             }
