@@ -297,6 +297,7 @@ namespace Lorrerex.Tests
         {
             const string path = "Query/N_ReportWriter.aspx";
             string name = "NRW" + DateTime.Now.ToString("HHmmssfff");
+            string report = "";
             try
             {
                 using (var site = new WebSite())
@@ -306,7 +307,6 @@ namespace Lorrerex.Tests
                     string period = Regex.Match(page, "name=\"ddlPeriod\"[\\s\\S]*?<option selected=\"selected\" value=\"(\\d{6})\"").Groups[1].Value;
                     Assert.NotEqual("", period);
                     page = site.PostBack(path, page, new Dictionary<string, string> { { "btnNewQuery", "btnNewQuery" } });
-                    string report = "";
                     foreach (string[] column in new[] { new[] { "EMP_NO", "Employee Number", "Employee No" }, new[] { "EMP_NAME", "Employee Name", "Employee Name" } })
                     {
                         var add = new Dictionary<string, string>
@@ -337,10 +337,13 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                // By its id as well: the report has lost its name by the second column's add, whose post holds no
+                // name box (the page hides it after the first add).
+                if (report == "") report = "0";
                 var db = Open();
-                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
-                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "')", false);
-                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "' OR REPORTID = '" + report + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "' OR REPORTID = '" + report + "')", false);
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "' OR REPORTID = '" + report + "'", false);
                 db.CloseConnection();
             }
         }
