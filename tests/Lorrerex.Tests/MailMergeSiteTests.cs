@@ -14,7 +14,7 @@ namespace Lorrerex.Tests
     /// </summary>
     public class MailMergeSiteTests
     {
-        // Two employees with e-mail addresses and no career row, in service in 202601, picked by a saved query in the
+        // Two employees with e-mail addresses and a career row (as the employee master writes), in service in 202601, picked by a saved query in the
         // query selection; a report writer report of their names merged into StandardTemplate: a preview with no
         // template asks for one, the preview shows the first of the two and the send mails each of them, no one else.
         [Fact]
@@ -25,7 +25,7 @@ namespace Lorrerex.Tests
             var emps = new[] { "MM" + id + "A", "MM" + id + "B" };
             var cleanup = new List<string> { "DELETE FROM REPORTDETAIL WHERE REPORTID = '" + reportId + "'", "DELETE FROM REPORTMAIN WHERE REPORTID IN ('" + queryId + "', '" + reportId + "')" };
             foreach (string emp in emps)
-                cleanup.AddRange(new[] { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" });
+                cleanup.AddRange(new[] { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" });
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Lorrerex.ePayroll.sln")))
                 root = Path.GetDirectoryName(root);
@@ -34,7 +34,8 @@ namespace Lorrerex.Tests
             {
                 foreach (string emp in emps)
                     Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, EMAIL_AC_NO, SEX, DOB, HIRED_DATE) VALUES ('" + emp + "', 'Mail Tan " + emp + "', 'DEMO', 'DEMO', '" + emp.ToLower() + "@demo.example', 'F', '1985-02-01', '2016-04-01')",
-                        "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')");
+                        "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES ('" + emp + "', '202601', 'DEMO')",
+                        "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('" + emp + "', 'NEW', '2016-04-01', '2016-04-01', 0, 3000)");
                 Run(new Dictionary<string, object> { { "@QUERY", queryId }, { "@QNAME", "MQ" + id }, { "@QSTRING", " AND EMPLOYEE.EMP_NO IN ('" + emps[0] + "', '" + emps[1] + "')" }, { "@REPORT", reportId }, { "@RNAME", "MR" + id } },
                     "INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTDESCR, REPORTTYPE, SELECTION, USERID, ISSHARED, QUERYSTRING) VALUES (@QUERY, @QNAME, 'mail merge test', 'Q', 'XQUERY', 'ADMIN', '0', @QSTRING)",
                     "INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE, SELECTION, USERID, ISSHARED) VALUES (@REPORT, @RNAME, 'T', '', 'ADMIN', '0')",

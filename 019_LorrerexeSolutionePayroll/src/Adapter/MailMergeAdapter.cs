@@ -498,7 +498,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 if (itemReportWriter.IncludeResign == "1")
                     colNames += "OR ( EMPLOYEE.TERMINATION_STATUS IN( 'RE','TD')  AND EMPLOYEE.TERMINATION_DATE IS NOT NULL  AND YEAR(TERMINATION_DATE) >= '" + itemReportWriter.Period.ToString().Substring(0, 4) + "')";
-                colNames += ") AND EMPLOYEE.EMP_NO<>'' AND (EMP_PROS.Row#='1' OR EMP_PROS.Row# IS NULL) " + ReportEngine.HideWage() + xQuery + uQuery + (sEmpCode.Length > 0 ? " and EMPLOYEE.EMP_NO in ('" + QuoteCodeList(sEmpCode) + "')" : "") + " ORDER BY EMPLOYEE.EMP_NO";
+                colNames += ") AND EMPLOYEE.EMP_NO<>'' AND EMP_PROS.Row#='1' " + ReportEngine.HideWage() + xQuery + uQuery + (sEmpCode.Length > 0 ? " and EMPLOYEE.EMP_NO in ('" + QuoteCodeList(sEmpCode) + "')" : "") + " ORDER BY EMPLOYEE.EMP_NO";
                 bOk = DbConn.OpenTable(colNames, bWithTrans, "QueryTemp");
                 if (!bOk)
                     return false;
