@@ -977,6 +977,11 @@ P_HTRX.EMPCODE='" + rEmployee["EMP_NO"].ToString().Trim() + "' AND (P_HTRX.TRIAL
                                         xSQL = xSQL + (gParam.PrintSize == "4.0" ? EPayrollSession.Country == "INDONESIA" ? "'Taxable Income', " : "'CPF WAGE', " : EPayrollSession.Country == "INDONESIA" ? "'Taxable Income', " : "'CPF Wage', ") + rPaySlipYTD["AMT_EE"].ToString() + ", " + rPaySlipYTD["YTD_AMT_EE"].ToString() + ", 1)";
                                         DbConn.ExecuteNonQuery(xSQL, false);
                                     }
+                                    else if (rPaySlipYTD["PAYCODE"].ToString().Trim() == "FWL")
+                                    {
+                                        xSQL = xSQL + "'CPF/FWL', " + rPaySlipYTD["AMT_EE"].ToString() + ", " + rPaySlipYTD["YTD_AMT_EE"].ToString() + ", 1)";
+                                        DbConn.ExecuteNonQuery(xSQL, false);
+                                    }
                                     else if (rPaySlipYTD["PAYCODE"].ToString().Trim() == "JKN" && EPayrollSession.Country == "INDONESIA")
                                     {
                                         if (Convert.ToDecimal(rPaySlipYTD["AMT_ER"].ToString()) != 0 && Convert.ToDecimal(rPaySlipYTD["YTD_AMT_ER"].ToString()) != 0)
