@@ -105,7 +105,7 @@ namespace Lorrerex.Tests
         {
             // Numbers short enough to stand unbroken in the plain layout's narrow columns.
             string id = new Random().Next(10000).ToString("0000");
-            string[] emps = { "PS" + id + "1", "PS" + id + "2" };
+            string[] emps = { "PZ" + id + "1", "PZ" + id + "2" };
             // Basic, transport allowance, employee and employer CPF, nett and gross (and CPF) wage, CPF total of each.
             string[][] pay = { new[] { "4321", "88.5", "-881", "749.62", "3528.5", "4409.5", "1630.62" }, new[] { "2750", "120", "-574", "487.9", "2296", "2870", "1061.9" } };
             string mailDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "host", "run", "mail", "new");
