@@ -174,6 +174,66 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The IR8A e-submission file of an amendment (batch A) from processed income data (E_SETUP0
+        /// process_income_data 1, IR8A2022): after the employee's amendment is saved on IR8A - Adjustment (gross
+        /// 15250 with bonus 750, where his processed gross was 14500), his record in the file carries the amendment.
+        /// </summary>
+        [Fact]
+        public void IR8AESubmissionFileOfAnAmendmentCarriesItsAmounts()
+        {
+            DataTable setting = Run("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'process_income_data'", true);
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
+   VALUES (@E, 'IR8A AMEND FILE TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 14500);
+ INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
+ INSERT INTO IR8A2022 (EMP_NO, COMPANYCODE, IRYEAR, ISDIRTY, EMP_NAME, GROSSWAGE, BONUS, USERID) VALUES (@E, 'DEMO', '2026', '0', 'IR8A AMEND FILE TEST', 14500, 0, @E);
+ INSERT INTO IR8A2022 (EMP_NO, COMPANYCODE, IRYEAR, ISDIRTY, USERID) SELECT EMP_NO, 'DEMO', '2026', '0', @E FROM EMPLOYEE WHERE NOT EXISTS (SELECT 1 FROM IR8A2022 I WHERE I.EMP_NO = EMPLOYEE.EMP_NO AND I.IRYEAR = '2026');
+ DELETE FROM E_SETUP0 WHERE [PARAM] = 'process_income_data';
+ INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'process_income_data', '1')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string adjust = "IrasIr21/IrasUI/IRAS_IR8AAdjustment_2026.aspx?link=main&batch=A&ComCode=DEMO&revision=1";
+                    string page = site.PostBack(adjust, site.Get(adjust), new Dictionary<string, string> { { "__EVENTTARGET", "ddlIRASYear" }, { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "A" }, { "ddlEmployee", key } });
+                    page = site.PostBack(adjust, page, new Dictionary<string, string> { { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "A" }, { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(adjust, page, new Dictionary<string, string>
+                    {
+                        { "ddlIRASYear", "C" }, { "ddlBatchIndicator", "A" }, { "ddlEmployee", key },
+                        { "txtGrossSalary", "15250" }, { "txtBonus", "750" }, { "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("saved successfully", page, StringComparison.OrdinalIgnoreCase);
+
+                    const string generator = "IrasIr21/IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX";
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(site.Get(generator), "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                    form["chkIR8A"] = "on";
+                    form["txtIR8A"] = "IR8A.txt";
+                    form["chkExclude21"] = "on";
+                    form["ddlBatchIndi"] = "A";
+                    form["ddlNameofCpf"] = "0";
+                    form["txtPrintDate"] = "01/03/2027";
+                    form["btnGenerate"] = "btnGenerate";
+                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + generator) { Content = new FormUrlEncodedContent(form) });
+                    string text = response.Content.ReadAsStringAsync().Result;
+                    Assert.True(response.Content.Headers.ContentDisposition != null, text);
+
+                    string detail = text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries).Single(l => l.Contains("IR8A AMEND FILE TEST"));
+                    Assert.Contains("000015250000000750", detail);
+                    Assert.DoesNotContain("14500", detail);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM AUDITMAINIRAS WHERE EMP_NO = @E; DELETE FROM IR8A_ADJ WHERE EMPCODE = @E; DELETE FROM IR8A2022 WHERE USERID = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM E_SETUP0 WHERE [PARAM] = 'process_income_data'");
+                if (setting.Rows.Count > 0)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'process_income_data', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
+
+        /// <summary>
         /// The IR8A form print (IR8A in the menu's Print group, IrasUI/IRASDialogFilter.aspx?param=IR8A): printing
         /// one employee's form as PDF fills the IR8A template with the employee (number, name, NRIC, address)
         /// and the year's gross salary from the pay history, under company DEMO's name.

@@ -30,6 +30,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             Adapters.Iras.Report.NewReportAdapter NewReport = new Adapters.Iras.Report.NewReportAdapter();
             item.IsExcludeIr21Emp = chkExclude21.Checked ? true : false;
             item.sBatchIndicator = ddlBatchIndi.SelectedValue;
+            // The page has no revision list: an amendment (batch A) is read as its first revision, the one
+            // the form index and the print dialog start with, as the adapters' loads filter batch A by it.
+            item.iRevision = 1;
             GetEmpList();
 
             // Stops before any query when an invalid employee number is found, and closes the
