@@ -198,7 +198,8 @@ CREATE TABLE [dbo].[PAYMESSAGE] (
 )
 GO
 
--- export/import templates: header, detail columns, conditions; process header and detail (THeaderDAL, TDetailDAL, TConditionDAL, PHeaderDAL, PDetailDAL)
+-- export/import templates: header, detail columns, conditions; process header and detail (THeaderDAL, TDetailDAL, TConditionDAL, PHeaderDAL, PDetailDAL),
+-- their columns in the order ExportImport/Template's grids add their rows to the loaded tables (key first)
 CREATE TABLE [dbo].[THEADER] (
     [THID] INT IDENTITY(1,1) NOT NULL,
     [THNAME] NVARCHAR(255) NULL,
@@ -208,15 +209,15 @@ CREATE TABLE [dbo].[THEADER] (
 GO
 
 CREATE TABLE [dbo].[TDETAIL] (
-    [THID] INT NULL,
     [TDID] INT IDENTITY(1,1) NOT NULL,
+    [THID] INT NULL,
     [TDTABLENAME] NVARCHAR(255) NULL,
     [TDCOLUMNNAME] NVARCHAR(255) NULL,
     [TDCOLUMNTYPE] NVARCHAR(255) NULL,
-    [TDLENGTH] INT NULL,
-    [TDEXTERNALCOLUMNNAME] NVARCHAR(255) NULL,
     [TDFORMAT] NVARCHAR(255) NULL,
     [TDFORMULA] NVARCHAR(255) NULL,
+    [TDLENGTH] INT NULL,
+    [TDEXTERNALCOLUMNNAME] NVARCHAR(255) NULL,
     [TDMAPPINGTYPE] NVARCHAR(255) NULL,
     [TCID] INT NULL,
     [PLID] INT NULL,
@@ -226,8 +227,8 @@ CREATE TABLE [dbo].[TDETAIL] (
 GO
 
 CREATE TABLE [dbo].[TCONDITION] (
-    [THID] INT NULL,
     [TCID] INT IDENTITY(1,1) NOT NULL,
+    [THID] INT NULL,
     [TCNAME] NVARCHAR(255) NULL,
     [CONDITION] NVARCHAR(MAX) NULL
 )

@@ -284,7 +284,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The values the import built as SQL literals, each followed by "^".
+        /// The values the import built as SQL literals, each followed by "," (by "^" where SQLBAL.exporttotable
+        /// changed the commas, the SYTEREN calendar import).
         /// </summary>
         private static List<string> ImportValues(string values)
         {
@@ -294,7 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             foreach (char c in values ?? string.Empty)
             {
                 if (c == '\'') quoted = !quoted;
-                if (c == '^' && !quoted) { list.Add(cur.ToString()); cur.Clear(); continue; }
+                if ((c == ',' || c == '^') && !quoted) { list.Add(cur.ToString()); cur.Clear(); continue; }
                 cur.Append(c);
             }
             if (cur.ToString().Trim().Length > 0) list.Add(cur.ToString());
@@ -314,7 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// Inserts one imported row: columns "[A],[B],..." with values the import built as SQL
-        /// literals, each followed by "^". key receives the new identity (0 when the table has
+        /// literals, each followed by "," (see ImportValues). key receives the new identity (0 when the table has
         /// none). Returns the statement's description for the import log.
         /// </summary>
         public string exporttotable(string columns, string values, string table, DbConnect dbconn, ref int key)
@@ -331,7 +332,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// Updates the imported row whose key columns hold keyValues: every other listed column
-        /// takes its value (SQL literals each followed by "^", in the order of "[A],[B],...").
+        /// takes its value (SQL literals each followed by "," (see ImportValues), in the order of "[A],[B],...").
         /// Returns the statement's description for the import log.
         /// </summary>
         public string exporttotableUpdate(string[] keyValues, string[] keyColumns, string columns, string values, string table, DbConnect dbconn, bool skipKeyColumns)

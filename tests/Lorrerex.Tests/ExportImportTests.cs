@@ -135,6 +135,173 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The export/import run's export to a file (ExportImport/Run), of a process set up on the export/import pages as a
+        /// user does: a template on EMPLOYEE with EMP_NO and EMP_NAME and a condition on two employees (Template), a
+        /// process of the CSVEXPORT logic writing a file, comma-separated with a heading line (Scheduler); the run writes
+        /// the two employees to the file.
+        /// </summary>
+        [Fact]
+        public void RunWritesTheFileOfAProcessSetUpOnThePages()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "exp" + code + ".csv");
+            string[] cleanup = ProcessCleanup(code);
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "A', 'EXPORT ONE', '2020-01-01', 'DEMO', 'DEMO'), ('" + code + "B', 'EXPORT TWO', '2020-01-01', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    SetUpProcess(site, code, "EXPORT", "CSVEXPORT", file, "\",\"=\"H\"");
+                    string log = RunProcess(site, "EXPORT" + code, null);
+                    Assert.Contains("File Created: " + file, log);
+                }
+                Assert.Equal(new[] { "EMP_NO,EMP_NAME", code + "A,EXPORT ONE", code + "B,EXPORT TWO" }, File.ReadAllLines(file).OrderBy(l => l.StartsWith("EMP_NO") ? "" : l).ToArray());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Sets up on the export/import pages, as a user does, a template (Template: "T" + code on EMPLOYEE with EMP_NO and
+        /// EMP_NAME, each picked from the column lists, and the condition "C" + code on the employees code + "A" and
+        /// code + "B") and a process (Scheduler: name + code, of the given logic and file name, ticked to run, with one
+        /// step of that condition and the given external name).
+        /// </summary>
+        internal static void SetUpProcess(WebSite site, string code, string name, string logic, string file, string external)
+        {
+            const string template = "ExportImport/Template.aspx";
+            string page = site.Get(template);
+            string footer = Footer(page, "gvTHeader", "txtTHName");
+            page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { footer + "txtTHName", "T" + code }, { "ctl00$cpEI$btnAddTH", "btnAddTH" } }));
+            page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "ctl00$cpEI$btnUpdateTHeader", "btnUpdateTHeader" } }));
+            page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { Row(page, "gvTHeader", "T" + code) + "Button1", "Button1" } }));
+            foreach (string column in new[] { "EMP_NO", "EMP_NAME" })
+            {
+                footer = Footer(page, "gvTDetail", "ddlTDTableName");
+                page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "__EVENTTARGET", footer + "ddlTDTableName" }, { footer + "ddlTDTableName", "EMPLOYEE" } }));
+                page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "__EVENTTARGET", footer + "ddlTDColumnName" }, { footer + "ddlTDColumnName", column } }));
+                Assert.Contains("value=\"" + column + "\" name=\"" + footer + "txtTDExternalColumnName\"", page);
+                // The length the page fills is the column's width as the database reports it, which the SQL Server stand-in
+                // gives as -1 for every text column: typed here as SQL Server reports EMPLOYEE's NVARCHAR(255).
+                page = site.PostBack(template, page, Browser(page, new Dictionary<string, string>
+                {
+                    { footer + "txtTDLength", "255" }, { column == "EMP_NO" ? "ctl00$cpEI$btnAddTDetail" : "ctl00$cpEI$btnUpdateTDetail", "x" },
+                }));
+            }
+            footer = Footer(page, "gvTCondition", "txtTCName");
+            page = site.PostBack(template, page, Browser(page, new Dictionary<string, string>
+            {
+                { footer + "txtTCName", "C" + code }, { footer + "txtCondition", "EMPLOYEE.EMP_NO IN ('" + code + "A','" + code + "B')" }, { "ctl00$cpEI$btnAddTCondition", "x" },
+            }));
+            page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "ctl00$cpEI$btnUpdateTCondition", "x" } }));
+            Assert.Contains("Record saved successfully.", page);
+
+            const string scheduler = "ExportImport/Scheduler.aspx";
+            page = site.Get(scheduler);
+            footer = Footer(page, "gvPHeader", "txtPHName");
+            string plid = Regex.Match(page, "<option (?:selected=\"selected\" )?value=\"(\\d+)\">" + logic + "</option>").Groups[1].Value;
+            page = site.PostBack(scheduler, page, Browser(page, new Dictionary<string, string>
+            {
+                { footer + "txtPHName", name + code }, { footer + "txtPHFileName", file }, { footer + "ddlPLogic", plid }, { footer + "chkPHRun", "on" }, { "ctl00$cpEI$btnAddPH", "x" },
+            }));
+            page = site.PostBack(scheduler, page, Browser(page, new Dictionary<string, string> { { "ctl00$cpEI$btnUpdatePH", "x" } }));
+            page = site.PostBack(scheduler, page, Browser(page, new Dictionary<string, string> { { Row(page, "gvPHeader", name + code) + "Button1", "Button1" } }));
+            footer = Footer(page, "gvPdetail", "txtPDExternalTableName");
+            string tcid = Regex.Match(page, "<option (?:selected=\"selected\" )?value=\"(\\d+)\">T" + code + ".C" + code + "</option>").Groups[1].Value;
+            page = site.PostBack(scheduler, page, Browser(page, new Dictionary<string, string>
+            {
+                { footer + "ddlTCondition", tcid }, { footer + "txtPDExternalTableName", external }, { footer + "chkPDRun", "on" }, { "ctl00$cpEI$btnAddPD", "x" },
+            }));
+            page = site.PostBack(scheduler, page, Browser(page, new Dictionary<string, string> { { "ctl00$cpEI$btnUpdatePD", "x" } }));
+            Assert.Contains("Record saved successfully.", page);
+        }
+
+        /// <summary>Ticks the process on ExportImport/Run and starts it, with the file to upload in its row where given; returns the run's log.</summary>
+        internal static string RunProcess(WebSite site, string process, byte[] upload, string uploadName = null)
+        {
+            const string run = "ExportImport/Run.aspx";
+            string page = site.Get(run);
+            Match row = Regex.Match(page, Regex.Escape(process) + "</td>.*?name=\"([^\"]*)txtPHFileName\"", RegexOptions.Singleline);
+            Assert.True(row.Success, page);
+            var content = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> f in Browser(page, new Dictionary<string, string> { { row.Groups[1].Value + "chkPHRun", "on" }, { "ctl00$cpEI$btnStart", "btnStart" } }))
+                content.Add(new StringContent(f.Value), f.Key);
+            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                content.Add(new StringContent(System.Net.WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+            if (upload != null)
+            {
+                var csv = new ByteArrayContent(upload);
+                csv.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("text/csv");
+                content.Add(csv, row.Groups[1].Value + "txtPHFileName", uploadName);
+            }
+            HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + run) { Content = content });
+            page = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, page);
+            string log = System.Net.WebUtility.HtmlDecode(Regex.Match(page, "<textarea[^>]*>(.*?)</textarea>", RegexOptions.Singleline).Groups[1].Value);
+            Assert.Contains("Process Complete", log);
+            return log;
+        }
+
+        /// <summary>What SetUpProcess makes: the template, its columns and conditions, the processes and their steps (with the blank rows the pages' footers add).</summary>
+        internal static string[] ProcessCleanup(string code)
+        {
+            return new[]
+            {
+                "DELETE FROM PDETAIL WHERE PHID IN (SELECT PHID FROM PHEADER WHERE PHNAME LIKE '%" + code + "' OR PHNAME = '') OR TCID IN (SELECT TCID FROM TCONDITION WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'T" + code + "'))",
+                "DELETE FROM PHEADER WHERE PHNAME LIKE '%" + code + "' OR PHNAME = ''",
+                "DELETE FROM TDETAIL WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'T" + code + "' OR THNAME = '')",
+                "DELETE FROM TCONDITION WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'T" + code + "' OR THNAME = '')",
+                "DELETE FROM THEADER WHERE THNAME = 'T" + code + "' OR THNAME = ''",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('" + code + "A', '" + code + "B')",
+            };
+        }
+
+        /// <summary>The name prefix of a grid's footer row (its controls' names end with the given control).</summary>
+        private static string Footer(string page, string grid, string control)
+        {
+            MatchCollection names = Regex.Matches(page, "name=\"(ctl00\\$cpEI\\$" + grid + "\\$ctl\\d+\\$)" + control + "\"");
+            Assert.True(names.Count > 0, page);
+            return names[names.Count - 1].Groups[1].Value;
+        }
+
+        /// <summary>The name prefix of the grid row whose text box shows the given text.</summary>
+        private static string Row(string page, string grid, string text)
+        {
+            Match row = Regex.Match(page, "value=\"" + Regex.Escape(text) + "\" name=\"(ctl00\\$cpEI\\$" + grid + "\\$ctl\\d+\\$)");
+            Assert.True(row.Success, page);
+            return row.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The page's form as a browser posts it (its text boxes, ticked boxes and chosen list items; the hidden fields
+        /// WebSite.PostBack adds), with the given fields over them.
+        /// </summary>
+        private static Dictionary<string, string> Browser(string page, IDictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input ([^>]*)>"))
+            {
+                string a = m.Groups[1].Value, n = Regex.Match(a, "name=\"([^\"]*)\"").Groups[1].Value, t = Regex.Match(a, "type=\"([^\"]*)\"").Groups[1].Value;
+                if (n == "" || a.Contains("disabled")) continue;
+                if (t == "text") form[n] = System.Net.WebUtility.HtmlDecode(Regex.Match(a, "value=\"([^\"]*)\"").Groups[1].Value);
+                else if (t == "checkbox" && a.Contains("checked")) form[n] = "on";
+            }
+            foreach (Match m in Regex.Matches(page, "<select name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match o = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option value=\"([^\"]*)\"");
+                if (o.Success) form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(o.Groups[1].Value);
+            }
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            return form;
+        }
+
+        /// <summary>
         /// A column of an allowance template, its field code named as the page's field list offers it: the EMP_ALW
         /// column's name as the database catalog gives it (the import looks each field code up there).
         /// </summary>

@@ -200,6 +200,37 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The export/import run's import (ExportImport/Run) of a process set up on the export/import pages (a template on
+        /// EMPLOYEE with EMP_NO and EMP_NAME, a process of the CSVIMPORT logic): a small file of two employees uploaded in
+        /// the process's row gives the two employees.
+        /// </summary>
+        [Fact]
+        public void RunImportsAFileOfTwoEmployeesThroughAProcessSetUpOnThePages()
+        {
+            string[] cleanup = ExportImportTests.ProcessCleanup(code);
+            TestDatabase.Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    ExportImportTests.SetUpProcess(site, code, "IMPORT", "CSVIMPORT", "", "");
+                    string log = ExportImportTests.RunProcess(site, "IMPORT" + code, Encoding.ASCII.GetBytes(code + "A,IMPORT ONE\r\n" + code + "B,IMPORT TWO\r\n"), "imp" + code + ".csv");
+                    Assert.Contains("Insert EMPLOYEE", log);
+                }
+                Dictionary<string, string> names = TestDatabase.Read("SELECT EMP_NO, EMP_NAME FROM EMPLOYEE WHERE EMP_NO IN ('" + code + "A', '" + code + "B')").Rows.Cast<DataRow>()
+                    .ToDictionary(r => r["EMP_NO"].ToString().Trim(), r => r["EMP_NAME"].ToString().Trim());
+                Assert.Equal(2, names.Count);
+                Assert.Equal("IMPORT ONE", names[code + "A"]);
+                Assert.Equal("IMPORT TWO", names[code + "B"]);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         /// <summary>Uploads a csv for the template from the process page, as a browser posts it, then runs the import (the progress bar's task).</summary>
         private static void Run(string template, string file, string csvText)
         {

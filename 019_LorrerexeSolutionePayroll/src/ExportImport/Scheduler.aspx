@@ -12,7 +12,7 @@
                 <FooterTemplate><asp:TextBox ID="txtPHFileName" runat="server" /></FooterTemplate>
             </asp:TemplateField>
             <asp:TemplateField HeaderText="PLogic">
-                <ItemTemplate><asp:DropDownList ID="ddlPLogic" runat="server" DataSource='<%# LoadPLogic() %>' DataTextField="PLNAME" DataValueField="PLID" /></ItemTemplate>
+                <ItemTemplate><asp:DropDownList ID="ddlPLogic" runat="server" DataSource='<%# LoadPLogic() %>' DataTextField="PLNAME" DataValueField="PLID" SelectedValue='<%# Eval("PLID").ToString() %>' /></ItemTemplate>
                 <FooterTemplate><asp:DropDownList ID="ddlPLogic" runat="server" DataSource='<%# LoadPLogic() %>' DataTextField="PLNAME" DataValueField="PLID" /></FooterTemplate>
             </asp:TemplateField>
             <asp:TemplateField HeaderText="PHRun">
@@ -29,7 +29,27 @@
     <asp:Button ID="btnUpdatePH" runat="server" Text="btnUpdatePH" OnClick="btnUpdatePH_Click" />
     <asp:Button ID="btnCancelPH" runat="server" Text="btnCancelPH" />
     <asp:Button ID="btnDeletePH" runat="server" Text="btnDeletePH" OnClick="btnDeletePH_Click" />
-    <asp:GridView ID="gvPdetail" runat="server" />
+    <asp:GridView ID="gvPdetail" runat="server" AutoGenerateColumns="false" DataKeyNames="PDID" ShowFooter="true">
+        <Columns>
+            <asp:TemplateField HeaderText="chkSelect"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="TCondition">
+                <ItemTemplate><asp:DropDownList ID="ddlTCondition" runat="server" DataSource='<%# LoadCondition() %>' DataTextField="TCName" DataValueField="TCID" SelectedValue='<%# Eval("TCID").ToString() %>' /></ItemTemplate>
+                <FooterTemplate><asp:DropDownList ID="ddlTCondition" runat="server" DataSource='<%# LoadCondition() %>' DataTextField="TCName" DataValueField="TCID" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:TemplateField HeaderText="PDExternalTableName">
+                <ItemTemplate><asp:TextBox ID="txtPDExternalTableName" runat="server" Text='<%# Eval("PDExternalTableName") %>' /></ItemTemplate>
+                <FooterTemplate><asp:TextBox ID="txtPDExternalTableName" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:TemplateField HeaderText="PDRun">
+                <ItemTemplate><asp:CheckBox ID="chkPDRun" runat="server" Checked='<%# Eval("PDRUN") is bool && (bool)Eval("PDRUN") %>' /></ItemTemplate>
+                <FooterTemplate><asp:CheckBox ID="chkPDRun" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+            <asp:TemplateField HeaderText="PDAutomated">
+                <ItemTemplate><asp:CheckBox ID="chkPDAutomated" runat="server" Checked='<%# Eval("PDAUTOMATED") is bool && (bool)Eval("PDAUTOMATED") %>' /></ItemTemplate>
+                <FooterTemplate><asp:CheckBox ID="chkPDAutomated" runat="server" /></FooterTemplate>
+            </asp:TemplateField>
+        </Columns>
+    </asp:GridView>
     <div id="divFooter" runat="server"></div>
     <asp:Button ID="btnAddPD" runat="server" Text="btnAddPD" OnClick="btnAddPD_Click" />
     <asp:Button ID="btnUpdatePD" runat="server" Text="btnUpdatePD" OnClick="btnUpdatePD_Click" />

@@ -143,7 +143,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 columnrname = tddt.Rows[i]["TDColumnName"].ToString();
 
                                 mappingcolumn = tddt.Rows[i]["TDMappingType"].ToString();
-                                if (mappingcolumn != "0")
+                                // A column saved with no mapping (0, or none at all) is exported as it stands.
+                                if (mappingcolumn != "0" && mappingcolumn != "")
                                 {
 
                                     map.Category.ID = Convert.ToInt32(mappingcolumn);
