@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 return b;
             }
             dr = DbConn.dbDataSet.Tables["VAIDTemp"].Rows[0];
-            sVAID = "VA" + ((int.Parse(dr["VAID"].ToString()) + 1).ToString());
+            sVAID = "VA" + ((int.Parse(dr["VAID"].ToString()) + 1).ToString("000"));
 
             return b;
         }

@@ -1104,7 +1104,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if ( DbConn.dbDataSet.Tables["VAIDTemp"] != null && DbConn.dbDataSet.Tables["VAIDTemp"].Rows.Count > 0)
                 {
                     DataRow dr = DbConn.dbDataSet.Tables["VAIDTemp"].Rows[0];
-                    sVAID = "VA" + (int.Parse(dr["VAID"].ToString()) + 1).ToString();
+                    sVAID = "VA" + (int.Parse(dr["VAID"].ToString()) + 1).ToString("000");
                 }
                 else
                 {
