@@ -17,7 +17,7 @@
         <asp:HiddenField ID="hfFieldID" runat="server" />
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
-        <asp:Button ID="btnDownload" runat="server" Text="btnDownload" />
+        <asp:Button ID="btnDownload" runat="server" Text="btnDownload" OnClick="btnDownload_Click1" />
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         <asp:Button ID="btnNext" runat="server" Text="btnNext" />
@@ -55,7 +55,7 @@
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:Button ID="Button1" runat="server" Text="Button1" />
         <asp:GridView ID="gvDocument" runat="server">
-        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkDelete" runat="server" /><asp:HiddenField ID="IHiddenFileID" runat="server" /><asp:CheckBox ID="chkDownload" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkDelete" runat="server" /><asp:HiddenField ID="IHiddenFileID" runat="server" Value='<%# Eval("FILEID") %>' /><asp:CheckBox ID="chkDownload" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Label ID="lblTotalSize" runat="server" />
     </form>
