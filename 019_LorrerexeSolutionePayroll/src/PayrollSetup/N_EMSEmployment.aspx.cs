@@ -588,8 +588,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             try
             {
-                // Cleared first so that a failed load leaves no list from another employee.
+                // Cleared first so that a failed load leaves no list from another employee, and an
+                // employee with no record keeps no old object of another tab (they share the key).
                 Session[m_list_session] = null;
+                Session_old_object = null;
 
                 if (EPayrollSession.ShowDropdownList == "F")
                 {
