@@ -8,7 +8,9 @@ namespace Lorrerex.eSolution.ePayroll
     {
         /// <summary>
         /// The ePayroll menu of the user's profile: one row per node of the access rights the user
-        /// may view (ALLOW_VIEW 'T'), in the order of the rights. A section opens the first of its
+        /// may view (ALLOW_VIEW 'T'), in the order of the rights, and each section under which the
+        /// user may view a page (the menu setup page shows a section as a band with no boxes, so it
+        /// saves the section's own right as 'F'). A section opens the first of its
         /// pages the user may view, as the section's access-right lookup finds it; a node of a
         /// section opens the page that lookup gives for that node alone. Nodes outside the known
         /// sections get no page. CONTROL is the page's path from the site root without its leading
@@ -23,12 +25,14 @@ namespace Lorrerex.eSolution.ePayroll
             DataView dvAll = dvAccessRight;
             try
             {
-                DataRow[] rights = dtAccessRight.Select("ALLOW_VIEW = 'T'");
+                DataRow[] rights = dtAccessRight.Select();
                 for (int i = 0; i < rights.Length; i++)
                 {
                     DataRow dr = rights[i];
                     int nodeId = ConvertUtil.ConvertObjToInt(dr["NODE_ID"]);
                     int parentId = ConvertUtil.ConvertObjToInt(dr["PARENT_ID"]);
+                    if (dr["ALLOW_VIEW"].ToString().Trim() != "T" && (SectionUrlLookup(nodeId) == null || dtAccessRight.Select("PARENT_ID = " + nodeId + " AND ALLOW_VIEW = 'T'").Length == 0))
+                        continue;
                     // A node granted under two parents stands once, under the first.
                     if (dt.Rows.Find(nodeId) != null)
                         continue;

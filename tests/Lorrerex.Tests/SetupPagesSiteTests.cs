@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll.BAL;
@@ -122,6 +123,110 @@ namespace Lorrerex.Tests
             {
                 Run(p, "DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", "DELETE FROM CODE WHERE CODE = @S AND CATEGORY = 'ESS'",
                     "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP");
+            }
+        }
+
+        // Rights for a new role from the menu setup page (UserProfileSetup/N_MenuSetup): the page shows the
+        // sections as bands with no boxes and saves their own rights as 'F', and the left menu of a user of the
+        // role listed only the nodes of rights 'T', so the user signed in to an empty menu. Now a section stands
+        // where the user may view a page under it.
+        [Fact]
+        public void NewRolesUserSeesTheSectionsOfThePagesTicked()
+        {
+            string role = "NR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), user = "U" + role;
+            var p = new Dictionary<string, object> { { "@G", role }, { "@U", user }, { "@PW", MiscBAL.EncryptEpayroll("Start#2026", true) } };
+            Run(p, "INSERT INTO GROUP_PROFILE_MASTER (GROUP_ID, [DESCRIPTION]) VALUES (@G, 'NEW ROLE TEST')", "INSERT INTO GROUP_PROFILE (GROUP_ID, PROFILE_ID) VALUES (@G, 'DEFAULT')",
+                "INSERT INTO USER_PROFILE (USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_EFF_DATE, PW_LAST_CHANGE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) " +
+                "VALUES (@U, 'New role test', @PW, '20991231', '20260101', '20260101', 12, 'F', 0, '', '20260101')",
+                "INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES (@U, 'DEFAULT', @G, '1', '')",
+                "INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, ACCESS_QUERY, WAGE_QUERY, ACCESS_QUERY_TEXT, WAGE_QUERY_TEXT, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, " +
+                "DISABLE_UPDATE_SALARY, IS_SHOW_AGAIN, IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN, IS_AUDIT_TRAIL) VALUES (@U, 'DEFAULT', '', '', '', '', '', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "UserProfileSetup/N_MenuSetup.aspx";
+                    string page = site.Get(path);
+                    string group = Name(page, "ddlGroup");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", group }, { group, role } });
+                    // View on the menu setup and employee master pages, then save.
+                    var fields = new Dictionary<string, string> { { group, role }, { Name(page, "btnSave"), "btnSave" } };
+                    foreach (string word in new[] { "N_MenuSetup", "N_EMSDetails" })
+                    {
+                        string row = Regex.Match(page, "name=\"([^\"]*\\$)hdnId\"[^>]*>(?:<img[^>]*>)*<span[^>]*>" + word + "<").Groups[1].Value;
+                        Assert.NotEqual("", row);
+                        fields[row + "chkGridView"] = "on";
+                    }
+                    Assert.Contains("Record saved successfully.", site.PostBack(path, page, fields));
+                }
+                Assert.Equal("T|F", string.Join("|", Read("SELECT ALLOW_VIEW FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID IN (200010, 1005010) ORDER BY NODE_ID", p)
+                    .AsEnumerable().Select(r => r[0].ToString().Trim())));
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", user));
+                    string menu = site.Get("SubMenu.aspx?IconNodeId=0");
+                    Assert.Matches("href=\"/ePayroll/PayrollSetup/N_EMSDetails.aspx\"[^>]*>Employee<", menu);
+                    Assert.Matches("href=\"/ePayroll/UserProfileSetup/N_MenuSetup.aspx\"[^>]*>User Setup<", menu);
+                    Assert.DoesNotContain(">Company Setup<", menu);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @U", "DELETE FROM GROUP_USER_PROFILE WHERE USERID = @U", "DELETE FROM USER_PROFILE WHERE USERID = @U",
+                    "DELETE FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G");
+            }
+        }
+
+        // The left menu's User Setup section opens the menu setup page: N_UserSetup came with no part, and the seeded
+        // rights (db/78_setup_pages.sql) give no right on it, so the section's lookup falls to N_MenuSetup.
+        [Fact]
+        public void UserSetupSectionOpensTheMenuSetupPage()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                string link = Regex.Match(site.Get("SubMenu.aspx?IconNodeId=0"), "href=\"/ePayroll/([^\"]+)\"[^>]*>User Setup<").Groups[1].Value;
+                Assert.Equal("UserProfileSetup/N_MenuSetup.aspx", link);
+                Assert.Contains("ddlGroup", site.Get(link));
+            }
+        }
+
+        // A company added from the company setup page gets a statutory number row for each statutory code of its
+        // country (the seeded STATUTORY_CODES), and its Statutory Requirement tab lists them under their descriptions.
+        [Fact]
+        public void StatutoryTabListsTheNumbersOfANewCompany()
+        {
+            string code = "SN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string start = DateTime.Now.AddSeconds(-1).ToString("yyyyMMdd HH:mm:ss");
+            var p = new Dictionary<string, object> { { "@C", code }, { "@START", start } };
+            const string add = "CompanySetup/CompanyGeneral.aspx", path = "CompanySetup/Company_SatutaryReq.aspx", c = "ctl00$cpCompany$";
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string page = site.PostBack(add, site.Get(add), new Dictionary<string, string> { { c + "btnNew", "btnNew" } });
+                    site.PostBack(add, page, new Dictionary<string, string>
+                    {
+                        { c + "txtCompanyCode", code }, { c + "txtCompanyName", "Company " + code }, { c + "txtCompRegistration", "R" + code },
+                        { c + "txtAddress1", "1 Setup Road" }, { c + "txtPostalCode", "123456" }, { c + "btnSave", "btnSave" },
+                    });
+                    Assert.Equal("CPFACCNO|CPFINCOMETAX|CPFVOLACC|MSOACCNO", string.Join("|", Read("SELECT TRANSTYPE FROM STATUTORY WHERE COMPANYCODE = @C AND COUNTRY = 'SINGAPORE' ORDER BY TRANSTYPE", p)
+                        .AsEnumerable().Select(r => r[0].ToString().Trim())));
+
+                    page = site.Get(path);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", c + "ddlCompanyCode" }, { c + "ddlCountry", "SINGAPORE" }, { c + "ddlCompanyCode", code } });
+                    Assert.Contains(">CPF Submission No<", page);
+                    Assert.Matches("<input[^>]*title=\"CPFACCNO\"", page);
+                    Assert.Contains(">MSO A/C No<", page);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM COMPANIES WHERE CompanyCode = @C", "DELETE FROM Addresses WHERE CompanyCode = @C", "DELETE FROM Companies_Countries WHERE CompanyCode = @C",
+                    "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = @C", "DELETE FROM Statutory WHERE CompanyCode = @C", "DELETE FROM CODE WHERE CODE = @C AND CATEGORY = 'COM'",
+                    "DELETE FROM AUDITMAIN WHERE OP = 'INSERT' AND TABLENAME IN ('COMPANIES', 'ADDRESSES') AND USERID = 'ADMIN' AND TRANSTAMP >= @START");
             }
         }
 
