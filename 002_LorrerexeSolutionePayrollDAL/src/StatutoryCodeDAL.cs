@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadbyCountry(Country country, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT ID, CODE, DESCRIPTION, COUNTRY FROM STATUTORY_CODES WHERE COUNTRY = @COUNTRY ORDER BY CODE";
+            string strSQL = "SELECT ID, CODE, DESCRIPTION, COUNTRY, CODEDESC FROM STATUTORY_CODES WHERE COUNTRY = @COUNTRY ORDER BY CODE";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> param = new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "COUNTRY", country.Name}
