@@ -272,8 +272,8 @@ namespace Lorrerex.Tests
                     var form = new Dictionary<string, string> { { views[0].Groups[1].Value, "on" }, { views[1].Groups[1].Value, "on" } };
                     string saved = Click(site, path, page, "btnSave", form);
                     Assert.Contains("Record saved successfully.", saved);
-                    Assert.Equal("T", Convert.ToString(Scalar("SELECT ALLOW_VIEW FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100010", p)).Trim());
-                    Assert.Equal("F", Convert.ToString(Scalar("SELECT ALLOW_ADD FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100010", p)).Trim());
+                    Assert.Equal("T", Convert.ToString(Scalar("SELECT ALLOW_VIEW FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100012", p)).Trim());
+                    Assert.Equal("F", Convert.ToString(Scalar("SELECT ALLOW_ADD FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 100012", p)).Trim());
                 }
             }
             finally
