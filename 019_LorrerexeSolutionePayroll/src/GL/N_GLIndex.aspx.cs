@@ -149,6 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 auditRecord("GENERATE", "", "STANDARD_PDF", "GLREPORT", "GLREPORT", "");
 
                 GetValue("Excel");
+                glObj.GLReportFormat = "pdf";
 
                 if ((
                     GetGLID() == "PAN" || GetGLID() == "ITSO" || GetGLID() == "AMORE" || GetGLID() == "PAN_CL" || GetGLID() == "RAKUTEN" || GetGLID() == "GHOTEL" || GetGLID() == "YORK" ||
@@ -168,6 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 auditRecord("GENERATE", "", "STANDARD_EXCEL", "GLREPORT", "GLREPORT", "");
 
                 GetValue("Excel");
+                glObj.GLReportFormat = "excel";
 
                 if ((
                     GetGLID() == "PAN" || GetGLID() == "ITSO" || GetGLID() == "AMORE" || GetGLID() == "PAN_CL" || GetGLID() == "RAKUTEN" || GetGLID() == "GHOTEL" || GetGLID() == "YORK" ||
