@@ -271,13 +271,6 @@ CREATE FUNCTION tsql_int_eq_text(integer, text) RETURNS boolean LANGUAGE sql IMM
 CREATE FUNCTION tsql_text_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer = $2 $$;
 CREATE OPERATOR = (LEFTARG = integer, RIGHTARG = text, FUNCTION = tsql_int_eq_text);
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_eq_int);
--- text plus an integer (EL1.MONTH = EL2.MONTH + 1 on an nvarchar month): T-SQL converts the text to the integer.
-CREATE FUNCTION tsql_text_plus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer + $2 $$;
-CREATE OPERATOR + (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_plus_int);
--- text divided by an integer (ES.LEN_OF_SVS_MTH/12 on an nvarchar month count, the leave balance summary's service
--- years): T-SQL converts the text to the integer and divides as integers.
-CREATE FUNCTION tsql_text_div_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer / $2 $$;
-CREATE OPERATOR / (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_div_int);
 
 -- DATEDIFF with an integer date: T-SQL reads the integer as days after 1900-01-01.
 CREATE FUNCTION datediff(text, timestamp, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT datediff($1, $2, timestamp '1900-01-01' + $3 * interval '1 day') $$;
@@ -304,10 +297,6 @@ CREATE FUNCTION dateadd(text, numeric, text) RETURNS timestamp LANGUAGE sql IMMU
 -- as days after 1900-01-01.
 CREATE FUNCTION tsql_ts_eq_int(timestamp, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 = timestamp '1900-01-01' + $2 * interval '1 day' $$;
 CREATE OPERATOR = (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_ts_eq_int);
--- text minus an integer ((CONVERT(CHAR(4), HIRED_DATE, 120) + CONVERT(CHAR(2), HIRED_DATE, 101)) - 202601 on the hired
--- yyyymm, the CPF return report's employees hired the month before): T-SQL converts the text to the integer.
-CREATE FUNCTION tsql_text_minus_int(text, integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer - $2 $$;
-CREATE OPERATOR - (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_minus_int);
 -- text compared (>) with an integer (SUBSTRING(@PERIOD,1,4)>2018 of the Malaysian PCB detail computation): T-SQL
 -- converts the text to the integer.
 CREATE FUNCTION tsql_text_gt_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer > $2 $$;
@@ -322,7 +311,19 @@ CREATE FUNCTION left(integer, integer) RETURNS text LANGUAGE sql IMMUTABLE STRIC
 CREATE FUNCTION tsql_text_le_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1::integer <= $2 $$;
 CREATE OPERATOR <= (LEFTARG = text, RIGHTARG = integer, FUNCTION = tsql_text_le_int);
 
--- A float times a text (ROUND(PG.DayWorkPerWeek * PG.WorkingHours, 1) on the nvarchar hours of PAYGROUPMASTER, 008
--- ADTReportHelper.LoadEmployee): T-SQL converts the text to the float.
-CREATE FUNCTION tsql_float_mul_text(double precision, text) RETURNS double precision LANGUAGE sql IMMUTABLE STRICT AS $$ SELECT $1 * $2::double precision $$;
-CREATE OPERATOR * (LEFTARG = double precision, RIGHTARG = text, FUNCTION = tsql_float_mul_text);
+-- A text operand of + - * / with a number (EL1.MONTH = EL2.MONTH + 1 and ES.LEN_OF_SVS_MTH/12 on nvarchar months, a
+-- yyyymm text - 202601 of the CPF return report, a float times PAYGROUPMASTER's nvarchar hours, 12-RIGHT(PERIOD,2) of
+-- the customers' CPF max summary): T-SQL converts the text to the number's type, which precedes text, and computes in
+-- that type (an integer division stays integer).
+DO $$
+DECLARE n text; o record;
+BEGIN
+    FOREACH n IN ARRAY ARRAY['integer', 'bigint', 'numeric', 'double precision'] LOOP
+        FOR o IN SELECT * FROM (VALUES ('+', 'plus'), ('-', 'minus'), ('*', 'mul'), ('/', 'div')) v(op, name) LOOP
+            EXECUTE format('CREATE FUNCTION tsql_text_%s_num(text, %s) RETURNS %s LANGUAGE sql IMMUTABLE STRICT AS $f$ SELECT $1::%s %s $2 $f$', o.name, n, n, n, o.op);
+            EXECUTE format('CREATE OPERATOR %s (LEFTARG = text, RIGHTARG = %s, FUNCTION = tsql_text_%s_num)', o.op, n, o.name);
+            EXECUTE format('CREATE FUNCTION tsql_num_%s_text(%s, text) RETURNS %s LANGUAGE sql IMMUTABLE STRICT AS $f$ SELECT $1 %s $2::%s $f$', o.name, n, n, o.op, n);
+            EXECUTE format('CREATE OPERATOR %s (LEFTARG = %s, RIGHTARG = text, FUNCTION = tsql_num_%s_text)', o.op, n, o.name);
+        END LOOP;
+    END LOOP;
+END $$;

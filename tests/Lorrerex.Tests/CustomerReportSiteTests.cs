@@ -26,7 +26,9 @@ namespace Lorrerex.Tests
             return cleanup;
         }
 
-        // CPFMaxIndex_NTL's footer Excel export (detail): the employee's CPF wages and contributions of the login period.
+        // CPFMaxIndex_NTL's footer Excel export: in detail the employee's CPF wages and contributions of the login period, in
+        // summary also his ordinary wage limit so far and the CPF max left of 85000 (its query's 12-RIGHT(PERIOD,2) is an
+        // integer minus a text, which SQL Server computes by converting the text).
         [Fact]
         public void CpfMaxNtlExportsTheEmployeesCpfWagesOfThePeriod()
         {
@@ -45,6 +47,12 @@ namespace Lorrerex.Tests
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
                     }));
                     Assert.Matches(emp + "\tNtl Ong\t202601\t.*\t6543\t.*\t1308.6\t1112.31\t", text);
+                    html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
+                    string summary = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "S" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Matches(emp + "\tNtl Ong\t202601\t.*\t6543\t\t\t1308.6\t1112.31\t78457\t", summary);
                 }
             }
             finally
