@@ -885,7 +885,8 @@ static class Sql
         int j = from + 1, a = j + 1;
         if (a < where && t[a].Is("AS")) a++;
         Tok alias = a < where && t[a].Kind is K.Word or K.Quoted && !FromWords.Contains(t[a].T) ? t[a] : null;
-        if (!(alias ?? t[j]).T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) { UpdateJoined(t, from, where); return; }
+        // (SQL Server also takes the target as the FROM clause's one reference to the same table under an alias)
+        if (!(alias ?? t[j]).T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase) && !t[j].T.Equals(t[1].T, StringComparison.OrdinalIgnoreCase)) { UpdateJoined(t, from, where); return; }
         int rest = alias == null ? j + 1 : a + 1;
         var r = new List<Tok> { t[0], t[j] };
         if (alias != null) { r.Add(new Tok(K.Word, "AS")); r.Add(alias); }
