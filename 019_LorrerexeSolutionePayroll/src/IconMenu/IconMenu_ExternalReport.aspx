@@ -10,6 +10,10 @@
         <ul>
             <li><a href="../Report/ApiSubmissionOED_ePayroll_.aspx">OED Submission</a></li>
             <li><a href="../Report/WebRptLabourSurvey.aspx">Labour Survey</a></li>
+            <li><a href="../Report/New_WebRptLabourSurvey.aspx">Labour Market Survey (format 2)</a></li>
+            <li><a href="../Report/DataItems.aspx">Data Items Mapping and OED Export</a></li>
+            <li><a href="../ReportFlex/ApiPayHistory.aspx">Pay History to the Customer's API</a></li>
+            <li><a href="../ReportFlex/CustomizeReport/ApiPayrollSubmission.aspx">Payroll Submission to the Customer's API</a></li>
         </ul>
     </form>
 </body>

@@ -12,6 +12,15 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="scriptManager" runat="server" />
+        <ul>
+            <li><a href="IconMenu_Employee.aspx">Employee</a></li>
+            <li><a href="IconMenu_Payroll.aspx">Payroll</a></li>
+            <li><a href="IconMenu_Setup.aspx">Setup</a></li>
+            <li><a href="IconMenu_InternalReport.aspx">Internal Reports</a></li>
+            <li><a href="IconMenu_ExternalReport.aspx">External Reports</a></li>
+            <li><a href="IconMenu_ManagementReport.aspx">Management Reports</a></li>
+            <li><a href="IconMenu_OtherReport.aspx">Other Reports</a></li>
+        </ul>
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="Load" OnClick="btnLoadAfterProcessed_Click" />
         <asp:HiddenField ID="hfIsRunScript" runat="server" />
         <asp:Repeater ID="repeaterValidate" runat="server"><ItemTemplate><div><%# DataBinder.Eval(Container.DataItem, "TableName") %></div></ItemTemplate></asp:Repeater>
