@@ -461,7 +461,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
 
             Row[0] = 2000; Row[1] = 0; Row[2] = 10; Row[3] = string.Empty; Row[4] = string.Empty; Row[5] = "Text File"; Row[6] = "2"; dt.Rows.Add(Row);
             Row = dt.NewRow();
-            Row[0] = 2030; Row[1] = 2000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "UserControls/N_ucAdhocQuery.aspx?param=adhoc"; Row[5] = "Crimson Logic"; Row[6] = "2"; dt.Rows.Add(Row);
+            Row[0] = 2030; Row[1] = 2000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMEPAT"; Row[5] = "Crimson Logic"; Row[6] = "2"; dt.Rows.Add(Row);
+            Row = dt.NewRow();
+            Row[0] = 2020; Row[1] = 2000; Row[2] = 20; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX"; Row[5] = "Income Tax"; Row[6] = "2"; dt.Rows.Add(Row);
             Row = dt.NewRow();
 
             // When API submission is off, the row taken above is never added and is replaced in
@@ -472,9 +474,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
                 Row = dt.NewRow();
                 // Rows are added in this order, so "IRAS API 2.0 Submission" lists first even
                 // though its NODE_ID and ORDER_NO are higher than those of the rows after it.
-                Row[0] = 3070; Row[1] = 3000; Row[2] = 50; Row[3] = "Images/bullect.gif"; Row[4] = ""; Row[5] = "IRAS API 2.0 Submission"; Row[6] = "3"; dt.Rows.Add(Row);
+                Row[0] = 3070; Row[1] = 3000; Row[2] = 50; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/IRAS_API.aspx?param=V"; Row[5] = "IRAS API 2.0 Submission"; Row[6] = "3"; dt.Rows.Add(Row);
                 Row = dt.NewRow();
-                Row[0] = 3030; Row[1] = 3000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = ""; Row[5] = "API Data Download"; Row[6] = "3"; dt.Rows.Add(Row);
+                Row[0] = 3030; Row[1] = 3000; Row[2] = 30; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/ApiDataDownload.aspx"; Row[5] = "API Data Download"; Row[6] = "3"; dt.Rows.Add(Row);
                 Row = dt.NewRow();
                 Row[0] = 3040; Row[1] = 3000; Row[2] = 40; Row[3] = "Images/bullect.gif"; Row[4] = "IrasUI/CancellationAPI.aspx";
                 Row[5] = "Cancellation of IRAS API"; Row[6] = "4"; dt.Rows.Add(Row);

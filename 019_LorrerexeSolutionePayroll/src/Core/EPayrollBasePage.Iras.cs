@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Web.UI;
 using Lorrerex.Misc.Utils;
@@ -68,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
 
         /// <summary>
         /// The query string's name=value pairs; a query that came encrypted (Base64, '/' and '='
-        /// URL-encoded) is decrypted first.
+        /// URL-encoded, its '+' read back as a space) is decrypted first.
         /// </summary>
         public string[] RequestQueryStringRaw()
         {
@@ -76,18 +77,20 @@ namespace Lorrerex.eSolution.ePayroll.Core
             if (string.IsNullOrEmpty(qs))
                 return new string[0];
             qs = qs.Replace("%2f", "/").Replace("%3d", "=");
-            if (qs.IsBase64String())
-                qs = qs.AesDecrypt();
+            string b64 = qs.Replace("%2b", "+").Replace("%20", "+").Replace(' ', '+');
+            if (b64.IsBase64String())
+                qs = b64.AesDecrypt();
             return qs.Split('&');
         }
 
         /// <summary>
         /// The page's parameter when it came without a name ("page.aspx?1"), or the value of the
-        /// first pair; empty with no query.
+        /// first pair; empty with no query. The rawurl and sid pairs that the IRAS menus put before
+        /// an entry's own query are skipped.
         /// </summary>
         public string RequestQueryString()
         {
-            string[] pairs = RequestQueryStringRaw();
+            string[] pairs = RequestQueryStringRaw().Where(p => !p.StartsWith("rawurl=") && !p.StartsWith("sid=")).ToArray();
             if (pairs.Length == 0)
                 return string.Empty;
             int i = pairs[0].IndexOf('=');

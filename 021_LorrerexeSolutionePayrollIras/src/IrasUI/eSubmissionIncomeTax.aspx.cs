@@ -57,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (Request.QueryString["param"] != string.Empty)
             {
-                sFormat = Request.QueryString["param"];
+                sFormat = Request.QueryString["param"] ?? RequestQueryString();
             }
             // The format code is compared case-insensitively. Any value other than the two known
             // ones disables generation, and DefaultFileName repeats the same check.
