@@ -433,7 +433,8 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The BPJS workforce contribution detail (Rincian Iuran Tenaga Kerja) from its page: the chosen department's
+        /// The BPJS workforce contribution detail (Rincian Iuran Tenaga Kerja) from its page, for the company chosen in
+        /// its selection dialog: the chosen department's
         /// employee of an Indonesian run is listed with his tax number, name, wage (Rp8,000,000) and back pay (Rp500,000).
         /// </summary>
         [Fact]
@@ -445,8 +446,13 @@ namespace Lorrerex.Tests
                 using (var site = new WebSite())
                 {
                     site.SignIn();
+                    // The company chosen in the selection dialog the page opens (UserControls/ucDefaultSelection).
+                    const string selection = "UserControls/ucDefaultSelection.aspx";
+                    Assert.Contains("Selection successful.", site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
                     const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
-                    string sheet = Sheet(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"" + key + "\"", page);
+                    string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlDeparment", key }, { "btnGenerateExcel", "btnGenerateExcel" },
                     }));

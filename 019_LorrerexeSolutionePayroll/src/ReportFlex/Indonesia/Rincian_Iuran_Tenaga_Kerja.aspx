@@ -7,7 +7,7 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <div id="DivReportSelection" runat="server"></div>
+        <div id="DivReportSelection" runat="server"><input type="button" id="opener" value="Selection" /></div>
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Panel ID="Panel2" runat="server" />
