@@ -33,7 +33,7 @@ namespace Lorrerex.Tests
                     "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', 'PBB', '8001234567', 3456.70, 3456.70)");
                 using (var site = new WebSite())
                 {
-                    site.SignIn("Start#2026", "U" + id);
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
                     string page = site.Get("Bank/Default.aspx");
                     Assert.Contains("value=\"PBB\"", page);
                     string file = site.PostBack("Bank/Default.aspx", page, new Dictionary<string, string>

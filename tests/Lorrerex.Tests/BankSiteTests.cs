@@ -371,6 +371,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO OUTDSK_UI (COMPONENT, CODE, COMPONENTVALUE, LABELTEXT) VALUES ('cbxEncryption', 'DBS', '', 'Encryption :')",
                 "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryption', 'ePayroll', 'DBS,PGP')",
                 "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryptFilePath', 'ePayroll', '" + folder + "')");
+            System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
             try
             {
                 using (var site = new WebSite())
@@ -406,6 +407,7 @@ namespace Lorrerex.Tests
                 Run(cleanup);
                 foreach (System.Data.DataRow row in settings.Rows)
                     Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1].ToString().Replace("'", "''") + "')");
+                Run(new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } }, "UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'");
                 Directory.Delete(folder, true);
             }
         }

@@ -547,6 +547,7 @@ namespace Lorrerex.Tests
         public void LockPeriodPageLocksAndOpensAPeriod()
         {
             Func<string> lockOf = () => Read("SELECT LOCK FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'").Rows[0][0].ToString();
+            object kept = Read("SELECT LOCK FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'").Rows[0][0];
             using (var site = new WebSite())
             {
                 site.SignIn();
@@ -565,7 +566,7 @@ namespace Lorrerex.Tests
                 }
                 finally
                 {
-                    Run("UPDATE COMPANIES_COUNTRIES_LOCK SET LOCK = 0 WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'");
+                    Run(new Dictionary<string, object> { { "@L", kept } }, "UPDATE COMPANIES_COUNTRIES_LOCK SET LOCK = @L WHERE COMPANY_CODE = 'DEMO' AND COUNTRY = 'SINGAPORE' AND LOCKPERIOD = '202612'");
                 }
             }
         }

@@ -25,7 +25,7 @@ namespace Lorrerex.Tests
                     "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('PayslipVersion', 'ePayroll', 'flexcel')");
                 using (var site = new WebSite())
                 {
-                    site.SignIn(password, user);
+                    Assert.Contains("SubMenu.aspx", site.SignIn(password, user));
                     string html = site.Get(page);
                     fields["ddlFromEmployee"] = emp;
                     fields["ddlToEmployee"] = emp;

@@ -224,13 +224,25 @@ namespace Lorrerex.Tests
         public void RestDayCeilingSavesTheProfilesCeiling()
         {
             string max = new Random().Next(2000, 9000).ToString();
-            using (var site = new WebSite())
+            // The profile DEFAULT's settings the page saves, put back as they were afterwards.
+            System.Data.DataTable kept = Read("SELECT * FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
+            try
             {
-                site.SignIn();
-                const string path = "CompanySetup/N_RDCeiling.aspx";
-                string saved = Click(site, path, DefaultProfile(site, path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
-                Assert.Contains("Record updated successfully.", saved);
-                Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_RDCeiling.aspx";
+                    string saved = Click(site, path, DefaultProfile(site, path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                }
+            }
+            finally
+            {
+                var restore = new Dictionary<string, object>();
+                foreach (System.Data.DataColumn c in kept.Columns)
+                    restore["@" + c.ColumnName] = kept.Rows[0][c];
+                Run(restore, "UPDATE PAYPARA1 SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT'");
             }
         }
 
@@ -238,15 +250,27 @@ namespace Lorrerex.Tests
         public void SystemSettingSavesThePayslipMessage()
         {
             string message = Unique("MSG");
-            using (var site = new WebSite())
+            // The profile DEFAULT's settings the page saves, put back as they were afterwards.
+            System.Data.DataTable kept = Read("SELECT * FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
+            try
             {
-                site.SignIn();
-                const string path = "CompanySetup/N_SystemSetting.aspx";
-                string page = DefaultProfile(site, path);
-                string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
-                Assert.Contains("Record updated successfully.", saved);
-                Assert.Contains(message, DefaultProfile(site, path));
-                Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_SystemSetting.aspx";
+                    string page = DefaultProfile(site, path);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Contains(message, DefaultProfile(site, path));
+                    Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                }
+            }
+            finally
+            {
+                var restore = new Dictionary<string, object>();
+                foreach (System.Data.DataColumn c in kept.Columns)
+                    restore["@" + c.ColumnName] = kept.Rows[0][c];
+                Run(restore, "UPDATE PAYPARA1 SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT'");
             }
         }
         [Fact]

@@ -18,6 +18,7 @@ namespace Lorrerex.Tests
         [Fact]
         public void ImportRunHandsOverToThePayrollTransferByQuery()
         {
+            DataTable kept = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'import_breakdown_cycle'");
             Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'import_breakdown_cycle'",
                 "INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'import_breakdown_cycle', '1')");
             try
@@ -36,6 +37,8 @@ namespace Lorrerex.Tests
             finally
             {
                 Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'import_breakdown_cycle'");
+                foreach (DataRow row in kept.Rows)
+                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'import_breakdown_cycle', @V)");
             }
         }
 

@@ -125,6 +125,7 @@ namespace Lorrerex.Tests
                 "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
                 "DELETE FROM CFG_PARAM WHERE CODE = 'ad_id_duplicate_type' AND MODULE = 'ePayroll'",
             };
+            DataTable kept = Read("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'ad_id_duplicate_type' AND MODULE = 'ePayroll'");
             Run(numbers, cleanup);
             Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, WIN_ID) VALUES (@A, 'Ad Lee', 'DEMO', 'DEMO', '2015-03-01', @W)",
                 "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('ad_id_duplicate_type', 'ePayroll', '1')");
@@ -137,6 +138,8 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(numbers, cleanup);
+                foreach (DataRow row in kept.Rows)
+                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('ad_id_duplicate_type', 'ePayroll', @V)");
             }
         }
 
