@@ -67,8 +67,18 @@ namespace Lorrerex.Tests
             wrong.User.Password.Add(new Password("Admin#2025"));
             wrong.User.Password.Add(new Password(string.Empty));
 
-            Assert.Equal(0, new UserBAL().ChangePassword(ref right));
-            Assert.Equal(1, new UserBAL().ChangePassword(ref wrong));
+            // The wrong password counts against ADMIN (PW_ERR_COUNT, ISLOCK), whom every site test signs in: put back as read.
+            System.Data.DataRow kept = TestDatabase.Read("SELECT ISLOCK, PW_ERR_COUNT FROM USER_PROFILE WHERE USERID = 'ADMIN'").Rows[0];
+            try
+            {
+                Assert.Equal(0, new UserBAL().ChangePassword(ref right));
+                Assert.Equal(1, new UserBAL().ChangePassword(ref wrong));
+            }
+            finally
+            {
+                TestDatabase.Run(new System.Collections.Generic.Dictionary<string, object> { { "@L", kept["ISLOCK"] }, { "@C", kept["PW_ERR_COUNT"] } },
+                    "UPDATE USER_PROFILE SET ISLOCK = @L, PW_ERR_COUNT = @C WHERE USERID = 'ADMIN'");
+            }
         }
     }
 }

@@ -26,6 +26,8 @@ namespace Lorrerex.Tests
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM BANK_EXPORT_PARAMETER WHERE CODE = 'PBB'",
             };
+            // the page records the value date as the bank export date of the DEFAULT profile: put it back after
+            System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
             try
             {
                 Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Giro Mat " + emp + "', '900101145555', 'DEMO')",
@@ -52,6 +54,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 Run(user);
+                Run(new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } }, "UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'");
             }
         }
 

@@ -235,7 +235,7 @@ namespace Lorrerex.Tests
             string[] cleanup =
             {
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
-                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM BANK_EXPORT_PARAMETER WHERE CODE = 'DBS'",
             };
             Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Giro Goh " + emp + "', 'S2345678B', 'DEMO')",
@@ -344,7 +344,7 @@ namespace Lorrerex.Tests
             {
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM OUTDSK_UI WHERE COMPONENT = 'cbxEncryption' AND CODE = 'DBS'",
-                "DELETE FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'",
+                "DELETE FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'", "DELETE FROM BANK_EXPORT_PARAMETER WHERE CODE = 'DBS'",
             };
             // the settings this test sets: put back after as they were
             var db = new DbConnect();

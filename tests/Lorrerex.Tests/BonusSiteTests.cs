@@ -20,7 +20,7 @@ namespace Lorrerex.Tests
             "DELETE FROM P_HTRX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'BNSITE1'", "DELETE FROM BANKTRX WHERE EMP_NO = 'BNSITE1'",
             "DELETE FROM CPFMAX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM CPFTRX WHERE EMPCODE = 'BNSITE1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'BNSITE1'",
             "DELETE FROM EMP_PROS WHERE EMP_NO = 'BNSITE1'", "DELETE FROM EMP_CLD WHERE EMP_NO = 'BNSITE1'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'BNSITE1'",
-            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'BNSITE1'",
+            "DELETE FROM EMPLOYEE WHERE EMP_NO = 'BNSITE1'", "DELETE FROM BONUS WHERE EMPCODE = 'BNSITE1'",
         };
 
         /// <summary>
@@ -39,6 +39,8 @@ namespace Lorrerex.Tests
                 "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'BNSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
                 "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('BNSITE1', '2026-01-01', 'W')",
                 "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('BNSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
+            // The run opens the period's bonus cycle (CYCLE 202601 B): put back as it was.
+            DataTable cycle = Read("SELECT FLAG, DEDUCT_FUND FROM CYCLE WHERE PERIOD = '202601' AND CYCLE = 'B'");
             try
             {
                 using (var site = new WebSite())
@@ -68,6 +70,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(RemoveBonusEmployee);
+                Run("DELETE FROM CYCLE WHERE PERIOD = '202601' AND CYCLE = 'B'");
+                foreach (DataRow row in cycle.Rows)
+                    Run(new Dictionary<string, object> { { "@F", row[0] }, { "@D", row[1] } }, "INSERT INTO CYCLE (PERIOD, CYCLE, FLAG, DEDUCT_FUND) VALUES ('202601', 'B', @F, @D)");
             }
         }
 
@@ -86,6 +91,8 @@ namespace Lorrerex.Tests
                 "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'BNSITE1', '7171', '001', '0011234567', 100, 0, 'T')",
                 "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('BNSITE1', '2026-01-01', 'W')",
                 "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('BNSITE1', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
+            // The run opens the period's bonus cycle (CYCLE 202601 B): put back as it was.
+            DataTable cycle = Read("SELECT FLAG, DEDUCT_FUND FROM CYCLE WHERE PERIOD = '202601' AND CYCLE = 'B'");
             try
             {
                 using (var site = new WebSite())
@@ -110,6 +117,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(RemoveBonusEmployee);
+                Run("DELETE FROM CYCLE WHERE PERIOD = '202601' AND CYCLE = 'B'");
+                foreach (DataRow row in cycle.Rows)
+                    Run(new Dictionary<string, object> { { "@F", row[0] }, { "@D", row[1] } }, "INSERT INTO CYCLE (PERIOD, CYCLE, FLAG, DEDUCT_FUND) VALUES ('202601', 'B', @F, @D)");
             }
         }
 

@@ -78,20 +78,26 @@ namespace Lorrerex.Tests
             var db = Open("DELETE FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'",
                 "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES ('PWDP', '6', 'F')");
             db.CloseConnection();
+            try
+            {
+                SavePasswordPolicy("5", 0);
+                db = Open();
+                var refused = new System.Data.DataTable();
+                Assert.True(db.FillTable("SELECT MIN_PW_CHAR FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'", false, ref refused), db.ErrMsg);
+                db.CloseConnection();
+                Assert.Equal("6", refused.Rows[0][0]);
+                SavePasswordPolicy("8", 0, 2);
 
-            SavePasswordPolicy("5", 0);
-            db = Open();
-            var refused = new System.Data.DataTable();
-            Assert.True(db.FillTable("SELECT MIN_PW_CHAR FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'", false, ref refused), db.ErrMsg);
-            db.CloseConnection();
-            Assert.Equal("6", refused.Rows[0][0]);
-            SavePasswordPolicy("8", 0, 2);
-
-            db = Open();
-            var rows = new System.Data.DataTable();
-            Assert.True(db.FillTable("SELECT ERROR_LOCK_COUNT, MIN_PW_CHAR, REUSE_PW_CYCLE, IS_COMPLEX_PWD, HAS_UPPERCASE, HAS_LOWERCASE, HAS_NUMBERS, HAS_SYMBOLS FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'", false, ref rows), db.ErrMsg);
-            db.CloseConnection();
-            Assert.Equal(new object[] { 3, "8", "4", "T", "T", "F", "T", "F" }, rows.Rows[0].ItemArray);
+                db = Open();
+                var rows = new System.Data.DataTable();
+                Assert.True(db.FillTable("SELECT ERROR_LOCK_COUNT, MIN_PW_CHAR, REUSE_PW_CYCLE, IS_COMPLEX_PWD, HAS_UPPERCASE, HAS_LOWERCASE, HAS_NUMBERS, HAS_SYMBOLS FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'", false, ref rows), db.ErrMsg);
+                db.CloseConnection();
+                Assert.Equal(new object[] { 3, "8", "4", "T", "T", "F", "T", "F" }, rows.Rows[0].ItemArray);
+            }
+            finally
+            {
+                Open("DELETE FROM PAYPARA1 WHERE PROFILECODE = 'PWDP'").CloseConnection();
+            }
         }
 
         /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
@@ -161,7 +167,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run("DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'",
+                Run("DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'",
                     "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE IN ('" + code + "', '" + dept + "')");
             }
         }

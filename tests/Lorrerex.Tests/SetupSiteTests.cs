@@ -329,6 +329,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
@@ -702,6 +703,8 @@ namespace Lorrerex.Tests
             Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')", p);
             Execute("INSERT INTO PPARA_RD (PROFILECODE, RD_STATUS, RESTDAY_TYPE, RESTDAY_DESC, RD_DESC, RESTDAY_FUND, RESTDAY_TAX, FACTOR, RESTDAY_SALARY_TYPE, RESTDAY_RATE_TYPE) " +
                 "VALUES (@P, 1, 'R', 'REST DAY', 'REST DAY', 'O', 'Y', 1.5, 'B', 'C')", p);
+            // The save writes the grid's rows by ID, which on a fresh database the new row shares with DEFAULT's: put back as read.
+            System.Data.DataTable restDay = Read("SELECT * FROM PPARA_RD WHERE PROFILECODE = 'DEFAULT'");
             try
             {
                 using (var site = new WebSite())
@@ -722,6 +725,14 @@ namespace Lorrerex.Tests
             {
                 Execute("DELETE FROM PPARA_RD WHERE PROFILECODE = @P", p);
                 Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+                foreach (System.Data.DataRow row in restDay.Rows)
+                {
+                    var restore = new Dictionary<string, object>();
+                    foreach (System.Data.DataColumn c in restDay.Columns)
+                        restore["@" + c.ColumnName] = row[c];
+                    restore.Remove("@ID");
+                    Run(restore, "UPDATE PPARA_RD SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT' AND ID = " + row["ID"]);
+                }
             }
         }
 
@@ -824,6 +835,7 @@ namespace Lorrerex.Tests
             {
                 Execute("DELETE FROM EMP_CLD WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM PAYGROUPDETAILS WHERE PAYGROUP = @PG", p);
                 Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
