@@ -1700,6 +1700,8 @@ namespace Lorrerex.Tests
  INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN, FCURR_CODE, FAMOUNT_EE) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F', 'USD', 1200);
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F')");
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            DataTable pageDefaults = Run("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'", true);
             try
             {
                 using (var site = new WebSite())
@@ -1725,6 +1727,9 @@ namespace Lorrerex.Tests
             {
                 Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E;
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E");
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (DataRow row in pageDefaults.Rows)
+                    Run("INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)", false, new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } });
             }
         }
 
@@ -1742,6 +1747,8 @@ namespace Lorrerex.Tests
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F')");
             DataTable setting = Run("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'", true);
             Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'; INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', '1')");
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            DataTable pageDefaults = Run("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'", true);
             try
             {
                 using (var site = new WebSite())
@@ -1766,6 +1773,9 @@ namespace Lorrerex.Tests
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'");
                 foreach (DataRow row in setting.Rows)
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', @V)", false, new Dictionary<string, object> { { "@V", row[0] } });
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (DataRow row in pageDefaults.Rows)
+                    Run("INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)", false, new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } });
             }
         }
     }
