@@ -79,6 +79,8 @@ namespace Lorrerex.Tests
             finally
             {
                 listener.Stop();
+                db.ExecuteNonQuery("DELETE FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST'", false);
+                db.ExecuteNonQuery("DELETE FROM WEB_API_SETUP WHERE CLIENT = 'IRASTEST'", false);
                 db.CloseConnection();
             }
         }

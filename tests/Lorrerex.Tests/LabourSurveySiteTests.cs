@@ -15,6 +15,8 @@ namespace Lorrerex.Tests
             // occupation mapped to the first column: the older page's PART1A_SGCol1, here Part 1's a_sg_col_val1.
             string id = new System.Random().Next(10000, 99999).ToString();
             var p = new Dictionary<string, object> { { "EMP", "LMN" + id }, { "OCU", "LNO" + id } };
+            // The page maps the pay groups it finds unmapped (CODE category GR#): those it adds are removed after.
+            p["LAST"] = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"];
             try
             {
                 Run(p, "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES (@OCU, 'SURVEY OCCUPATION', 'OCU', 1, 'COL_VAL1')",
@@ -38,7 +40,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run(p, "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", "DELETE FROM CODE WHERE CODE = @OCU");
+                Run(p, "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", "DELETE FROM CODE WHERE CODE = @OCU", "DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST");
             }
         }
     }

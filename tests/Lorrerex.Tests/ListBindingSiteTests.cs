@@ -94,7 +94,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run(p, "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP");
+                Run(p, "DELETE FROM EMPMISC WHERE EMP_NO = @EMP", "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP");
             }
         }
     }

@@ -753,17 +753,24 @@ namespace Lorrerex.Tests
         public void ReportCodePageAddsAnEmployeeFieldToTheReportWriterCodes()
         {
             string code = "RF" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
-            using (var site = new WebSite())
+            try
             {
-                site.SignIn();
-                string page = site.Post("ReportFlex/ReportCode.aspx", new Dictionary<string, string>
+                using (var site = new WebSite())
                 {
-                    { "ddlTable", "EMP" }, { "txtEACode", code }, { "txtEADesc", "Report field " + code },
-                    { "txtEAHeader", "HDR" }, { "ddlEADataType", "STRING" }, { "btnEAdd", "btnEAdd" },
-                });
-                // The employee field list shown after the add holds the new code, in use.
-                Assert.Contains(code, page);
-                Assert.Contains("Report field " + code, page);
+                    site.SignIn();
+                    string page = site.Post("ReportFlex/ReportCode.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlTable", "EMP" }, { "txtEACode", code }, { "txtEADesc", "Report field " + code },
+                        { "txtEAHeader", "HDR" }, { "ddlEADataType", "STRING" }, { "btnEAdd", "btnEAdd" },
+                    });
+                    // The employee field list shown after the add holds the new code, in use.
+                    Assert.Contains(code, page);
+                    Assert.Contains("Report field " + code, page);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM REPORTCODE_M WHERE CODE = '" + code + "'");
             }
         }
 

@@ -64,39 +64,48 @@ namespace Lorrerex.Tests
         public void GeneratedEPayslipIsEmailedToTheEmployee()
         {
             string mailDir = Path.Combine(RepoRoot(), "host", "run", "mail", "new");
-            using (var site = new WebSite())
+            bool hadPayslip = Read("SELECT EMPCODE FROM TPAYSLIP WHERE EMPCODE = 'RPS00001' AND PERIOD = '202601' AND CYCLE = 'E'").Rows.Count > 0;
+            try
             {
-                site.SignIn();
-                var fields = new Dictionary<string, string>(PayslipOf) { { "btnGeneratePayslip", "btnGeneratePayslip" } };
-                Assert.Contains("Generate E-Payslip Process Completed.", site.Post("Reports/rptPayslip.aspx", fields));
-
-                // The e-mail payslip page, opened from its icon menu entry (Email: "P", as the application
-                // encrypts it), lists the employees with a kept payslip; the send runs as the page's progress task.
-                string path = Regex.Match(site.Get("IconMenu/IconMenu_InternalReport.aspx"), "href=\"\\.\\./(Reports/N_EmailPayslip\\.aspx\\?Email=[^\"]+)\"").Groups[1].Value;
-                Assert.NotEqual("", path);
-                string page = site.Get(path);
-                Match row = Regex.Matches(page, "name=\"(gvMain\\$ctl\\d+)\\$chkSelectMain\"[\\s\\S]*?id=\"gvMain_ctl\\d+_lblCode_\\d+\">([^<]*)<")
-                    .Cast<Match>().First(m => m.Groups[2].Value.Trim() == "RPS00001");
-                string subject = "Payslip " + Guid.NewGuid().ToString("N").Substring(0, 8);
-                DateTime before = DateTime.UtcNow.AddSeconds(-1);
-                string result = site.PostBack(path, page, new Dictionary<string, string>
+                using (var site = new WebSite())
                 {
-                    { row.Groups[1].Value + "$chkSelectMain", "on" }, { "ddlCycle", "E" },
-                    { "txtSubject", subject + " {#EMPNO} {#PERIOD}" }, { "txtBody", "Dear {#EMPNAME}" },
-                    { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
-                });
+                    site.SignIn();
+                    var fields = new Dictionary<string, string>(PayslipOf) { { "btnGeneratePayslip", "btnGeneratePayslip" } };
+                    Assert.Contains("Generate E-Payslip Process Completed.", site.Post("Reports/rptPayslip.aspx", fields));
 
-                string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
-                    .Select(File.ReadAllText).FirstOrDefault(m => m.Contains(subject));
-                Assert.True(mail != null, "no mail with the subject arrived: " + result);
-                Assert.Contains("rps00001@demo.example", mail);
-                Assert.Contains(subject + " RPS00001 202601", mail);
-                // The attachment is the kept payslip, locked with the employee's payslip password.
-                Match pdf = Regex.Match(mail, "application/pdf[\\s\\S]*?\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
-                Assert.True(pdf.Success, mail);
-                string attachment = Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
-                Assert.StartsWith("%PDF", attachment);
-                Assert.Contains("/Encrypt", attachment);
+                    // The e-mail payslip page, opened from its icon menu entry (Email: "P", as the application
+                    // encrypts it), lists the employees with a kept payslip; the send runs as the page's progress task.
+                    string path = Regex.Match(site.Get("IconMenu/IconMenu_InternalReport.aspx"), "href=\"\\.\\./(Reports/N_EmailPayslip\\.aspx\\?Email=[^\"]+)\"").Groups[1].Value;
+                    Assert.NotEqual("", path);
+                    string page = site.Get(path);
+                    Match row = Regex.Matches(page, "name=\"(gvMain\\$ctl\\d+)\\$chkSelectMain\"[\\s\\S]*?id=\"gvMain_ctl\\d+_lblCode_\\d+\">([^<]*)<")
+                        .Cast<Match>().First(m => m.Groups[2].Value.Trim() == "RPS00001");
+                    string subject = "Payslip " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                    DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                    string result = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { row.Groups[1].Value + "$chkSelectMain", "on" }, { "ddlCycle", "E" },
+                        { "txtSubject", subject + " {#EMPNO} {#PERIOD}" }, { "txtBody", "Dear {#EMPNAME}" },
+                        { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+
+                    string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
+                        .Select(File.ReadAllText).FirstOrDefault(m => m.Contains(subject));
+                    Assert.True(mail != null, "no mail with the subject arrived: " + result);
+                    Assert.Contains("rps00001@demo.example", mail);
+                    Assert.Contains(subject + " RPS00001 202601", mail);
+                    // The attachment is the kept payslip, locked with the employee's payslip password.
+                    Match pdf = Regex.Match(mail, "application/pdf[\\s\\S]*?\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
+                    Assert.True(pdf.Success, mail);
+                    string attachment = Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
+                    Assert.StartsWith("%PDF", attachment);
+                    Assert.Contains("/Encrypt", attachment);
+                }
+            }
+            finally
+            {
+                if (!hadPayslip)
+                    Run("DELETE FROM TPAYSLIP WHERE EMPCODE = 'RPS00001' AND PERIOD = '202601' AND CYCLE = 'E'");
             }
         }
 
@@ -213,14 +222,25 @@ namespace Lorrerex.Tests
         public void EmployeeMainInformationReportListsTheEmployees()
         {
             // No employee picked: the report takes them all (the list's "check all").
-            using (var site = new WebSite())
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            try
             {
-                site.SignIn();
-                const string path = "Report/WebRptEmployeeMainInfo.aspx";
-                List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
-                Assert.Contains("Demo Company Pte Ltd", rows);
-                Assert.Contains("MMG00001\tLIM MEI LING", rows);
-                Assert.Contains("RPS00001\tTAY PEI SHAN", rows);
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/WebRptEmployeeMainInfo.aspx";
+                    List<string> rows = WorkbookRows(PostRaw(site, path, site.Get(path), new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }));
+                    Assert.Contains("Demo Company Pte Ltd", rows);
+                    Assert.Contains("MMG00001\tLIM MEI LING", rows);
+                    Assert.Contains("RPS00001\tTAY PEI SHAN", rows);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (System.Data.DataRow row in pageDefaults.Rows)
+                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
             }
         }
 
@@ -501,6 +521,8 @@ namespace Lorrerex.Tests
             Assert.True(db.OpenTable("SELECT ANNUALCODE FROM PAYPARA1", "A"), db.ErrMsg);
             string leave = db.dbDataSet.Tables["A"].Rows.Count > 0 ? db.dbDataSet.Tables["A"].Rows[0]["ANNUALCODE"].ToString().Trim() : "";
             if (leave == "") leave = "ANNU";
+            // The page maps the pay groups it finds unmapped (CODE category GR#): those it adds are removed after.
+            object lastCode = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"];
             Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('" + occu + "', 'SURVEY OCCUPATION', 'OCU', 1, 'COL_VAL1')", false), db.ErrMsg);
             Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES ('" + tenure + "', 'SURVEY TENURE', 'TEN', 1, 'COL_VAL1')", false), db.ErrMsg);
             Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, DOB, SEX, FUND_LEVY, OCCUPATION_CODE) VALUES ('"
@@ -534,6 +556,7 @@ namespace Lorrerex.Tests
                 db.ExecuteNonQuery("DELETE FROM EMPLOYMT WHERE EMP_NO = '" + empNo + "'", false);
                 db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = '" + empNo + "'", false);
                 db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE IN ('" + occu + "', '" + tenure + "')", false);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > " + lastCode, false);
                 db.CloseConnection();
             }
         }
@@ -646,16 +669,25 @@ namespace Lorrerex.Tests
         [Fact]
         public void ReportIconMenuLinksOpenTheirPages()
         {
-            using (var site = new WebSite())
+            // The labour survey page maps the pay groups it finds unmapped as it opens (CODE category GR#): those it adds are removed after.
+            object lastCode = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"];
+            try
             {
-                site.SignIn();
-                foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx", "IconMenu_OtherReport.aspx", "IconMenu_Payroll.aspx" })
+                using (var site = new WebSite())
                 {
-                    var links = Regex.Matches(site.Get("IconMenu/" + menu), "<a href=\"\\.\\./([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
-                    Assert.NotEmpty(links);
-                    foreach (string link in links)
-                        Assert.DoesNotContain("Application Exception", site.Get(link));
+                    site.SignIn();
+                    foreach (string menu in new[] { "IconMenu_InternalReport.aspx", "IconMenu_ExternalReport.aspx", "IconMenu_ManagementReport.aspx", "IconMenu_OtherReport.aspx", "IconMenu_Payroll.aspx" })
+                    {
+                        var links = Regex.Matches(site.Get("IconMenu/" + menu), "<a href=\"\\.\\./([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                        Assert.NotEmpty(links);
+                        foreach (string link in links)
+                            Assert.DoesNotContain("Application Exception", site.Get(link));
+                    }
                 }
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > " + lastCode);
             }
         }
 

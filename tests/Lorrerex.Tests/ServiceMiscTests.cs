@@ -28,8 +28,9 @@ namespace Lorrerex.Tests
         [Fact]
         public void PtptnFileHasOneLinePerEmployeeDeductionOfThePeriodLaidOutByTheBankFormat()
         {
-            Run("DELETE FROM OUT_D_D WHERE CODE = 'PTPTN'", "DELETE FROM P_HTRX WHERE COMPANY = 'PTNCO'",
-                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('PTN1', 'PTN2')", "DELETE FROM STATUTORY WHERE COMPANYCODE = 'PTNCO'");
+            string[] cleanup = { "DELETE FROM OUT_D_D WHERE CODE = 'PTPTN'", "DELETE FROM P_HTRX WHERE COMPANY = 'PTNCO'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('PTN1', 'PTN2')", "DELETE FROM STATUTORY WHERE COMPANYCODE = 'PTNCO'" };
+            Run(cleanup);
             Run("INSERT INTO OUT_D_D (CODE, RECORDTYPE, FORMULA_CODE, [VALUE], COL_TO, ALIGNMENT) VALUES " +
                 "('PTPTN', 'D01', 'EMPNO', NULL, 6, NULL), ('PTPTN', 'D02', 'NAM', NULL, 12, NULL), ('PTPTN', 'D03', 'PTPTN', NULL, 8, NULL), " +
                 "('PTPTN', 'F01', 'FIX', 'END', 5, 'R')",
@@ -38,17 +39,24 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (EMPCODE, PAYCODE, TRANSTYPE, PERIOD, CYCLE, COMPANY, AMT_EE) VALUES " +
                 "('PTN1', 'PTPTN', 'ALLOW', '202403', 'M', 'PTNCO', -150.5), ('PTN2', 'PTPTN', 'ALLOW', '202403', 'M', 'PTNCO', -80), " +
                 "('PTN2', 'PTPTN', 'ALLOW', '202402', 'M', 'PTNCO', -80)");
-            var param = new Dictionary<string, object>
+            try
             {
-                { "Query", "" }, { "IsHideWage", "N" }, { "WQuery", "" }, { "CompanyCode", "PTNCO" }, { "Period", "202403" },
-                { "PayCode", "PTPTN" }, { "CODE", "PTPTN" }, { "Year", "2024" }, { "StartDate", new DateTime(2024, 1, 1) },
-                { "EndDate", new DateTime(2024, 12, 31) }, { "GenerateType", "PTPTN" },
-            };
+                var param = new Dictionary<string, object>
+                {
+                    { "Query", "" }, { "IsHideWage", "N" }, { "WQuery", "" }, { "CompanyCode", "PTNCO" }, { "Period", "202403" },
+                    { "PayCode", "PTPTN" }, { "CODE", "PTPTN" }, { "Year", "2024" }, { "StartDate", new DateTime(2024, 1, 1) },
+                    { "EndDate", new DateTime(2024, 12, 31) }, { "GenerateType", "PTPTN" },
+                };
 
-            string file = new BankSubmissionBAL().Generate(param, null, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).ToString();
+                string file = new BankSubmissionBAL().Generate(param, null, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).ToString();
 
-            // employee number and name padded right to their widths (the name cut to 12), the amount in cents zero-filled
-            Assert.Equal("PTN1  Ali Bin Abu 00015050" + Environment.NewLine + "PTN2  Siti Aminah 00008000" + Environment.NewLine + "END  ", file);
+                // employee number and name padded right to their widths (the name cut to 12), the amount in cents zero-filled
+                Assert.Equal("PTN1  Ali Bin Abu 00015050" + Environment.NewLine + "PTN2  Siti Aminah 00008000" + Environment.NewLine + "END  ", file);
+            }
+            finally
+            {
+                Run(cleanup);
+            }
         }
 
         [Fact]
@@ -64,33 +72,42 @@ namespace Lorrerex.Tests
         [Fact]
         public void SchedulerDetailListsTheStepsOfAProcessWithTheirTemplateAndCondition()
         {
-            Run("DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'SVC_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'SVC PROCESS'",
-                "DELETE FROM TCONDITION WHERE TCNAME = 'SVC CONDITION'", "DELETE FROM THEADER WHERE THNAME = 'SVC TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'SVC EXPORT SQL'");
+            string[] cleanup = { "DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'SVC_STEP'", "DELETE FROM PHEADER WHERE PHNAME = 'SVC PROCESS'",
+                "DELETE FROM TCONDITION WHERE TCNAME = 'SVC CONDITION'", "DELETE FROM THEADER WHERE THNAME = 'SVC TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'SVC EXPORT SQL'" };
+            Run(cleanup);
             Run("INSERT INTO THEADER (THNAME, THTABLE) VALUES ('SVC TEMPLATE', 'EMPLOYEE')",
                 "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'SVC CONDITION', 'ACTIVE = 1' FROM THEADER WHERE THNAME = 'SVC TEMPLATE'",
                 "INSERT INTO PLOGIC (PLNAME) VALUES ('SVC EXPORT SQL')",
                 "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'SVC PROCESS', 0, 1, 'out.csv' FROM PLOGIC WHERE PLNAME = 'SVC EXPORT SQL'",
                 "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'SVC CONDITION'), 'SVC_STEP', 1, 0 FROM PHEADER WHERE PHNAME = 'SVC PROCESS'");
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            int phid = 0;
-            Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'SVC PROCESS'", false, ref phid), db.ErrMsg);
-            db.CloseConnection();
+            try
+            {
+                var db = new DbConnect();
+                Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                int phid = 0;
+                Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'SVC PROCESS'", false, ref phid), db.ErrMsg);
+                db.CloseConnection();
 
-            var steps = new PDetailBAL().GetPlogicByTheader(phid, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).Tables["Scheduler"];
+                var steps = new PDetailBAL().GetPlogicByTheader(phid, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }).Tables["Scheduler"];
 
-            DataRow step = Assert.Single(steps.Rows.Cast<DataRow>());
-            Assert.Equal("SVC TEMPLATE", step["THName"].ToString().Trim());
-            Assert.Equal("SVC CONDITION", step["TCName"].ToString().Trim());
-            Assert.Equal("ACTIVE = 1", step["Condition"].ToString().Trim());
+                DataRow step = Assert.Single(steps.Rows.Cast<DataRow>());
+                Assert.Equal("SVC TEMPLATE", step["THName"].ToString().Trim());
+                Assert.Equal("SVC CONDITION", step["TCName"].ToString().Trim());
+                Assert.Equal("ACTIVE = 1", step["Condition"].ToString().Trim());
+            }
+            finally
+            {
+                Run(cleanup);
+            }
         }
 
         [Fact]
         public void CircleEnterpriseRetrievesTheRowsOfEachQueryStepOfAProcess()
         {
-            Run("DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'CIRC_OUT'", "DELETE FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", "DELETE FROM TCONDITION WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'CIRC TEMPLATE')",
+            string[] cleanup = { "DELETE FROM PDETAIL WHERE PDEXTERNALTABLENAME = 'CIRC_OUT'", "DELETE FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", "DELETE FROM TCONDITION WHERE THID IN (SELECT THID FROM THEADER WHERE THNAME = 'CIRC TEMPLATE')",
                 "DELETE FROM TDETAIL WHERE TDTABLENAME = 'CIRC'", "DELETE FROM THEADER WHERE THNAME = 'CIRC TEMPLATE'", "DELETE FROM PLOGIC WHERE PLNAME = 'CIRC SQL'",
-                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('CIRC1', 'CIRC2')");
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('CIRC1', 'CIRC2')" };
+            Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('CIRC1', 'Circle One', 'CIRCO'), ('CIRC2', 'Circle Two', 'OTHER')",
                 "INSERT INTO THEADER (THNAME, THTABLE) VALUES ('CIRC TEMPLATE', 'EMPLOYEE')",
                 "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDFORMULA) SELECT THID, 'CIRC', 'EMP_NO', 'SELECT EMP_NO, EMP_NAME FROM EMPLOYEE WHERE COMPANYCODE = ''CIRCO''' FROM THEADER WHERE THNAME = 'CIRC TEMPLATE'",
@@ -98,16 +115,23 @@ namespace Lorrerex.Tests
                 "INSERT INTO PLOGIC (PLNAME) VALUES ('CIRC SQL')",
                 "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT PLID, 'CIRC PROCESS', 1, 1, '' FROM PLOGIC WHERE PLNAME = 'CIRC SQL'",
                 "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION INNER JOIN THEADER ON THEADER.THID = TCONDITION.THID WHERE THNAME = 'CIRC TEMPLATE'), 'CIRC_OUT', 1, 1 FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'");
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            int phid = 0;
-            Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", false, ref phid), db.ErrMsg);
-            db.CloseConnection();
+            try
+            {
+                var db = new DbConnect();
+                Assert.True(db.OpenConnection(Token), db.ErrMsg);
+                int phid = 0;
+                Assert.True(db.ExecuteScalar("SELECT PHID FROM PHEADER WHERE PHNAME = 'CIRC PROCESS'", false, ref phid), db.ErrMsg);
+                db.CloseConnection();
 
-            DataSet ds = new CircleEnterpriseBAL().RetrieveData(new PHeader { PHID = phid }, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } });
+                DataSet ds = new CircleEnterpriseBAL().RetrieveData(new PHeader { PHID = phid }, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } });
 
-            DataRow row = Assert.Single(ds.Tables[0].Rows.Cast<DataRow>());
-            Assert.Equal("CIRC1", row["EMP_NO"].ToString().Trim());
+                DataRow row = Assert.Single(ds.Tables[0].Rows.Cast<DataRow>());
+                Assert.Equal("CIRC1", row["EMP_NO"].ToString().Trim());
+            }
+            finally
+            {
+                Run(cleanup);
+            }
         }
     }
 }

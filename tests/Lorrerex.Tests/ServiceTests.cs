@@ -43,14 +43,21 @@ namespace Lorrerex.Tests
         public void PeriodOfAnEmploymentTypeIsKeptThroughTheService()
         {
             PeriodBALClient client = Client();
-            client.Insert("202405", "E", "Z", Token("ADMIN"));
-            client.Insert("202406", "M", "Z", Token("ADMIN"));
+            try
+            {
+                client.Insert("202405", "E", "Z", Token("ADMIN"));
+                client.Insert("202406", "M", "Z", Token("ADMIN"));
 
-            var rows = client.LoadPeriodByEmpType("Z", Token("ADMIN")).Tables[0].Rows;
+                var rows = client.LoadPeriodByEmpType("Z", Token("ADMIN")).Tables[0].Rows;
 
-            Assert.Equal(1, rows.Count);
-            Assert.Equal("202406", rows[0]["PERIOD"].ToString().Trim());
-            Assert.Equal("M", rows[0]["CYCLE"].ToString().Trim());
+                Assert.Equal(1, rows.Count);
+                Assert.Equal("202406", rows[0]["PERIOD"].ToString().Trim());
+                Assert.Equal("M", rows[0]["CYCLE"].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run("DELETE FROM LORREVEX_PERIOD WHERE EMPTYPE = 'Z'");
+            }
         }
 
         /// <summary>

@@ -74,6 +74,7 @@ namespace Lorrerex.Tests
                 "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM YTDEMPL WHERE EMP_CODE = '" + emp + "'", "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_CLD WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM MESSAGELOG WHERE MSG LIKE '%" + emp + "%'",
+                "DELETE FROM INCO_CALC WHERE EMP_NO = '" + emp + "'",
             };
             Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE, TAX_STATUS, DEPENDENT_CHILD, JKN_EE, JKN_ER) " +
