@@ -224,13 +224,25 @@ namespace Lorrerex.Tests
         public void RestDayCeilingSavesTheProfilesCeiling()
         {
             string max = new Random().Next(2000, 9000).ToString();
-            using (var site = new WebSite())
+            // The profile DEFAULT's settings the page saves, put back as they were afterwards.
+            System.Data.DataTable kept = Read("SELECT * FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
+            try
             {
-                site.SignIn();
-                const string path = "CompanySetup/N_RDCeiling.aspx";
-                string saved = Click(site, path, DefaultProfile(site, path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
-                Assert.Contains("Record updated successfully.", saved);
-                Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_RDCeiling.aspx";
+                    string saved = Click(site, path, DefaultProfile(site, path), "btnRestDayCeiling", new Dictionary<string, string> { { "txtRDCellingMin", "10" }, { "txtRDCellingMax", max } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal(decimal.Parse(max), Convert.ToDecimal(Scalar("SELECT RD_CEILING_MAX FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                }
+            }
+            finally
+            {
+                var restore = new Dictionary<string, object>();
+                foreach (System.Data.DataColumn c in kept.Columns)
+                    restore["@" + c.ColumnName] = kept.Rows[0][c];
+                Run(restore, "UPDATE PAYPARA1 SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT'");
             }
         }
 
@@ -238,15 +250,27 @@ namespace Lorrerex.Tests
         public void SystemSettingSavesThePayslipMessage()
         {
             string message = Unique("MSG");
-            using (var site = new WebSite())
+            // The profile DEFAULT's settings the page saves, put back as they were afterwards.
+            System.Data.DataTable kept = Read("SELECT * FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
+            try
             {
-                site.SignIn();
-                const string path = "CompanySetup/N_SystemSetting.aspx";
-                string page = DefaultProfile(site, path);
-                string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
-                Assert.Contains("Record updated successfully.", saved);
-                Assert.Contains(message, DefaultProfile(site, path));
-                Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_SystemSetting.aspx";
+                    string page = DefaultProfile(site, path);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtPaySlipMessage2", message }, { "txtRetentionPeriod", "" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Contains(message, DefaultProfile(site, path));
+                    Assert.Equal(message, Convert.ToString(Scalar("SELECT PAY_MESSAGE2 FROM PAYPARA1 WHERE PROFILECODE = @P", new Dictionary<string, object> { { "@P", "DEFAULT" } })));
+                }
+            }
+            finally
+            {
+                var restore = new Dictionary<string, object>();
+                foreach (System.Data.DataColumn c in kept.Columns)
+                    restore["@" + c.ColumnName] = kept.Rows[0][c];
+                Run(restore, "UPDATE PAYPARA1 SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT'");
             }
         }
         [Fact]
@@ -305,6 +329,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
@@ -678,6 +703,8 @@ namespace Lorrerex.Tests
             Execute("INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')", p);
             Execute("INSERT INTO PPARA_RD (PROFILECODE, RD_STATUS, RESTDAY_TYPE, RESTDAY_DESC, RD_DESC, RESTDAY_FUND, RESTDAY_TAX, FACTOR, RESTDAY_SALARY_TYPE, RESTDAY_RATE_TYPE) " +
                 "VALUES (@P, 1, 'R', 'REST DAY', 'REST DAY', 'O', 'Y', 1.5, 'B', 'C')", p);
+            // The save writes the grid's rows by ID, which on a fresh database the new row shares with DEFAULT's: put back as read.
+            System.Data.DataTable restDay = Read("SELECT * FROM PPARA_RD WHERE PROFILECODE = 'DEFAULT'");
             try
             {
                 using (var site = new WebSite())
@@ -698,6 +725,14 @@ namespace Lorrerex.Tests
             {
                 Execute("DELETE FROM PPARA_RD WHERE PROFILECODE = @P", p);
                 Execute("DELETE FROM PAYPARA1 WHERE PROFILECODE = @P", p);
+                foreach (System.Data.DataRow row in restDay.Rows)
+                {
+                    var restore = new Dictionary<string, object>();
+                    foreach (System.Data.DataColumn c in restDay.Columns)
+                        restore["@" + c.ColumnName] = row[c];
+                    restore.Remove("@ID");
+                    Run(restore, "UPDATE PPARA_RD SET " + string.Join(", ", new List<string>(restore.Keys).ConvertAll(k => "[" + k.Substring(1) + "] = " + k)) + " WHERE PROFILECODE = 'DEFAULT' AND ID = " + row["ID"]);
+                }
             }
         }
 
@@ -800,6 +835,7 @@ namespace Lorrerex.Tests
             {
                 Execute("DELETE FROM EMP_CLD WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM PAYGROUPDETAILS WHERE PAYGROUP = @PG", p);
                 Execute("DELETE FROM PAYGROUPMASTER WHERE PAYGROUP = @PG", p);
