@@ -135,8 +135,8 @@ GO
 -- The rest-day pay setting of profile DEFAULT (PPARA_RD): the pay history report lists each employee's rest-day pay
 -- under it and stops ("There is no data in [PPARA_RD] Table") while a Singapore or Malaysia profile has none.
 -- The pay run reads its salary type (B: basic) and rate type (C: current month) for every employee.
-INSERT INTO [dbo].[PPARA_RD] ([PROFILECODE], [RD_STATUS], [RESTDAY_TYPE], [RESTDAY_DESC], [RD_DESC], [RESTDAY_FUND], [RESTDAY_TAX], [FACTOR], [RESTDAY_SALARY_TYPE], [RESTDAY_RATE_TYPE], [ID])
-VALUES (N'DEFAULT', 1, N'R', N'REST DAY', N'REST DAY', N'Y', N'Y', 1.5, N'B', N'C', 1)
+INSERT INTO [dbo].[PPARA_RD] ([PROFILECODE], [RD_STATUS], [RESTDAY_TYPE], [RESTDAY_DESC], [RD_DESC], [RESTDAY_FUND], [RESTDAY_TAX], [FACTOR], [RESTDAY_SALARY_TYPE], [RESTDAY_RATE_TYPE])
+VALUES (N'DEFAULT', 1, N'R', N'REST DAY', N'REST DAY', N'Y', N'Y', 1.5, N'B', N'C')
 GO
 
 -- ADMIN sees every wage: WAGE_QUERY 'N' (the value the user setup writes for "no", UserBAL's default for a blank
