@@ -50,6 +50,32 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// DEMO's IR8A prints and e-submission read the processed income data (E_SETUP0 process_income_data 1, IR8A2022):
+        /// as a user does, the IR8A process (IrasUI/ProcessIras.aspx, the IRAS menu's Process entry) is run first for the
+        /// employees not yet processed, the test's among them, then the print; the rows the process wrote are removed after.
+        /// </summary>
+        private void PrintProcessed(WebSite site, Action print)
+        {
+            // The process stamps its rows (LASTUPDATE) and may write others than the test's employee (an employee paid in
+            // DEMO without an EMPMISC row is never counted as processed, so he is written again each run).
+            DateTime started = DateTime.Now;
+            try
+            {
+                const string process = "IrasIr21/IrasUI/ProcessIras.aspx";
+                site.PostBack(process, site.Get(process), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" }, { "rblist1", "2" } });
+                Assert.Contains("Done process", site.Get(process));
+                Assert.Equal(1, Run("SELECT EMP_NO FROM IR8A2022 WHERE IRYEAR = '2026' AND EMP_NO = @E", true).Rows.Count);
+                print();
+            }
+            finally
+            {
+                TestDatabase.Run(new Dictionary<string, object> { { "@E", key }, { "@STARTED", started } },
+                    "DELETE FROM IRFUND2022 WHERE EMP_NO = @E",
+                    "DELETE FROM IR8A2022 WHERE IRYEAR = '2026' AND COMPANYCODE = 'DEMO' AND (EMP_NO = @E OR LASTUPDATE >= @STARTED)");
+            }
+        }
+
+        /// <summary>
         /// The IRAS setting of the income year (IRAS Setting in the menu's Setting group): saving it keeps the
         /// year's IR8APARA row of the company's UEN with the payer and authorised person given, which the IR8A
         /// loads then read.
@@ -140,31 +166,34 @@ namespace Lorrerex.Tests
             {
                 using (WebSite site = OpenIncomeTax())
                 {
-                    const string generator = "IrasIr21/IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX";
-                    string page = site.Get(generator);
-                    var form = new Dictionary<string, string>();
-                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
-                    form["chkIR8A"] = "on";
-                    form["txtIR8A"] = "IR8A.txt";
-                    form["chkExclude21"] = "on";
-                    form["ddlBatchIndi"] = "O";
-                    form["ddlNameofCpf"] = "0";
-                    form["txtPrintDate"] = "01/03/2027";
-                    form["btnGenerate"] = "btnGenerate";
-                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + generator) { Content = new FormUrlEncodedContent(form) });
-                    string text = response.Content.ReadAsStringAsync().Result;
-                    Assert.True(response.Content.Headers.ContentDisposition != null, text);
-                    Assert.True(response.Content.Headers.ContentDisposition.FileName == "IR8A.txt", text);
+                    PrintProcessed(site, () =>
+                    {
+                        const string generator = "IrasIr21/IrasUI/eSubmissionIncomeTax.aspx?param=EINCOMETAX";
+                        string page = site.Get(generator);
+                        var form = new Dictionary<string, string>();
+                        foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                            form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                        form["chkIR8A"] = "on";
+                        form["txtIR8A"] = "IR8A.txt";
+                        form["chkExclude21"] = "on";
+                        form["ddlBatchIndi"] = "O";
+                        form["ddlNameofCpf"] = "0";
+                        form["txtPrintDate"] = "01/03/2027";
+                        form["btnGenerate"] = "btnGenerate";
+                        HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + generator) { Content = new FormUrlEncodedContent(form) });
+                        string text = response.Content.ReadAsStringAsync().Result;
+                        Assert.True(response.Content.Headers.ContentDisposition != null, text);
+                        Assert.True(response.Content.Headers.ContentDisposition.FileName == "IR8A.txt", text);
 
-                    string[] lines = text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    Assert.StartsWith("0", lines[0]);
-                    Assert.Contains("200000001D", lines[0]);
-                    string detail = lines.Single(l => l.Contains("IR8A FILE TEST"));
-                    Assert.StartsWith("1", detail);
-                    Assert.Contains("S7654321F", detail);
-                    Assert.Contains("654321", detail);
-                    Assert.Contains("000000004000", detail);
+                        string[] lines = text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        Assert.StartsWith("0", lines[0]);
+                        Assert.Contains("200000001D", lines[0]);
+                        string detail = lines.Single(l => l.Contains("IR8A FILE TEST"));
+                        Assert.StartsWith("1", detail);
+                        Assert.Contains("S7654321F", detail);
+                        Assert.Contains("654321", detail);
+                        Assert.Contains("000000004000", detail);
+                    });
                 }
             }
             finally
@@ -251,33 +280,36 @@ namespace Lorrerex.Tests
             {
                 using (WebSite site = OpenIncomeTax())
                 {
-                    const string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=IR8A";
-                    string page = site.Get(print);
-                    Assert.Contains(key, page);
-                    var form = new Dictionary<string, string>();
-                    foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                        form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
-                    form["ddlEmployeeFrom"] = key;
-                    form["ddlEmployeeTo"] = key;
-                    form["rdoEmployee"] = "rdoEmployee";
-                    form["ddlBatchIndi"] = "O";
-                    form["ddlNameofCpf"] = "0";
-                    form["txtPrintDate"] = "01/03/2027";
-                    form["btnPDF"] = "btnPDF";
-                    string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
-                    HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + print)
+                    PrintProcessed(site, () =>
                     {
-                        Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+                        const string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=IR8A";
+                        string page = site.Get(print);
+                        Assert.Contains(key, page);
+                        var form = new Dictionary<string, string>();
+                        foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                            form[m.Groups[1].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[2].Value);
+                        form["ddlEmployeeFrom"] = key;
+                        form["ddlEmployeeTo"] = key;
+                        form["rdoEmployee"] = "rdoEmployee";
+                        form["ddlBatchIndi"] = "O";
+                        form["ddlNameofCpf"] = "0";
+                        form["txtPrintDate"] = "01/03/2027";
+                        form["btnPDF"] = "btnPDF";
+                        string body = string.Join("&", form.Select(f => System.Net.WebUtility.UrlEncode(f.Key) + "=" + System.Net.WebUtility.UrlEncode(f.Value)));
+                        HttpResponseMessage response = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + print)
+                        {
+                            Content = new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+                        });
+                        byte[] pdf = response.Content.ReadAsByteArrayAsync().Result;
+                        string text = PdfText(pdf);
+                        Assert.True(response.Content.Headers.ContentDisposition != null, System.Text.Encoding.UTF8.GetString(pdf));
+                        Assert.Equal("IR8A.pdf", response.Content.Headers.ContentDisposition.FileName);
+                        Assert.Contains("(IR8A PRINT TEST)", text);
+                        Assert.Contains("(S7654321F)", text);
+                        Assert.Contains("(654321)", text);
+                        Assert.Contains("(4000)", text);
+                        Assert.Contains("(Demo Company Pte)", text);
                     });
-                    byte[] pdf = response.Content.ReadAsByteArrayAsync().Result;
-                    string text = PdfText(pdf);
-                    Assert.True(response.Content.Headers.ContentDisposition != null, System.Text.Encoding.UTF8.GetString(pdf));
-                    Assert.Equal("IR8A.pdf", response.Content.Headers.ContentDisposition.FileName);
-                    Assert.Contains("(IR8A PRINT TEST)", text);
-                    Assert.Contains("(S7654321F)", text);
-                    Assert.Contains("(654321)", text);
-                    Assert.Contains("(4000)", text);
-                    Assert.Contains("(Demo Company Pte)", text);
                 }
             }
             finally
@@ -806,10 +838,13 @@ namespace Lorrerex.Tests
             {
                 using (WebSite site = OpenIncomeTax())
                 {
-                    string text;
-                    Assert.Contains("filename=GrandTotalForCompany.pdf", PrintForm(site, "IR8AGRANDTOTAL", out text));
-                    Assert.Contains("(1)", text);
-                    Assert.Contains("(4000)", text);
+                    PrintProcessed(site, () =>
+                    {
+                        string text;
+                        Assert.Contains("filename=GrandTotalForCompany.pdf", PrintForm(site, "IR8AGRANDTOTAL", out text));
+                        Assert.Contains("(1)", text);
+                        Assert.Contains("(4000)", text);
+                    });
                 }
             }
             finally
@@ -831,18 +866,21 @@ namespace Lorrerex.Tests
             {
                 using (WebSite site = OpenIncomeTax())
                 {
-                    byte[] file;
-                    Assert.Contains("filename=FormIR8ECheckingReport.xls", PrintFile(site, "IR8ACHECK", "btnPDF", out file));
-                    Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
-                    var xls = new FlexCel.XlsAdapter.XlsFile(true);
-                    xls.Open(new System.IO.MemoryStream(file));
-                    xls.ActiveSheet = 1;
-                    var cells = new List<string>();
-                    for (int r = 1; r <= xls.RowCount; r++)
-                        for (int c = 1; c <= xls.ColCount; c++)
-                            cells.Add(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture));
-                    Assert.Contains("IR8A CHECK TEST", cells);
-                    Assert.Contains("4000", cells);
+                    PrintProcessed(site, () =>
+                    {
+                        byte[] file;
+                        Assert.Contains("filename=FormIR8ECheckingReport.xls", PrintFile(site, "IR8ACHECK", "btnPDF", out file));
+                        Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
+                        var xls = new FlexCel.XlsAdapter.XlsFile(true);
+                        xls.Open(new System.IO.MemoryStream(file));
+                        xls.ActiveSheet = 1;
+                        var cells = new List<string>();
+                        for (int r = 1; r <= xls.RowCount; r++)
+                            for (int c = 1; c <= xls.ColCount; c++)
+                                cells.Add(Convert.ToString(xls.GetCellValue(r, c), System.Globalization.CultureInfo.InvariantCulture));
+                        Assert.Contains("IR8A CHECK TEST", cells);
+                        Assert.Contains("4000", cells);
+                    });
                 }
             }
             finally

@@ -54,15 +54,7 @@ namespace Lorrerex.Tests
         [Fact]
         public void HomePageMenusLinkEachJobsStartPage()
         {
-            // The IRAS menu's IR8A process group shows with the ePayroll setting process_income_data 1 (read at the
-            // sign-in), which switches the IR8A prints to the processed data: on for this walk only.
-            Run("DELETE FROM E_SETUP0 WHERE PARAM = 'process_income_data'",
-                "INSERT INTO E_SETUP0 ([PARAM], [VALUE], [CATEGORY]) VALUES ('process_income_data', '1', 'ePayroll')");
-            try
-            {
-                Walk();
-            }
-            finally { Run("DELETE FROM E_SETUP0 WHERE PARAM = 'process_income_data'"); }
+            Walk();
         }
 
         private static void Walk()
