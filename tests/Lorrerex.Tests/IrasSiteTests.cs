@@ -1002,22 +1002,32 @@ namespace Lorrerex.Tests
         public void IR8ARecordsAreProcessedFromThePayroll()
         {
             DateTime started = DateTime.Now.AddMinutes(-1);
-            using (WebSite site = OpenIncomeTax())
+            try
             {
-                const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
-                site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
+                    site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
 
-                const string process = "IrasIr21/IrasUI/ProcessIras.aspx";
-                site.PostBack(process, site.Get(process), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" }, { "rblist1", "0" } });
-                Assert.Contains("Done process", site.Get(process));
+                    const string process = "IrasIr21/IrasUI/ProcessIras.aspx";
+                    site.PostBack(process, site.Get(process), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" }, { "rblist1", "0" } });
+                    Assert.Contains("Done process", site.Get(process));
+                }
+
+                DataTable saved = Run("SELECT IRYEAR, COMPANYCODE, ISDIRTY, LASTUPDATE FROM IR8A2022 WHERE EMP_NO = 'IRS00001'", true);
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal("2026", saved.Rows[0]["IRYEAR"].ToString().Trim());
+                Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
+                Assert.Equal("0", saved.Rows[0]["ISDIRTY"].ToString().Trim());
+                Assert.True(Convert.ToDateTime(saved.Rows[0]["LASTUPDATE"]) >= started);
             }
-
-            DataTable saved = Run("SELECT IRYEAR, COMPANYCODE, ISDIRTY, LASTUPDATE FROM IR8A2022 WHERE EMP_NO = 'IRS00001'", true);
-            Assert.Equal(1, saved.Rows.Count);
-            Assert.Equal("2026", saved.Rows[0]["IRYEAR"].ToString().Trim());
-            Assert.Equal("DEMO", saved.Rows[0]["COMPANYCODE"].ToString().Trim());
-            Assert.Equal("0", saved.Rows[0]["ISDIRTY"].ToString().Trim());
-            Assert.True(Convert.ToDateTime(saved.Rows[0]["LASTUPDATE"]) >= started);
+            finally
+            {
+                // the rows the process wrote, as no seed holds any
+                TestDatabase.Run(new Dictionary<string, object> { { "@STARTED", started } },
+                    "DELETE FROM IRFUND2022 WHERE EMP_NO IN (SELECT EMP_NO FROM IR8A2022 WHERE LASTUPDATE >= @STARTED)",
+                    "DELETE FROM IR8A2022 WHERE LASTUPDATE >= @STARTED");
+            }
         }
 
         /// <summary>The name a control of a page on the IRAS record master page (IrasUI/IRASMasterPage) is posted under.</summary>
