@@ -37,6 +37,8 @@ namespace Lorrerex.Tests
         public void ExportPdfHoldsTheEmployeesNetPay()
         {
             string emp = "SGP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
             try
             {
                 Seed(emp);
@@ -58,6 +60,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (System.Data.DataRow row in pageDefaults.Rows)
+                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
             }
         }
 
@@ -69,6 +74,8 @@ namespace Lorrerex.Tests
         public void GenerateEPayslipStoresTheEmployeesPayslip()
         {
             string emp = "SGE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
             try
             {
                 Seed(emp);
@@ -90,6 +97,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (System.Data.DataRow row in pageDefaults.Rows)
+                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
             }
         }
 
@@ -200,6 +210,8 @@ namespace Lorrerex.Tests
             string emp = "SGS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string[] settings = { "split_pdf", "split_pdf_encrypt" };
             var kept = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('split_pdf', 'split_pdf_encrypt')");
+            // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
+            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
             try
             {
                 Seed(emp);
@@ -229,6 +241,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
+                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+                foreach (System.Data.DataRow row in pageDefaults.Rows)
+                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
                 foreach (string code in settings)
                     Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'");
                 foreach (System.Data.DataRow row in kept.Rows)
