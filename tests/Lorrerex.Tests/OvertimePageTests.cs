@@ -19,26 +19,38 @@ namespace Lorrerex.Tests
         [Fact]
         public void SavedOTSetupIsTheCurrentOneWithItsCodesDescribedForTheYearAndAnUpdateChangesIt()
         {
+            // The active setups that stood before are set aside for the test and put back.
+            DataTable before = Read("SELECT OTSETUP_ID FROM OTSETUP WHERE IsActive = 1");
+            int last = System.Convert.ToInt32(Read("SELECT ISNULL(MAX(OTSETUP_ID), 0) FROM OTSETUP").Rows[0][0]);
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Token), db.ErrMsg);
-            Assert.True(db.ExecuteNonQuery("DELETE FROM OTSETUP", false), db.ErrMsg);
-            Assert.True(db.ExecuteNonQuery("DELETE FROM YRCODE WHERE CODE IN ('OTXA', 'OTXB')", false), db.ErrMsg);
-            Assert.True(db.ExecuteNonQuery("INSERT INTO YRCODE (CODE, [DESC], YRCODE) VALUES ('OTXA', 'OT 1.5 2023', '2023'), ('OTXA', 'OT 1.5', '2024'), ('OTXB', 'OT 2.0', '2024')", false), db.ErrMsg);
-            var adapter = new PayrollAdapter();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("UPDATE OTSETUP SET IsActive = 0 WHERE IsActive = 1", false), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("DELETE FROM YRCODE WHERE CODE IN ('OTXA', 'OTXB')", false), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO YRCODE (CODE, [DESC], YRCODE) VALUES ('OTXA', 'OT 1.5 2023', '2023'), ('OTXA', 'OT 1.5', '2024'), ('OTXB', 'OT 2.0', '2024')", false), db.ErrMsg);
+                var adapter = new PayrollAdapter();
 
-            Assert.Equal(1, adapter.UpsertOTSetup(new OTSetupData { FIX1 = "OTXA", RATE1 = 1.5m, FIX2 = "OTXB", RATE2 = 2m, SPLIT = 8m, ModifiedBy = "OTX" }, db));
-            OTSetupData current = adapter.GetCurrentOTSetup(db, 2024);
+                Assert.Equal(1, adapter.UpsertOTSetup(new OTSetupData { FIX1 = "OTXA", RATE1 = 1.5m, FIX2 = "OTXB", RATE2 = 2m, SPLIT = 8m, ModifiedBy = "OTX" }, db));
+                OTSetupData current = adapter.GetCurrentOTSetup(db, 2024);
 
-            Assert.Equal(new object[] { "OTXA", 1.5m, "OT 1.5", "OTXB", 2m, "OT 2.0", "", 8m, true, "OTX" },
-                new object[] { current.FIX1, current.RATE1, current.FIX1_DESC, current.FIX2, current.RATE2, current.FIX2_DESC, current.FIX3, current.SPLIT, current.IsActive, current.CreatedBy });
+                Assert.Equal(new object[] { "OTXA", 1.5m, "OT 1.5", "OTXB", 2m, "OT 2.0", "", 8m, true, "OTX" },
+                    new object[] { current.FIX1, current.RATE1, current.FIX1_DESC, current.FIX2, current.RATE2, current.FIX2_DESC, current.FIX3, current.SPLIT, current.IsActive, current.CreatedBy });
 
-            current.RATE1 = 1.75m;
-            current.ModifiedBy = "OTY";
-            Assert.Equal(1, adapter.UpsertOTSetup(current, db));
-            OTSetupData updated = adapter.GetCurrentOTSetup(db, 2024);
-            db.CloseConnection();
+                current.RATE1 = 1.75m;
+                current.ModifiedBy = "OTY";
+                Assert.Equal(1, adapter.UpsertOTSetup(current, db));
+                OTSetupData updated = adapter.GetCurrentOTSetup(db, 2024);
 
-            Assert.Equal(new object[] { current.OTSETUP_ID, 1.75m, "OTX", "OTY" }, new object[] { updated.OTSETUP_ID, updated.RATE1, updated.CreatedBy, updated.ModifiedBy });
+                Assert.Equal(new object[] { current.OTSETUP_ID, 1.75m, "OTX", "OTY" }, new object[] { updated.OTSETUP_ID, updated.RATE1, updated.CreatedBy, updated.ModifiedBy });
+            }
+            finally
+            {
+                db.CloseConnection();
+                Run("DELETE FROM OTSETUP WHERE OTSETUP_ID > " + last, "DELETE FROM YRCODE WHERE CODE IN ('OTXA', 'OTXB')");
+                foreach (DataRow row in before.Rows)
+                    Run("UPDATE OTSETUP SET IsActive = 1 WHERE OTSETUP_ID = " + row[0]);
+            }
         }
 
         [Fact]
