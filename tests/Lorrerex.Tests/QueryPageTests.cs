@@ -54,6 +54,7 @@ namespace Lorrerex.Tests
             context.Session["DbToken"] = Token;
             HttpContext.Current = context;
             var grid = new GridView { AllowPaging = true };
+            var db = Open();
             try
             {
                 var controls = new object[] { "ddlPAYCODE", List("", "BASIC"), "ddlEXCLUDEFROM", List("A"), "ddlSortyBy", List("ID"),
@@ -68,15 +69,15 @@ namespace Lorrerex.Tests
                 ((TextBox)typeof(BackPay).GetField("txtSearch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).Text = "QPT";
 
                 typeof(BackPay).GetMethod("btnAddBackPay_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, EventArgs.Empty });
+                Assert.True(db.OpenTable("SELECT PAYCODE, EXCLUDEFROM FROM BACKPAY WHERE [GROUP] = 'QPT'", "T"), db.ErrMsg);
             }
             finally
             {
                 HttpContext.Current = null;
+                db.ExecuteNonQuery("DELETE FROM BACKPAY WHERE [GROUP] = 'QPT'", false);
+                db.CloseConnection();
             }
 
-            var db = Open();
-            Assert.True(db.OpenTable("SELECT PAYCODE, EXCLUDEFROM FROM BACKPAY WHERE [GROUP] = 'QPT'", "T"), db.ErrMsg);
-            db.CloseConnection();
             Assert.Single(db.dbDataSet.Tables["T"].Rows);
             Assert.Equal("BASIC", db.dbDataSet.Tables["T"].Rows[0]["PAYCODE"].ToString().Trim());
             Assert.Single(grid.Rows);
@@ -221,21 +222,24 @@ namespace Lorrerex.Tests
         {
             const string path = "Query/ReportWriterIndex.aspx";
             string name = "QPT" + DateTime.Now.ToString("HHmmssfff");
-            using (var site = new WebSite())
-            {
-                site.SignIn();
-                string result = site.Post(path, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
-                Assert.Contains("Selected report : " + name + "(Test report)", result);
-            }
             var db = Open();
             try
             {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string result = site.Post(path, new Dictionary<string, string> { { "txtReportName", name }, { "txtDescription", "Test report" }, { "ddlRptType", "T" }, { "ddlNewShare", "0" }, { "btnNewSave", "btnNewSave" } });
+                    Assert.Contains("Selected report : " + name + "(Test report)", result);
+                }
                 string count = "";
                 Assert.True(db.ExecuteScalar("SELECT COUNT(*) FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false, ref count), db.ErrMsg);
                 Assert.Equal("1", count);
-                Assert.True(db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false), db.ErrMsg);
             }
-            finally { db.CloseConnection(); }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM REPORTMAIN WHERE REPORTNAME = '" + name + "'", false);
+                db.CloseConnection();
+            }
         }
         /// <summary>
         /// The older report writer (Query/ReportWriterIndex): a new report gets the employee number and name columns
