@@ -101,6 +101,8 @@ namespace Lorrerex.Tests
                 "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM CODE WHERE CODE IN ('C" + id + "', 'R" + id + "')", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '5.0DAYS' AND PERIOD = '202601'",
             };
+            // The page copies the leave codes into its own flags (CUSTOMIZED_CODE) when it opens: put back as they were.
+            System.Data.DataTable leaveFlags = Read("SELECT CODE, DESCR, MAPCODE1, MAPCODE2 FROM CUSTOMIZED_CODE WHERE CATEGORY = 'LEA'");
             Run(cleanup);
             Run("INSERT INTO PGRP_TRX (PAY_GROUP, YEAR, PERIOD, START_DATE, END_DATE) VALUES ('5.0DAYS', '2026', '202601', '2026-01-01', '2026-01-31')",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, MAPCODE, ISACTIVE) VALUES ('C" + id + "', 'Kitchen " + id + "', 'CST', 'GL" + id + "', 1)",
@@ -131,6 +133,9 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+                Run("DELETE FROM CUSTOMIZED_CODE WHERE CATEGORY = 'LEA'");
+                foreach (System.Data.DataRow row in leaveFlags.Rows)
+                    Run(new Dictionary<string, object> { { "@C", row[0] }, { "@D", row[1] }, { "@M1", row[2] }, { "@M2", row[3] } }, "INSERT INTO CUSTOMIZED_CODE (CODE, CATEGORY, DESCR, MAPCODE1, MAPCODE2) VALUES (@C, 'LEA', @D, @M1, @M2)");
             }
         }
 
