@@ -26,6 +26,9 @@ namespace Lorrerex.Tests
             var cleanup = new List<string> { "DELETE FROM REPORTDETAIL WHERE REPORTID = '" + reportId + "'", "DELETE FROM REPORTMAIN WHERE REPORTID IN ('" + queryId + "', '" + reportId + "')" };
             foreach (string emp in emps)
                 cleanup.AddRange(new[] { "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" });
+            // The page keeps its standard template (FLEXREPORT StandardTemplate) where none is kept yet: removed again if the test made it.
+            if (Read("SELECT REPORTID FROM FLEXREPORT WHERE RPTNAME = 'StandardTemplate'").Rows.Count == 0)
+                cleanup.Add("DELETE FROM FLEXREPORT WHERE RPTNAME = 'StandardTemplate'");
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Lorrerex.ePayroll.sln")))
                 root = Path.GetDirectoryName(root);
