@@ -137,6 +137,9 @@ namespace Lorrerex.Tests
                 "IF OBJECT_ID('IMPORTTRXDTDYN') IS NOT NULL DELETE FROM IMPORTTRXDTDYN WHERE TEMPID IN (SELECT TEMPID FROM IMPORTTRXHDDYN WHERE TEMPNAME = '" + t + "')",
                 "IF OBJECT_ID('IMPORTTRXHDDYN') IS NOT NULL DELETE FROM IMPORTTRXHDDYN WHERE TEMPNAME = '" + t + "'",
             }).ToArray();
+            // The run keeps the template in work tables it makes where missing (IMPORTTRXHDDYN, IMPORTTRXDTDYN): dropped again if the test made them.
+            if (TestDatabase.Read("SELECT OBJECT_ID('IMPORTTRXHDDYN')").Rows[0][0] == DBNull.Value)
+                cleanup = cleanup.Concat(new[] { "IF OBJECT_ID('IMPORTTRXDTDYN') IS NOT NULL DROP TABLE IMPORTTRXDTDYN", "IF OBJECT_ID('IMPORTTRXHDDYN') IS NOT NULL DROP TABLE IMPORTTRXHDDYN" }).ToArray();
             TestDatabase.Run(cleanup);
             TestDatabase.Run(
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'IMPORT RUN TEST', '" + code + "', '2020-02-01', 'DEMO', 'DEMO')",
