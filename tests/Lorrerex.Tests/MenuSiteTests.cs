@@ -54,7 +54,24 @@ namespace Lorrerex.Tests
         [Fact]
         public void HomePageMenusLinkEachJobsStartPage()
         {
-            Walk();
+            // Pages the walk opens keep rows of their own: the labour survey maps the pay groups it finds (CODE GR#), the
+            // mail merge its standard template (FLEXREPORT), the FTE report the leave codes (CUSTOMIZED_CODE LEA).
+            object lastCode = Read("SELECT ISNULL(MAX(ID), 0) FROM CODE WHERE CATEGORY = 'GR#'").Rows[0][0];
+            bool template = Read("SELECT REPORTID FROM FLEXREPORT WHERE RPTNAME = 'StandardTemplate'").Rows.Count > 0;
+            System.Data.DataTable leaveFlags = Read("SELECT CODE, DESCR, MAPCODE1, MAPCODE2 FROM CUSTOMIZED_CODE WHERE CATEGORY = 'LEA'");
+            try
+            {
+                Walk();
+            }
+            finally
+            {
+                Run(new Dictionary<string, object> { { "@LAST", lastCode } }, "DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST");
+                if (!template)
+                    Run("DELETE FROM FLEXREPORT WHERE RPTNAME = 'StandardTemplate'");
+                Run("DELETE FROM CUSTOMIZED_CODE WHERE CATEGORY = 'LEA'");
+                foreach (System.Data.DataRow row in leaveFlags.Rows)
+                    Run(new Dictionary<string, object> { { "@C", row[0] }, { "@D", row[1] }, { "@M1", row[2] }, { "@M2", row[3] } }, "INSERT INTO CUSTOMIZED_CODE (CODE, CATEGORY, DESCR, MAPCODE1, MAPCODE2) VALUES (@C, 'LEA', @D, @M1, @M2)");
+            }
         }
 
         private static void Walk()
