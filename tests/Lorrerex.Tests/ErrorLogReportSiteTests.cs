@@ -116,7 +116,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], GROUPCODE) VALUES ('" + code + "', '2026', 'Grouped " + code + "', 'G" + code + "')",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', '" + code + "', 'ALLOW', 150, 0)");
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            DataTable pageDefaults = PageDefaults();
             try
             {
                 using (var site = new WebSite())
@@ -141,9 +141,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
 

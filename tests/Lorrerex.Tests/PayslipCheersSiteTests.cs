@@ -20,7 +20,7 @@ namespace Lorrerex.Tests
         {
             string emp = "CHP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE) VALUES ('" + emp + "', 'CHEERS PAYSLIP TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO')",
@@ -45,9 +45,7 @@ namespace Lorrerex.Tests
             {
                 Run("DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
                     "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'");
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
     }

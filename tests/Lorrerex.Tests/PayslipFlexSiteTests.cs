@@ -20,7 +20,7 @@ namespace Lorrerex.Tests
         {
             var kept = Read("SELECT VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'");
             // The page keeps the user's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            var pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = @U", new Dictionary<string, object> { { "@U", user } });
+            var pageDefaults = PageDefaults(user);
             try
             {
                 Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'",
@@ -41,9 +41,7 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'");
                 foreach (System.Data.DataRow row in kept.Rows)
                     Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('PayslipVersion', 'ePayroll', @V)");
-                Run(new Dictionary<string, object> { { "@U", user } }, "DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = @U");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@U", user }, { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES (@U, @P, @J)");
+                RestorePageDefaults(pageDefaults, user);
             }
         }
 

@@ -19,7 +19,7 @@ namespace Lorrerex.Tests
             string emp = "MYP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, COMPANYCODE) VALUES ('" + emp + "', 'MY PAYSLIP TEST', '2020-01-06', 'STD', 'MONTHLY', 'DEMO')",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'BASIC', 'WAGES', 4000, 0)",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', '" + emp + "', 'DEMO', 'EPF_EMP', 'WAGES', -440, 520)");
@@ -44,9 +44,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Lorrerex.Tests
         {
             string emp = "SGP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 Seed(emp);
@@ -60,9 +60,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
 
@@ -75,7 +73,7 @@ namespace Lorrerex.Tests
         {
             string emp = "SGE" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 Seed(emp);
@@ -97,9 +95,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
 
@@ -211,7 +207,7 @@ namespace Lorrerex.Tests
             string[] settings = { "split_pdf", "split_pdf_encrypt" };
             var kept = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('split_pdf', 'split_pdf_encrypt')");
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 Seed(emp);
@@ -241,9 +237,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(Cleanup(emp));
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
                 foreach (string code in settings)
                     Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'");
                 foreach (System.Data.DataRow row in kept.Rows)

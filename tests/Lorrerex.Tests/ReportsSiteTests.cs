@@ -223,7 +223,7 @@ namespace Lorrerex.Tests
         {
             // No employee picked: the report takes them all (the list's "check all").
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            System.Data.DataTable pageDefaults = Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
+            System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 using (var site = new WebSite())
@@ -238,9 +238,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (System.Data.DataRow row in pageDefaults.Rows)
-                    Run(new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)");
+                RestorePageDefaults(pageDefaults);
             }
         }
 

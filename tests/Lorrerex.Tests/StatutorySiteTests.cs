@@ -1707,7 +1707,7 @@ namespace Lorrerex.Tests
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN, FCURR_CODE, FAMOUNT_EE) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F', 'USD', 1200);
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 5000, 0, 'DEMO', 'F')");
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            DataTable pageDefaults = Run("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'", true);
+            DataTable pageDefaults = PageDefaults();
             try
             {
                 using (var site = new WebSite())
@@ -1733,9 +1733,7 @@ namespace Lorrerex.Tests
             {
                 Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E;
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E");
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (DataRow row in pageDefaults.Rows)
-                    Run("INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)", false, new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } });
+                RestorePageDefaults(pageDefaults);
             }
         }
 
@@ -1754,7 +1752,7 @@ namespace Lorrerex.Tests
             DataTable setting = Run("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'", true);
             Run("DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'; INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', '1')");
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
-            DataTable pageDefaults = Run("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'", true);
+            DataTable pageDefaults = PageDefaults();
             try
             {
                 using (var site = new WebSite())
@@ -1779,9 +1777,7 @@ namespace Lorrerex.Tests
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM E_SETUP0 WHERE [PARAM] = 'tpayslip'");
                 foreach (DataRow row in setting.Rows)
                     Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE]) VALUES ('tpayslip', @V)", false, new Dictionary<string, object> { { "@V", row[0] } });
-                Run("DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = 'ADMIN'");
-                foreach (DataRow row in pageDefaults.Rows)
-                    Run("INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES ('ADMIN', @P, @J)", false, new Dictionary<string, object> { { "@P", row[0] }, { "@J", row[1] } });
+                RestorePageDefaults(pageDefaults);
             }
         }
     }

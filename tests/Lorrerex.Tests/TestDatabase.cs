@@ -30,6 +30,21 @@ namespace Lorrerex.Tests
             finally { db.CloseConnection(); }
         }
 
+        /// <summary>
+        /// The options a user last chose on the pages (PAGE_FIELD_DEFAULT), which a page saves and opens with next
+        /// time: read before a test that posts such a page, put back with RestorePageDefaults.
+        /// </summary>
+        public static DataTable PageDefaults(string user = "ADMIN") =>
+            Read("SELECT PAGE, JSON_FIELD_VALUE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = @U", new Dictionary<string, object> { { "@U", user } });
+
+        /// <summary>Puts the user's page options back as PageDefaults read them.</summary>
+        public static void RestorePageDefaults(DataTable kept, string user = "ADMIN")
+        {
+            Run(new Dictionary<string, object> { { "@U", user } }, "DELETE FROM PAGE_FIELD_DEFAULT WHERE EMPCODE = @U");
+            foreach (DataRow row in kept.Rows)
+                Run(new Dictionary<string, object> { { "@U", user }, { "@P", row[0] }, { "@J", row[1] } }, "INSERT INTO PAGE_FIELD_DEFAULT (EMPCODE, PAGE, JSON_FIELD_VALUE) VALUES (@U, @P, @J)");
+        }
+
         /// <summary>The rows of a query, with the named parameters (@NAME) where given.</summary>
         public static DataTable Read(string sql, Dictionary<string, object> param = null)
         {
