@@ -85,5 +85,28 @@ namespace Lorrerex.Tests
             }
             finally { TestDatabase.Run(cleanup); }
         }
+
+        /// <summary>
+        /// Formula setup (Setup icon menu, PayrollCodeSetup/FormulaSetup): a formula code of FORMULACODE, as the pay code
+        /// page writes one, is listed in the grid, its cell calling the page's script with the code.
+        /// </summary>
+        [Fact]
+        public void FormulaSetupListsTheFormulaCodes()
+        {
+            string[] cleanup = { "DELETE FROM FORMULACODE WHERE VAID = 'FSITE'" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                TestDatabase.Run("INSERT INTO FORMULACODE (VAID, CODE, DESCRIPTION) VALUES ('FSITE', 'FSITE', 'FORMULA SITE')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("PayrollCodeSetup/FormulaSetup.aspx");
+                    Assert.Matches("Call[123]\\('FSITE'\\)", page.Replace("&#39;", "'"));
+                    Assert.Contains("FORMULA SITE", page);
+                }
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
     }
 }

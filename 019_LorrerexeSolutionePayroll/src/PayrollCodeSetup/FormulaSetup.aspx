@@ -17,7 +17,16 @@
         <asp:Label ID="lblTAX" runat="server" />
         <asp:Label ID="lblGLDI" runat="server" />
         <asp:Label ID="lblPGD" runat="server" />
-        <asp:GridView ID="gvFormulaCode" runat="server" OnRowDataBound="gvFormulaCode_OnRowDataBound" />
+        <asp:GridView ID="gvFormulaCode" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvFormulaCode_OnRowDataBound">
+        <Columns>
+            <asp:TemplateField><ItemTemplate><asp:Label ID="lblId1" runat="server" Text='<%# Eval("VAID1") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="DESCRIPTION1" />
+            <asp:TemplateField><ItemTemplate><asp:Label ID="lblId2" runat="server" Text='<%# Eval("VAID2") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="DESCRIPTION2" />
+            <asp:TemplateField><ItemTemplate><asp:Label ID="lblId3" runat="server" Text='<%# Eval("VAID3") %>' /></ItemTemplate></asp:TemplateField>
+            <asp:BoundField DataField="DESCRIPTION3" />
+        </Columns>
+    </asp:GridView>
         <asp:Panel ID="pnlFormulaCode" runat="server" />
         txtFormulaCode <asp:TextBox ID="txtFormulaCode" runat="server" />
         <asp:RequiredFieldValidator ID="rfFormulaCode" runat="server" ControlToValidate="txtFormulaCode" ErrorMessage="rfFormulaCode" />
