@@ -10,9 +10,9 @@
         <div id="codeSetup" runat="server"></div>
         <div id="Div1" runat="server"></div>
         <asp:Label ID="Label5" runat="server" />
-        ddlSortyBy <asp:DropDownList ID="ddlSortyBy" runat="server" OnSelectedIndexChanged="ddlSortyBy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlSortyBy <asp:DropDownList ID="ddlSortyBy" runat="server" OnSelectedIndexChanged="ddlSortyBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="PAYCODE" Text="Pay Code" /><asp:ListItem Value="DESCRIPTION" Text="Description" /><asp:ListItem Value="GROUP" Text="Group" /><asp:ListItem Value="EXCLUDEFROM" Text="Exclude From" /></asp:DropDownList>
         <asp:Label ID="Label2" runat="server" />
-        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server" />
+        ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="PAYCODE" Text="Pay Code" /><asp:ListItem Value="DESCRIPTION" Text="Description" /><asp:ListItem Value="GROUP" Text="Group" /><asp:ListItem Value="EXCLUDEFROM" Text="Exclude From" /></asp:DropDownList>
         txtSearch <asp:TextBox ID="txtSearch" runat="server" OnTextChanged="txtSearch_TextChanged" AutoPostBack="true" />
         <asp:Button ID="btnShowAll" runat="server" Text="btnShowAll" OnClick="btnShowAll_Click" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -20,14 +20,14 @@
         <asp:Label ID="lblErrorMessageCodeSetup" runat="server" />
         <asp:Label ID="lblMessageCodeSetup" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvBackPay" runat="server" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoGenerateSelectButton="true" DataKeyNames="ID,PAYCODE,GROUP,DESCRIPTION,EXCLUDEFROM" />
+        <asp:GridView ID="gvBackPay" runat="server" AllowPaging="true" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoGenerateSelectButton="true" DataKeyNames="ID,PAYCODE,GROUP,DESCRIPTION,EXCLUDEFROM" />
         <div id="footer" runat="server"></div>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <asp:Label ID="lblFooter" runat="server" />
         <asp:Label ID="lblFoundRecord" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
-        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+        ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
         <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
