@@ -71,7 +71,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateReportMainFromReportWriter(ReportDetail obj, DbConnect dbconn)
         {
-            Execute("UPDATE REPORTMAIN SET REPORTNAME = @REPORTNAME, REPORTDESCR = @REPORTDESCR, ISSHARED = @ISSHARED WHERE REPORTID = @REPORTID",
+            Execute("UPDATE REPORTMAIN SET REPORTNAME = ISNULL(NULLIF(@REPORTNAME, ''), REPORTNAME), REPORTDESCR = @REPORTDESCR, ISSHARED = @ISSHARED WHERE REPORTID = @REPORTID",
                 P(dbconn, "REPORTNAME", obj.ReportMain.Name, "REPORTDESCR", obj.ReportMain.Description, "ISSHARED", obj.ReportMain.IsShared ? "1" : "0", "REPORTID", obj.ReportMain.ID), dbconn);
         }
 

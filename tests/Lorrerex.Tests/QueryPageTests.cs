@@ -84,6 +84,49 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Back Pay (Other Reports icon menu, Query/BackPay) over HTTP: the page lists a back pay code of BACKPAY, sorted
+        /// and searched by the columns its lists name; a search on its group finds it alone.
+        /// </summary>
+        [Fact]
+        public void BackPayListsAndSearchesTheBackPayCodes()
+        {
+            const string path = "Query/BackPay.aspx";
+            string[] cleanup = { "DELETE FROM BACKPAY WHERE [GROUP] = 'QPSITE'" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                TestDatabase.Run("INSERT INTO BACKPAY (PAYCODE, [GROUP], EXCLUDEFROM, DESCRIPTION) VALUES ('BASIC', 'QPSITE', '', 'BACK PAY SITE')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    Assert.Contains("BACK PAY SITE", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlSearchBy", "GROUP" }, { "txtSearch", "QPSITE" }, { "__EVENTTARGET", "txtSearch" } });
+                    Assert.Contains("BACK PAY SITE", page);
+                    Assert.Contains("1 Record found.", page);
+                }
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
+
+        /// <summary>
+        /// Query Report (Management Reports icon menu, Query/QueryReport) over HTTP: the page opens its template
+        /// (Upload/Query/ReportQuery.xls) and, with no query preview in the session (none of the program's pages keeps
+        /// one), says that the parameters are missing.
+        /// </summary>
+        [Fact]
+        public void QueryReportOpensItsTemplate()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string page = site.Get("Query/QueryReport.aspx");
+                Assert.DoesNotContain("Could not find file", page);
+                Assert.Contains("Invalid Parameters!", page);
+            }
+        }
+
+        /// <summary>
         /// The report writer over HTTP on the started program, signed in as ADMIN: a new report is defined with two
         /// employee columns, saved, run for the login period (end of month) and exported as a workbook.
         /// </summary>
@@ -325,6 +368,8 @@ namespace Lorrerex.Tests
                         Assert.NotEqual("", report);
                     }
                     Assert.Contains(">EMP_NAME<", Regex.Match(page, "id=\"gvTabular\"[\\s\\S]*?</table>").Value);
+                    // The second add gives no name: the report keeps its own, under which a new visit lists it.
+                    Assert.Contains("value=\"" + report + "\">" + name + "<", site.Get(path));
 
                     string preview = site.PostBack(path, page, new Dictionary<string, string>
                     {
@@ -341,8 +386,6 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                // By its id as well: the report has lost its name by the second column's add, whose post holds no
-                // name box (the page hides it after the first add).
                 if (report == "") report = "0";
                 var db = Open();
                 db.ExecuteNonQuery("DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = '" + name + "' OR REPORTID = '" + report + "')", false);
