@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
 using Lorrerex.DbUtil;
 using Xunit;
 
@@ -30,6 +31,20 @@ namespace Lorrerex.Tests
                 string home = site.Get("IconMenu/Index.aspx");
                 Assert.Matches("Good (Morning|Afternoon|Evening) ADMIN", home);
                 Assert.Contains("HEADCOUNT table is missing", home);
+            }
+        }
+
+        // Logout.aspx (where the password change and the subscription check send the user) lands on the sign-in
+        // and ends the session: the password change page then sends to its timeout page (the path it names).
+        [Fact]
+        public void LogoutEndsTheSessionAndLandsOnTheSignIn()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                Assert.Contains("txtPassword", site.Get("Logout.aspx"));
+                HttpResponseMessage page = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Utility/ChangePassword.aspx"));
+                Assert.Equal("/ePayroll/timeout.html", page.RequestMessage.RequestUri.AbsolutePath);
             }
         }
 
