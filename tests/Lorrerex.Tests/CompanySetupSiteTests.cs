@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -45,6 +46,39 @@ namespace Lorrerex.Tests
                     "DELETE FROM Companies_Countries WHERE CompanyCode = '" + code + "'", "DELETE FROM COMPANIES_COUNTRIES_LOCK WHERE COMPANY_CODE = '" + code + "'",
                     "DELETE FROM Statutory WHERE CompanyCode = '" + code + "'", "DELETE FROM CODE WHERE CODE = '" + code + "' AND CATEGORY = 'COM'",
                     "DELETE FROM AUDITMAIN WHERE OP = 'INSERT' AND TABLENAME IN ('COMPANIES', 'ADDRESSES') AND USERID = 'ADMIN' AND TRANSTAMP >= '" + start + "'");
+            }
+        }
+
+        // The statutory tab (Company_SatutaryReq): a CPF number typed after picking another company in the drop-down is
+        // stored for that company (its boxes took a new generated ID at each post, and the Save found the number empty).
+        [Fact]
+        public void StatutoryNumberIsSavedForTheCompanyPicked()
+        {
+            string code = "SQ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code }, { "@START", DateTime.Now.AddSeconds(-1).ToString("yyyyMMdd HH:mm:ss") } };
+            const string path = "CompanySetup/Company_SatutaryReq.aspx", c = "ctl00$cpCompany$";
+            Run(p, "INSERT INTO COMPANIES (CompanyCode, CompanyName, PROFILECODE) VALUES (@C, 'Company ' + @C, 'DEFAULT')",
+                "INSERT INTO Companies_Countries (CompanyCode, Country, PROFILECODE) VALUES (@C, 'SINGAPORE', 'DEFAULT')",
+                "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) SELECT @C, CODE, '0', COUNTRY FROM STATUTORY_CODES WHERE COUNTRY = 'SINGAPORE'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get(path);
+                    Assert.Contains("selected=\"selected\" value=\"DEMO\"", page);
+                    var pick = new Dictionary<string, string> { { c + "ddlCountry", "SINGAPORE" }, { c + "ddlCompanyCode", code } };
+                    page = site.PostBack(path, page, new Dictionary<string, string>(pick) { { "__EVENTTARGET", c + "ddlCompanyCode" } });
+                    string box = Regex.Match(Regex.Match(page, "<input[^>]*title=\"CPFACCNO\"[^>]*>").Value, "name=\"([^\"]+)\"").Groups[1].Value;
+                    page = site.PostBack(path, page, new Dictionary<string, string>(pick) { { box, "T12345678901234" }, { c + "btnSave", "btnSave" } });
+                    Assert.DoesNotContain("must be 15 character", page);
+                }
+                Assert.Equal("T12345678901234", Read("SELECT TRANSVALUE FROM STATUTORY WHERE COMPANYCODE = @C AND TRANSTYPE = 'CPFACCNO'", p).Rows[0][0].ToString());
+            }
+            finally
+            {
+                Run(p, "DELETE FROM COMPANIES WHERE CompanyCode = @C", "DELETE FROM Companies_Countries WHERE CompanyCode = @C", "DELETE FROM STATUTORY WHERE CompanyCode = @C",
+                    "DELETE FROM AUDITMAIN WHERE TABLENAME = 'Statutory' AND USERID = 'ADMIN' AND TRANSTAMP >= @START");
             }
         }
     }

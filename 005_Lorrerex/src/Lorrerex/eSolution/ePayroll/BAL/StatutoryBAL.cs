@@ -113,6 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     obj.StatutoryCode.Country = company.CompanyCountry.Country;
                     obj.StatutoryCode.ID = int.Parse(dt.Rows[i]["ID"].ToString());
                     obj.StatutoryCode.Code = dt.Rows[i]["Code"].ToString();
+                    obj.ControlName = obj.StatutoryCode.Code;
                     obj.StatutoryCode.Description = dt.Rows[i]["CodeDesc"].ToString();
                     obj.TransValue = dt.Rows[i]["TransValue"].ToString();
 					company.Statutory.Add(obj);
