@@ -60,7 +60,7 @@ namespace Lorrerex.Tests
 
         /// <summary>Seeds user "U" + id (password Start#2026, administrator group) of a payroll profile of DEMO in the given
         /// country, so that his sign-in gives a session of that country; gives the statements that remove him.</summary>
-        private static string[] SeedCountryUser(string id, string country)
+        internal static string[] SeedCountryUser(string id, string country)
         {
             string user = "U" + id, profile = "P" + id;
             string[] cleanup =

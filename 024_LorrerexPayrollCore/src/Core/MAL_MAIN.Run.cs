@@ -176,6 +176,7 @@ namespace Lorrerex.PayrollCore.Core
             Hired_Date = oEMP.HIRED_DATE;
             Termination_Date = oEMP.TERMINATION_DATE;
             PR_Approve_Date = oEMP.PR_APPROVE_DATE;
+            DateTime.TryParse(oEMP.RETIRE_AGE_DATE, out _RETIRE_AGE_DATE);
             Fund_Levy = oEMP.FUND_LEVY.Trim();
             Fund_Class = oEMP.FUND_CLASS.Trim();
             Volntry_Desc = oEMP.VOLNTRY_DESC.Trim();
@@ -297,6 +298,7 @@ namespace Lorrerex.PayrollCore.Core
             CPFObj.Hired_Date = Hired_Date;
             CPFObj.Termination_Date = Termination_Date;
             CPFObj.PR_Approve_Date = PR_Approve_Date;
+            CPFObj.RETIRE_AGE_DATE = _RETIRE_AGE_DATE;
             CPFObj.Fund_Levy = Fund_Levy;
             CPFObj.Fund_Class = Fund_Class;
             CPFObj.Volntry_Desc = Volntry_Desc;

@@ -1934,7 +1934,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 		  get {
 				try {
-					return (String)currentRow["RETIRE_AGE_DATE"];
+					return Convert.ToString(currentRow["RETIRE_AGE_DATE"]);
 				} catch{ return "";}}
 				set { 
 					currentRow["RETIRE_AGE_DATE"] = value;
