@@ -16,6 +16,7 @@ it is sent; IRASAPI_SETUP names these addresses (API_URL, API_URL_CORPPASS, CORP
 """
 import hashlib
 import json
+import re
 import sys
 import threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -27,8 +28,14 @@ submissions = {}   # reference -> answer
 
 
 def count_records(node):
-    """Counts the records of each form in a submission body: every list of objects, by its key."""
+    """Counts the records of each form in a submission body: every list of objects, by its key; of a text input
+    (inputType TEXT, the forms' fixed-width lines in ir8aInput, ...) the detail lines (record type 1) of each form."""
     counts = {}
+    if isinstance(node, dict) and str(node.get('inputType', '')).upper() == 'TEXT':
+        for k, v in node.items():
+            if k.endswith('Input') and isinstance(v, str):
+                counts[k] = sum(1 for line in re.split(r'\r?\n|\\r\\n|\\n', v) if line.startswith('1'))
+        return counts
 
     def walk(value, key):
         if isinstance(value, dict):

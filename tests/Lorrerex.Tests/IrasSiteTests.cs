@@ -587,17 +587,19 @@ namespace Lorrerex.Tests
         /// <summary>
         /// IRAS API submission (IrasUI/IRAS_API.aspx?param=V): Generate writes the income year's IR8A batch of the
         /// employees paid in it (an IRASAPI row holding the employee); Validate and then Submit send that batch to the
-        /// IRAS API (the stand-in), and the batch records its answer: submitted, with the status code it returned.
+        /// IRAS API (the stand-in), which answers with the count of its records (the run's two employees), and the batch
+        /// records its answer: submitted, with the status code it returned.
         /// </summary>
         [Fact]
         public void IR8ABatchIsGeneratedAndSubmittedThroughTheApi()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
-   VALUES (@E, 'IR8A API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
- INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
- INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
- INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
- INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES')");
+   VALUES (@E, 'IR8A API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321'),
+   (@E + 'B', 'IR8A API TEST B', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'F', '20 EXAMPLE AVENUE', '654321');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E), (@E + 'B');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000), (@E + 'B', '202603', 'DEMO', 4000);
+ INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE'), (@E + 'B', '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES'), ('202603', 'E', @E + 'B', 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES')");
             const string batches = "SELECT DOCUMENTID, DOCUMENTDATA, SUB_STATUS, IRAS_STATUSCODE FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O'";
             try
             {
@@ -613,9 +615,9 @@ namespace Lorrerex.Tests
                     // Submit sends only the batches that Validate has passed (SUB_STATUS 'V'); each answers with IRAS's message
                     // as a file, and Submit takes the bypass choice (hidByPass, T or F) that the page's client side sets
                     string answer = site.PostBack(api, page, new Dictionary<string, string>(choice) { { "btnValidate", "btnValidate" } });
-                    Assert.True(answer.Contains("Status Code: 10"), answer);
+                    Assert.True(answer.Contains("Status Code: 10") && answer.Contains("validated 2 record(s)"), answer);
                     answer = site.PostBack(api, site.Get(api), new Dictionary<string, string>(choice) { { "hidByPass", "F" }, { "btnSubmit", "btnSubmit" } });
-                    Assert.True(answer.Contains("Status Code: 10"), answer);
+                    Assert.True(answer.Contains("Status Code: 10") && answer.Contains("submitted 2 record(s)"), answer);
                 }
                 DataTable submitted = Run(batches + " AND DOCUMENTID = 'IR8A'", true);
                 Assert.True(submitted.Rows.Count > 0);
@@ -625,7 +627,7 @@ namespace Lorrerex.Tests
             finally
             {
                 const string mine = "(SELECT RECORDID FROM IRASAPI WHERE [YEAR] = '2026' AND USERID = 'ADMIN' AND COMPANY_CODE = 'DEMO' AND DOCUMENT_IND = 'O')";
-                Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM ADDRESSES WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+                Run("DELETE FROM IRASAPI_DTL WHERE RECORDID IN " + mine + "; DELETE FROM API_SUMMARY_DTL WHERE RECORDID IN " + mine + "; DELETE FROM IRASAPI WHERE RECORDID IN " + mine + "; DELETE FROM P_HTRX WHERE EMPCODE IN (@E, @E + 'B'); DELETE FROM ADDRESSES WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPSERV WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPMISC WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPLOYEE WHERE EMP_NO IN (@E, @E + 'B')");
             }
         }
 
