@@ -466,6 +466,24 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The BPJS workforce contribution detail's selection dialog, opened from its page as the page's own script does
+        /// (the address its dialog's frame opens): the company and period selection, at the site's UserControls.
+        /// </summary>
+        [Fact]
+        public void BpjsContributionDetailOpensItsSelectionDialog()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
+                string src = Regex.Match(site.Get(path), @"\$\('#IFrame_\w+'\)\.attr\('src', '([^']+)'\)").Groups[1].Value;
+                Assert.EndsWith("ucDefaultSelection.aspx", src);
+                Uri dialog = new Uri(new Uri(WebSite.EPayroll + path), src);
+                Assert.Contains("ddlCompanySelect", site.Get(dialog.AbsoluteUri.Substring(WebSite.EPayroll.Length)));
+            }
+        }
+
+        /// <summary>
         /// Form 1721-A1 (the employee's annual PPh 21 slip) from the Indonesian tax forms page: with the company's
         /// withholder of the year set, the Indonesian run's employee is listed with his tax number, basic salary and back pay
         /// (Rp8,000,000), pension share (Rp80,000) and the tax withheld (Rp250,000), under the withholder's name.

@@ -60,11 +60,12 @@ namespace Lorrerex.eSolution.ePayroll.Core
 
         /// <summary>
         /// The company and period selection (UserControls/ucDefaultSelection) in a dialog: opened as the
-        /// page loads, or by the element ButtonID.
+        /// page loads, or by the element ButtonID. Its address is resolved from the site's root, since the
+        /// pages that call it stand at different depths.
         /// </summary>
         public void JQueryDialogDataSelection(string ButtonID = "")
         {
-            JQueryDialogAppendIFrame(ButtonID, "SELECTION", 600, 200, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, "../UserControls/ucDefaultSelection.aspx");
+            JQueryDialogAppendIFrame(ButtonID, "SELECTION", 600, 200, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, ResolveUrl("~/UserControls/ucDefaultSelection.aspx"));
         }
 
         /// <summary>
