@@ -1318,6 +1318,22 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The IR21 menu's "Ir21 Report" entry (Reports (PDF)) opens the IR21 form's print page (Ir21UI/IndexForm_IR21.aspx).
+        /// </summary>
+        [Fact]
+        public void IR21MenuReportEntryOpensTheIR21Print()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string menu = "IrasIr21/Ir21Menu.aspx";
+                string href = Regex.Match(site.Get(menu), "href=\"([^\"]*)\" reload=\"[^\"]*\">Ir21 Report</a>").Groups[1].Value;
+                Assert.Equal("Ir21UI/IndexForm_IR21.aspx", href);
+                Assert.Contains("rdoTypeOfForm", site.Get(new Uri(new Uri(WebSite.EPayroll + menu), href).AbsoluteUri.Substring(WebSite.EPayroll.Length)));
+            }
+        }
+
+        /// <summary>
         /// Selects month 202612 of DEMO for IR21, opens the IR21 print page (the form or an appendix) and exports
         /// the test's employee, as both ends of the range, as a workbook with its Excel button; returns the cells of
         /// the workbook's sheet, a line per row, tab-separated.

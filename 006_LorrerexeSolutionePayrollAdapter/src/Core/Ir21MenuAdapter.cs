@@ -419,7 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
 
         /// <summary>
         /// All items hang under parent 1000, so they appear under role 1, the "PDF Report" header.
-        /// None of them has a link in CONTROL.
+        /// Only "Ir21 Report" has a link in CONTROL: the IR21 form's print page.
         /// </summary>
         private void ReportMenuBind(DataTable dt)
         {
@@ -441,7 +441,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
             dr[1] = 1000;
             dr[2] = 20;
             dr[3] = "Images/bullect.gif";
-            dr[4] = "";
+            dr[4] = "Ir21UI/IndexForm_IR21.aspx";
             dr[5] = "Ir21 Report";
             dr[6] = "1";
             dt.Rows.Add(dr);
