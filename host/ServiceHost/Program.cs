@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,6 +22,9 @@ namespace ePayrollServiceHost
     {
         static int Main(string[] args)
         {
+            // The services run in the site's culture (019's web.config globalization, en-SG), so the dates they convert
+            // from text (dd/MM/yyyy) read as day/month; under Mono with LANG C.UTF-8 they would run in the invariant one.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-SG");
             string baseAddress = ConfigurationManager.AppSettings["ServiceBaseAddress"];
             WriteAuthConfig();
 

@@ -61,6 +61,35 @@ namespace Lorrerex.Tests
             }
         }
 
+        // CPFMaxIndex_NTL's detail of a leaver: the services read his termination date, sent as dd/MM/yyyy text, in the
+        // site's culture (en-SG), so a day past the 12th is no month and he is listed with his CPF wages of the period.
+        [Fact]
+        public void CpfMaxNtlDetailListsALeaver()
+        {
+            string emp = "CL" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = AddEmployee(emp, "Ntl Leaver", "BASIC", 6543);
+            Run("UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-20' WHERE EMP_NO = '" + emp + "'",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202601', 'E', 6543, 0, 1308.6, 1112.31, 0)",
+                "INSERT INTO CPFMAX (EMPCODE, [YEAR], EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES ('" + emp + "', '2026', 'Ntl Leaver', 6543, 0, 102000, 6543)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Matches(emp + "\tNtl Leaver\t202601\t.*\t20/01/2026\t.*\t6543\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // NPLShiftOTAbsentReport_NTL's Excel export, overtime ticked: the employee's overtime pay line of the period.
         [Fact]
         public void NplShiftOtAbsentReportListsTheOvertimePayLine()
