@@ -324,6 +324,58 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Pay data entry (paydetail): the page lists the period's employees (their EMPLOYEE rows, STIN columns and all)
+        /// and shows the picked employee's pay items in the pay-item grid; an amount changed there is saved and the
+        /// employee's pay run again through the engine: the item is paid at the new amount.
+        /// </summary>
+        [Fact]
+        public void PayDetailPageListsThePeriodsEmployeesAndSavesAChangedAmount()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "PDSITE2"));
+            Run(remove);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PDSITE2', 'PAY DETAIL LIST SITE TEST', '1991-05-10', '2020-01-06', 'PDSITE2', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PDSITE2', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', 'PDSITE2', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PDSITE2', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PDSITE2', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP) VALUES ('202601', 'E', 'PDSITE2', 'BASIC', 'WAGES', 4000, 0, 4000, 1, 'DEMO', 'DEFAULT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP) VALUES ('202601', 'E', 'PDSITE2', 'BONU', 'ALLOW', 1000, 0, 1000, 1, 'DEMO', 'DEFAULT')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "Payroll/paydetail.aspx";
+                    site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployee1", "PDSITE2" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    // Opened again, the page finds the picked employee in its list of the period's employees; the list's
+                    // previous and next buttons step away from him and back.
+                    string html = site.Get(page);
+                    Assert.Contains("value=\"PDSITE2\" name=\"txtEmployee1\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod1", "202601" }, { "btnPrevious", "btnPrevious" } });
+                    Assert.DoesNotContain("value=\"PDSITE2\" name=\"txtEmployee1\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod1", "202601" }, { "btnNext", "btnNext" } });
+                    Assert.Contains("value=\"PDSITE2\" name=\"txtEmployee1\"", html);
+                    Assert.Contains("value=\"BONU\" name=\"gridviewallowsingle$ctl03$txtCode\"", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployee1", "PDSITE2" }, { "ddlPeriod1", "202601" }, { "gridviewallowsingle$ctl03$txtRate", "1500" }, { "gridviewallowsingle$ctl03$txtallowamount", "1500" }, { "btnOK", "btnOK" },
+                    });
+                    Assert.Contains("Data Saved Successfully!", html);
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PDSITE2' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Equal(1500d, amount("BONU"));
+                Assert.Equal(5500d, amount("GROSS_WAGE"));
+            }
+            finally
+            {
+                Run(remove);
+            }
+        }
+
+        /// <summary>
         /// Pay summary (pay detail's summary button, psummaryviewer): the employee's period summary is filled into the
         /// summary template and shown; its Excel export carries the employee, the basic pay and the nett wage.
         /// </summary>

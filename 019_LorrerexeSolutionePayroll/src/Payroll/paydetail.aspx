@@ -161,7 +161,20 @@
         <ajaxToolkit:ModalPopupExtender ID="mpeForeign" runat="server" TargetControlID="btnCancelForeignCode1" PopupControlID="pnlDeleteAllowance" />
         <div id="allowdiv" runat="server"></div>
         <asp:GridView ID="gridviewallow" runat="server" OnRowCommand="gridviewallow_RowCommand" OnRowCancelingEdit="gridviewallow_RowCancelingEdit" OnRowEditing="gridviewallow_RowEditing" OnRowDeleting="gridviewallow_RowDeleting" OnRowDataBound="gridviewallow_RowDataBound" />
-        <asp:GridView ID="gridviewallowsingle" runat="server" OnRowDataBound="gridviewallowsingle_RowDataBound" />
+        <asp:GridView ID="gridviewallowsingle" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,NO" OnRowDataBound="gridviewallowsingle_RowDataBound">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtCode" runat="server" Text='<%# Eval("PAYCODE") %>' /> <asp:Button ID="btnCode" runat="server" Text="btnCode" /> <asp:Label ID="lblAllowanceCode1" runat="server" Text='<%# Eval("PAYCODE") %>' Visible="false" /> <asp:CheckBox ID="chkSplitAmt" runat="server" Checked='<%# Eval("SPLIT_AMT").ToString() == "T" %>' /></ItemTemplate></asp:TemplateField>
+                <asp:BoundField DataField="DESC" />
+                <asp:BoundField DataField="IS_FUND" />
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtForeign" runat="server" Text='<%# Eval("SCURR_CODE") %>' /> <asp:Button ID="btnForeign" runat="server" Text="btnForeign" /> <asp:Label ID="lblForeign1" runat="server" Text='<%# Eval("SCURR_CODE") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtallowexchange" runat="server" Text='<%# Eval("EXCHANGE_RATE") %>' /> <asp:Label ID="lblallowexchange1" runat="server" Text='<%# Eval("EXCHANGE_RATE") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFrequency" runat="server" Text='<%# Eval("FREQUENCY") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtRate" runat="server" Text='<%# Eval("RATE") %>' /> <asp:Label ID="lblRate1" runat="server" Text='<%# Eval("RATE") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:TextBox ID="txtallowamount" runat="server" Text='<%# Eval("AMT_EE") %>' /> <asp:Label ID="lblallowamount1" runat="server" Text='<%# Eval("AMT_EE") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Label ID="lblallowforeign" runat="server" Text='<%# Eval("FAMOUNT_EE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnDeleteAllowCode" runat="server" Text="btnDeleteAllowCode" CommandName="Delete" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Panel ID="pnlDeleteAllowance" runat="server" />
         <asp:Button ID="btnDeleteOK" runat="server" Text="btnDeleteOK" />
         <asp:Button ID="btnDeleteCancel" runat="server" Text="btnDeleteCancel" />
@@ -221,8 +234,8 @@
         <asp:Button ID="btnGenerateCalcText" runat="server" Text="btnGenerateCalcText" OnClick="btnGenerateCalcText_Click" />
         <asp:Button ID="btnPopupMessage" runat="server" Text="btnPopupMessage" />
         <asp:Button ID="btnMoveFirst" runat="server" Text="btnMoveFirst" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnClick="btnPrevious_Click" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" OnClick="btnNext_Click" />
         <asp:Button ID="btnMoveLast" runat="server" Text="btnMoveLast" />
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnMoveLast" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
