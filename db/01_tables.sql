@@ -1,7 +1,8 @@
 -- ePayroll company database: tables (one database per company; the database name is the company key).
 -- Columns and types follow the code that reads and writes them: the data-access records of the payroll
 -- engine (their ColumnNames and typed properties) and the SQL of the DAL, services and pages.
--- Every column but the identity is nullable: the code writes partial rows and tests for NULL itself.
+-- Every column but the identity and EMPLOYEE's key (EMP_NO, one employee per number as the code assumes) is
+-- nullable: the code writes partial rows and tests for NULL itself.
 
 CREATE TABLE [dbo].[CODE] (
     [CODE] NVARCHAR(255) NULL,
@@ -984,7 +985,7 @@ CREATE TABLE [dbo].[BATCH] (
 GO
 
 CREATE TABLE [dbo].[EMPLOYEE] (
-    [EMP_NO] NVARCHAR(255) NULL,
+    [EMP_NO] NVARCHAR(255) NOT NULL PRIMARY KEY,
     [EMP_NAME] NVARCHAR(255) NULL,
     [FIRSTNAME] NVARCHAR(255) NULL,
     [MIDDLENAME] NVARCHAR(255) NULL,

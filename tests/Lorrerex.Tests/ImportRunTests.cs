@@ -234,6 +234,35 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The export/import run's import of an employee number that exists already: EMPLOYEE's key (EMP_NO) refuses the
+        /// second row, the run's log reports the refusal and the employee stays one row, as he was.
+        /// </summary>
+        [Fact]
+        public void RunRefusesAnImportedEmployeeNumberThatExistsAlready()
+        {
+            string[] cleanup = ExportImportTests.ProcessCleanup(code);
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "A', 'EXISTING EMPLOYEE', 'DEMO', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    ExportImportTests.SetUpProcess(site, code, "IMPORT", "CSVIMPORT", "", "");
+                    string log = ExportImportTests.RunProcess(site, "IMPORT" + code, Encoding.ASCII.GetBytes(code + "A,IMPORT ONE\r\n"), "imp" + code + ".csv");
+                    Assert.Contains("Violation of PRIMARY KEY constraint", log);
+                }
+                DataTable rows = TestDatabase.Read("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = '" + code + "A'");
+                Assert.Equal(1, rows.Rows.Count);
+                Assert.Equal("EXISTING EMPLOYEE", rows.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         /// <summary>Uploads a csv for the template from the process page, as a browser posts it, then runs the import (the progress bar's task).</summary>
         private static void Run(string template, string file, string csvText)
         {
