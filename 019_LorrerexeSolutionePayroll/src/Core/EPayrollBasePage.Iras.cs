@@ -61,11 +61,12 @@ namespace Lorrerex.eSolution.ePayroll.Core
         /// <summary>
         /// The company and period selection (UserControls/ucDefaultSelection) in a dialog: opened as the
         /// page loads, or by the element ButtonID. Its address is resolved from the site's root, since the
-        /// pages that call it stand at different depths.
+        /// pages that call it stand at different depths; the IRAS module's pages (IrasIr21/) open the module's own.
         /// </summary>
         public void JQueryDialogDataSelection(string ButtonID = "")
         {
-            JQueryDialogAppendIFrame(ButtonID, "SELECTION", 600, 200, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, ResolveUrl("~/UserControls/ucDefaultSelection.aspx"));
+            string root = AppRelativeVirtualPath.StartsWith("~/IrasIr21/", StringComparison.OrdinalIgnoreCase) ? "~/IrasIr21" : "~";
+            JQueryDialogAppendIFrame(ButtonID, "SELECTION", 600, 200, false, true, JQueryUIEffectShow.fade, JQueryUIEffectHide.fade, ResolveUrl(root + "/UserControls/ucDefaultSelection.aspx"));
         }
 
         /// <summary>
