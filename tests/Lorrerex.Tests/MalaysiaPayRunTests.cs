@@ -147,6 +147,19 @@ namespace Lorrerex.Tests
                     Func<string, string, string, double> amount = (emp, code, column) => Convert.ToDouble(pay.Select("EMPCODE = '" + emp + "' AND PAYCODE = '" + code + "'").Single()[column]);
                     Assert.Equal(new[] { -440d, 520, -19.75, 69.15, -7.90, 7.90 }, new[] { "EPF_EMP", "SOCSO_EMP", "EIS_EMP" }.SelectMany(c => new[] { amount(emps[0], c, "AMT_EE"), amount(emps[0], c, "AMT_ER") }));
                     Assert.Equal(new[] { -605d, 660, -27.25, 95.35, -10.90, 10.90 }, new[] { "EPF_EMP", "SOCSO_EMP", "EIS_EMP" }.SelectMany(c => new[] { amount(emps[1], c, "AMT_EE"), amount(emps[1], c, "AMT_ER") }));
+
+                    // The month's PCB: the statutory setup page's process (its progress bar's post) works it out by
+                    // formula for the period's employees into their PCB history (TAXCAL_F). Single (K1), EPF relief
+                    // K1 = K2 = RM333.33 (the year's RM4,000 over 12), n = 11, self relief RM9,000: P = 12 x (5,500 -
+                    // 333.33) - 9,000 = 53,000.04, in the band from RM50,000 at 11% plus RM1,500, PCB (3,000.04 x 11% +
+                    // 1,500) / 12 = RM152.50; RM4,000 gives P = 35,000.04, (0.04 x 6% + 600) / 12 = RM50.00. The page
+                    // shows the year's SDF (HRD) rate, which no seed holds: the period's row stands for the test.
+                    TestDatabase.Run("INSERT INTO SDF (PeriodStart, PeriodEnd, SDF, SDF_MIN, SDF_MAX) VALUES (202601, 202612, 1, 0, 0)");
+                    string setup = site.Get("PayrollCodeSetup/StatutorySetupMsia.aspx");
+                    site.PostBack("PayrollCodeSetup/StatutorySetupMsia.aspx", setup, new Dictionary<string, string> { { "inputpassword", "Start#2026" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    DataTable pcb = Read("SELECT EMPCODE, TAX_CATEGORY, NETT_TAX_AMT FROM TAXCAL_F WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TAX_TYPE = 'N' ORDER BY EMPCODE",
+                        new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] } });
+                    Assert.Equal(new[] { "K1 50", "K1 152.5" }, pcb.Rows.Cast<DataRow>().Select(r => r["TAX_CATEGORY"] + " " + Convert.ToDouble(r["NETT_TAX_AMT"])));
                 }
                 // The statutory files list the companies whose address is in the profile's country: DEMO's is in
                 // Singapore, so they are made signed in to DEMO's own profile (as StatutorySiteTests does).
@@ -172,11 +185,13 @@ namespace Lorrerex.Tests
             finally
             {
                 foreach (string emp in emps)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emp } }, @"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emp } }, @"DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
  DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMP_CLD WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E;
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
                 // the run keeps its audit rows under the signed-in user
-                TestDatabase.Run(new Dictionary<string, object> { { "@U", "U" + id } }, "DELETE FROM AUDITMAIN WHERE USERID = @U");
+                // and the PCB process a history row for each employee of the period's pay, under the user
+                TestDatabase.Run(new Dictionary<string, object> { { "@U", "U" + id } }, "DELETE FROM AUDITMAIN WHERE USERID = @U; DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U");
+                TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202601 AND PeriodEnd = 202612");
                 TestDatabase.Run(user);
             }
         }
