@@ -113,7 +113,8 @@ namespace Lorrerex.Tests
         /// The process page's run, signed in to a Malaysian profile, for two employees of the login period (202601/E)
         /// on the year's seeded schedules (db/81_my_schedules.sql): RM4,000 and RM5,500 a month on EPF class 1 and SOCSO
         /// and EIS class 1 give EPF (11% and 13%, above RM5,000 12%), SOCSO and EIS of their wage bands (RM3,900.01 -
-        /// RM4,000 and RM5,400.01 - RM5,500); the EPF Form A file and the SOCSO/EIS disk return list both with their shares.
+        /// RM4,000 and RM5,400.01 - RM5,500), and the statutory setup page's PCB process each one's month's PCB by formula
+        /// (TAXCAL_F); the EPF Form A file and the SOCSO/EIS disk return list both with their shares.
         /// </summary>
         [Fact]
         public void ProcessPageRunsTwoMalaysianEmployeesWithEpfSocsoAndEis()
