@@ -549,3 +549,9 @@ INSERT INTO [dbo].[PCB_F_MY] ([YEAR], [TAX_CATEGORY], [TAXWAGES_FROM], [TAXWAGES
  (N'2026', N'KN20', 600000.01, 2000000.00, 600000, 28, 136400, 9000, 0, 2000, 0, 7000),
  (N'2026', N'KN20', 2000000.01, 999999999.00, 2000000, 30, 528400, 9000, 0, 2000, 0, 7000)
 GO
+
+-- PCB, the monthly tax deduction's code of the year: the pay run's PCB by formula (024 MAL_EPF CalPayTrx_PCB_By_Formula)
+-- writes the employee's PCB as a deduction line of this allowance code, which the nett wage counts as tax
+-- (MAL_EPF CalPayTrxAllwDedu) and the CP39 file (CP39FormDAL) lists.
+INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'PCB', N'2026', N'PCB')
+GO

@@ -48,9 +48,25 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         public void Reprocess_CurrMth_PCB_By_Formula(string aPeriod, string aCycle, string aEmpCode, bool fApplyTaxableBenefit)
         {
+            CurrMth_PCB_By_Formula(aPeriod, aCycle, aEmpCode, fApplyTaxableBenefit, "", 0, 0, 0, 0, 0, true);
+        }
+
+        /// <summary>
+        /// The pay run's PCB (MAL_EPF): the month's PCB as above, with this cycle's normal wage and EPF relief, additional
+        /// wage and relief and tax-exempt amount given by the run, whose YTDEMPL row is written after it; the period's
+        /// other cycles still come from YTDEMPL. The history row is kept when fKeepHistory (not in trial runs).
+        /// </summary>
+        public double CurrMth_PCB_By_Formula(double aY1, double aK1, double aYT, double aKT, double aTaxExempt, bool fKeepHistory)
+        {
+            return CurrMth_PCB_By_Formula(PERIOD, CYCLE, EMPCODE, true, CYCLE, aY1, aK1, aYT, aKT, aTaxExempt, fKeepHistory);
+        }
+
+        private double CurrMth_PCB_By_Formula(string aPeriod, string aCycle, string aEmpCode, bool fApplyTaxableBenefit, string aRunCycle,
+            double aY1, double aK1, double aYT, double aKT, double aTaxExempt, bool fKeepHistory)
+        {
             string year = aPeriod.Substring(0, 4);
             int month = int.Parse(aPeriod.Substring(4, 2));
-            var param = new Dictionary<string, object> { { "@EMPCODE", aEmpCode }, { "@PERIOD", aPeriod }, { "@CYCLE", aCycle }, { "@YEAR", year }, { "@FIRST", year + "01" } };
+            var param = new Dictionary<string, object> { { "@EMPCODE", aEmpCode }, { "@PERIOD", aPeriod }, { "@CYCLE", aCycle }, { "@YEAR", year }, { "@FIRST", year + "01" }, { "@RUN_CYCLE", aRunCycle } };
 
             DataTable wages = Fill(@"SELECT
     SUM(CASE WHEN PERIOD < @PERIOD THEN ISNULL(PCB_WAGE, 0) + ISNULL(PCB_BONUS, 0) ELSE 0 END) AS F_Y,
@@ -60,11 +76,11 @@ namespace Lorrerex.PayrollCore.Core
     SUM(CASE WHEN PERIOD = @PERIOD THEN ISNULL(PCB_BONUS, 0) ELSE 0 END) AS F_YT,
     SUM(CASE WHEN PERIOD = @PERIOD THEN ISNULL(PCB_RELIEF_BONUS, 0) ELSE 0 END) AS F_KT,
     SUM(CASE WHEN PERIOD = @PERIOD THEN ISNULL(TAX_EXEMPT, 0) ELSE 0 END) AS TAX_EXEMPT
-FROM YTDEMPL WHERE EMP_CODE = @EMPCODE AND PERIOD >= @FIRST AND PERIOD <= @PERIOD", param);
+FROM YTDEMPL WHERE EMP_CODE = @EMPCODE AND PERIOD >= @FIRST AND PERIOD <= @PERIOD AND NOT (PERIOD = @PERIOD AND CYCLE = @RUN_CYCLE)", param);
             DataRow w = wages.Rows[0];
-            double F_Y = Num(w["F_Y"]), F_K = Num(w["F_K"]), F_Y1 = Num(w["F_Y1"]), F_K1 = Num(w["F_K1"]);
-            double F_YT = Num(w["F_YT"]), F_KT = Num(w["F_KT"]);
-            double TAX_EXEMPT = fApplyTaxableBenefit ? Num(w["TAX_EXEMPT"]) : 0;
+            double F_Y = Num(w["F_Y"]), F_K = Num(w["F_K"]), F_Y1 = Num(w["F_Y1"]) + aY1, F_K1 = Num(w["F_K1"]) + aK1;
+            double F_YT = Num(w["F_YT"]) + aYT, F_KT = Num(w["F_KT"]) + aKT;
+            double TAX_EXEMPT = fApplyTaxableBenefit ? Num(w["TAX_EXEMPT"]) + aTaxExempt : 0;
             F_Y1 -= TAX_EXEMPT;
 
             // The year's EPF relief stays within its limit: K, then K1, the n estimated months (K2) and Kt.
@@ -152,13 +168,15 @@ WHERE EMPCODE = @EMPCODE AND PERIOD >= @FIRST AND PERIOD < @PERIOD AND [STATUS] 
             param.Add("@TAX_EXEMPT", TAX_EXEMPT);
             param.Add("@MODIFIED_BY", F_Modified_By ?? "");
             param.Add("@MODIFIED_DATE", DateTime.Now);
-            Execute(@"DELETE FROM TAXCAL_F WHERE EMPCODE = @EMPCODE AND PERIOD = @PERIOD AND CYCLE = @CYCLE AND TAX_TYPE = 'N';
+            if (fKeepHistory)
+                Execute(@"DELETE FROM TAXCAL_F WHERE EMPCODE = @EMPCODE AND PERIOD = @PERIOD AND CYCLE = @CYCLE AND TAX_TYPE = 'N';
 INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, [DESCRIPTION], TAX_CATEGORY, TAX_WAGE, MAX_RELIEF, EPF_RELIEF, TP1_RELIEF, CUR_RELIEF,
     F_K, F_K1, F_K2, F_KT, F_N, F_Y, F_Y1, F_Y2, F_YT, F_D, F_S, F_C, F_ELP, F_LP1, F_P, F_M, F_R, F_B, F_Z, F_X,
     GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, TAX_YEAR_AMT, [STATUS], MODIFIED_BY, MODIFIED_DATE, REMARKS, TAX_EXEMPT, ADDPAY_EXEMPT, F_DU, F_SU)
 VALUES (@PERIOD, @CYCLE, @EMPCODE, 'N', @DESCRIPTION, @TAX_CATEGORY, @TAX_WAGE, @MAX_RELIEF, @EPF_RELIEF, 0, @EPF_RELIEF,
     @F_K, @F_K1, @F_K2, @F_KT, @F_N, @F_Y, @F_Y1, @F_Y2, @F_YT, @F_D, @F_S, @F_C, 0, 0, @F_P, @F_M, @F_R, @F_B, @F_Z, @F_X,
     @GROSS_TAX_AMT, 0, @NETT_TAX_AMT, @TAX_YEAR_AMT, 'A', @MODIFIED_BY, @MODIFIED_DATE, 'Reprocessed PCB by formula', @TAX_EXEMPT, 0, @F_DU, @F_SU)", param);
+            return grossTax;
         }
 
         // The band of the chargeable income P: its M (the band's start), R (rate, %) and B (tax up to M).

@@ -367,6 +367,8 @@ namespace Lorrerex.PayrollCore.Core
 
             nNormal_EPF_Relief = PCB_MyObj.nNormal_EPF_Relief;
             nBonus_EPF_Relief = PCB_MyObj.nBonus_EPF_Relief;
+            if (PCB_BY_FORMULA == "T")
+                CalPayTrx_PCB_By_Formula();
         }
 
         #endregion

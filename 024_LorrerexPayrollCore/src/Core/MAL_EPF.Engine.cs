@@ -17,6 +17,50 @@ namespace Lorrerex.PayrollCore.Core
     public partial class MAL_EPF
     {
         /// <summary>
+        /// The profile's PCB method (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula"): "T"
+        /// works out the month's PCB by the LHDN formula in the run.
+        /// </summary>
+        public string PCB_BY_FORMULA { get; set; }
+
+        /// <summary>
+        /// The month's PCB by formula (MAL_EMP_PCB_HISTORY) on this cycle's PCB wage and EPF relief, kept as the
+        /// employee's PCB history row, and its deduction line: PAYCODE PCB (an allowance code of the year), which
+        /// CalPayTrxAllwDedu counts as tax in the nett wage and the CP39 file lists.
+        /// </summary>
+        protected void CalPayTrx_PCB_By_Formula()
+        {
+            MAL_EMP_PCB_HISTORY history = new MAL_EMP_PCB_HISTORY(PERIOD, CYCLE, EMPCODE, CompanyCode, CONNECTIONS, TRANSACTIONS);
+            double dPCB = history.CurrMth_PCB_By_Formula(PCB_Wage, nNormal_EPF_Relief, BONUS_PCB_Wage, nBonus_EPF_Relief, nTaxExemptAmt, !TRIAL_RUN) * -1;
+            _P_HTRX line = new _P_HTRX(CONNECTIONS, TRANSACTIONS);
+            // The columns this line does not set are written with their defaults, as in YTDEmployeeUpdate.
+            line.InitializeParam();
+            if (!line.LoadByKey(PERIOD, CYCLE, EMPCODE, "PCB", "ALLOW", TRIAL_RAN)) line.AddNew();
+            else
+            {
+                line.Rewind();
+                line.ID = line.ID;
+            }
+            line.PERIOD = PERIOD;
+            line.CYCLE = CYCLE;
+            line.EMPCODE = EMPCODE;
+            line.PAYCODE = "PCB";
+            line.TRANSTYPE = "ALLOW";
+            line.AMT_EE = dPCB;
+            line.AMT_ER = 0;
+            line.FAMOUNT_EE = dPCB;
+            line.CV_AMT_EE = dPCB;
+            line.CV_AMT_ER = 0;
+            line.DEPARTMENT = DepartmentCode;
+            line.COSTCENTER = CostCenterCode;
+            line.CATEGORY = CategoryCode;
+            line.COMPANY = CompanyCode;
+            line.CPFREFERENCE = EMPLOYER_CPF_REF;
+            line.TRIAL_RUN = TRIAL_RUN ? "T" : "F";
+            line.BATCH_GROUP = BATCH_GROUP;
+            line.Save();
+        }
+
+        /// <summary>
         /// Sums the NPL day, NPL hour and absent deductions of this employee, period and cycle,
         /// the NPL and absent days, and the levy day counter (NPL plus absent frequencies).
         /// </summary>

@@ -12,7 +12,7 @@ namespace Lorrerex.PayrollCore.Core
     /// (Process, EntryPoint2, DoPayroll, GeneratePayTransaction) with the Malaysian stages in
     /// place of the Singapore ones: MAL_BASICSALARY for the basic pay and MAL_EPF for EPF, SOCSO,
     /// EIS, HRD, the totals and the bank and year-to-date rows, MAL_EPF handing the EPF relief to
-    /// MAL_PCB for the monthly tax deduction.
+    /// MAL_PCB and, with PCB by formula, working out the monthly tax deduction (MAL_EMP_PCB_HISTORY).
     /// </summary>
     public partial class MAL_MAIN
     {
@@ -212,6 +212,11 @@ namespace Lorrerex.PayrollCore.Core
                 throw new Exception("EPF/SOCSO setting of employee " + EMPCODE + " not found.");
             oPayItem = null;
 
+            // The PCB method of the company's profile (the statutory setup page's "PCB by formula").
+            _PAYPARA1 oPara = new _PAYPARA1(CONNECTIONS, TRANSACTIONS);
+            _PCB_BY_FORMULA = oPara.LoadByKeyProfile(Country, CompanyCode) ? oPara.PCB_BY_FORMULA.Trim() : "";
+            oPara = null;
+
             ComObj = new COMPUTATIONS(EMPCODE, CYCLE, PERIOD, CONNECTIONS, TRANSACTIONS);
             PeriodStartDate = ComObj.PERIODSTARTDATE;
             PeriodMidDate = ComObj.PERIODMIDDATE;
@@ -276,7 +281,7 @@ namespace Lorrerex.PayrollCore.Core
             timeBasicEnd = DateTime.Now;
             timeTotalBasic = timeTotalBasic + (timeBasicEnd - timeBasicStart);
 
-            // Section 2. EPF, SOCSO, EIS, HRD and the monthly tax deduction's EPF relief
+            // Section 2. EPF, SOCSO, EIS, HRD and the monthly tax deduction (its EPF relief, by formula its PCB)
             timeCPFStart = DateTime.Now;
             PCB_MyObj = new MAL_PCB();
             CPFObj = new MAL_EPF(PERIOD, CYCLE, EMPCODE, CONNECTIONS, TRANSACTIONS);
@@ -312,6 +317,7 @@ namespace Lorrerex.PayrollCore.Core
             CPFObj.EPF_VOLNTRY_EE_PREC = EPF_VOLNTRY_EE_PREC;
             CPFObj.EPF_VOLNTRY_ER_PREC = EPF_VOLNTRY_ER_PREC;
             CPFObj.IS_HRD = IS_HRD;
+            CPFObj.PCB_BY_FORMULA = _PCB_BY_FORMULA;
             CPFObj.IsDisabledAgeCheckSOCEIS = IsDisabledAgeCheckSOCEIS;
             CPFObj.Is_Malaysia_Payroll = "T";
             CPFObj.IS_MULTI_CURRENCY = IS_MULTI_CURRENCY;
