@@ -104,9 +104,52 @@ namespace Lorrerex.Tests
                     string page = site.Get("PayrollCodeSetup/FormulaSetup.aspx");
                     Assert.Matches("Call[123]\\('FSITE'\\)", page.Replace("&#39;", "'"));
                     Assert.Contains("FORMULA SITE", page);
+                    foreach (string call in new[] { "Call1", "Call2", "Call3" })
+                        Assert.Contains("function " + call + "(code)", page);
                 }
             }
             finally { TestDatabase.Run(cleanup); }
+        }
+
+        /// <summary>
+        /// Formula setup's pay code picker: the popup lists the year's pay codes (ALLOWNCE), a pick fills the read-only
+        /// pay code box, and the save stores the formula box on that pay code (FORMULA_CODE, IS_FORMULA).
+        /// </summary>
+        [Fact]
+        public void FormulaSetupSavesTheFormulaOfThePickedPayCode()
+        {
+            DataTable kept = TestDatabase.Read("SELECT ID, FORMULA_CODE, IS_FORMULA FROM ALLOWNCE WHERE ALLOW_CODE = 'BASIC' AND [YEAR] = '2026'");
+            var p = new Dictionary<string, object> { { "@ID", kept.Rows[0]["ID"] }, { "@F", kept.Rows[0]["FORMULA_CODE"] }, { "@I", kept.Rows[0]["IS_FORMULA"] }, { "@START", DateTime.Now.AddSeconds(-1) } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/FormulaSetup.aspx";
+                    string page = site.Get(path);
+                    var listed = System.Text.RegularExpressions.Regex.Matches(page, "Select\\$(\\d+)&#39;\\)\">\\s*<td>([^<]*)</td>");
+                    var codes = new List<string>();
+                    foreach (System.Text.RegularExpressions.Match m in listed) codes.Add(m.Groups[2].Value);
+                    var year = new List<string>();
+                    foreach (DataRow row in TestDatabase.Read("SELECT ALLOW_CODE FROM ALLOWNCE WHERE [YEAR] = '2026' ORDER BY ALLOW_CODE").Rows) year.Add(row[0].ToString().Trim());
+                    Assert.Equal(year, codes);
+
+                    string picked = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "gvAllowDeducPopup" }, { "__EVENTARGUMENT", "Select$" + codes.IndexOf("BASIC") } });
+                    string box = System.Text.RegularExpressions.Regex.Match(picked, "<input type=\"text\" value=\"([^\"]*)\" name=\"txtFormulaCode\"").Groups[1].Value;
+                    Assert.Equal("BASIC", box);
+
+                    string saved = site.PostBack(path, picked, new Dictionary<string, string> { { "txtFormulaCode", box }, { "txtFormulaDesc", "FSITE*2" }, { "btnSave", "btnSave" } });
+                    Assert.Contains("SAVE SUCCESSFUL", saved);
+                }
+                DataTable row0 = TestDatabase.Read("SELECT FORMULA_CODE, IS_FORMULA FROM ALLOWNCE WHERE ID = @ID", new Dictionary<string, object> { { "@ID", p["@ID"] } });
+                Assert.Equal("FSITE*2", row0.Rows[0]["FORMULA_CODE"].ToString());
+                Assert.Equal("T", row0.Rows[0]["IS_FORMULA"].ToString());
+            }
+            finally
+            {
+                TestDatabase.Run(p, "UPDATE ALLOWNCE SET FORMULA_CODE = @F, IS_FORMULA = @I WHERE ID = @ID",
+                    "DELETE FROM AUDITMAIN WHERE TABLENAME = 'ALLOWNCE' AND FIELDNAME IN ('FORMULA_CODE', 'IS_FORMULA') AND USERID = 'ADMIN' AND TRANSTAMP >= @START");
+            }
         }
     }
 }

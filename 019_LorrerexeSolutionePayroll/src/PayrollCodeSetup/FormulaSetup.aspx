@@ -35,13 +35,29 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_OnClick" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_OnClick" />
         <asp:Button ID="btnFakeID" runat="server" Text="btnFakeID" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeAllowDeduct" runat="server" TargetControlID="btnFakeID" PopupControlID="plnAllowDeduct" />
-        <asp:Panel ID="plnAllowDeduct" runat="server" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeAllowDeduct" runat="server" TargetControlID="btnPopupAllowanceDeduction" PopupControlID="plnAllowDeduct" />
+        <asp:Panel ID="plnAllowDeduct" runat="server">
+            txtSearchAllowDeduc <asp:TextBox ID="txtSearchAllowDeduc" runat="server" />
+            <asp:Button ID="btnSearchAllowDeduc" runat="server" Text="btnSearchAllowDeduc" OnClick="btnSearchAllowDeduc_Click" CausesValidation="false" />
+            <asp:GridView ID="gvAllowDeducPopup" runat="server" AutoGenerateColumns="false" DataKeyNames="ALLOW_CODE,FORMULA_CODE" OnRowDataBound="gvAllowDeducPopup_RowDataBound" OnSelectedIndexChanged="gvAllowDeducPopup_SelectedIndexChaged">
+            <Columns>
+                <asp:BoundField DataField="ALLOW_CODE" HeaderText="ALLOW_CODE" />
+                <asp:BoundField DataField="DESC" HeaderText="DESC" />
+                <asp:BoundField DataField="FORMULA_CODE" HeaderText="FORMULA_CODE" />
+                <asp:CommandField ShowSelectButton="true" />
+            </Columns>
+        </asp:GridView>
+        </asp:Panel>
         <asp:Label ID="Label2" runat="server" />
         <asp:Button ID="Button4" runat="server" Text="Button4" />
         <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="Button4" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />
+        <script type="text/javascript">
+            function Call1(code) { document.getElementById('<%= txtFormulaDesc.ClientID %>').value += code; }
+            function Call2(code) { Call1(code); }
+            function Call3(code) { Call1(code); }
+        </script>
     </form>
 </body>
 </html>

@@ -25,6 +25,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.Button btnFakeID;
         protected global::AjaxControlToolkit.ModalPopupExtender mpeAllowDeduct;
         protected global::System.Web.UI.WebControls.Panel plnAllowDeduct;
+        protected global::System.Web.UI.WebControls.TextBox txtSearchAllowDeduc;
+        protected global::System.Web.UI.WebControls.Button btnSearchAllowDeduc;
+        protected global::System.Web.UI.WebControls.GridView gvAllowDeducPopup;
         protected global::System.Web.UI.WebControls.Label Label2;
         protected global::System.Web.UI.WebControls.Button Button4;
         protected global::AjaxControlToolkit.ModalPopupExtender mdlPopup;
