@@ -110,6 +110,31 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Back Pay over HTTP: a back pay code added with a pay code of the pay history and the total it is taken off
+        /// (exclude from: DEDUCT, as the pay history reads it) is stored with both.
+        /// </summary>
+        [Fact]
+        public void BackPayAddStoresThePayCodeAndTheExcludeFrom()
+        {
+            string[] cleanup = { "DELETE FROM BACKPAY WHERE [GROUP] = 'QPADD'" };
+            Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    site.Post("Query/BackPay.aspx", new Dictionary<string, string>
+                        { { "ddlPAYCODE", "BASIC" }, { "txtGROUP", "QPADD" }, { "ddlEXCLUDEFROM", "DEDUCT" }, { "btnAddBackPay", "btnAddBackPay" } });
+                }
+                System.Data.DataTable saved = Read("SELECT PAYCODE, EXCLUDEFROM FROM BACKPAY WHERE [GROUP] = 'QPADD'");
+                Assert.Single(saved.Rows);
+                Assert.Equal("BASIC", saved.Rows[0]["PAYCODE"].ToString().Trim());
+                Assert.Equal("DEDUCT", saved.Rows[0]["EXCLUDEFROM"].ToString().Trim());
+            }
+            finally { Run(cleanup); }
+        }
+
+        /// <summary>
         /// Query Report (Management Reports icon menu, Query/QueryReport) over HTTP: the page opens its template
         /// (Upload/Query/ReportQuery.xls) and, with no query preview in the session (none of the program's pages keeps
         /// one), says that the parameters are missing.

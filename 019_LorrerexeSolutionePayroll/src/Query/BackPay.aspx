@@ -39,12 +39,12 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblAddNewMsg" runat="server" />
         <asp:Label ID="lblAddNewErrMsg" runat="server" />
-        ddlPAYCODE <asp:DropDownList ID="ddlPAYCODE" runat="server" />
+        ddlPAYCODE <asp:DropDownList ID="ddlPAYCODE" runat="server" DataTextField="PAYCODE" DataValueField="PAYCODE" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="ddlPAYCODE" ErrorMessage="RequiredFieldValidator1" />
         txtDESCRIPTION <asp:TextBox ID="txtDESCRIPTION" runat="server" />
         txtGROUP <asp:TextBox ID="txtGROUP" runat="server" />
         <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtGROUP" ErrorMessage="RequiredFieldValidator4" />
-        ddlEXCLUDEFROM <asp:DropDownList ID="ddlEXCLUDEFROM" runat="server" />
+        ddlEXCLUDEFROM <asp:DropDownList ID="ddlEXCLUDEFROM" runat="server"><asp:ListItem Value="ALLOW" Text="Total Allowance" /><asp:ListItem Value="DEDUCT" Text="Total Deduction" /></asp:DropDownList>
         <asp:Button ID="btnAddBackPay" runat="server" Text="btnAddBackPay" OnClick="btnAddBackPay_Click" />
         <asp:Button ID="btnCancelBackPay" runat="server" Text="btnCancelBackPay" OnClick="btnCancelBackPay_Click" />
         <asp:Button ID="btnFakeAddBackPay" runat="server" Text="btnFakeAddBackPay" />
