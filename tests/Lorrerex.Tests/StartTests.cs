@@ -34,17 +34,22 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Logout.aspx (where the password change and the subscription check send the user) lands on the sign-in
-        // and ends the session: the password change page then sends to its timeout page (the path it names).
+        // Logout.aspx (where the password change and the subscription check send the user, also as /ePayroll/Logout/Page)
+        // lands on the sign-in and ends the session: the password change page then sends to its timeout page (the
+        // path it names), which says the session has ended.
         [Fact]
         public void LogoutEndsTheSessionAndLandsOnTheSignIn()
         {
             using (var site = new WebSite())
             {
-                site.SignIn();
-                Assert.Contains("txtPassword", site.Get("Logout.aspx"));
-                HttpResponseMessage page = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Utility/ChangePassword.aspx"));
-                Assert.Equal("/ePayroll/timeout.html", page.RequestMessage.RequestUri.AbsolutePath);
+                foreach (string logout in new[] { "Logout.aspx", "Logout/Page" })
+                {
+                    site.SignIn();
+                    Assert.Contains("txtPassword", site.Get(logout));
+                    HttpResponseMessage page = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Utility/ChangePassword.aspx"));
+                    Assert.Equal("/ePayroll/timeout.html", page.RequestMessage.RequestUri.AbsolutePath);
+                    Assert.Contains("Your session has ended", page.Content.ReadAsStringAsync().Result);
+                }
             }
         }
 
