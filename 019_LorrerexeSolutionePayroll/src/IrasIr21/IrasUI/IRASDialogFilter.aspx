@@ -118,6 +118,10 @@
         <asp:Label ID="Label24" runat="server" />
         <asp:Label ID="Label25" runat="server" />
         <asp:GridView ID="gvApiStatus" runat="server" />
+        <script>
+            function GenerateEIras(e) { document.getElementById('hfIsGenEIrs').value = 'T'; document.getElementById('btnPDF').click(); document.getElementById('hfIsGenEIrs').value = ''; }
+            function ConfirmSendAPI(e) { if (confirm('Generate E-IRAS and send it to the IRAS API?')) GenerateEIras(e); }
+        </script>
     </form>
 </body>
 </html>
