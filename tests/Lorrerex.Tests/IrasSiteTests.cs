@@ -319,6 +319,61 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The e-IR8A (DEMO's E_SETUP0 e_iras 1, db/75_eiras.sql): on the IR8A print dialog the E-IRAS button's script
+        /// (GenerateEIras) sets hfIsGenEIrs to "T" and posts the PDF print, which keeps each employee's form in E_IRAS
+        /// (type 1, the income year); in the IRAS portal (/eIRAS) the first employee signs in and gets his own form.
+        /// </summary>
+        [Fact]
+        public void EIR8AOfEachEmployeeIsViewedByHimInTheIrasPortal()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE, E_PASS)
+   VALUES (@E, 'EIRAS FIRST TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321', '', '', 'First#2026'),
+   (@E + 'B', 'EIRAS SECOND TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'F', '22 EXAMPLE AVENUE', '654322', '', '', 'Second#2026');
+ INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, COMPANYCODE, DEPARTMENT, COST_CENTRE) VALUES (@E, '2020-01-01', 'DEMO', '', ''), (@E + 'B', '2020-01-01', 'DEMO', '', '');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E), (@E + 'B');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000), (@E + 'B', '202603', 'DEMO', 5000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES'), ('202603', 'E', @E + 'B', 'BASIC', 5000, 0, 0, 'DEMO', 'WAGES')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    PrintProcessed(site, () =>
+                    {
+                        const string print = "IrasIr21/IrasUI/IRASDialogFilter.aspx?param=IR8A";
+                        string page = site.Get(print);
+                        Assert.Contains("value=\"E-IRAS\" onclick=\"GenerateEIras(event); return false;\"", page);
+                        Assert.Contains("function GenerateEIras(e) { document.getElementById('hfIsGenEIrs').value = 'T'; document.getElementById('btnPDF').click();", page);
+                        byte[] pdf = site.PostBackForFile(print, page, new Dictionary<string, string>
+                        {
+                            { "ddlEmployeeFrom", key }, { "ddlEmployeeTo", key + "B" }, { "rdoEmployee", "rdoEmployee" }, { "ddlBatchIndi", "O" },
+                            { "ddlNameofCpf", "0" }, { "txtPrintDate", "01/03/2027" }, { "hfIsGenEIrs", "T" }, { "btnPDF", "btnPDF" }
+                        });
+                        Assert.StartsWith("%PDF", System.Text.Encoding.UTF8.GetString(pdf));
+                    });
+                }
+                Assert.Equal(2, Run("SELECT EMPNO FROM E_IRAS WHERE EMPNO IN (@E, @E + 'B') AND [YEAR] = '2026' AND [TYPE] = '1' AND COMPANY_CODE = 'DEMO'", true).Rows.Count);
+
+                using (var portal = new WebSite("http://127.0.0.1:8080/eIRAS/"))
+                {
+                    string page = portal.SignIn("First#2026", key);
+                    Assert.Contains("<option value=\"2026\">2026</option>", page);
+                    string text = PdfText(portal.PostBackForFile("Iras/IrasLogin.aspx?role=emp", page, new Dictionary<string, string>
+                    {
+                        { "txtPassword", "First#2026" }, { "ddlYearMonthCycle", "2026" }, { "ddlReportType", "1" }, { "btnPreview", "btnPreview" }
+                    }));
+                    Assert.Contains("(EIRAS FIRST TEST)", text);
+                    Assert.Contains("(4000)", text);
+                    Assert.DoesNotContain("EIRAS SECOND TEST", text);
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM E_IRAS WHERE EMPNO IN (@E, @E + 'B'); DELETE FROM P_HTRX WHERE EMPCODE IN (@E, @E + 'B');
+ DELETE FROM EMPSERV WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPMISC WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMP_PROS WHERE EMP_NO IN (@E, @E + 'B'); DELETE FROM EMPLOYEE WHERE EMP_NO IN (@E, @E + 'B')");
+            }
+        }
+
+        /// <summary>
         /// The IR21 tax clearance form of a leaving foreign employee (IR21 menu, Ir21 Record, Add New): the
         /// employee who leaves in the selected month is offered, and the form's dates and last salary are saved
         /// as the employee's FORMIR21 row.
