@@ -16,8 +16,10 @@ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPA
 GO
 INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY) VALUES ('202612', 'E', 'IRS00001', 'BASIC', 5000, 0, 0, 'DEMO')
 GO
--- the country of company DEMO (Companies_Countries), which the company lists join to
+-- the countries of the companies (Companies_Countries), which the company lists join to and the company setup offers
 INSERT INTO COUNTRIES (COUNTRY, COUNTRYCODE) VALUES ('SINGAPORE', 'SG')
+INSERT INTO COUNTRIES (COUNTRY, COUNTRYCODE) VALUES ('MALAYSIA', 'MY')
+INSERT INTO COUNTRIES (COUNTRY, COUNTRYCODE) VALUES ('INDONESIA', 'ID')
 GO
 -- ACTIVE is a column of the submission's detail rows (IrasApiDAL writes and cancels it on IRASAPI_DTL);
 -- IRASAPI itself has none, so the submitted-employee lookups that join the two name it unqualified.

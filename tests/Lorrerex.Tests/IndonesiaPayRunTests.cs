@@ -81,39 +81,29 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The process page's run, signed in to an Indonesian profile, for two employees of the login period
-        /// (202601/E) earning Rp8,000,000 and Rp10,000,000 a month (below the JKN and JP wage ceilings) with the BPJS
-        /// shares of their records: JKN (health, 1% and 4%), JHT (old age, CPFEMP, 2% and 3.7%), JP (pension, JMP, 1% and
-        /// 2%), JKK (work accident, 0.24%) and JKM (death, 0.3%), the employer's alone.
+        /// The process page's run, signed in as the seeded Indonesian user IDADMIN (db/87_my_id_start.sql: profile
+        /// IDDEFAULT), for the two employees of company IDDEMO in the login period (202601/E) earning Rp8,000,000 and
+        /// Rp10,000,000 a month (below the JKN and JP wage ceilings) with the BPJS shares of their records: JKN (health, 1%
+        /// and 4%), JHT (old age, CPFEMP, 2% and 3.7%), JP (pension, JMP, 1% and 2%), JKK (work accident, 0.24%) and JKM
+        /// (death, 0.3%), the employer's alone.
         /// </summary>
         [Fact]
         public void ProcessPageRunsTwoIndonesianEmployeesWithBpjs()
         {
-            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            string[] emps = { key + "A", key + "B" };
+            string[] emps = { "ID00001", "ID00002" };
             double[] salaries = { 8000000, 10000000 };
-            string[] user = BankMysSiteTests.SeedCountryUser(id, "INDONESIA");
+            var run = new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] }, { "@U", "IDADMIN" } };
             try
             {
-                for (int i = 0; i < 2; i++)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emps[i] }, { "@S", salaries[i] } },
-                        @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANY_CODE, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE,
-   TAX_STATUS, DEPENDENT_CHILD, SEX, JKN_EE, JKN_ER, JAMSOS_EE, JAMSOS_ER, JP_EE, JP_ER, JKK_ER, JKM_ER)
- VALUES (@E, 'ID RUN ' + @E, '1991-05-10', '2020-01-06', @E, 'MONTHLY', 'NONE', 'DEMO', 'DEMO', 'DEFAULT', 5, 2080, 'DAYRATE', 'NPLRATE', 'TK', 0, 'M', '1', '4', '2', '3.7', '1', '2', '0.24', '0.3');
- INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, @S);
- INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', @E, '7171', '001', '0011234567', 100, 0, 'T');
- INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES (@E, '2026-01-01', 'W');
- INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
                 using (var site = new WebSite())
                 {
-                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
                     string page = site.Get("Payroll/process.aspx");
                     Assert.Contains("Process Payroll [202601/E]", page);
                     string result = site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
                     Assert.Contains("Processed [2] employee(s) successful!", result);
                 }
-                DataTable pay = Read("SELECT EMPCODE, PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'",
-                    new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] } });
+                DataTable pay = Read("SELECT EMPCODE, PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TRANSTYPE = 'WAGES'", run);
                 Func<string, string, string, double> amount = (emp, code, column) => Convert.ToDouble(pay.Select("EMPCODE = '" + emp + "' AND PAYCODE = '" + code + "'").Single()[column]);
                 for (int i = 0; i < 2; i++)
                     Assert.Equal(new[] { -0.01, 0.04, -0.02, 0.037, -0.01, 0.02, 0.0024, 0.003 }.Select(rate => Math.Round(salaries[i] * rate)),
@@ -122,13 +112,10 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                foreach (string emp in emps)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emp } }, @"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
- DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMP_CLD WHERE EMP_NO = @E; DELETE FROM INCO_CALC WHERE EMP_NO = @E;
- DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
-                // the run keeps its audit rows under the signed-in user
-                TestDatabase.Run(new Dictionary<string, object> { { "@U", "U" + id } }, "DELETE FROM AUDITMAIN WHERE USERID = @U");
-                TestDatabase.Run(user);
+                // what the run writes (its pay lines, year-to-date, bank and tax rows, its audit rows under the signed-in
+                // user), never the seed
+                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM INCO_CALC WHERE EMP_NO IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
             }
         }
 

@@ -110,45 +110,31 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The process page's run, signed in to a Malaysian profile with PCB by formula, for two employees of the login
-        /// period (202601/E) on the year's seeded schedules (db/81_my_schedules.sql): RM4,000 and RM5,500 a month on EPF
-        /// class 1 and SOCSO and EIS class 1 give EPF (11% and 13%, above RM5,000 12%), SOCSO and EIS of their wage bands
-        /// (RM3,900.01 - RM4,000 and RM5,400.01 - RM5,500) and each one's month's PCB, a deduction that the nett wage takes;
-        /// the statutory setup page's PCB process works the month's PCB out again (TAXCAL_F); the EPF Form A file, the
-        /// SOCSO/EIS disk return and the CP39 file list both with their shares and PCB.
+        /// The process page's run, signed in as the seeded Malaysian user MYADMIN (db/87_my_id_start.sql: profile MYDEFAULT,
+        /// with PCB by formula), for the two employees of company MYDEMO in the login period (202601/E) on the year's seeded
+        /// schedules (db/81_my_schedules.sql): RM4,000 and RM5,500 a month on EPF class 1 and SOCSO and EIS class 1 give EPF
+        /// (11% and 13%, above RM5,000 12%), SOCSO and EIS of their wage bands (RM3,900.01 - RM4,000 and RM5,400.01 -
+        /// RM5,500) and each one's month's PCB, a deduction that the nett wage takes; the statutory setup page's PCB process
+        /// works the month's PCB out again (TAXCAL_F); the EPF Form A file, the SOCSO/EIS disk return and the CP39 file list
+        /// both with their shares and PCB.
         /// </summary>
         [Fact]
         public void ProcessPageRunsTwoMalaysianEmployeesWithEpfSocsoAndEis()
         {
-            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            string[] emps = { key + "A", key + "B" };
-            double[] salaries = { 4000, 5500 };
-            string[] user = BankMysSiteTests.SeedCountryUser(id, "MALAYSIA");
+            string[] emps = { "MY00001", "MY00002" };
+            var run = new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] }, { "@U", "MYADMIN" } };
             try
             {
-                // the statutory setup page's "PCB by formula" of the signed-in profile
-                TestDatabase.Run("UPDATE PAYPARA1 SET PCB_BY_FORMULA = 'T' WHERE PROFILECODE = 'P" + id + "'");
-                for (int i = 0; i < 2; i++)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emps[i] }, { "@S", salaries[i] } },
-                        @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, DOB, RETIRE_AGE_DATE, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANY_CODE, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE)
- VALUES (@E, 'MY RUN ' + @E, '910510145555', '1991-05-10', '2051-05-10', '2020-01-06', @E, 'MONTHLY', 'NONE', 'DEMO', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE');
- INSERT INTO EMP_PAYITEM_MY (EMP_NO, EPF_CLASS, SOCSO_CLASS, EIS_CLASS, IS_MID_DEDUCT_EPF, IS_HRD, EPF_AC_NO, ER_SOCSO_AC_NO, ER_EPF_ACC, IS_SOCSO_OLD) VALUES (@E, 'CLASS1', 1, 1, 'F', 'F', '12345678', 'A12345678B', '012345678', '1');
- INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, @S);
- INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', @S, 'A');
- INSERT INTO EMP_BNK (TRANSACTIONID, EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('1', @E, '7171', '001', '0011234567', 100, 0, 'T');
- INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES (@E, '2026-01-01', 'W');
- INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)");
                 using (var site = new WebSite())
                 {
-                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
                     string page = site.Get("Payroll/process.aspx");
                     Assert.Contains("Process Payroll [202601/E]", page);
                     string result = site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
                     Assert.Contains("Employee Code[" + emps[0] + "] - Processed", result);
                     Assert.Contains("Employee Code[" + emps[1] + "] - Processed", result);
 
-                    DataTable pay = Read("SELECT EMPCODE, PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TRANSTYPE IN ('WAGES', 'ALLOW')",
-                        new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] } });
+                    DataTable pay = Read("SELECT EMPCODE, PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TRANSTYPE IN ('WAGES', 'ALLOW')", run);
                     Func<string, string, string, double> amount = (emp, code, column) => Convert.ToDouble(pay.Select("EMPCODE = '" + emp + "' AND PAYCODE = '" + code + "'").Single()[column]);
                     Assert.Equal(new[] { -440d, 520, -19.75, 69.15, -7.90, 7.90 }, new[] { "EPF_EMP", "SOCSO_EMP", "EIS_EMP" }.SelectMany(c => new[] { amount(emps[0], c, "AMT_EE"), amount(emps[0], c, "AMT_ER") }));
                     Assert.Equal(new[] { -605d, 660, -27.25, 95.35, -10.90, 10.90 }, new[] { "EPF_EMP", "SOCSO_EMP", "EIS_EMP" }.SelectMany(c => new[] { amount(emps[1], c, "AMT_EE"), amount(emps[1], c, "AMT_ER") }));
@@ -163,32 +149,26 @@ namespace Lorrerex.Tests
                     // shows the year's SDF (HRD) rate, which no seed holds: the period's row stands for the test.
                     TestDatabase.Run("INSERT INTO SDF (PeriodStart, PeriodEnd, SDF, SDF_MIN, SDF_MAX) VALUES (202601, 202612, 1, 0, 0)");
                     string setup = site.Get("PayrollCodeSetup/StatutorySetupMsia.aspx");
-                    site.PostBack("PayrollCodeSetup/StatutorySetupMsia.aspx", setup, new Dictionary<string, string> { { "inputpassword", "Start#2026" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
-                    DataTable pcb = Read("SELECT EMPCODE, TAX_CATEGORY, NETT_TAX_AMT FROM TAXCAL_F WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TAX_TYPE = 'N' AND MODIFIED_BY = @U ORDER BY EMPCODE",
-                        new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] }, { "@U", "U" + id } });
+                    site.PostBack("PayrollCodeSetup/StatutorySetupMsia.aspx", setup, new Dictionary<string, string> { { "inputpassword", "Admin#2026" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    DataTable pcb = Read("SELECT EMPCODE, TAX_CATEGORY, NETT_TAX_AMT FROM TAXCAL_F WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TAX_TYPE = 'N' AND MODIFIED_BY = @U ORDER BY EMPCODE", run);
                     Assert.Equal(new[] { "K1 50", "K1 152.5" }, pcb.Rows.Cast<DataRow>().Select(r => r["TAX_CATEGORY"] + " " + Convert.ToDouble(r["NETT_TAX_AMT"])));
-                }
-                // The statutory files list the companies whose address is in the profile's country: DEMO's is in
-                // Singapore, so they are made signed in to DEMO's own profile (as StatutorySiteTests does). The CP39
-                // file lists the employees of the company's service records (EMPSERV) of the period, which the career
-                // pages make and the seed above stands for.
-                using (var site = new WebSite())
-                {
-                    site.SignIn();
+
+                    // The statutory files list the companies whose address is in the session's country: MYDEMO's is in
+                    // Malaysia. The CP39 file lists the employees of the company's service records (EMPSERV) of the period.
                     Func<string, string, Dictionary<string, string>, string> file = (path, company, fields) =>
                     {
                         string form = site.Get(path);
-                        fields[company] = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(form, "<option[^>]*value=\"([^\"]*DEMO\\|[^\"]*)\"").Groups[1].Value);
+                        fields[company] = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(form, "<option[^>]*value=\"(MYDEMO\\|[^\"]*)\"").Groups[1].Value);
                         return site.PostBack(path, form, fields);
                     };
                     string epf = file("ReportFlex/Malaysia/EPFDiskette.aspx", "ddlCompanyAndEPF", new Dictionary<string, string> { { "ddlMedia", "DSK" }, { "btnGenerate", "btnGenerate" } });
                     string socso = file("ReportFlex/Malaysia/SocsoDiskReturn.aspx", "ddlCompanyAndEPF", new Dictionary<string, string> { { "rdoOptionList", "SE" }, { "btnGenerate", "btnGenerate" } });
-                    Func<string, string, string> line = (text, emp) => text.Split('\n').Single(l => l.Contains("MY RUN " + emp)).TrimEnd();
+                    Func<string, string, string> line = (text, emp) => text.Split('\n').Single(l => l.Contains(emp)).TrimEnd();
                     Assert.EndsWith("000052000000044000000000000400000", line(epf, emps[0]));
                     Assert.EndsWith("000066000000060500000000000550000", line(epf, emps[1]));
-                    Assert.Contains("910510145555MY RUN " + emps[0], line(socso, emps[0]));
-                    Assert.EndsWith("012026        400000  6915  1975   790   790", line(socso, emps[0]));
-                    Assert.EndsWith("012026        550000  9535  2725  1090  1090", line(socso, emps[1]));
+                    Assert.Contains("910510145555AHMAD BIN ISMAIL", line(socso, "AHMAD BIN ISMAIL"));
+                    Assert.EndsWith("012026        400000  6915  1975   790   790", line(socso, "AHMAD BIN ISMAIL"));
+                    Assert.EndsWith("012026        550000  9535  2725  1090  1090", line(socso, "TAN WEI MING"));
                     string cp39 = file("ReportFlex/Malaysia/CP39DisketteReturn.aspx", "ddlCompany", new Dictionary<string, string> { { "txtFileName", "CP39.txt" }, { "btnGenerate", "btnGenerate" } });
                     Assert.Contains("00005000", line(cp39, emps[0]));
                     Assert.Contains("00015250", line(cp39, emps[1]));
@@ -196,15 +176,11 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                foreach (string emp in emps)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@E", emp } }, @"DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
- DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMP_CLD WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E;
- DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
-                // the run keeps its audit rows under the signed-in user
-                // and the PCB process a history row for each employee of the period's pay, under the user
-                TestDatabase.Run(new Dictionary<string, object> { { "@U", "U" + id } }, "DELETE FROM AUDITMAIN WHERE USERID = @U; DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U");
+                // what the run writes (its pay lines, year-to-date and bank rows, the PCB history, its audit rows under
+                // the signed-in user), never the seed
+                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U; DELETE FROM AUDITMAIN WHERE USERID = @U");
                 TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202601 AND PeriodEnd = 202612");
-                TestDatabase.Run(user);
             }
         }
 
