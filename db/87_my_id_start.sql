@@ -27,6 +27,10 @@ INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]
 INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE])
 VALUES (N'IDDEFAULT', N'Indonesia profile', 2026, N'2026', N'IDDEMO', N'IDDEMO', N'INDONESIA', 0)
 GO
+-- the IRAS mapping of the two addresses' countries, as of SINGAPORE (db/47_iras.sql): the IRAS print dialog asks for
+-- every address country's mapping first
+INSERT INTO [dbo].[IRAS_ADDRESS_COUNTRY] ([EmpAddressCountry], [IrasCountry]) VALUES (N'MALAYSIA', N'MALAYSIA'), (N'INDONESIA', N'INDONESIA')
+GO
 
 -- The users: the administrator group on each profile with the menu rights it has on DEFAULT.
 INSERT INTO [dbo].[GROUP_PROFILE] ([PROFILE_ID], [GROUP_ID]) VALUES (N'MYDEFAULT', N'ADMIN')
