@@ -128,6 +128,8 @@ namespace Lorrerex.Tests
                 using (var site = new WebSite())
                 {
                     Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    // the session's statutory page (StatuRequirement) shows the employee's employer EPF number among the companies' numbers
+                    Assert.Contains("<option selected=\"selected\" value=\"023456789\">023456789 (MYDEMO)</option>", site.Get("PayrollSetup/StatuRequirement.aspx"));
                     string page = site.Get("Payroll/process.aspx");
                     Assert.Contains("Process Payroll [202601/E]", page);
                     string result = site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });

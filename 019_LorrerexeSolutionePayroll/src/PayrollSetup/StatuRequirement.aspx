@@ -8,14 +8,14 @@
     <asp:CheckBox ID="chkEPFAge" runat="server" Text="chkEPFAge" />
     txtEPFAC <asp:TextBox ID="txtEPFAC" runat="server" />
     txtEPFIn <asp:TextBox ID="txtEPFIn" runat="server" />
-    ddlEPFAC <asp:DropDownList ID="ddlEPFAC" runat="server" />
+    ddlEPFAC <asp:DropDownList ID="ddlEPFAC" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
     txtNk <asp:TextBox ID="txtNk" runat="server" />
     ddlSOCSO <asp:DropDownList ID="ddlSOCSO" runat="server" />
     txtSOCSO <asp:TextBox ID="txtSOCSO" runat="server" />
     ddlSOCSOEmpStatus <asp:DropDownList ID="ddlSOCSOEmpStatus" runat="server" />
     txtSecurityID <asp:TextBox ID="txtSecurityID" runat="server" />
     TXTSSFW <asp:TextBox ID="TXTSSFW" runat="server" />
-    ddlEmployerSOCSO <asp:DropDownList ID="ddlEmployerSOCSO" runat="server" />
+    ddlEmployerSOCSO <asp:DropDownList ID="ddlEmployerSOCSO" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
     ddlRaceCode <asp:DropDownList ID="ddlRaceCode" runat="server" />
     ddlContriSOCSO <asp:DropDownList ID="ddlContriSOCSO" runat="server" />
     ddlEisClass <asp:DropDownList ID="ddlEisClass" runat="server" />
@@ -34,7 +34,7 @@
     ddlDisabledSpouse <asp:DropDownList ID="ddlDisabledSpouse" runat="server" />
     txtIncomeTaxNo <asp:TextBox ID="txtIncomeTaxNo" runat="server" />
     txtIncomeTaxBranch <asp:TextBox ID="txtIncomeTaxBranch" runat="server" />
-    ddlIncomeTaxNo <asp:DropDownList ID="ddlIncomeTaxNo" runat="server" />
+    ddlIncomeTaxNo <asp:DropDownList ID="ddlIncomeTaxNo" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
     <asp:Label ID="lblDependentChild" runat="server" />
     ddlCTaxEmployer <asp:DropDownList ID="ddlCTaxEmployer" runat="server" />
     ddlEmployeeStatus <asp:DropDownList ID="ddlEmployeeStatus" runat="server" />
