@@ -7,7 +7,9 @@
 -- (EMP_PROS), bank account, pay group period 202601 and calendar.
 
 -- Malaysia: company MYDEMO (EPF, SOCSO and employer numbers) of profile MYDEFAULT, which works PCB out by formula
--- (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula").
+-- (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula"), retirement age 60 (its employees'
+-- RETIRE_AGE_DATE, which an employee master save works out from it and the SOCSO and EIS lines read); MYDEMO's employer
+-- bank for the IBG files (CIMB, as the employer bank setup page saves it, on a bank master row of its own).
 INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE])
 VALUES (N'MYDEMO', N'Demo Company Sdn Bhd', N'202001000001', N'1 Jalan Contoh', N'Kuala Lumpur', N'50000', N'Demo Company Malaysia', N'MYDEFAULT')
 INSERT INTO [dbo].[ADDRESSES] ([COMPANYCODE], [ADDRESSTYPE], [ADDRESS1], [ADDRESS2], [ADDRESS3], [POSTAL], [COUNTRY]) VALUES (N'MYDEMO', N'C', N'1 JALAN CONTOH', N'KUALA LUMPUR', N'', N'50000', N'MALAYSIA')
@@ -16,7 +18,9 @@ INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTR
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'FORM_E', N'E 9234567801', N'MALAYSIA')
 INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]) VALUES (N'MYDEMO', N'MALAYSIA', N'MYDEFAULT')
 INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE], [PCB_BY_FORMULA])
-VALUES (N'MYDEFAULT', N'Malaysia profile', 2026, N'2026', N'MYDEMO', N'MYDEMO', N'MALAYSIA', 0, N'T')
+VALUES (N'MYDEFAULT', N'Malaysia profile', 2026, N'2026', N'MYDEMO', N'MYDEMO', N'MALAYSIA', 60, N'T')
+INSERT INTO [dbo].[BANKMASTER] ([BANK_ID], [BANK_BRANCH], [BankName], [BankGroup], [Country], [IBG_BANKCODE]) VALUES (N'CIMB', N'001', N'CIMB BANK BERHAD', N'CIMB', N'MY', N'CIMB')
+INSERT INTO [dbo].[COMPANY_EMPLOYER_BANK] ([ER_BANK_CODE], [BANK_ID], [BANK_BRANCH], [ACCOUNT_NO], [COUNTRY], [COMPANYCODE]) VALUES (N'CIMB', N'CIMB', N'001', N'8001234567', N'MALAYSIA', N'MYDEMO')
 GO
 
 -- Indonesia: company IDDEMO of profile IDDEFAULT.
@@ -50,13 +54,15 @@ GO
 
 -- The Malaysian employees, RM4,000 and RM5,500 a month: EPF class CLASS1 and SOCSO and EIS category 1 of the 2026
 -- schedules (db/81_my_schedules.sql), their EPF and SOCSO numbers and the company's EPF number, their service record of
--- the period (the CP39 file lists the company's employees by it), pay group MYDEMO.
-INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE])
-VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE'),
- (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE')
-INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD])
-VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1'),
- (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1')
+-- the period (the CP39 file lists the company's employees by it), pay group MYDEMO; nationality MY, the employer bank
+-- CIMB, and the statutory tab's choices as it saves them: EPF, SOCSO and EIS numbers by new IC ('1'), the employer's
+-- income tax number (MYDEMO's FORM_E), Borang E/CP8D included ('2', the tab's default).
+INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE])
+VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE', N'MY', N'CIMB'),
+ (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE', N'MY', N'CIMB')
+INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
+VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
+ (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'MY00001', N'NEW', '2020-01-06', '2020-01-06', 0, 4000), (N'MY00002', N'NEW', '2020-01-06', '2020-01-06', 0, 5500)
 INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])
@@ -69,7 +75,10 @@ VALUES (N'MYDEMO', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31',
 GO
 
 -- The Indonesian employees, Rp8,000,000 and Rp10,000,000 a month, single with no dependants (TK/0), with their BPJS
--- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO.
+-- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO;
+-- the income tax pay item INCO in rupiah that the employee add gives every Indonesian employee (EmployeeBAL.40), their
+-- service record of the period (the run files them under its company), and their employment record of tenure PERM
+-- (permanent, as the employment page saves it; SPT Masa counts employees by it).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [DOB], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE],
  [TAX_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
 VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'TK', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
@@ -79,6 +88,41 @@ VALUES (N'ID00001', N'NEW', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002'
 INSERT INTO [dbo].[EMP_BNK] ([TRANSACTIONID], [EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])
 VALUES (N'1', N'ID00001', N'7171', N'001', N'0021234567', 100, 0, N'T'), (N'1', N'ID00002', N'7171', N'001', N'0021234568', 100, 0, N'T')
 INSERT INTO [dbo].[EMP_CLD] ([EMP_NO], [DATE], [WORKCODE]) VALUES (N'ID00001', '2026-01-01', N'W'), (N'ID00002', '2026-01-01', N'W')
+INSERT INTO [dbo].[EMP_ALW] ([EMP_NO], [ALLOW_CODE], [IS_PCB], [CURR_CODE], [REPAYMENT_TIMES], [AMT], [IS_PAY_MONTHLY], [TAMT], [INCREMENTAL], [DESCRIPTION])
+VALUES (N'ID00001', N'INCO', N'A', N'RP', 0, 0, N'T', 0, 0, N'INCO'), (N'ID00002', N'INCO', N'A', N'RP', 0, 0, N'T', 0, 0, N'INCO')
+INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])
+VALUES (N'ID00001', N'202601', N'IDDEMO', 8000000, N'A'), (N'ID00002', N'202601', N'IDDEMO', 10000000, N'A')
+INSERT INTO [dbo].[EMPLOYMT] ([EMP_NO], [TENURE_SERV], [EFFECTIVE_DATE]) VALUES (N'ID00001', N'PERM', '2020-01-06'), (N'ID00002', N'PERM', '2020-01-06')
 INSERT INTO [dbo].[PGRP_TRX] ([PAY_GROUP], [YEAR], [PERIOD], [START_DATE], [MID_DATE], [END_DATE], [WORK_DAY1], [WORK_DAY2], [TOTAL])
 VALUES (N'IDDEMO', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)
+GO
+
+-- The pay groups MYDEMO and IDDEMO of the pay year, as STD (db/41_payrun.sql): the employee's payroll setup page finds
+-- the employee's pay group there; their working week and hours as their employees'.
+INSERT INTO [dbo].[PAYGROUPMASTER] ([PayGroup], [Year], [StartDate], [EndDate], [DayWorkPerWeek], [HourWorkPerYear], [AlternateWeekSame], [AdvancedSetting], [WeekSetting], [WorkingHours], [TotalWeek], [TotalDay], [PAYGROUPDESC])
+VALUES (N'MYDEMO', 2026, '2026-01-01', '2026-12-31', 5, 2288, N'T', N'F', N'1', N'8', 1, 7, N'Malaysia'),
+ (N'IDDEMO', 2026, '2026-01-01', '2026-12-31', 5, 2080, N'T', N'F', N'1', N'8', 1, 7, N'Indonesia')
+INSERT INTO [dbo].[PAYGROUPDETAILS] ([PayGroup], [Year], [WeekNumber], [Day1], [Day2], [Day3], [Day4], [Day5], [Day6], [Day7])
+VALUES (N'MYDEMO', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O'), (N'IDDEMO', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
+GO
+
+-- The codes the pages read: NONE of each category the employee add gives a new employee (N_EMSDetails: department,
+-- cost centre, category, occupation, division, grade, classification, tenure; section's is db/85), the nationality
+-- MY, the currency RP of the Indonesian pay items, the tenure PERM; the income tax deduction INCO of the pay year (its
+-- name in 024 ALLOWANCE's code list), which the Indonesian run and the pay item page read.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
+VALUES (N'NONE', N'None', N'DEP', 1), (N'NONE', N'None', N'CST', 1), (N'NONE', N'None', N'CAT', 1), (N'NONE', N'None', N'OCU', 1),
+ (N'NONE', N'None', N'DIV', 1), (N'NONE', N'None', N'OVL', 1), (N'NONE', N'None', N'CLS', 1), (N'NONE', N'None', N'TEN', 1),
+ (N'MY', N'MALAYSIAN', N'NAT', 1), (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1)
+INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2026', N'INCOME TAX DEDUCTION')
+GO
+
+-- The shipped employees' codes as the employee add writes them (NONE, N_EMSDetails.aspx.cs), and the Malaysian and
+-- Indonesian employees' career and service records of the period likewise: the reports select employees by them.
+UPDATE [dbo].[EMPLOYEE] SET [DEPARTMENT_CODE] = N'NONE', [COST_CENTRE_CODE] = N'NONE', [CATEGORY_CODE] = N'NONE', [OCCUPATION_CODE] = N'NONE', [DIVISION_CODE] = N'NONE',
+ [SECTION_CODE] = N'NONE', [GRADE] = N'NONE', [CLASSIFICATION_CODE] = N'NONE', [PROFESSION_CODE] = N'NONE', [JOB_BAND_CODE] = N'NONE'
+UPDATE [dbo].[EMP_PROS] SET [DEPARTMENT] = N'NONE', [COST_CENTRE] = N'NONE', [CATEGORY] = N'NONE', [OCCUPATION] = N'NONE', [DIVISION] = N'NONE', [SECTION] = N'NONE', [GRADE] = N'NONE'
+WHERE [EMP_NO] IN (N'MY00001', N'MY00002', N'ID00001', N'ID00002')
+UPDATE [dbo].[EMPSERV] SET [DEPARTMENT] = N'NONE', [COST_CENTRE] = N'NONE', [CATEGORY] = N'NONE', [OCCUPATION] = N'NONE', [DIVISION] = N'NONE', [SECTION] = N'NONE', [GRADE] = N'NONE'
+WHERE [EMP_NO] IN (N'MY00001', N'MY00002', N'ID00001', N'ID00002')
 GO
