@@ -1084,9 +1084,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             profileObj.Code = EPayrollSession.sCompanyProfileCode;
             profileObj.Esetup0.LoginCountry = EPayrollSession.Country;
             payPararClientObj.GetCustomizeSettingByProfileCode(ref profileObj, accesstoken);
+            empobj.Company.CompanyCountry.Profile = profileObj;
             
-            // Settings are copied only when the employee's company country profile object exists.
-            // Otherwise the birth-date checks are skipped and true is returned.
+            // Settings are copied only when the employee's company country profile object exists (the session's,
+            // loaded above). Otherwise the birth-date checks are skipped and true is returned.
             if (empobj.Company.CompanyCountry.Profile != null)
             {
                 empobj.Bonus_factor = profileObj.SystemSetting.bonusfactor;
