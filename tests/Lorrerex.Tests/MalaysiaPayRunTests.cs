@@ -186,6 +186,56 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// An employee master save (PayrollSetup/N_EMSDetails) of the seeded MY00001 as MYADMIN works her retirement date
+        /// out from the profile's retirement age (MYDEFAULT's 60, db/87: 2051-05-10 as seeded), so the next run still gives
+        /// her SOCSO (both shares) and EIS; the Payroll Report (Detail) of the run, on the page's own choices (every
+        /// department and cost centre of its lists), lists both seeded employees, whose codes are NONE as the add writes.
+        /// </summary>
+        [Fact]
+        public void EmployeeMasterSaveKeepsSocsoAndEisAndThePayrollReportListsTheRun()
+        {
+            var run = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+            DataTable before = Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @A", run);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string ems = "PayrollSetup/N_EMSDetails.aspx";
+                    string page = SetupSiteTests.Click(site, ems, site.Get(ems), null, new Dictionary<string, string> { { "ddlEmployeeID", "MY00001" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, ems, page, "btnSave"));
+                    Assert.Equal(new DateTime(2051, 5, 10), Convert.ToDateTime(Read("SELECT RETIRE_AGE_DATE FROM EMPLOYEE WHERE EMP_NO = @A", run).Rows[0][0]));
+
+                    page = site.Get("Payroll/process.aspx");
+                    Assert.Contains("Employee Code[MY00001] - Processed", site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } }));
+                    DataTable pay = Read("SELECT PAYCODE, AMT_EE, AMT_ER FROM P_HTRX WHERE EMPCODE = @A AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE IN ('SOCSO_EMP', 'EIS_EMP') ORDER BY PAYCODE", run);
+                    Assert.Equal(new[] { "EIS_EMP -7.9 7.9", "SOCSO_EMP -19.75 69.15" }, pay.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim() + " " + Convert.ToDouble(r[1]) + " " + Convert.ToDouble(r[2])));
+
+                    const string report = "ReportFlex/PayRollIndex.aspx";
+                    page = site.Get(report);
+                    Dictionary<string, string> form = SetupSiteTests.Form(page);
+                    form["ckbCycle1$0"] = "E";
+                    form["ddlReportType"] = "D";
+                    form["btnExcelExport"] = "btnExcelExport";
+                    string book = WebSite.WorkbookText(site.PostBackForFile(report, page, form));
+                    Assert.Contains("PAYROLL REPORT (DETAIL)", book);
+                    Assert.Contains("MY00001\tBasic Salary\t4000", book);
+                    Assert.Contains("MY00002\tBasic Salary\t5500", book);
+                }
+            }
+            finally
+            {
+                // what the run writes and the save's audit rows; the employee's row as it was
+                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+                DataRow row = before.Rows[0];
+                var columns = before.Columns.Cast<DataColumn>().Where(c => c.ColumnName.ToUpper() != "ID").ToList();
+                TestDatabase.Run(columns.ToDictionary(c => "@" + c.ColumnName, c => row[c]),
+                    "UPDATE EMPLOYEE SET " + string.Join(", ", columns.Select(c => "[" + c.ColumnName + "] = @" + c.ColumnName)) + " WHERE EMP_NO = @EMP_NO");
+            }
+        }
+
         private void PayRun(bool transfer)
         {
             const string period = "202603";

@@ -17,7 +17,7 @@ namespace Lorrerex.Tests
     {
 
         /// <summary>The fields a browser posts with the page's form as it stands (inputs, checked boxes, selected options).</summary>
-        private static Dictionary<string, string> Form(string html)
+        internal static Dictionary<string, string> Form(string html)
         {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(html, "<input\\b[^>]*>"))
@@ -55,7 +55,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>Posts the page's form with the fields (by control ID) changed, clicking the button (by ID) if one is named.</summary>
-        private static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
+        internal static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
         {
             var form = Form(html);
             if (fields != null)
