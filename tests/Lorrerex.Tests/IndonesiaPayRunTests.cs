@@ -151,5 +151,38 @@ namespace Lorrerex.Tests
  DELETE FROM INCO_CALC WHERE EMP_NO = @E", period);
             }
         }
+
+        /// <summary>
+        /// The BPJS Contribution Detail (ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja) of the seeded run as IDADMIN, for
+        /// company IDDEMO chosen in its selection dialog and the department NONE of its list (the seeded employees' code, as
+        /// the employee add writes it): both seeded employees are listed with their wages.
+        /// </summary>
+        [Fact]
+        public void BpjsContributionDetailListsBothSeededEmployees()
+        {
+            var run = new Dictionary<string, object> { { "@A", "ID00001" }, { "@B", "ID00002" }, { "@U", "IDADMIN" } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    string page = site.Get("Payroll/process.aspx");
+                    Assert.Contains("Processed [2] employee(s) successful!", site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } }));
+                    const string selection = "UserControls/ucDefaultSelection.aspx";
+                    Assert.Contains("Selection successful.", site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "ddlCompanySelect", "IDDEMO" }, { "btnOK", "btnOK" } }));
+                    const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
+                    page = site.Get(path);
+                    Assert.Contains("value=\"NONE\"", page);
+                    string sheet = WebSite.WorkbookText(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlDeparment", "NONE" }, { "btnGenerateExcel", "btnGenerateExcel" } }));
+                    Assert.Contains("\tID00001\tBUDI SANTOSO\t10/05/1991\t8000000\t", sheet);
+                    Assert.Contains("\tID00002\tSITI RAHAYU\t17/08/1990\t10000000\t", sheet);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM INCO_CALC WHERE EMP_NO IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+            }
+        }
     }
 }
