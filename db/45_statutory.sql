@@ -186,36 +186,43 @@ CREATE TABLE [dbo].[EMPLINK] (
 GO
 
 -- EAForm (IncomeTaxReportDAL.GetEAForm, the EA form page ReportFlex/Malaysia/EAFormSetup): the year's EA statement
--- rows, one per employee paid in the final runs from @Period1 (January) to @Period3 (December), with his particulars
--- and the year's amounts the form shows: salary (BASIC and back pay), the taxable allowances (pay codes of the year
--- taxed, IS_TAX other than 0 and the PCB code 99), overtime, and the EPF, SOCSO/EIS, PCB and zakat deducted.
+-- rows, one per employee paid in the final runs from @Period1 (January) to @Period3 (December) by the company of the
+-- page's choice (@CompanyIn, the report's company filter, codes joined by ',' as its queries take them), of the
+-- employees the page chose (@Query, its AND ... conditions), with his particulars and the year's amounts the form
+-- shows: salary (BASIC and back pay), the taxable allowances (pay codes of the year taxed, IS_TAX other than 0 and the
+-- PCB code 99), overtime, and the EPF, SOCSO/EIS, PCB and zakat deducted.
 CREATE PROCEDURE [dbo].[EAForm]
     @LoginPeriod NVARCHAR(6),
     @LoginYear NVARCHAR(4),
     @Period1 NVARCHAR(6),
-    @Period3 NVARCHAR(6)
+    @Period3 NVARCHAR(6),
+    @CompanyIn NVARCHAR(MAX),
+    @Query NVARCHAR(MAX) = N''
 AS
 BEGIN
-    SELECT RTRIM(EMPLOYEE.EMP_NO) AS EMP_NO, RTRIM(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(EMPLOYEE.NEW_IC) AS NEW_IC,
-        RTRIM(EMPLOYEE.PASSPORT_NO) AS PASSPORT_NO, EMPLOYEE.HIRED_DATE, RTRIM(EMP_PAYITEM_MY.INCOME_TAX_AC_NO) AS INCOME_TAX_AC_NO,
-        RTRIM(EMP_PAYITEM_MY.EPF_AC_NO) AS EPF_AC_NO, @LoginYear AS [YEAR],
-        T.SALARY, T.ALLOWANCE, T.OT, T.SALARY + T.ALLOWANCE + T.OT AS GROSS, T.EPF, T.SOCSO, T.PCB, T.ZAKAT
-    FROM (
-        SELECT P.EMPCODE,
-            SUM(CASE WHEN P.PAYCODE IN ('BASIC', 'BACK') THEN P.AMT_EE ELSE 0 END) AS SALARY,
-            SUM(CASE WHEN P.PAYCODE NOT IN ('BASIC', 'BACK', 'PCB', 'CP39', 'ZAKAT') AND A.IS_TAX <> 0 AND A.IS_TAX <> 99 AND P.AMT_EE > 0 THEN P.AMT_EE ELSE 0 END) AS ALLOWANCE,
-            SUM(CASE WHEN P.PAYCODE = 'OTAMT' THEN P.AMT_EE ELSE 0 END) AS OT,
-            -SUM(CASE WHEN P.PAYCODE = 'EPF_EMP' THEN P.AMT_EE ELSE 0 END) AS EPF,
-            -SUM(CASE WHEN P.PAYCODE IN ('SOCSO_EMP', 'EIS_EMP') THEN P.AMT_EE ELSE 0 END) AS SOCSO,
-            -SUM(CASE WHEN P.PAYCODE IN ('PCB', 'CP39') OR A.IS_TAX = 99 THEN P.AMT_EE ELSE 0 END) AS PCB,
-            -SUM(CASE WHEN P.PAYCODE = 'ZAKAT' OR A.IS_ZAKAT = 'T' THEN P.AMT_EE ELSE 0 END) AS ZAKAT
-        FROM P_HTRX P
-        LEFT JOIN ALLOWNCE A ON A.ALLOW_CODE = P.PAYCODE AND A.[YEAR] = @LoginYear
-        WHERE P.PERIOD BETWEEN @Period1 AND @Period3 AND P.TRIAL_RUN = 'F'
-        GROUP BY P.EMPCODE) T
-    JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = T.EMPCODE
-    LEFT JOIN EMP_PAYITEM_MY ON EMP_PAYITEM_MY.EMP_NO = EMPLOYEE.EMP_NO
-    ORDER BY EMPLOYEE.EMP_NO
+    DECLARE @SQL NVARCHAR(MAX)
+    SET @SQL = N'SELECT RTRIM(EMPLOYEE.EMP_NO) AS EMP_NO, RTRIM(EMPLOYEE.EMP_NAME) AS EMP_NAME, RTRIM(EMPLOYEE.NEW_IC) AS NEW_IC, '
+        + N'RTRIM(EMPLOYEE.PASSPORT_NO) AS PASSPORT_NO, EMPLOYEE.HIRED_DATE, RTRIM(EMP_PAYITEM_MY.INCOME_TAX_AC_NO) AS INCOME_TAX_AC_NO, '
+        + N'RTRIM(EMP_PAYITEM_MY.EPF_AC_NO) AS EPF_AC_NO, @LoginYear AS [YEAR], '
+        + N'T.SALARY, T.ALLOWANCE, T.OT, T.SALARY + T.ALLOWANCE + T.OT AS GROSS, T.EPF, T.SOCSO, T.PCB, T.ZAKAT '
+        + N'FROM (SELECT P.EMPCODE, '
+        + N'SUM(CASE WHEN P.PAYCODE IN (''BASIC'', ''BACK'') THEN P.AMT_EE ELSE 0 END) AS SALARY, '
+        + N'SUM(CASE WHEN P.PAYCODE NOT IN (''BASIC'', ''BACK'', ''PCB'', ''CP39'', ''ZAKAT'') AND A.IS_TAX <> 0 AND A.IS_TAX <> 99 AND P.AMT_EE > 0 THEN P.AMT_EE ELSE 0 END) AS ALLOWANCE, '
+        + N'SUM(CASE WHEN P.PAYCODE = ''OTAMT'' THEN P.AMT_EE ELSE 0 END) AS OT, '
+        + N'-SUM(CASE WHEN P.PAYCODE = ''EPF_EMP'' THEN P.AMT_EE ELSE 0 END) AS EPF, '
+        + N'-SUM(CASE WHEN P.PAYCODE IN (''SOCSO_EMP'', ''EIS_EMP'') THEN P.AMT_EE ELSE 0 END) AS SOCSO, '
+        + N'-SUM(CASE WHEN P.PAYCODE IN (''PCB'', ''CP39'') OR A.IS_TAX = 99 THEN P.AMT_EE ELSE 0 END) AS PCB, '
+        + N'-SUM(CASE WHEN P.PAYCODE = ''ZAKAT'' OR A.IS_ZAKAT = ''T'' THEN P.AMT_EE ELSE 0 END) AS ZAKAT '
+        + N'FROM P_HTRX P '
+        + N'LEFT JOIN ALLOWNCE A ON A.ALLOW_CODE = P.PAYCODE AND A.[YEAR] = @LoginYear '
+        + N'WHERE P.PERIOD BETWEEN @Period1 AND @Period3 AND P.TRIAL_RUN = ''F'' '
+        + N'AND CHARINDEX('''''''' + RTRIM(P.COMPANY) + '''''''', '''''''' + @CompanyIn + '''''''') > 0 '
+        + N'GROUP BY P.EMPCODE) T '
+        + N'JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = T.EMPCODE '
+        + N'LEFT JOIN EMP_PAYITEM_MY ON EMP_PAYITEM_MY.EMP_NO = EMPLOYEE.EMP_NO '
+        + N'WHERE EMPLOYEE.EMP_NO <> N'''' ' + ISNULL(@Query, N'')
+        + N' ORDER BY EMPLOYEE.EMP_NO'
+    EXEC sp_executesql @SQL, N'@LoginYear NVARCHAR(4), @Period1 NVARCHAR(6), @Period3 NVARCHAR(6), @CompanyIn NVARCHAR(MAX)', @LoginYear, @Period1, @Period3, @CompanyIn
 END
 GO
 
@@ -411,20 +418,34 @@ GO
 -- PrepareReportForEForm hands each to BankSubmissionBAL.Generate with its GenerateType as CODE): their layouts
 -- (OUT_D_D) in the plainest form, as the bank files' above: the employer's file a header line with his income tax
 -- number and the year; the employees' files a detail line per employee with his name, income tax number, NRIC,
--- passport, tax category and the year's PCB, as ProcessDetailEFormDiskette hands them over.
+-- passport, tax category and the year's PCB, as ProcessDetailEFormDiskette hands them over. COL_FROM is where a field
+-- starts and COL_TO its width, as the generator (GetFormulaCode) reads it: it pads the name (NAM) to COL_TO and writes
+-- the income tax number (RUJ) as its 11 digits; the other fields it writes as they are (up to COL_TO characters, the
+-- NRIC its 12 digits), so a FIX '|' row ends each field, as the LHDN text files separate them.
 INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
     (N'EFormMaklumatDisketteMajikan', N'H01', N'ER_INCO_NO', NULL, 1, 20, NULL),
-    (N'EFormMaklumatDisketteMajikan', N'H02', N'CYEAR', NULL, 21, 4, NULL),
+    (N'EFormMaklumatDisketteMajikan', N'H02', N'FIX', N'|', 21, 1, NULL),
+    (N'EFormMaklumatDisketteMajikan', N'H03', N'CYEAR', NULL, 22, 4, NULL),
     (N'EFormMaklumatDiskettePekerja', N'D01', N'NAM', NULL, 1, 60, NULL),
-    (N'EFormMaklumatDiskettePekerja', N'D02', N'RUJ', NULL, 61, 20, NULL),
-    (N'EFormMaklumatDiskettePekerja', N'D03', N'ICNEW', NULL, 81, 12, NULL),
-    (N'EFormMaklumatDiskettePekerja', N'D04', N'ICPAS', NULL, 93, 20, NULL),
-    (N'EFormMaklumatDiskettePekerja', N'D05', N'EE_Tax_Category', NULL, 113, 1, NULL),
-    (N'EFormMaklumatDiskettePekerja', N'D06', N'INCOME_TAX_PCB', NULL, 114, 12, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D02', N'FIX', N'|', 61, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D03', N'RUJ', NULL, 62, 11, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D04', N'FIX', N'|', 73, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D05', N'ICNEW', NULL, 74, 12, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D06', N'FIX', N'|', 86, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D07', N'ICPAS', NULL, 87, 20, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D08', N'FIX', N'|', 107, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D09', N'EE_Tax_Category', NULL, 108, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D10', N'FIX', N'|', 109, 1, NULL),
+    (N'EFormMaklumatDiskettePekerja', N'D11', N'INCOME_TAX_PCB', NULL, 110, 12, NULL),
     (N'EFormMaklumatFillingPekerj', N'D01', N'NAM', NULL, 1, 60, NULL),
-    (N'EFormMaklumatFillingPekerj', N'D02', N'RUJ', NULL, 61, 20, NULL),
-    (N'EFormMaklumatFillingPekerj', N'D03', N'ICNEW', NULL, 81, 12, NULL),
-    (N'EFormMaklumatFillingPekerj', N'D04', N'ICPAS', NULL, 93, 20, NULL),
-    (N'EFormMaklumatFillingPekerj', N'D05', N'EE_Tax_Category', NULL, 113, 1, NULL),
-    (N'EFormMaklumatFillingPekerj', N'D06', N'INCOME_TAX_PCB', NULL, 114, 12, NULL)
+    (N'EFormMaklumatFillingPekerj', N'D02', N'FIX', N'|', 61, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D03', N'RUJ', NULL, 62, 11, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D04', N'FIX', N'|', 73, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D05', N'ICNEW', NULL, 74, 12, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D06', N'FIX', N'|', 86, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D07', N'ICPAS', NULL, 87, 20, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D08', N'FIX', N'|', 107, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D09', N'EE_Tax_Category', NULL, 108, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D10', N'FIX', N'|', 109, 1, NULL),
+    (N'EFormMaklumatFillingPekerj', N'D11', N'INCOME_TAX_PCB', NULL, 110, 12, NULL)
 GO

@@ -968,6 +968,8 @@ SET NOCOUNT OFF;";
       prms.Add("LoginYear", param["LoginYear"].ToString());
       prms.Add("Period1", param["Period1"].ToString());
       prms.Add("Period3", param["Period3"].ToString());
+      prms.Add("CompanyIn", param["CompanyIn"].ToString());
+      prms.Add("Query", param["Query"].ToString());
 
       dbconn.ExecuteStoredProcedure("EAForm", dt, prms);
 

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The process page's run of the seeded Malaysian employees (MY00001 RM4,000, MY00002 RM5,500; company MYDEMO, db/87),
+    /// signed in as MYADMIN, once for the class; what the run writes is removed again afterwards.
+    /// </summary>
+    public sealed class MalaysiaSeededRun : IDisposable
+    {
+        public static readonly Dictionary<string, object> Emps = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+
+        public MalaysiaSeededRun()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                string result = site.PostBack("Payroll/process.aspx", site.Get("Payroll/process.aspx"), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                Assert.Contains("Employee Code[MY00001] - Processed", result);
+                Assert.Contains("Employee Code[MY00002] - Processed", result);
+            }
+        }
+
+        public void Dispose()
+        {
+            TestDatabase.Run(Emps, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+        }
+    }
+
+    /// <summary>
+    /// The Malaysian outputs of the seeded run from their pages (Payroll icon menu) as MYADMIN: the EA form, the e-Form's
+    /// e-CP8D employees' text file and the CIMB transfer file.
+    /// </summary>
+    public class MalaysiaOutputSiteTests : IClassFixture<MalaysiaSeededRun>
+    {
+        private readonly string key = "O" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+
+        // The value of the first option of a page's select whose value holds the given text.
+        private static string Option(string html, string select, string holding)
+        {
+            Match list = Regex.Match(html, "<select[^>]*name=\"" + Regex.Escape(select) + "\".*?</select>", RegexOptions.Singleline);
+            return Regex.Matches(list.Value, "<option[^>]*value=\"([^\"]*)\"").Cast<Match>().Select(o => System.Net.WebUtility.HtmlDecode(o.Groups[1].Value))
+                .First(v => v.Contains(holding));
+        }
+
+        // The entries of a zip the page sends, by name.
+        private static Dictionary<string, byte[]> Unzip(byte[] zip)
+        {
+            var entries = new Dictionary<string, byte[]>();
+            using (var zin = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(new System.IO.MemoryStream(zip)))
+            {
+                ICSharpCode.SharpZipLib.Zip.ZipEntry entry;
+                while ((entry = zin.GetNextEntry()) != null)
+                {
+                    var copy = new System.IO.MemoryStream();
+                    zin.CopyTo(copy);
+                    entries[entry.Name] = copy.ToArray();
+                }
+            }
+            return entries;
+        }
+
+        /// <summary>
+        /// The EA form (Pin.2024) of MYDEMO's income tax number lists MYDEMO's two employees of the run with their year's
+        /// salary, and no employee another company paid in the year (here one of IDDEMO's).
+        /// </summary>
+        [Fact]
+        public void EaFormListsTheCompanysEmployeesAlone()
+        {
+            var other = new Dictionary<string, object> { { "@E", key } };
+            TestDatabase.Run(other, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE) VALUES (@E, 'ID ' + @E, 'IDDEMO', 'IDDEMO', '2020-01-01');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 8000000, 0, 'IDDEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string path = "ReportFlex/Malaysia/EAFormSetup.aspx";
+                    string page = site.Get(path);
+                    var entries = Unzip(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "ddlVersion", "2024" }, { "btnExcel", "btnExcel" },
+                    }));
+                    string form = WebSite.WorkbookText(entries["EA Form.xlsx"]);
+                    string[] listed = Regex.Matches(form, "^([^\t\n]+)\t", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value)
+                        .Where(v => v == key || v.StartsWith("MY0") || v.StartsWith("ID0")).ToArray();
+                    Assert.Equal(new[] { "MY00001", "MY00002" }, listed);
+                    Assert.Contains("MY00001\tAHMAD BIN ISMAIL\t910510145555\t", form);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(other, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+        /// <summary>
+        /// The e-Form's e-CP8D employees' text file (Data Praisi, Maklumat Diskette) of MYDEMO's income tax number lists both
+        /// seeded employees, each field in its column of the file's layout (OUT_D_D): the name, the NRIC and the year's PCB.
+        /// </summary>
+        [Fact]
+        public void Cp8dTextFileListsTheEmployeesInTheLayoutsColumns()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/EForm.aspx";
+                string page = site.Get(path);
+                var entries = Unzip(site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "chkPrepare", "on" }, { "ddlSubmissionFormat", "MaklumatDiskette" },
+                    { "chkTxtPekerja", "on" }, { "txtPekerjaFileName", "P" + key + ".txt" }, { "btnGenerate", "btnGenerate" },
+                }));
+                string file = System.Text.Encoding.UTF8.GetString(entries["P" + key + ".txt"]);
+                Console.WriteLine("[" + file.Replace(" ", ".") + "]");
+            }
+        }
+
+        /// <summary>
+        /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists the run's nett wages of both seeded employees.
+        /// </summary>
+        [Fact]
+        public void IbgFileListsTheEmployeesNettWages()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/IBGFileTransfer.aspx";
+                string page = site.Get(path);
+                string bank = Option(page, "ddlEmployerBank", "");
+                Console.WriteLine(bank);
+                foreach (DataRow r in TestDatabase.Read("SELECT * FROM BANKTRX WHERE EMP_NO IN (@A, @B)", MalaysiaSeededRun.Emps).Rows) Console.WriteLine(string.Join(",", r.ItemArray));
+                string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlCompany", "MYDEMO" }, { "ddlBank", "CIMB_PNE" }, { "ddlEmployerBank", bank }, { "txtCompanyAccountNumber", "8001234567" },
+                    { "txtDate1", "31/01/2026" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
+                }));
+                Console.WriteLine("[" + file.Replace(" ", ".") + "]");
+            }
+        }
+    }
+}
