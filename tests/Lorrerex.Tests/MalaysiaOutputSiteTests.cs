@@ -67,8 +67,8 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The EA form (Pin.2024) of MYDEMO's income tax number lists MYDEMO's two employees of the run with their year's
-        /// salary, and no employee another company paid in the year (here one of IDDEMO's).
+        /// The EA form (Pin.2024) of MYDEMO's income tax number lists MYDEMO's two employees of the run (name and NRIC), and
+        /// no employee another company paid in the year (here one of IDDEMO's).
         /// </summary>
         [Fact]
         public void EaFormListsTheCompanysEmployeesAlone()
@@ -99,9 +99,12 @@ namespace Lorrerex.Tests
                 TestDatabase.Run(other, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
         /// <summary>
         /// The e-Form's e-CP8D employees' text file (Data Praisi, Maklumat Diskette) of MYDEMO's income tax number lists both
-        /// seeded employees, each field in its column of the file's layout (OUT_D_D): the name, the NRIC and the year's PCB.
+        /// seeded employees, each field in its column of the file's layout (OUT_D_D, COL_FROM and COL_TO): the name, the
+        /// income tax number's 11 digits and the NRIC, then the fields written as they are, each after its '|', the year's
+        /// PCB last.
         /// </summary>
         [Fact]
         public void Cp8dTextFileListsTheEmployeesInTheLayoutsColumns()
@@ -116,31 +119,58 @@ namespace Lorrerex.Tests
                     { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "chkPrepare", "on" }, { "ddlSubmissionFormat", "MaklumatDiskette" },
                     { "chkTxtPekerja", "on" }, { "txtPekerjaFileName", "P" + key + ".txt" }, { "btnGenerate", "btnGenerate" },
                 }));
-                string file = System.Text.Encoding.UTF8.GetString(entries["P" + key + ".txt"]);
-                Console.WriteLine("[" + file.Replace(" ", ".") + "]");
+                string[] lines = System.Text.Encoding.UTF8.GetString(entries["P" + key + ".txt"]).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                DataTable layout = TestDatabase.Read("SELECT FORMULA_CODE, COL_FROM, COL_TO FROM OUT_D_D WHERE CODE = 'EFormMaklumatDiskettePekerja' AND FORMULA_CODE <> 'FIX' ORDER BY RECORDTYPE");
+                Func<string, string, string> column = (line, code) =>
+                {
+                    DataRow field = layout.Select("FORMULA_CODE = '" + code + "'").Single();
+                    return line.Substring(Convert.ToInt32(field["COL_FROM"]) - 1, Convert.ToInt32(field["COL_TO"]));
+                };
+                foreach (string[] emp in new[] { new[] { "AHMAD BIN ISMAIL", "910510145555", "50.00" }, new[] { "TAN WEI MING", "880312105678", "152.50" } })
+                {
+                    string line = lines.Single(l => l.StartsWith(emp[0] + " "));
+                    Assert.Equal(emp[0].PadRight(60), column(line, "NAM"));
+                    Assert.Matches("^[0-9]{11}$", column(line, "RUJ"));
+                    Assert.Equal(emp[1], column(line, "ICNEW"));
+                    string[] cells = line.Split('|');
+                    Assert.Equal(layout.Rows.Count, cells.Length);
+                    Assert.Equal(emp[2], cells.Last());
+                }
             }
         }
 
         /// <summary>
-        /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists the run's nett wages of both seeded employees.
+        /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists both seeded employees with the run's nett
+        /// wages (RM3,482.35 and RM4,704.35).
         /// </summary>
         [Fact]
         public void IbgFileListsTheEmployeesNettWages()
         {
-            using (var site = new WebSite())
+            DataTable texts = TestDatabase.Read("SELECT FIELDTYPE, [VALUE] FROM OUTDSK_IBG_D WHERE CODE = 'CIMB_PNE' AND FIELDTYPE IN ('H11', 'H12')");
+            try
             {
-                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
-                const string path = "ReportFlex/Malaysia/IBGFileTransfer.aspx";
-                string page = site.Get(path);
-                string bank = Option(page, "ddlEmployerBank", "");
-                Console.WriteLine(bank);
-                foreach (DataRow r in TestDatabase.Read("SELECT * FROM BANKTRX WHERE EMP_NO IN (@A, @B)", MalaysiaSeededRun.Emps).Rows) Console.WriteLine(string.Join(",", r.ItemArray));
-                string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
+                using (var site = new WebSite())
                 {
-                    { "ddlCompany", "MYDEMO" }, { "ddlBank", "CIMB_PNE" }, { "ddlEmployerBank", bank }, { "txtCompanyAccountNumber", "8001234567" },
-                    { "txtDate1", "31/01/2026" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
-                }));
-                Console.WriteLine("[" + file.Replace(" ", ".") + "]");
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string path = "ReportFlex/Malaysia/IBGFileTransfer.aspx";
+                    string page = site.Get(path);
+                    string bank = Option(page, "ddlEmployerBank", "|");
+                    string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompany", "MYDEMO" }, { "ddlBank", "CIMB_PNE" }, { "ddlEmployerBank", bank }, { "txtCompanyAccountNumber", bank.Split('|')[0] },
+                        { "txtDate1", "31/01/2026" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
+                    }));
+                    string[] lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.EndsWith("3482.35", lines.Single(l => l.Contains("AHMAD BIN ISMAIL")).TrimEnd());
+                    Assert.EndsWith("4704.35", lines.Single(l => l.Contains("TAN WEI MING")).TrimEnd());
+                }
+            }
+            finally
+            {
+                // the format's header texts (the page keeps the entered ones there) as they were
+                foreach (DataRow text in texts.Rows)
+                    TestDatabase.Run(new Dictionary<string, object> { { "@V", text["VALUE"] }, { "@T", text["FIELDTYPE"] } },
+                        "UPDATE OUTDSK_IBG_D SET [VALUE] = @V WHERE CODE = 'CIMB_PNE' AND FIELDTYPE = @T");
             }
         }
     }
