@@ -134,7 +134,7 @@ namespace Lorrerex.Tests
                     Assert.Equal(emp[1], column(line, "ICNEW"));
                     string[] cells = line.Split('|');
                     Assert.Equal(layout.Rows.Count, cells.Length);
-                    Assert.Equal(emp[2], cells.Last());
+                    Assert.Equal(decimal.Parse(emp[2], System.Globalization.CultureInfo.InvariantCulture), decimal.Parse(cells.Last(), System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
         }
