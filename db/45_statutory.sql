@@ -187,10 +187,10 @@ GO
 
 -- EAForm (IncomeTaxReportDAL.GetEAForm, the EA form page ReportFlex/Malaysia/EAFormSetup): the year's EA statement
 -- rows, one per employee paid in the final runs from @Period1 (January) to @Period3 (December) by the company of the
--- page's choice (@CompanyIn, the report's company filter, codes joined by ',' as its queries take them), of the
--- employees the page chose (@Query, its AND ... conditions), with his particulars and the year's amounts the form
--- shows: salary (BASIC and back pay), the taxable allowances (pay codes of the year taxed, IS_TAX other than 0 and the
--- PCB code 99), overtime, and the EPF, SOCSO/EIS, PCB and zakat deducted.
+-- page's choice (@CompanyIn, the company filter all the report's queries take), of the employees the page chose
+-- (@Query, its AND ... conditions), with his particulars and the year's amounts the form shows: salary (BASIC and back
+-- pay), the taxable allowances (pay codes of the year taxed, IS_TAX other than 0 and the PCB code 99), overtime, and
+-- the EPF, SOCSO/EIS, PCB and zakat deducted.
 CREATE PROCEDURE [dbo].[EAForm]
     @LoginPeriod NVARCHAR(6),
     @LoginYear NVARCHAR(4),
