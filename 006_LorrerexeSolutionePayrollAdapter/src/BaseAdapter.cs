@@ -6,7 +6,8 @@ using Lorrerex.DbUtil;
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
     /// <summary>
-    /// Base of the ePayroll adapters: the module setup values (CFG_PARAM, by code and module) and
+    /// Base of the ePayroll adapters: the module setup values (CFG_PARAM, by code and module; those of
+    /// module ePayroll are E_SETUP0's, by parameter and category, where the settings page keeps them) and
     /// the load of one table's rows by a key column into the connection's data set.
     /// </summary>
     public partial class BaseAdapter
@@ -22,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         }
 
         /// <summary>
-        /// VALUE1 of the setup parameter, or an empty string where there is none.
+        /// VALUE1 (E_SETUP0: VALUE) of the setup parameter, or an empty string where there is none.
         /// </summary>
         public string LoadSetupParam(string sCode, string sModule)
         {
@@ -30,7 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         }
 
         /// <summary>
-        /// DESCRIPTION of the setup parameter, or an empty string where there is none.
+        /// DESCRIPTION (E_SETUP0: MEMO) of the setup parameter, or an empty string where there is none.
         /// </summary>
         public string LoadSetupParamDesc(string sCode, string sModule)
         {
@@ -51,7 +52,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("@CODE", sCode);
                 parameters.Add("@MODULE", sModule);
-                dbConn.FillTable("SELECT [" + sColumn + "] FROM CFG_PARAM WHERE CODE = @CODE AND MODULE = @MODULE", dbConn.dbTrans, dt, parameters);
+                if (sModule == "ePayroll")
+                    dbConn.FillTable("SELECT [" + (sColumn == "VALUE1" ? "VALUE" : "MEMO") + "] FROM E_SETUP0 WHERE [PARAM] = @CODE AND CATEGORY = @MODULE", dbConn.dbTrans, dt, parameters);
+                else
+                    dbConn.FillTable("SELECT [" + sColumn + "] FROM CFG_PARAM WHERE CODE = @CODE AND MODULE = @MODULE", dbConn.dbTrans, dt, parameters);
                 return dt.Rows.Count > 0 ? dt.Rows[0][0].ToString().Trim() : string.Empty;
             }
             finally

@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
     public partial class BaseAdapter : Lorrerex.eSolution.ePayroll.Adapters.BaseAdapter
     {
         /// <summary>
-        /// DESCRIPTION of the CFG_PARAM row of sCode in sModule, or "".
+        /// DESCRIPTION of the CFG_PARAM row of sCode in sModule (module ePayroll: MEMO of E_SETUP0's), or "".
         /// </summary>
         public string LoadCfgParamDesc(string sCode, string sModule)
         {
