@@ -119,6 +119,87 @@ namespace Lorrerex.Tests
             }
         }
 
+        // A page's form as the browser posts it back: its text boxes and its lists' chosen items, with the given fields.
+        private static Dictionary<string, string> Form(string html, Dictionary<string, string> fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"text\" value=\"([^\"]*)\" name=\"([^\"]+)\""))
+                form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<select name=\"([^\"]+)\"[^>]*>\\s*<option (?:selected=\"selected\" )?value=\"([^\"]*)\"(?:(?!</select>)[\\s\\S])*?(?:<option selected=\"selected\" value=\"([^\"]*)\"|</select>)"))
+                form[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            return form;
+        }
+
+        /// <summary>
+        /// Indonesian income tax (PPh 21) from its setup to the run and the form, as IDADMIN for IDDEMO 2026: the tax setup
+        /// page (PayrollCodeSetup/N_JstAndJamsostek) saves the company's first setup at Indonesia's rates
+        /// (InsertIncomeTaxRates), and saved again with its bracket grid shown keeps what its boxes and lists show; the
+        /// process page's run then writes each seeded employee's INCO line as the page's TAX brackets give on the year's
+        /// taxable income (gross less job cost, JHT and JP and the PTKP of status 0, down to the thousand), a twelfth of
+        /// it and 20% more without a tax number; and Form 1721-A1 of the run (Payroll > Income Tax (Indonesia)) shows it.
+        /// </summary>
+        [Fact]
+        public void TaxSetupPageGivesTheRunsPph21LineAndForm1721A1()
+        {
+            string[] emps = { "ID00001", "ID00002" };
+            var run = new Dictionary<string, object> { { "@A", emps[0] }, { "@B", emps[1] }, { "@U", "IDADMIN" }, { "@C", "IDDEMO" }, { "@Y", "2026" } };
+            Assert.Empty(Read("SELECT ID FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y", run).Rows);
+            bool rates2024 = Read("SELECT ID FROM INDO_TAX_2024 WHERE [YEAR] = @Y", run).Rows.Count > 0;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string setup = "PayrollCodeSetup/N_JstAndJamsostek.aspx";
+                    string page = site.PostBack(setup, site.Get(setup), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyCode" }, { "ddlCompanyCode", "IDDEMO" } });
+                    page = site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "btnSave", "btnSave" } }));
+                    Assert.Contains("value=\"0.24\" name=\"txtJKK\"", page);
+                    page = site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "__EVENTTARGET", "rdoIncomeTax" }, { "rdoIncomeTax", "T" } }));
+                    Assert.Contains("value=\"60000000\" name=\"gvIncomeTax$ctl02$txtToAmount\"", page);
+                    site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "rdoIncomeTax", "T" }, { "btnSave", "btnSave" } }));
+                    Assert.Equal(new[] { "C1 1", "C11 1", "C15 0", "JKK 0.24", "NEE 1", "NER 4", "TAT 5", "TAX 5" },
+                        Read("SELECT FORWHAT, FM_AMOUNT, _PERCENT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND FORWHAT IN ('C1', 'C11', 'C15', 'JKK', 'NEE', 'NER') OR FORWHAT IN ('TAX', 'TAT') AND FM_AMOUNT = 0 AND COMPANY_CODE = @C", run)
+                            .Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim() + " " + (r[0].ToString().StartsWith("TA") ? r[2] : r[1])).OrderBy(s => s, StringComparer.Ordinal));
+
+                    string process = site.Get("Payroll/process.aspx");
+                    Assert.Contains("Processed [2] employee(s) successful!", site.PostBack("Payroll/process.aspx", process, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } }));
+                    DataTable pay = Read("SELECT EMPCODE, PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E'", run);
+                    DataTable brackets = Read("SELECT FM_AMOUNT, TO_AMOUNT, _PERCENT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND FORWHAT = 'TAX'", run);
+                    double relief = Convert.ToDouble(Read("SELECT FM_AMOUNT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND FORWHAT = 'PRT' AND _PERCENT = 0", run).Rows[0][0]);
+                    var inco = new List<double>();
+                    foreach (string emp in emps)
+                    {
+                        Func<string, double> line = code => Convert.ToDouble(pay.Select("EMPCODE = '" + emp + "' AND PAYCODE = '" + code + "'").Single()["AMT_EE"]);
+                        double taxable = Math.Floor(((line("GROSS_WAGE") - line("FWL") + line("CPFEMP") + line("JMP") - relief) * 12) / 1000) * 1000;
+                        double tax = brackets.Rows.Cast<DataRow>().Sum(b => Math.Max(0, Math.Min(taxable, Convert.ToDouble(b[1])) - Math.Max(0, Convert.ToDouble(b[0]) - 1)) * Convert.ToDouble(b[2]) / 100);
+                        Assert.Equal(-Math.Round(tax / 12 * 1.2), line("INCO"));
+                        inco.Add(-line("INCO"));
+                    }
+
+                    const string withholder = "ReportFlex/Indonesia/Form1721_A1.aspx";
+                    page = site.PostBack(withholder, site.Get(withholder), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompany" }, { "ddlCompany", "IDDEMO" } });
+                    Assert.Contains("Save Successfully!", site.PostBack(withholder, page, new Dictionary<string, string>
+                        { { "ddlCompany", "IDDEMO" }, { "txtName", "AGUS" }, { "txtNPWP", "01.234.567.8-901.000" }, { "txtDate", "31/12/2026" }, { "btnSave", "btnSave" } }));
+                    const string forms = "ReportFlex/Indonesia/IncomeTax.aspx";
+                    page = site.PostBack(forms, site.Get(forms), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", "3" } });
+                    string form = WebSite.WorkbookText(site.PostBackForFile(forms, page, new Dictionary<string, string> { { "ddlReportS", "3" }, { "btnExportExcel", "btnExportExcel" } }));
+                    for (int i = 0; i < 2; i++)
+                        Assert.Matches(emps[i] + "\t[^\n]*\t" + inco[i] + "\t", form);
+                }
+            }
+            finally
+            {
+                // the setup the page saved, the run's rows (as above) and the withholder saved for the form
+                TestDatabase.Run(run, @"DELETE FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y; DELETE FROM INDO1721_A1 WHERE COMPANY_CODE = @C AND [YEAR] = @Y;
+ DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM INCO_CALC WHERE EMP_NO IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+                if (!rates2024)
+                    TestDatabase.Run(run, "DELETE FROM INDO_TAX_2024 WHERE [YEAR] = @Y");
+            }
+        }
+
         /// <summary>
         /// An Indonesian end-of-month run for one employee writes the month's basic pay and the
         /// BPJS health (JKN) shares: the employee's and the employer's percentages of the salary.
