@@ -120,7 +120,7 @@ namespace Lorrerex.Tests
         }
 
         // A page's form as the browser posts it back: its text boxes and its lists' chosen items, with the given fields.
-        private static Dictionary<string, string> Form(string html, Dictionary<string, string> fields)
+        internal static Dictionary<string, string> Form(string html, Dictionary<string, string> fields)
         {
             var form = new Dictionary<string, string>();
             foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"text\" value=\"([^\"]*)\" name=\"([^\"]+)\""))

@@ -610,6 +610,38 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void MiscSetupSettingReachesTheHomePage()
+        {
+            // An ePayroll setting added and saved on the misc setup page (E_SETUP0, category ePayroll): the landing page
+            // notification switched on (VALUE 1) with its text (MEMO) is what the home page (IconMenu/Index) then shows.
+            // The settings table is put back as it was.
+            string notice = "Notice " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DataTable before = TestDatabase.Read("SELECT [PARAM], [VALUE], MEMO, CATEGORY, DESCR, SUB_CATEGORY, SORT_ORDER FROM E_SETUP0");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Utility/miscsetup.aspx?category=ePayroll";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "txtParamPwd", "SHOWPARAM" }, { "btnSave", "btnSave" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "txtParam", "landing-page-notification" }, { "btnAdd", "btnAdd" } });
+                    string row = Regex.Match(page, "<td>landing-page-notification</td><td><input type=\"text\" name=\"(DataGrid1\\$ctl\\d+\\$)txtMemo\"").Groups[1].Value;
+                    Assert.NotEqual("", row);
+                    Assert.Contains("The setting has been saved.", site.PostBack(path, page, IndonesiaPayRunTests.Form(page, new Dictionary<string, string>
+                        { { row + "txtMemo", notice }, { row + "txtValue", "1" }, { "btnSave", "btnSave" } })));
+                    Assert.Contains(notice, site.Get("IconMenu/Index.aspx"));
+                }
+            }
+            finally
+            {
+                TestDatabase.Run("DELETE FROM E_SETUP0");
+                foreach (DataRow r in before.Rows)
+                    TestDatabase.Run(new Dictionary<string, object> { { "@P", r[0] }, { "@V", r[1] }, { "@M", r[2] }, { "@C", r[3] }, { "@D", r[4] }, { "@S", r[5] }, { "@O", r[6] } },
+                        "INSERT INTO E_SETUP0 ([PARAM], [VALUE], MEMO, CATEGORY, DESCR, SUB_CATEGORY, SORT_ORDER) VALUES (@P, @V, @M, @C, @D, @S, @O)");
+            }
+        }
+
+        [Fact]
         public void TerminationReportListsTheEmployeeTerminatedAsInactive()
         {
             // An employee of its own terminated as inactive (PURGE) in the signed-in period: the termination report

@@ -50,6 +50,7 @@
         <asp:LinkButton ID="linkResigned" runat="server" Text="Resigned" />
         <asp:Label ID="lblTerminate" runat="server" />
         <asp:Label ID="lblGreeting" runat="server" />
+        <div id="divNotification"><%= Notification %></div>
         <div id="span1" runat="server"></div>
         <asp:Label ID="lblLastAction" runat="server" />
         <asp:HiddenField ID="hfPopup" runat="server" />
