@@ -9,7 +9,7 @@ using static Lorrerex.Tests.TestDatabase;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The GIRO page's cover reports (019 Bank/Default, CFG_PARAM BankExportVersion "flexcel") over HTTP on the
+    /// The GIRO page's cover reports (019 Bank/Default, E_SETUP0 BankExportVersion "flexcel") over HTTP on the
     /// started program, signed in as ADMIN.
     /// </summary>
     public class BankCoverSiteTests
@@ -25,9 +25,9 @@ namespace Lorrerex.Tests
             {
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM OUTDSK_H WHERE CODE = 'STDCVR'",
-                "DELETE FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'",
+                "DELETE FROM E_SETUP0 WHERE [PARAM] = 'BankExportVersion' AND CATEGORY = 'ePayroll'",
             };
-            System.Data.DataTable setting = Read("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'");
+            System.Data.DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'BankExportVersion' AND CATEGORY = 'ePayroll'");
             System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
             try
             {
@@ -36,7 +36,7 @@ namespace Lorrerex.Tests
                     "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '4445556669', 100)",
                     "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '4445556669', 2345.67, 2345.67)",
                     "INSERT INTO OUTDSK_H (CODE, IS_HIDDEN, [DESC], IS_MULTI) VALUES ('STDCVR', 'N', 'STANDARD TRANSFER', 'N')",
-                    "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', 'flexcel')");
+                    "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankExportVersion', 'ePayroll', 'flexcel')");
                 using (var site = new WebSite())
                 {
                     site.SignIn();
@@ -62,7 +62,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 if (setting.Rows.Count > 0)
-                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+                    Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankExportVersion', 'ePayroll', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
                 Run(new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } },
                     "UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'");
             }

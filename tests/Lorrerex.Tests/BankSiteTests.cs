@@ -278,7 +278,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // The GIRO file page's cover report (Bank/Default, ButtonExcel; CFG_PARAM BankExportVersion "flexcel"): for the DBS
+        // The GIRO file page's cover report (Bank/Default, ButtonExcel; E_SETUP0 BankExportVersion "flexcel"): for the DBS
         // format and the company, 006 BankExportEngine.processBankExportAttachRpt_Flexcel fills the bank control report
         // (Bank/FlexcelReports/DBS/DBS.xls) with the company's name, the value date and the run's transfer count and
         // amount, which count the account paid by bank in the login period's cycle.
@@ -289,15 +289,15 @@ namespace Lorrerex.Tests
             string[] cleanup =
             {
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
-                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM E_SETUP0 WHERE [PARAM] = 'BankExportVersion' AND CATEGORY = 'ePayroll'",
             };
-            System.Data.DataTable setting = Read("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'BankExportVersion' AND MODULE = 'ePayroll'");
+            System.Data.DataTable setting = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'BankExportVersion' AND CATEGORY = 'ePayroll'");
             System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
             Run(cleanup);
             Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, COMPANYCODE) VALUES ('" + emp + "', 'Cover Chan " + emp + "', 'S2345679B', 'DEMO')",
                 "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '4445556668', 100)",
                 "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '4445556668', 1900.50, 1900.50)",
-                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', 'flexcel')");
+                "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankExportVersion', 'ePayroll', 'flexcel')");
             try
             {
                 using (var site = new WebSite())
@@ -324,7 +324,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 if (setting.Rows.Count > 0)
-                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankExportVersion', 'ePayroll', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+                    Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankExportVersion', 'ePayroll', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
                 var db = new DbConnect();
                 Assert.True(db.OpenConnection(Token), db.ErrMsg);
                 db.ExecuteNonQuery("UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'", false, new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } });
@@ -344,13 +344,13 @@ namespace Lorrerex.Tests
             {
                 "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM OUTDSK_UI WHERE COMPONENT = 'cbxEncryption' AND CODE = 'DBS'",
-                "DELETE FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'", "DELETE FROM BANK_EXPORT_PARAMETER WHERE CODE = 'DBS'",
+                "DELETE FROM E_SETUP0 WHERE [PARAM] IN ('BankEncryption', 'BankEncryptFilePath') AND CATEGORY = 'ePayroll'", "DELETE FROM BANK_EXPORT_PARAMETER WHERE CODE = 'DBS'",
             };
             // the settings this test sets: put back after as they were
             var db = new DbConnect();
             Assert.True(db.OpenConnection(Token), db.ErrMsg);
             var settings = new System.Data.DataTable();
-            db.FillTable("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE CODE IN ('BankEncryption', 'BankEncryptFilePath') AND MODULE = 'ePayroll'", false, ref settings);
+            db.FillTable("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE [PARAM] IN ('BankEncryption', 'BankEncryptFilePath') AND CATEGORY = 'ePayroll'", false, ref settings);
             db.CloseConnection();
             Run(cleanup);
 
@@ -369,8 +369,8 @@ namespace Lorrerex.Tests
                 "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('" + emp + "', '7171', '081', '5556667778', 100)",
                 "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '7171', '5556667778', 1200.5, 1200.5)",
                 "INSERT INTO OUTDSK_UI (COMPONENT, CODE, COMPONENTVALUE, LABELTEXT) VALUES ('cbxEncryption', 'DBS', '', 'Encryption :')",
-                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryption', 'ePayroll', 'DBS,PGP')",
-                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('BankEncryptFilePath', 'ePayroll', '" + folder + "')");
+                "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankEncryption', 'ePayroll', 'DBS,PGP')",
+                "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('BankEncryptFilePath', 'ePayroll', '" + folder + "')");
             System.Data.DataTable exportDate = Read("SELECT BANK_EXPORT_DATE FROM PAYPARA1 WHERE PROFILECODE = 'DEFAULT'");
             try
             {
@@ -406,7 +406,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 foreach (System.Data.DataRow row in settings.Rows)
-                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1].ToString().Replace("'", "''") + "')");
+                    Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1].ToString().Replace("'", "''") + "')");
                 Run(new Dictionary<string, object> { { "@D", exportDate.Rows.Count > 0 ? exportDate.Rows[0][0] : DBNull.Value } }, "UPDATE PAYPARA1 SET BANK_EXPORT_DATE = @D WHERE PROFILECODE = 'DEFAULT'");
                 Directory.Delete(folder, true);
             }

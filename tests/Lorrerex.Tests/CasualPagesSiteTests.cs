@@ -23,10 +23,10 @@ namespace Lorrerex.Tests
         [Fact]
         public void BatchNumberSetupPageSavesANewBatchNumber()
         {
-            DataTable mapping = Read("SELECT VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'casual_batch_mapping'");
-            string[] cleanup = { "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE IN ('CBSITE1', 'CBSITE2')", "DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'casual_batch_mapping'" };
+            DataTable mapping = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'casual_batch_mapping'");
+            string[] cleanup = { "DELETE FROM CODE WHERE CATEGORY = 'BAT' AND CODE IN ('CBSITE1', 'CBSITE2')", "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'casual_batch_mapping'" };
             Run(cleanup);
-            Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('ePayroll', 'casual_batch_mapping', 'dep')",
+            Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'casual_batch_mapping', 'dep')",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('CBSITE2', 'CASUAL BATCH SITE OLD', 'BAT', 0)");
             try
             {
@@ -58,7 +58,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 if (mapping.Rows.Count > 0)
-                    Run(new Dictionary<string, object> { { "@VALUE1", mapping.Rows[0][0] } }, "INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('ePayroll', 'casual_batch_mapping', @VALUE1)");
+                    Run(new Dictionary<string, object> { { "@VALUE1", mapping.Rows[0][0] } }, "INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'casual_batch_mapping', @VALUE1)");
             }
         }
 
@@ -189,15 +189,15 @@ namespace Lorrerex.Tests
         [Fact]
         public void CasualTransferPayrollPageHandsTheCasualPayOverAsAnAllowance()
         {
-            DataTable settings = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('casual_targetdb', 'casual_target_allowcode')");
+            DataTable settings = Read("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('casual_targetdb', 'casual_target_allowcode')");
             string[] cleanup =
             {
                 "DELETE FROM TABLE_REF WHERE EMP_NO = 'CTSITE1'", "DELETE FROM CASUAL WHERE EMPCODE = 'CTSITE1'", "DELETE FROM EMPLOYMT WHERE EMP_NO = 'CTSITE1'",
-                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CTSITE1'", "DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('casual_targetdb', 'casual_target_allowcode')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'CTSITE1'", "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('casual_targetdb', 'casual_target_allowcode')",
             };
             Run(cleanup);
-            Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('casual_targetdb', 'ePayroll', 'DEMO')",
-                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('casual_target_allowcode', 'ePayroll', 'BONU')",
+            Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('casual_targetdb', 'ePayroll', 'DEMO')",
+                "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('casual_target_allowcode', 'ePayroll', 'BONU')",
                 "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_TYPE, WORKER_TYPE, COMPANYCODE, COMPANY_CODE) VALUES ('CTSITE1', 'CASUAL TRANSFER SITE TEST', '2020-01-06', 'MONTHLY', 'C', 'DEMO', 'DEMO')",
                 "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('CTSITE1', 'INT', '2020-01-06')",
                 "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, PDATE, RATE, [HOUR], AMOUNT, TOTAL_AMOUNT, COMPANYCODE) VALUES ('CTSITE1', '202601', 'E', 'CTSITE1', '2026-01-10', 10, 8, 80, 80, 'DEMO')",
@@ -221,7 +221,7 @@ namespace Lorrerex.Tests
             {
                 Run(cleanup);
                 foreach (DataRow s in settings.Rows)
-                    Run(new Dictionary<string, object> { { "@CODE", s[0] }, { "@VALUE1", s[1] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES (@CODE, 'ePayroll', @VALUE1)");
+                    Run(new Dictionary<string, object> { { "@CODE", s[0] }, { "@VALUE1", s[1] } }, "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES (@CODE, 'ePayroll', @VALUE1)");
             }
         }
     }

@@ -8,7 +8,7 @@ using static Lorrerex.Tests.TestDatabase;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The payslips' FlexCel layout (CFG_PARAM PayslipVersion flexcel: Reports/Payslip/PayslipModal and its templates
+    /// The payslips' FlexCel layout (E_SETUP0 PayslipVersion flexcel: Reports/Payslip/PayslipModal and its templates
     /// payslip.xls, payslip4.0.xls, payslip5.5.xls) over HTTP, signed in as ADMIN, on RPS00001's pay of 202601 cycle E
     /// (db/43_reports.sql: basic $3,200, transport $150, CPF $670/$578.20, so his nett wage is $2,680); the Malaysian
     /// templates (payslipMY.xls, payslip5.5MY.xls, MalaysiaA4V2/payslipMYV2.xls) signed in to a Malaysian profile.
@@ -18,13 +18,13 @@ namespace Lorrerex.Tests
         /// <summary>Exports the page's payslip PDF with the FlexCel layout switched on, then restores the setting.</summary>
         private static string FlexPdf(string page, Dictionary<string, string> fields, string emp = "RPS00001", string user = "ADMIN", string password = "Admin#2026")
         {
-            var kept = Read("SELECT VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'");
+            var kept = Read("SELECT [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'PayslipVersion'");
             // The page keeps the user's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
             var pageDefaults = PageDefaults(user);
             try
             {
-                Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'",
-                    "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('PayslipVersion', 'ePayroll', 'flexcel')");
+                Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'PayslipVersion'",
+                    "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('PayslipVersion', 'ePayroll', 'flexcel')");
                 using (var site = new WebSite())
                 {
                     Assert.Contains("SubMenu.aspx", site.SignIn(password, user));
@@ -38,9 +38,9 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = 'PayslipVersion'");
+                Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = 'PayslipVersion'");
                 foreach (System.Data.DataRow row in kept.Rows)
-                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('PayslipVersion', 'ePayroll', @V)");
+                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('PayslipVersion', 'ePayroll', @V)");
                 RestorePageDefaults(pageDefaults, user);
             }
         }

@@ -197,7 +197,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// With the split PDF settings on (CFG_PARAM split_pdf, split_pdf_encrypt), Export PDF by employee zips one payslip
+        /// With the split PDF settings on (E_SETUP0 split_pdf, split_pdf_encrypt), Export PDF by employee zips one payslip
         /// PDF for the employee, locked with his own password (EMPLOYEE.E_PASS), which opens it.
         /// </summary>
         [Fact]
@@ -205,14 +205,14 @@ namespace Lorrerex.Tests
         {
             string emp = "SGS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string[] settings = { "split_pdf", "split_pdf_encrypt" };
-            var kept = Read("SELECT CODE, VALUE1 FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE IN ('split_pdf', 'split_pdf_encrypt')");
+            var kept = Read("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('split_pdf', 'split_pdf_encrypt')");
             // The page keeps ADMIN's chosen options (PAGE_FIELD_DEFAULT) and opens with them next time: put back as they were.
             System.Data.DataTable pageDefaults = PageDefaults();
             try
             {
                 Seed(emp);
                 foreach (string code in settings)
-                    Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'", "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + code + "', 'ePayroll', '1')");
+                    Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = '" + code + "'", "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('" + code + "', 'ePayroll', '1')");
                 using (var site = new WebSite())
                 {
                     site.SignIn();
@@ -239,9 +239,9 @@ namespace Lorrerex.Tests
                 Run(Cleanup(emp));
                 RestorePageDefaults(pageDefaults);
                 foreach (string code in settings)
-                    Run("DELETE FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CODE = '" + code + "'");
+                    Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] = '" + code + "'");
                 foreach (System.Data.DataRow row in kept.Rows)
-                    Run("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1] + "')");
+                    Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1] + "')");
             }
         }
     }

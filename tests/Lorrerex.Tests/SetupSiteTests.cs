@@ -1222,16 +1222,16 @@ namespace Lorrerex.Tests
         [Fact]
         public void EmployeeBankTabWithGeneratedBranchesSavesTheBankChosenFromItsList()
         {
-            // Bank branches generated from the account number (CFG_PARAM generate_bank_branch = 1, taken back after):
+            // Bank branches generated from the account number (E_SETUP0 generate_bank_branch = 1, taken back after):
             // the tab lists the bank master's banks by ID, and the branch is the bank's one the account starts with.
             string empNo = Unique("B");
             string bankId = Unique("");
             var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@BANK", bankId } };
-            Assert.Null(Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'generate_bank_branch' AND MODULE = 'ePayroll'", p));
+            Assert.Null(Scalar("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'generate_bank_branch' AND CATEGORY = 'ePayroll'", p));
             Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
                 "VALUES (@EMP, 'BANK LIST TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
             Execute("INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BANKNAME) VALUES (@BANK, '001', 'EMS BANK LIST TEST')", p);
-            Execute("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('generate_bank_branch', 'ePayroll', '1')", p);
+            Execute("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('generate_bank_branch', 'ePayroll', '1')", p);
             try
             {
                 using (var site = new WebSite())
@@ -1249,7 +1249,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Execute("DELETE FROM CFG_PARAM WHERE CODE = 'generate_bank_branch' AND MODULE = 'ePayroll'", p);
+                Execute("DELETE FROM E_SETUP0 WHERE [PARAM] = 'generate_bank_branch' AND CATEGORY = 'ePayroll'", p);
                 Execute("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM BANKMASTER WHERE BANK_ID = @BANK", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
@@ -1380,18 +1380,18 @@ namespace Lorrerex.Tests
         [Fact]
         public void FreeFieldTabWithThirtySlotsSavesSlotsBeyondTwenty()
         {
-            // The free field tab with 30 slots (CFG_PARAM freefield30 = 1, taken back after): slots 21 to 30 are the
+            // The free field tab with 30 slots (E_SETUP0 freefield30 = 1, taken back after): slots 21 to 30 are the
             // employee's EMP_FREEFIELD rows, one per free field of FREEFIELD lines 5 and 7 (db/56_setup2.sql), whose
             // IDs the page keeps for each slot. (It takes a slot's free field by its place in its line's rows as
             // FreeFieldDAL reads them, with no ORDER BY; the stand-in gives them in PostgreSQL's order, which changes
             // as captions are saved, so the slot's free field is read from the page here.)
             string empNo = Unique("T");
             var p = new Dictionary<string, object> { { "@EMP", empNo } };
-            Assert.Null(Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'freefield30' AND MODULE = 'ePayroll'", p));
+            Assert.Null(Scalar("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'freefield30' AND CATEGORY = 'ePayroll'", p));
             Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
                 "VALUES (@EMP, 'FREE FIELD 30 TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
             Execute("INSERT INTO EMPMISC (EMP_NO) VALUES (@EMP)", p);
-            Execute("INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('freefield30', 'ePayroll', '1')", p);
+            Execute("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('freefield30', 'ePayroll', '1')", p);
             try
             {
                 using (var site = new WebSite())
@@ -1415,7 +1415,7 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Execute("DELETE FROM CFG_PARAM WHERE CODE = 'freefield30' AND MODULE = 'ePayroll'", p);
+                Execute("DELETE FROM E_SETUP0 WHERE [PARAM] = 'freefield30' AND CATEGORY = 'ePayroll'", p);
                 Execute("DELETE FROM EMP_FREEFIELD WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);

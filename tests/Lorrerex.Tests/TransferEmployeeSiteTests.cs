@@ -113,7 +113,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // With AD ids held by one employee only (CFG_PARAM ad_id_duplicate_type 1): the new number keeps the AD id, the source
+        // With AD ids held by one employee only (E_SETUP0 ad_id_duplicate_type 1): the new number keeps the AD id, the source
         // employee gives his up.
         [Fact]
         public void TransferMovesTheAdIdToTheNewNumber()
@@ -123,12 +123,12 @@ namespace Lorrerex.Tests
             string[] cleanup =
             {
                 "DELETE FROM AUDITMAIN WHERE EMP_NO IN (@A, @B)", "DELETE FROM EMPLOYEE WHERE EMP_NO IN (@A, @B)",
-                "DELETE FROM CFG_PARAM WHERE CODE = 'ad_id_duplicate_type' AND MODULE = 'ePayroll'",
+                "DELETE FROM E_SETUP0 WHERE [PARAM] = 'ad_id_duplicate_type' AND CATEGORY = 'ePayroll'",
             };
-            DataTable kept = Read("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'ad_id_duplicate_type' AND MODULE = 'ePayroll'");
+            DataTable kept = Read("SELECT [VALUE] FROM E_SETUP0 WHERE [PARAM] = 'ad_id_duplicate_type' AND CATEGORY = 'ePayroll'");
             Run(numbers, cleanup);
             Run(numbers, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE, WIN_ID) VALUES (@A, 'Ad Lee', 'DEMO', 'DEMO', '2015-03-01', @W)",
-                "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('ad_id_duplicate_type', 'ePayroll', '1')");
+                "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('ad_id_duplicate_type', 'ePayroll', '1')");
             try
             {
                 Assert.Contains("Completed...", Transfer(numbers, "chkIsPayrollTrax", ""));
@@ -139,7 +139,7 @@ namespace Lorrerex.Tests
             {
                 Run(numbers, cleanup);
                 foreach (DataRow row in kept.Rows)
-                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO CFG_PARAM (CODE, MODULE, VALUE1) VALUES ('ad_id_duplicate_type', 'ePayroll', @V)");
+                    Run(new Dictionary<string, object> { { "@V", row[0] } }, "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('ad_id_duplicate_type', 'ePayroll', @V)");
             }
         }
 
