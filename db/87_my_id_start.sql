@@ -80,9 +80,9 @@ GO
 -- service record of the period (the run files them under its company), and their employment record of tenure PERM
 -- (permanent, as the employment page saves it; SPT Masa counts employees by it).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [DOB], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE],
- [TAX_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
-VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'TK', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
- (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'TK', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
+ [TAX_STATUS], [MARITAL_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
+VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
+ (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'ID00001', N'NEW', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002', N'NEW', '2020-01-06', '2020-01-06', 0, 10000000)
 INSERT INTO [dbo].[EMP_BNK] ([TRANSACTIONID], [EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])
@@ -108,12 +108,14 @@ GO
 
 -- The codes the pages read: NONE of each category the employee add gives a new employee (N_EMSDetails: department,
 -- cost centre, category, occupation, division, grade, classification, tenure; section's is db/85), the nationality
--- MY, the currency RP of the Indonesian pay items, the tenure PERM; the income tax deduction INCO of the pay year (its
+-- MY, the currency RP of the Indonesian pay items, the tenure PERM, the Indonesian tax statuses S and M (the statutory
+-- page's list; the run and Form 1721-A1 read the employee's TAX_STATUS and MARITAL_STATUS as S or M); the income tax deduction INCO of the pay year (its
 -- name in 024 ALLOWANCE's code list), which the Indonesian run and the pay item page read.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
 VALUES (N'NONE', N'None', N'DEP', 1), (N'NONE', N'None', N'CST', 1), (N'NONE', N'None', N'CAT', 1), (N'NONE', N'None', N'OCU', 1),
  (N'NONE', N'None', N'DIV', 1), (N'NONE', N'None', N'OVL', 1), (N'NONE', N'None', N'CLS', 1), (N'NONE', N'None', N'TEN', 1),
- (N'MY', N'MALAYSIAN', N'NAT', 1), (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1)
+ (N'MY', N'MALAYSIAN', N'NAT', 1), (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1),
+ (N'S', N'Single', N'TAX', 1), (N'M', N'Married', N'TAX', 1)
 INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2026', N'INCOME TAX DEDUCTION')
 GO
 
