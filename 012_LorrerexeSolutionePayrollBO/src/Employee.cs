@@ -14,6 +14,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
             EmpMisc = new EmployeeMisc(this);
             PayGroup = new PayGroup(this);
             Calendar = new Calendar(this);
+            EmployeeCostCentre.Add(new EmployeeCostCentre(this));
+            Bank.Add(new Bank(this));
         }
 
         public Employee(Address address) : this()
@@ -23,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
 
         public Employee(Bank bank) : this()
         {
-            Bank.Add(bank);
+            Bank[0] = bank;
         }
 
         public Employee(EmployeeProgression progression)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Xunit;
@@ -144,6 +145,64 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        [Fact]
+        public void EmployeeMasterAddsAnEmployeeWithHisBankRows()
+        {
+            // The add stays behind the head-count check: the code's own setting (E_SETUP0 skip_head_count, read at
+            // sign-in) lets this test's session past it, and goes again afterwards.
+            string empNo = "EA" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'skip_head_count', '1')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSDetails.aspx";
+                    string page = Click(site, path, site.Get(path), "btnNew");
+                    Click(site, path, page, "btnSave", new Dictionary<string, string>
+                    {
+                        { "txtEmployeeID", empNo }, { "txtFullName", "EMS ADD TEST" }, { "dtpDateofBirth", "15/01/1990" }, { "dtpHiredDateDetail", "02/01/2026" },
+                    });
+                }
+                Assert.Equal("EMS ADD TEST", Convert.ToString(Scalar("SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                // the add's default bank rows: cheque, the default at 100%, and cash
+                System.Data.DataTable bank = Read("SELECT BANK_ID, PERCENT_, IS_DEFAULT FROM EMP_BNK WHERE EMP_NO = @EMP ORDER BY TRANSACTIONID", p);
+                Assert.Equal(new[] { "CHEQ 100 T", "CASH 0 N" }, bank.Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString().Trim() + " " + Convert.ToDouble(r[1]) + " " + r[2].ToString().Trim()));
+            }
+            finally
+            {
+                Execute("DELETE FROM E_SETUP0 WHERE [PARAM] = 'skip_head_count'", p);
+                DeleteAdded(p);
+            }
+        }
+
+        /// <summary>The rows an add writes for the employee @EMP (his audit rows with them).</summary>
+        private static void DeleteAdded(Dictionary<string, object> p)
+        {
+            Execute("DELETE FROM COSTCTR WHERE EMPCODE = @EMP", p);
+            foreach (string table in new[] { "EMP_BNK", "EMPSERV", "EMP_CLD", "AUDITMAIN", "EMPLOYEEPAYGROUPDETAILS", "EMPLOYMT", "EMPMISC", "EMP_PROS", "EMPLOYEE" })
+                Execute("DELETE FROM " + table + " WHERE EMP_NO = @EMP", p);
+        }
+
+        /// <summary>
+        /// The employee master's bank tab (N_EMSBank) lists the bank row of the employee shown with its key (TRANSACTIONID):
+        /// as MYADMIN, one of the seeded MY00001 and MY00002 (db/87_my_id_start.sql).
+        /// </summary>
+        [Fact]
+        public void BankTabListsTheEmployeesBankRow()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                string page = site.Get("PayrollSetup/N_EMSBank.aspx");
+                string emp = Regex.Match(page, "<option selected=\"selected\" value=\"(MY0000[12])\"").Groups[1].Value;
+                System.Data.DataRow bank = Read("SELECT BANK_AC_NO, TRANSACTIONID FROM EMP_BNK WHERE EMP_NO = @EMP", new Dictionary<string, object> { { "@EMP", emp } }).Rows[0];
+                Assert.Contains("<td>" + bank[0].ToString().Trim() + "</td>", page);
+                Assert.Contains("<td>" + bank[1] + "</td>", page);
+            }
+        }
+
         [Fact]
         public void TestCopyOfTheEmployeeMasterSavesAChange()
         {

@@ -42,7 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 Employee emp = new Employee();
                 emp.No = obj.Employee.No;
-                emp.Bank.Add(obj);
+                emp.Bank[0] = obj;
                 DeleteAuditEmpBank(emp, accesstoken, dbToken);
             }
             else
