@@ -20,6 +20,22 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CodeSetupListsACategorysCodesInAMalaysianSession()
+        {
+            // As MYADMIN the page reads the Malaysian columns of CODE (METHOD, SOCSO_CODE, BMDESC, COUNTRY_ALPHA2/3) with
+            // each code: the department category lists the seeded GEN.
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "PayrollCodeSetup/N_CodeSetup.aspx";
+                string page = site.Get(path);
+                Assert.Contains("DEPARTMENT [DEP]", page);
+                string list = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlCategory" }, { "__EVENTARGUMENT", "" }, { "ddlCategory", "DEP" } });
+                Assert.Matches("<td>GEN</td>", list);
+            }
+        }
+
+        [Fact]
         public void CodeSetupAddsADepartmentCode()
         {
             // The code setup page (PayrollCodeSetup/N_CodeSetup): with the department category chosen, Add New and Save
