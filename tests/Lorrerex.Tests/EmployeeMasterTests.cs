@@ -51,7 +51,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>Posts the page's form with the fields (by control ID) changed, clicking the button (by ID) if one is named.</summary>
-        private static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
+        internal static string Click(WebSite site, string path, string html, string button, IDictionary<string, string> fields = null)
         {
             var form = Form(html);
             if (fields != null)

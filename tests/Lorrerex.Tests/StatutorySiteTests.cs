@@ -1798,5 +1798,67 @@ namespace Lorrerex.Tests
                 RestorePageDefaults(pageDefaults);
             }
         }
+
+        /// <summary>
+        /// The employee master's Malaysian statutory tab (PayrollSetup/StatuRequirement) as MYADMIN saves the employee's
+        /// SOCSO and EIS classes and ID types from its lists; the process page's run then takes his SOCSO and EIS and the
+        /// EPF Form A file (EPFDiskette) lists him by the ID type chosen (1, the new IC).
+        /// </summary>
+        [Fact]
+        public void StatutoryTabSavesClassesAndIdTypesThatTheRunAndEpfFileRead()
+        {
+            var run = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+            const string path = "PayrollSetup/StatuRequirement.aspx";
+            string emp = null;
+            DataRow kept = null, keptEmployee = null;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    string page = site.Get(path);
+                    emp = Regex.Match(page, "name=\"[^\"]*hdnEMP_NO\" value=\"([^\"]*)\"").Groups[1].Value;
+                    var p = new Dictionary<string, object> { { "@EMP", emp } };
+                    kept = Read("SELECT * FROM EMP_PAYITEM_MY WHERE EMP_NO = @EMP", p).Rows[0];
+                    keptEmployee = Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @EMP", p).Rows[0];
+                    EmployeeMasterTests.Click(site, path, page, "btnSave", new Dictionary<string, string>
+                    {
+                        { "ddlSOCSO", "1" }, { "ddlEisClass", "1" }, { "ddlIDEPF", "1" }, { "ddlIDSOCSO", "1" }, { "ddlIDEis", "1" },
+                    });
+                    DataRow saved = Read("SELECT SOCSO_CLASS, EIS_CLASS, IS_EPF_OLD, IS_SOCSO_OLD, IS_EIS_OLD FROM EMP_PAYITEM_MY WHERE EMP_NO = @EMP", p).Rows[0];
+                    Assert.Equal("1 1 1 1 1", string.Join(" ", saved.ItemArray.Select(v => Convert.ToDouble(v).ToString())));
+
+                    page = site.Get("Payroll/process.aspx");
+                    string result = site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+                    Assert.Contains("Employee Code[" + emp + "] - Processed", result);
+                    Assert.Equal(2, Read("SELECT PAYCODE FROM P_HTRX WHERE EMPCODE = @EMP AND PERIOD = '202601' AND PAYCODE IN ('SOCSO_EMP', 'EIS_EMP') AND AMT_EE < 0", p).Rows.Count);
+
+                    string form = site.Get("ReportFlex/Malaysia/EPFDiskette.aspx");
+                    string epf = site.PostBack("ReportFlex/Malaysia/EPFDiskette.aspx", form, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(form, "ddlCompanyAndEPF", "MYDEMO|") }, { "ddlMedia", "DSK" }, { "btnGenerate", "btnGenerate" },
+                    });
+                    Assert.Contains(keptEmployee["NEW_IC"].ToString().Trim(), epf.Split('\n').Single(l => l.Contains(keptEmployee["EMP_NAME"].ToString().Trim())));
+                }
+            }
+            finally
+            {
+                if (kept != null) Restore("EMP_PAYITEM_MY", kept, emp);
+                if (keptEmployee != null) Restore("EMPLOYEE", keptEmployee, emp);
+                // what the run writes (as MalaysiaPayRunTests), and the save's audit rows under the signed-in user
+                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
+ DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+            }
+        }
+
+        // Puts back the columns of the employee's row that differ from the row read before.
+        private static void Restore(string table, DataRow kept, string emp)
+        {
+            var p = new Dictionary<string, object> { { "@EMP", emp } };
+            DataRow now = Read("SELECT * FROM " + table + " WHERE EMP_NO = @EMP", p).Rows[0];
+            foreach (DataColumn c in kept.Table.Columns)
+                if (!Equals(kept[c.ColumnName], now[c.ColumnName]))
+                    TestDatabase.Run(new Dictionary<string, object> { { "@EMP", emp }, { "@V", kept[c.ColumnName] } }, "UPDATE " + table + " SET [" + c.ColumnName + "] = @V WHERE EMP_NO = @EMP");
+        }
     }
 }

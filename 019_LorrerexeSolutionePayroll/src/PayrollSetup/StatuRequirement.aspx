@@ -10,15 +10,15 @@
     txtEPFIn <asp:TextBox ID="txtEPFIn" runat="server" />
     ddlEPFAC <asp:DropDownList ID="ddlEPFAC" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
     txtNk <asp:TextBox ID="txtNk" runat="server" />
-    ddlSOCSO <asp:DropDownList ID="ddlSOCSO" runat="server" />
+    ddlSOCSO <asp:DropDownList ID="ddlSOCSO" runat="server"><asp:ListItem Value="1" Text="1 - EMPLOYMENT INJURY AND INVALIDITY (EMPLOYER AND EMPLOYEE)" /><asp:ListItem Value="2" Text="2 - EMPLOYER ONLY" /><asp:ListItem Value="3" Text="3 - NO CONTRIBUTION" /><asp:ListItem Value="4" Text="4 - EMPLOYMENT INJURY ONLY (EMPLOYER)" /></asp:DropDownList>
     txtSOCSO <asp:TextBox ID="txtSOCSO" runat="server" />
-    ddlSOCSOEmpStatus <asp:DropDownList ID="ddlSOCSOEmpStatus" runat="server" />
+    ddlSOCSOEmpStatus <asp:DropDownList ID="ddlSOCSOEmpStatus" runat="server"><asp:ListItem Value="1" Text="1 - NEW (B) / LEFT (H)" /><asp:ListItem Value="2" Text="2 - DIED (M)" /><asp:ListItem Value="3" Text="3 - S" /><asp:ListItem Value="4" Text="4 - T" /></asp:DropDownList>
     txtSecurityID <asp:TextBox ID="txtSecurityID" runat="server" />
     TXTSSFW <asp:TextBox ID="TXTSSFW" runat="server" />
     ddlEmployerSOCSO <asp:DropDownList ID="ddlEmployerSOCSO" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
-    ddlRaceCode <asp:DropDownList ID="ddlRaceCode" runat="server" />
-    ddlContriSOCSO <asp:DropDownList ID="ddlContriSOCSO" runat="server" />
-    ddlEisClass <asp:DropDownList ID="ddlEisClass" runat="server" />
+    ddlRaceCode <asp:DropDownList ID="ddlRaceCode" runat="server"><asp:ListItem Value="1" Text="1 - MALAY" /><asp:ListItem Value="2" Text="2 - CHINESE" /><asp:ListItem Value="3" Text="3 - INDIAN" /><asp:ListItem Value="4" Text="4 - OTHERS" /></asp:DropDownList>
+    ddlContriSOCSO <asp:DropDownList ID="ddlContriSOCSO" runat="server"><asp:ListItem Value="1" Text="YES" /><asp:ListItem Value="2" Text="NO" /></asp:DropDownList>
+    ddlEisClass <asp:DropDownList ID="ddlEisClass" runat="server"><asp:ListItem Value="1" Text="1 - EMPLOYER AND EMPLOYEE" /><asp:ListItem Value="3" Text="3 - NO CONTRIBUTION" /></asp:DropDownList>
     rdoVEPF <asp:RadioButtonList ID="rdoVEPF" runat="server"><asp:ListItem Value="0" Text="0" /><asp:ListItem Value="P" Text="P" /><asp:ListItem Value="1" Text="1" /></asp:RadioButtonList>
     txtEMPER <asp:TextBox ID="txtEMPER" runat="server" />
     txtEMPEE <asp:TextBox ID="txtEMPEE" runat="server" />
@@ -29,23 +29,23 @@
     txtNonResTaxPeriod <asp:TextBox ID="txtNonResTaxPeriod" runat="server" />
     txtExpertPeriod <asp:TextBox ID="txtExpertPeriod" runat="server" />
     ddlMaritalStatus <asp:DropDownList ID="ddlMaritalStatus" runat="server"><asp:ListItem Value="1" Text="1" /></asp:DropDownList>
-    ddlDisabledIndividual <asp:DropDownList ID="ddlDisabledIndividual" runat="server" />
+    ddlDisabledIndividual <asp:DropDownList ID="ddlDisabledIndividual" runat="server"><asp:ListItem Value="1" Text="YES" /><asp:ListItem Value="2" Text="NO" /></asp:DropDownList>
     <table><tr><td id="lblDisabledSpouse" runat="server"></td></tr></table>
-    ddlDisabledSpouse <asp:DropDownList ID="ddlDisabledSpouse" runat="server" />
+    ddlDisabledSpouse <asp:DropDownList ID="ddlDisabledSpouse" runat="server"><asp:ListItem Value="1" Text="YES" /><asp:ListItem Value="2" Text="NO" /></asp:DropDownList>
     txtIncomeTaxNo <asp:TextBox ID="txtIncomeTaxNo" runat="server" />
     txtIncomeTaxBranch <asp:TextBox ID="txtIncomeTaxBranch" runat="server" />
     ddlIncomeTaxNo <asp:DropDownList ID="ddlIncomeTaxNo" runat="server" DataTextField="TransCCodeComb" DataValueField="TRANSVALUE" />
     <asp:Label ID="lblDependentChild" runat="server" />
-    ddlCTaxEmployer <asp:DropDownList ID="ddlCTaxEmployer" runat="server" />
-    ddlEmployeeStatus <asp:DropDownList ID="ddlEmployeeStatus" runat="server" />
-    ddlExcludeFormE <asp:DropDownList ID="ddlExcludeFormE" runat="server" />
-    ddlIDIncomeTax <asp:DropDownList ID="ddlIDIncomeTax" runat="server" />
-    ddlIDBank <asp:DropDownList ID="ddlIDBank" runat="server" />
-    ddlIDSOCSO <asp:DropDownList ID="ddlIDSOCSO" runat="server" />
-    ddlIDASB <asp:DropDownList ID="ddlIDASB" runat="server" />
-    ddlIDEPF <asp:DropDownList ID="ddlIDEPF" runat="server" />
-    ddlIDtabungHaji <asp:DropDownList ID="ddlIDtabungHaji" runat="server" />
-    ddlIDEis <asp:DropDownList ID="ddlIDEis" runat="server" />
+    ddlCTaxEmployer <asp:DropDownList ID="ddlCTaxEmployer" runat="server"><asp:ListItem Value="1" Text="YES" /><asp:ListItem Value="2" Text="NO" /></asp:DropDownList>
+    ddlEmployeeStatus <asp:DropDownList ID="ddlEmployeeStatus" runat="server"><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /></asp:DropDownList>
+    ddlExcludeFormE <asp:DropDownList ID="ddlExcludeFormE" runat="server"><asp:ListItem Value="1" Text="YES" /><asp:ListItem Value="2" Text="NO" /></asp:DropDownList>
+    ddlIDIncomeTax <asp:DropDownList ID="ddlIDIncomeTax" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
+    ddlIDBank <asp:DropDownList ID="ddlIDBank" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
+    ddlIDSOCSO <asp:DropDownList ID="ddlIDSOCSO" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - SOCSO NO" /><asp:ListItem Value="W" Text="W - FOREIGN WORKER SOCSO NO" /></asp:DropDownList>
+    ddlIDASB <asp:DropDownList ID="ddlIDASB" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
+    ddlIDEPF <asp:DropDownList ID="ddlIDEPF" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
+    ddlIDtabungHaji <asp:DropDownList ID="ddlIDtabungHaji" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
+    ddlIDEis <asp:DropDownList ID="ddlIDEis" runat="server"><asp:ListItem Value="1" Text="1 - NEW IC" /><asp:ListItem Value="2" Text="2 - OLD IC" /><asp:ListItem Value="3" Text="3 - PASSPORT" /></asp:DropDownList>
     txtASBAccNo <asp:TextBox ID="txtASBAccNo" runat="server" />
     txtTHAccNo <asp:TextBox ID="txtTHAccNo" runat="server" />
     txtZakatAccNo <asp:TextBox ID="txtZakatAccNo" runat="server" />
