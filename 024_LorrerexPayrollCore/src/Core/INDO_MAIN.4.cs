@@ -214,6 +214,11 @@ namespace Lorrerex.PayrollCore.Core
                     Basic.COSTCENTER = COSTCENTER;
                     Basic.CATEG = CATEGORY;
                     Basic.COMPANY = COMPANY;
+                    Basic.EmpServDepartment = _DEPARTMENT;
+                    Basic.EmpservCostCenter = _COSTCENTER;
+                    Basic.EmpservCompany = _COMPANY;
+                    Basic.EmpservGradeCode = _GRADE_CODE;
+                    Basic.EmpservCategory = _CATEGORY;
                     Basic.PROFILECODE = PROFILECODE;
                     Basic.MVC = MVC;
                     Basic.IS_HIRE_TRMT_PRORATE = IS_HIRE_TRMT_PRORATE;
