@@ -257,6 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetAllDepartmentCount", "AllDepartmentCount", param3)) throw new Exception(DbConn.ErrMsg);
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetTheWholeEmployeeCount", ref TheWholeEmployeeCount, param3)) throw new Exception(DbConn.ErrMsg);
+                DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
                 if (EPayrollSession.Country == "SINGAPORE")
                 {
                     param3.Add("GB1", strGroupBy1);
@@ -268,7 +269,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     param3.Remove("GB2");
                     param3.Remove("Type1");
                     param3.Remove("Type2");
-                    DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
                     DbConn.dbDataSet.Tables.Add(GroupByEmployeeCount);
                 }
 
@@ -297,6 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 param3.Add("ZeroPayFilter", Session["ExcludeZeroStaff"].ToString() == "1" ? "AND EMPLOYEE.EMP_NO NOT IN (" + ezerostaff + ")" : "");
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetAllDepartmentCount", "AllDepartmentCount", param3)) throw new Exception(DbConn.ErrMsg);
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetTheWholeEmployeeCount", ref TheWholeEmployeeCount, param3)) throw new Exception(DbConn.ErrMsg);
+                DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
                 if (EPayrollSession.Country == "SINGAPORE")
                 {
                     param3.Add("GB1", strGroupBy1);
@@ -308,7 +309,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     param3.Remove("GB2");
                     param3.Remove("Type1");
                     param3.Remove("Type2");
-                    DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
                     DbConn.dbDataSet.Tables.Add(GroupByEmployeeCount);
                 }
                 DataView dv = new DataView(DbConn.dbDataSet.Tables["EMPTABLE"]);
@@ -350,6 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 param3.Add("ZeroPayFilter", Session["ExcludeZeroStaff"].ToString() == "1" ? "AND EMPLOYEE.EMP_NO NOT IN (" + ezerostaff + ")" : "");
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetAllDepartmentCount", "AllDepartmentCount", param3)) throw new Exception(DbConn.ErrMsg);
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetTheWholeEmployeeCount", ref TheWholeEmployeeCount, param3)) throw new Exception(DbConn.ErrMsg);
+                DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
 
                 if (EPayrollSession.Country == "SINGAPORE")
                 {
@@ -362,7 +363,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     param3.Remove("GB2");
                     param3.Remove("Type1");
                     param3.Remove("Type2");
-                    DbConn.dbDataSet.Tables.Add(TheWholeEmployeeCount);
                     DbConn.dbDataSet.Tables.Add(GroupByEmployeeCount);
                 }
 
