@@ -9,8 +9,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public string Country { get; set; } = string.Empty;
 
+        private DateTime endDate;
+
+        /// <summary>The last day of the month; where none was set, that of Value (yyyyMM).</summary>
         [DataMember]
-        public DateTime EndDate { get; set; }
+        public DateTime EndDate
+        {
+            get { return endDate == DateTime.MinValue && MonthOfValue() != DateTime.MinValue ? MonthOfValue().AddMonths(1).AddDays(-1) : endDate; }
+            set { endDate = value; }
+        }
 
         private DateTime firstDateOfYear;
 
@@ -53,8 +60,21 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public string sPeriod { get; set; } = string.Empty;
 
+        private DateTime startDate;
+
+        /// <summary>The first day of the month; where none was set, that of Value (yyyyMM).</summary>
         [DataMember]
-        public DateTime StartDate { get; set; }
+        public DateTime StartDate
+        {
+            get { return startDate == DateTime.MinValue ? MonthOfValue() : startDate; }
+            set { startDate = value; }
+        }
+
+        private DateTime MonthOfValue()
+        {
+            int y, m;
+            return Value != null && Value.Length >= 6 && int.TryParse(Value.Substring(0, 4), out y) && int.TryParse(Value.Substring(4, 2), out m) && y > 0 && m >= 1 && m <= 12 ? new DateTime(y, m, 1) : DateTime.MinValue;
+        }
 
         [DataMember]
         public string Value { get; set; } = string.Empty;
