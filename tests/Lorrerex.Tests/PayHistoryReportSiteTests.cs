@@ -93,6 +93,26 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The Excel export by employee as MYADMIN after the seeded Malaysian run (template Upload/ReportFlex/Malaysia/
+        // PayHistoryReport_EMP.xls): both employees and their basic pay of the period.
+        [Fact]
+        public void PayHistoryExcelListsTheSeededMalaysianRun()
+        {
+            using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                string book = WorkbookText(site.PostBackForFile(Page, site.Get(Page), new Dictionary<string, string>
+                {
+                    { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbFullMonth", "on" }, { "ddlFromEmployee", "MY00001" },
+                    { "ddlToEmployee", "MY00002" }, { "RadioBtnEmployee", "RadioBtnEmployee" }, { "btnExportExcel", "btnExportExcel" },
+                }));
+                Assert.Contains("MY00001\tAHMAD BIN ISMAIL\t", book);
+                Assert.Contains("MY00001\tBASIC SALARY\tWAGES\t4000\t4000\t", book);
+                Assert.Contains("MY00002\tBASIC SALARY\tWAGES\t5500\t5500\t", book);
+            }
+        }
+
         // The preview (Preview by employee, then PayHistoryReports): the preview page gets the index's choices and sends
         // the employee's pay history of the period as a PDF.
         [Fact]

@@ -72,6 +72,27 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The landscape summary (no grouping) as MYADMIN after the seeded Malaysian run (MY00001 at RM4,000, MY00002 at
+        // RM5,500, 202601/E): the company total of their basic pay, the two employees paid and in service.
+        [Fact]
+        public void PayrollReportSummaryListsTheSeededMalaysianRun()
+        {
+            using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                string book = WorkbookText(PostFile(site, "ReportFlex/PayRollIndex.aspx", new Dictionary<string, string>
+                {
+                    { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlFromEmployee", "MY00001" }, { "ddlToEmployee", "MY00002" },
+                    { "ddlGroupby1", "" }, { "ddlGroupby2", "" }, { "ddlReportType", "S" }, { "ddlReportFormat", "L" }, { "btnExcelExport", "btnExcelExport" },
+                }));
+                Assert.Contains("PAYROLL REPORT (SUMMARY)", book);
+                Assert.Matches("BASIC\t[^\t\n]*\t9500\t", book);
+                Assert.Matches("EMPLOYEES PAID\t+2\t", book);
+                Assert.Matches("EMPLOYEES IN SERVICE\t+2\t", book);
+            }
+        }
+
         // The landscape detail and summary grouped by department, the employee paid an allowance and a deduction as
         // well: the detail lists his pay beside his department and its description, each payment mode's total of the
         // department and the department's allowances and deductions; the summary counts the department's employees.

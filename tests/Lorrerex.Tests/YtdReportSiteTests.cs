@@ -50,5 +50,28 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        /// <summary>
+        /// The Excel export as MYADMIN after the seeded Malaysian run (template Upload/ReportFlex/Malaysia/YTDReport_5_5_0.xls):
+        /// each employee's basic pay of the year and the company's total of it.
+        /// </summary>
+        [Fact]
+        public void YtdReportListsTheSeededMalaysianRun()
+        {
+            using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/YTDDetailReportIndex.aspx";
+                string book = WebSite.WorkbookText(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                {
+                    { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ddlFromEmployee", "MY00001" }, { "ddlToEmployee", "MY00002" },
+                    { "ckbFullMonth", "on" }, { "btnExportToExcel", "btnExportToExcel" },
+                }));
+                Assert.Contains("MY00001\tAHMAD BIN ISMAIL\tBASIC\t4000\t", book);
+                Assert.Contains("MY00002\tTAN WEI MING\tBASIC\t5500\t", book);
+                Assert.Contains("\n9500\t9500\t", book);
+            }
+        }
     }
 }

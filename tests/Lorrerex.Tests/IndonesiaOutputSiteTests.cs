@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The outputs of the seeded Indonesian run (IDADMIN, company IDDEMO, ID00001 at Rp8,000,000 and ID00002 at
+    /// Rp10,000,000, 202601/E) over HTTP signed in as IDADMIN: the class runs the payroll once (SeededRun) and removes what
+    /// the run and the payslip write.
+    /// </summary>
+    public class IndonesiaOutputSiteTests : IClassFixture<IndonesiaOutputSiteTests.SeededRun>
+    {
+        public sealed class SeededRun : SeededPayRun
+        {
+            public SeededRun() : base("IDADMIN", "ID00001", "ID00002") { }
+        }
+
+        private const string TaxPage = "ReportFlex/Indonesia/IncomeTax.aspx";
+
+        /// <summary>The workbook of an Income Tax (Indonesia) report (the page's value of ddlReportS), as its cells' text.</summary>
+        private static string TaxReport(WebSite site, string report)
+        {
+            string page = site.PostBack(TaxPage, site.Get(TaxPage), new Dictionary<string, string> { { "__EVENTTARGET", "ddlReportS" }, { "ddlReportS", report } });
+            return WebSite.WorkbookText(site.PostBackForFile(TaxPage, page, new Dictionary<string, string> { { "ddlReportS", report }, { "btnExportExcel", "btnExportExcel" } }));
+        }
+
+        /// <summary>
+        /// The payslip (Reports/rptPayslip, Export PDF) of both employees: each one's BASIC WAGE line with his basic pay, which
+        /// the run writes under his company of the period (EMPSERV), the company the payslip selects.
+        /// </summary>
+        [Fact]
+        public void PayslipShowsEachEmployeesBasicWage()
+        {
+            System.Data.DataTable pageDefaults = PageDefaults("IDADMIN");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string path = "Reports/rptPayslip.aspx";
+                    string pdf = WebSite.PdfText(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", "ID00001" }, { "ddlToEmployee", "ID00002" }, { "rblCycle", "E" }, { "rdoPaySlipType", "EMP_NO" },
+                        { "rdoPayslipMsg", "Employee" }, { "ddlPayslipSize", "5.5" }, { "ddlMVCOpt", "MVC" }, { "txtExpiredDate", "31/01/2026" },
+                        { "btnExportPDF", "btnExportPDF" },
+                    }));
+                    // Each cell of the PDF (its text, wrapped over lines) as one text, the cells joined by "|".
+                    string cells = string.Join("|", Regex.Matches(pdf, @"BT([\s\S]*?)ET").Cast<Match>()
+                        .Select(b => string.Concat(Regex.Matches(b.Groups[1].Value, @"\((.*?)\)Tj").Cast<Match>().Select(m => m.Groups[1].Value))));
+                    Assert.Matches(@"\|ID00001\|BASICWAGE\|(?:[^|]*\|){0,8}8000000\|", cells);
+                    Assert.Matches(@"\|ID00002\|BASICWAGE\|(?:[^|]*\|){0,8}10000000\|", cells);
+                }
+            }
+            finally
+            {
+                Run(new Dictionary<string, object> { { "@A", "ID00001" }, { "@B", "ID00002" } }, "DELETE FROM PAYSLIP WHERE EMP_NO IN (@A, @B)", "DELETE FROM PAYSLIP_CYB WHERE EMP_NO IN (@A, @B)",
+                    "DELETE FROM PAYSLIPDM_MVC WHERE EMP_NO IN (@A, @B)", "DELETE FROM PAYSLIP_PAYMENTMODE WHERE EMP_NO IN (@A, @B)");
+                RestorePageDefaults(pageDefaults, "IDADMIN");
+            }
+        }
+
+        /// <summary>
+        /// Income Tax (Indonesia): SPT Masa (Form 1721), Form 1721-T, the list of PPh 21/26 slips and the SSP form each come
+        /// out as a workbook of their template.
+        /// </summary>
+        [Fact]
+        public void EachTaxReportReturnsItsFile()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                Assert.Contains("SPT MASA PAJAK PENGHASILAN PASAL 21/26", TaxReport(site, "0"));
+                Assert.Contains("FORMULIR 1721-T", TaxReport(site, "5"));
+                Assert.Contains("DAFTAR BUKTI PEMOTONGAN PPh PASAL 21/26", TaxReport(site, "8"));
+                Assert.Contains("SURAT SETORAN PAJAK (SSP)\t\nNPWP\t", TaxReport(site, "9"));
+            }
+        }
+
+        /// <summary>
+        /// SPT Masa counts the employees of the run by their tenure of service (EMPLOYMT.TENURE_SERV): both, with their gross
+        /// wage of the month (Rp18,000,000), on their tenure code's line.
+        /// </summary>
+        [Fact]
+        public void SptMasaCountsTheSeededEmployees()
+        {
+            string tenure = Read("SELECT TENURE_SERV FROM EMPLOYMT WHERE EMP_NO = 'ID00001'").Rows[0][0].ToString().Trim();
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                Assert.Contains("\n" + tenure + "\t2\t18000000\t", TaxReport(site, "0"));
+            }
+        }
+    }
+}
