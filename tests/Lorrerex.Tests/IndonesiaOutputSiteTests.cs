@@ -59,7 +59,7 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(new Dictionary<string, object> { { "@A", "ID00001" }, { "@B", "ID00002" } }, "DELETE FROM PAYSLIP WHERE EMP_NO IN (@A, @B)", "DELETE FROM PAYSLIP_CYB WHERE EMP_NO IN (@A, @B)",
-                    "DELETE FROM PAYSLIPDM_MVC WHERE EMP_NO IN (@A, @B)", "DELETE FROM PAYSLIP_PAYMENTMODE WHERE EMP_NO IN (@A, @B)");
+                    "DELETE FROM PAYSLIPDM_MVC WHERE EMP_NO IN (@A, @B)", "DELETE FROM PAYSLIP_PAYMENTMODE WHERE EMP_NO IN (@A, @B)", "DELETE FROM TMP_BANK_RPT WHERE EMP_NO IN (@A, @B)");
                 RestorePageDefaults(pageDefaults, "IDADMIN");
             }
         }
