@@ -449,13 +449,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 labMessage.Visible = true;
             }
 
-            CloseDB();
-
             if (EPayrollSession.Country == "MALAYSIA")
             {
                 PAYCODE_REPLACE("PAYTABLE", "PAYCODE", false);
                 PAYCODE_REPLACE("PAYTABLE2", "PAYCODE", false);
             }
+
+            CloseDB();
 
             // The whole connection DataSet is returned after CloseDB. The report binds EMPTABLE,
             // PAYTABLE and PAYTABLE2 by name, and the paging handlers check the last two directly
