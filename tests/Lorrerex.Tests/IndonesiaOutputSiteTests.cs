@@ -65,6 +65,28 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The pay history's preview by employee (PayHistoryReports, PDF): each employee of the run under his career record,
+        /// with his basic pay of the period.
+        /// </summary>
+        [Fact]
+        public void PayHistoryPreviewListsTheRun()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                const string path = "ReportFlex/PayHistoryIndex.aspx";
+                byte[] pdf = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                {
+                    { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbFullMonth", "on" }, { "ddlFromEmployee", "ID00001" },
+                    { "ddlToEmployee", "ID00002" }, { "RadioBtnEmployee", "RadioBtnEmployee" }, { "btnPreview", "btnPreview" },
+                });
+                string cells = string.Join("|", Regex.Matches(WebSite.PdfText(pdf), "\\((.*?)\\)Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+                Assert.Contains("ID00001|BUDI SANTOSO|", cells);
+                Assert.Contains("ID00002|BASIC SALARY|WAGES|10000000|", cells);
+            }
+        }
+
+        /// <summary>
         /// Income Tax (Indonesia): SPT Masa (Form 1721), Form 1721-T, the list of PPh 21/26 slips and the SSP form each come
         /// out as a workbook of their template.
         /// </summary>
