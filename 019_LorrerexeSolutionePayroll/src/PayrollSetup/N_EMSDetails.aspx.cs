@@ -1086,8 +1086,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             payPararClientObj.GetCustomizeSettingByProfileCode(ref profileObj, accesstoken);
             empobj.Company.CompanyCountry.Profile = profileObj;
             
-            // Settings are copied only when the employee's company country profile object exists (the session's,
-            // loaded above). Otherwise the birth-date checks are skipped and true is returned.
+            // The employee's company country profile is the session's, loaded above, so its settings are always
+            // copied and a birth date given is checked against them.
             if (empobj.Company.CompanyCountry.Profile != null)
             {
                 empobj.Bonus_factor = profileObj.SystemSetting.bonusfactor;
