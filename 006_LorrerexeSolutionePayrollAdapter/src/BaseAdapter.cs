@@ -40,6 +40,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
         private string LoadSetupParamColumn(string sCode, string sModule, string sColumn)
         {
+            if (sModule == "ePayroll")
+                return Lorrerex.WebUtil.Base.LoadSetting(sCode, sModule, sColumn == "VALUE1" ? "VALUE" : "MEMO");
             DbConnect dbConn = new DbConnect();
             if (!dbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken))
             {
@@ -52,10 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("@CODE", sCode);
                 parameters.Add("@MODULE", sModule);
-                if (sModule == "ePayroll")
-                    dbConn.FillTable("SELECT [" + (sColumn == "VALUE1" ? "VALUE" : "MEMO") + "] FROM E_SETUP0 WHERE [PARAM] = @CODE AND CATEGORY = @MODULE", dbConn.dbTrans, dt, parameters);
-                else
-                    dbConn.FillTable("SELECT [" + sColumn + "] FROM CFG_PARAM WHERE CODE = @CODE AND MODULE = @MODULE", dbConn.dbTrans, dt, parameters);
+                dbConn.FillTable("SELECT [" + sColumn + "] FROM CFG_PARAM WHERE CODE = @CODE AND MODULE = @MODULE", dbConn.dbTrans, dt, parameters);
                 return dt.Rows.Count > 0 ? dt.Rows[0][0].ToString().Trim() : string.Empty;
             }
             finally
