@@ -614,9 +614,10 @@ namespace Lorrerex.Tests
         {
             // An ePayroll setting added and saved on the misc setup page (E_SETUP0, category ePayroll): the landing page
             // notification switched on (VALUE 1) with its text (MEMO) is what the home page (IconMenu/Index) then shows.
-            // The settings table is put back as it was.
+            // The rows the save adds or writes (the category's and the System and eLeave ones of the page) are put back as they were.
             string notice = "Notice " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            DataTable before = TestDatabase.Read("SELECT [PARAM], [VALUE], MEMO, CATEGORY, DESCR, SUB_CATEGORY, SORT_ORDER FROM E_SETUP0");
+            const string saved = "(CATEGORY = 'ePayroll' OR [PARAM] IN ('smtp_add', 'domain', 'complex_pwd', 'stop_app', 'apply_lv_msg'))";
+            DataTable before = TestDatabase.Read("SELECT [PARAM], [VALUE], MEMO, CATEGORY, SUB_CATEGORY, SORT_ORDER FROM E_SETUP0 WHERE " + saved);
             try
             {
                 using (var site = new WebSite())
@@ -627,17 +628,18 @@ namespace Lorrerex.Tests
                     page = site.PostBack(path, page, new Dictionary<string, string> { { "txtParam", "landing-page-notification" }, { "btnAdd", "btnAdd" } });
                     string row = Regex.Match(page, "<td>landing-page-notification</td><td><input type=\"text\" name=\"(DataGrid1\\$ctl\\d+\\$)txtMemo\"").Groups[1].Value;
                     Assert.NotEqual("", row);
-                    Assert.Contains("The setting has been saved.", site.PostBack(path, page, IndonesiaPayRunTests.Form(page, new Dictionary<string, string>
-                        { { row + "txtMemo", notice }, { row + "txtValue", "1" }, { "btnSave", "btnSave" } })));
+                    Assert.Contains("The setting has been saved.", SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { row + "txtMemo", notice }, { row + "txtValue", "1" } }));
                     Assert.Contains(notice, site.Get("IconMenu/Index.aspx"));
                 }
             }
             finally
             {
-                TestDatabase.Run("DELETE FROM E_SETUP0");
+                foreach (DataRow r in TestDatabase.Read("SELECT CATEGORY, [PARAM] FROM E_SETUP0 WHERE " + saved).Rows)
+                    if (before.Select("CATEGORY = '" + r[0] + "' AND [PARAM] = '" + r[1] + "'").Length == 0)
+                        TestDatabase.Run(new Dictionary<string, object> { { "@C", r[0] }, { "@P", r[1] } }, "DELETE FROM E_SETUP0 WHERE CATEGORY = @C AND [PARAM] = @P");
                 foreach (DataRow r in before.Rows)
-                    TestDatabase.Run(new Dictionary<string, object> { { "@P", r[0] }, { "@V", r[1] }, { "@M", r[2] }, { "@C", r[3] }, { "@D", r[4] }, { "@S", r[5] }, { "@O", r[6] } },
-                        "INSERT INTO E_SETUP0 ([PARAM], [VALUE], MEMO, CATEGORY, DESCR, SUB_CATEGORY, SORT_ORDER) VALUES (@P, @V, @M, @C, @D, @S, @O)");
+                    TestDatabase.Run(new Dictionary<string, object> { { "@P", r[0] }, { "@V", r[1] }, { "@M", r[2] }, { "@C", r[3] }, { "@S", r[4] }, { "@O", r[5] } },
+                        "UPDATE E_SETUP0 SET [VALUE] = @V, MEMO = @M, SUB_CATEGORY = @S, SORT_ORDER = @O WHERE CATEGORY = @C AND [PARAM] = @P");
             }
         }
 
