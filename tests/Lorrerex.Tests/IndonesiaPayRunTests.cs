@@ -119,19 +119,6 @@ namespace Lorrerex.Tests
             }
         }
 
-        // A page's form as the browser posts it back: its text boxes and its lists' chosen items, with the given fields.
-        internal static Dictionary<string, string> Form(string html, Dictionary<string, string> fields)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"text\" value=\"([^\"]*)\" name=\"([^\"]+)\""))
-                form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
-            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<select name=\"([^\"]+)\"[^>]*>\\s*<option (?:selected=\"selected\" )?value=\"([^\"]*)\"(?:(?!</select>)[\\s\\S])*?(?:<option selected=\"selected\" value=\"([^\"]*)\"|</select>)"))
-                form[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
-            foreach (KeyValuePair<string, string> f in fields)
-                form[f.Key] = f.Value;
-            return form;
-        }
-
         /// <summary>
         /// Indonesian income tax (PPh 21) from its setup to the run and the form, as IDADMIN for IDDEMO 2026: the tax setup
         /// page (PayrollCodeSetup/N_JstAndJamsostek) saves the company's first setup at Indonesia's rates
@@ -154,13 +141,13 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
                     const string setup = "PayrollCodeSetup/N_JstAndJamsostek.aspx";
                     string page = site.PostBack(setup, site.Get(setup), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyCode" }, { "ddlCompanyCode", "IDDEMO" } });
-                    page = site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "btnSave", "btnSave" } }));
+                    page = SetupSiteTests.Click(site, setup, page, "btnSave");
                     Assert.Contains("value=\"0.24\" name=\"txtJKK\"", page);
-                    page = site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "__EVENTTARGET", "rdoIncomeTax" }, { "rdoIncomeTax", "T" } }));
+                    page = SetupSiteTests.Click(site, setup, page, null, new Dictionary<string, string> { { "__EVENTTARGET", "rdoIncomeTax" }, { "rdoIncomeTax", "T" } });
                     Assert.Contains("value=\"60000000\" name=\"gvIncomeTax$ctl02$txtToAmount\"", page);
-                    site.PostBack(setup, page, Form(page, new Dictionary<string, string> { { "rdoIncomeTax", "T" }, { "btnSave", "btnSave" } }));
+                    SetupSiteTests.Click(site, setup, page, "btnSave", new Dictionary<string, string> { { "rdoIncomeTax", "T" } });
                     Assert.Equal(new[] { "C1 1", "C11 1", "C15 0", "JKK 0.24", "NEE 1", "NER 4", "TAT 5", "TAX 5" },
-                        Read("SELECT FORWHAT, FM_AMOUNT, _PERCENT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND FORWHAT IN ('C1', 'C11', 'C15', 'JKK', 'NEE', 'NER') OR FORWHAT IN ('TAX', 'TAT') AND FM_AMOUNT = 0 AND COMPANY_CODE = @C", run)
+                        Read("SELECT FORWHAT, FM_AMOUNT, _PERCENT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND FORWHAT IN ('C1', 'C11', 'C15', 'JKK', 'NEE', 'NER') OR FORWHAT IN ('TAX', 'TAT') AND FM_AMOUNT = 0 AND COMPANY_CODE = @C AND [YEAR] = @Y", run)
                             .Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim() + " " + (r[0].ToString().StartsWith("TA") ? r[2] : r[1])).OrderBy(s => s, StringComparer.Ordinal));
 
                     string process = site.Get("Payroll/process.aspx");
