@@ -16,8 +16,8 @@ CREATE TABLE [dbo].[INDO_TAX_2024] (
 )
 GO
 
--- Fix the missing (UtilityPayRoll.ExecuteIndonesiaIncomeTaxGenerate): each row of the rates updated where the company
--- and year have it (one row a FORWHAT; a relief by its status, a bracket by its start) and inserted where not.
+-- Fix the missing (UtilityPayRoll.ExecuteIndonesiaIncomeTaxGenerate): each row of the rates inserted where the company
+-- and year lack it (one row a FORWHAT; a relief by its status, a bracket by its start); the rows it has are kept.
 CREATE PROCEDURE [dbo].[UpsertIncomeTaxRates]
     @CompanyCode NVARCHAR(255),
     @Year NVARCHAR(255)
@@ -36,11 +36,6 @@ BEGIN
         (N'TAX', 500000001, 5000000000, 30), (N'TAX', 5000000001, 999999999999, 35),
         (N'TAT', 0, 60000000, 5), (N'TAT', 60000001, 250000000, 15), (N'TAT', 250000001, 500000000, 25),
         (N'TAT', 500000001, 5000000000, 30), (N'TAT', 5000000001, 999999999999, 35)
-    UPDATE T SET FM_AMOUNT = R.FM_AMOUNT, TO_AMOUNT = R.TO_AMOUNT, _PERCENT = R._PERCENT
-    FROM INCOMETB T INNER JOIN @RATES R ON T.FORWHAT = R.FORWHAT
-        AND (R.FORWHAT NOT IN (N'PRT', N'TAX', N'TAT') OR R.FORWHAT = N'PRT' AND T._PERCENT = R._PERCENT
-        OR R.FORWHAT IN (N'TAX', N'TAT') AND T.FM_AMOUNT = R.FM_AMOUNT)
-    WHERE T.COMPANY_CODE = @CompanyCode AND T.[YEAR] = @Year
     INSERT INTO INCOMETB (COMPANY_CODE, [YEAR], FORWHAT, FM_AMOUNT, TO_AMOUNT, _PERCENT)
     SELECT @CompanyCode, @Year, R.FORWHAT, R.FM_AMOUNT, R.TO_AMOUNT, R._PERCENT FROM @RATES R
     WHERE NOT EXISTS (SELECT 1 FROM INCOMETB T WHERE T.COMPANY_CODE = @CompanyCode AND T.[YEAR] = @Year AND T.FORWHAT = R.FORWHAT
@@ -82,23 +77,21 @@ BEGIN
         (N'C', 134000001, 169000000, 26), (N'C', 169000001, 221000000, 27), (N'C', 221000001, 390000000, 28), (N'C', 390000001, 463000000, 29),
         (N'C', 463000001, 561000000, 30), (N'C', 561000001, 709000000, 31), (N'C', 709000001, 965000000, 32), (N'C', 965000001, 1419000000, 33),
         (N'C', 1419000001, 999999999999, 34)
-    UPDATE T SET TO_AMOUNT = R.TO_AMOUNT, _PERCENT = R._PERCENT
-    FROM INDO_TAX_2024 T INNER JOIN @TER R ON T.CATEGORY = R.CATEGORY AND T.FM_AMOUNT = R.FM_AMOUNT
-    WHERE T.[YEAR] = @Year
     INSERT INTO INDO_TAX_2024 ([YEAR], CATEGORY, FM_AMOUNT, TO_AMOUNT, _PERCENT)
     SELECT @Year, R.CATEGORY, R.FM_AMOUNT, R.TO_AMOUNT, R._PERCENT FROM @TER R
     WHERE NOT EXISTS (SELECT 1 FROM INDO_TAX_2024 T WHERE T.[YEAR] = @Year AND T.CATEGORY = R.CATEGORY AND T.FM_AMOUNT = R.FM_AMOUNT)
 END
 GO
 
--- The company and year's first setup (the page's save of a company and year without rows, IncomeTaxDAL
--- .InsertDefaultIncomeTax; Generate Default): the rates above, where the company has no row of the year yet.
+-- The company and year's default setup (the page's save of a company and year without rows, IncomeTaxDAL
+-- .InsertDefaultIncomeTax; Generate Default, which regenerates it): the company's rows of the year replaced by the
+-- rates above.
 CREATE PROCEDURE [dbo].[InsertIncomeTaxRates]
     @CompanyCode NVARCHAR(255),
     @Year NVARCHAR(255)
 AS
 BEGIN
-    IF NOT EXISTS (SELECT 1 FROM INCOMETB WHERE COMPANY_CODE = @CompanyCode AND [YEAR] = @Year)
-        EXEC [dbo].[UpsertIncomeTaxRates] @CompanyCode = @CompanyCode, @Year = @Year
+    DELETE FROM INCOMETB WHERE COMPANY_CODE = @CompanyCode AND [YEAR] = @Year
+    EXEC [dbo].[UpsertIncomeTaxRates] @CompanyCode = @CompanyCode, @Year = @Year
 END
 GO
