@@ -315,7 +315,7 @@ BEGIN
 END
 GO
 
--- The employee bank tab's bank list where bank branches are generated (CFG_PARAM generate_bank_branch = 1,
+-- The employee bank tab's bank list where bank branches are generated (E_SETUP0 generate_bank_branch = 1,
 -- N_EMSBank.BindddlBank): one item per bank ID of the bank master, with its name.
 CREATE PROCEDURE [dbo].[Sp_EmpBank_BankIDGroupByList]
 AS

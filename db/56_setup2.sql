@@ -1,6 +1,6 @@
 -- The setup and employee master pages (issue 17), second part: what their jobs reach that stood nowhere.
 
--- The employee master's free field tab (PayrollSetup/N_EMSFreeField) with 30 slots (CFG_PARAM freefield30 = 1):
+-- The employee master's free field tab (PayrollSetup/N_EMSFreeField) with 30 slots (E_SETUP0 freefield30 = 1):
 -- slots 21 to 30 are not EMPMISC columns but rows of EMP_FREEFIELD, one per employee and free field
 -- (FREEFIELD.ID): the text of a FIELDn slot in FF_DESC, the flag of a BOOLn slot in FF_INDICATOR (T/F), and the
 -- numeric, date and code views' values in FF_NUMERIC, FF_DATE, FF_CODE (EmpFreeFieldDAL.LoadData reads them with

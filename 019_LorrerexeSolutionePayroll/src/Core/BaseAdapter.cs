@@ -12,7 +12,8 @@ namespace Lorrerex.eSolution.ePayroll.Core
 {
     /// <summary>
     /// The ePayroll BaseAdapter (Adapters.BaseAdapter of 006) as the pages reach it through the Core
-    /// namespace, with the setup reads they add: CFG_PARAM descriptions, setup values as stored and a
+    /// namespace, with the setup reads they add: setup descriptions (CFG_PARAM; E_SETUP0 for ePayroll),
+    /// setup values as stored and a
     /// payroll profile's row; the licence's head count (the HEADCOUNT table of the licence company's
     /// database) and the employees it is counted against; the database's script version (TS_VERSION,
     /// TS_VERSION_DETAIL) and the update scripts of ~/Maintain.

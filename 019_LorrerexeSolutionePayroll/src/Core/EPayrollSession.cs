@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll
         }
 
         /// <summary>
-        /// The module name of the ePayroll setup parameters (CFG_PARAM MODULE).
+        /// The module name of the ePayroll setup parameters (E_SETUP0 CATEGORY).
         /// </summary>
         public const string PROGRAM = "ePayroll";
 
