@@ -228,28 +228,18 @@ namespace Lorrerex.Tests
         [Fact]
         public void BpjsContributionDetailListsBothSeededEmployees()
         {
-            var run = new Dictionary<string, object> { { "@A", "ID00001" }, { "@B", "ID00002" }, { "@U", "IDADMIN" } };
-            try
+            using (new SeededPayRun("IDADMIN", "ID00001", "ID00002"))
+            using (var site = new WebSite())
             {
-                using (var site = new WebSite())
-                {
-                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
-                    string page = site.Get("Payroll/process.aspx");
-                    Assert.Contains("Processed [2] employee(s) successful!", site.PostBack("Payroll/process.aspx", page, new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } }));
-                    const string selection = "UserControls/ucDefaultSelection.aspx";
-                    Assert.Contains("Selection successful.", site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "ddlCompanySelect", "IDDEMO" }, { "btnOK", "btnOK" } }));
-                    const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
-                    page = site.Get(path);
-                    Assert.Contains("value=\"NONE\"", page);
-                    string sheet = WebSite.WorkbookText(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlDeparment", "NONE" }, { "btnGenerateExcel", "btnGenerateExcel" } }));
-                    Assert.Contains("\tID00001\tBUDI SANTOSO\t10/05/1991\t8000000\t", sheet);
-                    Assert.Contains("\tID00002\tSITI RAHAYU\t17/08/1990\t10000000\t", sheet);
-                }
-            }
-            finally
-            {
-                TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
- DELETE FROM INCO_CALC WHERE EMP_NO IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                const string selection = "UserControls/ucDefaultSelection.aspx";
+                Assert.Contains("Selection successful.", site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "ddlCompanySelect", "IDDEMO" }, { "btnOK", "btnOK" } }));
+                const string path = "ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja.aspx";
+                string page = site.Get(path);
+                Assert.Contains("value=\"NONE\"", page);
+                string sheet = WebSite.WorkbookText(site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlDeparment", "NONE" }, { "btnGenerateExcel", "btnGenerateExcel" } }));
+                Assert.Contains("\tID00001\tBUDI SANTOSO\t10/05/1991\t8000000\t", sheet);
+                Assert.Contains("\tID00002\tSITI RAHAYU\t17/08/1990\t10000000\t", sheet);
             }
         }
     }

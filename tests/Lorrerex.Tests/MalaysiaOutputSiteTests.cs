@@ -11,26 +11,9 @@ namespace Lorrerex.Tests
     /// The process page's run of the seeded Malaysian employees (MY00001 RM4,000, MY00002 RM5,500; company MYDEMO, db/87),
     /// signed in as MYADMIN, once for the class; what the run writes is removed again afterwards.
     /// </summary>
-    public sealed class MalaysiaSeededRun : IDisposable
+    public sealed class MalaysiaSeededRun : SeededPayRun
     {
-        public static readonly Dictionary<string, object> Emps = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
-
-        public MalaysiaSeededRun()
-        {
-            using (var site = new WebSite())
-            {
-                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
-                string result = site.PostBack("Payroll/process.aspx", site.Get("Payroll/process.aspx"), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
-                Assert.Contains("Employee Code[MY00001] - Processed", result);
-                Assert.Contains("Employee Code[MY00002] - Processed", result);
-            }
-        }
-
-        public void Dispose()
-        {
-            TestDatabase.Run(Emps, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
- DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM AUDITMAIN WHERE USERID = @U");
-        }
+        public MalaysiaSeededRun() : base("MYADMIN", "MY00001", "MY00002") { }
     }
 
     /// <summary>

@@ -38,8 +38,6 @@ namespace Lorrerex.Tests
             TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
  DELETE FROM INCO_CALC WHERE EMP_NO IN (@A, @B); DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U;
  DELETE FROM AUDITMAIN WHERE USERID = @U");
-            if ((string)run["@U"] == "MYADMIN")
-                TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202601 AND PeriodEnd = 202612");
         }
     }
 }
