@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         [DataMember]
         public DateTime EndDate
         {
-            get { return endDate == DateTime.MinValue && MonthOfValue() != DateTime.MinValue ? MonthOfValue().AddMonths(1).AddDays(-1) : endDate; }
+            get { DateTime month = MonthOfValue(); return endDate == DateTime.MinValue && month != DateTime.MinValue ? month.AddMonths(1).AddDays(-1) : endDate; }
             set { endDate = value; }
         }
 
