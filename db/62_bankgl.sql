@@ -10,18 +10,22 @@ GO
 -- plainest working layout (not the bank's own): a header of the company's account, the value date and the page's
 -- two header texts (H11 the payment reference, H12 the client code, which the page writes into their rows before
 -- each run and reads back as its defaults), and a line per paid account (the account, the employee's name and
--- number, the nett pay).
+-- number, the nett pay). A field starts at COL_FROM and is COL_TO wide: the code reads COL_TO as the width
+-- (BankSubmissionBAL.GetFormulaCode), which for this bank COA (the company's account, without punctuation), NAM and
+-- EMPNO fill with spaces on the right (COA and NAM cut to it) and FIX on the side ALIGNMENT names (R for the texts,
+-- not cut); YMD1 is the page's date as entered (dd/MM/yyyy, 10). No formula code pads the line's BANK_AC_NO and
+-- NETT_WAGE for any bank: they stand as they are, so the line's fields after the account move with its length.
 INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'CIMB_PNE', N'CIMB AUTOPAY')
 GO
 INSERT INTO [dbo].[OUTDSK_IBG_D] ([CODE], [FIELDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
  (N'CIMB_PNE', N'H01', N'FIX', N'01', 1, 2, N'L'),
- (N'CIMB_PNE', N'H02', N'COMAC', N'', 3, 22, N'L'),
- (N'CIMB_PNE', N'H03', N'YMD1', N'', 23, 32, N'L'),
- (N'CIMB_PNE', N'H11', N'FIX', N'', 33, 52, N'L'),
- (N'CIMB_PNE', N'H12', N'FIX', N'', 53, 72, N'L'),
+ (N'CIMB_PNE', N'H02', N'COA', N'', 3, 20, N'R'),
+ (N'CIMB_PNE', N'H03', N'YMD1', N'', 23, 10, N'L'),
+ (N'CIMB_PNE', N'H11', N'FIX', N'', 33, 20, N'R'),
+ (N'CIMB_PNE', N'H12', N'FIX', N'', 53, 20, N'R'),
  (N'CIMB_PNE', N'D01', N'FIX', N'02', 1, 2, N'L'),
- (N'CIMB_PNE', N'D02', N'BANK_AC_NO', N'', 3, 22, N'L'),
- (N'CIMB_PNE', N'D03', N'NAM', N'', 23, 62, N'L'),
- (N'CIMB_PNE', N'D04', N'EMPCODE', N'', 63, 82, N'L'),
- (N'CIMB_PNE', N'D05', N'NETT_WAGE', N'', 83, 97, N'R')
+ (N'CIMB_PNE', N'D02', N'BANK_AC_NO', N'', 3, 20, N'R'),
+ (N'CIMB_PNE', N'D03', N'NAM', N'', 23, 40, N'R'),
+ (N'CIMB_PNE', N'D04', N'EMPNO', N'', 63, 20, N'R'),
+ (N'CIMB_PNE', N'D05', N'NETT_WAGE', N'', 83, 15, N'L')
 GO

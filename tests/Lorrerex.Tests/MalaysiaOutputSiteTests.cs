@@ -124,7 +124,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists both seeded employees with the run's nett
-        /// wages (RM3,482.35 and RM4,704.35).
+        /// wages (RM3,482.35 and RM4,704.35): its header holds each field at its layout's columns (db/62: COL_FROM, COL_TO
+        /// wide), each line the employee's account after "02", his name and number padded to their widths, then the wage.
         /// </summary>
         [Fact]
         public void IbgFileListsTheEmployeesNettWages()
@@ -141,11 +142,25 @@ namespace Lorrerex.Tests
                     string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompany", "MYDEMO" }, { "ddlBank", "CIMB_PNE" }, { "ddlEmployerBank", bank }, { "txtCompanyAccountNumber", bank.Split('|')[0] },
-                        { "txtDate1", "31/01/2026" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
+                        { "txtDate1", "31/01/2026" }, { "txtText1", "SALARY JAN" }, { "txtText2", "CLIENT7" }, { "btnAutoPromtYes", "btnAutoPromtYes" },
                     }));
                     string[] lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    Assert.EndsWith("3482.35", lines.Single(l => l.Contains("AHMAD BIN ISMAIL")).TrimEnd());
-                    Assert.EndsWith("4704.35", lines.Single(l => l.Contains("TAN WEI MING")).TrimEnd());
+                    DataTable layout = TestDatabase.Read("SELECT FIELDTYPE, COL_FROM, COL_TO FROM OUTDSK_IBG_D WHERE CODE = 'CIMB_PNE'");
+                    Func<string, string> header = type =>
+                    {
+                        DataRow field = layout.Select("FIELDTYPE = '" + type + "'").Single();
+                        return lines[0].Substring(Convert.ToInt32(field["COL_FROM"]) - 1, Convert.ToInt32(field["COL_TO"]));
+                    };
+                    Assert.Equal(72, lines[0].Length);
+                    Assert.Equal(new[] { "01", bank.Split('|')[0].PadRight(20), "31/01/2026", "SALARY JAN".PadRight(20), "CLIENT7".PadRight(20) },
+                        new[] { "H01", "H02", "H03", "H11", "H12" }.Select(header));
+                    foreach (string[] emp in new[] { new[] { "AHMAD BIN ISMAIL", "MY00001", "0011234567", "3482.35" }, new[] { "TAN WEI MING", "MY00002", "0011234568", "4704.35" } })
+                    {
+                        string line = lines.Single(l => l.Contains(emp[0]));
+                        Assert.StartsWith("02" + emp[2], line);
+                        Assert.Contains(emp[0].PadRight(40) + emp[1].PadRight(20), line);
+                        Assert.EndsWith(emp[3], line.TrimEnd());
+                    }
                 }
             }
             finally
