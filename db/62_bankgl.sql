@@ -12,9 +12,8 @@ GO
 -- each run and reads back as its defaults), and a line per paid account (the account, the employee's name and
 -- number, the nett pay). A field starts at COL_FROM and is COL_TO wide: the code reads COL_TO as the width
 -- (BankSubmissionBAL.GetFormulaCode), which for this bank COA (the company's account, without punctuation), NAM and
--- EMPNO fill with spaces on the right (COA and NAM cut to it) and FIX on the side ALIGNMENT names (R for the texts,
--- not cut); YMD1 is the page's date as entered (dd/MM/yyyy, 10). No formula code pads the line's BANK_AC_NO and
--- NETT_WAGE for any bank: they stand as they are, so the line's fields after the account move with its length.
+-- EMPNO fill with spaces on the right (COA and NAM cut to it), and FIX, BANK_AC_NO and NETT_WAGE on the side
+-- ALIGNMENT names (R: on the right, L: on the left; not cut); YMD1 is the page's date as entered (dd/MM/yyyy, 10).
 INSERT INTO [dbo].[OUTDSK_IBG_H] ([CODE], [DESC]) VALUES (N'CIMB_PNE', N'CIMB AUTOPAY')
 GO
 INSERT INTO [dbo].[OUTDSK_IBG_D] ([CODE], [FIELDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES

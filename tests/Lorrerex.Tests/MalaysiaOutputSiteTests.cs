@@ -124,8 +124,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists both seeded employees with the run's nett
-        /// wages (RM3,482.35 and RM4,704.35): its header holds each field at its layout's columns (db/62: COL_FROM, COL_TO
-        /// wide), each line the employee's account after "02", his name and number padded to their widths, then the wage.
+        /// wages (RM3,482.35 and RM4,704.35): its header and each line, all lines of one length, hold each field at its
+        /// layout's columns (db/62: COL_FROM, COL_TO wide): the employee's account, name, number and nett wage.
         /// </summary>
         [Fact]
         public void IbgFileListsTheEmployeesNettWages()
@@ -146,20 +146,20 @@ namespace Lorrerex.Tests
                     }));
                     string[] lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     DataTable layout = TestDatabase.Read("SELECT FIELDTYPE, COL_FROM, COL_TO FROM OUTDSK_IBG_D WHERE CODE = 'CIMB_PNE'");
-                    Func<string, string> header = type =>
+                    Func<string, string, string> field = (line, type) =>
                     {
-                        DataRow field = layout.Select("FIELDTYPE = '" + type + "'").Single();
-                        return lines[0].Substring(Convert.ToInt32(field["COL_FROM"]) - 1, Convert.ToInt32(field["COL_TO"]));
+                        DataRow row = layout.Select("FIELDTYPE = '" + type + "'").Single();
+                        return line.Substring(Convert.ToInt32(row["COL_FROM"]) - 1, Convert.ToInt32(row["COL_TO"]));
                     };
                     Assert.Equal(72, lines[0].Length);
                     Assert.Equal(new[] { "01", bank.Split('|')[0].PadRight(20), "31/01/2026", "SALARY JAN".PadRight(20), "CLIENT7".PadRight(20) },
-                        new[] { "H01", "H02", "H03", "H11", "H12" }.Select(header));
+                        new[] { "H01", "H02", "H03", "H11", "H12" }.Select(type => field(lines[0], type)));
+                    Assert.All(lines.Where(l => l.StartsWith("02")), l => Assert.Equal(97, l.Length));
                     foreach (string[] emp in new[] { new[] { "AHMAD BIN ISMAIL", "MY00001", "0011234567", "3482.35" }, new[] { "TAN WEI MING", "MY00002", "0011234568", "4704.35" } })
                     {
                         string line = lines.Single(l => l.Contains(emp[0]));
-                        Assert.StartsWith("02" + emp[2], line);
-                        Assert.Contains(emp[0].PadRight(40) + emp[1].PadRight(20), line);
-                        Assert.EndsWith(emp[3], line.TrimEnd());
+                        Assert.Equal(new[] { "02", emp[2].PadRight(20), emp[0].PadRight(40), emp[1].PadRight(20), emp[3].PadLeft(15) },
+                            new[] { "D01", "D02", "D03", "D04", "D05" }.Select(type => field(line, type)));
                     }
                 }
             }

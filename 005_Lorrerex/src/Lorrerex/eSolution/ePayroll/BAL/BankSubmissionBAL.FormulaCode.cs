@@ -36,7 +36,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// Appends the fields of the layout rows in dt (one record) to sb, in the rows' order: FIX
         /// writes the row's VALUE, SPC nothing but its padding, and every other code the run value
         /// in param (see FormulaCodeSource); ReturnAppendString then cleans, pads (to COL_TO, as the
-        /// LHDN layouts do) and delimits it for the bank in param["CODE"]. A line that asks for
+        /// LHDN layouts do) and delimits it for the bank in param["CODE"], the line's BANK_AC_NO and
+        /// NETT_WAGE as a FIX field. A line that asks for
         /// HASH_NEW_IC gets the identity field it wrote there.
         /// </summary>
         public StringBuilder GetFormulaCode(Dictionary<string, object> param, DataTable dt, StringBuilder sb)
@@ -65,7 +66,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 int start = sb.Length;
-                sb = ReturnAppendString(appendVal ?? string.Empty, param["CODE"].ToString(), formulaCode, dr[columnName].ToString(), totalWidth, padType, param["GenerateType"].ToString(), sb, param);
+                // The line's account and nett pay have no formatting of their own for any bank: they are
+                // padded as a FIX field is, on the side ALIGNMENT names.
+                string formatCode = formulaCode == "BANK_AC_NO" || formulaCode == "NETT_WAGE" ? "FIX" : formulaCode;
+                sb = ReturnAppendString(appendVal ?? string.Empty, param["CODE"].ToString(), formatCode, dr[columnName].ToString(), totalWidth, padType, param["GenerateType"].ToString(), sb, param);
                 // The identity number as written (NRIC, old IC or passport, by the bank's setup) is
                 // what the zakat hash of the line reads back.
                 if (param.ContainsKey("HASH_NEW_IC") && formulaCode.StartsWith("IC"))
