@@ -56,10 +56,11 @@ GO
 -- schedules (db/81_my_schedules.sql), their EPF and SOCSO numbers and the company's EPF number, their service record of
 -- the period (the CP39 file lists the company's employees by it), pay group MYDEMO; nationality MY, the employer bank
 -- CIMB, and the statutory tab's choices as it saves them: EPF, SOCSO and EIS numbers by new IC ('1'), the employer's
--- income tax number (MYDEMO's FORM_E), Borang E/CP8D included ('2', the tab's default).
+-- income tax number (MYDEMO's FORM_E), Borang E/CP8D included ('2', the tab's default); their day-rate and NPL formulas
+-- (CODE DAI, below) 04, 22 days a month, as their pay group's 202601 (11 + 11 working days).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE])
-VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE', N'MY', N'CIMB'),
- (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'DAYRATE', N'NPLRATE', N'MY', N'CIMB')
+VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB'),
+ (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB')
 INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
 VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
  (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
@@ -77,12 +78,13 @@ GO
 -- The Indonesian employees, Rp8,000,000 and Rp10,000,000 a month, single with no dependants (TK/0), with their BPJS
 -- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO;
 -- the income tax pay item INCO in rupiah that the employee add gives every Indonesian employee (EmployeeBAL.40), their
--- service record of the period (the run files them under its company), and their employment record of tenure PERM
--- (permanent, as the employment page saves it; SPT Masa counts employees by it).
+-- service record of the period (the run files them under its company), their employment record of tenure PERM
+-- (permanent, as the employment page saves it; SPT Masa counts employees by it), and day-rate and NPL formulas 04 as the
+-- Malaysian employees'.
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [DOB], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE],
  [TAX_STATUS], [MARITAL_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
-VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
- (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'DAYRATE', N'NPLRATE', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
+VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
+ (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'ID00001', N'NEW', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002', N'NEW', '2020-01-06', '2020-01-06', 0, 10000000)
 INSERT INTO [dbo].[EMP_BNK] ([EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])
@@ -117,6 +119,20 @@ VALUES (N'NONE', N'None', N'DEP', 1), (N'NONE', N'None', N'CST', 1), (N'NONE', N
  (N'MY', N'MALAYSIAN', N'NAT', 1), (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1),
  (N'S', N'Single', N'TAX', 1), (N'M', N'Married', N'TAX', 1)
 INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2026', N'INCOME TAX DEDUCTION')
+-- The day-rate and NPL formulas that the employee's payroll setup page (and the company misc parameters) lists, by the
+-- numbers the engine reads (024 COMPUTATIONS.GetEmployeeDailyRate): the monthly salary over the month's working days on
+-- the employee's calendar, over days a week x 52 / 12, over 26, 22 or 24 days, over the month's calendar days, over 14,
+-- 30 or 16 days, times the salary months over the working code's days a year, by the hours a day x 12 over the hours a
+-- year, or over the profile's user-defined days (PAYPARA1.CODE16; CodeBAL drops 12 for Singapore). The pay types the
+-- shipped employees carry and the employee add writes (SN), which the engine tells apart by the first letter: D daily,
+-- H hourly, S salaried (the day rate by the formula), M (MONTHLY) monthly with no day rate, the Malaysian run's
+-- (MAL_MAIN) only monthly one.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
+VALUES (N'01', N'Working Days of the Month', N'DAI', 1), (N'02', N'Working Days per Week', N'DAI', 1), (N'03', N'26 Days per Month', N'DAI', 1),
+ (N'04', N'22 Days per Month', N'DAI', 1), (N'05', N'24 Days per Month', N'DAI', 1), (N'06', N'Calendar Days of the Month', N'DAI', 1),
+ (N'07', N'14 Days per Month', N'DAI', 1), (N'08', N'30 Days per Month', N'DAI', 1), (N'09', N'16 Days per Month', N'DAI', 1),
+ (N'10', N'Working Days per Year', N'DAI', 1), (N'11', N'Working Hours per Year', N'DAI', 1), (N'12', N'User Defined Days', N'DAI', 1),
+ (N'S', N'Salaried', N'PAT', 1), (N'SN', N'Monthly Rated', N'PAT', 1), (N'MONTHLY', N'Monthly', N'PAT', 1)
 GO
 
 -- The shipped employees' codes as the employee add writes them (NONE, N_EMSDetails.aspx.cs), and the Malaysian and

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Xunit;
+
+using static Lorrerex.Tests.TestDatabase;
+
+namespace Lorrerex.Tests
+{
+    /// <summary>
+    /// The employee's payroll setup page (PayrollSetup/N_E_Payroll, left menu "Payroll Setup") over HTTP on the started
+    /// program, signed in as MYADMIN: its pay type and day-rate and NPL formula lists (CODE PAT and DAI,
+    /// db/87_my_id_start.sql), what a save stores, and the MYDEMO run of Payroll/process that reads it.
+    /// </summary>
+    public class PayrollSetupSiteTests
+    {
+        private const string Page = "PayrollSetup/N_E_Payroll.aspx";
+
+        /// <summary>The page for the employee, chosen in the master page's list.</summary>
+        private static string Open(WebSite site, string empNo)
+        {
+            return SetupSiteTests.Click(site, Page, site.Get(Page), null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+        }
+
+        /// <summary>Posts the process page's run for the session's employees; returns its result.</summary>
+        private static string Process(WebSite site)
+        {
+            return site.PostBack("Payroll/process.aspx", site.Get("Payroll/process.aspx"), new Dictionary<string, string> { { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
+        }
+
+        /// <summary>
+        /// The seeded MY00001 (pay type MONTHLY, formulas 04) opens with no fault; a save with the day-rate formula 03
+        /// picked keeps his pay type and his NPL formula and stores 03 (it saves the statutory tab's choices too, so his
+        /// rows are put back afterwards), and the MYDEMO run still pays his RM4,000 basic.
+        /// </summary>
+        [Fact]
+        public void SaveKeepsThePayTypeAndStoresTheFormulaPicked()
+        {
+            var p = new Dictionary<string, object> { { "@A", "MY00001" }, { "@U", "MYADMIN" } };
+            DataTable employee = Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @A", p), items = Read("SELECT * FROM EMP_PAYITEM_MY WHERE EMP_NO = @A", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    string page = Open(site, "MY00001");
+                    Assert.DoesNotContain("FaultException", page);
+                    Assert.Contains("<option selected=\"selected\" value=\"MONTHLY\">Monthly [MONTHLY]</option>", page);
+                    Assert.Contains("<option selected=\"selected\" value=\"04\">22 Days per Month [04]</option>", page);
+                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string> { { "ddlDailyRateFormula", "03" } }));
+                }
+                DataRow saved = Read("SELECT PAY_TYPE, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0];
+                Assert.Equal(new[] { "MONTHLY", "03", "04" }, saved.ItemArray.Select(v => v.ToString().Trim()));
+                using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+                    Assert.Equal(4000, Convert.ToDouble(Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @A AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC'", p).Rows[0][0]));
+            }
+            finally
+            {
+                Restore("EMPLOYEE", employee);
+                Restore("EMP_PAYITEM_MY", items);
+                TestDatabase.Run(p, "DELETE FROM AUDITMAIN WHERE USERID = @U");
+            }
+        }
+
+        /// <summary>
+        /// An employee added as MYADMIN (behind the head-count check, let past by E_SETUP0 skip_head_count as in
+        /// EmployeeMasterTests) comes with the add's pay type SN and no formulas, which the run refuses: the page shows his
+        /// pay type and offers the formulas, and once saved the next MYDEMO run pays him his basic (RM3,000, the starting
+        /// pay his career row is given here).
+        /// </summary>
+        [Fact]
+        public void AddedMalaysianGetsHisFormulasOnThePageAndTheRunPaysHim()
+        {
+            string empNo = "PS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@E", empNo }, { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+            TestDatabase.Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'skip_head_count', '1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string ems = "PayrollSetup/N_EMSDetails.aspx";
+                    SetupSiteTests.Click(site, ems, SetupSiteTests.Click(site, ems, site.Get(ems), "btnNew"), "btnSave", new Dictionary<string, string>
+                    {
+                        { "txtEmployeeID", empNo }, { "txtFullName", "PAYROLL SETUP ADD TEST" }, { "dtpDateofBirth", "15/01/1990" }, { "dtpHiredDateDetail", "01/12/2025" },
+                    });
+                    TestDatabase.Run(p, "UPDATE EMP_PROS SET NEW_SALARY = 3000 WHERE EMP_NO = @E");
+                    Assert.Contains("Invalid Employee Setting", Process(site));
+
+                    string page = Open(site, empNo);
+                    Assert.Contains("<option selected=\"selected\" value=\"SN\">Monthly Rated [SN]</option>", page);
+                    Assert.Contains("<option value=\"04\">22 Days per Month [04]</option>", page);
+                    // With his formulas, pay type MONTHLY and the HRD levy off, as the seeded Malaysians: the Malaysian run (024
+                    // MAL_MAIN.Run) counts only an M pay type as monthly, so it pays the add's SN no basic, and its HRD step, on
+                    // for a Malaysian citizen after the add, fails (MAL_MAIN hands MAL_EPF no profile code for PAYPARA1).
+                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string>
+                    {
+                        { "ddlDailyRateFormula", "04" }, { "ddlNPLDailyFormula", "04" }, { "ddlPayType", "MONTHLY" }, { "rdbtnCalHRDYes", "" }, { "rdbtnCalHRDNo", "rdbtnCalHRDNo" },
+                    }));
+                    Assert.Contains("Employee Code[" + empNo + "] - Processed", Process(site));
+                }
+                Assert.Equal(3000, Convert.ToDouble(Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC'", p).Rows[0][0]));
+            }
+            finally
+            {
+                // the setting; what the runs write for the three and the user's audit rows; the rows the add wrote
+                TestDatabase.Run(p, "DELETE FROM E_SETUP0 WHERE [PARAM] = 'skip_head_count'",
+                    @"DELETE FROM P_HTRX WHERE EMPCODE IN (@E, @A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@E, @A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@E, @A, @B);
+ DELETE FROM TAXCAL_F WHERE EMPCODE IN (@E, @A, @B); DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U; DELETE FROM AUDITMAIN WHERE USERID = @U OR EMP_NO = @E",
+                    "DELETE FROM COSTCTR WHERE EMPCODE = @E");
+                foreach (string table in new[] { "EMP_BNK", "EMPSERV", "EMP_CLD", "EMPLOYEEPAYGROUPDETAILS", "EMPLOYMT", "EMPMISC", "EMP_PROS", "EMP_PAYITEM_MY", "EMPLOYEE" })
+                    TestDatabase.Run(p, "DELETE FROM " + table + " WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>Puts the employee's row of the table back as it was read (all but its identity ID).</summary>
+        private static void Restore(string table, DataTable before)
+        {
+            DataRow row = before.Rows[0];
+            var columns = before.Columns.Cast<DataColumn>().Where(c => c.ColumnName.ToUpper() != "ID").ToList();
+            TestDatabase.Run(columns.ToDictionary(c => "@" + c.ColumnName, c => row[c]),
+                "UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => "[" + c.ColumnName + "] = @" + c.ColumnName)) + " WHERE EMP_NO = @EMP_NO");
+        }
+    }
+}
