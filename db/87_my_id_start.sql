@@ -123,15 +123,16 @@ INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2
 -- numbers the engine reads (024 COMPUTATIONS.GetEmployeeDailyRate): the monthly salary over the month's working days on
 -- the employee's calendar, over days a week x 52 / 12, over 26, 22 or 24 days, over the month's calendar days, over 14,
 -- 30 or 16 days, times the salary months over the working code's days a year, by the hours a day x 12 over the hours a
--- year, or over the profile's user-defined days (PAYPARA1.CODE16; CodeBAL drops 12 for Singapore). The pay types the
--- shipped employees carry and the employee add writes (SN), which the engine tells apart by the first letter: D daily,
--- H hourly, S salaried (the day rate by the formula), M (MONTHLY) monthly with no day rate, the Malaysian run's
--- (MAL_MAIN) only monthly one.
+-- year, over the profile's user-defined days (PAYPARA1.CODE16; CodeBAL drops 12 for Singapore), over the days of the
+-- pay group's period, or over the last month's calendar days. The pay types the shipped employees carry and the
+-- employee add writes (SN), which the engine tells apart by the first letter: D daily, H hourly, any other monthly,
+-- S salaried (the day rate by the formula), M (MONTHLY) with no day rate.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
 VALUES (N'01', N'Working Days of the Month', N'DAI', 1), (N'02', N'Working Days per Week', N'DAI', 1), (N'03', N'26 Days per Month', N'DAI', 1),
  (N'04', N'22 Days per Month', N'DAI', 1), (N'05', N'24 Days per Month', N'DAI', 1), (N'06', N'Calendar Days of the Month', N'DAI', 1),
  (N'07', N'14 Days per Month', N'DAI', 1), (N'08', N'30 Days per Month', N'DAI', 1), (N'09', N'16 Days per Month', N'DAI', 1),
  (N'10', N'Working Days per Year', N'DAI', 1), (N'11', N'Working Hours per Year', N'DAI', 1), (N'12', N'User Defined Days', N'DAI', 1),
+ (N'14', N'Days of the Pay Group Period', N'DAI', 1), (N'15', N'Calendar Days of the Last Month', N'DAI', 1),
  (N'S', N'Salaried', N'PAT', 1), (N'SN', N'Monthly Rated', N'PAT', 1), (N'MONTHLY', N'Monthly', N'PAT', 1)
 GO
 

@@ -91,12 +91,9 @@ namespace Lorrerex.Tests
                     string page = Open(site, empNo);
                     Assert.Contains("<option selected=\"selected\" value=\"SN\">Monthly Rated [SN]</option>", page);
                     Assert.Contains("<option value=\"04\">22 Days per Month [04]</option>", page);
-                    // With his formulas, pay type MONTHLY and the HRD levy off, as the seeded Malaysians: the Malaysian run (024
-                    // MAL_MAIN.Run) counts only an M pay type as monthly, so it pays the add's SN no basic, and its HRD step, on
-                    // for a Malaysian citizen after the add, fails (MAL_MAIN hands MAL_EPF no profile code for PAYPARA1).
                     Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string>
                     {
-                        { "ddlDailyRateFormula", "04" }, { "ddlNPLDailyFormula", "04" }, { "ddlPayType", "MONTHLY" }, { "rdbtnCalHRDYes", "" }, { "rdbtnCalHRDNo", "rdbtnCalHRDNo" },
+                        { "ddlDailyRateFormula", "04" }, { "ddlNPLDailyFormula", "04" },
                     }));
                     Assert.Contains("Employee Code[" + empNo + "] - Processed", Process(site));
                 }

@@ -188,9 +188,9 @@ namespace Lorrerex.PayrollCore.Core
             Pay_Group = oEMP.PAY_GROUP.Trim();
             Pay_Type = oEMP.PAY_TYPE.Trim();
             string sPayType = Pay_Type.ToUpper();
-            IsMonthlyStaff = sPayType.Length == 0 || sPayType.Substring(0, 1) == "M";
             IsDailyStaff = sPayType.Length > 0 && sPayType.Substring(0, 1) == "D";
             IsHourlyStaff = sPayType.Length > 0 && sPayType.Substring(0, 1) == "H";
+            IsMonthlyStaff = !IsDailyStaff && !IsHourlyStaff;
             IsSemiMonthlyStaff = Is_Semi_Mth == "T";
             oEMP = null;
 
@@ -212,9 +212,11 @@ namespace Lorrerex.PayrollCore.Core
                 throw new Exception("EPF/SOCSO setting of employee " + EMPCODE + " not found.");
             oPayItem = null;
 
-            // The PCB method of the company's profile (the statutory setup page's "PCB by formula").
+            // The company's profile ("DEFAULT" when it has none) and its PCB method (the statutory setup page's "PCB by formula").
             _PAYPARA1 oPara = new _PAYPARA1(CONNECTIONS, TRANSACTIONS);
-            _PCB_BY_FORMULA = oPara.LoadByKeyProfile(Country, CompanyCode) ? oPara.PCB_BY_FORMULA.Trim() : "";
+            bool hasProfile = oPara.LoadByKeyProfile(Country, CompanyCode);
+            ProfileCode = hasProfile ? oPara.PROFILECODE.Trim() : "DEFAULT";
+            _PCB_BY_FORMULA = hasProfile ? oPara.PCB_BY_FORMULA.Trim() : "";
             oPara = null;
 
             ComObj = new COMPUTATIONS(EMPCODE, CYCLE, PERIOD, CONNECTIONS, TRANSACTIONS);
@@ -267,6 +269,7 @@ namespace Lorrerex.PayrollCore.Core
             BasicSalaryObj.FCurr_Code = FCurr_Code;
             BasicSalaryObj.CompanyCode = CompanyCode;
             BasicSalaryObj.Company = Company;
+            BasicSalaryObj.ProfileCode = ProfileCode;
 
             OriginalBaseSalary = BasicSalaryObj.GetBasicSalaryFromCareer("NEW");
             BasePreviousSalary = BasicSalaryObj.GetBasicSalaryFromCareer("LAST");
@@ -317,6 +320,7 @@ namespace Lorrerex.PayrollCore.Core
             CPFObj.EPF_VOLNTRY_EE_PREC = EPF_VOLNTRY_EE_PREC;
             CPFObj.EPF_VOLNTRY_ER_PREC = EPF_VOLNTRY_ER_PREC;
             CPFObj.IS_HRD = IS_HRD;
+            CPFObj.ProfileCode = ProfileCode;
             CPFObj.PCB_BY_FORMULA = _PCB_BY_FORMULA;
             CPFObj.IsDisabledAgeCheckSOCEIS = IsDisabledAgeCheckSOCEIS;
             CPFObj.Is_Malaysia_Payroll = "T";
