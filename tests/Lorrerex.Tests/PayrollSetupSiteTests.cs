@@ -57,8 +57,8 @@ namespace Lorrerex.Tests
             }
             finally
             {
-                Restore("EMPLOYEE", employee);
-                Restore("EMP_PAYITEM_MY", items);
+                StatutorySiteTests.Restore("EMPLOYEE", employee.Rows[0], "MY00001");
+                StatutorySiteTests.Restore("EMP_PAYITEM_MY", items.Rows[0], "MY00001");
                 TestDatabase.Run(p, "DELETE FROM AUDITMAIN WHERE USERID = @U");
             }
         }
@@ -109,15 +109,6 @@ namespace Lorrerex.Tests
                 foreach (string table in new[] { "EMP_BNK", "EMPSERV", "EMP_CLD", "EMPLOYEEPAYGROUPDETAILS", "EMPLOYMT", "EMPMISC", "EMP_PROS", "EMP_PAYITEM_MY", "EMPLOYEE" })
                     TestDatabase.Run(p, "DELETE FROM " + table + " WHERE EMP_NO = @E");
             }
-        }
-
-        /// <summary>Puts the employee's row of the table back as it was read (all but its identity ID).</summary>
-        private static void Restore(string table, DataTable before)
-        {
-            DataRow row = before.Rows[0];
-            var columns = before.Columns.Cast<DataColumn>().Where(c => c.ColumnName.ToUpper() != "ID").ToList();
-            TestDatabase.Run(columns.ToDictionary(c => "@" + c.ColumnName, c => row[c]),
-                "UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => "[" + c.ColumnName + "] = @" + c.ColumnName)) + " WHERE EMP_NO = @EMP_NO");
         }
     }
 }

@@ -1852,7 +1852,7 @@ namespace Lorrerex.Tests
         }
 
         // Puts back the columns of the employee's row that differ from the row read before.
-        private static void Restore(string table, DataRow kept, string emp)
+        internal static void Restore(string table, DataRow kept, string emp)
         {
             var p = new Dictionary<string, object> { { "@EMP", emp } };
             DataRow now = Read("SELECT * FROM " + table + " WHERE EMP_NO = @EMP", p).Rows[0];
