@@ -8,8 +8,10 @@
 
 -- Malaysia: company MYDEMO (EPF, SOCSO and employer numbers) of profile MYDEFAULT, which works PCB out by formula
 -- (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula"), retirement age 60 (its employees'
--- RETIRE_AGE_DATE, which an employee master save works out from it and the SOCSO and EIS lines read); MYDEMO's employer
--- bank for the IBG files (CIMB, as the employer bank setup page saves it, on a bank master row of its own).
+-- RETIRE_AGE_DATE, which an employee master save works out from it and the SOCSO and EIS lines read), and prorates the
+-- basic of a hire or termination inside the period by its working days over 22 (formula 04, as its employees' day rate;
+-- PAYPARA1.IS_HIRE_TRMT_PRORATE and HIRE_TERMINATE_PRORATE); MYDEMO's employer bank for the IBG files (CIMB, as the
+-- employer bank setup page saves it, on a bank master row of its own).
 INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE])
 VALUES (N'MYDEMO', N'Demo Company Sdn Bhd', N'202001000001', N'1 Jalan Contoh', N'Kuala Lumpur', N'50000', N'Demo Company Malaysia', N'MYDEFAULT')
 INSERT INTO [dbo].[ADDRESSES] ([COMPANYCODE], [ADDRESSTYPE], [ADDRESS1], [ADDRESS2], [ADDRESS3], [POSTAL], [COUNTRY]) VALUES (N'MYDEMO', N'C', N'1 JALAN CONTOH', N'KUALA LUMPUR', N'', N'50000', N'MALAYSIA')
@@ -17,8 +19,8 @@ INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTR
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'CSOCSO_NO', N'B23456789C', N'MALAYSIA')
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'FORM_E', N'E 9234567801', N'MALAYSIA')
 INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]) VALUES (N'MYDEMO', N'MALAYSIA', N'MYDEFAULT')
-INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE], [PCB_BY_FORMULA])
-VALUES (N'MYDEFAULT', N'Malaysia profile', 2026, N'2026', N'MYDEMO', N'MYDEMO', N'MALAYSIA', 60, N'T')
+INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE], [PCB_BY_FORMULA], [IS_HIRE_TRMT_PRORATE], [HIRE_TERMINATE_PRORATE])
+VALUES (N'MYDEFAULT', N'Malaysia profile', 2026, N'2026', N'MYDEMO', N'MYDEMO', N'MALAYSIA', 60, N'T', N'T', N'04')
 INSERT INTO [dbo].[BANKMASTER] ([BANK_ID], [BANK_BRANCH], [BankName], [BankGroup], [Country], [IBG_BANKCODE]) VALUES (N'CIMB', N'001', N'CIMB BANK BERHAD', N'CIMB', N'MY', N'CIMB')
 INSERT INTO [dbo].[COMPANY_EMPLOYER_BANK] ([ER_BANK_CODE], [BANK_ID], [BANK_BRANCH], [ACCOUNT_NO], [COUNTRY], [COMPANYCODE]) VALUES (N'CIMB', N'CIMB', N'001', N'8001234567', N'MALAYSIA', N'MYDEMO')
 GO
@@ -55,15 +57,16 @@ GO
 -- The Malaysian employees, RM4,000 and RM5,500 a month: EPF class CLASS1 and SOCSO and EIS category 1 of the 2026
 -- schedules (db/81_my_schedules.sql), their EPF and SOCSO numbers and the company's EPF number, their service record of
 -- the period (the CP39 file lists the company's employees by it), pay group MYDEMO; nationality MY, the employer bank
--- CIMB, and the statutory tab's choices as it saves them: EPF, SOCSO and EIS numbers by new IC ('1'), the employer's
--- income tax number (MYDEMO's FORM_E), Borang E/CP8D included ('2', the tab's default); their day-rate and NPL formulas
--- (CODE DAI, below) 04, 22 days a month, as their pay group's 202601 (11 + 11 working days).
+-- CIMB, and the statutory and payroll setup tabs' choices as they save them: no mid-month EPF, SOCSO or EIS deduction
+-- ('F'), EPF, SOCSO and EIS numbers by new IC ('1'), the employer's income tax number (MYDEMO's FORM_E), Borang E/CP8D
+-- included ('2', the tab's default); their day-rate and NPL formulas (CODE DAI, below) 04, 22 days a month, as their pay
+-- group's 202601 (11 + 11 working days).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE])
 VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB'),
  (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB')
-INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
-VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
- (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
+INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_MID_DEDUCT_SOCSO], [IS_MID_DEDUCT_EIS], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
+VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
+ (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'MY00001', N'NEW', '2020-01-06', '2020-01-06', 0, 4000), (N'MY00002', N'NEW', '2020-01-06', '2020-01-06', 0, 5500)
 INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])

@@ -31,7 +31,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The seeded MY00001 (pay type MONTHLY, formulas 04) opens with no fault; a save with the day-rate formula 03
-        /// picked keeps his pay type and his NPL formula and stores 03 (it saves the statutory tab's choices too, so his
+        /// and the mid-month EPF deduction picked keeps his pay type and his NPL formula, stores 03 and 'T' and leaves
+        /// his mid-month SOCSO and EIS and his HRD choices as they were (it saves the statutory tab's choices too, so his
         /// rows are put back afterwards), and the MYDEMO run still pays his RM4,000 basic.
         /// </summary>
         [Fact]
@@ -48,10 +49,13 @@ namespace Lorrerex.Tests
                     Assert.DoesNotContain("FaultException", page);
                     Assert.Contains("<option selected=\"selected\" value=\"MONTHLY\">Monthly [MONTHLY]</option>", page);
                     Assert.Contains("<option selected=\"selected\" value=\"04\">22 Days per Month [04]</option>", page);
-                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string> { { "ddlDailyRateFormula", "03" } }));
+                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string> { { "ddlDailyRateFormula", "03" }, { "ddlMidMthDetEPF", "T" } }));
                 }
                 DataRow saved = Read("SELECT PAY_TYPE, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0];
                 Assert.Equal(new[] { "MONTHLY", "03", "04" }, saved.ItemArray.Select(v => v.ToString().Trim()));
+                string[] others = { "IS_MID_DEDUCT_SOCSO", "IS_MID_DEDUCT_EIS", "IS_HRD" };
+                DataRow choices = Read("SELECT IS_MID_DEDUCT_EPF, " + string.Join(", ", others) + " FROM EMP_PAYITEM_MY WHERE EMP_NO = @A", p).Rows[0];
+                Assert.Equal(new[] { "T" }.Concat(others.Select(c => items.Rows[0][c].ToString())), choices.ItemArray.Select(v => v.ToString()));
                 using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
                     Assert.Equal(4000, Convert.ToDouble(Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @A AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC'", p).Rows[0][0]));
             }
@@ -65,9 +69,10 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// An employee added as MYADMIN (behind the head-count check, let past by E_SETUP0 skip_head_count as in
-        /// EmployeeMasterTests) comes with the add's pay type SN and no formulas, which the run refuses: the page shows his
-        /// pay type and offers the formulas, and once saved the next MYDEMO run pays him his basic (RM3,000, the starting
-        /// pay his career row is given here).
+        /// EmployeeMasterTests), hired inside the period, comes with the add's pay type SN and no formulas, which the run
+        /// refuses: the page shows his pay type and offers the formulas, and once saved the next MYDEMO run pays him his
+        /// basic prorated from the hire (RM3,000, the starting pay his career row is given here, for his working days
+        /// over 22, the profile MYDEFAULT's formula 04) and still pays the seeded employees theirs.
         /// </summary>
         [Fact]
         public void AddedMalaysianGetsHisFormulasOnThePageAndTheRunPaysHim()
@@ -83,7 +88,7 @@ namespace Lorrerex.Tests
                     const string ems = "PayrollSetup/N_EMSDetails.aspx";
                     SetupSiteTests.Click(site, ems, SetupSiteTests.Click(site, ems, site.Get(ems), "btnNew"), "btnSave", new Dictionary<string, string>
                     {
-                        { "txtEmployeeID", empNo }, { "txtFullName", "PAYROLL SETUP ADD TEST" }, { "dtpDateofBirth", "15/01/1990" }, { "dtpHiredDateDetail", "01/12/2025" },
+                        { "txtEmployeeID", empNo }, { "txtFullName", "PAYROLL SETUP ADD TEST" }, { "dtpDateofBirth", "15/01/1990" }, { "dtpHiredDateDetail", "05/01/2026" },
                     });
                     TestDatabase.Run(p, "UPDATE EMP_PROS SET NEW_SALARY = 3000 WHERE EMP_NO = @E");
                     Assert.Contains("Invalid Employee Setting", Process(site));
@@ -97,7 +102,10 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("Employee Code[" + empNo + "] - Processed", Process(site));
                 }
-                Assert.Equal(3000, Convert.ToDouble(Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC'", p).Rows[0][0]));
+                DataTable basic = Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE IN (@E, @A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC' ORDER BY EMPCODE", p);
+                double days = Convert.ToDouble(Read("SELECT COUNT(*) FROM EMP_CLD WHERE EMP_NO = @E AND [DATE] BETWEEN '2026-01-05' AND '2026-01-31' AND WORKCODE = 'F'", p).Rows[0][0]);
+                Assert.InRange(days, 1, 21);
+                Assert.Equal(new[] { 4000, 5500, Math.Round(3000 * days / 22, 2) }, basic.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r["AMT_EE"])));
             }
             finally
             {

@@ -24,12 +24,12 @@
     <asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtMidMonthPayPercent" ErrorMessage="RangeValidator1" />
     txtMidMonthPayAmt <asp:TextBox ID="txtMidMonthPayAmt" runat="server" />
     <table><tr id="trMidMthDeductEPF" runat="server"><td></td></tr></table>
-    ddlMidMthDetEPF <asp:DropDownList ID="ddlMidMthDetEPF" runat="server" />
-    ddlMidMthDetSOCSO <asp:DropDownList ID="ddlMidMthDetSOCSO" runat="server" />
+    ddlMidMthDetEPF <asp:DropDownList ID="ddlMidMthDetEPF" runat="server"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="T" Text="T" /></asp:DropDownList>
+    ddlMidMthDetSOCSO <asp:DropDownList ID="ddlMidMthDetSOCSO" runat="server"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="T" Text="T" /></asp:DropDownList>
     <asp:Label ID="lblBonusFactor" runat="server" />
     txtBonusFactor <asp:TextBox ID="txtBonusFactor" runat="server" />
     <asp:Label ID="lblMidMonthDeductEis" runat="server" />
-    ddlMidMonthDedEis <asp:DropDownList ID="ddlMidMonthDedEis" runat="server" />
+    ddlMidMonthDedEis <asp:DropDownList ID="ddlMidMonthDedEis" runat="server"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="T" Text="T" /></asp:DropDownList>
     <asp:Label ID="lblDailyRateFormula" runat="server" />
     ddlDailyRateFormula <asp:DropDownList ID="ddlDailyRateFormula" runat="server" DataTextField="DESC_CODE" DataValueField="CODE"><asp:ListItem Value="" Text=" " /></asp:DropDownList>
     <asp:Label ID="Label1" runat="server" />
@@ -54,13 +54,13 @@
     <asp:CheckBox ID="chkAWSIndicator" runat="server" Text="chkAWSIndicator" />
     <asp:CheckBox ID="chkChangeCPFFWLSDF" runat="server" Text="chkChangeCPFFWLSDF" />
     <div id="div5" runat="server"></div>
-    <asp:RadioButton ID="rdbtnChangeEPFSocsoYes" runat="server" Text="rdbtnChangeEPFSocsoYes" />
-    <asp:RadioButton ID="rdbtnChangeEPFSocsoNo" runat="server" Text="rdbtnChangeEPFSocsoNo" />
-    <asp:RadioButton ID="rdbtnCalHRDYes" runat="server" Text="rdbtnCalHRDYes" />
-    <asp:RadioButton ID="rdbtnCalHRDNo" runat="server" Text="rdbtnCalHRDNo" />
+    <asp:RadioButton ID="rdbtnChangeEPFSocsoYes" runat="server" GroupName="ChangeEPFSocso" Text="rdbtnChangeEPFSocsoYes" />
+    <asp:RadioButton ID="rdbtnChangeEPFSocsoNo" runat="server" GroupName="ChangeEPFSocso" Text="rdbtnChangeEPFSocsoNo" />
+    <asp:RadioButton ID="rdbtnCalHRDYes" runat="server" GroupName="CalHRD" Text="rdbtnCalHRDYes" />
+    <asp:RadioButton ID="rdbtnCalHRDNo" runat="server" GroupName="CalHRD" Text="rdbtnCalHRDNo" />
     <asp:CheckBox ID="chkAwsIndicatorMAL" runat="server" Text="chkAwsIndicatorMAL" />
-    <asp:RadioButton ID="rdbtnCalPCBYes" runat="server" Text="rdbtnCalPCBYes" />
-    <asp:RadioButton ID="rdbtnCalPCBNo" runat="server" Text="rdbtnCalPCBNo" />
+    <asp:RadioButton ID="rdbtnCalPCBYes" runat="server" GroupName="CalPCB" Text="rdbtnCalPCBYes" />
+    <asp:RadioButton ID="rdbtnCalPCBNo" runat="server" GroupName="CalPCB" Text="rdbtnCalPCBNo" />
     <div id="div1" runat="server"></div>
     txtBasicSalary <asp:TextBox ID="txtBasicSalary" runat="server" />
     txtIncrement <asp:TextBox ID="txtIncrement" runat="server" />

@@ -212,14 +212,21 @@ namespace Lorrerex.PayrollCore.Core
                 throw new Exception("EPF/SOCSO setting of employee " + EMPCODE + " not found.");
             oPayItem = null;
 
-            // The company's profile ("DEFAULT" when it has none) and its PCB method (the statutory setup page's "PCB by formula").
+            // The company's profile ("DEFAULT" when it has none), its PCB method (the statutory setup page's "PCB by formula")
+            // and its proration of a hire or termination inside the period (the system setting page's), which the
+            // computations and the basic step read.
             _PAYPARA1 oPara = new _PAYPARA1(CONNECTIONS, TRANSACTIONS);
             bool hasProfile = oPara.LoadByKeyProfile(Country, CompanyCode);
             ProfileCode = hasProfile ? oPara.PROFILECODE.Trim() : "DEFAULT";
             _PCB_BY_FORMULA = hasProfile ? oPara.PCB_BY_FORMULA.Trim() : "";
+            Is_Hire_Trmt_Prorate = hasProfile ? oPara.IS_HIRE_TRMT_PRORATE.Trim() : "";
+            Hire_Terminate_Prorate = hasProfile ? oPara.HIRE_TERMINATE_PRORATE.Trim() : "";
+            Hire_Trmt_FlatDay = hasProfile ? oPara.HIRE_TRMT_FLATDAY : 0;
+            Subject_NPL = hasProfile ? oPara.SUBJECT_NPL.Trim() : "";
             oPara = null;
 
             ComObj = new COMPUTATIONS(EMPCODE, CYCLE, PERIOD, CONNECTIONS, TRANSACTIONS);
+            ComObj.HIRE_TERMINATE_PRORATE = Hire_Terminate_Prorate;
             PeriodStartDate = ComObj.PERIODSTARTDATE;
             PeriodMidDate = ComObj.PERIODMIDDATE;
             PeriodEndDate = ComObj.PERIODENDDATE;
@@ -270,6 +277,10 @@ namespace Lorrerex.PayrollCore.Core
             BasicSalaryObj.CompanyCode = CompanyCode;
             BasicSalaryObj.Company = Company;
             BasicSalaryObj.ProfileCode = ProfileCode;
+            BasicSalaryObj.Is_Hire_Trmt_Prorate = Is_Hire_Trmt_Prorate;
+            BasicSalaryObj.Hire_Terminate_Prorate = Hire_Terminate_Prorate;
+            BasicSalaryObj.Hire_Trmt_FlatDay = Hire_Trmt_FlatDay;
+            BasicSalaryObj.Subject_NPL = Subject_NPL;
 
             OriginalBaseSalary = BasicSalaryObj.GetBasicSalaryFromCareer("NEW");
             BasePreviousSalary = BasicSalaryObj.GetBasicSalaryFromCareer("LAST");
