@@ -55,12 +55,12 @@
     <asp:CheckBox ID="chkChangeCPFFWLSDF" runat="server" Text="chkChangeCPFFWLSDF" />
     <div id="div5" runat="server"></div>
     <asp:RadioButton ID="rdbtnChangeEPFSocsoYes" runat="server" GroupName="ChangeEPFSocso" Text="rdbtnChangeEPFSocsoYes" />
-    <asp:RadioButton ID="rdbtnChangeEPFSocsoNo" runat="server" GroupName="ChangeEPFSocso" Text="rdbtnChangeEPFSocsoNo" />
+    <asp:RadioButton ID="rdbtnChangeEPFSocsoNo" runat="server" GroupName="ChangeEPFSocso" Checked="true" Text="rdbtnChangeEPFSocsoNo" />
     <asp:RadioButton ID="rdbtnCalHRDYes" runat="server" GroupName="CalHRD" Text="rdbtnCalHRDYes" />
-    <asp:RadioButton ID="rdbtnCalHRDNo" runat="server" GroupName="CalHRD" Text="rdbtnCalHRDNo" />
+    <asp:RadioButton ID="rdbtnCalHRDNo" runat="server" GroupName="CalHRD" Checked="true" Text="rdbtnCalHRDNo" />
     <asp:CheckBox ID="chkAwsIndicatorMAL" runat="server" Text="chkAwsIndicatorMAL" />
     <asp:RadioButton ID="rdbtnCalPCBYes" runat="server" GroupName="CalPCB" Text="rdbtnCalPCBYes" />
-    <asp:RadioButton ID="rdbtnCalPCBNo" runat="server" GroupName="CalPCB" Text="rdbtnCalPCBNo" />
+    <asp:RadioButton ID="rdbtnCalPCBNo" runat="server" GroupName="CalPCB" Checked="true" Text="rdbtnCalPCBNo" />
     <div id="div1" runat="server"></div>
     txtBasicSalary <asp:TextBox ID="txtBasicSalary" runat="server" />
     txtIncrement <asp:TextBox ID="txtIncrement" runat="server" />
