@@ -25,8 +25,9 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// An employee hired on 1 February 2021 has five years of service in January 2026: the run (the progress bar's task),
-        /// by hired date and fixed amount, pays him the five-year tier's 555 as allowance BONU through the engine, and
-        /// the report the page then opens shows him with his service years and amount, on screen and in its PDF.
+        /// posted with the page's own choices (by hired date and fixed amount, checked as it opens), pays him the
+        /// five-year tier's 555 as allowance BONU through the engine, and the report the page then opens shows him with his
+        /// service years and amount, on screen and in its PDF.
         /// </summary>
         [Fact]
         public void AwardRunPaysTheTierAndTheReportShowsIt()
@@ -48,20 +49,19 @@ namespace Lorrerex.Tests
                     string html = site.Get(page);
                     Assert.Contains("value=\"555\"", html);
 
-                    // The allowance code's picker came with no script: the code is posted as it would set it.
+                    // Posted as a browser posts the form, with the choices checked as the page opens. The allowance code's
+                    // picker came with no script: the code is posted as it would set it.
                     var fields = new Dictionary<string, string>
                     {
-                        { "ddlPeriod1", "202601" }, { "ddlCycle", "E" }, { "txtAllowanceCode", "BONU" }, { "HiredDate", "rdoByHiredDate" }, { "AwardBy", "rdoAmount" },
+                        { "ddlPeriod1", "202601" }, { "ddlCycle", "E" }, { "txtAllowanceCode", "BONU" },
                         { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
                     };
-                    html = site.PostBack(page, html, fields);
+                    html = SetupSiteTests.Click(site, page, html, null, fields);
                     Assert.Contains("Employee Code[LSASITE1] - OK!", html);
                     DataTable pay = Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = 'LSASITE1' AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BONU' AND TRANSTYPE = 'ALLOW'");
                     Assert.Equal(555d, Convert.ToDouble(pay.Rows[0]["AMT_EE"]));
 
-                    fields["__EVENTTARGET"] = "";
-                    fields["btnLoadAfterProcessed"] = "btnLoadAfterProcessed";
-                    Assert.Contains("GeneralFlexcelReport.aspx", site.PostBack(page, html, fields));
+                    Assert.Contains("GeneralFlexcelReport.aspx", SetupSiteTests.Click(site, page, html, "btnLoadAfterProcessed"));
 
                     string report = site.Get("ReportFlex/GeneralFlexcelReport.aspx?");
                     Assert.Contains("<td style=\"font-size:10pt;white-space:nowrap\">LSASITE1</td><td style=\"font-size:10pt;white-space:nowrap\">LONG SERVICE SITE TEST</td>", report);

@@ -29,10 +29,10 @@
         txtFactor <asp:TextBox ID="txtFactor" runat="server" />
         txtFixAmount <asp:TextBox ID="txtFixAmount" runat="server" />
         txtAllowanceCode <asp:TextBox ID="txtAllowanceCode" runat="server" />
-        <asp:RadioButton ID="rdoByHiredDate" runat="server" GroupName="HiredDate" Text="rdoByHiredDate" />
+        <asp:RadioButton ID="rdoByHiredDate" runat="server" GroupName="HiredDate" Checked="true" Text="rdoByHiredDate" />
         <asp:RadioButton ID="rdoOriginalHiredDate" runat="server" GroupName="HiredDate" Text="rdoOriginalHiredDate" />
         <asp:RadioButton ID="rdoFactor" runat="server" GroupName="AwardBy" Text="rdoFactor" />
-        <asp:RadioButton ID="rdoAmount" runat="server" GroupName="AwardBy" Text="rdoAmount" />
+        <asp:RadioButton ID="rdoAmount" runat="server" GroupName="AwardBy" Checked="true" Text="rdoAmount" />
         <asp:Panel ID="pnlGrid" runat="server" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:GridView ID="gvLongServiceAward" runat="server" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
