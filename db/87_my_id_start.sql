@@ -4,7 +4,8 @@
 -- the companies of the session's country), its payroll profile, a user of the profile who signs in to company key DEMO
 -- with the administrator's rights (MYADMIN and IDADMIN, USER_PW their password Admin#2026 as MiscBAL.EncryptEpayroll
 -- stores it), and two employees of the login period's batch group DEFAULT with what the run reads: their starting pay
--- (EMP_PROS), bank account, pay group period 202601 and calendar.
+-- (EMP_PROS, a career row of their company, as the employee add writes it), bank account, pay group period 202601 and
+-- calendar (of the pay year, below).
 
 -- Malaysia: company MYDEMO (EPF, SOCSO and employer numbers) of profile MYDEFAULT, which works PCB out by formula
 -- (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula"), retirement age 60 (its employees'
@@ -56,24 +57,24 @@ GO
 
 -- The Malaysian employees, RM4,000 and RM5,500 a month: EPF class CLASS1 and SOCSO and EIS category 1 of the 2026
 -- schedules (db/81_my_schedules.sql), their EPF and SOCSO numbers and the company's EPF number, their service record of
--- the period (the CP39 file lists the company's employees by it), pay group MYDEMO; nationality MY, the employer bank
--- CIMB, and the statutory and payroll setup tabs' choices as they save them: no mid-month EPF, SOCSO or EIS deduction
+-- the period (the CP39 file lists the company's employees by it), pay group MYDEMO, pay type SN as the employee add
+-- writes it (the engine prorates a hire or a leaver inside the period only for an S pay type); nationality MY, the
+-- employer bank CIMB, and the statutory and payroll setup tabs' choices as they save them: no mid-month EPF, SOCSO or EIS deduction
 -- ('F'), EPF, SOCSO and EIS numbers by new IC ('1'), the employer's income tax number (MYDEMO's FORM_E), Borang E/CP8D
 -- included ('2', the tab's default); their day-rate and NPL formulas (CODE DAI, below) 04, 22 days a month, as their pay
 -- group's 202601 (11 + 11 working days).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE])
-VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB'),
- (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'MONTHLY', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB')
+VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB'),
+ (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB')
 INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_MID_DEDUCT_SOCSO], [IS_MID_DEDUCT_EIS], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
 VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
  (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
-INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
-VALUES (N'MY00001', N'NEW', '2020-01-06', '2020-01-06', 0, 4000), (N'MY00002', N'NEW', '2020-01-06', '2020-01-06', 0, 5500)
+INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [COMPANYCODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
+VALUES (N'MY00001', N'NEW', N'MYDEMO', '2020-01-06', '2020-01-06', 0, 4000), (N'MY00002', N'NEW', N'MYDEMO', '2020-01-06', '2020-01-06', 0, 5500)
 INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])
 VALUES (N'MY00001', N'202601', N'MYDEMO', 4000, N'A'), (N'MY00002', N'202601', N'MYDEMO', 5500, N'A')
 INSERT INTO [dbo].[EMP_BNK] ([EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])
 VALUES (N'MY00001', N'7171', N'001', N'0011234567', 100, 0, N'T'), (N'MY00002', N'7171', N'001', N'0011234568', 100, 0, N'T')
-INSERT INTO [dbo].[EMP_CLD] ([EMP_NO], [DATE], [WORKCODE]) VALUES (N'MY00001', '2026-01-01', N'W'), (N'MY00002', '2026-01-01', N'W')
 INSERT INTO [dbo].[PGRP_TRX] ([PAY_GROUP], [YEAR], [PERIOD], [START_DATE], [MID_DATE], [END_DATE], [WORK_DAY1], [WORK_DAY2], [TOTAL])
 VALUES (N'MYDEMO', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)
 GO
@@ -88,11 +89,10 @@ INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [DOB], [HIRED_DATE], [PAY_GR
  [TAX_STATUS], [MARITAL_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
 VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
  (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
-INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
-VALUES (N'ID00001', N'NEW', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002', N'NEW', '2020-01-06', '2020-01-06', 0, 10000000)
+INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [COMPANYCODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
+VALUES (N'ID00001', N'NEW', N'IDDEMO', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002', N'NEW', N'IDDEMO', '2020-01-06', '2020-01-06', 0, 10000000)
 INSERT INTO [dbo].[EMP_BNK] ([EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])
 VALUES (N'ID00001', N'7171', N'001', N'0021234567', 100, 0, N'T'), (N'ID00002', N'7171', N'001', N'0021234568', 100, 0, N'T')
-INSERT INTO [dbo].[EMP_CLD] ([EMP_NO], [DATE], [WORKCODE]) VALUES (N'ID00001', '2026-01-01', N'W'), (N'ID00002', '2026-01-01', N'W')
 INSERT INTO [dbo].[EMP_ALW] ([EMP_NO], [ALLOW_CODE], [IS_PCB], [CURR_CODE], [REPAYMENT_TIMES], [AMT], [IS_PAY_MONTHLY], [TAMT], [INCREMENTAL], [DESCRIPTION])
 VALUES (N'ID00001', N'INCO', N'A', N'RP', 0, 0, N'T', 0, 0, N'INCO'), (N'ID00002', N'INCO', N'A', N'RP', 0, 0, N'T', 0, 0, N'INCO')
 INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])
@@ -109,6 +109,17 @@ VALUES (N'MYDEMO', 2026, '2026-01-01', '2026-12-31', 5, 2288, N'T', N'F', N'1', 
  (N'IDDEMO', 2026, '2026-01-01', '2026-12-31', 5, 2080, N'T', N'F', N'1', N'8', 1, 7, N'Indonesia')
 INSERT INTO [dbo].[PAYGROUPDETAILS] ([PayGroup], [Year], [WeekNumber], [Day1], [Day2], [Day3], [Day4], [Day5], [Day6], [Day7])
 VALUES (N'MYDEMO', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O'), (N'IDDEMO', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
+GO
+-- The four employees' calendar of the pay year as the employee add writes it from their pay group's week: F on Monday
+-- to Friday (the run counts a leaver's or a hire's working days by them), O on Saturday and Sunday.
+DECLARE @DATE DATETIME = '2026-01-01'
+WHILE @DATE <= '2026-12-31'
+BEGIN
+    INSERT INTO [dbo].[EMP_CLD] ([EMP_NO], [DATE], [WORKCODE])
+    SELECT [EMP_NO], @DATE, CASE WHEN DATEPART(WEEKDAY, @DATE) IN (1, 7) THEN N'O' ELSE N'F' END
+    FROM [dbo].[EMPLOYEE] WHERE [EMP_NO] IN (N'MY00001', N'MY00002', N'ID00001', N'ID00002')
+    SET @DATE = DATEADD(DAY, 1, @DATE)
+END
 GO
 
 -- The codes the pages read: NONE of each category the employee add gives a new employee (N_EMSDetails: department,

@@ -236,6 +236,45 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// The seeded MY00002 resigns on 16 January 2026 on the employee master's exit record tab as MYADMIN (the tab reads
+        /// him through his career row's company); the next MYDEMO run pays him his RM5,500 basic for the 12 working days
+        /// of his calendar to that date over 22 (MYDEFAULT's formula 04, pay type SN), RM3,000, and MY00001 his RM4,000 in full.
+        /// </summary>
+        [Fact]
+        public void SeededEmployeeLeavingInsideThePeriodIsPaidToHisLastDay()
+        {
+            var p = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+            DataTable employee = Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B", p), service = Read("SELECT * FROM EMPSERV WHERE EMP_NO = @B", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string exit = "PayrollSetup/N_EMSExitRecord.aspx";
+                    string page = SetupSiteTests.Click(site, exit, site.Get(exit), null, new Dictionary<string, string> { { "ddlEmployeeID", "MY00002" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.DoesNotContain("Company Code missing", page);
+                    page = SetupSiteTests.Click(site, exit, page, "btnGeneralNew");
+                    Assert.Contains("Record saved successfully.", SetupSiteTests.Click(site, exit, page, "btnGeneralSave", new Dictionary<string, string>
+                    {
+                        { "dtpTenderDate", "16/01/2026" }, { "txtNoticePeriod", "0" }, { "txtResignationDate", "16/01/2026" }, { "dtpLastPaymentDate", "16/01/2026" },
+                    }));
+                }
+                using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+                {
+                    DataTable basic = Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC' ORDER BY EMPCODE", p);
+                    Assert.Equal(new[] { 4000d, 3000 }, basic.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r["AMT_EE"])));
+                }
+            }
+            finally
+            {
+                // what the save wrote (the termination, the resignation's career row, the audit rows); his rows as they were
+                TestDatabase.Run(p, "DELETE FROM TERMINATION WHERE EMP_NO = @B", "DELETE FROM EMP_PROS WHERE EMP_NO = @B AND CODE = 'RESIGNED'", "DELETE FROM AUDITMAIN WHERE USERID = @U");
+                StatutorySiteTests.Restore("EMPLOYEE", employee.Rows[0], "MY00002");
+                StatutorySiteTests.Restore("EMPSERV", service.Rows[0], "MY00002");
+            }
+        }
+
         private void PayRun(bool transfer)
         {
             const string period = "202603";

@@ -30,7 +30,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The seeded MY00001 (pay type MONTHLY, formulas 04) opens with no fault; a save with the day-rate formula 03
+        /// The seeded MY00001 (pay type SN, formulas 04) opens with no fault; a save with the day-rate formula 03
         /// and the mid-month EPF deduction picked keeps his pay type and his NPL formula, stores 03 and 'T' and leaves
         /// his mid-month SOCSO and EIS and his HRD choices as they were (it saves the statutory tab's choices too, so his
         /// rows are put back afterwards), and the MYDEMO run still pays his RM4,000 basic.
@@ -47,12 +47,12 @@ namespace Lorrerex.Tests
                     Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
                     string page = Open(site, "MY00001");
                     Assert.DoesNotContain("FaultException", page);
-                    Assert.Contains("<option selected=\"selected\" value=\"MONTHLY\">Monthly [MONTHLY]</option>", page);
+                    Assert.Contains("<option selected=\"selected\" value=\"SN\">Monthly Rated [SN]</option>", page);
                     Assert.Contains("<option selected=\"selected\" value=\"04\">22 Days per Month [04]</option>", page);
                     Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, Page, page, "btnSave", new Dictionary<string, string> { { "ddlDailyRateFormula", "03" }, { "ddlMidMthDetEPF", "T" } }));
                 }
                 DataRow saved = Read("SELECT PAY_TYPE, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0];
-                Assert.Equal(new[] { "MONTHLY", "03", "04" }, saved.ItemArray.Select(v => v.ToString().Trim()));
+                Assert.Equal(new[] { "SN", "03", "04" }, saved.ItemArray.Select(v => v.ToString().Trim()));
                 string[] others = { "IS_MID_DEDUCT_SOCSO", "IS_MID_DEDUCT_EIS", "IS_HRD" };
                 DataRow choices = Read("SELECT IS_MID_DEDUCT_EPF, " + string.Join(", ", others) + " FROM EMP_PAYITEM_MY WHERE EMP_NO = @A", p).Rows[0];
                 Assert.Equal(new[] { "T" }.Concat(others.Select(c => items.Rows[0][c].ToString())), choices.ItemArray.Select(v => v.ToString()));
