@@ -26,7 +26,11 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         private string tablename = (System.Configuration.ConfigurationManager.AppSettings["TriggerTurboProcess"] != null && System.Configuration.ConfigurationManager.AppSettings["TriggerTurboProcess"] == "1") ? "P_HTRX_TRAX" : "P_HTRX";
 
-        public DateTime TERMINATION_DATE { get; set; }
+        public DateTime TERMINATION_DATE
+        {
+            get { return _TERMINATION_DATE; }
+            set { _TERMINATION_DATE = value; }
+        }
 
         /// <summary>
         /// Saves the bank id and account number of the adjustment bank row, then deletes payroll,
