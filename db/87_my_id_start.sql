@@ -26,13 +26,14 @@ INSERT INTO [dbo].[BANKMASTER] ([BANK_ID], [BANK_BRANCH], [BankName], [BankGroup
 INSERT INTO [dbo].[COMPANY_EMPLOYER_BANK] ([ER_BANK_CODE], [BANK_ID], [BANK_BRANCH], [ACCOUNT_NO], [COUNTRY], [COMPANYCODE]) VALUES (N'CIMB', N'CIMB', N'001', N'8001234567', N'MALAYSIA', N'MYDEMO')
 GO
 
--- Indonesia: company IDDEMO of profile IDDEFAULT.
+-- Indonesia: company IDDEMO of profile IDDEFAULT, which prorates the basic of a hire or termination inside the period as
+-- MYDEFAULT does (formula 04).
 INSERT INTO [dbo].[COMPANIES] ([CompanyCode], [CompanyName], [RegistrationNumber], [Address1], [City], [PostalCode], [Description], [PROFILECODE])
 VALUES (N'IDDEMO', N'PT Demo Indonesia', N'012345678901000', N'Jalan Contoh No. 1', N'Jakarta', N'10110', N'Demo Company Indonesia', N'IDDEFAULT')
 INSERT INTO [dbo].[ADDRESSES] ([COMPANYCODE], [ADDRESSTYPE], [ADDRESS1], [ADDRESS2], [ADDRESS3], [POSTAL], [COUNTRY], [OFFICEPHONE], [OFFICEMAIL]) VALUES (N'IDDEMO', N'C', N'JALAN CONTOH NO. 1', N'JAKARTA', N'', N'10110', N'INDONESIA', N'', N'')
 INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]) VALUES (N'IDDEMO', N'INDONESIA', N'IDDEFAULT')
-INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE])
-VALUES (N'IDDEFAULT', N'Indonesia profile', 2026, N'2026', N'IDDEMO', N'IDDEMO', N'INDONESIA', 0)
+INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE], [IS_HIRE_TRMT_PRORATE], [HIRE_TERMINATE_PRORATE])
+VALUES (N'IDDEFAULT', N'Indonesia profile', 2026, N'2026', N'IDDEMO', N'IDDEMO', N'INDONESIA', 0, N'T', N'04')
 GO
 -- the IRAS mapping of the two addresses' countries, as of SINGAPORE (db/47_iras.sql): the IRAS print dialog asks for
 -- every address country's mapping first
@@ -80,15 +81,16 @@ VALUES (N'MYDEMO', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31',
 GO
 
 -- The Indonesian employees, Rp8,000,000 and Rp10,000,000 a month, single with no dependants (TK/0), with their BPJS
--- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO;
+-- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO, pay
+-- type SN as the Malaysian employees';
 -- the income tax pay item INCO in rupiah that the employee add gives every Indonesian employee (EmployeeBAL.40), their
 -- service record of the period (the run files them under its company), their employment record of tenure PERM
 -- (permanent, as the employment page saves it; SPT Masa counts employees by it), and day-rate and NPL formulas 04 as the
 -- Malaysian employees'.
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [DOB], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE],
  [TAX_STATUS], [MARITAL_STATUS], [DEPENDENT_CHILD], [SEX], [JKN_EE], [JKN_ER], [JAMSOS_EE], [JAMSOS_ER], [JP_EE], [JP_ER], [JKK_ER], [JKM_ER])
-VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
- (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'MONTHLY', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
+VALUES (N'ID00001', N'BUDI SANTOSO', '1991-05-10', '2020-01-06', N'IDDEMO', N'SN', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'M', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3'),
+ (N'ID00002', N'SITI RAHAYU', '1990-08-17', '2020-01-06', N'IDDEMO', N'SN', N'NONE', N'IDDEMO', N'IDDEMO', N'DEFAULT', 5, 2080, N'04', N'04', N'S', N'S', 0, N'F', N'1', N'4', N'2', N'3.7', N'1', N'2', N'0.24', N'0.3')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [COMPANYCODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'ID00001', N'NEW', N'IDDEMO', '2020-01-06', '2020-01-06', 0, 8000000), (N'ID00002', N'NEW', N'IDDEMO', '2020-01-06', '2020-01-06', 0, 10000000)
 INSERT INTO [dbo].[EMP_BNK] ([EMP_NO], [BANK_ID], [BANK_BRANCH], [BANK_AC_NO], [PERCENT_], [AMOUNT], [IS_DEFAULT])

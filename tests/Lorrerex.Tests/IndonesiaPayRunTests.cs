@@ -188,6 +188,17 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The seeded ID00002 resigns on 16 January 2026 on the exit record tab as IDADMIN; the next IDDEMO run pays her
+        /// Rp10,000,000 basic for the 12 working days of her calendar to that date over 22 (IDDEFAULT's formula 04, pay type
+        /// SN), 5,454,545 in whole rupiah, and ID00001 his Rp8,000,000 in full.
+        /// </summary>
+        [Fact]
+        public void SeededEmployeeLeavingInsideThePeriodIsPaidToHerLastDay()
+        {
+            MalaysiaPayRunTests.SecondLeavesOn16January("IDADMIN", "ID00001", "ID00002", 8000000, 5454545);
+        }
+
+        /// <summary>
         /// An Indonesian end-of-month run for one employee writes the month's basic pay and the
         /// BPJS health (JKN) shares: the employee's and the employer's percentages of the salary.
         /// </summary>

@@ -244,15 +244,24 @@ namespace Lorrerex.Tests
         [Fact]
         public void SeededEmployeeLeavingInsideThePeriodIsPaidToHisLastDay()
         {
-            var p = new Dictionary<string, object> { { "@A", "MY00001" }, { "@B", "MY00002" }, { "@U", "MYADMIN" } };
+            SecondLeavesOn16January("MYADMIN", "MY00001", "MY00002", 4000, 3000);
+        }
+
+        /// <summary>
+        /// As the user, the seeded employee <paramref name="leaver"/> resigns on 16/01/2026 on the exit record tab; the next run
+        /// of the user's seeded payroll pays the two employees the basics given. His rows are put back afterwards.
+        /// </summary>
+        internal static void SecondLeavesOn16January(string user, string stays, string leaver, double staysBasic, double leaverBasic)
+        {
+            var p = new Dictionary<string, object> { { "@A", stays }, { "@B", leaver }, { "@U", user } };
             DataTable employee = Read("SELECT * FROM EMPLOYEE WHERE EMP_NO = @B", p), service = Read("SELECT * FROM EMPSERV WHERE EMP_NO = @B", p);
             try
             {
                 using (var site = new WebSite())
                 {
-                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", user));
                     const string exit = "PayrollSetup/N_EMSExitRecord.aspx";
-                    string page = SetupSiteTests.Click(site, exit, site.Get(exit), null, new Dictionary<string, string> { { "ddlEmployeeID", "MY00002" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    string page = SetupSiteTests.Click(site, exit, site.Get(exit), null, new Dictionary<string, string> { { "ddlEmployeeID", leaver }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
                     Assert.DoesNotContain("Company Code missing", page);
                     page = SetupSiteTests.Click(site, exit, page, "btnGeneralNew");
                     Assert.Contains("Record saved successfully.", SetupSiteTests.Click(site, exit, page, "btnGeneralSave", new Dictionary<string, string>
@@ -260,18 +269,20 @@ namespace Lorrerex.Tests
                         { "dtpTenderDate", "16/01/2026" }, { "txtNoticePeriod", "0" }, { "txtResignationDate", "16/01/2026" }, { "dtpLastPaymentDate", "16/01/2026" },
                     }));
                 }
-                using (new SeededPayRun("MYADMIN", "MY00001", "MY00002"))
+                using (new SeededPayRun(user, stays, leaver))
                 {
                     DataTable basic = Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND PAYCODE = 'BASIC' ORDER BY EMPCODE", p);
-                    Assert.Equal(new[] { 4000d, 3000 }, basic.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r["AMT_EE"])));
+                    Assert.Equal(new[] { staysBasic, leaverBasic }, basic.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r["AMT_EE"])));
                 }
             }
             finally
             {
-                // what the save wrote (the termination, the resignation's career row, the audit rows); his rows as they were
-                TestDatabase.Run(p, "DELETE FROM TERMINATION WHERE EMP_NO = @B", "DELETE FROM EMP_PROS WHERE EMP_NO = @B AND CODE = 'RESIGNED'", "DELETE FROM AUDITMAIN WHERE USERID = @U");
-                StatutorySiteTests.Restore("EMPLOYEE", employee.Rows[0], "MY00002");
-                StatutorySiteTests.Restore("EMPSERV", service.Rows[0], "MY00002");
+                // what the save wrote (the termination, the resignation's career and employment rows, the audit rows); his rows as
+                // they were
+                TestDatabase.Run(p, "DELETE FROM TERMINATION WHERE EMP_NO = @B", "DELETE FROM EMP_PROS WHERE EMP_NO = @B AND CODE = 'RESIGNED'",
+                    "DELETE FROM EMPLOYMT WHERE EMP_NO = @B AND EFFECTIVE_DATE = '2026-01-16'", "DELETE FROM AUDITMAIN WHERE USERID = @U");
+                StatutorySiteTests.Restore("EMPLOYEE", employee.Rows[0], leaver);
+                StatutorySiteTests.Restore("EMPSERV", service.Rows[0], leaver);
             }
         }
 
