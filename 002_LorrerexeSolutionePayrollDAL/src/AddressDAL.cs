@@ -1395,7 +1395,7 @@ SET NOCOUNT OFF;";
                     {dbconn.ParamSyntax+"OFFICEPHONE",obj.OFFICEPHONE},
                     {dbconn.ParamSyntax+"OFFICEEXT",obj.OFFICEEX},
                     {dbconn.ParamSyntax+"ISDEFAULT", obj.ISDEFAULT},
-                    {dbconn.ParamSyntax+"OFFICEFAX", obj.OFFICEEX}
+                    {dbconn.ParamSyntax+"OFFICEFAX", obj.FAXNUMBER}
                 };
 
             if (!string.IsNullOrEmpty(obj.PERSONALEMAIL))
