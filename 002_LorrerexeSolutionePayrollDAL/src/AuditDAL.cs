@@ -525,7 +525,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         $" AND EMPLOYEE.EMP_NO BETWEEN @EMPFROM AND @EMPTO AND EMPLOYEE.DEPARTMENT_CODE IN(@DEPFROMTO )\n" +
                         $" AND CONVERT(DATE, DATECREATED) BETWEEN @DATEFROM AND @DATETO " +
                         (obj.ReportUtil.Status == "ALL" ? "" : " AND A.STATUS = @STATUS ") + obj.XQuery + obj.UQuery +
-                        $"\n )A WHERE A.JOB_GRADE_CODE IN ("+ strOccuMap + ")";
+                        $"\n )A" + (strOccuMap != "" ? " WHERE A.JOB_GRADE_CODE IN (" + strOccuMap + ")" : "");
 
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
@@ -809,6 +809,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSQL = "SELECT AUDITDETAIL.ID, AUDITDETAIL.FK_ID,AUDITDETAIL.AUDITSETTING_ID FROM AUDITHEADER,AUDITDETAIL, AUDITSETTING \r\n" +
                 $"WHERE EMP_NO = @EmpNo AND AUDITHEADER.IS_APPROVED = 'R' \r\n" +
                 $"AND AUDITDETAIL.IS_APPROVED = AUDITHEADER.IS_APPROVED \r\n" +
+                $"AND AUDITDETAIL.FK_ID = AUDITHEADER.ID \r\n" +
                 $"GROUP BY AUDITDETAIL.FK_ID,AUDITDETAIL.AUDITSETTING_ID,AUDITDETAIL.ID ";
 
             param = new Dictionary<string, object> {
@@ -918,17 +919,19 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string strSQL = string.Empty;
 
             #region Validation
+            Dictionary<string, object> empParams = new Dictionary<string, object>();
+            string empList = ToInParams(EmpNo, "EMPLIST", dbconn.ParamSyntax, empParams);
             strSQL = " SELECT AUDITAPPROVER.APPROVER1,AUDITAPPROVER.APPROVER2,AUDITAPPROVER.APPROVER3 FROM AUDITAPPROVER,EMPLOYEE WHERE \r\n" +
                 $" EMPLOYEE.COMPANY_CODE = AUDITAPPROVER.COMPANY_CODE \r\n" +
                 $" AND EMPLOYEE.DEPARTMENT_CODE = AUDITAPPROVER.DEPARTMENT_CODE \r\n" +
-                $" AND EMPLOYEE.EMP_NO IN (" + EmpNo + ")\r\n" +
+                $" AND EMPLOYEE.EMP_NO IN (" + empList + ")\r\n" +
                 $" GROUP BY APPROVER1,APPROVER2,APPROVER3";
 
             int i = 0;
 
             if (IsApproval)
             {
-                dbconn.FillTable(strSQL, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(strSQL, dbconn.dbTrans, ref dt, empParams);
 
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
@@ -958,7 +961,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSQL += "\r\n END APPROVERS,A.LAST_ACTION_BY \r\n" +
                         "FROM AuditHeader A,EMPLOYEE, AuditApprover AP \r\n" +
                         "WHERE A.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
-                        $"AND EMPLOYEE.EMP_NO IN (" + EmpNo + ")";
+                        $"AND EMPLOYEE.EMP_NO IN (" + empList + ")";
 
             if (!IsEmsApprovalAdmin)
             {
@@ -994,6 +997,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "IsApproved", IsApproved.ToString()},
                         {dbconn.ParamSyntax + "IsApprovedLevel", i}
                     };
+            foreach (KeyValuePair<string, object> kv in empParams) param[kv.Key] = kv.Value;
 
             try
             {
@@ -1488,17 +1492,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             $"WHERE AUDITHEADER.ID = AUDITDETAIL.FK_ID \r\n" +
                             $"AND AUDITDETAIL.AUDITSETTING_ID = AUDITSETTING.ID \r\n" +
                             $"AND DATECREATED IS NOT NULL ";
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
 
             if (IsApprover)
-                strSQL += "AND AUDITHEADER.LAST_ACTION_BY IN(" + Users + ")";
+                strSQL += "AND AUDITHEADER.LAST_ACTION_BY IN(" + ToInParams(Users, "USRLIST", dbconn.ParamSyntax, listParams) + ")";
             else
-                strSQL += "AND AUDITHEADER.UPDATE_BY IN(" + Users + ")";
+                strSQL += "AND AUDITHEADER.UPDATE_BY IN(" + ToInParams(Users, "USRLIST", dbconn.ParamSyntax, listParams) + ")";
 
             strSQL += "\r\n" +
-                        "AND EMP_NO IN(" + Employees + ") \r\n" +
-                        "AND [STATUS] IN(" + Actions + ")\r\n" +
+                        "AND EMP_NO IN(" + ToInParams(Employees, "EMPLIST", dbconn.ParamSyntax, listParams) + ") \r\n" +
+                        "AND [STATUS] IN(" + ToInParams(Actions, "ACTLIST", dbconn.ParamSyntax, listParams) + ")\r\n" +
                         "AND DATECREATED BETWEEN @FromDate AND @ToDate\r\n" +
-                        "AND AUDITHEADER.IS_APPROVED IN (" + ApprovaedStatuss + ")\r\n" +
+                        "AND AUDITHEADER.IS_APPROVED IN (" + ToInParams(ApprovaedStatuss, "STSLIST", dbconn.ParamSyntax, listParams) + ")\r\n" +
                         "ORDER BY DATECREATED DESC ";
 
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
@@ -1508,6 +1513,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "FromDate", dFromDate},
                         {dbconn.ParamSyntax + "ToDate", dToDate},
                     };
+            foreach (KeyValuePair<string, object> kv in listParams) param[kv.Key] = kv.Value;
 
             try
             {
@@ -1532,19 +1538,20 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             string strSQL = "SELECT EMPLOYEE.EMP_NO,EMP_NAME FROM AuditHeader,AuditDetail,EMPLOYEE \r\n" +
                             $"WHERE DATECREATED IS NOT NULL ";
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
 
             if (!IsEmsAdmin)
             {
                 if (IsApprover)
-                    strSQL += "AND AuditHeader.LAST_ACTION_BY IN(" + Users + ")";
+                    strSQL += "AND AuditHeader.LAST_ACTION_BY IN(" + ToInParams(Users, "USRLIST", dbconn.ParamSyntax, listParams) + ")";
                 else
-                    strSQL += "AND AuditHeader.UPDATE_BY IN(" + Users + ")";
+                    strSQL += "AND AuditHeader.UPDATE_BY IN(" + ToInParams(Users, "USRLIST", dbconn.ParamSyntax, listParams) + ")";
             }
 
             strSQL += "\r\n" +
                         "AND DATECREATED BETWEEN @FromDate AND @ToDate \r\n" +
-                        "AND AUDITHEADER.IS_APPROVED IN(" + ApprovaedStatuss + ") \r\n" +
-                        "AND[STATUS] IN(" + Actions + ") \r\n" +
+                        "AND AUDITHEADER.IS_APPROVED IN(" + ToInParams(ApprovaedStatuss, "STSLIST", dbconn.ParamSyntax, listParams) + ") \r\n" +
+                        "AND[STATUS] IN(" + ToInParams(Actions, "ACTLIST", dbconn.ParamSyntax, listParams) + ") \r\n" +
                         "AND EMPLOYEE.EMP_NO = AUDITHEADER.EMP_NO \r\n" +
                         "AND AUDITDETAIL.FK_ID = AUDITHEADER.ID AND EMPLOYEE.EMP_NO <> '' " + QueryAll + "\r\n" +
                         "GROUP BY EMPLOYEE.EMP_NO,EMP_NAME ";
@@ -1555,6 +1562,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "FromDate", dFromDate},
                         {dbconn.ParamSyntax + "ToDate", dToDate},
                     };
+            foreach (KeyValuePair<string, object> kv in listParams) param[kv.Key] = kv.Value;
 
             try
             {
@@ -1578,10 +1586,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadUserByCondition(DateTime dFromDate, DateTime dToDate, string ApprovaedStatuss, string Actions, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string strSQL = "SELECT USER_PROFILE.USERID,USER_PROFILE.[USER_NAME] FROM AUDITHEADER,AUDITDETAIL,USER_PROFILE \r\n" +
                             $"WHERE DATECREATED IS NOT NULL \r\n" +
-                            $"AND AUDITHEADER.IS_APPROVED IN(" + ApprovaedStatuss + ") \r\n" +
-                            $"AND[STATUS] IN(" + Actions + ") \r\n" +
+                            $"AND DATECREATED BETWEEN @FromDate AND @ToDate \r\n" +
+                            $"AND AUDITHEADER.IS_APPROVED IN(" + ToInParams(ApprovaedStatuss, "STSLIST", dbconn.ParamSyntax, listParams) + ") \r\n" +
+                            $"AND[STATUS] IN(" + ToInParams(Actions, "ACTLIST", dbconn.ParamSyntax, listParams) + ") \r\n" +
                             $"AND USER_PROFILE.USERID = AUDITHEADER.UPDATE_BY \r\n" +
                             $"AND AUDITDETAIL.FK_ID = AUDITHEADER.ID \r\n" +
                             $"GROUP BY USER_PROFILE.USERID,USER_PROFILE.[USER_NAME] ";
@@ -1592,6 +1602,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "FromDate", dFromDate},
                         {dbconn.ParamSyntax + "ToDate", dToDate},
                     };
+            foreach (KeyValuePair<string, object> kv in listParams) param[kv.Key] = kv.Value;
 
             try
             {
@@ -1728,6 +1739,32 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
         }
         #endregion
+
+        // Turns a comma-separated, optionally quoted value list into named parameters
+        private static string ToInParams(string list, string prefix, string paramSyntax, Dictionary<string, object> values)
+        {
+            if (string.IsNullOrWhiteSpace(list))
+                return list;
+            List<string> names = new List<string>();
+            int start = 0;
+            bool inQuote = false;
+            for (int k = 0; k <= list.Length; k++)
+            {
+                if (k < list.Length && list[k] == '\'')
+                    inQuote = !inQuote;
+                else if (k == list.Length || (list[k] == ',' && !inQuote))
+                {
+                    string item = list.Substring(start, k - start).Trim();
+                    if (item.Length >= 2 && item.StartsWith("'") && item.EndsWith("'"))
+                        item = item.Substring(1, item.Length - 2).Replace("''", "'");
+                    string name = prefix + names.Count;
+                    values[paramSyntax + name] = item;
+                    names.Add("@" + name);
+                    start = k + 1;
+                }
+            }
+            return string.Join(",", names);
+        }
 
         #region IsThisUserApproval
         public int IsThisUserApproval(string UserID, DbConnect dbconn)
