@@ -131,3 +131,12 @@ BEGIN
     EXEC sp_executesql @SQL, N'@USERID NVARCHAR(255), @PeriodFrom NVARCHAR(6), @PeriodTo NVARCHAR(6)', @USERID, @PeriodFrom, @PeriodTo
 END
 GO
+
+-- BackPay_GetGroupExcludeFrom (BackPayDAL and BackPayAdapter, the pay history pivot and data entry exports): each
+-- back-pay group (BACKPAY.GROUP) once, with the total it is excluded from (EXCLUDEFROM: ALLOW or DEDUCT).
+CREATE PROCEDURE [dbo].[BackPay_GetGroupExcludeFrom]
+AS
+BEGIN
+    SELECT DISTINCT RTRIM([GROUP]) [GROUP], RTRIM([EXCLUDEFROM]) [EXCLUDEFROM] FROM [BACKPAY]
+END
+GO

@@ -85,6 +85,8 @@ Where
 
 
                 dbconn.ExecuteStoredProcedure("BackPay_GetGroupExcludeFrom", DT_tmPAYCode, this.param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    return null;
 
                 return DT_tmPAYCode;
             }
