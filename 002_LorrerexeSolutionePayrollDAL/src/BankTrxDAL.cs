@@ -568,7 +568,7 @@ GROUP BY BANKTRX.[EMP_NO], BANKTRX.[PERIOD], BANKTRX.BANK_ID, BANKTRX.BANK_AC_NO
          EMPLOYEE.[EMP_NAME], EMPLOYEE.[EMP_NO], EMPLOYEE.[PAY_GROUP], EMPLOYEE.[NEW_IC], EMPLOYEE.[INCOME_TAX_AC_NO], 
          EMPLOYEE.[DEPARTMENT_CODE], EMPLOYEE.[COST_CENTRE_CODE], EMPLOYEE.[IS_SOCSO_OLD], EMPLOYEE.[PR_APPROVE_DATE], EMPLOYEE.[FUND_LEVY], 
          EMPLOYEE.[INC_DATE], EMPLOYEE.[TERMINATION_DATE], EMPLOYEE.[LAST_PAYMENT_DATE], EMPLOYEE.[HIRED_DATE], COMPANYCODE 
-ORDER BY " + orderBy;
+" + (string.IsNullOrEmpty(orderBy) ? "" : "ORDER BY " + orderBy);
 
                 param = new Dictionary<string, object>()
                 {
@@ -873,17 +873,17 @@ ORDER BY " + orderBy;
  FROM(SELECT EMP_BNK.EMP_NO, 
                 EMPLOYEE.EMP_NAME, 
                 COALESCE(Sum(T.AMOUNT), 0)                   Amount, 
-                (SELECT TOP 1 EMP_BNK.BANK_BRANCH 
-                 FROM   EMP_BNK 
-                 WHERE  EMP_BNK.BANK_ID = EMP_BNK.BANK_ID 
-                        AND Replace(EMP_BNK.BANK_AC_NO, '-', '') = 
+                (SELECT TOP 1 EB.BANK_BRANCH 
+                 FROM   EMP_BNK EB 
+                 WHERE  EB.BANK_ID = EMP_BNK.BANK_ID 
+                        AND Replace(EB.BANK_AC_NO, '-', '') = 
                             Replace(EMP_BNK.BANK_AC_NO, '-', '') 
-                        AND EMP_BNK.EMP_NO = EMP_BNK.EMP_NO) BANK_BRANCH, 
-                (SELECT TOP 1 EMP_BNK.PERCENT_ 
-                 FROM   EMP_BNK 
-                 WHERE  EMP_BNK.BANK_ID = EMP_BNK.BANK_ID 
-                        AND EMP_BNK.BANK_AC_NO = EMP_BNK.BANK_AC_NO 
-                        AND EMP_BNK.EMP_NO = EMP_BNK.EMP_NO) PERCENT_, 
+                        AND EB.EMP_NO = EMP_BNK.EMP_NO) BANK_BRANCH, 
+                (SELECT TOP 1 EB.PERCENT_ 
+                 FROM   EMP_BNK EB 
+                 WHERE  EB.BANK_ID = EMP_BNK.BANK_ID 
+                        AND EB.BANK_AC_NO = EMP_BNK.BANK_AC_NO 
+                        AND EB.EMP_NO = EMP_BNK.EMP_NO) PERCENT_, 
                 EMP_BNK.BANK_AC_NO, 
                 EMP_BNK.BANK_ID 
          FROM   EMP_BNK 
@@ -1012,17 +1012,17 @@ ORDER BY " + orderBy;
  FROM(SELECT EMP_BNK.EMP_NO, 
                 EMPLOYEE.EMP_NAME, 
                 COALESCE(Sum(T.AMOUNT), 0)                   Amount, 
-                (SELECT TOP 1 EMP_BNK.BANK_BRANCH 
-                 FROM   EMP_BNK 
-                 WHERE  EMP_BNK.BANK_ID = EMP_BNK.BANK_ID 
-                 AND Isnull(Replace(EMP_BNK.BANK_AC_NO, '-', ''), '') = Isnull( 
+                (SELECT TOP 1 EB.BANK_BRANCH 
+                 FROM   EMP_BNK EB 
+                 WHERE  EB.BANK_ID = EMP_BNK.BANK_ID 
+                 AND Isnull(Replace(EB.BANK_AC_NO, '-', ''), '') = Isnull( 
                  Replace(EMP_BNK.BANK_AC_NO, '-', ''), '')
-                        AND EMP_BNK.EMP_NO = EMP_BNK.EMP_NO) BANK_BRANCH, 
-                (SELECT TOP 1 EMP_BNK.PERCENT_ 
-                 FROM   EMP_BNK 
-                 WHERE  EMP_BNK.BANK_ID = EMP_BNK.BANK_ID 
-                        AND EMP_BNK.BANK_AC_NO = EMP_BNK.BANK_AC_NO 
-                        AND EMP_BNK.EMP_NO = EMP_BNK.EMP_NO) PERCENT_, 
+                        AND EB.EMP_NO = EMP_BNK.EMP_NO) BANK_BRANCH, 
+                (SELECT TOP 1 EB.PERCENT_ 
+                 FROM   EMP_BNK EB 
+                 WHERE  EB.BANK_ID = EMP_BNK.BANK_ID 
+                        AND EB.BANK_AC_NO = EMP_BNK.BANK_AC_NO 
+                        AND EB.EMP_NO = EMP_BNK.EMP_NO) PERCENT_, 
                 EMP_BNK.BANK_AC_NO, 
                 EMP_BNK.BANK_ID 
          FROM   EMP_BNK 
