@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 QUANTITY,ISSUED_DATE,RETURN_DATE,AMOUNT from BENEFIT,EMPLOYEE 
 where EMPLOYEE.EMP_NO=BENEFIT.EMP_CODE
 and (RETURN_DATE>TERMINATION_DATE OR RETURN_DATE is null) 
-AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
+AND EMPLOYEE.EMP_NO in (" + QuoteEmpList(emplst[0].Value) + ")";
 
             try
             {
@@ -40,6 +40,19 @@ AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
             }
             return dt_Temp;
 
+        }
+
+        internal static string QuoteEmpList(string value)
+        {
+            List<string> items = new List<string>();
+            foreach (string part in (value ?? string.Empty).Split(','))
+            {
+                string s = part.Trim();
+                if (s.Length >= 2 && s.StartsWith("'") && s.EndsWith("'"))
+                    s = s.Substring(1, s.Length - 2).Replace("''", "'");
+                items.Add("'" + s.Replace("'", "''") + "'");
+            }
+            return string.Join(",", items.ToArray());
         }
     }
 }
