@@ -18,6 +18,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public const string tablename = "BONUS_AWS";
 
+        internal static string BindInList(string list, string prefix, Dictionary<string, object> target, DbConnect dbconn)
+        {
+            string[] items = (list ?? string.Empty).Split(new string[] { "','" }, StringSplitOptions.None);
+            List<string> names = new List<string>();
+            for (int i = 0; i < items.Length; i++)
+            {
+                target[dbconn.ParamSyntax + prefix + i] = items[i];
+                names.Add("@" + prefix + i);
+            }
+            return string.Join(",", names);
+        }
+
 
         public int Insert(BonusDue obj, DbConnect dbconn)
         {
@@ -482,16 +494,17 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetTransactionByEligibleHourlyRatedEmployee(FilterBy obj, DbConnect dbconn)
         {
 
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string query = $@"
   SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, 
  p.PERIOD,e.EMP_NO,p.CYCLE 
  FROM dbo.P_HTRX p, EMPLOYEE e
  WHERE  p.CYCLE IN ('E','M') 
- AND p.PAYCODE IN ('{obj.IsBonusCode}') 
+ AND p.PAYCODE IN ({BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn)}) 
  AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD 
  AND p.EMPCODE = e.EMP_NO  
  AND e.EMP_NO = e.EMP_NO 
- AND e.EMP_NO in ('{obj.EmpNo}') 
+ AND e.EMP_NO in ({BindInList(obj.EmpNo, "EMPNO", listParams, dbconn)}) 
  GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE 
  order by e.EMP_NO,ID  ";
 
@@ -507,6 +520,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
           {dbconn.ParamSyntax + "IS_PAYMENT",obj.IsPayment  },
           {dbconn.ParamSyntax + "CYCLE",obj.Period.sCycle  }
                        };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
 
             DataTable dtTable = new DataTable();
 
@@ -532,9 +546,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetTransactionByEligibleMonthlyRateEmployee(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string query = $@" SELECT SUM(AMT_EE) AMT_EE,EMPCODE EMP_NO,COUNT(PERIOD)WORK_PAID_PERIOD FROM P_HTRX 
- WHERE EMPCODE IN ('{obj.EmpNo}') 
- AND PAYCODE IN ('{obj.IsBonusCode}') 
+ WHERE EMPCODE IN ({BindInList(obj.EmpNo, "EMPNO", listParams, dbconn)}) 
+ AND PAYCODE IN ({BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn)}) 
  AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD 
  GROUP BY EMPCODE";
 
@@ -546,6 +561,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
           {dbconn.ParamSyntax + "FROMPERIOD",obj.FromPeriod  },
           {dbconn.ParamSyntax + "TOPERIOD",obj.ToPeriod  }
                        };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
 
             DataTable dtTable = new DataTable();
 
@@ -579,16 +595,17 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 throw new Exception(dbconn.ErrMsg.Trim());
             }
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             query = $@"
   SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO ,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, 
  p.PERIOD,e.EMP_NO,p.CYCLE 
  FROM dbo.P_HTRX p, EMPLOYEE e
  WHERE  p.CYCLE IN ('E','M') 
- AND p.PAYCODE IN ('{obj.IsBonusCode}') 
+ AND p.PAYCODE IN ({BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn)}) 
  AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD 
  AND p.EMPCODE = e.EMP_NO  
  AND e.EMP_NO = e.EMP_NO 
- AND e.EMP_NO in ('{obj.EmpNo}') 
+ AND e.EMP_NO in ({BindInList(obj.EmpNo, "EMPNO", listParams, dbconn)}) 
  GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE 
  order by e.EMP_NO,ID  ";
 
@@ -599,6 +616,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
           {dbconn.ParamSyntax + "FROMPERIOD",obj.FromPeriod  },
           {dbconn.ParamSyntax + "TOPERIOD",obj.ToPeriod  }
                        };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dtTable = new DataTable();
 
             try
@@ -667,7 +685,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetBonusDueCareeridByPeriod(FilterBy filter, DbConnect dbconn)
         {
-            string query = $@" SELECT * FROM  BONUS_AWS  WHERE PERIOD = @PERIOD AND EMP_NO IN ('{filter.EmpNo}')";
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
+            string query = $@" SELECT * FROM  BONUS_AWS  WHERE PERIOD = @PERIOD AND EMP_NO IN ({BindInList(filter.EmpNo, "EMPNO", listParams, dbconn)})";
 
             query = query.Replace("@", dbconn.ParamSyntax);
 
@@ -675,6 +694,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                       {
           {dbconn.ParamSyntax + "PERIOD",filter.Period.Value }
                        };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
 
             DataTable dtTable = new DataTable();
 
