@@ -237,7 +237,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             Query = Query.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object> {
-                {dbconn.ParamSyntax+"CAREERID",obj.AUTOID},
+                {dbconn.ParamSyntax+"CAREERID",obj.CAREERID},
                  {dbconn.ParamSyntax+"AWS_DATE",obj.AWS_DATE},
                  {dbconn.ParamSyntax+"NEXT_AWS_DATE",obj.NEXT_AWS_DATE}
 
@@ -490,7 +490,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {
                     Query = @"DELETE FROM BONUS_DUE WHERE EMP_NO IN 
  (SELECT EMP_NO FROM EMPLOYEE WHERE DEPARTMENT_CODE = @DEPARTMENT_CODE
- AND EMP_TYPE IN ('" + EMPTYPE + "')  OR OCCUPATION_CODE ='M-TITE') AND PERIOD = @PERIOD AND IS_PAYMENT =@IS_PAYMENT ";
+ AND (EMP_TYPE IN ('" + EMPTYPE + "')  OR OCCUPATION_CODE ='M-TITE')) AND PERIOD = @PERIOD AND IS_PAYMENT =@IS_PAYMENT ";
                 }
             }
 
@@ -755,17 +755,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetTransactionByEligibleHourlyRatedEmployee(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string Query = "\r\n" +
  "  SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, \r\n" +
  " p.PERIOD,e.EMP_NO,p.CYCLE \r\n" +
  " FROM dbo.P_HTRX p, EMPLOYEE e\r\n" +
  " WHERE "+
  " p.CYCLE IN ('E','M') \r\n" +
- " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n" +
+ " AND p.PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ") \r\n" +
  " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n" +
  " AND p.EMPCODE = e.EMP_NO  \r\n" +
  " AND e.EMP_NO = e.EMP_NO \r\n" +
- " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n" +
+ " AND e.EMP_NO in (" + BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) + ") \r\n" +
  " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n" +
  " order by e.EMP_NO,ID  ";
 
@@ -781,6 +782,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
 
             };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
 
             try
@@ -803,10 +805,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetTransactionByEligibleMonthlyRateEmployee(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string Query = " SELECT SUM(A.AMT_EE)AMT_EE,EMP_NO,COUNT(A.PERIOD)WORK_PAID_PERIOD FROM ( \r\n"
  +" SELECT SUM(AMT_EE)AMT_EE,EMPCODE EMP_NO, PERIOD,CYCLE FROM P_HTRX \r\n"
- +" WHERE EMPCODE IN ('" + obj.EmpNo + "')  \r\n"
- +" AND PAYCODE IN ('" + obj.IsBonusCode + "')  \r\n"
+ +" WHERE EMPCODE IN (" + BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) + ")  \r\n"
+ +" AND PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ")  \r\n"
  +" AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
  +" GROUP BY EMPCODE,EMPCODE, PERIOD,CYCLE)A \r\n"
  +" GROUP BY A.EMP_NO ";
@@ -818,6 +821,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                  {dbconn.ParamSyntax+"FROMPERIOD",obj.FromPeriod},
                  {dbconn.ParamSyntax+"TOPERIOD",obj.ToPeriod}
                  };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
             try
             {
@@ -839,9 +843,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetTransactionByEligibleMonthlyRateEmployeeInMultipleRow(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string Query = "\r\n SELECT SUM(AMT_EE)AMT_EE,EMPCODE EMP_NO, PERIOD,CYCLE FROM P_HTRX \r\n"
- +" WHERE EMPCODE IN ('" + obj.EmpNo + "')  \r\n"
- +" AND PAYCODE IN ('" + obj.IsBonusCode + "')  \r\n"
+ +" WHERE EMPCODE IN (" + BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) + ")  \r\n"
+ +" AND PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ")  \r\n"
  +" AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
  +" GROUP BY EMPCODE,EMPCODE, PERIOD,CYCLE";
 
@@ -852,6 +857,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                  {dbconn.ParamSyntax+"FROMPERIOD",obj.FromPeriod},
                  {dbconn.ParamSyntax+"TOPERIOD",obj.ToPeriod}
                  };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
             try
             {
@@ -907,10 +913,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetPerformanceBonus(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string Query = " SELECT SUM(A.AMT_EE)AMT_EE,EMP_NO,COUNT(A.PERIOD)WORK_PAID_PERIOD FROM ( \r\n"
  +" SELECT SUM(AMT_EE)AMT_EE,EMPCODE EMP_NO, PERIOD,CYCLE FROM P_HTRX \r\n"
- +" WHERE EMPCODE IN ('"+ obj.EmpNo +"')  \r\n"
- +" AND PAYCODE IN ('" + obj.IsBonusCode + "')  \r\n"
+ +" WHERE EMPCODE IN ("+ BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) +")  \r\n"
+ +" AND PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ")  \r\n"
  +" AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
  +" GROUP BY EMPCODE,EMPCODE,PERIOD,CYCLE)A \r\n"
  +" GROUP BY A.EMP_NO ";
@@ -922,6 +929,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                  {dbconn.ParamSyntax+"FROMPERIOD",obj.FromPeriod},
                  {dbconn.ParamSyntax+"TOPERIOD",obj.ToPeriod}
                  };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
             try
             {
@@ -955,17 +963,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             dtdetail.Columns.Add(new DataColumn("CYCLE", typeof(string)));
             dtdetail.Columns.Add(new DataColumn("AMT_EE", typeof(decimal)));
 
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             Query = "\r\n" +
  "  SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO ,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, \r\n" +
  " p.PERIOD,e.EMP_NO,p.CYCLE \r\n" +
  " FROM dbo.P_HTRX p, EMPLOYEE e\r\n" +
  " WHERE " +
  " p.CYCLE IN ('E','M') \r\n" +
- " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n" +
+ " AND p.PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ") \r\n" +
  " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n" +
  " AND p.EMPCODE = e.EMP_NO  \r\n" +
  " AND e.EMP_NO = e.EMP_NO \r\n" +
- " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n" +
+ " AND e.EMP_NO in (" + BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) + ") \r\n" +
  " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n" +
  " order by e.EMP_NO,ID  ";
 
@@ -976,6 +985,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                  {dbconn.ParamSyntax+"FROMPERIOD",obj.FromPeriod},
                  {dbconn.ParamSyntax+"TOPERIOD",obj.ToPeriod}
                  };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
 
             try
@@ -1047,18 +1057,19 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetTransactionMultipleCycleHoulryRatedByEmpNo(FilterBy obj, DbConnect dbconn)
         {
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
             string Query = "\r\n" +
  "      SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, \r\n" +
  " p.PERIOD,e.EMP_NO,p.CYCLE \r\n" +
  " FROM dbo.P_HTRX p, EMPLOYEE e, BONUS_DUE b \r\n" +
  " WHERE "+
  " p.CYCLE IN ('E','M') \r\n" +
- " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n" +
+ " AND p.PAYCODE IN (" + BonusDueAWSDAL.BindInList(obj.IsBonusCode, "BONUSCODE", listParams, dbconn) + ") \r\n" +
  " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n" +
  " AND p.EMPCODE = e.EMP_NO  \r\n" +
  " AND e.EMP_NO = b.EMP_NO \r\n" +
  " AND e.EMP_NO = e.EMP_NO \r\n" +
- " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n" +
+ " AND e.EMP_NO in (" + BonusDueAWSDAL.BindInList(obj.EmpNo, "EMPNO", listParams, dbconn) + ") \r\n" +
  " AND b.CYCLE = @CYCLE \r\n" +
  " AND b.PERIOD = @PERIOD \r\n" +
  " AND b.IS_PAYMENT = @IS_PAYMENT \r\n" +
@@ -1077,6 +1088,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
 
             };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
 
             try
@@ -1101,13 +1113,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetBonusDueCareeridByPeriod(FilterBy filter, DbConnect dbconn)
         {
-            string Query = " SELECT * FROM BONUS_DUE WHERE PERIOD = @PERIOD  AND EMP_NO IN ('" + filter.EmpNo + "')";
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
+            string Query = " SELECT * FROM BONUS_DUE WHERE PERIOD = @PERIOD  AND EMP_NO IN (" + BonusDueAWSDAL.BindInList(filter.EmpNo, "EMPNO", listParams, dbconn) + ")";
 
             Query = Query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                  {dbconn.ParamSyntax+"PERIOD",filter.Period.Value}
              };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
             try
             {
@@ -1129,13 +1143,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetBonusDueCareeridByPeriodAndEmpNo(FilterBy filter, DbConnect dbconn)
         {
-            string Query = " SELECT  *  FROM BONUS_DUE WHERE EMP_NO IN ('" + filter.EmpNo + "') AND PERIOD = @PERIOD";
+            Dictionary<string, object> listParams = new Dictionary<string, object>();
+            string Query = " SELECT  *  FROM BONUS_DUE WHERE EMP_NO IN (" + BonusDueAWSDAL.BindInList(filter.EmpNo, "EMPNO", listParams, dbconn) + ") AND PERIOD = @PERIOD";
 
             Query = Query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                  {dbconn.ParamSyntax+"PERIOD",filter.Period.Value}
              };
+            foreach (KeyValuePair<string, object> kv in listParams) param.Add(kv.Key, kv.Value);
             DataTable dt = new DataTable();
             try
             {
