@@ -65,8 +65,12 @@ ORDER BY COST_CENTRE"
                 {dbconn.ParamSyntax + "EMPCODE", employee.No },
 				{ dbconn.ParamSyntax + "PERIOD", period.Value}
             };
-            // The result flag is ignored. A failed fill returns an empty table.
+            // A failed fill throws with the connection's error message.
             bool Done = dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return dt;
         }
 
@@ -84,6 +88,10 @@ ORDER BY COST_CENTRE"
 				{ dbconn.ParamSyntax + "PERIOD", period.Value}
             };
             bool Done = dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return dt;
         }
 
@@ -237,6 +245,10 @@ ORDER BY COST_CENTRE"
 				{ dbconn.ParamSyntax + "PERIOD", period.Value}
             };
             bool Done = dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return dt;
         }
 
@@ -270,6 +282,10 @@ ORDER BY COST_CENTRE"
 				{ dbconn.ParamSyntax + "PERIOD", period.Value}
             };
             bool Done = dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return dt;
         }
 
@@ -316,6 +332,10 @@ SELECT  C.*,  CODECTE.[DESC], CODECTE.MAPCODE , CODECTEMULTI.MAPCODE as MULTI_MA
 				{ dbconn.ParamSyntax + "PERIOD", period.Value}
             };
             bool Done = dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return dt;
         }
     }
