@@ -83,6 +83,7 @@ END AS NEW_IC,
 FROM
 	dbo.EMPLOYEE
    INNER JOIN dbo.EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.PERIOD = @Period 
+   LEFT JOIN dbo.EMP_PAYITEM_MY ON dbo.EMPLOYEE.EMP_NO = dbo.EMP_PAYITEM_MY.EMP_NO
 	LEFT JOIN
 	(
 		SELECT EMPCODE, SUM(ABS(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + ")) + SUM(" + Query.Decrypt("AMT_ER", dbconn.IsEncrypt) + @") AS TotalEPF FROM dbo.P_HTRX WHERE COMPANY = @COMPANYCODE AND PAYCODE = 'EPF_EMP' AND PERIOD = @Period AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL)
@@ -105,7 +106,7 @@ WHERE
     " + param["Query"].ToString() + @"
 AND (TblER.EmployerEPF <> 0 OR TblCPFEMP.EmployeeEPF <> 0)
 GROUP BY
-    EMPLOYEE.EMP_NO, EMP_NAME, FUND_AC_NO, NK_NO, NEW_IC, OLD_IC, PASSPORT_NO, TblTotalEPF.TotalEPF,
+    EMPLOYEE.EMP_NO, EMP_NAME, FUND_AC_NO, NK_NO, dbo.EMPLOYEE.NEW_IC, dbo.EMPLOYEE.OLD_IC, PASSPORT_NO, TblTotalEPF.TotalEPF,
     TblEE.EPFWages, TblER.EmployerEPF, TblCPFEMP.EmployeeEPF,EMP_PAYITEM_MY.EPF_AC_NO, EMP_PAYITEM_MY.IS_EPF_OLD;";
             }
             DataTable resultTable = new DataTable(tableName);
