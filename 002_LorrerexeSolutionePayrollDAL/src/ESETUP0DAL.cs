@@ -27,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 Boolean blnResult = dbconn.ExecuteScalar(sqlStr, dbconn.dbTrans, ref strResult, param);
 
                 if (!blnResult)
-                    strResult = "- 1";
+                    strResult = "-1";
             }
             catch
             {
