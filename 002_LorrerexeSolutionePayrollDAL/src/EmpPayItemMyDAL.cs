@@ -313,8 +313,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
                 }
-                // sqlEmp does not have its "@" replaced with ParamSyntax, unlike sqlread, yet it
+                // sqlEmp has its "@" replaced with ParamSyntax, like sqlread, and it
                 // is given the same param whose keys begin with ParamSyntax.
+                sqlEmp = sqlEmp.Replace("@", dbconn.ParamSyntax);
                 dbconn.FillTable(sqlEmp, dbconn.dbTrans, dtEmp, param);
 
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
