@@ -146,6 +146,7 @@ END TRY
 BEGIN CATCH
     IF(@@TRANCOUNT > 0)
         ROLLBACK TRAN;
+    THROW;
 END CATCH";
             dbconn.ExecuteNonQuery(SQLComm, false, param);
         }
@@ -1140,6 +1141,7 @@ END TRY
 BEGIN CATCH
     IF(@@TRANCOUNT > 0)
         ROLLBACK TRAN;
+    THROW;
 END CATCH";
 
             dbconn.ExecuteNonQuery(SQLComm, false, param);
