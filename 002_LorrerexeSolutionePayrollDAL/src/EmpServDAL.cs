@@ -539,7 +539,7 @@ JOBLEVEL=@JOBLEVEL," + (!string.IsNullOrEmpty(empproObj.EmploymentType) ? @"
                             {dbconn.ParamSyntax + "OldDepartment", empproObj.OldDepartment},
                             {dbconn.ParamSyntax + "OldDivision", empproObj.OdlDivision},
                             {dbconn.ParamSyntax + "OldCategory", empproObj.OldCategory},
-                            {dbconn.ParamSyntax + "OldCompany", empproObj.Employee.Company.Code},
+                            {dbconn.ParamSyntax + "OldCompany", empproObj.OldCompany},
                             {dbconn.ParamSyntax + "OldSection", empproObj.OldSection},
                             {dbconn.ParamSyntax + "OldCostCentre", empproObj.OldCostCenter},
                             {dbconn.ParamSyntax + "OldOccupation", empproObj.OldOccupation},
@@ -886,6 +886,7 @@ JOBLEVEL=@JOBLEVEL," + (!string.IsNullOrEmpty(empproObj.EmploymentType) ? @"
             try
             {
                 bool Result = DBObj.ExecuteStoredProcedure("SP_GET_SALARYVARIANCE", ref dtReport, dParams);
+                if (!Result) throw new Exception(DBObj.ErrMsg.Trim());
                 dtReport.TableName = "dtMain";
 
                 
@@ -1137,7 +1138,7 @@ JOBLEVEL=@JOBLEVEL," + (!string.IsNullOrEmpty(empproObj.EmploymentType) ? @"
                         {
                             {dbconn.ParamSyntax + "EMP_NO", empobj.No},
                             {dbconn.ParamSyntax + "EMP_STATUS", empobj.EmpStatus},
-                            {dbconn.ParamSyntax + "RESIGN_DATE", empobj.ResignCreationDate},
+                            {dbconn.ParamSyntax + "RESIGN_DATE", empobj.ResignCreationDate == DateTime.MinValue ? (object)DBNull.Value : empobj.ResignCreationDate},
                             {dbconn.ParamSyntax + "PERIOD", empobj.Progression.EffectivePeriod}
                         };
             try
@@ -1202,7 +1203,7 @@ JOBLEVEL=@JOBLEVEL," + (!string.IsNullOrEmpty(empproObj.EmploymentType) ? @"
  OCCUPATION,
  GRADE,
  JOB_GRADE
- FROM EMPSERV WHERE PERIOD<=(SELECT TOP 1 PERIOD FROM EMPSERV WHERE EMP_NO = @EMP_NO AND PERIOD >= @PERIOD ORDER BY PERIOD)
+ FROM EMPSERV WHERE EMP_NO = @EMP_NO AND PERIOD<=(SELECT TOP 1 PERIOD FROM EMPSERV WHERE EMP_NO = @EMP_NO AND PERIOD >= @PERIOD ORDER BY PERIOD)
  ORDER BY PERIOD DESC ";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
@@ -1269,15 +1270,28 @@ JOBLEVEL=@JOBLEVEL," + (!string.IsNullOrEmpty(empproObj.EmploymentType) ? @"
         {
             DataTable dt = new DataTable();
             String sql = string.Empty;
-            if (GLObj.GLTYPE == "F") sql = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION,SECTION FROM EMPSERV WHERE EMP_NO IN (" + reportUtil.EmpNo + ") and PERIOD=@Period";
-            else sql = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION,SECTION FROM EMPSERV WHERE EMP_NO IN ((SELECT * FROM dbo.[Convert_IN] (@EMPNOLIST))) and PERIOD=@Period";
-
-            sql = sql.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
                         {
                             {dbconn.ParamSyntax + "PERIOD", periodObj.Value},
                             {dbconn.ParamSyntax + "EMPNOLIST", reportUtil.EmpNo ?? string.Empty}
                         };
+            if (GLObj.GLTYPE == "F")
+            {
+                // The F list is the quoted one ('A', 'B'); each code goes in as a parameter of its own.
+                List<string> empNoNames = new List<string>();
+                foreach (string item in (reportUtil.EmpNo ?? string.Empty).Split(','))
+                {
+                    string value = item.Trim();
+                    if (value.Length >= 2 && value.StartsWith("'") && value.EndsWith("'"))
+                        value = value.Substring(1, value.Length - 2).Replace("''", "'");
+                    dParams.Add(dbconn.ParamSyntax + "EMPNO" + empNoNames.Count, value);
+                    empNoNames.Add("@EMPNO" + empNoNames.Count);
+                }
+                sql = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION,SECTION FROM EMPSERV WHERE EMP_NO IN (" + string.Join(",", empNoNames) + ") and PERIOD=@Period";
+            }
+            else sql = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION,SECTION FROM EMPSERV WHERE EMP_NO IN ((SELECT * FROM dbo.[Convert_IN] (@EMPNOLIST))) and PERIOD=@Period";
+
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {

@@ -1666,7 +1666,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     ep.OldDepartment = row["DEPARTMENT"].ToString();
                     ep.OdlDivision = row["DIVISION"].ToString();
                     ep.OldCategory = row["CATEGORY"].ToString();
-                    ep.Employee.Company.Code = row["COMPANYCODE"].ToString();
+                    ep.OldCompany = row["COMPANYCODE"].ToString();
                     ep.OldSection = row["SECTION"].ToString();
                     ep.OldCostCenter = row["COST_CENTRE"].ToString();
                     ep.OldCode = row["CODE"].ToString();

@@ -622,7 +622,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 en.OldDepartment = dr["DEPARTMENT"].ToString();
                 en.OdlDivision = dr["DIVISION"].ToString();
                 en.OldCategory = dr["CATEGORY"].ToString();
-                en.Employee.Company.Code = dr["COMPANYCODE"].ToString();
+                en.OldCompany = dr["COMPANYCODE"].ToString();
                 en.OldSection = dr["SECTION"].ToString();
                 en.OldCostCenter = dr["COST_CENTRE"].ToString();
                 en.OldCode = dr["CODE"].ToString();
