@@ -70,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string strSQL = @"SELECT TOP 1 CONVERT(VARCHAR,DATE,103) AS DATE FROM EMP_CLD
  WHERE EMP_NO=@EmpNo AND
  YEAR(DATE)=@Year AND MONTH(DATE)=@Month
- AND DATENAME(DW,DATE)='SATURDAY' AND WORKCODE<>'O' ORDER BY DATE";
+ AND DATENAME(DW,DATE)='SATURDAY' AND WORKCODE='O' ORDER BY DATE";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object> {
                  { dbconn.ParamSyntax + "EmpNo", "" + nspObj.EmpNo }
