@@ -504,7 +504,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             select_query.Append(@"select row_number() over(order by EMPLOYEE.emp_no) as rownum, EMPLOYEE.EMP_NO,'' as kpj,EMP_NAME,
 (SELECT " + Query.Decrypt("P1.AMT_EE", dbconn.IsEncrypt) + @" AMT_EE FROM P_HTRX P1 WHERE P1.EMPCODE=P_HTRX.EMPCODE 
 AND P1.PAYCODE=P_HTRX.PAYCODE and P1.DEPARTMENT=DEPARTMENT_CODE 
-AND P1.PERIOD= CONCAT(Year(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))),MONTH(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))))) AMT_EE ,
+AND P1.PERIOD= CONVERT(char(6), DateAdd(month, -1, convert(date,@Curdate)), 112)) AMT_EE ,
 EMPLOYEE.REASON_TERMINATE_CODE REMARK 
  from EMPLOYEE left join TERMINATION on TERMINATION.EMP_NO=EMPLOYEE.EMP_NO left join P_HTRX on P_HTRX.EMPCODE=EMPLOYEE.EMP_NO  and P_HTRX.PERIOD=@PERIOD
  where  DEPARTMENT_CODE=@Department and p_htrx.PAYCODE='GROSS_WAGE' 
