@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
 
             mySql += "\r\n " + query.UQuery;
@@ -60,9 +60,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string mySql = @"select COUNT(EMPLOYEE.EMP_NO)
  from EMPLOYEE
- outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
+ outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum>=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
 
             mySql += "\r\n " + query.UQuery;
@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
             mySql += "\r\n " + query.UQuery;
             mySql += "\r\n " + query.XQuery;
@@ -154,7 +154,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is null";
 
             mySql += "\r\n " + query.UQuery;
@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
        inner join EMPLOYMT emt on emt.EMP_NO=EMPLOYEE.EMP_NO and emt.EFFECTIVE_DATE <= @Year+ '-12-31'  and emt.TENURE_SERV in ('PUP','PPB','PERM') 
        left join  INCOMETB inco on inco.year=@Year and inco.FORWHAT='PRT' and _PERCENT= case when SEX='M' and MARITAL_STATUS='M' then DEPENDENT_CHILD+1 else 0 end
         where 
-	    LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Year+ '12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+	    (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Year+ '12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
 
     ";
 
@@ -256,7 +256,7 @@ isnull(" + Query.Decrypt("phback.AMT_EE", dbconn.IsEncrypt) + @",0) as Back,MARI
                 left join P_HTRX ph  on ph.EMPCODE=EMPLOYEE.emp_no and ph.PAYCODE='Gross_wage' and ph.PERIOD=@Period
                 left join P_HTRX phback on phback.EMPCODE=EMPLOYEE.emp_no and phback.PAYCODE='BACK' and phback.PERIOD=@Period
                 where DEPARTMENT_CODE=@Department and
-                LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from  PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)";
+                (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from  PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))";
 
             mySql += "\r\n " + query.UQuery;
             mySql += "\r\n " + query.XQuery;
@@ -419,7 +419,7 @@ isnull(" + Query.Decrypt("phback.AMT_EE", dbconn.IsEncrypt) + @",0) as Back,MARI
 
             string mySql = @"select COUNT(Employee.EMP_NO)
  from EMPLOYEE
- outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
+ outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum>=1)as c1 
  where 
   LAST_PAYMENT_DATE between (select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP) and 
  (select top 1 END_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
@@ -640,7 +640,7 @@ isnull(" + Query.Decrypt("phback.AMT_EE", dbconn.IsEncrypt) + @",0) as Back,MARI
 
             string mySql = @"select COUNT(Employee.EMP_NO)
  from EMPLOYEE
- outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
+ outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum>=1)as c1 
  where   HIRED_DATE between @startdate  and @enddate
  and rownum is not null";
             mySql += "\r\n " + query.UQuery;
