@@ -217,7 +217,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             int value = 0;
             string strSql = "select COUNT(Employee.EMP_NO)\r\n" +
                             "from EMPLOYEE left join EMP_PROS on EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO\r\n" +
-                            "outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 \r\n " +
+                            "outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum>=1)as c1 \r\n " +
                             "where  CODE='INCR' and PROGRESSION_DATE   between @startdate  and @enddate\r\n" +
                             "and rownum is not null";
             strSql = strSql + "\r\n " + query.UQuery;
@@ -604,18 +604,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 strSql = "WITH T(EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER)\r\n" +
                 "AS( \r\n" +
-                "Select EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER \r\n";
+                "Select EMPCODE,EMP_NAME,PAYCODE," + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + "," + Query.Decrypt("AMT_ER", dbconn.IsEncrypt) + " \r\n";
             }else if (!string.IsNullOrEmpty(reportUtil.GroupBy1) && string.IsNullOrEmpty(reportUtil.GroupBy2))
             {
                 strSql = "WITH T(EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER,GB1)\r\n" +
                 "AS( \r\n" +
-                "SELECT EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER \r\n" + ",RTRIM(P_HTRX." + gb1 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1 \r\n";
+                "SELECT EMPCODE,EMP_NAME,PAYCODE," + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + "," + Query.Decrypt("AMT_ER", dbconn.IsEncrypt) + " \r\n" + ",RTRIM(P_HTRX." + gb1 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1 \r\n";
             }
             else
             {
                 strSql = "WITH T(EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER,GB1,GB2)\r\n" +
                         "AS( \r\n" +
-                        "SELECT EMPCODE,EMP_NAME,PAYCODE,AMT_EE,AMT_ER \r\n" + ",RTRIM(P_HTRX." + gb1 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1 \r\n" +
+                        "SELECT EMPCODE,EMP_NAME,PAYCODE," + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + "," + Query.Decrypt("AMT_ER", dbconn.IsEncrypt) + " \r\n" + ",RTRIM(P_HTRX." + gb1 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1 \r\n" +
                         ",RTRIM(P_HTRX." + gb2 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + gb2 + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             }
 
