@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else if (groupByCount == 2)
                 sql = sql + "    ,RTRIM(EMPSERV." + GB1Code + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + GB1Code + " AND  CATEGORY= @GroupBy1) +')'  GB1, \r\n    RTRIM(EMPSERV." + GB2Code + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + GB2Code + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             else
-                sql = sql + "    ,'' GB1,''GB2";
+                sql = sql + "    ,'' GB1,''GB2\r\n";
             sql = sql + "from \r\nEMPLOYEE\r\nLEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\r\nWHERE EMPSERV.PERIOD=@Period\r\nAND (EMPLOYEE.TERMINATION_DATE IS NULL OR EMPLOYEE.TERMINATION_DATE>=CONVERT(DATETIME,@PeriodValue,111))\r\n";
             
             if (query.IsHideWage == "Y")
@@ -143,7 +143,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else if (groupByCount == 2)
                 sql = sql + "    ,RTRIM(EMPSERV." + GB1Code + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + GB1Code + " AND  CATEGORY= @GroupBy1) +')'  GB1, \r\n    RTRIM(EMPSERV." + GB2Code + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + GB2Code + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             else
-                sql = sql + "    ,'' GB1,''GB2";
+                sql = sql + "    ,'' GB1,''GB2\r\n";
             sql = sql + "from \r\nEMPLOYEE\r\nLEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\r\nWHERE EMPSERV.PERIOD=@Period\r\nAND (EMPLOYEE.TERMINATION_DATE IS NULL OR EMPLOYEE.TERMINATION_DATE>=CONVERT(DATETIME,@PeriodValue,111))\r\n";
              
             if (query.IsHideWage == "Y")
