@@ -23,7 +23,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sSQL = "SELECT EMP_NO,EMP_NAME,CATEGORY_CODE, (SELECT TOP 1[DESC] FROM CODE WHERE CATEGORY = 'DEP' AND CODE = DEPARTMENT_CODE)DEPARTMENT, CASE WHEN TPAYSLIP.EMPCODE IS NOT NULL THEN 1 ELSE 0 END AS TPAYSLIP,CYCLE,E_PASS" +
                        " FROM EMPLOYEE " +
                        " LEFT JOIN TPAYSLIP " +
-                       " ON EMPLOYEE.EMP_NO = TPAYSLIP.EMPCODE AND TPAYSLIP.PERIOD = @PERIOD AND CYCLE IN ('"+ period.sCycle +"')";
+                       " ON EMPLOYEE.EMP_NO = TPAYSLIP.EMPCODE AND TPAYSLIP.PERIOD = @PERIOD AND CYCLE IN ('"+ period.sCycle +"')" +
+                       " WHERE EMPLOYEE.EMP_NO<>'' ";
             }
             else
             {
@@ -51,7 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             " AND (LAST_PAYMENT_DATE >= @LAST_PAYMENT_DATE" +
             " OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')" +
             " AND EMPLOYEE.EMP_NO <>'' " + query.UQuery +
-            " AND EMP_NO = EMPCODE AND PERIOD = @PERIOD" +
+            (query.IncomeTaxNo == "join_payslip_period" ? "" : " AND EMP_NO = EMPCODE AND PERIOD = @PERIOD") +
             " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME," + (query.IncomeTaxNo == "join_payslip_period" ? "EMPLOYEE.DEPARTMENT_CODE,EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,CATEGORY_CODE,TPAYSLIP.CYCLE,TPAYSLIP.EMPCODE,TPAYSLIP.CYCLE,EMPLOYEE.E_PASS" : "EMPLOYEE.EMAIL_AC_NO, EMPLOYEE.E_PASS ") + 
             ((query.IncomeTaxNo == "join_payslip_period") ? " ORDER BY TPAYSLIP DESC,EMP_NO" : "ORDER BY EMPLOYEE.EMP_NO");
             sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
