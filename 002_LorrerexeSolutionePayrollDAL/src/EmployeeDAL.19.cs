@@ -67,7 +67,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? ",ESERV." + GroupFieldName1 : "") +
                 (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? ",ESERV." + GroupFieldName2 : "") + "\r\n" +
                 ")A\r\n" +
-                (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "WHERE GB1 IS NOT NULL " : "") + (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? "AND GB2 IS NOT NULL \r\n" : "\r\n") +
+                (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "WHERE GB1 IS NOT NULL " : "") + (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "AND" : "WHERE") + " GB2 IS NOT NULL \r\n" : "\r\n") +
                 "ORDER BY " + reportUtil.OrderBy;
             SQL = SQL.Replace("@", dbconn.ParamSyntax);
 
