@@ -234,7 +234,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             // is a no-op. Only the row with CATEGORY 'ESO' and CODE 'SOLUTION' whose DESC equals
             // the old number is changed.
             string sql =
-                         "IF COL_LENGTH('CODE', 'SOLUTION') IS NOT NULL \r\n" +
+                         "IF COL_LENGTH('CODE', 'DESC') IS NOT NULL \r\n" +
                          " BEGIN \r\n" +
                          " UPDATE CODE SET [DESC] =  @NEW_EMPNO  WHERE [DESC] = @OLD_EMPNO AND CATEGORY = 'ESO' AND CODE = 'SOLUTION' \r\n" +
                          " END";
@@ -515,7 +515,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         /// <summary>
         /// The SQL is assembled from two flags. LORREVEX adds the pay type, semi-month, mid-month
-        /// percent and workgroup columns. IsChangePayTypeSE adds PAY_TYPE after LASTUPDATEDATE.
+        /// percent and workgroup columns. IsChangePayTypeSE adds PAY_TYPE after LASTUPDATEDATE when
+        /// LORREVEX has not already added it.
         /// </summary>
         public void UpdateEmployeeFromCareer(Employee employee, DbConnect dbconn)
         {
@@ -537,7 +538,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 (employee.Esetup0.Customize_Company == "LORREVEX" ? "[PAY_TYPE]=@PAY_TYPE,[IS_SEMI_MTH]=@IS_SEMI_MTH,[MID_MTH_PERCENT]=@MID_MTH_PERCENT,WORKGROUP=@WORKGROUP," : "")
                                 + "\r\n[JOBLEVEL]=@JOBLEVEL,\r\n" +
                          "  [NOTICE_PRD]=@NOTICE_PRD,\r\n" +
-                         "  [LASTUPDATEDATE] = @LASTUPDATEDATE " + (employee.IsChangePayTypeSE ? "\r\n  ,[PAY_TYPE] = @PAY_TYPE " : "") +
+                         "  [LASTUPDATEDATE] = @LASTUPDATEDATE " + (employee.IsChangePayTypeSE && employee.Esetup0.Customize_Company != "LORREVEX" ? "\r\n  ,[PAY_TYPE] = @PAY_TYPE " : "") +
                          "\r\n   WHERE  [EMP_NO] = @EMP_NO ";
 
             // Every entry is built whether or not its column is in the SQL. PayType, Progression,
@@ -819,7 +820,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                          "                            BEGIN \t\r\n" +
                          "\t                            DECLARE @CPF VARCHAR(500);\r\n" +
                          "\t\r\n" +
-                         "\t                            SELECT @CPF = TRANSVALUE FROM STATUTORY S LEFT JOIN STATUTORY_CODES SC ON SC.CODE = S.TRANSTYPE AND SC.COUNTRY = S.COUNTRY WHERE COMPANYCODE = 'CHO' AND SC.COUNTRY = 'SINGAPORE' AND S.TRANSTYPE = 'CPFACCNO' \r\n" +
+                         "\t                            SELECT @CPF = TRANSVALUE FROM STATUTORY S LEFT JOIN STATUTORY_CODES SC ON SC.CODE = S.TRANSTYPE AND SC.COUNTRY = S.COUNTRY WHERE COMPANYCODE = @COM AND SC.COUNTRY = @COM_COUNTRY AND S.TRANSTYPE = 'CPFACCNO' \r\n" +
                          "\t\r\n" +
                          "\t                            UPDATE EMPLOYEE \r\n" +
                          "\t                            SET EMPLOYER_CPF_REF = @CPF\r\n" +
