@@ -160,7 +160,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     else { sAmt = "AMT_EE"; }
 
 
-                    sSelectSum += "\r\n" +
+                    sSelectSum += i_DataReportHeader.Rows[j]["ColumnName"].ToString().Trim() == "NEW_SALARY" ? "\r\n" +
+                                  " ISNULL((SELECT TOP 1 NEW_SALARY FROM @RESULTS R1 WHERE R1.EMP_NO=RESULTS.EMP_NO),0) '" + i_DataReportHeader.Rows[j]["Header"].ToString().Trim()
+                                  .Replace(" ", "_").Replace(".", "")
+                                  .Replace("(", "")
+                                  .Replace(")", "") + "'," : "\r\n" +
                                   " SUM(case when PAYCODE in ('" + sPaycodes.Remove(sPaycodes.Length - 3) + "') then ISNULL(" + sAmt +
                                   ",0) else 0 end) '" + i_DataReportHeader.Rows[j]["Header"].ToString().Trim()
                                                          .Replace(" ", "_").Replace(".", "")
