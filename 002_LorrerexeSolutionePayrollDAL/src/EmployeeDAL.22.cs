@@ -33,7 +33,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL {
                { dbconn.ParamSyntax + "CYCLE", obj.Cycle },
                { dbconn.ParamSyntax + "QUERY", (obj.Xquery + obj.Uquery) }
             };
-            sqlQuery = sqlQuery.Replace("{QUERY}", this.param["@QUERY"].ToString());
+            sqlQuery = sqlQuery.Replace("{QUERY}", this.param[dbconn.ParamSyntax + "QUERY"].ToString());
             try
             {
                 dbconn.FillTable(sqlQuery, dbconn.dbTrans, dtEmployee, this.param);
@@ -236,7 +236,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL {
                 { dbconn.ParamSyntax + "TERMINATION_STATUS", employee.TerminationStatus },
                 { dbconn.ParamSyntax + "SPOKEN_1", employee.EItem.Spoken1 },
                 { dbconn.ParamSyntax + "SPOKEN_2", employee.EItem.Spoken2 },
-                { dbconn.ParamSyntax + "SPOKEN_3", employee.EItem.Spoken2 },
+                { dbconn.ParamSyntax + "SPOKEN_3", employee.EItem.Spoken3 },
                 { dbconn.ParamSyntax + "WRITTEN_1", employee.EItem.Written1 },
                 { dbconn.ParamSyntax + "WRITTEN_2", employee.EItem.Written2 },
                 { dbconn.ParamSyntax + "WRITTEN_3", employee.EItem.Written3 },
