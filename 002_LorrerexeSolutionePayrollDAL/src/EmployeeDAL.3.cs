@@ -398,7 +398,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtTblEmp = new DataTable();
             string fundlevy = "";
             int RowCount = 0;
-            string strQuery = @"Select COUNT(distinct EMP_NO)  from EMPLOYEE left join CODE on Occupation_Code=CODECode Where   ((isnull(TERMINATION_DATE ,0) = 0)  or  (  and TERMINATION_DATE >=  @DateAt)  or  ( and TERMINATION_DATE >  @Date2)  ) and HIRED_DATE <= @DateAt AND Employee.EMP_NO<> '' " + query.UQuery + query.XQuery + @" and APY_MSG = @APY_MSG and CODE.category=@Category and FUND_LEVY in {Condition} ";
+            string strQuery = @"Select COUNT(distinct EMP_NO)  from EMPLOYEE left join CODE on Occupation_Code=CODE.Code Where   ((isnull(TERMINATION_DATE ,0) = 0)  or  ( TERMINATION_DATE >=  @DateAt)  or  ( TERMINATION_DATE >  @Date2)  ) and HIRED_DATE <= @DateAt AND Employee.EMP_NO<> '' " + query.UQuery + query.XQuery + @" and APY_MSG = @APY_MSG and CODE.category=@Category and {Condition} ";
 
             param = new Dictionary<string, object>
             {   
