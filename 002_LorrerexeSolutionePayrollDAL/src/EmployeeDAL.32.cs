@@ -27,6 +27,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                
                 dbconn.ExecuteNonQuery(strQry, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty((dbconn.ErrMsg).Trim()))
+                {
+
+                    throw new Exception(dbconn.ErrMsg.Trim());
+
+                }
             }
             catch (Exception ex)
             {
@@ -247,8 +253,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string[] C_Type = obj.TYPE.Split(',');
 
             string EAQry = "SELECT RTRIM(EMPLOYEE.EMP_NO) EMP_NO,TEASLIP.TPAYSLIP REPORT,EMAIL_AC_NO,E_PASS, \r\n " +
-                "RTRIM(EMP_NAME)EMP_NAME,'1' AS[TYPE],'EA' AS IRAS, LTRIM(RTRIM(EMPLOYEE.COMPANYCODE)) [COMPANY_CODE], \r\n " +
-                "(SELECT CompanyName FROM Companies WHERE CompanyCode = EMPLOYEE.COMPANYCODE)CompanyName \r\n " +
+                "RTRIM(EMP_NAME)EMP_NAME,'1' AS[TYPE],'EA' AS IRAS, LTRIM(RTRIM(TEASLIP.COMPANY_CODE)) [COMPANY_CODE], \r\n " +
+                "(SELECT CompanyName FROM Companies WHERE CompanyCode = TEASLIP.COMPANY_CODE)CompanyName \r\n " +
                             " FROM EMPLOYEE,TEASLIP " +
                             " WHERE EMP_NO <> '' " +
                             "\r\n AND EMPLOYEE.EMP_NO = TEASLIP.EMPNO " +
