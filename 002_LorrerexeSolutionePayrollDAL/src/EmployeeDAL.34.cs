@@ -55,8 +55,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string catParams = string.Join(",", catCodes.Select((v, i) => "@CAT" + i));
 
             // The WHERE clause guarantees that the hire year is at or before @YEAR and that any
-            // termination falls inside @YEAR. The date branches below depend on this: an employee
-            // with a termination date who was not hired in @YEAR was hired in an earlier year.
+            // termination falls inside @YEAR or later. The date branches below depend on this: an employee
+            // with a termination date in @YEAR who was not hired in @YEAR was hired in an earlier year.
             // DEPARTMENT_CODE and OCCUPATION_CODE are returned as code descriptions, or as an
             // empty string when no CODE row matches. The LAST_PAYMENT_DATE test keeps rows with no
             // last payment, with the 1900-01-01 placeholder, or with a last payment in @YEAR or
@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  ISNULL((SELECT TOP 1 RTRIM([DESC])FROM CODE WHERE CATEGORY='OCU' AND CODE=OCCUPATION_CODE ),'') OCCUPATION_CODE,
  DIVISION_CODE,
  +'Company: '+(select DISTINCT RTRIM(CompanyName) from Companies c WHERE c.CompanyCode=EMPLOYEE.COMPANY_CODE)+' ( '+RTRIM(EMPLOYEE.COMPANY_CODE)+' )' AS COMPANY_CODE FROM EMPLOYEE 
- WHERE YEAR(HIRED_DATE)<=@YEAR AND (TERMINATION_DATE IS NULL OR YEAR(TERMINATION_DATE)=@YEAR) 
+ WHERE YEAR(HIRED_DATE)<=@YEAR AND (TERMINATION_DATE IS NULL OR YEAR(TERMINATION_DATE)>=@YEAR) 
  AND EMP_NO BETWEEN @EmpFrom AND @EmpTo
  AND DEPARTMENT_CODE IN( " + depParams + @")
  AND CATEGORY_CODE IN( " + catParams + @")
@@ -122,8 +122,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     tRow["DIVISION"] = row["DIVISION_CODE"].ToString().Trim();
 
                     // A DBNull termination date turns into an empty string here, so this branch
-                    // covers employees who are still employed.
-                    if (string.IsNullOrEmpty(row["TERMINATION_DATE"].ToString()))
+                    // covers employees who are still employed, as are those leaving after @YEAR.
+                    if (string.IsNullOrEmpty(row["TERMINATION_DATE"].ToString()) || Convert.ToDateTime(row["TERMINATION_DATE"]).Year > Convert.ToInt32(reportUtil.YEAR))
                     {
                         // The hire date is read three times as year, month and day. A DBNull
                         // HIRED_DATE would make Convert.ToDateTime throw before any month is set.
@@ -849,7 +849,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                     tRow["H1"] = big; tRow["H2"] = big; tRow["H3"] = big; tRow["H4"] = big;
                                     tRow["H5"] = big; tRow["H6"] = big; tRow["H7"] = big; tRow["H8"] = big; tRow["H9"] = big; tRow["H10"] = big;
                                     tRow["H11"] = (Mday <= 15) ? small : big;
-                                    tRow["H11"] = small;
                                     tRow["H12"] = (termday <= 15) ? big : small;
                                 }
                             }
