@@ -509,6 +509,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 dbconn.FillTable(query1, dbconn.dbTrans, dtEmp);
                 if (dtEmp == null || dtEmp.Rows.Count == 0)
                     return dtEmp;
+                dtEmp = new DataTable();
                 string query2 = @"SELECT ROW_NUMBER() OVER (ORDER BY EMP_NO)-1 SRNO, RTRIM(EMP_NO)EMP_NO, RTRIM(EMP_NAME) EMP_NAME, TERMINATION_DATE,RTRIM(TERMINATION_STATUS)TERMINATION_STATUS, HIRED_DATE, RTRIM(PAY_GROUP) PAY_GROUP, 
 (SELECT RETENTION_YEAR FROM PAYPARA1 WHERE PROFILECODE='DEFAULT') AS RETENTION_YEAR FROM EMPLOYEE
  WHERE EMP_NO<>'' " + obj.XQuery + obj.UQuery + @"
