@@ -61,7 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }            		 
             string sql = "select RTRIM([DESC]) ITEM, count(*)AMT "
             + "from EMPLOYEE left join CODE on CODE.Code=EMPLOYEE." + searchcode
-            + " and CODE.Category=@Category where "+QuoteIdentifier(graphicgroup.ReportType)+" between @periodfrom and @periodto "+ condition +" "
+            + " and CODE.Category=@Category where ("+QuoteIdentifier(graphicgroup.ReportType)+" between @periodfrom and @periodto "+ condition +") "
             + query.UQuery+ query.XQuery + "and {Condition}  "
             + "group by [DESC]";
             string search_param="";   
@@ -248,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {       
       
             Dictionary<string, object> param = new Dictionary<string, object>();
-            ds = new DataSet();
+            if (ds == null) ds = new DataSet();
             string sql = string.Empty;
             
             try
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 if (query.AccessQuery == "Y")
                     sql += "\r\n AND EMPLOYEE.EMP_NO='' ";
                 else if (query.AccessQuery == "Q")
-                    sql += "\r\n AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> '' " + query.WageQuery + ") ";
+                    sql += "\r\n AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> '' " + query.WQuery + ") ";
                 if (string.IsNullOrEmpty(reportUtil.Spaycodescript) == false)
                     sql += "\r\n AND P_HTRX.PAYCODE IN (" + BuildInList(reportUtil.Spaycodescript, "PaycodeList", listParam, dbconn) + ") ";
                 if (string.IsNullOrEmpty(reportUtil.Sempcodescript) == false)
