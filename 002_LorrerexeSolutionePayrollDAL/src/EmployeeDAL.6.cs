@@ -717,7 +717,10 @@ AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL)
             if (reportUtil.CheckShift)
                 sTransType += "'SHIFT',";
 
-            sTransType = sTransType.Substring(0, sTransType.Length - 1);
+            if (sTransType.Length > 0)
+                sTransType = sTransType.Substring(0, sTransType.Length - 1);
+            else
+                sTransType = "NULL";
             sSQL += "and TRANSTYPE in (" + sTransType + ")";
 
             sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
