@@ -27,7 +27,8 @@ select EMPLOYEE.EMP_NO,EMP_NAME,EMPSERV.PERIOD," + Query.Decrypt("EMPSERV.NEW_SA
 ";
             if (count_data == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                field1 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 sqlstmt += (reportUtil.ReportName == "Cost_Center_Allocation") ? " RTRIM(COSTCTR." + field1 + ") + '(' + (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CODE=COSTCTR." + field1 + " AND  CATEGORY= @GroupBy1 AND CODE IN (" + cstlst[0].Code + ")) +')'  GB1, \r\n" : " RTRIM(EMPSERV." + field1 + ") + '(' + (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + field1 + " AND  CATEGORY= @GroupBy1 AND CODE IN (" + cstlst[0].Code + ")) +')'  GB1, \r\n";
             }
             else if (count_data == 2)
@@ -43,14 +44,14 @@ select EMPLOYEE.EMP_NO,EMP_NAME,EMPSERV.PERIOD," + Query.Decrypt("EMPSERV.NEW_SA
             else
                 sqlstmt += @"(select case HIRED_DATE when NULL Then NULL  ELSE 'Hired Date : '+ convert(varchar,HIRED_DATE,103) END  from EMPLOYEE E1 Where E1.EMP_NO=EMPLOYEE.EMP_NO and HIRED_DATE between @PeriodStartDate and @PeriodEndDate) Hired_Date, 
 "; sqlstmt += @"(select case TERMINATION_DATE when NULL Then NULL  ELSE 'Terminated Date : '+ convert(varchar,TERMINATION_DATE,103) END  from EMPLOYEE E1 Where E1.EMP_NO=EMPLOYEE.EMP_NO and E1.TERMINATION_DATE between @PeriodStartDate and @PeriodEndDate) TERMINATION_DATE, 
-EMPLOYEE.BANK_AC_NO BANKACCOUNT, COSTCTR.D_PERCENT 
+EMPLOYEE.BANK_AC_NO BANKACCOUNT, " + ((reportUtil.ReportName == "Cost_Center_Allocation") ? "COSTCTR.D_PERCENT" : "NULL D_PERCENT") + @" 
 " +
             ((reportUtil.ReportName == "Cost_Center_Allocation") ?
             @"FROM EMPLOYEE LEFT JOIN COSTCTR  ON EMPLOYEE.EMP_NO=COSTCTR.EMPCODE and COSTCTR.PERIOD=@Period,EMPSERV 
 " : @"FROM EMPLOYEE,EMPSERV 
 ") +
             @"WHERE EMPSERV.PERIOD=@Period and EMPLOYEE.EMP_NO=EMPSERV.EMP_NO 
-and COSTCTR.COST_CENTRE IN (" + cstlst[0].Code + @") 
+" + ((reportUtil.ReportName == "Cost_Center_Allocation") ? "and COSTCTR.COST_CENTRE IN (" + cstlst[0].Code + ") " : "") + @"
 and EMPSERV.EMP_NO >= @EMPFROM 
 and EMPSERV.EMP_NO <= @EMPTO 
 ";
@@ -90,6 +91,7 @@ and EMPSERV.EMP_NO <= @EMPTO
                 dbconn.FillTable(sqlstmt, dbconn.dbTrans, ref dtExtract, param);
 
                 var rowsToDelete = new List<DataRow>();
+                if (dtExtract.Columns.Contains("GB1"))
                 foreach (DataRow row in dtExtract.Rows)
                 {
                     string fieldValue = row.Field<string>("GB1");
@@ -132,7 +134,8 @@ and EMPSERV.EMP_NO <= @EMPTO
 ";
             if (count_data == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                field1 = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 sqlstmt += @",RTRIM(P_HTRX." + field1 + @") + ' (' + 
 (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + field1 + @" AND  CATEGORY= @Group1) + ')'  GB1 
 ";
@@ -215,7 +218,8 @@ and P_HTRX.EMPCODE <= @ToEMP and P_HTRX.CYCLE in ('" + cycle.sCycle + @"') ";
 ";
             if (count_data == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                field1 = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 sqlstmt += @",RTRIM(P_HTRX." + field1 + @")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + field1 + @" AND  CATEGORY= @GroupBy1) +')'  GB1 
 ";
             }
