@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
 
-            string gbpath = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            string gbpath = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1 : reportUtil.GroupBy2.Trim()));
 
             string sql = reportUtil.ReportName != "Payroll" ? "select BANKTRX.EMP_NO,BANKTRX.PERIOD,CYCLE,BANKTRX.TRAN_AMT,BANKTRX.BANK_ID \r\n" :
                     "select BANKTRX.EMP_NO,BANKTRX.PERIOD,SUM(BANKTRX.TRAN_AMT) TRAN_AMT,BANKTRX.BANK_ID \r\n";
@@ -119,7 +119,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
 
-            string gbpath = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            string gbpath = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1 : reportUtil.GroupBy2.Trim()));
 
             string sql = "select count(EMPLOYEE.EMP_NO) mycount";
 
