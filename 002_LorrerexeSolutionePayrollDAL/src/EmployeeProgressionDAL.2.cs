@@ -155,7 +155,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 query1 = query1 + Query.Encrypt(emppros.Allow9.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.Allow10.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.Allow11.ToString(), dbconn.IsEncrypt) + ",\r\n";
-                query1 = query1 + Query.Encrypt(emppros.Allow11.ToString(), dbconn.IsEncrypt) + ",\r\n";
+                query1 = query1 + Query.Encrypt(emppros.Allow12.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.GrossWage.ToString(), dbconn.IsEncrypt) + ",";
             }
             query1 = query1 + "\r\n @PAY_GROUP)";   
@@ -384,7 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 query1 = query1 + Query.Encrypt(emppros.Allow9.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.Allow10.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.Allow11.ToString(), dbconn.IsEncrypt) + ",\r\n";
-                query1 = query1 + Query.Encrypt(emppros.Allow11.ToString(), dbconn.IsEncrypt) + ",\r\n";
+                query1 = query1 + Query.Encrypt(emppros.Allow12.ToString(), dbconn.IsEncrypt) + ",\r\n";
                 query1 = query1 + Query.Encrypt(emppros.GrossWage.ToString(), dbconn.IsEncrypt) + ",";
             }
             query1 = query1 + "\r\n @PAY_GROUP); SELECT CAST(scope_identity() AS int)";

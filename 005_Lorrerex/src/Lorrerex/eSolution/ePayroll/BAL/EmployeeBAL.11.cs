@@ -154,7 +154,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         empobj.Progression.Allow9 = (dtEmpMasterData.Rows[0]["EXTRA_SALARY9"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["EXTRA_SALARY9"]));
                         empobj.Progression.Allow10 = (dtEmpMasterData.Rows[0]["EXTRA_SALARY10"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["EXTRA_SALARY10"]));
                         empobj.Progression.Allow11 = (dtEmpMasterData.Rows[0]["EXTRA_SALARY11"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["EXTRA_SALARY11"]));
-                        empobj.Progression.Allow11 = (dtEmpMasterData.Rows[0]["EXTRA_SALARY12"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["EXTRA_SALARY12"]));
+                        empobj.Progression.Allow12 = (dtEmpMasterData.Rows[0]["EXTRA_SALARY12"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["EXTRA_SALARY12"]));
 
                         empobj.Progression.GrossWage = (dtEmpMasterData.Rows[0]["GROSS_PAY"].ToString() == string.Empty ? 0.00 : Convert.ToDouble(dtEmpMasterData.Rows[0]["GROSS_PAY"]));
                         empobj.Progression.FTE_EMP_TYPE = dtEmpMasterData.Rows[0]["FTE_EMP_TYPE"].ToString().Trim();
