@@ -223,7 +223,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             // PAY_EFFECTIVE_DATE and then descending by CAREERID, so TOP 1 picks the earliest
             // effective date in that year. Among rows on that same date, it picks the highest
             // CAREERID.
-            string strSQL = "select top 1 NEW_SALARY FROM EMP_PROS where EMP_NO=@EmpNo and IS_DELETE=0 and YEAR(PAY_EFFECTIVE_DATE)= (select YEAR(START_DATE) from PGRP_TRX where PERIOD=@Period and PAY_GROUP=@PAY_GROUP) order by PAY_EFFECTIVE_DATE,CAREERID desc";
+            string strSQL = "select top 1 " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + " FROM EMP_PROS where EMP_NO=@EmpNo and IS_DELETE=0 and YEAR(PAY_EFFECTIVE_DATE)= (select YEAR(START_DATE) from PGRP_TRX where PERIOD=@Period and PAY_GROUP=@PAY_GROUP) order by PAY_EFFECTIVE_DATE,CAREERID desc";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
@@ -249,7 +249,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             // A date qualifies when it falls between the period's START_DATE and END_DATE,
             // inclusive at both ends, for the pay group taken from EMPLOYEE.
-            string str = "select A.PAY_EFFECTIVE_DATE from EMP_PROS A,EMPLOYEE B where A.EMP_NO=@EmpNo and PAY_EFFECTIVE_DATE between (select START_DATE from PGRP_TRX C where PERIOD=@Period and B.PAY_GROUP = C.PAY_GROUP)and (select END_DATE from PGRP_TRX C where PERIOD=@Period and B.PAY_GROUP = C.PAY_GROUP)";
+            string str = "select A.PAY_EFFECTIVE_DATE from EMP_PROS A,EMPLOYEE B where A.EMP_NO=@EmpNo and B.EMP_NO=A.EMP_NO and PAY_EFFECTIVE_DATE between (select START_DATE from PGRP_TRX C where PERIOD=@Period and B.PAY_GROUP = C.PAY_GROUP)and (select END_DATE from PGRP_TRX C where PERIOD=@Period and B.PAY_GROUP = C.PAY_GROUP)";
             str = str.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
