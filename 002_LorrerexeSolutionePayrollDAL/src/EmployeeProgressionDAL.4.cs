@@ -365,7 +365,7 @@ ORDER BY PAY_EFFECTIVE_DATE DESC,CAREERID DESC";
             double paid_allowance = 0;
             // Takes the latest NEW_SALARY with a pay effective date on or after the hire date;
             // ISNULL turns a null salary into 0.
-            string sIf = "select top 1 ISNULL(NEW_SALARY, 0) FROM EMP_PROS where EMP_NO=@EmpNo and PAY_EFFECTIVE_DATE>=@Hired_Date order by PAY_EFFECTIVE_DATE desc";
+            string sIf = "select top 1 ISNULL(" + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + ", 0) FROM EMP_PROS where EMP_NO=@EmpNo and PAY_EFFECTIVE_DATE>=@Hired_Date order by PAY_EFFECTIVE_DATE desc";
             sIf = sIf.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "EmpNo", EMP_NO);
