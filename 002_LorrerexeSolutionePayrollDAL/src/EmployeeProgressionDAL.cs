@@ -151,13 +151,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public int LoadRecordByDateCodeAndEmpNo(EmployeeProgression obj, DbConnect dbconn)
         {
             string strSql = @"SELECT COUNT(EMP_NO)FROM EMP_PROS 
- WHERE EMP_NO=@EMP_NO AND CODE=@CODE AND PROGRESSION_DATE = @PROGRESSION_DATE AND PAY_EFFECTIVE_DATE = @PAY_EFFECTIVE_DATE";
+ WHERE EMP_NO=@EMP_NO AND CODE=@CODE AND (PROGRESSION_DATE = @PROGRESSION_DATE OR (@PROGRESSION_DATE IS NULL AND PROGRESSION_DATE IS NULL)) AND (PAY_EFFECTIVE_DATE = @PAY_EFFECTIVE_DATE OR (@PAY_EFFECTIVE_DATE IS NULL AND PAY_EFFECTIVE_DATE IS NULL))";
             int ret = 0;
             param = new Dictionary<string, object>() {
                  { dbconn.ParamSyntax + "EMP_NO", obj.Employee.No},
                  { dbconn.ParamSyntax + "CODE", obj.Code},
-                 { dbconn.ParamSyntax + "PROGRESSION_DATE", obj.ProgressionDate},
-                 { dbconn.ParamSyntax + "PAY_EFFECTIVE_DATE", obj.PayeffectiveDate}
+                 { dbconn.ParamSyntax + "PROGRESSION_DATE", obj.ProgressionDate == default(DateTime) ? (object)DBNull.Value : obj.ProgressionDate},
+                 { dbconn.ParamSyntax + "PAY_EFFECTIVE_DATE", obj.PayeffectiveDate == default(DateTime) ? (object)DBNull.Value : obj.PayeffectiveDate}
 
             };
             try
