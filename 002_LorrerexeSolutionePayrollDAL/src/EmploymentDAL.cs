@@ -574,15 +574,16 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         /// </summary>
         public void DeleteEmploymentByEffectiveDateAndCode(Employment empt,DbConnect dbconn)
         {
-            // This matches on status and effective date only, with no EMP_NO filter. Every
-            // employee's rows with that pair are removed in the caller's transaction.
-            string sqlStatement = @"DELETE [EMPLOYMT] WHERE [EMPLOYMENT_STATUS] = @EMPLOYMENT_STATUS AND [EFFECTIVE_DATE]=@EFFECTIVE_DATE";
+            // This matches on employee, status and effective date. That employee's rows with that
+            // pair are removed in the caller's transaction.
+            string sqlStatement = @"DELETE [EMPLOYMT] WHERE [EMP_NO] = @EMP_NO AND [EMPLOYMENT_STATUS] = @EMPLOYMENT_STATUS AND [EFFECTIVE_DATE]=@EFFECTIVE_DATE";
 
             sqlStatement = sqlStatement.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                 {dbconn.ParamSyntax+"EMPLOYMENT_STATUS",empt.Employment_status},              
-                {dbconn.ParamSyntax+"EFFECTIVE_DATE",empt.Effective_Date}              
+                {dbconn.ParamSyntax+"EFFECTIVE_DATE",empt.Effective_Date},
+                {dbconn.ParamSyntax+"EMP_NO",empt.Employee.No}
 	        };
 
             // ErrMsg is not checked here, so only exceptions thrown by the helper surface.
