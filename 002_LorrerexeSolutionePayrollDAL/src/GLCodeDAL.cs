@@ -322,8 +322,10 @@ FROM GLCODE" + reportUtil.SearchBy + reportUtil.OrderBy;
             if (GLObj.CODE == "EVVIRIO")
             {
                 updatecmd = "UPDATE GLCODE SET GLCODE = @GLCODE, [DESC] = @DESC, GLTYPE = @GLTYPE, SEQ = @SEQ, [CONTROL] = @CONTROL, " +
-                            "\r\nCHANGESUSERID = @CHANGESUSERID, CHANGESDATE = @CHANGEDATE " +
+                            "\r\nCHANGESUSERID = @CHANGESUSERID, CHANGESDATE = @CHANGEDATE, GLCATEGORY = @GLCATEGORY " +
                             "\r\nWHERE [ID] = @condition";
+
+                param.Add(dbconn.ParamSyntax + "GLCATEGORY", GLObj.CUSTOM_FIELD);
             }
 
             try
