@@ -236,7 +236,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         /// </summary>
         public void GLLineGenerate(string DESC, DbConnect dbconn)
         {
-            DESC = DESC.Replace("'", "''");
             // SERIALIZABLE keeps the existence check and the insert together, so two concurrent
             // calls with the same description cannot both insert it.
             string sqlCommand = "SET TRANSACTION ISOLATION LEVEL SERIALIZABLE;\r\n" +
