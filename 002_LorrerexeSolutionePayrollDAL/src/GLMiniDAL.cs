@@ -125,13 +125,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 if (glMini.FunctionalArea != null)
                 {
-                    sql = sql + " and FUNCTIONAL_AREA=@FUNCTIONAL_AREA";
+                    sql = sql + " and GLMINI.FUNCTIONAL_AREA=@FUNCTIONAL_AREA";
                     param.Add(dbConn.ParamSyntax + "FUNCTIONAL_AREA", glMini.FunctionalArea);
                 }
                 // An ID of zero means no ID filter, so a row with ID 0 can never be picked by ID.
                 if (glMini.ID != 0)
                 {
-                    sql = sql + " and ID=" + "@" + nameof(GLMini.ID) + ""; ;
+                    sql = sql + " and GLMINI.ID=" + "@" + nameof(GLMini.ID) + ""; ;
                     param.Add(dbConn.ParamSyntax + nameof(GLMini.ID), glMini.ID);
                 }
                 if (glMini.Period != string.Empty)
