@@ -116,11 +116,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL {
             //e.	HRS_WORK_PERYEAR – Employee Info from the most recent EMP_PROS.HRS_WORK_PERYEAR based on param PAY_EFFECTIVE_DATE
 
             DataTable dt = new DataTable();
-            // The date is passed as text in month/day/year order, so the comparison on
-            // PAY_EFFECTIVE_DATE depends on the server reading that format.
+            // The date is passed as a typed value with the time part dropped, so the comparison
+            // on PAY_EFFECTIVE_DATE does not depend on any text date format.
             Dictionary<string, object> param = new Dictionary<string, object> {
                 { dbConn.ParamSyntax + "EMP_NO", empNo },
-                { dbConn.ParamSyntax + "PAY_EFFECTIVE_DATE", LastDateOfPayCycle.ToString("MM/dd/yyyy")},
+                { dbConn.ParamSyntax + "PAY_EFFECTIVE_DATE", LastDateOfPayCycle.Date},
             };
 
             // The inner query picks the latest career record on or before the date, breaking ties
