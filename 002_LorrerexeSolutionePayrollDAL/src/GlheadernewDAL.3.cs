@@ -81,6 +81,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -129,6 +131,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -176,6 +180,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -222,6 +228,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -252,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                      (glObj.CODE == "RES"
                     ? ", TRANSFER,DEP_MAPCODE " : "") +
                     (glObj.CODE == "DMES"
-                    ? ", DR_VENDOR_CODE,CR_VENDOR_CODE,DRLineID,CRLineID" : "") +
+                    ? ", DR_VENDOR_CODE,CR_VENDOR_CODE,DRLineID,CRLineID " : "") +
                     (glObj.CODE == "PLPP"
                     ? ", GC1.SEQ DEBIT_SEQ , GC2.SEQ CREDIT_SEQ " : "") +
                     (glObj.CODE == "SASS"
@@ -269,6 +277,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -316,6 +326,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -362,6 +374,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -408,6 +422,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     ? ",GC1.[SAP_TEXT_CODE] SAP_TEXT_CODE_DR,GC2.[SAP_TEXT_CODE] SAP_TEXT_CODE_CR, SAP_INTERNAL_CODE " : "") +
                     (glObj.CODE == "APBS"
                     ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                    (glObj.CODE == "ROCKET"
+                    ? ", GC2.CONTROL CONTROL " : "") +
                     "FROM GLHEADER_NEW GHN " +
                     ((glObj.CODE == "EXCLITAS")
                     ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -520,6 +536,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -568,6 +586,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -616,6 +636,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -663,6 +685,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -711,6 +735,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -759,6 +785,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -806,6 +834,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -853,6 +883,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -900,6 +932,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -947,6 +981,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -1104,6 +1140,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
@@ -1151,6 +1189,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ? ",'' REPORT_GROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineGROUP,(SELECT TOP 1 REPORT_GROUP FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineGROUP ,'' REPORT_ORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.DRLineID) DRLineORDER,(SELECT TOP 1 REPORT_ORDER FROM GLLINE WHERE GLLINE.ID = GHN.CRLineID) CRLineORDER ,'' LineID,ISNULL(GHN.DRLineID, '') DRLineID,ISNULL(GHN.CRLineID, '') CRLineID " : "") +
                 (glObj.CODE == "APBS"
                 ? ", DRGLRemark,CRGLRemark, PayItemGroupCode " : "") +
+                (glObj.CODE == "ROCKET"
+                ? ", GC2.CONTROL CONTROL " : "") +
                 "FROM GLHEADER_NEW GHN " +
                 ((glObj.CODE == "EXCLITAS")
                 ? "LEFT JOIN GLCODE GC1 ON GHN.DRACCOUNT_ID = GC1.[ID] "
