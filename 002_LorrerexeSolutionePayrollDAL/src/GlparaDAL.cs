@@ -159,6 +159,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 bool IsSuccess = dbconn.ExecuteNonQuery(strSql, false, param);
+                if (!IsSuccess)
+                    throw new Exception(dbconn.ErrMsg.Trim());
 
             }
             catch (Exception ex)
