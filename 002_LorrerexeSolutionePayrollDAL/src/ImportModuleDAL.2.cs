@@ -342,6 +342,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -411,6 +413,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
