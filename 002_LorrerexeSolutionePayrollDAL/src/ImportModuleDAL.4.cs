@@ -742,14 +742,16 @@ Values(
     }
     /// <summary>
     /// Like LOAD_EMP_ALW_BY_KEY, but it filters on AMT instead of IS_PAY_MONTHLY. AMT is compared
-    /// with obj.AMT bound as a plain parameter, not passed through Query.Encrypt. The
+    /// through Query.Decrypt, since INSERT_EMPALW writes it through Query.Encrypt, with obj.AMT
+    /// bound as @AMT. The
     /// IS_PAY_MONTHLY parameter is bound although the SQL has no placeholder for it.
     /// </summary>
     public DataTable LOAD_EMP_ALW_BY_KEY4(EMP_ALW_OBJECT obj, DbConnect dbconn)
     {
         DataTable dt = new DataTable();
         string sSQL = @" SELECT * FROM EMP_ALW WHERE EMP_NO=@EMP_NO AND 
- ALLOW_CODE=@ALLOW_CODE AND EFFDATE=@EFFDATE AND STARTDATE=@STARTDATE AND AMT = @AMT";
+ ALLOW_CODE=@ALLOW_CODE AND EFFDATE=@EFFDATE AND STARTDATE=@STARTDATE AND " +
+          Query.Decrypt("AMT", dbconn.IsEncrypt) + " = @AMT";
         sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
 
         param = new System.Collections.Generic.Dictionary<string, object>()
