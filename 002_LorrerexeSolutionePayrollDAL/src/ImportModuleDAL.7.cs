@@ -436,7 +436,7 @@ ORDER BY PAY_EFFECTIVE_DATE ASC,CAREERID ASC";
                                 SELECT TOP 1 OBJECT_ID FROM SYS.OBJECTS
                                 WHERE NAME = 'EMP_PROS'
                             )
-                            AND NAME NOT IN (''+@EXCLUDE_COL+'')
+                            AND CHARINDEX(',' + NAME + ',', ',' + REPLACE(REPLACE(REPLACE(@EXCLUDE_COL, ' ', ''), '[', ''), ']', '') + ',') = 0
                             FOR XML PATH('')
                         ), 1, 2, ''
                     ) + ']'
