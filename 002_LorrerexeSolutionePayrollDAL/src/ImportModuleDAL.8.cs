@@ -136,9 +136,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 // Formats the date and parses it back, which keeps the date and drops the time
-                // part. On a thread culture that uses a different date separator or calendar the
-                // parse can throw.
-                DOB =  DateTime.ParseExact(DOB.ToString("dd/MM/yyyy"), @"d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                // part. Both steps use the invariant culture, so the thread culture does not
+                // affect them.
+                DOB =  DateTime.ParseExact(DOB.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), @"d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 // Compares total months, year*12+month, of the period and of the birth date.
                 // Example: period 202406, born 1990-06 gives 24294 - 23886 = 408; the next step
                 // adds 1 to give 409, and 409/12 = 34.08.
