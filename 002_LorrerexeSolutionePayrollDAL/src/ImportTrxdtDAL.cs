@@ -134,9 +134,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public string GetLatestColumnSequenceFromImportTrxdt(DbConnect dbconn)
         {
             // This is the highest sequence plus one, for example 7 when the largest stored
-            // COLUMNSEQ is 6. On an empty table MAX returns NULL and NULL + 1 stays NULL, so there
-            // is no numeric result.
-            string sql = "SELECT COLUMNSEQ = MAX(COLUMNSEQ)  + 1 FROM IMPORTTRXDT";
+            // COLUMNSEQ is 6. On an empty table MAX returns NULL, which is taken as 0, so the
+            // result is 1.
+            string sql = "SELECT COLUMNSEQ = COALESCE(MAX(COLUMNSEQ), 0)  + 1 FROM IMPORTTRXDT";
            
             // This starts empty, so if the scalar call does not write to lastseq, the caller
             // receives "".
