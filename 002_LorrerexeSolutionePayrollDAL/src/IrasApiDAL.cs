@@ -253,8 +253,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
 
                 // Removes every header for this user, year, company and DOCUMENT_IND that is not
-                // yet submitted ('Y'). Submitted headers always stay in place.
+                // yet submitted ('Y'), limited to the given BATCH for IR21. Submitted headers
+                // always stay in place.
                 sql = "DELETE FROM IRASAPI WHERE [USERID] = @USERID AND YEAR=@YEAR AND COMPANY_CODE=@COMPANY_CODE AND SUB_STATUS <> 'Y'  AND DOCUMENT_IND=@DOCUMENT_IND";
+                if (obj.DOCUMENTID == "IR21")
+                    sql += " AND BATCH=@BATCH";
 
                 dbconn.ExecuteNonQuery(sql, dbconn.dbTrans, param);
 
