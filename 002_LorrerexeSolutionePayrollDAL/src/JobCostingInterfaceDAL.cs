@@ -30,9 +30,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetBlank(DbConnect dbconn)
         {
             DataTable data = new DataTable();
-            // The condition is always true, so this returns every row of RPTRX2, not only its
-            // column layout.
-            string sql = " SELECT * FROM RPTRX2 WHERE 'A' !='B'";
+            // The condition is always false, so this returns only the column layout of RPTRX2,
+            // with no rows.
+            string sql = " SELECT * FROM RPTRX2 WHERE 'A' ='B'";
 
             try
             {
