@@ -136,7 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param = new Dictionary<string, object>()
                 {
                      { dbconn.ParamSyntax + "EMP_NO", obj.Employee.No},
-                     { dbconn.ParamSyntax + "LV_EFF_DATE", obj.LV_EFF_DATE},
+                     { dbconn.ParamSyntax + "LV_EFF_DATE", obj.LV_EFF_DATE == new DateTime() ? (object)DBNull.Value : obj.LV_EFF_DATE},
                      { dbconn.ParamSyntax + "TYPE", obj.TYPE},
                 };
 
