@@ -11,35 +11,35 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable Get_EMPCP22A_Report(DbConnect dbconn, Dictionary<string, object> param)
         {
             Dictionary<string, object> qParam = new Dictionary<string, object>(param, StringComparer.OrdinalIgnoreCase);
-            String strSql1 = @"DECLARE @tempTable TABLE (EMP_NO varchar(50), AMOUNT decimal)
+            String strSql1 = @"DECLARE @tempTable TABLE (EMP_NO varchar(50), AMOUNT decimal(18,2))
 INSERT INTO @tempTable
 SELECT TP2A.EMP_NO, SUM(AMOUNT) FROM dbo.EMPTP2 [TP2A] INNER JOIN dbo.EMPLOYEE ON EMPLOYEE.EMP_NO = TP2A.EMP_NO
 WHERE (TP2A.CODE >= 'B03' AND TP2A.CODE < 'B17') AND (TP2A.CODE  != 'B12' AND TP2A.CODE != 'B11' AND TP2A.CODE != 'B15') AND TP2A.[PERIOD] BETWEEN CONCAT(YEAR(@StartDate) ,RIGHT('0' + RTRIM(MONTH(@StartDate)), 2)) AND CONCAT(YEAR(@EndDate) ,RIGHT('0' + RTRIM(MONTH(@EndDate)), 2))
 " + param["Query"].ToString() + @"
 GROUP BY TP2A.EMP_NO
 
-DECLARE @tempTable2 TABLE (EMP_NO varchar(50), AMOUNT decimal)
+DECLARE @tempTable2 TABLE (EMP_NO varchar(50), AMOUNT decimal(18,2))
 INSERT INTO @tempTable2
 SELECT TP2B.EMP_NO, SUM(AMOUNT) FROM dbo.EMPTP2 [TP2B] INNER JOIN dbo.EMPLOYEE ON EMPLOYEE.EMP_NO = TP2B.EMP_NO
 WHERE TP2B.CODE  = 'B12' AND TP2B.[PERIOD] BETWEEN CONCAT(YEAR(@StartDate) ,RIGHT('0' + RTRIM(MONTH(@StartDate)), 2)) AND CONCAT(YEAR(@EndDate) ,RIGHT('0' + RTRIM(MONTH(@EndDate)), 2))
 " + param["Query"].ToString() + @"
 GROUP BY TP2B.EMP_NO
 
-DECLARE @tempTable3 TABLE (EMP_NO varchar(50), AMOUNT decimal)
+DECLARE @tempTable3 TABLE (EMP_NO varchar(50), AMOUNT decimal(18,2))
 INSERT INTO @tempTable3
 SELECT TP2C.EMP_NO, SUM(AMOUNT) FROM dbo.EMPTP2 [TP2C] INNER JOIN dbo.EMPLOYEE ON EMPLOYEE.EMP_NO = TP2C.EMP_NO
 WHERE TP2C.CODE IN ('B01','B02') AND TP2C.[PERIOD] BETWEEN CONCAT(YEAR(@StartDate) ,RIGHT('0' + RTRIM(MONTH(@StartDate)), 2)) AND CONCAT(YEAR(@EndDate) ,RIGHT('0' + RTRIM(MONTH(@EndDate)), 2))
 " + param["Query"].ToString() + @"
 GROUP BY TP2C.EMP_NO
 
-DECLARE @tempTable4 TABLE (EMP_NO varchar(50), AMOUNT decimal)
+DECLARE @tempTable4 TABLE (EMP_NO varchar(50), AMOUNT decimal(18,2))
 INSERT INTO @tempTable4
 SELECT TP2D.EMP_NO, SUM(AMOUNT) FROM dbo.EMPTP2 [TP2D] INNER JOIN dbo.EMPLOYEE ON EMPLOYEE.EMP_NO = TP2D.EMP_NO
 WHERE TP2D.CODE  = 'B11' AND TP2D.[PERIOD] BETWEEN CONCAT(YEAR(@StartDate) ,RIGHT('0' + RTRIM(MONTH(@StartDate)), 2)) AND CONCAT(YEAR(@EndDate) ,RIGHT('0' + RTRIM(MONTH(@EndDate)), 2))
 " + param["Query"].ToString() + @"
 GROUP BY TP2D.EMP_NO
 
-DECLARE @tempTable5 TABLE (EMP_NO varchar(50), AMOUNT decimal)
+DECLARE @tempTable5 TABLE (EMP_NO varchar(50), AMOUNT decimal(18,2))
 INSERT INTO @tempTable5
 SELECT TP2E.EMP_NO, SUM(AMOUNT) FROM dbo.EMPTP2 [TP2E] INNER JOIN dbo.EMPLOYEE ON EMPLOYEE.EMP_NO = TP2E.EMP_NO
 WHERE TP2E.CODE  = 'B15' AND TP2E.[PERIOD] BETWEEN CONCAT(YEAR(@StartDate) ,RIGHT('0' + RTRIM(MONTH(@StartDate)), 2)) AND CONCAT(YEAR(@EndDate) ,RIGHT('0' + RTRIM(MONTH(@EndDate)), 2))
