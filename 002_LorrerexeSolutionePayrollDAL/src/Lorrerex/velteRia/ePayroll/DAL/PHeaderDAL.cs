@@ -283,9 +283,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadbyNameandAutomated(PHeader pheader, DbConnect dbconn)
         {
             DataTable dtResult = new DataTable();
-            // PHName is bound to the PHRun column, so rows are matched on PHRun, not on the header
-            // name.
-            string sSQL = "Select * From PHeader where PHRun=@PHName and PHAutomated=@PHAutomated";
+            // Rows are matched on the header name and the automated flag.
+            string sSQL = "Select * From PHeader where PHName=@PHName and PHAutomated=@PHAutomated";
             sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
