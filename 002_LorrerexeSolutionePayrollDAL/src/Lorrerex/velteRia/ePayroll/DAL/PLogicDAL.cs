@@ -73,8 +73,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {  param = null; }
         }
         /// <summary>
-        /// Unlike the other writes in this class, ErrMsg is never checked here, so a failure
-        /// DbConnect reports only through ErrMsg is not raised. The PHeader rows that use this PLID
+        /// Like the other writes in this class, a failure DbConnect reports only through ErrMsg
+        /// is raised as an exception. The PHeader rows that use this PLID
         /// are not removed.
         /// </summary>
         public void Delete(PLogic plogic, DbConnect dbconn)
@@ -88,6 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(sSQL, dbconn.dbTrans, param);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             }
             catch (Exception ex)
             {
