@@ -192,6 +192,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 dbconn.FillTable(cmdText, dbconn.dbTrans, dt);
 
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
