@@ -86,9 +86,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                  @OT_CEILING_MAX,
                  @OT_CEILING_MIN,
                  @FIXRATE,
-                 @_FROM,"
+                 @_FROM,
+                 @_TO,"
                  + (obj.IsFormulaUse == "1" ? "@OT_FORMULA," : "") + (@"
-                 @_TO,
                  @SALARY)");
             sql = sql.Replace("@", dbconn.ParamSyntax);
 
