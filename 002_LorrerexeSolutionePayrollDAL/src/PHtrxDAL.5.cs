@@ -325,6 +325,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                           " WHERE C.COMPANY_CODE = E.COMPANY_CODE AND E.EMP_NO =@EMP_NO \r\n" +
                           " AND LOCKPERIOD=@LOCKPERIOD AND COUNTRY=@COUNTRY";
             }
+            if (string.IsNullOrEmpty(sSqlCmd)) return result;
             sSqlCmd = sSqlCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>()
             {
@@ -553,12 +554,12 @@ LEFT JOIN
 	SELECT EMPCODE, SUM(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @") AS AMT_EE FROM dbo.P_HTRX WHERE 
    P_HTRX.COMPANY IN ('" + param["CompanyIn"].ToString() + @"') 
    AND P_HTRX.TRIAL_RUN != 'T'
-   AND PERIOD=@Period AND PAYCODE='EPF_WAGE' AND AMT_EE > 0 GROUP BY EMPCODE
+   AND PERIOD=@Period AND PAYCODE='EPF_WAGE' AND " + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @" > 0 GROUP BY EMPCODE
 ) AS EPF_WAGE ON EPF_WAGE.EMPCODE = dbo.EMPLOYEE.EMP_NO
 WHERE    P.COMPANY IN ('" + param["CompanyIn"].ToString() + @"') AND 
    P.PERIOD=@Period AND P.PAYCODE='EPF_EMP' 
 " + param["Query"].ToString() + @"
-AND (P.AMT_EE <> 0 OR P.AMT_ER <> 0)
+AND (" + Query.Decrypt("P.AMT_EE", dbconn.IsEncrypt) + @" <> 0 OR " + Query.Decrypt("P.AMT_ER", dbconn.IsEncrypt) + @" <> 0)
 AND TRIAL_RUN != 'T'
 GROUP BY dbo.EMPLOYEE.EMP_NO, EMP_NAME, dbo.EMPLOYEE.NEW_IC, dbo.EMPLOYEE.OLD_IC, dbo.EMPLOYEE.PASSPORT_NO, dbo.EMP_PAYITEM_MY.IS_EPF_OLD, P.CPFREFERENCE, EPF_WAGE.AMT_EE, EPF_AC_NO ORDER BY EMP_NAME;
 
