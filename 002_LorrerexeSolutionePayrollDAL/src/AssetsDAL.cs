@@ -23,7 +23,7 @@ LEFT JOIN CODE
 ON RTRIM(CODE.CODE)=RTRIM(ASSETS.ASSET_CODE)
 WHERE (DATE_RETURNED>TERMINATION_DATE OR DATE_RETURNED is null)
 and CODE.CATEGORY='AST'
-AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
+AND EMPLOYEE.EMP_NO in (" + BenefitDAL.QuoteEmpList(emplst[0].Value) + ")";
             try
             {
 

@@ -1182,7 +1182,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             "FROM EMPLOYEE,#EMP_LVTX " +
                             "WHERE EMPLOYEE.EMP_NO=#EMP_LVTX.EMPCODE " +
                             "AND LEAVE_CODE='ANNU' and [YEAR]=LEFT(@period,4) and [MONTH]=RIGHT(@period,2) " +
-                            "AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + "))A";
+                            "AND EMPLOYEE.EMP_NO in (" + BenefitDAL.QuoteEmpList(emplst[0].Value) + "))A";
             sqlstr = sqlstr.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {

@@ -42,7 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 "BOND_STARTDATE,BOND_ENDDATE,SPONSER from TRAINING,EMPLOYEE \r\n"+
 "where EMPLOYEE.EMP_NO=TRAINING.EMP_CODE\r\n"+
 "and (END_DATE>TERMINATION_DATE OR END_DATE is null)\r\n"+
-"AND EMPLOYEE.EMP_NO in ("+emplst[0].Value+")";
+"AND EMPLOYEE.EMP_NO in ("+BenefitDAL.QuoteEmpList(emplst[0].Value)+")";
             try
             {
                 dbconn.FillTable(query, dbconn.dbTrans, ref dt);
