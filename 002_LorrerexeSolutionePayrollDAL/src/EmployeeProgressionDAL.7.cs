@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 "         EMPLOYEE.EMP_NO, \r\n" +
                                 "         DEPARTMENT, \r\n" +
                                 "         OCCUPATION, \r\n" +
-                                "         ((NEW_SALARY*12)/EMPLOYEE.HRS_WORK_PERYEAR)AS HOURLY_RATE, \r\n" +
+                                "         ((" + BO.Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + "*12)/EMPLOYEE.HRS_WORK_PERYEAR)AS HOURLY_RATE, \r\n" +
                                 "         ROW_NUMBER() OVER( \r\n" +
                                 "             PARTITION BY EMP_PROS.EMP_NO \r\n" +
                                 "             ORDER BY PAY_EFFECTIVE_DATE DESC, CAREERID DESC \r\n" +
