@@ -87,7 +87,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string sql = @"SELECT EMP_NO,EMP_NAME,(F_CAT+F_CODE) AS FORMULA_CODE,
  CONVERT(VARCHAR,(select TOP 1 DATE from EMP_CLD WHERE EMP_CLD.EMP_NO=NSP_ESUBMIT.EMP_NO AND YEAR(DATE)=@year AND MONTH(DATE)=@month
- AND datename(dw,DATE)='Saturday' AND WORKCODE<>'O' ORDER BY DATE),103) AS DATE_SAT_OFF,
+ AND datename(dw,DATE)='Saturday' AND WORKCODE='O' ORDER BY DATE),103) AS DATE_SAT_OFF,
  REMARKS,F_CODE,F_CAT
  FROM NSP_ESUBMIT WHERE PERIOD=@LoginPeriod AND EMP_NO IN(" + string.Join(",", empNoParams) + ") AND EMPR_CODE=@EmprCode";
 
