@@ -685,7 +685,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     en.Employee.Period.Value = PeriodList[j];
                     // Formatting and reparsing keeps only the day, month and year of the birth
                     // date.
-                    EmpDOB = DateTime.ParseExact(EmpDOB.ToString("dd/MM/yyyy"), "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                    EmpDOB = DateTime.ParseExact(EmpDOB.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     // This is the age in months, counting the current month, then divided by 12.
                     // For example, period 202405 with a birth date in March 1990 gives 2024*12+5 -
                     // (1990*12+3) = 410, then 411 months.
