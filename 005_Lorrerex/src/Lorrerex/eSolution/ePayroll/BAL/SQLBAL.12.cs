@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             Dictionary<string, object> @params = new Dictionary<string, object>()
             {
                 {dbConn.ParamSyntax + "EMP_NO", empNo},
-                {dbConn.ParamSyntax + "PAY_EFFECTIVE_DATE", LastDateOfPayCycle.ToString("MM/dd/yyyy")}
+                {dbConn.ParamSyntax + "PAY_EFFECTIVE_DATE", LastDateOfPayCycle.Date}
             };
 
             // The inner query picks the newest salary record effective on or before the period
