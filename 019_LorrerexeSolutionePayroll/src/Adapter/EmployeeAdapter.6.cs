@@ -169,6 +169,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             try
             {
                 dbconn.FillTable(sADOCmd, dbconn.dbTrans, ref dt, htParam);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -226,6 +230,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             try
             {
                 dbconn.FillTable(sADOCmd, dbconn.dbTrans, ref dt, htParam);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -248,6 +256,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             try
             {
                 dbconn.FillTable(sADOCmd, dbconn.dbTrans, ref dt, htParam);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
