@@ -880,7 +880,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sQuery = "";
             // Any EMP_PROS record dated within the period counts as an adjustment, whatever its
             // code. Only the first row is used.
-            sQuery = "select A.PAY_EFFECTIVE_DATE,B.PAY_GROUP from EMP_PROS A,EMPLOYEE B where A.EMP_NO='" + SqlText(sEmpNo) + "' and " +
+            sQuery = "select A.PAY_EFFECTIVE_DATE,B.PAY_GROUP from EMP_PROS A,EMPLOYEE B where A.EMP_NO='" + SqlText(sEmpNo) + "' and B.EMP_NO=A.EMP_NO and " +
                      "PAY_EFFECTIVE_DATE between (select START_DATE from PGRP_TRX C where PERIOD='" + SqlText(sPeriod) + "' and B.PAY_GROUP = C.PAY_GROUP)" +
                      "and (select END_DATE from PGRP_TRX C where PERIOD='" + SqlText(sPeriod) + "' and B.PAY_GROUP = C.PAY_GROUP)";
             bool bSuccess = DbConn.OpenTable(sQuery, bWithTrans, "EffectDateTemp");
