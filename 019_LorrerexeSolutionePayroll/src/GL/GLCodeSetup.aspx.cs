@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             Dictionary<string, object> values = new Dictionary<string, object>();
             values.Add("ID", txtID.Text.Trim());
             values.Add("GLCODE", txtGLCODE.Text.Trim());
-            values.Add("DESC", txtDESC.Text.Trim().Replace("'", "''"));
+            values.Add("DESC", txtDESC.Text.Trim());
             values.Add("GLTYPE", ddlGLTYPE.SelectedValue);
             values.Add("SEQ", txtSEQ.Text.Trim());
             values.Add("CONTROL", txtCONTROL.Text.Trim());
@@ -91,7 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
@@ -124,7 +124,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
@@ -143,7 +143,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
@@ -176,7 +176,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
@@ -205,7 +205,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     CODE = GLID,
                     GLCODE = txtGLCODE.Text.Trim(),
-                    GLDESC = txtDESC.Text.Trim().Replace("'", "''"),
+                    GLDESC = txtDESC.Text.Trim(),
                     GLTYPE = ddlGLTYPE.SelectedValue,
                     SEQ = txtSEQ.Text.Trim(),
                     CONTROL = txtCONTROL.Text.Trim(),
