@@ -751,6 +751,9 @@ sealed partial class Session
 
     void Raise(List<Tok> t, Scope s)
     {
+        // THROW with no arguments, in a CATCH block, raises the caught error again
+        if (t[0].Is("THROW") && (t.Count == 1 || t[1].IsOp(";")) && s.Vars.TryGetValue("@@ERROR_NUMBER", out var number))
+            throw new SqlError(Convert.ToInt32(number.Value), Convert.ToString(s.Vars["@@ERROR_MESSAGE"].Value));
         var sub = Subst(t, s);
         int open = sub[1].IsOp("(") ? 2 : 1;
         int close = sub[1].IsOp("(") ? Sql.Close(sub, 1) : sub.Count;
