@@ -90,6 +90,44 @@ namespace Lorrerex.Tests
             }
         }
 
+        // CPFMaxIndex_NTL with only variance ticked, at login period 202612: the employee whose additional wage paid
+        // (20000) is off his CPF max (18000) is listed, in summary with the variance and in detail with December only.
+        [Fact]
+        public void CpfMaxNtlOnlyVarianceListsTheEmployeeWithAVariance()
+        {
+            string emp = "CV" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = AddEmployee(emp, "Ntl Variance", "BASIC", 6543);
+            Run("UPDATE EMPLOYEE SET TERMINATION_DATE = '1900-01-01' WHERE EMP_NO = '" + emp + "'",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202601', 'E', 6543, 0, 1308.6, 1112.31, 0)",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, ACTUAL_AW_PAID) VALUES ('" + emp + "', '202612', 'E', 6543, 18000, 4908.6, 4172.31, 20000)",
+                "INSERT INTO CPFMAX (EMPCODE, [YEAR], EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES ('" + emp + "', '2026', 'Ntl Variance', 6543, 18000, 18000, 6543)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    Assert.Contains("Change successful!", site.Post("Query/N_ChangePeriod.aspx", new Dictionary<string, string> { { "ddlYear", "2026" }, { "ddlMonth", "12" }, { "ddlChangeCycle", "E" }, { "btn", "btn" } }));
+                    string html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
+                    string summary = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "S" }, { "chkOnlyCPFVariance", "on" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Matches(emp + "\tNtl Variance\t202612\t.*\t2000\t", summary);
+                    html = site.Get("ReportFlex/CPFMaxIndex_NTL.aspx");
+                    string text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/CPFMaxIndex_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ddlOption", "D" }, { "chkOnlyCPFVariance", "on" }, { "SortBy", "rdoEmpNo" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Matches(emp + "\tNtl Variance\t202612\t", text);
+                    Assert.DoesNotContain("\t202601\t", text);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // NPLShiftOTAbsentReport_NTL's Excel export, overtime ticked: the employee's overtime pay line of the period.
         [Fact]
         public void NplShiftOtAbsentReportListsTheOvertimePayLine()
@@ -109,6 +147,13 @@ namespace Lorrerex.Tests
                     }));
                     Assert.Contains("Report  2026 End Month", text);
                     Assert.Matches(emp + "\tOvertime Tan\tOT15\tOVERTIME\t187.5\t12.5\t3\t", text);
+                    // No box ticked: the report without any pay line.
+                    text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx", html, new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$0", "E" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains("Report  2026 End Month", text);
+                    Assert.DoesNotContain(emp, text);
                 }
             }
             finally
