@@ -120,20 +120,22 @@ namespace Lorrerex.Tests
         }
 
         // The head count report (FTEAndHeadCount, head count, Excel): an employee of the chosen department and
-        // category, hired before the login year and still employed, counts in each of its twelve months.
+        // category, hired before the login year and still employed, counts in each of its twelve months; so does one
+        // who leaves in the next year (listed to choose from and counted, not only those leaving within the year).
         [Fact]
         public void HeadCountReportCountsTheEmployeeInEachMonthOfTheYear()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            string emp = "HC" + id;
+            string emp = "HC" + id, leaver = "HC" + id + "L";
             string[] cleanup =
             {
-                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'", "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('" + emp + "', '" + leaver + "')", "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'",
             };
             Run(cleanup);
             Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Head count dept " + id + "', 'DEP', 1)",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Head count cat " + id + "', 'CAT', 1)",
-                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, CATEGORY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Count Ng " + emp + "', 'DEMO', 'DEMO', 'D" + id + "', 'C" + id + "', '2015-03-01')");
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, CATEGORY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Count Ng " + emp + "', 'DEMO', 'DEMO', 'D" + id + "', 'C" + id + "', '2015-03-01')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, DEPARTMENT_CODE, CATEGORY_CODE, HIRED_DATE, TERMINATION_DATE) VALUES ('" + leaver + "', 'Count Ng " + leaver + "', 'DEMO', 'DEMO', 'D" + id + "', 'C" + id + "', '2015-03-01', '2027-06-30')");
             try
             {
                 using (var site = new WebSite())
@@ -141,10 +143,11 @@ namespace Lorrerex.Tests
                     Assert.Contains("ePayrollMain.aspx", site.SignIn());
                     string book = WorkbookText(PostFile(site, "ReportFlex/FTEAndHeadCount.aspx", new Dictionary<string, string>
                     {
-                        { "ddlFromEmp", emp }, { "ddlToEmp", emp }, { "rdoReportType", "H" }, { "rdoReportSort", "1" }, { "btnExportExcel", "btnExportExcel" },
+                        { "ddlFromEmp", emp }, { "ddlToEmp", leaver }, { "rdoReportType", "H" }, { "rdoReportSort", "1" }, { "btnExportExcel", "btnExportExcel" },
                     }));
                     Assert.Contains("HEADCOUNT REPORT 2026", book);
                     Assert.Contains("Head count dept " + id + "\t\t" + emp + "\tCount Ng " + emp + "\t\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t", book);
+                    Assert.Contains("Head count dept " + id + "\t\t" + leaver + "\tCount Ng " + leaver + "\t\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t", book);
                 }
             }
             finally
