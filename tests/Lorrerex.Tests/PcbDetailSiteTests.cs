@@ -21,7 +21,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// A month's TAXCAL_F row comes out worked: K2 by the after-2018 rule ((4000 - K) / n) and the month's PCB
-        /// cut (not rounded) to cents.
+        /// cut (not rounded) to cents. An X row of the period that is not active ([STATUS] 'I') is passed over: the Net MTD
+        /// is the N row's own.
         /// </summary>
         [Fact]
         public void PcbDetailComputationWorksTheMonthsTax()
@@ -32,7 +33,8 @@ namespace Lorrerex.Tests
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'BASIC', 'WAGES', 5000, 0, 'DEMO', 'F');
  INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, TAX_YEAR_AMT, [STATUS],
    F_Y, F_K, F_Y1, F_K1, F_Y2, F_K2, F_YT, F_KT, F_N, F_D, F_S, F_DU, F_SU, F_C, F_ELP, F_LP1, F_P, F_M, F_R, F_B, F_Z, F_X)
-   VALUES ('202601', 'E', @E, 'N', '1', 5000, 116.70, 0, 116.70, 0, 'A', 5000, 0, 0, 0, 0, 0, 0, 0, 11, 9000, 0, 0, 0, 0, 0, 0, 60000, 50000, 8, 600, 0, 0)");
+   VALUES ('202601', 'E', @E, 'N', '1', 5000, 116.70, 0, 116.70, 0, 'A', 5000, 0, 0, 0, 0, 0, 0, 0, 11, 9000, 0, 0, 0, 0, 0, 0, 60000, 50000, 8, 600, 0, 0);
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, GROSS_TAX_AMT, CUR_ZAKAT_AMT, NETT_TAX_AMT, TAX_YEAR_AMT, F_Z, [STATUS]) VALUES ('202601', 'E', @E, 'X', '1', 50, 0, 50, 600, 0, 'I')");
             try
             {
                 using (var site = new WebSite())
@@ -52,6 +54,7 @@ namespace Lorrerex.Tests
                     int row = Enumerable.Range(1, xls.RowCount).Single(r => Convert.ToString(xls.GetCellValue(r, 1)) == key);
                     Assert.Equal(363.64, Math.Round(Convert.ToDouble(xls.GetCellValue(row, 5)), 2));
                     Assert.Equal(116.66, Convert.ToDouble(xls.GetCellValue(row, 7)));
+                    Assert.Equal(116.7, Convert.ToDouble(xls.GetCellValue(row, 8)));
                 }
             }
             finally
