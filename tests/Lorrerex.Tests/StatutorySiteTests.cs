@@ -1756,6 +1756,43 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The multi-currency payslip (PaySlipMc, Preview) of a semi-monthly employee's mid-month pay (cycle M): its
+        /// period reads the month's first half, from the pay group's start date to its mid date.
+        /// </summary>
+        [Fact]
+        public void MultiCurrencyMidMonthPayslipOfASemiMonthlyEmployeeShowsTheFirstHalf()
+        {
+            Run(@"INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WEEKNUMBER, START_DATE, MID_DATE, END_DATE) VALUES (@E, '202601', '1', '2026-01-01', '2026-01-15', '2026-01-31');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, NEW_IC, PAY_GROUP, PAY_TYPE, IS_SEMI_MTH) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '900101145555', @E, 'M', 'T');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'DEMO', 5000, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'M', @E, 'BASIC', 'WAGES', 2500, 0, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'M', @E, 'NETT_WAGE', 'WAGES', 2500, 0, 'DEMO', 'F')");
+            DataTable pageDefaults = PageDefaults();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "ReportFlex/Malaysia/PaySlipMc.aspx";
+                    string page = site.Get(path);
+                    byte[] pdf = site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlFromEmpNo", Option(page, "ddlFromEmpNo", key) }, { "ddlToEmpNo", Option(page, "ddlToEmpNo", key) },
+                        { "txtPayDate", "15/01/2026" }, { "rdoCycle", "M" }, { "btnPreview", "btnPreview" },
+                    });
+                    // (the cell's text wraps over two lines of the PDF)
+                    Assert.Contains("01-01-2026 - 15-01-2026", string.Concat(Regex.Matches(WebSite.PdfText(pdf), @"\((.*?)\)Tj").Cast<Match>().Select(m => m.Groups[1].Value)));
+                }
+            }
+            finally
+            {
+                Run(@"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E");
+                RestorePageDefaults(pageDefaults);
+            }
+        }
+
+        /// <summary>
         /// The multi-currency e-payslip (PaySlipMc, Generate; offered when the tpayslip setting is on): the employee's
         /// payslip of the open period is kept as his e-payslip (TPAYSLIP: the PDF, under cycle E).
         /// </summary>
