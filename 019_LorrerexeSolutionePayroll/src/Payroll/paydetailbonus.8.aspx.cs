@@ -134,9 +134,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         }
                         if (string.IsNullOrEmpty(lblAllowDesc.Text))
                         {
-                            // This only points the local variable at the backup. The exception
+                            // This puts the backup back into session. The exception
                             // that follows stops the save for every remaining row.
                             dt_Allow = dt_AllowOri;//return to previous state, throw an exception
+                            Session["tblAllowance"] = dt_AllowOri;
                             throw new Exception($"Code {txtPayCode.Text} does not exist in allowance table!");
                         }
 
@@ -273,7 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             if (txtPayCode.Text == "BASIC" && PAY_TYPE.Length > 0 && PAY_TYPE.Substring(0, 1) == "D")
                             {
                                 double dailyrate = Convert.ToDouble(GetDailyRate(RunObj.DB.dbConn, RunObj.DB.dbTrans));
-                                dt_Allow.Rows[i]["AMT_EE"] = string.Format("{0:n2}", Convert.ToDouble(txtFrequency.Text) * dailyrate);
+                                dt_Allow.Rows[i]["AMT_EE"] = string.Format("{0:n2}", (objLib.isNumeric(txtFrequency.Text, System.Globalization.NumberStyles.Float) ? Convert.ToDouble(txtFrequency.Text) : 0) * dailyrate);
                             }
                             // For hourly-paid employees (PAY_TYPE starting with "H"), the BASIC
                             // amount is hours times the hourly rate. A non-numeric frequency
@@ -451,6 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             catch (Exception ex)
             {
                 // The prorated highlighting is refreshed even when the save fails.
+                RunObj.CloseDB();
                 UpdateProratedBackgroundCell();
                 ex.Message.ToString();
                 throw new Exception(ex.Message);
@@ -472,7 +474,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             _ALLOWInEditMode = false;
 
             //handle insert row - remove before cancel
-            for (int i = 0; i < dt_Allow.Rows.Count; i++)
+            for (int i = dt_Allow.Rows.Count - 1; i >= 0; i--)
             {
                 // Only rows still marked INSERT (added but never saved) are removed.
                 if (dt_Allow.Rows[i] != null && dt_Allow.Rows[i]["ROWSTATE"].ToString().Trim() == "INSERT")
@@ -625,14 +627,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
                 else
                 {
-                    dtcurrency = null;
+                    dtcurrency = new DataTable();
                 }
                 if (gvForeignCodes != null)
                 {
                     gvForeignCodes.DataSource = dtcurrency;
                     gvForeignCodes.DataBind();
                 }
-                // This count assumes a currency table is present in session.
+                // With no currency table in session, an empty table gives a count of 0.
                 if (dtcurrency.Rows.Count > 1)
                 {
                     lblSummaryForeignText.Text = dtcurrency.Rows.Count.ToString() + " records found!";
@@ -805,8 +807,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 // not short-circuit.
                 if ((dt_Allow != null) & (dt_Allow.Rows.Count > 0))
                 {
-                    dt_Allow.Rows[nCurrentPage]["ROWSTATE"] = "EDIT";
-                    dt_Allow.Rows[nCurrentPage]["LASTOP"] = "EDIT";
+                    dt_Allow.DefaultView[nCurrentPage].Row["ROWSTATE"] = "EDIT";
+                    dt_Allow.DefaultView[nCurrentPage].Row["LASTOP"] = "EDIT";
                 }
                 gvAllow.Columns[2].ItemStyle.Wrap = true;
                 gvAllow.EditIndex = nCurrentPage;
@@ -854,7 +856,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Cancelling an edit also discards any unsaved new rows, the same way CancelAllowance
             // does.
-            for (int i = 0; i < dt_Allow.Rows.Count; i++)
+            for (int i = dt_Allow.Rows.Count - 1; i >= 0; i--)
             {
                 if (dt_Allow.Rows[i] != null && dt_Allow.Rows[i]["ROWSTATE"].ToString().Trim() == "INSERT")
                 {
