@@ -40,12 +40,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 dtCodes = (DataTable)Session["dtCodes"];
 
             // The edit marks go on the session table, not the copy, so the next save knows which
-            // row changed. This assumes grid row N and table row N are the same row, because the
-            // grid is bound straight from this table.
+            // row changed. Grid row N is row N of the table's default view, which hides deleted
+            // rows, because the grid is bound straight from this table.
             if (tblAllowance != null & tblAllowance.Rows.Count > 0)
             {
-                tblAllowance.Rows[e.NewEditIndex]["ROWSTATE"] = "EDIT";
-                tblAllowance.Rows[e.NewEditIndex]["LASTOP"] = "EDIT";
+                tblAllowance.DefaultView[e.NewEditIndex].Row["ROWSTATE"] = "EDIT";
+                tblAllowance.DefaultView[e.NewEditIndex].Row["LASTOP"] = "EDIT";
             }
             gvSource.Columns[2].ItemStyle.Wrap = true;
             gvSource.EditIndex = e.NewEditIndex;
@@ -55,7 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 for (int i = 0; i < tblEdit.Rows.Count; i++)
                 {
-                    if (i != e.NewEditIndex)
+                    if (tblEdit.Rows[i].RowState != DataRowState.Deleted && tblEdit.Rows[i] != tblEdit.DefaultView[e.NewEditIndex].Row)
                     {
                         tblEdit.Rows[i]["RATE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, tblEdit.Rows[i]["RATE"].ToString());
                         tblEdit.Rows[i]["AMT_EE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, tblEdit.Rows[i]["AMT_EE"].ToString());
@@ -104,13 +104,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     gvForeignCodes.DataSource = dtcrncy;
                     gvForeignCodes.DataBind();
                 }
-                if (dtcrncy.Rows.Count > 1)
+                if (dtcrncy != null && dtcrncy.Rows.Count > 1)
                 {
                     lblSummaryForeignText.Text = dtcrncy.Rows.Count.ToString() + " records found!";
                 }
                 else
                 {
-                    lblSummaryForeignText.Text = dtcrncy.Rows.Count.ToString() + " record found!";
+                    lblSummaryForeignText.Text = (dtcrncy != null ? dtcrncy.Rows.Count : 0).ToString() + " record found!";
                 }
                 // A TextBox in Password mode renders no value. Copying the text into the "value"
                 // attribute first keeps the figure in the field, so a save without retyping posts
@@ -161,45 +161,59 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // The BASIC pay code can never be removed here. For that row nothing is changed and
             // the grid is not rebound.
             if (tblAllowance != null && tblAllowance.Rows.Count > 0)
-                if (tblAllowance.Rows[e.RowIndex]["PAYCODE"].ToString().Trim() != "BASIC")
+                if (tblAllowance.DefaultView[e.RowIndex].Row["PAYCODE"].ToString().Trim() != "BASIC")
                 {
                     // If the deleted-rows table is not in session, nothing is marked or removed,
                     // but the grid is still rebound.
                     if (Session["tbldeletedallow"] != null)
                     {
                         tbldeletedallow = (DataTable)Session["tbldeletedallow"];
-                        tblAllowance.Rows[e.RowIndex]["ROWSTATE"] = "DELETE";
-                        tblAllowance.Rows[e.RowIndex]["LASTOP"] = "DELETE";
+                        tblAllowance.DefaultView[e.RowIndex].Row["ROWSTATE"] = "DELETE";
+                        tblAllowance.DefaultView[e.RowIndex].Row["LASTOP"] = "DELETE";
                         // OLDVALUE keeps the amount as it was before the delete, on both the
                         // flagged row and its copy, so the save step can work out the difference.
-                        tblAllowance.Rows[e.RowIndex]["OLDVALUE"] = tblAllowance.Rows[e.RowIndex]["AMT_EE"];
+                        tblAllowance.DefaultView[e.RowIndex].Row["OLDVALUE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
                         dr = tbldeletedallow.NewRow();
-                        dr["ID"] = tblAllowance.Rows[e.RowIndex]["ID"];
-                        dr["PAYCODE"] = tblAllowance.Rows[e.RowIndex]["PAYCODE"];
-                        dr["DESC"] = tblAllowance.Rows[e.RowIndex]["DESC"];
-                        dr["IS_FUND"] = tblAllowance.Rows[e.RowIndex]["IS_FUND"];
-                        dr["SPLIT_AMT"] = tblAllowance.Rows[e.RowIndex]["SPLIT_AMT"];
-                        dr["FCURR_CODE"] = tblAllowance.Rows[e.RowIndex]["FCURR_CODE"];
-                        dr["EXCHANGE_RATE"] = tblAllowance.Rows[e.RowIndex]["EXCHANGE_RATE"];
-                        dr["FREQUENCY"] = tblAllowance.Rows[e.RowIndex]["FREQUENCY"];
-                        dr["RATE"] = tblAllowance.Rows[e.RowIndex]["RATE"];
-                        dr["AMT_EE"] = tblAllowance.Rows[e.RowIndex]["AMT_EE"];
-                        dr["OLDVALUE"] = tblAllowance.Rows[e.RowIndex]["AMT_EE"];
-                        dr["FAMOUNT_EE"] = tblAllowance.Rows[e.RowIndex]["FAMOUNT_EE"];
-                        dr["OT_TYPE"] = tblAllowance.Rows[e.RowIndex]["OT_TYPE"];
+                        dr["ID"] = tblAllowance.DefaultView[e.RowIndex].Row["ID"];
+                        dr["PAYCODE"] = tblAllowance.DefaultView[e.RowIndex].Row["PAYCODE"];
+                        dr["DESC"] = tblAllowance.DefaultView[e.RowIndex].Row["DESC"];
+                        dr["IS_FUND"] = tblAllowance.DefaultView[e.RowIndex].Row["IS_FUND"];
+                        dr["SPLIT_AMT"] = tblAllowance.DefaultView[e.RowIndex].Row["SPLIT_AMT"];
+                        dr["FCURR_CODE"] = tblAllowance.DefaultView[e.RowIndex].Row["FCURR_CODE"];
+                        dr["EXCHANGE_RATE"] = tblAllowance.DefaultView[e.RowIndex].Row["EXCHANGE_RATE"];
+                        dr["FREQUENCY"] = tblAllowance.DefaultView[e.RowIndex].Row["FREQUENCY"];
+                        dr["RATE"] = tblAllowance.DefaultView[e.RowIndex].Row["RATE"];
+                        dr["AMT_EE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
+                        dr["OLDVALUE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
+                        dr["FAMOUNT_EE"] = tblAllowance.DefaultView[e.RowIndex].Row["FAMOUNT_EE"];
+                        dr["OT_TYPE"] = tblAllowance.DefaultView[e.RowIndex].Row["OT_TYPE"];
                         tbldeletedallow.Rows.Add(dr);
                         Session["tbldeletedallow"] = tbldeletedallow;
                         // Delete() only marks the row as Deleted. The grid binds through the
                         // table's default view, which hides deleted rows, while the row stays in
                         // the table for the save step.
-                        tblAllowance.Rows[e.RowIndex].Delete();
+                        tblAllowance.DefaultView[e.RowIndex].Row.Delete();
                     }
                     Session["tblAllowance"] = tblAllowance;
                     // Cancelling stops the GridView's own delete handling. The grid is bound by
                     // hand from the session table, so the row removal is already handled above.
                     e.Cancel = true;
                     gvSource.EditIndex = -1;
-                    gvSource.DataSource = (DataTable)Session["tblAllowance"];
+                    DataTable tblAllowanceEdit = tblAllowance.Copy();
+                    DataTable dtEmployees = (DataTable)Session["dtHideWageEmployees"];
+                    if (RunObj == null)
+                    {
+                        RunObj = new PayrollRunAdapter();
+                    }
+                    if (RunObj.GetHideWageChars(HIDEWAGE, dtEmployees, EMPCODE))
+                    {
+                        List<string> lstColNames = new List<string>();
+                        lstColNames.Add("RATE");
+                        lstColNames.Add("AMT_EE");
+                        lstColNames.Add("FAMOUNT_EE");
+                        tblAllowanceEdit = RunObj.GetHideWageTable(lstColNames, tblAllowanceEdit);
+                    }
+                    gvSource.DataSource = tblAllowanceEdit;
                     gvSource.DataBind();
                     gvSource.SelectedIndex = -1;
                 }
@@ -228,8 +242,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 gvSource = gridviewallowsingle;
             }
-            // This assumes grid row i and table row i are the same record. Rows with an empty code
-            // box are left as stored.
+            // Grid row i is row i of the table's default view, which hides deleted rows. Rows with
+            // an empty code box are left as stored.
             for (int i = 0; i < gvSource.Rows.Count; i++)
             {
                 TextBox txtCode = (TextBox)gvSource.Rows[i].FindControl("txtCode");
@@ -243,18 +257,18 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 // The checkbox state is stored as "T" or "F" to match how SPLIT_AMT is kept in the
                 // table.
-                if (tblAllowSession != null && tblAllowSession.Rows.Count > 0 && tblAllowSession.Rows[i] != null && txtCode != null && !string.IsNullOrEmpty(txtCode.Text))
+                if (tblAllowSession != null && tblAllowSession.Rows.Count > 0 && tblAllowSession.DefaultView[i].Row != null && txtCode != null && !string.IsNullOrEmpty(txtCode.Text))
                 {
-                    tblAllowSession.Rows[i]["PAYCODE"] = (txtCode != null ? txtCode.Text : "");
-                    tblAllowSession.Rows[i]["DESC"] = (gvSource.Rows[i].Cells[1] != null ? gvSource.Rows[i].Cells[1].Text : "");
-                    tblAllowSession.Rows[i]["IS_FUND"] = (gvSource.Rows[i].Cells[2] != null ? gvSource.Rows[i].Cells[2].Text : "");
-                    tblAllowSession.Rows[i]["SPLIT_AMT"] = (chkSplitAmt != null ? chkSplitAmt.Checked ? "T" : "F" : "F");
-                    tblAllowSession.Rows[i]["FCURR_CODE"] = (txtForeign != null ? txtForeign.Text : "");
-                    tblAllowSession.Rows[i]["EXCHANGE_RATE"] = (txtallowexchange != null ? txtallowexchange.Text : "");
-                    tblAllowSession.Rows[i]["FREQUENCY"] = (txtFrequency != null ? txtFrequency.Text : "");
-                    tblAllowSession.Rows[i]["RATE"] = (txtRate != null ? txtRate.Text : "");
-                    tblAllowSession.Rows[i]["AMT_EE"] = (txtallowamount != null ? txtallowamount.Text : "");
-                    tblAllowSession.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null ? lblallowforeign.Text : "");
+                    tblAllowSession.DefaultView[i].Row["PAYCODE"] = (txtCode != null ? txtCode.Text : "");
+                    tblAllowSession.DefaultView[i].Row["DESC"] = (gvSource.Rows[i].Cells[1] != null ? gvSource.Rows[i].Cells[1].Text : "");
+                    tblAllowSession.DefaultView[i].Row["IS_FUND"] = (gvSource.Rows[i].Cells[2] != null ? gvSource.Rows[i].Cells[2].Text : "");
+                    tblAllowSession.DefaultView[i].Row["SPLIT_AMT"] = (chkSplitAmt != null ? chkSplitAmt.Checked ? "T" : "F" : "F");
+                    tblAllowSession.DefaultView[i].Row["FCURR_CODE"] = (txtForeign != null ? txtForeign.Text : "");
+                    tblAllowSession.DefaultView[i].Row["EXCHANGE_RATE"] = (txtallowexchange != null ? txtallowexchange.Text : "");
+                    tblAllowSession.DefaultView[i].Row["FREQUENCY"] = (txtFrequency != null ? txtFrequency.Text : "");
+                    tblAllowSession.DefaultView[i].Row["RATE"] = (txtRate != null ? txtRate.Text : "");
+                    tblAllowSession.DefaultView[i].Row["AMT_EE"] = (txtallowamount != null ? txtallowamount.Text : "");
+                    tblAllowSession.DefaultView[i].Row["FAMOUNT_EE"] = (lblallowforeign != null ? lblallowforeign.Text : "");
                 }
             }
             // From here the working table holds the user's unsaved edits, and these are what end
@@ -267,6 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     index = Convert.ToInt32(strDelete.Trim().ToUpper());
                     gvSource.Rows[index].Attributes["onclick"] = "";
+                    index = tblAllowance.Rows.IndexOf(tblAllowance.DefaultView[index].Row);
                 }
                 catch { index = 0; }
             // Apart from the BASIC guard, this follows the same rules as RowDeleting. This copy
