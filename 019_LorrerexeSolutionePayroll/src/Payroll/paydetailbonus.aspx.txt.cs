@@ -72,9 +72,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             }
 
-            // If anything fails in this block, the method returns at once with no message shown.
-            // The connection opened above is not ended on that path, and none of the grid tables
-            // below get saved.
+            // If anything fails in this block, the error text is shown, the transaction is rolled
+            // back, the connection opened above is ended and the method returns, so none of the
+            // grid tables below get saved.
             try
             {
                 DataTable tbldeletedallow = (DataTable)Session["tbldeletedallow"];
@@ -141,8 +141,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 STARTTIME = System.DateTime.Now;
 
             }
-            catch
+            catch (System.Exception exAllow)
             {
+                sSaveMessage = exAllow.Message.ToString().Replace("\n", "") + "; ";
+                lblMessages.Text = sSaveMessage;
+                TRANSACTIONS.Rollback();
+                EndConnection();
                 return;
             }
 
