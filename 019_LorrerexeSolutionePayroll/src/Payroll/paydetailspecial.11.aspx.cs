@@ -55,10 +55,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     newrow["OT_TYPE"] = tbldeletedallowance.Rows[i]["OT_TYPE"];
                     tblAllowance.Rows.Add(newrow);
                 }
-                // Clearing the table after the loop discards every row it holds, both the restored
-                // deleted rows and the rows that were already there, so the session table is left
-                // empty here.
-                tblAllowance.Rows.Clear();
+                // The deleted list is emptied once its rows have been restored, so they are not
+                // restored a second time.
+                tbldeletedallowance.Rows.Clear();
 
                 Session["tblAllowance"] = tblAllowance;
                 Session["tbldeletedallow"] = tbldeletedallowance;
@@ -90,9 +89,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             RunObj.OpenDB();
             string decimalplaces = RunObj.GetDecimalPlaces(this.EMPCODE, ((EPayrollToken)Session["EPayrollToken"]).Country).Trim();
 
-            // The loop stops one row short of the grid's row count, so the last grid row is never
-            // recalculated.
-            for (int i = 0; i < gridview.Rows.Count - 1; i++)
+            // Every grid row is recalculated.
+            for (int i = 0; i < gridview.Rows.Count; i++)
             {
                 txtCode = (TextBox)gridview.Rows[i].FindControl("txtCode");
                 txtAllowInExchange = (TextBox)gridview.Rows[i].FindControl("txtallowexchange");
