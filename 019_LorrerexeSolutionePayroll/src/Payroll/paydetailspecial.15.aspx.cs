@@ -89,8 +89,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         
         // This audit pass can fail, for example when a session table is missing and the loop
-        // dereferences null. In that case the handler returns silently and skips the grid save,
-        // the re-run and the message box.
+        // dereferences null. In that case the error text is shown, the transaction is rolled back,
+        // the connection is ended and the handler returns, skipping the grid save and the re-run.
         try
         {
             // Both tables come from session and were filled by the grid before postback. The read
@@ -153,8 +153,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             STARTTIME = DateTime.Now;
             
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            sSaveMessage = ex.Message.ToString().Replace("\n", "")+"; ";
+            lblMessages.Text = sSaveMessage;
+            TRANSACTIONS.Rollback();
+            EndConnection();
             return;
         }
 
