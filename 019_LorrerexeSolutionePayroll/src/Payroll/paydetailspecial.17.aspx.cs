@@ -277,6 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // when nothing was recalculated.
             if (main.CheckTerm(EMPCODE) != "NT" && main.CheckTerm(EMPCODE) != "T" && main.CheckTerm(EMPCODE) != "NA")
             {
+                bool bCommitted = false;
                 try
                 {
 
@@ -861,6 +862,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // The recalculated lines are committed before the full payroll process runs.
                     // The process steps below run after this commit.
                     main.TRANSACTIONS.Commit();
+                    bCommitted = true;
 
                     // These main settings are set again before processing, so the run uses the
                     // same flags as at setup, with the country forced to the value resolved
@@ -936,7 +938,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     PayrollRunObj.LogThis(message, 0, "PAYDETAIL.ASPX.CS", PERIOD, CYCLE, "", "PROCESS");
                     PayrollRunObj.CloseDB();
 
-                    main.TRANSACTIONS.Rollback();
+                    if (!bCommitted)
+                        main.TRANSACTIONS.Rollback();
 
                     sSaveMessage = message.Trim().Replace("\n", "") + "... ";
                 }
