@@ -377,11 +377,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             var founded = false;
             var iposition = 0;
-            for (var i = 0; i < tblEmployee.Rows.Count; i++)
+            for (var i = 0; EmpTable != null && i < EmpTable.Rows.Count; i++)
             {
                 // Codes are compared trimmed and without case, so padding or case differences in
                 // EMP_NO still match.
-                if ((EMPCODE != null) && tblEmployee.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == (EMPCODE.Trim().ToUpper()))
+                if ((EMPCODE != null) && EmpTable.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == (EMPCODE.Trim().ToUpper()))
                 {
                     txtEmployee1.Text = EMPCODE.Trim();
                     iposition = i;
