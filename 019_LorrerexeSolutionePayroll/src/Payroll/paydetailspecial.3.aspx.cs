@@ -178,6 +178,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 // "-1" tells the calling client script that the save failed. No DTRX update,
                 // recalculation or refresh runs after this.
+                TRANSACTIONS.Rollback();
+                EndConnection();
                 return "-1";
             }
 
