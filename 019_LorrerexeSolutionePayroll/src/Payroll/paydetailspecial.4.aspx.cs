@@ -93,9 +93,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     }
                     catch
                     {
-                        // Any failure in the clear rolls it back. No message is shown, and the
-                        // page still goes on to reload below.
+                        // Any failure in the clear rolls it back, shows an error and skips the
+                        // reload below.
                         RunObj.DB.dbTrans.Rollback();
+                        RunObj.CloseDB();
+                        ayrMain.CONNECTIONS.Close();
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, "An error occured! Please try again.", false, null);
+                        return;
                     }
 
                     ayrMain.CONNECTIONS.Close();
