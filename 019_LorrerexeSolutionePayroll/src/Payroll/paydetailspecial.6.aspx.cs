@@ -362,9 +362,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     npltable.Rows[i]["OLDVALUE"] = npltable.Rows[i]["FREQUENCY"].ToString();
                     double Frequency;
                     double Rate;
-                    // The check tests the stored FREQUENCY but parses the textbox. Non-numeric
+                    // The check tests the textbox value that is parsed. Non-numeric
                     // textbox input throws, and the catch then leaves that row unchanged.
-                    if (Library.isNumeric(npltable.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float))
+                    if (Library.isNumeric(txt.Text, System.Globalization.NumberStyles.Float))
                     {
                         Frequency = Convert.ToDouble(txt.Text);
                     }
@@ -493,7 +493,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     overtimetable.Rows[i]["OLDVALUE"] = overtimetable.Rows[i]["FREQUENCY"].ToString();
                     double Frequency;
                     double Rate;
-                    if (Library.isNumeric(overtimetable.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float))
+                    if (Library.isNumeric(txt.Text, System.Globalization.NumberStyles.Float))
                     {
                         Frequency = Convert.ToDouble(txt.Text);
                     }
