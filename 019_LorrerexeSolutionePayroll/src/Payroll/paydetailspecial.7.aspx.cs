@@ -52,6 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             String IS_FUND = "";
             _ALLOWInEditMode = false;
             Library myLib = new Library();
+            bool bOwnConnection = false;
             if (_bMultiCur)
                 gridviewallow = this.gridviewallow;
             else
@@ -69,7 +70,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 RunObj.DB.TRANSACTIONS = TRANSACTIONS;
             }
             else
+            {
                 RunObj.OpenDB(true);
+                bOwnConnection = true;
+            }
 
             // This value is the precision for RATE. For example, "2" builds the format "{0:F2}",
             // so 12.345 is stored as "12.35".
@@ -94,13 +98,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // OLDVALUE keeps the amount from before this save, so later steps can
                         // compare old and new amounts.
                         tblAllowance.Rows[rowIdx]["OLDVALUE"] = tblAllowance.Rows[rowIdx]["AMT_EE"];
-                        // A row is skipped only when all four tests hold. Otherwise it goes on to
-                        // be validated.
+                        // A row is skipped only when both the code box and the code label are
+                        // missing or empty. Otherwise it goes on to be validated.
                         if
-                           ((TextBox)gridviewallow.Rows[rowIdx].FindControl("txtCode") == null &&
-                                String.IsNullOrEmpty(((TextBox)gridviewallow.Rows[rowIdx].FindControl("txtCode")).Text) &&
-                                (Label)gridviewallow.Rows[rowIdx].FindControl("lblAllowanceCode1") == null &&
-                                String.IsNullOrEmpty(((Label)gridviewallow.Rows[rowIdx].FindControl("lblAllowanceCode1")).Text))
+                           (((TextBox)gridviewallow.Rows[rowIdx].FindControl("txtCode") == null ||
+                                String.IsNullOrEmpty(((TextBox)gridviewallow.Rows[rowIdx].FindControl("txtCode")).Text)) &&
+                                ((Label)gridviewallow.Rows[rowIdx].FindControl("lblAllowanceCode1") == null ||
+                                String.IsNullOrEmpty(((Label)gridviewallow.Rows[rowIdx].FindControl("lblAllowanceCode1")).Text)))
                             continue;
 
                         txtCode = (TextBox)gridviewallow.Rows[rowIdx].FindControl("txtCode");
@@ -126,6 +130,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         if (string.IsNullOrEmpty(lblPayCodeDesc.Text))
                         {
                             tblAllowance = tblTempAllowance;
+                            Session["tblAllowance"] = tblTempAllowance;
                             throw new Exception("Code " + txtCode.Text + " does not exist in allowance table!");
                         }
 
@@ -428,6 +433,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 // The prorated cell styling is refreshed even when the save fails, before the
                 // message is passed on.
+                if (bOwnConnection)
+                    RunObj.CloseDB();
                 UpdateProratedBackgroundCell();
                 e.Message.ToString();
                 throw new Exception(e.Message);
@@ -446,7 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             GridView gv = _bMultiCur ? gridviewallow : gridviewallowsingle;
             RunObj = new PayrollRunAdapter();
             _ALLOWInEditMode = false;
-            for (int rowIdx = 0; rowIdx < tbl.Rows.Count; rowIdx++)
+            for (int rowIdx = tbl.Rows.Count - 1; rowIdx >= 0; rowIdx--)
             {
                 if (tbl.Rows[rowIdx] != null && tbl.Rows[rowIdx]["ROWSTATE"].ToString().Trim() == "INSERT")
                     tbl.Rows[rowIdx].Delete();
@@ -585,10 +592,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         gvForeignCodes.DataSource = dtCurrency;
                         gvForeignCodes.DataBind();
                     }
-                    if (dtCurrency.Rows.Count > 1)
+                    if (dtCurrency != null && dtCurrency.Rows.Count > 1)
                         lblSummaryForeignText.Text = dtCurrency.Rows.Count.ToString() + " records found!";
                     else
-                        lblSummaryForeignText.Text = dtCurrency.Rows.Count.ToString() + " record found!";
+                        lblSummaryForeignText.Text = (dtCurrency == null ? 0 : dtCurrency.Rows.Count).ToString() + " record found!";
                 }
             }
             UpdateProratedBackgroundCell();
@@ -813,7 +820,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Like CancelAllowance, unsaved INSERT rows are dropped and the deletions committed.
             // Here the grid is bound to the full table, with no wage masking.
-            for (int rowIdx = 0; rowIdx < tbl.Rows.Count; rowIdx++)
+            for (int rowIdx = tbl.Rows.Count - 1; rowIdx >= 0; rowIdx--)
             {
                 if (tbl.Rows[rowIdx] != null && tbl.Rows[rowIdx]["ROWSTATE"].ToString().Trim() == "INSERT")
                     tbl.Rows[rowIdx].Delete();
