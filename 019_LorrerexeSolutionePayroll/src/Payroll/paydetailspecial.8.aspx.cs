@@ -61,12 +61,15 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // The ROWSTATE and LASTOP marks go on the session table itself, not on the display
             // copy, so they survive to the next postback.
+            int editRowIndex = -1;
             if ((tblAllowance != null) && (tblAllowance.Rows.Count > 0))
             {
-                // e.NewEditIndex is used as a DataTable row index. This assumes grid rows and
-                // table rows line up one to one and in the same order.
-                tblAllowance.Rows[e.NewEditIndex]["ROWSTATE"] = "EDIT";
-                tblAllowance.Rows[e.NewEditIndex]["LASTOP"] = "EDIT";
+                // e.NewEditIndex counts grid rows, which leave out deleted rows, so the row is
+                // found through the default view the grid is bound to.
+                DataRow editRow = tblAllowance.DefaultView[e.NewEditIndex].Row;
+                editRowIndex = tblAllowance.Rows.IndexOf(editRow);
+                editRow["ROWSTATE"] = "EDIT";
+                editRow["LASTOP"] = "EDIT";
             }
              
             gvTemp.Columns[2].ItemStyle.Wrap = true;
@@ -82,7 +85,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // The row being edited keeps its real RATE, AMT_EE and FAMOUNT_EE. The editor
                     // needs the true values, and they are hidden below by switching to password
                     // boxes instead.
-                    if (x != e.NewEditIndex)
+                    if ((x != editRowIndex) && (dt.Rows[x].RowState != DataRowState.Deleted))
                     {
                         dt.Rows[x]["RATE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, dt.Rows[x]["RATE"].ToString());
                         dt.Rows[x]["AMT_EE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, dt.Rows[x]["AMT_EE"].ToString());
@@ -209,7 +212,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Rows whose PAYCODE is BASIC are skipped, so the basic salary line cannot be removed
             // through the grid.
-            if ((dt != null) && (dt.Rows.Count > 0) && (dt.Rows[e.RowIndex]["PAYCODE"].ToString().Trim() != "BASIC"))
+            if ((dt != null) && (dt.Rows.Count > 0) && (dt.DefaultView[e.RowIndex].Row["PAYCODE"].ToString().Trim() != "BASIC"))
             {
                 // The row is only moved when "tbldeletedallow" already exists in session.
                 // Otherwise the row stays as it is, but the grid still rebinds.
@@ -217,26 +220,26 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     tbldeletedallow = (DataTable)Session["tbldeletedallow"];
 
-                    dt.Rows[e.RowIndex]["ROWSTATE"] = "DELETE";
-                    dt.Rows[e.RowIndex]["LASTOP"] = "DELETE";
+                    dt.DefaultView[e.RowIndex].Row["ROWSTATE"] = "DELETE";
+                    dt.DefaultView[e.RowIndex].Row["LASTOP"] = "DELETE";
                     // OLDVALUE keeps the amount at the time of deletion, so a save can reverse the
                     // old amount.
-                    dt.Rows[e.RowIndex]["OLDVALUE"] = dt.Rows[e.RowIndex]["AMT_EE"];
+                    dt.DefaultView[e.RowIndex].Row["OLDVALUE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
 
                     dr = tbldeletedallow.NewRow();
-                    dr["ID"] = dt.Rows[e.RowIndex]["ID"];
-                    dr["PAYCODE"] = dt.Rows[e.RowIndex]["PAYCODE"];
-                    dr["DESC"] = dt.Rows[e.RowIndex]["DESC"];
-                    dr["IS_FUND"] = dt.Rows[e.RowIndex]["IS_FUND"];
-                    dr["SPLIT_AMT"] = dt.Rows[e.RowIndex]["SPLIT_AMT"];
-                    dr["FCURR_CODE"] = dt.Rows[e.RowIndex]["FCURR_CODE"];
-                    dr["EXCHANGE_RATE"] = dt.Rows[e.RowIndex]["EXCHANGE_RATE"];
-                    dr["FREQUENCY"] = dt.Rows[e.RowIndex]["FREQUENCY"];
-                    dr["RATE"] = dt.Rows[e.RowIndex]["RATE"];
-                    dr["AMT_EE"] = dt.Rows[e.RowIndex]["AMT_EE"];
-                    dr["OLDVALUE"] = dt.Rows[e.RowIndex]["AMT_EE"];
-                    dr["FAMOUNT_EE"] = dt.Rows[e.RowIndex]["FAMOUNT_EE"];
-                    dr["OT_TYPE"] = dt.Rows[e.RowIndex]["OT_TYPE"];
+                    dr["ID"] = dt.DefaultView[e.RowIndex].Row["ID"];
+                    dr["PAYCODE"] = dt.DefaultView[e.RowIndex].Row["PAYCODE"];
+                    dr["DESC"] = dt.DefaultView[e.RowIndex].Row["DESC"];
+                    dr["IS_FUND"] = dt.DefaultView[e.RowIndex].Row["IS_FUND"];
+                    dr["SPLIT_AMT"] = dt.DefaultView[e.RowIndex].Row["SPLIT_AMT"];
+                    dr["FCURR_CODE"] = dt.DefaultView[e.RowIndex].Row["FCURR_CODE"];
+                    dr["EXCHANGE_RATE"] = dt.DefaultView[e.RowIndex].Row["EXCHANGE_RATE"];
+                    dr["FREQUENCY"] = dt.DefaultView[e.RowIndex].Row["FREQUENCY"];
+                    dr["RATE"] = dt.DefaultView[e.RowIndex].Row["RATE"];
+                    dr["AMT_EE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
+                    dr["OLDVALUE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
+                    dr["FAMOUNT_EE"] = dt.DefaultView[e.RowIndex].Row["FAMOUNT_EE"];
+                    dr["OT_TYPE"] = dt.DefaultView[e.RowIndex].Row["OT_TYPE"];
 
                     tbldeletedallow.Rows.Add(dr);
                     Session["tbldeletedallow"] = tbldeletedallow;
@@ -244,7 +247,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // DataRow.Delete leaves a newly added row detached, while a row loaded from
                     // the database stays in the table as Deleted. Either way, the deleted row no
                     // longer appears in the bound grid.
-                    dt.Rows[e.RowIndex].Delete();
+                    dt.DefaultView[e.RowIndex].Row.Delete();
                 }
                 Session["tblAllowance"] = dt;
 
@@ -252,7 +255,22 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 // rebound by hand instead.
                 e.Cancel = true;
                 gvTemp.EditIndex = -1;
-                gvTemp.DataSource = (DataTable)Session["tblAllowance"];
+                DataTable dtDisplayTable = dt.Copy();
+                DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
+
+                if (RunObj == null) { RunObj = new PayrollRunAdapter(); }
+
+                if (RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE))
+                {
+                    List<string> hideWageColumns = new List<string>();
+                    hideWageColumns.Add("RATE");
+                    hideWageColumns.Add("AMT_EE");
+                    hideWageColumns.Add("FAMOUNT_EE");
+
+                    dtDisplayTable = RunObj.GetHideWageTable(hideWageColumns, dtDisplayTable);
+                }
+
+                gvTemp.DataSource = dtDisplayTable;
                 gvTemp.DataBind();
 
                 gvTemp.SelectedIndex = -1;
@@ -286,6 +304,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 gvTemp = gridviewallowsingle;
             }
 
+            if (RunObj == null) { RunObj = new PayrollRunAdapter(); }
+            bool bHideWageRows = RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE);
+
             // This loop assumes grid row i matches table row i. If the grid has more rows than the
             // table, dt.Rows[i] throws.
             for (int i = 0; i < gvTemp.Rows.Count; i++)
@@ -311,9 +332,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     dt.Rows[i]["FCURR_CODE"] = (txtForeign != null) ? txtForeign.Text : "";
                     dt.Rows[i]["EXCHANGE_RATE"] = (txtallowexchange != null) ? txtallowexchange.Text : "";
                     dt.Rows[i]["FREQUENCY"] = (txtFrequency != null) ? txtFrequency.Text : "";
-                    dt.Rows[i]["RATE"] = (txtRate != null) ? txtRate.Text : "";
-                    dt.Rows[i]["AMT_EE"] = (txtallowamount != null) ? txtallowamount.Text : "";
-                    dt.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null) ? lblallowforeign.Text : "";
+                    dt.Rows[i]["RATE"] = (txtRate != null) ? ((bHideWageRows && txtRate.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["RATE"].ToString())) ? dt.Rows[i]["RATE"] : txtRate.Text) : "";
+                    dt.Rows[i]["AMT_EE"] = (txtallowamount != null) ? ((bHideWageRows && txtallowamount.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["AMT_EE"].ToString())) ? dt.Rows[i]["AMT_EE"] : txtallowamount.Text) : "";
+                    dt.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null) ? ((bHideWageRows && lblallowforeign.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["FAMOUNT_EE"].ToString())) ? dt.Rows[i]["FAMOUNT_EE"] : lblallowforeign.Text) : "";
                 }
             }
 
