@@ -265,10 +265,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     }
                     else if (allowcodedeleted)
                     {
-                        // Right after a deletion, clicking the last row posts back Delete$ with
-                        // the index of the last row. For example, with 5 rows this becomes
-                        // "Delete$4".
-                        grdlastrow.Attributes["onclick"] = Page.ClientScript.GetPostBackClientHyperlink(gridviewallowsingle, "Delete$" + (gvGrid.Rows.Count - 1));
+                        // Right after a deletion, the last row keeps its own row click handler
+                        // and only its cells are cleared, so a click never deletes a row.
+                        for (int x = 0; x < grdlastrow.Cells.Count - 1; x++)
+                        {
+                            grdlastrow.Cells[x].Attributes["onclick"] = "";
+                        }
                     }
                     else if (gridviewallowsingle.EditIndex < 0)
                     {
