@@ -187,14 +187,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
                 
 
-                // A database NULL is DBNull, not null, so these checks do not catch NULL columns
-                // from the query.
-                if (tblAllowance.Rows[j]["EX_RATE"] == null)
+                // A database NULL is DBNull, not null, so these checks test for both.
+                if (tblAllowance.Rows[j]["EX_RATE"] == null || tblAllowance.Rows[j]["EX_RATE"] == DBNull.Value)
                 {
                     tblAllowance.Rows[j]["EX_RATE"] = "0";
                 }
 
-                if (tblAllowance.Rows[j]["AMOUNT"] == null)//Amount
+                if (tblAllowance.Rows[j]["AMOUNT"] == null || tblAllowance.Rows[j]["AMOUNT"] == DBNull.Value)//Amount
                 {
                     tblAllowance.Rows[j]["AMOUNT"] = "0";
                 }
