@@ -371,6 +371,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             hfPeriod.Value = PERIOD;
             hfCycle.Value = ddlCycle.SelectedValue;
             #region Check Lock Status
+            EndConnection();
             NewConnection();
             tblEmployee = new DataTable();
             tblAlow = new DataTable();
@@ -500,6 +501,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if ((tblEmployee == null || tblEmployee.Rows.Count == 0) && (dtReconcileEmployees == null || dtReconcileEmployees.Rows.Count == 0))
             {
                 btnPayrollTransferProcess.Disabled = true;
+                EndConnection();
             }
             else
             {
@@ -803,7 +805,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 DataRow dr;
                 DataTable dtErrorLog = new DataTable();
-                DataTable dtReconciLog = (Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
+                DataTable dtReconciLog = (CYCLE == "E" && Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
 
                 #region ReportLog
                 dtErrorLog.Columns.Add("EMP_NO", Type.GetType("System.String"));
@@ -1235,7 +1237,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // popup again after processing.
                             if (hfSkipApproval.Value == "1")
                             {
-                                bError = false;
                                 Session["invalid_audit_approval_lorrevex"] = null;
                             }
                             else
@@ -1632,6 +1633,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // from 41 to 45 while icntEmpRecon runs from 1 to 5.
                         for (iCnt = (tblEmployee.Rows.Count + 1); iCnt <= tTotal; iCnt++)
                         {
+                            if (e.IsStopped)
+                                break;
                             iNo++;
                             nProgress++;
                             PROCESS_NO = dtReconciLog.Rows[icntEmpRecon - 1]["EMP_NO"].ToString().Trim();
@@ -2362,7 +2365,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 DataRow dr;
 
                 DataTable dtErrorLog = new DataTable();
-                DataTable dtReconciLog = (Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
+                DataTable dtReconciLog = (CYCLE == "E" && Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
 
                 #region ReportLog
                 dtErrorLog.Columns.Add("EMP_NO", Type.GetType("System.String"));
@@ -2750,7 +2753,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataRow dr;
 
             DataTable dtErrorLog = new DataTable();
-            DataTable dtReconciLog = (Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
+            DataTable dtReconciLog = (CYCLE == "E" && Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0) ? (DataTable)Session["RECONCILE_EMP"] : null;
 
             #region ReportLog
             dtErrorLog.Columns.Add("EMP_NO", Type.GetType("System.String"));
