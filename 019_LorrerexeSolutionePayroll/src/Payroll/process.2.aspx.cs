@@ -421,6 +421,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 			}
 			catch (Exception dbe1)
 			{
+				Session["ProcessStatus"] = "Error occurred: " + dbe1.Message;
 				MESSAGELOG oMessage = new MESSAGELOG(dsenPayroll.CONNECTIONS, dsenPayroll.TRANSACTIONS);
 				dalPR.OpenDB();
 				oMessage.LogThis(dbe1.Message, 0, "PROCESS.ASPX", PERIOD, CYCLE, "", "PROCESS");
