@@ -749,6 +749,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     Session["ProcessStatus"] = sbValidate;
                     eadapter.CloseDB();
                     Session["Is_error_process"] = "T";
+                    _pMain.CONNECTIONS.Close();
                     return;
                 }
                 else
