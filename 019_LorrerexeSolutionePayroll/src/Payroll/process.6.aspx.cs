@@ -385,6 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     sbEmployeeStatus.Append("\r\n*Please update employee data accordingly and re-process the payroll. Remember to double check the affected employee’s payroll");
                     Session["ProcessStatus"] = sbEmployeeStatus;
                     oPayroll.CloseDB();
+                    oIndo.CONNECTIONS.Close();
                     Session["Is_error_process"] = "T";
                     return;
                 }
