@@ -225,6 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     try
                     {
+                        obj.CloseDB();
                         obj = new PayrollRunAdapter();
                         obj.OpenDB();
                         // Every employee delete below runs in this one transaction and is
@@ -244,13 +245,15 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                 string Period = ((IDictionary)gvIncorrect.DataKeys[i].Values)["PERIOD"].ToString().Trim();
                                 string Cycle = ((IDictionary)gvIncorrect.DataKeys[i].Values)["CYCLE"].ToString().Trim();
 
-                                // A failed delete rolls back and closes the connection, but the
-                                // loop carries on to the next row.
+                                // A failed delete rolls back and closes the connection, and the
+                                // clear stops there.
                                 if (!obj.DeleteIncorrectPayrollEmployee(EmpNo, Period, Cycle, BATCH_GROUP, true))
                                 {
                                     MsgBoxPayroll(Page, MessageIcon.Error, DB.ErrMsg, false);
                                     obj.DB.TransRollback();
                                     obj.CloseDB();
+                                    objResult.CONNECTIONS.Close();
+                                    return;
                                 }
 
 
@@ -259,7 +262,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         }
                         obj.DB.dbTrans.Commit();
                     }
-                    catch { obj.DB.dbTrans.Rollback(); }
+                    catch { obj.DB.dbTrans.Rollback(); obj.CloseDB(); throw; }
 
 
 
