@@ -77,6 +77,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             dr = dt.NewRow();
             dr["ReportName"] = "SECTION+NAME";
             dr["ReportValue"] = "9";
+            dt.Rows.Add(dr);
+
             dr = dt.NewRow();
             dr["ReportName"] = "DEPARTMENT+COSTCTR+EMPLOYEE#";
             dr["ReportValue"] = "10";
@@ -177,7 +179,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // PERIOD is read as yyyyMM: the first four characters are the year and the next two
             // the month, so "202406" gives year "2024" and month "06". Anything shorter falls back
             // to today's date.
-            if (PERIOD.Length >= 6)
+            if (PERIOD != null && PERIOD.Length >= 6)
             {
                 sYear = PERIOD.Substring(0, 4);
                 sMonth = PERIOD.Substring(4, 2);
@@ -195,7 +197,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             ddlByPayPeriod.DataBind();
             // The value must be one of the periods PeriodInAYear returned for sYear. A ListControl
             // throws ArgumentOutOfRangeException when SelectedValue matches no item.
-            ddlByPayPeriod.SelectedValue = PERIOD.Trim();
+            ListItem liPeriod = ddlByPayPeriod.Items.FindByValue(PERIOD == null ? string.Empty : PERIOD.Trim());
+            if (liPeriod != null)
+                ddlByPayPeriod.SelectedValue = liPeriod.Value;
 
             txtStartMonth.Text = sMonth;
             txtStartYear.Text = sYear;
