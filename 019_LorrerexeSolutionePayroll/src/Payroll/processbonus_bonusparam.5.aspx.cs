@@ -142,13 +142,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 else
                 {
                     // Single company, or all companies with no lock rows returned. In the second
-                    // case sCompanyCode is "ALL" and is used here as the company code.
+                    // case sCompanyCode is "ALL" and no company filter is applied.
                     companycode = EPayrollSession.sCompanyCode;
 
                     //new changes to skip payments that have been run
                     strQuery = "SELECT EMP_CODE FROM YTDEMPL WHERE PERIOD = '" + sPeriodSql + "' AND CYCLE ='" + sCycleSql + "' and IS_LOCK = 1 \r\n" +
                                 " AND EMP_CODE IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <>'' " + XQUERY + UQUERY + BQUERY + sSQLFilterPastYear + "\r\n" +
-                                " AND COMPANY_CODE = '" + (companycode ?? string.Empty).Replace("'", "''") + "')";
+                                (companycode == "ALL" ? ")" : " AND COMPANY_CODE = '" + (companycode ?? string.Empty).Replace("'", "''") + "')");
                     if (!Run_Obj.GetLockedEmployee(ref dtADDtlLockEmpG, strQuery, true))
                     {
                         Run_Obj.Rollback();
@@ -210,12 +210,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     sEmpCode = sEmpCode + " AND EMPLOYEE.COMPANY_CODE NOT IN('" + sLockedComp + "')";
                 }
 
-                if (sEmpCode != string.Empty)
+                if (sEmpCode != string.Empty || XQUERY + UQUERY + BQUERY + sSQLFilterPastYear != string.Empty)
                 {
-                    // This wraps the exclusions as an EMP_CODE subquery for the YTDEMPL delete,
-                    // which filters on EMP_CODE instead of EMPLOYEE columns. It stays empty when
-                    // nothing is locked, so the delete covers every employee.
-                    sSQLFilterEmpCode = "AND EMP_CODE IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> ''" + sEmpCode + ")";
+                    // This wraps the selection and exclusions as an EMP_CODE subquery for the YTDEMPL
+                    // delete, which filters on EMP_CODE instead of EMPLOYEE columns. It stays empty
+                    // when nothing is locked and no selection applies, so the delete covers every employee.
+                    sSQLFilterEmpCode = "AND EMP_CODE IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> '' " + XQUERY + UQUERY + BQUERY + sSQLFilterPastYear + sEmpCode + ")";
                 }
 
                 // The lock-check connection is closed here. Each cycle branch opens its own
@@ -234,6 +234,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
 
                 MAL_MAIN ML = new MAL_MAIN(PERIOD, "B", _sDBName, _sUser, _sUserId, _sServer);
+                bool blnClearOk = true;
 
                 try
                 {
@@ -326,6 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "MID-MONTH PERIOD")
@@ -412,6 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "WEEK 1")
@@ -447,6 +450,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "WEEK 2")
@@ -482,6 +486,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "WEEK 3")
@@ -517,6 +522,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "WEEK 4")
@@ -552,6 +558,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
                     else if (ddlPeriodBonusPay.SelectedItem != null && ddlPeriodBonusPay.SelectedItem.Text.ToUpper().Trim() == "WEEK 5")
@@ -587,6 +594,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch
                         {
                             Run_Obj.DB.dbTrans.Rollback();
+                            throw;
                         }
                     }
 
@@ -619,6 +627,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     string sEx = xc.Message.ToString();
                     MsgBox.ErrPrompt(Page, sEx);
+                    blnClearOk = false;
                 }
 
                 //======== get TRX table count ================
@@ -639,11 +648,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 pbProcessStatus.Attributes.Add("visibility", "hidden");
 
                 lblProcessStatus.Font.Bold = true;
-                lblProcessStatus.ForeColor = System.Drawing.Color.Green;
+                lblProcessStatus.ForeColor = blnClearOk ? System.Drawing.Color.Green : System.Drawing.Color.Red;
 
                 // The status popup appears only when locked companies or employees were recorded.
                 // Its rows are handed to the popup page through session.
-                if (dtEmpStatus != null && dtEmpStatus.Rows.Count > 0)
+                if (blnClearOk && dtEmpStatus != null && dtEmpStatus.Rows.Count > 0)
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, lblProcessStatus.Text, false, null);
 
@@ -653,8 +662,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
 
                 // Reset after the popup has taken the warning text, so the page itself shows the
-                // plain success message.
-                lblProcessStatus.Text = "Cleared successfully!";
+                // plain result message.
+                lblProcessStatus.Text = blnClearOk ? "Cleared successfully!" : "Clear aborted.";
 
                 // Closes the calculator's connection, which the audit entry also used.
                 ML.CONNECTIONS.Close();
