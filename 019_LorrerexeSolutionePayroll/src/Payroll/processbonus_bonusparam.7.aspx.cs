@@ -164,7 +164,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // Any validation error stops the whole run and leaves the error text in session. A
             // clean check sets it to null so an earlier run's errors are not shown again.
             if (errorsFound)
+            {
                 Session["error_found_bonus_process"] = sb.ToString();
+                Run_Obj.CloseDB();
+            }
             else
             {
                 Session["error_found_bonus_process"] = null;
@@ -257,6 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 if (string.IsNullOrEmpty(txtBonusCode.Text))
                 {
                     Session["vsSkipExecute"] = true;
+                    Run_Obj.CloseDB();
                 }
                 else
                 {
@@ -599,7 +603,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                     else
                                         dr["HIRE_DATE"] = "";
 
-                                    if (clMain.TERMINATION_DATE != null && clMain.TERMINATION_DATE.Year != 1900 && clMain.TERMINATION_DATE.Month != 1)
+                                    if (clMain.TERMINATION_DATE != null && clMain.TERMINATION_DATE.Year != 1900)
                                         dr["TERMINATION_DATE"] = lib.ResetDateTimeString(clMain.TERMINATION_DATE);
                                     else
                                         dr["TERMINATION_DATE"] = "";
