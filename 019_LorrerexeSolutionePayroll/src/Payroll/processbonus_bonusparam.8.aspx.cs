@@ -164,6 +164,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (isFoundError == true)
             {
                 Session["error_found_bonus_process"] = sb.ToString();
+                Run_Obj.CloseDB();
             }
             else
             {
@@ -285,6 +286,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 if (string.IsNullOrEmpty(txtBonusCode.Text))
                 {
                     Session["vsSkipExecute"] = true;
+                    Run_Obj.CloseDB();
                 }
                 else
                 {
