@@ -107,11 +107,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NAME";
+                    dt = dv.ToTable();
                 }
                 else if (ddlBonusReportOrder.SelectedValue == "2")
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NO";
+                    dt = dv.ToTable();
                 }
                 workbook.Save(path);
             }
@@ -152,11 +154,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NAME";
+                    dt = dv.ToTable();
                 }
                 else if (ddlBonusReportOrder.SelectedValue == "4")
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NO";
+                    dt = dv.ToTable();
                 }
                 workbook.Save(path);
             }
@@ -187,11 +191,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NO";
+                    dt = dv.ToTable();
                 }
                 else if (ddlBonusReportOrder.SelectedValue == "6")
                 {
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NAME";
+                    dt = dv.ToTable();
                 }
             }
             else if (ddlBonusReportOrder.SelectedValue == "7")
@@ -227,6 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                
                 DataView dv = new DataView(dt);
                 dv.Sort = "EMP_NO";
+                dt = dv.ToTable();
                
                
                 workbook.Save(path);
@@ -261,6 +268,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 DataView dv = new DataView(dt);
                 dv.Sort = "EMP_NAME";
+                dt = dv.ToTable();
 
                 workbook.Save(path);
             }
@@ -331,6 +339,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 
                     DataView dv = new DataView(dt);
                     dv.Sort = "EMP_NO";
+                    dt = dv.ToTable();
                
                 workbook.Save(path);
             }
