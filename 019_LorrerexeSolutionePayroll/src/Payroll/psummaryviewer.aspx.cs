@@ -175,7 +175,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             item.IsShare = "0";
             
             OpenDB();
-            bool flag = adpFlexReport.SaveReportToFile(ref DbConn,false, xls, item);
+            try
+            {
+                bool flag = adpFlexReport.SaveReportToFile(ref DbConn,false, xls, item);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
     }
 }
