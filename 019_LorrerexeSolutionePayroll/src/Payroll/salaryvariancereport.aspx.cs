@@ -56,6 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         private string COMPANY_TITLE;
         private string EXPORT_FOLDER_FILE;
+        private string WORK_TEMPLATE_FILE = String.Empty;
         private DataSet dsEUTConsole;
 
         private string MONTH1_NAME;
@@ -752,9 +753,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         {
             bool bReturn = true;
 
-            // ReplaceFile restores the working template from the pristine copy on every run.
-            // WriteToExcel then edits that copy in place; without this step its changes would pile
-            // up across requests.
+            // ReplaceFile copies the pristine template to a working file for this request.
+            // WriteToExcel then edits that copy in place, so requests do not share one file.
             ReplaceFile();
 
             try
@@ -764,7 +764,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 //LOAD FILENAME
                 string sTemplateFilePath = GetGenerateFilename(1);
-                string sTemplateFileMaps = MapPath(sTemplateFilePath);
+                string sTemplateFileMaps = WORK_TEMPLATE_FILE;
                 
                 if (!String.IsNullOrEmpty(sTemplateFilePath))
                 {
@@ -908,6 +908,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 else
                     throw ex;
             }
+            finally
+            {
+                DeleteFile(WORK_TEMPLATE_FILE);
+            }
 
             return bReturn;
         }
@@ -933,12 +937,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             try
             {
                 string @originalFile = MapPath("../upload/reportflex/SalaryVarianceReport_Original.xls");
-                string @originalFile2 = MapPath("../upload/reportflex/SalaryVarianceReport.xls");
+                WORK_TEMPLATE_FILE = MapPath("../upload/reportflex/SalaryVarianceReport_" + Guid.NewGuid().ToString("N") + ".xls");
+                string @originalFile2 = WORK_TEMPLATE_FILE;
 
                 string sDestinationFile = @originalFile;
                 string sGeneratedFile = @originalFile2;
 
-                // The pristine template is copied over the working one, overwriting it. A copy
+                // The pristine template is copied to this request's working file. A copy
                 // failure is reported as false, but the caller ignores that result.
                 File.Copy(sDestinationFile, sGeneratedFile, true);
                 return true;
