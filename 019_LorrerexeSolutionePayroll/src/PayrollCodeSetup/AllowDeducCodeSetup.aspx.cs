@@ -651,6 +651,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 string param = txtSearchAllowance.Text.Trim();
                 if (param == string.Empty)
                 {
+                    if (this.sQueryString == "1")
+                        psize = 12;
+                    else
+                        psize = Convert.ToInt16(ddlPageSize.SelectedValue);
+
                     OpenDB();
 
                     gvAllowDeducCodeDataBind(this.year, param);
@@ -768,7 +773,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         public string Highlight(string InputTxt)
         {
-            Regex RE = new Regex(this.txtSearchAllowance.Text.ToString().Replace(" ", "|").Trim(), RegexOptions.IgnoreCase);
+            Regex RE = new Regex(string.Join("|", Array.ConvertAll(this.txtSearchAllowance.Text.ToString().Split(' '), Regex.Escape)).Trim(), RegexOptions.IgnoreCase);
             return RE.Replace(InputTxt, new MatchEvaluator(ReplaceKeyWords));
         }
 
@@ -2048,15 +2053,15 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     DbConn.TransBegin();
 
                     result = this.adtEmp.DeleteAllowDeducCodeTable(ref DbConn, true, findHt);
-                    result = this.adtSetup.DeleteFormulaCode(ref DbConn, true, findHt1);
-                    result = this.adtSetup.DeleteReportCodeM(ref DbConn, true, findHt1);
-                    result = this.adtSetup.DeleteImportTrxDt(ref DbConn, true, findHt2);
+                    result = result && this.adtSetup.DeleteFormulaCode(ref DbConn, true, findHt1);
+                    result = result && this.adtSetup.DeleteReportCodeM(ref DbConn, true, findHt1);
+                    result = result && this.adtSetup.DeleteImportTrxDt(ref DbConn, true, findHt2);
 
                     if (sEpayCusTORMENEX == "1")
                     {
                         Dictionary<string, object> findHt33 = new Dictionary<string, object>();
                         findHt33.Add("PRORATE_CODE", code);
-                        result = this.adtEmp.DeleteProrateAllowance(ref DbConn, true, findHt33);
+                        result = result && this.adtEmp.DeleteProrateAllowance(ref DbConn, true, findHt33);
                     }
 
                     if (!result)
