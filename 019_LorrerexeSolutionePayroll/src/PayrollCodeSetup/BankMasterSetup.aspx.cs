@@ -291,12 +291,22 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             txtBankOfficer.Text = string.Empty;
             txtBankTel.Text = string.Empty;
             txtBankFax.Text = string.Empty;
-            ddlBankCountry.SelectedItem.Text = sCountry;
+            SelectCountry(sCountry);
             txtBankAddress1.Text = string.Empty;
             txtBankAddress2.Text = string.Empty;
             txtBankAddress3.Text = string.Empty;
             txtBankAddress4.Text = string.Empty;
             txtBankPostalCode.Text = string.Empty;
+        }
+
+        private void SelectCountry(string country)
+        {
+            ListItem item = ddlBankCountry.Items.FindByText(country);
+            if (item != null)
+            {
+                ddlBankCountry.ClearSelection();
+                item.Selected = true;
+            }
         }
 
         private void getAllMasterBank(string sID)
@@ -376,7 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     txtBankOfficer.Text = dr[0]["BK_OFFICER"].ToString().Trim();
                     txtBankTel.Text = dr[0]["PHONENUMBER"].ToString().Trim();
                     txtBankFax.Text = dr[0]["FAXNUMBER"].ToString().Trim();
-                    ddlBankCountry.SelectedItem.Text = dr[0]["COUNTRY"].ToString().Trim();
+                    SelectCountry(dr[0]["COUNTRY"].ToString().Trim());
                     txtBankAddress1.Text = dr[0]["ADDRESS1"].ToString().Trim();
                     txtBankAddress2.Text = dr[0]["ADDRESS2"].ToString().Trim();
                     txtBankAddress3.Text = dr[0]["ADDRESS3"].ToString().Trim();
@@ -442,7 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         public string Highlight(string InputTxt)
         {
-            Regex RegExp = new Regex(txtSearchBankMaster.Text.ToString().Replace(" ", "|").Trim(), RegexOptions.IgnoreCase);
+            Regex RegExp = new Regex(string.Join("|", Array.ConvertAll(txtSearchBankMaster.Text.ToString().Split(' '), Regex.Escape)).Trim(), RegexOptions.IgnoreCase);
             return RegExp.Replace(InputTxt, new MatchEvaluator(ReplaceKeyWords));
         }
 
@@ -584,10 +594,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                     Dictionary<string, object> dcAllParam = BankMasterDictionary();
 
-                    AuditTrailUpdate();
                     DbConn.TransBegin();
+                    AuditTrailUpdate();
                     bool result = adtEmp.UpdateBankMaster(ref DbConn, true, dcAllParam, dcWhere);
-                    DbConn.TransCommit();
                     if (!result)
                     {
                         MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
@@ -595,6 +604,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         CloseDB();
                         return;
                     }
+                    DbConn.TransCommit();
                     MsgBox.UpdateSuccess(Page);
                     lblMessageBankMaster.Text = "UPDATE SUCCESSFUL.";
                     MsgBox.UpdateSuccess(Page);
@@ -701,8 +711,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             OpenDB();
             GridViewRow row = (sender as Button).NamingContainer as GridViewRow;
 
-            string strBankIdDel = txtBankId.Text.Trim();
-            string strBankBranchDel = txtBankBranch.Text.Trim();
+            string strBankIdDel = ((this.gvBankMaster.DataKeys[row.RowIndex].Values)["BANK_ID"]).ToString().Trim();
+            string strBankBranchDel = ((this.gvBankMaster.DataKeys[row.RowIndex].Values)["BANK_BRANCH"]).ToString().Trim();
             bool chkDelete1 = DbConn.ChkPrim(strBankIdDel, string.Empty, true, "EMP_BNK", "BANK_ID");
             bool chkDelete2 = DbConn.ChkPrim(strBankBranchDel, string.Empty, true, "EMP_BNK", "BANK_BRANCH");
 
@@ -1090,6 +1100,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         protected void btnHiddenSearch_OnClick(object sender, EventArgs e)
         {
+            if (this.gvBankMaster.DataKeys.Count == 0)
+            {
+                return;
+            }
             string strBankId = ((this.gvBankMaster.DataKeys[0].Values)["BANK_ID"]).ToString().Trim();
             string strBankBranch = ((this.gvBankMaster.DataKeys[0].Values)["BANK_BRANCH"]).ToString().Trim();
             string strBankName = ((this.gvBankMaster.DataKeys[0].Values)["BankName"]).ToString().Trim();
