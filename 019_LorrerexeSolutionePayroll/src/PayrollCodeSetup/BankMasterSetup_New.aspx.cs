@@ -147,7 +147,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
             ScriptManager2.SetFocus(txtBankId.ClientID);
             HideSelectColumn();
-            btnSaveAndAddAnother.Visible = true;
+            btnSaveAndAddAnother.Visible = mvMain.ActiveViewIndex == 0 || btnAddNew.CommandArgument == "AddNew";
 
             ShowNewHeader(true);
 
@@ -419,7 +419,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
             if (EPayrollSession.Customize_Company == "LORREVEX" || AutoGenerateBaranch == "1")
             {
-                bankObj.AccountNoLengh = (txtAccountLenght.Text.Trim() == string.Empty) ? 0 : System.Convert.ToInt16((txtAccountLenght.Text));
+                short accountLength;
+                bankObj.AccountNoLengh = short.TryParse(txtAccountLenght.Text.Trim(), out accountLength) ? accountLength : (short)0;
                 bankObj.CheckAccountNo = txtFirst3Digit.Text;
             }
             return bankObj;
@@ -663,6 +664,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         #region Search Button
         protected void btnHiddenSearch_OnClick(object sender, EventArgs e)
         {
+            if (gvBankMaster.DataKeys.Count == 0)
+            {
+                return;
+            }
             string keyBankID = gvBankMaster.DataKeys[0].Values["BANK_ID"].ToString().Trim();
             string keyBankBranch = gvBankMaster.DataKeys[0].Values["BANK_BRANCH"].ToString().Trim();
             string keyBankName = gvBankMaster.DataKeys[0].Values["BankName"].ToString().Trim();
