@@ -85,6 +85,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             Lorrerex.eSolution.ePayroll.CasualAllowanceService.CasualAllowanceBALClient eservice = new CasualAllowanceService.CasualAllowanceBALClient();
             // The whole ticked set goes to the service together with the session period and year.
             eservice.SaveAllowanceCasualID(lstIDs, period, accesstoken);
+            eservice.Close();
             // Rebinding after the save shows what the service now holds rather than the posted
             // checkbox states.
             BindGridview();
