@@ -411,10 +411,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
             if (TabContainer1.ActiveTabIndex == 0)
             {
-                bool blnUpdSuccessCDAC = false;
-                bool blnUpdSuccessEUCF = false;
-                bool blnUpdSuccessSINDA = false;
-                bool blnUpdSuccessMOSQ = false;
+                bool blnUpdSuccessCDAC = true;
+                bool blnUpdSuccessEUCF = true;
+                bool blnUpdSuccessSINDA = true;
+                bool blnUpdSuccessMOSQ = true;
                 bool blnUpdSuccessSDF = false;
 
                 DbConn.TransBegin();
@@ -654,6 +654,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                 for (int i = 0; i < gvUnion.Rows.Count; i++)
                 {
+                    dicFields = new Dictionary<string, object>();
+                    dicKeys = new Dictionary<string, object>();
 
                     TextBox txtUnionFromSalary = (TextBox)gvUnion.Rows[i].FindControl("txtUnionFromSalary");
                     TextBox txtUnionToSalary = (TextBox)gvUnion.Rows[i].FindControl("txtUnionToSalary");
@@ -693,10 +695,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         CloseDB(); return;
                     }
-                    MsgBox.UpdateSuccess(this.Page);
-
-                    return;
                 }
+                MsgBox.UpdateSuccess(this.Page);
             }
             else
             {
@@ -705,6 +705,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                 for (int i = 0; i < gvUni.Rows.Count; i++)
                 {
+                    dicFields = new Dictionary<string, object>();
+                    dicKeys = new Dictionary<string, object>();
 
                     TextBox txtUniFromSalary = (TextBox)gvUni.Rows[i].FindControl("txtUniFromSalary");
                     TextBox txtUniToSalary = (TextBox)gvUni.Rows[i].FindControl("txtUniToSalary");
@@ -744,10 +746,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         CloseDB(); return;
                     }
-                    MsgBox.UpdateSuccess(this.Page);
-
-                    return;
                 }
+                MsgBox.UpdateSuccess(this.Page);
             }
 
             CloseDB();
