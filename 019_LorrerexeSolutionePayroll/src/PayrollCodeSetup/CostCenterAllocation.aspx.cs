@@ -106,7 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     return;
                 }
 
-                if (Session["empIDSelected"] != null)
+                if (Session["empIDSelected"] != null && ddlEmployeeNo.Items.FindByValue(Session["empIDSelected"].ToString()) != null)
                 {
                     empno = Session["empIDSelected"].ToString();
                     ddlEmployeeNo.SelectedValue = empno;
@@ -740,9 +740,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     Label lblCostcentre = (Label)gvCostCenter.Rows[i].FindControl("lblCostCentre");
                     Label lblDescription = (Label)gvCostCenter.Rows[i].FindControl("lblCostDesc");
                     Label lblDepartment = (Label)gvCostCenter.Rows[i].FindControl("lblDepartment");
-                    var iLookupID = Convert.ToInt32(gvCostCenter.DataKeys[i].Values["ID"]);
-                    ID = Convert.ToInt32(hfID.Value.Trim(','));
-                    if (ID == iLookupID)
+                    var sLookupID = Convert.ToString(gvCostCenter.DataKeys[i].Values["ID"]);
+                    int.TryParse(hfID.Value.Trim(','), out ID);
+                    if (sLookupID == hfID.Value.Trim(',') && Convert.ToString(gvCostCenter.DataKeys[i].Values["COSTCENTRE"]).Trim() == hfCostCentre.Value.Trim(','))
                     {
                         lblCostcentre.Text = ddlCostCentre.SelectedValue;
                         lblDepartment.Text = ddlDepartment.SelectedValue;
