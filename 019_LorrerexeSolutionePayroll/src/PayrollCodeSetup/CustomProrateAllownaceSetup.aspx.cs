@@ -162,8 +162,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
         /// <summary>
         /// Rebuilds the grid from the posted text boxes so typed but unsaved values survive adding
-        /// or deleting a row. decimal.Parse uses the current culture and throws on text that is not
-        /// a number.
+        /// or deleting a row. Values are read with GetDecimalOrNull, so text that is not a number
+        /// becomes blank.
         /// </summary>
         private DataTable GetCurrentGridData()
         {
@@ -181,9 +181,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 // DBNull.
                 dr["ID"] = gvDataEntry.DataKeys[row.RowIndex].Value ?? DBNull.Value;
                 dr["CODE"] = _currentAllowCode;
-                dr["FROM_RANGES"] = string.IsNullOrEmpty(txtFromDays.Text) ? (object)DBNull.Value : decimal.Parse(txtFromDays.Text);
-                dr["TO_RANGES"] = string.IsNullOrEmpty(txtToDays.Text) ? (object)DBNull.Value : decimal.Parse(txtToDays.Text);
-                dr["VALUE"] = string.IsNullOrEmpty(txtPercenTage.Text) ? (object)DBNull.Value : decimal.Parse(txtPercenTage.Text);
+                dr["FROM_RANGES"] = GetDecimalOrNull(txtFromDays.Text);
+                dr["TO_RANGES"] = GetDecimalOrNull(txtToDays.Text);
+                dr["VALUE"] = GetDecimalOrNull(txtPercenTage.Text);
               
                 // Every row on this page is written with feature 1, matching the save parameters.
                 dr["FEATURE_ID"] = 1;
