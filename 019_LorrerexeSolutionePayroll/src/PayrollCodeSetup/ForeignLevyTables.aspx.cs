@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         /// </returns>
         public string Highlight(string InputTxt)
         {
-            System.Text.RegularExpressions.Regex Rex = new System.Text.RegularExpressions.Regex(this.txtSearch.Text.ToString().Replace(" ", "|").Trim(), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Regex Rex = new System.Text.RegularExpressions.Regex(string.Join("|", Array.ConvertAll(this.txtSearch.Text.ToString().Split(' '), System.Text.RegularExpressions.Regex.Escape)).Trim(), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             return Rex.Replace(InputTxt, this.ReplaceKeyWords);
         }
 
