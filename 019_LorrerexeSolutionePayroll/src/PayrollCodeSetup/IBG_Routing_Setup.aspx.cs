@@ -12,10 +12,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
     public partial class IBGRouting_Setup : EPayrollBasePage
     {
         /// <summary>
-        /// Static, so this value is shared by every user and request in the application, not kept
-        /// per page.
+        /// Kept in view state, so each page keeps its own value across postbacks.
         /// </summary>
-        static string bankname = "";
+        string bankname
+        {
+            get { return (string)ViewState["bankname"] ?? ""; }
+            set { ViewState["bankname"] = value; }
+        }
         AccessToken accesstoken;
         protected void Page_Load(object sender, EventArgs e)
         {
