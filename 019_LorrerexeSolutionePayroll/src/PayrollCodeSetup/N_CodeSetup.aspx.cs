@@ -1045,13 +1045,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 {
                     ddl.DataSource = dt;
                     ddl.DataBind();
-                    ddl.Items.Remove(ddl.Items.FindByValue("ALL"));
-                    ddl.Items.Remove(ddl.Items.FindByValue("NONE"));
                     if (EPayrollSession.ShowAllCompany != "1")
                     {
                         ddl.Items.Remove(string.Empty);
-                        ddl.DataBind();
                     }
+                    ddl.Items.Remove(ddl.Items.FindByValue("ALL"));
+                    ddl.Items.Remove(ddl.Items.FindByValue("NONE"));
                 }
                 ddl.Items.Insert(0, new ListItem("", ""));
             }
@@ -1225,7 +1224,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     if (!chk.Checked)
                     {
                         isCheched = false;
-                        break;
                     }
 
                     // Maximum Length of 8 for Company Field
@@ -1256,7 +1254,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         if (!chk2.Checked)
                         {
                             isCheched2 = false;
-                            break;
                         }
                     }
 
@@ -1268,7 +1265,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         if (!chk3.Checked)          //means there is a record unchecked so DON'T CHECKED special ChechAll HeaderChk
                         {
                             isCheched3 = false;
-                            break;
                         }
                     }
                 }
@@ -2196,6 +2192,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         {
                             obj.COUNTRY_ALPHA2 = txtAlpha2.Text.Trim();
                             obj.COUNTRY_ALPHA3 = txtAlpha3.Text.Trim();
+                            obj.DIALING_CODE = txtDialingCode.Text.Trim();
                         }
                     }
 
@@ -2350,14 +2347,22 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                             JqueryMsgBox(Page, false, obj.CODE + " code cannot DELETE.", "CODE SETUP");
                             return;
                         }
-                        obj.ID = Convert.ToInt32(gvCodeTable.DataKeys[j].Values[0]);
-                        request.Delete(obj, accesstoken);
                     }
                 }
                 if (!anySelected)
                 {
                     MsgBox.MsgPrompt(Page, "Please check at least one.");
                     return;
+                }
+                for (int j = 0; j < gvCodeTable.Rows.Count; j++)
+                {
+                    CheckBox chkActive = (CheckBox)gvCodeTable.Rows[j].Cells[0].FindControl("cbSelectAll_item");
+                    if (chkActive.Checked)
+                    {
+                        obj.CODE = gvCodeTable.DataKeys[j].Values[1].ToString().ToUpper().Trim();
+                        obj.ID = Convert.ToInt32(gvCodeTable.DataKeys[j].Values[0]);
+                        request.Delete(obj, accesstoken);
+                    }
                 }
 
                 JqueryMsgBox(Page, true, MsgBoxMessageType.Delete, "Code Setup", false);
