@@ -122,7 +122,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     return;
                 }
 
-                if (Session["empIDSelected"] != null)
+                if (Session["empIDSelected"] != null && ddlEmployeeNo.Items.FindByValue(Session["empIDSelected"].ToString()) != null)
                 {
                     empcost.Employee.No = Session["empIDSelected"].ToString();
                     ddlEmployeeNo.SelectedValue = empcost.Employee.No;
@@ -274,7 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 oldcostcentre = Session["oldcostcentre"].ToString();
                 classification = Session["clss"] != null ? Session["clss"].ToString() : string.Empty;
                 category = Session["catg"] != null ? Session["catg"].ToString() : string.Empty;
-                division = Session["divi"] != null ? Session["divs"].ToString() : string.Empty;
+                division = Session["divi"] != null ? Session["divi"].ToString() : string.Empty;
                 section = Session["sect"] != null ? Session["sect"].ToString() : string.Empty;
                 occupation = Session["occu"] != null ? Session["occu"].ToString() : string.Empty;
                 company = Session["comp"] != null ? Session["comp"].ToString() : string.Empty;
@@ -1109,10 +1109,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                             dv[0]["DESC"] = ddlCostCentre.SelectedItem.Text;
                             dv[0]["DEPARTMENT"] = ddlDepartment.SelectedValue;
                             dv[0]["CLASSIFICATION"] = ddlClassification.SelectedValue;
-                            dv[0]["CATEGORY"] = ddlCategory.SelectedItem.Text;
+                            dv[0]["CATEGORY"] = ddlCategory.SelectedValue;
                             dv[0]["DIVISION"] = ddlDivision.SelectedValue;
                             dv[0]["SECTION"] = ddlSection.SelectedValue;
-                            dv[0]["OCCUPATION"] = ddlOccupation.SelectedItem.Text;
+                            dv[0]["OCCUPATION"] = ddlOccupation.SelectedValue;
                             dv[0]["COMPANY"] = ddlCompany.SelectedValue;
                             dv[0]["COMPANY"] = ddlCompany.SelectedValue;
                             dv[0]["COMPANY"] = ddlCompany.SelectedValue;
@@ -1553,7 +1553,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     // One audit entry is written per grid row, before the service Insert runs. If
                     // Insert then throws, the audit rows have already been added through the
                     // page's connection and transaction.
-                    AuditTrailInsert(empno, ddlPeriod.SelectedValue, lblCostCentre.Text, lblDepartment.Text, lblClassification.Text
+                    AuditTrailInsert(ddlEmployeeNo.SelectedValue, ddlPeriod.SelectedValue, lblCostCentre.Text, lblDepartment.Text, lblClassification.Text
                                             , lblCategory.Text, lblDivision.Text, lblSection.Text, lblOccupation.Text, lblCompany.Text, txtPercent.Text);
                 }
 
