@@ -101,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     return;
                 }
 
-                if (Session["empIDSelected"] != null)
+                if (Session["empIDSelected"] != null && ddlEmployeeNo.Items.FindByValue(Session["empIDSelected"].ToString()) != null)
                 {
                     empcost.Employee.No = Session["empIDSelected"].ToString();
                     ddlEmployeeNo.SelectedValue = empcost.Employee.No;
@@ -199,7 +199,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                         else if (cstLevel == "COM")
                         {
                             trCompany.Visible = true;
-                            gvCostCenter.Columns.Cast<DataControlField>().Where(fld => fld.HeaderText == "CLASSIFICATION").SingleOrDefault().Visible = true;
+                            gvCostCenter.Columns.Cast<DataControlField>().Where(fld => fld.HeaderText == "COMPANY").SingleOrDefault().Visible = true;
 
                         }
                         
@@ -234,7 +234,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 oldcostcentre = Session["oldcostcentre"].ToString();
                 classification = Session["clss"] != null ? Session["clss"].ToString() : string.Empty;
                 category = Session["catg"] != null ? Session["catg"].ToString() : string.Empty;
-                division = Session["divi"] != null ? Session["divs"].ToString() : string.Empty;
+                division = Session["divi"] != null ? Session["divi"].ToString() : string.Empty;
                 section = Session["sect"] != null ? Session["sect"].ToString() : string.Empty;
                 occupation = Session["occu"] != null ? Session["occu"].ToString() : string.Empty;
                 company = Session["comp"] != null ? Session["comp"].ToString() : string.Empty;
@@ -1031,10 +1031,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                                 dv[0]["DEPARTMENT"] = ddlDepartment.SelectedValue;
                                 dv[0]["CLASSIFICATION"] = ddlClassification.SelectedValue;
-                                dv[0]["CATEGORY"] = ddlCategory.SelectedItem.Text;
+                                dv[0]["CATEGORY"] = ddlCategory.SelectedValue;
                                 dv[0]["DIVISION"] = ddlDivision.SelectedValue;
                                 dv[0]["SECTION"] = ddlSection.SelectedValue;
-                                dv[0]["OCCUPATION"] = ddlOccupation.SelectedItem.Text;
+                                dv[0]["OCCUPATION"] = ddlOccupation.SelectedValue;
                                 dv[0]["COMPANY"] = ddlCompany.SelectedValue;
 
                                 dv[0]["COMPANY"] = ddlCompany.SelectedValue;
@@ -1402,7 +1402,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     empcost.Period.sPeriod = LoginSession.Period;
                     empcostlist.Add(empcost);
 
-                    AuditTrailInsert(empno, ddlPeriod.SelectedValue, lblCostCentre.Text, lblDepartment.Text, lblClassification.Text, lblCategory.Text, lblDivision.Text, lblSection.Text, lblOccupation.Text, lblCompany.Text, txtPercent.Text);
+                    AuditTrailInsert(empcost.Employee.No, ddlPeriod.SelectedValue, lblCostCentre.Text, lblDepartment.Text, lblClassification.Text, lblCategory.Text, lblDivision.Text, lblSection.Text, lblOccupation.Text, lblCompany.Text, txtPercent.Text);
 
                 }
                 rowaffected = empcostBAL.Insert(false, empcostlist.ToArray(), accesstoken);
