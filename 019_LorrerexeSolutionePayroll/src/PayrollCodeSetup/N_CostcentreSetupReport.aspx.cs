@@ -175,7 +175,21 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         {
             DataSet ds = new DataSet();
             EmployeeCostCentreBALClient Bal = new EmployeeCostCentreBALClient();
-            ds = Bal.LoadCostCentreByFilter(empcost, accesstoken);
+            try
+            {
+                ds = Bal.LoadCostCentreByFilter(empcost, accesstoken);
+            }
+            finally
+            {
+                if (Bal.State == System.ServiceModel.CommunicationState.Faulted)
+                {
+                    Bal.Abort();
+                }
+                else
+                {
+                    Bal.Close();
+                }
+            }
             // The template binds rows to a band named CSTCENTER, so the first returned table is
             // renamed to match; an empty DataSet with no tables throws here.
             ds.Tables[0].TableName = "CSTCENTER";
