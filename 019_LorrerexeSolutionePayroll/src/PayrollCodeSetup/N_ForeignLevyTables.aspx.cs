@@ -522,7 +522,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     break;
 
                 case "last":
-                    startcount = pagecount;
+                    startcount = Math.Max(1, pagecount);
                     break;
             }
 
