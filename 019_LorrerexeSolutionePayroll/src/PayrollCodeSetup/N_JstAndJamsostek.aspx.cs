@@ -151,7 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 DataSet ds2024 = new DataSet();
 
                 if (IsUse2024Rate == "1")
-                    ds2024 = sClient.LoadIncomeTax2024(Lorrerex.WebUtil.LoginSession.Year, "A", accesstoken);
+                    ds2024 = sClient.LoadIncomeTax2024(Lorrerex.WebUtil.LoginSession.Year, rdoTaxCategory.SelectedValue, accesstoken);
 
                 // With no company selected, saving and switching the tax type are switched off.
                 // The data below is still loaded for the empty code.
@@ -251,7 +251,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     {
                         string category = rdoTaxCategory.SelectedValue;
                         // The 2024 table is narrowed to the selected category. The dataset itself
-                        // was requested for category "A".
+                        // was requested for the same category.
                         DataView ds2024DV = new DataView(ds2024.Tables[0]);
                         ds2024DV.RowFilter = string.Format("CATEGORY='{0}'", category);
                         gvIncomeTax2024.DataSource = ds2024DV;
@@ -495,8 +495,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         }
 
         /// <summary>
-        /// Adds one bracket for the company and year. "N" stores it as 'TAX'; both "T" and "R"
-        /// store it as 'TAT'. Empty amount boxes count as 0. Non-numeric text throws and is
+        /// Adds one bracket for the company and year. "N" stores it as 'TAX', "T" as 'TAT' and
+        /// "R" as 'TAR'. Empty amount boxes count as 0. Non-numeric text throws and is
         /// reported by the catch.
         /// </summary>
         protected void btnAddNewRecord_Click(object sender, EventArgs e)
@@ -515,6 +515,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 if (rdoIncomeTax.SelectedValue == "N")
                 {
                     cfund.CAT = "TAX";
+                }
+                else if (rdoIncomeTax.SelectedValue == "R")
+                {
+                    cfund.CAT = "TAR";
                 }
                 else
                 {
