@@ -135,7 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                 DataTable dtrange = employeeSvc.ValidSalaryRange(listBoxAllow.SelectedValue, null, accessToken).Tables[0];
                 decimal MINSAL = string.IsNullOrEmpty(dtrange.Rows[0]["MINSAL"].ToString()) ? 0 : Convert.ToDecimal(dtrange.Rows[0]["MINSAL"]);
-                decimal MAXSAL = string.IsNullOrEmpty(dtrange.Rows[0]["MAXSAL"].ToString()) ? 0 : Convert.ToDecimal(dtrange.Rows[0]["MAXSAL"]);
+                decimal MAXSAL = string.IsNullOrEmpty(dtrange.Rows[0]["MAXSAL"].ToString()) ? decimal.MaxValue : Convert.ToDecimal(dtrange.Rows[0]["MAXSAL"]);
 
                 string salaryError = string.Empty;
 
