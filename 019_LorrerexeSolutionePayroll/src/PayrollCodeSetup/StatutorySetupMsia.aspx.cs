@@ -130,17 +130,23 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 List<Statutory> Bals2 = new List<Statutory>();
                 Bals2 = StatuBAL.LoadSDF(accesstoken,PERIOD);
 
-                this.HRDPercent.Text = (Bals2[0].HRDP.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].HRDP.ToString().Trim())) : "");
-                this.MaxSalary.Text = (Bals2[0].MAXSALARY.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].MAXSALARY.ToString().Trim())) : "");
-                this.MinContri.Text = (Bals2[0].MINCONTRI.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].MINCONTRI.ToString().Trim())) : "");
+                if (Bals2.Count > 0)
+                {
+                    this.HRDPercent.Text = (Bals2[0].HRDP.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].HRDP.ToString().Trim())) : "");
+                    this.MaxSalary.Text = (Bals2[0].MAXSALARY.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].MAXSALARY.ToString().Trim())) : "");
+                    this.MinContri.Text = (Bals2[0].MINCONTRI.ToString() != string.Empty ? string.Format("{0:n2}", Convert.ToDouble(Bals2[0].MINCONTRI.ToString().Trim())) : "");
+                }
 
                 List<Statutory> Bals3 = new List<Statutory>();
                 Bals3 = StatuBAL.LoadPAYPARA1(accesstoken);
 
-                if (Bals3[0].PCB_BY_FORMULA.ToString() == "T")
-                    this.chkPCBFormula.Checked = true;
-                if (Bals3[0].INCLUDECODE.ToString() == "T")
-                    this.chkDeductCode.Checked = true;
+                if (Bals3.Count > 0)
+                {
+                    if (Bals3[0].PCB_BY_FORMULA.ToString() == "T")
+                        this.chkPCBFormula.Checked = true;
+                    if (Bals3[0].INCLUDECODE.ToString() == "T")
+                        this.chkDeductCode.Checked = true;
+                }
             }
             else
             {
@@ -239,6 +245,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             }           
             else
             {
+                double ageFrom, ageTo;
+
                 if (txtDescription.Text == "")
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Please input Description for the age range.");
@@ -251,7 +259,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Please input Age to.");
                 }
-                else if (Double.Parse(txtAgeTo.Text) <= double.Parse(txtAgeFrom.Text))
+                else if (!double.TryParse(txtAgeTo.Text, out ageTo) || !double.TryParse(txtAgeFrom.Text, out ageFrom))
+                {
+                    MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Please input a valid Age from and Age to.");
+                }
+                else if (ageTo <= ageFrom)
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Age To must more than Age From and cant be equal.");
                 }
@@ -372,6 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                     }
                     catch (Exception ex)
                     {
+                        base.CloseDB();
                         MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, ex.Message);                        
                     }
                 }
@@ -408,7 +421,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
             accesstoken = base.GetAccessToken();
 
-            if (EPayrollSession.sUserId.ToUpper() != "ADMIN")
+            if (EPayrollSession.sUserId.ToUpper() != "ADMIN" && EPayrollSession.sUserId.ToUpper() != "ADMINISTRATOR")
             {
                 if (inputpassword.Value == string.Empty)
                 {
@@ -459,6 +472,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             string strCompanyCode = EPayrollSession.sCompanyProfileCode;
 
             base.OpenDB();
+            try
+            {
             int intProgress = 0;
             int intTotalRows = 0;
 
@@ -514,7 +529,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
                 }
             }
 
-            base.CloseDB();
+            }
+            finally
+            {
+                base.CloseDB();
+            }
         }
 
         protected void btnLoadAfterProcessed_Click(object sender, EventArgs e)
