@@ -79,7 +79,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                 if (EPayrollSession.ShowAllCompany != "1")
                 {
-                    listboxCompany.Items.Remove(string.Empty); listboxCompany.DataBind();// Remove first blank row
+                    listboxCompany.Items.Remove(string.Empty); // Remove first blank row
                 }
             }
         }
