@@ -220,6 +220,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
 
                     gvYrCode.DataBind();
                 }
+                else
+                {
+                    gvYrCode.DataSource = null;
+                    gvYrCode.DataBind();
+                }
 
                 UserAccess();
             }
