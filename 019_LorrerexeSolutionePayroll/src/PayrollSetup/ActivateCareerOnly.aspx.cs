@@ -97,8 +97,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                     // This builds a date from the login period (yyyyMM) and today's day of the
                     // month. If today's day does not exist in that period's month (the 31st in a
-                    // 30-day month), Convert.ToDateTime throws.
-                    hfCPrdDate.Value = Convert.ToDateTime(LoginSession.Period.Substring(0, 4).ToString() + "/" + LoginSession.Period.Substring(4, 2) + "/" + DateTime.Now.Day.ToString()).ToString();
+                    // 30-day month), the last day of that month is used.
+                    int iPrdYear = Convert.ToInt32(LoginSession.Period.Substring(0, 4));
+                    int iPrdMonth = Convert.ToInt32(LoginSession.Period.Substring(4, 2));
+                    hfCPrdDate.Value = new DateTime(iPrdYear, iPrdMonth, Math.Min(DateTime.Now.Day, DateTime.DaysInMonth(iPrdYear, iPrdMonth))).ToString();
 
                     if (dtTermiationDate != new DateTime())
                         hfTerDate.Value = dtTermiationDate.ToString();
@@ -129,9 +131,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 // The default probation is 3 months. Confirmation is on effective date + 3 months,
                 // and confirmation is due one day earlier. Effective 10/05 gives on 10/08 and due
                 // 09/08. If txtEffectiveDate stayed empty because there was no termination date,
-                // Convert.ToDateTime throws here.
-                txtConfirmationOn.Text = Convert.ToDateTime(txtEmploymentEffectiveDate.Text).AddMonths(3).ToShortDateString();
-                txtConfirmationDue.Text = Convert.ToDateTime(txtConfirmationOn.Text).AddDays(-1).ToShortDateString();
+                // the confirmation dates are left blank.
+                if (txtEmploymentEffectiveDate.Text != string.Empty)
+                {
+                    txtConfirmationOn.Text = Convert.ToDateTime(txtEmploymentEffectiveDate.Text).AddMonths(3).ToShortDateString();
+                    txtConfirmationDue.Text = Convert.ToDateTime(txtConfirmationOn.Text).AddDays(-1).ToShortDateString();
+                }
                 // The service result is read by table position: 0 is employee, 1 is career, 2 is
                 // salary range, 3 is org units, 4 is the claim-admin flag and 5 is IR21. Tables 3
                 // and 1 are read before 2, so the department values are in hand when the career
@@ -772,7 +777,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     ddlPayGroupDropdown.DataSource = _paylist.Tables[0];
                     ddlPayGroupDropdown.DataBind();
                 }
-                if (ddlEmploymentType.SelectedValue == "MRRT") ddlPayGroupDropdown.SelectedValue = ddlPayGroupDropdown.Items.FindByValue("6.0DAYS") != null ? "6.0DAYS" : "";
+                if (ddlEmploymentType.SelectedValue == "MRRT" && ddlPayGroupDropdown.Items.FindByValue("6.0DAYS") != null) ddlPayGroupDropdown.SelectedValue = "6.0DAYS";
                 _paylist = null;
                 _employeebal.Close();
             }
