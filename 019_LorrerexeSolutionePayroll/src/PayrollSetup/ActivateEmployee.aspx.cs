@@ -279,6 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
             else
             {
+                bool bCommitted = false;
                 try
                 {
                     Dictionary<string, object> wCmd = new Dictionary<string, object>();
@@ -365,6 +366,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     // here. The rebuild steps below run after the commit, so an error in them
                     // shows a message but the employee stays active.
                     DbConn.TransCommit();
+                    bCommitted = true;
 
                     #region GENERATE EMPLOYEE CALENDAR
                     //GENERATE EMPLOYEE CALENDAR
@@ -433,6 +435,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
                 catch (Exception ex)
                 {
+                    if (!bCommitted) DbConn.TransRollback();
+                    base.CloseDB();
                     MsgBox.ErrCatch(this.Page, ex);
                 }
             }
