@@ -452,6 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 default:
                     break;
             }
+            ApplyRetrieveSelected();
             OpenDB();
             Search();
             CloseDB();
@@ -628,6 +629,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             searchparam = SearchParam();
             startcount = ddlPages.SelectedIndex + 1;
 
+            ApplyRetrieveSelected();
             OpenDB();
             BindDataEmployeeSearch();
             CloseDB();
@@ -665,6 +667,26 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             {
                 ViewState["rowcount"] = rowcount;
                 BindDataEmployeeSearch();
+            }
+        }
+
+        private void ApplyRetrieveSelected()
+        {
+            if (checkedRetrieveSelected.Checked)
+            {
+                string empNo = hfSelectedEmpNo.Value;
+
+                if (empNo != string.Empty && empNo.Length > 1)
+                {
+                    empNo = empNo.Replace("'", "''").Replace("|", "','");
+
+                    if (chkApplyExclusive.Checked)
+                        empNo = GenerateSubQueryFromAdHocQueryExclude(ddlSearchCriterier.SelectedValue, empNo);
+                    else
+                        empNo = GenerateSubQueryFromAdHocQueryInclude(ddlSearchCriterier.SelectedValue, empNo);
+
+                    UQuery = UQuery + empNo;
+                }
             }
         }
 
@@ -708,7 +730,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     strNewIC = string.Format("{0} '%{0}%'", string.Empty);
                 }             
             }
-            if (ddlSearchCriterier.SelectedValue == "ENR")
+            if (ddlSearchCriterier.SelectedValue == "NRIC")
             {
                 if (!string.IsNullOrEmpty(txtSearchCriterier.Text))
                 {
@@ -762,6 +784,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
             psize = Convert.ToInt16(ddlPageSize.SelectedValue);
+            ApplyRetrieveSelected();
             OpenDB();
             Search();
             CloseDB();
