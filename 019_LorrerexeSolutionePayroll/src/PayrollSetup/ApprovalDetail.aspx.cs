@@ -225,7 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
             }
 
-            DataTable dttemp = ds.Tables["dttemp"];
+            DataTable dttemp = ds != null ? ds.Tables["dttemp"] : null;
             if (dttemp != null && dttemp.Rows.Count > 0)
             {
                 if (dttemp.Rows[0][0].ToString().Trim() == "1")
