@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Services;
+using System.Web.SessionState;
 using Lorrerex.DbUtil;
 using System.Data;
 
@@ -11,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
     /// </summary>
     [WebService(Namespace = "http://tempuri.org/")]
     [WebServiceBinding(ConformsTo = WsiProfiles.None)]
-    public class AutocompleteData : IHttpHandler
+    public class AutocompleteData : IHttpHandler, IReadOnlySessionState
     {
         private DbConnect dbConn = new DbConnect();
 
