@@ -176,8 +176,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     paramColumList.Add("PHONENUMBER", txtComSetupTelNo.Text.Trim());
                     paramColumList.Add("FAXNUMBER", txtComSetupFaxNo.Text.Trim());
                     paramColumList.Add("WEBSITEADDRESS", txtComSetupURL.Text.Trim());
-                    // The company e-mail is taken from the contact person's e-mail box.
-                    paramColumList.Add("EMAILADDRESS", txtContactPersonEmail.Text.Trim());
+                    // The company e-mail is taken from the company e-mail box.
+                    paramColumList.Add("EMAILADDRESS", txtComSetupEmail.Text.Trim());
                     paramColumList.Add("CPFACCOUNT", txtCPFAccountNo.Text.Trim());
                     paramColumList.Add("CPFVOLACCOUNT", txtCPFVolAccount.Text.Trim());
                     paramColumList.Add("INCOMETAX", txtIncomeAccount.Text.Trim());
@@ -288,7 +288,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         paramColumList.Add("PHONENUMBER", txtComSetupTelNo.Text.Trim());
                         paramColumList.Add("FAXNUMBER", txtComSetupFaxNo.Text.Trim());
                         paramColumList.Add("WEBSITEADDRESS", txtComSetupURL.Text.Trim());
-                        paramColumList.Add("EMAILADDRESS", txtContactPersonEmail.Text.Trim());
+                        paramColumList.Add("EMAILADDRESS", txtComSetupEmail.Text.Trim());
                         paramColumList.Add("CPFACCOUNT", txtCPFAccountNo.Text.Trim());
                         paramColumList.Add("CPFVOLACCOUNT", txtCPFVolAccount.Text.Trim());
                         paramColumList.Add("INCOMETAX", txtIncomeAccount.Text.Trim());
@@ -367,6 +367,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 catch (Exception ex)
                 {
+                    DbConn.TransRollback();
                     MsgBox.ErrCatch(Page, ex);
                 }
             }
@@ -441,9 +442,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (DbConn.dbDataSet.Tables["dtGetOneCompany"].Rows.Count > 0)
                 {
                     DataRow dr = DbConn.dbDataSet.Tables["dtGetOneCompany"].Rows[0];
-                    // This renames the currently selected list item rather than selecting the item
-                    // that matches the stored country.
-                    ddlCountry.SelectedItem.Text = dr["COUNTRY"].ToString().Trim();
+                    // Selects the list item that matches the stored country, when it is in the list.
+                    ListItem liCountry = ddlCountry.Items.FindByText(dr["COUNTRY"].ToString().Trim());
+                    if (liCountry != null) ddlCountry.SelectedValue = liCountry.Value;
                     txtCompanyCode.Text = dr["COMPANYCODE"].ToString().Trim();
                     txtCompRegistration.Text = dr["REGISTRATIONNUMBER"].ToString().Trim();
                     txtCompanyName.Text = dr["COMPANYNAME"].ToString().Trim();
@@ -452,8 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     txtComSetupAddress1.Text = dr["ADDRESS1"].ToString().Trim();
                     txtComSetupAddress2.Text = dr["ADDRESS2"].ToString().Trim();
                     txtComSetupURL.Text = dr["WEBSITEADDRESS"].ToString().Trim();
-                    // Loads into txtComSetupEmail, while save reads EMAILADDRESS from
-                    // txtContactPersonEmail.
+                    // Loads into txtComSetupEmail, which save also reads EMAILADDRESS from.
                     txtComSetupEmail.Text = dr["EMAILADDRESS"].ToString().Trim();
                     txtComSetupPostalCode.Text = dr["POSTALCODE"].ToString().Trim();
                     txtContactPersonName.Text = dr["EMERGENCYCONTACT"].ToString().Trim();
