@@ -145,7 +145,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 				}
 				else
 				{
-					if (ddlEmployeeID.Items.Count > 0)
+					if (ddlEmployeeID.Items.Count > 1)
 					{
 						int previousvalue = ddlEmployeeID.SelectedIndex;
 						ddlEmployeeID.Items.RemoveAt(previousvalue);
@@ -162,6 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 					}
 					else
 					{
+						ddlEmployeeID.Items.Clear();
 						JqueryMsgBox(this.Page, false, "Employee record not found.", "EMS-DETAILS", false);
 						DetailClearData();
 					}
@@ -202,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 			string columnName = "";
 
 			OpenDB();
-			if (userID.ToUpper() != "ADMIN")
+			if (userID.ToUpper() != "ADMIN" && userID.ToUpper() != "ADMINISTRATOR")
 			{
 				if (txtPassword.Text == string.Empty)
 				{
@@ -366,7 +367,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 			}
 			else
 			{
-				if (ddlEmployeeID.Items.Count > 0)
+				if (ddlEmployeeID.Items.Count > 1)
 				{
 					int previousvalue = ddlEmployeeID.SelectedIndex;
 					ddlEmployeeID.Items.RemoveAt(previousvalue);
@@ -383,6 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 				}
 				else
 				{
+					ddlEmployeeID.Items.Clear();
 					JqueryMsgBox(this.Page, false, "Employee record not found.", "EMS-DETAILS", false);
 					DetailClearData();
 				}
