@@ -1100,7 +1100,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     {
                         if (txtSgPostalCode.Text != string.Empty)
                         {
-                            if (txtSgPostalCode.MaxLength != 6)
+                            if (txtSgPostalCode.Text.Trim().Length != 6)
                             {
                                 MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                                 return;
@@ -1116,7 +1116,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     {
                         if (txtOtherPostalCode.Text != string.Empty)
                         {
-                            if (txtOtherPostalCode.MaxLength != 6)
+                            if (txtOtherPostalCode.Text.Trim().Length != 6)
                             {
                                 MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                                 return;
@@ -1133,7 +1133,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     if (txtOsPostalCode.Text != string.Empty)
                     {
-                        if (txtOsPostalCode.MaxLength != 6)
+                        if (txtOsPostalCode.Text.Trim().Length != 6)
                         {
                             MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                             return;
@@ -1149,7 +1149,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     if (txtSpPostalCode.Text != string.Empty)
                     {
-                        if (txtSpPostalCode.MaxLength != 6)
+                        if (txtSpPostalCode.Text.Trim().Length != 6)
                         {
                             MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                             return;
@@ -1165,7 +1165,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     if (txtEc1PostalCode.Text != string.Empty)
                     {
-                        if (txtEc1PostalCode.MaxLength != 6)
+                        if (txtEc1PostalCode.Text.Trim().Length != 6)
                         {
                             MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                             return;
@@ -1181,7 +1181,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     if (txtEc2PostalCode.Text != string.Empty)
                     {
-                        if (txtEc2PostalCode.MaxLength != 6)
+                        if (txtEc2PostalCode.Text.Trim().Length != 6)
                         {
                             MsgBox.ErrPrompt(this.Page, "Singapore Postal Code should be 6 digits");
                             return;
@@ -1459,6 +1459,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     AuditUpdateAddress();
 
                     bool updateIsSuccess = adtEmp.UpdateAddress(ref DbConn, true, overseaUpdateFieldValueParameter, overseaUpdateKeyValueParameter, IsEaddress);
+                    if (!updateIsSuccess)
+                    {
+                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
+                        CloseDB();
+                        return;
+                    }
 
                     Dictionary<string, object> overseaUpdateEmpProfileFieldValueParameter = new Dictionary<string, object>();
                     overseaUpdateEmpProfileFieldValueParameter.Add("ADDRO1", txtOsAddress1.Text.ToUpper());
@@ -1517,6 +1524,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     AuditUpdateAddress();
 
                     bool updateIsSuccess = adtEmp.UpdateAddress(ref DbConn, true, spUpdateFieldValueParameter, spUpdateKeyValueParameter, IsEaddress);
+                    if (!updateIsSuccess)
+                    {
+                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
+                        CloseDB();
+                        return;
+                    }
 
                     Dictionary<string, object> spUpdateEmpProfileFieldValueParameter = new Dictionary<string, object>();
                     spUpdateEmpProfileFieldValueParameter.Add("SPOUSE_ADDRESS1", txtSpAddress1.Text.ToUpper());
@@ -1582,6 +1596,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     AuditUpdateAddress();
 
                     bool updateIsSuccess = adtEmp.UpdateAddress(ref DbConn, true, ec1UpdateFieldValueParameter, ec1UpdateKeyValueParameter, IsEaddress);
+                    if (!updateIsSuccess)
+                    {
+                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
+                        CloseDB();
+                        return;
+                    }
 
                     Dictionary<string, object> ec1UpdateEmpProfileFieldValueParameter = new Dictionary<string, object>();
                     ec1UpdateEmpProfileFieldValueParameter.Add("EMG_ADDRESS1", txtEc1Address1.Text.Trim());
@@ -1645,6 +1666,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                     ec2UpdateFieldValueParameter.Add("FAXNUMBER", txtEc2FaxNo.Text.Trim());
                     bool updateIsSuccess = adtEmp.UpdateAddress(ref DbConn, true, ec2UpdateFieldValueParameter, ec2UpdateKeyValueParameter, IsEaddress);
+                    if (!updateIsSuccess)
+                    {
+                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
+                        CloseDB();
+                        return;
+                    }
 
                     Dictionary<string, object> ec2UpdateEmpProfileFieldValueParameter = new Dictionary<string, object>();
                     ec2UpdateEmpProfileFieldValueParameter.Add("EMG_ID", txtEc2ContactPerson.Text.Trim());
@@ -1689,6 +1717,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 SetDirtyOff();
             }
             MoveButtonDisable();
+            CloseDB();
         }
         #endregion
 
