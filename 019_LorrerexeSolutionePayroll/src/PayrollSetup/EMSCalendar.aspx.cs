@@ -56,6 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         int intCurIndex, intTotalcount;
         string sMonth;
         private bool IsCalChange;
+        private bool blnSaveFailed;
 
         protected bool IsInEditMode
         {
@@ -67,7 +68,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         {
             if (EPayrollSession.sIsResUser == "Y")
             {
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;
@@ -706,6 +707,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 data.Add("DAY10", _day10);
                 if (!adtEmp.InsertEmpPayGroupDetails(ref DbConn, true, data))
                 {
+                    blnSaveFailed = true;
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return;
@@ -769,7 +771,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     }
                     setEmployeePayGroupDetails();
                 }
-                return true;
+                return !blnSaveFailed;
             }
             catch (Exception ex)
             {
@@ -1027,7 +1029,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     for (int iLoopMonth = iFromDateMonth; Convert.ToInt32(intYear.ToString() + iLoopMonth.ToString().PadLeft(2, '0')) <= Convert.ToInt32(iToDateYear.ToString() + iToDateMonth.ToString().PadLeft(2, '0')); iLoopMonth++)
                     {
                         drr = dr.NewRow();
-                        drr["MONTH"] = DateTime.Parse(FromDate.Day.ToString() + "/" + iLoopMonth.ToString().PadLeft(2, '0') + "/" + year).ToString("MMM") + " " + intYear.ToString();
+                        drr["MONTH"] = DateTime.Parse("01" + "/" + iLoopMonth.ToString().PadLeft(2, '0') + "/" + year).ToString("MMM") + " " + intYear.ToString();
                         int _lastDay;
                         if (iLoopMonth == ToDate.Month && intYear == ToDate.Year)
                         {
@@ -1132,6 +1134,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             try
             {
                 CustomizeEmpPayGroup();
+                if (blnSaveFailed) return;
             }
             catch (Exception ex)
             {
@@ -1197,6 +1200,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (!adtEmp.UpdateEmpPayGroupDetails(ref DbConn, true, data, whereclause))
                 {
+                    blnSaveFailed = true;
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                     CloseDB();
                     return;
@@ -1228,6 +1232,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             try
             {
                 CustomizeEmployeeCalendar();
+                if (blnSaveFailed) { CloseDB(); return; }
             }
             catch (Exception ex)
             {
@@ -1279,6 +1284,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                     if (!adtEmp.UpdateEmpCalendar(ref DbConn, true, Data, whereclause))
                     {
+                        blnSaveFailed = true;
                         MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                         DbConn.TransRollback();
                         return;
@@ -1312,6 +1318,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             if (!adtEmp.UpdateEmpProfile(ref DbConn, true, data, whereclause))
             {
+                blnSaveFailed = true;
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
                 CloseDB();
             }
@@ -1324,6 +1331,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             Dictionary<string, object> data = new Dictionary<string, object>();
             if (!adtEmp.GetTopCareerIDWithPayEffDate(ref DbConn, true, empID, ref careerID))
             {
+                blnSaveFailed = true;
                 DbConn.TransRollback();
                 CloseDB();
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
@@ -1334,6 +1342,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             if (!adtEmp.UpdateCareerProgression(ref DbConn, true, data, whereclause))
             {
+                blnSaveFailed = true;
                 DbConn.TransRollback();
                 CloseDB();
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg);
@@ -1472,7 +1481,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             {
                 getPayGroupMasterByPayGroup();
                 UpdateEmployeePayGroup();
+                if (blnSaveFailed) return false;
                 UpdateCareer();
+                if (blnSaveFailed) return false;
 
                 if (!CheckEmployeePayGroupDetails())
                 {
@@ -1542,11 +1553,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             DateTime _dateFrom;
             DateTime _dateTo;
 
+            if (ddlPeriod.SelectedValue.Length < 6) { lblTotalWorkingDay.Text = string.Empty; return; }
             string _month = ddlPeriod.SelectedValue.ToString().Substring(4, 2);
-            int _lastDay = lib.DaysInMonth(Convert.ToInt32(_month), year);
+            int _year = Convert.ToInt32(ddlPeriod.SelectedValue.ToString().Substring(0, 4));
+            int _lastDay = lib.DaysInMonth(Convert.ToInt32(_month), _year);
 
-            _dateFrom = Convert.ToDateTime("01/" + _month.ToString() + "/" + year.ToString());
-            _dateTo = Convert.ToDateTime(_lastDay.ToString() + "/" + _month.ToString() + "/" + year.ToString());
+            _dateFrom = Convert.ToDateTime("01/" + _month.ToString() + "/" + _year.ToString());
+            _dateTo = Convert.ToDateTime(_lastDay.ToString() + "/" + _month.ToString() + "/" + _year.ToString());
 
             bEmp = new EMPLOYEE(DbConn.dbConn, DbConn.dbTrans);
             double _totalWorkDays = bEmp.TotalWorkDays(_dateFrom, _dateTo, empID);
