@@ -121,10 +121,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
                 else
                 {
-                    // Here sProjectYear is empty, so this branch relies on Convert.ToInt32 of an
-                    // empty string. Paid years of 2010 or earlier reach it.
-                    year = Convert.ToInt32(sProjectYear);
-                    sEffDatePeriod = year.ToString() + "01";
+                    // Here sProjectYear is empty, so the paid date's own year and month are used.
+                    // Paid years of 2010 or earlier reach it.
+                    year = dLastUpdateDate.Year;
+                    sEffDatePeriod = year.ToString() + month.ToString().PadLeft(2, '0');
                 }
             }
 
@@ -324,8 +324,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                             // Unlike the update path, commas are not stripped here. A salary typed
                             // as "1,200" therefore passes TryParse under a culture that groups
                             // with commas and is parsed the same way by Convert.
-                            rowEmpCareer.Add("OLD_SALARY", Convert.ToDouble(txtOldSalary.Value));
-                            rowEmpCareer.Add("INCREMENT_AMT", Convert.ToDouble(txtIncrement.Value));
+                            rowEmpCareer.Add("OLD_SALARY", string.IsNullOrEmpty(txtOldSalary.Value) ? 0 : Convert.ToDouble(txtOldSalary.Value));
+                            rowEmpCareer.Add("INCREMENT_AMT", string.IsNullOrEmpty(txtIncrement.Value) ? 0 : Convert.ToDouble(txtIncrement.Value));
                             rowEmpCareer.Add("NEW_SALARY", Convert.ToDouble(txtNewSalary.Value));
                         }
 
@@ -799,9 +799,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         if (Lorrerex.WebUtil.LoginSession.RuneLeave.ToUpper().Trim() != "")
                         {
                             // Entitlement is recalculated only for join or hire changes where the
-                            // effective date differs from the one loaded. A failure here returns
-                            // after the data is already committed, skipping the rest of the
-                            // success handling.
+                            // effective date differs from the one loaded. A failure here is added
+                            // to the message and the rest of the success handling still runs.
                             if (sProgressionCode == "FJOIN" || sProgressionCode == "FSTART" || sProgressionCode == "REJOIN" || sProgressionCode == "REHIRED" || inputGenerateHiredDate.Checked == true)
                             {
                                 //Recalculate entitlement			
@@ -811,8 +810,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                                     if (!lvHandle.EnterpriseCalculateEntitlement(empID, Lorrerex.WebUtil.LoginSession.Period, Lorrerex.WebUtil.LoginSession.Company, Lorrerex.WebUtil.LoginSession.Year, Lorrerex.WebUtil.LoginSession.DeptMapField))
                                     {
-                                        MsgBoxPayroll(this.Page, MessageIcon.Info, "Leave entitlement calculation NOT success.", false);
-                                        return;
+                                        msg += "Leave entitlement calculation NOT success.\\n\\n";
                                     }
                                 }
                             }
@@ -1176,8 +1174,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         {
                             // Commas are removed before converting, so grouped input such as
                             // "1,200.50" is stored as 1200.5.
-                            rowEmpCareer.Add("OLD_SALARY", Convert.ToDouble(txtOldSalary.Value.Replace(",", "")));
-                            rowEmpCareer.Add("INCREMENT_AMT", Convert.ToDouble(txtIncrement.Value.Replace(",", "")));
+                            rowEmpCareer.Add("OLD_SALARY", string.IsNullOrEmpty(txtOldSalary.Value) ? 0 : Convert.ToDouble(txtOldSalary.Value.Replace(",", "")));
+                            rowEmpCareer.Add("INCREMENT_AMT", string.IsNullOrEmpty(txtIncrement.Value) ? 0 : Convert.ToDouble(txtIncrement.Value.Replace(",", "")));
                             rowEmpCareer.Add("NEW_SALARY", Convert.ToDouble(txtNewSalary.Value.Replace(",", "")));
                         }
 
@@ -1641,8 +1639,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                 rowRejoin.Add("REJOIN_CREATION_DATE", DBNull.Value);
 
                                 Dictionary<string, object> primaryKeyRejoin = new Dictionary<string, object>();
-                                // Both keys use the new progression date and the old code. The
-                                // keys do not include the employee number.
+                                // Both keys use the employee number, the new progression date and
+                                // the old code.
+                                primaryKeyRejoin.Add("EMP_NO", empID);
                                 primaryKeyRejoin.Add("REJOIN_CREATION_DATE", DateTime.Parse(dtpIncreEffDate.Text));
                                 primaryKeyRejoin.Add("CODE", hfProCode.Value);
 
@@ -1654,6 +1653,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                 }
 
                                 Dictionary<string, object> primaryKeyEmployment = new Dictionary<string, object>();
+                                primaryKeyEmployment.Add("EMP_NO", empID);
                                 primaryKeyEmployment.Add("EMPLOYMENT_STATUS", "AC");
                                 primaryKeyEmployment.Add("EFFECTIVE_DATE", DateTime.Parse(dtpIncreEffDate.Text));
 
