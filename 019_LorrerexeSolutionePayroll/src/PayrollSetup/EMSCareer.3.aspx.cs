@@ -131,7 +131,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             //else else prompt checking
             if (gvEmpUpdateCareer.Rows.Count != 0)
             {
-                carrierID = Convert.ToInt32(hfCarrerID.Value);
+                if (hfCarrerID.Value == string.Empty)
+                    carrierID = Convert.ToInt32(gvEmpUpdateCareer.DataKeys[0].Values[0]);
+                else
+                    carrierID = Convert.ToInt32(hfCarrerID.Value.Trim(new char[] { ',' }));
                 string _increCode = ddlProgressionCode.SelectedValue.Trim().ToUpper();
                 if (_increCode == "FJOIN" || _increCode == "FSTART")
                 {
@@ -185,7 +188,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             //else else prompt checking
             if (gvEmpUpdateCareer.Rows.Count != 0)
             {
-                carrierID = Convert.ToInt32(hfCarrerID.Value);
+                if (hfCarrerID.Value == string.Empty)
+                    carrierID = Convert.ToInt32(gvEmpUpdateCareer.DataKeys[0].Values[0]);
+                else
+                    carrierID = Convert.ToInt32(hfCarrerID.Value.Trim(new char[] { ',' }));
                 string _increCode = ddlProgressionCode.SelectedValue.Trim().ToUpper();
                 if (_increCode == "FJOIN" || _increCode == "FSTART")
                 {
@@ -334,8 +340,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 // are sent as 0.
                 if (isDouble)
                 {
-                    dOldSalary = Convert.ToDouble(dt[iCount]["OLD_SALARY"].ToString().Trim());
-                    dIncrementSalary = Convert.ToDouble(dt[iCount]["INCREMENT_AMT"].ToString().Trim());
+                    double.TryParse(dt[iCount]["OLD_SALARY"].ToString().Trim(), out dOldSalary);
+                    double.TryParse(dt[iCount]["INCREMENT_AMT"].ToString().Trim(), out dIncrementSalary);
                     dNewSalary = Convert.ToDouble(dt[iCount]["NEW_SALARY"].ToString().Trim());
                 }
                 object oldEffDate = null; object oldPaymentDate = null; object dtLastUpdated = null;
@@ -371,9 +377,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         }
                     }
 
-                    // PROGRESSION_DATE must hold a parseable date here, or Convert.ToDateTime
-                    // throws.
-                    oldEffDate = Convert.ToDateTime(dt[iCount]["PROGRESSION_DATE"].ToString().Trim());
+                    // An empty PROGRESSION_DATE leaves the effective date unset.
+                    if (!string.IsNullOrEmpty(dt[iCount]["PROGRESSION_DATE"].ToString()))
+                        oldEffDate = Convert.ToDateTime(dt[iCount]["PROGRESSION_DATE"].ToString().Trim());
                     if (!string.IsNullOrEmpty(dt[iCount]["PAY_EFFECTIVE_DATE"].ToString()))
                         oldPaymentDate = Convert.ToDateTime(dt[iCount]["PAY_EFFECTIVE_DATE"].ToString().Trim());
                 }
@@ -454,7 +460,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     // A newly added rehire whose pay date falls in an earlier year re-initialises
                     // service from the current year.
-                    if (DateTime.Now.Year > Convert.ToDateTime(dtpIncrePaidDate.Text).Year)
+                    if (dtpIncrePaidDate.Text.Trim() != string.Empty && DateTime.Now.Year > Convert.ToDateTime(dtpIncrePaidDate.Text).Year)
                     {
                         dtParam1.Add("EMP_NO", sEmpNo);
                         dtParam1.Add("STARTYEAR", System.DateTime.Now.Year);
