@@ -600,12 +600,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             hfLoginYear.Value = sYear;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         [ScriptMethod]
         public static string GetEmployeeSearchID(string xQuery, string uQuery, string startdate, string enddate, string loginyear)
         {
             string results = string.Empty;
-            results = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
+            ePayrollToken ePToken = HttpContext.Current.Session["EPayrollToken"] as ePayrollToken;
+            results = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.GetEmployeeSearchID((ePToken != null ? ePToken.XQuery : null) ?? string.Empty, new Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal().EmsGlobalQuery(), startdate, enddate, loginyear);
             return results;
         }
 
@@ -617,6 +618,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     txtOldSalary.Disabled = true;
                     txtIncrement.Disabled = true;
+                    txtNewSalary.Disabled = true;
                     txtGrossRate.Disabled = true;
                     textAIncrementAmount.Disabled = true;
                     textAIncrePercent.Disabled = true;
