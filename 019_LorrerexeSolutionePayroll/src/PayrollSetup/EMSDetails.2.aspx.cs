@@ -180,7 +180,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected bool RestrictedUser()
         {
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false);
                 return false;
@@ -258,12 +258,18 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             return results;
         }
 
-        [WebMethod, System.Web.Script.Services.ScriptMethod]
+        [WebMethod(EnableSession = true), System.Web.Script.Services.ScriptMethod]
         public static string GetEmployeeSearchID(String xQuery, String uQuery, string startdate, string enddate, string loginyear)
         {
             var results = string.Empty;
 
-            results = EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
+            var session = HttpContext.Current.Session;
+            string serverXQuery = session == null ? null : session["EMSDetailsXQuery"] as string;
+            string serverUQuery = session == null ? null : session["EMSDetailsUQuery"] as string;
+            if (serverXQuery == null || serverUQuery == null)
+                return results;
+
+            results = EMSGlobal.GetEmployeeSearchID(serverXQuery, serverUQuery, startdate, enddate, loginyear);
 
             return results;            
         }
@@ -464,6 +470,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// </summary>
         private void empddlDatabinding()
         {
+            Session["EMSDetailsXQuery"] = XQuery ?? string.Empty;
+            Session["EMSDetailsUQuery"] = UQuery ?? string.Empty;
             if (sShowDropdownList == "F")
             {
                 ddlEmployeeID.Visible = false;
