@@ -74,14 +74,14 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     // When the login year is later, each pass sets year from the start year, so
                     // the passes cover start, start+1 and so on up to the login year. In the other
-                    // case, i is added to the running value.
+                    // case, i is added to the earlier of the login and start years.
                     if (year > iHiredDateYear)
                     {
                         year = iHiredDateYear + i;
                     }
                     else
                     {
-                        year = year + i;
+                        year = Math.Min(ConvertUtil.ConvertObjToInt(loginToken.Year), iHiredDateYear) + i;
                     }
                     
                     if (!adtEmp.getPayGroupDetailsByPayGroup(ref DbConn, "PAYGROUPDETAILS", true, sPaygroup, year))
@@ -91,6 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         return false;
                     }
                     DataTable dtPayGroup = DbConn.dbDataSet.Tables["PAYGROUPDETAILS"];
+                    dt = new DataTable();
                     // The employee copy is written only when no rows exist yet for this pay group,
                     // year and employee.
                     if (dtPayGroup != null && dtPayGroup.Rows.Count > 0)
@@ -144,6 +145,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     return false;
                 }
                 DataTable dtPayGroup = DbConn.dbDataSet.Tables["PAYGROUPDETAILS"];
+                if (dtPayGroup == null || dtPayGroup.Rows.Count == 0)
+                {
+                    return true;
+                }
                 iYear = Convert.ToInt32(dtPayGroup.Rows[0]["YEAR"]);
                 sPayGroup = dtPayGroup.Rows[0]["PAYGROUP"].ToString().Trim();
                 String empNo = txtEmployeeID.Text.Trim();
