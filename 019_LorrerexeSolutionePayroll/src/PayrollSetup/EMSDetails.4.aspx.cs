@@ -138,11 +138,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         // through the short date string.
                         if (dHiredAge == 0)
                         {
-                            // The two early returns in this block leave the connection opened
-                            // above still open.
+                            // The two early returns in this block close the connection opened
+                            // above.
                             if (Convert.ToDateTime(dtpDateofBirth.Text) >= Convert.ToDateTime(DateTime.Now.ToShortDateString()))
                             {
                                 JqueryMsgBox(this.Page, false, "Invalid Date of Birth", "EMS-DETAILS", false);
+                                CloseDB();
                                 return;
                             }
                         }
@@ -156,6 +157,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                             if (Convert.ToDateTime(dtpDateofBirth.Text) > dt)
                             {
                                 JqueryMsgBox(this.Page, false, "Employee age should not be less than " + dHiredAge + " years old.", "EMS-DETAILS", false);
+                                CloseDB();
                                 return;
                             }
 
@@ -288,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                     {
                                         // If the photo's file type fails validation, the save is
                                         // abandoned before any database write. The open connection
-                                        // is not closed on this return.
+                                        // is closed on this return.
                                         if (bValidateFileType() == true)
                                         {
                                             HttpPostedFile objFile = emsPhotoUpload.PostedFile;
@@ -301,6 +303,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                         } //end - if (bValidateFileType() == true)
                                         else
                                         {
+                                            CloseDB();
                                             return;
                                         } //end - if (bValidateFileType() == true)
                                     }
@@ -334,12 +337,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                   
 
                                     // If an NRIC was already entered, these keys were added just
-                                    // above. Dictionary.Add then throws on the duplicate key, and
-                                    // the catch below reports it.
+                                    // above; the indexer sets them again with the same value.
                                     if (EPayrollSession.Country == "INDONESIA")
                                     {
-                                        i_dict.Add("NEW_IC", txtNRIC.Text.Trim());
-                                        i_dict.Add("E_PASS", txtNRIC.Text.Trim());
+                                        i_dict["NEW_IC"] = txtNRIC.Text.Trim();
+                                        i_dict["E_PASS"] = txtNRIC.Text.Trim();
                                     }
 
 
@@ -839,7 +841,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                     // than the start year, the loop counts up from the login year.
                                     if (iToount > 0 )
                                     {
-                                        int iStartYear = year;
+                                        int iStartYear = Math.Min(year, iYearToAdd);
                                         for (int i = 0; i <= iToount; i++)
                                         {
                                             if (year > iYearToAdd)
@@ -1093,6 +1095,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                                     } //end - if (bValidateFileType() == true)
                                     else
                                     {
+                                        CloseDB();
                                         return;
                                     } //end - if (bValidateFileType() == true)
                                 }
