@@ -350,9 +350,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     AuditTrailInsert();
                     DbConn.TransBegin();
                     retval = adtEmp.InsertEmpProfile(ref DbConn, true, empprofile);
-                    retval = adtEmp.InsertCareerProgression(ref DbConn, true, empcarrprogr);
-                    retval = adtEmp.InsertEmployment(ref DbConn, true, employment);
-                    retval = adtEmp.InsertEmpMisc(ref DbConn, true, empmisc);
+                    retval = retval && adtEmp.InsertCareerProgression(ref DbConn, true, empcarrprogr);
+                    retval = retval && adtEmp.InsertEmployment(ref DbConn, true, employment);
+                    retval = retval && adtEmp.InsertEmpMisc(ref DbConn, true, empmisc);
                     for (int i = 1; i <= 6; i++)
                     {
                         Dictionary<string, object> EmpRsidentAdd = new Dictionary<string, object>();
@@ -361,9 +361,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         EmpRsidentAdd.Add("ADDRESSTYPE", i);
                         if (!adtEmp.InsertAddress(ref DbConn, true, EmpRsidentAdd, IsEaddress))
                         {
+                            DbConn.TransRollback();
                             MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                             base.CloseDB();
-                            return retval;
+                            return retval = false;
                         }
                     }
 
