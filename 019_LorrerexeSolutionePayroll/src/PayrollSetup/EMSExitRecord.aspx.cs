@@ -334,7 +334,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected bool RestrictedUser()
         {
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                 return false;
@@ -344,11 +344,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         #region Auto Complete Employee Searching
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         [System.Web.Script.Services.ScriptMethod]
         public static string GetEmployeeSearchID(string xQuery, string uQuery, string startdate, string enddate, string loginyear)
         {
-            return EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
+            EPayrollToken ePayrollToken = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+            return EMSGlobal.GetEmployeeSearchID((ePayrollToken != null ? ePayrollToken.XQuery : null) ?? string.Empty, new EMSGlobal().EmsGlobalQuery(), startdate, enddate, loginyear);
         }
 
         #endregion
@@ -1081,7 +1082,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (DbConn.dbDataSet.Tables["sEmpRecord"].Rows.Count == 0)
                 {
-                    adtEmp.CheckCompanyCode(ref this.DbConn, empID, ref chkCustom);
+                    forGossbackOnly = adtEmp.CheckCompanyCode(ref this.DbConn, empID, ref chkCustom);
 
                     if (!forGossbackOnly)
                     {
@@ -1104,6 +1105,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         base.CloseDB();
                         return;
                     }
+
+                    base.CloseDB();
+                    return;
                 }
                 else
                 {
@@ -1562,6 +1566,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected void gvGeneral_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
+            if (!RestrictedUser()) return;
 
             DataTable dt = null;
             string sReason = string.Empty;
@@ -1796,7 +1801,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             btnTenterDate.Enabled = true;
             txtNoticePeriod.Attributes.Clear();
 
-            if (txtResignationDate.Text != null)
+            if (!string.IsNullOrEmpty(txtResignationDate.Text))
             {
                 if (Convert.ToDateTime(HiredDateTextBox.Text) > Convert.ToDateTime(txtResignationDate.Text))
                 {
@@ -1895,7 +1900,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
             }
 
-            if (txtResignationDate.Text != null)
+            if (!string.IsNullOrEmpty(txtResignationDate.Text))
             {
                 if (Convert.ToDateTime(HiredDateTextBox.Text) > Convert.ToDateTime(txtResignationDate.Text))
                 {
@@ -2016,7 +2021,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         dicEmp.Add("AGE", AgeTextBox.Text.Substring(0, 2));
                     }
 
-                    if ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow)) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow)))
+                    if (!string.IsNullOrEmpty(sTerminateDate) && ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow)) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow))))
                     {
                         dicEmp.Add("TERMINATION_STATUS", "TD");
                     }
@@ -2115,7 +2120,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         }
                     }
 
-                    if (dtpLastPaymentDate.Text != string.Empty)
+                    if (dtpLastPaymentDate.Text != string.Empty && txtResignationDate.Text != string.Empty)
                     {
                         int tiDate = Convert.ToDateTime(dtpLastPaymentDate.Text).Year;
                         int resignedDate = Convert.ToDateTime(txtResignationDate.Text).Year;
@@ -2209,7 +2214,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                             #region Status 08302015
 
-                            if ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow)) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow)))
+                            if (!string.IsNullOrEmpty(sTerminateDate) && ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow)) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow))))
                             {
                                 dicEmp.Add("TERMINATION_STATUS", "TD");
                             }
@@ -2376,7 +2381,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         return;
                     }
 
-                    if (rdoTerminateWithdrawn.SelectedValue == "T" && ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow)))))
+                    if (rdoTerminateWithdrawn.SelectedValue == "T" && !string.IsNullOrEmpty(sTerminateDate) && ((Convert.ToDateTime(sTerminateDate) == Convert.ToDateTime(sNow) || (Convert.ToDateTime(sTerminateDate) < Convert.ToDateTime(sNow)))))
                     {
                         if (sTerminateDate.Trim() == sNow.Trim())
                         {
@@ -2415,7 +2420,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         }
                     }
 
-                    if (dtpLastPaymentDate.Text != string.Empty)
+                    if (dtpLastPaymentDate.Text != string.Empty && txtResignationDate.Text != string.Empty)
                     {
                         int tiDate = Convert.ToDateTime(dtpLastPaymentDate.Text).Year;
                         int resignedDate = Convert.ToDateTime(txtResignationDate.Text).Year;
@@ -2992,8 +2997,15 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected void gvInterview_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
             Dictionary<string, object> key = new Dictionary<string, object>();
-            key.Add("ID", Convert.ToInt32(gvInterview.DataKeys[e.RowIndex].Values[0]));
+            int deleteID = Convert.ToInt32(gvInterview.DataKeys[e.RowIndex].Values[0]);
+            key.Add("ID", deleteID);
             base.OpenDB();
+
+            string deleteFile = string.Empty;
+            if (adtEmp.GetInterivewByID(ref DbConn, "sInterviewByID", deleteID) && DbConn.dbDataSet.Tables["sInterviewByID"].Rows.Count > 0)
+            {
+                deleteFile = DbConn.dbDataSet.Tables["sInterviewByID"].Rows[0]["ATTACH_FILE"].ToString().Trim();
+            }
 
             AuditTrailDeleteInterView();
 
@@ -3004,7 +3016,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 return;
             }
 
-            filename = hfFileName.Value;
+            filename = deleteFile;
 
             if (filename != string.Empty)
             {
@@ -3113,7 +3125,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         public bool DownloadAttachment(string url)
         {
-            System.IO.FileInfo file = new System.IO.FileInfo(Server.MapPath("~/Attachment/" + filename)); if (file.Exists)
+            System.IO.FileInfo file = new System.IO.FileInfo(Server.MapPath("~/Attachment/" + System.IO.Path.GetFileName(filename))); if (file.Exists)
             {
                 Response.ContentType = Path.GetExtension(filename);
                 Response.AddHeader("Content-Disposition", "attachment; filename=" + System.IO.Path.GetFileName(file.Name));
