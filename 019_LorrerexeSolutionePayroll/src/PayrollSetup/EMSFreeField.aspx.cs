@@ -130,6 +130,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     ddlEmployeeID.SelectedValue = empID;
                     ddlEmployeeName.SelectedValue = empID;
                 }
+                else if (sShowDropdownList != "F" && ddlEmployeeID.Items.Count > 0)
+                {
+                    empID = ddlEmployeeID.SelectedValue;
+                    ddlEmployeeName.SelectedValue = empID;
+                }
                 if (string.IsNullOrEmpty(empID))
                 {
                     MsgBox.MsgPrompt(this.Page, " Employe record not found.");
@@ -272,7 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         {
             if (EPayrollSession.sIsResUser == "Y")
             {
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     this.MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;
