@@ -247,7 +247,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         // restrict user cannot modify his own record
         protected bool RestrictedUser()
         {
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false);
                 return false;
@@ -673,13 +673,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 double amtPoint = 0;
                 double totalAmt = 0;
                 Double.TryParse(txtServicePoint.Value, out servicePoint);
-                Double.TryParse(txtAmtPoint.Value, out servicePoint);
+                Double.TryParse(txtAmtPoint.Value, out amtPoint);
                 if (Double.TryParse(txtTotal.Value, out totalAmt) == true)
                 {
 
-                    oValues.Add("SERVICE_POINT", System.Convert.ToDouble(txtServicePoint.Value));
-                    oValues.Add("POINT_AMT", System.Convert.ToDouble(txtAmtPoint.Value));
-                    oValues.Add("TOTAL_SERVAMT", System.Convert.ToDouble(txtTotal.Value));
+                    oValues.Add("SERVICE_POINT", servicePoint);
+                    oValues.Add("POINT_AMT", amtPoint);
+                    oValues.Add("TOTAL_SERVAMT", totalAmt);
                 }
 
                 if (dtpEffectiveDate.Text == string.Empty)
