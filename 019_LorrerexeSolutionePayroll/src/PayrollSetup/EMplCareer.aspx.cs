@@ -350,14 +350,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     iMonth = Convert.ToDateTime(payEffDate).Month;
                     iYear = Convert.ToDateTime(payEffDate).Year;
-                    // Builds a year-month number such as 2024 and month 3 giving 202403. The value
-                    // is never read afterwards; only the year is compared with the batch year
-                    // below.
+                    // Builds a year-month number such as 2024 and month 3 giving 202403. It is
+                    // compared with the login batch period below.
                     int isPayEffDate = Convert.ToInt32(iYear + iMonth.ToString().PadLeft(2, '0'));
-                    // Returns the first row, newest pay effective date first, whose year is not
-                    // later than the login batch year. Months are ignored, so a date later in the
-                    // batch year still matches.
-                    if (iBatchYear >= iYear)
+                    // Returns the first row, newest pay effective date first, whose year-month is
+                    // not later than the login batch period (yyyyMM).
+                    if (iBatchPeriod >= isPayEffDate)
                     {
                         carrierID = Convert.ToInt32(dtvCareer[i]["CAREERID"].ToString());
                         gvEmpUpdateCareer.SelectedIndex = i;
@@ -366,7 +364,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     }
 
                 }
-                // Rows with an empty date, or a year after the batch year, still move the grid
+                // Rows with an empty date, or a year-month after the batch period, still move the grid
                 // selection. If nothing matches, the last row is left selected and carrierID keeps
                 // its earlier value.
                 gvEmpUpdateCareer.SelectedIndex = i;
@@ -821,9 +819,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected bool RestrictedUser()
         {
-            // Compares the upper-cased profile employee number with empID, which is only trimmed.
-            // A lower-case empID will not match, so the block does not apply.
-            if(EPayrollSession.sIsResUser== "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper()==empID.ToString().Trim())
+            // Compares the profile employee number with empID, both trimmed and upper-cased, so
+            // letter case does not affect the match.
+            if(EPayrollSession.sIsResUser== "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper()==empID.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                 return false;
