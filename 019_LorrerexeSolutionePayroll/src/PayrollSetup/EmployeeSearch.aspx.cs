@@ -142,7 +142,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (ddlCompany.Items.FindByValue(sCompany) != null)
                     ddlCompany.SelectedValue = sCompany;
-                else if (sEmployeeCompany != string.Empty)
+                else if (sEmployeeCompany != string.Empty && ddlCompany.Items.FindByValue(sEmployeeCompany) != null)
                     ddlCompany.SelectedValue = sEmployeeCompany;
                 else if (ddlCompany.Items.Count > 0)
                 {
@@ -617,6 +617,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected void ddlPages_SelectedIndexChanged(object sender, EventArgs e)
         {
             psize = Convert.ToInt16(ddlPageSize.SelectedValue);
+            sCompany = ddlCompany.SelectedValue.Trim();
             searchparam = SearchParam();
             startcount = ddlPages.SelectedIndex + 1;
 
