@@ -59,7 +59,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (EPayrollSession.ShowAllCompany != "1")
                 {
                     listboxCompany.Items.Remove(string.Empty);
-                    listboxCompany.DataBind();
                 }
             }
         }
@@ -129,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             #region Call UPDATE Audit Approval Setting in BLLayer
             try
             {
-                if (LtAuditApproval.Count > 0) 
+                if (LtAuditApproval.Count > 0 && this.Page.IsValid) 
                     objAudit.UpdateAuditApproval(LtAuditApproval, GetAccessToken());
                 if (this.Page.IsValid)
                 {
