@@ -673,8 +673,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     ddlPayGroupDropdown.DataSource = ds.Tables[0];
                     ddlPayGroupDropdown.DataBind();
                 }
-                if (ddlEmploymentType.SelectedValue == "MRRT")
-                    ddlPayGroupDropdown.SelectedValue = ddlPayGroupDropdown.Items.FindByValue("6.0DAYS") != null ? "6.0DAYS" : "";
+                if (ddlEmploymentType.SelectedValue == "MRRT" && ddlPayGroupDropdown.Items.FindByValue("6.0DAYS") != null)
+                    ddlPayGroupDropdown.SelectedValue = "6.0DAYS";
 
                 ds = null;
                 client.Close();
@@ -1480,7 +1480,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         ddlDivision.SelectedValue = ddlDivision.Items.FindByValue(Default_Div) != null ? Default_Div : "NONE";
                     }
                 }
-                if (txtIc.Text.Substring(0, 1) == "S" || txtIc.Text.Substring(0, 1) == "T")
+                if (txtIc.Text != string.Empty && (txtIc.Text.Substring(0, 1) == "S" || txtIc.Text.Substring(0, 1) == "T"))
                 {
                     ddlScheme.SelectedValue = "L";
                 }
