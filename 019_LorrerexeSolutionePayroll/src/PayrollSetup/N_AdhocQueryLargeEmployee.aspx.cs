@@ -440,6 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     break;
             }
 
+            ApplyRetrieveSelected();
             OpenDB();
             Search();
             CloseDB();
@@ -630,6 +631,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             searchparam = SearchParam();
 
             startcount = ddlPages.SelectedIndex + 1;
+            ApplyRetrieveSelected();
             OpenDB();
             BindDataEmployeeSearch();
             CloseDB();
@@ -665,6 +667,25 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             ViewState["rowcount"] = rowcount;
             BindDataEmployeeSearch();
+        }
+
+        private void ApplyRetrieveSelected()
+        {
+            if (checkedRetrieveSelected.Checked == true)
+            {
+                string str = hfSelectedEmpNo.Value;
+
+                if (str != string.Empty && str.Length > 1)
+                {
+                    str = str.Replace("'", "''").Replace("|", "','");
+                    if (chkApplyExclusive.Checked)
+                        str = GenerateSubQueryFromAdHocQueryExclude(ddlSearchCriterier.SelectedValue, str);
+                    else
+                        str = GenerateSubQueryFromAdHocQueryInclude(ddlSearchCriterier.SelectedValue, str);
+
+                    UQuery = UQuery + str;
+                }
+            }
         }
 
         protected string SearchParam()
@@ -765,6 +786,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
             psize = Convert.ToInt16(ddlPageSize.SelectedValue);
+            ApplyRetrieveSelected();
             OpenDB();
             Search();
             CloseDB();
