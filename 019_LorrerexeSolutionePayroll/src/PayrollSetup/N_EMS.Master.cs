@@ -83,7 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             get
             {
                 if (HttpContext.Current.Session["employeedata_session"] != null)
-                    return (DataTable)HttpContext.Current.Session["employeedata_session"];
+                    return HttpContext.Current.Session["employeedata_session"] as DataTable;
                 else
                     return null;
             }
@@ -528,7 +528,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 string sCheck = "";
                 string sVerify = "";
                 accesstoken = GetAccessToken();
-                if (EPayrollSession.sUserId.ToUpper() != "ADMIN")
+                if (EPayrollSession.sUserId.ToUpper() != "ADMIN" && EPayrollSession.sUserId.ToUpper() != "ADMINISTRATOR")
                 {
                     if (inputpassword.Value == string.Empty)
                     {
