@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -1214,7 +1214,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected void btnYes_Click(object sender, EventArgs e)
         {
-
+            if (!RestrictedUser())
+                return;
             string selectadd = ddlAddressSelector.SelectedValue;
             string localAddress = rdoLocalAddress.SelectedValue;
             IsPageRefresh = true;
