@@ -222,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -390,13 +390,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     Session["EmployerBankDt"] = dt;
                     txtEmployerBankAccount.Value = string.Empty;
 
-                    string sEmployerBankCode = ds.Tables[0].Rows[0]["ER_BANK_CODE"].ToString().Trim();
+                    string sEmployerBankCode = (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0) ? ds.Tables[0].Rows[0]["ER_BANK_CODE"].ToString().Trim() : string.Empty;
 
                     foreach (DataRow dr in dt.Rows)
                     {
                         string sAccNo = dr["ACCOUNT_NO"].ToString().Trim();
                         string sBankCode = dr["ER_BANK_CODE"].ToString().Trim();
-                        if (sBankCode == ds.Tables[0].Rows[0]["ER_BANK_CODE"].ToString().Trim())
+                        if (sBankCode == sEmployerBankCode)
                         {
                             txtEmployerBankAccount.Value = sAccNo;
                         }
@@ -640,6 +640,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         string currency = gvEmpBank.Rows[irow].Cells[9].Text.Trim();
                         string refno = gvEmpBank.Rows[irow].Cells[11].Text.Trim();
                         currency = currency.Replace("&nbsp;", "");
+                        refno = refno.Replace("&nbsp;", "");
 
                         TextBox txtbaccno = (TextBox)gvEmpBank.Rows[irow].FindControl("txtBankAccountNo");
 
@@ -881,6 +882,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         else if (ddlBANK.SelectedValue == "7302")
                         {
                             emp.Bank[0].Bank_ID = ddlBANK.SelectedValue;
+                            if (emp.Bank[0].Bank_Ac_No.Trim().Length < 4)
+                            {
+                                MsgBoxPayroll(Page, MessageIcon.Warning, "Bank account number is too short.");
+                                return;
+                            }
                             emp.Bank[0].Bank_Branch = "0" + emp.Bank[0].Bank_Ac_No.Trim().Substring(2, 2).Trim();
                         }
                         else if (ddlBANK.SelectedValue == "8712")
@@ -1157,6 +1163,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 dbconnect.ExecuteStoredProcedure("LORREVEX EMS_BANK_ITEMS", dtbl, parameters);
             else if (AutoGenerateBaranch == "1")
                 dbconnect.ExecuteStoredProcedure("Sp_EmpBank_BankIDGroupByList", dtbl, parameters);
+            dbconnect.CloseConnection();
             if (dtbl.Rows.Count > 0)
             {
                 ddlBANK.DataSource = dtbl;
@@ -1298,7 +1305,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             accesstoken.User.Role = EPayrollSession.sGroupId;
             return accesstoken;
         }
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         [System.Web.Script.Services.ScriptMethod]
         public static string GetEmployeeSearchID()
         {
@@ -1835,10 +1842,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         MsgBoxPayroll(Page, MessageIcon.Error, "Something went wrong. Please refresh the page.");
                         return false;
                     }
-                    if (hfBankID.Value.ToString().Trim().ToUpper() != txtBank.Text.Trim().ToUpper() ||
+                    if (hfBankID.Value.ToString().Trim().ToUpper() != txtBankId2.Text.Trim().ToUpper() ||
                         hfBranch.Value.ToString().ToUpper() !=
-                        txtBranch.Text.Trim().ToUpper() || hfAccount.Value.ToString().ToUpper().Trim() !=
-                        txtAccount.Text.ToUpper().Trim())
+                        txtBranch2.Text.Trim().ToUpper() || hfAccount.Value.ToString().ToUpper().Trim() !=
+                        txtAccount2.Text.ToUpper().Trim())
                     {
                         objBank.bFlag = true;
                     }
