@@ -50,9 +50,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
-                // The profile number is upper-cased but the selected ID is only trimmed, so the
-                // match is case-sensitive on the selected side.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // Both the profile number and the selected ID are trimmed and upper-cased, so the
+                // match ignores case.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
