@@ -127,7 +127,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         /// <summary>
         /// A restricted user may not act on the record whose number equals their own profile
-        /// employee no. The comparison upper-cases only the profile side.
+        /// employee no. The comparison upper-cases both sides.
         /// </summary>
         protected bool RestrictedUser()
         {
@@ -143,7 +143,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -1260,7 +1260,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
     
             empobj.No = txtEmployeeID.Text.Trim();
             empobj.Hireddate = string.IsNullOrEmpty(dtpHiredDateDetail.Text) ? new DateTime() : Convert.ToDateTime(dtpHiredDateDetail.Text);
-            empobj.OriginalHireddate = string.IsNullOrEmpty(dtpHiredDateDetail.Text) ? new DateTime() : Convert.ToDateTime(dtpHiredDateDetail.Text);
+            empobj.OriginalHireddate = string.IsNullOrEmpty(dtpOriginalHiredDate.Text) ? new DateTime() : Convert.ToDateTime(dtpOriginalHiredDate.Text);
             empobj.EmpName = txtFullName.Text.Trim();
             empobj.SurName = txtLastName.Text.Trim();
             empobj.MiddleName = txtMiddleName.Text.Trim();
@@ -2085,6 +2085,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             {
                 UpdateEmloyeeDetail(empObj);
 
+                if (hfEmpID.Value.Trim() != empObj.No.Trim())
+                    return tmpFlag = 2;
+
                 // A differing birth date is flagged so the service can react to a DOB change.
                 if (hidDob.Value != dtpDateofBirth.Text)
                 {
@@ -2673,8 +2676,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 ddlSpoken2.SelectedValue = ddlSpoken2.Items.FindByValue(empObj.Spoken2.Value) != null ? empObj.Spoken2.Value : "";
                 ddlSpoken3.SelectedValue = ddlSpoken3.Items.FindByValue(empObj.Spoken3.Value) != null ? empObj.Spoken3.Value : "";
                 ddlWritten1.SelectedValue = ddlWritten1.Items.FindByValue(empObj.Written1.Value) != null ? empObj.Written1.Value : "";
-                ddlWritten2.SelectedValue = ddlWritten2.Items.FindByValue(empObj.Written1.Value) != null ? empObj.Written2.Value : "";
-                ddlWritten3.SelectedValue = ddlWritten3.Items.FindByValue(empObj.Written1.Value) != null ? empObj.Written3.Value : "";
+                ddlWritten2.SelectedValue = ddlWritten2.Items.FindByValue(empObj.Written2.Value) != null ? empObj.Written2.Value : "";
+                ddlWritten3.SelectedValue = ddlWritten3.Items.FindByValue(empObj.Written3.Value) != null ? empObj.Written3.Value : "";
                 ddlHobby1.SelectedValue = ddlHobby1.Items.FindByValue(empObj.Hobby1.Value) != null ? empObj.Hobby1.Value : "";
                 ddlHobby2.SelectedValue = ddlHobby2.Items.FindByValue(empObj.Hobby2.Value) != null ? empObj.Hobby2.Value : "";
                 ddlHobby3.SelectedValue = ddlHobby3.Items.FindByValue(empObj.Hobby3.Value) != null ? empObj.Hobby3.Value : "";
@@ -3000,6 +3003,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     if (tmpFlag == 1)
                     {
                         this.JqueryMsgBox(this.Page, true, "Error", "EMS-Details", false);
+                        return;
                     }
                     else
                     {
@@ -3533,10 +3537,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 DateTime currentDate = DateTime.Now;
                 // The next birthday on or after today. Example: born 20/03/1960, today 01/06/2024
                 // gives 20/03/2025. Reason "3" returns blank.
-                DateTime dtBirthday = new DateTime(currentDate.Year, dateofBirth.Month, dateofBirth.Day);
-                if (dtBirthday < currentDate)
+                DateTime dtBirthday = dateofBirth.AddYears(currentDate.Year - dateofBirth.Year);
+                if (dtBirthday < currentDate.Date)
                 {
-                    dtBirthday = dtBirthday.AddYears(1);
+                    dtBirthday = dateofBirth.AddYears(currentDate.Year - dateofBirth.Year + 1);
                 }
 
                 return dtBirthday.ToShortDateString();
