@@ -865,7 +865,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 // Compares the user's own employee number with the selected one. A match blocks
                 // the change and resets the master buttons.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
