@@ -125,9 +125,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                // Only the profile number is upper-cased. An employee number stored in lower case
-                // will not match, and the block does not apply.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // Both sides are upper-cased, so the match ignores letter case.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -1140,7 +1139,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         string fieldID = lstFreeFFCode[i].CtlField.Trim();
                         string id = fieldID.Substring(fieldID.Length - 2);
                         DropDownList ddl = (DropDownList)mvFreeField.FindControl("ddlCode" + id);
-                        ddl.SelectedValue = lstFreeFFCode[i].FFCode;
+                        ddl.SelectedValue = ddl.Items.FindByValue(lstFreeFFCode[i].FFCode) != null ? lstFreeFFCode[i].FFCode : "";
                     }
                 }
             }
