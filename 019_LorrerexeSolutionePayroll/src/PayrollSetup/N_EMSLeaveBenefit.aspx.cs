@@ -59,9 +59,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                // Only the profile side is upper-cased; an employee ID in lower case would not
-                // match.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // Both sides are upper-cased so the comparison ignores letter case.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -431,7 +430,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             // With no leave history the first record must be New: the action code is forced to N
             // and locked, and the effective date defaults to the hire date.
-            if (gvLeave.Rows.Count == 0)
+            if (rdoListLeaveBenefit.SelectedValue == "L" && gvLeave.Rows.Count == 0)
             {
                 ddlActionCode.SelectedValue = "N";
                 ddlActionCode.Enabled = false;
@@ -450,7 +449,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
             // Unlike the leave branch, the action code is not locked here when the benefit history
             // is empty.
-            if (gvBenefit.Rows.Count == 0)
+            if (rdoListLeaveBenefit.SelectedValue != "L" && gvBenefit.Rows.Count == 0)
             {
                 ddlActionCode.SelectedValue = "N";
                 if (EPayrollSession.ShowDropdownList == "F")
