@@ -139,7 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 // The employee is read from the text box or the dropdown, the same way as in Save
                 // and GetData, so this check compares against the employee being saved.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     // Cleared so PreRender reloads the record from the backend and the edited
                     // values are not left on screen.
@@ -268,6 +268,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             // same request.
             IsPageRefresh = true;
             GetOneEmpMisc();
+            LoadFundLevy();
         }
 
         #endregion
@@ -608,6 +609,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 ddlExcudeSDFFundContribute.SelectedValue = objEmp.EmpMisc.No_sdf.Trim();
             if (ddlUnionWorker.Items.FindByValue(objEmp.Nk_no.Trim()) != null)
                 ddlUnionWorker.SelectedValue = objEmp.Nk_no.Trim();
+            if (ViewState["SchemeAText"] != null && ddlMediSaveScheme.Items.FindByValue("A") == null)
+            {
+                ddlMediSaveScheme.Items.Insert((int)ViewState["SchemeAIndex"], new ListItem((string)ViewState["SchemeAText"], "A"));
+                lblMediSaveScheme.Text = (string)ViewState["SchemeLabel"];
+            }
             if (ddlMediSaveScheme.Items.FindByValue(objEmp.Fund_class.Trim()) != null)
                 ddlMediSaveScheme.SelectedValue = objEmp.Fund_class.Trim();
             if (ddlCPFIndicator.Items.FindByValue(objEmp.IS_SOCSO_OLD.Trim()) != null)
@@ -638,6 +644,13 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             // this request's list. This runs after the selection above has been applied.
             if (objEmp.FundInitial == "3")
             {
+                ListItem itemA = ddlMediSaveScheme.Items.FindByValue("A");
+                if (itemA != null)
+                {
+                    ViewState["SchemeLabel"] = lblMediSaveScheme.Text;
+                    ViewState["SchemeAText"] = itemA.Text;
+                    ViewState["SchemeAIndex"] = ddlMediSaveScheme.Items.IndexOf(itemA);
+                }
                 lblMediSaveScheme.Text = "PMBS Scheme";
                 ddlMediSaveScheme.Items.Remove(ddlMediSaveScheme.Items.FindByValue("A"));
             }
