@@ -305,6 +305,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                             blankAllowDaily = "F";
                             return false;
                         }
+                        MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, ex.Message, false, null);
+                        return false;
                     }
                 }
                 if (blankAllowDaily != "F")
