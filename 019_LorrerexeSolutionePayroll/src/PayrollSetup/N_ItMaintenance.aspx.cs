@@ -124,11 +124,11 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             // The lookup uses the dropdown's current selection, not the EmpNo argument.
             DataSet dsempDataitMaintence = employeebalproxy.GetEmpInfoForItMaintanceByEmpNo(ddlEmployee.SelectedValue, accesstoken);
 
-            if (dsempDataitMaintence != null && dsempDataitMaintence.Tables.Count > 0)
+            if (dsempDataitMaintence != null && dsempDataitMaintence.Tables.Count > 0 && dsempDataitMaintence.Tables[0].Rows.Count > 0)
             {
                 DataTable dtempdata = dsempDataitMaintence.Tables[0];
 
-                // Assumes at least one row whenever a table comes back.
+                // At least one row is present here.
                 txtCompany.Text = dtempdata.Rows[0]["COMPANYNAME"].ToString().Trim();
                 txtDeparment.Text = dtempdata.Rows[0]["DEPARTMENT"].ToString().Trim();
                 txtADID.Text = dtempdata.Rows[0]["WIN_ID"].ToString().Trim();
