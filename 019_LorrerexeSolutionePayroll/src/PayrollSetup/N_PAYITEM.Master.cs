@@ -787,7 +787,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     ResetBG(i);
                 }
-                hdate = Convert.ToDateTime(hdate).Month.ToString().PadLeft(2, '0') + Convert.ToDateTime(hdate).Year.ToString();
+                else
+                    hdate = Convert.ToDateTime(hdate).Month.ToString().PadLeft(2, '0') + Convert.ToDateTime(hdate).Year.ToString();
 
                 if ((period_str == hdate && tstatus != "TD" && tstatus != "RE"))
                 {
