@@ -158,9 +158,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.txtEmpID_Master.Text;
                 else
                     empID = Master.ddlEmp_Master.SelectedValue;
-                // The profile number is upper-cased before the compare, but the selected ID is
-                // only trimmed.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // The profile number and the selected ID are both upper-cased before the compare.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -713,7 +712,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         }
 
                     }
-                    else
+                    if (txtSRNRIC.Text.Length == 0 || (txtSRNRIC.Text.Substring(0, 1) != "S" && txtSRNRIC.Text.Substring(0, 1) != "T"))
                     {
                         if (hfCpfFundLevy.Value.Trim().ToUpper() == "CLASS1" || hfCpfFundLevy.Value.Trim().ToUpper() == "PR" || hfCpfFundLevy.Value.Trim().ToUpper() == "PR_ER")
                         {
