@@ -330,7 +330,16 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                     TextBox txtAmount = (TextBox)gvTDetail.Rows[i].FindControl("txtAmount");
                     if (txtAmount.Text != string.Empty)
-                        HBO.AMOUNT = Convert.ToDouble(txtAmount.Text);
+                    {
+                        double amount;
+                        if (!double.TryParse(txtAmount.Text, out amount))
+                        {
+                            MsgBoxPayroll(Page, MessageIcon.Error, "Invalid Data. Please check.<br><br><br><br>" + HBO.ALLOW_CODE + " - Amount is not a valid number.", false, null);
+                            objHBAL.Close();
+                            return;
+                        }
+                        HBO.AMOUNT = amount;
+                    }
 
                     // Period, year and cycle come from the login session, not the page. The same
                     // grid saved under a different session period is stored against that period.
