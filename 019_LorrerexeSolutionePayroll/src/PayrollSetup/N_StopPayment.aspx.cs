@@ -76,9 +76,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
-                // Only the profile side is upper-cased, so an ID typed in lower case will not
-                // match and is not blocked.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // Both sides are upper-cased, so an ID typed in lower case still matches and is
+                // blocked.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     // Left false so PreRender still reloads the stored record and the denied edits
                     // are replaced on screen.
