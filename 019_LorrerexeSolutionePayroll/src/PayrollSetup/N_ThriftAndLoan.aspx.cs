@@ -57,9 +57,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 else
                     empID = Master.ddlEmp_Master.SelectedValue;
 
-                // Only the profile number is upper-cased, so an employee ID typed in lower case in
-                // the text box will not match here.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                // Both sides are upper-cased, so an employee ID typed in lower case in the text box
+                // still matches here.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     // Clearing the flag lets Page_PreRender rebind and reload the data, which
                     // drops the values the user typed.
@@ -311,6 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     AllowBAL_Client.InsertThrifAndLoan(AllowanceCriteria, accesstoken);
                 }
+                JqueryMsgBox(this.Page, true, MsgBoxMessageType.Update, "PAYITEM-THRIFT AND LOAN");
 
                
             }
@@ -320,9 +321,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
             
 
-            // This success message is shown even when the catch block above has already reported
-            // an error.
-            JqueryMsgBox(this.Page, true, MsgBoxMessageType.Update, "PAYITEM-THRIFT AND LOAN");
             if (Page.IsValid) SetDirtyOff();
 
             Session_old_object = null;
