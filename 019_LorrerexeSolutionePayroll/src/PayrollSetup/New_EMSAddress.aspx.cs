@@ -61,6 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         private int ec2Address;
         private int otherAddress;
         private DataTable dtUserAccess;
+        private bool blnDeleteFailed;
         #endregion
 
         #region " Control Events"
@@ -275,6 +276,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         btnAddSave.Visible = false;
                         btnAddCancel.Visible = false;
                         chkCopySpousAddress.Enabled = false;
+                        chkCopyEc2.Enabled = false;
                     }
                 }
             }
@@ -1371,7 +1373,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         /// <returns></returns>
         protected bool RestrictedUser()
         {
-            if ((Lorrerex.eSolution.ePayroll.EPayrollSession.sIsResUser == "Y") && (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim()))
+            if ((Lorrerex.eSolution.ePayroll.EPayrollSession.sIsResUser == "Y") && (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper()))
             {
                 MsgBoxPayroll(Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Warning, "Modify Record is denied by access control.", false);
                 return false;
@@ -1844,6 +1846,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     if (!blnReturn || !blnReturn1)
                     {
                         MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                        DbConn.TransRollback();
+                        base.CloseDB();
                         return;
                     }
                     GetSpAdd();
@@ -1939,6 +1943,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     if (!blnReturn || !blnReturn1)
                     {
                         MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                        DbConn.TransRollback();
+                        base.CloseDB();
                         return;
                     }
                     GetEc1Add();
@@ -1953,6 +1959,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             }
 
             DeleteAddressType();
+            if (blnDeleteFailed)
+            {
+                return;
+            }
             IrasAddressSelector();
             AuditUpdateAddress();
 
@@ -1966,6 +1976,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         private void DeleteAddressType()
         {
+            blnDeleteFailed = false;
             if (rdoFormatted.Checked == true)
             {
                 Dictionary<string, object> mapDataSetUnFormat = new Dictionary<string, object>();
@@ -1975,6 +1986,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (!adtEmp.DeleteAddress(ref DbConn, true, mapDataSetUnFormat))
                 {
                     MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                    blnDeleteFailed = true;
                     DbConn.TransRollback();
                     base.CloseDB();
                     return;
@@ -1988,6 +2000,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (!adtEmp.DeleteAddress(ref DbConn, true, mapDataSetFormat))
                 {
                     MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                    blnDeleteFailed = true;
                     DbConn.TransRollback();
                     base.CloseDB();
                     return;
