@@ -129,6 +129,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     ddlEmployeeID.SelectedValue = empID;
                     ddlEmployeeName.SelectedValue = empID;
                 }
+                else if (string.IsNullOrEmpty(empID))
+                    empID = ddlEmployeeID.SelectedValue;
 
                 if (empID == null || empID == string.Empty)
                 {
@@ -224,7 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected bool RestrictedUser()
         {
-            if ((EPayrollSession.sIsResUser == "Y") && (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim()))
+            if ((EPayrollSession.sIsResUser == "Y") && (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper()))
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false);
                 return false;
@@ -273,7 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     sortedView.Sort = "EMP_NO";
                     dtTemp = sortedView.ToTable();
                 }
-                if (dtTemp.Rows.Count > 0)
+                if (dtTemp != null && dtTemp.Rows.Count > 0)
                 {
                     //Manage empIDSelected
                     if (Session["empIDSelected"] != null)
@@ -340,11 +342,17 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
             }
         }
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         [System.Web.Script.Services.ScriptMethod]
         public static string GetEmployeeSearchID(string xQuery, string uQuery, string startdate, string enddate, string loginyear)
         {
             string tableName = string.Empty;
+
+            EPayrollToken epayrollToken = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+            if (HttpContext.Current.Session["LoginToken"] == null || epayrollToken == null)
+                return string.Empty;
+            xQuery = epayrollToken.XQuery;
+            uQuery = new EMSGlobal().EmsGlobalQuery();
 
             string empNoList = EMSGlobal.GetEmployeeSearchID(xQuery, uQuery, startdate, enddate, loginyear);
             return empNoList;
