@@ -636,7 +636,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     //Modify Record Deny
                     Master.DisableAndEnable(true, "");
@@ -717,6 +717,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         [System.Web.Services.WebMethod()]
         public static string SaveEmpChild(Dictionary<string, object> param)
         {
+            if (IsOwnRecordDenied(param)) throw new InvalidOperationException("Modify Record is denied by access control.");
             Dictionary<string, object> paramYear = new Dictionary<string, object>();
             paramYear.Add("LoginYear", LoginSession.Year);
             decimal A100 = !string.IsNullOrEmpty(param["ChildA100"].ToString()) ? decimal.Parse((param["ChildA100"].ToString())) : decimal.Zero;
@@ -756,6 +757,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         [System.Web.Services.WebMethod()]
         public static string UpdateEmpChild(Dictionary<string, object> param)
         {
+            if (IsOwnRecordDenied(param)) throw new InvalidOperationException("Modify Record is denied by access control.");
             Dictionary<string, object> paramYear = new Dictionary<string, object>();
             paramYear.Add("LoginYear", param["PERIOD"].ToString().Substring(0, 4));
             decimal A100 = !string.IsNullOrEmpty(param["ChildA100"].ToString()) ? decimal.Parse((param["ChildA100"].ToString())) : decimal.Zero;
@@ -793,6 +795,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         [System.Web.Services.WebMethod()]
         public static string DeleteEmpChild(Dictionary<string, object> param)
         {
+            if (IsOwnRecordDenied(param)) throw new InvalidOperationException("Modify Record is denied by access control.");
             AccessTokenDB AT = new AccessTokenDB();
             AT.SqlServer = EPayrollSession.SqlServerName;
             AT.CompanyKey = LoginSession.Company;
@@ -818,6 +821,14 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             code.UpdateDepChildToEmpPayItem(param, AT);
 
             return childrenEligible + Child.ToString();
+        }
+
+        private static bool IsOwnRecordDenied(Dictionary<string, object> param)
+        {
+            object emp;
+            return EPayrollSession.sIsResUser == "Y" && param != null
+                && param.TryGetValue("EMP_NO", out emp) && emp != null
+                && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == emp.ToString().Trim().ToUpper();
         }
 
         #endregion
