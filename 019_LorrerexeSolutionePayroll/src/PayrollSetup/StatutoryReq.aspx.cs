@@ -388,7 +388,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         {
             if (EPayrollSession.sIsResUser == "Y")
             {
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;
@@ -1221,7 +1221,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     this.txtEmployerCPFAc.Text = aSearchResult["EMPLOYER_CPF_REF"].ToString().Trim(); // Employer CPF ACCOUNT
                     // The dropdown is set from the stored employer account. The text box copy
                     // keeps the raw value even when the dropdown has no matching item.
-                    if (txtEmployerCPFAc.Text.Trim() != string.Empty)
+                    if (txtEmployerCPFAc.Text.Trim() != string.Empty && this.ddlEmployerCPFAc.Items.FindByValue(txtEmployerCPFAc.Text) != null)
                     {
                         this.ddlEmployerCPFAc.SelectedValue = txtEmployerCPFAc.Text;
                     }
@@ -1410,10 +1410,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
                 else
                 {
-                    // For any other levy the FIN box supplies NEW_IC. E_PASS is filled from the
+                    // For any other levy the visible ID box supplies NEW_IC. E_PASS is filled from the
                     // FIN only while the loaded E_PASS was blank, so an existing E_PASS is never
                     // overwritten here.
-                    htTemp.Add("NEW_IC", txtFinNo.Text.Trim());
+                    htTemp.Add("NEW_IC", txtSRNRIC.Visible ? txtSRNRIC.Text.Trim() : txtFinNo.Text.Trim());
                     if (hfIcNumber.Value.Trim() == string.Empty)
                     {
                         htTemp.Add("E_PASS", txtFinNo.Text.Trim());
@@ -1512,7 +1512,12 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         if (txtSRNRIC.Text.Substring(0, 1) == "S" || txtSRNRIC.Text.Substring(0, 1) == "T")
                         {
                             // GetFundAccNumber requires at least 9 characters. A shorter S- or
-                            // T-prefixed NRIC throws here, and the catch below rolls back.
+                            // T-prefixed NRIC is refused before the call.
+                            if (txtSRNRIC.Text.Length < 9)
+                            {
+                                MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Invalid NRIC number.");
+                                return;
+                            }
                             txtFundAccNo.Text = GetFundAccNumber(txtSRNRIC.Text);
                             htTemp.Add("FUND_AC_NO", txtFundAccNo.Text.Trim());
                         }
@@ -1586,7 +1591,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 htTemp.Add("IR21", this.ddlSRIR21Indicator.SelectedValue);
 
                 // EMPMISC
-                adtEmp.UpdateEmpMisc(ref this.DbConn, true, htTemp, htCond);
+                isSuccess = adtEmp.UpdateEmpMisc(ref this.DbConn, true, htTemp, htCond);
                 
                 // END - IR21
 
@@ -1922,7 +1927,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             // An empty FIN box counts as valid, so employees without a FIN can still be saved. The
             // value is upper-cased and trimmed first, so a lower-case prefix such as "f" is still
             // accepted.
-            if (this.txtFinNo.Text != string.Empty)
+            if (this.txtFinNo.Visible && this.txtFinNo.Text != string.Empty)
             {
                 fin = this.txtFinNo.Text.ToUpper().Trim();
                 result = ValidFIN(fin);
