@@ -115,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -992,7 +992,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             empobj.EItem.EmpOldNo = hfOldEmpNo.Value;
             empobj.EItem.EmpNo = txtEmployeeID.Text;
             empobj.EItem.Hireddate = string.IsNullOrEmpty(dtpHiredDateDetail.Text) ? default(DateTime) : Convert.ToDateTime(dtpHiredDateDetail.Text);
-            empobj.EItem.OriginalHireddate = string.IsNullOrEmpty(dtpHiredDateDetail.Text) ? default(DateTime) : Convert.ToDateTime(dtpHiredDateDetail.Text);
+            empobj.EItem.OriginalHireddate = string.IsNullOrEmpty(dtpOriginalHiredDate.Text) ? default(DateTime) : Convert.ToDateTime(dtpOriginalHiredDate.Text);
 
             empobj.EItem.EmpName = txtFullName.Text;
             empobj.EItem.SurName = txtLastName.Text;
@@ -1129,7 +1129,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             empobj.LastupdateDate = DateTime.Now;
             #endregion
 
-            if (hfIsCopy.Value == "")
+            // A copy is inserted through the same add call (no copy service here), so it takes
+            // the new employee's defaults too.
             {
                 empobj.TerminationStatus = "AC";
                 empobj.BatchGroup = "DEFAULT";
@@ -1178,7 +1179,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             empobj.Year = ProjectStartYear().ToString();
 
-            if (hfIsCopy.Value != "1")
             {
                 try
                 {
