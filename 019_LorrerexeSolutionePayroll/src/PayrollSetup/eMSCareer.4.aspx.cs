@@ -83,6 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         string sDefaultSetMsg = "";
         string sAlreadyProcess = "";
         string msg = "";
+        bool bPayGroupStepFailed = false;
         EmployeeAdapter adtEmp = new EmployeeAdapter();
         EMSGlobal adtEmsGlobal = new EMSGlobal();
         CompanyAdapter adtComp = new CompanyAdapter();
@@ -403,16 +404,16 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 dtPayGroup = null;
                 IsPayGroup = adtEmp.getPayGroupMasterByPayGroupAndYear(ref DbConn, "dtPayGroupMaster", sCatPayGroup, sYear.ToInt());
+                if (!IsPayGroup)
+                {
+                    bPayGroupStepFailed = true;
+                    MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
+                    CloseDB();
+                    return;
+                }
                 if (DbConn.dbDataSet.Tables["dtPayGroupMaster"] != null && DbConn.dbDataSet.Tables["dtPayGroupMaster"].Rows.Count > 0)
                 {
                     DataRow dr = DbConn.dbDataSet.Tables["dtPayGroupMaster"].Rows[0];
-
-                    if (!IsPayGroup)
-                    {
-                        MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
-                        CloseDB();
-                        return;
-                    }
 
                     dailyRateFormula = dr["DAILYRATEFORMULA"].ToString().Trim();
                     nplDailyFormula = dr["NPLFORMULA"].ToString().Trim();
@@ -451,6 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             updateProfile.Add("DAY_WORK_PERWEEK", dayWorkperWeek);
             if (!adtEmp.UpdateEmpProfile(ref DbConn, true, updateProfile, whereProfile))
             {
+                bPayGroupStepFailed = true;
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
                 CloseDB();
                 return;
@@ -537,8 +539,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         // This must run before UpdateEmployeePayGroup, because it fills the
                         // formulas, hours, days and date range that the update writes.
                         getPayGroupMasterByPayGroup();
+                        if (bPayGroupStepFailed) return;
 
                         UpdateEmployeePayGroup();
+                        if (bPayGroupStepFailed) return;
                         UpdateCareer();
 
                         if (!CheckEmployeePayGroupDetails())
@@ -618,7 +622,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 if (dtEmpPayGroup.Rows.Count < 1)
                 {
                     setEmployeePayGroupDetails();
-                    return true;
+                    return !bPayGroupStepFailed;
                 }
                 string payGroupValue = dtEmpPayGroup.Rows[0]["PAYGROUP"].ToString().Trim();
                 int payGroupYear = Convert.ToInt32(dtEmpPayGroup.Rows[0]["YEAR"]);
@@ -644,7 +648,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 // Inserting after the delete keeps one set of week rows per employee, group and
                 // year.
                 setEmployeePayGroupDetails();
-                return true;
+                return !bPayGroupStepFailed;
             }
             catch (Exception ex)
             {
@@ -663,6 +667,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
             if (!PayGroup)
             {
+                bPayGroupStepFailed = true;
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
                 CloseDB();
                 return;
@@ -705,6 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
                 if (!PayGroupDetails)
                 {
+                    bPayGroupStepFailed = true;
                     MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg, false);
                     CloseDB();
                     return;
