@@ -252,7 +252,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         }
         protected bool RestrictedUser()
         {
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                 return false;
@@ -662,7 +662,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 int intEfYr = Convert.ToDateTime(dv[i]["PAY_EFFECTIVE_DATE"]).Year;
                 int effCYear2 = Convert.ToInt32(intEfYr + intEfMth.ToString().PadLeft(2, '0'));
 
-                if (CurYear >= intEfYr)
+                if (Curmonth >= effCYear2)
                 {
                     basicsalary = dv[i]["OLD_SALARY"].ToString() == "" ? 0 : Convert.ToDouble(dv[i]["OLD_SALARY"].ToString().Trim());
                     newsalary = dv[i]["NEW_SALARY"].ToString() == "" ? 0 : Convert.ToDouble(dv[i]["NEW_SALARY"].ToString().Trim());
@@ -1157,7 +1157,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
             if (ddlNPLDailyFormula.SelectedValue == "12" || ddlDailyRateFormula.SelectedValue == "12")
             {
                 EmployeeAdapter adtEmpUserDay = new EmployeeAdapter();
-                dDailyRateUserDays = adtEmpUserDay.GetUserDefinedDays(ref DbConn, txtEmployeeIDSearch.Text, EPayrollSession.Country);
+                dDailyRateUserDays = adtEmpUserDay.GetUserDefinedDays(ref DbConn, empID, EPayrollSession.Country);
             }
 
             int iDailyRateFormula = (ddlDailyRateFormula.SelectedValue.Trim() == string.Empty) ? 2 : Convert.ToInt16(ddlDailyRateFormula.SelectedValue);
@@ -1168,7 +1168,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
 
         protected double GetHourlyRate()
         {
-            return new COMPUTATIONS(empID, sCycle, sPeriod, DbConn.dbConn, DbConn.dbTrans).GetEmployeeHourlyRate(newsalary, "BASIC", 12, Convert.ToDouble(txtHrWorkYr.Text), dHrsWorkPerDay, 0);
+            double dHrWorkYr = string.IsNullOrEmpty(txtHrWorkYr.Text.Trim()) ? dHoursWorkPerYear : Convert.ToDouble(txtHrWorkYr.Text);
+            return new COMPUTATIONS(empID, sCycle, sPeriod, DbConn.dbConn, DbConn.dbTrans).GetEmployeeHourlyRate(newsalary, "BASIC", 12, dHrWorkYr, dHrsWorkPerDay, 0);
         }
 
         protected void btnHidden_Click(object sender, EventArgs e)
