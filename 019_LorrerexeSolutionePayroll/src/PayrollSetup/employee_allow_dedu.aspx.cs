@@ -353,7 +353,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
                 // A restricted user may not modify the record whose employee number equals their
                 // own profile number.
-                if ((EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim()))
+                if ((EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper()))
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true, "");
@@ -695,6 +695,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                     GetProRateCodeBackColor(dt);
                     // The record shown is read from the selectedIndex parameter, not from the
                     // grid's SelectedIndex. They differ when paging reset the grid to row 0.
+                    if (selectedIndex < 0 || selectedIndex >= gvEmpAllowDedu.Rows.Count) { selectedIndex = 0; gvEmpAllowDedu.SelectedIndex = 0; }
                     int ID = Convert.ToInt32(gvEmpAllowDedu.DataKeys[selectedIndex].Values[0]);
 
                     if (dt != null && dt.Rows.Count > 0)
