@@ -187,6 +187,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             }
             gvBackPay_DataBind();
             ClearControls();
+            btnAddBackPay.Text = "Save";
             CloseDB();
             JqueryMsgBox(Page, true, EPayrollBasePage.MsgBoxMessageType.Delete, "BACK PAY", false);
         }
