@@ -342,7 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             // Enterprise logins also pass the cycle to the top frame; year and month go unquoted,
             // so they reach the script as numbers.
-            if (((LoginToken)this.Page.Session["LoginToken"]).Enterprise == "1")
+            if (this.Page.Session["LoginToken"] != null && ((LoginToken)this.Page.Session["LoginToken"]).Enterprise == "1")
                 ScriptManager.RegisterClientScriptBlock(btn, GetType(), "BlockName", "refreshTopFrameValues2(" + year + "," + month + ",'" + cycle + "')", true);
             else
                 ScriptManager.RegisterClientScriptBlock(btn, GetType(), "BlockName", "refreshTopFrameValues(" + year + "," + month + ")", true);
