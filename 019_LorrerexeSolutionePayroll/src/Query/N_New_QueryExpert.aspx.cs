@@ -1645,12 +1645,14 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected FlexCel.Core.ExcelFile CreateReport()
         {
             ReportCodeM rptCodeM = new ReportCodeM();
+            ReportMainBALClient rptMainBAL = new ReportMainBALClient();
 
-            rptCodeM.QUERYSTRING = hfQueryString.Value.Trim() + EMSGlobal.UserQuery();
             rptCodeM.REPORTID = Convert.ToInt32(ddlExistedReport.SelectedValue);
             rptCodeM.PERIOD = LoginSession.Period;
+            rptCodeM.USERID = sUserId;
+            rptCodeM.QUERY_TYPE = sQueryType;
+            rptCodeM.QUERYSTRING = rptMainBAL.QueryString(rptCodeM, accesstoken).Trim() + EMSGlobal.UserQuery();
             sQueryParam = ddlExistedReport.SelectedItem.Text.ToString().Trim();
-            ReportMainBALClient rptMainBAL = new ReportMainBALClient();
 
             DataSet ds = rptMainBAL.LoadQueryResult(rptCodeM, accesstoken);
             try
