@@ -1192,7 +1192,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             for (int i = 0; i < list.Count; i++)
             {
-                strscript = strscript + " { value : \"" + list[i].Code.Trim() + "\" , label: \"" + list[i].Code.Trim().ToUpper() + " [" + list[i].Desc.Trim().ToUpper() + "]\" } ";
+                strscript = strscript + " { value : \"" + HttpUtility.JavaScriptStringEncode(list[i].Code.Trim()) + "\" , label: \"" + HttpUtility.JavaScriptStringEncode(list[i].Code.Trim().ToUpper()) + " [" + HttpUtility.JavaScriptStringEncode(list[i].Desc.Trim().ToUpper()) + "]\" } ";
                 if (i == list.Count - 1)
                 {
 
@@ -1238,7 +1238,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             for (int i = 0; i < list.Count; i++)
             {
-                strscript = strscript + " { value : \"" + list[i].Desc.Trim() + "\" , label: \"" + list[i].Desc.Trim().ToUpper() + " [" + list[i].Code.Trim().ToUpper() + "]\" } ";
+                strscript = strscript + " { value : \"" + HttpUtility.JavaScriptStringEncode(list[i].Desc.Trim()) + "\" , label: \"" + HttpUtility.JavaScriptStringEncode(list[i].Desc.Trim().ToUpper()) + " [" + HttpUtility.JavaScriptStringEncode(list[i].Code.Trim().ToUpper()) + "]\" } ";
                 if (i == list.Count - 1)
                 {
 
