@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected void btnSaveReport_Click(object sender, System.EventArgs e)
         {
             if (lblRptID.Text.ToString().Trim() == "") return;
-            if (!PreValidationCheck() && !PreValidationCheckCol()) return;
+            if (!PreValidationCheck() || !PreValidationCheckCol()) return;
             ReportWriterProfileItem profile = new ReportWriterProfileItem();
             profile.sCountryCode = sCountryCode;
             profile.ReportId = Convert.ToInt32(lblRptID.Text.ToString());
@@ -251,7 +251,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             // find position
             int iLine = Convert.ToInt32(lblLine.Text.ToString());
             TextBox txt = (TextBox)GridView3.Rows[iLine].FindControl("txtCycle");
-            txt.Text = sCheck + sCycle;
+            txt.Text = sCheck;
         }
         #endregion
 
@@ -278,7 +278,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             if (iRowIndex == 0) return;
 
             // get current field id
-            TextBox txt1 = (TextBox)GridView3.Rows[GridView3.SelectedIndex].FindControl("txtFieldID");
+            TextBox txt1 = (TextBox)GridView3.Rows[iRowIndex].FindControl("txtFieldID");
             // A missing or blank field ID becomes -1, which is passed on as the column to move.
             int ColumnId = Convert.ToInt32(txt1 != null && !(string.IsNullOrEmpty(txt1.Text)) ? txt1.Text : "-1");
 
@@ -304,7 +304,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             // The moved column now sits one row higher; it is highlighted so the user can follow
             // it, e.g. row 3 moves to row 2.
             GridView3.Rows[iRowIndex - 1].BackColor = System.Drawing.Color.Orange;
-            GridView3.SelectedIndex = GridView3.SelectedIndex - 1;
+            GridView3.SelectedIndex = iRowIndex - 1;
         }
 
         protected void btnReSort_Click(object sender, System.EventArgs e)
@@ -406,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
             base.OpenDB();
             // get current field id
-            TextBox txt1 = (TextBox)GridView3.Rows[GridView3.SelectedIndex].FindControl("txtFieldID");
+            TextBox txt1 = (TextBox)GridView3.Rows[iRowIndex].FindControl("txtFieldID");
             int ColumnId = Convert.ToInt32(txt1 != null && !(string.IsNullOrEmpty(txt1.Text)) ? txt1.Text : "-1");
 
             // A column already holding the highest ID is the last one and cannot move down.
@@ -424,7 +424,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             // The moved column now sits one row lower, e.g. row 2 moves to row 3; it is
             // highlighted after rebinding for the same reason as in btnUp_Click.
             GridView3.Rows[iRowIndex + 1].BackColor = System.Drawing.Color.Orange;
-            GridView3.SelectedIndex = GridView3.SelectedIndex + 1;
+            GridView3.SelectedIndex = iRowIndex + 1;
         }
 
         #endregion
