@@ -399,9 +399,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         {
                             // Keeps one row for each pair of employee number and allowance code.
                             var relevantRows = dtRawData.AsEnumerable()
-                                    .OrderByDescending(row => sFilteredDateCol)
+                                    .OrderByDescending(row => row.IsNull(sFilteredDateCol) ? null : row[sFilteredDateCol])
                                     .GroupBy(row => new { EMPNO = row["EMP_NO"].ToString(), ALLOW = row["ALLOW_CODE"].ToString() })
-                                    .Select(group => group.Last())
+                                    .Select(group => group.First())
                                     .ToList();
 
                             //Build a new table that contains the selected rows
@@ -432,9 +432,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
                             // Same rule as the allowance filter. Here the key is employee code and
                             // insurance code, since this table uses EMP_CODE.
                             var relevantRows = dtRawData.AsEnumerable()
-                                    .OrderByDescending(row => sFilteredDateCol)
+                                    .OrderByDescending(row => row.IsNull(sFilteredDateCol) ? null : row[sFilteredDateCol])
                                     .GroupBy(row => new { EMPNO = row["EMP_CODE"].ToString(), INSURAN = row["INSURANCE_CODE"].ToString() })
-                                    .Select(group => group.Last())
+                                    .Select(group => group.First())
                                     .ToList();
 
                             //Build a new table that contains the selected rows
