@@ -330,20 +330,23 @@ namespace Lorrerex.eSolution.ePayroll.Query
         }
 
         /// <summary>
-        /// Writes the chosen format straight into the working table. It indexes TempTable by grid
-        /// row index, so it relies on the table's row order matching the grid's displayed order.
+        /// Writes the chosen format straight into the working table. It finds the row through the
+        /// view sorted by Sort, whose order matches the grid's displayed order.
         /// </summary>
         protected void ddlgv2Format_SelectedIndexChanged(object sender, EventArgs e)
         {
             DropDownList ddl = sender as DropDownList;
             GridViewRow gr = ddl.Parent.Parent as GridViewRow;
 
-            TempTable.Rows[gr.RowIndex]["CodeFlag"] = ddl.SelectedValue;
+            DataView dv = TempTable.DefaultView;
+            dv.Sort = "Sort";
+            dv[gr.RowIndex].Row["CodeFlag"] = ddl.SelectedValue;
         }
 
         /// <summary>
         /// Copies the detail popup's values back into the chosen grid row and into TempTable. The
-        /// hidden field holds a 1-based position, so 3 addresses grid row 2 and TempTable row 2.
+        /// hidden field holds a 1-based position, so 3 addresses grid row 2 and row 2 of TempTable
+        /// sorted by Sort.
         /// </summary>
         protected void btngv2Save_Click(object sender, EventArgs e)
         {
@@ -363,13 +366,15 @@ namespace Lorrerex.eSolution.ePayroll.Query
             txtCycle.Text = RetrieveCycles();
             ddlFormat.SelectedValue = ddlpnlFormat.SelectedValue;
 
-            // TempTable is indexed by the same position as the grid, so this again assumes the
-            // table rows are in displayed order.
-            TempTable.Rows[iIndex]["Heading"] = txtpnlDetailHeader.Text;
-            TempTable.Rows[iIndex]["Description"] = txtpnlDetailDescription.Text;
-            TempTable.Rows[iIndex]["Width"] = txtpnlWidth.Text;
-            TempTable.Rows[iIndex]["Cycle"] = txtCycle.Text;
-            TempTable.Rows[iIndex]["CodeFlag"] = ddlpnlFormat.SelectedValue;
+            // TempTable is read through the view sorted by Sort, the same order as the grid.
+            DataView dv = TempTable.DefaultView;
+            dv.Sort = "Sort";
+            DataRow dr = dv[iIndex].Row;
+            dr["Heading"] = txtpnlDetailHeader.Text;
+            dr["Description"] = txtpnlDetailDescription.Text;
+            dr["Width"] = txtpnlWidth.Text;
+            dr["Cycle"] = txtCycle.Text;
+            dr["CodeFlag"] = ddlpnlFormat.SelectedValue;
 
         }
 
@@ -1174,7 +1179,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 record.GrandTotal = chbGrandTotal.Checked.ToString();
                 record.IncludeZero = chkIncludeZero.Checked ? "1" : "0";
                 record.Period = " FOR PERIOD " + recordPeriod.MonthName.Trim();
-                record.ReportTitle = labSelectedReportName.Text;
+                record.ReportTitle = HttpUtility.HtmlDecode(labSelectedReportName.Text);
                 record.ExcludeExportHeader = chkExcludeHeadTextEx.Checked ? "1" : "0";
                 record.RetrieveLatestCareer = chkRetrieveLatestCareer.Checked ? "1" : "0";
                 // The resignation choices are combined in the order CM, CY, PY. Month plus Past
@@ -1288,20 +1293,26 @@ namespace Lorrerex.eSolution.ePayroll.Query
         {
             ReportWriterBALClient bal = new ReportWriterBALClient();
             ReportDetail record = new ReportDetail();
-            // Convert.ToInt16 accepts IDs from -32768 to 32767 only. Larger report IDs throw
-            // OverflowException here and in TempTableReportMain_DataBind.
-            record.ReportMain.ID = Convert.ToInt16(ddlReportName.SelectedValue);
+            // An empty report list leaves no selection, so only a blank header is prepared.
+            if (ddlReportName.SelectedValue == string.Empty)
+            {
+                TempTableReportMain_DataBind();
+                labSelectedReportName.Text = string.Empty;
+                return;
+            }
+            // Report IDs are converted as 32-bit values here and in TempTableReportMain_DataBind.
+            record.ReportMain.ID = Convert.ToInt32(ddlReportName.SelectedValue);
 
             // The header is refreshed first so the title below matches the report being loaded.
             TempTableReportMain_DataBind();
             // A blank description shows the name alone. Otherwise it shows "Name (Description)".
             if (TempTableReportMain.Rows[0]["ReportDescr"].ToString() == string.Empty)
             {
-                labSelectedReportName.Text = TempTableReportMain.Rows[0]["ReportName"].ToString();
+                labSelectedReportName.Text = HttpUtility.HtmlEncode(TempTableReportMain.Rows[0]["ReportName"].ToString());
             }
             else
             {
-                labSelectedReportName.Text = TempTableReportMain.Rows[0]["ReportName"].ToString() + " (" + TempTableReportMain.Rows[0]["ReportDescr"].ToString() + ")";
+                labSelectedReportName.Text = HttpUtility.HtmlEncode(TempTableReportMain.Rows[0]["ReportName"].ToString() + " (" + TempTableReportMain.Rows[0]["ReportDescr"].ToString() + ")");
             }
             DataTable dt = bal.GetReportDtl(record, accesstoken).Tables[0];
             // The name matches the one CreateTempTable gives the working table.
@@ -1406,7 +1417,13 @@ namespace Lorrerex.eSolution.ePayroll.Query
             ReportWriterBALClient bal = new ReportWriterBALClient();
             ReportMain record = new ReportMain();
 
-            record.ID = Convert.ToInt16(ddlReportName.SelectedValue);
+            if (ddlReportName.SelectedValue == string.Empty)
+            {
+                CreateTempTableReportMain();
+                TempTableReportMain.Rows.Add(TempTableReportMain.NewRow());
+                return;
+            }
+            record.ID = Convert.ToInt32(ddlReportName.SelectedValue);
             DataTable dt = bal.GetReportMainByReportID(record, accesstoken).Tables[0];
             if (dt == null && record.ErrMsg != string.Empty)
             {
