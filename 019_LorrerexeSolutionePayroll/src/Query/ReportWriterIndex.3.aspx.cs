@@ -299,8 +299,6 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 }
 
 
-                ForthTable = "";
-                ForthColum = "";
             }
             // The detail table is kept in ViewState so later postbacks can read it without
             // reloading. It must stay serializable for this to work.
