@@ -170,6 +170,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     ddlPeriodFromExisted.SelectedIndex = nIndex;
                     ddlPeriodToExisted.SelectedIndex = nIndex2;
 
+                    chkCycleExisted1.Checked = chkCycleExisted2.Checked = chkCycleExisted3.Checked = chkCycleExisted4.Checked = chkCycleExisted5.Checked = chkCycleExisted6.Checked = chkCycleExisted7.Checked = chkCycleExisted8.Checked = chkCycleExisted9.Checked = false;
                     char[] charSeparator = new char[] { ',' };
 
                     string sCycle = DbConn.dbDataSet.Tables["ReportExisted1"] != null && !String.IsNullOrEmpty(DbConn.dbDataSet.Tables["ReportExisted1"].Rows[0]["FCYCLE"].ToString()) ? DbConn.dbDataSet.Tables["ReportExisted1"].Rows[0]["FCYCLE"].ToString() : string.Empty;
@@ -437,8 +438,13 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                 if (!String.IsNullOrEmpty(txtMonthFilter.Text.ToString().Trim()) && txtMonthFilter.Visible)
                 {
-                    if (Convert.ToInt32(txtMonthFilter.Text.ToString().Trim()) > 12 || Convert.ToInt32(txtMonthFilter.Text.ToString().Trim()) < 1)
+                    int nMonth;
+                    if (!Int32.TryParse(txtMonthFilter.Text.ToString().Trim(), out nMonth) || nMonth > 12 || nMonth < 1)
+                    {
                         MsgBox.ErrPrompt(this, "Invalid month value.");
+                        this.CloseDB();
+                        return;
+                    }
                     else
                         oReportWriterProfileItem.UserDefineField = txtMonthFilter.Text.ToString().Trim();
                 }
