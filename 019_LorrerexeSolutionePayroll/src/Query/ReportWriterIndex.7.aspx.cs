@@ -739,9 +739,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
                     // stored filter has none.
                     bool blFromCrystalReport = adpReportWriter.OpenReportMainByFilter(ref DbConn, false, selectItem, "CHECKPRINTOKRPTYPE");
                     bool blgetperiodfromperoidto = adpReportWriter.GetReportDetailPeriodFromTo(ref DbConn, false, selectItem, "ReportDetail");
-                        // If the lookup fails or returns no rows, the period and cycle session
-                        // values are left as they were from earlier requests.
-                        if (blgetperiodfromperoidto && DbConn.dbDataSet.Tables["CHECKPRINTOKRPTYPE"] != null && DbConn.dbDataSet.Tables["CHECKPRINTOKRPTYPE"].Rows.Count > 0)
+                        // If the lookup fails or returns no rows, the user gets a warning and
+                        // nothing further is stored.
+                        if (blFromCrystalReport && blgetperiodfromperoidto && DbConn.dbDataSet.Tables["CHECKPRINTOKRPTYPE"] != null && DbConn.dbDataSet.Tables["CHECKPRINTOKRPTYPE"].Rows.Count > 0)
                         {
                             // Both FPERIODFROM and FPERIODTO must be non-empty to be used. If
                             // either one is blank, the pair from ReportDetail is used instead.
@@ -783,6 +783,12 @@ namespace Lorrerex.eSolution.ePayroll.Query
                             // In this path the display text is the same quoted list as the cycle
                             // itself.
                             Session["sCycleText"] = Session["sCycle"];
+                        }
+                        else
+                        {
+                            this.CloseDB();
+                            MsgBoxPayroll(Page, MessageIcon.Warning, "Period from and to cannot be blank!", false, null);
+                            return;
                         }
                     }
                     else
@@ -968,14 +974,14 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                     // Only the last row with a filter chosen in column 7 sets the date column. An
                     // empty grid cell renders as "&nbsp;", so that is treated as no filter.
-                    // sDdlFilter itself ends up holding the last row's column 7 text, whether or
-                    // not that row has a filter.
+                    // sDdlFilter is set from the same row as the date column.
                     foreach (GridViewRow row in this.GridView3.Rows)
                     {
-                        sDdlFilter = row.Cells[7].Text;
-                        if (sDdlFilter != "" && sDdlFilter != string.Empty && sDdlFilter != "&nbsp;")
+                        string sRowFilter = row.Cells[7].Text;
+                        if (sRowFilter != "" && sRowFilter != string.Empty && sRowFilter != "&nbsp;")
                         {
                             sGVFilteredDateCol = row.Cells[4].Text;
+                            sDdlFilter = sRowFilter;
                         }
                     }
                     // The preview page reads the filtered date column and filter from the query
