@@ -373,9 +373,9 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         dtSQLField = (System.Data.DataTable)this.Session["dtSQLField"];
                     }
                     System.Data.DataTable dtFromToField = new System.Data.DataTable();
-                    if (this.Session["dtFromToField"] != null)
+                    if (this.adpReportWriter.SelectDateFromAndDateTo(ref DbConn, false, item, "dtFromToField", this.Session["sReportId"].ToString()))
                     {
-                        dtFromToField = (System.Data.DataTable)this.Session["dtFromToField"];
+                        dtFromToField = DbConn.dbDataSet.Tables["dtFromToField"];
                     }
 
 
