@@ -64,6 +64,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
             ReportWriterProfileItem.sCountryCode = sCountryCode;
             ReportWriterProfileItem.ReportId = int.Parse(ddlSyncReportName.SelectedItem.Value.ToString());
 
+            try
+            {
             OpenDB();
             adpReportWriter.OpenReportMainByFilter(ref DbConn, false, ReportWriterProfileItem, "ReportSync");
 
@@ -169,6 +171,11 @@ namespace Lorrerex.eSolution.ePayroll.Query
             else
             {
                 ddlSyncReportIsShared.SelectedIndex = 1;
+            }
+            }
+            finally
+            {
+                CloseDB();
             }
         }
 
