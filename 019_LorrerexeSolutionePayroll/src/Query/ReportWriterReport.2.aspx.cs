@@ -162,6 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                 foreach (DataRow dr in dtEmpTrax.Rows)
                 {
                     string strLeaveCode = dr["LEAVE_CODE"].ToString().Trim();
+                    DataTable targetTable = null;
                     foreach (var column in pHtrxList)
                     {
                         string strLeaveDays = dr[column.ToString().Trim()].ToString();
@@ -171,17 +172,18 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         // the placeholder rows.
                         if (string.IsNullOrEmpty(strLeaveCode) && dr[column.ToString().Trim()].ToString() != "0" && string.IsNullOrEmpty(dr["START_DATE"].ToString().Trim()))
                         {
-                            dtWLeaveCode.ImportRow(dr);
+                            targetTable = dtWLeaveCode;
                         }
                         else if (!string.IsNullOrEmpty(strLeaveCode))
                         {
-                            dtWLeaveCode.ImportRow(dr);
+                            targetTable = dtWLeaveCode;
                         }
                         else
                         {
-                            dtNLeaveCode.ImportRow(dr);
+                            if (targetTable == null) targetTable = dtNLeaveCode;
                         }
                     }
+                    if (targetTable != null) targetTable.ImportRow(dr);
                 }
 
                 foreach (DataRow dr in dtNLeaveCode.Rows)
@@ -437,7 +439,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         // Groups rows by employee number and allowance code and keeps Last() from
                         // each group, so one row remains per pair. Two rows for E1/A01 and one for
                         // E1/A02 leave two rows.
-                        var GetLatestHEmployee = dt2.AsEnumerable().OrderByDescending(row => sFilteredDateCol).GroupBy(row => new { EMP_NO = row["EMP_NO"].ToString(), ALLOW_CODE = row["ALLOW_CODE"].ToString() }).Select(group => group.Last()).ToList();
+                        var GetLatestHEmployee = dt2.AsEnumerable().OrderBy(row => row.IsNull(sFilteredDateCol) ? null : row[sFilteredDateCol]).GroupBy(row => new { EMP_NO = row["EMP_NO"].ToString(), ALLOW_CODE = row["ALLOW_CODE"].ToString() }).Select(group => group.Last()).ToList();
                         dt2Group = dt2.Clone();
                         foreach (var d in GetLatestHEmployee)
                         {
@@ -463,7 +465,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         // The same reduction is applied to insurance rows, keyed on EMP_CODE and
                         // INSURANCE_CODE. The anonymous member names are reused, and only their
                         // values decide the grouping.
-                        var GetLatestHEmployee = dt2.AsEnumerable().OrderByDescending(row => sFilteredDateCol).GroupBy(row => new { EMP_NO = row["EMP_CODE"].ToString(), ALLOW_CODE = row["INSURANCE_CODE"].ToString() }).Select(group => group.Last()).ToList();
+                        var GetLatestHEmployee = dt2.AsEnumerable().OrderBy(row => row.IsNull(sFilteredDateCol) ? null : row[sFilteredDateCol]).GroupBy(row => new { EMP_NO = row["EMP_CODE"].ToString(), ALLOW_CODE = row["INSURANCE_CODE"].ToString() }).Select(group => group.Last()).ToList();
                         dt2Group = dt2.Clone();
                         foreach (var d in GetLatestHEmployee)
                         {
