@@ -177,13 +177,16 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                             FileStream fs;
 
-                            fs = new FileStream(CreateTextFile(DbConn), FileMode.Open);
+                            string textPath = CreateTextFile(DbConn);
+                            fs = new FileStream(textPath, FileMode.Open);
 
                             long lng = fs.Length;
                             byte[] b = new byte[(int)lng];
 
                             fs.Read(b, 0, (int)lng);
                             fs.Close();
+                            File.Delete(textPath);
+                            File.Delete(textPath.Substring(0, textPath.Length - ".txt".Length));
 
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=Report.txt");
