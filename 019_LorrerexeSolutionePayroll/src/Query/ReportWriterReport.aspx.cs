@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
             // copy. For example, Groupby1 "" and Groupby2 "X" with type D, RPTTYPE T and header
             // flag "0" selects EmployeeTransaction_D_1.xls. The checks below therefore always see
             // a filled level 1 whenever any of the first two levels is set.
-            if (string.IsNullOrEmpty(sGroupby1) && !string.IsNullOrEmpty(sGroupby2)) sGroupby1 = sGroupby2;
+            if (string.IsNullOrEmpty(sGroupby1) && !string.IsNullOrEmpty(sGroupby2)) { sGroupby1 = sGroupby2; sGroupby2 = ""; }
 
             // RPTTYPE defaults to "T" when it is missing, so only an explicit "F" selects the
             // financial templates.
