@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
         {
             if (EPayrollSession.sIsResUser == "Y")
             {
-                if ((EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empno.ToString().Trim()))
+                if ((EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empno.ToString().Trim().ToUpper()))
                 {
                     uploadFrame.Attributes.Add("src", string.Empty);
                     uploadFrame.Visible = false;

@@ -491,9 +491,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             sEMPCODE = (string)Session["EMPCODE"];
             if (EPayrollSession.sIsResUser == "Y")
             {
-                // The profile number is upper-cased but sEMPCODE is not, so the match depends on
-                // the stored employee code already being upper case.
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim())
+                // Both the profile number and sEMPCODE are upper-cased, so the match ignores case.
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim().ToUpper())
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;

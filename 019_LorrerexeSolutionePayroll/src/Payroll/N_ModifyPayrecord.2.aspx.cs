@@ -519,7 +519,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 EMP_CODE = (EPayrollSession.Country == "MALAYSIA") ? ddlEmpNoMy.SelectedValue : ddlEmpNo.SelectedValue;
 
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMP_CODE.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMP_CODE.ToString().Trim().ToUpper())
                 {
 
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.", false);

@@ -443,7 +443,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             if (Lorrerex.eSolution.ePayroll.EPayrollSession.sIsResUser == "Y")
             {
-                if (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim())
+                if (Lorrerex.eSolution.ePayroll.EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == sEMPCODE.ToString().Trim().ToUpper())
                 {
                     MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.");
                     return false;

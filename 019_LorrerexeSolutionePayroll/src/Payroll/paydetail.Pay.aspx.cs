@@ -23,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected bool RestrictedUser()
         {
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim())
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false, null);
                 return false;

@@ -14,12 +14,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
 		/// <summary>
 		/// Returns false and shows a warning when a restricted-access session targets its own
-		/// employee record; callers must stop on false. The session side is upper-cased but EMPCODE
-		/// is only trimmed, so a lower-case EMPCODE never matches.
+		/// employee record; callers must stop on false. Both sides are upper-cased, so the match
+		/// ignores case.
 		/// </summary>
 		protected bool RestrictedUser()
 		{
-			if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim())
+			if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim().ToUpper())
 			{
 				MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false, null);
 				return false;

@@ -580,9 +580,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected bool RestrictedUser()
         {
-            // Only the profile number is upper-cased; EMPCODE is trimmed but compared in its
-            // stored case.
-            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim())
+            // Both sides are upper-cased, so the match ignores case.
+            if (EPayrollSession.sIsResUser == "Y" && EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == EMPCODE.ToString().Trim().ToUpper())
             {
                 MsgBoxPayroll(Page, MessageIcon.Warning, "Modify Record is denied by access control.", false, null);
                 return false;

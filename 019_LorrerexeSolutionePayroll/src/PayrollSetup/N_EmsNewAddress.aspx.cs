@@ -124,7 +124,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     Master.DisableAndEnable(true, "");
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Modify Record is denied by access control.", false);

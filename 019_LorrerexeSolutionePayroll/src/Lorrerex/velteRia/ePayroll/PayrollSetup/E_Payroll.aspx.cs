@@ -61,7 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 {
                     empID = Master.ddlEmp_Master.SelectedValue;
                 }
-                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim())
+                if (EPayrollSession.ProfileEmpNo.ToString().Trim().ToUpper() == empID.ToString().Trim().ToUpper())
                 {
                     IsPageRefresh = false;
                     Master.DisableAndEnable(true,"");
