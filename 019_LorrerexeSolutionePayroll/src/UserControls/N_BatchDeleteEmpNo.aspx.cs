@@ -224,7 +224,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
 
                 accesstoken = GetAccessToken();
 
-                if (EPayrollSession.sUserId.ToUpper() != "ADMIN")
+                if (EPayrollSession.sUserId.ToUpper() != "ADMIN" && EPayrollSession.sUserId.ToUpper() != "ADMINISTRATOR")
                 {
                     user.UserID = EPayrollSession.sUserId;
                     user.Profile.Code = "";
