@@ -259,9 +259,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             RunObj.OpenDB();
             string sDecimalPlaces = RunObj.GetDecimalPlaces(EMPCODE, ((EPayrollToken)Session["EPayrollToken"]).Country).Trim();
 
-            // The last grid row is never visited because the loop stops at Rows.Count - 1. Only
-            // rows with a non-empty code are reformatted or recalculated.
-            for (int i = 0; i < (obj.Rows.Count - 1); i++)
+            // Every grid row is visited. Only rows with a non-empty code are reformatted or
+            // recalculated.
+            for (int i = 0; i < obj.Rows.Count; i++)
             {
                 objCodeTb = (TextBox)obj.Rows[i].FindControl("txtCode");
                 objFacTb = (TextBox)obj.Rows[i].FindControl("txtallowexchange");

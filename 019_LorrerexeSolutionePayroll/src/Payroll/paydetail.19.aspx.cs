@@ -281,6 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (prorate.CheckTerm(EMPCODE) != "NT" &&
                 prorate.CheckTerm(EMPCODE) != "T" && prorate.CheckTerm(EMPCODE) != "NA")
             {
+                bool bCommitted = false;
                 try
                 {
                     // Everything up to the Commit below shares this one transaction. If any step
@@ -779,6 +780,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // ProcessBonus calls below run after the Commit, so a failure in them is
                     // logged, but the prorated amounts stay saved.
                     prorate.TRANSACTIONS.Commit();
+                    bCommitted = true;
 
                     prorate.RELOADBASIC = true;
                     prorate.RECALC = false;
@@ -858,8 +860,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     PayrollRunObj.CloseDB();
 
                     // The rollback comes after logging, which uses its own adapter connection.
-                    // That way the log entry is not undone along with the payroll writes.
-                    prorate.TRANSACTIONS.Rollback();
+                    // That way the log entry is not undone along with the payroll writes. It is
+                    // skipped once the prorate writes have been committed.
+                    if (!bCommitted)
+                        prorate.TRANSACTIONS.Rollback();
                     sSaveMessage = strr.Trim().Replace("\n", "") + "... ";
                 }
             }

@@ -412,9 +412,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             Boolean isFound = false;
             int currentIdx = 0;
             // The match ignores case and surrounding spaces. The first match wins.
-            for (int i = 0; i < dtEmployee.Rows.Count; i++)
+            for (int i = 0; mirrorlist != null && i < mirrorlist.Rows.Count; i++)
             {
-                if (EMPCODE != null && dtEmployee.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == EMPCODE.Trim().ToUpper())
+                if (EMPCODE != null && mirrorlist.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == EMPCODE.Trim().ToUpper())
                 {
                     txtEmployee1.Text = EMPCODE.Trim();
                     currentIdx = i;

@@ -88,11 +88,16 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     }
                     catch (Exception)
                     {
+                        // Any failure in the clear rolls it back, shows an error and skips the
+                        // reload below.
                         ((Lorrerex.DbUtil.DbConnect)RunObj.DB).dbTrans.Rollback();
+                        RunObj.CloseDB();
+                        core.CONNECTIONS.Close();
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, "An error occured! Please try again.");
+                        return;
                     }
 
-                    // The PAYROLL_MAIN connection is closed whether the clear succeeded or was
-                    // rolled back.
+                    // The PAYROLL_MAIN connection is closed here once the clear has succeeded.
                     core.CONNECTIONS.Close();
                     core = null;
 

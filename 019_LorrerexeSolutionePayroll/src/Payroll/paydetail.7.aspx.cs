@@ -329,9 +329,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     tblNPL.Rows[i]["OLDVALUE"] = tblNPL.Rows[i]["FREQUENCY"].ToString();
 
                     double dqty;
-                    // Only the stored FREQUENCY is checked for being numeric. The quantity comes
-                    // from the text box, and a parse failure is caught per row.
-                    if (lib.isNumeric(tblNPL.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float))
+                    // The text box value is checked for being numeric, and the quantity comes
+                    // from it; a parse failure below is caught per row.
+                    if (lib.isNumeric(tb.Text, System.Globalization.NumberStyles.Float))
                     {
                         dqty = Convert.ToDouble(tb.Text);
                     }
@@ -449,10 +449,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     tblOT.Rows[i]["OLDVALUE"] = tblOT.Rows[i]["FREQUENCY"].ToString();
 
                     double dqty = 0;
-                    // Only the stored FREQUENCY is tested for being numeric. The quantity itself
-                    // is parsed from the edited text box, so text that is not a number throws and
-                    // is caught for that row.
-                    if (lib.isNumeric(tblOT.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float))
+                    // The edited text box is tested for being numeric, and the quantity is parsed
+                    // from it. Text that is not a number throws when FREQUENCY is written and is
+                    // caught for that row.
+                    if (lib.isNumeric(tb.Text, System.Globalization.NumberStyles.Float))
                     {
                         dqty = Convert.ToDouble(tb.Text);
                     }

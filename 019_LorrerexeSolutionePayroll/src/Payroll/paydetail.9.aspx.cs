@@ -54,12 +54,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
             
             // Marks the chosen row as being edited so the save logic can tell it from unchanged
-            // rows. The row index is taken straight from the grid, so grid rows and table rows
-            // must stay in the same order.
+            // rows. Grid row N is row N of the table's default view, which hides deleted rows.
             if (dt != null & dt.Rows.Count > 0)
             {
-                dt.Rows[e.NewEditIndex]["ROWSTATE"] = "EDIT";
-                dt.Rows[e.NewEditIndex]["LASTOP"] = "EDIT";
+                dt.DefaultView[e.NewEditIndex].Row["ROWSTATE"] = "EDIT";
+                dt.DefaultView[e.NewEditIndex].Row["LASTOP"] = "EDIT";
             }
         
 
@@ -75,7 +74,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     // The row being edited keeps its real figures so the user can change them;
                     // every other row shows masked characters.
-                    if (i != e.NewEditIndex)//once to ignore the edit index row
+                    if (dtTemp.Rows[i].RowState != DataRowState.Deleted && dtTemp.Rows[i] != dtTemp.DefaultView[e.NewEditIndex].Row)//once to ignore the edit index row
                     {
                         dtTemp.Rows[i]["RATE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, dtTemp.Rows[i]["RATE"].ToString());
                         dtTemp.Rows[i]["AMT_EE"] = RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE, dtTemp.Rows[i]["AMT_EE"].ToString());
@@ -232,7 +231,24 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 // which are committed only on save.
                 e.Cancel = true;
                 gridviewallow1.EditIndex = -1;
-                gridviewallow1.DataSource = (DataTable)Session["tblAllowance"];
+                // Session keeps the real values; only the bound copy is masked for protected
+                // employees.
+                DataTable dtNewTemp = dt.Copy();
+                DataTable dtHideWageEmployees = (DataTable)Session["dtHideWageEmployees"];
+                if (RunObj == null)
+                {
+                    RunObj = new PayrollRunAdapter();
+                }
+                if (RunObj.GetHideWageChars(HIDEWAGE, dtHideWageEmployees, EMPCODE))
+                {
+                    List<string> columnNames = new List<string>();
+                    columnNames.Add("RATE");
+                    columnNames.Add("AMT_EE");
+                    columnNames.Add("FAMOUNT_EE");
+
+                    dtNewTemp = RunObj.GetHideWageTable(columnNames, dtNewTemp);
+                }
+                gridviewallow1.DataSource = dtNewTemp;
                 gridviewallow1.DataBind();
                 gridviewallow1.SelectedIndex = -1;
             }

@@ -260,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // value gives two.
             string sDecimalPlaces = RunObj.GetDecimalPlaces(EMPCODE, ((EPayrollToken)Session["EPayrollToken"]).Country).Trim();
 
-            for (int j = 0; j < gv.Rows.Count - 1; j++)
+            for (int j = 0; j < gv.Rows.Count; j++)
             {
                 TextBox txtPayCode = (TextBox)gv.Rows[j].FindControl("txtCode");
                 txtallowexchange = (TextBox)gv.Rows[j].FindControl("txtallowexchange");

@@ -115,8 +115,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
 
-            // Any failure while reading the session tables or saving allowances ends the method
-            // silently: no transaction rollback, no message, no recalculation.
+            // Any failure while reading the session tables or saving allowances shows the error
+            // text, rolls the transaction back, ends the connection and returns before the
+            // recalculation.
             try
             {
                 DataTable dtDeletedAllow = (DataTable)Session["tbldeletedallow"];
@@ -205,6 +206,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
             catch (Exception e)
             {
+                sSaveMessage = e.Message.ToString().Replace("\n", "") + "; ";
+                lblMessages.Text = sSaveMessage;
+                TRANSACTIONS.Rollback();
+                EndConnection();
                 return;
             }
 

@@ -275,6 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
 
                 #region "TURBO"
+                bool bCommitted = false;
                 try
                 {
                     // Every calculator created below takes payroll_Main's connection and this
@@ -756,6 +757,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // The commit comes before the bonus or regular processing, so that processing
                     // reads the rows written above. Its own writes are outside this transaction.
                     payroll_Main.TRANSACTIONS.Commit();
+                    bCommitted = true;
 
                     //--Initialize
                     payroll_Main.RELOADBASIC = true;
@@ -837,7 +839,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     PayrollRunObj.OpenDB();
                     PayrollRunObj.LogThis(sErrMsg, 0, "PAYDETAIL.ASPX.CS", PERIOD, CYCLE, "", "PROCESS");
                     PayrollRunObj.CloseDB();
-                    payroll_Main.TRANSACTIONS.Rollback();
+                    if (!bCommitted)
+                        payroll_Main.TRANSACTIONS.Rollback();
                     sSaveMessage = sErrMsg.Trim().Replace("\n", "") + "... ";
                 }
                 #endregion

@@ -440,8 +440,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     MsgBoxPayroll(Page, MessageIcon.Error, RunObj.ErrMsg);
             }
 
-            // The stored table is the copy sorted by EMP_NO. The search below runs over dt2
-            // instead, whose row order can differ from the stored list.
+            // The stored table is the copy sorted by EMP_NO. The search below runs over the same
+            // sorted copy, so the position found matches the stored list.
             if (!RunObj.SortTable("EMP_NO", dt2, ref dt))
                 MsgBoxPayroll(Page, MessageIcon.Error, RunObj.ErrMsg);
 
@@ -470,10 +470,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
 
             bool bemp = false; int idx = 0;
-            for (int i = 0; i < dt2.Rows.Count; i++)
+            for (int i = 0; dt != null && i < dt.Rows.Count; i++)
             {
                 // The match ignores case and surrounding spaces, so "e001 " matches "E001".
-                if (EMPCODE != null && dt2.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == EMPCODE.Trim().ToUpper())
+                if (EMPCODE != null && dt.Rows[i]["EMP_NO"].ToString().Trim().ToUpper() == EMPCODE.Trim().ToUpper())
                 {
                     txtEmployee1.Text = EMPCODE.Trim();
                     idx = i;

@@ -497,9 +497,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // before FREQUENCY is overwritten below.
                     rtable.Rows[i]["OLDVALUE"] = rtable.Rows[i]["FREQUENCY"].ToString();
 
-                    // The stored FREQUENCY only gates parsing; the value multiplied is the edited
-                    // text, so a non-numeric old value zeroes the amount whatever the user typed.
-                    var dFreq = (pLib.isNumeric(rtable.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(freqText1.Text) : 0;
+                    // The edited text is both checked and multiplied.
+                    var dFreq = (pLib.isNumeric(freqText1.Text, System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(freqText1.Text) : 0;
                     var dRate = (pLib.isNumeric(rtable.Rows[i]["RATE"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(rtable.Rows[i]["RATE"].ToString()) : 0;
                     rtable.Rows[i]["FREQUENCY"] = String.Format("{0:F2}", Convert.ToDouble(freqText1.Text.Trim()));
                     if (_sCountry == "INDONESIA")
@@ -654,9 +653,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     freqText1 = (TextBox)gridView.Rows[i].FindControl("txtFREQUENCY");
                     rtable.Rows[i]["OLDVALUE"] = rtable.Rows[i]["FREQUENCY"].ToString();
 
-                    // As with rest days, the stored value decides whether the typed value is used,
-                    // and an unparseable entry skips the row.
-                    var dFreq = (pLib.isNumeric(rtable.Rows[i]["FREQUENCY"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(freqText1.Text) : 0;
+                    // As with rest days, the typed value is checked and used, and an unparseable
+                    // entry skips the row.
+                    var dFreq = (pLib.isNumeric(freqText1.Text, System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(freqText1.Text) : 0;
                     var dRate = (pLib.isNumeric(rtable.Rows[i]["RATE"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(rtable.Rows[i]["RATE"].ToString()) : 0;
                     sFreq = freqText1.Text.Trim();
 

@@ -168,6 +168,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 // Nothing after this point runs on failure, so the grid data is not saved and
                 // payroll is not reprocessed.
+                TRANSACTIONS.Rollback();
+                EndConnection();
                 return "-1";
             }
 

@@ -83,8 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     #region --- Delete Pay Record Adapter ---
 
                     // The clear runs on its own adapter connection and transaction. A failure
-                    // rolls back only that transaction and is not rethrown, so no success message
-                    // is shown but the page still reloads below.
+                    // rolls back only that transaction, shows an error and skips the reload below.
                     try
                     {
                         RunObj = new PayrollRunAdapter();
@@ -99,6 +98,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     catch
                     {
                         RunObj.DB.dbTrans.Rollback();
+                        RunObj.CloseDB();
+                        ePayroll.CONNECTIONS.Close();
+                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "An error occured! Please try again.", false);
+                        return;
                     }
 
                     // ePayroll's connection is closed here, after the audit entry was saved on it.

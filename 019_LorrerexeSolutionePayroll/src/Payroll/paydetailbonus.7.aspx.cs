@@ -350,9 +350,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // OLDVALUE keeps the FREQUENCY from before this edit. It is set before the new
                     // value overwrites FREQUENCY.
                     _dt.Rows[currentIdx]["OLDVALUE"] = _dt.Rows[currentIdx]["FREQUENCY"].ToString();
-                    // As with overtime, the check is on the stored FREQUENCY, while the hours come
-                    // from the posted textbox.
-                    double dTrn = (_l.isNumeric(_dt.Rows[currentIdx]["FREQUENCY"].ToString(),
+                    // As with overtime, the check is on the posted textbox, which the hours come
+                    // from.
+                    double dTrn = (_l.isNumeric(textbox.Text,
                     System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(textbox.Text) : 0;
                     double dRate = (_l.isNumeric(_dt.Rows[currentIdx]["RATE"].ToString(),
                     System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(_dt.Rows[currentIdx]["RATE"].ToString()) : 0;
@@ -464,10 +464,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     textbox = (TextBox)gridview.Rows[currentIdx].FindControl("txtFREQUENCY");
 
                     _dt.Rows[currentIdx]["OLDVALUE"] = _dt.Rows[currentIdx]["FREQUENCY"].ToString();
-                    // The numeric check is on the stored FREQUENCY, but the value used is the
-                    // posted textbox text. If the stored value is not numeric, the hours count as
-                    // 0 for this save.
-                    double dTrn = (_l.isNumeric(_dt.Rows[currentIdx]["FREQUENCY"].ToString(),
+                    // The numeric check is on the posted textbox text, which is the value used.
+                    double dTrn = (_l.isNumeric(textbox.Text,
                     System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(textbox.Text) : 0;
                     double dRate;
                     if(_l.isNumeric(_dt.Rows[currentIdx]["RATE"].ToString(),
