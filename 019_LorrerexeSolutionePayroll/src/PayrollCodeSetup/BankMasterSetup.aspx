@@ -21,7 +21,7 @@
         <asp:Label ID="lblErrorMessageBankMaster" runat="server" />
         <asp:Label ID="lblMessageBankMaster" runat="server" />
         <div id="divBankMasterSetup" runat="server"></div>
-        <asp:GridView ID="gvBankMaster" runat="server" DataKeyNames="ID" OnRowDataBound="gvBankMaster_RowDataBound" OnDataBound="gvBankMaster_DataBound">
+        <asp:GridView ID="gvBankMaster" runat="server" DataKeyNames="ID,BANK_ID,BANK_BRANCH,BankName" OnRowDataBound="gvBankMaster_RowDataBound" OnDataBound="gvBankMaster_DataBound">
         <Columns><asp:BoundField /><asp:BoundField /></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
