@@ -1579,9 +1579,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             tblProcessStatus.Columns.Add("STATUS", Type.GetType("System.String"));
             tblProcessStatus.Columns.Add("MESSAGE", Type.GetType("System.String"));
             DataTable RECONCILE_EMP = null;
-            // Unlike the Singapore run, the reconcile list here comes only from
-            // Session["RECONCILE_EMP"], whatever the cycle is.
-            if (Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0)
+            // As in the Singapore run, the reconcile list comes from Session["RECONCILE_EMP"] in
+            // E cycles only.
+            if (CYCLE == "E" && Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0)
                 RECONCILE_EMP = (DataTable)Session["RECONCILE_EMP"];
 
             dtEmpStatus = new DataTable();
@@ -1856,7 +1856,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             tblProcessStatus.Columns.Add("STATUS", Type.GetType("System.String"));
             tblProcessStatus.Columns.Add("MESSAGE", Type.GetType("System.String"));
             DataTable RECONCILE_EMP = null;
-            if (Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0)
+            if (CYCLE == "E" && Session["RECONCILE_EMP"] != null && ((DataTable)Session["RECONCILE_EMP"]).Rows.Count > 0)
                 RECONCILE_EMP = (DataTable)Session["RECONCILE_EMP"];
 
             dtEmpStatus = new DataTable();

@@ -197,11 +197,14 @@ namespace Lorrerex.eSolution.ePayroll.Query
                            
                             // The temp file is read whole into memory and sent as-is. The file is
                             // written as ASCII, while the response encoding says Unicode.
-                            FileStream fileStream = new FileStream(CreateTextFile(DbConn), FileMode.Open);
+                            string textPath = CreateTextFile(DbConn);
+                            FileStream fileStream = new FileStream(textPath, FileMode.Open);
                             long bytes = fileStream.Length;
                             byte[] Buffer = new byte[(int)bytes];
                             fileStream.Read(Buffer, 0, (int)bytes);
                             fileStream.Close();
+                            File.Delete(textPath);
+                            File.Delete(textPath.Substring(0, textPath.Length - ".txt".Length));
                             
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=Report.txt");

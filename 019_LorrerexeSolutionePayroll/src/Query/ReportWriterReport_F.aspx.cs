@@ -475,7 +475,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         // CreateReport, so the ColumnHead and EMPTRAX tables must be loaded by
                         // then.
                         case ReportFormat.Text:
-                            FileStream fss = new FileStream(CreateTextFile(DbConn), FileMode.Open);
+                            string textPath = CreateTextFile(DbConn);
+                            FileStream fss = new FileStream(textPath, FileMode.Open);
                             long FileSize = fss.Length;
 
                             // The whole file is read into one array cast from a long to an int, so
@@ -483,6 +484,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
                             byte[] bytes = new byte[(int) FileSize];
                             fss.Read(bytes, 0, (int) FileSize);
                             fss.Close();
+                            File.Delete(textPath);
+                            File.Delete(textPath.Substring(0, textPath.Length - ".txt".Length));
 
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=Report.txt");

@@ -157,11 +157,14 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         case ReportFormat.Text:
                             // The text file is built again from the session data on every click,
                             // not from the workbook kept in session.
-                            FileStream fs = new FileStream(CreateTextFile(DbConn), FileMode.Open);
+                            string textPath = CreateTextFile(DbConn);
+                            FileStream fs = new FileStream(textPath, FileMode.Open);
                             long length = fs.Length;
                             byte[] data = new byte[(int)length];
                             fs.Read(data, 0, (int)length);
                             fs.Close();
+                            File.Delete(textPath);
+                            File.Delete(textPath.Substring(0, textPath.Length - ".txt".Length));
 
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=Report.txt");

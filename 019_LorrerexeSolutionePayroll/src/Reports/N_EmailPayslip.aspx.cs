@@ -1422,7 +1422,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     if (EPayrollSession.ShowAllCompany != "1")
                     {
                         ddlCompany.Items.Remove(string.Empty);
-                        ddlCompany.DataBind();
                     }
                 }
 

@@ -237,7 +237,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
                     if (EPayrollSession.ShowAllCompany != "1")
                     {
                         ddlCompany.Items.Remove(string.Empty);
-                        ddlCompany.DataBind();
                     }
                 }
                 ddlCompany.Items.Insert(0, new ListItem("ALL", ""));
