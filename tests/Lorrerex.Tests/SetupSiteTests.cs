@@ -386,6 +386,11 @@ namespace Lorrerex.Tests
                     string saved = Click(site, path, page, "btnAddNewRecord", new Dictionary<string, string> { { "txtBank", bankId }, { "txtBranch", "001" }, { "txtAccount", "998877" } });
                     Assert.Equal("998877", Convert.ToString(Scalar("SELECT BANK_AC_NO FROM EMP_BNK WHERE EMP_NO = @EMP AND BANK_ID = @BANK", p)).Trim());
                     Assert.Contains("998877", saved);
+                    // The tab reopened and its grid saved with the row made default: the row has no reference number, and the
+                    // grid's empty cell (&nbsp;) is not stored as the employee's one.
+                    page = Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("Record saved successfully.", Click(site, path, page, "btnSave", new Dictionary<string, string> { { "chkGvIsDefault", "on" } }));
+                    Assert.Equal("", Convert.ToString(Scalar("SELECT REFERENCE_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p)));
                 }
             }
             finally
@@ -1252,6 +1257,43 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM E_SETUP0 WHERE [PARAM] = 'generate_bank_branch' AND CATEGORY = 'ePayroll'", p);
                 Execute("DELETE FROM EMP_BNK WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM BANKMASTER WHERE BANK_ID = @BANK", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        [Fact]
+        public void ExitRecordSavesATenderWithoutAResignationDate()
+        {
+            // The tender date (notice period 0) fills the resignation date, which the user then clears: the record is
+            // saved with the tender and last payment dates and no resignation date.
+            DateTime tender = DateTime.Today.AddDays(-10);
+            string empNo = Unique("X"), date = tender.ToString("dd/MM/yyyy");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'EXIT TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, COMPANYCODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, PAY_GROUP) VALUES (@EMP, 'NEW', 'DEMO', '2020-02-01', '2020-02-01', 0, 4000, 'STD')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSExitRecord.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    page = Click(site, path, page, "btnGeneralNew");
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "dtpTenderDate", date }, { "__EVENTTARGET", NameOf(page, "dtpTenderDate") } });
+                    string saved = Click(site, path, page, "btnGeneralSave", new Dictionary<string, string> { { "txtResignationDate", "" }, { "txtRemark", "EXIT TEST" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("EXIT TEST", Convert.ToString(Scalar("SELECT REMARK FROM TERMINATION WHERE EMP_NO = @EMP", p)));
+                    Assert.Equal(DBNull.Value, Scalar("SELECT TERMINATION_DATE FROM TERMINATION WHERE EMP_NO = @EMP", p));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM TERMINATION WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPSERV WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", p);
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
