@@ -72,7 +72,8 @@ namespace Lorrerex.Tests
         /// EmployeeMasterTests), hired inside the period, comes with the add's pay type SN and no formulas, which the run
         /// refuses: the page shows his pay type and offers the formulas, and once saved the next MYDEMO run pays him his
         /// basic prorated from the hire (RM3,000, the starting pay his career row is given here, for his working days
-        /// over 22, the profile MYDEFAULT's formula 04) and still pays the seeded employees theirs.
+        /// over 22, the profile MYDEFAULT's formula 04) and still pays the seeded employees theirs. The original hire date
+        /// entered on the add (an earlier service, 01/03/2015) is stored as entered, not as the hire date.
         /// </summary>
         [Fact]
         public void AddedMalaysianGetsHisFormulasOnThePageAndTheRunPaysHim()
@@ -89,7 +90,9 @@ namespace Lorrerex.Tests
                     SetupSiteTests.Click(site, ems, SetupSiteTests.Click(site, ems, site.Get(ems), "btnNew"), "btnSave", new Dictionary<string, string>
                     {
                         { "txtEmployeeID", empNo }, { "txtFullName", "PAYROLL SETUP ADD TEST" }, { "dtpDateofBirth", "15/01/1990" }, { "dtpHiredDateDetail", "05/01/2026" },
+                        { "dtpOriginalHiredDate", "01/03/2015" },
                     });
+                    Assert.Equal(new DateTime(2015, 3, 1), Convert.ToDateTime(Read("SELECT ORI_HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = @E", p).Rows[0][0]));
                     TestDatabase.Run(p, "UPDATE EMP_PROS SET NEW_SALARY = 3000 WHERE EMP_NO = @E");
                     Assert.Contains("Invalid Employee Setting", Process(site));
 
