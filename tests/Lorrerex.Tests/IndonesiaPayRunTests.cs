@@ -188,6 +188,42 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// A retirement bracket added on the tax setup page (PayrollCodeSetup/N_JstAndJamsostek) as IDADMIN for IDDEMO 2026,
+        /// after the company's first setup is saved: income tax type R, From 0 To 1000 at 5%, is stored under TAR (the
+        /// brackets the Indonesian retirement computation reads) and listed under R. It was stored under TAT, the T brackets.
+        /// </summary>
+        [Fact]
+        public void TaxSetupPageAddsARetirementBracketUnderR()
+        {
+            var run = new Dictionary<string, object> { { "@U", "IDADMIN" }, { "@C", "IDDEMO" }, { "@Y", "2026" } };
+            Assert.Empty(Read("SELECT ID FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y", run).Rows);
+            bool rates2024 = Read("SELECT ID FROM INDO_TAX_2024 WHERE [YEAR] = @Y", run).Rows.Count > 0;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string setup = "PayrollCodeSetup/N_JstAndJamsostek.aspx";
+                    string page = site.PostBack(setup, site.Get(setup), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyCode" }, { "ddlCompanyCode", "IDDEMO" } });
+                    page = SetupSiteTests.Click(site, setup, page, "btnSave");
+                    page = SetupSiteTests.Click(site, setup, page, null, new Dictionary<string, string> { { "__EVENTTARGET", "rdoIncomeTax" }, { "rdoIncomeTax", "R" } });
+                    page = SetupSiteTests.Click(site, setup, page, "btnAddNewRecord", new Dictionary<string, string>
+                        { { "rdoIncomeTax", "R" }, { "txtFromAmount", "0" }, { "txtToAmount", "1000" }, { "txtPercentage", "5" } });
+                    Assert.Equal(new[] { "TAR 0 5" }, Read("SELECT FORWHAT, FM_AMOUNT, _PERCENT FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y AND TO_AMOUNT = 1000", run)
+                        .Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim() + " " + r[1] + " " + r[2]));
+                    Assert.Contains("value=\"1000\" name=\"gvIncomeTax$ctl02$txtToAmount\"", page);
+                }
+            }
+            finally
+            {
+                // the setup the page saved with the added bracket, and the audit rows under the signed-in user
+                TestDatabase.Run(run, "DELETE FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y; DELETE FROM AUDITMAIN WHERE USERID = @U");
+                if (!rates2024)
+                    TestDatabase.Run(run, "DELETE FROM INDO_TAX_2024 WHERE [YEAR] = @Y");
+            }
+        }
+
+        /// <summary>
         /// The seeded ID00002 resigns on 16 January 2026 on the exit record tab as IDADMIN; the next IDDEMO run pays her
         /// Rp10,000,000 basic for the 12 working days of her calendar to that date over 22 (IDDEFAULT's formula 04, pay type
         /// SN), 5,454,545 in whole rupiah, and ID00001 his Rp8,000,000 in full.
