@@ -53,6 +53,22 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The pay code page's Search with its box blank lists the year's codes again, its first page of ten by code (as
+        // the page opens with them); it failed dividing the row count by a page size of 0.
+        [Fact]
+        public void PayCodeSetupSearchWithABlankBoxListsTheCodes()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                const string path = "PayrollCodeSetup/AllowDeducCodeSetup.aspx";
+                string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "txtSearchAllowance", "" }, { "btnSearch", "btnSearch" } });
+                DataTable codes = Read("SELECT TOP 10 ALLOW_CODE FROM ALLOWNCE WHERE [YEAR] = '2026' ORDER BY ALLOW_CODE");
+                Assert.Contains("Total " + codes.Rows.Count + " found.", page);
+                Assert.Contains(">" + codes.Rows[0][0].ToString().Trim() + "<", page);
+            }
+        }
+
         // The e-document page (EDocument/N_eDocument): the employee's file ticked in the grid downloads as a zip,
         // and ticked for delete it is deleted (the grid's hidden file id is bound, the download button wired).
         [Fact]
