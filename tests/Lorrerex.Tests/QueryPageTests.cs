@@ -211,6 +211,33 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The report writer (Query/ReportWriterIndex.14) over HTTP for a user with no reports: with ADMIN's own and the
+        /// shared reports set aside, the page opens with an empty report list and its new-report box.
+        /// </summary>
+        [Fact]
+        public void ReportWriterOpensForAUserWithNoReports()
+        {
+            System.Data.DataTable kept = Read("SELECT REPORTID, USERID, ISSHARED FROM REPORTMAIN WHERE USERID = 'ADMIN' OR ISSHARED = '1'");
+            Run("UPDATE REPORTMAIN SET USERID = 'QPNONE', ISSHARED = '0' WHERE USERID = 'ADMIN' OR ISSHARED = '1'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("Query/ReportWriterIndex.14.aspx");
+                    Assert.Matches("<select name=\"ddlReportName\"[^>]*>\\s*</select>", page);
+                    Assert.Contains("name=\"btnNewReportSave\"", page);
+                }
+            }
+            finally
+            {
+                foreach (System.Data.DataRow row in kept.Rows)
+                    Run(new Dictionary<string, object> { { "@I", row["REPORTID"] }, { "@U", row["USERID"] }, { "@S", row["ISSHARED"] } },
+                        "UPDATE REPORTMAIN SET USERID = @U, ISSHARED = @S WHERE REPORTID = @I");
+            }
+        }
+
+        /// <summary>
         /// The query expert (the management report menu's "Query Expert") over HTTP, signed in as ADMIN: a new saved
         /// query of one line (employee number = MMG00001) is saved, listed and previewed.
         /// </summary>
