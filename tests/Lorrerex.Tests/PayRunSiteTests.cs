@@ -465,7 +465,8 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Special pay detail: the employee's pay items of the special cycle are listed in the pay-item grid; an amount
         /// changed there is saved and the employee's special run again through the engine: the item is paid at the
-        /// new amount and counted in the gross and nett wage.
+        /// new amount and counted in the gross and nett wage. A code not in the allowance table, typed on a new line,
+        /// is refused with its message and nothing of it is saved.
         /// </summary>
         [Fact]
         public void SpecialPayDetailPageSavesAChangedAmount()
@@ -492,10 +493,19 @@ namespace Lorrerex.Tests
                         { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "gridviewallowsingle$ctl02$txtRate", "1500" }, { "gridviewallowsingle$ctl02$txtallowamount", "1500" }, { "btnOK", "btnOK" },
                     });
                     Assert.Contains("Record saved successfully.", html);
+
+                    // A code not in the allowance table, typed on a new line, is refused with its message and nothing is saved.
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "btnNewAllow", "btnNewAllow" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployee1", "PSSITE1" }, { "ddlPeriod1", "202601" }, { "gridviewallowsingle$ctl03$txtCode", "ZZZZ" }, { "gridviewallowsingle$ctl03$txtallowamount", "300" }, { "btnOK", "btnOK" },
+                    });
+                    Assert.Contains("Code ZZZZ does not exist in allowance table!", html);
                 }
 
                 DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PSSITE1' AND PERIOD = '202601' AND CYCLE = 'S'");
                 Func<string, double> amount = code => System.Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'")[0]["AMT_EE"]);
+                Assert.Empty(pay.Select("PAYCODE = 'ZZZZ'"));
                 Assert.Equal(1500d, amount("BONU"));
                 Assert.Equal(1500d, amount("GROSS_WAGE"));
                 Assert.Equal(1500d + amount("CPFEMP"), amount("NETT_WAGE"));
