@@ -168,31 +168,32 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     if (Session["tbldeletedallow"] != null)
                     {
                         tbldeletedallow = (DataTable)Session["tbldeletedallow"];
-                        tblAllowance.DefaultView[e.RowIndex].Row["ROWSTATE"] = "DELETE";
-                        tblAllowance.DefaultView[e.RowIndex].Row["LASTOP"] = "DELETE";
+                        DataRow deletedRow = tblAllowance.DefaultView[e.RowIndex].Row;
+                        deletedRow["ROWSTATE"] = "DELETE";
+                        deletedRow["LASTOP"] = "DELETE";
                         // OLDVALUE keeps the amount as it was before the delete, on both the
                         // flagged row and its copy, so the save step can work out the difference.
-                        tblAllowance.DefaultView[e.RowIndex].Row["OLDVALUE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
+                        deletedRow["OLDVALUE"] = deletedRow["AMT_EE"];
                         dr = tbldeletedallow.NewRow();
-                        dr["ID"] = tblAllowance.DefaultView[e.RowIndex].Row["ID"];
-                        dr["PAYCODE"] = tblAllowance.DefaultView[e.RowIndex].Row["PAYCODE"];
-                        dr["DESC"] = tblAllowance.DefaultView[e.RowIndex].Row["DESC"];
-                        dr["IS_FUND"] = tblAllowance.DefaultView[e.RowIndex].Row["IS_FUND"];
-                        dr["SPLIT_AMT"] = tblAllowance.DefaultView[e.RowIndex].Row["SPLIT_AMT"];
-                        dr["FCURR_CODE"] = tblAllowance.DefaultView[e.RowIndex].Row["FCURR_CODE"];
-                        dr["EXCHANGE_RATE"] = tblAllowance.DefaultView[e.RowIndex].Row["EXCHANGE_RATE"];
-                        dr["FREQUENCY"] = tblAllowance.DefaultView[e.RowIndex].Row["FREQUENCY"];
-                        dr["RATE"] = tblAllowance.DefaultView[e.RowIndex].Row["RATE"];
-                        dr["AMT_EE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
-                        dr["OLDVALUE"] = tblAllowance.DefaultView[e.RowIndex].Row["AMT_EE"];
-                        dr["FAMOUNT_EE"] = tblAllowance.DefaultView[e.RowIndex].Row["FAMOUNT_EE"];
-                        dr["OT_TYPE"] = tblAllowance.DefaultView[e.RowIndex].Row["OT_TYPE"];
+                        dr["ID"] = deletedRow["ID"];
+                        dr["PAYCODE"] = deletedRow["PAYCODE"];
+                        dr["DESC"] = deletedRow["DESC"];
+                        dr["IS_FUND"] = deletedRow["IS_FUND"];
+                        dr["SPLIT_AMT"] = deletedRow["SPLIT_AMT"];
+                        dr["FCURR_CODE"] = deletedRow["FCURR_CODE"];
+                        dr["EXCHANGE_RATE"] = deletedRow["EXCHANGE_RATE"];
+                        dr["FREQUENCY"] = deletedRow["FREQUENCY"];
+                        dr["RATE"] = deletedRow["RATE"];
+                        dr["AMT_EE"] = deletedRow["AMT_EE"];
+                        dr["OLDVALUE"] = deletedRow["AMT_EE"];
+                        dr["FAMOUNT_EE"] = deletedRow["FAMOUNT_EE"];
+                        dr["OT_TYPE"] = deletedRow["OT_TYPE"];
                         tbldeletedallow.Rows.Add(dr);
                         Session["tbldeletedallow"] = tbldeletedallow;
                         // Delete() only marks the row as Deleted. The grid binds through the
                         // table's default view, which hides deleted rows, while the row stays in
                         // the table for the save step.
-                        tblAllowance.DefaultView[e.RowIndex].Row.Delete();
+                        deletedRow.Delete();
                     }
                     Session["tblAllowance"] = tblAllowance;
                     // Cancelling stops the GridView's own delete handling. The grid is bound by

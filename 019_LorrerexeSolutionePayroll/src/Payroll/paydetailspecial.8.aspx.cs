@@ -219,27 +219,28 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 if (Session["tbldeletedallow"] != null)
                 {
                     tbldeletedallow = (DataTable)Session["tbldeletedallow"];
+                    DataRow deletedRow = dt.DefaultView[e.RowIndex].Row;
 
-                    dt.DefaultView[e.RowIndex].Row["ROWSTATE"] = "DELETE";
-                    dt.DefaultView[e.RowIndex].Row["LASTOP"] = "DELETE";
+                    deletedRow["ROWSTATE"] = "DELETE";
+                    deletedRow["LASTOP"] = "DELETE";
                     // OLDVALUE keeps the amount at the time of deletion, so a save can reverse the
                     // old amount.
-                    dt.DefaultView[e.RowIndex].Row["OLDVALUE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
+                    deletedRow["OLDVALUE"] = deletedRow["AMT_EE"];
 
                     dr = tbldeletedallow.NewRow();
-                    dr["ID"] = dt.DefaultView[e.RowIndex].Row["ID"];
-                    dr["PAYCODE"] = dt.DefaultView[e.RowIndex].Row["PAYCODE"];
-                    dr["DESC"] = dt.DefaultView[e.RowIndex].Row["DESC"];
-                    dr["IS_FUND"] = dt.DefaultView[e.RowIndex].Row["IS_FUND"];
-                    dr["SPLIT_AMT"] = dt.DefaultView[e.RowIndex].Row["SPLIT_AMT"];
-                    dr["FCURR_CODE"] = dt.DefaultView[e.RowIndex].Row["FCURR_CODE"];
-                    dr["EXCHANGE_RATE"] = dt.DefaultView[e.RowIndex].Row["EXCHANGE_RATE"];
-                    dr["FREQUENCY"] = dt.DefaultView[e.RowIndex].Row["FREQUENCY"];
-                    dr["RATE"] = dt.DefaultView[e.RowIndex].Row["RATE"];
-                    dr["AMT_EE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
-                    dr["OLDVALUE"] = dt.DefaultView[e.RowIndex].Row["AMT_EE"];
-                    dr["FAMOUNT_EE"] = dt.DefaultView[e.RowIndex].Row["FAMOUNT_EE"];
-                    dr["OT_TYPE"] = dt.DefaultView[e.RowIndex].Row["OT_TYPE"];
+                    dr["ID"] = deletedRow["ID"];
+                    dr["PAYCODE"] = deletedRow["PAYCODE"];
+                    dr["DESC"] = deletedRow["DESC"];
+                    dr["IS_FUND"] = deletedRow["IS_FUND"];
+                    dr["SPLIT_AMT"] = deletedRow["SPLIT_AMT"];
+                    dr["FCURR_CODE"] = deletedRow["FCURR_CODE"];
+                    dr["EXCHANGE_RATE"] = deletedRow["EXCHANGE_RATE"];
+                    dr["FREQUENCY"] = deletedRow["FREQUENCY"];
+                    dr["RATE"] = deletedRow["RATE"];
+                    dr["AMT_EE"] = deletedRow["AMT_EE"];
+                    dr["OLDVALUE"] = deletedRow["AMT_EE"];
+                    dr["FAMOUNT_EE"] = deletedRow["FAMOUNT_EE"];
+                    dr["OT_TYPE"] = deletedRow["OT_TYPE"];
 
                     tbldeletedallow.Rows.Add(dr);
                     Session["tbldeletedallow"] = tbldeletedallow;
@@ -247,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // DataRow.Delete leaves a newly added row detached, while a row loaded from
                     // the database stays in the table as Deleted. Either way, the deleted row no
                     // longer appears in the bound grid.
-                    dt.DefaultView[e.RowIndex].Row.Delete();
+                    deletedRow.Delete();
                 }
                 Session["tblAllowance"] = dt;
 
@@ -332,9 +333,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     dt.Rows[i]["FCURR_CODE"] = (txtForeign != null) ? txtForeign.Text : "";
                     dt.Rows[i]["EXCHANGE_RATE"] = (txtallowexchange != null) ? txtallowexchange.Text : "";
                     dt.Rows[i]["FREQUENCY"] = (txtFrequency != null) ? txtFrequency.Text : "";
-                    dt.Rows[i]["RATE"] = (txtRate != null) ? ((bHideWageRows && txtRate.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["RATE"].ToString())) ? dt.Rows[i]["RATE"] : txtRate.Text) : "";
-                    dt.Rows[i]["AMT_EE"] = (txtallowamount != null) ? ((bHideWageRows && txtallowamount.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["AMT_EE"].ToString())) ? dt.Rows[i]["AMT_EE"] : txtallowamount.Text) : "";
-                    dt.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null) ? ((bHideWageRows && lblallowforeign.Text == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, dt.Rows[i]["FAMOUNT_EE"].ToString())) ? dt.Rows[i]["FAMOUNT_EE"] : lblallowforeign.Text) : "";
+                    dt.Rows[i]["RATE"] = (txtRate != null) ? GetPostedWageValue(bHideWageRows, txtRate.Text, dt.Rows[i]["RATE"]) : "";
+                    dt.Rows[i]["AMT_EE"] = (txtallowamount != null) ? GetPostedWageValue(bHideWageRows, txtallowamount.Text, dt.Rows[i]["AMT_EE"]) : "";
+                    dt.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null) ? GetPostedWageValue(bHideWageRows, lblallowforeign.Text, dt.Rows[i]["FAMOUNT_EE"]) : "";
                 }
             }
 
@@ -421,6 +422,19 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // This success message is shown even when nothing was deleted, for example for a BASIC
             // row or when tbldeletedallow is missing.
             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "Data is deleted.<br>Please click SAVE button to confirm your deletion.", false);
+        }
+
+        /// <summary>
+        /// Returns the stored value when the posted text is only its masked form, otherwise the
+        /// posted text.
+        /// </summary>
+        private object GetPostedWageValue(bool bHideWage, string postedText, object storedValue)
+        {
+            if (bHideWage && (postedText == RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE, storedValue.ToString())))
+            {
+                return storedValue;
+            }
+            return postedText;
         }
 
         protected void gvForeignCodes_RowDataBound(object sender, GridViewRowEventArgs e)
