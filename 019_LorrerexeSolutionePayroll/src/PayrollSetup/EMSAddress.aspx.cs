@@ -1417,11 +1417,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         }
                         // Update login table
                         UpdateSetupTable(empID, empName,txtOtherEmail.Text.Trim());
-                        if (!updateIsSuccess)
-                        {
-                            MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
-                            return;
-                        }
                         addType = "6";
                         GetUnformatAddress();
                         MsgBox.UpdateSuccess(this.Page);
@@ -1480,11 +1475,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         DbConn.TransRollback();
                         CloseDB();
-                        return;
-                    }
-                    if (!updateIsSuccess)
-                    {
-                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         return;
                     }
                     addType = "2";
@@ -1552,11 +1542,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         CloseDB();
                         return;
                     }
-                    if (!updateIsSuccess)
-                    {
-                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
-                        return;
-                    }
                     addType = "3";
                     GetSpAdd();
                     MsgBox.UpdateSuccess(this.Page);
@@ -1622,11 +1607,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         CloseDB();
                         return;
                     }
-                    if (!updateIsSuccess)
-                    {
-                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
-                        return;
-                    }
                     addType = "4";
                     GetEc1Add();
                     MsgBox.UpdateSuccess(this.Page);
@@ -1690,11 +1670,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                         MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         DbConn.TransRollback();
                         CloseDB();
-                        return;
-                    }
-                    if (!updateIsSuccess)
-                    {
-                        MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         return;
                     }
                     addType = "5";
