@@ -246,6 +246,100 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Setup > Work Code Setup: a work code saved on the page (Add New, Save and Add Another) is listed by the page
+        // afterwards with its value; the list failed ("Specified cast is not valid") on YRCODE's text ID and VALUE.
+        [Fact]
+        public void WorkCodeSetupListsASavedWorkCodeWithItsValue()
+        {
+            string code = "W" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_WorkCodeSetup.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "txtYear", "2026" }, { "txtCode", code }, { "txtDescription", "AA work code" }, { "txtValue", "2" }, { "btnSaveAndAddAnother", "btnSaveAndAddAnother" },
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                    Assert.Matches("<td>" + code + "</td><td>AA work code</td><td>2</td>", GridRow(site.Get(path), code));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM YRCODE WHERE CODE = @C");
+            }
+        }
+
+        // Setup > Work Code Setup: a row's delete button deletes that work code.
+        [Fact]
+        public void WorkCodeSetupDeletesAWorkCodeByItsRowsDeleteButton()
+        {
+            string code = "W" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code } };
+            Run(p, "INSERT INTO YRCODE (YRCODE, CODE, DESCR, [VALUE]) VALUES ('2026', @C, 'DELETE TEST', 3)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_WorkCodeSetup.aspx";
+                    string page = site.Get(path);
+                    string button = Regex.Match(GridRow(page, code), "name=\"([^\"]+\\$imgDelete)\"").Groups[1].Value;
+                    Assert.NotEqual("", button);
+                    Assert.Contains("Record deleted successfully.", site.PostBack(path, page, new Dictionary<string, string> { { button, "imgDelete" } }));
+                }
+                Assert.Equal(0, Convert.ToInt32(Read("SELECT COUNT(*) FROM YRCODE WHERE CODE = @C", p).Rows[0][0]));
+            }
+            finally
+            {
+                Run(p, "DELETE FROM YRCODE WHERE CODE = @C");
+            }
+        }
+
+        // Setup > Work Code Setup: a saved work code opened by its row's select link and saved from the edit view with a
+        // new description keeps the new description.
+        [Fact]
+        public void WorkCodeSetupChangesAWorkCodesDescriptionThroughItsEditView()
+        {
+            string code = "W" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code } };
+            Run(p, "INSERT INTO YRCODE (YRCODE, CODE, DESCR, [VALUE]) VALUES ('2026', @C, 'OLD DESCRIPTION', 4)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_WorkCodeSetup.aspx";
+                    string page = site.Get(path);
+                    string select = Regex.Match(GridRow(page, code), "__doPostBack\\(&#39;gvYrCode&#39;,&#39;(Select\\$\\d+)&#39;\\)").Groups[1].Value;
+                    Assert.NotEqual("", select);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "gvYrCode" }, { "__EVENTARGUMENT", select } });
+                    Assert.Contains("value=\"OLD DESCRIPTION\"", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "txtYear", "2026" }, { "txtCode", code }, { "txtDescription", "NEW DESCRIPTION" }, { "txtValue", "4" }, { "btnSaveAndViewList", "btnSaveAndViewList" },
+                    });
+                    Assert.Contains("Record updated successfully.", page);
+                }
+                Assert.Equal("NEW DESCRIPTION", Read("SELECT DESCR FROM YRCODE WHERE CODE = @C", p).Rows[0][0].ToString());
+            }
+            finally
+            {
+                Run(p, "DELETE FROM YRCODE WHERE CODE = @C");
+            }
+        }
+
+        /// <summary>The grid row (tr) of a page that shows the cell text given.</summary>
+        private static string GridRow(string html, string cell)
+        {
+            return Regex.Matches(html, "<tr[^>]*>.*?</tr>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Value)
+                .FirstOrDefault(r => r.Contains(">" + cell + "<")) ?? "";
+        }
+
         /// <summary>The posted name of the control whose ID is id (inside a master page it is prefixed).</summary>
         private static string Name(string html, string id)
         {

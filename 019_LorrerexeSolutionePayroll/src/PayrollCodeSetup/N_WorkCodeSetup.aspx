@@ -7,7 +7,9 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
-        <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE,ROWID" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
+        <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE,ROWID" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" AutoGenerateSelectButton="true">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         txtYear <asp:TextBox ID="txtYear" runat="server" />
         txtCode <asp:TextBox ID="txtCode" runat="server" />
         txtDescription <asp:TextBox ID="txtDescription" runat="server" />
@@ -17,6 +19,8 @@
         <asp:HiddenField ID="hfYear" runat="server" />
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
+        <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <div id="divAddNew" runat="server"></div>
         <div id="divUpdate" runat="server"></div>
     </form>

@@ -13,6 +13,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.HiddenField hfYear;
         protected global::System.Web.UI.WebControls.Button btnAddNew;
         protected global::System.Web.UI.WebControls.Button btnSaveAndAddAnother;
+        protected global::System.Web.UI.WebControls.Button btnSaveAndViewList;
+        protected global::System.Web.UI.WebControls.Button btnCancel;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl divAddNew;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl divUpdate;
     }
