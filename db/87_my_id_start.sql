@@ -62,14 +62,14 @@ GO
 -- writes it (the engine prorates a hire or a leaver inside the period only for an S pay type); nationality MY, the
 -- employer bank CIMB, and the statutory and payroll setup tabs' choices as they save them: no mid-month EPF, SOCSO or EIS deduction
 -- ('F'), EPF, SOCSO and EIS numbers by new IC ('1'), the employer's income tax number (MYDEMO's FORM_E), Borang E/CP8D
--- included ('2', the tab's default); their day-rate and NPL formulas (CODE DAI, below) 04, 22 days a month, as their pay
--- group's 202601 (11 + 11 working days).
-INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE])
-VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB'),
- (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB')
-INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_MID_DEDUCT_SOCSO], [IS_MID_DEDUCT_EIS], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E])
-VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2'),
- (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2')
+-- included ('2', the tab's default), income tax numbers and the CP39 identity by new IC (IS_EA_OLD '1'), both male; their
+-- day-rate and NPL formulas (CODE DAI, below) 04, 22 days a month, as their pay group's 202601 (11 + 11 working days).
+INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [NEW_IC], [DOB], [RETIRE_AGE_DATE], [RETIRE_AGE], [HIRED_DATE], [PAY_GROUP], [PAY_TYPE], [FUND_LEVY], [COMPANY_CODE], [COMPANYCODE], [BATCH_GROUP], [DAY_WORK_PERWEEK], [HRS_WORK_PERYEAR], [DAYRATE_FMLR_CODE], [NPLRATE_FMLR_CODE], [NATIONAL_CODE], [ER_BANK_CODE], [SEX])
+VALUES (N'MY00001', N'AHMAD BIN ISMAIL', N'910510145555', '1991-05-10', '2051-05-10', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB', N'M'),
+ (N'MY00002', N'TAN WEI MING', N'880312105678', '1988-03-12', '2048-03-12', 60, '2020-01-06', N'MYDEMO', N'SN', N'NONE', N'MYDEMO', N'MYDEMO', N'DEFAULT', 5, 2288, N'04', N'04', N'MY', N'CIMB', N'M')
+INSERT INTO [dbo].[EMP_PAYITEM_MY] ([EMP_NO], [EPF_CLASS], [SOCSO_CLASS], [EIS_CLASS], [IS_MID_DEDUCT_EPF], [IS_MID_DEDUCT_SOCSO], [IS_MID_DEDUCT_EIS], [IS_HRD], [EPF_AC_NO], [ER_SOCSO_AC_NO], [ER_EPF_ACC], [IS_SOCSO_OLD], [IS_EPF_OLD], [IS_EIS_OLD], [ER_INCO_NO], [EXCLUDE_FORM_E], [IS_EA_OLD], [INCOME_TAX_AC_NO])
+VALUES (N'MY00001', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345678', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2', N'1', N'SG 10234567080'),
+ (N'MY00002', N'CLASS1', 1, 1, N'F', N'F', N'F', N'F', N'12345679', N'B23456789C', N'023456789', N'1', N'1', N'1', N'E 9234567801', N'2', N'1', N'SG 10234567091')
 INSERT INTO [dbo].[EMP_PROS] ([EMP_NO], [CODE], [COMPANYCODE], [PAY_EFFECTIVE_DATE], [PROGRESSION_DATE], [OLD_SALARY], [NEW_SALARY])
 VALUES (N'MY00001', N'NEW', N'MYDEMO', '2020-01-06', '2020-01-06', 0, 4000), (N'MY00002', N'NEW', N'MYDEMO', '2020-01-06', '2020-01-06', 0, 5500)
 INSERT INTO [dbo].[EMPSERV] ([EMP_NO], [PERIOD], [COMPANY], [NEW_SALARY], [EMP_STATUS])
@@ -126,14 +126,15 @@ GO
 
 -- The codes the pages read: NONE of each category the employee add gives a new employee (N_EMSDetails: department,
 -- cost centre, category, occupation, division, grade, classification, tenure; section's is db/85), the nationality
--- MY, the currency RP of the Indonesian pay items, the tenure PERM, the Indonesian tax statuses S and M (the statutory
+-- MY (its CP39 country code MY, METHOD), the currency RP of the Indonesian pay items, the tenure PERM, the Indonesian tax statuses S and M (the statutory
 -- page's list; the run and Form 1721-A1 read the employee's TAX_STATUS and MARITAL_STATUS as S or M); the income tax deduction INCO of the pay year (its
 -- name in 024 ALLOWANCE's code list), which the Indonesian run and the pay item page read.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
 VALUES (N'NONE', N'None', N'DEP', 1), (N'NONE', N'None', N'CST', 1), (N'NONE', N'None', N'CAT', 1), (N'NONE', N'None', N'OCU', 1),
  (N'NONE', N'None', N'DIV', 1), (N'NONE', N'None', N'OVL', 1), (N'NONE', N'None', N'CLS', 1), (N'NONE', N'None', N'TEN', 1),
- (N'MY', N'MALAYSIAN', N'NAT', 1), (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1),
+ (N'RP', N'Indonesian Rupiah', N'CUR', 1), (N'PERM', N'Pegawai Tetap', N'TEN', 1),
  (N'S', N'Single', N'TAX', 1), (N'M', N'Married', N'TAX', 1)
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE], [METHOD]) VALUES (N'MY', N'MALAYSIAN', N'NAT', 1, N'MY')
 INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2026', N'INCOME TAX DEDUCTION')
 -- The day-rate and NPL formulas that the employee's payroll setup page (and the company misc parameters) lists, by the
 -- numbers the engine reads (024 COMPUTATIONS.GetEmployeeDailyRate): the monthly salary over the month's working days on
