@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -302,6 +303,58 @@ namespace Lorrerex.Tests
             finally
             {
                 Run(cleanup);
+            }
+        }
+
+        // TORMENEX's suspense salary preview of 202601 for an employee whose pay change took effect inside the period
+        // (16/01/2026, as X2E02's): the period list from that month to the period is the period alone, so the report
+        // comes back listing 202601 unpaid at the new salary, and its Excel button sends the workbook.
+        [Fact]
+        public void SuspenseSalaryPreviewOfAPayChangeInsideThePeriodComesBack()
+        {
+            string emp = "SP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = { "DELETE FROM EMP_PROS WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE) VALUES ('" + emp + "', 'Suspense Mid', 'DEMO', 'DEMO')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, IS_DELETE, NEW_SALARY, PAY_EFFECTIVE_DATE) VALUES ('" + emp + "', 1, '0', 3210, '20260116')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string report = site.Post("TORMENEX/SuspenseSalaryIndex.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "txtEmpNoFrom", emp }, { "txtEmpNoTo", emp }, { "btnPreview", "btnPreview" },
+                    });
+                    string text = Regex.Replace(Regex.Replace(report, "<[^>]*>", " "), "\\s+", " ");
+                    Assert.Contains(emp + " 202601 3210", text);
+                    Assert.Matches(emp + "\t.*202601\t.*3210", WebSite.WorkbookText(site.PostBackForFile("TORMENEX/SuspenseSalaryReport.aspx", report,
+                        new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } })));
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // TALRENIX Group Code Setup: a pay code typed in the grid's new line stays in the grid after Add, under the group code.
+        [Fact]
+        public void GroupCodeSetupAddKeepsTheTypedCode()
+        {
+            string allow = "AK" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                string page = "ReportFlex/TALRENIX/GroupCodeSetup.aspx";
+                string html = site.Get(page);
+                Assert.Contains("value=\"GRC01\"", html);
+                MatchCollection boxes = Regex.Matches(html, "name=\"([^\"]*txtAllowCode)\"");
+                html = site.PostBack(page, html, new Dictionary<string, string>
+                {
+                    { "ddlGroupCode", "GRC01" }, { boxes[boxes.Count - 1].Groups[1].Value, allow }, { "btnAddMapping", "btnAddMapping" },
+                });
+                Assert.Matches("value=\"" + allow + "\" name=\"[^\"]*txtAllowCode\"", html);
             }
         }
     }

@@ -389,20 +389,20 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
             int nMonth = int.Parse(sFromPeriod.Substring(4, 2));
             int npYear = int.Parse(sToPeriod.Substring(0, 4));
             int npMonth = int.Parse(sToPeriod.Substring(4, 2));
-            if (sFromPeriod != sToPeriod) arrPeriod.Add(sFromPeriod);
-            while (true)
+            arrPeriod.Add(sFromPeriod);
+            while (sFromPeriod != sToPeriod)
             {
+                if (nMonth.ToString() == "12")
+                {
+                    nYear = nYear + 1;
+                    nMonth = 0;
+                }
                 nMonth = nMonth + 1;
                 if (nMonth < 10)
                     cMonth = "0" + nMonth.ToString();
                 else
                     cMonth = nMonth.ToString();
                 sPeriod = nYear.ToString() + cMonth;
-                if (nMonth.ToString() == "12")
-                {
-                    nYear = nYear + 1;
-                    nMonth = 0;
-                }
                 arrPeriod.Add(sPeriod);
                 if (sPeriod == sToPeriod)
                 {

@@ -20,7 +20,7 @@
         <asp:Label ID="lblNewPage" runat="server" />
         <asp:CheckBox ID="chbPage" runat="server" Text="chbPage" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderEmployee" runat="server" TargetControlID="btnPreview" PopupControlID="PanelEmployee" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderEmployee" runat="server" TargetControlID="btnHidden" PopupControlID="PanelEmployee" />
         <asp:Panel ID="PanelEmployee" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:GridView ID="GridEmployee" runat="server" OnSelectedIndexChanging="GridEmployee_SelectedIndexChanging" />

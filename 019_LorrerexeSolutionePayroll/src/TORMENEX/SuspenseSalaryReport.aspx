@@ -9,8 +9,8 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <asp:Panel ID="pancelRpt" runat="server" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
     </form>

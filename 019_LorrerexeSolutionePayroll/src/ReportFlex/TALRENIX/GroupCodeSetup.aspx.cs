@@ -78,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
         protected void BindGridView()
         {
             DataTable dt = new DataTable();
-            if (Session["tempGroupCodeDtls"] == null)
+            if (Session["tempGroupCodeSetups"] == null)
             {
                 GroupCodeSetupService groupCodeSetupService = new GroupCodeSetupService(DbConn);
                 string sPeriod = ((LoginToken)HttpContext.Current.Session["LoginToken"]).Period;
@@ -87,7 +87,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             }
             else
             {
-                dt = (DataTable)Session["tempGroupCodeDtls"];
+                dt = (DataTable)Session["tempGroupCodeSetups"];
             }
             BindPopupCodeSetup();
             Session["tempGroupCodeSetups"] = dt;
