@@ -5,6 +5,7 @@ using System.IO;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 using Lorrerex.DbUtil;
+using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.ePayroll.Adapters
 {
@@ -50,7 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         /// "GTOTAL" (Count and one column per numeric report column) and sTableName (EMPTRAX). With P_HTRX
         /// columns, EMPTRAX holds one row per employee (EMPCODE) with each P_HTRX column summed over his pay
         /// records (AMT_EE of the column's REPORTCODE_M pay code, else the column name) from PeriodFrom to
-        /// PeriodTo in the report's cycles, trial runs left out; without, it is empty and OpenEmpTraxTable
+        /// PeriodTo in the report's cycles, trial runs left out, for the employees the report selects; without, it is empty and OpenEmpTraxTable
         /// fills it from EMPTABLE. dtSQL, dtDateFromTo and the group-bys are read by OpenEmpTraxTable.
         /// </summary>
         public bool OpenTempTransTable(DataTable dtSQL, DataTable dtDateFromTo, ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter, string sGroupBy1, string sGroupBy2, string sGroupBy3, string sGroupBy4, string sTableName)
@@ -124,11 +125,49 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 + " FROM P_HTRX T WHERE T.PERIOD >= " + DbConn.ParamSyntax + "PERIODFROM AND T.PERIOD <= " + DbConn.ParamSyntax + "PERIODTO"
                 + " AND ISNULL(T.TRIAL_RUN, '') <> 'T'"
                 + (sCycleIn != string.Empty ? " AND T.CYCLE IN (" + sCycleIn + ")" : string.Empty)
+                + " AND T.EMPCODE IN (" + EmployeeSelection(DbConn, itemReportWriter, param) + ")"
                 + " GROUP BY T.EMPCODE ORDER BY T.EMPCODE";
 
             bool bResult = DbConn.OpenTable(sSQL, bWithTrans, sTableName, param);
             if (!bResult) ErrMsg = DbConn.ErrMsg;
             return bResult;
+        }
+
+        /// <summary>
+        /// The employees that OpenEmpTraxTable selects for the report (EMPTABLE), as far as EMPLOYEE decides: the login
+        /// company unless ALL, the last payment date by the report's resign options (CM, CY, PM, PY; else those still
+        /// paid at the end of the login period) and the user's and session's queries.
+        /// </summary>
+        private string EmployeeSelection(DbConnect DbConn, ReportWriterProfileItem itemReportWriter, Dictionary<string, object> param)
+        {
+            LoginToken login = (LoginToken)System.Web.HttpContext.Current.Session["LoginToken"];
+            EPayrollToken token = (EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"];
+            string p = DbConn.ParamSyntax;
+            param.Add(p + "EMPEND", GetEndDate(login.Period));
+            param.Add(p + "EMPCM", GetBeginDate(login.Period));
+            param.Add(p + "EMPPM", GetPreviousBeginDate(login.Period));
+            param.Add(p + "EMPCY", login.Year.Trim() + "-01-01");
+            param.Add(p + "EMPCYEND", login.Year.Trim() + "-12-31");
+            param.Add(p + "EMPPY", DateTime.Now.ToString("yyyy-MM-dd"));
+            string unpaid = "EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '1900-01-01' OR EMPLOYEE.LAST_PAYMENT_DATE ";
+            string sResign = string.Empty;
+            foreach (string option in (itemReportWriter.IncludeResign ?? string.Empty).Split(','))
+            {
+                string o = option.Trim();
+                if (o == "CM" || o == "CY" || o == "PM")
+                    sResign += " OR (" + unpaid + "> " + p + "EMPEND OR EMPLOYEE.LAST_PAYMENT_DATE BETWEEN " + p + "EMP" + o + " AND " + p + (o == "CY" ? "EMPCYEND" : "EMPEND") + ")";
+                else if (o == "PY")
+                    sResign += " OR (" + unpaid + "< " + p + "EMPPY)";
+            }
+
+            string sSQL = "SELECT EMPLOYEE.EMP_NO FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> '' AND "
+                + (sResign != string.Empty ? "(" + sResign.Substring(4) + ")" : "(" + unpaid + "> " + p + "EMPEND)");
+            if (token.SCompanyCode != "" && token.SCompanyCode != "ALL")
+            {
+                param.Add(p + "EMPCOMPANY", token.SCompanyCode);
+                sSQL += " AND EMPLOYEE.COMPANYCODE = " + p + "EMPCOMPANY";
+            }
+            return sSQL + " " + EMSGlobal.UserQuery() + " " + token.XQuery;
         }
     }
 }

@@ -448,6 +448,60 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The newer report writer with a pay column (a REPORTCODE_M row of P_HTRX): for a period in which an employee
+        /// of another company (MY00001, MYDEMO) has a row of that pay code, the preview lists only the login company's
+        /// employees (RPS00001 with his amount), none with a blank number; the other company's amount was listed too.
+        /// </summary>
+        [Fact]
+        public void NewReportWriterPayColumnListsOnlyTheLoginCompanysEmployees()
+        {
+            const string path = "Query/N_ReportWriter.aspx";
+            string name = "NRP" + DateTime.Now.ToString("HHmmssfff");
+            string code = "RW" + DateTime.Now.ToString("mmssfff");
+            var p = new Dictionary<string, object> { { "@CODE", code }, { "@NAME", name } };
+            string cleanup = "DELETE FROM P_HTRX WHERE PAYCODE = @CODE";
+            Run(p, "INSERT INTO REPORTCODE_M (ID, CODE, CODETYPE, ISUSING, HEADER, DESCRIPTION, PAYCODE, DATATYPE, COUNTRY, TABLENAME) VALUES ((SELECT MAX(ID) + 1 FROM REPORTCODE_M), @CODE, 'TRX', '1', 'Pay Col', 'Pay column', @CODE, 'DOUBLE', 'SG', 'P_HTRX')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, COMPANY, FREQUENCY, WEEKNUMBER) VALUES ('202601', 'E', 'RPS00001', @CODE, 111, 0, 'DEMO', 1, 0)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, COMPANY, FREQUENCY, WEEKNUMBER) VALUES ('202601', 'E', 'MY00001', @CODE, 222, 0, 'MYDEMO', 1, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnNewQuery", "btnNewQuery" } });
+                    string report = "";
+                    foreach (string[] column in new[] { new[] { "EMPLOYEE", "EMP_NO", "Employee Number", "Employee No", "NVARCHAR" }, new[] { "P_HTRX", code, "Pay column", "Pay Col", "DOUBLE" } })
+                    {
+                        var add = new Dictionary<string, string>
+                        {
+                            { "hfTableSelected", column[0] }, { "hfCode", column[1] }, { "hfColumnDescr", column[2] }, { "hfHeader", column[3] },
+                            { "hfDataType", column[4] }, { "hfLenght", "20" }, { "ddlRptType", "T" }, { "btnAddNew", "btnAddNew" },
+                        };
+                        if (report == "") { add["txtNewQueryName"] = name; add["txtDescription"] = "pay column test"; }
+                        else add["ddlReportList"] = report;
+                        page = site.PostBack(path, page, add);
+                        report = Regex.Match(page, "<option selected=\"selected\" value=\"(\\d+)\">" + name + "<").Groups[1].Value;
+                        Assert.NotEqual("", report);
+                    }
+                    string preview = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlReportList", report }, { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains("RPS00001", preview);
+                    Assert.Matches("RPS00001[\\s\\S]{0,400}111", preview);
+                    Assert.DoesNotContain("222", preview);
+                }
+            }
+            finally
+            {
+                Run(p, cleanup, "DELETE FROM REPORTCODE_M WHERE CODE = @CODE",
+                    "DELETE FROM REPORTDTL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = @NAME)",
+                    "DELETE FROM REPORTDETAIL WHERE REPORTID IN (SELECT REPORTID FROM REPORTMAIN WHERE REPORTNAME = @NAME)",
+                    "DELETE FROM REPORTMAIN WHERE REPORTNAME = @NAME");
+            }
+        }
+
+        /// <summary>
         /// The older report writer's approval table (Query/ReportWriterIndex, table "CFG APPROVAL"): choosing it rebuilds
         /// CFG_APPROVAL_VIEW and its column list from CFG_APPROVAL (CFG_APPROVAL_PROC, SP_REFRESH_REPORTCODE_CFG_APPROVAL),
         /// so an approver set for db/43's employee MMG00001 (leave, a category of the test's own, level 1) is offered as
