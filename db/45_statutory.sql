@@ -237,6 +237,15 @@ INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL
     (N'MBBZ', N'D03', N'ICNEW', NULL, 53, 12, NULL),
     (N'MBBZ', N'D04', N'ZAKATPYT', NULL, 65, 12, NULL)
 GO
+-- The PTPTN deduction file (ReportFlex/Malaysia/PTPTN, Generate with CODE and GenerateType PTPTN), in its plainest form:
+-- a detail line per employee with a PTPTN deduction, his NRIC, name, number and the amount (PTPTN), as ProcessDetailPTPTN
+-- writes them.
+INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL_FROM], [COL_TO], [ALIGNMENT]) VALUES
+    (N'PTPTN', N'D01', N'ICNEW', NULL, 1, 12, NULL),
+    (N'PTPTN', N'D02', N'NAM', NULL, 13, 40, NULL),
+    (N'PTPTN', N'D03', N'EMPNO', NULL, 53, 12, NULL),
+    (N'PTPTN', N'D04', N'PTPTN', NULL, 65, 10, NULL)
+GO
 -- The BPJS recap (ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran, EmployeeBAL.LoadHeadCountbyQueryandPeriod)
 -- reads the company's JKK (work accident) rate of the year from INCOMETB (FORWHAT JKK, _PERCENT) and fails without
 -- one: the demo company's rate for 2026, the lowest risk group's 0.24%.

@@ -18,3 +18,7 @@ INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES
 ('TER', 'TERMINATION REASON', 'T'),
 ('LEA', 'LEAVE', 'T')
 GO
+-- The termination reasons (CODE TER) the exit record tab lists and the LHDN CP22A report joins the leaver's reason to:
+-- a resignation and LEFT-MY (left Malaysia), which the e-Form counts.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'RESIGN', N'Resignation', N'TER', 1), (N'LEFT-MY', N'Left Malaysia', N'TER', 1)
+GO

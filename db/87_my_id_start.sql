@@ -7,7 +7,7 @@
 -- (EMP_PROS, a career row of their company, as the employee add writes it), bank account, pay group period 202601 and
 -- calendar (of the pay year, below).
 
--- Malaysia: company MYDEMO (EPF, SOCSO and employer numbers) of profile MYDEFAULT, which works PCB out by formula
+-- Malaysia: company MYDEMO (EPF, SOCSO, employer and zakat numbers) of profile MYDEFAULT, which works PCB out by formula
 -- (PAYPARA1.PCB_BY_FORMULA, the statutory setup page's "PCB by formula"), retirement age 60 (its employees'
 -- RETIRE_AGE_DATE, which an employee master save works out from it and the SOCSO and EIS lines read), and prorates the
 -- basic of a hire or termination inside the period by its working days over 22 (formula 04, as its employees' day rate;
@@ -19,6 +19,7 @@ INSERT INTO [dbo].[ADDRESSES] ([COMPANYCODE], [ADDRESSTYPE], [ADDRESS1], [ADDRES
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'CFUND_NO', N'023456789', N'MALAYSIA')
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'CSOCSO_NO', N'B23456789C', N'MALAYSIA')
 INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'FORM_E', N'E 9234567801', N'MALAYSIA')
+INSERT INTO [dbo].[STATUTORY] ([COMPANYCODE], [TRANSTYPE], [TRANSVALUE], [COUNTRY]) VALUES (N'MYDEMO', N'CZAKAT_NO', N'Z9234567', N'MALAYSIA')
 INSERT INTO [dbo].[COMPANIES_COUNTRIES] ([CompanyCode], [Country], [PROFILECODE]) VALUES (N'MYDEMO', N'MALAYSIA', N'MYDEFAULT')
 INSERT INTO [dbo].[PAYPARA1] ([PROFILECODE], [PROFILEDESC], [CURR_YEAR], [YEAR], [COMPANY], [DEFAULT_COMPANY], [USE_COUNTRY], [RETIRE_AGE], [PCB_BY_FORMULA], [IS_HIRE_TRMT_PRORATE], [HIRE_TERMINATE_PRORATE])
 VALUES (N'MYDEFAULT', N'Malaysia profile', 2026, N'2026', N'MYDEMO', N'MYDEMO', N'MALAYSIA', 60, N'T', N'T', N'04')
@@ -136,6 +137,8 @@ VALUES (N'NONE', N'None', N'DEP', 1), (N'NONE', N'None', N'CST', 1), (N'NONE', N
  (N'S', N'Single', N'TAX', 1), (N'M', N'Married', N'TAX', 1)
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE], [METHOD]) VALUES (N'MY', N'MALAYSIAN', N'NAT', 1, N'MY')
 INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC]) VALUES (N'INCO', N'2026', N'INCOME TAX DEDUCTION')
+-- The zakat deduction of the pay year (IS_ZAKAT), which the zakat form and bank file list as their pay code.
+INSERT INTO [dbo].[ALLOWNCE] ([ALLOW_CODE], [YEAR], [DESC], [IS_DEDUCTION], [IS_ZAKAT]) VALUES (N'ZAKAT', N'2026', N'ZAKAT', N'T', N'T')
 -- The day-rate and NPL formulas that the employee's payroll setup page (and the company misc parameters) lists, by the
 -- numbers the engine reads (024 COMPUTATIONS.GetEmployeeDailyRate): the monthly salary over the month's working days on
 -- the employee's calendar, over days a week x 52 / 12, over 26, 22 or 24 days, over the month's calendar days, over 14,
