@@ -26,6 +26,8 @@ mkdir -p "$site/Upload/MassTranfer"
 mkdir -p "$site/Upload/eDocument"
 # The mail merge keeps its previews and each employee's letter (PDF) in ~/ePayroll/MailMerge/MailExcelTemplate.
 mkdir -p "$site/ePayroll/MailMerge/MailExcelTemplate"
+# My Reports' send writes the report it mails to ~/ePayroll/MyReport/ExportTemp first.
+mkdir -p "$site/ePayroll/MyReport/ExportTemp"
 # The payslip and mail-merge e-mails go by SMTP to the server their settings name (web.config SMTPServer,
 # E_SETUP0 smtp_port): Debian's python3-aiosmtpd receives them on 127.0.0.1:2525 and keeps each message as a
 # file of the Maildir host/run/mail.
@@ -52,7 +54,10 @@ apps="/ePayroll:$site"
 # The employee self-service portals, each a web application of its own beside /ePayroll: PaySlip (030's src,
 # pages of 031) and IRAS (027's src, pages of 028).
 apps="$apps,/ePaySlip:$root/030_LorrerexSolutionPaySlipWeb/src,/eIRAS:$root/027_LorrerexSolutionIrasWeb/src"
-nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
+# A page that builds an OleDbConnection (not implemented by Mono) leaves one whose finalizer throws: Mono's legacy
+# unhandled-exception policy (in the runtime config it reads, MONO_CONFIG) keeps that from ending the whole site.
+sed 's|</configuration>|<legacyUnhandledExceptionPolicy enabled="1"/></configuration>|' /etc/mono/config >host/run/mono.config
+MONO_CONFIG=$root/host/run/mono.config nohup fastcgi-mono-server4 /applications="$apps" /socket=tcp:127.0.0.1:9000 \
     /logfile="$root/host/run/fastcgi.log" >host/run/fastcgi.out 2>&1 &
 echo $! >host/run/fastcgi.pid
 nginx -p "$root/host/" -c nginx.conf

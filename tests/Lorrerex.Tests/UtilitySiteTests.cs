@@ -1021,5 +1021,41 @@ namespace Lorrerex.Tests
                     TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202701");
             }
         }
+
+        /// <summary>
+        /// Change Section Code (Utility/N_GlobalRename): a two-row .xlsx upload reads the sheet through OleDb, which Mono
+        /// does not implement, so that request fails on its own; the connection it leaves must not end the site (its
+        /// finalizer throws too): a new sign-in then opens the home page.
+        /// </summary>
+        [Fact]
+        public void GlobalRenameUploadFailsAloneAndTheSiteStaysUp()
+        {
+            var book = new NPOI.XSSF.UserModel.XSSFWorkbook();
+            NPOI.SS.UserModel.ISheet sheet = book.CreateSheet("Sheet1");
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("OLD");
+            sheet.GetRow(0).CreateCell(1).SetCellValue("NEW");
+            sheet.CreateRow(1).CreateCell(0).SetCellValue("SW2NOEMP");
+            sheet.GetRow(1).CreateCell(1).SetCellValue("SW2NEWEMP");
+            var xlsx = new MemoryStream();
+            book.Write(xlsx);
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "Utility/N_GlobalRename.aspx";
+                string page = site.Get(path);
+                var content = new MultipartFormDataContent();
+                foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                    content.Add(new StringContent(System.Net.WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+                content.Add(new StringContent("btnUpdate"), Regex.Match(page, "name=\"([^\"]*btnUpdate)\"").Groups[1].Value);
+                content.Add(new ByteArrayContent(xlsx.ToArray()), Regex.Match(page, "name=\"([^\"]*fuLoadData)\"").Groups[1].Value, "rename.xlsx");
+                HttpResponseMessage upload = site.Send(new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path) { Content = content });
+                Assert.NotEqual(System.Net.HttpStatusCode.BadGateway, upload.StatusCode);
+            }
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                Assert.Matches("Good (Morning|Afternoon|Evening) ADMIN", site.Get("IconMenu/Index.aspx"));
+            }
+        }
     }
 }

@@ -34,7 +34,7 @@
                 <li id="liufilebackup" runat="server">File Backup</li>
                 <li id="liufilerestore" runat="server">File Restore</li>
                 <li id="liuterinactivestaff" runat="server"><a href="../LORREVEX/N_TerInactiveAbsence.aspx">Terminate Inactive Staff</a></li>
-                <li id="liuchangesectioncode" runat="server"><a href="../Utility/N_GlobalRename.aspx">Change Section Code</a></li>
+                <li id="liuchangesectioncode" runat="server"><a href="../Lorrerex/velteRia/ePayroll/Utility/GlobalSection_change.aspx">Change Section Code</a></li>
                 <li id="liuimportmodule" runat="server"><a href="../AddOn/WebImportMod.aspx">Import Module</a></li>
                 <li id="liuleavetakenrpt" runat="server"><a href="../Utility/LeaveTakenReport.aspx">Leave Taken Report</a></li>
             </ul></li>
