@@ -663,6 +663,43 @@ namespace Lorrerex.Tests
             }
         }
 
+        // My Reports' Send mails a saved report to the address typed in its mail box (web.config SmptServer, MailServerPort,
+        // EmailFrom: the mail stand-in on 127.0.0.1:2525), with the report attached; it failed on the missing export folder.
+        [Fact]
+        public void MyReportsSendsASavedReportByMail()
+        {
+            string id = "MYS" + new Random().Next(10000, 99999);
+            Run("INSERT INTO FLEXREPORT (REPORTID, RPTNAME, ADD_USER, RPTDESCR, RPTCODE, RPTFORMAT, IS_SHARE, ADD_DATE) VALUES ('" + id + "', '" + id
+                + "', 'ADMIN', 'my report send test', '" + Convert.ToBase64String(Encoding.ASCII.GetBytes("sent " + id)) + "', 'EXCEL', '0', '2026-01-05 10:00')");
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Lorrerex.ePayroll.sln")))
+                root = Path.GetDirectoryName(root);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "MyReport/MyReports.aspx";
+                    string page = site.Get(path);
+                    Match rowOf = Regex.Matches(System.Net.WebUtility.HtmlDecode(page), "<tr>[\\s\\S]*?</tr>").Cast<Match>().FirstOrDefault(m => m.Value.Contains(">" + id + "<"));
+                    Assert.True(rowOf != null, "the saved report is not listed");
+                    string index = Regex.Match(rowOf.Value, "Select\\$(\\d+)").Groups[1].Value;
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "GridSavedReport" }, { "__EVENTARGUMENT", "SendCommand$" + index } });
+                    DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                    Assert.Contains("Send!", site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "txtMailTo", "boss@demo.example" }, { "txtSubject", "My report " + id }, { "txtContent", "attached" }, { "btnSend", "btnSend" },
+                    }));
+                    Assert.Contains(Directory.GetFiles(Path.Combine(root, "host", "run", "mail", "new")).Where(f => File.GetLastWriteTimeUtc(f) >= before).Select(File.ReadAllText),
+                        m => m.Contains("To: boss@demo.example") && m.Contains("My report " + id) && m.Contains(id + ".xls"));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM FLEXREPORT WHERE REPORTID = '" + id + "'");
+            }
+        }
+
         /// <summary>The report icon menus and the payroll icon menu (IconMenu): each of their links opens its page.</summary>
         [Fact]
         public void ReportIconMenuLinksOpenTheirPages()

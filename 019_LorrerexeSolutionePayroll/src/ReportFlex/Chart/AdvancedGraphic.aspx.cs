@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Chart
         {
             AccessToken accessToken = GetAccessToken();
             DataTable dt;
-            if (ddlAxisX.SelectedValue == "Company")
+            if (ddlAxisX.SelectedValue == "COMPANY")
             {
                 companyBAL = new CompanyBALClient();
                 dt = companyBAL.LoadCodeandName(accessToken).Tables[0];

@@ -134,7 +134,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Chart
         {
             AccessToken token = GetAccessToken();
             System.Data.DataTable dt;
-            if ("Company" == ddlAxisX.SelectedValue)
+            if ("COMPANY" == ddlAxisX.SelectedValue)
             {
                 companyBAL = new CompanyBALClient();
                 dt = companyBAL.LoadCodeandName(token).Tables[0];
