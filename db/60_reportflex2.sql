@@ -34,7 +34,9 @@ END
 GO
 
 -- TotalSalaryReport (006 PayrollAdapter.openTotalSalary, ReportFlex/CustomizeReport/TotalSalaryReport, table
--- TotalSalary): each pay item paid to each employee in @PERIOD (P_HTRX, final runs), per cost centre, in the seven
+-- TotalSalary): each pay item paid to each employee in @PERIOD (P_HTRX, final runs), per cost centre: the basic pay
+-- and man-hours (WAGES BASIC, MANHOUR) and the allowance, overtime, shift, rest-day, absence and no-pay lines, not the
+-- run's totals and statutory lines (GROSS_WAGE, NETT_WAGE, CPF, ...), in the seven
 -- columns the adapter appends its "Grand Total" rows by position (EMP_NO, PERIOD, COMPANY, COST_CENTRE, PAYITEM,
 -- AMOUNT, DEPARTMENT), the amounts as the pay run wrote them (the adapter signs the allowances that carry a
 -- CUSTOMIZED_INDICATOR). @HIDEWAGE is the adapter's hide-wage clause, @XQUERY/@UQUERY the session's employee
@@ -53,6 +55,8 @@ BEGIN
         + N'MAX(RTRIM(ISNULL(P.DEPARTMENT, ''''))) AS DEPARTMENT '
         + N'FROM P_HTRX P JOIN EMPLOYEE ON EMPLOYEE.EMP_NO = P.EMPCODE '
         + N'WHERE P.PERIOD = @PERIOD AND (P.TRIAL_RUN <> ''T'' OR P.TRIAL_RUN IS NULL) AND ISNULL(P.AMT_EE, 0) <> 0 '
+        + N'AND ((P.TRANSTYPE = ''WAGES'' AND P.PAYCODE IN (''BASIC'', ''MANHOUR'')) '
+        + N'OR P.TRANSTYPE IN (''ALLOW'', ''OVERTIME'', ''ABSENT'', ''NPL_DAY'', ''NPL_HOUR'', ''RESTDAY'', ''SHIFT'')) '
         + ISNULL(@HIDEWAGE, N'') + N' ' + ISNULL(@XQUERY, N'') + N' ' + ISNULL(@UQUERY, N'')
         + N' GROUP BY P.EMPCODE, P.PERIOD, P.COMPANY, P.COSTCENTER, P.PAYCODE'
         + N' ORDER BY EMP_NO, COST_CENTRE, PAYITEM'
