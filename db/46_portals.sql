@@ -10,6 +10,7 @@ GO
 -- Employee PS00001 of company DEMO, portal password Staff#2026 (kept plain, one of the forms the portals'
 -- check accepts; a password changed in the portal is kept AES-encrypted).
 INSERT INTO [dbo].[EMPLOYEE] ([EMP_NO], [EMP_NAME], [PAY_TYPE], [HIRED_DATE], [COMPANY_CODE], [E_PASS]) VALUES (N'PS00001', N'LIM MEI LING', N'S', '2024-03-01', N'DEMO', N'Staff#2026')
+INSERT INTO [dbo].[EMPMISC] ([EMP_NO]) VALUES (N'PS00001')
 GO
 
 -- Her payslip of the open period (202601, cycle E) as the payslip reports keep it (TPAYSLIP: the PDF's bytes)

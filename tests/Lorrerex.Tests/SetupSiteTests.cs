@@ -1564,5 +1564,51 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+
+        [Fact]
+        public void CommunityFundShowsAStoredBracketAndASaveKeepsIt()
+        {
+            // The seeded CDAC bracket 0 - 2,000 at 0.50 (db/45): shown in its grid, and a Save of a changed rate keeps
+            // the bracket's wages (and the MOSQ brackets beside it) as stored.
+            object id = Scalar("SELECT MIN(ID) FROM CFUND WHERE CAT = 'CDAC'", new Dictionary<string, object>());
+            var p = new Dictionary<string, object> { { "@ID", id } };
+            object rate = Scalar("SELECT RATE FROM CFUND WHERE ID = @ID", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/CommunityFund.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"2,000.00\" name=\"gvCDACFund$ctl02$txtCDACToSalary\"", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "gvCDACFund$ctl02$txtCDACRate", "1.25" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("0 2000 1.25", Convert.ToString(Scalar("SELECT CONVERT(VARCHAR, FROM_SALARY) + ' ' + CONVERT(VARCHAR, TO_SALARY) + ' ' + CONVERT(VARCHAR, RATE) FROM CFUND WHERE ID = @ID", p)));
+                    Assert.Equal(3d, Convert.ToDouble(Scalar("SELECT RATE FROM CFUND WHERE CAT = 'MOSQ3' AND TO_SALARY = 1000", p)));
+                }
+            }
+            finally
+            {
+                p["@RATE"] = rate;
+                Execute("UPDATE CFUND SET RATE = @RATE WHERE ID = @ID", p);
+            }
+        }
+
+        [Fact]
+        public void CpfSetupShowsASeededEmployeesNric()
+        {
+            // RPS00001 (db/43) with his misc record: the tab shows his NRIC, and its levy picker lists the year's local
+            // classes, a row's click filling the levy fields.
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "PayrollSetup/N_PayrollStatutoryReq.aspx";
+                string page = site.Get(path);
+                page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", "RPS00001" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                Assert.Contains("value=\"S7654321A\" name=\"ctl00$cphEMS$txtSRNRIC\"", page);
+                Assert.Contains("GetValue(&#39;CLASS1&#39;,&#39;SINGAPORE CITIZEN [CLASS1]&#39;)", page);
+                Assert.Contains("function GetValue(code, desc)", page);
+            }
+        }
     }
 }

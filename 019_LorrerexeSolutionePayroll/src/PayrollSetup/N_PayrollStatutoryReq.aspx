@@ -90,7 +90,8 @@
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lblCodeCPF" runat="server" />
     <asp:Label ID="lblCodeOT" runat="server" />
-    <asp:GridView ID="gvFwLevy" runat="server">
-        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" /><asp:Label ID="lblDesc" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    <asp:GridView ID="gvFwLevy" runat="server" AutoGenerateColumns="false">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
+    <script type="text/javascript">function GetValue(code, desc) { document.getElementById('<%= hfCpfFundLevy.ClientID %>').value = code; document.getElementById('<%= txtCpfFundLevy.ClientID %>').value = desc; }</script>
 </asp:Content>
