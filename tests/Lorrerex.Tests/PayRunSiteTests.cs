@@ -875,5 +875,85 @@ namespace Lorrerex.Tests
                 Assert.Contains("CREATE TABLE public.employee", backup);
             }
         }
+
+        /// <summary>
+        /// Modify Pay Record: Next (a pager button, its command "next") moves from the period's first processed employee to
+        /// the next one in the list.
+        /// </summary>
+        [Fact]
+        public void ModifyPayRecordNextMovesToTheNextEmployee()
+        {
+            const string page = "Payroll/N_ModifyPayrecord.aspx";
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string html = site.Get(page);
+                Func<string, System.Text.RegularExpressions.Match> list = h => System.Text.RegularExpressions.Regex.Match(h, "(?s)<select name=\"ddlEmpNo\".*?</select>");
+                var employees = System.Text.RegularExpressions.Regex.Matches(list(html).Value, "value=\"([^\"]+)\"");
+                Assert.True(employees.Count >= 2, list(html).Value);
+                html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlEmpNo", employees[0].Groups[1].Value }, { "btnNext", "btnNext" } });
+                Assert.Contains("selected=\"selected\" value=\"" + employees[1].Groups[1].Value + "\"", list(html).Value);
+            }
+        }
+
+        /// <summary>
+        /// Time Card Summary (AddOn/TimeCardReport): Export PDF, over the listed employees and departments and the
+        /// login month, sends the report as a PDF.
+        /// </summary>
+        [Fact]
+        public void TimeCardExportPdfSendsAPdf()
+        {
+            const string page = "AddOn/TimeCardReport.aspx";
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string html = site.Get(page);
+                Func<string, string[]> values = name => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(
+                    System.Linq.Enumerable.Cast<System.Text.RegularExpressions.Match>(System.Text.RegularExpressions.Regex.Matches(
+                        System.Text.RegularExpressions.Regex.Match(html, "(?s)<select name=\"" + name + "\".*?</select>").Value, "value=\"([^\"]*)\"")),
+                    m => m.Groups[1].Value));
+                string[] employees = values("ddlFromEmployee"), departments = values("ddlDepFrom");
+                byte[] pdf = site.PostBackForFile(page, html, new Dictionary<string, string>
+                {
+                    { "ddlFromEmployee", employees[0] }, { "ddlToEmployee", employees[employees.Length - 1] },
+                    { "ddlDepFrom", departments[0] }, { "ddlDepTo", departments[departments.Length - 1] },
+                    { "txtStartDate", "01/01/2026" }, { "txtEndDate", "31/01/2026" }, { "ddlGroup", "DEP" },
+                    { "ddlReport", "SUMMARY" }, { "ddlFilter", "ALL" }, { "ddlSortBy", "EMPLOYEENO" }, { "btnExportPDF", "btnExportPDF" },
+                });
+                Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, Math.Min(pdf.Length, 200)));
+            }
+        }
+
+        /// <summary>
+        /// GL Code Setup (GL/GLCodeSetup): a code added through the page is listed with its row's select box, and
+        /// Delete with that box ticked removes it from GLCODE.
+        /// </summary>
+        [Fact]
+        public void GLCodeSetupDeletesACodeItAdded()
+        {
+            const string page = "GL/GLCodeSetup.aspx";
+            string code = "GD" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { "txtGLCODE", code }, { "txtDESC", "Delete " + code }, { "ddlGLTYPE", "B" }, { "txtSEQ", "3" }, { "btnAddGLCode", "btnAddGLCode" },
+                    });
+                    string id = Read("SELECT ID FROM GLCODE WHERE GLCODE = '" + code + "'").Rows[0][0].ToString();
+                    Assert.Matches("name=\"chkIDelete\" value='" + id + "'", html);
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "chkIDelete", id }, { "btnDelete", "btnDelete" } });
+                    Assert.Contains("Records are deleted successfully!", html);
+                }
+
+                Assert.Equal(0, Read("SELECT ID FROM GLCODE WHERE GLCODE = '" + code + "'").Rows.Count);
+            }
+            finally
+            {
+                Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            }
+        }
     }
 }

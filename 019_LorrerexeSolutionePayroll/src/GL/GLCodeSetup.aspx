@@ -21,11 +21,15 @@
         <asp:Label ID="lblErrorMessageCodeSetup" runat="server" />
         <asp:Label ID="lblMessageCodeSetup" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvGLCode" runat="server" OnRowEditing="gvGLCode_RowEditing" OnRowCreated="gvGLCode_RowCreated" />
+        <asp:GridView ID="gvGLCode" runat="server" DataKeyNames="ID" OnRowEditing="gvGLCode_RowEditing" OnRowCreated="gvGLCode_RowCreated">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><input type="checkbox" name="chkIDelete" value='<%# Eval("ID") %>' /> <asp:Button ID="btnEdit" runat="server" CommandName="Edit" Text="btnEdit" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeGLCode" runat="server" TargetControlID="btnPreview" PopupControlID="pnlGLCode" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeGLCode" runat="server" TargetControlID="btnAddNew" PopupControlID="pnlGLCode" />
         <asp:Panel ID="pnlGLCode" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblAddNewMsg" runat="server" />

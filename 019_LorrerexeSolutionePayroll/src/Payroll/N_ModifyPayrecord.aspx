@@ -34,10 +34,10 @@
         <asp:HiddenField ID="hfVolCpfEr" runat="server" />
         ddlProcessedEmpNo <asp:DropDownList ID="ddlProcessedEmpNo" runat="server" />
         <asp:HiddenField ID="hfIsLock" runat="server" />
-        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
-        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" OnCommand="Paginate" CommandArgument="first" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnCommand="Paginate" CommandArgument="prev" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" OnCommand="Paginate" CommandArgument="next" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" OnCommand="Paginate" CommandArgument="last" />
         txtsrno <asp:TextBox ID="txtsrno" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
@@ -67,7 +67,7 @@
         ddlPeriod1 <asp:DropDownList ID="ddlPeriod1" runat="server" OnSelectedIndexChanged="ddlPeriod1_SelectedIndexChanged" AutoPostBack="true" />
         txtPeriod2 <asp:TextBox ID="txtPeriod2" runat="server" />
         txtCycleRun <asp:TextBox ID="txtCycleRun" runat="server" />
-        ddlTrialMode <asp:DropDownList ID="ddlTrialMode" runat="server" OnSelectedIndexChanged="ddlTrialMode_SelectedIndexChanged" AutoPostBack="true" />
+        ddlTrialMode <asp:DropDownList ID="ddlTrialMode" runat="server" OnSelectedIndexChanged="ddlTrialMode_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>F</asp:ListItem><asp:ListItem>T</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkIsAdjustBasic" runat="server" Text="chkIsAdjustBasic" />
         <asp:CheckBox ID="chkAdjustIncome" runat="server" Text="chkAdjustIncome" />
         ddlEmpNoMy <cdd:ePayrollDropDown ID="ddlEmpNoMy" runat="server" />
@@ -92,7 +92,7 @@
         ddlPeriod1My <asp:DropDownList ID="ddlPeriod1My" runat="server" OnSelectedIndexChanged="ddlPeriod1My_SelectedIndexChanged" AutoPostBack="true" />
         txtPeriod2My <asp:TextBox ID="txtPeriod2My" runat="server" />
         txtCycleRunMy <asp:TextBox ID="txtCycleRunMy" runat="server" />
-        ddlTrialModeMy <asp:DropDownList ID="ddlTrialModeMy" runat="server" OnSelectedIndexChanged="ddlTrialModeMy_SelectedIndexChanged" AutoPostBack="true" />
+        ddlTrialModeMy <asp:DropDownList ID="ddlTrialModeMy" runat="server" OnSelectedIndexChanged="ddlTrialModeMy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>F</asp:ListItem><asp:ListItem>T</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkIsAdjustBasicMy" runat="server" Text="chkIsAdjustBasicMy" />
         <div id="divLeaveOTShiftRestDay" runat="server"></div>
         txtTotalNplAbsent <asp:TextBox ID="txtTotalNplAbsent" runat="server" />

@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     /// <summary>
     /// Shows the long-service award report built from a DataSet left in session under
-    /// "LsaReportDataSet", and exports it as PDF on request.
+    /// "LsaReportDataSet" (or the service point report, "spReportDataSet"), and exports it as PDF on request.
     /// </summary>
     public class GeneralFlexcelReport : EPayrollBasePage
     {
@@ -42,11 +42,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             // Without the session DataSet nothing is built, so the viewer stays empty and the
             // export button has no data to use.
-            if (Session["LsaReportDataSet"] != null)
+            if (Session["LsaReportDataSet"] != null || Session["spReportDataSet"] != null)
             {
-                _dataSet = (DataSet)Session["LsaReportDataSet"];
-                _ReportName = "LSA";
-                _FileName = "../ReportFlex/Template/LongServiceAwardReport.xls";
+                _dataSet = (DataSet)(Session["LsaReportDataSet"] ?? Session["spReportDataSet"]);
+                _ReportName = Session["LsaReportDataSet"] != null ? "LSA" : "SP";
+                _FileName = _ReportName == "LSA" ? "../ReportFlex/Template/LongServiceAwardReport.xls" : "../ReportFlex/Template/ServicePointReport.xls";
                 
                 ExcelFile xls = CreateReport();
                 if (xls != null)
