@@ -399,6 +399,12 @@ AND EMPSERV.PERIOD = @Period";
             param.Add("Period", Period);
 
             string sqlstr = "SELECT EMP_CODE as EMP_NO, PERIOD, CYCLE, AWCPFEMPER, OWCPFEMPER, AWCPFEMPEE, OWCPFEMPEE FROM YTDEMPL WHERE  PERIOD = @Period";
+            // The session company's employees, unless the session is of company ALL.
+            if (PayrollSession.sCompanyCode.ToUpper() != "ALL")
+            {
+                param.Add("Company", PayrollSession.sCompanyCode);
+                sqlstr += " AND EMP_CODE IN (SELECT EMP_NO FROM EMPLOYEE WHERE COMPANYCODE = @Company)";
+            }
             DataTable dt = new DataTable();
             if (!db.FillTable(sqlstr, false, ref dt, param)) ErrMsg = db.ErrMsg;
             return dt;
