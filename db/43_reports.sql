@@ -99,7 +99,7 @@ GO
 -- CPF), with an e-mail address and a payslip password: the one whose payslip the payslip page shows,
 -- keeps as an e-payslip and e-mails.
 INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, EMAIL_AC_NO, E_PASS)
-VALUES ('RPS00001', 'TAY PEI SHAN', 'S', '2020-02-01', 'DEMO', 'DEMO', 'S7654321A', 'SG', '1', '1990-04-21', 'F', 'rps00001@demo.example', 'S7654321A')
+VALUES ('RPS00001', 'TAY PEI SHAN', 'S', '2020-02-01', 'DEMO', 'DEMO', 'S7654321A', 'SING', '1', '1990-04-21', 'F', 'rps00001@demo.example', 'S7654321A')
 GO
 INSERT INTO EMPMISC (EMP_NO) VALUES ('RPS00001')
 GO
@@ -149,7 +149,7 @@ GO
 -- lists the employees of the period with their latest EMP_PROS row), an e-mail address and a PDF password:
 -- the one the mail merge letter is previewed for and e-mailed to.
 INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, EMAIL_AC_NO, E_PASS)
-VALUES ('MMG00001', 'LIM MEI LING', 'S', '2021-03-01', 'DEMO', 'DEMO', 'S8123456B', 'SG', '1', '1988-07-14', 'F', 'mmg00001@demo.example', 'S8123456B')
+VALUES ('MMG00001', 'LIM MEI LING', 'S', '2021-03-01', 'DEMO', 'DEMO', 'S8123456B', 'SING', '1', '1988-07-14', 'F', 'mmg00001@demo.example', 'S8123456B')
 GO
 INSERT INTO EMPMISC (EMP_NO) VALUES ('MMG00001')
 GO

@@ -2,7 +2,7 @@
 -- IRS00001: an employee of company DEMO paid through 2026 (income year 2026, assessment year 2027),
 -- the one whose IR8A the income tax pages prepare, amend, print and submit.
 INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, INCOME_TAX_AC_NO, ADDR1, POSTAL_CODE)
-VALUES ('IRS00001', 'LIM MEI LING', 'S', '2019-03-01', 'DEMO', 'DEMO', 'S1234567D', 'SG', '1', '1985-07-14', 'F', 'S1234567D', '10 EXAMPLE AVENUE', '123456')
+VALUES ('IRS00001', 'LIM MEI LING', 'S', '2019-03-01', 'DEMO', 'DEMO', 'S1234567D', 'SING', '1', '1985-07-14', 'F', 'S1234567D', '10 EXAMPLE AVENUE', '123456')
 GO
 INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, OCCUPATION, CATEGORY, NEW_SALARY, OLD_SALARY) VALUES ('IRS00001', '202601', 'DEMO', 'ACCOUNTANT', 'LOCAL', 5000, 5000)
 GO
@@ -175,13 +175,13 @@ ALTER TABLE [dbo].[IRDX8A] ADD [DIRECTOR_APPROVAL] DATETIME NULL
 GO
 -- IRS00001's nationality (CODE 'NAT' and IRAS's nationality code in IR8ACODE), which the IR8A e-submission
 -- checks and writes
-INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('SG', 'SINGAPOREAN', 'NAT')
+INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('SING', 'SINGAPOREAN', 'NAT')
 GO
 -- IR8ACODE has no SORTING column of its own: IRASAdapter.GetCountryCode selects a computed SORTING beside its
 -- columns (SELECT CASE ... AS SORTING, * FROM IR8ACODE ORDER BY SORTING), which a second SORTING makes ambiguous
 ALTER TABLE [dbo].[IR8ACODE] DROP COLUMN [SORTING]
 GO
-INSERT INTO IR8ACODE (NATIONAL_CODE, CODE) VALUES ('SG', '301')
+INSERT INTO IR8ACODE (NATIONAL_CODE, CODE) VALUES ('SING', '301')
 GO
 -- the IRAS API and CorpPass addresses (IRASAPI_SETUP), on the stand-in stubs/IrasApi (127.0.0.1:8790) that
 -- host/start.sh starts; the client id and secret are this installation's own
@@ -202,6 +202,21 @@ GO
 INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('CORPPASS_CLIENTID', 'demo-epayroll')
 GO
 INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('CORPPASS_CLIENTSECRET', 'demo-epayroll-secret')
+GO
+-- the APEX gateway's CorpPass sign-in and the MOM OED submission (ApiSubmissionOED, 008 ApexAPIBuilder), on the same
+-- stand-in: the sign-in page ({0} the sign-in's guid, {1} the module), its token, the submission and this
+-- installation's API key; and the OED requestor's name and e-mail, which the page's requestor Save writes
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_CORPPASS_URL', 'http://127.0.0.1:8790/apex/corppass/login/{0}/{1}')
+GO
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_CORPPASS_TOKEN_URL', 'http://127.0.0.1:8790/apex/corppass/token/{0}')
+GO
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_CORPPASS_MOM_URL', 'http://127.0.0.1:8790/apex/mom/oed/submit')
+GO
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_CORPPASS_MOM_APIID', 'demo-epayroll-apex')
+GO
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_MOM_REQ_NAME', '')
+GO
+INSERT INTO IRASAPI_SETUP (CODE, PARAMETER) VALUES ('APEX_MOM_REQ_EMAIL', '')
 GO
 -- IR8S (monthly CPF lines of IR8S, the modify-IR8S page and the refund page's twelve months): the wages and
 -- contributions they read and write
