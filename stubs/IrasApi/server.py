@@ -13,6 +13,12 @@ it is sent; IRASAPI_SETUP names these addresses (API_URL, API_URL_CORPPASS, CORP
 - GET /corppass/login/<id>: the sign-in page a user opens; opening it signs the request in.
 - GET /corppass/token/<id> (Corppass.GetToken): {"data": {"token": ...}} once <id> is signed in, else token "".
 - GET /status/<reference>: the submission kept under that reference.
+The APEX gateway's CorpPass sign-in and the MOM OED submission (008 ApexAPIBuilder; IRASAPI_SETUP APEX_*):
+- GET /apex/corppass/login/<guid>/<module>: the sign-in page a user opens; opening it signs <guid> in.
+- GET /apex/corppass/token/<guid>: the token of <guid> as plain text once signed in, else an empty answer.
+- POST /apex/<api>/submit: needs "Authorization: Bearer <a signed-in token>" and x-apex-apikey; reads the JSON body
+  (an OED batch: uen, batchID, currentBatch, oedData) and answers {"statusCode": "00", "Info": {"message": ...}};
+  otherwise statusCode "401" or "400" with msgError.
 """
 import hashlib
 import json
@@ -64,6 +70,16 @@ class Handler(BaseHTTPRequestHandler):
 
     def do_GET(self):
         parts = [p for p in self.path.split('?')[0].split('/') if p]
+        if len(parts) >= 4 and parts[:2] == ['apex', 'corppass']:
+            with lock:
+                req = requests.setdefault('apex:' + parts[3], {'signed': False, 'token': ''})
+                if parts[2] == 'login':
+                    req['signed'] = True
+                    req['token'] = hashlib.sha256(('apex:' + parts[3]).encode()).hexdigest()
+                    return self.answer(200, '<html><body>CorpPass sign-in of %s done. You may close this window.</body></html>'
+                                       % parts[3], 'text/html')
+                if parts[2] == 'token':
+                    return self.answer(200, req['token'] if req['signed'] else '', 'text/plain')
         if len(parts) == 3 and parts[0] == 'corppass':
             kind, rid = parts[1], parts[2]
             with lock:
@@ -96,6 +112,8 @@ class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         length = int(self.headers.get('Content-Length') or 0)
         raw = self.rfile.read(length).decode('utf-8', 'replace')
+        if self.path.startswith('/apex/') and self.path.split('?')[0].endswith('/submit'):
+            return self.apex_submit(raw)
         if not self.path.split('?')[0].lower().endswith('/submit'):
             return self.answer(404, {'returnCode': '30', 'info': {'message': 'no such call: ' + self.path}})
         if not self.client_ok():
@@ -124,6 +142,22 @@ class Handler(BaseHTTPRequestHandler):
         with lock:
             submissions[reference] = result
         self.answer(200, result)
+
+    def apex_submit(self, raw):
+        auth = self.headers.get('Authorization', '')
+        token = auth[len('Bearer '):] if auth.startswith('Bearer ') else ''
+        with lock:
+            known = any(r['token'] == token and r['signed'] for r in requests.values())
+        if not known or not self.headers.get('x-apex-apikey'):
+            return self.answer(401, {'statusCode': '401', 'msgError': 'CorpPass token not signed in, or API key missing'})
+        try:
+            body = json.loads(raw)
+            records = len(body['oedData'])
+        except (ValueError, KeyError, TypeError) as e:
+            return self.answer(400, {'statusCode': '400', 'msgError': 'invalid OED batch: %s' % e})
+        self.answer(200, {'statusCode': '00', 'Info': {'message': 'received %d OED record(s) of UEN %s, batch %s of %s'
+                                                         % (records, body.get('uen', ''), body.get('currentBatch', ''),
+                                                            body.get('totalBatches', ''))}})
 
     def log_message(self, fmt, *args):
         sys.stderr.write('%s %s\n' % (self.address_string(), fmt % args))

@@ -700,6 +700,47 @@ namespace Lorrerex.Tests
             }
         }
 
+        // OED submission (Report/ApiSubmissionOED_ePayroll_): Generate of 202601 for DEMO's UEN stores its batch (APEXAPI, the
+        // batch's JSON under the UEN); the CorpPass sign-in the page opens (the APEX stand-in of stubs/IrasApi) gives the
+        // token the page's script asks for, and Submit sends the batch, which the gateway accepts.
+        [Fact]
+        public void OedSubmissionGeneratesItsBatchAndSubmitsItThroughCorpPass()
+        {
+            const string path = "Report/ApiSubmissionOED_ePayroll_.aspx";
+            const string cleanup = "DELETE FROM APEXAPI WHERE PERIOD = '202601' AND COMPANY_CODE = '200000001D'";
+            Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    var fields = new Dictionary<string, string> { { "ddlCompanySelect", "200000001D_DEMO" }, { "ddlPeriod", "202601" } };
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string>(fields) { { "btnGen", "btnGen" } });
+                    Assert.Contains("OED Data Generated.", page);
+                    System.Data.DataTable batch = Read("SELECT BATCH, DOCUMENTDATA FROM APEXAPI WHERE PERIOD = '202601' AND COMPANY_CODE = '200000001D' AND SUB_STATUS = 'G'");
+                    Assert.Equal("0001", batch.Rows[0]["BATCH"].ToString());
+                    Assert.Contains("\"uen\":\"200000001D\"", batch.Rows[0]["DOCUMENTDATA"].ToString());
+
+                    page = site.PostBack(path, page, new Dictionary<string, string>(fields) { { "btnCorPass", "btnCorPass" } });
+                    string login = Regex.Match(page, "window.open\\('([^']+)'").Groups[1].Value;
+                    Assert.StartsWith("http://127.0.0.1:8790/apex/corppass/login/", login);
+                    using (var browser = new HttpClient())
+                        Assert.Contains("sign-in", browser.GetStringAsync(login).Result);
+                    var poll = new HttpRequestMessage(HttpMethod.Post, WebSite.EPayroll + path + "/RefreshApiTokenChecker")
+                    { Content = new StringContent("{\"param\":{}}", Encoding.UTF8, "application/json") };
+                    Assert.Contains("success", site.Send(poll).Content.ReadAsStringAsync().Result);
+
+                    page = site.PostBack(path, page, new Dictionary<string, string>(fields) { { "btnSubmit", "btnSubmit" } });
+                    Assert.Contains("Batch 0001: Status Code 00", page);
+                    Assert.Equal("S", Read("SELECT SUB_STATUS FROM APEXAPI WHERE PERIOD = '202601' AND COMPANY_CODE = '200000001D'").Rows[0][0].ToString());
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         /// <summary>The report icon menus and the payroll icon menu (IconMenu): each of their links opens its page.</summary>
         [Fact]
         public void ReportIconMenuLinksOpenTheirPages()

@@ -114,7 +114,7 @@ namespace IEpayroll.Handlers
         /// <summary>
         /// Replaces the period's unsent OED data (APEXAPI rows in status "G") with the records of
         /// query.lstOed, or of GetOEDDataModel when none were handed in, as JSON batches of
-        /// OedDataMainModel for the company input.COMPANYNAME and the user query.cUserID.
+        /// OedDataMainModel for the company of UEN input.COMPANYNAME and the user query.cUserID.
         /// </summary>
         public bool GenerateOedJsonData(IDBMS idbms, IQueryModel query, IInputModel input)
         {
@@ -124,8 +124,8 @@ namespace IEpayroll.Handlers
             List<OedDataModel> oedData = query.lstOed ?? GetOEDDataModel(idbms, query);
 
             DataTable momParam = helper.LoadMOMParam(idbms, query);
-            DataTable companyReg = helper.LoadCompanyReg(idbms, query, input);
-            string uen = companyReg.Rows.Count > 0 ? companyReg.Rows[0]["RegistrationNumber"].ToString().Trim() : string.Empty;
+            // The OED page hands the company's UEN in as its name (ApiSubmissionOED: CompanyName = UEN).
+            string uen = (input.COMPANYNAME ?? string.Empty).Trim();
 
             int totalBatches = (oedData.Count + OedBatchSize - 1) / OedBatchSize;
             string batchId = Guid.NewGuid().ToString();

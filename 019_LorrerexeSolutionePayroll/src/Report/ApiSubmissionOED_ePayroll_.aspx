@@ -23,5 +23,22 @@
         <input type="hidden" id="TokenValue" runat="server" />
         <input type="hidden" id="hidApiRefresh" runat="server" />
     </form>
+    <script type="text/javascript">
+        // While the CorpPass sign-in window is open (hidApiRefresh 1), asks the page every 2 s whether the sign-in has
+        // given its token (RefreshApiTokenChecker), until it has, fails or runs out of attempts.
+        function pollCorpPass() {
+            var flag = document.getElementById('hidApiRefresh');
+            if (flag.value != '1') return;
+            var x = new XMLHttpRequest();
+            x.open('POST', 'ApiSubmissionOED_ePayroll_.aspx/RefreshApiTokenChecker', true);
+            x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+            x.onload = function () {
+                var r = JSON.parse(x.responseText).d;
+                if (r == 'success' || r == '0' || r.indexOf('Error') == 0) flag.value = ''; else setTimeout(pollCorpPass, 2000);
+            };
+            x.send(JSON.stringify({ param: {} }));
+        }
+        window.onload = pollCorpPass;
+    </script>
 </body>
 </html>
