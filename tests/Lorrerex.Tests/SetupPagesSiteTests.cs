@@ -333,6 +333,102 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Setup > Foreign Levy (PayrollCodeSetup/N_ForeignLevyTables): a levy row's select button opens the row in the
+        // entry fields with its values.
+        [Fact]
+        public void ForeignLevyOpensALevyRowByItsSelectButton()
+        {
+            string cls = "L" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", cls } };
+            Run(p, "INSERT INTO FW_LEVY ([YEAR], CLASS, CATEGORY, [DESCRIPTION], DAILY_RATE, MAX_PER_MTH, PERIOD_PART) VALUES ('2026', @C, 'FWL', 'SELECT TEST', 10.5, 320, '1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_ForeignLevyTables.aspx";
+                    string page = site.Get(path);
+                    string button = Regex.Match(GridRow(page, cls), "name=\"([^\"]+\\$imgSelect)\"").Groups[1].Value;
+                    Assert.NotEqual("", button);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { button, "imgSelect" } });
+                    Assert.Contains("value=\"" + cls + "\" name=\"txtClass\"", page);
+                    Assert.Contains("value=\"SELECT TEST\" name=\"txtDescription\"", page);
+                    Assert.Contains("value=\"10.50\" name=\"txtDailyRate\"", page);
+                    Assert.Contains("value=\"320.00\" name=\"txtMaxPerMonth\"", page);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM FW_LEVY WHERE CLASS = @C");
+            }
+        }
+
+        // Setup > Foreign Levy: a class opened by its row's select button and saved from the edit view (Save) with a
+        // new daily rate keeps the new rate.
+        [Fact]
+        public void ForeignLevyChangesAClassesDailyRateThroughItsEditView()
+        {
+            string cls = "L" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", cls } };
+            Run(p, "INSERT INTO FW_LEVY ([YEAR], CLASS, CATEGORY, [DESCRIPTION], DAILY_RATE, MAX_PER_MTH, PERIOD_PART) VALUES ('2026', @C, 'FWL', 'RATE TEST', 10.5, 320, '1')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "PayrollCodeSetup/N_ForeignLevyTables.aspx";
+                    string page = site.Get(path);
+                    string button = Regex.Match(GridRow(page, cls), "name=\"([^\"]+\\$imgSelect)\"").Groups[1].Value;
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { button, "imgSelect" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "txtDescription", "RATE TEST" }, { "txtDailyRate", "12.25" }, { "txtMaxPerMonth", "320.00" }, { "txtPeriodPart", "1" }, { "btnSaveAndViewList", "btnSaveAndViewList" },
+                    });
+                    Assert.Contains("Record updated successfully.", page);
+                }
+                Assert.Equal(cls + "|12.25", string.Join("|", Read("SELECT CLASS, DAILY_RATE FROM FW_LEVY WHERE CLASS = @C", p).Rows[0].ItemArray.Select(v => v.ToString().Trim())));
+            }
+            finally
+            {
+                Run(p, "DELETE FROM FW_LEVY WHERE CLASS = @C");
+            }
+        }
+
+        // Setup > Foreign Levy: Add New opens the entry view (its fields cleared for a new class); it failed with "The
+        // ActiveViewIndex is not set to a valid View control" while mvMain had no views.
+        [Fact]
+        public void ForeignLevyAddNewOpensItsEntryView()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                const string path = "PayrollCodeSetup/N_ForeignLevyTables.aspx";
+                string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                Assert.Contains("<input type=\"text\" name=\"txtClass\"", page);
+                Assert.Contains("value=\"0\" name=\"txtDailyRate\"", page);
+                Assert.Contains("value=\"1\" name=\"txtPeriodPart\"", page);
+            }
+        }
+
+        // Setup > Bank Master lists the three seeded Singapore banks (BANKMASTER's COUNTRY is the session's country name,
+        // SINGAPORE, as the pages read it), and the employee bank tab's bank browse, N_BankMasterSetup.aspx?param=1, opens
+        // and lists them too.
+        [Fact]
+        public void BankMasterListsTheSeededSingaporeBanks()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn());
+                string page = site.PostBack("PayrollCodeSetup/BankMasterSetup.aspx", site.Get("PayrollCodeSetup/BankMasterSetup.aspx"), new Dictionary<string, string> { { "btnShowAll", "btnShowAll" } });
+                string browse = site.Get("PayrollCodeSetup/N_BankMasterSetup.aspx?param=1");
+                foreach (string bank in new[] { "<td>7171</td><td>001</td><td>DBS BANK LTD</td>", "<td>7339</td><td>501</td><td>OVERSEA-CHINESE BANKING CORPORATION</td>", "<td>7375</td><td>001</td><td>UNITED OVERSEAS BANK</td>" })
+                {
+                    Assert.Contains(bank, page);
+                    Assert.Contains(bank, browse);
+                }
+            }
+        }
+
         /// <summary>The grid row (tr) of a page that shows the cell text given.</summary>
         private static string GridRow(string html, string cell)
         {

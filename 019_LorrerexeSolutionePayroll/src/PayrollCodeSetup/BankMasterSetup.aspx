@@ -22,18 +22,21 @@
         <asp:Label ID="lblMessageBankMaster" runat="server" />
         <div id="divBankMasterSetup" runat="server"></div>
         <asp:GridView ID="gvBankMaster" runat="server" DataKeyNames="ID,BANK_ID,BANK_BRANCH,BankName" OnRowDataBound="gvBankMaster_RowDataBound" OnDataBound="gvBankMaster_DataBound">
-        <Columns><asp:BoundField /><asp:BoundField /></Columns>
+        <Columns><asp:BoundField />
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="imgSelectToDDL" OnClick="imgSelectToDDL_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="imgSelect" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Label ID="lblFooter" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>
-        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" OnCommand="Paginate" CommandArgument="first" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnCommand="Paginate" CommandArgument="prev" />
         ddlPages <asp:DropDownList ID="ddlPages" runat="server" OnSelectedIndexChanged="ddlPages_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblPageCount" runat="server" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
-        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" OnCommand="Paginate" CommandArgument="next" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" OnCommand="Paginate" CommandArgument="last" />
         <asp:Button ID="btnHiddenSearch" runat="server" Text="btnHiddenSearch" OnClick="btnHiddenSearch_OnClick" />
         <asp:HiddenField ID="hfCode" runat="server" />
         <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnHiddenSearch" PopupControlID="pnlPopupDelete" />

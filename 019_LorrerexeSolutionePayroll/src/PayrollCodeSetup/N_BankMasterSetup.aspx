@@ -8,7 +8,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager2" runat="server" />
         <div id="css3menu1" runat="server"></div>
-        <asp:Button ID="imgEdit" runat="server" Text="imgEdit" />
+        <asp:Button ID="imgEdit" runat="server" Text="imgEdit" OnClick="imgSelect_Click" />
         <asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" />
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:HiddenField ID="hfBankID" runat="server" />
