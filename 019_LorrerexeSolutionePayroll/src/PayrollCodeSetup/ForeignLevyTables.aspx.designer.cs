@@ -10,6 +10,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.Button btnNext;
         protected global::System.Web.UI.WebControls.Button btnPrevious;
         protected global::System.Web.UI.WebControls.Button btnSaveAndAddAnother;
+        protected global::System.Web.UI.WebControls.Button btnSaveAndViewList;
+        protected global::System.Web.UI.WebControls.Button btnCancel;
+        protected global::System.Web.UI.WebControls.Button btnShowAll;
         protected global::System.Web.UI.WebControls.DropDownList ddlPageSize;
         protected global::System.Web.UI.WebControls.DropDownList ddlPages;
         protected global::System.Web.UI.WebControls.DropDownList ddlSearchBy;
@@ -25,6 +28,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.Label lblPageSize;
         protected global::System.Web.UI.WebControls.Label lblSuccessMessage;
         protected global::System.Web.UI.WebControls.MultiView mvMain;
+        protected global::System.Web.UI.WebControls.View vList;
+        protected global::System.Web.UI.WebControls.View vEntry;
         protected global::System.Web.UI.WebControls.TextBox txtClass;
         protected global::System.Web.UI.WebControls.TextBox txtDailyRate;
         protected global::System.Web.UI.WebControls.TextBox txtDescription;

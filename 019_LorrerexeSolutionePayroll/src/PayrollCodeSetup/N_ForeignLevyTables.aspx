@@ -8,11 +8,12 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
-        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" />
-        <asp:Button ID="btnLast" runat="server" Text="btnLast" />
-        <asp:Button ID="btnNext" runat="server" Text="btnNext" />
+        <asp:Button ID="btnFirst" runat="server" Text="btnFirst" OnCommand="Paginate" CommandArgument="first" />
+        <asp:Button ID="btnLast" runat="server" Text="btnLast" OnCommand="Paginate" CommandArgument="last" />
+        <asp:Button ID="btnNext" runat="server" Text="btnNext" OnCommand="Paginate" CommandArgument="next" />
         <asp:Button ID="btnNormalSearch" runat="server" Text="btnNormalSearch" OnClick="btnNormalSearch_Click" />
-        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
+        <asp:Button ID="btnShowAll" runat="server" Text="btnShowAll" OnClick="btnShowAll_Click" />
+        <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnCommand="Paginate" CommandArgument="prev" />
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
         <div id="css3menu1" runat="server"></div>
         ddlIDType <asp:DropDownList ID="ddlIDType" runat="server" />
@@ -21,13 +22,19 @@
         ddlSearchBy <asp:DropDownList ID="ddlSearchBy" runat="server"><asp:ListItem Value="C" Text="Class" /><asp:ListItem Value="D" Text="Description" /></asp:DropDownList>
         <div id="divForeignLevySetup" runat="server"></div>
         <asp:GridView ID="gvForeignLevy" runat="server" DataKeyNames="ID,CLASS" OnDataBound="gvForeignLevy_DataBound" OnRowDataBound="gvForeignLevy_RowDataBound">
-        <Columns><asp:BoundField /></Columns>
+        <Columns>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="imgSelectToDDL" OnClick="imgSelectToDDL_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="imgSelect" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField>
+        </Columns>
     </asp:GridView>
         <asp:HiddenField ID="hfCode" runat="server" />
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:Label ID="lblPageCount" runat="server" />
         <asp:Label ID="lblPageSize" runat="server" />
         <asp:MultiView ID="mvMain" runat="server">
+            <asp:View ID="vList" runat="server"></asp:View>
+            <asp:View ID="vEntry" runat="server"></asp:View>
         </asp:MultiView>
         <table id="tblModify" runat="server"><tr><td></td></tr></table>
         <table id="tblNew" runat="server"><tr><td></td></tr></table>
@@ -37,6 +44,8 @@
         txtMaxPerMonth <asp:TextBox ID="txtMaxPerMonth" runat="server" />
         txtNormalSearch <asp:TextBox ID="txtNormalSearch" runat="server" />
         txtPeriodPart <asp:TextBox ID="txtPeriodPart" runat="server" />
+        <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         txtSmartSearch <asp:TextBox ID="txtSmartSearch" runat="server" OnTextChanged="txtSmartSearch_TextChanged" AutoPostBack="true" />
     </form>
 </body>

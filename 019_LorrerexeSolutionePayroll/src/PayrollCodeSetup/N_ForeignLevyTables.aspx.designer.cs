@@ -11,6 +11,9 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.Button btnNormalSearch;
         protected global::System.Web.UI.WebControls.Button btnPrevious;
         protected global::System.Web.UI.WebControls.Button btnSaveAndAddAnother;
+        protected global::System.Web.UI.WebControls.Button btnSaveAndViewList;
+        protected global::System.Web.UI.WebControls.Button btnCancel;
+        protected global::System.Web.UI.WebControls.Button btnShowAll;
         protected global::System.Web.UI.HtmlControls.HtmlGenericControl css3menu1;
         protected global::System.Web.UI.WebControls.DropDownList ddlIDType;
         protected global::System.Web.UI.WebControls.DropDownList ddlPageSize;
@@ -23,6 +26,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
         protected global::System.Web.UI.WebControls.Label lblPageCount;
         protected global::System.Web.UI.WebControls.Label lblPageSize;
         protected global::System.Web.UI.WebControls.MultiView mvMain;
+        protected global::System.Web.UI.WebControls.View vList;
+        protected global::System.Web.UI.WebControls.View vEntry;
         protected global::System.Web.UI.HtmlControls.HtmlTable tblModify;
         protected global::System.Web.UI.HtmlControls.HtmlTable tblNew;
         protected global::System.Web.UI.WebControls.TextBox txtClass;
