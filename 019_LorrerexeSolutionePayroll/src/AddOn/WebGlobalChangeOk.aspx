@@ -30,7 +30,9 @@
         WebProgDateCareer <lc:WebDateChooser ID="WebProgDateCareer" runat="server" />
         <table id="TableFilterTable" runat="server"><tr><td></td></tr></table>
         <asp:Panel ID="Panel6" runat="server" />
-        <asp:GridView ID="gvSelectedField" runat="server" OnOnSelectedIndexChange="gvSelectedField_OnSelectedIndexChange" OnRowCommand="gvSelectedField_RowCommand" OnRowDataBound="gvSelectedField_RowDataBound" />
+        <asp:GridView ID="gvSelectedField" runat="server" OnOnSelectedIndexChange="gvSelectedField_OnSelectedIndexChange" OnRowCommand="gvSelectedField_RowCommand" OnRowDataBound="gvSelectedField_RowDataBound">
+        <Columns><asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" AutoPostBack="true" OnCheckedChanged="cbSelectAll_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelect" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <div id="divSelectSetup" runat="server"></div>
         txtFieldName <asp:TextBox ID="txtFieldName" runat="server" />
         txtValue <asp:TextBox ID="txtValue" runat="server" />
@@ -49,7 +51,9 @@
         <table id="Table2" runat="server"><tr><td></td></tr></table>
         <asp:Label ID="Label3" runat="server" />
         <asp:Panel ID="Panel5" runat="server" />
-        <asp:GridView ID="gvEmployee" runat="server" OnOnSelectedIndexChange="gvEmployee_OnSelectedIndexChange" />
+        <asp:GridView ID="gvEmployee" runat="server" OnOnSelectedIndexChange="gvEmployee_OnSelectedIndexChange">
+        <Columns><asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAllEmp" runat="server" AutoPostBack="true" OnCheckedChanged="cbSelectAllEmp_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectEmp" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <div id="divSalaryChangeOption" runat="server"></div>
         wbEffDate <lc:WebDateChooser ID="wbEffDate" runat="server" />
         wbProgDate <lc:WebDateChooser ID="wbProgDate" runat="server" />

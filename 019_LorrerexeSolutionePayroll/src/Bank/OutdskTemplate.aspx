@@ -40,7 +40,7 @@
                 <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />
                 <asp:TemplateField>
                     <ItemTemplate><asp:Label ID="lblFormulaCode" runat="server" Text='<%# Eval("FORMULA_CODE") %>' /></ItemTemplate>
-                    <EditItemTemplate><asp:Label ID="lblFormulaCode" runat="server" Text='<%# Eval("FORMULA_CODE") %>' /> <asp:DropDownList ID="ddlProcessType" runat="server" /> <asp:DropDownList ID="ddlValueSrc" runat="server" /> <asp:TextBox ID="txtValueSrc" runat="server" /></EditItemTemplate>
+                    <EditItemTemplate><asp:Label ID="lblFormulaCode" runat="server" Text='<%# Eval("FORMULA_CODE") %>' /> <asp:DropDownList ID="ddlProcessType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlProcessType_SelectedIndexChanged" /> <asp:DropDownList ID="ddlValueSrc" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlValueSrc_SelectedIndexChanged" /> <asp:TextBox ID="txtValueSrc" runat="server" /></EditItemTemplate>
                     <FooterTemplate><asp:Button ID="btnAddRecordFml" runat="server" Text="btnAddRecordFml" OnClick="btnAddRecordFml_Click" /> <asp:Button ID="btnCancelFml" runat="server" Text="btnCancelFml" OnClick="btnCancelFml_Click" /> <asp:DropDownList ID="ddlNewProcessType" runat="server" /> <asp:DropDownList ID="ddlNewValueSrc" runat="server" /> <asp:TextBox ID="txtNewFormulaCode" runat="server" /> <asp:TextBox ID="txtNewValueSrc" runat="server" /></FooterTemplate>
                 </asp:TemplateField>
             </Columns>
@@ -50,7 +50,7 @@
                 <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />
                 <asp:TemplateField>
                     <ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate>
-                    <EditItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /> <asp:DropDownList ID="ddlComponent" runat="server" /> <asp:HiddenField ID="hfComponent" runat="server" /> <asp:TextBox ID="txtComboList" runat="server" /> <asp:TextBox ID="txtComboValue" runat="server" /> <asp:TextBox ID="txtComponentValue" runat="server" /> <asp:TextBox ID="txtLabelText" runat="server" /></EditItemTemplate>
+                    <EditItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /> <asp:DropDownList ID="ddlComponent" runat="server" OnInit="ddlComponent_Init" /> <asp:HiddenField ID="hfComponent" runat="server" /> <asp:TextBox ID="txtComboList" runat="server" /> <asp:TextBox ID="txtComboValue" runat="server" /> <asp:TextBox ID="txtComponentValue" runat="server" /> <asp:TextBox ID="txtLabelText" runat="server" /></EditItemTemplate>
                     <FooterTemplate><asp:Button ID="btnAddRecordUI" runat="server" Text="btnAddRecordUI" OnClick="btnAddRecordUI_Click" /> <asp:Button ID="btnCancelUI" runat="server" Text="btnCancelUI" OnClick="btnCancelUI_Click" /> <asp:DropDownList ID="ddlNewComponent" runat="server" /> <asp:TextBox ID="txtNewComboList" runat="server" /> <asp:TextBox ID="txtNewComboValue" runat="server" /> <asp:TextBox ID="txtNewComponentValue" runat="server" /> <asp:TextBox ID="txtNewLabelText" runat="server" /></FooterTemplate>
                 </asp:TemplateField>
             </Columns>

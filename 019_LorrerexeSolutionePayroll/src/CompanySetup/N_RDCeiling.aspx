@@ -24,7 +24,7 @@
     txtFixRate <asp:TextBox ID="txtFixRate" runat="server" />
     txtMaxBasicSalary <asp:TextBox ID="txtMaxBasicSalary" runat="server" />
     <asp:GridView ID="gvRDCeiling" runat="server" DataKeyNames="ID">
-        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" /><asp:Button ID="imgDelete" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" /><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     <asp:HiddenField ID="hfCODE" runat="server" />
 </asp:Content>

@@ -3,7 +3,7 @@
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
     <asp:GridView ID="gvTHeader" runat="server" OnRowCommand="gvTHeader_RowCommand" OnSelectedIndexChanged="gvTHeader_SelectedIndexChanged" AutoGenerateColumns="false" DataKeyNames="THID,THTable" ShowFooter="true">
         <Columns>
-            <asp:TemplateField HeaderText="chkSelect"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chkSelect" runat="server" AutoPostBack="true" OnCheckedChanged="chkSelect_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="THName">
                 <ItemTemplate><asp:TextBox ID="txtTHName" runat="server" Text='<%# Eval("THNAME") %>' /> <asp:Button ID="Button1" runat="server" Text="Button1" CommandName="Select" /></ItemTemplate>
                 <FooterTemplate><asp:TextBox ID="txtTHName" runat="server" /></FooterTemplate>
@@ -22,12 +22,12 @@
     <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
     <asp:Button ID="btnAddTH" runat="server" Text="btnAddTH" OnClick="btnAddTH_Click" />
     <asp:Button ID="btnUpdateTHeader" runat="server" Text="btnUpdateTHeader" OnClick="btnUpdateTHeader_Click" />
-    <asp:Button ID="btnCancelTH" runat="server" Text="btnCancelTH" />
+    <asp:Button ID="btnCancelTH" runat="server" Text="btnCancelTH" OnClick="btnCancel_Click" />
     <asp:Button ID="btnDeleteTHeader" runat="server" Text="btnDeleteTHeader" OnClick="btnDeleteTHeader_Click" />
     <asp:Button ID="btnExportSql" runat="server" Text="btnExportSql" OnClick="btnExportSql_Click" />
     <asp:GridView ID="gvTDetail" runat="server" AutoGenerateColumns="false" DataKeyNames="TDID" ShowFooter="true">
         <Columns>
-            <asp:TemplateField HeaderText="chkSelect"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chkSelect" runat="server" AutoPostBack="true" OnCheckedChanged="chkSelect_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="TDTableName">
                 <ItemTemplate><asp:DropDownList ID="ddlTDTableName" runat="server" DataSource='<%# LoadTable() %>' DataTextField="import_name" DataValueField="table_name" SelectedValue='<%# Eval("TDTableName").ToString().Trim() %>' OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" /></ItemTemplate>
                 <FooterTemplate><asp:DropDownList ID="ddlTDTableName" runat="server" DataSource='<%# LoadTable() %>' DataTextField="import_name" DataValueField="table_name" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" AutoPostBack="true" /></FooterTemplate>
@@ -66,11 +66,11 @@
     <asp:Button ID="btnAddTDetail" runat="server" Text="btnAddTDetail" OnClick="btnAddTDetail_Click" />
     <asp:Button ID="btnGenerateColumn" runat="server" Text="btnGenerateColumn" OnClick="btnGenerateColumn_Click" />
     <asp:Button ID="btnUpdateTDetail" runat="server" Text="btnUpdateTDetail" OnClick="btnUpdateTDetail_Click" />
-    <asp:Button ID="btnCancelTD" runat="server" Text="btnCancelTD" />
+    <asp:Button ID="btnCancelTD" runat="server" Text="btnCancelTD" OnClick="Button4_Click" />
     <asp:Button ID="btnDeleteTDetail" runat="server" Text="btnDeleteTDetail" OnClick="btnDeleteTDetail_Click" />
     <asp:GridView ID="gvTCondition" runat="server" AutoGenerateColumns="false" DataKeyNames="TCID" ShowFooter="true">
         <Columns>
-            <asp:TemplateField HeaderText="chkSelect"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chkSelect" runat="server" AutoPostBack="true" OnCheckedChanged="chkSelect_CheckedChanged" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="TCName">
                 <ItemTemplate><asp:TextBox ID="txtTCName" runat="server" Text='<%# Eval("TCName") %>' /></ItemTemplate>
                 <FooterTemplate><asp:TextBox ID="txtTCName" runat="server" /></FooterTemplate>
@@ -84,9 +84,10 @@
     <div id="divChild2" runat="server"></div>
     <asp:Button ID="btnAddTCondition" runat="server" Text="btnAddTCondition" OnClick="btnAddTCondition_Click" />
     <asp:Button ID="btnUpdateTCondition" runat="server" Text="btnUpdateTCondition" OnClick="btnUpdateTCondition_Click" />
-    <asp:Button ID="btnCancelTC" runat="server" Text="btnCancelTC" />
+    <asp:Button ID="btnCancelTC" runat="server" Text="btnCancelTC" OnClick="Button5_Click" />
     <asp:Button ID="btnDeleteTCondition" runat="server" Text="btnDeleteTCondition" OnClick="btnDeleteTCondition_Click" />
-    <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnDeleteTCondition" PopupControlID="pnlBlockUI" />
+    <asp:Button ID="btnFakeBlockUI" runat="server" Text="" Style="display:none" />
+    <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
     <asp:Panel ID="pnlBlockUI" runat="server" />
     <asp:Label ID="Label2" runat="server" />
     <asp:CheckBox ID="gchk" runat="server" Text="gchk" />

@@ -24,7 +24,9 @@
         ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" DataTextField="PERIOD" DataValueField="PERIOD" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divBrandSetup" runat="server"></div>
-        <asp:GridView ID="gvBrand" runat="server" OnRowDataBound="gvBrand_RowDataBound" OnRowDeleting="gvBrand_RowDeleting" />
+        <asp:GridView ID="gvBrand" runat="server" DataKeyNames="ID,BRAND_CODE,PERCENT" OnRowDataBound="gvBrand_RowDataBound" OnRowDeleting="gvBrand_RowDeleting">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="imgSelect" /><asp:Button ID="imgDelete" runat="server" Text="imgDelete" CommandName="Delete" CommandArgument="delete" OnClick="imgDelete_Click" /><asp:Label ID="lblBrandCode" runat="server" Text='<%# Eval("BRAND_CODE") %>' /><asp:Label ID="lblBrandDesc" runat="server" Text='<%# Eval("DESC") %>' /><asp:TextBox ID="txtPercent" runat="server" Text='<%# Eval("PERCENT") %>' /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:HiddenField ID="hfBrandCode" runat="server" />
         <asp:HiddenField ID="hfPercent" runat="server" />
         ddlBrandCode <asp:DropDownList ID="ddlBrandCode" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />

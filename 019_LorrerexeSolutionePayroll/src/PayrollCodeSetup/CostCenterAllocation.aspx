@@ -21,7 +21,7 @@
         <asp:Label ID="lblDepartment" runat="server" />
         <asp:Label ID="lblPercent" runat="server" />
         <asp:GridView ID="gvCostCenter" runat="server" DataKeyNames="ID,COSTCENTRE,DEPARTMENT,PERCENT" OnRowDeleting="gvCostCenter_RowDeleting">
-        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCostCentre" runat="server" /><asp:Label ID="lblCostDesc" runat="server" /><asp:Label ID="lblDepartment" runat="server" /><asp:Button ID="imgDelete" runat="server" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblCostCentre" runat="server" /><asp:Label ID="lblCostDesc" runat="server" /><asp:Label ID="lblDepartment" runat="server" /><asp:Button ID="imgDelete" runat="server" Text="imgDelete" CommandName="Delete" CommandArgument="delete" OnClick="imgDelete_Click" /><asp:TextBox ID="txtPercent" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNewRecord" runat="server" Text="btnAddNewRecord" />
         <input type="button" id="btnSave" runat="server" value="btnSave" />

@@ -18,7 +18,7 @@
         rdoIncomeTax <asp:RadioButtonList ID="rdoIncomeTax" runat="server" OnSelectedIndexChanged="rdoIncomeTax_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="N" Text="N" /><asp:ListItem Value="T" Text="T" /><asp:ListItem Value="R" Text="R" /></asp:RadioButtonList>
         <asp:Button ID="btnNew" runat="server" Text="btnNew" />
         <asp:GridView ID="gvIncomeTax" runat="server" DataKeyNames="ID" AutoGenerateColumns="false">
-        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFromAmount" runat="server" Text='<%# Eval("FROM_SALARY") %>' /><asp:TextBox ID="txtToAmount" runat="server" Text='<%# Eval("TO_SALARY") %>' /><asp:TextBox ID="txtPercent" runat="server" Text='<%# Eval("RATE") %>' /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtFromAmount" runat="server" Text='<%# Eval("FROM_SALARY") %>' /><asp:TextBox ID="txtToAmount" runat="server" Text='<%# Eval("TO_SALARY") %>' /><asp:TextBox ID="txtPercent" runat="server" Text='<%# Eval("RATE") %>' /><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         rdoTaxCategory <asp:RadioButtonList ID="rdoTaxCategory" runat="server" OnSelectedIndexChanged="rdoTaxCategory_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /><asp:ListItem Value="B" Text="B" /><asp:ListItem Value="C" Text="C" /></asp:RadioButtonList>
         <asp:GridView ID="gvIncomeTax2024" runat="server" DataKeyNames="ID" AutoGenerateColumns="false">

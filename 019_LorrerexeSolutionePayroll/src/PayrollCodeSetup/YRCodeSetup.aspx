@@ -17,7 +17,9 @@
         <asp:Label ID="lblCode" runat="server" />
         <asp:Label ID="lblDescription" runat="server" />
         <asp:Label ID="lblDays" runat="server" />
-        <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" />
+        <asp:GridView ID="gvYrCode" runat="server" DataKeyNames="ID,YRCODE,CODE" OnSelectedIndexChanged="gvYrCode_SelectedIndexChanged" AutoGenerateSelectButton="true">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <asp:Button ID="btnNew" runat="server" Text="btnNew" />
         <asp:Panel ID="pnlAddNewPopup" runat="server" />
         <asp:Label ID="lblempsearchTitle" runat="server" />

@@ -20,7 +20,9 @@
         <asp:Label ID="lblErrorMessageCodeSetup" runat="server" />
         <asp:Label ID="lblMessageCodeSetup" runat="server" />
         <div id="divCodeSetupDetail" runat="server"></div>
-        <asp:GridView ID="gvBackPay" runat="server" AllowPaging="true" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoGenerateSelectButton="true" DataKeyNames="ID,PAYCODE,GROUP,DESCRIPTION,EXCLUDEFROM" />
+        <asp:GridView ID="gvBackPay" runat="server" AllowPaging="true" OnSelectedIndexChanged="gvBackPay_SelectedIndexChanged" OnDataBound="gvBackPay_DataBound" AutoGenerateSelectButton="true" DataKeyNames="ID,PAYCODE,GROUP,DESCRIPTION,EXCLUDEFROM">
+        <Columns><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
+    </asp:GridView>
         <div id="footer" runat="server"></div>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
