@@ -38,7 +38,8 @@
         <asp:Button ID="btnHiddenSearch" runat="server" Text="btnHiddenSearch" OnClick="btnHiddenSearch_OnClick" />
         <asp:HiddenField ID="hfCode" runat="server" />
         <asp:HiddenField ID="hfID" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnHiddenSearch" PopupControlID="pnlPopupDelete" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="" Style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopupDelete" />
         <asp:Panel ID="pnlPopupDelete" runat="server" />
         <asp:Label ID="lblMsg" runat="server" />
         <asp:Label ID="lblConfirmMsg" runat="server" />

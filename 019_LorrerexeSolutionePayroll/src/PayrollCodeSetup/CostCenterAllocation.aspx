@@ -55,17 +55,17 @@
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:HiddenField ID="hfYear" runat="server" />
         <asp:HiddenField ID="hfCODE" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeAddNewCostCentre" runat="server" TargetControlID="btnAddCostCtrCancel" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeAddNewCostCentre" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlEmpSearch" />
         <asp:HiddenField ID="fakeCancelID" runat="server" />
         <asp:HiddenField ID="isCodeSetupAdded" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnAddCostCtrCancel" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeAllocateCostCentre" runat="server" TargetControlID="btnHidden" PopupControlID="pnlAllocateCostCentre" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeAllocateCostCentre" runat="server" TargetControlID="fakeTargetId" PopupControlID="pnlAllocateCostCentre" />
         <ajaxToolkit:ConfirmButtonExtender ID="cbeAllocateCostCentre" runat="server" TargetControlID="btnHidden" />
         <asp:Panel ID="pnlAllocateCostCentre" runat="server" />
         <asp:Label ID="Label8" runat="server" />
@@ -91,7 +91,7 @@
         ddlGroupby <asp:DropDownList ID="ddlGroupby" runat="server"><asp:ListItem Value="EMPCODE">Employee No</asp:ListItem><asp:ListItem Value="PERIOD">Period</asp:ListItem><asp:ListItem Value="COST_CENTRE">Cost Centre</asp:ListItem><asp:ListItem Value="DEPARTMENT">Department</asp:ListItem></asp:DropDownList>
         <asp:Button ID="btnOkReport" runat="server" Text="btnOkReport" OnClick="btnOkReport_Click" />
         <asp:Button ID="btnOkClose" runat="server" Text="btnOkClose" OnClick="btnOkClose_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnOkClose" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="fakeTargetId" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />
     </form>

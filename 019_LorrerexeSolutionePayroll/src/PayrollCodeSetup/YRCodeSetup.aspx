@@ -34,7 +34,7 @@
         <asp:HiddenField ID="hfID" runat="server" />
         <asp:HiddenField ID="hfYear" runat="server" />
         <asp:HiddenField ID="hfCODE" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeAddNewPopup" runat="server" TargetControlID="btnAddNewCancel" PopupControlID="pnlPopupDelete" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeAddNewPopup" runat="server" TargetControlID="fakeTarget" PopupControlID="pnlPopupDelete" />
         <asp:HiddenField ID="fakeOKID" runat="server" />
         <asp:HiddenField ID="fakeCancelID" runat="server" />
         <asp:Button ID="fakeTarget" runat="server" Text="fakeTarget" />
