@@ -16,7 +16,9 @@ INSERT INTO CATEGORYTABLE (CODE, CODEDESC, ISACTIVE) VALUES
 ('REL', 'RELIGION', 'T'),
 ('LOC', 'LOCATION', 'T'),
 ('TER', 'TERMINATION REASON', 'T'),
-('LEA', 'LEAVE', 'T')
+('LEA', 'LEAVE', 'T'),
+('ETT', 'EMPLOYMENT TYPE', 'T'),
+('PGP', 'PAY GROUP', 'T')
 GO
 -- The termination reasons (CODE TER) the exit record tab lists and the LHDN CP22A report joins the leaver's reason to:
 -- a resignation and LEFT-MY (left Malaysia), which the e-Form counts.

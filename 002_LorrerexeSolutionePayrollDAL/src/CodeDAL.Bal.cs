@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public int LoadDataByDynamic(Code obj, DbConnect dbconn)
         {
             object result = Scalar("SELECT COUNT(*) FROM " + obj.sTblName + " WHERE " + obj.sColumnName + " = @CODE OR " + obj.sColumnName2 + " = @CODE",
-                P(dbconn, "CODE", obj.Value), dbconn);
+                P(dbconn, "CODE", obj.CODE), dbconn);
             return Convert.ToInt32(result);
         }
 

@@ -437,8 +437,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateIsActive(Code obj, DbConnect dbconn)
         {
-            Execute("UPDATE CODE SET ISACTIVE = @ISACTIVE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
-                P(dbconn, "ISACTIVE", obj.IsActive, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
+            Execute("UPDATE CODE SET ISACTIVE = @ISACTIVE WHERE ID = @ID", P(dbconn, "ISACTIVE", obj.IsActive, "ID", obj.ID), dbconn);
         }
 
         public void UpdateMapCode(Code obj, DbConnect dbconn)

@@ -73,6 +73,93 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>The name of the input in the grid row of the code setup page that lists the code.</summary>
+        private static string RowInput(string html, string code, string id)
+        {
+            return System.Text.RegularExpressions.Regex.Match(RowTag(html, code), "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Code setup (PayrollCodeSetup/N_CodeSetup), department category: a code added is opened by its row's Edit and
+        /// its description changed, deactivated by unticking its Active and pressing Activate, and deleted by its row's
+        /// tick and Delete.
+        /// </summary>
+        [Fact]
+        public void CodeSetupEditsDeactivatesAndDeletesADepartment()
+        {
+            string code = "SW" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@CODE", code } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollCodeSetup/N_CodeSetup.aspx";
+                    string add = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "ddlCategory", "DEP" }, { "btnAddNew", "btnAddNew" } });
+                    string list = site.PostBack(path, add, new Dictionary<string, string> { { "ddlCategory", "DEP" }, { "txtCode", code }, { "txtDescription", "Sweep Department" }, { "btnSaveAndViewList", "btnSaveAndViewList" } });
+
+                    string edit = site.PostBack(path, list, new Dictionary<string, string> { { "ddlCategory", "DEP" }, { RowInput(list, code, "imgSelect"), "Edit" } });
+                    Assert.Contains("value=\"Sweep Department\"", edit);
+                    list = site.PostBack(path, edit, new Dictionary<string, string> { { "ddlCategory", "DEP" }, { "txtCode", code }, { "txtDescription", "Sweep Edited" }, { "btnSaveAndViewList", "btnSaveAndViewList" } });
+                    Assert.Equal("Sweep Edited", TestDatabase.Read("SELECT [DESC] FROM CODE WHERE CODE = @CODE", p).Rows[0][0].ToString().Trim());
+
+                    // every other row keeps its Active ticked, as a browser posts it
+                    var active = new Dictionary<string, string> { { "ddlCategory", "DEP" }, { "btnIsActivate", "btnIsActivate" } };
+                    foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(list, "name=\"([^\"]*\\$chkIsActive)\" checked=\"checked\""))
+                        active[m.Groups[1].Value] = "on";
+                    active.Remove(RowInput(list, code, "chkIsActive"));
+                    list = site.PostBack(path, list, active);
+                    Assert.Equal("False", TestDatabase.Read("SELECT ISACTIVE FROM CODE WHERE CODE = @CODE", p).Rows[0][0].ToString());
+                    Assert.Equal("1", TestDatabase.Read("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'DEP' AND CODE = 'GEN' AND ISACTIVE = 1").Rows[0][0].ToString());
+
+                    string deleted = site.PostBack(path, list, new Dictionary<string, string> { { "ddlCategory", "DEP" }, { RowInput(list, code, "cbSelectAll_item"), "on" }, { "btnDelete", "btnDelete" } });
+                    Assert.DoesNotContain("Not allowed", deleted);
+                    Assert.Equal("0", TestDatabase.Read("SELECT COUNT(*) FROM CODE WHERE CODE = @CODE", p).Rows[0][0].ToString());
+                }
+            }
+            finally { TestDatabase.Run(p, "DELETE FROM CODE WHERE CODE = @CODE"); }
+        }
+
+        /// <summary>
+        /// Pay group setup (LORREVEX/PayGroupMapping): a pay group (CODE PGP) ticked for an employment type (CODE ETT) and
+        /// saved is kept in OCCU_MAP (ETT_PGP) and reopens ticked; saved again with no row ticked, the mapping is cleared.
+        /// </summary>
+        [Fact]
+        public void PayGroupSetupMapsAndClearsAPayGroup()
+        {
+            string[] cleanup = { "DELETE FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_PGP' AND MAP_CODE1 = 'SWETT'", "DELETE FROM CODE WHERE CODE IN ('SWETT', 'SWPGP') AND CATEGORY IN ('ETT', 'PGP')" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                TestDatabase.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('SWETT', 'SWEEP TYPE', 'ETT', 1)", "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('SWPGP', 'SWEEP GROUP', 'PGP', 1)");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "LORREVEX/PayGroupMapping.aspx";
+                    string page = site.Get(path);
+                    Assert.DoesNotContain("Category not found.", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "__EVENTTARGET", "ctl00$cpMapping$ddlEmploymt" }, { "__EVENTARGUMENT", "" }, { "ctl00$cpMapping$ddlEmploymt", "SWETT" } });
+                    string saved = site.PostBack(path, page, new Dictionary<string, string> { { "ctl00$cpMapping$ddlEmploymt", "SWETT" }, { RowInput(page, "SWPGP", "cbSelectAll_item"), "on" }, { "ctl00$btnMapping", "btnMapping" } });
+                    Assert.Contains("successfully", saved);
+                    Assert.Equal("SWPGP", TestDatabase.Read("SELECT MAP_CODE2 FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_PGP' AND MAP_CODE1 = 'SWETT'").Rows[0][0].ToString().Trim());
+                    Assert.Contains("checked", RowTag(saved, "SWPGP"));
+
+                    string cleared = site.PostBack(path, saved, new Dictionary<string, string> { { "ctl00$cpMapping$ddlEmploymt", "SWETT" }, { "ctl00$btnMapping", "btnMapping" } });
+                    Assert.Contains("successfully", cleared);
+                    Assert.Equal(0, TestDatabase.Read("SELECT MAP_CODE2 FROM OCCU_MAP WHERE MAP_TYPE = 'ETT_PGP' AND MAP_CODE1 = 'SWETT'").Rows.Count);
+                }
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
+
+        /// <summary>The html of the grid row that shows the code.</summary>
+        private static string RowTag(string html, string code)
+        {
+            foreach (string row in html.Split(new[] { "<tr" }, StringSplitOptions.None))
+                if (row.Contains(">" + code + "<")) return row;
+            return "";
+        }
+
         /// <summary>
         /// Cost centre allocation (PayrollCodeSetup/N_CostCenterAllocation): the employee and period the page opens on list
         /// their allocation with its cost centre and percent, which each grid row keeps as its keys.

@@ -31,8 +31,8 @@
         <asp:GridView ID="gvCodeTable" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE,DESC,BMDESC,METHOD,SOCSO_CODE" OnRowDataBound="gvCodeTable_RowDataBound">
         <Columns>
             <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="cbSelectAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="cbSelectAll_item" runat="server" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="Select" /><asp:Button ID="imgSelect" runat="server" Text="Edit" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField><HeaderTemplate>ACTIVE <asp:CheckBox ID="cbSelectAllActive" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkIsActive" runat="server" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="Select" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><HeaderTemplate>ACTIVE <asp:CheckBox ID="cbSelectAllActive" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkIsActive" runat="server" /><asp:Button ID="imgSelect" runat="server" Text="Edit" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="CODE" HeaderText="CODE" />
             <asp:BoundField DataField="DESC" HeaderText="DESCRIPTION" />
             <asp:BoundField DataField="METHOD" HeaderText="CP39" />

@@ -1301,6 +1301,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollCodeSetup
             {
                 gvCodeTable.DataSource = null;
                 gvCodeTable.DataBind();
+                lblTotalCount.Text = "Total " + dt2.Rows.Count.ToString() + " record(s) found.";
             }
 
             #region show mapping code mess 

@@ -3198,12 +3198,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     this.DbConn.TransBegin();
                 }
 
-                // listObj[0] is read before the count check below, so an empty list throws here.
-                // An empty selection cannot be saved through this method.
-                DataTable dtbyMapType = occumappingDAL.LoadMapByEmpType(listObj[0].mapType, listObj[0].Code, this.DbConn);
+                DataTable dtbyMapType = occumappingDAL.LoadMapByEmpType(newObj.mapType, newObj.Code, this.DbConn);
                 // The audit needs the existing rows, so it must run before the delete below wipes
                 // them.
-                AuditEmploymentMapping(listObj, listObj[0].mapType, dtbyMapType, accesstoken.User.UserID, this.DbConn);
+                AuditEmploymentMapping(listObj, newObj.mapType, dtbyMapType, accesstoken.User.UserID, this.DbConn);
 
                 dal.Delete(listObj, this.DbConn, newObj);
                 if (listObj.Count > 0)
@@ -4183,8 +4181,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (MapType == "ETT_PGP") audit.Otherdesciption = "Pay Group Mapping [ Employment:" + MapCode + " ]";
 
                         audit.NewValue = "";
-                        audit.Period.Value = listObj[0].Period.Value;
-                        audit.Cycle.Code = listObj[0].Period.sCycle;
+                        if (listObj.Count > 0)
+                        {
+                            audit.Period.Value = listObj[0].Period.Value;
+                            audit.Cycle.Code = listObj[0].Period.sCycle;
+                        }
                         audit.Operation = "DELETE";
                         // For example, MAP_CODE2 "ENG" with MAP_CODE3 "G5" gives the old value
                         // "ENG,G5" and the field "MAP_CODE2,MAP_CODE3". Without a job grade it is
