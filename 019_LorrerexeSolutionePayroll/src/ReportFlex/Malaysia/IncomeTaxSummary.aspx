@@ -15,10 +15,10 @@
         ddlEmpFrom <cdd:ePayrollDropDown ID="ddlEmpFrom" runat="server" />
         ddlEmpTo <cdd:ePayrollDropDown ID="ddlEmpTo" runat="server" />
         ddlSortBy <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="dbo.EMPLOYEE.EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="dbo.EMPLOYEE.EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
-        <asp:RadioButton ID="rdbtnSummary" runat="server" Text="rdbtnSummary" />
-        <asp:RadioButton ID="rdbtnTaxCalculation" runat="server" Text="rdbtnTaxCalculation" />
-        <asp:RadioButton ID="rdbtnDetailComputation" runat="server" Text="rdbtnDetailComputation" />
-        <asp:RadioButton ID="rdbtnHistory" runat="server" Text="rdbtnHistory" />
+        <asp:RadioButton ID="rdbtnSummary" runat="server" Text="rdbtnSummary" GroupName="grpReport" Checked="true" />
+        <asp:RadioButton ID="rdbtnTaxCalculation" runat="server" Text="rdbtnTaxCalculation" GroupName="grpReport" />
+        <asp:RadioButton ID="rdbtnDetailComputation" runat="server" Text="rdbtnDetailComputation" GroupName="grpReport" />
+        <asp:RadioButton ID="rdbtnHistory" runat="server" Text="rdbtnHistory" GroupName="grpReport" />
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         <input type="hidden" id="TokenValue" runat="server" />

@@ -63,6 +63,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         appendVal = Convert.ToString(param[key]);
                     else if (key == "EMP_NO" && param.ContainsKey("EMPCODE"))
                         appendVal = Convert.ToString(param["EMPCODE"]);
+                    // The PCB is kept as a deduction (negative); the LHDN files print the tax paid.
+                    if (formulaCode == "SumPCB")
+                        appendVal = appendVal.Replace("-", "");
                 }
 
                 int start = sb.Length;
