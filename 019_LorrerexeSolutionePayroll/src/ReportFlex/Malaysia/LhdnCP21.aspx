@@ -14,7 +14,7 @@
         <asp:RequiredFieldValidator ID="rfvCompany" runat="server" ControlToValidate="ddlCompany" ErrorMessage="rfvCompany" />
         <asp:Label ID="labelPrintingDate" runat="server" />
         txtPrintDate <asp:TextBox ID="txtPrintDate" runat="server" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator6" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator6" runat="server" ControlToValidate="txtPrintDate" ValidationExpression="\d{2}/\d{2}/\d{4}" ErrorMessage="RegularExpressionValidator6" />
         <asp:GridView ID="gvEmployee" runat="server" OnSelectedIndexChanged="gvEmployee_SelectedIndexChanged" OnRowDataBound="gvEmployee_RowDataBound" AutoGenerateColumns="false" DataKeyNames="EMP_NO">
             <Columns>
                 <asp:BoundField DataField="EMP_NO" HeaderText="EMP_NO" />

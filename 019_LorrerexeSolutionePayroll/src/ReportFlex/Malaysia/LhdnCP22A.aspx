@@ -9,7 +9,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnPDF" runat="server" Text="btnPDF" OnClick="btnPDF_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
-        <asp:Button ID="btnTextFile" runat="server" Text="btnTextFile" />
+        <asp:Button ID="btnTextFile" runat="server" Text="btnTextFile" OnClick="btnTestFile_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Label ID="lblErrUserProfileSetup" runat="server" />

@@ -329,6 +329,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 OpenConnection(accessTokenDB);
                 IncomeTaxReportDAL dal = new IncomeTaxReportDAL();
                 SetCompanyIn(param);
+                // The page names no pay code: the PCB codes, as the other PCB queries name them.
+                if (string.IsNullOrEmpty(Convert.ToString(param["PAYCODE1"]))) { param["PAYCODE1"] = "PCB"; param["PAYCODE2"] = "CP39"; }
                 DataSet ds = new DataSet();
                 DataTable dtReport = dal.GetTransactionForSlipJawapan(dbconn, param);
                 CheckError();
@@ -415,8 +417,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         /// <summary>
         /// The e-Form (Borang E): the employees of the year ("EmpEForm"), the new hires ("NewHiredEmp"),
-        /// the terminated ones ("TerminatedEmp", with their leave in "TerminatedEmpLeave") and the tax
-        /// rows ("Tax"; the A2 variant when the list names A2).
+        /// the terminated ones ("TerminatedEmp", with their leave in "TerminatedEmpLeave") and the employees
+        /// charged PCB in the year, with its sum ("Tax", the page's count of them).
         /// </summary>
         public EFormReturnTypes PrepareReportForEForm(Dictionary<string, object> param, List<string> lst, AccessTokenDB accessTokenDB)
         {
@@ -430,7 +432,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 Named(ds, dal.GetNewHiredEmpForEForm(dbconn, param), "NewHiredEmp");
                 Named(ds, dal.GetTerminatedEmpForEForm(dbconn, param), "TerminatedEmp");
                 Named(ds, dal.GetTerminatedEmpLeaveMYForEForm(dbconn, param), "TerminatedEmpLeave");
-                Named(ds, lst.Contains("A2") ? dal.GetTaxForEFormA2(dbconn, param) : dal.GetTaxForEForm(dbconn, param), "Tax");
+                Named(ds, dal.GetTaxForEFormA2(dbconn, param), "Tax");
                 CheckError();
                 EFormReturnTypes r = new EFormReturnTypes { ds = ds };
                 if (lst.Any(x => x.StartsWith("Maklumat")))
