@@ -31,7 +31,7 @@ LEFT JOIN
 
 LEFT JOIN
 (
-    SELECT EMPCODE, PERIOD, SUM(ISNULL(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @", 0)) AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = @PayCodeEMP AND (PERIOD BETWEEN @PeriodStart AND @PeriodEnd)
+    SELECT EMPCODE, PERIOD, SUM(ISNULL(ABS(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @"), 0)) AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = @PayCodeEMP AND (PERIOD BETWEEN @PeriodStart AND @PeriodEnd)
    AND dbo.P_HTRX.COMPANY IN ('" + param["CompanyIn"].ToString() + @"') 
     GROUP BY EMPCODE, PERIOD
 ) AS B ON EMPLOYEE.EMP_NO = B.EMPCODE
@@ -86,7 +86,7 @@ END AS HideWage FROM
 ) AS A
 INNER JOIN
 (
-    SELECT EMPCODE, SUM(ISNULL(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @", 0)) AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = @PayCodeEMP AND (PERIOD BETWEEN @PeriodStart AND @PeriodEnd) -- AND EMPCODE IN ('0228913Z')
+    SELECT EMPCODE, SUM(ISNULL(ABS(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @"), 0)) AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = @PayCodeEMP AND (PERIOD BETWEEN @PeriodStart AND @PeriodEnd) -- AND EMPCODE IN ('0228913Z')
    AND dbo.P_HTRX.COMPANY IN ('" + param["CompanyIn"].ToString() + @"') 
     GROUP BY EMPCODE
 ) AS B ON A.EMPCODE = B.EMPCODE

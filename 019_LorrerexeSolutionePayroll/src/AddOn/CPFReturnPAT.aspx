@@ -11,17 +11,17 @@
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
-        WebNumCPFLate <lc:WebNumericEdit ID="WebNumCPFLate" runat="server" />
+        WebNumCPFLate <lc:WebNumericEdit ID="WebNumCPFLate" runat="server" Text="0" />
         <asp:Label ID="lblInterestCPFContribution" runat="server" />
-        WebNumFWLLate <lc:WebNumericEdit ID="WebNumFWLLate" runat="server" />
+        WebNumFWLLate <lc:WebNumericEdit ID="WebNumFWLLate" runat="server" Text="0" />
         <asp:Label ID="lblAdditionalFWL" runat="server" />
-        WebNumAddFWL <lc:WebNumericEdit ID="WebNumAddFWL" runat="server" />
+        WebNumAddFWL <lc:WebNumericEdit ID="WebNumAddFWL" runat="server" Text="0" />
         <asp:Label ID="Label1" runat="server" />
         txtAdviceCode <asp:TextBox ID="txtAdviceCode" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         ddlDateID <asp:DropDownList ID="ddlDateID" runat="server" />
         <asp:Label ID="Label3" runat="server" />
-        WebNumChestFactor <lc:WebNumericEdit ID="WebNumChestFactor" runat="server" />
+        WebNumChestFactor <lc:WebNumericEdit ID="WebNumChestFactor" runat="server" Text="0.00" />
         <asp:Label ID="Label4" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
         <asp:Label ID="Label5" runat="server" />

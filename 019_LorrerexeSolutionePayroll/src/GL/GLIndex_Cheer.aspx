@@ -17,10 +17,10 @@
         <asp:Button ID="btnPassExpDate" runat="server" Text="btnPassExpDate" />
         <asp:Label ID="Label5" runat="server" />
         <asp:Label ID="Label1" runat="server" />
-        <ajaxToolkit:CalendarExtender ID="CEPassportExpDate" runat="server" TargetControlID="txtCurrentDate" />
-        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtCurrentDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
-        <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="RequiredFieldValidator4" />
-        <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtCurrentDate" ErrorMessage="CompareValidator1" />
+        <ajaxToolkit:CalendarExtender ID="CEPassportExpDate" runat="server" TargetControlID="txtPostingDate" />
+        <asp:RegularExpressionValidator ID="RegularExpressionValidator4" runat="server" ControlToValidate="txtPostingDate" ValidationExpression="\d{1,2}/\d{1,2}/\d{4}( .*)?" ErrorMessage="RegularExpressionValidator4" />
+        <asp:RequiredFieldValidator ID="RequiredFieldValidator4" runat="server" ControlToValidate="txtPostingDate" ErrorMessage="RequiredFieldValidator4" />
+        <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="txtPostingDate" Operator="DataTypeCheck" Type="Date" ErrorMessage="CompareValidator1" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="Label3" runat="server" />

@@ -17,6 +17,46 @@
         <table><tr><td id="tdLastPaymentDate" runat="server"></td></tr></table>
         txtLastPaymentDate <asp:TextBox ID="txtLastPaymentDate" runat="server" />
         <input type="hidden" id="hdnAccessRight" runat="server" />
+        <table id="tblPcbHistory"></table>
     </form>
+    <script type="text/javascript">
+        // The employee list and the chosen employee's PCB history of the login year come from the page's methods.
+        function pageMethod(name, data, done) {
+            var x = new XMLHttpRequest();
+            x.open('POST', 'EmpPcbHistory.aspx/' + name, true);
+            x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+            x.onload = function () { done(JSON.parse(x.responseText).d); };
+            x.send(JSON.stringify(data));
+        }
+        function jsonDate(v) {
+            if (!v) return '';
+            var d = new Date(parseInt(v.substr(6)));
+            return ('0' + d.getDate()).slice(-2) + '/' + ('0' + (d.getMonth() + 1)).slice(-2) + '/' + d.getFullYear();
+        }
+        function loadHistory() {
+            var year = '<%= Lorrerex.WebUtil.LoginSession.Year %>';
+            var param = { EMPCODE: document.getElementById('ddlEmpNo').value, Period1: year + '01', Period2: year + '12', LoginPeriod: year + '-<%= Lorrerex.WebUtil.LoginSession.Month %>-01' };
+            pageMethod('gv_DataBind', { param: param }, function (json) {
+                var rows = JSON.parse(json), html = '<tr><th>PERIOD</th><th>TAX_WAGE</th><th>NETT_TAX</th></tr>';
+                for (var i = 0; i < rows.length; i++) {
+                    if (rows[i].PART == 'HEADER') {
+                        document.getElementById('txtHiredDate').value = jsonDate(rows[i].HIRED_DATE);
+                        document.getElementById('txtResignationDate').value = jsonDate(rows[i].TERMINATION_DATE);
+                        document.getElementById('txtLastPaymentDate').value = jsonDate(rows[i].LAST_PAYMENT_DATE);
+                    }
+                    else html += '<tr><td>' + rows[i].PERIOD + '</td><td>' + rows[i].TAX_WAGE + '</td><td>' + rows[i].NETT_TAX + '</td></tr>';
+                }
+                document.getElementById('tblPcbHistory').innerHTML = html;
+            });
+        }
+        window.onload = function () {
+            pageMethod('ddlEmpNo_DataBind', {}, function (list) {
+                var ddl = document.getElementById('ddlEmpNo');
+                for (var i = 0; i < list.length; i++) ddl.add(new Option(list[i].EMPNO + ' ' + list[i].EMPNAME, list[i].EMPNO, false, list[i].isSelected));
+                ddl.onchange = loadHistory;
+                if (ddl.value) loadHistory();
+            });
+        };
+    </script>
 </body>
 </html>

@@ -45,6 +45,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     CreateHeaderTable_GBExcel(GLObj, ref dsGLReport, zo);
                 RenderGLParamData(ref GLObj, accesstoken);
                 DataTable dtResult = CreateTable(GLObj);
+                // The journal lines are sorted by the page's order (the GARVILIO page's COMPANY, DEPARTMENT), which only
+                // some ledgers' tables carry.
+                foreach (string column in new[] { "COMPANY", "DEPARTMENT" })
+                    if (!dtResult.Columns.Contains(column)) dtResult.Columns.Add(column, typeof(string));
 
                 DataTable dtEmp = employeeDAL.getGL_Employee(reportUtil, period, cycle, query, zo);
                 DataTable dtTransaction = pHtrxDAL.getGL_Transaction(period, cycle, reportUtil, query, zo);
