@@ -25,7 +25,8 @@
         WebNumCommFactor <lc:WebNumericEdit ID="WebNumCommFactor" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnOpenSelection" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label3" runat="server" />
     </form>

@@ -26,7 +26,8 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:CheckBox ID="chkExcludeFWL" runat="server" Text="chkExcludeFWL" />
         txtFileName <asp:TextBox ID="txtFileName" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnOpenSelection" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label3" runat="server" />
     </form>

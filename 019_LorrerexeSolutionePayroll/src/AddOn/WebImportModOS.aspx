@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>WebImportModOS</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbImportStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -77,7 +78,8 @@
         <div id="divCodeSetupDetail" runat="server"></div>
         <asp:Panel ID="pnlImportDetail" runat="server" />
         <asp:GridView ID="gvImportDtl" runat="server" OnRowCommand="gvImportDtl_RowCommand" AutoGenerateColumns="false"><Columns><asp:TemplateField><ItemTemplate><asp:LinkButton ID="lnkSelect" runat="server" CommandName="Select" CommandArgument='<%# Eval("COLUMNSEQ") %>' Text="Select" /></ItemTemplate></asp:TemplateField><asp:BoundField DataField="COLUMNSEQ" HeaderText="COLUMNSEQ" /><asp:BoundField DataField="COLUMNXLSEQ" HeaderText="COLUMNXLSEQ" /><asp:BoundField DataField="COLUMNDESC" HeaderText="COLUMNDESC" /><asp:BoundField DataField="FIELDCODE" HeaderText="FIELDCODE" /><asp:BoundField DataField="TABLETYPE" HeaderText="TABLETYPE" /><asp:BoundField DataField="PAYCODE" HeaderText="PAYCODE" /><asp:BoundField DataField="AllowDesc" HeaderText="AllowDesc" /><asp:BoundField DataField="ISCODE" HeaderText="ISCODE" /><asp:BoundField DataField="CDESCCOL" HeaderText="CDESCCOL" /><asp:BoundField DataField="Category" HeaderText="Category" /><asp:BoundField DataField="TIMECARDMAP" HeaderText="TIMECARDMAP" /><asp:BoundField DataField="RATETYPE" HeaderText="RATETYPE" /></Columns></asp:GridView>
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnGenerate" PopupControlID="pnlPopup" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
         <ajaxToolkit:ConfirmButtonExtender ID="confirmDeleteExt" runat="server" TargetControlID="btnGenerate" />
         <asp:ValidationSummary ID="vsLB" runat="server" />
         <asp:Panel ID="pnlPopup" runat="server" />
@@ -113,7 +115,8 @@
         <asp:CheckBox ID="chkCode" runat="server" Text="chkCode" />
         ddlColumnCode <asp:DropDownList ID="ddlColumnCode" runat="server" />
         ddlCategory <asp:DropDownList ID="ddlCategory" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender3" runat="server" TargetControlID="btnGetPayCode" PopupControlID="pnlBtnDetail" />
+        <asp:Button ID="btnFakeModalPopupExtender3" runat="server" Text="btnFakeModalPopupExtender3" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender3" runat="server" TargetControlID="btnFakeModalPopupExtender3" PopupControlID="pnlBtnDetail" />
         <div id="divBtnSaveSetup" runat="server"></div>
         <asp:Button ID="btnSaveAndViewList" runat="server" Text="btnSaveAndViewList" OnClick="btnSaveAndViewList_Click" />
         <asp:Button ID="btnSaveAndAddAnother" runat="server" Text="btnSaveAndAddAnother" OnClick="btnSaveAndAddAnother_Click" />
@@ -139,7 +142,7 @@
         ddlFileImport <asp:DropDownList ID="ddlFileImport" runat="server" OnSelectedIndexChanged="ddlFileImport_SelectedIndexChanged" AutoPostBack="true" />
         <div id="Div1" runat="server"></div>
         <asp:Button ID="btnRemove" runat="server" Text="btnRemove" OnClick="btnRemove_Click" />
-        <asp:Button ID="btnProcessImport" runat="server" Text="btnProcessImport" OnClick="btnProcessImport_Click" />
+        <asp:Button ID="btnProcessImport" runat="server" Text="btnProcessImport" OnClick="btnProcessImport_Click" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnLockPeriod" runat="server" Text="btnLockPeriod" OnClick="btnLockPeriod_Click" />
         <asp:GridView ID="gvAllowDeducPopup" runat="server" />
         <asp:Label ID="lblProgress" runat="server" />
@@ -287,8 +290,10 @@
         <asp:HiddenField ID="hfFakeCancel" runat="server" />
         <asp:HiddenField ID="hfFakeOk" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpAlloDeduc" runat="server" TargetControlID="Button2" PopupControlID="allowDeducPopup" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender2" runat="server" TargetControlID="Button2" PopupControlID="allowDeducPopup" />
+        <asp:Button ID="btnFakeEmpAlloDeduc" runat="server" Text="btnFakeEmpAlloDeduc" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpAlloDeduc" runat="server" TargetControlID="btnFakeEmpAlloDeduc" PopupControlID="allowDeducPopup" />
+        <asp:Button ID="btnFakeModalPopupExtender2" runat="server" Text="btnFakeModalPopupExtender2" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender2" runat="server" TargetControlID="btnFakeModalPopupExtender2" PopupControlID="allowDeducPopup" />
         <div id="DivParam" runat="server"></div>
         <asp:Label ID="lblConfirmation" runat="server" />
         <asp:Button ID="btnYesDel" runat="server" Text="btnYesDel" />

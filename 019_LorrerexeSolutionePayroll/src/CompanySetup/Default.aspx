@@ -58,7 +58,7 @@
     <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
     <asp:HiddenField ID="hfProfileName" runat="server" />
-    <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnCancel" PopupControlID="pnlPopupDelete" />
+    <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeTargetID" PopupControlID="pnlPopupDelete" />
     <ajaxToolkit:ConfirmButtonExtender ID="confirmDeleteExt" runat="server" TargetControlID="btnCancel" />
     <asp:Panel ID="pnlPopupDelete" runat="server" />
     <asp:Label ID="lblConfirmation" runat="server" />

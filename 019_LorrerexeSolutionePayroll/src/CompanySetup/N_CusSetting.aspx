@@ -94,7 +94,7 @@
         ddlShitWorker <asp:DropDownList ID="ddlShitWorker" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeConfirmChageMVC" runat="server" TargetControlID="btnCancel" PopupControlID="pnlChangeMVC" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeConfirmChageMVC" runat="server" TargetControlID="btnFakeTargetID" PopupControlID="pnlChangeMVC" />
         <ajaxToolkit:ConfirmButtonExtender ID="cbeConfirmChangeMVC" runat="server" TargetControlID="btnCancel" />
         <asp:Panel ID="pnlChangeMVC" runat="server" />
         <asp:Label ID="Label11" runat="server" />

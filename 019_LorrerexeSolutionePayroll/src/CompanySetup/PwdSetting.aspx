@@ -16,6 +16,7 @@
     txtReUsePwdCycle <asp:TextBox ID="txtReUsePwdCycle" runat="server" />
     <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
-    <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancel" PopupControlID="pnlPopup" />
+    <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+    <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
     <asp:Panel ID="pnlPopup" runat="server" />
 </asp:Content>

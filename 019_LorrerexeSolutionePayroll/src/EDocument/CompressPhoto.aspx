@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>N_CompressPhoto</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -11,7 +12,7 @@
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
         txtMinSize <asp:TextBox ID="txtMinSize" runat="server" />
         ddlQueryType <asp:DropDownList ID="ddlQueryType" runat="server" OnSelectedIndexChanged="ddlQueryType_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /><asp:ListItem Value="" Text=" " /></asp:DropDownList>
-        <input type="button" id="btnProcess" runat="server" value="btnProcess" />
+        <input type="button" id="btnProcess" runat="server" value="btnProcess" onclick="RunProcess();" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         txtStatus <asp:TextBox ID="txtStatus" runat="server" />
         <asp:Label ID="lblHeaderEmpId" runat="server" />

@@ -11,7 +11,8 @@
         <flx:FlexCelAspViewer ID="FlexCelAspViewer1" runat="server" />
         FileSave <asp:FileUpload ID="FileSave" runat="server" />
         <asp:HiddenField ID="HiddenFieldEmployee" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderReport" runat="server" TargetControlID="btnNextEmployee" PopupControlID="" />
+        <asp:Button ID="btnFakeModalPopupExtenderReport" runat="server" Text="btnFakeModalPopupExtenderReport" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderReport" runat="server" TargetControlID="btnFakeModalPopupExtenderReport" PopupControlID="" />
         <asp:Button ID="btnNextEmployee" runat="server" Text="btnNextEmployee" OnClick="btnNextEmployee_Click" />
         <asp:Button ID="btnPrivious" runat="server" Text="btnPrivious" OnClick="btnPreviousEmployee_Click" />
         <asp:CheckBox ID="chkTerminateStuff" runat="server" Text="chkTerminateStuff" />

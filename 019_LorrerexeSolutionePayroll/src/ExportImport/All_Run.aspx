@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>All_Run</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -26,7 +27,7 @@
         <asp:GridView ID="gvEmployee" runat="server" />
         <asp:Button ID="bntUpload" runat="server" Text="bntUpload" OnClick="bntUpload_Click" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
-        <asp:Button ID="btnStart" runat="server" Text="btnStart" />
+        <asp:Button ID="btnStart" runat="server" Text="btnStart" OnClientClick="RunProcess(); return false;" />
         <asp:Label ID="lblFileUploadName" runat="server" />
         <asp:HiddenField ID="hfPHID" runat="server" />
         <asp:Label ID="lblIras" runat="server" />

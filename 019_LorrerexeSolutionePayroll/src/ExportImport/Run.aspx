@@ -16,7 +16,8 @@
     <input type="hidden" id="TokenValue" runat="server" />
     <asp:HiddenField ID="hfUploadFileName" runat="server" />
     <asp:GridView ID="gvDocumentName" runat="server" DataKeyNames="DOCNAME,PERIOD,CYCLE" />
-    <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnClear" PopupControlID="pnlBlockUI" />
+    <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+    <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
     <asp:Panel ID="pnlBlockUI" runat="server" />
     <asp:Label ID="Label2" runat="server" />
 </asp:Content>

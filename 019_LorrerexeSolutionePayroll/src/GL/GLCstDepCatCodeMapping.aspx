@@ -23,7 +23,7 @@
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label3" runat="server" />

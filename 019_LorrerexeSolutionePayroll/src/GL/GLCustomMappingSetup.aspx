@@ -23,7 +23,7 @@
         <asp:GridView ID="gvGLCustomMapping" runat="server" OnRowEditing="gvGLCustomMapping_RowEditing" OnRowCreated="gvGLCustomMapping_RowCreated" />
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeGLCustomMapping" runat="server" TargetControlID="btnDelete" PopupControlID="pnlGLCustomMapping" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeGLCustomMapping" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlGLCustomMapping" />
         <asp:Panel ID="pnlGLCustomMapping" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblAddNewMsg" runat="server" />

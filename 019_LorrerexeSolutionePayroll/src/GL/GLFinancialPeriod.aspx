@@ -16,7 +16,7 @@
         <asp:GridView ID="gvGLFinPeriod" runat="server" OnRowEditing="gvGLFinPeriod_RowEditing" OnRowCreated="gvGLFinPeriod_RowCreated" />
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeGLFinancialPeriod" runat="server" TargetControlID="btnDelete" PopupControlID="pnlGLFinancialPeriod" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeGLFinancialPeriod" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlGLFinancialPeriod" />
         <asp:Panel ID="pnlGLFinancialPeriod" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:Label ID="lblAddNewMsg" runat="server" />

@@ -27,7 +27,8 @@
         <asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExport_Click" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExport" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -23,7 +23,7 @@
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />
         ddlFromEmployee <asp:DropDownList ID="ddlFromEmployee" runat="server" />
         ddlToEmployee <asp:DropDownList ID="ddlToEmployee" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExcel" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />

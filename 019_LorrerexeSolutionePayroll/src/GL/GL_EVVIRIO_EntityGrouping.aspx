@@ -24,7 +24,7 @@
         <asp:HiddenField ID="hdnSelectedCostCenter" runat="server" />
         <asp:RequiredFieldValidator ID="rfvCost" runat="server" ControlToValidate="ddlCostCenter" ErrorMessage="rfvCost" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label3" runat="server" />

@@ -26,7 +26,7 @@
         ddlMCST <asp:DropDownList ID="ddlMCST" runat="server" />
         ddlMCH <asp:DropDownList ID="ddlMCH" runat="server" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" ValidationGroup="AddItem" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label3" runat="server" />

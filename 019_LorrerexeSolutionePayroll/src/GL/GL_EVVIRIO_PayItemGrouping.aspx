@@ -23,7 +23,7 @@
         <asp:HiddenField ID="hdnSelectedPayCode" runat="server" />
         <asp:RequiredFieldValidator ID="rfvAllowance" runat="server" ControlToValidate="ddlPayCode" ErrorMessage="rfvAllowance" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeTargetControl" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="Label3" runat="server" />

@@ -52,7 +52,8 @@
         <asp:Label ID="lblSupportEmail" runat="server" />
         <asp:Label ID="lblSupportPhone" runat="server" />
         <asp:HiddenField ID="hfPopup" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnLoadAfterProcessed" PopupControlID="pnlProgress" />
+        <asp:Button ID="btnFakeModalPopupExtender1" runat="server" Text="btnFakeModalPopupExtender1" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnFakeModalPopupExtender1" PopupControlID="pnlProgress" />
         <asp:Panel ID="pnlProgress" runat="server" />
         <asp:Label ID="lblProgressBar" runat="server" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />

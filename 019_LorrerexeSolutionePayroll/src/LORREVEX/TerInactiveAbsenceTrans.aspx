@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>N_TerInactiveAbsenceTrans</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -11,7 +12,7 @@
         <asp:ValidationSummary ID="vsDetail" runat="server" />
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
-        <input type="button" id="btnGenerate" runat="server" value="btnGenerate" />
+        <input type="button" id="btnGenerate" runat="server" value="btnGenerate" onclick="RunProcess();" />
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" />
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" />

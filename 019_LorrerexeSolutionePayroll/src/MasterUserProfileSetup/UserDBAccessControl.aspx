@@ -17,7 +17,7 @@
         </asp:GridView>
         <asp:HiddenField ID="hfUserId" runat="server" />
         <asp:HiddenField ID="hfDbGroupId" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeUserSearch" runat="server" TargetControlID="btnCancel" PopupControlID="pnlUserSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeUserSearch" runat="server" TargetControlID="btnFakeUserSearch" PopupControlID="pnlUserSearch" />
         <asp:Panel ID="pnlUserSearch" runat="server" />
         <asp:Label ID="lblUserSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

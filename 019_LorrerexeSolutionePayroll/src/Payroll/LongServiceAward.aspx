@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>LongServiceAward</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -15,7 +16,7 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" />
         <asp:Label ID="lblQuerySelection" runat="server" />
-        <input type="button" id="btnProcess" runat="server" value="btnProcess" />
+        <input type="button" id="btnProcess" runat="server" value="btnProcess" onclick="RunProcess();" />
         <input type="button" id="btnStop" runat="server" value="btnStop" />
         ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" />
         <asp:Label ID="lblContribute" runat="server" />

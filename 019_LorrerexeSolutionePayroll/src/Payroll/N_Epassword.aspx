@@ -3,13 +3,14 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>N_Epassword</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="scriptManager" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:Button ID="btnFormload" runat="server" Text="btnFormload" OnClick="btnFormload_Click" />
-        <asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click" />
+        <asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnPDFExport" runat="server" Text="btnPDFExport" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnExcelExport" runat="server" Text="btnExcelExport" OnClick="btnExcelExport_Click" />
         <asp:CheckBox ID="chkHeader" runat="server" Text="chkHeader" />

@@ -17,7 +17,8 @@
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkPaymentAll" runat="server" Text="chkPaymentAll" />
         <asp:GridView ID="gvMain" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancelLock" PopupControlID="pnlPopup" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
     </form>
 </body>

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>N_ProcessIndividualCustomization</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; } function RunProcess2() { <%= ClientScript.GetPostBackEventReference(pbProcessClear, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -12,8 +13,8 @@
         <input type="hidden" id="hidCallerID" runat="server" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
-        <asp:Button ID="btnProcessBonus" runat="server" Text="btnProcessBonus" OnClick="btnProcessBonus_Click" />
-        <asp:Button ID="btnBonusClear" runat="server" Text="btnBonusClear" OnClick="btnBonusClear_Click" />
+        <asp:Button ID="btnProcessBonus" runat="server" Text="btnProcessBonus" OnClick="btnProcessBonus_Click" OnClientClick="RunProcess(); return false;" />
+        <asp:Button ID="btnBonusClear" runat="server" Text="btnBonusClear" OnClick="btnBonusClear_Click" OnClientClick="RunProcess2(); return false;" />
         ddlBonusMethod <asp:DropDownList ID="ddlBonusMethod" runat="server" OnSelectedIndexChanged="ddlBonusMethod_SelectedIndexChanged" AutoPostBack="true" />
         <asp:Label ID="lblTargetBonus" runat="server" />
         txtTargetBonusCode <asp:TextBox ID="txtTargetBonusCode" runat="server" />
@@ -30,7 +31,8 @@
         ddlPayCycle <asp:DropDownList ID="ddlPayCycle" runat="server" />
         <asp:GridView ID="gvEmployee" runat="server" />
         <asp:HiddenField ID="hfPopup" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnBonusClear" PopupControlID="pnlProgress" />
+        <asp:Button ID="btnFakeModalPopupExtender1" runat="server" Text="btnFakeModalPopupExtender1" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnFakeModalPopupExtender1" PopupControlID="pnlProgress" />
         <asp:Panel ID="pnlProgress" runat="server" />
         <asp:Label ID="lblProgressBar" runat="server" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />

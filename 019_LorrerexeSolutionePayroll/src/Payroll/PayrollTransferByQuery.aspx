@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>PayrollTrasferByQuery</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="formPayrollTransfer" runat="server">
@@ -10,7 +11,7 @@
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:HiddenField ID="hfSelectQuery" runat="server" />
         <asp:Button ID="btnHiddenPostBack" runat="server" Text="btnHiddenPostBack" OnClick="btnHiddenPostBack_Click" />
-        <input type="button" id="btnPayrollTransferProcess" runat="server" value="btnPayrollTransferProcess" />
+        <input type="button" id="btnPayrollTransferProcess" runat="server" value="btnPayrollTransferProcess" onclick="RunProcess();" />
         <asp:Button ID="btnCheckSum" runat="server" Text="btnCheckSum" OnClick="btnCheckSum_Click" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         ddlBatchGroup <asp:DropDownList ID="ddlBatchGroup" runat="server" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>ProcessAdvanced</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -16,7 +17,7 @@
         <asp:Button ID="btnLoadEmployee" runat="server" Text="btnLoadEmployee" OnClick="btnLoadEmployee_Click" />
         <asp:GridView ID="gvEmployee" runat="server" />
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
-        <input type="button" id="btnProcess" runat="server" value="btnProcess" />
+        <input type="button" id="btnProcess" runat="server" value="btnProcess" onclick="RunProcess();" />
         <input type="button" id="btnStop" runat="server" value="btnStop" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
         <asp:Label ID="lblPeriod" runat="server" />

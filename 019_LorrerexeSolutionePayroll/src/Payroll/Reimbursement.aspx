@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>Reimbursement</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -11,7 +12,7 @@
         <asp:HiddenField ID="hfPeriod" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
-        <input type="button" id="btnProcess" runat="server" value="btnProcess" />
+        <input type="button" id="btnProcess" runat="server" value="btnProcess" onclick="RunProcess();" />
         <input type="button" id="btnStop" runat="server" value="btnStop" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
         <asp:Button ID="btnReport" runat="server" Text="btnReport" />

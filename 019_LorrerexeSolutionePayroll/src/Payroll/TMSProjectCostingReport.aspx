@@ -27,7 +27,8 @@
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
         <asp:Button ID="btnExportFreeFieldEmpList" runat="server" Text="btnExportFreeFieldEmpList" OnClick="btnExportFreeFieldEmpList_Click" />
         txtLogMessageBox <asp:TextBox ID="txtLogMessageBox" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportFreeFieldEmpList" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Button ID="btnLoad" runat="server" Text="btnLoad" OnClick="btnLoad_Click" />

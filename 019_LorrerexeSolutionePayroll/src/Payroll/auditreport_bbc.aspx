@@ -39,7 +39,7 @@
         <asp:HiddenField ID="hfTrial" runat="server" />
         <asp:HiddenField ID="hfFromEmployee" runat="server" />
         <asp:HiddenField ID="hfToEmployee" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnReset" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="Label11" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

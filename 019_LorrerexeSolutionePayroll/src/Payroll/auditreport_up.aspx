@@ -32,7 +32,7 @@
         <asp:HiddenField ID="hfPeriod" runat="server" />
         <asp:HiddenField ID="hfCycle" runat="server" />
         <asp:HiddenField ID="hfTrial" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnReset" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="Label11" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

@@ -25,7 +25,8 @@
                 <asp:TemplateField HeaderText="Lock"><ItemTemplate><asp:CheckBox ID="chkLock" runat="server" Checked='<%# Convert.ToBoolean(Eval("LOCK")) %>' /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnCancelLock" PopupControlID="pnlPopup" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
     </form>
 </body>

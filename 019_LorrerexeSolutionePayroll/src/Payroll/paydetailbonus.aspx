@@ -61,7 +61,7 @@
         <asp:Panel ID="pnlNPLFooter" runat="server" />
         <asp:Button ID="btnCancelNPL" runat="server" Text="btnCancelNPL" OnClick="btnCancelNPL_Click" />
         <asp:Button ID="btnSaveNPL" runat="server" Text="btnSaveNPL" OnClick="btnSaveNPL_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeNPLABS" runat="server" TargetControlID="btnSaveNPL" PopupControlID="pnlOvertimeMain" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeNPLABS" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlOvertimeMain" />
         <a id="NA1" runat="server">NA1</a>
         <asp:Panel ID="pnlOvertimeMain" runat="server" />
         <asp:Label ID="lblTotalOT1" runat="server" />
@@ -76,7 +76,7 @@
         <asp:Label ID="lblTotalOT" runat="server" />
         <asp:Button ID="btnCancelOT" runat="server" Text="btnCancelOT" OnClick="btnCancelOT_Click" />
         <asp:Button ID="btnSaveOT" runat="server" Text="btnSaveOT" OnClick="btnSaveOT_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeOT" runat="server" TargetControlID="btnSaveOT" PopupControlID="pnlRestdayMain" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeOT" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlRestdayMain" />
         <a id="O1" runat="server">O1</a>
         <a id="O2" runat="server">O2</a>
         <table><tr><td id="celRestday" runat="server"></td></tr></table>
@@ -93,7 +93,7 @@
         txtRestdayTotal <asp:TextBox ID="txtRestdayTotal" runat="server" />
         <asp:Button ID="btnRestdayCancel" runat="server" Text="btnRestdayCancel" OnClick="btnRestdayCancel_Click" />
         <asp:Button ID="btnRestdayOK" runat="server" Text="btnRestdayOK" OnClick="btnRestdayOK_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpRestday" runat="server" TargetControlID="btnRestdayOK" PopupControlID="pnlShiftMain" />
+        <ajaxToolkit:ModalPopupExtender ID="mpRestday" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlShiftMain" />
         <a id="dmyRestdayOK" runat="server">dmyRestdayOK</a>
         <a id="dmyRestdayCancel" runat="server">dmyRestdayCancel</a>
         <table><tr><td id="celShift" runat="server"></td></tr></table>
@@ -111,7 +111,7 @@
         txtShiftTotal <asp:TextBox ID="txtShiftTotal" runat="server" />
         <asp:Button ID="btnShiftCancel" runat="server" Text="btnShiftCancel" OnClick="btnShiftCancel_Click" />
         <asp:Button ID="btnShiftOK" runat="server" Text="btnShiftOK" OnClick="btnShiftOK_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpShift" runat="server" TargetControlID="btnShiftOK" PopupControlID="pnlAllowanceCodePopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mpShift" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlAllowanceCodePopup" />
         <a id="dmyShiftCancel" runat="server">dmyShiftCancel</a>
         <a id="dmyShiftOK" runat="server">dmyShiftOK</a>
         <div id="divAllowMCurrencyTitle" runat="server"></div>
@@ -241,7 +241,7 @@
         <asp:Button ID="btnBank1" runat="server" Text="btnBank1" OnClick="btnBank1_Click" />
         <asp:Button ID="btnProrate" runat="server" Text="btnProrate" OnClick="btnProrate_Click" />
         <asp:Button ID="btnTrialConvert" runat="server" Text="btnTrialConvert" OnClick="btnTrialConvert_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnTrialConvert" PopupControlID="pnlPopupDetail" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlPopupDetail" />
         <ajaxToolkit:ConfirmButtonExtender ID="confirmTrialConvert" runat="server" TargetControlID="btnTrialConvert" />
         <asp:Panel ID="pnlPopupDetail" runat="server" />
         <asp:Label ID="lblConfirmTrial" runat="server" />
@@ -257,10 +257,10 @@
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnClick="btnPrevious_Click" />
         <asp:Button ID="btnNext" runat="server" Text="btnNext" OnClick="btnNext_Click" />
         <asp:Button ID="btnMoveLast" runat="server" Text="btnMoveLast" OnClick="btnMoveLast_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnMoveLast" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblProgressTxt" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupChangeFund" runat="server" TargetControlID="btnMoveLast" PopupControlID="PanelChangeFundList" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupChangeFund" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="PanelChangeFundList" />
         <a id="lnkChangeFundList" runat="server">lnkChangeFundList</a>
         <a id="lnkChangeFundClose" runat="server">lnkChangeFundClose</a>
         <asp:Panel ID="PanelChangeFundList" runat="server" />
@@ -306,7 +306,7 @@
         <asp:HiddenField ID="hfTrial" runat="server" />
         <asp:HiddenField ID="hfQuery" runat="server" />
         <asp:HiddenField ID="hfWageQuery" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnSaveRemark" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="Label11" runat="server" />
         <div id="IFrameEmpSearch" runat="server"></div>

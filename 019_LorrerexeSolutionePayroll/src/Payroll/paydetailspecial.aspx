@@ -63,7 +63,7 @@
         <asp:Panel ID="pnlNPLFooter" runat="server" />
         <asp:Button ID="btnCancelNPL" runat="server" Text="btnCancelNPL" OnClick="btnCancelNPL_Click" />
         <asp:Button ID="btnSaveNPL" runat="server" Text="btnSaveNPL" OnClick="btnSaveNPL_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeNPLABS" runat="server" TargetControlID="btnSaveNPL" PopupControlID="pnlOvertimeMain" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeNPLABS" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlOvertimeMain" />
         <a id="NA1" runat="server">NA1</a>
         <asp:Panel ID="pnlOvertimeMain" runat="server" />
         <asp:Label ID="lblTotalOT1" runat="server" />
@@ -78,7 +78,7 @@
         <asp:Label ID="lblTotalOT" runat="server" />
         <asp:Button ID="btnCancelOT" runat="server" Text="btnCancelOT" OnClick="btnCancelOT_Click" />
         <asp:Button ID="btnSaveOT" runat="server" Text="btnSaveOT" OnClick="btnSaveOT_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeOT" runat="server" TargetControlID="btnSaveOT" PopupControlID="pnlRestdayMain" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeOT" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlRestdayMain" />
         <a id="O1" runat="server">O1</a>
         <a id="O2" runat="server">O2</a>
         <table><tr><td id="celRestday" runat="server"></td></tr></table>
@@ -243,7 +243,7 @@
         <asp:Button ID="btnBank1" runat="server" Text="btnBank1" />
         <asp:Button ID="btnProrate" runat="server" Text="btnProrate" OnClick="btnProrate_Click" />
         <asp:Button ID="btnTrialConvert" runat="server" Text="btnTrialConvert" OnClick="btnTrialConvert_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnTrialConvert" PopupControlID="pnlPopupDetail" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePopup" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlPopupDetail" />
         <ajaxToolkit:ConfirmButtonExtender ID="confirmTrialConvert" runat="server" TargetControlID="btnTrialConvert" />
         <asp:Panel ID="pnlPopupDetail" runat="server" />
         <asp:Label ID="lblConfirmTrial" runat="server" />
@@ -259,10 +259,10 @@
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" OnClick="btnPrevious_Click" />
         <asp:Button ID="btnNext" runat="server" Text="btnNext" OnClick="btnNext_Click" />
         <asp:Button ID="btnMoveLast" runat="server" Text="btnMoveLast" OnClick="btnMoveLast_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnMoveLast" PopupControlID="pnlPopup" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblProgressTxt" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupChangeFund" runat="server" TargetControlID="btnMoveLast" PopupControlID="PanelChangeFundList" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupChangeFund" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="PanelChangeFundList" />
         <a id="lnkChangeFundList" runat="server">lnkChangeFundList</a>
         <a id="lnkChangeFundClose" runat="server">lnkChangeFundClose</a>
         <asp:Panel ID="PanelChangeFundList" runat="server" />
@@ -308,7 +308,7 @@
         <asp:HiddenField ID="hfTrial" runat="server" />
         <asp:HiddenField ID="hfQuery" runat="server" />
         <asp:HiddenField ID="hfWageQuery" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnSaveRemark" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="Label11" runat="server" />
         <div id="IFrameEmpSearch" runat="server"></div>

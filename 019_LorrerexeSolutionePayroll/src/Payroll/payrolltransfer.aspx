@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>payrolltransfer</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="formPayrollTransfer" runat="server">
@@ -13,7 +14,7 @@
         <asp:HiddenField ID="hfTotalEmpNO" runat="server" />
         <asp:Button ID="btnHiddenPostBack" runat="server" Text="btnHiddenPostBack" OnClick="btnHiddenPostBack_Click" />
         <asp:HiddenField ID="hfSkipApproval" runat="server" />
-        <input type="button" id="btnPayrollTransferProcess" runat="server" value="btnPayrollTransferProcess" />
+        <input type="button" id="btnPayrollTransferProcess" runat="server" value="btnPayrollTransferProcess" onclick="RunProcess();" />
         <asp:Button ID="btnCheckSum" runat="server" Text="btnCheckSum" OnClick="btnCheckSum_Click" />
         <asp:Button ID="btnLoadFromApi" runat="server" Text="btnLoadFromApi" OnClick="btnLoadFromApi_Click" />
         <asp:Button ID="btnCheckHeadCount" runat="server" Text="btnCheckHeadCount" OnClick="btnCheckHeadCount_Click" />

@@ -54,7 +54,8 @@
         <asp:HiddenField ID="hfPeriod" runat="server" />
         <asp:HiddenField ID="hfCycle" runat="server" />
         <asp:Button ID="btnClearByEmpNo" runat="server" Text="btnClearByEmpNo" OnClick="btnClearByEmpNo_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnClearByEmpNo" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>StatutorySetupMsia</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -10,7 +11,7 @@
         <div id="btnControl" runat="server"></div>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_OnClick" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_OnClick" />
-        <asp:Button ID="createHistoryBtn" runat="server" Text="createHistoryBtn" />
+        <asp:Button ID="createHistoryBtn" runat="server" Text="createHistoryBtn" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
         ddlEPFClass <asp:DropDownList ID="ddlEPFClass" runat="server" OnSelectedIndexChanged="ddlEPFClass_SelectedIndexChanged" AutoPostBack="true" />

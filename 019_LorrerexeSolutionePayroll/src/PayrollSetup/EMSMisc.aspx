@@ -90,7 +90,7 @@
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mepFwl" runat="server" TargetControlID="btnHidden" PopupControlID="pnlCPFLevy" />
+        <ajaxToolkit:ModalPopupExtender ID="mepFwl" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlCPFLevy" />
         <asp:Panel ID="pnlCPFLevy" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Button ID="Button4" runat="server" Text="Button4" />

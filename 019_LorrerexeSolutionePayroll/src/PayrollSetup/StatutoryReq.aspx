@@ -11,7 +11,7 @@
         <input type="hidden" id="hidCPFLevy" runat="server" />
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
         <asp:HiddenField ID="hfEmpName" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePromt" runat="server" TargetControlID="btnEmploeeLoadData" PopupControlID="pnlPromt" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePromt" runat="server" TargetControlID="btnFakePrompt" PopupControlID="pnlPromt" />
         <asp:Panel ID="pnlPromt" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         <asp:Label ID="lblPrompt" runat="server" />
@@ -111,7 +111,8 @@
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mepFwl" runat="server" TargetControlID="btnHidden" PopupControlID="plnAllowDeduct" />
+        <asp:Button ID="btnFakeFwl" runat="server" Text="btnFakeFwl" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mepFwl" runat="server" TargetControlID="btnFakeFwl" PopupControlID="plnAllowDeduct" />
         <asp:Panel ID="plnAllowDeduct" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Button ID="Button4" runat="server" Text="Button4" />

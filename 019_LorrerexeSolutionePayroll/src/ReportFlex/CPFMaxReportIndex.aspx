@@ -19,7 +19,7 @@
         ddlOption <asp:DropDownList ID="ddlOption" runat="server"><asp:ListItem Value="S">Summary</asp:ListItem><asp:ListItem Value="D">Detail</asp:ListItem></asp:DropDownList>
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

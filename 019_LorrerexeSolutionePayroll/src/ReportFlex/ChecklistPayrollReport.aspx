@@ -23,7 +23,8 @@
         <asp:Label ID="lblCostCentreTo" runat="server" />
         ddlCostCentreTo <asp:DropDownList ID="ddlCostCentreTo" runat="server" />
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportExcel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label1" runat="server" />
     </form>

@@ -23,7 +23,8 @@
         ddlFormEmployee <cdd:ePayrollDropDown ID="ddlFormEmployee" runat="server" />
         ddlToEmployee <cdd:ePayrollDropDown ID="ddlToEmployee" runat="server" />
         <asp:Button ID="btnGenerateAllType" runat="server" Text="btnGenerateAllType" OnClick="btnGenerateAllType_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnGenerateAllType" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label1" runat="server" />
     </form>

@@ -26,7 +26,7 @@
         rdoReportSort <asp:RadioButtonList ID="rdoReportSort" runat="server"><asp:ListItem Value="1" Selected="True">Employee</asp:ListItem><asp:ListItem Value="2">Department</asp:ListItem></asp:RadioButtonList>
         <div id="DivButtonPreview" runat="server"></div>
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

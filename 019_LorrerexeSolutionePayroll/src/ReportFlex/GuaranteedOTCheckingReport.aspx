@@ -17,7 +17,8 @@
         <asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExport_Click" />
         txtLogMessageBox <asp:TextBox ID="txtLogMessageBox" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExport" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label4" runat="server" />
     </form>

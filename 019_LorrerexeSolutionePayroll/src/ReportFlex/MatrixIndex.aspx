@@ -43,7 +43,7 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderPrint" runat="server" TargetControlID="btnExportExcel" PopupControlID="PanelPrintDialog" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderPrint" runat="server" TargetControlID="btnHidden" PopupControlID="PanelPrintDialog" />
         <asp:Panel ID="PanelPrintDialog" runat="server" />
         <asp:Label ID="Label3" runat="server" />
         radioPrintOption <asp:RadioButtonList ID="radioPrintOption" runat="server"><asp:ListItem Value="A" Selected="True">Head Count</asp:ListItem><asp:ListItem Value="B">Head Count %</asp:ListItem><asp:ListItem Value="C">Value</asp:ListItem><asp:ListItem Value="D">Value %</asp:ListItem></asp:RadioButtonList>

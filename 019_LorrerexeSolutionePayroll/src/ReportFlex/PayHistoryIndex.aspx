@@ -64,7 +64,7 @@
         <asp:Button ID="btnExportNonPivotExcel" runat="server" Text="btnExportNonPivotExcel" OnClick="btnExportNonPivotExcel_Click" />
         <asp:Button ID="btnGenerate" runat="server" Text="btnGenerate" OnClick="btnGenerate_Click" />
         <asp:Button ID="btnGenerateEA" runat="server" Text="btnGenerateEA" OnClick="btnGenerateEA_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnGenerateEA" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

@@ -18,7 +18,8 @@
         </Columns></asp:GridView>
         <div id="divChild1" runat="server"></div>
         <asp:Button ID="btnAddTDetail" runat="server" Text="btnAddTDetail" OnClick="btnAddTDetail_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpePayItem" runat="server" TargetControlID="btnAddTDetail" PopupControlID="pnlPayItem" />
+        <asp:Button ID="btnFakePayItem" runat="server" Text="btnFakePayItem" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpePayItem" runat="server" TargetControlID="btnFakePayItem" PopupControlID="pnlPayItem" />
         <a id="lnkReportList" runat="server">lnkReportList</a>
         <a id="lnkReportClose" runat="server">lnkReportClose</a>
         <asp:Panel ID="pnlPayItem" runat="server" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>YTDDetailReportIndex</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(ProgressBar1, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -48,8 +49,8 @@
         <asp:Label ID="lblIncludeNonPayroll" runat="server" />
         <asp:Button ID="btnExportToPDF" runat="server" Text="btnExportToPDF" OnClick="btnExportToPDF_Click" />
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportToExcel_Click" />
-        <asp:Button ID="btnExportToPDFAsync" runat="server" Text="btnExportToPDFAsync" />
-        <asp:Button ID="btnExportToExcelAsync" runat="server" Text="btnExportToExcelAsync" />
+        <asp:Button ID="btnExportToPDFAsync" runat="server" Text="btnExportToPDFAsync" OnClientClick="document.getElementById('textEOTaskType').value='PDF'; RunProcess(); return false;" />
+        <asp:Button ID="btnExportToExcelAsync" runat="server" Text="btnExportToExcelAsync" OnClientClick="document.getElementById('textEOTaskType').value='EXCEL'; RunProcess(); return false;" />
         <asp:Button ID="btnZENRIRIO" runat="server" Text="btnZENRIRIO" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />

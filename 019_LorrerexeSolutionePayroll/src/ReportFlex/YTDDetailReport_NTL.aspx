@@ -38,7 +38,7 @@
         <asp:CheckBox ID="chkboxGroup" runat="server" Text="chkboxGroup" />
         <asp:Label ID="lblNewPage2" runat="server" />
         <asp:Button ID="btnPreview" runat="server" Text="btnPreview" OnClick="btnPreview_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnPreview" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

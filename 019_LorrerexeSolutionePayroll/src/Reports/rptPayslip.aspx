@@ -69,7 +69,7 @@
         <asp:Button ID="btnGeneratePayslip" runat="server" Text="btnGeneratePayslip" OnClick="btnGeneratePayslip_Click" />
         <asp:Button ID="btnEmpPopup" runat="server" Text="btnEmpPopup" OnClick="btnEmpPopup_Click" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnClear" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmployeeSerchMsg" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

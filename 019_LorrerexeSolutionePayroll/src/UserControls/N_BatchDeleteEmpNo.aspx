@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>N_BatchDeleteEmpNo</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProgress, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -15,7 +16,7 @@
         <asp:Label ID="lblvalidate" runat="server" />
         txtStartDate <asp:TextBox ID="txtStartDate" runat="server" />
         txtPassword <asp:TextBox ID="txtPassword" runat="server" />
-        <asp:Button ID="btnDeleteEmployee" runat="server" Text="btnDeleteEmployee" />
+        <asp:Button ID="btnDeleteEmployee" runat="server" Text="btnDeleteEmployee" OnClientClick="RunProcess(); return false;" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
         <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" OnDataBound="gvMain_DataBound">
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /><asp:Label ID="lblCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>

@@ -20,7 +20,7 @@
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnGpSetupCancel" runat="server" Text="btnGpSetupCancel" OnClick="btnGpSetupCancel_Click" />
         <asp:Label ID="lblFooter" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeGroupPopup" runat="server" TargetControlID="btnGpSetupCancel" PopupControlID="pnlFilter" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeGroupPopup" runat="server" TargetControlID="fakeOk" PopupControlID="pnlFilter" />
         <asp:Panel ID="pnlFilter" runat="server" />
         <asp:Label ID="Label1" runat="server" />
         <asp:Label ID="lblGroupDescription" runat="server" />

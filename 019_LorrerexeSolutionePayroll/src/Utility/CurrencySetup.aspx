@@ -22,7 +22,8 @@
                 <asp:TemplateField HeaderText="BOOK KEEPING RATE" Visible="false"><ItemTemplate><asp:TextBox ID="txtBookRate" runat="server" Text='<%# Eval("BOOK_RATE") %>' /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnSave" PopupControlID="pnlPopup" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />
     </form>

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>FixdRecordPage</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; } function RunProcess2() { <%= ClientScript.GetPostBackEventReference(ProgressBar1, "") %>; } function RunProcess3() { <%= ClientScript.GetPostBackEventReference(pbProgress, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -14,15 +15,15 @@
         <asp:Button ID="btnTestCPF" runat="server" Text="btnTestCPF" OnClick="btnTestCPF_Click" />
         <asp:GridView ID="gvReport" runat="server" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />
-        <asp:Button ID="btnTest" runat="server" Text="btnTest" />
+        <asp:Button ID="btnTest" runat="server" Text="btnTest" OnClientClick="RunProcess(); return false;" />
         <div id="divProgressBarCheck" runat="server"></div>
         <eo:ProgressBar ID="ProgressBar1" runat="server" OnRunTask="ProgressBar1_RunTask" />
-        <asp:Button ID="Button1" runat="server" Text="Button1" />
+        <asp:Button ID="Button1" runat="server" Text="Button1" OnClientClick="RunProcess2(); return false;" />
         <div id="divTPLCompany" runat="server"></div>
         <eo:ProgressBar ID="pbProgress" runat="server" OnRunTask="pbProgress_RunTask" />
         txtFromLastPaymentDate <asp:TextBox ID="txtFromLastPaymentDate" runat="server" />
         <asp:Button ID="btnPreviewData" runat="server" Text="btnPreviewData" OnClick="btnPreviewData_Click" />
-        <asp:Button ID="btnDeleteData" runat="server" Text="btnDeleteData" OnClick="btnDeleteData_Click" />
+        <asp:Button ID="btnDeleteData" runat="server" Text="btnDeleteData" OnClick="btnDeleteData_Click" OnClientClick="RunProcess3(); return false;" />
         <asp:GridView ID="gvDeleteEmp" runat="server" />
         <asp:Button ID="btnUpdateNric" runat="server" Text="btnUpdateNric" OnClick="btnUpdateNric_Click" />
         <asp:Button ID="btnSwapEffDateAndPaymentDate" runat="server" Text="btnSwapEffDateAndPaymentDate" OnClick="btnSwapEffDateAndPaymentDate_Click" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>InitializeNewYear</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProgress, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -12,7 +13,7 @@
         <asp:HiddenField ID="IsPressF10" runat="server" />
         <asp:Panel ID="pnlForm" runat="server" />
         <asp:Label ID="lblTitle" runat="server" />
-        <asp:Button ID="btnOK" runat="server" Text="btnOK" OnClick="btnOK_Click" />
+        <asp:Button ID="btnOK" runat="server" Text="btnOK" OnClick="btnOK_Click" OnClientClick="RunProcess(); return false;" />
         <asp:Label ID="lblFooterMsg" runat="server" />
         <asp:Label ID="lblDatabaseYear" runat="server" />
         txtDatabaseYear <asp:TextBox ID="txtDatabaseYear" runat="server" />
@@ -45,7 +46,7 @@
         <asp:CheckBox ID="chkIniEmpServ" runat="server" Text="chkIniEmpServ" />
         <asp:Label ID="lblEmpservMessage" runat="server" />
         <asp:HiddenField ID="hfPopup" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnOK" PopupControlID="pnlProgress" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnHiddenLoadData" PopupControlID="pnlProgress" />
         <asp:Panel ID="pnlProgress" runat="server" />
         <asp:Label ID="lblMessgae" runat="server" />
         <eo:ProgressBar ID="pbProgress" runat="server" OnRunTask="pbProgress_RunTask" />

@@ -43,7 +43,7 @@
         </asp:DropDownList>
         <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         <asp:Label ID="lblFooterMsg" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeTemplatePopup" runat="server" TargetControlID="btnReport" PopupControlID="pnlTemplate" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeTemplatePopup" runat="server" TargetControlID="btnFake" PopupControlID="pnlTemplate" />
         <asp:Panel ID="pnlTemplate" runat="server" />
         <asp:Label ID="lblTemplate" runat="server" />
         <asp:Button ID="btnFake" runat="server" Text="btnFake" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>N_eDocumentMassUpload</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -18,7 +19,7 @@
         fuLoadData <asp:FileUpload ID="fuLoadData" runat="server" />
         <asp:Button ID="btnUpdate" runat="server" Text="btnUpdate" OnClick="btnUpdate_Click" />
         ddlDocTypeSave <asp:DropDownList ID="ddlDocTypeSave" runat="server" />
-        <asp:Button ID="btnSave" runat="server" Text="btnSave" />
+        <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <input type="button" id="deletebutton" runat="server" value="deletebutton" />
         <asp:Label ID="lblCode1" runat="server" />

@@ -3,13 +3,14 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>TransferEmployeeRecord</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProgress, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnRefreshData" runat="server" Text="btnRefreshData" OnClick="btnRefreshData_Click" />
-        <asp:Button ID="btnTransferEmp" runat="server" Text="btnTransferEmp" OnClick="btnTransferEmp_Click" />
+        <asp:Button ID="btnTransferEmp" runat="server" Text="btnTransferEmp" OnClick="btnTransferEmp_Click" OnClientClick="RunProcess(); return false;" />
         ddlTargetDatabase <asp:DropDownList ID="ddlTargetDatabase" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTargetDatabase_Changed" />
         ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" />
         <asp:CheckBox ID="chkCareer" runat="server" Text="chkCareer" />

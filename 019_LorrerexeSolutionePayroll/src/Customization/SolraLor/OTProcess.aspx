@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>OTProcess</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -13,7 +14,7 @@
         <a id="menu_process" runat="server">menu_process</a>
         <a id="menu_report" runat="server">menu_report</a>
         <asp:HiddenField ID="hfSelectQuery" runat="server" />
-        <asp:Button ID="btnProcess" runat="server" Text="btnProcess" />
+        <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
         <asp:Label ID="lblPeriod" runat="server" />
         <asp:Label ID="lblCycle" runat="server" />

@@ -26,7 +26,7 @@
         <div id="IRFormSetup" runat="server"></div>
         <div id="IRFormSetupNew" runat="server"></div>
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeReportFilterPopup" runat="server" TargetControlID="btnEmploeeLoadData" PopupControlID="pnlReportFilter" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeReportFilterPopup" runat="server" TargetControlID="fakeID" PopupControlID="pnlReportFilter" />
         <asp:Panel ID="pnlReportFilter" runat="server" />
         <asp:Button ID="Button6" runat="server" Text="Button6" />
         <asp:Button ID="fakeID" runat="server" Text="fakeID" />

@@ -24,7 +24,7 @@
     txtFreeorSubsidised <asp:TextBox ID="txtFreeorSubsidised" runat="server" />
     <input type="hidden" id="hidCalendarDay" runat="server" />
     <input type="hidden" id="hidIRASType" runat="server" />
-    <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnCancel" PopupControlID="pnlEmpSearch" />
+    <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
     <asp:Panel ID="pnlEmpSearch" runat="server" />
     <asp:Label ID="Label1" runat="server" />
     <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />

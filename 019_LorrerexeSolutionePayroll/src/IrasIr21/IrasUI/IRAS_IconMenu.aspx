@@ -31,7 +31,7 @@
         <div id="liNormal" runat="server"></div>
         <div id="liMco" runat="server"></div>
         <asp:Button ID="btnCloseSelection" runat="server" Text="btnCloseSelection" OnClick="btnCloseSelection_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeReportFilterPopup" runat="server" TargetControlID="btnCloseSelection" PopupControlID="pnlReportFilter" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeReportFilterPopup" runat="server" TargetControlID="fakeID" PopupControlID="pnlReportFilter" />
         <asp:Panel ID="pnlReportFilter" runat="server" />
         <asp:Button ID="Button6" runat="server" Text="Button6" />
         <asp:Button ID="fakeID" runat="server" Text="fakeID" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>ProcessIras</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -14,7 +15,7 @@
             <asp:ListItem Value="1">Changed employees</asp:ListItem>
             <asp:ListItem Value="2">Unprocessed employees</asp:ListItem>
         </asp:RadioButtonList>
-        <asp:Button ID="btnProcessIRAS" runat="server" Text="btnProcessIRAS" OnClick="btnProcessIRAS_Click" />
+        <asp:Button ID="btnProcessIRAS" runat="server" Text="btnProcessIRAS" OnClick="btnProcessIRAS_Click" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" />
         <asp:Label ID="lblProcessStatus" runat="server" />
         <eo:ProgressBar ID="pbProcessStatus" runat="server" OnRunTask="pbProcessStatus_RunTask" />

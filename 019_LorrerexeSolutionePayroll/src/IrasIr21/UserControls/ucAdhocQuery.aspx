@@ -25,7 +25,8 @@
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         <asp:Label ID="lblCompanySelected" runat="server" />
         <asp:Label ID="lblTotalCount" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnUseQuery" PopupControlID="pnlPopup" />
+        <asp:Button ID="btnFakePopup" runat="server" Text="btnFakePopup" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mdlPopup" runat="server" TargetControlID="btnFakePopup" PopupControlID="pnlPopup" />
         <asp:Panel ID="pnlPopup" runat="server" />
         <asp:Label ID="lblPleaseWait" runat="server" />
     </form>

@@ -17,7 +17,8 @@
         <asp:Label ID="lblReportType" runat="server" />
         ddlReportType <asp:DropDownList ID="ddlReportType" runat="server" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportExcel" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label4" runat="server" />
     </form>

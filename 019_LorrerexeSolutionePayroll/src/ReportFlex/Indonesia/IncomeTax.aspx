@@ -31,7 +31,8 @@
         <asp:Button ID="btnForm1721A2" runat="server" Text="btnForm1721A2" />
         <asp:Button ID="btnForm1721A1" runat="server" Text="btnForm1721A1" />
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnEmploeeLoadData" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -17,7 +17,8 @@
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnExportPDF_onclick" />
         <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnExportExcel_onclick" />
         <asp:Label ID="lblFooterMsg" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnGenerateExcel" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />

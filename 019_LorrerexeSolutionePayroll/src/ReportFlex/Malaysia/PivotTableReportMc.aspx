@@ -26,7 +26,8 @@
         <div id="divsplit" runat="server"></div>
         <asp:CheckBox ID="chkSplitCC" runat="server" Text="chkSplitCC" />
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExcel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>EslipGenerate</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -10,7 +11,7 @@
         <asp:Button ID="btnLoadAfterProcess" runat="server" Text="btnLoadAfterProcess" OnClick="btnLoadAfterProcess_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
         <asp:UpdatePanel ID="updatepanel" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-        <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
+        <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" OnClientClick="RunProcess(); return false;" />
         <table id="tblFilter" runat="server"><tr><td></td></tr></table>
         ddlGenerateType <asp:DropDownList ID="ddlGenerateType" runat="server" OnSelectedIndexChanged="ddlGenerateType_SelectedIndexChanged" AutoPostBack="true" />
         ddlCycle <asp:DropDownList ID="ddlCycle" runat="server" OnSelectedIndexChanged="ddlCycle_SelectedIndexChanged" AutoPostBack="true" />

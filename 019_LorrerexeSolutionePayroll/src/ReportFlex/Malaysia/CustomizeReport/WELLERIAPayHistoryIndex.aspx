@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>WELLERIAPayHistoryIndex</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(ProgressBar1, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -30,8 +31,8 @@
         ckbCycle1 <asp:CheckBoxList ID="ckbCycle1" runat="server" />
         ckbCycle2 <asp:CheckBoxList ID="ckbCycle2" runat="server" />
         <asp:Button ID="btnGenerateAllType" runat="server" Text="btnGenerateAllType" OnClick="btnGenerateAllType_Click" />
-        <asp:Button ID="btnGenerateAsync" runat="server" Text="btnGenerateAsync" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnGenerateAsync" PopupControlID="pnlEmpSearch" />
+        <asp:Button ID="btnGenerateAsync" runat="server" Text="btnGenerateAsync" OnClientClick="RunProcess(); return false;" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>N_BonusDue</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(pbProcessStatus, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -10,7 +11,7 @@
         <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <input type="button" id="btnGenerate" runat="server" value="btnGenerate" />
+        <input type="button" id="btnGenerate" runat="server" value="btnGenerate" onclick="RunProcess();" />
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
         <asp:Button ID="btnGenerateReport" runat="server" Text="btnGenerateReport" OnClick="btnGenerateReport_Click" />
