@@ -28,7 +28,8 @@
         <div id="DivButtonPreviewRpt" runat="server"></div>
         <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_onclick" />
         <table id="TablePreview" runat="server"><tr><td></td></tr></table>
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnBack" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -391,7 +391,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 mtsddlEmployee.ClickOnCheckAll(true);
             }
-            Session["EmpNoFromTo"] = mtsddlEmployee.Value;
+            // With no row ticked the preview gets the listed employees (the company's), as the exports are checked against.
+            Session["EmpNoFromTo"] = mtsddlEmployee.Value != "" ? mtsddlEmployee.Value : string.Join(",", getEmployeeData().AsEnumerable().Select(r => r.Field<string>("No")));
 
             List<Period> lstPeriod = new List<Period>();
             lstPeriod.Add(new Period());
