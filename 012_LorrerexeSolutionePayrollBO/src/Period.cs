@@ -45,8 +45,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
             set { month = value; }
         }
 
+        private string monthName = string.Empty;
+
+        /// <summary>The month's name; where none was set, that of Value's month (yyyyMM).</summary>
         [DataMember]
-        public string MonthName { get; set; } = string.Empty;
+        public string MonthName
+        {
+            get { DateTime month = MonthOfValue(); return string.IsNullOrEmpty(monthName) && month != DateTime.MinValue ? System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.GetMonthName(month.Month) : monthName; }
+            set { monthName = value; }
+        }
 
         [DataMember]
         public string Profile_code { get; set; } = string.Empty;

@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
     <title>LeaveBalanceSummaryReport</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(ProgressBar1, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -35,8 +36,8 @@
         <asp:CheckBox ID="chkIncludedTerminatedStaff" runat="server" Text="chkIncludedTerminatedStaff" />
         <asp:CheckBox ID="chkPrintGrandTotal" runat="server" Text="chkPrintGrandTotal" />
         <asp:CheckBox ID="chkPrintSubtotal" runat="server" Text="chkPrintSubtotal" />
-        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" />
-        <asp:Button ID="btnExportToExcel_Async" runat="server" Text="btnExportToExcel_Async" />
+        <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnPDFExport_Click" />
+        <asp:Button ID="btnExportToExcel_Async" runat="server" Text="btnExportToExcel_Async" OnClientClick="RunProcess(); return false;" />
         <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportToExcel_Async" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />

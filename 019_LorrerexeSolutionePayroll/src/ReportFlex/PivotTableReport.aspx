@@ -3,6 +3,7 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head id="Head1" runat="server">
     <title>PivotTableReport</title>
+    <script type="text/javascript">function RunProcess() { <%= ClientScript.GetPostBackEventReference(ProgressBar1, "") %>; }</script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -41,10 +42,11 @@
         ckbCycle1_Copy <asp:CheckBoxList ID="ckbCycle1_Copy" runat="server"><asp:ListItem Value="E">End Month</asp:ListItem><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="S">S</asp:ListItem><asp:ListItem Value="B">B</asp:ListItem></asp:CheckBoxList>
         ckbCycle2_Copy <asp:CheckBoxList ID="ckbCycle2_Copy" runat="server"><asp:ListItem Value="1">1</asp:ListItem><asp:ListItem Value="2">2</asp:ListItem><asp:ListItem Value="3">3</asp:ListItem><asp:ListItem Value="4">4</asp:ListItem><asp:ListItem Value="5">5</asp:ListItem></asp:CheckBoxList>
         <asp:Button ID="btnExportToPDF" runat="server" Text="btnExportToPDF" />
-        <asp:Button ID="btnExportToExcel_New" runat="server" Text="btnExportToExcel_New" />
-        <asp:Button ID="btnExportToExcel_NewAsync" runat="server" Text="btnExportToExcel_NewAsync" />
+        <asp:Button ID="btnExportToExcel_New" runat="server" Text="btnExportToExcel_New" OnClick="btnPreviewNew_Click" />
+        <asp:Button ID="btnExportToExcel_NewAsync" runat="server" Text="btnExportToExcel_NewAsync" OnClientClick="RunProcess(); return false;" />
         <asp:Button ID="btnExportToExcel2" runat="server" Text="btnExportToExcel2" OnClick="btnExportToExcel2_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnExportToExcel2" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <eo:ProgressBar ID="ProgressBar1" runat="server" OnRunTask="ProgressBar1_RunTask" />

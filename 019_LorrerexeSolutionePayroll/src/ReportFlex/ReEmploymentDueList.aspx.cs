@@ -307,7 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     }
 
 
-                    reporter.SetValue("CompanyName", "SAMPLE COMPANY PTE LTD");
+                    reporter.SetValue("CompanyName", new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient().LoadNamebyCode(new Company { Code = EPayrollSession.SCompanyCode }, accesstoken));
 
                     if (rdoType.SelectedValue == "D") reporter.SetValue("Title", "RE-EMPLOYMENT DUE LIST REPORT AS AT " + GetMonthAndYear());
                     else reporter.SetValue("Title", "RE-EMPLOYMENT COMPLETION LIST REPORT AS AT " + GetMonthAndYear());
