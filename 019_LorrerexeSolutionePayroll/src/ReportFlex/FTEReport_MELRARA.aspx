@@ -20,9 +20,16 @@
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="btnLeaveSetup" PopupControlID="pnlLeaveSetup" />
         <asp:Panel ID="pnlLeaveSetup" runat="server" />
         <asp:Label ID="Label11" runat="server" />
-        <asp:GridView ID="gvLeaveCode" runat="server" />
+        <asp:GridView ID="gvLeaveCode" runat="server" AutoGenerateColumns="false">
+            <Columns>
+                <asp:TemplateField HeaderText="CODE"><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="DESCR"><ItemTemplate><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCR") %>' /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="IS_REPORT"><ItemTemplate><asp:CheckBox ID="chkIsReport" runat="server" Checked='<%# Eval("IS_REPORT").ToString() == "T" %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnSave" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -26,7 +26,7 @@
         radioBLPrintBy <asp:RadioButtonList ID="radioBLPrintBy" runat="server"><asp:ListItem Value="D" Selected="True">Department</asp:ListItem><asp:ListItem Value="C">Cost Centre</asp:ListItem></asp:RadioButtonList>
         <asp:CheckBox ID="chkSummary" runat="server" Text="chkSummary" />
         <asp:Button ID="btnExportToExcel" runat="server" Text="btnExportToExcel" OnClick="btnExportExcel_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnExportToExcel" PopupControlID="pnlEmpSearch" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeEmpSearch" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlEmpSearch" />
         <asp:Panel ID="pnlEmpSearch" runat="server" />
         <asp:Label ID="lblEmpSearch" runat="server" />
         <asp:Button ID="Button2" runat="server" Text="Button2" />

@@ -36,8 +36,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             dt.Columns.Add("PERIOD", typeof(string));
             try
             {
+                List<string> years = new List<string>();
                 foreach (Period period in periods)
                 {
+                    if (years.Contains(GetYear(period))) continue;
+                    years.Add(GetYear(period));
                     Period year = new Period() { Year = GetYear(period) };
                     foreach (Period item in PeriodInYearRange(year, year))
                         dt.Rows.Add(item.Value);
