@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -24,8 +25,8 @@ namespace Lorrerex.Tests
         };
 
         /// <summary>
-        /// An employee hired on 1 February 2021 has five years of service in January 2026: the run (the progress bar's task),
-        /// posted with the page's own choices (by hired date and fixed amount, checked as it opens), pays him the
+        /// An employee hired on 1 February 2021 has five years of service in January 2026: the run (the progress bar's task,
+        /// which the served Process button posts back to), posted with the page's own choices (by hired date and fixed amount, checked as it opens), pays him the
         /// five-year tier's 555 as allowance BONU through the engine, and the report the page then opens shows him with his
         /// service years and amount, on screen and in its PDF.
         /// </summary>
@@ -49,12 +50,17 @@ namespace Lorrerex.Tests
                     string html = site.Get(page);
                     Assert.Contains("value=\"555\"", html);
 
-                    // Posted as a browser posts the form, with the choices checked as the page opens. The allowance code's
+                    // The Process button as served runs RunProcess, the page's postback to its progress bar.
+                    Assert.Matches("<input name=\"btnProcess\" id=\"btnProcess\" type=\"button\"[^>]*onclick=\"RunProcess\\(\\);\"", html);
+                    string bar = Regex.Match(html, "function RunProcess\\(\\) \\{ __doPostBack\\('([^']+)',''\\); \\}").Groups[1].Value;
+                    Assert.Equal("pbProcessStatus", bar);
+
+                    // Posted as that click posts the form, with the choices checked as the page opens. The allowance code's
                     // picker came with no script: the code is posted as it would set it.
                     var fields = new Dictionary<string, string>
                     {
                         { "ddlPeriod1", "202601" }, { "ddlCycle", "E" }, { "txtAllowanceCode", "BONU" },
-                        { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                        { "__EVENTTARGET", bar }, { "__EVENTARGUMENT", "" },
                     };
                     html = SetupSiteTests.Click(site, page, html, null, fields);
                     Assert.Contains("Employee Code[LSASITE1] - OK!", html);

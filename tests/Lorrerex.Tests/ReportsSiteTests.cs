@@ -820,5 +820,29 @@ namespace Lorrerex.Tests
                 dir = Path.GetDirectoryName(dir);
             return dir;
         }
+
+        /// <summary>
+        /// Total Salary (ReportFlex/CustomizeReport/TotalSalaryReport) as served: its Export button is a plain submit (no
+        /// pop-up extender takes its click), and the form posted with that button and period 202601 sends the workbook.
+        /// </summary>
+        [Fact]
+        public void TotalSalaryExportPostsThroughItsOwnButton()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "ReportFlex/CustomizeReport/TotalSalaryReport.aspx";
+                string page = site.Get(path);
+                Match button = Regex.Match(page, "<input type=\"submit\" name=\"(btnExportExcel)\" value=\"([^\"]*)\"([^>]*)>");
+                Assert.True(button.Success, "no Export button served");
+                Assert.DoesNotContain("onclick", button.Groups[3].Value);
+                string book = WebSite.WorkbookText(site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlPeriod", "202601" }, { button.Groups[1].Value, button.Groups[2].Value },
+                }));
+                Assert.Contains("Total Salary Report (Summary)", book);
+                Assert.Contains("\t202601\tDEMO\t", book);
+            }
+        }
     }
 }
