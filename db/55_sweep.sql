@@ -24,3 +24,6 @@ GO
 -- a resignation and LEFT-MY (left Malaysia), which the e-Form counts.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'RESIGN', N'Resignation', N'TER', 1), (N'LEFT-MY', N'Left Malaysia', N'TER', 1)
 GO
+-- A leave scheme (CODE LSC) and a benefit scheme (BEN), which the employee master's Leave Benefit tab lists.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'STDLV', N'Standard leave scheme', N'LSC', 1), (N'STDBEN', N'Standard benefit scheme', N'BEN', 1)
+GO
