@@ -123,6 +123,217 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The PCB reply slip (Slip Jawapan PCB) of MYDEMO's income tax number, as PDF: the run's PCB of MY00001 (RM50, kept as
+        /// a deduction) is listed for 202601 under the seeded PCB code, which the page names by no pay code of its own.
+        /// </summary>
+        [Fact]
+        public void PcbReplySlipListsTheRunsPcb()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/SlipJawapanPCB.aspx";
+                string page = site.Get(path);
+                byte[] pdf = site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "btnGenerateReport", "btnGenerateReport" },
+                });
+                string text = WebSite.PdfText(pdf);
+                Assert.Contains("(MY00001)", text);
+                Assert.Contains("(202601)", text);
+                Assert.Contains("(-50)", text);
+            }
+        }
+
+        /// <summary>
+        /// The LHDN (PCB) bank file of MYDEMO's income tax number in the Maybank layout (MBBL): MY00001's line carries the
+        /// run's PCB as the tax paid, 50 after his income tax number, not the deduction's sign.
+        /// </summary>
+        [Fact]
+        public void MaybankLhdnFilePrintsThePcbPaid()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/LhdnBankSubmission.aspx";
+                string page = site.Get(path);
+                string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "ddlBank", "MBBL" }, { "txtPaymentDate", "31/01/2026" },
+                    { "btnGenerate", "btnGenerate" },
+                }));
+                string line = file.Split('\n').Single(l => l.StartsWith("MY00001")).TrimEnd();
+                Assert.EndsWith("10234567080" + "50", line);
+            }
+        }
+
+        /// <summary>
+        /// The CP39 form (ReportFlex/Malaysia/Form) keeps the forwarding address typed for MYDEMO: the page opened again
+        /// after an export shows it.
+        /// </summary>
+        [Fact]
+        public void Cp39FormKeepsItsForwardingAddress()
+        {
+            DataTable kept = TestDatabase.Read("SELECT COMPANY, ADDR1, ADDR2, ADDR3, ADDR4 FROM PAYPARA WHERE COMPANY = 'MYDEMO'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string path = "ReportFlex/Malaysia/Form.aspx";
+                    string page = site.Get(path);
+                    site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "MYDEMO|") }, { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" },
+                        { "txtChequeDate", "31/01/2026" }, { "txtForwardAdd1", "PO BOX " + key }, { "txtForwardAdd2", "SHAH ALAM" }, { "btnExcel", "btnExcel" },
+                    });
+                    page = site.Get(path);
+                    Assert.Contains("value=\"PO BOX " + key + "\" name=\"txtForwardAdd1\"", page);
+                    Assert.Contains("value=\"SHAH ALAM\" name=\"txtForwardAdd2\"", page);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(new Dictionary<string, object>(), "DELETE FROM PAYPARA WHERE COMPANY = 'MYDEMO'");
+                foreach (DataRow row in kept.Rows)
+                    TestDatabase.Run(row.Table.Columns.Cast<DataColumn>().ToDictionary(c => "@" + c.ColumnName, c => row[c]),
+                        "INSERT INTO PAYPARA (COMPANY, ADDR1, ADDR2, ADDR3, ADDR4) VALUES (@COMPANY, @ADDR1, @ADDR2, @ADDR3, @ADDR4)");
+            }
+        }
+
+        /// <summary>
+        /// The e-Form (Borang E) reference of 2026 counts the employees charged PCB ("Pekerja dikenakan PCB"): the run's two
+        /// (MY00001 RM50, MY00002 RM152.50), and not a MYDEMO employee of the test's own whose month's PCB line is 0.
+        /// </summary>
+        [Fact]
+        public void EFormCountsTheEmployeesChargedPcb()
+        {
+            var emp = new Dictionary<string, object> { { "@E", key } };
+            TestDatabase.Run(emp, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE) VALUES (@E, 'MY ' + @E, 'MYDEMO', 'MYDEMO', '2020-01-01');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, ER_INCO_NO, EXCLUDE_FORM_E) VALUES (@E, 'E 9234567801', '2');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'PCB', 'WAGES', 0, 0, 'MYDEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string path = "ReportFlex/Malaysia/EForm.aspx";
+                    string page = site.Get(path);
+                    var entries = Unzip(site.PostBackForFile(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlCompanyAndEPF", Option(page, "ddlCompanyAndEPF", "MYDEMO|") }, { "chkEFormReference", "on" }, { "ddlReportLHDNM", "Y" },
+                        { "btnGenerate", "btnGenerate" },
+                    }));
+                    string form = WebSite.PdfText(entries["E Form Reference.pdf"]);
+                    Assert.Equal("2", Regex.Match(form, @"\(Pekerja dikenakan PCB\).*?\((\d+)\)", RegexOptions.Singleline).Groups[1].Value);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(emp, "DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// The LHDN CP22A form (an employee ceasing) keeps the notification status chosen on its first save: a MYDEMO
+        /// employee of the test's own who resigned in January 2026 (RESIGN), selected in the page's grid and saved as "B"
+        /// (new), is stored and shown again as B, and the form's PDF comes back.
+        /// </summary>
+        [Fact]
+        public void Cp22aKeepsItsNotificationStatus()
+        {
+            var emp = new Dictionary<string, object> { { "@E", key } };
+            TestDatabase.Run(emp, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC, TERMINATION_DATE, LAST_PAYMENT_DATE, REASON_TERMINATE_CODE)
+ VALUES (@E, 'MY ' + @E, 'MYDEMO', 'MYDEMO', '2020-01-01', '1990-01-01', '900101145555', '2026-01-20', '2026-01-20', 'RESIGN');
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, INCOME_TAX_AC_NO, ER_INCO_NO) VALUES (@E, 'SG 10234567102', 'E 9234567801');
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY, EMP_STATUS) VALUES (@E, '202601', 'MYDEMO', 4000, 'A');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'NETT_WAGE', 'WAGES', 2500, 0, 'MYDEMO', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string path = "ReportFlex/Malaysia/LhdnCP22A.aspx";
+                    string page = site.Get(path);
+                    string account = Option(page, "ddlCompany", "MYDEMO|");
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "ddlCompany" } });
+                    string[] rows = Regex.Matches(page, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Value)
+                        .Where(r => r.Contains("$txtWithheldAmt\"")).ToArray();
+                    int row = Array.FindIndex(rows, r => r.Contains(">" + key + "<"));
+                    Assert.True(row >= 0, "the leaver is not in the grid");
+                    var select = new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "gvEmployee" }, { "__EVENTARGUMENT", "Select$" + row } };
+                    page = site.PostBack(path, page, select);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "txtReason", "RESIGNED" }, { "ddlNotiStatus", "B" }, { "btnSave", "btnSave" } });
+                    Assert.Equal("B", TestDatabase.Read("SELECT NOTISTATUS FROM EMP_CP22A WHERE EMP_NO = '" + key + "'").Rows.Cast<DataRow>().Single()[0].ToString().Trim());
+                    page = site.PostBack(path, site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "ddlCompany", account }, { "__EVENTTARGET", "ddlCompany" } }), select);
+                    Assert.Matches("<option selected=\"selected\" value=\"B\"", Regex.Match(page, "<select[^>]*name=\"ddlNotiStatus\".*?</select>", RegexOptions.Singleline).Value);
+                    byte[] pdf = site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlCompany", account }, { "btnPDF", "btnPDF" } });
+                    Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(emp, "DELETE FROM EMP_CP22A WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// Linked Employees (ReportFlex/Malaysia/LinkedEmployee) as MYADMIN: once MYDEMO's registration number is chosen (the
+        /// UEN dialog the page opens), a link added in the grid and saved (MY00002 to MY00001) is stored under MYDEMO and listed
+        /// when the page is opened again.
+        /// </summary>
+        [Fact]
+        public void LinkedEmployeesListASavedLink()
+        {
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                    const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
+                    string page = site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+                    site.PostBack(uen, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "202001000001" }, { "ddlCompanyCodeByRcbNo", "MYDEMO" }, { "btnOK", "btnOK" } });
+                    const string path = "ReportFlex/Malaysia/LinkedEmployee.aspx";
+                    page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    string row = Regex.Match(page, "name=\"(gvLinkedEmp\\$ctl\\d+\\$)inputEmpNo\"").Groups[1].Value;
+                    Assert.NotEqual("", row);
+                    page = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { row + "inputEmpNo", "MY00002" }, { row + "inputLinkedToEmp", "MY00001" }, { row + "txtHiredDate", "06/01/2020" }, { "btnSave", "btnSave" },
+                    });
+                    Assert.Equal("MYDEMO", TestDatabase.Read("SELECT COMPANY_CODE FROM EMPLINK WHERE EMP_NO = 'MY00002' AND EMP_NO_OLD = 'MY00001'").Rows.Cast<DataRow>().Single()[0].ToString().Trim());
+                    page = site.Get(path);
+                    Assert.Matches("name=\"gvLinkedEmp\\$ctl\\d+\\$inputLinkedToEmp\"[^>]*value=\"MY00001\"", page);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(new Dictionary<string, object>(), "DELETE FROM EMPLINK WHERE EMP_NO = 'MY00002' AND EMP_NO_OLD = 'MY00001'");
+            }
+        }
+
+        /// <summary>
+        /// The zakat form of 202601 (W.Persekutuan's salary deduction form) for MYDEMO's zakat number under the seeded zakat
+        /// code comes back as a PDF.
+        /// </summary>
+        [Fact]
+        public void ZakatFormComesBackAsAPdf()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/ZAKATFormSubmission.aspx";
+                string page = site.Get(path);
+                byte[] pdf = site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlZakatAccount", Option(page, "ddlZakatAccount", "MYDEMO|") }, { "ddlZakatBranch", "WP" }, { "ddlZakatCode", Option(page, "ddlZakatCode", "ZAKAT") },
+                    { "btnPDF", "btnPDF" },
+                });
+                Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+            }
+        }
+
+        /// <summary>
         /// The CIMB transfer file (CIMB AUTOPAY) of MYDEMO's employer bank lists both seeded employees with the run's nett
         /// wages (RM3,482.35 and RM4,704.35): its header and each line, all lines of one length, hold each field at its
         /// layout's columns (db/62: COL_FROM, COL_TO wide): the employee's account, name, number and nett wage.

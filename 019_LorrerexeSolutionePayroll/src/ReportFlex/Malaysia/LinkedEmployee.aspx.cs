@@ -358,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 }
                 item.sEmpNo = tEmpno.Value;
                 item.sEmp2 = tEmpNoOld.Value;
-                item.sCompanyCode = EPayrollSession.IsMcoVersion == "1" ? ddlCompanyCodeByRcbNo.SelectedValue : EPayrollSession.sCompanyCode;
+                item.sCompanyCode = EPayrollSession.IsMcoVersion == "1" ? ddlCompanyCodeByRcbNo.SelectedValue : ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
                 item.sYear = empyear;
 
                 
