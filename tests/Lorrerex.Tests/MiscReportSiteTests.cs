@@ -39,6 +39,55 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Issue 103: Pay Variance (customised) of 202601 (CustomizeReport/PayVarianceIndex_Customize, Excel, full month)
+        /// lists the seeded RPS00001's final run (TRIAL_RUN F): his basic pay 3,200.
+        /// </summary>
+        [Fact]
+        public void CustomisedPayVarianceListsTheSeededSingaporeEmployee()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string page = "ReportFlex/CustomizeReport/PayVarianceIndex_Customize.aspx";
+                string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                {
+                    { "ddlFromEmployee", "RPS00001" }, { "ddlToEmployee", "RPS00001" }, { "ckbFullMonth", "on" }, { "btnNewExcel", "btnNewExcel" },
+                }));
+                Assert.Matches("RPS00001\tTAY PEI SHAN\t", book);
+                Assert.Matches("\tBASIC\t[^\t\n]*\t0\t3200\t3200\t", book);
+            }
+        }
+
+        /// <summary>
+        /// Issue 103: the customised Department Report's detail (CustomizeReport/PayrollDepartmentRptMGMT, by department,
+        /// Excel) of 202601 lists the seeded MMG00001 by his seeded career row (its LASTUPDATEDATE), paid 2,800 and a 150
+        /// allowance by the test.
+        /// </summary>
+        [Fact]
+        public void DepartmentReportDetailListsTheSeededCareerRowsEmployee()
+        {
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('202601', 'E', 'MMG00001', 'DEMO', 'BASIC', 'WAGES', 2800, 0, 'F'), ('202601', 'E', 'MMG00001', 'DEMO', 'TRANSPRT', 'ALLOW', 150, 0, 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/CustomizeReport/PayrollDepartmentRptMGMT.aspx";
+                    string book = WebSite.WorkbookText(site.PostBackForFile(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202601" }, { "ddlFromEmployee", "MMG00001" }, { "ddlToEmployee", "MMG00001" }, { "ckbFullMonth", "on" },
+                        { "radioBLPrintBy", "D" }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains("MMG00001\tLIM MEI LING\t", book);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = 'MMG00001' AND PERIOD = '202601'");
+            }
+        }
+
+        /// <summary>
         /// Thrift and loan (Excel, grouped by department with its subtotal and the grand total, on the plainest
         /// ReportFlex/Template/ThriftandloanReport_GB1.xls): his THRIFTLOAN amounts under GEN, its subtotal and the total.
         /// </summary>

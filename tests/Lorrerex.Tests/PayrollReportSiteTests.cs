@@ -709,6 +709,122 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Issue 92: Career Progression (Report/WebRptCareerProg) as it opens, exported to Excel over the seeded career
+        // codes (category PRO, NEW to TRANSFER): the workbook comes back with the company's heading.
+        [Fact]
+        public void CareerProgressionExportOpensOverTheSeededCareerCodes()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                const string path = "Report/WebRptCareerProg.aspx";
+                string page = site.Get(path);
+                var fields = new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } };
+                foreach (string list in new[] { "ddlFromEmployee", "ddlToEmployee", "DDLCodeFrom", "DDLCodeTo", "DDLDeptFrom", "DDLDeptTo", "DDLGroup1", "DDLGroup2", "DDLGroup3", "DDLPrintBy" })
+                {
+                    MatchCollection options = Regex.Matches(Regex.Match(page, "<select[^>]*name=\"" + list + "\".*?</select>", RegexOptions.Singleline).Value, "<option[^>]*value=\"([^\"]*)\"");
+                    if (options.Count > 0) fields[list] = System.Net.WebUtility.HtmlDecode(options[list.EndsWith("To") ? options.Count - 1 : 0].Groups[1].Value);
+                }
+                Assert.Equal("NEW", fields["DDLCodeFrom"]);
+                Assert.Contains("Demo Company Pte Ltd", WorkbookText(PostFile(site, path, fields, page)));
+            }
+        }
+
+        // Issue 92: Payroll Summary (ReportFlex/PayrollSummaryReport) of 202601 for all departments and employees lists
+        // the seeded RPS00001 (department NONE) with his basic pay 3200 and nett 2680.
+        [Fact]
+        public void PayrollSummaryListsTheSeededSingaporeEmployeesPay()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                string book = WorkbookText(PostFile(site, "ReportFlex/PayrollSummaryReport.aspx", new Dictionary<string, string>
+                {
+                    { "ddlPeriod", "202601" }, { "ckbCycle1$0", "E" }, { "ddlGroupby1", "DEP" }, { "ddlGroupby2", "" },
+                    { "mtsddlCompany$txtValue", "DEMO" }, { "mtsddlDepartment$txtValue", "All" }, { "mtsddlEmployee$txtValue", "All" },
+                    { "ddlReportType", "D" }, { "btnExportExcel", "btnExportExcel" },
+                }));
+                Assert.Contains("\nRPS00001\tTAY PEI SHAN\t\n3200\t2680\t", book);
+            }
+        }
+
+        // Issue 92: Payment Variance's preview (ReportFlex/PaymentVarianceIndex, by employee, All ticked) of 202512 to
+        // 202601 lists DEMO's paid employees and none of the other companies' (ID00001 of IDDEMO, paid by the test).
+        [Fact]
+        public void PaymentVariancePreviewWithAllListsTheCompanysEmployeesOnly()
+        {
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('202601', 'E', 'ID00001', 'IDDEMO', 'BASIC', 'WAGES', 8000000, 0, 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    const string path = "ReportFlex/PaymentVarianceIndex.aspx";
+                    string page = site.Get(path);
+                    string preview = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlPeriodFrom", "202512" }, { "ddlPeriodTo", "202601" }, { "mtsddlEmployee$txtValue", "All" },
+                        { "mtsddlDepartment$txtValue", "All" }, { "ckbFullMonth", "on" }, { "radioBLPrintBy", "E" }, { "btnPreview", "btnPreview" },
+                    });
+                    string book = WorkbookText(PostFile(site, "ReportFlex/PaymentVarianceReport.aspx", new Dictionary<string, string> { { "btnExportExcel", "btnExportExcel" } }, preview));
+                    Assert.Contains("RPS00001", book);
+                    Assert.DoesNotContain("ID00001", book);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = 'ID00001' AND PERIOD = '202601' AND COMPANY = 'IDDEMO' AND PAYCODE = 'BASIC'");
+            }
+        }
+
+        // Issue 94: Common Law (ReportFlex/CommonLawReport) prints its heading with the login period's month.
+        [Fact]
+        public void CommonLawReportHeadingNamesTheMonth()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                string book = WorkbookText(PostFile(site, "ReportFlex/CommonLawReport.aspx", new Dictionary<string, string>
+                {
+                    { "mtsddlCompany$txtValue", "DEMO" }, { "ddlHeaderName", "Common Law Report" }, { "btnExcel", "btnExcel" },
+                }));
+                Assert.Contains("AS AT JANUARY 2026", book.ToUpper());
+            }
+        }
+
+        // Issue 94: Leave Attendance's summary (ReportFlex/Leave/LeaveAttendance, print option S) comes back as a workbook.
+        [Fact]
+        public void LeaveAttendanceSummaryComesBackAsAWorkbook()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                const string path = "ReportFlex/Leave/LeaveAttendance.aspx";
+                string book = WorkbookText(PostFile(site, path, new Dictionary<string, string>
+                {
+                    { "ddlLvCodeFrom", "ANNU" }, { "ddlLvCodeTo", "ANNU" }, { "ddlDepFrom", "GEN" }, { "ddlDepTo", "NONE" },
+                    { "rblPrintOption", "S" }, { "btnExportExcel", "btnExportExcel" },
+                }));
+                Assert.Contains("LEAVE ATTENDANCE REPORT", book);
+            }
+        }
+
+        // Issue 94: the Exception Report (ReportFlex/ExceptionReport) of 202601, all codes: the seeded IRS00001 (BASIC
+        // 5000, no nett wage line; occupation ACCOUNTANT, category LOCAL) is listed.
+        [Fact]
+        public void ExceptionReportListsTheSeededEmployeeWithNoNettWage()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                string book = WorkbookText(PostFile(site, "ReportFlex/ExceptionReport.aspx", new Dictionary<string, string>
+                {
+                    { "ddlPeriod", "202601" }, { "ddlCycle", "F" }, { "btnExcel", "btnExcel" },
+                }));
+                Assert.Matches("IRS00001\tLIM MEI LING\t.*5000\t", book);
+            }
+        }
+
         /// <summary>
         /// Seeds employee "PR" + id of department "DP" + id and cost centre "CP" + id, in service in 202601 and paid
         /// 3200 basic (gross 3200, by bank) in its cycle E; gives the statements that remove him again.
