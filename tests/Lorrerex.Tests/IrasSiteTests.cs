@@ -2133,5 +2133,60 @@ namespace Lorrerex.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A8A (IrasUI/IRAS_AdditionalRec.aspx, batch O) of the seeded RPS00001 (db/43, with his misc record): a record
+        /// saved with a director fee, a fund and tax partly borne by the employer opens again with those values.
+        /// </summary>
+        [Fact]
+        public void AppendixEightARecordOfASeededEmployeeOpensAgain()
+        {
+            var p = new Dictionary<string, object> { { "@LAST", TestDatabase.Read("SELECT ISNULL(MAX(ID), 0) FROM IRDX8A").Rows[0][0] } };
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string record = "IrasIr21/IrasUI/IRAS_AdditionalRec.aspx?link=main&batch=O&ComCode=DEMO&revision=1&Edit_EmpNo=RPS00001";
+                    string page = site.PostBack(record, site.Get(record), new Dictionary<string, string> { { Content + "ddlEmployee", "RPS00001" }, { Content + "btnNew", "btnNew" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string>
+                    {
+                        { Content + "ddlEmployee", "RPS00001" }, { Content + "txtDIRECTOR_FEE", "1234.50" }, { Content + "txtRetirement", "SW16 FUND" },
+                        { Content + "txtContribution", "100" }, { Content + "ddlEmployeeIncomeTaxBorne", "P" }, { Content + "txtAmtBorne", "500" }, { Content + "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record saved successfully.", page);
+                    page = site.Get(record);
+                    Assert.Contains("value=\"1,234.50\"", page);
+                    Assert.Contains("value=\"SW16 FUND\"", page);
+                    Assert.Contains("<option selected=\"selected\" value=\"P\">P</option>", page);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(p, "DELETE FROM IRDX8A WHERE ID > @LAST AND EMPCODE = 'RPS00001'");
+            }
+        }
+
+        /// <summary>
+        /// IRAS - Check List (IRASDialogFilter.aspx?param=IRASCHECKLIST): the PDF button sends the check list of the
+        /// chosen employee, one whose misc record includes him in Appendix 8A.
+        /// </summary>
+        [Fact]
+        public void IrasCheckListComesBackAsAPdf()
+        {
+            SeedPrintEmployee("CHECK LIST TEST", "UPDATE EMPMISC SET INCLUDE8A = '1' WHERE EMP_NO = @E;");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string text;
+                    Assert.Contains("filename=IrasCheckList.pdf", PrintForm(site, "IRASCHECKLIST", out text));
+                    Assert.Contains(key, text);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("");
+            }
+        }
     }
 }

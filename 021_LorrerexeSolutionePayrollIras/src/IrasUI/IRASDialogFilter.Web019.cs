@@ -66,6 +66,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 xls = CreatePayHistory(ds);
                 strSoftRef = "PayHistory";
             }
+            if (item.sPARAM == "IRASCHECKLIST")
+            {
+                xls = CreateIrasCheckList(ds);
+                strSoftRef = "IrasCheckList";
+            }
 
             // strSoftRef is the name the export is given.
             ExportToPDF(xls, strSoftRef);

@@ -25,11 +25,11 @@
     txtAmountAccuredFrom <asp:TextBox ID="txtAmountAccuredFrom" runat="server" />
     txtContribution <asp:TextBox ID="txtContribution" runat="server" />
     txtPension <asp:TextBox ID="txtPension" runat="server" />
-    ddlIsMandatory <asp:DropDownList ID="ddlIsMandatory" runat="server" />
-    ddlIsCharged <asp:DropDownList ID="ddlIsCharged" runat="server" />
+    ddlIsMandatory <asp:DropDownList ID="ddlIsMandatory" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="Y" Text="Y" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlIsCharged <asp:DropDownList ID="ddlIsCharged" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="Y" Text="Y" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:CheckBox ID="chkAppicable" runat="server" Text="chkAppicable" />
     <asp:Button ID="Button1" runat="server" Text="Button1" />
-    ddlApproval <asp:DropDownList ID="ddlApproval" runat="server" />
+    ddlApproval <asp:DropDownList ID="ddlApproval" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="2" Text="2" /></asp:DropDownList>
     txtSPR <asp:TextBox ID="txtSPR" runat="server" />
     <asp:CheckBox ID="chkVoluntaryContribution" runat="server" Text="chkVoluntaryContribution" />
     <asp:Label ID="lblAdjEmployee" runat="server" />
@@ -37,11 +37,11 @@
     <asp:CheckBox ID="chkEmployerVariance" runat="server" Text="chkEmployerVariance" />
     <asp:Label ID="lblVarianeAmt" runat="server" />
     txtIRASAdjEmperContri <asp:TextBox ID="txtIRASAdjEmperContri" runat="server" />
-    ddlVoluntaryCPF <asp:DropDownList ID="ddlVoluntaryCPF" runat="server" />
-    ddlApprovalObtainedFromIRAS <asp:DropDownList ID="ddlApprovalObtainedFromIRAS" runat="server" />
-    ddlEmployeeIncomeTaxBorne <asp:DropDownList ID="ddlEmployeeIncomeTaxBorne" runat="server" />
+    ddlVoluntaryCPF <asp:DropDownList ID="ddlVoluntaryCPF" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="Y" Text="Y" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlApprovalObtainedFromIRAS <asp:DropDownList ID="ddlApprovalObtainedFromIRAS" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="Y" Text="Y" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
+    ddlEmployeeIncomeTaxBorne <asp:DropDownList ID="ddlEmployeeIncomeTaxBorne" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="P" Text="P" /><asp:ListItem Value="H" Text="H" /><asp:ListItem Value="N" Text="N" /></asp:DropDownList>
     <asp:Label ID="lblTaxPartially" runat="server" />
     txtAmtBorne <asp:TextBox ID="txtAmtBorne" runat="server" />
-    ddlGainsFromExercise <asp:DropDownList ID="ddlGainsFromExercise" runat="server" />
+    ddlGainsFromExercise <asp:DropDownList ID="ddlGainsFromExercise" runat="server"><asp:ListItem Value="" Text="" /><asp:ListItem Value="1" Text="1" /><asp:ListItem Value="E" Text="E" /></asp:DropDownList>
     <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
 </asp:Content>
