@@ -64,13 +64,25 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
 
         /// <summary>
-        /// The codes of the category with their data-item mapping; MAPCODE_DATAITEM_2 and _3 are
-        /// filled by the page from a premise-type mapping's three parts; MAPCODE_EXTRA1 is an
-        /// occupation's main duty.
+        /// The codes of the category with their data-item mapping (as MAPCODE_DATAITEM, from the column
+        /// DataItemColumn names); MAPCODE_DATAITEM_2 and _3 are filled by the page from a premise-type
+        /// mapping's three parts; MAPCODE_EXTRA1 is an occupation's main duty. The occupation's PWM job
+        /// level (OCU_PWM) is of the occupation codes, the type of employee (TYPE) of the tenure codes.
         /// </summary>
         public DataTable LoadCodeForDataItem(Category category, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], MAPCODE_DATAITEM, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_2, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_3, MAPCODE_EXTRA1 FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", category.Code), dbconn);
+            string codeCategory = category.Code == "OCU_PWM" ? "OCU" : category.Code == "TYPE" ? "TEN" : category.Code;
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], " + DataItemColumn(category.Code) + " MAPCODE_DATAITEM, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_2, CAST(NULL AS NVARCHAR(255)) MAPCODE_DATAITEM_3, MAPCODE_EXTRA1 FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE", P(dbconn, "CATEGORY", codeCategory), dbconn);
+        }
+
+        /// <summary>
+        /// The CODE column that keeps a data item's mapping, as 008's ADTReportHelper reads it: the occupation group
+        /// (OCU) N1CLAIM, an occupation's main duty (OCU_MD) MAPCODE_EXTRA1, the tenure of service (TEN) APY_MSG, and the
+        /// others (the PWM job level and the type of employee among them) MAPCODE_DATAITEM.
+        /// </summary>
+        private static string DataItemColumn(string dataItem)
+        {
+            return dataItem == "OCU" ? "N1CLAIM" : dataItem == "OCU_MD" ? "MAPCODE_EXTRA1" : dataItem == "TEN" ? "APY_MSG" : "MAPCODE_DATAITEM";
         }
     }
 }

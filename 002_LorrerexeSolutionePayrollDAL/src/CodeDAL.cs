@@ -111,7 +111,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable LoadIDandCodeandDescriptionandApyMsgbyCategoryCode(Category obj, DbConnect dbconn)
         {
-            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], APY_MSG FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
+            return Fill("SELECT ID, RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], APY_MSG, APYMSG, TXT_APYMSG FROM CODE WHERE CATEGORY = @CATEGORY ORDER BY CODE",
                 P(dbconn, "CATEGORY", obj.Code), dbconn);
         }
 
@@ -404,7 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void InsertCodeandCategoryandIsActiveandGroupCode(Code obj, DbConnect dbconn)
         {
             Execute("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, GROUPCODE) VALUES (@CODE, @DESC, @CATEGORY, @ISACTIVE, @GROUPCODE)",
-                P(dbconn, "CODE", obj.CODE, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "GROUPCODE", obj.GroupCode), dbconn);
+                P(dbconn, "CODE", obj.Value, "DESC", obj.DESC, "CATEGORY", obj.Category.Code, "ISACTIVE", obj.IsActive, "GROUPCODE", obj.GroupCode), dbconn);
         }
 
         public void InsertWithDepartment(Code obj, DbConnect dbconn)
@@ -476,14 +476,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateApyMsgbyID(Code obj, DbConnect dbconn)
         {
-            Execute("UPDATE CODE SET APY_MSG = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
+            // The labour survey keeps the employee type (TYPE, on the TEN codes) in APYMSG and the annex's education
+            // text (EDU_A) in TXT_APYMSG, as its report reads them; the other categories in APY_MSG.
+            string column = obj.CAT == "TYPE" ? "APYMSG" : obj.CAT == "EDU_A" ? "TXT_APYMSG" : "APY_MSG";
+            Execute("UPDATE CODE SET " + column + " = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
         }
 
         public void UpdateApyMsgbyIDForDataItem(Code obj, DbConnect dbconn)
         {
-            // The OCCUPATION - MAIN DUTY category (OCU_MD) maps the occupation codes' main duty, which ADTReportHelper
-            // reads from MAPCODE_EXTRA1; the other categories map MAPCODE_DATAITEM.
-            string column = obj.CAT == "OCU_MD" ? "MAPCODE_EXTRA1" : "MAPCODE_DATAITEM";
+            string column = DataItemColumn(obj.CAT);
             Execute("UPDATE CODE SET " + column + " = @APY_MSG WHERE ID = @ID", P(dbconn, "APY_MSG", obj.ApyMsg, "ID", obj.ID), dbconn);
         }
 

@@ -8,6 +8,63 @@ namespace Lorrerex.Tests
 {
     public class LabourSurveySiteTests
     {
+        // Each open of the labour survey maps the pay groups not yet mapped (CODE category GR#) by their code: a second
+        // open adds none, and no code is added blank (every open added one blank GR# row per pay group).
+        [Fact]
+        public void LabourSurveyOpenMapsThePayGroupsOnceAndAddsNoBlankCode()
+        {
+            var p = new Dictionary<string, object> { { "LAST", Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"] } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    site.Get("Report/WebRptLabourSurvey.aspx");
+                    int added = System.Convert.ToInt32(Read("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST", p).Rows[0][0]);
+                    site.Get("Report/WebRptLabourSurvey.aspx");
+                    Assert.Equal(added, System.Convert.ToInt32(Read("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST", p).Rows[0][0]));
+                    Assert.Equal(0, System.Convert.ToInt32(Read("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'GR#' AND ISNULL(CODE, '') = ''").Rows[0][0]));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST");
+            }
+        }
+
+        // Format 2's Employee Type (TYPE, on the tenure codes) is saved in CODE.APYMSG and leaves the code's employment
+        // status (APY_MSG) as it was; the code export, which reads APYMSG, comes back as a workbook.
+        [Fact]
+        public void NewSurveyEmployeeTypeSaveKeepsTheEmploymentStatusAndCodeExportRuns()
+        {
+            var p = new Dictionary<string, object> { { "TEN", "LT" + new System.Random().Next(10000, 99999) } };
+            p["LAST"] = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"];
+            Run(p, "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES (@TEN, 'SURVEY TENURE', 'TEN', 1, 'COL_VAL1')");
+            string id = Read("SELECT ID FROM CODE WHERE CODE = @TEN AND CATEGORY = 'TEN'", p).Rows[0][0].ToString();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "Report/New_WebRptLabourSurvey.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "ddlreportFormat", "2" }, { "__EVENTTARGET", "ddlreportFormat" } });
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlreportFormat", "2" }, { "ddlCategory", "TYPE" }, { "__EVENTTARGET", "ddlCategory" } });
+                    string box = System.Text.RegularExpressions.Regex.Match(page, "<select name=\"([^\"]+linkbtnapydesc2)\"[^>]*title=\"" + id + "\"").Groups[1].Value;
+                    Assert.NotEqual("", box);
+                    site.PostBack(path, page, new Dictionary<string, string> { { "ddlreportFormat", "2" }, { "ddlCategory", "TYPE" }, { box, "COL_VAL2" }, { "btnSave", "btnSave" } });
+                    System.Data.DataRow code = Read("SELECT APY_MSG, APYMSG FROM CODE WHERE ID = " + id).Rows[0];
+                    Assert.Equal("COL_VAL2|COL_VAL1", code["APYMSG"] + "|" + code["APY_MSG"]);
+
+                    byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string> { { "ddlreportFormat", "2" }, { "ddlCategory", "TYPE" }, { "btnCodeExport", "btnCodeExport" } });
+                    Assert.True(file.Length > 4 && (file[0] == 0xD0 || file[0] == (byte)'P'), System.Text.Encoding.UTF8.GetString(file));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM CODE WHERE CODE = @TEN AND CATEGORY = 'TEN'", "DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST");
+            }
+        }
+
         [Fact]
         public void NewSurveyExportCountsTheEmployeeInServiceByTheOlderPagesRules()
         {

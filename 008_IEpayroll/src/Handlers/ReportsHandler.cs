@@ -101,9 +101,11 @@ namespace IEpayroll.Handlers
                 oed.grossWage = phtrx == null ? string.Empty
                     : (Utilities.ConvertToDouble(phtrx["GROSS_WAGE"]) + Utilities.ConvertToDouble(phtrx["GROSS_WAGE_NEW"])).ToString();
                 oed.annualLeaves = Text(empent, "FULL");
-                oed.premiseType = Text(empserv, "CST");
-                oed.postalCode = Text(empserv, "CST2");
-                oed.streetName = Text(empserv, "CST3");
+                // The premise's code keeps its type, postal code and street joined by ":;;:" (Report/DataItems' save).
+                string[] premise = (Text(empserv, "CST") + ":;;::;;:").Split(new string[] { ":;;:" }, StringSplitOptions.None);
+                oed.premiseType = premise[0].Trim();
+                oed.postalCode = premise[1].Trim();
+                oed.streetName = premise[2].Trim();
                 oed.dateLeft = Text(emp, "TERMINATION_DATE");
                 oed.modeOfLeaving = Text(emp, "LEAVING");
                 list.Add(oed);

@@ -101,8 +101,9 @@ namespace IEpayroll.Report
             {
                 XlsFile xFile = new XlsFile(true);
                 // The folder swap needs "\OUT\" with backslashes on both sides; without it the
-                // file is written beside sPath.
-                string sFile = System.IO.Path.GetDirectoryName(sPath).Replace(@"\OUT\", @"\IN\");
+                // file is written beside sPath. It is made before GetDirectoryName, which turns them
+                // into slashes where '/' is the separator.
+                string sFile = System.IO.Path.GetDirectoryName(sPath.Replace(@"\OUT\", @"\IN\"));
                 if (!Directory.Exists(sFile)) Directory.CreateDirectory(sFile);
                 DirectoryInfo di = new DirectoryInfo(sFile);
                 foreach (FileInfo file in di.GetFiles()) //Delete existing file

@@ -38,10 +38,10 @@
                     <ItemTemplate><asp:DropDownList ID="linkbtnapydesc" runat="server" DataSource='<%# LoadTable() %>' DataTextField="textvalue" DataValueField="valuevalue" ToolTip='<%# Eval("ID") %>' SelectedValue='<%# Eval("APY_MSG").ToString().Trim() %>' /></ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Type">
-                    <ItemTemplate><asp:DropDownList ID="linkbtnapydesc2" runat="server" DataSource='<%# LoadTable() %>' DataTextField="textvalue" DataValueField="valuevalue" ToolTip='<%# Eval("ID") %>' /></ItemTemplate>
+                    <ItemTemplate><asp:DropDownList ID="linkbtnapydesc2" runat="server" DataSource='<%# LoadTable() %>' DataTextField="textvalue" DataValueField="valuevalue" ToolTip='<%# Eval("ID") %>' SelectedValue='<%# Eval("APYMSG").ToString().Trim() %>' /></ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Mapping">
-                    <ItemTemplate><asp:TextBox ID="txtapydesc" runat="server" ToolTip='<%# Eval("ID") %>' Text='<%# Eval("APY_MSG") %>' /></ItemTemplate>
+                    <ItemTemplate><asp:TextBox ID="txtapydesc" runat="server" ToolTip='<%# Eval("ID") %>' Text='<%# Eval("TXT_APYMSG") %>' /></ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Redundancy">
                     <ItemTemplate><asp:CheckBox ID="chkRedundancy" runat="server" /></ItemTemplate>
