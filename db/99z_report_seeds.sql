@@ -44,3 +44,17 @@ VALUES (N'5.0DAYS', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
 INSERT INTO [dbo].[PGRP_TRX] ([PAY_GROUP], [YEAR], [PERIOD], [START_DATE], [MID_DATE], [END_DATE], [WORK_DAY1], [WORK_DAY2], [TOTAL])
 VALUES (N'5.0DAYS', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)
 GO
+
+-- The formula codes of the seeded pay codes, one per code and year, as the pay code setup writes them for a new code
+-- (AllowDeducCodeSetup InsertFormulaCode): the formula setup lists them as the variables of a formula.
+INSERT INTO [dbo].[FORMULACODE] ([VAID], [CODE], [DESCRIPTION], [YEAR]) VALUES
+(N'VA001', N'BACK', N'Back Pay', 2026),
+(N'VA002', N'BACKNCPF', N'Back Pay (No CPF)', 2026),
+(N'VA003', N'BAOT', N'Back Overtime', 2026),
+(N'VA004', N'BASIC', N'Basic Salary', 2026),
+(N'VA005', N'BONU', N'Bonus', 2026),
+(N'VA006', N'INCO', N'INCOME TAX DEDUCTION', 2026),
+(N'VA007', N'PCB', N'PCB', 2026),
+(N'VA008', N'TRANSPRT', N'TRANSPORT ALLOWANCE', 2026),
+(N'VA009', N'ZAKAT', N'ZAKAT', 2026)
+GO

@@ -121,5 +121,96 @@ namespace Lorrerex.Tests
                     TestDatabase.Run(p, "DELETE FROM " + table + " WHERE EMP_NO = @E");
             }
         }
+        /// <summary>
+        /// The employee's allowances (PayrollSetup/N_PayRollAllowDeduc): with two saved, a click on the second row (the
+        /// row's postback of Select$1) opens that allowance in the entry boxes.
+        /// </summary>
+        [Fact]
+        public void AllowancePageOpensItsSecondRow()
+        {
+            string empNo = "AD" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            TestDatabase.Run(p, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, CATEGORY_CODE) " +
+                "VALUES (@EMP, 'ALLOWANCE ROW TEST', '1990-01-15', 'M', 'SG', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'NONE')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_PayRollAllowDeduc.aspx";
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    foreach (string code in new[] { "BASIC", "TRANSPRT" })
+                        page = SetupSiteTests.Click(site, path, SetupSiteTests.Click(site, path, page, "btnNew"), "btnSave", new Dictionary<string, string>
+                        {
+                            { "txtEmpAlloCode", code }, { "txtAlloEmpAmount", "150" }, { "txtRecurring", "1" }, { "dtpAlloEffDate", "01/01/2026" }, { "dtpAlloPaymentDate", "01/01/2026" },
+                        });
+                    var second = System.Text.RegularExpressions.Regex.Match(page, "__doPostBack\\(&#39;([^&]*gvEmpAllowDedu)&#39;,&#39;Select\\$1&#39;\\)\">\\s*<td>([^<]*)</td>");
+                    Assert.True(second.Success);
+                    string opened = SetupSiteTests.Click(site, path, page, null, new Dictionary<string, string> { { "__EVENTTARGET", second.Groups[1].Value }, { "__EVENTARGUMENT", "Select$1" } });
+                    Assert.Contains("value=\"" + second.Groups[2].Value + "\"", System.Text.RegularExpressions.Regex.Match(opened, "<input[^>]*txtEmpAlloCode[^>]*>").Value);
+                }
+            }
+            finally
+            {
+                TestDatabase.Run(p, "DELETE FROM EMP_ALW WHERE EMP_NO = @EMP", "DELETE FROM AUDITMAIN WHERE EMP_NO = @EMP", "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP");
+            }
+        }
+
+        /// <summary>
+        /// GL Line Setup (GL/GLLineSetup): a description entered again is refused with "Duplicate record." and kept once.
+        /// </summary>
+        [Fact]
+        public void GLLineSetupRefusesADuplicateDescription()
+        {
+            string line = "SW GL LINE " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@D", line } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "GL/GLLineSetup.aspx";
+                    string page = site.Get(path);
+                    for (int i = 0; i < 2; i++)
+                        page = site.PostBack(path, site.PostBack(path, page, new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } }),
+                            new Dictionary<string, string> { { "txtDescription", line }, { "btnSaveAndViewList", "btnSaveAndViewList" } });
+                    Assert.Contains("Duplicate record.", page);
+                }
+                Assert.Equal(1, Read("SELECT ID FROM GLLINE WHERE [DESC] = @D", p).Rows.Count);
+            }
+            finally { TestDatabase.Run(p, "DELETE FROM GLLINE WHERE [DESC] = @D", "DELETE FROM AUDITMAIN WHERE TABLENAME = 'GLLine' AND NEW_VALUE = @D"); }
+        }
+
+        /// <summary>
+        /// The stop payment indicator (PayrollSetup/N_PayrollNoticePeriod): a stop set for IRS00001 (F from 01/02/2026,
+        /// stored as E to 31/12/9999) reopens as F, and is lifted again by choosing no indicator with the dates cleared.
+        /// </summary>
+        [Fact]
+        public void StopPaymentPageLiftsAStopItSet()
+        {
+            var p = new Dictionary<string, object> { { "@A", "IRS00001" } };
+            DataRow kept = Read("SELECT STOP_IND, STOP_STDATE, STOP_ENDDATE FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0];
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_PayrollNoticePeriod.aspx";
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlEmployeeID", "IRS00001" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    page = SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlStopPayment", "F" }, { "dtpStopPayEffDate", "01/02/2026" }, { "dtpStopPayEndDate", "28/02/2026" } });
+                    Assert.Equal("E", Read("SELECT STOP_IND FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0][0].ToString().Trim());
+                    page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlEmployeeID", "IRS00001" }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("<option selected=\"selected\" value=\"F\">", page);
+                    page = SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlStopPayment", "" }, { "dtpStopPayEffDate", "" }, { "dtpStopPayEndDate", "" } });
+                    Assert.Contains("successfully", page);
+                }
+                Assert.Equal("", Read("SELECT STOP_IND FROM EMPLOYEE WHERE EMP_NO = @A", p).Rows[0][0].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run(new Dictionary<string, object> { { "@A", "IRS00001" }, { "@I", kept["STOP_IND"] }, { "@S", kept["STOP_STDATE"] }, { "@E", kept["STOP_ENDDATE"] } },
+                    "UPDATE EMPLOYEE SET STOP_IND = @I, STOP_STDATE = @S, STOP_ENDDATE = @E WHERE EMP_NO = @A", "DELETE FROM AUDITMAIN WHERE EMP_NO = @A AND TABLENAME = 'EMPLOYEE' AND FIELDNAME LIKE 'STOP%'");
+            }
+        }
     }
 }

@@ -611,9 +611,9 @@ namespace Lorrerex.eSolution.ePayroll.GL
         {
             Button btn = sender as Button;
             GridViewRow gvRow = (GridViewRow)btn.NamingContainer;
-            string ALLOW_CODE = gvGLLine.DataKeys[gvRow.RowIndex].Values["ALLOW_CODE"].ToString().Trim();
+            string ALLOW_CODE = gvGLLine.DataKeys[gvRow.RowIndex].Values["ID"].ToString().Trim();
             string DESC = gvGLLine.DataKeys[gvRow.RowIndex].Values["DESC"].ToString().Trim();
-            string FORMULA_CODE = gvGLLine.DataKeys[gvRow.RowIndex].Values["FORMULA_CODE"].ToString().Trim();
+            string FORMULA_CODE = Convert.ToString(gvGLLine.DataKeys[gvRow.RowIndex].Values["FORMULA_CODE"]).Trim();
             ALLOW_CODE = HttpUtility.HtmlDecode(ALLOW_CODE);
             string jsfn = " $(document).ready(function() { SetValue('" + HttpUtility.JavaScriptStringEncode(ALLOW_CODE) + "','" + HttpUtility.JavaScriptStringEncode(DESC) + "','" + HttpUtility.JavaScriptStringEncode(FORMULA_CODE) + "'); });";
             ScriptManager.RegisterClientScriptBlock(Page, typeof(GridView), "keyAllowClientBlock", jsfn, true);

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="employee_allow_dedu.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_PayrollAllowanceDeduction" MasterPageFile="~/PayrollSetup/N_PAYITEM.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="employee_allow_dedu.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_PayrollAllowanceDeduction" MasterPageFile="~/PayrollSetup/N_PAYITEM.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
     <asp:HiddenField ID="hfIsShowDropdown" runat="server" />
     <asp:HiddenField ID="hfLoginYear" runat="server" />

@@ -14,7 +14,7 @@
     <asp:Label ID="lblErrorMessage" runat="server" />
     <asp:ValidationSummary ID="vsDetail" runat="server" />
     <asp:Label ID="lblLabel" runat="server" />
-    ddlStopPayment <asp:DropDownList ID="ddlStopPayment" runat="server"><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
+    ddlStopPayment <asp:DropDownList ID="ddlStopPayment" runat="server"><asp:ListItem Value="" Text="NONE" /><asp:ListItem Value="E" Text="E" /><asp:ListItem Value="F" Text="F" /></asp:DropDownList>
     <asp:Label ID="Label1" runat="server" />
     ddlFromYear <asp:DropDownList ID="ddlFromYear" runat="server" />
     ddlFromMonth <asp:DropDownList ID="ddlFromMonth" runat="server" />

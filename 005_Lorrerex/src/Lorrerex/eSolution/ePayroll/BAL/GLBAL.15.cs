@@ -623,8 +623,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         public int GLLineInsert(string DESC, AccessToken accesstoken)
         {
-            // status starts at 0. It is returned as 0 only when no matching description exists and
-            // the insert reports false.
             DbToken tok = MiscBAL.initsqlserverDbToken(accesstoken);
             bool selftran = false;
             bool ct = false;
@@ -642,13 +640,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 GLLineDAL glLineDAL = new GLLineDAL();
 
-                // The duplicate check runs first, but it does not stop the insert below.
                 ct = glLineDAL.CheckGLLineRecord(DESC, conn) > 0 ? true : false;
-                if (ct) status = 1;
+                if (ct) return 1;
 
                 it = glLineDAL.GLLineInsert(DESC, conn);
-                // A successful insert sets 2 even when the check found a match. So 1 is returned
-                // only when a match exists and the insert reports false.
                 if (it) status = 2;
 
                 return status;
