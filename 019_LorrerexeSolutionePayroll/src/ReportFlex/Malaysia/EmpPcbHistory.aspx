@@ -34,8 +34,8 @@
             return ('0' + d.getDate()).slice(-2) + '/' + ('0' + (d.getMonth() + 1)).slice(-2) + '/' + d.getFullYear();
         }
         function loadHistory() {
-            var year = '<%= Lorrerex.WebUtil.LoginSession.Year %>';
-            var param = { EMPCODE: document.getElementById('ddlEmpNo').value, Period1: year + '01', Period2: year + '12', LoginPeriod: year + '-<%= Lorrerex.WebUtil.LoginSession.Month %>-01' };
+            var year = '<%= DataBinder.Eval(Session["LoginToken"], "Year") %>';
+            var param = { EMPCODE: document.getElementById('ddlEmpNo').value, Period1: year + '01', Period2: year + '12', LoginPeriod: year + '-<%= DataBinder.Eval(Session["LoginToken"], "Month") %>-01' };
             pageMethod('gv_DataBind', { param: param }, function (json) {
                 var rows = JSON.parse(json), html = '<tr><th>PERIOD</th><th>TAX_WAGE</th><th>NETT_TAX</th></tr>';
                 for (var i = 0; i < rows.length; i++) {
