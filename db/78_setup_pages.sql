@@ -23,3 +23,12 @@ INSERT INTO [dbo].[STATUTORY_CODES] ([CODE], [COUNTRY], [CODEDESC], [DESCRIPTION
 INSERT INTO [dbo].[STATUTORY_CODES] ([CODE], [COUNTRY], [CODEDESC], [DESCRIPTION]) VALUES (N'NPWP', N'INDONESIA', N'NPWP', N'NPWP')
 INSERT INTO [dbo].[STATUTORY_CODES] ([CODE], [COUNTRY], [CODEDESC], [DESCRIPTION]) VALUES (N'LURANKJPK', N'INDONESIA', N'Iuran JPK', N'Iuran JPK')
 GO
+
+-- The prorate formulas (CODE PRF) the pay run knows (PAYPARA1 PRORATE_ALLW_FMLR: the days an allowance is prorated
+-- over), which Prorate Setup's formula lists offer. Company Misc Parameter's OT formula list (CODE OTF) stays empty:
+-- the pay run reads no OT formula code.
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE])
+VALUES (N'00', N'24 Days per Month', N'PRF', 1), (N'01', N'Working Days of the Month', N'PRF', 1), (N'03', N'26 Days per Month', N'PRF', 1),
+ (N'04', N'22 Days per Month', N'PRF', 1), (N'05', N'Calendar Days of the Month', N'PRF', 1), (N'07', N'14 Days per Month', N'PRF', 1),
+ (N'08', N'30 Days per Month', N'PRF', 1), (N'12', N'User Defined Days', N'PRF', 1), (N'14', N'Days of the Pay Group Period', N'PRF', 1)
+GO

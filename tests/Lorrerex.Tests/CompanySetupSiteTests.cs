@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -79,6 +80,112 @@ namespace Lorrerex.Tests
             {
                 Run(p, "DELETE FROM COMPANIES WHERE CompanyCode = @C", "DELETE FROM Companies_Countries WHERE CompanyCode = @C", "DELETE FROM STATUTORY WHERE CompanyCode = @C",
                     "DELETE FROM AUDITMAIN WHERE TABLENAME = 'Statutory' AND USERID = 'ADMIN' AND TRANSTAMP >= @START");
+            }
+        }
+
+        // Company Misc Parameter: a Save keeps the profile's stored OT ceiling basis (FIX RATE, 3), which its list offers.
+        [Fact]
+        public void CompanyMiscParameterSaveKeepsTheStoredOTCeilingBasis()
+        {
+            string profile = "MB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Run(p, "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD, OT_CEILING_BASIC) VALUES (@P, '6', 'F', '3')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_CompanyMiscParameter.aspx";
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", "ctl00$cpCompany$ddlProfileCode" } });
+                    Assert.Contains("<option selected=\"selected\" value=\"3\">FIX RATE</option>", page);
+                    Assert.Contains("Record updated successfully.", SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtHoursWorkPerYr", "2288" } }));
+                    Assert.Equal("3", Read("SELECT OT_CEILING_BASIC FROM PAYPARA1 WHERE PROFILECODE = @P", p).Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM PAYPARA1 WHERE PROFILECODE = @P");
+            }
+        }
+
+        // Password Setting: with another profile kept from an earlier tab, the profile chosen in the list is the one saved.
+        [Fact]
+        public void PasswordSettingSavesTheChosenProfilesRule()
+        {
+            string kept = "PK" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), chosen = "PC" + kept.Substring(2);
+            var p = new Dictionary<string, object> { { "@K", kept }, { "@C", chosen } };
+            Run(p, "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@K, '6', 'F'), (@C, '6', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string prorate = "CompanySetup/N_ProrateAllowanceSetup.aspx", path = "CompanySetup/N_PwdSetting.aspx", list = "ctl00$cpCompany$ddlProfileCode";
+                    SetupSiteTests.Click(site, prorate, site.Get(prorate), null, new Dictionary<string, string> { { "ddlProfileCode", kept }, { "__EVENTTARGET", list } });
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlProfileCode", chosen }, { "__EVENTTARGET", list } });
+                    Assert.Contains("<option selected=\"selected\" value=\"" + chosen + "\"", page);
+                    page = SetupSiteTests.Click(site, path, page, null, new Dictionary<string, string> { { "chkIsReUsePwCycle", "on" }, { "__EVENTTARGET", "ctl00$cpCompany$chkIsReUsePwCycle" } });
+                    Assert.Contains("Record saved successfully.", SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtReUsePwdCycle", "5" } }));
+                    DataTable rows = Read("SELECT PROFILECODE, REUSE_PW_CYCLE FROM PAYPARA1 WHERE PROFILECODE IN (@K, @C) ORDER BY PROFILECODE", p);
+                    Assert.Equal(chosen + " 5|" + kept + " ", string.Join("|", rows.Rows.Cast<DataRow>().Select(r => r[0] + " " + Convert.ToString(r[1]).Trim())));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM PAYPARA1 WHERE PROFILECODE IN (@K, @C)");
+            }
+        }
+
+        // OT Ceiling: Add New (as served: it clears hfID and shows Save) then Save adds a FIX RATE row.
+        [Fact]
+        public void OTCeilingAddsARowThroughAddNewAndSave()
+        {
+            var p = new Dictionary<string, object> { { "@LAST", Read("SELECT ISNULL(MAX(ID), 0) FROM OTCEILING").Rows[0][0] } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_OTCeiling.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("onclick=\"return AddNew();\"", page);
+                    Assert.Contains("function AddNew() { document.getElementById('ctl00_cpCompany_hfID').value = ''; document.getElementById('ctl00_cpCompany_btnSave').style.display = '';", page);
+                    string saved = SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "hfID", "" }, { "ddlCode", "NONE" }, { "ddlOTCeiling", "3" }, { "txtFixRate", "1.5" }, { "txtCeilingMax", "100" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("NONE 3 1.5", string.Join(" ", Read("SELECT CODE, OT_CEILING_BASIC, FIXRATE FROM OTCEILING WHERE ID > @LAST", p).Rows[0].ItemArray.Select(v => Convert.ToString(v).Trim())));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM OTCEILING WHERE ID > @LAST");
+            }
+        }
+
+        // Companies Setup > Bank opens (DEMO, Singapore), and the employer bank page's Delete removes its company row.
+        [Fact]
+        public void CompaniesSetupBankOpensAndEmployerBankDeleteRemovesItsRow()
+        {
+            string code = "EB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@C", code } };
+            Run(p, "INSERT INTO COMPANY_EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH, ACCOUNT_NO, COUNTRY, COMPANYCODE) VALUES (@C, '7171', '001', '1234567890', 'SINGAPORE', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    Assert.Contains("gvEmployerBank", site.Get("CompanySetup/Company_Bank.aspx"));
+                    const string path = "CompanySetup/N_CompanyEmployerBankSetup.aspx";
+                    string page = site.Get(path);
+                    MatchCollection rows = Regex.Matches(page, "value=\"([^\"]*)\"[^>]*\\$txtEmployerBankCode\"");
+                    int row = rows.Cast<Match>().ToList().FindIndex(m => m.Groups[1].Value == code);
+                    Assert.True(row >= 0, page);
+                    Assert.Contains("Record deleted successfully", SetupSiteTests.Click(site, path, page, "btnDelete", new Dictionary<string, string> { { "hfID", row.ToString() } }));
+                    Assert.Equal(0, Read("SELECT * FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @C", p).Rows.Count);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @C");
             }
         }
     }

@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             epBank.ER_BANK_CODE = gvEmployerBank.DataKeys[rowIndex].Values["ER_BANK_CODE"].ToString().Trim();
             try
             {
-                string strMessage = service.DeleteEmployerBank(epBank, accesstoken);
+                string strMessage = service.DeleteCompanyEmployerBank(epBank, accesstoken);
                 if (strMessage.Trim() != string.Empty)
                 {
                     MsgBoxPayroll(this.Page, Core.EPayrollBasePage.MessageIcon.Error, strMessage, false, null);

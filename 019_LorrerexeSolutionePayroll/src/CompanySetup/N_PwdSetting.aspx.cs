@@ -80,9 +80,9 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             if ((Session["LoginToken"] == null) || (Session["DbToken"] == null))
                 Response.Redirect ("/" + PathUtil.GetSolutionName() + "/timeout.html");
 
-            // The profile code kept in session wins over the dropdown, so the chosen profile
-            // survives postbacks and return visits.
-            if (Session["profileCode"] != null)
+            // On first load the profile code kept in session wins over the dropdown, so the chosen
+            // profile survives return visits; a postback keeps the profile chosen in the dropdown.
+            if (!IsPostBack && Session["profileCode"] != null)
             {
                 profileCode = Session["profileCode"].ToString().Trim();
             }

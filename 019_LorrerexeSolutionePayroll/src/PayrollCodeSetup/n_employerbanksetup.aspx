@@ -12,8 +12,8 @@
         <asp:Button ID="btnNew" runat="server" Text="btnNew" OnClick="btnNew_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
-        <asp:GridView ID="gvEmployerBank" runat="server" DataKeyNames="ID,ER_BANK_CODE">
-        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmployerBankCode" runat="server" /><asp:Button ID="imgDelete" runat="server" /><asp:TextBox ID="txtBankID" runat="server" /><asp:TextBox ID="txtBankBranch" runat="server" /><asp:TextBox ID="txtAccountNo" runat="server" /><asp:TextBox ID="txtBankName" runat="server" /><asp:TextBox ID="txtCompanyName" runat="server" /></ItemTemplate></asp:TemplateField><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /><asp:BoundField /></Columns>
+        <asp:GridView ID="gvEmployerBank" runat="server" DataKeyNames="ID,ER_BANK_CODE" AutoGenerateColumns="false">
+        <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtEmployerBankCode" runat="server" Text='<%# Eval("ER_BANK_CODE") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtBankID" runat="server" Text='<%# Eval("BANK_ID") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtBankBranch" runat="server" Text='<%# Eval("BANK_BRANCH") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtAccountNo" runat="server" Text='<%# Eval("ACCOUNT_NO") %>' /></ItemTemplate></asp:TemplateField><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtBankName" runat="server" Text='<%# Eval("BANK_NAME") %>' /><asp:TextBox ID="txtCompanyName" runat="server" Text='<%# Eval("CompanyName") %>' /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     </form>
 </body>
