@@ -458,3 +458,31 @@ INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL
     (N'EFormMaklumatFillingPekerj', N'D10', N'FIX', N'|', 109, 1, NULL),
     (N'EFormMaklumatFillingPekerj', N'D11', N'INCOME_TAX_PCB', NULL, 110, 12, NULL)
 GO
+
+-- The year's skills development levy (SDF: 0.25% of the wage up to 4,500, at least 2) and the self-help fund and
+-- union brackets (CAT, bracket number, wage from/to, the month's contribution): CFUND is what Setup > Community
+-- Fund shows and saves, CFUND_NEW what the pay run reads from 2015 (MOSQ as MOSQ3 from 201606).
+INSERT INTO [dbo].[SDF] ([PeriodStart], [PeriodEnd], [SDF], [SDF_MIN], [SDF_MAX]) VALUES (202601, 202612, 0.25, 2, 4500)
+GO
+INSERT INTO [dbo].[CFUND] ([CAT], [CODE], [FROM_SALARY], [TO_SALARY], [RATE]) VALUES
+    (N'CDAC', N'1', 0, 2000, 0.5), (N'CDAC', N'2', 2000.01, 3500, 1), (N'CDAC', N'3', 3500.01, 5000, 1.5),
+    (N'CDAC', N'4', 5000.01, 7500, 2), (N'CDAC', N'5', 7500.01, 99999999, 3),
+    (N'SINDA', N'1', 0, 1000, 1), (N'SINDA', N'2', 1000.01, 1500, 3), (N'SINDA', N'3', 1500.01, 2500, 5),
+    (N'SINDA', N'4', 2500.01, 4500, 7), (N'SINDA', N'5', 4500.01, 7500, 9), (N'SINDA', N'6', 7500.01, 10000, 12),
+    (N'SINDA', N'7', 10000.01, 15000, 18), (N'SINDA', N'8', 15000.01, 99999999, 30),
+    (N'EUCF', N'1', 0, 1000, 2), (N'EUCF', N'2', 1000.01, 1500, 4), (N'EUCF', N'3', 1500.01, 2500, 6),
+    (N'EUCF', N'4', 2500.01, 4000, 9), (N'EUCF', N'5', 4000.01, 7000, 12), (N'EUCF', N'6', 7000.01, 10000, 16),
+    (N'EUCF', N'7', 10000.01, 99999999, 20),
+    (N'MOSQ3', N'1', 0, 1000, 3), (N'MOSQ3', N'2', 1000.01, 2000, 4.5), (N'MOSQ3', N'3', 2000.01, 3000, 6.5),
+    (N'MOSQ3', N'4', 3000.01, 4000, 15), (N'MOSQ3', N'5', 4000.01, 6000, 19.5), (N'MOSQ3', N'6', 6000.01, 8000, 22),
+    (N'MOSQ3', N'7', 8000.01, 10000, 24), (N'MOSQ3', N'8', 10000.01, 99999999, 26),
+    (N'UNION', N'1', 0, 99999999, 0), (N'UNI', N'1', 0, 99999999, 0)
+GO
+INSERT INTO [dbo].[CFUND_NEW] ([CAT], [CODE], [FROM_SALARY], [TO_SALARY], [RATE]) SELECT [CAT], [CODE], [FROM_SALARY], [TO_SALARY], [RATE] FROM [dbo].[CFUND]
+GO
+-- The year's local (category L) CPF classes the CPF Setup page's levy picker lists and the pay run reads
+-- (CLASS1: citizen; PR and PR_ER: permanent resident, graduated or full employer's share).
+INSERT INTO [dbo].[FW_LEVY] ([YEAR], [CLASS], [CATEGORY], [DESCRIPTION]) VALUES
+    (N'2026', N'CLASS1', N'L', N'SINGAPORE CITIZEN'), (N'2026', N'PR', N'L', N'PR GRADUATED EMPLOYER AND EMPLOYEE'),
+    (N'2026', N'PR_ER', N'L', N'PR FULL EMPLOYER GRADUATED EMPLOYEE')
+GO
