@@ -20,10 +20,11 @@
         <asp:Label ID="lblMessageAllowDeduc" runat="server" />
         <div id="divAllowDeducSetup" runat="server"></div>
         <asp:GridView ID="gvAllowDeducCode" runat="server" DataKeyNames="ALLOW_CODE,IS_FORMULA,IS_PRORATE,ID,DESC,FORMULA_CODE" OnRowDataBound="gvAllowDeducCode_RowDataBound" OnDataBound="gvAllowDeducCode_DataBound">
-        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSDF" runat="server" /><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNSP" runat="server" /><asp:CheckBox ID="chkNspAllowRecoverable" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkGRP" runat="server" /><asp:CheckBox ID="chkMSO" runat="server" /><asp:CheckBox ID="chkUnion" runat="server" /><asp:CheckBox ID="chkIsDeduction" runat="server" /></ItemTemplate></asp:TemplateField>
+        <Columns><asp:TemplateField />
             <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelectToDDL" runat="server" Text="imgSelectToDDL" OnClick="imgSelectToDDL_Click" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField><ItemTemplate><asp:Button ID="imgSelect" runat="server" Text="imgSelect" OnClick="imgSelect_Click" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField></Columns>
+            <asp:TemplateField><ItemTemplate><asp:Button ID="imgDelete" runat="server" Text="imgDelete" OnClick="imgDelete_Click" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSDF" runat="server" /><asp:CheckBox ID="chkOT" runat="server" /><asp:CheckBox ID="chkNSP" runat="server" /><asp:CheckBox ID="chkNspAllowRecoverable" runat="server" /><asp:CheckBox ID="chkNPL" runat="server" /><asp:CheckBox ID="chkGRP" runat="server" /><asp:CheckBox ID="chkMSO" runat="server" /><asp:CheckBox ID="chkUnion" runat="server" /><asp:CheckBox ID="chkIsDeduction" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
         <asp:Button ID="btnAddNew" runat="server" Text="btnAddNew" OnClick="btnAddNew_Click" />
         <asp:Label ID="lblFooter" runat="server" />
