@@ -270,6 +270,99 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The PCB history page (EmpPcbHistory) as served: its script fills the employee list and the history table from the
+        /// page's methods; called as the script calls them, the list holds the employee and the history of 2026 his month
+        /// 202601 with its taxable wage (RM4,000) and PCB (RM50).
+        /// </summary>
+        [Fact]
+        public void PcbHistoryPageListsTheEmployeesMonthThroughItsScript()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DEPENDENT_CHILD) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', 0);
+ INSERT INTO EMP_PAYITEM_MY (EMP_NO, TAX_STATUS) VALUES (@E, 'S');
+ INSERT INTO TAXCAL_F (PERIOD, CYCLE, EMPCODE, TAX_TYPE, TAX_CATEGORY, TAX_WAGE, GROSS_TAX_AMT, NETT_TAX_AMT, [STATUS]) VALUES ('202601', 'E', @E, 'N', 'K1', 4000, 50, 50, 'A')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "ReportFlex/Malaysia/EmpPcbHistory.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("id=\"tblPcbHistory\"", page);
+                    Assert.Contains("pageMethod('ddlEmpNo_DataBind'", page);
+                    string param = Regex.Match(page, @"var param = \{ EMPCODE: [^,]*, (Period1: .*?) \};").Groups[1].Value;
+                    Assert.Equal("Period1: year + '01', Period2: year + '12', LoginPeriod: 202601", param);
+                    Func<string, string, string> call = (method, json) =>
+                    {
+                        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path + "/" + method)
+                        {
+                            Content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json"),
+                        };
+                        System.Net.Http.HttpResponseMessage response = site.Send(request);
+                        string body = response.Content.ReadAsStringAsync().Result;
+                        Assert.True(response.IsSuccessStatusCode, body);
+                        return body;
+                    };
+                    Assert.Contains("\"EMPNO\":\"" + key + "\"", call("ddlEmpNo_DataBind", "{}"));
+                    string history = call("gv_DataBind", "{\"param\":{\"EMPCODE\":\"" + key + "\",\"Period1\":\"202601\",\"Period2\":\"202612\",\"LoginPeriod\":202601}}");
+                    Assert.Matches("\\\\\"PERIOD\\\\\":\\\\\"202601\\\\\".*\\\\\"TAX_WAGE\\\\\":\\\\\"4000(\\.00)?\\\\\".*\\\\\"NETT_TAX\\\\\":\\\\\"50(\\.00)?\\\\\"", history);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM TAXCAL_F WHERE EMPCODE = @E; DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// The CPF PAT file (AddOn/CPFReturnPAT) made with the page's boxes as it opens them (interest and additional FWL 0,
+        /// the community chest factor 1): for the test's CPF account the page hands on to the pay advice viewer, whose
+        /// export sends the account's file.
+        /// </summary>
+        [Fact]
+        public void CpfPatFileIsMadeWithTheBoxesAsThePageOpens()
+        {
+            string acc = "CPF" + key;
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, EMPLOYER_CPF_REF, FUND_AC_NO, FUND_LEVY, HIRED_DATE) VALUES (@E, 'Pat ' + @E, 'DEMO', 'DEMO', @A, 'S1234567Z', 'CLASS1', '2020-01-01');
+ INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES ('DEMO', 'CPFACCNO', @A, 'SINGAPORE');
+ INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF) VALUES (@E, '202601', 'E', 4200, 0, 840, 714);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'TOTAL_CPF', 'WAGES', 1554, 714, @A, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'CPFEMP', 'WAGES', -840, 714, @A, 'DEMO', 'F');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, CPFREFERENCE, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'CPF_WAGE', 'WAGES', 4200, 0, @A, 'DEMO', 'F')", more: new Dictionary<string, object> { { "@A", acc } });
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "AddOn/CPFReturnPAT.aspx";
+                    string page = site.Get(path);
+                    var form = new Dictionary<string, string> { { "ddlCpfAccount", Option(page, "ddlCpfAccount", acc) }, { "ddlPeriod", "202601" }, { "btnGen", "btnGen" } };
+                    foreach (Match box in Regex.Matches(page, "<input type=\"text\" name=\"(WebNum[A-Za-z]+)\" value=\"([^\"]*)\""))
+                        form[box.Groups[1].Value] = box.Groups[2].Value;
+                    Assert.Equal(new[] { "0", "0", "0", "1" }, new[] { "WebNumCPFLate", "WebNumFWLLate", "WebNumAddFWL", "WebNumChestFactor" }.Select(b => form[b]));
+                    string stayed = null;
+                    try { stayed = site.PostBack(path, page, form); }
+                    catch (System.Net.Http.HttpRequestException e)
+                    {
+                        // the redirect to the viewer, which this client follows without the referrer a browser sends
+                        Assert.Contains("AddOn/CPFPayAdvise_Viewer.aspx", e.Message.Split('\n')[0]);
+                    }
+                    Assert.True(stayed == null, Regex.Match(stayed ?? "", "msgbox-text[^>]*>([^<]*)").Groups[1].Value);
+                    var open = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, WebSite.EPayroll + "AddOn/CPFPayAdvise_Viewer.aspx");
+                    open.Headers.Referrer = new Uri(WebSite.EPayroll + path);
+                    string viewer = site.Send(open).Content.ReadAsStringAsync().Result;
+                    string file = System.Text.Encoding.UTF8.GetString(site.PostBackForFile("AddOn/CPFPayAdvise_Viewer.aspx", viewer, new Dictionary<string, string> { { "btnexport", "btnexport" } }));
+                    Assert.StartsWith("PAT" + acc, file);
+                    Assert.Contains("Pat " + key, file);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM STATUTORY WHERE TRANSVALUE = @A; DELETE FROM EMPLOYEE WHERE EMP_NO = @E",
+                    more: new Dictionary<string, object> { { "@A", acc } });
+            }
+        }
+
+        /// <summary>
         /// The PCB history of a year recomputed month by month (as the statutory setup page's "create history"
         /// does): RM5,000 a month with RM333.33 EPF relief, single (K1, self relief RM9,000), gives a
         /// chargeable income P of 12 x 4,666.67 - 9,000 = 47,000.04, a year's tax of 600 + 6% over 35,000, and
@@ -1217,7 +1310,7 @@ namespace Lorrerex.Tests
         /// <summary>
         /// The SOCSO pension (invalidity) check list (Pencen Ilat) from its page: the Malaysian run's employee has a line for
         /// each of the twelve months up to January 2026, that month's with his SOCSO wage (RM4,950), his and the employer's
-        /// shares and their total (RM111.40).
+        /// shares (his as paid, RM24.75, as the total takes it) and their total (RM111.40).
         /// </summary>
         [Fact]
         public void PensionCheckListCarriesTheYearsContributions()
@@ -1235,7 +1328,7 @@ namespace Lorrerex.Tests
                         { "ddlCompany", Option(page, "ddlCompany", "DEMO|") }, { "btnExcel", "btnExcel" },
                     })).Split('\n').Where(l => l.Contains("\t" + key + "\t")).ToArray();
                     Assert.Equal(12, lines.Length);
-                    Assert.Equal(new[] { "Januari", "2026", "4950", "-24.75", "86.65", "111.4" }, lines.Single(l => l.Contains("\tJanuari\t")).Split('\t').Skip(2).Take(6));
+                    Assert.Equal(new[] { "Januari", "2026", "4950", "24.75", "86.65", "111.4" }, lines.Single(l => l.Contains("\tJanuari\t")).Split('\t').Skip(2).Take(6));
                 }
             }
             finally { RemoveMalaysianRun(); }

@@ -35,7 +35,7 @@
         }
         function loadHistory() {
             var year = '<%= DataBinder.Eval(Session["LoginToken"], "Year") %>';
-            var param = { EMPCODE: document.getElementById('ddlEmpNo').value, Period1: year + '01', Period2: year + '12', LoginPeriod: year + '-<%= DataBinder.Eval(Session["LoginToken"], "Month") %>-01' };
+            var param = { EMPCODE: document.getElementById('ddlEmpNo').value, Period1: year + '01', Period2: year + '12', LoginPeriod: <%= DataBinder.Eval(Session["LoginToken"], "Period") %> };
             pageMethod('gv_DataBind', { param: param }, function (json) {
                 var rows = JSON.parse(json), html = '<tr><th>PERIOD</th><th>TAX_WAGE</th><th>NETT_TAX</th></tr>';
                 for (var i = 0; i < rows.length; i++) {
