@@ -42,7 +42,9 @@ GO
 INSERT INTO [dbo].[IRAS_ADDRESS_COUNTRY] ([EmpAddressCountry], [IrasCountry]) VALUES (N'MALAYSIA', N'MALAYSIA'), (N'INDONESIA', N'INDONESIA')
 GO
 
--- The users: the administrator group on each profile with the menu rights it has on DEFAULT.
+-- The users: the administrator group on each profile with the menu rights it has on DEFAULT; the profiles' codes
+-- (CODE UPF), which the user pages list as DEFAULT's (db/40_setup.sql).
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY]) VALUES (N'MYDEFAULT', N'Malaysia profile', N'UPF'), (N'IDDEFAULT', N'Indonesia profile', N'UPF')
 INSERT INTO [dbo].[GROUP_PROFILE] ([PROFILE_ID], [GROUP_ID]) VALUES (N'MYDEFAULT', N'ADMIN')
 INSERT INTO [dbo].[GROUP_PROFILE] ([PROFILE_ID], [GROUP_ID]) VALUES (N'IDDEFAULT', N'ADMIN')
 INSERT INTO [dbo].[GROUP_PROFILE_DETAILS] ([GROUP_ID], [PROFILE_ID], [NODE_ID], [PARENT_ID], [ORDER_NO], [WORD], [ALLOW_ADD], [ALLOW_EDIT], [ALLOW_VIEW], [ALLOW_DELETE])

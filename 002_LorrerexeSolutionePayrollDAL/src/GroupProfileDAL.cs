@@ -72,7 +72,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetUserData(string UserID, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strSQL = "SELECT UP.*, GUP.GROUP_ID, GUP.PROFILE_ID, UAP.EMP_NO FROM USER_PROFILE UP LEFT JOIN GROUP_USER_PROFILE GUP ON GUP.USERID = UP.USERID LEFT JOIN USER_ACCESS_PROFILE UAP ON UAP.USERID = UP.USERID AND UAP.PROFILE_ID = GUP.PROFILE_ID WHERE UP.USERID = @USERID";
+            string strSQL = "SELECT UP.*, GUP.GROUP_ID, GUP.PROFILE_ID, UAP.* FROM USER_PROFILE UP LEFT JOIN GROUP_USER_PROFILE GUP ON GUP.USERID = UP.USERID LEFT JOIN USER_ACCESS_PROFILE UAP ON UAP.USERID = UP.USERID AND UAP.PROFILE_ID = GUP.PROFILE_ID WHERE UP.USERID = @USERID";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> param = new Dictionary<string, object>{
                         {dbconn.ParamSyntax + "USERID", UserID}

@@ -37,6 +37,15 @@ namespace Lorrerex.eSolution.ePayroll
                     if (dt.Rows.Find(nodeId) != null)
                         continue;
 
+                    // A section the role holds no row of (User Profile Setup saves only its entries) stands
+                    // before its first entry the user may view.
+                    Func<string> section = SectionUrlLookup(parentId);
+                    if (section != null && dt.Rows.Find(parentId) == null && dtAccessRight.Select("NODE_ID = " + parentId).Length == 0)
+                    {
+                        dvAccessRight = dvAll;
+                        dt.Rows.Add(parentId, 0, i, string.Empty, section().TrimStart('/'), SectionCaption(parentId), role, string.Empty);
+                    }
+
                     string sControl = string.Empty;
                     Func<string> lookup = SectionUrlLookup(nodeId);
                     if (lookup != null)
@@ -81,6 +90,27 @@ namespace Lorrerex.eSolution.ePayroll
                 case 10080000: return GetJobCostingByAccessRight;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The caption of a menu section, as the seeded rights of its own node hold it (db/23_start.sql).
+        /// </summary>
+        private string SectionCaption(int nodeId)
+        {
+            switch (nodeId)
+            {
+                case 3005020: return "Payroll Setup";
+                case 1005010: return "Employee";
+                case 5001020: return "Company Setup";
+                case 4001030: return "Global Setup";
+                case 1001040: return "User Setup";
+                case 10070000: return "Casual Pay";
+                case 10075000: return "Casual Report";
+                case 1001050: return "Master User Setup";
+                case 1002000: return "Global Change";
+                case 10080000: return "Job Costing";
+            }
+            return string.Empty;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 using static Lorrerex.Tests.TestDatabase;
@@ -20,6 +23,82 @@ namespace Lorrerex.Tests
                 string html = site.Get("Lorrerex/eSolution/LeftNew.aspx");
                 Assert.Contains(section, html);
                 Assert.Contains("PayrollSetup/N_E_Payroll.aspx", html);
+            }
+        }
+
+        /// <summary>
+        /// Master User Setup (MasterUserProfileSetup/MasterUserSetup): its Add Role button calls the page's script,
+        /// which posts the role boxes to the page's SaveRole; the reload then lists the new role in the role list.
+        /// </summary>
+        [Fact]
+        public void MasterUserSetupAddsARoleThroughItsAddRole()
+        {
+            string role = "AR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@G", role } };
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/MasterUserSetup.aspx";
+                    string page = site.Get(path);
+                    Assert.Matches("btnAddRole\"[^>]*onclick=\"AddRole\\(\\)\"", page);
+                    Assert.Contains("PostRole(\"SaveRole\"", page);
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path + "/SaveRole")
+                    {
+                        Content = new System.Net.Http.StringContent("{\"param\":{\"CODE\":\"" + role + "\",\"CODE_DESC\":\"ADD ROLE TEST\",\"ID\":\"T\",\"PROFILE\":\"DEFAULT\"}}",
+                            System.Text.Encoding.UTF8, "application/json"),
+                    };
+                    string answer = site.Send(request).Content.ReadAsStringAsync().Result;
+                    Assert.Contains("\"s\"", answer);
+                    Assert.Contains("value=\"" + role + "\"", SetupSiteTests.Click(site, path, page, "btnReloadRole"));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G");
+            }
+        }
+
+        /// <summary>
+        /// User Profile Setup (UserProfileSetup/UserProfileSetup) saves a role's page rights only, without its sections'
+        /// own rows: the role's user still signs in to the section of the page ticked (Employee, N_EMSDetails).
+        /// </summary>
+        [Fact]
+        public void UserProfileSetupSaveKeepsTheRolesSections()
+        {
+            string role = "UP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), user = "U" + role;
+            var p = new Dictionary<string, object> { { "@G", role }, { "@U", user }, { "@PW", Lorrerex.eSolution.ePayroll.BAL.MiscBAL.EncryptEpayroll("Start#2026", true) } };
+            Run(p, "INSERT INTO GROUP_PROFILE_MASTER (GROUP_ID, [DESCRIPTION]) VALUES (@G, 'PROFILE SETUP TEST')", "INSERT INTO GROUP_PROFILE (GROUP_ID, PROFILE_ID) VALUES (@G, 'DEFAULT')",
+                "INSERT INTO USER_PROFILE (USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_EFF_DATE, PW_LAST_CHANGE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) " +
+                "VALUES (@U, 'Profile setup test', @PW, '20991231', '20260101', '20260101', 12, 'F', 0, '', '20260101')",
+                "INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES (@U, 'DEFAULT', @G, '1', '')",
+                "INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, ACCESS_QUERY, WAGE_QUERY, ACCESS_QUERY_TEXT, WAGE_QUERY_TEXT, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, " +
+                "DISABLE_UPDATE_SALARY, IS_SHOW_AGAIN, IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN, IS_AUDIT_TRAIL) VALUES (@U, 'DEFAULT', '', '', '', '', '', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "UserProfileSetup/UserProfileSetup.aspx";
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlGroup", role }, { "__EVENTTARGET", "ctl00$cphUserSetup$ddlGroup" } });
+                    // the row's own View box follows its caption and its tabs' boxes (gvTabMenu)
+                    string view = Regex.Match(page.Substring(page.IndexOf(">N_EMSDetails<")), "name=\"([^\"]*GrdViewChild\\$ctl\\d+\\$chkView)\"").Groups[1].Value;
+                    Assert.NotEqual("", view);
+                    string saved = SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlGroup", role }, { view, "on" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                }
+                Assert.Equal(0, Read("SELECT NODE_ID FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G AND NODE_ID = 1005010", p).Rows.Count);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", user));
+                    Assert.Matches("href=\"/ePayroll/PayrollSetup/N_EMSDetails.aspx\"[^>]*>Employee<", site.Get("SubMenu.aspx?IconNodeId=0"));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @U", "DELETE FROM GROUP_USER_PROFILE WHERE USERID = @U", "DELETE FROM USER_PROFILE WHERE USERID = @U",
+                    "DELETE FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G");
             }
         }
     }

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserProfileSetup"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="MasterUserProfileSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserProfileSetup"  MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
         <asp:HiddenField ID="hfNew" runat="server" />
         <table id="tblModify" runat="server"><tr><td></td></tr></table>

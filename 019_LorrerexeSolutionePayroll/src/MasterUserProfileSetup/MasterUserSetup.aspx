@@ -1,6 +1,24 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MasterUserSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserSetup" MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="MasterUserSetup.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.MasterUserProfileSetup.MasterUserSetup" MasterPageFile="~/MasterUserProfileSetup/MasterUserProfileMasterPage.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphUserSetup" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+    <script>
+        function PostRole(method, data) {
+            var x = new XMLHttpRequest();
+            x.open("POST", "MasterUserSetup.aspx/" + method, false);
+            x.setRequestHeader("Content-Type", "application/json; charset=utf-8");
+            x.send(JSON.stringify(data));
+            alert(x.status == 200 ? "Record saved successfully." : JSON.parse(x.responseText).Message);
+            document.getElementById("<%= btnReloadRole.ClientID %>").click();
+        }
+        function AddRole() {
+            PostRole("SaveRole", { param: { CODE: document.getElementById("<%= txtRoleID.ClientID %>").value, CODE_DESC: document.getElementById("<%= txtRoleDescription.ClientID %>").value, ID: "T", PROFILE: document.getElementById("<%= ddlProfile.ClientID %>").value } });
+        }
+        function MapRoles() {
+            var roles = [], options = document.querySelectorAll("#<%= lbFrom.ClientID %> option:checked, #<%= lblTo.ClientID %> option:checked");
+            for (var i = 0; i < options.length; i++) roles.push(options[i].value);
+            PostRole("SaveMapping", { roles: roles, profileID: document.getElementById("<%= dllMapProfile.ClientID %>").value });
+        }
+    </script>
     <asp:HiddenField ID="hfParentID" runat="server" />
     <asp:HiddenField ID="hfNew" runat="server" />
     <table id="tblModify" runat="server"><tr><td></td></tr></table>
@@ -12,11 +30,11 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:Label ID="lblEmpCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
     ddlProfile <asp:DropDownList ID="ddlProfile" runat="server" DataTextField="PROFILE_ID" DataValueField="PROFILE_ID" OnSelectedIndexChanged="ddlProfile_SelectedIndexChanged" AutoPostBack="true" />
-    <input type="button" id="btnMappingRole" runat="server" value="btnMappingRole" />
+    <input type="button" id="btnMappingRole" runat="server" value="btnMappingRole" onclick="MapRoles()" />
     <asp:Label ID="lblSupervisor" runat="server" />
     ddlSuperviosr <asp:DropDownList ID="ddlSuperviosr" runat="server" />
     ddlGroup <asp:DropDownList ID="ddlGroup" runat="server" DataTextField="GROUP_ID" DataValueField="GROUP_ID" />
-    <input type="button" id="btnAddRole" runat="server" value="btnAddRole" />
+    <input type="button" id="btnAddRole" runat="server" value="btnAddRole" onclick="AddRole()" />
     txtUserId <asp:TextBox ID="txtUserId" runat="server" />
     <asp:CheckBox ID="chkIsLockUser" runat="server" Text="chkIsLockUser" />
     txtUserName <asp:TextBox ID="txtUserName" runat="server" />
@@ -40,8 +58,8 @@
     <asp:Label ID="lblMessaeg" runat="server" />
     <asp:Label ID="lblError" runat="server" />
     dllMapProfile <asp:DropDownList ID="dllMapProfile" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" />
-    lbFrom <asp:ListBox ID="lbFrom" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
-    lblTo <asp:ListBox ID="lblTo" runat="server" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
+    lbFrom <asp:ListBox ID="lbFrom" runat="server" SelectionMode="Multiple" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
+    lblTo <asp:ListBox ID="lblTo" runat="server" SelectionMode="Multiple" DataTextField="DESCRIPTION" DataValueField="GROUP_ID" />
     <asp:Label ID="lblMapSuccess" runat="server" />
     <asp:Label ID="lblMapError" runat="server" />
     ddlExistingUserID <cdd:ePayrollDropDown ID="ddlExistingUserID" runat="server" />
