@@ -8,6 +8,7 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager2" runat="server" />
         <asp:Button ID="btnGen" runat="server" Text="btnGen" OnClick="btnGen_Click" />
+        <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" OnClick="btnOpenSelection_Click" />
         <asp:Panel ID="pnlForm" runat="server" />
         ddlPeriod <asp:DropDownList ID="ddlPeriod" runat="server" />
         ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />

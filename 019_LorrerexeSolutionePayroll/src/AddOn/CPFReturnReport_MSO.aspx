@@ -16,6 +16,9 @@
         <asp:Label ID="lblMSOAccNo" runat="server" />
         ddlCpfAccount <asp:DropDownList ID="ddlCpfAccount" runat="server" DataTextField="Description" DataValueField="Code" />
         <asp:Button ID="btnOpenSelection" runat="server" Text="btnOpenSelection" />
+        <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnGeneratePDF_Click" />
+        <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnGenerateExcel_Click" />
+        <asp:Button ID="btnReport" runat="server" Text="btnReport" OnClick="btnReport_Click" />
         ddlSortedBy <asp:DropDownList ID="ddlSortedBy" runat="server" />
         <asp:Label ID="lblInterestFWLevy" runat="server" />
         txtInterestFWLevy <asp:TextBox ID="txtInterestFWLevy" runat="server" />

@@ -323,6 +323,10 @@
         <asp:Label ID="lblPeriode2" runat="server" />
         txtPeriod2 <asp:TextBox ID="txtPeriod2" runat="server" />
         ddlCycle2 <asp:DropDownList ID="ddlCycle2" runat="server"><asp:ListItem Value="M">Mid Month</asp:ListItem><asp:ListItem Value="E">End Month</asp:ListItem></asp:DropDownList>
+        ddlPageSizePerm <asp:DropDownList ID="ddlPageSizePerm" runat="server" OnSelectedIndexChanged="ddlPageSizePerm_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterData <asp:DropDownList ID="ddlFilterData" runat="server" OnSelectedIndexChanged="ddlFilterData_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterDataPerm <asp:DropDownList ID="ddlFilterDataPerm" runat="server" OnSelectedIndexChanged="ddlFilterDataPerm_SelectedIndexChanged" AutoPostBack="true" />
+        ddlFilterByPerm <asp:DropDownList ID="ddlFilterByPerm" runat="server" OnSelectedIndexChanged="ddlFilterByPerm_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divPrd2" runat="server"></div>
         <asp:Button ID="btnOKConfirm2" runat="server" Text="btnOKConfirm2" OnClick="btnOKConfirm2_Click" />
         <asp:Button ID="btnCancelConfirm2" runat="server" Text="btnCancelConfirm2" OnClick="btnCancelConfirm2_Click" />
@@ -356,6 +360,13 @@
         <asp:Label ID="Label4" runat="server" />
         <asp:Button ID="btnOKRemove" runat="server" Text="btnOKRemove" OnClick="btnOKRemove_Click" />
         <asp:Button ID="btnCancelRemove" runat="server" Text="btnCancelRemove" OnClick="btnCancelRemove_Click" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+        <asp:Button ID="btnGetEmployees" runat="server" Text="btnGetEmployees" OnClick="btnGetEmployees_Click" />
+        <asp:Button ID="btnGetAllowCode" runat="server" Text="btnGetAllowCode" OnClick="btnGetAllowCode_Click" />
+        <asp:Button ID="btnRemDataTblRef3" runat="server" Text="btnRemDataTblRef3" OnClick="btnRemDataTblRef3_Click" />
+        <asp:Button ID="btnProcTerminateBank" runat="server" Text="btnProcTerminateBank" OnClick="btnProcTerminateBank_Click" />
+        <asp:Button ID="btnProcessForForm" runat="server" Text="btnProcessForForm" OnClick="btnProcessForForm_Click" />
+        <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
         <asp:HiddenField ID="hfRemove" runat="server" />
     </form>
 </body>

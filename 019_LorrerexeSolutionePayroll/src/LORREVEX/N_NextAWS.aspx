@@ -13,6 +13,7 @@
         <asp:Button ID="btnClear" runat="server" Text="btnClear" OnClick="btnClear_Click" />
         <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
         <asp:Button ID="btnGenerateReport" runat="server" Text="btnGenerateReport" OnClick="btnGenerateReport_Click" />
+        <asp:Button ID="btnLoadBonuCodeByEmpType" runat="server" Text="btnLoadBonuCodeByEmpType" OnClick="btnLoadBonuCodeByEmpType_Click" />
         ddlViewRecordFrom <asp:DropDownList ID="ddlViewRecordFrom" runat="server" OnSelectedIndexChanged="ddlViewRecordFrom_SelectedIndexChanged" AutoPostBack="true" />
         ddlDepartment <cdd:ePayrollDropDown ID="ddlDepartment" runat="server" DataTextField="DESC_CODE" DataValueField="CODE" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
         ddlEmploymentType <asp:DropDownList ID="ddlEmploymentType" runat="server" OnSelectedIndexChanged="ddlEmploymentType_SelectedIndexChanged" AutoPostBack="true" />

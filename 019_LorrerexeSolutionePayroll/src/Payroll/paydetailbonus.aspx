@@ -158,6 +158,7 @@
         <asp:Panel ID="pnlForeign" runat="server" />
         <asp:Label ID="lblForeignCode1" runat="server" />
         ddlForeignCodeSelect <asp:DropDownList ID="ddlForeignCodeSelect" runat="server" />
+        ddlEmployee1 <asp:DropDownList ID="ddlEmployee1" runat="server" OnSelectedIndexChanged="ddlEmployee1_SelectedIndexChanged" AutoPostBack="true" />
         txtForeignCodeSelect <asp:TextBox ID="txtForeignCodeSelect" runat="server" />
         <asp:Button ID="btnForeignCodeSelect" runat="server" Text="btnForeignCodeSelect" OnClick="btnForeignCodeSelect_Click" />
         <asp:Label ID="Label5" runat="server" />
@@ -196,6 +197,7 @@
                 <asp:TemplateField><ItemTemplate><asp:Button ID="btnDeleteAllowCode" runat="server" Text="btnDeleteAllowCode" CommandName="Delete" /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
+        <asp:GridView ID="gvCodes" runat="server" OnSelectedIndexChanged="gvCodes_SelectedIndexChanged" />
         <asp:Panel ID="pnlDeleteAllowance" runat="server" />
         <asp:Button ID="btnDeleteOK" runat="server" Text="btnDeleteOK" />
         <asp:Button ID="btnDeleteCancel" runat="server" Text="btnDeleteCancel" />

@@ -198,6 +198,7 @@
                 <asp:TemplateField><ItemTemplate><asp:Button ID="btnDeleteAllowCode" runat="server" Text="btnDeleteAllowCode" CommandName="Delete" /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
+        <asp:GridView ID="gvCodes" runat="server" OnSelectedIndexChanged="gvCodes_SelectedIndexChanged" />
         <asp:Panel ID="pnlDeleteAllowance" runat="server" />
         <asp:Button ID="btnDeleteOK" runat="server" Text="btnDeleteOK" />
         <asp:Button ID="btnDeleteCancel" runat="server" Text="btnDeleteCancel" />

@@ -62,6 +62,8 @@
         txtResignationReason <asp:TextBox ID="txtResignationReason" runat="server" />
         txtSalary <asp:TextBox ID="txtSalary" runat="server" />
         txtTerminationDate <asp:TextBox ID="txtTerminationDate" runat="server" />
+        <asp:Button ID="btnFinish" runat="server" Text="btnFinish" OnClick="btnFinish_Click" />
+        <asp:Button ID="btnReloadPage" runat="server" Text="btnReloadPage" OnClick="btnReloadPage_Click" />
     </form>
 </body>
 </html>

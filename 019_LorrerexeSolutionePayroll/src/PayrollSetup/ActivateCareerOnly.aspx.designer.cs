@@ -59,5 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected global::System.Web.UI.WebControls.TextBox txtResignationReason;
         protected global::System.Web.UI.WebControls.TextBox txtSalary;
         protected global::System.Web.UI.WebControls.TextBox txtTerminationDate;
+        protected global::System.Web.UI.WebControls.Button btnFinish;
+        protected global::System.Web.UI.WebControls.Button btnReloadPage;
     }
 }

@@ -12,6 +12,7 @@
         <asp:GridView ID="gvDeparmentMapping" runat="server">
         <Columns><asp:TemplateField><ItemTemplate><asp:TextBox ID="txtApprover1" runat="server" /><asp:TextBox ID="txtApprover2" runat="server" /><asp:TextBox ID="txtApprover3" runat="server" /><asp:TextBox ID="txtApprover4" runat="server" /><asp:Label ID="lblDepartmentCode" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
+    <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
     </form>
 </body>
 </html>

@@ -6,5 +6,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected global::System.Web.UI.WebControls.ListBox listboxCompany;
         protected global::System.Web.UI.WebControls.ListBox listUserID;
         protected global::System.Web.UI.WebControls.GridView gvDeparmentMapping;
+        protected global::System.Web.UI.WebControls.Button btnSave;
     }
 }

@@ -11,6 +11,7 @@
         <asp:Button ID="btnNext" runat="server" Text="btnNext" />
         <asp:Button ID="btnPrevious" runat="server" Text="btnPrevious" />
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
+        <asp:Button ID="btnUseQuery" runat="server" Text="btnUseQuery" OnClick="btnUseQuery_Click" />
         <asp:CheckBox ID="checkedRetrieveSelected" runat="server" Text="checkedRetrieveSelected" OnCheckedChanged="checkedRetrieveSelected_CheckedChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkApplyExclusive" runat="server" Text="chkApplyExclusive" />
         ddlPageSize <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="10" Text="10" /><asp:ListItem Value="20" Text="20" /><asp:ListItem Value="50" Text="50" /><asp:ListItem Value="100" Text="100" /></asp:DropDownList>

@@ -22,5 +22,6 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
         protected global::System.Web.UI.WebControls.Label lblQuery;
         protected global::System.Web.UI.WebControls.Label lblTotalCount;
         protected global::System.Web.UI.WebControls.TextBox txtSearchCriterier;
+        protected global::System.Web.UI.WebControls.Button btnUseQuery;
     }
 }

@@ -78,6 +78,7 @@
         <asp:GridView ID="gvHeaderPopup" runat="server" OnRowDataBound="gvHeaderPopup_RowDataBound" DataKeyNames="TABLENAME,CODE,DATATYPE,CODETYPE,HEADER" />
         hidIsSearch <input type="text" id="hidIsSearch" runat="server" />
         ddlCode <asp:DropDownList ID="ddlCode" runat="server" />
+        ddlTableSelection <asp:DropDownList ID="ddlTableSelection" runat="server" OnSelectedIndexChanged="ddlTableSelection_SelectedIndexChanged" AutoPostBack="true" />
         input_OldQuery <input type="text" id="input_OldQuery" runat="server" />
         input_NewQuery <input type="text" id="input_NewQuery" runat="server" />
         inpup_NewQueryDesc <input type="text" id="inpup_NewQueryDesc" runat="server" />

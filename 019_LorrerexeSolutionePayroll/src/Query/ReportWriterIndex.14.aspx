@@ -238,6 +238,7 @@
         txtHeading <asp:TextBox ID="txtHeading" runat="server" />
         <asp:Button ID="btngv2Save" runat="server" Text="btngv2Save" OnClick="btngv2Save_Click" />
         <asp:Button ID="btngv2Close" runat="server" Text="btngv2Close" />
+        <asp:Button ID="btnLoadExistingReport" runat="server" Text="btnLoadExistingReport" OnClick="btnLoadExistingReport_Click" />
         <asp:HiddenField ID="hdfFakeTargetControlID" runat="server" />
     </form>
 </body>

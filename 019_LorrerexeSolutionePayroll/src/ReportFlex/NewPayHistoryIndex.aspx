@@ -31,6 +31,7 @@
         <asp:CheckBox ID="chkShowDesc" runat="server" Text="chkShowDesc" />
         <asp:CheckBox ID="chkPrintRemark" runat="server" Text="chkPrintRemark" />
         <div id="f3" runat="server"></div>
+        <asp:Button ID="btnGenerateAllType" runat="server" Text="btnGenerateAllType" OnClick="btnGenerateAllType_Click" />
     </form>
 </body>
 </html>

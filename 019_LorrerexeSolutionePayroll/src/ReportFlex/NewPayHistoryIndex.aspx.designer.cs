@@ -97,5 +97,6 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
             return true;
         }
+        protected global::System.Web.UI.WebControls.Button btnGenerateAllType;
     }
 }

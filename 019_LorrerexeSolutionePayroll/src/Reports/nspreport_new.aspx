@@ -22,13 +22,13 @@
         ddlMethod <asp:DropDownList ID="ddlMethod" runat="server" />
         <asp:Label ID="lblInput" runat="server" />
         txtInputDay <asp:TextBox ID="txtInputDay" runat="server" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
         <asp:Panel ID="Panel2" runat="server" />
         <asp:Label ID="lblEMPRCode" runat="server" />
         ddlEmployerCPFAc <asp:DropDownList ID="ddlEmployerCPFAc" runat="server" />
         <asp:GridView ID="dlNSPESubmission" runat="server" />
-        <asp:Button ID="btnESubmit" runat="server" Text="btnESubmit" />
+        <asp:Button ID="btnESubmit" runat="server" Text="btnESubmit" OnClick="btnESUBMIT_Click" />
         <asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
         <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />

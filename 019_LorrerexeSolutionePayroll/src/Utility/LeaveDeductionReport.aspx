@@ -55,6 +55,7 @@
         <asp:Button ID="Button2" runat="server" Text="Button2" />
         <asp:HiddenField ID="hfGetEmpNo" runat="server" />
         <asp:Button ID="btnFakeEmpSearch" runat="server" Text="btnFakeEmpSearch" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
         <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeEmpSearch" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label3" runat="server" />

@@ -30,4 +30,5 @@
     <input type="hidden" id="hidCalendarDay" runat="server" />
     <input type="hidden" id="hidIRASType" runat="server" />
     <asp:Button ID="btnHidden" runat="server" Text="btnHidden" OnClick="btnHidden_Click" />
+    rdoIRASType <asp:RadioButtonList ID="rdoIRASType" runat="server" OnSelectedIndexChanged="rdoIRASType_SelectedIndexChanged" AutoPostBack="true" />
 </asp:Content>

@@ -10,6 +10,7 @@
         ddlPrintOption <asp:DropDownList ID="ddlPrintOption" runat="server" />
         <asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExport_Click" />
         <asp:Button ID="ASPxButton2" runat="server" Text="ASPxButton2" />
+        <asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
     </form>
 </body>
 </html>

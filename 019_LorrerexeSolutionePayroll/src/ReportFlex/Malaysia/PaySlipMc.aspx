@@ -29,6 +29,7 @@
         <asp:Label ID="Label2" runat="server" />
         <asp:Label ID="lblXQuery" runat="server" />
         ddlLogoPos <asp:DropDownList ID="ddlLogoPos" runat="server"><asp:ListItem Value="L">L</asp:ListItem><asp:ListItem Value="M">M</asp:ListItem><asp:ListItem Value="R">R</asp:ListItem></asp:DropDownList>
+        ddlCompany <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
         <asp:CheckBox ID="chkHideOT" runat="server" Text="chkHideOT" />
         <asp:CheckBox ID="chkSDFHRD" runat="server" Text="chkSDFHRD" />
         <asp:CheckBox ID="chkAnnual" runat="server" Text="chkAnnual" />
@@ -48,7 +49,7 @@
         <asp:CheckBox ID="chkRate" runat="server" Text="chkRate" />
         <asp:CheckBox ID="chkFWL" runat="server" Text="chkFWL" />
         <asp:CheckBox ID="chkSick" runat="server" Text="chkSick" />
-        <asp:CheckBox ID="chkAddress" runat="server" Text="chkAddress" />
+        <asp:CheckBox ID="chkAddress" runat="server" Text="chkAddress" OnCheckedChanged="showAddress_SelectedIndexChanged" AutoPostBack="true" />
         <div id="liEmpDep" runat="server"></div>
         <asp:CheckBox ID="chkEmpDep" runat="server" Text="chkEmpDep" />
         <asp:CheckBox ID="chkCostCenter" runat="server" Text="chkCostCenter" />

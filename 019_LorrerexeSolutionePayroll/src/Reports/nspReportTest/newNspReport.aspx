@@ -13,8 +13,8 @@
         <asp:Panel ID="Panel1" runat="server" />
         <asp:Label ID="lblEmp" runat="server" />
         <input type="hidden" id="TokenValue" runat="server" />
-        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" />
-        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" />
+        <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnPDFExport_Click" />
+        <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExcelExport_Click" />
     </form>
 </body>
 </html>
