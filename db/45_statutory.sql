@@ -247,9 +247,9 @@ INSERT INTO [dbo].[OUT_D_D] ([CODE], [RECORDTYPE], [FORMULA_CODE], [VALUE], [COL
     (N'PTPTN', N'D04', N'PTPTN', NULL, 65, 10, NULL)
 GO
 -- The BPJS recap (ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran, EmployeeBAL.LoadHeadCountbyQueryandPeriod)
--- reads the company's JKK (work accident) rate of the year from INCOMETB (FORWHAT JKK, _PERCENT) and fails without
--- one: the demo company's rate for 2026, the lowest risk group's 0.24%.
-INSERT INTO [dbo].[INCOMETB] ([COMPANY_CODE], [YEAR], [FORWHAT], [FM_AMOUNT], [_PERCENT], [TO_AMOUNT]) VALUES (N'DEMO', N'2026', N'JKK', 0, 0.24, 0)
+-- reads the company's JKK (work accident) rate of the year from INCOMETB (FORWHAT JKK, FM_AMOUNT, as the tax setup page
+-- writes it) and fails without one: the demo company's rate for 2026, the lowest risk group's 0.24%.
+INSERT INTO [dbo].[INCOMETB] ([COMPANY_CODE], [YEAR], [FORWHAT], [FM_AMOUNT], [_PERCENT], [TO_AMOUNT]) VALUES (N'DEMO', N'2026', N'JKK', 0.24, 0, 0)
 GO
 
 -- The EPF, SOCSO, EIS and LHDN (PCB) bank files (ReportFlex/Malaysia EPFBankSubmission, SOCSOBankSubmission,

@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ",INCOME_TAX_AC_NO " +
                 ",EMPLOYEE.emp_name" +
                 ",isnull(sum(" + Query.Decrypt("P_HTRX.AMT_EE", dbconn.IsEncrypt) + ") ,0) as gross_wage" +
-                ",isnull(sum(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0) as inco" +
+                ",abs(isnull(sum(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0)) as inco" +
 
                 "\r\n from EMPLOYEE" +
                 "\r\n left join P_HTRX on EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PayCode='Gross_wage' and P_HTRX.PERIOD=@PERIOD AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) " +
@@ -172,7 +172,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string sql = "select char1,income_tax_ac_no,emp_name,EMPLOYEE.addr1,EMPLOYEE.addr2" +
                 ",ISNULL( SUM(" + Query.Decrypt("P_HTRX.AMT_EE", dbconn.IsEncrypt) + ") ,0) as Gross_wage" +
-                ",ISNULL(SUM(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0) as inco" +
+                ",ABS(ISNULL(SUM(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0)) as inco" +
                 ",'' as amounttext" +
 
                 "\r\n  from EMPLOYEE " +
@@ -233,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string sql = @"select count(distinct EMPLOYEE.EMP_NO)as employeecount,
  isnull(sum(" + Query.Decrypt("ph.AMT_EE", dbconn.IsEncrypt) + @"), 0) as GrossWage,
- isnull(sum(" + Query.Decrypt("phinco.AMT_EE", dbconn.IsEncrypt) + @"), 0) as Inco from EMPLOYEE
+ abs(isnull(sum(" + Query.Decrypt("phinco.AMT_EE", dbconn.IsEncrypt) + @"), 0)) as Inco from EMPLOYEE
  left join P_HTRX ph on ph.EMPCODE = EMPLOYEE.emp_no and ph.PAYCODE = 'Gross_wage' and ph.PERIOD = @period
  left join P_HTRX phinco on phinco.EMPCODE = EMPLOYEE.emp_no and phinco.PAYCODE = 'inco' and phinco.PERIOD = @period
  inner join  EMPLOYMT on EMPLOYMT.EMP_NO = EMPLOYEE.EMP_NO and EMPLOYMT.EFFECTIVE_DATE <= @enddate  and EMPLOYMT.TENURE_SERV = @tenure";
@@ -290,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 ",emp_name" +
                 ",char1,date2" +
                 ",ISNULL(SUM(" + Query.Decrypt("P_HTRX.AMT_EE", dbconn.IsEncrypt) + ") ,0) as Gross_wage" +
-                ",ISNULL(SUM(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0) as inco" +
+                ",ABS(ISNULL(SUM(" + Query.Decrypt("P_HTRX2.AMT_EE", dbconn.IsEncrypt) + ") ,0)) as inco" +
 
                 "\r\n from EMPLOYEE " +
                 "\r\n left join EMPMISC on EMPLOYEE.EMP_NO=EMPMISC.EMP_NO" +

@@ -197,8 +197,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  and T1.EMPCODE=EMPLOYEE.EMP_NO and T1.PERIOD>=cast(cast(@year as int)-1 as nvarchar) + '01' and  T1.PERIOD<=cast(cast(@year as int)-1 as nvarchar) +'12'),0) Nettwage,
  ISNULL((select SUM(isnull(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @",0)) FROM P_HTRX T1 WHERE T1.PAYCODE='ptkp'
  and T1.EMPCODE=EMPLOYEE.EMP_NO and PERIOD>=@year + '01' and PERIOD<= @year +'12'),0) PTKP,
- ISNULL((select SUM(isnull(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @",0)) FROM P_HTRX T1 WHERE T1.PAYCODE='INCO'
- and T1.EMPCODE=EMPLOYEE.EMP_NO and PERIOD>=@year + '01' and PERIOD<= @year +'12'),0) Inco,
+ ABS(ISNULL((select SUM(isnull(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @",0)) FROM P_HTRX T1 WHERE T1.PAYCODE='INCO'
+ and T1.EMPCODE=EMPLOYEE.EMP_NO and PERIOD>=@year + '01' and PERIOD<= @year +'12'),0)) Inco,
  ISNULL((select SUM(isnull(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @",0)) FROM P_HTRX T1 WHERE T1.PAYCODE='INCO'
  and T1.EMPCODE=EMPLOYEE.EMP_NO and T1.PERIOD>=cast(cast(@year as int)-1 as nvarchar) + '01' and T1.PERIOD<=cast(cast(@year as int)-1 as nvarchar) +'12' ),0) PInco,
  ISNULL(min(misc.NUMERIC1),0) as NUMERIC1, ISNULL(min(misc.NUMERIC2),0) as NUMERIC2,
@@ -206,7 +206,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  WHERE T1.PAYCODE in (select allow_code from ALLOWNCE where YEAR= @year and IS_TAX=10) and T1.EMPCODE=EMPLOYEE.EMP_NO
  and PERIOD>=@year + '01' and PERIOD<= @year +'12'),0) IsTaxTen,
  case when min(HIRED_DATE)<= @year +'-01-01' then '01' else datepart(M,min(HIRED_DATE)) end as monthfrom,
- case when min(termination_date)<=@year+ '-12-01' or min(termination_date) is null then '12' else datepart(M,min(termination_date)) end as monthto, datepart(M,min(HIRED_DATE)) as hiredmonth
+ case when min(termination_date)>=@year+ '-12-01' or min(termination_date) is null then '12' else datepart(M,min(termination_date)) end as monthto, datepart(M,min(HIRED_DATE)) as hiredmonth
  ,EMPLOYEE.NATIONAL_CODE,EMPLOYEE.NK_NO,A.NPWP_PEMOTONG,A.NAME_PEMOTONG,A.DATE_TANGGAL,
  CASE WHEN (TERMINATION_DATE IS NOT NULL AND YEAR(TERMINATION_DATE)=@year)  THEN '1.1-'+CONVERT(VARCHAR,MONTH(TERMINATION_DATE))+'.'+RIGHT(@year,2)+'-'+RIGHT('000000'+ CONVERT(VARCHAR,row_number() over(order by EMPLOYEE.emp_no)),7)
  ELSE '1.1-12.' + RIGHT(@year, 2) + '-' + RIGHT('000000' + CONVERT(VARCHAR, row_number() over(order by EMPLOYEE.emp_no)), 7) END AS nobuktipot,

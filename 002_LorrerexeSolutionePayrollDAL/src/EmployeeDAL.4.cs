@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 string sel = "SELECT A.EMP_NO,A.EMP_NAME,A.HIRED_DATE FROM (SELECT DISTINCT RTRIM(EMP_NO)EMP_NO,RTRIM(EMP_NAME)EMP_NAME,HIRED_DATE, PAY_GROUP, LAST_PAYMENT_DATE FROM EMPLOYEE WHERE EMP_NO<>'' "
-                + query.XQuery + query.UQuery + ") A\r\n LEFT JOIN (SELECT PAY_GROUP, START_DATE, END_DATE FROM PGRP_TRX WHERE PERIOD = @Year + '01' AND WEEKNUMBER = 1) PGRP_TRX \r\n"
+                + query.XQuery + query.UQuery + ") A\r\n LEFT JOIN (SELECT PAY_GROUP, START_DATE, END_DATE FROM PGRP_TRX WHERE PERIOD = @Year + '01' AND WEEKNUMBER IN (0, 1)) PGRP_TRX \r\n"
                 +" ON A.PAY_GROUP = PGRP_TRX.PAY_GROUP\r\n"
                 +" WHERE (LAST_PAYMENT_DATE IS NULL \r\n"
                 +" OR LAST_PAYMENT_DATE = '1900-01-01' \r\n"

@@ -117,5 +117,99 @@ namespace Lorrerex.Tests
                 Assert.Contains("\n" + tenure + "\t2\t18000000\t", TaxReport(site, "0"));
             }
         }
+
+        /// <summary>
+        /// Form 1721-A2 opened from the menu, after ID00002 leaves on 16/01/2026 (her last payment date): its employee list
+        /// offers her, kept through the pay group's period row as the pay group setup writes it (week number 0), and Save
+        /// files her amounts under the session's company, IDDEMO.
+        /// </summary>
+        [Fact]
+        public void Form1721A2ListsTheLeaverAndSavesUnderTheCompany()
+        {
+            var p = new Dictionary<string, object> { { "@E", "ID00002" } };
+            Run(p, "UPDATE EMPLOYEE SET TERMINATION_DATE = '2026-01-16', LAST_PAYMENT_DATE = '2026-01-16' WHERE EMP_NO = @E");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string path = "ReportFlex/Indonesia/Form1721_A2.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("value=\"ID00002\"", page);
+                    Assert.Contains("Save Successfully!", site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { "ddlEmployee", "ID00002" }, { "txtWife", "0" }, { "txtChild", "0" }, { "txtBenefit", "0" }, { "txtStruct", "0" },
+                        { "txtRice", "0" }, { "txtCourse", "0" }, { "txtOthers", "0" }, { "btnSave", "btnSave" },
+                    }));
+                    Assert.Equal("IDDEMO", Read("SELECT COMPANY_CODE FROM INDO1721_A2 WHERE EMP_NO = @E", p).Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                Run(p, "UPDATE EMPLOYEE SET TERMINATION_DATE = NULL, LAST_PAYMENT_DATE = NULL WHERE EMP_NO = @E", "DELETE FROM INDO1721_A2 WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// The BPJS contribution recap (Rekapitulasi_Rincian_Pembayaran_Iuran) of 202601, after the tax setup page saves
+        /// IDDEMO's first setup: its JKK line shows the rate the page saved (0.24%, which the run charged as 19,200 and
+        /// 24,000), not 0.
+        /// </summary>
+        [Fact]
+        public void BpjsRecapShowsJkkAtTheSetupsRate()
+        {
+            var p = new Dictionary<string, object> { { "@C", "IDDEMO" }, { "@Y", "2026" }, { "@U", "IDADMIN" } };
+            bool rates2024 = Read("SELECT ID FROM INDO_TAX_2024 WHERE [YEAR] = @Y", p).Rows.Count > 0;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string setup = "PayrollCodeSetup/N_JstAndJamsostek.aspx";
+                    string page = site.PostBack(setup, site.Get(setup), new Dictionary<string, string> { { "__EVENTTARGET", "ddlCompanyCode" }, { "ddlCompanyCode", "IDDEMO" } });
+                    SetupSiteTests.Click(site, setup, page, "btnSave");
+                    const string path = "ReportFlex/Indonesia/Rekapitulasi_Rincian_Pembayaran_Iuran.aspx";
+                    string text = WebSite.WorkbookText(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } }));
+                    Assert.Contains("\nJKK\t0.24\t", text);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM INCOMETB WHERE COMPANY_CODE = @C AND [YEAR] = @Y", "DELETE FROM AUDITMAIN WHERE USERID = @U");
+                if (!rates2024)
+                    Run(p, "DELETE FROM INDO_TAX_2024 WHERE [YEAR] = @Y");
+            }
+        }
+
+        /// <summary>
+        /// The PPh 21 slips (Bukti_Pemotongan_Pajak_Penghasilan_Pasal_21, Excel) of the run, ID00001's PPh 21 line stored
+        /// negative as the run stores it (-186,300): an .xls workbook, as its name says, with the withholder's NPWP and
+        /// the amount withheld, 186,300.
+        /// </summary>
+        [Fact]
+        public void Pph21SlipPrintsTheTaxWithheld()
+        {
+            var p = new Dictionary<string, object> { { "@E", "ID00001" } };
+            object inco = Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = '202601' AND PAYCODE = 'INCO'", p).Rows[0][0];
+            Run(p, "UPDATE P_HTRX SET AMT_EE = -186300 WHERE EMPCODE = @E AND PERIOD = '202601' AND PAYCODE = 'INCO'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "IDADMIN"));
+                    const string path = "ReportFlex/Indonesia/Bukti_Pemotongan_Pajak_Penghasilan_Pasal_21.aspx";
+                    byte[] xls = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerateExcel", "btnGenerateExcel" } });
+                    Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, xls.Take(4).ToArray());
+                    string text = WebSite.WorkbookText(xls);
+                    Assert.Contains("NPWP\t01.234.567.8.901.000\t", text);
+                    Assert.Matches("\tID00001\tBUDI SANTOSO\t[^\n]*\t186300(\t|\n)", text);
+                }
+            }
+            finally
+            {
+                p.Add("@A", inco);
+                Run(p, "UPDATE P_HTRX SET AMT_EE = @A WHERE EMPCODE = @E AND PERIOD = '202601' AND PAYCODE = 'INCO'");
+            }
+        }
     }
 }

@@ -192,8 +192,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             _data.COURSE = Convert.ToDecimal(txtCourse.Text).ToString();
             _data.OTHERS = Convert.ToDecimal(txtOthers.Text).ToString();
             _data.YEARS = WebUtil.LoginSession.Year;
-            // The company comes from the session, not from anything chosen on this page.
-            _data.COMPANYCODE = Session["CompanyCode"].ToTrimString();
+            // The company comes from the session, not from anything chosen on this page: the one the Income Tax page
+            // set, else the one chosen in the session's selection (the page reached from the menu).
+            _data.COMPANYCODE = Session["CompanyCode"] != null ? Session["CompanyCode"].ToTrimString() : ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
             
             _IncomeTaxReportBAL = new IncomeTaxIndoService.IncomeTaxIndoBALClient();
 

@@ -1167,8 +1167,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 cfund.CAT = "JKK";
                 cfund.Companycode = company.Code;
                 // Throws when no JKK rate exists for the year and company, since Rows[0] is read
-                // without a check; a NULL _Percent also throws.
-                retval.JKK = Convert.ToDouble(dao.LoadAllByYearCatCom(cfund, zo).Rows[0]["_Percent"]);
+                // without a check; a NULL FM_AMOUNT also throws. The rate stands in FM_AMOUNT, as the
+                // tax setup page writes it and the run reads it.
+                retval.JKK = Convert.ToDouble(dao.LoadAllByYearCatCom(cfund, zo).Rows[0]["FM_AMOUNT"]);
                 // Returning inside try still runs finally, so a connection opened here is closed
                 // before the caller gets the result.
                 return retval;
