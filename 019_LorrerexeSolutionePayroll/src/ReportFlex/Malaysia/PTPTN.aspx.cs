@@ -122,7 +122,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     Response.AddHeader("Content-Length", stream.Length.ToString());
                     Response.ContentEncoding = System.Text.Encoding.UTF8;
                     Response.ContentType = "text/plain";
-                    Response.BinaryWrite(stream.ToArray());
+                    // Mono's response stream refuses an empty write: an empty file is sent as its headers alone.
+                    if (stream.Length > 0) Response.BinaryWrite(stream.ToArray());
                     Response.AppendCookie(new HttpCookie("fileDownloadToken", this.TokenValue.Value));
                     Response.Flush();
                     Response.End();
