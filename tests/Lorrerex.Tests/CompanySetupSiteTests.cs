@@ -188,5 +188,42 @@ namespace Lorrerex.Tests
                 Run(p, "DELETE FROM COMPANY_EMPLOYER_BANK WHERE ER_BANK_CODE = @C");
             }
         }
+
+        // Prorate Setup: the dialog's Add (as served, its script posts the dialog to the page's web method SaveData)
+        // adds the allowance as a prorated one of the profile.
+        [Fact]
+        public void ProrateSetupAddsARowThroughItsDialog()
+        {
+            string profile = "PD" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            object prorate = Read("SELECT IS_PRORATE FROM ALLOWNCE WHERE ALLOW_CODE = 'TRANSPRT' AND [YEAR] = '2026'").Rows[0][0];
+            Run(p, "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_ProrateAllowanceSetup.aspx";
+                    string page = site.Get(path);
+                    Assert.Contains("onclick=\"return AddNewRecord();\"", page);
+                    Assert.Contains("x.open('POST', 'N_ProrateAllowanceSetup.aspx/SaveData', false);", page);
+                    var param = new List<string> { "\"ID\":\"\"", "\"CODE\":\"TRANSPRT\"", "\"NPL\":\"T\"", "\"ABS\":\"F\"", "\"ANN\":\"F\"", "\"SIC\":\"F\"", "\"NSP\":\"F\"",
+                        "\"FMLR\":\"04\"", "\"ABSENT\":\"F\"", "\"GRP\":\"F\"", "\"FIXOT\":\"F\"", "\"PROFILECODE\":\"" + profile + "\"", "\"DEDUCT_CODE\":\"\"", "\"CrossRate\":\"\"" };
+                    for (int i = 1; i <= 15; i++)
+                        param.Add("\"OTH" + i + "\":\"\"");
+                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, WebSite.EPayroll + path + "/SaveData")
+                    {
+                        Content = new System.Net.Http.StringContent("{\"param\":{" + string.Join(",", param) + "}}", System.Text.Encoding.UTF8, "application/json")
+                    };
+                    Assert.Contains("Save Successful.", site.Send(request).Content.ReadAsStringAsync().Result);
+                    Assert.Equal("TRANSPRT T", string.Join(" ", Read("SELECT PRORATE_CODE, IS_NPL FROM PPARA_PR WHERE PROFILECODE = @P", p).Rows[0].ItemArray.Select(v => Convert.ToString(v).Trim())));
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM PPARA_PR WHERE PROFILECODE = @P", "DELETE FROM PAYPARA1 WHERE PROFILECODE = @P");
+                Run(new Dictionary<string, object> { { "@V", prorate } }, "UPDATE ALLOWNCE SET IS_PRORATE = @V WHERE ALLOW_CODE = 'TRANSPRT' AND [YEAR] = '2026'");
+            }
+        }
     }
 }

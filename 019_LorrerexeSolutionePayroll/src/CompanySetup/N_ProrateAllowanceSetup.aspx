@@ -54,6 +54,7 @@
     </asp:GridView>
     <asp:Label ID="Label5" runat="server" />
     <asp:Label ID="Label6" runat="server" />
+    <div id="divAddNewProrateAllownce">
     <asp:Label ID="labelCode" runat="server" />
     txtCode <asp:TextBox ID="txtCode" runat="server" />
     <asp:Label ID="labelDescription" runat="server" />
@@ -95,8 +96,21 @@
     <asp:HiddenField ID="HiddenField9" runat="server" />
     txtAddNewOther15 <asp:TextBox ID="txtAddNewOther15" runat="server" />
     <asp:HiddenField ID="HiddenField10" runat="server" />
-    <asp:Button ID="btnAddNewRecord" runat="server" Text="btnAddNewRecord" />
+    <asp:Button ID="btnAddNewRecord" runat="server" Text="btnAddNewRecord" OnClientClick="return AddNewRecord();" />
     <asp:Button ID="btnAddNewCancel" runat="server" Text="btnAddNewCancel" />
     <asp:Label ID="lblAddNewErrorMessage" runat="server" />
     <asp:Label ID="lblSuccess" runat="server" />
+    </div>
+    <script type="text/javascript">
+        function GetValue(code, desc) { document.getElementById('<%= txtCode.ClientID %>').value = code; document.getElementById('<%= txtDesc.ClientID %>').value = desc; }
+        function AddNewRecord() {
+            var v = function (id) { var e = document.getElementById(id); return e.type == 'checkbox' ? (e.checked ? 'T' : 'F') : e.value; };
+            var p = { ID: '', CODE: v('<%= txtCode.ClientID %>'), NPL: v('<%= NPL.ClientID %>'), ABS: v('<%= ABS.ClientID %>'), ANN: v('<%= ANN.ClientID %>'), SIC: v('<%= SIC.ClientID %>'), NSP: v('<%= NSP.ClientID %>'),
+                FMLR: v('<%= ddlProrateFormualItem.ClientID %>'), ABSENT: v('<%= chkNPLAbsent.ClientID %>'), GRP: v('<%= chkGRPFormula.ClientID %>'), FIXOT: v('<%= chkIsFixOT.ClientID %>'),
+                PROFILECODE: v('<%= ddlProfileCode.ClientID %>'), DEDUCT_CODE: v('<%= txtDeductionAmountCode.ClientID %>'), CrossRate: '' };
+            for (var i = 1; i <= 15; i++) p['OTH' + i] = v('<%= txtAddNewOther1.ClientID %>'.replace(/1$/, i));
+            var x = new XMLHttpRequest(); x.open('POST', 'N_ProrateAllowanceSetup.aspx/SaveData', false); x.setRequestHeader('Content-Type', 'application/json; charset=utf-8'); x.send(JSON.stringify({ param: p }));
+            document.getElementById('<%= lblSuccess.ClientID %>').innerHTML = JSON.parse(x.responseText).d; return false;
+        }
+    </script>
 </asp:Content>
