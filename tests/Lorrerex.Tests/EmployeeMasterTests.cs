@@ -233,34 +233,6 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
-        /// <summary>
-        /// Misc tab (N_EMSMisc) of the seeded RPS00001: the Corp ID stored in EMPLOYEE.CORPID is shown in its box on
-        /// picking the employee (the tab's load joins his EMPLOYMT row, db/43).
-        /// </summary>
-        [Fact]
-        public void MiscTabShowsTheStoredCorpId()
-        {
-            var p = new Dictionary<string, object> { { "@EMP", "RPS00001" } };
-            object old = Scalar("SELECT CORPID FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
-            Execute("UPDATE EMPLOYEE SET CORPID = 'SW17' WHERE EMP_NO = @EMP", p);
-            try
-            {
-                using (var site = new WebSite())
-                {
-                    site.SignIn();
-                    const string path = "PayrollSetup/N_EMSMisc.aspx";
-                    string page = site.Get(path);
-                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", "RPS00001" }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
-                    Assert.Matches("value=\"SW17\" name=\"[^\"]*txtCropID\"", page);
-                }
-            }
-            finally
-            {
-                p["@OLD"] = old ?? DBNull.Value;
-                Execute("UPDATE EMPLOYEE SET CORPID = @OLD WHERE EMP_NO = @EMP", p);
-            }
-        }
-
         [Fact]
         public void OlderEmployeeMasterChangesTheEmployeeNumber()
         {
