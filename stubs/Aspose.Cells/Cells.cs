@@ -596,14 +596,12 @@ namespace Aspose.Cells
             set { owner.Cells.SetColumnWidth(index, value); }
         }
 
-        /// <summary>The column's format; a change made to it goes to the column and to each of its cells.</summary>
+        /// <summary>A copy of the column's format: as in Aspose, a change made to it takes effect only through ApplyStyle.</summary>
         public Style Style
         {
             get
             {
-                Style s = Style.Read(owner.Owner, owner.Sheet.GetColumnStyle(index) ?? owner.Owner.Book.GetCellStyleAt(0));
-                s.OnChanged = (st, flag) => ApplyStyle(st, flag);
-                return s;
+                return Style.Read(owner.Owner, owner.Sheet.GetColumnStyle(index) ?? owner.Owner.Book.GetCellStyleAt(0));
             }
         }
 

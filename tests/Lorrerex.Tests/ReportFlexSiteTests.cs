@@ -1321,5 +1321,50 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // Payroll by Pay Type (ReportFlex/Payroll_Customize_Report) exported as the page opens for 202601 (the login cycle E
+        // ticked in its cycle boxes, all pay types): sheet 1 lists DEMO's paid employees.
+        [Fact]
+        public void PayrollByPayTypeDefaultExportListsTheEmployeesPaid()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "ReportFlex/Payroll_Customize_Report.aspx";
+                string page = site.Get(path);
+                Assert.Contains("name=\"ckbCycle1$0\" checked=\"checked\" value=\"E\"", page);
+                string book = WebSite.WorkbookText(site.PostBackForFile(path, page, new Dictionary<string, string>
+                {
+                    { "ddlCompany", "DEMO" }, { "ckbCycle1$0", "E" }, { "btnExport", "btnExport" },
+                }));
+                string sheet1 = book.Substring(0, book.IndexOf("Payroll Report by Pay Type", StringComparison.Ordinal));
+                Assert.Contains("\nRPS00001\tTAY PEI SHAN\t", sheet1);
+            }
+        }
+
+        // Salary Variance (Payroll/salaryvariancereport, Excel, by department) of 202601: RPS00001's BASIC is printed as the
+        // number 3200, not as a percentage (320000.00%).
+        [Fact]
+        public void SalaryVariancePrintsTheBasicAsANumber()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string path = "Payroll/salaryvariancereport.aspx";
+                byte[] bytes = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string>
+                {
+                    { "ddlPeriod", "202601" }, { "ddlGrouping", "DEPARTMENT" }, { "ddlCurrency", "Source" }, { "btnGenerateExcel", "btnGenerateExcel" },
+                });
+                IWorkbook wb = WorkbookFactory.Create(new MemoryStream(bytes));
+                var formatter = new DataFormatter();
+                var text = new StringBuilder();
+                foreach (IRow row in wb.GetSheetAt(0))
+                {
+                    foreach (ICell cell in row) text.Append(formatter.FormatCellValue(cell)).Append('\t');
+                    text.Append('\n');
+                }
+                Assert.Matches("\nRPS00001\tTAY PEI SHAN\t1\t1\t0\t0\t3200\t3200\t0\t", text.ToString());
+            }
+        }
     }
 }

@@ -16,8 +16,8 @@
         ddlCurrency <asp:DropDownList ID="ddlCurrency" runat="server" />
         <asp:Button ID="btnGeneratePDF" runat="server" Text="btnGeneratePDF" OnClick="btnGeneratePDF_Click" />
         <asp:Button ID="btnGenerateExcel" runat="server" Text="btnGenerateExcel" OnClick="btnGenerateExcel_Click" />
-        <asp:Button ID="btnGenerateBRATATIA" runat="server" Text="btnGenerateBRATATIA" OnClick="btnGenerateBRATATIA_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnGenerateBRATATIA" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnGenerateBRATATIA" runat="server" Text="btnGenerateBRATATIA" OnClick="btnGenerateBRATATIA_Click" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnHidden" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
     </form>

@@ -18,10 +18,10 @@
         ddlToEmployee <cdd:ePayrollDropDown ID="ddlToEmployee" runat="server" />
         <uc:MultiSelectDropDownList ID="mtsCycle" runat="server" />
         <asp:Label ID="lblGroupby1" runat="server" />
-        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server" />
+        ddlGroupby1 <asp:DropDownList ID="ddlGroupby1" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEPARTMENT">DEPARTMENT</asp:ListItem><asp:ListItem Value="SECTION">SECTION</asp:ListItem><asp:ListItem Value="CATEGORY">CATEGORY</asp:ListItem><asp:ListItem Value="OCCUPATION">OCCUPATION</asp:ListItem><asp:ListItem Value="GRADE">GRADE</asp:ListItem><asp:ListItem Value="DIVISION">DIVISION</asp:ListItem></asp:DropDownList>
         <asp:Label ID="lblGroupby2" runat="server" />
-        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server" />
-        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server" />
+        ddlGroupby2 <asp:DropDownList ID="ddlGroupby2" runat="server"><asp:ListItem Value=""></asp:ListItem><asp:ListItem Value="DEPARTMENT">DEPARTMENT</asp:ListItem><asp:ListItem Value="SECTION">SECTION</asp:ListItem><asp:ListItem Value="CATEGORY">CATEGORY</asp:ListItem><asp:ListItem Value="OCCUPATION">OCCUPATION</asp:ListItem><asp:ListItem Value="GRADE">GRADE</asp:ListItem><asp:ListItem Value="DIVISION">DIVISION</asp:ListItem></asp:DropDownList>
+        ddlOrderBy <asp:DropDownList ID="ddlOrderBy" runat="server"><asp:ListItem Value="EMPLOYEE.EMP_NO">EMP_NO</asp:ListItem><asp:ListItem Value="EMPLOYEE.EMP_NAME">EMP_NAME</asp:ListItem></asp:DropDownList>
         <div id="DivButtonPreview" runat="server"></div>
         <asp:Button ID="btnExportPDF" runat="server" Text="btnExportPDF" OnClick="btnExportPDF_Click" />
         <asp:Button ID="btnExportExcel" runat="server" Text="btnExportExcel" OnClick="btnExportExcel_Click" />
