@@ -233,6 +233,118 @@ namespace Lorrerex.Tests
                 Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
             }
         }
+        /// <summary>
+        /// Misc tab (N_EMSMisc) of the seeded RPS00001: the Corp ID stored in EMPLOYEE.CORPID is shown in its box on
+        /// picking the employee (the tab's load joins his EMPLOYMT row, db/43).
+        /// </summary>
+        [Fact]
+        public void MiscTabShowsTheStoredCorpId()
+        {
+            var p = new Dictionary<string, object> { { "@EMP", "RPS00001" } };
+            object old = Scalar("SELECT CORPID FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            Execute("UPDATE EMPLOYEE SET CORPID = 'SW17' WHERE EMP_NO = @EMP", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSMisc.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", "RPS00001" }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    Assert.Matches("value=\"SW17\" name=\"[^\"]*txtCropID\"", page);
+                }
+            }
+            finally
+            {
+                p["@OLD"] = old ?? DBNull.Value;
+                Execute("UPDATE EMPLOYEE SET CORPID = @OLD WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        /// <summary>
+        /// The home page's Employee icon (IconMenu/IconMenu_Employee) links the employee page that ADMIN's rights allow
+        /// (GetEMS_UrlByAccessRight), and that link opens the employee master.
+        /// </summary>
+        [Fact]
+        public void EmployeeIconLeadsToAnEmployeePage()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string href = Regex.Match(site.Get("IconMenu/IconMenu_Employee.aspx"), "<a href=\"/ePayroll/([^\"]+)\">Employee Master</a>").Groups[1].Value;
+                Assert.StartsWith("PayrollSetup/N_EMS", href);
+                Assert.Contains("ddlEmployeeID", site.Get(href));
+            }
+        }
+
+        /// <summary>
+        /// Leave Benefit tab (N_EMSLeaveBenefit): the tab opens on Leave, and its New then Save stores a leave record (LEV_BEF_SCHEME
+        /// type L) with the seeded leave scheme chosen.
+        /// </summary>
+        [Fact]
+        public void LeaveBenefitTabSavesALeaveRecord()
+        {
+            string empNo = "LB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE) " +
+                "VALUES (@EMP, 'LEAVE RECORD TEST', '1990-01-15', 'M', 'SING', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSLeaveBenefit.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    page = Click(site, path, page, "btnNew");
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlLeaveScheme", "STDLV" }, { "dtpAnnualLeaveEffective", "01/02/2020" } });
+                    Assert.Contains("Record saved successfully.", saved);
+                    Assert.Equal("STDLV", Convert.ToString(Scalar("SELECT LEAVE_SCHEME FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'L'", p)).Trim());
+                    Assert.Null(Scalar("SELECT ID FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'B'", p));
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPMISC WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
+        /// <summary>
+        /// Calendar tab (N_EMSCalendar): changing the employee's pay group from STD to 5.0DAYS and saving moves him to that
+        /// pay group.
+        /// </summary>
+        [Fact]
+        public void CalendarTabMovesAnEmployeeToAnotherPayGroup()
+        {
+            string empNo = "CP" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, PAY_GROUP) " +
+                "VALUES (@EMP, 'PAY GROUP MOVE TEST', '1990-01-15', 'M', 'SING', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'STD')", p);
+            Execute("INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY, PAY_GROUP) VALUES (@EMP, 'NEW', '2020-02-01', '2020-02-01', 0, 3000, 'STD')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSCalendar.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", NameOf(page, "ddlEmployeeID") } });
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "ddlEmpPayGroup", "5.0DAYS" }, { "is_change_pg", "T" } });
+                    Assert.Contains("Calendar setting changed successful.", saved);
+                    Assert.Equal("5.0DAYS", Convert.ToString(Scalar("SELECT PAY_GROUP FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                foreach (string table in new[] { "EMP_CLD", "EMPLOYEEPAYGROUPDETAILS", "EMP_PROS" })
+                    Execute("DELETE FROM " + table + " WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+
         [Fact]
         public void OlderEmployeeMasterChangesTheEmployeeNumber()
         {

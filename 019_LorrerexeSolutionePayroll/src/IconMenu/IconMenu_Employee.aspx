@@ -7,9 +7,12 @@
 <body>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <ul><li><a href="<%= GetEMS_UrlByAccessRight() %>">Employee Master</a></li></ul>
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtender1" runat="server" TargetControlID="" PopupControlID="" />
         <div id="SupportInfoPanel" runat="server"></div>
         <asp:HiddenField ID="hfIsRunScript" runat="server" />
+        <asp:Button ID="btnLoadAfterProcessed" runat="server" Text="btnLoadAfterProcessed" OnClick="btnLoadAfterProcessed_Click" />
+        <asp:Button ID="ShowConfirmation" runat="server" Text="ShowConfirmation" OnClick="ShowConfirmation_Click" />
         <asp:Label ID="lblAvailableCount" runat="server" />
         <asp:Label ID="lblCompanySelected" runat="server" />
         <asp:Label ID="lblDBScriptVersion" runat="server" />

@@ -1,6 +1,8 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="N_EMSAddress.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.PayrollSetup.N_EMSAddress" MasterPageFile="~/PayrollSetup/N_EMS.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="cphEMS" runat="server">
     <asp:Button ID="btnFake" runat="server" Text="btnFake" />
+    <asp:Button ID="btnEmploeeLoadData" runat="server" Text="btnEmploeeLoadData" OnClick="btnEmploeeLoadData_Click" />
+    <asp:Button ID="btnYes" runat="server" Text="btnYes" OnClick="btnYes_Click" />
     <asp:CheckBox ID="chkCopyEc1" runat="server" Text="chkCopyEc1" />
     <asp:CheckBox ID="chkCopyEc2" runat="server" Text="chkCopyEc2" />
     <asp:CheckBox ID="chkCopySpousAddress" runat="server" Text="chkCopySpousAddress" />
