@@ -27,3 +27,8 @@ GO
 -- A leave scheme (CODE LSC) and a benefit scheme (BEN), which the employee master's Leave Benefit tab lists.
 INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'STDLV', N'Standard leave scheme', N'LSC', 1), (N'STDBEN', N'Standard benefit scheme', N'BEN', 1)
 GO
+-- The employee address tab's address types (CODE ADS, the types its code saves: resident, overseas, spouse and the two
+-- emergency contacts) and country (CTY SGP, whose code its Singapore postal checks compare and whose description it stores).
+INSERT INTO [dbo].[CODE] ([CODE], [DESC], [CATEGORY], [ISACTIVE]) VALUES (N'1', N'Resident', N'ADS', 1), (N'2', N'Overseas', N'ADS', 1), (N'3', N'Spouse', N'ADS', 1),
+(N'4', N'Emergency contact 1', N'ADS', 1), (N'5', N'Emergency contact 2', N'ADS', 1), (N'SGP', N'SINGAPORE', N'CTY', 1)
+GO

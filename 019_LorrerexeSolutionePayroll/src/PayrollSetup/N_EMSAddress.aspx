@@ -32,7 +32,7 @@
     <asp:Label ID="lblState" runat="server" />
     <div id="others" runat="server"></div>
     <div id="oversea" runat="server"></div>
-    rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="U" Text="U" /><asp:ListItem Value="F" Text="F" /></asp:RadioButtonList>
+    rdoLocalAddress <asp:RadioButtonList ID="rdoLocalAddress" runat="server" OnSelectedIndexChanged="rdoLocalAddress_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="U" Text="U" /><asp:ListItem Value="F" Text="F" Selected="True" /></asp:RadioButtonList>
     <div id="singapore" runat="server"></div>
     <div id="spouse" runat="server"></div>
     txtEc1Address1 <asp:TextBox ID="txtEc1Address1" runat="server" />
