@@ -52,10 +52,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         query.WQuery = "";
                     }
                 }
-                if (query.AccessQuery.ToUpper() != "Y")
-                {
-                    query.UQuery = "";
-                }
                 if (graphicgroup.GroupBy.SearchType != "COMPANY")
                 {
                     if (graphicgroup.ReportType == "SICK" || graphicgroup.ReportType == "ANNU")
