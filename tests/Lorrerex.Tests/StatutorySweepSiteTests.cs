@@ -283,6 +283,74 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// IR21 menu, Ir21 Report (Ir21UI/IndexForm_IR21.aspx): Preview of the original form for a leaving employee opens
+        /// the report page (Ir21UI/ReportForm_IR21.aspx), which shows the form with the employee, and its PDF export
+        /// sends the form as a PDF.
+        /// </summary>
+        [Fact]
+        public void IR21ReportPreviewOpensTheForm()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 PREVIEW TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO IR21PARAM (USERID, TELEPHONE, CONTACTNAME, DESIGNATION, AUTHORISED_PERSON, EMAIL) VALUES ('ADMIN', '61234567', @E, 'DIRECTOR', @E, 'payroll@demo.example')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+                    const string print = "IrasIr21/Ir21UI/IndexForm_IR21.aspx";
+                    string page = site.PostBack(print, site.Get(print), new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", key }, { "ddlToEmployee", key }, { "rdoTypeOfForm", "0" }, { "btnPreview", "btnPreview" },
+                    });
+                    Assert.Contains("ReportForm_IR21.aspx", page);
+                    const string report = "IrasIr21/Ir21UI/ReportForm_IR21.aspx";
+                    page = site.Get(report);
+                    Assert.Contains("IR21 PREVIEW TEST", page);
+                    byte[] pdf = site.PostBackForFile(report, page, new Dictionary<string, string> { { "btnExportPDF", "btnExportPDF" } });
+                    Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, Math.Min(pdf.Length, 200)));
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM IR21PARAM WHERE USERID = 'ADMIN' AND AUTHORISED_PERSON = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// IR21 menu, Original (Ir21UI/FormIndexIr21.aspx with record type O): Add New opens the IR8A additional record
+        /// page at the path the code names (Ir21UI/IR8A_AdditionalRec.aspx), listing the selection month's leaver.
+        /// </summary>
+        [Fact]
+        public void IR21OriginalAddNewOpensTheRecordPage()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 ORIGINAL TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+                    string page = site.Post("IrasIr21/Ir21UI/FormIndexIr21.aspx?param=O", new Dictionary<string, string> { { "ddlControlType", "O" }, { "btnAddNew", "btnAddNew" } });
+                    Assert.Contains("IR8A_IRASAdditionalRec", page);
+                    Assert.Contains("value=\"" + key + "\"", page);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
         private void SeedEisRun()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, HIRED_DATE, DOB, NEW_IC) VALUES (@E, 'MY ' + @E, 'DEMO', 'DEMO', '2020-01-01', '1990-01-01', '900101145555');

@@ -78,7 +78,7 @@
     <asp:Label ID="Label4" runat="server" />
     <asp:Label ID="lblCodeCPF" runat="server" />
     <asp:Label ID="lblCodeOT" runat="server" />
-    <asp:GridView ID="gvFwLevy" runat="server">
-        <Columns><asp:BoundField /></Columns>
+    <asp:GridView ID="gvFwLevy" runat="server" AutoGenerateColumns="false">
+        <Columns><asp:BoundField DataField="CODE" /><asp:TemplateField><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("CODE") %>' /> <asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField></Columns>
     </asp:GridView>
 </asp:Content>

@@ -37,7 +37,12 @@
         <asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
         <asp:Label ID="lblTotalCount" runat="server" />
         <asp:CheckBox ID="chkCheckAll" runat="server" Text="chkCheckAll" />
-        <asp:GridView ID="gvMain" runat="server" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" OnDataBound="gvMain_DataBound" />
+        <asp:GridView ID="gvMain" runat="server" DataKeyNames="EMP_NO" OnRowCreated="gvMain_RowCreated" OnPreRender="gvMain_PreRender" OnDataBound="gvMain_DataBound">
+            <Columns>
+                <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelectMain" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:Button ID="btnEdit" runat="server" Text='<%# Eval("EMP_NO") %>' OnClick="btnEdit_Click" /> <asp:Label ID="lblCode" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>

@@ -26,10 +26,10 @@
         txtDateArrivalInSg <asp:TextBox ID="txtDateArrivalInSg" runat="server" />
         txtDateOfDepature <asp:TextBox ID="txtDateOfDepature" runat="server" />
         txtDateOfResignationTendered <asp:TextBox ID="txtDateOfResignationTendered" runat="server" />
-        rdoFullyBorn <asp:RadioButtonList ID="rdoFullyBorn" runat="server" OnSelectedIndexChanged="rdoFullyBorn_SelectedIndexChanged" AutoPostBack="true" />
+        rdoFullyBorn <asp:RadioButtonList ID="rdoFullyBorn" runat="server" OnSelectedIndexChanged="rdoFullyBorn_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="F" Text="F" /><asp:ListItem Value="P" Text="P" /><asp:ListItem Value="N" Text="N" /></asp:RadioButtonList>
         txtPartialReason <asp:TextBox ID="txtPartialReason" runat="server" />
         txtReasonCessDep <asp:TextBox ID="txtReasonCessDep" runat="server" />
-        rdoReason <asp:RadioButtonList ID="rdoReason" runat="server" OnSelectedIndexChanged="rdoReason_SelectedIndexChanged" AutoPostBack="true" />
+        rdoReason <asp:RadioButtonList ID="rdoReason" runat="server" OnSelectedIndexChanged="rdoReason_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="A" Text="A" /><asp:ListItem Value="I" Text="I" /><asp:ListItem Value="R" Text="R" /><asp:ListItem Value="O" Text="O" /></asp:RadioButtonList>
         txtReasonLess1month <asp:TextBox ID="txtReasonLess1month" runat="server" />
         txtAmtLastSalaryPaid <asp:TextBox ID="txtAmtLastSalaryPaid" runat="server" />
         txtPeriodApplicable <asp:TextBox ID="txtPeriodApplicable" runat="server" />
@@ -38,9 +38,9 @@
         txtNewEmpName <asp:TextBox ID="txtNewEmpName" runat="server" />
         txtNewEmpTelNo <asp:TextBox ID="txtNewEmpTelNo" runat="server" />
         txtBasisofArrAmtWithHeld <asp:TextBox ID="txtBasisofArrAmtWithHeld" runat="server" />
-        rdoMoneyWithheld <asp:RadioButtonList ID="rdoMoneyWithheld" runat="server" OnSelectedIndexChanged="rdoMoneyWithheld_SelectedIndexChanged" AutoPostBack="true" />
-        rdoSpouseIncome <asp:RadioButtonList ID="rdoSpouseIncome" runat="server" />
-        ddlReasonMoneyNoWithheld <asp:DropDownList ID="ddlReasonMoneyNoWithheld" runat="server" />
+        rdoMoneyWithheld <asp:RadioButtonList ID="rdoMoneyWithheld" runat="server" OnSelectedIndexChanged="rdoMoneyWithheld_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="Y" Text="Y" Selected="True" /><asp:ListItem Value="N" Text="N" /></asp:RadioButtonList>
+        rdoSpouseIncome <asp:RadioButtonList ID="rdoSpouseIncome" runat="server"><asp:ListItem Value="Y" Text="Y" /><asp:ListItem Value="N" Text="N" Selected="True" /></asp:RadioButtonList>
+        ddlReasonMoneyNoWithheld <asp:DropDownList ID="ddlReasonMoneyNoWithheld" runat="server" OnSelectedIndexChanged="ddlMoneyNoWithheld_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="" /><asp:ListItem Value="R" Text="R" /><asp:ListItem Value="S" Text="S" /><asp:ListItem Value="D" Text="D" /><asp:ListItem Value="E" Text="E" /><asp:ListItem Value="O" Text="O" /></asp:DropDownList>
         txtReasonIfNoMoneyWithHeld <asp:TextBox ID="txtReasonIfNoMoneyWithHeld" runat="server" />
         <input type="hidden" id="hidUserID" runat="server" />
         <input type="hidden" id="hidEmpNo" runat="server" />
