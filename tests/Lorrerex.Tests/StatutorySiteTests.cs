@@ -634,7 +634,7 @@ namespace Lorrerex.Tests
                     string[] cells = sheet.Split('\n').Single(l => l.Contains("\tID " + key + "\t")).Split('\t');
                     Assert.Equal(key, cells[1]);
                     Assert.Equal("8000000", cells[7]);
-                    Assert.Equal("-250000", cells[21]);
+                    Assert.Equal("250000", cells[21]);
                 }
             }
             finally { RemoveIndonesianRun(); }
@@ -917,7 +917,8 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The final PPh 21/26 withholding slips of the month (Bukti Pemotongan Pajak 21/26 Final) from their page: the
-        /// Indonesian run's employee with his tax number, the month's gross wage (Rp8,000,000) and tax (the INCO row, -Rp250,000).
+        /// Indonesian run's employee with his tax number, the month's gross wage (Rp8,000,000) and the tax withheld (the INCO
+        /// row of -Rp250,000, printed as the amount withheld).
         /// </summary>
         [Fact]
         public void FinalWithholdingSlipsCarryTheMonthsWageAndTax()
@@ -926,7 +927,7 @@ namespace Lorrerex.Tests
             try
             {
                 string[] cells = IndonesianSheetLine("Bukti_Pemotongan_Pajak_21_26_Final");
-                Assert.Equal(new[] { "01.234.567.8-901.000", "ID " + key, "8000000", "-250000" }, cells.Skip(1).Take(4));
+                Assert.Equal(new[] { "01.234.567.8-901.000", "ID " + key, "8000000", "250000" }, cells.Skip(1).Take(4));
             }
             finally { RemoveIndonesianRun(); }
         }
