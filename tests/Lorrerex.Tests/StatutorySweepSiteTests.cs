@@ -48,7 +48,7 @@ namespace Lorrerex.Tests
         public void IR8ASummaryOfTheGeneratedApiBatchListsTheEmployee()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
-   VALUES (@E, 'IR8A SUMMARY TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+   VALUES (@E, 'IR8A SUMMARY TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SING', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
  INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
  INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
  INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES (@E, '1', 'T', '20', 'EXAMPLE AVENUE', '654321', 'SINGAPORE');
@@ -81,7 +81,7 @@ namespace Lorrerex.Tests
         public void AppendixEightBBatchIsGeneratedForTheApi()
         {
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE)
-   VALUES (@E, 'A8B API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
+   VALUES (@E, 'A8B API TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654322D', 'SING', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321');
  INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
  INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
  INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES');
@@ -253,7 +253,7 @@ namespace Lorrerex.Tests
                     byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndIncomeTax", company }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
-                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnTaxCalculation", "rdbtnTaxCalculation" }, { "btnExcel", "btnExcel" },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "grpReport", "rdbtnTaxCalculation" }, { "btnExcel", "btnExcel" },
                     });
                     Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
                     var xls = new FlexCel.XlsAdapter.XlsFile(true);
