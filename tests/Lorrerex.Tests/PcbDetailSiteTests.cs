@@ -46,7 +46,7 @@ namespace Lorrerex.Tests
                     byte[] file = site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndIncomeTax", company }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
-                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnDetailComputation", "rdbtnDetailComputation" }, { "btnExcel", "btnExcel" },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "grpReport", "rdbtnDetailComputation" }, { "btnExcel", "btnExcel" },
                     });
                     Assert.False(System.Text.Encoding.UTF8.GetString(file, 0, Math.Min(200, file.Length)).Contains("<html"), System.Text.Encoding.UTF8.GetString(file));
                     var xls = new FlexCel.XlsAdapter.XlsFile(true);

@@ -1250,7 +1250,7 @@ namespace Lorrerex.Tests
                     string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "E 9123456708") }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
-                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnSummary", "rdbtnSummary" }, { "btnExcel", "btnExcel" },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "grpReport", "rdbtnSummary" }, { "btnExcel", "btnExcel" },
                     }));
                     string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
                     Assert.Equal(new[] { key, "MY " + key, "1", "5000", "110", "0", "110" }, cells.Take(7));
@@ -1355,7 +1355,7 @@ namespace Lorrerex.Tests
                     string sheet = Sheet(site.PostBackForFile(path, page, new Dictionary<string, string>
                     {
                         { "ddlCompanyAndIncomeTax", Option(page, "ddlCompanyAndIncomeTax", "E 9123456708") }, { "ddlEmpFrom", key }, { "ddlEmpTo", key },
-                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "rdbtnHistory", "rdbtnHistory" }, { "btnExcel", "btnExcel" },
+                        { "ddlSortBy", "dbo.EMPLOYEE.EMP_NO" }, { "grpReport", "rdbtnHistory" }, { "btnExcel", "btnExcel" },
                     }));
                     string[] cells = sheet.Split('\n').Single(l => l.StartsWith(key + "\t")).Split('\t');
                     Assert.Equal(new[] { key, "MY " + key, "202601", "N", "1", "5000", "110", "0", "110" }, cells.Take(9));
