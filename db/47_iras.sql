@@ -408,6 +408,11 @@ UPDATE EMPLOYEE SET POSTAL_CODE = '654321' WHERE EMP_NO = 'RPS00001'
 GO
 INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES ('RPS00001', '1', 'T', '21', 'EXAMPLE CRESCENT', '654321', 'SINGAPORE')
 GO
+-- MMG00001 (db/43_reports.sql), who the year's IR8A batch lists too once she has her EMPLOYMT row: her default address
+UPDATE EMPLOYEE SET POSTAL_CODE = '654322' WHERE EMP_NO = 'MMG00001'
+GO
+INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES ('MMG00001', '1', 'T', '23', 'EXAMPLE CRESCENT', '654322', 'SINGAPORE')
+GO
 -- IR21 appendices 2 and 3 (021 Ir21UI IR21_Appendix2/3, FormIndexIr21, the IR21 report's appendix loads): an
 -- employee's share plan rows of a page (GRPID), three blank rows a plan type (TYPE A_ESOP, B_EESOP, C_CSOP,
 -- D_ERIS) and one remarks row (REM), updated by INC_NO. APPD2X had only its key columns; APPD3X stood nowhere.
