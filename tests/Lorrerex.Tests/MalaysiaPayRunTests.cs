@@ -148,8 +148,7 @@ namespace Lorrerex.Tests
 
                     // The statutory setup page's process (its progress bar's post) works the month's PCB out again for
                     // the period's employees into their PCB history (TAXCAL_F), under the signed-in user. The page
-                    // shows the year's SDF (HRD) rate, which no seed holds: the period's row stands for the test.
-                    TestDatabase.Run("INSERT INTO SDF (PeriodStart, PeriodEnd, SDF, SDF_MIN, SDF_MAX) VALUES (202601, 202612, 1, 0, 0)");
+                    // shows the year's SDF (HRD) rate, the seeded row of 2026 (db/45).
                     string setup = site.Get("PayrollCodeSetup/StatutorySetupMsia.aspx");
                     site.PostBack("PayrollCodeSetup/StatutorySetupMsia.aspx", setup, new Dictionary<string, string> { { "inputpassword", "Admin#2026" }, { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" } });
                     DataTable pcb = Read("SELECT EMPCODE, TAX_CATEGORY, NETT_TAX_AMT FROM TAXCAL_F WHERE EMPCODE IN (@A, @B) AND PERIOD = '202601' AND CYCLE = 'E' AND TAX_TYPE = 'N' AND MODIFIED_BY = @U ORDER BY EMPCODE", run);
@@ -182,7 +181,6 @@ namespace Lorrerex.Tests
                 // the signed-in user), never the seed
                 TestDatabase.Run(run, @"DELETE FROM P_HTRX WHERE EMPCODE IN (@A, @B); DELETE FROM YTDEMPL WHERE EMP_CODE IN (@A, @B); DELETE FROM BANKTRX WHERE EMP_NO IN (@A, @B);
  DELETE FROM TAXCAL_F WHERE EMPCODE IN (@A, @B); DELETE FROM TAXCAL_F WHERE PERIOD = '202601' AND MODIFIED_BY = @U; DELETE FROM AUDITMAIN WHERE USERID = @U");
-                TestDatabase.Run("DELETE FROM SDF WHERE PeriodStart = 202601 AND PeriodEnd = 202612");
             }
         }
 
