@@ -479,7 +479,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             foreach (DataRow dr in dt.Rows)
             {
                 string empNo = dr["EMP_NO"].ToString().Trim();
-                dr["INCOME_TAX_PCB"] = dtTax.AsEnumerable().Where(t => t["EMP_NO"].ToString().Trim() == empNo).Sum(t => Convert.ToDecimal(t["SUM_TAX_AMT"])).ToString();
+                dr["INCOME_TAX_PCB"] = dtTax.AsEnumerable().Where(t => t["EMP_NO"].ToString().Trim() == empNo).Sum(t => Convert.ToDecimal(t["SUM_TAX_AMT"])).ToString("0.00");
                 dr["CTP1A"] = dtTP1A.AsEnumerable().Where(t => t["EMPCODE"].ToString().Trim() == empNo).Sum(t => Convert.ToDecimal(t["AMOUNT"])).ToString();
             }
             return dt;
