@@ -116,10 +116,6 @@ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, 
 GO
 INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY) VALUES ('202601', 'E', 'RPS00001', 'NETT_WAGE', '', 2680, 0, 0, 0, 'DEMO')
 GO
--- Her period's CPF figures, as the pay run's CPF step keeps them (YTDEMPL: the pay history API reads them).
-INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, GROSSWAGE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, OWCPFEMPEE, OWCPFEMPER, AWCPFEMPEE, AWCPFEMPER)
-VALUES ('RPS00001', '202601', 'E', 3350, 3350, 0, 670, 578.2, 670, 578.2, 0, 0)
-GO
 
 -- The administrator group's rights on the payslip page's actions (rptPayslip.UserAccess: the children of
 -- node 10000081): export PDF (100080), print (100081), payslip passwords (100082), generate e-payslips
