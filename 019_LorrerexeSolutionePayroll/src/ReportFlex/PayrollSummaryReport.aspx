@@ -71,7 +71,8 @@
         <asp:GridView ID="GVTitle" runat="server" />
         hidIsClientChanged <input type="text" id="hidIsClientChanged" runat="server" />
         <input type="hidden" id="hfAddNew" runat="server" />
-        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnDelete" PopupControlID="pnlBlockUI" />
+        <asp:Button ID="btnFakeBlockUI" runat="server" Text="btnFakeBlockUI" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="mpeBlockUI" runat="server" TargetControlID="btnFakeBlockUI" PopupControlID="pnlBlockUI" />
         <asp:Panel ID="pnlBlockUI" runat="server" />
         <asp:Label ID="Label2" runat="server" />
         <asp:HiddenField ID="hdnField1" runat="server" />

@@ -10,7 +10,8 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Button ID="btnHidden" runat="server" Text="btnHidden" />
         <asp:Button ID="btnProfileSetting" runat="server" Text="btnProfileSetting" OnClick="btnProfileSetting_Click" />
-        <ajaxToolkit:ModalPopupExtender ID="ModalPopupProfileSetting" runat="server" TargetControlID="btnProfileSetting" PopupControlID="PanelProfileSetting" />
+        <asp:Button ID="btnFakeProfileSetting" runat="server" Text="btnFakeProfileSetting" style="display:none" />
+        <ajaxToolkit:ModalPopupExtender ID="ModalPopupProfileSetting" runat="server" TargetControlID="btnFakeProfileSetting" PopupControlID="PanelProfileSetting" />
         <asp:Panel ID="PanelProfileSetting" runat="server" />
         <asp:Label ID="Label4" runat="server" />
         <asp:GridView ID="GridProfileSetting" runat="server" AutoGenerateColumns="false" OnRowCreated="GridField_RowCreated" OnRowCommand="GridField_RowCommand">
