@@ -348,7 +348,7 @@
         ddlDbGroup <asp:DropDownList ID="ddlDbGroup" runat="server" OnSelectedIndexChanged="ddlDbGroup_SelectedIndexChanged" AutoPostBack="true" />
         <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
         <asp:GridView ID="gvUserDbAssignment" runat="server" />
-        <asp:Button ID="btnSyncReportSync" runat="server" Text="btnSyncReportSync" />
+        <asp:Button ID="btnSyncReportSync" runat="server" Text="btnSyncReportSync" OnClick="btnSync_Click" />
         <asp:Button ID="btnSyncReportClose" runat="server" Text="btnSyncReportClose" OnClick="btnSyncReportClose_Click" />
         <ajaxToolkit:ModalPopupExtender ID="ModalPopupExtenderSaveAs" runat="server" TargetControlID="lnkSaveAs" PopupControlID="PanelSaveAs" />
         <a id="lnkSaveAs" runat="server">lnkSaveAs</a>
