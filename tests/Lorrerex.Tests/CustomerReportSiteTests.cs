@@ -146,14 +146,14 @@ namespace Lorrerex.Tests
                         { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$0", "E" }, { "chbOT", "on" },
                         { "btnExportToExcel", "btnExportToExcel" },
                     }));
-                    Assert.Contains("Report  2026 End Month", text);
+                    Assert.Contains("Report January 2026 End Month", text);
                     Assert.Matches(emp + "\tOvertime Tan\tOT15\tOVERTIME\t187.5\t12.5\t3\t", text);
                     // No box ticked: the report without any pay line.
                     text = WebSite.WorkbookText(site.PostBackForFile("ReportFlex/NPLShiftOTAbsentReport_NTL.aspx", html, new Dictionary<string, string>
                     {
                         { "ddlPeriod", "202601" }, { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "ckbCycle1$0", "E" }, { "btnExportToExcel", "btnExportToExcel" },
                     }));
-                    Assert.Contains("Report  2026 End Month", text);
+                    Assert.Contains("Report January 2026 End Month", text);
                     Assert.DoesNotContain(emp, text);
                 }
             }

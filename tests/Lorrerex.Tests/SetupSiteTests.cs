@@ -686,8 +686,8 @@ namespace Lorrerex.Tests
                     const string path = "PayrollSetup/N_EMSLeaveBenefit.aspx";
                     string page = site.Get(path);
                     page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
-                    // The tab opens on the benefit scheme; its save writes the employee's first benefit record.
-                    string saved = Click(site, path, page, "btnSave");
+                    // With Benefit chosen in the tab's Leave/Benefit list, its save writes the employee's first benefit record.
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "rdoListLeaveBenefit", "B" } });
                     Assert.Contains("Record updated successfully.", saved);
                     Assert.Equal("NONE", Convert.ToString(Scalar("SELECT BENEFIT_SCHEME FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'B'", p)).Trim());
                 }

@@ -39,7 +39,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('C" + id + "', 'Category " + id + "', 'CAT')",
                 "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('S" + id + "', 'Section " + id + "', 'SEC')",
                 "INSERT INTO TB_GENERAL_WORKER (JOB_GRADE_CODE) VALUES ('G" + id + "')",
-                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, COMPANYCODE, COMPANY_CODE, HIRED_DATE, NATIONAL_CODE, EMP_PASS_AC_NO) VALUES ('" + emp + "', 'Worker " + id + "', 'S', 'DEMO', 'DEMO', '2015-03-01', 'SG', 'WP" + id + "')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, COMPANYCODE, COMPANY_CODE, HIRED_DATE, NATIONAL_CODE, EMP_PASS_AC_NO) VALUES ('" + emp + "', 'Worker " + id + "', 'S', 'DEMO', 'DEMO', '2015-03-01', 'SING', 'WP" + id + "')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, OCCUPATION, SECTION, CATEGORY) VALUES ('" + emp + "', '202601', 'DEMO', 'FITTER', 'S" + id + "', 'C" + id + "')",
             };
             foreach (string pay in new[] { "'BASIC', 'A', 3000", "'TOTAL_NPL', 'A', 0", "'FWL', 'D', 600" })
