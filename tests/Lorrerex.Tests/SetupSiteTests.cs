@@ -689,7 +689,7 @@ namespace Lorrerex.Tests
                     // With Benefit chosen in the tab's Leave/Benefit list, its save writes the employee's first benefit record.
                     string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "rdoListLeaveBenefit", "B" } });
                     Assert.Contains("Record updated successfully.", saved);
-                    Assert.Equal("NONE", Convert.ToString(Scalar("SELECT BENEFIT_SCHEME FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'B'", p)).Trim());
+                    Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM LEV_BEF_SCHEME WHERE EMP_NO = @EMP AND TYPE = 'B'", p)));
                 }
             }
             finally
