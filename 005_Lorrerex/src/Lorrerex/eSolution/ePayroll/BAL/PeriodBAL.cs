@@ -36,11 +36,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             dt.Columns.Add("PERIOD", typeof(string));
             try
             {
-                List<string> years = new List<string>();
+                HashSet<string> years = new HashSet<string>();
                 foreach (Period period in periods)
                 {
-                    if (years.Contains(GetYear(period))) continue;
-                    years.Add(GetYear(period));
+                    if (!years.Add(GetYear(period))) continue;
                     Period year = new Period() { Year = GetYear(period) };
                     foreach (Period item in PeriodInYearRange(year, year))
                         dt.Rows.Add(item.Value);
