@@ -1323,7 +1323,8 @@ namespace Lorrerex.Tests
         }
 
         // Payroll by Pay Type (ReportFlex/Payroll_Customize_Report) exported as the page opens for 202601 (the login cycle E
-        // ticked in its cycle boxes, all pay types): sheet 1 lists DEMO's paid employees.
+        // ticked in its cycle boxes, all pay types): sheet 1 lists each of DEMO's paid employees once (its company rows; the
+        // cost-centre rows are the second sheet's groups).
         [Fact]
         public void PayrollByPayTypeDefaultExportListsTheEmployeesPaid()
         {
@@ -1338,7 +1339,7 @@ namespace Lorrerex.Tests
                     { "ddlCompany", "DEMO" }, { "ckbCycle1$0", "E" }, { "btnExport", "btnExport" },
                 }));
                 string sheet1 = book.Substring(0, book.IndexOf("Payroll Report by Pay Type", StringComparison.Ordinal));
-                Assert.Contains("\nRPS00001\tTAY PEI SHAN\t", sheet1);
+                Assert.Single(Regex.Matches(sheet1, "\nRPS00001\tTAY PEI SHAN\t"));
             }
         }
 
