@@ -642,6 +642,38 @@ namespace Lorrerex.Tests
             }
         }
         [Fact]
+        public void EmployeeAddressTabSavesAChangedStreetAndKeepsTheEmployeesEmail()
+        {
+            // An employee with his e-mail and a stored home address (type 1, block and street), as the seed's RPS00001.
+            string empNo = Unique("A");
+            var p = new Dictionary<string, object> { { "@EMP", empNo } };
+            Execute("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, SEX, NATIONAL_CODE, NEW_IC, HIRED_DATE, CITIZEN_CODE, PAY_TYPE, COMPANYCODE, COMPANY_CODE, EMAIL_AC_NO, POSTAL_CODE) " +
+                "VALUES (@EMP, 'ADDRESS CHANGE TEST', '1990-01-15', 'M', 'SING', 'S9012345J', '2020-02-01', '1', 'S', 'DEMO', 'DEMO', 'change@demo.example', '654321')", p);
+            Execute("INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY, EMAIL) VALUES (@EMP, '1', 'T', '21', 'EXAMPLE CRESCENT', '654321', 'SINGAPORE', 'change@demo.example')", p);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "PayrollSetup/N_EMSAddress.aspx";
+                    string page = site.Get(path);
+                    page = Click(site, path, page, null, new Dictionary<string, string> { { "ddlEmployeeID", empNo }, { "__EVENTTARGET", "ctl00$ddlEmployeeID" } });
+                    Assert.Contains("value=\"EXAMPLE CRESCENT\"", page);
+                    string saved = Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtSgStreetName", "CHANGED CRESCENT" } });
+                    Assert.Contains("Record updated successfully.", saved);
+                    Assert.Equal("CHANGED CRESCENT", Convert.ToString(Scalar("SELECT STREETNAME FROM ADDRESSES WHERE EMP_NO = @EMP AND ADDRESSTYPE = '1'", p)).Trim());
+                    Assert.Equal("change@demo.example", Convert.ToString(Scalar("SELECT EMAIL_AC_NO FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                    Assert.Equal("654321", Convert.ToString(Scalar("SELECT POSTAL_CODE FROM EMPLOYEE WHERE EMP_NO = @EMP", p)).Trim());
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM AUDITMAIN WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM ADDRESSES WHERE EMP_NO = @EMP", p);
+                Execute("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", p);
+            }
+        }
+        [Fact]
         public void EmployeeEmploymentTabAddsAnEmploymentRecord()
         {
             string empNo = Unique("E"), status = Unique("S").Substring(0, 6);

@@ -230,6 +230,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 oldObj.Emp_no = obj.No;
+                // The update audit compares the two addresses' Company.Code, and neither the page's
+                // address nor the loaded one carries a company.
+                obj.Address.Company = oldObj.Company = new Company();
                 // For a type '1' address saved in formatted form ('F'), the formatted row is saved
                 // first. A matching unformatted row of type '6' is then rebuilt from the same
                 // parts.
