@@ -400,15 +400,16 @@ BEGIN
 END
 GO
 -- RPS00001 (db/43_reports.sql), paid by DEMO in 2026 too: her default address and postal code, which the year's
--- IR8A e-submission and API batch of DEMO check for every employee paid in the year
+-- IR8A e-submission and API batch of DEMO check for every employee paid in the year; the address carries her e-mail,
+-- as the employee address tab writes it there and to EMPLOYEE.EMAIL_AC_NO (so its Save keeps it)
 UPDATE EMPLOYEE SET POSTAL_CODE = '654321' WHERE EMP_NO = 'RPS00001'
 GO
-INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES ('RPS00001', '1', 'T', '21', 'EXAMPLE CRESCENT', '654321', 'SINGAPORE')
+INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY, EMAIL) VALUES ('RPS00001', '1', 'T', '21', 'EXAMPLE CRESCENT', '654321', 'SINGAPORE', 'rps00001@demo.example')
 GO
 -- MMG00001 (db/43_reports.sql), who the year's IR8A batch lists too once she has her EMPLOYMT row: her default address
 UPDATE EMPLOYEE SET POSTAL_CODE = '654322' WHERE EMP_NO = 'MMG00001'
 GO
-INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY) VALUES ('MMG00001', '1', 'T', '23', 'EXAMPLE CRESCENT', '654322', 'SINGAPORE')
+INSERT INTO ADDRESSES (EMP_NO, ADDRESSTYPE, ISDEFAULT, BLOCKNO, STREETNAME, POSTAL, COUNTRY, EMAIL) VALUES ('MMG00001', '1', 'T', '23', 'EXAMPLE CRESCENT', '654322', 'SINGAPORE', 'mmg00001@demo.example')
 GO
 -- IR21 appendices 2 and 3 (021 Ir21UI IR21_Appendix2/3, FormIndexIr21, the IR21 report's appendix loads): an
 -- employee's share plan rows of a page (GRPID), three blank rows a plan type (TYPE A_ESOP, B_EESOP, C_CSOP,
