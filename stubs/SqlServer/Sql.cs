@@ -1,5 +1,7 @@
 // Stand-in for SQL Server (part of stubs/SqlServer): reads T-SQL into tokens and rewrites one statement
 // into the PostgreSQL text that does the same (names, TOP, CONVERT/CAST types, date parts, LIKE, #temp tables).
+// A NUL character in a string (a literal or a parameter's value), which SQL Server keeps and PostgreSQL text can't
+// hold, is left out of it.
 using System.Globalization;
 using System.Text;
 
@@ -161,7 +163,7 @@ static class Sql
     }
 
     public static string Quote(string name) => "\"" + name.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
-    public static string Literal(string s) => "'" + s.Replace("'", "''") + "'";
+    public static string Literal(string s) => "'" + s.Replace("\0", "").Replace("'", "''") + "'";
 
     // The text of a string literal (a string of the batch or a variable's text put in its place), else null.
     static string StrLit(Tok k) =>

@@ -101,5 +101,47 @@ namespace Lorrerex.Tests
                     "DELETE FROM GROUP_PROFILE_DETAILS WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE WHERE GROUP_ID = @G", "DELETE FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = @G");
             }
         }
+
+        /// <summary>
+        /// Master User Setup (MasterUserProfileSetup/MasterUserSetup): a click on a user's row opens the user, and a Save
+        /// of a changed name stores it (USER_PROFILE) with its audit rows (AUDITMAIN, UserBAL.AuditUpdateUser).
+        /// </summary>
+        [Fact]
+        public void MasterUserSetupOpensAUserRowAndStoresItsChange()
+        {
+            string user = "MU" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@U", user }, { "@T", DateTime.Now.AddMinutes(-1) } };
+            Run(p, "INSERT INTO USER_PROFILE (USERID, USER_NAME, PW_EXPIRY_DATE, PW_EFF_DATE, PW_RENEW_COUNT, ISLOCK, PW_ERR_COUNT, SUPERVISOR, USER_CREATE_DATE) " +
+                "VALUES (@U, 'MASTER USER OLD', '20991231', '20260101', 12, 'F', 0, '', '20260101')",
+                "INSERT INTO GROUP_USER_PROFILE (USERID, PROFILE_ID, GROUP_ID, IS_ACTIVE, HIERARCHY) VALUES (@U, 'DEFAULT', 'ADMIN', '1', 1)",
+                "INSERT INTO USER_ACCESS_PROFILE (USERID, PROFILE_ID, EMP_NO, WAGE_QUERY, ACCESS_QUERY, IS_RESTRICT_USRE, LOCK_BASIC, IS_AUTOPROMT_RPT, DISABLE_UPDATE_SALARY, " +
+                "IS_LEAVE_ADMIN, IS_CLAIM_ADMIN, MODULE_ADMIN) VALUES (@U, 'DEFAULT', '', 'N', 'N', 'N', 'F', 'Y', 'N', 'F', 'N', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "MasterUserProfileSetup/MasterUserSetup.aspx";
+                    string page = site.Get(path);
+                    // the rows post Select$<row> to the grid; the user's row is the one whose cells hold its id
+                    MatchCollection rows = Regex.Matches(page, "(?s)<tr[^>]*>\\s*<td[^>]*onclick=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;,&#39;(Select\\$\\d+)&#39;\\)\"[^>]*>(.*?)</tr>");
+                    Match row = null;
+                    foreach (Match m in rows) if (m.Groups[3].Value.Contains(">" + user + "<")) row = m;
+                    Assert.NotNull(row);
+                    page = SetupSiteTests.Click(site, path, page, null, new Dictionary<string, string> { { "__EVENTTARGET", row.Groups[1].Value }, { "__EVENTARGUMENT", row.Groups[2].Value } });
+                    Assert.Matches("value=\"MASTER USER OLD\" name=\"[^\"]*txtUserName\"", page);
+                    string saved = SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtUserName", "MASTER USER NEW" } });
+                    Assert.Contains(">Record saved successfully.</span>", saved);
+                }
+                Assert.Equal("MASTER USER NEW", Read("SELECT USER_NAME FROM USER_PROFILE WHERE USERID = @U", p).Rows[0][0].ToString().Trim());
+                // the audit's last row, after its rows of the changed fields (ISLOCK's among them)
+                Assert.Equal(1, Read("SELECT FIELDNAME FROM AUDITMAIN WHERE TRANSTAMP >= @T AND FIELDNAME = '--Audit User Setup End--' AND NEW_VALUE = @U", p).Rows.Count);
+            }
+            finally
+            {
+                Run(p, "DELETE FROM AUDITMAIN WHERE TRANSTAMP >= @T AND (OP_DESC = 'Update User Setup' OR OP_DESC LIKE 'UPDATE RECORD FROM %USER_PROFILE TABLE.')",
+                    "DELETE FROM USER_ACCESS_PROFILE WHERE USERID = @U", "DELETE FROM GROUP_USER_PROFILE WHERE USERID = @U", "DELETE FROM USER_PROFILE WHERE USERID = @U");
+            }
+        }
     }
 }
