@@ -177,10 +177,11 @@ INSERT INTO [dbo].[PAYGROUPDETAILS] ([PayGroup], [Year], [WeekNumber], [Day1], [
 VALUES (N'STD', 2026, 1, N'F', N'F', N'F', N'F', N'F', N'O', N'O')
 GO
 -- ... and its pay period of the seed (202601, 1 to 31 January; the mid date on the 15th), which the report pages list
--- as the login year's periods (PeriodAdapter.OpenTablePeriodProfile: the periods of PGRP_TRX); week number 0, as the
--- pay group setup writes a monthly row (PayGroupBAL).
-INSERT INTO [dbo].[PGRP_TRX] ([PAY_GROUP], [YEAR], [PERIOD], [START_DATE], [MID_DATE], [END_DATE], [WEEKNUMBER])
-VALUES (N'STD', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31', 0)
+-- as the login year's periods (PeriodAdapter.OpenTablePeriodProfile: the periods of PGRP_TRX); week number 0 and its
+-- working days (11 to the 15th, 11 after, 22), as the pay group setup writes a monthly row (PayGroupBAL,
+-- PayGroupTrxDAL.Insert); the group report reads them for the pay group's employees.
+INSERT INTO [dbo].[PGRP_TRX] ([PAY_GROUP], [YEAR], [PERIOD], [START_DATE], [MID_DATE], [END_DATE], [WORK_DAY1], [WORK_DAY2], [TOTAL], [WEEKNUMBER])
+VALUES (N'STD', N'2026', N'202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22, 0)
 GO
 
 -- AUDITDTL_LORREVEX: who approved an employee's pay master change and when, as the pay master approval page

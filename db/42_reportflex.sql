@@ -138,6 +138,11 @@ GO
 INSERT INTO [dbo].[PPARA_RD] ([PROFILECODE], [RD_STATUS], [RESTDAY_TYPE], [RESTDAY_DESC], [RD_DESC], [RESTDAY_FUND], [RESTDAY_TAX], [FACTOR], [RESTDAY_SALARY_TYPE], [RESTDAY_RATE_TYPE])
 VALUES (N'DEFAULT', 1, N'R', N'REST DAY', N'REST DAY', N'Y', N'Y', 1.5, N'B', N'C')
 GO
+-- The daily hours of pay type S (salaried) in profile DEFAULT (PPARA_DR), as the payroll parameter setup writes a pay
+-- type's row (PayparaDayRateDAL.Insert; the misc parameter page edits the hours): the group report divides a salaried
+-- employee's daily rate by them, and the pay run and the rate computations read them.
+INSERT INTO [dbo].[PPARA_DR] ([PROFILECODE], [DAY_DESC], [DAILY_HOUR]) VALUES (N'DEFAULT', N'S', 8)
+GO
 
 -- ADMIN sees every wage: WAGE_QUERY 'N' (the value the user setup writes for "no", UserBAL's default for a blank
 -- one). The sign-in hands it on as the hide-wage flag (EPayrollToken.SIsWageHIde), which the leave balance summary

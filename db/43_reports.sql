@@ -116,6 +116,13 @@ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, 
 GO
 INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY) VALUES ('202601', 'E', 'RPS00001', 'NETT_WAGE', '', 2680, 0, 0, 0, 'DEMO')
 GO
+-- Her period's year-to-date row, as the pay run's CPF step writes it (YTDEMPL): her CPF wages and contributions, which
+-- the pay history API sends, and her group figures (basic, no group allowance or shift, the daily and hourly rates of
+-- her pay group's 5 days a week and 2,288 hours a year), which the group report lists.
+INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, GROSSWAGE, CPFOWWAGE, CPFAWWAGE, EMPLOYEECPF, EMPLOYERCPF, OWCPFEMPEE, OWCPFEMPER, AWCPFEMPEE, AWCPFEMPER, ACTUAL_AW_PAID,
+    GRP_BASIC, GRP_ALLOWANCE, GRP_1_SHIFT, GRP_2_SHIFT, GRP_3_SHIFT, GRP_4_SHIFT, GRP_5_SHIFT, GRP_6_SHIFT, GRP_AVG_SHIFT, GRP_TOTAL, GRP_D_RATE, GRP_H_RATE)
+VALUES ('RPS00001', '202601', 'E', 3350, 3350, 0, 670, 578.2, 670, 578.2, 0, 0, 0, 3200, 0, 0, 0, 0, 0, 0, 0, 0, 3200, 147.69, 16.78)
+GO
 
 -- The administrator group's rights on the payslip page's actions (rptPayslip.UserAccess: the children of
 -- node 10000081): export PDF (100080), print (100081), payslip passwords (100082), generate e-payslips

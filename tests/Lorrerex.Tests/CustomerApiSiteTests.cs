@@ -50,8 +50,8 @@ namespace Lorrerex.Tests
         /// <summary>
         /// Pay history API: the run (the progress bar's task) builds the period's salary JSON from the employee's pay rows
         /// (basic salary, nett pay, CPF) and keeps it with its employees; Call API posts it with the vendor id and key of
-        /// WEBAPIKEY, and the customer's answer is shown and logged as passed. DEMO's send carries DEMO's employees, not
-        /// another company's with a YTDEMPL row of the period (MY00001).
+        /// WEBAPIKEY, and the customer's answer is shown and logged as passed. DEMO's send carries DEMO's employees (the
+        /// seeded IRS00001 and RPS00001 too), not another company's with a YTDEMPL row of the period (MY00001).
         /// </summary>
         [Fact]
         public void ApiPayHistoryGeneratesAndPostsThePeriodsSalaryJson()
@@ -79,12 +79,14 @@ namespace Lorrerex.Tests
                     Assert.Contains("\"SalaryFixed\":3000.0", json);
                     Assert.Contains("\"NetPay\":2400.0", json);
                     Assert.Contains("\"TotalCPF\":1110.0", json);
+                    Assert.Contains("\"EmployeeCode\":\"RPS00001\"", json);
+                    Assert.Contains("\"EmployeeCode\":\"IRS00001\"", json);
                     Assert.DoesNotContain("MY00001", json);
                     html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnHiddenLoadReport", "btnHiddenLoadReport" } });
                     Assert.Contains("Generated successful.", html);
                     Assert.Contains("<td>APIPH1</td><td>PAY HISTORY API TEST</td><td>General</td><td>E</td>", html);
                     html = site.PostBack(page, html, new Dictionary<string, string> { { "ddlPeriod", "202601" }, { "btnCallApi", "btnCallApi" } });
-                    Assert.Contains("Status Code: 200: 1 salary records of APIPH1 received", html);
+                    Assert.Matches("Status Code: 200: 3 salary records of [A-Z0-9,]*APIPH1[A-Z0-9,]* received", html);
                     DataTable log = Read("SELECT API_STATUS FROM API_PAYHISTORY_LOG WHERE JSON_ID IN (SELECT ID FROM API_PAYHIS_HEADER WHERE PERIOD = '202601')");
                     Assert.Equal("Pass", log.Rows[0]["API_STATUS"].ToString());
                 }
