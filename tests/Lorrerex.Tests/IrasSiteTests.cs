@@ -2180,7 +2180,8 @@ namespace Lorrerex.Tests
                 {
                     string text;
                     Assert.Contains("filename=IrasCheckList.pdf", PrintForm(site, "IRASCHECKLIST", out text));
-                    Assert.Contains(key, text);
+                    // The employee number column is narrow: a wide number goes on in a second line of its cell.
+                    Assert.Contains(key, Regex.Replace(text, @"\)Tj\s+1 0 0 1 [\d.]+ [\d.]+ Tm\s+\(", ""));
                 }
             }
             finally
