@@ -2178,10 +2178,10 @@ namespace Lorrerex.Tests
             {
                 using (WebSite site = OpenIncomeTax())
                 {
-                    string text;
-                    Assert.Contains("filename=IrasCheckList.pdf", PrintForm(site, "IRASCHECKLIST", out text));
+                    byte[] file;
+                    Assert.Contains("filename=IrasCheckList.pdf", PrintFile(site, "IRASCHECKLIST", "btnPDF", out file));
                     // The employee number column is narrow: a wide number goes on in a second line of its cell.
-                    Assert.Contains(key, Regex.Replace(text, @"\)Tj\s+1 0 0 1 [\d.]+ [\d.]+ Tm\s+\(", ""));
+                    Assert.Contains(key, StatutorySiteTests.PrintedText(file));
                 }
             }
             finally

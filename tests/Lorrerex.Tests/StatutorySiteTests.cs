@@ -1546,7 +1546,7 @@ namespace Lorrerex.Tests
         }
 
         // A PDF's printed text, its strings joined as they stand (the stand-in's PDF wraps a cell's text into lines).
-        private static string PrintedText(byte[] pdf)
+        internal static string PrintedText(byte[] pdf)
         {
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
             return string.Concat(Regex.Matches(WebSite.PdfText(pdf), @"\((.*?)\)\s*Tj").Cast<Match>().Select(m => m.Groups[1].Value));
