@@ -45,6 +45,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected Button btnBack;
         protected FlexCelAspViewer FlexCelAspViewer1;
 
+        private static readonly object templateLock = new object();
+
         ReportWriterAdapter adpReportWriter = new ReportWriterAdapter();
         CompanynameAdapter adpCompanyname = new CompanynameAdapter();
 
@@ -135,26 +137,31 @@ namespace Lorrerex.eSolution.ePayroll.Query
             {
                 // Create Excel file object
                 FlexCel.XlsAdapter.XlsFile xls = new FlexCel.XlsAdapter.XlsFile(true);
+                // WriteToExcel rewrites the shared template, so writing and opening it are done
+                // by one request at a time.
 
                 //Load Excel template and copy to Excel file object
                 string sFileName = GetGenerateFilename();
 
                 if (sFileName != "")
                 {
-                    try
+                    lock (templateLock)
                     {
-                        // Write Report to the Temp Excel
-                        WriteToExcel();
-                    }
-                    catch (Exception exp)
-                    {
-                        ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('System busy.Please try again later!')</script>");
-                        return null;
-                    }
+                        try
+                        {
+                            // Write Report to the Temp Excel
+                            WriteToExcel();
+                        }
+                        catch (Exception exp)
+                        {
+                            ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('System busy.Please try again later!')</script>");
+                            return null;
+                        }
 
-                    // The template must be opened only after WriteToExcel has saved it, or the
-                    // column layout from the previous request is used.
-                    xls.Open(Page.MapPath(sFileName));
+                        // The template must be opened only after WriteToExcel has saved it, or the
+                        // column layout from the previous request is used.
+                        xls.Open(Page.MapPath(sFileName));
+                    }
 
                     using (FlexCelReport fr = new FlexCelReport())
                     {
@@ -638,8 +645,10 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         // Get column name from 'heading Table'
                         ColumnName = !(ColumnHead_Table.Rows[i]["ColumnName"] == null ||
                         ColumnHead_Table.Rows[i]["ColumnName"].ToString().Length <= 0)
-                            ? ColumnHead_Table.Rows[i]["ColumnName"].ToString().Trim()
+                            ? ColumnHead_Table.Rows[i]["ColumnName"].ToString().Trim().Replace("-", "_").Replace(" ", "_")
                             : "";
+                        if (ColumnName == "CPFEMP")
+                            ColumnName = "CPF_EE";
 
                         // Get value based on column name and fit to column width
                         sValue = EMPTRAX_Table.Rows[resultCount][ColumnName] != null ? EMPTRAX_Table.Rows[resultCount][ColumnName].ToString().Trim() : "";
