@@ -31,6 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
 {
 	public partial class ApiSubmissionOED : EPayrollBasePage
     {
+        [ThreadStatic]
         static IEpayroll.ApexApiInterface _apexApiInterface; 
         BO.Query query;
 
@@ -150,9 +151,8 @@ namespace Lorrerex.eSolution.ePayroll.Report
             ApiDllParam();
             var UEN = ddlCompanySelect.SelectedValue;
             // The selected value has the form "<UEN>_<suffix>", and only the part before the first
-            // underscore is used. A value with no underscore makes IndexOf return -1, and
-            // Substring then throws.
-            UEN = UEN.Substring(0, UEN.IndexOf('_'));
+            // underscore is used. A value with no underscore is used as it is.
+            UEN = UEN.IndexOf('_') >= 0 ? UEN.Substring(0, UEN.IndexOf('_')) : UEN;
 
             var parameters = new Dictionary<string, string>
                 {
@@ -242,8 +242,8 @@ namespace Lorrerex.eSolution.ePayroll.Report
         }
 
         /// <summary>
-        /// This rebuilds the shared static interface from the DbToken in the current session on
-        /// every call. Because the field is static, it is shared across all requests, so each
+        /// This rebuilds the static interface from the DbToken in the current session on
+        /// every call. Because the field is thread-static, each request thread has its own, and each
         /// caller sets it just before use.
         /// </summary>
         private static void ApiDllParam()
