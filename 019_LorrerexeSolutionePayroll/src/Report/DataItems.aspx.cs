@@ -167,9 +167,8 @@ namespace Lorrerex.eSolution.ePayroll.Report
 
             for (int i = 0; i < ddlPeriod.Items.Count; i++)
             {
-                // Preselects the login period if it is in the list. periodVal is used here without
-                // a null check, unlike above.
-                if (ddlPeriod.Items[i].Value == periodVal.ToString().Trim())
+                // Preselects the login period if it is in the list.
+                if (periodVal != null && ddlPeriod.Items[i].Value == periodVal.Trim())
                     ddlPeriod.SelectedIndex = i;
             }
         }
@@ -496,6 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                     gvHRTable.DataSource = dt;
                     gvHRTable.DataBind();
                 }
+                DbConn.CloseConnection();
 
 
             }
@@ -700,6 +700,10 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 {
                     if (ddlCategory.SelectedValue == "HR")
                         HRTableDataBind();
+                    else if (ddlCategory.SelectedValue == "PMT")
+                        PremiseTypeDataBind();
+                    else if (ddlCategory.SelectedValue == "OCU_MD")
+                        MainDutyDataBind();
                     else
                         CodeTableDataBind(ddlCategory.SelectedValue);
                 }
@@ -866,6 +870,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             EpayrollInterface.Year = ddlPeriod.SelectedValue.Substring(0, 4);
             EpayrollInterface.Month = ddlPeriod.SelectedValue.Substring(4, 2);
             EpayrollInterface.Cycle = strCycle;
+            EpayrollInterface.wQuery = string.Empty;
 
             // "Y" blocks the export outright and returns an empty list. "Q" excludes the employees
             // matched by the user's WQuery through the NOT (...) clause. Any other value exports
@@ -940,6 +945,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 EpayrollInterface.Cycle = strCycle;
                 EpayrollInterface.uQuery = EPayrollSession.UQuery;
                 EpayrollInterface.xQuery = EPayrollSession.XQuery;
+                EpayrollInterface.wQuery = string.Empty;
 
                 oedDataModels = oed.GetOEDData();
 
@@ -997,12 +1003,13 @@ namespace Lorrerex.eSolution.ePayroll.Report
                     bEncrypt = false
                 };
 
-                // uQuery and xQuery are not set in this block. The ANDAZCL call uses whatever
-                // values the static members already hold, such as those just set for MELRARA when
-                // "ALL" is chosen.
+                // The ANDAZCL call uses the same user and extra queries as the MELRARA call.
                 EpayrollInterface.Year = ddlPeriod.SelectedValue.Substring(0, 4);
                 EpayrollInterface.Month = ddlPeriod.SelectedValue.Substring(4, 2);
                 EpayrollInterface.Cycle = strCycle;
+                EpayrollInterface.uQuery = EPayrollSession.UQuery;
+                EpayrollInterface.xQuery = EPayrollSession.XQuery;
+                EpayrollInterface.wQuery = string.Empty;
 
                 oedDataModels_CL = oedCL.GetOEDData();
             }
@@ -1170,6 +1177,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 EpayrollInterface.Year = ddlPeriod.SelectedValue.Substring(0, 4);
                 EpayrollInterface.Month = ddlPeriod.SelectedValue.Substring(4, 2);
                 EpayrollInterface.Cycle = strCycle;
+                EpayrollInterface.wQuery = string.Empty;
 
                 if (EPayrollSession.sIsWageHIde == "Y")
                 {
