@@ -131,6 +131,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 // The category list depends on the chosen format, so it must be bound before the
                 // code table is loaded for the selected category.
                 CategoryDropdown(ddlreportFormat.SelectedValue);
+                EmployeeType = ddlCategory.SelectedValue;
                 CodeTableDataBind(ddlCategory.SelectedValue);
             }
         }
@@ -331,6 +332,8 @@ namespace Lorrerex.eSolution.ePayroll.Report
         {
             lblerrormessage.Text = "";
             this.OpenDB();
+            try
+            {
             string strException = "";
             csWebRptLabourSurvey objLabour = new csWebRptLabourSurvey();
             EMSGlobal ems = new EMSGlobal();
@@ -372,13 +375,14 @@ namespace Lorrerex.eSolution.ePayroll.Report
             {
                 strfile = MapPath("../upload/reportflex/LMS.template2_new.xls");
                 string reportFilePath = "";
-                // The Excel path is fixed to a lowercase ".xls" extension. Other formats use the
-                // enum name, so PDF produces "LabourMarketSurvey_format2.PDF".
-                // btnDownloadFileBackend_Click looks for exactly these two names.
+                // Each request gets its own file name. The Excel path ends with a lowercase ".xls"
+                // extension. Other formats use the enum name, so PDF ends with ".PDF".
+                // btnDownloadFileBackend_Click finds a warned run's file through the session.
+                string reportFileSuffix = Guid.NewGuid().ToString("N");
                 if (reportFormat.ToString().ToUpper() == "EXCEL")
-                    reportFilePath = MapPath("../upload/reportflex/LabourMarketSurvey_format2.xls");
+                    reportFilePath = MapPath("../upload/reportflex/LabourMarketSurvey_format2_" + reportFileSuffix + ".xls");
                 else
-                    reportFilePath = MapPath("../upload/reportflex/LabourMarketSurvey_format2." + reportFormat.ToString());
+                    reportFilePath = MapPath("../upload/reportflex/LabourMarketSurvey_format2_" + reportFileSuffix + "." + reportFormat.ToString());
 
                 DateTime wAsAtDate = ConvertUtil.ConvertObjToDateTime(WebDateA_New.Text);
                 DateTime wAsAtBefore = ConvertUtil.ConvertObjToDateTime(WebDateB_New.Text);
@@ -434,11 +438,11 @@ namespace Lorrerex.eSolution.ePayroll.Report
                         // The fileDownloadToken cookie carries the TokenValue value back to the
                         // page's script so it can tell that the download has started.
                         Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
-                        Response.AddHeader("Content-Disposition", string.Format("attachment; filename = \"{0}\"", System.IO.Path.GetFileName(reportFilePath)));
+                        Response.AddHeader("Content-Disposition", string.Format("attachment; filename = \"{0}\"", "LabourMarketSurvey_format2" + System.IO.Path.GetExtension(reportFilePath)));
                         Response.WriteFile(reportFilePath);
                         // The file is flushed to the client before it is deleted from the shared
-                        // report folder. Response.End then ends the request, so nothing after it
-                        // runs on this path.
+                        // report folder. Response.End then ends the request, so only the closing
+                        // of the connection runs after it on this path.
                         Response.Flush();
                         System.IO.File.Delete(reportFilePath);
                         Response.End();
@@ -503,7 +507,11 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 }
             }
             objInflation = null;
-            this.CloseDB();
+            }
+            finally
+            {
+                this.CloseDB();
+            }
         }
 
         /// <summary>
@@ -533,7 +541,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             {
                 Response.Clear();
                 Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
-                Response.AddHeader("Content-Disposition", string.Format("attachment; filename = \"{0}\"", System.IO.Path.GetFileName(reportFile)));
+                Response.AddHeader("Content-Disposition", string.Format("attachment; filename = \"{0}\"", "LabourMarketSurvey_format2" + System.IO.Path.GetExtension(reportFile)));
                 Response.AddHeader("Content-Type", contentType);
                 Response.WriteFile(reportFile);
                 Response.Flush();
@@ -627,6 +635,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
         protected void ddlreportFormat_SelectedIndexChanged(object sender, EventArgs e)
         {
             CategoryDropdown(ddlreportFormat.SelectedValue);
+            EmployeeType = ddlCategory.SelectedValue;
             CodeTableDataBind(ddlCategory.SelectedValue);
             if (ddlreportFormat.SelectedValue == "1")
             {
@@ -840,15 +849,15 @@ namespace Lorrerex.eSolution.ePayroll.Report
                     {
                         if (dr["code"].ToString().Trim() == "TYPE")
                         {
-                            // CopyToDataTable throws when nothing matches, so every stored mapping
-                            // value must exist in that category's list.
-                            var dtResult = (from x in dtTemp.AsEnumerable() where x.Field<string>("valuevalue").ToString().Trim() == drMain["APYMSG"].ToString().Trim() select x).CopyToDataTable();
-                            drMain["APYMSGDESC"] = dtResult.Rows[0]["textvalue"].ToString().Trim();
+                            // A stored mapping value with no match in that category's list leaves
+                            // the description blank.
+                            var dtResult = (from x in dtTemp.AsEnumerable() where x.Field<string>("valuevalue").ToString().Trim() == drMain["APYMSG"].ToString().Trim() select x).FirstOrDefault();
+                            drMain["APYMSGDESC"] = dtResult != null ? dtResult["textvalue"].ToString().Trim() : string.Empty;
                         }
                         else
                         {
-                            var dtResult = (from x in dtTemp.AsEnumerable() where x.Field<string>("valuevalue").ToString().Trim() == drMain["APY_MSG"].ToString().Trim() select x).CopyToDataTable();
-                            drMain["APYMSGDESC"] = dtResult.Rows[0]["textvalue"].ToString().Trim();
+                            var dtResult = (from x in dtTemp.AsEnumerable() where x.Field<string>("valuevalue").ToString().Trim() == drMain["APY_MSG"].ToString().Trim() select x).FirstOrDefault();
+                            drMain["APYMSGDESC"] = dtResult != null ? dtResult["textvalue"].ToString().Trim() : string.Empty;
                         }
                         
                         if (dr["code"].ToString().Trim() == "EDU_A")
