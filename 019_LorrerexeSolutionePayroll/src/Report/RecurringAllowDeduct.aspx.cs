@@ -60,10 +60,10 @@ namespace Lorrerex.eSolution.ePayroll.Report
         {
             sUserId = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
             sYear = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Year.ToString();
-            // Both strings are parsed with the server culture. "31/12/yyyy" works only where day
-            // comes first, and fails under a month-first culture.
+            // The start date is parsed with the server culture; the end date is built from the
+            // year so it does not depend on day or month order.
             FromDate = Convert.ToDateTime("01/01/" + sYear);
-            ToDate = Convert.ToDateTime("31/12/" + sYear);
+            ToDate = new DateTime(Convert.ToInt32(sYear), 12, 31);
             // Both queries are read on every request, postbacks included, because the employee
             // lists and exports may need them.
             UQuery = adtEmsGlobal.EmsGlobalQuery();
