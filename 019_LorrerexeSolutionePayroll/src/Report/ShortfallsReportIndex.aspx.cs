@@ -49,6 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             if (EPayrollSession.sIsWageHIde == "Y")
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "No access to view due to Hide Wage Yes!");
+                payrollRunAdapter.CloseDB();
                 return null;
             }
             DataSet ds = payrollRunAdapter.GetShortFallSummaryReport(TransXQuery, ddlPeriod.SelectedValue, Lorrerex.WebUtil.LoginSession.Cycle, EPayrollSession.sIsWageHIde == "Q" ? true : false);
