@@ -183,10 +183,19 @@ namespace Lorrerex.eSolution.ePayroll.Report
                 XlsFile xls = new XlsFile(true);
                 if (!string.IsNullOrEmpty(fileName))
                 {
-                    // PutPaging saves changes into the template file itself before it is opened,
-                    // so the page-break tags must be written first.
-                    PutPaging(fileName);
-                    xls.Open(fileName);
+                    // PutPaging saves changes into a per-request copy of the template before it
+                    // is opened, so the page-break tags must be written first.
+                    string workFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(fileName));
+                    File.Copy(fileName, workFile);
+                    try
+                    {
+                        PutPaging(workFile);
+                        xls.Open(workFile);
+                    }
+                    finally
+                    {
+                        File.Delete(workFile);
+                    }
                     xls.PrintOptions = xls.PrintOptions;
                     using (FlexCelReport fcr = new FlexCelReport())
                     {
@@ -363,9 +372,11 @@ namespace Lorrerex.eSolution.ePayroll.Report
             {
                 // Mirrors ExportReport: an empty GB2 here means single-group layout, which chooses
                 // rows B12 and B13 instead of B13 and B15.
-                GB1 = DDLGroup2.SelectedItem.Value;
+                GB1 = DDLGroup2.SelectedItem.Value.Trim();
                 GB2 = "";
             }
+            if (GB1 == "NA") GB1 = "";
+            if (GB2 == "NA") GB2 = "";
 
             //-----------Aspose.Cells solution----------------//
             Aspose.Cells.Workbook wkbook = new Aspose.Cells.Workbook();
