@@ -191,8 +191,9 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                                 Response.ContentType = "application/excel";
                                 Response.BinaryWrite(ms.ToArray());
-                                // Response.End stops the page, so the cleanup after the switch
-                                // runs only when no download is written.
+                                // Response.End stops the page, so the connection is closed
+                                // before it.
+                                CloseDB();
                                 Response.End();
                             }
                         }
@@ -229,6 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                     Response.ContentEncoding = System.Text.Encoding.UTF8;
                                     Response.ContentType = "application/pdf";
                                     Response.BinaryWrite(ms.ToArray());
+                                    CloseDB();
                                     Response.End();
                                 }// End of PDF;
 
