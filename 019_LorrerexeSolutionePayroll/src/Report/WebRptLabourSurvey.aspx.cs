@@ -372,6 +372,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
             isValid += cls.isValidOccu(ref DbConn, edate2, enddate, esolQuery, xQuery);
             isValid += cls.isValidTen(ref DbConn, edate2, enddate, esolQuery, xQuery);
             isValid += cls.isValidGR(ref DbConn, edate2, enddate, esolQuery, xQuery);
+            this.CloseDB();
 
             // Any non-blank text from the checks means a gap, and the export button lets the user
             // save this text.
@@ -485,8 +486,9 @@ namespace Lorrerex.eSolution.ePayroll.Report
                             Response.ContentType = "application/ms-excel";
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.BinaryWrite(stream.ToArray());
-                            // Response.End stops the request here, so with a workbook the CloseDB
-                            // call below is not reached on this path.
+                            // Response.End stops the request here, so the CloseDB call below is
+                            // not reached on this path and the connection is closed first.
+                            this.CloseDB();
                             Response.End();
                             break;
                         case ReportFormat.PDF:
@@ -512,6 +514,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.ContentType = "application/pdf";
                                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                                 Response.BinaryWrite(stream.ToArray());
+                                this.CloseDB();
                                 Response.End();
                             }
                             break;
