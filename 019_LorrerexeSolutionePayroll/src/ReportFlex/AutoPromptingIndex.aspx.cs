@@ -53,7 +53,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         /// This is static, so one list is shared by all requests and users.
         /// </summary>
         public static List<string> listDuplicate = new List<string>();
-        private static bool IsEnableChildCare = false;
+        private bool IsEnableChildCare
+        {
+            get { return ViewState["IsEnableChildCare"] is bool && (bool)ViewState["IsEnableChildCare"]; }
+            set { ViewState["IsEnableChildCare"] = value; }
+        }
         private EMSGlobal EMS = new EMSGlobal();
         private string ChildCareTitle = string.Empty;
         private int ChildCareCount = 0;
@@ -172,7 +176,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             if (chbEnabled1.Checked)
                             {
                                 txtChildCare.Enabled = true;
-                                // This is static and shared by every user of the application. Both
+                                // This is kept in this page's view state. Both
                                 // export handlers read it to decide whether to check the child
                                 // care code.
                                 IsEnableChildCare = true;
@@ -414,8 +418,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     }
                     itemAutoPrompt.PrdMonth = 0;
                     TextBox txtPara = (TextBox)GridSVS.Rows[i].FindControl("txtPara");
-                    // The Options text must be an integer. Blank or non-numeric text throws.
-                    itemAutoPrompt.Options = int.Parse(txtPara.Text.ToString());
+                    // The Options text must be an integer. Blank or non-numeric text stops the save with a message.
+                    int iOptions;
+                    if (!int.TryParse(txtPara.Text.ToString().Trim(), out iOptions))
+                    {
+                        MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Please enter a whole number for the service year option.");
+                        return;
+                    }
+                    itemAutoPrompt.Options = iOptions;
                     TextBox txtMonths2 = (TextBox)GridSVS.Rows[i].FindControl("txtMonths2");
                     itemAutoPrompt.MonthValue = ((txtMonths2.Text.ToString().Trim() == "") ? 0 : int.Parse(txtMonths2.Text.ToString().Trim()));
                     TextBox txtDescSvs = (TextBox)GridSVS.Rows[i].FindControl("txtSvsDesc");
