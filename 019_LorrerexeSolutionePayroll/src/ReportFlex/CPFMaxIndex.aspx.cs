@@ -162,6 +162,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 {
                     Session["CPFMax_Report"] = xlsFile;
                 }
+                else
+                {
+                    Session.Remove("CPFMax_Report");
+                }
                 ExportReport(ReportFormat.Excel);
             }
         }
@@ -184,6 +188,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 if (xlsFile != null)
                 {
                     Session["CPFMax_Report"] = xlsFile;
+                }
+                else
+                {
+                    Session.Remove("CPFMax_Report");
                 }
                 ExportReport(ReportFormat.PDF);
             }
