@@ -340,9 +340,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString());
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString());
 
-                            // The heading uses the login period, not the period chosen in the
-                            // dropdown.
-                            fr.SetValue("PERIOD", LoginSession.Period);
+                            // The heading uses the period chosen in the dropdown, matching the
+                            // data.
+                            fr.SetValue("PERIOD", ddlPeriod.SelectedValue.ToString().Trim());
                             fr.SetValue("USERID", sUserId);
 
                             //Generate report
