@@ -75,6 +75,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         private int month = 0;
 
         private string validMsg = string.Empty;
+
+        private static readonly object TemplateLock = new object();
         
         #endregion
 
@@ -241,12 +243,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (mtsddlDepartment.Value != "" && mtsddlDepartment.Value != "ALL")
                 DepartmentParam = "AND EMPLOYEE.DEPARTMENT_CODE IN ('" + EscapeSql(mtsddlDepartment.Value).Replace(",", "','") + "')";
 
-            // An empty date only shows a prompt and does not stop the export. FromDateParam and
-            // ToDateParam then stay empty, and LoadData's Convert.ToDateTime on an empty end date
-            // throws.
+            // An empty date shows a prompt and stops the export.
             if (txtStartDate.Text == String.Empty || txtEndDate.Text == String.Empty)
             {
                 MsgBox.ErrPrompt(Page, "Date must not be empty.");
+                return;
             }
             else
             {
@@ -328,6 +329,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (txtStartDate.Text == String.Empty || txtEndDate.Text == String.Empty)
             {
                 MsgBox.ErrPrompt(Page, "Date must not be empty.");
+                return;
             }
             else
             {
@@ -503,9 +505,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             string reportTempName = this.GetGenerateFilename();
             String mapPath = Page.MapPath(reportTempName);
 
-            // This must run before xls.Open below, because that call reads the template file that
-            // WriteToExcel has just saved.
-            WriteToExcel(mapPath, ddlLeave.SelectedValue);
+            // This must run before xls.Open below, because that call uses the template content
+            // read here right after WriteToExcel has saved it.
+            byte[] templateBytes;
+            lock (TemplateLock)
+            {
+                WriteToExcel(mapPath, ddlLeave.SelectedValue);
+                templateBytes = System.IO.File.ReadAllBytes(mapPath);
+            }
 
             using (FlexCelReport fr = new FlexCelReport())
             {
@@ -526,7 +533,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                 // The file is opened after LoadData so that no template is loaded when there is
                 // nothing to report.
-                xls.Open(Page.MapPath(reportTempName));
+                xls.Open(new System.IO.MemoryStream(templateBytes));
 
                 // Register the datasource
                 fr.AddTable(ds);
