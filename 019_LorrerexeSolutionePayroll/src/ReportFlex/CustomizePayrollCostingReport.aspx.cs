@@ -433,10 +433,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             ProjectCostingProfileItem profile = new ProjectCostingProfileItem();
             profile.EmpNoFrom = sEmpNoFrom;
             profile.EmpNoTo = sEmpNoTo;
-            // Both period bounds are the login period; the From and To period dropdowns set in
-            // GetValue are not used here.
-            profile.PeriodFrom = LoginSession.Period;
-            profile.PeriodTo = LoginSession.Period;
+            // Both period bounds come from the From and To period dropdowns read in GetValue.
+            profile.PeriodFrom = PeriodFrom;
+            profile.PeriodTo = PeriodTo;
             profile.Cycle = this.Cycle;
             profile.Country = EPayrollSession.Country;
             profile.CompanyCode = "";
