@@ -46,6 +46,8 @@ namespace FlexCel.Render
 
         public FlexCelPdfExport(ExcelFile workbook) { Workbook = workbook; }
 
+        public FlexCelPdfExport(ExcelFile workbook, bool allowOverwritingFiles) : this(workbook) { }
+
         public void BeginExport(Stream stream)
         {
             document = new Document(PageRect(), 28, 28, 28, 28);

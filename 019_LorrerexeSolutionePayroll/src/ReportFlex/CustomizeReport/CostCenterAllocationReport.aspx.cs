@@ -1040,6 +1040,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                     selectOrderCmd = "EMPLOYEE.EMP_NAME,";
                 }
 
+                // A department or cost centre range narrower than the whole list limits the employees
+                // and allocations listed.
+                string sRangeFilter = (ddlDepartmentFrom.SelectedIndex > 0 || ddlDepartmentTo.SelectedIndex < ddlDepartmentTo.Items.Count - 1 ? "AND EMPLOYEE.DEPARTMENT_CODE IN (" + deplst[0].Code + ") " : "") +
+                    (ddlCostCentreFrom.SelectedIndex > 0 || ddlCostCentreTo.SelectedIndex < ddlCostCentreTo.Items.Count - 1 ? "AND COSTCTR.COST_CENTRE IN (" + cstlst[0].Code + ") " : "");
+
                 if (chkExcludeZero.Checked)
                 {
                     sSQL = sTempSQL +
@@ -1056,6 +1061,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                     "WHERE PAY_EFFECTIVE_DATE IN (SELECT MAX(PAY_EFFECTIVE_DATE) FROM EMP_PROS WHERE EMPLOYEE.EMP_NO = EMP_PROS.EMP_NO AND PAY_EFFECTIVE_DATE <= '" + sMonth + "-" + sYear + "-" + iLastDateNum.ToString() + "')\r\n" +
                     "AND COSTCTR.PERIOD = '" + ddlPeriod.SelectedValue + "' AND COSTCTR.D_PERCENT != 0 \r\n" +
                     "AND EMPLOYEE.EMP_NO IN(" + sEmp + ") \r\n" +
+                    sRangeFilter + "\r\n" +
                     "AND EMPLOYEE.EMP_NO NOT IN (SELECT DISTINCT EMPCODE FROM ZEROEMP) " + query.XQuery + query.UQuery + query.WQuery + "\r\n" +
                     "ORDER BY " + selectOrderCmd + " EMP_PROS.COST_CENTRE, D_PERCENT DESC";
                 }
@@ -1073,7 +1079,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                     "INNER JOIN EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO\r\n" +
                     "WHERE PAY_EFFECTIVE_DATE IN (SELECT MAX(PAY_EFFECTIVE_DATE) FROM EMP_PROS WHERE EMPLOYEE.EMP_NO = EMP_PROS.EMP_NO AND PAY_EFFECTIVE_DATE <= '" + sMonth + "-" + sYear + "-" + iLastDateNum.ToString() + "')\r\n" +
                     "AND COSTCTR.PERIOD = '" + ddlPeriod.SelectedValue + "' AND COSTCTR.D_PERCENT != 0 \r\n" +
-                    "AND EMPLOYEE.EMP_NO IN(" + sEmp + ") " + query.XQuery + query.UQuery + query.WQuery + "\r\n" +
+                    "AND EMPLOYEE.EMP_NO IN(" + sEmp + ") \r\n" +
+                    sRangeFilter + query.XQuery + query.UQuery + query.WQuery + "\r\n" +
                     "ORDER BY " + selectOrderCmd + " EMP_PROS.COST_CENTRE, D_PERCENT DESC";
                 }
 
@@ -1891,16 +1898,26 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                     xls.SheetName = "Cost_Centre_Report";
                     xls.AutofitRowsOnWorkbook(true, false, float.Parse("1.1"));
                     xls.AutofitCol(2, 165, false, float.Parse("1.1"));
-                    xls.Save(stream, TFileFormats.Xlsx);
+                    if (reportFormat == ReportFormat.PDF)
+                    {
+                        using (FlexCel.Render.FlexCelPdfExport pdf = new FlexCel.Render.FlexCelPdfExport(xls, true))
+                        {
+                            pdf.Export(stream);
+                        }
+                    }
+                    else
+                    {
+                        xls.Save(stream, TFileFormats.Xlsx);
+                    }
 
                     stream.Position = 0;
 
                     Response.Clear();
                     Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
 
-                    Response.AddHeader("Content-Disposition", "attachment; filename=COST_CENTRE_REPORT_" + ddlPeriod.SelectedValue + ".xlsx");
+                    Response.AddHeader("Content-Disposition", "attachment; filename=COST_CENTRE_REPORT_" + ddlPeriod.SelectedValue + (reportFormat == ReportFormat.PDF ? ".pdf" : ".xlsx"));
                     Response.AddHeader("Content-Length", stream.Length.ToString());
-                    Response.ContentType = "application/ms-excel";
+                    Response.ContentType = reportFormat == ReportFormat.PDF ? "application/pdf" : "application/ms-excel";
 
                     Response.BinaryWrite(stream.ToArray());
                     Response.Flush();
