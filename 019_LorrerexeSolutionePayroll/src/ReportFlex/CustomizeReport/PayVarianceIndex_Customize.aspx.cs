@@ -145,8 +145,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
             });
             query.XQuery = EPayrollSession.XQuery + ReportEngine.HideWage();
             query.WageQuery = ((EPayrollToken)Session["EPayrollToken"]).SIsWageHIde;
-            // cPeriod is not restored on postback in this class, so after a period change this can
-            // be empty unless GetcPeriodAndpPeriod ran earlier in the request.
+            // cPeriod is not restored on postback in this class, so it is recomputed here before
+            // use.
+            GetcPeriodAndpPeriod();
             query.Period = cPeriod;
             EmployeeBALClient employeeBALClient = new EmployeeBALClient();
             EmpServBALClient empServBALClient = new EmpServBALClient();
