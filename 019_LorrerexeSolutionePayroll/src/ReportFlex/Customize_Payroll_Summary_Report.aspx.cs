@@ -165,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // request never has GroupBy1 empty while GroupBy2 is set.
             if (string.IsNullOrEmpty(ddlGroupby1.SelectedValue) && !string.IsNullOrEmpty(ddlGroupby2.SelectedValue))
             {
-                Groupby1 = ddlGroupby2.SelectedValue;
+                Groupby1 = Groupby2;
                 Groupby2 = string.Empty;
             }
 
