@@ -28,6 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         List<BO.Employee> emplst = new List<BO.Employee>();
         string Method = string.Empty;
+        private static readonly object TemplateLock = new object();
 
         public enum ReportFormat
         {
@@ -234,14 +235,17 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 // WriteToExcel must finish before the template is opened here, because it rewrites
                 // the file that FlexCel reads.
-                WriteToExcel(reportutil);
-
                 XlsFile xls = new XlsFile(true);
                 string templateFilename = GetGenerateFilename();
+                lock (TemplateLock)
+                {
+                    WriteToExcel(reportutil);
+                    if (!string.IsNullOrEmpty(templateFilename))
+                        xls.Open(MapPath(templateFilename));
+                }
                 if (!string.IsNullOrEmpty(templateFilename))
                 {
 
-                    xls.Open(MapPath(templateFilename));
                     using (FlexCelReport fr = new FlexCelReport())
                     {
                         DataSet data = null;
@@ -579,11 +583,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             #region Record Officer Data
 
             // These cells on the second sheet are FlexCel config entries. Row 15 defines CLAIM as
-            // a distinct-on-EMP_NO view of the CLAIM table. Row 22 links CLAIM rows to EMPLOYEE
+            // a view of the whole CLAIM table. Row 22 links CLAIM rows to EMPLOYEE
             // through EMP_NO, so each employee sees only their own claims.
             cellEmp["A15"].PutValue("CLAIM");
             cellEmp["B15"].PutValue("CLAIM");
-            cellEmp["C15"].PutValue("DISTINCT(EMP_NO)");
+            cellEmp["C15"].PutValue("");
 
             cellEmp["A22"].PutValue("RELATIONSHIP");
             cellEmp["B22"].PutValue("EMPLOYEE->CLAIM");
