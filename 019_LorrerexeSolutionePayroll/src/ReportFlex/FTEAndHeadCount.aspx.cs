@@ -75,8 +75,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         #region DDL Binding
 
         /// <summary>
-        /// Sorting DefaultView does not reorder Rows, so the lists follow the order the service
-        /// returned; the first column is renamed so it can be read as "EMP_NO".
+        /// The rows are sorted by employee number before the lists are filled; the first column
+        /// is renamed so it can be read as "EMP_NO".
         /// </summary>
         private void empddlDatabinding()
         {
@@ -101,6 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 dtEmp.Columns[0].ColumnName = "EMP_NO";
                 dtEmp.DefaultView.Sort = dtEmp.Columns[0].ColumnName + " ASC";
+                dtEmp = dtEmp.DefaultView.ToTable();
 
                 List<ListItem> colEmpFrom = new List<ListItem>();
                 List<ListItem> ColEmpTo = new List<ListItem>();
