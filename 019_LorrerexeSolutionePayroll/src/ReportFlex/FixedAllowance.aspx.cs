@@ -63,6 +63,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         private List<Lorrerex.eSolution.ePayroll.BO.ReportCodeM> listObj = new List<Lorrerex.eSolution.ePayroll.BO.ReportCodeM>();
         private List<Lorrerex.eSolution.ePayroll.BO.ReportCodeM> listObj2 = new List<Lorrerex.eSolution.ePayroll.BO.ReportCodeM>();
         protected string strQueryString = string.Empty;
+        private static readonly object TemplateLock = new object();
+        private bool generalSaved;
 
         //Page controls
         protected HtmlForm form1;
@@ -440,10 +442,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         // file, because FlexCel reads the header and result tags that WriteExcel
                         // has just saved into the template on disk. The shared file is overwritten
                         // on every export.
-                        this.WriteExcel(reportFile, ds);
+                        lock (TemplateLock)
+                        {
+                            this.WriteExcel(reportFile, ds);
+                            if (ds != null)
+                                xls.Open(MapPath(reportFile));
+                        }
                         if (ds != null)
                         {
-                            xls.Open(MapPath(reportFile));
 
                             companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
                             fr.AddTable(ds);
@@ -743,14 +749,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             #region Page 1
              
-            // The first move starts from the cloned empty schema; after the import, row 0 is
-            // removed. This only works if the clone already held a row, because otherwise the row
-            // just imported is the one that gets deleted.
+            // The first move starts from the cloned schema, which is emptied before the row is
+            // imported.
             if (ViewState["MovedData"] == null)
             {
                 dt = (DataTable)ViewState["ClonedTable"];
+                dt.Rows.Clear();
                 dt.ImportRow(row);
-                dt.Rows.Remove(dt.Rows[0]);
                 ViewState["MovedData"] = dt;
                 this.BindGrid(dt, GVDetails);
             }
@@ -881,9 +886,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         }
                     }
 
-                    // The report id is read from the second heading, so this fails with fewer than
-                    // two headings and lands in the catch block below.
-                    obj.REPORTID = ids[1].REPORTID;
+                    // The report id is read from the first heading, so this fails with no
+                    // headings and lands in the catch block below.
+                    obj.REPORTID = ids[0].REPORTID;
 
                     listObj2.Add(obj);
                 }
@@ -909,6 +914,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 // The whole list is sent as one call, including rows whose field id and heading
                 // were never matched.
                 rdBAL.InsertGeneralReport(listObj2, accesstoken);
+                generalSaved = true;
 
                 btnNewQuery.CommandArgument = "";
                 hfAddNew.Value = "";
@@ -1002,14 +1008,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected void btnSaveGeneral_Click(object sender, EventArgs e)
         {
             SaveGeneralButton();
-            JqueryMsgBox(this.Page, false, "Save Successfully.", "Fixed Allowance Report", false);
+            if (generalSaved)
+                JqueryMsgBox(this.Page, false, "Save Successfully.", "Fixed Allowance Report", false);
             BindGVDetails();
 
             ViewState["MovedData"] = LoadGeneral.Tables[0];
 
         }
         /// <summary>
-        /// A row with an empty ID is deleted as id 1.
+        /// A row with an empty ID is not saved, so nothing is deleted for it.
         /// </summary>
         protected void imgDelete_Click2(object sender, EventArgs e)
         {
@@ -1022,14 +1029,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             int autoid = 0;
             if (GVDetails.DataKeys[gvr.RowIndex].Values["ID"].ToString() == "")
             {
-                autoid = 1;
+                autoid = 0;
             }
             else
             {
                 autoid = Convert.ToInt32(GVDetails.DataKeys[gvr.RowIndex].Values["ID"].ToString());
             }
 
-            rdBAL.DeleteGeneral(autoid, accesstoken);
+            if (autoid != 0)
+                rdBAL.DeleteGeneral(autoid, accesstoken);
             BindGVDetails();
 
             if (LoadGeneral.Tables[0].Rows.Count > 0)
