@@ -178,7 +178,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             //Report Index limited
             if (pageIndex != 0)
-                ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex = pageIndex - 1;
+                ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex = Math.Min(pageIndex, dtReportPage.Rows.Count) - 1;
 
             DataRow drRange = dtReportPage.Rows[((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex];
 
@@ -213,7 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             //Report Index limited
             if (pageIndex != dtReportPage.Rows.Count - 1)
-                ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex = pageIndex + 1;
+                ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex = Math.Min(pageIndex + 1, dtReportPage.Rows.Count - 1);
 
             DataRow drRange = dtReportPage.Rows[((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPageIndex];
 
