@@ -156,8 +156,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
             // The list is rebound on every load, including postbacks, using a fresh client and
             // token.
             List<EmpNoAndEmpName> Employees = _employeeBAL.LoadEmployeeForDropdownList(query, period, token);
+            string selectedEmployee = ddlEmployee.SelectedValue;
             ddlEmployee.DataSource = Employees;
             ddlEmployee.DataBind();
+            if (!string.IsNullOrEmpty(selectedEmployee) && ddlEmployee.Items.FindByValue(selectedEmployee) != null)
+                ddlEmployee.SelectedValue = selectedEmployee;
         }
         #endregion
         #region Button Event
