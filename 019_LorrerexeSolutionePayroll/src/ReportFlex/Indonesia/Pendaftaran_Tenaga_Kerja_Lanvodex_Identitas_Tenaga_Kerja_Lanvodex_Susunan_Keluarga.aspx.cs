@@ -1121,8 +1121,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Indonesia
                                 i++;
                             }
                             while (!(i > 15)) { fr.SetValue("tax_acc_no" + i, ""); i++; }
-                            // SMK is always ticked, whatever the worker's education code.
-                            fr.SetValue("SMK", "@");
+                            // SMK is ticked only when the worker's education code is SMK.
+                            fr.SetValue("SMK", vWorkerTable.Rows[0]["EDUCATION_CODE"].ToString().Trim() == "SMK" ? "@" : "");
                         }
                         // Run replaces the template tags with the values set above; a tag the
                         // template uses but that was never set makes Run throw, which is why the
