@@ -54,7 +54,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             Lorrerex.eSolution.ePayroll.BO.AccessTokenDB accesstokenDB = GetAccessTokenDB();
             Lorrerex.eSolution.ePayroll.BO.Query query = new Lorrerex.eSolution.ePayroll.BO.Query();
             query.XQuery = EMSGlobal.UserQuery();
-            query.XQuery += " AND " + sDep + " AND " + sCostCentre + " AND " + sEmp;
+            if (sDep != "") query.XQuery += " AND " + sDep;
+            if (sCostCentre != "") query.XQuery += " AND " + sCostCentre;
+            if (sEmp != "") query.XQuery += " AND " + sEmp;
 
             accesstokenDB.CustomKey = "MELRETRA";
 
