@@ -172,8 +172,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Leave
 
             if (!blnRes)
             {
-                // On failure this writes raw text to the response and leaves the connection open.
+                // On failure this writes raw text to the response and closes the connection.
                 Response.Write("FALSE");
+                base.CloseDB();
             }
             else
             {
@@ -181,7 +182,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Leave
                 if (nRecCount == 0)
                 {
                     // When nothing matches, the grid keeps its previous rows and the connection
-                    // stays open.
+                    // is closed.
+                    base.CloseDB();
                     return;
                 }
                 GridEmployee.DataSource = DbConn.dbDataSet.Tables["EMP_BY_NO"];
