@@ -126,12 +126,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Leave
             if (!employeeAdapter.OpenTableEmployeeProfileByFilter(ref this.DbConn, false, empNo, "EMP_BY_NO"))
             {
                 base.Response.Write("FALSE");
+                base.CloseDB();
                 return;
             }
-            // When the search finds nothing, the grid keeps its earlier rows and the connection is
-            // left open.
+            // When the search finds nothing, the grid keeps its earlier rows.
             if (this.DbConn.dbDataSet.Tables["EMP_BY_NO"].Rows.Count <= 0)
             {
+                base.CloseDB();
                 return;
             }
             this.GridEmployee.DataSource = this.DbConn.dbDataSet.Tables["EMP_BY_NO"];
