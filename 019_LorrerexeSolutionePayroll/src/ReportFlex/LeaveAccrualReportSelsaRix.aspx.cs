@@ -199,8 +199,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             if (rdoReportType.SelectedValue == "B")
             {
-                // A blank factor becomes 0; text that is not a number throws here, and the
-                // report's catch shows the message.
+                // A blank factor becomes 0; both export buttons have already turned away a factor
+                // that is not a positive number.
                 query.Factor = (txtBonusFactor.Text.Trim() == string.Empty) ? 0 : Convert.ToDecimal(txtBonusFactor.Text);
                 query.Page = "B";
             }
@@ -281,7 +281,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 // The factor is checked before any data is fetched, so a bonus report never runs
                 // with zero or a negative factor.
-                decimal decBonusFactor = (txtBonusFactor.Text.Trim() == string.Empty) ? 0 : Convert.ToDecimal(txtBonusFactor.Text);
+                decimal decBonusFactor = 0;
+                if (txtBonusFactor.Text.Trim() != string.Empty)
+                    decimal.TryParse(txtBonusFactor.Text, out decBonusFactor);
 
                 if (decBonusFactor <= 0)
                 {
@@ -340,7 +342,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         {
             if (rdoReportType.SelectedValue == "B")
             {
-                decimal decBonusFactor = (txtBonusFactor.Text.Trim() == string.Empty) ? 0 : Convert.ToDecimal(txtBonusFactor.Text);
+                decimal decBonusFactor = 0;
+                if (txtBonusFactor.Text.Trim() != string.Empty)
+                    decimal.TryParse(txtBonusFactor.Text, out decBonusFactor);
 
                 if (decBonusFactor <= 0)
                 {
