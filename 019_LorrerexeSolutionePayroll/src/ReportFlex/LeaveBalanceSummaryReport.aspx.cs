@@ -122,6 +122,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 dt.Columns[0].ColumnName = "EMP_NO";
                 dt.Columns[1].ColumnName = "EMP_NAME";
                 dt.DefaultView.Sort = dt.Columns[0].ColumnName + " ASC";
+                dt = dt.DefaultView.ToTable();
 
                 List<ListItem> itemsFrom = new List<ListItem>();
                 List<ListItem> itemsTo = new List<ListItem>();
