@@ -110,6 +110,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             mtsddlLeaveType.Value = "ANNU";
             mtsddlLeaveType.DataBind(dtResult);
             listDuplicate = listDDLError(dtResult);
+            Session["LeaveCosting_listDuplicate"] = listDuplicate;
         }
         private List<string>listDDLError(DataTable dt)
         {
@@ -223,8 +224,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             List<string> listError = new List<string>();
             List<string> listFilter = new List<string>(split.Distinct());
+            List<string> listSessionDuplicate = Session["LeaveCosting_listDuplicate"] as List<string> ?? new List<string>();
             foreach (string result in listFilter)
-                if (listDuplicate.Contains(result.ToString().Trim()))
+                if (listSessionDuplicate.Contains(result.ToString().Trim()))
                     listError.Add(result.ToString().Trim());
             foreach (string s in listError)
             {
@@ -383,6 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         }
         private FlexCel.Core.ExcelFile CreateReport()
         {
+            string _strWorkPath = null;
             try
             {
                 XlsFile xlsFileForParse = new XlsFile(true);
@@ -715,7 +718,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     }
                 }               
 
-                wbObject.Save(MapPath(_strExcelPath));
+                _strWorkPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(_strExcelPath));
+                wbObject.Save(_strWorkPath);
                 
                 if (!String.IsNullOrEmpty(_strExcelPath))
                 {
@@ -732,8 +736,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         if (dsResult != null)
                         {
                             if (ReportUtil.ReportFormat != "4")
-                                WriteExcel(_strExcelPath, ReportUtil, dsResult);
-                            xlsFileForParse.Open(MapPath(_strExcelPath));
+                                WriteExcel(_strWorkPath, ReportUtil, dsResult);
+                            xlsFileForParse.Open(_strWorkPath);
                             fr.AddTable(dsResult);
                         }
                         
@@ -774,6 +778,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     return null;
                 }
             }
+            finally
+            {
+                if (_strWorkPath != null && File.Exists(_strWorkPath))
+                    File.Delete(_strWorkPath);
+            }
         }
  
         private void WriteExcel(String sExcelPath, ReportUtility reportutil, DataSet dsResult)
@@ -785,7 +794,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             _startRow = reportutil.ReportType == "S" ? 9 : 11;
             
             Workbook wbObject = new Workbook();
-            wbObject.Open(MapPath(sExcelPath));
+            wbObject.Open(sExcelPath);
             Worksheets sheets;
             Worksheet sheet;
             sheets = wbObject.Worksheets;
@@ -816,7 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
             }
 
-            wbObject.Save(MapPath(sExcelPath));
+            wbObject.Save(sExcelPath);
         }
         protected string GetCompanyName()
         {
