@@ -38,6 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
          private Query query;
          private Period period;
          private eSolution.ePayroll.LeaveCostService.LeaveCostBALClient LeaveCostBAL;
+         private static readonly object templateLock = new object();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -167,8 +168,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             // The subtotal row is written into the template file on disk before
                             // FlexCel opens it. FlexCel must open the file after this save, or the
                             // new tags would not be in the workbook.
-                            this.WriteExcel(reportfile, ReportUtil, result);
-                            flexCelXls.Open(MapPath(reportfile));
+                            lock (templateLock)
+                            {
+                                this.WriteExcel(reportfile, ReportUtil, result);
+                                flexCelXls.Open(MapPath(reportfile));
+                            }
                             fr.AddTable(result);
                         }
 
