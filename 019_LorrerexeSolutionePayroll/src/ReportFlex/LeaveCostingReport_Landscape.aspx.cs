@@ -37,6 +37,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected string strGroupBy2 = string.Empty;
         Query query;
         ReportFooterMsgAdapter FooterMsg = new ReportFooterMsgAdapter();
+        private static readonly object templateLock = new object();
 
         #region Page_Load
         protected void Page_Load(object sender, EventArgs e)
@@ -233,17 +234,20 @@ AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> ''" + qu
 
 
                 Workbook wb = new Workbook();
-                wb.Open(MapPath(fileFullPath));
+                lock (templateLock)
+                {
+                    wb.Open(MapPath(fileFullPath));
 
-                Cells cell;
-                Worksheets workSheets = wb.Worksheets;
-                Worksheet workSheet = workSheets[0];
-                cell = workSheet.Cells;
-                string temp = string.Empty;
+                    Cells cell;
+                    Worksheets workSheets = wb.Worksheets;
+                    Worksheet workSheet = workSheets[0];
+                    cell = workSheet.Cells;
+                    string temp = string.Empty;
 
 
 
-                wb.Save(MapPath(fileFullPath));
+                    wb.Save(MapPath(fileFullPath));
+                }
 
                 if (!string.IsNullOrEmpty(fileFullPath))
                 {
@@ -256,7 +260,10 @@ AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO <> ''" + qu
                         {
                             if (dsRemittance != null)
                             {
-                                xls.Open(MapPath(fileFullPath));
+                                lock (templateLock)
+                                {
+                                    xls.Open(MapPath(fileFullPath));
+                                }
                                 fr.AddTable(dsRemittance);
                             }
 
