@@ -54,7 +54,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
             else
             {
-                companyName = ds.Tables[0].Rows[0]["COMPANY_NAME"].ToString();
+                if (ds.Tables[0].Rows.Count > 0)
+                    companyName = ds.Tables[0].Rows[0]["COMPANY_NAME"].ToString();
             }
 
             using (FlexCelReport report = new FlexCelReport())
@@ -120,7 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                                     }
                                     break;
                                 case ReportFormat.Excel:
-                                    xls.Save(ms, TFileFormats.Xls);
+                                    xls.Save(ms, TFileFormats.Xlsx);
 
                                     AddIntoZipStream(zipStream, ms, this.GetGenerateFilename(_reportType[i]) + ".xlsx");
                                     break;
@@ -144,7 +145,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                                     }
                                     break;
                                 case ReportFormat.Excel:
-                                    xls.Save(ms, TFileFormats.Xls);
+                                    xls.Save(ms, TFileFormats.Xlsx);
 
                                     AddIntoZipStream(zipStream, ms, this.GetGenerateFilename(_reportType[i]) + ".xlsx");
                                     break;
