@@ -831,8 +831,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                     DataRow[] drSearch = dtMy.Select("EMPNO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim() + "'");
 
                     s = "SELECT EMP_NO,EMP_NAME,COST_CENTRE_CODE, (SELECT [DESC] FROM CODE WHERE CATEGORY = 'CST' AND CODE = COST_CENTRE_CODE) AS COST_CENTRE_NAME,HIRED_DATE, TERMINATION_STATUS, TERMINATION_DATE, CATEGORY_CODE FROM EMPLOYEE WHERE EMP_NO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim().Replace("'", "''") + "'";
-                    // EmpDetails is opened again here and is not removed inside this loop. With
-                    // more than one employee, the next OpenTable reuses the same table name.
+                    // EmpDetails is opened again here and is removed at the end of each pass, so
+                    // the next OpenTable can reuse the same table name.
                     bool T = DbConn.OpenTable(s, false, "EmpDetails");
                     if (!T) ErrMsg = DbConn.ErrMsg;
 
@@ -1024,17 +1024,16 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                             EpferVar *= -1;
                     }
 
-                    // This search uses EPFVOL_E, but the first pass labels employee voluntary EPF
-                    // as EPFVOL_EMP. A zero EPFVOL_E row is therefore added even when EPFVOL_EMP
-                    // exists, and it is not included in TOTAL_EPF.
-                    drSearch = dtMy.Select("EMPNO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim() + "' AND PAYCODE = 'EPFVOL_E'");
+                    // The first pass labels employee voluntary EPF as EPFVOL_EMP. When present,
+                    // its amounts are added to the employee parts of TOTAL_EPF.
+                    drSearch = dtMy.Select("EMPNO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim() + "' AND PAYCODE = 'EPFVOL_EMP'");
                     if (drSearch.Length == 0)
                     {
                         drNew = dtMy.NewRow();
 
                         drNew["EMPNO"] = dtEmp.Rows[dr]["EMPNO"].ToString().Trim();
                         drNew["EMP_NAME"] = dtEmp.Rows[dr]["EMP_NAME"].ToString().Trim();
-                        drNew["PAYCODE"] = "EPFVOL_E";
+                        drNew["PAYCODE"] = "EPFVOL_EMP";
                         drNew["CODEDESCR"] = "Employee EPF VOL";
                         drNew["INTSORT"] = 113;
 
@@ -1061,6 +1060,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                         drNew["AMOUNT2"] = 0;
                         drNew["VARIANCES"] = 0;
                         dtMy.Rows.Add(drNew);
+                    }
+                    else
+                    {
+                        EpfeFrom += Math.Abs(Convert.ToDouble(drSearch[0][9].ToString().Trim()));
+                        EpfeTo += Math.Abs(Convert.ToDouble(drSearch[0][10].ToString().Trim()));
+                        EpfeVar += Math.Abs(Convert.ToDouble(drSearch[0][11].ToString().Trim()));
                     }
 
                     drSearch = dtMy.Select("EMPNO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim() + "' AND PAYCODE = 'EPFVOL_R'");
@@ -1134,6 +1139,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                         // pass.
                         drNew["VARIANCES"] = d2 - d1;
                         dtMy.Rows.Add(drNew);
+                        DbConn.dbDataSet.Tables.Remove(DbConn.dbDataSet.Tables["EPFVOLR_FROM"]);
+                        DbConn.dbDataSet.Tables.Remove(DbConn.dbDataSet.Tables["EPFVOLR_TO"]);
                     }
 
                     drSearch = dtMy.Select("EMPNO = '" + dtEmp.Rows[dr]["EMPNO"].ToString().Trim() + "' AND PAYCODE = 'SOCSO_E'");
@@ -1584,8 +1591,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                         }
                     }
 
-                    // When such an HRD row exists, the else branch fills drNew but never adds it.
-                    // TOTAL_HRD then appears only for employees whose levy is zero or absent.
+                    // When such an HRD row exists, the else branch copies its amounts into
+                    // TOTAL_HRD.
                     if (drSearch.Length == 0)
                     {
                         drNew["AMOUNT1"] = Math.Round(HrdFrom, 2);
@@ -1596,9 +1603,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                     else
                     {
                         drNew["AMOUNT1"] = Convert.ToDouble(drSearch[0][9].ToString().Trim());
-                        drNew["AMOUNT2"] = Convert.ToDouble(drSearch[0][9].ToString().Trim());
-                        drNew["VARIANCES"] = Convert.ToDouble(drSearch[0][9].ToString().Trim());
+                        drNew["AMOUNT2"] = Convert.ToDouble(drSearch[0][10].ToString().Trim());
+                        drNew["VARIANCES"] = Convert.ToDouble(drSearch[0][11].ToString().Trim());
+                        dtMy.Rows.Add(drNew);
                     }
+                    DbConn.dbDataSet.Tables.Remove(DbConn.dbDataSet.Tables["EmpDetails"]);
                 }
 
                 // INTSORT orders the rows within each employee. The exported sheet reads
