@@ -1250,6 +1250,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                 }
 
                 FlexReportProfileItem flexReportItem = new FlexReportProfileItem();
+                int failedCount = 0;
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
@@ -1297,11 +1298,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                     }
                     catch (Exception)
                     {
+                        failedCount++;
                         continue;
                     }
                 }
 
-                this.Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS successfully!')</script>");
+                if (failedCount > 0)
+                    this.Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS failed for " + failedCount.ToString() + " employee(s)!')</script>");
+                else
+                    this.Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS successfully!')</script>");
             }
 
         }
@@ -2437,9 +2442,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
                 payCycle.Visible = true;
                 ddlPeriodTo.Visible = true;
                 lblPeriodTo.Visible = true;
+                if (!ddlPeriodFrom.Enabled)
+                    ddlPeriodFrom.SelectedValue = LoginSession.Period.ToString().Substring(0,4) + "01";
                 ddlPeriodFrom.Enabled = true;
                 lblPeriodFrom.Text = "Period From";
-                ddlPeriodFrom.SelectedValue = LoginSession.Period.ToString().Substring(0,4) + "01";
             }
             else if (reportType == "ALA")
             {
