@@ -83,7 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
                 if (!CheckValidation()) return;
 
-                bool result = false;
+                bool result = true;
 
                 // Stored statements always use the December period of the login year, for example
                 // year 2024 gives "202412".
@@ -166,17 +166,23 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                                               "INSERT INTO TEASLIP VALUES(@EmpNo,@Period, 'E', '','','', @UserId, " + filenameHexString + " ,'','','','','','') \r\n " +
                                               "END ";
 
-                                // The result of each employee's write is overwritten and never
-                                // checked, so the success message appears even when individual
-                                // writes fail.
-                                result = DbConn.ExecuteNonQuery(sSQL, false, sqlParameters);
+                                // The result of each employee's write is combined, so the success
+                                // message appears only when every write succeeds.
+                                result = DbConn.ExecuteNonQuery(sSQL, false, sqlParameters) && result;
 
                                 CloseDB();
                             }
                         }
                     }
 
-                    MsgBoxPayroll(Page, MessageIcon.Success, "Generate Successfully.", false);
+                    if (result)
+                    {
+                        MsgBoxPayroll(Page, MessageIcon.Success, "Generate Successfully.", false);
+                    }
+                    else
+                    {
+                        MsgBoxPayroll(Page, MessageIcon.Error, "Generate Unsuccessfully.", false);
+                    }
                 }
             }
             else
