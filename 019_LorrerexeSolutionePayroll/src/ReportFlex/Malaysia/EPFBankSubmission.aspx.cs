@@ -225,7 +225,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             {
                 if (hfEBankMark.Value == "1")
                 {
-                    param.Add("CompanyAccNo", Request.Form[ddlEmployerBank.UniqueID].ToString());
+                    string postedAccNo = Request.Form[ddlEmployerBank.UniqueID];
+                    if (!string.IsNullOrEmpty(postedAccNo))
+                    {
+                        param.Add("CompanyAccNo", postedAccNo);
+                    }
+                    else
+                    {
+                        isFile = false;
+                    }
                 }
                 else if (!string.IsNullOrEmpty(this.ddlEmployerBank.SelectedItem.Value))
                 {
