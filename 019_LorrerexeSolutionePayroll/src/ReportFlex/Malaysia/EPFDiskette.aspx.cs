@@ -81,7 +81,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
                 ddlCompanyAndEPF_DataBind();
 
-                if (ddlCompanyAndEPF.Items.Count == 1)
+                if (ddlCompanyAndEPF.Items.Count == 1 && !string.IsNullOrEmpty(ddlCompanyAndEPF.SelectedValue))
                 {
                     // Index 2 of the '|' separated value is the EPF account number.
                     string epfAccNo = ddlCompanyAndEPF.SelectedValue.Split('|')[2].ToString().Trim();
@@ -259,14 +259,16 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 int mm = int.Parse(LoginSession.Period.Substring(4, 2));
                 // Next month padded to two digits, then the two-digit year. Period 202403 gives
                 // "0424".
-                string jadualYear = (mm + 1).ToString().PadLeft(2, '0') + sYear.Substring(2, 2);
+                int nextMm = mm == 12 ? 1 : mm + 1;
+                int nextYy = mm == 12 ? yy + 1 : yy;
+                string jadualYear = nextMm.ToString().PadLeft(2, '0') + nextYy.ToString().Substring(2, 2);
                 // Three-letter name of the payroll month plus the full year, in the server's
                 // current culture. Period 202403 gives "Mar 2024" under an English culture.
                 string jadualMonth = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(mm).Substring(0, 3) + " " + yy.ToString();
-                // Upper-case full name of the following month with the payroll year. Period 202403
+                // Upper-case full name of the following month with its year. Period 202403
                 // gives "APRIL 2024". JumlahBulan receives the same text.
-                string jadualSenaraiBulan = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(mm + 1).ToUpper() + " " + sYear;
-                string jadualJumlah = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(mm + 1).ToUpper() + " " + sYear;
+                string jadualSenaraiBulan = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(nextMm).ToUpper() + " " + nextYy.ToString();
+                string jadualJumlah = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(nextMm).ToUpper() + " " + nextYy.ToString();
 
                 flexCelReport.SetValue("PrintDate", DateTime.Now.Date.ToString("dd/MM/yyyy"));
                 flexCelReport.SetValue("AdvPeriod1", jadualYear);
