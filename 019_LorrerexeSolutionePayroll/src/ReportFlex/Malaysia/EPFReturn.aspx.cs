@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 rfvCompanyAndEPF.Text = "Choose EPF Account No.";
                 ddlCompanyAndEPF_DataBind();
 
-                if (ddlCompanyAndEPF.Items.Count == 1)
+                if (ddlCompanyAndEPF.Items.Count == 1 && !string.IsNullOrEmpty(ddlCompanyAndEPF.SelectedValue))
                 {
                     string epfAccNo = ddlCompanyAndEPF.SelectedValue.Split('|')[2].ToString().Trim();
 
