@@ -208,7 +208,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
             else if (param["CODE"].ToString() == "UOB")
             {
-                return "UIBI" + hdnDay.Value + LoginSession.Month + "01.txt";
+                return "UIBI" + hdnDay.Value + LoginSession.Month.PadLeft(2, '0') + "01.txt";
             }
             else if (param["CODE"].ToString() == "PBBI" || param["CODE"].ToString() == "PBECPWN")
             {
