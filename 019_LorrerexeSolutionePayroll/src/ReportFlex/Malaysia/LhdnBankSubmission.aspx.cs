@@ -472,7 +472,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlEmployerBank.DataValueField = "ACCOUNT_NO";
                 ddlEmployerBank.DataSource = employerSetup;
                 ddlEmployerBank.DataBind();
-                txtEmpBankAcc.Value = employerSetup[0].ACCOUNT_NO;
+                if (employerSetup.Count > 0)
+                    txtEmpBankAcc.Value = employerSetup[0].ACCOUNT_NO;
             }
 
             if (ddlErBank.Items.Count == 0)
@@ -481,7 +482,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlErBank.DataValueField = "ACCOUNT_NO";
                 ddlErBank.DataSource = employerSetup;
                 ddlErBank.DataBind();
-                txtOCBCDebit.Value = employerSetup[0].ACCOUNT_NO;
+                if (employerSetup.Count > 0)
+                    txtOCBCDebit.Value = employerSetup[0].ACCOUNT_NO;
             }
         }
     
