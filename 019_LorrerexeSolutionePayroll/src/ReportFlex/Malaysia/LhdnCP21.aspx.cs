@@ -175,6 +175,19 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         }
         private void gvEmployee_DataBind()
         {
+            if (ddlCompany.SelectedValue == string.Empty)
+            {
+                gvEmployee.DataSource = null;
+                gvEmployee.DataBind();
+                gvEmployee.SelectedIndex = -1;
+                gvEmpCP21C.DataSource = null;
+                gvEmpCP21C.DataBind();
+                gvEmpCP21C.SelectedIndex = -1;
+                ResetSectionC();
+                Session["IsNewRecord"] = null;
+                DisableControls();
+                return;
+            }
             string sYear = Lorrerex.WebUtil.LoginSession.Year;
             string sMonth = Lorrerex.WebUtil.LoginSession.Month;
 
@@ -680,22 +693,22 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 // so they depend on the validators upstream to be in dd/MM/yyyy form.
                 prs.Add("LEAVE_DATE", txtLeaveDate.Text.Trim() == string.Empty ? (DateTime?)null : DateTime.Parse(txtLeaveDate.Text));
                 prs.Add("RETURN_DATE", txtReturnDate.Text.Trim() == string.Empty ? (DateTime?)null : DateTime.Parse(txtReturnDate.Text));
-                // Blank amounts are saved as 0. Any other text must parse as a float, or the save
+                // Blank amounts are saved as 0. Any other text must parse as a double, or the save
                 // throws.
-                prs.Add("SALARY", txtGajiSalary.Text.Trim() == string.Empty ? 0f : float.Parse(txtGajiSalary.Text));
-                prs.Add("LEAVE_PAY", txtGajiLeavePay.Text.Trim() == string.Empty ? 0f : float.Parse(txtGajiLeavePay.Text));
-                prs.Add("COMMISSION", txtCommission.Text.Trim() == string.Empty ? 0f : float.Parse(txtCommission.Text));
-                prs.Add("GRATUITY", txtGratuity.Text.Trim() == string.Empty ? 0f : float.Parse(txtGratuity.Text));
-                prs.Add("COMPENSATION", txtPampasan.Text.Trim() == string.Empty ? 0f : float.Parse(txtPampasan.Text));
-                prs.Add("ALLOWANCE", txtAllowances.Text.Trim() == string.Empty ? 0f : float.Parse(txtAllowances.Text));
+                prs.Add("SALARY", txtGajiSalary.Text.Trim() == string.Empty ? 0d : double.Parse(txtGajiSalary.Text));
+                prs.Add("LEAVE_PAY", txtGajiLeavePay.Text.Trim() == string.Empty ? 0d : double.Parse(txtGajiLeavePay.Text));
+                prs.Add("COMMISSION", txtCommission.Text.Trim() == string.Empty ? 0d : double.Parse(txtCommission.Text));
+                prs.Add("GRATUITY", txtGratuity.Text.Trim() == string.Empty ? 0d : double.Parse(txtGratuity.Text));
+                prs.Add("COMPENSATION", txtPampasan.Text.Trim() == string.Empty ? 0d : double.Parse(txtPampasan.Text));
+                prs.Add("ALLOWANCE", txtAllowances.Text.Trim() == string.Empty ? 0d : double.Parse(txtAllowances.Text));
                 prs.Add("ALLOWANCE_DESC", txtAllowDesc.Text.Trim().ToUpper());
-                prs.Add("PENSION", txtPension.Text.Trim() == string.Empty ? 0f : float.Parse(txtPension.Text));
-                prs.Add("BENEFIT_IN_KIND", txtBenefitInKind.Text.Trim() == string.Empty ? 0f : float.Parse(txtBenefitInKind.Text));
-                prs.Add("ACCOMMODATION", txtAccommodation.Text.Trim() == string.Empty ? 0f : float.Parse(txtAccommodation.Text));
-                prs.Add("ALLOWANCES_IN_KIND", txtAllowInKind.Text.Trim() == string.Empty ? 0f : float.Parse(txtAllowInKind.Text));
+                prs.Add("PENSION", txtPension.Text.Trim() == string.Empty ? 0d : double.Parse(txtPension.Text));
+                prs.Add("BENEFIT_IN_KIND", txtBenefitInKind.Text.Trim() == string.Empty ? 0d : double.Parse(txtBenefitInKind.Text));
+                prs.Add("ACCOMMODATION", txtAccommodation.Text.Trim() == string.Empty ? 0d : double.Parse(txtAccommodation.Text));
+                prs.Add("ALLOWANCES_IN_KIND", txtAllowInKind.Text.Trim() == string.Empty ? 0d : double.Parse(txtAllowInKind.Text));
                 prs.Add("OTHER_PAYMENTS_DESC", txtOtherPaymentDesc.Text.Trim().ToUpper());
-                prs.Add("OTHER_PAYMENTS", txtOtherPayments.Text.Trim() == string.Empty ? 0f : float.Parse(txtOtherPayments.Text));
-                prs.Add("WITHHELD_SALARY", txtWithHeld.Text.Trim() == string.Empty ? 0f : float.Parse(txtWithHeld.Text));
+                prs.Add("OTHER_PAYMENTS", txtOtherPayments.Text.Trim() == string.Empty ? 0d : double.Parse(txtOtherPayments.Text));
+                prs.Add("WITHHELD_SALARY", txtWithHeld.Text.Trim() == string.Empty ? 0d : double.Parse(txtWithHeld.Text));
                 prs.Add("ISCORRESSADD",chkIscorresAddrs.Checked ? true : false);
                 prs.Add("PHONESELECT", rdbPhoneNo.SelectedValue.ToString());
                 prs.Add("MODIFIED_DATE", DateTime.Now);
