@@ -710,6 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             txtCPostcode.Text = string.Empty;
             ddlCState.SelectedValue = "";
             ddlCCountry.SelectedValue = "";
+            ddlOtherAllowType.ClearSelection();
 
             gvEmployee.SelectedIndex = -1;
             Session["IsNewRecord"] = null;
@@ -827,6 +828,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     txtCCity.Text = string.Empty;
                     ddlCState.SelectedValue = "";
                     ddlCCountry.SelectedValue = "";
+                    ddlOtherAllowType.ClearSelection();
                 }
             }
         }
