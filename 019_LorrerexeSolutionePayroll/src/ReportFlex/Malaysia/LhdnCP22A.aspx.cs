@@ -66,7 +66,17 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
         protected void ddlCompany_SelectedIndexChanged(object sender, EventArgs e)
         {
-            gvEmployee_DataBind();
+            if (ddlCompany.SelectedValue != string.Empty)
+            {
+                gvEmployee_DataBind();
+            }
+            else
+            {
+                gvEmployee.DataSource = null;
+                gvEmployee.DataBind();
+                gvEmployee.SelectedIndex = -1;
+                DisableControls();
+            }
         }
 
         /// <summary>
@@ -240,7 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             // Walks the grid in row order and fills the report row with the same EMP_NO. Rows for
             // one employee must sit next to each other in gvEmployee, because the withheld amount
-            // is only added to the row directly before.
+            // is only added to the running total of the rows directly before.
             for (int i = 0; i < gvEmployee.Rows.Count; i++)
             {
                 string empOriginalNo = "";
@@ -250,6 +260,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 TextBox txtWithheldAmt = row.FindControl("txtWithheldAmt") as TextBox;
 
                 DataRow dr = ds.Tables["Report"].AsEnumerable().FirstOrDefault(x => x["EMP_NO"].ToString() == EMP_NO); ;
+                if (dr == null)
+                    continue;
 
                 // Only the first two wrapped lines reach the report. Any third or later line from
                 // stringWrap is not written to EMP_NAME1/EMP_NAME2.
@@ -286,10 +298,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 {
                     if (i != 0)
                     {
-                        // When this grid row has the same employee as the row just above, the two
-                        // withheld amounts are summed. For example, rows of 100.00 and 50.00 for
-                        // one employee give NETT_WAGE 150.00 on the shared report row. Only the
-                        // immediately previous row is added.
+                        // When this grid row has the same employee as the row just above, its
+                        // withheld amount is added to the total so far. For example, rows of 100.00
+                        // and 50.00 for one employee give NETT_WAGE 150.00 on the shared report
+                        // row. Longer runs keep adding to the same total.
                         if (EMP_NO == empOriginalNo)
                         {
                             GridViewRow rowPrev = gvEmployee.Rows[i - 1];
@@ -302,7 +314,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             }
                             else
                             {
-                                dr["NETT_WAGE"] = double.Parse(txtWithheldAmt.Text.Trim()) + double.Parse(txtPrevWithheldAmt.Text.Trim());
+                                dr["NETT_WAGE"] = double.Parse(txtWithheldAmt.Text.Trim()) + (double)dr["NETT_WAGE"];
                             }
                         }
                         else
@@ -493,7 +505,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             GridViewRow rowPrev = gvEmployee.Rows[i - 1];
                             TextBox txtPrevWithheldAmt = rowPrev.FindControl("txtWithheldAmt") as TextBox;
 
-                            netWage = decimal.Parse(txtWithheldAmt.Text.Trim()) + decimal.Parse(txtPrevWithheldAmt.Text.Trim());
+                            netWage = decimal.Parse(txtWithheldAmt.Text.Trim()) + netWage;
 
                         }
                         else
@@ -511,8 +523,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     netWage = decimal.Parse(netWage.ToString("0.00"));
 
                     // A placeholder is replaced only on the last row of a run of rows with the
-                    // same employee. Its value is that row plus the one before it. Three rows of
-                    // 100, 50 and 25 put 75 in the file.
+                    // same employee. Its value is the sum of every row in the run. Three rows of
+                    // 100, 50 and 25 put 175 in the file.
                     if (i == gvEmployee.Rows.Count - 1)
                     {
                         sb.Replace("#NETTWAGE_" + EMP_NO + "#", netWage.ToString());
