@@ -438,6 +438,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     where.Add("EMP_NO", EMP_NO);
                     where.Add("EMP_NO_OLD", EMP_NO_OLD);
                     where.Add("COMPANY_CODE", item.sCompanyCode);
+                    where.Add("YEAR", item.sYear);
 
                     bResult = adap.DeleteTable(ref DbConn, true, "EMPLINK", where);
                     if (!bResult)
@@ -457,9 +458,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
             else
             {
-                // Runs after the reload, which just stored the fresh table. Clearing it makes the
-                // next Add New build an empty table with one blank row.
-                this.ViewState["vEmpmerge"] = null;
+                // Runs after the reload, which just stored the fresh table. Keeping it lets the
+                // next Add New append to the remaining rows.
+                this.ViewState["vEmpmerge"] = dt;
                 MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             }
         }
@@ -661,6 +662,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
 
             item.sCompanyName = sCoName;
+            CloseDB();
 
             string fname = "LinkEmployeeRecord";
             XlsFile xls = new XlsFile(true);
@@ -716,6 +718,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.ContentType = "application/pdf";
                             Response.BinaryWrite(Stream.ToArray());
+                            Response.End();
                         }
                     }
                 }
