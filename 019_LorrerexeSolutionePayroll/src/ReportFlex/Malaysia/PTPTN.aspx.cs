@@ -59,7 +59,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlCompany_DataBind();
                 ddlPTPTNCode_DataBind();
                 rdoBtnTick();
-                ddlPTPTNCode.SelectedValue = "PTPTN";
+                if (ddlPTPTNCode.Items.FindByValue("PTPTN") != null)
+                    ddlPTPTNCode.SelectedValue = "PTPTN";
             }
         }
 
@@ -100,6 +101,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                     MsgBoxPayroll(Page, MessageIcon.Warning, "There is no record in PAYPARA1 table.");
                     return;
                 }
+                MsgBoxPayroll(Page, MessageIcon.Warning, generatedText.ToString());
+                return;
             }
 
             // Export Generate Text
