@@ -41,8 +41,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             DataTable dtmidNew = ds.Tables["dtMid"].Clone();
             DataRow[] drs2 = ds.Tables["dtMid"].Select("EMPCODE='" + EmpNo + "'");
-            // This also throws when the employee has no dtMid rows.
-            dtmidNew = drs2.CopyToDataTable();
+            // This keeps the clone when the employee has no dtMid rows.
+            if (drs2.Any()) dtmidNew = drs2.CopyToDataTable();
 
             DataTable dtYTDNew = ds.Tables["dtYTD"].Clone();
             DataTable dtBankNew = ds.Tables["dtBank"].Clone();
