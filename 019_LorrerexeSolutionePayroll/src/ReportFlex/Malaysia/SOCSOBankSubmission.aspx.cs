@@ -479,7 +479,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlEmployerBank.DataSource = EmpBanks;
                 ddlEmployerBank.DataBind();
                 
-                txtEmpBankAcc.Value = EmpBanks[0].ACCOUNT_NO;
+                txtEmpBankAcc.Value = EmpBanks.Count > 0 ? EmpBanks[0].ACCOUNT_NO : string.Empty;
             }
 
             if (ddlErBank.Items.Count == 0)
@@ -489,7 +489,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlErBank.DataSource = EmpBanks;
                 ddlErBank.DataBind();
 
-                txtOCBCDebit.Value = EmpBanks[0].ACCOUNT_NO;
+                txtOCBCDebit.Value = EmpBanks.Count > 0 ? EmpBanks[0].ACCOUNT_NO : string.Empty;
             }
         }
 
