@@ -69,6 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 string companyCode = token.SCompanyCode;
 
 
+                rptType = "Appendix";
                 DataSet DSAll = LoadData();
 
                 // Each report row produces its own PDF and database write, opening and closing the
@@ -215,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 fr.SetValue("Year", WebUtil.LoginSession.Year);
                 fr.SetValue("LoginUserId", EPayrollSession.sUserId);
                 fr.SetValue("PrintDate", DateTime.Now.ToString("dd/MM/yyyy"));
-                fr.SetValue("CompanyName", ddlCompanyAndEPF.SelectedValue.Split('|')[1].ToCharArray());
+                fr.SetValue("CompanyName", ddlCompanyAndEPF.SelectedValue.Split('|')[1].ToString());
                 fr.SetValue("EmployerNo", ddlCompanyAndEPF.SelectedValue.Split('|')[3].ToString());
 
                 fr.Run(xls);
