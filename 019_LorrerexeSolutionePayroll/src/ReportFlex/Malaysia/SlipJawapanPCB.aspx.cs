@@ -121,7 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         {
             if (Convert.ToInt16(LoginSession.Month) == 12)
             {
-                bool isSaveSuccess = false;
+                bool isSaveSuccess = true;
                 DataSet ds = LoadData();
                 string sPeriod = LoginSession.Year + "12";
                 string sCompanyCode = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode;
@@ -173,12 +173,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                                 "ELSE \r\n BEGIN \r\n INSERT INTO TEASLIP VALUES(" +
                                 "'" + dr["EMP_NO"].ToString().Trim().Replace("'", "''") + "','" + sPeriod.Replace("'", "''") + "', 'E', '','','', '" + Convert.ToString(EPayrollSession.sUserId).Replace("'", "''") + "'," +
                                 "'', " + stringBytes + " ,'','','','','') \r\n END ";
-                            isSaveSuccess = DbConn.ExecuteNonQuery(sSQL, false);
+                            isSaveSuccess &= DbConn.ExecuteNonQuery(sSQL, false);
                             base.CloseDB();
                         }
                     }
                 }
-                MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Success, "Generate Successfully.", false);
+                if (isSaveSuccess)
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Success, "Generate Successfully.", false);
+                else
+                    MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, "Generate Failed.", false);
             }
             else
             {
