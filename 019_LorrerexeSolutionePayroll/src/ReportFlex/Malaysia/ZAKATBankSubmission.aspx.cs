@@ -143,6 +143,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                         MsgBoxPayroll(this.Page, MessageIcon.Warning, "There is no record in PAYPARA1 table.");
                         return;
                     }
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Unable to generate the bank submission file.");
+                    return;
                 }
 
                 using (MemoryStream ms = new MemoryStream())
@@ -384,7 +386,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                 ddlEmployerBank.DataValueField = "ACCOUNT_NO";
                 ddlEmployerBank.DataSource = empbank;
                 ddlEmployerBank.DataBind();
-                txtEmpBankAcc.Value = empbank[0].ACCOUNT_NO;
+                if (empbank.Count > 0)
+                    txtEmpBankAcc.Value = empbank[0].ACCOUNT_NO;
             }
         }
         /// <summary>
