@@ -421,12 +421,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     {
                         // Each complete row is written as "from-to" with a trailing "#". For
                         // example, 1000 to 2000 and 2000 to 3000 become "1000-2000#2000-3000#".
-                        // The last "#" is then trimmed. This expects at least one row with both
-                        // values filled in.
+                        // The last "#" is then trimmed. With no complete row the value stays
+                        // empty.
                         matrix.AxisY.SearchParam += double.Parse(webFrom.Text.ToString()).ToString() + "-" + double.Parse(webTo.Text.ToString()).ToString().Trim() + "#";
                     }
                 }
-                matrix.AxisY.SearchParam = matrix.AxisY.SearchParam.Substring(0, matrix.AxisY.SearchParam.Length - 1);
+                matrix.AxisY.SearchParam = string.IsNullOrEmpty(matrix.AxisY.SearchParam) ? "" : matrix.AxisY.SearchParam.Substring(0, matrix.AxisY.SearchParam.Length - 1);
             }
 
             matrix.RowA.SearchParam = GetFieldbyGridIDSavetoDB(GridRow1, "itemCheckbox3");
@@ -618,7 +618,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
                 // Same "from-to#" encoding as the save path, trimmed of the final "#". Here the
                 // axis params stay quoted lists, unlike the saved "|" form.
-                strAxisY = strAxisY.Substring(0, strAxisY.Length - 1);
+                strAxisY = strAxisY.Length > 0 ? strAxisY.Substring(0, strAxisY.Length - 1) : "";
             }
 
             string strRow1 = GetFieldbyGridID(GridRow1, "itemCheckbox3");
@@ -940,7 +940,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // AxisX.SearchParam is the quoted list from GetFieldbyGridID. Removing the first and
             // last characters of each item strips the quotes, so "'A','B'" gives A and B. This
             // relies on there being no comma inside a code.
-            string[] splitArray = matrix.AxisX.SearchParam.Split(',');
+            string[] splitArray = matrix.AxisX.SearchParam.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string spilit in splitArray)
             {
                 //header
@@ -1027,7 +1027,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             //x-axis
             int ho = 2;
-            string[] splitArray = matrix.AxisX.SearchParam.Split(',');
+            string[] splitArray = matrix.AxisX.SearchParam.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string spilit in splitArray)
             {
                 //header
@@ -1111,7 +1111,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             //x-axis
             int ho = 2;
-            string[] splitArray = matrix.AxisX.SearchParam.Split(',');
+            string[] splitArray = matrix.AxisX.SearchParam.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string spilit in splitArray)
             {
                 //header
