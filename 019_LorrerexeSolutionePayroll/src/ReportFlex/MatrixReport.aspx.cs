@@ -41,6 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         protected string sLevel = string.Empty;
         protected string sFileName = string.Empty;
         protected string sUserId = string.Empty;
+        private string sLayoutFile;
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -174,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 string sFilename = sFileName;
                 if (!string.IsNullOrEmpty(sFilename))
                 {
-                    xls.Open(MapPath(sFilename));
+                    xls.Open(string.IsNullOrEmpty(sLayoutFile) ? MapPath(sFilename) : sLayoutFile);
 
                     using (FlexCelReport fr = new
                    FlexCel.Report.FlexCelReport())
@@ -267,9 +268,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         public void WriteToExcelBy0()
         {
-            // The template file itself is rewritten and saved back to disk on every request, so
-            // concurrent users with different matrix settings share one file; FlexCel later reads
-            // whatever was saved last.
+            // The template file is laid out on every request and the result is saved to a file of
+            // this request's own, so concurrent users with different matrix settings do not share
+            // one file; FlexCel later reads that file.
             string file_excelFile = Server.MapPath("../ReportFlex/" + sFileName);
             Aspose.Cells.Workbook workbook_Excel = new Aspose.Cells.Workbook();
             try
@@ -339,9 +340,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             #endregion
 
-            // Saving over the template is what makes the layout built above visible to
-            // CreateReport, which opens the same path through MapPath.
-            workbook_Excel.Save(file_excelFile);
+            // Saving the layout to this request's own file is what makes the layout built above
+            // visible to CreateReport, which opens that file.
+            SaveLayout(workbook_Excel, file_excelFile);
         }
         public void WriteToExcelBy1()
         {
@@ -404,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             #endregion
 
-            workbook_Excel.Save(file_excelFile);
+            SaveLayout(workbook_Excel, file_excelFile);
 
         }
 
@@ -471,8 +472,28 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             #endregion
 
-            workbook_Excel.Save(file_excelFile);
+            SaveLayout(workbook_Excel, file_excelFile);
 
+        }
+
+        private void SaveLayout(Aspose.Cells.Workbook workbook_Excel, string file_excelFile)
+        {
+            DeleteLayout();
+            sLayoutFile = Path.Combine(Path.GetDirectoryName(file_excelFile), Guid.NewGuid().ToString("N") + Path.GetExtension(file_excelFile));
+            workbook_Excel.Save(sLayoutFile);
+        }
+
+        private void DeleteLayout()
+        {
+            if (!string.IsNullOrEmpty(sLayoutFile) && File.Exists(sLayoutFile))
+                File.Delete(sLayoutFile);
+            sLayoutFile = null;
+        }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            DeleteLayout();
+            base.OnUnload(e);
         }
 
         private void ExportReport(ReportFormat reportFormat)
