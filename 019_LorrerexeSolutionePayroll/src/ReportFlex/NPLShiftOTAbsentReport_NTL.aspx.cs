@@ -272,10 +272,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             {
                                 fr.AddTable(ResultSet);
                                 fr.SetValue("CompanyName", GetCompanyName());
-                                // The period is re-read from the login session here, so the
-                                // heading reflects the session period, not the period chosen in
-                                // ddlPeriod.
-                                period.Value = Lorrerex.WebUtil.LoginSession.Period;
+                                // The period is taken from the one chosen in ddlPeriod, so the
+                                // heading matches the period whose data was selected.
+                                period.Value = periodlst[periodlst.Count - 1].Value;
                                 fr.SetValue("MonthAndYear", period.MonthName + " " + period.Year);
                                 fr.SetValue("Month", cycle.sMonth);
                                 fr.SetValue("Days", DateTime.Now.Day.ToString());
