@@ -366,11 +366,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
                 {
                     // When a single company is chosen, its code, description and label are taken
-                    // from the first PAYTABLE row. This requires PAYTABLE to have at least one
-                    // row.
-                    companyCode = paytableAllOption.Rows[0]["COMPANYCODE"].ToString();
-                    companyDesc = paytableAllOption.Rows[0]["COMPANYDESC"].ToString();
-                    company = paytableAllOption.Rows[0]["COMPANY"].ToString();
+                    // from the first PAYTABLE row. They stay empty when PAYTABLE has no rows.
+                    if (paytableAllOption.Rows.Count > 0)
+                    {
+                        companyCode = paytableAllOption.Rows[0]["COMPANYCODE"].ToString();
+                        companyDesc = paytableAllOption.Rows[0]["COMPANYDESC"].ToString();
+                        company = paytableAllOption.Rows[0]["COMPANY"].ToString();
+                    }
                 }
                 else
                 {
@@ -451,15 +453,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 var payTable = from r in DbConn.dbDataSet.Tables["PAYTABLE"].AsEnumerable()
                                where r.Field<string>("PAYCODE") == "GROSS WAGES"
                                select r;
-                // CopyToDataTable throws if no GROSS WAGES row exists. Likewise, Rows[0] below
-                // needs an Employee Count row, so both pay codes must be present in this mode.
-                DataTable grossWages = payTable.CopyToDataTable();
+                // When no GROSS WAGES or Employee Count row exists, an empty table is used and
+                // the averages below are left as they are.
+                DataTable grossWages = payTable.Any() ? payTable.CopyToDataTable() : DbConn.dbDataSet.Tables["PAYTABLE"].Clone();
                 var payTable2 = from r in DbConn.dbDataSet.Tables["PAYTABLE2"].AsEnumerable()
                                where r.Field<string>("PAYCODE") == "Employee Count"
                                 select r;
-                DataTable empCount = payTable2.CopyToDataTable();
+                DataTable empCount = payTable2.Any() ? payTable2.CopyToDataTable() : DbConn.dbDataSet.Tables["PAYTABLE2"].Clone();
                 foreach (DataRow row in DbConn.dbDataSet.Tables["PAYTABLE2"].Rows) {
-                    if (row["PAYCODE"].ToString() == "Average Gross Wage") {
+                    if (row["PAYCODE"].ToString() == "Average Gross Wage" && grossWages.Rows.Count > 0 && empCount.Rows.Count > 0) {
                         for (int i = 1; i < 13; i++) {
                             // An Employee Count of "0" is replaced by a divisor of 1 to avoid
                             // dividing by zero. For example, 0 employees with gross 5000 gives an
