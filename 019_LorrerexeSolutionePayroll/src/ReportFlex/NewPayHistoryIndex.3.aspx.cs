@@ -777,8 +777,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     sheetC[cMonCol, ExCol].PutValue("SUB Total");
                     // The sub-total is a plain Excel formula over the six first-block columns D to
                     // I. It depends on the first block always filling exactly six columns.
-                    sheetC[cMonCol1, ExCol].R1C1Formula = "=SUM(D13:I13)";
-                    sheetC[cMonCol2, ExCol].R1C1Formula = "=SUM(D16:I16)";
+                    sheetC[cMonCol1, ExCol].Formula = "=SUM(D13:I13)";
+                    sheetC[cMonCol2, ExCol].Formula = "=SUM(D16:I16)";
                     sheetC[cMonCol3, cCt1].PutValue("YTD Total");
                     sheetC[cMonCol3, cCt1].Style.Borders[BorderType.BottomBorder].LineStyle = CellBorderType.Thin;
                     // The YTD total for the whole range comes from the data's TAMOUNT rather than
@@ -892,7 +892,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         Month = (Month == 12) ? 1 : Month + 1;
                     }
                     sheetC[cMonCol, ExCol].PutValue("SUB Total");
-                    sheetC[cMonCol1, ExCol].R1C1Formula = "=SUM(D8:I8)";
+                    sheetC[cMonCol1, ExCol].Formula = "=SUM(D8:I8)";
                     sheetC[cMonCol2, ExCol].PutValue("<#PAYTABLE2.SAMOUNT><#if (trim(<#PAYTABLE2.PAYCODE>)=\"Employee Count\";<#format cell(General)>;)>");
                     sheetC[cMonCol3, cCt1].PutValue("YTD Total");
                     sheetC[cMonCol3, cCt1].Style.Borders[BorderType.BottomBorder].LineStyle = CellBorderType.Thin;
