@@ -304,6 +304,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             #endregion
 
             #region "Aspose"
+            if (!string.IsNullOrEmpty(sFileName))
+            {
             Aspose.Cells.Workbook AsposeWorkBook = new Aspose.Cells.Workbook();
             AsposeWorkBook.Open(Server.MapPath(sFileName));
 
@@ -358,7 +360,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
 
 
-                    if (EPayrollSession.Country == "INDONESIA" && (sPrintby != "E" && sPrintby != "DD" && sPrintby != "CD"))
+                    if (EPayrollSession.Country == "INDONESIA")
                         allCells["C11"].PutValue("JST");
                     else
                         allCells["C11"].PutValue("TAX");
@@ -384,6 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
 
             AsposeWorkBook.Save(Server.MapPath(sFileName));
+            }
             #endregion
 
             // An empty path means the print-by code has no legacy template.
