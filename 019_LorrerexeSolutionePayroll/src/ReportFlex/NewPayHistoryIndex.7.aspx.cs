@@ -944,7 +944,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             // placed right after it.
                             int columnStart = dtResult2.Columns["DIVISION"].Ordinal;
                             if (chkShowDesc.Checked == false)
-                                dtResult2.Columns["JOB GRADE"].SetOrdinal(columnStart + 1);
+                                (dtResult2.Columns["JOB GRADE"] ?? dtResult2.Columns["JOB_GRADE"]).SetOrdinal(columnStart + 1);
 
                             // For Singapore the employer CPF account column goes after the company
                             // column, one place further when descriptions take that slot. When
@@ -958,7 +958,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                                 if (chkShowDesc.Checked == false)
                                 {
-                                    dtResult2.Columns["EMPLOYER CPF AC"].SetOrdinal(companyOrdinal + 1);
+                                    (dtResult2.Columns["EMPLOYER CPF AC"] ?? dtResult2.Columns["EMPLOYER_CPF_AC"]).SetOrdinal(companyOrdinal + 1);
                                 }
                                 else
                                 {
