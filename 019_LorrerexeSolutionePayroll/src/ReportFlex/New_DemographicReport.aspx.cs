@@ -783,7 +783,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                 d17 += dr["AMT_EE"].ToString().Trim() == "" ? 0 : double.Parse(dr["AMT_EE"].ToString().Trim());
                             }
 
-                            if (double.Parse(dr["AMT_EE"].ToString().Trim()) < 0)
+                            if (dr["AMT_EE"].ToString().Trim() != "" && double.Parse(dr["AMT_EE"].ToString().Trim()) < 0)
                             {
                                 if (dr["TRANSTYPE"].ToString().Trim() == "NPL_DAY" || (dr["TRANSTYPE"].ToString().Trim() == "ALLOW" && strPayCode != "CDAC" && strPayCode != "SINDA"
                                     && strPayCode != "MOSQ" && strPayCode != "EUCF" && strPayCode != "PB" && !dr["PAYCODE"].ToString().StartsWith("BONU")))
@@ -882,7 +882,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         {
                             //Add @ Jun2020 - get Shiftworker PH Normal hours
                             if (drEmpHr.Length > 0)
-                                if (drEmpHr[0]["WK_HRS2"] != null)
+                                if (drEmpHr[0]["WK_HRS2"] != null && drEmpHr[0]["WK_HRS2"] != DBNull.Value)
                                     phtotalhrs += Convert.ToDouble(drEmpHr[0]["WK_HRS2"]);
                         }
                         else if (strPayType == "HR1")
