@@ -340,7 +340,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 string company = string.Empty, companyCode = string.Empty, companyDesc = string.Empty;
                 DataTable tbl = DbConn.dbDataSet.Tables["PAYTABLE"];
-                if (((EPayrollToken)(HttpContext.Current.Session["EPayrollToken"])).SCompanyCode != "" && ((EPayrollToken)(HttpContext.Current.Session["EPayrollToken"])).SCompanyCode != "ALL")
+                if (((EPayrollToken)(HttpContext.Current.Session["EPayrollToken"])).SCompanyCode != "" && ((EPayrollToken)(HttpContext.Current.Session["EPayrollToken"])).SCompanyCode != "ALL" && tbl.Rows.Count > 0)
                 {
                     // With a single company selected, every row is expected to carry that company,
                     // so the first row supplies the labels. This needs PAYTABLE to hold at least
@@ -438,18 +438,18 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 DbConn.dbDataSet.Tables.Add(dtPAYTABLE2);
 
                 double _TAMOUNT = 0;
-                // CopyToDataTable throws InvalidOperationException when no row matches, so the
-                // merged PAYTABLE must hold a "GROSS WAGES" row and PAYTABLE2 an "Employee Count"
-                // row. Only row 0 of each is read.
+                // CopyToDataTable throws InvalidOperationException when no row matches, so an
+                // empty copy of the table is used when there is no "GROSS WAGES" or
+                // "Employee Count" row. Only row 0 of each is read.
                 var complex = DbConn.dbDataSet.Tables["PAYTABLE"].AsEnumerable().Where(r => r.Field<string>("PAYCODE") == "GROSS WAGES");
-                DataTable firstTableSummary = complex.CopyToDataTable();
+                DataTable firstTableSummary = complex.Any() ? complex.CopyToDataTable() : DbConn.dbDataSet.Tables["PAYTABLE"].Clone();
 
                 var complex2 = DbConn.dbDataSet.Tables["PAYTABLE2"].AsEnumerable().Where(r => r.Field<string>("PAYCODE") == "Employee Count");
-                DataTable secondTableSummary = complex2.CopyToDataTable();
+                DataTable secondTableSummary = complex2.Any() ? complex2.CopyToDataTable() : DbConn.dbDataSet.Tables["PAYTABLE2"].Clone();
 
                 foreach (DataRow dr in DbConn.dbDataSet.Tables["PAYTABLE2"].Rows)
                 {
-                    if (dr["PAYCODE"].ToString() == "Average Gross Wage")
+                    if (dr["PAYCODE"].ToString() == "Average Gross Wage" && firstTableSummary.Rows.Count > 0 && secondTableSummary.Rows.Count > 0)
                     {
                         for (int ctr = 1; ctr < 13; ctr++)
                         {
