@@ -813,9 +813,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     // The formula reads Excel row 13, columns D to I, which is exactly the six
                     // top-block months when amountrowno is 12. That value holds because this
                     // branch runs only for Singapore.
-                    cells[amountrowno, intCol].R1C1Formula = "=SUM(D13:I13)";
+                    cells[amountrowno, intCol].Formula = "=SUM(D13:I13)";
                     // Excel row 16 is the second amount row (index 15) for the same six columns.
-                    cells[amount2rowno, intCol].R1C1Formula = "=SUM(D16:I16)";
+                    cells[amount2rowno, intCol].Formula = "=SUM(D16:I16)";
                     cells[ytdpayrowno, intPTCol].PutValue("YTD Total");
                     cells[ytdpayrowno, intPTCol].Style.Borders[BorderType.BottomBorder].LineStyle = CellBorderType.Thin;
                     // TAMOUNT is the whole-period total, so the second block ends with the YTD
@@ -941,7 +941,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     cells[payrowno, intCol].PutValue("SUB Total");
                     // SUM(D8:I8) covers Excel row 8, which is zero-based row 7, the non-Malaysia
                     // amount row holding the six top-block months.
-                    cells[amountrowno, intCol].R1C1Formula = "=SUM(D8:I8)";
+                    cells[amountrowno, intCol].Formula = "=SUM(D8:I8)";
                     // The second amount row's subtotal comes from SAMOUNT because it is a
                     // repeating band. The first row uses a formula.
                     cells[amount2rowno, intCol].PutValue("<#PAYTABLE2.SAMOUNT><#if (trim(<#PAYTABLE2.PAYCODE>)=\"Employee Count\";<#format cell(General)>;)>");
