@@ -524,13 +524,21 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }
 
             //save and close
-            wb.Save(MapPath(filepath));
+            string tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+            wb.Save(tempPath);
 
-            // The template was already opened and saved above with this path, so this check only
+            // The template was already opened above with this path, so this check only
             // guards the FlexCel step.
             if (!string.IsNullOrEmpty(filepath))
             {
-                Result.Open(MapPath(filepath));
+                try
+                {
+                    Result.Open(tempPath);
+                }
+                finally
+                {
+                    File.Delete(tempPath);
+                }
                 using (FlexCelReport report = new FlexCelReport())
                 {
                     // A null data set makes the method return null, which ExportReport treats as
