@@ -292,11 +292,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             // while enumerating the live collection throws.
                             foreach (DataRow r in dtAll.AsEnumerable().ToList()) // need to materialize query
                             {
-                                if (dtAll.Columns.Contains("YTD Employee Count"))
+                                if (dtAll.Columns.Contains("YTD_Employee Count_(Employee Count)"))
                                 {
                                     // double.Parse throws on an empty or DBNull value. The YTD
                                     // count is assumed to be filled on every row.
-                                    if (double.Parse(r["YTD Employee Count"].ToString()) == 0)
+                                    if (double.Parse(r["YTD_Employee Count_(Employee Count)"].ToString()) == 0)
                                         dtAll.Rows.Remove(r);
                                 }
 
@@ -781,6 +781,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             "OCCUPATION_CODE",
                             "OCCUPATION_DESCRIPTION"
                         };
+                        if ((EPayrollSession.Country == "MALAYSIA" || EPayrollSession.Country == "INDONESIA"))
+                            notUpdateCol.AddRange(new string[] {
+                            "EARNED CPF ORDINARY WAGES",
+                            "EARNED CPF WAGES (OW + AW)"
+                        });
 
                         // No connection is passed in this branch, unlike the employee branch.
                         dtTranspose = adpPayhis.GenerateTransposedTable(paytableN, "Results", sheet, notUpdateCol,
