@@ -77,6 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                 FlexReportAdapter adp = new FlexReportAdapter();
                 FlexReportProfileItem item = new FlexReportProfileItem();
+                bool bAllUploaded = true;
                 for (int i = 0; i < dtEmp.Rows.Count; i++)
                 {
                     try
@@ -127,10 +128,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             }
                         }
                     }
-                    catch (Exception Ex) { }
+                    catch (Exception Ex) { bAllUploaded = false; }
                 }
 
-                Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS successfully!')</script>");
+                if (bAllUploaded)
+                    Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS successfully!')</script>");
+                else
+                    Page.ClientScript.RegisterStartupScript(GetType(), "Script", "<script>alert('Update to IRAS failed for one or more employees.')</script>");
             }          
         }
 
@@ -140,6 +144,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (Convert.ToInt16(LoginSession.Month) == 12)
             {
                 bool flag = false;
+                bool bAllSaved = true;
                 // The period key is the login year with "12" appended, for example "2024" becomes
                 // "202412".
                 string sPeriod = LoginSession.Year + "12";
@@ -276,9 +281,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                        sEmpNoSql + "','" +
                                        sPeriodSql + "', 'E', '','','', '" + sUserIdSql + "','', '' ,'','','',''," + uploadData + ")" +
                                        " END ";
-                                        // flag is overwritten for every employee; the success
-                                        // message below does not depend on it.
+                                        // flag is overwritten for every employee; any failure is
+                                        // kept in bAllSaved for the message below.
                                         flag = DbConn.ExecuteNonQuery(SQLStatement, false);
+                                        if (!flag) bAllSaved = false;
 
                                         CloseDB();
                                     }
@@ -287,7 +293,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         }
                     }
 
-                    MsgBoxPayroll(Page, MessageIcon.Success, "Generate Successfully.");
+                    if (bAllSaved)
+                        MsgBoxPayroll(Page, MessageIcon.Success, "Generate Successfully.");
+                    else
+                        MsgBoxPayroll(Page, MessageIcon.Info, "Generate failed for one or more employees.");
                 }
             }
             else
@@ -487,13 +496,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             }//End If
 
             //Save ExcelFile
-            wb.Save(MapPath(sFileName));
+            string sWorkFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(sFileName));
+            wb.Save(sWorkFile);
 
-            // The edited workbook is saved over the template file before FlexCel opens it, so the
+            // The edited workbook is saved to a separate working copy before FlexCel opens it, so the
             // Aspose changes above are what the report runs on.
             if (!string.IsNullOrEmpty(sFileName))
             {
-                xls.Open(MapPath(sFileName));
+                try { xls.Open(sWorkFile); }
+                finally { File.Delete(sWorkFile); }
 
 
                 using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
