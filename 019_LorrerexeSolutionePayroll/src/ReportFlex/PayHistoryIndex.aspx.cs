@@ -202,6 +202,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             string sFullFilename = "";
             if (Session["payHistory_" + sUserId] != null)
                 sFullFilename = Session["payHistory_" + sUserId].ToString();
+            if (string.IsNullOrEmpty(sFullFilename))
+            {
+                MsgBoxPayroll(Page, MessageIcon.Info, "No Data.", false, null);
+                return;
+            }
 
             // The file is read fully into memory before it is deleted, so each generated file can
             // be downloaded only once; a second click finds no file and ReadAllBytes throws.
