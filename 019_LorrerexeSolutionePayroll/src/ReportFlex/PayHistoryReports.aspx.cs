@@ -77,6 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         public int iPeriod = 0;
         protected string sExportFlag = "0";
         private string Method = string.Empty;
+        internal static readonly object DynamicTemplateLock = new object();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -792,9 +793,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             XlsFile xls = new XlsFile(true);
 
             // Customize xls Format
-            WriteToExcel(dsPaySumm, sPrintBy, sPeriodFrom, sPeriodTo);
+            lock (DynamicTemplateLock)
+            {
+                WriteToExcel(dsPaySumm, sPrintBy, sPeriodFrom, sPeriodTo);
 
-            xls.Open(MapPath(FilePath));
+                xls.Open(MapPath(FilePath));
+            }
             using (FlexCelReport fr = new FlexCelReport())
             {
                 if (dsPaySumm != null)
