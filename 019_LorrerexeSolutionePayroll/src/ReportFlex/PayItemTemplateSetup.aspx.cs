@@ -23,13 +23,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         private string PayItem = string.Empty;
         /// <summary>
-        /// Static fields hold one value for the whole application, not one per page instance. This
+        /// The old values are kept in ViewState, one copy per page instance. This
         /// is what lets the values set in gvTDetail_RowEditing still be read in
         /// gvTDetail_RowUpdating on a later postback.
         /// </summary>
         private static String OrderID = string.Empty;
-        private static string oldFieldID = "";
-        private static string oldPayItem = "";
+        private string oldFieldID { get { return (string)ViewState["oldFieldID"] ?? ""; } set { ViewState["oldFieldID"] = value; } }
+        private string oldPayItem { get { return (string)ViewState["oldPayItem"] ?? ""; } set { ViewState["oldPayItem"] = value; } }
 
         private CostCentreTemplateMappingAdapter CstTemplateMappingAdapter;
 
@@ -123,7 +123,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 // description box is looked up in cell 4, so moving columns in the markup breaks
                 // this.
                 TextBox txtDescription = ((GridViewRow)((DropDownList)sender).Parent.Parent).Cells[4].FindControl("txtDescription") as TextBox;
-                txtDescription.Text = ((DropDownList)sender).SelectedValue.Trim();
+                foreach (DataRow r in TempTable.Rows)
+                {
+                    if (r["PAYITEM"].ToString().Trim() == PayItem)
+                    {
+                        txtDescription.Text = r["DESCRIPTION"].ToString().Trim();
+                        break;
+                    }
+                }
             }
         }
         #endregion
