@@ -415,7 +415,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 DataSet ds = ReportBAL.LoadPayJournalReport(reportUtil, query, accesstoken);
 
                 // When the journal query returns null, the template is never opened and no tables
-                // are added. fr.Run then runs against the empty workbook created above.
+                // are added. fr.Run then runs against a new blank workbook.
                 if (ds != null)
                 {
                     DataTable dtHearder = dsHeader.Tables["Header"].Copy();
@@ -424,6 +424,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                     xls.Open(MapPath(FileName));
                     fr.AddTable(ds);
+                }
+                else
+                {
+                    xls.NewFile(1);
                 }
 
                 fr.SetValue("CompanyName", GetCompanyName());
