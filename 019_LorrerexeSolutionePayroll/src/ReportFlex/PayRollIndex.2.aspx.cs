@@ -917,7 +917,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (Session["ReportFormat"].ToString().Trim() == "L" && Session["ReportType"].ToString().Trim() == "S")
                 xls.AutofitRowsOnWorkbook(true, true, Single.Parse("1"));
             else
-                xls.AutofitRowsOnWorkbook(true, true, Single.Parse("1.2"));
+                xls.AutofitRowsOnWorkbook(true, true, Single.Parse("1.2", System.Globalization.CultureInfo.InvariantCulture));
         }
         #endregion
 
