@@ -22,6 +22,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 {
     public partial class PayRollIndex : EPayrollBasePage
     {
+        private static readonly object templateFileLock = new object();
+
         #region Excel Report
 
         /// <summary>
@@ -101,6 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 return null;
             }
             else // Generate Excel Report Flexcel
+            lock (templateFileLock)
             {
                 Workbook workbook;
                 Cells cells;
