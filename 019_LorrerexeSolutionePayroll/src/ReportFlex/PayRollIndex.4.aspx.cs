@@ -161,7 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 param2.Add("Code1", "EMPSERV." + strGroupBy2);
             }
-            param2.Add("CodeType1", strGroupBy1Type);
+            param2.Add("CodeType1", strGroupBy1 == string.Empty ? strGroupBy2Type : strGroupBy1Type);
             param2.Add("IsEncrypt", EPayrollSession.IsEncrypt);
             param2.Add("IncludePayItem", profileitem.isNonPayrollItem);
 
