@@ -374,8 +374,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 //SSP-1783 END
 
 
-                parameters3.Add("GB1", "EMPSERV." + strGroupBy1.Replace("COSTCENTER", "COST_CENTRE"));
-                parameters3.Add("CodeType1", strGB1);
+                parameters3.Add("GB1", "EMPSERV." + strGroupBy2.Replace("COSTCENTER", "COST_CENTRE"));
+                parameters3.Add("CodeType1", strGB2);
                 if (!DbConn.ExecuteStoredProcedure("New_PayrollReport_Portrait_GetPayTable_GB1", "PAYTABLE", parameters3)) throw new Exception(DbConn.ErrMsg);
                 if (EPayrollSession.Country != "MALAYSIA") parameters3.Remove("@IsZeroPayStaff");
                 if (!adpPayRoll.OpenEmpCountbyPeriod(ref DbConn, false, p, "EMPCOUNT")) throw new Exception(DbConn.ErrMsg);
