@@ -503,7 +503,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 htGroupIncZeroPay.Add("@XQuery", ReportEngine.XQuery());
                 htGroupIncZeroPay.Add("@UQuery", UQuery);
                 htGroupIncZeroPay.Add("Cycle", strCycle);
-                htGroupIncZeroPay.Add("CodeType1", strGB1);
+                htGroupIncZeroPay.Add("CodeType1", strGroupBy1 != string.Empty ? strGB1 : strGB2);
                 if (strGroupBy1 != string.Empty)
                 {
                     htGroupIncZeroPay.Add("Code1", "EMPSERV." + strGroupBy1);
@@ -540,7 +540,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 {
                     htGroupParam.Add("Code1", "EMPSERV." + strGroupBy2);
                 }
-                htGroupParam.Add("CodeType1", strGB1);
+                htGroupParam.Add("CodeType1", strGroupBy1 != string.Empty ? strGB1 : strGB2);
                 htGroupParam.Add("IsEncrypt", EPayrollSession.IsEncrypt);
                 htGroupParam.Add("IncludePayItem", payProfileItem.isNonPayrollItem);
 
