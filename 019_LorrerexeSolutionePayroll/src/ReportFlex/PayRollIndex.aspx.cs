@@ -557,13 +557,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             strGroupBy2 = ddlGroupby2.SelectedItem.Value.ToString().Trim() == "COSTCENTRE" ? "COSTCENTER" : ddlGroupby2.SelectedItem.Value.ToString().Trim();
             Session["strGroupBy2"] = strGroupBy2;
 
-            // When only the second grouping is chosen it is promoted to the first, but the session
-            // keeps the earlier strGroupBy1 value, which is blank. Only strGroupBy2 in the session
-            // is cleared, so report code reading the session sees no grouping, while the queries
-            // built below in this method use the promoted value.
+            // When only the second grouping is chosen it is promoted to the first, both here and
+            // in the session, and the second grouping is cleared, so report code reading the
+            // session and the queries built below in this method use the same value.
             if (strGroupBy1.Trim() == "" && strGroupBy2.Trim() != "")
             {
                 strGroupBy1 = strGroupBy2;
+                Session["strGroupBy1"] = strGroupBy1;
                 strGroupBy2 = "";
                 Session["strGroupBy2"] = "";
             }
