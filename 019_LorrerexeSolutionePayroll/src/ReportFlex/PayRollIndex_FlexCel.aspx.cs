@@ -187,6 +187,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             else
             {
                 Param2.Add("Code1", "EMPSERV." + strGroupBy2);
+                strCodeType1 = strCodeType2;
             }
             Param2.Add("CodeType1", strCodeType1);
             Param2.Add("IsEncrypt", EPayrollSession.IsEncrypt);
