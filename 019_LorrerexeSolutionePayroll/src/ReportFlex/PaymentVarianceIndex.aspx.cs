@@ -1077,9 +1077,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
 
                 #region Formula Variable Assignment
-                // The restyled template is saved over the file on disk, so every later request
-                // starts from the last run's styling. FlexCel then reopens it from that path.
-                book.Save(MapPath(path));
+                // The restyled template is saved to a temporary file for this request only, and
+                // FlexCel opens it from there.
 
                 if (!String.IsNullOrEmpty(path))
                 {
@@ -1088,7 +1087,18 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     // When the data has no transactions, the matching NoData template is opened
                     // instead. A null DataSet, meaning a message was already shown, returns null.
                     if (dsData != null && dsData.Tables["TRXTABLE"].Rows.Count != 0)
-                        Result.Open(MapPath(path));
+                    {
+                        string tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(path));
+                        book.Save(tempPath);
+                        try
+                        {
+                            Result.Open(tempPath);
+                        }
+                        finally
+                        {
+                            File.Delete(tempPath);
+                        }
+                    }
                     else if (dsData != null && dsData.Tables["TRXTABLE"].Rows.Count == 0)
                         Result.Open(MapPath(FilePathNoRecord));
                     else
@@ -1853,11 +1863,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     {
                         foreach (DataRow dr in dt1.Rows)
                         {
-                            // A DBNull value is not caught by ??, so Convert.ToDecimal(DBNull)
-                            // would throw here. Only a null reference falls back to 0.
-                            amount1 += Convert.ToDecimal(dr[amount1col] ?? 0);
-                            amount2 += Convert.ToDecimal(dr[amount2col] ?? 0);
-                            variance += Convert.ToDecimal(dr[variancecol] ?? 0);
+                            // A DBNull value counts as 0.
+                            amount1 += dr.IsNull(amount1col) ? 0 : Convert.ToDecimal(dr[amount1col]);
+                            amount2 += dr.IsNull(amount2col) ? 0 : Convert.ToDecimal(dr[amount2col]);
+                            variance += dr.IsNull(variancecol) ? 0 : Convert.ToDecimal(dr[variancecol]);
                             sum++;
                         }
                     }
