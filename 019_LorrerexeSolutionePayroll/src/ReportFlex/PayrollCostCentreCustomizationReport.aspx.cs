@@ -476,19 +476,26 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             CompanyID = txtCompanyID.Text.Trim();
 
             OpenDB();
-            // The adapter receives the period, cycles, employee range and company filter that
-            // GetValue prepared, so GetValue must run first.
-            MasterDs = CstTemplateMappingAdapter.GetPayrollCostCentreCustomizationReport(CompanyID, paymentDate, period, cycleObj, reportUtil, ref DbConn);
+            try
+            {
+                // The adapter receives the period, cycles, employee range and company filter that
+                // GetValue prepared, so GetValue must run first.
+                MasterDs = CstTemplateMappingAdapter.GetPayrollCostCentreCustomizationReport(CompanyID, paymentDate, period, cycleObj, reportUtil, ref DbConn);
 
-            // Any error text left on the connection discards the result and returns null.
-            if (DbConn.ErrMsg != string.Empty)
-            {
-                MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
-                return null;
+                // Any error text left on the connection discards the result and returns null.
+                if (DbConn.ErrMsg != string.Empty)
+                {
+                    MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                    return null;
+                }
+                else
+                {
+                    return MasterDs;
+                }
             }
-            else
+            finally
             {
-                return MasterDs;
+                CloseDB();
             }
         }
         #endregion
