@@ -55,6 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         protected string sPageFlag = string.Empty; // 0 = empty 1 = "P"
         protected string sCompanyBrake = string.Empty;
+        private string sWorkFile = string.Empty;
 
         public enum ReportFormat
         {
@@ -103,6 +104,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
                 else
                 {
+                    Session["xls"] = CreateReport();
                     ExportReport(PayrollReport.ReportFormat.PDF);
                 }
             }
@@ -542,7 +544,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
 
 
-                workBook.Save(MapPath(strFilename));
+                sWorkFile = Path.Combine(Path.GetDirectoryName(MapPath(strFilename)), Guid.NewGuid().ToString("N") + ".xls");
+                workBook.Save(sWorkFile);
 
                 #endregion
 
@@ -554,7 +557,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         {
                             PutPaging(Session["ReportFormat"].ToString(), strFilename, sPageFlag, sCompanyBrake);
                             //Open the Excel file
-                            xls.Open(MapPath(strFilename));
+                            xls.Open(sWorkFile);
+                            File.Delete(sWorkFile);
                             fr.AddTable(ds);
                             //General Setting
                             fr.SetValue("CompanyName", GetCompanyName());
@@ -615,6 +619,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         }
                         else
                         {
+                            File.Delete(sWorkFile);
                             MsgBox.ErrPrompt(this, adpPayRoll.ErrMsg);
                             return null;
                         }
@@ -708,9 +713,13 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 colGB = 0;
             }
 
+            // A template no branch names (the landscape summaries, named without a version) gets no marker.
+            if (rowGB == 0)
+                return;
+
             //Open an existing workbook with at least one worksheet
             Workbook workBook = new Workbook();
-            workBook.Open(MapPath(sExcelPath));
+            workBook.Open(sWorkFile);
             Worksheets worksheets = workBook.Worksheets;
             Worksheet workSheet = worksheets[0];
             Cells cell = workSheet.Cells;
@@ -756,7 +765,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
             }
 
-            workBook.Save(MapPath(sExcelPath));
+            workBook.Save(sWorkFile);
 
             KillProcess("Excel");
 
