@@ -43,6 +43,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         #region Return Report
         #region Create Report
 
+        private static readonly object TemplateLock = new object();
+
         /// <summary>
         /// Call all the function and create excel
         /// </summary>
@@ -63,14 +65,20 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         // Runs before xls.Open below so FlexCel reads the template with the tags
                         // and named ranges just written by Aspose. Reversing the two steps would
                         // run the report against the previous layout.
-                        WriteExcel(filename, ds);
+                        // The template file is shared, so writing and reading it happen together
+                        // under one lock. The path is the same one WriteExcel saved to, so the
+                        // template opened here already holds the bands built for this request's
+                        // grouping and format.
+                        lock (TemplateLock)
+                        {
+                            WriteExcel(filename, ds);
+
+                            if (ds != null)
+                                xls.Open(MapPath(filename));
+                        }
 
                         if (ds != null)
                         {
-                            // The path is the same one WriteExcel saved to, so the template opened
-                            // here already holds the bands built for this request's grouping and
-                            // format.
-                            xls.Open(MapPath(filename));
 
                             companyBAL = new CompanyBALClient();
 
@@ -591,9 +599,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             #region Title
 
-            // This is one row starting at column 1, and FlexCel repeats it once per Header column.
+            // This is one row starting at column 0, and FlexCel repeats it once per Header column.
             // Index 5 is the sixth Excel row, the same row given height 28 below.
-            _range = sheet1.Cells.CreateRange(row_start, 1, 1, ds.Tables["Header"].Columns.Count);
+            _range = sheet1.Cells.CreateRange(row_start, 0, 1, ds.Tables["Header"].Columns.Count);
             _range.Name = "__Header__";
 
             for (int c = 0; c < ds.Tables["Header"].Columns.Count; c++)
@@ -1939,9 +1947,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             }
                         }
 
-                        // Takes the report id from the second title, so saving needs at least two
-                        // titles. With fewer, the index throws and the catch shows its message.
-                        obj.REPORTID = Title[1].REPORTID;
+                        // Takes the report id from the first title, so saving needs at least one
+                        // title. With none, the index throws and the catch shows its message.
+                        obj.REPORTID = Title[0].REPORTID;
                         listObj2.Add(obj);
                     }
                 }
