@@ -28,6 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
     public partial class Payroll_Customize_Computation_Report : EPayrollBasePage
     {
         private int intVal = 0;
+        private static readonly object templateLock = new object();
 
         //Report Format
         public enum ReportFormat
@@ -273,8 +274,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 if (!string.IsNullOrEmpty(fileName))
                 {
                     DataSet data = new DataSet();
-                    data = LoadData(fileName);
-                    xls.Open(MapPath(fileName));
+                    lock (templateLock)
+                    {
+                        data = LoadData(fileName);
+                        xls.Open(MapPath(fileName));
+                    }
 
                     using (FlexCel.Report.FlexCelReport flexReport = new FlexCel.Report.FlexCelReport())
                     {
@@ -447,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     Cells[47, 0].PutValue("", true);
 
 
-                for (int i = 1; i <= 25; i++)
+                for (int i = 1; i <= Math.Max(25, Cells.MaxColumn); i++)
                 {
                     Cells[29, i].PutValue("");
                     Cells[31, i].PutValue("");
