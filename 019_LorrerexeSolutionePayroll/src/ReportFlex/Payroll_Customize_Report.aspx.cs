@@ -272,6 +272,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         private FlexCel.Core.ExcelFile CreateReport()
         {
+            string _workFile = null;
             try
             {
                 FlexCel.XlsAdapter.XlsFile xls = new XlsFile(true);
@@ -285,16 +286,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 string _destPath = Server.MapPath("Template");
 
                 // uploaded template replaces the default one
+                string _srcPath = Server.MapPath(_filePath);
                 if (File.Exists(_xlsFilePath))
                 {
-                    // The local copy is deleted first because File.Copy without overwrite throws
-                    // if the destination exists.
-                    if (File.Exists(Server.MapPath(_filePath)))
-                        File.Delete(Server.MapPath(_filePath));
-                    _destPath = Path.Combine(_destPath, Path.GetFileName(_xlsFilePath));
-                    File.Copy(_xlsFilePath, _destPath);
-
+                    _srcPath = _xlsFilePath;
                 }
+                // Each request works on its own copy of the template in the Template folder.
+                _filePath = "Template/PayrollCustomizeReport_" + Guid.NewGuid().ToString("N") + ".xls";
+                _workFile = Path.Combine(_destPath, Path.GetFileName(_filePath));
+                File.Copy(_srcPath, _workFile);
 
                 DataSet dsMain = new DataSet();
                 dsMain = this.LoadData();
@@ -360,6 +360,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                     MsgBox.ErrPrompt(Page, ex.Message);
                     return null;
                 }
+            }
+            finally
+            {
+                if (_workFile != null && File.Exists(_workFile))
+                    File.Delete(_workFile);
             }
         }
 
