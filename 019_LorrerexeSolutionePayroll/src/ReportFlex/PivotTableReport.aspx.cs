@@ -502,12 +502,18 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             // Errors are read from DbConn.ErrMsg rather than from the returned bool, and are
             // raised so that CreateReport's catch shows them.
             if (!string.IsNullOrEmpty(DbConn.ErrMsg))
+            {
+                CloseDB();
                 throw new Exception(DbConn.ErrMsg);
+            }
             BaseAdapter Base_Obj = new BaseAdapter();
             string pivot_prefit_decimal = Base_Obj.LoadSetupParam("pivot_prefit_decimal", "ePayroll");
             iBln = adpPivot.OpenTemplateTable_New(ref DbConn, false, ppItem, sPayHisPermanent, pivot_prefit_decimal);
             if (!string.IsNullOrEmpty(DbConn.ErrMsg))
+            {
+                CloseDB();
                 throw new Exception(DbConn.ErrMsg);
+            }
 
             #endregion
 
@@ -528,6 +534,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 CloseDB();
                 #endregion
             }
+            else
+                CloseDB();
 
             #region Mask IC Number
             string strNRIC = string.Empty;
