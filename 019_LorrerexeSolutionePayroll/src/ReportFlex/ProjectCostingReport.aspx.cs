@@ -179,17 +179,24 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                 }
 
-                // Overwrites the shared template on disk with this request's number formats, so
-                // the next run of either print option starts from the styles saved here, not the
-                // original ones.
-                wb.Save(MapPath(sGenerateFilename));
+                // Saves this request's number formats to its own temporary copy, so the shared
+                // template on disk keeps its original styles.
+                string sReportFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+                wb.Save(sReportFile);
  
 
                 // GetGenerateFilename always returns a non-empty path, so this branch is always
                 // taken.
                 if (sGenerateFilename != string.Empty)
                 {
-                    xls.Open(MapPath(sGenerateFilename));
+                    try
+                    {
+                        xls.Open(sReportFile);
+                    }
+                    finally
+                    {
+                        File.Delete(sReportFile);
+                    }
                     using (FlexCelReport fr = new FlexCelReport())
                     {
                         DataSet dtSet = new DataSet();
