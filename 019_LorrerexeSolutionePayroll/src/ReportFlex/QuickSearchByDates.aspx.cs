@@ -22,6 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
     {
         private CompanyBALClient companyBAL;
         private Lorrerex.eSolution.ePayroll.EmployeeService.EmployeeBALClient employeeBAL;
+        private string generatedFilePath;
 
 
         protected void Page_Load(object sender, EventArgs e)
@@ -73,7 +74,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 wkCells[iIncoFieldNo, j].Style.Number = 15;
             }
             ////保存文件
-            wkbook.Save(strFilePath);
+            generatedFilePath = Server.MapPath("../ReportFlex/Template/QuickSearchbyDates_" + Guid.NewGuid().ToString("N") + ".xls");
+            wkbook.Save(generatedFilePath);
             #endregion
 
 
@@ -93,7 +95,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         private string GetGenerateFilename()
         {
-            return (@"Template/QuickSearchbyDates.xls");
+            return generatedFilePath;
+        }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            base.OnUnload(e);
+            if (!string.IsNullOrEmpty(generatedFilePath) && File.Exists(generatedFilePath))
+                File.Delete(generatedFilePath);
         }
 
         private ExcelFile CreateReport()
@@ -104,7 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 string name = GetGenerateFilename();
                 if (!string.IsNullOrEmpty(name))
                 {
-                    xls.Open(Page.MapPath(name));
+                    xls.Open(name);
                     using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
                     {
                         System.Data.DataSet Dt = new System.Data.DataSet();
