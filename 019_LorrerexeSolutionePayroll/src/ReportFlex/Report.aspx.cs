@@ -377,6 +377,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 }
                 DbConn.dbDataSet.Tables["EMPTABLE"].AcceptChanges();
 
+                if (EPayrollSession.Country != "MALAYSIA")
+                    reportParamPortrait.Add("@IsZeroPayStaff", chkExcludeZero.Checked.ToString());
+
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetPayTable", "CASHTYPE", reportParamPortrait)) throw new Exception(DbConn.ErrMsg);
 
                 if (EPayrollSession.Customize_Company.ToUpper() == "YKGW")
@@ -418,6 +421,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 reportParamPortrait.Add("GB1", "EMPSERV." + strGroupBy2.Replace("COSTCENTER", "COST_CENTRE"));
                 reportParamPortrait.Add("CodeType1", codeType2);
                 if (!DbConn.ExecuteStoredProcedure("PayrollReport_Portrait_GetPayTable_GB1", "PAYTABLE", reportParamPortrait)) throw new Exception(DbConn.ErrMsg);
+
+                if (EPayrollSession.Country != "MALAYSIA")
+                    reportParamPortrait.Remove("@IsZeroPayStaff");
 
                 if (!adpPayRoll.OpenEmpCountbyPeriod(ref DbConn, false, item, "EMPCOUNT")) throw new Exception(DbConn.ErrMsg);
                 if (!adpPayRoll.OpenEmpCountbyGB1(ref DbConn, false, item, "EMPCOUNTGB1")) throw new Exception(DbConn.ErrMsg);
