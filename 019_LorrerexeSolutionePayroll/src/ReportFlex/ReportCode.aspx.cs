@@ -92,6 +92,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             itemReportWriter.SortField = ViewState["SortField"].ToString();
             itemReportWriter.SortDirect = ViewState["SortDirect"].ToString();
+            itemReportWriter.sCountryCode = sCountryCode;
 
             EmployeeColumnBindBySorting(itemReportWriter);
         }
