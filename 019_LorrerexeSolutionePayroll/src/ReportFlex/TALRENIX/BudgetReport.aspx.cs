@@ -190,7 +190,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             if (query == "Y")
                 query = " AND EMPLOYEE.EMP_NO = '' ";
             else if (query == "Q")
+            {
                 query = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sWQuery + ") ";
+                sWQuery = "";
+            }
             else if (query == "N")
                 query = "";
 
