@@ -337,7 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 
                     #region Match Col Index For Specified Header For Level 5~6
                     //4. Loop Level 5 ~ Level6 to Get the Column Index For Specified Header
-                    for (int iCol = 1; iCol < xls.ColCount; iCol++)
+                    for (int iCol = 1; iCol <= xls.ColCount; iCol++)
                     {
                         // Scans row 6 to learn each grade's column from the headers just written,
                         // instead of tracking the columns while writing them.
@@ -429,7 +429,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                     // Adds the totals row directly under the last data row. The scan stops at the
                     // first empty cell in row 7. Example: data in rows 7 to 9 puts "=SUM(B7:B9)"
                     // in B10.
-                    for (int iCol = 2; iCol < xls.ColCount; iCol++)
+                    for (int iCol = 2; iCol <= xls.ColCount; iCol++)
                     {
                         string result1 = (xls.GetCellValue(7, iCol))?.ToString().Trim() ?? string.Empty;
                         if (!string.IsNullOrEmpty(result1))
@@ -547,7 +547,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                             fr.SetValue("MONTHS", DateTime.Now.Month.ToString());
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString());
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString());
-                            fr.SetValue("PERIOD", LoginSession.Period);
+                            fr.SetValue("PERIOD", ddlPeriod.SelectedValue.ToString().Trim());
                             fr.SetValue("USERID", sUserId);
                             fr.Run(xls);
 
