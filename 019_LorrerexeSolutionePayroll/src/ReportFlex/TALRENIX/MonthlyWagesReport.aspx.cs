@@ -257,7 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                             xls.SetCellValue(RowE, 5, project.New_DailyRate.ToDouble());
 
                             xls.SetCellValue(RowD, 6, project.Old_Basic.ToDouble());
-                            xls.SetCellValue(RowE, 7, project.Old_DailyRate.ToDouble());
+                            xls.SetCellValue(RowE, 6, project.Old_DailyRate.ToDouble());
 
                             xls.SetCellValue(RowD, 7, project.OTC.ToDouble());
                             xls.SetCellValue(RowD, 8, project.OT15C_Rate.ToDouble());
@@ -455,7 +455,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                             fr.SetValue("MONTHS", DateTime.Now.Month.ToString());
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString());
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString());
-                            fr.SetValue("PERIOD", Lorrerex.WebUtil.LoginSession.Period);
+                            fr.SetValue("PERIOD", this.ddlPeriod.SelectedValue.ToString().Trim());
                             fr.SetValue("USERID", sUserId);
                             fr.Run(xls);
                             return xls;
