@@ -279,7 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
 
                     // Reads row 5 back to map each levy type name to its column. Add throws if the
                     // same type text appears in two header cells.
-                    for (int i = 1; i < xls.ColCount; i++)
+                    for (int i = 1; i <= xls.ColCount; i++)
                     {
                         var sCellVal = (xls.GetCellValue(5, i)== null? string.Empty : xls.GetCellValue(5, i))?.ToString().Trim() ?? string.Empty;
                         foreach (var sMatchVal in sLevyTypes)
