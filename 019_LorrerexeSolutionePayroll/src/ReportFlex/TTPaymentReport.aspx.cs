@@ -74,9 +74,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             BankBAL = new BankService.BankBALClient();
             accesstoken = GetAccessToken();
             periodObj = new Period();
-            // The period used for the query always comes from the login session, not from
-            // ddlPeriod. ddlPeriod is only bound and pre-selected here.
+            // The period used for the query comes from the login session on first load and from
+            // ddlPeriod on postback. ddlPeriod is bound and pre-selected here.
             periodObj.Value = LoginSession.Period;
+            if (Page.IsPostBack && !String.IsNullOrEmpty(ddlPeriod.SelectedValue))
+                periodObj.Value = ddlPeriod.SelectedValue.Trim();
             SelectedCountry = EPayrollSession.Country.ToString().Trim();
             if (!Page.IsPostBack)
             {
@@ -299,8 +301,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             fr.AddTable(oTREmployeeList);
 
                             fr.SetValue("CompanyName", GetCompanyName());
-                            // The header month and year come from the login period, whatever
-                            // period is chosen in the dropdown.
+                            // The header month and year come from the period chosen in the
+                            // dropdown.
                             fr.SetValue("MonthAndYear", periodObj.MonthName + " " +periodObj.Year);
                             fr.SetValue("Month", strMonth);
                             fr.SetValue("Query", SQuaryCode);
@@ -346,8 +348,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         private DataSet LoadData()
         {
             DataSet dsSettlement = new DataSet();
-            // The bank is the dropdown value read in Page_Load, and the period is always the login
-            // period. The cycle selection is not passed to this call.
+            // The bank and the period are the dropdown values read in Page_Load. The cycle
+            // selection is not passed to this call.
             dsSettlement = BankBAL.LoadSettlement(accesstoken,SelectedBank, periodObj, SelectedCountry);
             return dsSettlement;
         }
