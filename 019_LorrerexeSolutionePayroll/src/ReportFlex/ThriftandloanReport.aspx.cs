@@ -38,6 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         string strMonth = string.Empty;
         protected string strCycle = string.Empty;
         AccessToken accesstoken;
+        private static readonly object TemplateLock = new object();
 
         /// <summary>
         /// One cookie holds all saved choices as subkeys. It is appended to the response on every
@@ -584,11 +585,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         // WriteExcel rewrites the template on disk, so it must run before xls.Open
                         // below; otherwise FlexCel would read the layout left by the previous
                         // request.
-                        WriteExcel(filetemplate);
+                        lock (TemplateLock)
+                        {
+                            WriteExcel(filetemplate);
+                            if (ds != null)
+                                xls.Open(Server.MapPath(filetemplate));
+                        }
 
                         if (ds != null)
                         {
-                            xls.Open(Server.MapPath(filetemplate));
                             companyBAL = new CompanyBALClient();
 
                             fr.AddTable(ds);
