@@ -162,11 +162,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             fr.SetValue("PeriodTo", Session["PeriodTo"].ToString());
                             fr.SetValue("UserId", Session["UserId"].ToString());
 
-                            // Sets the EmpNo label only when both bounds are blank or both are
-                            // filled. With just one bound given, EmpNo is never set.
+                            // Sets the EmpNo label to the range when both bounds are filled,
+                            // otherwise to ALL, as the data is only filtered by a full range.
                             if ((sGroupby1 == "") && (sGroupby2 == ""))
                             {
-                                if ((Session["EmpNoFrom"].ToString().Trim() == "" ) && (Session["EmpNoTo"].ToString().Trim() == ""))
+                                if ((Session["EmpNoFrom"].ToString().Trim() == "" ) || (Session["EmpNoTo"].ToString().Trim() == ""))
                                 {
                                    fr.SetValue("EmpNo", "ALL");
                                 }
