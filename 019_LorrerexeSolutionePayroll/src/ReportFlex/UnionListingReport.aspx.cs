@@ -42,6 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
         private CodeBALClient codeBAL;
         private ReportBALClient ReportBAL;
         private AccessToken accesstoken;
+        private static readonly object templateLock = new object();
         #endregion
 
         #region Properties
@@ -1016,10 +1017,14 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         // and placeholders into the template file and saves them there. Opening
                         // the file first would load the template without this run's grouping and
                         // total layout.
-                        WriteExcel(filename);
+                        lock (templateLock)
+                        {
+                            WriteExcel(filename);
+                            if (dsResult != null)
+                                xls.Open(MapPath(filename));
+                        }
                         if (dsResult != null)
                         {
-                            xls.Open(MapPath(filename));
                             companyBAL = new Lorrerex.eSolution.ePayroll.CompanyService.CompanyBALClient();
                             fr.AddTable(dsResult);
 
