@@ -342,9 +342,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
  ");
             updateQuery.Append(@"	FROM EMP_PROS P INNER JOIN EMPLOYEE E ON P.EMP_CODE = E.EMP_NO 
  ");
-            // Takes employees still active or terminated in the selected year. Employees
+            // Takes employees still active or terminated in or after the selected year. Employees
             // terminated in earlier years are left out.
-            updateQuery.Append(@"	WHERE (E.TERMINATION_DATE IS NULL OR YEAR(E.TERMINATION_DATE) = " + DbConn.ParamSyntax + "Year) " +
+            updateQuery.Append(@"	WHERE (E.TERMINATION_DATE IS NULL OR YEAR(E.TERMINATION_DATE) >= " + DbConn.ParamSyntax + "Year) " +
                 @" AND E.DEPARTMENT_CODE = " + DbConn.ParamSyntax + "DepartmentCode " + @"
  ");
             updateQuery.Append(@") AS TBL WHERE TBL.ROW_NUM = 1 
@@ -453,29 +453,41 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 conds.Add("DEPTCODE", deptCode);
             }
 
-            // The filter is added when either end is set. An empty end is passed as an empty
-            // string, so BETWEEN compares against it as it stands.
-            if (!string.IsNullOrEmpty(fromDept) || !string.IsNullOrEmpty(toDept))
+            // Each end of a range filter is added only when it is set. An empty end leaves that
+            // side of the range open.
+            if (!string.IsNullOrEmpty(fromDept))
             {
-                stringSQL += @" AND ([DEPTCODE] BETWEEN " + DbConn.ParamSyntax + "FD AND " + DbConn.ParamSyntax + "TD ) ";
+                stringSQL += @" AND [DEPTCODE] >= " + DbConn.ParamSyntax + "FD ";
                 conds.Add("FD", fromDept);
+            }
+            if (!string.IsNullOrEmpty(toDept))
+            {
+                stringSQL += @" AND [DEPTCODE] <= " + DbConn.ParamSyntax + "TD ";
                 conds.Add("TD", toDept);
             }
 
-            if (!string.IsNullOrEmpty(fromOcu) || !string.IsNullOrEmpty(toOcu))
+            if (!string.IsNullOrEmpty(fromOcu))
             {
-                stringSQL += @" AND ([JOBCODE] BETWEEN " + DbConn.ParamSyntax + "FO AND " + DbConn.ParamSyntax + "TO )";
+                stringSQL += @" AND [JOBCODE] >= " + DbConn.ParamSyntax + "FO ";
                 conds.Add("FO", fromOcu);
+            }
+            if (!string.IsNullOrEmpty(toOcu))
+            {
+                stringSQL += @" AND [JOBCODE] <= " + DbConn.ParamSyntax + "TO ";
                 conds.Add("TO", toOcu);
             }
 
             if (year.HasValue)
                 stringSQL += @" AND [PERIOD] LIKE '" + year.ToString() + "%' ";
 
-            if (!string.IsNullOrEmpty(fromPeriod.ToTrim()) || !string.IsNullOrEmpty(toPeriod.ToTrim()))
+            if (!string.IsNullOrEmpty(fromPeriod.ToTrim()))
             {
-                stringSQL += @" AND ([PERIOD] BETWEEN " + DbConn.ParamSyntax + "FP AND " + DbConn.ParamSyntax + "TP) ";
+                stringSQL += @" AND [PERIOD] >= " + DbConn.ParamSyntax + "FP ";
                 conds.Add("FP", fromPeriod);
+            }
+            if (!string.IsNullOrEmpty(toPeriod.ToTrim()))
+            {
+                stringSQL += @" AND [PERIOD] <= " + DbConn.ParamSyntax + "TP ";
                 conds.Add("TP", toPeriod);
             }
 
