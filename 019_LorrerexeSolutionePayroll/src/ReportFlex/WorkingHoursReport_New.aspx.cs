@@ -341,10 +341,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                 // Pay transactions in cycle "E" of the start period are dropped before the SUB_E
                 // and SUB_M totals are built, so they count in neither total. If every row is
-                // dropped, CopyToDataTable throws because the sequence is empty.
+                // dropped, an empty table with the same columns is used instead.
                 EnumerableRowCollection<DataRow> PeriodPhtrx = dtPhtrx.AsEnumerable().Where(row => ISNULL(row["PERIOD"], "").Trim() == reportUtil.startDate.ToString("yyyyMM") && ISNULL(row["CYCLE"], "").Trim() == "E");
 
-                dtPhtrx = dtPhtrx.AsEnumerable().Except(PeriodPhtrx, DataRowComparer.Default).CopyToDataTable();
+                IEnumerable<DataRow> remainingPhtrx = dtPhtrx.AsEnumerable().Except(PeriodPhtrx, DataRowComparer.Default).ToList();
+                dtPhtrx = remainingPhtrx.Any() ? remainingPhtrx.CopyToDataTable() : dtPhtrx.Clone();
 
                 DataTable dtSubm = new DataView(dtPhtrx).ToTable(true, "EMPCODE");
                 dtSubm.Columns.Add("SUB_E", typeof(decimal));
@@ -462,9 +463,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
                         decimal selectedEmpSalary = Convert.ToDecimal(ISNULL(selectedEmp["NEW_SALARY"], 0d));
                         // selectedSubm is null for an employee with no remaining pay transactions,
-                        // so this line needs a matching dtSubm row. The cycle comes from the
+                        // and such an employee gets a subm of zero. The cycle comes from the
                         // report start day, not from the transaction row.
-                        decimal subm = (currentCycle == "E") ? ISNULL(selectedSubm["SUB_E"], decimal.Zero) : ISNULL(selectedSubm["SUB_M"], decimal.Zero);
+                        decimal subm = (selectedSubm == null) ? decimal.Zero : (currentCycle == "E") ? ISNULL(selectedSubm["SUB_E"], decimal.Zero) : ISNULL(selectedSubm["SUB_M"], decimal.Zero);
 
                         // The same figure is added to PH_AMT below only on rows whose PH_IND is
                         // greater than zero.
