@@ -286,6 +286,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 Session["YTD_Report"] = xls;
             }
+            else
+            {
+                Session.Remove("YTD_Report");
+            }
             ExportReport(ReportFormat.Excel);
         }
 
@@ -296,6 +300,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (xls != null)
             {
                 Session["YTD_Report"] = xls;
+            }
+            else
+            {
+                Session.Remove("YTD_Report");
             }
             ExportReport(ReportFormat.PDF);
         }
@@ -389,7 +397,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
             if (reportUtil.GroupBy1.Trim() == "" && reportUtil.GroupBy2.Trim() != "")
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1;
+                reportUtil.GroupBy1 = reportUtil.GroupBy2;
                 reportUtil.GroupBy2 = "";
             }
             reportUtil.OrderBy = ddlOrderBy.SelectedValue.ToString();
