@@ -470,7 +470,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </summary>
         public void SetFontType(FontType ft)
         {
-            Print("\u001CE" + "\\x00".Substring(0, 2) + ((byte)ft).ToString());
+            Print("\x1Bk" + (char)(byte)ft);
         }
 
         /// <summary>
@@ -552,7 +552,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </summary>
         public void SetCharacterWidth(CharacterWidth cw)
         {
-            Print("\u001CE" + "\x00" + ((byte)cw).ToString());
+            Print("\u001CE" + (char)(byte)cw);
         }
 
         /// <summary>
@@ -580,10 +580,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             if (nSpace > 127)
                 nSpace = 127;
 
-            if (nSpace < 10)
-                strSpace = "\x00" + nSpace.ToString();
-            else
-                strSpace = "\x00"[0] + nSpace.ToString("X");
+            strSpace = ((char)nSpace).ToString();
             Print("\x1B " + strSpace);
         }
 
@@ -623,13 +620,13 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     Print("\u001B2");
                     break;
                 case LineSpace.LsNOver360:
-                    Print("\x1B+" + "\\x00".Substring(0, 2) + strSpace);
+                    Print("\x1B+" + (char)nSpace);
                     break;
                 case LineSpace.LsNOver180_Or_LsNOver216:
-                    Print("\u001B3" + "\\x00".Substring(0, 2) + strSpace);
+                    Print("\u001B3" + (char)nSpace);
                     break;
                 case LineSpace.LsNOver60_Or_LsNOver72:
-                    Print("\u001BA" + "\\x00".Substring(0, 2) + strSpace);
+                    Print("\u001BA" + (char)nSpace);
                     break;
             }
         }
@@ -652,7 +649,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 strLines = "0"+ nLines.ToString();
             else
                 strLines = nLines.ToString("X");
-            Print("\u001Bf" + "\x01" + "\\x00".Substring(0, 2) + strLines);
+            Print("\u001Bf" + "\x01" + (char)nLines);
         }
 
         /// <summary>
@@ -672,7 +669,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 strLength = "0" + nLength.ToString();
             else
                 strLength = nLength.ToString("X");
-            Print("\u001BC" + "\\x00".Substring(0, 2) + strLength);
+            Print("\u001BC" + "\x00" + (char)nLength);
         }
 
         /// <summary>
@@ -701,7 +698,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         strMargin = "0" + nMargin.ToString();
                     else
                         strMargin = nMargin.ToString("X");
-                    Print("\x1Bl" + "\\x00".Substring(0, 2) + strMargin);
+                    Print("\x1Bl" + (char)nMargin);
                     break;
                 case MarginType.RightMargin:
                     if (nMargin < 0)
@@ -712,7 +709,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         strMargin = "0" + nMargin.ToString();
                     else
                         strMargin = nMargin.ToString("X");
-                    Print("\x1BQ" + "\\x00".Substring(0, 2) + strMargin);
+                    Print("\x1BQ" + (char)nMargin);
                     break;
                 case MarginType.BottomMargin:
                     if (nMargin < 0)
@@ -724,7 +721,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         strMargin = "0" + nMargin.ToString();
                     else
                         strMargin = nMargin.ToString("X");
-                    Print("\x1BN" + "\\x00".Substring(0, 2) + strMargin);
+                    Print("\x1BN" + (char)nMargin);
                     break;
             }
         }
