@@ -938,16 +938,30 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     // The library has to be unlocked before LoadFromFile or
                                     // Encrypt take effect.
                                     objPDF.UnlockKey("DEBENU_UNLOCK_KEY_PLACEHOLDER");
-                                    objPDF.LoadFromFile(Server.MapPath("~/" + FolderName + result[j].Empno.Replace('/', '_') + ".pdf"), "");
+                                    int loaded = objPDF.LoadFromFile(Server.MapPath("~/" + FolderName + result[j].Empno.Replace('/', '_') + ".pdf"), "");
                                     objPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1);
                                     // The user password opens the file. The permission set is
                                     // passed as the last argument, and the file is saved over the
                                     // same path that is attached below.
-                                    objPDF.Encrypt("PDF_OWNER_PASSWORD_PLACEHOLDER", sPass, 2,
+                                    int encrypted = objPDF.Encrypt("PDF_OWNER_PASSWORD_PLACEHOLDER", sPass, 2,
                                     objPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1));
-                                    objPDF.SaveToFile(Server.MapPath("~/" + FolderName + result[j].Empno.Replace('/', '_') + ".pdf"));
+                                    int saved = objPDF.SaveToFile(Server.MapPath("~/" + FolderName + result[j].Empno.Replace('/', '_') + ".pdf"));
 
                                     int lastErrorCode = objPDF.LastErrorCode();
+
+                                    if (loaded != 1 || encrypted != 1 || saved != 1)
+                                    {
+                                        DeleteAttachmentFileByFileName("../../" + FolderName, result[j].Empno.Replace('/', '_') + ".pdf");
+                                        e.UpdateProgress(100, "Error:" + result[j].Empno + "\r\nPDF encryption failed. Error code: " + lastErrorCode);
+                                        DataRow drPdf = init.NewRow();
+                                        drPdf["EMP_NO"] = result[j].Empno;
+                                        drPdf["EMP_NAME"] = result[j].Empname;
+                                        drPdf["EMAIL"] = result[j].Email;
+                                        drPdf["COMPANY"] = result[j].Companyname;
+                                        drPdf["STATUS"] = "Fail";
+                                        init.Rows.Add(drPdf);
+                                        continue;
+                                    }
                                 }
 
                                 // There are two mail paths chosen by setup: the e-module
@@ -2448,10 +2462,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         {
             if (EmailType == "PEN")
             {
-                // These predefined texts use "<#URL>". Angle brackets become braces only when a
-                // template is read back from file in WriteIntoNotePad.
+                // The payslip text uses "{#URL}" directly. The IRAS text uses "<#URL>"; angle
+                // brackets become braces only when a template is read back from file in WriteIntoNotePad.
                 txtSubject.Text = "Your latest online payslip is now ready to view";
-                txtBody.Text = "Dear colleague\r\n\r\nYour latest payslip is ready to view online. \r\nSimply log-in to staff HRIS portal at <#URL>  and select “Payslip” from on the top navigation menu.\r\nPlease check your pay details on the payslip. If there are any discrepancies, kindly contact us immediately.\r\n\r\n\r\nThank you and have a nice day!";
+                txtBody.Text = "Dear colleague\r\n\r\nYour latest payslip is ready to view online. \r\nSimply log-in to staff HRIS portal at {#URL}  and select “Payslip” from on the top navigation menu.\r\nPlease check your pay details on the payslip. If there are any discrepancies, kindly contact us immediately.\r\n\r\n\r\nThank you and have a nice day!";
             }
 
             if (EmailType == "IEN")
@@ -2962,8 +2976,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     dr["PERIOD"] = Lorrerex.WebUtil.LoginSession.Period;
                     dr["CYCLE"] = ddlCycle.SelectedValue;
 
-                    // An empty payslip is logged and skipped before any e-mail checks. In this
-                    // engine the Azure "azure" marker is not resolved.
+                    // An empty payslip is logged and skipped before any e-mail checks. The Azure
+                    // "azure" marker is resolved later, before the file is written.
                     if (result[j].Tpayslip == null || result[j].Tpayslip.Length == 0)
                     {
                         dr["STATUS"] = "Payslip file not found";
@@ -3049,6 +3063,18 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         Byte[] bReport = null;
 
                         bReport = result[j].Tpayslip;
+
+                        if (isSaveToAzure == "1")
+                        {
+                            string blobFileName = "TPayslip_" + result[j].Empno + ".pdf";
+                            string azureBlobFileName = azureStorageAdapter.SetBlobFileName(blobFileName, new string[] { "TPAYSLIP", Lorrerex.WebUtil.LoginSession.Period, ddlCycle.SelectedValue });
+
+                            if (Encoding.ASCII.GetString(bReport) == "azure")
+                            {
+                                bReport = azureStorageAdapter.GetBlob(azureBlobFileName);
+                            }
+                        }
+
                         tableName = result[j].Empno.Replace('/', '_') + "_" + tableName;
 
 
@@ -3104,8 +3130,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
                                 OpenDB();
 
-                                // The e-module path here passes no attachment. Only the
-                                // WebUtil.Email path attaches the PDF.
+                                // Both the e-module path and the WebUtil.Email path attach the
+                                // PDF.
                                 if (isUseEmodule == "1")
                                 {
                                     MailUtilAdapter mailUtilAdapter = new MailUtilAdapter
@@ -3124,6 +3150,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                             To = result[j].Email,
                                             Cc = string.Empty,
                                             From = mailSender,
+                                            Attachment = Server.MapPath("~/" + FolderName + tableName + ".pdf"),
                                             EnableLogging = true,
                                             ExportFile = false
                                         },
