@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
             // fields lets them pass the AMT_ER != 0 filter below. This changes the shared row
             // objects, so it must run after mid1 to mid3 are built.
             all1.Where(e => SRP.Contains(e.PAY_CODE)).ToList().ForEach(e => { e.AMT_ER = e.AMT_EE; e.FAMOUNT_ER = e.FAMOUNT_EE; });
-            List<PayslipMidDORVOLOR> mid4 = all1.Where(mid => (EmployerContributions.Contains(mid.PAY_CODE) && (mid.AMT_ER != 0) && (mid.PAYCODE!="SDF" || PrintSDF) && (mid.IS_NPITEM != "T" || PrintNPI))).ToList();
+            List<PayslipMidDORVOLOR> mid4 = all1.Where(mid => (EmployerContributions.Contains(mid.PAY_CODE) && (mid.AMT_ER != 0) && (mid.PAY_CODE!="SDF" || PrintSDF) && (mid.IS_NPITEM != "T" || PrintNPI))).ToList();
 
             foreach (PayslipMidDORVOLOR m in all1.Distinct().ToList())
             {
@@ -171,28 +171,28 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
                 // Earnings take 8 lines per page. Line i goes on page i / 8, so 10 earnings land
                 // on pages 0 (8 lines) and 1 (2 lines).
                 for (int i = 0; i < emid1.Count; i++) emid1[i].PAGE = i / 8;
-                int maxpage = emid1.Count / 8;
-                // This adds pages 0 through Count / 8 for the employee. With exactly 8 lines that
-                // is pages 0 and 1.
+                int maxpage = (emid1.Count - 1) / 8;
+                // This adds pages 0 through (Count - 1) / 8 for the employee. With exactly 8 lines
+                // that is page 0 only.
                 for (int i = maxpage; i >= 0; i--) PageSet[m.EMPCODE].Add(i);
 
                 List<PayslipMidDORVOLOR> emid2 = mid2.Where(e => e.EMPCODE == m.EMPCODE).ToList();
                 for (int i = 0; i < emid2.Count; i++) emid2[i].PAGE = i / 8;
-                maxpage = emid2.Count / 8;
+                maxpage = (emid2.Count - 1) / 8;
                 for (int i = maxpage; i >= 0; i--) PageSet[m.EMPCODE].Add(i);
 
                 List<PayslipMidDORVOLOR> emid3 = mid3.Where(e => e.EMPCODE == m.EMPCODE).ToList();
                 // Employee contributions take only 5 lines per page. For example, 7 items give
                 // pages 0,0,0,0,0,1,1.
                 for (int i = 0; i < emid3.Count; i++) emid3[i].PAGE = i / 5;
-                maxpage = emid3.Count / 5;
+                maxpage = (emid3.Count - 1) / 5;
                 for (int i = maxpage; i >= 0; i--) PageSet[m.EMPCODE].Add(i);
 
                 List<PayslipMidDORVOLOR> emid4 = mid4.Where(e => e.EMPCODE == m.EMPCODE).ToList();
                 // Employer contributions also take 5 lines per page, the same as the employee
                 // contributions.
                 for (int i = 0; i < emid4.Count; i++) emid4[i].PAGE = i / 5;
-                maxpage = emid4.Count / 5;
+                maxpage = (emid4.Count - 1) / 5;
                 for (int i = maxpage; i >= 0; i--) PageSet[m.EMPCODE].Add(i);
             }
             // The tables are built before mid1 is extended below. After that point mid1 also holds
