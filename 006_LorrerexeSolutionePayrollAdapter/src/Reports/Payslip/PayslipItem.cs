@@ -93,13 +93,12 @@ namespace Lorrerex.eSolution.ePayroll.Reports.Payslip
 
                 // Overtime starts at the hire date only when it lies within the overtime window.
                 DateTime sdate = ((HIRED_DATE >= OT_START_DATE) && (HIRED_DATE <= OT_END_DATE)) ? HIRED_DATE : OT_START_DATE;
-                // A termination inside the OT window ends there; one before it but on or before
-                // S_END_DATE also ends there; a null date fails both comparisons and gives
-                // OT_END_DATE.
+                // A termination inside the OT window ends there; any other date, or a null date,
+                // gives OT_END_DATE.
                 DateTime edate = 
                     ((TERMINATION_DATE >= OT_START_DATE) && (TERMINATION_DATE <= OT_END_DATE)) 
                     ? TERMINATION_DATE.Value 
-                    : ((TERMINATION_DATE <= S_END_DATE)?TERMINATION_DATE.Value:OT_END_DATE);
+                    : OT_END_DATE;
                 return string.Format("{0} {1} to {2}", ot, sdate.ToString("dd-MM-yyyy"), edate.ToString("dd-MM-yyyy"));
 
             }
