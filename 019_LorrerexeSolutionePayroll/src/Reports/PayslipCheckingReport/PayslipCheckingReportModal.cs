@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipCheckingReport
                 throw new Exception("CheckAtLeastOneRow function shouldnt use on Employee List!! It will always lead to empty list.");
             list.RemoveAll(e => string.IsNullOrWhiteSpace(e.EMPCODE));
             List<string> EmployeeListToBeCheck = list.Select(e => e.EMPCODE).Distinct().ToList();
-            List<string> EmployeeList = ds.Tables["dtEmployee"].AsEnumerable().Select(e => e.Field<string>("EMPCODE").Trim()).Distinct().ToList();
+            List<string> EmployeeList = ds.Tables["dtEmployee"].AsEnumerable().Where(e => !string.IsNullOrWhiteSpace(e.Field<string>("EMPCODE"))).Select(e => e.Field<string>("EMPCODE").Trim()).Distinct().ToList();
 
             List<string> emptyRowsEmpCode = new List<string>();
             if (EmployeeList.Count > EmployeeListToBeCheck.Count)
