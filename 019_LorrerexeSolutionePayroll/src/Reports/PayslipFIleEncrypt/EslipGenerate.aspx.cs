@@ -385,7 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
 
                         string filename = "PAYSLIP_ING_BANK_SG01_Y" + Lorrerex.WebUtil.LoginSession.Year + "_P" + Lorrerex.WebUtil.LoginSession.Month.PadLeft(2, '0') + "_" + Empno.Trim() + "_R" + (Cycle.Trim() == "E" ? "01" : "02");
                         if (EPayrollSession.Customize_Company.ToUpper().Trim() == "G3BRIBEZA")
-                            filename = "JANESTREET_" + emailPayslip.EmailInfoExtend.WorkGroup + "_" + Regex.Replace(emailPayslip.Empname.Trim(), @"\s+", "_") + "_" + Lorrerex.WebUtil.LoginSession.Period + ddlCycle.SelectedValue + "_PAYSLIP";
+                            filename = "JANESTREET_" + workgroup + "_" + Regex.Replace(emailPayslip.Empname.Trim(), @"\s+", "_") + "_" + Lorrerex.WebUtil.LoginSession.Period + ddlCycle.SelectedValue + "_PAYSLIP";
                         else if (EPayrollSession.Customize_Company.ToUpper().Trim() == "STE")
                             filename = emailPayslip.Empno + "_Payslip_" + CultureInfo.CurrentCulture.TextInfo.ToTitleCase(new DateTime(Convert.ToInt32(Lorrerex.WebUtil.LoginSession.Year), Convert.ToInt32(Lorrerex.WebUtil.LoginSession.Month), 1).ToString("MMM").ToString().ToLower()) + "_" + Lorrerex.WebUtil.LoginSession.Year;
 
@@ -593,7 +593,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
             StringBuilder sbOutput = new StringBuilder();
             StringBuilder sbOutputCSV = new StringBuilder();
             string ZipFileName = string.Empty;
-            string date2Use = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse(Lorrerex.WebUtil.LoginSession.Month), 31).ToString("yyyy-MM-dd");
+            string date2Use = new DateTime(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse(Lorrerex.WebUtil.LoginSession.Month), DateTime.DaysInMonth(int.Parse(Lorrerex.WebUtil.LoginSession.Year), int.Parse(Lorrerex.WebUtil.LoginSession.Month))).ToString("yyyy-MM-dd");
             StringBuilder sbExportLog = new StringBuilder();
             int ExportSuccess = 0;
             int SelectedRecords = 0;
@@ -706,6 +706,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
                             {
                                 //Skip make new line if last one is executed.
                             }
+                            else if (EPayrollSession.Customize_Company == "STE") sbOutputCSV.Append("\r\n");
                             else sbOutput.Append("\r\n");
                         }
                     }
@@ -797,8 +798,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
                     }
 
                     string FileName = Path.GetFileName(outzipFilepath);
-                    string FilePath = Path.Combine(EncryptedServerPath, FileName);
-                    System.IO.File.Copy(outzipFilepath, FilePath, true);
+                    string FilePath = Path.Combine(EncryptedServerPath, FileName + ".pgp");
+                    System.IO.File.Copy(outpgpFileName, FilePath, true);
                 }
             }
 
@@ -850,18 +851,18 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
 
         protected void ddlCycle_SelectedIndexChanged(object sender, EventArgs e)
         {
-            GetAllEmployee("P");
+            GetAllEmployee(ddlGenerateType.SelectedValue == "I" ? "I" : "P");
         }
 
         protected void ddlCompany_SelectedIndexChanged(object sender, EventArgs e)
         {
             Session["companyselected"] = ddlCompany.SelectedValue;
-            GetAllEmployee("P");
+            GetAllEmployee(ddlGenerateType.SelectedValue == "I" ? "I" : "P");
         }
 
         protected void ddlFilterBy_SelectedIndexChanged(object sender, EventArgs e)
         {
-            GetAllEmployee("P");
+            GetAllEmployee(ddlGenerateType.SelectedValue == "I" ? "I" : "P");
         }
 
         protected void ddlGroupBy_SelectedIndexChanged(object sender, EventArgs e)
