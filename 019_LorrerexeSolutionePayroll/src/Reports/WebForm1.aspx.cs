@@ -66,6 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
       }
       finally
       {
+        this.Session.Remove("rpt");
         rptDoc.Dispose();
         GC.Collect();
       }
