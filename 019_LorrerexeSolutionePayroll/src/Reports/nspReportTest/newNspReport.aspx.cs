@@ -365,7 +365,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
             Dictionary<string, object> Params = new Dictionary<string, object>()
             {
                 { DbConn.ParamSyntax + "COUNTRY", sCountry },
-                { DbConn.ParamSyntax + "PERIOD", sLoginPeriod }
+                { DbConn.ParamSyntax + "PERIOD", sLoginPeriod },
+                { DbConn.ParamSyntax + "EMP_NO", nspObj.EmpFromTo.Split(new string[] { "','" }, StringSplitOptions.None)[0].Replace("''", "'") }
             };
             // Refresh TB_NSP_DATA
             sSQLQuery = "TRUNCATE TABLE TB_NSP_DATA;";
@@ -565,11 +566,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports.nspReportTest
                             avgMonthlyAW = 30000;
 
                         // OW loss [prev 2 months] = OW wage * (nsp day/total work day)
-                        loss_oww = ow_wages * (nsDay / totalWkDays);
+                        loss_oww = totalWkDays != 0 ? ow_wages * (nsDay / totalWkDays) : 0;
                         loss_oww = libObj.FltRound(loss_oww, 2);
 
                         // AW loss [prev 1 year] = avg aw/ 10 mth * (nsp day/total work day)
-                        loss_aww = avgMonthlyAW * (nsDay / totalWkDays);
+                        loss_aww = totalWkDays != 0 ? avgMonthlyAW * (nsDay / totalWkDays) : 0;
                         loss_aww = libObj.FltRound(loss_aww, 2);
 
                         // total amount: 
