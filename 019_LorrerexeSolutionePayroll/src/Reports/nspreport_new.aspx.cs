@@ -734,7 +734,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 if (c == "C")
                     wDay = getDaysInMonth(Convert.ToInt32(LoginSession.Month), Convert.ToInt32(LoginSession.Year));
                 else
-                    wDay = getDaysInMonth(Convert.ToInt32(LoginSession.Month) - 1, Convert.ToInt32(LoginSession.Year));
+                    wDay = getDaysInMonth(Convert.ToInt32(LoginSession.Month) == 1 ? 12 : Convert.ToInt32(LoginSession.Month) - 1,
+                                          Convert.ToInt32(LoginSession.Year) - (Convert.ToInt32(LoginSession.Month) == 1 ? 1 : 0));
 
             return wDay;
         }
@@ -869,20 +870,20 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     amount = dPayAmt * (theMon / whMon);
             }
 
-            // For daily pay the daily rate is added and the sum is multiplied by the current NS
-            // days, even when the type is "L". Hourly pay does the same with the hourly rate times
-            // the hours from the service.
+            // For daily pay the daily rate is added and the sum is multiplied by the NS days of
+            // the chosen period. Hourly pay does the same with the hourly rate times the hours
+            // from the service.
             if (nspObj.PayType.ToString().Substring(0, 1).Trim() == "D")
             {
                 double dr = ((nspObj.DRate != null) && !string.IsNullOrEmpty(nspObj.DRate)) ? Convert.ToDouble(nspObj.DRate) : 0;
-                amount = (lib.FltRound(amount, 2) + dr) * (nspObj.nDay);
+                amount = (lib.FltRound(amount, 2) + dr) * (type == "C" ? nspObj.nDay : nspObj.lnDay);
             }
 
             else if (nspObj.PayType.ToString().Substring(0, 1).Trim() == "H")
             {
                 double hr1 = Convert.ToDouble(nspBAL.GetHour(accesstoken, nspObj));
                 double hr2 = ((nspObj.HRate != null) && !string.IsNullOrEmpty(nspObj.HRate)) ? Convert.ToDouble(nspObj.HRate) : 0;
-                amount = (lib.FltRound(amount, 2) + hr2 * hr1) * (nspObj.nDay);
+                amount = (lib.FltRound(amount, 2) + hr2 * hr1) * (type == "C" ? nspObj.nDay : nspObj.lnDay);
             }
 
             return lib.FltRound(amount, 2);
@@ -1170,13 +1171,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                             sTPeriod = string.Empty;
                             sNSTPeriod = string.Empty;
                             // A row adds last-period days only when its ID has been seen before
-                            // under a different TPERIOD. Each row overwrites lnsDay, so the row
-                            // read last decides the result, and an earlier match is lost if a
-                            // later row resets it to 0.
+                            // under a different TPERIOD. A matching row overwrites lnsDay, and a
+                            // row that does not match keeps the value found so far.
                             if (lstPeriod.Contains(dr["ID"].ToString().Trim()) && !lstTPeriod.Contains(dr["TPERIOD"].ToString().Trim()))
                                 lnsDay = Convert.ToDouble(dr["DAY_COUNT"].ToString().Trim());
-                            else
-                                lnsDay = 0;
                             sTPeriod = dr["ID"].ToString().Trim();
                             sNSTPeriod = dr["TPERIOD"].ToString().Trim();
                             lstPeriod.Add(sTPeriod);
@@ -1416,7 +1414,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                             tmpNSPCPF = GetNSPCPF(NSP_FORMULA, nspObj, sumAllow);
 
                             double tmpNSPToDeductCPF = 0;
-                            tmpNSPToDeductCPF = tmpNSPCPFCurrent + tmpNSPCPF;
+                            tmpNSPToDeductCPF = tmpNSPCPFCurrent + tmpNSPCPFLast + tmpNSPCPF;
 
                             string doh = repType == "A" ? "NS Deduction reflected in payroll [NSP]=C+D+F" : "NS Deduction reflected in payroll [NSP]=C+F";
 
@@ -1849,6 +1847,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             // Holds the last two digits of the login year, appended to each month name, for
             // example "Jan" and "24".
             string currency = LoginSession.Year.Substring(LoginSession.Year.Length - 2, 2);
+            MONTH_LIST = GET_MONTHLIST(sLockingPeriod);
             decimal sub_amt = 0;
             foreach (DataRow e in nspTmp.Rows)
             {
@@ -1896,12 +1895,15 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     nspObj.EmpNo = e["EMP_NO"].ToString().Trim();
                     NSDAY(nspObj);
                     noofDay = nsDay + lnsDay;
+                    sub_amt = 0;
 
                     if (e["FORMULA_CODE"].ToString().Trim() == "8a" ||
                         e["FORMULA_CODE"].ToString().Trim() == "8b" ||
                         e["FORMULA_CODE"].ToString().Trim() == "10a" ||
                         e["FORMULA_CODE"].ToString().Trim() == "10b")
                         tmpdate = e["DATE_SAT_OFF"].ToString().Trim().Replace("/", "");
+                    else
+                        tmpdate = "";
 
                     fromdt = drtmp[0]["FROMDATE"].ToString().Trim().Replace("/", "");
                     todt = drtmp[0]["TODATE"].ToString().Trim().Replace("/", "");
@@ -1939,8 +1941,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                  getWorkingDays(nspObj, NSP_FORMULA, "C").ToString().Trim(),
                                                  e["FORMULA_CODE"].ToString().Trim())[0];
 
-                    // sub_amt adds up over all employees and all lines, and is then written in
-                    // place of every "Case_Claim_Amt".
+                    // sub_amt adds up over all lines of this employee, and is then written in
+                    // place of each of its "Case_Claim_Amt".
                     sub_amt = sub_amt + Convert.ToDecimal(AmtFMUA) + Convert.ToDecimal(AmtRound3);
 
                     string remarksAmt = "";
@@ -2051,8 +2053,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                           ";" + remarksAmt2 + ";;;" + e["REMARKS"]?.ToString() + ";\r\n";
                         }
                     }
-                    // The placeholder is replaced after each employee, so earlier lines hold the
-                    // running total up to that employee.
+                    // The placeholder is replaced after each employee, so each line holds that
+                    // employee's total.
                     filecontent = filecontent.Replace("Case_Claim_Amt", sub_amt.ToString());
                     if (nspTmp.Rows.Count > 0)
                         filecontent = filecontent + "\r\n";
