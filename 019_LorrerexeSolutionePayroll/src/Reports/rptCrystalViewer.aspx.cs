@@ -18,10 +18,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
       ReportDocument rptDoc;
       CrystalViewerParam objViewerParam;
 
-      if (this.Session["crViewerParam"] == null)
+      if (!(this.Session["crViewerParam"] is CrystalViewerParam))
       {
         rptDoc = new ReportDocument();
-        string strFile = "CRBlank.rpt";
+        string strFile = this.Server.MapPath("CRBlank.rpt");
 
         rptDoc.Load(strFile);
         this.Session["crViewerParam"] = rptDoc;
