@@ -215,6 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 // Quit is called again on this path because the finally above is not reached when
                 // opening the workbook or creating the writer throws.
                 appXcel.Quit();
+                throw;
             }
         }
     }
