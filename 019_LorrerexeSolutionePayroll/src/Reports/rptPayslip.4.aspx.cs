@@ -755,6 +755,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     if (i <= 0)
                     {
                         MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Period not process yet!!!", false);
+                        Session["crViewerParam"] = null;
                     }
                     else if (txtExpiredDate.Text == "")
                     {
@@ -782,6 +783,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         }
                         else
                         {
+                            Session["crViewerParam"] = null;
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Info, "No data generated.", false);
                         }
                     }
@@ -802,7 +804,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 
         /// <summary>
         /// Exports the report from LoadData as a PDF download. The download token cookie is added
-        /// in finally so the page's download wait can see the request finished.
+        /// before the export so the page's download wait can see the request finished.
         /// </summary>
         protected void btnExportToPDF_Click(object sender, EventArgs e)
         {
@@ -860,6 +862,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             try
             {
           
+                Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
                        crRpt.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, Response, true, _FILENAME);
                 // The content is flushed and then suppressed, and the request is completed, so no
                 // page markup is added after the file bytes.
@@ -873,7 +876,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             }
             finally
             {
-                Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
                 Response.End();
             }
 
