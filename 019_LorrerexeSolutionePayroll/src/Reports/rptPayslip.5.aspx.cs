@@ -74,6 +74,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 objPayslip.gParam.PrintDotMatrix && objPayslip.gParam.SValueDate.Trim() == "")
             {
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Value Date not Found!!! Please generate bank export to provide value date.", false);
+                CloseDB();
 
                 return;
             }
@@ -92,6 +93,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1")
                         {
                             MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Warning, "Please define Expired Date!!!", false);
+                            CloseDB();
                             return;
                         }
                     }
