@@ -241,7 +241,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             }
 
             // For an "ALL" company, the branch that does not ask the user to pick a company
-            // returns before the first-load initialisation, the zero-pay lock and UserAccess run.
+            // returns before the first-load initialisation and the zero-pay lock run.
             if (company.ToUpper() == "ALL")
             {
                 // select "All" for whole QUERY
@@ -260,9 +260,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 }
                 else
                 {
-                    // Returning here skips PageLoad, the dot-matrix rule and UserAccess, so the
-                    // button visibility set in the markup stays as it is.
+                    // Returning here skips PageLoad and the dot-matrix rule; UserAccess still
+                    // sets the button visibility.
                     JQueryDialogDataSelection();                   
+                    UserAccess();
                     return;
                 }  
             }
