@@ -185,8 +185,15 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     }
                     break;
                 default:
-                    DateTime payDateSG = Convert.ToDateTime(txtPayDate.Text.Trim());
-                    reportUtil.printPayDate = payDateSG.ToString("dd-MM-yyyy");
+                    if (chkPayDate.Checked)
+                    {
+                        DateTime payDateSG = Convert.ToDateTime(txtPayDate.Text.Trim());
+                        reportUtil.printPayDate = payDateSG.ToString("dd-MM-yyyy");
+                    }
+                    else
+                    {
+                        reportUtil.printPayDate = "";
+                    }
                     break;
             }
 
