@@ -461,11 +461,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                 {
                                     // Single quotes are doubled to keep names with apostrophes
                                     // valid in the DataTable filter. When sorting by name,
-                                    // employees sharing a name resolve to the first matching row.
+                                    // every employee sharing that name gets a payslip.
                                     var row = d.Tables["dtEmployee"].Select(sortBy + "='" + (emp ?? string.Empty).Replace("'", "''") + "'");
-                                    if (row.Length > 0)
+                                    foreach (DataRow r in row)
                                     {
-                                        var _file = GetExcelPayslip(GetSingleEmpDs(row[0].Field<string>("EMPCODE"), d));
+                                        var _file = GetExcelPayslip(GetSingleEmpDs(r.Field<string>("EMPCODE"), d));
 
                                         // One failed payslip stops the whole export.
                                         // GetExcelPayslip has already shown its own message.
