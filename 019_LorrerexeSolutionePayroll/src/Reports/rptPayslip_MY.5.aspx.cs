@@ -654,10 +654,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     dtReim = filteredEmpReim.CopyToDataTable();
                 }
                 dsSingle.Tables.Add(dtReim);
-                // Index 4 is renamed here even when dtMidMth was already added at index 4, so only
-                // the first optional table added gets a correct name. Later additions keep their
-                // copied names.
-                dsSingle.Tables[4].TableName = "dtReimbursement";
+                // The table just added is renamed, whichever index it landed at.
+                dtReim.TableName = "dtReimbursement";
             }
             if (ds.Tables.Contains("dtClaim"))
             {
@@ -668,7 +666,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     dtClaim = filteredEmpdtClaim.CopyToDataTable();
                 }
                 dsSingle.Tables.Add(dtClaim);
-                dsSingle.Tables[4].TableName = "dtClaim";
+                dtClaim.TableName = "dtClaim";
             }
 
 
