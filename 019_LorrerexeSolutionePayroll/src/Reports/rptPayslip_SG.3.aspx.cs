@@ -99,7 +99,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                             // cookie at all it defaults to unchecked.
                             if (Request.Cookies["PayslipCookiesNew"] != null)
                             {
-                                chkMidMth_Adv.Checked = Convert.ToBoolean(Request.Cookies["PayslipCookiesNew"].Values["filter_printmidMthAdv"]);
+                                bool midMthAdv;
+                                chkMidMth_Adv.Checked = bool.TryParse(Request.Cookies["PayslipCookiesNew"].Values["filter_printmidMthAdv"], out midMthAdv) && midMthAdv;
                                 if (string.IsNullOrEmpty(Request.Cookies["PayslipCookiesNew"].Values["filter_printmidMthAdv"]))
                                     chkMidMth_Adv.Checked = true;
                             }
@@ -741,6 +742,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             string strIsPparaExist = isPparaExist.ToString().Trim();
             reportUtil.ISPPARA_LV = ((strIsPparaExist.ToUpper().Trim() == "TRUE") ? "T" : "F"); // leave code is based on leave balance position record
 
+            reportUtil.CpfOption = ddlCpfOption.SelectedValue;
             if (_BaseAdapter.LoadSetupParam("EXCLUDE_EMPLOYEE_EPAYSLIP", "ePayroll").ToString().Trim().ToLower() == "1" && isGenerateClick)
             {
                 reportUtil.isGenerateEPayslip = true;
