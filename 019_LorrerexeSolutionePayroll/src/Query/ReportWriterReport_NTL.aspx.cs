@@ -26,6 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         private Lorrerex.eSolution.ePayroll.BAL.ReportWriterBAL ReportWriterAdapterNew = new Lorrerex.eSolution.ePayroll.BAL.ReportWriterBAL();
         private BO.ReportWriter itemReportWriter;
         private BO.AccessToken accesstoken;
+        private static readonly object TemplateFileLock = new object();
         protected void Page_Load(object sender, EventArgs e)
         {
             txtMessage.Text = string.Empty;
@@ -211,8 +212,8 @@ namespace Lorrerex.eSolution.ePayroll.Query
             string sColumnName = string.Empty;
             string sValues = string.Empty;
             int iWidth = 0;
-            // GetTempFileName creates an empty file without the extension; that file is left as it
-            // is and the data goes to a second file named with ".txt" added.
+            // GetTempFileName creates an empty file without the extension; the caller removes it
+            // together with the second file, named with ".txt" added, that holds the data.
             string sFilePath = System.IO.Path.GetTempFileName() + ".txt";
             int iMaxLine = 120;
             string sExportHeader = "";
@@ -450,9 +451,12 @@ namespace Lorrerex.eSolution.ePayroll.Query
             {
                 // WriteToExcel rewrites the template file on disk, so it has to run before
                 // xls.Open below reads that same file. Swapping the two would run the report on
-                // the layout from the previous request.
-                this.WriteToExcel(ds);
-                xls.Open(MapPath(FilePath));
+                // the layout from the previous request; one request at a time does both.
+                lock (TemplateFileLock)
+                {
+                    this.WriteToExcel(ds);
+                    xls.Open(MapPath(FilePath));
+                }
                 using (FlexCelReport report = new FlexCelReport())
                 {
                     report.AddTable(ds);
@@ -574,9 +578,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                             cells[4, i].Style.Borders[Aspose.Cells.BorderType.TopBorder].LineStyle = Aspose.Cells.CellBorderType.Thin;
                             cells[4, i].Style.Borders[Aspose.Cells.BorderType.BottomBorder].LineStyle = Aspose.Cells.CellBorderType.Thin;
                         }
-                        // This branch turns totals on with GrandTotal "1", while the grouped
-                        // branches compare GrandTotal with "TRUE".
-                        if (this.itemReportWriter.GrandTotal == "1")
+                        if (this.itemReportWriter.GrandTotal.ToUpper() == "TRUE")
                         {
                             if (fieldtype == "DECIMAL" || fieldtype == "DOUBLE" || fieldtype == "FLOAT" || dc.DataType == typeof(decimal) || dc.DataType == typeof(double) || dc.DataType == typeof(float))
                             {
