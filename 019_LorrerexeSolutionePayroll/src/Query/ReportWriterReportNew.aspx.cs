@@ -41,6 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         private FlexReportAdapter adpFlexReport = new FlexReportAdapter();
         private ReportWriterAdapterNew ReportWriterAdapterNew = new ReportWriterAdapterNew();
         private ReportWriterProfileItem itemReportWriter;
+        private static readonly object TemplateFileLock = new object();
 
         protected HtmlHead Head1;
         protected HtmlForm form1;
@@ -550,10 +551,13 @@ namespace Lorrerex.eSolution.ePayroll.Query
 
                 // This must run before xls.Open. WriteToExcel rewrites the template file at
                 // FilePath on disk, and FlexCel then opens that same file, so swapping the two
-                // calls would run the report on the previous layout.
-                WriteToExcel(ds);
+                // calls would run the report on the previous layout; one request at a time does both.
+                lock (TemplateFileLock)
+                {
+                    WriteToExcel(ds);
 
-                xls.Open(MapPath(FilePath));
+                    xls.Open(MapPath(FilePath));
+                }
 
                 using (FlexCelReport flexCelReport = new FlexCelReport())
                 {
