@@ -137,10 +137,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
             else if (param["CODE"].ToString() == "UOB")
             {
-                // UOB name is "UIBI" + two-digit day + LoginSession.Month + "01.txt". For example,
-                // day "05" and month "11" give "UIBI051101.txt". The month is used as stored here,
-                // while the FileName parameter at generation pads it to two digits.
-                return "UIBI" + hdnDay.Value + LoginSession.Month + "01.txt";
+                // UOB name is "UIBI" + two-digit day + two-digit month + "01.txt". For example,
+                // day "05" and month "11" give "UIBI051101.txt", matching the FileName parameter.
+                return "UIBI" + hdnDay.Value + LoginSession.Month.PadLeft(2, '0') + "01.txt";
             }
             else if (param["CODE"].ToString() == "PBBI" || param["CODE"].ToString() == "PBECPWN")
             {
