@@ -349,6 +349,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             MsgBoxPayroll(Page, MessageIcon.Warning, "There is no record in PAYPARA1 table.", false, null);
                             return;
                         }
+                        MsgBoxPayroll(Page, MessageIcon.Warning, "Unable to generate the bank submission file.", false, null);
+                        return;
                     }
 
                     if (this.ddlBank.SelectedValue == "RHBX")

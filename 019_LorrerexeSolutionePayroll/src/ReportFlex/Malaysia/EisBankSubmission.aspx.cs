@@ -208,6 +208,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             MsgBoxPayroll(this.Page, MessageIcon.Warning, "There is no record in PAYPARA1 table.", false, null);
                             return;
                         }
+                        MsgBoxPayroll(this.Page, MessageIcon.Warning, "Unable to generate the bank submission file.", false, null);
+                        return;
                     }
                 }
 

@@ -192,6 +192,8 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                             MsgBoxPayroll(Page, MessageIcon.Warning, "There is no record in PAYPARA1 table.", false);
                             return;
                         }
+                        MsgBoxPayroll(Page, MessageIcon.Warning, "Unable to generate the bank submission file.", false);
+                        return;
                     }
                 }
             }
