@@ -333,7 +333,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                             fr.SetValue("MONTHS", DateTime.Now.Month.ToString());
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString());
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString());
-                            fr.SetValue("PERIOD", LoginSession.Period);
+                            fr.SetValue("PERIOD", ddlPeriod.SelectedValue.ToString().Trim());
                             fr.SetValue("USERID", sUserId);
                             fr.Run(template);
 

@@ -443,7 +443,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                             fr.SetValue("MONTHS", DateTime.Now.Month.ToString());
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString());
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString()); //Get System time
-                            fr.SetValue("PERIOD", LoginSession.Period); //Get login period
+                            fr.SetValue("PERIOD", ddlPeriod.SelectedValue.ToString().Trim()); //Get selected period
                             fr.SetValue("USERID", this.sUserId);
 
                             fr.Run(xls);
