@@ -26,7 +26,10 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             if (sIsWageHIde == "Y")
                 sIsWageHIde = " AND EMPLOYEE.EMP_NO = '' ";
             else if (sIsWageHIde == "Q")
+            {
                 sIsWageHIde = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + WQUERY + ") ";
+                WQUERY = "";
+            }
             else if (sIsWageHIde == "N")
                 sIsWageHIde = "";
             string uQuery = string.Empty;

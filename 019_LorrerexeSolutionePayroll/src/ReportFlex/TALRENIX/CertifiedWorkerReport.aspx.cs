@@ -163,9 +163,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
                 sIsWageHIde = " AND EMPLOYEE.EMP_NO = '' ";
 
             else if (sIsWageHIde == "Q")
+            {
                 sIsWageHIde = " AND EMPLOYEE.EMP_NO NOT IN " +
                                                        "(SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' "
                                                        + wQuery + ") ";
+                wQuery = "";
+            }
 
             else if (sIsWageHIde == "N")
                 sIsWageHIde = "";

@@ -229,7 +229,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             if (isWageHide == "Y")
                 isWageHide = " AND EMPLOYEE.EMP_NO = '' ";
             else if (isWageHide == "Q")
+            {
                 isWageHide = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + wqQuery + ") ";
+                wqQuery = "";
+            }
             else if (isWageHide == "N")
                 isWageHide = "";
 

@@ -214,7 +214,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             // "Y" adds a condition matching only a blank employee number. "Q" excludes employees
             // matched by the user's W query. "N" adds no filter.
             if (SIsWageHIde == "Y") SIsWageHIde = " AND EMPLOYEE.EMP_NO = '' ";
-            else if (SIsWageHIde == "Q") SIsWageHIde = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sWQuery + ") ";
+            else if (SIsWageHIde == "Q") { SIsWageHIde = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sWQuery + ") "; sWQuery = ""; }
             else if (SIsWageHIde == "N") SIsWageHIde = "";
             string sCoCode = string.Empty;
             // The company filter is added only for a specific company. Single quotes are doubled

@@ -182,7 +182,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             if (SisWageHIde == "Y")
                 SisWageHIde = " AND EMPLOYEE.EMP_NO = '' ";
             else if (SisWageHIde == "Q")
+            {
                 SisWageHIde = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + wquery2 + ") ";
+                wquery2 = "";
+            }
             else if (SisWageHIde == "N")
                 SisWageHIde = "";
 

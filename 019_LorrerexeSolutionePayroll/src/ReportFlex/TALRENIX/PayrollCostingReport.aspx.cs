@@ -189,7 +189,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             if ( tWage == "Y" )
                 tWage = " AND EMPLOYEE.EMP_NO = '' ";
             else if ( tWage == "Q" )
+            {
                 tWage = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + query + ") ";
+                query = "";
+            }
             else if ( tWage == "N" )
                 tWage = "";
 

@@ -193,8 +193,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             if (strWageHide == "Y")
                 strWageHide = " AND EMPLOYEE.EMP_NO = '' ";
             else if (strWageHide == "Q")
+            {
                 strWageHide =
                     " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sSQuery + ") ";
+                sSQuery = "";
+            }
             else if (strWageHide == "N")
                 strWageHide = "";
             string strCompanyCode = string.Empty;

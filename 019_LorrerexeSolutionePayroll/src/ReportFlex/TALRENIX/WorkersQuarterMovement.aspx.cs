@@ -209,7 +209,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.TALRENIX
             // number, "Q" leaves out the employees matched by the wage query, and "N" adds
             // nothing. Any other value is passed through unchanged.
             if (hideWageQuery == "Y") hideWageQuery = " AND EMPLOYEE.EMP_NO = '' ";
-            else if (hideWageQuery == "Q") hideWageQuery = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + empWageQuery + ") ";
+            else if (hideWageQuery == "Q") { hideWageQuery = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + empWageQuery + ") "; empWageQuery = ""; }
             else if (hideWageQuery == "N") hideWageQuery = "";
 
             string companyCode = string.Empty;
