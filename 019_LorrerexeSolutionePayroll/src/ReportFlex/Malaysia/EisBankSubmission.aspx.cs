@@ -140,7 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             bool Mark = true;
             if (ddlBank.SelectedValue == "RHBBE" || ddlBank.SelectedValue == "MBBRCE")
             {
-                if (hfEBankMark.Value == "1")
+                if (hfEBankMark.Value == "1" && !string.IsNullOrEmpty(Request.Form[this.ddlEmployerBank.UniqueID]))
                 {
                     param.Add("CompanyAccNo", Request.Form[this.ddlEmployerBank.UniqueID].ToString());
                 }

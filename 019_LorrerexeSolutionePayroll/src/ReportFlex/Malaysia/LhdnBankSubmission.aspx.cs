@@ -113,7 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             if (ddlBank.SelectedValue == "MBBRCL" || ddlBank.SelectedValue == "RHBBL")
             {
-                if (hfEBankMark.Value == "1")
+                if (hfEBankMark.Value == "1" && !string.IsNullOrEmpty(Request.Form[ddlEmployerBank.UniqueID]))
                 {
                     param.Add("CompanyAccNo", Request.Form[ddlEmployerBank.UniqueID].ToString());
                 }

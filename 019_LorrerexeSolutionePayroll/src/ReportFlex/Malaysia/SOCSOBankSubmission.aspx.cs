@@ -149,7 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             if (ddlBank.SelectedValue == "RHBBS" || ddlBank.SelectedValue == "MBBRCS")
             {
-                if (hfEBankMark.Value == "1")
+                if (hfEBankMark.Value == "1" && !string.IsNullOrEmpty(Request.Form[ddlEmployerBank.UniqueID]))
                     param.Add("CompanyAccNo", Request.Form[ddlEmployerBank.UniqueID].ToString());
                 else if (!string.IsNullOrEmpty(ddlEmployerBank.SelectedValue))
                     param.Add("CompanyAccNo", ddlEmployerBank.SelectedValue);

@@ -101,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
             if (ddlBank.SelectedValue == "MBBRCZ")
             {
-                if (hfEBankMark.Value == "1")
+                if (hfEBankMark.Value == "1" && !string.IsNullOrEmpty(Request.Form[ddlEmployerBank.UniqueID]))
                     param.Add("CompanyAccNo", Request.Form[ddlEmployerBank.UniqueID].ToString());
                 else if (!String.IsNullOrEmpty(ddlEmployerBank.SelectedValue))
                     param.Add("CompanyAccNo", ddlEmployerBank.SelectedValue);
