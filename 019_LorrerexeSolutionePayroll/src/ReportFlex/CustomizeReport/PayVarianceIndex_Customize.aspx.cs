@@ -162,9 +162,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                 // order matters.
                 dtTemp.Columns[0].ColumnName = "EMP_NO";
                 dtTemp.Columns[1].ColumnName = "EMP_NAME";
-                // The sort is set on DefaultView, but the loop below reads Rows, so the dropdown
-                // keeps the source order.
+                // The rows are sorted by employee number before the loop below reads them.
                 dtTemp.DefaultView.Sort = dtTemp.Columns[0].ColumnName + " ASC";
+                dtTemp = dtTemp.DefaultView.ToTable();
 
                 List<ListItem> lstEmpNoFrom = new List<ListItem>();
                 List<ListItem> lstEmpNoTo = new List<ListItem>();

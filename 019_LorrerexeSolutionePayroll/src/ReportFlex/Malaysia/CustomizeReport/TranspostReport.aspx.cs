@@ -113,9 +113,9 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.CustomizeReport
             {
                 lstEmp.Columns[0].ColumnName = "EMP_NO";
                 lstEmp.Columns[1].ColumnName = "EMP_NAME";
-                // Sorting DefaultView does not reorder Rows, and the loop below reads Rows in
-                // their original order.
+                // The rows are sorted by employee number before the loop below reads them.
                 lstEmp.DefaultView.Sort = lstEmp.Columns[0].ColumnName + " ASC";
+                lstEmp = lstEmp.DefaultView.ToTable();
 
                 List<ListItem> myItem1 = new List<ListItem>();
                 List<ListItem> myItem2 = new List<ListItem>();
