@@ -214,7 +214,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
 
         /// <summary>
         /// Footer export rebuilds the workbook from the current selection; if building fails,
-        /// whatever workbook is already in session is exported instead.
+        /// nothing is exported.
         /// </summary>
         protected void btnExportToExcel_Click(object sender, EventArgs e)
         {
@@ -224,6 +224,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (report != null)
             {
                 Session["CPFMax_Report"] = report;
+            }
+            else
+            {
+                Session.Remove("CPFMax_Report");
             }
 
             ExportReport(ReportFormat.Excel);
@@ -238,6 +242,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (report != null)
             {
                 Session["CPFMax_Report"] = report;
+            }
+            else
+            {
+                Session.Remove("CPFMax_Report");
             }
 
             ExportReport(ReportFormat.PDF);
