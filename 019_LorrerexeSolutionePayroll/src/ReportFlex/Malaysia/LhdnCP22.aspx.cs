@@ -65,7 +65,16 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
 
         protected void ddlCompany_SelectedIndexChanged(object sender, EventArgs e)
         {
-            gvEmployee_DataBind();
+            if (ddlCompany.SelectedValue != string.Empty)
+            {
+                gvEmployee_DataBind();
+            }
+            else
+            {
+                gvEmployee.DataSource = null;
+                gvEmployee.DataBind();
+                ResetEmpCP22();
+            }
         }
 
         protected void btnTextFile_Click(object sender, EventArgs e)
