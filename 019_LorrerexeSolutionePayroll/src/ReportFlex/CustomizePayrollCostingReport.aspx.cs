@@ -387,7 +387,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                             fr.SetValue("YEARS", DateTime.Now.Year.ToString()); 
                             fr.SetValue("TIME", DateTime.Now.ToLongTimeString());
 
-                            fr.SetValue("PERIOD", LoginSession.Period);
+                            fr.SetValue("PERIOD", PeriodFrom);
                             fr.SetValue("USERID", sUserId);
 
                             //Generate report
