@@ -890,7 +890,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports.PayslipFIleEncrypt
                     ddlFilterBy.SelectedValue = "";
                     ddlFilterBy.Enabled = true;
                 }
-                GetAllEmployee("P");
+                GetAllEmployee(ddlGenerateType.SelectedValue == "I" ? "I" : "P");
             }
             catch (Exception ex)
             { throw new Exception(ex.Message); }
