@@ -362,6 +362,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     if (clsPaySlip.gParam.PrintDotMatrix && clsPaySlip.gParam.SValueDate.Trim() == "")
                     {
                         MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Value Date not Found!!! Please generate bank export to provide value date.", false);
+                        CloseDB();
 
                         return;
                     }
@@ -382,6 +383,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Payroll_Custom_TORMENEX == "1")
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Please define Expired Date!!!", false);
+                            CloseDB();
                             return;
                         }
                     }
@@ -654,6 +656,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     {
                         MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Value Date not Found!!! Please generate bank export to provide value date.", false);
                         Session["crViewerParam"] = null;
+                        CloseDB();
                         return;
                     }
                 }
@@ -671,6 +674,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Please define Expired Date!!!", false);
                             Session["crViewerParam"] = null;
+                            CloseDB();
                             return;
                         }
                     }
