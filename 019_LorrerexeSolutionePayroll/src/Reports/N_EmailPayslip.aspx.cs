@@ -2462,8 +2462,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         {
             if (EmailType == "PEN")
             {
-                // The payslip text uses "{#URL}" directly. The IRAS text uses "<#URL>"; angle
-                // brackets become braces only when a template is read back from file in WriteIntoNotePad.
+                // These predefined texts use "{#URL}", the form that the send code replaces.
                 txtSubject.Text = "Your latest online payslip is now ready to view";
                 txtBody.Text = "Dear colleague\r\n\r\nYour latest payslip is ready to view online. \r\nSimply log-in to staff HRIS portal at {#URL}  and select “Payslip” from on the top navigation menu.\r\nPlease check your pay details on the payslip. If there are any discrepancies, kindly contact us immediately.\r\n\r\n\r\nThank you and have a nice day!";
             }
@@ -2471,7 +2470,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             if (EmailType == "IEN")
             {
                 txtSubject.Text = "Your latest online IRAS form is now ready to view";
-                txtBody.Text = "Dear colleague\r\n\r\nYour latest IRAS is ready to view online. \r\nSimply log-in to staff HRIS portal at <#URL>  and select “IRAS” from on the top navigation menu.\r\nPlease check your pay details on the IRAS. If there are any discrepancies, kindly contact us immediately.\r\n\r\n\r\nThank you and have a nice day!";
+                txtBody.Text = "Dear colleague\r\n\r\nYour latest IRAS is ready to view online. \r\nSimply log-in to staff HRIS portal at {#URL}  and select “IRAS” from on the top navigation menu.\r\nPlease check your pay details on the IRAS. If there are any discrepancies, kindly contact us immediately.\r\n\r\n\r\nThank you and have a nice day!";
             }
 
             if (EmailType == "MEN")
