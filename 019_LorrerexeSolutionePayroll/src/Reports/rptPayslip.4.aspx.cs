@@ -213,6 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             catch (Exception ex)
             {
                 string sMsg = ex.Message;
+                throw;
             }
         }
 
