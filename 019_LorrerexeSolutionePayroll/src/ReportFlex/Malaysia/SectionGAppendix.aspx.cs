@@ -60,7 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             // Per-employee appendices are generated and stored only when the login month is 12.
             if (Convert.ToInt16(WebUtil.LoginSession.Month) == 12)
             {
-                bool Msg = false;
+                bool Msg = true;
                 // The statement period is always December of the login year, e.g. year "YYYY"
                 // gives "YYYY12".
                 string period = WebUtil.LoginSession.Year + "12";
@@ -134,12 +134,15 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
                                "INSERT INTO TEASLIP VALUES('" + empNo + "','" + period + "', 'E', '','','', '" + userId + "','', '' ,'',''," + BIN + ",'','') \r\n " +
                                "END ";
 
-                            Msg = DbConn.ExecuteNonQuery(cmdSQL, false);
+                            Msg &= DbConn.ExecuteNonQuery(cmdSQL, false);
                             CloseDB();
                         }
                     }
                 }
-                MsgBoxPayroll(this.Page, MessageIcon.Success, "Generate Successfully.");
+                if (Msg)
+                    MsgBoxPayroll(this.Page, MessageIcon.Success, "Generate Successfully.");
+                else
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, "Generate Failed.");
             }
             else
             {
