@@ -3118,13 +3118,22 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                     }
 
                                     objPDF.UnlockKey("DEBENU_UNLOCK_KEY_PLACEHOLDER");
-                                    objPDF.LoadFromFile(Server.MapPath("~/" + FolderName + tableName + ".pdf"), "");
+                                    int loaded = objPDF.LoadFromFile(Server.MapPath("~/" + FolderName + tableName + ".pdf"), "");
                                     objPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1);
-                                    objPDF.Encrypt("PDF_OWNER_PASSWORD_PLACEHOLDER", sPass, 2,
+                                    int encrypted = objPDF.Encrypt("PDF_OWNER_PASSWORD_PLACEHOLDER", sPass, 2,
                                     objPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1));
-                                    objPDF.SaveToFile(Server.MapPath("~/" + FolderName + tableName + ".pdf"));
+                                    int saved = objPDF.SaveToFile(Server.MapPath("~/" + FolderName + tableName + ".pdf"));
 
                                     int lastErrorCode = objPDF.LastErrorCode();
+
+                                    if (loaded != 1 || encrypted != 1 || saved != 1)
+                                    {
+                                        DeleteAttachmentFileByFileName("../../" + FolderName, tableName + ".pdf");
+                                        e.UpdateProgress(percent, "@" + (j + 1) + " : [" + result[j].Empno + "] - " + result[j].Empname + " ==> PDF encryption failed. Error code: " + lastErrorCode);
+                                        dr["STATUS"] = "Send Fail";
+                                        dtLog.Rows.Add(dr);
+                                        continue;
+                                    }
                                 }
 
                                 OpenDB();
