@@ -437,6 +437,11 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             DataSet ds = null;
             ds = new DataSet();
             ds = LoadData(false);
+            if (string.IsNullOrEmpty(filepath))
+            {
+                MsgBox.MsgPrompt(this, "Invalid file path for template!");
+                return null;
+            }
 
             Aspose.Cells.Workbook wb = new Aspose.Cells.Workbook();
 
@@ -493,10 +498,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         osCells["N2"].PutValue("<#UserId>");
                     }
 
-                    // These print-by codes are already required by the branch above. With them,
-                    // this condition is false and C11 receives TAX.
-                    if (EPayrollSession.Country == "INDONESIA" && (sPrintby != "E" && sPrintby != "DD"
-                         && sPrintby != "CD"))
+                    if (EPayrollSession.Country == "INDONESIA")
                         osCells["C11"].PutValue("JST");
                     else
                         osCells["C11"].PutValue("TAX");
