@@ -463,9 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                         cells["N2"].PutValue("<#UserId>");
                     }
 
-                    // This condition can never hold inside this branch, because sPrintby here is
-                    // always E, DD or CD, so C11 is always set to TAX.
-                    if (EPayrollSession.Country == "INDONESIA" && sPrintby != "E" && sPrintby != "DD" && sPrintby != "CD")
+                    if (EPayrollSession.Country == "INDONESIA")
                         cells["C11"].PutValue("JST");
                     else
                         cells["C11"].PutValue("TAX");
