@@ -538,12 +538,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                                 // after AcceptChanges.
                                 foreach (DataRow dr in dtResult2.AsEnumerable().ToList())
                                 {
-                                    if (dtResult2.Columns.Contains("YTD Employee Count"))
+                                    if (dtResult2.Columns.Contains("YTD_Employee Count_(Employee Count)"))
                                     {
                                         // Double.Parse throws on an empty or non-numeric cell.
                                         // Rows with a blank YTD count therefore end up in the
                                         // catch rather than being skipped.
-                                        if (Double.Parse(dr["YTD Employee Count"].ToString()) == 0)
+                                        if (Double.Parse(dr["YTD_Employee Count_(Employee Count)"].ToString()) == 0)
                                             dtResult2.Rows.Remove(dr);
                                     }
                                 }
