@@ -601,9 +601,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 XlsFile Result = new XlsFile(true);
                                                                                 
-                WriteToExcel(ds, sPrintby, ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim());
+                lock (PayHistoryReports.DynamicTemplateLock)
+                {
+                    WriteToExcel(ds, sPrintby, ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim());
 
-                Result.Open(MapPath(FilePath));
+                    Result.Open(MapPath(FilePath));
+                }
 
                 using (FlexCelReport report = new FlexCelReport())
                 {
@@ -652,9 +655,12 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             {
                 XlsFile Result = new XlsFile(true);
 
-                WriteToExcel(ds, sPrintby, ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim());
+                lock (PayHistoryReports.DynamicTemplateLock)
+                {
+                    WriteToExcel(ds, sPrintby, ddlPeriodFrom.SelectedItem.Text.ToString().Trim(), ddlPeriodTo.SelectedItem.Text.ToString().Trim());
 
-                Result.Open(MapPath(FilePath));
+                    Result.Open(MapPath(FilePath));
+                }
 
                 using (FlexCelReport report = new FlexCelReport())
                 {
