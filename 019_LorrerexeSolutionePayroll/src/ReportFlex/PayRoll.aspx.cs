@@ -396,6 +396,10 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
                 colGB = 0;
             }
 
+            // A template no branch names (the landscape summaries, named without a version) gets no marker.
+            if (rowGB == 0)
+                return;
+
             //Open an existing workbook with at least one worksheet
             Workbook workBook = new Workbook();
             workBook.Open(MapPath(sExcelPath));
