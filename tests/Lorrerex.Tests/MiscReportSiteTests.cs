@@ -159,6 +159,40 @@ namespace Lorrerex.Tests
                     Assert.Matches("General\t\t202601\t01\t4000\t3100\t2\t1\t", book);
                 }, out emp);
         }
+
+        /// <summary>Wage planning's preview with only the start department picked (the end left empty) lists his month.</summary>
+        [Fact]
+        public void WagePlanningPreviewWithOnlyTheStartDepartmentListsIt()
+        {
+            string emp;
+            WithEmployee(new[] { "INSERT INTO EMP_PROS (EMP_CODE, EMP_NO, NEW_SALARY, PROGRESSION_DATE, DEPARTMENT, OCCUPATION) VALUES ('{emp}', '{emp}', 3100, '2025-01-01', 'GEN', '{emp}')" },
+                new[] { "DELETE FROM EMPLAN WHERE JOBCODE = '{emp}'", "DELETE FROM EMP_PROS WHERE EMP_CODE = '{emp}'" }, (site, e) =>
+                {
+                    const string page = "ReportFlex/WagePlanningReport.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "__EVENTTARGET", "ddlDepartment" }, { "ddlDepartment", "GEN" } });
+                    string book = WebSite.WorkbookText(site.PostBackForFile(page, html, new Dictionary<string, string>
+                    {
+                        { "ddlDepartment", "GEN" }, { "ddlFromDept", "GEN" }, { "ddltoDept", "" }, { "ddlFromOcu", "" }, { "ddlToOcu", "" },
+                        { "ddlFromPeriod", "202601" }, { "ddlToPeriod", "202601" }, { "btnPreview", "btnPreview" },
+                    }));
+                    Assert.Matches("General\t\t202601\t01\t[^\t\n]*\t3100\t[^\t\n]*\t1\t", book);
+                }, out emp);
+        }
+
+        /// <summary>Wage planning keeps an employee who leaves in a later year (2027) in the login year's actual wage.</summary>
+        [Fact]
+        public void WagePlanningKeepsTheEmployeeWhoLeavesInALaterYear()
+        {
+            string emp;
+            WithEmployee(new[] { "UPDATE EMPLOYEE SET TERMINATION_DATE = '2027-06-30' WHERE EMP_NO = '{emp}'",
+                    "INSERT INTO EMP_PROS (EMP_CODE, EMP_NO, NEW_SALARY, PROGRESSION_DATE, DEPARTMENT, OCCUPATION) VALUES ('{emp}', '{emp}', 3100, '2025-01-01', 'GEN', '{emp}')" },
+                new[] { "DELETE FROM EMPLAN WHERE JOBCODE = '{emp}'", "DELETE FROM EMP_PROS WHERE EMP_CODE = '{emp}'" }, (site, e) =>
+                {
+                    const string page = "ReportFlex/WagePlanningReport.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "__EVENTTARGET", "ddlDepartment" }, { "ddlDepartment", "GEN" } });
+                    Assert.Matches("id=\"gvInfo_(ctl\\d+)_valPeriod[^\"]*\">202612</span>\\s*<input[^>]*name=\"gvInfo\\$\\1\\$hidOcuCode\"[^>]*value=\"" + e + "\"", html);
+                }, out emp);
+        }
     
 
         /// <summary>The FlexCel sample chart page fills its grade table (G1..G12) on the plainest ReportFlex/Template/Chart/FlexCelChart.xls.</summary>
