@@ -65,6 +65,36 @@ namespace Lorrerex.Tests
             }
         }
 
+        // A change of format binds the category list again, which then selects its first entry (OCCUPATION): the grid
+        // lists the occupation codes, also when Employee Type (TYPE, read from the tenure codes) was chosen before.
+        [Fact]
+        public void NewSurveyFormatChangeFromEmployeeTypeListsTheOccupationCodes()
+        {
+            string id = new System.Random().Next(10000, 99999).ToString();
+            var p = new Dictionary<string, object> { { "TEN", "LFT" + id }, { "OCU", "LFO" + id } };
+            p["LAST"] = Read("SELECT ISNULL(MAX(ID), 0) AS ID FROM CODE").Rows[0]["ID"];
+            try
+            {
+                Run(p, "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES (@TEN, 'SURVEY TENURE', 'TEN', 1, 'COL_VAL1')",
+                    "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES (@OCU, 'SURVEY OCCUPATION', 'OCU', 1, 'COL_VAL1')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Report/New_WebRptLabourSurvey.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "ddlreportFormat", "1" }, { "ddlCategory", "TYPE" }, { "__EVENTTARGET", "ddlCategory" } });
+                    Assert.Contains(">" + p["TEN"] + "<", page);
+                    page = site.PostBack(path, page, new Dictionary<string, string> { { "ddlreportFormat", "2" }, { "ddlCategory", "TYPE" }, { "__EVENTTARGET", "ddlreportFormat" } });
+                    Assert.Contains("<option selected=\"selected\" value=\"OCU\">", page);
+                    Assert.Contains(">" + p["OCU"] + "<", page);
+                    Assert.DoesNotContain(">" + p["TEN"] + "<", page);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM CODE WHERE CODE IN (@TEN, @OCU) AND CATEGORY IN ('TEN', 'OCU')", "DELETE FROM CODE WHERE CATEGORY = 'GR#' AND ID > @LAST");
+            }
+        }
+
         [Fact]
         public void NewSurveyExportCountsTheEmployeeInServiceByTheOlderPagesRules()
         {
