@@ -230,6 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                                 Response.ContentType = "application/pdf";
                                 Response.BinaryWrite(ms.ToArray());
+                                base.CloseDB();
                                 Response.End();
                             }
                             break;
@@ -246,6 +247,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.ContentType = "application/ms-excel";
                             Response.BinaryWrite(ms.ToArray());
+                            base.CloseDB();
                             Response.End();
                             break;
                     }

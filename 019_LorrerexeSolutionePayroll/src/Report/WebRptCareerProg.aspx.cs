@@ -329,6 +329,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.ContentType = "application/pdf";
                                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                                 Response.BinaryWrite(ms.ToArray());
+                                CloseDB();
                                 Response.End();
                             }
                             break;
@@ -346,6 +347,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                             Response.ContentType = "application/ms-excel";                            
                             Response.BinaryWrite(ms.ToArray());
 
+                            CloseDB();
                             Response.End();
                             break;
                     }

@@ -229,6 +229,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.BinaryWrite(ms.ToArray());
                                 // Response.End stops the page here, so nothing after this point in
                                 // the method runs for an Excel or PDF download.
+                                CloseDB();
                                 Response.End();
                             }
 
@@ -279,6 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                     Response.ContentType = "application/pdf";
                                     Response.ContentEncoding = System.Text.Encoding.UTF8;
                                     Response.BinaryWrite(ms.ToArray());
+                                    CloseDB();
                                     Response.End();
                                 }// End of Using Pdf;
 

@@ -193,6 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                                 Response.ContentType = "application/ms-excel";
                                 Response.BinaryWrite(stream.ToArray());
+                                CloseDB();
                                 Response.End();
                                 break;
                             case ReportFormat.PDF:
@@ -218,6 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.Report
                                     Response.AddHeader("Content-Length", stream.Length.ToString());
                                     Response.ContentType = "application/pdf";
                                     Response.BinaryWrite(stream.ToArray());
+                                    CloseDB();
                                     Response.End();
                                 }
 #endif
