@@ -23,6 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
         protected FlexCel.AspNet.FlexCelAspViewer FlexCelAspViewer1;
         protected System.Web.UI.HtmlControls.HtmlHead Head1;
         protected System.Web.UI.HtmlControls.HtmlForm form1;
+        private static readonly object TemplateFileLock = new object();
 
         protected ScriptManager ScriptManager;
 
@@ -263,6 +264,10 @@ namespace Lorrerex.eSolution.ePayroll.Query
                         ds = LoadData();
                         if (ds != null)
                         {
+                            // WriteToExcel rewrites the shared template, so writing and opening it are done by one
+                            // request at a time.
+                            lock (TemplateFileLock)
+                            {
                             #region --> Data Tables Get From Empserv <--
                             try
                             {
@@ -314,6 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.Query
                             // MapPath resolves the template path relative to this page's folder,
                             // which is the same folder the uploaded copy was written to above.
                             xls.Open(MapPath(strReport));
+                            }
                             fr.AddTable(ds);
 
                             fr.SetValue("CompanyName", GetCompanyName());
