@@ -435,6 +435,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     auditParameters.Add("EMP_NO", sEmpNo);
                     auditParameters.Add("EMP_NO2", sEmpNo1);
                     auditParameters.Add("COMPANYCODE", item.sCompanyCode);
+                    auditParameters.Add("YEAR", item.sYear);
 
 
                     bResult = commAdap.DeleteTable(ref DbConn, true, "EMPMERGE", auditParameters);
@@ -467,9 +468,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             else
             {
-                // Cleared so that Add New starts from a fresh table instead of the rows loaded
-                // before the delete.
-                ViewState["vEmpmerge"] = null;
+                // Kept as the reload just stored it, so Add New appends to the remaining rows.
+                ViewState["vEmpmerge"] = dt;
                 MsgBoxPayroll(this.Page, MessageIcon.Info, MsgBoxMessageType.Delete);
             }
 
@@ -692,6 +692,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 item.sCompanyName = CompanyName;
             }
+            CloseDB();
 
             string fileName = "LinkEmployeeRecord";
             XlsFile xls = new XlsFile(true);
@@ -752,6 +753,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.ContentType = "application/pdf";
                             Response.BinaryWrite(stream.ToArray());
+                            Response.End();
                         }
                     }
 
