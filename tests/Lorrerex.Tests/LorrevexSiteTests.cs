@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -612,6 +614,60 @@ namespace Lorrerex.Tests
                     Run("DELETE FROM CODE WHERE CODE = 'HRCO' AND CATEGORY = 'ETT'");
                 if (setting.Rows.Count > 0)
                     Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', '" + setting.Rows[0][0].ToString().Replace("'", "''") + "')");
+            }
+        }
+
+        /// <summary>
+        /// E-mail payslip (Reports/N_EmailPayslip, from its icon menu entry) signed in as the LORREVEX customer with the
+        /// e-module mail setting on (E_SETUP0 mail_using_emodule_config): the employee's mail carries his kept payslip
+        /// (TPAYSLIP of RPS00001, a copy of the one seeded for PS00001), locked with his payslip password. The settings
+        /// and the payslip are put back.
+        /// </summary>
+        [Fact]
+        public void EmailPayslipThroughTheMailModuleAttachesThePayslip()
+        {
+            DataTable settings = Read("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('customize_company', 'mail_using_emodule_config')");
+            bool hadPayslip = Read("SELECT EMPCODE FROM TPAYSLIP WHERE EMPCODE = 'RPS00001' AND PERIOD = '202601' AND CYCLE = 'E'").Rows.Count > 0;
+            string mailDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "host", "run", "mail", "new");
+            try
+            {
+                if (!hadPayslip)
+                    Run("INSERT INTO TPAYSLIP (EMPCODE, PERIOD, CYCLE, USERID, COMPANYCODE, TPAYSLIP) SELECT 'RPS00001', PERIOD, CYCLE, USERID, 'DEMO', TPAYSLIP FROM TPAYSLIP WHERE EMPCODE = 'PS00001' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('customize_company', 'mail_using_emodule_config')",
+                    "INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', 'customize_company', 'LORREVEX'), ('ePayroll', 'mail_using_emodule_config', '1')");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    string path = Regex.Match(site.Get("IconMenu/IconMenu_InternalReport.aspx"), "href=\"\\.\\./(Reports/N_EmailPayslip\\.aspx\\?Email=[^\"]+)\"").Groups[1].Value;
+                    Assert.NotEqual("", path);
+                    string page = site.Get(path);
+                    Match row = Regex.Matches(page, "name=\"(gvMain\\$ctl\\d+)\\$chkSelectMain\"[\\s\\S]*?id=\"gvMain_ctl\\d+_lblCode_\\d+\">([^<]*)<")
+                        .Cast<Match>().First(m => m.Groups[2].Value.Trim() == "RPS00001");
+                    string subject = "Payslip " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                    DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                    string result = site.PostBack(path, page, new Dictionary<string, string>
+                    {
+                        { row.Groups[1].Value + "$chkSelectMain", "on" }, { "ddlCycle", "E" }, { "txtSubject", subject + " {#EMPNO}" }, { "txtBody", "Dear {#EMPNAME}" },
+                        { "__EVENTTARGET", "pbProcessStatus" }, { "__EVENTARGUMENT", "" },
+                    });
+
+                    string mail = Directory.GetFiles(mailDir).Where(f => File.GetLastWriteTimeUtc(f) >= before)
+                        .Select(File.ReadAllText).FirstOrDefault(m => m.Contains(subject + " RPS00001"));
+                    Assert.True(mail != null, "no mail with the subject arrived: " + result);
+                    Match pdf = Regex.Match(mail, "filename=\"RPS00001_PAYSLIP_END JAN 2026\\.pdf\"\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)");
+                    Assert.True(pdf.Success, "the payslip is not attached: " + mail);
+                    string attachment = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(Convert.FromBase64String(Regex.Replace(pdf.Groups[1].Value, "\\s", "")));
+                    Assert.StartsWith("%PDF", attachment);
+                    Assert.Contains("/Encrypt", attachment);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('customize_company', 'mail_using_emodule_config')");
+                foreach (DataRow setting in settings.Rows)
+                    Run("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE]) VALUES ('ePayroll', " + Literal(setting["PARAM"]) + ", " + Literal(setting["VALUE"]) + ")");
+                if (!hadPayslip)
+                    Run("DELETE FROM TPAYSLIP WHERE EMPCODE = 'RPS00001' AND PERIOD = '202601' AND CYCLE = 'E'");
             }
         }
     }
