@@ -159,6 +159,25 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Issue 111: the claimable leave report's export with the end date cleared stops at the prompt for the dates
+        /// instead of failing on the empty date.
+        /// </summary>
+        [Fact]
+        public void ClaimableLeaveReportAsksForTheDatesWhenOneIsCleared()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string page = "ReportFlex/ClaimableLeaveReport.aspx";
+                string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>
+                {
+                    { "txtEndDate", "" }, { "btnExportExcel", "btnExportExcel" },
+                });
+                Assert.Contains("Date must not be empty.", html);
+            }
+        }
+
+        /// <summary>
         /// Leave code and leave type mapping (LeaveCodeAndLeaveTypeMapping): the save maps a government-paid leave code
         /// (LEAVE_IND set) to the leave type chosen in its row (CODE.MAPCODE), which the claimable leave report reads, and the page shows it again.
         /// </summary>
