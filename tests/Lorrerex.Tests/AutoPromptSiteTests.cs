@@ -117,6 +117,37 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Issue 111: the index's service-year grid saved with a row's option box left blank stops at a message asking for a
+        // whole number, and the items stay as they were.
+        [Fact]
+        public void AutoPromptIndexAsksForAWholeNumberWhenAServiceYearOptionIsBlank()
+        {
+            System.Data.DataTable items = Read("SELECT ID, REPDESC, ENABLED, OPTIONS, MONTHVALUE FROM PROMPT WHERE USERID = 'ADMIN' AND RPTTYPE = 'SVS' ORDER BY ID");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "ReportFlex/AutoPromptingIndex.aspx";
+                    string html = site.Get(page);
+                    var fields = new Dictionary<string, string> { { "ddlSelection", "1" }, { "btnSave", "btnSave" } };
+                    foreach (Match m in Regex.Matches(html, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"(GridSVS[^\"]+)\""))
+                        fields[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    string para = Regex.Match(html, "name=\"(GridSVS[^\"]+txtPara)\"").Groups[1].Value;
+                    Assert.NotEqual("", para);
+                    fields[para] = "";
+                    Assert.Contains("Please enter a whole number for the service year option.", site.PostBack(page, html, fields));
+                    Assert.Equal(items.Rows[0]["OPTIONS"].ToString(), Read("SELECT OPTIONS FROM PROMPT WHERE ID = " + items.Rows[0]["ID"]).Rows[0][0].ToString());
+                }
+            }
+            finally
+            {
+                foreach (System.Data.DataRow r in items.Rows)
+                    Run(new Dictionary<string, object> { { "@I", r["ID"] }, { "@D", r["REPDESC"] }, { "@N", r["ENABLED"] }, { "@O", r["OPTIONS"] }, { "@M", r["MONTHVALUE"] } },
+                        "UPDATE PROMPT SET REPDESC = @D, ENABLED = @N, OPTIONS = @O, MONTHVALUE = @M WHERE ID = @I");
+            }
+        }
+
         private static void PromptReportShowsTheContractExpiry(string id, string user, string[] userCleanup)
         {
             // The item's heading, then his line: number, name, age, hired date and contract expiry.
