@@ -464,6 +464,45 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Issue 111: the payroll checklist for a period other than the login period (202601) is headed with the period
+        // chosen, whose pay item it lists.
+        [Fact]
+        public void ChecklistPayrollReportIsHeadedWithTheChosenPeriod()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emp = "CP" + id;
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX_PRE WHERE EMPNO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM CODE WHERE CODE = 'D" + id + "' OR CODE = 'C" + id + "'", "DELETE FROM PGRP_TRX WHERE PAY_GROUP = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('" + emp + "', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 22, 0, 22)",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('" + emp + "', '2026', '202602', '2026-02-01', '2026-02-15', '2026-02-28', 20, 0, 20)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('D" + id + "', 'Checklist dept " + id + "', 'DEP', 1)",
+                "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES ('C" + id + "', 'Checklist cost centre " + id + "', 'CST', 1)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, HIRED_DATE) VALUES ('" + emp + "', 'Check Poh " + emp + "', 'DEMO', 'DEMO', '2015-03-01')",
+                "INSERT INTO P_HTRX_PRE (EMPNO, PERIOD, PAYCODE, DEPARTMENT, COSTCENTRE, QTY, RATE, AMT, CURRENCY, STARTDATE, ENDDATE) VALUES ('" + emp + "', '202602', 'BASIC', 'D" + id + "', 'C" + id + "', 1, 2750, 2750, 'SGD', '2026-02-01', '2026-02-28')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                    string book = WorkbookText(PostFile(site, "ReportFlex/ChecklistPayrollReport.aspx", new Dictionary<string, string>
+                    {
+                        { "ddlPeriod", "202602" }, { "ddlDepartmentFrom", "D" + id }, { "ddlDepartmentTo", "D" + id },
+                        { "ddlCostCentreFrom", "C" + id }, { "ddlCostCentreTo", "C" + id }, { "btnExportToExcel", "btnExportToExcel" },
+                    }));
+                    Assert.Contains(emp + "\tCheck Poh " + emp + "\t202602\t", book);
+                    Assert.Contains("Period: 202602", book);
+                }
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
         // The common law report (CommonLawReport, Excel): the company's basic salaries of the login period are summed
         // by wage band (from 1600, below 1600, industrial); the test's industrial worker is the company's only one.
         [Fact]
