@@ -313,6 +313,48 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Linked Employees' report (ReportFlex/Malaysia/LinkedEmployee, Report) as MYADMIN, once MYDEMO's registration number
+        /// is chosen: the PDF comes back alone, ending with its %%EOF and no page after it.
+        /// </summary>
+        [Fact]
+        public void LinkedEmployeesReportIsThePdfAlone()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string uen = "IrasIr21/IrasUI/IRAS_UENSetup.aspx";
+                string page = site.PostBack(uen, site.Get(uen), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+                site.PostBack(uen, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "202001000001" }, { "ddlCompanyCodeByRcbNo", "MYDEMO" }, { "btnOK", "btnOK" } });
+                const string path = "ReportFlex/Malaysia/LinkedEmployee.aspx";
+                byte[] pdf = site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnReport", "btnReport" } });
+                string text = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+                Assert.StartsWith("%PDF", text);
+                Assert.EndsWith("%%EOF", text.TrimEnd());
+            }
+        }
+
+        /// <summary>
+        /// The benefit in kind checking report (ReportFlex/Malaysia/BenefitInKindCheckingReport) of the login year as MYADMIN:
+        /// both workbooks of the zip, named .xlsx, are xlsx workbooks (a zip package), not the old binary format.
+        /// </summary>
+        [Fact]
+        public void BenefitCheckingWorkbooksAreXlsx()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("SubMenu.aspx", site.SignIn("Admin#2026", "MYADMIN"));
+                const string path = "ReportFlex/Malaysia/BenefitInKindCheckingReport.aspx";
+                var entries = Unzip(site.PostBackForFile(path, site.Get(path), new Dictionary<string, string> { { "btnGenerate", "btnGenerate" } }));
+                Assert.Equal(2, entries.Count);
+                Assert.All(entries, e =>
+                {
+                    Assert.EndsWith(".xlsx", e.Key);
+                    Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(e.Value, 0, 2));
+                });
+            }
+        }
+
+        /// <summary>
         /// The zakat form of 202601 (W.Persekutuan's salary deduction form) for MYDEMO's zakat number under the seeded zakat
         /// code comes back as a PDF.
         /// </summary>
