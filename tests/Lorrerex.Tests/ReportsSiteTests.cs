@@ -60,6 +60,66 @@ namespace Lorrerex.Tests
             }
         }
 
+        // With no company chosen in the selection dialog (ALL), the payslip page shows only the buttons the user's rights
+        // allow, as for one company: here no Export PDF for a user without that right.
+        [Fact]
+        public void PayslipPageForAllCompaniesShowsOnlyTheButtonsTheUserMayUse()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] user = BankMysSiteTests.SeedCountryUser(id, "SINGAPORE");
+            try
+            {
+                Run("UPDATE GROUP_PROFILE_DETAILS SET ALLOW_VIEW = 'F' WHERE PROFILE_ID = 'P" + id + "' AND PARENT_ID = '10000081' AND NODE_ID = '100080'");
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn("Start#2026", "U" + id));
+                    const string selection = "UserControls/ucDefaultSelection.aspx";
+                    site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "ddlCompanySelect", "" }, { "btnOK", "btnOK" } });
+                    string page = site.Get("Reports/rptPayslip.aspx");
+                    Assert.Contains("id=\"lblCompanySelect\">ALL<", page);
+                    Assert.Contains("name=\"btnGeneratePayslip\"", page);
+                    Assert.DoesNotContain("name=\"btnExportPDF\"", page);
+                }
+            }
+            finally
+            {
+                Run(user);
+            }
+        }
+
+        // The page's download wait ends when the fileDownloadToken cookie with its token comes back with the file.
+        [Fact]
+        public void PayslipPdfExportSendsTheDownloadTokenCookie()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string html = site.Get("Reports/rptPayslip.aspx");
+                var fields = new Dictionary<string, string>(PayslipOf) { { "btnExportPDF", "btnExportPDF" }, { "TokenValue", "1765432100" } };
+                HttpResponseMessage response = PostRaw(site, "Reports/rptPayslip.aspx", html, fields);
+                Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
+                IEnumerable<string> cookies;
+                Assert.True(response.Headers.TryGetValues("Set-Cookie", out cookies), "no cookie came with the file");
+                Assert.Contains(cookies, c => c.StartsWith("fileDownloadToken=1765432100"));
+            }
+        }
+
+        // The viewer opened with no report of the session shows a blank one, also when it is opened again.
+        [Fact]
+        public void CrystalViewerWithoutAReportOpensAgain()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                for (int i = 0; i < 2; i++)
+                {
+                    HttpResponseMessage viewer = site.Send(new HttpRequestMessage(HttpMethod.Get, WebSite.EPayroll + "Reports/rptCrystalViewer.aspx"));
+                    Assert.True(viewer.IsSuccessStatusCode, (int)viewer.StatusCode + " on opening " + (i + 1) + ": " + viewer.Content.ReadAsStringAsync().Result);
+                    Assert.Equal("application/pdf", viewer.Content.Headers.ContentType.MediaType);
+                }
+            }
+        }
+
         [Fact]
         public void GeneratedEPayslipIsEmailedToTheEmployee()
         {
