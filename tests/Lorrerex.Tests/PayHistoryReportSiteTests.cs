@@ -113,6 +113,39 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The Excel export of the print-all option for a period without pay (202602): the report comes back instead of an
+        // error (single company: PAYTABLE has no row to take the company from, nor a GROSS WAGES row to average).
+        [Fact]
+        public void PayHistoryExcelPrintAllOfAPeriodWithoutPayDoesNotFail()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                byte[] file = site.PostBackForFile(Page, site.Get(Page), new Dictionary<string, string>
+                {
+                    { "ddlPeriodFrom", "202602" }, { "ddlPeriodTo", "202602" }, { "ckbFullMonth", "on" }, { "RadioButtonPrintAll", "RadioButtonPrintAll" },
+                    { "btnExportExcel", "btnExportExcel" },
+                });
+                Assert.Contains("PAY HISTORY REPORT", WorkbookText(file));
+            }
+        }
+
+        // The Excel export by department (detailed), which has no fixed template: the page says so instead of failing.
+        [Fact]
+        public void PayHistoryExcelByDepartmentDetailedSaysTheTemplateIsMissing()
+        {
+            using (var site = new WebSite())
+            {
+                Assert.Contains("ePayrollMain.aspx", site.SignIn());
+                string page = site.PostBack(Page, site.Get(Page), new Dictionary<string, string>
+                {
+                    { "ddlPeriodFrom", "202601" }, { "ddlPeriodTo", "202601" }, { "ckbFullMonth", "on" },
+                    { "RadioBtnDepartmentDetailed", "RadioBtnDepartmentDetailed" }, { "btnExportExcel", "btnExportExcel" },
+                });
+                Assert.Contains("Invalid file path for template!", page);
+            }
+        }
+
         // The preview (Preview by employee, then PayHistoryReports): the preview page gets the index's choices and sends
         // the employee's pay history of the period as a PDF.
         [Fact]
