@@ -597,17 +597,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </param>
         public void SetLineSpace(LineSpace ls, int nSpace)
         {
-            string strSpace = string.Empty;	
-
             if (nSpace < 0)
                 nSpace = 0;
             if (nSpace > 255)
                 nSpace = 255;
 
-            if (nSpace < 10)
-                strSpace = "0" + nSpace.ToString();
-            else
-                strSpace = nSpace.ToString("X");
             switch (ls)
             {
                 case LineSpace.Ls1Over8:
@@ -638,17 +632,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </summary>
         public void FeedPaperByNLines(int nLines)
         {
-            string strLines = string.Empty;
-
             if (nLines < 0)
                 nLines = 0;
             if (nLines > 127)
                 nLines = 127;
 
-            if (nLines < 10)
-                strLines = "0"+ nLines.ToString();
-            else
-                strLines = nLines.ToString("X");
             Print("\u001Bf" + "\x01" + (char)nLines);
         }
 
@@ -658,17 +646,11 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </summary>
         public void SetPageLength(int nLength)
         {
-            string	strLength = string.Empty;
-
             if (nLength < 0)
                 nLength = 0;
             if (nLength > 127)
                 nLength = 127;
 
-            if(nLength < 10)
-                strLength = "0" + nLength.ToString();
-            else
-                strLength = nLength.ToString("X");
             Print("\u001BC" + "\x00" + (char)nLength);
         }
 
@@ -685,8 +667,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
         /// </param>
         public void SetMargin(MarginType mt, int nMargin)
         {
-            string	strMargin = string.Empty;
-
             switch (mt)
             {
                 case MarginType.LeftMargin:
@@ -694,10 +674,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         nMargin = 0;
                     if (nMargin > 255)
                         nMargin = 255;
-                    if (nMargin < 10)
-                        strMargin = "0" + nMargin.ToString();
-                    else
-                        strMargin = nMargin.ToString("X");
                     Print("\x1Bl" + (char)nMargin);
                     break;
                 case MarginType.RightMargin:
@@ -705,10 +681,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         nMargin = 0;
                     if (nMargin > 255)
                         nMargin = 255;
-                    if (nMargin < 10)
-                        strMargin = "0" + nMargin.ToString();
-                    else
-                        strMargin = nMargin.ToString("X");
                     Print("\x1BQ" + (char)nMargin);
                     break;
                 case MarginType.BottomMargin:
@@ -717,10 +689,6 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     if (nMargin > 127)
                         nMargin = 127;
 
-                    if(nMargin < 10)
-                        strMargin = "0" + nMargin.ToString();
-                    else
-                        strMargin = nMargin.ToString("X");
                     Print("\x1BN" + (char)nMargin);
                     break;
             }
