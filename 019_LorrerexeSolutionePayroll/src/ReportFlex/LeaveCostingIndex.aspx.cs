@@ -109,8 +109,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             mtsddlLeaveType.ClickOnCheckAll(false);
             mtsddlLeaveType.Value = "ANNU";
             mtsddlLeaveType.DataBind(dtResult);
-            listDuplicate = listDDLError(dtResult);
-            Session["LeaveCosting_listDuplicate"] = listDuplicate;
+            Session["LeaveCosting_listDuplicate"] = listDDLError(dtResult);
         }
         private List<string>listDDLError(DataTable dt)
         {
