@@ -140,12 +140,12 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                             dtEmployee = ds.Tables["dtEmployee"].Clone();
                                         dtEmployee.TableName = "dtEmployee";
 
-                                        // Unlike dtEmployee, when the employee has no rows here
-                                        // the whole table is copied, with every employee's rows.
+                                        // As with dtEmployee, when the employee has no rows here
+                                        // an empty table with the same columns is used.
                                         if (ds.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds.Tables["dtMid"].Copy();
+                                            dtMid = ds.Tables["dtMid"].Clone();
                                         // The table is renamed so it can be looked up by the name
                                         // "dtEmployee", "dtMid", "dtYTD" or "dtBank" once it is in
                                         // ds11, as the row check before rendering does for
@@ -155,13 +155,13 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds.Tables["dtYTD"].Copy();
+                                            dtYTD = ds.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds.Tables["dtBank"].Copy();
+                                            dtBank = ds.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         // The four tables are added in this order, and each is
@@ -181,19 +181,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds1.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds1.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds1.Tables["dtMid"].Copy();
+                                            dtMid = ds1.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds1.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds1.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds1.Tables["dtYTD"].Copy();
+                                            dtYTD = ds1.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds1.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds1.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds1.Tables["dtBank"].Copy();
+                                            dtBank = ds1.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -211,19 +211,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds2.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds2.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds2.Tables["dtMid"].Copy();
+                                            dtMid = ds2.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds2.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds2.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds2.Tables["dtYTD"].Copy();
+                                            dtYTD = ds2.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds2.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds2.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds2.Tables["dtBank"].Copy();
+                                            dtBank = ds2.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -241,19 +241,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds3.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds3.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds3.Tables["dtMid"].Copy();
+                                            dtMid = ds3.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds3.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds3.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds3.Tables["dtYTD"].Copy();
+                                            dtYTD = ds3.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds3.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds3.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds3.Tables["dtBank"].Copy();
+                                            dtBank = ds3.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -271,19 +271,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds4.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds4.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds4.Tables["dtMid"].Copy();
+                                            dtMid = ds4.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds4.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds4.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds4.Tables["dtYTD"].Copy();
+                                            dtYTD = ds4.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds4.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds4.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds4.Tables["dtBank"].Copy();
+                                            dtBank = ds4.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -301,19 +301,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds5.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds5.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds5.Tables["dtMid"].Copy();
+                                            dtMid = ds5.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds5.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds5.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds5.Tables["dtYTD"].Copy();
+                                            dtYTD = ds5.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds5.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds5.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds5.Tables["dtBank"].Copy();
+                                            dtBank = ds5.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -331,19 +331,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds6.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds6.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds6.Tables["dtMid"].Copy();
+                                            dtMid = ds6.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds6.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds6.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds6.Tables["dtYTD"].Copy();
+                                            dtYTD = ds6.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds6.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds6.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds6.Tables["dtBank"].Copy();
+                                            dtBank = ds6.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -361,19 +361,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds7.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds7.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds7.Tables["dtMid"].Copy();
+                                            dtMid = ds7.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds7.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds7.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds7.Tables["dtYTD"].Copy();
+                                            dtYTD = ds7.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds7.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds7.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds7.Tables["dtBank"].Copy();
+                                            dtBank = ds7.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -391,19 +391,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds8.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds8.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds8.Tables["dtMid"].Copy();
+                                            dtMid = ds8.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds8.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds8.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds8.Tables["dtYTD"].Copy();
+                                            dtYTD = ds8.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds8.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds8.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds8.Tables["dtBank"].Copy();
+                                            dtBank = ds8.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -421,19 +421,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         if (ds9.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtMid = ds9.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtMid = ds9.Tables["dtMid"].Copy();
+                                            dtMid = ds9.Tables["dtMid"].Clone();
                                         dtMid.TableName = "dtMid";
 
                                         if (ds9.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtYTD = ds9.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtYTD = ds9.Tables["dtYTD"].Copy();
+                                            dtYTD = ds9.Tables["dtYTD"].Clone();
                                         dtYTD.TableName = "dtYTD";
 
                                         if (ds9.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0)
                                             dtBank = ds9.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                                         else
-                                            dtBank = ds9.Tables["dtBank"].Copy();
+                                            dtBank = ds9.Tables["dtBank"].Clone();
                                         dtBank.TableName = "dtBank";
 
                                         ds11.Tables.Add(dtEmployee);
@@ -554,11 +554,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                                 }
                                                 else
                                                     MsgBoxPayroll(this.Page, MessageIcon.Error, ex.Message, false, null);
-                                                // This leaves the whole export, not just this
-                                                // payslip. The using block still closes the zip with
-                                                // the entries written so far, but the CALREREL insert
-                                                // and the response completion below are skipped.
-                                                return;
+                                                // This skips only this payslip and moves on to the
+                                                // next, so the zip simply lacks that entry.
+                                                continue;
                                             }
 
                                         }
@@ -732,8 +730,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         s.Flush();
                         s.Close();
                     }
-                    // The records are stored only after every entry has been streamed, so a return
-                    // part way through stores none of them.
+                    // The records are stored only after every entry has been streamed.
                     if (EPayrollSession.Customize_Company == "CALREREL" && ApiCalreRelDatas.Count > 0)
                     {
                         CalreRelApiDataAdapter db = new CalreRelApiDataAdapter(DbConn);
@@ -788,19 +785,19 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                             DataTable dtEmployee = ds.Tables["dtEmployee"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable();
                             dtEmployee.TableName = "dtEmployee";
 
-                            // When the employee has no rows, the full table is copied, as in the
-                            // full-month run.
+                            // When the employee has no rows, an empty table with the same columns
+                            // is used, as in the full-month run.
                             DataTable dtMid = ds.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'")
                                 .Count() > 0 ? ds.Tables["dtMid"].Select("EMPCODE = '" + empcode.ToTrim() + "'")
-                                .CopyToDataTable() : ds.Tables["dtMid"].Copy();
+                                .CopyToDataTable() : ds.Tables["dtMid"].Clone();
                             dtMid.TableName = "dtMid";
 
                             DataTable dtYTD = ds.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0 ?
-                                ds.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Copy();
+                                ds.Tables["dtYTD"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Clone();
                             dtYTD.TableName = "dtYTD";
 
                             DataTable dtBank = ds.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").Count() > 0 ?
-                                ds.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Copy();
+                                ds.Tables["dtBank"].Select("EMPCODE = '" + empcode.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Clone();
                             dtBank.TableName = "dtBank";
 
                             ds1.Tables.Add(dtEmployee);
@@ -899,9 +896,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                         }
                                         else
                                             MsgBoxPayroll(this.Page, MessageIcon.Error, ex.Message, false, null);
-                                        // As in the full-month run, this leaves the whole export
-                                        // and closes the zip with the entries written so far.
-                                        return;
+                                        // As in the full-month run, this skips only this
+                                        // employee, so the zip simply lacks that entry.
+                                        continue;
                                     }
 
                                 }
