@@ -60,6 +60,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 string cmdEmplEndFirstDate = this.GetLastDateOfLoginPeriod().ToString("yyyy/MM/dd");
 
 
+                bool payslipFailed = false;
+
                 // Generate Entity 1 Zip File
                 string pdfFileName1 = "";
                 string zipFileName1 = (periodObj.EndDate.ToString("yyyy-MM-dd") + "_" + Entity1.Trim() + ".zip");
@@ -92,18 +94,18 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         DataTable dt1 = ds.Tables["dtEmployee"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable();
                         dt1.TableName = "dtEmployee";
                         DataRow[] dr = ds.Tables["dtEmployee"].Select("EMPCODE='" + r.ToTrim() + "'");
-                        // When an employee has no rows in dtMid, the whole dtMid table is copied
-                        // instead of a filtered one. The same fallback applies to dtYTD and dtBank
+                        // When an employee has no rows in dtMid, an empty table with the dtMid
+                        // columns is used instead of a filtered one. The same fallback applies to dtYTD and dtBank
                         // below.
                         DataTable dt2 = (ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                            ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtMid"].Copy();
+                            ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtMid"].Clone();
                         dt2.TableName = "dtMid";
 
                         DataTable dt3 = (ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                            ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Copy();
+                            ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Clone();
                         dt3.TableName = "dtYTD";
                         DataTable dt4 = (ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                           ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Copy();
+                           ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Clone();
                         dt4.TableName = "dtBank";
 
                         // The table names must stay exactly as set, because GetExcelPayslip
@@ -195,6 +197,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                 MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, reportUtil.Remarks);
                             else
                                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, ex.Message);
+                            payslipFailed = true;
                         }
                         // A garbage collection is forced after each employee, releasing the
                         // workbook and streams before the next payslip.
@@ -235,14 +238,14 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         dt1.TableName = "dtEmployee";
                         DataRow[] dr = ds.Tables["dtEmployee"].Select("EMPCODE='" + r.ToTrim() + "'");
                         DataTable dt2 = (ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                            ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtMid"].Copy();
+                            ds.Tables["dtMid"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtMid"].Clone();
                         dt2.TableName = "dtMid";
 
                         DataTable dt3 = (ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                            ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Copy();
+                            ds.Tables["dtYTD"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtYTD"].Clone();
                         dt3.TableName = "dtYTD";
                         DataTable dt4 = (ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").Count() > 0) ?
-                           ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Copy();
+                           ds.Tables["dtBank"].Select("EMPCODE = '" + r.ToTrim() + "'").CopyToDataTable() : ds.Tables["dtBank"].Clone();
                         dt4.TableName = "dtBank";
 
                         ds1.Tables.Add(dt1);
@@ -313,6 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                                 MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Error, reportUtil.Remarks);
                             else
                                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, ex.Message);
+                            payslipFailed = true;
                         }
                         GC.Collect();
 
@@ -321,6 +325,13 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                     zipfile2_1.closeEntry();
                     zipfile2_1.close();
                     zipfile2.close();
+                }
+
+                if (payslipFailed)
+                {
+                    System.IO.File.Delete(sZip1);
+                    System.IO.File.Delete(sZip2);
+                    return;
                 }
 
                 // Zip up Entity1 and Entity2
