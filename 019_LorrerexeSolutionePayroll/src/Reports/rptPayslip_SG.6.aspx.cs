@@ -37,6 +37,10 @@ namespace Lorrerex.eSolution.ePayroll.Reports
 {
     public partial class rptPayslip_SG : EPayrollBasePage
     {
+        private static string EscapeXml(string value)
+        {
+            return System.Security.SecurityElement.Escape(value);
+        }
         /// <summary>
         /// Builds the payslip XML export from the HEADER, PAYMENTS, DEDUCTIONS, EMPLOYERCONTRI and
         /// PAYSUMMARY tables, writing one Employee block for each distinct EMP_NO. It returns the
@@ -60,13 +64,16 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 DataRow[] dtHeader = dsResult.Tables["HEADER"].Select("EMP_NO='" + drEmp["EMP_NO"].ToString().Trim() + "'");
                 if (dtHeader.Length > 0)
                 {
-                    // Each matching header row writes its own Employee, FormType and Header
-                    // opening. The detail sections below are written once per employee, after all
-                    // header rows.
+                    // The Employee and FormType opening is written once, on the first header row,
+                    // and each matching header row writes its own Header. The detail sections below
+                    // are written once per employee, after all header rows.
                     for (int i = 0; i < dtHeader.Length; i++)
                     {
-                        sbXML.Append("<Employee>");
-                        sbXML.Append("<FormType FormDesc=\"Payslip\" ID=\"0\">");
+                        if (i == 0)
+                        {
+                            sbXML.Append("<Employee>");
+                            sbXML.Append("<FormType FormDesc=\"Payslip\" ID=\"0\">");
+                        }
                         sbXML.Append("<Header>");
                         sbXML.Append("<SAPIDLabel>PERSONNEL NUMBER:</SAPIDLabel>");
                         if (string.IsNullOrEmpty(dtHeader[i]["EMP_NO"].ToString().Trim()))
@@ -93,47 +100,47 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (string.IsNullOrEmpty(dtHeader[i]["FIRST_NAME"].ToString().Trim()))
                             sbXML.Append("<EmployeeFirstName />");
                         else
-                            sbXML.Append("<EmployeeFirstName>" + dtHeader[i]["FIRST_NAME"].ToString().Trim() + "</EmployeeFirstName>");
+                            sbXML.Append("<EmployeeFirstName>" + EscapeXml(dtHeader[i]["FIRST_NAME"].ToString().Trim()) + "</EmployeeFirstName>");
                         if (string.IsNullOrEmpty(dtHeader[i]["MIDDLE_NAME"].ToString().Trim()))
                             sbXML.Append("<EmployeeMiddleInitial />");
                         else
-                            sbXML.Append("<EmployeeMiddleInitial>" + dtHeader[i]["MIDDLE_NAME"].ToString().Trim() + "</EmployeeMiddleInitial>");
+                            sbXML.Append("<EmployeeMiddleInitial>" + EscapeXml(dtHeader[i]["MIDDLE_NAME"].ToString().Trim()) + "</EmployeeMiddleInitial>");
                         if (string.IsNullOrEmpty(dtHeader[i]["LAST_NAME"].ToString().Trim()))
                             sbXML.Append("<EmployeeLastName />");
                         else
-                            sbXML.Append("<EmployeeLastName>" + dtHeader[i]["LAST_NAME"].ToString().Trim() + "</EmployeeLastName>");
+                            sbXML.Append("<EmployeeLastName>" + EscapeXml(dtHeader[i]["LAST_NAME"].ToString().Trim()) + "</EmployeeLastName>");
                         if (string.IsNullOrEmpty(dtHeader[i]["COMPANY_CODE"].ToString().Trim()))
                             sbXML.Append("<CompanyCode />");
                         else
-                            sbXML.Append("<CompanyCode>" + dtHeader[i]["COMPANY_CODE"].ToString().Trim() + "</CompanyCode>");
+                            sbXML.Append("<CompanyCode>" + EscapeXml(dtHeader[i]["COMPANY_CODE"].ToString().Trim()) + "</CompanyCode>");
                         if (string.IsNullOrEmpty(dtHeader[i]["COMPANY_NAME"].ToString().Trim()))
                             sbXML.Append("<CompanyName />");
                         else
-                            sbXML.Append("<CompanyName>" + dtHeader[i]["COMPANY_NAME"].ToString().Trim() + "</CompanyName>");
+                            sbXML.Append("<CompanyName>" + EscapeXml(dtHeader[i]["COMPANY_NAME"].ToString().Trim()) + "</CompanyName>");
                         if (string.IsNullOrEmpty(dtHeader[i]["COMPANY_ADDR"].ToString().Trim()))
                             sbXML.Append("<CompanyAddress />");
                         else
-                            sbXML.Append("<CompanyAddress>" + dtHeader[i]["COMPANY_ADDR"].ToString().Trim() + "</CompanyAddress>");
+                            sbXML.Append("<CompanyAddress>" + EscapeXml(dtHeader[i]["COMPANY_ADDR"].ToString().Trim()) + "</CompanyAddress>");
                         sbXML.Append("<PersonnelAreaLabel>PERSONNEL AREA:</PersonnelAreaLabel>");
                         if (string.IsNullOrEmpty(dtHeader[i]["COMPANY_DESC"].ToString().Trim()))
                             sbXML.Append("<PersonnelAreaValue />");
                         else
-                            sbXML.Append("<PersonnelAreaValue>" + dtHeader[i]["COMPANY_DESC"].ToString().Trim() + "</PersonnelAreaValue>");
+                            sbXML.Append("<PersonnelAreaValue>" + EscapeXml(dtHeader[i]["COMPANY_DESC"].ToString().Trim()) + "</PersonnelAreaValue>");
                         sbXML.Append("<EmployeeGroupLabel>EMPLOYEE GROUP:</EmployeeGroupLabel>");
                         if (string.IsNullOrEmpty(dtHeader[i]["TEN_SERV_DESC"].ToString().Trim()))
                             sbXML.Append("<EmployeeGroupValue />");
                         else
-                            sbXML.Append("<EmployeeGroupValue>" + dtHeader[i]["TEN_SERV_DESC"].ToString().Trim() + "</EmployeeGroupValue>");
+                            sbXML.Append("<EmployeeGroupValue>" + EscapeXml(dtHeader[i]["TEN_SERV_DESC"].ToString().Trim()) + "</EmployeeGroupValue>");
                         sbXML.Append("<CostCenterLabel>COST CENTER:</CostCenterLabel>");
                         if (string.IsNullOrEmpty(dtHeader[i]["COST_CENTER_DESC"].ToString().Trim()))
                             sbXML.Append("<CostCenterValue />");
                         else
-                            sbXML.Append("<CostCenterValue>" + dtHeader[i]["COST_CENTER_DESC"].ToString().Trim() + "</CostCenterValue>");
+                            sbXML.Append("<CostCenterValue>" + EscapeXml(dtHeader[i]["COST_CENTER_DESC"].ToString().Trim()) + "</CostCenterValue>");
                         sbXML.Append("<EmployeeSubAreaLabel>SUB AREA:</EmployeeSubAreaLabel>");
                         if (string.IsNullOrEmpty(dtHeader[i]["SECTION_DESC"].ToString().Trim()))
                             sbXML.Append("<EmployeeSubAreaValue />");
                         else
-                            sbXML.Append("<EmployeeSubAreaValue>" + dtHeader[i]["SECTION_DESC"].ToString().Trim() + "</EmployeeSubAreaValue>");
+                            sbXML.Append("<EmployeeSubAreaValue>" + EscapeXml(dtHeader[i]["SECTION_DESC"].ToString().Trim()) + "</EmployeeSubAreaValue>");
                         sbXML.Append("<EmployeeSubGroupLabel />");
                         sbXML.Append("<EmployeeSubGroupValue />");
                         sbXML.Append("</Header>");
@@ -191,7 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (string.IsNullOrEmpty(dtPayment[i]["PAYCODE_DESC"].ToString().Trim()))
                             sbXML.Append("<TypeDesc />");
                         else
-                            sbXML.Append("<TypeDesc>" + dtPayment[i]["PAYCODE_DESC"].ToString().Trim() + "</TypeDesc>");
+                            sbXML.Append("<TypeDesc>" + EscapeXml(dtPayment[i]["PAYCODE_DESC"].ToString().Trim()) + "</TypeDesc>");
                         if (string.IsNullOrEmpty(dtPayment[i]["RATE"].ToString().Trim()))
                             sbXML.Append("<Rate />");
                         else
@@ -240,7 +247,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (string.IsNullOrEmpty(dtDeduction[i]["PAYCODE_DESC"].ToString().Trim()))
                             sbXML.Append("<TypeDesc />");
                         else
-                            sbXML.Append("<TypeDesc>" + dtDeduction[i]["PAYCODE_DESC"].ToString().Trim() + "</TypeDesc>");
+                            sbXML.Append("<TypeDesc>" + EscapeXml(dtDeduction[i]["PAYCODE_DESC"].ToString().Trim()) + "</TypeDesc>");
                         if (string.IsNullOrEmpty(dtDeduction[i]["AMOUNT"].ToString().Trim()))
                             sbXML.Append("<Amount />");
                         else
@@ -275,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (string.IsNullOrEmpty(dtContri[i]["PAYCODE_DESC"].ToString().Trim()))
                             sbXML.Append("<TypeDesc />");
                         else
-                            sbXML.Append("<TypeDesc>" + dtContri[i]["PAYCODE_DESC"].ToString().Trim() + "</TypeDesc>");
+                            sbXML.Append("<TypeDesc>" + EscapeXml(dtContri[i]["PAYCODE_DESC"].ToString().Trim()) + "</TypeDesc>");
                         if (string.IsNullOrEmpty(dtContri[i]["AMOUNT"].ToString().Trim()))
                             sbXML.Append("<Amount />");
                         else
@@ -310,7 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                         if (string.IsNullOrEmpty(dtSummary[i]["PAYCODE_DESC"].ToString().Trim()))
                             sbXML.Append("<TypeDesc />");
                         else
-                            sbXML.Append("<TypeDesc>" + dtSummary[i]["PAYCODE_DESC"].ToString().Trim() + "</TypeDesc>");
+                            sbXML.Append("<TypeDesc>" + EscapeXml(dtSummary[i]["PAYCODE_DESC"].ToString().Trim()) + "</TypeDesc>");
                         if (string.IsNullOrEmpty(dtSummary[i]["AMOUNT"].ToString().Trim()))
                             sbXML.Append("<Amount />");
                         else
@@ -340,8 +347,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             try
             {
                 // Parsing the assembled text checks that it is well-formed XML, and ToString
-                // re-emits it indented. A value containing markup characters makes the parse fail,
-                // and the whole export then returns null.
+                // re-emits it indented. A value written unescaped that contains markup characters
+                // makes the parse fail, and the whole export then returns null.
                 doc = XDocument.Parse(sbXML.ToString());
                 return doc.ToString();
             }
@@ -367,6 +374,8 @@ namespace Lorrerex.eSolution.ePayroll.Reports
                 DataSet ds = reportBAL.ds_LoadPayslip_XML(ref reportUtil, periodObj, cycleObj, query, accesstokenDB);
 
                 string sbXML = this.CreateXML(ds);
+                if (sbXML == null)
+                    return;
                 Page.Response.Clear();
                 // The fileDownloadToken cookie echoes the page's token value back with the file,
                 // so client script can tell that the download has arrived.
