@@ -242,9 +242,6 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                             ms.Position = 0;
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=BankModeCheckingReport.pdf");
-                            // A second Content-Disposition header is added after the attachment
-                            // one, so the response carries both.
-                            Response.AddHeader("Content-Disposition", "filename=BankModeCheckingReport.pdf");
                             Response.AddHeader("Content-Length", ms.Length.ToString());
                             Response.ContentEncoding = Encoding.UTF8;
                             Response.ContentType = "application/pdf";

@@ -224,7 +224,6 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                             mem.Position = 0;
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=EmployeeHeadCount.pdf");
-                            Response.AddHeader("Content-Disposition", "filename=EmployeeHeadCount.pdf");
                             Response.AddHeader("Content-Length", mem.Length.ToString());
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.ContentType = "application/pdf";
