@@ -81,6 +81,8 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                 sPeriod = Session["period"].ToString();
                 costcenter = Session["costctr"].ToString();
                 dept = Session["dept"].ToString();
+                if (!Page.IsPostBack)
+                {
                 txtEmpNo.Text = empno;
                 txtName.Text = empname;
                 // This overwrites the text of whichever item is currently selected. It does not
@@ -106,6 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                 tb.Rows.Add(row);
                 GridAllocate.DataSource = tb;
                 GridAllocate.DataBind();
+                }
             }
         }
         #endregion
@@ -279,20 +282,19 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
         protected void btnCostCtrConfirmationNo_Click(object sender, EventArgs e)
         {
             lblMsg.Text = "";
-            float fpercent = 0.0F;
+            decimal fpercent = 0.0M;
 
             for (int i = 0; i < GridAllocate.Rows.Count; i++)
             {
                 Controls.WebNumericEdit txtPrct = (Controls.WebNumericEdit)GridAllocate.Rows[i].FindControl("txtPercent");
                 if (txtPrct.Text.ToString().Trim() != "")
                 {
-                    fpercent = fpercent + float.Parse(txtPrct.Text.ToString().Trim());
+                    fpercent = fpercent + decimal.Parse(txtPrct.Text.ToString().Trim());
                 }
             }
-            // The cast truncates toward zero, so the check looks only at the whole-number part of
-            // the sum. For example, 60.5 + 39.6 = 100.1 is accepted, but 60 + 39.9 = 99.9 becomes
-            // 99 and is rejected. Blank percent boxes add nothing to the total.
-            if ((int)fpercent != 100)
+            // The sum is kept as a decimal and must equal exactly 100. Blank percent boxes add
+            // nothing to the total.
+            if (fpercent != 100)
             {
                 lblMsg.Text = "Must be 100 Percent %";
                 return;
@@ -322,6 +324,7 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                 string costcenter = GridAllocate.Rows[i].Cells[0].Text.ToString().Trim();
                 string dept = GridAllocate.Rows[i].Cells[2].Text.ToString().Trim();
                 Controls.WebNumericEdit txtPrct = (Controls.WebNumericEdit)GridAllocate.Rows[i].FindControl("txtPercent");
+                if (txtPrct.Text.ToString().Trim() == "") continue;
                 float dpercent = float.Parse(txtPrct.Text.ToString().Trim());
                 Dictionary<string, object> dataCtrProfile = new Dictionary<string, object>();
                 dataCtrProfile.Add("EMPCODE", empno);
@@ -342,19 +345,18 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
         {
             lblMsg.Text = "";
 
-            float fpercent = 0.0F;
+            decimal fpercent = 0.0M;
 
             for (int i = 0; i < GridAllocate.Rows.Count; i++)
             {
                 Controls.WebNumericEdit txtPrct = (Controls.WebNumericEdit)GridAllocate.Rows[i].FindControl("txtPercent");
                 if (txtPrct.Text.ToString().Trim() != "")
                 {
-                    fpercent = fpercent + float.Parse(txtPrct.Text.ToString().Trim());
+                    fpercent = fpercent + decimal.Parse(txtPrct.Text.ToString().Trim());
                 }
             }
-            // Same truncating check as the No handler: 99.9 fails, and anything from 100 up to
-            // just under 101 passes.
-            if ((int)fpercent != 100)
+            // Same exact check as the No handler: the sum must equal 100.
+            if (fpercent != 100)
             {
                 lblMsg.Text = "Must be 100 Percent %";
                 return;
@@ -382,6 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                 string costcenter = GridAllocate.Rows[i].Cells[0].Text.ToString().Trim();
                 string dept = GridAllocate.Rows[i].Cells[2].Text.ToString().Trim();
                 Controls.WebNumericEdit txtPrct = (Controls.WebNumericEdit)GridAllocate.Rows[i].FindControl("txtPercent");
+                if (txtPrct.Text.ToString().Trim() == "") continue;
                 float dpercent = float.Parse(txtPrct.Text.ToString().Trim());
                 Dictionary<string, object> dataCtrProfile = new Dictionary<string, object>();
                 dataCtrProfile.Add("EMPCODE", empno);
