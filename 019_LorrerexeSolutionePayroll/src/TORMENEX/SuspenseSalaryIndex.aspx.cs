@@ -156,10 +156,10 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
             }
             else
             {
-                // When nothing matches, the grid keeps its earlier rows, and this returns before
-                // CloseDB.
+                // When nothing matches, the grid keeps its earlier rows.
                 if (DbConn.dbDataSet.Tables["EMP_BY_NO"].Rows.Count == 0)
                 {
+                    CloseDB();
                     return;
                 }
                 GridEmployee.DataSource = DbConn.dbDataSet.Tables["EMP_BY_NO"];
