@@ -209,7 +209,6 @@ namespace Lorrerex.eSolution.ePayroll.TORMENEX
                             ms.Position = 0;
                             Response.Clear();
                             Response.AddHeader("Content-Disposition", "attachment; filename=SuspenseSalary.pdf");
-                            Response.AddHeader("Content-Disposition", "filename=SuspenseSalary.pdf");
                             Response.AddHeader("Content-Length", ms.Length.ToString());
                             Response.ContentEncoding = System.Text.Encoding.UTF8;
                             Response.ContentType = "application/pdf";
