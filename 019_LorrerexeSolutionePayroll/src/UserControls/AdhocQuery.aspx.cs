@@ -231,6 +231,9 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
 
         protected void ddlSearchCriterier_OnSelectedChanged(object sender, EventArgs e)
         {
+            // The ticks on the grid still on screen are stored under their category before it is
+            // rebound.
+            GetCode();
             OpenDB();
             // CODE and DESCRIPTION are the default headers. Only the ENO branch switches them back
             // to employee headers.
@@ -707,14 +710,14 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                     tenSelect = tenSelect.Substring(0, tenSelect.Length - 3);
                     // Tenure is not a column on EMPLOYEE. The subquery looks at the employee's
                     // EMPLOYMT rows, orders them by EFFECTIVE_DATE and then ID, newest first, and
-                    // takes only the top row. The tenure code is checked in the WHERE clause
-                    // before TOP 1 is applied.
-                    tenSelect = " AND EMPLOYEE.EMP_NO NOT IN (SELECT TOP 1 EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + tenSelect + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC)";
+                    // takes only the top row. The tenure code is checked against that top row
+                    // only.
+                    tenSelect = " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + tenSelect + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO AND EMPLOYMT.ID = (SELECT TOP 1 E2.ID FROM EMPLOYMT E2 WHERE E2.EMP_NO = EMPLOYEE.EMP_NO ORDER BY E2.EFFECTIVE_DATE DESC, E2.ID DESC))";
                 }
                 else
                 {
                     tenSelect = tenSelect.Substring(0, tenSelect.Length - 3);
-                    tenSelect = " AND EMPLOYEE.EMP_NO IN (SELECT TOP 1 EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + tenSelect + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC)";
+                    tenSelect = " AND EMPLOYEE.EMP_NO IN (SELECT EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + tenSelect + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO AND EMPLOYMT.ID = (SELECT TOP 1 E2.ID FROM EMPLOYMT E2 WHERE E2.EMP_NO = EMPLOYEE.EMP_NO ORDER BY E2.EFFECTIVE_DATE DESC, E2.ID DESC))";
                 }
             }
 
