@@ -39,7 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
             {
                 // Returns the stored selection when there is one, otherwise the value held for
                 // this request only, such as the one set by an EDIT command.
-                return string.IsNullOrEmpty(this.ViewState["Code"].ToString()) ? sCode : this.ViewState["Code"].ToString();
+                return string.IsNullOrEmpty(this.ViewState["Code"] as string) ? sCode : this.ViewState["Code"].ToString();
             }
             set
             {
@@ -169,16 +169,16 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{			
+            // A non-empty "lookcat" query value replaces any Category set by the hosting page.
+            if (!string.IsNullOrEmpty(Request.QueryString["lookcat"]))
+                sCategory = Request.QueryString["lookcat"];
+
 			if (!IsPostBack)
 			{                
                 // The empty string makes the Code getter fall back to the field until a SELECT
                 // stores a code.
                 this.ViewState["Code"] = string.Empty; //clear existing code
                 lblCode.Text = sCodeText;
-
-                // A non-empty "lookcat" query value replaces any Category set by the hosting page.
-                if (!string.IsNullOrEmpty(Request.QueryString["lookcat"]))
-                    sCategory = Request.QueryString["lookcat"];
 
                 BindData();
 			}
