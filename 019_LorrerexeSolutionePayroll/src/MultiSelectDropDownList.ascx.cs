@@ -300,7 +300,7 @@ namespace Lorrerex.eSolution.ePayroll
                            "jscript.setAttribute(\"src\", \"/" + Lorrerex.DataUtil.PathUtil.GetSolutionName()
                              + "/js/jquery.scrollTo.js\");" +
                             "document.getElementsByTagName(\"head\")[0].appendChild(jscript);}}\r\n" +
-                            "LoadJQuery();";
+                            "LoadScrollTo();";
 
 
             Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "ScrollToScript", "<script>" + jqScrollTo + "</script>");

@@ -274,7 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
             Page.ClientScript.RegisterClientScriptBlock(Page.GetType(), "JQueryScript", "<script>" + _jQuery + "</script>");
 
             string _JQScrollTo = "function LoadScrollTo() {\r\nif(typeof ($scrollTo) == \"undefined\")" +
-                                "{var jscript = document.createElement(\"script\");jscript.setAttribute(\"language\", \"javascript\");jscript.setAttribute(\"type\", \"text/javascript\");jscript.setAttribute(\"src\", \"/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Payroll/JavaScript/jquery.scrollTo.js\");document.getElementsByTagName(\"head\")[0].appendChild(jscript);}}\r\nLoadJQuery();";
+                                "{var jscript = document.createElement(\"script\");jscript.setAttribute(\"language\", \"javascript\");jscript.setAttribute(\"type\", \"text/javascript\");jscript.setAttribute(\"src\", \"/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Payroll/JavaScript/jquery.scrollTo.js\");document.getElementsByTagName(\"head\")[0].appendChild(jscript);}}\r\nLoadScrollTo();";
             Page.ClientScript.RegisterClientScriptBlock(Page.GetType(), "ScrollToScript", "<script>" + _JQScrollTo + "</script>");
         }
 
