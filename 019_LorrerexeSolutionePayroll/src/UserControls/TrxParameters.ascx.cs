@@ -300,7 +300,10 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 bool statusEmp = adpCompany.OpenDepCstCatTablebyFilter(ref dbConnect, Convert.ToBoolean(0), sFilterCriteria, 
                     "DEP", "DEPTEMP");
                 if (statusEmp == false)
+                {
+                    dbConnect.CloseConnection();
                     return;
+                }
 
                 // When nothing matches, the grid keeps its previous rows and only the message
                 // changes.
@@ -308,6 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 if (iCount == 0)
                 {
                     lblMsg.Text = "No Matched Records!";
+                    dbConnect.CloseConnection();
                     return;
                 }
 
@@ -327,12 +331,16 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 bool statusEmp = adpCompany.OpenDepCstCatTablebyFilter(ref dbConnect, Convert.ToBoolean(0), sFilterCriteria, 
                     "CST", "CSTTEMP");
                 if (statusEmp == false)
+                {
+                    dbConnect.CloseConnection();
                     return;
+                }
 
                 int iCount = dbConnect.dbDataSet.Tables["CSTTEMP"].Rows.Count;
                 if (iCount == 0)
                 {
                     lblMsg.Text = "No Matched Records!";
+                    dbConnect.CloseConnection();
                     return;
                 }
 
@@ -350,12 +358,16 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 bool statusEmp = adpCompany.OpenDepCstCatTablebyFilter(ref dbConnect, Convert.ToBoolean(0), sFilterCriteria, 
                     "CAT", "CATTEMP");
                 if (statusEmp == false)
+                {
+                    dbConnect.CloseConnection();
                     return;
+                }
 
                 int iCount = dbConnect.dbDataSet.Tables["CATTEMP"].Rows.Count;
                 if (iCount == 0)
                 {
                     lblMsg.Text = "No Matched Records!";
+                    dbConnect.CloseConnection();
                     return;
                 }
 
@@ -374,12 +386,16 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 bool statusEmp = adpCompany.OpenCompanyTablebyFilter(ref dbConnect,Convert.ToBoolean(0),  sFilterCriteria, 
                     "CMP", "CMPTEMP");
                 if (statusEmp == false)
+                {
+                    dbConnect.CloseConnection();
                     return;
+                }
 
                 int iCount = dbConnect.dbDataSet.Tables["CMPTEMP"].Rows.Count;
                 if (iCount == 0)
                 {
                     lblMsg.Text = "No Matched Records!";
+                    dbConnect.CloseConnection();
                     return;
                 }
 
@@ -614,6 +630,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 ViewState["DEPSortDirect"] = "Asc";
             else
                 ViewState["DEPSortDirect"] = "Desc";
+            Session["DEPTTEMP"] = null;
             BindGridDepartment();
         }
 
@@ -625,6 +642,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 ViewState["CSTSortDirect"] = "Asc";
             else
                 ViewState["CSTSortDirect"] = "Desc";
+            Session["CSTTEMP"] = null;
             BindGridCostCentre();
         }
 
@@ -636,6 +654,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
                 ViewState["CATSortDirect"] = "Asc";
             else
                 ViewState["CATSortDirect"] = "Desc";
+            Session["CATTEMP"] = null;
             BindGridCategory();
         }
 
