@@ -23,10 +23,9 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
         public int notclose = 0; 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Sort state is reset on every load, so a sort set in Sorting only lasts until the
-            // next postback's Page_Load.
-            ViewState["FldSortField"] = "Field_desc";
-            ViewState["FldSortDirect"] =  "Asc";
+            // Sort state gets its default on the first load and is kept across postbacks.
+            if (ViewState["FldSortField"] == null) ViewState["FldSortField"] = "Field_desc";
+            if (ViewState["FldSortDirect"] == null) ViewState["FldSortDirect"] =  "Asc";
             // The first SHOWEXTENDER set adds the string "TRUE"; a later set in the same request
             // stores the bool false instead.
             if(notclose == 1)
@@ -69,6 +68,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
             // Toggles direction on every sort click, whatever column was clicked.
             if (ViewState["FldSortDirect"].ToString() == "Desc") ViewState["FldSortDirect"] = "Asc";
             else ViewState["FldSortDirect"] = "Desc";
+            BindGridField();
         }
 
         protected void BindGridField()
