@@ -266,7 +266,8 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
 
             // This adds one year above the highest entry, which is Items[0] after the descending
             // sort. It needs at least one item with a numeric value.
-            ddlYear.Items.Add((Convert.ToInt32(ddlYear.Items[0].Value) + 1).ToString());
+            if (ddlYear.Items.Count > 0)
+                ddlYear.Items.Add((Convert.ToInt32(ddlYear.Items[0].Value) + 1).ToString());
             ReorderAlphabetized(ddlYear);
 
             // This blank first entry is what "no assessment year chosen" means; Page_Load and
@@ -319,6 +320,8 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
             // The chosen assessment year is kept so that the period list can be restored on the
             // next first load.
             Session["assessment_year"] = ddlYear.SelectedValue;
+            if (ddlYear.SelectedValue == "")
+                return;
 
             // Assessment year N maps to the December period of year N-1; for example, "2024" gives
             // "202312". The int result of the subtraction is concatenated with the string "12".

@@ -236,9 +236,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
 
             ReorderAlphabetized(ddlYear);
             // Adds one year beyond the highest listed: after the descending sort item 0 is the
-            // largest, e.g. 2025 adds 2026. This throws if the list is empty, which can happen
+            // largest, e.g. 2025 adds 2026. It is skipped when the list is empty, which can happen
             // when FollowLeaveSet loads no rows.
-            ddlYear.Items.Add((Convert.ToInt32(ddlYear.Items[0].Value) + 1).ToString());
+            if (ddlYear.Items.Count > 0)
+                ddlYear.Items.Add((Convert.ToInt32(ddlYear.Items[0].Value) + 1).ToString());
             ReorderAlphabetized(ddlYear);
             ddlYear.Items.Insert(0, new ListItem("", ""));
 
