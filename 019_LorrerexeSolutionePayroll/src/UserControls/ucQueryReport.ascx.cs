@@ -170,11 +170,15 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
             ReportWriterProfileItem RptItem = new ReportWriterProfileItem();
             RptItem.ReportId = int.Parse(Session["ReportId"].ToString());
 
-            // Only "W" sets Selection here, unlike Page_Load, so a "U" query loads with the
+            // Only "W" and "U" set a Selection, as in Page_Load; any other QueryType loads with the
             // default Selection.
             if (sQueryType == "W")
             {
                 RptItem.Selection = "WQUERY";
+            }
+            else if (sQueryType == "U")
+            {
+                RptItem.Selection = "UQUERY";
             }
 
             RptItem.Period = ((LoginToken)Session["LoginToken"]).Period;
@@ -207,6 +211,7 @@ namespace Lorrerex.eSolution.ePayroll.UserControls
         private void ExportReport(ReportFormat reportFormat)
         {
             FlexCel.Core.ExcelFile file = this.CreateReport();
+            RunObj.CloseDB();
             if (file != null)
             {
                 using (MemoryStream ms = new MemoryStream())
