@@ -2240,7 +2240,7 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
         /// <summary>
         /// Runs at PreRender, after all handlers. If the user's own access table has a row for
         /// 100012, Save and Cancel are hidden and are shown again only when that row's ALLOW_EDIT
-        /// is "T". The ALLOW_ADD check has no effect on the result. Without a 100012 row, both
+        /// is "T" and its ALLOW_ADD is not "F". Without a 100012 row, both
         /// buttons keep their markup visibility.
         /// </summary>
         private void UserAccess()
@@ -2264,8 +2264,11 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
                             btnSave.Visible = false;
                             btnCacel.Visible = false;
                         }
-                        btnSave.Visible = true;
-                        btnCacel.Visible = true;
+                        else
+                        {
+                            btnSave.Visible = true;
+                            btnCacel.Visible = true;
+                        }
                     }
                 }
             }

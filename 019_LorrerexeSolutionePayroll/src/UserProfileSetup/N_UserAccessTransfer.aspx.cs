@@ -303,8 +303,11 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
                             btnSave.Visible = false;
                             btnCacel.Visible = false;
                         }
-                        btnSave.Visible = true;
-                        btnCacel.Visible = true;
+                        else
+                        {
+                            btnSave.Visible = true;
+                            btnCacel.Visible = true;
+                        }
                     }
                 }
             }

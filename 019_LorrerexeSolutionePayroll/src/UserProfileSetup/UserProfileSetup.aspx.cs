@@ -120,8 +120,8 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
                         {
                             if (dvUserAccess[0]["ALLOW_ADD"].ToString() == "F")
                                 btnSave.Visible = false;
-
-                            btnSave.Visible = true;
+                            else
+                                btnSave.Visible = true;
                             btnGroupProfileCancel.Visible = true;
                         }
                     }
