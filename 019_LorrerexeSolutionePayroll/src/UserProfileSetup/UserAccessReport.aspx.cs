@@ -42,6 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
         string sUserID = string.Empty;
         string sProfileID = string.Empty;
         string sUserList = string.Empty;
+        private static readonly object oTemplateLock = new object();
         #endregion
 
         #region Event Handlers
@@ -271,9 +272,13 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
         {
             DataSet ds = LoadData();
 
-            WriteToExcel(ds);
+            ExcelFile document;
+            lock (oTemplateLock)
+            {
+                WriteToExcel(ds);
 
-            ExcelFile document = CreateReport(ds);
+                document = CreateReport(ds);
+            }
 
             // A null document means CreateReport already showed a message, so no download is sent.
             if (document != null)
