@@ -227,6 +227,8 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
                         if (txtGroupID.Text.ToUpper() != "ITADMIN")
                         {
                             MsgBoxPayroll(this.Page, MessageIcon.Warning, "Invalid Group from User ITADIMN", false, null);
+                            DbConn.TransRollback();
+                            CloseDB();
                             return;
                         }
                     }
