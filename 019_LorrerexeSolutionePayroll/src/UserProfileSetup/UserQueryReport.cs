@@ -111,7 +111,7 @@ namespace Lorrerex.eSolution.ePayroll.UserProfileSetup
                             FR.SetValue("Years", DateTime.Now.Year.ToString());
                             FR.SetValue("Time", DateTime.Now.ToLongTimeString());
                             FR.SetValue("QueryParameter", sQueryParam);
-                            FR.SetValue("EmpCount", DbConn.dbDataSet.Tables["QueryTable"]);
+                            FR.SetValue("EmpCount", DbConn.dbDataSet.Tables["QueryTable"].Rows.Count);
 
                             FR.Run(xls);
                             return xls;
