@@ -69,8 +69,8 @@ namespace Lorrerex.Tests
         public void ForgotPasswordLinkSetsTheNewPassword()
         {
             // A user of its own with a forgot-password link still valid (INTPASS.LINK_DATETIME an hour ahead, as the
-            // page that sends the link would write it): the link's page sets the new password, and the user signs in
-            // with it.
+            // page that sends the link would write it, its query encrypted with the site's AesKey): the link's page
+            // sets the new password, and the user signs in with it.
             string user = "FP" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
             var p = new Dictionary<string, object> { { "@USERID", user }, { "@PW", MiscBAL.EncryptEpayroll("Start#2026", true) }, { "@LINK", DateTime.Now.AddHours(1) } };
             DbConnect db = Open();
@@ -83,7 +83,7 @@ namespace Lorrerex.Tests
 
                 using (var site = new WebSite())
                 {
-                    string page = site.Post("Utility/ChangePasswordPayroll.aspx?e=" + user + "&c=DEMO", new Dictionary<string, string>
+                    string page = site.Post("Utility/ChangePasswordPayroll.aspx?" + Uri.EscapeDataString(EncryptedQuery("e=" + user + "&c=DEMO")), new Dictionary<string, string>
                     {
                         { "txtPwd", "Reset#2026x" }, { "txtConfirmPwd", "Reset#2026x" }, { "btnChange", "btnChange" },
                     });
@@ -104,6 +104,27 @@ namespace Lorrerex.Tests
                 db.ExecuteNonQuery("DELETE FROM USER_PROFILE WHERE USERID = @USERID", false, p);
                 db.CloseConnection();
             }
+        }
+
+        // The link's query encrypted as the page reads it (EncryptUtil, the site's AesKey), in a domain of its own:
+        // Mono's ConfigurationManager no longer gives the test config's appSettings once another test has made an
+        // HttpContext (as in PayrollEngineTests).
+        private static string EncryptedQuery(string query)
+        {
+            AppDomain domain = AppDomain.CreateDomain("aeslink", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("query", query);
+                domain.DoCallBack(EncryptQuery);
+                return (string)domain.GetData("encrypted");
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        private static void EncryptQuery()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            domain.SetData("encrypted", Lorrerex.Misc.Utils.EncryptUtil.AesEncrypt((string)domain.GetData("query")));
         }
 
         [Fact]

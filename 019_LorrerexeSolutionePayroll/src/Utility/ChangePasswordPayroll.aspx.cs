@@ -175,6 +175,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 
                 if (StrUtil.IsBase64String(qs))
                     qs = EncryptUtil.AesDecrypt(qs);
+                else
+                    return;
 
                 string[] tmpqs = qs.Split('&');
 
