@@ -204,6 +204,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             catch (Exception ex)
             {
                 MsgBoxPayroll(this.Page, MessageIcon.Error, ex.Message, false, null);
+                CloseDB();
             }
         }
         #endregion
@@ -415,11 +416,12 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 {
                     int iLatestID = 0;
                     bool deleteResult = false;
+                    result = false;
                     iLatestID = adapter.GetLatestIDBYPeriodSourceAndTargetCurrency(ref this.DbConn, false,
                                                                     lstPerd[i].ToString(), item.SOURCECUR, item.TARGETCUR);
 
-                    // When no latest ID is found (0 or less), nothing is deleted, and result keeps
-                    // its value from the month before.
+                    // When no latest ID is found (0 or less), nothing is deleted, and result stays
+                    // false.
                     if (iLatestID > 0)
                     {
                         deleteResult = adapter.DeleteRestIDBYPeriodSourceAndTargetCurrency(ref this.DbConn, false,
