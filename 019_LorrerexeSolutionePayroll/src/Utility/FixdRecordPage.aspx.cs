@@ -108,11 +108,9 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 // Every address is reset to not default first. Then exactly one type becomes
                 // default per employee: type 2 when IS_EA_OLD is 'F', type 6 otherwise.
                 string query = @" UPDATE Addresses SET ISDEFAULT = 'F'; 
- GO 
  UPDATE ADDRESSES SET ISDEFAULT = 'T' 
  WHERE ADDRESSTYPE = '6'
- AND EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE IS_EA_OLD = 'F')
- GO
+ AND EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE IS_EA_OLD = 'F');
  UPDATE ADDRESSES SET ISDEFAULT = 'T' 
  WHERE ADDRESSTYPE = '2' 
  AND EMP_NO IN (SELECT EMP_NO FROM EMPLOYEE WHERE IS_EA_OLD = 'F')";
@@ -318,9 +316,11 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             catch (Exception ex)
             {
                 DbConn.TransRollback();
+                CloseDB();
                 throw ex;
             }
 
+            CloseDB();
             MsgBox.MsgPrompt(Page, "Success");
         }
 
@@ -452,7 +452,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         }
         /// <summary>
         /// This copies job fields from the employee's TD employment row onto the AC row. It reads
-        /// only the first row returned, so a TD row must exist.
+        /// only the first row returned, and copies nothing when there is no TD row.
         /// </summary>
         protected bool UpdateTDDataToAC(Employment obj)
         {
@@ -475,6 +475,11 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 if (resResult == false)
                 {
                     MsgBox.MsgPrompt(Page, "Error");
+                    return false;
+                }
+
+                if (dt.Rows.Count == 0)
+                {
                     return false;
                 }
 
@@ -1047,7 +1052,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
 + SqlEscape(period) + "','" + SqlEscape(cycle) + "','" + SqlEscape(empCode) + "','" + SqlEscape(department) + "','" + SqlEscape(costCenter) + "','" + SqlEscape(category) + "','" + SqlEscape(company) + "','" +
 SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(section) + "','" + SqlEscape(division) + "','" + SqlEscape(classficationCode) + "')";
 
-                            DbConn.ExecuteScalar(insertQry, false, ref primaryKey);
+                            if (!DbConn.ExecuteScalar(insertQry, false, ref primaryKey))
+                                continue;
 
 
                             // The update matches only employee, period and cycle. If two distinct
@@ -1118,6 +1124,7 @@ SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(sect
 
             Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter employeeAdaptor = new Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter();
             DataTable dtM = employeeAdaptor.LOAD_PG_MASTER(2019, ref DbConn);
+            bool allDone = true;
 
             for (int i = 0; i < gvEmpNo.Rows.Count; i++)
             {
@@ -1127,7 +1134,8 @@ SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(sect
                 string EmpNo = gvEmpNo.Rows[i].Cells[0].Text.Trim();
                 string Paygroup = gvEmpNo.Rows[i].Cells[1].Text.Trim();
 
-                InitializeEmpCalendarBulkInsert(EmpNo, 2019, Paygroup, dtM);
+                if (!InitializeEmpCalendarBulkInsert(EmpNo, 2019, Paygroup, dtM))
+                    allDone = false;
             }
 
 
@@ -1144,7 +1152,8 @@ SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(sect
 
             CloseDB();
 
-            MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "success.");
+            if (allDone)
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "success.");
         }
 
         /// <summary>
@@ -1250,6 +1259,12 @@ SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(sect
                     }
                 }
 
+                if (payGroup_obj.TOTALDAY <= 0 || dtPAYGROUP == null || dtPAYGROUP.Rows.Count == 0)
+                {
+                    MsgBox.MsgPrompt(Page, "Error");
+                    return false;
+                }
+
                 CALENDAR_OBJ calObj = new CALENDAR_OBJ();
                 calObj.DATE = payGroup_obj.STARTDATE;
                 payGroup_obj.EMP_NO = EmpNo;
@@ -1325,8 +1340,9 @@ SqlEscape(cpfReference) + "','" + SqlEscape(batchGroup) + "','" + SqlEscape(sect
                 bulkCopy.WriteToServer(dtCalender);
 
             }
-            catch
+            catch (Exception ex)
             {
+                MsgBox.ErrPrompt(Page, ex.Message);
                 return false;
             }
 
