@@ -597,7 +597,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         /// <summary>
         /// Phase one re-updates the temp calendars of pay groups that have no rows in their new
         /// range. Phase two builds and bulk-inserts each employee's calendar. Any error in phase
-        /// two sets ErrMsg and returns false instead of throwing.
+        /// two sets ErrMsg and is thrown to the caller.
         /// </summary>
         protected bool InitializeEmpCalendarBulkInsert(EO.Web.ProgressTaskEventArgs e, DataTable dtMainEmp, DataTable dtPgMExisting, ref int empcldCount)
         {
@@ -977,7 +977,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 catch (Exception ex)
                 {
                     ErrMsg = ex.Message;
-                    return false;
+                    throw new Exception(ex.Message);
                 }
 
                 return true;
@@ -1325,6 +1325,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         /// </summary>
         protected void pbProgress_RunTask(object sender, EO.Web.ProgressTaskEventArgs e)
         {
+            bool bClosed = false;
             try
             {
                 
@@ -1644,7 +1645,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     }
                     catch
                     {
-
+                        throw;
                     }
 
                     // The bonus-special cost centre split is only done for this customization, and
@@ -1681,7 +1682,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                         }
                         catch
                         {
-
+                            throw;
                         }
                     }
 
@@ -2073,7 +2074,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                                             // example, 27 months gives 2 years and 3 months.
                                             if (months >= 12)
                                             {
-                                                iLenYear = Convert.ToInt32(Convert.ToDouble(months / 12));
+                                                iLenYear = Convert.ToInt32(Math.Floor(months / 12));
                                             }
 
                                             iLenMonth = Convert.ToInt32(Convert.ToDouble(months % 12));
@@ -2285,12 +2286,21 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 // Audit rows are written inside the same transaction before CloseDB.
                 AuditTrailUpdate();
                 CloseDB();
+                bClosed = true;
             }
             catch (Exception ex)
             {
                 e.UpdateProgress(0, ex.Message);
 
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                if (!bClosed)
+                {
+                    DbConn.TransRollback();
+                    CloseDB();
+                }
             }
         }
 
