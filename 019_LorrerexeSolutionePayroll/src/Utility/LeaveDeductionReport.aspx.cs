@@ -127,12 +127,9 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 // later step can rely on company, user, period and cycle values.
                 sCycle = logToken.Cycle;
             }
-            // If there is no LoginToken, userid stays empty, which is not "admin", so this branch
-            // dereferences logToken. The page therefore assumes a LoginToken is always present in
-            // the session.
             if (userid != "admin")
             {
-                empno = logToken.EmpNo;
+                empno = userid;
             }
             // Falls back to the login employee number when the payroll token has no user id. Later
             // code can then treat epayrollUserID as non-empty whenever a login token exists.
@@ -568,8 +565,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                             Response.ContentType = "application/ms-excel";
                             Response.BinaryWrite(ms.ToArray());
                             Response.Flush();
-                            // Response.End stops the request here, so the CloseDB in the click
-                            // handlers after ExportReport is not reached on a successful export.
+                            // Response.End stops the request here, so the click handlers close
+                            // the connection in a finally block.
                             Response.End();
                             break;
                         case ReportFormat.PDF:
@@ -628,21 +625,35 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         protected void btnPDF_Click(object sender, EventArgs e)
         {
             LeaveDeductionReportItem item = new LeaveDeductionReportItem();
-            // GetValue returns null when the date filter has an empty date. ExportReport then
-            // fails on the null item unless the cached dataset path avoids every member access.
+            // GetValue returns null when the date filter has an empty date. The export then
+            // stops, since GetValue has already shown the error.
             item = GetValue();
+            if (item == null) return;
             OpenDB();
-            ExportReport(ReportFormat.PDF, item);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF, item);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnExcel_Click(object sender, EventArgs e)
         {
             LeaveDeductionReportItem item = new LeaveDeductionReportItem();
             item = GetValue();
+            if (item == null) return;
             OpenDB();
-            ExportReport(ReportFormat.Excel, item);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel, item);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
     }
 }
