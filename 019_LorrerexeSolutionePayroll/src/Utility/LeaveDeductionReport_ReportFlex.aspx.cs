@@ -228,15 +228,27 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         protected void btnExcelExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            ExportReport(ReportFormat.Excel,item.FILTERTYPE);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel,item.FILTERTYPE);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnPDFExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            ExportReport(ReportFormat.PDF, item.FILTERTYPE);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF, item.FILTERTYPE);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnBack_Click(object sender, EventArgs e)
