@@ -83,7 +83,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             }
             if (userid != "admin")
             {               
-                empno = loginToken.EmpNo;
+                empno = userid;
             }
             if (string.IsNullOrEmpty(epayrollUserID))
             {
