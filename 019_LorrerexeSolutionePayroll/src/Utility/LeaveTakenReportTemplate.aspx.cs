@@ -162,6 +162,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     // The row table is dropped before binding the empty placeholder. Nothing later
                     // on this request reads dt.
                     dt = null;
+                    gvReportTemplate.DataSource = null;
+                    gvReportTemplate.DataBind();
                     GridViewEmptyDatabind();
                 }
                 reportAdapter = null;
