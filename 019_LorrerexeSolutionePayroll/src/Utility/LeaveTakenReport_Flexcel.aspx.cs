@@ -50,6 +50,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         private string sWithHeader = string.Empty;
         private string sLeaveStatus = string.Empty;
 
+        private static readonly object templateLock = new object();
+
         public enum ReportFormat
         {
             Excel = 1,
@@ -106,9 +108,13 @@ namespace Lorrerex.eSolution.ePayroll.Utility
 
                 // The template is rewritten before CreateReport opens it, so the report picks up
                 // the current item template's columns.
-                WriteToExcel(ref DbConn);
+                ExcelFile excelFile;
+                lock (templateLock)
+                {
+                    WriteToExcel(ref DbConn);
 
-                ExcelFile excelFile = CreateReport(dataSet);
+                    excelFile = CreateReport(dataSet);
+                }
 
                 if (excelFile != null)
                 {
@@ -223,15 +229,27 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         protected void btnExcelExport_Click(object sender, EventArgs e)
         {
             this.OpenDB();
-            ExportReport(ReportFormat.Excel);
-            this.CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                this.CloseDB();
+            }
         }
 
         protected void btnPDFExport_Click(object sender, EventArgs e)
         {
             this.OpenDB();
-            ExportReport(ReportFormat.PDF);
-            this.CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                this.CloseDB();
+            }
         }
 
         protected void btnExportText_Click(object sender, System.EventArgs e)
@@ -243,7 +261,12 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         public void ExportReport(ReportFormat reportFormat)
         {
             DataSet dataSet = LoadData();
-            ExcelFile excelFile = CreateReport(dataSet);
+            ExcelFile excelFile;
+            lock (templateLock)
+            {
+                WriteToExcel(ref DbConn);
+                excelFile = CreateReport(dataSet);
+            }
 
             if (excelFile != null)
             {
@@ -465,9 +488,9 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             // before new ones are added.
             AsposeCells.DeleteRows(5, 300, true);
 
-            // Tables["dtTempLeaveTrans"] returns null when the table is missing, so the TableName
-            // access throws rather than reaching the else branch.
-            if (DbConn.dbDataSet.Tables["dtTempLeaveTrans"].TableName != null)
+            // Tables["dtTempLeaveTrans"] returns null when the table is missing, which reaches the
+            // else branch.
+            if (DbConn.dbDataSet.Tables["dtTempLeaveTrans"] != null)
             {
                 sTableName = DbConn.dbDataSet.Tables["dtTempLeaveTrans"].TableName;
                 for (int i = 0; i < dtItemTemplate.Rows.Count; i++)
@@ -482,14 +505,14 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                         AsposeCells[k, i + 1].Style.Custom = "dd/MM/yyyy";
                     }
                 }
-                // The range width comes from the item template's column count, not its row count,
-                // and starts at column A, while the fields start at column B.
-                Range AsposeRange = AsposeSheet.Cells.CreateRange(k, 0, 1, dtItemTemplate.Columns.Count);
+                // The range width comes from the item template's row count and starts at column B,
+                // where the fields start.
+                Range AsposeRange = AsposeSheet.Cells.CreateRange(k, 1, 1, dtItemTemplate.Rows.Count);
                 // FlexCel repeats the named range "__table__" once for each record of that table.
                 AsposeRange.Name = "__" + sTableName + "__";
 
-                // Saves over the shared template file, so two requests running at once can
-                // overwrite each other's column layout.
+                // Saves over the shared template file; callers hold the template lock while
+                // writing and reading it.
                 AsposeWorkbook.Save(templateFilePath);
             }
             else
