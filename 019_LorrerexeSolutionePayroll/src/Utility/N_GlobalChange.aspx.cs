@@ -141,7 +141,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 int splitCnt = totalCnt / 3;
                 int t = totalCnt - (2 * splitCnt);
                 if (splitCnt > t) t = splitCnt;
-                if (totalCnt > 1 && splitCnt > 0) rowCnt2 = t;
+                if (totalCnt > 1 && splitCnt > 0) rowCnt2 = Math.Min(t, totalCnt - t);
                 if (totalCnt > 2) rowCnt3 = totalCnt - (2 * t);
 
                 dt.Columns.Add(new DataColumn("NO1", typeof(System.Int16)));
