@@ -430,7 +430,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     conStr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Extended Properties='Excel 8.0;IMEX=1;HDR={1}'";
                     break;
                 case ".xlsx": //Excel 07
-                    conStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Extended Properties='Excel 8.0;IMEX=1;HDR={1}'";
+                    conStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Extended Properties='Excel 12.0 Xml;IMEX=1;HDR={1}'";
                     break;
             }
             conStr = String.Format(conStr, FilePath, isHDR);
