@@ -179,6 +179,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 // max_upload_size is in MB. A value of 1 or less, or no value, falls back to 1 MB,
                 // so "5" gives 5 242 880 bytes.
                 double MaxSize = 1048576;
+                dmaxuploadsize = 0;
                 if (!string.IsNullOrEmpty(EPayrollSession.max_upload_size))
                 {
                     dmaxuploadsize = Math.Truncate(dmaxuploadsize);
@@ -244,7 +245,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                             process_fail_size_passed = false;
                         }
 
-                        if (f.Extension.ToLower() != ".jpg" && f.Extension.ToLower() != ".jpeg" && f.Extension.ToLower() != ".bmp" && f.Extension.ToLower() != ".doc" && f.Extension.ToLower() != ".xls" && f.Extension.ToLower() != ".pdf" && f.Extension.ToLower() != ".docx" && f.Extension.ToLower() != ".xlsx")
+                        if (f.Extension.ToLower() != ".jpg" && f.Extension.ToLower() != ".jpeg" && f.Extension.ToLower() != ".bmp" && f.Extension.ToLower() != ".doc" && f.Extension.ToLower() != ".xls" && f.Extension.ToLower() != ".pdf" && f.Extension.ToLower() != ".docx" && f.Extension.ToLower() != ".xlsx" && f.Extension.ToLower() != ".png")
                         {
                             process_fail_alltype = false;
                             e.UpdateProgress(i, "\r\nEmp No: " + lblEmployeeID.Text + " Invalid Extension.(" + f.Extension + ")");
@@ -428,13 +429,14 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         {
             System.IO.FileInfo oFileInfo = new System.IO.FileInfo(path);
             long lBytes = oFileInfo.Length;
-            // The stream and reader are never disposed, so the file handle stays open until
-            // finalization. That is why the delete paths force a garbage collection first.
-            System.IO.FileStream fStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.BinaryReader br = new System.IO.BinaryReader(fStream);
-            // The cast to int limits a single read to about 2 GB.
-            byte[] data = br.ReadBytes((int)lBytes);
-            return data;
+            // The stream and reader are disposed once the bytes are read.
+            using (System.IO.FileStream fStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (System.IO.BinaryReader br = new System.IO.BinaryReader(fStream))
+            {
+                // The cast to int limits a single read to about 2 GB.
+                byte[] data = br.ReadBytes((int)lBytes);
+                return data;
+            }
         }
 
         protected void btnUpdate_Click(object sender, EventArgs e)
@@ -462,6 +464,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     extension = Path.GetExtension(PostedFile.FileName);
 
                     double MaxSize = 1048576;
+                    dmaxuploadsize = 0;
 
                     if (!string.IsNullOrEmpty(EPayrollSession.max_upload_size))
                     {
@@ -506,7 +509,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                         fileSizeError = fileSizeError + filename + " File size is too large." + "<br>";
                     }
 
-                    if (!ValidateUploadedFileHeader(fuLoadData, extension.ToUpper()))
+                    if (!ValidateUploadedFileHeader(PostedFile, extension.ToUpper()))
                     {                        
                         MsgBoxPayroll(Page, MessageIcon.Error, filename + " is invalid file type.", 500, false);
                         return;
@@ -571,7 +574,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
 
         }
         /// <summary>
-        /// This keeps letters, digits, spaces and only the first underscore. "001_Pay_Slip" becomes
+        /// This keeps letters, digits, spaces, dashes, tildes and only the first underscore. "001_Pay_Slip" becomes
         /// "001_PaySlip", so the employee-number split still works.
         /// </summary>
         public string RemoveSpecialCharacters(string str)
@@ -585,7 +588,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     bFoundUnderscore = true;
                     sb.Append(c);
                 }
-                else if ((c >= '0' && c <= '9') || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || c == ' ')
+                else if ((c >= '0' && c <= '9') || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z') || c == ' ' || c == '-' || c == '~')
                 {
                     sb.Append(c);
                 }
@@ -599,7 +602,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             string Mappthdir = Server.MapPath("../Upload/MassTranfer/" + GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/");
             string[] filePaths = Directory.GetFiles(Mappthdir, filename);
 
-            // The forced garbage collection releases handles left open by ReadFile before the
+            // The forced garbage collection releases any handles still held before the
             // delete. An empty match would make filePaths[0] throw.
             GC.Collect();
             GC.WaitForPendingFinalizers();
