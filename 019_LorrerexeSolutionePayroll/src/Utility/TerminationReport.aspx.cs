@@ -168,15 +168,27 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         protected void btnExcelExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            ExportReport(ReportFormat.Excel);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnPDFExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            ExportReport(ReportFormat.PDF);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         #region Export Button Action
@@ -184,8 +196,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         public enum ReportFormat { Excel = 1, PDF = 2 }
 
         /// <summary>
-        /// Streams the report as a download. Response.End stops the request, so the CloseDB call
-        /// after this method does not run on success.
+        /// Streams the report as a download. Response.End stops the request, so callers close the
+        /// connection in a finally block.
         /// </summary>
         public void ExportReport(ReportFormat reportFormat)
         {
