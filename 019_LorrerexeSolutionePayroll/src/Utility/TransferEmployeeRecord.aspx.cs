@@ -573,6 +573,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     sbCompleteList.Append("Emp No: " + item.sSOURCEEMPNO + " >> " + item.sDESTINATIONEMPNO + " transferred!\r\n");
 
                     isDataTransferCompleted = PerformTranferData(adtTrans, item, e, completedTables);
+                    if (!isDataTransferCompleted)
+                        return false;
 
                     if (chkTimeSheet.Checked)// Include TIMSHEET table and its related table. For e.g SWAP will only transfer some of the workschedule data.
                     {
@@ -837,8 +839,6 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 if (!bResult)
                 {
                     MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
-                    DbConn.TransBegin();
-                    CloseDB();
                     return bResult;
                 }
             }
@@ -951,7 +951,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     conStr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + FilePath + ";Extended Properties='Excel 8.0;HDR=No;IMEX=1;'";
                     break;
                 case ".xlsx":
-                    conStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + FilePath + ";Extended Properties='Excel 8.0;HDR=No;IMEX=1;'";
+                    conStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + FilePath + ";Extended Properties='Excel 12.0 Xml;HDR=No;IMEX=1;'";
                     break;
             }
 
@@ -1479,9 +1479,9 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             }
             catch (Exception ex)
             {
-                // The exception text is saved for the report. bResult keeps whatever value the
-                // last completed step left in it.
+                // The exception text is saved for the report, and the result is marked as failed.
                 sbInvalidField.Append(ex.Message);
+                bResult = false;
             }
 
             if (sbInvalidField.Length > 0)
