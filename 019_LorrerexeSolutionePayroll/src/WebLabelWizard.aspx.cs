@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll
 
                     // Pads up to five slots with blanks, zero, today's date or null, so every
                     // VALUE_n column in the insert gets a value.
-                    if (iPrintCol < 5)
+                    if (iCntHCol > 0)
                     {
 
                         while (iCntHRow <= iCntHCol)
@@ -335,6 +335,13 @@ namespace Lorrerex.eSolution.ePayroll
                             bflg = false;
                             iCntHRow++;
                         }
+                    }
+                    else
+                    {
+                        // A full row of five has no padding, so the separator after its last value
+                        // is dropped here.
+                        lsHeaderVal = lsHeaderVal.TrimEnd(' ', ',');
+                        lsColVal = lsColVal.TrimEnd(' ', ',');
                     }
 
                     if (iCntHRow > iCntHCol)
@@ -542,8 +549,8 @@ namespace Lorrerex.eSolution.ePayroll
                             {
                                 var tPaperSize = GetTPaperSize(reportType);
                                 // The PDF page size comes from the PAPERSIZENAME of the chosen
-                                // template, not from the workbook.
-                                pdf.PageSize = new TPaperDimensions(tPaperSize);
+                                // template; a name with no predefined size uses the workbook's.
+                                pdf.PageSize = tPaperSize == TPaperSize.Undefined ? excelFile.PrintPaperDimensions : new TPaperDimensions(tPaperSize);
                                 pdf.FontMapping = TFontMapping.ReplaceAllFonts;
 
                                 excelFile.ActiveSheet = 1;
