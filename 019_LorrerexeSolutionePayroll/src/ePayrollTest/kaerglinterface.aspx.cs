@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
             Login_Obj = (Lorrerex.WebUtil.LoginToken)Session["LoginToken"];
             Pay_Obj = (EPayrollToken)Session["EPayrollToken"];
 
-            PageLoad();
+            if (Pay_Obj != null) PageLoad();
 
             if (Session["EPayrollToken"] != null)
             {
@@ -305,7 +305,6 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
             }
             finally
             {
-                Response.End();
                 Run_Obj.CloseDB();
             }
         }
@@ -376,7 +375,7 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
             ExcelFile xls = CreateReport(dtPayroll , COMPANY);
 
             //Write to CSV.
-            bool aowf = xls.AllowOverwritingFiles;
+            bool aowf = xls != null && xls.AllowOverwritingFiles;
             // Upper-casing the whole path before swapping the extension also upper-cases the
             // folder and period parts, e.g. ...\GL_INTERFACE_202401.CSV.
             String filename = BACKUPFILENAME.ToUpper().Replace(".XLS", ".CSV");
@@ -440,12 +439,12 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
             Response.AddHeader("Content-Length", data.Length.ToString());
             Response.BinaryWrite(data);
             Response.Flush();
-            Response.End(); 
 
             Session["GALNOTIX_GL_XLS"] = xls;
             Session["GALNOTIX_GL_PAR"] = "1";
             Session["GALNOTIX_BACKUPFILENAME"] = BACKUPFILENAME ;
             Session["GALNOTIX_BACKUPFILENAME_CSV"] = filename;
+            Response.End(); 
 
         }
         private ExcelFile CreateReport(DataTable dtQuery, string sCompanyName)
@@ -843,7 +842,8 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
         {
             // Reads the company code fresh from the session token rather than from the value
             // Page_Load set.
-            COMPANY = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
+            string sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode;
+            COMPANY = !string.IsNullOrEmpty(sCompanyCode) ? sCompanyCode.Trim() : "NONE";
             
             if (COMPANY.ToUpper() == "ALL")
             {
