@@ -31,9 +31,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Handlers
 
             var js = new JavaScriptSerializer();
             string json = js.Serialize(item);
-            // The id goes unchanged into both the file name and the header, so it must not contain
-            // characters that break the header value.
-            string filename = $"data_{id}.json";
+            // The id is percent-encoded for the file name, so characters that would break the header
+            // value are escaped.
+            string filename = $"data_{Uri.EscapeDataString(id)}.json";
 
             // Send file as download
             context.Response.AddHeader("Content-Disposition", "attachment; filename=" + filename);
