@@ -266,7 +266,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras
                             // it holds the last company's code.
                             item.sCompanyCode = dtComp.Rows[i]["CODE"].ToString().Trim();
                             Session["IR21.EDIT_EMP_NO"] = string.Empty;
-                            bool bResults = adapter.GetAllEmployee_IR21(ref DbConn, false, item, ref dt);
+                            bool bResults = adapter.GetAllEmployee_IR21(ref DbConn, false, item, ref dtEmp);
+                            if (!bResults)
+                            {
+                                MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
+                                CloseDB();
+                                return;
+                            }
                             if (dt != null && dt.Rows.Count > 0)
                             {
                                 lblEmpCount.Text = dt.Rows.Count.ToString();
