@@ -33,9 +33,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             item.sEmpNo = Lorrerex.WebUtil.LoginSession.EmpNo;
             item.sCycle = Lorrerex.WebUtil.LoginSession.Cycle;
             item.sPeriod = Lorrerex.WebUtil.LoginSession.Period;
-            // The date string is parsed under the current culture, so the day, month and year must
-            // be read in that order for this to be the first day of the login month.
-            item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+            // The date is built from its numeric parts, so it is the first day of the login month
+            // under any culture.
+            item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
             // This gives the last day of the login month. For month 2 and year 2024, 1 Feb 2024
             // plus one month minus one day is 29 Feb 2024.
             item.dToDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1).AddMonths(1).AddDays(-1);
