@@ -182,7 +182,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 {
                     legnedEntry.InnerText = "Share Option 2";
                 }
-                ddlControlType.SelectedValue = param;
+                if (!Page.IsPostBack && ddlControlType.Items.FindByValue(param) != null)
+                    ddlControlType.SelectedValue = param;
                 item.UDRecordType = param;
                 Session["IR21.EDIT_EMP_NO"] = null;
             }
@@ -480,6 +481,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         protected void btnDelete_Click(object sender, EventArgs e)
         {
             Session["startcount-formindex"] = null;
+            item.UDRecordType = ddlControlType.SelectedValue;
 
             string empList = string.Empty;
             for (int i = 0; i < gvMain.Rows.Count; i++)
@@ -487,8 +489,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 CheckBox chk = (CheckBox)gvMain.Rows[i].FindControl("chkSelectMain");
                 if (chk.Checked)
                 {
-                    // item.UDRecordType here comes from Page_Load on this postback, because the
-                    // dropdown value is only copied into item further down.
+                    // item.UDRecordType here comes from the dropdown, copied into item at the
+                    // start of this handler.
                     if (item.UDRecordType == "ADJ_O" || item.UDRecordType == "ADJ_A" || item.UDRecordType == "ADJ_A2")
                     {
                         string ID = gvMain.DataKeys[i].Values["ID"].ToString();
