@@ -87,10 +87,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     Employee_GetAll();
                     ddlEmployee_DataBind();
 
-                    // Binds the record of whichever employee the list selects at this point,
-                    // before the session employee is reapplied below.
-                    BindIR21EmptRec(ref DbConn);
-
                     irasAdapter = new IRASAdapter();
                     if (EMP_NO != string.Empty)
                     {
@@ -105,6 +101,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                             Session["IRAS.EMP_NO"] = ddlEmployee.SelectedValue; //try to replace the emp no if not found
                         }
                     }
+
+                    // Binds the record of the employee the list selects after the session
+                    // employee has been reapplied above.
+                    BindIR21EmptRec(ref DbConn);
 
                     if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), String.Empty, String.Empty))
                     {
@@ -138,6 +138,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             txtDateArrivalInSg.Text = String.Empty;
             txtDateOfDepature.Text = String.Empty;
+            rdoFullyBorn.ClearSelection();
             item21.FULLY_BORNE = rdoFullyBorn.SelectedValue;
             txtReasonCessDep.Text = String.Empty;
             txtReasonLess1month.Text = String.Empty;
@@ -425,6 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
 
             DbConn.TransCommit();
+            CloseDB();
         }
 
         /// <summary>
