@@ -194,6 +194,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             ir8 = new IR8ParamItem();
             ir8.COMPANY_TYPE = "P";
             ir8.COMM_PAYMENT = "M";
+            ir8.YEAR_LOGIN = hidLoginYear.Value;
             ir8.COMM_PERIOD1 = ir8.YEAR_LOGIN + "01";
             ir8.COMM_PERIOD2 = ir8.YEAR_LOGIN + "12";
             ir8.BONUS_FROM = ir8.YEAR_LOGIN + "01";
