@@ -542,8 +542,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 dicRemark.Add("REMARK1", txtRemark1.Text);
                 dicRemark.Add("REMARK2", txtRemark2.Text);
-                // Remark rows are matched by employee, TYPE "REM" and page, not by INC_NO.
+                // Remark rows are matched by employee, year, TYPE "REM" and page, not by INC_NO.
                 dicRemarkKey.Add("EMP_NO", ddlEmployee.SelectedValue);
+                dicRemarkKey.Add("YEAR", item.sYear);
                 dicRemarkKey.Add("TYPE", "REM");
                 dicRemarkKey.Add("GRPID", ddlNextPageNo.SelectedValue);
 
@@ -554,6 +555,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
             else
             {
+                try
+                {
                 for (int i = 0; i < gv.Rows.Count; i++)
                 {
                     Dictionary<string, object> dicDetail = new Dictionary<string, object>();
@@ -667,6 +670,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     {
                         return false;
                     }
+                }
+                }
+                catch (FormatException ex)
+                {
+                    sErrorMsg = ex.Message;
+                    return false;
                 }
             }
 
