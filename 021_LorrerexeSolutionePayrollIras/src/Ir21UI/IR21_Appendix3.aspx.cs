@@ -544,6 +544,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 colValue.Add("REMARK2", txtRemark2.Text);
 
                 colWhere.Add("EMP_NO", ddlEmployee.SelectedValue);
+                colWhere.Add("YEAR", item.sYear);
                 colWhere.Add("TYPE", "REM");
                 colWhere.Add("GRPID", ddlNextPageNo.SelectedValue);
 
@@ -557,6 +558,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 // Each row's update happens inside the transaction that btnSave_Click opened. When
                 // this returns false, the whole section is rolled back.
+                try
+                {
                 for (int i = 0; i < gv.Rows.Count; i++)
                 {
                     Dictionary<string, object> colValue = new Dictionary<string, object>();
@@ -631,6 +634,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     {
                         return false;
                     }
+                }
+                }
+                catch (FormatException ex)
+                {
+                    sErrorMsg = ex.Message;
+                    return false;
                 }
             }
 
