@@ -36,10 +36,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sEmpNo = loginToken.EmpNo;
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
-                // Parses a dd/MM/yyyy-style string through the current culture, so the result
-                // depends on the server's date format; line 42 builds the same first day without
-                // parsing.
-                item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+                // Builds the first day of the login month from its parts, so the result does not
+                // depend on the server's date format; the line below builds the same first day
+                // without parsing.
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
                 // Last day of the login month: first of month, plus one month, minus one day. For
                 // year 2013, month 2 this gives 28/02/2013.
                 item.dToDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1).AddMonths(1).AddDays(-1);
