@@ -140,17 +140,18 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         return;
                     }
 
+                    // The employee table must be cached in Session["TempEmployee"] before
+                    // ddlEmployee_DataBind and MoveButtonDisable run, because both read from that
+                    // cache.
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
+
                     if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
                     {
                         ddlEmployee.SelectedValue = EMP_NO;
                         txtEmployeeName.Text = DbConn.dbDataSet.Tables["Temp"].Rows[0]["EMP_NAME"].ToString();
                     }
                     
-                    // The employee table must be cached in Session["TempEmployee"] before
-                    // ddlEmployee_DataBind and MoveButtonDisable run, because both read from that
-                    // cache.
-                    Employee_GetAll();
-                    ddlEmployee_DataBind();
                     TabPanel4_DataBind();
                     MoveButtonDisable();
                 }
@@ -239,16 +240,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         protected void btnSave_Click(object sender, EventArgs e)
         {
             Dictionary<string, object> p1 = new Dictionary<string, object>();
-            // float.Parse throws on an empty box or text that is not a number once the commas are
+            // decimal.Parse throws on an empty box or text that is not a number once the commas are
             // stripped, so every field must hold a number. TabPanel4_Clear and TabPanel4_DataBind
             // make sure each box starts with at least "0".
-            p1.Add("EDUCATIOANL_EXPENSE", float.Parse(txtEducationExpenses.Text.Replace(",", "")));
-            p1.Add("NON_MONETORY_AWARD", float.Parse(txtNonMoneratryAwds.Text.Replace(",", "")));
-            p1.Add("CLUD_FEE", float.Parse(txtEntranceTransfer.Text.Replace(",", "")));
-            p1.Add("ASSET_GAIN", float.Parse(txtGainsFromAssets.Text.Replace(",", "")));
-            p1.Add("VEHICLE_COST", float.Parse(txtFullCostofMotor.Text.Replace(",", "")));
-            p1.Add("CAR_BENEFIT1", float.Parse(txtCarBenefit.Text.Replace(",", "")));
-            p1.Add("OTHER_BENEFIT1", float.Parse(txtOtherBehefit.Text.Replace(",", "")));
+            p1.Add("EDUCATIOANL_EXPENSE", decimal.Parse(txtEducationExpenses.Text.Replace(",", "")));
+            p1.Add("NON_MONETORY_AWARD", decimal.Parse(txtNonMoneratryAwds.Text.Replace(",", "")));
+            p1.Add("CLUD_FEE", decimal.Parse(txtEntranceTransfer.Text.Replace(",", "")));
+            p1.Add("ASSET_GAIN", decimal.Parse(txtGainsFromAssets.Text.Replace(",", "")));
+            p1.Add("VEHICLE_COST", decimal.Parse(txtFullCostofMotor.Text.Replace(",", "")));
+            p1.Add("CAR_BENEFIT1", decimal.Parse(txtCarBenefit.Text.Replace(",", "")));
+            p1.Add("OTHER_BENEFIT1", decimal.Parse(txtOtherBehefit.Text.Replace(",", "")));
             // REC_ID "O" matches the filter that TabPanel4_DataBind passes to IRDX8A_GetByEMP_NO,
             // so a saved row is only read back if it carries this value.
             p1.Add("REC_ID", "O");
@@ -494,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
         }
         /// <summary>
-        /// Puts "0" in every amount box so float.Parse in btnSave_Click gets a valid number for
+        /// Puts "0" in every amount box so decimal.Parse in btnSave_Click gets a valid number for
         /// fields the user leaves alone.
         /// </summary>
         private void TabPanel4_Clear()

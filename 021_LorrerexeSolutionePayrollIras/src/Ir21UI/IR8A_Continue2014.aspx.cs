@@ -174,13 +174,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         return;
                     }
 
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
+
                     if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
                     {
                         ddlEmployee.SelectedValue = EMP_NO;
                     }
                     
-                    Employee_GetAll();
-                    ddlEmployee_DataBind();
                     TabPanel4_DataBind();
 
                 }
@@ -261,13 +262,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             Dictionary<string, object> dUpdateField = new Dictionary<string, object>();
 
 
-            dUpdateField.Add("EDUCATIOANL_EXPENSE", float.Parse(txtEducationExpenses.Text.Replace(",", "")));
-            dUpdateField.Add("NON_MONETORY_AWARD", float.Parse(txtNonMoneratryAwds.Text.Replace(",", "")));
-            dUpdateField.Add("CLUD_FEE", float.Parse(txtEntranceTransfer.Text.Replace(",", "")));
-            dUpdateField.Add("ASSET_GAIN", float.Parse(txtGainsFromAssets.Text.Replace(",", "")));
-            dUpdateField.Add("VEHICLE_COST", float.Parse(txtFullCostofMotor.Text.Replace(",", "")));
-            dUpdateField.Add("CAR_BENEFIT1", float.Parse(txtCarBenefit.Text.Replace(",", "")));
-            dUpdateField.Add("OTHER_BENEFIT1", float.Parse(txtOtherBehefit.Text.Replace(",", "")));
+            dUpdateField.Add("EDUCATIOANL_EXPENSE", decimal.Parse(txtEducationExpenses.Text.Replace(",", "")));
+            dUpdateField.Add("NON_MONETORY_AWARD", decimal.Parse(txtNonMoneratryAwds.Text.Replace(",", "")));
+            dUpdateField.Add("CLUD_FEE", decimal.Parse(txtEntranceTransfer.Text.Replace(",", "")));
+            dUpdateField.Add("ASSET_GAIN", decimal.Parse(txtGainsFromAssets.Text.Replace(",", "")));
+            dUpdateField.Add("VEHICLE_COST", decimal.Parse(txtFullCostofMotor.Text.Replace(",", "")));
+            dUpdateField.Add("CAR_BENEFIT1", decimal.Parse(txtCarBenefit.Text.Replace(",", "")));
+            dUpdateField.Add("OTHER_BENEFIT1", decimal.Parse(txtOtherBehefit.Text.Replace(",", "")));
             dUpdateField.Add("YEAR", item.sYear);
             dUpdateField.Add("BATCH_IND", SESSION_BATCH);
             dUpdateField.Add("COMPANYCODE", PayrollSession.sCompanyCode);
