@@ -30,7 +30,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         private int iCalendarYear = 0;
         private int intCurIndex = 0;
         private int intTotalcount = 0;
-        private static string AddType = "";
+        private string AddType
+        {
+            get { return (string)ViewState["AddType"] ?? ""; }
+            set { ViewState["AddType"] = value; }
+        }
+        private bool blnCalcOk = false;
 
         private string EMP_NO
         {
@@ -168,12 +173,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         CloseDB();
                         return;
                     }
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
                     if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
                     {
                         ddlEmployee.SelectedValue = EMP_NO;
                     }
-                    Employee_GetAll();
-                    ddlEmployee_DataBind();
                     TabPanel2_DataBind();
                 }
                 MoveButtonDisable();
@@ -261,6 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
         protected void CalculateRV()
         {
+            blnCalcOk = false;
             double AV = 0;
             double TVF = 0;
 
@@ -274,6 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtRentPaidByEmp.Text) == 0)
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Please fill in Rent paid by Employee.");
+                    return;
 
                 }
                 else
@@ -288,6 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 {
 
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Annual Value cannot be zero.");
+                    return;
 
                 }
                 else
@@ -312,6 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtAVRentPaindbyEmployer.Text) == 0)
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Annual Value cannot be zero.");
+                    return;
                 }
                 else
                 {
@@ -327,6 +336,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 }
 
             }
+
+            blnCalcOk = true;
         }
 
         protected void btnCalculateClick(object sender, EventArgs e)
@@ -396,6 +407,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     return;
                 }
                 CalculateRV();
+                if (!blnCalcOk)
+                    return;
 
             }
 
@@ -689,6 +702,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             else AddType = "P";
 
             TabPanel2_DataBind();
+            CloseDB();
         }
 
         protected void ddlTypeFurnish_CheckedChanged(object sender, EventArgs e)
