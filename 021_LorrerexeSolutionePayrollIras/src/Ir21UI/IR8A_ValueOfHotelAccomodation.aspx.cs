@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sPeriod = loginToken.Period;
                 // The first and last day of the login month. Month "02" of 2023 gives 01 Feb 2023
                 // to 28 Feb 2023, and btnSave_Click uses this span as the upper limit on days.
-                item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
                 item.dToDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1).AddMonths(1).AddDays(-1);
                 // Periods are written as year followed by a two-digit month: 2023 gives "202301"
                 // to "202312", and the year before gives "202201" to "202212".
@@ -254,6 +254,19 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 			// minus 1 Feb is 28 days, plus 1 gives 29. No day count entered may go above this.
 			iday = ts.TotalDays + 1;
 
+            if (string.IsNullOrWhiteSpace(txtDAYSELF.Text)) txtDAYSELF.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtPERSONSELF.Text)) txtPERSONSELF.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtDAY8TO20YEAROLD.Text)) txtDAY8TO20YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtPERSON8TO20YEAROLD.Text)) txtPERSON8TO20YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtDAY3TO7YEAROLD.Text)) txtDAY3TO7YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtPERSON3TO7YEAROLD.Text)) txtPERSON3TO7YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtDAYL3YEAROLD.Text)) txtDAYL3YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtPERSONL3YEAROLD.Text)) txtPERSONL3YEAROLD.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtCOST_OF_HOME.Text)) txtCOST_OF_HOME.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtInterestPayment.Text)) txtInterestPayment.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtLifeInsurance.Text)) txtLifeInsurance.Text = "0";
+            if (string.IsNullOrWhiteSpace(txtFreeorSubsidised.Text)) txtFreeorSubsidised.Text = "0";
+
             // In each group, the days and the headcount must both be zero or both be above zero.
             // Only the first mismatch found is reported, and nothing is saved.
             if (decimal.Parse(txtDAYSELF.Text) == 0 && decimal.Parse(txtPERSONSELF.Text) > 0)
@@ -331,24 +344,24 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 Dictionary<string, object> htb = new Dictionary<string, object>();
 
-                htb.Add("COST_OF_HOME", float.Parse(txtCOST_OF_HOME.Text.Replace(",", "")));
-                htb.Add("DAY3TO7YEAROLD", float.Parse(txtDAY3TO7YEAROLD.Text.Replace(",", "")));
-                htb.Add("DAY8TO20YEAROLD", float.Parse(txtDAY8TO20YEAROLD.Text.Replace(",", "")));
-                htb.Add("DAYL3YEAROLD", float.Parse(txtDAYL3YEAROLD.Text.Replace(",", "")));
-                htb.Add("DAYSELF", float.Parse(txtDAYSELF.Text.Replace(",", "")));
-                htb.Add("PERSON3TO7YEAROLD", float.Parse(txtPERSON3TO7YEAROLD.Text.Replace(",", "")));
-                htb.Add("PERSON8TO20YEAROLD", float.Parse(txtPERSON8TO20YEAROLD.Text.Replace(",", "")));
-                htb.Add("PERSONL3YEAROLD", float.Parse(txtPERSONL3YEAROLD.Text.Replace(",", "")));
-                htb.Add("PERSONSELF", float.Parse(txtPERSONSELF.Text.Replace(",", "")));
-                htb.Add("VALUE3TO7YEAROLD", float.Parse(txtVALUE3TO7YEAROLD.Text.Replace(",", "")));
-                htb.Add("VALUE8TO20YEAROLD", float.Parse(txtVALUE8TO20YEAROLD.Text.Replace(",", "")));
-                htb.Add("VALUEL3YEAROLD", float.Parse(txtVALUEL3YEAROLD.Text.Replace(",", "")));
-                htb.Add("VALUESELF", float.Parse(txtVALUESELF.Text.Replace(",", "")));
+                htb.Add("COST_OF_HOME", decimal.Parse(txtCOST_OF_HOME.Text.Replace(",", "")));
+                htb.Add("DAY3TO7YEAROLD", decimal.Parse(txtDAY3TO7YEAROLD.Text.Replace(",", "")));
+                htb.Add("DAY8TO20YEAROLD", decimal.Parse(txtDAY8TO20YEAROLD.Text.Replace(",", "")));
+                htb.Add("DAYL3YEAROLD", decimal.Parse(txtDAYL3YEAROLD.Text.Replace(",", "")));
+                htb.Add("DAYSELF", decimal.Parse(txtDAYSELF.Text.Replace(",", "")));
+                htb.Add("PERSON3TO7YEAROLD", decimal.Parse(txtPERSON3TO7YEAROLD.Text.Replace(",", "")));
+                htb.Add("PERSON8TO20YEAROLD", decimal.Parse(txtPERSON8TO20YEAROLD.Text.Replace(",", "")));
+                htb.Add("PERSONL3YEAROLD", decimal.Parse(txtPERSONL3YEAROLD.Text.Replace(",", "")));
+                htb.Add("PERSONSELF", decimal.Parse(txtPERSONSELF.Text.Replace(",", "")));
+                htb.Add("VALUE3TO7YEAROLD", decimal.Parse(txtVALUE3TO7YEAROLD.Text.Replace(",", "")));
+                htb.Add("VALUE8TO20YEAROLD", decimal.Parse(txtVALUE8TO20YEAROLD.Text.Replace(",", "")));
+                htb.Add("VALUEL3YEAROLD", decimal.Parse(txtVALUEL3YEAROLD.Text.Replace(",", "")));
+                htb.Add("VALUESELF", decimal.Parse(txtVALUESELF.Text.Replace(",", "")));
 
-                htb.Add("SecPctBASE_SALARY", float.Parse(txt2PercentBaseSalary.Text.Replace(",", "")));
-                htb.Add("INTEREST_PAYMENT", float.Parse(txtInterestPayment.Text.Replace(",", "")));
-                htb.Add("LIFE_INSURANCE", float.Parse(txtLifeInsurance.Text.Replace(",", "")));
-                htb.Add("FREE_HOLIDAY", float.Parse(txtFreeorSubsidised.Text.Replace(",", "")));
+                htb.Add("SecPctBASE_SALARY", decimal.Parse(txt2PercentBaseSalary.Text.Replace(",", "")));
+                htb.Add("INTEREST_PAYMENT", decimal.Parse(txtInterestPayment.Text.Replace(",", "")));
+                htb.Add("LIFE_INSURANCE", decimal.Parse(txtLifeInsurance.Text.Replace(",", "")));
+                htb.Add("FREE_HOLIDAY", decimal.Parse(txtFreeorSubsidised.Text.Replace(",", "")));
 
                 // REC_ID "O" is the same value TabPanel3_DataBind filters on when it reads a
                 // record back.
