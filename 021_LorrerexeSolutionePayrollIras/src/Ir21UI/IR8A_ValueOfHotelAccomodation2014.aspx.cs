@@ -260,17 +260,24 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             ts = item.dToDate.Subtract(item.dFromDate);
             iAmount = ts.TotalDays + 1;
 
+            if (txtCOST_OF_HOME.Text == String.Empty) txtCOST_OF_HOME.Text = "0";
+            if (txtInterestPayment.Text == String.Empty) txtInterestPayment.Text = "0";
+            if (txtLifeInsurance.Text == String.Empty) txtLifeInsurance.Text = "0";
+            if (txtFreeorSubsidised.Text == String.Empty) txtFreeorSubsidised.Text = "0";
+            if (txtHotelAccommodation.Text == String.Empty) txtHotelAccommodation.Text = "0";
+            if (txtHotelAmount.Text == String.Empty) txtHotelAmount.Text = "0";
+
             OpenDB();
             irasAdapter = new IRASAdapter();
             Dictionary<string, object> dIRDX8A = new Dictionary<string, object>();
             #region Save Current
-            dIRDX8A.Add("COST_OF_HOME", float.Parse(txtCOST_OF_HOME.Text.ToString().Replace(",", "")));
-            dIRDX8A.Add("INTEREST_PAYMENT", float.Parse(txtInterestPayment.Text.ToString().Replace(",", "")));
-            dIRDX8A.Add("LIFE_INSURANCE", float.Parse(txtLifeInsurance.Text.ToString().Replace(",", "")));
-            dIRDX8A.Add("FREE_HOLIDAY", float.Parse(txtFreeorSubsidised.Text.ToString().Replace(",", "")));
+            dIRDX8A.Add("COST_OF_HOME", decimal.Parse(txtCOST_OF_HOME.Text.ToString().Replace(",", "")));
+            dIRDX8A.Add("INTEREST_PAYMENT", decimal.Parse(txtInterestPayment.Text.ToString().Replace(",", "")));
+            dIRDX8A.Add("LIFE_INSURANCE", decimal.Parse(txtLifeInsurance.Text.ToString().Replace(",", "")));
+            dIRDX8A.Add("FREE_HOLIDAY", decimal.Parse(txtFreeorSubsidised.Text.ToString().Replace(",", "")));
             dIRDX8A.Add("QHQ_STATUS", ddlQHQStatus.SelectedValue.ToString());
-            dIRDX8A.Add("HOTEL_ACCOMMODATION", float.Parse(txtHotelAccommodation.Text.Trim()));
-            dIRDX8A.Add("HOTEL_AMT", float.Parse(txtHotelAmount.Text.Trim()));
+            dIRDX8A.Add("HOTEL_ACCOMMODATION", decimal.Parse(txtHotelAccommodation.Text.Trim()));
+            dIRDX8A.Add("HOTEL_AMT", decimal.Parse(txtHotelAmount.Text.Trim()));
             dIRDX8A.Add("YEAR", item.sYear);
             dIRDX8A.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
             dIRDX8A.Add("BATCH_IND", SESSION_BATCH);
