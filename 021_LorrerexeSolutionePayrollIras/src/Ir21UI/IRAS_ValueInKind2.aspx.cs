@@ -37,6 +37,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         private int intCurIndex = 0;
         private int intTotalcount = 0;
 
+        private bool blnCalcOk = false;
+
         private string EMP_NO
         {
             get
@@ -254,7 +256,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             {
                 //default to original type
                 rdoIrasAddress.SelectedValue = "1";
-                // Every first load resets the shared address type to the original record.
+                // Every first load resets the address type to the original record.
                 AddType = "O";
                 btnSave.CommandArgument = "Edit";
 
@@ -411,6 +413,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         /// </summary>
         protected void CalculateRV()
         {
+            blnCalcOk = false;
             double RV = 0;
             double FUR_V = 0;
 
@@ -533,6 +536,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                 }
             }
+
+            blnCalcOk = true;
         }
 
         protected void btnCalculateClick(object sender, EventArgs e)
@@ -617,10 +622,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 }
 
                 // Recalculating overwrites the computed fields from the inputs. Ticking Overwrite
-                // keeps hand-entered values instead. A warning inside CalculateRV does not stop
-                // the save.
+                // keeps hand-entered values instead. A warning inside CalculateRV stops the save.
                 if (!chkOverwrite.Checked)
+                {
                     CalculateRV();
+                    if (!blnCalcOk)
+                        return;
+                }
 
             }
 
@@ -632,8 +640,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             Dictionary<string, object> UpdateField = new Dictionary<string, object>();
             UpdateField.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
             UpdateField.Add("YEAR", Year);
-            // AddType is static, so it is shared by every user and session of the application, not
-            // kept per page.
+            // AddType is the address type chosen on this page.
             UpdateField.Add("REC_ID", AddType);
             UpdateField.Add("ADDR1", txtADDR1.Text.Trim());
             UpdateField.Add("ADDR2", txtADDR2.Text.Trim());
@@ -735,6 +742,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         if (!IR.GetAppendixParameter(ref DbConn, true, item, ref sError))
                         {
                             base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, sError);
+                            DbConn.TransRollback();
+                            base.CloseDB();
                             return;
                         }
 
@@ -747,7 +756,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                         // CheckHasRecord leaves the matching adjustment row in this table, and its
                         // ID selects the row to update.
-                        string sAmendID = DbConn.dbDataSet.Tables["sTempCheckThreeCol"].Rows[0]["ID"].ToString();
+                        DataRow drAmendOld = DbConn.dbDataSet.Tables["sTempCheckThreeCol"].Rows[0];
+                        string sAmendID = drAmendOld["ID"].ToString();
 
 
                         Dictionary<string, object> UpdateFields = new Dictionary<string, object>();
@@ -770,9 +780,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         auditParams.Operation = "UPDATE";
                         auditParams.Otherdesciption = "Housing Tab - Update Value In Kind";
                         auditParams.TableName = "IR8A_ADJ";
-                        // The audit compares against the appendix row, not against the previous
-                        // adjustment row.
-                        InsertAuditTrail(UpdateFields, auditParams, auditAdapter, dt.Rows[0]);
+                        // The audit compares against the previous adjustment row.
+                        InsertAuditTrail(UpdateFields, auditParams, auditAdapter, drAmendOld);
                     }
                 }
             }
@@ -838,18 +847,19 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     IRAS_REPORT IR = new IRAS_REPORT();
 
                     //Payroll Appendix
-                    item.AppendixEmployee = EMP_NO;
+                    item.AppendixEmployee = ddlEmployee.SelectedValue.Trim();
                     item.sBatchIndicator = "A";
 
                     if (!IR.GetAppendixParameter(ref DbConn, true, item, ref sError))
                     {
                         base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, sError);
+                        DbConn.TransRollback();
+                        base.CloseDB();
                         return;
                     }
 
                     decimal valueInKindAppendix = 0;
-                    // The appendix table reuses this variable, so the audit below reads appendix
-                    // row 0.
+                    // The appendix table reuses this variable.
                     dtBonusDeclared = DbConn.dbDataSet.Tables["dt_APPENDIX8A"];
                     if (dtBonusDeclared != null && dtBonusDeclared.Rows.Count > 0)
                     {
@@ -863,7 +873,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     if (!blnHasRecord)
                     {
                         Dictionary<string, object> UpdateFields = new Dictionary<string, object>();
-                        UpdateFields.Add("EMPCODE", EMP_NO);
+                        UpdateFields.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                         UpdateFields.Add("IRYEAR", Year);
                         UpdateFields.Add("TYPE", "C");
                         UpdateFields.Add("BATCH_IND", "A");
@@ -899,7 +909,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     }
                     else 
                     {
-                        string sAmendID = DbConn.dbDataSet.Tables["sTempCheckThreeCol"].Rows[0]["ID"].ToString();
+                        DataRow drAmendOld = DbConn.dbDataSet.Tables["sTempCheckThreeCol"].Rows[0];
+                        string sAmendID = drAmendOld["ID"].ToString();
 
                         Dictionary<string, object> UpdateFields = new Dictionary<string, object>();
                         UpdateFields.Add("VALUEINKIND", valueInKindAppendix);
@@ -920,7 +931,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         auditParams.Operation = "UPDATE";
                         auditParams.Otherdesciption = "Housing Tab - Update Value In Kind";
                         auditParams.TableName = "IR8A_ADJ";
-                        InsertAuditTrail(UpdateFields, auditParams, auditAdapter, dtBonusDeclared.Rows[0]);
+                        InsertAuditTrail(UpdateFields, auditParams, auditAdapter, drAmendOld);
                     }
                     
                 }
@@ -1184,13 +1195,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         }
 
         /// <summary>
-        /// Static fields are shared across all requests, so one user's address type choice affects
-        /// the next bind for everyone.
+        /// Kept in this page's view state, so one user's address type choice affects only that
+        /// user's page.
         /// </summary>
-        private static string AddType = "";
+        private string AddType
+        {
+            get { return (string)ViewState["AddType"] ?? ""; }
+            set { ViewState["AddType"] = value; }
+        }
 
         /// <summary>
-        /// Opens the connection for the bind below. This handler does not close it.
+        /// Opens the connection for the bind below and closes it afterwards.
         /// </summary>
         protected void rdoIrasAddress_CheckedChanged(object sender, EventArgs e)
         {
@@ -1204,6 +1219,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 AddType = "P";
 
             TabPanel2_DataBind();
+            base.CloseDB();
         }
 
         protected void ddlTypeFurnish_CheckedChanged(object sender, EventArgs e)
