@@ -381,6 +381,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             if (txtHOME_PASSAGE_WIFE.Text == String.Empty) txtHOME_PASSAGE_WIFE.Text = "0";
             if (txtHOME_PASSAGE_CHILD.Text == String.Empty) txtHOME_PASSAGE_CHILD.Text = "0";
             if (txtHOME_PASSAGE_SELF.Text == String.Empty) txtHOME_PASSAGE_SELF.Text = "0";
+            if (txtHotelAccommodation.Text == String.Empty) txtHotelAccommodation.Text = "0";
+            if (txtHotelAmount.Text == String.Empty) txtHotelAmount.Text = "0";
+            if (txtInterestPayment.Text == String.Empty) txtInterestPayment.Text = "0";
+            if (txtFreeorSubsidised.Text == String.Empty) txtFreeorSubsidised.Text = "0";
 
 
             string COMPANY_CODE = PayrollSession.sCompanyCode;
@@ -466,6 +470,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         if (!iR.GetAppendixParameter(ref DbConn, true, item, ref msg))
                         {
                             MsgBoxPayroll(this.Page, MessageIcon.Error, msg);
+                            DbConn.TransRollback();
+                            CloseDB();
                             return;
                         }
 
@@ -504,7 +510,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         objAudit2.Otherdesciption = "Hotel/Travel Tab - Update Value In Kind";
                         objAudit2.TableName = "IR8A_ADJ";
 
-                        InsertAuditTrail(item_4, objAudit2, aud, dtData.Rows[0]);
+                        InsertAuditTrail(item_4, objAudit2, aud, dtset1.Rows[0]);
 
                     }
                 }
@@ -566,12 +572,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                     IRAS_REPORT iR = new IRAS_REPORT();
 
-                    item.AppendixEmployee = EMP_NO;
+                    item.AppendixEmployee = ddlEmployee.SelectedValue.Trim();
                     item.sBatchIndicator = "A";
 
                     if (!iR.GetAppendixParameter(ref DbConn, true, item, ref msg))
                     {
                         MsgBoxPayroll(this.Page, MessageIcon.Error, msg);
+                        DbConn.TransRollback();
+                        CloseDB();
                         return;
                     }
 
@@ -592,7 +600,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         //######################### SETUP IR8A ADJ #########################
 
                         Dictionary<string, object> item_1 = new Dictionary<string, object>();
-                        item_1.Add("EMPCODE", EMP_NO);
+                        item_1.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                         item_1.Add("IRYEAR", Year);
                         item_1.Add("TYPE", "C");
                         item_1.Add("BATCH_IND", "A");
@@ -656,7 +664,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         objAudit2.Otherdesciption = "Hotel/Travel Tab - Update Value In Kind";
                         objAudit2.TableName = "IR8A_ADJ";
 
-                        InsertAuditTrail(item_2, objAudit2, aud, dt.Rows[0]);
+                        InsertAuditTrail(item_2, objAudit2, aud, dtset1.Rows[0]);
 
                     }
                 }
