@@ -1155,14 +1155,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                                 // Only the first sheet is exported to the PDF.
                                 xls.ActiveSheet = 1;
                                 pdf.Workbook = xls;
-                                pdf.BeginExport(ms);
+                                pdf.Kerning = true;
                                 pdf.PageSize = new TPaperDimensions(TPaperSize.A4);
 
                                 xls.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
                                 pdf.BeginExport(ms);
                                 pdf.ExportSheet();
                                 pdf.EndExport();
-                                pdf.Kerning = true;
                                 ms.Position = 0;
                                 Response.Clear();
                                 Response.AddHeader("Content-Disposition", "attachment; filename=IR21REPORT.pdf");
