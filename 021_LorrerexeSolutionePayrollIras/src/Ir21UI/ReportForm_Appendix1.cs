@@ -73,10 +73,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                         FlexCelAspViewer1.RelativeImagePath = Server.MapPath("/" + PathUtil.GetSolutionName() + "/images/Flexcel");
                         FlexCelAspViewer1.HtmlExport.Workbook = xls;
                     }
-                    // CloseDB runs only on the branch that found contact data; on the other branch
-                    // the connection opened above stays open for this request.
-                    CloseDB();
                 }
+                // The connection opened above is closed on both branches.
+                CloseDB();
             }
 
 
@@ -145,6 +144,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                             MsgBox.MsgPrompt(this.Page, smsg);
                             return null;
                         }
+                        if (reportData == null) {
+                            return null;
+                        }
                         if (reportData != null) {
                             // The whole dataset is added, so the template's named ranges must
                             // match the table names the adapter produced.
@@ -167,8 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
 
                         }
 
-                        // Run executes even when reportData is null, leaving template tags
-                        // unfilled in the result.
+                        // Run executes only after the data has loaded.
                         fr.Run(xls);
                         return xls;
                     }
@@ -256,13 +257,19 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
         /// </summary>
         protected void btnExcelExport_Click(object sender, EventArgs e) {
             OpenDB();
-            ExportReport(ReportFormat.Excel);
-            CloseDB();
+            try {
+                ExportReport(ReportFormat.Excel);
+            } finally {
+                CloseDB();
+            }
         }
         protected void btnPDFExport_Click(object sender, EventArgs e) {
             OpenDB();
-            ExportReport(ReportFormat.PDF);
-            CloseDB();
+            try {
+                ExportReport(ReportFormat.PDF);
+            } finally {
+                CloseDB();
+            }
         }
         protected void btnBack_Click(object sender, EventArgs e) {
             Response.Redirect("IndexForm_IR21.aspx");

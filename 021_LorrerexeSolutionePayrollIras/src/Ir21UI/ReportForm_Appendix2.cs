@@ -145,6 +145,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                             MsgBox.MsgPrompt(this.Page, smsg);
                             return null;
                         }
+                        if (reportData == null) {
+                            return null;
+                        }
                         if (reportData != null) {
                             fr.AddTable(reportData);
                             DataTable dt_autho = GetAuthoriseData();
@@ -162,8 +165,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                             }
 
                         }
-                        // Set outside the data checks, so the year appears even when no report
-                        // data or contact data was found.
+                        // Set outside the contact check, so the year appears even when no
+                        // contact data was found.
                         fr.SetValue("year", item.sYear);
 
                         fr.Run(xls);

@@ -142,6 +142,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                             MsgBox.MsgPrompt(this.Page, smsg);
                             return null;
                         }
+                        if (reportData == null) {
+                            return null;
+                        }
                         if (reportData != null) {
                             fr.AddTable(reportData);
                             DataTable dt_autho = GetAuthoriseData();
@@ -157,8 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI {
                                 fr.SetValue("dt_Date", DateTime.Now.ToShortDateString().Trim());
                             }
                         }
-                        // The year is set even when LoadData or the contact lookup returned
-                        // nothing.
+                        // The year is set even when the contact lookup returned nothing.
                         fr.SetValue("year", item.sYear);
 
                         fr.Run(xls);
