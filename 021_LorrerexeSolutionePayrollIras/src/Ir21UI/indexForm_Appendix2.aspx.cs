@@ -359,6 +359,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                             return null;
                         }
 
+                        if (ds == null)
+                            return null;
+
                         if (ds != null)
                         {
                             // Template ranges bind by table name to the tables in the dataset, so
@@ -417,6 +420,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         private void ExportReport(ReportFormat reportFormat)
         {
             ExcelFile xls = CreateReport();
+            CloseDB();
             if (xls != null)
             {
                 using (MemoryStream ms = new MemoryStream())
@@ -449,7 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                                 // Only the first sheet of the workbook is exported to PDF.
                                 xls.ActiveSheet = 1;
                                 ePDF.Workbook = xls;
-                                ePDF.BeginExport(ms);
+                                ePDF.Kerning = true;
                                 // The page size and the 0.90 autofit are set before the export
                                 // call below that writes the sheet, because they need to be in
                                 // place when rendering happens.
@@ -458,7 +462,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                                 ePDF.BeginExport(ms);
                                 ePDF.ExportSheet();
                                 ePDF.EndExport();
-                                ePDF.Kerning = true;
                                 ms.Position = 0;
                                 Response.Clear();
                                 Response.AddHeader("Content-Disposition", "attachment; filename=Appendix2.pdf");
