@@ -400,7 +400,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                             MsgBox.MsgPrompt(this.Page, smsg);
                             return null;
                         }
-                        else if (ds != null)
+                        else if (ds == null)
+                        {
+                            return null;
+                        }
+                        else
                         {
                             
 
@@ -419,8 +423,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                                 fr.SetValue("dt_Date", DateTime.Now.ToShortDateString().Trim());
                             }
                         }
-                        // The year is set even when ds is null, so the template still runs with no
-                        // data tables.
                         fr.SetValue("year",item.sYear);
                         fr.Run(xls);
                         return xls;
@@ -470,6 +472,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         private void ExportReport(ReportFormat reportFormat)
         {
             FlexCel.Core.ExcelFile xls = CreateReport();
+            CloseDB();
 
 
             if (xls != null)
@@ -509,18 +512,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                                 xls.ActiveSheet = 1;
                                 pdf.Workbook = xls;
-                                pdf.BeginExport(ms);
+                                pdf.Kerning = true;
 
-                                // The paper size and row autofit are set after the first
-                                // BeginExport, and the second BeginExport starts the export that
-                                // gets written.
+                                // The paper size and row autofit are set before BeginExport
+                                // starts the export that gets written.
                                 pdf.PageSize = new FlexCel.Core.TPaperDimensions(FlexCel.Core.TPaperSize.A4Rotated);
                                 xls.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
 
                                 pdf.BeginExport(ms);
                                 pdf.ExportSheet();
                                 pdf.EndExport();
-                                pdf.Kerning = true;
 
                                 ms.Position = 0;
 
