@@ -170,13 +170,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// </summary>
         protected void btnSave_Click(object sender, EventArgs e)
         {
+            bool bDbOpen = false;
+            bool bTransOpen = false;
             try
             {
                 CommonAdapter comAdapter = new CommonAdapter();
                 AuditAdapter audAdapter = new AuditAdapter(item.sUserID, item.sPeriod, item.sCycle, item.sEmpNo);
                 DataTable oldDt = Session["old_object"] != null ? (DataTable)Session["old_object"] : null;
                 OpenDB();
+                bDbOpen = true;
                 DbConn.TransBegin();
+                bTransOpen = true;
                 for (int i = 0; i < gvAddressCountry.Rows.Count; i++)
                 {
                     // The row id comes from the grid's DataKeys, not from a visible cell, so the
@@ -215,6 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // request completes.
                 MsgBoxPayroll(Page, MessageIcon.Success, EPayrollBasePage.MsgBoxMessageType.Save);
                 DbConn.TransCommit();
+                bTransOpen = false;
                 // Rebinding after the commit also refreshes the session snapshot, so the next save
                 // audits against the values just written.
                 GetData();
@@ -223,6 +228,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             catch (Exception ex)
             {
+                if (bTransOpen)
+                    DbConn.TransRollback();
+                if (bDbOpen)
+                    CloseDB();
                 if ((ex.Message) != null)
                     MsgBoxPayroll(Page, MessageIcon.Error, ex.Message.ToString());
             }
