@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (R["PAYER_ID"].ToString().Trim() != "7" && R["PAYER_ID"].ToString().Trim() != "8" && R["PAYER_ID"].ToString().Trim() != "A"
                     && R["PAYER_ID"].ToString().Trim() != "I" && R["PAYER_ID"].ToString().Trim() != "G" && R["PAYER_ID"].ToString().Trim() != "U"
-                    && R["PAYER_ID"].ToString().Trim() == "")
+                    || R["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     Has_Exceed = true;
@@ -484,7 +484,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    if (irasVal.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6")
+                    if (dr["EMP_PASS_AC_NO"].ToString().Trim() == string.Empty && dr["PASSPORT_NO"].ToString().Trim() != string.Empty)
                     {
                         sBuf.Append(irasVal.SpaceFill(2, 2, "6"));
                         sBuf.Append(irasVal.SpaceFill(3, 14, (dr["PASSPORT_NO"].ToString().Trim())));
@@ -567,6 +567,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
 
                     sBuf.Append(irasVal.SpaceFill(242, 247, (dr["POSTAL"].ToString().Trim())));
+                }
+                else
+                {
+                    sBuf.Append(irasVal.SpaceFill(96, 247, ""));
                 }
 
 
