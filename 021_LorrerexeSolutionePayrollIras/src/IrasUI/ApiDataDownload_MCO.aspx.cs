@@ -106,6 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 // In the non-MCO version, ALL is not a valid company. The UEN setup dialog is
                 // shown and the rest of the load is skipped.
+                item.sCompanyCode = PayrollSession.sCompanyCode;
                 if (item.sCompanyCode.ToUpper() == "ALL")
                 {
                     JQueryDialogAppendIFrame("", "Company Registration Number", 500, 400, false, true, JQueryUIEffectShow.drop, JQueryUIEffectHide.drop, "IRAS_UENSetup.aspx");
