@@ -157,9 +157,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 System.Web.UI.WebControls.Label lblIrasCode = (System.Web.UI.WebControls.Label)e.Row.Cells[3].FindControl("lblIrasCode");
                 System.Web.UI.WebControls.Label lblClCode = (System.Web.UI.WebControls.Label)e.Row.Cells[2].FindControl("lblClCode");
                 string cd = e.Row.Cells[0].Text;
-                // The row values are written straight into a JavaScript string, so a code or
-                // description containing a quote breaks the click handler.
-                e.Row.Attributes.Add("OnClick", "GetValue('" + lblIrasCode.Text.Trim() + "', " + "'" + cd + "', '" + lblClCode.Text.Trim() + "')");
+                // The row values are encoded as JavaScript string content before they are written
+                // into the click handler.
+                e.Row.Attributes.Add("OnClick", "GetValue('" + System.Web.HttpUtility.JavaScriptStringEncode(lblIrasCode.Text.Trim()) + "', " + "'" + System.Web.HttpUtility.JavaScriptStringEncode(cd) + "', '" + System.Web.HttpUtility.JavaScriptStringEncode(lblClCode.Text.Trim()) + "')");
                 e.Row.Attributes["onmouseover"] = "this.style.cursor='pointer';this.style.backgroundColor='#FFFF99'";
                 e.Row.Attributes["onmouseout"] = "this.style.textDecoration='none';this.style.backgroundColor=''";
             }
