@@ -61,7 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" &&
                     dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" &&
-                    dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" && dr["PAYER_ID"].ToString().Trim() == "")
+                    dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bError = true;
@@ -138,8 +138,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             bError = true;
                         }
                     }
-                    // Every later use of dtRows[0] in this validation loop assumes at least one
-                    // income row exists for the employee.
+                    // The checks below that use dtRows[0] are skipped for an employee with no
+                    // income row.
                     dtRows = dtIncome.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
 
                     // At least one of NRIC, work permit or passport number must be present.
@@ -369,6 +369,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             bError = true;
                         }
                     }
+                    if (dtRows.Length == 0) continue;
                     // When the exempt indicator is set, the exempt income must be present and
                     // non-zero.
                     if (dtRows[0]["EXEMPT_IND"].ToString().Trim() != string.Empty && IsExampTrue(dtRows[0]["EXEMPT_IND"].ToString().Trim()))
@@ -710,8 +711,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 isDir = true;
                             }
                         }
-                        else if (dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S" ||
-                                 dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")
+                        else if (dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().StartsWith("S", StringComparison.Ordinal) ||
+                                 dr["NEW_IC"].ToString().Trim().StartsWith("T", StringComparison.Ordinal))
                         {
                             if (dr["IRAS_NAL_CODE"].ToString().Trim() != "301") isDir = true;
                         }
@@ -756,6 +757,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                                 sbUnicode.Append(irasSub.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
                             }
+                        }
+                        else if (dr["EMP_PASS_AC_NO"].ToString().Trim() == "" && dr["PASSPORT_NO"].ToString().Trim() != "")
+                        {
+                            line1.Append(irasSub.SpaceFill(2, 2, "6"));
+                            line1.Append(irasSub.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
+
+                            sbUnicode.Append(irasSub.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
                         }
                         else
                         {
