@@ -596,6 +596,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if(decimal .Parse(dr["TOTAL_OF_FURNITURE"].ToString())>0)txtIR21_AdjEmperContri.Text = string.Format("{0:n2}", Convert.ToDouble(dr["TOTAL_OF_FURNITURE"].ToString().Trim()));
                         else txtIR21_AdjEmperContri.Text = "0.00";
                     }else  txtIR21_AdjEmperContri.Text = "0.00"; 
+                    chkIR21_VoluntaryContribution.Checked = decimal.Parse(txtIR21_AdjEmpContri.Text) != 0 || decimal.Parse(txtIR21_AdjEmperContri.Text) != 0;
+                    divIR21_Contribute.Attributes.Add("style", chkIR21_VoluntaryContribution.Checked ? "display:block" : "display:none");
                     btnNew.Enabled = false ;
                     btnSave.Enabled = true ;
                     btnDelete.Enabled = true ;
