@@ -22,6 +22,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     public partial class IRASDialogFilter : IrasBasePage
     {
+        private string payHistWorkPath;
+
         private void ExportToPDF(ExcelFile xls, string PdfFileName)
         {
             if (xls != null)
@@ -469,8 +471,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             string isDynColumn = string.Empty;
             BaseAdapter adapter = new BaseAdapter();
-            // With the dynamic-column setting on, WriteToExcel rewrites the dynamic template on
-            // disk. Otherwise the static template is edited here.
+            // With the dynamic-column setting on, WriteToExcel writes a working copy of the
+            // dynamic template. Otherwise a copy of the static template is edited here.
             if (adapter.LoadSetupParam("PAYHIST_DYN_COL", "ePayroll") == "1")
             {
                 isDynColumn = "../IrasTemplate/PayHistoryReport_EMP_Dynamic.xls";
@@ -495,9 +497,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (PayrollSession.Country != "MALAYSIA")
                 {
-                    // These edits are written back into the shared template file on disk by
-                    // workbook.Save below. Every later request opens the file as it was last
-                    // saved.
+                    // These edits are written to this request's own working copy of the
+                    // template by workbook.Save below.
                     cells[0, 0].PutValue("<#EMPTABLE.COMPANYNAME>");
                     string stringinfo = string.Empty;
                     if (chkIncRCB.Checked)
@@ -536,13 +537,21 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     romow.ApplyStyle(PayrollSession.NoDecimal == "F" ? styleWithNoDecimalPlace : styleWithTwoDecimalPlace, sf);
                 }
 
-                workbook.Save(Page.MapPath(isDynColumn));
+                payHistWorkPath = Path.Combine(Path.GetDirectoryName(Page.MapPath(isDynColumn)), "PayHistory_" + Guid.NewGuid().ToString("N") + ".xls");
+                workbook.Save(payHistWorkPath);
             }
             // isDynColumn is always set by the branches above, so the "invalid path" branch below
             // is reached only if that assignment changes.
             if (!string.IsNullOrEmpty(isDynColumn))
             {
-                xlsf.Open(Page.MapPath(isDynColumn));
+                try
+                {
+                    xlsf.Open(payHistWorkPath);
+                }
+                finally
+                {
+                    if (payHistWorkPath != null) File.Delete(payHistWorkPath);
+                }
                 using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
                 {
                     if (dataSet != null)
@@ -578,7 +587,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
         /// <summary>
         /// Rebuilds the month columns of the dynamic template from the period range and saves the
-        /// result over the template file, which FlexCel then opens.
+        /// result to a working copy for this request, which FlexCel then opens.
         /// </summary>
         private void WriteToExcel(DataSet ds, string sPrintby, string PeriodFrom, string PeriodTo)
         {
@@ -718,8 +727,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 cells[iPrintPageCPF, iRow].PutValue("<#if(<#PAYTABLE2.TAMOUNT>=0;<#delete row>;<#PAYTABLE2.TAMOUNT>)>");
             }
 
-            // Saves over the template path. Concurrent requests share this one file.
-            workbook.Save(URLGen);
+            // Saves to a working copy used by this request only.
+            payHistWorkPath = Path.Combine(Path.GetDirectoryName(URLGen), "PayHistory_" + Guid.NewGuid().ToString("N") + ".xls");
+            workbook.Save(payHistWorkPath);
 
 
 
