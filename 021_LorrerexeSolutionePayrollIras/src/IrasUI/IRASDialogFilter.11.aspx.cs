@@ -64,8 +64,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         {
             rdoEmployee.Checked = false;
             ddlSortBy.Enabled = false;
-            // Company mode points the "to" list at its last entry so the whole range is covered
-            // while both employee lists are locked.
+            // Company mode points the "from" list at its first entry and the "to" list at its last
+            // entry so the whole range is covered while both employee lists are locked.
+            ddlEmployeeFrom.SelectedIndex = ddlEmployeeFrom.Items.Count > 0 ? 0 : -1;
             ddlEmployeeTo.SelectedIndex = ddlEmployeeTo.Items.Count - 1;
             ddlEmployeeFrom.Enabled = false;
             ddlEmployeeTo.Enabled = false;
