@@ -320,7 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    if (dtcompany != null && dtcompany.Rows.Count > 0 && dtage != null && dtage.Rows.Count > 0)
+                    if (dtcompany != null && dtage != null && dtage.Rows.Count > 0)
                     {
                         dtcompany.Merge(dtage);
                         dtcompany.DefaultView.Sort = "[DESC] ASC";
@@ -390,7 +390,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
         protected void CostCentreDataBind(ref DbConnect DbConn, bool bWithTrans, CommonClass item)
         {
-            string sSqlString = "SELECT DISTINCT EMPLOYEE.COST_CENTRE_CODE,CODE.[Desc] FROM EMPLOYEE,CODE WHERE EMP_NO<>'' " + item.sUquery + item.sUquery
+            string sSqlString = "SELECT DISTINCT EMPLOYEE.COST_CENTRE_CODE,CODE.[Desc] FROM EMPLOYEE,CODE WHERE EMP_NO<>'' " + item.sXquery + item.sUquery
                        + " AND (LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM-dd-yyyy")
                        + "' OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900' OR LAST_PAYMENT_DATE = '') "
                        + "AND HIRED_DATE <= '" + item.dToDate.ToString("MM-dd-yyyy") + "' AND (Code = COST_CENTRE_CODE AND CODE.CATEGORY='CST') GROUP BY EMPLOYEE.COST_CENTRE_CODE,CODE.[DESC] ORDER BY [DESC]";
@@ -442,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 else
                 {
 
-                    if (dtcompany != null && dtcompany.Rows.Count > 0 && dtage != null && dtage.Rows.Count > 0)
+                    if (dtcompany != null && dtage != null && dtage.Rows.Count > 0)
                     {
                         dtcompany.Merge(dtage);
                         dtcompany.DefaultView.Sort = "[DESC] ASC";
