@@ -559,6 +559,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, this.DbConn.ErrMsg);
                 this.CloseDB();
+                return false;
             }
 
             if (!ValidateIC(dt))
