@@ -120,12 +120,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             dt_IrasMailing.TableName = "dt_AddressIRAS";
 
                             DataTable dt_IR8E_INCOME;
-                            // CopyToDataTable throws when the selection is empty. Only the count
-                            // of the whole table is checked here, so it only passes if this
-                            // employee has at least one row.
+                            // CopyToDataTable throws when the selection is empty, so an employee
+                            // with no rows gets an empty clone with the same columns.
                             if (ds.Tables["dt_IR8E_INCOME"].Rows.Count > 0)
                             {
-                                dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Clone();
                             }
                             else
                             {
@@ -142,7 +144,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_Deduct;
                             if (ds.Tables["dt_Deduct"].Rows.Count > 0)
                             {
-                                dt_Deduct = ds.Tables["dt_Deduct"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_Deduct"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_Deduct = ds.Tables["dt_Deduct"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_Deduct = ds.Tables["dt_Deduct"].Clone();
                             }
                             else
                             {
@@ -587,11 +592,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             dt_Main.TableName = "dt_Main";
 
                             DataTable dt_AESOP;
-                            // The same throw-on-empty rule applies to each of these four plan
-                            // tables: each needs at least one row for this employee.
+                            // The same empty-selection handling applies to each of these four plan
+                            // tables: an employee with no rows gets an empty clone.
                             if (ds.Tables["dt_AESOP"].Rows.Count > 0)
                             {
-                                dt_AESOP = ds.Tables["dt_AESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_AESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_AESOP = ds.Tables["dt_AESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_AESOP = ds.Tables["dt_AESOP"].Clone();
                             }
                             else
                             {
@@ -602,7 +610,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_BEESOP;
                             if (ds.Tables["dt_BEESOP"].Rows.Count > 0)
                             {
-                                dt_BEESOP = ds.Tables["dt_BEESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_BEESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_BEESOP = ds.Tables["dt_BEESOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_BEESOP = ds.Tables["dt_BEESOP"].Clone();
                             }
                             else
                             {
@@ -613,7 +624,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_CCSOP;
                             if (ds.Tables["dt_CCSOP"].Rows.Count > 0)
                             {
-                                dt_CCSOP = ds.Tables["dt_CCSOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_CCSOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_CCSOP = ds.Tables["dt_CCSOP"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_CCSOP = ds.Tables["dt_CCSOP"].Clone();
                             }
                             else
                             {
@@ -624,7 +638,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_DERIS;
                             if (ds.Tables["dt_DERIS"].Rows.Count > 0)
                             {
-                                dt_DERIS = ds.Tables["dt_DERIS"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_DERIS"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_DERIS = ds.Tables["dt_DERIS"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_DERIS = ds.Tables["dt_DERIS"].Clone();
                             }
                             else
                             {
@@ -804,7 +821,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_IR8E_INCOME_Supp;
                             if (ds.Tables["dt_IR8E_INCOME_Supp"].Rows.Count > 0)
                             {
-                                dt_IR8E_INCOME_Supp = ds.Tables["dt_IR8E_INCOME_Supp"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_IR8E_INCOME_Supp"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_IR8E_INCOME_Supp = ds.Tables["dt_IR8E_INCOME_Supp"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_IR8E_INCOME_Supp = ds.Tables["dt_IR8E_INCOME_Supp"].Clone();
                             }
                             else
                             {
@@ -971,7 +991,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable PayTable;
                             if (ds.Tables["PAYTABLE"].Rows.Count > 0)
                             {
-                                PayTable = ds.Tables["PAYTABLE"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["PAYTABLE"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    PayTable = ds.Tables["PAYTABLE"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    PayTable = ds.Tables["PAYTABLE"].Clone();
                             }
                             else
                             {
@@ -981,7 +1004,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable PayTable2;
                             if (ds.Tables["PAYTABLE2"].Rows.Count > 0)
                             {
-                                PayTable2 = ds.Tables["PAYTABLE2"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["PAYTABLE2"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    PayTable2 = ds.Tables["PAYTABLE2"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    PayTable2 = ds.Tables["PAYTABLE2"].Clone();
                             }
                             else
                             {
@@ -1159,7 +1185,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             DataTable dt_IR8E_INCOME;
                             if (ds.Tables["dt_IR8E_INCOME"].Rows.Count > 0)
                             {
-                                dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                if (ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").Count() > 0)
+                                    dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Extensions.ToTrim(str) + "'").CopyToDataTable();
+                                else
+                                    dt_IR8E_INCOME = ds.Tables["dt_IR8E_INCOME"].Clone();
                             }
                             else
                             {
