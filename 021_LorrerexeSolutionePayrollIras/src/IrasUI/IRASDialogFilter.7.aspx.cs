@@ -95,8 +95,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (dtUncla != null && dtUncla.Rows.Count > 0)
                     { 
                         // All additional amendment rows for this employee are summed, and those
-                        // totals replace the amendment's own accrued, fund, exempt and borne
-                        // figures.
+                        // totals replace the first amendment's own accrued, fund, exempt and borne
+                        // figures. Later amendment rows of the same employee take zero instead.
                         DataRow[] drUncla = dtUncla.AsEnumerable().ToList().Where(m => m["EMP_NO"].ToString().Trim() == dtAdj.Rows[i]["EMP_NO"].ToString().Trim()).ToArray();
                         if (drUncla.Length > 0)
                         {
@@ -124,6 +124,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                     dtAdj.Rows[i]["INCOME_TAX"] = rw["INCOME_TAX"].ToString().Trim() != "" && rw["INCOME_TAX"].ToString().Trim() != "N" ? "YES" : "NO";
                             }
 
+                            if (dtAdj.AsEnumerable().Take(i).Any(m => m["EMP_NO"].ToString().Trim() == dtAdj.Rows[i]["EMP_NO"].ToString().Trim()))
+                                accrued2 = accrued1 = EX_FUND = exemptIncome = Borneer = Bornee = 0;
                             dtAdj.Rows[i]["ACCRUED_2"] = accrued2;
                             dtAdj.Rows[i]["ACCRUED_1"] = accrued1;
                             dtAdj.Rows[i]["FUND_PAID_EMPLOYER"] = EX_FUND;
@@ -340,8 +342,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         DataSet dsTemp = new DataSet();
                         DataTable tempMainE = new DataTable();
                         tempMainE = dtMainE.Clone();
-                        // CopyToDataTable throws when no rows match, so every main row needs at
-                        // least one income row and one deduction row.
+                        // CopyToDataTable throws when no rows match, so an employee with no
+                        // income or deduction row keeps the empty clone.
                         DataRow[] dr = dtMainE.Select("EMP_NO ='" + dtMainE.Rows[j]["EMP_NO"]?.ToString() + "'");
                         tempMainE = dr.CopyToDataTable();
                         tempMainE.TableName = "dt_IR8E_MAIN";
@@ -350,14 +352,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         DataTable tempMainIncomeE = new DataTable();
                         tempMainIncomeE = dtMainIncomeE.Clone();
                         dr = dtMainIncomeE.Select("EMP_NO ='" + dtMainE.Rows[j]["EMP_NO"]?.ToString() + "'");
-                        tempMainIncomeE = dr.CopyToDataTable();
+                        if (dr.Length > 0) tempMainIncomeE = dr.CopyToDataTable();
                         tempMainIncomeE.TableName = "dt_IR8E_INCOME";
                         dsTemp.Tables.Add(tempMainIncomeE);
 
                         DataTable tempMainDeductE = new DataTable();
                         tempMainDeductE = dtMainDeductE.Clone();
                         dr = dtMainDeductE.Select("EMP_NO='" + dtMainE.Rows[j]["EMP_NO"]?.ToString() + "'");
-                        tempMainDeductE = dr.CopyToDataTable();
+                        if (dr.Length > 0) tempMainDeductE = dr.CopyToDataTable();
                         tempMainDeductE.TableName = "dt_Deduct";
                         dsTemp.Tables.Add(tempMainDeductE);
 
