@@ -40,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             result = adt.GetAESParameter(ref DbConn, true, this.item, strType, this.chkAESNRIC.Checked);
 
-            result = adt.GetAppendixParameter(ref DbConn, true, this.item, ref appendix);
+            result = adt.GetAppendixParameter(ref DbConn, true, this.item, ref appendix) && result;
 
             DataTable dtAES = new DataTable();
             DataTable dtAppendix8A = DbConn.dbDataSet.Tables["dt_APPENDIX8A"];
@@ -544,14 +544,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         dtTemp1 =dtIncome.Clone();
 
                         DataRow[] drr2 = dtIncome.Select("EMP_NO ='" + dtMain.Rows[iLoop]["EMP_NO"] + "'");
-                        dtTemp1 = drr2.CopyToDataTable();
+                        if (drr2.Length > 0) dtTemp1 = drr2.CopyToDataTable();
                         dtTemp1.TableName = "dt_IR8E_INCOME";
                         dsTemp.Tables.Add(dtTemp1);
 
                         DataTable dtTemp2 = new DataTable();
                         dtTemp2 = dtDeduct.Clone();
                         DataRow[] drr1 = dtDeduct.Select("EMP_NO='" + dtMain.Rows[iLoop]["EMP_NO"] + "'");
-                        dtTemp2 = drr1.CopyToDataTable();
+                        if (drr1.Length > 0) dtTemp2 = drr1.CopyToDataTable();
                         dtTemp2.TableName = "dt_Deduct";
 
                         dsTemp.Tables.Add(dtTemp2);
