@@ -479,7 +479,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             DataTable duplicateTable2 = new DataTable();
                             var dr2 = dt_Employment.Select("EMP_NO='" + sourceDataSet.Rows[j]["EMP_NO"]?.ToString() + "'");
-                            duplicateTable2 = dr2.CopyToDataTable();
+                            duplicateTable2 = dr2.Length > 0 ? dr2.CopyToDataTable() : dt_Employment.Clone();
                             duplicateTable2.TableName = ("dt_AESOP");
                             tDs.Tables.Add(duplicateTable2);
 
@@ -651,7 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 Session["total_count_dialog"] = count;
                 if ((PayrollSession.E_IRAS.ToString() == "1"))
                 {
-                    if ((chkEIrasV || GenerateEBtn))
+                    if ((chkEIrasV || GenerateEBtn) && dataset != null)
                     {
                         //Generate E-IRAS13FFF
                         // DefaultView, not AsDataView(), which Mono does not support (as for App8B above).
@@ -669,12 +669,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 duplicateTable.TableName = ("EMPTABLE");
                                 tDs.Tables.Add(duplicateTable);
                                 DataTable duplicateTable1 = new DataTable();
-                                duplicateTable1 = dataset.Tables["PAYTABLE"].Select("EMP_NO = '" + row["EMP_NO"]?.ToString() + "'").CopyToDataTable();
+                                duplicateTable1 = dataset.Tables["PAYTABLE"].Clone();
+                                Array.ForEach(dataset.Tables["PAYTABLE"].Select("EMP_NO = '" + row["EMP_NO"]?.ToString() + "'"), deleteRecord => duplicateTable1.ImportRow(deleteRecord));
                                 duplicateTable1.TableName = ("PAYTABLE");
                                 tDs.Tables.Add(duplicateTable1);
 
                                 DataTable duplicateTable2 = new DataTable();
-                                duplicateTable2 = dataset.Tables["PAYTABLE2"].Select("EMP_NO = '" + row["EMP_NO"]?.ToString() + "'").CopyToDataTable();
+                                duplicateTable2 = dataset.Tables["PAYTABLE2"].Clone();
+                                Array.ForEach(dataset.Tables["PAYTABLE2"].Select("EMP_NO = '" + row["EMP_NO"]?.ToString() + "'"), deleteRecord => duplicateTable2.ImportRow(deleteRecord));
                                 duplicateTable2.TableName = ("PAYTABLE2");
                                 tDs.Tables.Add(duplicateTable2);
                                 DataTable duplicateTable3 = new DataTable();
