@@ -486,9 +486,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             a8bCount = 0;
                             suppCount = 0;
                             string listOfAnx = "";
-                            // In mode "J", ListAmend can have batches but this condition fails, so
-                            // ProcessAPI runs with an empty appendix list.
-                            if (chkA8A.Checked && ddlBatchIndi.SelectedValue == "A")
+                            // In modes "A" and "J", the appendix list is built from this batch's
+                            // employees before ProcessAPI runs.
+                            if (chkA8A.Checked && (ddlBatchIndi.SelectedValue == "A" || ddlBatchIndi.SelectedValue == "J"))
                             {
                                 if (dt_AmendAppendices != null && dt_AmendAppendices.Rows.Count > 0)
                                 {
