@@ -263,7 +263,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         DataTable dt = new DataTable();
                         IRAS_REPORT irasApi = new IRAS_REPORT();
 
-                        item.sEmployeeList = item.ShareOptionEmployee;
+                        item.sEmployeeList = item.AppendixEmployee;
 
                         string checkingResult = irasApi.GenerateCheckList(item, dt, "A8A", ref CheckListAppendix8A, DbConn);
 
@@ -290,9 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         DataTable dt = new DataTable();
                         IRAS_REPORT irasApi = new IRAS_REPORT();
 
-                        // This assignment keeps whichever employee list the previous step left in
-                        // place.
-                        item.sEmployeeList = item.sEmployeeList;
+                        item.sEmployeeList = item.ShareOptionEmployee;
                         string checkingResult = irasApi.GenerateCheckList(item, dt, "A8B", ref CheckListAppendix8B, DbConn);
 
                         if (checkingResult != string.Empty)
@@ -439,9 +437,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 for (int i = 0; i < dtData.Rows.Count; i++)
                 {
+                    documentIdx = string.Empty;
                     // The NAME codes map to documents as follows: "A" is A8A, "8" is IR8A, "S" is
-                    // IR8S, "B" is A8B and "P" is SUPP. Rows whose TOTAL is zero or less leave the
-                    // body, document id and total as they were from the previous row.
+                    // IR8S, "B" is A8B and "P" is SUPP. Rows whose TOTAL is zero or less, or whose
+                    // NAME matches no code, add no record.
                     if (dtData.Rows[i]["NAME"].ToString() == "A" && Convert.ToInt32(dtData.Rows[i]["TOTAL"]) > 0)
                     {
                         bodyA8A = dtData.Rows[i]["DATA"].ToString();
@@ -482,6 +481,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         RecordTotal = SUPP;
                     }
 
+
+                    if (documentIdx == string.Empty)
+                        continue;
 
                     IrasApi irasApi = new IrasApi();
 
