@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     isErr = true;
                 }
                 //Validation for Payer ID (ID Type)
-                if (rHeader["PAYER_ID"].ToString().Trim() != "7" && rHeader["PAYER_ID"].ToString().Trim() != "8" && rHeader["PAYER_ID"].ToString().Trim() != "A" && rHeader["PAYER_ID"].ToString().Trim() != "I" && rHeader["PAYER_ID"].ToString().Trim() != "G" && rHeader["PAYER_ID"].ToString().Trim() != "U" && rHeader["PAYER_ID"].ToString().Trim() == "")
+                if (rHeader["PAYER_ID"].ToString().Trim() != "7" && rHeader["PAYER_ID"].ToString().Trim() != "8" && rHeader["PAYER_ID"].ToString().Trim() != "A" && rHeader["PAYER_ID"].ToString().Trim() != "I" && rHeader["PAYER_ID"].ToString().Trim() != "G" && rHeader["PAYER_ID"].ToString().Trim() != "U" || rHeader["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     isErr = true;
@@ -310,10 +310,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    // This branch runs only when NEW_IC is empty, so GetIDType receives an empty
-                    // string here. Which ID type it returns for that input decides whether the
-                    // passport or the work permit number is written.
-                    if (irasE.GetIDType(rAppendix["NEW_IC"].ToString().Trim()) == "6")
+                    // This branch runs only when NEW_IC is empty. Whether a work permit number
+                    // is present decides whether the passport or the work permit number is written.
+                    if (rAppendix["EMP_PASS_AC_NO"].ToString().Trim() == "")
                     {
                         coreHeader.Append(irasE.SpaceFill(2, 2, "6"));
                         coreHeader.Append(irasE.SpaceFill(3, 14, rAppendix["PASSPORT_NO"].ToString().Trim()));

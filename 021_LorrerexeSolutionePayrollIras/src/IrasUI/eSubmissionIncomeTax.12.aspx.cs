@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (dr1["PAYER_ID"].ToString().Trim() != "7" && dr1["PAYER_ID"].ToString().Trim() != "8" &&
                     dr1["PAYER_ID"].ToString().Trim() != "A" && dr1["PAYER_ID"].ToString().Trim() != "I" &&
-                    dr1["PAYER_ID"].ToString().Trim() != "G" && dr1["PAYER_ID"].ToString().Trim() != "U" &&
+                    dr1["PAYER_ID"].ToString().Trim() != "G" && dr1["PAYER_ID"].ToString().Trim() != "U" ||
                     dr1["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER",
@@ -647,15 +647,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 sb.Append(eSubmission.SpaceFill(1, 5, "NAD"));
                 sb.Append(eSubmission.SpaceFill(6, 8, "PE"));
-                // The ID in positions 9 to 20 is the NRIC when present. Otherwise GetIDType of the
-                // blank NRIC chooses between passport and work permit.
+                // The ID in positions 9 to 20 is the NRIC when present. Otherwise the passport is
+                // written when there is no work permit number.
                 if (dr1["NEW_IC"].ToString().Trim() != string.Empty)
                 {
                     sb.Append(eSubmission.SpaceFill(9, 20, dr1["NEW_IC"].ToString().Trim()));
                 }
                 else
                 {
-                    if (eSubmission.GetIDType(dr1["NEW_IC"].ToString().Trim()) == "6")
+                    if (dr1["EMP_PASS_AC_NO"].ToString().Trim() == "")
                         sb.Append(eSubmission.SpaceFill(9, 20, dr1["PASSPORT_NO"].ToString().Trim()));
                     else
                         sb.Append(eSubmission.SpaceFill(9, 20, dr1["EMP_PASS_AC_NO"].ToString().Trim()));

@@ -59,11 +59,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ErrorLog(ErrorModule.APPENDIX8A, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3");
                     bHasError = true;
                 }
-                // The final clause tests for blank, so this check only fires when PAYER_ID is
-                // empty. Any non-blank value passes.
+                // This fires when PAYER_ID is blank or outside the listed codes.
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A"
                     && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U"
-                    && dr["PAYER_ID"].ToString().Trim() == "")
+                    || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bHasError = true;

@@ -68,7 +68,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 if (drHeader["PAYER_ID"].ToString().Trim() != "7" && drHeader["PAYER_ID"].ToString().Trim() != "8" &&
                         drHeader["PAYER_ID"].ToString().Trim() != "A" && drHeader["PAYER_ID"].ToString().Trim() != "I" &&
-                        drHeader["PAYER_ID"].ToString().Trim() != "G" && drHeader["PAYER_ID"].ToString().Trim() != "U" &&
+                        drHeader["PAYER_ID"].ToString().Trim() != "G" && drHeader["PAYER_ID"].ToString().Trim() != "U" ||
                         drHeader["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");

@@ -82,7 +82,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8"
                     && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U"
-                    && dr["PAYER_ID"].ToString().Trim() == "")
+                    || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "RFF-4(3)");
                     valflag = true;

@@ -67,12 +67,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI {
                     bDataErr = true;
                 }
 
-                // The last operand tests for equality with an empty string, so this condition is
-                // true only when PAYER_ID is blank; a non-blank value outside the listed codes is
-                // not logged here.
+                // This fires when PAYER_ID is blank or outside the listed codes.
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" &&
                     dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" &&
-                    dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" &&
+                    dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" ||
                     dr["PAYER_ID"].ToString().Trim() == "") {
                     ErrorLog(ErrorModule.APPENDIX8A,
                         "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
@@ -326,10 +324,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI {
                     s.Append(eSub.SpaceFill(2, 2, eSub.GetIDType(dr["NEW_IC"].ToString().Trim())));
                     s.Append(eSub.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));
                 } else {
-                    // GetIDType is given the blank NEW_IC here, so the branch chosen depends only
-                    // on what GetIDType returns for an empty string, not on which of passport or
-                    // work permit is actually filled.
-                    if (eSub.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6") {
+                    // NEW_IC is blank here. Whether a work permit number is present decides
+                    // whether the passport or the work permit number is written.
+                    if (dr["EMP_PASS_AC_NO"].ToString().Trim() == "") {
                         s.Append(eSub.SpaceFill(2, 2, "6"));
                         s.Append(eSub.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
                     } else {
