@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ErrorLog(ErrorModule.APPENDIX8A, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3");
                     bFlag = true;
                 }
-                if (CRow["PAYER_ID"].ToString().Trim() != "7" && CRow["PAYER_ID"].ToString().Trim() != "8" && CRow["PAYER_ID"].ToString().Trim() != "A" && CRow["PAYER_ID"].ToString().Trim() != "I" && CRow["PAYER_ID"].ToString().Trim() != "G" && CRow["PAYER_ID"].ToString().Trim() != "U" && CRow["PAYER_ID"].ToString().Trim() == "")
+                if (CRow["PAYER_ID"].ToString().Trim() != "7" && CRow["PAYER_ID"].ToString().Trim() != "8" && CRow["PAYER_ID"].ToString().Trim() != "A" && CRow["PAYER_ID"].ToString().Trim() != "I" && CRow["PAYER_ID"].ToString().Trim() != "G" && CRow["PAYER_ID"].ToString().Trim() != "U" || CRow["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bFlag = true;
@@ -161,9 +161,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         if (dr["OCCUPATION"].ToString().Trim() != string.Empty)
                         {
-                            // The match is case-sensitive and needs the exact text DIRECTOR SEAMAN
+                            // The match is case-sensitive and needs the text DIRECTOR or SEAMAN
                             // in the occupation. A blank occupation skips this check.
-                            if (!dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                            if (!dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !dr["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                             {
                                 ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", dr["EMP_NO"].ToString(), "2 and 3");
                                 bFlag = true;
@@ -275,7 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
 
                 // An employee with no CPF lookup produces no record and is not added to emp_ctr.
-                if (drCpf == null)
+                if (drCpf == null || drCpf.Length == 0)
                     continue;
 
                 // RefWage adds up ADD_WAGES across all refund rows for the employee. A blank value
@@ -291,7 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                 }
 
-                if (drCc != null)
+                if (drCc != null && drCc.Length > 0)
                 {
                     // Only the first CPF-CPF row is read for the voluntary amounts.
                     VOLEMP_EE = Convert.ToDouble(drCc[0]["VOLEMPEE"]);
@@ -304,12 +304,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     continue;
                 }
                 iFinalCount++;
+                drAdR = PadBlankRows(drAdR, dtAdRec, 1, "IS_CAPPING", "PR_CONT_STATUS", "OVERSEA_FROM", "OVERSEA_TO", "OVERSEA_CONTRIBUTE", "RENOUNCEMENT_SPR");
                 //record type
-                drAdR[0]["IS_CAPPING"] = "N";//CONVERT TO DEFAULT N, ACCEEPT ONLY Y OR N TO STRING
-                drAdR[0]["PR_CONT_STATUS"] = "N";
-
-                if (drAdR[0]["IS_CAPPING"].ToString().Trim() == "1")
+                if (drAdR[0]["IS_CAPPING"].ToString().Trim() == "1" || drAdR[0]["IS_CAPPING"].ToString().Trim() == "Y")
                     drAdR[0]["IS_CAPPING"] = "Y";
+                else
+                    drAdR[0]["IS_CAPPING"] = "N";//CONVERT TO DEFAULT N, ACCEEPT ONLY Y OR N TO STRING
+
+                if (drAdR[0]["PR_CONT_STATUS"].ToString().Trim() == "2")
+                    drAdR[0]["PR_CONT_STATUS"] = "N";
 
                 if (drAdR[0]["PR_CONT_STATUS"].ToString().Trim() == "1")
                     drAdR[0]["PR_CONT_STATUS"] = "Y";
@@ -324,8 +327,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // Detail record, type 1. It is 1200 characters long, like the header, and has the
                 // same 1-based inclusive column ranges.
                 sb.Append(IRASeSubmission.SpaceFill(1, 1, "1"));//RECORD TYPE
-                sb.Append(IRASeSubmission.SpaceFill(2, 2, IRASeSubmission.GetIDType(dr["NEW_IC"].ToString().Trim())));//ID TYPE
-                sb.Append(IRASeSubmission.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));//ID No
+                string idNo = dr["NEW_IC"].ToString().Trim() != "" ? dr["NEW_IC"].ToString().Trim() : dr["EMP_PASS_AC_NO"].ToString().Trim();
+                sb.Append(IRASeSubmission.SpaceFill(2, 2, dr["NEW_IC"].ToString().Trim() != "" ? IRASeSubmission.GetIDType(idNo) : "4"));//ID TYPE
+                sb.Append(IRASeSubmission.SpaceFill(3, 14, idNo));//ID No
                 // Each monthly block reads drCpf at index 0 to 11 in the order the query returned
                 // the rows. A written employee therefore needs at least twelve CPF rows, and fewer
                 // throws IndexOutOfRangeException.
@@ -604,6 +608,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sb.Append(IRASeSubmission.ZeroFill(805, 811, VOLEMP_ER.ToString(), true, bNegativeAmt));
                 sb.Append(IRASeSubmission.ZeroFill(812, 818, VOLEMP_EE.ToString(), true, bNegativeAmt));
                 //ADDITIONAL REFUND
+                drRef = PadBlankRows(drRef, dtRefund, 3, "ADD_WAGES", "ADD_FROM_DATE", "ADD_TO_DATE", "ADD_PAY_DATE", "ER_REFUND", "ER_INT", "REFUND_ER_DATE", "EE_REFUND", "EE_INT", "REFUND_EE_DATE");
                 sb.Append(IRASeSubmission.ZeroFill(819, 825, drRef[0]["ADD_WAGES"].ToString(), true, bNegativeAmt));
                 sb.Append(IRASeSubmission.SpaceFill(826, 833, IRASeSubmission.GetDateTimeString(drRef[0]["ADD_FROM_DATE"].ToString())));
                 sb.Append(IRASeSubmission.SpaceFill(834, 841, IRASeSubmission.GetDateTimeString(drRef[0]["ADD_TO_DATE"].ToString())));
@@ -679,12 +684,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (sFormat.ToUpper() == "EINCOMETAXAPI")
                 {
                     // For the API, the whole text, including the header, is stored as one row
-                    // under the name S. TOTAL holds the count of all main rows, not the count of
-                    // records written.
+                    // under the name S. TOTAL holds the count of records written.
                     DataRow drIr = dtIrasData.NewRow();
                     drIr["DATA"] = sb.ToString();
                     drIr["NAME"] = "S";
-                    drIr["TOTAL"] = dtIRMain.Rows.Count;
+                    drIr["TOTAL"] = iFinalCount;
                     dtIrasData.Rows.Add(drIr);
                 }
             }
@@ -693,6 +697,20 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sb.Clear();
             }
             return true;
+        }
+
+        private static DataRow[] PadBlankRows(DataRow[] rows, DataTable dtSource, int iCount, params string[] sCols)
+        {
+            if (rows != null && rows.Length >= iCount)
+                return rows;
+            DataTable dtBlank = dtSource != null ? dtSource.Clone() : new DataTable();
+            foreach (string sCol in sCols)
+                if (!dtBlank.Columns.Contains(sCol))
+                    dtBlank.Columns.Add(sCol);
+            DataRow[] drAll = new DataRow[iCount];
+            for (int i = 0; i < iCount; i++)
+                drAll[i] = (rows != null && i < rows.Length) ? rows[i] : dtBlank.NewRow();
+            return drAll;
         }
     }
 }
