@@ -88,9 +88,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ErrorLog(ErrorModule.IR8B, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3");
                     isOveride = true;
                 }
-                // Because the last term tests for an empty value, this fires only when PAYER_ID is
-                // blank; a non-blank value outside the listed codes passes.
-                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" && dr["PAYER_ID"].ToString().Trim() == "")
+                // This fires when PAYER_ID is blank or outside the listed codes.
+                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.IR8B, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     isOveride = true;
@@ -167,9 +166,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         {
                             if (dr["OCCUPATION"].ToString().Trim() != string.Empty)
                             {
-                                // The occupation must contain the exact text "DIRECTOR SEAMAN" for
-                                // a passport-only employee to pass.
-                                if (!dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                                // The occupation must contain "DIRECTOR" or "SEAMAN" for a
+                                // passport-only employee to pass.
+                                if (!dr["OCCUPATION"].ToString().Trim().ToUpper().Contains("DIRECTOR") && !dr["OCCUPATION"].ToString().Trim().ToUpper().Contains("SEAMAN"))
                                 {
                                     ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", dr["EMP_NO"].ToString(), "2 and 3");
                                     isOveride = true;
@@ -323,8 +322,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     sum3 = 0;
                     sum4 = 0;
                     sb.Append(eSubm.SpaceFill(1, 1, "1"));
-                    sb.Append(eSubm.SpaceFill(2, 2, eSubm.GetIDType(dr["NEW_IC"].ToString().Trim())));
-                    sb.Append(eSubm.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));
+                    string idNo = dr["NEW_IC"].ToString().Trim() != "" ? dr["NEW_IC"].ToString().Trim() : dr["EMP_PASS_AC_NO"].ToString().Trim();
+                    sb.Append(eSubm.SpaceFill(2, 2, dr["NEW_IC"].ToString().Trim() != "" ? eSubm.GetIDType(idNo) : "4"));
+                    sb.Append(eSubm.SpaceFill(3, 14, idNo));
                     sb.Append(eSubm.SpaceFill(15, 94, dr["EMP_NAME"].ToString().Trim()));
                     sb.Append(eSubm.SpaceFill(95, 97, dr["IRAS_NAL_CODE"].ToString().Trim()));
                     sb.Append(eSubm.SpaceFill(98, 98, dr["GENDER"].ToString().Trim()));

@@ -156,9 +156,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
                 if (dr["NEW_IC"].ToString().Trim() == "")
                 {
-                    // Passport-only IDs are rejected unless the occupation contains "DIRECTOR
-                    // SEAMAN". An empty occupation also passes this check.
-                    if (dr["PASSPORT_NO"].ToString().Trim() != "" && dr["OCCUPATION"].ToString().Trim() != string.Empty && !dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                    // Passport-only IDs are rejected unless the occupation contains "DIRECTOR" or
+                    // "SEAMAN". An empty occupation also passes this check.
+                    if (dr["PASSPORT_NO"].ToString().Trim() != "" && dr["OCCUPATION"].ToString().Trim() != string.Empty && !dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !dr["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                     {
                         this.ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", dr["EMP_NO"].ToString(), "2 and 3");
                         bErrorFound = true;

@@ -140,8 +140,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     if (dr["NEW_IC"].ToString().Trim() == "")
                     {
                         // When there is no NRIC, a passport number is accepted only when
-                        // occupation is empty or contains "DIRECTOR SEAMAN".
-                        if (dr["PASSPORT_NO"].ToString().Trim() != "" && dr["OCCUPATION"].ToString().Trim() != String.Empty && !dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                        // occupation is empty or contains "DIRECTOR" or "SEAMAN".
+                        if (dr["PASSPORT_NO"].ToString().Trim() != "" && dr["OCCUPATION"].ToString().Trim() != String.Empty && !dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !dr["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                         {
                             ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", dr["EMP_NO"].ToString(), "2 and 3");
                             Had_Error = true;
