@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // 2016 a YEAR of 2018 fails and 2017 passes.
                 if (Convert.ToInt16(dr["YEAR"]) > DateTime.Now.Year + 1)
                 { ErrorLog(ErrorModule.APPENDIX8A, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3"); NegtiveCheck = true; }
-                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" && dr["PAYER_ID"].ToString().Trim() == "") { ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4"); NegtiveCheck = true; }
+                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" || dr["PAYER_ID"].ToString().Trim() == "") { ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4"); NegtiveCheck = true; }
                 if (dr["REGISTRATIONNUMBER"].ToString().Trim() == "") { ErrorLog(ErrorModule.APPENDIX8A, "Company registration number cannot be blank and must not have preceding spaces(s)", "HEADER", "5"); NegtiveCheck = true; }
                 // The Trim() == "" test short-circuits first, so Substring(0, 1) only runs on a
                 // non-empty value.
@@ -331,7 +331,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sb.Append(irac.SpaceFill(1, 1, "1"));
 
                 // NRIC/FIN takes priority. Without it, the ID type is "6" with the passport number
-                // when GetIDType returns "6", otherwise "4" with the work permit number.
+                // when there is a passport number but no work permit number, otherwise "4" with
+                // the work permit number.
                 if (drMain["NEW_IC"].ToString().Trim() != string.Empty)
                 {
                     sb.Append(irac.SpaceFill(2, 2, irac.GetIDType(drMain["NEW_IC"].ToString().Trim())));
@@ -339,7 +340,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    if (irac.GetIDType(drMain["NEW_IC"].ToString().Trim()) == "6")
+                    if (drMain["EMP_PASS_AC_NO"].ToString().Trim() == string.Empty && drMain["PASSPORT_NO"].ToString().Trim() != string.Empty)
                     {
                         sb.Append(irac.SpaceFill(2, 2, "6"));
                         sb.Append(irac.SpaceFill(3, 14, drMain["PASSPORT_NO"].ToString().Trim()));
