@@ -317,8 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             amount = 0;
             string value = "0";
 
-            // The scale factor is 10 to the power of dDecimalPlace for 0 and 2 to 5. Any other
-            // count leaves it at "0", so the method returns 0.
+            // The scale factor is 10 to the power of dDecimalPlace.
             if (dDecimalPlace == 0)
             {
                 value = "1";
@@ -339,6 +338,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 value = "100000";
             }
+            else
+            {
+                value = "1" + new string('0', dDecimalPlace);
+            }
 
             // Null or empty input counts as zero rather than a parse failure. Non-numeric text
             // still makes decimal.Parse throw.
@@ -355,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // "12.345" with 2 places rounds to 12.34 (Decimal.Round defaults to
             // round-half-to-even), then 12.34 × 100 truncates to 1234. With 0 places, "7.5" rounds
             // to 8 and stays 8.
-            Value = Math.Truncate(amount * Convert.ToInt32(value)).ToString();
+            Value = Math.Truncate(amount * Convert.ToDecimal(value)).ToString();
 
             return Convert.ToDecimal(Value);
         }
