@@ -64,6 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         private int Count;
         private bool corpassFlag;
 
+        [ThreadStatic]
         private static IEpayroll.ApexApiInterface _apexApiInterface;
 
         protected void GetApiData()
@@ -745,8 +746,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
-        /// Rebuilds the shared static interface from the current session's DbToken on every call,
-        /// so it must run right before each use; the static field is shared by all requests.
+        /// Rebuilds the per-thread static interface from the current session's DbToken on every call,
+        /// so it must run right before each use on the same thread; the static field is not shared between threads.
         /// </summary>
         private static void ApiDllParam()
         {
