@@ -870,9 +870,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (Session["iras_message_session"] != null && Session["iras_message_session"].ToString().Trim() != string.Empty)
             {
                 string IRAS_MESSAGE = Session["iras_message_session"].ToString();
-                // The status code key is not checked for null here; it is written alongside the
-                // message in GetApiData.
-                string statusCode = Session["iras_statuscode_session"].ToString().Trim();
+                // When "iras_statuscode_session" is absent, the status code in the file name is
+                // left empty.
+                string statusCode = (Session["iras_statuscode_session"]?.ToString() ?? string.Empty).Trim();
                 GenerateTextFile(IRAS_MESSAGE, "IrasApiMessage_StatusCode(" + statusCode + ").txt");
             }
         }

@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (iras_statuscode == "200")
                     {
                         if (Session["CheckList"] != null)
-                            Session["CheckList"] = CheckList;
+                            CheckList = Session["CheckList"].ToString();
 
                         // A non-empty checking list replaces the plain success message with a
                         // warning and writes the list to IrasCheckingList.txt.

@@ -230,9 +230,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (Session["iras_message_session"] != null && Session["iras_message_session"].ToString().Trim() != string.Empty)
             {
                 string strMessage = Session["iras_message_session"].ToString();
-                // This assumes "iras_statuscode_session" is set whenever the message session is
-                // non-empty.
-                string statusCode = Session["iras_statuscode_session"].ToString().Trim();
+                // When "iras_statuscode_session" is absent, the status code in the file name is
+                // left empty.
+                string statusCode = (Session["iras_statuscode_session"]?.ToString() ?? string.Empty).Trim();
 
                 GenerateTextFile(strMessage, "IrasApiMessage_StatusCode(" + statusCode + ").txt");
             }
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (op == "200")
                     {
-                        if (Session["CheckList"] != null) Session["CheckList"] = CheckList;
+                        if (Session["CheckList"] != null) CheckList = Session["CheckList"].ToString();
                         if (CheckList != string.Empty)
                         {
                             GenerateTextFile(CheckList.ToString(), "IrasCheckingList.txt");
