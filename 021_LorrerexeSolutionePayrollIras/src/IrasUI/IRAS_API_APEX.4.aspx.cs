@@ -82,7 +82,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
 
                 //Validate Organization ID Type
-                if (drHdr["PAYER_ID"].ToString().Trim() != "7" && drHdr["PAYER_ID"].ToString().Trim() != "8" && drHdr["PAYER_ID"].ToString().Trim() != "A" && drHdr["PAYER_ID"].ToString().Trim() != "I" && drHdr["PAYER_ID"].ToString().Trim() != "G" && drHdr["PAYER_ID"].ToString().Trim() != "U" && drHdr["PAYER_ID"].ToString().Trim() == "")
+                if (drHdr["PAYER_ID"].ToString().Trim() != "7" && drHdr["PAYER_ID"].ToString().Trim() != "8" && drHdr["PAYER_ID"].ToString().Trim() != "A" && drHdr["PAYER_ID"].ToString().Trim() != "I" && drHdr["PAYER_ID"].ToString().Trim() != "G" && drHdr["PAYER_ID"].ToString().Trim() != "U" || drHdr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bBenefitInKind = true;
@@ -140,6 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 base.CloseDB();
+                return false;
             }
 
             // This table is expected to be loaded into DbConn.dbDataSet by GetAppendixParameter
@@ -311,9 +312,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    // Reached only when NEW_IC is empty, so GetIDType gets an empty string. Its
-                    // result decides between passport type "6" and work permit type "4".
-                    if (objIRAS_Submit.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6")
+                    // Reached only when NEW_IC is empty. A passport number decides between
+                    // passport type "6" and work permit type "4".
+                    if (dr["PASSPORT_NO"].ToString().Trim() != string.Empty)
                     {
                         sb.Append(objIRAS_Submit.SpaceFill(2, 2, "6"));
                         sb.Append(objIRAS_Submit.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
