@@ -69,12 +69,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ErrorLog(ErrorModule.APPENDIX8A, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3");
                     bValidateErr = true;
                 }
-                // Because of the final clause, this only fires when PAYER_ID is blank. Any
-                // non-blank value passes.
+                // This fires when PAYER_ID is blank or outside the listed codes.
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8"
                     && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I"
                     && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U"
-                    && (dr["PAYER_ID"].ToString().Trim() == ""))
+                    || (dr["PAYER_ID"].ToString().Trim() == ""))
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bValidateErr = true;
@@ -406,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (drdt1[0]["INCOME_TAX_TAX"].ToString().Trim() == "F" || drdt1[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
-                    if (!string.IsNullOrEmpty(drdt1[0]["INC_BORNE_EE"].ToString()))
+                    if (!string.IsNullOrEmpty(drdt1[0]["INC_BORNE_ER"].ToString()))
                     {
                         if (Convert.ToDouble(drdt1[0]["INC_BORNE_ER"]) != 0)
                         {
@@ -697,8 +696,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 isDirForDirectorFee = true;
                             }
                         }
-                        else if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") ||
-                            dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")
+                        else if (dr["NEW_IC"].ToString().Trim() != "" && ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") ||
+                            dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T"))
                         {
                             if (dr["IRAS_NAL_CODE"].ToString().Trim() != "301")
                                 isDirForDirectorFee = true;

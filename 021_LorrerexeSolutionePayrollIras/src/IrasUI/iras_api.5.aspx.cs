@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                    && (dr["PAYER_ID"].ToString().Trim() != "I")
                    && (dr["PAYER_ID"].ToString().Trim() != "G")
                    && (dr["PAYER_ID"].ToString().Trim() != "U")
-                    && (dr["PAYER_ID"].ToString().Trim() == "")
+                    || (dr["PAYER_ID"].ToString().Trim() == "")
                    )
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
@@ -856,7 +856,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         }
                     }
 
-                    else if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")
+                    else if (dr["NEW_IC"].ToString().Trim() != "" && ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T"))
                     {
                         if (dr["IRAS_NAL_CODE"].ToString().Trim() != "301") bTobeDIRECTORIND = true;
                     }
