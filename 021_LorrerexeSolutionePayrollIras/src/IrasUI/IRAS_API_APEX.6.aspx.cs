@@ -187,9 +187,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (drM["PASSPORT_NO"].ToString().Trim() != "") {
                             if (drM["OCCUPATION"].ToString().Trim() != string.Empty) {
                                 // A passport holder without NRIC passes only when OCCUPATION
-                                // contains the exact text "DIRECTOR SEAMAN". A blank occupation
+                                // contains "DIRECTOR" or "SEAMAN". A blank occupation
                                 // skips this check entirely.
-                                if (!drM["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN")) {
+                                if (!drM["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !drM["OCCUPATION"].ToString().Trim().Contains("SEAMAN")) {
                                     ErrorLog(IRAS_API_APEX.ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only."
                                         , drM["EMP_NO"].ToString(), "2 and 3");
                                     bGetCSVFile = true;
@@ -369,10 +369,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     oItem.Append(e_submission.SpaceFill(1, 1, "1"));
 
-                    // The ID type comes from NEW_IC only. For employees with just a work permit or
-                    // passport, the type and the number at columns 3–14 come from a blank NEW_IC.
-                    oItem.Append(e_submission.SpaceFill(2, 2, e_submission.GetIDType(dr2["NEW_IC"].ToString().Trim())));
-                    oItem.Append(e_submission.SpaceFill(3, 14, dr2["NEW_IC"].ToString().Trim()));
+                    // The ID type and the number at columns 3–14 come from NEW_IC, or are type 4
+                    // with the work permit number when NEW_IC is blank.
+                    string sIdNo = dr2["NEW_IC"].ToString().Trim();
+                    string sIdType = e_submission.GetIDType(sIdNo);
+                    if (sIdNo == "")
+                    {
+                        sIdNo = dr2["EMP_PASS_AC_NO"].ToString().Trim();
+                        sIdType = "4";
+                    }
+                    oItem.Append(e_submission.SpaceFill(2, 2, sIdType));
+                    oItem.Append(e_submission.SpaceFill(3, 14, sIdNo));
                     oItem.Append(e_submission.SpaceFill(15, 94, dr2["EMP_NAME"].ToString().Trim()));
                     oItem.Append(e_submission.SpaceFill(95, 97, dr2["IRAS_NAL_CODE"].ToString().Trim()));
                     oItem.Append(e_submission.SpaceFill(98, 98, dr2["GENDER"].ToString().Trim()));
