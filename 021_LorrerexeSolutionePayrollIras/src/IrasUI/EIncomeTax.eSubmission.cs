@@ -148,10 +148,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // added to the second set. For example, an ESOP grant dated 2002-06-01 with gains
                 // of 100.45 and 20.00 adds 100.45, 20.00 and 120.45 to sum1C11, sum2C12 and
                 // sum3C13.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
-                    // Any ESOP row must have a convertible DATE_SOG. A DBNull value here makes
-                    // Convert.ToDateTime throw.
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {
                         sumCSOP = sumCSOP + dec_CSOP1; sumGross = sumGross + dec_GROSS2; sumCSOPGross = sumCSOPGross + dec_CSOPGROSS;
@@ -273,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // This uses the same grant-date split as the first block. Blank padding rows
                     // skip the date conversion because their SHARE_TYPE is empty.
-                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                     {
                         if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                         {
@@ -405,7 +403,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // The split is the same as in the other overload. sum1C12, sum2C13 and sum3C14
                     // hold grants from 2003 on plus all non-ESOP rows. The other three hold
                     // earlier ESOP grants.
-                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                     {
                         if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                         {
@@ -549,8 +547,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // Grant-date split: ESOP grants from 2003-01-01 on, and all other share types, go
                 // to sum1D19, sum2D20 and sum3D21. Earlier ESOP grants go to sum4D22, sum1D23 and
-                // sum2D24. ESOP rows need a non-null DATE_SOG.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                // sum2D24. ESOP rows without a DATE_SOG count as later grants.
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {

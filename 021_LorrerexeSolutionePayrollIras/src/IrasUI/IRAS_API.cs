@@ -146,9 +146,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // Only ESOP grants are split by grant date. Grants made before 2003-01-01 go to
                 // item20/item21 and the rest to item18/item19. Any other share type always counts
                 // as the later group. Padding rows have an empty SHARE_TYPE, so they never reach
-                // the date conversion. An ESOP row must carry DATE_SOG, because Convert.ToDateTime
-                // does not accept DBNull.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                // the date conversion, nor do ESOP rows without a DATE_SOG.
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -353,7 +352,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // The split works as in SectionA. Pre-2003 ESOP grants go to item35, item36 and
                 // item38. Everything else goes to item33, item34 and item37.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -547,7 +546,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // Here the test is written the other way round from SectionA and SectionB. ESOP
                 // grants made on or after 2003-01-01, and all other share types, go to item50,
                 // item52 and item54. Only pre-2003 ESOP grants go to item51, item53 and item55.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {
@@ -708,7 +707,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // Uses the same grant-date split as SectionC: ESOP grants from 2003-01-01 on, and
                 // all other share types, fall into item50, item52 and item54.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {

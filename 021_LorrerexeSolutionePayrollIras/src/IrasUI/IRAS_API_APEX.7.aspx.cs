@@ -133,7 +133,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 e = s;
                 // Only ESOP grants are split by grant date. Every other share type always goes to
                 // the 2003-and-later totals.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     // A grant dated exactly 2003-01-01 counts as 2003 or later.
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
@@ -332,7 +332,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // Only ESOP rows before 2003 go to the pre-2003 totals. Everything else, including
                 // the filler rows, goes to the 2003-and-later totals.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -509,7 +509,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     // This test is written the other way round from Sections A and B. Here a grant
                     // on or after 2003-01-01 goes to the "greater" totals, and that is also where
@@ -660,7 +660,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {

@@ -134,10 +134,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getend(e, 11) + 1;
                 e = s;
 
-                // Only ESOP rows have their grant date read, so any row typed ESOP must carry a
-                // DATE_SOG that converts to a date. ESOP grants dated before 1 January 2003 add
-                // into items 19 and 21. Every other row adds into items 18 and 20.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                // Only ESOP rows with a grant date have it read. ESOP grants dated before
+                // 1 January 2003 add into items 19 and 21. Every other row adds into items 18 and 20.
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -327,7 +326,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // ESOP grants dated before 2003 add into items 34, 36 and 38. All other rows add
                 // into items 33, 35 and 37.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -498,7 +497,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     // This test is written as >= with the branches swapped, but the split is the
                     // same as in Sections A and B. ESOP grants from 2003 on, and all non-ESOP
@@ -641,7 +640,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     // ESOP grants from 2003 on, and all non-ESOP rows, add into items 19, 21 and
                     // 23. Earlier ESOP grants add into items 20, 22 and 24.

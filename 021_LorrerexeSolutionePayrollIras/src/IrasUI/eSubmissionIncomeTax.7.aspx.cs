@@ -117,7 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // The gains are split into two buckets. The first holds ESOP grants dated before
                 // 2003-01-01. The second holds every other grant, non-ESOP ones included. The test
                 // compares against the exact trimmed text "ESOP".
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -275,7 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getend(e, 11) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {
@@ -419,7 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     s = getend(e, 11) + 1;
                     e = s;
 
-                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                     {
                         if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                         {
@@ -616,7 +616,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // The same split as SectionA applies. Pre-2003 ESOP grants go to amtexp3, amtexp4
                 // and amtexp5. All other grants go to amtexp, amtexp1 and amtexp2.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) < Convert.ToDateTime("2003-01-01"))
                     {

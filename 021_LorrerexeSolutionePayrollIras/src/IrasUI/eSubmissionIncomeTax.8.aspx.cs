@@ -184,10 +184,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                  s = getendB(e, 12) + 1;
                 e = s;
 
-                // Only ESOP grants are split by grant date. Any other share type, including the
-                // blank rows, is always added to the 45/46/47 group. An ESOP row must have a
-                // DATE_SOG value, because Convert.ToDateTime is applied to it directly.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                // Only ESOP grants with a DATE_SOG are split by grant date. Any other row, including
+                // the blank rows, is always added to the 45/46/47 group.
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {
@@ -334,7 +333,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {
@@ -497,7 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {
@@ -698,7 +697,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 // This applies the same ESOP grant-date split as SectionB, using the CSOP amount
                 // in place of EESOP.
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                     {

@@ -191,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 s = getendB(e, 12) + 1;
                 e = s;
 
-                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                 {
                     // ESOP grants are split by grant date. Grants on or after 2003-01-01 go to
                     // item19, item21 and item23, and earlier grants go to item20, item22 and
@@ -367,7 +367,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     s = getendB(e, 12) + 1;
                     e = s;
 
-                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                     {
                         if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                         {
@@ -554,7 +554,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     s = getendB(e, 12) + 1;
                     e = s;
 
-                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP")
+                    if (itemrow["SHARE_TYPE"].ToString().Trim() == "ESOP" && !string.IsNullOrEmpty(itemrow["DATE_SOG"].ToString()))
                     {
                         if (Convert.ToDateTime(itemrow["DATE_SOG"]) >= Convert.ToDateTime("2003-01-01"))
                         {
