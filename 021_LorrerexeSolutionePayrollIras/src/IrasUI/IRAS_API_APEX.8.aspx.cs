@@ -519,11 +519,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             result = 0;  //default
             string multipleValue = "0";
 
-            // The multiplier is chosen from the number of places: 0 gives 1, and 2 to 5 give 100
+            // The multiplier is chosen from the number of places: 0 gives 1, and 1 to 5 give 10
             // to 100000.
             if (dDecimalPlace == 0)
             {
                 multipleValue = "1";
+            }
+
+            if (dDecimalPlace == 1)
+            {
+                multipleValue = "10";
             }
 
             if (dDecimalPlace == 2)
