@@ -733,6 +733,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 CheckError = CheckError + total_SUPP;
             }
+            CheckError = total_A8A + total_IR8A + total_IR8S + total_A8B + total_SUPP;
             if (CheckError > 0)
                 blEmpData = false;
 
