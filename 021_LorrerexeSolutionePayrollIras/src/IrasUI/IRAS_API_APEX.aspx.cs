@@ -262,10 +262,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 item.sEmpNo = loginToken.EmpNo;
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
-                // The literal "01/01/" + year is parsed with the thread culture. "31/12/" only
-                // parses where the day comes first, and throws under a month-first culture.
-                item.dFromDate = Convert.ToDateTime("01/01/" + item.sYear);
-                item.dToDate = Convert.ToDateTime("31/12/" + item.sYear);
+                // The year's first and last days are built from the numeric year, independent of
+                // the thread culture.
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), 1, 1);
+                item.dToDate = new DateTime(Convert.ToInt32(item.sYear), 12, 31);
                 item.sFromPeriod = item.sYear + "01";
                 item.sToPeriod = item.sYear + "12";
                 // The previous year's first and last periods in yyyyMM form, so 2023 gives 202201
