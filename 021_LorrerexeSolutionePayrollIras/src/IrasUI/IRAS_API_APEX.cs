@@ -18,8 +18,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// <summary>
         /// Builds the supplementary voluntary-contribution return as fixed-width 1200-character
         /// records: one header record, then one detail record for each employee with a non-zero
-        /// voluntary or refund amount. It returns false only when header or employee validation
-        /// logs errors. When sFormat is EINCOMETAXAPI, dtIrasData and dtIrasDataEmpNo must be
+        /// voluntary or refund amount. It returns false when the header query fails or when header
+        /// or employee validation logs errors. When sFormat is EINCOMETAXAPI, dtIrasData and dtIrasDataEmpNo must be
         /// non-null, because rows are added to them.
         /// </summary>
         private bool GetIR8S2015(CommonClass item, DataTable dtIrasData = null, DataTable dtIrasDataEmpNo = null)
@@ -51,6 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             StringBuilder sbIR8S = new StringBuilder();
@@ -77,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
 
                 if (drHeader["PAYER_ID"].ToString().Trim() != "7" && drHeader["PAYER_ID"].ToString().Trim() != "8" && drHeader["PAYER_ID"].ToString().Trim() != "A" && drHeader["PAYER_ID"].ToString().Trim() != "I" &&
-                    drHeader["PAYER_ID"].ToString().Trim() != "G" && drHeader["PAYER_ID"].ToString().Trim() != "U" && drHeader["PAYER_ID"].ToString().Trim() == "")
+                    drHeader["PAYER_ID"].ToString().Trim() != "G" && drHeader["PAYER_ID"].ToString().Trim() != "U" || drHeader["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     isExceedsErrorMsgLimit = true;
@@ -169,7 +170,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         if (drMain["OCCUPATION"].ToString().Trim() != string.Empty)
                         {
-                            if (!drMain["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                            if (!drMain["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !drMain["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                             {
                                 ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", drMain["EMP_NO"].ToString(), "2 and 3");
                                 isExceedsErrorMsgLimit = true;
@@ -281,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (dtRefund != null && dtRefund.Rows.Count > 0) drRefund = dtRefund.Select("EMP_NO='" + drMain["EMP_NO"].ToString().Replace("'", "''") + "'");
 
                 // An employee is skipped when no CPF rows were selected for them.
-                if (drCPF == null)
+                if (drCPF == null || drCPF.Length == 0)
                 {
                     continue;
                 }
@@ -302,7 +303,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // Only the first dtCPF_CPF row is used for the employer and employee voluntary
                     // amounts.
-                    if (drCPF_CPF != null)
+                    if (drCPF_CPF != null && drCPF_CPF.Length > 0)
                     {
 
                         ADDITIONAL_WAGES = Convert.ToDouble(drCPF_CPF[0]["VOLEMPEE"]);
@@ -324,8 +325,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // IndexOutOfRangeException is thrown.
                         ir8s = ir8s + 1;
 
-                        drAdditional[0]["IS_CAPPING"] = "N";
-                        drAdditional[0]["PR_CONT_STATUS"] = "N";
+                        if (drAdditional[0]["IS_CAPPING"].ToString().Trim() == string.Empty) drAdditional[0]["IS_CAPPING"] = "N";
 
                         if (drAdditional[0]["IS_CAPPING"].ToString().Trim()
                             == "1") drAdditional[0]["IS_CAPPING"] = "Y";
