@@ -87,6 +87,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         #endregion
 
         #region Declared variable
+        [ThreadStatic]
         private static IEpayroll.ApexApiInterface _apexApiInterface;
         private LoginToken loginToken;
         private PayrollToken ePayrollToken;
@@ -267,8 +268,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 item.sEmpNo = loginToken.EmpNo;
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
-                item.dFromDate = Convert.ToDateTime("01/01/" + item.sYear);
-                item.dToDate = Convert.ToDateTime("31/12/" + item.sYear);
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), 1, 1);
+                item.dToDate = new DateTime(Convert.ToInt32(item.sYear), 12, 31);
                 item.sFromPeriod = item.sYear + "01";
                 item.sToPeriod = item.sYear + "12";
                 item.sFromLastPeriod = (Convert.ToInt16(item.sYear) - 1).ToString() + "01";
@@ -894,7 +895,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 GetApiData();
                 CloseDB();
 
-                btnSubmit.Enabled = true;
+                btnSubmit.Enabled = response != null && response.StatusCode == "200"
+                    && !(hidIsProduction.Value == "P" && Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd")) <= Convert.ToDateTime(item.iIrasYear.ToString() + "-01-05"));
                 Session["iras_api_submission_ic"] = txtUserIC.Text;
 
                 if (response != null)
@@ -947,6 +949,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         {
             OpenDB();
             GenerateIr8ar();
+            if (!bResult)
+            {
+                CloseDB();
+                return;
+            }
             IrasApi20Request request = new IrasApi20Request(false, true, ddlBatchIndi.SelectedValue, Convert.ToInt16(WebUtil.LoginSession.Year), item.sRCBNo, ddlRevision.SelectedValue, GetIr8aType(), item.sUserID, true, "");
 
             var response = CallIrasAPI<IrasApi20Request, object>(request);
@@ -1019,7 +1026,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if (statuscode == "200")
                     {
-                        if (Session["CheckList"] != null) Session["CheckList"] = CheckList;
+                        if (Session["CheckList"] != null) CheckList = Session["CheckList"].ToString();
                         if (CheckList != string.Empty)
                         {
                             GenerateTextFile(CheckList.ToString(), "IrasCheckingList.txt");
@@ -1233,6 +1240,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         {
                             GenerateTextFile(sBuilder.ToString(), "InvalidData.txt");
                             MsgBoxPayroll(Page, MessageIcon.Info, "IR8A Adjustment duplicate found!");
+                            bResult = false;
                             return;
                         }
 
