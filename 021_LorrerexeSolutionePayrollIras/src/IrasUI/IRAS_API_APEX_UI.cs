@@ -213,13 +213,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (!bDataIsExist) return;
 
                     // When A8A itself is not being submitted, the A8A check still runs against an
-                    // empty table using the share option employee list. This flags employees who
+                    // empty table using the appendix employee list. This flags employees who
                     // need an Appendix 8A entry.
                     if (!chkA8A.Checked) // 防止 同一个 employee 重复出现
                     {
                         DataTable emptyDt = new DataTable();
                         IRAS_REPORT irasReport = new IRAS_REPORT();
-                        item.sEmployeeList = item.ShareOptionEmployee;
+                        item.sEmployeeList = item.AppendixEmployee;
                         string isError10 = irasReport.GenerateCheckList(item, emptyDt, "A8A", ref CheckListAppendix8A, DbConn); // share option 是否exist at Appendix
 
                         if (isError10 != string.Empty)
@@ -243,7 +243,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         DataTable emptyDt = new DataTable();
                         IRAS_REPORT irasReport = new IRAS_REPORT();
-                        item.sEmployeeList = item.sEmployeeList;
+                        item.sEmployeeList = item.ShareOptionEmployee;
                         string isError10 = irasReport.GenerateCheckList(item, emptyDt, "A8B", ref CheckListAppendix8B, DbConn); // 是否exist at Appendix 8B
                         if (isError10 != string.Empty)
                         {
@@ -372,6 +372,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 for (int i = 0; i < dtData.Rows.Count; i++)
                 {
+                    documentID = string.Empty;
                     // NAME codes map to document IDs: "A" to A8A, "8" to IR8A, "S" to IR8S, "B" to
                     // A8B, "P" to SUPP. A row counts only when TOTAL is above zero.
                     if (dtData.Rows[i]["NAME"].ToString() == "A" && Convert.ToInt32(dtData.Rows[i]["TOTAL"]) > 0)
@@ -414,9 +415,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         total = SUPP;
                     }
 
-                    // A record is added for every row. strData, documentID and total are declared
-                    // outside the loop, so a row with no match keeps the values from the row
-                    // before it.
+                    // A record is added only for a row that matched a NAME code with TOTAL above
+                    // zero. Other rows are skipped.
+                    if (documentID == string.Empty) continue;
                     BO.IrasApi irasApi = new BO.IrasApi();
                     irasApi.COMPANY_CODE = item.sCompanyCode;
                     irasApi.YEAR = LoginSession.Year;
