@@ -324,8 +324,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 for (int i = 0; i < dtData.Rows.Count; i++)
                 {
                     // NAME codes map to document ids: "A"→A8A, "8"→IR8A, "S"→IR8S, "B"→A8B,
-                    // "P"→SUPP. Rows whose TOTAL is 0 or whose code is unknown keep the text and
-                    // id of the previous row and are still added.
+                    // "P"→SUPP. Rows whose TOTAL is 0 or whose code is unknown are skipped.
+                    named = string.Empty;
                     if (dtData.Rows[i]["NAME"].ToString() == "A" && Convert.ToInt32(dtData.Rows[i]["TOTAL"]) > 0)
                     {
                         text = dtData.Rows[i]["DATA"].ToString();
@@ -363,6 +363,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         named = "SUPP";
                         total = SUPP;
                     }
+                    if (named == string.Empty)
+                        continue;
                     IrasApi ia = new IrasApi();
                     ia.COMPANY_CODE = item.sCompanyCode;
                     ia.YEAR = LoginSession.Year;
@@ -585,10 +587,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             else
             {
                 // The countdown length comes from CorpPassTokenTimeSpan only when that key exists
-                // and IRAS_CorpassLog is non-empty; if IRAS_CorpassLog is absent while
-                // CorpPassTokenTimeSpan is set, the ToString call throws. Otherwise the count
-                // starts at 90 polls.
-                if ((ConfigurationManager.AppSettings["CorpPassTokenTimeSpan"] != null && ConfigurationManager.AppSettings["IRAS_CorpassLog"].ToString() != ""))
+                // and is non-empty. Otherwise the count starts at 90 polls.
+                if ((ConfigurationManager.AppSettings["CorpPassTokenTimeSpan"] != null && ConfigurationManager.AppSettings["CorpPassTokenTimeSpan"].ToString() != ""))
                 {
                     HttpContext.Current.Session["attempt_fail_Count"] = Convert.ToInt32(ConfigurationManager.AppSettings["CorpPassTokenTimeSpan"].ToString());
                 }
