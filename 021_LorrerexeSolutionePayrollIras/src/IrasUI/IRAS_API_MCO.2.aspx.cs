@@ -938,7 +938,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // Message codes accumulate in session across companies, one per line,
                         // starting from any earlier value.
                         Session["iras_message_session"] = Session["iras_message_session"]?.ToString() + paramList[0].ToString() + "\r\n";
-                        sSummaryText = sSummaryText + (paramList[1].ToString() != string.Empty ? paramList[1].ToString() : sSummaryText);
+                        sSummaryText = sSummaryText + (paramList[1].ToString() != string.Empty ? paramList[1].ToString() : string.Empty);
                     }
                 }
             }
