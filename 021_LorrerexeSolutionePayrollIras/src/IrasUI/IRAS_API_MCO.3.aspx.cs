@@ -52,10 +52,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // shows only when at least one batch reported missing records.
                         if (Session["CheckList"] != null)
                             temp += Session["CheckList"].ToString();
-
-                        // Only the first real company in the list gets a batch prepared here; the
-                        // loop stops after that one call instead of visiting every company.
-                        break;
                     }
                 }
             }
@@ -100,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 string statusMsg = Session["iras_message_session"].ToString();
 
 
-                string status_session = Session["iras_statuscode_session"].ToString().Trim();
+                string status_session = Convert.ToString(Session["iras_statuscode_session"]).Trim();
                 GenerateTextFile(statusMsg, "IrasApiMessage_StatusCode(" + status_session + ").txt");
             }
         }
@@ -139,6 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             MsgBoxPayroll(base.Page, MessageIcon.Warning, "Completed!<br><br>Some of employee(s) missing " + IsHasCheckingReport + " record.<br>Please see IrasCheckingList.txt for detail.", 520);
                         }
 
+                    CloseDB();
                     return;
                 }
             }
@@ -165,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (status == "200")
                     {
                         if (Session["CheckList"] != null)
-                            Session["CheckList"] = CheckList;
+                            CheckList = Session["CheckList"].ToString();
 
                         if (CheckList != string.Empty)
                         {
@@ -196,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 LoadAPI();
             }
 
-            OpenDB();
+            CloseDB();
         }
 
         /// <summary>
