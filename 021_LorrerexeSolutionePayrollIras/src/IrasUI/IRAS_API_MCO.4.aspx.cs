@@ -328,9 +328,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    // In this branch NEW_IC is blank. GetIDType of that blank value decides
+                    // In this branch NEW_IC is blank. A non-blank PASSPORT_NO decides
                     // whether the passport (type 6) or the work permit (type 4) is written.
-                    if (eSub.GetIDType(dt_Row["NEW_IC"].ToString().Trim()) == "6")
+                    if (dt_Row["PASSPORT_NO"].ToString().Trim() != "")
                     {
                         sbAppendix.Append(eSub.SpaceFill(2, 2, "6"));
                         sbAppendix.Append(eSub.SpaceFill(3, 14, dt_Row["PASSPORT_NO"].ToString().Trim()));
