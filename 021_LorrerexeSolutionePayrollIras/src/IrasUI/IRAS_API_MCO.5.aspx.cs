@@ -55,10 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     Invalid = true;
                 }
 
-                // The last term tests for blank rather than "not blank", so this branch is taken
-                // only when PAYER_ID is empty; a non-empty value outside 7,8,A,I,G,U is never
-                // logged here.
-                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" && dr["PAYER_ID"].ToString().Trim() == "")
+                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.IR8B, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     Invalid = true;
@@ -150,9 +147,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             if (dr["OCCUPATION"].ToString().Trim() != string.Empty)
                             {
                                 // Contains is an exact, case-sensitive substring test, so the
-                                // occupation must hold the whole phrase "DIRECTOR SEAMAN" for a
+                                // occupation must hold "DIRECTOR" or "SEAMAN" for a
                                 // passport-only employee to pass.
-                                if (!dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                                if (!dr["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !dr["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                                 {
                                     ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", dr["EMP_NO"].ToString(), "2 and 3");
                                     Invalid = true;
@@ -321,8 +318,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // Detail record type "1", one per employee.
                     sbHeader.Append(iras_eSubmission.SpaceFill(1, 1, "1"));
-                    sbHeader.Append(iras_eSubmission.SpaceFill(2, 2, iras_eSubmission.GetIDType(dr["NEW_IC"].ToString().Trim())));
-                    sbHeader.Append(iras_eSubmission.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));
+                    string idNo = dr["NEW_IC"].ToString().Trim() != "" ? dr["NEW_IC"].ToString().Trim() : dr["EMP_PASS_AC_NO"].ToString().Trim();
+                    sbHeader.Append(iras_eSubmission.SpaceFill(2, 2, dr["NEW_IC"].ToString().Trim() != "" ? iras_eSubmission.GetIDType(idNo) : "4"));
+                    sbHeader.Append(iras_eSubmission.SpaceFill(3, 14, idNo));
                     sbHeader.Append(iras_eSubmission.SpaceFill(15, 94, dr["EMP_NAME"].ToString().Trim()));
                     sbHeader.Append(iras_eSubmission.SpaceFill(95, 97, dr["IRAS_NAL_CODE"].ToString().Trim()));
                     sbHeader.Append(iras_eSubmission.SpaceFill(98, 98, dr["GENDER"].ToString().Trim()));
