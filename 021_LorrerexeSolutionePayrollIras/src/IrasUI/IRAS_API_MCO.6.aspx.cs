@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ErrorLog(ErrorModule.APPENDIX8A, "Year can be 2 back years, 1 current and 1 advance year", "HEADER", "3"); CtrlERROR = true;
                 }
 
-                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" && dr["PAYER_ID"].ToString().Trim() == "")
+                if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U" || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4"); CtrlERROR = true;
                 }
@@ -411,6 +411,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             decimal sumtotalchar1 = new decimal();
             decimal sumtotalchar2 = new decimal();
+            int iWrittenCount = 0;
 
 
             // Only rows still left in dtMain, meaning employees with a non-zero bonus, get a
@@ -439,7 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    if (iras8a.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6")
+                    if (dr["EMP_PASS_AC_NO"].ToString().Trim() == string.Empty && dr["PASSPORT_NO"].ToString().Trim() != string.Empty)
                     {
                         strappenix.Append(iras8a.SpaceFill(2, 2, "6"));
                         strappenix.Append(iras8a.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
@@ -720,12 +721,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // the two amount totals in the trailer.
                 sumtotalchar1 = sumtotalchar1 + CommonAdapter.RoundNumber(CalulDuesP1, 0);
                 sumtotalchar2 = sumtotalchar2 + CommonAdapter.RoundNumber(Convert.ToDecimal(dr1[0]["BONUS"]), 0);
+                iWrittenCount++;
             }
 
             strappenix.Append(iras8a.SpaceFill(1, 1, "2"));
-            // The trailer count is the number of rows left in dtMain after zero-bonus employees
-            // were removed.
-            strappenix.Append(iras8a.SpaceFill(2, 7, dtMain.Rows.Count.ToString()));
+            // The trailer count is the number of detail lines written above.
+            strappenix.Append(iras8a.SpaceFill(2, 7, iWrittenCount.ToString()));
             // The decimal totals are converted to Int64 before being zero-filled, so the trailer
             // carries whole units.
             strappenix.Append(iras8a.ZeroFill(8, 19, Convert.ToInt64(sumtotalchar1).ToString(), true, isNegative));
@@ -750,7 +751,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             // When no employee remains, the built text is discarded and nothing is queued for
             // submission, but the method still returns true.
-            if (dtMain != null && dtMain.Rows.Count > 0)
+            if (dtMain != null && iWrittenCount > 0)
             {
                 sbList.Add(strappenix);
 
@@ -759,7 +760,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     DataRow dr = dtIrasData.NewRow();
                     dr["DATA"] = strappenix.ToString();
                     dr["NAME"] = "P";
-                    dr["TOTAL"] = dtMain.Rows.Count;
+                    dr["TOTAL"] = iWrittenCount;
                     dtIrasData.Rows.Add(dr);
                 }
             }
@@ -770,7 +771,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             // The session keeps the count of employees written, and this is set even when the
             // count is zero.
-            Session["total_8asupp"] = dtMain.Rows.Count.ToString();
+            Session["total_8asupp"] = iWrittenCount.ToString();
 
 
             return true;
