@@ -217,6 +217,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // because CopyToDataTable returns a new table under a different name, and
                         // the name may matter to the service.
                         bRecordA8A = commonAdapter.GetAmendmentEmployeeAppendix(ref DbConn, false, item, ref tblEmailApp);
+                        if (bRecordA8A == false) { MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg); return; }
 
                         if (tblEmailApp != null && tblEmailApp.Rows.Count > 0)
                         {
@@ -231,6 +232,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // feeds the employee lists built below; only the later IR8A step checks
                     // chkIR8A.
                     bRecordIR8A = commonAdapter.GetAmendmentEmployeeIr8AAdjustment(ref DbConn, false, item, ref tblEmail);
+                    if (bRecordIR8A == false) { MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg); return; }
                     if (tblEmail != null && tblEmail.Rows.Count > 0)
                     {
                         sTableName = tblEmail.TableName;
@@ -243,6 +245,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (chkA8B.Checked == true && ddlBatchIndi.SelectedValue == "A")
                     {
                         bRecordA8B = commonAdapter.GetAppendix8BEmployees(ref DbConn, false, item, ref tblEmail8b);
+                        if (bRecordA8B == false) { MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg); return; }
                         if (tblEmail8b != null && tblEmail8b.Rows.Count > 0)
                         {
                             sTableName = tblEmail8b.TableName;
@@ -255,6 +258,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (chkIR8S.Checked == true && ddlBatchIndi.SelectedValue == "A")
                     {
                         bRecordIR8S = commonAdapter.GetIr8SEmployees(ref DbConn, false, item, ref tblEmail8s);
+                        if (bRecordIR8S == false) { MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg); return; }
                         if (tblEmail8s != null && tblEmail8s.Rows.Count > 0)
                         {
                             sTableName = tblEmail8s.TableName;
@@ -271,6 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     // query as "O".
                     item.sPARAM = "O";
                     bRecordIR8A = commonAdapter.GetAllEmployee(ref DbConn, false, item, ref tblEmail);
+                    if (bRecordIR8A == false) { MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg); return; }
                     if (tblEmail != null && tblEmail.Rows.Count > 0)
                     {
                         List<DataRow> dr8aList = new List<DataRow>();
