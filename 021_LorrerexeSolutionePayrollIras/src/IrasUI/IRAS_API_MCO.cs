@@ -60,7 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 if (drt["PAYER_ID"].ToString().Trim() != "7" && drt["PAYER_ID"].ToString().Trim() != "8" &&
                     drt["PAYER_ID"].ToString().Trim() != "A" && drt["PAYER_ID"].ToString().Trim() != "I" &&
-                    drt["PAYER_ID"].ToString().Trim() != "G" && drt["PAYER_ID"].ToString().Trim() != "U" && drt["PAYER_ID"].ToString().Trim() == "")
+                    drt["PAYER_ID"].ToString().Trim() != "G" && drt["PAYER_ID"].ToString().Trim() != "U" || drt["PAYER_ID"].ToString().Trim() == "")
                 { ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4"); bErr = true; }
 
                 if (drt["REGISTRATIONNUMBER"].ToString().Trim() == "")
@@ -129,12 +129,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (drt["NEW_IC"].ToString().Trim() == "")
                 {
                     // The passport rule applies only when NRIC is blank, and it passes only if the
-                    // occupation text contains the exact phrase "DIRECTOR SEAMAN".
+                    // occupation text contains "DIRECTOR" or "SEAMAN".
                     if (drt["PASSPORT_NO"].ToString().Trim() != "")
                     {
                         if (drt["OCCUPATION"].ToString().Trim() != string.Empty)
                         {
-                            if (!drt["OCCUPATION"].ToString().Trim().Contains("DIRECTOR SEAMAN"))
+                            if (!drt["OCCUPATION"].ToString().Trim().Contains("DIRECTOR") && !drt["OCCUPATION"].ToString().Trim().Contains("SEAMAN"))
                             {
                                 ErrorLog(ErrorModule.IR8B, "ID Type (Passport - 6) for non-resident director and seaman only.", drt["EMP_NO"].ToString(), "2 and 3"); bErr = true;
                             }
@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         demp_Add_wages += Convert.ToDouble(Record_refund[i]["ADD_WAGES"]);
                     }
                 }
-                if (Record_V_CPF != null)
+                if (Record_V_CPF != null && Record_V_CPF.Length > 0)
                 {
                     demp_Vol_EE = Convert.ToDouble(Record_V_CPF[0]["VOLEMPEE"]);
                     demp_Vol_ER = Convert.ToDouble(Record_V_CPF[0]["VOLEMPER"]);
@@ -269,9 +269,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                     total_count += 1;
-                // The flags are set to "N" before the checks below run.
-                Record_AD[0]["IS_CAPPING"] = "N";
-                Record_AD[0]["PR_CONT_STATUS"] = "N";
+                Record_AD = PadRows(Record_AD, 1, new string[0], new[] { "IS_CAPPING", "PR_CONT_STATUS", "OVERSEA_FROM", "OVERSEA_TO", "OVERSEA_CONTRIBUTE", "RENOUNCEMENT_SPR" });
+                // A stored "2" is written as "N" and a stored "1" as "Y".
+                if (Record_AD[0]["IS_CAPPING"].ToString().Trim() == "2") Record_AD[0]["IS_CAPPING"] = "N";
+                if (Record_AD[0]["PR_CONT_STATUS"].ToString().Trim() == "2") Record_AD[0]["PR_CONT_STATUS"] = "N";
                 if (Record_AD[0]["IS_CAPPING"].ToString().Trim() == "1") Record_AD[0]["IS_CAPPING"] = "Y";
                 if (Record_AD[0]["PR_CONT_STATUS"].ToString().Trim() == "1") Record_AD[0]["PR_CONT_STATUS"] = "Y";
 
@@ -291,9 +292,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 /* General Information*/
                 sbSqlx.Append(iras_eSubmission.SpaceFill(1, 1, "1"));
                 //Value 1 indicates Employee Information
-                sbSqlx.Append(iras_eSubmission.SpaceFill(2, 2, iras_eSubmission.GetIDType(drt["NEW_IC"].ToString().Trim())));
+                string sIdNo = drt["NEW_IC"].ToString().Trim() != "" ? drt["NEW_IC"].ToString().Trim() : drt["EMP_PASS_AC_NO"].ToString().Trim();
+                sbSqlx.Append(iras_eSubmission.SpaceFill(2, 2, drt["NEW_IC"].ToString().Trim() != "" ? iras_eSubmission.GetIDType(sIdNo) : "4"));
                 //Indicator for ID No, 1 - FIN, 2 – Work Permit
-                sbSqlx.Append(iras_eSubmission.SpaceFill(3, 14, drt["NEW_IC"].ToString().Trim()));
+                sbSqlx.Append(iras_eSubmission.SpaceFill(3, 14, sIdNo));
                 //NRIC, FIN or WP number
                 sbSqlx.Append(iras_eSubmission.SpaceFill(15, 94, drt["EMP_NAME"].ToString().Trim()));
                 /* END General Information*/
@@ -549,6 +551,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sbSqlx.Append(iras_eSubmission.ZeroFill(812, 818, demp_Vol_EE.ToString(), true, bSub_minus));
 
                 /* START ADDITIONAL RECORDS */
+                Record_refund = PadRows(Record_refund, 3, new[] { "ADD_WAGES", "ER_REFUND", "ER_INT", "EE_REFUND", "EE_INT" }, new[] { "ADD_FROM_DATE", "ADD_TO_DATE", "ADD_PAY_DATE", "REFUND_ER_DATE", "REFUND_EE_DATE" });
                 sbSqlx.Append(iras_eSubmission.ZeroFill(819, 825, Record_refund[0]["ADD_WAGES"].ToString(), true, bSub_minus));
                 sbSqlx.Append(iras_eSubmission.SpaceFill(826, 833, iras_eSubmission.GetDateTimeString(Record_refund[0]["ADD_FROM_DATE"].ToString())));
                 sbSqlx.Append(iras_eSubmission.SpaceFill(834, 841, iras_eSubmission.GetDateTimeString(Record_refund[0]["ADD_TO_DATE"].ToString())));
@@ -651,6 +654,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             return true;
             #endregion // SP region to get Iras Data
+        }
+
+        private static DataRow[] PadRows(DataRow[] rows, int count, string[] zeroCols, string[] blankCols)
+        {
+            DataTable dtBlank = new DataTable();
+            foreach (string col in zeroCols) dtBlank.Columns.Add(col).DefaultValue = "0";
+            foreach (string col in blankCols) dtBlank.Columns.Add(col);
+            int have = rows == null ? 0 : rows.Length;
+            DataRow[] padded = new DataRow[Math.Max(count, have)];
+            for (int i = 0; i < padded.Length; i++) padded[i] = i < have ? rows[i] : dtBlank.NewRow();
+            return padded;
         }
 
 
