@@ -762,6 +762,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     recordcount = DbConn.dbDataSet.Tables["Temp"].Rows.Count;
 
                     ViewState["recordcount_ir8aAdj"] = recordcount.ToString();
+                    ViewState["srno_ir8aAdj"] = srno;
                     dr = DbConn.dbDataSet.Tables["Temp"].Rows[srno - 1];
                     Session["old_object"] = dr;
                     serialno = Convert.ToInt32(dr["SRNO"].ToString());
@@ -994,7 +995,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             EMSGlobal EMSglobal = new EMSGlobal();
             string sCompanyCode = string.Empty;
 
-            string sSQL = "SELECT EMPCODE FROM IRASAPI_DTL WHERE RECORDID = " + Convert.ToInt32(txtBatchID.Text).ToString();
+            int iBatchID;
+            if (!int.TryParse(txtBatchID.Text, out iBatchID))
+            {
+                MsgBoxPayroll(this.Page, MessageIcon.Warning, "Invalid batch ID.");
+                CloseDB();
+                return;
+            }
+            string sSQL = "SELECT EMPCODE FROM IRASAPI_DTL WHERE RECORDID = " + iBatchID.ToString();
             DataTable dtData = new DataTable();
             if (!DbConn.FillTable(sSQL, false, ref dtData))
             {
@@ -1043,7 +1051,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     };
                     formsAdapter = new FormsAdapter();
 
-                    if (!formsAdapter.InsertTable(ref DbConn, false, "IR8A_ADJ", dictFieldInfo, sCompanyCode, item.sYear, ddlEmployee.SelectedValue, SESSION_BATCH, item.iRevision))
+                    if (!formsAdapter.InsertTable(ref DbConn, false, "IR8A_ADJ", dictFieldInfo, item.sCompanyCode, item.sYear, sEmployeeNo, SESSION_BATCH, item.iRevision))
                     {
                         MsgBoxPayroll(this.Page, MessageIcon.Error, formsAdapter.ErrMsg);
                         CloseDB();
