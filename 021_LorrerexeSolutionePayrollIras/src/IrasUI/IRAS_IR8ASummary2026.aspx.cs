@@ -58,8 +58,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!IsPostBack)
             {           
                 // The data is loaded only on the first request. On the PDF and Excel postbacks the
-                // labels keep their text through view state, and the rows come from
-                // Session["iras_summary_ds"].
+                // labels keep their text through view state, and the rows come from the session
+                // entry whose key this page keeps in view state.
                 GetData();
             }
            
@@ -251,7 +251,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (iras8aList == null) return;
             // The rows are cached so that an export postback can build the report without going
             // back to the database.
-            Session["iras_summary_ds"] = iras8aList;
+            string cacheKey = "iras_summary_ds_" + Guid.NewGuid().ToString("N");
+            ViewState["iras_summary_key"] = cacheKey;
+            Session[cacheKey] = iras8aList;
 
           
             // The "#,#" format rounds to whole dollars and prints nothing for zero. For example,
@@ -378,9 +380,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // The cached rows from the first load are used when present. Otherwise the
                         // data is rebuilt here, and that also refills the header labels for this
                         // request.
-                        if (Session["iras_summary_ds"] != null)
+                        string cacheKey = ViewState["iras_summary_key"] as string;
+                        if (cacheKey != null && Session[cacheKey] != null)
                         {
-                            ir8aSummaries = (List<Ir8aSummary>)Session["iras_summary_ds"];
+                            ir8aSummaries = (List<Ir8aSummary>)Session[cacheKey];
                         }
                         else
                         {
