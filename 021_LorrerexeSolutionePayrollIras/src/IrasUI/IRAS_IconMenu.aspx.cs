@@ -538,8 +538,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 this.lblRcbNo.Visible = false;
             }
            
-                // This throws if ePayrollToken is null, for example when Page_Load returned before
-                // loading it.
+                // ePayrollToken is null when no payroll token is in session, for example when
+                // Page_Load returned before loading it; then there is nothing to count.
+                if (ePayrollToken == null)
+                    return;
                 lblCompany.Text = ePayrollToken.SCompanyCode;
 
                 item.IsMcoVersion = PayrollSession.IsMcoVersion == "1" ? true : false;
