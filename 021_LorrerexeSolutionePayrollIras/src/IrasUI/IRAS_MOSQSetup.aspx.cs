@@ -47,6 +47,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // The item field is not persisted between requests, so parameters are rebuilt on every
             // load, including postbacks.
             item = GetParameterAll();
+            if (item == null)
+                return;
             if (Lorrerex.eSolution.ePayroll.Adapters.PayrollSession.IsMcoVersion != "1")
             {
                 lblCompanyCode.Visible = false;
@@ -295,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
 
             // In multi-company mode the dropdown selection decides the company.
-            if (item.IsMcoVersion)
+            if (item.IsMcoVersion && item.sCompanyCode == "ALL")
                 item.sCompanyCode = ddlCompanyCodeByRcbNo.SelectedValue;
             item.sPARAM = "O";
             OpenDB();
@@ -426,8 +428,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             IRAS_REPORT db = new Lorrerex.eSolution.ePayroll.Adapters.IRAS_REPORT();
             AuditAdapter adp_Audit = new Lorrerex.eSolution.ePayroll.Adapters.AuditAdapter(item.sUserID, item.sPeriod, item.sCycle, "");
             // Old values come from the snapshot taken on the last bind. If the session has
-            // expired, this is null.
-            DataTable dtObjectAudit = Session["old_object"] != null ? (System.Data.DataTable)Session["old_object"] : null;
+            // expired or another page left a row there, this is null.
+            DataTable dtObjectAudit = Session["old_object"] as System.Data.DataTable;
 
             try
             {
@@ -452,10 +454,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     var con = new Lorrerex.eSolution.ePayroll.BO.Audit();
                     con.Description = item.sCompanyCode + " - YEAR : " + item.sYear;
                     con.Operation = "UPDATE";
-                    con.Empno = dtObjectAudit.Rows[i]["EMP_NO"].ToString().Trim();
+                    DataRow oldRow = dtObjectAudit != null ? dtObjectAudit.Rows[i] : null;
+                    con.Empno = oldRow != null ? oldRow["EMP_NO"].ToString().Trim() : string.Empty;
                     con.Otherdesciption = "Update MOSQ Setup";
                     con.TableName = "CONTR_FUND";
-                    InsertAuditTrail(UpdateData, con, adp_Audit, dtObjectAudit.Rows[i]);
+                    InsertAuditTrail(UpdateData, con, adp_Audit, oldRow);
                 }
                 DbConn.TransCommit();
                 CloseDB();
