@@ -465,7 +465,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             auditAdj.Operation = "UPDATE";
                             auditAdj.Otherdesciption = "Misc Tab - Update Value In Kind";
                             auditAdj.TableName = "IR8A_ADJ";
-                            InsertAuditTrail(keyPairAdj, auditAdj, audit, dt.Rows[0]);
+                            InsertAuditTrail(keyPairAdj, auditAdj, audit, tempDt.Rows[0]);
                         }
                     }
                 }
@@ -516,11 +516,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         string ls_Sql = "";
                         EMSGlobal objEmsGlobal = new EMSGlobal();
                         IRAS_REPORT iras_adapter = new IRAS_REPORT();
-                        item.AppendixEmployee = EMP_NO;
+                        item.AppendixEmployee = ddlEmployee.SelectedValue.Trim();
                         item.sBatchIndicator = "A";
                         if (!iras_adapter.GetAppendixParameter(ref DbConn, true, item, ref ls_Sql))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Error, ls_Sql);
+                            DbConn.TransRollback();
+                            CloseDB();
                             return;
                         }
 
@@ -537,7 +539,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (!blnAdjHasRecord)
                         {
                             Dictionary<string, object> objAdjParams = new Dictionary<string, object>();
-                            objAdjParams.Add("EMPCODE", EMP_NO);
+                            objAdjParams.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                             objAdjParams.Add("IRYEAR", Year);
                             objAdjParams.Add("TYPE", "C");
                             objAdjParams.Add("BATCH_IND", "A");
@@ -590,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             auditAdj.Operation = "UPDATE";
                             auditAdj.Otherdesciption = "Misc Tab - Update Value In Kind";
                             auditAdj.TableName = "IR8A_ADJ";
-                            InsertAuditTrail(keyPairAdj, auditAdj, audit, dt.Rows[0]);
+                            InsertAuditTrail(keyPairAdj, auditAdj, audit, tempDt.Rows[0]);
                         }
                     }
 
@@ -657,6 +659,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             objParams.Add("YEAR", Year);
             objParams.Add("BATCH_IND", SESSION_BATCH);
             objParams.Add("REVISION", SESSION_REVISION);
+            objParams.Add("COMPANYCODE", companyCode);
 
             OpenDB();
 
