@@ -412,6 +412,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (ErrMessage != string.Empty)
                     {
                         MsgBoxPayroll(this.Page, MessageIcon.Error, ErrMessage);
+                        DbConn.TransRollback();
+                        CloseDB();
                         return;
                     }
 
@@ -737,6 +739,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 whereParam.Add("EMPCODE", gv8s.DataKeys[i]["EMPCODE"].ToString());
                 whereParam.Add("PERIOD", t1.Text);
+                whereParam.Add("REC_ID", item.sBatchIndicator);//batch indicator
 
                 bResult = Comm.UpdateTable(ref DbConn, true, "IR8S", dicParam, whereParam, SelectedCompanyCode, item.sYear, ddlEmployee.SelectedValue, "");
 
@@ -744,8 +747,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
 
                     MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
-                    CloseDB();
-                    return;
+                    throw new Exception(DbConn.ErrMsg);
                 }
 
                 #region Insert Audit Log
@@ -829,7 +831,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     break;
                 case ("last"):
-                    dr = ((DataTable)this.ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount) + "'");
+                    dr = ((DataTable)this.ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount - 1) + "'");
                     break;
             }
 
@@ -1143,7 +1145,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     if ((txtAddWageFromDate.Text == "") || (txtAddWageToDate.Text == ""))
                     {
-                        if ((double.Parse(txtAddWages.Text) > 0.0))
+                        if ((txtAddWages.Text != string.Empty) && (double.Parse(txtAddWages.Text) > 0.0))
                         {
                             CustomValidator.IsValid = false;
                             if (txtAddWageFromDate.Text == "")
@@ -1367,8 +1369,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
 
                     MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg);
-                    CloseDB();
-                    return;
+                    throw new Exception(DbConn.ErrMsg);
                 }
 
                 btnDelete.Enabled = true;
@@ -1445,7 +1446,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             if (ds != null)
             {
-                if (ds.Tables[0].Rows.Count > 0)
+                if (ds.Tables[0].Rows.Count > 0 && gvRefund.Rows.Count > 0)
                 {
                     DataTable dtTemp = DbConn.dbDataSet.Tables[0];
 
