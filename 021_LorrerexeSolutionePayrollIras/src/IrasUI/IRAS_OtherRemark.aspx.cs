@@ -428,7 +428,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (!ir8aAdjIsExists)
                         {
                             Dictionary<string, object> ir8aAdj = new Dictionary<string, object>();
-                            ir8aAdj.Add("EMPCODE", EMP_NO);
+                            ir8aAdj.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                             ir8aAdj.Add("IRYEAR", Year);
                             ir8aAdj.Add("TYPE", "C");
                             ir8aAdj.Add("BATCH_IND", "A");
