@@ -841,7 +841,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         {
             try
             {
-                bool passCheckDate = false;
+                bool passCheckDate = rdoSelect.SelectedValue == "5";
                 AuditAdapter AuditTrail = new AuditAdapter(item.sUserID, item.sPeriod, item.sCycle, ddlEmployee.SelectedValue.Trim());
                 IsGenIdj = false;
 
@@ -893,7 +893,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         if (!_bHas)
                         {
                             Dictionary<string, object> data = new Dictionary<string, object>();
-                            data.Add("EMPCODE", EMP_NO);
+                            data.Add("EMPCODE", ddlEmployee.SelectedValue);
                             data.Add("IRYEAR", item.sYear);
                             data.Add("TYPE", "C");
                             data.Add("BATCH_IND", "A");
@@ -955,6 +955,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             parameters.Add("YEAR", item.sYear);
             parameters.Add("GRPID", item.iGRPId);
             parameters.Add("COMPANYCODE", item.sCompanyCode);
+            parameters.Add("REC_ID", batch);
+            parameters.Add("REVISION", item.iRevision);
 
             bResult = formsAdapter.DeleteTable(ref DbConn, true, item.sTableName, parameters);
             if (!bResult)
@@ -1332,7 +1334,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     break;
                 case "last":
-                    dr = ((DataTable)ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount) + "'");
+                    dr = ((DataTable)ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount - 1) + "'");
                     break;
             }
 
