@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // GetParameterAll has shown the company registration dialog or the "select the
             // company" redirect instead of returning parameters.
             item = GetParameterAll();
-            if (!this.IsPostBack)
+            if (!this.IsPostBack && item != null)
             {
                 OpenDB();
                 if (item.IsMcoVersion && item.sCompanyCode == "ALL")
