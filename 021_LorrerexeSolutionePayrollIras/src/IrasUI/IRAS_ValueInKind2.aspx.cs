@@ -25,6 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
         private int intCurIndex = 0;
         private int intTotalcount = 0;
+        private bool blnCalcOk = false;
         string EMP_NO
         {
             get
@@ -390,6 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
         protected void CalculateRV()
         {
+            blnCalcOk = false;
             double AV_RENT_EMP = 0, PUBLICUTILITIES = 0;
 
             if (txtRentPaidIncludeRental.Text.Trim() == string.Empty) txtRentPaidIncludeRental.Text = "0";
@@ -412,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     else
                     {
-
+                        blnCalcOk = true;
                     }
                     return;
                 }
@@ -438,6 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     else
                     {
+                        blnCalcOk = true;
                         txtTaxableValue.Text = (AV_RENT_EMP + PUBLICUTILITIES).ToString();
                         txtRESIDENCE_VALUE.Text = ((AV_RENT_EMP + PUBLICUTILITIES) - double.Parse(txtRentPaidByEmp.Text.Trim())).ToString();
                     }
@@ -467,6 +470,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                     else
                     {
+                        blnCalcOk = true;
                         txtTaxableValue.Text = (AV_RENT_EMP + PUBLICUTILITIES).ToString();
                         txtRESIDENCE_VALUE.Text = ((AV_RENT_EMP + PUBLICUTILITIES) - double.Parse(txtRentPaidByEmp.Text.Trim())).ToString();
                     }
@@ -522,7 +526,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 { MsgBoxPayroll(this.Page, MessageIcon.Warning, "Total Value of Furniture cannot be zero. Please re-calculate the amount."); return; }
 
                 if (!chkOverwrite.Checked)
+                {
                     CalculateRV();
+                    if (!blnCalcOk)
+                        return;
+                }
 
             }
                 #endregion
@@ -611,7 +619,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         item.sBatchIndicator = "A";
                         if (!esolReport.GetAppendixParameter(ref DbConn, true, item, ref sQuery8AReader))
                         {
-                            MsgBoxPayroll(this.Page, MessageIcon.Error, sQuery8AReader); return;
+                            MsgBoxPayroll(this.Page, MessageIcon.Error, sQuery8AReader);
+                            DbConn.TransRollback();
+                            base.CloseDB();
+                            return;
                         }
                         decimal decValueInKind = 0;
                         DataTable dt22Temp = DbConn.dbDataSet.Tables["dt_APPENDIX8A"];
@@ -640,7 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         audit.Operation = "UPDATE";
                         audit.Otherdesciption = "Housing Tab - Update Value In Kind";
                         audit.TableName = "IR8A_ADJ";
-                        InsertAuditTrail(paramValueInKind, audit, auditAdapter, dt22Temp.Rows[0]);
+                        InsertAuditTrail(paramValueInKind, audit, auditAdapter, dtAdjAmount.Rows[0]);
                     }
                 }
             }
@@ -690,11 +701,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     string sAppendixReader = String.Empty;
                     Adapters.EMSGlobal dbGlobal = new Adapters.EMSGlobal();
                     Adapters.IRAS_REPORT esolReport = new Adapters.IRAS_REPORT();
-                    item.AppendixEmployee = EMP_NO;
+                    item.AppendixEmployee = ddlEmployee.SelectedValue.Trim();
                     item.sBatchIndicator = "A";
                     if (!esolReport.GetAppendixParameter(ref DbConn, true, item, ref sAppendixReader))
                     {
-                        MsgBoxPayroll(this.Page, MessageIcon.Error, sAppendixReader); return;
+                        MsgBoxPayroll(this.Page, MessageIcon.Error, sAppendixReader);
+                        DbConn.TransRollback();
+                        base.CloseDB();
+                        return;
                     }
                     decimal decCheckAppendixValue = 0;
                     dt1998 = DbConn.dbDataSet.Tables["dt_APPENDIX8A"];
@@ -706,7 +720,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (!isNothingfound)
                     {
                         Dictionary<string, object> paramValueInKind = new Dictionary<string, object>();
-                        paramValueInKind.Add("EMPCODE", EMP_NO);
+                        paramValueInKind.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                         paramValueInKind.Add("IRYEAR", Year);
                         paramValueInKind.Add("TYPE", "C");
                         paramValueInKind.Add("BATCH_IND", "A");
@@ -753,7 +767,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         audit.Operation = "UPDATE";
                         audit.Otherdesciption = "Housing Tab - Update Value In Kind";
                         audit.TableName = "IR8A_ADJ";
-                        InsertAuditTrail(paramValueInKind, audit, auditAdapter, dt1998.Rows[0]);
+                        InsertAuditTrail(paramValueInKind, audit, auditAdapter, dtAdjAmount.Rows[0]);
                     }
 
                 }
