@@ -421,16 +421,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             span = item.dToDate.Subtract(item.dFromDate);
             fDays = span.TotalDays + 1;
 
-            // Blank home-passage fields become "0" so ConvertToDecimal gets a number; the hotel,
-            // interest and holiday fields are not defaulted here.
+            // Blank home-passage and hotel fields become "0" so they parse as numbers.
             if (txtCOST_OF_HOME.Text == string.Empty) txtCOST_OF_HOME.Text = "0";
             if (txtHOME_PASSAGE_WIFE.Text == string.Empty) txtHOME_PASSAGE_WIFE.Text = "0";
             if (txtHOME_PASSAGE_CHILD.Text == string.Empty) txtHOME_PASSAGE_CHILD.Text = "0";
             if (txtHOME_PASSAGE_SELF.Text == string.Empty) txtHOME_PASSAGE_SELF.Text = "0";
+            if (txtHotelAccommodation.Text == string.Empty) txtHotelAccommodation.Text = "0";
+            if (txtHotelAmount.Text == string.Empty) txtHotelAmount.Text = "0";
 
             string sSelectedCompany = lblSelectedCompany.Text;
 
-            // The hotel check applies only to original batches. double.Parse throws on an empty or
+            // The hotel check applies only to original batches. double.Parse throws on a
             // non-numeric entry in either hotel box.
             if (SESSION_BATCH != "A" && SESSION_BATCH != "R")
             {
@@ -588,9 +589,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             audit1.TableName = "IR8A_ADJ";
 
-                            // Passes the first appendix row as the old values, so this throws if
-                            // the appendix table is missing or empty.
-                            InsertAuditTrail(pDataValueAdj, audit1, auditAdap, dtAp8A.Rows[0]);
+                            // Passes the adjustment row read above as the old values.
+                            InsertAuditTrail(pDataValueAdj, audit1, auditAdap, dtTempCol.Rows[0]);
                         }
 
                         
@@ -679,14 +679,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         EMSGlobal emsGlobal = new EMSGlobal();
 
                         IRAS_REPORT iRAS_REPORT = new IRAS_REPORT();
-                        item.AppendixEmployee = EMP_NO;
+                        item.AppendixEmployee = ddlEmployee.SelectedValue.Trim();
                         item.sBatchIndicator = "A";
 
                         if (!iRAS_REPORT.GetAppendixParameter(ref DbConn, true, item, ref sErrorMsg))
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, sErrorMsg);
-                            // Returns with the transaction still open and the connection not
-                            // closed.
+                            // Rolls back the transaction and closes the connection before
+                            // returning.
+                            DbConn.TransRollback();
+                            CloseDB();
                             return;
                         }
 
@@ -698,9 +700,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             valueInKind = Convert.ToDecimal(dtAp8A.Rows[0]["AG"]);
                         }
 
-                        // Unlike the edit path, this lookup does not filter on REVISION, so a type
-                        // "C" row from any revision counts as existing.
-                        emsGlobal.CheckHasRecord(ref DbConn, true, ref isValueInKindAdjTblCreated, "IR8A_ADJ", "EMPCODE", "IRYEAR", "TYPE", "BATCH_IND", ddlEmployee.SelectedValue, Year, "C", "A");
+                        // Like the edit path, this lookup filters on REVISION, so only a type
+                        // "C" row of the current revision counts as existing.
+                        emsGlobal.CheckHasRecord(ref DbConn, true, ref isValueInKindAdjTblCreated, "IR8A_ADJ", "EMPCODE", "IRYEAR", "TYPE", "BATCH_IND", "REVISION", ddlEmployee.SelectedValue, Year, "C", "A", SESSION_REVISION.ToString());
 
                         // With no adjustment row yet, a new one is inserted and the message shown
                         // later says an amendment will be generated.
@@ -708,9 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         {
                             Dictionary<string, object> pIR8AAdj = new Dictionary<string, object>();
 
-                            // Keyed by the session employee rather than the dropdown value, while
-                            // the audit and the rest of the save use the dropdown.
-                            pIR8AAdj.Add("EMPCODE", EMP_NO);
+                            pIR8AAdj.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                             pIR8AAdj.Add("IRYEAR", Year);
                             pIR8AAdj.Add("TYPE", "C");
                             pIR8AAdj.Add("BATCH_IND", "A");
@@ -785,7 +785,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                             audit1.TableName = "IR8A_ADJ";
 
-                            InsertAuditTrail(pDataValueAdj, audit1, auditAdap, dtAp8A.Rows[0]);
+                            InsertAuditTrail(pDataValueAdj, audit1, auditAdap, dtTempCol.Rows[0]);
                         }
                     }
 
