@@ -277,7 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 drParam.Add("YEAR", Year);
                 if (Year < 2017)
-                    drParam.Add("COMPANY_CODE", PayrollSession.CompanyRegistrationNumber);
+                    drParam.Add("COMPANY_CODE", PayrollSession.sCompanyCode);
                 else
                     drParam.Add("CO_REG", PayrollSession.CompanyRegistrationNumber);
             }
