@@ -301,6 +301,53 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CostCentreAllocationPageSaveSkipsARowLeftWithoutAPercent()
+        {
+            // The employee's stored 100% on A is loaded, a row for B is added with its percent box left blank, and Save
+            // stores A's 100% again instead of losing the allocation.
+            string empNo = "CZ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string cstA = empNo + "A", cstB = empNo + "B";
+            var p = new Dictionary<string, object> { { "@EMP", empNo }, { "@A", cstA }, { "@B", cstB } };
+            DbConnect db = Open();
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE) VALUES (@A, 'Blank Centre A', 'CST', 1), (@B, 'Blank Centre B', 'CST', 1)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@EMP, 'Blank Percent Test', '20200101', 'DEMO', 'DEMO')", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO COSTCTR (EMPCODE, PERIOD, COST_CENTRE, DEPARTMENT, D_PERCENT) VALUES (@EMP, '202601', @A, 'ADM', 100)", false, p), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES (@EMP, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31')", false, p), db.ErrMsg);
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string path = "TORMENEX/CostCentreAllocation.aspx";
+                    var form = new Dictionary<string, string> { { "txtEmpNo", empNo }, { "ddlPeriod", "202601" }, { "ddlCostcentre", cstB }, { "txtPercent", "" }, { "btnEmpNo", "btnEmpNo" } };
+                    string loaded = site.PostBack(path, site.Get(path), form);
+                    form.Remove("btnEmpNo");
+                    form["GridAllocate$ctl02$txtPercent"] = "100";
+                    form["btnAdd"] = "btnAdd";
+                    string added = site.PostBack(path, loaded, form);
+                    form.Remove("btnAdd");
+                    form["GridAllocate$ctl02$txtPercent"] = "";
+                    form["GridAllocate$ctl03$txtPercent"] = "100";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Saved successfully!", site.PostBack(path, added, form));
+                }
+                DataTable rows = new DataTable();
+                Assert.True(db.OpenTable("SELECT COST_CENTRE, D_PERCENT FROM COSTCTR WHERE EMPCODE = @EMP AND PERIOD = '202601'", rows, p), db.ErrMsg);
+                Assert.Single(rows.Rows);
+                Assert.Equal(cstA, rows.Rows[0]["COST_CENTRE"].ToString().Trim());
+                Assert.Equal(100d, Convert.ToDouble(rows.Rows[0]["D_PERCENT"]));
+            }
+            finally
+            {
+                db.ExecuteNonQuery("DELETE FROM COSTCTR WHERE EMPCODE = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM PGRP_TRX WHERE PAY_GROUP = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", false, p);
+                db.ExecuteNonQuery("DELETE FROM CODE WHERE CODE IN (@A, @B)", false, p);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void CostCentreAllocationPageCopiesThePeriodsSplitToTheLaterPeriods()
         {
             // An employee of its own with 202601 on cost centre A: the allocate dialog of the TORMENEX allocation page
