@@ -80,5 +80,54 @@ namespace Lorrerex.Tests
                 Run(E, "DELETE FROM IRREFUND WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
             }
         }
+
+        /// <summary>
+        /// Amending an employee's IR8S months (IrasUI/IRAS_ModifyIR8S.aspx, batch O) changes only his batch O rows: his
+        /// amendment (batch A) row of the same month keeps its amounts.
+        /// </summary>
+        [Fact]
+        public void IR8SMonthSavedInBatchOLeavesTheAmendmentRow()
+        {
+            Run(E, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, CITIZEN_CODE, DOB, SEX, ADDR1, POSTAL_CODE, DEPARTMENT_CODE, COST_CENTRE_CODE)
+   VALUES (@E, 'IR8S BATCH TEST', 'S', '2020-01-01', 'DEMO', 'DEMO', 'S7654321F', 'SG', '1', '1990-01-01', 'M', '20 EXAMPLE AVENUE', '654321', 'IRD', 'IRC');
+ INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, COMPANYCODE, DEPARTMENT, COST_CENTRE) VALUES (@E, '2020-01-01', 'DEMO', 'IRD', 'IRC');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES (@E, '202603', 'DEMO', 4000);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202603', 'E', @E, 'BASIC', 4000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO IR8S (EMPCODE, PERIOD, REC_ID, CPFOWWAGE, OWCPFEMPER, OWCPFEMPEE, CPFAWWAGE, AWCPFEMPER, AWCPFEMPEE) VALUES (@E, '202603', 'O', 1000, 170, 200, 0, 0, 0);
+ INSERT INTO IR8S (EMPCODE, PERIOD, REC_ID, CPFOWWAGE, OWCPFEMPER, OWCPFEMPEE, CPFAWWAGE, AWCPFEMPER, AWCPFEMPEE) VALUES (@E, '202603', 'A', 2000, 340, 400, 0, 0, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=iras";
+                    string page = site.PostBack(selection, site.Get(selection), new Dictionary<string, string> { { "__EVENTTARGET", "ddlYear" }, { "ddlYear", "2027" } });
+                    site.PostBack(selection, page, new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } });
+                    site.Post("IrasIr21/IrasUI/IRAS_UENSetup.aspx", new Dictionary<string, string> { { "ddlYear", "2027" }, { "ddlUENNo", "200000001D" }, { "ddlCompanyCodeByRcbNo", "DEMO" }, { "btnOK", "btnOK" } });
+
+                    const string ir8s = "IrasIr21/IrasUI/IRAS_ModifyIR8S.aspx?batch=O&ComCode=DEMO";
+                    page = site.PostBack(ir8s, site.Get(ir8s), new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key }, { "rdoSelect", "D" } });
+                    Match march = Regex.Match(page, "id=\"gv8s_(ctl\\d+)_lblPerid_\\d+\">202603<");
+                    Assert.True(march.Success, page);
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"(gv8s\\$ctl\\d+\\$\\w+)\""))
+                        form[m.Groups[2].Value] = System.Net.WebUtility.HtmlDecode(m.Groups[1].Value);
+                    form["gv8s$" + march.Groups[1].Value + "$txtOWage"] = "4000";
+                    form["ddlEmployee"] = key;
+                    form["rdoSelect"] = "D";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Record saved successfully.", site.PostBack(ir8s, page, form));
+                }
+
+                DataTable saved = Read("SELECT REC_ID, CPFOWWAGE FROM IR8S WHERE EMPCODE = @E AND PERIOD = '202603'", E);
+                Assert.Equal(4000, Convert.ToDouble(saved.Select("REC_ID = 'O'").Single()["CPFOWWAGE"]));
+                Assert.Equal(2000, Convert.ToDouble(saved.Select("REC_ID = 'A'").Single()["CPFOWWAGE"]));
+            }
+            finally
+            {
+                Run(E, "DELETE FROM IR8S WHERE EMPCODE = @E; DELETE FROM AUDITMAIN WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPSERV WHERE EMP_NO = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }
