@@ -244,5 +244,57 @@ namespace Lorrerex.Tests
                     Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1] + "')");
             }
         }
+
+        /// <summary>
+        /// The split PDF zip of two employees, only the first paid into a bank account (BANKTRX): the second's payslip holds
+        /// no bank line of the first.
+        /// </summary>
+        [Fact]
+        public void SplitPdfOfAnEmployeeWithNoBankLineHoldsNoOtherEmployeesBankLine()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper();
+            string[] emps = { "SGB" + id + "1", "SGB" + id + "2" };
+            var kept = Read("SELECT [PARAM], [VALUE] FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('split_pdf', 'split_pdf_encrypt')");
+            System.Data.DataTable pageDefaults = PageDefaults();
+            try
+            {
+                Seed(emps[0]);
+                Seed(emps[1]);
+                Run("INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('" + emps[0] + "', '202601', 'E', '7171', '7778889990', 3200, 3200)",
+                    "DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('split_pdf', 'split_pdf_encrypt')",
+                    "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('split_pdf', 'ePayroll', '1')");
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    byte[] zip = site.PostBackForFile(Page, site.Get(Page), new Dictionary<string, string>
+                    {
+                        { "ddlFromEmployee", emps[0] }, { "ddlToEmployee", emps[1] }, { "rdoCycle", "E" }, { "ddlSize", "A4" },
+                        { "btnExportToPDFSLIP", "btnExportToPDFSLIP" },
+                    });
+                    using (var archive = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(zip)))
+                    {
+                        Func<string, string> text = emp =>
+                        {
+                            using (var pdf = new System.IO.MemoryStream())
+                            {
+                                archive.Entries.Single(e => e.FullName.StartsWith(emp + "_")).Open().CopyTo(pdf);
+                                return WebSite.PdfText(pdf.ToArray());
+                            }
+                        };
+                        Assert.Contains("(7778889990)Tj", text(emps[0]));
+                        Assert.DoesNotContain("7778889990", text(emps[1]));
+                    }
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM BANKTRX WHERE EMP_NO IN ('" + emps[0] + "', '" + emps[1] + "')");
+                Run(Cleanup(emps[0]).Concat(Cleanup(emps[1])).ToArray());
+                RestorePageDefaults(pageDefaults);
+                Run("DELETE FROM E_SETUP0 WHERE CATEGORY = 'ePayroll' AND [PARAM] IN ('split_pdf', 'split_pdf_encrypt')");
+                foreach (System.Data.DataRow row in kept.Rows)
+                    Run("INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES ('" + row[0] + "', 'ePayroll', '" + row[1] + "')");
+            }
+        }
     }
 }
