@@ -87,6 +87,21 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The selection dialog's blank first assessment year: picking it keeps the dialog open, with no server error.
+        [Fact]
+        public void SelectionDialogTakesTheBlankAssessmentYear()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                const string selection = "UserControls/ucDefaultSelection.aspx";
+                string page = site.Get(selection);
+                Assert.Contains("<option value=\"\"></option>", page);
+                page = site.PostBack(selection, page, new Dictionary<string, string> { { "ddlYear", "" }, { "__EVENTTARGET", "ddlYear" } });
+                Assert.Contains("ddlCompanySelect", page);
+            }
+        }
+
         // The page's download wait ends when the fileDownloadToken cookie with its token comes back with the file.
         [Fact]
         public void PayslipPdfExportSendsTheDownloadTokenCookie()
