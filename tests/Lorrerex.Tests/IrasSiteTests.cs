@@ -469,6 +469,50 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// IR21 appendix 3: saving this year's remarks (2026) leaves the employee's remarks of another year (2025) as
+        /// they were.
+        /// </summary>
+        [Fact]
+        public void IR21AppendixThreeRemarksOfAnotherYearStay()
+        {
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, TERMINATION_DATE, COMPANYCODE, COMPANY_CODE, NEW_IC, NATIONAL_CODE, SEX)
+   VALUES (@E, 'IR21 APPENDIX TEST', 'S', '2020-01-01', '2026-12-15', 'DEMO', 'DEMO', 'G1234567X', 'MY', 'M');
+ INSERT INTO EMPMISC (EMP_NO) VALUES (@E);
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, RATE, COMPANY, TRANSTYPE) VALUES ('202611', 'E', @E, 'BASIC', 6000, 0, 0, 'DEMO', 'WAGES');
+ INSERT INTO APPD3X (EMP_NO, [YEAR], [TYPE], GRPID, REMARK1, COMPANYCODE) VALUES (@E, '2025', 'REM', '1', 'LAST YEAR', 'DEMO')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string selection = "IrasIr21/UserControls/ucDefaultSelection.aspx?param=ir21";
+                    Assert.Contains("Selection successful.", site.Post(selection, new Dictionary<string, string> { { "ddlChangePeriod", "202612" }, { "ddlCompanySelect", "DEMO" }, { "btnOK", "btnOK" } }));
+
+                    const string index = "IrasIr21/Ir21UI/FormIndexIr21.aspx?param=APPDX3";
+                    string page = site.Post(index, new Dictionary<string, string> { { "ddlControlType", "APPDX3" }, { "btnAddNew", "btnAddNew" } });
+                    const string record = "IrasIr21/Ir21UI/IR21_Appendix3.aspx?link=main&batch=A&ComCode=DEMO";
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "__EVENTTARGET", "ddlEmployee" }, { "ddlEmployee", key } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "btnNew", "btnNew" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "__EVENTTARGET", "rdoSelect" }, { "rdoSelect", "5" } });
+                    page = site.PostBack(record, page, new Dictionary<string, string>
+                    {
+                        { "ddlEmployee", key }, { "rdoSelect", "5" }, { "txtRemark1", "SHARES VESTED ON LEAVING" }, { "btnSave", "btnSave" }
+                    });
+                    Assert.Contains("Record updated successfully.", page);
+                }
+
+                DataTable saved = Run("SELECT [YEAR], REMARK1 FROM APPD3X WHERE EMP_NO = @E AND [TYPE] = 'REM' ORDER BY [YEAR]", true);
+                Assert.Equal(2, saved.Rows.Count);
+                Assert.Equal("LAST YEAR", saved.Rows[0]["REMARK1"].ToString());
+                Assert.Equal("SHARES VESTED ON LEAVING", saved.Rows[1]["REMARK1"].ToString());
+            }
+            finally
+            {
+                Run("DELETE FROM APPD3X WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
         /// Opens the IR21 appendix page (2 or 3) of the test's own leaving employee as the IR21 form index's Add New
         /// leads to it, makes the employee's default rows (New) and picks the given section.
         /// </summary>
