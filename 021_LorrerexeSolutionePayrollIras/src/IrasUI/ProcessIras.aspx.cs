@@ -533,6 +533,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                                 sqlBulkCopy.ColumnMappings.Add(c.ToString(), c.ToString());
 
                             sqlBulkCopy.WriteToServer(dtProcessAll);
+                            dtProcessAll.Rows.Clear();
 
                             // The same SqlBulkCopy is reused for the fund table, so the first
                             // table's mappings are cleared first, before IRFUND2022's mappings are
@@ -608,9 +609,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
-        /// Each Get...PayCode helper returns whatever the adapter wrote, which is still empty when
-        /// the lookup fails. On failure the helper also prompts the error and closes the
-        /// connection.
+        /// Each Get...PayCode helper returns whatever the adapter wrote. On failure the helper
+        /// prompts the error and throws, so the caller skips that employee.
         /// </summary>
         protected string GetGrossPayCode(CommonClass item)
         {
@@ -620,8 +620,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return Aitem;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -637,8 +636,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -654,8 +652,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -671,8 +668,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -688,8 +684,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -705,8 +700,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -722,8 +716,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -739,8 +732,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -756,8 +748,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -772,8 +763,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -789,8 +779,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -806,8 +795,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -823,8 +811,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -842,8 +829,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -862,8 +848,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
@@ -879,8 +864,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (!flag)
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
-                CloseDB();
-                return retunValue;
+                throw new Exception(DbConn.ErrMsg);
             }
             else
             {
