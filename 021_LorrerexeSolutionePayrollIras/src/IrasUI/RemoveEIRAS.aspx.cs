@@ -86,11 +86,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             item.sCycle = LoginSession.Cycle;
             item.sPeriod = LoginSession.Period;
 
-            // Builds the day-first text "31/12/yyyy"; parsing it depends on the server culture
-            // reading day before month.
-            item.dFromDate = Convert.ToDateTime("01/01/" + item.sYear);
+            // Builds 1 January and 31 December of the year from its numeric parts.
+            item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), 1, 1);
 
-            item.dToDate = Convert.ToDateTime("31/12/" + item.sYear);
+            item.dToDate = new DateTime(Convert.ToInt32(item.sYear), 12, 31);
             item.sFromPeriod = item.sYear + "01";
             item.sToPeriod = item.sYear + "12";
             // The previous year's period range, e.g. year 2023 gives "202201" to "202212".
