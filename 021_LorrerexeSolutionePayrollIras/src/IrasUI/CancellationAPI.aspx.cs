@@ -168,6 +168,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             Session["iras_summary_details_ds"] = ir8aSummarys;
 
             this.ViewState["rowcount"] = ir8aSummarys.Count();
+            this.ViewState["searchQuery"] = null;
             GetPage();
 
             // The first view uses psize 10, but MoveRecord and the dropdown use 8, so page sizes
@@ -310,6 +311,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // This assumes btnEdit_Click has already stored the list. If the session has expired
             // it is null and Skip throws.
             List<Ir8aSummary> ir8aSummarys = (List<Ir8aSummary>)Session["iras_summary_details_ds"];
+            string searchQuery = this.ViewState["searchQuery"] as string;
+            if (!string.IsNullOrEmpty(searchQuery))
+                ir8aSummarys = ir8aSummarys.Where(emp => emp.EmployeeNo.Contains(searchQuery)).ToList();
             
             List<Ir8aSummary> resultSet = ir8aSummarys.Skip(pstart).Take(psize).ToList();
 
@@ -408,6 +412,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             GetPage();
 
             List<Ir8aSummary> ir8aSummarys = (List<Ir8aSummary>)Session["iras_summary_details_ds"];
+            string searchQuery = this.ViewState["searchQuery"] as string;
+            if (!string.IsNullOrEmpty(searchQuery))
+                ir8aSummarys = ir8aSummarys.Where(emp => emp.EmployeeNo.Contains(searchQuery)).ToList();
 
             List<Ir8aSummary> resultSet = ir8aSummarys.Skip(pstart).Take(psize).ToList();
 
@@ -432,9 +439,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     ir8aSummarys.AsEnumerable()
                     .Where(emp => emp.EmployeeNo.Contains(searchQuery));
 
-                // The row count becomes the filtered count, so paging after a search would use the
-                // filtered count with the full Session list.
+                // The row count becomes the filtered count, and paging filters the Session list
+                // by the same search.
                 this.ViewState["rowcount"] = filtersData.Count();
+                this.ViewState["searchQuery"] = searchQuery;
                 startcount = 1;
                 GetPage();
 

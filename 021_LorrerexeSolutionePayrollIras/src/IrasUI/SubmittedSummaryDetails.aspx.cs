@@ -255,6 +255,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Selecting a submission always opens on page 1, because startcount keeps its field
             // default of 1.
             ViewState["rowcount"] = soure.Count;
+            ViewState["searchQuery"] = null;
             GetPage();
             var source = soure.Skip(pstart).Take(psize).ToList();
 
@@ -306,9 +307,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             GetPage();
 
-            // This pages the full session list. After a search, paging moves back to the
-            // unfiltered rows, while the page count still reflects the filtered "rowcount".
+            // This pages the session list, filtered by the last search so the rows match the
+            // filtered "rowcount".
             List<Ir8aSummary> soure = (List<Ir8aSummary>)Session["iras_summary_details_ds"];
+            string searchQuery = ViewState["searchQuery"] as string;
+            if (!string.IsNullOrEmpty(searchQuery))
+                soure = soure.Where(emp => emp.EmployeeNo.Contains(searchQuery)).ToList();
             var sourcepage = soure.Skip(pstart).Take(psize).ToList();
             gvDetails.DataSource = sourcepage;
             gvDetails.DataBind();
@@ -396,6 +400,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             startcount = ddlNextPageNo.SelectedIndex + 1;
             GetPage();
             List<Ir8aSummary> soure = (List<Ir8aSummary>)Session["iras_summary_details_ds"];
+            string searchQuery = ViewState["searchQuery"] as string;
+            if (!string.IsNullOrEmpty(searchQuery))
+                soure = soure.Where(emp => emp.EmployeeNo.Contains(searchQuery)).ToList();
             var sourcepage = soure.Skip(pstart).Take(psize).ToList();
             gvDetails.DataSource = sourcepage;
             gvDetails.DataBind();
@@ -424,6 +431,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // Storing the filtered count makes GetPage size the pager for the results, and the
                 // search starts back at page 1.
                 ViewState["rowcount"] = filteredRecords.Count();
+                ViewState["searchQuery"] = searchQuery;
 
                 startcount = 1;
                 GetPage();
