@@ -43,15 +43,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             var sbLogForAccount = new StringBuilder();
 
             var dtHeader = new DataTable();
-            // Fills dtHeader with the employer rows. On failure the error is shown and the
-            // connection closed, but execution still continues, so the loop below sees whatever
-            // dtHeader holds, normally no rows.
+            // Fills dtHeader with the employer rows. On failure the error is shown, the
+            // connection closed and false returned.
             bResult = report.GeteSubmissionHeader(ref DbConn, false, item, ref dtHeader);
 
             if (!bResult)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 base.CloseDB();
+                return false;
             }
 
             var sb_head = new StringBuilder();
@@ -278,6 +278,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (row["EECONTRIBUTE"] == null || row["EECONTRIBUTE"].ToString() == string.Empty)
                     row["EECONTRIBUTE"] = 0;
 
+                if (row["EXEMPT_INCOME"].ToString() == string.Empty)
+                    row["EXEMPT_INCOME"] = 0;
+
                 var total = Convert.ToDouble(row["GRATUITY_AMT"]) +
                             Convert.ToDouble(row["COMPENSATION_AMT"]) +
                             Convert.ToDouble(row["NOTICEPAY_AMT"]) +
@@ -344,8 +347,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // every problem found.
             foreach (DataRow drIAS in dtMine.Rows)
             {
-                // Any employee without an income row leaves result empty, and the first result[0]
-                // below then throws IndexOutOfRangeException.
+                // Any employee without an income row leaves result empty; its main-row checks run,
+                // and it is skipped before the first result[0].
                 result = dt_IR8E_Income.Select(string.Format("EMP_NO='{0}'", drIAS["EMP_NO"]));
 
                 #region EmployeeIDCheck
@@ -674,6 +677,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
                 }
 
+                if (result.Length == 0)
+                    continue;
+
                 #region RFF-8
 
                 // RFF-8: when the exemption indicator is set and IsExampTrue accepts it, the
@@ -716,7 +722,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (result[0]["INCOME_TAX_TAX"].ToString().Trim() == "F" ||
                     result[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
-                    if (!string.IsNullOrEmpty(result[0]["INC_BORNE_EE"].ToString()))
+                    if (!string.IsNullOrEmpty(result[0]["INC_BORNE_ER"].ToString()))
                     {
                         if (!(Convert.ToDouble(result[0]["INC_BORNE_ER"]) == 0))
                         {
@@ -888,12 +894,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             foreach (DataRow row in dt_IR8E_Main.Rows)
             {
                 result = dt_IR8E_Income.Select(string.Format("EMP_NO='{0}'", row["EMP_NO"]));
+                if (result.Length == 0)
+                    continue;
 
                 // Decides director treatment, which affects the ID type, the passport field in NAD
                 // PE and how S45 is written. An occupation containing DIRECTOR qualifies with a
                 // passport but no NRIC; with an S or T NRIC and code 301 only when a director fee
                 // exists; and otherwise, with any NRIC, when the code is not 301. Any other
                 // occupation qualifies whenever the director fee is non-zero.
+                if (result[0]["DIRECTORFEE"].ToString().Trim() == string.Empty)
+                    result[0]["DIRECTORFEE"] = 0;
+
                 var isDirector = false;
                 if (row["OCCUPATION"].ToString().Trim().ToUpper().Contains("DIRECTOR"))
                 {
@@ -907,9 +918,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                              (row["NEW_IC"].ToString().Trim().Substring(0, 1) == "S" ||
                               row["NEW_IC"].ToString().Trim().Substring(0, 1) == "T"))
                     {
-                        // DIRECTORFEE was set to 0 if blank in the zero-pay loop, but only for
-                        // employees not in dtAppendix. For those employees a blank value throws on
-                        // conversion.
+                        // DIRECTORFEE was set to 0 if blank just before this block, so the
+                        // conversion never sees a blank value.
                         if (Convert.ToDecimal(result[0]["DIRECTORFEE"]) != 0)
                         {
                             isDirector = true;
@@ -1702,7 +1712,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             sb_head.Append(commonClass.SpaceFill(1, 5, "RFF"));
             sb_head.Append(commonClass.SpaceFill(6, 8, "AWY"));
-            sb_head.Append(commonClass.SpaceFill(9, 14, dt_IR8E_Main.Rows.Count.ToString()));
+            sb_head.Append(commonClass.SpaceFill(9, 14, iLinCount.ToString()));
             sb_head.Append("\r\n");
 
 

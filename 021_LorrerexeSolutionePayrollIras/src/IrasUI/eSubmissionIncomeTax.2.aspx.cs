@@ -30,13 +30,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // written with the same sign handling.
             bool bNeg = item.IsNegative;
             System.Data.DataTable objTbl = new DataTable();
-            // Loads the employer header rows into objTbl. A failed load shows the connection error
-            // and closes the DB, but the loop below still runs over whatever objTbl holds.
+            // Loads the employer header rows into objTbl. A failed load shows the connection error,
+            // closes the DB and returns false.
             bResult = ir.GeteSubmissionHeader(ref DbConn, false, item, ref objTbl);
             if (!bResult)
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 base.CloseDB();
+                return false;
             }
             StringBuilder sbH = new StringBuilder();
             // Gathers only the parts of one employee line that come from text fields. It is

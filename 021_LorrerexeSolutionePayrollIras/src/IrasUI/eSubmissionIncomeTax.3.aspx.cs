@@ -51,6 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             foreach (DataRow dr1 in dtMain.Rows)
