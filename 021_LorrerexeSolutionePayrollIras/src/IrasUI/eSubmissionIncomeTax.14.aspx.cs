@@ -340,6 +340,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         private string SetDecimal(decimal Amt, int decimalplace)
         {
             string str = string.Empty;
+            if (decimalplace == 2 || decimalplace == 5) Amt = Math.Round(Amt, decimalplace, MidpointRounding.AwayFromZero);
             decimal integral = Math.Truncate(Amt);
             // The remainder is kept positive so that the sign appears once, on the integral part.
             decimal remainder = (Amt >= 0) ? Amt - integral : (Amt - integral) * -1;
@@ -357,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (decimalplace == 2) strRemainder = String.Format("{0:0.00}", remainder).Split('.')[1];
                 if (decimalplace == 5) strRemainder = String.Format("{0:0.00000}", remainder).Split('.')[1];
 
-                str = integral.ToString() + "." + strRemainder;
+                str = (Amt < 0 && integral == 0 ? "-" : "") + integral.ToString() + "." + strRemainder;
             }
             return str;
         }
