@@ -128,16 +128,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             DataTable dtAppendix = DbConn.dbDataSet.Tables["dtAppendix"];
             foreach (DataRow dr in dtIR8EINCOME.Rows)
             {
-                // Some employee this year are retargeted with another module, need to check get employee with appendix column or not
-                if (dtAppendix != null && dtAppendix.Rows.Count > 0)
-                {
-                    // EMP_NO is pasted into the filter inside single quotes. A value that contains
-                    // a quote breaks the Select expression.
-                    DataRow[] appendix_dr = dtAppendix.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
-                    if (appendix_dr != null && appendix_dr.Length > 0)
-                        continue;
-                }
-
                 if (dr["AG"].ToString() == string.Empty) dr["AG"] = 0;
                 if (dr["GRATUITY_AMT"].ToString() == string.Empty) dr["GRATUITY_AMT"] = 0;
                 if (dr["COMPENSATION_AMT"].ToString() == string.Empty) dr["COMPENSATION_AMT"] = 0;
@@ -161,6 +151,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (dr["FUND2"].ToString() == string.Empty) dr["FUND2"] = 0;
                 if (dr["LIPD"] == null || dr["LIPD"].ToString() == string.Empty) dr["LIPD"] = 0;
                 if (dr["EECONTRIBUTE"] == null || dr["EECONTRIBUTE"].ToString() == string.Empty) dr["EECONTRIBUTE"] = 0;
+                if (dr["EXEMPT_INCOME"].ToString().Trim() == string.Empty) dr["EXEMPT_INCOME"] = 0;
+
+                // Some employee this year are retargeted with another module, need to check get employee with appendix column or not
+                if (dtAppendix != null && dtAppendix.Rows.Count > 0)
+                {
+                    // EMP_NO is pasted into the filter inside single quotes. A value that contains
+                    // a quote breaks the Select expression.
+                    DataRow[] appendix_dr = dtAppendix.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+                    if (appendix_dr != null && appendix_dr.Length > 0)
+                        continue;
+                }
 
                 // A plain sum of all income and contribution fields, used only as a yes/no test
                 // for zero pay. For example, 0 + 0 + … + 0 = 0 marks the employee, while any
@@ -220,8 +221,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         bHasError = true;
                     }
                 }
-                // drInc[0] is read further down without a length check, so every main row must
-                // have at least one income row with the same EMP_NO.
+                // drInc[0] is read further down only for main rows that have at least one income
+                // row with the same EMP_NO.
                 drInc = dtIR8EINCOME.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
 
                 // At least one of NRIC, work permit or passport must be present.
@@ -453,6 +454,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         bHasError = true;
                     }
                 }
+                if (drInc.Length == 0) { continue; }
                 // What counts as an exempt indicator is decided by IsExampTrue. When the indicator
                 // is set, the exempt amount must be present and non-zero.
                 if (drInc[0]["EXEMPT_IND"].ToString().Trim() != string.Empty && IsExampTrue(drInc[0]["EXEMPT_IND"].ToString().Trim()))
@@ -481,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 if (drInc[0]["INCOME_TAX_TAX"].ToString().Trim() == "F" || drInc[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
-                    if (!string.IsNullOrEmpty(drInc[0]["INC_BORNE_EE"].ToString()))
+                    if (!string.IsNullOrEmpty(drInc[0]["INC_BORNE_ER"].ToString().Trim()))
                     {
                         if (!(Convert.ToDouble(drInc[0]["INC_BORNE_ER"]) == 0))
                         {
@@ -599,6 +601,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (drInc[0]["EXEMPT_INCOME"].ToString().Trim() == string.Empty) drInc[0]["EXEMPT_INCOME"] = 0;
                 if (drInc[0]["PROFIT"].ToString().Trim() == string.Empty) drInc[0]["PROFIT"] = 0;
                 if(drInc[0]["AG"].ToString().Trim() == string.Empty) drInc[0]["AG"] = 0;
+                if (drInc[0]["ACCRUED_1"].ToString().Trim() == string.Empty) drInc[0]["ACCRUED_1"] = 0;
 
 
                 decimal decTmp1_8 = 0, decTmp2_9 = 0, decTmp3_9 = 0;
