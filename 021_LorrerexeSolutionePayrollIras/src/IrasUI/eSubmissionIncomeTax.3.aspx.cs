@@ -79,7 +79,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     && dr1["PAYER_ID"].ToString().Trim() != "I"
                     && dr1["PAYER_ID"].ToString().Trim() != "G"
                     && dr1["PAYER_ID"].ToString().Trim() != "U"
-                    && dr1["PAYER_ID"].ToString().Trim() == "")
+                    || dr1["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(IrasUI.eSubmissionIncomeTax.ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "5");
                     bError = true;
@@ -423,7 +423,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     // Employees whose bonus is zero are dropped before count is increased. They
                     // get no detail record and are not counted in the trailer.
-                    if (Convert.ToDecimal(drSupp[0]["BONUS"]) == 0)
+                    if (drSupp[0]["BONUS"] == DBNull.Value || Convert.ToDecimal(drSupp[0]["BONUS"]) == 0)
                     {
                         continue;
                     }
@@ -636,7 +636,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    if (Convert.ToDateTime(dr1["HIRED_DATE"]).Year == Convert.ToInt16(item.sYear))
+                    if (!String.IsNullOrEmpty(dr1["HIRED_DATE"].ToString().Trim()) && Convert.ToDateTime(dr1["HIRED_DATE"]).Year == Convert.ToInt16(item.sYear))
                     {
                         sb.Append(adapter.SpaceFill(597, 604, adapter.GetDateTimeString(dr1["HIRED_DATE"].ToString())));
                     }
