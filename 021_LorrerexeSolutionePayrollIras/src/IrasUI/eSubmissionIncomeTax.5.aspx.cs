@@ -256,10 +256,22 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     sum4 = 0.00M;
 
                     resultBuilder.Append(eObj.SpaceFill(1, 1, "1"));
-                    // The ID type and number come from NEW_IC only, even for rows that passed
-                    // validation with a work permit or passport instead.
-                    resultBuilder.Append(eObj.SpaceFill(2, 2, eObj.GetIDType(dr["NEW_IC"].ToString().Trim())));
-                    resultBuilder.Append(eObj.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));
+                    // The ID type and number come from NEW_IC, else the work permit, else the
+                    // passport, in the same order of priority as the validation above.
+                    string idNo = dr["NEW_IC"].ToString().Trim();
+                    string idType = eObj.GetIDType(idNo);
+                    if (idNo == "" && dr["EMP_PASS_AC_NO"].ToString().Trim() != "")
+                    {
+                        idNo = dr["EMP_PASS_AC_NO"].ToString().Trim();
+                        idType = "4";
+                    }
+                    else if (idNo == "" && dr["PASSPORT_NO"].ToString().Trim() != "")
+                    {
+                        idNo = dr["PASSPORT_NO"].ToString().Trim();
+                        idType = "6";
+                    }
+                    resultBuilder.Append(eObj.SpaceFill(2, 2, idType));
+                    resultBuilder.Append(eObj.SpaceFill(3, 14, idNo));
                     resultBuilder.Append(eObj.SpaceFill(15, 94, dr["EMP_NAME"].ToString().Trim()));
                     resultBuilder.Append(eObj.SpaceFill(95, 97, dr["IRAS_NAL_CODE"].ToString().Trim()));
                     resultBuilder.Append(eObj.SpaceFill(98, 98, dr["GENDER"].ToString().Trim()));
