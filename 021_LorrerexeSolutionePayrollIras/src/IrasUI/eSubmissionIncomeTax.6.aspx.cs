@@ -42,6 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             StringBuilder fileContent = new StringBuilder();
@@ -457,7 +458,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 else
                 {
 
-                    if (oIrasData.GetIDType(mainRow["NEW_IC"].ToString().Trim())== "6")
+                    if (mainRow["EMP_PASS_AC_NO"].ToString().Trim() == string.Empty && mainRow["PASSPORT_NO"].ToString().Trim() != string.Empty)
                     {
                         fileContent.Append(oIrasData.SpaceFill(2, 2, "6"));
                         fileContent.Append(oIrasData.SpaceFill(3, 14, mainRow["PASSPORT_NO"].ToString().Trim()));
