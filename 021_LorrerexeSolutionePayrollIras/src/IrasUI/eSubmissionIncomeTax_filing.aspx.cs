@@ -74,8 +74,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     for (int l = 0; l < drwIR8A_main.Length; l++)
                     {
-                        soResult.Append("<Employee>");
-                        soResult.Append("<FormType ID=\"1\" FormDesc=\"IR8A\">");
+                        if (l == 0)
+                        {
+                            soResult.Append("<Employee>");
+                            soResult.Append("<FormType ID=\"1\" FormDesc=\"IR8A\">");
+                        }
                         soResult.Append("<Header>");
                         soResult.Append("<SAPIDValue>" + EncodeXMLValue(drwIR8A_main[l]["EMP_NO"].ToString().Trim()) + "</SAPIDValue>");
                         soResult.Append("<SequenceID>000</SequenceID>");
@@ -195,7 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         soResult.Append("<ADRES2>" + employeeAddress + "</ADRES2>");
 
                         // ADRES3 - Country & Postal Code
-                        string countryPostal = EncodeXMLValue(drwIR8A_Address[l]["ADDRESS_COUNTRY"].ToString().Trim()) + " " + drwIR8A_Address[l]["POSTAL_CODE"].ToString().Trim();
+                        string countryPostal = string.Empty;
                         if (!string.IsNullOrEmpty(drwIR8A_Address[l]["ADDRESS_COUNTRY"].ToString().Trim()))
                             countryPostal = EncodeXMLValue(drwIR8A_Address[l]["ADDRESS_COUNTRY"].ToString().Trim()) + " ";
                         if (!string.IsNullOrEmpty(drwIR8A_Address[l]["POSTAL_CODE"].ToString().Trim()))
@@ -255,7 +258,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                         // Calculate total allowance
                         decimal totalAllowance = Convert.ToDecimal(drwIR8A_Income[l]["TRANSAMT"]) +
-                                              Convert.ToDecimal(drwIR8A_Income[l]["ENTERAMT"]) +
+                                              (string.IsNullOrEmpty(drwIR8A_Income[l]["ENTERAMT"].ToString()) ? 0 : Convert.ToDecimal(drwIR8A_Income[l]["ENTERAMT"])) +
                                               Convert.ToDecimal(drwIR8A_Income[l]["OTHERAMT"]);
 
                         soResult.Append("<ALLOW_TOTAL>" + SetDecimal(totalAllowance, 2) + "</ALLOW_TOTAL>");
