@@ -172,8 +172,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 {
                     string uenSelected = dt.Rows[0]["UEN"].ToString().Trim();
                     // The company's registration number is selected only if it is in the list.
-                    // Otherwise the selection falls back to the empty value.
-                    ddlUENNo.SelectedValue = ddlUENNo.Items.FindByValue(uenSelected) != null ? uenSelected : "";
+                    // Otherwise the current selection is kept.
+                    if (ddlUENNo.Items.FindByValue(uenSelected) != null) ddlUENNo.SelectedValue = uenSelected;
                 }
             }
 
@@ -223,21 +223,21 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     string cycle = string.Empty;
 
                     // The login period, year and month are rebuilt from the adjusted period only
-                    // when a login token exists. Otherwise the values already in LoginSession are
-                    // used.
+                    // when a login token exists. The year and month passed on below come from the
+                    // adjusted period either way.
                     if (System.Web.HttpContext.Current.Session["LoginToken"] != null)
                     {
                         LoginSession.Period = period;
                         LoginSession.Year = LoginSession.Period.Substring(0, 4);
                         LoginSession.Month = LoginSession.Period.Substring(4, 2);
                     }
-                    year = LoginSession.Year;
-                    month = LoginSession.Month.PadLeft(2, '0');
-                    cycle = LoginSession.Cycle;
+                    year = period.Substring(0, 4);
+                    month = period.Substring(4, 2);
+                    cycle = Session["LoginToken"] != null ? LoginSession.Cycle : string.Empty;
 
                     // Enterprise logins also pass the cycle, so the top frame is refreshed through
                     // the three-argument function.
-                    if (((LoginToken)Session["LoginToken"]).Enterprise == "1")
+                    if (Session["LoginToken"] != null && ((LoginToken)Session["LoginToken"]).Enterprise == "1")
                         ScriptManager.RegisterClientScriptBlock(button, GetType(), "BlockName", "refreshTopFrameValues2(" + year + "," + month + ",'" + cycle + "')", true);
                     else
                         ScriptManager.RegisterClientScriptBlock(button, GetType(), "BlockName", "refreshTopFrameValues(" + year + "," + month + ")", true);
