@@ -59,9 +59,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
                 item.dFromDate = Convert.ToDateTime("01/01/" + item.sYear);
                 item.dToDate = Convert.ToDateTime("31/12/" + item.sYear);
 
-                item.sXquery = ePayrollToken.XQuery;
+                item.sXquery = ePayrollToken?.XQuery;
                 item.sUquery = adtEg.EmsGlobalQuery();
-                if (ePayrollToken.QueryCode == "AD-HOC")
+                if (ePayrollToken != null && ePayrollToken.QueryCode == "AD-HOC")
                     lblQuery.Text = "[Query Activated.]";
                 else
                     lblQuery.Text = "";
@@ -337,6 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
             // The current grid ticks are captured into itemAdhoc before the clause is built from
             // it.
             GetCode();
+            itemAdhoc.bIsExclusion = chkApplyExclusive.Checked;
 
             string sXquery = GetSubQuery();
 
@@ -672,12 +673,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.UserControls
                     // Only the employee's most recent EMPLOYMT row is tested, ordered by
                     // EFFECTIVE_DATE and then ID as a tie-break. The subquery is correlated to the
                     // outer EMPLOYEE row.
-                    sTenureServString = " AND EMPLOYEE.EMP_NO NOT IN (SELECT TOP 1 EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + sTenureServString + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC)";
+                    sTenureServString = " AND EMPLOYEE.EMP_NO NOT IN (SELECT L.EMP_NO FROM (SELECT TOP 1 EMP_NO, TENURE_SERV FROM EMPLOYMT WHERE EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC) L WHERE L.TENURE_SERV IN ('" + sTenureServString + "'))";
                 }
                 else
                 {
                     sTenureServString = sTenureServString.Substring(0, sTenureServString.Length - 3);
-                    sTenureServString = " AND EMPLOYEE.EMP_NO IN (SELECT TOP 1 EMP_NO FROM EMPLOYMT WHERE TENURE_SERV IN ('" + sTenureServString + "') AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC)";
+                    sTenureServString = " AND EMPLOYEE.EMP_NO IN (SELECT L.EMP_NO FROM (SELECT TOP 1 EMP_NO, TENURE_SERV FROM EMPLOYMT WHERE EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO ORDER BY EFFECTIVE_DATE DESC, ID DESC) L WHERE L.TENURE_SERV IN ('" + sTenureServString + "'))";
                 }
             }
 
