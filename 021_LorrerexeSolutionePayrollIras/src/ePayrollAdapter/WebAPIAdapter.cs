@@ -321,11 +321,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter
                 string qs = "";
                 if (request.Method == "GET")
                 {
-                    // The parameters are appended to an existing query with no joining "&", so a
-                    // URL already holding "?x=1" gives "?x=1a=2".
+                    // The parameters are appended to an existing query after a joining "&", so a
+                    // URL already holding "?x=1" gives "?x=1&a=2".
                     if (!request.URL.Contains('?'))
                     {
                         qs = "?";
+                    }
+                    else if (!request.URL.EndsWith("?") && !request.URL.EndsWith("&"))
+                    {
+                        qs = "&";
                     }
                     // For a GET with no params, request.Params would be null and ToQueryString
                     // would throw; callers must pass params for GETs unless the request supplies a
@@ -519,7 +523,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter
                     apiResponse.Argument = (apiResponse.Object != null) ? ToJson(apiResponse.Object) : string.Empty;
                 }
             }
-            catch (JsonReaderException ex)
+            catch (JsonException ex)
             {
                 apiResponse.Errored = true;
                 apiResponse.Message = result;
@@ -553,8 +557,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter
 
             foreach (string key in request.Headers)
             {
-                // The Authorization value is masked. A CustomHeader key is written out in full.
-                string headerValue = string.Equals(key, "Authorization", StringComparison.OrdinalIgnoreCase) ? "***" : request.Headers[key];
+                // The Authorization value and any CustomHeader key value are masked.
+                bool masked = string.Equals(key, "Authorization", StringComparison.OrdinalIgnoreCase)
+                    || Client.Exists(c => c.Authorization != null && c.Authorization.AuthMethod == WebApiAuthMethod.CustomHeader && string.Equals(c.Authorization.Credentials["KEYNAME"].ToString(), key, StringComparison.OrdinalIgnoreCase));
+                string headerValue = masked ? "***" : request.Headers[key];
                 sb.AppendLine($"{key}: {headerValue}");
             }
 
