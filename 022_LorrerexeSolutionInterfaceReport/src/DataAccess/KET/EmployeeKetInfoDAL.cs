@@ -847,7 +847,7 @@ namespace Lorrerex.eSolution.InterfaceReport.DataAccess.KET
         {
             DateTime enddateOfMonth;
 
-            DateTime t = new DateTime(Convert.ToInt32(period.Substring(0, 4)), 12, 1);
+            DateTime t = new DateTime(Convert.ToInt32(period.Substring(0, 4)), Convert.ToInt32(period.Substring(4, 2)), 1);
 
             t = t.AddMonths(1);
             enddateOfMonth = t.AddDays(-1);
