@@ -115,17 +115,17 @@ namespace Lorrerex.Helper.Utilities
                 //Round UP
                 if (roundType == 1)
                 {
-                    // For negatives adding 1 moves toward zero: -2.3 becomes -1.
+                    // For negatives one is subtracted to move away from zero: -2.3 becomes -3.
                     if (diff > 0)
-                        dRet = dval_trunc + 1;
+                        dRet = dval_trunc + (dval < 0 ? -1 : 1);
                 }
 
                 //Arithmetic Round
                 if (roundType == 2)
                 {
-                    // Uses the absolute fraction, so -2.6 becomes -1, not -3.
+                    // Uses the absolute fraction, so -2.6 becomes -3.
                     if (diff >= 0.5)
-                        dRet = dval_trunc + 1;
+                        dRet = dval_trunc + (dval < 0 ? -1 : 1);
 
                     if (diff < 0.5)
                         dRet = dval_trunc;
