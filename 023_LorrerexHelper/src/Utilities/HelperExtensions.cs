@@ -44,16 +44,25 @@ namespace Lorrerex.Helper.Utilities
                 PropertyInfo prop = FindProperty(ty, col.ColumnName);
                 if (prop != null)
                 {
-                    // For nullable properties only DateTime cell values are assigned; other
-                    // nullable types keep their default.
+                    // For nullable properties only DateTime, Int32, Decimal and Boolean cell values
+                    // are assigned; other nullable types keep their default.
                     if (prop.PropertyType.Name == "Nullable`1")
                     {
-                        // A DBNull cell has type name DBNull, so no case matches and the property
-                        // is left unset.
-                        switch (r[col].GetType().Name)
+                        // A DBNull cell, or one whose type differs from the property's, matches no
+                        // case and the property is left unset.
+                        switch (r[col].GetType() == Nullable.GetUnderlyingType(prop.PropertyType) ? r[col].GetType().Name : "")
                         {
                             case "DateTime":
                                 prop.SetValue(t, r[col].ToDateTime(), null);
+                                break;
+                            case "Int32":
+                                prop.SetValue(t, r[col].ToInt(), null);
+                                break;
+                            case "Decimal":
+                                prop.SetValue(t, r[col].ToDecimal(), null);
+                                break;
+                            case "Boolean":
+                                prop.SetValue(t, r[col].ToBoolean(), null);
                                 break;
                         }
                     }
@@ -93,10 +102,19 @@ namespace Lorrerex.Helper.Utilities
                     {
                         if (prop.PropertyType.Name == "Nullable`1")
                         {
-                            switch (r[col].GetType().Name)
+                            switch (r[col].GetType() == Nullable.GetUnderlyingType(prop.PropertyType) ? r[col].GetType().Name : "")
                             {
                                 case "DateTime":
                                     prop.SetValue(t, r[col].ToDateTime(), null);
+                                    break;
+                                case "Int32":
+                                    prop.SetValue(t, r[col].ToInt(), null);
+                                    break;
+                                case "Decimal":
+                                    prop.SetValue(t, r[col].ToDecimal(), null);
+                                    break;
+                                case "Boolean":
+                                    prop.SetValue(t, r[col].ToBoolean(), null);
                                     break;
                             }
                         }
