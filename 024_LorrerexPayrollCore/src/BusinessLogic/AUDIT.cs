@@ -195,16 +195,22 @@ namespace Lorrerex.PayrollCore.BusinessLogic
                                 stroperation = "UPDATE";
                                 stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                             }
+                            else
+                            {
+                                stroperation = "";
+                                stroperationdesc = "";
+                                ALIST[i].OLD_VALUE = "";
+                            }
                         }
-                        // The BOOLEAN result above is followed by this separate if/else chain, not
-                        // joined to it. Its final else runs for any type that is not INTEGER,
-                        // DOUBLE or STRING, and for equal values.
-                        if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && ((Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
+                        // The BOOLEAN result above is joined to this if/else chain. Its final
+                        // else runs for any type that is not BOOLEAN, INTEGER, DOUBLE or STRING,
+                        // and for equal values.
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                         }
-                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && ((Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
@@ -345,13 +351,19 @@ namespace Lorrerex.PayrollCore.BusinessLogic
                                 stroperation = "UPDATE";
                                 stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                             }
+                            else
+                            {
+                                stroperation = "";
+                                stroperationdesc = "";
+                                ALIST[i].OLD_VALUE = "";
+                            }
                         }
-                        if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && ((Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                         }
-                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && ((Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
@@ -481,15 +493,21 @@ namespace Lorrerex.PayrollCore.BusinessLogic
 
                                 stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                             }
+                            else
+                            {
+                                stroperation = "";
+                                stroperationdesc = "";
+                                ALIST[i].OLD_VALUE = "";
+                            }
                         }
-                        if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && ((Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
                         {
                             if (string.IsNullOrEmpty(stroperation))
                                 stroperation = "UPDATE";
 
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD";
                         }
-                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && ((Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
                         {
                             if (string.IsNullOrEmpty(stroperation))
                                 stroperation = "UPDATE";
@@ -621,13 +639,19 @@ namespace Lorrerex.PayrollCore.BusinessLogic
                                 // RATE FIELD (bonus)".
                                 stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
                             }
+                            else
+                            {
+                                stroperation = "";
+                                stroperationdesc = "";
+                                ALIST[i].OLD_VALUE = "";
+                            }
                         }
-                        if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && ((Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
                         }
-                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && ((Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
@@ -751,13 +775,19 @@ namespace Lorrerex.PayrollCore.BusinessLogic
                                 stroperation = "UPDATE";
                                 stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
                             }
+                            else
+                            {
+                                stroperation = "";
+                                stroperationdesc = "";
+                                ALIST[i].OLD_VALUE = "";
+                            }
                         }
-                        if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && ((Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "INTEGER" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToInt32(ALIST[i].OLD_VALUE)) != Convert.ToInt32(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
                         }
-                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && ((Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
+                        else if (ALIST[i].FIELD_TYPE.Trim().ToUpper() == "DOUBLE" && (string.IsNullOrEmpty(ALIST[i].OLD_VALUE) || string.IsNullOrEmpty(ALIST[i].NEW_VALUE) || (Convert.ToDouble(ALIST[i].OLD_VALUE)) != Convert.ToDouble(ALIST[i].NEW_VALUE)))
                         {
                             stroperation = "UPDATE";
                             stroperationdesc = "UPDATED " + ALIST[i].FIELD_NAME.ToString().Trim() + " FIELD (" + ADD_DESC.Trim() + ")";
