@@ -714,9 +714,9 @@ namespace Lorrerex.PayrollCore.BusinessLogic
             DALPGRP_TRX = null;
 
 
-            // This clears the employee's whole pay group year, not just STARTDATE to ENDDATE, so
-            // days outside the range are left with no calendar rows.
-            EMPCALENDAR.LoadByKey(EMP_NO.Trim(),dMinDate,dMaxDate);
+            // This clears only STARTDATE to ENDDATE, so days outside the range keep their
+            // calendar rows.
+            EMPCALENDAR.LoadByKey(EMP_NO.Trim(),STARTDATE,ENDDATE);
             EMPCALENDAR.Rewind();
             int irows = EMPCALENDAR.RowCount;
 
