@@ -6,8 +6,8 @@ namespace Lorrerex.PayrollCore.BusinessLogic
 {
     /// <summary>
     /// Writes message log rows. The connection and transaction given to the constructor are kept in
-    /// private fields, but each entry is created from the CONNECTIONS property and the inherited
-    /// TRANSACTIONS member.
+    /// private fields, and each entry is created from the CONNECTIONS property and the stored
+    /// transaction.
     /// </summary>
     public class MESSAGELOG : DataAccess._MESSAGELOG
     {
@@ -35,7 +35,7 @@ namespace Lorrerex.PayrollCore.BusinessLogic
         public bool LogThis(string sMESSAGE)
         {
             bool b = false;
-            DataAccess._MESSAGELOG DALMessageLog = new DataAccess._MESSAGELOG(CONNECTIONS, TRANSACTIONS);
+            DataAccess._MESSAGELOG DALMessageLog = new DataAccess._MESSAGELOG(CONNECTIONS, _TRANSACTIONS);
 
             try
             {
@@ -63,7 +63,7 @@ namespace Lorrerex.PayrollCore.BusinessLogic
                                 string sTABLE_NAME, string sTRANSTYPE)
         {
             bool b = false;
-            DataAccess._MESSAGELOG DALMessageLog = new DataAccess._MESSAGELOG(CONNECTIONS, TRANSACTIONS);
+            DataAccess._MESSAGELOG DALMessageLog = new DataAccess._MESSAGELOG(CONNECTIONS, _TRANSACTIONS);
 
             try
             {
