@@ -40,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.BLL
             dbconn.dbTrans = TRANSACTIONS;
             dbconn.DbSource = 1;
             dbconn.ParamSyntax = "@";
-            dbconn.IsEncrypt = myDBConnect.ISENCRYPT_MyDB;
+            dbconn.IsEncrypt = myDBConnect.CurrentEncryptMode();
 
             PHtrxDAL pHtrxDAL = new PHtrxDAL();
             Library lib = new Library();

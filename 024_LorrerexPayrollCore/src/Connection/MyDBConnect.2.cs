@@ -21,7 +21,7 @@ namespace Lorrerex.PayrollCore.Connection
     {
         /// <summary>
         /// Static, so it is shared by every instance in the process; the last constructor to read a
-        /// non-blank session value decides the mode for all later calls.
+        /// non-blank session value decides the mode for later calls made without such a session value.
         /// </summary>
         public static string ISENCRYPT_MyDB = "F";
 
@@ -146,16 +146,25 @@ namespace Lorrerex.PayrollCore.Connection
             }
         }
 
+        internal static string CurrentEncryptMode()
+        {
+            HttpContext ctx = HttpContext.Current;
+            if (ctx != null && ctx.Session != null && ctx.Session["IsEncrypt"] != null && ctx.Session["IsEncrypt"].ToString().Trim() != "")
+                return ctx.Session["IsEncrypt"].ToString();
+            return ISENCRYPT_MyDB;
+        }
+
         public static string DoEncryptDecrypt(string column, bool IsSelect)
         {
+            string mode = CurrentEncryptMode();
             // Any non-blank value other than "F" turns encryption on, and that value is passed on
             // to Query as its second argument.
-            if (ISENCRYPT_MyDB == "T" || (ISENCRYPT_MyDB.Trim() != "F" && ISENCRYPT_MyDB.Trim() != ""))
+            if (mode == "T" || (mode.Trim() != "F" && mode.Trim() != ""))
             {
                 // On select the decrypt expression has the column name appended after it, so the
                 // result depends on Query.Decrypt leaving room for that trailing name; on write
                 // only the encrypt expression is returned.
-                string value = IsSelect ? Query.Decrypt(column, ISENCRYPT_MyDB) + column : Query.Encrypt(column, ISENCRYPT_MyDB);
+                string value = IsSelect ? Query.Decrypt(column, mode) + column : Query.Encrypt(column, mode);
                 column = value;
                 return value;
             }
@@ -175,9 +184,10 @@ namespace Lorrerex.PayrollCore.Connection
 
         public static string DoEncryptDecryptVarchar(string column, bool IsSelect)
         {
-            if (ISENCRYPT_MyDB == "T" || (ISENCRYPT_MyDB.Trim() != "F" && ISENCRYPT_MyDB.Trim() != ""))
+            string mode = CurrentEncryptMode();
+            if (mode == "T" || (mode.Trim() != "F" && mode.Trim() != ""))
             {
-                string value = IsSelect ? Query.Decrypt_Audit(column, ISENCRYPT_MyDB) + column : Query.Encrypt_Audit(column, ISENCRYPT_MyDB);
+                string value = IsSelect ? Query.Decrypt_Audit(column, mode) + column : Query.Encrypt_Audit(column, mode);
                 column = value;
                 return value;
             }
@@ -199,8 +209,9 @@ namespace Lorrerex.PayrollCore.Connection
         /// </summary>
         public static string DoEncryptDecryptWithAlias(string column)
         {
-            if (ISENCRYPT_MyDB == "T" || (ISENCRYPT_MyDB.Trim() != "F" && ISENCRYPT_MyDB.Trim() != ""))
-                return column = Query.Decrypt(column, ISENCRYPT_MyDB);
+            string mode = CurrentEncryptMode();
+            if (mode == "T" || (mode.Trim() != "F" && mode.Trim() != ""))
+                return column = Query.Decrypt(column, mode);
             else
                 return column;
         }
@@ -210,8 +221,9 @@ namespace Lorrerex.PayrollCore.Connection
         /// </summary>
         public static string DoSumDecrypt(string column)
         {
-            if (ISENCRYPT_MyDB == "T" || (ISENCRYPT_MyDB.Trim() != "F" && ISENCRYPT_MyDB.Trim() != ""))
-                return column = Query.Decrypt(column, ISENCRYPT_MyDB);
+            string mode = CurrentEncryptMode();
+            if (mode == "T" || (mode.Trim() != "F" && mode.Trim() != ""))
+                return column = Query.Decrypt(column, mode);
             else
                 return column;
         }

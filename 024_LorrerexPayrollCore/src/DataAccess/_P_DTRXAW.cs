@@ -2141,7 +2141,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Builds an insert that binds each key as a parameter. AMT_EE and AMT_ER are embedded
-        /// encrypted when ISENCRYPT_MyDB is "T". Keys are used as column names in brackets.
+        /// encrypted when the encryption mode is "T". Keys are used as column names in brackets.
         /// </summary>
         public String PrepareInsertStatement(String tableName, Dictionary<String, Object> insertItems, Boolean bReturnLastID)
         {
@@ -2167,7 +2167,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             // of a Dictionary does not change between two reads without edits.
             foreach (KeyValuePair<String, Object> item in insertItems)
             {
-                if (ISENCRYPT_MyDB == "T")
+                if (CurrentEncryptMode() == "T")
                 {
                     if (item.Key.Trim().ToUpper() == "AMT_EE")
                     {
@@ -2235,7 +2235,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                 updateStr.Append("]");
                 updateStr.Append(" = ");
 
-                if (ISENCRYPT_MyDB == "T")
+                if (CurrentEncryptMode() == "T")
                 {
                     if (item.Key.Trim().ToUpper() == "AMT_EE")
                     {
