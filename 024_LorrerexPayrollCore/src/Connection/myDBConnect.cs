@@ -139,8 +139,9 @@ namespace Lorrerex.PayrollCore.Connection
         {
             System.Data.IDataReader rO = null;
             System.Data.IDbCommand cmd = ConnectionFactory(CONNECTSTRING).CreateCommand(querySQL);
-            // The command is built from the stored connection string, and the connection argument
-            // is not attached to it here.
+            if (connection != null) cmd.Connection = connection;
+            // The command is built from the stored connection string, and the connection argument,
+            // when given, is attached to it here.
             cmd.CommandTimeout = 120;
             cmd.CommandType = System.Data.CommandType.Text;
 
@@ -150,10 +151,11 @@ namespace Lorrerex.PayrollCore.Connection
         public System.Data.DataTable GetDataTableMasterSQL(string querySQL, IDbConnection connection)
         {
             System.Data.DataSet ds = new System.Data.DataSet();
-            // The adapter is always the SqlClient type, whatever database type the connection
+            // The adapter comes from the factory for the database type the connection
             // string names.
-            System.Data.IDbDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
+            System.Data.IDbDataAdapter adapter = ConnectionFactory(CONNECTSTRING).CreateAdapter();
             System.Data.IDbCommand cmd = ConnectionFactory(CONNECTSTRING).CreateCommand(querySQL);
+            if (connection != null) cmd.Connection = connection;
             cmd.CommandTimeout = 120;
             cmd.CommandType = System.Data.CommandType.Text;
             adapter.SelectCommand = cmd;
@@ -169,8 +171,9 @@ namespace Lorrerex.PayrollCore.Connection
         public System.Data.DataTable GetDataTableGroupMasterSQL(string querySQL, IDbConnection connection)
         {
             System.Data.DataSet ds = new System.Data.DataSet();
-            System.Data.IDbDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
+            System.Data.IDbDataAdapter adapter = ConnectionFactory(CONNECTSTRING).CreateAdapter();
             System.Data.IDbCommand cmd = ConnectionFactory(CONNECTSTRING).CreateCommand(querySQL);
+            if (connection != null) cmd.Connection = connection;
             cmd.CommandTimeout = 120;
             cmd.CommandType = System.Data.CommandType.Text;
             adapter.SelectCommand = cmd;
@@ -185,8 +188,9 @@ namespace Lorrerex.PayrollCore.Connection
         public System.Data.DataSet GetDataSetMasterSQL(string querySQL, IDbConnection connection)
         {
             System.Data.DataSet ds = new System.Data.DataSet();
-            System.Data.IDbDataAdapter adapter = new System.Data.SqlClient.SqlDataAdapter();
+            System.Data.IDbDataAdapter adapter = ConnectionFactory(CONNECTSTRING).CreateAdapter();
             System.Data.IDbCommand cmd = ConnectionFactory(CONNECTSTRING).CreateCommand(querySQL);
+            if (connection != null) cmd.Connection = connection;
             // This variant uses a shorter timeout (90 seconds) than the single-table readers (120
             // seconds).
             cmd.CommandTimeout = 90;
@@ -204,9 +208,9 @@ namespace Lorrerex.PayrollCore.Connection
         {
 
             // Multiple active result sets are switched on only if the string does not already
-            // mention the setting. The text is appended straight after the existing string, so the
-            // string is expected to end with a separator.
-            setConnectionString = setConnectionString.IndexOf("MultipleActiveResultSets=", StringComparison.OrdinalIgnoreCase) >= 0 ? setConnectionString : setConnectionString + " MultipleActiveResultSets=True;";
+            // mention the setting. Only SQL Server strings receive it, and a separator is placed
+            // before the appended text.
+            setConnectionString = setConnectionString.IndexOf("MultipleActiveResultSets=", StringComparison.OrdinalIgnoreCase) >= 0 || GetDatabaseType(setConnectionString) != DbType.SQLServer.Value ? setConnectionString : setConnectionString.TrimEnd().TrimEnd(';') + ";MultipleActiveResultSets=True;";
 
             System.Data.IDbConnection connection = ConnectionFactory(setConnectionString).CreateConnect();
             return connection;
