@@ -166,6 +166,7 @@ namespace Lorrerex.PayrollCore.Core
             catch (Exception exc)
             {
                 string vserr2 = exc.Message.ToString();
+                throw;
             }            
             iRoundingBankTrx = 0;
             if (dtEmpBank != null && dtEmpBank.Rows.Count > 0)
@@ -423,7 +424,7 @@ namespace Lorrerex.PayrollCore.Core
                                 {//if this is the last record, just take NETTWAGE - iAmount
                                     bBankTrx.TRAN_AMT = NETTWAGE - iAmount;
                                 }
-                                else if (iAmount > 0 && bEmp_bnk.PERCENT_ == 50)
+                                else if (iAmount > 0 && bEmp_bnk.PERCENT_ == 50 && iPercentTotal + bEmp_bnk.PERCENT_ == iRoundingBankTrx)
                                 {
                                     bBankTrx.TRAN_AMT = NETTWAGE - iAmount;
                                 }
@@ -523,19 +524,19 @@ namespace Lorrerex.PayrollCore.Core
                     // on.
                     bBankTrx.TRXID = bEmp_bnk.TRANSACTIONID;                    
                     bBankTrx.BANK_NAME = bEmp_bnk.RECEIVER_BANK_NAME;
-                    if (iNoCash == 0)
+                    if (iAdd == 0)
                     {
                         bBankTrx.BANK_AC_NO = "";
                         bBankTrx.BANK_ID = "CASH";
                     }
 
-                    if (iNoCheq == 0)
+                    if (iAdd == 1)
                     {
                         bBankTrx.BANK_AC_NO = "";
                         bBankTrx.BANK_ID = "CHEQ";
                     }
 
-                    if (iDefBank != string.Empty)
+                    if (iAdd == 2)
                     {
                         bBankTrx.BANK_ID = iDefBank.Trim();
                         bBankTrx.BANK_AC_NO = iDefBankAc;
@@ -585,7 +586,7 @@ namespace Lorrerex.PayrollCore.Core
                 this.BankAmountNotTally = "Employee Code[" + EMPCODE + "]. Bank amount not tally with Nett Wage";
             }          
             
-            // When there is an adjusting bank, every row is set to 0 and then the whole nett pay
+            // When the adjusting bank has a row, every row is set to 0 and then the whole nett pay
             // is placed on the adjusting row. This overrides the split computed above.
             if (!string.IsNullOrEmpty(AdjBank))
             {
@@ -606,6 +607,8 @@ namespace Lorrerex.PayrollCore.Core
                         bBankTrx.MoveNext();
                     }
                 }
+                else
+                    return;
                 Dictionary<string, object> pcolNameVal = new Dictionary<string, object>();
                 pcolNameVal.Add("PERIOD", PERIOD);
                 pcolNameVal.Add("CYCLE", CYCLE);

@@ -1144,7 +1144,7 @@ namespace Lorrerex.PayrollCore.Core
 
 
                     // Percentage accounts are handled here. The last account, a 50% account that
-                    // comes after earlier allocations, or the account that brings the running
+                    // comes after earlier allocations and completes the percentages, or the account that brings the running
                     // percentage up to the total percentage all take the exact remainder. This
                     // avoids a cent left over from rounding.
                     if (tEmpBank.AMOUNT == 0 && tEmpBank.PERCENT_ > 0)
@@ -1154,7 +1154,7 @@ namespace Lorrerex.PayrollCore.Core
                             tBankTrx.TRAN_AMT = dblNetAmt - dblTotalTran;
 
                         }
-                        else if (dblTotalTran > 0 && tEmpBank.PERCENT_ == 50)
+                        else if (dblTotalTran > 0 && tEmpBank.PERCENT_ == 50 && (tEmpBank.PERCENT_ + dblTotAmtPercent) == dblTotAmt)
                         {
                             tBankTrx.TRAN_AMT = (dblNetAmt - dblTotalTran);
 

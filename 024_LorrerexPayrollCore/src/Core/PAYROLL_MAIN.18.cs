@@ -136,6 +136,7 @@ namespace Lorrerex.PayrollCore.Core
                         double oTempAllowance = 0;
                         double template_cash = 0;
                         double totalpercent = 0;
+                        double oTempPercent = 0;
 
                         _EMP_BNK empbank = new _EMP_BNK(CONNECTIONS, TRANSACTIONS);
                         _EXRATE exCurr = new _EXRATE(CONNECTIONS, TRANSACTIONS);
@@ -227,13 +228,14 @@ namespace Lorrerex.PayrollCore.Core
                             // Percentage accounts, which have no fixed amount, get PERCENT_/100 ×
                             // (ADV_AMT − template_cash), rounded to 2 decimals. template_cash is 0
                             // here. Example: an advance of 1000 at 30% gives 300.00. A 50% account
-                            // that follows accounts already paid gets the remainder instead.
+                            // that follows accounts already paid and completes the percentages gets the remainder instead.
                             // Example: after a fixed 400, it gets 1000 − 400 = 600.
                             if (empbank.AMOUNT == 0 && empbank.PERCENT_ > 0)
                             {
                                 if (dNumber == totalpercent) { banktrx.TRAN_AMT = ADV_AMT - oTempAllowance; }
-                                else if (oTempAllowance > 0 && empbank.PERCENT_ == 50) { banktrx.TRAN_AMT = ADV_AMT - oTempAllowance; }
+                                else if (oTempAllowance > 0 && empbank.PERCENT_ == 50 && oTempPercent + empbank.PERCENT_ == Convert.ToDouble(empbank.GetDataSet.Tables[0].Compute("Sum(PERCENT_)", ""))) { banktrx.TRAN_AMT = ADV_AMT - oTempAllowance; }
                                 else { banktrx.TRAN_AMT = lib.FltRound((empbank.PERCENT_ / 100) * (ADV_AMT - template_cash), 2); }
+                                oTempPercent += empbank.PERCENT_;
                             }
 
                             //Added new : Compute Converted Amount
