@@ -1415,7 +1415,7 @@ namespace Lorrerex.PayrollCore.Core
         else
           result = "RE";
       }
-      else if (TERMINATION_DATE >= PERIODSTARTDATE && TERMINATION_DATE <= PERIODMIDDATE && TERMINATION_DATE != DEFAULT_DATE)
+      else if (TERMINATION_DATE >= PERIODSTARTDATE && TERMINATION_DATE <= PERIODMIDDATE && TERMINATION_DATE != DEFAULT_DATE && !(CYCLE == "E" && ISSEMIMONTHLYSTAFF && LAST_PAYMENT_DATE > PERIODMIDDATE && LAST_PAYMENT_DATE <= PERIODENDDATE))
       {
         result = "RE";
         // The flag marks that the last payment date already fell in the first half. The end cycle
@@ -1785,9 +1785,9 @@ namespace Lorrerex.PayrollCore.Core
           GetWorkingDayByCalendarDay = (ENDDATE - STARTDATE).TotalDays + 1;
         }
 
-        // The termination cap is measured from STARTDATE even when counting started from the hire
-        // date.
-        TimeSpan T = TERMINATION_DATE - STARTDATE;
+        // The termination cap is measured from the hire date when the employee was hired in the
+        // period after STARTDATE, and from STARTDATE otherwise.
+        TimeSpan T = TERMINATION_DATE - ((HIRED_DATE > STARTDATE && HIRED_DATE <= PERIODENDDATE) ? HIRED_DATE : STARTDATE);
         double D = T.TotalDays + 1;
         if (D < GetWorkingDayByCalendarDay)
           GetWorkingDayByCalendarDay = D;
@@ -2486,9 +2486,9 @@ namespace Lorrerex.PayrollCore.Core
         try
         {
           if (CTYPE != "BASIC")
-            GetEmployeeHourlyRate = (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / NVALUE;
+            GetEmployeeHourlyRate = NVALUE != 0 ? (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / NVALUE : 0;
           else
-            GetEmployeeHourlyRate = AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR;
+            GetEmployeeHourlyRate = HRSWORKPERYEAR != 0 ? AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR : 0;
         }
         catch
         {
@@ -2561,22 +2561,22 @@ namespace Lorrerex.PayrollCore.Core
 
             if (CTYPE != "BASIC")
             {
-              GetEmployeeHourlyRate = (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / HRSWORKPERYEAR;
+              GetEmployeeHourlyRate = HRSWORKPERYEAR != 0 ? (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / HRSWORKPERYEAR : 0;
             }
             else
             {
-              GetEmployeeHourlyRate = AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR;
+              GetEmployeeHourlyRate = HRSWORKPERYEAR != 0 ? AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR : 0;
             }
           }
           else
           {
             if (CTYPE != "BASIC")
             {
-              GetEmployeeHourlyRate = (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / HRSWORKPERYEAR;
+              GetEmployeeHourlyRate = HRSWORKPERYEAR != 0 ? (AMOUNT + ALLOWANCESUBNPL) * MONTHPERYEAR / HRSWORKPERYEAR : 0;
             }
             else
             {
-              GetEmployeeHourlyRate = AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR;
+              GetEmployeeHourlyRate = HRSWORKPERYEAR != 0 ? AMOUNT * MONTHPERYEAR / HRSWORKPERYEAR : 0;
             }
           }
         }
