@@ -176,10 +176,10 @@ namespace Lorrerex.PayrollCore.Core
                 if ((drw_amt != null) && (drw_amt.Length > 0)) _NTOTAL_NPLDAY = drw_amt.Sum(x => Convert.ToDouble(x["AMT_EE"]));
 
                 drw_amt = DbTableQry.Select("TRANSTYPE='NPL_DAY'");
-                if ((drw_amt != null) && (drw_amt.Length > 0)) _NNPLFWL = drw_amt.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                if ((drw_amt != null) && (drw_amt.Length > 0)) _NNPLFWL = drw_amt.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
 
                 drw_amt = DbTableQry.Select("TRANSTYPE='NPL_DAY' AND PAYCODE='NPL Day-C'");
-                if ((drw_amt != null) && (drw_amt.Length > 0)) _NNPLDAY = drw_amt.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                if ((drw_amt != null) && (drw_amt.Length > 0)) _NNPLDAY = drw_amt.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
 
                 drw_amt = DbTableQry.Select("TRANSTYPE='NPL_HOUR'");
                 if ((drw_amt != null) && (drw_amt.Length > 0)) _NTOTAL_NPLHOUR = drw_amt.Sum(x => Convert.ToDouble(x["AMT_EE"]));
@@ -188,10 +188,10 @@ namespace Lorrerex.PayrollCore.Core
                 if ((drw_amt != null) && (drw_amt.Length > 0)) _NTOTAL_ABSENT = drw_amt.Sum(x => Convert.ToDouble(x["AMT_EE"]));
 
                 drw_amt = DbTableQry.Select("TRANSTYPE='ABSENT'");
-                if ((drw_amt != null) && (drw_amt.Length > 0)) P_FREQ_TOTAL_ABSENT = drw_amt.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                if ((drw_amt != null) && (drw_amt.Length > 0)) P_FREQ_TOTAL_ABSENT = drw_amt.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
 
                 drw_amt = DbTableQry.Select("TRANSTYPE='ABSENT' AND PAYCODE='Absent-C'");
-                if ((drw_amt != null) && (drw_amt.Length > 0)) _NABSENTDAY = drw_amt.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                if ((drw_amt != null) && (drw_amt.Length > 0)) _NABSENTDAY = drw_amt.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
 
 
                 // Each PPARA_LV row maps one paycode to either the ordinary-wage part ("O") or the

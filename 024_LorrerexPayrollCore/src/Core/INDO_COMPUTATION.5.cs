@@ -185,7 +185,7 @@ namespace Lorrerex.PayrollCore.Core
                     // The FWL counter starts from the frequency of every NPL day row. Absent
                     // frequencies are added after the block, so an empty result leaves both at
                     // zero.
-                    _NNPLFWL = DR_P_DTRXDD.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                    _NNPLFWL = DR_P_DTRXDD.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
                 }
 
                 // Only the "NPL Day-C" paycode counts toward NNPLDAY, and only "Absent-C" counts
@@ -193,7 +193,7 @@ namespace Lorrerex.PayrollCore.Core
                 DR_P_DTRXDD = DT_P_DTRXDD.Select("TRANSTYPE='NPL_DAY' AND PAYCODE='NPL Day-C'");
                 if (DR_P_DTRXDD != null && DR_P_DTRXDD.Length > 0)
                 {
-                    _NNPLDAY = DR_P_DTRXDD.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                    _NNPLDAY = DR_P_DTRXDD.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
                 }
 
                 DR_P_DTRXDD = DT_P_DTRXDD.Select("TRANSTYPE='NPL_HOUR'");
@@ -211,13 +211,13 @@ namespace Lorrerex.PayrollCore.Core
                 DR_P_DTRXDD = DT_P_DTRXDD.Select("TRANSTYPE='ABSENT'");
                 if (DR_P_DTRXDD != null && DR_P_DTRXDD.Length > 0)
                 {
-                     ABSENT_FWL = DR_P_DTRXDD.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                     ABSENT_FWL = DR_P_DTRXDD.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
                 }
 
                 DR_P_DTRXDD = DT_P_DTRXDD.Select("TRANSTYPE='ABSENT' AND PAYCODE='Absent-C'");
                 if (DR_P_DTRXDD != null && DR_P_DTRXDD.Length > 0)
                 {
-                    _NABSENTDAY = DR_P_DTRXDD.Sum(x => Convert.ToDouble(x["FREQUENCY"]));
+                    _NABSENTDAY = DR_P_DTRXDD.Sum(x => x.IsNull("FREQUENCY") ? 0 : Convert.ToDouble(x["FREQUENCY"]));
                 }
             }
 
