@@ -102,7 +102,7 @@ namespace Lorrerex.PayrollCore.Core
                 // two places. BASESALARY joins the divisor only when no BASIC row exists in
                 // another cycle and the cycle is not "E". For example, 1000 / 2000 gives 0.5, and
                 // the cap below limits the rate to 5.
-                dMSOADDRATE = lib.FltRound(nMSOADDCAL / (!FIRST_PERIOD ? nMSOWageCUR + BASESALARY : nMSOWageCUR), 2);
+                dMSOADDRATE = (!FIRST_PERIOD ? nMSOWageCUR + BASESALARY : nMSOWageCUR) == 0 ? 0 : lib.FltRound(nMSOADDCAL / (!FIRST_PERIOD ? nMSOWageCUR + BASESALARY : nMSOWageCUR), 2);
 
                 if (dMSOADDRATE > 5) dMSOADDRATE = 5;
 
@@ -745,13 +745,13 @@ namespace Lorrerex.PayrollCore.Core
             DaW.Rewind();
             
             // This second pass starts again from the first row. It counts matching pay code rows
-            // from every cycle, the current one included.
+            // from the current cycle only.
             for (int i = 0; i < DaW.RowCount; i++)
             {
                 if (EMPCODE != DaW.EMPCODE) break;
                 if (PERIOD != DaW.PERIOD) break;
 
-                if (tempcp38_code == DaW.PAYCODE && DaW.AMT_EE < 0)
+                if (CYCLE == DaW.CYCLE && tempcp38_code == DaW.PAYCODE && DaW.AMT_EE < 0)
                     ReturnValue += DaW.AMT_EE;
                 
                 DaW.MoveNext();
