@@ -521,12 +521,14 @@ namespace Lorrerex.PayrollCore.Core
                         STARTPERIOD = STARTPERIOD + NYMONTH.ToString();
 
                     CalcShift(1);
+                    NGROSS += TOTAL;
                 }
             }
             else
             {
                 STARTPERIOD = PERIOD;
                 CalcShift(2);
+                NGROSS += TOTAL;
             }
 
             // The division only happens for months with a positive total, which avoids dividing by
