@@ -150,9 +150,8 @@ namespace Lorrerex.PayrollCore.Core
                         // bonus.
                         if (PPAY0203.FAMOUNT_EE > 0)
                         {
-                            // Substring(0, 4) needs at least four characters. The "B0" bonus
-                            // prefix counts only while _TORMENEX_ENABLED is set.
-                            if (PPAY0203.PAYCODE.Substring(0, 4) == "BONU" || (_TORMENEX_ENABLED && PPAY0203.PAYCODE.Substring(0, 2) == "B0"))
+                            // The "B0" bonus prefix counts only while _TORMENEX_ENABLED is set.
+                            if (PPAY0203.PAYCODE.StartsWith("BONU", StringComparison.Ordinal) || (_TORMENEX_ENABLED && PPAY0203.PAYCODE.StartsWith("B0", StringComparison.Ordinal)))
                             {
                                 this.NBONUSAMT = this.NBONUSAMT + (PPAY0203.FAMOUNT_EE);
                                 this.NBONUSAMT_CV = this.NBONUSAMT_CV + (PPAY0203.CV_AMT_EE);
@@ -242,7 +241,7 @@ namespace Lorrerex.PayrollCore.Core
                         }
                         if (PPAY0203.AMT_EE > 0)
                         {
-                            if (PPAY0203.PAYCODE.Substring(0, 4) == "BONU" || (_TORMENEX_ENABLED && PPAY0203.PAYCODE.Substring(0, 2) == "B0"))
+                            if (PPAY0203.PAYCODE.StartsWith("BONU", StringComparison.Ordinal) || (_TORMENEX_ENABLED && PPAY0203.PAYCODE.StartsWith("B0", StringComparison.Ordinal)))
                                 this.NBONUSAMT = this.NBONUSAMT + (PPAY0203.AMT_EE);
                             this.NTOTALALLOW = this.NTOTALALLOW + (PPAY0203.AMT_EE);
                         }
@@ -293,8 +292,7 @@ namespace Lorrerex.PayrollCore.Core
                 for (int l = 0; l < PPAY0203.RowCount; l++)
                 {
 
-                    // MoveNext runs only inside this check, so a row with cycle E, S or M is never
-                    // passed. The loop then keeps reading that same row for the remaining count.
+                    // Rows with cycle E, S or M are passed over without changing any total.
                     if (PPAY0203.CYCLE != "E" && PPAY0203.CYCLE != "S" && PPAY0203.CYCLE != "M")
                     {
                         if (PPAY0203.AMT_EE != 0)
@@ -305,9 +303,9 @@ namespace Lorrerex.PayrollCore.Core
                             if (IS_MULTI_CURRENCY == "MULTI")
                                 NTOTALDEDUCT_CV = NTOTALALLOW_CV + PPAY0203.CV_AMT_EE;
                         }
-
-                        PPAY0203.MoveNext();
                     }
+
+                    PPAY0203.MoveNext();
                 }
             }
 
