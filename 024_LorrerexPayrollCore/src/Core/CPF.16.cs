@@ -109,8 +109,8 @@ namespace Lorrerex.PayrollCore.Core
             // rows below are rebuilt each time. The adjustment account and the remarks are read
             // first because both would be lost after this delete.
             dbCon.ExecuteNonQuery("DELETE FROM BANKTRX WHERE EMP_NO = " + dbCon.GetParamSyntax() + "EMPCODE AND CYCLE = " + dbCon.GetParamSyntax() + "CYCLE AND PERIOD = " + dbCon.GetParamSyntax() + "PERIOD ", true, param1);
-            // Any failure in these reads is swallowed. dblNetAmt and dblArrAmt then stay 0 and
-            // dtEmpBank stays empty, so every split below works from a zero net wage.
+            // Any failure in these reads is passed on to the caller, so no split below is worked
+            // out from a net wage that could not be read.
             try
             {
                 // This is the sum of the fixed AMOUNT over all of the employee's accounts.
@@ -131,6 +131,7 @@ namespace Lorrerex.PayrollCore.Core
             {
                 string colMessage1;
                 colMessage1 = ex.Message.ToString();
+                throw;
             }
 
             dblTotAmt = 0;
@@ -1057,7 +1058,7 @@ namespace Lorrerex.PayrollCore.Core
                             // A fixed-amount CASH account in last position takes the remainder
                             // rather than its fixed amount. For example, with a net of 3000 and
                             // 2500 already given out, it receives 500.
-                            if ((dblTotalFixAmt == dblCount) && (tBankTrx.BANK_ID.Trim().ToUpper() == "CASH"))
+                            if ((dblTotalFixAmt == dblCount) && (tEmpBank.BANK_ID.Trim().ToUpper() == "CASH"))
                             {
                                 tBankTrx.TRAN_AMT = dblNetAmt - dblTotalTran;
                             }
@@ -1407,7 +1408,7 @@ namespace Lorrerex.PayrollCore.Core
                 // When there are no other bank accounts and no CASH account at all, the
                 // unallocated remainder goes into a new base-currency row under the default bank
                 // ID. That ID may be empty.
-                if (dblchequeNo == 0 && dblCashnum == 0 && dblCashCount == 0)
+                if (dblchequeNo == 0 && dblCashnum == 0)
                 {
                     if (tEmpBank.IS_DEFAULT == ("N"))
                     {
