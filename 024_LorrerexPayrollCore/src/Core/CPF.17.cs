@@ -320,7 +320,7 @@ namespace Lorrerex.PayrollCore.Core
                     // amount and takes that from the yearly OWAW cap. For example, with NMONTH 4
                     // eight months are projected.
                     _objCPFMAX.CPFMAX = Com.GetCPFParameter(PERIOD, ("OWAW")) - (NYTDOWWAGE + GetOWLIMIT(PERIOD, n + NCPFORDWAGE + NCURRENTOWWAGE) + ((12 - NMONTH) * GetOWLIMIT(PERIOD, dblOrgCPFBasicw + NFIXAMOUNT)));
-                    _objCPFMAX.OWWAGE = NYTDOWWAGE + GetOWLIMIT(PERIOD, NCPFORDWAGE + NCURRENTOWWAGE) + (12 - NMONTH) * GetOWLIMIT(PERIOD, n + NFIXAMOUNT);
+                    _objCPFMAX.OWWAGE = NYTDOWWAGE + GetOWLIMIT(PERIOD, NCPFORDWAGE + NCURRENTOWWAGE) + (12 - NMONTH) * GetOWLIMIT(PERIOD, dblOrgCPFBasicw + NFIXAMOUNT);
                 }
             }
 
