@@ -167,7 +167,7 @@ namespace Lorrerex.PayrollCore.Core
                 if (int.Parse(PERIOD) >= int.Parse("201401") && int.Parse(PERIOD) <= int.Parse("201412"))
                     cpf_year = 2015;
                     
-                if (int.Parse(PERIOD) >= int.Parse("201209") && int.Parse(PERIOD) <= int.Parse("201312"))
+                else if (int.Parse(PERIOD) >= int.Parse("201209") && int.Parse(PERIOD) <= int.Parse("201312"))
                     cpf_year = 2014;
                 else if (int.Parse(PERIOD) >= int.Parse("201109") && int.Parse(PERIOD) <= int.Parse("201112"))
                     cpf_year = 2013;
