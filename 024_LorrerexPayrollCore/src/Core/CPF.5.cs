@@ -554,16 +554,15 @@ namespace Lorrerex.PayrollCore.Core
                 Int32 nYEAR;
                 bool found = false;
 
-                // Rate year is CPFYEAR by default and is remapped from PERIOD below; because the
-                // chain at 522 runs after this check, the 2014 periods set at 519 fall to the
-                // final else and become 2014.
+                // Rate year is CPFYEAR by default and is remapped from PERIOD below; the 2014
+                // periods set at 519 are part of the same chain as 522, so they keep 2015.
                 nYEAR = CPFYEAR;
                 if (Int32.Parse(PERIOD) >= Int32.Parse("201401") && Int32.Parse(PERIOD) <= Int32.Parse("201412"))
                 {
                    nYEAR = 2015;
                 }
 
-                if (Int32.Parse(PERIOD) >= Int32.Parse("201209") && Int32.Parse(PERIOD) <= Int32.Parse("201312"))
+                else if (Int32.Parse(PERIOD) >= Int32.Parse("201209") && Int32.Parse(PERIOD) <= Int32.Parse("201312"))
                 { nYEAR = 2014; }
                 else if (Int32.Parse(PERIOD) >= Int32.Parse("201109") && Int32.Parse(PERIOD) <= Int32.Parse("201112"))
                 { nYEAR = 2013; }
@@ -786,13 +785,14 @@ namespace Lorrerex.PayrollCore.Core
                     else if (LdTabEmpAllw.STARTDATE != System.DateTime.Parse("01/01/1900"))
                     {
                         string pEndDate = LdTabEmpAllw.ENDDATE.Year.ToString() + LdTabEmpAllw.ENDDATE.Month.ToString().PadLeft(2, '0');
+                        string pStartDate = LdTabEmpAllw.STARTDATE.Year.ToString() + LdTabEmpAllw.STARTDATE.Month.ToString().PadLeft(2, '0');
                         try
                         {
-                            if (LdTabEmpAllw.ENDDATE == System.DateTime.Parse("01/01/1900"))
+                            if (LdTabEmpAllw.ENDDATE == System.DateTime.Parse("01/01/1900") && Int32.Parse(pStartDate) <= Int32.Parse(PERIOD))
                             {
                                 AMT = LdTabEmpAllw.AMT;
                             }
-                            else if (Int32.Parse(pEndDate) >= Int32.Parse(PERIOD))
+                            else if (Int32.Parse(pEndDate) >= Int32.Parse(PERIOD) && Int32.Parse(pStartDate) <= Int32.Parse(PERIOD))
                             {
                                 AMT = LdTabEmpAllw.AMT;
                             }

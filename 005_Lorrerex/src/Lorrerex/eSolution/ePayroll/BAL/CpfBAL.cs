@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (int.Parse(tempperiod) >= int.Parse("201401") && int.Parse(tempperiod) <= int.Parse("201412"))
                     abc = 2015;
-                if (int.Parse(tempperiod) >= int.Parse("201209") && int.Parse(tempperiod) <= int.Parse("201312"))
+                else if (int.Parse(tempperiod) >= int.Parse("201209") && int.Parse(tempperiod) <= int.Parse("201312"))
                     abc = 2014;
                 else if (int.Parse(tempperiod) >= int.Parse("201109") && int.Parse(tempperiod) <= int.Parse("201112"))
                     abc = 2013;
