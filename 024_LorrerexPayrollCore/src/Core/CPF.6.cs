@@ -312,6 +312,7 @@ namespace Lorrerex.PayrollCore.Core
             NCURRENTPAIDAW = 0;
             _YTDEMPL ytd = new _YTDEMPL(CONNECTIONS, TRANSACTIONS);
 
+            string startPeriod = Period;
             if (ytd.LoadNearest(EMPCODE, Period, null))
             {
                 ytd.Rewind();
@@ -323,6 +324,11 @@ namespace Lorrerex.PayrollCore.Core
             {
                 try
                 {
+                    if (int.Parse(ytd.PERIOD) < int.Parse(startPeriod))
+                    {
+                        ytd.MoveNext();
+                        continue;
+                    }
                     // This compares with the current period field, not the Period parameter. Rows
                     // of the current period are left out of the sums.
                     if (ytd.PERIOD == PERIOD)
@@ -494,7 +500,7 @@ namespace Lorrerex.PayrollCore.Core
             }
 
             this.LIMIT = Com.GetCPFParameter(this.PERIOD, "OWLIMIT") * NMULTIPLIER;
-            LIMIT2 = Com.GetCPFParameter(PERIOD, "OWLIMIT") * NMULTIPLIER;
+            LIMIT2 = Com.GetCPFParameter(PERIOD, "OWLIMITGOV") * NMULTIPLIER;
             LIMIT = lib.FltRound(LIMIT, 0);
             LIMIT2 = lib.FltRound(LIMIT2, 0);
             double wageLimit;
@@ -520,14 +526,14 @@ namespace Lorrerex.PayrollCore.Core
                 // Groups 2 and up cap the prorated ordinary wage at the limit. Lower groups reach
                 // the inner branch only under the TORMENEX 20-percent setting in cycles B or S, and
                 // otherwise return 0.
-                if (NCPFORDWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR + NCURRENTOWWAGE * NPRORATE_CPFOW_FACTOR >=
+                if (NCPFORDWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR + NCURRENTOWWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR >=
                     wageLimit && CPFGROUP >= 2)
                 {
                     result = wageLimit + NCPFAWWAGE_SUB_CEILING;
                 }
                 else
                 {
-                    if (NCPFORDWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR + NCURRENTOWWAGE * NPRORATE_CPFOW_FACTOR <
+                    if (NCPFORDWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR + NCURRENTOWWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR <
                         wageLimit && CPFGROUP >= 2)
                     {
                         result = NCPFORDWAGE * NMULTIPLIER * NPRORATE_CPFOW_FACTOR +
@@ -588,7 +594,7 @@ namespace Lorrerex.PayrollCore.Core
                         NCPFWAGE = LIMIT;
                     }
 
-                    EMPLOYEECPFPAY = NCPFWAGE * EMPEE_PERCENTAGE / 100;
+                    EMPLOYEECPFPAY = NCPFWAGE * EMPEE_PERCENTAGE / 100 * -1;
                     EMPLOYERCPFPAY = NCPFWAGE * (EMPER_PERCENTAGE - EMPEE_PERCENTAGE) / 100;
                     EMPLOYERCPFPAY = Math.Round(EMPLOYERCPFPAY, 2, MidpointRounding.AwayFromZero);
                     EMPLOYEECPFPAY = Math.Round(EMPLOYEECPFPAY, 2, MidpointRounding.AwayFromZero);
@@ -661,7 +667,7 @@ namespace Lorrerex.PayrollCore.Core
                                     EMPLOYEECPFPAY += (NCPFWAGE - WAGES1_3) * (FACTOR1_3 / FACTOR2_3);
                                 }
 
-                                EMPLOYEECPFPAY = Math.Floor(EMPLOYEECPFPAY);
+                                EMPLOYEECPFPAY = Math.Floor(EMPLOYEECPFPAY) * -1;
                                 EMPLOYERCPFPAY = NCPFWAGE * EMPER_PERCENTAGE / 100;
                                 if (WAGES2_3 != 0 && FACTOR2A_3 > 0)
                                 {

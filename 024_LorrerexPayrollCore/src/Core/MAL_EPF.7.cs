@@ -375,11 +375,11 @@ namespace Lorrerex.PayrollCore.Core
             {
                 dRet = (CPFOrd_Wage * nMultiplier) + (nCurrentOWWage * nMultiplier) + nCPFAWWage_Sub_Ceiling;
             }
-            else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nProrate_CPFOW_Factor) >= p) && CPFGroup >= 2)
+            else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) >= p) && CPFGroup >= 2)
             {
                 dRet = p + nCPFAWWage_Sub_Ceiling;
             }
-            else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nProrate_CPFOW_Factor) < p) && CPFGroup >= 2)
+            else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) < p) && CPFGroup >= 2)
             {
                 dRet = (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) + nCPFAWWage_Sub_Ceiling;
             }
@@ -388,11 +388,11 @@ namespace Lorrerex.PayrollCore.Core
                 if (CYCLE == "B" || CYCLE == "S")
                 {
 
-                    if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nProrate_CPFOW_Factor) >= p))
+                    if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) >= p))
                     {
                         dRet = p + nCPFAWWage_Sub_Ceiling;
                     }
-                    else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nProrate_CPFOW_Factor) < p))
+                    else if (((CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) < p))
                     {
                         dRet = (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor) + (nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor) + nCPFAWWage_Sub_Ceiling;
                     }
@@ -429,7 +429,7 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     CPF_Wage = dLimit;
                 }
-                EmployeeCPF_Pay = CPF_Wage * (EmpEe_CPF_Percentage / 100);
+                EmployeeCPF_Pay = CPF_Wage * (EmpEe_CPF_Percentage / 100) * -1;
                 EmployerCPF_Pay = CPF_Wage * ((EmpEr_CPF_Percentage - EmpEe_CPF_Percentage) / 100);
                 EmployerCPF_Pay = Math.Round(EmployerCPF_Pay, 2, MidpointRounding.AwayFromZero);
                 EmployeeCPF_Pay = Math.Round(EmployeeCPF_Pay, 2, MidpointRounding.AwayFromZero);

@@ -317,9 +317,9 @@ namespace Lorrerex.PayrollCore.Core
             // earlier value.
             if (Fund_Levy == "MPF" || Fund_Levy == "FIX")
                 CPF_Wage = CPFOrd_Wage * nMultiplier + nCurrentOWWage * nMultiplier + nCPFAWWage_Sub_Ceiling;
-            else if (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor + nCurrentOWWage * nProrate_CPFOW_Factor >= dLimit && CPFGroup >= 2)
+            else if (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor + nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor >= dLimit && CPFGroup >= 2)
                 CPF_Wage = dLimit + nCPFAWWage_Sub_Ceiling;
-            else if (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor + nCurrentOWWage * nProrate_CPFOW_Factor < dLimit && CPFGroup >= 1)
+            else if (CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor + nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor < dLimit && CPFGroup >= 1)
                 CPF_Wage = CPFOrd_Wage * nMultiplier * nProrate_CPFOW_Factor + nCurrentOWWage * nMultiplier * nProrate_CPFOW_Factor + nCPFAWWage_Sub_Ceiling;
             // Prorated OW is rounded to cents before the unprorated AW is added.
             if (nProrate_CPFOW_Factor != 1)
