@@ -594,7 +594,7 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     this.EMPLOYEECPFPAY = SALARY * this.EMPEE_PERCENTAGE * -1;
                     if (EMPLOYEECPFPAY < 0)
-                        this.EMPLOYEECPFPAY = Floor(Abs(this.EMPLOYEECPFPAY) * -1) - this.NCURRENTEMPEECPF;
+                        this.EMPLOYEECPFPAY = Floor(Abs(this.EMPLOYEECPFPAY)) * -1 - this.NCURRENTEMPEECPF;
                     else
                         this.EMPLOYEECPFPAY = Floor(this.EMPLOYEECPFPAY) - this.NCURRENTEMPEECPF;
                 }

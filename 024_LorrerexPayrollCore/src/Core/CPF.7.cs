@@ -195,7 +195,7 @@ namespace Lorrerex.PayrollCore.Core
 					EMPLOYEECPFPAY = GetCPFWage("E") * EMPEE_PERCENTAGE * -1d; // cumulative // ***** Fix Excess CPF - 20% Contribution Errors ***** //
 					if (EMPLOYEECPFPAY < 0d)
 					{
-						EMPLOYEECPFPAY = Math.Floor(Math.Abs(EMPLOYEECPFPAY) * -1d) - NCURRENTEMPEECPF;
+						EMPLOYEECPFPAY = Math.Floor(Math.Abs(EMPLOYEECPFPAY)) * -1d - NCURRENTEMPEECPF;
 					}
 					else
 					{
@@ -423,6 +423,7 @@ namespace Lorrerex.PayrollCore.Core
 						if (NCPFMAXBALANCE < 0d)
 						{
 
+							PERIOD = TYTDEMPL.PERIOD;
 							NTMPWAGE = WAGES_CAP + Math.Abs(TMP_AW);
 							nctawwage = NTMPWAGE;
 							NYTDACTAWWAGE_200701 = 0d;
@@ -574,7 +575,7 @@ namespace Lorrerex.PayrollCore.Core
 				{
 					Year = 2015;
 				}
-				if (int.Parse(PERIOD) >= int.Parse("201209") && int.Parse(PERIOD) <= int.Parse("201312"))
+				else if (int.Parse(PERIOD) >= int.Parse("201209") && int.Parse(PERIOD) <= int.Parse("201312"))
 				{
 					Year = 2014;
 				}
