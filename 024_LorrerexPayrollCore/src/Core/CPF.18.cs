@@ -2,6 +2,7 @@ using Advantage.Data.Provider;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.BusinessLogic;
@@ -337,13 +338,12 @@ namespace Lorrerex.PayrollCore.Core
                 this.MAX_CPF2 = this.TableCPF.S5_MAXWAGE_EE;
                 // Under MPF, no contribution is due before the 28th of the month that falls 60
                 // days after hire, or the termination month if that is earlier. The payroll month
-                // is compared on its 1st day. Dates are parsed month-first, so this depends on the
-                // culture accepting "M/d/yyyy".
+                // is compared on its 1st day. Dates are parsed month-first in the invariant culture.
                 DateTime third_day = this.HIRE_DATE.AddDays(60);
                 if (this.TERMINATION_DATE > DateTime.Parse("01/01/1900") && this.TERMINATION_DATE < third_day)
                     third_day = this.TERMINATION_DATE;
-                third_day = DateTime.Parse(third_day.Month.ToString() + "/28/" + third_day.Year.ToString());
-                if (DateTime.Parse(NMONTH.ToString() + "/01/" + NYEAR.ToString()) < third_day)
+                third_day = DateTime.Parse(third_day.Month.ToString() + "/28/" + third_day.Year.ToString(), CultureInfo.InvariantCulture);
+                if (DateTime.Parse(NMONTH.ToString() + "/01/" + NYEAR.ToString(), CultureInfo.InvariantCulture) < third_day)
                 {
                     this.EMPER_PERCENTAGE = 0;
                     this.EMPEE_PERCENTAGE = 0;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using Lorrerex.DbUtil;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex.PayrollCore.Lib;
@@ -140,7 +141,7 @@ namespace Lorrerex.PayrollCore.Core
             // Rounding to 8 places before 2 strips binary noise, so values such as x.xx4999999 do
             // not round down.
             double BaseSalary = lib.FltRound(lib.FltRound(BASESALARY, 8), 2);
-            double cv_amt_ee = lib.FltRound(lib.FltRound(BaseSalary / nExchange_Rate, 8), 2);
+            double cv_amt_ee = nExchange_Rate != 0 ? lib.FltRound(lib.FltRound(BaseSalary / nExchange_Rate, 8), 2) : BaseSalary;
             // For example, a base of 5000 gives 5000 * 0.14 = 700. With 600 of employer CPF
             // already recorded, the allowance is 100.
             TablePayTrxAllowance.AMT_EE = (BaseSalary * 0.14) - nFCPFEMPEE;
@@ -315,8 +316,8 @@ namespace Lorrerex.PayrollCore.Core
                 DateTime dt_EMP = HIRE_DATE.AddDays(60);
                 if (TERMINATION_DATE > DateTime.Parse("01/01/1900") && TERMINATION_DATE < dt_EMP)
                     dt_EMP = TERMINATION_DATE;
-                dt_EMP = DateTime.Parse(dt_EMP.Month + "/28/" + dt_EMP.Year);
-                if (DateTime.Parse(NMONTH + "/01/" + NYEAR) < dt_EMP)
+                dt_EMP = DateTime.Parse(dt_EMP.Month + "/28/" + dt_EMP.Year, CultureInfo.InvariantCulture);
+                if (DateTime.Parse(NMONTH + "/01/" + NYEAR, CultureInfo.InvariantCulture) < dt_EMP)
                 {
                     EMPER_PERCENTAGE = 0;
                     EMPEE_PERCENTAGE = 0;
@@ -442,6 +443,7 @@ namespace Lorrerex.PayrollCore.Core
             nCurrent_OWCPFEMPEE = 0;
             nCurrent_OWCPFEMPER = 0;
             NegativeWageCurrent = 0;
+            NCURRENT_MSO_ADDON = 0;
 
             _CYCLE tableCycle = new _CYCLE(CONNECTIONS, TRANSACTIONS);
             // The bonus cycle's flag decides which columns the earlier runs contribute below.
@@ -565,8 +567,8 @@ namespace Lorrerex.PayrollCore.Core
 
         /// <summary>
         /// True only for a fund type outside the listed exempt ones that has an FWL row for the
-        /// year (the first four characters of PERIOD) and no PR approval date. Because &amp;&amp;
-        /// binds tighter than ||, the null or empty check guards only the PR_ER test.
+        /// year (the first four characters of PERIOD) and no PR approval date. A null or empty fund
+        /// type counts as exempt.
         /// </summary>
         private bool isFWL()
         {
@@ -574,7 +576,7 @@ namespace Lorrerex.PayrollCore.Core
 
             _FW_LEVY TableFWL = new _FW_LEVY(CONNECTIONS, TRANSACTIONS);
 
-            if (!string.IsNullOrEmpty(FUND_LEVY) && FUND_LEVY == @"PR_ER" ||
+            if (string.IsNullOrEmpty(FUND_LEVY) || FUND_LEVY == @"PR_ER" ||
                 FUND_LEVY == @"PR" || FUND_LEVY == @"CLASS1" || FUND_LEVY == @"NONE" || FUND_LEVY.StartsWith(@"VOL"))
             {
             }
