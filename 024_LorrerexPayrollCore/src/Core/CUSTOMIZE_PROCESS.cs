@@ -76,7 +76,7 @@ namespace Lorrerex.PayrollCore.Core
                         throw new Exception("Deduction Code For Negative Nett Wage Not Assigned, Please Contact Support.");
                     }
 
-                    if (!ALLOWNCE.LoadByKey(NegativeNettWageDeductionCode) || GLOBAL_OBJ.VALUE == null)
+                    if (!ALLOWNCE.LoadByKey(NegativeNettWageDeductionCode))
                     {
                         throw new Exception("Deduction Code For Negative Nett Wage Not Set In Allowance, Please Contact Support.");
                     }
