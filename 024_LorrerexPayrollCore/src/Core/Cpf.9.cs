@@ -357,7 +357,7 @@ namespace Lorrerex.PayrollCore.Core
                 // For pay after termination, when the yearly cap is used up, the wage is limited
                 // to the OWAW parameter less year-to-date OW and AW. The 01/01/1900 date marks no
                 // termination.
-                if (CPFMAX - NCPFAWWAGE_SUB_CEILING + NYTDACTAWWAGE <= 0 && LAST_PAYMENT_DATE > TERMINATION_DATE && int.Parse(STERMINATION_DATE) < int.Parse(PERIOD) && TERMINATION_DATE != DateTime.Parse("01/01/1900")) // cpf is over due and emp not has contribution for longer
+                if (CPFMAX - NCPFAWWAGE_SUB_CEILING - NYTDACTAWWAGE <= 0 && LAST_PAYMENT_DATE > TERMINATION_DATE && int.Parse(STERMINATION_DATE) < int.Parse(PERIOD) && TERMINATION_DATE != DateTime.Parse("01/01/1900")) // cpf is over due and emp not has contribution for longer
                 {
                     NTMPWAGE = Com.GetCPFParameter(PERIOD, "OWAW") - (NYTDOWWAGE + NYTDACTAWWAGE);
                     if (NTMPWAGE < 0)

@@ -360,7 +360,7 @@ namespace Lorrerex.PayrollCore.Core
                 // For pay after termination, when the yearly cap is used up, the wage is limited
                 // to the OWAW parameter less year-to-date OW and AW. The 01/01/1900 date marks no
                 // termination.
-                if (dCPFMax - nCPFAWWage_Sub_Ceiling + nYTDActAWWage <= 0 && dateLast_Payment_Date > Termination_Date && int.Parse(STERMINATION_DATE) < int.Parse(PERIOD) && Termination_Date != DateTime.Parse("01/01/1900")) // cpf is over due and emp not has contribution for longer
+                if (dCPFMax - nCPFAWWage_Sub_Ceiling - nYTDActAWWage <= 0 && dateLast_Payment_Date > Termination_Date && int.Parse(STERMINATION_DATE) < int.Parse(PERIOD) && Termination_Date != DateTime.Parse("01/01/1900")) // cpf is over due and emp not has contribution for longer
                 {
                     nTmpWage = GetCPFParameter("OWAW") - (nYTDOWWage + nYTDActAWWage);
                     if (nTmpWage < 0)
