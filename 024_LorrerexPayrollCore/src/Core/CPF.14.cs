@@ -475,8 +475,9 @@ namespace Lorrerex.PayrollCore.Core
 
             if (TOTAL > 0)
                 NKOUNT += 1;
-            // ar holds seven slots, so no more than seven calls may happen between resets.
-            ar[ii] = TOTAL;
+            // ar holds seven slots; a month past the seventh is counted but not stored.
+            if (ii < ar.Length)
+                ar[ii] = TOTAL;
             ii += 1;
         }
 

@@ -2607,11 +2607,13 @@ namespace Lorrerex.PayrollCore.Core {
                         STARTPERIOD = STARTPERIOD + "0" + NYMONTH.ToString(); else
                         STARTPERIOD = STARTPERIOD + NYMONTH.ToString();
                     CalcShift(1);
+                    AMOUNT = AMOUNT + TOTAL;
                 }
             } else {
                 STARTPERIOD = PERIOD;
 
                 CalcShift(2);
+                AMOUNT = AMOUNT + TOTAL;
             }
 
             if (NKOUNT > 0)
@@ -2621,7 +2623,7 @@ namespace Lorrerex.PayrollCore.Core {
         }
         /// <summary>
         /// Adds up GRP-subject shift amounts for STARTPERIOD, counts the month when the total is
-        /// positive, and stores it in the next ar slot. A pay code that is not numeric is looked up
+        /// positive, and stores it in the next ar slot while one is free. A pay code that is not numeric is looked up
         /// as shift code 0.
         /// </summary>
         protected void CalcShift(int IND) {
@@ -2653,7 +2655,8 @@ namespace Lorrerex.PayrollCore.Core {
             if (TOTAL > 0)
                 NKOUNT = NKOUNT + 1;
 
-            ar[ii] = TOTAL;
+            if (ii < ar.Length)
+                ar[ii] = TOTAL;
             ii = ii + 1;
         }
         /// <summary>
@@ -2884,40 +2887,46 @@ namespace Lorrerex.PayrollCore.Core {
                     // second totals pass does not count rest-day pay twice.
                     if (ISCPF == true) {
                         if (COUNTRY == "MALAYSIA") {
-                            if (TablePParaRD.Rows[i]["IS_SDF"].ToString().Trim() == "T")
-                                HRD_WAGE = HRD_WAGE + tableRD.AMT_EE;
+                            // The setup row is matched on the rest-day pay code, as for the OT and
+                            // NPL flags above. Without a matching row no wage base is added.
+                            DataRow drParaRD = TablePParaRD.Select("RESTDAY_TYPE = '" + tableRD.PAYCODE.Trim().Replace("'", "''") + "'").FirstOrDefault();
+                            if (drParaRD != null) {
+                                if (drParaRD["IS_SDF"].ToString().Trim() == "T")
+                                    HRD_WAGE = HRD_WAGE + tableRD.AMT_EE;
 
-                            // A PCB frequency of 0 marks normal-wage tax. A positive frequency
-                            // sends the amount to the bonus tax and EPF bases instead. IS_PCB_FREQ
-                            // must be numeric, or double.Parse throws.
-                            if (TablePParaRD.Rows[i]["IS_PCB"].ToString().Trim() == "T" && double.Parse(TablePParaRD.Rows[i]["IS_PCB_FREQ"].ToString().Trim()) == 0) {
-                                PCB_WAGE = PCB_WAGE + tableRD.AMT_EE;
-                            }
+                                // A PCB frequency of 0 marks normal-wage tax. A positive frequency
+                                // sends the amount to the bonus tax and EPF bases instead. An empty
+                                // IS_PCB_FREQ counts as 0; any other value must be numeric, or
+                                // double.Parse throws.
+                                if (drParaRD["IS_PCB"].ToString().Trim() == "T" && (drParaRD["IS_PCB_FREQ"].ToString().Trim() == "" || double.Parse(drParaRD["IS_PCB_FREQ"].ToString().Trim()) == 0)) {
+                                    PCB_WAGE = PCB_WAGE + tableRD.AMT_EE;
+                                }
 
-                            if (TablePParaRD.Rows[i]["IS_PCB_FREQ"].ToString().Trim() != "") {
-                                 if (double.Parse(TablePParaRD.Rows[i]["IS_PCB_FREQ"].ToString()) > 0 &&
-                                    TablePParaRD.Rows[i]["IS_PCB"].ToString().Trim() == "T") {
-                                    BONUS_PCB_WAGE = BONUS_PCB_WAGE + tableRD.AMT_EE;
+                                if (drParaRD["IS_PCB_FREQ"].ToString().Trim() != "") {
+                                    if (double.Parse(drParaRD["IS_PCB_FREQ"].ToString()) > 0 &&
+                                        drParaRD["IS_PCB"].ToString().Trim() == "T") {
+                                        BONUS_PCB_WAGE = BONUS_PCB_WAGE + tableRD.AMT_EE;
 
-                                    if (TablePParaRD.Rows[i]["IS_FUND"].ToString().Trim() == "T") {
-                                        BONUS_EPF_WAGE = BONUS_EPF_WAGE + tableRD.AMT_EE;
-                                        if (TablePParaRD.Rows[i]["IS_VOLUNTARY"].ToString().Trim() == "T")
-                                            BONUS_EPFVOL_WAGE = BONUS_EPFVOL_WAGE + tableRD.AMT_EE;
+                                        if (drParaRD["IS_FUND"].ToString().Trim() == "T") {
+                                            BONUS_EPF_WAGE = BONUS_EPF_WAGE + tableRD.AMT_EE;
+                                            if (drParaRD["IS_VOLUNTARY"].ToString().Trim() == "T")
+                                                BONUS_EPFVOL_WAGE = BONUS_EPFVOL_WAGE + tableRD.AMT_EE;
+                                        }
                                     }
                                 }
+
+
+                                if (drParaRD["IS_FUND"].ToString().Trim() == "T") {
+                                    EPF_WAGE = EPF_WAGE + tableRD.AMT_EE;
+                                    EPFORD_WAGE = EPFORD_WAGE + tableRD.AMT_EE;
+                                }
+
+                                if (drParaRD["IS_SOCSO"].ToString().Trim() == "T")
+                                    SOCSO_WAGE = SOCSO_WAGE + tableRD.AMT_EE;
+
+                                if (drParaRD["IS_EIS"].ToString().Trim() == "T")
+                                    EIS_WAGE = EIS_WAGE + tableRD.AMT_EE;
                             }
-
-
-                            if (TablePParaRD.Rows[i]["IS_FUND"].ToString().Trim() == "T") {
-                                EPF_WAGE = EPF_WAGE + tableRD.AMT_EE;
-                                EPFORD_WAGE = EPFORD_WAGE + tableRD.AMT_EE;
-                            }
-
-                            if (TablePParaRD.Rows[i]["IS_SOCSO"].ToString().Trim() == "T")
-                                SOCSO_WAGE = SOCSO_WAGE + tableRD.AMT_EE;
-
-                            if (TablePParaRD.Rows[i]["IS_EIS"].ToString().Trim() == "T")
-                                EIS_WAGE = EIS_WAGE + tableRD.AMT_EE;
 
                         } else {
                             // The rest-day fund setting "O" adds to ordinary wages and "A" to
@@ -3617,6 +3626,7 @@ namespace Lorrerex.PayrollCore.Core {
             if (bTrxFound == false) {
                 _PPARA_PR TableConst = new _PPARA_PR(CONNECTIONS, TRANSACTIONS);
                 _EMP_ALW TableEmpAllowance = new _EMP_ALW(CONNECTIONS, TRANSACTIONS);
+                SameAllowanceCode.Clear();
 
                 if (CustomizationCompany == "FLEX" && TableEmpAllowance.LoadByKeyStartDate(EMPCODE, Com.PERIODSTARTDATE, IS_MULTI_CURRENCY == "MULTI")) {
                     DataSet aDs = new DataSet();
