@@ -513,8 +513,8 @@ namespace Lorrerex.PayrollCore.Core
                         }
                         oAllow.MoveNext();
                     }
-                    // Once fil is set, it stays true for all later rows. Employee allowances
-                    // before the first tax-exempt match are skipped.
+                    // Once fil is set, only that row's dates are checked and the loop ends.
+                    // Employee allowances before the first tax-exempt match are skipped.
                     if (fil == false)
                     {
                         oAllow.ClearDataSet();
@@ -579,6 +579,7 @@ namespace Lorrerex.PayrollCore.Core
                         }
                     }
                     oEmpAllowance.MoveNext();
+                    break;
                 }
             }
             return IsTax;
