@@ -426,12 +426,15 @@ namespace Lorrerex.PayrollCore.Core
                         TAXWAGES = nCPFWAGE + INCO;
                         // Contributions are recomputed for each pass because they depend on the
                         // grossed-up taxable wage, and EMPLOYEECPFPAY and EMPLOYERCPFPAY follow
-                        // the latest pass.
+                        // the latest pass unless fixed fund amounts apply.
                         CalculateTaxComponents(obj, TAXWAGES, JSTWAGES, false);
-                        CPFEMPEE = _INDO_JAMSOS_EE * -1;
-                        CPFEMPER = _INDO_JAMSOS_ER;
-                        EMPLOYEECPFPAY = System.Math.Round(Convert.ToDouble(CPFEMPEE), 0, MidpointRounding.AwayFromZero);
-                        EMPLOYERCPFPAY = System.Math.Round(Convert.ToDouble(CPFEMPER), 0, MidpointRounding.AwayFromZero);
+                        if (!(!string.IsNullOrEmpty(_IS_CHG_FUND) && _IS_CHG_FUND.Trim() == "T" && _SET_FUNDS))
+                        {
+                            CPFEMPEE = _INDO_JAMSOS_EE * -1;
+                            CPFEMPER = _INDO_JAMSOS_ER;
+                            EMPLOYEECPFPAY = System.Math.Round(Convert.ToDouble(CPFEMPEE), 0, MidpointRounding.AwayFromZero);
+                            EMPLOYERCPFPAY = System.Math.Round(Convert.ToDouble(CPFEMPER), 0, MidpointRounding.AwayFromZero);
+                        }
 
                         if (IncoByMonthly == "Y")
                             INCO = IncomeTaxAccumulatedByMonth(obj, false, BONUSWAGES);
