@@ -576,7 +576,7 @@ namespace Lorrerex.PayrollCore.Core
                         else
                             //this is to compute NTOTALCPFDEDUCT only for NPL, $ and ABS paycodes
                             if (OPTRXHD.FAMOUNT_EE < 0
-                                && (OPTRXHD.PAYCODE.Substring(1, 3) == "NPL" || OPTRXHD.PAYCODE.Substring(0, 1) == "$" || OPTRXHD.PAYCODE.Substring(1, 3) == "ABS")
+                                && ((OPTRXHD.PAYCODE.Length >= 4 && OPTRXHD.PAYCODE.Substring(1, 3) == "NPL") || OPTRXHD.PAYCODE.StartsWith("$", StringComparison.Ordinal) || (OPTRXHD.PAYCODE.Length >= 4 && OPTRXHD.PAYCODE.Substring(1, 3) == "ABS"))
                             )
                             NTOTALCPFDEDUCT += (Math.Abs(OPTRXHD.FAMOUNT_EE) * -1);
 
@@ -589,7 +589,7 @@ namespace Lorrerex.PayrollCore.Core
                         // NBONUSAMT.
                         if (OPTRXHD.FAMOUNT_EE > 0)
                         {
-                            if (OPTRXHD.PAYCODE.Substring(0, 4) == "BONU" || (_TORMENEX_ENABLED && OPTRXHD.PAYCODE.Substring(0, 2) == "B0")) NBONUSAMT += OPTRXHD.FAMOUNT_EE;
+                            if (OPTRXHD.PAYCODE.StartsWith("BONU", StringComparison.Ordinal) || (_TORMENEX_ENABLED && OPTRXHD.PAYCODE.StartsWith("B0", StringComparison.Ordinal))) NBONUSAMT += OPTRXHD.FAMOUNT_EE;
                             NTOTALALLOW += OPTRXHD.FAMOUNT_EE;
                         }
                         
@@ -655,7 +655,7 @@ namespace Lorrerex.PayrollCore.Core
                         else
                             //this is to compute NTOTALCPFDEDUCT only for NPL, $ and ABS paycodes
                             if (OPTRXHD.AMT_EE < 0
-                                && (OPTRXHD.PAYCODE.Substring(1, 3) == "NPL" || OPTRXHD.PAYCODE.Substring(0, 1) == "$" || OPTRXHD.PAYCODE.Substring(1, 3) == "ABS")
+                                && ((OPTRXHD.PAYCODE.Length >= 4 && OPTRXHD.PAYCODE.Substring(1, 3) == "NPL") || OPTRXHD.PAYCODE.StartsWith("$", StringComparison.Ordinal) || (OPTRXHD.PAYCODE.Length >= 4 && OPTRXHD.PAYCODE.Substring(1, 3) == "ABS"))
                             )
                             NTOTALCPFDEDUCT += (Math.Abs(OPTRXHD.AMT_EE) * -1);
 
@@ -665,7 +665,7 @@ namespace Lorrerex.PayrollCore.Core
 
                         if (OPTRXHD.AMT_EE > 0)
                         {
-                            if (OPTRXHD.PAYCODE.Substring(0, 4) == "BONU" || (_TORMENEX_ENABLED && OPTRXHD.PAYCODE.Substring(0, 2) == "B0")) NBONUSAMT += OPTRXHD.AMT_EE;
+                            if (OPTRXHD.PAYCODE.StartsWith("BONU", StringComparison.Ordinal) || (_TORMENEX_ENABLED && OPTRXHD.PAYCODE.StartsWith("B0", StringComparison.Ordinal))) NBONUSAMT += OPTRXHD.AMT_EE;
                             NTOTALALLOW += OPTRXHD.AMT_EE;
                         }
 
