@@ -336,7 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             // Because CASH is excluded from the percentage logic, when CASH is the
                             // last row with a fixed amount it takes the remainder instead of its
                             // fixed value.
-                            if (iCount == iCountAmount && banktrx_1.BANK_ID.Trim().ToUpper() == "CASH")
+                            if (iCount == iCountAmount && bnkaccount.BANK_ID.Trim().ToUpper() == "CASH")
                                 banktrx_1.TRAN_AMT = NettWage - banktrx;
                             else
                                 banktrx_1.TRAN_AMT = bnkaccount.AMOUNT;
@@ -420,7 +420,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         if (iCountAmount == iCount)
                             banktrx_1.TRAN_AMT = NettWage - banktrx;
-                        else if (banktrx > 0 && bnkaccount.PERCENT_ == 50)
+                        else if (banktrx > 0 && bnkaccount.PERCENT_ == 50 && percentagedec + bnkaccount.PERCENT_ == percentageAMT_EE)
                             banktrx_1.TRAN_AMT = NettWage - banktrx;
                         else
                         {

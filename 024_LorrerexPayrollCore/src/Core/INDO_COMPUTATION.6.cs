@@ -649,10 +649,9 @@ namespace Lorrerex.PayrollCore.Core
                         if (objbank.AMOUNT != 0)
                         {
                             objbtrx.FIXED_AMT_INDICATOR = "1";
-                            // This test reads BANK_ID from the BANKTRX object, where the value is
-                            // set only later at the BANK_ID assignment. So the CASH remainder
-                            // depends on what that field holds at this point.
-                            if (cnt == rowcnt && objbtrx.BANK_ID.Trim().ToUpper() == "CASH") objbtrx.TRAN_AMT = nettwage - tr_base; else objbtrx.TRAN_AMT = objbank.AMOUNT;
+                            // This test reads BANK_ID from the EMP_BNK row, because on the new
+                            // BANKTRX row the value is set only later at the BANK_ID assignment.
+                            if (cnt == rowcnt && objbank.BANK_ID.Trim().ToUpper() == "CASH") objbtrx.TRAN_AMT = nettwage - tr_base; else objbtrx.TRAN_AMT = objbank.AMOUNT;
                         }
                     }
                     else
@@ -700,7 +699,7 @@ namespace Lorrerex.PayrollCore.Core
                         // The last row absorbs the remainder so that the rows sum exactly to the
                         // net wage and rounding cents do not drift.
                         if (rowcnt == cnt) objbtrx.TRAN_AMT = nettwage - tr_base;
-                        else if (tr_base > 0 && objbank.PERCENT_ == 50) objbtrx.TRAN_AMT = nettwage - tr_base;
+                        else if (tr_base > 0 && objbank.PERCENT_ == 50 && percentcnt + objbank.PERCENT_ == PERCENTTOTA) objbtrx.TRAN_AMT = nettwage - tr_base;
                         else
                         {
                             // Once the accumulated percentage reaches PERCENTTOTA, this row takes
@@ -723,11 +722,11 @@ namespace Lorrerex.PayrollCore.Core
                     // processed.
                     tr_base += objbtrx.TRAN_AMT;
                     // A zero net wage forces every row to 0 and resets tr_base. Fixed amounts are
-                    // therefore not paid when there is no wage, although BANK_AMT has already been
-                    // computed.
+                    // therefore not paid when there is no wage, and BANK_AMT is cleared with it.
                     if (nettwage == 0)
                     {
                         objbtrx.TRAN_AMT = 0;
+                        objbtrx.BANK_AMT = 0;
                         tr_base = 0;
                     }
                     tr_baselog = tr_baselog + objbtrx.TRAN_AMT;
@@ -995,7 +994,7 @@ namespace Lorrerex.PayrollCore.Core
                 if (res_banktrxchk2)
                 {
                     // When several rows match, the last one's EX_RATE is used. If none matches,
-                    // adj_exrate stays 0 and adj_amt stays 0, so the adjusted row ends up with 0.
+                    // no update is made and the split rows are kept as written.
                     for (int i = 0; i < dtCheckPercent2.Rows.Count; i++)
                     {
                         adj_exrate = !String.IsNullOrEmpty(dtCheckPercent2.Rows[i]["EX_RATE"].ToString()) ? Convert.ToDouble(dtCheckPercent2.Rows[i]["EX_RATE"].ToString().Trim()) : 0;
@@ -1022,14 +1021,14 @@ namespace Lorrerex.PayrollCore.Core
                 string emp_banktrx = "UPDATE BANKTRX SET TRAN_AMT = " + DoEncryptDecrypt("0", false) + ",EX_RATE=" + tkg.GetParamSyntax() + "EX_RATE, BANK_AMT = " + DoEncryptDecrypt("0", false) + " WHERE EMP_NO=" + tkg.GetParamSyntax() + "EMPCODE AND PERIOD=" + tkg.GetParamSyntax() + "PERIOD AND CYCLE=" + tkg.GetParamSyntax() + "CYCLE ";
 
 
-                tkg.ExecuteNonQuery(emp_banktrx, true, parameter);
+                if (dtCheckPercent2.Rows.Count > 0) tkg.ExecuteNonQuery(emp_banktrx, true, parameter);
 
                 // Only rows matching both BANK_ID and BANK_AC_NO receive the wage and the
                 // ADJ_INDICATOR='1' mark. That mark is what the next run reads back at the top of
                 // this method.
                 string emp_banktrxupd = "UPDATE BANKTRX SET TRAN_AMT= " + DoEncryptDecrypt(adj_amt + "", false) + ",EX_RATE=" + tkg.GetParamSyntax() + "EX_RATE, ADJ_INDICATOR='1', BANK_AMT=" + DoEncryptDecrypt(parameter["BANK_AMT"] + "", false) + "WHERE EMP_NO=" + tkg.GetParamSyntax() + "EMPCODE AND PERIOD=" + tkg.GetParamSyntax() + "PERIOD AND CYCLE=" + tkg.GetParamSyntax() + "CYCLE AND BANK_ID=" + tkg.GetParamSyntax() + "BANK_ID AND BANK_AC_NO=" + tkg.GetParamSyntax() + "BANK_AC_NO ";
 
-                tkg.ExecuteNonQuery(emp_banktrxupd, true, parameter);
+                if (dtCheckPercent2.Rows.Count > 0) tkg.ExecuteNonQuery(emp_banktrxupd, true, parameter);
 
             }
             #endregion
