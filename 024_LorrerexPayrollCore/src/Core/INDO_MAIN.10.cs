@@ -115,12 +115,13 @@ namespace Lorrerex.PayrollCore.Core
             }
             catch (Exception ex)
             {
-                // Any failure is logged and swallowed, so the caller gets no exception. Steps that
+                // Any failure is logged and passed on to the caller. Steps that
                 // finished before the failure stay inside TRANSACTIONS, and committing or rolling
                 // back is left to the owner of that transaction.
                 MESSAGELOG messlog = new MESSAGELOG(CONNECTIONS, TRANSACTIONS);
                 messlog.LogThis(ex.Message, 0, "PAYROLLMAIN.CS", PERIOD, CYCLE, "SYSTEM-YTDEMPL", "CLEAR");
                 messlog = null;
+                throw;
             }
         }
 

@@ -517,6 +517,7 @@ namespace Lorrerex.PayrollCore.Core
                 MESSAGELOG mLOG = new MESSAGELOG(CONNECTIONS, TRANSACTIONS);
                 mLOG.LogThis(ex.Message, 0, "PAYROLLMAIN.CS", PERIOD, CYCLE, "SYSTEM-YTDEMPL", "CLEAR");
                 mLOG = null;
+                throw;
             }
         }
 
