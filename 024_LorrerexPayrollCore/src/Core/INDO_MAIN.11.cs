@@ -347,6 +347,7 @@ namespace Lorrerex.PayrollCore.Core
 				else
 				{
 					// EMPLOYEE
+					_EMPCODE = "";
 					_FUND_LEVY = "";
 					_CLASSIFICATION_CODE = "";
 					_DAY_WORK_PERWEEK = 0;
