@@ -335,13 +335,10 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     double dRate;
                                     try
                                     {
-                                        dRate = Convert.ToDouble(objDt.Rows[iRow]["RATE"]);
+                                        dRate = string.IsNullOrWhiteSpace(Convert.ToString(objDt.Rows[iRow]["RATE"])) ? 0 : Convert.ToDouble(objDt.Rows[iRow]["RATE"]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -424,6 +421,9 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
 
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;
@@ -908,9 +908,6 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     try
                                     {
                                         // The row's RATE must convert to a number even when it is
@@ -977,6 +974,10 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
+
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;
 
@@ -1057,9 +1058,6 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     if (objDt.Rows[iRow]["RATE"] != null && clsLibrary.isNumeric(objDt.Rows[iRow]["RATE"].ToString().Trim(), System.Globalization.NumberStyles.Float))
                                     {
                                         try
@@ -1123,6 +1121,9 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
 
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;

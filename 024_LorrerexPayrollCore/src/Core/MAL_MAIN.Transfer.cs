@@ -341,13 +341,10 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     double dRate;
                                     try
                                     {
-                                        dRate = Convert.ToDouble(objDt.Rows[iRow]["RATE"]);
+                                        dRate = string.IsNullOrWhiteSpace(Convert.ToString(objDt.Rows[iRow]["RATE"])) ? 0 : Convert.ToDouble(objDt.Rows[iRow]["RATE"]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -430,6 +427,9 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
 
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;
@@ -914,9 +914,6 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     try
                                     {
                                         // The row's RATE must convert to a number even when it is
@@ -983,6 +980,10 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
+
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;
 
@@ -1063,9 +1064,6 @@ namespace Lorrerex.PayrollCore.Core
                                     else if (objDt.Rows[iRow]["CURR_CODE"] != null && objEXRATE.LoadByKey(sLocalCurrCode, objDt.Rows[iRow]["CURR_CODE"].ToString(), PERIOD)) objP_HTRX.EXCHANGE_RATE = objEXRATE.EX_RATE;
                                     else objP_HTRX.EXCHANGE_RATE = objP_HTRX.EXCHANGE_RATE;
 
-                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
-                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
-
                                     if (objDt.Rows[iRow]["RATE"] != null && clsLibrary.isNumeric(objDt.Rows[iRow]["RATE"].ToString().Trim(), System.Globalization.NumberStyles.Float))
                                     {
                                         try
@@ -1129,6 +1127,9 @@ namespace Lorrerex.PayrollCore.Core
                                     {
                                         objP_HTRX.AMT_EE = clsLibrary.FltRound(clsLibrary.FltRound(objP_HTRX.AMT_EE, 8), 2);
                                     }
+
+                                    objP_HTRX.FAMOUNT_EE = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_EE;
+                                    objP_HTRX.FAMOUNT_ER = objP_HTRX.EXCHANGE_RATE * objP_HTRX.AMT_ER;
 
                                     objP_HTRX.FACTOR = objP_HTRX.FACTOR;
                                     objP_HTRX.OT_TYPE = objP_HTRX.OT_TYPE;
