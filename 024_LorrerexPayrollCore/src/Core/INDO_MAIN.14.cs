@@ -358,14 +358,15 @@ namespace Lorrerex.PayrollCore.Core
                     DateTime F_DATE;
                     DateTime E_DATE;
 
-                    // Months past December roll into the next year, e.g. month 11 with instalment
-                    // 2 gives 13 % 12 = 1, January of NYEAR + 1.
+                    // Months past December roll into the following years, e.g. month 11 with
+                    // instalment 2 gives January of NYEAR + 1.
                     if (_FESTIVAL_NFREQUENCY + NMONTH > 12)
                     {
-                        int NNMONTH = ((_FESTIVAL_NFREQUENCY + NMONTH) % 12);
+                        int NNMONTH = ((_FESTIVAL_NFREQUENCY + NMONTH - 1) % 12) + 1;
+                        int NNYEAR = NYEAR + ((_FESTIVAL_NFREQUENCY + NMONTH - 1) / 12);
 
-                        F_DATE = lib.ResetDateTime(NNMONTH.ToString(), "01", (NYEAR + 1).ToString());
-                        E_DATE = lib.ResetDateTime(NNMONTH.ToString(), lib.DaysInMonth(NNMONTH, (NYEAR + 1)).ToString(), (NYEAR + 1).ToString());
+                        F_DATE = lib.ResetDateTime(NNMONTH.ToString(), "01", NNYEAR.ToString());
+                        E_DATE = lib.ResetDateTime(NNMONTH.ToString(), lib.DaysInMonth(NNMONTH, NNYEAR).ToString(), NNYEAR.ToString());
                     }
                     else
                     {
