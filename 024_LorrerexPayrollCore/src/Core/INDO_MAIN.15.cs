@@ -626,6 +626,7 @@ namespace Lorrerex.PayrollCore.Core
             _LVXOHOUR = 0;
             DateTime dToday = Com.PERIODENDDATE;
             DateTime dFrom = Com.PERIODSTARTDATE;
+            System.Collections.Generic.HashSet<string> _linkedIds = new System.Collections.Generic.HashSet<string>();
             string sLeaveType = "LEAVE";
 
             // The leave type is picked by status but never used below.
@@ -669,6 +670,7 @@ namespace Lorrerex.PayrollCore.Core
                             _ilt.AUTOID = _ilt.AUTOID;
                             _ilt.PAY_PERIOD = (!string.IsNullOrEmpty(_ilt.C_L_TYPE) && _ilt.C_L_TYPE != "X" ? PERIOD : "");
                             _ilt.PAY_CYCLE = (!string.IsNullOrEmpty(_ilt.C_L_TYPE) && _ilt.C_L_TYPE != "X") ? CYCLE : "";
+                            _linkedIds.Add(Convert.ToString(_ilt.AUTOID));
                             _ilt.Save(1);
                         }
                     }
@@ -690,7 +692,7 @@ namespace Lorrerex.PayrollCore.Core
                         {
                             if (!string.IsNullOrEmpty(_ilt.APPROVED) && _ilt.APPROVED == "Y")
                             {
-                                if (!string.IsNullOrEmpty(_ilt.PAY_CYCLE) && !string.IsNullOrEmpty(_ilt.PAY_PERIOD))
+                                if (!string.IsNullOrEmpty(_ilt.PAY_CYCLE) && !string.IsNullOrEmpty(_ilt.PAY_PERIOD) && !_linkedIds.Contains(Convert.ToString(_ilt.AUTOID)))
                                 {
                                     _LVCDAY += _ilt.DAY;
                                     _LVCHOUR += _ilt.HOUR;
