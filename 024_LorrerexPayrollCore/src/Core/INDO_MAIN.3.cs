@@ -37,7 +37,11 @@ namespace Lorrerex.PayrollCore.Core
             
             // SCRIPT_COUNT counts the year's formula-driven allowance codes that this employee has
             // in tablename for the period and cycle. It uses the YEAR, PERIOD and CYCLE
-            // parameters, but this call passes no parameter list.
+            // parameters, which are passed in paramList.
+            Dictionary<string, object> paramList = new Dictionary<string, object>();
+            paramList.Add("CYCLE", CYCLE);
+            paramList.Add("PERIOD", PERIOD);
+            paramList.Add("YEAR", PERIOD.Substring(0,4));
             DbCls.FillTable("SELECT (SELECT COUNT(*) FROM ALLOWNCE WHERE ALLOW_CODE = (SELECT CODE FROM FORMULACODE WHERE CODE=ALLOWNCE.ALLOW_CODE) AND FORMULA_CODE IS NOT NULL AND [YEAR]=" + 
                 DbCls.GetParamSyntax() + "YEAR AND ALLOW_CODE IN (SELECT DISTINCT PAYCODE FROM " + tablename + " WHERE EMPCODE=EMPLOYEE.EMP_NO AND PERIOD="+
                 DbCls.GetParamSyntax() + "PERIOD AND CYCLE="+ DbCls.GetParamSyntax() + "CYCLE)) SCRIPT_COUNT, "+
@@ -55,7 +59,7 @@ namespace Lorrerex.PayrollCore.Core
                 "EMPLOYEE.CONFIRM_ON_DATE, EMPLOYEE.CONFIRM_DUE_DATE, EMPLOYEE.SECTION_CODE, "+ 
                 "EMPLOYEE.BONUS_FACTOR, EMPLOYEE.FWLCHGDATE, EMPLOYEE.FWL1TOFWL2, "+ 
                 "EMPLOYEE.EMPLOYER_CPF_REF, EMPLOYEE.CATEGORY_CODE, EMPLOYEE.IS_CHG_FUND,EMPLOYEE.REASON_TERMINATE_CODE,EMPLOYEE.RETIRE_AGE_DATE "
-                +"FROM EMPLOYEE",false,ref dtab   );
+                +"FROM EMPLOYEE",false,ref dtab,paramList);
 
             DbCls = null;
 
