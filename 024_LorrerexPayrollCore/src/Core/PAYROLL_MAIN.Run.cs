@@ -455,7 +455,7 @@ namespace Lorrerex.PayrollCore.Core
             ProAllow.ISDAILYSTAFF = Init.ISDAILYSTAFF;
             ProAllow.MONTHPERYEAR = Init.MONTHPERYEAR;
             ProAllow.HRSWORKPERDAY = Init.HRSWORKPERDAY;
-            ProAllow.HRSWORKPERYEAR = Init.HRSWORKPERDAY;
+            ProAllow.HRSWORKPERYEAR = Init.HRSWORKPERYEAR;
             // This reads from GRP, so the GRP block must stay above this line. Moving it below
             // would pass the previous employee's value, or the default.
             ProAllow.ALLOWANCESUBGRP = GRP.ALLOWANCESUBGRP;
