@@ -185,11 +185,11 @@ namespace Lorrerex.PayrollCore.Core
             HOURLYRATE = Com.GetEmployeeHourlyRate(ORIGINALBASESALARY, "BASIC", Init.MONTHPERYEAR, Init.HRSWORKPERYEAR, Init.HRSWORKPERDAY,Init.ALLOWANCESUBNPL);
             // This runs after the rates are computed, so an adjusted or transferred basic replaces
             // the base amounts, but DAILYRATE and HOURLYRATE still use the earlier base.
-            if (IS_ADJ_BASIC == "T" || (_TRANSFERBASIC && (_PAY_TYPE.Length <= 0 || !(_PAY_TYPE.Substring(0, 1).Trim() == "D"
+            if ((IS_ADJ_BASIC == "T" && !RELOADBASIC) || (_TRANSFERBASIC && (_PAY_TYPE.Length <= 0 || !(_PAY_TYPE.Substring(0, 1).Trim() == "D"
                 || _PAY_TYPE.Substring(0, 1).Trim() == "H"))))
             {
-                // amt is still 0 on the reload path, since nothing is read there. If this
-                // condition holds on reload, the base is zeroed.
+                // amt is still 0 on the reload path, since nothing is read there, so an adjusted
+                // basic is taken from amt only when not reloading.
                 ORIGINALBASESALARY = amt;
                 BASESALARY = amt;
                 _BASESALARY = amt;
@@ -490,15 +490,17 @@ namespace Lorrerex.PayrollCore.Core
                 Bonus_Special.NEXRATE = NEXRATE;
                 Bonus_Special.FCURR_CODE = FCURR_CODE;
 
-                // VALUE "11" and "12" reload NEW_MVC and OLD_MVC into this object. Bonus_Special
-                // was already given the earlier values above, so it does not see these reloads.
+                // VALUE "11" and "12" reload NEW_MVC and OLD_MVC into this object and pass the
+                // reloaded value on to Bonus_Special.
                 if (Bonus_Special.VALUE == "11")
                 {
                     this.NEW_MVC = Basic.GetBasicSalaryFromCareer("NEW_MVC");
+                    Bonus_Special.NEW_MVC = this.NEW_MVC;
                 }
                 if (Bonus_Special.VALUE == "12")
                 {
                     this.OLD_MVC = Basic.GetBasicSalaryFromCareer("OLD_MVC");
+                    Bonus_Special.OLD_MVC = this.OLD_MVC;
                 }
 
                 // VALUE "3" supplies last year's salary from the career "LAST" entry, unconverted.

@@ -664,11 +664,11 @@ namespace Lorrerex.PayrollCore.Core
             HOURLYRATE = Com.GetEmployeeHourlyRate(ORIGINALBASESALARY, "BASIC", Init.MONTHPERYEAR, Init.HRSWORKPERYEAR, Init.HRSWORKPERDAY,Init.ALLOWANCESUBNPL);
             // This runs after the rates are computed, so an adjusted or transferred basic replaces
             // the base amounts, but DAILYRATE and HOURLYRATE still use the earlier base.
-            if (IS_ADJ_BASIC == "T" || (_TRANSFERBASIC && (_PAY_TYPE.Length <= 0 || !(_PAY_TYPE.Substring(0, 1).Trim() == "D"
+            if ((IS_ADJ_BASIC == "T" && !RELOADBASIC) || (_TRANSFERBASIC && (_PAY_TYPE.Length <= 0 || !(_PAY_TYPE.Substring(0, 1).Trim() == "D"
                 || _PAY_TYPE.Substring(0, 1).Trim() == "H"))))
             {
-                // amt is still 0 on the reload path, since nothing is read there. If this
-                // condition holds on reload, the base is zeroed.
+                // amt is still 0 on the reload path, since nothing is read there, so an adjusted
+                // basic is taken from amt only when not reloading.
                 ORIGINALBASESALARY = amt;
                 BASESALARY = amt;
                 _BASESALARY = amt;
