@@ -633,9 +633,8 @@ namespace Lorrerex.PayrollCore.Core
 
             _EMPLOYEECALENDAR objCal = new _EMPLOYEECALENDAR(_CONNECTIONS, _TRANSACTIONS);
 
-            // Com is used before the null check below, so Com must already be set when this method
-            // is called.
-            Com.PROFILECODE = _PROFILECODE;
+            // A Com already set gets the profile code here; one created below gets it there.
+            if (Com != null) Com.PROFILECODE = _PROFILECODE;
             // DataRow indexers do not return null for DBNull; DBNull.ToString() gives "", so the
             // empty check covers database nulls.
             if (dr["FCURR_CODE"] != null && dr["FCURR_CODE"].ToString() != "")
