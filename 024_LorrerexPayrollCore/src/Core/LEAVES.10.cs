@@ -71,7 +71,7 @@ namespace Lorrerex.PayrollCore.Core
                             TableMedical.MoveNext();
                             continue;
                         }
-                        if (TableMedical.ALLW_DED_CODE != "")
+                        if (TableMedical.ALLW_DED_CODE == "")
                         {
                             TableMedical.MoveNext();
                             continue;
@@ -894,6 +894,7 @@ namespace Lorrerex.PayrollCore.Core
             {
                 dYear = scrDate.Year;
                 dMonth = scrDate.Month;
+                dDay = scrDate.Day;
 
                 if (scrType == "HIRED_DATE")
                 {
