@@ -255,6 +255,9 @@ namespace Lorrerex.PayrollCore.Core
                             {
                                 throw new Exception("dPeriodDetails[FIRSTHALF]/[SECONDHALF]/[PERIODSTARTX]/[PERIODMIDX]/[PERIODENDX] variable data error. Leaves.cs(ln:1587). " + e.Message);
                             }
+                            // A period already cached under its pay-calendar key is not added again.
+                            if (dtPeriodLoop.Select("PERIOD='" + ACTUAL_PERIOD + "'").Length > 0)
+                                continue;
                             dR = dtPeriodLoop.NewRow();
                             dR["PERIOD"] = ACTUAL_PERIOD;
                             dR["PERIODSTARTDATE"] = lib.ResetDateTime(PERIODSTARTDATEX).ToString();
@@ -345,8 +348,7 @@ namespace Lorrerex.PayrollCore.Core
                             lType = "";
 
                         // For LORREVEX, only leave dated in the current PERIOD month and inside the
-                        // cached period's range is counted. TP accumulates across those records,
-                        // so each deduction row carries the running total up to that record.
+                        // cached period's range is counted. TP is the amount for each such record.
                         if (CustomizeCompany == "LORREVEX")
                         {
                             ldate = Convert.ToDateTime(TRX.DATE);
@@ -362,9 +364,9 @@ namespace Lorrerex.PayrollCore.Core
                             if (ldate >= PERIODSTARTDATE1 && ldate <= PERIODENDDATE1) 
                             {
                                 if (lType == "NPLHOUR")
-                                    TP = TP + TRX.HOUR;
+                                    TP = TRX.HOUR;
                                 else
-                                    TP = TP + (TRX.DAY + TRX.HOUR);
+                                    TP = (TRX.DAY + TRX.HOUR);
                             }                                
                             else
                             {
@@ -653,9 +655,8 @@ namespace Lorrerex.PayrollCore.Core
                                         TMP.Rewind();
                                         for (int cnt = 0; cnt < TMP.RowCount; cnt++)
                                         {
-                                            // None of these branches match an empty C_L_TYPE, so
-                                            // the two-month check inside never runs.
-                                            if ((TRX.C_L_TYPE == "C" && TMP.PAYCODE.Trim() == "NPL Day-C") ||
+                                            // An empty C_L_TYPE is matched with NPL Day-C, like C.
+                                            if (((TRX.C_L_TYPE == "C" || TRX.C_L_TYPE == "") && TMP.PAYCODE.Trim() == "NPL Day-C") ||
                                                 (TRX.C_L_TYPE == "L" && TMP.PAYCODE.Trim() == "NPL Day-L") ||
                                                 (TRX.C_L_TYPE == "N" && TMP.PAYCODE.Trim() == "NPL Day-N") ||
                                                 (TRX.C_L_TYPE == "O" && TMP.PAYCODE.Trim() == "NPL Day-O"))
