@@ -630,12 +630,9 @@ namespace Lorrerex.PayrollCore.Core
                                 EMPLIEU_Obj.ID = EMPLIEU_Obj.ID;
                                 try
                                 {
-                                    EMPLIEU_Obj.LVDAY = Convert.ToSingle(NBALANCE + NBF);
-                                    // The amount is stored as positive here unless an AL encash
-                                    // code is set, in which case it is negated. This differs from
-                                    // the new-row path, which always stores it negative.
-                                    if (ALEncashCode != null && ALEncashCode.ToString() != "")
-                                        EMPLIEU_Obj.LVDAY = EMPLIEU_Obj.LVDAY * -1;
+                                    EMPLIEU_Obj.LVDAY = Convert.ToSingle(NBALANCE + NBF) * -1;
+                                    // The amount is stored negative here, with or without an AL
+                                    // encash code, the same as in the new-row path.
                                 }
                                 catch (Exception er)
                                 {
@@ -694,7 +691,7 @@ namespace Lorrerex.PayrollCore.Core
                         if (EmpLieuBalance != 0)
                         {
 
-                            DateTime lvdate = Convert.ToDateTime(CFINPERIOD.Substring(0, 4) + "-" + CLVMONTH.PadLeft(2, '0') + "-01");
+                            DateTime lvdate = Com.TERMINATION_DATE;
                             if (EMPLIEU_Obj.RowCount > 0)
                                 EMPLIEU_Obj.ClearDataSet();
                             if (!EMPLIEU_Obj.LoadByKey(EMPCODE, "LIEU", lvdate))
