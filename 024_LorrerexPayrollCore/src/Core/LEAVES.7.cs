@@ -238,6 +238,7 @@ namespace Lorrerex.PayrollCore.Core
             double amount = 0d;
             double exchangeRate = 0d;
             double hourlyRate = 0d;
+            bool useHourlyRate = false;
 
             // For this company and the five listed employment types, the rate comes from the
             // accumulated amount clamped between 4 and 8 times BASESALARY. With BASESALARY 10, the
@@ -246,6 +247,7 @@ namespace Lorrerex.PayrollCore.Core
             if (CustomizeCompany == "LORREVEX" &&
                 (EmploymentType == "HRRT" || EmploymentType == "HRCO" || EmploymentType == "HRNC" || EmploymentType == "HRFM" || EmploymentType == "HRGE"))
             {
+                useHourlyRate = true;
                 double maxRate = BASESALARY * 8d;
                 double minRate = BASESALARY * 4d;
                 double accumAmount = GetAccumAmountForHourlyRated(EMPCODE, PERIOD, default(DateTime));
@@ -310,7 +312,7 @@ namespace Lorrerex.PayrollCore.Core
                     insertValues.Add("OT_TYPE", "X");
                     insertValues.Add("FREQUENCY", NBALANCE);
                     insertValues.Add("DAY", NBALANCE);
-                    insertValues.Add("RATE", CustomizeCompany == "LORREVEX" ? hourlyRate : GetBaseRate("L"));
+                    insertValues.Add("RATE", useHourlyRate ? hourlyRate : GetBaseRate("L"));
                     insertValues.Add("AMT_EE", amount);
 
                     if (IS_MULTI_CURRENCY == "MULTI")
@@ -376,7 +378,7 @@ namespace Lorrerex.PayrollCore.Core
                     updateValues.Add("TRANSTYPE", "ALLOW");
                     updateValues.Add("NO", 0);
                     updateValues.Add("OT_TYPE", "X");
-                    updateValues.Add("RATE", CustomizeCompany == "LORREVEX" ? hourlyRate : GetBaseRate("L"));
+                    updateValues.Add("RATE", useHourlyRate ? hourlyRate : GetBaseRate("L"));
 
                     // With _RELOADBASIC set, days come from NBALANCE, and a non-zero script value
                     // replaces the computed amount.
@@ -393,8 +395,9 @@ namespace Lorrerex.PayrollCore.Core
                     {
                         // Without a reload, days are worked back from the script amount. A script
                         // value of 500 at a rate of 125 gives 4.00.
-                        updateValues.Add("DAY", lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / GetBaseRate("L"), 2));
-                        updateValues.Add("FREQUENCY", lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / GetBaseRate("L"), 2));
+                        double scriptBaseRate = GetBaseRate("L");
+                        updateValues.Add("DAY", scriptBaseRate != 0d ? lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : allowanceTrx.FREQUENCY);
+                        updateValues.Add("FREQUENCY", scriptBaseRate != 0d ? lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : allowanceTrx.FREQUENCY);
                         updateValues.Add("AMT_EE", SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE));
                     }
                     else
@@ -482,7 +485,7 @@ namespace Lorrerex.PayrollCore.Core
                     insertValues.Add("OT_TYPE", "C");
                     insertValues.Add("FREQUENCY", NBALANCE);
                     insertValues.Add("DAY", NBALANCE);
-                    insertValues.Add("RATE", CustomizeCompany == "LORREVEX" ? hourlyRate : GetBaseRate(""));
+                    insertValues.Add("RATE", useHourlyRate ? hourlyRate : GetBaseRate(""));
 
                     if (IS_MULTI_CURRENCY == "MULTI")
                     {
@@ -544,7 +547,7 @@ namespace Lorrerex.PayrollCore.Core
                     updateValues.Add("TRANSTYPE", "ALLOW");
                     updateValues.Add("NO", 0);
                     updateValues.Add("OT_TYPE", "C");
-                    updateValues.Add("RATE", CustomizeCompany == "LORREVEX" ? hourlyRate : GetBaseRate("C"));
+                    updateValues.Add("RATE", useHourlyRate ? hourlyRate : GetBaseRate("C"));
 
                     if (_RELOADBASIC)
                     {
@@ -557,8 +560,9 @@ namespace Lorrerex.PayrollCore.Core
                     }
                     else if (_SCRIPT_RUN && SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) != 0d)
                     {
-                        updateValues.Add("DAY", lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / GetBaseRate("C"), 2));
-                        updateValues.Add("FREQUENCY", lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / GetBaseRate("C"), 2));
+                        double scriptBaseRate = GetBaseRate("C");
+                        updateValues.Add("DAY", scriptBaseRate != 0d ? lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : allowanceTrx.FREQUENCY);
+                        updateValues.Add("FREQUENCY", scriptBaseRate != 0d ? lib.FltRound(SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : allowanceTrx.FREQUENCY);
                         updateValues.Add("AMT_EE", SM.GetValueFromFormulaCode(LEAVECODE.Trim(), EMPCODE, PERIOD, CYCLE));
                     }
                     else

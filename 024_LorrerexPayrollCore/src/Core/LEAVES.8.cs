@@ -90,10 +90,10 @@ namespace Lorrerex.PayrollCore.Core
                     else if ((_SCRIPT_RUN) && (SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE) != 0.0))
                     {
                         // Recovers days from the script amount by dividing by the base rate, e.g.
-                        // 300 / 150 = 2.00 days; a base rate of zero gives infinity or NaN in
-                        // double division rather than an exception.
-                        paramData.Add("DAY", this.lib.FltRound(SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE) / GetBaseRate("C"), 2));
-                        paramData.Add("FREQUENCY", this.lib.FltRound(SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE) / GetBaseRate("C"), 2));
+                        // 300 / 150 = 2.00 days; a base rate of zero keeps the stored frequency.
+                        double scriptBaseRate = GetBaseRate("C");
+                        paramData.Add("DAY", scriptBaseRate != 0d ? this.lib.FltRound(SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : TablePayTrxAllowance.FREQUENCY);
+                        paramData.Add("FREQUENCY", scriptBaseRate != 0d ? this.lib.FltRound(SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE) / scriptBaseRate, 2) : TablePayTrxAllowance.FREQUENCY);
                         paramData.Add("AMT_EE", SM.GetValueFromFormulaCode("&LIEU", EMPCODE, PERIOD, CYCLE));
                     }
                     else
