@@ -337,7 +337,7 @@ namespace Lorrerex.PayrollCore.Core
                         // "BONU" and the setup is flagged IS_PCB "T".
                         if (dal.FAMOUNT_EE > 0)
                         {
-                            if (dal.PAYCODE.Substring(0, 4) == "BONU" && dALOW.IS_PCB == "T")
+                            if (dal.PAYCODE.Length >= 4 && dal.PAYCODE.Substring(0, 4) == "BONU" && dALOW.IS_PCB == "T")
                             {
                                 nTotalBonus = nTotalBonus + dal.FAMOUNT_EE;
                             }
@@ -434,7 +434,7 @@ namespace Lorrerex.PayrollCore.Core
 
                         if (dal.AMT_EE > 0)
                         {
-                            if (dal.PAYCODE.Substring(0, 4) == "BONU" && dALOW.IS_PCB == "T")
+                            if (dal.PAYCODE.Length >= 4 && dal.PAYCODE.Substring(0, 4) == "BONU" && dALOW.IS_PCB == "T")
                             {
                                 nTotalBonus = nTotalBonus + dal.AMT_EE;
                             }
@@ -481,8 +481,7 @@ namespace Lorrerex.PayrollCore.Core
 
             if (dal.LoadByKey(EMPCODE))
             {
-                // These are stored in the private fields. The fallback below reads the public
-                // properties cService_Code and nTotal_ServAmt.
+                // These are stored in the private fields, which the fallback below reads.
                 _cService_Code = dal.SERVICE_CODE;
                 _nTotal_ServAmt = dal.TOTAL_SERVAMT;
             }
@@ -572,8 +571,8 @@ namespace Lorrerex.PayrollCore.Core
                 if (NSPEAMOUNT == 0)
                 {
                     //if nso specified employe alw then check staff category alw
-                    if (this.cService_Code == CALLOWCODE)
-                        NSPEAMOUNT = this.nTotal_ServAmt;
+                    if (this._cService_Code == CALLOWCODE)
+                        NSPEAMOUNT = this._nTotal_ServAmt;
                 }
 
                 dEMP_ALW = null;
