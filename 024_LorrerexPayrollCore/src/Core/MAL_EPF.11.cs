@@ -954,9 +954,9 @@ namespace Lorrerex.PayrollCore.Core
                         if (_EMP_BNK.AMOUNT != 0)
                         {
                             _BANKTRX.FIXED_AMT_INDICATOR = "1";
-                            // BANK_ID is not yet set on a new row at this point. The CASH test
-                            // therefore reads an empty or stale value.
-                            if (_LocCountBankAmt == _LocCountBankAmtRow && _BANKTRX.BANK_ID.Trim().ToUpper() == "CASH")
+                            // BANK_ID is not yet set on a new row at this point, so the CASH test
+                            // reads it from EMP_BNK.
+                            if (_LocCountBankAmt == _LocCountBankAmtRow && _EMP_BNK.BANK_ID.Trim().ToUpper() == "CASH")
                             {
                                 _BANKTRX.TRAN_AMT = _LocTotBankAmt - TotTransactionBankAmt;
                             }
@@ -1057,8 +1057,8 @@ namespace Lorrerex.PayrollCore.Core
                 }
 
 
-                // The synthetic CASH and CHEQ rows here hold 0. Any remainder is assigned by the
-                // blocks that follow.
+                // The synthetic CHEQ row here holds 0. The synthetic CASH row takes the remainder
+                // when there is no real bank account, and 0 otherwise.
                 if (_LocCountBankIDCash == 0)
                 {
                     if (_EMP_BNK.IS_DEFAULT == "N")
@@ -1100,7 +1100,7 @@ namespace Lorrerex.PayrollCore.Core
                     _BANKTRX.CURR_CODE = FCurr_Code;
                     _BANKTRX.BANK_ID = "CASH";
                     _BANKTRX.FIXED_AMT_INDICATOR = "1";
-                    _BANKTRX.TRAN_AMT = 0;
+                    _BANKTRX.TRAN_AMT = _LocCountBankID == 0 ? _LocTotBankAmt - TotTransactionBankAmt : 0;
                     _BANKTRX.MODIFIED_BY = _BANKTRX.MODIFIED_BY;
                     _BANKTRX.MODIFIED_DATE = DateTime.Now;
 
@@ -1321,8 +1321,8 @@ namespace Lorrerex.PayrollCore.Core
             }
 
 
-            // Re-applies the manual adjustment. Every row is zeroed, and then the whole net wage
-            // is placed on the adjusted bank and account.
+            // Re-applies the manual adjustment. When a rebuilt row matches the adjusted bank and
+            // account, every row is zeroed, and then the whole net wage is placed on that row.
             if (!string.IsNullOrEmpty(BankID))
             {
                 string CURR_CODE = "";
@@ -1357,6 +1357,10 @@ namespace Lorrerex.PayrollCore.Core
                     }
 
                 }
+
+                // With no rebuilt row on the adjusted account, the rows keep the amounts set above.
+                if (dd != true || dtrate.Rows.Count == 0)
+                    return;
 
 
 
