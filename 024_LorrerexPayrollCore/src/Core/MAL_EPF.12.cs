@@ -301,7 +301,7 @@ namespace Lorrerex.PayrollCore.Core
                 lxCPF.YEAR = PERIOD.Substring(0, 4);
             }
 
-            if (lPERIOD.Substring(4, 2) == "12" || PeriodEndDate >= Termination_Date && Termination_Date != Convert.ToDateTime("01/01/1900"))
+            if (PERIOD.Substring(4, 2) == "12" || PeriodEndDate >= Termination_Date && Termination_Date != Convert.ToDateTime("01/01/1900"))
             {
                 lxCPF.CPFMAX = GetCPFParameter("OWAW") - (nYTDOWWage + GetOWLIMIT(CPFOrd_Wage + nCurrentOWWage));
             }
