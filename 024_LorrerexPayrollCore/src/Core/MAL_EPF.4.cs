@@ -495,10 +495,10 @@ namespace Lorrerex.PayrollCore.Core
                 // prorated ordinary wage, so the gap to nTmp_nCPFOrdWage is what earlier runs
                 // already counted or missed.
                 nTmp_nCurrentOWWage = NCURRENT_ACTOWWAGE + NCURRENT_ACTAWWAGE + CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2);
-                // A positive gap is subtracted and a non-positive gap is added back, so CPF_Wage
-                // moves toward the expected total in either direction.
+                // The gap is added whether it is positive or not, so CPF_Wage moves toward the
+                // expected total in either direction.
                 if (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage > 0)
-                    CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) - (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
+                    CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) + (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
                 else
                     CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) + (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
             }
