@@ -208,12 +208,16 @@ namespace Lorrerex.PayrollCore.Core
             else if(int.Parse(PERIOD) >= int.Parse("201301"))
             {
                 bisfound = true;
-                // From 201301 on, only part "2" is looked up, and its rates are never copied to
-                // the outputs. Both stay 0, so the fallback levy amount computed by the caller is
-                // zero.
+                // From 201301 on, only part "2" is looked up, and its rates are copied to the
+                // outputs when found.
                 if(!objFWL_LEVY.LoadByKey(nYear.ToString(), Fund_Levy,"FWL", "2"))
                 {
                     LogObj.LogThis(Fund_Levy + " Levy code not found @ Year: " + nYear.ToString());
+                }
+                else
+                {
+                    MAX_PER_MTH = objFWL_LEVY.MAX_PER_MTH;
+                    DAILY_RATE = objFWL_LEVY.DAILY_RATE;
                 }
             }
 
@@ -559,7 +563,7 @@ namespace Lorrerex.PayrollCore.Core
             if (VOL_ROUND_METHOD == "RTH")
                 aEpfVolAmount = LibObj.RTH((aPercent / 100.0) * aWage);
             else if (VOL_ROUND_METHOD == "RTL")
-                aEpfVolAmount = Convert.ToInt32((aPercent / 100.0) * aWage);
+                aEpfVolAmount = Math.Floor((aPercent / 100.0) * aWage);
             else if (VOL_ROUND_METHOD == "RTC" && EPF_NO_ROUND == "T" && aWage >= 20000.0)
                 aEpfVolAmount = LibObj.RTH((aPercent / 100.0) * aWage);
             else if (bIsUsedRoundTotal)
