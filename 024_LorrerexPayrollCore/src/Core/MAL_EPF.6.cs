@@ -589,10 +589,10 @@ namespace Lorrerex.PayrollCore.Core
                 }
 
                 // CLASS3 and CLASS4 add a flat 5 to the employer amount. nCurrentEmpEr_EPF is
-                // subtracted here as well as in the balance step, and the result is floored at 0.
+                // subtracted only in the balance step, and the result is floored at 0.
                 if ((aEPF_CLASS == "CLASS3") || (aEPF_CLASS == "CLASS4"))
                 {
-                    EmployerEPF_Pay = EmployerEPF_Pay + 5 - (nCurrentEmpEr_EPF);
+                    EmployerEPF_Pay = EmployerEPF_Pay + 5;
 
                     if (EmployerEPF_Pay < 0)
                     {
@@ -642,20 +642,19 @@ namespace Lorrerex.PayrollCore.Core
             double nYearTD = 0;
             double nCPFWage = 0;
             // The month's wages are added only when the month has not been loaded yet. If it has,
-            // nCPFWage stays 0 and the lower band (EMP_ER2 and EMP_EE2) is used whenever
-            // SALARY_TO1 is not negative.
+            // nCPFWage is worked out from the EPF_Wage already held.
             if (IsGetMthCPF == false)
             {
                 GetMthCPF();
                 EPF_Wage += (nCurrentEPF_Wage * nMultiplier);
                 EPFVOL_Wage += (nCurrentEPFVOL_Wage * nMultiplier);
-
-                nYearTD = GetOtherCycleEpfBonusAmount(PERIOD, CYCLE, EMPCODE, PERIOD.Substring(0, 4));
-                // Bonus amounts are taken out before banding and the result is floored at 0. For
-                // example, 6000 − (1000 + 500) gives 4500.
-                nCPFWage = EPF_Wage - (nCPFBonusAmt + nYearTD);
-                nCPFWage = nCPFWage < 0 ? 0 : nCPFWage;
             }
+
+            nYearTD = GetOtherCycleEpfBonusAmount(PERIOD, CYCLE, EMPCODE, PERIOD.Substring(0, 4));
+            // Bonus amounts are taken out before banding and the result is floored at 0. For
+            // example, 6000 − (1000 + 500) gives 4500.
+            nCPFWage = EPF_Wage - (nCPFBonusAmt + nYearTD);
+            nCPFWage = nCPFWage < 0 ? 0 : nCPFWage;
 
             if (TableEPF_MY.RowCount > 0)
             {
