@@ -161,10 +161,15 @@ namespace Lorrerex.PayrollCore.Core
             nAdjuBasic = 0;
             string aPeriod = PERIOD.Substring(0, 4) + "01"; // ytd wages start from Jan this year
             _MY_YTDEMPL YTDEmplObj = new _MY_YTDEMPL(CONNECTIONS, TRANSACTIONS);
-            // Rows are loaded from PERIOD onward. The break on a later period only holds if the
-            // rows arrive in ascending period order.
-            if (YTDEmplObj.LoadByKey(EMPCODE, PERIOD)) {
+            // Rows are loaded nearest January first, so this year's come in ascending period
+            // order; rows before January are skipped and the walk stops at a later period.
+            if (YTDEmplObj.LoadNearest(EMPCODE, aPeriod)) {
                 for (int i = 0; i < YTDEmplObj.RowCount; i++) { 
+                if (int.Parse(YTDEmplObj.PERIOD) < int.Parse(aPeriod))
+                {
+                    YTDEmplObj.MoveNext();
+                    continue;
+                }
                 // Rows for the current period are left out of the year-to-date totals. Other
                 // cycles' actual AW paid for this period is gathered in nCurrentPaidAW, so the
                 // same period is not counted twice.
@@ -485,7 +490,7 @@ namespace Lorrerex.PayrollCore.Core
                 if (FACTOR2_3 != 0)
                     EmployeeCPF_Pay = EmployeeCPF_Pay + (CPF_Wage - WAGES1_3) * (FACTOR1_3 / FACTOR2_3);
 
-                EmployeeCPF_Pay = Math.Floor(EmployeeCPF_Pay);
+                EmployeeCPF_Pay = Math.Floor(EmployeeCPF_Pay) * -1;
                 EmployerCPF_Pay = (CPF_Wage * (EmpEr_CPF_Percentage / 100));
                 if (WAGES2_3 != 0 && FACTOR2A_3 > 0) EmployerCPF_Pay = EmployerCPF_Pay + (CPF_Wage - WAGES2_3) * (FACTOR1A_3 / FACTOR2A_3);
 
@@ -719,9 +724,9 @@ namespace Lorrerex.PayrollCore.Core
                     {
                         EmployeeCPF_Pay = GetCPFWage("E") * EmpEe_CPF_Percentage * -1;
                         if (EmployeeCPF_Pay < 0)
-                            EmployeeCPF_Pay = Math.Floor(Math.Abs(EmployeeCPF_Pay) * -1) - nCurrentEmpEeCPF;
+                            EmployeeCPF_Pay = Math.Floor(Math.Abs(EmployeeCPF_Pay) * nDivider) * -1 - nCurrentEmpEeCPF;
                         else
-                            EmployeeCPF_Pay = Math.Floor(EmployeeCPF_Pay) - nCurrentEmpEeCPF;
+                            EmployeeCPF_Pay = Math.Floor(EmployeeCPF_Pay * nDivider) - nCurrentEmpEeCPF;
                     }
                     else
                         EmployeeCPF_Pay = -nCurrentEmpEeCPF;
