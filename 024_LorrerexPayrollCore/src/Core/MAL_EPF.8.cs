@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Lorrerex.PayrollCore.DataAccess;
 using Lorrerex;
 
@@ -148,7 +149,7 @@ namespace Lorrerex.PayrollCore.Core
                 for (int X = 0; X < TableCPFNEW.RowCount; X++)
                 {
                     // A row with AGE_TO of 0 matches any age.
-                    if (((dAgeOfEmployee >= TableCPFNEW.AGE_FROM) && (dAgeOfEmployee <= TableCPF.AGE_TO)) || (TableCPF.AGE_TO == 0))
+                    if (((dAgeOfEmployee >= TableCPFNEW.AGE_FROM) && (dAgeOfEmployee <= TableCPFNEW.AGE_TO)) || (TableCPFNEW.AGE_TO == 0))
                     {
                         result = true;
                         break;
@@ -635,13 +636,13 @@ namespace Lorrerex.PayrollCore.Core
                     // The date is then moved to the 28th of its month. Any payroll month starting
                     // before that date pays no contribution.
                     DateTime nTmpExemptDate = Hired_Date.AddDays(60);
-                    if ((Termination_Date > DateTime.Parse("01/01/1900")) && (Termination_Date < nTmpExemptDate))
+                    if ((Termination_Date > DateTime.Parse("01/01/1900", CultureInfo.InvariantCulture)) && (Termination_Date < nTmpExemptDate))
                         nTmpExemptDate = Termination_Date;
-                    // These date strings are month/day/year, so parsing depends on a culture that
-                    // reads that order.
-                    nTmpExemptDate = DateTime.Parse((nTmpExemptDate.Month).ToString() + "/28/" + (nTmpExemptDate.Year).ToString());
+                    // These date strings are month/day/year, so they are parsed with the invariant
+                    // culture, which reads that order.
+                    nTmpExemptDate = DateTime.Parse((nTmpExemptDate.Month).ToString() + "/28/" + (nTmpExemptDate.Year).ToString(), CultureInfo.InvariantCulture);
 
-                    if (DateTime.Parse((nMonth).ToString() + "/01/" + (nYear).ToString()) < nTmpExemptDate)
+                    if (DateTime.Parse((nMonth).ToString() + "/01/" + (nYear).ToString(), CultureInfo.InvariantCulture) < nTmpExemptDate)
                     {
                         EmpEr_CPF_Percentage = 0;
                         EmpEe_CPF_Percentage = 0;
