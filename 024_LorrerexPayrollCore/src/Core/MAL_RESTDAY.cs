@@ -936,10 +936,10 @@ namespace Lorrerex.PayrollCore.Core
                 oRate = rate;
             else
             {
-                // The rate is compared with SDF_MAX but replaced with SDF_MIN. Example: with min
-                // 50 and max 80, a rate of 60 becomes 50 and a rate of 90 stays 90. An SDF_MIN of
+                // A rate below SDF_MIN is raised to SDF_MIN. Example: with min 50, a rate of 40
+                // becomes 50 and a rate of 60 stays 60. An SDF_MIN of
                 // 0 turns this off.
-                if (rate < this.SDF_MAX)
+                if (rate < this.SDF_MIN)
                     oRate = SDF_MIN;
                 else
                     oRate = rate;
