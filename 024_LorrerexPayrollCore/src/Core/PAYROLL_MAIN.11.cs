@@ -1004,6 +1004,7 @@ namespace Lorrerex.PayrollCore.Core
                             if (TableTrxAW.CYCLE == "M")
                             {
                                 Allowance ALLW_BO = new Allowance();
+                                ALLW_BO.Code = TableTrxAW.PAYCODE.Trim();
                                 ALLW_BO.Period.Year = PERIOD.Substring(0, 4);
                                 if (ALLW_DAL.LoadIsNplByCodeAndYear(ref ALLW_BO, DbConn))
                                 {
