@@ -712,6 +712,7 @@ namespace Lorrerex.PayrollCore.Core
                                 else if (dtP_DTRXOT.FREQUENCY - OT_TOTAL >= 0)
                                 {
                                     Lib.Library otLib = new Lib.Library();
+                                    if (TArrays[i, 1] != 0) i = i + 1;
                                     TArrays[i, 1] = OT_TOTAL;
                                     // An OT_TYPE that does not parse as a number is stored as 0,
                                     // which ComputeOTAllowance treats as the end of the slots.
@@ -739,11 +740,11 @@ namespace Lorrerex.PayrollCore.Core
                                 else
                                 {
                                     Lib.Library otLib = new Lib.Library();
-                                    // The slot index moves on before this row is recorded, so a
-                                    // fully consumed row is written to the next slot. Sixteen
-                                    // slots allow at most 15 such rows before the index leaves the
-                                    // array.
-                                    i = i + 1;
+                                    // The slot index moves past a slot already used before this
+                                    // row is recorded, so the slots fill from the first one.
+                                    // Sixteen slots allow at most 16 trimmed rows before the index
+                                    // leaves the array.
+                                    if (TArrays[i, 1] != 0) i = i + 1;
                                     TArrays[i, 1] = dtP_DTRXOT.FREQUENCY;
                                     if (otLib.isNumeric(dtP_DTRXOT.OT_TYPE, System.Globalization.NumberStyles.Float))
                                     {
@@ -805,6 +806,7 @@ namespace Lorrerex.PayrollCore.Core
                                 }
                                 else if (dtP_DTRXOT.FREQUENCY - OT_TOTAL >= 0)
                                 {
+                                    if (TArrays[i, 1] != 0) i = i + 1;
                                     TArrays[i, 1] = OT_TOTAL;
                                     if (lib.isNumeric(dtP_DTRXOT.OT_TYPE, System.Globalization.NumberStyles.Float))
                                     {
@@ -827,7 +829,7 @@ namespace Lorrerex.PayrollCore.Core
                                 }
                                 else
                                 {
-                                    i = i + 1;
+                                    if (TArrays[i, 1] != 0) i = i + 1;
                                     TArrays[i, 1] = dtP_DTRXOT.FREQUENCY;
                                     if (lib.isNumeric(dtP_DTRXOT.OT_TYPE, System.Globalization.NumberStyles.Float))
                                     {

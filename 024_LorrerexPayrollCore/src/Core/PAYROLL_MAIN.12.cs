@@ -284,6 +284,8 @@ namespace Lorrerex.PayrollCore.Core
                                 if ((pOT.FREQUENCY - nTOT_HRS) >= 0)
                                 {
                                     Library lib = new Library();
+                                    if (TArrays[_II, 1] != 0)
+                                        _II += 1;
                                     TArrays[_II, 1] = nTOT_HRS;
                                     if (lib.isNumeric(pOT.OT_TYPE, NumberStyles.Float))
                                     {
@@ -308,7 +310,8 @@ namespace Lorrerex.PayrollCore.Core
                                 else
                                 {
                                     Library lib = new Library();
-                                    _II += 1;
+                                    if (TArrays[_II, 1] != 0)
+                                        _II += 1;
                                     TArrays[_II, 1] = pOT.FREQUENCY;
                                     if (lib.isNumeric(pOT.OT_TYPE, NumberStyles.Float))
                                     {
@@ -372,6 +375,8 @@ namespace Lorrerex.PayrollCore.Core
 
                                 if ((pOT.FREQUENCY - nTOT_HRS) >= 0)
                                 {
+                                    if (TArrays[_II, 1] != 0)
+                                        _II += 1;
                                     TArrays[_II, 1] = nTOT_HRS;
                                     if (lib.isNumeric(pOT.OT_TYPE, NumberStyles.Float))
                                     {
@@ -394,7 +399,8 @@ namespace Lorrerex.PayrollCore.Core
                                 }
                                 else
                                 {
-                                    _II++;
+                                    if (TArrays[_II, 1] != 0)
+                                        _II++;
                                     TArrays[_II, 1] = pOT.FREQUENCY;
                                     if (lib.isNumeric(pOT.OT_TYPE, NumberStyles.Float))
                                     {
@@ -723,7 +729,7 @@ namespace Lorrerex.PayrollCore.Core
             if (cParam == "OWLIMITGOV")
             {
                 // The branches are tested in order: up to 200312, then 2004, then 2005, then 2006
-                // onward. For example, PERIOD 200507 gives OWLIMITGOV 5500.
+                // to 201512, then 201601 onward. For example, PERIOD 200507 gives OWLIMITGOV 5500.
                 if (Convert.ToInt32(PERIOD) <= Convert.ToInt32("200312"))
                 {
                     nReturn = 7000;
@@ -736,7 +742,7 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     nReturn = 5500;
                 }
-                else if (Convert.ToInt32(PERIOD.Substring(0, 4)) >= Convert.ToInt32("2006"))
+                else if (Convert.ToInt32(PERIOD.Substring(0, 4)) >= Convert.ToInt32("2006") && Convert.ToInt32(PERIOD) < Convert.ToInt32("201601"))
                 {
                     nReturn = 5000;
                 }
@@ -747,7 +753,7 @@ namespace Lorrerex.PayrollCore.Core
             }
             else if (cParam == "OWLIMIT")
             {
-                // For example, PERIOD 200412 gives 5500 and any PERIOD from 2006 onward gives
+                // For example, PERIOD 200412 gives 5500 and any PERIOD from 2006 to 201512 gives
                 // 4500.
                 if (Convert.ToInt32(PERIOD) <= Convert.ToInt32("200312"))
                 {
@@ -761,7 +767,7 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     nReturn = 5000;
                 }
-                else if (Convert.ToInt32(PERIOD.Substring(0, 4)) >= Convert.ToInt32("2006"))
+                else if (Convert.ToInt32(PERIOD.Substring(0, 4)) >= Convert.ToInt32("2006") && Convert.ToInt32(PERIOD) < Convert.ToInt32("201601"))
                 {
                     nReturn = 4500;
                 }
