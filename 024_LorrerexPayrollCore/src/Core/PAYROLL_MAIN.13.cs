@@ -32,7 +32,7 @@ namespace Lorrerex.PayrollCore.Core
 					rates = 6000;
 				else if (CPFPERIOD.Substring(0, 4) == "2005")
 					rates = 5500;
-				else if (Convert.ToInt32(PERIOD) >= Convert.ToInt32("201601"))
+				else if (Convert.ToInt32(CPFPERIOD) >= Convert.ToInt32("201601"))
 					rates = 6000;
 				else if (Int32.Parse(CPFPERIOD.Substring(0, 4)) >= Int32.Parse("2006"))
 					rates = 5000;
@@ -48,7 +48,7 @@ namespace Lorrerex.PayrollCore.Core
 					rates = 5500;
 				else if (CPFPERIOD.Substring(0, 4) == "2005")
 					rates = 5000;
-				else if (Convert.ToInt32(PERIOD) >= Convert.ToInt32("201601"))
+				else if (Convert.ToInt32(CPFPERIOD) >= Convert.ToInt32("201601"))
 					rates = 6000;
 				else if (Int32.Parse(CPFPERIOD.Substring(0, 4)) >= Int32.Parse("2006"))
 					rates = 4500;
