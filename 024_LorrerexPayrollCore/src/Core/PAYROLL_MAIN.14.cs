@@ -468,11 +468,13 @@ namespace Lorrerex.PayrollCore.Core
                 string REASON_TERMINATE_CODE = dataRow["REASON_TERMINATE_CODE"].ToString().Trim();
                 // A termination counts as dismissal when the code starts with "D-" or is exactly
                 // "R-AUTOTERM". The length check guards Substring(0, 2). Codes of two characters
-                // or fewer leave IsDisMissal unchanged rather than setting it to false. For
-                // example, "D-MISCOND" gives true, "R-RESIGN" gives false, and "D" leaves the
-                // earlier value in place.
+                // or fewer, including a blank code, set IsDisMissal to false. For
+                // example, "D-MISCOND" gives true, "R-RESIGN" gives false, and "D" gives
+                // false.
                 if (REASON_TERMINATE_CODE != string.Empty && REASON_TERMINATE_CODE.Length > 2)
                     IsDisMissal = (REASON_TERMINATE_CODE.Substring(0, 2) == "D-" || REASON_TERMINATE_CODE.ToString() == "R-AUTOTERM");
+                else
+                    IsDisMissal = false;
 
                 // The CATEGORY column, not CATEGORY_CODE, supplies the actual levy category.
                 this._ACTUAL_FUND_LEVY = dataRow["CATEGORY"].ToString().Trim();
@@ -484,6 +486,7 @@ namespace Lorrerex.PayrollCore.Core
             }
             else
             {
+                _EMPCODE = "";
                 _FUND_LEVY = "";
                 _CLASSIFICATION_CODE = "";
                 _DAY_WORK_PERWEEK = 0;
