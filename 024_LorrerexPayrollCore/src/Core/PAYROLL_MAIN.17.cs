@@ -304,7 +304,7 @@ namespace Lorrerex.PayrollCore.Core
                 // END_DATE replaces the month end when one is found.
                 if (_FESTIVAL_NFREQUENCY + NMONTH > 12)
                 {
-                    int month = (_FESTIVAL_NFREQUENCY + NMONTH) % 12;
+                    int month = ((_FESTIVAL_NFREQUENCY + NMONTH - 1) % 12) + 1;
                     payDate_Start = lib.ResetDateTime(month.ToString(), "01", (NYEAR + 1).ToString());
                     payDate_end = lib.ResetDateTime(month.ToString(), lib.DaysInMonth(month, NYEAR+1).ToString(), (NYEAR + 1).ToString());
                 }
@@ -340,11 +340,11 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     DateTime payDate_Start, payDate_end;
                     // Recovery starts the month after the pay period. Months past December wrap
-                    // into the next year: period month 11 with frequency 2 gives 13 % 12 = 1, so
-                    // January of NYEAR + 1.
+                    // into the next year: period month 11 with frequency 2 gives month 13, which
+                    // wraps to 1, so January of NYEAR + 1.
                     if (_FESTIVAL_NFREQUENCY + NMONTH > 12)
                     {
-                        int month = (_FESTIVAL_NFREQUENCY + NMONTH) % 12;
+                        int month = ((_FESTIVAL_NFREQUENCY + NMONTH - 1) % 12) + 1;
                         payDate_Start = lib.ResetDateTime(month.ToString(), "01", (NYEAR + 1).ToString());
                         payDate_end = lib.ResetDateTime(month.ToString(), lib.DaysInMonth(month, NYEAR + 1).ToString(), (NYEAR + 1).ToString());
                     }
