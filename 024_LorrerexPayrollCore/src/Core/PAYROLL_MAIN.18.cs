@@ -250,6 +250,7 @@ namespace Lorrerex.PayrollCore.Core
                             if (ADV_AMT == 0)
                             {
                                 banktrx.TRAN_AMT = 0;
+                                banktrx.BANK_AMT = 0;
                                 oTempAllowance = 0;
                             }
 
@@ -698,8 +699,18 @@ namespace Lorrerex.PayrollCore.Core
                 AllowTrxGlobal_Obj.Save(4);
                 bResult = true;
             }
-            catch
-            { bResult = false; }
+            catch (Exception Ex)
+            {
+                bResult = false;
+                ERRORCOUNT += 1;
+                if (sErrMsg == null)
+                { sErrMsg = new List<string>(); }
+                ErrMsg.Add(Ex.Message.ToString());
+
+                MESSAGELOG _tblLog = new MESSAGELOG(CONNECTIONS, TRANSACTIONS);
+                _tblLog.LogThis(Ex.Message + " EMP_NO: " + EMPCODE, 0, "PAYROLLMAIN.CS", PERIOD, CYCLE, "SYSTEM-P_HTRX", "PROCESS");
+                _tblLog = null;
+            }
             return bResult;
         }
 
