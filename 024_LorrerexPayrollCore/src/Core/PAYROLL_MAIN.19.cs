@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Lorrerex.PayrollCore.DataAccess;
 
 namespace Lorrerex.PayrollCore.Core
@@ -125,6 +126,8 @@ namespace Lorrerex.PayrollCore.Core
                 lvTrx.LoadByKeyLessEqual(_EMPCODE, _CLEAVE_CODE, endDate);
             }
 
+            var stampedIds = new HashSet<string>();
+
             for (int i = 0; i < lvTrx.RowCount; i++)
             {
                 if (!string.IsNullOrEmpty(lvTrx.APPROVED) && lvTrx.APPROVED == "Y" &&
@@ -162,6 +165,7 @@ namespace Lorrerex.PayrollCore.Core
                         ? PERIOD : string.Empty;
                     lvTrx.PAY_CYCLE = (!string.IsNullOrEmpty(lvTrx.C_L_TYPE) && lvTrx.C_L_TYPE != "X") 
                         ? CYCLE : string.Empty;
+                    stampedIds.Add(Convert.ToString(lvTrx.AUTOID));
                     lvTrx.Save(1);
                 }
                 lvTrx.MoveNext();
@@ -183,7 +187,8 @@ namespace Lorrerex.PayrollCore.Core
                             // pay cycle and period are taken here, so no row is counted twice in
                             // one call.
                             if (!string.IsNullOrEmpty(lvTrx.APPROVED) && lvTrx.APPROVED == "Y" &&
-                                !string.IsNullOrEmpty(lvTrx.PAY_CYCLE) && !string.IsNullOrEmpty(lvTrx.PAY_PERIOD))
+                                !string.IsNullOrEmpty(lvTrx.PAY_CYCLE) && !string.IsNullOrEmpty(lvTrx.PAY_PERIOD) &&
+                                !stampedIds.Contains(Convert.ToString(lvTrx.AUTOID)))
                             {
                                 if (lvTrx.C_L_TYPE == "N")
                                 {
@@ -228,7 +233,8 @@ namespace Lorrerex.PayrollCore.Core
                         for (int i = 0; i < lvTrx.RowCount; i++)
                         {
                             if (!string.IsNullOrEmpty(lvTrx.APPROVED) && lvTrx.APPROVED == "Y" &&
-                                !string.IsNullOrEmpty(lvTrx.PAY_CYCLE) && !string.IsNullOrEmpty(lvTrx.PAY_PERIOD))
+                                !string.IsNullOrEmpty(lvTrx.PAY_CYCLE) && !string.IsNullOrEmpty(lvTrx.PAY_PERIOD) &&
+                                !stampedIds.Contains(Convert.ToString(lvTrx.AUTOID)))
                             {
                                 if (lvTrx.C_L_TYPE == "N")
                                 {
