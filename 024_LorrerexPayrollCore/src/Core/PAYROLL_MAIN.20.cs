@@ -277,13 +277,13 @@ namespace Lorrerex.PayrollCore.Core
                     if (AllLeaves.AllowanceLeaveMapped.Count > 0)
                     {
                         String strAllowMappedTemp = string.Empty;
-                        // A key that is absent reads as empty, so Add runs for a new key. It also
-                        // runs when the stored value differs from ALLOW_CODE. When the stored
-                        // value already equals ALLOW_CODE, nothing is added.
+                        // A key that is absent reads as empty, so the entry is set for a new key. It also
+                        // is set when the stored value differs from ALLOW_CODE. When the stored
+                        // value already equals ALLOW_CODE, nothing is changed.
                         if (AllLeaves.AllowanceLeaveMapped.ContainsKey(CT.CODE.ToUpper().Trim()))
                             strAllowMappedTemp = AllLeaves.AllowanceLeaveMapped[CT.CODE.ToUpper().Trim()].ToString();
                         if (strAllowMappedTemp.ToUpper().Trim() != CT.ALLOW_CODE.ToUpper().Trim())
-                            AllLeaves.AllowanceLeaveMapped.Add(CT.CODE.ToUpper().Trim(), CT.ALLOW_CODE.ToUpper().Trim());
+                            AllLeaves.AllowanceLeaveMapped[CT.CODE.ToUpper().Trim()] = CT.ALLOW_CODE.ToUpper().Trim();
                     }
                     else
                     {
