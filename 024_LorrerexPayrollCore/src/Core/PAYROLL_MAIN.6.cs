@@ -520,9 +520,10 @@ namespace Lorrerex.PayrollCore.Core
                                 String ErrMessage = excp.Message.ToString();
                                 ERRORCOUNT = ERRORCOUNT + 1;
                                 ErrMsg.Add(ErrMessage);
-                                // Unlike line 440, this Rollback runs even when
+                                // As at line 440, this Rollback is skipped when
                                 // IsSkipTransactionInProcess is set.
-                                Rollback();
+                                if (!IsSkipTransactionInProcess)
+                                    Rollback();
 
                                 // The log is written with the same CONNECTIONS/TRANSACTIONS that
                                 // Rollback has just acted on.
