@@ -92,15 +92,16 @@ namespace Lorrerex.PayrollCore.Core
                 // The timer is reset here so the next log entry covers only the salary lookup.
                 logSub = DateTime.Now;
                 // VALUE "11" and "12" refresh NEW_MVC and OLD_MVC on this object from career
-                // salary. The copies already handed to Bonus_Special above keep the values read
-                // before this point.
+                // salary. The refreshed value is passed on to Bonus_Special as well.
                 if (Bonus_Special.VALUE == "11")
                 {
                     NEW_MVC = Basic.GetBasicSalaryFromCareer("NEW_MVC");
+                    Bonus_Special.NEW_MVC = NEW_MVC;
                 }
                 if (Bonus_Special.VALUE == "12")
                 {
                     OLD_MVC = Basic.GetBasicSalaryFromCareer("OLD_MVC");
+                    Bonus_Special.OLD_MVC = OLD_MVC;
                 }
                 // Only VALUE "3" loads last year's salary. For any other value LASTYEARSALARY
                 // keeps whatever the calculator already held.
@@ -220,15 +221,16 @@ namespace Lorrerex.PayrollCore.Core
 
                 logSub = DateTime.Now;
                 // VALUE "11" and "12" refresh NEW_MVC and OLD_MVC on this object from career
-                // salary. The copies already handed to Bonus_Special above keep the values read
-                // before this point.
+                // salary. The refreshed value is passed on to Bonus_Special as well.
                 if (Bonus_Special.VALUE == "11")
                 {
                     NEW_MVC = Basic.GetBasicSalaryFromCareer("NEW_MVC");
+                    Bonus_Special.NEW_MVC = NEW_MVC;
                 }
                 if (Bonus_Special.VALUE == "12")
                 {
                     OLD_MVC = Basic.GetBasicSalaryFromCareer("OLD_MVC");
+                    Bonus_Special.OLD_MVC = OLD_MVC;
                 }
                 // Only VALUE "3" loads last year's salary. For any other value LASTYEARSALARY
                 // keeps whatever the calculator already held.
