@@ -685,10 +685,10 @@ namespace Lorrerex.PayrollCore.Core
                             _setup.ClearDataSet();
                         // The paycode list is comma-separated, and each entry is trimmed, so "OT1,
                         // OT2" gives ["OT1", "OT2"]. If the lookup fails or the stored value is
-                        // null, the != "" test is true and Split throws.
+                        // null or empty, no paycode list is used.
                         if (_setup.LoadByKey("ePayroll", "ot_capping_paycode_list"))
                             paycodeListForOtMaxResult = _setup.VALUE;
-                        if(paycodeListForOtMaxResult !="")
+                        if(!string.IsNullOrEmpty(paycodeListForOtMaxResult))
                         {
                             List<string> salOtMaxResult = paycodeListForOtMaxResult.Split(',').Select(x => x.Trim()).ToList();
                             GRP.OT_MAX_RESULT = OT.ComputeCustomOTMaxEmployee(_OT_HRS_CEILING,salOtMaxResult);
@@ -1166,9 +1166,8 @@ namespace Lorrerex.PayrollCore.Core
             GRP.SalaryComponent_L = SalaryComponentOverTime_L;
 
             GRP.OT_CPFWAGE = OT.CPFWAGE;
-            // OT_CPFORDWAGE is set from OT.FCPFOWWAGE, the foreign-currency ordinary wage, not
-            // OT.CPFORDWAGE.
-            GRP.OT_CPFORDWAGE = OT.FCPFOWWAGE;
+            // OT_CPFORDWAGE is set from OT.CPFORDWAGE, the local ordinary wage.
+            GRP.OT_CPFORDWAGE = OT.CPFORDWAGE;
             GRP.OT_CPFAWWAGE = OT.CPFAWWAGE;
             GRP.OT_FCPFWAGE = OT.FCPFWAGE;
             GRP.OT_FCPFOWWAGE = OT.FCPFOWWAGE;
