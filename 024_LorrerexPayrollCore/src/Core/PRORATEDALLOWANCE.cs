@@ -661,7 +661,7 @@ namespace Lorrerex.PayrollCore.Core
                 iNO = TablePayTrxAllowance.NO;
                 if (CODE == string.Empty)
                 {
-
+                    TablePayTrxAllowance.MoveNext();
                 }
                 else
                 {
@@ -674,12 +674,18 @@ namespace Lorrerex.PayrollCore.Core
                             // when claim transfer is enabled.
                             var stringC = listFixedAllowance.FirstOrDefault(stringToCheck => stringToCheck.Contains(CODE));
                             if (stringC == null)
+                            {
+                                TablePayTrxAllowance.MoveNext();
                                 continue;
+                            }
                         }
                         else
                         {
                             if (TransferClaimProrateAllowance == false)
+                            {
+                                TablePayTrxAllowance.MoveNext();
                                 continue;
+                            }
                         }
 
                     }
@@ -695,7 +701,7 @@ namespace Lorrerex.PayrollCore.Core
                             }
                             // Nippon back pay rows, marked with NO -722, are recomputed from the
                             // referenced transaction rate instead of being prorated.
-                            if (iNO == -722 && CUSTOMIZE_COMPANY == "NIPPON" && BPP.EmpCode == EMPCODE)
+                            if (iNO == -722 && CUSTOMIZE_COMPANY == "NIPPON" && BPP != null && BPP.EmpCode == EMPCODE)
                                 BackPayCalcuate(CODE, BPP.TransType, BPP.PayCode, BPP.CL_Type, BPP.IsDeduct, iNO);
                             else
                             {
@@ -708,9 +714,8 @@ namespace Lorrerex.PayrollCore.Core
                             }
                         }
                     }
-                    // MoveNext sits inside the else, so an empty PAYCODE leaves the cursor where
-                    // it is and the same row is read on the next pass. A continue from the MED
-                    // filter also skips this line.
+                    // Rows with an empty PAYCODE, and rows skipped by the MED filter, advance the
+                    // cursor where they are handled.
                     TablePayTrxAllowance.MoveNext();
                 }
             }
@@ -728,6 +733,8 @@ namespace Lorrerex.PayrollCore.Core
         public void BackPayCalcuate(string sCODE, string TransType, string BackPayPayCode, string CLType, string IsAllowDeduct, int bppFixNo)
         {
             double BackPayTaxRate = 0;
+            if (lib == null)
+                lib = new Lib.Library();
             string sBACKPY_CYCLE = Com.GetLastPeriod(PERIOD);
             // Current-cycle overtime, NPL-hour and day-rate codes take the rate from this period
             // rather than the previous one. The -C absence and NPL codes are switched to their -O
@@ -2439,6 +2446,11 @@ namespace Lorrerex.PayrollCore.Core
                     if (CUSTOMIZE_COMPANY == "UEMS")
                     {
                         _P_HTRX TableTrxH = new _P_HTRX(CONNECTIONS, TRANSACTIONS);
+                        if (VAL.Count == 0)
+                        {
+                            VAL.Add("NPLDAY");
+                            VAL.Add("ABSENTDAY");
+                        }
                         TableEmpYTD.LoadByKey(EMPCODE, sPeriod, VAL);
                         for (int i1 = 0; i1 < TableEmpYTD.RowCount; i1++)
                         {
@@ -2759,6 +2771,8 @@ namespace Lorrerex.PayrollCore.Core
             {
                 IS_CONTINUITY_ALLOWANCE = ContinuityAllowanceProcess(CODE, EFFDATE);
             }
+            else
+                IS_CONTINUITY_ALLOWANCE = false;
 
             List<string> VAL = new List<string>();
             VAL.Add("NPLDAY");
@@ -2809,6 +2823,7 @@ namespace Lorrerex.PayrollCore.Core
             // the company pays it mid-month for resigned staff.
             if ((CYCLE == "M" && !ISPAYFIRSTHALF) && (!HASMIDPAYFORENDALLWCYCLE || !IsResigned()))
             {
+                PRORATE_ALLW_FMLR = originalPRORATE_ALLW_FMLR;
                 return 0;
             }
 
@@ -4502,7 +4517,7 @@ namespace Lorrerex.PayrollCore.Core
 
             NDAYF = WORKDAYFHALF;
             NDAYS = WORKDAYSHALF;
-            NDAYTAKEN += LeaveTaken(CODE, "");
+            NDAYTAKEN += LeaveTaken(CODE, PERIOD);
             string originalPRORATE_ALLW_FMLR = PRORATE_ALLW_FMLR;
             Com.PRORATE_ALLW_FMLR = PRORATE_ALLW_FMLR;
 
@@ -4632,7 +4647,7 @@ namespace Lorrerex.PayrollCore.Core
                     }
 
                     else if (CYCLE == "E")
-                        ORIGINAL_AMT = ((NDAY - NFORMULADAY) / NDAY) * ORIGINAL_AMT - ORIGINAL_AMT;
+                        ORIGINAL_AMT = ((NDAY - NFORMULADAY) / NDAY) * ORIGINAL_AMT;
                 }
                 
             }
@@ -4821,6 +4836,7 @@ namespace Lorrerex.PayrollCore.Core
                 PERIODENDDATE = DateTime.Parse(CRPERIOD_END1["PERIODEND"].ToString());
                 string sDeductCode = DeductionCode;
                 firstValue = DoProrateAllowance(CODE, IsPcb, CrossFormula, ref DeductionCode, ref ExistingValue, PERIOD);
+                bSecondLoop = false;
                 value = lib.FltRound(lib.FltRound(Math.Abs(FullAmount - ExistingValue), 8), 2);
                 ExistingValue = 0;
                 if (FullAmount != value)
@@ -5048,7 +5064,7 @@ namespace Lorrerex.PayrollCore.Core
             //Monthly Process
             if (!ISSEMIMONTHLYSTAFF)
             {
-                finalAmt = (originalAmt / NDAY) * (Com.GetWorkingDay(HIRED_DATE, effPayEnd) - NDAYTAKEN);
+                finalAmt = (originalAmt / NDAY) * (Com.GetWorkingDay(HIRED_DATE > effPayStart ? HIRED_DATE : effPayStart, effPayEnd) - NDAYTAKEN);
             }
             //Semi-Monthly Process
             if (ISSEMIMONTHLYSTAFF)
