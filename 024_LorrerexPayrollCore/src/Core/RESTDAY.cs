@@ -1585,11 +1585,12 @@ namespace Lorrerex.PayrollCore.Core
                                     #region EPF calculation
                                     if (ISCPF)
                                     {
-                                        // The fund adjustments apply only when the MSO flag is "Y"
-                                        // and the fund class is not "A". NTOTAL_RD is adjusted
-                                        // whenever ISCPF is set. MSOWAGE is not adjusted in this
-                                        // pass.
+                                        // The fund adjustments apply whatever the MSO flag is.
+                                        // MSOWAGE is adjusted only when the MSO flag is "Y" and
+                                        // the fund class is not "A". NTOTAL_RD is adjusted
+                                        // whenever ISCPF is set.
                                         if (dr[0]["RESTDAY_MSO"].ToString().Trim() == "Y" && FUND_CLASS != "A")
+                                            MSOWAGE = MSOWAGE - OldRate + P_DTRXRD1.AMT_EE;
                                             if (dr[0]["RESTDAY_FUND"].ToString().Trim() == "O")
                                             {
                                                 CPFWAGE = CPFWAGE - OldRate + P_DTRXRD1.AMT_EE;
@@ -1733,8 +1734,9 @@ namespace Lorrerex.PayrollCore.Core
                                     if (ISCPF)
                                     {
                                         // The same MSO and fund-class condition as the basic
-                                        // branch decides whether the fund totals change.
+                                        // branch decides whether MSOWAGE changes.
                                         if (dr[0]["RESTDAY_MSO"].ToString().Trim() == "Y" && FUND_CLASS != "A")
+                                            MSOWAGE = MSOWAGE - OldRate + P_DTRXRD1.AMT_EE;
                                             if (dr[0]["RESTDAY_FUND"].ToString().Trim() == "O")
                                             {
                                                 CPFWAGE = CPFWAGE - OldRate + P_DTRXRD1.AMT_EE;
