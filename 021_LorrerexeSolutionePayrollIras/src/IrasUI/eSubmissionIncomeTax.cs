@@ -32,13 +32,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI {
 
             bool bDataErr = false, bReadOnly = false;
             DataTable dtHeader = new DataTable();
-            // When the header query fails, the error is shown and the connection closed, but
-            // execution continues; dtHeader is then empty, so the header loop validates nothing
-            // and writes no header record.
+            // When the header query fails, the error is shown, the connection closed and the
+            // method returns false.
             bResult = oIras.GeteSubmissionHeader(ref DbConn, false, comItem, ref dtHeader);
             if (!bResult) {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
 
