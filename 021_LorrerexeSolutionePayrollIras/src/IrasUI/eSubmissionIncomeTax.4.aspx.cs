@@ -45,6 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
             StringBuilder sbIR8S = new StringBuilder();
 
