@@ -519,9 +519,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             SectionAPAT(txtSub, row, rMA, _sb, rowPositionInTable, iRecordOf30, false, dt_Header.Rows[0]["COMPANY_TYPE"].ToString());
                         }
 
-                        // The start position passed to SectionAPAT moves forward by 15 for each
+                        // The start position passed to SectionAPAT moves forward by 30 for each
                         // file this employee is written into.
-                        rowPositionInTable = rowPositionInTable + 15;
+                        rowPositionInTable = rowPositionInTable + iLoop;
 
                         // Amounts are summed into the trailer of the same file the record went to,
                         // so each file's totals cover only its own records.
@@ -560,6 +560,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                             // For example, "IR8B.txt" becomes "IR8B[2].txt" for the second file.
                             // The first file keeps the name as entered.
                             fileName = string.Join("[" + (idx + 1).ToString() + "].", parts);
+                            if (parts.Length == 1)
+                                fileName = fileName + "[" + (idx + 1).ToString() + "]";
                             fileNameLsit.Add(fileName);
                         }
                     }
