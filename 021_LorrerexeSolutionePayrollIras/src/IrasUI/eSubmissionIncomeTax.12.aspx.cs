@@ -39,13 +39,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             var isNegative = item.IsNegative;
             var dtHeader = new DataTable();
 
-            // On failure the error is shown and the connection closed. Execution then continues
-            // with whatever dtHeader holds.
+            // On failure the error is shown, the connection closed and the method returns false.
             bResult = irasReport.GeteSubmissionHeader(ref DbConn, false, item, ref dtHeader); //fill header from e-submission report
             if (!bResult)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             // The text is built in one buffer: header records, then one record group per employee,
@@ -513,6 +513,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             filteredRow = null;
             var basic = 0m;
             var bonus = 0m;
+            var empCount = 0;
 
 
             foreach (DataRow dr1 in mainTable.Rows)
@@ -537,6 +538,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
              
                 ////Number of employees must tally with Pay Summary Report
                 iLinCount++;
+                empCount++;
 
                 // strAddB is shared across rows and would otherwise carry the previous employee's
                 // value. It is recomputed from ADDRESSTYPE for every employee before the AWB
@@ -1049,8 +1051,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             sb.Append(eSubmission.SpaceFill(1, 5, "RFF"));
             sb.Append(eSubmission.SpaceFill(6, 8, "AWY"));
-            // This count is taken after the zero-bonus employees have been removed from mainTable.
-            sb.Append(eSubmission.SpaceFill(9, 14, mainTable.Rows.Count.ToString()));
+            // This count is the number of employee groups written above.
+            sb.Append(eSubmission.SpaceFill(9, 14, empCount.ToString()));
             sb.Append("\r\n");
 
 

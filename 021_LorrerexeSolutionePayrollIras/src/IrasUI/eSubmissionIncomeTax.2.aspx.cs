@@ -574,12 +574,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // Running totals for the summary record. The names pair a summary slot with the IR8A
             // field noted where each total is added.
             decimal dec1_8 = 0, dec2_9 = 0, dec3_10 = 0, dec4_11 = 0, dec5_12 = 0, dec6_13 = 0, dec7_14 = 0, dec8_17 = 0, dec9_19 = 0, dec10_20 = 0, dec11_21 = 0, dec12_22 = 0;
+            int iEmpCount = 0;
             foreach (DataRow dr in dtIR8EMAIN.Rows)                                     // Range 2 to 150
             {
                 drInc = dtIR8EINCOME.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
-                // Main rows with no income row are skipped here, yet they are still counted in the
-                // summary row count.
+                // Main rows with no income row are skipped here and not counted in the summary.
                 if (drInc == null || drInc.Length == 0) { continue; }
+                iEmpCount++;
                 // These defaults are a second set, for columns the first scan did not cover, and
                 // they also catch values that are only spaces. FUND1 and FUND2 are defaulted to
                 // the string "0".
@@ -1098,10 +1099,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
             #region Record 3
 
-            // Summary record type "2". The count is dtIR8EMAIN.Rows.Count, which includes rows
-            // skipped for having no income row. Each total is written as Int64 in 12 columns.
+            // Summary record type "2". The count is the number of detail records written above.
+            // Each total is written as Int64 in 12 columns.
             sbH.Append(eSub.SpaceFill(1, 1, "2"));
-            sbH.Append(eSub.SpaceFill(2, 7, dtIR8EMAIN.Rows.Count.ToString()));
+            sbH.Append(eSub.SpaceFill(2, 7, iEmpCount.ToString()));
             sbH.Append(eSub.ZeroFill(8, 19, Convert.ToInt64(dec1_8).ToString(), true, bNeg));
             sbH.Append(eSub.ZeroFill(20, 31, Convert.ToInt64(dec2_9).ToString(), true, bNeg));
             sbH.Append(eSub.ZeroFill(32, 43, Convert.ToInt64(dec3_10).ToString(), true, bNeg));
