@@ -302,6 +302,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     return false;
                 }
 
+                DateTime dHiredCheck;
+                if (txtHiredDate.Text != "" && !DateTime.TryParse(txtHiredDate.Text, out dHiredCheck))
+                {
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Hired Date is not a valid date.");
+                    return false;
+                }
+
                 item.sEmpNo = txtEmpNo.Value;
                 item.sEmp2 = txtLinkedToEmp.Value;
                 item.sCompanyCode = PayrollSession.IsMcoVersion == "1" ? this.ddlCompanyCodeByRcbNo.SelectedValue : PayrollSession.sCompanyCode;
@@ -351,8 +358,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     if (txtHiredDate.Text != "")
                     {
                         // Convert.ToDateTime uses the current culture, so the text box must hold a
-                        // date in the server's format. An unparseable value throws here, after the
-                        // delete has already run.
+                        // date in the server's format. Unparseable values are rejected by the
+                        // check loop before the delete runs.
                         arrParameter.Add("HIRED_DATE", Convert.ToDateTime(txtHiredDate.Text));
                     }
                     else
@@ -407,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         }
 
         /// <summary>
-        /// Deletes each checked row, matched by both employee numbers and the company code, and
+        /// Deletes each checked row, matched by both employee numbers, the company code and the year, and
         /// writes one DELETE audit entry per row. Stops at the first failed delete, but rows
         /// deleted before it stay deleted.
         /// </summary>
