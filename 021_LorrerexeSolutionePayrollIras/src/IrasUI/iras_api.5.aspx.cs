@@ -47,6 +47,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg); //'e-5
                 CloseDB();
+                return false;
             }
 
             StringBuilder sbUtf8 = new StringBuilder();
@@ -470,6 +471,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 }
 
+                if (drIncome == null || drIncome.Length == 0)
+                {
+                    // Missing Data in Table Of Income
+                    continue;
+                }
+
                 if ((drIncome[0]["EXEMPT_IND"].ToString().Trim() != String.Empty) && IsExampTrue(drIncome[0]["EXEMPT_IND"].ToString().Trim()))
                 {
                     //EXEMPT_INCOME chcking 
@@ -504,7 +511,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (drIncome[0]["INCOME_TAX_TAX"].ToString().Trim() == "F" || drIncome[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
                     //INC_BORNE_ER chcking 
-                    if (!String.IsNullOrEmpty(drIncome[0]["INC_BORNE_EE"].ToString()))
+                    if (!String.IsNullOrEmpty(drIncome[0]["INC_BORNE_ER"].ToString()))
                     {
                         if (Convert.ToDouble(drIncome[0]["INC_BORNE_ER"]) != 0)
                         {
