@@ -199,5 +199,66 @@ namespace Lorrerex.Tests
  DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E", period);
             }
         }
+
+        /// <summary>
+        /// The employee of the run above (SGD 4,000 a month, March 2026) with the rows a case adds (@E the employee,
+        /// @P the period, @C a three-letter code); the run, as the process page makes it, must succeed; then the case's
+        /// checks, and every row removed again.
+        /// </summary>
+        private void RunSingaporeEmployee(string rows, Action<Dictionary<string, object>> check)
+        {
+            var p = new Dictionary<string, object> { { "@E", key }, { "@P", "202603" }, { "@C", key.Substring(1, 3) } };
+            TestDatabase.Run(p, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR)
+ VALUES (@E, 'PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', 'CLASS1', 'SG01', '', 5, 2288);
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, 4000);
+ INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)");
+            try
+            {
+                TestDatabase.Run(p, rows);
+                string errors;
+                Assert.True(ProcessInOwnDomain("202603", key, out errors), errors);
+                check(p);
+            }
+            finally
+            {
+                TestDatabase.Run(p, @"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+ DELETE FROM CPFMAX WHERE EMPCODE = @E; DELETE FROM CPFTRX WHERE EMPCODE = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @C;
+ DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E; DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// An allowance with a three-letter code (SGD 300 entered for the month) is paid: the run keeps its line and
+        /// counts it in the gross wage. Such a code stopped the employee's CPF calculation.
+        /// </summary>
+        [Fact]
+        public void SingaporeThreeLetterAllowanceCodeIsPaid()
+        {
+            RunSingaporeEmployee(@"INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@C, '2026', 'SG SHORT CODE');
+ INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE) VALUES (@P, 'E', @E, @C, 'ALLOW', 300);
+ INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES (@E, '7171', '001', '0011234567', 100, 0, 'T')", p =>
+            {
+                DataTable pay = TestDatabase.Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E'", p);
+                Func<string, double> line = code => Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'").Single()["AMT_EE"]);
+                Assert.Equal(300, line((string)p["@C"]));
+                Assert.Equal(4300, line("GROSS_WAGE"));
+            });
+        }
+
+        /// <summary>
+        /// An employee paid by cheque, whose only account (CHEQ) has no amount or percentage: the run puts the whole
+        /// net wage on a bank row of the default account. It was left on no row at all, the CASH and CHEQ rows holding 0.
+        /// </summary>
+        [Fact]
+        public void SingaporeNetWageOfAChequeOnlyEmployeeIsOnABankRow()
+        {
+            RunSingaporeEmployee(@"INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_, IS_DEFAULT) VALUES (@E, 'CHEQ', 'CHEQ', 0, 'T')", p =>
+            {
+                double net = Convert.ToDouble(TestDatabase.Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E' AND PAYCODE = 'NETT_WAGE'", p).Rows[0][0]);
+                DataTable banks = TestDatabase.Read("SELECT BANK_ID, TRAN_AMT FROM BANKTRX WHERE EMP_NO = @E AND PERIOD = @P AND CYCLE = 'E'", p);
+                Assert.True(net > 0);
+                Assert.Equal(net, banks.Select().Sum(r => Convert.ToDouble(r["TRAN_AMT"])), 2);
+            });
+        }
     }
 }
