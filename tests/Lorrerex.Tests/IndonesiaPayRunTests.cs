@@ -268,6 +268,70 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The employee, career and calendar rows of a test employee earning Rp8,000,000 a month (as above), with the rows
+        /// a case adds (@E the employee, @P the period, @C a three-letter code); the run of the period, as the process
+        /// page makes it, must succeed; then the case's checks, and every row removed again.
+        /// </summary>
+        private void RunForEmployee(string period, string rows, Action<Dictionary<string, object>> check)
+        {
+            var p = new Dictionary<string, object> { { "@E", key }, { "@P", period }, { "@C", key.Substring(0, 3) } };
+            TestDatabase.Run(p, @"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, TAX_STATUS, DEPENDENT_CHILD, JKN_EE, JKN_ER)
+ VALUES (@E, 'INDO PAY RUN TEST', '1991-05-10', '2020-01-06', @E, 'MONTHLY', '', 'ID01', '', 5, 2080, 'TK', 0, '1', '4');
+ INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES (@E, 'NEW', '2020-01-06', '2020-01-06', 0, 8000000);
+ INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", rows);
+            try
+            {
+                string errors;
+                Assert.True(ProcessInOwnDomain(period, key, out errors), errors);
+                check(p);
+            }
+            finally
+            {
+                TestDatabase.Run(p, @"DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM YTDEMPL WHERE EMP_CODE = @E; DELETE FROM BANKTRX WHERE EMP_NO = @E;
+ DELETE FROM EMP_ALW WHERE EMP_NO = @E; DELETE FROM ALLOWNCE WHERE ALLOW_CODE = @C; DELETE FROM EMP_BNK WHERE EMP_NO = @E; DELETE FROM EMP_PROS WHERE EMP_NO = @E;
+ DELETE FROM PGRP_TRX WHERE PAY_GROUP = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E; DELETE FROM INCO_CALC WHERE EMP_NO = @E");
+            }
+        }
+
+        /// <summary>
+        /// An employee paid Rp1,000,000 into one account and the rest of his net wage half and half into two others: each
+        /// half account gets half of what is left after the fixed amount. The first half account took all of it and the
+        /// second nothing.
+        /// </summary>
+        [Fact]
+        public void NetWageLeftAfterAFixedAmountIsSplitHalfAndHalf()
+        {
+            RunForEmployee("202603", @"INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES
+ (@E, '7171', '001', '0011234567', 0, 1000000, 'T'), (@E, '7339', '002', '0021234567', 50, 0, 'F'), (@E, '7375', '003', '0031234567', 50, 0, 'F')", p =>
+            {
+                double net = Convert.ToDouble(Read("SELECT AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND PAYCODE = 'NETT_WAGE'", p).Rows[0][0]);
+                DataTable banks = Read("SELECT BANK_AC_NO, TRAN_AMT FROM BANKTRX WHERE EMP_NO = @E AND PERIOD = @P AND CYCLE = 'E'", p);
+                Func<string, double> paid = account => Convert.ToDouble(banks.Select("BANK_AC_NO = '" + account + "'").Single()["TRAN_AMT"]);
+                Assert.Equal(1000000, paid("0011234567"));
+                Assert.Equal(net - 1000000, paid("0021234567") + paid("0031234567"), 2);
+                Assert.InRange(paid("0021234567") - paid("0031234567"), -1, 1);
+            });
+        }
+
+        /// <summary>
+        /// A three-letter allowance code (EMP_ALW, Rp500,000 a month) is paid: the run writes its line and counts it in
+        /// the gross wage. Such a code stopped the employee's run.
+        /// </summary>
+        [Fact]
+        public void ThreeLetterAllowanceCodeIsPaid()
+        {
+            RunForEmployee("202603", @"INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES (@C, '2026', 'INDO SHORT CODE');
+ INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, AMT, EFFDATE, IS_PAY_MONTHLY) VALUES (@E, @C, 500000, '2020-01-06', 'T');
+ INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES (@E, '7171', '001', '0011234567', 100, 0, 'T')", p =>
+            {
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = @E AND PERIOD = @P AND CYCLE = 'E'", p);
+                Func<string, double> line = code => Convert.ToDouble(pay.Select("PAYCODE = '" + code + "'").Single()["AMT_EE"]);
+                Assert.Equal(500000, line((string)p["@C"]));
+                Assert.Equal(8500000, line("GROSS_WAGE"));
+            });
+        }
+
+        /// <summary>
         /// The BPJS Contribution Detail (ReportFlex/Indonesia/Rincian_Iuran_Tenaga_Kerja) of the seeded run as IDADMIN, for
         /// company IDDEMO chosen in its selection dialog and the department NONE of its list (the seeded employees' code, as
         /// the employee add writes it): both seeded employees are listed with their wages.
