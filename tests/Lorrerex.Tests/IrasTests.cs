@@ -85,6 +85,54 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// A reply of valid JSON in another shape than the response type (an array for an object) is an errored
+        /// response holding the reply, and the call is logged, rather than an exception out of SendRequest.
+        /// </summary>
+        [Fact]
+        public void ReplyOfAnotherShapeIsAnErroredResponseAndIsLogged()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            const string url = "http://127.0.0.1:18742/evvirio/documents/";
+            Assert.True(db.ExecuteNonQuery("DELETE FROM WEB_API_SETUP WHERE CLIENT = 'IRASTEST2'", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("DELETE FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST2'", false), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO WEB_API_SETUP (TYPE, CLIENT, API_NAME, URL, API_METHODS, AUTH_METHOD, APITOKEN) " +
+                "VALUES ('Iras', 'IRASTEST2', 'Iras', '" + url + "', 'Post', 'APIKey', 'KEY-1')", false), db.ErrMsg);
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task service = Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                byte[] reply = Encoding.UTF8.GetBytes("[\"DOC-78\"]");
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+                context.Response.Close();
+            });
+            try
+            {
+                var request = new EVVIRIOIrasAPIRequest("KEY-1", "IR01", "hr_letters", "IRAS", Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4")), "YA2025_IR8A", "pdf");
+                var adapter = new WebAPIAdapter("IRASTEST2", db, new AccessToken("DEMO", "ADMIN"), "202512", "E", WebApiType.Iras);
+                WebApiResponse<EVVIRIOPayslipAPIResponse> response = adapter.SendRequest<EVVIRIOIrasAPIRequest, EVVIRIOPayslipAPIResponse>("Iras", WebApiRequestMethod.Post, request, WebApiContentType.Json, null, null);
+                Assert.True(service.Wait(10000));
+
+                Assert.True(response.Errored);
+                Assert.Equal("[\"DOC-78\"]", response.Message);
+                DataTable log = new DataTable();
+                Assert.True(db.FillTable("SELECT STATUS_CODE FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST2'", false, ref log), db.ErrMsg);
+                Assert.Equal(1, log.Rows.Count);
+            }
+            finally
+            {
+                listener.Stop();
+                db.ExecuteNonQuery("DELETE FROM WEB_API_STATUS WHERE CLIENT = 'IRASTEST2'", false);
+                db.ExecuteNonQuery("DELETE FROM WEB_API_SETUP WHERE CLIENT = 'IRASTEST2'", false);
+                db.CloseConnection();
+            }
+        }
+
         [Fact]
         public void ParameterSetupFindsTheYearsIr8aParameterRowBeforeChoosingInsertOrUpdate()
         {
