@@ -110,6 +110,16 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// An employee with no bank account, only a cheque entry (EMP_BNK BANK_ID CHEQ) that takes no share or amount: the
+        /// run's bank rows give his whole nett wage to CASH.
+        /// </summary>
+        [Fact]
+        public void EmployeeWithoutBankAccountHasHisNettWageOnCash()
+        {
+            PayRun(false, true);
+        }
+
+        /// <summary>
         /// The process page's run, signed in as the seeded Malaysian user MYADMIN (db/87_my_id_start.sql: profile MYDEFAULT,
         /// with PCB by formula), for the two employees of company MYDEMO in the login period (202601/E) on the year's seeded
         /// schedules (db/81_my_schedules.sql): RM4,000 and RM5,500 a month on EPF class 1 and SOCSO and EIS class 1 give EPF
@@ -284,7 +294,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        private void PayRun(bool transfer)
+        private void PayRun(bool transfer, bool cheque = false)
         {
             const string period = "202603";
             Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR)
@@ -293,8 +303,11 @@ namespace Lorrerex.Tests
  INSERT INTO EMP_PAYITEM_MY (EMP_NO, EPF_CLASS, SOCSO_CLASS, EIS_CLASS, IS_MID_DEDUCT_EPF, IS_HRD) VALUES (@E, @C, 0, 0, 'F', 'F');
  INSERT INTO EPF ([YEAR], EPF_DESC, AGE_CODE, EPF_AGE_TYPE, SALARY_FROM1, SALARY_TO1, AGE_FROM, AGE_TO, EMP_EE1, EMP_ER1, EMP_EE2, EMP_ER2, EPF_CLASS)
  VALUES ('2026', 'BELOW 60', 'P', '1', 0, 5000, 0, 59, 11, 12, 11, 13, @C);
- INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES (@E, '7171', '001', '0011234567', 100, 0, 'T');
  INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@E, '2026', @P, '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)", period);
+            if (cheque)
+                Run("INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES (@E, 'CHEQ', '', '', 0, 0, 'T')", period);
+            else
+                Run("INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES (@E, '7171', '001', '0011234567', 100, 0, 'T')", period);
             try
             {
                 string errors;
@@ -313,6 +326,11 @@ namespace Lorrerex.Tests
                 Assert.Equal(4000, amount("BASIC", "AMT_EE"));
                 Assert.Equal(-440, amount("EPF_EMP", "AMT_EE"));
                 Assert.Equal(520, amount("EPF_EMP", "AMT_ER"));
+                if (cheque)
+                {
+                    DataTable cash = Run("SELECT TRAN_AMT FROM BANKTRX WHERE EMP_NO = @E AND PERIOD = @P AND CYCLE = 'E' AND BANK_ID = 'CASH'", period, true);
+                    Assert.Equal(amount("NETT_WAGE", "AMT_EE"), Convert.ToDouble(cash.Rows.Cast<DataRow>().Single()[0]));
+                }
             }
             finally
             {
