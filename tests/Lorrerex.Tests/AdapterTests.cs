@@ -233,6 +233,28 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The key employment terms' fixed allowances of a period are those running over the whole month:
+        // one ending in June is listed for March, one that ended in February is not.
+        [Fact]
+        public void KetFixedAllowancesOfAPeriodAreThoseRunningThroughItsMonth()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            const string cleanup = "DELETE FROM EMP_ALW WHERE EMP_NO = 'KET02'";
+            Run(db, cleanup,
+                "INSERT INTO EMP_ALW (EMP_NO, ALLOW_CODE, AMT, STARTDATE, ENDDATE) VALUES ('KET02', 'TRANS', 300, '2024-01-01', '2024-06-30'), ('KET02', 'MEAL', 80, '2024-01-01', '2024-02-29')");
+            try
+            {
+                var allowances = new Lorrerex.eSolution.InterfaceReport.DataAccess.KET.EmployeeKetInfoDAL().GetFixedAllowancePerSalaryPeriod("202403", "E", db, "KET02");
+                Assert.Equal(new[] { "TRANS" }, allowances.Select(a => a.PayItem).ToArray());
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+
         [Fact]
         public void Ir21ContactSetupIsSavedChangedAndRemovedPerUserWithAnEmptyErisDateKeptEmpty()
         {
