@@ -1960,6 +1960,31 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The appendix 8B e-submission file of a work permit holder (no NRIC): his detail record carries ID type 4 and
+        /// the work permit number, as the validation accepted him with.
+        /// </summary>
+        [Fact]
+        public void AppendixEightBESubmissionFileHasTheWorkPermitOfAnEmployeeWithoutNric()
+        {
+            SeedPrintEmployee("A8B PERMIT TEST", @"UPDATE EMPLOYEE SET NEW_IC = '', EMP_PASS_AC_NO = '1 2345678A' WHERE EMP_NO = @E;
+ INSERT INTO APPD8B (EMP_NO, [YEAR], [TYPE], GRPID, NUM_SHARE_ACQ, SHARE_TYPE, COMPANYCODE, DATE_SOG, DATE_ESO, REC_ID, RCB_NO, COMPY_NAME, PRICE_SO, MKT_VAL_ESO, MKT_VAL_SOG, GROSS_NQTE, GROSS_SOG, REVISION)
+   VALUES (@E, '2026', 'A_ESOP', '1', 531, 'ESOP', 'DEMO', '2024-01-02', '2026-05-04', 'O', '200000001D', 'SHARECO', 1.5, 3.5, 3.5, 24680, 0, '0')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    string[] lines = ESubmissionFile(site, "chkA8B", "txtAppendix8B", "A8B.txt");
+                    string detail = lines.Single(l => l.Contains("A8B PERMIT TEST"));
+                    Assert.StartsWith("141 2345678A", detail);
+                }
+            }
+            finally
+            {
+                RemovePrintEmployee("DELETE FROM APPD8B WHERE EMP_NO = @E;");
+            }
+        }
+
+        /// <summary>
         /// Refund Info (the Forms menu's entry, the form index's IRREFUND page IrasUI/IRAS_RefundInfo.aspx, batch O): picking
         /// the employee and New make his three blank refund rows of the income year, and saving keeps the additional wages typed in
         /// the first with their period and date of payment, which the IR8S then reports.
