@@ -2204,6 +2204,52 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Linked Employee (IrasUI/LinkedEmployee.aspx): saving the grid with a stored link whose hired date is typed as no
+        /// date of the server's day/month culture ("31/13/2026") is refused with a warning, and the year's stored links of
+        /// DEMO stay, the test's among them.
+        /// </summary>
+        [Fact]
+        public void LinkedEmployeeSaveWithAnUnparseableHiredDateKeepsTheStoredLinks()
+        {
+            DataTable before = Run("SELECT EMP_NO, EMP_NO2, HIRED_DATE FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'", true);
+            Run(@"INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E, 'IRAS LINK NEW', '2026-06-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@E + 'F', 'IRAS LINK OLD', '2020-01-01', 'DEMO', 'DEMO');
+ INSERT INTO EMPMERGE (COMPANYCODE, [YEAR], EMP_NO, EMP_NO2, HIRED_DATE) VALUES ('DEMO', '2026', @E, @E + 'F', '2020-01-01')");
+            try
+            {
+                using (WebSite site = OpenIncomeTax())
+                {
+                    const string linked = "IrasIr21/IrasUI/LinkedEmployee.aspx";
+                    string page = site.Get(linked);
+                    // Every row's boxes go back as a browser sends them; the test's row gets the hired date typed.
+                    var form = new Dictionary<string, string>();
+                    foreach (Match m in Regex.Matches(page, "<input [^>]*name=\"(gvLinkedEmp\\$ctl\\d+\\$(?:input\\w+|txtHiredDate))\"[^>]*>"))
+                    {
+                        Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
+                        form[m.Groups[1].Value] = value.Success ? System.Net.WebUtility.HtmlDecode(value.Groups[1].Value) : "";
+                    }
+                    string row = form.Keys.SingleOrDefault(k => k.EndsWith("$inputEmpNo") && form[k].Trim() == key);
+                    Assert.True(row != null, page);
+                    form[row.Replace("$inputEmpNo", "$txtHiredDate")] = "31/13/2026";
+                    form["btnSave"] = "btnSave";
+                    Assert.Contains("Hired Date is not a valid date.", site.PostBack(linked, page, form));
+                }
+
+                DataTable kept = Run("SELECT EMP_NO2, HIRED_DATE FROM EMPMERGE WHERE EMP_NO = @E AND COMPANYCODE = 'DEMO' AND [YEAR] = '2026'", true);
+                Assert.Equal(1, kept.Rows.Count);
+                Assert.Equal(new DateTime(2020, 1, 1), Convert.ToDateTime(kept.Rows[0]["HIRED_DATE"]));
+                Assert.Equal(before.Rows.Count + 1, Run("SELECT EMP_NO FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'", true).Rows.Count);
+            }
+            finally
+            {
+                Run("DELETE FROM EMPMERGE WHERE COMPANYCODE = 'DEMO' AND [YEAR] = '2026'; DELETE FROM EMPLOYEE WHERE EMP_NO IN (@E, @E + 'F')");
+                foreach (DataRow link in before.Rows)
+                    TestDatabase.Run(new Dictionary<string, object> { { "@EMP_NO", link["EMP_NO"] }, { "@EMP_NO2", link["EMP_NO2"] }, { "@HIRED_DATE", link["HIRED_DATE"] } },
+                        "INSERT INTO EMPMERGE (COMPANYCODE, [YEAR], EMP_NO, EMP_NO2, HIRED_DATE) VALUES ('DEMO', '2026', @EMP_NO, @EMP_NO2, @HIRED_DATE)");
+            }
+        }
+
+        /// <summary>
         /// A8A (IrasUI/IRAS_AdditionalRec.aspx, batch O) of the seeded RPS00001 (db/43, with his misc record): a record
         /// saved with a director fee, a fund and tax partly borne by the employer opens again with those values.
         /// </summary>
