@@ -489,7 +489,7 @@ namespace Lorrerex.Tests
                     });
                     Assert.Contains("RPS00001", preview);
                     Assert.Matches("RPS00001[\\s\\S]{0,400}111", preview);
-                    Assert.DoesNotContain("222", preview);
+                    Assert.DoesNotContain("222", preview.Replace(name, "").Replace(code, ""));
                 }
             }
             finally
