@@ -508,12 +508,6 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                     {
                         fileSizeError = fileSizeError + filename + " File size is too large." + "<br>";
                     }
-
-                    if (!ValidateUploadedFileHeader(PostedFile, extension.ToUpper()))
-                    {                        
-                        MsgBoxPayroll(Page, MessageIcon.Error, filename + " is invalid file type.", 500, false);
-                        return;
-                    }
                 }
             }
 

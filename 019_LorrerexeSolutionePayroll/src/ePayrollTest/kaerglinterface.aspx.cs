@@ -53,10 +53,9 @@ namespace Lorrerex.eSolution.ePayroll.ePayrollTest
             Login_Obj = (Lorrerex.WebUtil.LoginToken)Session["LoginToken"];
             Pay_Obj = (EPayrollToken)Session["EPayrollToken"];
 
-            if (Pay_Obj != null) PageLoad();
-
-            if (Session["EPayrollToken"] != null)
+            if (Pay_Obj != null)
             {
+                PageLoad();
                 // An empty company code becomes "NONE". "ALL" opens the data-selection dialog
                 // without the "opener" argument.
                 COMPANY = !string.IsNullOrEmpty(Pay_Obj.SCompanyCode) ?

@@ -542,7 +542,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sBatchIndicator = "J";
             }
             item.sEmployeeList = empList;
-            item.UDRecordType = ddlControlType.SelectedValue;
             // These checks are separate ifs, not part of the else-if chain above. A matching value
             // here overrides the table and batch indicator set above. Values not listed in either
             // place leave sTableName unset.

@@ -863,7 +863,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         }
                     }
 
-                    else if (dr["NEW_IC"].ToString().Trim() != "" && ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T"))
+                    else if (dr["NEW_IC"].ToString().Trim() != "")
                     {
                         if (dr["IRAS_NAL_CODE"].ToString().Trim() != "301") bTobeDIRECTORIND = true;
                     }

@@ -135,17 +135,11 @@ namespace Lorrerex.PayrollCore.Connection
             // copies the current IDBSOURCE into the DbToken.
             DbSource = (int)IDBSOURCE;
             iTimeout = 60000;
-            // Outside a request, or with no session, the static flag keeps whatever value it
-            // already had.
-            if (System.Web.HttpContext.Current != null && System.Web.HttpContext.Current.Session != null) 
-            {
-                // A null or blank session value leaves the previous flag in place rather than
-                // resetting it to "F".
-                if (System.Web.HttpContext.Current.Session["IsEncrypt"] != null && System.Web.HttpContext.Current.Session["IsEncrypt"].ToString().Trim() != "")
-                    ISENCRYPT_MyDB = System.Web.HttpContext.Current.Session["IsEncrypt"].ToString();
-            }
+            ISENCRYPT_MyDB = CurrentEncryptMode();
         }
 
+        // Outside a request, or with no session, or with a null or blank session value, the
+        // static flag keeps whatever value it already had.
         internal static string CurrentEncryptMode()
         {
             HttpContext ctx = HttpContext.Current;

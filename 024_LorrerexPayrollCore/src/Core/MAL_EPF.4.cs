@@ -497,10 +497,7 @@ namespace Lorrerex.PayrollCore.Core
                 nTmp_nCurrentOWWage = NCURRENT_ACTOWWAGE + NCURRENT_ACTAWWAGE + CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2);
                 // The gap is added whether it is positive or not, so CPF_Wage moves toward the
                 // expected total in either direction.
-                if (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage > 0)
-                    CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) + (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
-                else
-                    CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) + (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
+                CPF_Wage = CPFAW_Wage + LibObj.FltRound(CPFOrd_Wage * nProrate_CPFOW_Factor, 2) + (nTmp_nCPFOrdWage - nTmp_nCurrentOWWage);
             }
             //Update CPF WAGE
             if (((Fund_Levy == "NONE" && CPFOrd_Wage > 0) || CPFAW_Wage != 0) && PR_Approve_Date >= PeriodStartDate && PR_Approve_Date <= PeriodEndDate)
