@@ -35,7 +35,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             get { return (string)ViewState["AddType"] ?? ""; }
             set { ViewState["AddType"] = value; }
         }
-        private bool blnCalcOk = false;
 
         private string EMP_NO
         {
@@ -264,9 +263,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             }
         }
 
-        protected void CalculateRV()
+        protected bool CalculateRV()
         {
-            blnCalcOk = false;
             double AV = 0;
             double TVF = 0;
 
@@ -280,7 +278,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtRentPaidByEmp.Text) == 0)
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Please fill in Rent paid by Employee.");
-                    return;
+                    return false;
 
                 }
                 else
@@ -295,7 +293,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 {
 
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Annual Value cannot be zero.");
-                    return;
+                    return false;
 
                 }
                 else
@@ -320,7 +318,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtAVRentPaindbyEmployer.Text) == 0)
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Warning, "Annual Value cannot be zero.");
-                    return;
+                    return false;
                 }
                 else
                 {
@@ -337,7 +335,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             }
 
-            blnCalcOk = true;
+            return true;
         }
 
         protected void btnCalculateClick(object sender, EventArgs e)
@@ -406,8 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
                     return;
                 }
-                CalculateRV();
-                if (!blnCalcOk)
+                if (!CalculateRV())
                     return;
 
             }

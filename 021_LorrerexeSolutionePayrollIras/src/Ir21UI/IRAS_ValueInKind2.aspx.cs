@@ -37,8 +37,6 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         private int intCurIndex = 0;
         private int intTotalcount = 0;
 
-        private bool blnCalcOk = false;
-
         private string EMP_NO
         {
             get
@@ -411,9 +409,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         /// landlord, while "P" and "F" prorate the annual value and add a furniture share. Each
         /// warning returns with whatever fields were already written left in place.
         /// </summary>
-        protected void CalculateRV()
+        protected bool CalculateRV()
         {
-            blnCalcOk = false;
             double RV = 0;
             double FUR_V = 0;
 
@@ -431,7 +428,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtRentPaidIncludeRental.Text) == 0)
                 {
                     base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Please fill in Rent paid to landlord.");
-                    return;
+                    return false;
                 }
                 else
                 {
@@ -445,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     if (double.Parse(txtRentPaidIncludeRental.Text.Trim()) < double.Parse(txtRentPaidByEmp.Text.Trim()))
                     {
                         base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Rent paid to Landlord must more than Rent paid by Employee.");
-                        return;
+                        return false;
                     }
                 }
             }
@@ -454,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtAVRentPaindbyEmployer.Text) == 0 && Convert.ToDouble(txtRentPaidIncludeRental.Text) == 0)
                 {
                     base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Either Annual Value or Rent paid to landlord including rental of Furniture/ Fittings cannot be zero.");
-                    return;
+                    return false;
                 }
 
                 if (txtAVRentPaindbyEmployer.Text.Trim() == string.Empty)
@@ -486,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 {
                     base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Annual Value of Premises must more than Rent paid by Employee.");
 
-                    return;
+                    return false;
                 }
                 else
                 {
@@ -502,7 +499,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 if (Convert.ToDouble(txtAVRentPaindbyEmployer.Text) == 0 && Convert.ToDouble(txtRentPaidIncludeRental.Text) == 0)
                 {
                     base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Either Annual Value or Rent paid to landlord including rental of Furniture/ Fittings cannot be zero.");
-                    return;
+                    return false;
                 }
 
                 if (txtNO_OF_DAY.Text == string.Empty)
@@ -527,7 +524,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 {
                     base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, "Annual Value of Premises must more than Rent paid by Employee.");
 
-                    return;
+                    return false;
                 }
                 else
                 {
@@ -537,7 +534,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 }
             }
 
-            blnCalcOk = true;
+            return true;
         }
 
         protected void btnCalculateClick(object sender, EventArgs e)
@@ -625,8 +622,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 // keeps hand-entered values instead. A warning inside CalculateRV stops the save.
                 if (!chkOverwrite.Checked)
                 {
-                    CalculateRV();
-                    if (!blnCalcOk)
+                    if (!CalculateRV())
                         return;
                 }
 
