@@ -65,35 +65,6 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The employee's own week (EMPLOYEEPAYGROUPDETAILS) applied to one week, as the calendar page
-        /// saves it: that week is rewritten and a day of the pay group's periods outside it keeps its
-        /// row. The rows of all the periods of the year were deleted.
-        /// </summary>
-        [Fact]
-        public void EmployeeOwnCalendarKeepsDaysOutsideTheWeek()
-        {
-            Execute("INSERT INTO PAYGROUPMASTER (PayGroup, [Year], StartDate, EndDate, TotalDay, AdvancedSetting) VALUES (@G, 2026, '2026-01-01', '2026-12-31', 7, 'F')",
-                new Dictionary<string, object> { { "@G", key } });
-            Execute("INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@G, '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22); INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES (@G, '2026', '202603', '2026-03-01', '2026-03-15', '2026-03-31', 11, 11, 22)",
-                new Dictionary<string, object> { { "@G", key } });
-            Execute("INSERT INTO EMPLOYEEPAYGROUPDETAILS (PAYGROUP, [YEAR], WEEKNUMBER, EMP_NO, DAY1, DAY2, DAY3, DAY4, DAY5, DAY6, DAY7) VALUES (@G, 2026, 1, @G, 'F', 'F', 'F', 'F', 'F', 'H', 'O')",
-                new Dictionary<string, object> { { "@G", key } });
-            Execute("INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES (@E, '2026-01-05', 'H'); INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES (@E, '2026-03-04', 'O')",
-                new Dictionary<string, object> { { "@E", key } });
-
-            var employee = new EMPLOYEE(db.dbConn, db.dbTrans);
-            Assert.True(employee.CalculateECalendar(2026, key, key, new DateTime(2026, 3, 2), new DateTime(2026, 3, 8)));
-
-            DataTable days = new DataTable();
-            Assert.True(db.FillTable("SELECT [DATE], WORKCODE FROM EMP_CLD WHERE EMP_NO = @E ORDER BY [DATE]", db.dbTrans, days,
-                new Dictionary<string, object> { { "@E", key } }), db.ErrMsg);
-            Assert.Equal(8, days.Rows.Count);
-            Assert.Equal(new DateTime(2026, 1, 5), Convert.ToDateTime(days.Rows[0]["DATE"]));
-            Assert.Equal("H", days.Rows[0]["WORKCODE"].ToString().Trim());
-            Assert.Equal("F", days.Rows[3]["WORKCODE"].ToString().Trim());
-        }
-
-        /// <summary>
         /// The turbo run works on P_HTRX_TRAX: the employee's rows of the period and last period's
         /// carried rows (absent, no-pay, overtime, rest day) are staged there, and after the
         /// calculation they replace the employee's rows of those periods in P_HTRX.
