@@ -244,9 +244,9 @@ namespace Lorrerex.PayrollCore.Core
             else _EMPCODE = "";
 
             #region HIRED_DATE
-            // A DBNull value is not null, so it still reaches Convert.ToDateTime and throws, which
-            // is then re-thrown with the column name.
-            if (dataRow["HIRED_DATE"] != null)
+            // A null or DBNull value gives the default date; a bad value throws and is
+            // re-thrown with the column name.
+            if (dataRow["HIRED_DATE"] != null && dataRow["HIRED_DATE"] != DBNull.Value)
                 try
                 {
                     _HIRED_DATE = Convert.ToDateTime(dataRow["HIRED_DATE"]);
@@ -366,8 +366,8 @@ namespace Lorrerex.PayrollCore.Core
             #endregion
 
             #region if EPF_CLASS: CLASS8, CLASS9, CLASS10 & CLASS11, then skip
-            // EPF classes 8 to 11 are always skipped when the column exists. The else-if chain
-            // below runs only when the row has no EPF_CLASS column at all.
+            // EPF classes 8 to 11 are always skipped when the column exists. The checks
+            // below run for every other employee.
             if (dataRow.Table.Columns.Contains("EPF_CLASS"))
             {
                 if (dataRow["EPF_CLASS"].ToString() == "CLASS8" || dataRow["EPF_CLASS"].ToString() == "CLASS9"
@@ -381,7 +381,7 @@ namespace Lorrerex.PayrollCore.Core
             }
             #endregion
             // Is Already Compute Basic Salary
-            else if (WEEKLY_PAYROLL_CUSTOM == "1")
+            if (WEEKLY_PAYROLL_CUSTOM == "1")
             {
                 // Weekly payroll
                 if (CYCLE == "1" || CYCLE == "2" || CYCLE == "3" || CYCLE == "4" || CYCLE == "5")
@@ -495,7 +495,7 @@ namespace Lorrerex.PayrollCore.Core
             }
 
             // CHECK FOR EMPLOYEE STATUS
-            if (Com.HiredNextMonth(DateTime.Parse(sHIRED_DATE)) && sEMPSTATUS == "NH")
+            if (!string.IsNullOrEmpty(sHIRED_DATE) && Com.HiredNextMonth(DateTime.Parse(sHIRED_DATE)) && sEMPSTATUS == "NH")
             {
                 _sEmpStatus = "Employee Code[" + EMPCODE.Trim() + "] - No payment " + sHIRED_DATE;
                 _sEmpStatusType = "NOTHIRED";
@@ -701,7 +701,7 @@ namespace Lorrerex.PayrollCore.Core
                         return false;
                     }
                 }
-                if (Com.HiredNextMonth(DateTime.Parse(sHIRED_DATE)) && sEMPSTATUS == "RE")
+                if (!string.IsNullOrEmpty(sHIRED_DATE) && Com.HiredNextMonth(DateTime.Parse(sHIRED_DATE)) && sEMPSTATUS == "RE")
                 {
                     _sEmpStatus = "Employee Code[" + EMPCODE.Trim() + "] - No payment " + sHIRED_DATE;
                     _sEmpStatusType = "NOTHIRED";
@@ -710,8 +710,8 @@ namespace Lorrerex.PayrollCore.Core
                 }
             }
             // SPECIAL runs skip an employee with bonus payment type "3" and a numeric zero
-            // BONUS_AMT unless an effective allowance applies. Rows[0] is read without a row-count
-            // guard, so an empty non-null bonus table throws.
+            // BONUS_AMT unless an effective allowance applies. An empty bonus table skips
+            // nothing.
             if (CTYPE == "SPECIAL")
             {
                 double iBonusAmt = 0;
@@ -724,7 +724,7 @@ namespace Lorrerex.PayrollCore.Core
                 {
                     throw new Exception("BONUS_AMT variable data error. Validation.cs(ln:510). " + e.Message);
                 }
-                if (dtBonusTable != null && !String.IsNullOrEmpty(dtBonusTable.Rows[0]["BONUS_PAYMENT"].ToString()) && dtBonusTable.Rows[0]["BONUS_PAYMENT"].ToString().Trim() == "3" && !String.IsNullOrEmpty(dtBonusTable.Rows[0]["BONUS_AMT"].ToString()) && lib_Obj.isNumeric(dtBonusTable.Rows[0]["BONUS_AMT"].ToString(), System.Globalization.NumberStyles.Float) && iBonusAmt == 0)
+                if (dtBonusTable != null && dtBonusTable.Rows.Count > 0 && !String.IsNullOrEmpty(dtBonusTable.Rows[0]["BONUS_PAYMENT"].ToString()) && dtBonusTable.Rows[0]["BONUS_PAYMENT"].ToString().Trim() == "3" && !String.IsNullOrEmpty(dtBonusTable.Rows[0]["BONUS_AMT"].ToString()) && lib_Obj.isNumeric(dtBonusTable.Rows[0]["BONUS_AMT"].ToString(), System.Globalization.NumberStyles.Float) && iBonusAmt == 0)
                 {
                     if (!IsAllowSpecialPaid(true))
                     {
@@ -748,8 +748,8 @@ namespace Lorrerex.PayrollCore.Core
 
         /// <summary>
         /// Returns true when any allowance that started by the period start has a code defined for
-        /// PERIOD and is effective for the current cycle with bFlag set. The earlier resets to
-        /// false cannot undo a true already found.
+        /// PERIOD and is effective for the current cycle with bFlag set. Excluded rows are
+        /// skipped and cannot undo a true already found.
         /// </summary>
         public bool IsAllowSpecialPaid(bool bFlag)
         {
@@ -765,15 +765,15 @@ namespace Lorrerex.PayrollCore.Core
                 for (int i = 0; i < ALW_Obj.RowCount; i++)
                 {
                     if (ALW_Obj.EMP_NO.ToString() != sEmpCode)
-                        bSkip = false;
+                    { ALW_Obj.MoveNext(); continue; }
                     if (ALW_Obj.ALLOW_CODE == "@$OTADJU")
-                        bSkip = false;
+                    { ALW_Obj.MoveNext(); continue; }
                     if (ALW_Obj.ALLOW_CODE == "")
-                        bSkip = false;
+                    { ALW_Obj.MoveNext(); continue; }
                     if (CUSTOMID == "EXL_RATE")
                     {
                         if (ALW_Obj.AMT == 0)
-                            bSkip = false;
+                        { ALW_Obj.MoveNext(); continue; }
                     }
                     Lorrerex.eSolution.ePayroll.BO.Allowance objAllowance = new Lorrerex.eSolution.ePayroll.BO.Allowance();
                     objAllowance.Code = ALW_Obj.ALLOW_CODE;
