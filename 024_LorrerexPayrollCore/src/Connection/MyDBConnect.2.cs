@@ -495,6 +495,38 @@ namespace Lorrerex.PayrollCore.Connection
         }
 
         /// <summary>
+        /// Binds each parameter of cmd whose name, without the parameter prefix, is a column of table
+        /// to that column in the given version, so that the adapter sends each saved row's own values;
+        /// the other parameters keep theirs.
+        /// </summary>
+        protected void BindToColumns(IDbCommand cmd, DataTable table, DataRowVersion version)
+        {
+            string prefix = GetParamSyntax();
+            foreach (IDataParameter p in cmd.Parameters)
+            {
+                string column = p.ParameterName.StartsWith(prefix) ? p.ParameterName.Substring(prefix.Length) : p.ParameterName;
+                if (table.Columns.Contains(column))
+                {
+                    p.SourceColumn = column;
+                    p.SourceVersion = version;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the parameter name that reads column of the saved row as it was loaded, for a WHERE
+        /// clause that still finds the row when that column changes.
+        /// </summary>
+        protected void AddOriginalParameter(IDbCommand cmd, string name, string column)
+        {
+            IDbDataParameter p = (IDbDataParameter)cmd.CreateParameter();
+            p.ParameterName = GetParamSyntax() + name;
+            p.SourceColumn = column;
+            p.SourceVersion = DataRowVersion.Original;
+            cmd.Parameters.Add(p);
+        }
+
+        /// <summary>
         /// Shares another DbConnect's connection and transaction without opening anything; it
         /// always returns false, even on success.
         /// </summary>

@@ -64,6 +64,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// key's spelling must match the column constant.
 			param.Add(GetParamSyntax() + ColumnNames.ID, null);
 			param.Add(GetParamSyntax() + ColumnNames.EPF_CLASS, null);
+			param.Add(GetParamSyntax() + ColumnNames.SDF, null);
+			param.Add(GetParamSyntax() + ColumnNames.SDF_MAX, null);
+			param.Add(GetParamSyntax() + ColumnNames.SDF_MIN, null);
+			param.Add(GetParamSyntax() + ColumnNames.PCB_BY_FORMULA, null);
+			param.Add(GetParamSyntax() + ColumnNames.CP39_IN_NETT_TAX_AMT, null);
 		} 
 
 		public  _EPF_MY (IDbConnection aConnection, IDbTransaction aTransaction) : this()
@@ -75,8 +80,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public virtual void InitializeParam()
 		{
 			// Numeric parameters reset to 0 and EPF_CLASS to an empty string. The SDF, SDF_MAX,
-			// SDF_MIN, PCB_BY_FORMULA and CP39_IN_NETT_TAX_AMT keys are first created here, after
-			// which the update text can bind them.
+			// SDF_MIN, PCB_BY_FORMULA and CP39_IN_NETT_TAX_AMT keys are reset here as well.
 			param[GetParamSyntax() + ColumnNames.EPF_DESC] = 0;
 			param[GetParamSyntax() + ColumnNames.AGE_CODE] = 0;
 			param[GetParamSyntax() + ColumnNames.EPF_AGE_TYPE] = 0;
@@ -201,9 +205,9 @@ namespace Lorrerex.PayrollCore.DataAccess
                 // command for each state it finds, and states that are absent need none.
                 if (hasAddedRow)
                 {
-                    // Save builds parameters from the param dictionary, not from each row. Every
-                    // changed row in one call gets the values last assigned through the property
-                    // setters.
+                    // Inserts take parameters from the param dictionary, not from each row. Every
+                    // added row in one call gets the values last assigned through the property
+                    // setters. Updates and deletes read their values from each row.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -213,7 +217,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 #region Update command
                 if (hasModifiedRow)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
@@ -222,7 +227,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 #region Delete command
                 if (hasDeletedRow)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
