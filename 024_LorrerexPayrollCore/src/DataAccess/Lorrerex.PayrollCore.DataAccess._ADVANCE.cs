@@ -143,11 +143,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
 			// Fill adds to the rows already in the data set. Calling this twice in a row leaves
-			// both results in Tables[0], and the current row is always its first row, not the one
-			// just found.
-			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0){
-				currentRow = dataSet.Tables[0].Rows[0];
+			// both results in Tables[0], and the current row is the first of the rows just found.
+			int found = dataAdapter.Fill(dataSet);
+			if(found > 0){
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - found];
 				isTrue = true;
 			}
 			param.Clear();
@@ -187,18 +186,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (added) {
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();;
 				}
 			
 				if (modified) {
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();;
 				}
 			
 				if (deleted) {
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();;
 				}
@@ -451,8 +453,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// <summary>
 		/// Holds one value per column, keyed by the parameter prefix plus the column name. The
 		/// property setters write here and Save builds its insert, update and delete commands from
-		/// it, so every command saved in one call binds the values of the last row that was set,
-		/// not the values of each changed row.
+		/// it; each command then takes its values from the columns of each changed row.
 		/// </summary>
 		public Dictionary<string, object> param = new Dictionary<string, object>();
 		protected System.Data.DataSet	dataSet = new System.Data.DataSet();
