@@ -128,12 +128,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			selectCommand.Transaction = GetTransaction();
 			this.dataAdapter = this.GetAdapter();
 			dataAdapter.SelectCommand = selectCommand as System.Data.IDbCommand;
-			// Fill appends, so when rows are already loaded the current row is still the table's
-			// first row and may not be the one matching CODE.
+			// Fill appends, so the first row added by this load is the one matching CODE.
+			int loadedRows = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(dataSet.Tables[0].Rows.Count > loadedRows)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[loadedRows];
 				isExecuted = true;
 			}
 			LocalParam.Clear();
@@ -175,24 +175,26 @@ namespace Lorrerex.PayrollCore.DataAccess
 					// Insert sends only CODE and DESC; CATEGORY is fixed to 'WRK' in the SQL, and
 					// ID is not sent, so the insert leaves it to the database.
 					dataAdapter.InsertCommand = this.CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], System.Data.DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 				if(isUpdate)
 				{
-					dataAdapter.UpdateCommand = this.CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = this.CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], System.Data.DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if(isDelete)
 				{
-					dataAdapter.DeleteCommand = this.CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = this.CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], System.Data.DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
-				// Update sends every changed row, but all three commands are built from the one
-				// shared param dictionary, so every row is written with the values last assigned
-				// through the property setters, not the values held in each row.
+				// Update sends every changed row; each command parameter is bound to its row
+				// column, so every row is written with the values held in that row.
 				dataAdapter.Update(dataSet);
 				// After a successful update the shared parameters go back to their empty defaults,
 				// so the next save does not reuse these values.
@@ -551,12 +553,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			selectCommand.Transaction = GetTransaction();
 			dataAdapter = this.GetAdapter();
 			dataAdapter.SelectCommand = selectCommand;
-			// Fill appends, so with rows already loaded the current row stays the table's first
-			// row and may not match YRCODE and CODE.
+			// Fill appends, so the first row added by this load is the one matching YRCODE and CODE.
+			int loadedRows = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(dataSet.Tables[0].Rows.Count > loadedRows)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[loadedRows];
 				isExecuted = true;
 			}
 			LocalParam.Clear();
@@ -598,23 +600,26 @@ namespace Lorrerex.PayrollCore.DataAccess
 					// Commands are built only for the row states found in the table, so Update
 					// never needs a command for a state with no rows.
 					dataAdapter.InsertCommand = this.CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], System.Data.DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 				if(isUpdate)
 				{
-					dataAdapter.UpdateCommand = this.CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = this.CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], System.Data.DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if(isDelete)
 				{
-					dataAdapter.DeleteCommand = this.CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = this.CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], System.Data.DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
-				// Rows from every state are sent from one shared param dictionary, so all rows of
-				// the same kind get the values last set through the property setters.
+				// Each command parameter is bound to its row column, so every row is sent with
+				// the values held in that row.
 				dataAdapter.Update(dataSet);
 				// After a successful update the shared parameters go back to their empty defaults,
 				// so the next save does not reuse these values.
