@@ -208,22 +208,24 @@ namespace Lorrerex.PayrollCore.DataAccess
  			dataAdapter = GetAdapter();
       if (hasInsert)
       {
-      	// The insert, update and delete commands get their parameters from the shared param
-      	// dictionary, which holds the values last written through the property setters. Update,
-      	// delete and insert all refer to the same ADDR_CODE entry.
+      	// The insert command gets its parameters from the shared param dictionary, which holds the
+      	// values last written through the property setters. The update and delete commands take
+      	// each value from the row being saved.
       	dataAdapter.InsertCommand = CreateInsertCommand(param);
         dataAdapter.InsertCommand.Connection = GetConnection();
         dataAdapter.InsertCommand.Transaction = GetTransaction();
       }
       if (hasUpdate)
       {
-      	dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+      	dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+      	BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
         dataAdapter.UpdateCommand.Connection = GetConnection();
         dataAdapter.UpdateCommand.Transaction = GetTransaction();
       }
       if (hasDelete)
       {
-      	dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+      	dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+      	BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
         dataAdapter.DeleteCommand.Connection = GetConnection();
         dataAdapter.DeleteCommand.Transaction = GetTransaction();
       }
