@@ -170,6 +170,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		    dataAdapter = GetAdapter("SELECT * FROM ADDRESSES;", CONNECTSTRING);
             dataAdapter.SelectCommand.Transaction = GetTransaction();
+            dataAdapter.SelectCommand.Connection = GetConnection();
 		    // Fill adds to rows already in the DataSet rather than replacing them. Call
 		    // ClearDataSet first to get only this result.
 		    dataAdapter.Fill(dataSet);
@@ -342,8 +343,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			    dataAdapter = GetAdapter();
 			    if (hasAdd)
 			    {
-				    // The values bound to these commands come from the param dictionary, which
-				    // only the property setters fill, not from the row columns themselves.
+				    // The values bound to these commands are taken from the columns of each
+				    // row as the adapter processes it.
 				    dataAdapter.InsertCommand = CreateInsertCommand(param); 
 				    dataAdapter.InsertCommand.Connection = GetConnection();
 				    dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -503,37 +504,39 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 
         /// <summary>
-        /// Every column is inserted from param, including ADDRESSID. Its value is the constructor's
-        /// null or InitializeParam's 0, because no property sets it.
+        /// Every column is inserted from the row being saved, except ADDRESSID, which the table assigns.
         /// </summary>
         protected IDbCommand CreateInsertCommand(Dictionary<string, object> param)
         {
-            IDbCommand cmdInsert = CreateParameters(param);
+            IDbCommand cmdInsert = CreateParameters(ResetDictionaryNulls(param));
+            BindToColumns(cmdInsert, dataSet.Tables[0], DataRowVersion.Current);
 		    cmdInsert.CommandType = System.Data.CommandType.Text;
 		    cmdInsert.CommandText = 
-		    "INSERT INTO ADDRESSES(SPOUSENAME, EMP_NO, COUNTRY, BLOCK_NO, HOUSE_NO, LEVEL, UNIT, STREETNAME, ADDRESS1, ADDRESS2, ADDRESS3, CITY, POSTAL, EMERGENCYCONTACT, CONTACTRELATIONSHIP, ADDRESSTYPE, PHONENUMBER, MOBILENUMBER, PAGERNUMBER, EMAIL, ADDRESSID, COMPANYCODE) VALUES (" + base.GetParamSyntax() + "SPOUSENAME, " + base.GetParamSyntax() + "EMP_NO, " + base.GetParamSyntax() + "COUNTRY, " + base.GetParamSyntax() + "BLOCK_NO, " + base.GetParamSyntax() + "HOUSE_NO, " + base.GetParamSyntax() + "LEVEL, " + base.GetParamSyntax() + "UNIT, " + base.GetParamSyntax() + "STREETNAME, " + base.GetParamSyntax() + "ADDRESS1, " + base.GetParamSyntax() + "ADDRESS2, " + base.GetParamSyntax() + "ADDRESS3, " + base.GetParamSyntax() + "CITY, " + base.GetParamSyntax() + "POSTAL, " + base.GetParamSyntax() + "EMERGENCYCONTACT, " + base.GetParamSyntax() + "CONTACTRELATIONSHIP, " + base.GetParamSyntax() + "ADDRESSTYPE, " + base.GetParamSyntax() + "PHONENUMBER, " + base.GetParamSyntax() + "MOBILENUMBER, " + base.GetParamSyntax() + "PAGERNUMBER, " + base.GetParamSyntax() + "EMAIL, " + base.GetParamSyntax() + "ADDRESSID, " + base.GetParamSyntax() + "COMPANYCODE);";
+		    "INSERT INTO ADDRESSES(SPOUSENAME, EMP_NO, COUNTRY, BLOCK_NO, HOUSE_NO, LEVEL, UNIT, STREETNAME, ADDRESS1, ADDRESS2, ADDRESS3, CITY, POSTAL, EMERGENCYCONTACT, CONTACTRELATIONSHIP, ADDRESSTYPE, PHONENUMBER, MOBILENUMBER, PAGERNUMBER, EMAIL, COMPANYCODE) VALUES (" + base.GetParamSyntax() + "SPOUSENAME, " + base.GetParamSyntax() + "EMP_NO, " + base.GetParamSyntax() + "COUNTRY, " + base.GetParamSyntax() + "BLOCK_NO, " + base.GetParamSyntax() + "HOUSE_NO, " + base.GetParamSyntax() + "LEVEL, " + base.GetParamSyntax() + "UNIT, " + base.GetParamSyntax() + "STREETNAME, " + base.GetParamSyntax() + "ADDRESS1, " + base.GetParamSyntax() + "ADDRESS2, " + base.GetParamSyntax() + "ADDRESS3, " + base.GetParamSyntax() + "CITY, " + base.GetParamSyntax() + "POSTAL, " + base.GetParamSyntax() + "EMERGENCYCONTACT, " + base.GetParamSyntax() + "CONTACTRELATIONSHIP, " + base.GetParamSyntax() + "ADDRESSTYPE, " + base.GetParamSyntax() + "PHONENUMBER, " + base.GetParamSyntax() + "MOBILENUMBER, " + base.GetParamSyntax() + "PAGERNUMBER, " + base.GetParamSyntax() + "EMAIL, " + base.GetParamSyntax() + "COMPANYCODE);";
 		    return cmdInsert;        
         }
 
 	    /// <summary>
-	    /// The same ADDRESSID parameter serves both the SET list and the WHERE clause, so the row
-	    /// being updated is the one whose id is in param, not necessarily the current row.
+	    /// The row is found by its ADDRESSID, which the update leaves unchanged; every value comes
+	    /// from the row being saved.
 	    /// </summary>
 	    protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
         {
-            IDbCommand cmdUpdate = CreateParameters(param);
+            IDbCommand cmdUpdate = CreateParameters(ResetDictionaryNulls(param));
+            BindToColumns(cmdUpdate, dataSet.Tables[0], DataRowVersion.Current);
 		    cmdUpdate.CommandType = System.Data.CommandType.Text;
 		    cmdUpdate.CommandText = 
-		    "UPDATE ADDRESSES SET SPOUSENAME=" + base.GetParamSyntax() + "SPOUSENAME, EMP_NO=" + base.GetParamSyntax() + "EMP_NO, COUNTRY=" + base.GetParamSyntax() + "COUNTRY, BLOCK_NO=" + base.GetParamSyntax() + "BLOCK_NO, HOUSE_NO=" + base.GetParamSyntax() + "HOUSE_NO, LEVEL=" + base.GetParamSyntax() + "LEVEL, UNIT=" + base.GetParamSyntax() + "UNIT, STREETNAME=" + base.GetParamSyntax() + "STREETNAME, ADDRESS1=" + base.GetParamSyntax() + "ADDRESS1, ADDRESS2=" + base.GetParamSyntax() + "ADDRESS2, ADDRESS3=" + base.GetParamSyntax() + "ADDRESS3, CITY=" + base.GetParamSyntax() + "CITY, POSTAL=" + base.GetParamSyntax() + "POSTAL, EMERGENCYCONTACT=" + base.GetParamSyntax() + "EMERGENCYCONTACT, CONTACTRELATIONSHIP=" + base.GetParamSyntax() + "CONTACTRELATIONSHIP, ADDRESSTYPE=" + base.GetParamSyntax() + "ADDRESSTYPE, PHONENUMBER=" + base.GetParamSyntax() + "PHONENUMBER, MOBILENUMBER=" + base.GetParamSyntax() + "MOBILENUMBER, PAGERNUMBER=" + base.GetParamSyntax() + "PAGERNUMBER, EMAIL=" + base.GetParamSyntax() + "EMAIL, ADDRESSID=" + base.GetParamSyntax() + "ADDRESSID, COMPANYCODE=" + base.GetParamSyntax() + "COMPANYCODE WHERE ADDRESSID=" + base.GetParamSyntax() + "ADDRESSID;";
+		    "UPDATE ADDRESSES SET SPOUSENAME=" + base.GetParamSyntax() + "SPOUSENAME, EMP_NO=" + base.GetParamSyntax() + "EMP_NO, COUNTRY=" + base.GetParamSyntax() + "COUNTRY, BLOCK_NO=" + base.GetParamSyntax() + "BLOCK_NO, HOUSE_NO=" + base.GetParamSyntax() + "HOUSE_NO, LEVEL=" + base.GetParamSyntax() + "LEVEL, UNIT=" + base.GetParamSyntax() + "UNIT, STREETNAME=" + base.GetParamSyntax() + "STREETNAME, ADDRESS1=" + base.GetParamSyntax() + "ADDRESS1, ADDRESS2=" + base.GetParamSyntax() + "ADDRESS2, ADDRESS3=" + base.GetParamSyntax() + "ADDRESS3, CITY=" + base.GetParamSyntax() + "CITY, POSTAL=" + base.GetParamSyntax() + "POSTAL, EMERGENCYCONTACT=" + base.GetParamSyntax() + "EMERGENCYCONTACT, CONTACTRELATIONSHIP=" + base.GetParamSyntax() + "CONTACTRELATIONSHIP, ADDRESSTYPE=" + base.GetParamSyntax() + "ADDRESSTYPE, PHONENUMBER=" + base.GetParamSyntax() + "PHONENUMBER, MOBILENUMBER=" + base.GetParamSyntax() + "MOBILENUMBER, PAGERNUMBER=" + base.GetParamSyntax() + "PAGERNUMBER, EMAIL=" + base.GetParamSyntax() + "EMAIL, COMPANYCODE=" + base.GetParamSyntax() + "COMPANYCODE WHERE ADDRESSID=" + base.GetParamSyntax() + "ADDRESSID;";
 		    return cmdUpdate;        
         }
 
         /// <summary>
-        /// Deletes by the ADDRESSID value held in param.
+        /// Deletes by the original ADDRESSID value of the deleted row.
         /// </summary>
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
-            IDbCommand cmdDelete = CreateParameters(param);
+            IDbCommand cmdDelete = CreateParameters(ResetDictionaryNulls(param));
+            BindToColumns(cmdDelete, dataSet.Tables[0], DataRowVersion.Original);
 		    cmdDelete.CommandType = System.Data.CommandType.Text;
 		    cmdDelete.CommandText = "DELETE FROM ADDRESSES WHERE ADDRESSID=" + base.GetParamSyntax() + "ADDRESSID;";
 		    return cmdDelete;
