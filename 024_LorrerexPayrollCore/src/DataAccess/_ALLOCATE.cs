@@ -187,7 +187,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandType = CommandType.Text;
 			// The result holds AMOUNT, SERVICE_FROM and SERVICE_TO, and none of these has a typed
 			// property here. Read them through GetDataSet.
-			cmd.CommandText = "SELECT AMOUNT, SERVICE_FROM, SERVICE_TO FROM ALLO_ALLOW, ALLO_SERVICE WHERE ALLO_ALLOW.ALS_ID = ALLO_SERVICE.ID AND ALLO_ALLOW.ALLOW_CODE = @ALLOW_CODE"; 
+			cmd.CommandText = "SELECT AMOUNT, SERVICE_FROM, SERVICE_TO FROM ALLO_ALLOW, ALLO_SERVICE WHERE ALLO_ALLOW.ALS_ID = ALLO_SERVICE.ID AND ALLO_ALLOW.ALLOW_CODE = " + GetParamSyntax() + "ALLOW_CODE"; 
 			cmd.Transaction = GetTransaction();
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
