@@ -167,6 +167,7 @@ USERID,TRANSTAMP,EMP_NO,OP,OP_DESC,OTHER_DESC,PERIOD,CYCLE,rowid," + DoEncryptDe
             selectCommand.CommandType = CommandType.Text;
             // The id is passed as a parameter, not concatenated into the SQL text.
             selectCommand.CommandText = @"SELECT  " + GetAuditQuery() + @" FROM AuditMain WHERE ID = " + GetParamSyntax() + "ID" + @";";
+            this.dataSet.Clear();
             selectCommand.Transaction = GetTransaction();
 
             this.dataAdapter = GetAdapter();
@@ -200,6 +201,7 @@ USERID,TRANSTAMP,EMP_NO,OP,OP_DESC,OTHER_DESC,PERIOD,CYCLE,rowid," + DoEncryptDe
             selectCommand.Connection = GetConnection();
             selectCommand.CommandType = CommandType.Text;
             selectCommand.CommandText = @"SELECT  " + GetAuditQuery() + @" FROM AuditMain WHERE EMP_NO = " + GetParamSyntax() + "EMP_NO" + @";";
+            this.dataSet.Clear();
             selectCommand.Transaction = GetTransaction();
 
             this.dataAdapter = GetAdapter();
@@ -233,6 +235,7 @@ USERID,TRANSTAMP,EMP_NO,OP,OP_DESC,OTHER_DESC,PERIOD,CYCLE,rowid," + DoEncryptDe
             selectCommand.Connection = GetConnection();
             selectCommand.CommandType = CommandType.Text;
             selectCommand.CommandText = @"SELECT  " + GetAuditQuery() + @" FROM AuditMain WHERE TABLENAME = " + GetParamSyntax() + "TABLENAME" + @" AND FIELDNAME = " + GetParamSyntax() + "FIELDNAME" + @";";
+            this.dataSet.Clear();
             selectCommand.Transaction = GetTransaction();
 
             this.dataAdapter = GetAdapter();
