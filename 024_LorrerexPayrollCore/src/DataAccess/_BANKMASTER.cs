@@ -24,7 +24,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </summary>
 		protected DataSet dataSet = new DataSet();
 		/// <summary>
-		/// Holds the values that Save sends to the database. Each property setter writes here as
+		/// Holds the values that Save sends for new rows. Each property setter writes here as
 		/// well as to the current row.
 		/// </summary>
 		public Dictionary<string, object> param = new Dictionary<string, object>();
@@ -164,11 +164,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = $"SELECT *, (BANKNAME + BANK_BRANCH) AS BANKANDBRANCH FROM BankMaster WHERE ID = {GetParamSyntax()}ID;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
+			int filled = dataAdapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (filled > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				rv = true;
 			}
 			param.Clear();
@@ -193,11 +193,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = $"SELECT *, (BANKNAME + BANK_BRANCH) AS BANKANDBRANCH FROM BankMaster WHERE BANK_ID = {GetParamSyntax()}BANK_ID AND BANK_BRANCH = {GetParamSyntax()}BANK_BRANCH;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
+			int filled = dataAdapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (filled > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				rv = true;
 			}
 			param.Clear();
@@ -205,9 +205,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Builds the insert, update and delete commands from the param values, not from each row's
-		/// own values. Each command is built only when table 0 holds at least one row in that
-		/// state.
+		/// Builds the insert command from the param values and the update and delete commands from
+		/// each row's own values. Each command is built only when table 0 holds at least one row in
+		/// that state.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -265,8 +265,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
 
-				// The update and delete commands match rows on the BANK_ID and BANK_BRANCH values
-				// held in param.
+				// The update and delete commands match rows on each row's original BANK_ID and
+				// BANK_BRANCH values.
 				dataAdapter.Update(dataSet);
 				InitializeParam();
 
@@ -425,17 +425,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = $"UPDATE BankMaster SET ID={GetParamSyntax()}ID, BANK_ID={GetParamSyntax()}BANK_ID, BANK_BRANCH={GetParamSyntax()}BANK_BRANCH, BankName={GetParamSyntax()}BankName, BankGroup={GetParamSyntax()}BankGroup, PhoneNumber={GetParamSyntax()}PhoneNumber, FaxNumber={GetParamSyntax()}FaxNumber, Address1={GetParamSyntax()}Address1, Address2={GetParamSyntax()}Address2, Address3={GetParamSyntax()}Address3, City={GetParamSyntax()}City, PostalCode={GetParamSyntax()}PostalCode, Country={GetParamSyntax()}Country WHERE BANK_ID={GetParamSyntax()}BANK_ID AND BANK_BRANCH={GetParamSyntax()}BANK_BRANCH;";
+			cmd.CommandText = $"UPDATE BankMaster SET ID={GetParamSyntax()}ID, BANK_ID={GetParamSyntax()}BANK_ID, BANK_BRANCH={GetParamSyntax()}BANK_BRANCH, BankName={GetParamSyntax()}BankName, BankGroup={GetParamSyntax()}BankGroup, PhoneNumber={GetParamSyntax()}PhoneNumber, FaxNumber={GetParamSyntax()}FaxNumber, Address1={GetParamSyntax()}Address1, Address2={GetParamSyntax()}Address2, Address3={GetParamSyntax()}Address3, City={GetParamSyntax()}City, PostalCode={GetParamSyntax()}PostalCode, Country={GetParamSyntax()}Country WHERE BANK_ID={GetParamSyntax()}OLD_BANK_ID AND BANK_BRANCH={GetParamSyntax()}OLD_BANK_BRANCH;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "OLD_BANK_ID", "BANK_ID");
+			AddOriginalParameter(cmd, "OLD_BANK_BRANCH", "BANK_BRANCH");
 			return cmd;
 		}
 
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = $"DELETE FROM BankMaster WHERE BANK_ID={GetParamSyntax()}BANK_ID AND  BANK_BRANCH={GetParamSyntax()}BANK_BRANCH;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 
