@@ -9,8 +9,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 {
     /// <summary>
     /// Data access for BANKTRX payout lines. Each instance keeps one DataSet, a current row, and a
-    /// param dictionary that the property setters fill. Save builds its insert, update and delete
-    /// commands from that dictionary.
+    /// param dictionary that the property setters fill. Save builds its insert command from that
+    /// dictionary, and its update and delete commands from the changed row's values.
     /// </summary>
     public class _BANKTRX : myDBConnect
     {
@@ -157,9 +157,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             bool found = false;
             string strsql = "SELECT " + GetBANKTRXQuery() + " FROM BANKTRX;";
-            // This adapter is built from CONNECTSTRING, not from GetConnection. Only its
-            // transaction is taken from this object.
+            // This adapter is built from CONNECTSTRING, not from GetConnection. With a transaction,
+            // its connection and transaction are taken from that transaction.
             dataAdapter = GetAdapter(strsql, this.CONNECTSTRING);
+            if (transaction != null) dataAdapter.SelectCommand.Connection = transaction.Connection;
             dataAdapter.SelectCommand.Transaction = GetTransaction();
             dataAdapter.Fill(dataSet);
             if (dataSet.Tables[0].Rows.Count > 0)
@@ -412,6 +413,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             bool b_insert = false;
             bool b_update = false;
             bool b_delete = false;
+            DataRow updRow = null;
             try
             {
                 if (dataSet.Tables[0].Rows.Count > 0)
@@ -425,6 +427,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                                 break;
                             case DataRowState.Modified:
                                 b_update = true;
+                                updRow = row;
                                 break;
                             case DataRowState.Deleted:
                                 b_delete = true;
@@ -436,22 +439,24 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (b_insert)
                 {
-                    // One insert, update or delete command is built per Save, from the param
-                    // values as they stand now. Every Added, Modified or Deleted row in the table
-                    // is sent through that same command with those same values.
+                    // One insert, update or delete command is built per Save. The insert uses the
+                    // param values as they stand now, the update the values of the last Modified
+                    // row: every Added or Modified row in the table is sent through that same
+                    // command with those same values. The delete reads each Deleted row's own ID.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (b_update)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(RowParam(updRow));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (b_delete)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -468,6 +473,19 @@ namespace Lorrerex.PayrollCore.DataAccess
             }
         }
         #endregion
+
+        /// <summary>
+        /// A copy of param holding row's values: the update writes the two amounts as inline text,
+        /// which binding the parameters to the row's columns cannot reach.
+        /// </summary>
+        private Dictionary<string, object> RowParam(DataRow row)
+        {
+            Dictionary<string, object> values = new Dictionary<string, object>(param);
+            foreach (DataColumn col in row.Table.Columns)
+                if (values.ContainsKey(GetParamSyntax() + col.ColumnName))
+                    values[GetParamSyntax() + col.ColumnName] = row[col];
+            return values;
+        }
 
         /// <summary>
         /// An injected connection takes priority over ActiveConnection.
@@ -488,7 +506,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region DeleteCurrentRow
         /// <summary>
         /// Only marks the row as Deleted. The row is removed from the database at the next Save, by
-        /// the ID value held in param.
+        /// the ID value held in the row.
         /// </summary>
         public virtual void DeleteCurrentRow()
         {
@@ -714,7 +732,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             // list needs a matching key in param.
             cmd.CommandText = "INSERT INTO BANKTRX(EMP_NO, PERIOD, CYCLE, BANK_AC_NO, CURR_CODE, TRAN_AMT, BANK_AMT, EX_RATE, MODIFIED_BY, MODIFIED_DATE, BANK_ID, FIXED_AMT_INDICATOR, BANK_NAME, IS_DEFAULT, TRXID,MULTI_CURR_FLAG) " +
                 "VALUES (" + GetParamSyntax() + "EMP_NO, " + GetParamSyntax() + "PERIOD, " + GetParamSyntax() + "CYCLE, " + GetParamSyntax() + "BANK_AC_NO, " + GetParamSyntax() + "CURR_CODE, "
-                + DoEncryptDecrypt(param[GetParamSyntax() + "TRAN_AMT"].ToString(), false) + "," + DoEncryptDecrypt(param[GetParamSyntax() + "BANK_AMT"].ToString(), false) + "," + GetParamSyntax() + "EX_RATE, " +
+                + DoEncryptDecrypt((param[GetParamSyntax() + "TRAN_AMT"] ?? 0).ToString(), false) + "," + DoEncryptDecrypt((param[GetParamSyntax() + "BANK_AMT"] ?? 0).ToString(), false) + "," + GetParamSyntax() + "EX_RATE, " +
                 "" + GetParamSyntax() + "MODIFIED_BY, " + GetParamSyntax() + "MODIFIED_DATE, " + GetParamSyntax() + "BANK_ID, " +
                 "" + GetParamSyntax() + "FIXED_AMT_INDICATOR, " + GetParamSyntax() + "BANK_NAME, " + GetParamSyntax() + "IS_DEFAULT, " +
                 "" + GetParamSyntax() + "TRXID," + GetParamSyntax() + "MULTI_CURR_FLAG);";
