@@ -45,7 +45,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		#endregion
 		
 		/// <summary>
-		/// Values for the insert, update and delete commands in Save, keyed by provider parameter
+		/// Values for the insert and delete commands in Save, keyed by provider parameter
 		/// prefix plus column name. Each column setter writes here as well as to currentRow, so
 		/// these hold the last values set, whichever row they were set on.
 		/// </summary>
@@ -135,10 +135,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			
 			sql = "SELECT * FROM BATCH;";
 
-			// This adapter is built from the connection string, and only its transaction is set.
-			// Unlike the keyed loads, it does not call GetConnection, so it does not use the
-			// shared connection.
+			// This adapter is built from the connection string, and its connection and transaction
+			// are then set from GetConnection and GetTransaction, as in the keyed loads.
 			dataAdapter = GetAdapter(sql,GetConnectString);
+			dataAdapter.SelectCommand.Connection=GetConnection();
 			dataAdapter.SelectCommand.Transaction=GetTransaction();
 			// Fill adds to whatever the dataset already holds, so repeated loads accumulate rows
 			// unless ClearDataSet is called first.
@@ -368,9 +368,9 @@ namespace Lorrerex.PayrollCore.DataAccess
             //if Added rows in dataset then process Inserts
             if (insert)
             {
-                // Every command takes its values from the shared param dictionary, not from
-                // individual rows. Each Added, Modified or Deleted row is therefore written with
-                // the last values set through the properties.
+                // The insert and delete commands take their values from the shared param
+                // dictionary, not from individual rows. Each Added or Deleted row is therefore
+                // written with the last values set through the properties.
                 dataAdapter.InsertCommand = CreateInsertCommand(param);
                 dataAdapter.InsertCommand.Connection = GetConnection();
                 dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -597,12 +597,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 	/// </summary>
 	protected IDbCommand CreateUpdateCommand(Dictionary<string,object> param)
 	{
-		var result = CreateParameters(param);
+		var result = CreateParameters(ResetDictionaryNulls(param));
 
 		result.CommandType = System.Data.CommandType.Text;
-		// The ID is both set and used as the match key. A row is found only if param holds its ID,
-		// and no setter for ID is shown.
+		// The ID is both set and used as the match key. Its value is read from each row being
+		// updated.
 		result.CommandText = "UPDATE BATCH SET ID=" + GetParamSyntax()+ "ID, BATCH_GROUP=" + GetParamSyntax()+ "BATCH_GROUP, DESCRIPTION=" + GetParamSyntax()+ "DESCRIPTION, PERIOD=" + GetParamSyntax()+ "PERIOD, CYCLE=" + GetParamSyntax()+ "CYCLE, TRANSACTIONDATE=" + GetParamSyntax()+ "TRANSACTIONDATE, QUERY_DATA=" + GetParamSyntax()+ "QUERY_DATA WHERE ID=" + GetParamSyntax()+ "ID;";
+		BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 	
 		return (result);
 	}
