@@ -126,7 +126,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// before.
 			IDbDataAdapter adapter = GetAdapter(sql,GetConnectString); 
             adapter.SelectCommand.Transaction = GetTransaction();
-            // Unlike _BATCH.LoadAll, this sets the shared connection explicitly.
+            // Like _BATCH.LoadAll, this sets the shared connection explicitly.
             adapter.SelectCommand.Connection = GetConnection();
             adapter.Fill(dataSet); 
 
@@ -164,11 +164,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dbCmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax()+ "ID;";
 				dataAdapter = GetAdapter();
 				dataAdapter.SelectCommand = dbCmd;
+				int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 				dataAdapter.Fill(dataSet);
 
-				if (dataSet.Tables[0].Rows.Count > 0)
+				if (dataSet.Tables[0].Rows.Count > before)
 				{ 
-					currentRow = dataSet.Tables[0].Rows[0];
+					currentRow = dataSet.Tables[0].Rows[before];
 					result = true;
 				}
                 parameters.Clear();
@@ -197,11 +198,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dbCmd.CommandText = "SELECT * FROM CODE WHERE Code = " + GetParamSyntax()+ "Code AND CATEGORY = 'BEF';";
 				dataAdapter = GetAdapter();
 				dataAdapter.SelectCommand = dbCmd;
+				int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 				dataAdapter.Fill(dataSet);
 
-				if (dataSet.Tables[0].Rows.Count > 0)
+				if (dataSet.Tables[0].Rows.Count > before)
 				{ 
-					currentRow = dataSet.Tables[0].Rows[0];
+					currentRow = dataSet.Tables[0].Rows[before];
 					result = true;
 				}
                 parameters.Clear();
@@ -440,6 +442,7 @@ namespace Lorrerex.PayrollCore.DataAccess
  			// ID is left out of the insert, so its value comes from the database. Because CATEGORY
  			// is fixed, any row inserted through this class is a benefit code.
  			result.CommandText = "INSERT INTO Code (Code, CATEGORY, [DESC]) VALUES (" + GetParamSyntax()+ "Code, 'BEF', " + GetParamSyntax()+ "DESC);";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 
 			return (result);
 		}
@@ -449,12 +452,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </summary>
 		protected IDbCommand CreateUpdateCommand(Dictionary<string,object> param)
 		{
-			var result = CreateParameters(param);
+			var result = CreateParameters(ResetDictionaryNulls(param));
 
 			result.CommandType = System.Data.CommandType.Text;
-			// Matches on the code held in param, so changing Code through the setter also changes
-			// which row the update looks for. The old code value cannot be renamed this way.
-			result.CommandText = "UPDATE Code SET Code=" + GetParamSyntax()+ "Code, CATEGORY='BEF', [DESC]=" + GetParamSyntax()+ "DESC WHERE Code=" + GetParamSyntax()+ "Code AND CATEGORY = 'BEF';";
+			// Matches on the original code of each modified row, so a code value can be renamed.
+			result.CommandText = "UPDATE Code SET Code=" + GetParamSyntax()+ "Code, CATEGORY='BEF', [DESC]=" + GetParamSyntax()+ "DESC WHERE Code=" + GetParamSyntax()+ "OriginalCode AND CATEGORY = 'BEF';";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(result, "OriginalCode", ColumnNames.Code);
 	
 			return (result);
 		}
@@ -464,12 +468,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </summary>
 		protected IDbCommand CreateDeleteCommand(Dictionary<string,object> param)
 		{
-			var result = CreateParameters(param);
+			var result = CreateParameters(ResetDictionaryNulls(param));
 
  			result.CommandType = System.Data.CommandType.Text;
-			// Deletes by the Code value held in param, not by the key of the row that was marked
-			// deleted.
+			// Deletes by the original Code value of the row that was marked deleted.
 			result.CommandText = "DELETE FROM Code WHERE Code=" + GetParamSyntax()+ "Code AND CATEGORY='BEF';";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Original);
 	
 			return (result);
 		}
