@@ -47,8 +47,8 @@ namespace Lorrerex.PayrollCore.DataAccess
       public const string IS_PRORATE = "IS_PRORATE";
     }
     /// <summary>
-    /// Registers every column key up front with a null value. Later code can then assign by
-    /// indexer, and the field keys are never added twice.
+    /// Registers every column key up front, with a null value or 0 for the amount columns. Later
+    /// code can then assign by indexer, and the field keys are never added twice.
     /// </summary>
     public _BONUSTRX()
     {
@@ -58,11 +58,11 @@ namespace Lorrerex.PayrollCore.DataAccess
       param.Add(GetParamSyntax() + "CATEGORY", null);
       param.Add(GetParamSyntax() + "EMP_NO", null);
       param.Add(GetParamSyntax() + "EMP_NAME", null);
-      param.Add(GetParamSyntax() + "FACTOR", null);
-      param.Add(GetParamSyntax() + "FIXAMOUNT", null);
-      param.Add(GetParamSyntax() + "VAR_AMT1", null);
-      param.Add(GetParamSyntax() + "VAR_AMT2", null);
-      param.Add(GetParamSyntax() + "HOURLY", null);
+      param.Add(GetParamSyntax() + "FACTOR", 0);
+      param.Add(GetParamSyntax() + "FIXAMOUNT", 0);
+      param.Add(GetParamSyntax() + "VAR_AMT1", 0);
+      param.Add(GetParamSyntax() + "VAR_AMT2", 0);
+      param.Add(GetParamSyntax() + "HOURLY", 0);
       param.Add(GetParamSyntax() + "GROUPCODE", null);
       param.Add(GetParamSyntax() + "IS_PRORATE", null);
     }
@@ -282,8 +282,8 @@ namespace Lorrerex.PayrollCore.DataAccess
     }
     /// <summary>
     /// Reads only TYPE '1' rows, with the CODETABLE description joined on category and group code
-    /// as DESCR. It binds the shared field param, then clears it, so values set through the
-    /// properties before this call are lost.
+    /// as DESCR. It binds the shared field param, then resets it to its defaults, so values set
+    /// through the properties before this call are lost.
     /// </summary>
     public virtual bool LoadByGroupBonusParameter()
     {
@@ -302,7 +302,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         currentRow = dataSet.Tables[0].Rows[0];
         bResult = true;
       }
-      param.Clear();
+      InitializeParam();
       return (bResult);
     }
     /// <summary>
@@ -325,7 +325,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         // Runs at once against GetConnection and GetTransaction. Rows already loaded into the
         // DataSet are not removed.
         dataAdapter.DeleteCommand.ExecuteNonQuery();
-        param.Clear();
+        InitializeParam();
         bResult = true;
       }
       catch { }
