@@ -132,13 +132,13 @@ public class _BONUS_DUE : Lorrerex.PayrollCore.Connection.myDBConnect
       dataAdapter.SelectCommand = cmd;
       // Fill adds the result to the same DataSet. Rows from earlier loads stay in the table unless
       // ClearDataSet is called first.
-      dataAdapter.Fill(dataSet);
-      if (dataSet.Tables[0].Rows.Count > 0)
+      int filled = dataAdapter.Fill(dataSet);
+      if (filled > 0)
       {
           // Rewind positions on the first row of the default view. The next line then sets the
-          // current row to the first row of the table.
+          // current row to the first row returned by this load.
           this.Rewind();
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
           result = true;
       }
       param.Clear();
@@ -166,11 +166,11 @@ public class _BONUS_DUE : Lorrerex.PayrollCore.Connection.myDBConnect
       cmd.CommandText = "SELECT * FROM BONUS_DUE WHERE EMP_NO = " + GetParamSyntax() + "EMP_NO" + " AND PERIOD=" + GetParamSyntax() + "PERIOD" + " AND IS_PAYMENT = " + GetParamSyntax() + "IS_PAYMENT" + " AND CYCLE=" + GetParamSyntax() + "CYCLE" + ";";
       dataAdapter = GetAdapter();
       dataAdapter.SelectCommand = cmd;
-      dataAdapter.Fill(dataSet);
-      if (dataSet.Tables[0].Rows.Count > 0)
+      int filled = dataAdapter.Fill(dataSet);
+      if (filled > 0)
       {
           this.Rewind();
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
           result = true;
       }
       param.Clear();
@@ -192,11 +192,11 @@ public class _BONUS_DUE : Lorrerex.PayrollCore.Connection.myDBConnect
       cmd.CommandText = "SELECT * FROM BONUS_DUE WHERE AUTOID= " + GetParamSyntax() + "AUTOID" + ";";
       dataAdapter = GetAdapter();
       dataAdapter.SelectCommand = cmd;
-      dataAdapter.Fill(dataSet);
-      if (dataSet.Tables[0].Rows.Count > 0)
+      int filled = dataAdapter.Fill(dataSet);
+      if (filled > 0)
       {
           this.Rewind();
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
           result = true;
       }
       param.Clear();
@@ -219,11 +219,11 @@ public class _BONUS_DUE : Lorrerex.PayrollCore.Connection.myDBConnect
       cmd.CommandText = "SELECT * FROM BONUS_DUE WHERE CAREERID= " + GetParamSyntax() + "CAREERID" + ";";
       dataAdapter = GetAdapter();
       dataAdapter.SelectCommand = cmd;
-      dataAdapter.Fill(dataSet);
-      if (dataSet.Tables[0].Rows.Count > 0)
+      int filled = dataAdapter.Fill(dataSet);
+      if (filled > 0)
       {
           this.Rewind();
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
           result = true;
       }
       param.Clear();
