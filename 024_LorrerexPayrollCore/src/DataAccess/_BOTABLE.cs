@@ -244,9 +244,8 @@ public class _BOTABLE : myDBConnect
 
     /// <summary>
     /// Pushes every pending row change in the held dataset to BOTABLE in one adapter update. The
-    /// insert, update and delete commands take their values from the param dictionary, not from
-    /// each row. The property setters keep param in step with the current row, so a value set only
-    /// on the row itself is not what gets written.
+    /// insert, update and delete commands bind each parameter to its matching column, so values
+    /// are taken from each row. The property setters also keep param in step with the current row.
     /// </summary>
     public virtual void Save()
     {
@@ -286,18 +285,21 @@ public class _BOTABLE : myDBConnect
             if (added)
             {
                 dataAdapter.InsertCommand = CreateInsertCommand(param);
+                BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                 dataAdapter.InsertCommand.Connection = GetConnection();
                 dataAdapter.InsertCommand.Transaction = GetTransaction();
             }
             if (modified)
             {
-                dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                 dataAdapter.UpdateCommand.Connection = GetConnection();
                 dataAdapter.UpdateCommand.Transaction = GetTransaction();
             }
             if (deleted)
             {
-                dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                 dataAdapter.DeleteCommand.Connection = GetConnection();
                 dataAdapter.DeleteCommand.Transaction = GetTransaction();
             }
@@ -455,7 +457,7 @@ public class _BOTABLE : myDBConnect
         IDbCommand cmd = this.CreateParameters(param);
 
 		cmd.CommandType = System.Data.CommandType.Text;
-		// Every column is overwritten from param. The row is chosen by the ID parameter.
+		// Every column is overwritten from the row's values. The row is chosen by the ID parameter.
 		cmd.CommandText = "UPDATE BOTABLE SET " + "CODE=" + GetParamSyntax() + "CODE, YEAR=" + GetParamSyntax() + "YEAR, MONTH=" + GetParamSyntax() + "MONTH, FACTOR=" + GetParamSyntax() + "FACTOR, BONUS_PAYMENT=" + GetParamSyntax() + "BONUS_PAYMENT, BONUS_AMT=" + GetParamSyntax() + "BONUS_AMT, NPUP=" + GetParamSyntax() + "NPUP, BONUS_PERIOD=" + GetParamSyntax() + "BONUS_PERIOD, BONUS_CALC_MTH=" + GetParamSyntax() + "BONUS_CALC_MTH, CLDR_PRD_MTH=" + GetParamSyntax() + "CLDR_PRD_MTH, MONTH2=" + GetParamSyntax() + "MONTH2, YEAR2=" + GetParamSyntax() + "YEAR2, VARBONUS1=" + GetParamSyntax() + "VARBONUS1, VARBONUS2=" + GetParamSyntax() + "VARBONUS2, HIRED_BEFORE=" + GetParamSyntax() + "HIRED_BEFORE, TERMINATE_AFTER=" + GetParamSyntax() + "TERMINATE_AFTER, ROUNDING=" + GetParamSyntax() + "ROUNDING, ALLOWNPL=" + GetParamSyntax() + "ALLOWNPL, CONFIRM_DUE=" + GetParamSyntax() + "CONFIRM_DUE, UNIONTABLE=" + GetParamSyntax() + "UNIONTABLE, AWS_INDICATOR=" + GetParamSyntax() + "AWS_INDICATOR, EXCLUDE_NPL=" + GetParamSyntax() + "EXCLUDE_NPL, EXCLUDE_ABS=" + GetParamSyntax() + "EXCLUDE_ABS, EXCLUDE_ANN=" + GetParamSyntax() + "EXCLUDE_ANN, EXCLUDE_SICK=" + GetParamSyntax() + "EXCLUDE_SICK, UNION_TALBE=" + GetParamSyntax() + "UNION_TALBE, BONUSCODE=" + GetParamSyntax() + "BONUSCODE, UNIONCODE=" + GetParamSyntax() + "UNIONCODE WHERE ID=" + GetParamSyntax() + "ID;"; 
         return cmd;
     }
