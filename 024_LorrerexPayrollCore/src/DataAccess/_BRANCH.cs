@@ -143,13 +143,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			command.CommandText = "SELECT * FROM CODE WHERE Code = " + GetParamSyntax() + "Code AND CATEGORY = 'BRH';";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = command;
-			dataAdapter.Fill(dataSet);
+			int added = dataAdapter.Fill(dataSet);
 
-			// This checks the whole table, so rows left from an earlier load can make it return
-			// true and point currentRow at a different row.
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			param1.Clear();
@@ -170,11 +168,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			command.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = command;
-			dataAdapter.Fill(dataSet);
+			int added = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			param1.Clear();
@@ -186,9 +184,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		#region INSERT, UPDATE  and DELETE METHODS
 
 		/// <summary>
-		/// One adapter command is built for each row state found. Every command reads the single
-		/// shared param dictionary, so each row in a batch gets the values last written through the
-		/// Code and DESC setters.
+		/// One adapter command is built for each row state found. The insert command reads the single
+		/// shared param dictionary, so each added row in a batch gets the values last written through
+		/// the Code and DESC setters; update and delete read each row's own values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -284,7 +282,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </summary>
 		public DataRowState RowState()
 		{
-			if(dataSet.Tables[0] != null && currentRow != null)
+			if(dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
 			{
 				return currentRow.RowState;
 			}
@@ -387,22 +385,24 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region UPDATE METHODS
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand updateCommand = CreateParameters(param);
+			IDbCommand updateCommand = CreateParameters(ResetDictionaryNulls(param));
 			updateCommand.CommandType = CommandType.Text;
             updateCommand.CommandText = "UPDATE CODE " +
                 "SET " +
                 "Code=" + GetParamSyntax() + "Code, CATEGORY='BRH', [DESC]=" + GetParamSyntax() + "DESC " +
-                "WHERE Code=" + GetParamSyntax() + "Code AND CATEGORY='BRH';";
+                "WHERE ID=" + GetParamSyntax() + "ID AND CATEGORY='BRH';";
+			BindToColumns(updateCommand, dataSet.Tables[0], DataRowVersion.Current);
 			return updateCommand;
 		}
         #endregion
 		#region DELETE METHODS
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand deleteCommand = CreateParameters(param);
+			IDbCommand deleteCommand = CreateParameters(ResetDictionaryNulls(param));
 			deleteCommand.CommandType = CommandType.Text;
             deleteCommand.CommandText = "DELETE FROM CODE " +
                 "WHERE Code=" + GetParamSyntax() + "Code AND CATEGORY='BRH';";
+			BindToColumns(deleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 			return deleteCommand;
 		}
         #endregion
@@ -439,8 +439,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                     return "";
                 }
             }
-            // Writes both to the DataRow, for row state tracking, and to param, which supplies the
-            // SQL values at Save.
+            // Writes both to the DataRow, which tracks row state and supplies the update and delete
+            // values, and to param, which supplies the insert values at Save.
             set
             {
 				currentRow[ColumnNames.Code] = value;
