@@ -93,7 +93,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		/// <summary>
 		/// The table schema is fetched only on the first call. Each later call appends another
-		/// Added row, and Save inserts all of them from the same parameter values.
+		/// Added row, and Save inserts each of them from its own row values.
 		/// </summary>
 		public virtual void AddNew()
 		{
@@ -145,11 +145,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			command.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'CAT';";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = command;
-			dataAdapter.Fill(dataSet);
+			int added = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			param1.Clear();
@@ -157,7 +157,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		/// <summary>
 		/// Like LoadByKey(string), but a row matches only when ISACTIVE=1, so an inactive code
-		/// returns false unless earlier rows are already in the table.
+		/// returns false.
 		/// </summary>
 		public virtual bool LoadByActiveKey(string Code)
 		{
@@ -171,11 +171,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			command.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'CAT' AND ISACTIVE=1; ";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = command;
-			dataAdapter.Fill(dataSet);
+			int added = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			param1.Clear();
@@ -196,11 +196,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			command.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = command;
-			dataAdapter.Fill(dataSet);
+			int added = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			param1.Clear();
@@ -212,8 +212,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		#region INSERT, UPDATE  and DELETE METHODS
 
 		/// <summary>
-		/// The flags only decide which adapter commands exist. Each command takes its values from
-		/// the shared param dictionary, not from the row being saved.
+		/// The flags only decide which adapter commands exist. Insert and delete take their values
+		/// from the row being saved; update takes them from the shared param dictionary.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -300,7 +300,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		public DataRowState RowState()
 		{
-			if(dataSet.Tables[0] != null && currentRow != null)
+			if(dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
 			{
 				return currentRow.RowState;
 			}
@@ -389,6 +389,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			insertCommand.CommandType = CommandType.Text;
           
 			insertCommand.CommandText = "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'CAT', " + GetParamSyntax() + "DESC);";
+			BindToColumns(insertCommand, dataSet.Tables[0], DataRowVersion.Current);
 			return insertCommand;
 		}
 
@@ -408,12 +409,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 		#region DELETE METHODS
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand deleteCommand = CreateParameters(param);
+			IDbCommand deleteCommand = CreateParameters(ResetDictionaryNulls(param));
 			deleteCommand.CommandType = CommandType.Text;
-			// Deletes by code within 'CAT' using the parameter value, which is the code last
-			// passed to the setter, not necessarily the code of the row marked deleted.
+			// Deletes by code within 'CAT' using the original code of the row marked deleted.
 			deleteCommand.CommandText = "DELETE FROM CODE " +
                 "WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='CAT'; ";
+			BindToColumns(deleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 			return deleteCommand;
 		}
 		#endregion
