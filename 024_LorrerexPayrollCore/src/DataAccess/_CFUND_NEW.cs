@@ -91,9 +91,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public virtual bool LoadAll()
 		{
 		  bool retValue = false;
-		  // This overload opens its own adapter from CONNECTSTRING, so only the transaction is set
-		  // here, not the connection.
+		  // This overload opens its own adapter from CONNECTSTRING; a connection given to the
+		  // constructor replaces it, so the transaction runs on its own connection.
 		  dataAdapter = GetAdapter("SELECT * FROM CFUND_NEW;", CONNECTSTRING);
+      if (connection != null)
+        dataAdapter.SelectCommand.Connection = connection;
       dataAdapter.SelectCommand.Transaction = GetTransaction();    
       // Fill adds to the rows already in dataSet; call ClearDataSet first to avoid mixing earlier
       // results.
@@ -127,13 +129,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
       dataAdapter = GetAdapter();
       dataAdapter.SelectCommand = command;
-      // The cursor is left on the first row of the table, which may be a row from an earlier load,
-      // since Fill keeps existing rows.
-      dataAdapter.Fill(dataSet);
+      // The cursor is left on the first row this load added.
+      int added = dataAdapter.Fill(dataSet);
 
-      if (dataSet.Tables[0].Rows.Count > 0)
+      if (added > 0)
       {
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
           retValue = true;
       }
       dpram.Clear();
@@ -156,11 +157,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 
       dataAdapter = GetAdapter();
       dataAdapter.SelectCommand = command;
-      dataAdapter.Fill(dataSet);
+      int added = dataAdapter.Fill(dataSet);
 
-      if (dataSet.Tables[0].Rows.Count > 0)
+      if (added > 0)
       {
-          currentRow = dataSet.Tables[0].Rows[0];
+          currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
           retValue = true;
       }
       param.Clear();
@@ -198,9 +199,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         dataAdapter = GetAdapter();  
         if (isAdded)
         {
-          // The insert, update and delete commands are built from the param dictionary, so they
-          // carry the values last given through the CAT, CODE, FROM_SALARY, TO_SALARY and RATE
-          // setters, not values read from each changed row.
+          // The insert command is built from the param dictionary, so it carries the values last
+          // given through the CAT, CODE, FROM_SALARY, TO_SALARY and RATE setters; the update and
+          // delete commands read each changed row's own values.
           dataAdapter.InsertCommand = CreateInsertCommand(param);
           dataAdapter.InsertCommand.Connection = GetConnection();
           dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -256,9 +257,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		
 		public DataRowState RowState()
 		{
-			// Indexing Tables[0] throws when no table has been loaded yet; the check here does not
-			// cover that case.
-			if(dataSet.Tables[0] != null && currentRow != null)
+			if(dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
 			{
 				return currentRow.RowState;
 			}
@@ -346,17 +345,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 		
 		protected IDbCommand CreateUpdateCommand(Dictionary<string,Object> param)
 		{
-		  IDbCommand command = CreateParameters(param);  
+		  IDbCommand command = CreateParameters(ResetDictionaryNulls(param));  
+      BindToColumns(command, dataSet.Tables[0], DataRowVersion.Current);
+      AddOriginalParameter(command, "ORIG_CAT", "CAT");
+      AddOriginalParameter(command, "ORIG_CODE", "CODE");
       command.CommandType = CommandType.Text;      
-      // The WHERE clause matches on CAT and CODE, so a row is found by the pair it has after the
-      // change, as held in param.
-      command.CommandText = "UPDATE CFUND_NEW SET ID="+GetParamSyntax() + "ID, CAT="+GetParamSyntax() + "CAT, CODE="+GetParamSyntax() + "CODE, FROM_SALARY="+GetParamSyntax() + "FROM_SALARY, TO_SALARY="+GetParamSyntax() + "TO_SALARY, RATE="+GetParamSyntax() + "RATE WHERE CAT="+GetParamSyntax() + "CAT AND CODE="+GetParamSyntax() + "CODE;";
+      // The WHERE clause matches on CAT and CODE, so a row is found by the pair it had before the
+      // change.
+      command.CommandText = "UPDATE CFUND_NEW SET ID="+GetParamSyntax() + "ID, CAT="+GetParamSyntax() + "CAT, CODE="+GetParamSyntax() + "CODE, FROM_SALARY="+GetParamSyntax() + "FROM_SALARY, TO_SALARY="+GetParamSyntax() + "TO_SALARY, RATE="+GetParamSyntax() + "RATE WHERE CAT="+GetParamSyntax() + "ORIG_CAT AND CODE="+GetParamSyntax() + "ORIG_CODE;";
       return command;   
 		}
 
 		protected IDbCommand CreateDeleteCommand(Dictionary<string,Object> param)
 		{
-		  IDbCommand command = CreateParameters(param);
+		  IDbCommand command = CreateParameters(ResetDictionaryNulls(param));
+      BindToColumns(command, dataSet.Tables[0], DataRowVersion.Original);
       command.CommandType = CommandType.Text;      
       // Rows are matched on the CAT and CODE pair only; ID plays no part in finding the row.
       command.CommandText = "DELETE FROM CFUND_NEW WHERE CAT="+GetParamSyntax() + "CAT AND  CODE="+GetParamSyntax() + "CODE;";      
