@@ -151,7 +151,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Fills the data set with the company whose CompanyCode equals the argument and makes the
-        /// first row of the table current. It does not reset the enumerator, so call Rewind before
+        /// first row it loaded current. It does not reset the enumerator, so call Rewind before
         /// walking rows with MoveNext.
         /// </summary>
         public virtual bool LoadByKey(string CompanyCode)
@@ -171,10 +171,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             aCommand.Transaction = this.GetTransaction();
             dataAdapter = this.GetAdapter();
             dataAdapter.SelectCommand = aCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int added = dataAdapter.Fill(dataSet);
+            if (added > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
                 hasRows = true;
             }
             // Only the local dictionary is cleared; the field param is not touched.
@@ -284,7 +284,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         /// </summary>
         public DataRowState RowState()
         {
-            if (dataSet.Tables[0] != null && currentRow != null)
+            if (dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
             {
                 return currentRow.RowState;
             }
