@@ -13,7 +13,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 {
 	/// <summary>
 	/// Data access for one Companies_Banks table: rows are loaded into dataSet, one row at a time
-	/// is "current", and Save writes the changes back with commands whose values come from param.
+	/// is "current", and Save writes the changes back with commands bound to each row's values.
 	/// </summary>
 	public  class _COMPANIES_BANKS : myDBConnect
 	{	
@@ -44,8 +44,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		/// <summary>
 		/// Values for the insert, update and delete commands, keyed by parameter prefix plus column
-		/// name. The property setters write both the current row and this dictionary, so a value
-		/// set straight on the DataRow never reaches the SQL.
+		/// name. The property setters write both the current row and this dictionary; Save binds
+		/// each command parameter to the matching row column, so each row is written with its own
+		/// values.
 		/// </summary>
 		public Dictionary<string, object> param = new Dictionary<string, object>();
 		#endregion
@@ -129,7 +130,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		/// <summary>
 		/// Fills by the three-part key. The enumerator is left as it was; call Rewind before using
-		/// MoveNext. currentRow is the table's first row, which can be one loaded earlier.
+		/// MoveNext. currentRow is the first row this call loaded.
 		/// </summary>
 		public virtual bool LoadByKey(string BANK_ID, string BANK_BRANCH, string CompanyCode)
 		{
@@ -145,10 +146,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM Companies_Banks WHERE BANK_ID = " + GetParamSyntax() + "BANK_ID AND BANK_BRANCH = " + GetParamSyntax() + "BANK_BRANCH AND CompanyCode = " + GetParamSyntax() + "CompanyCode;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -170,10 +171,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM Companies_Banks WHERE BANK_BRANCH = " + GetParamSyntax() + "BANK_BRANCH AND CompanyCode = " + GetParamSyntax() + "CompanyCode;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -194,10 +195,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM Companies_Banks WHERE CompanyCode = " + GetParamSyntax() + "CompanyCode;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -218,10 +219,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM Companies_Banks WHERE ID = " + GetParamSyntax() + "ID;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -257,23 +258,26 @@ namespace Lorrerex.PayrollCore.DataAccess
 				if (hasNew)
 				{
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = 	GetConnection();
 					dataAdapter.InsertCommand.Transaction = 	GetTransaction();
 				}
 				if (hasChanged)
 				{
 					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if (hasDeleted)
 				{
 					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
-				// Every command reads its values from param, not from each row, so each changed
-				// row is written with the values last set through the properties.
+				// Every command parameter is bound to its row column, so each changed row is
+				// written with its own values.
 				dataAdapter.Update(dataSet);
                 // Only reached on success; after a failure param keeps its values for a retry.
                 InitializeParam();
@@ -312,7 +316,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		public DataRowState RowState()
 		{
-			if ((dataSet.Tables[0] != null) && (currentRow != null))
+			if ((dataSet.Tables.Count > 0) && (dataSet.Tables[0] != null) && (currentRow != null))
 			{
 				return  currentRow.RowState;
 			}
@@ -427,10 +431,16 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
 
-			IDbCommand cmd = CreateParameters(param);	
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));	
+			foreach (string key in new string[] { "BANK_ID", "BANK_BRANCH", "CompanyCode" })
+			{
+				if (cmd.Parameters.Contains(GetParamSyntax() + "OLD" + key))
+					cmd.Parameters.RemoveAt(GetParamSyntax() + "OLD" + key);
+				AddOriginalParameter(cmd, "OLD" + key, key);
+			}
 			cmd.CommandType = CommandType.Text;
-			// The row is found by its old key values, which reach param only through the OLD
-			// properties; the new values come from the plain properties.
+			// The row is found by its key values as loaded, whatever the OLD properties hold; the new
+			// values come from the row's current values.
 			cmd.CommandText = "UPDATE Companies_Banks SET BANK_ID=" + GetParamSyntax()  + "BANK_ID, BANK_BRANCH=" + GetParamSyntax()  + "BANK_BRANCH, CompanyCode=" + GetParamSyntax()  + "CompanyCode, AccountNumber=" + GetParamSyntax()  + "AccountNumber, DefaultTransactCode=" + GetParamSyntax()  + "DefaultTransactCode WHERE BANK_ID=" + GetParamSyntax()  + "OLDBANK_ID AND BANK_BRANCH=" + GetParamSyntax()  + "OLDBANK_BRANCH AND CompanyCode=" + GetParamSyntax()  + "OLDCompanyCode;";
 			return cmd;
 		}
@@ -447,10 +457,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
 
-			IDbCommand cmd = CreateParameters(param);	
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));	
 			cmd.CommandType = CommandType.Text;
-			// The key values come from param, as set through the properties, not from the deleted
-			// row.
+			// The key values come from the deleted row's original values.
 			cmd.CommandText = "DELETE FROM Companies_Banks WHERE BANK_ID = " + GetParamSyntax()  + "BANK_ID AND  BANK_BRANCH=" + GetParamSyntax()  + "BANK_BRANCH AND  CompanyCode=" + GetParamSyntax()  + "CompanyCode;";
 			return cmd;
 		}
