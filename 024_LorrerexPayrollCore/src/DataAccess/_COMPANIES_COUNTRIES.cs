@@ -12,7 +12,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 {
 	/// <summary>
 	/// Data access for Companies_Countries: load rows, browse them one at a time, and save changes
-	/// using values held in param.
+	/// using values held in param for new rows and in each row for changed or deleted ones.
 	/// </summary>
 	public  class _COMPANIES_COUNTRIES : myDBConnect
 	{	
@@ -88,9 +88,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public virtual bool LoadAll()
 		{
 			bool isSuccess = false;
-			// Unlike the bank class, the select keeps the connection built from the connect string
-			// instead of GetConnection, while still taking the shared transaction.
+			// The select runs on GetConnection and takes the shared transaction.
 			dataAdapter = GetAdapter("SELECT * FROM Companies_Countries;", GetConnectString);
+			dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			// Fill adds to rows already held, so earlier loads stay in dataSet.
 			dataAdapter.Fill(dataSet);
@@ -104,8 +104,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			return isSuccess;
 		}
 		/// <summary>
-		/// Does not rewind; currentRow is the table's first row, which may come from an earlier
-		/// load.
+		/// Does not rewind; currentRow is the first row this call loaded.
 		/// </summary>
 		public virtual bool LoadByKey(int ID)
 		{
@@ -119,10 +118,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.Transaction = GetTransaction();
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -142,10 +141,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.Transaction = GetTransaction();
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count>0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				isSuccess = true;
 			}
 			tmpparam.Clear();
@@ -195,7 +194,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
-				// All rows are written with the same values from param, whatever each row holds.
+				// New rows are written with the same values from param, whatever each row holds;
+				// changed and deleted rows with their own.
 				dataAdapter.Update(dataSet);
                 // Not reached when Update fails, so param keeps its values.
                 InitializeParam();
@@ -229,7 +229,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		public DataRowState RowState()
 		{
-			if ((dataSet.Tables[0] != null) && (currentRow != null))
+			if ((dataSet.Tables.Count > 0) && (dataSet.Tables[0] != null) && (currentRow != null))
 			{
 				return  currentRow.RowState;
 			}
@@ -315,20 +315,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
 
-			IDbCommand cmd = CreateParameters(param);	
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));	
 			cmd.CommandType = CommandType.Text;
-			// The row to change is picked by the ID value in param, which is set only through the
-			// ID setter.
+			// The row to change is picked by its own ID; the values come from the row.
 			cmd.CommandText = "UPDATE Companies_Countries SET CompanyCode=" + GetParamSyntax()  + "CompanyCode, Country=" + GetParamSyntax()  + "Country, PROFILECODE=" + GetParamSyntax()  + "PROFILECODE WHERE ID=" + GetParamSyntax()  + "ID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			return cmd;
 		}
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
 
-			IDbCommand cmd = CreateParameters(param);	
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));	
 			cmd.CommandType = CommandType.Text;
-			// Deletes by the ID in param, not by the ID of the deleted row.
+			// Deletes by the ID of the deleted row.
 			cmd.CommandText = "DELETE FROM Companies_Countries WHERE ID=" + GetParamSyntax()  + "ID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 
