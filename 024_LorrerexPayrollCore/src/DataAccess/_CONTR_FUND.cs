@@ -146,9 +146,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             bool resultb = false;
 
-            // Uses a connect string instead of GetConnection, so a connection given to the
-            // constructor does not take part in this query.
+            // Runs on GetConnection, so a connection given to the constructor takes part in this
+            // query.
             dataAdapter = GetAdapter("SELECT * FROM CONTR_FUND;" , GetConnectString);
+            dataAdapter.SelectCommand.Connection = GetConnection();
             dataAdapter.SelectCommand.Transaction = GetTransaction();
 
             dataAdapter.Fill(dataSet);
@@ -250,8 +251,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             try
             {
-                // All commands take their values from the shared param map, so saving several
-                // changed rows at once writes the same values for each of them.
+                // The insert takes its values from the shared param map, so saving several new
+                // rows at once writes the same values for each of them; update and delete read
+                // each row's own values.
                 if (dataSet.Tables[0].Rows.Count > 0 )
                 {
                     foreach (DataRow objectRow in dataSet.Tables[0].Rows)
@@ -336,7 +338,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         public DataRowState RowState()
         {
             
-            if ((dataSet.Tables[0] != null )
+            if ((dataSet.Tables.Count > 0 ) && (dataSet.Tables[0] != null )
                 &&(currentRow != null ))
             {
                 return currentRow.RowState;
@@ -477,9 +479,11 @@ namespace Lorrerex.PayrollCore.DataAccess
         /// <returns></returns>
         protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
         {
-            // SET leaves out YEAR and EMP_NO, which are the WHERE keys. CATEGORY is not in the
-            // filter, so one update touches every category row of that employee and year.
-            IDbCommand updateCommand = CreateParameters(param);
+            // SET leaves out YEAR and EMP_NO. The row is found by its ID as loaded, so one update
+            // touches only that row.
+            IDbCommand updateCommand = CreateParameters(ResetDictionaryNulls(param));
+            BindToColumns(updateCommand, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(updateCommand, "ID", "ID");
             updateCommand.CommandType = CommandType.Text;
             updateCommand.CommandText = "UPDATE CONTR_FUND SET CATEGORY=" + GetParamSyntax() + "CATEGORY"
                                         + ", CODE1_AMT=" + GetParamSyntax() + "CODE1_AMT"
@@ -489,7 +493,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                                         + ", MODIFIED_DATE=" + GetParamSyntax() + "MODIFIED_DATE"
                                         + ", MODIFIED_TIME=" + GetParamSyntax() + "MODIFIED_TIME"
                                         + ", ADJUST=" + GetParamSyntax() + "ADJUST"
-                                         + " WHERE YEAR=" + GetParamSyntax() + "YEAR AND EMP_NO=" + GetParamSyntax() + "EMP_NO;";
+                                         + " WHERE ID=" + GetParamSyntax() + "ID;";
 
             return updateCommand;
         }
@@ -501,12 +505,11 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
             IDbCommand deleteCommand = CreateParameters(param);
+            AddOriginalParameter(deleteCommand, "ID", "ID");
             deleteCommand.CommandType = CommandType.Text;
-            // Filters on year and employee only, so deleting one row's record removes every
-            // category of that employee and year.
+            // Filters on the deleted row's ID, so deleting one row's record removes only that row.
             deleteCommand.CommandText = "DELETE FROM CONTR_FUND" 
-                                        + " WHERE YEAR=" + GetParamSyntax() + "YEAR" 
-                                        + " AND EMP_NO=" + GetParamSyntax() + "EMP_NO;";
+                                        + " WHERE ID=" + GetParamSyntax() + "ID;";
 
             return deleteCommand;
         }
@@ -531,8 +534,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			    }
 
 			}
-			// Writes both the row and the parameter map. The map is what the update and delete use
-			// as their key, so set YEAR and EMP_NO before saving a change.
+			// Writes both the row and the parameter map. Save takes the update and delete keys from
+			// the row itself.
 			set
 			{
 			    currentRow["YEAR"] = value;
