@@ -113,11 +113,11 @@ namespace Lorrerex.PayrollCore.DataAccess
           cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY='CST';";
           dataAdapter = GetAdapter();
           dataAdapter.SelectCommand = cmd;
-          dataAdapter.Fill(dataSet);
+          int added = dataAdapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (added > 0)
 			{
-				currentRow=dataSet.Tables[0].Rows[0];
+				currentRow=dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				success = true;
 			}
 			
@@ -137,11 +137,11 @@ namespace Lorrerex.PayrollCore.DataAccess
           cmd.CommandText = "SELECT * FROM CODE WHERE ID = "+GetParamSyntax()+"ID;";
           dataAdapter = GetAdapter();
           dataAdapter.SelectCommand = cmd;
-          dataAdapter.Fill(dataSet);
+          int added = dataAdapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (added > 0)
 			{
-				currentRow=dataSet.Tables[0].Rows[0];
+				currentRow=dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				success = true;
 			}
 			
@@ -170,13 +170,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 					}
 				}
 
-				// A fresh adapter each time. Command values come from param, which holds the last
-				// values set through the properties.
+				// A fresh adapter each time. Insert and update values are taken from each row; delete
+				// values come from param, which holds the last values set through the properties.
 				dataAdapter = GetAdapter();
 
 				if (isAdded)
 				{
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
@@ -184,6 +185,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 				if (isModified)
 				{
 					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
@@ -225,11 +227,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Requires Tables[0] to exist; returns Detached when there is no current row.
+		/// Returns Detached when there is no current row.
 		/// </summary>
 		public DataRowState RowState()
 		{
-			if (dataSet.Tables[0] != null && currentRow != null)
+			if (dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
 			{
 				return currentRow.RowState;
 			}
@@ -316,11 +318,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
-			// The CODE parameter is used both as the new value and as the match condition, so the
-			// row is found by the value last set.
-			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='CST', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='CST';";
+			// The row is matched by its ID within 'CST', so CODE can be changed.
+			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='CST', [DESC]=" + GetParamSyntax() + "DESC WHERE ID=" + GetParamSyntax() + "ID AND CATEGORY='CST';";
 			return cmd;
 		}
 
