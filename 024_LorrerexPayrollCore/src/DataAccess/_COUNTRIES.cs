@@ -141,8 +141,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 					}
 				}
 
-				// A fresh adapter each Save. Values come from param, which holds the last assigned
-				// values rather than those read from each row.
+				// A fresh adapter each Save. Insert values come from param, which holds the last
+				// assigned values rather than those read from each row.
 				dataAdapter = GetAdapter();
 
 				if (isAdded)
@@ -191,6 +191,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			if (currentRow != null)
 			{
+				param[GetParamSyntax() + "Country"] = currentRow["Country"];
 				currentRow.Delete();
 			}
 		}
@@ -285,11 +286,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
-			// Country serves as both the new value and the match key, so a row is located by the
-			// name last set.
-			cmd.CommandText = "UPDATE Countries SET Country=" + GetParamSyntax() + "Country, CountryCode=" + GetParamSyntax() + "CountryCode, Flag=" + GetParamSyntax() + "Flag WHERE Country=" + GetParamSyntax() + "Country;";
+			// Each row's current values are written, while the row is located by its original
+			// Country as read from the data set.
+			cmd.CommandText = "UPDATE Countries SET Country=" + GetParamSyntax() + "Country, CountryCode=" + GetParamSyntax() + "CountryCode, Flag=" + GetParamSyntax() + "Flag WHERE Country=" + GetParamSyntax() + "OriginalCountry;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "OriginalCountry", "Country");
 			return cmd;
 		}
 
