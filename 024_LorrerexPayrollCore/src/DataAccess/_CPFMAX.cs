@@ -97,6 +97,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			bool retValue = false;
 			dataAdapter = GetAdapter("SELECT " + GetCPFMAXQuery() + " FROM CPFMAX;", CONNECTSTRING);
+			if (connection != null)
+				dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			// Fill adds to rows already in the table, so ClearDataSet should be called first when
 			// a fresh load is wanted.
@@ -332,13 +334,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		protected IDbCommand CreateInsertCommand(Dictionary<string,object> param)
 		{
-			IDbCommand sqlCommand = this.CreateParameters(param);
+			IDbCommand sqlCommand = this.CreateParameters(ResetDictionaryNulls(param));
 
 			sqlCommand.CommandType = CommandType.Text;
 			// The money values are written into the SQL text through DoEncryptDecrypt with false
-			// rather than bound as parameters, so they come from param, not from the row. Each
-			// must be non-null when this runs, because ToString is called on it.
-			sqlCommand.CommandText = "INSERT INTO CPFMAX(EMPCODE, YEAR, EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES (" + GetParamSyntax() + "EMPCODE, " + GetParamSyntax() + "YEAR, " + GetParamSyntax() + "EMP_NAME, " + DoEncryptDecrypt(param[GetParamSyntax() + "OWWAGE"].ToString(), false) + "," + DoEncryptDecrypt(param[GetParamSyntax() + "AWWAGE"].ToString(), false) + "," + DoEncryptDecrypt(param[GetParamSyntax() + "CPFMAX"].ToString(), false) + "," + DoEncryptDecrypt(param[GetParamSyntax() + "BASIC"].ToString(), false) + ");";
+			// rather than bound as parameters, so they come from param, not from the row. One
+			// never set (still null) is written as 0.
+			sqlCommand.CommandText = "INSERT INTO CPFMAX(EMPCODE, YEAR, EMP_NAME, OWWAGE, AWWAGE, CPFMAX, BASIC) VALUES (" + GetParamSyntax() + "EMPCODE, " + GetParamSyntax() + "YEAR, " + GetParamSyntax() + "EMP_NAME, " + DoEncryptDecrypt(Convert.ToDouble(param[GetParamSyntax() + "OWWAGE"]).ToString(), false) + "," + DoEncryptDecrypt(Convert.ToDouble(param[GetParamSyntax() + "AWWAGE"]).ToString(), false) + "," + DoEncryptDecrypt(Convert.ToDouble(param[GetParamSyntax() + "CPFMAX"]).ToString(), false) + "," + DoEncryptDecrypt(Convert.ToDouble(param[GetParamSyntax() + "BASIC"]).ToString(), false) + ");";
 			return sqlCommand;
 		}
 
