@@ -103,10 +103,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         public virtual bool LoadAll()
         {
             bool isRecordPresentInDB = false;
-            // Unlike the other loads, this one builds its adapter from CONNECTSTRING, and its
-            // SelectCommand connection is left as GetAdapter set it. Only the transaction is
-            // attached.
+            // Unlike the other loads, this one builds its adapter from CONNECTSTRING, so its
+            // command is then pointed at GetConnection before the transaction is attached.
             dataAdapter = GetAdapter("SELECT * FROM CYCLE;", CONNECTSTRING);
+            dataAdapter.SelectCommand.Connection = GetConnection();
             dataAdapter.SelectCommand.Transaction = GetTransaction();
             // Fill adds to the cached table and does not replace it. Calling a load twice keeps
             // rows from both calls.
@@ -143,11 +143,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            dataAdapter.Fill(dataSet);
+            int rowsFetched = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (rowsFetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - rowsFetched];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -176,11 +176,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            dataAdapter.Fill(dataSet);
+            int rowsFetched = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (rowsFetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - rowsFetched];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -190,6 +190,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         public virtual void Save()
         {
             bool isNew = false, isUpdated = false, isDeleted = false;
+            DataRow deletedRow = null;
             try
             {
 
@@ -209,6 +210,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                                 break;
                             case DataRowState.Deleted:
                                 isDeleted = true;
+                                deletedRow = dr;
                                 break;
                         }
                     }
@@ -226,14 +228,15 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (isUpdated)
                 {
-                    // UPDATE and DELETE target param ID, which only the ID setter fills. If ID was
-                    // not set after InitializeParam, the key is 0.
+                    // UPDATE targets param ID, which only the ID setter fills. If ID was not set
+                    // after InitializeParam, the key is 0.
                     dataAdapter.UpdateCommand = CreateUpdateCommand(param);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (isDeleted)
                 {
+                    param[GetParamSyntax() + "ID"] = deletedRow["ID", DataRowVersion.Original];
                     dataAdapter.DeleteCommand = CreateDeleteCommand(param);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
