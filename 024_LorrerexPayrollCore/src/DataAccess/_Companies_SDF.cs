@@ -143,10 +143,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             bool resultb = false;
 
-            // Unlike the other loads, this one builds its adapter from a connect string instead of
-            // GetConnection, so a passed-in connection is not used here. The transaction is still
-            // attached on the next line.
+            // Unlike the other loads, this one builds its adapter from a connect string, so its
+            // command is then pointed at GetConnection before the transaction is attached.
             dataAdapter = GetAdapter("SELECT * FROM Companies_SDF;" , CONNECTSTRING);
+            dataAdapter.SelectCommand.Connection = GetConnection();
             dataAdapter.SelectCommand.Transaction = GetTransaction();
 
             // Fill appends to the existing DataSet, so repeated loads accumulate rows unless
