@@ -130,11 +130,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -161,11 +161,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -201,25 +201,22 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (isNew)
                 {
-                    // One INSERT uses the single param set for all added rows. Only the last CODE
-                    // and DESC values that were set are written.
+                    // The INSERT takes CODE and DESC from each added row.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (isUpdated)
                 {
-                    // Matches on the CODE value in param. The same value is written back as CODE,
-                    // so this command cannot rename a code.
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // Matches on the original CODE of each row and writes its current CODE and DESC.
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (isDeleted)
                 {
-                    // Deletes by the CODE last written to param, not by the code of each deleted
-                    // row. The setter does not run for rows that were only loaded.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    // Deletes each deleted row by its original CODE.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -319,6 +316,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandText = "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (" +
                                 GetParamSyntax() + "CODE, 'DEP', " +
                                 GetParamSyntax() + "DESC);";
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
             return cmd;
         }
         protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
@@ -327,7 +325,9 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
             cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='DEP', " +
                                         "[DESC]=" + GetParamSyntax() + "DESC " +
-                                        "WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='DEP'";
+                                        "WHERE CODE=" + GetParamSyntax() + "OLDCODE AND CATEGORY='DEP'";
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(cmd, "OLDCODE", ColumnNames.CODE);
             return cmd;
         }
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
@@ -336,6 +336,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
             cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND " +
                                 " CATEGORY='DEP';";
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
         #endregion
