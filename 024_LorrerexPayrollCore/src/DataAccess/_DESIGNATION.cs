@@ -127,11 +127,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
+            int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > rowsBefore)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[rowsBefore];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -157,11 +158,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
+            int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > rowsBefore)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[rowsBefore];
                 isRecordPresentInDB = true;
             }
             criteria.Clear();
@@ -198,25 +200,25 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (isNew)
                 {
-                    // All added rows share one param set, so the most recent CODE and DESC values
-                    // are used for each insert.
+                    // Each insert takes its CODE and DESC values from its own added row.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (isUpdated)
                 {
-                    // The WHERE CODE value equals the SET CODE value, so the key column itself is
-                    // never changed.
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // Matches on the original CODE of each row and writes its current CODE and DESC.
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (isDeleted)
                 {
-                    // The row to delete is chosen by param CODE, which holds whatever was assigned
-                    // to CODE most recently.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    // The row to delete is chosen by the original CODE of each deleted row.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -321,7 +323,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
             cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='OCU', " + 
                                         "[DESC]=" + GetParamSyntax() + "DESC " +
-                                        "WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='OCU';";
+                                        "WHERE CODE=" + GetParamSyntax() + "OLDCODE AND CATEGORY='OCU';";
+            AddOriginalParameter(cmd, "OLDCODE", ColumnNames.CODE);
             return cmd;
         }
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
