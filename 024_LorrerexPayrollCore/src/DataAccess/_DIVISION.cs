@@ -29,7 +29,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		/// <summary>
 		/// Shared parameter values for Save; the CODE and DESC setters keep them in step with the
-		/// current row, so one Save sends the values last set, not each row's own.
+		/// current row.
 		/// </summary>
 		public Dictionary<String, Object> param = new Dictionary<string,object>();
 
@@ -111,8 +111,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 
 		/// <summary>
-		/// Each Fill adds rows to table 0, so repeated loads pile up, and currentRow is always the
-		/// table's first row, not the one just read.
+		/// Each Fill adds rows to table 0, so repeated loads pile up; currentRow is the first row
+		/// this call read.
 		/// </summary>
 		public virtual bool LoadByKey(string CODE)
 		{
@@ -126,10 +126,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'DIV';";
 			this.dataAdapter = GetAdapter();
 			this.dataAdapter.SelectCommand = cmd;
+			int nBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			this.dataAdapter.Fill(dataSet);
-			if (this.dataSet.Tables[0].Rows.Count > 0)
+			if (this.dataSet.Tables[0].Rows.Count > nBefore)
 			{
-				this.currentRow = dataSet.Tables[0].Rows[0];
+				this.currentRow = dataSet.Tables[0].Rows[nBefore];
 				nRec = true;
 			}
 			param.Clear();
@@ -150,10 +151,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
 			this.dataAdapter = GetAdapter();
 			this.dataAdapter.SelectCommand = cmd;
+			int nBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			this.dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > nBefore)
 			{
-				this.currentRow = dataSet.Tables[0].Rows[0];
+				this.currentRow = dataSet.Tables[0].Rows[nBefore];
 				nRec = true;
 			}
 			param.Clear();
@@ -162,8 +164,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 
 		/// <summary>
-		/// Every parameter is bound from the shared param dictionary, so each row sent in one
-		/// Update call gets the same CODE and DESC values.
+		/// Command parameters are bound to each row's own columns, so every row sent in one
+		/// Update call uses its own CODE and DESC values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -335,28 +337,32 @@ namespace Lorrerex.PayrollCore.DataAccess
 			GetParamSyntax() + "CODE, " +
 			"'DIV', " +
 			GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			
 			return cmd;
 		}
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "UPDATE CODE SET " + 
 			"CODE=" + GetParamSyntax() + "CODE, " +
 			"CATEGORY='DIV', " +
 			"[DESC]=" + GetParamSyntax() + "DESC " +
-			"WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='DIV';";
+			"WHERE CODE=" + GetParamSyntax() + "ORIGCODE AND CATEGORY='DIV';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "ORIGCODE", "CODE");
 			
 			return cmd;
 		}
 
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='DIV';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			
 			return cmd;
 		}
