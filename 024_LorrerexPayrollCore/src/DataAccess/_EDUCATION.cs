@@ -29,7 +29,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		/// <summary>
 		/// Shared parameter values for Save; the CODE and DESC setters keep them in step with the
-		/// current row, so one Save sends the values last set, not each row's own.
+		/// current row, while Save binds each row's own values from its columns.
 		/// </summary>
 		public Dictionary<String, Object> param = new Dictionary<string,object>();
 
@@ -107,8 +107,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 
 		/// <summary>
-		/// Each Fill adds rows to table 0, so repeated loads pile up, and currentRow is always the
-		/// table's first row, not the one just read.
+		/// Each Fill adds rows to table 0, so repeated loads pile up, and currentRow is the first
+		/// row this load read.
 		/// </summary>
 		public virtual bool LoadByKey(string CODE)
 		{
@@ -122,10 +122,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'EDU';";
 			this.dataAdapter = GetAdapter();
 			this.dataAdapter.SelectCommand = cmd;
+			int nStart = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			this.dataAdapter.Fill(dataSet);
-			if (this.dataSet.Tables[0].Rows.Count > 0)
+			if (this.dataSet.Tables[0].Rows.Count > nStart)
 			{
-				this.currentRow = dataSet.Tables[0].Rows[0];
+				this.currentRow = dataSet.Tables[0].Rows[nStart];
 				nRec = true;
 			}
 			param.Clear();
@@ -146,10 +147,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
 			 this.dataAdapter = GetAdapter();
 			this.dataAdapter.SelectCommand = cmd;
+			int nStart = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			this.dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > nStart)
 			{
-				this.currentRow = dataSet.Tables[0].Rows[0];
+				this.currentRow = dataSet.Tables[0].Rows[nStart];
 				nRec = true;
 			}
 			param.Clear();
@@ -158,8 +160,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 
 		/// <summary>
-		/// Every parameter is bound from the shared param dictionary, so each row sent in one
-		/// Update call gets the same CODE and DESC values.
+		/// Every parameter is bound to the row's columns, so each row sent in one Update call
+		/// gets its own CODE and DESC values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -331,28 +333,32 @@ namespace Lorrerex.PayrollCore.DataAccess
 			GetParamSyntax() + "CODE, " +
 			"'EDU', " +
 			GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			
 			return cmd;
 		}
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "UPDATE CODE SET " + 
 			"CODE=" + GetParamSyntax() + "CODE, " +
 			"CATEGORY='EDU', " +
 			"[DESC]=" + GetParamSyntax() + "DESC " +
-			"WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='EDU';";			
+			"WHERE CODE=" + GetParamSyntax() + "OLDCODE AND CATEGORY='EDU';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "OLDCODE", "CODE");
 			
 			return cmd;
 		}
 
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND  CATEGORY='EDU';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			
 			return cmd;
 		}
