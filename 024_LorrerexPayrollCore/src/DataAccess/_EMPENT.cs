@@ -137,6 +137,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// Fill adds to whatever dataSet already holds, so calling LoadAll or LoadByKey more
 			// than once without ClearDataSet keeps the older rows in the table.
 			dataAdapter = GetAdapter("SELECT * FROM EMPENT;", GetConnectString);
+			if (connection != null) dataAdapter.SelectCommand.Connection = connection;
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			dataAdapter.Fill(dataSet);
 			if (dataSet.Tables[0].Rows.Count > 0)
@@ -174,11 +175,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.Transaction = GetTransaction();
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			int filled = dataAdapter.Fill(dataSet);
+			if (filled > 0)
 			{
 				Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				ReadOk = true;
 			}
 			// Pparam is local and only feeds the command built above; clearing it does not touch
@@ -222,17 +223,18 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter = GetAdapter();
 				if (AddFlag)
 				{
-					// Each command is built once from param, so all rows in the same state share
-					// one set of values; with several added or changed rows, each is written with
-					// the same values.
+					// Each command is built once from param, then its data parameters are bound to
+					// the row's columns, so every added or changed row is written with its own values.
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 
 				if (EditFlag)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
@@ -410,8 +412,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
 			// The insert lists only the ten data columns, not ID, so the database is expected to
-			// assign ID; every value comes from param, which holds the values last passed through
-			// the property setters, not the values of each added row.
+			// assign ID; the parameters start from param, and Save binds them to the columns of
+			// each added row.
 			cmd.CommandText = @"INSERT INTO EMPENT(EMPCODE, FIN_PERIOD, LEAVE_CODE, [FULL], BF, [CURRENT], AENTITLE, TAKEN, AVAIL, FORFEITINIT) VALUES (" + GetParamSyntax() + "EMPCODE, " + GetParamSyntax() + "FIN_PERIOD, " + GetParamSyntax() + "LEAVE_CODE, " + GetParamSyntax() + "FULL, " + GetParamSyntax() + "BF, " + GetParamSyntax() + "CURRENT, " + GetParamSyntax() + "AENTITLE, " + GetParamSyntax() + "TAKEN, " + GetParamSyntax() + "AVAIL, " + GetParamSyntax() + "FORFEITINIT);";
 			return cmd;
 		}
@@ -426,8 +428,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
 			// Only the seven amount columns are written; EMPCODE, FIN_PERIOD and LEAVE_CODE are
-			// never changed by an update, and the row is matched by the ID placeholder taken from
-			// param.
+			// never changed by an update, and the row is matched by its own ID.
 			cmd.CommandText = @"UPDATE EMPENT SET [FULL]=" + GetParamSyntax() + "FULL, BF=" + GetParamSyntax() + "BF, [CURRENT]=" + GetParamSyntax() + "CURRENT, AENTITLE=" + GetParamSyntax() + "AENTITLE, TAKEN=" + GetParamSyntax() + "TAKEN, AVAIL=" + GetParamSyntax() + "AVAIL, FORFEITINIT=" + GetParamSyntax() + "FORFEITINIT WHERE ID=" + GetParamSyntax() + "ID ";
 			return cmd;
 		}
@@ -544,7 +545,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			}
 			set
 			{
-				// Setting ID only fills the parameter used by the update and delete statements;
+				// Setting ID only fills the parameter used by the delete statement;
 				// the row's ID column is left as loaded from the database.
 				param[GetParamSyntax() + ColumnNames.ID] = value;
 			}
