@@ -152,6 +152,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			bool isLoaded = false;
 
 			dataAdapter = GetAdapter("SELECT * FROM EMPLIEU;",GetConnectString);
+			if (connection != null) dataAdapter.SelectCommand.Connection = connection;
 			// The transaction is set on the command the adapter built, so the read takes part in
 			// the same transaction as the other calls.
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
@@ -197,13 +198,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = objCommand;
 			// Fill adds to the existing table rather than replacing it. Rows from earlier loads
-			// stay unless ClearDataSet is called, so row 0 below may belong to an earlier load.
-			dataAdapter.Fill(dataSet);
+			// stay unless ClearDataSet is called, so the current row is taken from the rows this
+			// call added.
+			int found = dataAdapter.Fill(dataSet);
 	
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(found > 0)
 			{
 				Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - found];
 				isLoaded = true;
 			}
 			
@@ -238,12 +240,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 	
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = objCommand;
-			dataAdapter.Fill(dataSet);
+			int found = dataAdapter.Fill(dataSet);
 	
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(found > 0)
 			{
 				Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - found];
 				isLoaded = true;
 			}
 			
@@ -281,12 +283,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = objCommand;
-			dataAdapter.Fill(dataSet);
+			int found = dataAdapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (found > 0)
 			{
 				Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - found];
 				isLoaded = true;
 			}
 
@@ -329,6 +331,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 								break;
 							case DataRowState.Modified:
 								bUpdate = true;
+								CopyRowToParam(dr);
 								break;
 							case DataRowState.Deleted:
 								bDelete = true;
@@ -416,6 +419,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 			InitializeParam();
 		}
 
+
+		//	Copy the row's column values into param, keeping the ID already set in param.
+		private void CopyRowToParam(DataRow row)
+		{
+			foreach (DataColumn col in row.Table.Columns)
+			{
+				string key = GetParamSyntax() + col.ColumnName;
+				if (col.ColumnName == ColumnNames.ID || !param.ContainsKey(key))
+					continue;
+				object value = row[col];
+				if (value == DBNull.Value && col.ColumnName == ColumnNames.EXPIRED_DATE)
+					value = DateTime.Parse("01/01/1900");
+				param[key] = value;
+			}
+		}
 
 		//	Return the current connection
 		public IDbConnection GetConnection()
