@@ -200,12 +200,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter.SelectCommand = cmd;
 
 			// Fill appends to the same internal table, so rows from earlier loads stay unless
-			// ClearDataSet is called first. currentRow then points at the first row in the table,
-			// which may come from an earlier load.
-			dataAdapter.Fill(dataSet);
+			// ClearDataSet is called first. currentRow then points at the first row this call read.
+			int filled = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(filled > 0) {
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				isLoaded = true;
 			}
 			parameters.Clear();
@@ -242,10 +241,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
 
-			dataAdapter.Fill(dataSet);
+			int filled = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(filled > 0) {
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				isLoaded = true;
 			}
 			parameters.Clear();
@@ -267,10 +266,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
 
-			dataAdapter.Fill(dataSet);
+			int filled = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(filled > 0) {
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				isLoaded = true;
 			}
 			parameters.Clear();
@@ -292,10 +291,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
 
-			dataAdapter.Fill(dataSet);
+			int filled = dataAdapter.Fill(dataSet);
 
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(filled > 0) {
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 				isLoaded = true;
 			}
 			parameters.Clear();
@@ -516,8 +515,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter = GetAdapter();
 				if (saveAddNew)
 				{
-					// Every command is bound to the values currently held in param, which the
-					// property setters fill, rather than to each row's own columns.
+					// Every command is bound to each row's own columns, so each row is saved with
+					// its own values.
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -525,15 +524,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 				if (saveEdited)
 				{
 					// The WHERE clause reuses the PAY_GROUP and DATE parameters that are also
-					// being set, so it matches rows by the values in param.
+					// being set, so it matches rows by the values being set.
 					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if (saveDeleted)
 				{
-					// Removes every row of the pay group for the year in param, not only the
-					// deleted row.
+					// Removes only the deleted row, matched by its original ID.
 					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
@@ -593,8 +591,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		#region Row Level Methods ---------------------------------------
 		/// <summary>
-		/// Only marks the row. The database changes on Save, where the delete covers the whole pay
-		/// group and year.
+		/// Only marks the row. The database changes on Save, where the delete covers this row.
 		/// </summary>
 		public virtual void DeleteCurrentRow() {
 			if(currentRow != null) {
@@ -701,6 +698,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText =
 				"INSERT INTO EMP_CLD_TEMP(PAY_GROUP, DATE, WORKCODE,[YEAR]) "+
 				"VALUES (" + GetParamSyntax()+"PAY_GROUP, " + GetParamSyntax()+"DATE, " + GetParamSyntax()+"WORKCODE,"+GetParamSyntax()+"YEAR);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			return cmd;
 		}
 
@@ -719,11 +717,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </code>
 		/// </example>
 		protected IDbCommand CreateUpdateCommand(Dictionary<String,Object> param){
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText =
 				"UPDATE EMP_CLD_TEMP SET PAY_GROUP=" + GetParamSyntax()+"PAY_GROUP, DATE=" + GetParamSyntax()+"DATE, WORKCODE=" + GetParamSyntax()+"WORKCODE"+",[YEAR]="+GetParamSyntax()+"YEAR"+
 				" WHERE PAY_GROUP=" + GetParamSyntax()+"PAY_GROUP" +" AND DATE=" + GetParamSyntax()+"DATE"+";";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			return cmd;
 		}
 		
@@ -743,10 +742,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// </code>
 		/// </example>
 		protected IDbCommand CreateDeleteCommand(Dictionary<String,Object> param){
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText =
-				"DELETE FROM EMP_CLD_TEMP WHERE PAY_GROUP=" + GetParamSyntax()+"PAY_GROUP" +" AND  [YEAR]=" + GetParamSyntax()+"YEAR;";
+				"DELETE FROM EMP_CLD_TEMP WHERE ID=" + GetParamSyntax()+"ID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 		
@@ -854,7 +854,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 				}
 			}
 			set {
-				// Both the row and param are updated. Save binds its statements to param, while
+				// Both the row and param are updated. Save binds its statements to the row, while
 				// the row state decides which statements run.
 				currentRow[ColumnNames.DATE] = value;
 				param[GetParamSyntax()+"DATE"] = value;
