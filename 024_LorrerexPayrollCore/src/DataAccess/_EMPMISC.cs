@@ -42,9 +42,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         IEnumerator enumerator = null;
         protected DataSet dataSet = new DataSet();
         /// <summary>
-        /// Keys are the provider's parameter prefix plus the column name. Save builds its commands
-        /// from these values, not from the values of each DataRow, so what reaches the database is
-        /// whatever the setters or InitializeParam last stored here.
+        /// Keys are the provider's parameter prefix plus the column name. Save binds its command
+        /// parameters to each DataRow's own columns.
         /// </summary>
         public Dictionary<String, Object> param = new Dictionary<String, Object>();
         #endregion
@@ -290,7 +289,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Loads the row whose EMP_NO equals the argument and makes the first table row current.
+        /// Loads the row whose EMP_NO equals the argument and makes it current.
         /// Returns false when no row exists.
         /// </summary>
         public virtual bool LoadByKey(String EMP_NO)
@@ -310,14 +309,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             //load data from statement
             IDbDataAdapter dataAdapt = GetAdapter();
             dataAdapt.SelectCommand = selectCommand;
-            // Rows are appended to any already loaded. Because Rows[0] is taken below, the current
-            // row is the looked-up record only when the table was empty before this call.
-            dataAdapt.Fill(dataSet);
+            // Rows are appended to any already loaded, so the first row this call read is taken.
+            int filled = dataAdapt.Fill(dataSet);
             // The enumerator is not reset here, so MoveNext after this method walks any earlier
             // Rewind sequence, not this result.
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 Loaded = true;
             }
             param.Clear();
@@ -347,10 +345,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             //load data from statement
             IDbDataAdapter dataAdapt = GetAdapter();
             dataAdapt.SelectCommand = selectCommand;
-            dataAdapt.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int filled = dataAdapt.Fill(dataSet);
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 Loaded = true;
             }
             param.Clear();
@@ -398,26 +396,27 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (added)
                 {
-                    // All three commands take their values from the shared param dictionary. With
-                    // several changed rows, each row's command carries the same parameter values,
-                    // not that row's own column values.
+                    // All three commands have their parameters bound to the row columns, so each
+                    // changed row's command carries that row's own column values.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                 }
                 if (modified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                 }
                 if (deleted)
                 {
-                    // Deletes the row whose EMP_NO is in param. After a load with no setter calls,
-                    // that is the value InitializeParam or the constructor last left there.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    // Deletes each row by the EMP_NO it had when loaded.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                 }
 
                 // On success the adapter accepts the changes, so rows return to Unchanged and
@@ -585,7 +584,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// The row is matched by the EMP_NO currently in param, and the SET clause writes that same
+        /// The row is matched by the row's current EMP_NO, and the SET clause writes that same
         /// value back. Changing an employee number through this command therefore updates the row
         /// that already has the new number, not the old one.
         /// </summary>
