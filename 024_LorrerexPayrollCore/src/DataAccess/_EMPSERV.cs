@@ -515,7 +515,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Loads salary and payment date for one employee and period. It returns true when
-        /// Tables[0] has any row after the fill, which includes rows left over from earlier loads.
+        /// this fill reads at least one row; rows from earlier loads stay in Tables[0].
         /// </summary>
         public virtual bool LoadByKey(string EMPNO, string PERIOD)
         {
@@ -544,17 +544,17 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            // Fill adds to the existing Tables[0]. On a repeated call, the Rows[0] picked below is
-            // still the first row ever loaded, not the row just read.
-            dataAdapter.Fill(dataSet);
+            // Fill adds to the existing Tables[0]. The rows just read are the last ones in Rows,
+            // so the first of them is picked below.
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
                 // Rewind sets currentRow to the first row in the default view; the next line then
-                // overrides it with Rows[0]. MoveNext continues from the enumerator that Rewind
-                // created.
+                // overrides it with the first row just read. MoveNext continues from the
+                // enumerator that Rewind created.
                 Rewind();
-                this.currentRow = dataSet.Tables[0].Rows[0];
+                this.currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 result = true;
             }
 
@@ -591,12 +591,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
                 Rewind();
-                this.currentRow = dataSet.Tables[0].Rows[0];
+                this.currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 result = true;
             }
 
@@ -607,7 +607,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Loads only the current and previous employment type. This leaves the salary and date
-        /// getters at their fallback values unless rows from an earlier load are still in the set.
+        /// getters at their fallback values.
         /// </summary>
         public virtual bool LoadEmploymentType(string EMPNO, string PERIOD)
         {
@@ -628,12 +628,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
                 Rewind();
-                this.currentRow = dataSet.Tables[0].Rows[0];
+                this.currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 result = true;
             }
 
