@@ -36,9 +36,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected System.Data.DataSet dataSet = new DataSet();
 
         /// <summary>
-        /// Insert, update and delete commands are all built from this one dictionary. Every row
-        /// Save writes therefore uses whatever values the setters last placed here, not each row's
-        /// own values.
+        /// Insert, update and delete commands are all built from this one dictionary. Save then
+        /// maps each parameter to its column, so every row is written with its own values.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -107,9 +106,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             bool result = false;
             // This adapter is built from GetConnectString, not from GetConnection. An explicitly
-            // supplied connection is not used here, and the transaction assigned next must belong
-            // to whatever connection this adapter opens.
+            // supplied connection replaces it, so the transaction assigned next matches it.
             dataAdapter = GetAdapter("SELECT * FROM EMPVOL;", GetConnectString);
+            if (connection != null) dataAdapter.SelectCommand.Connection = connection;
             dataAdapter.SelectCommand.Transaction = GetTransaction();
             dataAdapter.Fill(dataSet);
             if (dataSet.Tables[0].Rows.Count > 0)
@@ -146,14 +145,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
                 Rewind();
-                // Overrides the cursor that Rewind set. On a repeated load without ClearDataSet,
-                // this remains the first row loaded, not the one just fetched.
-                this.currentRow = dataSet.Tables[0].Rows[0];
+                // Overrides the cursor that Rewind set with the row just fetched, which Fill
+                // appends after any rows from earlier loads.
+                this.currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 result = true;
             }
 
@@ -211,25 +210,27 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (isNewRecord)
                 {
-                    // The commands take their values from the param field, not from each row's
-                    // columns. With several changed rows, every row is written with the same
-                    // EMP_NO, PERIOD and amounts.
+                    // The commands are built from the param field, and their parameters are then
+                    // mapped to the row's columns, so each row is written with its own values.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (isExistRecord)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
 
                 }
                 if (isDeleteRecord)
                 {
-                    // The delete command's key comes from param too. It reflects the last EMP_NO
-                    // and PERIOD set through a setter, which may be the initialised empty strings.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    // The delete command's key is taken from each deleted row's original EMP_NO
+                    // and PERIOD.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
