@@ -127,10 +127,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			// On no match the table still exists but stays empty, and currentRow keeps whatever it
 			// pointed to before.
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			paramKey.Clear();
@@ -153,10 +153,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
 
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			int added = dataAdapter.Fill(dataSet);
+			if (added > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - added];
 				retVal = true;
 			}
 			paramKey.Clear();
@@ -202,21 +202,22 @@ namespace Lorrerex.PayrollCore.DataAccess
 				}
 				if (hasModified)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 				}
 				if (hasDeleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 				}
 
-				// The insert, update and delete commands all bind the shared param dictionary,
-				// which holds only the values last assigned through the property setters; they are
-				// not mapped to row columns, so every changed row is written with those same
-				// values.
+				// The insert command binds the shared param dictionary, which holds only the values
+				// last assigned through the property setters; the update and delete commands are
+				// bound to the row columns, so each changed or deleted row uses its own values.
 				dataAdapter.Update(dataSet);
 				// Resets param to 0 and empty strings after a successful write so the next Save
 				// does not reuse values from this one.
@@ -368,10 +369,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = System.Data.CommandType.Text;
-			// The WHERE clause reuses the LanguageName and EMP_NO parameters that also carry the
-			// new values, so a row whose key columns were changed is matched by its new key, not
-			// its old one.
-			cmd.CommandText = "UPDATE Language SET LanguageName=" + GetParamSyntax() + "LanguageName, ReadRating=" + GetParamSyntax() + "ReadRating, WriteRating=" + GetParamSyntax() + "WriteRating, EMP_NO=" + GetParamSyntax() + "EMP_NO WHERE LanguageName=" + GetParamSyntax() + "LanguageName AND EMP_NO=" + GetParamSyntax() + "EMP_NO;";
+			// The WHERE clause uses the original LanguageName and EMP_NO values of the row, so a
+			// row whose key columns were changed is matched by its old key.
+			cmd.CommandText = "UPDATE Language SET LanguageName=" + GetParamSyntax() + "LanguageName, ReadRating=" + GetParamSyntax() + "ReadRating, WriteRating=" + GetParamSyntax() + "WriteRating, EMP_NO=" + GetParamSyntax() + "EMP_NO WHERE LanguageName=" + GetParamSyntax() + "Original_LanguageName AND EMP_NO=" + GetParamSyntax() + "Original_EMP_NO;";
+			AddOriginalParameter(cmd, "Original_LanguageName", "LanguageName");
+			AddOriginalParameter(cmd, "Original_EMP_NO", "EMP_NO");
 			return cmd;
 		}
 
@@ -419,8 +421,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			}
 			set
 			{
-				// Writes both to the row and to param, since Save builds its commands from param
-				// rather than from the row.
+				// Writes both to the row and to param, since Save builds its insert command from
+				// param rather than from the row.
 				currentRow["LanguageName"] = value;
 				param[GetParamSyntax() + "LanguageName"] = value;
 			}
