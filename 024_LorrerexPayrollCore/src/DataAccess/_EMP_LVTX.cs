@@ -105,9 +105,10 @@ namespace Lorrerex.PayrollCore.DataAccess {
 		/// </summary>
 		public virtual bool LoadAll() {
 			bool loaded = false;
-			// This load builds its adapter from the connect string rather than GetConnection, so
-			// the connection passed to the constructor is not used here.
+			// This load builds its adapter from the connect string, then points its select command
+			// at GetConnection, so the connection passed to the constructor is used here.
 			dataAdapter = GetAdapter("SELECT * FROM EMP_LVTX;", GetConnectString);
+			dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			dataAdapter.Fill(dataSet);
 			if(dataSet.Tables[0].Rows.Count>0) {
@@ -211,9 +212,9 @@ namespace Lorrerex.PayrollCore.DataAccess {
 		
 		
 		/// <summary>
-		/// Every command built here takes its values from the shared param dictionary, which holds
-		/// whatever was last assigned through the property setters (or reset by InitializeParam),
-		/// not values read from each changed row.
+		/// The insert and update commands take their values from the shared param dictionary, which
+		/// holds whatever was last assigned through the property setters (or reset by
+		/// InitializeParam); the delete command reads the key of each deleted row.
 		/// </summary>
 		public virtual void Save() {
 			bool addNewRow = false;
@@ -250,7 +251,8 @@ namespace Lorrerex.PayrollCore.DataAccess {
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if(deletedRow) {
-					dataAdapter.DeleteCommand = this.CreateDeleteCommand(this.param);
+					dataAdapter.DeleteCommand = this.CreateDeleteCommand(ResetDictionaryNulls(this.param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -385,8 +387,8 @@ namespace Lorrerex.PayrollCore.DataAccess {
 		
 		
 		/// <summary>
-		/// Matches on the same five key columns as the update; with the shared parameters this
-		/// deletes whatever row those values identify.
+		/// Matches on the same five key columns as the update; Save binds these to each deleted
+		/// row's original values.
 		/// </summary>
 		protected IDbCommand CreateDeleteCommand(Dictionary<string,object> param) {
 	        IDbCommand deleteCommand = CreateParameters(param);
