@@ -145,6 +145,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             // Fill appends to any rows already in the DataSet. Call ClearDataSet first if a fresh
             // set is wanted.
             dataAdapter = GetAdapter("SELECT * FROM EMP_TAXREF_MY;", CONNECTSTRING);
+            dataAdapter.SelectCommand.Connection = this.GetConnection();
             dataAdapter.SelectCommand.Transaction =this.GetTransaction();
             dataAdapter.Fill(dataSet);
             // Throws if the fill produced no table, because Tables[0] is indexed without a count
@@ -185,12 +186,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.Transaction = this.GetTransaction();
             dataAdapter = this.GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            // Rows are appended to whatever the DataSet already holds, so Rows[0] below may be an
-            // earlier row rather than the one just matched.
+            // Rows are appended to whatever the DataSet already holds, so the first matched row
+            // follows the rows that were there before the fill.
+            int loaded = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > loaded)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[loaded];
                 ret = true;
             }
             keyParam.Clear();
@@ -228,22 +230,24 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = this.GetAdapter();
                 if (adding == true)
                 {
-                    // Insert, update and delete commands all bind values from the single shared
-                    // param dictionary, not from each row. When several rows change, every
-                    // statement receives the same last-set values.
-                    dataAdapter.InsertCommand = CreateInsertCommand(this.param);
+                    // Insert, update and delete commands take their values from each row through
+                    // the source columns of their parameters.
+                    dataAdapter.InsertCommand = CreateInsertCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.InsertCommand.Connection = this.GetConnection();
                     dataAdapter.InsertCommand.Transaction = this.GetTransaction();
                 }
                 if (modify == true)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(this.param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = this.GetConnection();
                     dataAdapter.UpdateCommand.Transaction = this.GetTransaction();
                 }
                 if (deleting == true)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = this.GetConnection();
                     dataAdapter.DeleteCommand.Transaction = this.GetTransaction();
                 }
@@ -411,8 +415,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = System.Data.CommandType.Text;
-            // Rows are matched by the ID parameter, not the natural key. A value left at its
-            // default of 0 by InitializeParam matches no row unless it is set.
+            // Rows are matched by the ID parameter, not the natural key. It takes the ID of each
+            // changed row.
             cmd.CommandText = "UPDATE EMP_TAXREF_MY SET   EMPCODE = " + GetParamSyntax() + "EMPCODE,   YEAR = " + GetParamSyntax() + "YEAR,   PERIOD = " + GetParamSyntax() + "PERIOD,   REFUND_CODE = " + GetParamSyntax() + "REFUND_CODE,   REFUND_DATE = " + GetParamSyntax() + "REFUND_DATE,   AMOUNT = " + GetParamSyntax() + "AMOUNT,   REMARKS = " + GetParamSyntax() + "REMARKS,   REFERENCE = " + GetParamSyntax() + "REFERENCE,   STATUS = " + GetParamSyntax() + "STATUS,   APPROVAL = " + GetParamSyntax() + "APPROVAL,   APPROVED_BY = " + GetParamSyntax() + "APPROVED_BY,   APPROVED_DATE = " + GetParamSyntax() + "APPROVED_DATE,   MODIFIED_BY = " + GetParamSyntax() + "MODIFIED_BY,   MODIFIED_DATE = " + GetParamSyntax() + "MODIFIED_DATE WHERE ID = " + GetParamSyntax() + "ID;";
             return cmd;
         }
@@ -422,8 +426,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = System.Data.CommandType.Text;
-            // The ID parameter has no setter on this class and is reset to 0 by InitializeParam,
-            // so a delete hits a row only if the ID value in param is set directly.
+            // The ID parameter takes the original ID of each deleted row.
             cmd.CommandText = "DELETE FROM EMP_TAXREF_MY WHERE ID = " + GetParamSyntax() + "ID;";
             return cmd;
         }
