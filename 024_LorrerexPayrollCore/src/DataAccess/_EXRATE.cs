@@ -132,12 +132,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmdSelect.CommandText = "SELECT * FROM EXRATE WHERE CURR = " + GetParamSyntax() + "CURR AND PERIOD=" + GetParamSyntax() + "PERIOD;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmdSelect;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 
                 result = true;
             }
@@ -165,12 +165,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmdSelect.CommandText = "SELECT * FROM EXRATE WHERE CURR = " + GetParamSyntax() + "CURR AND PERIOD=" + GetParamSyntax() + "PERIOD AND EXCODE="+ GetParamSyntax() + "EXCODE;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmdSelect;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 
                 result = true;
             }
@@ -195,12 +195,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmdSelect.CommandText = "SELECT * FROM EXRATE WHERE ID= " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmdSelect;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 
                 result = true;
             }
@@ -211,8 +211,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
         /// <summary>
         /// Scans the row states so that only the commands needed for the pending changes are
-        /// attached. All commands take their parameter values from the single param dictionary,
-        /// which holds whatever the setters last wrote.
+        /// attached. The insert and update commands take their parameter values from the single
+        /// param dictionary, which holds whatever the setters last wrote; the delete command
+        /// matches each deleted row by its ID.
         /// </summary>
         public virtual void Save()
         {
@@ -400,9 +401,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
             IDbCommand cmd = CreateParameters(param);
+            AddOriginalParameter(cmd, "ID", "ID");
 
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = "DELETE FROM EXRATE WHERE ;";
+            cmd.CommandText = "DELETE FROM EXRATE WHERE ID=" + GetParamSyntax() + "ID;";
             return cmd;
         }
         public class ColumnNames
