@@ -107,12 +107,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.Transaction = GetTransaction();
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            // Fill adds the matched rows after any rows already in the table. When the table was
-            // not empty, Rows[0] is the earliest loaded row, which may not be the match.
+            // Fill adds the matched rows after any rows already in the table. The first row added
+            // by this call becomes the current row.
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 success = true;
             }
             param.Clear();
@@ -137,10 +138,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.Transaction = GetTransaction();
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 success = true;
             }
             param.Clear();
