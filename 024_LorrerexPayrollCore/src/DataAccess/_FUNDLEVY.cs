@@ -116,12 +116,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmdSelect.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'LEV';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmdSelect;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 
                 result = true;
             }
@@ -148,12 +148,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmdSelect.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmdSelect;
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
 
                 result = true;
             }
