@@ -116,8 +116,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Rows are appended to whatever dataSet already holds. currentRow becomes the first row of
-        /// the whole table, which may come from an earlier load rather than this query. Rewind is
+        /// Rows are appended to whatever dataSet already holds. currentRow becomes the first row
+        /// that this query added. Rewind is
         /// not called here, so MoveNext returns false until Rewind is called.
         /// </summary>
         public virtual bool LoadByKey(string YEAR, string CLASS, string CATEGORY)
@@ -138,11 +138,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             selectCommand.Transaction = GetTransaction();
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = selectCommand;
+            int previousCount = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > previousCount)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[previousCount];
                 loaded = true;
             }
             param.Clear();
@@ -166,11 +167,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             selectCommand.Transaction = GetTransaction();
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = selectCommand;
+            int previousCount = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > previousCount)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[previousCount];
                 loaded = true;
             }
             param.Clear();
@@ -192,11 +194,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             selectCommand.Transaction = GetTransaction();
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = selectCommand;
+            int previousCount = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > previousCount)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[previousCount];
                 loaded = true;
             }
             param.Clear();
@@ -241,21 +244,20 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (added)
                 {
-                    // The parameter values come from param, as last written through the property
-                    // setters or InitializeParam.
+                    // The parameter values are taken from each added row when Update runs.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (modified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (deleted)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -404,6 +406,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             insCommand.CommandType = System.Data.CommandType.Text;
             // ID is left out of the column list. Only the seven other values are written.
             insCommand.CommandText = "INSERT INTO FW_LEVY(YEAR, CLASS, CATEGORY, DESCRIPTION, DAILY_RATE, MAX_PER_MTH, PERIOD_PART) VALUES (" + GetParamSyntax() + "YEAR, " + GetParamSyntax() + "CLASS, " + GetParamSyntax() + "CATEGORY, " + GetParamSyntax() + "DESCRIPTION, " + GetParamSyntax() + "DAILY_RATE, " + GetParamSyntax() + "MAX_PER_MTH, " + GetParamSyntax() + "PERIOD_PART);";
+            BindToColumns(insCommand, dataSet.Tables[0], DataRowVersion.Current);
 
             return insCommand;
         }
@@ -413,9 +416,9 @@ namespace Lorrerex.PayrollCore.DataAccess
             IDbCommand updateCommand = CreateParameters(param);
 
             updateCommand.CommandType = System.Data.CommandType.Text;
-            // The row that changes is the one whose ID is held in param, not necessarily the row
-            // that was edited.
+            // The row that changes is the one whose ID is held in the edited row.
             updateCommand.CommandText = "UPDATE FW_LEVY SET YEAR=" + GetParamSyntax() + "YEAR, CLASS=" + GetParamSyntax() + "CLASS, CATEGORY=" + GetParamSyntax() + "CATEGORY, DESCRIPTION=" + GetParamSyntax() + "DESCRIPTION, DAILY_RATE=" + GetParamSyntax() + "DAILY_RATE, MAX_PER_MTH=" + GetParamSyntax() + "MAX_PER_MTH, PERIOD_PART=" + GetParamSyntax() + "PERIOD_PART WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(updateCommand, dataSet.Tables[0], DataRowVersion.Current);
 
             return updateCommand;
         }
@@ -425,8 +428,9 @@ namespace Lorrerex.PayrollCore.DataAccess
             IDbCommand delCommand = CreateParameters(param);
 
             delCommand.CommandType = System.Data.CommandType.Text;
-            // The row removed is the one whose ID is in param.
+            // The row removed is the one whose original ID is in the deleted row.
             delCommand.CommandText = "DELETE FROM FW_LEVY WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(delCommand, dataSet.Tables[0], DataRowVersion.Original);
 
             return delCommand;
         }
