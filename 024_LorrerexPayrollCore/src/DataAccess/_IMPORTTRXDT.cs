@@ -250,9 +250,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		
 		/// <summary>
 		/// Save picks an insert, update or delete command only for the row states found in the
-		/// table, then passes the whole DataSet to the adapter. Parameter values come from the
-		/// param dictionary, which holds whatever the property setters last stored, not from each
-		/// row's own values.
+		/// table, then passes the whole DataSet to the adapter. Inserts take their values from the
+		/// param dictionary; updates and deletes take them from each row's own columns.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -295,14 +294,16 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (isModified)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 
 				if (isDeleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}	
@@ -340,7 +341,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 				
 		/// <summary>
 		/// Deleting only marks the row. The database row is removed on the next Save, using the
-		/// TEMPID and COLUMNSEQ held in param.
+		/// row's original TEMPID and COLUMNSEQ.
 		/// </summary>
 		public virtual void DeleteCurrentRow()
 		{	
