@@ -151,12 +151,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE CODE = " + base.GetParamSyntax() + "CODE AND CATEGORY='JOB';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            // The count includes rows from earlier loads. It can be true, and point at an older
-            // row, even when this lookup matched nothing.
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            // Only rows returned by this lookup count. Rows from earlier loads are not used.
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -182,10 +181,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE ID = " + base.GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -193,9 +192,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Every write command reads the single param dictionary, so each write in one Update call
-        /// uses the last values set through the properties. Example: after editing two rows, both
-        /// UPDATE statements carry the second row's CODE and DESC.
+        /// Every write command is built from the single param dictionary, and its parameters are
+        /// bound to the table's columns, so each write in one Update call uses its own row's values.
         /// </summary>
         public virtual void Save()
         {
@@ -229,18 +227,21 @@ namespace Lorrerex.PayrollCore.DataAccess
                 if (Added == true)
                 {
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (Updated == true)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (Deleted == true)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -390,10 +391,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // The WHERE clause matches on the new CODE value, so a changed code finds no row to
-            // update.
+            // The WHERE clause matches on the row's original CODE value, so a changed code still
+            // finds its row.
+            AddOriginalParameter(cmd, "ORIGCODE", "CODE");
             cmd.CommandText = "UPDATE CODE SET CODE=" + base.GetParamSyntax() + "CODE, CATEGORY='JOB', [DESC]=" + base.GetParamSyntax() + "DESC "
-                                + "WHERE CODE=" + base.GetParamSyntax() + "CODE"
+                                + "WHERE CODE=" + base.GetParamSyntax() + "ORIGCODE"
                                 + " AND CATEGORY='JOB';";
 
             return cmd;
