@@ -40,8 +40,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region "Parameters"
 
         /// <summary>
-        /// Setters stage values here, and Save sends the same values to every insert, update and
-        /// delete.
+        /// Setters stage values here, and Save sends the same values to every insert.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -117,7 +116,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Both code and 'LVL' category must match. The result flag counts earlier-loaded rows too.
+        /// Both code and 'LVL' category must match.
         /// </summary>
         public virtual bool LoadByKey(string CODE)
         {
@@ -134,10 +133,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE CODE = " + base.GetParamSyntax() + "CODE AND CATEGORY = 'LVL';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -162,10 +161,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE ID = " + base.GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -173,9 +172,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Builds only the commands whose row states are present, then writes every row with the
-        /// one shared parameter set. Edits to several different rows therefore all get the last
-        /// values staged.
+        /// Builds only the commands whose row states are present. Inserts take the one shared
+        /// parameter set, so several new rows all get the last values staged; updates and deletes
+        /// take each row's own values.
         /// </summary>
         public virtual void Save()
         {
@@ -212,13 +211,15 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (Updated == true)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (Deleted == true)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -359,9 +360,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // Matched by the new CODE value, so a renamed code updates no row.
+            // Matched by the row's original CODE value, so a renamed code still updates its row.
+            AddOriginalParameter(cmd, "ORIGCODE", "CODE");
             cmd.CommandText = "UPDATE CODE SET CODE=" + base.GetParamSyntax() + "CODE, CATEGORY='LVL', [DESC]=" + base.GetParamSyntax() + "DESC "
-                                + "WHERE CODE=" + base.GetParamSyntax() + "CODE"
+                                + "WHERE CODE=" + base.GetParamSyntax() + "ORIGCODE"
                                 + " AND CATEGORY='LVL';";
 
             return cmd;
