@@ -41,7 +41,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region "Parameters"
 
         /// <summary>
-        /// Setters stage the values used by Save, and all written rows share them.
+        /// Setters stage the values used by Save, and all inserted rows share them.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -133,10 +133,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE CODE = " + base.GetParamSyntax() + "CODE AND CATEGORY = 'LAN';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -161,10 +161,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             myCommand.CommandText = "SELECT * FROM CODE WHERE ID = " + base.GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = myCommand;
-            dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            int fetched = dataAdapter.Fill(dataSet);
+            if (fetched > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
                 ret = true;
             }
             param.Clear();
@@ -172,8 +172,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// One parameter set feeds every insert, update and delete in this call, so multi-row edits
-        /// all write the last staged values.
+        /// One parameter set feeds every insert in this call, so several new rows all write the
+        /// last staged values; updates and deletes write each row's own values.
         /// </summary>
         public virtual void Save()
         {
@@ -212,7 +212,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (Updated == true)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
@@ -356,10 +357,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // Matched by the new CODE value, so changing a code updates nothing.
+            // Matched by the row's original CODE value, so a changed code still finds its row.
             cmd.CommandText = "UPDATE CODE SET CODE=" + base.GetParamSyntax() + "CODE, CATEGORY='LAN', [DESC]=" + base.GetParamSyntax() + "DESC "
-                                + "WHERE CODE=" + base.GetParamSyntax() + "CODE"
+                                + "WHERE CODE=" + base.GetParamSyntax() + "ORIGCODE"
                                 + " AND CATEGORY='LAN';";
+            AddOriginalParameter(cmd, "ORIGCODE", ColumnNames.CODE);
 
             return cmd;
         }
@@ -369,8 +371,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + base.GetParamSyntax() + "CODE" 
+            cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + base.GetParamSyntax() + "ORIGCODE" 
                 + " AND  CATEGORY='LAN';";
+            AddOriginalParameter(cmd, "ORIGCODE", ColumnNames.CODE);
 
             return cmd;
         }
