@@ -161,7 +161,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// This matches on code and on the 'LEA' category. Rows are appended to any already loaded,
-        /// and the current row is the first row of the table, which may come from an earlier load.
+        /// and the current row is the first row this load returns.
         /// </summary>
         public virtual Boolean LoadByKey(String CODE)
         {
@@ -176,10 +176,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             +"WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'LEA';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int existing = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > existing)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[existing];
                 retVal = true;
             }
             parameters.Clear();
@@ -203,10 +204,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             + "WHERE ID = " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int existing = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > existing)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[existing];
                 retVal = true;
             }
             parameters.Clear();
@@ -215,8 +217,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Every row's state is checked, and only the commands needed for the states found are
-        /// built. Each command takes its parameter values from the param dictionary, which the
-        /// property setters fill.
+        /// built. Each command takes its parameter values from the matching columns of each row
+        /// it writes.
         /// </summary>
         public virtual void Save()
         {
@@ -254,20 +256,23 @@ namespace Lorrerex.PayrollCore.DataAccess
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 
                 }
                 if (modified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 
                 }
                 if (deleted)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                 }
 
                 // The adapter runs the insert, update and delete commands for the changed rows on
