@@ -109,21 +109,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             this.transaction = transaction;
         }
 
-        /// <summary>
-        /// This constructor does not chain to the default constructor. param starts empty and holds
-        /// only the keys that the setters add.
-        /// </summary>
-        public _LEAVESET(IDbTransaction transaction, IDbConnection connection)
+        public _LEAVESET(IDbTransaction transaction, IDbConnection connection) : this()
         {
             this.transaction = transaction;
             this.connection = connection;
         }
         
-        /// <summary>
-        /// This constructor does not chain to the default constructor either. param starts empty
-        /// and holds only the keys that the setters add.
-        /// </summary>
-        public _LEAVESET(IDbConnection connection, IDbTransaction transaction)
+        public _LEAVESET(IDbConnection connection, IDbTransaction transaction) : this()
         {
             this.transaction = transaction;
             this.connection = connection;
@@ -597,9 +589,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (deleteRows)
                 {
-                    // The delete matches rows through the key values held in param, not through
-                    // the values of the deleted row.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+                    // The delete matches rows through the key values of each deleted row.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction(); 
                 }
