@@ -561,8 +561,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             command.CommandText = "SELECT * FROM LEAV_TRX WHERE " +
                 "EMPCODE = " + this.GetParamSyntax() + ColumnNames.EMPCODE + " AND " +
                 "CAST([DATE] AS DATE) = " + this.GetParamSyntax() + ColumnNames.DATE + " AND " +
-                "PERIOD = " + this.GetParamSyntax() + ColumnNames.PERIOD + " AND " +
-                "CYCLE = " + this.GetParamSyntax() + ColumnNames.CYCLE + " OR (APPROVED='Y' AND PERIOD IS NULL);";
+                "((PERIOD = " + this.GetParamSyntax() + ColumnNames.PERIOD + " AND " +
+                "CYCLE = " + this.GetParamSyntax() + ColumnNames.CYCLE + ") OR (APPROVED='Y' AND PERIOD IS NULL));";
 
             this.dataAdapter = this.GetAdapter();
             this.dataAdapter.SelectCommand = command;
