@@ -37,9 +37,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected DataSet dataSet = new DataSet();
 		
 		/// <summary>
-		/// Save builds its insert, update and delete commands from these values, and the CODE and
-		/// DESC setters write them. So they hold only the last values that were set, not one set
-		/// per row.
+		/// Save builds its insert, update and delete commands from these keys, and the CODE and
+		/// DESC setters write them. The adapter fills each command's values from the row it saves.
 		/// </summary>
 		public System.Collections.Generic.Dictionary<string, object> param = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -154,12 +153,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'LOC';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            // This reads the table's Rows[0], which was loaded earlier, so currentRow is not
-            // always the row found by this call.
+            // Fill appends, so the row found by this call starts at the old row count.
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 hasRows = true;
             }
 
@@ -185,10 +184,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 hasRows = true;
             }
 
@@ -229,21 +229,21 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (newRow)
                 {
-                    // Every command is built from the shared param values, so all the rows in one
-                    // Update call get the same CODE and DESC.
+                    // Every command's parameters are bound to the row columns, so each row in one
+                    // Update call sends its own CODE and DESC.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (modRow)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (delRow)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -388,6 +388,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// The category is fixed as 'LOC' and ID is left out, so the database has to fill in
 			// ID.
 			cmd.CommandText = "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'LOC', " + GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
             return cmd;
         }
 
@@ -396,9 +397,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-			// The WHERE clause uses the new CODE value as well, so changing CODE itself matches no
-			// row.
-			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='LOC', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='LOC';";
+			// The WHERE clause uses the row's original CODE value, so CODE itself can be changed.
+			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='LOC', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "OLDCODE AND CATEGORY='LOC';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "OLDCODE", "CODE");
             return cmd;
         }
 
@@ -407,8 +409,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // The delete key is param's CODE, not the deleted row's own value.
+            // The delete key is the deleted row's own original CODE value.
             cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND  CATEGORY='LOC';";
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
 
