@@ -260,5 +260,82 @@ namespace Lorrerex.Tests
                 Assert.Equal(net, banks.Select().Sum(r => Convert.ToDouble(r["TRAN_AMT"])), 2);
             });
         }
+
+        /// <summary>
+        /// The run reads records one after another on one object: each employee's misc row in the transfer
+        /// (PAYROLL_MAIN.16), its settings, each bank's name for the bank rows. Each lookup reads the row it loaded,
+        /// and one that finds nothing says so; they read the first row ever loaded.
+        /// </summary>
+        [Fact]
+        public void LookupsOnOneObjectReadTheRowEachLoads()
+        {
+            var k = new Dictionary<string, object> { { "@K", key } };
+            Execute("INSERT INTO EMPMISC (EMP_NO, NUMERIC1) VALUES (@K + 'A', 100); INSERT INTO EMPMISC (EMP_NO, NUMERIC1) VALUES (@K + 'B', 250)", k);
+            Execute("INSERT INTO E_SETUP0 (CATEGORY, [PARAM], [VALUE], SUB_CATEGORY) VALUES (@K, 'customid6', 'X6', 'S'), (@K, 'overwrite', '1', 'S')", k);
+            Execute("INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BankName) VALUES (@K, 'A', 'FIRST BANK'), (@K, 'B', 'SECOND BANK')", k);
+
+            var misc = new Lorrerex.PayrollCore.DataAccess._EMPMISC(db.dbConn, db.dbTrans);
+            Assert.True(misc.LoadByKey(key + "A"));
+            Assert.True(misc.LoadByKey(key + "B"));
+            Assert.Equal(250, misc.NUMERIC1);
+            Assert.False(misc.LoadByKey(key + "Z"));
+
+            var setup = new Lorrerex.PayrollCore.DataAccess._E_SETUP0(db.dbConn, db.dbTrans);
+            Assert.True(setup.LoadByKey(key, "customid6"));
+            Assert.True(setup.LoadByKey(key, "overwrite"));
+            Assert.Equal("1", setup.VALUE);
+
+            var bank = new Lorrerex.PayrollCore.DataAccess._BANKMASTER(db.dbConn, db.dbTrans);
+            Assert.True(bank.LoadByKey(key, "A"));
+            Assert.True(bank.LoadByKey(key, "B"));
+            Assert.Equal("SECOND BANK", bank.BankName);
+        }
+
+        /// <summary>
+        /// One employee's contribution fund rows of a year, per category and company: saving a change to one of them and
+        /// deleting another touch only those rows. The save wrote every row of the employee and year, the delete removed them all.
+        /// </summary>
+        [Fact]
+        public void SavingOneContributionFundRowKeepsTheEmployeesOtherRows()
+        {
+            var k = new Dictionary<string, object> { { "@K", key } };
+            Execute(@"INSERT INTO CONTR_FUND ([YEAR], EMP_NO, CATEGORY, CODE1_AMT, CODE2_AMT, TOTAL_AMT, ADJUST, COMPANY) VALUES
+ ('2026', @K, 'MOSQ', 5, 0, 5, 'F', 'DEMO'), ('2026', @K, 'MOSQ', 7, 0, 7, 'F', 'OTHER'), ('2026', @K, 'CDAC', 9, 0, 9, 'F', 'DEMO')", k);
+            var fund = new Lorrerex.PayrollCore.DataAccess._CONTR_FUND(db.dbConn, db.dbTrans);
+            Assert.True(fund.LoadByKey(key, "2026", "MOSQ"));
+            double other = fund.CODE1_AMT == 5 ? 7 : 5;
+            fund.CODE1_AMT = 50;
+            fund.Save();
+            var delete = new Lorrerex.PayrollCore.DataAccess._CONTR_FUND(db.dbConn, db.dbTrans);
+            Assert.True(delete.LoadByKey(key, "2026", "CDAC"));
+            delete.DeleteCurrentRow();
+            delete.Save();
+
+            DataTable rows = new DataTable();
+            Assert.True(db.FillTable("SELECT CATEGORY, CODE1_AMT FROM CONTR_FUND WHERE EMP_NO = @K ORDER BY CODE1_AMT", db.dbTrans, rows, k), db.ErrMsg);
+            Assert.Equal(new[] { "MOSQ/" + other, "MOSQ/50" }, rows.Select().Select(r => r[0] + "/" + Convert.ToDouble(r[1])).ToArray());
+        }
+
+        /// <summary>
+        /// The CPF run's ceiling row of a new employee (CPF.6, GetYTDCPF) sets no basic and no name: the row is stored
+        /// with the basic as 0. Its save failed, so the year's ceiling was never kept.
+        /// </summary>
+        [Fact]
+        public void NewCpfCeilingRowWithoutBasicIsStored()
+        {
+            var ceiling = new Lorrerex.PayrollCore.DataAccess._CPFMAX(db.dbConn, db.dbTrans);
+            ceiling.AddNew();
+            ceiling.EMPCODE = key;
+            ceiling.YEAR = "2026";
+            ceiling.OWWAGE = 1000;
+            ceiling.AWWAGE = 200;
+            ceiling.CPFMAX = 300;
+            ceiling.Save();
+
+            var stored = new Lorrerex.PayrollCore.DataAccess._CPFMAX(db.dbConn, db.dbTrans);
+            Assert.True(stored.LoadByKey(key, "2026"));
+            Assert.Equal(300, stored.CPFMAX);
+            Assert.Equal(0, stored.BASIC);
+        }
     }
 }
