@@ -191,7 +191,6 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			if (currentRow != null)
 			{
-				param[GetParamSyntax() + "Country"] = currentRow["Country"];
 				currentRow.Delete();
 			}
 		}
@@ -298,9 +297,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
-			IDbCommand cmd = CreateParameters(param);
+			IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM Countries WHERE Country=" + GetParamSyntax() + "Country;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 

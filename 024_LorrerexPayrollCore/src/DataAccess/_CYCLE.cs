@@ -190,7 +190,6 @@ namespace Lorrerex.PayrollCore.DataAccess
         public virtual void Save()
         {
             bool isNew = false, isUpdated = false, isDeleted = false;
-            DataRow deletedRow = null;
             try
             {
 
@@ -210,7 +209,6 @@ namespace Lorrerex.PayrollCore.DataAccess
                                 break;
                             case DataRowState.Deleted:
                                 isDeleted = true;
-                                deletedRow = dr;
                                 break;
                         }
                     }
@@ -236,7 +234,6 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (isDeleted)
                 {
-                    param[GetParamSyntax() + "ID"] = deletedRow["ID", DataRowVersion.Original];
                     dataAdapter.DeleteCommand = CreateDeleteCommand(param);
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
@@ -369,9 +366,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
-            IDbCommand cmd = CreateParameters(param);
+            IDbCommand cmd = CreateParameters(ResetDictionaryNulls(param));
             cmd.CommandType = CommandType.Text;
             cmd.CommandText = "DELETE FROM CYCLE WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
         #endregion
