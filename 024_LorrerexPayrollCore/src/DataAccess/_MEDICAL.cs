@@ -139,6 +139,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			param[GetParamSyntax() + ColumnNames.MEDICAL_DATE] = DateTime.Parse( "01/01/1900" );
 			param[GetParamSyntax() + ColumnNames.DATE_SERIALNUM] = 0;
 			param[GetParamSyntax() + ColumnNames.CLAIM_AMOUNT] = 0;
+			param[GetParamSyntax() + ColumnNames.CLAIM_APPROVED] = false;
+			param[GetParamSyntax() + ColumnNames.CO_PAYMENT] = false;
+			param[GetParamSyntax() + ColumnNames.TRANSFER_TO_PAYROLL] = false;
+			param[GetParamSyntax() + ColumnNames.IS_ALLOWANCE] = false;
+			param[GetParamSyntax() + ColumnNames.IS_DEDUCT] = false;
 			param[GetParamSyntax() + ColumnNames.HOSP_CLINIC] = "";
 			param[GetParamSyntax() + ColumnNames.DOCTOR_NAME] = "";
 			param[GetParamSyntax() + ColumnNames.DIAGNOSIS] = "";
