@@ -107,6 +107,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			bool bSuccess = false;
 
 			dataAdapter = GetAdapter("SELECT * FROM MESSAGELOG;", GetConnectString);
+			dataAdapter.SelectCommand.Connection = GetConnection();
 
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			dataAdapter.Fill(dataSet);
@@ -202,10 +203,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Commands are created only for the row states found in the table. Their values come from
-		/// the param dictionary, which holds the last value assigned through each property, not
-		/// values read from each row. iSelection 1 writes every column. 2 leaves out MSG_ID and
-		/// PAGE. Any other value writes MSG and TRANSTAMP and sets TRANSTYPE to 'PROCESS'.
+		/// Commands are created only for the row states found in the table. Inserts take their
+		/// values from the param dictionary, which holds the last value assigned through each
+		/// property; the iSelection 1 and 2 updates and the delete read each row's own columns.
+		/// iSelection 1 writes every column. 2 leaves out MSG_ID and PAGE. Any other value writes
+		/// MSG and TRANSTAMP and sets TRANSTYPE to 'PROCESS'.
 		/// </summary>
 		public virtual void Save(int iSelection)
 		{
@@ -244,14 +246,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (update)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param, iSelection);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param), iSelection);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 
 				if (delete)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -291,7 +293,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			// Returns Detached when there is no current row, for example before any Load or
 			// AddNew.
-			if (dataSet.Tables[0] != null && currentRow != null)
+			if (dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && currentRow != null)
 			{
 				return currentRow.RowState;
 			}
@@ -411,7 +413,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 					"PERIOD=" + GetParamSyntax() + "PERIOD, " +
 					"CYCLE=" + GetParamSyntax() + "CYCLE, " +
 					"TABLE_NAME=" + GetParamSyntax() + "TABLE_NAME, " +
-					"TRANSTYPE=" + GetParamSyntax() + "TRANSTYPE WHERE ID=" + GetParamSyntax() + "ID;";
+					"TRANSTYPE=" + GetParamSyntax() + "TRANSTYPE WHERE TRANSTAMP=" + GetParamSyntax() + "OLDTRANSTAMP;";
+				BindToColumns(updateCMD, dataSet.Tables[0], DataRowVersion.Current);
+				AddOriginalParameter(updateCMD, "OLDTRANSTAMP", "TRANSTAMP");
 			}
 			else if (iSelection == 2)
 			{
@@ -421,7 +425,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 					"PERIOD=" + GetParamSyntax() + "PERIOD, " +
 					"CYCLE=" + GetParamSyntax() + "CYCLE, " +
 					"TABLE_NAME=" + GetParamSyntax() + "TABLE_NAME, " +
-					"TRANSTYPE=" + GetParamSyntax() + "TRANSTYPE WHERE ID=" + GetParamSyntax() + "ID;";
+					"TRANSTYPE=" + GetParamSyntax() + "TRANSTYPE WHERE TRANSTAMP=" + GetParamSyntax() + "OLDTRANSTAMP;";
+				BindToColumns(updateCMD, dataSet.Tables[0], DataRowVersion.Current);
+				AddOriginalParameter(updateCMD, "OLDTRANSTAMP", "TRANSTAMP");
 			}
 			else
 			{
@@ -439,7 +445,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand deleteCMD = CreateParameters(param);
 			deleteCMD.CommandType = CommandType.Text;
-			deleteCMD.CommandText = @"DELETE FROM MESSAGELOG;";
+			// MESSAGELOG has no ID column; the row is found by the time stamp it was loaded with.
+			deleteCMD.CommandText = @"DELETE FROM MESSAGELOG WHERE TRANSTAMP=" + GetParamSyntax() + "TRANSTAMP;";
+			BindToColumns(deleteCMD, dataSet.Tables[0], DataRowVersion.Original);
 			return deleteCMD;
 		}//CreateDeleteCommand
 
