@@ -121,9 +121,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 				blnHasRows = true;
 			}
 
-			// This clears the instance's own param dictionary, not a local one. A later Save has
-			// no parameters until the setters or InitializeParam refill it.
-			param.Clear();
+			// This resets the instance's own param dictionary, not a local one. Every key is kept,
+			// so a later Save still has all its parameters.
+			InitializeParam();
 			return blnHasRows;
 		}
 		
@@ -147,6 +147,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// a wage of 60, the row ending at 50 comes first.
 			cmdTmp.CommandText = 
 				"SELECT * FROM EIS WHERE " +  
+				"  YEAR = " + GetParamSyntax() + "YEAR AND " + 
 				"  WAGES_TO <= " + GetParamSyntax() + "WAGES_TO " + 
 				"ORDER BY WAGES_TO DESC;";
 
@@ -274,21 +275,23 @@ namespace Lorrerex.PayrollCore.DataAccess
 				/// Build the necessary commands for each type of data operation.
 				if(blnHasAddedRows)
 				{
-					// Parameter values come from the param dictionary that the property setters
-					// fill, not from each row's own columns.
+					// Parameter values come from each row's own columns, bound by parameter name.
 					this.dataAdapter.InsertCommand = CreateInsertCommand(param);
+					BindToColumns(this.dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					this.dataAdapter.InsertCommand.Connection = GetConnection();
 					this.dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 				if(blnHasModifiedRows)
 				{
-					this.dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					this.dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(this.dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					this.dataAdapter.UpdateCommand.Connection = GetConnection();
 					this.dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if(blnHasDeletedRows)
 				{
-					this.dataAdapter.DeleteCommand = CreateDeleteCommand(param);	
+					this.dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));	
+					BindToColumns(this.dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					this.dataAdapter.DeleteCommand.Connection = GetConnection();
 					this.dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
