@@ -289,11 +289,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			IDbDataAdapter adapter = GetAdapter();
 			adapter.SelectCommand = cmd;
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			adapter.Fill(dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			_key.Clear();
