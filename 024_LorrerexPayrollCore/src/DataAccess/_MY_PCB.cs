@@ -294,6 +294,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             bool blnResult = false;
             dataAdapter = this.GetAdapter("SELECT * FROM PCB_MY;", CONNECTSTRING);
+            dataAdapter.SelectCommand.Connection = this.GetConnection();
             dataAdapter.SelectCommand.Transaction = this.GetTransaction();
 
                 // Fill appends to the data set's existing table when there is one, instead of
@@ -410,23 +411,25 @@ namespace Lorrerex.PayrollCore.DataAccess
                 if (blnInsert)
                 {
                     // Insert, update and delete commands take their parameter values from the
-                    // param dictionary, which the property setters fill, and not from the row
-                    // columns themselves.
+                    // matching columns of each row being saved.
                     dataAdapter.InsertCommand = this.CreateInsertCommand(this.param);
+                    BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.InsertCommand.Connection = this.GetConnection();
                     dataAdapter.InsertCommand.Transaction = this.GetTransaction();
                 }
 
                 if (blnUpdate)
                 {
-                    dataAdapter.UpdateCommand = this.CreateUpdateCommand(this.param);
+                    dataAdapter.UpdateCommand = this.CreateUpdateCommand(this.ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = this.GetConnection();
                     dataAdapter.UpdateCommand.Transaction = this.GetTransaction();
                 }
 
                 if (blnDelete)
                 {
-                    dataAdapter.DeleteCommand = this.CreateDeleteCommand(this.param);
+                    dataAdapter.DeleteCommand = this.CreateDeleteCommand(this.ResetDictionaryNulls(this.param));
+                    BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
                     dataAdapter.DeleteCommand.Connection = this.GetConnection();
                     dataAdapter.DeleteCommand.Transaction = this.GetTransaction();
                 }
