@@ -41,6 +41,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 	 		param.Add(GetParamSyntax() + "F_D",null) ;
 	 		param.Add(GetParamSyntax() + "F_S",null) ;
 	 		param.Add(GetParamSyntax() + "F_C",null) ;
+	 		param.Add(GetParamSyntax() + "F_SU",null) ;
+	 		param.Add(GetParamSyntax() + "F_DU",null) ;
 		}
 		
 		//-----------------------------------------------------------------------------
@@ -70,6 +72,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			param[GetParamSyntax() + "F_D"] = 0 ;
 			param[GetParamSyntax() + "F_S"] = 0 ;
 			param[GetParamSyntax() + "F_C"] = 0 ;
+			param[GetParamSyntax() + "F_SU"] = 0 ;
+			param[GetParamSyntax() + "F_DU"] = 0 ;
 		}		
 		
 		//-----------------------------------------------------------------------------
@@ -106,6 +110,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			var returnValue = false ;
 			
 			dataAdapter = GetAdapter( "SELECT * FROM PCB_F_MY;", CONNECTSTRING );
+			dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();	
 			dataAdapter.Fill( dataSet ); 
 			
