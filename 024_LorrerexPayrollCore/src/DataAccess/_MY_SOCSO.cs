@@ -124,17 +124,17 @@ namespace Lorrerex.PayrollCore.DataAccess
                 ret = true;
             }
 
-            // Empties the parameter dictionary, so a Save after this call builds its commands from
-            // an empty dictionary until InitializeParam or the constructor's keys are restored.
-            param.Clear();
+            // Resets the parameter values while keeping every key, so a Save after this call builds
+            // its commands with a parameter for every column.
+            InitializeParam();
             return ret;
         }
 
          /// <summary>
          /// Selects bands whose WAGES_TO is at or below aWages_To, highest first, so the first row
          /// is the band ending nearest below the given wage. For example, with bands ending at 30,
-         /// 50 and 70 and a wage of 60, the band ending at 50 becomes current. aYear is passed as a
-         /// parameter, but the SQL text never references it.
+         /// 50 and 70 and a wage of 60, the band ending at 50 becomes current. Only bands of aYear
+         /// are considered.
          /// </summary>
          public virtual bool LoadNearest(string aYear, double aWages_To)
         {
@@ -147,6 +147,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             selectCMD.Connection = GetConnection();
             selectCMD.CommandType = CommandType.Text;
             selectCMD.CommandText = "SELECT * FROM SOCSO WHERE " +
+                "  YEAR = " + GetParamSyntax() + "YEAR AND" +
                 "  WAGES_TO <= " + GetParamSyntax() + "WAGES_TO" +
                 " ORDER BY WAGES_TO DESC;";
 
@@ -264,9 +265,9 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (addnew)
                 {
-                    // All three commands are bound to the single param dictionary, which holds the
-                    // values of the last row set through the accessors. With more than one changed
-                    // row, every row is written with those same values.
+                    // The insert and delete commands are bound to the single param dictionary, which
+                    // holds the values of the last row set through the accessors. With more than one
+                    // added row, every row is written with those same values.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -275,7 +276,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (update)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // Each changed row is written with its own columns, ID included.
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+                    BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
@@ -454,8 +457,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Updates every column, matching the row by ID from param. param must hold the ID of the
-        /// row being changed.
+        /// Updates every column, matching the row by its ID.
         /// </summary>
         protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
         {
