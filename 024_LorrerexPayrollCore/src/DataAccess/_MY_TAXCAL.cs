@@ -148,6 +148,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			bool result = false ;
 			dataAdapter =GetAdapter("SELECT * FROM TAXCAL;",CONNECTSTRING);
+			dataAdapter.SelectCommand.Connection = this.GetConnection();
 			dataAdapter.SelectCommand.Transaction = this.GetTransaction();
 			dataAdapter.Fill(this.dataSet);
 			if (dataSet.Tables[0].Rows.Count > 0)
@@ -194,10 +195,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Writes every pending insert, change and delete in one adapter Update. The statements
-		/// take their values from param, which the property setters fill, so each pending row is
-		/// written with the values last assigned through those setters rather than its own column
-		/// values. After a successful Update, param is reset to its defaults.
+		/// Writes every pending insert, change and delete in one adapter Update. The statement
+		/// parameters are bound to the matching columns, so each pending row is written with its
+		/// own column values. After a successful Update, param is reset to its defaults.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -230,19 +230,24 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter.InsertCommand = CreateInsertCommand(param);
 				dataAdapter.InsertCommand.Connection = this.GetConnection();
 				dataAdapter.InsertCommand.Transaction = GetTransaction();
+				BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 			}
 
 			if (update)
 			{
-				dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+				dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 				dataAdapter.UpdateCommand.Connection = this.GetConnection();
 				dataAdapter.UpdateCommand.Transaction = GetTransaction();
+				BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
+				// ID has a setter, so the WHERE reads the ID the row was loaded with.
+				((IDataParameter)dataAdapter.UpdateCommand.Parameters[GetParamSyntax() + "ID"]).SourceVersion = DataRowVersion.Original;
 			}
 			if (delete)
 			{
-				dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+				dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 				dataAdapter.DeleteCommand.Connection = this.GetConnection();
 				dataAdapter.DeleteCommand.Transaction = GetTransaction();
+				BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 			}
 
 			// Any failure is rethrown as a plain Exception that keeps only the original message.
@@ -404,8 +409,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand updateCommand = CreateParameters(param);
 			updateCommand.CommandType = CommandType.Text ;			
-			// Matches the row to update by its ID, so param must hold the ID of the row being
-			// changed.
+			// Matches the row to update by its ID.
 			updateCommand.CommandText = "UPDATE TAXCAL SET" +
 			    "        EMPCODE" +"=" +GetParamSyntax()+"EMPCODE" +
 			    "      ,PERIOD" +"=" +GetParamSyntax()+"PERIOD" +
@@ -433,7 +437,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand deleteCommand = CreateParameters(param);
 			deleteCommand.CommandType = CommandType.Text ;			
-			// Deletes by the ID held in param.
+			// Deletes by the deleted row's own ID.
 			deleteCommand.CommandText = "DELETE FROM TAXCAL WHERE ID = "+GetParamSyntax()+"ID" +
 			    ";" ;
 			return deleteCommand ;
