@@ -199,9 +199,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			bool result = false;
 
-			// Uses a fresh adapter built from the connection string rather than the connection
-			// held by this object; only the transaction is carried over.
+			// Uses a fresh adapter built from the connection string, then points its command at
+			// the connection held by this object so that the transaction belongs to it.
 			dataAdapter = GetAdapter("SELECT * FROM TAXCAL_F;", CONNECTSTRING);
+			dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();           
 			// Fill appends to the data set without clearing it first, so calling LoadAll or
 			// LoadByKey after another load keeps the earlier rows; call ClearDataSet first to
@@ -249,13 +250,15 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = selectCommand;
+			// Fill appends, so the row found by this call starts at the old row count.
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
 
 			// When nothing matches, currentRow keeps whatever row it pointed to before this call,
 			// so a false result does not clear the cursor.
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 
@@ -306,24 +309,24 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (hasModified)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(this.param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(this.param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();                                   
 				}
 
 				if (hasDeleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();                                     
 				}
 
-				// The adapter sends each changed row's own column values only if the provider
-				// binds parameters to source columns; here every command takes its values from the
-				// param dictionary, which holds the last values written through the property
-				// setters. Saving several changed rows at once therefore sends whatever the
-				// dictionary holds for each of them, so callers should change and save one row at
-				// a time.
+				// The update and delete parameters are bound to the columns of each row, so every
+				// modified or deleted row is written with its own values and ID. The insert takes
+				// its values from the param dictionary, which holds the last values written through
+				// the property setters, so callers should add and save one row at a time.
 				dataAdapter.Update(dataSet);
 
 				// Resets every parameter to its default after a successful save, so values set for
@@ -589,9 +592,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Every column is overwritten with the value from the param dictionary, and the row is
-		/// found by the ID parameter, so the ID must have been set through the property, or reset
-		/// to 0 by InitializeParam, before saving.
+		/// Every column is overwritten, and the row is found by the ID parameter; Save binds each
+		/// parameter to the column of the row being written.
 		/// </summary>
 		protected IDbCommand CreateUpdateCommand(System.Collections.Generic.Dictionary<string, object> param)
 		{
@@ -658,8 +660,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand deleteCommand = CreateParameters(param);
 			deleteCommand.CommandType = CommandType.Text;
-			// The row to delete is chosen by the ID in the param dictionary, not by the ID of the
-			// row marked Deleted, so set ID through the property before saving a delete.
+			// Save binds the ID to the original ID of each row marked Deleted.
 			deleteCommand.CommandText = "DELETE FROM TAXCAL_F WHERE ID = " + GetParamSyntax() + "ID;";
 			return deleteCommand;
 		}
@@ -678,8 +679,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			set
 			{
 				// Each setter writes both the row and the param dictionary; the dictionary
-				// supplies the values that Save sends. Setting a property with no current row
-				// throws.
+				// supplies the values that Save sends for a new row. Setting a property with no
+				// current row throws.
 				currentRow["ID"] = value;
 				param[GetParamSyntax() + "ID"] = value;
 			}
