@@ -9,7 +9,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 	/// <summary>
 	/// Wraps the YTDEMPL table: one DataSet, a current-row cursor over its first table, and a
 	/// parameter dictionary that the property setters keep in step with the row. Save builds its
-	/// SQL values from that dictionary, not from the rows.
+	/// insert values from that dictionary, and binds its update and delete to each row's columns.
 	/// </summary>
 	public class _MY_YTDEMPL: myDBConnect
 	{
@@ -505,18 +505,19 @@ namespace Lorrerex.PayrollCore.DataAccess
 				
 				if (OnModified)
 				{
-					// The update matches on the ID in param. The ID setter must be given the row's
-					// key before saving, or the update targets ID 0 after an InitializeParam.
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					// The update writes each Modified row's own column values and matches on that
+					// row's ID.
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				
 				if (OnDeleted)
 				{
-					// The delete also matches on the ID in param, not on the deleted row's own ID
-					// value.
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					// The delete matches on the deleted row's own original ID value.
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -856,8 +857,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		
 		/// <summary>
-		/// Every column is overwritten, key columns included. Parameters never set since the last
-		/// reset write their defaults of 0 or "".
+		/// Every column is overwritten, key columns included. Save fills the values from the row
+		/// being written, so columns never set keep their loaded values.
 		/// </summary>
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
@@ -941,7 +942,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Deletes by ID alone, using the ID held in param.
+		/// Deletes by ID alone. Save binds the ID to the row being deleted.
 		/// </summary>
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
@@ -952,8 +953,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// The getter reads the current row. The setter writes only param, so setting ID changes
-		/// which row the next update or delete targets and does not touch the row.
+		/// The getter reads the current row. The setter writes only param and does not touch the
+		/// row; Save takes the ID from each row it writes.
 		/// </summary>
 		public virtual int ID
 		{
@@ -1057,8 +1058,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			}
 			set
 			{
-				// The setter keeps the row and param in step. Save uses the param copy, and the
-				// getters read the row copy.
+				// The setter keeps the row and param in step. An insert uses the param copy, and
+				// the getters, update and delete read the row copy.
 				currentRow["CPFOWWAGE"] = value;
 				param[GetParamSyntax() + "CPFOWWAGE"] = value;
 			}
