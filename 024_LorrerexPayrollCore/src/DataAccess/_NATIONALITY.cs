@@ -36,7 +36,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected DataSet dataSet = new DataSet();
 		
 		/// <summary>
-		/// Save uses these shared values for every changed row, and the setters fill them in.
+		/// The setters fill these in. Save binds its commands to each changed row's own columns.
 		/// </summary>
 		public System.Collections.Generic.Dictionary<string, object> param = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -143,12 +143,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'NAT';";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			// The result is appended, and currentRow is Rows[0], which may be a row that was
-			// loaded earlier.
+			// The result is appended, and currentRow is the first row that this load added.
+			int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > rowsBefore)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[rowsBefore];
 				hasRows = true;
 			}
 
@@ -173,10 +173,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > rowsBefore)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[rowsBefore];
                 hasRows = true;
             }
 
@@ -212,21 +213,21 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (newRow)
                 {
-                    // All the commands read the shared param values, so the rows in one Update
-                    // share CODE and DESC.
+                    // The commands take CODE and DESC from each row's columns, so every row in
+                    // one Update is written with its own values.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (modRow)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (delRow)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -364,6 +365,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
 			// The category is fixed as 'NAT', and ID is left out for the database to set.
 			cmd.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'NAT', " + GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
             return cmd;
         }
 
@@ -372,8 +374,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-			// The WHERE clause uses the new CODE, so a change to CODE itself matches no row.
-			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='NAT', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='NAT';";
+			// The WHERE clause uses the row's original CODE, so a change to CODE itself still matches.
+			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='NAT', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "ORIGCODE AND CATEGORY='NAT';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "ORIGCODE", "CODE");
             return cmd;
         }
 
@@ -382,8 +386,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-			// The delete key comes from param's CODE, not from the deleted row.
+			// The delete key comes from the deleted row's original CODE.
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND  CATEGORY='NAT';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
 
