@@ -36,8 +36,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected DataSet dataSet = new DataSet();
 		
 		/// <summary>
-		/// Save builds every command from these shared values, and the setters keep them up to
-		/// date.
+		/// The setters keep these values up to date. Save binds its commands to each changed
+		/// row's own columns.
 		/// </summary>
 		public System.Collections.Generic.Dictionary<string, object> param = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -142,12 +142,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + GetParamSyntax() + "CODE AND CATEGORY = 'OCU';";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
-            // The rows are appended, and currentRow is Rows[0], which may be left from an earlier
-            // load.
+            // The rows are appended, and currentRow is the first row this load added.
+            int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > rowsBefore)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[rowsBefore];
                 hasRows = true;
             }
 
@@ -172,10 +172,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandText = "SELECT * FROM CODE WHERE ID = " + GetParamSyntax() + "ID;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+            int rowsBefore = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > rowsBefore)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[rowsBefore];
                 hasRows = true;
             }
 
@@ -211,20 +212,20 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (newRow)
                 {
-                    // The shared param values apply to every row in this Update.
+                    // Each row supplies its own values to this Update.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (modRow)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (delRow)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -359,6 +360,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
 			// The category is fixed as 'OCU', and the database sets ID.
 			cmd.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'OCU', " + GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
             return cmd;
         }
 
@@ -367,8 +369,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-			// The new CODE is also the WHERE key, so renaming CODE matches no row.
-			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='OCU', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='OCU';";
+			// The WHERE key is the row's original CODE, so CODE can be renamed.
+			cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='OCU', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "ORIGINAL_CODE AND CATEGORY='OCU';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "ORIGINAL_CODE", "CODE");
             return cmd;
         }
 
@@ -377,8 +381,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = this.CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-			// The key is param's CODE, not the value of the deleted row.
+			// The key is the original CODE of the deleted row.
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='OCU';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
 
