@@ -328,25 +328,27 @@ namespace Lorrerex.PayrollCore.DataAccess
 				
 				if (haveAddRow)
 				{
-					// Each command binds values from param, not from the individual DataRow. Those
-					// values are the last ones passed through the property setters.
-					dataAdapter.InsertCommand = CreateInsertCommand(param);
+					// Each command's parameters are bound to the columns of the individual DataRow
+					// being saved.
+					dataAdapter.InsertCommand = CreateInsertCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.InsertCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 					
 				if (haveModifiedRow)
 				{
-					// The WHERE clause uses the OLD_* keys. Set OLD_CODE and OLD_OT_CEILING_BASIC
-					// first so that they exist in param.
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					// The WHERE clause's OLD_* keys are the code and basic each row was loaded with.
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				
 				if (haveDeletedRow)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
+					BindToColumns(dataAdapter.DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -497,15 +499,21 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "INSERT INTO OTCEILING(CODE, OT_CEILING_BASIC, OT_CEILING_MAX, OT_CEILING_MIN, FIXRATE, _FROM, _TO, SALARY) VALUES (" + GetParamSyntax() + "CODE, " + GetParamSyntax() + "OT_CEILING_BASIC, " + GetParamSyntax() + "OT_CEILING_MAX, " + GetParamSyntax() + "OT_CEILING_MIN, " + GetParamSyntax() + "FIXRATE, " + GetParamSyntax() + "_FROM, " + GetParamSyntax() + "_TO, " + GetParamSyntax() + "SALARY);";
+			cmd.CommandText = "INSERT INTO OTCEILING(CODE, OT_CEILING_BASIC, OT_CEILING_MAX, OT_CEILING_MIN, FIXRATE, _FROM, _TO, SALARY, OT_FORMULA) VALUES (" + GetParamSyntax() + "CODE, " + GetParamSyntax() + "OT_CEILING_BASIC, " + GetParamSyntax() + "OT_CEILING_MAX, " + GetParamSyntax() + "OT_CEILING_MIN, " + GetParamSyntax() + "FIXRATE, " + GetParamSyntax() + "_FROM, " + GetParamSyntax() + "_TO, " + GetParamSyntax() + "SALARY, " + GetParamSyntax() + "OT_FORMULA);";
 			return cmd;
 		}
 
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
+			// The OLD_ values set through the properties give way to the row's original key.
+			param = new Dictionary<string, object>(param);
+			param.Remove(GetParamSyntax() + "OLD_CODE");
+			param.Remove(GetParamSyntax() + "OLD_OT_CEILING_BASIC");
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "UPDATE OTCEILING SET CODE=" + GetParamSyntax() + "CODE, OT_CEILING_BASIC=" + GetParamSyntax() + "OT_CEILING_BASIC, OT_CEILING_MAX=" + GetParamSyntax() + "OT_CEILING_MAX, OT_CEILING_MIN=" + GetParamSyntax() + "OT_CEILING_MIN, FIXRATE=" + GetParamSyntax() + "FIXRATE, _FROM=" + GetParamSyntax() + "_FROM, _TO=" + GetParamSyntax() + "_TO, SALARY=" + GetParamSyntax() + "SALARY WHERE CODE = " + GetParamSyntax() + "OLD_CODE AND OT_CEILING_BASIC = " + GetParamSyntax() + "OLD_OT_CEILING_BASIC;";
+			cmd.CommandText = "UPDATE OTCEILING SET CODE=" + GetParamSyntax() + "CODE, OT_CEILING_BASIC=" + GetParamSyntax() + "OT_CEILING_BASIC, OT_CEILING_MAX=" + GetParamSyntax() + "OT_CEILING_MAX, OT_CEILING_MIN=" + GetParamSyntax() + "OT_CEILING_MIN, FIXRATE=" + GetParamSyntax() + "FIXRATE, _FROM=" + GetParamSyntax() + "_FROM, _TO=" + GetParamSyntax() + "_TO, SALARY=" + GetParamSyntax() + "SALARY, OT_FORMULA=" + GetParamSyntax() + "OT_FORMULA WHERE CODE = " + GetParamSyntax() + "OLD_CODE AND OT_CEILING_BASIC = " + GetParamSyntax() + "OLD_OT_CEILING_BASIC;";
+			AddOriginalParameter(cmd, "OLD_CODE", "CODE");
+			AddOriginalParameter(cmd, "OLD_OT_CEILING_BASIC", "OT_CEILING_BASIC");
 			return cmd;
 		}
 
@@ -583,8 +591,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		
 		/// <summary>
-		/// The getter reads the current CODE column. Only the setter touches the OLD_ key used by
-		/// the update's WHERE clause.
+		/// The getter reads the current CODE column. Only the setter touches the OLD_ key in param;
+		/// the update's WHERE clause takes the CODE the row was loaded with instead.
 		/// </summary>
 		public virtual string OLD_CODE
 		{
