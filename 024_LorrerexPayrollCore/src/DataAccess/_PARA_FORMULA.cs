@@ -171,8 +171,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Commands bind values from param, which the property setters fill. Only the commands
-		/// needed for the present row states are assigned.
+		/// The update and delete bind values from param, which the property setters fill; the
+		/// insert takes each new row's columns. Only the commands needed for the present row
+		/// states are assigned.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -348,8 +349,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
 			// The category is always written as 'WRK'. DESC is bracketed because it is a reserved
-			// word in SQL.
+			// word in SQL. Each new row sends its own CODE and DESC.
 			cmd.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'WRK', " + GetParamSyntax() + "DESC);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			return cmd;
 		}
 
