@@ -32,9 +32,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region Declare Input Parameter
 
 	/// <summary>
-	/// Values for the insert, update and delete commands are taken from this dictionary. The
+	/// Values for the insert and update commands are taken from this dictionary, while rows to
+	/// delete are matched on their loaded code. The
 	/// property setters keep it in step with the current row, so a value written straight into the
-	/// DataRow is not sent by Save.
+	/// DataRow is not sent by an insert or update.
 	/// </summary>
 	public System.Collections.Generic.Dictionary< string, object > param = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -277,7 +278,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			if(isDeletedRow)
 			{
-			dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+			dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 			dataAdapter.DeleteCommand.Connection = GetConnection();
 			if (transaction != null)
 				dataAdapter.DeleteCommand.Transaction = transaction;
@@ -415,6 +416,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		cmd.CommandType = CommandType.Text;
 		/// write the sql statement for this instance
 		cmd.CommandText =  "DELETE FROM CODE WHERE CODE=" + GetParamSyntax()+ "CODE AND  CATEGORY='WRK';";
+		// Each deleted row is matched on the code it was loaded with.
+		BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 		return cmd;
 	   }
 
