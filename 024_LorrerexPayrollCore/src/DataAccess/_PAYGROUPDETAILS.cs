@@ -32,9 +32,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         #region Declare Input Parameter
 
 	/// <summary>
-	/// Values for the insert, update and delete commands are taken from this dictionary. The
-	/// property setters keep it in step with the current row, so a value written straight into the
-	/// DataRow is not sent by Save.
+	/// Values for the insert command are taken from this dictionary; update and delete take each
+	/// row's own columns. The property setters keep it in step with the current row, so a value
+	/// written straight into the DataRow is not sent by an insert.
 	/// </summary>
 	public System.Collections.Generic.Dictionary< string, object > param = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -279,8 +279,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			if(insertNew)
 			{
-			// All commands share the one param dictionary, so every row of a kind is sent with the
-			// values last set through the properties.
+			// Inserts are sent with the values last set through the properties; update and delete
+			// take each row's own values and the key it was loaded with.
 			dataAdapter.InsertCommand = CreateInsertCommand(param);
 			dataAdapter.InsertCommand.Connection = GetConnection();
 			if (transaction != null)
@@ -289,7 +289,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			if(isUpdatedRow)
 			{
-			dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+			dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 			dataAdapter.UpdateCommand.Connection = GetConnection();
 			if (transaction != null)
 				dataAdapter.UpdateCommand.Transaction = transaction;
@@ -297,7 +297,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			if(isDeletedRow)
 			{
-			dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+			dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 			dataAdapter.DeleteCommand.Connection = GetConnection();
 			if (transaction != null)
 				dataAdapter.DeleteCommand.Transaction = transaction;
@@ -421,7 +421,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// Tell the command that we want to execute a text statement
 		cmd.CommandType = CommandType.Text;
 		/// write the sql statement for this instance
-		cmd.CommandText = "UPDATE PayGroupDetails SET PayGroup=" + GetParamSyntax() + "PayGroup, Year=" + GetParamSyntax()+ "Year, WeekNumber=" + GetParamSyntax() + "WeekNumber, Day1=" + GetParamSyntax() + "Day1, Day2=" + GetParamSyntax() + "Day2, Day3=" + GetParamSyntax() + "Day3, Day4=" + GetParamSyntax() + "Day4, Day5=" + GetParamSyntax() + "Day5, Day6=" + GetParamSyntax() + "Day6, Day7=" + GetParamSyntax() + "Day7, Day8=" + GetParamSyntax() + "Day8, Day9=" + GetParamSyntax() + "Day9, Day10=" + GetParamSyntax() + "Day10 WHERE PayGroup=" + GetParamSyntax() + "PayGroup AND Year=" + GetParamSyntax() + "Year AND WeekNumber=" + GetParamSyntax() + "WeekNumber;";
+		cmd.CommandText = "UPDATE PayGroupDetails SET PayGroup=" + GetParamSyntax() + "PayGroup, Year=" + GetParamSyntax()+ "Year, WeekNumber=" + GetParamSyntax() + "WeekNumber, Day1=" + GetParamSyntax() + "Day1, Day2=" + GetParamSyntax() + "Day2, Day3=" + GetParamSyntax() + "Day3, Day4=" + GetParamSyntax() + "Day4, Day5=" + GetParamSyntax() + "Day5, Day6=" + GetParamSyntax() + "Day6, Day7=" + GetParamSyntax() + "Day7, Day8=" + GetParamSyntax() + "Day8, Day9=" + GetParamSyntax() + "Day9, Day10=" + GetParamSyntax() + "Day10 WHERE PayGroup=" + GetParamSyntax() + "OLD_PayGroup AND Year=" + GetParamSyntax() + "OLD_Year AND WeekNumber=" + GetParamSyntax() + "OLD_WeekNumber;";
+		// The new values come from each row; the WHERE keys are the ones the row was loaded with.
+		BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+		AddOriginalParameter(cmd, "OLD_PayGroup", "PayGroup");
+		AddOriginalParameter(cmd, "OLD_Year", "Year");
+		AddOriginalParameter(cmd, "OLD_WeekNumber", "WeekNumber");
 		return cmd;
 	   }
 	   protected System.Data.IDbCommand CreateDeleteCommand(System.Collections.Generic.Dictionary< string, object > param)
@@ -431,6 +436,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		cmd.CommandType = CommandType.Text;
 		/// write the sql statement for this instance
 		cmd.CommandText =  "DELETE FROM PayGroupDetails WHERE PayGroup=" + GetParamSyntax()+ "PayGroup AND  Year=" + GetParamSyntax()+ "Year AND  WeekNumber=" + GetParamSyntax()+ "WeekNumber;";
+		// Each deleted row is matched on the key it was loaded with.
+		BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 		return cmd;
 	   }
 
@@ -534,7 +541,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		set
 		{
-		// Sets both the row and param. Save only sends the param value.
+		// Sets both the row and param. An insert only sends the param value.
 		currentRow[ColumnNames.Day1] = value;
 		param[GetParamSyntax()+"Day1"] = value;
 		}
