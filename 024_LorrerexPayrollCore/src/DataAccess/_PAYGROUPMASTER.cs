@@ -230,22 +230,22 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter = GetAdapter();
 				if (isInsert)
 				{
-					// Every command is built from the class field param, which holds the values
-					// from the most recent property sets. It does not hold the values of each row,
-					// so it matters which values were set last.
+					// The insert is built from the class field param, which holds the values from
+					// the most recent property sets. The update and delete read each row's own
+					// values.
 					dataAdapter.InsertCommand = CreateInsertCommand(param);
 					dataAdapter.InsertCommand.Connection = GetConnection();
 					dataAdapter.InsertCommand.Transaction = GetTransaction();
 				}
 				if (isUpdate)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if (isDelete)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -417,9 +417,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			System.Data.IDbCommand updateCommand = CreateParameters(param);
 			updateCommand.CommandType = System.Data.CommandType.Text;
-			// The key columns are also in the SET list, so the values in param must still match
-			// the row being updated.
-			updateCommand.CommandText = "UPDATE PayGroupMaster SET PayGroup=" + GetParamSyntax() + "PayGroup, Year=" + GetParamSyntax() + "Year, StartDate=" + GetParamSyntax() + "StartDate, EndDate=" + GetParamSyntax() + "EndDate, NPLFormula=" + GetParamSyntax() + "NPLFormula, DailyRateFormula=" + GetParamSyntax() + "DailyRateFormula, OTFormula=" + GetParamSyntax() + "OTFormula, DayWorkPerWeek=" + GetParamSyntax() + "DayWorkPerWeek, HourWorkPerYear=" + GetParamSyntax() + "HourWorkPerYear, AlternateWeekSame=" + GetParamSyntax() + "AlternateWeekSame, AdvancedSetting=" + GetParamSyntax() + "AdvancedSetting, WeekSetting=" + GetParamSyntax() + "WeekSetting, CustomDays=" + GetParamSyntax() + "CustomDays, WorkingHours=" + GetParamSyntax() + "WorkingHours WHERE PayGroup=" + GetParamSyntax() + "PayGroup AND Year=" + GetParamSyntax() + "Year;";
+			// The WHERE clause uses the row's original PayGroup and Year, so the key columns in
+			// the SET list can be changed too.
+			updateCommand.CommandText = "UPDATE PayGroupMaster SET PayGroup=" + GetParamSyntax() + "PayGroup, Year=" + GetParamSyntax() + "Year, StartDate=" + GetParamSyntax() + "StartDate, EndDate=" + GetParamSyntax() + "EndDate, NPLFormula=" + GetParamSyntax() + "NPLFormula, DailyRateFormula=" + GetParamSyntax() + "DailyRateFormula, OTFormula=" + GetParamSyntax() + "OTFormula, DayWorkPerWeek=" + GetParamSyntax() + "DayWorkPerWeek, HourWorkPerYear=" + GetParamSyntax() + "HourWorkPerYear, AlternateWeekSame=" + GetParamSyntax() + "AlternateWeekSame, AdvancedSetting=" + GetParamSyntax() + "AdvancedSetting, WeekSetting=" + GetParamSyntax() + "WeekSetting, CustomDays=" + GetParamSyntax() + "CustomDays, WorkingHours=" + GetParamSyntax() + "WorkingHours WHERE PayGroup=" + GetParamSyntax() + "OLDPayGroup AND Year=" + GetParamSyntax() + "OLDYear;";
+			BindToColumns(updateCommand, dataSet.Tables[0], System.Data.DataRowVersion.Current);
+			AddOriginalParameter(updateCommand, "OLDPayGroup", "PayGroup");
+			AddOriginalParameter(updateCommand, "OLDYear", "Year");
 			return updateCommand;
 		}
 		
@@ -427,9 +430,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			System.Data.IDbCommand deleteCommand = CreateParameters(param);
 			deleteCommand.CommandType = System.Data.CommandType.Text;
-			// The rows removed are the ones matching the PayGroup and Year held in param at save
-			// time.
+			// The rows removed are the ones matching the original PayGroup and Year of each
+			// deleted row.
 			deleteCommand.CommandText = "DELETE FROM PayGroupMaster WHERE PayGroup=" + GetParamSyntax() + "PayGroup AND  Year=" + GetParamSyntax() + "Year;";
+			BindToColumns(deleteCommand, dataSet.Tables[0], System.Data.DataRowVersion.Original);
 			return deleteCommand;
 		}
 		
