@@ -10,8 +10,8 @@ namespace Lorrerex.PayrollCore.DataAccess
     /// <summary>
     /// Typed record over the PAYPARA1 table. One DataSet holds the loaded or added rows, and
     /// currentRow is the row every property reads and writes. Each setter also copies its value
-    /// into param, and Save binds its INSERT, UPDATE and DELETE statements from param, not from the
-    /// row.
+    /// into param, and Save binds its INSERT and UPDATE statements from param, not from the row.
+    /// Its DELETE takes PROFILECODE from the deleted row's original value.
     /// </summary>
     public class _PAYPARA1 : myDBConnect
     {
@@ -879,9 +879,9 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (delete)
                 {
-                    // The DELETE uses param's PROFILECODE. After a load with no setter calls, that
-                    // value is still whatever InitializeParam or an earlier assignment left there.
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    // The DELETE uses the PROFILECODE each deleted row was loaded with, so it does
+                    // not depend on which setters were called.
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -1064,14 +1064,14 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Deletes every row with the given PROFILECODE. It is bound from param, not from the
-        /// deleted row's original value.
+        /// Deletes every row with the PROFILECODE each deleted row was loaded with.
         /// </summary>
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
             IDbCommand deleteCMD = CreateParameters(param);
             deleteCMD.CommandType = CommandType.Text;
             deleteCMD.CommandText = "DELETE FROM PAYPARA1 WHERE PROFILECODE=" + GetParamSyntax() + "PROFILECODE;";
+            BindToColumns(deleteCMD, dataSet.Tables[0], DataRowVersion.Original);
             return deleteCMD;
         }
 
@@ -3693,10 +3693,10 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
             }
 
-            // This setter updates only param, so Save still binds the new value while the row's
-            // column and this getter keep the loaded value.
+            // This setter updates both the row and param, like the other properties.
             set
             {
+                currentRow["IS_MALAYSIA_PAYROLL"] = value;
                 param[GetParamSyntax() + "IS_MALAYSIA_PAYROLL"] = value;
             }
         }
