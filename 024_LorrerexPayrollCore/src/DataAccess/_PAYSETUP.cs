@@ -284,9 +284,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter = GetAdapter();
 			if (added)
 			{
-				// All three commands bind their values from param, which holds the values most
+				// The insert and update bind their values from param, which holds the values most
 				// recently assigned through the property setters. They do not read the values of
-				// each individual row.
+				// each individual row; the delete reads each deleted row's PAYCODE.
 				dataAdapter.InsertCommand = CreateInsertCommand(param);
 				dataAdapter.InsertCommand.Connection = GetConnection();
 				dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -300,7 +300,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			}
 			if (deleted)
 			{
-				dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+				dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 				dataAdapter.DeleteCommand.Connection = GetConnection();
 				dataAdapter.DeleteCommand.Transaction = GetTransaction();
 			}
@@ -460,13 +460,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 	}
 
 	/// <summary>
-	/// Deletion is keyed on the PAYCODE value currently bound in param.
+	/// Deletion is keyed on the original PAYCODE of each deleted row.
 	/// </summary>
 	protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 	{
 		IDbCommand cm = CreateParameters(param);
 		cm.CommandType = CommandType.Text;
 		cm.CommandText = "DELETE FROM PAYSETUP WHERE PAYCODE="+GetParamSyntax()+"PAYCODE;";
+		BindToColumns(cm, dataSet.Tables[0], DataRowVersion.Original);
 
 		return cm;
 	}
