@@ -8,7 +8,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 {	
 	/// <summary>
 	/// Data access for table PCBREF_TBL_MY. It keeps one DataSet, a cursor (currentRow) and a param
-	/// dictionary that is used as the value source for insert, update and delete statements.
+	/// dictionary from which insert, update and delete statements are created.
 	/// Instances hold mutable state and are meant to be used one at a time.
 	/// </summary>
 	public class _PCBREF_TBL_MY:Lorrerex.PayrollCore.Connection.myDBConnect
@@ -44,7 +44,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected DataSet dataSet	= new DataSet();
 		/// <summary>
 		/// Keys are the provider parameter prefix plus the column name. Setters copy each assigned
-		/// value here, and Save binds these values, not per-row values, to its commands.
+		/// value here; Save binds each row's own column values to its commands.
 		/// </summary>
 		public Dictionary<string, object> param	= new Dictionary<string, object>();
 
@@ -155,8 +155,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		/// <summary>
 		/// The loop only records which kinds of change exist. Insert, update and delete commands
 		/// are then attached just for those kinds, because the adapter needs a command for each row
-		/// state it meets. Every command is built from param, so all rows of one kind are written
-		/// with the same values: those last assigned through the setters.
+		/// state it meets. Every command is built from param, with each parameter bound to its
+		/// column, so every row is written with its own values.
 		/// </summary>
 		public virtual void Save() {
 			bool added		= false;
@@ -188,12 +188,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter.InsertCommand.Transaction	= GetTransaction();
 			}
 			if(modified) {
-				dataAdapter.UpdateCommand				= CreateUpdateCommand(param);
+				dataAdapter.UpdateCommand				= CreateUpdateCommand(ResetDictionaryNulls(param));
 				dataAdapter.UpdateCommand.Connection	= GetConnection();
 				dataAdapter.UpdateCommand.Transaction	= GetTransaction();
 			}
 			if(deleted) {
-				dataAdapter.DeleteCommand				= CreateDeleteCommand(param);
+				dataAdapter.DeleteCommand				= CreateDeleteCommand(ResetDictionaryNulls(param));
 				dataAdapter.DeleteCommand.Connection	= GetConnection();
 				dataAdapter.DeleteCommand.Transaction	= GetTransaction();
 			}
@@ -328,6 +328,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 				+  GetParamSyntax() +"STATUS, "
 				+  GetParamSyntax() +"IS_GROUP, "
 				+  GetParamSyntax() +"GROUP_CODE);";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 			return result;
 		}
 
@@ -335,8 +336,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand result	= CreateParameters(param);
 			result.CommandType	= CommandType.Text;
 			
-			// Matches on ID taken from param. ID has no setter, so it holds whatever value is in
-			// param: 0 after InitializeParam.
+			// Matches on the ID of the row being saved.
 			result.CommandText	= "UPDATE PCBREF_TBL_MY SET"
 				+ "   YEAR = " + GetParamSyntax() +"YEAR,"
 				+ "   REFUND_CODE = " + GetParamSyntax() +"REFUND_CODE,"
@@ -349,6 +349,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 				+ "   IS_GROUP = " + GetParamSyntax() +"IS_GROUP,"
 				+ "   GROUP_CODE = " + GetParamSyntax() +"GROUP_CODE"
 				+ " WHERE ID = " + GetParamSyntax()+"ID;";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 			return result;
 		}
 
@@ -357,6 +358,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			result.CommandType	= CommandType.Text;
 			
 			result.CommandText	= "DELETE FROM PCBREF_TBL_MY WHERE ID = " + GetParamSyntax()+"ID;" ;
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Original);
 			return result;
 		}
 		
