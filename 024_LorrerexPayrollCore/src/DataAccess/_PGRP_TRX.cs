@@ -441,22 +441,22 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (modifiedRow)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
 
                 }
                 if (deletedRow)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
 
                 }
 
-                // Each command is built from the shared param dictionary, so the values sent are
-                // the ones last assigned through the property setters, not values read from each
-                // changed row.
+                // The insert sends the values last assigned through the property setters, except
+                // the OT dates, which it reads from each new row. The update and delete read each
+                // changed row's own values.
                 dataAdapter.Update(dataSet);
                 // Resets every parameter to its default (0, empty string or 01/01/1900) so that
                 // values from this save are not carried into the next one.
@@ -498,8 +498,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             if (currentRow != null)
             {
-                // Only marks the row as deleted. The database changes when Save runs, and Save
-                // needs PAY_GROUP, YEAR and PERIOD in param to match the row.
+                // Only marks the row as deleted. The database changes when Save runs, matching
+                // the row on its PAY_GROUP, YEAR, PERIOD and WEEKNUMBER.
                 currentRow.Delete();
             }
 
@@ -536,8 +536,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Deletes by PAY_GROUP and PERIOD taken from param. The Period argument is not used in the
-        /// statement, so PERIOD must be set through the property beforehand.
+        /// Deletes by PAY_GROUP taken from param and the given Period, which is staged into param
+        /// before the statement runs.
         /// </summary>
         public virtual bool DeletePayGroupTRX(string Period)
         {
@@ -545,6 +545,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             try
             {
                 IDbCommand cmd;
+                param[GetParamSyntax() + "PERIOD"] = Period;
                 cmd = CreateParameters(param);
                 cmd.Connection = GetConnection();
                 cmd.CommandType = CommandType.Text;
@@ -647,20 +648,33 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         protected IDbCommand CreateInsertCommand(Dictionary<string,object> param)
         {
-            IDbCommand cmd = CreateParameters(param);
+            Dictionary<string, object> values = new Dictionary<string, object>(param);
+            values.Remove(GetParamSyntax() + "OT_START_DATE");
+            values.Remove(GetParamSyntax() + "OT_END_DATE");
+            IDbCommand cmd = CreateParameters(values);
             cmd.CommandType = CommandType.Text;
-            // ID is left out, so its value comes from the database; OT_START_DATE and OT_END_DATE
-            // are not written by this statement.
-            cmd.CommandText = "INSERT INTO PGRP_TRX(PAY_GROUP, YEAR, PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL, WEEKNUMBER) VALUES (" + GetParamSyntax() + "PAY_GROUP, " + GetParamSyntax() + "YEAR, " + GetParamSyntax() + "PERIOD, " + GetParamSyntax() + "START_DATE, " + GetParamSyntax() + "MID_DATE, " + GetParamSyntax() + "END_DATE, " + GetParamSyntax() + "WORK_DAY1, " + GetParamSyntax() + "WORK_DAY2, " + GetParamSyntax() + "TOTAL, " + GetParamSyntax() + "WEEKNUMBER);";  
+            // ID is left out, so its value comes from the database. The OT dates are read from
+            // each new row, so a row whose OT dates were not set stores NULL, as before.
+            cmd.CommandText = "INSERT INTO PGRP_TRX(PAY_GROUP, YEAR, PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL, WEEKNUMBER, OT_START_DATE, OT_END_DATE) VALUES (" + GetParamSyntax() + "PAY_GROUP, " + GetParamSyntax() + "YEAR, " + GetParamSyntax() + "PERIOD, " + GetParamSyntax() + "START_DATE, " + GetParamSyntax() + "MID_DATE, " + GetParamSyntax() + "END_DATE, " + GetParamSyntax() + "WORK_DAY1, " + GetParamSyntax() + "WORK_DAY2, " + GetParamSyntax() + "TOTAL, " + GetParamSyntax() + "WEEKNUMBER, " + GetParamSyntax() + "OT_START_DATE, " + GetParamSyntax() + "OT_END_DATE);";  
+            foreach (string column in new string[] { "OT_START_DATE", "OT_END_DATE" })
+            {
+                IDbDataParameter otDate = (IDbDataParameter)cmd.CreateParameter();
+                otDate.ParameterName = GetParamSyntax() + column;
+                otDate.SourceColumn = column;
+                cmd.Parameters.Add(otDate);
+            }
             return cmd;
         }
         protected IDbCommand CreateUpdateCommand(Dictionary<string,object> param)
         {
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // The WHERE clause uses the same parameters as the SET list, so changing a key column
-            // through this command makes the row match only if it already had the new values.
-            cmd.CommandText = "UPDATE PGRP_TRX SET PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP, YEAR=" + GetParamSyntax() + "YEAR, PERIOD=" + GetParamSyntax() + "PERIOD, START_DATE=" + GetParamSyntax() + "START_DATE, MID_DATE=" + GetParamSyntax() + "MID_DATE, END_DATE=" + GetParamSyntax() + "END_DATE, WORK_DAY1=" + GetParamSyntax() + "WORK_DAY1, WORK_DAY2=" + GetParamSyntax() + "WORK_DAY2, TOTAL=" + GetParamSyntax() + "TOTAL WHERE PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP AND YEAR=" + GetParamSyntax() + "YEAR AND PERIOD=" + GetParamSyntax() + "PERIOD AND WEEKNUMBER="+GetParamSyntax()+"WEEKNUMBER;";  
+            // The WHERE clause uses the row's current PAY_GROUP, YEAR and PERIOD, so changing one
+            // of those makes the row match only if it already had the new values. WEEKNUMBER is
+            // matched on its original value, a NULL week number included.
+            cmd.CommandText = "UPDATE PGRP_TRX SET PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP, YEAR=" + GetParamSyntax() + "YEAR, PERIOD=" + GetParamSyntax() + "PERIOD, START_DATE=" + GetParamSyntax() + "START_DATE, MID_DATE=" + GetParamSyntax() + "MID_DATE, END_DATE=" + GetParamSyntax() + "END_DATE, WORK_DAY1=" + GetParamSyntax() + "WORK_DAY1, WORK_DAY2=" + GetParamSyntax() + "WORK_DAY2, TOTAL=" + GetParamSyntax() + "TOTAL, WEEKNUMBER=" + GetParamSyntax() + "WEEKNUMBER, OT_START_DATE=" + GetParamSyntax() + "OT_START_DATE, OT_END_DATE=" + GetParamSyntax() + "OT_END_DATE WHERE PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP AND YEAR=" + GetParamSyntax() + "YEAR AND PERIOD=" + GetParamSyntax() + "PERIOD AND (WEEKNUMBER="+GetParamSyntax()+"ORIG_WEEKNUMBER OR (WEEKNUMBER IS NULL AND "+GetParamSyntax()+"ORIG_WEEKNUMBER IS NULL));";  
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(cmd, "ORIG_WEEKNUMBER", "WEEKNUMBER");
             return cmd;
         }
       
@@ -668,8 +682,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand cmd = CreateParameters(param);
             cmd.CommandType = CommandType.Text;
-            // Deletes every row for the pay group, year and period, whatever its week number.
-            cmd.CommandText = "DELETE FROM PGRP_TRX WHERE PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP AND  YEAR=" + GetParamSyntax() + "YEAR AND  PERIOD=" + GetParamSyntax() + "PERIOD;";  
+            // Deletes the row for the pay group, year, period and week number (a NULL week number
+            // included) the deleted row was loaded with.
+            cmd.CommandText = "DELETE FROM PGRP_TRX WHERE PAY_GROUP=" + GetParamSyntax() + "PAY_GROUP AND  YEAR=" + GetParamSyntax() + "YEAR AND  PERIOD=" + GetParamSyntax() + "PERIOD AND (WEEKNUMBER=" + GetParamSyntax() + "WEEKNUMBER OR (WEEKNUMBER IS NULL AND " + GetParamSyntax() + "WEEKNUMBER IS NULL));";  
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
             return cmd;
         }
         #endregion
@@ -709,8 +725,9 @@ namespace Lorrerex.PayrollCore.DataAccess
             set
             {
                     // Setters write both the current row and the shared param entry. Both are
-                    // needed: the row marks the change state, and param supplies the values bound
-                    // at Save. They throw if no row is current.
+                    // needed: the row marks the change state and supplies the update and delete
+                    // values, and param supplies the insert values (all but the OT dates) and
+                    // those of DeletePayGroupTRX. They throw if no row is current.
                     currentRow["PAY_GROUP"] = value;
 					param[GetParamSyntax() + "PAY_GROUP"] =value;
                 } 
