@@ -145,8 +145,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Rows are only inspected for their state here. The values written come from the shared
-        /// param dictionary, which the property setters fill, not from each row.
+        /// Rows are inspected for their state here. The values written come from each row,
+        /// through the source column set on every command parameter.
         /// </summary>
         public virtual void Save()
         {
@@ -190,14 +190,14 @@ namespace Lorrerex.PayrollCore.DataAccess
                 
                 if (isModified == true)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 
                 if (isDelete == true)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -324,6 +324,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                 GetParamSyntax() + "PROFILECODE, " +
                 GetParamSyntax() + "DAY_DESC, " +
                 GetParamSyntax() + "DAILY_HOUR);";
+            BindToColumns(insertCommand, dataSet.Tables[0], DataRowVersion.Current);
 
             return insertCommand;
         }
@@ -338,6 +339,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                     "DAY_DESC=" + GetParamSyntax() + "DAY_DESC, " +
                     "DAILY_HOUR=" + GetParamSyntax() + "DAILY_HOUR " +
                 "WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(updateCommand, dataSet.Tables[0], DataRowVersion.Current);
 
             return updateCommand;
         }
@@ -349,6 +351,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             deleteCommand.CommandText =
                 "DELETE FROM PPARA_DR WHERE " +                    
                     "ID=" + GetParamSyntax() + "ID;" ;
+            BindToColumns(deleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 
             return deleteCommand;
         }
