@@ -275,14 +275,15 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = Command;
-            dataAdapter.Fill(dataSet);
+            DataSet probeSet = new DataSet();
+            dataAdapter.Fill(probeSet);
 
             bool flag = false;
 
-            if (dataSet != null && dataSet.Tables.Count > 0)
+            if (probeSet.Tables.Count > 0)
             {
-                // Rows from the probe query are dropped here so that row 0 after the second fill
-                // belongs to the DEDUCT_CODE lookup and not to the full table.
+                // Rows from earlier loads are dropped here so that row 0 after the fill belongs
+                // to the DEDUCT_CODE lookup and not to other rows.
                 dataSet.Clear();
 
                 Dictionary<string, object> Param = new Dictionary<string, object>();
@@ -305,10 +306,9 @@ namespace Lorrerex.PayrollCore.DataAccess
                     flag = true;
                 }
             }
-            // This empties the shared param dictionary itself, not the local one. The column
-            // setters add their keys back through the indexer, but InitializeParam cannot be
-            // relied on to have reset every key after this call.
-            param.Clear();
+            // This resets the values in the shared param dictionary to their defaults and keeps
+            // every key, so the commands built by Save can still bind all of them.
+            InitializeParam();
             return flag;
         }
         public virtual void Save()
@@ -348,22 +348,23 @@ namespace Lorrerex.PayrollCore.DataAccess
 
                 if (insert)
                 {
-                    // All three commands bind from the shared param dictionary rather than from
-                    // row columns. The values written are whatever the column setters last stored,
-                    // so with several changed rows, each row is saved with the same values.
+                    // The insert binds from the shared param dictionary rather than from row
+                    // columns. The values written are whatever the column setters last stored, so
+                    // with several added rows, each row is saved with the same values. The update
+                    // and delete read each changed row's own values.
                     dataAdapter.InsertCommand = CreateInsertCommand(param);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (update)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (delete)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -524,10 +525,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             IDbCommand UpdateCommand = CreateParameters(param);
             UpdateCommand.CommandType = CommandType.Text;
 
-            // Rows are matched by ID, which comes from param and not from the row, so set the ID
-            // property before saving.
+            // Rows are matched by the ID of the row being saved.
             UpdateCommand.CommandText = "UPDATE PPARA_PR SET PRORATE_CODE=" + GetParamSyntax() + "PRORATE_CODE, PRORATE_AMT=" + GetParamSyntax() + "PRORATE_AMT, IS_NPL=" + GetParamSyntax() +
             "IS_NPL, IS_ANL=" + GetParamSyntax() + "IS_ANL, IS_SIC=" + GetParamSyntax() + "IS_SIC, IS_ABSENT=" + GetParamSyntax() + "IS_ABSENT, IS_NSP=" + GetParamSyntax() + "IS_NSP, OTH1=" + GetParamSyntax() + "OTH1, OTH2=" + GetParamSyntax() + "OTH2, OTH3=" + GetParamSyntax() + "OTH3, OTH4=" + GetParamSyntax() + "OTH4, OTH5=" + GetParamSyntax() + "OTH5 WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(UpdateCommand, dataSet.Tables[0], DataRowVersion.Current);
             return UpdateCommand;
         }
 
@@ -535,9 +536,9 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand DeleteCommand = CreateParameters(param);
             DeleteCommand.CommandType = CommandType.Text;
-            // The ID to delete is taken from param. Set the ID property to that of the row being
-            // deleted.
+            // The ID to delete is that of the deleted row.
             DeleteCommand.CommandText = "DELETE FROM PPARA_PR WHERE ID=" + GetParamSyntax() + "ID;";
+            BindToColumns(DeleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 
             return DeleteCommand;
         }
