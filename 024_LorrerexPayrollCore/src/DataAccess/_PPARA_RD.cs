@@ -225,7 +225,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             return r;
         }
         /// <summary>
-        /// The int argument is bound to RESTDAY_DESC and the string to RD_STATUS. The provider
+        /// The int argument is bound to RD_STATUS and the string to RESTDAY_DESC. The provider
         /// converts them when it compares against the columns.
         /// </summary>
         public virtual bool LoadByKey(int RESTDAY_DESC, string RD_STATUS)
@@ -233,8 +233,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 			bool r = false;
 
 			Dictionary<string, object> param = new Dictionary<string, object>();
-			param.Add(GetParamSyntax() + "RD_STATUS", RD_STATUS);
-			param.Add(GetParamSyntax() + "RESTDAY_DESC", RESTDAY_DESC);
+			param.Add(GetParamSyntax() + "RD_STATUS", RESTDAY_DESC);
+			param.Add(GetParamSyntax() + "RESTDAY_DESC", RD_STATUS);
 
 			System.Data.IDbCommand cmd = CreateParameters(param);
 			cmd.Connection = GetConnection();
