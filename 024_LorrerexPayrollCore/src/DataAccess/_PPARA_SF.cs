@@ -229,16 +229,17 @@ namespace Lorrerex.PayrollCore.DataAccess
 			tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_STATUS = " + GetParamSyntax() + "SHIFT_STATUS AND SHIFT_DESC = " + GetParamSyntax() + "SHIFT_DESC;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = tmpCommand;	
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(this.dataSet);
 
-			// When no rows match and the table is empty, currentRow keeps its earlier value or
-			// stays null. The getters then return defaults, and the setters throw.
-			if (dataSet.Tables[0].Rows.Count > 0)
+			// When no rows match, currentRow keeps its earlier value or stays null. The getters
+			// then return defaults, and the setters throw.
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
-				// Rewind runs before the explicit assignment, so the current row is Rows[0] of the
-				// underlying table even if a DefaultView sort is in place.
+				// Rewind runs before the explicit assignment, so the current row is the first row
+				// this load added, even if a DefaultView sort is in place.
 				this.Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				success = true;
 			}
             // tmp is a local dictionary, so clearing it does not affect the command's parameters,
@@ -263,12 +264,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 			tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_STATUS = " + GetParamSyntax() + "SHIFT_STATUS;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = tmpCommand;	
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(this.dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
 				this.Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				success = true;
 			}
             tmp.Clear();
@@ -291,12 +293,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_DESC = " + GetParamSyntax() + "SHIFT_STATUS;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = tmpCommand;
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(this.dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
                 this.Rewind();
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 success = true;
             }
             tmp.Clear();
@@ -319,12 +322,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 			tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_STATUS = " + GetParamSyntax() + "SHIFT_STATUS AND PROFILECODE = " + GetParamSyntax() + "PROFILECODE;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = tmpCommand;	
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(this.dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
 				this.Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				success = true;
 			}
             tmp.Clear();
@@ -347,12 +351,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_DESC = " + GetParamSyntax() + "SHIFT_DESC AND PROFILECODE = " + GetParamSyntax() + "PROFILECODE;";
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = tmpCommand;
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(this.dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
                 this.Rewind();
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 success = true;
             }
             tmp.Clear();
@@ -377,12 +382,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 			tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE SHIFT_STATUS = " + GetParamSyntax() + "SHIFT_STATUS AND PROFILECODE = " + GetParamSyntax() + "PROFILECODE AND SHIFT_DESC = " + GetParamSyntax() + "SHIFT_DESC;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = tmpCommand;	
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(this.dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
 				this.Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				success = true;
 			}
             tmp.Clear();
@@ -404,12 +410,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 			tmpCommand.CommandText = "SELECT * FROM PPARA_SF WHERE PROFILECODE = " + GetParamSyntax() + "PROFILECODE;";
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = tmpCommand;	
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(this.dataSet);
 
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
 				this.Rewind();
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				success = true;
 			}
             tmp.Clear();
