@@ -130,13 +130,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 			
 			dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 			
-			// Rows[0] is the first row in the table, which may come from an earlier load. No
-			// enumerator is set up here, so MoveNext returns false until Rewind is called.
-			if(dataSet.Tables[0].Rows.Count > 0)
+			// The first row this load added becomes current. No enumerator is set up here, so
+			// MoveNext returns false until Rewind is called.
+			if(dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			
@@ -161,11 +162,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			
 			dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 			
-			if(dataSet.Tables[0].Rows.Count > 0)
+			if(dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			
@@ -176,8 +178,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		
 
 		/// <summary>
-		/// Every added or modified row is written with the same shared param values, the ones set
-		/// last through the properties, not with each row's own columns.
+		/// Every added, modified or deleted row is written with its own column values, bound
+		/// through each parameter's source column.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -220,20 +222,20 @@ namespace Lorrerex.PayrollCore.DataAccess
 				
 				if(hasModifiedRow)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = this.GetConnection();
 					dataAdapter.UpdateCommand.Transaction = this.GetTransaction();
 				}
 				
                 if (hasDeletedRow)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = this.GetConnection();
 					dataAdapter.DeleteCommand.Transaction = this.GetTransaction();
 				}
 				
-				// Rows are matched on PROFILE and ALW_CODE only. An update or delete reaches every
-				// stored rule with that pair, whatever its LV_CODE.
+				// Rows are matched on the PROFILE, ALW_CODE and LV_CODE they were loaded with. An
+				// update or delete reaches only the stored rule with that combination.
 				dataAdapter.Update(dataSet);
 				
 				// Runs only after a successful Update. The next Save then starts from empty
@@ -365,6 +367,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "INSERT INTO PRO_RATE(PROFILE, ALW_CODE, LV_CODE, FLAG) VALUES (" + GetParamSyntax() + "PROFILE, " + GetParamSyntax() + "ALW_CODE, " + GetParamSyntax() + "LV_CODE, " + GetParamSyntax() + "FLAG);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			
 			return cmd;
 		}
@@ -373,7 +376,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "UPDATE PRO_RATE SET PROFILE=" + GetParamSyntax() + "PROFILE, ALW_CODE=" + GetParamSyntax() + "ALW_CODE, LV_CODE=" + GetParamSyntax() + "LV_CODE, FLAG=" + GetParamSyntax() + "FLAG WHERE PROFILE=" + GetParamSyntax() + "PROFILE AND ALW_CODE=" + GetParamSyntax() + "ALW_CODE;";
+			cmd.CommandText = "UPDATE PRO_RATE SET PROFILE=" + GetParamSyntax() + "PROFILE, ALW_CODE=" + GetParamSyntax() + "ALW_CODE, LV_CODE=" + GetParamSyntax() + "LV_CODE, FLAG=" + GetParamSyntax() + "FLAG WHERE PROFILE=" + GetParamSyntax() + "OLDPROFILE AND ALW_CODE=" + GetParamSyntax() + "OLDALW_CODE AND LV_CODE=" + GetParamSyntax() + "OLDLV_CODE;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(cmd, "OLDPROFILE", "PROFILE");
+			AddOriginalParameter(cmd, "OLDALW_CODE", "ALW_CODE");
+			AddOriginalParameter(cmd, "OLDLV_CODE", "LV_CODE");
 
 			return cmd;
 		}
@@ -382,7 +389,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "DELETE FROM PRO_RATE WHERE PROFILE=" + GetParamSyntax() + "PROFILE AND  ALW_CODE=" + GetParamSyntax() + "ALW_CODE;";
+			cmd.CommandText = "DELETE FROM PRO_RATE WHERE PROFILE=" + GetParamSyntax() + "PROFILE AND  ALW_CODE=" + GetParamSyntax() + "ALW_CODE AND LV_CODE=" + GetParamSyntax() + "LV_CODE;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 
 			return cmd;
 		}
