@@ -7,8 +7,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 {	
 	/// <summary>
 	/// Data access for table PUBLIC, which holds public holidays. It uses the same DataSet, cursor
-	/// and param pattern as the other record class, so the same rules on accumulating loads and
-	/// param-bound saves apply.
+	/// and param pattern as the other record class, so the same rules on accumulating loads
+	/// apply.
 	/// </summary>
 	public class _PUBLIC:Lorrerex.PayrollCore.Connection.myDBConnect
 	{
@@ -47,8 +47,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			this.connection		= connection;
 		}
 		/// <summary>
-		/// DATE is not reset here, so the last assigned date stays in param and is bound on the
-		/// next Save.
+		/// DATE is not reset here, so the last assigned date stays in param.
 		/// </summary>
 		public virtual void InitializeParam() {
 			param[GetParamSyntax() +"FINPERIOD"]	= "";
@@ -112,9 +111,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter		= GetAdapter();
 			dataAdapter.SelectCommand	= cmd;
 
+			int before	= dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow	= dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before) {
+				currentRow	= dataSet.Tables[0].Rows[before];
 				result		= true;
 			}
 			loadKey.Clear();
@@ -122,7 +122,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		/// <summary>
 		/// Same as the four-part key but without DESC, so several holidays on one date and state
-		/// can all load. Only the first table row becomes current.
+		/// can all load. Only the first row this load adds becomes current.
 		/// </summary>
 		public virtual bool LoadByKey(string sFinPeriod, DateTime dDate, string sState) {
 			bool result	= false;
@@ -140,9 +140,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter		= GetAdapter();
 			dataAdapter.SelectCommand	= cmd;
 
+			int before	= dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow	= dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before) {
+				currentRow	= dataSet.Tables[0].Rows[before];
 				result		= true;
 			}
 			loadKey.Clear();
@@ -167,17 +168,18 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter		= GetAdapter();
 			dataAdapter.SelectCommand	= cmd;
 
+			int before	= dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow	= dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before) {
+				currentRow	= dataSet.Tables[0].Rows[before];
 				result		= true;
 			}
 			loadKey.Clear();
 			return result;
 		}
 		/// <summary>
-		/// Returns false when no row exists anywhere in the table, including rows left by earlier
-		/// loads.
+		/// Returns false when this load finds no row, whatever rows earlier loads left in the
+		/// table.
 		/// </summary>
 		public virtual bool LoadByKey(int iID) {
 			bool result	= false;
@@ -193,9 +195,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter		= GetAdapter();
 			dataAdapter.SelectCommand	= cmd;
 
+			int before	= dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if(dataSet.Tables[0].Rows.Count > 0) {
-				currentRow	= dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before) {
+				currentRow	= dataSet.Tables[0].Rows[before];
 				result		= true;
 			}
 			loadKey.Clear();
@@ -203,8 +206,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 		/// <summary>
 		/// As in the other record class, the commands are attached only for the row states present,
-		/// and every statement takes its values from param. So multiple changed rows are all
-		/// written with the last assigned values.
+		/// and every statement takes its values from the columns of each row being saved.
 		/// </summary>
 		public virtual void Save() {
 			bool added		= false;
@@ -236,12 +238,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 				dataAdapter.InsertCommand.Transaction	= GetTransaction();
 			}
 			if(modified) {
-				dataAdapter.UpdateCommand				= CreateUpdateCommand(param);
+				dataAdapter.UpdateCommand				= CreateUpdateCommand(ResetDictionaryNulls(param));
 				dataAdapter.UpdateCommand.Connection	= GetConnection();
 				dataAdapter.UpdateCommand.Transaction	= GetTransaction();
 			}
 			if(deleted) {
-				dataAdapter.DeleteCommand				= CreateDeleteCommand(param);
+				dataAdapter.DeleteCommand				= CreateDeleteCommand(ResetDictionaryNulls(param));
 				dataAdapter.DeleteCommand.Connection	= GetConnection();
 				dataAdapter.DeleteCommand.Transaction	= GetTransaction();
 			}
@@ -341,6 +343,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			// ID is omitted, so its value is left to the database.
 			result.CommandText	= @"INSERT INTO [PUBLIC] (FINPERIOD, [DATE], [DESC], [STATE]) VALUES (" + GetParamSyntax() +"FINPERIOD, " + GetParamSyntax() +"DATE, " + GetParamSyntax() +"DESC, " + GetParamSyntax() +"STATE);";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 			return result;
 		}
 
@@ -348,8 +351,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand result	= CreateParameters(param);
 			result.CommandType	= CommandType.Text;
 			
-			// Matches on ID from param. ID has no setter, so after InitializeParam it holds 0.
+			// Matches on the ID of the row being saved.
 			result.CommandText	= "UPDATE [PUBLIC] SET FINPERIOD=" + GetParamSyntax() +"FINPERIOD, [DATE]=" + GetParamSyntax() +"DATE, [DESC]=" + GetParamSyntax() +"DESC, [STATE]=" + GetParamSyntax() +"STATE WHERE ID=" + GetParamSyntax()+"ID;";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Current);
 			return result;
 		}
 
@@ -358,6 +362,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			result.CommandType	= CommandType.Text;
 			
 			result.CommandText	= "DELETE FROM [PUBLIC] WHERE ID = " + GetParamSyntax()+"ID;";
+			BindToColumns(result, dataSet.Tables[0], DataRowVersion.Original);
 			return result;
 		}
 		
