@@ -243,7 +243,7 @@ namespace Lorrerex.PayrollCore.DataAccess
     ",[FCURR_CODE]" +
     ",[EXCHANGE_RATE]" +
     ","+ DoEncryptDecrypt("FAMOUNT_EE", true) +
-    ",[FAMOUNT_ER]" +
+    ","+ DoEncryptDecrypt("FAMOUNT_ER", true) +
     "," + DoEncryptDecrypt("CV_AMT_EE", true) + "" +
     ","+ DoEncryptDecrypt("CV_AMT_ER", true) +
     "\r\n ,[BASE_EXCHANGE_RATE]" +
@@ -655,8 +655,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 {
                     // All three commands are built from the shared param dictionary rather than
                     // from each row. The values last assigned through the property setters (and ID
-                    // for update and delete) are what get written. That holds even if several rows
-                    // are pending.
+                    // for update) are what get written. That holds even if several rows are
+                    // pending. Only the delete takes the ID of each row it removes.
                     dataAdapter.InsertCommand = CreateInsertCommand(param, iSelection);
                     dataAdapter.InsertCommand.Connection = GetConnection();
                     dataAdapter.InsertCommand.Transaction = GetTransaction();
@@ -671,7 +671,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                 if (deleteIsNeeded)
                 {
                     
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = this.GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -1140,9 +1140,10 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             IDbCommand deleteCommand = CreateParameters(param);
             deleteCommand.CommandType = CommandType.Text;
-            // Deletion goes by the ID parameter, not by the deleted DataRow's value. Set ID to the
-            // row being removed before Save. Only rows with TRANSTYPE 'ABSENT' can be removed.
+            // Deletion goes by the ID each deleted row was loaded with. Only rows with TRANSTYPE
+            // 'ABSENT' can be removed.
             deleteCommand.CommandText = "DELETE FROM "+tablename + " WHERE ID =" + GetParamSyntax() + "ID AND TRANSTYPE = 'ABSENT';";
+            BindToColumns(deleteCommand, dataSet.Tables[0], DataRowVersion.Original);
             return deleteCommand;
         }
 
