@@ -235,9 +235,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             sSQL += "[" + ColumnNames.FCURR_CODE + "],";
             sSQL += "[" + ColumnNames.EXCHANGE_RATE + "],";
             sSQL += DoEncryptDecrypt(ColumnNames.FAMOUNT_EE, true) + ",";
-            // FAMOUNT_ER is selected as stored, while FAMOUNT_EE is passed through
-            // DoEncryptDecrypt.
-            sSQL += "[" + ColumnNames.FAMOUNT_ER + "],";
+            // FAMOUNT_ER is passed through DoEncryptDecrypt, like FAMOUNT_EE.
+            sSQL += DoEncryptDecrypt(ColumnNames.FAMOUNT_ER, true) + ",";
             sSQL += DoEncryptDecrypt(ColumnNames.CV_AMT_EE, true) + ",";
             sSQL += DoEncryptDecrypt(ColumnNames.CV_AMT_ER, true) + "\r\n ,";
            
@@ -1341,7 +1340,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (bDeleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -1772,14 +1771,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// This deletes exactly one row by the ID in the param map. That ID is set only through the
-		/// ID property setter, never by loading a row.
+		/// This deletes each deleted row by the ID it was loaded with.
 		/// </summary>
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
 			IDbCommand deleteCommand = CreateParameters(param);
 			deleteCommand.CommandType = CommandType.Text;
             deleteCommand.CommandText = "DELETE FROM " + this.tablename + " WHERE ID =" + GetParamSyntax() + "ID";
+			BindToColumns(deleteCommand, dataSet.Tables[0], DataRowVersion.Original);
 			return deleteCommand;
 		}
 
