@@ -158,7 +158,7 @@ public class _P_DTRXRD:myDBConnect
 	protected string GetPHTRXQuery()
 	{
 		string sql = "[ID],[PERIOD] ,[CYCLE] ,[EMPCODE],[NO],[PAYCODE]," + myDBConnect.DoEncryptDecrypt("AMT_EE",true) + "," + myDBConnect.DoEncryptDecrypt("AMT_ER",true) + ",[DEPARTMENT] ,[COSTCENTER],[CATEGORY],[COMPANY] \r\n " +
-				",[TRANSTYPE] ,[CPFREFERENCE],[CPFTYPE],[CURR_CODE],[FAMOUNT]," + myDBConnect.DoEncryptDecrypt("RATE",true) + ",[FREQUENCY],[OT_TYPE],[DESCR],[DAY],[HOUR]," + myDBConnect.DoEncryptDecrypt("HOURLYRATE",true) +"\r\n ," + myDBConnect.DoEncryptDecrypt("DAILYRATE",true) + "," + myDBConnect.DoEncryptDecrypt("DAILYAMT",true) + "," + myDBConnect.DoEncryptDecrypt("HOURLYAMT",true) + ",[SCURR_CODE],[FCURR_CODE],[EXCHANGE_RATE]," + myDBConnect.DoEncryptDecrypt("FAMOUNT_EE",true) + ",[FAMOUNT_ER]," + myDBConnect.DoEncryptDecrypt("CV_AMT_EE",true) + "," + myDBConnect.DoEncryptDecrypt("CV_AMT_ER",true) +"\r\n " +
+				",[TRANSTYPE] ,[CPFREFERENCE],[CPFTYPE],[CURR_CODE],[FAMOUNT]," + myDBConnect.DoEncryptDecrypt("RATE",true) + ",[FREQUENCY],[OT_TYPE],[DESCR],[DAY],[HOUR]," + myDBConnect.DoEncryptDecrypt("HOURLYRATE",true) +"\r\n ," + myDBConnect.DoEncryptDecrypt("DAILYRATE",true) + "," + myDBConnect.DoEncryptDecrypt("DAILYAMT",true) + "," + myDBConnect.DoEncryptDecrypt("HOURLYAMT",true) + ",[SCURR_CODE],[FCURR_CODE],[EXCHANGE_RATE]," + myDBConnect.DoEncryptDecrypt("FAMOUNT_EE",true) + "," + myDBConnect.DoEncryptDecrypt("FAMOUNT_ER",true) + "," + myDBConnect.DoEncryptDecrypt("CV_AMT_EE",true) + "," + myDBConnect.DoEncryptDecrypt("CV_AMT_ER",true) +"\r\n " +
 				",[BASE_EXCHANGE_RATE],[FACTOR],[BATCH_GROUP],[TRIAL_RUN],[SPLIT_AMT],[SECTION],[DIVISION],[CLASSIFICATION_CODE]";				
         
         return sql;
@@ -454,7 +454,7 @@ public class _P_DTRXRD:myDBConnect
 			}
 			if(bHasDeleted == true)
 			{
-				dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+				dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 				dataAdapter.DeleteCommand.Connection = GetConnection();
 				dataAdapter.DeleteCommand.Transaction = GetTransaction();
 			}
@@ -680,8 +680,7 @@ public class _P_DTRXRD:myDBConnect
 	}
 	
 	/// <summary>
-	/// The delete is keyed on the ID value in the dictionary, so a row deleted in Save uses that
-	/// single ID.
+	/// The delete is keyed on the ID each deleted row was loaded with.
 	/// </summary>
 	protected IDbCommand CreateDeleteCommand( Dictionary<string, object> param)
 	{
@@ -689,6 +688,7 @@ public class _P_DTRXRD:myDBConnect
 		cmd.CommandType = CommandType.Text;
 		 
 		cmd.CommandText = "DELETE FROM " + tablename +" WHERE ID =" + GetParamSyntax() + "ID";
+		BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 		return cmd;
 	}
 	
