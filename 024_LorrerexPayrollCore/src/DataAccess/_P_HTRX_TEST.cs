@@ -570,7 +570,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (delMode)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -635,6 +635,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public void Rewind()
 		{
 			currentRow = null;
+			idx = 0;
 			if (dataSet.Tables[0] != null)
 			{
 				if (dataSet.Tables[0].DefaultView.Count > 0)
@@ -690,6 +691,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			bool isEmpty = false;
 
 			dataSet.Clear();
+			idx = 0;
 
 			if (dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && dataSet.Tables[0].Rows.Count == 0)
 				isEmpty = true;
@@ -751,6 +753,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM " + tablename + " WHERE ID =" + GetParamSyntax() + "ID AND TRANSTYPE = 'WAGES';";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 
