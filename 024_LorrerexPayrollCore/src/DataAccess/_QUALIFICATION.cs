@@ -28,7 +28,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Keys are the provider's parameter prefix plus a column name; the CODE and DESC setters
-        /// copy into it, and Save builds its commands from these values rather than from each row.
+        /// copy into it, though Save takes CODE and DESC from each row it writes.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -148,10 +148,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             command.CommandText = "SELECT * FROM CODE WHERE CODE = " + this.GetParamSyntax() + "CODE AND CATEGORY = 'QUALIFICATION';";
             this.dataAdapter = GetAdapter();
             this.dataAdapter.SelectCommand = command;
-            this.dataAdapter.Fill(this.dataSet);
-            if (this.dataSet.Tables[0].Rows.Count > 0)
+            int added = this.dataAdapter.Fill(this.dataSet);
+            if (added > 0)
             {
-                this.currentRow = this.dataSet.Tables[0].Rows[0];
+                this.currentRow = this.dataSet.Tables[0].Rows[this.dataSet.Tables[0].Rows.Count - added];
                 ret = true;
             }
             param.Clear();
@@ -177,10 +177,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             command.CommandText = "SELECT * FROM CODE WHERE ID = " + this.GetParamSyntax() + "ID;";
             this.dataAdapter = GetAdapter();
             this.dataAdapter.SelectCommand = command;
-            this.dataAdapter.Fill(this.dataSet);
-            if (this.dataSet.Tables[0].Rows.Count > 0)
+            int added = this.dataAdapter.Fill(this.dataSet);
+            if (added > 0)
             {
-                this.currentRow = this.dataSet.Tables[0].Rows[0];
+                this.currentRow = this.dataSet.Tables[0].Rows[this.dataSet.Tables[0].Rows.Count - added];
                 ret = true;
             }
             param.Clear();
@@ -189,9 +189,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Each command is bound to the single shared set of values, not to the row it updates;
-        /// with several changed rows, each statement runs with the last values set through CODE and
-        /// DESC.
+        /// Each command takes CODE and DESC from the row it writes, so several changed rows are
+        /// saved with their own values.
         /// </summary>
         public virtual void Save()
         {
@@ -225,22 +224,24 @@ namespace Lorrerex.PayrollCore.DataAccess
                 if (HasInsert)
                 {
                     this.dataAdapter.InsertCommand = CreateInsertCommand(this.param);
+                    BindToColumns(this.dataAdapter.InsertCommand, this.dataSet.Tables[0], DataRowVersion.Current);
                     this.dataAdapter.InsertCommand.Connection = GetConnection();
                     this.dataAdapter.InsertCommand.Transaction = GetTransaction();
                 }
                 if (HasUpdate)
                 {
-                    // The WHERE clause matches on the new CODE value, so renaming an entry's code
-                    // finds no old row to update.
-                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // The WHERE clause matches on each row's original CODE value.
+                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(this.dataAdapter.UpdateCommand, this.dataSet.Tables[0], DataRowVersion.Current);
                     this.dataAdapter.UpdateCommand.Connection = GetConnection();
                     this.dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (HasDelete)
                 {
-                    // Rows deleted with DeleteCurrentRow are matched on the CODE value last stored
-                    // for saving, not on the deleted row's own code.
-                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+                    // Rows deleted with DeleteCurrentRow are matched on the deleted row's own
+                    // original code.
+                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
+                    BindToColumns(this.dataAdapter.DeleteCommand, this.dataSet.Tables[0], DataRowVersion.Original);
                     this.dataAdapter.DeleteCommand.Connection = GetConnection();
                     this.dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -397,7 +398,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             IDbCommand updateCommand = this.CreateParameters(param);
             updateCommand.CommandType = CommandType.Text;
             updateCommand.CommandText = "UPDATE CODE SET CODE=" + this.GetParamSyntax() + "CODE, CATEGORY='QUALIFICATION', [DESC]=" + this.GetParamSyntax() + "DESC " +
-                                        "WHERE CODE=" + this.GetParamSyntax() + "CODE AND CATEGORY='QUALIFICATION';";
+                                        "WHERE CODE=" + this.GetParamSyntax() + "ORIGINAL_CODE AND CATEGORY='QUALIFICATION';";
+            AddOriginalParameter(updateCommand, "ORIGINAL_CODE", ColumnNames.CODE);
 
             return updateCommand;
         }
