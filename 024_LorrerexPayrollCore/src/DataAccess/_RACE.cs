@@ -25,7 +25,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected DataSet dataSet = new DataSet();
 
         /// <summary>
-        /// Save reads CODE and DESC from here, so the properties must be set before saving.
+        /// The properties keep CODE and DESC here as well as in the current row.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -125,10 +125,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             command.CommandText = "SELECT * FROM CODE WHERE CODE = " + this.GetParamSyntax() + "CODE AND CATEGORY = 'RAC';";
             this.dataAdapter = GetAdapter();
             this.dataAdapter.SelectCommand = command;
+            // Fill appends, so the row found by this call starts at the old row count.
+            int before = this.dataSet.Tables.Count > 0 ? this.dataSet.Tables[0].Rows.Count : 0;
             this.dataAdapter.Fill(this.dataSet);
-            if (this.dataSet.Tables[0].Rows.Count > 0)
+            if (this.dataSet.Tables[0].Rows.Count > before)
             {
-                this.currentRow = this.dataSet.Tables[0].Rows[0];
+                this.currentRow = this.dataSet.Tables[0].Rows[before];
                 ret = true;
             }
             param.Clear();
@@ -137,8 +139,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// All commands share one value set, so only the last row edited through the properties is
-        /// written correctly when several are pending.
+        /// The commands take their values from each pending row.
         /// </summary>
         public virtual void Save()
         {
@@ -174,16 +175,15 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (HasUpdate)
                 {
-                    // Matching on the new CODE means a changed code updates nothing.
-                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // Matching on the original CODE lets a changed code be updated.
+                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     this.dataAdapter.UpdateCommand.Connection = GetConnection();
                     this.dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (HasDelete)
                 {
-                    // Deletion uses the last CODE stored for saving, not the deleted row's own
-                    // value.
-                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+                    // Deletion uses the deleted row's own original CODE.
+                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
                     this.dataAdapter.DeleteCommand.Connection = GetConnection();
                     this.dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -317,6 +317,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateInsertCommand(Dictionary<string, object> param)
         {
             IDbCommand insertCommand = this.CreateParameters(param);
+            this.BindToColumns(insertCommand, this.dataSet.Tables[0], DataRowVersion.Current);
             insertCommand.CommandType = CommandType.Text;
             insertCommand.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) " +
                                         "VALUES (" + this.GetParamSyntax() + "CODE, 'RAC', " + this.GetParamSyntax() + "DESC);";
@@ -327,10 +328,12 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
         {
             IDbCommand updateCommand = this.CreateParameters(param);
+            this.BindToColumns(updateCommand, this.dataSet.Tables[0], DataRowVersion.Current);
+            this.AddOriginalParameter(updateCommand, "ORIGINAL_CODE", "CODE");
             updateCommand.CommandType = CommandType.Text;
             // DESC is bracketed as a reserved word.
             updateCommand.CommandText = "UPDATE CODE SET CODE=" + this.GetParamSyntax() + "CODE, CATEGORY='RAC', [DESC]=" + this.GetParamSyntax() + "DESC " +
-                                        "WHERE CODE=" + this.GetParamSyntax() + "CODE AND CATEGORY='RAC';";
+                                        "WHERE CODE=" + this.GetParamSyntax() + "ORIGINAL_CODE AND CATEGORY='RAC';";
 
             return updateCommand;
         }
@@ -338,6 +341,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
         {
             IDbCommand deleteCommand = this.CreateParameters(param);
+            this.BindToColumns(deleteCommand, this.dataSet.Tables[0], DataRowVersion.Original);
             deleteCommand.CommandType = CommandType.Text;
             deleteCommand.CommandText = "DELETE FROM CODE WHERE CODE=" + this.GetParamSyntax() + "CODE AND  CATEGORY='RAC';";
 
