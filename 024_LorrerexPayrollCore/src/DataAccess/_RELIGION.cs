@@ -25,7 +25,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         protected DataSet dataSet = new DataSet();
 
         /// <summary>
-        /// The source of CODE and DESC for every statement Save runs.
+        /// Holds the last CODE and DESC assigned; Save takes row values from each row itself.
         /// </summary>
         public Dictionary<string, object> param = new Dictionary<string, object>();
 
@@ -122,10 +122,12 @@ namespace Lorrerex.PayrollCore.DataAccess
             command.CommandText = "SELECT * FROM CODE WHERE CODE = " + this.GetParamSyntax() + "CODE AND CATEGORY = 'REL';";
             this.dataAdapter = GetAdapter();
             this.dataAdapter.SelectCommand = command;
+            // Fill appends, so the row found by this call starts at the old row count.
+            int before = this.dataSet.Tables.Count > 0 ? this.dataSet.Tables[0].Rows.Count : 0;
             this.dataAdapter.Fill(this.dataSet);
-            if (this.dataSet.Tables[0].Rows.Count > 0)
+            if (this.dataSet.Tables[0].Rows.Count > before)
             {
-                this.currentRow = this.dataSet.Tables[0].Rows[0];
+                this.currentRow = this.dataSet.Tables[0].Rows[before];
                 ret = true;
             }
             param.Clear();
@@ -134,8 +136,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Commands take their values from the single shared set, not from each row, so batching
-        /// several edits writes only the last values.
+        /// Commands take their values from each row, so several edits can be batched in one Save.
         /// </summary>
         public virtual void Save()
         {
@@ -171,15 +172,15 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (HasUpdate)
                 {
-                    // The update filters on the new CODE, so renamed codes match no row.
-                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    // The update filters on the row's original CODE.
+                    this.dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     this.dataAdapter.UpdateCommand.Connection = GetConnection();
                     this.dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (HasDelete)
                 {
-                    // Deletes by the CODE last stored for saving.
-                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(this.param);
+                    // Deletes by each deleted row's original CODE.
+                    this.dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(this.param));
                     this.dataAdapter.DeleteCommand.Connection = GetConnection();
                     this.dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -317,6 +318,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             insertCommand.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) " +
                                         "VALUES (" + this.GetParamSyntax() + "CODE, 'REL', " + this.GetParamSyntax() + "DESC);";
 
+            this.BindToColumns(insertCommand, this.dataSet.Tables[0], DataRowVersion.Current);
             return insertCommand;
         }
 
@@ -326,8 +328,10 @@ namespace Lorrerex.PayrollCore.DataAccess
             updateCommand.CommandType = CommandType.Text;
             // DESC is bracketed because it is a reserved word.
             updateCommand.CommandText = "UPDATE CODE SET CODE=" + this.GetParamSyntax() + "CODE, CATEGORY='REL', [DESC]=" + this.GetParamSyntax() + "DESC " +
-                                        "WHERE CODE=" + this.GetParamSyntax() + "CODE AND CATEGORY='REL';";
+                                        "WHERE CODE=" + this.GetParamSyntax() + "ORIGCODE AND CATEGORY='REL';";
 
+            this.BindToColumns(updateCommand, this.dataSet.Tables[0], DataRowVersion.Current);
+            this.AddOriginalParameter(updateCommand, "ORIGCODE", ColumnNames.CODE);
             return updateCommand;
         }
 
@@ -337,6 +341,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             deleteCommand.CommandType = CommandType.Text;
             deleteCommand.CommandText = "DELETE FROM CODE WHERE CODE=" + this.GetParamSyntax() + "CODE AND  CATEGORY='REL';";
 
+            this.BindToColumns(deleteCommand, this.dataSet.Tables[0], DataRowVersion.Original);
             return deleteCommand;
         }
 
