@@ -260,7 +260,7 @@ namespace Lorrerex.PayrollCore.DataAccess
                 dataAdapter = GetAdapter();
                 if (boolModified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = this.GetConnection();
                     dataAdapter.UpdateCommand.Transaction = this.GetTransaction();
                 }
@@ -395,7 +395,12 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             var updateCommand = CreateParameters(param);
             updateCommand.CommandType = System.Data.CommandType.Text;
-            updateCommand.CommandText = "UPDATE SALARY_INC SET IS_PAYMENT=" + GetParamSyntax() + "IS_PAYMENT WHERE CAREERID=" + GetParamSyntax() + "CAREERID";
+            updateCommand.CommandText = "UPDATE SALARY_INC SET NEW_SALARY=" + GetParamSyntax() + "NEW_SALARY, OLD_SALARY=" + GetParamSyntax() + "OLD_SALARY, WAGE_INC_AMT=" + GetParamSyntax() + "WAGE_INC_AMT, COMPUTED_SALARY=" + GetParamSyntax() + "COMPUTED_SALARY"
+                + ", ANNU_INC_DATE=" + GetParamSyntax() + "ANNU_INC_DATE, SALARY_WAGE_MAX=" + GetParamSyntax() + "SALARY_WAGE_MAX, P_BONUS=" + GetParamSyntax() + "P_BONUS, PERIOD=" + GetParamSyntax() + "PERIOD"
+                + ", EFFECTIVE_DATE=" + GetParamSyntax() + "EFFECTIVE_DATE, INCR_ID=" + GetParamSyntax() + "INCR_ID, PB_RATING=" + GetParamSyntax() + "PB_RATING, NOWPR=" + GetParamSyntax() + "NOWPR"
+                + " WHERE CAREERID=" + GetParamSyntax() + "OLDCAREERID";
+            BindToColumns(updateCommand, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(updateCommand, "OLDCAREERID", ColumnNames.CAREERID);
             return updateCommand;
         }
         #region Column value
