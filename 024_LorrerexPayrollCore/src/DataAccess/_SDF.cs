@@ -201,9 +201,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 					}
 				}
 
-				// A fresh adapter is used for every Save. Its commands take their values from
-				// param, meaning the values last assigned through the setters rather than values
-				// read from each row.
+				// A fresh adapter is used for every Save. The update and delete commands take their
+				// values from each changed row; the insert takes param, meaning the values last
+				// assigned through the setters.
 				dataAdapter = GetAdapter();
 
 				if (isAdded)
@@ -215,14 +215,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				if (isModified)
 				{
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 
 				if (isDeleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -365,7 +365,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "UPDATE SDF SET ID=" + GetParamSyntax() + "ID, PeriodStart=" + GetParamSyntax() + "PeriodStart, PeriodEnd=" + GetParamSyntax() + "PeriodEnd, SDF=" + GetParamSyntax() + "SDF, SDF_MIN=" + GetParamSyntax() + "SDF_MIN, SDF_MAX=" + GetParamSyntax() + "SDF_MAX WHERE " + GetParamSyntax() + "PERIOD BETWEEN PERIODSTART AND PERIODEND;";
+			// ID is an identity column, so it is not set; it picks the saved row.
+			cmd.CommandText = "UPDATE SDF SET PeriodStart=" + GetParamSyntax() + "PeriodStart, PeriodEnd=" + GetParamSyntax() + "PeriodEnd, SDF=" + GetParamSyntax() + "SDF, SDF_MIN=" + GetParamSyntax() + "SDF_MIN, SDF_MAX=" + GetParamSyntax() + "SDF_MAX WHERE ID=" + GetParamSyntax() + "ID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 			return cmd;
 		}
 
@@ -373,7 +375,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand cmd = CreateParameters(param);
 			cmd.CommandType = CommandType.Text;
-			cmd.CommandText = "DELETE FROM SDF WHERE " + GetParamSyntax() + "PERIOD BETWEEN PERIODSTART AND PERIODEND;";
+			cmd.CommandText = "DELETE FROM SDF WHERE ID=" + GetParamSyntax() + "ID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 
