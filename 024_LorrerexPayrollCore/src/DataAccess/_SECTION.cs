@@ -161,14 +161,13 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            // Fill adds to the existing table, so Rows[0] below is the first row ever loaded, not
-            // always the one matched by this call. The return value can also be true from rows
-            // that were already there.
-            dataAdapter.Fill(dataSet);
+            // Fill adds to the existing table, so the rows matched by this call are the last ones
+            // in it. currentRow points to the first of them, and true is returned only if any came.
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 flag = true;
             }
 
@@ -226,13 +225,13 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (bModified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (bDeleted)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -393,6 +392,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 + "(" + GetParamSyntax() + "CODE, 'SEC', "
                 + GetParamSyntax() + "DESC);";
 
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+
             return cmd;
         }
         /*
@@ -404,10 +405,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             cmd.CommandType = CommandType.Text;
 
-            // The same CODE parameter is used in both SET and WHERE, so this cannot rename a code.
-            // It only changes DESC on the row whose CODE equals the current param value.
+            // SET takes each row's current values, and WHERE matches the row's original CODE.
             cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='SEC', "
-                + "[DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='SEC';";
+                + "[DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "ORIGCODE AND CATEGORY='SEC';";
+
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(cmd, "ORIGCODE", ColumnNames.CODE);
 
             return cmd;
         }
@@ -421,6 +424,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
 
             cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='SEC';";
+
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 
             return cmd;
         }
@@ -474,8 +479,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             }
             set
             {
-                // The setter writes both the row and param. The value in param is what Save
-                // actually sends to the database.
+                // The setter writes both the row and param. Save sends the values held in the row.
                 currentRow["CODE"] = value;
                 param[GetParamSyntax() + "CODE"] = value;
             }
