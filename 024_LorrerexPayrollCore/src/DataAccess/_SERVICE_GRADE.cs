@@ -139,8 +139,8 @@ namespace Lorrerex.PayrollCore.DataAccess
         }
 
         /// <summary>
-        /// Finds the row with this CODE among the 'SVS' rows. Rows[0] below is the first row in the
-        /// table, which is only the found one when the table was empty before.
+        /// Finds the row with this CODE among the 'SVS' rows. The current row is set to the first
+        /// row added by this load.
         /// </summary>
         public virtual bool LoadByKey(string CODE)
         {
@@ -161,11 +161,11 @@ namespace Lorrerex.PayrollCore.DataAccess
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = cmd;
 
-            dataAdapter.Fill(dataSet);
+            int filled = dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (filled > 0)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - filled];
                 flag = true;
             }
 
@@ -219,13 +219,13 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (bModified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+                    dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
                     dataAdapter.UpdateCommand.Connection = GetConnection();
                     dataAdapter.UpdateCommand.Transaction = GetTransaction();
                 }
                 if (bDeleted)
                 {
-                    dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+                    dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
                     dataAdapter.DeleteCommand.Connection = GetConnection();
                     dataAdapter.DeleteCommand.Transaction = GetTransaction();
                 }
@@ -372,6 +372,8 @@ namespace Lorrerex.PayrollCore.DataAccess
                 + "(" + GetParamSyntax() + "CODE, 'SVS', "
                 + GetParamSyntax() + "DESC);";
 
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+
             return cmd;
         }
         /*
@@ -383,10 +385,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 
             cmd.CommandType = CommandType.Text;
 
-            // CODE is used in both SET and WHERE, so only DESC really changes. The target row is
-            // the one whose CODE equals the current param value.
+            // The target row is the one whose CODE equals the row's original CODE value.
             cmd.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='SVS', "
-                + "[DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='SVS';";
+                + "[DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "ORIGCODE AND CATEGORY='SVS';";
+
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
+            AddOriginalParameter(cmd, "ORIGCODE", "CODE");
 
             return cmd;
         }
@@ -400,6 +404,8 @@ namespace Lorrerex.PayrollCore.DataAccess
             cmd.CommandType = CommandType.Text;
 
             cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND  CATEGORY='SVS';";
+
+            BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 
             return cmd;
         }
@@ -448,7 +454,7 @@ namespace Lorrerex.PayrollCore.DataAccess
             }
             set
             {
-                // The row and param are updated together. Save sends the value held in param.
+                // The row and param are updated together. Save sends the value held in the row.
                 currentRow["CODE"] = value;
                 param[GetParamSyntax() + "CODE"] = value;
             }
