@@ -86,8 +86,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
         /// <summary>
         /// Looks up the row for one period of one company. Matching rows are appended to any
-        /// previously loaded rows, and the first row of the table becomes current, which may be an
-        /// older row rather than the new match.
+        /// previously loaded rows, and the first newly loaded row becomes current; with no match,
+        /// no row is current.
         /// </summary>
         public virtual bool LoadByKey(string PERIOD,string COMPANYCODE)
         {
@@ -106,12 +106,17 @@ namespace Lorrerex.PayrollCore.DataAccess
             
             dataAdapter = GetAdapter();
             dataAdapter.SelectCommand = selectCMD;
+            int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
             dataAdapter.Fill(dataSet);
 
-            if (dataSet.Tables[0].Rows.Count > 0)
+            if (dataSet.Tables[0].Rows.Count > before)
             {
-                currentRow = dataSet.Tables[0].Rows[0];
+                currentRow = dataSet.Tables[0].Rows[before];
                 ret = true;
+            }
+            else
+            {
+                currentRow = null;
             }
 
             _whereParam.Clear();
