@@ -135,6 +135,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public virtual bool LoadByKey(string CODE)
 		{
 			bool result = false;
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			// This local dictionary hides the field of the same name, so the shared parameter set
 			// used by Save is left untouched.
 			Dictionary<string, object> param = new Dictionary<string, object>();
@@ -151,10 +152,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			dataAdapter.SelectCommand = cmd;
 			dataAdapter.Fill(dataSet);
 			
-			// Rows from earlier loads stay in the dataset, so the first row may not be the one
-			// matching CODE unless the dataset was cleared first.
-			if(dataSet.Tables[0].Rows.Count > 0){
-				currentRow = dataSet.Tables[0].Rows[0];
+			// Rows from earlier loads stay in the dataset, so the first row added by this fill is
+			// taken as the match.
+			if(dataSet.Tables[0].Rows.Count > before){
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			
@@ -173,9 +174,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 						
 			try
 			{
-				// Only the row states are scanned here; the commands are built from the shared
-				// param values, so every pending row is written with whichever CODE and DESC were
-				// assigned last.
+				// Only the row states are scanned here; the commands bind their parameters to the
+				// row columns, so every pending row is written with its own values.
 				if (dataSet.Tables[0].Rows.Count > 0)
 				{
 					foreach (DataRow DR in dataSet.Tables[0].Rows)
@@ -206,13 +206,13 @@ namespace Lorrerex.PayrollCore.DataAccess
 				}
 				if (modified)
 				{   
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if (deleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
 				}
@@ -357,6 +357,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			insert_command.CommandType = CommandType.Text;
   			// CATEGORY is fixed to 'TEN' and ID is left to the database default.
   			insert_command.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) VALUES (" + GetParamSyntax() + "CODE, 'TEN', " + GetParamSyntax() + "DESC);";
+			BindToColumns(insert_command, dataSet.Tables[0], DataRowVersion.Current);
 			return insert_command;
 		}
 		
@@ -364,9 +365,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand update_command = CreateParameters(param);
 			update_command.CommandType = CommandType.Text;
-  			// The same CODE parameter is used in both SET and WHERE, so the key itself cannot be
-  			// changed through this statement.
-  			update_command.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='TEN', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "CODE AND CATEGORY='TEN';";
+  			// SET uses the current CODE and WHERE uses the original CODE of the row, so the key
+  			// itself can be changed through this statement.
+  			update_command.CommandText = "UPDATE CODE SET CODE=" + GetParamSyntax() + "CODE, CATEGORY='TEN', [DESC]=" + GetParamSyntax() + "DESC WHERE CODE=" + GetParamSyntax() + "ORIGINAL_CODE AND CATEGORY='TEN';";
+			BindToColumns(update_command, dataSet.Tables[0], DataRowVersion.Current);
+			AddOriginalParameter(update_command, "ORIGINAL_CODE", "CODE");
 			return update_command;
 		}
 		
@@ -375,6 +378,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand delete_command = CreateParameters(param);
 			delete_command.CommandType = CommandType.Text;
   			delete_command.CommandText = "DELETE FROM CODE WHERE CODE=" + GetParamSyntax() + "CODE AND  CATEGORY='TEN';";
+			BindToColumns(delete_command, dataSet.Tables[0], DataRowVersion.Original);
 			return delete_command;
 		}
 
@@ -415,8 +419,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			{
 				// Throws when there is no current row; call AddNew or a load first.
 				currentRow["CODE"] = value;
-				// The value is also copied into the shared parameters, which are what Save
-				// actually sends.
+				// The value is also copied into the shared parameters.
 				param[GetParamSyntax() + "CODE"] = value;
 			}
 		}
