@@ -121,9 +121,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		public virtual bool LoadAll()
 		{
 			bool result = false;
-			// Unlike the other loads, only the transaction is set; the adapter keeps the
-			// connection built from GetConnectString, not GetConnection.
+			// As in the other loads, the select command runs on GetConnection with its transaction.
 			dataAdapter = GetAdapter("SELECT * FROM TIMECARD;", GetConnectString);
+			dataAdapter.SelectCommand.Connection = GetConnection();
 			dataAdapter.SelectCommand.Transaction = GetTransaction();
 			dataAdapter.Fill(dataSet);
 			
@@ -155,10 +155,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.Transaction = GetTransaction();
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
+			// Fill appends, so the row found by this call starts at the old row count.
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
 			
-			if(dataSet.Tables[0].Rows.Count > 0){
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before){
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			
@@ -190,10 +192,11 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 			dataAdapter = GetAdapter();
 			dataAdapter.SelectCommand = cmd;
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
 			
-			if(dataSet.Tables[0].Rows.Count > 0){
-				currentRow = dataSet.Tables[0].Rows[0];
+			if(dataSet.Tables[0].Rows.Count > before){
+				currentRow = dataSet.Tables[0].Rows[before];
 				result = true;
 			}
 			
@@ -211,8 +214,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 						
 			try
 			{
-				// Only the row states are checked; every written row takes its values from the
-				// shared param set, so several pending rows all receive the last values assigned.
+				// Only the row states are checked; the commands bind their parameters to the row
+				// columns, so every pending row is written with its own values.
 				if (dataSet.Tables[0].Rows.Count > 0)
 				{
 					foreach (DataRow DR in dataSet.Tables[0].Rows)
@@ -245,14 +248,14 @@ namespace Lorrerex.PayrollCore.DataAccess
 				}
 				if (modified)
 				{   
-					dataAdapter.UpdateCommand = CreateUpdateCommand(param);
+					dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param));
 					dataAdapter.UpdateCommand.Connection = GetConnection();
 					
 					dataAdapter.UpdateCommand.Transaction = GetTransaction();
 				}
 				if (deleted)
 				{
-					dataAdapter.DeleteCommand = CreateDeleteCommand(param);
+					dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param));
 					dataAdapter.DeleteCommand.Connection = GetConnection();
 					
 					dataAdapter.DeleteCommand.Transaction = GetTransaction();
@@ -388,6 +391,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			insert_command.CommandType = CommandType.Text;
   			// RUNSEQ is not inserted and is expected to come from the database.
   			insert_command.CommandText = "INSERT INTO TIMECARD(WORKING_STORE, EMP_NO, TRANS_DATE, TOT_HR, T10_HR, T15_HR, T20_HR, TPH_HR, TNO_GD_ATTD, DOC_NAME) VALUES (" + GetParamSyntax() + "WORKING_STORE, " + GetParamSyntax() + "EMP_NO, " + GetParamSyntax() + "TRANS_DATE, " + GetParamSyntax() + "TOT_HR, " + GetParamSyntax() + "T10_HR, " + GetParamSyntax() + "T15_HR, " + GetParamSyntax() + "T20_HR, " + GetParamSyntax() + "TPH_HR, " + GetParamSyntax() + "TNO_GD_ATTD, " + GetParamSyntax() + "DOC_NAME);";
+			BindToColumns(insert_command, dataSet.Tables[0], DataRowVersion.Current);
 			return insert_command;
 		}
 		
@@ -395,9 +399,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			IDbCommand update_command = CreateParameters(param);
 			update_command.CommandType = CommandType.Text;
-  			// Rows are matched by RUNSEQ, so RUNSEQ must hold the target row's key; no property
-  			// sets it and InitializeParam resets it to 0.
+  			// Rows are matched by the saved row's own RUNSEQ, which no property changes.
   			update_command.CommandText = "UPDATE TIMECARD SET WORKING_STORE=" + GetParamSyntax() + "WORKING_STORE, EMP_NO=" + GetParamSyntax() + "EMP_NO, TRANS_DATE=" + GetParamSyntax() + "TRANS_DATE, TOT_HR=" + GetParamSyntax() + "TOT_HR, T10_HR=" + GetParamSyntax() + "T10_HR, T15_HR=" + GetParamSyntax() + "T15_HR, T20_HR=" + GetParamSyntax() + "T20_HR, TPH_HR=" + GetParamSyntax() + "TPH_HR, TNO_GD_ATTD=" + GetParamSyntax() + "TNO_GD_ATTD, DOC_NAME=" + GetParamSyntax() + "DOC_NAME WHERE RUNSEQ=" + GetParamSyntax() + "RUNSEQ;";
+			BindToColumns(update_command, dataSet.Tables[0], DataRowVersion.Current);
 			return update_command;
 		}
 		
@@ -406,6 +410,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			IDbCommand delete_command = CreateParameters(param);
 			delete_command.CommandType = CommandType.Text;
   			delete_command.CommandText = "DELETE FROM TIMECARD WHERE RUNSEQ=" + GetParamSyntax() + "RUNSEQ;";
+			BindToColumns(delete_command, dataSet.Tables[0], DataRowVersion.Original);
 			return delete_command;
 		}
 
