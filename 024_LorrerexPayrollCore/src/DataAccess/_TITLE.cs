@@ -127,10 +127,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + this.GetParamSyntax() + "CODE AND CATEGORY = 'SEX';";
 			dataAdapter = this.GetAdapter();
 			dataAdapter.SelectCommand = cmd;
-			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			int fetched = dataAdapter.Fill(dataSet);
+			if (fetched > 0)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[dataSet.Tables[0].Rows.Count - fetched];
 				rc = true;
 			}
 			Param.Clear();
@@ -138,9 +138,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// All Added, Modified and Deleted rows are sent by one Update call. Every command takes
-		/// its values from the single shared param dictionary, which holds only the last values set
-		/// through the properties, not the values of each row.
+		/// All Added, Modified and Deleted rows are sent by one Update call. Every command binds
+		/// its CODE and DESC parameters to the row's columns, so each row is written with its own
+		/// values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -173,8 +173,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				dataAdapter = this.GetAdapter();
 				if (bNew) { dataAdapter.InsertCommand = CreateInsertCommand(param); dataAdapter.InsertCommand.Connection = this.GetConnection(); dataAdapter.InsertCommand.Transaction = this.GetTransaction(); }
-				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(param); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
-				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(param); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
+				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param)); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
+				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param)); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
 				dataAdapter.Update(dataSet);
 
 				InitializeParam();
@@ -304,6 +304,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateInsertCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "INSERT INTO CODE(CODE, CATEGORY, [DESC]) VALUES (" + this.GetParamSyntax() + "CODE, 'SEX', " + this.GetParamSyntax() + "DESC);";
@@ -314,6 +315,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			cmd.CommandType = CommandType.Text;
 			// The WHERE clause uses the same CODE parameter as the SET clause, so this statement
@@ -326,6 +328,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + this.GetParamSyntax() + "CODE AND  CATEGORY='SEX';";
 			return cmd;
