@@ -91,8 +91,9 @@ namespace Lorrerex.PayrollCore.DataAccess
 			da.SelectCommand.Transaction = this.GetTransaction();
 			da.SelectCommand.Connection = this.GetConnection();
 
-			// Fill appends to whatever table is already loaded, so repeated loads add duplicate
-			// rows.
+			// Rows already loaded are cleared first, so repeated loads do not add duplicate rows;
+			// while changes are pending they are kept and the rows are appended.
+			if (!dataSet.HasChanges()) dataSet.Clear();
 			da.Fill(dataSet);
 			if (dataSet.Tables[0].Rows.Count > 0)
 			{
@@ -121,10 +122,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandText = "SELECT * FROM CODE WHERE CODE = " + this.GetParamSyntax() + "CODE AND CATEGORY = 'UNT';";
 			dataAdapter = this.GetAdapter();
 			dataAdapter.SelectCommand = cmd;
+			// Fill appends, so the row found by this call starts at the old row count.
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				rc = true;
 			}
 			Param.Clear();
@@ -132,9 +135,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// One Update call sends every pending row, but each command reads the single shared param
-		/// set. With several changed rows, they all receive the values last set through the
-		/// properties.
+		/// One Update call sends every pending row. Every command binds its CODE and DESC
+		/// parameters to the row's columns, so each row is written with its own values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -165,8 +167,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				dataAdapter = this.GetAdapter();
 				if (bNew) { dataAdapter.InsertCommand = CreateInsertCommand(param); dataAdapter.InsertCommand.Connection = this.GetConnection(); dataAdapter.InsertCommand.Transaction = this.GetTransaction(); }
-				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(param); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
-				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(param); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
+				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param)); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
+				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param)); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
 				dataAdapter.Update(dataSet);
 
 				InitializeParam();
@@ -293,6 +295,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateInsertCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES (" + this.GetParamSyntax() + "CODE, 'UNT', " + this.GetParamSyntax() + "DESC);";
@@ -303,6 +306,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateUpdateCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			cmd.CommandType = CommandType.Text;
 			// The key in the WHERE clause is the new CODE value, so an edit cannot change a row's
@@ -315,6 +319,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		protected IDbCommand CreateDeleteCommand(Dictionary<string, object> param)
 		{
 			IDbCommand cmd = this.CreateParameters(param);
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "DELETE FROM CODE WHERE CODE=" + this.GetParamSyntax() + "CODE AND  CATEGORY='UNT';";
 			return cmd;
