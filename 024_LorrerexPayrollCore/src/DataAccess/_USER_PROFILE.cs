@@ -97,9 +97,10 @@ namespace Lorrerex.PayrollCore.DataAccess
 		{
 			bool rc = false;
 
-			// Only the transaction is attached here, not GetConnection(), so the adapter's own
-			// connection is used. A connection passed to the constructor is ignored by this load.
+			// The adapter's own connection is used unless a connection was passed to the
+			// constructor, in which case that connection is used with its transaction.
 			dataAdapter = this.GetAdapter("SELECT * FROM USER_PROFILE;", this.GetConnectString);
+			if (this.connection != null) dataAdapter.SelectCommand.Connection = this.connection;
 			dataAdapter.SelectCommand.Transaction = this.GetTransaction();
 			dataAdapter.Fill(dataSet);
 			if (dataSet.Tables[0].Rows.Count > 0)
@@ -128,10 +129,12 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.Transaction = this.GetTransaction();
 			dataAdapter = this.GetAdapter();
 			dataAdapter.SelectCommand = cmd;
+			// Fill appends, so the row found by this call starts at the old row count.
+			int before = dataSet.Tables.Count > 0 ? dataSet.Tables[0].Rows.Count : 0;
 			dataAdapter.Fill(dataSet);
-			if (dataSet.Tables[0].Rows.Count > 0)
+			if (dataSet.Tables[0].Rows.Count > before)
 			{
-				currentRow = dataSet.Tables[0].Rows[0];
+				currentRow = dataSet.Tables[0].Rows[before];
 				rc = true;
 			}
 			Param.Clear();
@@ -139,8 +142,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 		}
 
 		/// <summary>
-		/// Every pending row is written with the one shared param set, so each row in a batch
-		/// receives the values last assigned through the properties.
+		/// Every pending row is written with the parameters bound to its own column values.
 		/// </summary>
 		public virtual void Save()
 		{
@@ -171,8 +173,8 @@ namespace Lorrerex.PayrollCore.DataAccess
 
 				dataAdapter = this.GetAdapter();
 				if (bNew) { dataAdapter.InsertCommand = CreateInsertCommand(param); dataAdapter.InsertCommand.Connection = this.GetConnection(); dataAdapter.InsertCommand.Transaction = this.GetTransaction(); }
-				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(param); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
-				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(param); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
+				if (bEdited) { dataAdapter.UpdateCommand = CreateUpdateCommand(ResetDictionaryNulls(param)); dataAdapter.UpdateCommand.Connection = this.GetConnection(); dataAdapter.UpdateCommand.Transaction = this.GetTransaction(); }
+				if (bDeleted) { dataAdapter.DeleteCommand = CreateDeleteCommand(ResetDictionaryNulls(param)); dataAdapter.DeleteCommand.Connection = this.GetConnection(); dataAdapter.DeleteCommand.Transaction = this.GetTransaction(); }
 				dataAdapter.Update(dataSet);
 
 				InitializeParam();
@@ -286,6 +288,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// ID is not inserted, so the database must supply it. The insert sends only the
 			// columns listed here.
 			cmd.CommandText = "INSERT INTO USER_PROFILE(USERID, USER_NAME, USER_PW, PW_EXPIRY_DATE, PW_RENEW_COUNT, PW_LAST_CHANGE, PW_EFF_DATE) VALUES (" + this.GetParamSyntax() + "USERID, " + this.GetParamSyntax() + "USER_NAME, " + this.GetParamSyntax() + "USER_PW, " + this.GetParamSyntax() + "PW_EXPIRY_DATE, " + this.GetParamSyntax() + "PW_RENEW_COUNT, " + this.GetParamSyntax() + "PW_LAST_CHANGE, " + this.GetParamSyntax() + "PW_EFF_DATE);";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			return cmd;
 		}
@@ -298,6 +301,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			// The row is matched on the new USERID value, so changing a USERID makes the update
 			// miss the stored row.
 			cmd.CommandText = "UPDATE USER_PROFILE SET USERID=" + this.GetParamSyntax() + "USERID, USER_NAME=" + this.GetParamSyntax() + "USER_NAME, USER_PW=" + this.GetParamSyntax() + "USER_PW, PW_EXPIRY_DATE=" + this.GetParamSyntax() + "PW_EXPIRY_DATE, PW_RENEW_COUNT=" + this.GetParamSyntax() + "PW_RENEW_COUNT, PW_LAST_CHANGE=" + this.GetParamSyntax() + "PW_LAST_CHANGE, PW_EFF_DATE=" + this.GetParamSyntax() + "PW_EFF_DATE WHERE USERID=" + this.GetParamSyntax() + "USERID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Current);
 
 			return cmd;
 		}
@@ -308,6 +312,7 @@ namespace Lorrerex.PayrollCore.DataAccess
 			cmd.CommandType = CommandType.Text;
 			// Rows are deleted by USERID alone.
 			cmd.CommandText = "DELETE FROM USER_PROFILE WHERE USERID=" + this.GetParamSyntax() + "USERID;";
+			BindToColumns(cmd, dataSet.Tables[0], DataRowVersion.Original);
 			return cmd;
 		}
 
