@@ -524,9 +524,23 @@ namespace Lorrerex.PayrollCore.DataAccess
                 }
                 if (modified)
                 {
-                    dataAdapter.UpdateCommand = CreateUpdateCommand(param);
-                    dataAdapter.UpdateCommand.Connection = GetConnection();
-                    dataAdapter.UpdateCommand.Transaction = GetTransaction();
+                    foreach (DataRow row in dataSet.Tables[0].Rows)
+                    {
+                        if (row.RowState != DataRowState.Modified)
+                            continue;
+                        Dictionary<string, object> rowParam = new Dictionary<string, object>(param);
+                        foreach (DataColumn column in dataSet.Tables[0].Columns)
+                        {
+                            string key = GetParamSyntax() + column.ColumnName;
+                            if (rowParam.ContainsKey(key) && row[column] != DBNull.Value)
+                                rowParam[key] = row[column];
+                        }
+                        IDbCommand updateCommand = CreateUpdateCommand(rowParam);
+                        updateCommand.Connection = GetConnection();
+                        updateCommand.Transaction = GetTransaction();
+                        updateCommand.ExecuteNonQuery();
+                        row.AcceptChanges();
+                    }
                 }
                 if (deleted)
                 {
