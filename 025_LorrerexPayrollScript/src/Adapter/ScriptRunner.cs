@@ -41,7 +41,7 @@ namespace Lorrerex.PayrollScript.Adapter
                 {
                     if (sFormula.ToUpper().Contains("FLTROUND2("))
                     {
-                        sAry = Regex.Replace(sAry, "FLTROUND2\\(", "System.Math.Round(System.Convert.ToDouble"
+                        sAry = Regex.Replace(sAry, "FLTROUND2\\(", "System.Math.Round((double)"
                                       , RegexOptions.IgnoreCase);
                     }
 
