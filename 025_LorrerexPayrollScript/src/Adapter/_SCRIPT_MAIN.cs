@@ -326,7 +326,7 @@ namespace Lorrerex.PayrollScript.Adapter
 
                 ht.Add("AMT_EE", dAMOUNT + dCurVal);
 
-                bOK = DB.ExecuteNonQuery("UPDATE P_HTRX SET AMT_EE=" + DB.GetParamSyntax() + "AMT_EE WHERE PAYCODE=" + DB.GetParamSyntax() + "PAYCODE AND PERIOD=" + DB.GetParamSyntax() + "PERIOD AND CYCLE=" + DB.GetParamSyntax() + "CYCLE AND EMPCODE=" + DB.GetParamSyntax() + "EMPCODE AND TRANSTYPE=" + DB.GetParamSyntax() + "TRANSTYPE;", bIsTransaction, ht);
+                bOK = DB.ExecuteNonQuery("UPDATE P_HTRX SET AMT_EE=" + DoEncryptDecrypt(DB.GetParamSyntax() + "AMT_EE", false) + " WHERE PAYCODE=" + DB.GetParamSyntax() + "PAYCODE AND PERIOD=" + DB.GetParamSyntax() + "PERIOD AND CYCLE=" + DB.GetParamSyntax() + "CYCLE AND EMPCODE=" + DB.GetParamSyntax() + "EMPCODE AND TRANSTYPE=" + DB.GetParamSyntax() + "TRANSTYPE;", bIsTransaction, ht);
             }
             catch (Exception ex)
             {
@@ -482,7 +482,7 @@ namespace Lorrerex.PayrollScript.Adapter
                 }
                 if (sFormula.ToUpper().Contains("FLTROUND("))
                 {
-                    sFormula = System.Text.RegularExpressions.Regex.Replace(sFormula, "FLTROUND\\(", "System.Math.Round(System.Convert.ToDouble", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    sFormula = System.Text.RegularExpressions.Regex.Replace(sFormula, "FLTROUND\\(", "System.Math.Round((double)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 }
                 ReturnResult = scriptRunner.CheckExp(ht, sFormula).ToString();
             }
@@ -767,9 +767,16 @@ namespace Lorrerex.PayrollScript.Adapter
                     {
                         throw new ArgumentException("Mismatched parentheses.");
                     }
-                    string subExpression = expression.Substring(leftParenthesisIndex + 1, rightParenthesisIndex - leftParenthesisIndex - 1);
+                    int functionStart = leftParenthesisIndex;
+                    while (functionStart > 0 && char.IsLetter(expression[functionStart - 1])) functionStart--;
+                    // A call that is the whole expression failed the match above (e.g. NAME()); evaluated
+                    // whole again it would recurse forever, so only its parentheses are taken.
+                    if (functionStart == 0 && rightParenthesisIndex == expression.Length - 1) functionStart = leftParenthesisIndex;
+                    string subExpression = functionStart < leftParenthesisIndex
+                        ? expression.Substring(functionStart, rightParenthesisIndex - functionStart + 1)
+                        : expression.Substring(leftParenthesisIndex + 1, rightParenthesisIndex - leftParenthesisIndex - 1);
                     object result = EvaluateExpression(subExpression);
-                    expression = expression.Substring(0, leftParenthesisIndex) + result.ToString() + expression.Substring(rightParenthesisIndex + 1);
+                    expression = expression.Substring(0, functionStart) + result.ToString() + expression.Substring(rightParenthesisIndex + 1);
                 }
                 try
                 {
