@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 namespace Lorrerex.PayrollScript.Core
 {
@@ -87,9 +88,9 @@ namespace Lorrerex.PayrollScript.Core
                 // leaves it unchanged.
                 _SM.GetFreeField(sEMPCODE, true, ref HSIP, ref SHIP);
                 if (sPAYCODE == "2104" && HSIP != 0 && _FORMULA.Trim() != string.Empty)
-                    _FORMULA = _FORMULA + " * " + ((HSIP / 100)).ToString();
+                    _FORMULA = _FORMULA + " * " + ((HSIP / 100)).ToString(CultureInfo.InvariantCulture);
                 if (sPAYCODE == "2119" && SHIP != 0 && _FORMULA.Trim() != string.Empty)
-                    _FORMULA = _FORMULA + " * " + ((SHIP / 100)).ToString();
+                    _FORMULA = _FORMULA + " * " + ((SHIP / 100)).ToString(CultureInfo.InvariantCulture);
             }
 
 
