@@ -64,11 +64,11 @@ namespace Lorrerex.Solution.Iras.Web.Base
         {
             get
             {
-                if (ViewState["CaptchaText"] == null)
-                    ViewState["CaptchaText"] = "";
-                return ViewState["CaptchaText"].ToTrim();
+                if (Session["CaptchaText"] == null)
+                    Session["CaptchaText"] = "";
+                return Session["CaptchaText"].ToTrim();
             }
-            set { ViewState["CaptchaText"] = value; }
+            set { Session["CaptchaText"] = value; }
         }
 
         private void LoadDdlYearMonthCycle(String EmpCode)
@@ -128,11 +128,12 @@ namespace Lorrerex.Solution.Iras.Web.Base
                 , PromptTypes.Informative, null, PromptActions.Go, null, null);
             trComp.Style.Add("display", "none");
         }
-        private void CustomizePage()
+        private void CustomizePage(bool redirectfrom2fa = false)
         {
             lblDisclaimer.Text = IrasToken.Disclaimer;
             hyDownload.Text = IrasToken.AdobeReaderUrlText;
-            IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
+            if (!redirectfrom2fa)
+                IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
 
             if (IrasToken.HaveUrlLink == "1")
             {
@@ -157,9 +158,9 @@ namespace Lorrerex.Solution.Iras.Web.Base
         {
             IrasHandler objHandler = new IrasHandler(Credential);
             IrasToken.EmpNo = SignInToken.EmpNo;
-            CustomizePage();
 
             //Check Two FA Authentication
+            bool isCallBack2FA = false;
             if (IrasToken.TwoFA == "1" || IrasToken.TwoFA == "2" || IrasToken.TwoFA == "3")
             {
                 if (SignInToken.TwoFactorAuthenticated == "0" ||
@@ -168,9 +169,12 @@ namespace Lorrerex.Solution.Iras.Web.Base
                     SignInToken.TwoFactorAuthenticated == "3" ||
                     SignInToken.TwoFactorAuthenticated == "4") 
                 {
-                    ShowPdf();
+                    isCallBack2FA = true;
                 }
             }
+            CustomizePage(isCallBack2FA);
+            if (isCallBack2FA)
+                ShowPdf();
 
             if (!Page.IsPostBack)
             {
@@ -269,15 +273,15 @@ namespace Lorrerex.Solution.Iras.Web.Base
                     sStatus = "OK";
                 else
                 {
-                    ViewState["FailRetry"] = ViewState["FailRetry"] != null && !string.IsNullOrEmpty(ViewState["FailRetry"].ToString())
-                        ? ViewState["FailRetry"].ToInt() + 1
+                    Session["FailRetry"] = Session["FailRetry"] != null && !string.IsNullOrEmpty(Session["FailRetry"].ToString())
+                        ? Session["FailRetry"].ToInt() + 1
                         : 1;
 
                     string sFailRetry = !string.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax"))
                         ? ConfigUtil.Key("FailRetryMax")
                         : "5";
 
-                    if (ViewState["FailRetry"].ToInt() >= sFailRetry.ToInt())
+                    if (Session["FailRetry"].ToInt() >= sFailRetry.ToInt())
                     {
                         MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Informative,
                             "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect, null, null);
@@ -289,7 +293,10 @@ namespace Lorrerex.Solution.Iras.Web.Base
                 }
 
                 if (trCaptcha.Visible)
+                {
                     txtCaptcha.Text = "";
+                    GetCaptcha();
+                }
             }
             catch (Exception ex)
             {
@@ -303,15 +310,15 @@ namespace Lorrerex.Solution.Iras.Web.Base
                 if (string.IsNullOrEmpty(txtCaptcha.Text.Trim()))
                 {
                     txtCaptcha.Text = "";
-                    ViewState["FailRetry"] = ViewState["FailRetry"] != null && !string.IsNullOrEmpty(ViewState["FailRetry"].ToString())
-                        ? ViewState["FailRetry"].ToInt() + 1
+                    Session["FailRetry"] = Session["FailRetry"] != null && !string.IsNullOrEmpty(Session["FailRetry"].ToString())
+                        ? Session["FailRetry"].ToInt() + 1
                         : 1;
 
                     string sFailRetry = !string.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax"))
                         ? ConfigUtil.Key("FailRetryMax")
                         : "5";
 
-                    if (ViewState["FailRetry"].ToInt() >= sFailRetry.ToInt())
+                    if (Session["FailRetry"].ToInt() >= sFailRetry.ToInt())
                     {
                         MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Informative,
                             "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect, null, null);
@@ -325,15 +332,15 @@ namespace Lorrerex.Solution.Iras.Web.Base
                 else if(txtCaptcha.Text != CaptchaText)
                 {
                     txtCaptcha.Text = "";
-                    ViewState["FailRetry"] = ViewState["FailRetry"] != null && !string.IsNullOrEmpty(ViewState["FailRetry"].ToString())
-                        ? ViewState["FailRetry"].ToInt() + 1
+                    Session["FailRetry"] = Session["FailRetry"] != null && !string.IsNullOrEmpty(Session["FailRetry"].ToString())
+                        ? Session["FailRetry"].ToInt() + 1
                         : 1;
 
                     string sFailRetry = !string.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax"))
                         ? ConfigUtil.Key("FailRetryMax")
                         : "5";
 
-                    if (ViewState["FailRetry"].ToInt() >= sFailRetry.ToInt())
+                    if (Session["FailRetry"].ToInt() >= sFailRetry.ToInt())
                     {
                         MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Informative,
                             "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect, null, null);
@@ -374,14 +381,20 @@ namespace Lorrerex.Solution.Iras.Web.Base
         {
             if (IrasToken.NewPage == "1")
             {
-                IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
-                IrasToken.CompanyCode = ddlCompany.SelectedValue.ToString().Trim();
+                if (Page.IsPostBack)
+                {
+                    IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
+                    IrasToken.CompanyCode = ddlCompany.SelectedValue.ToString().Trim();
+                }
                 Page.RegisterStartupScript(string.Empty, "<script language=JavaScript>OpenAttachmentNewWindow()</script> ");
             }
             else
             {
-                IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
-                IrasToken.CompanyCode = ddlCompany.SelectedValue.ToString().Trim();
+                if (Page.IsPostBack)
+                {
+                    IrasToken.YearMonthCycle = ddlYearMonthCycle.SelectedValue.Trim();
+                    IrasToken.CompanyCode = ddlCompany.SelectedValue.ToString().Trim();
+                }
                 Response.Redirect("IRASViewer.aspx");
             }
         }
