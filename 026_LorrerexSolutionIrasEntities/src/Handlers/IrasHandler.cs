@@ -41,7 +41,7 @@ namespace Lorrerex.Solution.Iras.Handlers
         }
 
         /// <summary>
-        /// The module's settings, and the roles: admin and hr for administrators and for the
+        /// The module's settings, and the roles: admin and hr for administrators, hr for the
         /// payroll sign-in without an employee, the roles of CFG_ROLE that carry a query for a
         /// user, emp for an active employee.
         /// </summary>
@@ -53,7 +53,8 @@ namespace Lorrerex.Solution.Iras.Handlers
             var lstUserRoles = new List<RoleItem>();
             if (CredentialToken.IsAdmin || (CredentialToken.LoginMethod == "PayrollLogin" && string.IsNullOrEmpty(CredentialToken.EmpNo)))
             {
-                lstUserRoles.Add(new RoleItem { RoleCode = "admin", Description = Shared.Resource.Roles["admin"] });
+                if (CredentialToken.IsAdmin)
+                    lstUserRoles.Add(new RoleItem { RoleCode = "admin", Description = Shared.Resource.Roles["admin"] });
                 lstUserRoles.Add(new RoleItem { RoleCode = "hr", Description = Shared.Resource.Roles["hr"] });
             }
             else if (CredentialToken.IsUser && string.IsNullOrEmpty(CredentialToken.EmpNo))

@@ -135,7 +135,6 @@ namespace Lorrerex.Solution.PaySlip.Handlers
             //如果登录方式为：PayrollLogin 默认给用户hr 级别的权限
             if (CredentialToken.LoginMethod == "PayrollLogin" && string.IsNullOrEmpty(CredentialToken.EmpNo))
             {
-                lstUserRoles.Add(new RoleItem { RoleCode = "admin", Description = Shared.Resource.Roles["admin"] });
                 lstUserRoles.Add(new RoleItem { RoleCode = "hr", Description = Shared.Resource.Roles["hr"] });
 
                 _token.Role.UserRoles = lstUserRoles;
