@@ -48,13 +48,13 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
         {
             get
             {
-                if (ViewState["CaptchaText"] == null)
-                    ViewState["CaptchaText"] = "";
-                return ViewState["CaptchaText"].ToTrim();
+                if (Session["CaptchaText"] == null)
+                    Session["CaptchaText"] = "";
+                return Session["CaptchaText"].ToTrim();
             }
             set
             {
-                ViewState["CaptchaText"] = value;
+                Session["CaptchaText"] = value;
             }
         }
 
@@ -286,9 +286,9 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
                 if (String.IsNullOrEmpty(txtCaptcha.Text.Trim()))
                 {
                     txtCaptcha.Text = "";
-                    ViewState["FailRetry"] = ViewState["FailRetry"] == null || String.IsNullOrEmpty(ViewState["FailRetry"].ToString()) ? 1 : ViewState["FailRetry"].ToInt() + 1;
+                    Session["FailRetry"] = Session["FailRetry"] == null || String.IsNullOrEmpty(Session["FailRetry"].ToString()) ? 1 : Session["FailRetry"].ToInt() + 1;
                     var failRetryMax = String.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax")) ? "5" : ConfigUtil.Key("FailRetryMax");
-                    if (ViewState["FailRetry"].ToInt() >= failRetryMax.ToInt())
+                    if (Session["FailRetry"].ToInt() >= failRetryMax.ToInt())
                     {
                         MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Information, "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect);
                         return;
@@ -300,9 +300,9 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
                 if (txtCaptcha.Text != CaptchaText)
                 {
                     txtCaptcha.Text = "";
-                    ViewState["FailRetry"] = ViewState["FailRetry"] == null || String.IsNullOrEmpty(ViewState["FailRetry"].ToString()) ? 1 : ViewState["FailRetry"].ToInt() + 1;
+                    Session["FailRetry"] = Session["FailRetry"] == null || String.IsNullOrEmpty(Session["FailRetry"].ToString()) ? 1 : Session["FailRetry"].ToInt() + 1;
                     var failRetryMax = String.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax")) ? "5" : ConfigUtil.Key("FailRetryMax");
-                    if (ViewState["FailRetry"].ToInt() >= failRetryMax.ToInt())
+                    if (Session["FailRetry"].ToInt() >= failRetryMax.ToInt())
                     {
                         MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Information, "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect);
                         return;
@@ -463,9 +463,9 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
             else
             {
                 PaySlipToken.Authenticated = String.Empty;
-                ViewState["FailRetry"] = ViewState["FailRetry"] == null || String.IsNullOrEmpty(ViewState["FailRetry"].ToString()) ? 1 : ViewState["FailRetry"].ToInt() + 1;
+                Session["FailRetry"] = Session["FailRetry"] == null || String.IsNullOrEmpty(Session["FailRetry"].ToString()) ? 1 : Session["FailRetry"].ToInt() + 1;
                 var failRetryMax = String.IsNullOrEmpty(ConfigUtil.Key("FailRetryMax")) ? "5" : ConfigUtil.Key("FailRetryMax");
-                if (ViewState["FailRetry"].ToInt() >= failRetryMax.ToInt())
+                if (Session["FailRetry"].ToInt() >= failRetryMax.ToInt())
                 {
                     MsgBox.Prompt(this, "Excessive of authentication attempts.", PromptTypes.Information, "/" + PathUtil.GetSolutionName() + "/Logout.aspx", PromptActions.Redirect);
                     return;
@@ -475,7 +475,10 @@ namespace Lorrerex.Solution.PaySlip.Web.Base
             }
 
             if (trCaptcha.Visible)
+            {
                 txtCaptcha.Text = "";
+                GetCaptcha();
+            }
         }
 
         protected void ddlYear_SelectedIndexChanged(object sender, EventArgs e)
