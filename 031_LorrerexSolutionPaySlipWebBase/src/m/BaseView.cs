@@ -116,7 +116,7 @@ namespace Lorrerex.Solution.PaySlip.Web.Base.m {
                     txtPassword.Text = txtPassword.Text.Replace("'", "''");
                     PaySlipToken.YearMonthCycle = ddlPeriod.SelectedValue.Trim();
                     ProcessPaySlip();
-                    if (PaySlipToken.TwoFA == "1" || PaySlipToken.TwoFA == "2" || PaySlipToken.TwoFA == "3") {
+                    if (PaySlipToken.Authenticated == "OK" && (PaySlipToken.TwoFA == "1" || PaySlipToken.TwoFA == "2" || PaySlipToken.TwoFA == "3")) {
                         var url = "~/payslip/PaySlipLogin.aspx";
                         var bt = "btnLogin:Proceed;btnCancel:Back";
                         var nextPage = string.Format("{0}|{1}|{2:yyyy-MM-dd HH:mm:ss}|{3}|{4}||", url, url, DateTime.Now.AddSeconds(10), bt, PaySlipToken.TwoFA);
