@@ -529,7 +529,7 @@ namespace ProgressBar
 			strHTML += "var Dt = new Date();\r\n";
 			strHTML += "var dd=Dt.getDate();\r\n";
 			strHTML += "var mm=Dt.getMonth()+1;\r\n";
-			strHTML += "var yy=Dt.getYear();\r\n";
+			strHTML += "var yy=Dt.getFullYear();\r\n";
 			strHTML += "var temp = mm+\"/\"+dd+\"/\"+yy;\r\n";
 			strHTML += "return temp;\r\n";
 			strHTML += "}\r\n";
@@ -564,9 +564,12 @@ namespace ProgressBar
 			}
 			// These spans are emitted only inside the footer block, so their ids must stay in step
 			// with the footer markup.
-			strHTML += "document.getElementById(\"Progress_Received\").innerHTML = Progress_RecBytes;\r\n";
-			strHTML += "document.getElementById(\"Progress_Total\").innerHTML = Progress_TotBytes;\r\n";
-			strHTML += "document.getElementById(\"Progress_Percent\").innerHTML = Progress_Progwidth;\r\n";
+			if (blFooter == true)
+			{
+				strHTML += "document.getElementById(\"Progress_Received\").innerHTML = Progress_RecBytes;\r\n";
+				strHTML += "document.getElementById(\"Progress_Total\").innerHTML = Progress_TotBytes;\r\n";
+				strHTML += "document.getElementById(\"Progress_Percent\").innerHTML = Progress_Progwidth;\r\n";
+			}
 			if(objProgStyle == enmProgStyle.Segment)
 			{
 				strHTML += "ShowSegmentProgress(Progress_Progwidth);\r\n";
@@ -577,15 +580,15 @@ namespace ProgressBar
 			}
 			// These updates follow the same flags that decide whether the matching footer rows are
 			// emitted, so every id written here exists in the page.
-			if (blFooterFileName == true)
+			if (blFooter == true && blFooterFileName == true)
 			{
 				strHTML += "document.getElementById(\"Progress_FooterFileName\").innerHTML=Progress_AttachName;\r\n";
 			}
-			if (blFooterFileSize == true)
+			if (blFooter == true && blFooterFileSize == true)
 			{
 				strHTML += "document.getElementById(\"Progress_TotalKB\").innerHTML=Progress_FileSize;\r\n";
 			}
-			if (objFooterDate != enmFooterDate.None)
+			if (blFooter == true && objFooterDate != enmFooterDate.None)
 			{
 				if(objFooterDate == enmFooterDate.Single)
 				{
