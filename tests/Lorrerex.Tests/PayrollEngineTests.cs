@@ -289,6 +289,57 @@ namespace Lorrerex.Tests
             Assert.True(bank.LoadByKey(key, "A"));
             Assert.True(bank.LoadByKey(key, "B"));
             Assert.Equal("SECOND BANK", bank.BankName);
+
+            Execute("INSERT INTO PPARA_SF (PROFILECODE, SHIFT_STATUS, SHIFT_DESC, IS_GRP) VALUES (@K, 1, 'SA', 'T'), (@K, 2, 'SB', 'F')", k);
+            var shift = new Lorrerex.PayrollCore.DataAccess._PPARA_SF(db.dbConn, db.dbTrans);
+            Assert.True(shift.LoadByKey(key, 1));
+            Assert.True(shift.LoadByKey(key, 2));
+            Assert.Equal("F", shift.IS_GRP);
+
+            Execute("INSERT INTO EMP_PAYITEM_MY (EMP_NO, EPF_CLASS) VALUES (@K + 'A', 'A1'), (@K + 'B', 'B2')", k);
+            var payItem = new Lorrerex.PayrollCore.DataAccess._MY_EMP_PAYITEM(db.dbConn, db.dbTrans);
+            Assert.True(payItem.LoadByKey(key + "A"));
+            Assert.True(payItem.LoadByKey(key + "B"));
+            Assert.Equal("B2", payItem.EPF_CLASS);
+        }
+
+        /// <summary>
+        /// Deleting one loaded message log entry removes that entry alone; the delete emptied the whole log.
+        /// </summary>
+        [Fact]
+        public void MessageLogDeleteRemovesOnlyTheLoadedEntry()
+        {
+            var stamp = new DateTime(2099, 1, 1, 10, 0, 1);
+            Execute("INSERT INTO MESSAGELOG (MSG, TRANSTAMP, PERIOD) VALUES ('one', @S, @K), ('two', @T, @K)",
+                new Dictionary<string, object> { { "@S", stamp }, { "@T", stamp.AddSeconds(1) }, { "@K", key } });
+            var log = new Lorrerex.PayrollCore.DataAccess._MESSAGELOG(db.dbConn, db.dbTrans);
+            Assert.True(log.LoadByKey(stamp));
+            log.DeleteCurrentRow();
+            log.Save();
+
+            DataTable rows = new DataTable();
+            Assert.True(db.FillTable("SELECT MSG FROM MESSAGELOG WHERE PERIOD = @K", db.dbTrans, rows, new Dictionary<string, object> { { "@K", key } }), db.ErrMsg);
+            Assert.Equal(new[] { "two" }, rows.Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+        }
+
+        /// <summary>
+        /// The Malaysian pay run saves the period's year-to-date row again when it runs a second time (YTDEmployeeUpdate
+        /// loads it after InitializeParam): the change is stored and the other amounts stay.
+        /// </summary>
+        [Fact]
+        public void MalaysianYearToDateRowLoadedAgainIsSaved()
+        {
+            Execute("INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, OTWAGE) VALUES (@K, '202603', 'E', 10, 7)",
+                new Dictionary<string, object> { { "@K", key } });
+            var ytd = new Lorrerex.PayrollCore.DataAccess._MY_YTDEMPL(db.dbConn, db.dbTrans);
+            ytd.InitializeParam();
+            Assert.True(ytd.LoadByKey(key, "202603", "E"));
+            ytd.CPFOWWAGE = 100;
+            ytd.Save();
+
+            DataTable rows = new DataTable();
+            Assert.True(db.FillTable("SELECT CPFOWWAGE, OTWAGE FROM YTDEMPL WHERE EMP_CODE = @K", db.dbTrans, rows, new Dictionary<string, object> { { "@K", key } }), db.ErrMsg);
+            Assert.Equal("100/7", Convert.ToDouble(rows.Rows[0][0]) + "/" + Convert.ToDouble(rows.Rows[0][1]));
         }
 
         /// <summary>

@@ -70,9 +70,28 @@ namespace Lorrerex.Tests
             Run("INSERT INTO E_SETUP0 ([PARAM], [VALUE], CATEGORY) VALUES ('fast_find_formula_allowance', '1', 'ePayroll')");
             Allowance(code, "2099", "COMPARE(500, 300)");
             Allowance(code + "B", "2099", "NOSUCH(1)");
+            Allowance(code + "C", "2099", "100 + COMPARE(500, 300)");
+            Allowance(code + "D", "2099", "1 + NOSUCH()");
 
             Assert.Equal(300.0, Script().GetValueFromFormulaCode(code, code, "209901", "E"), 6);
             Assert.Equal(0.0, Script().GetValueFromFormulaCode(code + "B", code, "209901", "E"));
+            Assert.Equal(400.0, Script().GetValueFromFormulaCode(code + "C", code, "209901", "E"), 6);
+            Assert.Equal(0.0, Script().GetValueFromFormulaCode(code + "D", code, "209901", "E"));
+        }
+
+        /// <summary>
+        /// FLTROUND and FLTROUND2 round a division written in one pair of parentheses, as they do one in two.
+        /// </summary>
+        [Fact]
+        public void FltroundOfAPlainDivisionIsRounded()
+        {
+            Run("INSERT INTO FORMULACODE (VAID, CODE) VALUES ('VA9Z2', @C)", "C", code);
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER) VALUES ('209901', 'E', @E, @E, 10, 0)", "E", code);
+            Allowance(code, "2099", "FLTROUND(10.0 / 3, 2)");
+            Allowance(code + "B", "2099", "FLTROUND2(VA9Z2 / 3, 2)");
+
+            Assert.Equal(3.33, Script().GetValueFromFormulaCode(code, code, "209901", "E"), 6);
+            Assert.Equal(4.0, Script().GetValueFromFormulaCode(code + "B", code, "209901", "E"), 6);
         }
 
         [Fact]
