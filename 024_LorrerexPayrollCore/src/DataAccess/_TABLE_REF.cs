@@ -156,7 +156,7 @@ namespace Lorrerex.PayrollCore.DataAccess
         {
             try
             {
-                string SQLCommand = "DECLARE @batch INT \r\n SET @batch = 1000 /* SIZE OF BATCH */ \r\n DECLARE @cnt INT \r\n SET @cnt = 0 /* START OF COUNTER */ \r\n DECLARE @cntmax INT \r\n SET @cntmax = 10 /* NOT USED */ \r\n WHILE EXISTS (SELECT 1 FROM TABLE_REF) \r\n BEGIN \r\n   SET @cnt = @cnt + 1 \r\n   DELETE TOP(@batch) FROM TABLE_REF /* ACTUAL DELETE QUERY - ADJUST */ \r\n END ";
+                string SQLCommand = "DECLARE @batch INT \r\n SET @batch = 1000 /* SIZE OF BATCH */ \r\n WHILE EXISTS (SELECT 1 FROM TABLE_REF) \r\n BEGIN \r\n   DELETE TOP(@batch) FROM TABLE_REF /* ACTUAL DELETE QUERY - ADJUST */ \r\n END ";
                 IDbCommand cmd = CreateParameters(param);
                 cmd.Connection = GetConnection();
                 cmd.CommandType = CommandType.Text;
