@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 
 using Lorrerex.DbUtil;
 
@@ -26,6 +27,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteStoredProcedure("SP_Get_LeaveAmount", dtblTaxReport, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -173,10 +178,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 pdetail.DateInput = string.Empty;
 
             // Turns the employee filter into a WHERE clause for alias R. It removes the
-            // "EMPLOYEE." prefix and every "AND", which also removes "AND" wherever it appears
-            // inside values or names. An empty filter is passed on as an empty string.
+            // "EMPLOYEE." prefix and a leading "AND", keeping the operators between
+            // conditions. An empty filter is passed on as an empty string.
             if (pdetail.Xquery.ToString().Trim() != "")
-                EMPLOYEEFILTER = "WHERE " + pdetail.Xquery.ToString().Trim().Replace("EMPLOYEE.", "R.").Replace("AND", "");
+            {
+                string xFilter = pdetail.Xquery.ToString().Trim().Replace("EMPLOYEE.", "R.");
+                EMPLOYEEFILTER = "WHERE " + (xFilter.StartsWith("AND", StringComparison.Ordinal) ? xFilter.Substring(3).Trim() : xFilter);
+            }
             else
                 EMPLOYEEFILTER = pdetail.Xquery.ToString().Trim();
 
@@ -525,14 +533,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 DataTable dtblReport = new DataTable();
-                // The error message is checked before the procedure runs, so it reports an error
-                // left over from an earlier call. An error from this procedure is not checked
-                // here.
+                // The error message is checked after the procedure runs.
+                dbconn.ExecuteStoredProcedure("SP_CUSTOMIZE_PAYROLL_SUMMARY_REPORT", dtblReport, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
                 }
-                dbconn.ExecuteStoredProcedure("SP_CUSTOMIZE_PAYROLL_SUMMARY_REPORT", dtblReport, param);
                 return dtblReport;
             }
             catch (Exception ex)
@@ -544,9 +550,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void UpdateAmtEe(decimal AmtEE, decimal AmtER, string EmpNo, string Period, string Cycle, string PayCode, string TransType, DbConnect dbconn)
         {
             // The amounts are put into the SQL text through Encrypt, not bound as parameters.
-            // decimal.ToString follows the current culture, so the text depends on the decimal
-            // separator. Every row matching all five keys gets the same values.
-            string query = "UPDATE P_HTRX SET AMT_EE = " + BO.Query.Encrypt(AmtEE.ToString(), dbconn.IsEncrypt) + ",AMT_ER = " + BO.Query.Encrypt(AmtER.ToString(), dbconn.IsEncrypt) + " WHERE " +
+            // decimal.ToString uses the invariant culture, so the decimal separator is always a
+            // point. Every row matching all five keys gets the same values.
+            string query = "UPDATE P_HTRX SET AMT_EE = " + BO.Query.Encrypt(AmtEE.ToString(CultureInfo.InvariantCulture), dbconn.IsEncrypt) + ",AMT_ER = " + BO.Query.Encrypt(AmtER.ToString(CultureInfo.InvariantCulture), dbconn.IsEncrypt) + " WHERE " +
                 "EMPCODE=@EMPCODE AND TRANSTYPE=@TRANSTYPE AND PAYCODE=@PAYCODE AND PERIOD=@PERIOD AND CYCLE=@CYCLE";
 
             query = query.Replace("@", dbconn.ParamSyntax);
