@@ -1179,7 +1179,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     dbconn.FillTable(sSQL, dbconn.dbTrans, dt2, param);
                     if (dsPaySlip.Tables.Contains("dtSDFFWL")) dsPaySlip.Tables.Remove("dtSDFFWL");
                     dsPaySlip.Tables.Add(dt2);
-                    foreach (DataRow dr5 in dbconn.dbDataSet.Tables["dtSDFFWL"].Rows)
+                    foreach (DataRow dr5 in dsPaySlip.Tables["dtSDFFWL"].Rows)
                     {
                         sSQL = "INSERT INTO PAYSLIP_CYB(USERID, PERIOD, EMP_NO, [DESC], CUR_AMT) VALUES(";
                         sSQL += "@USERID, @Period, @EMP_NO, @DESC, " + dr5["AMT_EE"].ToString() + ")";
@@ -1823,7 +1823,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     sNow_Month = dtNow.Month.ToString();
                     sNow_Day = dtNow.Day.ToString();
 
-                    if (string.Compare(sNow_Day, sDay) > 0 && sNow_Month == sMonth)
+                    if (Convert.ToInt32(sNow_Day) > Convert.ToInt32(sDay) && sNow_Month == sMonth)
                     {
                         dtNow = dtNow.AddMonths(1);
                         sNow_Year = dtNow.Year.ToString();
@@ -1837,7 +1837,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 if (sYear != sNow_Year)
                 {
-                    if (string.Compare(sMonth, sNow_Month) > 0)
+                    if (Convert.ToInt32(sMonth) > Convert.ToInt32(sNow_Month))
                     {
                         sNow_Year = (Convert.ToInt32(sNow_Year) - 1).ToString();
                     }
