@@ -35,6 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             sql.AppendLine();
             string keyParamName = $"@param_{paramIndex}";
+            Array.Resize(ref parameters, paramIndex + 1);
             parameters[paramIndex] = new SqlParameter(keyParamName, System.DBNull.Value);
             sql.AppendLine($"WHERE {keyColumn} = {keyParamName}");
 
