@@ -250,7 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
             // IN filters rows but does not order them. Any row order the caller needs has to be
             // applied afterwards.
-            string strSql = "Select * From TDetail WHERE TDID IN (" + string.Join(",", ids) + ")";
+            string strSql = "Select * From TDetail WHERE " + (ids.Count == 0 ? "1=0" : "TDID IN (" + string.Join(",", ids) + ")");
             try
             {
                 dbconn.FillTable(strSql, dbconn.dbTrans, _dt);
