@@ -48,13 +48,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         /// </summary>
         public void UpdatebyID(THeader theader, DbConnect dbconn, string country)
         {
-            string strSql = "Update THeader Set THName=@THName,THTable=@THTable" + (country == "SINGAPORE" ? ",IsDisabledFileExport=@IsDisabledFileExport " : "") + "where THID=@THID";
+            string strSql = "Update THeader Set THName=@THName,THTable=@THTable" + (country == "SINGAPORE" ? ",IsDisabledFileExport=@IsDisabledFileExport " : "") + " where THID=@THID";
             strSql = strSql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "THID", theader.THID }, { dbconn.ParamSyntax + "THName", theader.THName }, { dbconn.ParamSyntax + "THTable", theader.THTable } };
             if (country == "SINGAPORE") param[dbconn.ParamSyntax + "IsDisabledFileExport"] = theader.IsDisabledFileExport;
             try
             {
                 dbconn.ExecuteNonQuery(strSql, dbconn.dbTrans, param);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
             }
             catch (Exception xcp) { throw xcp; }
             finally { param = null; }
