@@ -370,6 +370,11 @@ where ALLOWNCE.[YEAR] = @Year ";
             try
             {
                 bool isSuccess = DBObj.ExecuteStoredProcedure("SP_InsertUpdate_RPTRX2", param);
+
+                if (!isSuccess || !string.IsNullOrEmpty(DBObj.ErrMsg.Trim()))
+                {
+                    throw new Exception(DBObj.ErrMsg.Trim());
+                }
             }
             finally
             {
@@ -398,6 +403,11 @@ where ALLOWNCE.[YEAR] = @Year ";
                 try
                 {
                     bool isSuccess = DBObj.ExecuteStoredProcedure("SP_InsertUpdate_RPTRX2", param);
+
+                    if (!isSuccess || !string.IsNullOrEmpty(DBObj.ErrMsg.Trim()))
+                    {
+                        throw new Exception(DBObj.ErrMsg.Trim());
+                    }
                 }
                 finally
                 {
