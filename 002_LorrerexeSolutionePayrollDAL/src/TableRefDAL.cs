@@ -269,6 +269,7 @@ SELECT @IHTRX           = COUNT(*) FROM P_HTRX WHERE PERIOD=@PERIOD AND CYCLE=@C
              SELECT @ICPFMAX         = COUNT(*) FROM CPFMAX WHERE EMPCODE = @EMPCODE AND [YEAR] = SUBSTRING(@PERIOD, 1, 4); 
              -- PERFORM EMPLOYEE CPFMAX RECALCULATION IF FOUND IN THE TWO TABLES 
              IF (@IHTRX > 0 AND @IYTDEMPL > 0 AND @ICPFMAX > 0) 
+             BEGIN 
                    SELECT @CPFOWWAGE=CPFOWWAGE, @CPFAWWAGE=CPFAWWAGE FROM YTDEMPL WHERE PERIOD=@PERIOD AND CYCLE=@CYCLE AND EMP_CODE=@EMPCODE; 
                    SELECT @OWWAGE=OWWAGE, @AWWAGE=AWWAGE, @CPFMAX=CPFMAX, @CPFMAX_ID=ID, @CPFMAX_EMPCODE=EMPCODE, @CPFMAX_YEAR=[YEAR], @CPFMAX_NAME=EMP_NAME FROM CPFMAX WHERE EMPCODE = @EMPCODE AND [YEAR] = SUBSTRING(@PERIOD, 1, 4); 
                    --  
@@ -434,7 +435,7 @@ EXEC('UPDATE MEDICAL SET CYCLE='''', PERIOD_TO_TRANSFER='''' WHERE PERIOD_TO_TRA
         }
         public void DeleteTableRefLORREVEX(BO.TableRef obj, DbConnect dbconn)
         {
-            string sql = "Delete From TABLE_REF where DocName = @DocName AND Period=@Period AND Cycle=@Cycle AND UserID=UserID AND Emp_No=@Emp_No ";
+            string sql = "Delete From TABLE_REF where DocName = @DocName AND Period=@Period AND Cycle=@Cycle AND UserID=@UserID AND Emp_No=@Emp_No ";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
                 {
@@ -465,7 +466,7 @@ EXEC('UPDATE MEDICAL SET CYCLE='''', PERIOD_TO_TRANSFER='''' WHERE PERIOD_TO_TRA
         }
         public void DeleteTableRefByPeriodAndCycleAndDocNameLORREVEX(BO.TableRef obj, DbConnect dbconn)
         {
-            string sql = "Delete From TABLE_REF where DocName = @DocName AND Period=@Period AND Cycle=@Cycle AND UserID=UserID";
+            string sql = "Delete From TABLE_REF where DocName = @DocName AND Period=@Period AND Cycle=@Cycle AND UserID=@UserID";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
                 {
