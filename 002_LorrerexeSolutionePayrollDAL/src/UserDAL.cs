@@ -1264,7 +1264,7 @@ SET NOCOUNT OFF;";
                                 "WHERE UP.USERID = GUP.USERID " +
                                 " AND GP.GROUP_ID = GUP.GROUP_ID " +
                                 " AND GP.PROFILE_ID = GUP.PROFILE_ID " +
-                                " AND GP.PROFILE_ID = 'DEFAULT' AND GUP.IS_ACTIVE ='1' " +
+                                " AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1' " +
                                 " AND UAP.USERID = UP.USERID " +
                                 " AND E.EMP_NO = UAP.EMP_NO " +
                                 " AND E.DEPARTMENT_CODE = (SELECT DEPARTMENT_CODE FROM EMPLOYEE WHERE EMP_NO = @EMP_NO) " +
