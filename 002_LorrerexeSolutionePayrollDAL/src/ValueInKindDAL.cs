@@ -105,6 +105,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void UpdateIRDX8A(IRDX8A_OBJ obj, DbConnect dbconn)
         {
             string sql = @"UPDATE IRDX8A SET REC_ID=@REC_ID,
+ OCCP_FROM=@OCCP_FROM,
+ OCCP_TO=@OCCP_TO,
  NO_OF_DAY=@NO_OF_DAY,
  ADDR1=@ADDR1,
  ADDR2=@ADDR2,
