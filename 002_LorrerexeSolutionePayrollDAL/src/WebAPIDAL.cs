@@ -32,6 +32,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteStoredProcedure("SP_GET_WEBAPI_INFO", temptb, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -64,6 +68,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 // row matches, so callers cannot tell a missing row from an empty value. Passing
                 // false instead of dbTrans runs this outside the caller's transaction.
                 dbconn.ExecuteScalar(sql, false, ref strRiskLevel, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
