@@ -90,9 +90,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             // writes their default values over the stored data.
             var columnsToInclude = columnNames.Where(p => p != "ID");
             var updateColumns = columnsToInclude.Select(s => s + "=@" + s);
-            // This SQL is never passed through ParamSyntax replacement, unlike the INSERT. It
-            // therefore only binds when the prefix is "@".
+            // Like the INSERT, this SQL is passed through ParamSyntax replacement so it binds
+            // with any parameter prefix.
             string sql = "Update TB_WORKER_MOVEMENT Set " + string.Join(",", updateColumns) + " where ID=@ID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             this.param = workerMovement.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
                 .ToDictionary(prop => dbconn.ParamSyntax + prop.Name, prop => prop.GetValue(workerMovement, null));
