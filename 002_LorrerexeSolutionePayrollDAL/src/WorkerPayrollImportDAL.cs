@@ -468,12 +468,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void UpdateWorkerPayrollDetails(WorkerPayrollDetails obj, DbConnect dbconn)
         {
             string cmdtext = @"UPDATE WorkersPayImportDetails
- SET NORMAL_HOUR=@NormalHour,OT1_0=@OT1_0,OT1_5=@OT1_5,OT2_0=@OT2_0, LAST_UPDATE_DATE=@LastUpdateDate, LAST_UPDATE_BY=@LastUpDateBy,REMARKS=@Remarks WHERE MASTER_ID=@MasterID";
+ SET NORMAL_HOUR=@NormalHour,OT1_0=@OT1_0,OT1_5=@OT1_5,OT2_0=@OT2_0, LAST_UPDATE_DATE=@LastUpdateDate, LAST_UPDATE_BY=@LastUpDateBy,REMARKS=@Remarks WHERE MASTER_ID=@MasterID AND WORK_DATE=@WorkDate";
 
             cmdtext = cmdtext.Replace("@", dbconn.ParamSyntax);
 
             Dictionary<string, object> param = new Dictionary<string, object>()
             {
+                {dbconn.ParamSyntax+"WorkDate", obj.WorkDate},
                 {dbconn.ParamSyntax+"NormalHour", obj.NormalHour},
                 {dbconn.ParamSyntax+"OT1_0", obj.OT1_0},
                 {dbconn.ParamSyntax+"OT1_5", obj.OT1_5},
