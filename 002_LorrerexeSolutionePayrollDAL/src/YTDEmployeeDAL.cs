@@ -18,6 +18,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         private System.Collections.IEnumerator enumerator = null;
         protected DataSet dataSet = new DataSet();
 
+        private void SetParam(string key, object value)
+        {
+            if (param == null) param = new Dictionary<string, object>();
+            param[key] = value;
+        }
+
         /// <summary>
         /// YearToDate Employee column name 
         /// </summary>
@@ -176,6 +182,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@EMP_CODE", EMP_CODE);
             param.Add("@PERIOD", PERIOD);
             dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD >= @PERIOD", false, ref table, param);
+            dataSet.Tables.Clear();
             dataSet.Tables.Add(table);
             if (dataSet.Tables[0].Rows.Count > 0)
             {
@@ -344,6 +351,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@EMP_CODE", EMP_CODE);
             param.Add("@PERIOD", PERIOD);
             dbconn.FillTable("SELECT ABS(CAST(PERIOD AS INT)-@PERIOD) AS DIFF, * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE ORDER BY DIFF;", false, ref table, param);
+            dataSet.Tables.Clear();
             dataSet.Tables.Add(table);
             if (dataSet.Tables[0].Rows.Count > 0)
             {
@@ -367,6 +375,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@PERIOD", PERIOD);
             param.Add("@CYCLE", CYCLE);
             dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD = @PERIOD AND CYCLE = @CYCLE;", false, ref table, param);
+            dataSet.Tables.Clear();
             dataSet.Tables.Add(table);
             if (dataSet.Tables[0].Rows.Count > 0)
             {
@@ -417,7 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
             set
             {
-                this.param["@ID"] = value;
+                SetParam("@ID", value);
             }
         }
         public virtual string EMP_CODE
@@ -436,7 +445,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["EMP_CODE"] = value;
-                param["@EMP_CODE"] = value;
+                SetParam("@EMP_CODE", value);
             }
         }
         public virtual string PERIOD
@@ -455,7 +464,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["PERIOD"] = value;
-                param["@PERIOD"] = value;
+                SetParam("@PERIOD", value);
             }
         }
         public virtual string CYCLE
@@ -474,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["CYCLE"] = value;
-                param["@CYCLE"] = value;
+                SetParam("@CYCLE", value);
             }
         }
         public virtual double CPFOWWAGE
@@ -493,7 +502,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["CPFOWWAGE"] = value;
-                param["@CPFOWWAGE"] = value;
+                SetParam("@CPFOWWAGE", value);
             }
         }
         public virtual double CPFAWWAGE
@@ -512,7 +521,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["CPFAWWAGE"] = value;
-                param["@CPFAWWAGE"] = value;
+                SetParam("@CPFAWWAGE", value);
             }
         }
         public virtual double EMPLOYEECPF
@@ -531,7 +540,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["EMPLOYEECPF"] = value;
-                param["@EMPLOYEECPF"] = value;
+                SetParam("@EMPLOYEECPF", value);
             }
         }
         public virtual double EMPLOYERCPF
@@ -550,7 +559,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["EMPLOYERCPF"] = value;
-                param["@EMPLOYERCPF"] = value;
+                SetParam("@EMPLOYERCPF", value);
             }
         }
         public virtual double OTWAGE
@@ -569,7 +578,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["OTWAGE"] = value;
-                param["@OTWAGE"] = value;
+                SetParam("@OTWAGE", value);
             }
         }
         public virtual double NPLWAGE
@@ -588,7 +597,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NPLWAGE"] = value;
-                param["@NPLWAGE"] = value;
+                SetParam("@NPLWAGE", value);
             }
         }
         public virtual double NPLDAY
@@ -607,7 +616,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NPLDAY"] = value;
-                param["@NPLDAY"] = value;
+                SetParam("@NPLDAY", value);
             }
         }
         public virtual double ABSENTDAY
@@ -626,7 +635,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["ABSENTDAY"] = value;
-                param["@ABSENTDAY"] = value;
+                SetParam("@ABSENTDAY", value);
             }
         }
         public virtual double WORKDAY
@@ -645,7 +654,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["WORKDAY"] = value;
-                param["@WORKDAY"] = value;
+                SetParam("@WORKDAY", value);
             }
         }
         public virtual double GROSSWAGE
@@ -664,7 +673,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GROSSWAGE"] = value;
-                param["@GROSSWAGE"] = value;
+                SetParam("@GROSSWAGE", value);
             }
         }
         public virtual double GRP_BASIC
@@ -683,7 +692,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_BASIC"] = value;
-                param["@GRP_BASIC"] = value;
+                SetParam("@GRP_BASIC", value);
             }
         }
         public virtual double GRP_ALLOWANCE
@@ -702,7 +711,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_ALLOWANCE"] = value;
-                param["@GRP_ALLOWANCE"] = value;
+                SetParam("@GRP_ALLOWANCE", value);
             }
         }
         public virtual double GRP_TOTAL
@@ -721,7 +730,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_TOTAL"] = value;
-                param["@GRP_TOTAL"] = value;
+                SetParam("@GRP_TOTAL", value);
             }
         }
         public virtual double GRP_C_SHIFT
@@ -740,7 +749,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_C_SHIFT"] = value;
-                param["@GRP_C_SHIFT"] = value;
+                SetParam("@GRP_C_SHIFT", value);
             }
         }
         public virtual double GRP_1_SHIFT
@@ -759,7 +768,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_1_SHIFT"] = value;
-                param["@GRP_1_SHIFT"] = value;
+                SetParam("@GRP_1_SHIFT", value);
             }
         }
         public virtual double GRP_2_SHIFT
@@ -778,7 +787,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_2_SHIFT"] = value;
-                param["@GRP_2_SHIFT"] = value;
+                SetParam("@GRP_2_SHIFT", value);
             }
         }
         public virtual double GRP_3_SHIFT
@@ -797,7 +806,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_3_SHIFT"] = value;
-                param["@GRP_3_SHIFT"] = value;
+                SetParam("@GRP_3_SHIFT", value);
             }
         }
         public virtual double GRP_4_SHIFT
@@ -816,7 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_4_SHIFT"] = value;
-                param["@GRP_4_SHIFT"] = value;
+                SetParam("@GRP_4_SHIFT", value);
             }
         }
         public virtual double GRP_5_SHIFT
@@ -835,7 +844,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_5_SHIFT"] = value;
-                param["@GRP_5_SHIFT"] = value;
+                SetParam("@GRP_5_SHIFT", value);
             }
         }
         public virtual double GRP_6_SHIFT
@@ -854,7 +863,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_6_SHIFT"] = value;
-                param["@GRP_6_SHIFT"] = value;
+                SetParam("@GRP_6_SHIFT", value);
             }
         }
         public virtual double GRP_AVG_SHIFT
@@ -873,7 +882,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_AVG_SHIFT"] = value;
-                param["@GRP_AVG_SHIFT"] = value;
+                SetParam("@GRP_AVG_SHIFT", value);
             }
         }
         public virtual double GRP_D_RATE
@@ -892,7 +901,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_D_RATE"] = value;
-                param["@GRP_D_RATE"] = value;
+                SetParam("@GRP_D_RATE", value);
             }
         }
         public virtual double GRP_H_RATE
@@ -911,7 +920,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["GRP_H_RATE"] = value;
-                param["@GRP_H_RATE"] = value;
+                SetParam("@GRP_H_RATE", value);
             }
         }
         public virtual double ACTUAL_AW_PAID
@@ -930,7 +939,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["ACTUAL_AW_PAID"] = value;
-                param["@ACTUAL_AW_PAID"] = value;
+                SetParam("@ACTUAL_AW_PAID", value);
             }
         }
         public virtual double OWCPFEMPEE
@@ -949,7 +958,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["OWCPFEMPEE"] = value;
-                param["@OWCPFEMPEE"] = value;
+                SetParam("@OWCPFEMPEE", value);
             }
         }
         public virtual double OWCPFEMPER
@@ -968,7 +977,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["OWCPFEMPER"] = value;
-                param["@OWCPFEMPER"] = value;
+                SetParam("@OWCPFEMPER", value);
             }
         }
         public virtual double AWCPFEMPEE
@@ -987,7 +996,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["AWCPFEMPEE"] = value;
-                param["@AWCPFEMPEE"] = value;
+                SetParam("@AWCPFEMPEE", value);
             }
         }
         public virtual double AWCPFEMPER
@@ -1006,7 +1015,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["AWCPFEMPER"] = value;
-                param["@AWCPFEMPER"] = value;
+                SetParam("@AWCPFEMPER", value);
             }
         }
         public virtual double NSPOT
@@ -1025,7 +1034,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NSPOT"] = value;
-                param["@NSPOT"] = value;
+                SetParam("@NSPOT", value);
             }
         }
         public virtual double NSPSHIFT
@@ -1044,7 +1053,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NSPSHIFT"] = value;
-                param["@NSPSHIFT"] = value;
+                SetParam("@NSPSHIFT", value);
             }
         }
         public virtual double NSPALLW
@@ -1063,7 +1072,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NSPALLW"] = value;
-                param["@NSPALLW"] = value;
+                SetParam("@NSPALLW", value);
             }
         }
         public virtual double NSPDAILY
@@ -1082,7 +1091,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NSPDAILY"] = value;
-                param["@NSPDAILY"] = value;
+                SetParam("@NSPDAILY", value);
             }
         }
         public virtual double NSPRATE
@@ -1101,7 +1110,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["NSPRATE"] = value;
-                param["@NSPRATE"] = value;
+                SetParam("@NSPRATE", value);
             }
         }
         public virtual double MSOWAGE
@@ -1120,7 +1129,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["MSOWAGE"] = value;
-                param["@MSOWAGE"] = value;
+                SetParam("@MSOWAGE", value);
             }
         }
         public virtual double MSO
@@ -1139,7 +1148,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["MSO"] = value;
-                param["@MSO"] = value;
+                SetParam("@MSO", value);
             }
         }
         public virtual double BONUSP
@@ -1158,7 +1167,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["BONUSP"] = value;
-                param["@BONUSP"] = value;
+                SetParam("@BONUSP", value);
             }
         }
         public virtual double BONUSPEE
@@ -1177,7 +1186,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["BONUSPEE"] = value;
-                param["@BONUSPEE"] = value;
+                SetParam("@BONUSPEE", value);
             }
         }
         public virtual double BONUSPER
@@ -1196,7 +1205,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["BONUSPER"] = value;
-                param["@BONUSPER"] = value;
+                SetParam("@BONUSPER", value);
             }
         }
         public virtual double ADJCPFWAGE
@@ -1215,7 +1224,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["ADJCPFWAGE"] = value;
-                param["@ADJCPFWAGE"] = value;
+                SetParam("@ADJCPFWAGE", value);
             }
         }
         public virtual double CPFMAXBAL
@@ -1234,7 +1243,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["CPFMAXBAL"] = value;
-                param["@CPFMAXBAL"] = value;
+                SetParam("@CPFMAXBAL", value);
             }
         }
         public virtual double MSOADDWAGE
@@ -1253,7 +1262,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["MSOADDWAGE"] = value;
-                param["@MSOADDWAGE"] = value;
+                SetParam("@MSOADDWAGE", value);
             }
         }
         public virtual double MSOADD
@@ -1272,7 +1281,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["MSOADD"] = value;
-                param["@MSOADD"] = value;
+                SetParam("@MSOADD", value);
             }
         }
         public virtual double UNIONWAGE
@@ -1291,7 +1300,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["UNIONWAGE"] = value;
-                param["@UNIONWAGE"] = value;
+                SetParam("@UNIONWAGE", value);
             }
         }
         public virtual double ORI_OWWAGE
@@ -1310,7 +1319,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["ORI_OWWAGE"] = value;
-                param["@ORI_OWWAGE"] = value;
+                SetParam("@ORI_OWWAGE", value);
             }
         }
         public virtual double ORI_AWWAGE
@@ -1329,7 +1338,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             set
             {
                 this.currentRow["ORI_AWWAGE"] = value;
-                param["@ORI_AWWAGE"] = value;
+                SetParam("@ORI_AWWAGE", value);
             }
         }
         # endregion
@@ -1357,13 +1366,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             groupbycnt = (!string.IsNullOrEmpty(reportUtil.GroupBy2) && reportUtil.GroupBy2.Trim() != "") ? groupbycnt += 1 : groupbycnt;
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
-            string DBField1 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            string DBField1 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 ?? ""));
             string DBField2 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
             string queryString = "SELECT EMP_CODE, SUM(CPFOWWAGE) CPFOWWAGE, SUM(CPFAWWAGE) CPFAWWAGE, SUM(ACTUAL_AW_PAID) ACTUAL_AW_PAID ";
 
             if (groupbycnt == 1)
             {
-                reportUtil.GroupBy1 = (reportUtil.GroupBy1 != "") ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                DBField1 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 queryString += @",RTRIM(EMPSERV." + DBField1 + @") + ' (' + 
 (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + DBField1 + " AND  CATEGORY= @GroupBy1) +')'" +
                 "  GB1 \r\n";
