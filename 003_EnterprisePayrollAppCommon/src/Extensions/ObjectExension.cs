@@ -167,7 +167,7 @@ namespace Enterprise.PayrollApp.Common.Extensions
                 var anotherValue = property.GetValue(another);
                 // A property that is null on both sides counts as equal.
                 if (objValue == null && anotherValue == null) continue;
-                if (objValue == null && anotherValue != null && objValue != null && anotherValue == null && !objValue.Equals(anotherValue))
+                if ((objValue == null && anotherValue != null) || (objValue != null && anotherValue == null) || !objValue.Equals(anotherValue))
                     result = false;
                 if (!result)
                     break;
