@@ -101,7 +101,7 @@ namespace Enterprise.PayrollApp.Common.Extensions
                 if (string.IsNullOrWhiteSpace(Value))
                     resultConvert = null;
                 else if (DataType.Trim() == "D")
-                    resultConvert = DateTime.Parse(Value, null, DateTimeStyles.AssumeUniversal);
+                    resultConvert = DateTime.Parse(Value, null, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                 else if (DataType.Trim() == "T")
                     resultConvert = TimeOnly.Parse(Value, null, DateTimeStyles.None);
                 else if (DataType.Trim() == "N")
