@@ -44,7 +44,7 @@ public class WorkingDaysTests
     {
         // Joined Monday 17 June: 10 weekdays + 2 Saturdays.
         Assert.Equal(11m, FormulaHelper.GetWorkedDays(June(1, new DateTime(2024, 6, 17), new DateTime(2024, 6, 30))));
-        // Calendar formula: whole days between the dates, the end date left out.
-        Assert.Equal(13m, FormulaHelper.GetWorkedDays(June(2, new DateTime(2024, 6, 17), new DateTime(2024, 6, 30))));
+        // Calendar formula: whole days between the dates, both ends counted.
+        Assert.Equal(14m, FormulaHelper.GetWorkedDays(June(2, new DateTime(2024, 6, 17), new DateTime(2024, 6, 30))));
     }
 }

@@ -48,8 +48,8 @@ namespace Enterprise.PayrollApp.Common.Helpers
         }
 
         /// <summary>
-        /// Calendar mode counts whole days between the dates, end exclusive: the 1st to the 31st
-        /// gives 30. Every other formula sums the calendar rows inclusively.
+        /// Calendar mode counts whole days between the dates, both ends inclusive: the 1st to the 31st
+        /// gives 31. Every other formula sums the calendar rows inclusively.
         /// </summary>
         public static decimal GetWorkedDays(WorkingDayDataModel Model)
         {
@@ -57,7 +57,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
             if (Model.WorkDayFormula.Value().Equals(WorkDayFormula.CalendarDay))
             {
                 TimeSpan difference = Model.EndDate.Subtract(Model.StartDate);
-                result = difference.Days;
+                result = difference.Days + 1;
             }
             else
             {
