@@ -8,7 +8,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
     {
         /// <summary>
         /// Credentials are appended only when no "user id" entry is present; the match is
-        /// case-sensitive, so "User Id" in Value is not seen and a second pair is added.
+        /// case-insensitive, so "User Id" in Value is also seen.
         /// </summary>
         public static string GetConnectionstrings(string Value, string UID, string PWD)
         {
@@ -16,7 +16,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
 
             string _UID = UID;
             string _PWD = PWD;
-            if (!parms.Any(x => x.Contains("user id")))
+            if (!parms.Any(x => x.ToLowerInvariant().Contains("user id")))
             {
 
                 // Both UID and PWD must be non-empty to be used; if either is missing the built-in
