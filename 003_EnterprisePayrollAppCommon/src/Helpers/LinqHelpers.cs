@@ -10,15 +10,17 @@ namespace Enterprise.PayrollApp.Common.Helpers
     public class EntityHelper<T> : IEntityHelper<T> where T : class, new()
     {
         readonly IQueryable<T> table;
+        readonly List<T> list;
 
         public EntityHelper(List<T> ts)
         {
+            list = ts;
             table = ts.AsQueryable();
         }
 
         public bool Add(T table)
         {
-            this.Add(table);
+            list.Add(table);
             return true;
         }
 
@@ -77,15 +79,17 @@ namespace Enterprise.PayrollApp.Common.Helpers
     public class ValueTypeHelper<T>
     {
         readonly IQueryable<T> table;
+        readonly List<T> list;
 
         public ValueTypeHelper(List<T> ts)
         {
+            list = ts;
             table = ts.AsQueryable();
         }
 
         public bool Add(T table)
         {
-            this.Add(table);
+            list.Add(table);
             return true;
         }
 
