@@ -62,7 +62,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
         }
 
         /// <summary>
-        /// Returns the clrType property matching the first property of the instance's type, or null
+        /// Returns the value of the clrType property named fieldName, or null
         /// when clrType has no such property.
         /// </summary>
         public static object GetEntityFieldValue(this object entityInstance, Type clrType, string fieldName)
@@ -73,7 +73,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
 
             foreach (PropertyInfo property in properties)
             {
-                result = clrType.GetProperty(property.Name)?.GetValue(entityInstance);
+                result = clrType.GetProperty(fieldName)?.GetValue(entityInstance);
                 break;
             }
 
@@ -82,7 +82,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
 
 
         /// <summary>
-        /// True only when that same first-property lookup yields a non-null value.
+        /// True only when that same fieldName lookup yields a non-null value.
         /// </summary>
         public static bool IsEntityFieldExist(this object entityInstance, Type clrType, string fieldName)
         {
@@ -91,7 +91,7 @@ namespace Enterprise.PayrollApp.Common.Helpers
 
             foreach (PropertyInfo property in properties)
             {
-                result = clrType.GetProperty(property.Name)?.GetValue(entityInstance);
+                result = clrType.GetProperty(fieldName)?.GetValue(entityInstance);
                 break;
             }
 
