@@ -15,8 +15,21 @@ namespace Enterprise.PayrollApp.Common.Helpers
             {
                 command.CommandText = query;
                 command.CommandType = CommandType.Text;
-                // The param collection is never added, so the query must not rely on parameters.
+                // The param collection is copied onto the command so the query can rely on parameters.
                 command.Parameters.Clear();
+                if (param != null)
+                {
+                    foreach (System.Data.Common.DbParameter p in param)
+                    {
+                        var copy = command.CreateParameter();
+                        copy.ParameterName = p.ParameterName;
+                        copy.DbType = p.DbType;
+                        copy.Direction = p.Direction;
+                        copy.Size = p.Size;
+                        copy.Value = p.Value;
+                        command.Parameters.Add(copy);
+                    }
+                }
                 // Opens the connection through EF so EF tracks and later closes it.
                 context.Database.OpenConnection();
                 using (var result = command.ExecuteReader())
