@@ -14,9 +14,9 @@ namespace Enterprise.PayrollApp.Common.Helpers
         public void Start()
         {
             stopwatchElapsed = new TimeSpan();
-            // The stopwatch is never reset, so Elapsed keeps growing across pairs and each Stop
-            // adds the whole running time into interval again.
-            stopwatch.Start();
+            // The stopwatch is restarted, so Elapsed covers only the current pair and each Stop
+            // adds just that lap into interval.
+            stopwatch.Restart();
         }
 
         public void Stop()
