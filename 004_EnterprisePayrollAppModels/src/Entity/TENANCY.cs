@@ -87,6 +87,7 @@ namespace Enterprise.PayrollApp.Models.Entity
             EMPS_PERSONALs = new HashSet<EMPS_PERSONAL>();
             EXRATEs = new HashSet<EXRATE>();
             LEVY_SGPs = new HashSet<LEVY_SGP>();
+            SDF_SGPs = new HashSet<SDF_SGP>();
             PAY_CONFIG_PROFILEs = new HashSet<PAY_CONFIG_PROFILE>();
             PAY_CYCLEs = new HashSet<PAY_CYCLE>();
             PAY_ITEMs = new HashSet<PAY_ITEM>();
