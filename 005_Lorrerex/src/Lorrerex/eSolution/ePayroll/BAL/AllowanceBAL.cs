@@ -703,6 +703,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // value for every comparison.
                 Allowance objCurAllowance = new Allowance();
                 objCurAllowance.AutoID = obj.AutoID;
+                objCurAllowance.Country = obj.Country;
                 LoadbyAutoID(ref objCurAllowance, accesstoken);
 
                 if (obj != null)
@@ -1903,13 +1904,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                // The exception is rethrown only when this call opened the connection. When joined
-                // to a caller's zo, a failure here is not passed on to the caller.
+                // Rollback happens only when this call opened the connection. The exception is
+                // always passed on to the caller.
                 if (CreateConnection)
                 {
                     zo.TransRollback();
-                    throw ex;
                 }
+                throw ex;
             }
             finally
             {
@@ -1960,8 +1961,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (CreateConnection)
                 {
                     zo.TransRollback();
-                    throw ex;
                 }
+                throw ex;
             }
             finally
             {
@@ -2670,10 +2671,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             AllowMappingDAL objallowmappingDAL = new AllowMappingDAL();
             EmployeeAllowanceDAL objEmployeeAllowanceDAL = new EmployeeAllowanceDAL();
 
+            bool CreateConnection = false;
             try
             {
                 if (zo == null)
                 {
+                    CreateConnection = true;
                     zo = new DbConnect();
                     zo.OpenConnection(dbtoken);
                     zo.TransBegin();
@@ -2701,18 +2704,27 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
                 DeleteAuditAllowMap(obj, zo, accesstoken.User.UserID);
+                if (CreateConnection)
+                {
+                    zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
-                zo.TransRollback();
+                if (CreateConnection)
+                {
+                    zo.TransRollback();
+                }
                 throw ex;
             }
             finally
             {
                 objallowmappingDAL = null;
-                zo.TransCommit();
-                zo.CloseConnection();
-                zo = null;
+                if (CreateConnection)
+                {
+                    zo.CloseConnection();
+                    zo = null;
+                }
             }
         }
 
@@ -3301,12 +3313,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
             AllowanceDAL dal = new AllowanceDAL();
 
+            bool CreateConnection = false;
             try
             {
                 if (zo == null)
                 {
+                    CreateConnection = true;
                     zo = new DbConnect();
                     zo.OpenConnection(dbtoken);
+                    zo.TransBegin();
                 }
                 AuditBAL audBAL = new AuditBAL(zo);
 
@@ -3353,16 +3368,27 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         audBAL.InsertAudit(aud, zo);
                     }
                 }
+                if (CreateConnection)
+                {
+                    zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
+                if (CreateConnection)
+                {
+                    zo.TransRollback();
+                }
                 throw ex;
             }
             finally
             {
                 dal = null;
-                zo.CloseConnection();
-                zo = null;
+                if (CreateConnection)
+                {
+                    zo.CloseConnection();
+                    zo = null;
+                }
             }
         }
 
@@ -3457,10 +3483,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             AllowanceDAL allwBAL = new AllowanceDAL();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(token);
+            bool CreateConnection = zo == null;
             if (zo == null)
             {
                 OpenDB(dbtoken);
             }
+            try
+            {
             AuditBAL audBAL = new AuditBAL(zo);
             Audit audit = new Audit();
             audit.TableName = "ALLO_SERVICE";
@@ -3514,6 +3543,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
                 allwBAL.UpdateAllocationService(dFrom, dTo, Description, ID, zo);
             }
+            }
+            finally
+            {
+                if (CreateConnection)
+                {
+                    CloseDB();
+                }
+            }
         }
 
         /// <summary>
@@ -3524,10 +3561,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             AllowanceDAL allwBAL = new AllowanceDAL();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(token);
+            bool CreateConnection = zo == null;
             if (zo == null)
             {
                 OpenDB(dbtoken);
             }
+            try
+            {
             AuditBAL audBAL = new AuditBAL(zo);
 
             Audit audit = new Audit();
@@ -3563,6 +3603,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 allwBAL.DeleteAllocationService(ID, zo);
                 allwBAL.DeleteAllocationAllowanceByAlsID(ID, zo);
             }
+            }
+            finally
+            {
+                if (CreateConnection)
+                {
+                    CloseDB();
+                }
+            }
         }
 
         /// <summary>
@@ -3574,10 +3622,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             AllowanceDAL allwBAL = new AllowanceDAL();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(token);
+            bool CreateConnection = zo == null;
             if (zo == null)
             {
                 OpenDB(dbtoken);
             }
+            try
+            {
 
             AuditBAL audBAL = new AuditBAL(zo);
 
@@ -3636,6 +3687,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (ConvertDecimal(audit.OldValue) != ConvertDecimal(audit.NewValue))
                     audBAL.InsertAuditNoEmpNo(audit, zo);
                     allwBAL.UpdateAllocationAllownace(Amount, ALSID, zo);
+                }
+            }
+            }
+            finally
+            {
+                if (CreateConnection)
+                {
+                    CloseDB();
                 }
             }
         }
@@ -3760,11 +3819,23 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DataSet ds = new DataSet();
             AllowanceDAL dal = new AllowanceDAL();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(token);
+            bool CreateConnection = zo == null;
             if (zo == null)
             {
                 OpenDB(dbtoken);
             }
-            DataTable dt = dal.GetVariableServicePointByCompanyCode(CompanyCode, Year, zo);
+            DataTable dt;
+            try
+            {
+                dt = dal.GetVariableServicePointByCompanyCode(CompanyCode, Year, zo);
+            }
+            finally
+            {
+                if (CreateConnection)
+                {
+                    CloseDB();
+                }
+            }
             List<VariableServicePoint> listObj = new List<VariableServicePoint>();
             List<Period> lstPeriod = PeriodInYear(Year, Year);
             for (int i = 0; i < lstPeriod.Count; i++)
@@ -3808,10 +3879,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             AllowanceDAL dal = new AllowanceDAL();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(token);
+            bool CreateConnection = zo == null;
             if (zo == null)
             {
                 OpenDB(dbtoken);
             }
+            try
+            {
             AuditBAL audBAL = new AuditBAL(zo);
             Audit audit = new Audit();
             audit.TableName = "SVSPERIOD";
@@ -3859,6 +3933,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         audBAL.InsertAuditNoEmpNo(audit, zo);
                     }
                     dal.UpdateVariableServicePoint(vs, zo);
+                }
+            }
+            }
+            finally
+            {
+                if (CreateConnection)
+                {
+                    CloseDB();
                 }
             }
         }
