@@ -91,6 +91,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 throw ex;
             }
+            finally
+            {
+                if (unopen)
+                {
+                    dbconnection.CloseConnection();
+                    dbconnection = null;
+                }
+            }
 
             return result;
         }
@@ -124,6 +132,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (unopen)
+                {
+                    dbconnection.CloseConnection();
+                    dbconnection = null;
+                }
             }
 
         }
@@ -233,6 +249,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (unopen)
+                {
+                    dbconnection.CloseConnection();
+                    dbconnection = null;
+                }
             }
         }
 
