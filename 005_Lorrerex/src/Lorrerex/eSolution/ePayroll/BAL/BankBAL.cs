@@ -2571,8 +2571,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (isConnNull)
                 {
                     zo.TransRollback();
-                    throw ex;
                 }
+                throw ex;
             }
             finally
             {
@@ -2637,8 +2637,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (isConnNull)
                 {
                     zo.TransRollback();
-                    throw ex;
                 }
+                throw ex;
             }
             finally
             {
@@ -3428,15 +3428,21 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         public DataSet GetEmpByEmployerBank(Dictionary<string, object> param, AccessTokenDB accessTokenDB)
         {
+            Boolean isConnNull = false;
             try
             {
                 DbToken dbtoken = MiscBAL.initsqlserverDbToken(accessTokenDB);
                 DataSet ds = new DataSet();
-                // This always replaces zo with a new connection, even when one is already set. On
-                // success it is left open; it is closed here only when an error occurs.
-                zo = new DbConnect();
-                zo.IsEncrypt = accessTokenDB.IsEncrypt;
-                zo.OpenConnection(dbtoken);
+                // A zo already set is reused. A connection opened here is closed in finally.
+                if (zo == null)
+                {
+                    isConnNull = true;
+                    zo = new DbConnect();
+                    zo.IsEncrypt = accessTokenDB.IsEncrypt;
+                    zo.OpenConnection(dbtoken);
+                }
+                else
+                    zo.IsEncrypt = accessTokenDB.IsEncrypt;
 
                 BankDAL dalObj = new BankDAL();
 
@@ -3453,24 +3459,34 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 return ds;
             }
-            catch
+            finally
             {
-                zo.CloseConnection();
-                throw;
+                if (isConnNull)
+                {
+                    if (zo != null) zo.CloseConnection();
+                    zo = null;
+                }
             }
         }
 
         public DataSet GetCompanyEmployerBankByCompanyCode(string CompanyCode, string Country, AccessToken accesstoken)
         {
+            Boolean isConnNull = false;
             try
             {
                 DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
                 DataSet ds = new DataSet();
-                // Same connection handling as GetEmpByEmployerBank: a new zo is always opened, and
-                // it is closed here only on failure.
-                zo = new DbConnect();
-                zo.IsEncrypt = accesstoken.IsEncrypt;
-                zo.OpenConnection(dbtoken);
+                // Same connection handling as GetEmpByEmployerBank: a zo already set is reused,
+                // and one opened here is closed in finally.
+                if (zo == null)
+                {
+                    isConnNull = true;
+                    zo = new DbConnect();
+                    zo.IsEncrypt = accesstoken.IsEncrypt;
+                    zo.OpenConnection(dbtoken);
+                }
+                else
+                    zo.IsEncrypt = accesstoken.IsEncrypt;
 
 
                 CompanyEmployerBankDAL dal = new CompanyEmployerBankDAL();
@@ -3486,10 +3502,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 return ds;
             }
-            catch
+            finally
             {
-                zo.CloseConnection();
-                throw;
+                if (isConnNull)
+                {
+                    if (zo != null) zo.CloseConnection();
+                    zo = null;
+                }
             }
         }
 
@@ -3601,8 +3620,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (isConnNull)
                 {
                     zo.TransRollback();
-                    throw ex;
                 }
+                throw ex;
             }
             finally
             {
