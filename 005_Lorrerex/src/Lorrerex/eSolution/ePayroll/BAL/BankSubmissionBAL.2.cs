@@ -560,10 +560,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             if (dtCP39AHeaderCP38AistQuery.Rows.Count > 0)
             {
-                // This reads dtCP39AHeaderAmountQuery and not dtCP39AHeaderCP38AistQuery, so
-                // SUMOF38AMOUNT equals SUMOFAMOUNT whenever the second query returns rows. That
-                // query's row count only decides whether the sum is taken or 0 is used.
-                Object sumOf38Amount = dtCP39AHeaderAmountQuery.Compute("Sum(SUM_OF_AMOUNT)", "");
+                // SUMOF38AMOUNT is the sum taken from dtCP39AHeaderCP38AistQuery. When that query
+                // returns no rows, 0 is used.
+                Object sumOf38Amount = dtCP39AHeaderCP38AistQuery.Compute("Sum(SUM_OF_AMOUNT)", "");
                 param.Add("SUMOF38AMOUNT", Math.Abs(Convert.ToDecimal(sumOf38Amount) * 100));
             }
             else
