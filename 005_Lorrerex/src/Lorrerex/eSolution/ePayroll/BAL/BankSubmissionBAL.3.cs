@@ -113,21 +113,20 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     DataRow dr = dtEPFSOCSO.Rows[i];
                     var paramContri = new Dictionary<string, object>();
-                    // Unlike the USOI branch, a non-empty value that is not numeric throws here,
-                    // and the counts below parse again without an empty check, so an empty EMPEE
-                    // or EMPER throws there.
+                    // Unlike the USOI branch, a non-empty value that is not numeric throws here;
+                    // an empty EMPEE or EMPER counts as zero here and in the counts below.
                     paramContri.Add("EMPEE", string.IsNullOrEmpty(dr["EMPEE"].ToString()) ? 0 : decimal.Parse(dr["EMPEE"].ToString()));
                     paramContri.Add("EMPER", string.IsNullOrEmpty(dr["EMPER"].ToString()) ? 0 : decimal.Parse(dr["EMPER"].ToString()));
                     paramContri.Add("FUND_AC_NO", string.IsNullOrEmpty(dr["FUND_AC_NO"].ToString().Trim()) ? string.Empty : dr["FUND_AC_NO"].ToString().Trim().Replace("-", "").Replace(" ", ""));
                     paramContri.Add("CurrentIndex", dr.Table.Rows.IndexOf(dr) + 1);
                     HashTotal += HashRowEPFSOCSO(paramContri);
 
-                    if (decimal.Parse(dr["EMPEE"].ToString()) != 0)
+                    if (!string.IsNullOrEmpty(dr["EMPEE"].ToString()) && decimal.Parse(dr["EMPEE"].ToString()) != 0)
                     {
                         EeCount++;
                     }
 
-                    if (decimal.Parse(dr["EMPER"].ToString()) != 0)
+                    if (!string.IsNullOrEmpty(dr["EMPER"].ToString()) && decimal.Parse(dr["EMPER"].ToString()) != 0)
                     {
                         ErCount++;
                     }
@@ -162,12 +161,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     paramContri.Add("CurrentIndex", dr.Table.Rows.IndexOf(dr) + 1);
                     HashTotal += HashRowEPFSOCSO(paramContri);
 
-                    if (decimal.Parse(dr["EMPEE"].ToString()) != 0)
+                    if (!string.IsNullOrEmpty(dr["EMPEE"].ToString()) && decimal.Parse(dr["EMPEE"].ToString()) != 0)
                     {
                         EeCount++;
                     }
 
-                    if (decimal.Parse(dr["EMPER"].ToString()) != 0)
+                    if (!string.IsNullOrEmpty(dr["EMPER"].ToString()) && decimal.Parse(dr["EMPER"].ToString()) != 0)
                     {
                         ErCount++;
                     }
@@ -408,10 +407,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         param.Add("OLD_IC", dr["OLD_IC"].ToString().Trim());
                         param.Add("NEW_IC", dr["NEW_IC"].ToString().Trim());
                         param.Add("PASSPORT_NO", dr["PASSPORT_NO"].ToString().Trim());
-                        // decimal.Parse throws on an empty or non-numeric tax sum, which stops the
-                        // whole file.
-                        param.Add("SumPCB", decimal.Parse(dr["SumPCB"].ToString()));
-                        param.Add("SumCP38", decimal.Parse(dr["SumCP38"].ToString()));
+                        // An empty tax sum counts as zero; decimal.Parse throws on a non-numeric
+                        // one, which stops the whole file.
+                        param.Add("SumPCB", string.IsNullOrEmpty(dr["SumPCB"].ToString()) ? 0 : decimal.Parse(dr["SumPCB"].ToString()));
+                        param.Add("SumCP38", string.IsNullOrEmpty(dr["SumCP38"].ToString()) ? 0 : decimal.Parse(dr["SumCP38"].ToString()));
                         param.Add("ISMALAYSIAN", dr["ISMALAYSIAN"].ToString());
                         param.Add("NATIONAL", dr["NATIONAL"].ToString().Trim());
                         param.Add("NATIONAL_CODE", dr["NATIONAL_CODE"].ToString().Trim());
