@@ -320,8 +320,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     else
                     {
                         // For AMB_NPS a nonblank status sets the bankResident field, while a blank
-                        // one adds BankResident to param. Neither is cleared after each row, so a
-                        // blank status on a second row would make Add throw.
+                        // one adds BankResident to param. The field is not cleared after each row,
+                        // while the param key is removed after each row.
                         param.Add("BankResident", "N");
                     }
                 }
@@ -447,7 +447,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     param.Remove("BANKNAME");
                 }
 
-                else if (param["CODE"].ToString() == "JPMORGAN_TXT")
+                else if (param["CODE"].ToString() == "JPMORGAN_TXT" || param["CODE"].ToString() == "AMB_NPS")
                 {
                     param.Remove("BankResident");
                 }
