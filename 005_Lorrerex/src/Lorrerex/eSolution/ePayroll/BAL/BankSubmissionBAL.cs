@@ -734,10 +734,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 eftAccNo = Padding(eftAccNo, "R", '0', 17);
                 bnkRouteCode = param["IBG_ROUTE_CODE"].ToString();
                 bankcode = "000";
-                // The amount is left-padded to 11 before punctuation is removed. If the amount has
-                // a decimal point, the result is 10 characters, and the read at position 10 falls
-                // on padding and counts as 0.
-                roundingAmt = Removepunctuation(Padding(param["NETT_WAGE"].ToString(), "L", '0', 11));
+                // Punctuation is removed from the amount before it is left-padded to 11, so that
+                // the slices up to position 10 exist.
+                roundingAmt = Padding(Removepunctuation(param["NETT_WAGE"].ToString()), "L", '0', 11);
                                                                  
                 temp = doSubstr(bnkRouteCode, 0, 2) * 1 + doSubstr(bankcode, 0, 2) * 2 + doSubstr(eftAccNo, 0, 2) * 3
                     + doSubstr(eftAccNo, 4, 2) * 4 + doSubstr(eftAccNo, 8, 2) * 5 + doSubstr(eftAccNo, 12, 2) * 6
@@ -850,9 +849,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         private decimal FindPaidAmount(DataTable dtEmpBnk)
         {
-            // If dtEmpBnk has no rows or only null AMOUNTs, Compute returns DBNull, whose text is
-            // empty, and decimal.Parse throws.
-            return decimal.Parse(dtEmpBnk.Compute("SUM(AMOUNT)", string.Empty).ToString());
+            // If dtEmpBnk has no rows or only null AMOUNTs, Compute returns DBNull, which is read
+            // as zero.
+            object sum = dtEmpBnk.Compute("SUM(AMOUNT)", string.Empty);
+            return sum == DBNull.Value ? decimal.Zero : decimal.Parse(sum.ToString());
         }
 
         /// <summary>
@@ -917,10 +917,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     decimal bnkAmount = string.IsNullOrEmpty(dr["AMOUNT"].ToString()) ? decimal.Zero : decimal.Parse(dr["AMOUNT"].ToString());
                     decimal bnkPercentage = string.IsNullOrEmpty(dr["PERCENT_"].ToString()) ? decimal.Zero : decimal.Parse(dr["PERCENT_"].ToString());
 
-                    // When any fixed amount is configured, only the first row is checked: if it is
-                    // the account of this transaction, it takes its fixed amount, or the remainder
-                    // if its amount is zero. The method then returns without setting empSalary for
-                    // other accounts.
+                    // When any fixed amount is configured, the row of this transaction's account
+                    // takes its fixed amount, or the remainder if its amount is zero, and the
+                    // method then returns. Other rows are skipped.
                     if (paidAmount != decimal.Zero)
                     {
                         if ((dr["BANK_ID"].ToString() + dr["BANK_AC_NO"].ToString()) == (param["BANK_ID"].ToString() + param["BANK_AC_NO"].ToString())) //from transaction
@@ -933,8 +932,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 empSalary = nettWage - paidAmount;
                             }
+                            return sb;
                         }
-                        return sb;
+                        continue;
                     }
 
                     // Non-default accounts get their percentage of the nett wage, rounded to 2
@@ -985,13 +985,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken dbToken = MiscBAL.initsqlserverDbToken(accessTokenDB);
             BankSubmissionDAL _obj = new BankSubmissionDAL();
 
-            // IsEncrypt is set only on a connection that already exists. A connection opened in
-            // this method keeps the DbConnect default.
+            // IsEncrypt is set from the token on an existing connection and on a connection
+            // opened in this method.
             if (zo != null) zo.IsEncrypt = accessTokenDB.IsEncrypt;
 
             if (zo == null)
             {
                 zo = new DbConnect();
+                zo.IsEncrypt = accessTokenDB.IsEncrypt;
                 zo.OpenConnection(dbToken);
             }
 
