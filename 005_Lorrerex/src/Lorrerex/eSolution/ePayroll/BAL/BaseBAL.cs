@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // An empty value becomes totalWidth zeros.
                 if (String.IsNullOrEmpty(value))
                 {
-                    return value.PadLeft(totalWidth, '0');
+                    return String.Empty.PadLeft(totalWidth, '0');
                 }
                 else
                 {
