@@ -232,9 +232,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // logged as a change from 0.
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    objold.FROM_SALARY = Convert.ToDouble(dt.Rows[0]["FROM_SALARY"]);
-                    objold.TO_SALARY = Convert.ToDouble(dt.Rows[0]["TO_SALARY"]);
-                    objold.RATE = Convert.ToDouble(dt.Rows[0]["RATE"]);
+                    objold.FROM_SALARY = string.IsNullOrEmpty(dt.Rows[0]["FROM_SALARY"].ToString()) ? 0 : Convert.ToDouble(dt.Rows[0]["FROM_SALARY"]);
+                    objold.TO_SALARY = string.IsNullOrEmpty(dt.Rows[0]["TO_SALARY"].ToString()) ? 0 : Convert.ToDouble(dt.Rows[0]["TO_SALARY"]);
+                    objold.RATE = string.IsNullOrEmpty(dt.Rows[0]["RATE"].ToString()) ? 0 : Convert.ToDouble(dt.Rows[0]["RATE"]);
                 }
                 // obj is already dereferenced above for ID and Period, so a null obj fails before
                 // this check is reached.
@@ -440,8 +440,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // compared against 0.
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    objold.SDF_MAX = Convert.ToDouble(dt.Rows[0]["SDF_MAX"]);
-                    objold.SDF_MIN = Convert.ToDouble(dt.Rows[0]["SDF_MIN"]);
+                    objold.SDF_MAX = string.IsNullOrEmpty(dt.Rows[0]["SDF_MAX"].ToString()) ? 0 : Convert.ToDouble(dt.Rows[0]["SDF_MAX"]);
+                    objold.SDF_MIN = string.IsNullOrEmpty(dt.Rows[0]["SDF_MIN"].ToString()) ? 0 : Convert.ToDouble(dt.Rows[0]["SDF_MIN"]);
                 }
                 if (obj != null)
                 {
