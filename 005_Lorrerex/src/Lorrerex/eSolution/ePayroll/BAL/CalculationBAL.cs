@@ -40,11 +40,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 			if (roundType == 1)
 			{
-				if (fraction > 0.5)
-					dFinNum = dMinNum + 1;
+				if (Math.Abs(fraction) > 0.5)
+					dFinNum = dMinNum + Math.Sign(dNum);
 
-				if (dFinNum <= 0.5)
-					dFinNum = dMinNum + 0.5;
+				if (Math.Abs(fraction) <= 0.5)
+					dFinNum = dMinNum + 0.5 * Math.Sign(dNum);
 
 			}
 
