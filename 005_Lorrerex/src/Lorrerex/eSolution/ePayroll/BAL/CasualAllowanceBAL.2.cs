@@ -306,6 +306,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     bIsInitiateDB = true;
                     zo = new LorrerexDbUtil.DbConnect();
                     zo.OpenConnection(dbToken);
+                    zo.TransBegin();
                 }
                 dt = dal.LoadData(zo);
                 if (dt.Rows.Count > 0)
@@ -330,6 +331,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
+                if (bIsInitiateDB)
+                {
+                    zo.TransRollback();
+                }
                 throw new Exception(ex.Message);
             }
             finally
@@ -770,6 +775,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     bIsInitiateDB = true;
                     zo = new LorrerexDbUtil.DbConnect();
                     zo.OpenConnection(dbToken);
+                    zo.TransBegin();
                 }
                 // The source rows are read into memory before the target batch is deleted. So
                 // copying a batch onto its own batch, period and cycle keeps its entries instead
@@ -808,9 +814,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                // The rollback here runs whether or not this method opened the transaction, so a
-                // caller's shared transaction is rolled back too.
-                zo.TransRollback();
+                // The rollback here runs only when this method opened the transaction, so a
+                // caller's shared transaction is left to the caller.
+                if (bIsInitiateDB)
+                {
+                    zo.TransRollback();
+                }
                 throw new Exception(ex.Message);
             }
             finally
@@ -892,6 +901,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     bIsInitiateDB = true;
                     zo = new LorrerexDbUtil.DbConnect();
                     zo.OpenConnection(dbToken);
+                    zo.TransBegin();
                 }
                 dal.UpdateBatchNoByPeriodAndCycle(oldObj, newObj, zo);
                 //--Audit Insert
@@ -916,9 +926,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                // As in the copy, this rollback also runs when the transaction belongs to the
-                // caller.
-                zo.TransRollback();
+                // As in the copy, this rollback runs only when this method opened the
+                // transaction.
+                if (bIsInitiateDB)
+                {
+                    zo.TransRollback();
+                }
                 throw new Exception(ex.Message);
             }
             finally
