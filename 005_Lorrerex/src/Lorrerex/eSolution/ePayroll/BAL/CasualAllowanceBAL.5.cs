@@ -386,12 +386,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (zo != null) zo.IsEncrypt = accesstoken.IsEncrypt;
                 dtTransaction = casualDAL.LoadTransactionListingReportByDepartment(obj, zo);
                 dtPHTRX = casualDAL.LoadDepartmentSummaryReportFromP_HTRX(obj, zo);
-                // This overwrites the caller's WORKERTYPE. The new value applies to the allowance
-                // and payment loads that follow and stays on obj after the call returns. The
-                // transaction and P_HTRX loads above run with the caller's own value.
-                obj.WORKERTYPE = "'C','N','A'";
+                // When the caller gives no WORKERTYPE, all worker types are used for the allowance
+                // and payment loads that follow. The caller's own value is put back afterwards.
+                string callerWorkerType = obj.WORKERTYPE;
+                if (string.IsNullOrEmpty(obj.WORKERTYPE)) obj.WORKERTYPE = "'C','N','A'";
                 dtAllowance = casualDAL.LoadAllownceWithFundType(obj, zo);
                 dtPYTRX = casualDAL.LoadPaymentTransaction(obj, zo);
+                obj.WORKERTYPE = callerWorkerType;
 
                 if (dtPHTRX != null && dtPHTRX.Rows.Count > 0)
                 {
