@@ -85,11 +85,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objDbConnect.IsEncrypt = accesstoken.IsEncrypt;
                 Summarytable = Dal.LoadTransactionListingReportBySection(obj, objDbConnect);
                 SSTrans = Dal.LoadSectionSummaryReportFromP_HTRX(obj, objDbConnect);
-                // This overwrites WORKERTYPE on the caller's object with a quoted list before the
-                // allowance load. The caller sees the changed value afterwards.
-                obj.WORKERTYPE = "'C','N','A'";
+                // When the caller gives no WORKERTYPE, all worker types are used for the allowance
+                // and payment loads that follow. The caller's own value is put back afterwards.
+                string callerWorkerType = obj.WORKERTYPE;
+                if (string.IsNullOrEmpty(obj.WORKERTYPE)) obj.WORKERTYPE = "'C','N','A'";
                 Trans = Dal.LoadAllownceWithFundTypeBySection(obj, objDbConnect);
                 Paytable = Dal.LoadPaymentTransactionBySection(obj, objDbConnect);
+                obj.WORKERTYPE = callerWorkerType;
 
                 // Each matching paycode row replaces the earlier value rather than adding to it.
                 // If a paycode appears twice, only the last row counts.
@@ -477,7 +479,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public DataSet GetDataForSummaryReportOfEmployee(Casual obj, AccessToken accesstoken)
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
-            OpenDB(token);
             CasualDAL Dal = new CasualDAL();
             DataSet ds = new DataSet();
             bool AutoFlag = false;
@@ -486,8 +487,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (objDbConnect == null)
                 {
                     AutoFlag = true;
-                    objDbConnect.IsEncrypt = accesstoken.IsEncrypt;
                     OpenDB(token);
+                    objDbConnect.IsEncrypt = accesstoken.IsEncrypt;
                 }
                 else
                     objDbConnect.IsEncrypt = accesstoken.IsEncrypt;
