@@ -179,6 +179,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 if (dbconn == null)
                 {
+                    NewDBconnection = true;
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(dbToken);
                     dbconn.IsEncrypt = accesstoken.IsEncrypt;
@@ -222,6 +223,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 if (dbconn == null)
                 {
+                    NewDBconnection = true;
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(dbToken);
                     dbconn.IsEncrypt = accesstoken.IsEncrypt;
@@ -277,6 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken dbToken2 = MiscBAL.initsqlserverDbToken(currentaccesstoken);
             DbConnect currentdbconn = new DbConnect();
             currentdbconn.OpenConnection(dbToken2);
+            currentdbconn.TransBegin();
 
             bool NewDBconnection = false;
             try
@@ -341,6 +344,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dbconn.TransCommit();
                     sbMsg = obj.STRINGBUILDER;
                 }
+
+                currentdbconn.TransCommit();
             }
             catch (Exception e)
             {
@@ -348,6 +353,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     dbconn.TransRollback();
                 }
+
+                currentdbconn.TransRollback();
 
                 throw e;
             }
@@ -517,7 +524,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     _casual.AMOUNT3 = Convert.ToDouble(dt.Rows[i]["_ALW3"]);
                                 }
 
-                                _casual.RATE = Math.Round(_casual.AMOUNT / _casual.HOUR, 6);
+                                _casual.RATE = _casual.HOUR != 0 ? Math.Round(_casual.AMOUNT / _casual.HOUR, 6) : 0;
 
                                 if (_casual.AMOUNT1 != 0)
                                     _casual.ALLOW_CODE1 = _Allowance.Allow1;
@@ -566,7 +573,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     _casual.AMOUNT = Convert.ToDouble(dt.Rows[i]["_AMT2"]);
                                 }
 
-                                _casual.RATE = Math.Round(_casual.AMOUNT / _casual.HOUR, 6);
+                                _casual.RATE = _casual.HOUR != 0 ? Math.Round(_casual.AMOUNT / _casual.HOUR, 6) : 0;
 
                                 _casual.AMOUNT1 = 0;
                                 _casual.AMOUNT2 = 0;
