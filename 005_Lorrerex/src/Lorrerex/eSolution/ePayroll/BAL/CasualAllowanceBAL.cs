@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			CasualDAL dal = new CasualDAL();
 			DataTable dt = new DataTable();
             List<Casual> lstData = new List<Casual>();
-			IDataReader iData;
+			IDataReader iData = null;
 			bool bStatus = false;
 			try
 			{
@@ -190,6 +190,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			finally
 			{
 				dal = null;
+				if (iData != null)
+					iData.Close();
 				if (bStatus)
 				{
 					zo.CloseConnection();
@@ -204,7 +206,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             CasualDAL dal = new CasualDAL();
             DataTable dt = new DataTable();
             List<Casual> lstData = new List<Casual>();
-            IDataReader iData;
+            IDataReader iData = null;
             bool bStatus = false;
             try
             {
@@ -379,6 +381,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             finally
             {
                 dal = null;
+                if (iData != null)
+                    iData.Close();
 
                 if (bStatus)
                 {
@@ -408,6 +412,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     zo = new DbConnect();
                     zo.IsEncrypt = accesstoken.IsEncrypt;
                     zo.OpenConnection(dbt);
+                    zo.TransBegin();
                 }
 
                 for (int i = 0; i < listObj.Count; i++)
@@ -440,7 +445,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                zo.TransRollback();
+                if (bStatus) zo.TransRollback();
                 throw new Exception(ex.Message);
             }
             finally
