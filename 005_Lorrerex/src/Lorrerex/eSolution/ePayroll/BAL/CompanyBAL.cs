@@ -1606,8 +1606,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         }
 
         /// <summary>
-        /// This always opens its own connection, overwriting any zo a caller set, and leaves zo
-        /// pointing at the closed connection.
+        /// This always opens its own connection, overwriting any zo a caller set, and sets zo back
+        /// to null after closing it.
         /// </summary>
         public List<CompaniesEntity> GetAll(AccessTokenDB accessTokenDB)
         {
@@ -1625,11 +1625,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         CompanyCode = dr["CompanyCode"].ToString().Trim(),
                         Description = dr["Description"].ToString().Trim(),
                         CompanyName = dr["CompanyName"].ToString().Trim(),
-                        Photograph = Encoding.UTF8.GetBytes(dr["Photograph"].ToString()),
+                        Photograph = dr["Photograph"] as byte[] ?? Encoding.UTF8.GetBytes(dr["Photograph"].ToString()),
                         RegistrationNumber = dr["RegistrationNumber"].ToString().Trim(),
                         WebsiteAddress=dr["WebsiteAddress"].ToString().Trim()
                     });
                 zo.CloseConnection(); //close
+                zo = null;
                 // ToList runs after the connection is closed. That works because the DataTable is
                 // already loaded in memory.
                 return query.ToList();
@@ -1639,6 +1640,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // If the failure happened before zo was assigned, zo may be null or a previously
                 // closed connection.
                 zo.CloseConnection(); //close
+                zo = null;
                 throw ex;
             }
         }
@@ -1663,14 +1665,16 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         CompanyName = dr["CompanyName"].ToString().Trim(),
                         CCodeCNameReg = dr["CCodeCNameReg"].ToString().Trim(),
                         CNameCCode = dr["CNameCCode"].ToString().Trim(),    
-                        Photograph= Encoding.UTF8.GetBytes(dr["Photograph"].ToString())
+                        Photograph= dr["Photograph"] as byte[] ?? Encoding.UTF8.GetBytes(dr["Photograph"].ToString())
                     });
                 zo.CloseConnection(); //close
+                zo = null;
                 return query.ToList();
             }
             catch (Exception ex)
             {
                 zo.CloseConnection(); //close
+                zo = null;
                 throw ex;
             }
         }
@@ -1701,11 +1705,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
                 zo.CloseConnection(); //close
+                zo = null;
                 return companies;
             }
             catch (Exception ex)
             {
                 zo.CloseConnection(); //close
+                zo = null;
                 throw ex;
             }
         }
@@ -1748,13 +1754,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             DataSet dss = new DataSet();
             DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
+            bool closeConn = false;
             CompanyDAL companyDAL = new CompanyDAL();
             try
             {
                 if (zo == null)
                 {
-                    // OpenDB is called only when zo is null, but CloseDB in finally always runs,
-                    // so a caller's connection is closed as well.
+                    // OpenDB is called only when zo is null, and CloseDB in finally runs only in
+                    // that case, so a caller's connection is left open.
+                    closeConn = true;
                     OpenDB(dbtoken);
                 }
                 dss.Tables.Add(companyDAL.LoadCodeAndNameByCountryAndProfile(obj, zo));
@@ -1767,7 +1775,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             finally
             {
                 companyDAL = null;
-                CloseDB();
+                if (closeConn) CloseDB();
             }
 
             return dss;
