@@ -43,6 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 param.Add("COUNTRY", accessTokenDB.LoginCountry);
                 DataTable dt = dal.TaxCalF_Get(dbconn, param);
 
+                if (dt.Rows.Count > 0)
                 dt = dt.AsEnumerable().OrderBy(x => x.Field<string>("EMPCODE")).
                 ThenBy(x => x.Field<string>("PERIOD")).
                 ThenByDescending(x => x.Field<string>("TAX_TYPE")).CopyToDataTable();
@@ -1171,6 +1172,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (TotalAccumulateAmt + AccCurrMthAmtAllow >= MaxLimitGroupCode) { AccCurrMthAmtAllow = MaxLimitGroupCode - TotalAccumulateAmt; if (AccCurrMthAmtAllow < 0) { AccCurrMthAmtAllow = 0; } }// If accumulated amount exceeds the maximum amount,
                 }
                 TAX_DEDUCT_AMT += AccCurrMthAmtAllow;
+                refundDataList.Clear();
             }
 
             refundDataList.Clear();
@@ -1285,7 +1287,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             y *= 0.10m;
 
-            return Convert.ToInt32(value) + y;
+            return Math.Truncate(value) + y;
         }
         private static decimal Frac(decimal value)
         {
@@ -1612,6 +1614,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (dbconn.ErrMsg.ToString().Substring(0, 1) == "1")
                     {
+                        dbconn.CloseConnection();
                         return "[{\"Result\":\"1\",\"Value\":\"You cannot insert same EMP_NO, PERIOD and CODE!\"}]";
 
                     }
@@ -1646,6 +1649,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (dbconn.ErrMsg.ToString().Substring(0, 1) == "1")
                     {
+                        dbconn.CloseConnection();
                         return "[{\"Result\":\"1\",\"Value\":\"You cannot update same EMP_NO, PERIOD and CODE!\"}]";
                     }
                     throw new Exception(dbconn.ErrMsg);
@@ -1734,6 +1738,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (dbconn.ErrMsg.ToString().Substring(0, 1) == "1")
                     {
+                        dbconn.CloseConnection();
                         return "[{\"Result\":\"1\",\"Value\":\"Duplicate record is not accepted,process abort.!\"}]";
                     }
                     throw new Exception(dbconn.ErrMsg);
