@@ -327,9 +327,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (dr != null)
                 {
-                    datestart = dr["START_DATE"] == null ? datestart = default(DateTime) : Convert.ToDateTime(dr["START_DATE"]);
-                    datemid = dr["MID_DATE"] == null ? datemid = default(DateTime) : Convert.ToDateTime(dr["MID_DATE"]);
-                    dateend = dr["END_DATE"] == null ? dateend = default(DateTime) : Convert.ToDateTime(dr["END_DATE"]);
+                    datestart = dr["START_DATE"] == DBNull.Value ? datestart = default(DateTime) : Convert.ToDateTime(dr["START_DATE"]);
+                    datemid = dr["MID_DATE"] == DBNull.Value ? datemid = default(DateTime) : Convert.ToDateTime(dr["MID_DATE"]);
+                    dateend = dr["END_DATE"] == DBNull.Value ? dateend = default(DateTime) : Convert.ToDateTime(dr["END_DATE"]);
 
                     // Rules are tried in order and the first match wins. A termination anywhere in
                     // the period gives RE, an earlier one gives TD, and a hire after or inside the
@@ -355,7 +355,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             if (stopind == "E" && datestopstart <= datestart && datestopend >= dateend)
                                                 status = "ST";
                                             else
-                                                if (datestart >= datehired && datehired < datetr || (datetr.Year == 1900 && datestart >= datehired && datehired.Year != 1900))
+                                                if (datestart >= datehired && datehired < datetr || ((datetr.Year == 1900 || datetr == default(DateTime)) && datestart >= datehired && datehired.Year != 1900))
                                                     status = "AC";
                 }
                 else
