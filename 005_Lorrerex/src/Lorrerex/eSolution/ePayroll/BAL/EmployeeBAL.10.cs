@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // branch further down.
                 double maxValue = 0;
                 // For STE, the grade maximum from the code table later replaces both NVC caps.
-                if(accesstoken.Customize_Company=="STE")
+                if(accesstoken.Customize_Company=="STE" && dt != null && dt.Rows.Count > 0)
                 {
                     Code hodCode = new Code();
                     hodCode.Value = dt.Rows[0]["JOBGRADE"].ToString().Trim();
@@ -267,7 +267,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 
                 // The CHEERS supervisor code and name are read straight from the first result row.
-                if (accesstoken.Customize_Company == "CHEERS")
+                if (accesstoken.Customize_Company == "CHEERS" && dt != null && dt.Rows.Count > 0)
                 {
                     emppros.Employee.SupervisorCode.Value = dt.Rows[0]["SUPERVISOR_CODE"].ToString().Trim();
                     emppros.Employee.SupervisorCode.DESC = dt.Rows[0]["SUPERVISOR_NAME"].ToString().Trim();
@@ -368,10 +368,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     return false;
 
                 // Rows are split by CODETYPE: 'C' rows go back to the caller as categories, and
-                // 'T' rows are matched against tenure. CopyToDataTable throws
-                // InvalidOperationException when a filter selects no rows.
-                dtCat = dt_MVC.Select("CODETYPE = 'C'").CopyToDataTable();
-                dtTenureMVC = dt_MVC.Select("CODETYPE = 'T'").CopyToDataTable();
+                // 'T' rows are matched against tenure. A filter that selects no rows
+                // gives an empty table with the same columns.
+                DataRow[] catRows = dt_MVC.Select("CODETYPE = 'C'");
+                DataRow[] tenureRows = dt_MVC.Select("CODETYPE = 'T'");
+                dtCat = catRows.Length > 0 ? catRows.CopyToDataTable() : dt_MVC.Clone();
+                dtTenureMVC = tenureRows.Length > 0 ? tenureRows.CopyToDataTable() : dt_MVC.Clone();
 
 
                 // Tenure is looked up for the employee inside the profile's progression record,
