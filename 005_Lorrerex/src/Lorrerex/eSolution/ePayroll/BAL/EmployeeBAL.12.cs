@@ -330,7 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // as the termination date, the resignation copies the record from
                                 // before the resign date instead, and dosalary is set as year plus
                                 // two-digit month, for example 2024 and month 3 give "202403".
-                                if ((dlatestpaydate.Month == epros.PayeffectiveDate.Month) && dlatestpaydate > epros.PayeffectiveDate)
+                                if ((dlatestpaydate.Year == epros.PayeffectiveDate.Year) && (dlatestpaydate.Month == epros.PayeffectiveDate.Month) && dlatestpaydate > epros.PayeffectiveDate)
                                 {
                                     dt = dalepros.LoadLatestRecordBeforeResignDate(epros, db);
                                     dosalary = epros.PayeffectiveDate.Year.ToString() + epros.PayeffectiveDate.Month.ToString().PadLeft(2, '0');
@@ -370,7 +370,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (dt1.Rows.Count > 0)
                             {
                                 DateTime dlatestpaydate = dt1.Rows[0]["PAY_EFFECTIVE_DATE"] == DBNull.Value ? default(DateTime) : Convert.ToDateTime(dt1.Rows[0]["PAY_EFFECTIVE_DATE"]);
-                                if ((dlatestpaydate.Month == epros.PayeffectiveDate.Month) && dlatestpaydate > epros.PayeffectiveDate)
+                                if ((dlatestpaydate.Year == epros.PayeffectiveDate.Year) && (dlatestpaydate.Month == epros.PayeffectiveDate.Month) && dlatestpaydate > epros.PayeffectiveDate)
                                 {
                                     dt = dalepros.LoadLatestRecordBeforeResignDate(epros, db);
                                     dosalary = epros.PayeffectiveDate.Year.ToString() + epros.PayeffectiveDate.Month.ToString().PadLeft(2, '0');
