@@ -705,11 +705,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                // throw ex resets the stack trace; the reader idr is not closed on either path.
+                // throw ex resets the stack trace; the reader idr is closed in finally on either path.
                 throw ex;
             }
             finally
             {
+                if (idr != null) { idr.Dispose(); }
                 if (isStartNow) { CloseDB(); }
                 bankDAL = null;
             }
