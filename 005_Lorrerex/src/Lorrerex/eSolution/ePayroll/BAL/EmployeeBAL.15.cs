@@ -250,6 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
 
                 }
+                rd.Close();
 
                 if (bNewTransaction)
                 {
@@ -264,6 +265,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
+                if (rd != null && !rd.IsClosed) rd.Close();
                 if (bNewTransaction)
                 {
                     CloseDB();
@@ -379,6 +381,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         employee.COMPANY_CODE = (rd["COMPANY_CODE"].ToString()).Trim();
                     }
                 }
+                rd.Close();
 
                 if (bNewTransaction)
                 {
@@ -393,6 +396,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
+                if (rd != null && !rd.IsClosed) rd.Close();
                 if (bNewTransaction)
                 {
                     CloseDB();
