@@ -177,6 +177,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+
                 if (bInitSelfConn)
                 {
                     CloseDB();
@@ -346,6 +351,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     }
 
                                     break;
+                            }
+
+                            if (bInitSelfConn)
+                            {
+                                zo.TransCommit();
                             }
 
                             dt = new DataTable();
