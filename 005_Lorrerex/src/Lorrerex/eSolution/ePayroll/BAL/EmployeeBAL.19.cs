@@ -77,6 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (drs.Length == 0)
                                 {
                                     dr = PAYTABLE.NewRow();
+                                    dr["EMP_NO"] = empno;
                                     dr["NAME"] = bankid;
                                     dr["AMOUNT"] = amt;
                                     dr["COUNT"] = 1;
@@ -128,8 +129,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         drrr["AMOUNT"] = decimal.Parse(drrr["AMOUNT"].ToString()) + amt;
                                         // COUNT rises only when this transaction's employee number
                                         // differs from the EMP_NO stored on the matched row. The
-                                        // row is never updated with the new employee number.
+                                        // row then takes the new employee number.
                                         if (empno.Trim() != drrr["EMP_NO"].ToString().Trim()) drrr["COUNT"] = int.Parse(drrr["COUNT"].ToString()) + 1;
+                                        drrr["EMP_NO"] = empno;
                                         // Only the first matching row is updated.
                                         break;
                                     }
@@ -145,6 +147,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 
                                     dr = PAYTABLE.NewRow();
+                                    dr["EMP_NO"] = empno;
                                     dr["NAME"] = "BANK";
                                     dr["AMOUNT"] = amt;
                                     dr["COUNT"] = 1;
@@ -185,6 +188,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         drrr["AMOUNT"] = decimal.Parse(drrr["AMOUNT"].ToString()) + amt;
 
                                         if (empno.Trim() != drrr["EMP_NO"].ToString().Trim()) drrr["COUNT"] = int.Parse(drrr["COUNT"].ToString()) + 1;
+                                        drrr["EMP_NO"] = empno;
                                         break;
                                     }
                             }
@@ -197,6 +201,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 
                                     dr = PAYTABLE.NewRow();
+                                    dr["EMP_NO"] = empno;
                                     dr["NAME"] = "OTHER";
                                     dr["AMOUNT"] = amt;
                                     dr["COUNT"] = 1;
@@ -235,6 +240,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     {
                                         drrr["AMOUNT"] = decimal.Parse(drrr["AMOUNT"].ToString()) + amt;
                                         if (empno.Trim() != drrr["EMP_NO"].ToString().Trim()) drrr["COUNT"] = int.Parse(drrr["COUNT"].ToString()) + 1;
+                                        drrr["EMP_NO"] = empno;
                                         break;
                                     }
                             }
