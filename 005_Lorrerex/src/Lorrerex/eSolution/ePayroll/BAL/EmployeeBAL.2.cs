@@ -61,6 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (dtStaffMovement.Rows.Count > 0)
                 {
                     string firstGB1 = string.Empty;
+                    string firstEmpNo = string.Empty;
                     string firstGB2 = string.Empty;
                     string secondGB1 = string.Empty;
                     string secondGB2 = string.Empty;
@@ -86,11 +87,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             firstGB1 = groupby1;
                             firstGB2 = groupby2;
+                            firstEmpNo = sEmpNo;
                         }
                         if (period.Value == periodlist[1].Value.Trim())
                         {
                             secondGB1 = groupby1;
                             secondGB2 = groupby2;
+                            if (sEmpNo != firstEmpNo)
+                            {
+                                firstGB1 = groupby1;
+                                firstGB2 = groupby2;
+                            }
                             if ((groupby1 != firstGB1) || (groupby2 != firstGB2))
                             {
                                 object[] objPk = { firstGB1, firstGB2 };
@@ -239,6 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch
             {
+                throw;
             }
             finally
             {
@@ -514,6 +522,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             return dt.Rows.Count;
                         }
+                        return dt.Rows.Count;
                     }
                     else
                     {
