@@ -121,9 +121,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 string groupby2;
                 string paycode_sort;
 
-                // First pass: turns each source row into at most one earning line. BASIC, SDF and
-                // CPFEMP can add two lines, as their blocks show. Deductions are handled in a
-                // second pass after sorting.
+                // First pass: turns each source row into at most one earning line. Deductions are
+                // handled in a second pass after sorting.
                 for (pid = 0; pid < dtEmployeeTrxTable.Rows.Count; pid++)
                 {
                     dr = dtEmployeeTrxTable.Rows[pid];
@@ -270,13 +269,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 }
                             }
                         }
-                        // BASIC is handled on its own, apart from the generic path. Both blocks
-                        // below can run for the same row.
+                        // BASIC is handled on its own, apart from the generic path. Only one of the
+                        // two blocks below runs for a row.
                         if (desc == "BASIC")
                         {
                             // With Payroll and PrintZeroPayEmployee off, a Basic Salary line is
-                            // added even at amount 0. If the amount is also non-zero, the next
-                            // block adds a second line for the same row.
+                            // added even at amount 0, and the next block then adds nothing for
+                            // the same row.
                             if (reportUtil.ReportName == "Payroll" && !reportUtil.PrintZeroPayEmployee)
                             {
                                 earning = "Basic Salary";
@@ -303,8 +302,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 dtTrx.Rows.Add(dr1);
                             }
 
-                            // On every report, a non-zero basic gives a Basic Salary line.
-                            if (amt_ee != 0)
+                            // On other reports, a non-zero basic gives a Basic Salary line.
+                            else if (amt_ee != 0)
                             {
                                 earning = "Basic Salary";
                                 tempid = basic;
@@ -365,7 +364,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             // This block tests amt_er, not amt_ee, to match where the SDF value
                             // sits.
-                            if (amt_er != 0)
+                            else if (amt_er != 0)
                             {
                                 earning = desc;
                                 tempid = sdf;
@@ -482,9 +481,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 dtTrx.Rows.Add(dr1);
                             }
 
-                            // As with BASIC, the Payroll/zero-pay block and this block can both
-                            // add a line for the same row.
-                            if (amt_er != 0)
+                            // As with BASIC, this block runs only when the Payroll/zero-pay
+                            // block did not add a line for the same row.
+                            else if (amt_er != 0)
                             {
                                 earning = "Employer CPF";
                                 tempid = cpf;
@@ -726,12 +725,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
 
                         // The employee CPF share takes only an empty deduction slot. If every
-                        // earning row is already used, no row is added and the amount does not
-                        // appear.
+                        // earning row is already used, it gets a row of its own with no earning.
                         if (desc == "CPFEMP")
                         {
                             if (amt_ee != 0)
                             {
+                                int flgCPF = 0;
                                 DataRow[] drDT = null;
                                 if ((!string.IsNullOrEmpty(reportUtil.GroupBy1)) && (!string.IsNullOrEmpty(reportUtil.GroupBy2)))
                                     drDT = dtfTrx.Select("EMPCODE='" + empcode + "' and GB1='" + dr["GB1"].ToString() + "' and GB2='" + dr["GB2"].ToString() + "'");
@@ -746,8 +745,25 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     {
                                         drdt["DEDUCTION"] = "Employee CPF";
                                         drdt["AMOUNT2"] = amt_ee;
+                                        flgCPF = 1;
                                         break;
                                     }
+                                }
+
+                                if (flgCPF == 0)
+                                {
+                                    dr1 = dtfTrx.NewRow();
+                                    dr1["EMPCODE"] = empcode;
+                                    dr1["DEDUCTION"] = "Employee CPF";
+                                    dr1["AMOUNT2"] = amt_ee;
+
+                                    if (!string.IsNullOrEmpty(reportUtil.GroupBy1))
+                                        dr1["GB1"] = groupby1;
+
+                                    if (!string.IsNullOrEmpty(reportUtil.GroupBy2))
+                                        dr1["GB2"] = groupby2;
+
+                                    dtfTrx.Rows.Add(dr1);
                                 }
                             }
                         }
@@ -885,12 +901,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 else
                 {
                     // The first row of a group only sets the columns in this list. ABSENT_AMT and
-                    // NPL_HOUR are summed only when the group's row already exists.
+                    // NPL_HOUR go to NPL here as they do in the branch above.
                     dr1 = dtTrx.NewRow();
 
                     if (transtype == "WAGES" && desc == "BASIC")
                         dr1["Basic"] = amt_ee;
-                    else if (transtype == "NPL_DAY")
+                    else if ((transtype == "WAGES" && desc == "ABSENT_AMT") || transtype == "NPL_DAY" || transtype == "NPL_HOUR")
                         dr1["NPL"] = amt_ee;
                     else if (transtype == "OVERTIME")
                         dr1["OT"] = amt_ee;
