@@ -158,10 +158,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     drar = dtpay.Select("NAME='" + sStrip + "' and GB1='" + sType + "'");
                                 if (drar.Length == 0)
                                 {
-                                    // Only a positive cheque amount is stored on its own row on
-                                    // first sight. A first CASH amount is always stored as 0 here,
+                                    // Only a positive amount is stored on its own row on first
+                                    // sight. A negative or zero first amount is stored as 0 here,
                                     // and the amount appears on the OTHER row below instead.
-                                    if (sStrip == "CHEQ" && cTrxAmt > decimal.Zero)
+                                    if (cTrxAmt > decimal.Zero)
                                     {
                                         drpay = dtpay.NewRow();
                                         drpay["EMP_NO"] = sEmpNo;
@@ -205,7 +205,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         row["COUNT"] = 0;
                                         row["GB1"] = sType;
                                         dtpay.Rows.Add(row);
-                                        if (sStrip == "CHEQ" && cTrxAmt > decimal.Zero)
+                                        if (cTrxAmt > decimal.Zero)
                                         {
                                             row = dtpay.NewRow();
                                             row["EMP_NO"] = sEmpNo;
@@ -235,10 +235,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         dr["COUNT"] = int.Parse(dr["COUNT"].ToString()) + 1;
                                         // When a CASH or CHEQ total turns negative, the whole
                                         // amount and count move to the group's "OTHER" row, and
-                                        // this row goes back to zero. The OTHER row's earlier
-                                        // values are overwritten, not added to. Example: CASH at
-                                        // 50 with count 1 plus -80 becomes 0 and 0, and OTHER
-                                        // becomes -30 with count 2.
+                                        // this row goes back to zero. They are added to the OTHER
+                                        // row's earlier values. Example: CASH at 50 with count 1
+                                        // plus -80 becomes 0 and 0, and OTHER grows by -30 and a
+                                        // count of 2.
                                         if (decimal.Parse(dr["AMOUNT"].ToString()) < decimal.Zero)
                                         {
                                             decimal amt1 = decimal.Zero;
@@ -252,8 +252,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             cnt = Convert.ToInt32(dr["COUNT"].ToString());
                                             dr["AMOUNT"] = 0;
                                             dr["COUNT"] = 0;
-                                            drar[0]["AMOUNT"] = amt1;
-                                            drar[0]["COUNT"] = cnt;
+                                            drar[0]["AMOUNT"] = decimal.Parse(drar[0]["AMOUNT"].ToString()) + amt1;
+                                            drar[0]["COUNT"] = int.Parse(drar[0]["COUNT"].ToString()) + cnt;
                                         }
                                         // Only the first matching row is updated, so each
                                         // transaction is added to exactly one row even if several
