@@ -437,13 +437,15 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
     }
     else if ((reportUtil.GroupBy1 != string.Empty && reportUtil.GroupBy2 == string.Empty) || (reportUtil.GroupBy1 == string.Empty && reportUtil.GroupBy2 != string.Empty))
     {
+     object code1 = paramssubcnt["Code1"];
+     object code2 = paramssubcnt["Code2"];
      paramssubcnt.Remove("Code1");
      paramssubcnt.Remove("Code2");
      paramssubcnt.Remove("CodeType2");
      if (reportUtil.GroupBy1 != string.Empty)
-      paramssubcnt.Add("Code1", "EMPSERV." + reportUtil.GroupBy1);
+      paramssubcnt.Add("Code1", code1);
      else
-      paramssubcnt.Add("Code1", "EMPSERV." + reportUtil.GroupBy2);
+      paramssubcnt.Add("Code1", code2);
 
      if (reportUtil.ReportType.Trim() == "D")
       dtbPayroll = empDAL.GetPayroll_Protrait_Detail_Trx_GB1(paramssubcnt, zo);
