@@ -27,7 +27,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             s_query += query.XQuery + "\r\n AND (\r\n LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01' OR LEFT('" + query.Period.ToString().Trim().Replace("'", "''") + "',4) <=YEAR(LAST_PAYMENT_DATE)) ";
             s_query += query.WQuery;
             s_query += !(string.IsNullOrEmpty(empFrom) || string.IsNullOrEmpty(empTo)) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' " :
-                !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO > '" + empFrom.Replace("'", "''") + "' " : "";
+                !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO >= '" + empFrom.Replace("'", "''") + "' " :
+                !string.IsNullOrEmpty(empTo) ? "AND EMPLOYEE.EMP_NO <= '" + empTo.Replace("'", "''") + "' " : "";
 
 
             return s_query;
