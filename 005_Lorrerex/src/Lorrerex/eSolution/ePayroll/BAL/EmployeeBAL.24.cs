@@ -158,7 +158,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
            AND P.PAYCODE NOT IN ('FIXED_SDF', 'FIXED_CPF_EE', 'FIXED_CPF_ER', 'FIXED_FWL', 'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS', 'RESTAMT','TOTAL_GROSS_WAGE') 
 ";
 
-                        strWhereZeroPayFilter = strWhereZeroPayFilter + @"           AND P.EMPCODE >= '" + emplst[0].Value + "' AND P.EMPCODE <= '" + emplst[1].Value + @"' 
+                        strWhereZeroPayFilter = strWhereZeroPayFilter + @"           AND P.EMPCODE >= '" + emplst[0].Value.Replace("'", "''") + "' AND P.EMPCODE <= '" + emplst[1].Value.Replace("'", "''") + @"' 
            AND EMPLOYEE.DEPARTMENT_CODE IN (" + deplst[0].Code + ")";
                         strWhereZeroPayFilter = strWhereZeroPayFilter + @"and P.CYCLE in ('" + cycle.sCycle + "') " + query.WQuery + query.UQuery.Replace("EMPSERV", "P") + query.XQuery;
                         strWhereZeroPayFilter = strWhereZeroPayFilter + @"        )A
@@ -404,6 +404,7 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
                         ctctParameters.Add("@MultiCurrency", reportUtil.MultiCurrencyFAMOUNT);
 
                     String strSqlQuery = string.Empty;
+                    string groupByName1 = reportUtil.GroupBy1, groupByName2 = reportUtil.GroupBy2;
 
                     reportUtil.GroupBy1 = groupBy1;
                     reportUtil.GroupBy2 = groupBy2;
@@ -855,13 +856,13 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
 
                         if (reportUtil.GroupBy1 != string.Empty)
                         {
-                            queryParameters.Add("Code1", "EMPSERV." + reportUtil.GroupBy1);
-                            ctctParameters.Add("Code1", "EMPSERV." + reportUtil.GroupBy1);
+                            queryParameters.Add("Code1", "EMPSERV." + groupByName1);
+                            ctctParameters.Add("Code1", "EMPSERV." + groupByName1);
                         }
                         else
                         {
-                            queryParameters.Add("Code1", "EMPSERV." + reportUtil.GroupBy2);
-                            ctctParameters.Add("Code1", "EMPSERV." + reportUtil.GroupBy2);
+                            queryParameters.Add("Code1", "EMPSERV." + groupByName2);
+                            ctctParameters.Add("Code1", "EMPSERV." + groupByName2);
                         }
                         if (reportUtil.ReportType.Trim() == "D")
                             dtTransaction = eDAL.GetCostCenter_Protrait_Detail_Trx_GB1(queryParameters, zo);
