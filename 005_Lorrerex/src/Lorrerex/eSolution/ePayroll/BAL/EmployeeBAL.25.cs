@@ -13,9 +13,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public DataTable GetNSPEmployee(Period period, List<Employee> emplst, AccessToken accesstoken)
         {
             DbToken dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
+            bool isOpenDb = false;
             // Reuses an open connection when there is one, and opens one only when zo is null.
             if (zo == null)
             {
+                isOpenDb = true;
                 this.OpenDB(dbToken);
             }
             try
@@ -27,6 +29,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (isOpenDb == true)
+                {
+                    this.CloseDB();
+                }
             }
         }
         /// <summary>
