@@ -419,9 +419,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             // When the stored hire date is null, Convert.ToDateTime returns DateTime.MinValue,
             // which is the same as this default.
             DateTime hiredDate = new DateTime();
+            bool IsInnerTrans = false;
             if (zo == null)
             {
                 //inner transaction
+                IsInnerTrans = true;
                 OpenDB(dbToken);
             }
 
@@ -436,9 +438,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
-                // CloseDB runs whether or not this method opened zo, so a caller's connection is
-                // closed here as well.
-                this.CloseDB();
+                // CloseDB runs only when this method opened zo, so a caller's connection stays
+                // open.
+                if (IsInnerTrans)
+                {
+                    this.CloseDB();
+                }
             }
             return hiredDate;
         }
