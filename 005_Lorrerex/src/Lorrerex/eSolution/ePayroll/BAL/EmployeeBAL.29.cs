@@ -310,14 +310,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     FreeField objFreeFieldOld = new FreeField();
                     // When no old row has a matching ID, Find returns null, and the ID check that
-                    // follows then depends on that null.
+                    // follows then skips the audit for that field.
                     if(objListOld.Count>0)
                     {
                         objFreeFieldOld = objListOld.Find(X => X.ID == (listObj[i].ID));
                     }
                     // The caption is only audited when an existing field with the same ID was
                     // found. ID 0 means there is no earlier record to compare against.
-                    if (objFreeFieldOld.ID != 0)
+                    if (objFreeFieldOld != null && objFreeFieldOld.ID != 0)
                     {
                         this.AuditUpdateFreeField(listObj[i], objFreeFieldOld, empmisObj.Employee.No, empmisObj.Employee.Period.Value, empmisObj.Employee.Cycle.Code, accesstoken, dbToken);
                     }
