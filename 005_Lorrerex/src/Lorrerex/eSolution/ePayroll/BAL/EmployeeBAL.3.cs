@@ -587,27 +587,39 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken dbToken = MiscBAL.initsqlserverDbToken(accessToken);
             EmployeeDAL employeeDAL = new EmployeeDAL();
             DataTable dtHideWage = new DataTable();
+            bool opendb = false;
 
-            if (tempDB == null)
+            try
             {
-                this.OpenDB(dbToken);
-                // The encryption flag is copied from the token only when this method opens the
-                // connection. A shared connection keeps its own setting.
-                tempDB.IsEncrypt = accessToken.IsEncrypt;
-            }
-
-            if (query.IsHideWage == "Q")
-            {
-                dtHideWage = employeeDAL.LoadHideWageEmployee(query, tempDB);
-                if (dtHideWage != null && dtHideWage.Rows.Count > 0)
+                if (tempDB == null)
                 {
-                    // Single quotes are doubled so the employee number stays a literal inside the
-                    // DataTable filter expression. A null number is matched as an empty string.
-                    DataRow[] dr = dtHideWage.Select("EMP_NO='" + (empno.No ?? string.Empty).Replace("'", "''") + "'");
-                    if (dr.Length > 0)
+                    opendb = true;
+                    this.OpenDB(dbToken);
+                    // The encryption flag is copied from the token only when this method opens the
+                    // connection. A shared connection keeps its own setting.
+                    tempDB.IsEncrypt = accessToken.IsEncrypt;
+                }
+
+                if (query.IsHideWage == "Q")
+                {
+                    dtHideWage = employeeDAL.LoadHideWageEmployee(query, tempDB);
+                    if (dtHideWage != null && dtHideWage.Rows.Count > 0)
                     {
-                        query.IsBoolean = true;
+                        // Single quotes are doubled so the employee number stays a literal inside the
+                        // DataTable filter expression. A null number is matched as an empty string.
+                        DataRow[] dr = dtHideWage.Select("EMP_NO='" + (empno.No ?? string.Empty).Replace("'", "''") + "'");
+                        if (dr.Length > 0)
+                        {
+                            query.IsBoolean = true;
+                        }
                     }
+                }
+            }
+            finally
+            {
+                if (opendb)
+                {
+                    this.CloseDB();
                 }
             }
         }
