@@ -245,6 +245,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     TransBegin = true;
                     OpenDB(objToken);
+                    zo.TransBegin();
                 }
                 // The row is deleted first and the audit written after. Both run inside one
                 // transaction when zo was opened here, so a failed audit also undoes the delete.
@@ -327,10 +328,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken objToken = MiscBAL.initsqlserverDbToken(accesstoken);
             EmployeeAllowanceDAL objAllowanceDAL = new EmployeeAllowanceDAL();
             Period pObj = new Period();
+            bool TransBegin = false;
             try
             {
                 if (zo == null)
                 {
+                    TransBegin = true;
                     OpenDB(objToken);
                     zo.IsEncrypt = accesstoken.IsEncrypt;
                     zo.TransBegin();
@@ -353,6 +356,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                if (TransBegin)
+                {
+                    CloseDB();
+                }
             }
             return pObj;
         }
