@@ -550,13 +550,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             string ePassword = "";
             string PASSPORT = "";
             Lorrerex.eSolution.ePayroll.DAL.EmployeeDAL employeeDAL = new Lorrerex.eSolution.ePayroll.DAL.EmployeeDAL();
+            bool connOpenedHere = false;
             try
             {
-                // When no connection is passed in, a new one is opened here. Nothing in this
-                // method closes that connection.
+                // When no connection is passed in, a new one is opened here. The finally block
+                // closes that connection.
                 if (dbconn == null)
                 {
                     dbconn = new Lorrerex.DbUtil.DbConnect();
+                    connOpenedHere = true;
                     dbconn.OpenConnection();
                 }
 
@@ -612,6 +614,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (connOpenedHere)
+                {
+                    dbconn.CloseConnection();
+                }
             }
             return ePassword;
         }
@@ -731,13 +740,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DataTable dtCompanyValue;
 
             string CpfAccNo = string.Empty;
+            bool connOpenedHere = false;
 
             try
             {
-                // A connection opened here is not closed by this method.
+                // A connection opened here is closed in the finally block.
                 if (dbconn == null)
                 {
                     dbconn = new Lorrerex.DbUtil.DbConnect();
+                    connOpenedHere = true;
                     dbconn.OpenConnection();
 
                 }
@@ -758,6 +769,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             finally
             {
                 StatuotryDal = null;
+                if (connOpenedHere)
+                {
+                    dbconn.CloseConnection();
+                }
             }
 
 
