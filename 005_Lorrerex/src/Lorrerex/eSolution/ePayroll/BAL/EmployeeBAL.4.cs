@@ -526,14 +526,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         // A date stays at default(DateTime), or at the incoming pay-group date for
                         // the recruit pair, when the row is missing or the column holds no later
-                        // date. The null check does not cover DBNull, which Convert.ToDateTime
-                        // turns into the minimum date, so the comparison skips it.
-                        if (dtPayGrp.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
+                        // date. A DBNull value is skipped by the check before any conversion.
+                        if (dtPayGrp.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
                         {
                             actStDate = Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]);
                         }
 
-                        if (dtPayGrp.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
+                        if (dtPayGrp.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
                         {
                             actEnDate = Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]);
                         }
@@ -552,12 +551,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     if (dtPayGrp != null && dtPayGrp.Rows.Count > 0)
                     {
-                        if (dtPayGrp.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
+                        if (dtPayGrp.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
                         {
                             actrecruitStDate = Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]);
                         }
 
-                        if (dtPayGrp.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
+                        if (dtPayGrp.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
                         {
                             actrecruitEnDate = Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]);
                         }
@@ -584,12 +583,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (dtPayGrp != null && dtPayGrp.Rows.Count > 0)
                         {
-                            if (dtPayGrp.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
+                            if (dtPayGrp.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]) > default(DateTime))
                             {
                                 actStDate = Convert.ToDateTime(dtPayGrp.Rows[0]["START_DATE"]);
                             }
 
-                            if (dtPayGrp.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
+                            if (dtPayGrp.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]) > default(DateTime))
                             {
                                 actEnDate = Convert.ToDateTime(dtPayGrp.Rows[0]["END_DATE"]);
                             }
