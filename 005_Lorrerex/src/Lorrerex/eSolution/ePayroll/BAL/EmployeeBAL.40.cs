@@ -116,12 +116,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             if (dt != null && dt.Rows.Count > 0)
             {
                 // A date that is not later than the default DateTime is treated as missing.
-                if (dt.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > new DateTime())
+                if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > new DateTime())
                 {
                     empPayPeriodItem.StartDate = Convert.ToDateTime(dt.Rows[0]["START_DATE"]);
                     IsPass = true;
                 }
-                if (dt.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > new DateTime())
+                if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > new DateTime())
                 {
                     empPayPeriodItem.EndDate = Convert.ToDateTime(dt.Rows[0]["END_DATE"]);
                     IsPass = true;
@@ -460,7 +460,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             // The pattern rows are cycled again and again from StartDate until EndDate is passed.
             // One date is written per day slot.
-            while (oc.DATE <= paygrp_obj.ENDDATE)
+            while (oc.DATE <= paygrp_obj.ENDDATE && dt.Rows.Count > 0 && paygrp_obj.TOTALDAY > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
