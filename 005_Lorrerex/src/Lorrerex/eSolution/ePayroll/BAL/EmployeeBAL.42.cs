@@ -151,6 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 originalOldIc = vRdr["NEW_IC"].ToString().Trim();
                             }
                         }
+                        vRdr.Close();
 
                         // The NRIC is looked up by the caller's employee number, not by the
                         // matched row's number.
@@ -189,11 +190,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             EmployeeProgressionDAL vEmployeeProgressionDAL = new EmployeeProgressionDAL();
             DataSet vDS = new DataSet();
             string PreviousPeriod = string.Empty;
+            var OpenedConnection = false;
 
             try
             {
                 if (zo == null)
                 {
+                    OpenedConnection = true;
                     OpenDB(vDbToken);
                     // IsEncrypt is set on the connection whether it was opened here or was already
                     // shared.
@@ -231,9 +234,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
-                // Unlike the method above, this closes the connection even when it was not opened
-                // here.
-                CloseDB();
+                // As in the method above, this closes the connection only when it was opened here.
+                if (OpenedConnection)
+                {
+                    CloseDB();
+                }
             }
 
             return vDS;
