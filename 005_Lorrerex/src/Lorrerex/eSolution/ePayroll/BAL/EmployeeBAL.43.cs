@@ -704,7 +704,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         ANIObj.PROGRESSION_DATE= ANIObj.EFFECTIVE_DATE;
 
                         //12/6/2022 switch back to 6 month
-                        if (empType == "HRIC")
+                        if (empType == "HRIC" && Convert.ToDateTime(ANIObj.ANNU_INC_DATE).Year > 1900)
                         {
                             ANIObj.ANNU_INC_DATE = Convert.ToDateTime(ANIObj.ANNU_INC_DATE).AddMonths(-6);
                         }
