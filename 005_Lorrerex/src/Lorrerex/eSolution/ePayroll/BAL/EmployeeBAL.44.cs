@@ -196,7 +196,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             // When the computed salary passes the maximum, only the headroom up to
                             // the maximum counts as the increment. Example: salary 4,900, max
                             // 5,000, computed 5,100 gives an increment of 100.
-                            if (NewSalaryCompute > SALARY_WAGE_MAX)
+                            if (NewSalaryCompute > SALARY_WAGE_MAX && !enq)
                             {
                                 IncrementSalary = NewSalary - ori_salary;
 
@@ -230,10 +230,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     {
 
 
-                                        // aiObj is newly built here and its EFFECTIVE_DATE has not
-                                        // been set, so this test reads the default value of that
-                                        // property.
-                                        if (aiObj.EFFECTIVE_DATE.Day < 16)
+                                        // The day of the wage header's effective date decides
+                                        // which end of the window is trimmed.
+                                        if (whObj.EFFECTIVE_DATE.Day < 16)
                                         {
                                             // For an early effective day, the end-cycle ("E") rows
                                             // of the last period are dropped. Otherwise the "E"
@@ -292,7 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                     if (dtSalaryForSixMonth != null && dtSalaryForSixMonth.Rows.Count > 0)
                                     {
-                                        if (aiObj.EFFECTIVE_DATE.Day < 16)
+                                        if (whObj.EFFECTIVE_DATE.Day < 16)
                                         {
                                             var t1 = dtSalaryForSixMonth.AsEnumerable().Where(r => r.Field<string>("PERIOD") == ToPeriodLastSixMonth && r.Field<string>("CYCLE") == "E");
                                             foreach (DataRow r in t1.ToList())
@@ -522,6 +521,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 AnnualIncrementDAL aiDao = new AnnualIncrementDAL();
 
                 aiDao.UpdateNewSalary(obj, db);
+                status = true;
 
             }
             catch (Exception ex)
@@ -536,8 +536,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }   
             }
 
-            // status is never set, so this method always returns false, even after a successful
-            // update.
+            // status is true once the update has completed without an exception.
             return status;
         }
 
@@ -619,11 +618,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public void ProcessAnnualIncrement(FilterBy filter, AccessToken accesstoken)
         {
             DbUtil.DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
-            // A transaction is begun only when this method opens the connection. On a shared
-            // connection, the rollback and commit below still act on that connection, and CloseDB
-            // always closes it.
+            // A transaction is begun only when this method opens the connection, and only then
+            // are the rollback, commit and close below done here.
+            bool flag = false;
             if (db == null)
             {
+                flag = true;
                 OpenDB(token);
                 db.IsEncrypt = accesstoken.IsEncrypt;
                 db.TransBegin();
@@ -637,12 +637,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                db.TransRollback();
+                if (flag) db.TransRollback();
                 throw;
             }
 
-            db.TransCommit();
-            CloseDB();
+            if (flag)
+            {
+                db.TransCommit();
+                CloseDB();
+            }
         }
     }
 }
