@@ -596,7 +596,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     foreach (DataRow row in list)
                     {
-                        if (!row.HasErrors) dtBonusEmployee.Rows.Remove(row);
+                        if (!row.HasErrors && row.RowState != DataRowState.Detached) dtBonusEmployee.Rows.Remove(row);
                     }
                 }
                 #endregion
