@@ -119,6 +119,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     blnOpenedbyme = true;
                     this.OpenDB(DBToken);
+                    this.zo.TransBegin();
                 }
 
                 // An empty ListID deletes nothing and writes no audit row.
@@ -133,6 +134,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // type and period, not the individual rows.
                 if (auditFlag)
                     AuditSunsetGenerateClear(false, accesstoken, obj, DBToken);
+
+                if (blnOpenedbyme)
+                {
+                    this.zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
@@ -163,13 +169,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbUtil.DbToken DBToken = MiscBAL.initsqlserverDbToken(accesstoken);
             DAL.SunsetPackageTransDAL oDAL = new DAL.SunsetPackageTransDAL();
             DAL.TableRefDAL TableRefDAL = new DAL.TableRefDAL();
+            bool blnOpenedbyme = false;
 
             try
             {
-                // A transaction is begun only when this call opens the connection. The commit
-                // below always runs on this.zo, whoever opened it.
+                // A transaction is begun only when this call opens the connection, and only then
+                // is it committed or rolled back here.
                 if ((this.zo == null))
                 {
+                    blnOpenedbyme = true;
                     this.OpenDB(DBToken);
                     this.zo.IsEncrypt = accesstoken.IsEncrypt;
                     this.zo.TransBegin();
@@ -189,17 +197,27 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     InsertAuditSunsetTranfer(lstObj[0], accesstoken, DBToken);
 
 
-                this.zo.TransCommit();
+                if (blnOpenedbyme)
+                {
+                    this.zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
-                this.zo.TransRollback();
+                if (blnOpenedbyme)
+                {
+                    this.zo.TransRollback();
+                }
                 throw ex;
             }
             finally
             {
                 TableRefDAL = null;
                 oDAL = null;
+                if (blnOpenedbyme)
+                {
+                    CloseDB();
+                }
             }
         }
 
