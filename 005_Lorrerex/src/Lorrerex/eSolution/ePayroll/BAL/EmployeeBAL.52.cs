@@ -532,9 +532,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 List<Search> oSearchList = new List<Search>();
                 oSearchList.Add(objSearch);
 
-                // Reads current rows matching the key column and value; the audit uses this.DBC,
-                // not the dbcon argument.
-                DataTable dt = sqldal.GetData(this.DBC, oSearchList, TableName);
+                // Reads current rows matching the key column and value; the audit uses the dbcon
+                // argument when given, otherwise this.DBC.
+                DbConnect conn = dbcon != null ? dbcon : this.DBC;
+                DataTable dt = sqldal.GetData(conn, oSearchList, TableName);
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     // One audit row is written per matching row whose value changed, so a
@@ -609,9 +610,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         audit.FieldName = ColumnName;
 
                         if (EmpNo != string.Empty)
-                            adal.InsertWithEmpNo(audit, this.DBC, false);
+                            adal.InsertWithEmpNo(audit, conn, false);
                         else
-                            adal.Insert(audit, this.DBC);
+                            adal.Insert(audit, conn);
                     }
                 }
             }
