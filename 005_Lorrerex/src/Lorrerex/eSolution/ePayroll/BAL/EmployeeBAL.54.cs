@@ -331,11 +331,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // Dates are taken only when present and later than DateTime.MinValue.
                         // Otherwise the default values stay, or the master's dates stay for the
                         // end year.
-                        if (dtPgrpYr.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                        if (dtPgrpYr.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
                         {
                             sdpgrpStartDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]);
                         }
-                        if (dtPgrpYr.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                        if (dtPgrpYr.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
                         {
                             prevpgrpStartDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]);
                         }
@@ -357,11 +357,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dtPgrpYr = payGroupTrxDal.GetMinMaxDateByPayGroupAndYear(obj.PayGroup, zo);
                     if (dtPgrpYr != null && dtPgrpYr.Rows.Count > 0)
                     {
-                        if (dtPgrpYr.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                        if (dtPgrpYr.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
                         {
                             pgrpStartDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]);
                         }
-                        if (dtPgrpYr.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                        if (dtPgrpYr.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
                         {
                             pgrpEndDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]);
                         }
@@ -387,11 +387,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         DataTable dtPgrpYr = payGroupTrxDal.GetMinMaxDateByPayGroupAndYear(obj.PayGroup, zo);
                         if (dtPgrpYr != null && dtPgrpYr.Rows.Count > 0)
                         {
-                            if (dtPgrpYr.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                            if (dtPgrpYr.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]) > DateTime.MinValue)
                             {
                                 sdpgrpStartDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["START_DATE"]);
                             }
-                            if (dtPgrpYr.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                            if (dtPgrpYr.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]) > DateTime.MinValue)
                             {
                                 prevpgrpStartDate = Convert.ToDateTime(dtPgrpYr.Rows[0]["END_DATE"]);
                             }
