@@ -232,18 +232,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 								day.Add(_DataTable.Rows[j]["DAY6"].ToString().Trim());
 								day.Add(_DataTable.Rows[j]["DAY7"].ToString().Trim());
 
-								// Columns beyond DAY7 are added only when TOTALDAY equals exactly
-								// that count. A cycle of 9 gets DAY9 but not DAY8, so the pattern
-								// holds 8 entries per row.
-								if (pgobj.TOTALDAY == 8)
+								// Columns beyond DAY7 are added up to the TOTALDAY count. A cycle
+								// of 9 gets DAY8 and DAY9, so the pattern holds 9 entries per
+								// row.
+								if (pgobj.TOTALDAY >= 8)
 								{
 									day.Add(_DataTable.Rows[j]["DAY8"].ToString().Trim());
 								}
-								if (pgobj.TOTALDAY == 9)
+								if (pgobj.TOTALDAY >= 9)
 								{
 									day.Add(_DataTable.Rows[j]["DAY9"].ToString().Trim());
 								}
-								if (pgobj.TOTALDAY == 10)
+								if (pgobj.TOTALDAY >= 10)
 								{
 									day.Add(_DataTable.Rows[j]["DAY10"].ToString().Trim());
 								}
@@ -529,15 +529,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             day.Add(_DataTable.Rows[j]["DAY6"].ToString().Trim());
                             day.Add(_DataTable.Rows[j]["DAY7"].ToString().Trim());
 
-                            if (pgobj.TOTALDAY == 8)
+                            if (pgobj.TOTALDAY >= 8)
                             {
                                 day.Add(_DataTable.Rows[j]["DAY8"].ToString().Trim());
                             }
-                            if (pgobj.TOTALDAY == 9)
+                            if (pgobj.TOTALDAY >= 9)
                             {
                                 day.Add(_DataTable.Rows[j]["DAY9"].ToString().Trim());
                             }
-                            if (pgobj.TOTALDAY == 10)
+                            if (pgobj.TOTALDAY >= 10)
                             {
                                 day.Add(_DataTable.Rows[j]["DAY10"].ToString().Trim());
                             }
