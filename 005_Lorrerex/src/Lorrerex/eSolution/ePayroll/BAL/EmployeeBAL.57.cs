@@ -450,13 +450,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (dsExistingData.Tables[TableName] != null && dsExistingData.Tables[TableName].Rows.Count > 0)
                                 {
                                     
-                                    // Absent (null) or empty numeric and boolean values count as
-                                    // "0", so a blank turning into zero is not logged as a change.
+                                    // Absent (null) or empty numeric values count as "0" and
+                                    // boolean values as "False", so a blank turning into zero is
+                                    // not logged as a change.
                                     // Old and new are normalised the same way before they are
                                     // compared.
                                     OldValue = dsExistingData.Tables[TableName].Rows[0][colname].ToString().Trim();
-                                    if((NewValue == null || NewValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype =="double" || datatype =="float")) NewValue = "0";
-                                    if((OldValue == null || OldValue =="") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) OldValue = "0";
+                                    if((NewValue == null || NewValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype =="double" || datatype =="float")) NewValue = datatype == "boolean" ? "False" : "0";
+                                    if((OldValue == null || OldValue =="") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) OldValue = datatype == "boolean" ? "False" : "0";
                                     if (datatype == "datetime")
                                     {
                                         DateTime newdttm = DateTime.MinValue;
