@@ -48,11 +48,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             string datatype = dc.DataType.Name.ToLower();
 
-                            // Empty numeric or boolean values count as zero, so a change between
-                            // empty and 0 is not audited and Convert.ToBoolean does not fail on an
-                            // empty string below.
-                            if ((NewValue == null || NewValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) NewValue = "0";
-                            if ((OldValue == null || OldValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) OldValue = "0";
+                            // Empty numeric values count as zero and empty boolean values as
+                            // "False", so a change between empty and 0 is not audited and
+                            // Convert.ToBoolean does not fail on an empty string below.
+                            if ((NewValue == null || NewValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) NewValue = datatype == "boolean" ? "False" : "0";
+                            if ((OldValue == null || OldValue == "") && (datatype == "boolean" || datatype == "integer" || datatype == "decimal" || datatype == "double" || datatype == "float")) OldValue = datatype == "boolean" ? "False" : "0";
                             if (datatype == "datetime")
                             {
                                 DateTime oldDate = new DateTime();
@@ -135,6 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             Lorrerex.DbUtil.DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
             Lorrerex.eSolution.ePayroll.DAL.EmployeeDAL DAL = new Lorrerex.eSolution.ePayroll.DAL.EmployeeDAL();
             DataSet ds = new DataSet();
+            bool closeConn = false;
             try
             {
                 string Period, Reportcateg, Concat_code;
@@ -151,10 +152,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     Reportcateg = list[1].ToString();
                 }
                 DataTable dt = new DataTable();
-                // Opens a connection only when none is shared, yet the finally block always closes
-                // it and clears the field, so a shared connection is closed too.
+                // Opens a connection only when none is shared, and the finally block closes and
+                // clears it only when this call opened it.
                 if (dbconn == null)
                 {
+                    closeConn = true;
                     dbconn = new Lorrerex.DbUtil.DbConnect();
                     dbconn.OpenConnection(token);
                 }
@@ -215,8 +217,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             finally
             {
                 DAL = null;
-                dbconn.CloseConnection();
-                dbconn = null;
+                if (closeConn && dbconn != null)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
             return ds;
         }
@@ -536,9 +541,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             audit.Cycle.Code = Cycle;
             audit.TableName = TableName;
             if (EmpNo.Trim() != string.Empty)
-                AuditDal.InsertWithEmpNo(audit, this.dbconn, false);
+                AuditDal.InsertWithEmpNo(audit, dbConn, false);
             else
-                AuditDal.Insert(audit, this.dbconn);
+                AuditDal.Insert(audit, dbConn);
         }
 
         /// <summary>
