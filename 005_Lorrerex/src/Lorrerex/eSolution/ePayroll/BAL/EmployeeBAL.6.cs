@@ -91,6 +91,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // regenerated.
                 if (employee.PayGroup.StartDate == new DateTime())
                 {
+                    if (IsNewDB)
+                    {
+                        dbToken.TransCommit();
+                    }
                     return ret;
                 }
 
@@ -107,6 +111,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     resultEmpCalendar = objEmployeeCalendarDAL.LoadIDByFromTo(employee.No, employee.PayGroup.StartDate, employee.PayGroup.EndDate, dbToken);
                     if (resultEmpCalendar != null && resultEmpCalendar.Rows.Count > 0)
                     {
+                        if (IsNewDB)
+                        {
+                            dbToken.TransCommit();
+                        }
                         return ret = -1;
                     }
                     else
@@ -141,11 +149,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     listWorkCode.Add(resultEmpPayGroupDetail.Rows[i]["DAY5"].ToString().Trim());
                     listWorkCode.Add(resultEmpPayGroupDetail.Rows[i]["DAY6"].ToString().Trim());
                     listWorkCode.Add(resultEmpPayGroupDetail.Rows[i]["DAY7"].ToString().Trim());
-                    if (employee.PayGroup.TotalDay == 8)
+                    if (employee.PayGroup.TotalDay >= 8)
                     {
                         listWorkCode.Add(resultEmpPayGroupDetail.Rows[i]["DAY8"].ToString().Trim());
                     }
-                    if (employee.PayGroup.TotalDay == 9)
+                    if (employee.PayGroup.TotalDay >= 9)
                     {
                         listWorkCode.Add(resultEmpPayGroupDetail.Rows[i]["DAY9"].ToString().Trim());
                     }
@@ -221,6 +229,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
 
+                if (IsNewDB)
+                {
+                    dbToken.TransCommit();
+                }
             }
             catch (Exception ex)
             {
