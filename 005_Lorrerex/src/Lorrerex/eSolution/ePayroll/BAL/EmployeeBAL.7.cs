@@ -380,13 +380,19 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     // All inserts above commit together. Any exception rolls the whole copy back,
                     // including the password, pay items and cost-centre rows.
-                    zo.TransCommit();
+                    if (blnReset)
+                    {
+                        zo.TransCommit();
+                    }
                 }
             }
 
             catch (Exception e)
             {
-                zo.TransRollback();
+                if (blnReset)
+                {
+                    zo.TransRollback();
+                }
                 throw e;
             }
             finally
