@@ -54,7 +54,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         throw new Exception("Date of birth not found. Please update in Employee Detail tab.");
 
                     //for check date and month purpose
-                    string strTempDate = Convert.ToDateTime(dt.Rows[0]["DOB"]).ToString("dd/MM/yyyy");
+                    string strTempDate = Convert.ToDateTime(dt.Rows[0]["DOB"]).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
                     // The round trip through "dd/MM/yyyy" and ParseExact with InvariantCulture
                     // keeps only the date part and avoids culture-dependent day/month order.
@@ -202,7 +202,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // pay-effective month. For example, StartYear 2023 with pay-effective
                         // 2021-07 gives "202301", and StartYear 2020 with the same date gives
                         // "202107".
-                        if (dobMonthIndex >= empobj.Progression.PayeffectiveDate.Year)
+                        if (dobMonthIndex > empobj.Progression.PayeffectiveDate.Year)
                         {
                             DOBmonth = dobMonthIndex + "01";
                         }
