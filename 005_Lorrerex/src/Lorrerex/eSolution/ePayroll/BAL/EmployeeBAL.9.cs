@@ -489,10 +489,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 DataTable dt = employeeDAL.GetCPFMaxDetailReport(period, reportutil, query, emplst, periodlst, (DBManager)uldb);
+                string periodValue = period.Value;
 
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
+                    period.Value = periodValue;
                     double newsalary = !string.IsNullOrEmpty(dt.Rows[i]["NEW_SALARY"].ToString()) ? Convert.ToDouble(dt.Rows[i]["NEW_SALARY"].ToString()) : 0;
                     string is_malaysia_payroll = !string.IsNullOrEmpty(dt.Rows[i]["IS_MALAYSIA_PAYROLL"].ToString()) ? dt.Rows[i]["IS_MALAYSIA_PAYROLL"].ToString() : "";
                     // A row without a PERIOD ends the whole report with null instead of a partial
@@ -535,8 +537,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         else if (is_malaysia_payroll == "F" && terminationDate == Convert.ToDateTime("01/01/1900"))
                         {
                             // This changes the caller's period object. Its new Value stays in
-                            // effect for the later GetCPFParameter calls and for all following
-                            // rows.
+                            // effect for the later GetCPFParameter calls of this row.
                             period.Value = yearPassed + "01";
                             // This uses the previous year's January-to-December range as the limit
                             // window.
