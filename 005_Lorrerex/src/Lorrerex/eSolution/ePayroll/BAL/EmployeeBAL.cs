@@ -344,9 +344,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             company.Code = row2["GRP2"].ToString().Trim();
                             str12 = ldal2.LoadNamebyCode(company, base.zo).Trim();
                         }
-                        // With one grouping, str9 becomes the "code(description)" label, so it can
-                        // be compared with the stored group label when checking for a new run.
-                        if (reportUtil.IGroups == 1)
+                        // With one or two groupings, str9 becomes the first group's
+                        // "code(description)" label, so it can be compared with the stored group
+                        // label when checking for a new run.
+                        if ((reportUtil.IGroups == 1) || (reportUtil.IGroups == 2))
                         {
                             str9 = (((reportUtil.IGroups == 1) && ((row2["GRP1"] != null) || string.IsNullOrEmpty(row2["GRP1"].ToString()))) && !string.IsNullOrEmpty(str10)) ? (str10.Trim() + "(" + str12 + ")") : (str9.Trim() + "(" + str11 + ")");
                         }
@@ -370,7 +371,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             row3["PAY_COUNT"] = num3;
                             table3.Rows.Add(row3);
                         }
-                        else if ((str6 != str5) || ((str7 + "(" + str11 + ")") != str9))
+                        else if ((str6 != str5) || ((str7 + "(" + str11 + ")") != str9) || (str8 != str10))
                         {
                             num3 = 1;
                             str6 = str5;
