@@ -549,9 +549,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception err)
             {
-                // This rollback also runs when the connection was supplied by the caller, and that
-                // ends the caller's transaction.
-                _dbConnect.TransRollback();
+                // This rollback runs only when this method opened the connection, so a caller's
+                // transaction is left to the caller.
+                if (bConnCreated) { _dbConnect.TransRollback(); }
                 throw err;
             }
             finally
