@@ -395,8 +395,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// Lists yyyyMM strings from the start month to the end month inclusive, month zero-padded.
         /// Example: 2023/11 to 2025/02 gives 202311, 202312, 202401 through 202412, 202501, 202502.
         /// If the start year is later than the end year the list is empty. When both years are
-        /// equal only the start-year branch runs, so months go from the start month to 12 and the
-        /// end month is ignored.
+        /// equal only the start-year branch runs, so months go from the start month to the end
+        /// month.
         /// </summary>
         private List<string> PeriodInAYearRange(int iStartYear, int iStartMonth, int iEndYear, int iEndMonth)
         {
@@ -405,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 if (i == iStartYear)
                 {
-                    for (int j = iStartMonth; j <= 12; j++)
+                    for (int j = iStartMonth; j <= (i == iEndYear ? iEndMonth : 12); j++)
                         lst.Add(i.ToString() + j.ToString().PadLeft(2, '0'));
                 }
                 else if (i == iEndYear)
@@ -585,9 +585,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception e)
             {
-                // Rollback also runs on a shared connection, undoing the caller's transaction, and
-                // it runs before the rethrow.
-                zo.TransRollback();
+                // Rollback runs only on a connection opened here, before the rethrow.
+                if (isLocalConn)
+                {
+                    zo.TransRollback();
+                }
                 throw e;
             }
             finally
