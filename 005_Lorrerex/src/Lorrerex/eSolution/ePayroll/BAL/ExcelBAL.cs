@@ -274,8 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     return null;
                 }
                 // Mappings whose external heading is absent from the sheet are dropped. The
-                // TDetail removal compares against TDColumnName, while the heading removal uses
-                // the external name.
+                // TDetail removal and the heading removal both match on the external name.
                 if (columnnames.Count > 0)
                 {
                     for (int i = 0; i < columnnames.Count; i++)
@@ -283,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         TDetail removeTDetail = new TDetail();
                         removeTDetail.TDColumnName = columnnames[i].ToString().ToUpper();
                         headings.Remove(columnnames[i].ToString().ToUpper());
-                        tdetails.RemoveAll(x => x.TDColumnName.ToUpper().Trim() == removeTDetail.TDColumnName.ToUpper().Trim());
+                        tdetails.RemoveAll(x => x.TDExternalColumnName.ToUpper().Trim() == removeTDetail.TDColumnName.ToUpper().Trim());
                     }
                 }
                 #endregion Determine Column Heading
@@ -299,6 +298,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             // In header mode the headings are always read from sheet row 1,
                             // whatever row_header says.
+                            if (xls.GetCellValue(col_header + 1, cols + 1) == null)
+                                continue;
                             string col = xls.GetCellValue(col_header + 1, cols + 1).ToString().ToUpper().Trim();
                             columnnames.Remove(col);
                             if (headings[j].ToUpper().Trim() == col)
@@ -564,7 +565,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 sw.WriteLine("  <ProtectWindows>False</ProtectWindows>");
                 sw.WriteLine(" </ExcelWorkbook>");
                 sw.WriteLine(" <Styles>");
-                sw.WriteLine("  <Style ss:ID=\"Default\" ss:BankName=\"Normal\">");
+                sw.WriteLine("  <Style ss:ID=\"Default\" ss:Name=\"Normal\">");
                 sw.WriteLine("   <Alignment ss:Vertical=\"Bottom\"/>");
                 sw.WriteLine("   <Borders/>");
                 sw.WriteLine("   <Font/>");
@@ -591,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             // ExpandedRowCount has to count the header row, or Excel refuses to open the file.
             int rowcount = dsBook.Rows.Count + 1;//Add 1 more for header
             int colcount = dsBook.Columns.Count;
-            prepared += " <Worksheet ss:BankName=\"" + workbookname + "\">" + Environment.NewLine;
+            prepared += " <Worksheet ss:Name=\"" + workbookname + "\">" + Environment.NewLine;
             prepared += string.Format("  <Table ss:ExpandedColumnCount=\"{0}\" ss:ExpandedRowCount=\"{1}\" x:FullColumns=\"1\"", colcount.ToString(), rowcount.ToString()) + Environment.NewLine;
             prepared += "   x:FullRows=\"1\">" + Environment.NewLine;
             prepared += "<Row>" + Environment.NewLine;
@@ -608,9 +609,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 for (int i = 0; i != colcount; ++i)
                 {
                     prepared += "<Cell ss:StyleID=\"s21\"><Data ss:Type=\"String\">";
-                    // Cell text is written without XML escaping, so values that hold '<' or '&'
-                    // produce a file Excel cannot read.
-                    prepared += r[i].ToString();
+                    // Cell text is XML-escaped, so values that hold '<' or '&' still give a
+                    // file Excel can read.
+                    prepared += System.Security.SecurityElement.Escape(r[i].ToString());
                     prepared += "</Data></Cell>" + Environment.NewLine;
                 }
                 prepared += "</Row>" + Environment.NewLine;
