@@ -187,7 +187,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                         }
 
-                        if (pheader.CUSTOMIZE_COMPANY.ToLower() != "ultipro" || pheader.CUSTOMIZE_COMPANY.ToUpper() != "EVVOVIA")
+                        if (pheader.CUSTOMIZE_COMPANY.ToLower() != "ultipro" && pheader.CUSTOMIZE_COMPANY.ToUpper() != "EVVOVIA")
                         {
                             if (import_column == "EMP_NAME")
                             {
@@ -727,8 +727,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // Both flags start true and are cleared only by a non-empty name column. An
                     // error is raised only when EMP_NAME and every one of FIRSTNAME, MIDDLENAME
                     // and SURNAME are empty or absent, so one populated name field is enough. The
-                    // EMP_NAME message wins over the full-name message when both were set.
-                    if (nameFlag && fullNameFlag && pheader.CUSTOMIZE_COMPANY != "EVVOVIA")
+                    // EMP_NAME message wins over the full-name message when both were set. The
+                    // two customers that skip the name checks above skip this one too.
+                    if (nameFlag && fullNameFlag && pheader.CUSTOMIZE_COMPANY != "EVVOVIA" && pheader.CUSTOMIZE_COMPANY.ToLower() != "ultipro")
                     {
                         hasImportErrorFlag = true;
                         importErrorMessage += nameErrorMessage != "" ? nameErrorMessage : fullNameErrorMessage;
