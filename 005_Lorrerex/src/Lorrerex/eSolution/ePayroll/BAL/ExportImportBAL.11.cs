@@ -66,8 +66,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 return "Invalid first digit NRIC/FIN";
             }
 
-            // Characters 1 to 7 must be decimal digits, or Convert.ToInt16 throws a
-            // FormatException instead of returning a message.
+            // Characters 1 to 7 must be decimal digits; otherwise a message is returned.
+            if (!ic.Substring(1, 7).All(c => c >= '0' && c <= '9'))
+            {
+                return "Invalid NRIC/FIN digits";
+            }
             icLocal = Convert.ToInt16(ic.Substring(1, 1));
             icVerify1 = Convert.ToInt16(ic.Substring(2, 1));
             icVerify2 = Convert.ToInt16(ic.Substring(3, 1));
