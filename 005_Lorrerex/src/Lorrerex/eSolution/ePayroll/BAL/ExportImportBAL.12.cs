@@ -53,6 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 lstCategory = CollectionHelper.ConvertTo<CATEGORY_OBJ>(Ad.LoadAllCategory(DbConn));
                 lstCode = CollectionHelper.ConvertTo<CODE_OBJ>(Bd.LoadAllCode(DbConn));
                 List<CODE_OBJ> lstCodeRequired = new List<CODE_OBJ>();
+                List<string> lstCodeRequiredColumn = new List<string>();
                 List<CODE_OBJ> lstCodeNotActive = new List<CODE_OBJ>();
                 List<DataRow> lstOpsInvalidDatarow = new List<DataRow>();
 
@@ -151,7 +152,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     // (spreadsheet) column name.
                                     DataRow[] drImportExcelHeader = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
 
-                                    if (drImportExcelHeader != null)
+                                    if (drImportExcelHeader != null && drImportExcelHeader.Length > 0)
                                         ExcelHeaderIndex = importExcelHeader.Rows.IndexOf(drImportExcelHeader[0]);
                                 }
                             }
@@ -225,10 +226,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 clsSearch.SearchType = "COMPANYCODE";
                                 clsSearch.SearchParam = importData.Rows[RecCntr][ColumnCount].ToString();
                                 lstSearch.Add(clsSearch);
+                                clsSearch = new Search();
 
                                 clsSearch.SearchType = "COUNTRY";
                                 clsSearch.SearchParam = pheader.COUNTRY;
                                 lstSearch.Add(clsSearch);
+                                clsSearch = new Search();
 
                                 clsSearch.SearchType = "PROFILECODE";
                                 clsSearch.SearchParam = pheader.PROFILE_CODE;
@@ -257,6 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 clsSearch.SearchType = "PAYGROUP";
                                 clsSearch.SearchParam = importData.Rows[RecCntr][ColumnCount].ToString();
                                 lstSearch.Add(clsSearch);
+                                clsSearch = new Search();
 
                                 clsSearch.SearchType = "[YEAR]";
                                 // The year is the first four characters of pheader.PERIOD, e.g. a
@@ -499,6 +503,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         NewCODE.DESC = clsCat.CODEDESC;
                                         NewCODE.CATEGORY = clsCat.CODE;
                                         lstCodeRequired.Add(NewCODE);
+                                        lstCodeRequiredColumn.Add(import_column);
                                     }
                                 }
                             }
@@ -638,8 +643,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (lstCodeRequired.Count > 0)
                 {
                     // ULTIPRO inserts every missing code as active instead of reporting it.
-                    // CodeComplete1/2 take import_column, which after the loop holds the name of
-                    // the last column processed.
+                    // CodeComplete1/2 take the name of the column the code came from.
                     if (pheader.CUSTOMIZE_COMPANY.Trim().ToUpper() == "ULTIPRO")
                     {
                         CodeDAL Cd = new CodeDAL();
@@ -652,8 +656,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 prog.CODE = lstCodeRequired[LoopCntr].CODE.Trim();
                                 prog.DESC = lstCodeRequired[LoopCntr].CODE.Trim();
                                 prog.Category.Code = lstCodeRequired[LoopCntr].CATEGORY.Trim();
-                                prog.CodeComplete1 = import_column;
-                                prog.CodeComplete2 = import_column;
+                                prog.CodeComplete1 = lstCodeRequiredColumn[LoopCntr];
+                                prog.CodeComplete2 = lstCodeRequiredColumn[LoopCntr];
                                 prog.IsActive = 1;
                                 Cd.Insert(prog, dbConn);
                             }
