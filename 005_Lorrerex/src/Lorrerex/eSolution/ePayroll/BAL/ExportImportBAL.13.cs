@@ -50,14 +50,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             // The lookup value is the upper-cased column name spliced into the
                             // filter unescaped, so a column name containing a quote makes Select
                             // throw. Select returns an empty array, never null, when nothing
-                            // matches, so dr[0] throws for an import column absent from the header
-                            // table.
+                            // matches, so an import column absent from the header table leaves idx
+                            // at c_cnt.
                             DataRow[] dr = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
 
                             // idx becomes the header-table row position so GetColumnName reports
                             // the spreadsheet column rather than the DataTable column; without a
                             // header table it stays c_cnt.
-                            if (dr != null)
+                            if (dr != null && dr.Length > 0)
                                 idx = importExcelHeader.Rows.IndexOf(dr[0]);
                         }
 
@@ -161,6 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 for (int r_cnt = 0; r_cnt < importData.Rows.Count; r_cnt++)
                 {
                     bool isMissRequired = false;
+                    bool alwAlreadyExist = false;
                     string msgMissRequired = string.Empty;
                     emp_no = string.Empty;
                     allow_type = string.Empty;
@@ -224,7 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     DataRow[] dr = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
 
-                                    if (dr != null)
+                                    if (dr != null && dr.Length > 0)
                                         idx = importExcelHeader.Rows.IndexOf(dr[0]);
                                 }
                             }
@@ -266,10 +267,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                         }
 
-                        // Reset for every column, so the IS_PCB, IS_PAY_MONTHLY and AMT checks
-                        // below only see it true when they share the ALLOW_CODE column, which
-                        // never happens; in practice they always continue before reporting.
-                        bool alwAlreadyExist = false;
+                        // alwAlreadyExist is reset per row, so the IS_PCB, IS_PAY_MONTHLY and AMT
+                        // checks below only report when the row's allowance code exists.
                         if (import_column == "ALLOW_CODE")
                         {
                             alw_code = true;
@@ -526,19 +525,19 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (importExcelHeader != null && importExcelHeader.Rows.Count > 0)
                         {
                             // ITSO matches on TDColumnName, other interfaces on the external name;
-                            // either way an unmatched column makes dr[0] throw.
+                            // either way an unmatched column leaves idx at c_cnt.
                             if (pheader.InterfaceCompanies == "ITSO")
                             {
                                 DataRow[] dr = importExcelHeader.Select("TDColumnName = '" + import_column + "'");
 
-                                if (dr != null)
+                                if (dr != null && dr.Length > 0)
                                     idx = importExcelHeader.Rows.IndexOf(dr[0]);
                             }
                             else
                             {
                                 DataRow[] dr = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
 
-                                if (dr != null)
+                                if (dr != null && dr.Length > 0)
                                     idx = importExcelHeader.Rows.IndexOf(dr[0]);
                             }
                         }
@@ -680,25 +679,21 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     if (dtZZZ != null && dtZZZ.Rows.Count > 0)
                     {
-                        // Field<string> requires CATEGORY to be a string column; a null category
-                        // throws on ToString.
-                        var categories = importData.AsEnumerable().Select(x => x.Field<string>("CATEGORY").ToString().Trim()).Distinct().ToArray();
+                        // An empty category cell is read as an empty string.
+                        var categories = importData.AsEnumerable().Select(x => x["CATEGORY"].ToString().Trim()).Distinct().ToArray();
                         if (categories != null && categories.Count() > 0)
                         {
                             for (int c = 0; c < categories.Count(); c++)
                             {
-                                // The category is spliced into the filter unescaped, so a value
-                                // containing a quote breaks the expression. CopyToDataTable throws
-                                // when no rows match, as happens for a category whose original
-                                // value had surrounding spaces, because the distinct list was
-                                // trimmed.
-                                DataTable dtByCategory = dtZZZ.Select($"CATEGORY = '{categories[c]}'").CopyToDataTable();
+                                // Rows are matched on the trimmed category, the same form as the
+                                // distinct list, so every category finds its rows.
+                                DataTable dtByCategory = dtZZZ.AsEnumerable().Where(x => x["CATEGORY"].ToString().Trim() == categories[c]).CopyToDataTable();
                                 if (dtByCategory != null && dtByCategory.Rows.Count > 0)
                                 {
                                     // Comparison is exact and case-sensitive: "A1" and "a1" are
                                     // distinct, and only codes seen at least twice are listed once
                                     // each.
-                                    var duplicatesCode = dtByCategory.AsEnumerable().Select(dr => dr.Field<string>("CODE")).GroupBy(x => x).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
+                                    var duplicatesCode = dtByCategory.AsEnumerable().Select(dr => dr.Field<string>("CODE")).Where(x => !string.IsNullOrEmpty(x)).GroupBy(x => x).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
                                     if (duplicatesCode!=null && duplicatesCode.Count() > 0)
                                     {
                                         for (int d = 0; d < duplicatesCode.Count; d++)
@@ -731,7 +726,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             DataRow[] dr = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
 
-                            if (dr != null)
+                            if (dr != null && dr.Length > 0)
                                 idx = importExcelHeader.Rows.IndexOf(dr[0]);
                         }
 
