@@ -496,8 +496,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (sShareType != string.Empty && sDate.Year <= 1900)
                         {
                             // A share type that is set but has no grant date is reported only when
-                            // IsShareField accepts that value.
-                            if (IsShareField(sShareType))
+                            // IsShareTypeField accepts that value.
+                            if (IsShareTypeField(sShareType))
                                 sError4 = sError4 + "\r\n" + string.Format("Line: {0} Column[{1}] - ESOP/ESOW Granted Date", rowindex + 1, GetColumnName(grantDateIndex));
                         }
                         if (sDate.Year > 1900 && sShareType == string.Empty)
