@@ -441,13 +441,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 }
                             }
                         }
-                        // The NRIC/ID column counts only when InterfaceCompanies is not this
-                        // company. Otherwise sfh_ic stays false and the required-column message is
-                        // added for every row.
-                        if (import_column == "IC_PASSPORT_NUM" && pheader.InterfaceCompanies != "CALDAVIO")
+                        // The NRIC/ID column counts whenever it is present. Its values are checked
+                        // for being non-empty only when InterfaceCompanies is not this company.
+                        if (import_column == "IC_PASSPORT_NUM")
                         {
                             sfh_ic = true;
-                            if (importData.Rows[i][j].ToString().Trim() == string.Empty)
+                            if (pheader.InterfaceCompanies != "CALDAVIO" && importData.Rows[i][j].ToString().Trim() == string.Empty)
                             {
                                 error_clause += "\r\nLine " + (i + 1).ToString() + " Column[" + GetColumnName(excel_col_no) + "] - NRIC/ID cannot be empty.";
                             }
