@@ -236,11 +236,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 else
                                 {
                                     // An empty cell was handled above. Text that is not a number
-                                    // throws here and ends the whole validation through the catch
-                                    // block, not as a line message.
-                                    decimal temp = Convert.ToDecimal(dtTb_e_TP3.Rows[i][j].ToString());
+                                    // is reported as a line message, as is a negative amount.
+                                    decimal temp;
 
-                                    if (temp < 0)
+                                    if (!decimal.TryParse(dtTb_e_TP3.Rows[i][j].ToString(), out temp) || temp < 0)
                                     {
                                         Error_Msg = Error_Msg + "\r\nLine: " + (i + 2).ToString() + " Column [C] to [K] must be at least 0.00.";
                                     }
@@ -378,10 +377,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DateTime toDate;
                 toDate = new DateTime();
 
-                // Both guards test row 0. The range is taken from the first and last rows, so the
+                // Each guard tests the row it converts. The range is taken from the first and last rows, so the
                 // sheet is expected to be sorted by DATE. An empty table throws here.
                 if (importData.Rows[0]["DATE"].ToString().Trim() != string.Empty) fromDate = Convert.ToDateTime(importData.Rows[0]["DATE"]);
-                if (importData.Rows[0]["DATE"].ToString().Trim() != string.Empty) toDate = Convert.ToDateTime(importData.Rows[importData.Rows.Count - 1]["DATE"]);
+                if (importData.Rows[importData.Rows.Count - 1]["DATE"].ToString().Trim() != string.Empty) toDate = Convert.ToDateTime(importData.Rows[importData.Rows.Count - 1]["DATE"]);
 
                 DataTable EmployeeList = new DataTable();
                 List<String> InvalidEmpNo = new List<string>();
