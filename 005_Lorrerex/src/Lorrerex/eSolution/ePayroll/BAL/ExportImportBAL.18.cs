@@ -52,13 +52,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     EmployeeCol = "EMPCODE";
                 if (importData.Columns.Contains("EMP_CODE"))
                     EmployeeCol = "EMP_CODE";
-                string sCol = string.Join("','", importData.AsEnumerable().Select(x => x.Field<string>(EmployeeCol).ToString().Trim()).ToArray());
+                string sCol = string.Join("','", importData.AsEnumerable().Select(x => (x.Field<string>(EmployeeCol) ?? string.Empty).Trim()).ToArray());
                 TCost = emDAL.GetSectionCode(sCol, DbConn);
                 for (int i = 0; i < importData.Rows.Count; i++)
                 {
                     import_employee_no = string.Empty;
                     searches = new List<Search>();
                     tmp_search = new Search();
+                    DataRow currentRow = importData.Rows[i];
                     //this loop is to check the employee no and section code only
                     for (int j = 0; j < importData.Columns.Count; j++)
                     {
@@ -74,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (pheader.InterfaceCompanies != "Oracle" && importExcelHeader != null && importExcelHeader.Rows.Count > 0)
                             {
                                 DataRow[] row = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
-                                if (row != null)
+                                if (row != null && row.Length > 0)
                                     columnCount = importExcelHeader.Rows.IndexOf(row[0]);
                             }
 
@@ -115,6 +116,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             importCostCenter = importCostCenter + "\r\n" + empno + " - employee number does not exist in employee table.";
                         }
                         importData.AcceptChanges();
+                        if (currentRow.RowState == DataRowState.Detached)
+                            i--;
                         emp_no_coll.Clear();
                     }
                 }
@@ -369,6 +372,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     import_employee_no = string.Empty;
                     searches = new List<Search>();
                     tmp_search = new Search();
+                    DataRow currentRow = importData.Rows[i];
                     for (int j = 0; j < importData.Columns.Count; j++)
                     {
                         columnCount = j;
@@ -379,7 +383,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (importExcelHeader != null && importExcelHeader.Rows.Count > 0)
                             {
                                 DataRow[] row = importExcelHeader.Select("TDExternalColumnName = '" + import_column + "'");
-                                if (row != null)
+                                if (row != null && row.Length > 0)
                                     columnCount = importExcelHeader.Rows.IndexOf(row[0]);
                             }
                         }
@@ -445,6 +449,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                         }
                         importData.AcceptChanges();
+                        if (currentRow.RowState == DataRowState.Detached)
+                            i--;
                         emp_no_coll.Clear();
                     }
                 }
