@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 // Builds the body of a quoted SQL IN list with quotes doubled. For example, A1 and
                 // O'B become A1','O''B.
-                empNoListSql = String.Join("','", importData.AsEnumerable().Select(x => x.Field<string>(EmployeeCol).ToString().Trim().Replace("'", "''")).ToArray());
+                empNoListSql = String.Join("','", importData.AsEnumerable().Select(x => (EmployeeCol == string.Empty ? string.Empty : x[EmployeeCol].ToString()).Trim().Replace("'", "''")).ToArray());
                 dtEmployee = dalSQL.GetAllEmployees(empNoListSql, DbConn);
 
                 for (int RowNumCtr = 0; RowNumCtr < importData.Rows.Count; RowNumCtr++)
@@ -90,7 +90,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                 // The lookup uses the trimmed code as typed, so a code must match
                                 // the stored value exactly to count as existing.
-                                DataRow[] existingEmployees = dtEmployee.Select(EmployeeCol + "='" + currEmpCode + "'");
+                                DataRow[] existingEmployees = dtEmployee.Select("EMP_NO='" + currEmpCode + "'");
                                 if (existingEmployees == null || existingEmployees.Length == 0)
                                 {
                                     ErrorString1 = ErrorString1 + "\r\n" + currEmpCode + " - employee number does not exist in employee table.";
@@ -200,7 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (importData.Columns.Contains("EMPCODE")) EmployeeCol = "EMPCODE";
                 if (importData.Columns.Contains("EMP_CODE")) EmployeeCol = "EMP_CODE";
 
-                string empNoListSql = string.Join("','", importData.AsEnumerable().Select(x => x.Field<string>(EmployeeCol).ToString().Trim().Replace("'", "''")).ToArray());
+                string empNoListSql = string.Join("','", importData.AsEnumerable().Select(x => (EmployeeCol == string.Empty ? string.Empty : x[EmployeeCol].ToString()).Trim().Replace("'", "''")).ToArray());
                 DataTable dtEmployee = dalSQL.GetAllEmployees(empNoListSql, DbConn);
 
                 for (int RowNumCtr = 0; RowNumCtr < importData.Rows.Count; RowNumCtr++)
@@ -388,14 +388,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // interfaces, where it always runs on the remaining rows.
                 if ((fnStr == string.Empty || pheader.InterfaceCompanies == "AMPL") && importData != null && importData.Rows.Count > 0)
                 {
-                    List<string> columnNames = new List<string>() { "EMP_NO" };
+                    List<string> columnNames = new List<string>() { EmployeeCol };
                     DataTable distinctTable = MiscBAL.DistinctColumns(importData, columnNames);
                     List<string> toDeleteEmpNo = new List<string>();
                     ErrorString = string.Empty;
 
                     foreach (DataRow dr in distinctTable.Rows)
                     {
-                        EMP_NO = dr["EMP_NO"].ToString();
+                        EMP_NO = dr[EmployeeCol].ToString();
 
                         if (pheader.CUSTOMIZE_COMPANY.ToUpper().Trim() == "AMPL")
                         {
@@ -420,9 +420,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         string Account_Number_Columns = string.Empty;
                         object AMOUNT_Columns = 0;
                         decimal PERCENT_Columns = 0;
+                        decimal newPercent = 0;
                         #endregion
                         #region Insert/Update Banking
-                        DataRow[] empCheck = dtEmployee.Select(EmployeeCol + "='" + EMP_NO + "'");
+                        DataRow[] empCheck = dtEmployee.Select("EMP_NO='" + EMP_NO + "'");
 
                         if (empCheck == null || empCheck.Length == 0)
                         {
@@ -431,11 +432,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         else
                         {
                             #region Update
-                            // Walks every import row, but the filter includes EMP_NO, so only this
-                            // employee's rows update the in-memory dtBank. Nothing is written to
-                            // the database here.
+                            // Walks every import row, and only this employee's rows update the
+                            // in-memory dtBank. Nothing is written to the database here.
                             for (int RowNumCtr = 0; RowNumCtr < importData.Rows.Count; RowNumCtr++)
                             {
+                                if (importData.Rows[RowNumCtr][EmployeeCol].ToString().Trim() != EMP_NO.Trim())
+                                    continue;
                                 BANK_BRANCH_Columns = importData.Rows[RowNumCtr]["BANK_BRANCH"].ToString().Trim();
                                 BANK_ID_Columns = importData.Rows[RowNumCtr]["BANK_ID"].ToString().Trim();
                                 Account_Number_Columns = importData.Rows[RowNumCtr]["BANK_AC_NO"].ToString().Trim();
@@ -457,6 +459,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                     rowToUpdate[0]["PERCENT_"] = PERCENT_Columns;
                                 }
+                                else
+                                    newPercent += PERCENT_Columns;
                             }
                             #endregion
                         }
@@ -478,16 +482,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if ((row["AMOUNT"] == null || row["AMOUNT"].ToString().Trim() == string.Empty))
                                 countBlank += 1;
 
-                            // When the last parsed import row matches a record already in dtBank,
-                            // its percent is included in the sum, so PERCENT_ is zeroed to avoid
-                            // counting it twice.
-                            if (BANK_ID == BANK_ID_Columns && BANK_BRANCH == BANK_BRANCH_Columns && BANK_AC_NO == Account_Number_Columns)
-                            {
-                                if (BANK_ID != "CASH" || BANK_ID != "CHEQ") PERCENT_ = 0;
-                            }
                         }
 
-                        if (PERCENT_ + PERCENT_Columns > 100)
+                        // Import rows of this employee that match no stored record add their
+                        // percent through newPercent.
+                        if (newPercent + PERCENT_Columns > 100)
                             ErrorString = ErrorString + "\r\n" + EMP_NO + "- employee number, percent amount exceed 100%";
                         // At most one account per employee may have a blank amount.
                         if (countBlank > 1)
@@ -506,7 +505,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     //task AMPL annual bonus, delete it if the validation is fail.
                     var importDataListResults = importData
                                                     .AsEnumerable()
-                                                    .Where(row => toDeleteEmpNo.Contains(row["EMP_NO"].ToString()))
+                                                    .Where(row => toDeleteEmpNo.Contains(row[EmployeeCol].ToString()))
                                                     .ToList();
 
                     foreach (DataRow res in importDataListResults)
@@ -579,7 +578,22 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     return int.TryParse(value, out _);
 
                 case "decimal":
+                case "numeric":
+                case "money":
+                case "smallmoney":
                     return decimal.TryParse(value, out _);
+
+                case "bigint":
+                    return long.TryParse(value, out _);
+
+                case "smallint":
+                    return short.TryParse(value, out _);
+
+                case "tinyint":
+                    return byte.TryParse(value, out _);
+
+                case "bit":
+                    return value == "0" || value == "1" || bool.TryParse(value, out _);
 
                 case "datetime":
                     return DateTime.TryParse(value, out _);
