@@ -975,7 +975,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // check on ENDDATE stops the walk part-way through a row once the range is used
                 // up. For example, a 10-day cycle over a 31-day range takes three full rows and
                 // then one day of the fourth.
-                while (calp.DATE <= pg.ENDDATE)
+                while (calp.DATE <= pg.ENDDATE && dt.Rows.Count > 0 && pg.TOTALDAY > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
