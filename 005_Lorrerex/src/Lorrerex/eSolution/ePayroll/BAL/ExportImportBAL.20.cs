@@ -55,10 +55,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             
             try
             {
-                // isOpen is set before OpenDB, so the finally block attempts commit and close even
-                // when opening or TransBegin fails.
-                isOpen = true;
+                // isOpen is set after OpenDB, so the finally block attempts commit and close even
+                // when TransBegin fails.
                 OpenDB(dbtoken);
+                isOpen = true;
 
 
                 // One transaction covers every load and validation below. A caught exception rolls
@@ -977,7 +977,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 }
                             }
                         }
-                        foreach (DataRow row in rows)
+                        foreach (DataRow row in rows.Distinct())
                             ds.Tables[0].Rows.Remove(row);
 
                         ds.Tables[0].AcceptChanges();
@@ -1018,8 +1018,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (accesstoken.Customize_Company == "GARLEMEX")
                 {
                     // For GARLEMEX, rows with a blank key column are removed, walking backwards so
-                    // RemoveAt does not shift unvisited rows. It always trims ds.Tables[0]
-                    // whatever caption matched, and the key columns must exist or the indexer
+                    // RemoveAt does not shift unvisited rows. It trims the table at the matched
+                    // caption's position, and the key columns must exist or the indexer
                     // throws.
                     if (SheetCaption.Length > 0)
                     {
@@ -1033,7 +1033,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             string[] keyColumns;
                             if (requiredColumns.TryGetValue(SheetCaption[i], out keyColumns))
                             {
-                                DataTable table = ds.Tables[0];
+                                DataTable table = ds.Tables[i];
                                 for (int r = table.Rows.Count - 1; r >= 0; r--)
                                 {
                                     bool isBlank = false;
@@ -1056,9 +1056,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                // zo is null here when OpenDB failed, and the rollback then throws out of the
-                // catch.
-                zo.TransRollback();
+                // zo is null here when OpenDB failed, and the rollback is then skipped.
+                if (zo != null)
+                    zo.TransRollback();
                 log = log + "\r\n" + ex.Message;
                 obj.ERROR_MSG4 = ex.ToString();
                 obj.ERROR_MSG3 = "1";
