@@ -439,18 +439,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (tablename == "EMPLOYEE")
                         {
                             string companyCode = string.Empty;
-                            if (dtCal.Columns.Contains("COMPANYCODE") && dtCal.Rows[0]["COMPANYCODE"].ToString() != string.Empty)
+                            if (dtCal.Columns.Contains("COMPANYCODE") && col1["COMPANYCODE"].ToString() != string.Empty)
                                 companyCode = col1["COMPANYCODE"].ToString();
-                            else if (dtCal.Columns.Contains("COMPANY_CODE") && dtCal.Rows[0]["COMPANY_CODE"].ToString() != string.Empty)
+                            else if (dtCal.Columns.Contains("COMPANY_CODE") && col1["COMPANY_CODE"].ToString() != string.Empty)
                                 companyCode = col1["COMPANY_CODE"].ToString();
 
                             //Calculate Work Permit Duration
                             if (dtCal.Columns.Contains("EMP_PASS_ISSUE_DATE") && dtCal.Columns.Contains("EMP_PASS_EXPIRY"))
                             {
-                                var flag1 = ((isImportOracle) && (dtCal.Rows[0]["EMP_PASS_ISSUE_DATE"].ToString() == "DUMMY VALUE (CANNOT BE IMPORTED)"));
-                                var flag2 = ((isImportOracle) && (dtCal.Rows[0]["EMP_PASS_EXPIRY"].ToString() == "DUMMY VALUE (CANNOT BE IMPORTED)"));
-                                var EmpPassIssueDate = !(string.IsNullOrEmpty(dtCal.Rows[0]["EMP_PASS_ISSUE_DATE"].ToString().Trim()) || flag1) ? (dtCal.Rows[0]["EMP_PASS_ISSUE_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(dtCal.Rows[0]["EMP_PASS_ISSUE_DATE"]) : new DateTime()) : new DateTime();
-                                var EmpPassIssueExpiry = !(string.IsNullOrEmpty(dtCal.Rows[0]["EMP_PASS_EXPIRY"].ToString().Trim()) || flag2) ? (dtCal.Rows[0]["EMP_PASS_EXPIRY"].ToString() != "01/01/1900" ? Convert.ToDateTime(dtCal.Rows[0]["EMP_PASS_EXPIRY"]) : new DateTime()) : new DateTime();
+                                var flag1 = ((isImportOracle) && (col1["EMP_PASS_ISSUE_DATE"].ToString() == "DUMMY VALUE (CANNOT BE IMPORTED)"));
+                                var flag2 = ((isImportOracle) && (col1["EMP_PASS_EXPIRY"].ToString() == "DUMMY VALUE (CANNOT BE IMPORTED)"));
+                                var EmpPassIssueDate = !(string.IsNullOrEmpty(col1["EMP_PASS_ISSUE_DATE"].ToString().Trim()) || flag1) ? (col1["EMP_PASS_ISSUE_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(col1["EMP_PASS_ISSUE_DATE"]) : new DateTime()) : new DateTime();
+                                var EmpPassIssueExpiry = !(string.IsNullOrEmpty(col1["EMP_PASS_EXPIRY"].ToString().Trim()) || flag2) ? (col1["EMP_PASS_EXPIRY"].ToString() != "01/01/1900" ? Convert.ToDateTime(col1["EMP_PASS_EXPIRY"]) : new DateTime()) : new DateTime();
 
                                 if (EmpPassIssueDate.Year > 1900
                                     && EmpPassIssueExpiry.Year > 1900
@@ -1974,7 +1974,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         #endregion
 
-                        elist_prosKey.PROJECT_START_YEAR = Convert.ToInt32(pheader.PROJECT_START_YEAR);
+                        elist_prosKey.PROJECT_START_YEAR = (pheader.PROJECT_START_YEAR.Trim() != string.Empty) ? Convert.ToInt32(pheader.PROJECT_START_YEAR) : 2010;
                         db.Timeout = 0;
 
                         result = ((_DocExist) ? 2 : 1);
@@ -2027,6 +2027,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             try
                             {
+                                int familyStatusStart = statusresult.Length;
                                 if (tablename.Trim().ToUpper() == "FAMILY")
                                 {
                                     col += ",[REC_ID]";
@@ -2079,7 +2080,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (tablename.Trim().ToUpper() == "FAMILY")
                                 {
                                     col += ",[M_REC_ID]";
-                                    i1 = i1 + "'" + statusresult + "'^";
+                                    i1 = i1 + "'" + statusresult.Substring(familyStatusStart) + "'^";
                                     statusresult += sqldal.exporttotable(col, i1, "E_" + tablename, db, ref career_ID);
                                 }
                             }
@@ -2235,11 +2236,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (tablename.Trim().ToUpper() == "TERMINATION" && isTermination)
                                 {
                                     EMPLOYEE_OBJ elist_employee = new EMPLOYEE_OBJ();
-                                    elist_employee.EMP_NO = dtCal.Rows[0]["EMP_NO"].ToString();
-                                    elist_employee.TERMINATION_DATE = Convert.ToDateTime(dtCal.Rows[0]["TERMINATION_DATE"]);
+                                    elist_employee.EMP_NO = col1["EMP_NO"].ToString();
+                                    elist_employee.TERMINATION_DATE = Convert.ToDateTime(col1["TERMINATION_DATE"]);
                                     elist_employee.TERMINATION_STATUS = "TD";
-                                    elist_employee.LAST_PAYMENT_DATE = (dtCal.Columns.Contains("LAST_PAYMENT_DATE")) ? (!string.IsNullOrEmpty(dtCal.Rows[0]["LAST_PAYMENT_DATE"].ToString().Trim()) ? (dtCal.Rows[0]["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(dtCal.Rows[0]["LAST_PAYMENT_DATE"]) : new DateTime()) : new DateTime()) : elist_employee.TERMINATION_DATE;
-                                    elist_employee.REASON_TERMINATE_CODE = dtCal.Columns.Contains("REASON_TERMINATE_CODE") ? dtCal.Rows[0]["REASON_TERMINATE_CODE"].ToString() : "";
+                                    elist_employee.LAST_PAYMENT_DATE = (dtCal.Columns.Contains("LAST_PAYMENT_DATE")) ? (!string.IsNullOrEmpty(col1["LAST_PAYMENT_DATE"].ToString().Trim()) ? (col1["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(col1["LAST_PAYMENT_DATE"]) : new DateTime()) : new DateTime()) : elist_employee.TERMINATION_DATE;
+                                    elist_employee.REASON_TERMINATE_CODE = dtCal.Columns.Contains("REASON_TERMINATE_CODE") ? col1["REASON_TERMINATE_CODE"].ToString() : "";
                                     importmoduledal.UpdateEmployeeByEmpNoFromTermination(elist_employee, db);
                                     int terminationPaytype = 0;
 
@@ -2520,11 +2521,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 else if (tablename.Trim().ToUpper() == "TERMINATION" && isTermination)
                                 {
                                     EMPLOYEE_OBJ elist_employee = new EMPLOYEE_OBJ();
-                                    elist_employee.EMP_NO = dtCal.Rows[0]["EMP_NO"].ToString();
-                                    elist_employee.TERMINATION_DATE = Convert.ToDateTime(dtCal.Rows[0]["TERMINATION_DATE"]);
+                                    elist_employee.EMP_NO = col1["EMP_NO"].ToString();
+                                    elist_employee.TERMINATION_DATE = Convert.ToDateTime(col1["TERMINATION_DATE"]);
                                     elist_employee.TERMINATION_STATUS = "TD";
-                                    elist_employee.LAST_PAYMENT_DATE = (dtCal.Columns.Contains("LAST_PAYMENT_DATE")) ? (!string.IsNullOrEmpty(dtCal.Rows[0]["LAST_PAYMENT_DATE"].ToString().Trim()) ? (dtCal.Rows[0]["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(dtCal.Rows[0]["LAST_PAYMENT_DATE"]) : new DateTime()) : new DateTime()) : elist_employee.TERMINATION_DATE;
-                                    elist_employee.REASON_TERMINATE_CODE = dtCal.Columns.Contains("REASON_TERMINATE_CODE") ? dtCal.Rows[0]["REASON_TERMINATE_CODE"].ToString() : "";
+                                    elist_employee.LAST_PAYMENT_DATE = (dtCal.Columns.Contains("LAST_PAYMENT_DATE")) ? (!string.IsNullOrEmpty(col1["LAST_PAYMENT_DATE"].ToString().Trim()) ? (col1["LAST_PAYMENT_DATE"].ToString() != "01/01/1900" ? Convert.ToDateTime(col1["LAST_PAYMENT_DATE"]) : new DateTime()) : new DateTime()) : elist_employee.TERMINATION_DATE;
+                                    elist_employee.REASON_TERMINATE_CODE = dtCal.Columns.Contains("REASON_TERMINATE_CODE") ? col1["REASON_TERMINATE_CODE"].ToString() : "";
                                     importmoduledal.UpdateEmployeeByEmpNoFromTermination(elist_employee, db);
                                     int terminationPaytype = 0;
                                     TERMINATION_OBJ terminationobj = new TERMINATION_OBJ();
