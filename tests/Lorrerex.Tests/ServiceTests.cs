@@ -167,5 +167,32 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        /// <summary>
+        /// A resignation entered again for an employee whose latest employment record is already resigned (019
+        /// resignation page, EmployeeBAL.LoadEmploymentLatestAndInsertResignRecord called in-process): no new record
+        /// is added, and the resigned record takes the new date as its effective date.
+        /// </summary>
+        [Fact]
+        public void ResignationDateMovesTheResignedRecordsEffectiveDate()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BalTests).TypeHandle);
+            string emp = "R" + DateTime.Now.Ticks.ToString().Substring(8);
+            var param = new System.Collections.Generic.Dictionary<string, object> { { "@E", emp } };
+            TestDatabase.Run(param, "INSERT INTO EMPLOYMT (EMP_NO, EFFECTIVE_DATE, EMPLOYMENT_STATUS) VALUES (@E, '2024-03-31', 'RE')");
+            try
+            {
+                new Lorrerex.eSolution.ePayroll.BAL.EmployeeBAL().LoadEmploymentLatestAndInsertResignRecord(
+                    new Employee { No = emp, Isresigned = true, AutoID = 1, TerminationDate = new DateTime(2024, 4, 30) }, Token("ADMIN"));
+
+                var rows = TestDatabase.Read("SELECT EFFECTIVE_DATE FROM EMPLOYMT WHERE EMP_NO = @E", param).Rows;
+                Assert.Equal(1, rows.Count);
+                Assert.Equal(new DateTime(2024, 4, 30), Convert.ToDateTime(rows[0]["EFFECTIVE_DATE"]));
+            }
+            finally
+            {
+                TestDatabase.Run(param, "DELETE FROM EMPLOYMT WHERE EMP_NO = @E");
+            }
+        }
     }
 }
