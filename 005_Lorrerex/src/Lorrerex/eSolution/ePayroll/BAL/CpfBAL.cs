@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         public CpfBAL(DbConnect dbconnect)
             : base(dbconnect)
-        { }
+        { dbconn = dbconnect; }
 
         public DataSet LoadCPFReturn(CpfPayment cpfpayment, Query query, AccessToken accesstoken)
         {
@@ -240,6 +240,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (period.IniYear > 2010)
                 {
                     dalcpf.InitializeCPFNEW2(period, dbconn);
+                }
+                if (isinternaltrans)
+                {
+                    dbconn.TransCommit();
                 }
             }
             catch (Exception ex)
