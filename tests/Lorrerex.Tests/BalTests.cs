@@ -80,5 +80,30 @@ namespace Lorrerex.Tests
                     "UPDATE USER_PROFILE SET ISLOCK = @L, PW_ERR_COUNT = @C WHERE USERID = 'ADMIN'");
             }
         }
+
+        [Fact]
+        public void EmployeeStatusIsComputedForAPayPeriodWithoutAMidDate()
+        {
+            // a monthly pay group's period with no mid date (MID_DATE NULL) and an employee hired before it, not terminated
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_TYPE, HIRED_DATE, COMPANY_CODE, PAY_GROUP) VALUES ('BALST01', 'STATUS TEST', 'S', '2020-01-06', 'DEMO', 'BALSTG')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('BALSTG', '2026', '202601', '2026-01-01', NULL, '2026-01-31')");
+            try
+            {
+                Employee employee = new Employee { No = "BALST01" };
+                employee.Progression.EffectivePeriod = "202601";
+
+                Assert.Equal("AC", new EmpServBAL().ComputeEmployeeStatus(employee, Token("ADMIN")));
+            }
+            finally
+            {
+                TestDatabase.Run("DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'BALSTG'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'BALST01'");
+            }
+        }
+
+        [Fact]
+        public void PcbIsRoundedUpToTheNextFiveCentsWithinItsRinggit()
+        {
+            Assert.Equal(12.65m, new EmpPcbEntryBAL().RTFHighest5Cent(12.63m));
+        }
     }
 }
