@@ -66,8 +66,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (roundType == 1)
             {
-                if (decimalCarry > 0.5) result = dNum1 + 1;
-                if (result <= 0.5) result = dNum1 + 0.5;
+                if (Math.Abs(decimalCarry) > 0.5) result = dNum1 + Math.Sign(dNum);
+                if (Math.Abs(decimalCarry) <= 0.5) result = dNum1 + 0.5 * Math.Sign(dNum);
             }
             if (roundType == 2)
             {

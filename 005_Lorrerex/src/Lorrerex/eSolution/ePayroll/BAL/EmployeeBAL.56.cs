@@ -444,7 +444,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 double dret = 0.0;
                 // Math.Truncate cuts toward zero, so for a negative input t2 is negative and none
-                // of the "greater than" branches fire. For type 4, -12.3 therefore gives -12.
+                // of the "greater than" branches of types 3 to 5 fire. For type 4, -12.3 therefore gives -12.
                 double t1 = Math.Truncate(dNum);
                 double t2 = dNum - t1;
                                 
@@ -454,8 +454,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (roundType == 1)
                 {
-                    if (t2 > 0.5) dret = t1 + 1;
-                    if (dret <= 0.5) dret = t1 + 0.5;
+                    if (Math.Abs(t2) > 0.5) dret = t1 + Math.Sign(dNum);
+                    if (Math.Abs(t2) <= 0.5) dret = t1 + 0.5 * Math.Sign(dNum);
                 }
                 if (roundType == 3)
                 {
