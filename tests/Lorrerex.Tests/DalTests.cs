@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -60,6 +62,51 @@ namespace Lorrerex.Tests
             var otherYear = new Allowance { Code = profile };
             otherYear.Period.Value = "202503";
             Assert.False(dal.LoadIsFundByCodeAndYear(ref otherYear, db));
+        }
+
+        [Fact]
+        public void ExportHeaderIsRenamedForACountryOtherThanSingapore()
+        {
+            var dal = new THeaderDAL();
+            var header = new THeader { THName = profile, THTable = "EMPLOYEE" };
+            dal.Insert(header, db, "MALAYSIA");
+            header.THName = profile + " NEW";
+            dal.UpdatebyID(header, db, "MALAYSIA");
+
+            DataTable dt = new DataTable();
+            Assert.True(db.FillTable("SELECT THName FROM THeader WHERE THID = @THID", db.dbTrans, dt, new Dictionary<string, object> { { "@THID", header.THID } }), db.ErrMsg);
+            Assert.Equal(profile + " NEW", dt.Rows[0]["THName"].ToString());
+        }
+
+        [Fact]
+        public void SocsoEisReturnKeepsAnEmployeeWithoutEisOrWageRows()
+        {
+            // the return is read outside the test's transaction, so its rows are saved and removed around it
+            var emp = new Dictionary<string, object> { { "@E", profile } };
+            TestDatabase.Run(emp, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE, COMPANYCODE, NEW_IC) VALUES (@E, @E, 'DEMO', 'DEMO', '900101145555')",
+                "INSERT INTO EMP_PAYITEM_MY (EMP_NO, ER_SOCSO_AC_NO, IS_SOCSO_OLD) VALUES (@E, @E, '1')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, TRIAL_RUN) VALUES ('202601', 'E', @E, 'SOCSO_EMP', 'WAGES', -24.75, 86.65, 'DEMO', 'F')");
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(TestDatabase.Token), conn.ErrMsg);
+                conn.ParamSyntax = "@";
+                var param = new Dictionary<string, object>
+                {
+                    { "Period", "202601" }, { "Query", "" }, { "PayCode", "SOCSO_EMP" }, { "PayCode2", "EIS_EMP" }, { "PayCode3", "SOCSO_WAGE" },
+                    { "CSOCSO_NO", profile }, { "GenerateType", "SOCSO" },
+                };
+                DataTable dt = new SocsoDiskReturnDAL().GetSocsoEisDiskReturn(conn, param);
+                Assert.True(conn.ErrMsg == "", conn.ErrMsg);
+                DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+                Assert.Equal(86.65, Convert.ToDouble(row["SOCSO_ER"]), 2);
+                Assert.Equal(0, Convert.ToDouble(row["EIS_EE"]));
+            }
+            finally
+            {
+                conn.CloseConnection();
+                TestDatabase.Run(emp, "DELETE FROM P_HTRX WHERE EMPCODE = @E", "DELETE FROM EMP_PAYITEM_MY WHERE EMP_NO = @E", "DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
         }
     }
 }
