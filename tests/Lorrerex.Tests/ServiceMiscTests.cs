@@ -14,8 +14,9 @@ namespace Lorrerex.Tests
     /// <summary>
     /// Service jobs of 005 called in-process against the SQL Server stand-in: the Malaysian bank submission
     /// file (BankSubmissionBAL.Generate over the OUT_D_D layout), the steps of a template process
-    /// (PDetailBAL.GetPlogicByTheader, the scheduler's detail) and the rows of its query steps
-    /// (CircleEnterpriseBAL.RetrieveData). MiscBAL reads the company database from bin/auth.config, which BalTests writes.
+    /// (PDetailBAL.GetPlogicByTheader, the scheduler's detail), the rows of its query steps
+    /// (CircleEnterpriseBAL.RetrieveData) and an employee's calendar from the
+    /// week rows of the pay group (EmployeeBAL.GenerateEmployeeCalendar). MiscBAL reads the company database from bin/auth.config, which BalTests writes.
     /// </summary>
     public class ServiceMiscTests
     {
@@ -130,6 +131,57 @@ namespace Lorrerex.Tests
             }
             finally
             {
+                Run(cleanup);
+            }
+        }
+
+        [Fact]
+        public void EmployeeCalendarOfANineDayCycleFollowsAllNineDaysAndIsSaved()
+        {
+            string[] cleanup = { "DELETE FROM EMP_CLD WHERE EMP_NO = 'CLD9'", "DELETE FROM EMPLOYEEPAYGROUPDETAILS WHERE EMP_NO = 'CLD9'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEEPAYGROUPDETAILS ([YEAR], EMP_NO, PAYGROUP, WEEKNUMBER, DAY1, DAY2, DAY3, DAY4, DAY5, DAY6, DAY7, DAY8, DAY9) " +
+                "VALUES (2024, 'CLD9', 'CLDPG', 1, 'W1', 'W2', 'W3', 'W4', 'W5', 'W6', 'W7', 'W8', 'W9')");
+            try
+            {
+                var employee = new Employee { No = "CLD9", IsChangeEmpWeekly = true };
+                employee.PayGroup.Code = "CLDPG";
+                employee.PayGroup.Period.Year = "2024";
+                employee.PayGroup.TotalDay = 9;
+                employee.PayGroup.StartDate = new DateTime(2024, 1, 1);
+                employee.PayGroup.EndDate = new DateTime(2024, 1, 10);
+
+                Assert.Equal(0, new EmployeeBAL().GenerateEmployeeCalendar(employee, new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } }));
+
+                // one row a day, committed, the nine codes in turn and then the first again
+                DataTable dt = Read("SELECT WORKCODE FROM EMP_CLD WHERE EMP_NO = 'CLD9' ORDER BY [DATE]");
+                Assert.Equal(new[] { "W1", "W2", "W3", "W4", "W5", "W6", "W7", "W8", "W9", "W1" }, dt.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim()).ToArray());
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        [Fact]
+        public void ServicePeriodOfACareerChangeInTheStartYearIsTheFirstFromItsPayEffectiveMonth()
+        {
+            string[] cleanup = { "DELETE FROM EMPSERV WHERE EMP_NO = 'ESV1'" };
+            Run(cleanup);
+            Run("INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('ESV1', '202401'), ('ESV1', '202406'), ('ESV1', '202409')");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var employee = new Employee { No = "ESV1" };
+                employee.StartYear.Year = "2024";
+                employee.Progression.PayeffectiveDate = new DateTime(2024, 6, 1);
+
+                Assert.Equal("202406", new EmployeeBAL().GetPeriodForEmpServeUpdate(employee, db).Trim());
+            }
+            finally
+            {
+                db.CloseConnection();
                 Run(cleanup);
             }
         }
