@@ -145,7 +145,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (itemPayhis.Printby.Trim() == "E")
             {
                 if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo != "") sQuery += "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
-                if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo == "") sQuery += "and EMPLOYEE.EMP_NO > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
+                if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo == "") sQuery += "and EMPLOYEE.EMP_NO >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
+                if (itemPayhis.EmpNoFrom == "" && itemPayhis.EmpNoTo != "") sQuery += "and EMPLOYEE.EMP_NO <= '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
             }
 
             if (itemPayhis.Printby.Trim() == "D")

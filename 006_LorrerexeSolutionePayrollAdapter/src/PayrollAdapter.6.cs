@@ -284,7 +284,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             _emp += query.WageQuery;
             //Employee Filter
             _emp += !string.IsNullOrEmpty(empFrom) && !string.IsNullOrEmpty(empTo) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' "
-                : !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO > '" + empFrom.Replace("'", "''") + "' " : "";
+                : !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO >= '" + empFrom.Replace("'", "''") + "' "
+                : !string.IsNullOrEmpty(empTo) ? "AND EMPLOYEE.EMP_NO <= '" + empTo.Replace("'", "''") + "' " : "";
 
             return _emp;
         }

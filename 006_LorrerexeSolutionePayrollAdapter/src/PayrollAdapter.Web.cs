@@ -1801,11 +1801,11 @@ public int DeleteOTDataSolraLor(int id, string modifiedBy, DbConnect dbconn)
             if (string.IsNullOrEmpty(empFrom))
             {
                 if (string.IsNullOrEmpty(empTo)) sEmpFrom = string.Empty;
-                else sEmpFrom = "' AND EMPLOYEE.EMP_NO < '" + SqlEscape(empTo);
+                else sEmpFrom = "' AND EMPLOYEE.EMP_NO <= '" + SqlEscape(empTo);
             }
             else
             {
-                if (string.IsNullOrEmpty(empTo)) sEmpFrom = "' AND EMPLOYEE.EMP_NO > '" + SqlEscape(empFrom);
+                if (string.IsNullOrEmpty(empTo)) sEmpFrom = "' AND EMPLOYEE.EMP_NO >= '" + SqlEscape(empFrom);
                 else sEmpFrom = "' AND EMPLOYEE.EMP_NO BETWEEN '" + SqlEscape(empFrom) + "' AND '" + SqlEscape(empTo);
             }
 

@@ -949,11 +949,10 @@ AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO<>'' " + sQu
  AND (
  LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01' OR LEFT('" + query.Period.ToString().Trim().Replace("'", "''") + @"',4) <=YEAR(LAST_PAYMENT_DATE)) ";
             queryString += query.WageQuery;
-            // With both bounds given, the range is inclusive. With only empFrom given, it is
-            // strictly after empFrom, which suits paging onward from the last employee seen.
-            // Without empFrom, no range is applied.
+            // The range is inclusive; either bound may be given alone.
             queryString += (!string.IsNullOrEmpty(empFrom) && !string.IsNullOrEmpty(empTo) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' " :
-                (!string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO > '" + empFrom.Replace("'", "''") + "' " : "")
+                (!string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO >= '" + empFrom.Replace("'", "''") + "' " :
+                !string.IsNullOrEmpty(empTo) ? "AND EMPLOYEE.EMP_NO <= '" + empTo.Replace("'", "''") + "' " : "")
                 );
             return queryString;
         }

@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // append whereQuery
             sqlStr += query.WQuery;
 
-            sqlStr += (!(string.IsNullOrEmpty(empFrom) || string.IsNullOrEmpty(empTo)) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' " : (!string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO > '" + empFrom.Replace("'", "''") + "' " : ""));
+            sqlStr += (!(string.IsNullOrEmpty(empFrom) || string.IsNullOrEmpty(empTo)) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' " : (!string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO >= '" + empFrom.Replace("'", "''") + "' " : (!string.IsNullOrEmpty(empTo) ? "AND EMPLOYEE.EMP_NO <= '" + empTo.Replace("'", "''") + "' " : "")));
 
             return sqlStr;
         }

@@ -168,7 +168,8 @@ from(
             if (itemPayhis.Printby.Trim() == "E" || itemPayhis.Printby.Trim() == "DD" || itemPayhis.Printby.Trim() == "CD")
             {
                 if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo != "") cmdTxt = cmdTxt + "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
-                if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo == "") cmdTxt = cmdTxt + "and EMPLOYEE.EMP_NO > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
+                if (itemPayhis.EmpNoFrom != "" && itemPayhis.EmpNoTo == "") cmdTxt = cmdTxt + "and EMPLOYEE.EMP_NO >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
+                if (itemPayhis.EmpNoFrom == "" && itemPayhis.EmpNoTo != "") cmdTxt = cmdTxt + "and EMPLOYEE.EMP_NO <= '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
             }
             if (itemPayhis.Printby.Trim() == "D")
             {

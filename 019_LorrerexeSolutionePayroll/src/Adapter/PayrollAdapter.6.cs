@@ -339,7 +339,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sSQL += query.WageQuery;
 
             sSQL +=!string.IsNullOrEmpty(empFrom) && !string.IsNullOrEmpty(empTo) ? " AND EMPLOYEE.EMP_NO BETWEEN '"+SqlEscape(empFrom)+"' AND '"+SqlEscape(empTo)+"' " 
-                : !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO > '"+SqlEscape(empFrom)+"' " : "";
+                : !string.IsNullOrEmpty(empFrom) ? "AND EMPLOYEE.EMP_NO >= '"+SqlEscape(empFrom)+"' "
+                : !string.IsNullOrEmpty(empTo) ? "AND EMPLOYEE.EMP_NO <= '"+SqlEscape(empTo)+"' " : "";
 
             string gtp = (!string.IsNullOrEmpty(query.PeriodIn.Trim()) ? query.PeriodIn.Trim().Split(',').FirstOrDefault() : query.Period.Trim());
             sSQL += ") A\r\n LEFT JOIN (SELECT PAY_GROUP,MIN(START_DATE) START_DATE, MAX(END_DATE) END_DATE FROM PGRP_TRX WHERE PERIOD IN (LEFT('"+gtp+"',4) + '01','"+gtp+"') AND WEEKNUMBER = 1 GROUP BY PAY_GROUP) PGRP_TRX \r\n"+
@@ -360,11 +361,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (string.IsNullOrEmpty(empFrom))
             {
                 if (string.IsNullOrEmpty(empTo)) sEmpFrom = string.Empty;
-                else sEmpFrom = "' AND EMPLOYEE.EMP_NO < '" + SqlEscape(empTo);
+                else sEmpFrom = "' AND EMPLOYEE.EMP_NO <= '" + SqlEscape(empTo);
             }
             else
             {
-                if (string.IsNullOrEmpty(empTo)) sEmpFrom = "' AND EMPLOYEE.EMP_NO > '" + SqlEscape(empFrom);
+                if (string.IsNullOrEmpty(empTo)) sEmpFrom = "' AND EMPLOYEE.EMP_NO >= '" + SqlEscape(empFrom);
                 else sEmpFrom = "' AND EMPLOYEE.EMP_NO BETWEEN '" + SqlEscape(empFrom) + "' AND '" + SqlEscape(empTo);
             }
 

@@ -804,7 +804,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             queryString += query.WageQuery;
 
             queryString += (!string.IsNullOrEmpty(empFrom) && !string.IsNullOrEmpty(empTo)) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' " :
-                (!string.IsNullOrEmpty(empFrom)) ? "AND EMPLOYEE.EMP_NO > '" + empFrom.Replace("'", "''") + "' " : "";
+                (!string.IsNullOrEmpty(empFrom)) ? "AND EMPLOYEE.EMP_NO >= '" + empFrom.Replace("'", "''") + "' " :
+                (!string.IsNullOrEmpty(empTo)) ? "AND EMPLOYEE.EMP_NO <= '" + empTo.Replace("'", "''") + "' " : "";
 
             queryString += (!string.IsNullOrEmpty(depFromTo)) ? " AND EMPSERV.DEPARTMENT IN (" + depFromTo + ")" : "";
 
