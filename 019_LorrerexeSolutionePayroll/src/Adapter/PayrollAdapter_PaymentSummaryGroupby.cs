@@ -139,11 +139,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             allocChk = dt.Select("NAME='" + bankType + "' and GB1='" + GB1 + "'");
 
                         // This is the first time the bucket appears for the group. Only a positive
-                        // cheque opens with its amount and a count of 1. Any other row opens the
+                        // amount opens with its amount and a count of 1. Any other row opens the
                         // bucket at zero.
                         if (allocChk.Length == 0)
                         {
-                            if (bankType == "CHEQ" && Tran_Amt > 0)
+                            if (Tran_Amt > 0)
                             {
                                 DataRow drs = dt.NewRow();
                                 drs["EMP_NO"] = empno;
@@ -165,8 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
 
                             // Padding rows are added so the group carries all four buckets. OTHER
-                            // takes the amount and a count of 1 unless the row was a positive
-                            // cheque.
+                            // takes the amount and a count of 1 unless the amount was positive.
                             if (cnt == 0)
                             {
                                 DataRow drr = null;
@@ -191,7 +190,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 drr["GB1"] = GB1;
                                 dt.Rows.Add(drr);
 
-                                if (bankType == "CHEQ" && Tran_Amt > 0)
+                                if (Tran_Amt > 0)
                                 {
                                     drr = dt.NewRow();
                                     drr["EMP_NO"] = empno;
@@ -223,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 drrr["AMOUNT"] = Convert.ToDecimal(drrr["AMOUNT"].ToString()) + Tran_Amt;
                                 drrr["COUNT"] = Convert.ToInt32(drrr["COUNT"].ToString()) + 1;
 
-                                // If the bucket goes negative, its amount and count move to the
+                                // If the bucket goes negative, its amount and count are added to the
                                 // group's OTHER row and the bucket is reset to zero. allocChk[0]
                                 // expects that OTHER row to exist already, and the padding above
                                 // creates it.
@@ -236,8 +235,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     Count = Convert.ToInt32(drrr["COUNT"].ToString());
                                     drrr["AMOUNT"] = 0;
                                     drrr["COUNT"] = 0;
-                                    allocChk[0]["AMOUNT"] = amt;
-                                    allocChk[0]["COUNT"] = Count;
+                                    allocChk[0]["AMOUNT"] = Convert.ToDecimal(allocChk[0]["AMOUNT"].ToString()) + amt;
+                                    allocChk[0]["COUNT"] = Convert.ToInt32(allocChk[0]["COUNT"].ToString()) + Count;
                                 }
                                 break;
                             }
