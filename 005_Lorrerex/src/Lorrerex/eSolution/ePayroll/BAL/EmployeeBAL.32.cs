@@ -452,11 +452,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             listWork.Add(dtpg.Rows[i]["DAY5"].ToString().Trim());
                                             listWork.Add(dtpg.Rows[i]["DAY6"].ToString().Trim());
                                             listWork.Add(dtpg.Rows[i]["DAY7"].ToString().Trim());
-                                            if (pgObj.TOTALDAY == 8)
+                                            if (pgObj.TOTALDAY >= 8)
                                             {
                                                 listWork.Add(dtpg.Rows[i]["DAY8"].ToString().Trim());
                                             }
-                                            if (pgObj.TOTALDAY == 9)
+                                            if (pgObj.TOTALDAY >= 9)
                                             {
                                                 listWork.Add(dtpg.Rows[i]["DAY9"].ToString().Trim());
                                             }
