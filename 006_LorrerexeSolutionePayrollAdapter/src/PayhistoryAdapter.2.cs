@@ -250,7 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (!string.IsNullOrEmpty(sqlTempEmp))
                     {
                         s2 = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo)) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + sEmpNoFrom + "' AND '" + sEmpNoTo + "' " :
-                             !string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + sEmpNoFrom + "' " :
+                             !string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + sEmpNoFrom + "' " :
                              "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP";
                     }
                     else

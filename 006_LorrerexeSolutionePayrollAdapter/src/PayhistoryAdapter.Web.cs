@@ -3866,7 +3866,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -3937,7 +3937,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -3961,7 +3961,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -5972,7 +5972,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                          string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                         "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                         "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
@@ -6010,7 +6010,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                            string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                           "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                           "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
@@ -6023,7 +6023,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                             string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 

@@ -165,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 if (!String.IsNullOrEmpty(itemPayhis.EmpNoFrom) && !String.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                     sTmpEmp = "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                                 else if (!String.IsNullOrEmpty(itemPayhis.EmpNoFrom))
-                                    sTmpEmp = "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
+                                    sTmpEmp = "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' ";
                                 else
                                     sTmpEmp = "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP";
                             }

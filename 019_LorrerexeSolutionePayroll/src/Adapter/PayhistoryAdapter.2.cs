@@ -278,7 +278,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -349,7 +349,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -373,7 +373,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
                                 ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
                                     itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 

@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                          string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                         "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                         "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
@@ -198,7 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                            string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                           "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                           "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
@@ -211,7 +211,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             tableWhere = string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? 
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP" : 
                                             string.IsNullOrEmpty(itemPayhis.EmpNoTo) ?
-                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  > '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
+                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " :
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 

@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex
             if (sEmpNoTo != "") 
                 szSQL += "where EMPCODE between '" + EscapeSql(sEmpNoFrom) + "' and '" + EscapeSql(sEmpNoTo) + "' ";
             else
-                szSQL += "where EMPCODE > '" + EscapeSql(sEmpNoFrom) + "' ";
+                szSQL += "where EMPCODE >= '" + EscapeSql(sEmpNoFrom) + "' ";
                
             szSQL += "and COMPANY='" + EscapeSql(((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' " +
                         "order by EMPCODE";
