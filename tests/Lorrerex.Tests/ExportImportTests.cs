@@ -4,8 +4,10 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -58,6 +60,53 @@ namespace Lorrerex.Tests
             Assert.Equal(3, rows.Rows.Cast<DataRow>().Count(r => r["TYPE"].ToString() == "A_ESOP"));
             Assert.Equal(2, rows.Rows.Cast<DataRow>().Count(r => r["TYPE"].ToString() == "REM" && r["GRPID"].ToString().Trim() == "1"));
         }
+        /// <summary>
+        /// The employee bank import's check (ValidateEmpBank) of a file whose employee column is spelt EMPNO, one of the
+        /// spellings it takes: an employee's two new accounts of 60% and 50% make 110%, which is reported.
+        /// </summary>
+        [Fact]
+        public void BankImportReportsNewAccountsOver100Percent()
+        {
+            string[] cleanup = { "DELETE FROM EMP_BNK WHERE EMP_NO = '" + code + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + code + "'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'BANK IMPORT TEST', '2020-01-01', 'DEMO', 'DEMO')");
+            try
+            {
+                DataTable file = new DataTable();
+                foreach (string column in new[] { "EMPNO", "BANK_ID", "BANK_BRANCH", "BANK_AC_NO", "AMOUNT", "PERCENT_", "IS_DEFAULT" })
+                    file.Columns.Add(column, typeof(string));
+                file.Rows.Add(code, "DBS", "001", "111", "", "60", "T");
+                file.Rows.Add(code, "OCBC", "002", "222", "", "50", "F");
+                string messages = (string)typeof(ExportImportBAL).GetMethod("ValidateEmpBank", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new ExportImportBAL(), new object[] { new PHeader(), file, null, db });
+                Assert.Contains(code + "- employee number, percent amount exceed 100%", messages);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// A table exported in the spreadsheet (SpreadsheetML) format (ExcelBAL.preparetable, the export/import run's old
+        /// Excel export): the worksheet is named by ss:Name, and a value holding an ampersand and a less-than sign keeps
+        /// the XML well formed and reads back as written.
+        /// </summary>
+        [Fact]
+        public void ExportedSheetIsNamedAndWellFormed()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("DEPARTMENT", typeof(string));
+            table.Rows.Add("R&D <EAST>");
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">"
+                + new ExcelBAL().preparetable(table, "EMPLOYEE") + "</Workbook>");
+            XmlNamespaceManager ns = new XmlNamespaceManager(xml.NameTable);
+            ns.AddNamespace("ss", "urn:schemas-microsoft-com:office:spreadsheet");
+            Assert.Equal("EMPLOYEE", ((XmlElement)xml.SelectSingleNode("//ss:Worksheet", ns)).GetAttribute("Name", "urn:schemas-microsoft-com:office:spreadsheet"));
+            Assert.Equal("R&D <EAST>", xml.SelectNodes("//ss:Data", ns)[1].InnerText);
+        }
+
         /// <summary>
         /// The data import page (AddOn/WebImportModOS) with an allowance template: a csv file uploaded from the page (the
         /// template chosen in the process page's list) is loaded into a table of its own, one text column per heading, is
