@@ -219,7 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             // Calendar days the employee already has in the range are loaded once.
                             // Each generated date is then updated by ID or inserted.
                             DataTable dtcal = daocld.LoadIDByFromTo(pg.EMP_NO, pg.STARTDATE, pg.ENDDATE, zo);
-                            while (calobj.DATE <= pg.ENDDATE)
+                            while (calobj.DATE <= pg.ENDDATE && dt.Rows.Count > 0 && pg.TOTALDAY > 0)
                             {
                                 // Each pattern row supplies TOTALDAY days in order, and the rows
                                 // repeat until ENDDATE. For example, TOTALDAY 10 with two rows
