@@ -300,7 +300,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // The quotes in the employee number are doubled so the DataTable
                                 // filter expression still parses when the number contains an
                                 // apostrophe.
-                                DataRow[] filtered = dtEmployee.Select(EmployeeCol + "='" + empNo.Replace("'", "''") + "'");
+                                DataRow[] filtered = dtEmployee.Select("EMP_NO='" + empNo.Replace("'", "''") + "'");
                                 if (filtered == null || filtered.Length == 0)
                                 {
                                     errMessage = errMessage + "\r\nLine: " + (i + 1).ToString() + " : " + empNo + " - employee number does not exist in employee table.";
