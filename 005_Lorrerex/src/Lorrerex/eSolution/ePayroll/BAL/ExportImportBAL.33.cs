@@ -1268,6 +1268,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             //insert record
                             try
                             {
+                                int familyStatusStart = insert_sql.Length;
                                 if (pheader.CUSTOMIZE_COMPANY == "APBS" && !isEmpNoExist && tablename.Trim().ToUpper() == "EMP_ALW")
                                 {
                                     if (obj_AlwKey.EFFDATE == obj_AlwKey.ENDDATE)
@@ -1300,7 +1301,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (tablename.Trim().ToUpper() == "FAMILY")
                                 {
                                     ex_str += ",[M_REC_ID]";
-                                    val_str += "'" + insert_sql + "'^";
+                                    val_str += "'" + insert_sql.Substring(familyStatusStart) + "'^";
 
                                     insert_sql = insert_sql + sqlDAL.exporttotable(ex_str, val_str, "E_" + tablename, db, ref emppros_key);
                                 }
