@@ -102,13 +102,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (prefix == "S" || prefix == "T")
                 {
-                    string validate = ValidateIC(sNric);
                     string sTmp = sNric.Substring(1, 7);
                     int value;
                     bool result = Int32.TryParse(sTmp, out value);
 
                     if (result)
                     {
+                        string validate = ValidateIC(sNric);
                         if (validate != string.Empty)
                         {
                             return validate;
@@ -121,13 +121,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     string validate = string.Empty;
 
-                    validate = ValidateIC(sNric);
                     string sTmp = sNric.Substring(1, 7);
                     int value;
                     bool result = Int32.TryParse(sTmp, out value);
 
                     if (result)
                     {
+                        validate = ValidateIC(sNric);
                         if (validate != string.Empty)
                         {
                             return validate;
