@@ -521,10 +521,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     bool ValidColumn = false;
                     for (int i = 0; i < dtTargetTable_EMP_ALW.Rows.Count; i++) // CHECK VALID COLUMNNAME from Template
                     {
-                        // The EMP_ALW step in this variant still matches on TDExternalColumnName,
-                        // unlike the EMPLOYEE, EMP_PROS and EMPMISC steps around it, so an
-                        // allowance header must be the external name.
-                        if (dtTable_EMP_ALW.Columns[iTable_EMP_ALW].ToString().Trim().ToUpper() == dtTargetTable_EMP_ALW.Rows[i]["TDExternalColumnName"].ToString().Trim().ToUpper())
+                        // The EMP_ALW step in this variant matches on TDColumnName, like the
+                        // EMPLOYEE, EMP_PROS and EMPMISC steps around it, so an allowance header
+                        // must be the internal name.
+                        if (dtTable_EMP_ALW.Columns[iTable_EMP_ALW].ToString().Trim().ToUpper() == dtTargetTable_EMP_ALW.Rows[i]["TDColumnName"].ToString().Trim().ToUpper())
                         {
                             dtTable_EMP_ALW.Columns[iTable_EMP_ALW].ColumnName = dtTargetTable_EMP_ALW.Rows[i]["TDColumnName"].ToString().Trim().ToUpper();
                             dtTable_EMP_ALW.Columns[iTable_EMP_ALW].Caption = dtTargetTable_EMP_ALW.Rows[i]["TDExternalColumnName"].ToString().Trim();
@@ -637,7 +637,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         protected bool IsImportEmployeeAddress(string ColumnName)
         {
-            string[] FieldList = new string[] { "DOBCTRY", "ADDR1", "ADDR2", "ADDR3", "EMAIL_AC_NO", "MOBILE_PHONE", "TEL_NO", "TEL_EXT", "TEL_NO_HOME", "POSTAL_CODE", "EMG_ADDRESS1", "EMG_ADDRESS2", "EMG_ADDRESS3", "EMG_POSTAL", "EMG_CONTACT_RELATION", "EMG_TEL", "EMERGENCY_CONTACT", "EMERGENCY_CONTACT2", "EMG_ID", "EMG_ALIAS", "EMG_TEL2", "EMG_ADDR21", "EMG_ADDR22", "EMG_ADDR23", "EMG_POSTAL2", "ADDRO1", "ADDRO2", "ADDRO3", "SPOUSE_ADDRESS1", "SPOUSE_ADDRESS2", "SPOUSE_ADDRESS3", "SPOUSE_EMAIL", "SPOUSE_FAX", "SPOUSE_MPHONE", "SPOUSE_NAME", "SPOUSE_PHONE", "SPOUSE_POSTAL", "COMPANY_CODE,EMG_MOBILE1,EMG_MOBILE2" };
+            string[] FieldList = new string[] { "DOBCTRY", "ADDR1", "ADDR2", "ADDR3", "EMAIL_AC_NO", "MOBILE_PHONE", "TEL_NO", "TEL_EXT", "TEL_NO_HOME", "POSTAL_CODE", "EMG_ADDRESS1", "EMG_ADDRESS2", "EMG_ADDRESS3", "EMG_POSTAL", "EMG_CONTACT_RELATION", "EMG_TEL", "EMERGENCY_CONTACT", "EMERGENCY_CONTACT2", "EMG_ID", "EMG_ALIAS", "EMG_TEL2", "EMG_ADDR21", "EMG_ADDR22", "EMG_ADDR23", "EMG_POSTAL2", "ADDRO1", "ADDRO2", "ADDRO3", "SPOUSE_ADDRESS1", "SPOUSE_ADDRESS2", "SPOUSE_ADDRESS3", "SPOUSE_EMAIL", "SPOUSE_FAX", "SPOUSE_MPHONE", "SPOUSE_NAME", "SPOUSE_PHONE", "SPOUSE_POSTAL", "COMPANY_CODE", "EMG_MOBILE1", "EMG_MOBILE2" };
             int pos = Array.IndexOf(FieldList, ColumnName);
             if (pos > -1)
             {
