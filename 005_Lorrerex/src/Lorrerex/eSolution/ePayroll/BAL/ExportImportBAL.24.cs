@@ -161,9 +161,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                             else if (_columnTypeName == "boolean")
                             {
-                                // The stored flag must parse as "True" or "False". A blank or "1"
-                                // here makes Convert.ToBoolean throw.
-                                bool col1 = Convert.ToBoolean(dtExist.Rows[0][dc.ColumnName].ToString().Trim());
+                                // The stored flag must parse as "True" or "False". A blank is taken
+                                // as false; a "1" here makes Convert.ToBoolean throw.
+                                bool col1 = dtExist.Rows[0][dc.ColumnName].ToString().Trim() != "" && Convert.ToBoolean(dtExist.Rows[0][dc.ColumnName].ToString().Trim());
 
                                 bool col2 = false;
 
