@@ -63,6 +63,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             result = result + "Row number: " + iValidation.ToString() + "- Employee number cannot blank.";
                         if (fixed_allowcode == "")
                             result = result + "Row number: " + iValidation.ToString() + "- Allowance code cannot blank.";
+                        DateTime parsedDate;
+                        if (eff_date != string.Empty && !DateTime.TryParse(eff_date, out parsedDate))
+                            result = result + "Row number: " + iValidation.ToString() + "- Effective date is not a valid date.";
+                        if (start_date != string.Empty && !DateTime.TryParse(start_date, out parsedDate))
+                            result = result + "Row number: " + iValidation.ToString() + "- Start date is not a valid date.";
                         if (recStatus == "NEW" || recStatus == "UPDATE")
                         {
                             if (fixed_pcb == "")
@@ -189,8 +194,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         searchFilter = new Search();
                         searchFilter.SearchType = "EFFDATE";
                         // An empty date becomes the literal "IS NULL" so the lookup matches rows
-                        // where that column is null. Any non-empty text must parse as a date, or
-                        // Convert.ToDateTime throws and the whole import aborts.
+                        // where that column is null. Any non-empty text was already checked as a
+                        // date during validation.
                         searchFilter.SearchParam = eff_date == string.Empty ? "IS NULL" : Convert.ToDateTime(eff_date).ToString("yyyy-MM-dd");
                         searchList.Add(searchFilter);
                         searchFilter = new Search();
