@@ -97,7 +97,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     imobj.EE_OBJ.CITIZEN_CODE = dr["CITIZEN_CODE"].ToString().Trim() == string.Empty ? "NONE" : dr["CITIZEN_CODE"].ToString().Trim();
                     imobj.EE_OBJ.NATIONAL_CODE = dr["NATIONAL_CODE"].ToString().Trim() == string.Empty ? "NONE" : dr["NATIONAL_CODE"].ToString().Trim();
                     imobj.EE_OBJ.DOBCTRY = dr["DOBCTRY"].ToString().Trim() == string.Empty ? "NONE" : dr["DOBCTRY"].ToString().Trim();
-                    imobj.EE_OBJ.DOB = dr["DOB"] != null ? Convert.ToDateTime(dr["DOB"]) : new DateTime();
+                    imobj.EE_OBJ.DOB = dr["DOB"] != DBNull.Value ? Convert.ToDateTime(dr["DOB"]) : new DateTime();
                     imobj.EE_OBJ.BLOOD_TYPE = dr["BLOOD_TYPE"].ToString().Trim() == string.Empty ? "NONE" : dr["BLOOD_TYPE"].ToString().Trim();
                     imobj.EE_OBJ.SPOKEN_1 = dr["SPOKEN_1"].ToString().Trim() == string.Empty ? "NONE" : dr["SPOKEN_1"].ToString().Trim();
                     imobj.EE_OBJ.SPOKEN_2 = dr["SPOKEN_2"].ToString().Trim() == string.Empty ? "NONE" : dr["SPOKEN_2"].ToString().Trim();
@@ -185,11 +185,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     DataTable dtCompanyDefault = dal.LOAD_COMPANY_DEFAULT(imobj.EP_OBJ, dbconn);
                     if (dtCompanyDefault != null && dtCompanyDefault.Rows.Count > 0)
                     {
-                        // Company defaults only fill retire age and probation period when these
-                        // are still zero or empty. Hired age is always taken from the company
-                        // default when that row exists.
+                        // Company defaults only fill retire age when it is still zero and the
+                        // probation period when none is stored. Hired age is always taken from the
+                        // company default when that row exists.
                         if (imobj.EE_OBJ.RETIRE_AGE == 0) imobj.EE_OBJ.RETIRE_AGE = dtCompanyDefault.Rows[0]["RETIRE_AGE"].ToString().Trim() == "" ? 0 : Convert.ToDecimal(dtCompanyDefault.Rows[0]["RETIRE_AGE"]);
-                        if (imobj.EE_OBJ.PROBATION_PRD == string.Empty) imobj.EE_OBJ.PROBATION_PRD = dtCompanyDefault.Rows[0]["PROBATION_PRD"].ToString().Trim() == "" ? "0" : dtCompanyDefault.Rows[0]["PROBATION_PRD"].ToString();
+                        if (string.IsNullOrEmpty(dr["PROBATION_PRD"].ToString())) imobj.EE_OBJ.PROBATION_PRD = dtCompanyDefault.Rows[0]["PROBATION_PRD"].ToString().Trim() == "" ? "0" : dtCompanyDefault.Rows[0]["PROBATION_PRD"].ToString();
 
                         imobj.EE_OBJ.HIRED_AGE = dtCompanyDefault.Rows[0]["HIRED_AGE"].ToString().Trim() == "" ? 0 : Convert.ToDecimal(dtCompanyDefault.Rows[0]["HIRED_AGE"]);
                     }
@@ -645,12 +645,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // valid.
                     if (dtPGMaster != null && dtPGMaster.Rows.Count > 0)
                     {
-                        if (dtPGMaster.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPGMaster.Rows[0]["START_DATE"]) > new DateTime())
+                        if (dtPGMaster.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPGMaster.Rows[0]["START_DATE"]) > new DateTime())
                         {
                             pgobj.STARTDATE = Convert.ToDateTime(dtPGMaster.Rows[0]["START_DATE"]);
                             isFromTo = true;
                         }
-                        if (dtPGMaster.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPGMaster.Rows[0]["END_DATE"]) > new DateTime())
+                        if (dtPGMaster.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPGMaster.Rows[0]["END_DATE"]) > new DateTime())
                         {
                             pgobj.ENDDATE = Convert.ToDateTime(dtPGMaster.Rows[0]["END_DATE"]);
                             isFromTo = true;
@@ -687,7 +687,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // position. A 7-day pay group takes the column given by DAY_OF_WEEK_START
                     // instead. The inner date check stops mid-pattern once the end date has
                     // passed.
-                    while (cldObj.DATE <= pgobj.ENDDATE)
+                    while (cldObj.DATE <= pgobj.ENDDATE && dtExisting.Rows.Count > 0 && pgobj.TOTALDAY > 0)
                     {
                         for (int i = 0; i < dtExisting.Rows.Count; i++)
                         {
