@@ -402,6 +402,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     row["IMPORT_STATUS"] = "Fail";
                                     row["IMPORT_MESSAGE"] = checksum;
+                                    continue;
                                 }
                                 else
                                 {
