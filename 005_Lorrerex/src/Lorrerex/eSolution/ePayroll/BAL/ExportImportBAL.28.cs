@@ -124,15 +124,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
 
 
-                        // Each comparison overwrites needAdd, so its final value comes only from
-                        // the last imported row against the last existing row. With no existing
-                        // rows it stays true and the update and insert block always runs.
+                        // needAdd is true when any imported row has no exact match among the
+                        // existing rows. With no existing rows it is true and the update and
+                        // insert block always runs.
+                        needAdd = false;
                         foreach (DataRow eBankRow in dt.Rows)
                         {
                             string bnkCode = eBankRow["BANK_ID"].ToString().Trim();
                             string bnkBranch = eBankRow["BANK_BRANCH"].ToString().Trim();
                             string bnkAccountNo = eBankRow["BANK_AC_NO"].ToString().Trim();
                             string percentBank = eBankRow["PERCENT_"].ToString().Trim();
+                            bool matched = false;
 
                             foreach (DataRow dataRow in dtempBank.Rows)
                             {
@@ -145,10 +147,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // Percentages are compared as trimmed text, so "50" and "50.0"
                                 // count as different.
                                 if (transBankCode == bnkCode && transBnkBranch == bnkBranch && bnkAccountNo == transBnkAcNo && percentBank == transPercentBank)
-                                    needAdd = false;
-                                else
-                                    needAdd = true;
+                                    matched = true;
                             }
+                            if (!matched)
+                                needAdd = true;
                         }
 
 
@@ -366,6 +368,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 bool isForeigner = false;
                 bool isForeignerDisableUpdateOnWP = false;
                 string emplopyer_uen_validation_msg = string.Empty;
+                decimal parsedDecimal;
+                DateTime parsedDate;
 
                 string empNo = data["EMP_NO"].ToString().Trim();
                 string empName = data["EMP_NAME"].ToString().Trim();
@@ -453,7 +457,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Day Work Per Week cannot blank.\r\n";
                         }
-                        else if (Convert.ToDecimal(daysWorkPerWeek) <= 0)
+                        else if (!decimal.TryParse(daysWorkPerWeek, out parsedDecimal) || parsedDecimal <= 0)
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Day Work Per Week must be > 0.\r\n";
                         }
@@ -464,7 +468,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Hours Work Per Year cannot blank.\r\n";
                         }
-                        else if (Convert.ToDecimal(hoursWorkPerYear) <= 0)
+                        else if (!decimal.TryParse(hoursWorkPerYear, out parsedDecimal) || parsedDecimal <= 0)
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Hours Work Per Year must be > 0.\r\n";
                         }
@@ -475,7 +479,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Date of birth cannot blank.\r\n";
                         }
-                        else if (Convert.ToDateTime(dob).Year < 1900)
+                        else if (!DateTime.TryParse(dob, out parsedDate) || parsedDate.Year < 1900)
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Invalid date of birth.\r\n";
                         }
@@ -536,7 +540,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Retirement Age Date cannot blank.\r\n";
                         }
-                        else if (Convert.ToDateTime(retireAgeDate).Year < 1900)
+                        else if (!DateTime.TryParse(retireAgeDate, out parsedDate) || parsedDate.Year < 1900)
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Invalid Retirement Age Date.\r\n";
                         }
