@@ -39,6 +39,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 string sTenure = data["TENURE_SERV"].ToString().Trim();
                 string sConfirm = data["CONFIRM_ON_DATE"].ToString().Trim();
                 string sReasonTerminateCode = "";
+                DateTime dParsed;
                 if (dt.Columns.Contains("REASON_TERMINATE_CODE"))
                     sReasonTerminateCode = data["REASON_TERMINATE_CODE"].ToString().Trim();
                 // validation
@@ -55,14 +56,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         if (sProgDate == string.Empty)
                             sValErr = sValErr + "Row number: " + Row.ToString() + ", Column: " + ColumnsName + " - Progression Date cannot blank." + "\r\n";
-                        else if (Convert.ToDateTime(sProgDate).Year < 1900)
+                        else if (!DateTime.TryParse(sProgDate, out dParsed) || dParsed.Year < 1900)
                             sValErr = sValErr + "Row number: " + Row.ToString() + ", Column: " + ColumnsName + " - Invalid Progression Date." + "\r\n";
                     }
                     else if (ColumnsName == "PAY_EFFECTIVE_DATE")
                     {
                         if (sPayDate == string.Empty)
                             sValErr = sValErr + "Row number: " + Row.ToString() + ", Column: " + ColumnsName + " - Pay Effective Date cannot blank." + "\r\n";
-                        else if (Convert.ToDateTime(sPayDate).Year < 1900)
+                        else if (!DateTime.TryParse(sPayDate, out dParsed) || dParsed.Year < 1900)
                             sValErr = sValErr + "Row number: " + Row.ToString() + ", Column: " + ColumnsName + " - Invalid Pay Effective Date." + "\r\n";
                     }
                     else if (ColumnsName == "DEPARTMENT" && sDeptCode == string.Empty)
@@ -462,7 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (row[column].ToString() == "")
                         strdr += (0).ToString() + "^";
                     else
-                        strdr += Convert.ToBoolean(row[column]).ToString() + "^";
+                        strdr += (Convert.ToBoolean(row[column]) ? 1 : 0).ToString() + "^";
                 }
                 else
                     strdr += "'" + row[column].ToTrim().Trim().Replace("'", "''") + "'^";
