@@ -296,9 +296,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         // it is the same in every rebuilt period.
                                         obj.LEN_OF_SVS_YRS = idal.CAL_SERVICE_YEAR(emp.HIRED_DATE, TerObj.TERMINATION_DATE);
                                         obj.LEN_OF_SVS_MTH = idal.CAL_SERVICE_MONTH(emp.HIRED_DATE, TerObj.TERMINATION_DATE);
-                                        // INCREMENT_SALARY has no blank check, unlike the other
+                                        // A blank INCREMENT_SALARY becomes 0, like the other
                                         // numeric columns here.
-                                        obj.INCREMENT_AMT = Convert.ToDouble(dr["INCREMENT_SALARY"]);
+                                        obj.INCREMENT_AMT = string.IsNullOrEmpty(dr["INCREMENT_SALARY"].ToString()) ? 0 : Convert.ToDouble(dr["INCREMENT_SALARY"]);
                                         obj.EFFECTIVE_DATE = string.IsNullOrEmpty(dr["EFFECTIVE_DATE"].ToString()) ? new DateTime() : Convert.ToDateTime(dr["EFFECTIVE_DATE"]);
                                         obj.PAYMENT_DATE = string.IsNullOrEmpty(dr["PAYMENT_DATE"].ToString()) ? new DateTime() : Convert.ToDateTime(dr["PAYMENT_DATE"]);
                                         obj.COMPANY = dr["COMPANY"].ToString();
