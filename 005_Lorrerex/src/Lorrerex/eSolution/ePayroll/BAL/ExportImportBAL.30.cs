@@ -31,6 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             zo.TransBegin();
 
            EmployeeBAL employeeBAL = new EmployeeBAL(zo);
+            DataTable dtInput = null;
             try
             {
                 PHeader pheader = new PHeader();
@@ -102,6 +103,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     sourceData = "TABLE_REF_API";
                     ValidateTableRefApi(pheader, ref dt, zo);
                 }
+
+                dtInput = dt.Copy();
 
                 // Clone copies only the schema, so failed rows are collected here and merged back
                 // into the result at the end.
@@ -482,6 +485,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         rValue,
                                         dtEmptSelect[0]
                                         );
+                                        if (!emptUpdateStatus)
+                                        {
+                                            dr["IMPORT_STATUS"] = "Fail";
+                                            dr["IMPORT_MESSAGE"] = strImportMessage;
+                                        }
                                     }
                                 }
                             }
@@ -533,9 +541,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 zo.TransRollback();
                 Log("Failed ProcessImportFromAPIStandar.", ex);
-                // The original input table is returned, not dt, so rows that were already removed
-                // during processing are reported too.
-                DataTable dtEx = ds.Tables[0];
+                // A copy of the input taken before any row was removed is returned, not dt, so rows
+                // that were already removed during processing are reported too.
+                DataTable dtEx = dtInput ?? ds.Tables[0];
                 foreach (DataRow dr in dtEx.Rows)
                 {
                     dr["IMPORT_STATUS"] = "Fail";
@@ -588,16 +596,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     
                     if (cloneDt != null && cloneDt.Rows.Count > 0)
                     {
-                        string[] DistinctCategory = importData.AsEnumerable().Select(x => x.Field<string>("CATEGORY").ToString().Trim()).Distinct().ToArray();
+                        string[] DistinctCategory = importData.AsEnumerable().Select(x => x["CATEGORY"].ToString().Trim()).Distinct().ToArray();
 
                         if (DistinctCategory != null && DistinctCategory.Count() > 0)
                         {
                             for (int c = 0; c < DistinctCategory.Count(); c++)
                             {
 
-                                // The category value is put straight into the filter expression,
-                                // so a quote in a CATEGORY value breaks the expression.
-                                DataTable cloneDtSelectedCategory = cloneDt.Select("CATEGORY = '" + DistinctCategory[c] + "'").CopyToDataTable();
+                                // The category value is quoted for the filter expression and
+                                // compared against the trimmed CATEGORY.
+                                DataRow[] selectedCategoryRows = cloneDt.Select("TRIM(CATEGORY) = '" + DistinctCategory[c].Replace("'", "''") + "'");
+                                DataTable cloneDtSelectedCategory = selectedCategoryRows.Length > 0 ? selectedCategoryRows.CopyToDataTable() : null;
 
                                 if (cloneDtSelectedCategory != null && cloneDtSelectedCategory.Rows.Count > 0)
                                 {
