@@ -42,8 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             bool temp;
             int column_count = 0;
             // Employee numbers already looked up in this run. The "found in Employee Table"
-            // message is added only the first time a number is seen, but every repeat still fails
-            // the row.
+            // message is added for every row whose number is found.
             HashSet<string> checked_emp_no = new HashSet<string>();
 
             try
@@ -68,9 +67,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 List<CODE_OBJ> toshow_code = new List<CODE_OBJ>();
                 List<CODE_OBJ> toshow_code_notActive = new List<CODE_OBJ>();
 
-                // str_err is not reset at the start of each row. It is cleared only after a row is
-                // marked failed, so a row whose errors are not written can carry them into the
-                // next row.
+                // str_err is not reset at the start of each row. It is cleared when a row with
+                // errors is marked failed, so no row's errors carry into the next row.
                 for (int j = 0; j < importData.Rows.Count; j++)
                 {
                     if (importData.Rows[j]["IMPORT_STATUS"].ToString() == "Fail")
@@ -78,8 +76,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         continue;
                     }
 
-                    // emp_no stays empty if the row has no usable EMP_NO. The row then fails only
-                    // through the name check, because that path does not depend on emp_no.
+                    // emp_no stays empty if the row has no usable EMP_NO. The row is still marked
+                    // when it has errors.
                     emp_no = string.Empty;
                     list_search = new List<Search>();
                     search = new Search();
@@ -143,7 +141,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (temp == true)
                                     {
                                         errorchecking = true;
-                                        if (!checked_emp_no.Contains(emp_no)) str_err = str_err +
+                                        str_err = str_err +
                                                 "Emp No [" + emp_no + "] found in Employee Table.\r\n";
                                     }
                                     checked_emp_no.Add(emp_no);
@@ -261,12 +259,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 if (importData.Rows[j][i].ToString().Trim() != string.Empty)
                                 {
-                                    // The same Search instance is added twice and then
-                                    // overwritten. Both list entries therefore refer to PAYGROUP's
-                                    // object, which now holds "[YEAR]" and the year.
+                                    // The pay group and the year are added as two separate
+                                    // criteria.
                                     search.SearchType = "PAYGROUP";
                                     search.SearchParam = importData.Rows[j][i].ToString().Trim();
                                     list_search.Add(search);
+                                    search = new Search();
                                     search.SearchType = "[YEAR]";
                                     // The year is taken from the first four characters of PERIOD,
                                     // for example "202403" gives "2024". PERIOD must be at least
@@ -493,9 +491,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         str_err = str_err + (emailmsg == "" ? sinmsg : emailmsg);
                     }
 
-                    // A row is marked only when it has an employee number. Errors on a row without
-                    // one stay in str_err and are added to the next marked row.
-                    if (str_err != string.Empty && emp_no != string.Empty && errorchecking)
+                    // A row is marked whenever it has errors, with or without an employee number.
+                    if (str_err != string.Empty && errorchecking)
                     {
                         importData.Rows[j]["IMPORT_STATUS"] = "Fail";
                         importData.Rows[j]["IMPORT_MESSAGE"] = str_err;
@@ -609,9 +606,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     if (temp == false)
                                     {
                                         // compare_emp_no holds the previous row's number.
-                                        // Consecutive rows for the same missing employee report it
-                                        // only once, but each row is still marked.
-                                        if (compare_emp_no != emp_no) str_err = str_err + "Emp No [" + emp_no + "] not found in Employee Table.\r\n";
+                                        // Every row for a missing employee reports it and is marked.
+                                        str_err = str_err + "Emp No [" + emp_no + "] not found in Employee Table.\r\n";
                                     }
 
                                     compare_emp_no = emp_no;
@@ -634,15 +630,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                             else
                             {
-                                // One Search object is reused, so all three list entries end up as
-                                // the same PROFILECODE criterion.
+                                // Company code, country and profile code are added as three
+                                // separate criteria.
                                 search.SearchType = "COMPANYCODE";
                                 search.SearchParam = importData.Rows[j][i].ToString();
                                 list_search.Add(search);
+                                search = new Search();
                                 search.SearchType = "COUNTRY";
                                 search.SearchParam = pheader.COUNTRY;
                                 list_search.Add(search);
 
+                                search = new Search();
                                 search.SearchType = "PROFILECODE";
                                 search.SearchParam = pheader.PROFILE_CODE;
                                 list_search.Add(search);
@@ -668,6 +666,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 search.SearchType = "PAYGROUP";
                                 search.SearchParam = importData.Rows[j][i].ToString() ;
                                 list_search.Add(search);
+                                search = new Search();
                                 search.SearchType = "[YEAR]";
                                 search.SearchParam = pheader.PERIOD.Substring(0, 4);
                                 list_search.Add(search);
@@ -697,10 +696,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             ProgDate_check = true;
                             progression_date = importData.Rows[j][i].ToString().Trim();
-                            // A non-empty value that is not a date makes Convert.ToDateTime throw,
-                            // and that aborts the whole batch instead of failing just this row.
+                            // A non-empty value that is not a date fails just this row.
                             // Dates before 1900-01-01 are treated as empty.
-                            if (importData.Rows[j][i].ToString().Trim() == string.Empty || Convert.ToDateTime(importData.Rows[j][i]) < Convert.ToDateTime("1900-01-01"))
+                            DateTime progDate;
+                            if (importData.Rows[j][i].ToString().Trim() == string.Empty || !DateTime.TryParse(importData.Rows[j][i].ToString().Trim(), out progDate) || progDate < Convert.ToDateTime("1900-01-01"))
                             {
                                 str_err = str_err + "Progression Date cannot be empty.\r\n";
                                 
@@ -711,7 +710,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             PayEfftDate_check = true;
                             pay_effective_date = importData.Rows[j][i].ToString().Trim();
-                            if (importData.Rows[j][i].ToString().Trim() == string.Empty || Convert.ToDateTime(importData.Rows[j][i]) < Convert.ToDateTime("1900-01-01"))
+                            DateTime effDate;
+                            if (importData.Rows[j][i].ToString().Trim() == string.Empty || !DateTime.TryParse(importData.Rows[j][i].ToString().Trim(), out effDate) || effDate < Convert.ToDateTime("1900-01-01"))
                             {
                                 str_err = str_err + "Pay Effective Date cannot be empty.\r\n";
                                 
