@@ -54,6 +54,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     empNo = String.Empty;
                     allowanceCode = String.Empty;
                     year = string.Empty;
+                    amount = 0;
+                    bool checkDedn = false;
                     searchList = new List<Search>();
                     search = new Search();
                     for (int j = 0; j < importData.Columns.Count; j++)
@@ -105,10 +107,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                         }
 
-                        // checkDedn is reset for every column, so it can only be true while the
-                        // ALLOW_CODE column itself is being handled. When IS_PCB, IS_PAY_MONTHLY
-                        // or AMT is reached, it is always false.
-                        bool checkDedn = false;
+                        // checkDedn is reset for every row and is set once the ALLOW_CODE column
+                        // of that row is found in the allowance master.
                         if (colName == "ALLOW_CODE")
                         {
                             isAllowanceCode = true;
@@ -177,10 +177,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (colName == "AMT")
                         {
-                            // Because checkDedn is false here, the AMT branch always continues, so
-                            // amount keeps its last value. It is never reset per row, which means
-                            // a nonzero amount from an earlier row can still trigger the deduction
-                            // check below.
+                            // The amount is only read when the row's allowance code was found; it
+                            // is reset for every row.
                             if (!checkDedn) continue;
                             amount = importData.Rows[i][j].ToString().Trim() == string.Empty ? 0 : Convert.ToDouble(importData.Rows[i][j]);
                         }
@@ -217,10 +215,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                     }
 
-                    // A row is only marked failed when an employee number was read from it. A row
-                    // with an empty or missing EMP_NO keeps its errors in errMessage, and they run
-                    // on into the next row's message or come back as the return value.
-                    if (errMessage != string.Empty && empNo != string.Empty)
+                    // Every row with an error is marked failed and takes its own message.
+                    if (errMessage != string.Empty)
                     {
                         importData.Rows[i]["IMPORT_STATUS"] = "Fail";
                         importData.Rows[i]["IMPORT_MESSAGE"] = errMessage;
@@ -275,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // Builds a list of the form a','b','c for an IN clause, with single quotes
                 // doubled. Field<string> throws if the column is not a string column, and if none
                 // of the four names exists EmployeeCol is empty and the lookup fails.
-                string allEmp = string.Join("','", importData.AsEnumerable().Select(x => x.Field<string>(EmployeeCol).ToString().Trim().Replace("'", "''")).ToArray());
+                string allEmp = string.Join("','", importData.AsEnumerable().Select(x => (x.Field<string>(EmployeeCol) ?? string.Empty).ToString().Trim().Replace("'", "''")).ToArray());
                 dtEmployee = sQLDAL.GetAllEmployees(allEmp, DbConn);
                 for (int i = 0; i < importData.Rows.Count; i++)
                 {
@@ -380,10 +376,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (errMessage != string.Empty)
                         errMessage += "\r\n";
 
-                    // empNo is never cleared between rows, so after the first valid employee
-                    // number every later row with an error is marked failed, even one whose own
-                    // employee cell is empty.
-                    if (errMessage != string.Empty && empNo != string.Empty)
+                    // Every row with an error is marked failed, even one whose own employee cell
+                    // is empty.
+                    if (errMessage != string.Empty)
                     {
                         importData.Rows[i]["IMPORT_STATUS"] = "Fail";
                         importData.Rows[i]["IMPORT_MESSAGE"] = errMessage;
