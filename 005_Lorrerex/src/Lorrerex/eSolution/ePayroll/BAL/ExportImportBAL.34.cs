@@ -71,7 +71,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             if (dsEmp.Tables[0] == null || dsEmp.Tables[0].Rows.Count == 0) { return; }
             if (dsEmp.Tables[1] == null || dsEmp.Tables[1].Rows.Count == 0) { return; }
-            if (dsEmp.Tables[2] == null || dsEmp.Tables[2].Rows.Count == 0) { return; }
+            if (dsEmp.Tables.Count < 3 || dsEmp.Tables[2] == null) { return; }
 
             DataRow dr = dsEmp.Tables[0].Rows[0];
             DataRow dr1 = dsEmp.Tables[1].Rows[0];
