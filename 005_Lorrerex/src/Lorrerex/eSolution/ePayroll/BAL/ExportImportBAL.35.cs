@@ -589,6 +589,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     string[] selectFields = new string[] { "CAREERID" };
                     EmployeeProgressionDAL empProDAL = new EmployeeProgressionDAL();
+                    int successMsgStart = successMsgBuilder.Length;
 
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
@@ -648,10 +649,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             errorCount++;
                             errorMsgBuilder.AppendLine(tableColValueMsg + " has process error : " + ex.Message);
-                            // A failure on one row rolls back the transaction. Later rows still
-                            // run on the same zo connection, and the final commit happens in
-                            // finally.
+                            // A failure on one row rolls back the transaction, including rows
+                            // cleared before it, and a new transaction is begun for later rows.
+                            // The final commit happens in finally.
                             zo.TransRollback();
+                            if (successCount > 0)
+                            {
+                                errorMsgBuilder.AppendLine(string.Format("[{0}] record(s) cleared before this record were not saved.", successCount));
+                                errorCount += successCount;
+                                successCount = 0;
+                                successMsgBuilder.Length = successMsgStart;
+                            }
+                            zo.TransBegin();
                         }
                     }
 
