@@ -83,11 +83,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataRow nRow = dtcode.NewRow();
                 nRow["Category"] = Category;
                 nRow["Code"] = HighestCode;
-               // For a cost centre only the name without the bracketed code is stored as Desc. The
-               // dtcode row then no longer matches the raw "Name (code)" text, so the second pass
-               // finds it only if the stored Desc matches.
+               // For a cost centre the full "Name (code)" text is stored as Desc, the same text that
+               // is inserted above, so both passes and later imports match the raw value.
                if (Category == "CST")
-                 nRow["Desc"] = CostName;
+                 nRow["Desc"] = row[0].ToString();
                 else
                     nRow["Desc"] = row[0].ToString();
                 nRow["IsActive"] = 1;
@@ -482,7 +481,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         // The API sends the allowance description. It is replaced by the allowance
                         // code of the current year.
-                        DataRow[] dr = dtAllow.Select("DESC='" + allowTypeAPI + "'");
+                        DataRow[] dr = dtAllow.Select("DESC='" + allowTypeAPI.Replace("'", "''") + "'");
                         if (dr == null || dr.Length == 0)
                         {
                             row["IMPORT_MESSAGE"] = "Allowance code not found";
@@ -882,7 +881,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         
                     }
 
-                    if (markForRemoval)
+                    if (markForRemoval && !rowsToRemove.Contains(dataRow))
                     {
                         rowsToRemove.Add(dataRow);
                     }
