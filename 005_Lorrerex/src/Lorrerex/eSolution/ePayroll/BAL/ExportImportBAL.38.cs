@@ -103,9 +103,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     continue;
                 }
-                // Compares the untrimmed import value, but the insert below trims it, so " A1 " is
-                // not matched to an existing "A1" and is inserted as "A1".
-                DataRow[] drs = dtAllowBackup.Select("ALLOW_CODE='" + dr[0].ToString().Replace("'", "''") + "'");
+                // Compares the trimmed import value, as the insert below trims it, so " A1 " is
+                // matched to an existing "A1".
+                DataRow[] drs = dtAllowBackup.Select("ALLOW_CODE='" + dr[0].ToString().Trim().Replace("'", "''") + "'");
                 if (drs != null && drs.Length > 0)
                 {
                     continue;
@@ -143,12 +143,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 Category category = new Category();
                 category.Code = CodeObj.Category.Code;
                 dtCodeCom = CatDAL.LoadGroupCodeCodeComplete1AndCodeComplete2ByCode(category, DbConn);
-                if (dtCodeCom != null && dtCodeCom.Rows.Count > 0)
-                {
-                    CodeObj.GroupCode = dtCodeCom.Rows[0]["GROUPCODE"].ToString();
-                    CodeObj.CodeComplete1 = dtCodeCom.Rows[0]["CODE_COMPLETE1"].ToString();
-                    CodeObj.CodeComplete2 = dtCodeCom.Rows[0]["CODE_COMPLETE2"].ToString();
-                }
+            }
+            if (dtCodeCom != null && dtCodeCom.Rows.Count > 0)
+            {
+                CodeObj.GroupCode = dtCodeCom.Rows[0]["GROUPCODE"].ToString();
+                CodeObj.CodeComplete1 = dtCodeCom.Rows[0]["CODE_COMPLETE1"].ToString();
+                CodeObj.CodeComplete2 = dtCodeCom.Rows[0]["CODE_COMPLETE2"].ToString();
             }
             // Inserted even when neither lookup returns a row, in which case GroupCode and the
             // code-complete fields stay unset.
