@@ -18,8 +18,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     public partial class ExportImportBAL : BaseBAL, EpayrollServiceLibrary.IExportImportBAL, IDisposable
     {
         /// <summary>
-        /// Set once when the type is first used, not per call, so every audit row written from this
-        /// class shares the same timestamp until the process restarts.
+        /// Set once when the type is first used, not per call, so every audit row stamped with it
+        /// shares the same timestamp until the process restarts.
         /// </summary>
         public static DateTime AuditDateTime = DateTime.Now;
 
@@ -106,7 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 bo.NewValue = codeobj.CODE;
                 bo.Operation = "INSERT";
                 bo.Description = $"INSERT CODE - {CreateFrom}";
-                bo.TranStamp = AuditDateTime;
+                bo.TranStamp = DateTime.Now;
                 bo.User.UserID = AuditUser;
                 bo.TableName = "CODE";
 
