@@ -28,8 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// <summary>
         /// Imports one career-progression entry for an employee and rebuilds the data derived from
         /// it. When IsGenerateChildTable is not "T" nothing is touched and the method returns true.
-        /// Otherwise it returns isSuccess, which nothing here sets to true, so callers on that path
-        /// receive false even when every step succeeds. Any exception is rethrown to the caller.
+        /// Otherwise it returns true once every step succeeds. Any exception is rethrown to the caller.
         /// </summary>
         public bool ImportCareerProgression(EMPPROS_OBJ epobj,
                                           EMPPROS_KEY keyobj,
@@ -669,7 +668,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             objimpdal.DELETE_EMPCLD_BY_DATE_EMPNO(payGroup, DB);
 
                             //ADD ONE BY ONE RECORDS TO EMP_CALENDAR//
-                            while (objPGCldr.DATE <= payGroup.ENDDATE)
+                            while (objPGCldr.DATE <= payGroup.ENDDATE && ldtGetPGDetail.Rows.Count > 0 && payGroup.TOTALDAY > 0)
                             {
                                 for (int w = 0; w < ldtGetPGDetail.Rows.Count; w++)
                                 {
@@ -1129,8 +1128,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // Rebuilds the accumulated MVC from this effective date onward using the
                         // scheme parameters loaded at the start. It is skipped when the scheme is
                         // "0" and for STE, which handled MVC per record above.
-                        objEmployeeBAL.ReCalculateMvcAccumulate(epobj.EMP_NO,
-                                                        epobj.PAY_EFFECTIVE_DATE,
+                        objEmployeeBAL.ReCalculateMvcAccumulate(keyobj.EMP_NO,
+                                                        keyobj.PAY_EFFECTIVE_DATE,
                                                         Empmvc.Mvc.smvcround,
                                                         Empmvc.Mvc.mvcmethod,
                                                         Empmvc.Mvc.mvcscheme,
@@ -1142,10 +1141,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     if (accesstoken.Customize_Company == "LORREVEX")
                     {
-                        emplyemntdb.UpdateTenureService(epobj.EMP_NO, currEmpObj.CLASSIFICATION_CODE, currEmpObj.PAY_EFFECTIVE_DATE, DB);
+                        emplyemntdb.UpdateTenureService(keyobj.EMP_NO, currEmpObj.CLASSIFICATION_CODE, currEmpObj.PAY_EFFECTIVE_DATE, DB);
                     }
 
-                    objimpdal.UpdateBaseWageFromEmpProsLatestRecordByEmpNo(epobj.EMP_NO, DB);
+                    objimpdal.UpdateBaseWageFromEmpProsLatestRecordByEmpNo(keyobj.EMP_NO, DB);
+                    isSuccess = true;
                 }
 
                 catch (Exception ex)
