@@ -413,11 +413,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         // Occupation days are counted inclusively. For example, 1 Jan to 31 Jan
                         // gives 30 + 1 = 31. This only runs when the day count is 0 and both dates
-                        // are set. Otherwise the occupation period is reported as missing, which
-                        // also happens when days are already given.
+                        // are set. Otherwise, while the day count is still 0, the occupation
+                        // period is reported as missing.
                         model.NO_OF_DAY = (model.OCCP_TO - model.OCCP_FROM).TotalDays + 1;
                     }
-                    else
+                    else if (model.NO_OF_DAY == 0)
                     {
                         varwarning += "\r\nPeriod of occupation is required.";
                     }
