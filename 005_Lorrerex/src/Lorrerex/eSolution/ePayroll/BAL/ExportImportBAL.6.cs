@@ -139,8 +139,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             obj.ISBONUS = row["IS_BONUS"].ToString().Trim();
                             obj.Rate = System.Convert.ToDecimal(row["RATE"]);
                             obj.Amount = System.Convert.ToDecimal(row["AMOUNT"]);
-                            obj.MaxAmount = System.Convert.ToDecimal(row["MIN_AMT"]);
-                            obj.MinAmount = System.Convert.ToDecimal(row["MAX_AMT"]);
+                            obj.MaxAmount = System.Convert.ToDecimal(row["MAX_AMT"]);
+                            obj.MinAmount = System.Convert.ToDecimal(row["MIN_AMT"]);
                         }
 
                         obj.HourlyWage = row["IS_HOURLY_WAGE"].ToString().Trim();
