@@ -227,7 +227,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // record. Otherwise the current record's id is used.
                         if(OBJ.CAREERID == 0) OBJ.CAREERID = Convert.ToInt32(dr["CAREERID"]);
                         intfDAL.UPDATE_EMPPROS_FROM_ELEAVE(OBJ, zo);
-                        OBJ.IS_LAST_RECORD = true;
                     }
                 }
 
@@ -239,12 +238,16 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 hireDate = Convert.ToDateTime(dtEmp.Rows[0]["HIRED_DATE"]);
                 // A blank country defaults to SINGAPORE, which selects the statutory block below.
                 OBJ.COUNTRY = item.Country == string.Empty ? "SINGAPORE" : item.Country;
+                OBJKEY.DEPARTMENT = OBJ.DEPARTMENT;
+                OBJKEY.COST_CENTRE = OBJ.COSTCENTRE;
 
                 if (dtEmpPros != null && dtEmpPros.Rows.Count > 0)
                 {
                     OBJ_TEMP.PAY_EFFECTIVE_DATE = Convert.ToDateTime(dtEmpPros.Rows[0]["PAY_EFFECTIVE_DATE"]);
                     OBJ_TEMP.COMPANYCODE = dtEmpPros.Rows[0]["COMPANYCODE"].ToString().Trim();
                     OBJ_TEMP.PAY_GROUP = dtEmpPros.Rows[0]["PAY_GROUP"].ToString().Trim();
+                    OBJ_TEMP.DEPARTMENT = dtEmpPros.Rows[0]["DEPARTMENT"].ToString().Trim();
+                    OBJ_TEMP.COSTCENTRE = dtEmpPros.Rows[0]["COST_CENTRE"].ToString().Trim();
 
                     // If the latest stored effective date is on or before the imported date, the
                     // import counts as the latest record. This flag gates the calendar pay-group
@@ -309,13 +312,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
 
+                OBJ.PERIOD = OBJKEY.PAY_EFFECTIVE_DATE.Year.ToString() + OBJKEY.PAY_EFFECTIVE_DATE.Month.ToString().PadLeft(2, '0');
+
                 if (OBJ.COUNTRY == "INDONESIA" && OBJ.IS_CHANGE_COMPANY)
                 {
                     Cfund cf = new Cfund();
                     cf.Companycode = OBJ.COMPANYCODE;
                     // The tax table is read for OBJ.PERIOD's year. OBJ.PERIOD is set from the
-                    // effective date only further down.
-                    cf.Period.Year = OBJ.PERIOD;
+                    // effective date just above.
+                    cf.Period.Year = OBJ.PERIOD.Substring(0, 4);
 
                     DataTable dt100 = new DataTable();
                     dt100 = intfDAL.LOAD_INDO_INCOMETAX(cf, zo);
@@ -503,7 +508,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // The pattern rows are replayed in order, one day per column, until the end
                     // date is passed. The check inside stops partway through a pattern when the
                     // end date is reached.
-                    while (cObj.DATE <= pObj.ENDDATE)
+                    while (cObj.DATE <= pObj.ENDDATE && dtPgDetail.Rows.Count > 0 && pObj.TOTALDAY > 0)
                     {
                         for (int i = 0; i < dtPgDetail.Rows.Count; i++)
                         {
@@ -610,8 +615,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             oCC.EMPCODE = OBJKEY.EMP_NO;
                             oCC.PERIOD = Month[i].ToString();
                             // A blank code is stored as "NONE" rather than empty.
-                            oCC.COST_CENTRE = OBJ_TEMP.COSTCENTRE == string.Empty ? "NONE" : OBJ_TEMP.COSTCENTRE;
-                            oCC.DEPARTMENT = OBJ_TEMP.DEPARTMENT == string.Empty ? "NONE" : OBJ_TEMP.DEPARTMENT;
+                            oCC.COST_CENTRE = OBJKEY.COST_CENTRE == string.Empty ? "NONE" : OBJKEY.COST_CENTRE;
+                            oCC.DEPARTMENT = OBJKEY.DEPARTMENT == string.Empty ? "NONE" : OBJKEY.DEPARTMENT;
                             // The whole cost for the month goes to this single cost centre at 100
                             // percent.
                             oCC.D_PERCENT = 100;
@@ -652,7 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // change. Each period needs a transaction row from here.
                 DataTable dt4 = intfDAL.LOAD_PGRP_TRX_PAY_GROUP(pObj, zo);
 
-                DataRow drx = dtEmpPros.Rows[0];
+                DataRow drx = (dtEmpPros != null && dtEmpPros.Rows.Count > 0) ? dtEmpPros.Rows[0] : null;
                 DataTable dtEmpProsCountry = new DataTable();
                 OBJ.EMP_NO = OBJKEY.EMP_NO;
                 dtEmpProsCountry = intfDAL.LOAD_EMP_PROS_EMP_NO_DATE(OBJ, "", zo);
