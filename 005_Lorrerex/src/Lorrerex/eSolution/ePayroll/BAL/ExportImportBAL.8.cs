@@ -573,9 +573,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 ds.Tables[0].Columns[col + i].MaxLength = Convert.ToInt32(lstTDetail[col + i].TDLength);
                                             }
 
-                                            if (lstTDetail[i].TDColumnType.Trim().ToUpper() == "DR" || lstTDetail[col + i].TDColumnType.Trim().ToUpper() == "AT" || lstTDetail[col + i].Category.ID > 100000)
+                                            if (lstTDetail[col + i].TDColumnType.Trim().ToUpper() == "DR" || lstTDetail[col + i].TDColumnType.Trim().ToUpper() == "AT" || lstTDetail[col + i].Category.ID > 100000)
                                             {
-                                                Category category = lstTDetail[i].Category;
+                                                Category category = lstTDetail[col + i].Category;
                                                 switch (category.ID)
                                                 {
                                                     case 100001:
