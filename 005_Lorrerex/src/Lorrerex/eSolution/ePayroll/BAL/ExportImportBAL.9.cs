@@ -110,11 +110,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         TDetail tdetail = new TDetail();
                         tdetail.TDColumnName = sae_delete[i].ToString();
 
-                        headings.Remove(sae_delete[i].ToString());
-                        // tdetails is the caller's list and is modified in place. The match is on
-                        // TDColumnName against an external name, so an entry is removed only where
-                        // the two names are equal.
-                        tdetails.RemoveAll(x => x.TDColumnName.ToUpper().Trim() == tdetail.TDColumnName.ToUpper().Trim());
+                        int idx = headings.IndexOf(sae_delete[i].ToString());
+                        headings.RemoveAt(idx);
+                        // tdetails is the caller's list and is modified in place. The entry at the
+                        // same position as the removed heading is dropped, along with its internal
+                        // name in sae.
+                        tdetails.RemoveAt(idx);
+                        if (sae.Count > 0)
+                            sae.RemoveAt(idx);
                     }
                 }
 
