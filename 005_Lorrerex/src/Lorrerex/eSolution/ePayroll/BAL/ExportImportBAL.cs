@@ -219,14 +219,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         if (!String.IsNullOrEmpty(row[i].ToString()))
                                         {
                                             // A date after 1900 marks the row for resignation
-                                            // handling and forces the update path. empno holds a
-                                            // value here only if the EMP_NO column came earlier in
-                                            // this row.
+                                            // handling and forces the update path. The lookup reads
+                                            // the row's EMP_NO column, wherever it sits in the row.
                                             if (Convert.ToDateTime(row[i]) > Convert.ToDateTime("1900-01-01"))
                                             {
                                                 terminatedby = true;
                                                 bln = true;
-                                                sear.SearchParam = empno;
+                                                sear.SearchParam = dt.Columns.Contains("EMP_NO") ? row["EMP_NO"].ToString() : empno;
                                                 sear.SearchType = "EMP_NO";
                                                 listeserch.Add(sear);
                                                 hasData = dalsql.HasRecord(zo, listeserch, "EMPLOYEE");
