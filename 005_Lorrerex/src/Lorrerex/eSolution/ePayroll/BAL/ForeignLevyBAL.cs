@@ -184,6 +184,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             finally
             {
+                if (dr != null)
+                {
+                    dr.Close();
+                }
                 fldal = null;
                 if (boCreated)
                 {
