@@ -64,17 +64,26 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     flag = true;
                     this.dbConnect = new DbConnect();
                     this.dbConnect.OpenConnection(token);
+                    this.dbConnect.TransBegin();
                 }
                 // UpdateAudit reads the stored values before they are overwritten. Doing the
                 // update first would make old and new values match and record nothing.
                 UpdateAudit(formulacode, accesstoken);
                 allowancedal.UpdateFormulaCodeIsFormulabyAllowCodeandYear(formulacode, this.dbConnect);
+                if (flag)
+                {
+                    this.dbConnect.TransCommit();
+                }
 
 
             }
             catch (Exception ex)
             {
                 count = 1;
+                if (flag)
+                {
+                    this.dbConnect.TransRollback();
+                }
                 throw ex;
             }
             finally
