@@ -463,6 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             decimal stamt = 0; // Starting Amount to Accumulate
             decimal edamt = 0; // Ending Amount for the last Row
             decimal dpercent = 0; // Percentage of the amount
+            dtBrandAllocation.AcceptChanges();
             decimal[] pamt = new decimal[dtBrandAllocation.Rows.Count]; // hold all percentage amount
             bool bPost = true;
             string sErrMsg = string.Empty;
@@ -618,8 +619,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             foreach (DataRow dr in dtRPTRX2.Rows)
             {
                 // The filter skips a transfer row if dt already has a matching line for the same
-                // cost centre, employee and pay code.
-                DataRow[] drCheckRow = dt.Select("Debit_Credit = '" + dr["COST_CENTRE"].ToString().Trim() + "' and Cost_Centre = '" + dr["COST_CENTRE"].ToString().Trim() + "'  and EMPCODE = '" + dr["EMPCODE"].ToString().Trim() + "' and PayCode = '" + dr["ALLW_DED_CODE"].ToString().Trim() + "'");
+                // side, cost centre, employee and pay code.
+                DataRow[] drCheckRow = dt.Select("Debit_Credit = '" + dr_result["DEBIT_CREDIT"].ToString().Trim() + "' and Cost_Centre = '" + dr["COST_CENTRE"].ToString().Trim() + "'  and EMPCODE = '" + dr["EMPCODE"].ToString().Trim() + "' and PayCode = '" + dr["ALLW_DED_CODE"].ToString().Trim() + "'");
 
                 if (drCheckRow.Count() > 0)
                     continue;
