@@ -1223,8 +1223,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             if (GLObj.GL_LUMP_SUM == "T")
             {
                 List<DataRow> lstRemove = new List<DataRow>();
-                // An index loop is used because the BMWL branch removes rows during the scan. Once
-                // that happens, later rows move down one index.
+                // Rows are only queued during the scan and removed after it, so the index loop
+                // visits every row.
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     DataRow dr = dt.Rows[i];
@@ -1263,7 +1263,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             "' AND GLCODE_BUSINESS_AREA='" + dr["GLCODE_BUSINESS_AREA"].ToString().Trim() +
                                             "' AND LINE_TEXT='" + dr["LINE_TEXT"].ToString().Trim() + "'";
                         else if (GLObj.CODE == "SNCF")
-                            dv.RowFilter = "GLCode='" + dr["GLCode"].ToString().Trim() + "' AND Debit_Credit='" + dr["Debit_Credit"].ToString().Trim() + "' AND Category='" + dr["Category"].ToString().Trim() + "'";
+                            dv.RowFilter = "GLCode='" + dr["GLCode"].ToString().Trim() + "' AND Debit_Credit <> '" + dr["Debit_Credit"].ToString().Trim() + "' AND Category='" + dr["Category"].ToString().Trim() + "'";
                         else if (GLObj.CODE == "HIP")
                             dv.RowFilter = "GLCode='" + dr["GLCode"].ToString().Trim() + "' AND Debit_Credit <> '" + dr["Debit_Credit"] + "' AND Cost_Centre='" + dr["Cost_Centre"].ToString().Trim() + "' AND LineDesc='" + dr["LineDesc"].ToString().Trim().Replace("'", "''") + "'";
                         else if (GLObj.CODE == "ST")
@@ -1660,9 +1660,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else if (GLObj.CODE == "BMWL" && Convert.ToDecimal(dr["ShowCredit"]) == Convert.ToDecimal(dv[0]["ShowDebit"]) &&
                              Convert.ToDecimal(dr["ShowDebit"]) == Convert.ToDecimal(dv[0]["ShowCredit"]) )
                             {
-                                dt.Rows.Remove(dv[0].Row);
-                                dt.Rows.Remove(dr);
-                                dt.AcceptChanges();
+                                // A counterpart already queued was netted with another row, so
+                                // this row stays.
+                                if (!lstRemove.Contains(dv[0].Row))
+                                {
+                                    lstRemove.Add(dv[0].Row);
+                                    lstRemove.Add(dr);
+                                }
                             }
                             else if (Convert.ToDecimal(dr["ShowCredit"]) == Convert.ToDecimal(dv[0]["ShowDebit"]) &&
                                      Convert.ToDecimal(dr["ShowDebit"]) == Convert.ToDecimal(dv[0]["ShowCredit"]))
@@ -1754,8 +1758,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     {
                                         DataRow[] drCode = dtCode.Select("CODE='" + dt.Rows[i]["DEPARTMENT"].ToString().Trim() + "'");
 
-                                        if (drCode.Length != 0)
-                                            MAPCODE = !string.IsNullOrEmpty(drCode[0]["MAPCODE"].ToString()) ? drCode[0]["MAPCODE"].ToString().Trim() : "";
+                                        MAPCODE = drCode.Length != 0 && !string.IsNullOrEmpty(drCode[0]["MAPCODE"].ToString()) ? drCode[0]["MAPCODE"].ToString().Trim() : "";
 
                                         if (string.IsNullOrEmpty(MAPCODE))
                                             glErrorLogDAL.GLErrorLog_Insert("Department/Branch Code Mapping Not Found For Department : " + dt.Rows[i]["DEPARTMENT"].ToString().Trim() + ". Please Map.", zo);
@@ -3657,10 +3660,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         dbConn2.TransRollback();
                         drCS2[0] = "false";
                     }
-                    // Commit runs and the status is set to "true" after the try block, whatever
-                    // the outcome of the statements or the catch.
-                    dbConn2.TransCommit();
-                    drCS2[0] = "true";
+                    // Commit runs and the status is set to "true" after the try block only when no
+                    // statement failed and nothing was thrown.
+                    if (drCS2[0].ToString() != "false")
+                    {
+                        dbConn2.TransCommit();
+                        drCS2[0] = "true";
+                    }
                     CHEETAHSTATUS2.Rows.Add(drCS2);
                     ds.Tables.Add(CHEETAHSTATUS2);
                     GLObj.SEQ = JOURNALID;
