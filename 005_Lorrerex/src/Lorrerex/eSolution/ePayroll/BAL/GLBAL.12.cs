@@ -53,6 +53,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else if (strCurrencyType == "MULTI")
                                 adjRowInsertBaseCurrency = dt.Select("Classification_Desc = '04749.S0001' AND EmpRefNo = '' AND GLCode = '5100317' AND CONTRACT_CURRENCY = '" + strCONTRACT_CURRENCY + "' " + "AND CurrencyType = '" + strCurrencyType + "' ");
 
+                            if (adjRowInsertBaseCurrency == null || adjRowInsertBaseCurrency.Length == 0)
+                                continue;
+
                             decimal amt = 0;
                             string DrCr = "D";
                             decimal totalDebit = adjRow.Sum(row => row.Field<decimal>("ShowDebit"));
@@ -75,8 +78,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             DataRow newDr = dt.NewRow();
                             // Clone the template row so the adjustment keeps its account, company
                             // and currency columns; only the amount, side and description are
-                            // overwritten below. With no template row for this currency group,
-                            // indexing [0] throws.
+                            // overwritten below. Currency groups with no template row were
+                            // skipped above.
                             newDr.ItemArray = adjRowInsertBaseCurrency[0].ItemArray.Clone() as object[];
                             newDr["Debit_Credit"] = DrCr;
 
@@ -98,10 +101,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             newDr["PayItemDesc"] = "ADJT1: " + newDr["PayItemDesc"].ToString().Trim();
                             dt.Rows.Add(newDr);
 
-                            // Each other classification gets an offsetting line on the opposite
-                            // side of the adjustment above, sized by that classification's own
-                            // net. Only the side of the first line is reversed; the sign of each
-                            // classification's own net is not used.
+                            // Each other classification gets an offsetting line on the side
+                            // opposite its own net, sized by that classification's own net.
                             foreach (DataRow item in dtGroupBy.Rows)
                             {
                                 string itemClassificationCode = item["Classification_Desc"].ToString().Trim();
@@ -120,9 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (adjRowClassificationCode != null && adjRowClassificationCode.Length > 0)
                                 {
 
-                                    // This reuses totalDebit, totalCredit and amt. DrCr is not
-                                    // reassigned, so it still holds the side of the first
-                                    // adjustment line.
+                                    // This reuses totalDebit, totalCredit and amt.
                                     totalDebit = adjRowClassificationCode.Sum(row => row.Field<decimal>("ShowDebit"));
                                     totalCredit = adjRowClassificationCode.Sum(row => row.Field<decimal>("ShowCredit"));
 
@@ -133,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                     newDr = dt.NewRow();
                                     newDr.ItemArray = adjRowInsertBaseCurrency[0].ItemArray.Clone() as object[];
-                                    newDr["Debit_Credit"] = (DrCr == "D" ? "C" : "D");
+                                    newDr["Debit_Credit"] = (totalDebit >= totalCredit ? "C" : "D");
 
                                     if (newDr["Debit_Credit"].ToString().Trim() == "D")
                                     {
@@ -171,6 +170,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (adjRow != null && adjRow.Length > 0)
                     {
                         adjRowInsertBaseCurrency = dt.Select("Classification_Desc = 'L0005' AND EmpRefNo = '' AND GLCode = '0060000' ");
+                        if (adjRowInsertBaseCurrency == null || adjRowInsertBaseCurrency.Length == 0)
+                            return;
 
                         // Calculate base currency
                         decimal amt = 0;
@@ -190,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         // Insert new line 
                         DataRow newDr = dt.NewRow();
-                        // If adjRow has rows but no L0005 template row exists, this throws.
+                        // A missing L0005 template row returns above.
                         newDr.ItemArray = adjRowInsertBaseCurrency[0].ItemArray.Clone() as object[];
                         newDr["Debit_Credit"] = DrCr;
 
@@ -239,7 +240,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 newDr = dt.NewRow();
                                 newDr.ItemArray = adjRowInsertBaseCurrency[0].ItemArray.Clone() as object[];
                                 // The offsetting line takes the side opposite the first
-                                // adjustment, as in the ACCOR branch.
+                                // adjustment.
                                 newDr["Debit_Credit"] = (DrCr == "D" ? "C" : "D");
 
                                 if (newDr["Debit_Credit"].ToString().Trim() == "D")
