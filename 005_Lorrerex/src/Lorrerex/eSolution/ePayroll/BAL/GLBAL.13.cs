@@ -167,14 +167,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                         }
                                                     dr.Add(dr1);
                                                 }
-                                                // drRows[0] is tested again for every employee. Once
-                                                // its credit reaches zero it is deleted, and later
-                                                // employees still write to the deleted row.
-                                                decimal creditValue = (decimal)drRows[0]["ShowCredit"];
-                                                if (creditValue == 0)
-                                                    drRows[0].Delete();
                                             }
                                         }
+                                        // drRows[0] is tested once, after every employee. If its
+                                        // credit is then exactly zero it is deleted.
+                                        decimal creditValue = (decimal)drRows[0]["ShowCredit"];
+                                        if (creditValue == 0)
+                                            drRows[0].Delete();
                                     }
                                 }
                                 #endregion
@@ -369,13 +368,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                             }
                                                             dr.Add(dr1);
                                                         }
-                                                        // This check runs for every employee, even if no
-                                                        // amount was moved for that employee.
-                                                        decimal creditValue = (decimal)dtRow["ShowCredit"];
-                                                        if (creditValue == 0)
-                                                            dtRow.Delete();
                                                     }
                                                 }
+                                                // This check runs once, after every employee.
+                                                decimal creditValue = (decimal)dtRow["ShowCredit"];
+                                                if (creditValue == 0)
+                                                    dtRow.Delete();
 
                                             }
                                             else
@@ -440,8 +438,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             GlheadernewDAL oGlheadernewDAL = new GlheadernewDAL();
             BankTrxDAL oBankTrxDAL = new BankTrxDAL();
             // intonly makes sure only one new row is created per transaction while its amount is
-            // being taken from a run of source rows. It is reset only when a source row reaches
-            // exactly zero.
+            // being taken from a run of source rows. It is reset once a source row is left at
+            // zero or above.
             int intonly = 0;
             foreach (string allowCode in allowCodes)
             {
@@ -523,7 +521,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             foreach (DataRow drRow in drRows)
                             {
                                 // The whole transaction amount is taken from each matching row in
-                                // turn until one reaches zero.
+                                // turn until one is left at zero or above.
                                 drRow["ShowCredit"] = (decimal)drRow["ShowCredit"] - decTranAmt;
                                 if (intonly == 0)
                                 {
@@ -570,6 +568,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     drRow.Delete();
                                     decTranAmt = Math.Abs(creditValue);
+                                }
+
+                                if (creditValue > 0)
+                                {
+                                    intonly = 0;
+                                    break;
                                 }
                             }
 
@@ -685,13 +689,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                     }
                                                     dr.Add(dr1);
                                                 }
-                                                // Only an exact zero removes the source row. A
-                                                // negative balance stays.
-                                                decimal creditValue = (decimal)drRows[0]["ShowCredit"];
-                                                if (creditValue == 0)
-                                                    drRows[0].Delete();
                                             }
                                         }
+                                        // Only an exact zero removes the source row. A
+                                        // negative balance stays.
+                                        decimal creditValue = (decimal)drRows[0]["ShowCredit"];
+                                        if (creditValue == 0)
+                                            drRows[0].Delete();
                                     }
                                 }
                                 #endregion
