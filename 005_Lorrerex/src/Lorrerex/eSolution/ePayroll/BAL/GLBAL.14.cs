@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             // Substring(1, Length-2) strips the quotes for
                                             // descriptions and lookups.
                                             dst = bankTrxDAL.LoadBankTrxByAccNo(allowCode.Trim(), period, cycleObj, emp, zo, false);
-                                            if (dst != null && dst.Rows.Count > 0)
+                                            if (dst != null && dst.Rows.Count > 0 && dr.RowState != DataRowState.Deleted && dr.RowState != DataRowState.Detached)
                                             {
                                                 object sumByObject = dst.Compute("Sum(TRAN_AMT)", "");
                                                 if (!string.IsNullOrEmpty(sumByObject.ToString()) && sumByObject.ToString() != "0")
@@ -101,13 +101,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                     dr2["PayCode"] = allowCode;
                                                     var employees = dtEmp.AsEnumerable().Where(r => r.Field<string>("EMP_CODE").Trim().ToUpper() == emp.Substring(1, emp.Length - 2));
                                                     foreach (var employee in employees.ToList())
-                                                        dr["DIVISION"] = employee["DIVISION"];
+                                                        dr2["DIVISION"] = employee["DIVISION"];
                                                     drAdd.Add(dr2);
                                                 }
 
                                                 // Once the summary row is fully split out to zero it
-                                                // is deleted. After that, the next employee or cycle
-                                                // for the same dr works on a deleted row.
+                                                // is deleted. After that, the remaining employees and
+                                                // cycles for the same dr are skipped.
                                                 var cValue = (decimal)dr["ShowCredit"];
                                                 if (cValue == 0)
                                                     dr.Delete();
@@ -223,8 +223,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (edDebit.ToString().Trim() == "")
                         edDebit = dt.Compute("MAX(ShowDebit)", "GLCode='" + GLObj2[0]["DR_ACCOUNT"].ToString().Trim() + "' and company='" + dt2.Rows[i]["Company"] + "'");
 
-                    // A cast from DBNull fails here when neither Compute call found a debit row
-                    // for this company.
+                    // A company for which neither Compute call found a debit row is skipped.
+                    if (edDebit is DBNull)
+                        continue;
                     decimal SDF_G = (decimal)edDebit;
                     var dr2 = DT.Select("Company='" + dt2.Rows[i]["Company"] + "'");
                     decimal SDF = dr2[0]["AMT_ER"].ToString() != "" ? (decimal)dr2[0]["AMT_ER"] : 0;
@@ -239,7 +240,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (DT2 != null && DT2.Rows.Count > 0)
                         {
                             var dr3 = DT2.Select("Company='" + dt2.Rows[i]["Company"] + "'");
-                            decimal SDF_Excl_Div = dr3[0]["AMT_ER"].ToString() != "" ? (decimal)dr3[0]["AMT_ER"] : 0;
+                            decimal SDF_Excl_Div = dr3.Length > 0 && dr3[0]["AMT_ER"].ToString() != "" ? (decimal)dr3[0]["AMT_ER"] : 0;
                             SDF = SDF - SDF_Excl_Div;
                         }
                     }
@@ -249,8 +250,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // the credit each drop by 0.45 and the posted amounts become whole dollars. A
                     // value with no '.' yields "0.00" and changes nothing.
                     var np = SDF_G - Convert.ToDecimal("0." + (sdf.Length > 1 ? sdf[1] : "00"));
-                    // dArr only reduces the first matching credit row. That row's value is then
-                    // copied onto every SDF credit row of the company in the loop below.
+                    // dArr only reduces the first matching credit row. The loop below writes it
+                    // back to that row alone.
                     var dArr = Convert.ToDecimal(dr1[0]["ShowCredit"]) - Convert.ToDecimal("0." + (sdf.Length > 1 ? sdf[1] : "00"));
                     bool ispdSDFc = false;
                     bool ispdSDFd = false;
@@ -261,12 +262,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         if (GLObj.CODE == "TORVINEX")
                         {
-                            if (dt.Rows[j]["Paycode"].ToString() == "SDF" && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
+                            if (dt.Rows[j] == dr1[0] && dt.Rows[j]["Paycode"].ToString() == "SDF" && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
                             {
                                 dt.Rows[j]["ShowCredit"] = dArr;
                                 ispdSDFc = true;
                             }
-                            else if (useDr == false && dt.Rows[j]["GLcode"].ToString().Trim() == GLObj2[0]["CR_ACCOUNT"].ToString().Trim() && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
+                            else if (useDr == false && dt.Rows[j] == dr1[0] && dt.Rows[j]["GLcode"].ToString().Trim() == GLObj2[0]["CR_ACCOUNT"].ToString().Trim() && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
                             {
                                 dt.Rows[j]["ShowCredit"] = dArr;
                                 ispdSDFc = true;
@@ -289,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         else
                         {
-                            if (dt.Rows[j]["Paycode"].ToString() == "SDF" && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
+                            if (dt.Rows[j] == dr1[0] && dt.Rows[j]["Paycode"].ToString() == "SDF" && dt.Rows[j]["Debit_Credit"].ToString().Trim() == "C" && dt.Rows[j]["Company"].ToString().Trim() == dt2.Rows[i]["Company"].ToString().Trim())
                             {
                                 dt.Rows[j]["ShowCredit"] = dArr;
                                 ispdSDFc = true;
@@ -384,9 +385,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // 88.30 gives fraction = 0.30, the credit drops by 0.30, and a gain line of
                     // 0.30 is added or increased.
                     var fraction = Convert.ToDecimal("0." + (sdf.Length > 1 ? sdf[1] : "00"));
-                    // When the fraction is zero the whole method returns, so later company groups
-                    // are not rounded either.
-                    if (fraction == 0) return;
+                    // When the fraction is zero this group is skipped and the next group is
+                    // handled.
+                    if (fraction == 0) continue;
                     var np = SDF_G - fraction;
                     var dArr = Convert.ToDecimal(dr1[0]["ShowCredit"]) - fraction;
                     bool ispdSDFc = false;
@@ -570,9 +571,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // rows need to be grouped by department.
                         if (aDocHeader[i]["DEPARTMENT"].ToString() != aDocHeader[i - 1]["DEPARTMENT"].ToString()) item_number = 1;
                     }
-                    // Header rows are only built when j == 1, which is the second distinct
-                    // company, once for each of its rows.
-                    if (j == 1)
+                    // Header rows are built once for each company and department, on the row
+                    // where the item number restarts.
+                    if (item_number == 1)
                     {
                         var row_h = dtHead.NewRow();
                         row_h["COMP_CODE"] = divcompany.Rows[j]["COMPANY"].ToString().Trim();
