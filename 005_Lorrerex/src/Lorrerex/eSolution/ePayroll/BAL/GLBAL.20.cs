@@ -183,9 +183,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 decimal sdf = 0;
                 foreach (DataRow dr1 in drs)
                 {
-                    // Each pass overwrites salary, so the amount used is the one from the last
-                    // matching row.
-                    salary = Convert.ToDecimal(dr1["AMT_EE"].ToString());
+                    // Each pass adds to salary, so the amount used is the total of the matching
+                    // rows.
+                    salary += Convert.ToDecimal(dr1["AMT_EE"].ToString());
                 }
                 if (salary == 0) return;
                 // The salary is capped at SDF_MAX_SALARY before SDF_PERCENT is applied.
@@ -290,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         private void renderKOUFUOutlet(ref DataRow dr, GL glObj, DataRow drEmployee)
         {
             dr["OUTLET"] = dr["ORIGINAL_OUTLET"].ToString().Trim();
-            if (dr["ACCOUNT_TYPE"].ToString().Trim() == "CUSTOMER")
+            if (dr["ACCOUNT_TYPE"].ToString().Trim() == "Customer")
             {
                 if (KoufuCustomerAllowCodeList.Contains(dr["PAYCODE"].ToString().Trim()) && dr["COMPANY"].ToString().Trim() == "KOUFUPL")
                 {
@@ -592,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         private void renderWLEProject(ref DataRow dr, DataRow drEmployee, DataRow drGLHeaderNew)
         {
             dr["Project"] = "";
-            if (drEmployee["SECTION"].ToString().Trim().Substring(0, 3) != "S10")
+            if (!drEmployee["SECTION"].ToString().Trim().StartsWith("S10", StringComparison.Ordinal))
             {
                 return;
             }
