@@ -514,7 +514,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         private bool IsDivisionExcluded(string division, AccessToken accessToken)
         {
             string strExcludedDivisions = GLPara_GetParameter(new GL { CODE = GetCODE(accessToken), KEY = "EXCL_DIV" }, accessToken);
-            if (strExcludedDivisions.ToUpper().Contains(division.ToUpper()))
+            string[] excludedDivisions = strExcludedDivisions.ToUpper().Split(new[] { ',', ';', '|', ' ', '\'' }, StringSplitOptions.RemoveEmptyEntries);
+            if (excludedDivisions.Any(d => d.Trim() == division.ToUpper().Trim()))
                 return true;
             else
                 return false;
