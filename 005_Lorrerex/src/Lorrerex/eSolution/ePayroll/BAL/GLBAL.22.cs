@@ -361,9 +361,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (drTransaction["MEDICAL_CODE"].ToString().Trim() == "ENT")
                     {
                         // Writes only while startIndex lies inside noteLength.
-                        if (startIndex < noteLength)
+                        if (startIndex < noteLength && startIndex < drTransaction["REMARK"].ToString().Trim().Length)
                         {
-                            dr["AddDescription7"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, subLength) ?? "";
+                            dr["AddDescription7"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, Math.Min(subLength, drTransaction["REMARK"].ToString().Trim().Length - startIndex)) ?? "";
                         }
                         return;
                     }
@@ -404,9 +404,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (drTransaction["MEDICAL_CODE"].ToString().Trim() == "ENT")
                     {
-                        if (startIndex < noteLength)
+                        if (startIndex < noteLength && startIndex < drTransaction["REMARK"].ToString().Trim().Length)
                         {
-                            dr["AddDescription8"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, subLength) ?? "";
+                            dr["AddDescription8"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, Math.Min(subLength, drTransaction["REMARK"].ToString().Trim().Length - startIndex)) ?? "";
                         }
                         return;
                     }
@@ -447,9 +447,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (drTransaction["MEDICAL_CODE"].ToString().Trim() == "ENT")
                     {
-                        if (startIndex < noteLength)
+                        if (startIndex < noteLength && startIndex < drTransaction["REMARK"].ToString().Trim().Length)
                         {
-                            dr["AddDescription9"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, subLength) ?? "";
+                            dr["AddDescription9"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, Math.Min(subLength, drTransaction["REMARK"].ToString().Trim().Length - startIndex)) ?? "";
                         }
                         return;
                     }
@@ -490,9 +490,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (drTransaction["MEDICAL_CODE"].ToString().Trim() == "ENT")
                     {
-                        if (startIndex < noteLength)
+                        if (startIndex < noteLength && startIndex < drTransaction["REMARK"].ToString().Trim().Length)
                         {
-                            dr["AddDescription10"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, subLength) ?? "";
+                            dr["AddDescription10"] = drTransaction["REMARK"].ToString().Trim().Substring(startIndex, Math.Min(subLength, drTransaction["REMARK"].ToString().Trim().Length - startIndex)) ?? "";
                         }
                         return;
                     }
