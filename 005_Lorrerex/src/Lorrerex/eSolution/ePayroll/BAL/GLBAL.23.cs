@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 bool retVal = dao.Insert(glOutputMapping, dbConnection);
 
-                if (retVal) dbConnection.TransCommit();
+                if (retVal && localTrans) dbConnection.TransCommit();
 
                 return retVal;
             }
