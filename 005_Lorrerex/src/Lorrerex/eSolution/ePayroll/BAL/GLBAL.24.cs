@@ -294,6 +294,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 case "BONUACCRU":
                 case "ANNUACCRU":
                     rst = dsSource.Tables["Result"];
+                    rst.DefaultView.RowFilter = string.Empty;
                     dtWorking = rst.DefaultView.ToTable();
                     dtWorking.TableName = targetDbName;
                     return dtWorking;
