@@ -491,6 +491,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dr["DESC"] = dr1["DESC"].ToString().Trim();
                     dr["DEPARTMENT"] = dr1["DEPARTMENT"].ToString().Trim();
                     dr["D_PERCENT"] = dr1["D_PERCENT"].ToString().Trim();
+                    if (GLObj.CODE == "SELDEVO") dr["DIVISION"] = dtEmp.Rows[i]["DIVISION"].ToString().Trim();
                     dtCostCtrTable.Rows.Add(dr);
                 }
 
@@ -514,14 +515,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 }
 
-                DataRow[] drEMPSERV = dtEMPSERV.Select("EMP_NO='" + dtEmp.Rows[i]["EMP_CODE"].ToString().Trim() + "' and COST_CENTRE IN (" + strJoinCost + ")");
+                DataRow[] drEMPSERV = (strJoinCost == "") ? new DataRow[0] : dtEMPSERV.Select("EMP_NO='" + dtEmp.Rows[i]["EMP_CODE"].ToString().Trim() + "' and COST_CENTRE IN (" + strJoinCost + ")");
 
                 // A career cost centre outside the split is only logged and the run goes on. The
                 // message names the first career row and the first split row.
                 if (drEMPSERV.Length == 0)
                 {
                     drEMPSERV = dtEMPSERV.Select("EMP_NO='" + dtEmp.Rows[i]["EMP_CODE"].ToString().Trim() + "'");
-                    GLObj.GLErrorMsg = DisplayEmployeeCompanyAsMsg(GLObj) + "EMPLOYEE " + dtEmp.Rows[i]["EMP_CODE"].ToString().Trim() + " EMPLOYEE CAREER COSTCENTER ( " + drEMPSERV[0]["COST_CENTRE"].ToString().Trim() + " ) NOT MATCH WITH COST CENTER ALLOCATION COSTCENTER ( " + dtCostCtr.Rows[0]["COST_CENTRE"].ToString().Trim() + " ).";
+                    GLObj.GLErrorMsg = DisplayEmployeeCompanyAsMsg(GLObj) + "EMPLOYEE " + dtEmp.Rows[i]["EMP_CODE"].ToString().Trim() + " EMPLOYEE CAREER COSTCENTER ( " + (drEMPSERV.Length > 0 ? drEMPSERV[0]["COST_CENTRE"].ToString().Trim() : "") + " ) NOT MATCH WITH COST CENTER ALLOCATION COSTCENTER ( " + (dtCostCtr.Rows.Count > 0 ? dtCostCtr.Rows[0]["COST_CENTRE"].ToString().Trim() : "") + " ).";
                     glErrorLogDAL = new GLErrorLogDAL();
                     glErrorLogDAL.GLErrorLog_Insert(GLObj.GLErrorMsg, zo);
                 }
