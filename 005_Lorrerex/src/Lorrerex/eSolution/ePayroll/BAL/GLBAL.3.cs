@@ -91,8 +91,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             DataRow[] dtCpfEmp = dtTemp2.Select("PAYCODE = 'CPFEMP'");
             // These are the rows produced by Split_VOLCPF, so that split has to run first for
-            // voluntary amounts to be folded in. Only the first match of each is used, whatever
-            // its EMPCODE.
+            // voluntary amounts to be folded in. Only the first match of each with the same
+            // EMPCODE as the CPFEMP row is used.
             DataRow[] dtCpfEE = dtTemp2.Select("PAYCODE = 'VOLEECPF'");
             DataRow[] dtCpfER = dtTemp2.Select("PAYCODE = 'VOLERCPF'");
 
@@ -109,8 +109,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // The voluntary employee amount is added to the employee share. For example,
                     // CPFEMP AMT_EE 200 with VOLEECPF AMT_EE 50 gives CPFEE 250. A DBNull
                     // voluntary amount leaves the share unchanged.
-                    if (dtCpfEE != null && dtCpfEE.Count() > 0 && !(dtCpfEE[0]["AMT_EE"] is DBNull))
-                        dr_new["AMT_EE"] = decimal.Parse(dr["AMT_EE"].ToString()) + decimal.Parse(dtCpfEE[0]["AMT_EE"].ToString());
+                    DataRow volEE = dtCpfEE.FirstOrDefault(v => v["EMPCODE"].ToString().Trim() == dr["EMPCODE"].ToString().Trim());
+                    if (volEE != null && !(volEE["AMT_EE"] is DBNull))
+                        dr_new["AMT_EE"] = decimal.Parse(dr["AMT_EE"].ToString()) + decimal.Parse(volEE["AMT_EE"].ToString());
                     else
                         dr_new["AMT_EE"] = dr["AMT_EE"];
 
@@ -165,8 +166,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     // The voluntary employer amount is taken out of the employer share. For
                     // example, CPFEMP AMT_ER 300 with VOLERCPF AMT_ER 40 gives CPFER 260.
-                    if (dtCpfER != null && dtCpfER.Count() > 0 && !(dtCpfER[0]["AMT_ER"] is DBNull))
-                        dr_new_er["AMT_ER"] = decimal.Parse(dr["AMT_ER"].ToString()) - decimal.Parse(dtCpfER[0]["AMT_ER"].ToString());
+                    DataRow volER = dtCpfER.FirstOrDefault(v => v["EMPCODE"].ToString().Trim() == dr["EMPCODE"].ToString().Trim());
+                    if (volER != null && !(volER["AMT_ER"] is DBNull))
+                        dr_new_er["AMT_ER"] = decimal.Parse(dr["AMT_ER"].ToString()) - decimal.Parse(volER["AMT_ER"].ToString());
                     else
                         dr_new_er["AMT_ER"] = dr["AMT_ER"];
 
