@@ -684,9 +684,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         dr1["LineID"] = lineID.Trim();
                         dr1["REPORT_GROUP"] = LineGroup.Trim();
-                        // This column name is spelled differently from REPORT_ORDER in the other
+                        // This column name is the same REPORT_ORDER used in the other
                         // branches.
-                        dr1["REPORT_OREDER"] = LineOrder.Trim();
+                        dr1["REPORT_ORDER"] = LineOrder.Trim();
                     }
                     dr1["GLType"] = GLTYPE1;
                     if (glObj.HasSubCode) RenderSubCode(ref dr1, glObj, intDrSubCode, accessToken);
