@@ -737,7 +737,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                             dataView.RowFilter = "GLType='" + dr["GLType"].ToString().Trim()
                             + "' AND Debit_Credit='" + dr["Debit_Credit"].ToString().Trim()
                             + "' AND GLCode='" + dr["GLCode"].ToString().Trim()
-                            + "' AND LineDesc='" + dr["LineDesc"].ToString().Trim()
+                            + "' AND LineDesc='" + dr["LineDesc"].ToString().Trim().Replace("'", "''")
                             + "' AND Cost_Centre='" + dr["Cost_Centre"].ToString().Trim()
                             + "'";
                         }
@@ -2339,7 +2339,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                             + "' AND Classification_Desc = '" + dr["Classification_Desc"].ToString().Replace("'", "''")
                             + "' AND GLAccIndicator = '" + dr["GLAccIndicator"].ToString().Trim()
                             + "' AND DIVISION = '" + dr["DIVISION"].ToString().Trim()
-                            + "' AND PayItemDesc = '" + dr["PayItemDesc"].ToString().Trim()
+                            + "' AND PayItemDesc = '" + dr["PayItemDesc"].ToString().Trim().Replace("'", "''")
                             + "' AND EmpRefNo = '" + dr["EmpRefNo"].ToString().Trim()
                             + "' AND T10 = '" + dr["T10"].ToString().Trim()
                             + "' AND CurrencyType = '" + dr["CurrencyType"].ToString().Trim()
@@ -2409,7 +2409,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                     {
                         dataView.RowFilter = "GLType='" + dr["GLType"].ToString().Trim()
                         + "' AND ACCOUNT_NUMBER = '" + dr["ACCOUNT_NUMBER"].ToString().Trim()
-                        + "' AND REMARK='" + dr["REMARK"].ToString().Trim()
+                        + "' AND REMARK='" + dr["REMARK"].ToString().Trim().Replace("'", "''")
                         + "' AND Debit_Credit='" + dr["Debit_Credit"].ToString().Trim()
                         + "' AND ID_FOR_SPLIT='" + dr["ID_FOR_SPLIT"].ToString().Trim()
                         + "'";
@@ -2694,7 +2694,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                         + "' AND cost_centre='" + dr["cost_centre"].ToString().Trim().Replace("'", "''") 
                         + "' AND LineDesc='" + dr["LineDesc"].ToString().Trim().Replace("'", "''")
                         + "'";
-                } else if (glObj.CODE == "TLL") {
+                } else if (glObj.CODE == "WICA") {
                     dataView.RowFilter = "GLCode='" + dr["GLCode"].ToString().Trim()
                         + "' AND Debit_Credit='" + dr["Debit_Credit"].ToString().Trim() 
                         + "' AND cost_centre='" + dr["cost_centre"].ToString().Trim().Replace("'", "''") 
@@ -2786,9 +2786,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                     // Debit_Credit is exactly "D". Any other value, including "d" or empty, uses
                     // the credit side. No other code touches Amount.
                     if (dr["Debit_Credit"].ToString().Trim() == "D")
-                        dataView[0]["Amount"] = decimal.Parse(dataView[0]["ShowDebit"].ToString()) + decimal.Parse(dr["ShowDebit"].ToString());
+                        dataView[0]["Amount"] = decimal.Parse(dataView[0]["ShowDebit"].ToString());
                     else
-                        dataView[0]["Amount"] = decimal.Parse(dataView[0]["ShowCredit"].ToString()) + decimal.Parse(dr["ShowCredit"].ToString());
+                        dataView[0]["Amount"] = decimal.Parse(dataView[0]["ShowCredit"].ToString());
                 }
             } else {
                 // An unmatched line is appended only when its GLCode text is non-empty, and DBNull
