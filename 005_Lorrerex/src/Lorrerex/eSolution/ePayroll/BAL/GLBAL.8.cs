@@ -359,8 +359,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         DataRow[] drGLRow = dtGLHeader.Select("(DR_ACCOUNT='" + dr["GLCode"] + "' OR CR_ACCOUNT= '" + dr["GLCode"] + "') AND ALLOW_CODE='" + glObj.PAYCODE + "'");
                         // On the credit side the "Y" flag is read from CrCtr and the override from
-                        // CRProfit. When the flag is not "Y", the override is read from DRProfit
-                        // instead.
+                        // CRProfit, whether or not the flag is "Y".
                         if (drGLRow[0]["CrCtr"].ToString() == "Y")
                         {
                             dr["Cost_Centre"] = glObj.FreeField;
@@ -368,7 +367,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         else
                         {
-                            if (!string.IsNullOrEmpty(drGLRow[0]["DRProfit"].ToString())) dr["Cost_Centre"] = drGLRow[0]["DRProfit"];
+                            if (!string.IsNullOrEmpty(drGLRow[0]["CRProfit"].ToString())) dr["Cost_Centre"] = drGLRow[0]["CRProfit"];
                         }
                     }
                 }
