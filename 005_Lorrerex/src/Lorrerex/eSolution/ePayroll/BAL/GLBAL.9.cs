@@ -471,11 +471,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 						DataRow[] duplicateRow = glObj.CODE == "ADCO" ? dt.Select("EMPCODE='" + newDR["EMPCODE"].ToString().Trim() + "' AND Cost_Centre='" + newDR["Cost_Centre"].ToString().Trim() + "' AND DEPARTMENT='" + newDR["DEPARTMENT"].ToString().Trim() + "' AND PayCode='" + newDR["PayCode"].ToString() + "' AND Debit_Credit='" + newDR["Debit_Credit"].ToString() + "'") : new DataRow[0];
 						if (duplicateRow.Length > 0)
 						{
-							// add the amount to the last summed row (ADCO)
-							if (dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-								dt.Rows[dt.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(newDR["ShowDebit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowDebit"].ToString()));
+							// add the amount to the matching summed row (ADCO)
+							if (duplicateRow[0]["ShowCredit"].ToString() == "0")
+								duplicateRow[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(newDR["ShowDebit"].ToString()) + Convert.ToDecimal(duplicateRow[0]["ShowDebit"].ToString()));
 							else
-								dt.Rows[dt.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(newDR["ShowCredit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString()));
+								duplicateRow[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(newDR["ShowCredit"].ToString()) + Convert.ToDecimal(duplicateRow[0]["ShowCredit"].ToString()));
 
 						}
 						else
