@@ -714,12 +714,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 try
                 {
                     //Individual target is taken from the digits of the target value as a percentage
-                    string numberOnly = Regex.Replace(drEmployee["INDIVIDUAL_TARGET"].ToString().Trim(), @"\D", "");
-                    // The target's digits are read as a whole percentage, e.g. "15%" becomes 15
-                    // and then 0.15. All digits are kept, so "12.5%" becomes 125 and then 1.25. If
+                    string numberOnly = Regex.Replace(drEmployee["INDIVIDUAL_TARGET"].ToString().Trim(), @"[^\d.]", "");
+                    // The target's digits and decimal point are read as a percentage, e.g. "15%"
+                    // becomes 15 and then 0.15, and "12.5%" becomes 12.5 and then 0.125. If
                     // no digit is left, Convert.ToDecimal throws, and the catch below turns that
                     // into the message about the target.
-                    decimal intNumberValue = Convert.ToDecimal(numberOnly) / 100;
+                    decimal intNumberValue = Convert.ToDecimal(numberOnly, CultureInfo.InvariantCulture) / 100;
 
                     if (Convert.ToDecimal(drEmployee["NEW_SALARY"].ToString().Trim()) != 0)
                     {
