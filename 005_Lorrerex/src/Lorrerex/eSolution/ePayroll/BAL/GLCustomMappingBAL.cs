@@ -15,6 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
     {
         private GLCustomMappingDAL glCustomMappingDAL;
         private DbConnect dbconn;
+        private bool ownsDbConn;
 
         public GLCustomMappingBAL()
             : base()
@@ -26,12 +27,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             : base(dbconnect)
         {
             this.glCustomMappingDAL = new GLCustomMappingDAL();
+            this.dbconn = dbconnect;
         }
 
         public DataSet LoadAll(AccessToken accesstoken)
         {
-            // Opens dbconn only when it is null; because releaseDbConn closes it without setting
-            // it back to null, later calls on the same instance reuse the closed object.
+            // Opens dbconn only when it is null; releaseDbConn closes a connection opened here
+            // and sets it back to null, so later calls on the same instance open a new one.
             this.initializeDbConn(accesstoken);
             DataTable dt = this.glCustomMappingDAL.LoadByAll(this.dbconn);
             DataSet ds = new DataSet();
@@ -125,10 +127,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             DbToken dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
             bool closeConnection = false;
-            // The local closeConnection flag is set but never read; ownership is not tracked here.
+            // The local closeConnection flag is set but never read; ownership is tracked in ownsDbConn.
             if (this.dbconn == null)
             {
                 closeConnection = true;
+                this.ownsDbConn = true;
                 this.dbconn = new DbConnect();
                 this.dbconn.OpenConnection(dbToken);
                 // Encryption is copied from the token only when a new connection is opened.
@@ -138,9 +141,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         private void releaseDbConn()
         {
-            if (this.dbconn != null)
+            if (this.dbconn != null && this.ownsDbConn)
             {
                 this.dbconn.CloseConnection();
+                this.dbconn = null;
+                this.ownsDbConn = false;
             }
         }
     }
