@@ -102,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (_fileNoByPeriod == -1)
                 {
                     if (!_isFileNoByModuleCompanyPeriod)
-                        _fileNoByPeriod = GetFileNo(AccessToken, Period);
+                        _fileNoByPeriod = GetFileNo(AccessToken, string.IsNullOrEmpty(Period) ? null : Period);
                     else
                         _fileNoByPeriod = GetFileNoByModuleCompanyPeriod(AccessToken, Period, CompanyCode);
                 }
@@ -211,7 +211,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 value = glOutputTemplate.Value;
                 // A FieldType whose last character is "F" is written only for the first data row.
                 // Later rows get an empty value. An empty FieldType makes Substring throw here.
-                if (glOutputTemplate.FieldType.Substring(glOutputTemplate.FieldType.Trim().Length - 1) == "F" && DataRowNo > 1)
+                if (glOutputTemplate.FieldType.Trim().Substring(glOutputTemplate.FieldType.Trim().Length - 1) == "F" && DataRowNo > 1)
                 {
                     Value = "";
                     return Value;
@@ -385,11 +385,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // is used as the date format string for the period end date.
                                 if (glOutputTemplate.Comment.Trim() == string.Empty)
                                     value = value.Replace("<#Period>",
-                                        GetLastDateOfLoginPeriod(period ?? System.DateTime.Now.Year + System.DateTime.Now.Month.ToString()).ToString("yyyy/MM/dd"));
+                                        GetLastDateOfLoginPeriod(period ?? System.DateTime.Now.ToString("yyyyMM", System.Globalization.CultureInfo.InvariantCulture)).ToString("yyyy/MM/dd"));
                                 else
                                     value =
                                         value.Replace("<#Period>",
-                                            GetLastDateOfLoginPeriod(period ?? System.DateTime.Now.Year + System.DateTime.Now.Month.ToString()).ToString(glOutputTemplate.Comment.Trim()));
+                                            GetLastDateOfLoginPeriod(period ?? System.DateTime.Now.ToString("yyyyMM", System.Globalization.CultureInfo.InvariantCulture)).ToString(glOutputTemplate.Comment.Trim()));
                             }
                             else
                             {
@@ -1089,13 +1089,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (glOutputTemplate.Comment.Trim() == string.Empty)
                     value = period == null
                                 ? value.Replace(periodStr,
-                                                GetLastDateOfLoginPeriod(DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString()).
+                                                GetLastDateOfLoginPeriod(DateTime.Now.ToString("yyyyMM", System.Globalization.CultureInfo.InvariantCulture)).
                                                     ToString("yyyy/MM/dd"))
                                 : value.Replace(periodStr, GetLastDateOfLoginPeriod(period).ToString("yyyy/MM/dd"));
                 else
                 {
                     value = period == null ? value.Replace(periodStr,
-                                            GetLastDateOfLoginPeriod(DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString()).
+                                            GetLastDateOfLoginPeriod(DateTime.Now.ToString("yyyyMM", System.Globalization.CultureInfo.InvariantCulture)).
                                                 ToString(glOutputTemplate.Comment.Trim())) : value.Replace(periodStr,
                                             GetLastDateOfLoginPeriod(period).ToString(glOutputTemplate.Comment.Trim()));
                 }
