@@ -248,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     _percent = dv[0]["_PERCENT"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(dv[0]["_PERCENT"]);
                     fromsal = dv[0]["FROM_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(dv[0]["FROM_SALARY"]);
 
-                    indo.PersonalReilef = tosal;
+                    indo.PersonalReilef = fromsal;
 
                     if (STATUS == 0)
                         break;
@@ -274,12 +274,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// <summary>
         /// The JHT-based amount applies the rate to wages capped at 1,000,000. For example,
         /// 1,500,000 at 2% gives 1,000,000 * 2 / 100 = 20,000. When ISJHT is false, the result is
-        /// whatever the shared field last held.
+        /// 0.
         /// </summary>
         public double GetHealthFund(double TOTAL_TAX_WAGES, string MSTATUS, double STAX, double MTAX, bool ISJHT)
         {    
-            // result is a class field, not a local. A false ISJHT returns the value left by the
-            // previous call.
+            // result is a class field, not a local, so it is cleared before use.
+            result = 0;
             if (ISJHT)
             {
                 if (TOTAL_TAX_WAGES > 1000000)
@@ -342,10 +342,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             IncomeTaxDAL dal = new IncomeTaxDAL();
             Cfund fund = new Cfund();
             fund.Period.Year = obj.Period.Year;
-            // The tax table is loaded before the connection check below, so dbconn must already be
-            // open when this line runs.
-            dt = dal.LoadAll(fund, dbconn);
-            DataView incometax = new DataView(dt);
+            // The tax table is loaded after the connection check below.
+            DataView incometax;
 
             double result = 0, PayrollPeriod = 0, fromsal = 0, _percent = 0, JobTitleDeduct = 0
                 , PTKPFROM = 0, tosal = 0, length = 0, TotalTax = 0, ORPeriod = 0;
@@ -358,6 +356,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(token);
                 }
+                dt = dal.LoadAll(fund, dbconn);
+                incometax = new DataView(dt);
                 obj.GrossWage = GetGrossWage(obj);
 
                 // This is compared below with the PRT band's _PERCENT column, which holds the
@@ -369,12 +369,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     for(int i =0;i<incometax.Count;i++)
                     {
-                        // Index 0 is read on every pass, so the loop keeps reapplying the first
-                        // PRT row.
-                        _percent = incometax[0]["_PERCENT"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[0]["_PERCENT"]);
-                        fromsal = incometax[0]["FROM_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[0]["FROM_SALARY"]);
+                        // Each PRT row is read in turn, and an exact status match ends the search.
+                        _percent = incometax[i]["_PERCENT"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[i]["_PERCENT"]);
+                        fromsal = incometax[i]["FROM_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[i]["FROM_SALARY"]);
 
-                        if (MarStatus >= _percent)
+                        if (MarStatus > _percent)
                         {
                             obj.PersonalReilef = fromsal;
                         }
@@ -391,48 +390,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 JobTitleDeduct = GetJobTitle(obj.GrossWage);
 
-                result = 0;
-
-                incometax.RowFilter = string.Format("CAT='{0}'", "TAX");
-
-                if (incometax.Count > 0)
-                {
-                    // ORPeriod is still 0 here. It is assigned only after this loop, so the TAX
-                    // bands run with a zero base.
-                    PTKPFROM = ORPeriod;
-                    TotalTax = 0;
-
-                    for (int i = 0; i < incometax.Count; i++)
-                    {
-                        fromsal = incometax[0]["FROM_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[0]["FROM_SALARY"]);
-                        tosal = incometax[0]["TO_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[0]["TO_SALARY"]);
-                        _percent = incometax[0]["_PERCENT"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[0]["_PERCENT"]);
-
-                        if (ORPeriod > tosal)
-                        {
-                            length = tosal - fromsal;
-                            if (fromsal != 0)
-                                length += 1;
-                            if (PTKPFROM > length)
-                            {
-                                TotalTax += (length * _percent) / 100;
-                            }
-                            else
-                            {
-                                TotalTax = ORPeriod + ((PTKPFROM * _percent) / 100);
-                                break;
-                            }
-                            PTKPFROM = PTKPFROM - length;
-                        }
-                        else
-                        {
-                            TotalTax += (PTKPFROM * (_percent / 100));
-                            break;
-                        }
-                    }
-                    result = TotalTax;
-                }
-
                 // TotalTax is reused here as the taxable amount per period. JamsosER is subtracted
                 // as a magnitude, whatever its sign.
                 TotalTax = obj.GrossWage - JobTitleDeduct - obj.PersonalReilef - Math.Abs(obj.JamsosER);
@@ -448,6 +405,48 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 ORPeriod = TotalTax * PayrollPeriod;
+
+                result = 0;
+
+                incometax.RowFilter = string.Format("CAT='{0}'", "TAX");
+
+                if (incometax.Count > 0)
+                {
+                    // ORPeriod holds the annual taxable amount, which is the base for the TAX
+                    // bands.
+                    PTKPFROM = ORPeriod;
+                    TotalTax = 0;
+
+                    for (int i = 0; i < incometax.Count; i++)
+                    {
+                        fromsal = incometax[i]["FROM_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[i]["FROM_SALARY"]);
+                        tosal = incometax[i]["TO_SALARY"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[i]["TO_SALARY"]);
+                        _percent = incometax[i]["_PERCENT"].ToString().Trim() == String.Empty ? 0 : Convert.ToDouble(incometax[i]["_PERCENT"]);
+
+                        if (ORPeriod > tosal)
+                        {
+                            length = tosal - fromsal;
+                            if (fromsal != 0)
+                                length += 1;
+                            if (PTKPFROM > length)
+                            {
+                                TotalTax += (length * _percent) / 100;
+                            }
+                            else
+                            {
+                                TotalTax += ((PTKPFROM * _percent) / 100);
+                                break;
+                            }
+                            PTKPFROM = PTKPFROM - length;
+                        }
+                        else
+                        {
+                            TotalTax += (PTKPFROM * (_percent / 100));
+                            break;
+                        }
+                    }
+                    result = TotalTax;
+                }
 
                 result = result;
                 // The band result is spread across the periods. For example, 1,200,000 / 12 =
