@@ -388,6 +388,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 for (int cnt = 0; cnt < dtPayGroup.Rows.Count; ++cnt)
                 {
                     BO.PayGroup pg = new BO.PayGroup();
+                    iMonth = 1;
+                    WorkDay1 = 0;
+                    WorkDay2 = 0;
                     ysYear = System.Convert.ToInt32(dtPayGroup.Rows[cnt]["YEAR"]);
                     szPayGroup = dtPayGroup.Rows[cnt]["PAYGROUP"].ToString().Trim();
                     dtStart = System.Convert.ToDateTime(dtPayGroup.Rows[cnt]["STARTDATE"]);
@@ -448,8 +451,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         iMonth++;
 
-                        // At most 12 periods are written per pay group. On break, iMonth is reset
-                        // to 1 but WorkDay1 and WorkDay2 are not.
+                        // At most 12 periods are written per pay group. iMonth, WorkDay1 and
+                        // WorkDay2 start again from their first values for the next pay group.
                         if (iMonth > 12)
                         {
                             iMonth = 1;
@@ -464,11 +467,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // Employee pay group details are rebuilt after the PGRP_TRX rows have been
                 // inserted.
                 objEmpPgDetailDAL.InitializeEmpPayGroupDetails(obj.Period, zo);
+
+                if (bIsDbTrans) zo.TransCommit();
             }
             catch (System.Exception exp)
             {
-                // This method has no commit. When it opened its own transaction, that transaction
-                // is only rolled back on error or closed.
+                // When this method opened its own transaction, that transaction is rolled back on
+                // error.
                 if (bIsDbTrans) zo.TransRollback();
                 throw exp;
             }
@@ -520,6 +525,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 objEmp.PayGroup.Period.Year = obj.Period.IniYear.ToString();
 
                 objBalEmp.GenerateEmployeeCalendar(objEmp, accesstoken);
+
+                if (bIsDbTrans) zo.TransCommit();
             }
             catch (System.Exception exp)
             {
