@@ -155,7 +155,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (errorText != string.Empty)
                     {
                         var errorSerializer = new JavaScriptSerializer();
-                        dynamic errorObj = errorSerializer.DeserializeObject(errorText.ToString());
+                        dynamic errorObj = null;
+                        try
+                        {
+                            errorObj = errorSerializer.DeserializeObject(errorText.ToString());
+                        }
+                        catch (ArgumentException)
+                        {
+                            // A body that is not JSON, such as an HTML error page, leaves errorObj null
+                            // so only the exception text is stored.
+                            errorObj = null;
+                        }
                         if (errorObj != null)
                         {
                             string errorDetail = string.Empty;
