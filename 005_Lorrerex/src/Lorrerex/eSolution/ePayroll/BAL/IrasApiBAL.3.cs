@@ -219,6 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (zo == null)
                 {
                     OpenDB(token);
+                    m_iStartDB = true;
                 }
                 ds.Tables.Add(dal.GetIrasApiHeaderByUserIDAndStatusAndCompanyCode(obj, zo));
                 ds.Tables.Add(dal.GetEmpCount(obj, zo));
@@ -253,6 +254,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (zo == null)
                 {
                     OpenDB(token);
+                    m_iStartDB = true;
                 }
                 ds.Tables.Add(dal.GetIrasApiHeaderByStatusAndCompanyCode(obj, zo));
                 ds.Tables.Add(dal.GetEmpCountForAllUserId(obj, zo));
@@ -318,6 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (zo == null)
                 {
                     OpenDB(token);
+                    m_iStartDB = true;
                 }
                 m_dbHeader = dal.GetIrasApiHeaderByUserIDAndStatusAndCompanyCode(obj, zo);
                 m_dbParam = dal.GetAipParameter(zo);
@@ -436,6 +439,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 // IC UID should be masked
+                String sLogIC = obj.USER_IC;
                 if (obj.USER_IC != String.Empty && obj.USER_IC.Length == 9)
                 {
                     String sEncryptIC = String.Empty;
@@ -446,11 +450,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         else
                             sEncryptIC += obj.USER_IC[j].ToString();
                     }
-                    obj.USER_IC = sEncryptIC;
+                    sLogIC = sEncryptIC;
                 }
                 // The client secret is written as asterisks so the stored log argument never holds
                 // it.
-                string sData = "{\"UserId\" : \"" + obj.USERID + "\",\"NRIC\" : \"" + obj.USER_IC + "\",\"CompanyCode\" : \"" + obj.COMPANY_CODE + "\",\"IRASYear\" : \"" + obj.apiLog.IrasYear + "\",\"BatchInd\" : \"" + obj.DOCUMENT_IND + "\",\"APIUrl\" : \"" + baseUrl +
+                string sData = "{\"UserId\" : \"" + obj.USERID + "\",\"NRIC\" : \"" + sLogIC + "\",\"CompanyCode\" : \"" + obj.COMPANY_CODE + "\",\"IRASYear\" : \"" + obj.apiLog.IrasYear + "\",\"BatchInd\" : \"" + obj.DOCUMENT_IND + "\",\"APIUrl\" : \"" + baseUrl +
                                 "\",\"APIClientID\" : \"" + sClientId +
                                 "\",\"APIClientSecret\" : \"********" +
                                 "\",\"ActionStatus\" : \"" + obj.apiLog.SubmissionStatus +
