@@ -80,11 +80,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             try
             {
-                // A connection is opened only if none exists. bConnected is never set here, so the
-                // finally block never closes a connection, whether opened here or earlier.
+                // A connection is opened only if none exists. bConnected is set only when one is
+                // opened here, so the finally block closes only a connection opened here.
                 if (zo == null)
                 {
                     OpenDB(DT_DbToken);
+                    bConnected = true;
                 }
 
 
