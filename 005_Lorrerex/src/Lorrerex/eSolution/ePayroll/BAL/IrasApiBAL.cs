@@ -229,6 +229,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // a body could be read.
                 IrasApiDAL errorIrasApiDAL = new IrasApiDAL();
                 obj.SUB_STATUS = "F";
+                IsFail = "T";
                 obj.IRAS_MESSAGE = errorText;
                 errorIrasApiDAL.UpdateHeader(obj, zo);
 
