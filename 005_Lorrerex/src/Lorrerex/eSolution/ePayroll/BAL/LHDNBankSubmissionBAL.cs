@@ -58,16 +58,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // "error1"; both start with the five characters "error", so this check catches
                     // either. Substring(0, 5) throws if fewer than five characters have been
                     // written by then.
-                    if (sb.ToString().Substring(0, 5) == error) { return sb; }
+                    if (sb.ToString().Substring(0, 5) == error) { zo.CloseConnection(); return sb; }
                     sb.Append(Environment.NewLine);
                 }
 
                 sb = ProcessDetail(param, dtOutDD, sb);
-                if (sb.ToString().Substring(0, 5) == error) { return sb; }
+                if (sb.ToString().Substring(0, 5) == error) { zo.CloseConnection(); return sb; }
 
                 sb = ProcessFooter(param, dtOutDD, sb);
-                if (sb.ToString().Substring(0, 5) == error) { return sb; }
+                if (sb.ToString().Substring(0, 5) == error) { zo.CloseConnection(); return sb; }
 
+                zo.CloseConnection();
                 return sb;
             }
             catch
@@ -140,7 +141,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 paramHashRow.Add("PCB", decimal.Parse(dr["SumPCB"].ToString()));
                 paramHashRow.Add("CP38", decimal.Parse(dr["SumCP38"].ToString()));
                 paramHashRow.Add("WifeCode", ChangeFormat(dr["INCOME_TAX_AC_NO"].ToString().Trim(), IncomeTaxReferenceNumber, 1));
-                paramHashRow.Add("IncomeTaxAcNo", dr["INCOME_TAX_AC_NO"].ToString().Trim());
+                paramHashRow.Add("IncomeTaxAcNo", ChangeFormat(dr["INCOME_TAX_AC_NO"].ToString().Trim(), IncomeTaxReferenceNumber, 1));
                 HashTotal += HashRow(paramHashRow);
             }
 
@@ -482,8 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 LHDNBankSubmissionDAL dal = new LHDNBankSubmissionDAL();
                 DataTable dtCompaniesBanks = dal.Get_CompaniesBanks_By_CompanyCode(zo, param);
-                // The connection is closed before the table is returned; Generate instead leaves
-                // it open on success and closes it only on failure.
+                // The connection is closed before the table is returned, as Generate also does.
                 zo.CloseConnection();
                 dtCompaniesBanks.TableName = "Companies_Banks";
                 return dtCompaniesBanks;
