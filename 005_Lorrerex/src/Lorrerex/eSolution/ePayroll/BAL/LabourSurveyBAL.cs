@@ -35,6 +35,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // way.
                     ds = LoadTenureofService(category.Code, category.CodeComplete1);
                 }
+                else if (category.Code == "TYPE")
+                {
+                    ds = LoadTenureofService(category.Code, category.Code);
+                }
                 else if (category.Code == "GR#")
                 {
                     ds = LoadWeeklyPattern();
