@@ -625,7 +625,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     foreach (DataRow drEmpLenData in dtEmployeeProgression.Rows)
                     {
-                        if (drEmpLenData["Has_CPF"].ToString().ToUpper() == "TRUE")
+                        if (drEmpLenData["EMP_NO"].ToString().Trim() == EmpNo && drEmpLenData["Has_CPF"].ToString().ToUpper() == "TRUE")
                         {
                             DateTime dtDob = Convert.ToDateTime(drEmpLenData["DOB"]);
                             DateTime dtPrAppDate = drEmpLenData["PR_APPROVE_DATE"].ToString() == string.Empty ? new DateTime() : Convert.ToDateTime(drEmpLenData["PR_APPROVE_DATE"]);
@@ -637,6 +637,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 DataTable dtEmployerMax = cpfDAL.GetEmployerMax(period.Year, sActualFundlevy, LeaveAccrualEmpYears, dbconn);
 
+                                if (dtEmployerMax != null && dtEmployerMax.Rows.Count > 0)
                                 drEmp["COMMISSIONCPF"] = Convert.ToDecimal( 
                                     Convert.ToDecimal(drEmp["COMMISSIONACCRUAL"]) * 
                                     (Convert.ToDecimal(dtEmployerMax.Rows[0]["EMPLOYER_MAX"].ToString()) / 100));
