@@ -558,9 +558,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         for (int icol = 0; icol < dtmatrix.Columns.Count; icol++)
                         {
-                            // Every cell that parses as a number is divided, including text key
-                            // columns whose value happens to be numeric.
-                            if (double.TryParse(dtmatrix.Rows[irow][icol].ToString(), out dchkValue))
+                            // Only the numeric AxisX columns are divided. Text key columns are
+                            // left as they are, even when their value happens to be numeric.
+                            if (dtmatrix.Columns[icol].DataType == typeof(double) && double.TryParse(dtmatrix.Rows[irow][icol].ToString(), out dchkValue))
                             {
                                 dtmatrix.Rows[irow][icol] = (dchkValue / dSum);
                             }
@@ -571,7 +571,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         for (int icol = 0; icol < dtsum.Columns.Count; icol++)
                         {
-                            if (double.TryParse(dtsum.Rows[irow][icol].ToString(), out dchkValue))
+                            if (dtsum.Columns[icol].DataType == typeof(double) && double.TryParse(dtsum.Rows[irow][icol].ToString(), out dchkValue))
                             {
                                 dtsum.Rows[irow][icol] = (dchkValue / dSum);
                             }
