@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // The row is inserted on the first month and then updated in the slot for
                         // month j. While the OT flag is off, the amount written stays 0.
                         if (recCount == 0) phist1DAL.InsertNSP(employee, "2", "OT", "Overtime", reportUtil, age, leaveTypeNo, dbConnect);
-                        else phist1DAL.UpdateNSP(j, "2", "OT", employee, otAmount, dbConnect);
+                        phist1DAL.UpdateNSP(j, "2", "OT", employee, otAmount, dbConnect);
                     }
                     else
                     {
@@ -226,7 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         recCount = phist1DAL.GetRecAmt(employee, "3", "SHF", dbConnect);
                         if (recCount == 0) phist1DAL.InsertNSP(employee, "3", "SHF", "Shift", reportUtil, age, leaveTypeNo, dbConnect);
-                        else phist1DAL.UpdateNSP(j, "3", "SHF", employee, otAmount, dbConnect);
+                        phist1DAL.UpdateNSP(j, "3", "SHF", employee, otAmount, dbConnect);
                     }
                     otAmount = 0;
                     ShiftType = "";
@@ -239,7 +239,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         recCount = phist1DAL.GetRecAmt(employee, "4", "RST", dbConnect);
                         if (recCount == 0) phist1DAL.InsertNSP(employee, "4", "RST", "Rest Day", reportUtil, age, leaveTypeNo, dbConnect);
-                        else phist1DAL.UpdateNSP(j, "4", "RST", employee, otAmount, dbConnect);
+                        phist1DAL.UpdateNSP(j, "4", "RST", employee, otAmount, dbConnect);
                     }
                 }
 
@@ -272,6 +272,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 throw ex;
 
+            }
+            finally
+            {
+                dbConnect.CloseConnection();
             }
         }
         #endregion
@@ -651,6 +655,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             else
             {
+                payGroupTrx.Period.sPeriod = getLastPeriod(period.Value);
+                rsRow = payGroupTrxDAL.GetStartDate(payGroupTrx, dbconn);
                 if (rsRow != null && rsRow.Rows.Count > 0)
                 {
                     foreach (DataRow rowTable in rsRow.Rows)
@@ -666,6 +672,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             throw new Exception("START_DATE/END_DATE variable data error. Nsp.cs(ln:663). " + ex.Message);
                         }
                     }
+                    totalWDays = Get_Working_Day(rowTableEmployee, startDate, endDate, dbconn);
                 }
                 else totalWDays = 0;
                 reportUtil.caption2 = "NSP Deduction (Formula " + NSP_Formula + " ) & Working Days : " + totalWDays.ToString("0.00");
