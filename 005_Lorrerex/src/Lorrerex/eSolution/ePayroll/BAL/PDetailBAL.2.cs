@@ -55,6 +55,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         List<ERROR_OBJ> error_obj_list = new List<ERROR_OBJ>();
                         // One slot per detail, filled by the readers through ref.
                         string[] retrieveTableName = new string[pheader.PDetail.Count];
+                        // The detail index that produced each table in dsTable, in table order.
+                        List<int> tableDetailIndex = new List<int>();
                         sResult = "Running PHName:" + pheader.PHName + " With PLName:" + pheader.PLogic.PLName + Environment.NewLine + sResult;
                         sResult = "Data Retriever" + Environment.NewLine + sResult;
 
@@ -104,6 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             pheader.PDetail[i].Uquery = pheader.Uquery;
                             pheader.PDetail[i].Wagequery = pheader.Wagequery;
                             pheader.PDetail[i].DateInput = pheader.DateInput;
+                            int tablesBefore = dsTable.Tables.Count;
 
                             if ((Convert.ToBoolean(((pheader.PDetail[i].PDRun == true) && (automate == false)) || ((pheader.PDetail[i].PDAutomated == true) && (automate == true)))))
                             {
@@ -297,6 +300,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // PDetail.
                                 retrieveTableName[i] = pheader.PDetail[i].PDExternalTableName;
                             }
+                            for (int tableIndex = tablesBefore; tableIndex < dsTable.Tables.Count; tableIndex++)
+                            {
+                                tableDetailIndex.Add(i);
+                            }
                         }
                         //copy to temp ds , reset table and row id.
 
@@ -329,7 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     tablecount++;
                                     dsTable2.Tables.Add(dsTable.Tables[i].Copy());
-                                    table[tablecount] = retrieveTableName[i];
+                                    table[tablecount] = retrieveTableName[tableDetailIndex[i]];
                                 }
                             }
 
@@ -1000,10 +1007,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             }
 
                                             // RemoveAt followed by Add puts the validated table
-                                            // last in dsTable2. After this point, dsTable2
-                                            // positions no longer line up one-to-one with table[].
+                                            // last in dsTable2. The tables after it are then moved
+                                            // behind it, so dsTable2 positions still line up
+                                            // one-to-one with table[].
                                             dsTable2.Tables.RemoveAt(i);
                                             dsTable2.Tables.Add(tempTableData);
+                                            for (int m = i + 1; m < existtable; m++)
+                                            {
+                                                DataTable movedTable = dsTable2.Tables[i];
+                                                dsTable2.Tables.RemoveAt(i);
+                                                dsTable2.Tables.Add(movedTable);
+                                            }
                                         }
 
                                         if ((table[i].ToString().ToUpper().Contains("CASUAL")))
@@ -1064,6 +1078,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                             dsTable2.Tables.RemoveAt(i);
                                             dsTable2.Tables.Add(tempTableData);
+                                            for (int m = i + 1; m < existtable; m++)
+                                            {
+                                                DataTable movedTable = dsTable2.Tables[i];
+                                                dsTable2.Tables.RemoveAt(i);
+                                                dsTable2.Tables.Add(movedTable);
+                                            }
                                         }
                                     }
                                 }
