@@ -182,6 +182,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                             if (erow == 4 && date != DSD)
                             {
+                                this.zo.TransRollback();
                                 return "Invalid start date [ " + date.ToShortDateString() + " ] for payroll period " + Period + ".\r\nPlease re-upload again with the correct value.\r\n-----------------------------------------------------\r\n";
                             }
                         }
@@ -326,12 +327,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (ErrorMsg != string.Empty)
                 {
                     ErrorDate = "The data content in the file is found with other than ingeter values.\r\nPlease re-upload again with the correct value.\r\n-------------------------------------------\r\n" + ErrorMsg;
+                    this.zo.TransRollback();
                     return ErrorDate;
                 }
 
                 if (ErrorMsg2 != string.Empty)
                 {
                     ErrorDate = "The data content in the is found with Invalid Date.\r\nPlease re-upload again with the correct value.\r\n----------------------------------------------\r\n" + ErrorMsg2;
+                    this.zo.TransRollback();
                     return ErrorDate;
                 }
 
@@ -404,14 +407,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             newR["WORK_DATE"] = d;
                         }
 
-                        // A day counts as empty if any of its four cells is blank, not only when
-                        // all are.
-                        bool empty = false;
+                        // A day counts as empty only when all four of its cells are blank.
+                        bool empty = true;
 
-                        if (foundSameRow[0]["F" + empHrIdx].ToString().Trim() == string.Empty) empty = true;
-                        if (foundSameRow[0]["F" + empOT1Idx].ToString().Trim() == string.Empty) empty = true;
-                        if (foundSameRow[0]["F" + empOT2Idx].ToString().Trim() == string.Empty) empty = true;
-                        if (foundSameRow[0]["F" + empOT3Idx].ToString().Trim() == string.Empty) empty = true;
+                        if (foundSameRow[0]["F" + empHrIdx].ToString().Trim() != string.Empty) empty = false;
+                        if (foundSameRow[0]["F" + empOT1Idx].ToString().Trim() != string.Empty) empty = false;
+                        if (foundSameRow[0]["F" + empOT2Idx].ToString().Trim() != string.Empty) empty = false;
+                        if (foundSameRow[0]["F" + empOT3Idx].ToString().Trim() != string.Empty) empty = false;
 
 
                         // On update, an empty day with a stored detail for that date keeps the
@@ -445,10 +447,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (!empty)
                         {
-                            hr1 = Convert.ToDecimal(foundSameRow[0]["F" + empHrIdx]);
-                            ot1 = Convert.ToDecimal(foundSameRow[0]["F" + empOT1Idx]);
-                            ot2 = Convert.ToDecimal(foundSameRow[0]["F" + empOT2Idx]);
-                            ot3 = Convert.ToDecimal(foundSameRow[0]["F" + empOT3Idx]);
+                            hr1 = foundSameRow[0]["F" + empHrIdx].ToString().Trim() == string.Empty ? 0M : Convert.ToDecimal(foundSameRow[0]["F" + empHrIdx]);
+                            ot1 = foundSameRow[0]["F" + empOT1Idx].ToString().Trim() == string.Empty ? 0M : Convert.ToDecimal(foundSameRow[0]["F" + empOT1Idx]);
+                            ot2 = foundSameRow[0]["F" + empOT2Idx].ToString().Trim() == string.Empty ? 0M : Convert.ToDecimal(foundSameRow[0]["F" + empOT2Idx]);
+                            ot3 = foundSameRow[0]["F" + empOT3Idx].ToString().Trim() == string.Empty ? 0M : Convert.ToDecimal(foundSameRow[0]["F" + empOT3Idx]);
                         }
 
 
