@@ -57,6 +57,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
       {
         throw new Exception(ex.Message);
       }
+      finally
+      {
+        if (this.zo != null)
+        {
+          this.zo.CloseConnection();
+          this.zo = null;
+        }
+      }
     }
 
     public void DeleteTableRef(String UserID, string Period, string Cycle, AccessToken accesstoken)
@@ -110,6 +118,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
       {
         throw new Exception(ex.Message);
       }
+      finally
+      {
+        if (this.zo != null)
+        {
+          this.zo.CloseConnection();
+          this.zo = null;
+        }
+      }
     }
 
     public void DeleteWorkerPayrollMasterByFileID(WorkerPayroll obj, AccessToken accesstoken)
@@ -141,6 +157,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
       catch (Exception ex)
       {
         throw new Exception(ex.Message);
+      }
+      finally
+      {
+        if (this.zo != null)
+        {
+          this.zo.CloseConnection();
+          this.zo = null;
+        }
       }
     }
 
@@ -240,6 +264,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
       {
         throw new Exception(ex.Message);
       }
+      finally
+      {
+        if (this.zo != null)
+        {
+          this.zo.CloseConnection();
+          this.zo = null;
+        }
+      }
 
       return ds;
     }
@@ -259,6 +291,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
       catch (Exception ex)
       {
         throw new Exception(ex.Message);
+      }
+      finally
+      {
+        if (this.zo != null)
+        {
+          this.zo.CloseConnection();
+          this.zo = null;
+        }
       }
 
       return ds;
