@@ -91,6 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 string sTDType = tdetails.Rows[i]["TDColumnType"].ToString().Trim().ToUpper();
                 JCBo.Descr = string.Empty;
                 JCBo.Feq = decimal.Zero;
+                JCBo.Amount = decimal.Zero;
                 // AT columns carry an amount straight from the import row. The description comes
                 // from the allowance table and falls back to the bare code.
                 if (sTDType == "AT")
@@ -234,7 +235,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
                 JCBo.Amount = FltRound(JCBo.Amount, 2);
                 // Rows where both the amount and the frequency are 0 are never inserted. Types
-                // other than AT or DR keep Descr empty and the amount from the previous pass.
+                // other than AT or DR keep Descr empty and the amount at 0.
                 if (JCBo.Amount != decimal.Zero || JCBo.Feq != decimal.Zero)
                     DAL.Insert(JCBo, dbconn);
             }
