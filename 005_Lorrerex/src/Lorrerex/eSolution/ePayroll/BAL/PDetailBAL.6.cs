@@ -651,6 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                             else
                             {
+                                bool rowInvalid = false, rowTerminated = false;
                                 DataRow dr = dtEmpInfo.AsEnumerable().FirstOrDefault(x => x["EMP_NO"].ToString().Trim().ToUpper() == temp_copy.Rows[i][keyColumn].ToString().Trim().ToUpper());
                                 if (dr != null)
                                 {
@@ -664,6 +665,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             if (Convert.ToDateTime(dr["LAST_PAYMENT_DATE"]) <= dpayroll)
                                             {
                                                 HasTerminated = true;
+                                                rowTerminated = true;
                                                 strErrorMessage += "\r\nEmployee No: " + dr["EMP_NO"].ToString().Trim() + "  Already Terminated! ";
 
                                                 // BRIDANOR drops every row of a terminated employee
@@ -683,6 +685,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 else//if invalid
                                 {
                                     bInvalid = true;
+                                    rowInvalid = true;
                                     errmsg = errmsg + "\r\nEmployee No: " + temp_copy.Rows[i][keyColumn].ToString().Trim().ToString().Trim() + "  is Invalid! ";
 
                                     // BRIDANOR drops every row of an unknown employee as well.
@@ -693,11 +696,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     }
                                 }
 
-                                if (bInvalid)
+                                if (rowInvalid)
                                 {
                                     strErrorMessage = strErrorMessage + "\r\n" + errmsg;
+                                    errmsg = string.Empty;
                                 }
-                                if (HasTerminated)
+                                if (rowTerminated)
                                 {
 
                                     strErrorMessage += "\r\n\r\n";
@@ -705,12 +709,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                 // The status is written at the same index as the copy. Delete only
                                 // marks rows, so the indexes still line up until AcceptChanges.
-                                if (bInvalid || HasTerminated)
+                                if (rowInvalid || rowTerminated)
                                 {
                                     if (strErrorMessage != string.Empty)
                                     {
-                                        dt.Rows[i]["IMPORT_STATUS"] = "Fail";
-                                        dt.Rows[i]["IMPORT_MESSAGE"] = strErrorMessage;
+                                        if (dt.Rows[i].RowState != DataRowState.Deleted)
+                                        {
+                                            dt.Rows[i]["IMPORT_STATUS"] = "Fail";
+                                            dt.Rows[i]["IMPORT_MESSAGE"] = strErrorMessage;
+                                        }
                                         // The text is reset after each failing row so each row
                                         // carries only its own message.
                                         strErrorMessage = "";
