@@ -67,7 +67,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 						var period = dr["Period"].ToString().Trim();
 						if (period == string.Empty)
 							validate_message += "Field must not be empty.";
-						else if ((!int.TryParse(period.Substring(0, 4), out int yearValue)
+						else if (period.Length < 4 || (!int.TryParse(period.Substring(0, 4), out int yearValue)
 						|| yearValue < 1000 || yearValue > 9999)
 						|| (!int.TryParse(period.Substring(4), out int monthValue)
 						|| monthValue < 1 || monthValue > 12)
@@ -94,6 +94,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 						{
 							dr["IMPORT_STATUS"] = "Fail";
 							dr["IMPORT_MESSAGE"] = validate_message;
+							zo.TransRollback();
+							CloseDB();
 							return dtReq;
 						}
 					}
@@ -135,6 +137,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 						{
 							dr["IMPORT_STATUS"] = "Fail";
 							dr["IMPORT_MESSAGE"] = validate_message;
+							zo.TransRollback();
+							CloseDB();
 							return dtReq;
 						}
 					}
