@@ -179,6 +179,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
 
+                if (transinit)
+                {
+                    zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
@@ -338,6 +342,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                 }
 
+                if (transinit)
+                {
+                    zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
