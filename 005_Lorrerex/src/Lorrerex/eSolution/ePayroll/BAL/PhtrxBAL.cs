@@ -249,6 +249,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     String EmpNo = "";
 
                     Lorrerex.eSolution.ePayroll.DAL.BackPayDAL backPayDAL = new DAL.BackPayDAL();
+                    String headEmpCode = "";
                     // This loads the back-pay groups and the total each one is excluded from. A
                     // null table with an error message ends the report with null.
                     DataTable backPayExcludeFromTab = backPayDAL.BackPay_GetGroupExcludeFrom(_dbConnect);
@@ -265,13 +266,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (i != 0)
                             {
                                 // The exclusion pass settles the totals of the employee held in
-                                // EmpNo once the input moves to a new employee, or when the last
-                                // input row is reached. It relies on the input rows of one
-                                // employee being contiguous. On the last row it runs before that
-                                // row's own items are added.
+                                // EmpNo once the input moves to a new employee. The last employee
+                                // is settled after the loop. It relies on the input rows of one
+                                // employee being contiguous.
                                 foreach (DataRow drExclude in backPayExcludeFromTab.Rows)
                                 {
-                                    if (EmpNo != dr["EMP_NO"].ToString().Trim() || i == dt.Rows.Count - 1)
+                                    if (EmpNo != dr["EMP_NO"].ToString().Trim())
                                     {
                                         // Allow_Code is compared with the GROUP value of the
                                         // exclude row. Back-pay rows store that same GROUP as
@@ -337,6 +337,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     continue;
                                 }
+                                bool addHead = dr["EMP_NO"].ToString().Trim() != headEmpCode;
+                                headEmpCode = dr["EMP_NO"].ToString().Trim();
                                 for (int x = 0; x < dtCostProfile.Rows.Count; x++)
                                 {
                                     DataRow drCost = dtCostProfile.Rows[x];
@@ -354,8 +356,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     newPH["COST_CENTRE"] = drCost["COST_CENTRE"].ToString();
                                     // The head count is split by allocation percentage. For
                                     // example, allocations of 60 and 40 give 0.6 and 0.4. This row
-                                    // is written for every kept pay row and allocation, not once
-                                    // per employee.
+                                    // is written for each allocation on the employee's first kept
+                                    // pay row only.
                                     newPH["AMOUNT"] = double.Parse(drCost["D_PERCENT"].ToString()) / 100;
                                     newPH["CYCLE"] = dr["CYCLE"].ToString();
                                     newPH["CATEGORY"] = dr["CATEGORY"].ToString();
@@ -365,7 +367,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
                                     newPH["Allow_Code"] = "";
                                     newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
-                                    dtNew.Rows.Add(newPH);
+                                    if (addHead)
+                                        dtNew.Rows.Add(newPH);
 
 
                                     // CPFEMP is handled separately below. Every other code gets a
@@ -490,8 +493,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             // Unlike the rows above, this row takes department and
                                             // cost centre from the transaction, not the
                                             // allocation, and the amount is not split. It is
-                                            // therefore added once per allocation with the full
-                                            // value.
+                                            // therefore added only for the first allocation, with
+                                            // the full value.
                                             newPH["COST_CENTRE"] = dr["COSTCENTER"].ToString();
                                             newPH["EMP_NO"] = dr["EMP_NO"].ToString();
                                             newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
@@ -504,7 +507,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             newPH["Allow_Code"] = "GrossRate";
                                             newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
                                             newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
-                                            dtNew.Rows.Add(newPH);
+                                            if (x == 0)
+                                                dtNew.Rows.Add(newPH);
 
                                             newPH = dtNew.NewRow();
                                             newPH["DIVISION"] = dr["DIVISION"].ToString();
@@ -525,9 +529,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             newPH["Allow_Code"] = "BASIC";
                                             newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
                                             newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
-                                            dtNew.Rows.Add(newPH);
+                                            if (x == 0)
+                                                dtNew.Rows.Add(newPH);
                                         }
-                                        if (payCode == "OT1.5C")
+                                        if (payCode == "OT1.5C" && x == 0)
                                         {
                                             newPH = dtNew.NewRow();
                                             newPH["DIVISION"] = dr["DIVISION"].ToString();
@@ -550,7 +555,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                             dtNew.Rows.Add(newPH);
                                         }
-                                        if (payCode == "OT2.0C")
+                                        if (payCode == "OT2.0C" && x == 0)
                                         {
                                             newPH = dtNew.NewRow();
                                             newPH["DIVISION"] = dr["DIVISION"].ToString();
@@ -571,7 +576,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                             dtNew.Rows.Add(newPH);
                                         }
-                                        if (payCode == "OT1.0C")
+                                        if (payCode == "OT1.0C" && x == 0)
                                         {
                                             newPH = dtNew.NewRow();
                                             newPH["DIVISION"] = dr["DIVISION"].ToString();
@@ -626,7 +631,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             _dbConnect.ErrMsg += EmpNo + ".  " + payCode + ".  " + _dbConnect.ErrMsg;
                                             return null;
                                         }
-                                        if (backPayTab.Rows.Count > 0)
+                                        if (backPayTab.Rows.Count > 0 && x == 0)
                                         {
                                             newPH = dtNew.NewRow();
                                             newPH["DIVISION"] = dr["DIVISION"].ToString();
@@ -764,6 +769,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             }
                         }
+
+                        // The last employee's totals are settled once all its rows have been added.
+                        if (EmpNo != "" && backPayExcludeFromTab != null)
+                            ApplyBackPayExclusion(backPayExcludeFromTab, dtNew, EmpNo);
 
                         #region YTD
                         YTDEmployeeDAL ytdDAL = new YTDEmployeeDAL();
@@ -1534,6 +1543,34 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 _dbConnect.Dispose();
             }
             return m_Dataset;
+        }
+
+        /// <summary>
+        /// Subtracts the back-pay group amounts of one employee from the matching total row.
+        /// </summary>
+        private static void ApplyBackPayExclusion(DataTable backPayExcludeFromTab, DataTable dtNew, string EmpNo)
+        {
+            foreach (DataRow drExclude in backPayExcludeFromTab.Rows)
+            {
+                DataRow[] drsAllow1 = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["GROUP"].ToString() + "'");
+                if (drsAllow1.Length > 0)
+                {
+                    double excludeTotalAmt = 0;
+                    foreach (DataRow drAllow in drsAllow1)
+                    {
+                        excludeTotalAmt = excludeTotalAmt + Double.Parse(drAllow["Amount"].ToString());
+                    }
+                    if (drExclude["EXCLUDEFROM"].ToString() == "ALLOW")
+                        drExclude["EXCLUDEFROM"] = "TOTAL_ALLOWANCE";
+                    else if (drExclude["EXCLUDEFROM"].ToString() == "DEDUCT")
+                        drExclude["EXCLUDEFROM"] = "TOTAL_DEDUCTION";
+                    DataRow[] drs = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["EXCLUDEFROM"].ToString() + "'");
+                    if (drs.Length > 0)
+                    {
+                        drs[0]["Amount"] = Double.Parse(drs[0]["Amount"].ToString()) - excludeTotalAmt;
+                    }
+                }
+            }
         }
 
         /// <summary>
