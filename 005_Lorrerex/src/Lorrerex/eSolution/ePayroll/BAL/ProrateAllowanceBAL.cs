@@ -517,9 +517,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public void SaveOtherCodeEffectiveDate(List<OtherCodeEffDate> code, AccessTokenDB accessToken)
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accessToken);
-
+            bool istemp = false;
+            try
+            {
             if (dbconn == null)
             {
+                istemp = true;
                 dbconn = new DbConnect();
                 dbconn.OpenConnection(token);
             }
@@ -559,6 +562,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // The stored date is updated for every entry, whether or not an audit row was
                     // written.
                     dalObj.UpdateEffectiveDate(othercode, effDate, dbconn);
+                }
+            }
+            }
+            finally
+            {
+                if (istemp)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
                 }
             }
         }
