@@ -393,9 +393,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         else
                         {
-                            if (dr["EMP_NO"] == dtz.Rows[index - 1]["EMP_NO"])
+                            if (dr["EMP_NO"].ToString() == dtz.Rows[index - 1]["EMP_NO"].ToString())
                             {
-                                dr["RowID"] = RowNo_Grp + 1;
+                                dr["RowID"] = ++RowNo_Grp + 1;
                             }
                             else
                             {
@@ -419,7 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             DataRow newdr = dtz.NewRow();
                             newdr["RowNo"] = 1;
                             newdr["EMP_NO"] = dr["EMP_NO"].ToString();
-                            newdr["YEAR"] = "2022";
+                            newdr["YEAR"] = param["Year"].ToString();
                             newdr["INCOME_TYPE"] = string.Empty;
                             newdr["INCOME_YEAR"] = string.Empty;
                             newdr["HideWage"] = string.Empty;
