@@ -460,7 +460,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // must happen before the ALLOWANCE column below and before the grand
                         // total, because both read the updated value. For example, TextLine6 500
                         // minus exemption 200 plus ALLOWANCE 1000 gives 1300.
-                        dr["ALLOWANCE"] = (decimal.Parse(dr["TextLine6"].ToString()) + decimal.Parse(dr["ALLOWANCE"].ToString()));
+                        if (!string.IsNullOrEmpty(dr["TextLine6"].ToString()))
+                            dr["ALLOWANCE"] = (decimal.Parse(dr["TextLine6"].ToString()) + decimal.Parse(dr["ALLOWANCE"].ToString()));
                         
                               if (Convert.ToDecimal(dr["ALLOWANCE"].ToString()) != 0)
                         {
@@ -739,6 +740,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 }
 
+                this.db.CloseConnection();
                 return strResult;
 
             }
