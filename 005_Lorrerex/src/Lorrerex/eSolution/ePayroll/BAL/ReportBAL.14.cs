@@ -219,6 +219,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 DataTable dt = lhdnDAL.GetCP22_TextFile(zo, param);
 
+                if (!string.IsNullOrEmpty(zo.ErrMsg))
+                {
+                    throw new Exception(zo.ErrMsg);
+                }
+
                 // When there are no rows, an empty builder is returned and no file content is
                 // produced.
                 if (dt.Rows.Count > 0)
