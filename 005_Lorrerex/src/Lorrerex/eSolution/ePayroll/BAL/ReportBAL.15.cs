@@ -339,7 +339,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                             row["RowNo"] = 1;
                             row["EMP_NO"] = dr["EMP_NO"].ToString();
-                            row["YEAR"] = "2022";
+                            row["YEAR"] = param["Year"].ToString();
                             row["INCOME_TYPE"] = string.Empty;
                             row["INCOME_YEAR"] = string.Empty;
                             row["HideWage"] = string.Empty;
