@@ -520,9 +520,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         dtMain.Rows.Add(drMain);
 
-                        // The page-opening row starts the new page's subtotal. This line runs
-                        // without the HideWage check used for the other rows.
-                        dAmount = Double.Parse(dt.Rows[i]["Amount"].ToString()) + dAmount;
+                        // The page-opening row starts the new page's subtotal, with the same
+                        // HideWage check used for the other rows.
+                        dAmount = (dt.Rows[i]["HideWage"].ToString() != "H" ? Double.Parse(dt.Rows[i]["Amount"].ToString()) : 0) + dAmount;
                     }
 
                     dt.Rows[i]["Id"] = iPage;
@@ -719,9 +719,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             dtMain.Rows[dtMain.Rows.Count - 1]["HideWage"] = "H";
                         }
 
-                        // The page-opening row starts the new page's subtotal without the HideWage
+                        // The page-opening row starts the new page's subtotal with the HideWage
                         // check.
-                        dAmount = Double.Parse(dt.Rows[i]["Amount"].ToString()) + dAmount;
+                        dAmount = (dt.Rows[i]["HideWage"].ToString() != "H" ? Double.Parse(dt.Rows[i]["Amount"].ToString()) : 0) + dAmount;
                     }
 
                     dt.Rows[i]["Id"] = iPage;
