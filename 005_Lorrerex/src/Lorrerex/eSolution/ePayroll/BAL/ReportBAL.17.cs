@@ -391,6 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 dtDetails.Dispose();
 
                 dtuwage.Dispose();
+                zo.CloseConnection();
 
                 return ds;
             }
