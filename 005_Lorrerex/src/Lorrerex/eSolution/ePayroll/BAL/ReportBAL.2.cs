@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     bool fExist2 = zo.OpenTable(sQuery, false, "dtSickTotal");
                                     if (!fExist2) { throw new Exception(zo.ErrMsg); }
                                     
-                                    if (zo.dbDataSet.Tables["dtSickSG"].Rows.Count>0)
+                                    if (zo.dbDataSet.Tables["dtSickSG"].Rows.Count>0 && zo.dbDataSet.Tables["dtSickTotal"].Rows.Count > 0)
                                     {
                                         DataRow drsick = zo.dbDataSet.Tables["dtSickSG"].Rows[0];
                                         DataRow drsicktotal = zo.dbDataSet.Tables["dtSickTotal"].Rows[0];
