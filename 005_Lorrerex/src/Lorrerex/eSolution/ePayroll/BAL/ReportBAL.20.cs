@@ -130,7 +130,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     // Only the first history row decides the outcome. A positive AMT_EE gives a
                     // BASIC WAGE row. Zero or negative gives an empty placeholder row.
-                    if (Convert.ToDecimal(dbconn.dbDataSet.Tables["dtBasicSalary"].Rows[0]["AMT_EE"].ToString()) > 0)
+                    if (dbconn.dbDataSet.Tables["dtBasicSalary"].Rows.Count > 0 && Convert.ToDecimal(dbconn.dbDataSet.Tables["dtBasicSalary"].Rows[0]["AMT_EE"].ToString()) > 0)
                     {
                         DataRow drBasic2 = dbconn.dbDataSet.Tables["dtBasicSalary"].Rows[0];
 
@@ -267,7 +267,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     // SEQ 99 rows are padding lines and are excluded. SEQ 1 lines are included, so
                     // their DESC2 values are merged as well.
-                    DataRow[] drAddition = dtMid.Select("EMPCODE = '" + dr["EMPCODE"].ToString().Trim() + "' AND SEQ NOT = 99");
+                    DataRow[] drAddition = dtMid.Select("EMPCODE = '" + dr["EMPCODE"].ToString().Trim() + "' AND SEQ <> 99");
 
                     if (drAddition.Length != 0)
                     {
@@ -353,7 +353,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                 // This finds the row created for this description so the running
                                 // totals can be written back into it.
-                                DataRow[] drAddition2 = dtAddition.Select("EMPCODE = '" + drAddition[d]["EMPCODE"].ToString().Trim() + "' AND DESC2 = '" + drAddition[d]["DESC2"].ToString().Trim() + "'");
+                                DataRow[] drAddition2 = dtAddition.Rows.Count > 0 ? new DataRow[] { dtAddition.Rows[dtAddition.Rows.Count - 1] } : new DataRow[0];
 
                                 decimal days = Convert.ToDecimal("0.00");
                                 decimal hours = Convert.ToDecimal("0.00");
@@ -605,7 +605,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 // This finds the row for the current description so the running
                                 // totals can be written back.
-                                DataRow[] drPnlNossmCnst = dtPnlNossmCnst.Select("EMPCODE = '" + drOthers[d]["EMPCODE"].ToString().Trim() + "' AND DESC = '" + drOthers[d]["DESC"].ToString().Trim() + "'");
+                                DataRow[] drPnlNossmCnst = dtPnlNossmCnst.Rows.Count > 0 ? new DataRow[] { dtPnlNossmCnst.Rows[dtPnlNossmCnst.Rows.Count - 1] } : new DataRow[0];
 
                                 decimal days = Convert.ToDecimal("0.00");
                                 decimal hours = Convert.ToDecimal("0.00");
