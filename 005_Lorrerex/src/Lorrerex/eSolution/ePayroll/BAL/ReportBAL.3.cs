@@ -368,7 +368,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (isFixAmt)
                         {
                             // An empty NEW_SALARY counts as 0 on the fixed-amount path. The other
-                            // path parses it directly and throws on empty.
+                            // path treats it the same way.
                             decimal amt = dr["NEW_SALARY"].ToString() == string.Empty ? 0 : decimal.Parse(dr["NEW_SALARY"].ToString().Trim());
                             var rate = (dtSubsidy.Rows.Count > 0 ) ? dtSubsidy.AsEnumerable().FirstOrDefault(row => row["EMP_NO"].ToString().Trim() == dr["EMPCODE"].ToString().Trim()) : null;
                             // A subsidy row whose every column is DBNull is treated as having no
@@ -390,7 +390,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             if (dtFixRow.Rows.Count > 0)
                                 fixRate = Convert.ToDecimal(dtFixRow.Rows[0]["MIN_AMT"].ToString().Trim()) + Convert.ToDecimal(dtFixRow.Rows[0]["MID_AMT"].ToString().Trim()) + Convert.ToDecimal(dtFixRow.Rows[0]["MAX_AMT"].ToString().Trim());
 
-                            dr["NEW_SALARY"] = (decimal.Parse(dr["NEW_SALARY"].ToString().Trim()) + fixRate);
+                            dr["NEW_SALARY"] = ((dr["NEW_SALARY"].ToString() == string.Empty ? 0 : decimal.Parse(dr["NEW_SALARY"].ToString().Trim())) + fixRate);
                         }
                     }
 
@@ -452,6 +452,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (isCloseFlag)
+                {
+                    this.payrollDBConnection.CloseConnection();
+                    this.payrollDBConnection = null;
+                }
             }
 
         }
@@ -544,6 +552,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 throw e;
             }
+            finally
+            {
+                if (isCloseFlag)
+                {
+                    this.payrollDBConnection.CloseConnection();
+                    this.payrollDBConnection = null;
+                }
+            }
 
         }
 
@@ -569,6 +585,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (isCloseFlag)
+                {
+                    this.payrollDBConnection.CloseConnection();
+                    this.payrollDBConnection = null;
+                }
             }
 
         }
@@ -604,6 +628,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (isCloseFlag)
+                {
+                    this.payrollDBConnection.CloseConnection();
+                    this.payrollDBConnection = null;
+                }
             }
 
         }
@@ -779,8 +811,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // The row that opens the new page is added to the totals only after the
                         // carried-forward values have been written, so it does not appear in the
                         // previous page's subtotal.
-                        employerTotal = double.Parse(dtReport.Rows[i]["EmployerEPF"].ToString()) + employerTotal;
-                        employeeTotal = double.Parse(dtReport.Rows[i]["EmployeeEPF"].ToString()) + employeeTotal;
+                        if (dtReport.Rows[i]["HideWage"].ToString() != "H")
+                        {
+                            employerTotal = double.Parse(dtReport.Rows[i]["EmployerEPF"].ToString()) + employerTotal;
+                            employeeTotal = double.Parse(dtReport.Rows[i]["EmployeeEPF"].ToString()) + employeeTotal;
+                        }
                     }
                     dtReport.Rows[i]["Id"] = page;
                   
