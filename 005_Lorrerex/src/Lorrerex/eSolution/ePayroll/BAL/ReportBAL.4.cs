@@ -104,7 +104,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     else
                     {
-                        dr["DecimalPlace"] = dt[0].ToString();
+                        dr["DecimalPlace"] = dt[1].ToString();
                     }
 
                     // The hide-wage flag comes from the caller's "IsHideWage" value and is applied
