@@ -811,12 +811,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 dtReport.Dispose();
                 hideWageEmp.Dispose();
 
+                zo.CloseConnection();
                 return ds;
 
 
             }
             catch
             {
+                if (zo != null)
+                {
+                    zo.CloseConnection();
+                }
                 throw;
             }
         }
