@@ -69,11 +69,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (param["OutputType"].ToString().Trim() == "SO")
                         {
-                            // The length test uses the trimmed raw value, but the text appended is
-                            // the output of Removepunctuation. A value that shrinks under
-                            // Removepunctuation can therefore still be padded, and one that
-                            // exceeds 12 after trimming is cut to 12.
-                            if (dr["ER_SOCSO_AC_NO"].ToString().Trim().Length > 12)
+                            // The length test and the text appended both use the output of
+                            // Removepunctuation. A value longer than 12 after Removepunctuation
+                            // is cut to 12, and a shorter one is padded.
+                            if (Removepunctuation(dr["ER_SOCSO_AC_NO"].ToString(), false).Length > 12)
                             {
                                 sb.Append(Removepunctuation(dr["ER_SOCSO_AC_NO"].ToString(), false).Substring(0, 12));
                             }
@@ -176,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         else
                         {
-                            if (dr["ER_SOCSO_AC_NO"].ToString().Trim().Length > 12)
+                            if (Removepunctuation(dr["ER_SOCSO_AC_NO"].ToString(), false).Length > 12)
                             {
                                 sb.Append(Removepunctuation(dr["ER_SOCSO_AC_NO"].ToString(), false).Substring(0, 12));
                             }
@@ -563,11 +562,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         int taxWife = 0;
                         // The last digit of the tax reference is taken as EMP_WIFE_CODE. The
                         // remaining digits are kept as the rightmost 10 and zero-padded to 10. For
-                        // example, "SG 12345678-1" gives wife code 1 and "0012345678". A reference
-                        // with no digits makes Substring throw. A blank reference gives "0" with
+                        // example, "SG 12345678-1" gives wife code 1 and "0012345678". A blank
+                        // reference, or one with no digits, gives "0" with
                         // wife code 0.
                         string taxAC = dt.Rows[i]["INCOME_TAX_AC_NO"].ToString().Trim();
-                        if (!string.IsNullOrEmpty(taxAC))
+                        if (!string.IsNullOrEmpty(GetNumericOnly(taxAC)))
                         {
                             string numOnly = GetNumericOnly(taxAC);
                             taxWife = System.Convert.ToInt32(numOnly.Substring(numOnly.Length - 1));
