@@ -284,16 +284,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             SumCP38 = 0;
                         DataRow dr = dtDetails.NewRow();
                         var paddedIncomeTax = dtQuery.Rows[i]["INCOME_TAX_AC_NO"].ToString().Trim();
-                        if (!string.IsNullOrEmpty(paddedIncomeTax))
+                        if (!string.IsNullOrEmpty(GetNumericOnly(paddedIncomeTax)))
                         {
                             string PaddedIncomeTax = GetNumericOnly(paddedIncomeTax);
                             // The income tax number loses its last digit here, then keeps only its
                             // rightmost 10 digits and is left-padded with zeros to 10. For
                             // example, "SG 1234567890-5" becomes digits "12345678905", then
                             // "1234567890". For "SG 12345", "12345" becomes "1234" and then
-                            // "0000001234". The value must hold at least one digit: with none,
-                            // Length - 1 is -1 and Substring throws, which the catch passes on to
-                            // the caller.
+                            // "0000001234". A value with no digits is written as "0", like a blank one.
                             PaddedIncomeTax = PaddedIncomeTax.Substring(0, PaddedIncomeTax.Length - 1);
                             if (PaddedIncomeTax.Length > 10)
                             {
