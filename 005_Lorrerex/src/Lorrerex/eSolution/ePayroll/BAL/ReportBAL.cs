@@ -295,17 +295,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // rounded to a whole number. Math.Round uses banker's rounding, so a value
                     // ending in .5 goes to the even neighbour. For example, 4501 over 2 rows is
                     // 2250.5, which rounds to 2250.
-                    dr1["GRSWAGE"] = Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(GRSWAGE)", "")) / dtTRXTABLE.Rows.Count);
-                    dr1["ERCPF"] = Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(ERCPF)", "")) / dtTRXTABLE.Rows.Count);
-                    dr1["FWL"] = Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(FWL)", "")) / dtTRXTABLE.Rows.Count);
-                    dr1["SDF"] = Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(SDF)", "")) / dtTRXTABLE.Rows.Count);
-                    dr1["TPAIDOUT"] = Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(TPAIDOUT)", "")) / dtTRXTABLE.Rows.Count);
+                    dr1["GRSWAGE"] = dtTRXTABLE.Rows.Count == 0 ? 0 : Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(GRSWAGE)", "")) / dtTRXTABLE.Rows.Count);
+                    dr1["ERCPF"] = dtTRXTABLE.Rows.Count == 0 ? 0 : Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(ERCPF)", "")) / dtTRXTABLE.Rows.Count);
+                    dr1["FWL"] = dtTRXTABLE.Rows.Count == 0 ? 0 : Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(FWL)", "")) / dtTRXTABLE.Rows.Count);
+                    dr1["SDF"] = dtTRXTABLE.Rows.Count == 0 ? 0 : Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(SDF)", "")) / dtTRXTABLE.Rows.Count);
+                    dr1["TPAIDOUT"] = dtTRXTABLE.Rows.Count == 0 ? 0 : Math.Round(Convert.ToDouble(dtTRXTABLE.Compute("SUM(TPAIDOUT)", "")) / dtTRXTABLE.Rows.Count);
                     AVG_DT.Rows.Add(dr1);
-                    this.dbconnect.dbDataSet.Tables.Add(AVG_DT);
+                    ds.Tables.Add(AVG_DT);
 
                 }
 
-                this.dbconnect.dbDataSet.Tables.Add(dtTRXTABLE);
+                ds.Tables.Add(dtTRXTABLE);
             }
             catch (Exception ex)
             {
