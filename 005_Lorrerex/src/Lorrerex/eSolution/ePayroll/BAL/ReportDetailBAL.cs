@@ -81,6 +81,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         dbconn.CloseConnection();
                         dbconn = null;
+                        IsDispose = false;
                     }
                     return "";
                 }
@@ -1291,6 +1292,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         dbconn.CloseConnection();
                         dbconn = null;
+                        IsDispose = false;
                     }
                     return "";
                 }
@@ -2168,6 +2170,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         dbconn.CloseConnection();
                         dbconn = null;
+                        IsDispose = false;
                     }
                     return "";
                 }
@@ -2482,6 +2485,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             ReportCodeM obj = new ReportCodeM();
             ReportDetailDAL da = new ReportDetailDAL();
+            bool IsDispose = false;
 
             try
             {
@@ -2492,6 +2496,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
                 if (dbconn == null)
                 {
+                    IsDispose = true;
                     dbconn = new DbConnect();
                     dbconn.IsEncrypt = accesstoken.IsEncrypt;
                     dbconn.OpenConnection(dbtoken);
@@ -2521,6 +2526,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 dbconn.TransRollback();
                 throw ex;
+            }
+            finally
+            {
+                if (IsDispose)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
 
         }
