@@ -26,6 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			
 			List<ReportCodeM> l = new List<ReportCodeM>();
 			int count = 0;
+			bool isControl = false;
 			try
 			{
 				DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
@@ -37,6 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 				if (zo == null)
 				{
+					isControl = true;
 					zo = new DbConnect();
 					zo.IsEncrypt = accesstoken.IsEncrypt;
 					zo.OpenConnection(token);
@@ -81,6 +83,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			{
 				base.zo.TransRollback();
 				throw ex;
+			}
+			finally
+			{
+				if (isControl)
+				{
+					zo.CloseConnection();
+					zo = null;
+				}
 			}
 
 
@@ -757,6 +767,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			{
 				if (zo == null)
 				{
+					isControl = true;
 					OpenDB(token);
 				}
 				ReportDetailBAL bal = new ReportDetailBAL(zo);
@@ -1023,11 +1034,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
 			ReportMainDAL dal = new ReportMainDAL();
 			DataSet ds = new DataSet();
+			bool isControl = false;
 			try
 			{
 				if (zo == null)
 				{
-
+					isControl = true;
 					zo = new DbConnect();
 					zo.OpenConnection(token);
 				}
@@ -1041,8 +1053,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			finally
 			{
 				dal = null;
-				zo.CloseConnection();
-				zo = null;
+				if (isControl)
+				{
+					zo.CloseConnection();
+					zo = null;
+				}
 
 			}
 			return ds;
@@ -1056,12 +1071,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			ReportDetailDAL reportDetailDal = new ReportDetailDAL();
 			ReportCodeMasterDAL reportCodeMasterDAL = new ReportCodeMasterDAL();
 			DataSet ds = new DataSet();
+			bool isControl = false;
 
 			try
 			{
 				if (zo == null)
 				{
-
+					isControl = true;
 					zo = new DbConnect();
 					zo.OpenConnection(token);
 				}
@@ -1077,8 +1093,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			finally
 			{
 				mainDal = null;
-				zo.CloseConnection();
-				zo = null;
+				if (isControl)
+				{
+					zo.CloseConnection();
+					zo = null;
+				}
 
 			}
 
@@ -1233,10 +1252,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		{
 			ReportMainDAL dal = new ReportMainDAL();
 			ReportDetailDAL rddal = new ReportDetailDAL();
+			bool isControl = false;
 			try
 			{
 				if (zo == null)
 				{
+					isControl = true;
 					DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
 					zo = new DbConnect();
 					zo.OpenConnection(token);
@@ -1287,6 +1308,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			catch (Exception ex)
 			{
 				throw ex;
+			}
+			finally
+			{
+				if (isControl)
+				{
+					zo.CloseConnection();
+					zo = null;
+				}
 			}
 
 		}
