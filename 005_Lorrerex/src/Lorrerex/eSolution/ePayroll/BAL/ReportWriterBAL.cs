@@ -427,6 +427,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
 
                     TempTable = dt;
+                    TempTable.TableName = "TempTable";
                     // The reordered copy replaces TempTable in ds so the caller's ref DataSet
                     // reflects the saved order.
                     ds.Tables.Remove("TempTable");
@@ -463,9 +464,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     reportDAL.Insert(obj, zo);
                 }
 
-                // This commit also runs on a borrowed connection, where no transaction was begun
-                // in this method.
-                zo.TransCommit();
+                // The commit runs only when the transaction was begun in this method.
+                if (blnTransBegin)
+                {
+                    zo.TransCommit();
+                }
             }
             catch (Exception ex)
             {
