@@ -28,6 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             EmployeeCalendarDAL EmpCalDal = new EmployeeCalendarDAL();
             SQLDAL sqlDAL = new SQLDAL();
             int Result = 0;
+            bool blnCheck = false;
 
             SQLBAL sb;
             EmployeeBAL empB;
@@ -39,7 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 if (DbConn == null)
                 {
-                    DbConn = new DbConnect(); DbConn.OpenConnection(token); DbConn.TransBegin();
+                    blnCheck = true; DbConn = new DbConnect(); DbConn.OpenConnection(token); DbConn.TransBegin();
                 }
                 sb = new SQLBAL(DbConn);
                 empB = new EmployeeBAL(DbConn);
@@ -114,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
 
                             string Columns = "SELECT TOP 1 ";
-                            string Where = "EMP_NO=''" + EmpCode + "''";
+                            string Where = "EMP_NO=''" + EmpCode.Replace("'", "''''") + "''";
                             string Order = "ORDER BY PAY_EFFECTIVE_DATE DESC, CAREERID DESC";
                             string TableName = "EMP_PROS";
                             Message += "\r\nInsert => Employee No: " + EmpCode + ",Supvervisor Code: " + SuperVisorCode + ",Effective Date:" + EffectiveDate.ToShortDateString();
@@ -263,6 +264,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     SqlBulkUpdateData(EMP_CLD, "EMP_CLD", DbConn);
                     CalendarBAL_dt = null;
                 }
+
+                DbConn.TransCommit();
+                Result = 1;
             }
             catch (Exception ex)
             {
@@ -270,9 +274,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DbConn.TransRollback();
                 throw ex;
             }
-
-            DbConn.TransCommit();
-            Result = 1;
+            finally
+            {
+                if (blnCheck) { DbConn.CloseConnection(); DbConn = null; }
+            }
 
             return Result;
         }
@@ -345,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             try
             {
-                SQLquery = "SELECT " + strColToExport + " FROM " + TableNameQuery + " WHERE " + Wherecondition;
+                SQLquery = "SELECT " + strColToExport + " FROM " + TableNameQuery + (string.IsNullOrEmpty(Wherecondition) ? "" : " WHERE " + Wherecondition);
                 if (DbConn == null) { blnCheck = true; DbConn = new DbConnect(); DbConn.OpenConnection(token); }
                 dt = sqlDAL.GetDataWithSelectedSQLQuery(DbConn, SQLquery);
             }
