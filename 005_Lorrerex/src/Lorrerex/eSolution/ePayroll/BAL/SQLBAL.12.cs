@@ -57,8 +57,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 try
                 {
                     // Salaried rate annualises the monthly salary, e.g. 5000 * 12 / 2080 = 28.85.
-                    // A zero work year gives infinity here, since double division does not throw.
-                    hourlyrate = (sal * mth / work_year);
+                    // A zero work year leaves the rate at 0, since double division does not throw.
+                    if (work_year != 0)
+                        hourlyrate = (sal * mth / work_year);
                 }
                 catch
                 {
