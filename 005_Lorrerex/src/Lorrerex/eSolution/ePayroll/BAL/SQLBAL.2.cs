@@ -735,7 +735,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     
                     dt4.Rows.Add(dttmp);
 
-                    if (dt.Rows.Count > 1)
+                    if (dt.Rows.Count > 1 || (dt.Rows.Count == 1 && !dt.Rows[0].ItemArray.All(v => v == DBNull.Value)))
                     {
                         foreach (DataRow dr in dt.Rows)
                             dt4.Rows.Add(dr.ItemArray);
