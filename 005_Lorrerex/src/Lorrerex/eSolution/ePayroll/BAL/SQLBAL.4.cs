@@ -117,7 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (dr["N_PH_IND"].ToString().Trim() == "1" && dr["EMPLOYMENT_TYPE_CODE"].ToString().Trim().Substring(0, 2) != "HR")
                         dr["H_AMT"] = decimal.Round(Convert.ToDecimal(dr["H_AMT"]) + Convert.ToDecimal(drSumAmt[0]["RD10"]), 2);
 
-                    dr["OT15_AMT"] = decimal.Round(Convert.ToDecimal(dr["N_OT15"].ToString().Trim()) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
+                    dr["OT15_AMT"] = decimal.Round(otHrs15 * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
 
                     dr["NOR_RATE"] = (Convert.ToDecimal(dr["N_NM_HRS"]) > 0) ? decimal.Round((Convert.ToDecimal(dr["N_NM_HRS"]) * Convert.ToDecimal(drSumAmt[0]["HOURLY_RATE"])) / Convert.ToDecimal(dr["N_NM_HRS"]), 2) : 0;
 
@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     dr["O_H_AMT"] = decimal.Round((dr["O_PH_HRS"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["O_PH_HRS"]) * (drSumAmt[0]["OT10"].ToString() == string.Empty ? 0 : Convert.ToDecimal(drSumAmt[0]["OT10"]))) + (dr["O_PH_DAY1"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["O_PH_DAY1"]) * (drSumAmt[0]["RD10"].ToString() == string.Empty ? 0 : Convert.ToDecimal(drSumAmt[0]["RD10"]))) + (((dr["O_PH_IND"].ToString().Trim() != string.Empty) && Convert.ToDecimal(dr["O_PH_IND"]) > 0) ? (dr["O_PH_IND_AMT"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["O_PH_IND_AMT"])) : 0), 2);
 
-                    dr["O_OT15_AMT"] = decimal.Round(Convert.ToDecimal(dr["O_OT15"].ToString().Trim()) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
+                    dr["O_OT15_AMT"] = decimal.Round((dr["O_OT15"].ToString().Trim() == string.Empty ? 0 : Convert.ToDecimal(dr["O_OT15"].ToString().Trim())) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
 
 
                     if (pdetail.PHeader.PHName != "LABOUR COST REPORT BY EMPLOYEE (INTERFACE FILE-D)" && !pdetail.PHeader.PHName.ToString().Trim().Equals("LABOUR COST REPORT BY EMPLOYEE (INTERFACE FILE-M)"))
@@ -140,10 +140,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         dr["I_H_AMT"] = decimal.Round((dr["I_PH_HRS"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["I_PH_HRS"]) * (drSumAmt[0]["OT10"].ToString() == string.Empty ? 0 : Convert.ToDecimal(drSumAmt[0]["OT10"]))) + (dr["I_PH_DAY1"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["I_PH_DAY1"]) * (drSumAmt[0]["RD10"].ToString() == string.Empty ? 0 : Convert.ToDecimal(drSumAmt[0]["RD10"]))) + (((dr["I_PH_IND"].ToString().Trim() != string.Empty) && Convert.ToDecimal(dr["I_PH_IND"]) > 0) ? (dr["I_PH_IND_AMT"].ToString() == string.Empty ? 0 : Convert.ToDecimal(dr["I_PH_IND_AMT"])) : 0), 2);
 
-                        dr["I_OT15_AMT"] = decimal.Round(Convert.ToDecimal(dr["I_OT15"].ToString().Trim()) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
+                        dr["I_OT15_AMT"] = decimal.Round((dr["I_OT15"].ToString().Trim() == string.Empty ? 0 : Convert.ToDecimal(dr["I_OT15"].ToString().Trim())) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
                     }
 
-                    dr["OT15WEEK_AMT"] = decimal.Round(Convert.ToDecimal(dr["OT15WEEK_HRS"].ToString().Trim()) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
+                    dr["OT15WEEK_AMT"] = decimal.Round((dr["OT15WEEK_HRS"].ToString().Trim() == string.Empty ? 0 : Convert.ToDecimal(dr["OT15WEEK_HRS"].ToString().Trim())) * Convert.ToDecimal(drSumAmt[0]["OT15"]), 2);
 
                     if (pdetail.PHeader.PHName == "LABOUR COST REPORT BY EMPLOYEE (INTERFACE FILE-D)" || pdetail.PHeader.PHName.ToString().Trim().Equals("LABOUR COST REPORT BY EMPLOYEE (INTERFACE FILE-M)"))
                         dr["O_DEPARTMENT_CODE"] = dr["O_DEPARTMENT_CODE"].ToString().Trim();
@@ -158,7 +158,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     if (tdate.Contains(slipproducts["DATE"].ToString().Trim())
                                     && dr["EMP_NO"].ToString().Trim().Contains(slipproducts["EMP_NO"].ToString().Trim()))
-                                        dr["N_LEAVE_AMT"] = decimal.Round(Convert.ToDecimal(drLeaveAmt[0]["LEV_AMT"]), 2);
+                                        dr["N_LEAVE_AMT"] = decimal.Round(Convert.ToDecimal(drLeaveAmt[i]["LEV_AMT"]), 2);
                                 }
 
                             }
