@@ -109,7 +109,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                 var result = dt.AsEnumerable().Where(x => x["FIELD"].ToString().Trim() == dttemp.Rows[i]["ALLOW_CODE"].ToString().Trim());
 
-                                if (result != null)
+                                if (result.Any())
                                 {
                                     AllowDeduct = result.CopyToDataTable();
                                     for (int k = 0; k < AllowDeduct.Rows.Count; k++)
@@ -133,6 +133,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (dttemp.Rows[i]["IS_ACTIVE"].ToString() != "T")
                                     InActiveCodes += "Allow Code [" + dttemp.Rows[i]["ALLOW_CODE"].ToString().Trim() + "] is deactivated.\r\n";
                             }
+
+                            if (Amt_Positive != string.Empty)
+                                flag = true;
 
                             if (InActiveCodes != string.Empty)
                             {
