@@ -326,7 +326,16 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     updateFlag = true;
 
                                     DataRow latestInsertRow = dtt.Rows[0];
-                                    InsertEmpProsLastRecord(emppros_key, latestInsertRow, pheader, dal_ImportModule);
+                                    var prevConn = this.dbconn;
+                                    this.dbconn = dbconn;
+                                    try
+                                    {
+                                        InsertEmpProsLastRecord(emppros_key, latestInsertRow, pheader, dal_ImportModule);
+                                    }
+                                    finally
+                                    {
+                                        this.dbconn = prevConn;
+                                    }
                                 }
                             }
                         }
