@@ -444,9 +444,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
                 if (dtRestDay != null && dtRestDay.Rows.Count > 0)
                 {
-                    // Outside SINGAPORE, any code that reaches this point is classed as RESTDAY
-                    // whenever rest-day setup rows exist, so the shift lookup and the ALLOW
-                    // fallback are reached only when that table is empty or null.
+                    // A code that reaches this point is classed as RESTDAY only when it matches a
+                    // rest-day setup row; otherwise the shift lookup and the ALLOW fallback follow.
                     if (Country == "SINGAPORE")
                     {
                         foundRows = dtRestDay.Select("RESTDAY_TYPE = '" + PayCode.Trim().ToUpper().Replace("'", "''") + "'");
@@ -454,7 +453,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     else
                     {
-                        return "RESTDAY";
+                        foundRows = dtRestDay.Select("RESTDAY_TYPE = '" + PayCode.Trim().ToUpper().Replace("'", "''") + "'");
+                        if (foundRows != null && foundRows.Length > 0) return "RESTDAY";
                     }
                 }
                 if (dtShift != null && dtShift.Rows.Count > 0)
