@@ -218,8 +218,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     Inactive obj;
                     for (int i = 0; i < listobj.Count; i++)
                     {
-                        // Only ID and PAY_PERIOD are copied, so the update and its audit cover
-                        // just those two values.
+                        // Only ID and PAY_PERIOD are copied, so the update covers just those two
+                        // values. The audit reads period, cycle and code from the full list item.
                         obj = new Inactive();
                         obj.PAY_PERIOD = listobj[i].PAY_PERIOD;
                         obj.ID = listobj[i].ID;
@@ -228,7 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // and new values match and no audit row is written. dbconnect is non-null
                         // at this point, so the audit joins this transaction instead of opening
                         // its own.
-                        UpdateAuditInactive(obj, accesstoken);
+                        UpdateAuditInactive(listobj[i], accesstoken);
                         dal.Update(obj, dbconnect);
                     }
                 }
@@ -1109,6 +1109,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             Emobj.LastUpdateDate = DateTime.Now;
                             // DBNull, empty text and the 01/01/1900 placeholder all become
                             // DateTime.MinValue.
+                            Emobj.Reappoint_date = Convert.ToDateTime(null);
+                            Emobj.Reemploy_date = Convert.ToDateTime(null);
+                            Emobj.Expiry_date = Convert.ToDateTime(null);
                             if (dt.Rows[0]["REAPPOINT_DATE"] != DBNull.Value)
                             {
                                 Emobj.Reappoint_date = !string.IsNullOrEmpty(dt.Rows[0]["REAPPOINT_DATE"].ToString().Trim()) ? dt.Rows[0]["REAPPOINT_DATE"].ToString() == "01/01/1900" ? Convert.ToDateTime(null) : Convert.ToDateTime(dt.Rows[0]["REAPPOINT_DATE"]) : Convert.ToDateTime(null);
@@ -1140,12 +1143,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             catch (Exception ex)
             {
-                dbconnect.TransRollback();
+                if (bTransact && dbconnect != null) dbconnect.TransRollback();
                 throw ex;
             }
             finally
             {
-                if (bTransact)
+                if (bTransact && dbconnect != null)
                 {
                     dbconnect.CloseConnection();
                     dbconnect = null;
