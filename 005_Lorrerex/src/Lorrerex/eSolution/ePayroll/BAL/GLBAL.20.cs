@@ -564,13 +564,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 dr["VAR_PROJ"] = drEmployee["SECTION"].ToString().Trim();
             }
-            else if (customCode == "TCH")
+            else if (customCode == "TCH" && drEmployee["SECTION"].ToString().Trim().Length >= 1)
             {
                 // TCH replaces the first character of SECTION with "C". PBI and INT replace the
                 // first three characters with the code itself.
                 dr["VAR_PROJ"] = "C" + drEmployee["SECTION"].ToString().Trim().Substring(1);
             }
-            else if (customCode == "PBI" || customCode == "INT")
+            else if ((customCode == "PBI" || customCode == "INT") && drEmployee["SECTION"].ToString().Trim().Length >= 3)
             {
                 dr["VAR_PROJ"] = customCode.Trim() + drEmployee["SECTION"].ToString().Trim().Substring(3);
             }
