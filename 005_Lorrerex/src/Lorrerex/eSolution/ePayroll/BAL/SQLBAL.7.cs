@@ -151,12 +151,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             // A default DateTime (year 1) counts as "no date", so only later dates
                             // are taken.
-                            if (dt1.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dt1.Rows[0]["START_DATE"]) > new DateTime())
+                            if (dt1.Rows[0]["START_DATE"] != null && dt1.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["START_DATE"]) > new DateTime())
                             {
                                 pg.STARTDATE = Convert.ToDateTime(dt1.Rows[0]["START_DATE"]);
                                 _ispgstartenddatenotnull = true;
                             }
-                            if (dt1.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dt1.Rows[0]["END_DATE"]) > new DateTime())
+                            if (dt1.Rows[0]["END_DATE"] != null && dt1.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["END_DATE"]) > new DateTime())
                             {
                                 pg.ENDDATE = Convert.ToDateTime(dt1.Rows[0]["END_DATE"]);
                                 _ispgstartenddatenotnull = true;
@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // hire date). All others use the plain scheme update.
                                 if (accesstoken.Customize_Company == "LORREVEX")
 
-                                    empdal.UpdateLeaveSchemeChangeDate(obj.EMP_NO_VALUE, obj.COLUMN_NAME, newschemecode, hiredatew, zo);
+                                    empdal.UpdateLeaveSchemeChangeDate(obj.EMP_NO_VALUE, obj.COLUMN_VALUE, newschemecode, hiredatew, zo);
                                 else
                                     empdal.UpdateLeaveScheme(obj.EMP_NO_VALUE, obj.COLUMN_VALUE, newschemecode, zo);
 
