@@ -373,6 +373,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             edDebit = dt.Compute("MAX(ShowDebit)", "GLCode='" + GLObj2[0]["DR_ACCOUNT"].ToString().Trim() + "' and company='" + dt2.Rows[i]["Company"].ToString().Trim() + "'  AND Cost_Centre = '" + dt2.Rows[i]["Cost_Centre"].ToString().Trim() + "'");
                     }
 
+                    if (edDebit is DBNull)
+                        continue;
                     decimal SDF_G = (decimal)edDebit;
                     DataRow[] dr2 = null;
                     if (GLObj.CODE == "SOLVATOR")
