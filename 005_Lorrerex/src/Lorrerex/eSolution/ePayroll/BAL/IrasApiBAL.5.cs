@@ -102,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (prefix == "S" || prefix == "T")
                 {
-                    string sTmp = sNric.Substring(1, 7);
+                    string sTmp = sNric.Length >= 8 ? sNric.Substring(1, 7) : string.Empty;
                     int value;
                     bool result = Int32.TryParse(sTmp, out value);
 
@@ -121,7 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     string validate = string.Empty;
 
-                    string sTmp = sNric.Substring(1, 7);
+                    string sTmp = sNric.Length >= 8 ? sNric.Substring(1, 7) : string.Empty;
                     int value;
                     bool result = Int32.TryParse(sTmp, out value);
 
@@ -165,6 +165,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             if (ic.Length < 9)
             {
                 return "Invalid ID number.";
+            }
+            foreach (char ch in ic.Substring(1, 7))
+            {
+                if (ch < '0' || ch > '9') return "Invalid ID number.";
             }
             int a, b, c, d, e, f, g, total;
             string alpha = ic.Substring(0, 1);
