@@ -126,7 +126,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // Only "200" and "10" count as success; any other code, including an empty one
                 // when no key was found, marks the batch failed.
                 if (MainStatusCode != "200" && MainStatusCode != "10") obj.SUB_STATUS = "F";
-                // IsFail is shared across calls and only ever set to "T" here, so one failed batch
+                // IsFail is shared across calls and only ever set to "T", so one failed batch
                 // keeps the whole run flagged.
                 if (IsFail != "T" && (MainStatusCode != "200" && MainStatusCode != "10")) IsFail = "T";
 
@@ -214,6 +214,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // Any WebException marks the submission failed, whatever status code the body
                 // carries.
                 obj.SUB_STATUS = "F";
+                IsFail = "T";
                 obj.IRAS_MESSAGE = exceptionMessage;
                 errorDAL.UpdateHeader(obj, dbconn);
 
