@@ -969,10 +969,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     foreach (DataRow drExclude in backPayExcludeFromTab.Rows)
                                     {
                                         // The totals of the previous employee are adjusted once
-                                        // the employee number changes, or when the last input row
-                                        // is reached. Rows must be grouped by EMP_NO for this to
-                                        // see each employee once.
-                                        if (EmpNo != dr["EMP_NO"].ToString().Trim() || i == dt.Rows.Count - 1)
+                                        // the employee number changes; the last employee is
+                                        // settled after the loop. Rows must be grouped by EMP_NO
+                                        // for this to see each employee once.
+                                        if (EmpNo != dr["EMP_NO"].ToString().Trim())
                                         {
                                             DataRow[] drsAllow1 = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["GROUP"].ToString() + "'");
                                             if (drsAllow1.Length > 0)
@@ -1405,6 +1405,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 int errorCount = i;
                             }
                         }
+
+                        if (EmpNo != "" && backPayExcludeFromTab != null)
+                            ApplyBackPayExclusion(backPayExcludeFromTab, dtNew, EmpNo);
 
                         #region YTD
                         YTDEmployeeDAL ytdDAL = new YTDEmployeeDAL();
