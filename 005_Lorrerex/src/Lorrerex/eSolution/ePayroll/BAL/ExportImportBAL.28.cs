@@ -529,7 +529,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Retirement age cannot blank.\r\n";
                         }
-                        else if (Convert.ToDecimal(retireAge) <= 0)
+                        else if (!decimal.TryParse(retireAge, out parsedDecimal) || parsedDecimal <= 0)
                         {
                             msg += "Row number: " + Row.ToString() + ", Column: " + cols + " - Invalid Retirement age.\r\n";
                         }
