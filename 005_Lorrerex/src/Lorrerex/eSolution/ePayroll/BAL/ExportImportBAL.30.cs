@@ -622,7 +622,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     {
                                         foreach (string duplicateCode in lstDuplicates)
                                         {
-                                            DataRow[] rowsDuplicated = importData.Select("CODE='" + duplicateCode + "' AND CATEGORY='" + DistinctCategory[c].ToString() + "'");
+                                            DataRow[] rowsDuplicated = importData.Select("CODE='" + duplicateCode + "' AND TRIM(CATEGORY)='" + DistinctCategory[c].Replace("'", "''") + "'");
                                             for (int i = 0; i < rowsDuplicated.Count(); i++)
                                             {
                                                 rowsDuplicated[i]["IMPORT_STATUS"] = "Fail";
