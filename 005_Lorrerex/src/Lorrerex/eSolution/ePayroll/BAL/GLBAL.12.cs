@@ -239,9 +239,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                 newDr = dt.NewRow();
                                 newDr.ItemArray = adjRowInsertBaseCurrency[0].ItemArray.Clone() as object[];
-                                // The offsetting line takes the side opposite the first
-                                // adjustment.
-                                newDr["Debit_Credit"] = (DrCr == "D" ? "C" : "D");
+                                // The offsetting line takes the side opposite this
+                                // classification's own net.
+                                newDr["Debit_Credit"] = (totalDebit >= totalCredit ? "C" : "D");
 
                                 if (newDr["Debit_Credit"].ToString().Trim() == "D")
                                 {
