@@ -344,7 +344,16 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     newemp = true;
                                     DataRow drInsertPro = dtemppros.Rows[0];
-                                    InsertEmpProsLastRecord(empprokey, drInsertPro, pheader, importDAL);
+                                    var prevConn = this.dbconn;
+                                    this.dbconn = dbconn;
+                                    try
+                                    {
+                                        InsertEmpProsLastRecord(empprokey, drInsertPro, pheader, importDAL);
+                                    }
+                                    finally
+                                    {
+                                        this.dbconn = prevConn;
+                                    }
                                 }
                             }
                         }
