@@ -2362,8 +2362,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         DataRow[] drCode = dtCode.Select("CODE='" + dt.Rows[i]["DEPARTMENT"].ToString().Trim() + "'");
 
-                        if (drCode.Length != 0)
-                            MAPCODE = !string.IsNullOrEmpty(drCode[0]["MAPCODE"].ToString()) ? drCode[0]["MAPCODE"].ToString().Trim() : "";
+                        MAPCODE = drCode.Length != 0 && !string.IsNullOrEmpty(drCode[0]["MAPCODE"].ToString()) ? drCode[0]["MAPCODE"].ToString().Trim() : "";
 
                         if (string.IsNullOrEmpty(MAPCODE))
                             glErrorLogDAL.GLErrorLog_Insert("Department/Branch Code Mapping Not Found For Department : " + dt.Rows[i]["DEPARTMENT"].ToString().Trim() + ". Please Map.", zo);
