@@ -219,7 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL {
                         // has already closed its literal. Empty values match null or empty stored
                         // values, the same rule as for TimeKeeper.
                         string PayItemDesc = dr["PayItemDesc"].ToString().Trim() != "" ?
-                            " AND PayItemDesc='" + dr["PayItemDesc"].ToString().Trim() + "'" :
+                            " AND PayItemDesc='" + dr["PayItemDesc"].ToString().Trim().Replace("'", "''") + "'" :
                             " AND (PayItemDesc IS NULL OR PayItemDesc = '')";
                         // Example: Cost_Centre "C10", TimeKeeper "TK1" and an empty PayItemDesc
                         // give "... AND Cost_Centre='C10' AND TimeKeeper='TK1' AND (PayItemDesc IS
