@@ -473,6 +473,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             EmployeeBAL empBAL = new EmployeeBAL();
             BankDAL bnDAL = new BankDAL();
             DataSet ds = new DataSet();
+            bool isCloseFlag = false;
 
             try
             {
@@ -482,10 +483,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataTable dtEmployerContri = new DataTable();
                 DataTable dtPaySummary = new DataTable();
 
-                // This method opens a connection when none is supplied and does not close it,
-                // leaving the connection on the instance.
+                // This method opens a connection when none is supplied and closes it on return.
                 if (payrollDBConnection == null) //no connection pass by ref
                 {
+                    isCloseFlag = true;
                     this.payrollDBConnection = new DbConnect();
                     this.payrollDBConnection.OpenConnection(token);
                     this.payrollDBConnection.Timeout = 0; //infinite time
@@ -523,6 +524,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception e)
             {
                 throw e;
+            }
+            finally
+            {
+                if (isCloseFlag)
+                {
+                    this.payrollDBConnection.CloseConnection();
+                    this.payrollDBConnection = null;
+                }
             }
 
         }
