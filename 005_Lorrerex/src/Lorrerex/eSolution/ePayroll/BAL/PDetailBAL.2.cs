@@ -755,9 +755,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             {
                                                 result = csvbal.preparedata(dsTable2.Tables[i], textqualifier, accesstoken.Customize_Company, transposecolumn, accesstoken);
                                                 if (pheader.PHName.Trim().ToLower() == "employee master data export")
-                                                    filepath = "EmpMasterData_" + pheader.PDetail[i].TCondition.TCName.Trim() + ".csv";
+                                                    filepath = "EmpMasterData_" + pheader.PDetail[tableDetailIndex[i]].TCondition.TCName.Trim() + ".csv";
                                                 if (pheader.PHName.Trim().ToLower() == "leave taken data export")
-                                                    filepath = "LeaveData_" + pheader.PDetail[i].TCondition.TCName.Trim() + ".csv";
+                                                    filepath = "LeaveData_" + pheader.PDetail[tableDetailIndex[i]].TCondition.TCName.Trim() + ".csv";
                                                 tempsResult = csvbal.WriteToFile(result, filepath, pheader.PHFileName, accesstoken.Customize_Company);
                                                 sResult = tempsResult + Environment.NewLine + sResult;
                                                 result = "";
@@ -942,7 +942,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             DataTable tempTableData = dsTable2.Tables[i];
                                             // SKPEMP in the condition value enables dropping
                                             // employees that fail validation before loading.
-                                            if (tempTableData != null && tempTableData.Rows.Count > 0 && pheader.PDetail[i].TCondition.Value.Contains("SKPEMP"))
+                                            if (tempTableData != null && tempTableData.Rows.Count > 0 && pheader.PDetail[tableDetailIndex[i]].TCondition.Value.Contains("SKPEMP"))
                                                 tempsResult += SkipInvalidEmployee(ref tempTableData, ref sResult, dbCon);
                                             //Convert empno from nric if employment is merged
                                             if (tempTableData != null && tempTableData.Rows.Count > 0 && pheader.PHName.Contains("WITHOUT_EMPNO"))
@@ -1099,7 +1099,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         else if (pheader.PDetail[0].TCondition.TCName == "JOBCOSTIMPORT") //issues with formatted excel
                                             ProcessJobCostingInterface(dsTable.Tables[0], dtRecord, pheader.PERIOD, pheader.CYCLE, ref tempsResult, dbCon, accesstoken.CompanyKey, accesstoken.User.UserID);
                                         else
-                                            tempsResult = sqlbal.exporttotable(pheader, dsTable2.Tables[i].Copy(), table[i], accesstoken, pheader.PDetail[i].TCondition.Value.ToUpper().Contains("DELETE"), dbCon);
+                                            tempsResult = sqlbal.exporttotable(pheader, dsTable2.Tables[i].Copy(), table[i], accesstoken, pheader.PDetail[tableDetailIndex[i]].TCondition.Value.ToUpper().Contains("DELETE"), dbCon);
 
                                         sResult = tempsResult + Environment.NewLine + sResult;
                                     }
