@@ -703,7 +703,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 names.Add(dbconn.ParamSyntax + "CODE" + i.ToString());
                 param.Add(dbconn.ParamSyntax + "CODE" + i.ToString(), codes[i]);
             }
-            string strSQL = "SELECT ALLOW_CODE, [DESC], IS_DEDUCTION FROM ALLOWNCE WHERE [YEAR] = " + dbconn.ParamSyntax + "YEAR AND IS_DEDUCTION = 'T' AND ALLOW_CODE IN (" +
+            string strSQL = "SELECT ALLOW_CODE, [DESC], IS_DEDUCTION, IS_ACTIVE FROM ALLOWNCE WHERE [YEAR] = " + dbconn.ParamSyntax + "YEAR AND IS_DEDUCTION = 'T' AND ALLOW_CODE IN (" +
                 string.Join(",", names) + ")";
             dbconn.FillTable(strSQL, dbconn.dbTrans, dt, param);
             if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim())) { throw new Exception(dbconn.ErrMsg.Trim()); }
