@@ -533,7 +533,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         Cfund objCfund = new Cfund();
                         objCfund.Companycode = epobj.COMPANYCODE;
-                        objCfund.Period.Year = epobj.PERIOD;
+                        objCfund.Period.Year = epobj.PERIOD.Substring(0, 4);
 
                         DataTable dtCfund = new DataTable();
                         dtCfund = objimpdal.LOAD_INDO_INCOMETAX(objCfund, DB);
