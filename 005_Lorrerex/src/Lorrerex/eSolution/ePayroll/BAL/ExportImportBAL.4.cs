@@ -73,7 +73,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dtEmployee = objimpdal.LOAD_EMP_BY_EMP_NO(oemp, DB);
 
                     empPayGrp = dtEmployee.Rows[0]["PAY_GROUP"].ToString().Trim();
-                    dob = Convert.ToDateTime(dtEmployee.Rows[0]["DOB"]);
+                    dob = dtEmployee.Rows[0]["DOB"] != DBNull.Value ? Convert.ToDateTime(dtEmployee.Rows[0]["DOB"]) : new DateTime();
                     hiredDate = Convert.ToDateTime(dtEmployee.Rows[0]["HIRED_DATE"]);
 
                     if (IsCustomChecking == "MOS")

@@ -234,7 +234,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 dtEmp = intfDAL.LOAD_EMP_BY_EMP_NO(OBJ_EMP, zo);
                 // The employee must already exist. An empty result throws on Rows[0].
                 oldpaygroup = dtEmp.Rows[0]["PAY_GROUP"].ToString().Trim();
-                dob = Convert.ToDateTime(dtEmp.Rows[0]["DOB"]);
+                dob = dtEmp.Rows[0]["DOB"] != DBNull.Value ? Convert.ToDateTime(dtEmp.Rows[0]["DOB"]) : new DateTime();
                 hireDate = Convert.ToDateTime(dtEmp.Rows[0]["HIRED_DATE"]);
                 // A blank country defaults to SINGAPORE, which selects the statutory block below.
                 OBJ.COUNTRY = item.Country == string.Empty ? "SINGAPORE" : item.Country;
