@@ -259,11 +259,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         // Company defaults fill in only what the employee lacks: retirement age
                         // only when it is zero, and probation only when it is empty. Hired age is
-                        // always taken from the company default when one exists. Because
-                        // PROBATION_PRD was already set to "0" for an empty value, the probation
-                        // default never applies here.
+                        // always taken from the company default when one exists.
                         if (imobj.EE_OBJ.RETIRE_AGE == 0) imobj.EE_OBJ.RETIRE_AGE = dtcompdef.Rows[0]["RETIRE_AGE"].ToString().Trim() == "" ? 0 : Convert.ToDecimal(dtcompdef.Rows[0]["RETIRE_AGE"]);
-                        if (imobj.EE_OBJ.PROBATION_PRD == string.Empty) imobj.EE_OBJ.PROBATION_PRD = dtcompdef.Rows[0]["PROBATION_PRD"].ToString().Trim() == "" ? "0" : dtcompdef.Rows[0]["PROBATION_PRD"].ToString();
+                        if (string.IsNullOrEmpty(r["PROBATION_PRD"].ToString())) imobj.EE_OBJ.PROBATION_PRD = dtcompdef.Rows[0]["PROBATION_PRD"].ToString().Trim() == "" ? "0" : dtcompdef.Rows[0]["PROBATION_PRD"].ToString();
                         imobj.EE_OBJ.HIRED_AGE = dtcompdef.Rows[0]["HIRED_AGE"].ToString().Trim() == "" ? 0 : Convert.ToDecimal(dtcompdef.Rows[0]["HIRED_AGE"]);
                     }
 
@@ -934,12 +932,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     // A date counts as set only if it is later than the default DateTime, so a
                     // stored minimum date is treated the same as no date at all.
-                    if (dtdate.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtdate.Rows[0]["START_DATE"]) > new DateTime())
+                    if (dtdate.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtdate.Rows[0]["START_DATE"]) > new DateTime())
                     {
                         pg.STARTDATE = Convert.ToDateTime(dtdate.Rows[0]["START_DATE"]);
                         boolDate = true;
                     }
-                    if (dtdate.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtdate.Rows[0]["END_DATE"]) > new DateTime())
+                    if (dtdate.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtdate.Rows[0]["END_DATE"]) > new DateTime())
                     {
                         pg.ENDDATE = Convert.ToDateTime(dtdate.Rows[0]["END_DATE"]);
                         boolDate = true;
