@@ -381,13 +381,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                     if (dtpgmast != null && dtpgmast.Rows.Count > 0)
                                     {
-                                        if (dtpgmast.Rows[0]["START_DATE"] != null && (Convert.ToDateTime(dtpgmast.Rows[0]["START_DATE"]) > default(DateTime)))
+                                        if (dtpgmast.Rows[0]["START_DATE"] != DBNull.Value && (Convert.ToDateTime(dtpgmast.Rows[0]["START_DATE"]) > default(DateTime)))
                                         {
                                             pgObj.STARTDATE = Convert.ToDateTime(dtpgmast.Rows[0]["START_DATE"]);
                                             bFormulaStart = true;
                                         }
 
-                                        if (dtpgmast.Rows[0]["END_DATE"] != null && (Convert.ToDateTime(dtpgmast.Rows[0]["END_DATE"]) > default(DateTime)))
+                                        if (dtpgmast.Rows[0]["END_DATE"] != DBNull.Value && (Convert.ToDateTime(dtpgmast.Rows[0]["END_DATE"]) > default(DateTime)))
                                         {
                                             pgObj.ENDDATE = Convert.ToDateTime(dtpgmast.Rows[0]["END_DATE"]);
                                             bFormulaStart = true;

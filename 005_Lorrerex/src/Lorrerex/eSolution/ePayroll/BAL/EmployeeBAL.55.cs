@@ -164,12 +164,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 						{
 							// Dates taken from the min/max query win over the master row's own
 							// dates; isDate records that at least one of them was found.
-							if (dt.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > default(DateTime))
+							if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > default(DateTime))
 							{
 								pgobj.STARTDATE = Convert.ToDateTime(dt.Rows[0]["START_DATE"]);
 								isDate = true;
 							}
-							if (dt.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > default(DateTime))
+							if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > default(DateTime))
 							{
 								pgobj.ENDDATE = Convert.ToDateTime(dt.Rows[0]["END_DATE"]);
 								isDate = true;
@@ -466,13 +466,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     if (dt != null && dt.Rows.Count > 0)
                     {
-                        if (dt.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > default(DateTime))
+                        if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > default(DateTime))
                         {
                             pgobj.STARTDATE = Convert.ToDateTime(dt.Rows[0]["START_DATE"]);
                             isDate = true;
                         }
 
-                        if (dt.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > default(DateTime))
+                        if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > default(DateTime))
                         {
                             pgobj.ENDDATE = Convert.ToDateTime(dt.Rows[0]["END_DATE"]);
                             isDate = true;
