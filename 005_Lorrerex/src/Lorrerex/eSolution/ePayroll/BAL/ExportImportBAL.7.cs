@@ -138,7 +138,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (dtEmpPros2 == null || dtEmpPros2.Rows.Count == 0)
                     {
                         DataRow dr = dtEmpPros.Rows[0];                    
-                        OBJ.IS_LAST_RECORD = true;
                         OBJ.CODE = item.Progression;
                         OBJ.PROGRESSION_DATE = Convert.ToDateTime(item.EffectiveDate);
                         OBJ.PAY_EFFECTIVE_DATE = Convert.ToDateTime(item.EffectiveDate);
@@ -205,7 +204,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         OBJ.CREATION_DATE = Convert.ToDateTime(item.EffectiveDate);
                         OBJ.LASTUPDATEDATE = DateTime.Now;                      
                         intfDAL.INSERT_EMPPROS_COMPLETE(OBJ, zo);
-                        OBJ.IS_LAST_RECORD = true;
                     }            
                     else if (dtEmpPros2 != null && dtEmpPros2.Rows.Count > 0)
                     {
