@@ -462,10 +462,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
 
                        dtMain.Rows.Add(row);
-                       // The first row of a new page is added after the carry-forward, and without
-                       // the HideWage check.
-                       subPCB = double.Parse(dtReport.Rows[i]["PCB"].ToString()) + subPCB;
-                       subCP38 = double.Parse(dtReport.Rows[i]["CP38"].ToString()) + subCP38;
+                       // The first row of a new page is added after the carry-forward, with the
+                       // same HideWage check.
+                       if (dtReport.Rows[i]["HideWage"].ToString() != "H")
+                       {
+                           subPCB = double.Parse(dtReport.Rows[i]["PCB"].ToString()) + subPCB;
+                           subCP38 = double.Parse(dtReport.Rows[i]["CP38"].ToString()) + subCP38;
+                       }
 
                         if (page >= 2)
                         {
