@@ -1074,7 +1074,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // For FieldType ending in "E", the comment is a caption. It is shown on
                         // row 1 for headers and on the first detail line for "D1E"; the value is
                         // shown elsewhere.
-                        if (glOutputTemplate.FieldType.Substring(glOutputTemplate.FieldType.Trim().Length - 1) == "E" && !string.IsNullOrEmpty(glOutputTemplate.Comment))
+                        if (glOutputTemplate.FieldType.Trim().Substring(glOutputTemplate.FieldType.Trim().Length - 1) == "E" && !string.IsNullOrEmpty(glOutputTemplate.Comment))
                         {
                             // comments for every header (E) will be displayed on separate columns.
                             // comments for details (E) only get displays on 1st line of its cell.
