@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetCodeCompleteByCodeAndCategory(Code obj, DbConnect dbconn)
         {
-            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], CODE_COMPLETE1, CODE_COMPLETE2 FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
+            return Fill("SELECT RTRIM(CODE) CODE, RTRIM([DESC]) [DESC], RTRIM(GROUPCODE) GROUPCODE, CODE_COMPLETE1, CODE_COMPLETE2 FROM CODE WHERE CATEGORY = @CATEGORY AND CODE = @CODE",
                 P(dbconn, "CATEGORY", obj.Category.Code, "CODE", obj.CODE), dbconn);
         }
 
