@@ -629,12 +629,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // start or end date only when it is later than DateTime.MinValue.
                                 // If either date is accepted, trans prevents the pay-group master
                                 // from overwriting both dates below.
-                                if (dtPGMaxMin.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dtPGMaxMin.Rows[0]["START_DATE"]) > new DateTime())
+                                if (dtPGMaxMin.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dtPGMaxMin.Rows[0]["START_DATE"]) > new DateTime())
                                 {
                                     payGroup.STARTDATE = Convert.ToDateTime(dtPGMaxMin.Rows[0]["START_DATE"]);
                                     trans = true;
                                 }
-                                if(dtPGMaxMin.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dtPGMaxMin.Rows[0]["END_DATE"]) > new DateTime())
+                                if(dtPGMaxMin.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dtPGMaxMin.Rows[0]["END_DATE"]) > new DateTime())
                                 {
                                     payGroup.ENDDATE = Convert.ToDateTime(dtPGMaxMin.Rows[0]["END_DATE"]);
                                     trans = true;

@@ -464,12 +464,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // Dates from the pay-group master's minimum and maximum take priority.
                         // Once either is found, the master record's own STARTDATE and ENDDATE are
                         // not applied.
-                        if (dt7.Rows[0]["START_DATE"] != null && Convert.ToDateTime(dt7.Rows[0]["START_DATE"]) > new DateTime())
+                        if (dt7.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt7.Rows[0]["START_DATE"]) > new DateTime())
                         {
                             pObj.STARTDATE = Convert.ToDateTime(dt7.Rows[0]["START_DATE"]);
                             bDoNotOverrideEndDate = true;
                         }
-                        if (dt7.Rows[0]["END_DATE"] != null && Convert.ToDateTime(dt7.Rows[0]["END_DATE"]) > new DateTime())
+                        if (dt7.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt7.Rows[0]["END_DATE"]) > new DateTime())
                         {
                             pObj.ENDDATE = Convert.ToDateTime(dt7.Rows[0]["END_DATE"]);
                             bDoNotOverrideEndDate = true;
