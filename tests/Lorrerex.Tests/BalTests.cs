@@ -105,5 +105,70 @@ namespace Lorrerex.Tests
         {
             Assert.Equal(12.65m, new EmpPcbEntryBAL().RTFHighest5Cent(12.63m));
         }
+
+        [Fact]
+        public void EmployeeTypeCategoryListsPermanentAndTermContract()
+        {
+            // the labour survey mapping page (Report/WebRptLabourSurvey) passes the category it offers as "EMPLOYEE TYPE" as its code TYPE
+            System.Data.DataTable list = new LabourSurveyBAL().LoadMappingbyCategory(new Category { Code = "TYPE" }, Token("ADMIN")).Tables[0];
+
+            Assert.Equal(new[] { "", "Permanent", "Term Contract" }, new[] { list.Rows[0]["textvalue"], list.Rows[1]["textvalue"], list.Rows[2]["textvalue"] });
+        }
+
+        [Fact]
+        public void TotalPayoutReportReturnsTheEmployeeRowsAndTheAverages()
+        {
+            // the seeded pay history of 202601 (43_reports.sql): RPS00001, employer CPF 578.2
+            System.Data.DataSet ds = new ReportBAL().LoadTotalPayout(new Cycle { sCycle = "E" }, new Period { Value = "'202601'" }, new Department { Code = "'NONE'" },
+                new ReportUtility { OrderBy = "EMPCODE" }, new Query(), Token("ADMIN"));
+
+            Assert.Equal(1, ds.Tables["TRXTABLE"].Rows.Count);
+            Assert.Equal("RPS00001", ds.Tables["TRXTABLE"].Rows[0]["EMPCODE"].ToString().Trim());
+            Assert.Equal(578.0, Convert.ToDouble(ds.Tables["AVGTABLE"].Rows[0]["ERCPF"]));
+        }
+
+        [Fact]
+        public void MultiCyclePayslipLinesSumEachRunOfADescriptionOnItsOwnLine()
+        {
+            // The payslip's lines as PAYSLIP_MID gives them (earnings left, deductions right), for two employees with no
+            // BASIC history in the period: the first repeats deduction A and earning X after another item, the second
+            // has a line that holds a deduction only.
+            System.Data.DataTable mid = new System.Data.DataTable();
+            foreach (string c in new[] { "EMPCODE", "DESC", "ITEMTYPE", "FACTOR_UNIT", "DESC2", "ITEMTYPE2", "FACTOR_UNIT2", "PAGE" }) mid.Columns.Add(c);
+            foreach (string c in new[] { "ID", "SEQ" }) mid.Columns.Add(c, typeof(int));
+            foreach (string c in new[] { "B_SALARY", "HOURS", "DAYS", "RATE", "AMT", "HOURS2", "DAYS2", "RATE2", "AMT2" }) mid.Columns.Add(c, typeof(double));
+            Action<string, int, string, object, string, object> line = (emp, seq, desc, amt, desc2, amt2) =>
+            {
+                System.Data.DataRow r = mid.NewRow();
+                r["ID"] = mid.Rows.Count + 1; r["EMPCODE"] = emp; r["SEQ"] = seq; r["PAGE"] = "1";
+                r["DESC"] = (object)desc ?? DBNull.Value; r["AMT"] = amt ?? DBNull.Value; r["DESC2"] = (object)desc2 ?? DBNull.Value; r["AMT2"] = amt2 ?? DBNull.Value;
+                mid.Rows.Add(r);
+            };
+            line("ZZRPT01", 1, "BASIC WAGE", 1000.0, "A", 10.0);
+            line("ZZRPT01", 2, "X", 5.0, "B", 20.0);
+            line("ZZRPT01", 2, "Y", 6.0, "A", 30.0);
+            line("ZZRPT01", 2, "X", 7.0, "A", 40.0);
+            line("ZZRPT01", 2, "X", 8.0, null, null);
+            line("ZZRPT02", 1, "BASIC WAGE", 1000.0, "Employee EPF", 110.0);
+            line("ZZRPT02", 2, null, null, "Employer EPF", 130.0);
+            System.Data.DataTable emp = new System.Data.DataTable();
+            emp.Columns.Add("EMPCODE");
+            emp.Rows.Add("ZZRPT01");
+            emp.Rows.Add("ZZRPT02");
+
+            var db = new Lorrerex.DbUtil.DbConnect();
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
+            System.Data.DataTable lines;
+            try
+            {
+                lines = new ReportBAL().DistinctBasicSalary(new ReportUtility { Country = "MALAYSIA", noOfLine = "8" }, new Period { Value = "202601" }, new Cycle(), new Query(), db, mid, emp);
+            }
+            finally { db.CloseConnection(); }
+
+            Func<string, string, string, string> amount = (e, col, desc) => string.Join(",", System.Linq.Enumerable.Select(lines.Select("EMPCODE = '" + e + "' AND [" + col + "] = '" + desc + "'", "ID"), r => Convert.ToDouble(r[col == "DESC" ? "AMT" : "AMT2"]).ToString()));
+            Assert.Equal("10,70", amount("ZZRPT01", "DESC2", "A"));
+            Assert.Equal("5,15", amount("ZZRPT01", "DESC", "X"));
+            Assert.Equal("130", amount("ZZRPT02", "DESC2", "Employer EPF"));
+        }
     }
 }

@@ -359,5 +359,116 @@ namespace Lorrerex.Tests
             return "INSERT INTO IMPORTTRXDT (TEMPID, COLUMNSEQ, COLUMNDESC, COLUMNXLSEQ, FIELDCODE, TABLETYPE) SELECT '" + template + "', " + seq + ", '" + desc + "', '" + xl + "', name, 'ALLOWANCE' "
                 + "FROM dbo.syscolumns WHERE id IN (SELECT id FROM dbo.sysobjects WHERE name = 'EMP_ALW') AND name = '" + field + "'";
         }
+
+        /// <summary>
+        /// The export/import run of an EXPORT SQL process (PDetailBAL.RunPdetailLogic) whose first step is not ticked to
+        /// run: the second step's employees are written to the second step's table, not to the skipped step's.
+        /// </summary>
+        [Fact]
+        public void ExportSqlRunWritesEachStepToItsOwnTableWhenAnEarlierStepIsSkipped()
+        {
+            string[] cleanup = ProcessCleanup(code).Concat(new[]
+            {
+                "IF OBJECT_ID('XA" + code + "') IS NOT NULL DROP TABLE XA" + code, "IF OBJECT_ID('XB" + code + "') IS NOT NULL DROP TABLE XB" + code,
+            }).ToArray();
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run(
+                "CREATE TABLE XA" + code + " (EMP_NO NVARCHAR(255) NULL, EMP_NAME NVARCHAR(255) NULL)",
+                "CREATE TABLE XB" + code + " (EMP_NO NVARCHAR(255) NULL, EMP_NAME NVARCHAR(255) NULL)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "A', 'EXPORT ONE', '2020-01-01', 'DEMO', 'DEMO')",
+                "INSERT INTO THEADER (THNAME, THTABLE) VALUES ('T" + code + "', 'EMPLOYEE')",
+                "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDCOLUMNTYPE, TDLENGTH, TDEXTERNALCOLUMNNAME) SELECT THID, 'EMPLOYEE', 'EMP_NO', 'NVARCHAR', 255, 'EMP_NO' FROM THEADER WHERE THNAME = 'T" + code + "'",
+                "INSERT INTO TDETAIL (THID, TDTABLENAME, TDCOLUMNNAME, TDCOLUMNTYPE, TDLENGTH, TDEXTERNALCOLUMNNAME) SELECT THID, 'EMPLOYEE', 'EMP_NAME', 'NVARCHAR', 255, 'EMP_NAME' FROM THEADER WHERE THNAME = 'T" + code + "'",
+                "INSERT INTO TCONDITION (THID, TCNAME, CONDITION) SELECT THID, 'C" + code + "', 'EMPLOYEE.EMP_NO IN (''" + code + "A'')' FROM THEADER WHERE THNAME = 'T" + code + "'",
+                "INSERT INTO PHEADER (PLID, PHNAME, PHAUTOMATED, PHRUN, PHFILENAME) SELECT MIN(PLID), 'EXPORT" + code + "', 0, 1, 'DEMO' FROM PLOGIC WHERE PLNAME = 'EXPORT SQL'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'C" + code + "'), 'XA" + code + "', 0, 0 FROM PHEADER WHERE PHNAME = 'EXPORT" + code + "'",
+                "INSERT INTO PDETAIL (PHID, TCID, PDEXTERNALTABLENAME, PDRUN, PDAUTOMATED) SELECT PHID, (SELECT TCID FROM TCONDITION WHERE TCNAME = 'C" + code + "'), 'XB" + code + "', 1, 0 FROM PHEADER WHERE PHNAME = 'EXPORT" + code + "'");
+            try
+            {
+                AccessToken token = new AccessToken { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = new User { UserID = "ADMIN" } };
+                PHeader pheader = new PHeader { PHID = Convert.ToInt32(TestDatabase.Read("SELECT PHID FROM PHEADER WHERE PHNAME = 'EXPORT" + code + "'").Rows[0][0]), PERIOD = "202601", CYCLE = "E" };
+                new PHeaderBAL().LoadSingle(ref pheader, token);
+                string log = new PDetailBAL().RunPdetailLogic(pheader, new TableRef(), false, token);
+                Assert.Equal(0, TestDatabase.Read("SELECT EMP_NO FROM XA" + code).Rows.Count);
+                DataTable rows = TestDatabase.Read("SELECT EMP_NO, EMP_NAME FROM XB" + code);
+                Assert.True(rows.Rows.Count == 1, log);
+                Assert.Equal(code + "A", rows.Rows[0]["EMP_NO"].ToString().Trim());
+                Assert.Equal("EXPORT ONE", rows.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// A progression entry from eLeave (GenerateEmpProsData) that moves an employee to another department and cost
+        /// centre: the cost allocation (COSTCTR) of each period from the effective month on carries the new department
+        /// and cost centre. The test's rows are written in a transaction of its own, rolled back afterwards.
+        /// </summary>
+        [Fact]
+        public void EleaveProgressionMovesTheCostAllocationToTheNewCostCentre()
+        {
+            int year = DateTime.Now.Year;
+            var param = new Dictionary<string, object> { { "@CODE", code } };
+            Assert.True(db.TransBegin(), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, DOB, COMPANYCODE, COMPANY_CODE, PAY_GROUP) "
+                    + "VALUES (@CODE, 'PROGRESSION TEST', '2020-01-01', '1990-05-05', 'DEMO', 'DEMO', '')", false, param), db.ErrMsg);
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_PROS (EMP_NO, CODE, PROGRESSION_DATE, PAY_EFFECTIVE_DATE, COMPANYCODE, DEPARTMENT, COST_CENTRE, PAY_GROUP, NEW_SALARY, OLD_SALARY, INCREMENT_AMT) "
+                    + "VALUES (@CODE, 'FJOIN', '" + (year - 1) + "-01-01', '" + (year - 1) + "-01-01', 'DEMO', 'D1', 'C1', '', 3000, 3000, 0)", false, param), db.ErrMsg);
+                ExportImportBAL bal = new ExportImportBAL();
+                // the BAL works on the test's connection, so its writes are in the test's transaction
+                typeof(ExportImportBAL).BaseType.GetField("zo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bal, db);
+
+                Assert.True(bal.GenerateEmpProsData("127.0.0.1,1433", "DEMO", "epayroll", "ePayroll#2026", true, false,
+                    new TransferItem { EmpNo = code, EffectiveDate = year + "-03-01", Progression = "PROMO", Company = "DEMO", Department = "D2", CostCentre = "C2" }));
+
+                DataTable rows = new DataTable();
+                db.FillTable("SELECT PERIOD, COST_CENTRE, DEPARTMENT FROM COSTCTR WHERE EMPCODE = @CODE", db.dbTrans, rows, param);
+                DataRow march = rows.Rows.Cast<DataRow>().Single(r => r["PERIOD"].ToString() == year + "03");
+                Assert.Equal("C2", march["COST_CENTRE"].ToString().Trim());
+                Assert.Equal("D2", march["DEPARTMENT"].ToString().Trim());
+                Assert.DoesNotContain(rows.Rows.Cast<DataRow>(), r => r["PERIOD"].ToString() == year + "02");
+            }
+            finally { db.TransRollback(); }
+        }
+
+        /// <summary>
+        /// The API employee import's check (ValidateImportEmployeeApiNew): a new employee in a pay group that is not set up
+        /// for the year is reported and marked failed.
+        /// </summary>
+        [Fact]
+        public void EmployeeApiCheckReportsAPayGroupNotSetUp()
+        {
+            DataTable file = new DataTable();
+            foreach (string column in new[] { "EMP_NO", "EMP_NAME", "COMPANY_CODE", "PAY_GROUP", "IMPORT_STATUS", "IMPORT_MESSAGE" })
+                file.Columns.Add(column, typeof(string));
+            file.Rows.Add(code, "API PAY GROUP TEST", "DEMO", "PG" + code, "", "");
+            typeof(ExportImportBAL).GetMethod("ValidateImportEmployeeApiNew", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new ExportImportBAL(), new object[] { new PHeader { PERIOD = "202606" }, file, null, "SINGAPORE", db, "" });
+            Assert.Equal("Fail", file.Rows[0]["IMPORT_STATUS"].ToString());
+            Assert.Contains("PG" + code + " - Pay Group not found in pay group setup.", file.Rows[0]["IMPORT_MESSAGE"].ToString());
+        }
+
+        /// <summary>
+        /// The API code import's check (ValidateCodeApiNew): a code sent without a category is reported on its own row and
+        /// the batch's other row is left to be imported.
+        /// </summary>
+        [Fact]
+        public void CodeApiCheckReportsACodeWithoutCategory()
+        {
+            DataTable file = new DataTable();
+            foreach (string column in new[] { "CODE", "CATEGORY", "DESC", "IMPORT_STATUS", "IMPORT_MESSAGE" })
+                file.Columns.Add(column, typeof(string));
+            file.Rows.Add("A" + code, "DEP", "API CODE TEST", "", "");
+            file.Rows.Add("B" + code, null, "API CODE TEST", "", "");
+            typeof(ExportImportBAL).GetMethod("ValidateCodeApiNew", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new ExportImportBAL(), new object[] { new PHeader(), file, null });
+            Assert.Equal("", file.Rows[0]["IMPORT_STATUS"].ToString());
+            Assert.Equal("Fail", file.Rows[1]["IMPORT_STATUS"].ToString());
+            Assert.Contains("Category  cannot be empty.", file.Rows[1]["IMPORT_MESSAGE"].ToString());
+        }
     }
 }

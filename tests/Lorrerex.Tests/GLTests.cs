@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BAL;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -652,6 +653,85 @@ namespace Lorrerex.Tests
                 Run(cleanup);
                 if (glType.Rows.Count == 0)
                     Run("DELETE FROM GLPARA WHERE [KEY] = 'GL_TYPE' AND CODE = 'GLT" + tag + "'");
+            }
+        }
+
+        // The performance GL run (GLBAL.Fulltime_GLProcess, ledger CBTL) of an employee paid in the period but with no
+        // cost centre allocation (COSTCTR) for it: the run completes and its error log names the employee, where the
+        // empty allocation list used to abort the whole run.
+        [Fact]
+        public void CbtlGLRunLogsThePaidEmployeeWithoutCostCentreAllocation()
+        {
+            string emp = "GC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Ledger Chan', 'DEMO', '2020-01-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY, CATEGORY) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 4321, 0, 'DEMO', '" + emp + "')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COST_CENTRE, COMPANY) VALUES ('" + emp + "', '202601', 'CC" + emp + "', 'DEMO')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            try
+            {
+                DataSet result = new GLBAL().Fulltime_GLProcess(new GL { CODE = "CBTL", GLTYPE = "F", GLReportFormat = "excel" },
+                    new ReportUtility { EmpNo = "'" + emp + "'", Company = "AND P.COMPANY IN ('DEMO') ", DepFrom = "" },
+                    new Period { Value = "202601" }, new Cycle { sCycle = "E" }, new Query { XQuery = "", UQuery = "" }, Token());
+
+                Assert.Equal(1, result.Tables["dtEmp"].Rows.Count);
+                Assert.Contains(result.Tables["GLERRORLOG"].Rows.Cast<DataRow>(), r => string.Join(" ", r.ItemArray).Contains("EMPLOYEE " + emp + " EMPLOYEE CAREER COSTCENTER"));
+            }
+            finally
+            {
+                Run(cleanup);
+            }
+        }
+
+        // The GL run moves the employees' cash and cheque payments out of the credit line of the ledger's account into
+        // lines of their own (GLBAL.SplitBankPaymentRecord, TSA_SAP): with two credit lines on the account, each payment
+        // is taken from the first line and gets its own line, so the account's credit total stays the same.
+        [Fact]
+        public void TsaSapCashPaymentsOfTwoEmployeesEachGetTheirOwnLineAndKeepTheCreditTotal()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string emps = "'A" + tag + "', 'B" + tag + "'";
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE IN (" + emps + ")", "DELETE FROM BANKTRX WHERE EMP_NO IN (" + emps + ")",
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY = 'BR" + tag + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, COMPANY) VALUES ('202601', 'E', 'A" + tag + "', 'BASIC', 'WAGES', 100, 0, 'DEMO'), ('202601', 'E', 'B" + tag + "', 'BASIC', 'WAGES', 50, 0, 'DEMO')",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT) VALUES ('A" + tag + "', '202601', 'E', 'CASH', 100), ('B" + tag + "', '202601', 'E', 'CASH', 50)",
+                "INSERT INTO GLHEADER_NEW (CATEGORY, ALLOW_CODE, DR_ACCOUNT, CR_ACCOUNT) VALUES ('BR" + tag + "', 'CASH', 'D" + tag + "', 'C" + tag + "')");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
+            try
+            {
+                DataTable lines = new DataTable();
+                lines.Columns.Add("Debit_Credit");
+                lines.Columns.Add("GLCode");
+                lines.Columns.Add("ShowCredit", typeof(decimal));
+                lines.Rows.Add("C", "C" + tag, 500m);
+                lines.Rows.Add("C", "C" + tag, 400m);
+                DataTable employees = new DataTable();
+                employees.Columns.Add("EMP_CODE");
+                employees.Columns.Add("BRANCH_CODE");
+                employees.Rows.Add("A" + tag, "BR" + tag);
+                employees.Rows.Add("B" + tag, "BR" + tag);
+                GLBAL gl = new GLBAL();
+                typeof(BaseBAL).GetField("zo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(gl, db);
+                object[] args = { lines, new Period { Value = "202601" }, new Cycle { sCycle = "E" }, emps, new GL { CODE = "TSA_SAP" }, new Query(), null, db, employees };
+                typeof(GLBAL).GetMethod("SplitBankPaymentRecord", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(gl, args);
+
+                decimal[] credits = ((DataTable)args[0]).Select("", "ShowCredit").Select(r => (decimal)r["ShowCredit"]).ToArray();
+                Assert.Equal(new[] { 50m, 100m, 350m, 400m }, credits);
+            }
+            finally
+            {
+                db.CloseConnection();
+                Run(cleanup);
             }
         }
     }

@@ -239,5 +239,17 @@ namespace Lorrerex.Tests
             foreach (string statement in sql)
                 Assert.True(db.ExecuteNonQuery(statement, false), db.ErrMsg + " " + statement);
         }
+
+        // The IRAS API submission (IrasApiBAL.SendToIras) by a user whose ID has only seven characters is answered as an
+        // invalid ID number, where the check digit's Substring used to throw.
+        [Fact]
+        public void SevenCharacterSubmittingIdIsAnsweredAsAnInvalidIdNumber()
+        {
+            var irasApi = new IrasApi { USER_IC = "S123456", CorpassAccessToken = "" };
+
+            List<List<string>> answer = new Lorrerex.eSolution.ePayroll.BAL.IrasApiBAL().SendToIras(irasApi, new AccessToken());
+
+            Assert.Equal(new[] { "000000", "Invalid ID number." }, answer[0]);
+        }
     }
 }
