@@ -269,46 +269,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // EmpNo once the input moves to a new employee. The last employee
                                 // is settled after the loop. It relies on the input rows of one
                                 // employee being contiguous.
-                                foreach (DataRow drExclude in backPayExcludeFromTab.Rows)
-                                {
-                                    if (EmpNo != dr["EMP_NO"].ToString().Trim())
-                                    {
-                                        // Allow_Code is compared with the GROUP value of the
-                                        // exclude row. Back-pay rows store that same GROUP as
-                                        // their Allow_Code, so it is their amounts that get
-                                        // summed.
-                                        DataRow[] drsAllow1 = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["GROUP"].ToString() + "'");
-                                        if (drsAllow1.Length > 0)
-                                        {
-                                            double excludeTotalAmt = 0;
-
-                                            foreach (DataRow drAllow in drsAllow1)
-                                            {
-                                                excludeTotalAmt = excludeTotalAmt + Double.Parse(drAllow["Amount"].ToString());
-                                            }
-
-                                            // This rewrites the EXCLUDEFROM cell of the shared
-                                            // exclude table in place. After the first match, the
-                                            // row holds "TOTAL_ALLOWANCE" or "TOTAL_DEDUCTION" for
-                                            // every later employee and pass, so neither branch
-                                            // fires again.
-                                            if (drExclude["EXCLUDEFROM"].ToString() == "ALLOW")
-                                                drExclude["EXCLUDEFROM"] = "TOTAL_ALLOWANCE"; 
-                                            else if (drExclude["EXCLUDEFROM"].ToString() == "DEDUCT")
-                                                drExclude["EXCLUDEFROM"] = "TOTAL_DEDUCTION";
-                                            DataRow[] drs = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["EXCLUDEFROM"].ToString() + "'");
-                                            if (drs.Length > 0)
-                                            {
-                                                // This subtracts the summed amounts of the excluded
-                                                // group from the first matching total row only. For
-                                                // example, group rows of 50 and 30 against a
-                                                // TOTAL_ALLOWANCE of 900 leave 820.
-                                                drs[0]["Amount"] = Double.Parse(drs[0]["Amount"].ToString()) - excludeTotalAmt;
-                                            }
-
-                                        }
-                                    }
-                                }
+                                if (EmpNo != dr["EMP_NO"].ToString().Trim())
+                                    ApplyBackPayExclusion(backPayExcludeFromTab, dtNew, EmpNo);
                             }
                         
                             EmpNo = dr["EMP_NO"].ToString().Trim();
@@ -343,32 +305,34 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     DataRow drCost = dtCostProfile.Rows[x];
 
-                                    newPH = dtNew.NewRow();
-                                    newPH["DIVISION"] = dr["DIVISION"].ToString();
-                                    newPH["PERIOD"] = dr["PERIOD"].ToString();
-                                    newPH["SECTION"] = dr["SECTION"].ToString();
-                                    newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
-                                    newPH["COMPANY"] = dr["COMPANY"].ToString();
-                                    newPH["EMP_NO"] = dr["EMP_NO"].ToString();
-                                    newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
-                                    newPH["PAYCODE"] = "9995-Head Count";
-                                    newPH["DEPARTMENT"] = drCost["DEPARTMENT"].ToString();
-                                    newPH["COST_CENTRE"] = drCost["COST_CENTRE"].ToString();
-                                    // The head count is split by allocation percentage. For
-                                    // example, allocations of 60 and 40 give 0.6 and 0.4. This row
-                                    // is written for each allocation on the employee's first kept
-                                    // pay row only.
-                                    newPH["AMOUNT"] = double.Parse(drCost["D_PERCENT"].ToString()) / 100;
-                                    newPH["CYCLE"] = dr["CYCLE"].ToString();
-                                    newPH["CATEGORY"] = dr["CATEGORY"].ToString();
-                                    // A GL code is looked up for every generated row. The lookup
-                                    // uses category, amount and the source pay code, so it costs
-                                    // one database call per row.
-                                    newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
-                                    newPH["Allow_Code"] = "";
-                                    newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                     if (addHead)
+                                    {
+                                        newPH = dtNew.NewRow();
+                                        newPH["DIVISION"] = dr["DIVISION"].ToString();
+                                        newPH["PERIOD"] = dr["PERIOD"].ToString();
+                                        newPH["SECTION"] = dr["SECTION"].ToString();
+                                        newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
+                                        newPH["COMPANY"] = dr["COMPANY"].ToString();
+                                        newPH["EMP_NO"] = dr["EMP_NO"].ToString();
+                                        newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
+                                        newPH["PAYCODE"] = "9995-Head Count";
+                                        newPH["DEPARTMENT"] = drCost["DEPARTMENT"].ToString();
+                                        newPH["COST_CENTRE"] = drCost["COST_CENTRE"].ToString();
+                                        // The head count is split by allocation percentage. For
+                                        // example, allocations of 60 and 40 give 0.6 and 0.4. This row
+                                        // is written for each allocation on the employee's first kept
+                                        // pay row only.
+                                        newPH["AMOUNT"] = double.Parse(drCost["D_PERCENT"].ToString()) / 100;
+                                        newPH["CYCLE"] = dr["CYCLE"].ToString();
+                                        newPH["CATEGORY"] = dr["CATEGORY"].ToString();
+                                        // A GL code is looked up for every generated row. The lookup
+                                        // uses category, amount and the source pay code, so it costs
+                                        // one database call per row.
+                                        newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
+                                        newPH["Allow_Code"] = "";
+                                        newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                         dtNew.Rows.Add(newPH);
+                                    }
 
 
                                     // CPFEMP is handled separately below. Every other code gets a
@@ -483,54 +447,55 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                             dtNew.Rows.Add(newPH);
 
-                                            newPH = dtNew.NewRow();
-                                            newPH["DIVISION"] = dr["DIVISION"].ToString();
-                                            newPH["PERIOD"] = dr["PERIOD"].ToString();
-                                            newPH["SECTION"] = dr["SECTION"].ToString();
-                                            newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
-                                            newPH["COMPANY"] = dr["COMPANY"].ToString();
-                                            newPH["DEPARTMENT"] = dr["DEPARTMENT"].ToString();
-                                            // Unlike the rows above, this row takes department and
-                                            // cost centre from the transaction, not the
-                                            // allocation, and the amount is not split. It is
-                                            // therefore added only for the first allocation, with
-                                            // the full value.
-                                            newPH["COST_CENTRE"] = dr["COSTCENTER"].ToString();
-                                            newPH["EMP_NO"] = dr["EMP_NO"].ToString();
-                                            newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
-                                            newPH["PAYCODE"] = "GrossRate";
-                                            // HOURLYRATE is stored unsplit as the gross rate for
-                                            // the basic line.
-                                            newPH["AMOUNT"] = double.Parse(dr["HOURLYRATE"].ToString());
-                                            newPH["CATEGORY"] = dr["CATEGORY"].ToString();
-                                            newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
-                                            newPH["Allow_Code"] = "GrossRate";
-                                            newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
-                                            newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                             if (x == 0)
+                                            {
+                                                newPH = dtNew.NewRow();
+                                                newPH["DIVISION"] = dr["DIVISION"].ToString();
+                                                newPH["PERIOD"] = dr["PERIOD"].ToString();
+                                                newPH["SECTION"] = dr["SECTION"].ToString();
+                                                newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
+                                                newPH["COMPANY"] = dr["COMPANY"].ToString();
+                                                newPH["DEPARTMENT"] = dr["DEPARTMENT"].ToString();
+                                                // Unlike the rows above, this row takes department and
+                                                // cost centre from the transaction, not the
+                                                // allocation, and the amount is not split. It is
+                                                // therefore added only for the first allocation, with
+                                                // the full value.
+                                                newPH["COST_CENTRE"] = dr["COSTCENTER"].ToString();
+                                                newPH["EMP_NO"] = dr["EMP_NO"].ToString();
+                                                newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
+                                                newPH["PAYCODE"] = "GrossRate";
+                                                // HOURLYRATE is stored unsplit as the gross rate for
+                                                // the basic line.
+                                                newPH["AMOUNT"] = double.Parse(dr["HOURLYRATE"].ToString());
+                                                newPH["CATEGORY"] = dr["CATEGORY"].ToString();
+                                                newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
+                                                newPH["Allow_Code"] = "GrossRate";
+                                                newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
+                                                newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                                 dtNew.Rows.Add(newPH);
 
-                                            newPH = dtNew.NewRow();
-                                            newPH["DIVISION"] = dr["DIVISION"].ToString();
-                                            newPH["PERIOD"] = dr["PERIOD"].ToString();
-                                            newPH["SECTION"] = dr["SECTION"].ToString();
-                                            newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
-                                            newPH["COMPANY"] = dr["COMPANY"].ToString();
-                                            newPH["DEPARTMENT"] = dr["DEPARTMENT"].ToString();
-                                            newPH["COST_CENTRE"] = dr["COSTCENTER"].ToString();
-                                            newPH["EMP_NO"] = dr["EMP_NO"].ToString();
-                                            newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
-                                            newPH["PAYCODE"] = "Normal (HR)";
-                                            // FREQUENCY is used as the hours figure for normal
-                                            // time.
-                                            newPH["AMOUNT"] = double.Parse(dr["FREQUENCY"].ToString());
-                                            newPH["CATEGORY"] = dr["CATEGORY"].ToString();
-                                            newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
-                                            newPH["Allow_Code"] = "BASIC";
-                                            newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
-                                            newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
-                                            if (x == 0)
+                                                newPH = dtNew.NewRow();
+                                                newPH["DIVISION"] = dr["DIVISION"].ToString();
+                                                newPH["PERIOD"] = dr["PERIOD"].ToString();
+                                                newPH["SECTION"] = dr["SECTION"].ToString();
+                                                newPH["OCCUPATION"] = dr["OCCUPATION"].ToString();
+                                                newPH["COMPANY"] = dr["COMPANY"].ToString();
+                                                newPH["DEPARTMENT"] = dr["DEPARTMENT"].ToString();
+                                                newPH["COST_CENTRE"] = dr["COSTCENTER"].ToString();
+                                                newPH["EMP_NO"] = dr["EMP_NO"].ToString();
+                                                newPH["EMP_NAME"] = dr["EMP_NAME"].ToString();
+                                                newPH["PAYCODE"] = "Normal (HR)";
+                                                // FREQUENCY is used as the hours figure for normal
+                                                // time.
+                                                newPH["AMOUNT"] = double.Parse(dr["FREQUENCY"].ToString());
+                                                newPH["CATEGORY"] = dr["CATEGORY"].ToString();
+                                                newPH["GLCODE"] = _gldealDAL.GetGLCode(newPH["CATEGORY"].ToString(), Convert.ToDecimal(newPH["AMOUNT"].ToString()), payCode, _dbConnect);
+                                                newPH["Allow_Code"] = "BASIC";
+                                                newPH["CYCLE"] = dr["CYCLE"].ToString().Trim();
+                                                newPH["NATIONAL_CODE"] = dr["NATIONAL_CODE"].ToString();
                                                 dtNew.Rows.Add(newPH);
+                                            }
                                         }
                                         if (payCode == "OT1.5C" && x == 0)
                                         {
@@ -966,43 +931,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // The first row has no previous employee to settle.
                                 if (i != 0)
                                 {
-                                    foreach (DataRow drExclude in backPayExcludeFromTab.Rows)
-                                    {
-                                        // The totals of the previous employee are adjusted once
-                                        // the employee number changes; the last employee is
-                                        // settled after the loop. Rows must be grouped by EMP_NO
-                                        // for this to see each employee once.
-                                        if (EmpNo != dr["EMP_NO"].ToString().Trim())
-                                        {
-                                            DataRow[] drsAllow1 = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["GROUP"].ToString() + "'");
-                                            if (drsAllow1.Length > 0)
-                                            {
-                                                double excludeTotalAmt = 0;
-
-                                                foreach (DataRow drAllow in drsAllow1)
-                                                {
-                                                    excludeTotalAmt = excludeTotalAmt + Double.Parse(drAllow["Amount"].ToString());
-                                                }
-
-                                                // This rewrites the shared exclude row in place, as
-                                                // in the per-allocation branch. The mapped name then
-                                                // stays for every later employee.
-                                                if (drExclude["EXCLUDEFROM"].ToString() == "ALLOW")
-                                                    drExclude["EXCLUDEFROM"] = "TOTAL_ALLOWANCE";
-                                                else if (drExclude["EXCLUDEFROM"].ToString() == "DEDUCT")
-                                                    drExclude["EXCLUDEFROM"] = "TOTAL_DEDUCTION";
-                                                DataRow[] drs = dtNew.Select("EMP_NO='" + EmpNo + "' AND Allow_Code='" + drExclude["EXCLUDEFROM"].ToString() + "'");
-                                                if (drs.Length > 0)
-                                                {
-                                                    // This subtracts the group sum from the first
-                                                    // matching total only. For example, 900 - (50 + 30)
-                                                    // = 820.
-                                                    drs[0]["Amount"] = Double.Parse(drs[0]["Amount"].ToString()) - excludeTotalAmt;
-                                                }
-
-                                            }
-                                        }
-                                    }
+                                    // The totals of the previous employee are adjusted once the employee
+                                    // number changes; the last employee is settled after the loop. Rows must
+                                    // be grouped by EMP_NO for this to see each employee once.
+                                    if (EmpNo != dr["EMP_NO"].ToString().Trim())
+                                        ApplyBackPayExclusion(backPayExcludeFromTab, dtNew, EmpNo);
                                 }
 
                                 EmpNo = dr["EMP_NO"].ToString().Trim();
@@ -1550,6 +1483,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         /// <summary>
         /// Subtracts the back-pay group amounts of one employee from the matching total row.
+        /// Allow_Code is compared with the GROUP value of each exclude row: back-pay rows store that
+        /// same GROUP as their Allow_Code, so it is their amounts that get summed. The EXCLUDEFROM
+        /// cell of the shared exclude table is rewritten in place, so after the first match it holds
+        /// "TOTAL_ALLOWANCE" or "TOTAL_DEDUCTION" for every later employee. The sum comes off the
+        /// first matching total row only: group rows of 50 and 30 against a TOTAL_ALLOWANCE of 900
+        /// leave 820.
         /// </summary>
         private static void ApplyBackPayExclusion(DataTable backPayExcludeFromTab, DataTable dtNew, string EmpNo)
         {
