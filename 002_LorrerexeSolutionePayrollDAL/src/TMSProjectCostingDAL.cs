@@ -385,35 +385,7 @@ where ALLOWNCE.[YEAR] = @Year ";
         public void InsertUpdateToRPTRX2ListTable(List<RPTRX2> Rptrx2List, DbConnect DBObj)
         {
             foreach (RPTRX2 Rptrx2 in Rptrx2List)
-            {
-
-                param = new Dictionary<string, object>();
-                param.Add(DBObj.GetParamSyntax() + "EMPCODE", Rptrx2.EMPCODE);
-                param.Add(DBObj.GetParamSyntax() + "PERIOD", Rptrx2.Period.Value.ToString().Trim());
-                param.Add(DBObj.GetParamSyntax() + "CYCLE", Rptrx2.Cycle);
-                param.Add(DBObj.GetParamSyntax() + "ALLW_DED_CODE", Rptrx2.ALLW_DED_CODE.Trim());
-                param.Add(DBObj.GetParamSyntax() + "RATE", Rptrx2.RATE);
-                param.Add(DBObj.GetParamSyntax() + "FREQ", Rptrx2.FREQ);
-                param.Add(DBObj.GetParamSyntax() + "AMOUNT", Rptrx2.AMOUNT);
-                param.Add(DBObj.GetParamSyntax() + "SOURCE_DOCUMENT", Rptrx2.SOURCE_DOCUMENT);
-                param.Add(DBObj.GetParamSyntax() + "PDATE", Rptrx2.PDATE);
-                param.Add(DBObj.GetParamSyntax() + "COST_CENTRE", Rptrx2.COST_CENTRE.Trim());
-                param.Add(DBObj.GetParamSyntax() + "DESCR", Rptrx2.DESCR.Trim());
-                param.Add(DBObj.GetParamSyntax() + "DEPARTMENT", Rptrx2.DEPARTMENT.Trim());
-                try
-                {
-                    bool isSuccess = DBObj.ExecuteStoredProcedure("SP_InsertUpdate_RPTRX2", param);
-
-                    if (!isSuccess || !string.IsNullOrEmpty(DBObj.ErrMsg.Trim()))
-                    {
-                        throw new Exception(DBObj.ErrMsg.Trim());
-                    }
-                }
-                finally
-                {
-                    param = null;
-                }
-            }
+                InsertUpdateToRPTRX2Table(Rptrx2, DBObj);
         }
         #endregion
 
