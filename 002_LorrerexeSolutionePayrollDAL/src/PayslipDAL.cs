@@ -1814,16 +1814,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 string sYear = dtHired_Date.Year.ToString();
                 string sMonth = dtHired_Date.Month.ToString();
-                string sDay = dtHired_Date.Day.ToString();
-                string sNow_Year, sNow_Month, sNow_Day;
+                string sNow_Year, sNow_Month;
 
                 if (Apply)
                 {
                     sNow_Year = dtNow.Year.ToString();
                     sNow_Month = dtNow.Month.ToString();
-                    sNow_Day = dtNow.Day.ToString();
 
-                    if (Convert.ToInt32(sNow_Day) > Convert.ToInt32(sDay) && sNow_Month == sMonth)
+                    if (dtNow.Day > dtHired_Date.Day && sNow_Month == sMonth)
                     {
                         dtNow = dtNow.AddMonths(1);
                         sNow_Year = dtNow.Year.ToString();

@@ -42,8 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 			{
 				if (Math.Abs(fraction) > 0.5)
 					dFinNum = dMinNum + Math.Sign(dNum);
-
-				if (Math.Abs(fraction) <= 0.5)
+				else
 					dFinNum = dMinNum + 0.5 * Math.Sign(dNum);
 
 			}

@@ -44,12 +44,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataTable dt = dal.TaxCalF_Get(dbconn, param);
 
                 if (dt.Rows.Count > 0)
+                {
                 dt = dt.AsEnumerable().OrderBy(x => x.Field<string>("EMPCODE")).
                 ThenBy(x => x.Field<string>("PERIOD")).
                 ThenByDescending(x => x.Field<string>("TAX_TYPE")).CopyToDataTable();
-
-                if (dt.Rows.Count > 0)
-                {
 
                     string TaxCategory = string.Empty; string TaxCategoryGroup = string.Empty; int DEPENDENT_CHILD = 0;
                     bool KnowledgeWorker = false; bool ReturningExpert = false; string paramDisabled = string.Empty; string paramMaritalStatus = string.Empty;
@@ -1175,7 +1173,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 refundDataList.Clear();
             }
 
-            refundDataList.Clear();
             return TAX_DEDUCT_AMT;
         }
         public decimal GetPCBRefundMaxRefund(Dictionary<string, object> param, string REFUND_CODE)

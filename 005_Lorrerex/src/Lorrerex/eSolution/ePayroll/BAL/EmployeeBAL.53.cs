@@ -454,9 +454,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         // A missing row or a MinValue date leaves the previous value unchanged.
-                        if (dt.Rows[0]["START_DATE"] != null && dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                        if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
                         { FYStartDate = Convert.ToDateTime(dt.Rows[0]["START_DATE"]); }
-                        if (dt.Rows[0]["END_DATE"] != null && dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                        if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
                         { FYEndDate = Convert.ToDateTime(dt.Rows[0]["END_DATE"]); }
                     }
 
@@ -479,9 +479,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                     if (dt != null && dt.Rows.Count > 0)
                     {
-                        if (dt.Rows[0]["START_DATE"] != null && dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                        if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
                         { PayStartDate = Convert.ToDateTime(dt.Rows[0]["START_DATE"]); }
-                        if (dt.Rows[0]["END_DATE"] != null && dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                        if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
                         { PayEndDate = Convert.ToDateTime(dt.Rows[0]["END_DATE"]); }
                     }
 
@@ -509,9 +509,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         if (dt != null && dt.Rows.Count > 0)
                         {
-                            if (dt.Rows[0]["START_DATE"] != null && dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
+                            if (dt.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["START_DATE"]) > DateTime.MinValue)
                             { FYStartDate = Convert.ToDateTime(dt.Rows[0]["START_DATE"]); }
-                            if (dt.Rows[0]["END_DATE"] != null && dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
+                            if (dt.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt.Rows[0]["END_DATE"]) > DateTime.MinValue)
                             { FYEndDate = Convert.ToDateTime(dt.Rows[0]["END_DATE"]); }
                         }
 

@@ -298,9 +298,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             // In header mode the headings are always read from sheet row 1,
                             // whatever row_header says.
-                            if (xls.GetCellValue(col_header + 1, cols + 1) == null)
+                            object cell = xls.GetCellValue(col_header + 1, cols + 1);
+                            if (cell == null)
                                 continue;
-                            string col = xls.GetCellValue(col_header + 1, cols + 1).ToString().ToUpper().Trim();
+                            string col = cell.ToString().ToUpper().Trim();
                             columnnames.Remove(col);
                             if (headings[j].ToUpper().Trim() == col)
                             {

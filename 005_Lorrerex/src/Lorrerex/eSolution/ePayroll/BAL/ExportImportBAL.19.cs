@@ -473,10 +473,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         PERCENT_Columns = 0;
                         foreach (DataRow row in dtBank.Rows)
                         {
-                            BANK_BRANCH_Columns = row["BANK_BRANCH"].ToString().Trim();
-                            BANK_ID_Columns = row["BANK_ID"].ToString().Trim();
-                            Account_Number_Columns = row["BANK_AC_NO"].ToString().Trim();
-                            AMOUNT_Columns = row["AMOUNT"];
                             PERCENT_Columns += row["PERCENT_"].ToString().Trim() == string.Empty ? 0 : Convert.ToDecimal(row["PERCENT_"]);
 
                             if ((row["AMOUNT"] == null || row["AMOUNT"].ToString().Trim() == string.Empty))

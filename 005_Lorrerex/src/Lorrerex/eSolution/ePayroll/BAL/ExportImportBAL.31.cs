@@ -41,9 +41,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             List<Search> list_search = new List<Search>();
             bool temp;
             int column_count = 0;
-            // Employee numbers already looked up in this run. The "found in Employee Table"
-            // message is added for every row whose number is found.
-            HashSet<string> checked_emp_no = new HashSet<string>();
 
             try
             {
@@ -144,7 +141,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         str_err = str_err +
                                                 "Emp No [" + emp_no + "] found in Employee Table.\r\n";
                                     }
-                                    checked_emp_no.Add(emp_no);
 
                                     // The search list is rebuilt after each lookup so that
                                     // criteria from one column do not leak into the next query.
@@ -523,7 +519,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             CODE_OBJ code_obj = new CODE_OBJ();
             ERROR_OBJ error_obj = new ERROR_OBJ();
             string str_err = string.Empty;
-            string compare_emp_no = string.Empty;
             string import_column = string.Empty;
             string str_column = string.Empty;
             string import_value = string.Empty;
@@ -605,12 +600,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     temp = SQLdal.HasRecord(DbConn, list_search, "EMPLOYEE");
                                     if (temp == false)
                                     {
-                                        // compare_emp_no holds the previous row's number.
                                         // Every row for a missing employee reports it and is marked.
                                         str_err = str_err + "Emp No [" + emp_no + "] not found in Employee Table.\r\n";
                                     }
 
-                                    compare_emp_no = emp_no;
                                     list_search = new List<Search>();
                                     search = new Search();
                                 }

@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 employeeObj.EMP_NO = eMPPROS_KEY.EMP_NO;
                 dtDAT = dalImport.LOAD_EMP_BY_EMP_NO(employeeObj, DbConn);
                 sPayGroup = dtDAT.Rows[0]["PAY_GROUP"].ToString().Trim();
-                dtDOB = dtDAT.Rows.Count > 0 && dtDAT.Rows[0]["DOB"] != null && dtDAT.Rows[0]["DOB"] != DBNull.Value ? Convert.ToDateTime(dtDAT.Rows[0]["DOB"]) : new DateTime();
+                dtDOB = dtDAT.Rows.Count > 0 && dtDAT.Rows[0]["DOB"] != DBNull.Value ? Convert.ToDateTime(dtDAT.Rows[0]["DOB"]) : new DateTime();
 
                 // Update Employee From PROS Latest Record
                 employeeObj = new EMPLOYEE_OBJ();

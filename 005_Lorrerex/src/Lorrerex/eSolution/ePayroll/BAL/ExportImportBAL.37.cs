@@ -22,7 +22,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         private string CheckAndCreateCode(DataTable dtApiData,DataTable dtcode, DataTable dtDistinct,string Category,string CodeComplete,DbConnect db)
         {
             string HighestCode = "00000001";
-            string CostName = string.Empty;
             // First pass creates the missing codes. Each new code is also added to dtcode, so the
             // next description in this loop sees it when the highest code is worked out.
             foreach (DataRow row in dtDistinct.Rows) //Looping for insert new Code
@@ -44,7 +43,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (Category=="CST")
                 {
                     (string Desc,string Code)=ExtractValues(row[0].ToString());
-                    CostName =  Desc;
                     HighestCode = Code;
                 }
 
@@ -83,12 +81,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataRow nRow = dtcode.NewRow();
                 nRow["Category"] = Category;
                 nRow["Code"] = HighestCode;
-               // For a cost centre the full "Name (code)" text is stored as Desc, the same text that
-               // is inserted above, so both passes and later imports match the raw value.
-               if (Category == "CST")
-                 nRow["Desc"] = row[0].ToString();
-                else
-                    nRow["Desc"] = row[0].ToString();
+                // The raw text is stored as Desc, for a cost centre the full "Name (code)" text that
+                // is inserted above, so both passes and later imports match the raw value.
+                nRow["Desc"] = row[0].ToString();
                 nRow["IsActive"] = 1;
                 dtcode.Rows.Add(nRow);
                 
@@ -133,7 +128,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (Category == "CST")
                         {
                             (string Desc, string Code) = ExtractValues(row[0].ToString());
-                            CostName = Desc;
                             HighestCode = Code;
                             row1[CodeComplete] = HighestCode;
                         }
@@ -881,14 +875,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         
                     }
 
-                    if (markForRemoval && !rowsToRemove.Contains(dataRow))
+                    if (markForRemoval)
                     {
                         rowsToRemove.Add(dataRow);
                     }
                 }
             }
 
-            foreach (DataRow row in rowsToRemove)
+            foreach (DataRow row in rowsToRemove.Distinct())
             {
                 dataTable.Rows.Remove(row);
             }

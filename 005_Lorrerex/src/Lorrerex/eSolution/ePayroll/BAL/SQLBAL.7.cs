@@ -151,12 +151,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             // A default DateTime (year 1) counts as "no date", so only later dates
                             // are taken.
-                            if (dt1.Rows[0]["START_DATE"] != null && dt1.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["START_DATE"]) > new DateTime())
+                            if (dt1.Rows[0]["START_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["START_DATE"]) > new DateTime())
                             {
                                 pg.STARTDATE = Convert.ToDateTime(dt1.Rows[0]["START_DATE"]);
                                 _ispgstartenddatenotnull = true;
                             }
-                            if (dt1.Rows[0]["END_DATE"] != null && dt1.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["END_DATE"]) > new DateTime())
+                            if (dt1.Rows[0]["END_DATE"] != DBNull.Value && Convert.ToDateTime(dt1.Rows[0]["END_DATE"]) > new DateTime())
                             {
                                 pg.ENDDATE = Convert.ToDateTime(dt1.Rows[0]["END_DATE"]);
                                 _ispgstartenddatenotnull = true;

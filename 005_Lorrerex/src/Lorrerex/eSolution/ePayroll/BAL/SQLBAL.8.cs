@@ -446,16 +446,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     // A code that reaches this point is classed as RESTDAY only when it matches a
                     // rest-day setup row; otherwise the shift lookup and the ALLOW fallback follow.
-                    if (Country == "SINGAPORE")
-                    {
-                        foundRows = dtRestDay.Select("RESTDAY_TYPE = '" + PayCode.Trim().ToUpper().Replace("'", "''") + "'");
-                        if (foundRows != null && foundRows.Length > 0) return "RESTDAY";
-                    }
-                    else
-                    {
-                        foundRows = dtRestDay.Select("RESTDAY_TYPE = '" + PayCode.Trim().ToUpper().Replace("'", "''") + "'");
-                        if (foundRows != null && foundRows.Length > 0) return "RESTDAY";
-                    }
+                    foundRows = dtRestDay.Select("RESTDAY_TYPE = '" + PayCode.Trim().ToUpper().Replace("'", "''") + "'");
+                    if (foundRows != null && foundRows.Length > 0) return "RESTDAY";
                 }
                 if (dtShift != null && dtShift.Rows.Count > 0)
                 {
