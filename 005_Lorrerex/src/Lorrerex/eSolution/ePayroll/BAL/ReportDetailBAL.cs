@@ -77,12 +77,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 int iNoRow = dt.Rows.Count;
                 if (iNoRow == 0)
                 {
-                    if (IsDispose)
-                    {
-                        dbconn.CloseConnection();
-                        dbconn = null;
-                        IsDispose = false;
-                    }
                     return "";
                 }
 
@@ -1288,12 +1282,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 int iNoRow = dt.Rows.Count;
                 if (iNoRow == 0)
                 {
-                    if (IsDispose)
-                    {
-                        dbconn.CloseConnection();
-                        dbconn = null;
-                        IsDispose = false;
-                    }
                     return "";
                 }
                 string FIRSTNORMAL = " AND EMPLOYEE.EMP_NO IN (SELECT DISTINCT EMP_NO FROM EMPSERV WHERE EMPSERV.EMP_NO <> '' AND  EMPSERV.PERIOD='" + obj.PERIOD + "' AND ";
@@ -2166,12 +2154,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 int iNoRow = dt.Rows.Count;
                 if (iNoRow == 0)
                 {
-                    if (IsDispose)
-                    {
-                        dbconn.CloseConnection();
-                        dbconn = null;
-                        IsDispose = false;
-                    }
                     return "";
                 }
                 string FIRSTNORMAL = " AND EMPLOYEE.EMP_NO IN (SELECT DISTINCT EMP_NO FROM EMPSERV WHERE EMPSERV.EMP_NO <> '' AND  EMPSERV.PERIOD='" + obj.PERIOD + "' AND ";
