@@ -74,8 +74,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             // The employee value arrives quoted, as in "'E001'".
                                             // Substring(1, Length-2) strips the quotes for
                                             // descriptions and lookups.
+                                            // A summary row already moved out in full has no credit left to split.
+                                            if (dr.RowState == DataRowState.Deleted || dr.RowState == DataRowState.Detached)
+                                                break;
                                             dst = bankTrxDAL.LoadBankTrxByAccNo(allowCode.Trim(), period, cycleObj, emp, zo, false);
-                                            if (dst != null && dst.Rows.Count > 0 && dr.RowState != DataRowState.Deleted && dr.RowState != DataRowState.Detached)
+                                            if (dst != null && dst.Rows.Count > 0)
                                             {
                                                 object sumByObject = dst.Compute("Sum(TRAN_AMT)", "");
                                                 if (!string.IsNullOrEmpty(sumByObject.ToString()) && sumByObject.ToString() != "0")

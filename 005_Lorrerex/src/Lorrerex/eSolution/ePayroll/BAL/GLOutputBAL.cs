@@ -114,8 +114,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public string Period
         {
             get { return _period; }
-            // Null becomes empty. A non-null Period still means "per period", and GetFileNo only
-            // switches to FILENOBP when the period is not null.
+            // Null becomes empty. FileNoByPeriod hands an empty Period to GetFileNo as null, so it
+            // keeps the plain FILENO counter; GetFileNo switches to FILENOBP only for a period.
             set { _period = value == null ? string.Empty : value; }
         }
 
