@@ -26,11 +26,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DataTable dt = new DataTable();
             List<ExRateData> strsqrate = new List<ExRateData>();
             ExchangeRateDAL dalexrate = new ExchangeRateDAL();
+            bool islocal = false;
 
             try
             {
                 if (dbconn == null)
                 {
+                    islocal = true;
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(token);
 
@@ -59,6 +61,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (islocal)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
             return strsqrate;
         }
@@ -1629,11 +1639,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         private double GetExRateByCurrency(List<ExRateData> listExCode, string Contract, string Transaction)
         {
-            ExRateData objEx = new ExRateData();
+            ExRateData objEx = null;
             double OutPut = 0;
 
-            // When listExCode is empty, objEx stays a new ExRateData rather than null, so a
-            // currency mismatch then returns that object's default EXCHANGE_RATE instead of 1.
+            // When listExCode is empty, objEx stays null, so a currency mismatch then returns 1.
             if (listExCode.Count > 0)
             {
                 // MYR TO SGD
@@ -1661,11 +1670,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
             double exRate = 0;
             ExchangeRateDAL dalexrate = new ExchangeRateDAL();
+            bool islocal = false;
 
             try
             {
                 if (dbconn == null)
                 {
+                    islocal = true;
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(token);
 
@@ -1676,6 +1687,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (islocal)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
             return exRate;
         }
@@ -2539,6 +2558,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         employee.Emp_Type = dtNo.Rows[x]["EMPLOYMENT_TYPE"].ToString();
 
                     // LOAD OLD/NEW SALARY
+                    employee.Progression.Oldsalary = 0;
+                    employee.Progression.Newslary = 0;
+                    employee.Progression.Incrementsalary = 0;
                     DataTable dtTemp = employeeProgressionDAL.LoadSalaryByEmpNoOrderByPayEffDateAndID(employee.Progression, dbconn);
                     if (dtTemp.Rows.Count > 0)
                     {
@@ -2880,11 +2902,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
             PayMessageDAL paymessage = new PayMessageDAL();
+            bool islocal = false;
 
             if (dbconn != null)
                 dbconn.IsEncrypt = accesstoken.IsEncrypt;
             if (dbconn == null)
             {
+                islocal = true;
                 dbconn = new DbConnect();
                 dbconn.OpenConnection(token);
             }
@@ -2907,8 +2931,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             finally
             {
                 paymessage = null;
-                dbconn.CloseConnection();
-                dbconn = null;
+                if (islocal)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
         }
 
@@ -2965,8 +2992,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
             ERROR_OBJ Obj = new ERROR_OBJ();
+            bool islocal = false;
             if (dbconn == null)
             {
+                islocal = true;
                 dbconn = new DbConnect();
                 dbconn.OpenConnection(token);
             }
@@ -3026,6 +3055,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
             }
 
+            if (islocal)
+            {
+                dbconn.CloseConnection();
+                dbconn = null;
+            }
             return Obj;
         }
 
@@ -3604,6 +3638,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 DataTable dtMedical = dalMse.GetMedical(obj, dbconn);
                 DataTable dt = dalMse.LoadEmpty(dbconn);
 
+                if (islocal)
+                    dbconn.TransBegin();
                 dalMse.DeleteByEmpNoAndYear(obj, dbconn);
 
                 foreach (DataRow dr in dtE.Rows)
@@ -3732,9 +3768,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     objbulk.WriteToServer(dt);
                     objbulk.Close();
                 }
+                if (islocal)
+                    dbconn.TransCommit();
             }
             catch (Exception ex)
             {
+                if (islocal && dbconn.dbTrans != null)
+                    dbconn.TransRollback();
                 throw ex;
             }
             finally
@@ -3902,8 +3942,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public DataSet GetMsoSummaryReport(MediSaveForm obj, AccessTokenDB accesstoken)
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
+            bool islocal = false;
             if (dbconn == null)
             {
+                islocal = true;
                 dbconn = new DbConnect();
                 dbconn.OpenConnection(token);
             }
@@ -3997,6 +4039,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
 
             ds.Tables.Add(dtMSO);
+            if (islocal)
+            {
+                dbconn.CloseConnection();
+                dbconn = null;
+            }
             return ds;
         }
 
@@ -4076,8 +4123,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         public DataSet GetReimbursementList(ReimbursementList obj, AccessTokenDB accesstoken)
         {
             DbToken token = MiscBAL.initsqlserverDbToken(accesstoken);
+            bool islocal = false;
             if (dbconn == null)
             {
+                islocal = true;
                 dbconn = new DbConnect();
                 dbconn.OpenConnection(token);
             }
@@ -4104,6 +4153,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
             ds.Tables.Add(dt);
 
+            if (islocal)
+            {
+                dbconn.CloseConnection();
+                dbconn = null;
+            }
             return ds;
         }
 
