@@ -592,6 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             Statutory obj = new Statutory();
             StatutoryDAL dal = new StatutoryDAL();
+            bool isNewConn = false;
             try
             {
                 DbToken dbtoken = MiscBAL.initsqlserverDbToken(accesstoken);
@@ -600,6 +601,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 if (conn == null)
                 {
+                    isNewConn = true;
                     conn = new DbConnect();
                     conn.IsEncrypt = accesstoken.IsEncrypt;
                     conn.OpenConnection(dbtoken);
@@ -642,13 +644,28 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         dal.Update(obj, conn, TABLENAME, PERIOD, accesstoken);
                     }
                 }
-                conn.TransCommit();
+                if (isNewConn == true)
+                {
+                    conn.TransCommit();
+                }
                 listobj = null;
             }
             catch (Exception ex)
             {
-                conn.TransRollback();
+                if (isNewConn == true)
+                {
+                    conn.TransRollback();
+                }
                 throw ex;
+            }
+            finally
+            {
+                dal = null;
+                if (isNewConn == true)
+                {
+                    conn.CloseConnection();
+                    conn = null;
+                }
             }
         }
 #region Common ddl
@@ -857,7 +874,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                conn.TransRollback();
+                if (isNewConn == true)
+                {
+                    conn.TransRollback();
+                }
                 throw ex;
             }
             finally
@@ -1127,6 +1147,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     throw new Exception(conn.ErrMsg);
                 }
                 conn.CloseConnection();
+                conn = null;
 
                 List<Lorrerex.eSolution.ePayroll.BO.StatutoryEntity_for_ddl> list = new List<StatutoryEntity_for_ddl>();
                 foreach (DataRow row in dt.Rows)
@@ -1169,6 +1190,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     throw new Exception(conn.ErrMsg);
                 }
                 conn.CloseConnection();
+                conn = null;
                 List<Lorrerex.eSolution.ePayroll.BO.StatutoryEntity_for_ddl> list = new List<StatutoryEntity_for_ddl>();
                 for(int i =0; i < dt.Rows.Count;i++) { 
                     DataRow row = dt.Rows[i];
@@ -1196,6 +1218,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 conn.OpenConnection(dbtoken);
                 DataTable dt = dal.StatutoryAll_Select_for_ddl_ALL(conn,param);
                 conn.CloseConnection();
+                conn = null;
 
                 List<Lorrerex.eSolution.ePayroll.BO.StatutoryEntity_for_ddl> list = new List<StatutoryEntity_for_ddl>();
                 foreach (DataRow row in dt.Rows)
@@ -1246,6 +1269,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 conn.ErrMsg = accesstokendb.Country;
                 DataTable dt = dal.Statutory_Get_Various_Fields(conn);
                 conn.CloseConnection();
+                conn = null;
 
                 dt.TableName = "Statutory";
                 return dt;
@@ -1267,6 +1291,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 conn.ErrMsg = accesstokendb.Country;
                 DataTable dt = dal.Statutory_Get_Various_Fields(conn, param);
                 conn.CloseConnection();
+                conn = null;
 
                 dt.TableName = "Statutory";
                 return dt;
@@ -1378,11 +1403,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // removed here.
                     if (companyin.Trim().Length >= 3) companyin = companyin.Substring(0, companyin.Trim().Length - 3);
                 }
+                conn.CloseConnection();
+                conn = null;
                 return companyin;
             }
             catch (Exception)
             {
                 conn.CloseConnection();
+                conn = null;
                 throw;
             }
         }
@@ -1415,11 +1443,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     if (companyin.Trim().Length >= 3) companyin = companyin.Substring(0, companyin.Trim().Length - 3);
                 }
+                conn.CloseConnection();
+                conn = null;
                 return companyin;
             }
             catch (Exception)
             {
                 conn.CloseConnection();
+                conn = null;
                 throw;
             }
         }
