@@ -689,7 +689,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 obj_audit.Cycle.Code = obj.Period.sCycle;
                                 obj_audit.Period.Value = obj.Period.Value;
                                 obj_audit.TableName = "Statutory_Codes";
-                                obj_audit.FieldName = "CODE";
+                                obj_audit.FieldName = lstprops[count].ToString().Trim().ToUpper().Split('.')[0];
                                 audit.Insert(obj_audit, this.dbconnect);
                             }
                         }
