@@ -40,18 +40,25 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 this.zo = new DbConnect();
                 this.zo.IsEncrypt = accesstoken.IsEncrypt;
                 this.zo.OpenConnection(Token);
-                companyName = GetCompanyNameByCompanyCode(param, "COMPANY");
-                if (!string.IsNullOrEmpty(this.zo.ErrMsg))
-                    throw new Exception(this.zo.ErrMsg);
-
                 DataSet ds = new DataSet();
-                //delete before generate
-                this.DeleteRPTRX2byLoginPeriod(period, accesstoken);
-                this.LoadDataToPRPTX2Table(period, param, accesstoken);
-                this.DoCosting(period, param, accesstoken);
+                try
+                {
+                    companyName = GetCompanyNameByCompanyCode(param, "COMPANY");
+                    if (!string.IsNullOrEmpty(this.zo.ErrMsg))
+                        throw new Exception(this.zo.ErrMsg);
 
-                // GenerateXLSX opens its own connection into this.zo, replacing the one opened
-                // above.
+                    //delete before generate
+                    this.DeleteRPTRX2byLoginPeriod(period, accesstoken);
+                    this.LoadDataToPRPTX2Table(period, param, accesstoken);
+                    this.DoCosting(period, param, accesstoken);
+                }
+                finally
+                {
+                    if (this.zo != null) this.zo.CloseConnection();
+                }
+
+                // GenerateXLSX opens its own connection into this.zo, after the one opened
+                // above has been closed.
                 ds = GenerateXLSX(period, param, accesstoken);
                 return ds;
             }
@@ -551,6 +558,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         OTDESC = "OT40";
                                 }
 
+                                DESCR = string.Empty;
                                 DataRow dr1 = drTRANSCPC.AsEnumerable()
                                         .Where(x => x["EMPCODE"].ToString().Trim() == curEMPCode && x["ALLW_DED_CODE"].ToString().Trim() == OTDESC).ToList().FirstOrDefault();
 
@@ -579,6 +587,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 OTCODE = drOT_Rate["OT_RATE"].ToString().Trim();
                                 OTDESCR = drOT_Rate["OT_DESC"].ToString().Trim();
+                                DESCR = string.Empty;
                                 // Only the last dtOTRelation row survives this loop. ac_code is
                                 // then overwritten below if overtime rows match.
                                 foreach (DataRow dd in dtOTRelation.Rows)
@@ -684,7 +693,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (RD05hrs != 0)
                         {
                             string _RD05_code = "0.5D Day";
-                            string _RD05_desc = "3501-0.5D Day";
+                            string _RD05_desc = "RD05";
                             UPDATECTR(curEMPCode, drTRANSCPC1, period.Value.ToString().Trim(), _RD05_code, _RD05_desc, RD05hrs, period, param, accesstoken);
                         }
 
@@ -702,7 +711,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (RD10hrs != 0)
                         {
                             string _RD10_code = "1.0D Day";
-                            string _RD10_desc = "3502-1.0D Day";
+                            string _RD10_desc = "RD10";
                             UPDATECTR(curEMPCode, drTRANSCPC1, period.Value.ToString().Trim(), _RD10_code, _RD10_desc, RD10hrs, period, param, accesstoken);
                         }
 
@@ -721,7 +730,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (RD20hrs != 0)
                         {
                             string _RD20_code = "1.5D Day";
-                            string _RD20_desc = "3503-1.5D Day";
+                            string _RD20_desc = "RD20";
                             UPDATECTR(curEMPCode, drTRANSCPC1, period.Value.ToString().Trim(), _RD20_code, _RD20_desc, RD20hrs, period, param, accesstoken);
                         }
 
@@ -738,7 +747,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         if (RD30hrs != 0)
                         {
                             string _RD30_code = "2.0D Day";
-                            string _RD30_desc = "3504-2.0D Day";
+                            string _RD30_desc = "RD30";
                             UPDATECTR(curEMPCode, drTRANSCPC1, period.Value.ToString().Trim(), _RD30_code, _RD30_desc, RD30hrs, period, param, accesstoken);
                         }
 
@@ -753,6 +762,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // payout, contributions, allowances and headcount come from the hours just
                         // written.
                         ReCalculateCONSTCTRTABLE(curEMPCode, period.Value.ToString().Trim(), accesstoken);
+                        DataTable dtRecalc = dal.GetCOSTCTRByPeriod(param, this.zo);
+                        dtRecalc.DefaultView.RowFilter = "EMPCODE='" + curEMPCode + "'";
+                        drCOSTCTR1 = dtRecalc.DefaultView.ToTable().AsEnumerable().ToList();
                     }
                     else
                     {
@@ -1484,15 +1496,21 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             this.zo = new DbConnect();
             this.zo.IsEncrypt = accesstoken.IsEncrypt;
             this.zo.OpenConnection(Token);
-            companyName = GetCompanyNameByCompanyCode(param, "COMPANY");
-            if (!string.IsNullOrEmpty(this.zo.ErrMsg))
-                throw new Exception(this.zo.ErrMsg);
-
             DataSet ds = new DataSet();
+            try
+            {
+                companyName = GetCompanyNameByCompanyCode(param, "COMPANY");
+                if (!string.IsNullOrEmpty(this.zo.ErrMsg))
+                    throw new Exception(this.zo.ErrMsg);
 
-            //delete before generate
-            this.DeleteRPTRX2byLoginPeriodAndDocumentType(period, accesstoken);
-            this.DoCosting_Customize(period, param, accesstoken);
+                //delete before generate
+                this.DeleteRPTRX2byLoginPeriodAndDocumentType(period, accesstoken);
+                this.DoCosting_Customize(period, param, accesstoken);
+            }
+            finally
+            {
+                if (this.zo != null) this.zo.CloseConnection();
+            }
 
             ds = GenerateXLSX(period, param, accesstoken);
             return ds;
