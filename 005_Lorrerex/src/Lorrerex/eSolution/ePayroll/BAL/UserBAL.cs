@@ -2817,10 +2817,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 else
                     sessionId = string.Empty;
                 dbconn.CloseConnection();
+                dbconn = null;
             }
             catch (Exception ex)
             {
                 dbconn.CloseConnection();
+                dbconn = null;
                 throw ex;
             }
             return sessionId;
@@ -3055,13 +3057,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     for (int i = 0; i < dtChild.Rows.Count; i++)
                     {
                         strChildUserID = dtChild.Rows[i]["USERID"].ToString();
-                        dt = DAL.FindChildBySupervisorID(strChildUserID, dbconn);
-                        if (dt != null && dt.Rows.Count > 0)
+                        DataTable dtc = DAL.FindChildBySupervisorID(strChildUserID, dbconn);
+                        if (dtc != null && dtc.Rows.Count > 0)
                         {
-                            NewHierarchy = NewHierarchy + 1;
-                            for (int j = 0; j < dt.Rows.Count; j++)
+                            NewHierarchy = obj.Gup.Hierarchy + 2;
+                            dt.Merge(dtc);
+                            for (int j = 0; j < dtc.Rows.Count; j++)
                             {
-                                strChildUserID = dt.Rows[j]["USERID"].ToString();
+                                strChildUserID = dtc.Rows[j]["USERID"].ToString();
                                 gupDAL.UpdateHieararchy(strChildUserID, NewHierarchy, obj.Gup.PROFILE_ID, dbconn);
                             }
 
@@ -3074,13 +3077,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         for (int k = 0; k < dt.Rows.Count; k++)
                         {
                             strChildUserIDRow2 = dt.Rows[k]["USERID"].ToString();
-                            dt2 = DAL.FindChildBySupervisorID(strChildUserIDRow2, dbconn);
-                            if (dt2 != null && dt2.Rows.Count > 0)
+                            DataTable dtc2 = DAL.FindChildBySupervisorID(strChildUserIDRow2, dbconn);
+                            if (dtc2 != null && dtc2.Rows.Count > 0)
                             {
-                                NewHierarchy = NewHierarchy + 1;
-                                for (int l = 0; l < dt2.Rows.Count; l++)
+                                NewHierarchy = obj.Gup.Hierarchy + 3;
+                                dt2.Merge(dtc2);
+                                for (int l = 0; l < dtc2.Rows.Count; l++)
                                 {
-                                    strChildUserIDRow2 = dt2.Rows[l]["USERID"].ToString();
+                                    strChildUserIDRow2 = dtc2.Rows[l]["USERID"].ToString();
                                     gupDAL.UpdateHieararchy(strChildUserIDRow2, NewHierarchy, obj.Gup.PROFILE_ID, dbconn);
                                 }
 
@@ -3097,7 +3101,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             dt3 = DAL.FindChildBySupervisorID(strChildUserIDRow2, dbconn);
                             if (dt3 != null && dt3.Rows.Count > 0)
                             {
-                                NewHierarchy = NewHierarchy + 1;
+                                NewHierarchy = obj.Gup.Hierarchy + 4;
                                 for (int n = 0; n < dt3.Rows.Count; n++)
                                 {
                                     strChildUserIDRow2 = dt3.Rows[n]["USERID"].ToString();
@@ -3506,11 +3510,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         {
             string error = string.Empty;
             DbConnect loginDB = new DbConnect();
+            bool NewOpen = false;
             try
             {
                 DbToken srcdbToken = MiscBAL.initsqlserverDbToken(accessToken);
                 if (dbconn == null)
                 {
+                    NewOpen = true;
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(srcdbToken);
                 }
@@ -3558,7 +3564,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 if (error != string.Empty)
+                {
+                    loginDB.TransRollback();
                     return error;
+                }
 
                 dt = DAL.LoadUserProfile(UserID, dbconn);
                 
@@ -3667,7 +3676,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 uac.REPORTID = LastRPID;
-                uac.REPORT_WAGEID = LastRPIDW;
+                uac.REPORT_WAGEID = uac.REPORT_WAGEID > 0 ? LastRPIDW : 0;
 
                 accessDAL.Insert(uac, loginDB);
 
@@ -3705,6 +3714,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             {
                 error = exc.Message;
                 loginDB.TransRollback();
+            }
+            finally
+            {
+                loginDB.CloseConnection();
+                if (NewOpen)
+                {
+                    dbconn.CloseConnection();
+                    dbconn = null;
+                }
             }
 
             return error;
