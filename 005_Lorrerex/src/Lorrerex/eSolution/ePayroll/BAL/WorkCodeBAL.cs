@@ -76,6 +76,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
           	}
           	finally
           	{
+              	if (dr != null)
+              	    dr.Close();
               	WorkCodeDAL = null;
               	if (IsUsedExternalConnection)
               	{
@@ -132,6 +134,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
           	}
           	finally
           	{
+              	if (dr != null)
+              	    dr.Close();
               	WorkCodeDAL = null;
               	if (IsUsedExternalConnection)
               	{
