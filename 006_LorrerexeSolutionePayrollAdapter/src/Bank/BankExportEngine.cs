@@ -17,6 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             dbObj.OpenConnection(System.Web.HttpContext.Current.Session["DbToken"] as DbToken);
             _engineParams.sSQL = "SELECT ID, CODE, VALUE1, [DESCRIPTION] FROM CFG_PARAM WHERE MODULE = 'ePayroll' AND CATEGORY = 'BankExport'";
             _engineParams.retVal = dbObj.OpenTable(_engineParams.sSQL, "CFG_PARAM");
+            dbObj.CloseConnection();
             if (_engineParams.retVal)
                 return dbObj.dbDataSet.Tables["CFG_PARAM"];
             else
@@ -31,6 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("KEY", key);
             _engineParams.retVal = dbObj.OpenTable(_engineParams.sSQL, "CFG_PARAM", parameters);
+            dbObj.CloseConnection();
             if (_engineParams.retVal)
                 return dbObj.dbDataSet.Tables["CFG_PARAM"];
             else
