@@ -30,12 +30,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                                   "CATEGORY = 'BankExport'";
 
             _engineParams.retVal = dbconn.OpenTable(_engineParams.sSQL, "CFG_PARAM");
+            DataTable result = _engineParams.retVal == true ? dbconn.dbDataSet.Tables["CFG_PARAM"] : null;
+            dbconn.CloseConnection();
             // A failed query returns null instead of an empty table, so callers must check for
             // null.
-            if (_engineParams.retVal == true)
-                return dbconn.dbDataSet.Tables["CFG_PARAM"];
-            else
-                return null;
+            return result;
         }
 
         public DataTable GetUserParameterSetup(string key)
@@ -57,10 +56,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             dict.Add("KEY", key);
 
             _engineParams.retVal = dbconn.OpenTable(_engineParams.sSQL, "CFG_PARAM", dict);
-            if (_engineParams.retVal == true)
-                return dbconn.dbDataSet.Tables["CFG_PARAM"];
-            else
-                return null;
+            DataTable result = _engineParams.retVal == true ? dbconn.dbDataSet.Tables["CFG_PARAM"] : null;
+            dbconn.CloseConnection();
+            return result;
         }
 
 
