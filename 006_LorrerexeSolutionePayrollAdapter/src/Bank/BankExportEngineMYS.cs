@@ -48,8 +48,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 
         #region excel
         /// <summary>
-        /// Loads Blank.xls as the template and clears its first 1000 rows, so a workbook left over
-        /// from an earlier export starts blank. Data below row 1000 is kept.
+        /// Loads Blank.xls as the template and clears all of its rows, so a workbook left over
+        /// from an earlier export starts blank.
         /// </summary>
         private void ExcelOpen()
         {
@@ -57,7 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             tcWorkSheets = tcWorkBook.Worksheets;
             tcWorkSheet = tcWorkSheets[0];
             cell = tcWorkSheet.Cells;
-            cell.DeleteRows(0, 1000, true); // clear excel data
+            cell.DeleteRows(0, cell.MaxDataRow + 1, true); // clear excel data
         }
         #endregion
 
@@ -362,17 +362,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             catch (Exception ex) { throw ex; }
             finally { if (_streamWriter != null) _streamWriter.Close(); }
 
-            // The workbook is saved into Blank.xls and read back as bytes to give the stream
-            // content. ExcelOpen and a second save then put the shared template back to empty for
-            // the next export. Two requests running at the same time use the same file.
+            // The workbook is saved into a temporary file of its own and read back as bytes to
+            // give the stream content. ExcelOpen resets the workbook and the temporary file is
+            // removed, so the shared template is only read.
             if (_staticParams.PBankCode == "CITIG3")
             {
-                tcWorkBook.Save(HttpContext.Current.Server.MapPath("../upload/Blank.xls"));
+                string tempFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+                tcWorkBook.Save(tempFile);
 
-                Byte[] byteData = System.IO.File.ReadAllBytes(HttpContext.Current.Server.MapPath("../upload/Blank.xls"));
+                Byte[] byteData = System.IO.File.ReadAllBytes(tempFile);
 
                 ExcelOpen();
-                tcWorkBook.Save(HttpContext.Current.Server.MapPath("../upload/Blank.xls"));
+                System.IO.File.Delete(tempFile);
                 _memoryStream = new System.IO.MemoryStream(byteData);
             }
             return _memoryStream;
