@@ -57,14 +57,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sSQL += "\r\n AND EMPLOYEE.EMP_NO IN (SELECT EMP_NO FROM APPD8B WHERE [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "')" : ")");
             if (item.UDRecordType == "A8A")
             {
-                sSQL += (item.UDRecordType == "A8A" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE   EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+                sSQL += (item.UDRecordType == "A8A" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE   EMPCODE NOT IN ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
             }
 
             if (item.UDRecordType == "ADJ")
             {
                 if (item.sBatchIndicator == "A" || item.sBatchIndicator == "O")
                 {
-                    sSQL += " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8A_ADJ WHERE   EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [IRYEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "'" : "") + ")";
+                    sSQL += " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8A_ADJ WHERE   EMPCODE NOT IN ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [IRYEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "'" : "") + ")";
                 }
                 else
                 {
@@ -76,11 +76,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sSQL += " AND EMPLOYEE.EMP_NO IN (SELECT EMPCODE FROM IR8A_ADJ WHERE [IRYEAR]='" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "' AND BATCH_IND = '" + item.sBatchIndicator + "')";
             }
 
-            sSQL += (item.UDRecordType == "A8S" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8S WHERE EMPCODE NOT IN  ('" + item.UDEditEmpNo + "') AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND REC_ID='" + item.sBatchIndicator + "')" : "") + "\r\n" +
-                (item.UDRecordType == "A8B" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD8B WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "')" : ")") : "");
+            sSQL += (item.UDRecordType == "A8S" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8S WHERE EMPCODE NOT IN  ('" + SqlLiteral(item.UDEditEmpNo) + "') AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND REC_ID='" + item.sBatchIndicator + "')" : "") + "\r\n" +
+                (item.UDRecordType == "A8B" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD8B WHERE EMP_NO NOT IN  ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "')" : ")") : "");
 
             if (!item.IsAddNew)
-                sSQL += (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + item.UDEditEmpNo + "'" : "");
+                sSQL += (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + item.UDEditEmpNo.Replace("'", "''") + "'" : "");
             sSQL += (item.UDRecordType == "A8B" && item.sBatchIndicator == "A" ? "  AND APPD8B.EMP_NO= EMPLOYEE.EMP_NO AND APPD8B.YEAR=  '" + item.sYear + "' AND (APPD8B.REC_ID = 'O' OR ISNULL(APPD8B.REC_ID,'')='')" : "");
             sSQL += (item.UDRecordType == "A8S" && item.sBatchIndicator == "A" ? "  AND IR8S.EMPCODE= EMPLOYEE.EMP_NO AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND (IR8S.REC_ID = 'O' OR ISNULL(IR8S.REC_ID,'')='')" : "");
             sSQL += " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME\r\n ORDER BY EMPLOYEE.EMP_NO";
@@ -341,6 +341,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         sErrMsg = DbConn.ErrMsg;
                         return bResult;
                     }
+                    if (dt.Columns.Count == 0)
+                    {
+                        dt = dtIrasEmployee.Clone();
+                    }
 
                     if (dtIrasEmployee != null && dtIrasEmployee.Rows.Count > 0)
                     {
@@ -430,6 +434,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         sErrMsg = DbConn.ErrMsg;
                         return bResult;
                     }
+                    if (dt.Columns.Count == 0)
+                    {
+                        dt = dtIrasEmployee.Clone();
+                    }
 
                     if (dtIrasEmployee != null && dtIrasEmployee.Rows.Count > 0)
                     {
@@ -485,13 +493,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     " AND EMPLOYEE.COMPANY_CODE='" + item.sCompanyCode + "'";
 
             if (!item.IsAddNew)
-                sSQL += (item.UDEditEmpNo != string.Empty ? "\r\n AND EMP_NO='" + item.UDEditEmpNo + "'" : "");
+                sSQL += (item.UDEditEmpNo != string.Empty ? "\r\n AND EMP_NO='" + SqlLiteral(item.UDEditEmpNo) + "'" : "");
 
-            sSQL += (item.UDRecordType == "A8A" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL += (item.UDRecordType == "A8A" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE EMPCODE NOT IN ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
 
 
-            sSQL += (item.UDRecordType == "S2" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD2X WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
-            sSQL += (item.UDRecordType == "S3" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD3X WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL += (item.UDRecordType == "S2" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD2X WHERE EMP_NO NOT IN  ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL += (item.UDRecordType == "S3" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD3X WHERE EMP_NO NOT IN  ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
 
             sSQL += "\r\n GROUP BY EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME ORDER BY EMP_NO";
 
