@@ -132,11 +132,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
             }
             if (roundType == 1) {
                 if (f > 0)
-                    d = n + 1;
+                    d = n + Math.Sign(c);
             }
             if (roundType == 2) {
                 if (f >= 0.5)
-                    d = n + 1;
+                    d = n + Math.Sign(c);
                 if (f < 0.5)
                     d = n;
             }
