@@ -321,7 +321,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                        " PAY_GROUP,CONVERT(VARCHAR,HIRED_DATE,103)HIRED_DATE,CONVERT(VARCHAR,TERMINATION_DATE,103)TERMINATION_DATE," +
                        "CONVERT(VARCHAR,LAST_PAYMENT_DATE,103)LAST_PAYMENT_DATE " +
                        " FROM EMPLOYEE A,APPD2X B" +
-                       " WHERE A.EMP_NO = B.EMP_NO AND [YEAR]='" + QuoteSqlValue(item.sYear) + "'AND A.COMPANYCODE='" + QuoteSqlValue(item.sCompanyCode) +
+                       " WHERE A.EMP_NO = B.EMP_NO AND [YEAR]='" + QuoteSqlValue(item.sYear) + "'AND A.COMPANY_CODE='" + QuoteSqlValue(item.sCompanyCode) +
                        "'" +
                        " AND TERMINATION_DATE BETWEEN '" + item.dFromDate.ToString("MM-dd-yyyy") + "'" +
                        " AND '" + item.dToDate.ToString("MM-dd-yyyy") + "'" +
@@ -341,7 +341,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                        " PAY_GROUP,CONVERT(VARCHAR,HIRED_DATE,103)HIRED_DATE,CONVERT(VARCHAR,TERMINATION_DATE,103)TERMINATION_DATE," +
                        "CONVERT(VARCHAR,LAST_PAYMENT_DATE,103)LAST_PAYMENT_DATE " +
                        " FROM EMPLOYEE A,APPD3X B" +
-                       " WHERE A.EMP_NO = B.EMP_NO AND [YEAR]='" + QuoteSqlValue(item.sYear) + "'AND A.COMPANYCODE='" + QuoteSqlValue(item.sCompanyCode) +
+                       " WHERE A.EMP_NO = B.EMP_NO AND [YEAR]='" + QuoteSqlValue(item.sYear) + "'AND A.COMPANY_CODE='" + QuoteSqlValue(item.sCompanyCode) +
                        "'" +
                        " AND TERMINATION_DATE BETWEEN '" + item.dFromDate.ToString("MM-dd-yyyy") + "'" +
                        " AND '" + item.dToDate.ToString("MM-dd-yyyy") + "'" +
