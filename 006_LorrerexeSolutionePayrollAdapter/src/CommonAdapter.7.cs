@@ -507,7 +507,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (newdt.Columns[columnName].DataType == typeof(string))
                             cmp = columnName + " = '" + dr[columnName].ToString().Trim().Replace("'", "''") + "' ";
                         else if (newdt.Columns[columnName].DataType == typeof(DateTime))
-                            cmp = columnName + " = '" + Convert.ToDateTime(dr[columnName]).ToString("yyyy-MM-dd") + "' ";
+                            cmp = dr[columnName] == DBNull.Value ? columnName + " is null " : columnName + " = '" + Convert.ToDateTime(dr[columnName]).ToString("yyyy-MM-dd HH:mm:ss.fffffff", System.Globalization.CultureInfo.InvariantCulture) + "' ";
                         else // default type to INT
                         {
                             // Work around for SQL treat NULL as empty for varchar type
