@@ -527,7 +527,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     DbConn.dbDataSet.Tables.Add(dt);
                 }
-                dt.Merge(dt);
+                else
+                {
+                    DbConn.dbDataSet.Tables["dt_mco_version"].Merge(dt);
+                }
             }
             else
             {
