@@ -309,7 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 foreach (KeyValuePair<string, object> entry in param)
                 {
                     sSql += !sSql.Contains("WHERE") ? " WHERE " + entry.Key + "=" + DbConn.ParamSyntax + entry.Key.ToString()
-                              :"AND " + entry.Key + " = " + DbConn.ParamSyntax + entry.Key;
+                              :" AND " + entry.Key + " = " + DbConn.ParamSyntax + entry.Key;
                 }
             }
             bool fResult = DbConn.OpenTable(sSql, sTblName, param);
@@ -661,7 +661,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sql += " WHERE cc.COMPANYCODE=" + DbConn.ParamSyntax + "COMPANYCODE AND cc.Country = " + DbConn.ParamSyntax + "COUNTRY";
             bool fResult = DbConn.OpenTable(sql, bWithTrans, "TEMPEMP", param);
             if (!fResult)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return ("");
+            }
             if (DbConn.dbDataSet.Tables["TEMPEMP"].Rows.Count > 0)
             {
                 DataRow r = DbConn.dbDataSet.Tables["TEMPEMP"].Rows[0];
