@@ -12,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 // During an asynchronous postback the script is wrapped in a Sys.Application load
                 // handler so it runs once the partial page update has loaded.
-                scriptText = "Sys.Application.add_load(function(){" + scriptText + "});";
+                scriptText = "(function(){var h=function(){Sys.Application.remove_load(h);" + scriptText + "};Sys.Application.add_load(h);})();";
                 ScriptManager.RegisterStartupScript(control.Page, control.Page.GetType(), scriptKey, scriptText, true);
             }
             else
