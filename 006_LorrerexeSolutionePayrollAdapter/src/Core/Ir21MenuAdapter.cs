@@ -135,6 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
            {
                dtTempMenu = dtMenu.Clone();
                dtTempMenu = query.CopyToDataTable();
+               dtTempMenu.TableName = string.Empty;
             }
 
            Ds.Tables.Add(dtTempMenu);
