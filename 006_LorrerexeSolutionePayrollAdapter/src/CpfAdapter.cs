@@ -445,7 +445,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				if (this.DB.TRANSACTIONS != null)
 					this.DB.TRANSACTIONS.Commit();
 
-				if (this.DB.dbTrans != null)
+				if (this.DB.dbTrans != null && !Object.ReferenceEquals(this.DB.dbTrans, this.DB.TRANSACTIONS))
 					this.DB.dbTrans.Commit();
 				bRes = true;
 			}
@@ -462,7 +462,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				if (this.DB.TRANSACTIONS != null)
 					this.DB.TRANSACTIONS.Rollback();
 
-				if (this.DB.dbTrans != null)
+				if (this.DB.dbTrans != null && !Object.ReferenceEquals(this.DB.dbTrans, this.DB.TRANSACTIONS))
 					this.DB.dbTrans.Rollback();
 				bRes = true;
 			}
@@ -1508,12 +1508,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					// once per row.
 					if (YTDS.CPFOWWAGE != 0 || YTDS.EMPLOYEECPF != 0 || YTDS.EMPLOYERCPF != 0)
 					{
-						// Ordinary wages from rows in the first period are added together. Each
+						// Ordinary wages from rows in the same period are added together. Each
 						// time a different period appears, the wages collected so far are capped
 						// by that period's monthly OW limit and added to the result. The last
 						// group is capped after the loop. Rows where the OW wage and both
 						// contributions are zero are skipped.
-						if (YTDS.PERIOD == sPeriod1)
+						if (YTDS.PERIOD == OWPeriod)
 							NCPFOWWage += YTDS.CPFOWWAGE;
 						else
 						{
