@@ -140,7 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 this.XQuery = "";
                 this.UQuery = "";
-                return "";
+                throw;
             }
         }
 
