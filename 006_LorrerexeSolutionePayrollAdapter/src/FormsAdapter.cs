@@ -46,26 +46,29 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sIsVolOnly = string.Empty;
             if (item.IsVolOnly) sIsVolOnly = "  AND (EMPLOYEE.EE_VOLNTRY_FUND!=0 OR ER_VOLNTRY_FUND !=0) ";
 
+            string sCompany = EscapeSqlList(item.sCompanyCode);
+            string sEditEmpNo = EscapeSqlList(item.UDEditEmpNo);
+
             dt = new DataTable();
             sSQL = " SELECT ROW_NUMBER() OVER (ORDER BY EMPLOYEE.EMP_NO)-1 ROWNO, RTRIM(EMPLOYEE.EMP_NO) EMP_NO, EMP_NAME\r\n" +
 " FROM EMPLOYEE,EMPMISC,EMPSERV " +
 (((item.UDRecordType == "A8B") && ((item.sBatchIndicator == "A") || (item.sBatchIndicator == "R"))) ? ",APPD8B" : "") +
 
-"\r\n WHERE EMPLOYEE.EMP_NO<>'' " + item.sXquery + " " + str + "\r\n " + strWHIDE + "\r\n AND EMPLOYEE.EMP_NO = EMPMISC.EMP_NO AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and EMPSERV.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND EMPSERV.COMPANY = '" + item.sCompanyCode + "'\r\n AND ((LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM-dd-yyyy") + "'\r\n OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900'))" +
+"\r\n WHERE EMPLOYEE.EMP_NO<>'' " + item.sXquery + " " + str + "\r\n " + strWHIDE + "\r\n AND EMPLOYEE.EMP_NO = EMPMISC.EMP_NO AND EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and EMPSERV.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND EMPSERV.COMPANY = '" + sCompany + "'\r\n AND ((LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM-dd-yyyy") + "'\r\n OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900'))" +
 "\r\n AND HIRED_DATE < '" + (Convert.ToInt32(item.sYear) + 1) + "-01-01'\r\n " + sIsVolOnly + "\r\n" +
 " " +
-"  AND EMPLOYEE.EMP_NO IN (SELECT EMP_NO FROM EMPSERV WHERE COMPANY='" + item.sCompanyCode + "' AND EMPSERV.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "')" +
+"  AND EMPLOYEE.EMP_NO IN (SELECT EMP_NO FROM EMPSERV WHERE COMPANY='" + sCompany + "' AND EMPSERV.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "')" +
 
-((item.UDRecordType == "A8A") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE   EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "')" : "") +
+((item.UDRecordType == "A8A") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE   EMPCODE NOT IN ('" + sEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + sCompany + "'" + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + ")" : "") +
 
- ((item.UDRecordType == "ADJ") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8A_ADJ WHERE   EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [IRYEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "'" + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + item.sCompanyCode + "')" : "") + "\r\n" +
+ ((item.UDRecordType == "ADJ") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IR8A_ADJ WHERE   EMPCODE NOT IN ('" + sEditEmpNo + "') AND [IRYEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "'" + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + sCompany + "')" : "") + "\r\n" +
 
-((item.UDRecordType == "A8B") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD8B WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "')" : "") + "\r\n" +
+((item.UDRecordType == "A8B") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD8B WHERE EMP_NO NOT IN  ('" + sEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "' AND COMPANYCODE='" + sCompany + "'" + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + ")" : "") + "\r\n" +
 
-((item.UDRecordType == "A8S") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRREFUND WHERE EMPCODE NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR1] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "')" : "") +
+((item.UDRecordType == "A8S") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRREFUND WHERE EMPCODE NOT IN  ('" + sEditEmpNo + "') AND [YEAR1] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "' AND COMPANYCODE='" + sCompany + "'" + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + ")" : "") +
 
 " " +
-((!item.IsAddNew) ? (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + item.UDEditEmpNo + "'" : "") : "") + (((item.UDRecordType == "A8B")) && (item.sBatchIndicator == "A") ? "  AND APPD8B.EMP_NO= EMPLOYEE.EMP_NO AND APPD8B.YEAR=  '" + item.sYear + "' AND (APPD8B.REC_ID = 'O' OR ISNULL(APPD8B.REC_ID,'')='')" : "") + @"
+((!item.IsAddNew) ? (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + sEditEmpNo + "'" : "") : "") + (((item.UDRecordType == "A8B")) && (item.sBatchIndicator == "A") ? "  AND APPD8B.EMP_NO= EMPLOYEE.EMP_NO AND APPD8B.YEAR=  '" + item.sYear + "' AND (APPD8B.REC_ID = 'O' OR ISNULL(APPD8B.REC_ID,'')='')" : "") + @"
 " +
 " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME\r\n" +
 " ORDER BY EMPLOYEE.EMP_NO";
@@ -376,7 +379,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     DbConn.dbDataSet.Tables.Add(dt);
                 }
-                dt.Merge(dt);
+                else
+                {
+                    DbConn.dbDataSet.Tables["dt_mco_version"].Merge(dt);
+                }
                 return bResult;
             }
             #endregion
@@ -393,7 +399,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         /// <returns>Boolean</returns>
         public bool Employee_GetByEMP_NO(ref DbConnect DbConn, string sTableName, string EMP_NO, string SearchBy, string SortBy)
         {
-            string sql = "SELECT RTRIM(EMP_NO) EMP_NO, RTRIM(EMP_NAME) EMP_NAME FROM EMPLOYEE WHERE EMP_NO = '" + EMP_NO + "' " + SearchBy + SortBy;
+            string sql = "SELECT RTRIM(EMP_NO) EMP_NO, RTRIM(EMP_NAME) EMP_NAME FROM EMPLOYEE WHERE EMP_NO = '" + (EMP_NO ?? string.Empty).Replace("'", "''") + "' " + SearchBy + SortBy;
 
             if (!DbConn.OpenTable(sql, sTableName))
             {
@@ -561,11 +567,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
             else if (item.sTableName == "IRDX8A")
             {
-                sSQL = "DELETE FROM " + item.sTableName + " WHERE EMPCODE IN (" + employeeParams + ") AND [YEAR]=@YEAR AND BATCH_IND=@BATCH_IND";
+                sSQL = "DELETE FROM " + item.sTableName + " WHERE EMPCODE IN (" + employeeParams + ") AND [YEAR]=@YEAR AND BATCH_IND=@BATCH_IND AND COMPANYCODE=@COMPANY_CODE";
             }
             else if(item.sTableName == "IRREFUND")
             {
-                sSQL = "DELETE FROM " + item.sTableName + " WHERE EMPCODE IN (" + employeeParams + ") AND YEAR1=@YEAR AND REC_ID=@BATCH_IND";
+                sSQL = "DELETE FROM " + item.sTableName + " WHERE EMPCODE IN (" + employeeParams + ") AND YEAR1=@YEAR AND REC_ID=@BATCH_IND AND COMPANYCODE=@COMPANY_CODE";
 
             }
             sSQL += this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision);
@@ -594,6 +600,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 names.Add("@" + name);
             }
             return string.Join(",", names);
+        }
+
+        /// <summary>
+        /// Doubles quotes in each value of a list joined with "','" so it can sit inside a quoted SQL literal
+        /// </summary>
+        private static string EscapeSqlList(string list)
+        {
+            string[] values = (list ?? string.Empty).Split(new[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < values.Length; i++)
+            {
+                values[i] = values[i].Replace("'", "''");
+            }
+            return string.Join("','", values);
         }
         /// <summary>
         /// Bonus Declared Date Executive Query
@@ -641,6 +660,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (insertItems.ContainsKey("EXEMPT_INCOME")) { sql = sql.Replace(DbConn.ParamSyntax + "EXEMPT_INCOME", BO.Query.Encrypt(insertItems["EXEMPT_INCOME"].ToString(), PayrollSession.IsEncrypt)); }
 
             Dictionary<string, object> items = DbConn.GetParamDictionary(insertItems);
+
+            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sql, WithTrans, items))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             if (CompanyCode != string.Empty)
             {
@@ -697,6 +722,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (parameter.ContainsKey("EXEMPT_INCOME")) { sql = sql.Replace(DbConn.ParamSyntax + "EXEMPT_INCOME", BO.Query.Encrypt(parameter["EXEMPT_INCOME"].ToString(), PayrollSession.IsEncrypt)); }
 
             Dictionary<string, object> items = DbConn.GetParamDictionary(parameter, condition, DbConn.ConditionText);
+
+            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sql, WithTrans, items))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             if (CompanyCode != string.Empty)
             {
@@ -810,8 +841,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 " FURNITURE_RENT, FURNITURE_VALUE, FURNITURE_INDICATOR,\r\n" +
 " HOTEL_ACCOMMODATION, HOTEL_AMT,IS_MANDATORY,IS_CHARGED,OVERSEAPOSTING,[1998_BONUS_DECLARED]\r\n" +
 " " +
-" FROM IRDX8A WHERE [YEAR] = '" + Year + "' AND EMPCODE = '" + EMP_NO + "' AND BATCH_IND='" + BatchInd + "' AND COMPANYCODE='" + CompanyCode + "'" + this.HaveRevisionQuery(BatchInd, Revision) + "\r\n" +
-" " + SearchBy + SortBy + " AND REC_ID= '" + AddType + "'";
+" FROM IRDX8A WHERE [YEAR] = '" + Year + "' AND EMPCODE = '" + (EMP_NO ?? string.Empty).Replace("'", "''") + "' AND BATCH_IND='" + BatchInd + "' AND COMPANYCODE='" + CompanyCode + "'" + this.HaveRevisionQuery(BatchInd, Revision) + "\r\n" +
+" AND REC_ID= '" + AddType + "' " + SearchBy + SortBy;
 
             if (!DbConn.OpenTable(sql, sTableName))
             {
@@ -953,7 +984,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         /// <returns></returns>
         public bool GetAddressByEmpNo(ref DbConnect DbConn, ref DataTable dt, string empno)
         {
-            sSQL = "SELECT E.ADDR1,E.ADDR2,E.ADDR3,E.POSTAL_CODE,E.TERMINATION_DATE  FROM EMPLOYEE E WHERE E.EMP_NO='" + empno + "'";
+            sSQL = "SELECT E.ADDR1,E.ADDR2,E.ADDR3,E.POSTAL_CODE,E.TERMINATION_DATE  FROM EMPLOYEE E WHERE E.EMP_NO='" + (empno ?? string.Empty).Replace("'", "''") + "'";
             dt = new DataTable();
             bResult = DbConn.OpenTable(sSQL, ref dt);
             if (bResult == false)
@@ -989,7 +1020,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string sql = "SELECT ROW_NUMBER() OVER(ORDER BY EMPCODE DESC) AS 'srno', \r\n" +
 "IRYEAR, EMPCODE, TYPE, BATCH_IND, ISSINDA, ISCDAC, ISMOSQ, ISEUCF, ISCOMC, PAIDCPF, ID, COMPANYCODE,\r\n" +
 " " + columnsEncryptionSql + "\r\n" +
-" FROM  IR8A_ADJ WHERE [IRYEAR] = '" + Year + "' AND EMPCODE = '" + EMP_NO + "' AND BATCH_IND='" + BatchInd + "' AND [TYPE]='" + YearType + "' AND COMPANYCODE='" + CompanyCode + "'" + this.HaveRevisionQuery(BatchInd, Revision) + SearchBy + SortBy;
+" FROM  IR8A_ADJ WHERE [IRYEAR] = '" + Year + "' AND EMPCODE = '" + (EMP_NO ?? string.Empty).Replace("'", "''") + "' AND BATCH_IND='" + BatchInd + "' AND [TYPE]='" + YearType + "' AND COMPANYCODE='" + CompanyCode + "'" + this.HaveRevisionQuery(BatchInd, Revision) + SearchBy + SortBy;
 
             if (!DbConn.OpenTable(sql, sTableName))
             {
@@ -1026,13 +1057,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 "AND EMPLOYEE.COMPANY_CODE='" + item.sCompanyCode + "'";
 
             if (!item.IsAddNew)
-                sSQL = sSQL + ((item.UDEditEmpNo != string.Empty) ? "\r\n AND EMP_NO='" + item.UDEditEmpNo + "'" : "");
+                sSQL = sSQL + ((item.UDEditEmpNo != string.Empty) ? "\r\n AND EMP_NO='" + EscapeSqlList(item.UDEditEmpNo) + "'" : "");
 
-            sSQL = sSQL + ((item.UDRecordType == "A8A") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE EMPCODE NOT IN ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL = sSQL + ((item.UDRecordType == "A8A") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMPCODE FROM IRDX8A WHERE EMPCODE NOT IN ('" + EscapeSqlList(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND BATCH_IND = '" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
 
-            sSQL = sSQL + ((item.UDRecordType == "S2") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD2X WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL = sSQL + ((item.UDRecordType == "S2") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD2X WHERE EMP_NO NOT IN  ('" + EscapeSqlList(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
 
-            sSQL = sSQL + ((item.UDRecordType == "S3") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD3X WHERE EMP_NO NOT IN  ('" + item.UDEditEmpNo + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
+            sSQL = sSQL + ((item.UDRecordType == "S3") ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD3X WHERE EMP_NO NOT IN  ('" + EscapeSqlList(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')" : "");
 
             sSQL += "\r\n GROUP BY EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME ORDER BY EMP_NO";
 
@@ -1139,7 +1170,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public bool GetIRRefund2026(ref DbConnect DbConn, ref DataTable dt, CommonClass item)
         {
             dt = new DataTable();
-            sSQL = "SELECT * FROM IRREFUND WHERE EMPCODE='" + item.sEmpNo + "' AND YEAR1='"+item.sYear+ "' AND REC_ID='" + item.sBatchIndicator + "'\r\n" +
+            sSQL = "SELECT * FROM IRREFUND WHERE EMPCODE='" + (item.sEmpNo ?? string.Empty).Replace("'", "''") + "' AND YEAR1='" + (item.sYear ?? string.Empty).Replace("'", "''") + "' AND REC_ID='" + (item.sBatchIndicator ?? string.Empty).Replace("'", "''") + "'\r\n" +
                 " " + this.HaveRevisionQuery(item.sBatchIndicator, item.iRevision);
             bResult = DbConn.OpenTable(sSQL, ref dt);
             if (bResult == false)
