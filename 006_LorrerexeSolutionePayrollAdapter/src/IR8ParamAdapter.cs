@@ -80,16 +80,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             // Each column here is given the item field listed beside it. Column and field names do
             // not always match, so check each pair on its own line before editing.
-            dicColValue.Add("COMM_PERIOD1", item.COMPANY_TYPE);
-            dicColValue.Add("COMM_PERIOD2", item.COMM_PAYMENT);
-            dicColValue.Add("COMM_PAYMENT", item.COMM_PERIOD1);
-            dicColValue.Add("PAID_1997_1998", item.COMM_PERIOD2);
-            dicColValue.Add("BONUS_PAID_1999", item.PAID_1997_1998);
-            dicColValue.Add("BONUS_MTH", item.BONUS_PAID_1999);
+            dicColValue.Add("COMM_PERIOD1", item.COMM_PERIOD1);
+            dicColValue.Add("COMM_PERIOD2", item.COMM_PERIOD2);
+            dicColValue.Add("COMM_PAYMENT", item.COMPANY_TYPE);//use company type as comm payment is removed
+            dicColValue.Add("PAID_1997_1998", item.PAID_1997_1998);
+            dicColValue.Add("BONUS_PAID_1999", item.BONUS_PAID_1999);
+            dicColValue.Add("BONUS_MTH", item.BONUS_MTH);
             dicColValue.Add("1997_BONUS_PAYMENT", item.s1998_BONUS_PAYMENT);
-            dicColValue.Add("1997_BONUS_DECLARED", item.INCOME_TAX);
-            dicColValue.Add("1998_BONUS_PAYMENT", item.BONUS_FROM);
-            dicColValue.Add("1998_BONUS_DECLARED", item.BONUS_TO);
+            dicColValue.Add("1997_BONUS_DECLARED", item.d1997_BONUS_DECLARED);
+            dicColValue.Add("1998_BONUS_PAYMENT", "");
+            dicColValue.Add("1998_BONUS_DECLARED", item.d1998_BONUS_DECLARED);
 
             dicColValue.Add("INCOME_TAX", item.INCOME_TAX);
             dicColValue.Add("COMPANY_TYPE", item.COMPANY_TYPE);
