@@ -197,8 +197,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 " TAX_REMARK,LUMPSUM_DESC1,LUMPSUM_DESC2,PR_CONT_STATUS,RENOUNCEMENT_SPR,EXEMPT_IND," +
                 Query.Decrypt("EXEMPT_INCOME", PayrollSession.IsEncrypt) + " EXEMPT_INCOME,\r\n INC_BORNE_EE,INC_BORNE_ER,RETRENCH_APPR_DATE,RETRENCH_APPROVED,CESSATION_PROVISIONS,NO_OF_EMP_SHARE,\r\n INCOME_TAX,id,\r\n " +
                 Query.Decrypt("DIRECTOR_FEE", PayrollSession.IsEncrypt) + " DIRECTOR_FEE,\r\n ACCRUED_2, FUND_PAID_EMPLOYER, PROFIT, VALUE_OF_FURNITURE, TOTAL_OF_FURNITURE,\r\n FURNITURE_RENT, FURNITURE_VALUE, FURNITURE_INDICATOR,\r\n HOTEL_ACCOMMODATION, HOTEL_AMT,IS_MANDATORY,IS_CHARGED,OVERSEAPOSTING,[1998_BONUS_DECLARED]\r\n FROM IRDX8A WHERE [YEAR] = '" + SqlEscape(Year) + "' AND EMPCODE = '" + SqlEscape(EMP_NO) + "' " +
-                "AND BATCH_IND='" + SqlEscape(BatchInd) + "' AND COMPANYCODE='" + SqlEscape(CompanyCode) + "'\r\n " + SearchBy + SortBy +
-                " AND REC_ID= '" + SqlEscape(AddType) + "'";
+                "AND BATCH_IND='" + SqlEscape(BatchInd) + "' AND COMPANYCODE='" + SqlEscape(CompanyCode) + "'\r\n " +
+                " AND REC_ID= '" + SqlEscape(AddType) + "' " + SearchBy + SortBy;
             if (!DbConn.OpenTable(sSQL, sTableName))
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -275,7 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 " TAX_REMARK,LUMPSUM_DESC1,LUMPSUM_DESC2,PR_CONT_STATUS,RENOUNCEMENT_SPR,EXEMPT_IND," +
                 Query.Decrypt("EXEMPT_INCOME", PayrollSession.IsEncrypt) + " EXEMPT_INCOME,\r\n INC_BORNE_EE,INC_BORNE_ER,RETRENCH_APPR_DATE,RETRENCH_APPROVED,CESSATION_PROVISIONS,NO_OF_EMP_SHARE,\r\n INCOME_TAX,id,\r\n " +
                 Query.Decrypt("DIRECTOR_FEE", PayrollSession.IsEncrypt) + " DIRECTOR_FEE,\r\n ACCRUED_2, FUND_PAID_EMPLOYER, PROFIT, VALUE_OF_FURNITURE, TOTAL_OF_FURNITURE,\r\n FURNITURE_RENT, FURNITURE_VALUE, FURNITURE_INDICATOR,\r\n HOTEL_ACCOMMODATION, HOTEL_AMT\r\n FROM IRDX8A WHERE [YEAR] = '" +
-                SqlEscape(Year) + "' AND EMPCODE = '" + SqlEscape(EMP_NO) + "' " + SearchBy + SortBy + " AND REC_ID= '" + SqlEscape(AddType) + "'";
+                SqlEscape(Year) + "' AND EMPCODE = '" + SqlEscape(EMP_NO) + "' " + " AND REC_ID= '" + SqlEscape(AddType) + "' " + SearchBy + SortBy;
 
             if (!DbConn.OpenTable(sSQL, sTableName))
             {
@@ -361,6 +361,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             Dictionary<string, object> queryParam = DbConn.GetParamDictionary(insertItems);
 
+            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
+
             if (CompanyCode != string.Empty)
             {
                 long bef, aft;
@@ -443,6 +449,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
 
             Dictionary<string, object> queryParam = DbConn.GetParamDictionary(parameter, condition, DbConn.ConditionText);
+
+            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
 
             if (CompanyCode != string.Empty)
