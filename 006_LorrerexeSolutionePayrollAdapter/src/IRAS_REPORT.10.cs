@@ -31,6 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			sSQL = @"SELECT 
  IRYEAR, EMPCODE, TYPE, BATCH_IND, ISSINDA, ISCDAC, ISMOSQ, ISEUCF, ISCOMC, PAIDCPF, ID, COMPANYCODE,
+ ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE AND REC_ID = BATCH_IND AND COMPANYCODE = '" + item.sCompanyCode + @"'),0)ACCRUED_2,
  " + sEncryptionColumns + @"
  FROM IR8A_ADJ WHERE EMPCODE IN('" + item.sEmployeeList + "') AND IRYEAR='" + item.sYear + "'";
 			if (PayrollSession.IsMcoVersion == "1")
@@ -470,6 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 												catch (Exception ex)
 												{
 													sErrMsg = ex.ToString();
+													bResult = false;
 													return bResult;
 												}
 												return bResult;
