@@ -282,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 catch (Exception ex)
                 {
                     sErrMsg = ex.ToString();
-                    return bResult;
+                    return false;
                 }
 
                 if (dt_EmpCode != null && dt_EmpCode.Rows.Count > 0)
