@@ -62,6 +62,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     for (int u = 0; u < drEmp.Length; u++)
                     {
                         DataRow dr = drEmp[u];
+                        dblfurnitureRent = 0;
+                        dblVfurniture = 0;
+                        dblF_AV_16 = 0;
                         if (Convert.ToDouble(dr["VALUE_OF_FURNITURE"]) != 0 || Convert.ToDouble(dr["FURNITURE_RENT"]) != 0)
                         {
                             if (IsAutoCompute)
