@@ -109,27 +109,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                                // sum over the whole group. For example, GROSSWAGE
                                                // 1000 and 500 become one row with 1500.
                                                DataRow firstRow = g.First();
-                                               // Unlike the columns from OTHER_FUND on, these
-                                               // amounts are parsed without an empty check. An
-                                               // empty or DBNull value makes decimal.Parse throw,
-                                               // and parsing follows the current culture's number
-                                               // format.
-                                               firstRow.SetField("GROSSWAGE", g.Sum(r => decimal.Parse(r["GROSSWAGE"].ToString())));
-                                               firstRow.SetField("BONUS", g.Sum(r => decimal.Parse(r["BONUS"].ToString())));
-                                               firstRow.SetField("NSP", g.Sum(r => decimal.Parse(r["NSP"].ToString())));
-                                               firstRow.SetField("DIRECTORFEE", g.Sum(r => decimal.Parse(r["DIRECTORFEE"].ToString())));
-                                               firstRow.SetField("COMMISSIONAMT", g.Sum(r => decimal.Parse(r["COMMISSIONAMT"].ToString())));
-                                               firstRow.SetField("PENSIONAMT", g.Sum(r => decimal.Parse(r["PENSIONAMT"].ToString())));
-                                               firstRow.SetField("TRANSAMT", g.Sum(r => decimal.Parse(r["TRANSAMT"].ToString())));
-                                               firstRow.SetField("ENTERAMT", g.Sum(r => decimal.Parse(r["ENTERAMT"].ToString())));
-                                               firstRow.SetField("OTHERAMT", g.Sum(r => decimal.Parse(r["OTHERAMT"].ToString())));
-                                               firstRow.SetField("GRATUITY_AMT", g.Sum(r => decimal.Parse(r["GRATUITY_AMT"].ToString())));
-                                               firstRow.SetField("NOTICEPAY_AMT", g.Sum(r => decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
-                                               firstRow.SetField("COMPENSATION_AMT", g.Sum(r => decimal.Parse(r["COMPENSATION_AMT"].ToString())));
-                                               firstRow.SetField("EX_GRATIA_AMT", g.Sum(r => decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
-                                               firstRow.SetField("OTHERS_AMT", g.Sum(r => decimal.Parse(r["OTHERS_AMT"].ToString())));
-                                               firstRow.SetField("BENEFIT_IN_KIND", g.Sum(r => decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
-                                               firstRow.SetField("LIPD", g.Sum(r => decimal.Parse(r["LIPD"].ToString())));
+                                               // As with the columns from OTHER_FUND on, an empty
+                                               // or DBNull value counts as zero, and parsing
+                                               // follows the current culture's number format.
+                                               firstRow.SetField("GROSSWAGE", g.Sum(r => r["GROSSWAGE"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["GROSSWAGE"].ToString())));
+                                               firstRow.SetField("BONUS", g.Sum(r => r["BONUS"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["BONUS"].ToString())));
+                                               firstRow.SetField("NSP", g.Sum(r => r["NSP"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["NSP"].ToString())));
+                                               firstRow.SetField("DIRECTORFEE", g.Sum(r => r["DIRECTORFEE"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["DIRECTORFEE"].ToString())));
+                                               firstRow.SetField("COMMISSIONAMT", g.Sum(r => r["COMMISSIONAMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["COMMISSIONAMT"].ToString())));
+                                               firstRow.SetField("PENSIONAMT", g.Sum(r => r["PENSIONAMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["PENSIONAMT"].ToString())));
+                                               firstRow.SetField("TRANSAMT", g.Sum(r => r["TRANSAMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["TRANSAMT"].ToString())));
+                                               firstRow.SetField("ENTERAMT", g.Sum(r => r["ENTERAMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["ENTERAMT"].ToString())));
+                                               firstRow.SetField("OTHERAMT", g.Sum(r => r["OTHERAMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["OTHERAMT"].ToString())));
+                                               firstRow.SetField("GRATUITY_AMT", g.Sum(r => r["GRATUITY_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["GRATUITY_AMT"].ToString())));
+                                               firstRow.SetField("NOTICEPAY_AMT", g.Sum(r => r["NOTICEPAY_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
+                                               firstRow.SetField("COMPENSATION_AMT", g.Sum(r => r["COMPENSATION_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["COMPENSATION_AMT"].ToString())));
+                                               firstRow.SetField("EX_GRATIA_AMT", g.Sum(r => r["EX_GRATIA_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
+                                               firstRow.SetField("OTHERS_AMT", g.Sum(r => r["OTHERS_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["OTHERS_AMT"].ToString())));
+                                               firstRow.SetField("BENEFIT_IN_KIND", g.Sum(r => r["BENEFIT_IN_KIND"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
+                                               firstRow.SetField("LIPD", g.Sum(r => r["LIPD"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["LIPD"].ToString())));
                                                // An empty string, which includes DBNull since it
                                                // prints as empty, counts as zero here instead of
                                                // failing the parse.
