@@ -48,12 +48,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             else
             {
 
-                item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
-                item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
-                item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
-
                 if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
                 {
+                    item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
+                    item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
+                    item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
                     sBonusPaid1999 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PAID_1999"].ToString().Trim();
                     sBonusPeriodNext = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD_NEXT"].ToString();
                     sBonusPeriod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD"].ToString();
@@ -294,6 +293,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     PI.BonuSPToPeriod = sBonusPeriodNext;
                     if (dtMCO != null && dtMCO.Rows.Count > 0)
                     {
+                        foreach (DataRow drInit in dtMain.Rows)
+                        {
+                            drInit["CPFEE"] = 0;
+                            drInit["VOLEMPER"] = 0;
+                            drInit["VOLEMPEE"] = 0;
+                            drInit["FUND1"] = 0;
+                            drInit["FUND2"] = 0;
+                        }
                         for (int iEmp = 0; iEmp < dtMain.Rows.Count; iEmp++)
                         {
                             DataRow[] dr = dtMCO.Select("EMP_NO='" + dtMain.Rows[iEmp]["EMP_NO"].ToString().Trim() + "'");
