@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL " +
                         "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.COMPANYCODE='" + sCompanyCode + "' " +
-                        "AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE";
+                        "AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE" + (item.IsMcoVersion ? " AND I.COMPANY_CODE = C.CompanyCode" : "");
             }
 
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAuth);
@@ -69,8 +69,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DbConn.dbDataSet.Tables.Add(dtAuth);
             }
 
-            item.bAutoComputeResidentValue = dtAuth.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T"?true:false;
-            item.ISOverWriteHomeLeavePassageFromPayroll = dtAuth.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T" ? true : false;
+            item.bAutoComputeResidentValue = dtAuth.Rows.Count > 0 && dtAuth.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T"?true:false;
+            item.ISOverWriteHomeLeavePassageFromPayroll = dtAuth.Rows.Count > 0 && dtAuth.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T" ? true : false;
 
             System.Data.DataTable dtBenefitInKind = new System.Data.DataTable();
             System.Data.DataTable dtMedical = new System.Data.DataTable();
