@@ -215,11 +215,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				sErrMsg = DbConn.ErrMsg;
 				return bResult;
 			}
-			item.bAutoComputeResidentValue = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false);
-			item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
-			item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
-			strAddCopyAddres = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T" ? true : false);
-			strCasualCPFMethod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["METHOD"].ToString().Trim();
+			if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
+			{
+				item.bAutoComputeResidentValue = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false);
+				item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
+				item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
+				strAddCopyAddres = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T" ? true : false);
+				strCasualCPFMethod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["METHOD"].ToString().Trim();
+			}
 
 			if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
 			{
@@ -673,7 +676,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			if (!cAdapter.GetIrasHiredDate(ref DbConn, bWithTrans, item, ref dt_IR8EMP_HIRED))
 			{
 				sErrMsg = DbConn.ErrMsg;
-				return bResult;
+				return false;
 			}
 
 			if (dt_IR8EMP_HIRED != null && dt_IR8EMP_HIRED.Rows.Count > 0)
@@ -768,7 +771,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			}
 
 			DataTable dt_AddressIRAS = DbConn.dbDataSet.Tables["dt_AddressIRAS"];
-			if (strAddCopyAddres == true)
+			if (strAddCopyAddres == true && dt_Addressbook.Rows.Count > 0)
 			{
 				if (dt_IR8EMAIN_P != null && dt_IR8EMAIN_P.Rows.Count > 0)
 				{
@@ -1549,7 +1552,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			catch (Exception e12)
 			{
 				sErrMsg = e12.ToString();
-				return bResult;
+				return false;
 			}
 
 			if (item.IsUseProcessedData != "1")
@@ -1651,7 +1654,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							catch (Exception ex1)
 							{
 								sErrMsg = ex1.ToString();
-								return bResult;
+								return false;
 							}
 						}
 					}
@@ -2503,7 +2506,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			 LEFT JOIN (SELECT *
 			 FROM IRDX8A WHERE [" + "YEAR" + @"]='" + item.sYear + @"' " +
 			" AND IRDX8A.REC_ID != 'P' " +
-			" AND BATCH_IND='" + item.sBatchIndicator + "')I" +
+			" AND BATCH_IND='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')I" +
 			" ON EMPLOYEE.EMP_NO = I.EMPCODE" +
 			@"
 			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + EmpListIR8AAdjustment + @"')
@@ -2851,7 +2854,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					drfilter = dt2_medicalcover.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
 					if (drfilter.Length > 0)
 					{
-						dr["AG"] = Convert.ToDouble(drfilter[0]["BENEFIT_IN_KIND"]) + Convert.ToDouble(dr["BENEFIT_IN_KIND"]);
+						dr["AG"] = Convert.ToDouble(drfilter[0]["BENEFIT_IN_KIND"]) + Convert.ToDouble(dr["AG"]);
 					}
 				}
 
