@@ -85,6 +85,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         {
           string company = string.Empty;
           string rcbNo = item.RegistrationNumber;
+          ErrMsg = string.Empty;
 
           //--make dtIncomeData and dtFundData empty
           DataTable dtIncomeData = new DataTable();
@@ -135,6 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
           foreach (var company2 in item.Companies)
           {
             company=company2.Company;
+            ErrMsg = string.Empty;
             var empNos1 =  company2.Employees; //--empNos with same registration number and company
             // employeeList is replaced here with the escaped employees of this registration number
             // and company only. The list is joined for use inside IN ('...'), so "A" and "B"
@@ -958,6 +960,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         // Everything is written once at the end, after all registration numbers have been
         // processed, so a failure here loses the whole run's output. Deletions made earlier in the
         // run remain.
+        ErrMsg = string.Empty;
         BatchInsertIncome(dtCompleteResult, dtFund, dbConn);
         if (!string.IsNullOrEmpty(ErrMsg))
         {
@@ -1074,9 +1077,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
       if (strBonus == "T")
       {
 
-        // In this method a "T" flag ends the bonus window at February of the same year, for
-        // example "202402".
-        bonus_toDate = year.ToString() + "02";
+        // In this method a "T" flag ends the bonus window at February of the following year, for
+        // example year 2024 gives "202502".
+        bonus_toDate = (Convert.ToInt32(year) + 1).ToString() + "02";
       }
       if (strBonus == "F" || strBonus == "")
       {
@@ -1115,7 +1118,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 		                            IS_TAX,
 		                            BFIELD
 	                            FROM ALLOWNCE
-	                            WHERE [YEAR] = '2025'
+	                            WHERE [YEAR] = '{48}'
 		                            AND ALLOW_CODE NOT IN ('BONUSP')
 		                            AND IS_TAX IN ('1', '2', '3', '4', '5', '61', '62', '63', '71', '72', '73', '74', '75', '12', '98', '99')
 	                            GROUP BY ALLOW_CODE,
@@ -1362,11 +1365,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
      toPeriod,//44
      bonus_strFromDate,//45
      bonus_toDate,//46
-     bonus_codes//47
+     bonus_codes,//47
+     EscapeSql(year)//48
                   );
       if (isMultiCurrency)
       {
-        sSQL = sSQL.Replace("P.AMT_EE", "P.CV_AMT_EE");
+        sSQL = sSQL.Replace("PT.AMT_EE", "PT.CV_AMT_EE");
       }
 
 
