@@ -253,9 +253,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             {
                 return DbConn.ErrMsg;
             }
-            item.bAutoComputeResidentValue = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T") ? true : false;
-            item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
-            item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
+            if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
+            {
+                item.bAutoComputeResidentValue = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T") ? true : false;
+                item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
+                item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
+            }
             #region Bonus
             if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
             {
@@ -513,11 +516,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         }
                     }
                 }
-                if (!bIr21)
+                if (!bIr21 || dtMain.Select("CPFEE IS NULL").Length > 0)
                 {
                     dtSub = a_IR.GenerateIRAS(bWithTrans, item.sCountryName, item.sEmployeeList, item.sIR8A_Adj_EmpList, item.sYear, "", item.sCycle, false, item.sRCBNo, "", item.sBatchIndicator, false, true);
                     foreach (DataRow dr in dtMain.Rows)
                     {
+                        if (bIr21 && dtMCO.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'").Length > 0) continue;
                         dr["CPFEE"] = 0;
                         dr["VOLEMPER"] = 0;
                         dr["VOLEMPEE"] = 0;
