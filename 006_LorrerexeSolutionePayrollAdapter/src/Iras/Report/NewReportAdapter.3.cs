@@ -219,13 +219,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				sErrMsg = DbConn.ErrMsg;
 				return bResult;
 			}
-			item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T";
-			item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
-			item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
-			UseCompanyAddress = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T";
-			CalculateBonusMethod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["METHOD"].ToString().Trim();
 			if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
 			{
+				item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T";
+				item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
+				item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
+				UseCompanyAddress = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T";
+				CalculateBonusMethod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["METHOD"].ToString().Trim();
 				bonusFromPeriodFixedMonth = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PAID_1999"].ToString().Trim();
 				bonusFromPeriod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD_NEXT"].ToString();
 				bonusToPeriod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD"].ToString();
@@ -524,7 +524,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			if (!Common.GetIrasHiredDate(ref DbConn, bWithTrans, item,ref DataTableIrasHiredDate))
 			{
 				sErrMsg = DbConn.ErrMsg;
-				return bResult;
+				return false;
 			}
 			if (DataTableIrasHiredDate != null && DataTableIrasHiredDate.Rows.Count > 0)
 			{
@@ -1273,7 +1273,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 									}
 									else
 									{
-										EmpCPF_VolEE[0]["OTHER_CPFER"] = dclon;
+										EmpCPF_VolEE[0]["VOLEMPER"] = dclon;
 										TotalOvr = dclon;
 									}
 								}
@@ -1479,7 +1479,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							catch (Exception ex)
 							{
 								sErrMsg = ex.ToString();
-								return bResult;
+								return false;
 							}
 						}
 					}
