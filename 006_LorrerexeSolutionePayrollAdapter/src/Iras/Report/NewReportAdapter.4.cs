@@ -188,8 +188,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             for (int i = 0; i < dtMain.Rows.Count; i++)
             {
                 DataRow dr = dtMain.Rows[i];
-                DateTime dYearStatus = Convert.ToDateTime("01/01/" + sYear);
-                DateTime dYearEnd = Convert.ToDateTime("31/12/" + sYear);
+                DateTime dYearStatus = new DateTime(Convert.ToInt32(sYear), 1, 1);
+                DateTime dYearEnd = new DateTime(Convert.ToInt32(sYear), 12, 31);
                 iNoOfDays = CommonAdapter.CalendarDays(sYear);
                 DataRow[] drIReXA = dtIReXA.Select("EMPCODE='" + dr["EMP_NO"].ToString().Trim() + "'");
 
@@ -201,6 +201,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     for (int j = 0; j < drIReXA.Length; j++)
                     {
                         DataRow sdr = drIReXA[j];
+                        if (sdr["OVERWRITE"].ToString().Trim() == "T") continue;
+                        dFurnitureValue = 0;
+                        dFormulaValue = 0;
+                        dResidenceValue = 0;
                         if (Convert.ToDouble(sdr["VALUE_OF_FURNITURE"]) == 0 &&
                             Convert.ToDouble(sdr["FURNITURE_RENT"]) == 0) continue;
 
