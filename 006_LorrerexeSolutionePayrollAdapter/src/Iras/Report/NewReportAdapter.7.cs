@@ -65,9 +65,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 }
 
                 // Only "T" turns a flag on; any other value, including empty, leaves it off.
-                // Rows[0] assumes the query found the authorised signatory.
-                item.bAutoComputeResidentValue = (Dt_Authorized.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T") ? true : false;
-                item.ISOverWriteHomeLeavePassageFromPayroll = (Dt_Authorized.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T") ? true : false;
+                // When no authorised signatory is found, both flags stay off.
+                item.bAutoComputeResidentValue = (Dt_Authorized.Rows.Count > 0 && Dt_Authorized.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T") ? true : false;
+                item.ISOverWriteHomeLeavePassageFromPayroll = (Dt_Authorized.Rows.Count > 0 && Dt_Authorized.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T") ? true : false;
 
                 DataTable dt_BenefitInKind = new DataTable();
                 DataTable DtMedical = new DataTable();
@@ -136,9 +136,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     {
                         for (int i = 0; i < DtMedical.Rows.Count; i++)
                         {
-                            // Unlike the payroll check above, this count does not filter on
+                            // Like the payroll check above, this count filters on
                             // company code.
-                            sSQL = @"SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + SqlText(DtMedical.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND [YEAR]='" + SqlText(item.sYear) + @"' AND REC_ID = '1'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision);
+                            sSQL = @"SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + SqlText(DtMedical.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND [YEAR]='" + SqlText(item.sYear) + @"' AND REC_ID = '1'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + @"
+ AND COMPANYCODE='" + SqlText(item.sCompanyCode) + "'";
                             bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount);
                             if (!bResult)
                             {
@@ -269,7 +270,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                             }
                             else
                             {
-                                if (rw["BFIELD"].ToString().Trim().ToUpper() == "HOME_LEAVE_PASSAGE") Dr[0]["COST_OF_HOME"] = Convert.ToDecimal(Dr[0]["COST_OF_HOME"]) + Convert.ToDecimal(rw["BENEFIT_IN_KIND"]);
+                                if (rw["BFIELD"].ToString().Trim().ToUpper() == "COST_OF_HOME") Dr[0]["COST_OF_HOME"] = Convert.ToDecimal(Dr[0]["COST_OF_HOME"]) + Convert.ToDecimal(rw["BENEFIT_IN_KIND"]);
                             }
 
                             decimal X = Convert.ToDecimal(Dr[0]["AV_RENT_EMPLOYER"]) + Convert.ToDecimal(Dr[0]["FURNITURE_RENT"]) + Convert.ToDecimal(Dr[0]["FURNITURE_VALUE"]) ;
@@ -309,11 +310,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                                     if (rw["BFIELD"].ToString().Trim().ToUpper() == "OTHER_BENEFIT") Dr[0]["NON_MONETORY_AWARD"] = Convert.ToDecimal(Dr[0]["NON_MONETORY_AWARD"]) + Convert.ToDecimal(rw["BENEFIT_IN_KIND"]);
                                     if (item.ISOverWriteHomeLeavePassageFromPayroll == true)
                                     {
-                                        // When overwriting home leave passage from payroll, every
-                                        // medical result row replaces COST_OF_HOME whatever its
-                                        // BFIELD, so the last row read for an employee decides the
-                                        // value.
-                                        Dr[0]["COST_OF_HOME"] = Convert.ToDecimal(rw["BENEFIT_IN_KIND"]) + 0;
+                                        // When overwriting home leave passage from payroll, a
+                                        // COST_OF_HOME medical result row replaces the stored
+                                        // value instead of adding to it.
+                                        if (rw["BFIELD"].ToString().Trim().ToUpper() == "COST_OF_HOME") Dr[0]["COST_OF_HOME"] = Convert.ToDecimal(rw["BENEFIT_IN_KIND"]) + 0;
                                     }
                                     else
                                     {
@@ -407,8 +407,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
         protected bool InsertIRDX8ARecordForBenefitIndind(ref DbConnect Dbconn, bool bWithTrans, CommonClass item, string empno)
         {
-            // The batch indicator is written into REC_ID as well as BATCH_IND, and the revision
-            // into GRATUITY_REMARK; text fields get "NA" placeholders.
+            // The record is written with REC_ID '1', the batch indicator and the revision;
+            // text fields get "NA" placeholders.
             sSQL = @"INSERT INTO IRDX8A 
  ([EMPCODE], 
  [YEAR], 
@@ -427,8 +427,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  [INCOME_TAX]) 
  VALUES('" + SqlText(empno) + @"', 
  '" + SqlText(item.sYear) + @"', 
- '" + SqlText(item.sBatchIndicator) + @"', 
- '" + item.iRevision.ToString() + @"', 
+ '1', 
  'NA',
  'NA',
  'NA',
@@ -438,6 +437,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  '0',
  'F',
  '" + SqlText(item.sBatchIndicator) + @"', 
+ '" + item.iRevision.ToString() + @"', 
  '" + SqlText(item.sCompanyCode) + @"',
  'N');";
             bResult = Dbconn.ExecuteNonQuery(sSQL, bWithTrans);
