@@ -158,10 +158,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     foreach (DataRow row in dtmerge.Rows)
                     {
                         drow = dtEmp.NewRow();
-                        // HIRED_DATE is returned as dd/mm/yyyy text (style 103) and is later
-                        // placed in a DateTime column, so the conversion depends on the current
-                        // culture.
-                        sSQL = "SELECT EMP_NO,EMP_NAME,CONVERT(VARCHAR, HIRED_DATE,103)HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + row["EMP_NO"].ToString().Replace("'", "''") + "'";
+                        // HIRED_DATE is returned as a date value and is later placed in a
+                        // DateTime column as is.
+                        sSQL = "SELECT EMP_NO,EMP_NAME,HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + row["EMP_NO"].ToString().Replace("'", "''") + "'";
                         // dt is reused for both lookups; OpenTable is assumed to replace its
                         // contents, otherwise rows from the first lookup would be read here.
                         bResult = (DbConn.OpenTable(sSQL, ref dt));
@@ -176,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             drow["EMP_NAME"] = dt.Rows[0]["EMP_NAME"];
                         }
 
-                        sSQL = "SELECT EMP_NO,EMP_NAME,CONVERT(VARCHAR, HIRED_DATE,103)HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + row["EMP_NO2"].ToString().Replace("'", "''") + "'";
+                        sSQL = "SELECT EMP_NO,EMP_NAME,HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + row["EMP_NO2"].ToString().Replace("'", "''") + "'";
                         bResult = (DbConn.OpenTable(sSQL, ref dt));
                         if (bResult == false)
                         {
