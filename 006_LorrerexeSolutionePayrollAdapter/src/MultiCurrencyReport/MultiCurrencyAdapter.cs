@@ -129,7 +129,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.MultiCurrencyReport
                 --empbnk
                 EMPBANK_DATA AS (
                         select EMP_BNK.EMP_NO, EMP_DATA.EMP_NAME, CURR_CODE,BEN_BANK_AC_NAME,BANK_AC_NO,B_BANK_SWIFTCODE,RECEIVER_BANK_NAME,B_BANK_ADDR1,B_BANK_ADDR2,B_BANK_ADDR3,B_COUNTRY,B_BANK_COUNTRY,B_PARTY_IDENTIFIER,INTER_BANK_SWIFTCODE,INTER_BANK_NAME,INTER_BANK_ADDR1,INTER_BANK_ADDR2,INTER_BANK_ADDR3,INTER_BANK_CTRY,INTER_BANK_PARTY_ID,DESCR4,CYCLE,ROUTE_MTD,INTER_BANK_ROUTE_MTD, BANK_ID 
-                        from EMP_BNK INNER JOIN EMP_DATA ON EMP_BNK.EMP_NO = EMP_DATA.EMP_NO WHERE CURR_CODE <> '''' AND CURR_CODE IS NOT NULL AND (BEN_BANK_AC_NAME IS NOT NULL AND BEN_BANK_AC_NAME <> '''') AND (BANK_AC_NO IS NOT NULL AND BANK_AC_NO <> '''')
+                        from EMP_BNK INNER JOIN EMP_DATA ON EMP_BNK.EMP_NO = EMP_DATA.EMP_NO WHERE CURR_CODE <> '' AND CURR_CODE IS NOT NULL AND (BEN_BANK_AC_NAME IS NOT NULL AND BEN_BANK_AC_NAME <> '') AND (BANK_AC_NO IS NOT NULL AND BANK_AC_NO <> '')
                 ),
                 --banktrx
                 BANKTRX_DATA AS (
@@ -144,7 +144,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.MultiCurrencyReport
                     INTER_BANK_ROUTE_MTD, EMPBANK_DATA.BANK_ID
                 )
                 SELECT ROW_NUMBER() OVER (ORDER BY 
-                {(SortBy == Sorting.CURRENCY_AND_EMPNAME ? "CURR_CODE" : "EMP_NO")}) AS ROW#, * 
+                {(SortBy == Sorting.CURRENCY_AND_EMPNAME ? "CURR_CODE, EMP_NAME" : "EMP_NAME")}) AS ROW#, * 
                 FROM BANKTRX_DATA ";
 
 
@@ -198,26 +198,34 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.MultiCurrencyReport
                 Result.SetCellFormat(33, 6, Result.AddFormat(format));
             }
 
-            using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
+            if (CONNECTIONS.State == ConnectionState.Closed) CONNECTIONS.Open();
+            try
             {
-                DataTable dtBankMaster = new DataTable();
-                if (LoadMultiCurrencyReportData(ref dtBankMaster, period, cycle, query))
+                using (FlexCel.Report.FlexCelReport fr = new FlexCel.Report.FlexCelReport())
                 {
-                    if (dtBankMaster == null) return null;
-                    fr.AddTable("dtMulti", dtBankMaster);
+                    DataTable dtBankMaster = new DataTable();
+                    if (LoadMultiCurrencyReportData(ref dtBankMaster, period, cycle, query))
+                    {
+                        if (dtBankMaster == null) return null;
+                        fr.AddTable("dtMulti", dtBankMaster);
+                    }
+                    else throw new Exception("Something wrong on the database : " + dbconn.ErrMsg);
+
+                    fr.SetValue("COMPANY", GetCompanyName());
+                    fr.SetValue("QUERY", QUERY);
+                    fr.SetValue("USERID", USERID);
+                    fr.SetValue("CYCLE", CYCLE);
+                    fr.SetValue("Date", DateTime.Now.ToString(" dd/MM/yyyy hh:mm:ss tt"));
+                    fr.SetValue("Decimal", FlexcelUtility.BooleanToString(Decimal));
+
+                    fr.Run(Result);
+
+                    return Result;
                 }
-                else throw new Exception("Something wrong on the database : " + dbconn.ErrMsg);
-
-                fr.SetValue("COMPANY", GetCompanyName());
-                fr.SetValue("QUERY", QUERY);
-                fr.SetValue("USERID", USERID);
-                fr.SetValue("CYCLE", CYCLE);
-                fr.SetValue("Date", DateTime.Now.ToString(" dd/MM/yyyy hh:mm:ss tt"));
-                fr.SetValue("Decimal", FlexcelUtility.BooleanToString(Decimal));
-
-                fr.Run(Result);
-
-                return Result;
+            }
+            finally
+            {
+                CONNECTIONS.Close();
             }
         }
     }
