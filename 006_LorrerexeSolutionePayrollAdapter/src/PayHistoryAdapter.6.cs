@@ -310,6 +310,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                  + " and P_HTRX.EMPCODE=c.EMP_NO where a.CYCLE=P_HTRX.CYCLE and a.PERIOD = P_HTRX.PERIOD and a.EMP_CODE=P_HTRX.EMPCODE and EMPLOYEE.EMP_NO=P_HTRX.EMPCODE" 
                  + " and P_HTRX.PERIOD between '" + EscapeSql(itemPayhis.PeriodFrom) + "' and '" + EscapeSql(itemPayhis.PeriodTo) + "' ";
             sSQL += "and P_HTRX.EMPCODE between '" + EscapeSql(itemPayhis.EmpNoFrom) + "' and '" + EscapeSql(itemPayhis.EmpNoTo) + "' ";
+            sSQL += "and P_HTRX.CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') ";
              if(W_Ishide =="Y")
             {
                 sSQL +=  " and EMPLOYEE.EMP_NO='' ";
