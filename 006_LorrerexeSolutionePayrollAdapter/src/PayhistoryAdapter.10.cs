@@ -723,16 +723,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 Condition = "DEPARTMENT";
             else if (itmPayhis.Printby.Trim() == "C")
                 Condition = "COSTCENTER";
-            else if (itmPayhis.Printby.Trim() == "E")
+            else if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
             {
-                // When printing by employee, the company is kept alongside the employee number, so
+                // When printing by employee (also DD and CD), the company is kept alongside the employee number, so
                 // the same EMP_NO under two companies gets separate placeholders.
                 Condition = "EMP_NO";
                 Condition2 = "COMPANY";
             }
             // ToTable with distinct set to true gives one row per group value, or per employee and
             // company pair, which becomes the list of placeholders to create.
-            DataTable dt = itmPayhis.Printby.Trim() == "E" ? dt2.DefaultView.ToTable(true, new string[] { Condition, Condition2 }) : dt2.DefaultView.ToTable(true, new string[] { Condition });
+            DataTable dt = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.DefaultView.ToTable(true, new string[] { Condition, Condition2 }) : dt2.DefaultView.ToTable(true, new string[] { Condition });
             DataRow dr;
             // With ExcludeLeave set, no leave rows exist, so the leave fillers find nothing and
             // change nothing.
@@ -756,7 +756,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dr["TAMOUNT"] = 0;
                     dr["IDSORT"] = EmployeeCount;
                     dr[Condition] = dr2[Condition];
-                    if (itmPayhis.Printby.Trim() == "E")
+                    if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                         dr[Condition2] = dr2[Condition2];
                     dr["PAYCODE"] = "Sick Leave";
                     dr["PAYCODE_SORT"] = "Sick Leave";
@@ -777,7 +777,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dr["TAMOUNT"] = 0;
                     dr["IDSORT"] = EmployeeCount;
                     dr[Condition] = dr2[Condition];
-                    if (itmPayhis.Printby.Trim() == "E")
+                    if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                         dr[Condition2] = dr2[Condition2];
                     dr["PAYCODE"] = "Annual Leave";
                     dr["PAYCODE_SORT"] = "Annual Leave";
@@ -799,7 +799,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 dr["TAMOUNT"] = 0;
                 dr["IDSORT"] = EmployeeCount;
                 dr[Condition] = dr2[Condition];
-                if (itmPayhis.Printby.Trim() == "E")
+                if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                     dr[Condition2] = dr2[Condition2];
                 dr["PAYCODE"] = "Average Gross Wage";
                 dr["PAYCODE_SORT"] = "Average Gross Wage";
@@ -820,8 +820,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 dr["TAMOUNT"] = 0;
                 dr["IDSORT"] = EmployeeCount;
                 dr[Condition] = dr2[Condition];
-                // This check also covers DD and CD. Condition2 is set in this method only for E,
-                // so for those codes it keeps whatever value it had before.
                 if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                     dr[Condition2] = dr2[Condition2];
                 dr["PAYCODE"] = "TOTAL OT";
