@@ -41,7 +41,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string check = string.Empty;
                 DataRow[] Draw = null;
                 DataRow drnew = null;
-                // This loop only starts a new output row when GB changes, so rows for one group
+                string check2 = string.Empty;
+                // This loop only starts a new output row when GB (or GB2 for "E") changes, so rows for one group
                 // must come in one after another. If they are interleaved, the same group ends up
                 // split across several output rows.
                 for (int i = 0; i < dtEmployeeCount.Rows.Count; i++)
@@ -60,7 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     // row to copy their identifying columns from.
                     if (Draw.Length == 0)
                         continue;
-                    else if (i == 0 || check != dr["GB"].ToString().Trim())
+                    else if (i == 0 || check != dr["GB"].ToString().Trim() || (itmPayhis.Printby.Trim() == "E" && check2 != dr["GB2"].ToString().Trim()))
                     {
                         drnew = dt2.NewRow();
                         // Every column is copied from the first matching row except the ones named
@@ -88,6 +89,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         drnew["TAMOUNT"] = int.Parse(dr["EMPCOUNT"].ToString());
                         dt2.Rows.Add(drnew);
                         check = dr["GB"].ToString().Trim();
+                        check2 = itmPayhis.Printby.Trim() == "E" ? dr["GB2"].ToString().Trim() : string.Empty;
                     }
                     else
                     {
@@ -128,6 +130,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string check = string.Empty, check2 = string.Empty;
                 DataRow[] Draw = null;
                 DataRow drnew = null;
+                var filled = new System.Collections.Generic.List<DataRow>();
                 // First pass: if dt2 already has a FULL BASIC row for the group, each month's
                 // NEW_SALARY is written into it and added to its TAMOUNT.
                 foreach (DataRow dr in dtNew_Salary.Rows)
@@ -143,6 +146,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         // repeats.
                         Draw[0][dr["AMOUNT"].ToString()] = dr["NEW_SALARY"];
                         Draw[0]["TAMOUNT"] = decimal.Parse(Draw[0]["TAMOUNT"].ToString()) + decimal.Parse(dr["NEW_SALARY"].ToString());
+                        filled.Add(Draw[0]);
                     }
                 }
                 // Second pass: FULL BASIC rows are built from the matching group rows, using the
@@ -157,7 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         check = dr["GB"].ToString().Trim();
                         check2 = dr["GB2"].ToString().Trim();
                     }
-                    if (Draw.Length == 0)
+                    if (Draw.Length == 0 || Draw.Any(r => filled.Contains(r)))
                         continue;
                     else if ((i == 0 || check != dr["GB"].ToString().Trim()) || check2 != dr["GB2"].ToString().Trim())
                     {
@@ -228,8 +232,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         Draw[0]["TAMOUNT"] = decimal.Parse(Draw[0]["TAMOUNT"].ToString()) + decimal.Parse(dr["OWCPFEMPEE"].ToString());
                     }
                 }
-                // Second pass: a new row is started only when GB changes. GB2 is not compared
-                // here, unlike in FillNew_Salary.
+                // Second pass: a new row is started when GB changes, or when GB2 changes for
+                // employee groupings.
+                string check2 = string.Empty;
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
@@ -241,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     if (Draw.Length == 0)
                         continue;
-                    else if (i == 0 || check != dr["GB"].ToString().Trim())
+                    else if (i == 0 || check != dr["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && check2 != dr["GB2"].ToString().Trim()))
                     {
                         drnew = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -258,6 +263,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         drnew["TAMOUNT"] = decimal.Parse(dr["OWCPFEMPEE"].ToString());
                         dt2.Rows.Add(drnew);
                         check = dr["GB"].ToString().Trim();
+                        check2 = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dr["GB2"].ToString().Trim() : string.Empty;
                     }
                     else
                     {
@@ -305,6 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         Draw[0]["TAMOUNT"] = decimal.Parse(Draw[0]["TAMOUNT"].ToString()) + decimal.Parse(dr["OWCPFEMPER"].ToString());
                     }
                 }
+                string check2 = string.Empty;
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
@@ -316,7 +323,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     if (Draw.Length == 0)
                         continue;
-                    else if (i == 0 || check != dr["GB"].ToString().Trim())
+                    else if (i == 0 || check != dr["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && check2 != dr["GB2"].ToString().Trim()))
                     {
                         drnew = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -333,6 +340,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         drnew["TAMOUNT"] = decimal.Parse(dr["OWCPFEMPER"].ToString());
                         dt2.Rows.Add(drnew);
                         check = dr["GB"].ToString().Trim();
+                        check2 = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dr["GB2"].ToString().Trim() : string.Empty;
                     }
                     else
                     {
@@ -379,6 +387,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         Draw[0]["TAMOUNT"] = decimal.Parse(Draw[0]["TAMOUNT"].ToString()) + decimal.Parse(dr["AWCPFEMPEE"].ToString());
                     }
                 }
+                string check2 = string.Empty;
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
@@ -390,7 +399,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     if (Draw.Length == 0)
                         continue;
-                    else if (i == 0 || check != dr["GB"].ToString().Trim())
+                    else if (i == 0 || check != dr["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && check2 != dr["GB2"].ToString().Trim()))
                     {
                         drnew = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -407,6 +416,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         drnew["TAMOUNT"] = decimal.Parse(dr["AWCPFEMPEE"].ToString());
                         dt2.Rows.Add(drnew);
                         check = dr["GB"].ToString().Trim();
+                        check2 = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dr["GB2"].ToString().Trim() : string.Empty;
                     }
                     else
                     {
@@ -423,7 +433,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         private void FillAWCPFEMPER(ref DataTable dt2, int EmployeeCount, PayhisProfileItem itmPayhis, bool isGrpByCompany)
         {
             if (!isGrpByCompany)
-                FillAWCPFEMPEE(ref dt2, EmployeeCount, itmPayhis);
+                FillAWCPFEMPER(ref dt2, EmployeeCount, itmPayhis);
             else
             {
                 Condition = string.Empty;
@@ -454,6 +464,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         Draw[0]["TAMOUNT"] = decimal.Parse(Draw[0]["TAMOUNT"].ToString()) + decimal.Parse(dr["AWCPFEMPER"].ToString());
                     }
                 }
+                string check2 = string.Empty;
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
@@ -465,7 +476,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     if (Draw.Length == 0)
                         continue;
-                    else if (i == 0 || check != dr["GB"].ToString().Trim())
+                    else if (i == 0 || check != dr["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && check2 != dr["GB2"].ToString().Trim()))
                     {
                         drnew = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -482,6 +493,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         drnew["TAMOUNT"] = decimal.Parse(dr["AWCPFEMPER"].ToString());
                         dt2.Rows.Add(drnew);
                         check = dr["GB"].ToString().Trim();
+                        check2 = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dr["GB2"].ToString().Trim() : string.Empty;
                     }
                     else
                     {
@@ -513,9 +525,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (!string.IsNullOrEmpty(sqlTempEmp))
                     sqlSickLeave = sqlSickLeave
                                 + sqlTempEmp + "\r\n ";
-                // The switch uses Printby without trimming, and has no case for "DD" or "CD". For
-                // those values only the temp-table SQL, if any, is sent.
-                switch (itmPayhis.Printby)
+                // The switch uses the trimmed Printby, and "DD" and "CD" share the employee query.
+                switch (itmPayhis.Printby.Trim())
                 {
                     // The inner query labels each leave row with its month as "AMOUNT" plus the
                     // month number, without zero padding. These labels match the report's month
@@ -546,6 +557,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         break;
                     // For employees the join also matches on PERIOD, and the company is returned
                     // as GB2. This lets the caller match rows the same way the Fill methods do.
+                    case "DD":
+                    case "CD":
                     case "E":
                         // Results are ordered by GB and then by AMOUNT as text, so AMOUNT10 to
                         // AMOUNT12 come before AMOUNT2.
