@@ -84,7 +84,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  FROM @RESULTS R  
  LEFT JOIN EMPLOYEE ON EMPLOYEE.EMP_NO=R.EMPCODE
  LEFT JOIN P_HTRX PH
- ON R.PERIOD = PH.PERIOD AND R.EMPCODE = PH.EMPCODE" + ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).XQuery + ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).UQUERY + @"
+ ON R.PERIOD = PH.PERIOD AND R.EMPCODE = PH.EMPCODE
+ WHERE 1=1" + ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).XQuery + ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).UQUERY + @"
  GROUP BY R.PERIOD, R.AMOUNT, R.EMPCODE, COMPANY, R.LeaveTaken
  )X
  WHERE X.PERIOD BETWEEN  '" + periodFrom + "' AND '" + periodTo + @"'
@@ -392,7 +393,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     Condition = "DEPARTMENT";
                 else if (itmPayhis.Printby.Trim() == "C")
                     Condition = "COSTCENTER";
-                else if (itmPayhis.Printby.Trim() == "E")
+                else if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                 {
                     Condition = "EMP_NO";
                     Condition2 = "COMPANY";
@@ -404,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow[] drs = null;
                 foreach (DataRow dr1 in dtSickLeaveCount.Rows)
                 {
-                    if (itmPayhis.Printby.Trim() == "E")
+                    if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                         drs = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Sick Leave'");
                     else
                         drs = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Sick Leave'");
