@@ -34,7 +34,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     Condition = "DEPARTMENT";
                 else if (itmPayhis.Printby.Trim() == "C" )
                     Condition = "COSTCENTER";
-                else if (itmPayhis.Printby.Trim() == "E")
+                else if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                 {
                     Condition = "EMP_NO" ;
                     Condition2 = "COMPANY";
@@ -43,10 +43,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string c = string.Empty;
                     DataRow[] foundRows2 = null;
                     // Each dtAnnualLeaveCount row carries GB (group key), GB2 (company, used only
-                    // for "E"), AMOUNT (the name of the target month column) and LeaveTaken.
+                    // for "E", "DD" and "CD"), AMOUNT (the name of the target month column) and LeaveTaken.
                     foreach (DataRow dr in dtAnnualLeaveCount.Rows)
                     {
-                        if (itmPayhis.Printby.Trim() == "E")
+                        if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                             foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
                         else
                             foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
@@ -303,7 +303,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 									viewEmpTrx.RowFilter = uniqueField + " = '" + drEmp[uniqueField].ToString().Trim().Replace("'", "''") + "'";
 									DataTable distinctValuesTrx = viewEmpTrx.ToTable();
 
-									if (distinctValuesTrx != null && distinctValuesTrx.Rows.Count > 0)
+									if (distinctValuesTrx != null && distinctValuesTrx.Rows.Count > 0 && distinctValuesTrx.Columns.Contains(col.ColumnName.Trim()))
 										newRow[col.ColumnName.Trim()] = distinctValuesTrx.Rows[0][col.ColumnName.Trim()];
 									else
 										newRow[col.ColumnName.Trim()] = drsrc[col.ColumnName.Trim()];
