@@ -248,7 +248,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (dt.Rows.Count > 0)
                         {
                             row["BANK AMOUNT"] = (dt.Rows[0]["BANKAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["BANKAMT"]);
-                            BANKAMT = (dt.Rows[0]["ORIBANKAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["ORIBANKAMT"]);
+                            string oriBankCol = dt.Columns.Contains("ORIBANKAMT") ? "ORIBANKAMT" : "BANKAMT";
+                            BANKAMT = (dt.Rows[0][oriBankCol] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0][oriBankCol]);
                         }
                         else
                         {
@@ -289,7 +290,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (dt.Rows.Count > 0)
                         {
                             row["CASH AMOUNT"] = (dt.Rows[0]["CASHAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["CASHAMT"]);
-                            CASHAMT = (dt.Rows[0]["ORICASHAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["ORICASHAMT"]);
+                            string oriCashCol = dt.Columns.Contains("ORICASHAMT") ? "ORICASHAMT" : "CASHAMT";
+                            CASHAMT = (dt.Rows[0][oriCashCol] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0][oriCashCol]);
                         }
                         else
                         {
@@ -331,7 +333,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (dt.Rows.Count > 0)
                         {
                             row["CHEQ AMOUNT"] = (dt.Rows[0]["CHEQAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["CHEQAMT"]);
-                            CHEQUEAMT = (dt.Rows[0]["ORICHEQAMT"] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0]["ORICHEQAMT"]);
+                            string oriCheqCol = dt.Columns.Contains("ORICHEQAMT") ? "ORICHEQAMT" : "CHEQAMT";
+                            CHEQUEAMT = (dt.Rows[0][oriCheqCol] == System.DBNull.Value) ? 0 : Convert.ToDouble(dt.Rows[0][oriCheqCol]);
                         }
                         else
                         {
