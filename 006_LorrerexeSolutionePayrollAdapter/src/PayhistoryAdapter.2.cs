@@ -271,6 +271,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount = SQLForCount + " and P_HTRX.DEPARTMENT IN (" + sDepartment + ") ";//from  EMPLOYEE , P_HTRX group by
                     sCmda += (itemPayhis.IncludeNextYearBONUSP ? (" and P_HTRX.DEPARTMENT IN (" + sDepartment + ") ") : string.Empty);
                     sCmdb += (itemPayhis.Module == "IRAS" ? (" and P_HTRX.DEPARTMENT IN (" + sDepartment + ") ") : string.Empty);
+                    sCmdc += (itemPayhis.IncludeNextYearBONUSPCPFEE ? (" and P_HTRX.DEPARTMENT IN (" + sDepartment + ") ") : string.Empty);
+                    sCmde += (itemPayhis.IncludeCurrentYearBONUSPCPFEE ? (" and P_HTRX.DEPARTMENT IN (" + sDepartment + ") ") : string.Empty);
                     break;
 
                 case "C":
@@ -280,6 +282,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + sCostcentreFrom + "' ";//from  EMPLOYEE , P_HTRX group by
                         sCmda += itemPayhis.IncludeNextYearBONUSP ? (" and P_HTRX.COSTCENTER='" + sCostcentreFrom + "' ") : string.Empty;
                         sCmdb += itemPayhis.Module == "IRAS" ? (" and P_HTRX.COSTCENTER='" + sCostcentreFrom + "' ") : string.Empty;
+                        sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? (" and P_HTRX.COSTCENTER='" + sCostcentreFrom + "' ") : string.Empty;
+                        sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? (" and P_HTRX.COSTCENTER='" + sCostcentreFrom + "' ") : string.Empty;
                     }
                     else
                     {
@@ -288,6 +292,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER IN (" + sCC + ") ";//from  EMPLOYEE , P_HTRX group by
                         sCmda += (itemPayhis.IncludeNextYearBONUSP ? (" and P_HTRX.COSTCENTER IN (" + sCC + ") ") : string.Empty);
                         sCmdb += (itemPayhis.Module == "IRAS" ? (" and P_HTRX.COSTCENTER IN (" + sCC + ") ") : string.Empty);
+                        sCmdc += (itemPayhis.IncludeNextYearBONUSPCPFEE ? (" and P_HTRX.COSTCENTER IN (" + sCC + ") ") : string.Empty);
+                        sCmde += (itemPayhis.IncludeCurrentYearBONUSPCPFEE ? (" and P_HTRX.COSTCENTER IN (" + sCC + ") ") : string.Empty);
                     }
                     if (itemPayhis.ExportFlag == "1")
                     {
@@ -295,6 +301,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER<>'' ";//from  EMPLOYEE , P_HTRX group by
                         sCmda += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER<>'' " : string.Empty);
                         sCmdb += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER<>'' " : string.Empty);
+                        sCmdc += (itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER<>'' " : string.Empty);
+                        sCmde += (itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER<>'' " : string.Empty);
                     }
 
 
@@ -307,6 +315,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + sCompanyCode + "' ";//from  EMPLOYEE , P_HTRX group by
                 sCmda += itemPayhis.IncludeNextYearBONUSP ? (" and P_HTRX.COMPANY= '" + sCompanyCode + "' ") : string.Empty;
                 sCmdb += itemPayhis.Module == "IRAS" ? (" and P_HTRX.COMPANY= '" + sCompanyCode + "' ") : string.Empty;
+                sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? (" and P_HTRX.COMPANY= '" + sCompanyCode + "' ") : string.Empty;
+                sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? (" and P_HTRX.COMPANY= '" + sCompanyCode + "' ") : string.Empty;
             }
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
@@ -318,6 +328,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount = SQLForCount + " and P_HTRX.COMPANY<>'' ";//from  EMPLOYEE , P_HTRX group by
                     sCmda += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty;
                     sCmdb += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
                 }
             }
 
@@ -338,8 +350,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 sCmd = sCmd + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ") ";
                 SQLForCount = SQLForCount + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ") ";
-                sCmda += itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
-                sCmdb += itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
+                sCmda += itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ")" : string.Empty;
+                sCmdb += itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ")" : string.Empty;
                 sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ")" : string.Empty;
                 sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQuery + ")" : string.Empty;
             }
@@ -409,7 +421,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sCmd += " order by EMPCODE";
 
             bool bSuccess = MultiCurrencyHelper.OpenTable(DbConn, sCmd, bWithTrans, "TEMP");
-            if (!bSuccess) ErrMsg = DbConn.ErrMsg;
+            if (!bSuccess) { ErrMsg = DbConn.ErrMsg; return false; }
             DataTable dtTEMP = new DataTable("TEMP");
             dtTEMP = ReportEngine.Sorting_PayHistory(DbConn.dbDataSet.Tables["TEMP"], "PAYCODE_SORT");
             DbConn.dbDataSet.Tables.Remove("TEMP");
