@@ -133,7 +133,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string strNextYearQuery = string.Empty;
             if (itemPayhis.IncludeNextYearBONUSP)
             {
-                strNextYearQuery += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,TRANSTYPE,\r\n" +
+                strNextYearQuery += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,IS_GROSS,TRANSTYPE,\r\n" +
                 "P_HTRX.PAYCODE,\r\n" +
                 "RTRIM(P_HTRX.PAYCODE) + '_NEXTYEAR' PAYCODE_SORT,\r\n" +
                 "'BONUSP " + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1).ToString() + "' AS [DESC],\r\n"
@@ -157,7 +157,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string strNextYearQueryCPFEE = string.Empty;
             if (itemPayhis.IncludeNextYearBONUSPCPFEE)
             {
-                strNextYearQueryCPFEE += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,TRANSTYPE,\r\n" +
+                strNextYearQueryCPFEE += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,IS_GROSS,TRANSTYPE,\r\n" +
                 "P_HTRX.PAYCODE,\r\n" +
                 "RTRIM(P_HTRX.PAYCODE) + '_NEXTYEARCPFEE' PAYCODE_SORT,\r\n" +
                 "'BONUSPCPF " + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1).ToString() + "' AS [DESC],\r\n" +
@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string strCurrentYearQueryCPFEE = string.Empty;
             if (itemPayhis.IncludeCurrentYearBONUSPCPFEE)
             {
-                strCurrentYearQueryCPFEE += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,TRANSTYPE,\r\n" +
+                strCurrentYearQueryCPFEE += "select P_HTRX.EMPCODE, " + "'" + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "12'" + " AS PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompanyValue + "' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,IS_GROSS,TRANSTYPE,\r\n" +
                 "P_HTRX.PAYCODE,\r\n" +
                 "RTRIM(P_HTRX.PAYCODE) + '_CURRENTYEARCPFEE' PAYCODE_SORT,\r\n" +
                 "'BONUSPCPF " + itemPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "' AS [DESC],\r\n" +
@@ -224,6 +224,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 SQLForCount = SQLForCount + " and P_HTRX.DEPARTMENT IN (" + department + ") ";
                 strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.DEPARTMENT IN (" + department + ") " : string.Empty;
                 strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.DEPARTMENT IN (" + department + ") " : string.Empty;
+                strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.DEPARTMENT IN (" + department + ") " : string.Empty;
+                strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.DEPARTMENT IN (" + department + ") " : string.Empty;
             }
 
             if (itemPayhis.Printby.Trim() == "C")
@@ -234,6 +236,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + sCostcentreFromValue + "' ";
                     strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER='" + sCostcentreFromValue + "' " : string.Empty;
                     strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER='" + sCostcentreFromValue + "' " : string.Empty;
+                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER='" + sCostcentreFromValue + "' " : string.Empty;
+                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER='" + sCostcentreFromValue + "' " : string.Empty;
                 }
                 else
                 {
@@ -242,6 +246,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER IN (" + costCentre + ") ";
                     strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER IN (" + costCentre + ") " : string.Empty;
                     strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER IN (" + costCentre + ") " : string.Empty;
+                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER IN (" + costCentre + ") " : string.Empty;
+                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER IN (" + costCentre + ") " : string.Empty;
                 }
 
                 if (itemPayhis.ExportFlag == "1")
@@ -250,6 +256,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount += " and P_HTRX.COSTCENTER<>'' ";
                     strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER<>'' " : string.Empty;
                     strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER<>'' " : string.Empty;
+                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER<>'' " : string.Empty;
+                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COSTCENTER<>'' " : string.Empty;
                 }
             }
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag != "1")
@@ -258,6 +266,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + sCompanyValue + "' ";
                 strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY= '" + sCompanyValue + "' " : string.Empty;
                 strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY= '" + sCompanyValue + "' " : string.Empty;
+                strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY= '" + sCompanyValue + "' " : string.Empty;
+                strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY= '" + sCompanyValue + "' " : string.Empty;
             }
             if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
             {
@@ -268,6 +278,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     SQLForCount += " and P_HTRX.COMPANY<>'' ";
                     strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty;
                     strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
                 }
             }
             string sIsWageHIde = ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
@@ -286,10 +298,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 strSQL = strSQL + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") ";
                 SQLForCount = SQLForCount + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") ";
-                strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
-                strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
-                strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
-                strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
+                strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") " : string.Empty;
+                strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") " : string.Empty;
+                strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") " : string.Empty;
+                strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + sWQUERY + ") " : string.Empty;
             }
 
 
@@ -350,7 +362,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             bool flag2 = MultiCurrencyHelper.OpenTable(DbConn, strSQL, bWithTrans, "TEMP");
             if (!flag2)
+            {
                 this.ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             #region "Sorting"
 
@@ -560,7 +575,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         forItem.Printby = itemPayhis.Printby;
                         if ((!sShowPayCode.ToUpper().Contains("BONUSP") || (!sPayCode.Contains("CURRYEAR") && !sPayCode.Contains("NEXTYEAR") && !sPayCode.Contains("NEXTYEARCPFEE") && !sPayCode.Contains("CURRENTYEARCPFEE")))
                             && sShowPayCode != "FWL" && sShowPayCode != "ANLV BAL" && sShowPayCode != "TOTAL CPF" && sShowPayCode != "TOTAL EPF" && sShowPayCode != "TOTAL SOCSO" && sShowPayCode != "TOTAL EIS"
-                            && !(sTranstype == "OVERTIME") && (sTranstype.Length <= 3 || !(sTranstype.Substring(0, 3) == "NPL")) && dEmp != 0.0)
+                            && !(sTranstype == "OVERTIME") && (sTranstype.Length < 3 || !(sTranstype.Substring(0, 3) == "NPL")) && dEmp != 0.0)
                         {
 
                             if (sShowPayCode == "BASIC")
