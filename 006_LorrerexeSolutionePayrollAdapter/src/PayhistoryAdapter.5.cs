@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             // Single quotes are doubled so the range bounds stay string literals. A null bound
             // becomes an empty string.
             sSelect += "and EMPLOYEE.EMP_NO between '" + (itemPayhis.EmpNoFrom ?? string.Empty).Replace("'", "''") + "' and  '" + (itemPayhis.EmpNoTo ?? string.Empty).Replace("'", "''") + "' ";
-            sSelect +=" and CAREERID = (select top 1 CAREERID from EMP_PROS where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and IS_DELETE=0 order by CAREERID desc) order by EMPLOYEE.EMP_NO ";
+            sSelect +=" and CAREERID = (select top 1 CAREERID from EMP_PROS where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and IS_DELETE=0 order by CAREERID desc) ";
             // Both values come from the session's PayrollToken, so this method needs an active
             // HTTP session holding that token.
             string isWageHide = ((Lorrerex.eSolution.ePayroll.Adapters.PayrollToken)HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
@@ -317,6 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
             }
 
+            sSelect += " order by EMPLOYEE.EMP_NO ";
             bool bOK = MultiCurrencyHelper.OpenTable(DbConn, sSelect, bWithTrans, sTableName);
 
             // Each occupation code is extended with its OCU description in brackets, for example
