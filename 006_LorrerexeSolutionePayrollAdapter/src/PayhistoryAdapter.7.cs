@@ -15,8 +15,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             string sSQL = "select BANKTRX.EMP_NO,EMP_NAME,PERIOD,CYCLE,TRAN_AMT,EMP_BNK.BANK_ID BANK1,BANKTRX.BANK_ID BANK2 from " +
                 "BANKTRX left outer join EMP_BNK on BANKTRX.EMP_NO=EMP_BNK.EMP_NO left outer join EMPLOYEE on " +
-                "BANKTRX.EMP_NO=EMPLOYEE.EMP_NO and EMP_BNK.PERCENT_=100 and IS_DELETE='0' and " +
-                "BANKTRX.TRAN_AMT<>0 and BANKTRX.CYCLE='" + EscapeSqlLiteral(itemPayhis.Cycle) + "' where " +
+                "BANKTRX.EMP_NO=EMPLOYEE.EMP_NO and EMP_BNK.PERCENT_=100 and IS_DELETE='0' where " +
+                "BANKTRX.TRAN_AMT<>0 and BANKTRX.CYCLE='" + EscapeSqlLiteral(itemPayhis.Cycle) + "' and " +
                 "EMP_BNK.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) +
                 "' and BANKTRX.Period between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' and BANKTRX.BANK_ID<>EMP_BNK.BANK_ID ";
 
