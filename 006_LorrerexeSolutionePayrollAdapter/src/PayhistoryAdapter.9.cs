@@ -43,9 +43,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int j = 0; j < dtMSOANDMSOADD.Rows.Count; j++)
             {
                 DataRow rowDB = dtMSOANDMSOADD.Rows[j];
-                // GB and GB2 are built into the filter text as they stand, so a value holding a
-                // quote changes the filter expression.
-                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "'");
+                // GB and GB2 are built into the filter text with quotes doubled, so a value holding a
+                // quote stays inside its string literal.
+                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "'");
                 // The first source row seeds the previous-group keys. For it, j == 0 alone forces
                 // a new row pair.
                 if (j == 0)
@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
                 // A group with no label row in dt2 gets no MediSave rows, and its amounts are
                 // dropped.
-                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "'");
+                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (row.Length != 0)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
@@ -126,7 +126,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
                 // The filter runs again after the ORD row has been added. The ORD row now matches
                 // the group too, so row[0] is taken from the current dt2 contents.
-                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim() + "'");
+                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (row.Length != 0)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
@@ -232,21 +232,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COMPANY,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
                 case "D":
-                    // The inner GROUP BY uses DAY, DATE and the group key only. Identical day
-                    // values on one date within a group are therefore counted once. The company
-                    // query also groups by EMPCODE, which keeps such rows per employee.
+                    // The inner GROUP BY uses DAY, DATE, the group key and EMPCODE. Like the
+                    // company query, this keeps identical day values on one date per employee.
                     strSQL = "SELECT SUM(X.LeaveTaken) LeaveTaken, X.AMOUNT, X.GB FROM " +
                         "(SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.DEPARTMENT GB FROM LEAV_TRX LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.DEPARTMENT " + SQLForCount + ")A " +
                         "ON LEAV_TRX.EMPCODE=A.EMPCODE AND LEAV_TRX.PERIOD=A.PERIOD WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + itmPayhis.PeriodFrom.Substring(4, 2).Replace("'", "''") + "' AND '" + itmPayhis.PeriodTo.Substring(4, 2).Replace("'", "''") + "' " +
                         "AND YEAR(LEAV_TRX.[DATE]) = '" + itmPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "' AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') " +
-                        "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
+                        "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
                 case "C":
                     strSQL = "SELECT SUM(X.LeaveTaken) LeaveTaken, X.AMOUNT, X.GB FROM " +
                         "(SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.COSTCENTER GB FROM LEAV_TRX LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.COSTCENTER " + SQLForCount + ")A " +
                         "ON LEAV_TRX.EMPCODE=A.EMPCODE AND LEAV_TRX.PERIOD=A.PERIOD WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + itmPayhis.PeriodFrom.Substring(4, 2).Replace("'", "''") + "' AND '" + itmPayhis.PeriodTo.Substring(4, 2).Replace("'", "''") + "' " +
                         "AND YEAR(LEAV_TRX.[DATE]) = '" + itmPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "' AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') " +
-                        "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
+                        "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
                 case "E":
                     // E and DD join on EMPCODE only, not PERIOD, because the grouping key is the
