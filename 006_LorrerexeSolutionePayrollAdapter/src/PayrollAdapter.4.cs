@@ -43,9 +43,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             bool bRes = DbConn.OpenTable(sql, bWithTrans, "EMPPAYTYPE");
             if (!bRes)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return string.Empty;
+            }
 
-            DataRow dr = DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows[0];
+            DataTable dtPayType = DbConn.dbDataSet.Tables["EMPPAYTYPE"];
+            if (dtPayType == null || dtPayType.Rows.Count == 0)
+                return string.Empty;
+
+            DataRow dr = dtPayType.Rows[0];
             string sPayType = dr["PAY_TYPE"].ToString();
 
             return sPayType.Substring(0, 1);
