@@ -84,7 +84,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sTemp += " order by EMPLOYEE.EMP_NO";
             if (IsNewMethod) sTemp = sTemp.Replace("P_HTRX", "P_HTRX_TEMP");
             bool bResult = DbConn.OpenTable(sTemp, bWithTrans, sTableName);
-            if (bResult == false) this.ErrMsg = DbConn.ErrMsg;
+            if (bResult == false) { this.ErrMsg = DbConn.ErrMsg; return false; }
             #region getGroupDesc
             string GroupType1 = "";
             string GroupType2 = "";
@@ -208,8 +208,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     {
                         if (DbConn.dbDataSet.Tables["PaymentTemp"].Rows.Count > 0)
                         {
-                            dtSelDate1 = Convert.ToDateTime(DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PAY_EFFECTIVE_DATE"].ToString());
-                            dtPayDate1 = Convert.ToDateTime(DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PROGRESSION_DATE"].ToString());
+                            DataRow drPay = DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0];
+                            dtSelDate1 = Convert.ToDateTime((drPay["PAY_EFFECTIVE_DATE"] != DBNull.Value ? drPay["PAY_EFFECTIVE_DATE"] : drPay["PROGRESSION_DATE"]).ToString());
+                            dtPayDate1 = Convert.ToDateTime((drPay["PROGRESSION_DATE"] != DBNull.Value ? drPay["PROGRESSION_DATE"] : drPay["PAY_EFFECTIVE_DATE"]).ToString());
                         }
 
                         if (DbConn.dbDataSet.Tables["PaymentTemp2"].Rows.Count > 0)
