@@ -371,12 +371,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (DB.TRANSACTIONS != null)
                     DB.TRANSACTIONS.Commit();
-                if (DB.dbTrans != null)
+                if (DB.dbTrans != null && !object.ReferenceEquals(DB.dbTrans, DB.TRANSACTIONS))
                     DB.dbTrans.Commit();
 
                 bReturn = true;
             }
-            catch { }
+            catch { throw; }
             return bReturn;
         }
 
@@ -398,6 +398,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         }
 
         #endregion
+
+        private static string EscapeSqlList(string sList)
+        {
+            if (sList == null)
+                return sList;
+            string[] parts = sList.Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < parts.Length; i++)
+                parts[i] = parts[i].Replace("'", "''");
+            return string.Join("','", parts);
+        }
 
         public DataTable GenerateIRAS(bool bWithTrans, CommonClass item, bool bIsIR21, string PeriodIn = null, bool isProcessIrasOnly=false)
         {
@@ -1273,7 +1283,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     if ((_YTDEMPL.CPFOWWAGE != 0 || _YTDEMPL.EMPLOYEECPF != 0) || (_YTDEMPL.EMPLOYERCPF != 0))
                     {
-                        if (_YTDEMPL.PERIOD == sPeriod1)
+                        if (_YTDEMPL.PERIOD == STRT_PERIOD)
                             d1 += _YTDEMPL.CPFOWWAGE;
                         else
                         {
@@ -2104,7 +2114,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             CPFYEAR = !string.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : DateTime.Now.Year;
             CURRENTCYCLE = !string.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !string.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : DateTime.Now.Year;
-            LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             IS_IR21 = bIsIR21;
             COUNTRY = sCountry;
             CALCULATEMAIN_TABLE = new DataTable();
@@ -2203,6 +2213,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int ug = 0; ug < YTDEMPL_TABLE.Rows.Count; ug++)
                     {
                         DataRow ytdEmplRow = YTDEMPL_TABLE.Rows[ug];
+                        nVol = 0;
+                        nCEmployerCPF = 0;
                         
                         STRT_PERIOD = (ytdEmplRow["PERIOD"] != null && !string.IsNullOrEmpty(ytdEmplRow["PERIOD"].ToString())) ? ytdEmplRow["PERIOD"].ToString() : DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString().PadLeft(2, '0');
                         nEmployeeCPF = (ytdEmplRow["EMPLOYEECPF"] != null && !string.IsNullOrEmpty(ytdEmplRow["EMPLOYEECPF"].ToString()) && lib.isNumeric(ytdEmplRow["EMPLOYEECPF"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(ytdEmplRow["EMPLOYEECPF"].ToString()) : 0;
@@ -2476,7 +2488,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             CURRENTCYCLE = !string.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !string.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : DateTime.Now.Year;
-            LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             IS_IR21 = bIsIR21;
             COUNTRY = sCountry;
 
