@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             theParams.Add(sP + "FIELDTYPE", Convert.ToString(itemReportWriter.FieldType));
             theParams.Add(sP + "FIELDVALUE", Convert.ToString(itemReportWriter.FieldValue));
             theParams.Add(sP + "RIGHTFLAG", Convert.ToString(itemReportWriter.RightFlag));
-            theParams.Add(sP + "CODEFLAG", Convert.ToString(itemReportWriter.Category));
+            theParams.Add(sP + "CODEFLAG", Convert.ToString(itemReportWriter.CodeFlag));
             theParams.Add(sP + "RELTYPE", Convert.ToString(itemReportWriter.RelType));
             theParams.Add(sP + "WIDTH", itemReportWriter.Width.ToString());
             theParams.Add(sP + "CYCLE", Convert.ToString(itemReportWriter.Cycle));
