@@ -78,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                    "EMPLOYEE.AGE, EMPLOYEE.DEPARTMENT_CODE, " +
                   "CASE WHEN EMPLOYEE.SEX='M' THEN 'MALE' ELSE 'FEMALE' END SEX," +
                   "CONVERT(VARCHAR(12),EMPLOYEE.HIRED_DATE,103) HIRED_DATE,CONVERT(VARCHAR(12),EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE " +
-                  "FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPLOYEE.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD='" + itemReportWriter.Period + "') ";
+                  "FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPLOYEE.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD='" + (itemReportWriter.Period + "").Replace("'", "''") + "') ";
             int rowCount = DB.dbDataSet.Tables["ReportDtlTemp"].Rows.Count;
             for (int i = 0; i < DB.dbDataSet.Tables["ReportDtlTemp"].Rows.Count; i++)
             {
@@ -132,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             FieldValue = "0";
 
                         if (OperateFlag == "Like")
-                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '%" + FieldValue + "%' " + RightFlag + " " + RelType + " ";
+                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '%" + FieldValue + "%' " + RightFlag + " " + RelType + " ";
                         else
                         {
                             if (CheckBETWEEN == true)
@@ -141,7 +141,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 sFieldValue2 = FieldValue;
                             }
                             else
-                                sSQL = sSQL + " AND " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sSQL = sSQL + " AND " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
                     else
@@ -190,10 +190,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 sFieldValue1 = OperateFlag;
                                 sFieldValue2 = FieldValue;
                                 if (i == 0)
-                                    sSQL = sSQL + " WHERE " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                    sSQL = sSQL + " WHERE " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                                 else
-                                    sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                    sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
+                            else
+                                sSQL = sSQL + " WHERE " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
                     else
@@ -238,10 +240,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             {
                                 sFieldValue1 = OperateFlag;
                                 sFieldValue2 = FieldValue;
-                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                             else
-                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
                     else
@@ -291,10 +293,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             {
                                 sFieldValue1 = OperateFlag;
                                 sFieldValue2 = FieldValue;
-                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                             else
-                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
                     else
