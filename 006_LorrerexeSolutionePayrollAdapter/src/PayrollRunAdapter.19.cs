@@ -111,8 +111,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     HIRED_DATE = dtbEmployee.Rows[0]["HIRED_DATE"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["HIRED_DATE"].ToString()) ? Convert.ToDateTime(dtbEmployee.Rows[0]["HIRED_DATE"].ToString()) : DEFAULT_DATE;
                     LAST_PAYMENT_DATE = dtbEmployee.Rows[0]["LAST_PAYMENT_DATE"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["LAST_PAYMENT_DATE"].ToString()) ? Convert.ToDateTime(dtbEmployee.Rows[0]["LAST_PAYMENT_DATE"].ToString()) : DEFAULT_DATE;
                     PR_APPROVE_DATE = dtbEmployee.Rows[0]["PR_APPROVE_DATE"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["PR_APPROVE_DATE"].ToString()) ? Convert.ToDateTime(dtbEmployee.Rows[0]["PR_APPROVE_DATE"].ToString()) : DEFAULT_DATE;
-                    sLEV02 = dtbEmployee.Rows[0]["IS_SOCSO_OLD"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["IS_SOCSO_OLD"].ToString()) ? sLEV02.Trim().ToUpper() : string.Empty;
-                    sLEV03 = dtbEmployee.Rows[0]["FUND_LEVY"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["FUND_LEVY"].ToString()) ? sLEV03.Trim().ToUpper() : "NONE";
+                    sLEV02 = dtbEmployee.Rows[0]["IS_SOCSO_OLD"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["IS_SOCSO_OLD"].ToString()) ? dtbEmployee.Rows[0]["IS_SOCSO_OLD"].ToString().Trim().ToUpper() : string.Empty;
+                    sLEV03 = dtbEmployee.Rows[0]["FUND_LEVY"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["FUND_LEVY"].ToString()) ? dtbEmployee.Rows[0]["FUND_LEVY"].ToString().Trim().ToUpper() : "NONE";
 
                     //If CPF Group Not Exist, assign the Default Value, Previous CUTOFF Date = -1 Month of DefaultCutOffDate
                     if (dtbPeriod == null || dtbPeriod.Rows.Count == 0)
@@ -174,7 +174,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
         public string GetLastPeriod(string CPERIOD)
         {
-            DateTime dt = DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture).AddMonths(-12);
+            DateTime dt = DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture).AddMonths(-1);
             return dt.Year.ToString() + dt.Month.ToString().PadLeft(2, '0');
         }
 
@@ -183,7 +183,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         }
         public void SetDataToP_Htrx(string EMPCODE, string PERIOD, bool TRANSACTION, bool IsBonus)
         {
-            SetDataToP_HtrxBonus(EMPCODE, PERIOD, TRANSACTION);
+            if (IsBonus)
+                SetDataToP_HtrxBonus(EMPCODE, PERIOD, TRANSACTION);
+            else
+                SetDataToP_Htrx(EMPCODE, PERIOD, TRANSACTION);
         }
 
         public void SetDataToP_HtrxTraxBonus(string PERIOD, string EMPCODE, bool TRANSACTION)
