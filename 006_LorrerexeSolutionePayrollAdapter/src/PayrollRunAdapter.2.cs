@@ -196,9 +196,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
 
                 sResult = !String.IsNullOrEmpty(sResult) ? sResult.Trim() : sResult;
-                // Strips the last two characters only when the text ends in a comma and is longer
+                // Strips the trailing comma only when the text ends in a comma and is longer
                 // than three characters. Otherwise the text is kept as built.
-                sResult = !String.IsNullOrEmpty(sResult) && sResult.Substring(sResult.Length - 1, 1) == "," ? sResult.Length > 3 ? sResult.Substring(0, sResult.Length - 2) : sResult : sResult;
+                sResult = !String.IsNullOrEmpty(sResult) && sResult.Substring(sResult.Length - 1, 1) == "," ? sResult.Length > 3 ? sResult.Substring(0, sResult.Length - 1) : sResult : sResult;
             }
             catch (Exception ex)
             {
