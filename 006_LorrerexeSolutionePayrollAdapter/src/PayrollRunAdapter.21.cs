@@ -99,11 +99,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 bResult = DB.FillTable(QUERY, bWithTrans, ref dtResult, dict);
-                bResult = true;
+                if (!bResult) sErrMsg = DB.ErrMsg;
             }
             catch (Exception exp)
             {
-                string sErrMsg = exp.Message.ToString();
+                sErrMsg = exp.Message.ToString();
+                bResult = false;
             }
 
             return bResult;
@@ -123,6 +124,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 bResult = DB.FillTable(QUERY, bWithTrans, ref dtEMP);
+                if (!bResult) { sErrMsg = DB.ErrMsg; return bResult; }
                 if (dtEMP != null && dtEMP.Rows.Count > 0)
                 {
                     string sEmpNo = string.Join("','", dtEMP.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
@@ -132,6 +134,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     String TRXQuery = "SELECT DISTINCT RTRIM(EMP_CODE) EMP_NO FROM YTDEMPL WHERE PERIOD = " + DB.GetParamSyntax() + "PERIOD AND CYCLE =" 
                         + DB.GetParamSyntax() + "CYCLE AND EMP_CODE IN ('" + sEmpNo + "')";
                     bResult = DB.FillTable(TRXQuery, bWithTrans, ref dtTRX, dictTrx);
+                    if (!bResult) { sErrMsg = DB.ErrMsg; return bResult; }
                 }
                 dtResult.Tables.Add(dtEMP);
                 dtResult.Tables.Add(dtTRX);
@@ -167,7 +170,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (!DB.FillTable(DISQuery, bTrans, ref dtStaffDiscount, DictDis)) { ErrMsg = DB.ErrMsg; bResult = false; }
             }
 
-            dtEmpNo.Dispose();
             return bResult;
         }
 
