@@ -279,7 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -305,7 +305,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -330,7 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -355,7 +355,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -447,7 +447,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -473,7 +473,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sCondition += " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -498,7 +498,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -523,7 +523,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                             else
                             {
-                                sCondition += " AND " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sCondition += " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
