@@ -114,9 +114,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             else
                             {
                                 if (sTable.ToUpper().Trim() == "EMPSERV")
-                                    sQuery = sQuery + sQuery1 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ) ";
+                                    sQuery = sQuery + sQuery1 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) ";
                                 else
-                                    sQuery = sQuery + " AND " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ";
+                                    sQuery = sQuery + " AND " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -153,9 +153,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (sTable.ToUpper().Trim() == "EMPSERV")
-                                sQuery = sQuery + sQuery1 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ) " + sRelSymb + " ";
+                                sQuery = sQuery + sQuery1 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " AND " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " " + sRelSymb + " ";
+                                sQuery = sQuery + " AND " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " " + sRelSymb + " ";
                         }
                     }
                 }
@@ -193,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (sTable.ToUpper().Trim() == "EMPSERV")
                                 sQuery = sQuery + sQuery2 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " " + sRelSymb + " ";
+                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " " + sRelSymb + " ";
                         }
                     }
                 }
@@ -207,7 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (sTable.ToUpper().Trim() == "EMPSERV")
                                 sQuery = sQuery + sQuery2 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '%" + sValue + "%' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '%" + sValue + "%' " + sRightFlag + " ) ";
+                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '%" + sValue + "%' " + sRightFlag + " ";
                         }
                         else
                         {
@@ -231,7 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (sTable.ToUpper().Trim() == "EMPSERV")
                                 sQuery = sQuery + sQuery2 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ";
+                                sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ";
                         }
                     }
                 }
@@ -289,7 +289,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string sOpFlag = (rowReportDtl["OperateFlag"] != null && !string.IsNullOrEmpty(rowReportDtl["OperateFlag"].ToString())) ? rowReportDtl["OperateFlag"].ToString().Trim() : "";
                 string sFieldType = (rowReportDtl["FieldType"] != null && !string.IsNullOrEmpty(rowReportDtl["FieldType"].ToString())) ? rowReportDtl["FieldType"].ToString().Trim().ToUpper() : "";
                 string sValue = (rowReportDtl["FieldValue"] != null && !string.IsNullOrEmpty(rowReportDtl["FieldValue"].ToString())) ? rowReportDtl["FieldValue"].ToString().Trim() : "";
-                if (sFieldType == "DATETIME")
+                if (sFieldType == "DATETIME" && !(sValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sValue) || sValue.Trim() == "''"))
                     sValue = (rowReportDtl["FieldValue"] != null && !string.IsNullOrEmpty(rowReportDtl["FieldValue"].ToString())) ? Convert.ToDateTime(rowReportDtl["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
                 string sRightFlag = (rowReportDtl["RightFlag"] != null && !string.IsNullOrEmpty(rowReportDtl["RightFlag"].ToString())) ? rowReportDtl["RightFlag"].ToString().Trim() : "";
                 string sRelation = (rowReportDtl["TableName"] != null && !string.IsNullOrEmpty(rowReportDtl["TableName"].ToString())) ? rowReportDtl["TableName"].ToString().Trim().ToUpper() : "";
@@ -297,7 +297,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (sRelSymb == "---")
                     sRelSymb = " ";
 
-                sValue = sValue.Replace("'", "''");
+                if (sFieldType == "DATETIME" && (sValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sValue) || sValue == "''"))
+                {
+                    sValue = "NULL";
+                    sOpFlag = " ";
+                }
+                else
+                {
+                    sValue = sValue.Replace("'", "''");
+                }
                 if ((a == 0) && (iRec == 1))
                 {
                     if (sFieldType == "NVARCHAR" || sFieldType == "VARCHAR" || sFieldType == "CHAR" || sFieldType == "NCHAR")
@@ -339,9 +347,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             else
                             {
                                 if (sRelation.ToUpper().Trim() == "EMPSERV")
-                                    sQuery = sQuery + sQuery1 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ) ";
+                                    sQuery = sQuery + sQuery1 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) ";
                                 else
-                                    sQuery = sQuery + " AND " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ";
+                                    sQuery = sQuery + " AND " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ";
                             }
                         }
 
@@ -379,9 +387,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (sRelation.ToUpper().Trim() == "EMPSERV")
-                                sQuery = sQuery + sQuery1 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ) " + sRelSymb + " ";
+                                sQuery = sQuery + sQuery1 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " AND " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " " + sRelSymb + " ";
+                                sQuery = sQuery + " AND " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " " + sRelSymb + " ";
                         }
                     }
                 }
@@ -419,7 +427,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (sRelation.ToUpper().Trim() == "EMPSERV")
                                 sQuery = sQuery + sQuery2 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " " + sRelSymb + " ";
+                                sQuery = sQuery + " " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " " + sRelSymb + " ";
                         }
                     }
                 }
@@ -455,13 +463,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (sRelation.ToUpper().Trim() == "EMPSERV")
-                                sQuery = sQuery + sQuery2 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ) " + sRelSymb + " ";
+                                sQuery = sQuery + sQuery2 + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
-                                sQuery = sQuery + " " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " " + sValue + " " + sRightFlag + " ";
+                                sQuery = sQuery + " " + sLeftFlag + " " + sRelation + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ";
                         }
                     }
                 }
             }
+            sQuery = sQuery.Replace("'NULL'", "IS NULL");
             sQuery = sQuery.Substring(0, 4) + "(" + sQuery.Substring(5, sQuery.Length - 5) + ")";
             return sQuery;
         }
