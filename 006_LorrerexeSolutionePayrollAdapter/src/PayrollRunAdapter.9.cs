@@ -118,9 +118,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (TableName.ToUpper().Trim() == "EMPSERV")
-                                sFields += sInclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " ) ";
+                                sFields += sInclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ) ";
                             else
-                                sFields += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " ";
+                                sFields += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ";
                         }
                     }
                     continue;
@@ -156,9 +156,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (TableName.ToUpper().Trim() == "EMPSERV")
-                                sFields += sInclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " ) " + RelType + " ";
+                                sFields += sInclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ) " + RelType + " ";
                             else
-                                sFields += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                sFields += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                         }
                     }
                     continue;
@@ -196,7 +196,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (TableName.ToUpper().Trim() == "EMPSERV")
                                 sFields += sExclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ) " + RelType + " ";
                             else
-                                sFields += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                sFields += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                         }
                     }
                     continue;
@@ -232,9 +232,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
                             if (TableName.ToUpper().Trim() == "EMPSERV")
-                                sFields += sExclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " ) " + RelType + " ";
+                                sFields += sExclude + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ) " + RelType + " ";
                             else
-                                sFields += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " ";
+                                sFields += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " ";
                         }
                     }
                 }
@@ -307,7 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (dtTemp != null && dtTemp.Rows.Count > 0)
                 {
-                    String sSelect = "SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, CONVERT(VARCHAR(12), EMPLOYEE.DOB,103) DOB, EMPLOYEE.DEPARTMENT_CODE,CASE WHEN EMPLOYEE.SEX='M' THEN 'Male' ELSE 'Female' END SEX, CONVERT(VARCHAR(12), EMPLOYEE.HIRED_DATE, 103) HIRED_DATE, CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + itemReportWriter.Period + "') ";
+                    String sSelect = "SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, CONVERT(VARCHAR(12), EMPLOYEE.DOB,103) DOB, EMPLOYEE.DEPARTMENT_CODE,CASE WHEN EMPLOYEE.SEX='M' THEN 'Male' ELSE 'Female' END SEX, CONVERT(VARCHAR(12), EMPLOYEE.HIRED_DATE, 103) HIRED_DATE, CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + (itemReportWriter.Period + "").Replace("'", "''") + "') ";
                     int iRowCount = dtTemp.Rows.Count;
                     for (int iCountRows = 0; iCountRows < dtTemp.Rows.Count; iCountRows++)
                     {
@@ -362,11 +362,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 if (string.IsNullOrEmpty(FieldValue)) FieldValue = "0";
                                 if (Operator == "Like")
                                 {
-                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '%" + FieldValue + "%' " + RightBracket + " " + RelType + " ";
+                                    sSelect += " where " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '%" + FieldValue + "%' " + RightBracket + " " + RelType + " ";
                                 }
                                 else
                                 {
-                                    sSelect += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                    sSelect += " AND " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                                 }
                             }
 
@@ -415,9 +415,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 else
                                 {
                                     if (iCountRows == 0)
-                                        sSelect += " WHERE " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                        sSelect += " WHERE " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                                     else
-                                        sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                        sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                                 }
                             }
 
@@ -463,7 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 }
                                 else
                                 {
-                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                                 }
                             }
 
@@ -511,7 +511,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 }
                                 else
                                 {
-                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " " + FieldValue + " " + RightBracket + " " + RelType + " ";
+                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '" + FieldValue + "' " + RightBracket + " " + RelType + " ";
                                 }
                             }
 
