@@ -162,7 +162,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 bCommit = DB.ExecuteNonQuery("DELETE FROM YTDEMPL WHERE PERIOD = " + DB.GetParamSyntax() + "PERIOD AND CYCLE = "
                     + DB.GetParamSyntax() + "CYCLE " + sLockedEmployee, TRANSACTIONS, param);
-                bCommit = true;
             }
             catch
             {
@@ -245,9 +244,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 words = DATA.Split(c);
 
-                for (int i = 0; i < words.GetUpperBound(0); i++)
+                for (int i = 0; i <= words.GetUpperBound(0); i++)
                 {
-                    sw.WriteLine(words[i]);
+                    if (i < words.GetUpperBound(0) || words[i].Length > 0)
+                        sw.WriteLine(words[i]);
                 }
                 sw.Flush();
                 sw.Close();
@@ -422,7 +422,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; dtTable != null && i < dtTable.Rows.Count; i++)
                 {
                     if (dtTable.Rows[i]["DATA_TYPE"] != null && (dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "CHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "VARCHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "NCHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "NVARCHAR"))
-                    { sExecScript = "EXEC('ALTER TABLE " + sMainTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "(" + dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString() + ")'); "; }
+                    { sExecScript = "EXEC('ALTER TABLE " + sMainTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "(" + (dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString() == "-1" ? "MAX" : dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString()) + ")'); "; }
                     else
                     { sExecScript = "EXEC('ALTER TABLE " + sMainTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "'); "; }
 
@@ -444,7 +444,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; dtTable != null && i < dtTable.Rows.Count; i++)
                 {
                     if (dtTable.Rows[i]["DATA_TYPE"] != null && (dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "CHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "VARCHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "NCHAR" || dtTable.Rows[i]["DATA_TYPE"].ToString().ToUpper() == "NVARCHAR"))
-                    { sExecScript = "EXEC('ALTER TABLE " + sBackupTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "(" + dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString() + ")'); "; }
+                    { sExecScript = "EXEC('ALTER TABLE " + sBackupTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "(" + (dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString() == "-1" ? "MAX" : dtTable.Rows[i]["CHARACTER_MAXIMUM_LENGTH"].ToString()) + ")'); "; }
                     else
                     { sExecScript = "EXEC('ALTER TABLE " + sBackupTableIdentifier + " ADD " + dtTable.Rows[i]["COLUMN_NAME"].ToString().Replace("'", "''") + " " + dtTable.Rows[i]["DATA_TYPE"].ToString() + "'); "; }
 
