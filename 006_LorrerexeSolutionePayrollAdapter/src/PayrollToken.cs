@@ -1469,7 +1469,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (dbread.GetValue(0).ToString().Trim().ToLower() == "payroll_custom_solrevel")
                         Solrevel_Commission_Code = dbread.GetValue(4).ToString().Trim();
                 }
-                else if (dbread["PARAM"].ToString().Trim() == "npl_hourly_workcodeformula")
+                if (dbread["PARAM"].ToString().Trim() == "npl_hourly_workcodeformula")
                     Npl_hourlyRate_follow_workcode = dbread["VALUE"].ToString().Trim();
                 else if (dbread.GetValue(0).ToString().Trim().ToLower() == "email_iras")
                     EmailIras = dbread.GetValue(1).ToString().Trim();
