@@ -99,6 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foreach (string strColName in sSUM)
                 {
+                    HashSet<DataRow> seenRows = new HashSet<DataRow>();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         String _strColName = strColName;
@@ -123,6 +124,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             drNewRow["GRPBY2DESCR"] = dt.Rows[i]["GRPBY2DESCR"].ToString();
                             drNewRow["GB3"] = dt.Rows[i]["GB3"].ToString();
                             drNewRow["GRPBY3DESCR"] = dt.Rows[i]["GRPBY3DESCR"].ToString();
+                            seenRows.Add(drNewRow);
 
                             // A value of "**********" is a masked amount. A new group that starts
                             // with it gets a null sum instead of a number.
@@ -150,7 +152,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                             // When wages are hidden, every row after the first in a group nulls
                             // the sum. A group with only one source row keeps that row's amount.
-                            if (SisWageHIde == "Y")
+                            if (SisWageHIde == "Y" && (!seenRows.Add(dr2[0]) || dt.Rows[i][_strColName].ToString().Trim() == "**********"))
                             {
                                 dr2[0][_strColName + "_SUM"] = DBNull.Value;
                             }
@@ -179,6 +181,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 // same keys and values.
                 foreach (string strColName in _sSUM)
                 {
+                    HashSet<DataRow> seenRows = new HashSet<DataRow>();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         String _strColName = strColName;
@@ -196,6 +199,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             drNewRow["GRPBY2DESCR"] = dt.Rows[i]["GRPBY2DESCR"].ToString();
                             drNewRow["GB3"] = dt.Rows[i]["GB3"].ToString();
                             drNewRow["GRPBY3DESCR"] = dt.Rows[i]["GRPBY3DESCR"].ToString();
+                            seenRows.Add(drNewRow);
 
                             if (dt.Rows[i][_strColName].ToString().Trim() != "**********")
                             {
@@ -213,7 +217,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         else
                         {
 
-                            if (SisWageHIde == "Y")
+                            if (SisWageHIde == "Y" && (!seenRows.Add(dr2[0]) || dt.Rows[i][_strColName].ToString().Trim() == "**********"))
                             {
                                 dr2[0][_strColName + "_SUM"] = DBNull.Value;
                             }
@@ -355,6 +359,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foreach (string strColName in sSUM)
                 {
+                    HashSet<DataRow> seenRows = new HashSet<DataRow>();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         String _strColName = strColName;
@@ -377,6 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             drNewRow["GRPBY3DESCR"] = dt.Rows[i]["GRPBY3DESCR"].ToString();
                             drNewRow["GB4"] = dt.Rows[i]["GB4"].ToString();
                             drNewRow["GRPBY4DESCR"] = dt.Rows[i]["GRPBY4DESCR"].ToString();
+                            seenRows.Add(drNewRow);
 
                             if (dt.Rows[i][_strColName].ToString().Trim() != "**********")
                             {
@@ -400,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         {
                             // With the hide flag set, a group that has two or more source rows
                             // ends with a null sum.
-                            if (SisWageHIde == "Y")
+                            if (SisWageHIde == "Y" && (!seenRows.Add(dr2[0]) || dt.Rows[i][_strColName].ToString().Trim() == "**********"))
                             {
                                 dr2[0][_strColName + "_SUM"] = DBNull.Value;
                             }
@@ -424,6 +430,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 // The second table is filled with the same four-level keys and sums as the first.
                 foreach (string strColName in _sSUM)
                 {
+                    HashSet<DataRow> seenRows = new HashSet<DataRow>();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         String _strColName = strColName;
@@ -443,6 +450,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             drNewRow["GRPBY3DESCR"] = dt.Rows[i]["GRPBY3DESCR"].ToString();
                             drNewRow["GB4"] = dt.Rows[i]["GB4"].ToString();
                             drNewRow["GRPBY4DESCR"] = dt.Rows[i]["GRPBY4DESCR"].ToString();
+                            seenRows.Add(drNewRow);
 
                             if (dt.Rows[i][_strColName].ToString().Trim() != "**********")
                             {
@@ -460,7 +468,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            if (SisWageHIde == "Y")
+                            if (SisWageHIde == "Y" && (!seenRows.Add(dr2[0]) || dt.Rows[i][_strColName].ToString().Trim() == "**********"))
                             {
                                 dr2[0][_strColName + "_SUM"] = DBNull.Value;
                             }
