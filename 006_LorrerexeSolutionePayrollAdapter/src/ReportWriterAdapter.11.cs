@@ -313,7 +313,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string sColumnName = row["ColumnName"].ToString().Trim();
                 string sOperator = row["OperateFlag"].ToString().Trim();
                 string sFieldType = row["FieldType"].ToString().Trim().ToUpper();
-                string sFieldValue = row["FieldValue"].ToString().Trim();
+                string sFieldValue = row["FieldValue"].ToString().Trim().Replace("'", "''");
                 string sRightKK = row["RightFlag"].ToString().Trim();
                 string sRelationType = row["RelType"].ToString().Trim();
                 if (sRelationType == "---") sRelationType = " ";
@@ -503,7 +503,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string sColumnName = !(row["ColumnName"] == null || string.IsNullOrEmpty(row["ColumnName"].ToString())) ? row["ColumnName"].ToString().Trim() : "";
                 string sOperator = !(row["OperateFlag"] == null || string.IsNullOrEmpty(row["OperateFlag"].ToString())) ? row["OperateFlag"].ToString().Trim() : "";
                 string sFieldType = !(row["FieldType"] == null || string.IsNullOrEmpty(row["FieldType"].ToString())) ? row["FieldType"].ToString().Trim().ToUpper() : "";
-                string sFieldValue = !(row["FieldValue"] == null || string.IsNullOrEmpty(row["FieldValue"].ToString())) ? row["FieldValue"].ToString().Trim() : "";
+                string sFieldValue = !(row["FieldValue"] == null || string.IsNullOrEmpty(row["FieldValue"].ToString())) ? row["FieldValue"].ToString().Trim().Replace("'", "''") : "";
                 if (sFieldType == "DATETIME") sFieldValue = !(row["FieldValue"] == null || string.IsNullOrEmpty(row["FieldValue"].ToString())) ? Convert.ToDateTime(row["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
                 string sRightKK = !(row["RightFlag"] == null || string.IsNullOrEmpty(row["RightFlag"].ToString())) ? row["RightFlag"].ToString().Trim() : "";
                 string sRelationType = !(row["RelType"] == null || string.IsNullOrEmpty(row["RelType"].ToString())) ? row["RelType"].ToString().Trim() : "";
