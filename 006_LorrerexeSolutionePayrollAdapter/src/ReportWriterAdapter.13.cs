@@ -396,7 +396,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             string strParam = "IF EXISTS (SELECT NULL FROM BACKPAY" +
                               " WHERE PAYCODE = '" + parameter["PAYCODE"]?.ToString().Replace("'", "''") + "'" +
-                              " AND [GROUPS] = '" + parameter["GROUPS"]?.ToString().Replace("'", "''") + "'" +
+                              " AND [GROUP] = '" + parameter["GROUPS"]?.ToString().Replace("'", "''") + "'" +
                               " AND EXCLUDEFROM = '" + parameter["EXCLUDEFROM"]?.ToString().Replace("'", "''") + "')" +
                               " BEGIN RAISERROR ('Duplicate.  Check it again.',16,1,100) END";
 
