@@ -240,8 +240,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
 		/// <summary>
 		/// Leave-date columns are touched only when DateFrom and DateTo are both non-null. When
-		/// both are empty strings they are set to NULL. Otherwise both are bound as parameters.
-		/// When either one is null, the stored range stays as it was.
+		/// both are empty strings they are set to NULL. When both are non-empty they are bound as
+		/// parameters. When either one is null, or only one is empty, the stored range stays as it was.
 		/// </summary>
 		public bool UpdateReportDetailTableByFilter(ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter) {
 			bool bResult;
@@ -255,7 +255,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 			if ((itemReportWriter.DateFrom != null && itemReportWriter.DateTo != null)) {
 				if (itemReportWriter.DateFrom == "" && itemReportWriter.DateTo == "") {
 					sDateRange = ",DateFrom=NULL,DateTo=NULL";
-				} else {
+				} else if (itemReportWriter.DateFrom != "" && itemReportWriter.DateTo != "") {
 					sDateRange = ",DateFrom=@DateFrom,DateTo=@DateTo";
 				}
 			}
@@ -351,7 +351,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 			string sSQL;
 
 			if (itemReportWriter.Selection == "XQUERY") sSQL = "select * from REPORTMAIN where REPORTTYPE in('" + SqlTextList(itemReportWriter.ReportType) + "') and SELECTION='" + SqlText(itemReportWriter.Selection) + "' and REPORTID >= 0 order by ReportName;";
-			else sSQL = string.Empty;
+			else {
+				sSQL = string.Empty;
 			// In SQL, AND binds tighter than OR. For non-SUPPORT users this reads as (type in list
 			// AND own USERID) OR (type T/F AND shared). Shared T and F reports are listed even
 			// when they are outside the requested types.
@@ -360,6 +361,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 				sSQL = sSQL + " and USERID = '" + SqlText(itemReportWriter.UserId) + "'  or REPORTTYPE in('T','F') and IsShared='1' ";
 			}
 			sSQL += " ) and SELECTION<>'XQUERY' order by REPORTID;";
+			}
 
 			bool bResult = DbConn.OpenTable(sSQL, bWithTrans, sDataTable);
 
