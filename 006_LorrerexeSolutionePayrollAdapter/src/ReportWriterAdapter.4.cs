@@ -405,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     else
                     {
-                        string paysql = "SELECT * FROM BACKPAY WHERE [GROUP] = '" + colName.Replace("'", "''") + "' AND EXCLUDEFROM <> ''";
+                        string paysql = "SELECT * FROM BACKPAY WHERE [GROUP] = '" + sMFlag.Replace("'", "''") + "' AND EXCLUDEFROM <> ''";
                         if (!DbConn.OpenTable(paysql, "temp1"))
                         {
                             ErrMsg = DbConn.ErrMsg;
@@ -426,7 +426,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             }
                         }
                     }
-                    tempPriors.Add(colsFull.Keys.Last(), sPriorWhere);
+                    if (colsFull.Count > 0 && !tempPriors.ContainsKey(colsFull.Keys.Last()))
+                        tempPriors.Add(colsFull.Keys.Last(), sPriorWhere);
                 }
 
                 if (!isTOTAL_BONUS)
@@ -700,7 +701,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sFirstColumn;
 
                     if (sqlSessionOrderby2 != "" && bsql3.Contains(sqlSessionOrderby2))
-                        s += ", " + sGroupBy2[1].ToString();
+                        s += ", " + sqlSessionOrderby2;
                     else if (sqlSessionOrderby2 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby2 == "2ND")
@@ -711,7 +712,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -722,7 +723,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -737,7 +738,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sSecondColumn;
 
                     if (sqlSessionOrderby2 != "" && bsql3.Contains(sqlSessionOrderby2))
-                        s += ", " + sGroupBy2[1].ToString();
+                        s += ", " + sqlSessionOrderby2;
                     else if (sqlSessionOrderby2 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby2 == "2ND")
@@ -748,7 +749,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -759,7 +760,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -774,7 +775,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sThirdColumn;
 
                     if (sqlSessionOrderby2 != "" && bsql3.Contains(sqlSessionOrderby2))
-                        s += ", " + sGroupBy2[1].ToString();
+                        s += ", " + sqlSessionOrderby2;
                     else if (sqlSessionOrderby2 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby2 == "2ND")
@@ -785,7 +786,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -796,7 +797,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -811,7 +812,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sForthColumn;
 
                     if (sqlSessionOrderby2 != "" && bsql3.Contains(sqlSessionOrderby2))
-                        s += ", " + sGroupBy2[1].ToString();
+                        s += ", " + sqlSessionOrderby2;
                     else if (sqlSessionOrderby2 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby2 == "2ND")
@@ -822,7 +823,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -833,7 +834,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -847,8 +848,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     s += "\r\n ORDER BY " + sqlSessionOrderby2;
 
-                    if (sqlSessionOrderby3 != "" && s.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                    if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -859,7 +860,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -874,7 +875,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sFirstColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -885,7 +886,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -900,7 +901,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sSecondColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -911,7 +912,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -926,7 +927,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sThirdColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -937,7 +938,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -952,7 +953,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sForthColumn;
 
                     if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
-                        s += ", " + sGroupBy3[1].ToString();
+                        s += ", " + sqlSessionOrderby3;
                     else if (sqlSessionOrderby3 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby3 == "2ND")
@@ -963,7 +964,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         s += ", " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -973,12 +974,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     else if (sqlSessionOrderby4 == "4TH")
                         s += ", " + sForthColumn;
                 }
-                else if (sqlSessionOrderby3 != "" && s.Contains(sqlSessionOrderby3))
+                else if (sqlSessionOrderby3 != "" && bsql3.Contains(sqlSessionOrderby3))
                 {
-                    s += "\r\n ORDER BY " + sGroupBy3[1].ToString();
+                    s += "\r\n ORDER BY " + sqlSessionOrderby3;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -993,7 +994,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sFirstColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -1008,7 +1009,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sSecondColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -1023,7 +1024,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sThirdColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -1038,7 +1039,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     s += "\r\n ORDER BY " + sForthColumn;
 
                     if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
-                        s += ", " + sGroupBy4[1].ToString();
+                        s += ", " + sqlSessionOrderby4;
                     else if (sqlSessionOrderby4 == "1ST")
                         s += ", " + sFirstColumn;
                     else if (sqlSessionOrderby4 == "2ND")
@@ -1050,7 +1051,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
                 else if (sqlSessionOrderby4 != "" && bsql3.Contains(sqlSessionOrderby4))
                 {
-                    s += "\r\n ORDER BY " + sGroupBy4[1].ToString();
+                    s += "\r\n ORDER BY " + sqlSessionOrderby4;
                 }
                 else if (sqlSessionOrderby4 != "" && sqlSessionOrderby4 == "1ST")
                 {
