@@ -74,12 +74,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                // An empty key is skipped but its separator is still added, so blank rows can
-                // leave ", , " in the list.
+                // An empty key is skipped along with its separator.
                 if (dt.Rows[i][sKey] != null && !string.IsNullOrEmpty(dt.Rows[i][sKey].ToString()))
+                {
+                    if (sValue.Length > 0)
+                        sValue = sValue + ", ";
                     sValue = sValue + "'" + dt.Rows[i][sKey].ToString().Trim() + "'";
-                if (i < dt.Rows.Count - 1)
-                    sValue = sValue + ", ";
+                }
             }
             return sValue;
         }
@@ -122,9 +123,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 // Each pay code yields a column aliased by its own name, holding the employee's
                 // sum for that code, or 0 when there are none.
                 if (dt.Rows[i]["PAYCODE"] != null && !string.IsNullOrEmpty(dt.Rows[i]["PAYCODE"].ToString()))
-                    sReturn = sReturn + "COALESCE((SELECT SUM(" + dt.Rows[i]["PAYCODE"].ToString().Trim() + ") FROM TEMP T1 WHERE T1.EMPCODE=TEMP.EMPCODE AND TEMP.PAYCODE='" + dt.Rows[i]["PAYCODE"].ToString().Trim() + "'),0) '" + dt.Rows[i]["PAYCODE"].ToString().Trim() + "'";
-                if (i < dt.Rows.Count - 1)
-                    sReturn = sReturn + ", ";
+                {
+                    if (sReturn.Length > 0)
+                        sReturn = sReturn + ", ";
+                    sReturn = sReturn + "COALESCE((SELECT SUM(" + dt.Rows[i]["PAYCODE"].ToString().Trim() + ") FROM TEMP T1 WHERE T1.EMPCODE=TEMP.EMPCODE AND T1.PAYCODE='" + dt.Rows[i]["PAYCODE"].ToString().Trim() + "'),0) '" + dt.Rows[i]["PAYCODE"].ToString().Trim() + "'";
+                }
             }
             return sReturn;
         }
