@@ -193,7 +193,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {DbConn.ParamSyntax + "ReportType", "PAYROLL" }
             };
 
-            if (IsNewMethod)
+            if (IsNewMethod || isNewMethod)
                 SetParam.Add(DbConn.ParamSyntax + "UserId", PayrollSession.sUserId);
 
             DbConn.Timeout = 0;
@@ -279,8 +279,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             if (!string.IsNullOrEmpty(query.PeriodIn.Trim()))
                 _emp += " AND EMPSERV.PERIOD IN (" + query.PeriodIn.Trim() + ")";
             else
-                _emp += "\r\n AND EMPSERV.PERIOD = '" + query.Period.Trim() + "'";
-            _emp += query.XQuery + "\r\n AND (\r\n LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01' OR LEFT(" + query.Period.ToString().Trim() + ",4) <=YEAR(LAST_PAYMENT_DATE)) ";
+                _emp += "\r\n AND EMPSERV.PERIOD = '" + query.Period.Trim().Replace("'", "''") + "'";
+            _emp += query.XQuery + "\r\n AND (\r\n LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01' OR LEFT('" + query.Period.ToString().Trim().Replace("'", "''") + "',4) <=YEAR(LAST_PAYMENT_DATE)) ";
             _emp += query.WageQuery;
             //Employee Filter
             _emp += !string.IsNullOrEmpty(empFrom) && !string.IsNullOrEmpty(empTo) ? " AND EMPLOYEE.EMP_NO BETWEEN '" + empFrom.Replace("'", "''") + "' AND '" + empTo.Replace("'", "''") + "' "
