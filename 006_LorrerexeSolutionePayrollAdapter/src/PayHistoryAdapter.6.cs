@@ -156,7 +156,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             && sPaycode != "TOTAL CPF"
                             && sPaycode != "TOTAL EPF"
                             && ((sPaycode.Length > 2 && sPaycode.Substring(0, 2) != "OT") || (sPaycode.Length <= 2))
-                            && ((sPaycode.Length > 3 && sPaycode.Substring(0, 3) != "NPL") || (sPaycode.Length <= 3))
+                            && ((sPaycode.Length >= 3 && sPaycode.Substring(0, 3) != "NPL") || (sPaycode.Length < 3))
                             && dAmount != 0)
                         {
                             if (sPaycode == "BASIC")

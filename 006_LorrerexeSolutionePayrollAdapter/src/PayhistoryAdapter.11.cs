@@ -51,7 +51,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     // The value in GB, and in GB2 for "E", goes straight into a DataTable.Select
                     // filter expression. For "E" the match needs both the employee and the
                     // company, because one employee code can appear under more than one company.
-                    Draw = (itmPayhis.Printby.Trim() == "E") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -135,7 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 // NEW_SALARY is written into it and added to its TAMOUNT.
                 foreach (DataRow dr in dtNew_Salary.Rows)
                 {
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='FULL BASIC'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='FULL BASIC'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='FULL BASIC'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='FULL BASIC'");
 
                     if (Draw.Length == 0)
                         continue;
@@ -154,7 +154,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; i < dtNew_Salary.Rows.Count; i++)
                 {
                     DataRow dr = dtNew_Salary.Rows[i];
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -223,7 +223,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 // the group.
                 foreach (DataRow dr in dtOWAWCPFEMPEEER.Rows)
                 {
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPEE'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPEE'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPEE'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPEE'");
                     if (Draw.Length == 0)
                         continue;
                     else
@@ -238,7 +238,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foreach (DataRow dr in dtOWAWCPFEMPEEER.Rows)
                 {
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPER'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPER'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPER'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPER'");
                     if (Draw.Length == 0)
                         continue;
                     else
@@ -315,7 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -378,7 +378,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foreach (DataRow dr in dtOWAWCPFEMPEEER.Rows)
                 {
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPEE'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPEE'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPEE'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPEE'");
                     if (Draw.Length == 0)
                         continue;
                     else
@@ -391,7 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -455,7 +455,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foreach (DataRow dr in dtOWAWCPFEMPEEER.Rows)
                 {
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPER'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPER'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPER'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPER'");
                     if (Draw.Length == 0)
                         continue;
                     else
@@ -468,7 +468,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
                 {
                     DataRow dr = dtOWAWCPFEMPEEER.Rows[i];
-                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "'");
+                    Draw = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "'");
 
                     if (i == 0)
                     {
@@ -532,28 +532,28 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     // month number, without zero padding. These labels match the report's month
                     // column names, AMOUNT1 to AMOUNT12.
                     case "Y":
-                        // The inner GROUP BY on day, date and group collapses the repeated join
+                        // The inner GROUP BY on day, date, group and employee collapses the repeated join
                         // rows that appear when an employee has several history periods. Each
-                        // leave entry then counts once per group before the outer SUM.
+                        // employee's leave entry then counts once per group before the outer SUM.
                         sqlSickLeave = sqlSickLeave
                         + "SELECT SUM(X.LeaveTaken) LeaveTaken, X.AMOUNT, X.GB FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.COMPANY GB FROM LEAV_TRX "
                         + "LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.COMPANY " + SQLForCount + ")A "
                         + "ON LEAV_TRX.EMPCODE=A.EMPCODE WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + monthFrom + "' AND '" + monthTo + "' AND YEAR(LEAV_TRX.[DATE]) = '" + yearFrom + "' AND LEAV_TRX.LEAVE_CODE='SICK' AND LEAV_TRX.APPROVED='Y' "
-                        + "AND (A.COMPANY IS NOT NULL OR A.COMPANY <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COMPANY)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
+                        + "AND (A.COMPANY IS NOT NULL OR A.COMPANY <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COMPANY,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                         break;
                     case "D":
                         sqlSickLeave = sqlSickLeave
                         + "SELECT SUM(X.LeaveTaken) LeaveTaken, X.AMOUNT, X.GB FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.DEPARTMENT GB FROM LEAV_TRX "
                         + "LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.DEPARTMENT " + SQLForCount + ")A "
                         + "ON LEAV_TRX.EMPCODE=A.EMPCODE WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + monthFrom + "' AND '" + monthTo + "' AND YEAR(LEAV_TRX.[DATE]) = '" + yearFrom + "' AND LEAV_TRX.LEAVE_CODE='SICK' AND LEAV_TRX.APPROVED='Y' "
-                        + "AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
+                        + "AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                         break;
                     case "C":
                         sqlSickLeave = sqlSickLeave
                         + "SELECT SUM(X.LeaveTaken) LeaveTaken, X.AMOUNT, X.GB FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.COSTCENTER GB FROM LEAV_TRX "
                         + "LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.COSTCENTER " + SQLForCount + ")A "
                         + "ON LEAV_TRX.EMPCODE=A.EMPCODE WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + monthFrom + "' AND '" + monthTo + "' AND YEAR(LEAV_TRX.[DATE]) = '" + yearFrom + "' AND LEAV_TRX.LEAVE_CODE='SICK' AND LEAV_TRX.APPROVED='Y' "
-                        + "AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
+                        + "AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER,LEAV_TRX.EMPCODE)X GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                         break;
                     // For employees the join also matches on PERIOD, and the company is returned
                     // as GB2. This lets the caller match rows the same way the Fill methods do.

@@ -47,9 +47,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     foreach (DataRow dr in dtAnnualLeaveCount.Rows)
                     {
                         if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                            foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
+                            foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Annual Leave'");
                         else
-                            foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
+                            foundRows2 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Annual Leave'");
                         if (foundRows2.Length == 0)
                             continue ;
                         // Only the first matching row is updated. Rows with no match are skipped,
@@ -92,9 +92,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     foreach (DataRow dr in dtAverageGrossWage.Rows)
                     {
                         if (itmPayhis.Printby.Trim() == "E")
-                            foundRows3 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='Average Gross Wage'");
+                            foundRows3 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Average Gross Wage'");
                         else
-                            foundRows3 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='Average Gross Wage'");
+                            foundRows3 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Average Gross Wage'");
                         if (foundRows3.Length == 0)
                             continue;
                         foundRows3[0][dr["AMOUNT"].ToString()] = dr["AverageGrossWage"];
@@ -137,9 +137,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         // This test has to stay in step with the one that set Condition2 above, or
                         // the filter is built with the wrong key pair.
                         if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                            foundRows4 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                            foundRows4 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
                         else
-                            foundRows4 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                            foundRows4 = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
                         if (foundRows4.Length == 0)
                             continue;
                         foundRows4[0][dr["AMOUNT"].ToString()] = dr["TOTALOT"];

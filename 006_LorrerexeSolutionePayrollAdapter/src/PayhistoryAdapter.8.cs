@@ -90,9 +90,9 @@ GROUP BY A.PERIOD, A.EMPCODE, A.COMPANY ORDER BY GB,GB2, AMOUNT";
             {
                 DataRow PaycodeRow = dtOWAWCPFEMPEEER.Rows[x];
                 if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + PaycodeRow["GB2"].ToString().Trim() + "'");
+                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + PaycodeRow["GB2"].ToString().Trim().Replace("'", "''") + "'");
                 else
-                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim() + "'");
+                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (x == 0)
                 {
                     OldId = PaycodeRow["GB"].ToString().Trim();
@@ -267,9 +267,9 @@ GROUP BY A.PERIOD, A.EMPCODE, A.COMPANY ORDER BY GB,GB2, AMOUNT";
                     }
                 }
                 if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + PaycodeRow["GB2"].ToString().Trim() + "'");
+                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + PaycodeRow["GB2"].ToString().Trim().Replace("'", "''") + "'");
                 else
-                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim() + "'");
+                    RR = dt2.Select(Condition + "='" + PaycodeRow["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (RR.Length > 0)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")

@@ -2247,7 +2247,7 @@ ISNULL((select distinct RD_STATUS from PPARA_RD,Companies_Countries where Compan
             strSQL = strSQL + " order by EMPCODE";
 
             bool bOpenTable = MultiCurrencyHelper.OpenTable(DbConn, strSQL, bWithTrans, "TEMP");
-            if (!bOpenTable) ErrMsg = DbConn.ErrMsg;
+            if (!bOpenTable) { ErrMsg = DbConn.ErrMsg; return false; }
 
             DataTable dtbTEMP = new DataTable("TEMP");
             dtbTEMP = ReportEngine.Sorting_PayHistory_DetailedPayroll(DbConn.dbDataSet.Tables["TEMP"], "PAYCODE_SORT");
@@ -4034,8 +4034,8 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     SQLForCount = SQLForCount + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ") ";
 
 
-                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty);
-                    SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty);
+                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ")" : string.Empty);
+                    SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ")" : string.Empty);
                 }
 
                 SQLPayAmt = SQLPayAmt + ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE","P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE","P_HTRX.COMPANY" } });
@@ -5768,11 +5768,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 
                 if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                 {
-                    rowsWC = dt2.Select(Condition + "='" + row["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + row["GB2"].ToString().Trim() + "'");
+                    rowsWC = dt2.Select(Condition + "='" + row["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + row["GB2"].ToString().Trim().Replace("'", "''") + "'");
                 }
                 else
                 {
-                    rowsWC = dt2.Select(Condition + "='" + row["GB"].ToString().Trim() + "'");
+                    rowsWC = dt2.Select(Condition + "='" + row["GB"].ToString().Trim().Replace("'", "''") + "'");
                 }
 
 
