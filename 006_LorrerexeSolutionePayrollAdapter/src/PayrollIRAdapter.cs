@@ -388,7 +388,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (DB.TRANSACTIONS != null)
                     DB.TRANSACTIONS.Rollback();
-                if (DB.dbTrans != null)
+                if (DB.dbTrans != null && !object.ReferenceEquals(DB.dbTrans, DB.TRANSACTIONS))
                     DB.dbTrans.Rollback();
 
                 bReturn = true;

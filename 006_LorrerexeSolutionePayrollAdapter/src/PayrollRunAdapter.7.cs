@@ -31,7 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 if (DB.TRANSACTIONS != null) { DB.TRANSACTIONS.Rollback(); }
-                if (DB.dbTrans != null) { DB.dbTrans.Rollback(); }
+                if (DB.dbTrans != null && !object.ReferenceEquals(DB.dbTrans, DB.TRANSACTIONS)) { DB.dbTrans.Rollback(); }
                 bCommit = true;
             }
             catch

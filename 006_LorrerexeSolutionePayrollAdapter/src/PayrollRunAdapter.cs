@@ -121,7 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 if (this.DB.TRANSACTIONS != null) this.DB.TRANSACTIONS.Commit();
-                if (this.DB.dbTrans != null) this.DB.dbTrans.Commit();
+                if (this.DB.dbTrans != null && !object.ReferenceEquals(this.DB.dbTrans, this.DB.TRANSACTIONS)) this.DB.dbTrans.Commit();
                 bCommit = true;
             }
             catch
@@ -138,7 +138,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 if (PayrollRunAdapter._DBx.TRANSACTIONS != null) PayrollRunAdapter._DBx.TRANSACTIONS.Commit();
-                if (PayrollRunAdapter._DBx.dbTrans != null) PayrollRunAdapter._DBx.dbTrans.Commit();
+                if (PayrollRunAdapter._DBx.dbTrans != null && !object.ReferenceEquals(PayrollRunAdapter._DBx.dbTrans, PayrollRunAdapter._DBx.TRANSACTIONS)) PayrollRunAdapter._DBx.dbTrans.Commit();
                 bCommit = true;
             }
             catch
