@@ -165,6 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Core
             {
                 OrgTreeTable = MenuTable.Clone();
                 OrgTreeTable = aa.CopyToDataTable();
+                OrgTreeTable.TableName = string.Empty;
             }
             myDataSet.Tables.Add(OrgTreeTable);
             return myDataSet;

@@ -440,7 +440,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Api
             {
                 DbConn.dbDataSet.Tables.Add(dt);
             }
-            dt.Merge(dt);
+            else
+            {
+                DbConn.dbDataSet.Tables["dt_mco_version"].Merge(dt);
+            }
             return bResult;
         }
         public bool GetAmendmentEmployeeIr8AAdjustment(ref DbConnect DbConn, bool bWithTrans, CommonClass item, ref DataTable dt)

@@ -1487,7 +1487,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         string subCondition = "";
                         if (newDataTable.Columns[columnName].DataType == typeof (string)) subCondition = columnName + " = '" + newDataRow[columnName].ToString().Trim().Replace("'", "''") + "' ";
-                        else if (newDataTable.Columns[columnName].DataType == typeof(DateTime)) subCondition = columnName + " = '" + Convert.ToDateTime(newDataRow[columnName]).ToString("yyyy-MM-dd") + "' ";
+                        else if (newDataTable.Columns[columnName].DataType == typeof(DateTime)) subCondition = newDataRow[columnName] == DBNull.Value ? columnName + " is null " : columnName + " = '" + Convert.ToDateTime(newDataRow[columnName]).ToString("yyyy-MM-dd HH:mm:ss.fffffff", System.Globalization.CultureInfo.InvariantCulture) + "' ";
                         else
                         {
                             if (newDataRow[columnName].ToString().Trim() == "") subCondition = columnName + " is null ";
