@@ -50,8 +50,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtMain.Rows.Count; i++)
             {
                 DataRow drM = dtMain.Rows[i];
-                DateTime FDT = Convert.ToDateTime("01/01/" + sYear);
-                DateTime TDT = Convert.ToDateTime("31/12/" + sYear);
+                DateTime FDT = new DateTime(Convert.ToInt32(sYear), 1, 1);
+                DateTime TDT = new DateTime(Convert.ToInt32(sYear), 12, 31);
                 CalcDay = CommonAdapter.CalendarDays(sYear);
                 DataRow[] drEmp = dtEmp.Select("EMPCODE='" + drM["EMP_NO"].ToString().Trim() + "'");
                 if (drEmp.Length > 0)
@@ -62,6 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     for (int u = 0; u < drEmp.Length; u++)
                     {
                         DataRow dr = drEmp[u];
+                        if (dr["OVERWRITE"].ToString().Trim() == "T") continue;
                         dblfurnitureRent = 0;
                         dblVfurniture = 0;
                         dblF_AV_16 = 0;

@@ -66,7 +66,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  AND A.ADDRESSTYPE = 'C'
  AND I.[YEAR]='" + EscapeHeaderSqlValue(item.sYear) + @"'
  AND C.COMPANYCODE='" + EscapeHeaderSqlValue(item.sCompanyCode) + @"'
- AND CC.COUNTRY = '" + EscapeHeaderSqlValue(item.sCountryName) + @"'";
+ AND CC.COUNTRY = '" + EscapeHeaderSqlValue(item.sCountryName) + @"'
+ AND (I.COMPANY_CODE = C.CompanyCode OR I.CO_REG = C.RegistrationNumber OR (ISNULL(I.COMPANY_CODE, '') = '' AND ISNULL(I.CO_REG, '') = ''))";
             }
 
             // An empty table is returned when the query succeeds but finds no rows, so callers

@@ -269,7 +269,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            if (drBen["BFIELD"].ToString().Trim().ToUpper() == "HOME_LEAVE_PASSAGE")
+                            if (drBen["BFIELD"].ToString().Trim().ToUpper() == "COST_OF_HOME")
                                 dr[0]["COST_OF_HOME"] = Convert.ToDecimal(dr[0]["COST_OF_HOME"]) + Convert.ToDecimal(drBen["BENEFIT_IN_KIND"]);
                         }
 

@@ -122,27 +122,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                             {
                                 DataRow row = g.First();
                                 // For example, GROSSWAGE values of 1000.50 and 200 merge to
-                                // 1200.50. The columns from here through LIPD are parsed without
-                                // an empty check, so a DBNull or empty value throws
-                                // FormatException and stops the whole merge. decimal.Parse uses
+                                // 1200.50. A DBNull or empty value counts as 0. decimal.Parse uses
                                 // the current culture, so the text must match its decimal
                                 // separator.
-                                row.SetField("GROSSWAGE", g.Sum(r => decimal.Parse(r["GROSSWAGE"].ToString())));
-                                row.SetField("BONUS", g.Sum(r => decimal.Parse(r["BONUS"].ToString())));
-                                row.SetField("NSP", g.Sum(r => decimal.Parse(r["NSP"].ToString())));
-                                row.SetField("DIRECTORFEE", g.Sum(r => decimal.Parse(r["DIRECTORFEE"].ToString())));
-                                row.SetField("COMMISSIONAMT", g.Sum(r => decimal.Parse(r["COMMISSIONAMT"].ToString())));
-                                row.SetField("PENSIONAMT", g.Sum(r => decimal.Parse(r["PENSIONAMT"].ToString())));
-                                row.SetField("TRANSAMT", g.Sum(r => decimal.Parse(r["TRANSAMT"].ToString())));
-                                row.SetField("ENTERAMT", g.Sum(r => decimal.Parse(r["ENTERAMT"].ToString())));
-                                row.SetField("OTHERAMT", g.Sum(r => decimal.Parse(r["OTHERAMT"].ToString())));
-                                row.SetField("GRATUITY_AMT", g.Sum(r => decimal.Parse(r["GRATUITY_AMT"].ToString())));
-                                row.SetField("NOTICEPAY_AMT", g.Sum(r => decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
-                                row.SetField("COMPENSATION_AMT", g.Sum(r => decimal.Parse(r["COMPENSATION_AMT"].ToString())));
-                                row.SetField("EX_GRATIA_AMT", g.Sum(r => decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
-                                row.SetField("OTHERS_AMT", g.Sum(r => decimal.Parse(r["OTHERS_AMT"].ToString())));                                
-                                row.SetField("BENEFIT_IN_KIND", g.Sum(r => decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
-                                row.SetField("LIPD", g.Sum(r => decimal.Parse(r["LIPD"].ToString())));
+                                row.SetField("GROSSWAGE", g.Sum(r => r["GROSSWAGE"].ToString() == string.Empty ? 0 : decimal.Parse(r["GROSSWAGE"].ToString())));
+                                row.SetField("BONUS", g.Sum(r => r["BONUS"].ToString() == string.Empty ? 0 : decimal.Parse(r["BONUS"].ToString())));
+                                row.SetField("NSP", g.Sum(r => r["NSP"].ToString() == string.Empty ? 0 : decimal.Parse(r["NSP"].ToString())));
+                                row.SetField("DIRECTORFEE", g.Sum(r => r["DIRECTORFEE"].ToString() == string.Empty ? 0 : decimal.Parse(r["DIRECTORFEE"].ToString())));
+                                row.SetField("COMMISSIONAMT", g.Sum(r => r["COMMISSIONAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["COMMISSIONAMT"].ToString())));
+                                row.SetField("PENSIONAMT", g.Sum(r => r["PENSIONAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["PENSIONAMT"].ToString())));
+                                row.SetField("TRANSAMT", g.Sum(r => r["TRANSAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["TRANSAMT"].ToString())));
+                                row.SetField("ENTERAMT", g.Sum(r => r["ENTERAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["ENTERAMT"].ToString())));
+                                row.SetField("OTHERAMT", g.Sum(r => r["OTHERAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["OTHERAMT"].ToString())));
+                                row.SetField("GRATUITY_AMT", g.Sum(r => r["GRATUITY_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["GRATUITY_AMT"].ToString())));
+                                row.SetField("NOTICEPAY_AMT", g.Sum(r => r["NOTICEPAY_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
+                                row.SetField("COMPENSATION_AMT", g.Sum(r => r["COMPENSATION_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["COMPENSATION_AMT"].ToString())));
+                                row.SetField("EX_GRATIA_AMT", g.Sum(r => r["EX_GRATIA_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
+                                row.SetField("OTHERS_AMT", g.Sum(r => r["OTHERS_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["OTHERS_AMT"].ToString())));                                
+                                row.SetField("BENEFIT_IN_KIND", g.Sum(r => r["BENEFIT_IN_KIND"].ToString() == string.Empty ? 0 : decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
+                                row.SetField("LIPD", g.Sum(r => r["LIPD"].ToString() == string.Empty ? 0 : decimal.Parse(r["LIPD"].ToString())));
                                 // From this column onward, an empty string or DBNull (whose
                                 // ToString is empty) counts as 0. A value that is non-empty but
                                 // not numeric still throws.

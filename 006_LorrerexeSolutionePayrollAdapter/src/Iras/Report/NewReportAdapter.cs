@@ -330,7 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             else
             {
                 sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,I.DESIGNATION,RTRIM(A.Address1)Address1,RTRIM(A.Address2)Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal," +
-                   "RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL,I.ERIS_DATE,C.REGISTRATIONNUMBER FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + sYearSql + "' AND C.COMPANYCODE='" + sCompanyCodeSql + "' AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE";
+                   "RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL,I.ERIS_DATE,C.REGISTRATIONNUMBER FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + sYearSql + "' AND C.COMPANYCODE='" + sCompanyCodeSql + "' AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE AND (I.COMPANY_CODE = C.CompanyCode OR I.CO_REG = C.RegistrationNumber OR (ISNULL(I.COMPANY_CODE, '') = '' AND ISNULL(I.CO_REG, '') = ''))";
             }
 
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref tmpDT);
