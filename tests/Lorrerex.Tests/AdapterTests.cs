@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using FlexCel.Core;
@@ -286,6 +289,237 @@ namespace Lorrerex.Tests
             {
                 Run(db, "DELETE FROM IR21PARAM WHERE USERID = 'IR21TEST'");
                 db.CloseConnection();
+            }
+        }
+
+        // The payroll token a login makes, without a login: its text settings empty, as a new token has them.
+        private static PayrollToken NewPayrollToken()
+        {
+            var token = (PayrollToken)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PayrollToken));
+            foreach (var property in typeof(PayrollToken).GetProperties())
+                if (property.PropertyType == typeof(string) && property.CanWrite && property.GetIndexParameters().Length == 0)
+                    property.SetValue(token, string.Empty);
+            return token;
+        }
+
+        private static void PayrollSessionWith(PayrollToken token)
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/TORMENEX/BankModeCheckReport.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            context.Session["PayrollToken"] = token;
+            HttpContext.Current = context;
+        }
+
+        [Fact]
+        public void BankModeCheckListsOnlyTheChosenCycleAndNoZeroAmounts()
+        {
+            string[] cleanup = { "DELETE FROM BANKTRX WHERE EMP_NO = 'BMC1'", "DELETE FROM EMP_BNK WHERE EMP_NO = 'BMC1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'BMC1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('BMC1', 'Bank Mode One')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_, IS_DELETE) VALUES ('BMC1', '7171', '1111111111', 100, 0)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT) VALUES ('BMC1', '202403', 'M', '7339', 800), " +
+                "('BMC1', '202403', 'B', '7339', 100), ('BMC1', '202403', 'M', '7375', 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            PayrollSessionWith(token);
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { PeriodFrom = "202403", PeriodTo = "202403", EmpNoFrom = "BMC1", EmpNoTo = "BMC1", Cycle = "M" };
+                Assert.True(new PayhistoryAdapter().OpenBankModeTable(ref conn, false, "BANK", item), conn.ErrMsg);
+                DataTable bank = conn.dbDataSet.Tables["BANK"];
+                conn.CloseConnection();
+
+                // Only the paid end-of-month transfer to another bank is listed; the bonus cycle and the zero row stay out.
+                Assert.Equal(1, bank.Rows.Count);
+                Assert.Equal("7339", bank.Rows[0]["MODIFYBANK"]);
+                Assert.Equal("Bank Mode One", bank.Rows[0]["EMP_NAME"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        [Fact]
+        public void PayHistoryEmployeeListLoadsUnderARestrictedWageView()
+        {
+            string[] cleanup = { "DELETE FROM EMP_PROS WHERE EMP_NO IN ('PHQ1', 'PHQ2')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('PHQ1', 'PHQ2')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('PHQ1', 'Wage Shown'), ('PHQ2', 'Wage Hidden')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, DEPARTMENT, IS_DELETE) VALUES ('PHQ1', 1, 'ADM', '0'), ('PHQ2', 1, 'ADM', '0')");
+            // The user may not see the wages the saved wage query selects (here PHQ2's).
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "Q";
+            token.WQUERY = " and EMPLOYEE.EMP_NO = 'PHQ2'";
+            PayrollSessionWith(token);
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { EmpNoFrom = "PHQ1", EmpNoTo = "PHQ2" };
+                Assert.True(new PayhistoryAdapter().OpenEmpTableToDB(ref conn, false, "EMP", item), conn.ErrMsg);
+                DataTable emp = conn.dbDataSet.Tables["EMP"];
+                conn.CloseConnection();
+
+                Assert.Equal(1, emp.Rows.Count);
+                Assert.Equal("PHQ1", emp.Rows[0]["EMP_NO"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        [Fact]
+        public void PayHistoryWithNextYearBonusOpensItsPaymentTable()
+        {
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            token.SCompanyCode = "ALL";
+            token.IsUserLogin = "1";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { Company = "DEMO", PeriodFrom = "202401", PeriodTo = "202403", Cycle = "M", Printby = "E",
+                    EmpNoFrom = "PHN1", EmpNoTo = "PHN1", ExcludeLeave = true, IncludeNextYearBONUSP = true };
+                var adapter = new PayhistoryAdapter();
+                // The next-year bonus rows are unioned to the history rows: both selects must have the same columns.
+                Assert.True(adapter.OpenTempPaymentTable(ref conn, false, "PAYTABLE", "PAYTABLE2", item), adapter.ErrMsg + conn.ErrMsg);
+                Assert.NotNull(conn.dbDataSet.Tables["TEMP"]);
+                conn.CloseConnection();
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        private static DataTable PayHistoryTable()
+        {
+            var dt2 = new DataTable("PAYTABLE2");
+            dt2.Columns.Add("EMP_NO"); dt2.Columns.Add("COMPANY"); dt2.Columns.Add("PAYCODE"); dt2.Columns.Add("PAYCODE_SORT");
+            dt2.Columns.Add("IDSORT", typeof(int)); dt2.Columns.Add("AMOUNT1", typeof(double)); dt2.Columns.Add("AMOUNT2", typeof(double));
+            dt2.Columns.Add("TAMOUNT", typeof(double));
+            return dt2;
+        }
+
+        private static void PayHistoryFill(PayhistoryAdapter adp, string method, DataTable dt2, string printby, string field = null, DataTable source = null)
+        {
+            if (field != null) typeof(PayhistoryAdapter).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adp, source);
+            typeof(PayhistoryAdapter).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.Name == method && m.GetParameters().Length == 4)
+                .Invoke(adp, new object[] { dt2, 5, new PayhisProfileItem { Printby = printby }, true });
+        }
+
+        // Pay history grouped by company, by employee, with a FULL BASIC row already there: the salary is counted once.
+        [Fact]
+        public void PayHistoryNewSalaryIntoAnExistingFullBasicRowIsCountedOnce()
+        {
+            DataTable dt2 = PayHistoryTable();
+            dt2.Rows.Add("E001", "DEMO", "FULL BASIC", "FULL BASIC", 5, 0, 0, 0);
+            var sal = new DataTable(); sal.Columns.Add("GB"); sal.Columns.Add("GB2"); sal.Columns.Add("AMOUNT"); sal.Columns.Add("NEW_SALARY");
+            sal.Rows.Add("E001", "DEMO", "AMOUNT1", "3000");
+            PayHistoryFill(new PayhistoryAdapter(), "FillNew_Salary", dt2, "E", "dtNew_Salary", sal);
+            Assert.Equal(3000d, (double)Assert.Single(dt2.Select("PAYCODE='FULL BASIC'"))["TAMOUNT"]);
+        }
+
+        // Pay history grouped by company, department detailed (DD), one employee under two companies: the placeholders are
+        // made per employee and company instead of failing, and the sick leave lands on its company's row.
+        [Fact]
+        public void PayHistoryDepartmentDetailedPlaceholdersArePerEmployeeAndCompany()
+        {
+            DataTable dt2 = PayHistoryTable();
+            dt2.Rows.Add("E001", "CO1", "BASIC", "BASIC", 1, 100, 0, 100);
+            dt2.Rows.Add("E001", "CO2", "BASIC", "BASIC", 1, 0, 200, 200);
+            var sick = new DataTable(); sick.Columns.Add("GB"); sick.Columns.Add("GB2"); sick.Columns.Add("AMOUNT"); sick.Columns.Add("LeaveTaken");
+            sick.Rows.Add("E001", "CO2", "AMOUNT2", "2");
+            var adp = new PayhistoryAdapter();
+            PayHistoryFill(adp, "FillRowsInAdvance", dt2, "DD");
+            PayHistoryFill(adp, "FillSickLeaveCount", dt2, "DD", "dtSickLeaveCount", sick);
+            Assert.Equal(2, dt2.Select("PAYCODE='TOTAL OT'").Length);
+            Assert.Equal(2d, (double)dt2.Select("PAYCODE='Sick Leave' AND COMPANY='CO2'")[0]["TAMOUNT"]);
+            Assert.Equal(0d, (double)dt2.Select("PAYCODE='Sick Leave' AND COMPANY='CO1'")[0]["TAMOUNT"]);
+        }
+
+        [Fact]
+        public void RoundNumberRoundsANegativeAmountOnItsSize()
+        {
+            Assert.Equal(-3m, CommonAdapter.RoundNumber(-2.7m, 1));
+            Assert.Equal(-3m, CommonAdapter.RoundNumber(-2.7m, 2));
+            Assert.Equal(-2m, CommonAdapter.RoundNumber(-2.3m, 2));
+        }
+
+        [Fact]
+        public void DistinctColumnsSumsGroupsWhoseDateIsEmptyOrHasATime()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("EMP_NO", typeof(string));
+            dt.Columns.Add("PAID_ON", typeof(DateTime));
+            dt.Columns.Add("AMOUNT", typeof(decimal));
+            dt.Rows.Add("E1", new DateTime(2024, 3, 5, 14, 30, 0), 10m);
+            dt.Rows.Add("E1", new DateTime(2024, 3, 5, 14, 30, 0), 5m);
+            dt.Rows.Add("E2", DBNull.Value, 7m);
+
+            DataTable sums = new CommonAdapter().DistinctColumns(dt, new List<string> { "EMP_NO", "PAID_ON" }, new List<string> { "AMOUNT" });
+
+            Assert.Equal(15m, Convert.ToDecimal(sums.Select("EMP_NO = 'E1'")[0]["AMOUNT"]));
+            Assert.Equal(7m, Convert.ToDecimal(sums.Select("EMP_NO = 'E2'")[0]["AMOUNT"]));
+        }
+
+        [Fact]
+        public void PayparaReadWithTwoFiltersRuns()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var adapter = new CompanyAdapter();
+                Assert.True(adapter.OpenTablePaypara(ref db, "PAYPARA", new Dictionary<string, object> { { "COMPANY", "NO SUCH CO" }, { "ADDR1", "NO SUCH ADDR" } }), adapter.ErrMsg);
+                Assert.Empty(db.dbDataSet.Tables["PAYPARA"].Rows);
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        [Fact]
+        public void CpfCommitOfAnOpenedTransactionReportsSuccess()
+        {
+            var cpf = new CpfAdapter();
+            cpf.OpenDB(true, Token);
+            try { Assert.True(cpf.Commit()); }
+            finally { cpf.CloseDB(); }
+        }
+
+        [Fact]
+        public void LinkedEmployeesReadTheHiredDateUnderAMonthFirstCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            TestDatabase.Run("DELETE FROM EMPMERGE WHERE COMPANYCODE = 'LNKCO'", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('LNK1', 'LNK1F')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE) VALUES ('LNK1', 'LINK NEW', '2026-06-25', 'LNKCO'), ('LNK1F', 'LINK OLD', '2020-01-25', 'LNKCO')",
+                "INSERT INTO EMPMERGE (COMPANYCODE, [YEAR], EMP_NO, EMP_NO2, HIRED_DATE) VALUES ('LNKCO', '2026', 'LNK1', 'LNK1F', '2020-01-25')");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                DataTable links = null;
+                var adapter = new LinkedEmpNoAdapter();
+                Assert.True(adapter.GetEmpMergeData(ref db, ref links, new CommonClass { sCompanyCode = "LNKCO", sYear = "2026" }), adapter.ErrMsg);
+                Assert.Single(links.Rows);
+                Assert.Equal(new DateTime(2020, 1, 25), (DateTime)links.Rows[0]["HIRED_DATE"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                db.CloseConnection();
+                TestDatabase.Run("DELETE FROM EMPMERGE WHERE COMPANYCODE = 'LNKCO'", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('LNK1', 'LNK1F')");
             }
         }
 }

@@ -170,5 +170,95 @@ namespace Lorrerex.Tests
             Assert.Equal("5,15", amount("ZZRPT01", "DESC", "X"));
             Assert.Equal("130", amount("ZZRPT02", "DESC2", "Employer EPF"));
         }
+        /// <summary>
+        /// Moving a supervisor puts every grandchild one level below its parent, whichever child it hangs under: the two
+        /// grandchildren under two different children both sit two levels below the moved user.
+        /// </summary>
+        [Fact]
+        public void TransferredSupervisorsGrandchildrenAllSitTwoLevelsBelowIt()
+        {
+            string s = "TS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] users = { s, s + "C1", s + "C2", s + "G1", s + "G2" };
+            string[] supervisors = { string.Empty, s, s, s + "C1", s + "C2" };
+            string list = "'" + string.Join("','", users) + "'";
+            string[] cleanup = { "DELETE FROM GROUP_USER_PROFILE WHERE USERID IN (" + list + ")", "DELETE FROM USER_PROFILE WHERE USERID IN (" + list + ")" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                for (int i = 0; i < users.Length; i++)
+                    TestDatabase.Run("INSERT INTO USER_PROFILE (USERID, USER_NAME, SUPERVISOR) VALUES ('" + users[i] + "', '" + users[i] + "', '" + supervisors[i] + "')",
+                        "INSERT INTO GROUP_USER_PROFILE (USERID, HIERARCHY, PROFILE_ID) VALUES ('" + users[i] + "', '0', 'P" + s + "')");
+                UserSetupBO move = new UserSetupBO { USERID = s, Flag = "C" };
+                move.Gup.Hierarchy = 1;
+                move.Gup.PROFILE_ID = "P" + s;
+                move.Up.SUPERVISOR = s + "X";
+
+                new UserBAL().TranferSupervisor(move, Token("ADMIN"));
+
+                System.Data.DataTable dt = TestDatabase.Read("SELECT USERID, HIERARCHY FROM GROUP_USER_PROFILE WHERE USERID IN (" + list + ") ORDER BY USERID");
+                string levels = string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Data.DataRow>(dt.Rows), r => r["USERID"].ToString().Substring(s.Length) + "=" + r["HIERARCHY"].ToString().Trim()));
+                Assert.Equal("=1,C1=2,C2=2,G1=3,G2=3", levels);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// The company dropdown's load leaves no closed connection behind: the SOCSO table still loads on the same instance.
+        /// </summary>
+        [Fact]
+        public void StatutoryLoadsAfterTheCompanyDropdownOnTheSameInstance()
+        {
+            StatutoryBAL bal = new StatutoryBAL();
+            bal.Statutory_Select_for_ddl(new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }, new System.Collections.Generic.Dictionary<string, object>());
+
+            Assert.NotNull(bal.LoadSocso(Token("ADMIN")));
+        }
+        /// <summary>
+        /// The pay engine's rate report gives an employee with no salary progression up to the period a basic of 0, not
+        /// the basic of the employee listed before him.
+        /// </summary>
+        [Fact]
+        public void RateReportGivesAnEmployeeWithoutProgressionNoBasicOfTheOneBefore()
+        {
+            string a = "PR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), b = a + "B";
+            string[] cleanup = { "DELETE FROM EMP_PROS WHERE EMP_NO IN ('" + a + "', '" + b + "')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('" + a + "', '" + b + "')" };
+            TestDatabase.Run(cleanup);
+            var db = new Lorrerex.DbUtil.DbConnect();
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
+            try
+            {
+                TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, PAY_GROUP, PAY_TYPE) VALUES ('" + a + "', 'RATE A', '2020-01-01', 'DEMO', 'STD', 'M')",
+                    "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, PAY_GROUP, PAY_TYPE) VALUES ('" + b + "', 'RATE B', '2020-01-01', 'DEMO', 'STD', 'M')",
+                    "INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, OLD_SALARY, INCREMENT_AMT, NEW_SALARY) VALUES ('" + a + "', 1, '2020-01-01', 0, 3000, 3000)");
+                FilterBy filter = new FilterBy { EmpNo = a + "','" + b, Code = "DEFAULT" };
+                filter.Period.Value = "202601";
+                filter.Period.Year = "2026";
+                filter.Period.sCycle = "E";
+
+                System.Data.DataTable rates = new SingaporePayEngineBAL().ProcessForReport(filter, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN", Country = "SINGAPORE" }, db).Tables[0];
+
+                Assert.Equal(3000m, Convert.ToDecimal(rates.Select("EMP_NO = '" + a + "'")[0]["BASIC"]));
+                Assert.Equal(0m, Convert.ToDecimal(rates.Select("EMP_NO = '" + b + "'")[0]["BASIC"]));
+            }
+            finally
+            {
+                db.CloseConnection();
+                TestDatabase.Run(cleanup);
+            }
+        }
+        /// <summary>
+        /// With no exchange rate defined for the period, an amount in another currency is converted at 1, not 0.
+        /// </summary>
+        [Fact]
+        public void PayEngineConvertsAtOneWhenThePeriodHasNoExchangeRates()
+        {
+            object rate = typeof(SingaporePayEngineBAL).GetMethod("GetExRateByCurrency", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(new SingaporePayEngineBAL(), new object[] { new System.Collections.Generic.List<ExRateData>(), "MYR", "SGD" });
+
+            Assert.Equal(1d, (double)rate);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
@@ -11,6 +12,7 @@ using System.Web.SessionState;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.Adapters;
+using Lorrerex.eSolution.ePayroll.Adapters.Iras.Report;
 using Lorrerex.eSolution.ePayroll.Iras.IrasUI;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter;
@@ -251,5 +253,226 @@ namespace Lorrerex.Tests
 
             Assert.Equal(new[] { "000000", "Invalid ID number." }, answer[0]);
         }
-    }
+
+        // The placeholder appendix row for a payroll benefit is saved with REC_ID '1', the batch indicator in
+        // BATCH_IND and the revision in REVISION, so the next run's count (REC_ID '1', company) finds it.
+        [Fact]
+        public void BenefitInKindPlaceholderRowIsSavedWithRecordIdBatchAndRevisionInTheirColumns()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IRBK1'");
+                var adapter = new AppendixProbe();
+                var item = new CommonClass { sYear = "2087", sBatchIndicator = "O", iRevision = 0, sCompanyCode = "IRCO" };
+
+                Assert.True(adapter.InsertPlaceholder(ref db, item, "IRBK1"), adapter.ErrMsg);
+
+                DataRow row = Assert.Single(Read("SELECT REC_ID, BATCH_IND, REVISION, COMPANYCODE FROM IRDX8A WHERE EMPCODE = 'IRBK1'").Rows.Cast<DataRow>());
+                Assert.Equal("1", row["REC_ID"].ToString());
+                Assert.Equal("O", row["BATCH_IND"].ToString());
+                Assert.Equal("0", row["REVISION"].ToString());
+                Assert.Equal("IRCO", row["COMPANYCODE"].ToString());
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IRBK1'");
+                db.CloseConnection();
+            }
+        }
+
+        private sealed class AppendixProbe : NewReportAdapter
+        {
+            public bool InsertPlaceholder(ref DbConnect db, CommonClass item, string empNo) => InsertIRDX8ARecordForBenefitIndind(ref db, false, item, empNo);
+        }
+
+        // A residence record the user overwrote by hand (OVERWRITE 'T') keeps its value when residence values are recomputed.
+        [Fact]
+        public void AutoComputedResidenceValueLeavesAManuallyOverwrittenRecordAlone()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IRRV1'",
+                    "INSERT INTO IRDX8A (EMPCODE, [YEAR], REC_ID, BATCH_IND, COMPANYCODE, VALUE_OF_FURNITURE, NO_OF_DAY, NO_OF_EMP_SHARE, FURNITURE_INDICATOR, AV_RENT_EMPLOYEE, RESIDENCE_VALUE, OVERWRITE) " +
+                    "VALUES ('IRRV1', '2087', '1', 'O', 'IRCO', 1000, 365, 1, 'F', 0, 5000, 'T')");
+                var main = new DataTable();
+                main.Columns.Add("EMP_NO");
+                main.Rows.Add("IRRV1");
+                var adapter = new NewReportAdapter();
+                object ok = typeof(NewReportAdapter).GetMethod("GetResidentValue", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(adapter, new object[] { db, false, main, "2087", "IRRV1", "", "O", true, "IRCO", 0 });
+
+                Assert.True((bool)ok, adapter.ErrMsg);
+                DataRow row = Read("SELECT RESIDENCE_VALUE, OVERWRITE FROM IRDX8A WHERE EMPCODE = 'IRRV1'").Rows[0];
+                Assert.Equal("T", row["OVERWRITE"].ToString());
+                Assert.Equal(5000d, Convert.ToDouble(row["RESIDENCE_VALUE"]));
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IRRV1'");
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void MultiCompanyEmployeesOfASecondCompanyReachTheSharedTable()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE IN ('CMT5', 'CMT6')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('CMT5', 'CMT6')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('CMT5', 'Tan Ah Kow'), ('CMT6', 'Lim Mei')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, COMPANY, TRANSTYPE) VALUES ('209303', 'M', 'CMT5', 'BASIC', 100, 'CMA', 'BASIC'), ('209303', 'M', 'CMT6', 'BASIC', 100, 'CMB', 'BASIC')");
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var adapter = new CommonAdapter();
+                var item = new CommonClass { IsMcoVersion = true, sFromPeriod = "209301", sToPeriod = "209312", sYear = "2093", sCompanyCode = "CMA" };
+                DataTable dt = new DataTable();
+                Assert.True(adapter.GetMultiCompanyEmployee(ref db, false, item, ref dt), adapter.ErrMsg);
+                item.sCompanyCode = "CMB";
+                Assert.True(adapter.GetMultiCompanyEmployee(ref db, false, item, ref dt), adapter.ErrMsg);
+
+                Assert.Single(db.dbDataSet.Tables["dt_mco_version"].Select("EMP_NO = 'CMT6'"));
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void FormsInsertAndUpdateWithoutACompanyCodeWriteTheRecord()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'CMT1' AND [YEAR] = '2093'");
+                var adapter = new FormsAdapter();
+
+                Assert.True(adapter.IRDX8A_Insert(ref db, new Dictionary<string, object> { { "EMPCODE", "CMT1" }, { "YEAR", "2093" }, { "REC_ID", "O" } }, null, false), adapter.ErrMsg);
+                Assert.True(adapter.IRDX8A_Update(ref db, new Dictionary<string, object> { { "REC_ID", "1" } }, new Dictionary<string, object> { { "EMPCODE", "CMT1" }, { "YEAR", "2093" } }, false), adapter.ErrMsg);
+
+                Assert.Equal("1", Assert.Single(Read("SELECT REC_ID FROM IRDX8A WHERE EMPCODE = 'CMT1' AND [YEAR] = '2093'").Rows.Cast<DataRow>())["REC_ID"].ToString());
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'CMT1' AND [YEAR] = '2093'");
+                db.CloseConnection();
+            }
+        }
+
+        [Fact]
+        public void DeletingAnEmployeesFormsKeepsTheRecordsOfAnotherCompany()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'CMT3' AND [YEAR] = '2093'",
+                    "INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, COMPANYCODE) VALUES ('CMT3', '2093', 'O', 'CO1'), ('CMT3', '2093', 'O', 'CO2')");
+                var adapter = new FormsAdapter();
+                var item = new CommonClass { sTableName = "IRDX8A", sEmployeeList = "CMT3", sYear = "2093", sBatchIndicator = "O", sCompanyCode = "CO1" };
+
+                Assert.True(adapter.DeleteRecord(ref db, false, item), adapter.ErrMsg);
+
+                Assert.Equal("CO2", Assert.Single(Read("SELECT COMPANYCODE FROM IRDX8A WHERE EMPCODE = 'CMT3' AND [YEAR] = '2093'").Rows.Cast<DataRow>())["COMPANYCODE"].ToString());
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'CMT3' AND [YEAR] = '2093'");
+                db.CloseConnection();
+            }
+        }
+
+        // The IR8A grand total with an IR8A adjustment row: its retirement benefit (ACCRUED_2) comes from the
+        // employee's Appendix 8A row, where it used to be read from a column the adjustment query never selected.
+        [Fact]
+        public void GrandTotalAddsTheAdjustmentEmployeesRetirementBenefit()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM IR8A_ADJ WHERE IRYEAR = '2086'", "DELETE FROM IRDX8A WHERE [YEAR] = '2086'" };
+            Run(db, cleanup);
+            Run(db, "INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, GROSSWAGE) VALUES ('IRS00001', '2086', 'O', 'DEMO', 500)",
+                "INSERT INTO IRDX8A (EMPCODE, [YEAR], BATCH_IND, REC_ID, COMPANYCODE, ACCRUED_2) VALUES ('IRS00001', '2086', 'O', 'O', 'DEMO', 1234)");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try
+            {
+                var selection = new CommonClass { sYear = "2086", sEmployeeList = "IRS00001", sCompanyCode = "DEMO", sBatchIndicator = "O", sFromPeriod = "208601", sToPeriod = "208612" };
+                var total = new IRASGrandTotalItem();
+                var report = new IRAS_REPORT();
+
+                report.GetGrandTotal(ref db, false, selection, ref total);
+
+                Assert.Equal(500m, total.dGrossSalary);
+                Assert.Equal(1234m, total.dRetirementBenefit);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        // Two income rows of one employee merge into one even where an amount of one of them is empty.
+        [Fact]
+        public void MergeOfAnEmployeesIncomeRowsCountsAnEmptyAmountAsZero()
+        {
+            var income = new DataTable("dt_IR8E_INCOME");
+            income.Columns.Add("EMP_NO", typeof(string));
+            foreach (string column in new[] { "GROSSWAGE", "BONUS", "NSP", "DIRECTORFEE", "COMMISSIONAMT", "PENSIONAMT", "TRANSAMT", "ENTERAMT", "OTHERAMT",
+                "GRATUITY_AMT", "NOTICEPAY_AMT", "COMPENSATION_AMT", "EX_GRATIA_AMT", "OTHERS_AMT", "BENEFIT_IN_KIND", "LIPD", "OTHER_FUND", "INC_BORNE_ER",
+                "INC_BORNE_EE", "ACCRUED_2", "ACCRUED_1", "FUND_PAID_EMPLOYER", "AV_RENT_EMPLOYER", "OTHER_CPFEE", "OTHER_CPFER", "VARIANCE_ER", "OVERSEA_CONT_EE",
+                "EECONTRIBUTE", "EREXCESSVOL", "AG", "FUND1", "FUND2", "TOTAL_D", "LIFE_INSURANCE", "AV_RENT_EMPLOYEE", "DIRECTOR_FEE_IRDX8A", "DIRECTOR_FEE",
+                "EXEMPT_INCOME", "PROFIT_BEFORE_2003", "PROFIT_AFTER_2003", "CONTRIBUTE_AMOUNT", "REMISSION_AMT", "EXEMPT_AMT", "PROFIT", "VOLEMPEE" })
+                income.Columns.Add(column, typeof(decimal));
+            DataRow first = income.NewRow(); first["EMP_NO"] = "E1"; first["GROSSWAGE"] = 1000m; income.Rows.Add(first);
+            DataRow second = income.NewRow(); second["EMP_NO"] = "E1"; second["BONUS"] = 200m; income.Rows.Add(second);
+            var ds = new DataSet();
+            ds.Tables.Add(income);
+
+            ds = new IRAS_REPORT().MergeDuplicateData(ds);
+
+            Assert.Equal(1, ds.Tables["dt_IR8E_INCOME"].Rows.Count);
+            Assert.Equal(1000m, Convert.ToDecimal(ds.Tables["dt_IR8E_INCOME"].Rows[0]["GROSSWAGE"]));
+            Assert.Equal(200m, Convert.ToDecimal(ds.Tables["dt_IR8E_INCOME"].Rows[0]["BONUS"]));
+        }
+
+        // The company address before 2017 takes the authorised person from the company's own IR8A parameter row
+        // (COMPANY_CODE), and from the one row of a single-company setup, which keeps an empty CO_REG.
+        [Fact]
+        public void CompanyAddressBefore2017TakesTheCompanysOwnParameterRow()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM IR8APARA WHERE [YEAR] IN ('2015', '2016')" };
+            Run(db, cleanup);
+            Run(db, "INSERT INTO IR8APARA ([YEAR], COMPANY_CODE, AUTHORISED_PERSON) VALUES ('2016', 'ZZOTHER', 'OTHER PERSON')",
+                "INSERT INTO IR8APARA ([YEAR], COMPANY_CODE, AUTHORISED_PERSON) VALUES ('2016', 'DEMO', 'DEMO PERSON')",
+                "INSERT INTO IR8APARA ([YEAR], CO_REG, AUTHORISED_PERSON) VALUES ('2015', '', 'SOLE PERSON')");
+            try
+            {
+                var report = new IRAS_REPORT();
+                Assert.True(report.GetCompanyAddress(ref db, false, "DEMO", "SINGAPORE", "2016", ""), db.ErrMsg);
+                Assert.Equal("DEMO PERSON", Assert.Single(db.dbDataSet.Tables["TempCompAddress"].Select())["AUTHORISED_PERSON"].ToString());
+                db.dbDataSet.Tables.Remove("TempCompAddress");
+                Assert.True(report.GetCompanyAddress(ref db, false, "DEMO", "SINGAPORE", "2015", ""), db.ErrMsg);
+                Assert.Equal("SOLE PERSON", Assert.Single(db.dbDataSet.Tables["TempCompAddress"].Select())["AUTHORISED_PERSON"].ToString());
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+}
 }

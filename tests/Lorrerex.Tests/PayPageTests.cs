@@ -64,5 +64,44 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
-    }
+
+        [Fact]
+        public void LastPeriodOfAPayPeriodIsThePreviousMonth()
+        {
+            var run = new PayrollRunAdapter();
+            Assert.Equal("202602", run.GetLastPeriod("202603"));
+            Assert.Equal("202512", run.GetLastPeriod("202601"));
+        }
+
+        [Fact]
+        public void QueryReportWithOneNumericLikeRowFindsTheEmployee()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM REPORTDTL WHERE REPORTID = '99901'", "DELETE FROM EMPSERV WHERE EMP_NO = 'PAYT9'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PAYT9'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPENDENT_CHILD) VALUES ('PAYT9', 'Pay Test Nine', 27)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('PAYT9', '209912')",
+                "INSERT INTO REPORTDTL (REPORTID, FIELDID, TABLENAME, COLUMNNAME, OPERATEFLAG, FIELDTYPE, FIELDVALUE, RELTYPE) VALUES ('99901', '1', 'EMPLOYEE', 'DEPENDENT_CHILD', 'Like', 'INT', '27', '---')");
+            var run = new PayrollRunAdapter();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/ReportFlex/ReportQueryIndex.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            context.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Period = "209912" };
+            HttpContext.Current = context;
+            try
+            {
+                run.OpenDB();
+                DataTable dt = new DataTable();
+                Assert.True(run.GetQueryReport(ref dt, false, new ReportWriterProfileItem { ReportId = 99901, Period = "209912" }), run.DB.ErrMsg);
+                Assert.Single(dt.Select("EMP_NO = 'PAYT9'"));
+            }
+            finally { run.CloseDB(); HttpContext.Current = null; Run(db, cleanup); db.CloseConnection(); }
+        }
+}
 }
