@@ -43,9 +43,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int j = 0; j < dtMSOANDMSOADD.Rows.Count; j++)
             {
                 DataRow rowDB = dtMSOANDMSOADD.Rows[j];
-                // GB and GB2 are built into the filter text with quotes doubled, so a value holding a
-                // quote stays inside its string literal.
-                row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "'");
                 // The first source row seeds the previous-group keys. For it, j == 0 alone forces
                 // a new row pair.
                 if (j == 0)
@@ -54,8 +51,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
                         tmprefCompany2 = rowDB["GB2"].ToString().Trim();
                 }
-                // A group with no label row in dt2 gets no MediSave rows, and its amounts are
-                // dropped.
+                // GB and GB2 are built into the filter text with quotes doubled, so a value holding a
+                // quote stays inside its string literal. A group with no label row in dt2 gets no
+                // MediSave rows, and its amounts are dropped.
                 row = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + rowDB["GB2"].ToString().Trim().Replace("'", "''") + "'") : dt2.Select(Condition + "='" + rowDB["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (row.Length != 0)
                 {
