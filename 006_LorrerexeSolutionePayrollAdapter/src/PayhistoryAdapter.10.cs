@@ -716,6 +716,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             // added.
             if (dt2.Rows.Count == 0)
                 return;
+            bool byEmployee = itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD";
             //Add Rows For : Sick Leave,Annual Leave,Average Gross Wage,Total OT Amount
             if (itmPayhis.Printby.Trim() == "Y")
                 Condition = "COMPANY";
@@ -723,7 +724,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 Condition = "DEPARTMENT";
             else if (itmPayhis.Printby.Trim() == "C")
                 Condition = "COSTCENTER";
-            else if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+            else if (byEmployee)
             {
                 // When printing by employee (also DD and CD), the company is kept alongside the employee number, so
                 // the same EMP_NO under two companies gets separate placeholders.
@@ -732,7 +733,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
             // ToTable with distinct set to true gives one row per group value, or per employee and
             // company pair, which becomes the list of placeholders to create.
-            DataTable dt = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") ? dt2.DefaultView.ToTable(true, new string[] { Condition, Condition2 }) : dt2.DefaultView.ToTable(true, new string[] { Condition });
+            DataTable dt = byEmployee ? dt2.DefaultView.ToTable(true, new string[] { Condition, Condition2 }) : dt2.DefaultView.ToTable(true, new string[] { Condition });
             DataRow dr;
             // With ExcludeLeave set, no leave rows exist, so the leave fillers find nothing and
             // change nothing.
@@ -756,7 +757,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dr["TAMOUNT"] = 0;
                     dr["IDSORT"] = EmployeeCount;
                     dr[Condition] = dr2[Condition];
-                    if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                    if (byEmployee)
                         dr[Condition2] = dr2[Condition2];
                     dr["PAYCODE"] = "Sick Leave";
                     dr["PAYCODE_SORT"] = "Sick Leave";
@@ -777,7 +778,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dr["TAMOUNT"] = 0;
                     dr["IDSORT"] = EmployeeCount;
                     dr[Condition] = dr2[Condition];
-                    if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                    if (byEmployee)
                         dr[Condition2] = dr2[Condition2];
                     dr["PAYCODE"] = "Annual Leave";
                     dr["PAYCODE_SORT"] = "Annual Leave";
@@ -799,7 +800,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 dr["TAMOUNT"] = 0;
                 dr["IDSORT"] = EmployeeCount;
                 dr[Condition] = dr2[Condition];
-                if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                if (byEmployee)
                     dr[Condition2] = dr2[Condition2];
                 dr["PAYCODE"] = "Average Gross Wage";
                 dr["PAYCODE_SORT"] = "Average Gross Wage";
@@ -820,7 +821,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 dr["TAMOUNT"] = 0;
                 dr["IDSORT"] = EmployeeCount;
                 dr[Condition] = dr2[Condition];
-                if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                if (byEmployee)
                     dr[Condition2] = dr2[Condition2];
                 dr["PAYCODE"] = "TOTAL OT";
                 dr["PAYCODE_SORT"] = "TOTAL OT";
