@@ -78,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                    "EMPLOYEE.AGE, EMPLOYEE.DEPARTMENT_CODE, " +
                   "CASE WHEN EMPLOYEE.SEX='M' THEN 'MALE' ELSE 'FEMALE' END SEX," +
                   "CONVERT(VARCHAR(12),EMPLOYEE.HIRED_DATE,103) HIRED_DATE,CONVERT(VARCHAR(12),EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE " +
-                  "FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPLOYEE.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD='" + (itemReportWriter.Period + "").Replace("'", "''") + "') ";
+                  "FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPLOYEE.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD='" + SqlText(itemReportWriter.Period) + "') ";
             int rowCount = DB.dbDataSet.Tables["ReportDtlTemp"].Rows.Count;
             for (int i = 0; i < DB.dbDataSet.Tables["ReportDtlTemp"].Rows.Count; i++)
             {

@@ -307,7 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (dtTemp != null && dtTemp.Rows.Count > 0)
                 {
-                    String sSelect = "SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, CONVERT(VARCHAR(12), EMPLOYEE.DOB,103) DOB, EMPLOYEE.DEPARTMENT_CODE,CASE WHEN EMPLOYEE.SEX='M' THEN 'Male' ELSE 'Female' END SEX, CONVERT(VARCHAR(12), EMPLOYEE.HIRED_DATE, 103) HIRED_DATE, CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + (itemReportWriter.Period + "").Replace("'", "''") + "') ";
+                    String sSelect = "SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, CONVERT(VARCHAR(12), EMPLOYEE.DOB,103) DOB, EMPLOYEE.DEPARTMENT_CODE,CASE WHEN EMPLOYEE.SEX='M' THEN 'Male' ELSE 'Female' END SEX, CONVERT(VARCHAR(12), EMPLOYEE.HIRED_DATE, 103) HIRED_DATE, CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + SqlText(itemReportWriter.Period) + "') ";
                     int iRowCount = dtTemp.Rows.Count;
                     for (int iCountRows = 0; iCountRows < dtTemp.Rows.Count; iCountRows++)
                     {
