@@ -661,7 +661,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             Dictionary<string, object> items = DbConn.GetParamDictionary(insertItems);
 
-            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sql, WithTrans, items))
+            Int64 bigIntBefore = 0;
+            Int64 bigIntAfter = 0;
+
+            DataTable dt = new DataTable();
+
+            string sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
+            if (CompanyCode != string.Empty && DbConn.FillTable(sql_chksum, WithTrans, ref dt))
+            {
+                if (dt.Rows[0][0].ToString() == "") bigIntBefore = 0; else bigIntBefore = Convert.ToInt64(dt.Rows[0][0]);
+            }
+
+            if (!DbConn.ExecuteNonQuery(sql, WithTrans, items))
             {
                 ErrMsg = DbConn.ErrMsg;
                 return false;
@@ -669,23 +680,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (CompanyCode != string.Empty)
             {
-                Int64 bigIntBefore = 0;
-                Int64 bigIntAfter = 0;
-
-                DataTable dt = new DataTable();
-
-                string sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
-                if (DbConn.FillTable(sql_chksum, WithTrans, ref dt))
-                {
-                    if (dt.Rows[0][0].ToString() == "") bigIntBefore = 0; else bigIntBefore = Convert.ToInt64(dt.Rows[0][0]);
-                }
-
-                if (!DbConn.ExecuteNonQuery(sql, WithTrans, items))
-                {
-                    ErrMsg = DbConn.ErrMsg;
-                    return false;
-                }
-
                 sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
                 if (DbConn.FillTable(sql_chksum, WithTrans, ref dt))
                 {
@@ -723,7 +717,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             Dictionary<string, object> items = DbConn.GetParamDictionary(parameter, condition, DbConn.ConditionText);
 
-            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sql, WithTrans, items))
+            Int64 bigIntBefore = 0;
+            Int64 bigIntAfter = 0;
+
+            DataTable dt = new DataTable();
+
+            string sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
+            if (CompanyCode != string.Empty && DbConn.FillTable(sql_chksum, WithTrans, ref dt))
+            {
+                if (dt.Rows[0][0].ToString() == "") bigIntBefore = 0; else bigIntBefore = Convert.ToInt64(dt.Rows[0][0]);
+            }
+
+            if (!DbConn.ExecuteNonQuery(sql, WithTrans, items))
             {
                 ErrMsg = DbConn.ErrMsg;
                 return false;
@@ -731,23 +736,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (CompanyCode != string.Empty)
             {
-                Int64 bigIntBefore = 0;
-                Int64 bigIntAfter = 0;
-
-                DataTable dt = new DataTable();
-
-                string sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
-                if (DbConn.FillTable(sql_chksum, WithTrans, ref dt))
-                {
-                    if (dt.Rows[0][0].ToString() == "") bigIntBefore = 0; else bigIntBefore = Convert.ToInt64(dt.Rows[0][0]);
-                }
-
-                if (!DbConn.ExecuteNonQuery(sql, WithTrans, items))
-                {
-                    ErrMsg = DbConn.ErrMsg;
-                    return false;
-                }
-
                 sql_chksum = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
                 if (DbConn.FillTable(sql_chksum, WithTrans, ref dt))
                 {

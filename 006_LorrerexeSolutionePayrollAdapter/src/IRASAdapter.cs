@@ -361,7 +361,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             Dictionary<string, object> queryParam = DbConn.GetParamDictionary(insertItems);
 
-            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
+            long bef, aft;
+            bef = 0; aft = 0;
+            DataTable dt_aft = new DataTable();
+            string sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
+
+            if (CompanyCode != string.Empty && DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
+            {
+                if (dt_aft.Rows[0][0].ToString() == "")
+                    bef = 0;
+                else
+                    bef = Convert.ToInt64(dt_aft.Rows[0][0]);
+            }
+
+            if (!DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
             {
                 ErrMsg = DbConn.ErrMsg;
                 return false;
@@ -369,25 +382,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (CompanyCode != string.Empty)
             {
-                long bef, aft;
-                bef = 0; aft = 0;
-                DataTable dt_aft = new DataTable();
-                string sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
-
-                if (DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
-                {
-                    if (dt_aft.Rows[0][0].ToString() == "")
-                        bef = 0;
-                    else
-                        bef = Convert.ToInt64(dt_aft.Rows[0][0]);
-                }
-
-                if (!DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
-                {
-                    ErrMsg = DbConn.ErrMsg;
-                    return false;
-                }
-
                 sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
 
                 if (DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
@@ -450,7 +444,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             Dictionary<string, object> queryParam = DbConn.GetParamDictionary(parameter, condition, DbConn.ConditionText);
 
-            if (CompanyCode == string.Empty && !DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
+            long bef, aft;
+            bef = 0; aft = 0;
+            DataTable dt_aft = new DataTable();
+            string sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
+
+            if (CompanyCode != string.Empty && DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
+            {
+                if (dt_aft.Rows[0][0].ToString() == "")
+                    bef = 0;
+                else
+                    bef = Convert.ToInt64(dt_aft.Rows[0][0]);
+            }
+
+            if (!DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
             {
                 ErrMsg = DbConn.ErrMsg;
                 return false;
@@ -459,25 +466,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (CompanyCode != string.Empty)
             {
-                long bef, aft;
-                bef = 0; aft = 0;
-                DataTable dt_aft = new DataTable();
-                string sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
-
-                if (DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
-                {
-                    if (dt_aft.Rows[0][0].ToString() == "")
-                        bef = 0;
-                    else
-                        bef = Convert.ToInt64(dt_aft.Rows[0][0]);
-                }
-
-                if (!DbConn.ExecuteNonQuery(sSQL, WithTrans, queryParam))
-                {
-                    ErrMsg = DbConn.ErrMsg;
-                    return false;
-                }
-
                 sSQL_ = "SELECT CHECKSUM_AGG(BINARY_CHECKSUM(*)) FROM IRDX8A WITH (NOLOCK)";
 
                 if (DbConn.FillTable(sSQL_, WithTrans, ref dt_aft))
