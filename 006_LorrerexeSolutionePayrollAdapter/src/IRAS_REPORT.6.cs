@@ -222,10 +222,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
 				strAddCopyAddres = (DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T" ? true : false);
 				strCasualCPFMethod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["METHOD"].ToString().Trim();
-			}
-
-			if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
-			{
 				strPAID = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PAID_1999"].ToString().Trim();
 				bonspToperidod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD_NEXT"].ToString();
 				strCommFP = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD"].ToString();
