@@ -24,9 +24,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         protected bool GetResidentValue(DbConnect dbconn, bool bWithTrans, DataTable dtMain, string sYear, string EmpList, string Ir8AAdj, string BatchInd, bool IsAutoCompute, string CompanyCode)
         {
             
-            double dblF_AV_16 = 0;
             int CalcDay = 0;
-            double dblfurnitureRent = 0, dblVfurniture = 0;
 
             DataTable dtEmp = new DataTable();
             sSQL = @"SELECT EMPCODE, ISNULL(AV_RENT_EMPLOYER,0)AV_RENT_EMPLOYER, ISNULL(VALUE_OF_FURNITURE,0)VALUE_OF_FURNITURE, 
@@ -50,22 +48,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtMain.Rows.Count; i++)
             {
                 DataRow drM = dtMain.Rows[i];
-                DateTime FDT = new DateTime(Convert.ToInt32(sYear), 1, 1);
-                DateTime TDT = new DateTime(Convert.ToInt32(sYear), 12, 31);
                 CalcDay = CommonAdapter.CalendarDays(sYear);
                 DataRow[] drEmp = dtEmp.Select("EMPCODE='" + drM["EMP_NO"].ToString().Trim() + "'");
                 if (drEmp.Length > 0)
                 {
-                    dblfurnitureRent = 0;
-                    dblVfurniture = 0;
-                    dblF_AV_16 = 0;
                     for (int u = 0; u < drEmp.Length; u++)
                     {
                         DataRow dr = drEmp[u];
                         if (dr["OVERWRITE"].ToString().Trim() == "T") continue;
-                        dblfurnitureRent = 0;
-                        dblVfurniture = 0;
-                        dblF_AV_16 = 0;
+                        double dblfurnitureRent = 0, dblVfurniture = 0;
+                        double dblF_AV_16 = 0;
                         if (Convert.ToDouble(dr["VALUE_OF_FURNITURE"]) != 0 || Convert.ToDouble(dr["FURNITURE_RENT"]) != 0)
                         {
                             if (IsAutoCompute)

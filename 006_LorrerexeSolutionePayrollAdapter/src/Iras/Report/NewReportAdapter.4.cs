@@ -161,10 +161,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
         private bool GetResidentValue(DbConnect dbconn, bool bWithTrans, DataTable dtMain, string sYear, string EmpList, string Ir8AAdj,
             string BatchInd, bool IsAutoCompute, string CompanyCode, Int32 Revision)
         {
-            double dFurnitureValue = 0;
             int iNoOfDays = 0;
-            double dFormulaValue = 0;
-            double dResidenceValue = 0;
 
             DataTable dtIReXA = new DataTable();
             sSQL = @"SELECT EMPCODE, ISNULL(AV_RENT_EMPLOYER,0)AV_RENT_EMPLOYER, ISNULL(VALUE_OF_FURNITURE,0)VALUE_OF_FURNITURE, 
@@ -188,23 +185,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             for (int i = 0; i < dtMain.Rows.Count; i++)
             {
                 DataRow dr = dtMain.Rows[i];
-                DateTime dYearStatus = new DateTime(Convert.ToInt32(sYear), 1, 1);
-                DateTime dYearEnd = new DateTime(Convert.ToInt32(sYear), 12, 31);
                 iNoOfDays = CommonAdapter.CalendarDays(sYear);
                 DataRow[] drIReXA = dtIReXA.Select("EMPCODE='" + dr["EMP_NO"].ToString().Trim() + "'");
 
                 if (drIReXA.Length != 0)
                 {
-                    dFurnitureValue = 0;
-                    dResidenceValue = 0;
-                    dFormulaValue = 0;
                     for (int j = 0; j < drIReXA.Length; j++)
                     {
                         DataRow sdr = drIReXA[j];
                         if (sdr["OVERWRITE"].ToString().Trim() == "T") continue;
-                        dFurnitureValue = 0;
-                        dFormulaValue = 0;
-                        dResidenceValue = 0;
+                        double dFurnitureValue = 0;
+                        double dFormulaValue = 0;
+                        double dResidenceValue = 0;
                         if (Convert.ToDouble(sdr["VALUE_OF_FURNITURE"]) == 0 &&
                             Convert.ToDouble(sdr["FURNITURE_RENT"]) == 0) continue;
 
