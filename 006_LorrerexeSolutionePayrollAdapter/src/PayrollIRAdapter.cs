@@ -366,18 +366,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         //commit the transaction
         public bool Commit()
         {
-            bool bReturn = false;
-            try
-            {
-                if (DB.TRANSACTIONS != null)
-                    DB.TRANSACTIONS.Commit();
-                if (DB.dbTrans != null && !object.ReferenceEquals(DB.dbTrans, DB.TRANSACTIONS))
-                    DB.dbTrans.Commit();
+            if (DB.TRANSACTIONS != null)
+                DB.TRANSACTIONS.Commit();
+            if (DB.dbTrans != null && !object.ReferenceEquals(DB.dbTrans, DB.TRANSACTIONS))
+                DB.dbTrans.Commit();
 
-                bReturn = true;
-            }
-            catch { throw; }
-            return bReturn;
+            return true;
         }
 
         //rollback the transaction
