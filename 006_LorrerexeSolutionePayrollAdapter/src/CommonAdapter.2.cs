@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 (item.UDRecordType == "A8B" ? " AND EMPLOYEE.EMP_NO NOT IN (SELECT EMP_NO FROM APPD8B WHERE EMP_NO NOT IN  ('" + SqlLiteral(item.UDEditEmpNo) + "') AND [YEAR] = '" + item.sYear + "' AND REC_ID='" + item.sBatchIndicator + "'" + (item.IsMcoVersion ? " AND COMPANYCODE='" + item.sCompanyCode + "')" : ")") : "");
 
             if (!item.IsAddNew)
-                sSQL += (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + item.UDEditEmpNo.Replace("'", "''") + "'" : "");
+                sSQL += (item.UDEditEmpNo != string.Empty ? " AND EMPLOYEE.EMP_NO = '" + SqlLiteral(item.UDEditEmpNo) + "'" : "");
             sSQL += (item.UDRecordType == "A8B" && item.sBatchIndicator == "A" ? "  AND APPD8B.EMP_NO= EMPLOYEE.EMP_NO AND APPD8B.YEAR=  '" + item.sYear + "' AND (APPD8B.REC_ID = 'O' OR ISNULL(APPD8B.REC_ID,'')='')" : "");
             sSQL += (item.UDRecordType == "A8S" && item.sBatchIndicator == "A" ? "  AND IR8S.EMPCODE= EMPLOYEE.EMP_NO AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND (IR8S.REC_ID = 'O' OR ISNULL(IR8S.REC_ID,'')='')" : "");
             sSQL += " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME\r\n ORDER BY EMPLOYEE.EMP_NO";
