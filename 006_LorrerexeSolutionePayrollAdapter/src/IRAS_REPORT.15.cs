@@ -109,9 +109,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                                // sum over the whole group. For example, GROSSWAGE
                                                // 1000 and 500 become one row with 1500.
                                                DataRow firstRow = g.First();
-                                               // As with the columns from OTHER_FUND on, an empty
-                                               // or DBNull value counts as zero, and parsing
-                                               // follows the current culture's number format.
+                                               // An empty string, which includes DBNull since it
+                                               // prints as empty, counts as zero instead of failing
+                                               // the parse, and parsing follows the current
+                                               // culture's number format.
                                                firstRow.SetField("GROSSWAGE", g.Sum(r => r["GROSSWAGE"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["GROSSWAGE"].ToString())));
                                                firstRow.SetField("BONUS", g.Sum(r => r["BONUS"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["BONUS"].ToString())));
                                                firstRow.SetField("NSP", g.Sum(r => r["NSP"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["NSP"].ToString())));
@@ -128,9 +129,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                                firstRow.SetField("OTHERS_AMT", g.Sum(r => r["OTHERS_AMT"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["OTHERS_AMT"].ToString())));
                                                firstRow.SetField("BENEFIT_IN_KIND", g.Sum(r => r["BENEFIT_IN_KIND"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
                                                firstRow.SetField("LIPD", g.Sum(r => r["LIPD"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["LIPD"].ToString())));
-                                               // An empty string, which includes DBNull since it
-                                               // prints as empty, counts as zero here instead of
-                                               // failing the parse.
                                                firstRow.SetField("OTHER_FUND", g.Sum(r => r["OTHER_FUND"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["OTHER_FUND"].ToString())));
                                                firstRow.SetField("INC_BORNE_ER", g.Sum(r => r["INC_BORNE_ER"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["INC_BORNE_ER"].ToString())));
                                                firstRow.SetField("INC_BORNE_EE", g.Sum(r => r["INC_BORNE_EE"].ToString() == string.Empty ? decimal.Zero : decimal.Parse(r["INC_BORNE_EE"].ToString())));

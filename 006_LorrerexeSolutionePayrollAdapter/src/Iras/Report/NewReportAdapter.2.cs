@@ -122,9 +122,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                             {
                                 DataRow row = g.First();
                                 // For example, GROSSWAGE values of 1000.50 and 200 merge to
-                                // 1200.50. A DBNull or empty value counts as 0. decimal.Parse uses
-                                // the current culture, so the text must match its decimal
-                                // separator.
+                                // 1200.50. A DBNull or empty value (whose ToString is empty) counts
+                                // as 0; a value that is non-empty but not numeric still throws.
+                                // decimal.Parse uses the current culture, so the text must match its
+                                // decimal separator.
                                 row.SetField("GROSSWAGE", g.Sum(r => r["GROSSWAGE"].ToString() == string.Empty ? 0 : decimal.Parse(r["GROSSWAGE"].ToString())));
                                 row.SetField("BONUS", g.Sum(r => r["BONUS"].ToString() == string.Empty ? 0 : decimal.Parse(r["BONUS"].ToString())));
                                 row.SetField("NSP", g.Sum(r => r["NSP"].ToString() == string.Empty ? 0 : decimal.Parse(r["NSP"].ToString())));
@@ -141,9 +142,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                                 row.SetField("OTHERS_AMT", g.Sum(r => r["OTHERS_AMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["OTHERS_AMT"].ToString())));                                
                                 row.SetField("BENEFIT_IN_KIND", g.Sum(r => r["BENEFIT_IN_KIND"].ToString() == string.Empty ? 0 : decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
                                 row.SetField("LIPD", g.Sum(r => r["LIPD"].ToString() == string.Empty ? 0 : decimal.Parse(r["LIPD"].ToString())));
-                                // From this column onward, an empty string or DBNull (whose
-                                // ToString is empty) counts as 0. A value that is non-empty but
-                                // not numeric still throws.
                                 row.SetField("OTHER_FUND", g.Sum(r => r["OTHER_FUND"].ToString() == string.Empty ? 0 : decimal.Parse(r["OTHER_FUND"].ToString())));
                                 row.SetField("INC_BORNE_ER", g.Sum(r => r["INC_BORNE_ER"].ToString() == string.Empty ? 0 : decimal.Parse(r["INC_BORNE_ER"].ToString())));
                                 row.SetField("INC_BORNE_EE", g.Sum(r => r["INC_BORNE_EE"].ToString() == string.Empty ? 0 : decimal.Parse(r["INC_BORNE_EE"].ToString())));
