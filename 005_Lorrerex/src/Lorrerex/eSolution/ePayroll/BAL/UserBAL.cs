@@ -3651,8 +3651,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
 
-                LastRPIDW = rmDAL.GetNewReportID(loginDB);
-
                 if (uac.REPORT_WAGEID > 0)
                 {
                     LastRPIDW = rmDAL.GetNewReportID(loginDB);
@@ -3676,7 +3674,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 uac.REPORTID = LastRPID;
-                uac.REPORT_WAGEID = uac.REPORT_WAGEID > 0 ? LastRPIDW : 0;
+                uac.REPORT_WAGEID = LastRPIDW;
 
                 accessDAL.Insert(uac, loginDB);
 
