@@ -1403,15 +1403,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // removed here.
                     if (companyin.Trim().Length >= 3) companyin = companyin.Substring(0, companyin.Trim().Length - 3);
                 }
-                conn.CloseConnection();
-                conn = null;
                 return companyin;
             }
-            catch (Exception)
+            finally
             {
                 conn.CloseConnection();
                 conn = null;
-                throw;
             }
         }
         /// <summary>
@@ -1443,15 +1440,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     if (companyin.Trim().Length >= 3) companyin = companyin.Substring(0, companyin.Trim().Length - 3);
                 }
-                conn.CloseConnection();
-                conn = null;
                 return companyin;
             }
-            catch (Exception)
+            finally
             {
                 conn.CloseConnection();
                 conn = null;
-                throw;
             }
         }
     }
