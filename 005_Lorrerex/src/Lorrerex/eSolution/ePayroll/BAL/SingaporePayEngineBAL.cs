@@ -1639,15 +1639,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         private double GetExRateByCurrency(List<ExRateData> listExCode, string Contract, string Transaction)
         {
-            ExRateData objEx = null;
+            // MYR TO SGD
+            ExRateData objEx = listExCode.Find(x => x.CONTRACT_CURR == Contract && x.TRANSACT_CURR == Transaction);
             double OutPut = 0;
-
-            // When listExCode is empty, objEx stays null, so a currency mismatch then returns 1.
-            if (listExCode.Count > 0)
-            {
-                // MYR TO SGD
-                objEx = listExCode.Find(x => x.CONTRACT_CURR == Contract && x.TRANSACT_CURR == Transaction);
-            }
 
             // Both operands test Contract, so only a blank Contract yields 0. A null Contract
             // throws here before IsNullOrEmpty is reached.
@@ -3773,7 +3767,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             catch (Exception ex)
             {
-                if (islocal && dbconn.dbTrans != null)
+                if (islocal)
                     dbconn.TransRollback();
                 throw ex;
             }
