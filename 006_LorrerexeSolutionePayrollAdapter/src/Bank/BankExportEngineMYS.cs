@@ -362,20 +362,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
             catch (Exception ex) { throw ex; }
             finally { if (_streamWriter != null) _streamWriter.Close(); }
 
-            // The workbook is saved into a temporary file of its own and read back as bytes to
-            // give the stream content. ExcelOpen resets the workbook and the temporary file is
-            // removed, so the shared template is only read.
+            // As in BankExportEngine, the workbook is saved straight into the returned stream, so
+            // the shared template is only read.
             if (_staticParams.PBankCode == "CITIG3")
-            {
-                string tempFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
-                tcWorkBook.Save(tempFile);
-
-                Byte[] byteData = System.IO.File.ReadAllBytes(tempFile);
-
-                ExcelOpen();
-                System.IO.File.Delete(tempFile);
-                _memoryStream = new System.IO.MemoryStream(byteData);
-            }
+                tcWorkBook.Save(_memoryStream, FileFormatType.Excel97To2003);
             return _memoryStream;
         }
 
