@@ -412,7 +412,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			if (bWithTrans)
 			{
 				// The transaction is stored in both DB.dbTrans and DB.TRANSACTIONS. Commit and
-				// Rollback try each of them in turn.
+				// Rollback end it once, through DB.TRANSACTIONS.
 				this.DB.dbTrans = this._DB.dbConn.BeginTransaction();
 				this.DB.TRANSACTIONS = this._DB.dbTrans;
 				_TRANSACTIONS = this._DB.dbTrans;
