@@ -500,8 +500,8 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                      drLoop["TABLENAME"].ToString().Trim() == "EMP_ALW" || drLoop["TABLENAME"].ToString().Trim() == "FAMILY" || drLoop["TABLENAME"].ToString().Trim() == "ASSETS" || drLoop["TABLENAME"].ToString().Trim() == "ACCIDENT" || drLoop["TABLENAME"].ToString().Trim() == "BENEFIT"
                      || drLoop["TABLENAME"].ToString().Trim() == "INSURAN" || drLoop["TABLENAME"].ToString().Trim() == "LOANS" || drLoop["TABLENAME"].ToString().Trim() == "MEDICAL" || drLoop["TABLENAME"].ToString().Trim() == "MEDINFO"
                      || drLoop["TABLENAME"].ToString().Trim() == "MEMBER" || drLoop["TABLENAME"].ToString().Trim() == "NSMAN" || drLoop["TABLENAME"].ToString().Trim() == "SKILLS" || drLoop["TABLENAME"].ToString().Trim() == "APPR"
-                     || drLoop["TABLENAME"].ToString().Trim() == "ACTIVITY" || drLoop["TABLENAME"].ToString().Trim() == "JOB_EVAL" || drLoop["TABLENAME"].ToString().Trim() == "SHARE" || drLoop["TABLENAME"].ToString().Trim() == "VACCI"
-                     || drLoop["TABLENAME"].ToString().Trim() == "HRATT" || drLoop["TABLENAME"].ToString().Trim() == "EMP_PROS" || drLoop["TABLENAME"].ToString().Trim() == "JOB_HIS" || drLoop["TABLENAME"].ToString().Trim() == "EMPLEAVE")
+                     || drLoop["TABLENAME"].ToString().Trim() == "ACTIVITY" || drLoop["TABLENAME"].ToString().Trim() == "JOB_EVAL" || drLoop["TABLENAME"].ToString().Trim() == "SHARE" || drLoop["TABLENAME"].ToString().Trim() == "VACCINATION"
+                     || drLoop["TABLENAME"].ToString().Trim() == "HR_ATTACHMENT" || drLoop["TABLENAME"].ToString().Trim() == "EMP_PROS" || drLoop["TABLENAME"].ToString().Trim() == "JOB_HIS" || drLoop["TABLENAME"].ToString().Trim() == "EMPLEAVE")
                     {
                         if (drLoop["FIELDTYPE"] != null && !string.IsNullOrEmpty(drLoop["FIELDTYPE"].ToString())
                                 && (drLoop["FIELDTYPE"] != null && (drLoop["FIELDTYPE"].ToString().ToUpper().Contains("FLOAT") || drLoop["FIELDTYPE"].ToString().ToUpper().Contains("DOUBLE")
@@ -1118,8 +1118,11 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                             strUserSQLAllBetween += strUserSQLBetween;
                         }
                     }
-                    strUserSQLAllBetween = strUserSQLAllBetween.Substring(0, strUserSQLAllBetween.Length - 2);
-                    sSQL = sSQL + " AND " + strUserSQLAllBetween;
+                    if (strUserSQLAllBetween != "")
+                    {
+                        strUserSQLAllBetween = strUserSQLAllBetween.Substring(0, strUserSQLAllBetween.Length - 2);
+                        sSQL = sSQL + " AND (" + strUserSQLAllBetween + ")";
+                    }
                 }
 
                 string strActPeriod = ((LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Period;
@@ -1159,7 +1162,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
-                        sSQL = sSQL + ", " + sTable2;
+                        sSQL = sSQL + ", " + sColumn2;
                     else if (sOrderBy3 == "3RD")
                         sSQL = sSQL + ", " + sColumn3;
                     else if (sOrderBy3 == "4TH")
@@ -1170,7 +1173,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
-                        sSQL = sSQL + ", " + sTable2;
+                        sSQL = sSQL + ", " + sColumn2;
                     else if (sOrderBy4 == "3RD")
                         sSQL = sSQL + ", " + sColumn3;
                     else if (sOrderBy4 == "4TH")
@@ -1180,7 +1183,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable1 + "." + sColumn1;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -1191,7 +1194,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1202,7 +1205,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1216,7 +1219,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable2 + "." + sColumn2;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -1227,7 +1230,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1238,7 +1241,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1252,7 +1255,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable3 + "." + sColumn3;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -1263,7 +1266,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1274,7 +1277,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1288,7 +1291,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable4 + "." + sColumn4;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -1299,7 +1302,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1310,7 +1313,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1325,7 +1328,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sOrderBy2;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1336,7 +1339,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1350,7 +1353,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn1;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1361,7 +1364,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1375,7 +1378,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn2;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1386,7 +1389,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1400,7 +1403,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn3;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1411,7 +1414,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1425,7 +1428,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn4;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -1436,7 +1439,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1448,10 +1451,10 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 }
                 else if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
                 {
-                    sSQL = sSQL + "ORDER BY " + sGroupBy3[1];
+                    sSQL = sSQL + "ORDER BY " + sOrderBy3;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1465,7 +1468,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable1 + "." + sColumn1;
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1480,7 +1483,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn2;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1495,7 +1498,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn3;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1510,7 +1513,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -1521,15 +1524,15 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
                 }
                 else if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                    sSQL += "ORDER BY " + sGroupBy4[1];
+                    sSQL += "ORDER BY " + sOrderBy4;
                 else if (sOrderBy4 != "" && sOrderBy4 == "1ST")
-                    sSQL = sSQL + ", " + sColumn1;
+                    sSQL = sSQL + "ORDER BY " + sColumn1;
                 else if (sOrderBy4 != "" && sOrderBy4 == "2ND")
-                    sSQL = sSQL + ", " + sColumn2;
+                    sSQL = sSQL + "ORDER BY " + sColumn2;
                 else if (sOrderBy4 != "" && sOrderBy4 == "3RD")
-                    sSQL = sSQL + ", " + sColumn3;
+                    sSQL = sSQL + "ORDER BY " + sColumn3;
                 else if (sOrderBy4 != "" && sOrderBy4 == "4TH")
-                    sSQL = sSQL + ", " + sColumn4;
+                    sSQL = sSQL + "ORDER BY " + sColumn4;
             }
             if (iTrxFlag == 0)
             {
@@ -2442,7 +2445,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
-                        sSQL = sSQL + ", " + sTable2;
+                        sSQL = sSQL + ", " + sColumn2;
                     else if (sOrderBy3 == "3RD")
                         sSQL = sSQL + ", " + sColumn3;
                     else if (sOrderBy3 == "4TH")
@@ -2453,7 +2456,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
-                        sSQL = sSQL + ", " + sTable2;
+                        sSQL = sSQL + ", " + sColumn2;
                     else if (sOrderBy4 == "3RD")
                         sSQL = sSQL + ", " + sColumn3;
                     else if (sOrderBy4 == "4TH")
@@ -2463,7 +2466,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable1 + "." + sColumn1;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -2474,7 +2477,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2485,7 +2488,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2499,7 +2502,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable2 + "." + sColumn2;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -2510,7 +2513,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2521,7 +2524,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2535,7 +2538,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable3 + "." + sColumn3;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -2546,7 +2549,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2557,7 +2560,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2571,7 +2574,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable4 + "." + sColumn4;
                     if (sOrderBy2 != "" && sSQL.Contains(sOrderBy2))
-                        sSQL += ", " + sGroupBy2[1];
+                        sSQL += ", " + sOrderBy2;
                     else if (sOrderBy2 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy2 == "2ND")
@@ -2582,7 +2585,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2593,7 +2596,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2608,7 +2611,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sOrderBy2;
 
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2619,7 +2622,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2633,7 +2636,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn1;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2644,7 +2647,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2658,7 +2661,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn2;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2669,7 +2672,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2683,7 +2686,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn3;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2694,7 +2697,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2708,7 +2711,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sColumn4;
                     if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
-                        sSQL += ", " + sGroupBy3[1];
+                        sSQL += ", " + sOrderBy3;
                     else if (sOrderBy3 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy3 == "2ND")
@@ -2719,7 +2722,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2731,10 +2734,10 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 }
                 else if (sOrderBy3 != "" && sSQL.Contains(sOrderBy3))
                 {
-                    sSQL = sSQL + "ORDER BY " + sGroupBy3[1];
+                    sSQL = sSQL + "ORDER BY " + sOrderBy3;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2748,7 +2751,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                 {
                     sSQL = sSQL + "ORDER BY " + sTable1 + "." + sColumn1;
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2763,7 +2766,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn2;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2778,7 +2781,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn3;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2793,7 +2796,7 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                     sSQL = sSQL + "ORDER BY " + sColumn4;
 
                     if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                        sSQL += ", " + sGroupBy4[1];
+                        sSQL += ", " + sOrderBy4;
                     else if (sOrderBy4 == "1ST")
                         sSQL = sSQL + ", " + sColumn1;
                     else if (sOrderBy4 == "2ND")
@@ -2804,15 +2807,15 @@ AND BANKMASTER.BANK_BRANCH=EMP_BNK.BANK_BRANCH
                         sSQL = sSQL + ", " + sColumn4;
                 }
                 else if (sOrderBy4 != "" && sSQL.Contains(sOrderBy4))
-                    sSQL += "ORDER BY " + sGroupBy4[1];
+                    sSQL += "ORDER BY " + sOrderBy4;
                 else if (sOrderBy4 != "" && sOrderBy4 == "1ST")
-                    sSQL = sSQL + ", " + sColumn1;
+                    sSQL = sSQL + "ORDER BY " + sColumn1;
                 else if (sOrderBy4 != "" && sOrderBy4 == "2ND")
-                    sSQL = sSQL + ", " + sColumn2;
+                    sSQL = sSQL + "ORDER BY " + sColumn2;
                 else if (sOrderBy4 != "" && sOrderBy4 == "3RD")
-                    sSQL = sSQL + ", " + sColumn3;
+                    sSQL = sSQL + "ORDER BY " + sColumn3;
                 else if (sOrderBy4 != "" && sOrderBy4 == "4TH")
-                    sSQL = sSQL + ", " + sColumn4;
+                    sSQL = sSQL + "ORDER BY " + sColumn4;
             }
             #endregion
             #region zero value query
