@@ -162,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     newTemp.Replace(DecryptColumn("EMP_PROS.OLD_SALARY", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMP_PROS.OLD_SALARY", "EMP_PROS") + ") AS VARCHAR) END WHERE EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO)");
                     newTemp.Replace(DecryptColumn("EMP_PROS.INCREMENT_AMT", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMP_PROS.INCREMENT_AMT", "EMP_PROS") + ") AS VARCHAR) END WHERE EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO)");
                     newTemp.Replace(DecryptColumn("EMPSERV.INCREMENT_SALARY", "EMPSERV"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.INCREMENT_SALARY", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
-                    newTemp.Replace(DecryptColumn("EMPSERV.OLD_SALARY", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.OLD_SALARY", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
+                    newTemp.Replace(DecryptColumn("EMPSERV.OLD_SALARY", "EMPSERV"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.OLD_SALARY", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
 
 
                     // This block repeats the rewrite above for bracketed column references,
@@ -185,7 +185,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     newTemp.Replace(DecryptColumn("EMP_PROS.[OLD_SALARY]", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMP_PROS.[OLD_SALARY]", "EMP_PROS") + ") AS VARCHAR) END WHERE EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO)");
                     newTemp.Replace(DecryptColumn("EMP_PROS.[INCREMENT_AMT]", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMP_PROS.[INCREMENT_AMT]", "EMP_PROS") + ") AS VARCHAR) END WHERE EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO)");
                     newTemp.Replace(DecryptColumn("EMPSERV.[INCREMENT_SALARY]", "EMPSERV"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.[INCREMENT_SALARY]", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
-                    newTemp.Replace(DecryptColumn("EMPSERV.[OLD_SALARY]", "EMP_PROS"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.[OLD_SALARY]", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
+                    newTemp.Replace(DecryptColumn("EMPSERV.[OLD_SALARY]", "EMPSERV"), "(SELECT CASE WHEN EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN( " + WQuery + ") THEN '**********' ELSE CAST (CONVERT (DECIMAL (10,2)," + DecryptColumn("EMPSERV.[OLD_SALARY]", "EMPSERV") + ") AS VARCHAR) END WHERE EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)");
 
 
 
@@ -195,12 +195,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     // rewritten text, not the caller's original.
                     Temp = newTemp.ToString();
                 }
-                // A Temp shorter than 17 characters is taken to be a single column name from the
+                // A Temp shorter than 17 characters, or exactly "[INCREMENT_SALARY]", is taken to
+                // be a single column name from the
                 // outer select over TEMP, not a full select list. For example "EXTRA_SALARY10" is
                 // 14 characters and "[GROSS_PAY]" is 11. This check reads Temp after any
                 // reassignment inside the iTrxFlag branch. The name is swapped for a correlated
                 // subquery that sums the employee's rows in TEMP.
-                if (Temp.Length < 17)
+                if (Temp.Length < 17 || Temp == "[INCREMENT_SALARY]")
                 {
                     // Only this branch, and the bracketed NEW_SALARY branch, use Temp itself as
                     // the alias. The column therefore keeps its exact original spelling, with or
@@ -286,7 +287,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                                               "CAST(COALESCE(CONVERT (DECIMAL (18,2), SUM(T1.INCREMENT_AMT)),0) AS VARCHAR) END FROM TEMP T1 " +
                                                               "WHERE T1.EMPCODE=TEMP.EMPCODE) 'INCREMENT_AMT'");
 
-                    else if (Temp.Contains("INCREMENT_SALARY"))
+                    else if (Temp.Contains("INCREMENT_SALARY") && !Temp.Contains("[INCREMENT_SALARY]"))
                         newTemp.Replace("INCREMENT_SALARY", "(SELECT CASE WHEN TEMP.EMP_NO <> '' AND TEMP.EMP_NO IN(" + WQuery + ") THEN '**********' ELSE " +
                                                               "CAST(COALESCE(CONVERT (DECIMAL (18,2), SUM(T1.INCREMENT_SALARY)),0) AS VARCHAR) END FROM TEMP T1 " +
                                                               "WHERE T1.EMPCODE=TEMP.EMPCODE) 'INCREMENT_SALARY'");
