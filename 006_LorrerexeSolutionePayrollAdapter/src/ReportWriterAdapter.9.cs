@@ -53,9 +53,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 List<string> listSortKeyValues = new List<string>();
                 for (int i = 0; i < dtUnSorted.Rows.Count; i++)
                 {
-                    // Keys are trimmed here, but the Select below compares against the column
-                    // value as it is stored.
-                    listSortKeyValues.Add(dtUnSorted.Rows[i][sUniqueSortField].ToString().Trim());
+                    // Only trailing spaces are trimmed: Select ignores them, but matches leading
+                    // spaces as stored.
+                    listSortKeyValues.Add(dtUnSorted.Rows[i][sUniqueSortField].ToString().TrimEnd());
                 }
 
                 // Convert the List to a String[] to use with the Sort method.
@@ -477,7 +477,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        DataRow[] dr = dtLevel1.Select("GB1='" + (dt.Rows[i]["GB1"]).ToString().Replace("'", "''") + "' and GB2='" + (dt.Rows[i]["GB2"]).ToString().Replace("'", "''") + "'");
+                        DataRow[] dr = dtLevel1.Select("GB1='" + (dt.Rows[i]["GB1"]).ToString().Replace("'", "''") + "'");
                         if (dr.Length == 0)//nhap moi****
                         {
                             DataRow dSumray = dtLevel1.NewRow();
