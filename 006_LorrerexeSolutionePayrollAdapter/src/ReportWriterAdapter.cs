@@ -747,12 +747,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     if (index == 1)
                     {
-                        // The update always targets REPORTDETAIL, whichever detail table was read.
-                        sqlUpdate = "UPDATE REPORTDETAIL SET ColumnMFlag='0' WHERE REPORTID=" + reportId.ToString() + " AND ID = " + Convert.ToInt32(row["ID"]).ToString();
+                        // The update targets the same detail table that was read.
+                        sqlUpdate = "UPDATE " + reportDetailTableName + " SET ColumnMFlag='0' WHERE REPORTID=" + reportId.ToString() + " AND ID = " + Convert.ToInt32(row["ID"]).ToString();
                     }
                     else
                     {
-                        sqlUpdate = "UPDATE REPORTDETAIL SET ColumnMFlag='1' WHERE REPORTID=" + reportId.ToString() + " AND ID = " + Convert.ToInt32(row["ID"]).ToString();
+                        sqlUpdate = "UPDATE " + reportDetailTableName + " SET ColumnMFlag='1' WHERE REPORTID=" + reportId.ToString() + " AND ID = " + Convert.ToInt32(row["ID"]).ToString();
                     }
 
                     bool bResult = DbConn.ExecuteNonQuery(sqlUpdate, bWithTrans);
