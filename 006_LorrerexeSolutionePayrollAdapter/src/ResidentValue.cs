@@ -83,25 +83,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
 
             string sBuilding = "SELECT  I.EMPCODE EMP_NO,\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
-                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC I WHERE REC_ID='O' AND CODE='G-1' AND [YEAR]='" + item.sYear + "'),0)AS F\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND [YEAR]='" + item.sYear + "'),0)+\n" +
+                            "ISNULL((SELECT SUM(TOTAL) FROM IR8AREC R WHERE R.EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='G-1' AND [YEAR]='" + item.sYear + "'),0)AS F\n" +
                              " FROM IR8AREC I\n" +
                              " WHERE I.[YEAR] = '" + item.sYear + "' AND I.EMPCODE IN ('" + item.sEmp2 + "') GROUP BY I.EMPCODE";
 
