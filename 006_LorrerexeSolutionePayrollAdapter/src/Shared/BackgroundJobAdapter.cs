@@ -14,9 +14,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
     public static class BackgroundJobAdapter
     {
         /// <summary>
-        /// Shared by every method and cleared in each finally, so two threads calling these methods
-        /// at once can overwrite each other's parameters.
+        /// Shared by every method and cleared in each finally; each thread holds its own copy, so
+        /// two threads calling these methods at once keep their parameters apart.
         /// </summary>
+        [ThreadStatic]
         private static Dictionary<string, object> param;
 
         public static DataTable GetBackgroundJobs(ref DbConnect dbconn)
