@@ -85,7 +85,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
 
             // The row is written before the job is queued so the worker's updates always find a
             // row to change.
-            BackgroundJobAdapter.Add(job.Id, jobName, job.EnqueuedAt, dbconn);
+            try
+            {
+                BackgroundJobAdapter.Add(job.Id, jobName, job.EnqueuedAt, dbconn);
+            }
+            finally
+            {
+                dbconn.CloseConnection();
+            }
 
             _tasks.Enqueue(job);
             // Wakes the worker if it is waiting; an AutoResetEvent stays set until one wait
@@ -122,7 +129,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
                     {
                         job.Status = "Failed";
                         job.ErrorMessage = ex.Message;
-                        BackgroundJobAdapter.UpdateStatus(job.Id, "Failed", dbconn, ex.Message);
+                        try
+                        {
+                            BackgroundJobAdapter.UpdateStatus(job.Id, "Failed", dbconn, ex.Message);
+                        }
+                        catch (Exception)
+                        {
+                            // The in-memory job still records the failure; the worker keeps running.
+                        }
                     }
                 }
                 else
