@@ -263,7 +263,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
             var dataTable = new DataTable();
             totalRecords = 0;
             var isset = (DataFilter == "0" ? 0 : 1) == 1;
-            var countQuery = "SELECT COUNT(*) FROM ApiCALREREL WHERE 1=1";
+            var countQuery = @"SELECT COUNT(ApiCALREREL.Id) FROM ApiCALREREL,Employee
+                         WHERE Employee.EMP_NO=ApiCALREREL.EmployeeNumber
+                         AND ApiCALREREL.Period=@Period
+                         AND ApiCALREREL.Cycle=@Cycle
+                         AND Employee.Emp_no <> '' " + QueryString;
+            if (DataFilter == "U")
+                countQuery += " AND ApiCALREREL.ApiPostingDate IS NULL ";
+            else if (DataFilter != "")
+                countQuery += " AND ApiCALREREL.ApiIsSuccess = @ApiIsSuccess ";
+            countQuery += " AND ReportType = @ReportType ";
             var query = @"SELECT * FROM (
                         SELECT ROW_NUMBER() OVER (ORDER BY ApiCALREREL.Id) AS RowNum, 
                               ApiCALREREL.*,Employee.Emp_Name 
@@ -321,7 +330,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
             var dataTable = new DataTable();
             totalRecords = 0;
             var isset = (DataFilter == "0" ? 0 : 1) == 1;
-            var countQuery = "SELECT COUNT(*) FROM ApiCALREREL WHERE 1=1";
+            var countQuery = @"SELECT COUNT(ApiCALREREL.Id) FROM ApiCALREREL,Employee
+                         WHERE Employee.EMP_NO=ApiCALREREL.EmployeeNumber
+                         AND ApiCALREREL.Period=@Period
+                         AND ApiCALREREL.Cycle=@Cycle
+                         AND Employee.Emp_no <> '' " + QueryString;
+            if (DataFilter == "U")
+                countQuery += " AND ApiCALREREL.ApiPostingDate IS NULL ";
+            else if (DataFilter != "")
+                countQuery += " AND ApiCALREREL.ApiIsSuccess = @ApiIsSuccess ";
+            countQuery += " AND ReportType = @ReportType ";
             var query = @"SELECT * FROM (
                         SELECT ROW_NUMBER() OVER (ORDER BY ApiCALREREL.Id) AS RowNum, 
                                ApiCALREREL.*,Employee.Emp_Name 
