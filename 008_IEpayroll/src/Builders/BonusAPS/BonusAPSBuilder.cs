@@ -196,11 +196,11 @@ namespace IEpayroll.Builders.BonusAPS
                             }
                             // Employees hired before the assessed year and not terminated get the
                             // full `total`.
-                            if (string.IsNullOrEmpty(dr["TERMINATION_DATE"].ToString()) && hiredDate.Year < int.Parse(yearTmp))
+                            if ((string.IsNullOrEmpty(dr["TERMINATION_DATE"].ToString()) || terminationDate.Year > int.Parse(yearTmp)) && hiredDate.Year < int.Parse(yearTmp))
                             {
                                 totalWorked = total;
                             }
-                            else if (string.IsNullOrEmpty(dr["TERMINATION_DATE"].ToString()) && hiredDate.Year == int.Parse(yearTmp))
+                            else if ((string.IsNullOrEmpty(dr["TERMINATION_DATE"].ToString()) || terminationDate.Year > int.Parse(yearTmp)) && hiredDate.Year == int.Parse(yearTmp))
                             {
                                 // Employees hired within the year count from the hire date to the
                                 // review end inclusive. For example, a hire on 2023-03-01 with an
@@ -249,7 +249,7 @@ namespace IEpayroll.Builders.BonusAPS
                                 DataTable dtCodeJul = new DataTable();
                                 DataTable dtRefTemp = new DataTable();
                                 string endDateJul = string.Empty;
-                                if (terminationDate.Year == int.Parse(query.Year) && terminationDate.Month < 7) endDateJul = terminationDate.ToString("MM/dd/YYYY");
+                                if (terminationDate.Year == int.Parse(query.Year) && terminationDate.Month < 7) endDateJul = terminationDate.ToString("MM/dd/yyyy");
                                 else endDateJul = "06/30/" + query.Year;
 
                                 // DEC pays the current quantum on the December salary and the July
@@ -257,9 +257,9 @@ namespace IEpayroll.Builders.BonusAPS
                                 // paid.
                                 quantum = Utilities.ConvertToDouble(dtCode.Rows[0]["QUANTUM"]);
                                 dtCodeJul = codeHandler.LoadCodeSetup(idbms, query, "JUL", query.Year);
-                                // The December record is loaded again under the DEC type, and its
+                                // The July cut-off record is loaded under the DEC type, and its
                                 // NEW_SALARY becomes SALARY_OLD.
-                                dtEmpProDec = empHandler.LoadEmpPro(idbms, query, dr["EMP_NO"].ToString(), type, "12/31/" + query.Year);
+                                dtEmpProDec = empHandler.LoadEmpPro(idbms, query, dr["EMP_NO"].ToString(), type, endDateJul);
                                 if (dtEmpProDec.Rows.Count > 0) drTemp["SALARY_OLD"] = dtEmpProDec.Rows[0]["NEW_SALARY"];
                                 drTemp["QUANTUM_OLD"] = Utilities.ConvertToDouble(dtCodeJul.Rows[0]["QUANTUM"]);
                                 // TOTAL_OLD defaults to 0, so an employee with no stored JUL
