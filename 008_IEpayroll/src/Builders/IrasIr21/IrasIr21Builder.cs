@@ -300,13 +300,12 @@ namespace IEpayroll.Builders.IrasIr21
                         // The period type from the row becomes the income year indicator of this
                         // appendix entry.
                         apd1.IncomeYearIndicator = x.Irdx_Period_Type;
-                        // These lists are created once per employee and keep growing across rows.
-                        // Each appendix entry therefore references the same lists, which hold the
-                        // rows up to and including this one.
-                        apd1.EmploymentResidence = lstEmpRes;
-                        apd1.EmploymentUtilitiesHouseKeeping = lstEmpUtil;
-                        apd1.EmploymentHotelAccommodation = lstEmpHotel;
-                        apd1.EmploymentOthers = lstEmpOthers;
+                        // Each appendix entry gets its own lists, which hold only the items
+                        // mapped from this row.
+                        apd1.EmploymentResidence = new List<IEmploymentResidenceModel> { empRe };
+                        apd1.EmploymentUtilitiesHouseKeeping = new List<IEmploymentUtilitiesHouseKeepingModel> { empUt };
+                        apd1.EmploymentHotelAccommodation = new List<IEmploymentHotelAccommodationModel> { empHo };
+                        apd1.EmploymentOthers = new List<IEmploymentOthersModel> { empOt };
                         lstApd1.Add(apd1);
                     }
                 }
