@@ -78,7 +78,7 @@ namespace IEpayroll
         [DispId(1)]
         public FlexCel.Core.ExcelFile BindBonusReport()
         {
-            // This method has no try block, so exceptions reach the caller directly.
+            // This method has no catch block, so exceptions reach the caller directly.
             IQueryModel model = new QueryModel();
             IInputModel Input = new InputModel();
 
@@ -102,17 +102,28 @@ namespace IEpayroll
                 db = Database.Create(this.sServer, !String.IsNullOrEmpty(model.Path) ? model.Path : this.sName, this.sRepoType, this.sUser, this.sPassword);
             }
             idbms = DbFactory.Get(db);
-            this.idbms.OpenConnection();
+            try
+            {
+                this.idbms.OpenConnection();
             #endregion
 
-            // The report builder is chosen by sCountry.
-            IReportCreator ritc = new IReportCreator(BuilderFactory.GetBuilder(sCountry));
-            List<IBonusPayoutModel> ds = ritc.Create(idbms, model);
+                // The report builder is chosen by sCountry.
+                IReportCreator ritc = new IReportCreator(BuilderFactory.GetBuilder(sCountry));
+                List<IBonusPayoutModel> ds = ritc.Create(idbms, model);
 
-            ReportFlexGenerator sr = new ReportFlexGenerator();
-            sr.UserID = cUserID;
+                ReportFlexGenerator sr = new ReportFlexGenerator();
+                sr.UserID = cUserID;
 
-            return sr.GenerateReport(ds, Input);
+                return sr.GenerateReport(ds, Input);
+            }
+            finally
+            {
+                if (idbms != null)
+                {
+                    idbms.CloseConnection();
+                    idbms.Dispose();
+                }
+            }
         }
 
         #region IRA
