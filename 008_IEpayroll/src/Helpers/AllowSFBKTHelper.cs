@@ -75,9 +75,9 @@ namespace IEpayroll.Helpers
                             "STARTDATE, EFFDATE, ENDDATE " +
                             "FROM EMPLOYEE E LEFT JOIN EMP_ALW A " +
                             "ON E.EMP_NO = A.EMP_NO " +
-                            "WHERE ((YEAR(LAST_PAYMENT_DATE) = " + query.Year + " AND " +
-                            "MONTH(LAST_PAYMENT_DATE) >= " + query.Month + ") " +
-                            "OR YEAR(LAST_PAYMENT_DATE) > " + query.Year + " " +
+                            "WHERE ((YEAR(LAST_PAYMENT_DATE) = '" + EscapeLiteral(query.Year) + "' AND " +
+                            "MONTH(LAST_PAYMENT_DATE) >= '" + EscapeLiteral(query.Month) + "') " +
+                            "OR YEAR(LAST_PAYMENT_DATE) > '" + EscapeLiteral(query.Year) + "' " +
                             "OR LAST_PAYMENT_DATE IS NULL) " +
                             "AND ALLOW_CODE IN " +
                             "(SELECT PRORATE_CODE FROM PPARA_PR WHERE PRORATE_CODE " +
