@@ -128,6 +128,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             string cmd = string.Empty;
             DataTable dt = new DataTable();
+            int intTableExist = 0;
             try
             {
                 switch (idbms.DBMSType)
@@ -136,6 +137,8 @@ namespace IEpayroll.Helpers.IrasIr21
 
                         break;
                     case RepositoryType.Advantage:
+                        object objRes = idbms.ExecuteScalar("SELECT Count(*) FROM sys.tables WHERE [object_id] = OBJECT_ID(N'PPARA_RD')", null);
+                        if (objRes == DBNull.Value || objRes == null) intTableExist = 0; else intTableExist = Convert.ToInt32(objRes);
 
                         cmd = $"\r\n SELECT ALLOW_CODE ALLOWNCE FROM ALLOWNCE A,P_HTRX P \r\n " +
                             $"WHERE [YEAR]='{item.iLastYear}' AND A.IS_TAX = '1'\r\n " +
@@ -147,17 +150,29 @@ namespace IEpayroll.Helpers.IrasIr21
                         $"WHERE PPARA_OT.OT_DESC = P.PAYCODE \r\n AND P.TRANSTYPE = 'OVERTIME'\r\n " +
                         $"AND P.PERIOD BETWEEN '{EscapeLiteral(item.sFromLastPeriod)}' AND '{EscapeLiteral(item.sToLastPeriod)}'\r\n " +
                         $"AND P.EMPCODE IN ('{EscapeList(item.sEmployeeList)}')\r\n AND PPARA_OT.PROFILECODE ='{EscapeLiteral(item.sProfileCode)}'\r\n " +
-                        $"GROUP BY PPARA_OT.OT_DESC";
+                        $"AND IS_TAX = '1' \r\n GROUP BY PPARA_OT.OT_DESC";
                         cmd += $"\r\n UNION";
                         cmd += $"\r\n SELECT PPARA_SF.SHIFT_DESC FROM PPARA_SF,P_HTRX P\r\n " +
                         $"WHERE PPARA_SF.SHIFT_DESC = P.PAYCODE \r\n AND P.TRANSTYPE = 'SHIFT'\r\n " +
                         $"AND P.PERIOD BETWEEN '{EscapeLiteral(item.sFromLastPeriod)}' AND '{EscapeLiteral(item.sToLastPeriod)}'\r\n " +
                         $"AND P.EMPCODE IN ('{EscapeList(item.sEmployeeList)}')\r\n AND PPARA_SF.PROFILECODE ='{EscapeLiteral(item.sProfileCode)}'\r\n " +
-                        $"GROUP BY PPARA_SF.SHIFT_DESC";
+                        $"AND IS_TAX = '1' \r\n GROUP BY PPARA_SF.SHIFT_DESC";
                         cmd += $"\r\n UNION";
-                        cmd += $"\r\n SELECT distinct PAYCODE FROM P_HTRX P\r\n " +
+                        if (intTableExist == 1)
+                        {
+                            cmd += $"\r\n SELECT PPARA_RD.RESTDAY_TYPE PAYCODE FROM PPARA_RD,P_HTRX P \r\n " +
+                        $"WHERE PPARA_RD.RESTDAY_TYPE = P.PAYCODE \r\n AND P.TRANSTYPE = 'RESTDAY' \r\n " +
+                        $"AND P.PERIOD BETWEEN '{EscapeLiteral(item.sFromLastPeriod)}' AND '{EscapeLiteral(item.sToLastPeriod)}'\r\n " +
+                        $"AND P.EMPCODE IN ('{EscapeList(item.sEmployeeList)}')\r\n AND PPARA_RD.PROFILECODE ='{EscapeLiteral(item.sProfileCode)}'\r\n " +
+                        $"AND RESTDAY_TAX = '1' \r\n GROUP BY PPARA_RD.RESTDAY_TYPE";
+                        }
+                        else
+                        {
+                            cmd += $"\r\n SELECT distinct PAYCODE FROM P_HTRX P\r\n " +
                         $"WHERE P.TRANSTYPE = 'RESTDAY'\r\n AND P.PERIOD BETWEEN '{EscapeLiteral(item.sFromLastPeriod)}' AND '{EscapeLiteral(item.sToLastPeriod)}'\r\n " +
+                        $"AND (SELECT DISTINCT RTRIM(RESTDAY_TAX) FROM PAYPARA1 WHERE PROFILECODE ='DEFAULT')= '1' \r\n " +
                         $"AND P.EMPCODE IN ('{EscapeList(item.sEmployeeList)}')";
+                        }
                         break;
                 }
                 dt = idbms.OpenTable(cmd, null, null);
