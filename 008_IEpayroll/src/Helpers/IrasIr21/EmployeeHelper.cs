@@ -63,7 +63,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             ELSE(SELECT TOP 1 BankName FROM BANKMASTER WHERE BANKMASTER.BANK_ID = EMPLOYEE.BANK_ID AND BANKMASTER.BANK_BRANCH = EMPLOYEE.BANK_BRANCH_CODE) END BANK_NAME
                              FROM EMPLOYEE 
                              LEFT JOIN IR8ACODE ON EMPLOYEE.NATIONAL_CODE = IR8ACODE.NATIONAL_CODE 
-                             WHERE EMPLOYEE.EMP_NO IN ('" + itemModel.sEmployeeList + @"')";
+                             WHERE EMPLOYEE.EMP_NO IN ('" + string.Join("','", (itemModel.sEmployeeList ?? string.Empty).Split(new[] { "','" }, StringSplitOptions.None).Select(s => s.Replace("'", "''"))) + @"')";
                             break;
                         }
                 }
