@@ -18,6 +18,7 @@ namespace IEpayroll.Helpers.IrasIr21
 
             try
             {
+                string sEmployeeList = string.Join("','", (itemModel.sEmployeeList ?? string.Empty).Split(new[] { "','" }, StringSplitOptions.None).Select(s => s.Replace("'", "''")));
                 switch (idbms.DBMSType)
                 {
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.MSSQL:
@@ -31,7 +32,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             FROM FAMILY 
                             LEFT JOIN CODE ON CODE = CITIZENSHIP AND CATEGORY = 'NAT' 
                             LEFT JOIN IRAS_NAT_2007 ON IRAS_NAT_2007.NATIONALITY = CODE.[DESC]
-                            WHERE EMP_CODE IN('" + itemModel.sEmployeeList + @"') ";
+                            WHERE EMP_CODE IN('" + sEmployeeList + @"') ";
                             break;
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
@@ -45,7 +46,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             FROM FAMILY 
                             LEFT JOIN CODE ON CODE = CITIZENSHIP AND CATEGORY = 'NAT' 
                             LEFT JOIN IRAS_NAT_2007 ON IRAS_NAT_2007.NATIONALITY = CODE.[DESC]
-                            WHERE EMP_CODE IN('" + itemModel.sEmployeeList + @"') ";
+                            WHERE EMP_CODE IN('" + sEmployeeList + @"') ";
                             break;
                         }
                 }
