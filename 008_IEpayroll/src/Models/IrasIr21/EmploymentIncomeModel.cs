@@ -64,8 +64,8 @@ namespace IEpayroll.Models.IrasIr21
                 {
                     IncomeYearIndicator = "1",
                     GrossSalary = Converter.strCutOff(_income.Income_Gross_Wage, 0, 10),
-                    ContractualBonus = _income.Income_S45.Trim() != "C" ? "0" : Converter.strCutOff(_income.Income_Bonus, 0, 10),
-                    NonContractualBonus = _income.Income_S45.Trim() != "C" ? Converter.strCutOff(_income.Income_Bonus, 0, 10) : "0",
+                    ContractualBonus = (_income.Income_S45 ?? "").Trim() != "C" ? "0" : Converter.strCutOff(_income.Income_Bonus, 0, 10),
+                    NonContractualBonus = (_income.Income_S45 ?? "").Trim() != "C" ? Converter.strCutOff(_income.Income_Bonus, 0, 10) : "0",
                     DateOfPayment = Converter.strDateFormat(_income.Income_Oversea_To, "yyyy-MM-dd"),
                     DirectorFees = Converter.strCutOff(_income.Income_Director_Fee, 0, 10),
                     DateApproved = Converter.strDateFormat(_income.Income_Oversea_From, "yyyy-MM-dd"),
@@ -120,8 +120,8 @@ namespace IEpayroll.Models.IrasIr21
                 {
                     IncomeYearIndicator = "2",
                     GrossSalary = Converter.strCutOff(_income.Income_Gross_Wage_L, 0, 10),
-                    ContractualBonus = _income.Income_S45.Trim() != "C" ? "0" : Converter.strCutOff(_income.Income_Bonus_L, 0, 10),
-                    NonContractualBonus = _income.Income_S45.Trim() != "C" ? Converter.strCutOff(_income.Income_Bonus_L, 0, 10) : "0",
+                    ContractualBonus = (_income.Income_S45 ?? "").Trim() != "C" ? "0" : Converter.strCutOff(_income.Income_Bonus_L, 0, 10),
+                    NonContractualBonus = (_income.Income_S45 ?? "").Trim() != "C" ? Converter.strCutOff(_income.Income_Bonus_L, 0, 10) : "0",
                     DateOfPayment = Converter.strDateFormat(_income.Income_Oversea_To_L, "yyyy-MM-dd"),
                     DirectorFees = Converter.strCutOff(_income.Income_Director_Fee_L, 0, 10),
                     DateApproved = Converter.strDateFormat(_income.Income_Oversea_From_L, "yyyy-MM-dd"),
