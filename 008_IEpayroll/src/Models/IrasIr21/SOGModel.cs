@@ -63,7 +63,7 @@ namespace IEpayroll.Models.IrasIr21
                 TypeOfPlanGranted = (data.Appd_Type_Of_Plan_Granted ?? "").Trim(),
                 TypeOfExercise = (data.Appd_Type_Of_Exercise ?? "").Trim(),
                 DateOfGrant = Converter.strDateFormat(data.Appd_Date_Of_Grant, "yyyy-MM-dd"),
-                DateOfExercise = Converter.strDateFormat(data.Appd_Date_Of_Incorporation, "yyyy-MM-dd"),
+                DateOfExercise = Converter.strDateFormat(data.Appd_Date_Of_Exercise, "yyyy-MM-dd"),
                 ExercisePrice = Converter.strCutOff(data.Appd_Exercise_Price,0,16),
                 OpenMarketValuePerShareAtDateofGrant = Converter.strCutOff(data.Appd_Open_Market_Value_Per_Share_At_Date_of_Grant,0,16),
                 OpenMarketValuePerShareAtDateofExercise = Converter.strCutOff(data.Appd_Open_Market_Value_Per_Share_At_Date_of_Exercise,0,16),
