@@ -228,10 +228,11 @@ namespace IEpayroll.Report
             }
             catch (Exception ex)
             { //If process fail, clean the generated folder
-                // All failures are swallowed here, and the parent folder of the output folder is
-                // deleted as well, so callers never see an error from this method.
+                // The IN folder and the output folder are removed, then the error is passed on
+                // to the caller.
                 if (Directory.Exists(Path.GetDirectoryName(sIn))) Directory.Delete(Path.GetDirectoryName(sIn), true);
-                if (Directory.Exists(Path.GetDirectoryName(sCertPath))) Directory.Delete(Path.GetDirectoryName(sCertPath), true);
+                if (Directory.Exists(sCertPath)) Directory.Delete(sCertPath, true);
+                throw;
             }
         }
 
@@ -265,10 +266,9 @@ namespace IEpayroll.Report
                         foreach (DataRow dr in ds.Tables["PASS"].Rows)
                         {//write body - employees
                             // Active is Y when no deactivation date is set, otherwise N once
-                            // ACCESS_DATE has passed. An empty ACCESS_DATE with a deactivation
-                            // date set makes Convert.ToDateTime throw.
+                            // the deactivation date has passed.
                             sInput = dr["ID"].ToString().Trim() + c + "GID" + c + dr["BRAROREN_ID"].ToString().Trim() + c + dr["PASS_NAME"].ToString().Trim() + c + c + c + ProcessEmpAccess(dr["ID"].ToString().Trim(), ds.Tables["PASSTBL"]) + c + c + c +
-                             (string.IsNullOrEmpty(dr["BRAROREN_DEACTIVATION_DATE"].ToString().Trim()) ? "Y" : Convert.ToDateTime(dr["ACCESS_DATE"].ToString()) < DateTime.Now ? "N" : "Y") + c + "Y" + c + "human" + c + (string.IsNullOrEmpty(dr["ACCESS_DATE"].ToString()) ? "" : Convert.ToDateTime(dr["ACCESS_DATE"].ToString()).ToString("yyyy/MM/dd")) + c + c + c;
+                             (string.IsNullOrEmpty(dr["BRAROREN_DEACTIVATION_DATE"].ToString().Trim()) ? "Y" : Convert.ToDateTime(dr["BRAROREN_DEACTIVATION_DATE"].ToString()) < DateTime.Now ? "N" : "Y") + c + "Y" + c + "human" + c + (string.IsNullOrEmpty(dr["ACCESS_DATE"].ToString()) ? "" : Convert.ToDateTime(dr["ACCESS_DATE"].ToString()).ToString("yyyy/MM/dd")) + c + c + c;
 
                             extractFile.Write("\n");
                             extractFile.Write(sInput);
