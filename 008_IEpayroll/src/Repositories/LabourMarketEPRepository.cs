@@ -120,7 +120,7 @@ namespace IEpayroll.Repositories
         public DataTable GetWorkingHour(string empNos, string year)
         {
             DataTable dtb = new DataTable();
-            string query = @"select EMP_NO, CONVERT(DECIMAL,ISNULL(DAY_WORK_PERWEEK,0)) AS DAY_WORK_PERWEEK, CONVERT(DECIMAL, ISNULL(WorkingHours,8)) AS HOURWORK	
+            string query = @"select EMP_NO, CONVERT(DECIMAL(18,2),ISNULL(DAY_WORK_PERWEEK,0)) AS DAY_WORK_PERWEEK, CONVERT(DECIMAL(18,2), ISNULL(WorkingHours,8)) AS HOURWORK	
  	FROM EMPLOYEE AS E	
  	INNER JOIN PayGroupMaster AS P	
  	ON E.PAY_GROUP = P.PayGroup	
