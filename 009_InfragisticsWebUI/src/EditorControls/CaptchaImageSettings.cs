@@ -490,7 +490,7 @@ namespace Infragistics.Web.UI.EditorControls
                        this.CharacterSet == DefaultCharSet &&
                        this.EnableCaseSensitivity == false &&
                        this.EnableRandomFonts == false &&
-                       this.EnableUniqueChars == false &&
+                       this.EnableUniqueChars == true &&
                        this.FontName == DefaultFontName &&
                        this.FontSize == DefaultFontSize &&
                        this.FontStyle == DefaultFontStyle &&
