@@ -1273,11 +1273,11 @@ namespace Infragistics.Web.UI.GridControls
                 if (this.AutoGenerateColumns && this.Columns.Count == 0) return false;
 
 				// When no value is set, the grid is asked to resolve it. Resolving is expected to
-				// assign the value back through the setter. This uses _owner directly rather than
-				// Owner, so it needs the owner to be attached already.
+				// assign the value back through the setter. This uses Owner, so the grid is
+				// resolved from the owner collection when it has not been cached yet.
 				if (!_enableEmptyRowIslands.HasValue)
 				{
-					this._owner.ResolveEnableEmptyRowIslands(this);
+					this.Owner.ResolveEnableEmptyRowIslands(this);
 				}
 				// An unresolved value counts as false.
 				return this._enableEmptyRowIslands.GetValueOrDefault() && this._enableEmptyRowIslands == true;
