@@ -484,9 +484,9 @@ namespace Infragistics.Web.UI.GridControls
 					// or a different type throws at the cast or the index.
 					object[] props = (object[])entry.Value;
 
-					// The backing field is used directly and is not created on demand, so this
-					// throws if ColumnSettings has never been read before this load.
-					var columnSetting = this._ColumnMoveSettings[(string)props[0]];
+					// Reading ColumnSettings here creates the collection if needed, so the later
+					// _ColumnMoveSettings.Add finds it non-null.
+					var columnSetting = this.ColumnSettings[(string)props[0]];
 
 					if (columnSetting == null)
 					{
