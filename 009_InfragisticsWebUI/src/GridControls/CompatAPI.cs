@@ -76,7 +76,8 @@ namespace Infragistics.Web.UI.GridControls
             // Without a grid there is no shared RunBot to pass, so a new one is made from the null
             // grid reference.
             if ( Grid == null ) {
-                this._checkbox = new GridCheckBox( new RunBot( Grid ) );
+                if ( this._checkbox == null )
+                    this._checkbox = new GridCheckBox( new RunBot( Grid ) );
                 return;
             }
 
@@ -807,7 +808,7 @@ namespace Infragistics.Web.UI.GridControls
                     }
                 }
                 else if ( Grid.EnableDataViewState ) {
-                    Record.DataSourceRecord.SetValue( columnKey, value );
+                    Record.DataSourceRecord.SetValue( columnKey, realValue );
                 }
             }
         }
