@@ -363,9 +363,9 @@ namespace Infragistics.Web.UI.GridControls
 									object val = updatedField[ "value" ];
                                     if (column.Type == typeof(DateTime))
                                     {
-                                        // Unlike the bound branch, a null val is not checked here;
-                                        // val.ToString() on null throws.
-                                        if (val.ToString().Contains("null"))
+                                        // As in the bound branch, a null val or text containing
+                                        // "null" gives null.
+                                        if (val == null || val.ToString().Contains("null"))
                                         {
                                             val = null;
                                         }
