@@ -114,9 +114,8 @@ namespace Infragistics.Web.UI.GridControls
             string keyFields = string.Empty;
             if (!string.IsNullOrEmpty(this.Grid.DataKeyFields))
             {
-                // Keys are split on commas with no trimming, so "ID, Name" looks up " Name" and
-                // throws.
-                var keys = this.Grid.DataKeyFields.Split(',');
+                // Keys are split on commas and trimmed, so "ID, Name" looks up "ID" and "Name".
+                var keys = this.Grid.DataKeyFields.Split(',').Select(k => k.Trim());
                 foreach (var key in keys)
                 {
                     ControlDataField field = this.Grid.Fields.FromKey(key);
