@@ -211,6 +211,8 @@ namespace Infragistics.Web.UI.GridControls
                 this.XmlAttributes["class"] != null &&
                 !((string)this.XmlAttributes["class"]).StartsWith(css))
                 css = css + " " + this.XmlAttributes["class"];
+            else if (this.HasXmlAttributes && this.XmlAttributes["class"] != null)
+                css = (string)this.XmlAttributes["class"];
 
             this.XmlAttributes["class"] = css;
 
