@@ -180,9 +180,9 @@ namespace Infragistics.Web.UI.GridControls
             }
             if (item is UnboundField && this.Grid != null)
             {
-                // Unlike Add, Insert does not check for an existing unbound field with this key,
-                // so the same key can be added twice.
-                this.Grid.UnboundFields.Add(new DataField(item.Key, item.Type, null, true));
+                // As with Add, an unbound data field is added only when the key is missing.
+                if (this.Grid.UnboundFields.Find(item.Key, false) == null)
+                    this.Grid.UnboundFields.Add(new DataField(item.Key, item.Type, null, true));
             }
 
             int retval = base.Insert(index, item);
