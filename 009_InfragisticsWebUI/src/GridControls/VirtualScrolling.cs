@@ -220,9 +220,9 @@ namespace Infragistics.Web.UI.GridControls
 			get
 			{
 				int offsetIndex = GetValue(3, 0);
-				// The stored value wins when positive; otherwise the in-memory rowIndex is
-				// returned. rowIndex can hold a negative value the setter did not store.
-				return offsetIndex > 0 ? offsetIndex : this.rowIndex;
+				// The stored value wins when positive; otherwise the in-memory rowIndex, floored at
+				// zero, is returned. rowIndex can hold a negative value the setter did not store.
+				return offsetIndex > 0 ? offsetIndex : Math.Max(this.rowIndex, 0);
 			}
 
 			set
