@@ -1702,8 +1702,8 @@ namespace Infragistics.Web.UI.GridControls
 
         /// <summary>
         /// The slots are read by position and must match the order in SaveViewState: base, columns,
-        /// behaviors, bands, root view. Reading Columns, Behaviors or Bands creates them when their
-        /// slot is not null.
+        /// behaviors, bands, root view, postback flags. Reading Columns, Behaviors, Bands or
+        /// AutoPostBackFlags creates them when their slot is not null.
         /// </summary>
         protected override void LoadViewState(object savedState)
         {
@@ -1728,6 +1728,11 @@ namespace Infragistics.Web.UI.GridControls
             if (stateObj[4] != null)
             {
                 ((IStateManager)GridView).LoadViewState(stateObj[4]);
+            }
+
+            if (stateObj[5] != null)
+            {
+                ((IStateManager)this.AutoPostBackFlags).LoadViewState(stateObj[5]);
             }
 
 
