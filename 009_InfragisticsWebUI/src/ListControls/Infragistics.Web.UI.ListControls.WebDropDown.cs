@@ -394,7 +394,7 @@ namespace Infragistics.Web.UI.ListControls
 			get
 			{							
 				int selIndex = SelectedItemIndex;
-				if( selIndex >= 0 )
+				if( selIndex >= 0 && selIndex < Items.Count )
 				{
 					// An actual selection takes priority over the cached value, which is returned
 					// only while nothing is selected or in multi-select mode.
