@@ -571,11 +571,11 @@ namespace Infragistics.Web.UI.NavigationControls
                 DataTreeNode parent = this.ParentNode;
                 bool check = true;
                 this.ParentNode.Nodes.Remove(this);
-                // The parent becomes Checked when none of its remaining children is Unchecked.
-                // Partial children count as not unchecked, so they do not block this.
+                // The parent becomes Checked when all of its remaining children are Checked.
+                // Partial children count as not checked, so they block this.
                 for (int i = 0; i < parent.Nodes.Count; i++)
                 {
-                    if (parent.Nodes[i].CheckState == CheckBoxState.Unchecked)
+                    if (parent.Nodes[i].CheckState != CheckBoxState.Checked)
                     {
                         check = false;
                         break;
