@@ -135,8 +135,8 @@ namespace Infragistics.Web.UI.NavigationControls
 
             if (tree.MaxDataBindDepth > -1)
             {
-                // Binding stops at MaxDataBindDepth; for example, a max of 2 binds levels 0 and 1
-                // only. A node at the limit is not marked as having unloaded children.
+                // Binding stops at MaxDataBindDepth; for example, a max of 2 binds levels 0, 1
+                // and 2. A node at the limit is not marked as having unloaded children.
                 if (item.Level >= tree.MaxDataBindDepth)
                 {
                     item.IsEmptyParent = false;
