@@ -2010,7 +2010,7 @@ namespace Infragistics.WebUI.WebNavBar
 
 								// This keeps the index inside the row collection that is loaded
 								// now.
-								selectedRowIndex = Math.Min(gridObj.Rows.Count - 1, selectedRowIndex);
+								selectedRowIndex = Math.Min((currentLevel > 0 ? rowCount : gridObj.Rows.Count) - 1, selectedRowIndex);
 							}
 							else  // Depth first movement.
 							{
@@ -3764,9 +3764,9 @@ namespace Infragistics.WebUI.WebNavBar
 				else if ( 1 == i )
 					button.ResetHoverImage( );
 				else if ( 2 == i )
-					button.ResetDisabledImage( );
-				else if ( 3 == i )
 					button.ResetSelectedImage( );
+				else if ( 3 == i )
+					button.ResetDisabledImage( );
 			}
 		}
 
