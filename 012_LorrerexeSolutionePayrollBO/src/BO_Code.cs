@@ -986,6 +986,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
                 // stored "2".
                 return 2;
             }
+            set
+            {
+                this._CODE6 = value.ToString();
+            }
         }
     }
 
