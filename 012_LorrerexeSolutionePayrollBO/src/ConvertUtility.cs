@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
       // Round-tripping through "yyyy/MM/dd" text drops the time of day, so 2024-03-05 17:40
       // becomes 2024/03/05 00:00 UTC.
-      System.DateTime utcDt = DateTime.ParseExact(Convert.ToDateTime(date).ToString("yyyy/MM/dd"),
+      System.DateTime utcDt = DateTime.ParseExact(Convert.ToDateTime(date).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture),
           "yyyy/MM/dd", CultureInfo.InvariantCulture,
           DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 
