@@ -89,18 +89,21 @@ namespace Lorrerex.eSolution.ePayroll.BO
                 {
                     // item.Value must be an object[] when it is not null. A null Value adds
                     // item.Item to the query as raw text with no parameter.
+                    var names = new List<string>();
                     for (int i = 0; i < (((object[])item.Value)).Length; i++)
                     {
                         // Each value is added as a string through ToString(). A null element
-                        // throws.
-                        sqlParameters.Add(Qry, (((object[])item.Value))[i].ToString());
-
-                        // The wrapping reuses Qry, so a second array element wraps the already
-                        // wrapped text and adds a parameter under that longer name. With one
-                        // element, "ID" becomes "[ID]=@ID".
-                        Qry = "[" + Qry + "]=@" + Qry;
-
+                        // throws. The first value takes the plain name, later ones a numbered one.
+                        string name = i == 0 ? item.Item : item.Item + i;
+                        sqlParameters.Add(name, (((object[])item.Value))[i].ToString());
+                        names.Add("@" + name);
                     }
+
+                    // With one element, "ID" becomes "[ID]=@ID"; with two, "[ID] IN (@ID, @ID1)".
+                    if (names.Count == 1)
+                        Qry = "[" + item.Item + "]=" + names[0];
+                    else if (names.Count > 1)
+                        Qry = "[" + item.Item + "] IN (" + string.Join(", ", names) + ")";
                 }
 
                 if (!string.IsNullOrEmpty(Qry))
