@@ -825,7 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
                 // locale.
                 String strDay = DATE.DayOfWeek.ToString();
 
-                switch (strDay.ToUpper())
+                switch (strDay.ToUpperInvariant())
                 {
                     case "MONDAY":
                         i = 0;
