@@ -55,13 +55,13 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         /// <summary>
-        /// Unlike the other constructors, this one does not create Databases, so the list stays
-        /// null.
+        /// Like the other constructors, this one creates an empty Databases list.
         /// </summary>
         public DatabaseGroup(string groupId, string groupName)
         {
             GroupId = groupId;
             GroupName = groupName;
+            Databases = new List<Database>();
         }
     }
 }
