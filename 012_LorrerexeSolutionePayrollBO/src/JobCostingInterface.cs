@@ -37,18 +37,18 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public JobCostingInterface()
         { }
 
-        public string EmpCode { get => m_EmpCode; set => m_EmpCode = value; }
-        public string Period { get => m_Period; set => m_Period = value; }
-        public string Cycle { get => m_Cycle; set => m_Cycle = value; }
-        public string AllowCode { get => m_AllowCode; set => m_AllowCode = value; }
-        public decimal Rate { get => m_Rate; set => m_Rate = value; }
-        public decimal Feq { get => m_Feq; set => m_Feq = value; }
-        public decimal Amount { get => m_Amount; set => m_Amount = value; }
-        public string SocurceDoc { get => m_SocurceDoc; set => m_SocurceDoc = value; }
-        public DateTime PDate { get => m_PDate; set => m_PDate = value; }
-        public string CostCenter { get => m_CostCenter; set => m_CostCenter = value; }
-        public string Descr { get => m_Descr; set => m_Descr = value; }
-        public string Department { get => m_Department; set => m_Department = value; }
-        public int ID { get => m_ID; set => m_ID = value; }
+        [DataMember] public string EmpCode { get => m_EmpCode; set => m_EmpCode = value; }
+        [DataMember] public string Period { get => m_Period; set => m_Period = value; }
+        [DataMember] public string Cycle { get => m_Cycle; set => m_Cycle = value; }
+        [DataMember] public string AllowCode { get => m_AllowCode; set => m_AllowCode = value; }
+        [DataMember] public decimal Rate { get => m_Rate; set => m_Rate = value; }
+        [DataMember] public decimal Feq { get => m_Feq; set => m_Feq = value; }
+        [DataMember] public decimal Amount { get => m_Amount; set => m_Amount = value; }
+        [DataMember] public string SocurceDoc { get => m_SocurceDoc; set => m_SocurceDoc = value; }
+        [DataMember] public DateTime PDate { get => m_PDate; set => m_PDate = value; }
+        [DataMember] public string CostCenter { get => m_CostCenter; set => m_CostCenter = value; }
+        [DataMember] public string Descr { get => m_Descr; set => m_Descr = value; }
+        [DataMember] public string Department { get => m_Department; set => m_Department = value; }
+        [DataMember] public int ID { get => m_ID; set => m_ID = value; }
     }
 }
