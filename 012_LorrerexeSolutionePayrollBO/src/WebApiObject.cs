@@ -8,11 +8,11 @@ namespace Lorrerex.eSolution.ePayroll.BO
     [DataContract]
     public enum WebApiObject
     {
-        [DataMember]
+        [EnumMember]
         GLCOSCO = 1,
-        [DataMember]
+        [EnumMember]
         JobAndTask = 2,
-        [DataMember]
+        [EnumMember]
         CreateAndUpdate = 3
     }
 }
