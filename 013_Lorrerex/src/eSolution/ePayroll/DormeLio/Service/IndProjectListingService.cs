@@ -55,9 +55,9 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
                     var GeneralGradePerProj= new Dictionary<string, decimal?>();
                     foreach (var grade in generalGrades)
                     {
-                        // This filter matches on grade code alone, so the sum takes every row of
-                        // this grade in the project.
-                        var generalGradePerProj = filteredList_proj.Where(x => x.JobGradeCode == grade).ToList();
+                        // This filter matches on grade code among general-worker rows, so the sum
+                        // takes every general-worker row of this grade in the project.
+                        var generalGradePerProj = filteredList_proj.Where(x => x.IsGeneralWorker && x.JobGradeCode == grade).ToList();
                         // Sum over decimal? skips nulls and gives 0 when there are no values, so a
                         // grade whose New_Basic is all null still gets a 0 entry.
                         var genProj = generalGradePerProj.Select(x => x.New_Basic).Sum();
@@ -70,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
                     var nonGradePerProj = new Dictionary<string, decimal?>();
                     foreach (var grade in nonGrades)
                     {
-                        var nonGradePerProject = filteredList_proj.Where(x => x.JobGradeCode == grade).ToList();
+                        var nonGradePerProject = filteredList_proj.Where(x => !x.IsGeneralWorker && x.JobGradeCode == grade).ToList();
                         var nonProj = nonGradePerProject.Select(x => x.New_Basic).Sum();
                         nonGradePerProj.Add(grade, nonProj);
                     }
