@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 					string empType = emps.Where(x => x.EMP_NO == emp.EMP_NO).Select(x => x.PAY_TYPE).FirstOrDefault();
 
 					decimal? Month_Others = empPhtrx.Where(x => x.PAYCODE == "BASIC" && x.CYCLE == "E").Select(x => x.AMT_EE).FirstOrDefault(); ;
-					var totalNpl = empPhtrx.Where(x => x.PAYCODE == "TOTAL_NPL" && x.CYCLE == "E").Select(x => x.AMT_EE).FirstOrDefault();
+					var totalNpl = empPhtrx.Where(x => x.PAYCODE == "TOTAL_NPL" && x.CYCLE == "E").Select(x => x.AMT_EE).FirstOrDefault() ?? 0m;
 					Month_Others += totalNpl;
 
 					var latestDailyRate = empPhtrx.Where(x => x.PAYCODE == "DAILY_RATE" && x.CYCLE == "E").Select(x => x.AMT_EE).FirstOrDefault();
