@@ -148,9 +148,9 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
                             var ot15 = gradeJobsheetTran.Sum(x => x._OT2);      // OT15 - _OT2
                             var ot20 = gradeJobsheetTran.Sum(x => x._OT3);      // OT20 - _OT3
                             // Overtime hours of this grade are priced at the employee's rate for
-                            // each band. A missing rate gives null, which is treated as zero
-                            // below.
-                            var otWorkEffi = ot10 * empOtRate + ot15 * empOt15Rate + ot20 * empOt20Rate;
+                            // each band. A missing rate or hours value counts as zero for that
+                            // band only.
+                            decimal? otWorkEffi = (ot10 * empOtRate ?? 0) + (ot15 * empOt15Rate ?? 0) + (ot20 * empOt20Rate ?? 0);
                             
                             var empRdRate = empPhtrx.Where(x => x.PAYCODE == "1.0D Day" && x.CYCLE == "E").Select(x => x.RATE).FirstOrDefault();
                             var empRD = gradeJobsheetTran.Sum(x => x._DR1) * empRdRate;
