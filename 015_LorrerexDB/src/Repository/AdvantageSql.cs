@@ -74,6 +74,7 @@ namespace Lorrerex.DB.Repository
             if (this._dbConn == null) return;
             this._dbConn.Close();
             this._dbConn = null;
+            this._dbTrans = null;
         }
 
         public IDbTransaction BeginTransaction(
@@ -88,15 +89,17 @@ namespace Lorrerex.DB.Repository
 
         public void Commit()
         {
-            // A no-op when no transaction exists. The cached transaction is kept after commit.
+            // A no-op when no transaction exists. The cached transaction is cleared after commit.
             if (this._dbTrans == null) return;
             this._dbTrans.Commit();
+            this._dbTrans = null;
         }
 
         public void Rollback()
         {
             if (this._dbTrans == null) return;
             this._dbTrans.Rollback();
+            this._dbTrans = null;
         }
 
         public DataTable OpenTable(string commandText, string tableName = null, Dictionary<string, object> conditions = null)
@@ -200,7 +203,7 @@ namespace Lorrerex.DB.Repository
         }
 
         /// <summary>
-        /// commandType and the parameters are ignored. The command runs against the shared
+        /// commandType and the parameters are applied. The command runs against the shared
         /// connection, which must already be open, and the caller must close the reader.
         /// </summary>
         public IDataReader ExecuteReader(CommandType commandType, string commandText, Dictionary<string, object> commandParameters = null)
@@ -210,7 +213,8 @@ namespace Lorrerex.DB.Repository
                 var cmd = new AdsCommand();
                 cmd.CommandTimeout = this._dbConnToken.TimeOut;
                 cmd.CommandText = commandText;
-                cmd.CommandType = CommandType.Text;
+                cmd.CommandType = commandType;
+                this.AddCommandAndParameter(cmd, commandParameters);
                 cmd.Connection = (AdsConnection)this._dbConn;
                 var reader = cmd.ExecuteReader();
 
