@@ -75,9 +75,10 @@ namespace Lorrerex.DB.Repository
         {
             if (this._dbConn == null) return;
             this._dbConn.Close();
-            // Nulling the field lets the next OpenConnection build a new connection, but any
-            // transaction begun on the old one stays in the transaction field.
+            // Nulling the fields lets the next OpenConnection build a new connection, and the
+            // next BeginTransaction start a new transaction on it.
             this._dbConn = null;
+            this._dbTrans = null;
         }
 
         public IDbTransaction BeginTransaction(
@@ -94,16 +95,17 @@ namespace Lorrerex.DB.Repository
         public void Commit()
         {
             // Calling this before any transaction has begun is a silent no-op. The transaction
-            // field is never cleared, so a second BeginTransaction returns the committed
-            // transaction again.
+            // field is cleared, so a second BeginTransaction starts a new transaction.
             if (this._dbTrans == null) return;
             this._dbTrans.Commit();
+            this._dbTrans = null;
         }
 
         public void Rollback()
         {
             if (this._dbTrans == null) return;
             this._dbTrans.Rollback();
+            this._dbTrans = null;
         }
 
         public DataTable OpenTable(string commandText, string tableName = null,
@@ -221,9 +223,8 @@ namespace Lorrerex.DB.Repository
 
         
         /// <summary>
-        /// commandType and commandParameters are ignored here. The command always runs as Text on
-        /// the shared connection, so OpenConnection must have been called first. The caller must
-        /// close the returned reader.
+        /// The command runs on the shared connection and any current transaction, so
+        /// OpenConnection must have been called first. The caller must close the returned reader.
         /// </summary>
         public IDataReader ExecuteReader(CommandType commandType, string commandText, Dictionary<string, object> commandParameters = null)
         {
@@ -232,8 +233,10 @@ namespace Lorrerex.DB.Repository
                 var cmd = new SqlCommand();
                 cmd.CommandTimeout = this._dbConnToken.TimeOut;
                 cmd.CommandText = commandText;
-                cmd.CommandType = CommandType.Text;
+                cmd.CommandType = commandType;
                 cmd.Connection = (SqlConnection)this._dbConn;
+                cmd.Transaction = (SqlTransaction)this._dbTrans;
+                this.AddCommandAndParameter(cmd, commandParameters);
                 var reader = cmd.ExecuteReader();
 
                 cmd.Parameters.Clear();
