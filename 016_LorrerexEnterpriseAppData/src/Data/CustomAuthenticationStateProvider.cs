@@ -79,8 +79,8 @@ namespace Lorrerex.Enterprise.AppData.Data
                 claimsIdentity = new ClaimsIdentity(new[]
                 {
                 new Claim(ClaimTypes.Name, user.USERID),
-                new Claim("Period", user.PERIOD),
-                new Claim("Cycle", user.Cycle)
+                new Claim("Period", user.PERIOD ?? string.Empty),
+                new Claim("Cycle", user.Cycle ?? string.Empty)
                 }, "apiauth_type");
             }
             return claimsIdentity;
@@ -105,7 +105,6 @@ namespace Lorrerex.Enterprise.AppData.Data
 
         public async Task MarkUserAsAuthenticated(USER_PROFILE_LOGIN user)
         {
-            user.AccessToken = "token";
             _appData.Token = user.AccessToken;
             _appData.Period = user.PERIOD;
             uSER_PROFILE_LOGIN = user;
@@ -115,7 +114,7 @@ namespace Lorrerex.Enterprise.AppData.Data
             await _localStorageService.SetItemAsync<string>("accessToken", user?.AccessToken);
             await _localStorageService.SetItemAsync<string>("refreshToken", user?.RefreshToken);
 
-            this.NotifyAuthenticationStateChanged("11") ;
+            this.NotifyAuthenticationStateChanged(user.AccessToken) ;
             this.NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(claimsPrincipal)));
             await Task.CompletedTask;
         }
