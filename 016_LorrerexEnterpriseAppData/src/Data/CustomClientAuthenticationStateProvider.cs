@@ -34,8 +34,8 @@ namespace Lorrerex.Enterprise.AppData.Data
                 claimsIdentity = new ClaimsIdentity(new[]
                 {
                 new Claim(ClaimTypes.Name, user.USERID),
-                new Claim("Period", user.PERIOD),
-                new Claim("Cycle", user.Cycle)
+                new Claim("Period", user.PERIOD ?? string.Empty),
+                new Claim("Cycle", user.Cycle ?? string.Empty)
                 }, "apiauth_type");
             }
             return claimsIdentity;
@@ -75,7 +75,7 @@ namespace Lorrerex.Enterprise.AppData.Data
 
         public async Task MarkUserAsAuthenticated(USER_PROFILE_LOGIN user)
         {
-            user.AccessToken = "Token";
+            Token = user.AccessToken;
             uSER_PROFILE_LOGIN = user;
             var identity = GetClaimsIdentity(user );
             ClaimsPrincipal claimsPrincipal = new ClaimsPrincipal(identity);
