@@ -88,6 +88,10 @@ namespace Lorrerex.Enterprise.AppData.Services
             var response = await _httpClient.SendAsync(req);
             var result = await response.Content.ReadAsStringAsync();
             var r = response.StatusCode;
+            if (!response.IsSuccessStatusCode)
+            {
+                return null!;
+            }
 
             return await Task.FromResult(JsonConvert.DeserializeObject<USER_PROFILE_LOGIN>(result)); 
 
