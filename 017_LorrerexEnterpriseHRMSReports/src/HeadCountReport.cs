@@ -168,7 +168,7 @@ namespace Lorrerex.Enterprise.HRMS.Reports
                     continue;
                 }
 
-                var dp = _careerService.FirstOrDefaultAsync(employee.EMP_NO.Alltrim(), windowStart);
+                var dp = await _careerService.FirstOrDefaultAsync(employee.EMP_NO.Alltrim(), windowStart);
 
                 var code = dp?.GetString(fieldName) ?? string.Empty;
 
