@@ -1,3 +1,4 @@
+using System.Security.Cryptography;
 using GoogleAuthenticatorService.Core;
 
 namespace Lorrerex.Enterprise.Infrastruture.MFA;
@@ -11,7 +12,7 @@ public static class MFAService
 
         // Only the secret is kept; the setup code and image built from these arguments are thrown
         // away.
-        var setupInfo = authenticator.GenerateSetupCode("Lorrerex", "Lorrerex", "Lorrerex", 300, 300);
+        var setupInfo = authenticator.GenerateSetupCode("Lorrerex", "Lorrerex", Convert.ToHexString(RandomNumberGenerator.GetBytes(20)), 300, 300);
 
         return setupInfo.AccountSecretKey;
     }
