@@ -108,7 +108,11 @@ public partial class PayrollRunAdapter : Lorrerex.eSolution.Class.BasePage
             ParamList.Add(DB.GetParamSyntax() + "FACTOR", Factor);
             ParamList.Add(DB.GetParamSyntax() + "AMOUNT", Amount);
             string sQLString = "INSERT INTO LongServiceAward (LOS, FACTOR, AMOUNT) VALUES (" + DB.GetParamSyntax() + "LOS, " + DB.GetParamSyntax() + "FACTOR, " + DB.GetParamSyntax() + "AMOUNT)";
-            DB.ExecuteNonQuery(sQLString, TRANSACTIONS, ParamList);
+            if (!DB.ExecuteNonQuery(sQLString, TRANSACTIONS, ParamList))
+            {
+                ErrMsg = DB.ErrMsg;
+                status = false;
+            }
         }
         catch (Exception ex)
         {
