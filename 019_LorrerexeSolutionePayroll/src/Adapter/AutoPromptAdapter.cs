@@ -277,7 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         string sEndDate = GetEndDateForAward(sDefaultPeriod, Options, MonthValue);
 
                         sSQL = "select EMP_NO,EMP_NAME,DEPARTMENT_CODE,OCCUPATION_CODE,convert(varchar(12),HIRED_DATE,103)" +
-                            FieldName + RepCode + " from EMPLOYEE where HIRED_DATE between '" + sBeginDate + "' and '" + sEndDate + @"' ";
+                            SqlIdent(FieldName + RepCode) + " from EMPLOYEE where HIRED_DATE between '" + sBeginDate + "' and '" + sEndDate + @"' ";
                         if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
                         {
                             sSQL = sSQL + "and COMPANYCODE='" + ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode + "'";
@@ -498,6 +498,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return Convert.ToString(value).Replace("'", "''");
         }
 
+        private static string SqlIdent(string name)
+        {
+            return "[" + (name ?? "").Replace("]", "]]") + "]";
+        }
+
         private string ChildCodeList(DbConnect DbConn)
         {
             string sChildCodeList = string.Empty;
@@ -565,7 +570,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (string.IsNullOrEmpty(ChildCare))
             {
                 DbConn.ErrMsg = string.Format("Invalid Child Care Code.\r\n Please input and click SAVE PARAMETER button.");
-                return bIsSuccessful;
+                return false;
             }
             string[] allCodeList = ChildCare.ToUpper().Split(',');
 
@@ -1117,10 +1122,10 @@ VALUES ('ChildCareCode', '" + sSafeChildCareCode + @"', 'ePayroll', 'Auto Prompt
                         string sBeginDate = GetBeginDateForAward(sDefaultPeriod, Options);
                         string sEndDate = GetEndDateForAward(sDefaultPeriod, Options, MonthValue);
 
-                        sSQL = @"select EMP_NO,EMP_NAME,DEPARTMENT_CODE,OCCUPATION_CODE,convert(varchar(12),HIRED_DATE,103) HIRED_DATE,convert(varchar(12)," + FieldName + ",103)" + FieldName + RepCode + @"
+                        sSQL = @"select EMP_NO,EMP_NAME,DEPARTMENT_CODE,OCCUPATION_CODE,convert(varchar(12),HIRED_DATE,103) HIRED_DATE,convert(varchar(12)," + SqlIdent(FieldName) + ",103)" + SqlIdent(FieldName + RepCode) + @"
  , Convert(varchar,(CASE WHEN (DATEDIFF(M, DOB, GETDATE()) % 12)=11 THEN (DATEDIFF(M, DOB, GETDATE()) / 12)+1 ELSE (DATEDIFF(M, DOB, '" + LoginSession.Period + @"01') / 12) END)) + ' Years ' 
  + Convert(varchar,(CASE WHEN (DATEDIFF(M, DOB, GETDATE()) % 12)=11 THEN '' ELSE (DATEDIFF(M, DOB, GETDATE()) % 12)+1 END)) + ' month ' as EMP_AGE 
- from EMPLOYEE where " + FieldName + @" between '" + sBeginDate + "' and '" + sEndDate + @"' AND EMP_NO <> '' ";
+ from EMPLOYEE where " + SqlIdent(FieldName) + @" between '" + sBeginDate + "' and '" + sEndDate + @"' AND EMP_NO <> '' ";
 
                         if (!string.IsNullOrEmpty(itemAutoPrompt.XQUERY))
                             sSQL = sSQL + itemAutoPrompt.XQUERY + " ";
@@ -1134,7 +1139,7 @@ VALUES ('ChildCareCode', '" + sSafeChildCareCode + @"', 'ePayroll', 'Auto Prompt
                         sSQL = sSQL + " AND ((EMPLOYEE.TERMINATION_DATE='' OR EMPLOYEE.TERMINATION_DATE IS NULL OR EMPLOYEE.TERMINATION_DATE='01/01/1900' OR EMPLOYEE.TERMINATION_DATE>CONVERT(datetime,'" + LoginSession.Period + @"'+'01',103) )) ";
 
                         sSQL = sSQL + @"
- ORDER BY " + ((itemAutoPrompt.Options == 1) ? @"EMPLOYEE.EMP_NO,CONVERT(DATETIME," + FieldName + " ,103) ASC" : "CONVERT(DATETIME, " + FieldName + ", 103) ASC ,EMPLOYEE.EMP_NO");
+ ORDER BY " + ((itemAutoPrompt.Options == 1) ? @"EMPLOYEE.EMP_NO,CONVERT(DATETIME," + SqlIdent(FieldName) + " ,103) ASC" : "CONVERT(DATETIME, " + SqlIdent(FieldName) + ", 103) ASC ,EMPLOYEE.EMP_NO");
 
                         DbConn.OpenTable(sSQL, bWithTrans, FieldName.Replace("_", "") + RepCode);
 
