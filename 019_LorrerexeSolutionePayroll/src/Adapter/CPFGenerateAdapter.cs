@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         public bool GetCPF_FORMAT(string CPFTYPE)
         {
-           
+            if (dbconn != null) dbconn.CloseConnection();
             dbconn = new DbConnect();
             dbconn.OpenConnection();
             bool OpenStatus = dbconn.OpenTable("select * from CPF_FORMAT where CPFTYPE='" + SqlEscape(CPFTYPE) + "'", "dtCPF_FORMAT");
@@ -725,9 +725,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     returnValue = Math.Truncate(Math.Abs(CPF_Late) * 100).ToString();
                     break;
                 case "08":
-                    // Each part is truncated to cents before the two are added together. totFWL
+                    // The amount is truncated to cents. totFWL
                     // already includes FWL_Adi unless FWL is excluded.
-                    returnValue = (Math.Truncate(Math.Abs(totFWL) * 100) + Math.Truncate(Math.Abs(FWL_Adi) * 100)).ToString();
+                    returnValue = Math.Truncate(Math.Abs(totFWL) * 100).ToString();
                     break;
                 case "09":
                     returnValue = Math.Truncate(Math.Abs(FWL_Adi) * 100).ToString();
@@ -890,6 +890,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 else
                 {
                     // With no total row for the period, no PAT file is produced.
+                    dbconn.CloseConnection();
                     return null;
                 }
 
@@ -910,7 +911,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // When there are no employee rows, a file is still produced, but only when a levy
                 // amount was written in the summary.
                 if (dbconn.dbDataSet.Tables["dtCPFEmployee"].Rows.Count == 0 && !Convert.ToBoolean(HttpContext.Current.Session["SDFCheck"]))
+                {
+                    psa.CloseDB();
+                    dbconn.CloseConnection();
                     return null;
+                }
 
                 if (dbconn.dbDataSet.Tables["dtCPFEmployee"].Rows.Count > 0)
                 {
@@ -959,7 +964,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 FileWriterProcess = headerValue + fldValueEmp
                                     + (String.IsNullOrEmpty(fldValueNew) ? Environment.NewLine + WriteFooter(dbconn.dbDataSet.Tables["dtCPF_FORMAT"])
                                     : Environment.NewLine + fldValueNew + WriteFooter(dbconn.dbDataSet.Tables["dtCPF_FORMAT"]));
+                psa.CloseDB();
             }
+            dbconn.CloseConnection();
             return FileWriterProcess;
         }
 
@@ -1046,6 +1053,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // Tables are cleared before the error text is returned, so a later call on the
                     // same instance does not find stale result tables.
                     dbconn.dbDataSet.Tables.Clear();
+                    psa.CloseDB();
+                    dbconn.CloseConnection();
                     return ErrorEmpSalary;
                 }
 
@@ -1093,7 +1102,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // before so the footer's LINECNT field can read it.
                 headerValue += FillPAD(1, 152, 150, "R", "", WritePALFooter(period, CPFTYPE, dbconn.dbDataSet.Tables["dtCPF_FORMAT"]));
                 PAL_Details = headerValue;
+                psa.CloseDB();
             }
+            dbconn.CloseConnection();
             return PAL_Details;
         }
 
