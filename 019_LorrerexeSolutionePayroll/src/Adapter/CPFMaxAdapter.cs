@@ -114,7 +114,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 			bool bResult = DbConn.OpenTable(sSql,bWithTrans,sDataTable);
 			if (!bResult)
+			{
 				ErrMsg	=	DbConn.ErrMsg;
+				return false;
+			}
 
 			DataRow drNew = null;
 			if (DbConn.dbDataSet.Tables[sDataTable].Rows.Count == 0)
@@ -145,6 +148,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 					            double dblPCap = double.Parse(drCPFMax["APROV_CPFMAX"].ToString().Trim());
 					            double dblYAW = double.Parse(drCPFMax["ACCUM_ACTPAID"].ToString().Trim());
 					            
+                                dblVariance = 0;
                                 GetVariance(dblAW,dblPCap, dblYAW, ref dblVariance);
 					            
                                 drCPFMax["VARIANCE"] = dblVariance;
@@ -276,7 +280,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 			bool bResult = DbConn.OpenTable(sSql,bWithTrans,sDataTable);
 			if (!bResult)
+			{
 				ErrMsg	=	DbConn.ErrMsg;
+				return false;
+			}
 
 
 			DataRow drNew = null;
