@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public DataSet GetCPFMaxReportDetail(DbConnect DbConn, CPFMaxItem CPFMaxItem)
         {
             DataTable dtbl = GetReportDetail(DbConn, CPFMaxItem);
-            string empCode = dtbl.Rows.Count > 0 ? dtbl.Rows[0]["EMPCODE"].ToString() : string.Empty;
+            string empCode = null;
             decimal YTDEarnedOrdinaryWages = 0;
             decimal YTDOrdinaryWages = 0;
             
