@@ -60,9 +60,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (!openTable)
             {
                 ErrMsg = dbConn.ErrMsg;
-                // On failure the default object is returned and the error is kept in ErrMsg.
-                // Callers cannot tell this apart from "no cap set" except through that field.
-                return companyOtCapping;
+                // On failure the error is kept in ErrMsg and thrown, so it is not mistaken for
+                // "no cap set".
+                throw new Exception(dbConn.ErrMsg);
             }
 
             if (dbConn.dbDataSet.Tables["CUSTOM_COMPANY_OT_CAPPING"] != null && dbConn.dbDataSet.Tables["CUSTOM_COMPANY_OT_CAPPING"].Rows.Count > 0)
