@@ -71,10 +71,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DataTable dt = new DataTable(sTableName);
             dt.Columns.Add("COMPANY", typeof(string));
             dt.Clear();
-            // The table named CompanyTable is dropped before the new table is added. If sTableName
-            // is already in the data set, Tables.Add throws a duplicate-name error.
-            if (DbConn != null && DbConn.dbDataSet.Tables["CompanyTable"] != null)
-                DbConn.dbDataSet.Tables.Remove("CompanyTable");
+            // Any table already named sTableName is dropped before the new table is added, so a
+            // repeat call does not throw a duplicate-name error.
+            if (DbConn != null && DbConn.dbDataSet.Tables[sTableName] != null)
+                DbConn.dbDataSet.Tables.Remove(sTableName);
             DbConn.dbDataSet.Tables.Add(dt);
 
             DataRow dr = dt.NewRow();
@@ -124,8 +124,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DataTable dt = new DataTable(sTableName);
             dt.Columns.Add("COMPANY", typeof(string));
             dt.Clear();
-            if (DbConn != null && DbConn.dbDataSet.Tables["CompanyTable"] != null)
-                DbConn.dbDataSet.Tables.Remove("CompanyTable");
+            if (DbConn != null && DbConn.dbDataSet.Tables[sTableName] != null)
+                DbConn.dbDataSet.Tables.Remove(sTableName);
             DbConn.dbDataSet.Tables.Add(dt);
 
             DataRow dr = dt.NewRow();
