@@ -200,7 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
  else 
  case when((select count(*) from COSTCTR C1 WHERE C1.EMPCODE = P.EMPCODE and C1.PERIOD = P.PERIOD) <> row_number() over(partition by P.EMPCODE, P.PAYCODE order by COSTCTR.COST_CENTRE)) 
  then ROUND(AMT_EE * (CONVERT(float, COSTCTR.D_PERCENT) / 100), 2) 
- else 0 
+ else ROUND(AMT_EE * (CONVERT(float, COSTCTR.D_PERCENT) / 100), 2) 
  end 
  end AMT_EE, 
  ISNULL(AMT_EE, 0) AMT_EE_R, 
@@ -208,7 +208,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
  else 
  case when((select count(*) from COSTCTR C1 WHERE C1.EMPCODE = P.EMPCODE and C1.PERIOD = P.PERIOD) <> row_number() over(partition by P.EMPCODE, P.PAYCODE order by COSTCTR.COST_CENTRE)) 
  then ROUND(AMT_ER * (CONVERT(float, COSTCTR.D_PERCENT) / 100), 2) 
- else 0 
+ else ROUND(AMT_ER * (CONVERT(float, COSTCTR.D_PERCENT) / 100), 2) 
  end 
  end AMT_ER, 
  ISNULL(AMT_ER, 0) AMT_ER_R, 
@@ -254,6 +254,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 }
 
+                if (build1.Length < 2)
+                {
+                    ErrMsg = dbconn.ErrMsg = "No pay item mapping found.";
+                    return null;
+                }
                 build1 = build1.Remove(build1.Length - 2);
 
                 string reportStructure = @"SELECT '" + SqlText(CompanyID.Trim()) + @"' As COMPANY ,'" + SqlText(paymentdate.ToString()) + @"' As [Payment Date] ,'" + SqlText(period.EndDate.ToString()) + @"' As [Payroll Period] ,A.COST_CENTRE As [Cost Centre ID],
