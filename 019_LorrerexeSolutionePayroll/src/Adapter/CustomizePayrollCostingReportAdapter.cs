@@ -307,21 +307,30 @@ ORDER BY EMP_NO";
             // read back from it by those names.
             bool bRet = getEmployeeTable(ref DbConn, false, itemTotalPaidOut, "EmployeeTable");
             if (!bRet)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             System.Data.DataTable dtEmployee = DbConn.dbDataSet.Tables["EmployeeTable"];
 
             //Get TMS_TRANS table before looping...
             bRet = getTMSTable(ref DbConn, false, itemTotalPaidOut, "TMSTable");
             if (!bRet)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             System.Data.DataTable dtTMS = DbConn.dbDataSet.Tables["TMSTable"];
 
             //Get payment method from banktrx...
             bRet = getPayMethodTable(ref DbConn, false, itemTotalPaidOut, "PayMethodTable");
             if (!bRet)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             System.Data.DataTable dtPayMethod = DbConn.dbDataSet.Tables["PayMethodTable"];
 
