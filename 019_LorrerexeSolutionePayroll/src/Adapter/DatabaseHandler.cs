@@ -24,15 +24,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 List<Database> lstDb = new List<Database>();
                 // Reads a comma-separated list from the "SqlDatabase" app setting. A missing key
-                // throws NullReferenceException. Each entry keeps its surrounding spaces: "A, B"
-                // gives "A" and " B".
+                // throws NullReferenceException. Each entry is trimmed of surrounding spaces: "A, B"
+                // gives "A" and "B".
                 string[] dbs = ConfigurationManager.AppSettings["SqlDatabase"].ToString().Trim().Split(',');
                 // Split never returns null, so this check does not guard the empty case. An empty
                 // setting yields one entry with an empty name.
                 if (dbs == null) return lstDb;
 
                 foreach (string dbName in dbs)
-                    lstDb.Add(new Database(dbName, dbName));
+                    lstDb.Add(new Database(dbName.Trim(), dbName.Trim()));
                 return lstDb;
             }
             catch (Exception ex)
@@ -49,8 +49,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool IsDatabaseExists(string dbName)
         {
             List<Database> lstDb = GetAllDatabases();
-            // Exact, case-sensitive comparison against the configured names, including any spaces
-            // kept from the setting.
+            // Exact, case-sensitive comparison against the configured names, with surrounding
+            // spaces removed.
             Database db = lstDb.Find(d => d.Name == dbName);
             if (db != null && !string.IsNullOrEmpty(db.Name)) return true;
             else return false;
