@@ -125,6 +125,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 XQuery = "";
                 UQuery = "";
+                throw;
             }
             return "";
 
@@ -378,7 +379,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (!bResult1)
                 {
                     ErrMsg = DbConn.ErrMsg;
-                    return bResult;
+                    return bResult1;
                 }
             }
 
@@ -482,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (!bResult2)
                 {
                     ErrMsg = DbConn.ErrMsg;
-                    return bResult;
+                    return bResult2;
                 }
             }
 
@@ -565,7 +566,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (!bResult1)
                         {
                             ErrMsg = DbConn.ErrMsg;
-                            return bResult;
+                            return bResult1;
                         }
                         else
                         {
@@ -603,8 +604,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 htKeyVal.Add("EMP_NO", sempno);
                 htKeyVal.Add("PERIOD", speriod);
                 htKeyVal.Add("RESIGN_DATE", Convert.ToDateTime(stermination));
-                DbConn.ExecuteStoredProcedure("SP_REUPDATE_EMP_STATUS_EMPSERV_TBL_EMPLOYEE", DbConn.dbTrans, htKeyVal);
-                return true;
+                return DbConn.ExecuteStoredProcedure("SP_REUPDATE_EMP_STATUS_EMPSERV_TBL_EMPLOYEE", DbConn.dbTrans, htKeyVal);
             }
             catch (Exception err)
             {
