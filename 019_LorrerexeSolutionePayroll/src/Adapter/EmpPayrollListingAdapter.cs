@@ -482,7 +482,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                         DataRow[] rowFND = dtTrxTemp.Select("EMP_NO ='" + foundRows[i][1].ToString().Trim() + "'");
 
-                        row = DbConn.dbDataSet.Tables["TRXTABLE"].Select("LSORT = 3 AND EMP_NO = '" + foundRows[i][1].ToString().Trim() + "' AND EARNING NOT IN ('" + sShiftCode + "','BONUS')");
+                        row = DbConn.dbDataSet.Tables["TRXTABLE"].Select("LSORT = 3 AND EMP_NO = '" + foundRows[i][1].ToString().Trim() + "' AND EARNING NOT IN ('" + sOTCode + "','BONUS')");
 
                         for (int j = 0; j < row.Length; j++)
                         {
@@ -575,7 +575,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     {
                                         if (string.IsNullOrEmpty(row3["ID_N"].ToString()))
                                         {
-                                            DataRow row1 = DbConn.dbDataSet.Tables["AlwCode"].Rows[0];
+                                            DataRow row1 = DbConn.dbDataSet.Tables["AlwCode"].Rows.Count > 0 ? DbConn.dbDataSet.Tables["AlwCode"].Rows[0] : DbConn.dbDataSet.Tables["AlwCode"].NewRow();
 
                                             if (DbConn.dbDataSet.Tables["AlwCode"].Rows.Count > 0)
                                             {
@@ -741,7 +741,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             {
                                                 if (string.IsNullOrEmpty(row3["DEDUCTCODE"].ToString()))
                                                 {
-                                                    DataRow row1 = DbConn.dbDataSet.Tables["AlwCode"].Rows[0];
+                                                    DataRow row1 = DbConn.dbDataSet.Tables["AlwCode"].Rows.Count > 0 ? DbConn.dbDataSet.Tables["AlwCode"].Rows[0] : DbConn.dbDataSet.Tables["AlwCode"].NewRow();
 
                                                     if (DbConn.dbDataSet.Tables["AlwCode"].Rows.Count > 0)
                                                     {
