@@ -323,7 +323,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             parameter.Add(DbConn.ParamSyntax + "YEAR", year);
             parameter.Add(DbConn.ParamSyntax + "PAYGROUP", paygroup);
 
-            string strSql = "SELECT * FROM PAYGROUPMASTER WHERE YEAR=" + DbConn.ParamSyntax + "YEAR AND PAY_GROUP=" + DbConn.ParamSyntax + "PAYGROUP";
+            string strSql = "SELECT * FROM PAYGROUPMASTER WHERE YEAR=" + DbConn.ParamSyntax + "YEAR AND PAYGROUP=" + DbConn.ParamSyntax + "PAYGROUP";
             bool blnResult = DbConn.OpenTable(strSql, sTblName, parameter);
 
             if (!blnResult) ErrMsg = DbConn.ErrMsg;
