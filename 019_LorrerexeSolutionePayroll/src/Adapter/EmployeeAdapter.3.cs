@@ -52,7 +52,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             
             if (EMPNO.Trim() != string.Empty)
             {
-                stemp = "DELETE FROM EMP_CLD WHERE DATE BETWEEN @FROMDATE AND @TODATE AND EMP_NO IN ('" + EMPNO + "')";
+                stemp = "DELETE FROM EMP_CLD WHERE DATE BETWEEN @FROMDATE AND @TODATE AND EMP_NO IN ('" + EMPNO.Replace("'", "''") + "')";
             }
             else
             {
@@ -522,7 +522,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             
             stemp = DbConn.PrepareInsertStatement("EMP_ALW", param);
             Dictionary<string, object> paramDictionary = DbConn.GetParamDictionary(param);
-            bool bRet = DbConn.ExecuteNonQuery(stemp, false, paramDictionary);
+            bool bRet = DbConn.ExecuteNonQuery(stemp, bWithTrans, paramDictionary);
             if (!bRet)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -536,7 +536,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string stemp = string.Empty;
             stemp = DbConn.PrepareUpdateStatement("EMP_ALW", param, condtion);
             Dictionary<string, object> paramDictionary = DbConn.GetParamDictionary(param, condtion, DbConn.ConditionText);
-            bool bRet = DbConn.ExecuteNonQuery(stemp, true, paramDictionary);
+            bool bRet = DbConn.ExecuteNonQuery(stemp, bWithTrans, paramDictionary);
             if (!bRet)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -550,7 +550,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string stemp = string.Empty;
             stemp = DbConn.PrepareDeleteStatement("EMP_ALW", param);
             Dictionary<string, object> paramDictionary = DbConn.GetParamDictionary(param, DbConn.ConditionText);
-            bool bRet = DbConn.ExecuteNonQuery(stemp, false, paramDictionary);
+            bool bRet = DbConn.ExecuteNonQuery(stemp, bWithTrans, paramDictionary);
             if (!bRet)
             {
                 ErrMsg = DbConn.ErrMsg;
