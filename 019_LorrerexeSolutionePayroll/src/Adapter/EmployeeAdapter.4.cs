@@ -35,7 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (!bESuccess)
                 {
                     ErrMsg = DbConn.ErrMsg;
-                    return BSuccess;
+                    return bESuccess;
                 }
             }
             return BSuccess;
@@ -79,7 +79,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (!bESuccess)
                 {
                     ErrMsg = DbConn.ErrMsg;
-                    return BSuccess;
+                    return bESuccess;
                 }
             }
 
@@ -211,7 +211,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 dbTable.Rows.InsertAt(dbRowAdd, 0);
                 foreach (DataRow drTemp in dbTable.Rows)
                 {
-                    ddlParam.Items.Add(new ListItem(drTemp[sColText].ToString().Trim(), drTemp[sColVal].ToString().Trim()));
+                    ddlParam.Items.Add(new ListItem(drTemp["DESC"].ToString().Trim(), drTemp["CODE"].ToString().Trim()));
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // When the query returns no rows, the list is left empty after the clear above.
                 foreach (DataRow drTemp in DbConn.dbDataSet.Tables["dtDropDownInfo"].Rows)
                 {
-                    ddlParam.Items.Add(new ListItem(drTemp[sColText].ToString().Trim(), drTemp[sColVal].ToString().Trim()));
+                    ddlParam.Items.Add(new ListItem(drTemp["DESC"].ToString().Trim(), drTemp["CODE"].ToString().Trim()));
                 }
             }
         }
