@@ -707,7 +707,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             Dictionary<String, Object> dParam = new Dictionary<string, Object>();
             if (!String.IsNullOrEmpty(sEmpNo.Trim()))
             {
-                dParam.Add(DbConn.ParamSyntax + "EMP_NO", "LIKE %" + sEmpNo + "%");
+                dParam.Add(DbConn.ParamSyntax + "EMP_NO", "%" + sEmpNo + "%");
             }
             else
             {
@@ -752,7 +752,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
             String sSql = "SELECT EMP_NO,EMP_NAME,NEW_IC,HIRED_DATE FROM EMPLOYEE";
-            sSql = sSql + " WHERE EMP_NO=" + DbConn.ParamSyntax + "EMP_NO OR ";
+            sSql = sSql + " WHERE EMP_NO LIKE " + DbConn.ParamSyntax + "EMP_NO OR ";
             sSql = sSql + " EMP_NAME=" + DbConn.ParamSyntax + "EMP_NAME OR";
             sSql = sSql + " DEPARTMENT_CODE=" + DbConn.ParamSyntax + "DEPARTMENT_CODE OR";
             sSql = sSql + " COMPANYCODE=" + DbConn.ParamSyntax + "COMPANYCODE OR";
