@@ -100,7 +100,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         public DateTime GetTerminationDate(ref DbConnect DbConn, string EmpNo)
         {
-            object result = new object();
+            object result = null;
             string sql = "SELECT TERMINATION_DATE FROM EMPLOYEE WHERE EMP_NO= " + DbConn.ParamSyntax + "EMP_NO";
             Dictionary<string, object> htParam = new Dictionary<string, object> {
                 { DbConn.ParamSyntax + "EMP_NO", EmpNo }
