@@ -324,7 +324,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 { dbconn.ParamSyntax + "PERCENTAMT", objEmpPro.Percent},
                 { dbconn.ParamSyntax + "IS_DELETE", objEmpPro.Isdelete},
                 { dbconn.ParamSyntax + "COMPANYCODE", objemp.Company.Code},
-                { dbconn.ParamSyntax + "CLASSIFICATION_CODE", objEmpPro.Employee.Classification.Value},
+                { dbconn.ParamSyntax + "CLASSIFICATION_CODE", objemp.Classification.Value},
                 { dbconn.ParamSyntax + "CREATION_DATE", objEmpPro.CreationDate},
                 { dbconn.ParamSyntax + "PAY_GROUP", objEmpPro.Employee.PayGroup.Code},
                 { dbconn.ParamSyntax + "LASTUPDATEDATE", objEmpPro.LastupdateDate},
@@ -487,6 +487,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             System.Data.DataTable dt = new System.Data.DataTable();
             string sql = "SELECT * FROM PAYGROUPMASTER WHERE [YEAR] = @YEAR AND PAYGROUP =@PAYGROUP ";
+            sql = sql.Replace("@", DbConn.ParamSyntax);
 
             Dictionary<string, object> paramList = new Dictionary<string, object>();
             paramList.Add(DbConn.ParamSyntax + "PAYGROUP", PayGroup);
