@@ -196,6 +196,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     ErrMsg = DbConn.ErrMsg;
                     return objResult;
                 }
+                int iWindow = iAlertDays;
+                iAlertDays = 0;
                 if ((dt != null) && (dt.Rows.Count > 0))
                 {
                     string sPwDate = dt.Rows[0]["PW_EXPIRY_DATE"].ToString();
@@ -213,7 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         // of days left. For example, with a 7-day window, expiry in 10 days gives
                         // 0 and expiry in 3 days gives 3. A past expiry gives a negative count.
                         if (dt1.ToShortDateString() == DateTime.Now.ToShortDateString()) iAlertDays = -99;
-                        else if (Convert.ToInt32(ts.TotalDays) > iAlertDays) iAlertDays = 0;
+                        else if (Convert.ToInt32(ts.TotalDays) > iWindow) iAlertDays = 0;
                         else iAlertDays = Convert.ToInt16(ts.TotalDays);
                     }
                 }
