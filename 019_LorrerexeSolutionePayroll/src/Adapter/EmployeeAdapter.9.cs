@@ -399,7 +399,7 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
                                         else if ((paydt1.Rows[0]["CODE"].ToString().Trim() == "FJOIN" || paydt1.Rows[0]["CODE"].ToString().Trim() == "FSTART") && ((DateTime.Compare(dt1, periodSD) >= 0) && !(DateTime.Compare(dt1, periodED) > 0)))
                                         {
                                             row["PAYMENT_LABEL"] = "**New Hired :";
-                                            row["PAYMENT"] = " " + dt4.ToString("dd/MM/yyyy");
+                                            row["PAYMENT"] = " " + dt1.ToString("dd/MM/yyyy");
                                         }
                                         else
                                         {
@@ -823,7 +823,7 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
                                         else if ((paydt1.Rows[0]["CODE"].ToString().Trim() == "FJOIN" || paydt1.Rows[0]["CODE"].ToString().Trim() == "FSTART") && ((DateTime.Compare(dt1, periodSD) >= 0) && !(DateTime.Compare(dt1, periodED) > 0)))
                                         {
                                             row["PAYMENT_LABEL"] = "**New Hired :";
-                                            row["PAYMENT"] = " " + dt4.ToString("dd/MM/yyyy");
+                                            row["PAYMENT"] = " " + dt1.ToString("dd/MM/yyyy");
                                         }
                                         else
                                         {
