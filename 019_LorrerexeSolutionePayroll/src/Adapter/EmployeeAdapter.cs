@@ -255,7 +255,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             bool bResult = DbConn.OpenTable(sSql, bWithTrans, sTbName, param);
             {
-                if (!bResult)
+                if (!bResult || DbConn.dbDataSet.Tables[sTbName].Rows.Count == 0)
                     return "";
 
                 DataRow dr = DbConn.dbDataSet.Tables[sTbName].Rows[0];
