@@ -37,7 +37,7 @@ public partial class GLAdapter {
                 decimal AMOUNT = decimal.Round(decimal.Parse(dr[drTRANSACTION["PAYCODE"].ToString()].ToString()) / SUMOF_HOUR * decimal.Parse(drTRANSACTION["TRANSACTIONAMOUNT"].ToString()), 2, MidpointRounding.AwayFromZero);
 
                 PREPARE_MAIN(drEMPLOYEE["EMPCODE"].ToString(), drTRANSACTION["PAYCODE"].ToString(), AMOUNT, dr["COSTCENTRE"].ToString(), ref dtMAIN);
-                valueIndex++;
+                valueIndex = iMainCount - 1;
             } else {
                 PREPARE_MAIN(drEMPLOYEE["EMPCODE"].ToString(), drTRANSACTION["PAYCODE"].ToString(), decimal.Zero, dr["COSTCENTRE"].ToString(), ref dtMAIN);
             }
@@ -50,12 +50,14 @@ public partial class GLAdapter {
         decimal totalMainAmount;
         totalMainAmount = new decimal();
 
-        for (int i = 0; i < dtMAIN.Rows.Count; i++) {
-            if (iMainCount - 1 != i) {
+        int start = dtMAIN.Rows.Count - iMainCount;
+
+        for (int i = start; i < dtMAIN.Rows.Count; i++) {
+            if (iMainCount - 1 != i - start) {
                 totalMainAmount = totalMainAmount + decimal.Parse(dtMAIN.Rows[i]["TRANSACTIONAMOUNT"].ToString());
             } else {
                 if (Convert.ToDecimal(dtMAIN.Rows[i]["TRANSACTIONAMOUNT"]) == 0) {
-                    dtMAIN.Rows[valueIndex]["TRANSACTIONAMOUNT"] = Convert.ToDouble(dtMAIN.Rows[valueIndex]["TRANSACTIONAMOUNT"]) + Convert.ToDouble(SUMTOTAL - totalMainAmount);
+                    dtMAIN.Rows[start + valueIndex]["TRANSACTIONAMOUNT"] = Convert.ToDouble(dtMAIN.Rows[start + valueIndex]["TRANSACTIONAMOUNT"]) + Convert.ToDouble(SUMTOTAL - totalMainAmount);
                 } else {
                     dtMAIN.Rows[i]["TRANSACTIONAMOUNT"] = SUMTOTAL - totalMainAmount;
                 }
