@@ -291,6 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // The mapping is found by the employee's category plus the paycode, including
                     // the synthetic CPFEE and CPFER codes.
                     Key[0] = drow_TRX["CATEGORY"]; Key[1] = drow_TransType["PAYCODE"];
+                    dtGeneralLedger.Clear();
                     drowDR = dtGLHeaderNew.Rows.Find(Key);
 
                     if (drowDR != null)
@@ -352,11 +353,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                     if (drow_TransType["PAYCODE"].ToString() == "CPFER" && flag == true)
                                     {
-                                        // While BONU is 0, the row takes the BONUCPF debit account
-                                        // and BONU is then raised. Every row after that takes the
-                                        // BONUCPF credit account, whichever side the current
-                                        // ledger line is on.
-                                        if (BONU == 0)
+                                        // A debit-side row takes the BONUCPF debit account and
+                                        // BONU is then raised. A credit-side row takes the
+                                        // BONUCPF credit account.
+                                        if (Col == "D")
                                         {
                                             drow["GLCode"] = GLCODEHEADER;
                                             drow["GLCodeDesc"] = GLCODEHEADER;
@@ -391,17 +391,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     // Profit-and-loss lines from a multi-cost-centre split are
                                     // merged when a row for the same employee, cost centre,
                                     // paycode and side already exists. The amount is added to the
-                                    // last row of dtResult, on the debit side when its credit
-                                    // column reads "0".
+                                    // matched row, on the debit side when its credit column reads
+                                    // "0".
                                     if (dtMain.Rows.Count > 1 && drowGLHeaderNew["GLTYPE"].ToString().Trim() == "P")
                                     {
                                         DataRow[] drows = dtResult.Select("EMPCODE='" + drow["EMPCODE"].ToString().Trim() + "' AND Cost_Centre='" + drow["Cost_Centre"].ToString().Trim() + "' AND PayCode='" + drow["PayCode"].ToString() + "' AND Debit_Credit='" + drow["Debit_Credit"].ToString() + "'");
                                         if (drows.Length != 0)
                                         {
-                                            if (dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                                dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(drow["ShowDebit"].ToString()) + Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"].ToString()));
+                                            if (drows[0]["ShowCredit"].ToString() == "0")
+                                                drows[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(drow["ShowDebit"].ToString()) + Convert.ToDecimal(drows[0]["ShowDebit"].ToString()));
                                             else
-                                                dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(drow["ShowCredit"].ToString()) + Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString()));
+                                                drows[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(drow["ShowCredit"].ToString()) + Convert.ToDecimal(drows[0]["ShowCredit"].ToString()));
                                         }
                                         else
                                         {
