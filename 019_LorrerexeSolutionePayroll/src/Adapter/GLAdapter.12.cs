@@ -369,8 +369,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     // Keys are compared after trimming, so stored values padded with trailing
                     // spaces still match the generated ones.
-                    DataRow[] tmpRow = dtGLLINE_NEW.Select("LINE = '" + row["LINE"].ToString().Trim() + "' "
-                        + "AND DESC = '" + row["DESC"].ToString().Trim() + "' AND DEBIT_CREDIT = '" + row["DEBIT_CREDIT"].ToString().Trim() + "'");
+                    DataRow[] tmpRow = dtGLLINE_NEW.Select("LINE = '" + row["LINE"].ToString().Trim().Replace("'", "''") + "' "
+                        + "AND DESC = '" + row["DESC"].ToString().Trim().Replace("'", "''") + "' AND DEBIT_CREDIT = '" + row["DEBIT_CREDIT"].ToString().Trim().Replace("'", "''") + "'");
                     if (tmpRow.Length != 0)
                     {
                         tmpRow[0]["LINE"] = row["LINE"].ToString().Trim();
