@@ -308,9 +308,6 @@ using Lorrerex.eSolution.Common;
                     sbDebitCredit.Append("D,");
                     sbDebitCredit.Append("C,");
                     sbDebitCredit.Append("D,");
-                    sbDebitCredit.Append("C,");
-                    sbDebitCredit.Append("D,");
-                    sbDebitCredit.Append("C,");
                 }
 
                 if (glid == "DMES")
@@ -389,7 +386,6 @@ using Lorrerex.eSolution.Common;
                 if (glid == "OBLAZA")
                 {
                     sbDebitCredit.Append("D,");
-                    sbDebitCredit.Append("C,");
                 }
 
                 if (glid == "PLPP")
