@@ -29,16 +29,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         /// <summary>
         /// Builds the chart: fixed items first, then one row per allowance for the period. Failures
-        /// of the two loads are only written to ErrMsg, and the method still returns true. An
-        /// allowance table that did not load would then fail when its Rows are read.
+        /// of the two loads are written to ErrMsg, and the method then returns false.
         /// </summary>
         public bool GLChart_GetAll(ref DbConnect DbConn, string sPeriod)
         {
             if (!Allownce_GetAll(ref DbConn, "ALLOWNCE", sPeriod))
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             if (!Category_OpenTable(ref DbConn, false, "CATEGORY"))
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             DataTable dtAllownce = DbConn.dbDataSet.Tables["ALLOWNCE"];
             DataTable dtCategory = DbConn.dbDataSet.Tables["CATEGORY"];
