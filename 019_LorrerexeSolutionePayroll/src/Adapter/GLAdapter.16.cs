@@ -487,8 +487,8 @@ VALUES (@DEPARTMENT_CODE,
 
         /// <summary>
         /// The row is located by the old FIN_PERIOD held in condition, so the same call can rename
-        /// the period itself. The call runs with false for the transaction flag whatever bWithTrans
-        /// says, and it updates every row sharing that period value.
+        /// the period itself. The call passes bWithTrans as the transaction flag, and it updates
+        /// every row sharing that period value.
         /// </summary>
         public  bool GLFinancialPeriod_UpdateTable(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> parameter, Dictionary<string, object> condition)
         {
@@ -507,7 +507,7 @@ VALUES (@DEPARTMENT_CODE,
                 {DbConn.ParamSyntax + "CHANGED_DATE", parameter["CHANGED_DATE"]?.ToString() ?? string.Empty},
                 {DbConn.ParamSyntax + "COND_FIN_PERIOD", condition["FIN_PERIOD"]?.ToString() ?? string.Empty},
             };
-            bool bRet = DbConn.ExecuteNonQuery(LstrSqlStmt, false, args);
+            bool bRet = DbConn.ExecuteNonQuery(LstrSqlStmt, bWithTrans, args);
             if (!bRet)
             {
                 ErrMsg = DbConn.ErrMsg;
