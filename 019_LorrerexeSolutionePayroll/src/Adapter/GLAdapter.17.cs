@@ -235,7 +235,8 @@ PERIOD=@PERIOD";
                 Dictionary<string, object> param = new Dictionary<string, object>();
                 param.Add("CATEGORY_CODE", categortBrandAllocationlist[0].CATEGORY_CODE.Trim());
                 param.Add("PERIOD", categortBrandAllocationlist[0].PERIOD.Trim());
-                BrandAllocation_DeleteByCategory(ref dbconn, true, param);
+                if (!BrandAllocation_DeleteByCategory(ref dbconn, true, param))
+                    return false;
                 for (int i = 0; i < categortBrandAllocationlist.Count; i++)
                 {
 
@@ -248,7 +249,8 @@ PERIOD=@PERIOD";
                     param.Add("CREATED_BY", "");
                     param.Add("CREATED_DATE", GetTodayDateTimeFormat());
 
-                    BrandAllocation_SaveTable(ref dbconn, false, param);
+                    if (!BrandAllocation_SaveTable(ref dbconn, false, param))
+                        return false;
 
 
                 }
