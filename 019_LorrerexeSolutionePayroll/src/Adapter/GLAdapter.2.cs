@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using System.Data;
 using System.Web;
+using System.Text.RegularExpressions;
 using Lorrerex.eSolution.ePayroll.Adapters;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
@@ -14,9 +15,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             String sSQL;
 
             sSQL = "UPDATE GLSUBCODE";
-            sSQL = sSQL + " SET [DESC] = '" + parameter["DESC"] + "', CHANGED_BY = '" + parameter["CHANGED_BY"] + "', CHANGED_DATE = '" + parameter["CHANGED_DATE"] + "'";
+            sSQL = sSQL + " SET [DESC] = '" + SqlText(parameter["DESC"]) + "', CHANGED_BY = '" + SqlText(parameter["CHANGED_BY"]) + "', CHANGED_DATE = '" + SqlText(parameter["CHANGED_DATE"]) + "'";
 
-            sSQL = sSQL + " WHERE GLCODE = '" + condition["GLCODE"] + "' AND GLSUBCODE = '" + condition["GLSUBCODE"] + "' ";            
+            sSQL = sSQL + " WHERE GLCODE = '" + SqlText(condition["GLCODE"]) + "' AND GLSUBCODE = '" + SqlText(condition["GLSUBCODE"]) + "' ";            
 
             Boolean bRes = DbConn.ExecuteNonQuery(sSQL, false);
 
@@ -42,7 +43,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         public bool GLHeader_OpenTable(ref DbConnect DbConn, string sTable, string Debit_Credit, string Category)
         {
-            string sSQL = "SELECT GH.CATEGORY, GH.DEBIT_CREDIT, GH.GLCODE, GC.[DESC], GH.LINE, GL.[DESC] LineDesc, GH.PROFIT_CENTER, GH.ASSIGNMENT FROM GLHEADER GH LEFT JOIN GLCODE GC ON GH.GLCODE = GC.GLCODE LEFT JOIN GLLINE GL ON GH.LINE = GL.LINE WHERE GH.DEBIT_CREDIT ='" + Debit_Credit + "' AND GH.CATEGORY ='" + Category + "'";
+            string sSQL = "SELECT GH.CATEGORY, GH.DEBIT_CREDIT, GH.GLCODE, GC.[DESC], GH.LINE, GL.[DESC] LineDesc, GH.PROFIT_CENTER, GH.ASSIGNMENT FROM GLHEADER GH LEFT JOIN GLCODE GC ON GH.GLCODE = GC.GLCODE LEFT JOIN GLLINE GL ON GH.LINE = GL.LINE WHERE GH.DEBIT_CREDIT ='" + SqlText(Debit_Credit) + "' AND GH.CATEGORY ='" + SqlText(Category) + "'";
 
             Boolean bRes = DbConn.OpenTable(sSQL, sTable);
 
@@ -58,7 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool GLHeader_SaveTable(ref DbConnect DbConn, bool bWithTrans, Dictionary<string, object> parameter)
         {
             String sSQL;                        
-            sSQL = "IF EXISTS (SELECT NULL FROM GLHeader WHERE Line = '" + parameter["Line"] + "' AND GLCODE = '" + parameter["GLCode"] + "' AND DEBIT_CREDIT = '" + parameter["Debit_Credit"] + "' AND CATEGORY = '" + parameter["Category"] + "') BEGIN RAISERROR ('Duplicate',16,1,100) RETURN END INSERT INTO GLHeader (CATEGORY, DEBIT_CREDIT, GLCODE, LINE, PROFIT_CENTER, ASSIGNMENT, CHANGES) VALUES ('" + parameter["Category"] + "', '" + parameter["Debit_Credit"] + "', '" + parameter["GLCode"] + "', '" + parameter["Line"] + "', '" + parameter["Profit_Center"] + "', '" + parameter["Assignment"] + "', '" + parameter["CHANGES"] + "')";
+            sSQL = "IF EXISTS (SELECT NULL FROM GLHeader WHERE Line = '" + SqlText(parameter["Line"]) + "' AND GLCODE = '" + SqlText(parameter["GLCode"]) + "' AND DEBIT_CREDIT = '" + SqlText(parameter["Debit_Credit"]) + "' AND CATEGORY = '" + SqlText(parameter["Category"]) + "') BEGIN RAISERROR ('Duplicate',16,1,100) RETURN END INSERT INTO GLHeader (CATEGORY, DEBIT_CREDIT, GLCODE, LINE, PROFIT_CENTER, ASSIGNMENT, CHANGES) VALUES ('" + SqlText(parameter["Category"]) + "', '" + SqlText(parameter["Debit_Credit"]) + "', '" + SqlText(parameter["GLCode"]) + "', '" + SqlText(parameter["Line"]) + "', '" + SqlText(parameter["Profit_Center"]) + "', '" + SqlText(parameter["Assignment"]) + "', '" + SqlText(parameter["CHANGES"]) + "')";
 
             Boolean bRes = DbConn.ExecuteNonQuery(sSQL, true);
             if (!bRes)            
@@ -207,6 +208,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return dtTemp;
         }
 
+        private static string SqlName(string value)
+        {
+            const string col = @"(\[\w+\]|\w+)(\.(\[\w+\]|\w+))*(\s+(ASC|DESC))?";
+            if (value == null || !Regex.IsMatch(value, @"^\s*" + col + @"(\s*,\s*" + col + @")*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("Invalid column name.");
+            return value;
+        }
+
         #region New
         public bool GLHeaderNew_GetAll(ref DbConnect DbConn, String Category, String sTableName,int pstart,int pend)
         {
@@ -270,9 +279,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             SQL += (strGLID == "SMIT") ? "" : ", '' as DR_EXCLUDE, '' as CR_EXCLUDE ";
             SQL += (strGLID == "GARVOVAN") ? "" : ", '' as SAP_INTERNAL_CODE ";
 
-            SQL += " FROM (SELECT ROW_NUMBER() OVER (ORDER BY CATEGORY, "+SortBy+") RowNumber, *";
+            SQL += " FROM (SELECT ROW_NUMBER() OVER (ORDER BY CATEGORY, "+SqlName(SortBy)+") RowNumber, *";
             SQL = SQL + " FROM GLHEADER_NEW";
-            SQL = SQL + " WHERE CATEGORY = @CATEGORY AND " + SearchBy + " LIKE @SearchByValue )A WHERE A.RowNumber BETWEEN @PSTART AND @PEND";
+            SQL = SQL + " WHERE CATEGORY = @CATEGORY AND " + SqlName(SearchBy) + " LIKE @SearchByValue )A WHERE A.RowNumber BETWEEN @PSTART AND @PEND";
             SQL = SQL.Replace("@", DbConn.ParamSyntax);
             _oDict = new Dictionary<string, object>();
             _oDict.Add(DbConn.ParamSyntax + "SearchByValue", SearchByValue + "%");
@@ -317,7 +326,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DataTable result = new DataTable();
             Dictionary<String, Object> _oDict;
 
-            String SQL = "SELECT NULL FROM GLHEADER_NEW where CATEGORY = @Category AND " + SearchBy + " like @SearchByValue";
+            String SQL = "SELECT NULL FROM GLHEADER_NEW where CATEGORY = @Category AND " + SqlName(SearchBy) + " like @SearchByValue";
             SQL = SQL.Replace("@", DbConn.ParamSyntax);
             _oDict = new Dictionary<string, object>();
             _oDict.Add(DbConn.ParamSyntax + "SearchByValue", SearchByValue + "%");
@@ -457,12 +466,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (strGLID == "SMIT") sSQL += ",DR_EXCLUDE,CR_EXCLUDE";
             if (strGLID == "GARVOVAN") sSQL += ",SAP_INTERNAL_CODE";
             sSQL += ") ";
-            sSQL = sSQL + "VALUES ('" + parameter["Category"] + "', '" + parameter["Allow_Code"] + "', '" + parameter["Description"] + "', '" + parameter["Dr_Account"] + "', '" + parameter["Cr_Account"] + "', '" + parameter["CHANGES"] + "', '" + parameter["CREATEDUSERID"] + "', '" + parameter["CREATEDDATE"] + "', '" + parameter["Dr_Ctr"] + "', '" + parameter["Cr_Ctr"] + "', '" + parameter["Dr_Profit"] + "', '" + parameter["Cr_Profit"] + "','" + parameter["DRBreak"] + "','" + parameter["DRLineID"] + "', '" + parameter["CRBreak"] + "','" + parameter["CRLineID"] + "'";
+            sSQL = sSQL + "VALUES ('" + SqlText(parameter["Category"]) + "', '" + parameter["Allow_Code"] + "', '" + parameter["Description"] + "', '" + SqlText(parameter["Dr_Account"]) + "', '" + SqlText(parameter["Cr_Account"]) + "', '" + SqlText(parameter["CHANGES"]) + "', '" + SqlText(parameter["CREATEDUSERID"]) + "', '" + SqlText(parameter["CREATEDDATE"]) + "', '" + SqlText(parameter["Dr_Ctr"]) + "', '" + SqlText(parameter["Cr_Ctr"]) + "', '" + SqlText(parameter["Dr_Profit"]) + "', '" + SqlText(parameter["Cr_Profit"]) + "','" + SqlText(parameter["DRBreak"]) + "','" + SqlText(parameter["DRLineID"]) + "', '" + SqlText(parameter["CRBreak"]) + "','" + SqlText(parameter["CRLineID"]) + "'";
             if (strGLID == "BS") sSQL += ",'" + parameter["DR_COSTCTR"] + "','" + parameter["CR_COSTCTR"] + "','" + parameter["FUNCTIONAL_AREA"] + "'";
             if (strSubCode.Trim().ToUpper() == "SUBCODE") sSQL += ", '" + parameter["DRSubCodeID"] + "', '" + parameter["CRSubCodeID"] + "' ";
             if (strGLID == "SEA") sSQL += "," + parameter["CompanySplit"];
             if (strGLID == "TELTEBEX") sSQL += "," + parameter["WELFARE"] + "," + parameter["REIMBURSE"] + "," + parameter["BENEFIT"] + "," + parameter["DEPOSIT"];
-            if (strGLID == "BRAVARO") sSQL += ",'" + parameter["DRACCOUNT_ID"] + "','" + parameter["DR_CostCentre"] + "','" + parameter["CRACCOUNT_ID"] + "',' " + parameter["CR_CostCentre"] + "'";
+            if (strGLID == "BRAVARO") sSQL += ",'" + parameter["DRACCOUNT_ID"] + "','" + parameter["DR_CostCentre"] + "','" + parameter["CRACCOUNT_ID"] + "','" + parameter["CR_CostCentre"] + "'";
             if (strGLID == "RES") sSQL += ",'" + parameter["TRANSFER"] + "','" + parameter["DEP_MAPCODE"] + "'";
             if (strGLID == "APBS") sSQL += ",'" + parameter["PayItemGroupCode"] + "','" + parameter["DRGLRemark"] + "','" + parameter["CRGLRemark"] + "'";
             if (strGLID == "DMES") sSQL += ",'" + parameter["DR_VENDOR_CODE"] + "','" + parameter["CR_VENDOR_CODE"] + "'";
@@ -498,7 +507,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             String sSQL;
 
             sSQL = "UPDATE GLHEADER_NEW";
-            sSQL = sSQL + " SET CATEGORY = '" + parameter["Category"] + "', ALLOW_CODE = '" + parameter["Allow_Code"] + "', [DESCRIPTION] = '" + parameter["Description"] + "', DR_ACCOUNT = '" + parameter["Dr_Account"] + "', CR_ACCOUNT = '" + parameter["Cr_Account"] + "' WHERE CATEGORY = '" + parameter["Category"] + "' AND ALLOW_CODE = '" + parameter["Allow_Code"] + "'";              
+            sSQL = sSQL + " SET CATEGORY = '" + SqlText(parameter["Category"]) + "', ALLOW_CODE = '" + SqlText(parameter["Allow_Code"]) + "', [DESCRIPTION] = '" + SqlText(parameter["Description"]) + "', DR_ACCOUNT = '" + SqlText(parameter["Dr_Account"]) + "', CR_ACCOUNT = '" + SqlText(parameter["Cr_Account"]) + "' WHERE CATEGORY = '" + SqlText(parameter["Category"]) + "' AND ALLOW_CODE = '" + SqlText(parameter["Allow_Code"]) + "'";              
 
             Boolean bRes = DbConn.ExecuteNonQuery(sSQL,true);
             if (!bRes) ErrMsg = DbConn.ErrMsg;
@@ -509,7 +518,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool GLHeaderNew_DeleteByCategoryAllow_Code(ref DbConnect DbConn, Dictionary<string, object> condition)
         {
             String sSQL;            
-            sSQL = "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + condition["Category"] + "' AND ALLOW_CODE = '" + condition["Allow_Code"] + "'";
+            sSQL = "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + SqlText(condition["Category"]) + "' AND ALLOW_CODE = '" + SqlText(condition["Allow_Code"]) + "'";
             
             if (!DbConn.ExecuteNonQuery(sSQL,false))
                 return false;
