@@ -202,6 +202,8 @@ ORDER BY Code";
                                 {
                                     drn = dt.NewRow();
                                     DataRow drtemp = dt_FirstCode.AsEnumerable().FirstOrDefault(x => x["CODE"].ToString().Trim() == code.Trim());
+                                    if (drtemp == null)
+                                        continue;
                                     drn["SHOW"] = code.Trim() + "+" + r["CODE"].ToString().Trim() + " - " + drtemp["DESC"].ToString().Trim() + "+" + r["DESC"].ToString().Trim();
                                     drn["Code"] = code.Trim() + "+" + r["CODE"].ToString().Trim();
                                     drn["CATEGORY"] = dr_gl_type["PARAMETER"].ToString().Trim();
