@@ -20,8 +20,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             dtResult.Columns.Add("EMPCODE", typeof(string));
             dtResult.Columns.Add("PayCode", typeof(string));
             dtResult.Columns.Add("Category", typeof(string));
-            dtResult.Columns.Add("Amount1", typeof(float));
-            dtResult.Columns.Add("Amount2", typeof(float));
+            dtResult.Columns.Add("Amount1", typeof(decimal));
+            dtResult.Columns.Add("Amount2", typeof(decimal));
             dtResult.Columns.Add("GLType", typeof(string));
             dtResult.Columns.Add("GLCode", typeof(string));
             dtResult.Columns.Add("GLCodeDesc", typeof(string));
@@ -120,7 +120,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             DataRow dr1 = dtResult.NewRow();
 
-                            decSplit2 = System.Convert.ToInt32(DbConn.dbDataSet.Tables["Temp4"].Rows[intCount]["D_PERCENT"].ToString());
+                            decSplit2 = System.Convert.ToDecimal(DbConn.dbDataSet.Tables["Temp4"].Rows[intCount]["D_PERCENT"].ToString());
 
                             if (intCount != DbConn.dbDataSet.Tables["Temp4"].Rows.Count)
                             {
@@ -169,10 +169,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 if (drCheckExist.Length != 0)
                                 {
-                                    if (dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                        dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"] = System.Convert.ToString(System.Convert.ToDecimal(dr1["ShowDebit"].ToString()) + System.Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"].ToString()));
+                                    if (drCheckExist[0]["ShowCredit"].ToString() == "0")
+                                        drCheckExist[0]["ShowDebit"] = System.Convert.ToString(System.Convert.ToDecimal(dr1["ShowDebit"].ToString()) + System.Convert.ToDecimal(drCheckExist[0]["ShowDebit"].ToString()));
                                     else
-                                        dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"] = System.Convert.ToString(System.Convert.ToDecimal(dr1["ShowCredit"].ToString()) + System.Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString()));// Crs
+                                        drCheckExist[0]["ShowCredit"] = System.Convert.ToString(System.Convert.ToDecimal(dr1["ShowCredit"].ToString()) + System.Convert.ToDecimal(drCheckExist[0]["ShowCredit"].ToString()));// Crs
                                 }
                                 else
                                 {
@@ -207,7 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 sql = "SELECT A.EMP_NO, A.PERIOD, A.CYCLE, A.BANK_AC_NO, A.TRAN_AMT, " +
                     "'GLCODE' = CASE WHEN A.GLCODE IS NULL THEN (SELECT GLCODE FROM GLHEADER INNER JOIN GLBODY ON GLHEADER.LINE = GLBODY.LINE AND GLHEADER.DEBIT_CREDIT = GLBODY.DEBIT_CREDIT AND SUBSTRING(GLBODY.ALLOW_DED_CODE,6,4) = 'WAGE') WHEN A.GLCODE <> '' THEN A.GLCODE END FROM " +
-                    "(SELECT EMP_NO, PERIOD, CYCLE, BANK_AC_NO, SUM(TRAN_AMT) TRAN_AMT, (SELECT GLCODE FROM GLHEADER INNER JOIN GLBODY ON GLHEADER.LINE = GLBODY.LINE AND GLHEADER.DEBIT_CREDIT = GLBODY.DEBIT_CREDIT AND SUBSTRING(GLBODY.ALLOW_DED_CODE,6,4) = BANKTRX.BANK_AC_NO) GLCODE FROM BANKTRX, GLBODY " +
+                    "(SELECT EMP_NO, PERIOD, CYCLE, BANK_AC_NO, SUM(TRAN_AMT) TRAN_AMT, (SELECT GLCODE FROM GLHEADER INNER JOIN GLBODY ON GLHEADER.LINE = GLBODY.LINE AND GLHEADER.DEBIT_CREDIT = GLBODY.DEBIT_CREDIT AND SUBSTRING(GLBODY.ALLOW_DED_CODE,6,4) = BANKTRX.BANK_AC_NO) GLCODE FROM BANKTRX " +
                     "WHERE EMP_NO = '" + dr["EMP_CODE"].ToString().Trim() + "' AND PERIOD = '" + parameter["Period"] + "' AND CYCLE IN ('" + parameter["Cycle"] + "') " +
                     "GROUP BY EMP_NO, PERIOD, CYCLE, BANK_AC_NO)A " +
                     "WHERE A.TRAN_AMT <> 0";
@@ -233,6 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             drb["LineDesc"] = DbConn.dbDataSet.Tables["Temp7"].Rows[0]["LineDescription"].ToString().Trim();
                             drb["GLCodeDesc"] = DbConn.dbDataSet.Tables["Temp7"].Rows[0]["GLCodeDescription"].ToString().Trim();
                             drb["Debit_Credit"] = DbConn.dbDataSet.Tables["Temp7"].Rows[0]["DEBIT_CREDIT"].ToString().Trim();
+                            dtResult.Rows.Add(drb);
                         }
                     }
                 }
@@ -240,7 +241,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             System.Data.DataView dataView = new System.Data.DataView(dtResult);
             dataView.Sort = parameter["SortBy"].ToString();
-            DbConn.dbDataSet.Tables.Add(dataView.Table);
+            DbConn.dbDataSet.Tables.Add(dataView.ToTable());
 
             return true;
         }
