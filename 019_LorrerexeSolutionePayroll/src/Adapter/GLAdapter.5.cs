@@ -208,13 +208,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         dr["Amount1"] = dtTemp1.Rows[j]["Amount"].ToString();
                                     dr["GLType"] = drTemp["GLType"].ToString().Trim();
 
-                                    // BONU is only incremented here and never reset in this
-                                    // method. The first bonus CPFER line in the call gets the
-                                    // debit account. Every later one, across all rows and
-                                    // employees, gets the credit account.
+                                    // Bonus CPFER lines on the debit side get the debit account,
+                                    // and lines on the credit side get the credit account. BONU
+                                    // is still incremented for each debit line.
                                     if (PAYCODE == "CPFER" && IsBonus == true)
                                     {
-                                        if (BONU == 0)
+                                        if (drTemp["Debit_Credit"].ToString().Trim() == "D")
                                         {
 
                                             dr["GLCode"] = BonusDr;
@@ -248,7 +247,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     // When a "P" line is split over several cost centres, a line
                                     // already present for the same employee, cost centre, pay code
                                     // and side is merged rather than added. The amount is added to
-                                    // the last row of dtReturn, not to the matched row.
+                                    // the matched row.
                                     if (dtTemp1.Rows.Count > 1 && drTemp["GLTYPE"].ToString().Trim() == "P")
                                     {
                                         // The filter is built by concatenating values. A quote
@@ -259,15 +258,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                           + "PayCode='" + dr["PayCode"].ToString() + "' AND Debit_Credit='" + dr["Debit_Credit"].ToString() + "'");
                                         if (dRows.Length != 0)
                                         {
-                                            // A ShowCredit of "0" on the last row marks it as a
+                                            // A ShowCredit of "0" on the matched row marks it as a
                                             // debit line, so the new debit is added to it.
                                             // Otherwise the new credit is added.
-                                            if (dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                                dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(dr["ShowDebit"].ToString())
-                                                                                                                + Convert.ToDecimal(dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowDebit"].ToString()));
+                                            if (dRows[0]["ShowCredit"].ToString() == "0")
+                                                dRows[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(dr["ShowDebit"].ToString())
+                                                                                                                + Convert.ToDecimal(dRows[0]["ShowDebit"].ToString()));
                                             else
-                                                dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(dr["ShowCredit"].ToString())
-                                                                                                                + Convert.ToDecimal(dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"].ToString()));
+                                                dRows[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(dr["ShowCredit"].ToString())
+                                                                                                                + Convert.ToDecimal(dRows[0]["ShowCredit"].ToString()));
                                         }
                                         else
                                         {
@@ -615,7 +614,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         // description.
                                         if (PAYCODE == "CPFER" && IsBonus == true)
                                         {
-                                            if (BONU == 0)
+                                            if (drTemp["Debit_Credit"].ToString().Trim() == "D")
                                             {
                                                 _dr["GLCode"] = BonusDr;
                                                 _dr["GLCodeDesc"] = BonusDr;
@@ -641,7 +640,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         else
                                             _dr["Cost_Centre"] = dtTemp1.Rows[i]["COST_CENTRE"].ToString().Trim();
                                         // Merge rule as in the main method. The amount goes onto
-                                        // the last row of dtReturn.
+                                        // the matched row.
                                         if (dtTemp1.Rows.Count > 1 && drTemp["GLTYPE"].ToString().Trim() == "P")
                                         {
                                             DataRow[] dRows = dtReturn.Select
@@ -649,12 +648,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                               + "PayCode='" + _dr["PayCode"].ToString() + "' AND Debit_Credit='" + _dr["Debit_Credit"].ToString() + "'");
                                             if (dRows.Length != 0)
                                             {
-                                                if (dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                                    dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(_dr["ShowDebit"].ToString())
-                                                                                                                    + Convert.ToDecimal(dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowDebit"].ToString()));
+                                                if (dRows[0]["ShowCredit"].ToString() == "0")
+                                                    dRows[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(_dr["ShowDebit"].ToString())
+                                                                                                                    + Convert.ToDecimal(dRows[0]["ShowDebit"].ToString()));
                                                 else
-                                                    dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(_dr["ShowCredit"].ToString())
-                                                                                                                    + Convert.ToDecimal(dtReturn.Rows[dtReturn.Rows.Count - 1]["ShowCredit"].ToString()));
+                                                    dRows[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(_dr["ShowCredit"].ToString())
+                                                                                                                    + Convert.ToDecimal(dRows[0]["ShowCredit"].ToString()));
                                             }
                                             else
                                             {
