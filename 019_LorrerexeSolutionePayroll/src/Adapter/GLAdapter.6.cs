@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                             if (PAYCODE == "CPFER" && checkFirst)
                             {
-                                if (BONU == 0)
+                                if (drTemp3["Debit_Credit"].ToString().Trim() == "D")
                                 {
                                     dr["GLCode"] = BONUCPF_DR_GLCode;
                                     dr["GLCodeDesc"] = BONUCPF_DR_GLCode;
@@ -114,10 +114,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                             if (drs.Length != 0)
                             {
-                                if (dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                    dt.Rows[dt.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(dr["ShowDebit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowDebit"].ToString()));
+                                if (drs[0]["ShowCredit"].ToString() == "0")
+                                    drs[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(dr["ShowDebit"].ToString()) + Convert.ToDecimal(drs[0]["ShowDebit"].ToString()));
                                 else
-                                    dt.Rows[dt.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(dr["ShowCredit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString()));
+                                    drs[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(dr["ShowCredit"].ToString()) + Convert.ToDecimal(drs[0]["ShowCredit"].ToString()));
                             }
                             else
                             {
