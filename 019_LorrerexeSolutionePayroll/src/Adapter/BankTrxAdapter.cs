@@ -232,22 +232,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // normally find nothing and add new rows.
                 dbConn.ExecuteNonQuery("DELETE FROM BANKTRX WHERE EMP_NO = " + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE = " + dbConn.GetParamSyntax() + "CYCLE AND PERIOD = " + dbConn.GetParamSyntax() + "PERIOD ", true, dicParam);
 
-                // Load failures are swallowed here. NettWage, iSumCheqCASH and tblBue stay at
-                // their defaults, and processing continues with zero net pay.
+                // Load failures are passed on to the outer handler, which audits and rethrows them.
                 try
                 {
                     // This is the sum of fixed AMOUNT across all EMP_BNK rows. Percentage rows
                     // split only the net pay that remains after it.
-                    dbConn.ExecuteScalar("SELECT SUM(AMOUNT) AS TRANS_AMT FROM EMP_BNK WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref iSumCheqCASH, dicParam);
+                    if (!dbConn.ExecuteScalar("SELECT SUM(AMOUNT) AS TRANS_AMT FROM EMP_BNK WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref iSumCheqCASH, dicParam)) throw new Exception(dbConn.ErrMsg);
                     // Only the non-trial NETT_WAGE line is read, and the column may be wrapped for
                     // decryption depending on ISENCRYPT.
-                    dbConn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM " + tablename + " WHERE EMPCODE=" + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE=" + dbConn.GetParamSyntax() + "CYCLE AND PERIOD=" + dbConn.GetParamSyntax() + "PERIOD AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND (TRIAL_RUN<>'T' OR TRIAL_RUN IS NULL);", true, ref NettWage, dicParam);
-                    dbConn.FillTable("SELECT BANK_ID,AMOUNT,PERCENT_ ,TRANSACTIONID, IS_DEFAULT FROM EMP_BNK  WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref tblBue, dicParam);
+                    if (!dbConn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM " + tablename + " WHERE EMPCODE=" + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE=" + dbConn.GetParamSyntax() + "CYCLE AND PERIOD=" + dbConn.GetParamSyntax() + "PERIOD AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND (TRIAL_RUN<>'T' OR TRIAL_RUN IS NULL);", true, ref NettWage, dicParam)) throw new Exception(dbConn.ErrMsg);
+                    if (!dbConn.FillTable("SELECT BANK_ID,AMOUNT,PERCENT_ ,TRANSACTIONID, IS_DEFAULT FROM EMP_BNK  WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref tblBue, dicParam)) throw new Exception(dbConn.ErrMsg);
                 }
                 catch (Exception ex)
                 {
                     string strEx = ex.Message.ToString();
-
+                    throw;
                 }
                 percentageAMT_EE = 0;
                 if (tblBue != null && tblBue.Rows.Count > 0)
@@ -487,7 +486,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     bnkaccount.MoveNext();
                 }
 
-
+                double iCountDefaultCfg = iCountDefault;
                 // If the employee has no CASH account configured, a zero-amount CASH row is still
                 // written in the base currency. Every split therefore has a cash line.
                 if (iSumCash == 0)
@@ -641,7 +640,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // With no bank, cash or default account, the whole remaining net pay goes into one
                 // row in the base currency at rate 1. Its BANK_ID is the default bank found
                 // earlier, or empty.
-                if (iCountCount == 0 && iCountCash == 0 && iCountDefault == 0)
+                if (iCountCount == 0 && iCountCash == 0 && iCountDefaultCfg == 0)
                 {
                     if (bnkaccount.IS_DEFAULT == "N")
                         bnkaccount.IS_DEFAULT = "F";
@@ -745,6 +744,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     }
                     else
                     {
+                        strDefaultNew = "CASH";
                         if (banktrx_1.LoadByKey(PERIOD, CYCLE, EMPCODE, strDefaultNew))
                         {
                             banktrx_1.Rewind();
@@ -756,7 +756,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             banktrx_1.CYCLE = CYCLE;
                             banktrx_1.BANK_AC_NO = banktrx_1.BANK_AC_NO;
                             banktrx_1.CURR_CODE = banktrx_1.CURR_CODE;
-                            banktrx_1.TRAN_AMT = NettWage - banktrx;
+                            banktrx_1.TRAN_AMT = banktrx_1.TRAN_AMT + NettWage - banktrx;
                             banktrx_1.BANK_AMT = banktrx_1.TRAN_AMT * banktrx_1.EX_RATE;
                             banktrx_1.EX_RATE = banktrx_1.EX_RATE;
                             banktrx_1.MODIFIED_BY = banktrx_1.MODIFIED_BY;
@@ -782,7 +782,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 banktrx_1.BANK_AMT = Math.Round(banktrx_1.BANK_AMT, 0, MidpointRounding.AwayFromZero);
 
                             banktrx_1.Save();
-                            banktrx_sum += banktrx_1.TRAN_AMT;
+                            banktrx_sum += NettWage - banktrx;
                         }
                     }
                 }
