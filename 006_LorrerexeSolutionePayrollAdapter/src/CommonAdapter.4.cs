@@ -613,6 +613,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  AND P.PERIOD BETWEEN '" + EscapeSqlValue(item.sFromLastPeriod) + "' AND '" + EscapeSqlValue(item.sToLastPeriod) + @"'
  AND P.EMPCODE IN ('" + EscapeSqlList(item.sEmployeeList) + @"')
  AND PPARA_OT.PROFILECODE ='" + EscapeSqlValue(item.sProfileCode) + @"'
+ AND IS_TAX = '1'
  GROUP BY PPARA_OT.OT_DESC";
             // The overtime result is loaded into tempPCOT. That table is refilled by the shift
             // query below, so its overtime rows are read before that reload happens.
@@ -640,6 +641,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  AND P.PERIOD BETWEEN '" + EscapeSqlValue(item.sFromLastPeriod) + "' AND '" + EscapeSqlValue(item.sToLastPeriod) + @"'
  AND P.EMPCODE IN ('" + EscapeSqlList(item.sEmployeeList) + @"')
  AND PPARA_SF.PROFILECODE ='" + EscapeSqlValue(item.sProfileCode) + @"'
+ AND IS_TAX = '1'
  GROUP BY PPARA_SF.SHIFT_DESC";
             // This reuses tempPCOT for the shift codes, which replaces the overtime rows that were
             // read above.
@@ -660,11 +662,29 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
             }
 
-            // Rest-day codes come straight from the history table, with no parameter table behind
-            // them and no profile filter. DISTINCT removes duplicate codes.
-            sSQL = @"SELECT distinct PAYCODE FROM P_HTRX P
+            // Rest-day codes are taxable by PPARA_RD where that table exists, else by the DEFAULT
+            // profile's RESTDAY_TAX in PAYPARA1, as for the current year.
+            int iExists = 0;
+            bResult = DbConn.ExecuteScalar("SELECT Count(*) FROM sys.tables WHERE [object_id] = OBJECT_ID(N'PPARA_RD')", bWithTrans, ref iExists);
+            if (bResult == false)
+            {
+                sErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
+            if (iExists == 1)
+                sSQL = @"SELECT PPARA_RD.RESTDAY_TYPE PAYCODE FROM PPARA_RD,P_HTRX P
+ WHERE PPARA_RD.RESTDAY_TYPE = P.PAYCODE
+ AND P.TRANSTYPE = 'RESTDAY'
+ AND P.PERIOD BETWEEN '" + EscapeSqlValue(item.sFromLastPeriod) + "' AND '" + EscapeSqlValue(item.sToLastPeriod) + @"'
+ AND P.EMPCODE IN ('" + EscapeSqlList(item.sEmployeeList) + @"')
+ AND PPARA_RD.PROFILECODE ='" + EscapeSqlValue(item.sProfileCode) + @"'
+ AND RESTDAY_TAX = '1'
+ GROUP BY PPARA_RD.RESTDAY_TYPE";
+            else
+                sSQL = @"SELECT distinct PAYCODE FROM P_HTRX P
  WHERE P.TRANSTYPE = 'RESTDAY'
  AND P.PERIOD BETWEEN '" + EscapeSqlValue(item.sFromLastPeriod) + "' AND '" + EscapeSqlValue(item.sToLastPeriod) + @"'
+ AND (SELECT DISTINCT RTRIM(RESTDAY_TAX) FROM PAYPARA1 WHERE PROFILECODE ='DEFAULT')= '1'
  AND P.EMPCODE IN ('" + EscapeSqlList(item.sEmployeeList) + @"')";
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "tempPCRS");
             if (bResult == false)
