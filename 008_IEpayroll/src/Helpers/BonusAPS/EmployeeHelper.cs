@@ -31,9 +31,11 @@ namespace IEpayroll.Helpers.BonusAPS
                         q = @"SELECT EMPLOYEE.EMP_NO, HIRED_DATE, TERMINATION_DATE, EMPLOYEE.CLASSIFICATION_CODE " + APS + @"FROM EMPLOYEE
                         LEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.USERID = :USERID
                         LEFT JOIN EMPMISC ON EMPLOYEE.EMP_NO = EMPMISC.EMP_NO
-                        WHERE ((YEAR(LAST_PAYMENT_DATE) = " + query.Year + " AND MONTH(LAST_PAYMENT_DATE) >= " + query.Month + @") OR 
-                        YEAR(LAST_PAYMENT_DATE) > " + query.Year + " OR LAST_PAYMENT_DATE IS NULL) " + kondisi + query.cQuery + query.cOpsQuery;
+                        WHERE ((YEAR(LAST_PAYMENT_DATE) = :YEAR AND MONTH(LAST_PAYMENT_DATE) >= :MONTH) OR 
+                        YEAR(LAST_PAYMENT_DATE) > :YEAR OR LAST_PAYMENT_DATE IS NULL) " + kondisi + query.cQuery + query.cOpsQuery;
                         parameters.Add(":USERID", query.cUserID ?? string.Empty);
+                        parameters.Add(":YEAR", query.Year ?? string.Empty);
+                        parameters.Add(":MONTH", query.Month ?? string.Empty);
                         break;
                     case RepositoryType.SQLServer:
                         q = "";
