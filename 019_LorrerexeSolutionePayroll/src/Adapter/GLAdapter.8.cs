@@ -481,16 +481,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     newdr["Cost_Centre"] = dtTemp4.Rows[ii]["COST_CENTRE"].ToString().Trim();
 
                 // A line with the same employee, cost centre, pay code and side already exists, so
-                // the amount is added to the last row of dt instead of adding a new line.
+                // the amount is added to that row instead of adding a new line.
                 DataRow[] drResultForInsert = dt.Select("EMPCODE='" + newdr["EMPCODE"].ToString().Trim() + "' AND Cost_Centre='" + newdr["Cost_Centre"].ToString().Trim() + "' AND PayCode='" + newdr["PayCode"].ToString() + "' AND Debit_Credit='" + newdr["Debit_Credit"].ToString() + "'");
                 if (drResultForInsert.Length != 0)
                 {
-                    // A ShowCredit of "0" marks the last row as a debit line, so the new amount is
+                    // A ShowCredit of "0" marks the matched row as a debit line, so the new amount is
                     // added to ShowDebit; any other value adds to ShowCredit.
-                    if (dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                        dt.Rows[dt.Rows.Count - 1]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(newdr["ShowDebit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowDebit"].ToString()));
+                    if (drResultForInsert[0]["ShowCredit"].ToString() == "0")
+                        drResultForInsert[0]["ShowDebit"] = Convert.ToString(Convert.ToDecimal(newdr["ShowDebit"].ToString()) + Convert.ToDecimal(drResultForInsert[0]["ShowDebit"].ToString()));
                     else
-                        dt.Rows[dt.Rows.Count - 1]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(newdr["ShowCredit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString()));
+                        drResultForInsert[0]["ShowCredit"] = Convert.ToString(Convert.ToDecimal(newdr["ShowCredit"].ToString()) + Convert.ToDecimal(drResultForInsert[0]["ShowCredit"].ToString()));
                 }
                 else
                 {

@@ -510,11 +510,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                         if ((drIndi["PAYCODE"].ToString() == "CPFER" && IsBonusThisPayrun))
                                         {
-                                            // BONU is a counter kept across rows and employees
-                                            // that is never reset here. Only the first bonus CPFER
-                                            // line ever gets the debit account; every later one,
-                                            // debit or credit, gets the credit account.
-                                            if (BONU == 0)
+                                            // A debit-side line gets the BONUCPF debit account
+                                            // (BONU is still raised); a credit-side line gets the
+                                            // BONUCPF credit account.
+                                            if (drTemp["Debit_Credit"].ToString().Trim() == "D")
                                             {
                                                 drR["GLCode"] = DR_ACCOUNT_BONUCPF;
                                                 drR["GLCodeDesc"] = DR_ACCOUNT_BONUCPF;
@@ -543,8 +542,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         else
                                             drR["Cost_Centre"] = _drDt["COSTCENTRE"].ToString();
                                         // Profit-and-loss lines for an employee with several
-                                        // cost-centre splits are merged into the last result row
-                                        // when a matching row already exists. The running total
+                                        // cost-centre splits are merged into the matching result
+                                        // row when one already exists. The running total
                                         // goes into ShowDebit when that row's ShowCredit is "0",
                                         // otherwise into ShowCredit.
                                         if ((dt.Rows.Count > 1) && drTemp["GLTYPE"].ToString().Trim() == "P")
@@ -554,15 +553,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                             if (drExist.Length != 0)
                                             {
-                                                // This adds to the last row of dtResult, not to
-                                                // drExist[0]. It relies on the matching row being
-                                                // the most recently added one.
-                                                if (dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                                                    dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"]
-                                                    = Convert.ToString(Convert.ToDecimal(drR["ShowDebit"].ToString()) + Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowDebit"].ToString()));
+                                                if (drExist[0]["ShowCredit"].ToString() == "0")
+                                                    drExist[0]["ShowDebit"]
+                                                    = Convert.ToString(Convert.ToDecimal(drR["ShowDebit"].ToString()) + Convert.ToDecimal(drExist[0]["ShowDebit"].ToString()));
                                                 else
-                                                    dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"]
-                                                    = Convert.ToString(Convert.ToDecimal(drR["ShowCredit"].ToString()) + Convert.ToDecimal(dtResult.Rows[dtResult.Rows.Count - 1]["ShowCredit"].ToString()));
+                                                    drExist[0]["ShowCredit"]
+                                                    = Convert.ToString(Convert.ToDecimal(drR["ShowCredit"].ToString()) + Convert.ToDecimal(drExist[0]["ShowCredit"].ToString()));
                                             }
                                             else
                                             {

@@ -293,15 +293,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     if (exists.Length > 0)
                     {
-                        // The merged amount is added to the last row of dt. If that row's
+                        // The merged amount is added to the matched row. If that row's
                         // ShowCredit is "0", the amount goes to ShowDebit, otherwise to
                         // ShowCredit.
-                        if (dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString() == "0")
-                            dt.Rows[dt.Rows.Count - 1]["ShowDebit"] =
-                            Convert.ToString(Convert.ToDecimal(newRow["ShowDebit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowDebit"].ToString()));
+                        if (exists[0]["ShowCredit"].ToString() == "0")
+                            exists[0]["ShowDebit"] =
+                            Convert.ToString(Convert.ToDecimal(newRow["ShowDebit"].ToString()) + Convert.ToDecimal(exists[0]["ShowDebit"].ToString()));
                         else
-                            dt.Rows[dt.Rows.Count - 1]["ShowCredit"] =
-                            Convert.ToString(Convert.ToDecimal(newRow["ShowCredit"].ToString()) + Convert.ToDecimal(dt.Rows[dt.Rows.Count - 1]["ShowCredit"].ToString()));
+                            exists[0]["ShowCredit"] =
+                            Convert.ToString(Convert.ToDecimal(newRow["ShowCredit"].ToString()) + Convert.ToDecimal(exists[0]["ShowCredit"].ToString()));
                     }
                     else
                     {
