@@ -343,7 +343,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 List<string> list = new List<string>();
                 for (int i = 0; i < dtUnSorted.Rows.Count; i++)
                 {
-                    list.Add(dtUnSorted.Rows[i][sUniqueSortField].ToString().Trim());
+                    list.Add(dtUnSorted.Rows[i][sUniqueSortField].ToString().TrimEnd());
                 }
 
                 string[] tt = list.ToArray();
