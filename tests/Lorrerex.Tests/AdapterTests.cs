@@ -522,5 +522,177 @@ namespace Lorrerex.Tests
                 TestDatabase.Run("DELETE FROM EMPMERGE WHERE COMPANYCODE = 'LNKCO'", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('LNK1', 'LNK1F')");
             }
         }
+
+        // Report 99961 (EMPLOYEE.EMP_NAME, EMPLOYEE.EMP_NO, EMPSERV.NEW_SALARY: a transaction report) run as the report
+        // writer pages run it (OpenTempTransTable, then OpenEmpTraxTable into EMPTABLE) for login company RW6CA in 202403,
+        // with RW6A of RW6CA hired in January 2020 and RW6B of RW6CB born in 1985.
+        private static DataTable ReportWriterEmpTable(DataTable dates)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM REPORTDTL WHERE REPORTID = '99961'", "DELETE FROM EMPSERV WHERE EMP_NO IN ('RW6A', 'RW6B')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('RW6A', 'RW6B')" };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, DOB) VALUES ('RW6A', 'Report Six A', 'RW6CA', '2020-01-15', '1990-05-05'), ('RW6B', 'Report Six B', 'RW6CB', '2019-06-01', '1985-03-03')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('RW6A', '202403', 1000), ('RW6B', '202403', 2000)",
+                "INSERT INTO REPORTDTL (REPORTID, FIELDID, DELFLAG, TABLENAME, COLUMNNAME, FIELDTYPE, COLUMNMFLAG) VALUES ('99961', '1', '0', 'EMPLOYEE', 'EMP_NAME', 'NVARCHAR', '0'), " +
+                "('99961', '2', '0', 'EMPLOYEE', 'EMP_NO', 'NVARCHAR', '0'), ('99961', '3', '0', 'EMPSERV', 'NEW_SALARY', 'NVARCHAR', '0')");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "RW6CA";
+            PayrollSessionWith(token);
+            // The tokens and the report's totals read appSettings (DateFormat), which Mono's web configuration cannot map
+            // without a host: the test's own settings stand in meanwhile.
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            var conn = new DbConnect();
+            try
+            {
+                HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Period = "202403", Year = "2024" };
+                HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "RW6CA", SIsWageHIde = "N", WQUERY = "", XQuery = "" };
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new ReportWriterProfileItem { ReportId = 99961, Period = "202403" };
+                var filters = new DataTable();
+                filters.Columns.Add("TableName"); filters.Columns.Add("ColumnName"); filters.Columns.Add("UserSQL");
+                var adapter = new ReportWriterAdapter();
+                Assert.True(adapter.OpenTempTransTable(filters, dates, ref conn, false, item, "", "", "", "", "EMPTRAX"), adapter.ErrMsg);
+                Assert.True(adapter.OpenEmpTraxTable(filters, dates, ref conn, false, item, "EMPTABLE", "", "", "", "", "", "", "", "", "T"), adapter.ErrMsg);
+                return conn.dbDataSet.Tables["EMPTABLE"];
+            }
+            finally { configSystem.SetValue(null, webConfig); HttpContext.Current = null; conn.CloseConnection(); Run(db, cleanup); db.CloseConnection(); }
+        }
+
+        [Fact]
+        public void ReportWriterWithTwoDateRangesListsOnlyTheLoginCompanysEmployees()
+        {
+            var dates = new DataTable();
+            dates.Columns.Add("TableName"); dates.Columns.Add("ColumnName"); dates.Columns.Add("DateFrom"); dates.Columns.Add("DateTo");
+            dates.Rows.Add("EMPLOYEE", "HIRED_DATE", "2020-01-01", "2020-01-31");
+            dates.Rows.Add("EMPLOYEE", "DOB", "1985-01-01", "1985-12-31");
+
+            DataTable emp = ReportWriterEmpTable(dates);
+
+            Assert.Single(emp.Select("EMP_NO = 'RW6A'"));
+            Assert.Empty(emp.Select("EMP_NO = 'RW6B'"));
+        }
+
+        [Fact]
+        public void WageHiddenForListedEmployeesMasksTheBracketedIncrementSalaryColumn()
+        {
+            // Mode Q masks the wage columns of the employees the WQuery lists; the outer select names the column.
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Query/ReportWriterIndex.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "Q" };
+            HttpContext.Current = context;
+            try
+            {
+                string createTempTable = "", temp = "[INCREMENT_SALARY]", wQuery = "SELECT 'E1'";
+                new ReportWriterAdapter().HideWage(ref createTempTable, ref temp, ref wQuery);
+                Assert.StartsWith("(SELECT CASE WHEN TEMP.EMP_NO <> '' AND TEMP.EMP_NO IN(SELECT 'E1') THEN '**********'", temp);
+                Assert.EndsWith("SUM(T1.INCREMENT_SALARY)),0) AS VARCHAR) END FROM TEMP T1 WHERE T1.EMPCODE=TEMP.EMPCODE) 'INCREMENT_SALARY'", temp);
+            }
+            finally { HttpContext.Current = null; }
+        }
+
+        [Fact]
+        public void TwoLevelGroupingWithoutAmountsGivesOneLevelOneRowPerFirstGroup()
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Query/ReportWriterReport.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try
+            {
+                // Department D1 holds two sections; the report has no amount column.
+                var db = new DbConnect();
+                DataTable columns = db.dbDataSet.Tables.Add("ColumnTable");
+                columns.Columns.Add("ColumnName"); columns.Columns.Add("FieldType");
+                columns.Rows.Add("EMP_NAME", "System.String");
+                var dt = new DataTable("EMPTRAX");
+                foreach (string c in new[] { "GB1", "GRPBY1DESCR", "GB2", "GRPBY2DESCR", "EMP_NAME" }) dt.Columns.Add(c);
+                dt.Rows.Add("D1", "Finance", "S1", "Accounts", "TAN");
+                dt.Rows.Add("D1", "Finance", "S2", "Payroll", "LIM");
+
+                Assert.True(new ReportWriterAdapter().OpenTranSumTableByGroup12(ref db, false, "EMPTRAXSUM", "EMPTRAXSUM1", "DEPARTMENT", "SECTION", dt));
+                Assert.Equal(2, db.dbDataSet.Tables["EMPTRAXSUM"].Rows.Count);
+                Assert.Equal(new[] { "D1" }, db.dbDataSet.Tables["EMPTRAXSUM1"].Rows.Cast<DataRow>().Select(r => r["GB1"].ToString()));
+            }
+            finally { HttpContext.Current = null; }
+        }
+
+        // BankTrxAdapter reads appSettings, which Mono's ConfigurationManager no longer gives once another test has
+        // made an HttpContext: the EMS bank tab's rebuild of the employee's 202601/E split runs in a domain of its own.
+        private static string RebuildBankSplit(string emp)
+        {
+            AppDomain domain = AppDomain.CreateDomain("banktrx", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("emp", emp);
+                domain.DoCallBack(RunBankSplit);
+                return (string)domain.GetData("result");
+            }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        private static void RunBankSplit()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            var adapter = new Lorrerex.eSolution.ePayroll.Adapter.BankTrxAdapter(Token) { EMPCODE = (string)domain.GetData("emp"), PERIOD = "202601", CYCLE = "E" };
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/PayrollSetup/N_EMSBank.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try { domain.SetData("result", adapter.LoadBankTRX()); }
+            catch (Exception e) { domain.SetData("result", e.ToString()); }
+            finally { HttpContext.Current = null; }
+        }
+
+        // The employee's net pay of 1000 for 202601/E, his bank accounts, and the split row that LoadBankTRX rebuilds.
+        private static string[] BankSplitEmployee(string emp, string accounts, string splitBank)
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO = '" + emp + "'", "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMP_BNK WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM AuditMain WHERE EMP_NO = '" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, FCURR_CODE, COMPANYCODE) VALUES ('" + emp + "', 'Bank Split', 'PG', 'SGD', 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('202601', 'E', '" + emp + "', 'NETT_WAGE', 'WAGES', 1000, 0, 'F')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_AC_NO, AMOUNT, PERCENT_, CURR_CODE, IS_DEFAULT) VALUES " + accounts.Replace("@EMP", emp),
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT, BANK_AMT) VALUES ('" + emp + "', '202601', 'E', '" + splitBank + "', 1000, 1000)");
+            return cleanup;
+        }
+
+        // Paid by cheque only, a fixed cheque amount below his net pay: the rest of his net pay still lands on a row of
+        // the split, so the split adds up to the net pay.
+        [Fact]
+        public void BankSplitOfAChequeOnlyEmployeePaysTheWholeNetPay()
+        {
+            string emp = "BQ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = BankSplitEmployee(emp, "('@EMP', 'CHEQ', '', 300, 0, 'SGD', 'F')", "CHEQ");
+            try
+            {
+                Assert.Equal("Success", RebuildBankSplit(emp));
+                Assert.Equal(1000d, Convert.ToDouble(TestDatabase.Read("SELECT SUM(TRAN_AMT) FROM BANKTRX WHERE EMP_NO = '" + emp + "'").Rows[0][0]));
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
+
+        // A fixed cash amount and a fixed bank amount that together fall short of his net pay, no default bank: the cash
+        // row takes the rest, so the split adds up to the net pay.
+        [Fact]
+        public void BankSplitGivesTheRestOfTheNetPayToCashWhenNoDefaultBankIsSet()
+        {
+            string emp = "BC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup = BankSplitEmployee(emp, "('@EMP', 'CASH', '', 300, 0, 'SGD', 'F'), ('@EMP', 'DBS', '0123456789', 200, 0, 'SGD', 'F')", "CASH");
+            try
+            {
+                Assert.Equal("Success", RebuildBankSplit(emp));
+                Assert.Equal(800d, Convert.ToDouble(TestDatabase.Read("SELECT SUM(TRAN_AMT) FROM BANKTRX WHERE EMP_NO = '" + emp + "' AND BANK_ID = 'CASH'").Rows[0][0]));
+                Assert.Equal(200d, Convert.ToDouble(TestDatabase.Read("SELECT SUM(TRAN_AMT) FROM BANKTRX WHERE EMP_NO = '" + emp + "' AND BANK_ID = 'DBS'").Rows[0][0]));
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
 }
 }

@@ -65,5 +65,41 @@ namespace Lorrerex.Tests
             Assert.Equal(new decimal?[] { 93m, 46.5m }, rows.Select(r => r.TotalOTAmt));
             Assert.Equal(new decimal?[] { 1093m, 2046.5m }, rows.Select(r => r.GrossWage));
         }
+
+        [Fact]
+        public void JobTran_splits_the_basic_of_an_employee_without_a_TOTAL_NPL_row()
+        {
+            Execute("INSERT INTO TMS_TRANS_TALRENIX (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES (@EMP, '2025-06-02', 'JWN9C19', 'GW', 10, 80, 'A')");
+            Execute("INSERT INTO TMS_TRANS_TALRENIX (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES (@EMP, '2025-06-16', 'OLA', 'GW', 20, 160, 'A')");
+            try
+            {
+                var query = new JobTranQuery { Period = "202506", PayCycleList = new List<string> { "E" }, UserQueries = " AND EMPLOYEE.EMP_NO IN ('" + emp + "') " };
+                var rows = new JobTranServcie(db).GetJobTran(query).ToList();
+
+                Assert.Equal(new decimal?[] { 1000m, 2000m }, rows.Select(r => r.New_Basic));
+            }
+            finally
+            {
+                Execute("DELETE FROM TMS_TRANS_TALRENIX WHERE EMP_NO = @EMP");
+            }
+        }
+
+        [Fact]
+        public void PayrollCosting_prices_the_overtime_band_that_has_a_rate_when_another_band_has_none()
+        {
+            Execute("DELETE FROM P_HTRX WHERE EMPCODE = @EMP AND PAYCODE = 'OT2.0C'");
+            var query = new PayrollCostingQuery
+            {
+                EmpList = new List<string> { emp },
+                Period = "202506",
+                PayCycleList = new List<string> { "E" },
+                ProjList = new List<string> { "JWN9C19", "OLA" },
+                UserQueries = " AND EMPLOYEE.EMP_NO IN ('" + emp + "') ",
+            };
+            var rows = new PayrollCostingService(new PayrollCostingRepo(db)).GetPayrollCostingReport(query).ToList();
+
+            Assert.Equal(new decimal?[] { 93m, 46.5m }, rows.Select(r => r.TotalOTAmt));
+            Assert.Equal(new decimal?[] { 1093m, 2046.5m }, rows.Select(r => r.GrossWage));
+        }
     }
 }

@@ -734,5 +734,26 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The GL header save (GLAdapter.GLHeader_SaveTable) keeps an assignment text with an apostrophe as typed.
+        [Fact]
+        public void GLHeaderSaveKeepsAnAssignmentWithAnApostrophe()
+        {
+            string cat = "GQ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            Run("DELETE FROM GLHEADER WHERE CATEGORY = '" + cat + "'");
+            DbConnect db = new DbConnect();
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
+            try
+            {
+                var line = new System.Collections.Generic.Dictionary<string, object> { { "Category", cat }, { "Debit_Credit", "D" }, { "GLCode", "G1" }, { "Line", "1001" }, { "Profit_Center", "" }, { "Assignment", "Men's wear" }, { "CHANGES", "0" } };
+                Assert.True(new Lorrerex.eSolution.ePayroll.Adapter.GLAdapter().GLHeader_SaveTable(ref db, false, line), db.ErrMsg);
+                Assert.Equal("Men's wear", Read("SELECT ASSIGNMENT FROM GLHEADER WHERE CATEGORY = '" + cat + "'").Rows[0][0].ToString());
+            }
+            finally
+            {
+                db.CloseConnection();
+                Run("DELETE FROM GLHEADER WHERE CATEGORY = '" + cat + "'");
+            }
+        }
     }
 }

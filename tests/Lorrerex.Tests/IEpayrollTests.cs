@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using IEpayroll.Models;
 using IEpayroll.Report;
@@ -35,6 +36,47 @@ namespace Lorrerex.Tests
             Assert.Equal("3100", second[28]);
             Assert.Equal("R", second[34]);
             Directory.Delete(Path.GetDirectoryName(dir), true);
+        }
+
+        [Fact]
+        public void FailedAdtEncryptionReportsTheErrorAndKeepsTheOtherCompaniesOutput()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "adtenc" + Guid.NewGuid().ToString("N"));
+            string other = Path.Combine(root, "OUT", "200099999Z", "M_Reg__200099999Z.csv");
+            Directory.CreateDirectory(Path.GetDirectoryName(other));
+            File.WriteAllText(other, "kept");
+            string path = Path.Combine(root, "OUT", "200012345K", "M_Reg__200012345K.csv");
+
+            // No certificate under the application root, so the encryption fails.
+            Assert.ThrowsAny<Exception>(() => new ReportFlexGenerator().EncryptADT(path));
+            Assert.True(File.Exists(other));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void AccountReviewFileMarksUsersActiveUntilTheirDeactivationDate()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "acr" + Guid.NewGuid().ToString("N"));
+            var ds = new DataSet();
+            DataTable pass = ds.Tables.Add("PASS");
+            foreach (string col in new[] { "ID", "BRAROREN_ID", "PASS_NAME", "BRAROREN_DEACTIVATION_DATE", "ACCESS_DATE" }) pass.Columns.Add(col);
+            pass.Rows.Add("U1", "B1", "TAN", DateTime.Today.AddYears(1).ToString("yyyy-MM-dd"), "2020-01-02");
+            pass.Rows.Add("U2", "B2", "LIM", "2020-06-30", "");
+            DataTable tbl = ds.Tables.Add("PASSTBL");
+            foreach (string col in new[] { "ID", "ACCESS", "WRITE_MODE", "DELETE_MODE", "DESCRIPTION" }) tbl.Columns.Add(col);
+            DataTable def = ds.Tables.Add("PASSDEF");
+            foreach (string col in new[] { "DESCRIPTION", "WRITE", "DELETE" }) def.Columns.Add(col);
+            DataTable audit = ds.Tables.Add("AUDITDET");
+            foreach (string col in new[] { "USERID", "ID", "DATE" }) audit.Columns.Add(col);
+            audit.Rows.Add("MASTER", "M1", "2024-01-01");
+            audit.Rows.Add("SUPERMAS", "S1", "2024-01-01");
+
+            new ReportFlexGenerator().GenerateACR(ds, Path.Combine(dir, "ACR_A.txt"), "A");
+
+            string[] lines = File.ReadAllText(Path.Combine(dir, "ACR_A.txt")).Split('\n');
+            Assert.Equal("Y", lines[1].Split('|')[9]);
+            Assert.Equal("N", lines[2].Split('|')[9]);
+            Directory.Delete(dir, true);
         }
     }
 }
