@@ -80,8 +80,9 @@ namespace Lorrerex.DB.Repository
         public IDbTransaction BeginTransaction(
             IsolationLevel isolationLevel = System.Data.IsolationLevel.ReadCommitted)
         {
-            // This returns null unless OpenConnection has succeeded. After the first call, the
-            // cached transaction is returned regardless of the isolation level passed.
+            // This returns null unless OpenConnection has succeeded. Until Commit, Rollback or
+            // CloseConnection clears it, the cached transaction is returned regardless of the
+            // isolation level passed.
             return (this._dbConn == null || this._dbConn.State == ConnectionState.Closed
                         ? null
                         : this._dbTrans ?? (this._dbTrans = this._dbConn.BeginTransaction(isolationLevel)));

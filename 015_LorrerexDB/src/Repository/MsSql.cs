@@ -86,7 +86,8 @@ namespace Lorrerex.DB.Repository
         {
             // This returns null when OpenConnection has not been called or the connection is
             // closed. Once a transaction is started, later calls return that same transaction
-            // whatever isolation level is passed.
+            // whatever isolation level is passed, until Commit, Rollback or CloseConnection
+            // clears it.
             return (this._dbConn == null || this._dbConn.State == ConnectionState.Closed
                         ? null
                         : this._dbTrans ?? (this._dbTrans = this._dbConn.BeginTransaction(isolationLevel)));
