@@ -200,10 +200,6 @@ namespace IEpayroll.Builders.IrasIr21
                 List<IEmploymentDeductionModel> lstEmpDec = new List<IEmploymentDeductionModel>();
                 List<IDeductionModel> lstDeduction = deductionModel.Where(s => s.Deduction_Emp_Code.Trim() == emp.Emp_No.Trim()).ToList();
                 List<IAppendix1Model> lstApd1 = new List<IAppendix1Model>();
-                List<IEmploymentResidenceModel> lstEmpRes = new List<IEmploymentResidenceModel>();
-                List<IEmploymentUtilitiesHouseKeepingModel> lstEmpUtil = new List<IEmploymentUtilitiesHouseKeepingModel>();
-                List<IEmploymentHotelAccommodationModel> lstEmpHotel = new List<IEmploymentHotelAccommodationModel>();
-                List<IEmploymentOthersModel> lstEmpOthers = new List<IEmploymentOthersModel>();                
                 // Only rows for the run year are kept. sYear is compared untrimmed against the
                 // trimmed stored year.
                 List<IIrdx8aModel> lstIrdx = irdxModel.Where(s => s.Irdx_Emp_No.Trim() == emp.Emp_No.Trim() && s.Irdx_Year.Trim() == itemModel.sYear).ToList();
@@ -291,11 +287,6 @@ namespace IEpayroll.Builders.IrasIr21
                         empUt = empUt.CreateMap(x);
                         empHo = empHo.CreateMap(x);
                         empOt = empOt.CreateMap(x);
-
-                        lstEmpRes.Add(empRe);
-                        lstEmpUtil.Add(empUt);
-                        lstEmpHotel.Add(empHo);
-                        lstEmpOthers.Add(empOt);                        
 
                         // The period type from the row becomes the income year indicator of this
                         // appendix entry.
