@@ -194,8 +194,8 @@ namespace IEpayroll.Builders.BonusAPS
                             if (type == "PB") {
                                 yearTmp = (int.Parse(query.Year) - 1).ToString();
                             }
-                            // Employees hired before the assessed year and not terminated get the
-                            // full `total`.
+                            // Employees hired before the assessed year and not terminated by its
+                            // end get the full `total`.
                             if ((string.IsNullOrEmpty(dr["TERMINATION_DATE"].ToString()) || terminationDate.Year > int.Parse(yearTmp)) && hiredDate.Year < int.Parse(yearTmp))
                             {
                                 totalWorked = total;
