@@ -217,8 +217,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 
                     // The second pass then sets ColumnMFlag=0 only on the row whose FieldId is the
-                    // lowest for the same report, table, column name and DelFlag. The two passes
-                    // must run in this order, so that exactly one row per column stays unflagged.
+                    // lowest for the same report, table and DelFlag among the rows holding the
+                    // bare or the bracketed column name. The two passes must run in this order, so
+                    // that exactly one row per column stays unflagged.
                     strSql = "update ReportDetail set ColumnMFlag=0 where FieldId = (select MIN(R1.FieldID) from ReportDetail R1 where R1.ReportId =ReportDetail.ReportId AND R1.TableName=ReportDetail.TableName AND (R1.columnname='" + SqlQuote(columnName) + "' or R1.columnname='[" + SqlQuote(columnName) + "]') and R1.DelFlag=ReportDetail.DelFlag) AND ReportId='" + SqlQuote(DbConn.dbDataSet.Tables["dtResetTable"].Rows[0]["ReportId"].ToString().Trim()) + "'  AND TableName='" + SqlQuote(DbConn.dbDataSet.Tables["dtResetTable"].Rows[0]["TableName"].ToString().Trim()) + "' AND (columnname='" + SqlQuote(columnName) + "' or columnname='[" + SqlQuote(columnName) + "]') and ReportDetail.DelFlag='0'";
                     DbConn.ExecuteNonQuery(strSql, false);
                 }
