@@ -233,21 +233,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 dbConn.ExecuteNonQuery("DELETE FROM BANKTRX WHERE EMP_NO = " + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE = " + dbConn.GetParamSyntax() + "CYCLE AND PERIOD = " + dbConn.GetParamSyntax() + "PERIOD ", true, dicParam);
 
                 // Load failures are passed on to the outer handler, which audits and rethrows them.
-                try
-                {
-                    // This is the sum of fixed AMOUNT across all EMP_BNK rows. Percentage rows
-                    // split only the net pay that remains after it.
-                    if (!dbConn.ExecuteScalar("SELECT SUM(AMOUNT) AS TRANS_AMT FROM EMP_BNK WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref iSumCheqCASH, dicParam)) throw new Exception(dbConn.ErrMsg);
-                    // Only the non-trial NETT_WAGE line is read, and the column may be wrapped for
-                    // decryption depending on ISENCRYPT.
-                    if (!dbConn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM " + tablename + " WHERE EMPCODE=" + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE=" + dbConn.GetParamSyntax() + "CYCLE AND PERIOD=" + dbConn.GetParamSyntax() + "PERIOD AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND (TRIAL_RUN<>'T' OR TRIAL_RUN IS NULL);", true, ref NettWage, dicParam)) throw new Exception(dbConn.ErrMsg);
-                    if (!dbConn.FillTable("SELECT BANK_ID,AMOUNT,PERCENT_ ,TRANSACTIONID, IS_DEFAULT FROM EMP_BNK  WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref tblBue, dicParam)) throw new Exception(dbConn.ErrMsg);
-                }
-                catch (Exception ex)
-                {
-                    string strEx = ex.Message.ToString();
-                    throw;
-                }
+                // This is the sum of fixed AMOUNT across all EMP_BNK rows. Percentage rows
+                // split only the net pay that remains after it.
+                if (!dbConn.ExecuteScalar("SELECT SUM(AMOUNT) AS TRANS_AMT FROM EMP_BNK WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref iSumCheqCASH, dicParam)) throw new Exception(dbConn.ErrMsg);
+                // Only the non-trial NETT_WAGE line is read, and the column may be wrapped for
+                // decryption depending on ISENCRYPT.
+                if (!dbConn.ExecuteScalar("SELECT " + DoEncryptDecrypt("AMT_EE", true) + " FROM " + tablename + " WHERE EMPCODE=" + dbConn.GetParamSyntax() + "EMPCODE AND CYCLE=" + dbConn.GetParamSyntax() + "CYCLE AND PERIOD=" + dbConn.GetParamSyntax() + "PERIOD AND TRANSTYPE='WAGES' AND PAYCODE='NETT_WAGE' AND (TRIAL_RUN<>'T' OR TRIAL_RUN IS NULL);", true, ref NettWage, dicParam)) throw new Exception(dbConn.ErrMsg);
+                if (!dbConn.FillTable("SELECT BANK_ID,AMOUNT,PERCENT_ ,TRANSACTIONID, IS_DEFAULT FROM EMP_BNK  WHERE EMP_NO=" + dbConn.GetParamSyntax() + "EMPCODE ", true, ref tblBue, dicParam)) throw new Exception(dbConn.ErrMsg);
                 percentageAMT_EE = 0;
                 if (tblBue != null && tblBue.Rows.Count > 0)
                 {
