@@ -296,10 +296,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     if (drowDR != null)
                     {
-                        // The candidate ledger lines are rebuilt only when a mapping is found for
-                        // this category and paycode.
-                        dtGeneralLedger.Clear();
-
+                        // The candidate ledger lines are added only when a mapping is found for
+                        // this category and paycode. Otherwise the table stays empty from the
+                        // Clear above.
                         if (drowDR["GLCODE_DR"].ToString().Trim() != "")
                         {
                             drowCR = dtGeneralLedger.NewRow();
