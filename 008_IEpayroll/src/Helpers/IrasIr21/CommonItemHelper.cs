@@ -217,7 +217,7 @@ namespace IEpayroll.Helpers.IrasIr21
             return Convert.ToString(value).Replace("'", "''");
         }
 
-        private static string EscapeList(object list)
+        internal static string EscapeList(object list)
         {
             string[] items = Convert.ToString(list).Split(new[] { "','" }, StringSplitOptions.None);
             for (int i = 0; i < items.Length; i++)

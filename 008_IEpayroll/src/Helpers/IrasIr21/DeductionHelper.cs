@@ -30,7 +30,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              AND P_HTRX.PERIOD BETWEEN '" + itemModel.sFromPeriod + @"' AND '" + itemModel.sToPeriod + @"' 
                              AND ALLOWNCE.[YEAR] = '" + itemModel.sYear + @"' 
                              AND ALLOWNCE.IS_ANL='T'  
-                             AND P_HTRX.EMPCODE IN ('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             AND P_HTRX.EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND ALLOWNCE.IS_FUND IN ('O', 'A') 
                              AND P_HTRX.PAYCODE NOT IN ('MOSQ', 'CDAC', 'EUCF', 'SINDA') 
                              GROUP BY P_HTRX.EMPCODE 
@@ -42,7 +42,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              AND P_HTRX.PERIOD BETWEEN '" + itemModel.sFromLastPeriod + @"' AND '" + itemModel.sToLastPeriod + @"' 
                              AND ALLOWNCE.[YEAR] = '" + itemModel.iLastYear.ToString() + @"' 
                              AND ALLOWNCE.IS_ANL= 'T' 
-                             AND P_HTRX.EMPCODE IN ('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             AND P_HTRX.EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND ALLOWNCE.IS_FUND IN ('O', 'A') 
                              AND P_HTRX.PAYCODE NOT IN ('MOSQ', 'CDAC', 'EUCF', 'SINDA') 
                              GROUP BY P_HTRX.EMPCODE ";
@@ -81,7 +81,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              FROM P_HTRX 
                              WHERE PERIOD >= '" + itemModel.sFromLastPeriod + @"' AND PERIOD <= '" + itemModel.sToPeriod + @"' 
                              AND PAYCODE = 'CPFEMP' 
-                             AND EMPCODE IN('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             AND EMPCODE IN('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND TRIAL_RUN <> 'T' 
                              GROUP BY EMPCODE, PERIOD 
                              ) A 
@@ -122,7 +122,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              ABS(COALESCE(SUM(YTDEMPL.NSPDAILY), 0)) AS VOLEMPEE 
                              FROM YTDEMPL 
                              WHERE PERIOD >= '" + itemModel.sFromLastPeriod + @"' AND PERIOD <= '" + itemModel.sToPeriod + @"' 
-                             AND EMP_CODE IN('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             AND EMP_CODE IN('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              GROUP BY EMP_CODE, PERIOD 
                              ) A 
                              GROUP BY EMPCODE, PERIOD_TYPE ";
@@ -157,13 +157,13 @@ namespace IEpayroll.Helpers.IrasIr21
                             sql =
                             @"SELECT EMPCODE, '1' PERIOD_TYPE, COALESCE(SUM(EE_REFUND),0) EE_REFUND 
                              FROM IRREFUND 
-                             WHERE EMPCODE IN ('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             WHERE EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND YEAR1 = '" + itemModel.sYear + @"' 
                              GROUP BY EMPCODE 
                              UNION 
                              SELECT EMPCODE, '2' PERIOD_TYPE, COALESCE(SUM(EE_REFUND), 0) EE_REFUND 
                              FROM IRREFUND 
-                             WHERE EMPCODE IN ('" + EscapeList(itemModel.sEmployeeList) + @"') 
+                             WHERE EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND YEAR1 = '" + itemModel.iLastYear.ToString() + @"' 
                              GROUP BY EMPCODE ";
                             break;
@@ -223,7 +223,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              AND P_HTRX.PERIOD >= '"+ itemModel.sFromLastPeriod + @"' AND P_HTRX.PERIOD <= '"+ itemModel.sToPeriod +@"' 
                              AND P_HTRX.TRANSTYPE IN('ALLOW') 
                              AND P_HTRX.PAYCODE IN('MOSQ', 'CDAC', 'SINDA', 'EUCF', 'COMC') 
-                             AND P_HTRX.EMPCODE IN('"+ EscapeList(itemModel.sEmployeeList) +@"') 
+                             AND P_HTRX.EMPCODE IN('"+ CommonItemHelper.EscapeList(itemModel.sEmployeeList) +@"') 
                              GROUP BY EMPCODE, PERIOD, PAYCODE 
                              ) A 
                              GROUP BY EMPCODE, PERIOD_TYPE ";
@@ -237,14 +237,6 @@ namespace IEpayroll.Helpers.IrasIr21
                 throw ex;
             }
             return dataTable;
-        }
-
-        private static string EscapeList(object list)
-        {
-            string[] items = Convert.ToString(list).Split(new[] { "','" }, StringSplitOptions.None);
-            for (int i = 0; i < items.Length; i++)
-                items[i] = items[i].Replace("'", "''");
-            return string.Join("','", items);
         }
     }
 }

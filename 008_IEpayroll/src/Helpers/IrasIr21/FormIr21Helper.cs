@@ -40,7 +40,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             BASIS_OF_ARRIVING_AT_PAYMENT, OTHER_BASIS_OF_ARRIVING_AT_PAYMENT, 
                             (SELECT LEN_OF_SVS_YRS FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = '" + itemModel.sYear + DateTime.Now.ToString("MM") + @"') LEN_OF_SVS_YRS,
                             (SELECT NEW_SALARY FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = '" + itemModel.sYear + DateTime.Now.ToString("MM") + @"') NEW_SALARY 
-                            FROM FORMIR21 WHERE EMPCODE IN ('" + EscapeList(itemModel.sEmployeeList) + @"')";
+                            FROM FORMIR21 WHERE EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"')";
                             break;
                         }
                 }
@@ -54,14 +54,6 @@ namespace IEpayroll.Helpers.IrasIr21
                 throw ex;
             }
             return listModelTemp;
-        }
-
-        private static string EscapeList(object list)
-        {
-            string[] items = Convert.ToString(list).Split(new[] { "','" }, StringSplitOptions.None);
-            for (int i = 0; i < items.Length; i++)
-                items[i] = items[i].Replace("'", "''");
-            return string.Join("','", items);
         }
     }
 }
