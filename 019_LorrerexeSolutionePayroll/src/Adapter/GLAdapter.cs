@@ -174,7 +174,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
 
             }
-            else
+            else if (bResult)
             {
                 foreach (DataRow dt in detailTable.Rows)
                 {
@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
             /*Delete Details first*/
-            SQLStat2 = "DELETE FROM GLBody WHERE Line = '" + EscapeQuotes(parameter["Line"]) + "'";
+            SQLStat2 = "DELETE FROM GLBody WHERE Line = '" + EscapeQuotes(parameter["Line"]) + "' AND Debit_Credit = '" + EscapeQuotes(parameter["Debit_Credit"]) + "'";
             Boolean bResult2 = DbConn.ExecuteNonQuery(SQLStat2, true);
 
             /*Insert New Details*/
