@@ -598,9 +598,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else if (GLObj.CODE == "BMWL" && Convert.ToDecimal(dr["ShowCredit"]) == Convert.ToDecimal(dv[0]["ShowDebit"]) && Convert.ToDecimal(dr["ShowDebit"]) == Convert.ToDecimal(dv[0]["ShowCredit"]))
                             {
-                                dt.Rows.Remove(dv[0].Row);
-                                dt.Rows.Remove(dr);
-                                dt.AcceptChanges();
+                                // A counterpart already queued was netted with another row, so
+                                // this row stays.
+                                if (!row2remove.Contains(dv[0].Row))
+                                {
+                                    row2remove.Add(dv[0].Row);
+                                    row2remove.Add(dr);
+                                }
                             }
                             else if (Convert.ToDecimal(dr["ShowCredit"]) == Convert.ToDecimal(dv[0]["ShowDebit"]) && Convert.ToDecimal(dr["ShowDebit"]) == Convert.ToDecimal(dv[0]["ShowCredit"]))
                             {
