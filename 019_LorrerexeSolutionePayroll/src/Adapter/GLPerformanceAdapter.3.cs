@@ -203,10 +203,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     DataRow dr = dtTemp2.NewRow();
                     dr["EMPCODE"] = item["EMPCODE"].ToString().Trim();
                     dr["PAYCODE"] = "CPFEE";
-                    // The voluntary employee amount is added to the employee line. Only the first
-                    // VOLEECPF row in the whole table is used, with no match on EMPCODE.
-                    if ((drVOLEECPF != null) && (drVOLEECPF.Count() > 0) && (!(drVOLEECPF[0]["AMT_EE"] is DBNull)))
-                        dr["AMT_EE"] = decimal.Parse(item["AMT_EE"].ToString()) + decimal.Parse(drVOLEECPF[0]["AMT_EE"].ToString());
+                    // The voluntary employee amount is added to the employee line. The VOLEECPF
+                    // row is matched to this row on EMPCODE.
+                    DataRow[] drEmpVOLEECPF = drVOLEECPF.Where(v => v["EMPCODE"].ToString().Trim() == item["EMPCODE"].ToString().Trim()).ToArray();
+                    if ((drEmpVOLEECPF != null) && (drEmpVOLEECPF.Count() > 0) && (!(drEmpVOLEECPF[0]["AMT_EE"] is DBNull)))
+                        dr["AMT_EE"] = decimal.Parse(item["AMT_EE"].ToString()) + decimal.Parse(drEmpVOLEECPF[0]["AMT_EE"].ToString());
                     else
                         dr["AMT_EE"] = item["AMT_EE"];
                     dr["AMT_ER"] = 0;
@@ -230,10 +231,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     dr1["PAYCODE"] = "CPFER";
                     dr1["AMT_EE"] = 0;
                     // The voluntary employer amount is taken out of the employer line, which is
-                    // the reverse of the employee side. As above, only the first VOLERCPF row is
-                    // used.
-                    if ((drVOLERCPF != null) && (drVOLERCPF.Count() > 0) && (!(drVOLERCPF[0]["AMT_ER"] is DBNull)))
-                        dr1["AMT_ER"] = (decimal.Parse(item["AMT_ER"].ToString()) - decimal.Parse(drVOLERCPF[0]["AMT_ER"].ToString()));
+                    // the reverse of the employee side. As above, the VOLERCPF row is matched on
+                    // EMPCODE.
+                    DataRow[] drEmpVOLERCPF = drVOLERCPF.Where(v => v["EMPCODE"].ToString().Trim() == item["EMPCODE"].ToString().Trim()).ToArray();
+                    if ((drEmpVOLERCPF != null) && (drEmpVOLERCPF.Count() > 0) && (!(drEmpVOLERCPF[0]["AMT_ER"] is DBNull)))
+                        dr1["AMT_ER"] = (decimal.Parse(item["AMT_ER"].ToString()) - decimal.Parse(drEmpVOLERCPF[0]["AMT_ER"].ToString()));
                     else
                         dr1["AMT_ER"] = item["AMT_ER"];
                     dr1["TRIAL_RUN"] = item["TRIAL_RUN"].ToString().Trim();
