@@ -466,10 +466,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (cycle.sCycle.Contains("B") && (!String.IsNullOrEmpty(glObj.BONUSV) && glObj.BONUSV == "BONUSV"))
                 isbonusvline = true; 
 
-            if ((glObj.PAYCODE == "CPFER") && isbonusvline)
+            if ((glObj.PAYCODE == "CPFER" || glObj.PAYCODE == "SDF" || glObj.PAYCODE == "BONUSV") && isbonusvline)
             {
 
-                // Cycles E, S and M keep CPFER's own mapping. Other B cycles use the BONUSV
+                // Cycles E, S and M keep the pay code's own mapping. Other B cycles use the BONUSV
                 // allowance code, which is also written back into glObj.
                 if ((drTemp2["CYCLE"].Equals("E")
                || drTemp2["CYCLE"].Equals("S")) || drTemp2["CYCLE"].Equals("M"))
@@ -500,8 +500,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 DebitSubCode = glObj.HasSubCode && dtTemp.Rows[0]["DRSubCodeID"].ToString().Trim() != "" ? Convert.ToInt32(dtTemp.Rows[0]["DRSubCodeID"].ToString().Trim()) : 0;
                 CreditSubCode = glObj.HasSubCode && dtTemp.Rows[0]["CRSubCodeID"].ToString().Trim() != "" ? Convert.ToInt32(dtTemp.Rows[0]["CRSubCodeID"].ToString().Trim()) : 0;
 
-                // Only CPFER can reach this block, so the SDF/HRD branch below can never match
-                // here.
+                // CPFER, SDF and BONUSV reach this block, so of SDF/HRD only SDF can match the
+                // branch below.
                 if ((drTemp2["PAYCODE"].Equals("CPFER"))
                      && !IsSwap && Convert.ToInt32(drTemp2["AMT_ER"]) < 0)
                 {
