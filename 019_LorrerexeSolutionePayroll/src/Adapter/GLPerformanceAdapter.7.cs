@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         foreach (string remNo in arREMNos)
                                         {
                                             DataRow[] drSelectbankTrxByPayitemCode = dtbankTrxByPayItemCode.Select("EMP_NO=" + remNo + "");
-                                            if (drSelectbankTrxByPayitemCode != null && drSelectbankTrxByPayitemCode.Count() > 0)
+                                            if (drSelectbankTrxByPayitemCode != null && drSelectbankTrxByPayitemCode.Count() > 0 && drSelectContainPayItemAndCRAccount[0].RowState != DataRowState.Deleted && drSelectContainPayItemAndCRAccount[0].RowState != DataRowState.Detached)
                                             {
                                                 // The matched rows are copied into a new table, so
                                                 // setting negative TRAN_AMT to 0 does not change
@@ -142,9 +142,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                                 }
                                                 // This runs even when no sum was taken off. A credit
                                                 // row already at 0 is deleted. Once deleted, the
-                                                // row's values can no longer be read, so a later
-                                                // employee or pay item that reaches this row again
-                                                // throws.
+                                                // row is skipped for later employees.
                                                 decimal amendAmount = (decimal)drSelectContainPayItemAndCRAccount[0]["ShowCredit"];
                                                 if (amendAmount == 0)
                                                     drSelectContainPayItemAndCRAccount[0].Delete();
