@@ -414,12 +414,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                        
                         // call to the get employee by category
                         bResult = this.GetDetailMVCDataByProfileCode(ref DbConn, ref dtDetail, profilecode, country);
-                        // A failed lookup returns here after the transaction has begun. No
-                        // rollback or close is done on this path, so the caller's DbConn is left
-                        // holding an open transaction.
+                        // A failed lookup returns here after the transaction has begun, so the
+                        // transaction is rolled back and the connection closed first.
                         if (!bResult)
                         {
                             this.ErrMsg = DbConn.ErrMsg;
+                            DbConn.TransRollback();
+                            DbConn.CloseConnection();
                             return bResult;
                         }
 
@@ -430,6 +431,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (!bResult)
                         {
                             this.ErrMsg = DbConn.ErrMsg;
+                            DbConn.TransRollback();
+                            DbConn.CloseConnection();
                             return bResult;
                         }
 
@@ -441,15 +444,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
 
                                 // Clears the value from the previous row first. If this row's
-                                // MVC_AMT is NULL, ToString() gives an empty string, and the
-                                // conversion in CalculateAndUpdateMVC then throws a
-                                // FormatException.
+                                // MVC_AMT is NULL, ToString() gives an empty string, which is
+                                // treated as zero.
                                 mvcMax = "0";
                                 category = dr1["CATEGORY"].ToString();
                                 newsalary = Convert.ToDouble(dr1["NEW_SALARY"].ToString());
                                 oldsalary = Convert.ToDouble(dr1["OLD_SALARY"].ToString());
                                 careerid = Convert.ToInt32(dr1["CAREERID"].ToString());
                                 mvcMax = dr1["MVC_AMT"].ToString();
+                                if (string.IsNullOrEmpty(mvcMax))
+                                    mvcMax = "0";
 
                                 string ss = dr1["AIPERCENT"].ToString();
                                 if (string.IsNullOrEmpty(ss))
@@ -477,11 +481,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
 
                         // Handles employees whose tenure is listed but whose category is not.
-                        // These rows carry no MVC_AMT, so mvcMax keeps whatever value it held
-                        // last: the final category row of this profile, or the NVCCAP value if
-                        // this profile had no category rows.
+                        // These rows carry no MVC_AMT, so mvcMax is reset to the profile's
+                        // NVCCAP value.
                         if (dtDetailNotCategory != null && dtDetailNotCategory.Rows.Count > 0)
                         {
+                            mvcMax = dr["NVCCAP"].ToString();
                             foreach (DataRow dr2 in dtDetailNotCategory.Rows)
                             {
                                 category = dr2["CATEGORY"].ToString();
