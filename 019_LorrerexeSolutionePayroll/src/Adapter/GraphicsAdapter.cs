@@ -219,7 +219,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (itemPayhis.ChartOption == "HeadCountSalary")
             {
-                sql = "select " + itemPayhis.ChartCode + " as ITEM, sum(AMT_EE)as AMT from EMPLOYEE,P_HTRX where EMPLOYEE.EMP_NO = P_HTRX.EMPCODE and PAYCODE='BASIC' and PERIOD between '" + SqlText(itemPayhis.PeriodFrom) + "' and '" + SqlText(itemPayhis.PeriodTo) + "' and CYCLE in ('E') and " + itemPayhis.ChartCode + " in ('" + AllSelected + "') " + whereClause  +"group by " + itemPayhis.ChartCode;
+                sql = "select " + itemPayhis.ChartCode + " as ITEM, sum(AMT_EE)as AMT from EMPLOYEE,P_HTRX where EMPLOYEE.EMP_NO = P_HTRX.EMPCODE and PAYCODE='BASIC' and PERIOD between '" + SqlText(itemPayhis.PeriodFrom) + "' and '" + SqlText(itemPayhis.PeriodTo) + "' and CYCLE in ('E') and " + itemPayhis.ChartCode + " in ('" + AllSelected + "') " + whereClause  +"group by " + itemPayhis.ChartCode + ", EMPLOYEE.EMP_NO";
 
                 bResult = DbConn.OpenTable(sql, bWithTrans, "Temp");
                 System.Data.DataTable dtAll = new DataTable();
