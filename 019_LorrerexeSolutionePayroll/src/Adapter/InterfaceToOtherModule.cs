@@ -162,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 #region Logic
                 Decimal NewSal = 0, NewSal2 = 0, NewSal4 = 0;
                 strProceedResult += "\r\nIncrement Start. AppDate " + startAppDate_local.ToString() + " , Hired Date: " + HiredDate_local.ToString();
-                if (HiredDate_local.Year == dtStartEff_local.Year)
+                if (HiredDate_local >= dtStartEff_local)
                 {
                     DataRow[] drNplLocalByHire = dtNpl.Select("EMPCODE = '" + EmpNo + "' AND DATE >= '" + HiredDate_local.ToString("yyyy-MM-dd") + "' AND DATE <= '" + dtEndEff_local.ToString("yyyy-MM-dd") + "'");
                     A_local = GetCalendarDay(HiredDate_local, dtEndEff_local);
@@ -710,6 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string LoginUserID)
         {
             string retVal = string.Empty;
+            DbConnect dbconn = null;
             try
             {
                 string ePassword = string.Empty;
@@ -744,7 +745,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (applicantItem.PayType == string.Empty)
                     applicantItem.PayType = "SN";
 
-                DbConnect dbconn = new DbConnect();
+                dbconn = new DbConnect();
                 OpenDB(ref dbconn, ServerName, DbName, UserID, Pw);
                 retVal += "\r\nOpen Esetup0 table";
                 DataTable dtEsetup1 = se_eSetup.GetEsetupByCategory("ePayroll", dbconn);
@@ -907,6 +908,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     employee.Retired_age_date = new DateTime();
                 }
+                employee.PayType.Code = applicantItem.PayType;
                 if (employee.PayType.Code == string.Empty) employee.PayType.Code = "SN";
                 employee.EmpPhoto = applicantItem.Photo;
                 employee.BatchNo = "";
@@ -1024,7 +1026,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (applicantItem.HiredDate.HasValue)
                 {
                     sPeriod = Convert.ToDateTime(applicantItem.HiredDate).Year.ToString() + Convert.ToDateTime(applicantItem.HiredDate).Month.ToString().PadLeft(2, '0');
-                    if (Int32.Parse(sPeriod) < Int32.Parse(Period.Substring(0, 4)))
+                    if (Int32.Parse(sPeriod) < Int32.Parse(Period.Substring(0, 6)))
                     {
                         employee.Progression.Code = "FSTART";
                     }
@@ -1245,6 +1247,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 retVal += "\r\nCatch Error Message:" + ex.Message;
 
+            }
+            finally
+            {
+                CloseDB(ref dbconn);
             }
             return retVal;
         }
