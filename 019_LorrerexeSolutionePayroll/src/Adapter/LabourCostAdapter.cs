@@ -42,6 +42,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 DataRow dataRow = oDataTable.Rows[i];
                 DataRow[] oP = oProfile.Select("EMP_NO = '" + dataRow["EMP_NO"]?.ToString() + "'");
+                if (oP.Length == 0) continue;
                 dataRow["NOR_AMT"] = Convert.ToDecimal(dataRow["NOR_Hr"]) * Convert.ToDecimal(oP[0]["HOURLY_RATE"]);
                 dataRow["HOL_AMT"] = Convert.ToDecimal(dataRow["PRE_HRS1"]) * Convert.ToDecimal(oP[0]["OT20"]);
                 dataRow["OT15_AMT"] = Convert.ToDecimal(dataRow["OT15"]) * Convert.ToDecimal(oP[0]["OT15"]);
