@@ -268,10 +268,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
             if (!bResult)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return "";
+            }
 
-            // The lookup of "DESCTEMP" is reached even when OpenTable failed, so it depends on
-            // that table already being in the data set. Zero rows give an empty string.
+            // The lookup of "DESCTEMP" is reached only when OpenTable succeeded. Zero rows give an
+            // empty string.
             if (DbConn.dbDataSet.Tables["DESCTEMP"].Rows.Count == 1)
             {
                 DataRow drData = DbConn.dbDataSet.Tables["DESCTEMP"].Rows[0];
