@@ -85,6 +85,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 System.Collections.Generic.List<string> divisioncolumns = new System.Collections.Generic.List<string>();
                 System.Collections.Generic.List<string> occupationcolumns = new System.Collections.Generic.List<string>();
                 System.Collections.Generic.List<string> categorycolumns = new System.Collections.Generic.List<string>();
+                System.Collections.Generic.Dictionary<string, string> mappedPayCodes = new System.Collections.Generic.Dictionary<string, string>();
                 for (int z = 0; z < DbConn.dbDataSet.Tables["MAILTEMP"].Rows.Count; z++)
                 {
                     DataRow rReportWriter = DbConn.dbDataSet.Tables["MAILTEMP"].Rows[z];
@@ -270,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
 
                         if (FIELDTYPE == "FLOAT")
-                            dtMailTable.Columns.Add(TableName + "_" + ColumnName, typeof(string));
+                            dtMailTable.Columns.Add(TableName + "_" + (SameColumn == "" ? ColumnName : SameColumn), typeof(string));
                         else
                             if (SameColumn == "")
                             dtMailTable.Columns.Add(TableName + "_" + ColumnName, typeof(string));
@@ -332,6 +333,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             string hColName = "";
                             if (drA.Length > 0)
                             {
+                                mappedPayCodes[ColumnName] = drA[0]["PAYCODE"].ToString().Trim();
                                 bool breplace = false;
                                 if (dtMailTable.Columns.Contains(TableName + "_" + ColumnName) || dtMailTable.Columns.Contains(TableName + "_" + drA[0]["PAYCODE"].ToString().Trim()))
                                 {
@@ -394,7 +396,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             else
                                 dtMailTable.Columns.Add(TableName + "_" + SameColumn, typeof(string));
 
-                            colNames += "Convert(varchar(12)," + TableName + "." + ColumnName + ",103) as '" + TableName + "_" + ColumnName + "',";
+                            colNames += "Convert(varchar(12)," + TableName + "." + ColumnName + ",103) as '" + TableName + "_" + (SameColumn == "" ? ColumnName : SameColumn) + "',";
                         }
                         else
                         {
@@ -405,7 +407,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 else
                                     dtMailTable.Columns.Add(TableName + "_" + SameColumn, typeof(string));
 
-                                colNames += TableName + "." + ColumnName + " as '" + TableName + "_" + ColumnName + "',";
+                                colNames += TableName + "." + ColumnName + " as '" + TableName + "_" + (SameColumn == "" ? ColumnName : SameColumn) + "',";
                             }
                             else if (FIELDTYPE == "VARBINARY")
                             {
@@ -414,7 +416,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 else
                                     dtMailTable.Columns.Add(TableName + "_" + SameColumn, typeof(string));
 
-                                colNames += Lorrerex.eSolution.ePayroll.BO.Query.Decrypt(TableName + "." + ColumnName, Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt) + " as '" + TableName + "_" + ColumnName + "',";
+                                colNames += Lorrerex.eSolution.ePayroll.BO.Query.Decrypt(TableName + "." + ColumnName, Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt) + " as '" + TableName + "_" + (SameColumn == "" ? ColumnName : SameColumn) + "',";
                             }
                             else
                             {
@@ -485,7 +487,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else
                         colNames += " and P_HTRX.CYCLE='E' ";
 
-                    colNames += "left join (SELECT ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY CAREERID DESC ) AS Row# ,* FROM EMP_PROS ) AS EMP_PROS on EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO left join EMPMISC on EMPMISC.EMP_NO=EMPLOYEE.EMP_NO left join EMPSERV on EMPSERV.EMP_NO=EMPLOYEE.EMP_NO left join FAMILY on FAMILY.EMP_NO=EMPLOYEE.EMP_NO left join EMP_ALW on EMP_ALW.EMP_NO=EMPLOYEE.EMP_NO " + fjoin + " where EMPSERV.PERIOD='" + sPeriodLiteral + "' ";
+                    colNames += "left join (SELECT ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY CAREERID DESC ) AS Row# ,* FROM EMP_PROS ) AS EMP_PROS on EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO left join EMPMISC on EMPMISC.EMP_NO=EMPLOYEE.EMP_NO left join EMPSERV on EMPSERV.EMP_NO=EMPLOYEE.EMP_NO left join FAMILY on FAMILY.EMP_NO=EMPLOYEE.EMP_NO left join EMP_ALW on EMP_ALW.EMP_NO=EMPLOYEE.EMP_NO left join EMPLOYMT on EMPLOYMT.EMP_NO=EMPLOYEE.EMP_NO " + fjoin + " where EMPSERV.PERIOD='" + sPeriodLiteral + "' ";
                 }
                 else
                 {
@@ -577,9 +579,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         if (ColumnDescr.Contains("OLD_")) // 兼容兩種code輸出方式:CODE列/CODE&DESC列, 兩個都有OLD_.
                                         {
                                             if (addedColumns2.Contains(TableName.ToString().Trim() + "_" + ColumnName.ToString().Trim()))
-                                                rNewRow[TableName + "_" + ColumnName + "_" + z.ToString()] = rMailMerge[TableName + "_" + ColumnName].ToString().Trim();
+                                                rNewRow[TableName + "_" + ColumnName + "_" + z.ToString()] = rMailMerge[TableName + "_" + ColumnName + "_" + z.ToString()].ToString().Trim();
                                             else
-                                                rNewRow[TableName + "_" + ColumnName] = rMailMerge[TableName + "_" + ColumnName + "_" + z.ToString()].ToString().Trim();
+                                                rNewRow[TableName + "_" + ColumnName] = rMailMerge[TableName + "_" + ColumnName].ToString().Trim();
 
                                         }
                                         else
@@ -627,6 +629,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             rNewRow[TableName + "_" + ColumnName + "_" + z.ToString()] = rMailMerge["AMT_EE"].ToString();
                                         else
                                             rNewRow[TableName + "_" + ColumnName] = rMailMerge["AMT_EE"].ToString();
+                                    }
+                                    else if (TableName == "P_HTRX" && mappedPayCodes.ContainsKey(ColumnName) && (rMailMerge["P_HTRX_PAYCODE"].ToString().Trim() == mappedPayCodes[ColumnName]))
+                                    {
+                                        if (dtMailTable.Columns.Contains(TableName + "_" + mappedPayCodes[ColumnName] + "_" + z.ToString()))
+                                            rNewRow[TableName + "_" + mappedPayCodes[ColumnName] + "_" + z.ToString()] = rMailMerge["AMT_EE"].ToString();
+                                        else
+                                            rNewRow[TableName + "_" + mappedPayCodes[ColumnName]] = rMailMerge["AMT_EE"].ToString();
                                     }
                                 }
                                 addedColumns2.Add(TableName.ToString().Trim() + "_" + ColumnName.ToString().Trim());
