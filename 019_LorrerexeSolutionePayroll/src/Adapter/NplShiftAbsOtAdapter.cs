@@ -112,8 +112,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (itemNplShiftAbs.CheckOT == "1") strTransType += "'OVERTIME',";
             if (itemNplShiftAbs.CheckRestDay == "1") strTransType += "'RESTDAY',";
             if (itemNplShiftAbs.CheckSHIFT == "1") strTransType += "'SHIFT',";
-            strTransType = strTransType.Substring(0, strTransType.Length - 1);
-            if (strTransType != "") strSql = strSql + "and TRANSTYPE in (" + strTransType + ") " +
+            strTransType = strTransType.TrimEnd(',');
+            strSql = strSql + (strTransType != "" ? "and TRANSTYPE in (" + strTransType + ") " : "") +
                                                       (EPayrollSession.Country == "SINGAPORE" ? " GROUP BY EMPLOYEE.EMP_NO, EMP_NAME, TRANSTYPE, RD_STATUS, PAYCODE, RATE, FREQUENCY, P_HTRX.DEPARTMENT, P_HTRX.CATEGORY,P_HTRX.COSTCENTER,P_HTRX.COMPANY,RD_DESC,TENURE_SERV ORDER BY EMP_NO, SORT, PAYCODE" : " GROUP BY EMPLOYEE.EMP_NO, EMP_NAME, TRANSTYPE, PAYCODE, RATE, FREQUENCY, P_HTRX.DEPARTMENT, P_HTRX.CATEGORY,P_HTRX.COSTCENTER,P_HTRX.COMPANY ORDER BY PAYCODE");
 
             bool blnOpen = DbConn.OpenTable(strSql, bWithTrans, sTableName);
@@ -480,7 +480,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (itemNplShiftAbs.CheckOT == "1") strTransType += "'OVERTIME',";
             if (itemNplShiftAbs.CheckRestDay == "1") strTransType += "'RESTDAY',";
             if (itemNplShiftAbs.CheckSHIFT == "1") strTransType += "'SHIFT',";
-            strTransType = strTransType.Substring(0, strTransType.Length - 1);
+            strTransType = strTransType.TrimEnd(',');
 
             string SIsWageHide = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             string WQUERY = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
