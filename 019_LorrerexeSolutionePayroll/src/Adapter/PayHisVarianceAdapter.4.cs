@@ -225,6 +225,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                    ,sPayCode
                                    ,sDesc};
 
+                            if (sPayCode == "CPF_WAGE" && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Taxable Income";
+                            if (sPayCode == "FWL" && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Function";
+                            if ((sPayCode == "SDF" || sPayCode == "HRD") && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Jaminam Kesihatan JST";
                             DataRow foundRow = dtVariance.Rows.Find(code_description);
 
                             if (foundRow != null)
@@ -634,6 +640,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                    ,sPayCode
                                    ,sDesc};
 
+                            if (sPayCode == "CPF_WAGE" && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Taxable Income";
+                            if (sPayCode == "FWL" && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Function";
+                            if ((sPayCode == "SDF" || sPayCode == "HRD") && EPayrollSession.Country == "INDONESIA")
+                                code_description[2] = sDesc = "Jaminam Kesihatan JST";
                             DataRow foundRow = dtVariance.Rows.Find(code_description);
                             if (foundRow != null)
                             {
