@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string PeriodFrom = itmPayhis.PeriodFrom.ToString().Trim();
             string PeriodTo = itmPayhis.PeriodTo.ToString().Trim();
 
-            // The year and month are split out for the LEAV_TRX filter, e.g. "202403" gives year
+            // The year and month are split out from the period text, e.g. "202403" gives year
             // "2024" and month "03".
             string PeriodFromYear = QuoteSqlText(PeriodFrom.Substring(0, 4));
             string PeriodFromMonth = QuoteSqlText(PeriodFrom.Substring(4, 2));
@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // Each leave day is keyed by "AMOUNT" plus its calendar month without a leading zero,
             // e.g. March gives "AMOUNT3". These keys must match the month column names of the
             // report table. The DAY column fills LeaveTaken.
-            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND ([YEAR] BETWEEN '" + PeriodFromYear + @"' AND '" + PeriodToYear + @"' AND [MONTH] BETWEEN '" + PeriodFromMonth + @"' AND '" + PeriodToMonth + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
+            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND (FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') BETWEEN '" + PeriodFrom + @"' AND '" + PeriodTo + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
                AND LEAV_TRX.APPROVED='Y' 
                group by DAY,EMPCODE,[YEAR],[MONTH],[DATE],[AM_PM] ORDER BY PERIOD, AMOUNT, EMPCODE, [DATE]";
 
@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             PeriodFrom = QuoteSqlText(PeriodFrom);
             PeriodTo = QuoteSqlText(PeriodTo);
 
-            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND ([YEAR] BETWEEN '" + PeriodFromYear + @"' AND '" + PeriodToYear + @"' AND [MONTH] BETWEEN '" + PeriodFromMonth + @"' AND '" + PeriodToMonth + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
+            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND (FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') BETWEEN '" + PeriodFrom + @"' AND '" + PeriodTo + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
                AND LEAV_TRX.APPROVED='Y' 
                group by DAY,EMPCODE,[YEAR],[MONTH],[DATE],[AM_PM] ORDER BY PERIOD, AMOUNT, EMPCODE, [DATE]";
 
@@ -311,7 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     // The lookup uses the GB and AMOUNT pair from each head count row. If no
                     // matching wage row exists, dr[0] throws IndexOutOfRangeException.
-                    dr = dtAverageGrossWage.Select("GB='" + item["GB"].ToString() + "' AND AMOUNT='" + item["AMOUNT"].ToString() + "'");
+                    dr = dtAverageGrossWage.Select("GB='" + QuoteSqlText(item["GB"].ToString()) + "' AND AMOUNT='" + item["AMOUNT"].ToString() + "'");
                     // The SQL sum becomes an average per head here, e.g. a total of 30000 for 4
                     // employees gives 7500. This is double division, so an EMPCOUNT of 0 gives
                     // infinity or NaN rather than an exception.
@@ -399,9 +399,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             for (int i = 0; i < dtEmployeeCount.Rows.Count; i++)
             {
                 DataRow dr1 = dtEmployeeCount.Rows[i];
-                // The group value is placed inside a quoted DataTable.Select filter without
-                // escaping.
-                drr = dt2.Select(Condition + "" + "='" + dr1["GB"].ToString().Trim() + "'");
+                // The group value is placed inside a quoted DataTable.Select filter with its
+                // single quotes doubled.
+                drr = dt2.Select(Condition + "" + "='" + QuoteSqlText(dr1["GB"].ToString().Trim()) + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
