@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				// to TAMOUNT.
 				foreach (DataRow dr1 in dtOWAWCPFEMPEEER.Rows)
 				{
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || (itmPayhis.Printby.Trim() == "CD")) ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPER'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPER'");
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || (itmPayhis.Printby.Trim() == "CD")) ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPER'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPER'");
 					if (poopRows.Length == 0)
 						continue;
 					poopRows[0][dr1["AMOUNT"].ToString()] = dr1["OWCPFEMPER"];
@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
 				{
 					DataRow odr = dtOWAWCPFEMPEEER.Rows[i];
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim() + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "'"));
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim().Replace("'", "''") + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "'"));
 					// The tracker is seeded before the empty-match check, so the first group is
 					// compared against its own key even when it finds no row to copy.
 					if (i == 0)
@@ -73,10 +73,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 					}
 					if (poopRows.Length == 0)
 						continue;
-					// A new row is started whenever GB changes, so this relies on dtOWAWCPFEMPEEER
-					// being ordered by GB. For E, DD and CD only GB is compared, not GB2, so one
-					// employee under two companies in a row is merged into one output row.
-					if (i == 0 || OWCPFEMPERLoopHold != odr["GB"].ToString().Trim())
+					// A new row is started when none exists yet or whenever GB changes, so this
+					// relies on dtOWAWCPFEMPEEER being ordered by GB. For E, DD and CD a change of
+					// GB2 also starts a new row, so each company gets its own output row.
+					if (dr == null || OWCPFEMPERLoopHold != odr["GB"].ToString().Trim() ||
+						((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && dr[Condition2].ToString().Trim() != odr["GB2"].ToString().Trim()))
 					{
 						dr = dt2.NewRow();
 						for (int j = 0; j < dt2.Columns.Count; j++)
@@ -141,7 +142,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				DataRow dr = null;
 				foreach (DataRow dr1 in dtOWAWCPFEMPEEER.Rows)
 				{
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPEE'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPEE'");
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPEE'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPEE'");
 					if (poopRows.Length == 0)
 						continue;
 					poopRows[0][dr1["AMOUNT"].ToString()] = dr1["AWCPFEMPEE"];
@@ -150,14 +151,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
 				{
 					DataRow odr = dtOWAWCPFEMPEEER.Rows[i];
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim() + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "'"));
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim().Replace("'", "''") + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "'"));
 					if (i == 0)
 					{
 						AWCPFEMPEELoopHold = odr["GB"].ToString().Trim();
 					}
 					if (poopRows.Length == 0)
 						continue;
-					else if (i == 0 || AWCPFEMPEELoopHold != odr["GB"].ToString().Trim())
+					else if (dr == null || AWCPFEMPEELoopHold != odr["GB"].ToString().Trim() ||
+						((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && dr[Condition2].ToString().Trim() != odr["GB2"].ToString().Trim()))
 					{
 						dr = dt2.NewRow();
 						for (int j = 0; j < dt2.Columns.Count; j++)
@@ -186,12 +188,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 		}
 		/// <summary>
 		/// Same two-pass fill, for the AW employer column and paycode AWCPFEMPER. The non-grouped
-		/// branch calls FillAWCPFEMPEE.
+		/// branch calls the FillAWCPFEMPER overload without the flag.
 		/// </summary>
 		private void FillAWCPFEMPER(ref DataTable dt2, int EmployeeCount, PayhisProfileItem itmPayhis, bool isGrpByCompany)
 		{
 			if (!isGrpByCompany)
-				FillAWCPFEMPEE(ref dt2, EmployeeCount, itmPayhis);
+				FillAWCPFEMPER(ref dt2, EmployeeCount, itmPayhis);
 			else
 			{
 				Condition = "";
@@ -214,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				DataRow dr = null;
 				foreach (DataRow dr1 in dtOWAWCPFEMPEEER.Rows)
 				{
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPER'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='AWCPFEMPER'");
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPER'") : dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='AWCPFEMPER'");
 					if (poopRows.Length == 0)
 						continue;
 					poopRows[0][dr1["AMOUNT"].ToString()] = dr1["AWCPFEMPER"];
@@ -223,14 +225,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
 				{
 					DataRow odr = dtOWAWCPFEMPEEER.Rows[i];
-					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim() + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim() + "'"));
+					poopRows = ((itmPayhis.Printby.Trim() == "E") || (itmPayhis.Printby.Trim() == "DD") || itmPayhis.Printby.Trim() == "CD") ? dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + odr["GB2"].ToString().Trim().Replace("'", "''") + "'") : (dt2.Select(Condition + "='" + odr["GB"].ToString().Trim().Replace("'", "''") + "'"));
 					if (i == 0)
 					{
 						AWCPFEMPERLoopHold = odr["GB"].ToString().Trim();
 					}
 					if (poopRows.Length == 0)
 						continue;
-					else if (i == 0 || AWCPFEMPERLoopHold != odr["GB"].ToString().Trim())
+					else if (dr == null || AWCPFEMPERLoopHold != odr["GB"].ToString().Trim() ||
+						((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && dr[Condition2].ToString().Trim() != odr["GB2"].ToString().Trim()))
 					{
 						dr = dt2.NewRow();
 						for (int j = 0; j < dt2.Columns.Count; j++)
@@ -313,7 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 								 "AND LEAV_TRX.LEAVE_CODE='SICK' " +
 								 "AND LEAV_TRX.APPROVED='Y' " +
 								 "AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') " +
-								 "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT)X " +
+								 "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT,LEAV_TRX.EMPCODE)X " +
 								 "GROUP BY X.GB, X.AMOUNT " +
 								 "ORDER BY GB, AMOUNT";
 						break;
@@ -345,7 +348,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 								 "AND LEAV_TRX.LEAVE_CODE='SICK' " +
 								 "AND LEAV_TRX.APPROVED='Y' " +
 								 "AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') " +
-								 "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER)X " +
+								 "GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER,LEAV_TRX.EMPCODE)X " +
 								 "GROUP BY X.GB, X.AMOUNT " +
 								 "ORDER BY GB, AMOUNT";
 						break;
