@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
  SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],
  FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]
  FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO 
- AND ([YEAR] BETWEEN '"+PeriodFromYear+"' AND '"+PeriodToYear+"' AND [MONTH] BETWEEN '"+PeriodFromMonth+"' AND '"+PeriodToMonth+"') AND LEAV_TRX.LEAVE_CODE='ANNU'" 
+ AND (FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') BETWEEN '"+PeriodFromYear+PeriodFromMonth+"' AND '"+PeriodToYear+PeriodToMonth+"') AND LEAV_TRX.LEAVE_CODE='ANNU'" 
                  +"\r\n AND LEAV_TRX.APPROVED='Y' " + ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery + ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).UQUERY
                  + "\r\n group by DAY,EMPCODE,[YEAR],[MONTH],[DATE],[AM_PM] ORDER BY PERIOD, AMOUNT, EMPCODE, [DATE]";			
 
@@ -63,8 +63,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         // The inner query sums LeaveTaken per employee and period through the
                         // correlated subquery. The outer query adds those sums per group and month
                         // column. The outer WHERE compares the full yyyyMM text against the chosen
-                        // range, which narrows the rows a second time after the separate year and
-                        // month tests.
+                        // range, which narrows the rows a second time after the same period test
+                        // on the leave rows.
                         sql += @"
  SELECT SUM(X.LeaveTaken)LeaveTaken,AMOUNT,COMPANY AS GB FROM(
  SELECT DISTINCT(R.PERIOD), COMPANY, R.AMOUNT, R.EMPCODE,
@@ -251,14 +251,17 @@ Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + @") AMT_EE " + SQLForCount 
                 {
                     // with this parameter, take average gross wage = amounts \ employee count
 
+                    bool byGb2 = dtAverageGrossWage.Columns.Contains("GB2") && dtEmployeeCount.Columns.Contains("GB2");
                     var sums = new Dictionary<string, List<DataRow>>();
                     foreach (DataRow dr in dtAverageGrossWage.Rows)
                     {
-                        // The key is GB and AMOUNT joined by "//", for example "D01//AMOUNT3".
+                        // The key is GB and AMOUNT joined by "//", for example "D01//AMOUNT3",
+                        // followed by "//" and GB2 when both tables carry GB2.
                         // DBNull becomes "<NULL>", so null groups still match between the two
                         // tables.
                         string key = ((dr["GB"] == DBNull.Value) ? "<NULL>" : dr["GB"]?.ToString()) + "//"
-                                    + ((dr["AMOUNT"] == DBNull.Value) ? "<NULL>" : dr["AMOUNT"]?.ToString());
+                                    + ((dr["AMOUNT"] == DBNull.Value) ? "<NULL>" : dr["AMOUNT"]?.ToString())
+                                    + (byGb2 ? "//" + dr["GB2"]?.ToString() : "");
 
                         if (sums.ContainsKey(key))
                             sums[key].Add(dr);
@@ -274,7 +277,8 @@ Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + @") AMT_EE " + SQLForCount 
                     foreach (DataRow drr in dtEmployeeCount.Rows)
                     {
                         string key = ((drr["GB"] == DBNull.Value) ? "<NULL>" : drr["GB"]?.ToString()) + "//"
-                                    + ((drr["AMOUNT"] == DBNull.Value) ? "<NULL>" : drr["AMOUNT"]?.ToString());
+                                    + ((drr["AMOUNT"] == DBNull.Value) ? "<NULL>" : drr["AMOUNT"]?.ToString())
+                                    + (byGb2 ? "//" + drr["GB2"]?.ToString() : "");
 
                         if (sums.ContainsKey(key))
                             drList = sums[key];
@@ -308,13 +312,15 @@ Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + @") AMT_EE " + SQLForCount 
                     // This is the main way to calculate, take average gross wage = amounts \ employee count
 
                     DataRow[] drArray = null;
+                    bool byGb2 = dtAverageGrossWage.Columns.Contains("GB2") && dtEmployeeCount.Columns.Contains("GB2");
                     DateTime dt1 = DateTime.Now;
                     foreach (DataRow drr in dtEmployeeCount.Rows)
                     {
                         // Single quotes are doubled so that a group value such as O'Neil stays
                         // inside the filter literal. A null GB or AMOUNT becomes an empty string,
                         // so the filter compares against ''.
-                        drArray = dtAverageGrossWage.Select("GB='" + drr["GB"]?.ToString().Replace("'", "''") + "' AND AMOUNT='" + drr["AMOUNT"]?.ToString().Replace("'", "''") + "'");
+                        drArray = dtAverageGrossWage.Select("GB='" + drr["GB"]?.ToString().Replace("'", "''") + "' AND AMOUNT='" + drr["AMOUNT"]?.ToString().Replace("'", "''") + "'"
+                                  + (byGb2 ? " AND GB2='" + drr["GB2"]?.ToString().Replace("'", "''") + "'" : ""));
                         if (drArray.Length == 0)
                             continue;
                         else
