@@ -43,9 +43,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // so one employee listed under two companies gets a separate row for each.
                     // Other Printby codes match on the single grouping column.
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='" + "Average Gross Wage" + "'");
+                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='" + "Average Gross Wage" + "'");
                     else
-                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='" + "Average Gross Wage" + "'");
+                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='" + "Average Gross Wage" + "'");
 
                     // If no report row matches this grouping, the amount is dropped.
                     if (drs.Length == 0) continue;
@@ -89,9 +89,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 foreach (DataRow dr in dtTotalOT.Rows)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
                     else
-                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                        drs = dt2.Select(Condition + "='" + dr["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
 
                     if (drs.Length == 0) continue;
 
@@ -359,10 +359,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             for (int i = currPeriodOrderNumber; i >= 0; i--)
                                             {
                                                 col = GetColumnNameByPeriod(periods[i]);
-                                                // The direct cast requires every month column in the
-                                                // range to hold a double. A DBNull value throws
-                                                // here, whereas the other branch counts it as 0.
-                                                pastAmount = pastAmount + (double)dr3[col];
+                                                // A DBNull month counts as 0 here, as in the other
+                                                // branch.
+                                                pastAmount = pastAmount + Convert.ToDouble(dr3[col] is DBNull ? 0 : dr3[col]);
                                             }
 
                                             if (dr[dc.ColumnName.Trim()].ToString().Trim() == "" || dr[dc.ColumnName.Trim()].ToString().Trim() == "0")
