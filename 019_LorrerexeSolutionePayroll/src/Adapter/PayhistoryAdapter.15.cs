@@ -644,8 +644,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             dtResult.Clear();
             foreach (DataRow drGrp in dtgroupby.Rows)
             {
-                dtTemp = dtOri.Select("GB1='" + drGrp["GB1"].ToString().Trim()
-                        + "' AND GB2='" + drGrp["GB2"].ToString().Trim()
+                dtTemp = dtOri.Select("GB1='" + QuoteSqlText(drGrp["GB1"].ToString().Trim())
+                        + "' AND GB2='" + QuoteSqlText(drGrp["GB2"].ToString().Trim())
                         + "'").CopyToDataTable();
 
                 foreach (DataRow drPer in dtPeriods.Rows)
