@@ -88,6 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sCompany = itemPayhis.Company == null ? null : itemPayhis.Company.Replace("'", "''");
             string sPeriodFrom = itemPayhis.PeriodFrom == null ? null : itemPayhis.PeriodFrom.Replace("'", "''");
             string sPeriodTo = itemPayhis.PeriodTo == null ? null : itemPayhis.PeriodTo.Replace("'", "''");
+            string sCycle = itemPayhis.Cycle == null ? null : EscapeListValues(itemPayhis.Cycle);
 
             strSQL = @"
 select P_HTRX.EMPCODE,P_HTRX.PERIOD,ALLOWNCE.IS_FUND,ALLOWNCE.IS_TAX,(select distinct IS_TAX from PPARA_OT,Companies_Countries where CompanyCode = '" + sCompany + @"' and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE and OT_DESC=P_HTRX.PAYCODE) IS_TAX2,IS_GROSS,TRANSTYPE,
@@ -105,7 +106,7 @@ ISNULL((select distinct RD_STATUS from PPARA_RD,Companies_Countries where Compan
  P_HTRX T2 ON T1.empcode = T2.EMPCODE and T1.PERIOD = T2.PERIOD and T1.cycle = T2.cycle
  WHERE T1.PAYCODE = 'CPFEMP' AND T2.PAYCODE = 'VOLCPF' AND (T1.TRIAL_RUN <> 'T' OR T1.TRIAL_RUN IS NULL) AND (T2.TRIAL_RUN <> 'T' OR T2.TRIAL_RUN IS NULL))A ON A.EMPCODE = P_HTRX.EMPCODE AND A.CYCLE = P_HTRX.CYCLE AND A.PERIOD=P_HTRX.PERIOD ";
 
-            strSQL = strSQL + " where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' and P_HTRX.CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+            strSQL = strSQL + " where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' and P_HTRX.CYCLE in('" + sCycle + "') \r\n";
 
             strSQL += " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\nAND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + " 'ANLV_CUR', 'SICKLV_CUR','TOTAL_GROSS_WAGE','JHT_EE','JHT_ER', 'BONUS_PCB_WAGE', 'PCB_WAGE', 'TAX_WAGE_BONUS') ";
 
@@ -619,7 +620,7 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", EPayrollSession.IsEncrypt) + @",0) CPFAWWA
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") + "and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' ";
             strSQL = strSQL + " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n AND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'RESTAMT','TOTAL_GROSS_WAGE') \r\n";
-            strSQL = strSQL + "AND P_HTRX.CYCLE IN ('" + itemPayhis.Cycle + "')\r\n";
+            strSQL = strSQL + "AND P_HTRX.CYCLE IN ('" + sCycle + "')\r\n";
             strSQL = strSQL + "AND P_HTRX.EMPCODE IN (" + strEmpListUserSelect + ") ";
             strSQL = strSQL + " and P_HTRX.DEPARTMENT IN (" + itemPayhis.Department + ") ";
             if (isWageHide == "Y")
