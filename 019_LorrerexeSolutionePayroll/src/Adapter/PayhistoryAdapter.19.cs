@@ -55,8 +55,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string currencyJoin = string.Empty;
             if (multiCurrency == "L")
             {
-                amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + " ELSE TRAN_AMT * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for total amount             
-                currencyJoin = "INNER JOIN EXRATE ON EXRATE.CURR = BANKTRX.CURR_CODE AND EXRATE.[PERIOD] = BANKTRX.[PERIOD] AND EXRATE.EXCODE = '" + companyCurrCode + "'";
+                amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + " ELSE " + Query.Decrypt("TRAN_AMT", EPayrollSession.IsEncrypt) + " * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for total amount             
+                currencyJoin = "LEFT JOIN EXRATE ON EXRATE.CURR = BANKTRX.CURR_CODE AND EXRATE.[PERIOD] = BANKTRX.[PERIOD] AND EXRATE.EXCODE = '" + companyCurrCode + "'";
             }
             else
             {
@@ -65,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (amtColumn == "OTHERAMT")
             {
                 if (multiCurrency == "L")
-                    amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN (CASE WHEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + "  ELSE 0 END) ELSE (CASE WHEN TRAN_AMT < 0 THEN TRAN_AMT ELSE 0 END) * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for different column name/sum
+                    amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN (CASE WHEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("BANK_AMT", EPayrollSession.IsEncrypt) + "  ELSE 0 END) ELSE (CASE WHEN " + Query.Decrypt("TRAN_AMT", EPayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("TRAN_AMT", EPayrollSession.IsEncrypt) + " ELSE 0 END) * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for different column name/sum
                 else
                     amtQuery = "SUM(CASE WHEN " + Query.Decrypt("TRAN_AMT", EPayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("TRAN_AMT", EPayrollSession.IsEncrypt) + " ELSE 0 END )";//for different column name/sum
             }
