@@ -194,6 +194,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
                     "and PERIOD between '" + itemPayhis.PeriodFrom + "' and '" + itemPayhis.PeriodTo + "' and CYCLE in('" + itemPayhis.Cycle + "') \r\n";
 
+                string sBonusCpfColumns = EPayrollSession.Country == "SINGAPORE" ? "'0' SORT, EMPLOYER_CPF_REF AS EMPLOYER_CPF_AC, \r\n" +
+                    " CASE WHEN P_HTRX.PERIOD < CAST(YEAR(EMPLOYEE.PR_APPROVE_DATE) AS CHAR(4)) + RIGHT('0' + CAST(MONTH(EMPLOYEE.PR_APPROVE_DATE) AS VARCHAR(2)), 2) THEN 0 ELSE ISNULL((SELECT TOP 1 CONVERT(DECIMAL(18, 2), ISNULL(EMPLOYEE_MAX, 0)) FROM DBO.[GET_CPFPERCENT_EMPEEER] (P_HTRX.EMPCODE, P_HTRX.PERIOD)),0) END AS CPFEMPEE_PERCENT,\r\n" +
+                    "CASE WHEN P_HTRX.PERIOD < CAST(YEAR(EMPLOYEE.PR_APPROVE_DATE) AS CHAR(4)) + RIGHT('0' + CAST(MONTH(EMPLOYEE.PR_APPROVE_DATE) AS VARCHAR(2)), 2) THEN 0 ELSE ISNULL((SELECT TOP 1 CONVERT(DECIMAL(18, 2), ISNULL(EMPLOYER_MAX, 0)) FROM DBO.[GET_CPFPERCENT_EMPEEER] (P_HTRX.EMPCODE, P_HTRX.PERIOD)),0) END AS CPFEMPER_PERCENT,\r\n" : "";
                 string SQLPayAmt2 = string.Empty;
                 if (itemPayhis.IncludeNextYearBONUSP)
                 {
@@ -203,7 +206,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 '' as IS_GROSS,
 TRANSTYPE,
 ";
-                    if (EPayrollSession.Country == "SINGAPORE") SQLPayAmt2 += @"'0' SORT,
+                    SQLPayAmt2 += sBonusCpfColumns + @"EMPLOYEE.PR_APPROVE_DATE,
 ";
 
                     SQLPayAmt2 += @"P_HTRX.PAYCODE,
@@ -230,7 +233,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 '' as IS_TAX2,
 '' as IS_GROSS,
 TRANSTYPE,
-'0' SORT,
+" + sBonusCpfColumns + @"EMPLOYEE.PR_APPROVE_DATE,
 P_HTRX.PAYCODE,
 RTRIM(P_HTRX.PAYCODE) + '_CURRYEAR' PAYCODE_SORT,
 'BONUSP " + itemPayhis.PeriodFrom.Substring(0, 4) +
@@ -412,15 +415,15 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                         {
-                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                         }
                         ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
-                        SQLForCount = SQLForCount + " and P_HTRX.COMPANY<>'' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
+                        SQLForCount = SQLForCount + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
 
-                        SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty);
+                        SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY IN ('" + ComColl + "') " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY IN ('" + ComColl + "') " : string.Empty);
 
                     }
 
@@ -446,8 +449,8 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     SQLForCount = SQLForCount + " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ") ";
 
 
-                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty);
-                    SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty);
+                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ")" : string.Empty);
+                    SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + _gldWageQuery + ")" : string.Empty);
                 }
 
                 SQLPayAmt = SQLPayAmt + ReportEngine.UQuery(new Dictionary<string, string>() { { "EMPLOYEE.COMPANY_CODE","P_HTRX.COMPANY" }, { "EMPLOYEE.COMPANYCODE","P_HTRX.COMPANY" } });
@@ -505,7 +508,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 if (eo != null) eo.UpdateProgress(95);
                 if (isDisplayOT) TotalOTByPeriod(DbConn, itemPayhis, true, sqlTempEmp);
                 if (eo != null) eo.UpdateProgress(112);
-                SQLPayAmt = SQLPayAmt + " GROUP BY P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.PAYCODE,P_HTRX.TRANSTYPE,P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,EMPLOYEE.PR_APPROVE_DATE,EMPLOYER_CPF_REF";
+                SQLPayAmt = SQLPayAmt + " GROUP BY P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.PAYCODE,P_HTRX.TRANSTYPE,P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,EMPLOYEE.PR_APPROVE_DATE,EMPLOYER_CPF_REF \r\n";
 
                 SQLPayAmt += (itemPayhis.IncludeNextYearBONUSP ? "UNION ALL \r\n " + SQLPayAmt2 : string.Empty);
 
@@ -1452,11 +1455,11 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                             {
-                                ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                                ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                             }
                             ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
                         }
                     }
                     if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
@@ -1535,11 +1538,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                         {
-                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                         }
                         ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
                     }
 
                 }
