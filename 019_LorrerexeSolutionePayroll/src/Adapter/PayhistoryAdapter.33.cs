@@ -43,8 +43,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // Finds the rows dt2 already holds for this group. The first match is used as a
                 // template for the label columns of each new row.
                 rows = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}' AND {Condition2}='{rws["GB2"].ToString().Trim()}'")
-                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}'");
+                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}' AND {Condition2}='{rws["GB2"].ToString().Trim().Replace("'", "''")}'")
+                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}'");
 
                 // Seeds the key from the first row. Without this, the j == 0 checks below would
                 // still create rows, but the key compare would run against empty strings.
@@ -244,8 +244,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // Runs the group lookup again. By now this pass may have added rows to dt2 for the
                 // group, and the new result holds those rows as well.
                 rows = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}' AND {Condition2}='{rws["GB2"].ToString().Trim()}'")
-                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}'");
+                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}' AND {Condition2}='{rws["GB2"].ToString().Trim().Replace("'", "''")}'")
+                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}'");
 
                 // Same pattern for the employer share of additional wages, using dr3.
                 if (rows.Length != 0)
@@ -406,8 +406,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 DataRow rws = dtMSOANDMSOADD.Rows[j];
                 rows = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}' AND {Condition2}='{rws["GB2"].ToString().Trim()}'")
-                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}'");
+                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}' AND {Condition2}='{rws["GB2"].ToString().Trim().Replace("'", "''")}'")
+                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}'");
 
                 if (j == 0)
                 {
@@ -419,8 +419,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // This repeats the lookup above with the same filter. Nothing is added to dt2
                 // between the two calls, so both return the same rows.
                 rows = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}' AND {Condition2}='{rws["GB2"].ToString().Trim()}'")
-                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}'");
+                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}' AND {Condition2}='{rws["GB2"].ToString().Trim().Replace("'", "''")}'")
+                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}'");
 
                 if (rows.Length != 0)
                 {
@@ -495,8 +495,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // Picks up the ORD row just added, so the AW row copies its labels from the first
                 // matching row.
                 rows = (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}' AND {Condition2}='{rws["GB2"].ToString().Trim()}'")
-                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim()}'");
+                    ? dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}' AND {Condition2}='{rws["GB2"].ToString().Trim().Replace("'", "''")}'")
+                    : dt2.Select($"{Condition}='{rws["GB"].ToString().Trim().Replace("'", "''")}'");
 
                 if (rows.Length != 0)
                 {
@@ -605,7 +605,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         + " FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.COMPANY GB"
                   + " FROM LEAV_TRX LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.COMPANY " + SQLForCount + ")A ON LEAV_TRX.EMPCODE=A.EMPCODE"
                   + " WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + itmPayhis.PeriodFrom.Substring(4, 2).Replace("'", "''") + "' AND '" + itmPayhis.PeriodTo.Substring(4, 2).Replace("'", "''") + "' AND YEAR(LEAV_TRX.[DATE]) = '" + itmPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "'"
-                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.COMPANY IS NOT NULL OR A.COMPANY <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COMPANY)X"
+                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.COMPANY IS NOT NULL OR A.COMPANY <> '') GROUP BY LEAV_TRX.EMPCODE, LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COMPANY)X"
                   + " GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
 
@@ -614,7 +614,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         + " FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.DEPARTMENT GB"
                   + " FROM LEAV_TRX LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.DEPARTMENT " + SQLForCount + ")A ON LEAV_TRX.EMPCODE=A.EMPCODE"
                   + " WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + itmPayhis.PeriodFrom.Substring(4, 2).Replace("'", "''") + "' AND '" + itmPayhis.PeriodTo.Substring(4, 2).Replace("'", "''") + "' AND YEAR(LEAV_TRX.[DATE]) = '" + itmPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "'"
-                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT)X"
+                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.DEPARTMENT IS NOT NULL OR A.DEPARTMENT <> '') GROUP BY LEAV_TRX.EMPCODE, LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.DEPARTMENT)X"
                   + " GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
 
@@ -623,7 +623,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         + " FROM (SELECT LEAV_TRX.[DAY] LeaveTaken, 'AMOUNT' + CONVERT(VARCHAR(2),MONTH(LEAV_TRX.[DATE])) AMOUNT, A.COSTCENTER GB"
                   + " FROM LEAV_TRX LEFT JOIN (select DISTINCT P_HTRX.EMPCODE,P_HTRX.PERIOD,P_HTRX.COSTCENTER " + SQLForCount + ")A ON LEAV_TRX.EMPCODE=A.EMPCODE"
                   + " WHERE MONTH(LEAV_TRX.[DATE]) BETWEEN '" + itmPayhis.PeriodFrom.Substring(4, 2).Replace("'", "''") + "' AND '" + itmPayhis.PeriodTo.Substring(4, 2).Replace("'", "''") + "' AND YEAR(LEAV_TRX.[DATE]) = '" + itmPayhis.PeriodFrom.Substring(0, 4).Replace("'", "''") + "'"
-                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') GROUP BY LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER)X"
+                  + " AND LEAV_TRX.LEAVE_CODE='SICK' AND (A.COSTCENTER IS NOT NULL OR A.COSTCENTER <> '') GROUP BY LEAV_TRX.EMPCODE, LEAV_TRX.[DAY], LEAV_TRX.[DATE], A.COSTCENTER)X"
                   + " GROUP BY X.GB, X.AMOUNT ORDER BY GB, AMOUNT";
                     break;
 
