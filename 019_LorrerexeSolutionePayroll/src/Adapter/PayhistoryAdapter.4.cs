@@ -254,16 +254,16 @@ AND P_HTRX.PAYCODE = 'BONUSP'
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        stCode += dt.Rows[i]["CmpCode"].ToString().Trim() + "','";
+                        stCode += dt.Rows[i]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
 
                     }
                     stCode = stCode.Substring(0, stCode.Length - 3);
-                    sSQL += @" and P_HTRX.COMPANY<>'' ";
-                    SQLForCount += @" and P_HTRX.COMPANY<>'' ";
+                    sSQL += @" and P_HTRX.COMPANY IN ('" + stCode + "') ";
+                    SQLForCount += @" and P_HTRX.COMPANY IN ('" + stCode + "') ";
 
-                    SQL_NEXT += (itemPayhis.IncludeNextYearBONUSP == true) ? @" and P_HTRX.COMPANY<>'' " : string.Empty;
+                    SQL_NEXT += (itemPayhis.IncludeNextYearBONUSP == true) ? @" and P_HTRX.COMPANY IN ('" + stCode + "') " : string.Empty;
 
-                    SQL_IRAS += (itemPayhis.Module == "IRAS") ? @" and P_HTRX.COMPANY<>'' " : string.Empty;
+                    SQL_IRAS += (itemPayhis.Module == "IRAS") ? @" and P_HTRX.COMPANY IN ('" + stCode + "') " : string.Empty;
                 }
             }
             if (adapters.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
@@ -286,9 +286,9 @@ AND P_HTRX.PAYCODE = 'BONUSP'
                 sSQL += " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQUERY + ") ";
                 SQLForCount += " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQUERY + ") ";
 
-                SQL_NEXT += (itemPayhis.IncludeNextYearBONUSP == true) ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
+                SQL_NEXT += (itemPayhis.IncludeNextYearBONUSP == true) ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQUERY + ") " : string.Empty;
 
-                SQL_IRAS += (itemPayhis.Module == "IRAS") ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' )" : string.Empty;
+                SQL_IRAS += (itemPayhis.Module == "IRAS") ? " and EMPLOYEE.EMP_NO not in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + WQUERY + ") " : string.Empty;
             }
 
             EMSGlobal _global = new EMSGlobal();
@@ -930,11 +930,11 @@ AND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + @"'ANLV_CUR', 'SICKLV_CUR', 'RES
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        stCode += dt.Rows[i]["CmpCode"].ToString().Trim() + "','";
+                        stCode += dt.Rows[i]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
 
                     }
                     stCode = stCode.Substring(0, stCode.Length - 3);
-                    sSQL += @" and P_HTRX.COMPANY<>'' ";
+                    sSQL += @" and P_HTRX.COMPANY IN ('" + stCode + "') ";
                 }
             }
             if (adapters.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
