@@ -296,11 +296,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             else if (int.Parse(Yr1) > int.Parse(Yr2)) return false;
             else
             {
-                // When the years differ, the second month is shifted by 12. For example 202403
+                // When the years differ, the second month is shifted by 12 per year. For example 202403
                 // against 202502 gives 14 - 3 = 11, which is true, while 202403 against 202504
                 // gives 16 - 3 = 13, which is false.
                 Mth1 = int.Parse(sPeriod1.Substring(4, 2));
-                Mth2 = 12 + int.Parse(sPeriod2.Substring(4, 2));
+                Mth2 = 12 * (int.Parse(Yr2) - int.Parse(Yr1)) + int.Parse(sPeriod2.Substring(4, 2));
 
                 if ((Mth2 - Mth1) > 12) return false;
                 else return true;
