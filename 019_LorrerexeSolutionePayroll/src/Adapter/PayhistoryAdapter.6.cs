@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
             strSQLAllowance = "select distinct a.EMP_CODE,P_HTRX.PERIOD,CPFOWWAGE,CPFAWWAGE,ACTUAL_AW_PAID,IS_FUND,IS_TAX,DEPARTMENT,COSTCENTER,COMPANY "
                 + "from EMPLOYEE,YTDEMPL a,P_HTRX left outer join EMP_ALW c ON P_HTRX.PAYCODE=c.ALLOW_CODE and P_HTRX.EMPCODE=c.EMP_NO where a.CYCLE=P_HTRX.CYCLE and a.PERIOD = P_HTRX.PERIOD and a.EMP_CODE=P_HTRX.EMPCODE and EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '"
-                + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' ";
+                + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itemPayhis.Cycle) + "') ";
             strSQLAllowance += "and P_HTRX.EMPCODE between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
             if (strWageHIde == "Y")
             {
