@@ -18,9 +18,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                           + "EMP_BNK.BANK_ID BANK1,BANKTRX.BANK_ID BANK2 from BANKTRX "
                           + "left outer join EMP_BNK on BANKTRX.EMP_NO=EMP_BNK.EMP_NO "
                           + "left outer join EMPLOYEE on BANKTRX.EMP_NO=EMPLOYEE.EMP_NO "
-                          + "and EMP_BNK.PERCENT_=100 and IS_DELETE='0' and BANKTRX.TRAN_AMT<>0 "
+                          + "where EMP_BNK.PERCENT_=100 and IS_DELETE='0' and BANKTRX.TRAN_AMT<>0 "
                           + "and BANKTRX.CYCLE='" + EscapeSqlLiteral(itemPayhis.Cycle) + "' "
-                          + "where EMP_BNK.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' "
+                          + "and EMP_BNK.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' "
                           + "and BANKTRX.Period between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' "
                           + "and BANKTRX.BANK_ID<>EMP_BNK.BANK_ID ";
 
@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
              "EMPMISC.CHAR1,Convert(varchar(12),EMPLOYEE.HIRED_DATE,103)HIRED_DATE from EMPLOYEE " +
              "left outer join EMPMISC on EMPLOYEE.EMP_NO=EMPMISC.EMP_NO " +
              "left outer join EMP_PROS on EMPLOYEE.EMP_NO=EMP_PROS.EMP_NO " +
-             "and EMP_PROS.EMP_NO in (select top 1 EMP_NO from EMP_PROS where IS_DELETE='0' and EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO order by PAY_EFFECTIVE_DATE,CAREERID desc) " +
+             "and EMP_PROS.CAREERID in (select top 1 CAREERID from EMP_PROS where IS_DELETE='0' and EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO order by PAY_EFFECTIVE_DATE,CAREERID desc) " +
              "where HIRED_DATE between '" + GetBeginDate(itemPayhis.PeriodFrom) + "' and '" + GetEndDate(itemPayhis.PeriodTo) + "' " +
              "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' " +
              "and EMPLOYEE.EMP_NO not in (select EMPCODE from P_HTRX where EMPCODE=EMPLOYEE.EMP_NO)";
