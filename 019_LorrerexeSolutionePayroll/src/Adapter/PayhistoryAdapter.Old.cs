@@ -36,7 +36,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 DataRow dr1 = dtNew_Salary.Rows[i];
                 // Any existing dt2 row of the same group serves as the template for the new row.
                 // When the group has no row in dt2, the source row is skipped.
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
@@ -110,7 +110,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
@@ -162,7 +162,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
@@ -214,7 +214,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
@@ -266,7 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     GB = dr1["GB"].ToString().Trim();
@@ -321,7 +321,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DataRow[] dr = null;
             foreach (DataRow dr1 in dtSickLeaveCount.Rows)
             {
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Sick Leave'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Sick Leave'");
                 if (dr.Length.Equals(0))
                     continue;
                 // Only the first matching row is updated. Each source row writes one month's cell
@@ -348,7 +348,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 // Depends on the Annual Leave placeholder rows that FillRowsInAdvance creates; the
                 // PAYCODE text must match exactly.
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Annual Leave'");
                 if (dr.Length.Equals(0))
                     continue;
                 dr[0][dr1["AMOUNT"].ToString()] = dr1["LeaveTaken"];
@@ -372,7 +372,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 // Depends on the Average Gross Wage placeholder rows. TAMOUNT here becomes the sum
                 // of the monthly averages, not an average.
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Average Gross Wage'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Average Gross Wage'");
                 if (dr.Length.Equals(0))
                     continue;
                 dr[0][dr1["AMOUNT"].ToString()] = dr1["AverageGrossWage"];
@@ -395,7 +395,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             foreach (DataRow dr1 in dtTotalOT.Rows)
             {
                 // Depends on the TOTAL OT placeholder rows that FillRowsInAdvance creates.
-                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
                 if (dr.Length.Equals(0))
                     continue;
                 dr[0][dr1["AMOUNT"].ToString()] = dr1["TOTALOT"];
@@ -609,15 +609,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 string GB = string.Empty;
                 DataRow[] dr = null;
                 DataRow dr2 = null;
+                string GB2 = string.Empty;
                 for (int i = 0; i < dtEmployeeCount.Rows.Count; i++)
                 {
                     DataRow dr1 = dtEmployeeCount.Rows[i];
                     // Employee-level reports match on both employee number (GB) and company (GB2),
                     // so a group is one employee within one company.
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "'");
                     else
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                     if (i == 0)
                     {
                         GB = dr1["GB"].ToString().Trim();
@@ -625,9 +626,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (dr.Length.Equals(0))
                         continue;
 
-                    // Only GB is compared here, not GB2, so adjacent source rows with the same GB
-                    // but a different GB2 add into the same row.
-                    if (i.Equals(0) || GB != dr1["GB"].ToString().Trim())
+                    // For employee-level reports GB2 is compared as well, so a change in company
+                    // opens a new row.
+                    if (i.Equals(0) || GB != dr1["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && GB2 != dr1["GB2"].ToString().Trim()))
                     {
                         dr2 = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -647,6 +648,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         dt2.Rows.Add(dr2);
 
                         GB = dr1["GB"].ToString().Trim();
+                        if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                            GB2 = dr1["GB2"].ToString().Trim();
                     }
                     else
                     {
@@ -698,9 +701,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 foreach (DataRow dr1 in dtNew_Salary.Rows)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "' AND PAYCODE='FULL BASIC'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='FULL BASIC'");
                     else
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='FULL BASIC'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='FULL BASIC'");
                     if (dr.Length.Equals(0))
                         continue;
 
@@ -716,9 +719,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // first loop, create new row based on the Count rows
                     DataRow dr1 = dtNew_Salary.Rows[i];
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "'");
                     else
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                     if (i == 0)
                     {
                         GB = dr1["GB"].ToString().Trim();
@@ -793,14 +796,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 string GB = string.Empty;
                 DataRow[] dr = null;
                 DataRow dr2 = null;
+                string GB2 = string.Empty;
                 // First pass: adds the amounts into an OWCPFEMPEE row already in dt2 for the
                 // group. Only the first match is updated.
                 foreach (DataRow dr1 in dtOWAWCPFEMPEEER.Rows)
                 {
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPEE'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPEE'");
                     else
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='OWCPFEMPEE'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='OWCPFEMPEE'");
                     if (dr.Length.Equals(0))
                         continue;
 
@@ -812,9 +816,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
                     if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND " + Condition2 + "='" + dr1["GB2"].ToString().Trim().Replace("'", "''") + "'");
                     else
-                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                        dr = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                     if (i == 0)
                     {
                         GB = dr1["GB"].ToString().Trim();
@@ -822,9 +826,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (dr.Length.Equals(0))
                         continue;
 
-                    // Unlike the FULL BASIC pass, only GB is compared here, so a change in GB2
-                    // alone does not open a new row.
-                    if (i.Equals(0) || GB != dr1["GB"].ToString().Trim())
+                    // For employee-level reports GB2 is compared as well, so a change in company
+                    // opens a new row.
+                    if (i.Equals(0) || GB != dr1["GB"].ToString().Trim() || ((itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD") && GB2 != dr1["GB2"].ToString().Trim()))
                     {
                         dr2 = dt2.NewRow();
                         for (int j = 0; j < dt2.Columns.Count; j++)
@@ -842,6 +846,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         dt2.Rows.Add(dr2);
 
                         GB = dr1["GB"].ToString().Trim();
+                        if (itmPayhis.Printby.Trim() == "E" || itmPayhis.Printby.Trim() == "DD" || itmPayhis.Printby.Trim() == "CD")
+                            GB2 = dr1["GB2"].ToString().Trim();
                     }
                     else
                     {
