@@ -943,6 +943,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 if (sDesc == "JKN")
                                 {
+                                    int add = 0;
 
                                     foreach (DataRow dtrow in dt2.Rows)
                                     {
@@ -951,17 +952,32 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             dtrow["DEDUCTION"] = "Employee JKN";
                                             dtrow["NPL_Freq"] = NPL_Freq;
                                             dtrow["AMOUNT2"] = DAY_AMT_EE;
+                                            add = 1;
                                             break;
                                         }
                                         else if (dtrow["EMPCODE"].ToString().Trim() == sEMPNO && dtrow["DEDUCTION"].ToString().Trim() == "Employee JKN")
                                         {
                                             dtrow["AMOUNT2"] = double.Parse(dtrow["AMOUNT2"].ToString().Trim()) + DAY_AMT_EE;
+                                            add = 1;
                                             break;
                                         }
+                                    }
+
+                                    if (add == 0)
+                                    {
+                                        drNew = dt2.NewRow();
+                                        drNew["EARNING"] = string.Empty;
+                                        drNew["EARNING_ID"] = string.Empty;
+                                        drNew["EMPCODE"] = sEMPNO;
+                                        drNew["DEDUCTION"] = "Employee JKN";
+                                        drNew["NPL_Freq"] = NPL_Freq;
+                                        drNew["AMOUNT2"] = DAY_AMT_EE;
+                                        dt2.Rows.Add(drNew);
                                     }
                                 }
                                 if (sDesc == "JMP")
                                 {
+                                    int add = 0;
                                     foreach (DataRow dtrow in dt2.Rows)
                                     {
                                         if (dtrow["EMPCODE"].ToString().Trim() == sEMPNO && dtrow["DEDUCTION"].ToString().Trim() == "")
@@ -969,13 +985,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             dtrow["DEDUCTION"] = "Employee JP";
                                             dtrow["NPL_Freq"] = NPL_Freq;
                                             dtrow["AMOUNT2"] = DAY_AMT_EE;
+                                            add = 1;
                                             break;
                                         }
                                         else if (dtrow["EMPCODE"].ToString().Trim() == sEMPNO && dtrow["DEDUCTION"].ToString().Trim() == "Employee JP")
                                         {
                                             dtrow["AMOUNT2"] = double.Parse(dtrow["AMOUNT2"].ToString().Trim()) + DAY_AMT_EE;
+                                            add = 1;
                                             break;
                                         }
+                                    }
+
+                                    if (add == 0)
+                                    {
+                                        drNew = dt2.NewRow();
+                                        drNew["EARNING"] = string.Empty;
+                                        drNew["EARNING_ID"] = string.Empty;
+                                        drNew["EMPCODE"] = sEMPNO;
+                                        drNew["DEDUCTION"] = "Employee JP";
+                                        drNew["NPL_Freq"] = NPL_Freq;
+                                        drNew["AMOUNT2"] = DAY_AMT_EE;
+                                        dt2.Rows.Add(drNew);
                                     }
                                 }
                             }
