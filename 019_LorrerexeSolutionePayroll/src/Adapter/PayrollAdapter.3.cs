@@ -941,6 +941,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 if (sPaycode == "JKN")
                                 {
+                                    bool blnFlag = false;
                                     foreach (DataRow drFlag in dtFinal.Rows)
                                     {
                                         if (drFlag["EMPCODE"].ToString().Trim() == sEmpcode && drFlag["DEDUCTION"].ToString().Trim() == "")
@@ -948,17 +949,32 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             drFlag["DEDUCTION"] = "Employee JKN";
                                             drFlag["NPL_Freq"] = sNPLFreq;
                                             drFlag["AMOUNT2"] = amtEE;
+                                            blnFlag = true;
                                             break;
                                         }
                                         else if (drFlag["EMPCODE"].ToString().Trim() == sEmpcode && drFlag["DEDUCTION"].ToString().Trim() == "Employee JKN")
                                         {
                                             drFlag["AMOUNT2"] = double.Parse(drFlag["AMOUNT2"].ToString().Trim()) + amtEE;
+                                            blnFlag = true;
                                             break;
                                         }
+                                    }
+                                    if (!blnFlag)
+                                    {
+                                        dr = dtFinal.NewRow();
+                                        dr["EARNING"] = String.Empty;
+                                        dr["EARNING_ID"] = String.Empty;
+                                        dr["EMPCODE"] = sEmpcode;
+                                        dr["DEDUCTION"] = "Employee JKN";
+                                        dr["NPL_Freq"] = sNPLFreq;
+                                        dr["AMOUNT2"] = amtEE;
+                                        dr["GB1"] = drABFrom["GB1"].ToString().Trim();
+                                        dtFinal.Rows.Add(dr);
                                     }
                                 }
                                 if (sPaycode == "JMP")
                                 {
+                                    bool blnFlag = false;
                                     foreach (DataRow drFlag in dtFinal.Rows)
                                     {
                                         if (drFlag["EMPCODE"].ToString().Trim() == sEmpcode && drFlag["DEDUCTION"].ToString().Trim() == "")
@@ -966,13 +982,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             drFlag["DEDUCTION"] = "Employee JP";
                                             drFlag["NPL_Freq"] = sNPLFreq;
                                             drFlag["AMOUNT2"] = amtEE;
+                                            blnFlag = true;
                                             break;
                                         }
                                         else if (drFlag["EMPCODE"].ToString().Trim() == sEmpcode && drFlag["DEDUCTION"].ToString().Trim() == "Employee JP")
                                         {
                                             drFlag["AMOUNT2"] = double.Parse(drFlag["AMOUNT2"].ToString().Trim()) + amtEE;
+                                            blnFlag = true;
                                             break;
                                         }
+                                    }
+                                    if (!blnFlag)
+                                    {
+                                        dr = dtFinal.NewRow();
+                                        dr["EARNING"] = String.Empty;
+                                        dr["EARNING_ID"] = String.Empty;
+                                        dr["EMPCODE"] = sEmpcode;
+                                        dr["DEDUCTION"] = "Employee JP";
+                                        dr["NPL_Freq"] = sNPLFreq;
+                                        dr["AMOUNT2"] = amtEE;
+                                        dr["GB1"] = drABFrom["GB1"].ToString().Trim();
+                                        dtFinal.Rows.Add(dr);
                                     }
                                 }
                             }
@@ -1287,6 +1317,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             //use for Currency view
             isOKO = MultiCurrencyHelper.OpenTable(DbConn, Query, bWithTrans, sTotalTableName);
+            if (!isOKO)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                throw new Exception(DbConn.ErrMsg);
+            }
 
             string sqlCmd = string.Empty;
             if ((System.Configuration.ConfigurationManager.AppSettings["IsPayrollReportNewMethod"] != null) && (System.Configuration.ConfigurationManager.AppSettings["IsPayrollReportNewMethod"].ToString().Trim() == "1"))
@@ -1306,6 +1341,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         (itemPayroll.GB2 != "" ? "\r\n OR EMPSERV." + itemPayroll.GB2.Trim().Replace("COSTCENTER", "COST_CENTRE") + " = ''" : "") + "\r\n" +
                         " )) AND EMPCODE IN (" + itemPayroll.EmployeeIn + ") "; 
             isOKO = DbConn.OpenTable(sqlCmd, bWithTrans, "ConstraintErrorList");
+            if (!isOKO)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                throw new Exception(DbConn.ErrMsg);
+            }
             if (DbConn.dbDataSet.Tables["ConstraintErrorList"].Rows.Count > 0)
             {
                 string sEmpNo = string.Empty;
@@ -1322,6 +1362,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 DbConn.ErrMsg = "There is empty record in " + itemPayroll.GB1.Trim().Replace("COSTCENTER", "COST_CENTRE") + ".\r\n Please contact support for assistance.\r\n Emp no :" + sEmpNo;
                 isOKO = false;
+                ErrMsg = DbConn.ErrMsg;
+                throw new Exception(DbConn.ErrMsg);
             }
 
             String SQL = "select P_HTRX.PAYCODE,SUM(ISNULL(" + BO.Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + ",0)) AS AMT_EE,B.[DESC] DESCRIPTION,IS_FUND,B.IS_NPITEM,EMPSERV." +
@@ -1802,21 +1844,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
 
             DbConn.dbDataSet.Tables.Add(ADTable);
-            Dictionary<string, Object> dic2 = (Dictionary<string, object>)System.Web.HttpContext.Current.Session["Param3"];
+            Dictionary<string, Object> dic2 = (Dictionary<string, object>)System.Web.HttpContext.Current.Session["Param3"] ?? new Dictionary<string, object>();
             
             if (EPayrollSession.Customize_Company.ToUpper() == "DRANOTRO" && itemPayroll.ReportType == "D" && itemPayroll.ReportFormat == "L")
-                dic2.Add("IncludePayItem", "0");
+                dic2["IncludePayItem"] = "0";
             else
-                dic2.Add("IncludePayItem", itemPayroll.isNonPayrollItem);
+                dic2["IncludePayItem"] = itemPayroll.isNonPayrollItem;
 
             if (IsNewMethod)
                 isOKO = DbConn.ExecuteStoredProcedure("New_PayrollReport_Landscape_GetCompanyTotal", sCampanyTotalTable, dic2);
             else
                 isOKO = DbConn.ExecuteStoredProcedure("PayrollReport_Landscape_GetCompanyTotal", sCampanyTotalTable, dic2);
             
+            dic2.Remove("IncludePayItem");
             if (!isOKO)
                 throw new Exception(DbConn.ErrMsg);
-            dic2.Remove("IncludePayItem");
 
             //For Calculating Summary Table for add deduct
             SQL = "select P_HTRX.PAYCODE,sum(ISNULL(" + BO.Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ",0)) AS AMT_EE,B.[DESC],IS_FUND,B.IS_NPITEM " +
