@@ -50,9 +50,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sPaytype = "select PAY_TYPE from EMPLOYEE where EMP_NO='" + (sEmpNO ?? string.Empty).Replace("'", "''") + "'";
             bool bSuccess = DbConn.OpenTable(sPaytype, bWithTrans, "EMPPAYTYPE");
             if (!bSuccess)
+            {
                 ErrMsg = DbConn.ErrMsg;
-            DataRow dr = DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows[0];
+                return string.Empty;
+            }
+            DataTable dtPayType = DbConn.dbDataSet.Tables["EMPPAYTYPE"];
+            if (dtPayType == null || dtPayType.Rows.Count == 0)
+                return string.Empty;
+            DataRow dr = dtPayType.Rows[0];
             string sPay_Type = dr["PAY_TYPE"].ToString();
+            if (sPay_Type.Length == 0)
+                return string.Empty;
             return sPay_Type.Substring(0, 1);
         }
         public string GetCurrentPeriod()
@@ -141,13 +149,19 @@ SUM(" + Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE
             {
                 if (itemPayroll.GB1.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB1) + " as GB1 ";
+                else
+                    sql += ",NULL as GB1 ";
                 if (itemPayroll.GB2.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB2) + " as GB2 ";
+                else
+                    sql += ",NULL as GB2 ";
             }
             else if (reportGB == "GB1")
             {
                 if (itemPayroll.GB1.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB1) + " as GB1 ";
+                else
+                    sql += ",NULL as GB1 ";
             }
 
             sql += "from EMPLOYEE,EMPSERV,P_HTRX left outer join ALLOWNCE on P_HTRX.PAYCODE=ALLOWNCE.ALLOW_CODE and ALLOWNCE.YEAR='" + QuoteSqlText(itemPayroll.Period.Substring(0, 4)) + "' ";
@@ -202,9 +216,9 @@ SUM(" + Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE
 
             sql += " group by P_HTRX.ID,P_HTRX.EMPCODE,P_HTRX.PAYCODE,[DESC],TRANSTYPE,AMT_EE,AMT_ER";
             if (reportGB == "GB2")
-                sql = sql + "," + EmpServColumn(itemPayroll.GB1) + "," + EmpServColumn(itemPayroll.GB2);
+                sql = sql + (itemPayroll.GB1.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB1) : "") + (itemPayroll.GB2.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB2) : "");
             else if (reportGB == "GB1")
-                sql = sql + "," + EmpServColumn(itemPayroll.GB1);
+                sql = sql + (itemPayroll.GB1.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB1) : "");
 
             sql += ", PAY_TYPE";
 
@@ -226,13 +240,19 @@ SUM(" + Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE
             {
                 if (itemPayroll.GB1.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB1) + " as GB1 ";
+                else
+                    sql += ",NULL as GB1 ";
                 if (itemPayroll.GB2.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB2) + " as GB2 ";
+                else
+                    sql += ",NULL as GB2 ";
             }
             else if (reportGB == "GB1")
             {
                 if (itemPayroll.GB1.Trim() != "")
                     sql += "," + EmpServColumn(itemPayroll.GB1) + " as GB1 ";
+                else
+                    sql += ",NULL as GB1 ";
             }
 
             sql += "from EMPLOYEE,EMPSERV,P_HTRX left outer join ALLOWNCE on P_HTRX.PAYCODE=ALLOWNCE.ALLOW_CODE and ALLOWNCE.YEAR='" + QuoteSqlText(itemPayroll.Period.Substring(0, 4)) + "' ";
@@ -254,6 +274,8 @@ SUM(" + Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE
 
             if (itemPayroll.DepFromTo != "")
                 sql = sql + "and EMPLOYEE.DEPARTMENT_CODE IN (" + itemPayroll.DepFromTo + ") ";
+            if (itemPayroll.CstFromTo != "")
+                sql = sql + "and EMPLOYEE.COST_CENTRE_CODE IN (" + itemPayroll.CstFromTo + ") ";
             sql = sql + "and P_HTRX.CYCLE in ('" + QuoteSqlText(itemPayroll.Cycle) + "')";
 
             sHideWage = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
@@ -280,9 +302,9 @@ SUM(" + Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) + @")AMT_ER,TRANSTYPE
 
             sql += " group by P_HTRX.ID,P_HTRX.EMPCODE,P_HTRX.PAYCODE,[DESC],TRANSTYPE";
             if (reportGB == "GB2")
-                sql = sql + "," + EmpServColumn(itemPayroll.GB1) + "," + EmpServColumn(itemPayroll.GB2);
+                sql = sql + (itemPayroll.GB1.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB1) : "") + (itemPayroll.GB2.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB2) : "");
             else if (reportGB == "GB1")
-                sql = sql + "," + EmpServColumn(itemPayroll.GB1);
+                sql = sql + (itemPayroll.GB1.Trim() != "" ? "," + EmpServColumn(itemPayroll.GB1) : "");
             sql += ", PAY_TYPE ";
 
             sql += " )A GROUP BY ID,EMPCODE,PAYCODE,[DESC],NPL_Freq,ALLOW_FREQ,DEDUCT_FREQ,PAYCODE_SORT,TRANSTYPE,EARNING_ID ";
