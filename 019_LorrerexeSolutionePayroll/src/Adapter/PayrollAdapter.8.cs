@@ -1115,7 +1115,7 @@ AND EMPCODE IN (" + sEmp + @") GROUP BY PAYCODE";
 
                                     for (int k = 0; k < foundRows.Length; k++)
                                     {
-                                        tempBS = tempBS + Convert.ToDouble(foundRows[k]["BSALARY"]);
+                                        tempBS = tempBS + (foundRows[k]["BSALARY"] == DBNull.Value ? 0.00 : Convert.ToDouble(foundRows[k]["BSALARY"]));
                                         tempPS = tempPS + Convert.ToDouble(foundRows[k]["PSALARY"]);
                                     }
                                     dataRow["BSALARY"] = Math.Round(tempBS, 2);
@@ -1169,7 +1169,7 @@ AND EMPCODE IN (" + sEmp + @") GROUP BY PAYCODE";
                     {
                         for (int n = 0; n < DTsecond.Rows.Count; n++)
                         {
-                            dGTotalSub += Math.Round(Convert.ToDouble(DTsecond.Rows[n]["BSALARY"].ToString().Trim()), 2);
+                            dGTotalSub += Math.Round(DTsecond.Rows[n]["BSALARY"] == DBNull.Value ? 0.00 : Convert.ToDouble(DTsecond.Rows[n]["BSALARY"].ToString().Trim()), 2);
                         }
                     }
                     dataRow = DTfourth.NewRow();
