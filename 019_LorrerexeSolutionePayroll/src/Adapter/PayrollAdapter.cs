@@ -321,8 +321,8 @@ WHERE EMP_NO = '{1}' ", period, sqlEmpNo);
                     {
                         if (DbConn.dbDataSet.Tables["PaymentTemp"].Rows.Count > 0)
                         {
-                            Date_new1 = Convert.ToDateTime(DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PAY_EFFECTIVE_DATE"].ToString());
                             Date_new2 = Convert.ToDateTime(DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PROGRESSION_DATE"].ToString());
+                            Date_new1 = DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PAY_EFFECTIVE_DATE"].ToString().Trim() == "" ? Date_new2 : Convert.ToDateTime(DbConn.dbDataSet.Tables["PaymentTemp"].Rows[0]["PAY_EFFECTIVE_DATE"].ToString());
                         }
                         if (DbConn.dbDataSet.Tables["PaymentTemp2"].Rows.Count > 0)
                         {
