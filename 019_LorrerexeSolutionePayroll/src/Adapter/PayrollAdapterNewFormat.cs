@@ -387,7 +387,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         // The block height is the largest of the allowance, deduction and OT row
                         // counts, so each list gets one report row per item. When no count is
                         // strictly the largest, for example 3, 3 and 1, the else branch uses the
-                        // allowance count.
+                        // largest of the three counts.
                         if (drAl.Length > drDe.Length && drAl.Length > drOutPut.Length)
                         {
                             iCount = drAl.Length;
@@ -402,7 +402,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
                         else
                         {
-                            iCount = drAl.Length;
+                            iCount = Math.Max(drAl.Length, Math.Max(drDe.Length, drOutPut.Length));
                         }
 
                         if (reportUtil.printEmpDetails == true)
