@@ -61,9 +61,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             double totalHours = row["TOTAL_HRS"] == DBNull.Value ? 0 : row.Field<double>("TOTAL_HRS");
                             // A share is this job's normal plus overtime hours over TOTAL_HRS, as
                             // a percentage to two places. For example, 6 + 2 hours out of 16 gives
-                            // 50. If TOTAL_HRS is null or zero, the double division gives NaN or
-                            // Infinity and does not throw.
-                            calculatedPercentage = Math.Round((calculatedPercentage + overtime1 + overtime2 + overtime3) / totalHours * 100, 2);
+                            // 50. If TOTAL_HRS is null or zero, the share is 0.
+                            calculatedPercentage = totalHours == 0 ? 0 : Math.Round((calculatedPercentage + overtime1 + overtime2 + overtime3) / totalHours * 100, 2);
 
                             // With more than one job, the last job takes 100 minus the sum of the
                             // other rounded shares, so the shares always total 100. For example,
@@ -78,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     double rOvertime2 = r["_OT2"] == DBNull.Value ? 0 : r.Field<double>("_OT2");
                                     double rOvertime3 = r["_OT3"] == DBNull.Value ? 0 : r.Field<double>("_OT3");
                                     double rTotalHours = r["TOTAL_HRS"] == DBNull.Value ? 0 : r.Field<double>("TOTAL_HRS");
-                                    return Math.Round((rNMHrs + rOvertime1 + rOvertime2 + rOvertime3) / rTotalHours * 100, 2);
+                                    return rTotalHours == 0 ? 0 : Math.Round((rNMHrs + rOvertime1 + rOvertime2 + rOvertime3) / rTotalHours * 100, 2);
                                 }), 2);
                                 calculatedPercentage = adjustedPercentage;
                             }
@@ -89,22 +88,24 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 EMP_NO = row.Field<string>("EMP_NO"),
                                 JOB_NO = row.Field<string>("JOB_NO"),
-                                Percentage = calculatedPercentage
+                                Percentage = calculatedPercentage,
+                                Row = row
                             };
                         })
                         select new
                         {
                             EMP_NO = rowData.EMP_NO,
                             JOB_NO = rowData.JOB_NO,
-                            Percentage = rowData.Percentage
+                            Percentage = rowData.Percentage,
+                            Row = rowData.Row
                         };
 
-            // Writes each share back onto every row with the same employee and job. Each pass
+            // Writes each share back onto the row it was computed for. Each pass
             // scans the whole table, so the cost grows with item count times row count.
             foreach (var item in query)
             {
                 var matchingRows = dt.AsEnumerable()
-                    .Where(row => row.Field<string>("EMP_NO") == item.EMP_NO && row.Field<string>("JOB_NO") == item.JOB_NO);
+                    .Where(row => row == item.Row);
 
                 foreach (var row in matchingRows)
                 {
@@ -197,8 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         
         /// <summary>
         /// Builds one output row per distinct JOB_NO, DESC and PERIOD. Each input row is then added
-        /// to every output row with the same trimmed JOB_NO. So a job that appears under several
-        /// DESC or PERIOD values gets its totals counted in each of them.
+        /// to the output row with the same trimmed JOB_NO, DESC and PERIOD.
         /// </summary>
         static DataTable CreateFinalDataTable(DataTable dataTable)
         {
@@ -255,16 +255,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     foreach (DataRow finalRow in finalData.Rows)
                     {
-                        if (row["JOB_NO"].ToString().Trim() == finalRow["JOB_NO"].ToString().Trim())
+                        if (row["JOB_NO"].ToString().Trim() == finalRow["JOB_NO"].ToString().Trim() && row["DESC"].ToString() == finalRow["DESC"].ToString() && row["PERIOD"].ToString() == finalRow["PERIOD"].ToString())
                         {
                             if (department == "GWC")
                             {
                                 // Each step re-rounds the running total and the added amount to
-                                // two places, so the sums match the two-decimal split amounts. The
-                                // Field<double> reads throw on DBNull for the hour columns.
+                                // two places, so the sums match the two-decimal split amounts.
+                                // Empty hour values count as zero.
                                 finalRow["SUM_GW_PRC"] = Math.Round(finalRow.Field<double>("SUM_GW_PRC"), 2) + Math.Round(row.Field<double>("NEW_GW"), 2);
                                 finalRow["SUM_NW_PRC"] = Math.Round(finalRow.Field<double>("SUM_NW_PRC"), 2) + Math.Round(row.Field<double>("NEW_NW"), 2);
-                                finalRow["SUM_HOURS_PRC"] = Math.Round(finalRow.Field<double>("SUM_HOURS_PRC"), 2) + Math.Round(row.Field<double>("NM_HRS") + row.Field<double>("_OT1") + row.Field<double>("_OT2") + row.Field<double>("_OT3"), 2);
+                                finalRow["SUM_HOURS_PRC"] = Math.Round(finalRow.Field<double>("SUM_HOURS_PRC"), 2) + Math.Round((row.Field<double?>("NM_HRS") ?? 0) + (row.Field<double?>("_OT1") ?? 0) + (row.Field<double?>("_OT2") ?? 0) + (row.Field<double?>("_OT3") ?? 0), 2);
                                 // DAYCOUNT must be stored as an int. Any other type or DBNull
                                 // makes the cast throw.
                                 finalRow["SUM_DAYS_PRC"] = Math.Round(finalRow.Field<double>("SUM_DAYS_PRC"), 2) + Math.Round((int)row["DAYCOUNT"] + 0.0, 2);
@@ -273,14 +273,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 finalRow["SUM_GW_NTS"] = Math.Round(finalRow.Field<double>("SUM_GW_NTS"), 2) + Math.Round(row.Field<double>("NEW_GW"), 2);
                                 finalRow["SUM_NW_NTS"] = Math.Round(finalRow.Field<double>("SUM_NW_NTS"), 2) + Math.Round(row.Field<double>("NEW_NW"), 2);
-                                finalRow["SUM_HOURS_NTS"] = Math.Round(finalRow.Field<double>("SUM_HOURS_NTS"), 2) + Math.Round(row.Field<double>("NM_HRS") + row.Field<double>("_OT1") + row.Field<double>("_OT2") + row.Field<double>("_OT3"), 2);
+                                finalRow["SUM_HOURS_NTS"] = Math.Round(finalRow.Field<double>("SUM_HOURS_NTS"), 2) + Math.Round((row.Field<double?>("NM_HRS") ?? 0) + (row.Field<double?>("_OT1") ?? 0) + (row.Field<double?>("_OT2") ?? 0) + (row.Field<double?>("_OT3") ?? 0), 2);
                                 finalRow["SUM_DAYS_NTS"] = Math.Round(finalRow.Field<double>("SUM_DAYS_NTS"), 2) + Math.Round((int)row["DAYCOUNT"] + 0.0, 2);
                             }
                             else if (department == "SUP" || department == "TRANSPORT" || department == "SAFETY")
                             {
                                 finalRow["SUM_GW_SUP"] = Math.Round(finalRow.Field<double>("SUM_GW_SUP"), 2) + Math.Round(row.Field<double>("NEW_GW"), 2);
                                 finalRow["SUM_NW_SUP"] = Math.Round(finalRow.Field<double>("SUM_NW_SUP"), 2) + Math.Round(row.Field<double>("NEW_NW"), 2);
-                                finalRow["SUM_HOURS_SUP"] = Math.Round(finalRow.Field<double>("SUM_HOURS_SUP"), 2) + Math.Round(row.Field<double>("NM_HRS") + row.Field<double>("_OT1") + row.Field<double>("_OT2") + row.Field<double>("_OT3"), 2);
+                                finalRow["SUM_HOURS_SUP"] = Math.Round(finalRow.Field<double>("SUM_HOURS_SUP"), 2) + Math.Round((row.Field<double?>("NM_HRS") ?? 0) + (row.Field<double?>("_OT1") ?? 0) + (row.Field<double?>("_OT2") ?? 0) + (row.Field<double?>("_OT3") ?? 0), 2);
                                 finalRow["SUM_DAYS_SUP"] = Math.Round(finalRow.Field<double>("SUM_DAYS_SUP"), 2) + Math.Round((int)row["DAYCOUNT"] + 0.0, 2);
                             }
                         }
@@ -290,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     foreach (DataRow finalRow in finalData.Rows)
                     {
-                        if (row["JOB_NO"].ToString().Trim() == finalRow["JOB_NO"].ToString().Trim())
+                        if (row["JOB_NO"].ToString().Trim() == finalRow["JOB_NO"].ToString().Trim() && row["DESC"].ToString() == finalRow["DESC"].ToString() && row["PERIOD"].ToString() == finalRow["PERIOD"].ToString())
                         {
                             finalRow["TOTAL_DAYS_CAT1"] = Math.Round(finalRow.Field<double>("TOTAL_DAYS_CAT1"), 2) + Math.Round((int)row["DAYCOUNT"] + 0.0, 2);
                         }
