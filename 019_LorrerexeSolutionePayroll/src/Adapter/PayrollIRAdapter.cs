@@ -1387,7 +1387,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     if (!(ytdemplObj.CPFOWWAGE == 0 && ytdemplObj.EMPLOYEECPF == 0) || ytdemplObj.EMPLOYERCPF != 0)
                     {
-                        if (ytdemplObj.PERIOD == sPeriod1)
+                        if (ytdemplObj.PERIOD == sPRD)
                             nOW = nOW + ytdemplObj.CPFOWWAGE;
                         else
                         {
@@ -2335,7 +2335,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.CURRENTCYCLE = !String.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !String.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : System.DateTime.Now.Year;
 
-            this.LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            this.LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             this.IS_IR21 = bIsIR21;
             this.COUNTRY = sCountry;
 
@@ -2559,7 +2559,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.CURRENTCYCLE = !String.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !String.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : System.DateTime.Now.Year;
 
-            this.LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            this.LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             this.IS_IR21 = bIsIR21;
             this.COUNTRY = sCountry;
 
@@ -2712,6 +2712,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     }
                     else
                     {
+                        dbVolEE = 0;
+                        dbVolER = 0;
                         NCPFWAGE = dbCPFAWWAGE + dbCPFOWWAGE;
 
                         if (NCPFWAGE == 0) continue;
@@ -2809,8 +2811,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             hsh.Add("PERIOD1", PERIOD1);
             hsh.Add("PERIOD2", PERIOD2);
 
-            string wStr = "SELECT PERIOD,SUM(EMPLOYEECPF)EMPLOYEECPF,SUM(EMPLOYERCPF)EMPLOYERCPF,SUM(CPFOWWAGE)CPFOWWAGE,\r\n"+
-                            " SUM(CPFAWWAGE)CPFAWWAGE,SUM(ACTUAL_AW_PAID)ACTUAL_AW_PAID FROM YTDEMPL WHERE EMP_CODE =" + DB.GetParamSyntax() + "EMP_NO\r\n" +
+            string wStr = "SELECT PERIOD,SUM(" + Query.Decrypt("EMPLOYEECPF", EPayrollSession.IsEncrypt) + ")EMPLOYEECPF,SUM(" + Query.Decrypt("EMPLOYERCPF", EPayrollSession.IsEncrypt) + ")EMPLOYERCPF,SUM(" + Query.Decrypt("CPFOWWAGE", EPayrollSession.IsEncrypt) + ")CPFOWWAGE,\r\n"+
+                            " SUM(" + Query.Decrypt("CPFAWWAGE", EPayrollSession.IsEncrypt) + ")CPFAWWAGE,SUM(" + Query.Decrypt("ACTUAL_AW_PAID", EPayrollSession.IsEncrypt) + ")ACTUAL_AW_PAID FROM YTDEMPL WHERE EMP_CODE =" + DB.GetParamSyntax() + "EMP_NO\r\n" +
                             " AND PERIOD BETWEEN " + DB.GetParamSyntax() + "PERIOD1 AND " + DB.GetParamSyntax() + "PERIOD2 GROUP BY PERIOD ";
 
             try
@@ -2823,6 +2825,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
 
             return dt;
+        }
+        private static string EscapeSqlList(string sList)
+        {
+            if (sList == null)
+                return sList;
+            string[] codes = sList.Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int k = 0; k < codes.Length; k++)
+                codes[k] = codes[k].Replace("'", "''");
+            return String.Join("','", codes);
         }
         #endregion
     }
