@@ -292,7 +292,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             htParam.Add(p + "FIELDTYPE", "" + itemReportWriter.FieldType);
             htParam.Add(p + "FIELDVALUE", "" + itemReportWriter.FieldValue);
             htParam.Add(p + "RIGHTFLAG", "" + itemReportWriter.RightFlag);
-            htParam.Add(p + "CODEFLAG", "" + itemReportWriter.Category);
+            htParam.Add(p + "CODEFLAG", "" + itemReportWriter.CodeFlag);
             htParam.Add(p + "RELTYPE", "" + itemReportWriter.RelType);
             htParam.Add(p + "WIDTH", itemReportWriter.Width.ToString());
             htParam.Add(p + "CYCLE", "" + itemReportWriter.Cycle);
