@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                      if (fieldtype == "DATETIME" && (fieldvalue == "NULL" || string.IsNullOrEmpty(fieldvalue) || fieldvalue == "''"))
                      {
                          fieldvalue = "NULL";
-                         operateflag = " ";
+                         operateflag = operateflag == "=" ? "=" : " ";
                      }
                      else
                      {
@@ -107,7 +107,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                          {
                              if (string.IsNullOrEmpty(fieldvalue)) fieldvalue = "0";
                              if (operateflag == "Like")
-                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " " + reltype + " ";
+                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " ";
                              else
                              {
                                  if (withDateTime)
@@ -150,7 +150,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                          {
                              if (string.IsNullOrEmpty(fieldvalue)) fieldvalue = "0";
                              if (operateflag == "Like")
-                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " " + reltype + " ";
+                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " " + reltype + " ";
                              else
                              {
 
@@ -162,6 +162,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                          reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
                                      else reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
                                  }
+                                 else
+                                     reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
                              }
                          }
                          else //bit
