@@ -23,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string selectSQL = @"SELECT EMP_ALW.EMP_NO, EMP_ALW.ALLOWANCEID, EMP_ALW.ALLOW_CODE," + Query.Decrypt("EMP_ALW.AMT", EPayrollSession.IsEncrypt) + " AMT," + Query.Decrypt("EMP_ALW.TAMT", EPayrollSession.IsEncrypt) +
                                  @" TAMT,EMP_ALW.STARTDATE, EMP_ALW.ENDDATE, EMP_ALW.EFFDATE,EMP_ALW.CURR_CODE, EMP_ALW.[DESCRIPTION],
                                  ALLOWNCE.IS_FUND FROM EMP_ALW INNER JOIN ALLOWNCE ON EMP_ALW.ALLOW_CODE = ALLOWNCE.ALLOW_CODE AND [YEAR] = @YEAR WHERE EMP_NO = @EMP_NO
-                                 AND (ENDDATE IS NULL OR ENDDATE <= @ENDDATE)
+                                 AND (ENDDATE IS NULL OR ENDDATE >= @BEGINDATE)
                                  AND ALLOWNCE.IS_FUND = 'O' ";
 
             System.Collections.Generic.Dictionary<string, Object> parameters = new System.Collections.Generic.Dictionary<string, object>();
@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             EndDay = DateTime.Parse(onwardDay.Year.ToString() + "-12-31");
                         else if (EndDay.Year < onwardDay.Year)
                         { continue; }
-                        if (onwardDay.Month >= BeginDay.Month && onwardDay.Month <= EndDay.Month && (lastPaymentDate == DateTime.Parse("1900-01-01") || (onwardDay.Month <= lastPaymentDate.Month && onwardDay.Year <= lastPaymentDate.Year)))
+                        if (onwardDay.Month >= BeginDay.Month && onwardDay.Month <= EndDay.Month && (lastPaymentDate == DateTime.Parse("1900-01-01") || onwardDay <= lastPaymentDate))
                         {
                             d = d + dAmount;
                         }
@@ -222,6 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             parameters.Add(DB.ParamSyntax + "YEAR", YEAR ?? "");
             DB.FillTable(strSQL, false, ref dt1, parameters);
             DataRow dr = dt1.NewRow();
+            List<DataRow> rlist = new List<DataRow>();
             for (int i = 0; dt1 != null && i < dt1.Rows.Count; i++)
             {
                 if (dt1.Rows[i] != null)
@@ -237,7 +238,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (ENDPERIOD.Substring(4, 2) == "12")
                         dt1.Rows[i]["IS_MALAYSIA_PAYROLL"] = "DEC";
                     dr = CalculateOtherCPFMAXFields(dt1.Rows[i], dt1.Rows[i]["PERIOD"].ToString(), LOGIN_CYCLE, IsCpfMax);
-                    if (sIsVariance == "T" && Convert.ToInt32(dr["VARIANCE"]) == 0) continue;
+                    if (sIsVariance == "T" && Convert.ToInt32(dr["VARIANCE"]) == 0) { rlist.Add(dt1.Rows[i]); continue; }
                     dt1.Rows[i]["CPFMAX"] = dr["CPFMAX"];
                     dt1.Rows[i]["VARIANCE"] = dr["VARIANCE"];
                     dt1.Rows[i]["CPFWAGE"] = dr["CPFWAGE"];
@@ -248,6 +249,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     dt1.Rows[i]["YTDOW"] = dr["YTDOW"];
                     dt1.AcceptChanges();
                 }
+            }
+            foreach (DataRow r in rlist)
+            {
+                dt1.Rows.Remove(r);
             }
             return dt1;
         }
