@@ -351,8 +351,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             oPayGrpParam.Add("PAY_GROUP", sPAYGRP);
             DB.FillTable(sQuery, bWithTrans, ref dtPayGrpTrx, oPayGrpParam);
 
-            DateTime dtHireDate = dtEmployee.Rows.Count > 0 && dtEmployee.Rows[0]["LAST_PAYMENT_DATE"] != null ? DateTime.Parse(dtEmployee.Rows[0]["LAST_PAYMENT_DATE"].ToString()) : DateTime.Parse("01/01/1900");
-            DateTime dtTerminateDate = dtEmployee.Rows.Count > 0 && dtEmployee.Rows[0]["TERMINATION_DATE"] != null ? DateTime.Parse(dtEmployee.Rows[0]["TERMINATION_DATE"].ToString()) : DateTime.Parse("01/01/1900");
+            DateTime dtHireDate = dtEmployee.Rows.Count > 0 && dtEmployee.Rows[0]["LAST_PAYMENT_DATE"] != null && dtEmployee.Rows[0]["LAST_PAYMENT_DATE"].ToString() != string.Empty ? DateTime.Parse(dtEmployee.Rows[0]["LAST_PAYMENT_DATE"].ToString()) : DateTime.Parse("01/01/1900");
+            DateTime dtTerminateDate = dtEmployee.Rows.Count > 0 && dtEmployee.Rows[0]["TERMINATION_DATE"] != null && dtEmployee.Rows[0]["TERMINATION_DATE"].ToString() != string.Empty ? DateTime.Parse(dtEmployee.Rows[0]["TERMINATION_DATE"].ToString()) : DateTime.Parse("01/01/1900");
             
             if (dtEmployee != null && dtEmployee.Rows.Count > 0 && dtPayGrpTrx != null && dtPayGrpTrx.Rows.Count > 0)
             {
