@@ -95,7 +95,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
                 // The delete runs under the current TRANSACTIONS. Any exception is swallowed and
                 // the method returns false.
                 boolResult = DB.ExecuteNonQuery("DELETE FROM BONUSTRX WHERE BONUSID = " + DB.GetParamSyntax() + "BONUSID;", TRANSACTIONS, dct);
-                boolResult = true;
             }
             catch
             {
@@ -331,7 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
                     }
                 }
                 sResult = !string.IsNullOrEmpty(sResult) ? sResult.Trim() : sResult;
-                sResult = !string.IsNullOrEmpty(sResult) && sResult.Substring(sResult.Length - 1, 1) == "," ? sResult.Length > 3 ? sResult.Substring(0, sResult.Length - 2) : sResult : sResult;
+                sResult = !string.IsNullOrEmpty(sResult) && sResult.Substring(sResult.Length - 1, 1) == "," ? sResult.Length > 3 ? sResult.Substring(0, sResult.Length - 1) : sResult : sResult;
 
             }
             catch (System.Exception e)
