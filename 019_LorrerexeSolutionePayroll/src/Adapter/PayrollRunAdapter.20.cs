@@ -239,11 +239,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     EmpPRApproveDate = (empMasterTable.Rows[0]["PR_APPROVE_DATE"] != null && !string.IsNullOrEmpty(empMasterTable.Rows[0]["PR_APPROVE_DATE"].ToString()) ?
                            Convert.ToDateTime(empMasterTable.Rows[0]["PR_APPROVE_DATE"].ToString()) : DEFAULT_DATE);
                     GG_Mark = (empMasterTable.Rows[0]["IS_SOCSO_OLD"] != null && !string.IsNullOrEmpty(empMasterTable.Rows[0]["IS_SOCSO_OLD"].ToString()) 
-                        ? GG_Mark.Trim().ToUpper() : string.Empty);
+                        ? empMasterTable.Rows[0]["IS_SOCSO_OLD"].ToString().Trim().ToUpper() : string.Empty);
                     FundLevy = (empMasterTable.Rows[0]["FUND_LEVY"] != null && !string.IsNullOrEmpty(empMasterTable.Rows[0]["FUND_LEVY"].ToString()) 
-                        ? FundLevy.Trim().ToUpper() : "NONE");
+                        ? empMasterTable.Rows[0]["FUND_LEVY"].ToString().Trim().ToUpper() : "NONE");
 
-                    if (ppPayGroupOld != null && ppPayGroupOld.Rows.Count > 0)
+                    if (ppPayGroupNew != null && ppPayGroupNew.Rows.Count > 0)
                     {
                     }
                     else
@@ -307,7 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         public string GetLastPeriod(string CPERIOD)
         {
-            string sLastPeriod = DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-12).Year.ToString() + DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-12).Month.ToString().PadLeft(2, '0');
+            string sLastPeriod = DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Year.ToString() + DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Month.ToString().PadLeft(2, '0');
             return sLastPeriod;
         }
 
@@ -482,7 +482,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 + " DAILYAMT,HOURLYAMT,SCURR_CODE,FCURR_CODE,EXCHANGE_RATE,FAMOUNT_EE,FAMOUNT_ER,CV_AMT_EE,CV_AMT_ER, \r\n"
                 + " BASE_EXCHANGE_RATE,FACTOR,BATCH_GROUP,TRIAL_RUN,SPLIT_AMT,ADJ_BASIC \r\n"
 
-                + " FROM P_HTRX_TRAX WHERE PERIOD=@PERIOD AND EMPCODE=@EMPCODE;\r\n"
+                + " FROM P_HTRX_TRAX WHERE (PERIOD=@PERIOD OR PERIOD=@LASTPERIOD) AND EMPCODE=@EMPCODE;\r\n"
                 + " DELETE FROM P_HTRX_TRAX WHERE (PERIOD=@PERIOD OR PERIOD=@LASTPERIOD)   AND EMPCODE=@EMPCODE; ";
             DB.ExecuteNonQuery(strSql, TRANSACTION, sqlArguments);
         }
