@@ -134,7 +134,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         /// <returns>Boolean</returns>
         public bool InsertServiceParameter(Dictionary<string, object> dParams)
         {
-            string q = "DELETE FROM PAYROLL_SERVICE";
+            string q = "DELETE FROM PAYROLL_SERVICE WHERE USERID=" + DB.GetParamSyntax() + "USERID AND PERIOD=" + DB.GetParamSyntax() + "PERIOD AND CYCLE=" + DB.GetParamSyntax() + "CYCLE";
 
             if (!DB.ExecuteNonQuery(q, false, dParams))
             {
@@ -337,8 +337,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             DataView dView = new DataView(dt);
-                            for (int k = 0; k < dt.Rows.Count; k++)
+                            for (int k = dt.Rows.Count - 1; k >= 0; k--)
                             {
+                                if (k >= dt.Rows.Count) continue;
                                 PAY_GROUP = dt.Rows[k]["PAY_GROUP"].ToString().Trim();
                                 PERIOD = dt.Rows[k]["PERIOD"].ToString().Trim();
                                 DataRow[] dr = dtEmployeeNew.Select("PAY_GROUP='" + PAY_GROUP + "' AND PERIOD = '" + PERIOD + "'");
@@ -346,7 +347,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     START_DATE = Convert.ToDateTime(dr[0]["START_DATE"]);
                                     END_DATE = Convert.ToDateTime(dr[0]["END_DATE"]);
-                                    dView.RowFilter = " LAST_PAYMENT_DATE >= '" + START_DATE.ToString("yyyy-MM-dd") + "' AND LAST_PAYMENT_DATE <= '" + END_DATE.ToString("yyyy-MM-dd") + "' AND PERIOD='" + PERIOD + "'";
+                                    dView.RowFilter = " LAST_PAYMENT_DATE >= '" + START_DATE.ToString("yyyy-MM-dd") + "' AND LAST_PAYMENT_DATE <= '" + END_DATE.ToString("yyyy-MM-dd") + "' AND PERIOD='" + PERIOD + "' AND PAY_GROUP='" + PAY_GROUP + "'";
                                     foreach (DataRowView dv in dView)
                                     {
                                         dv.Delete();
