@@ -171,10 +171,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         dtInvalid.AcceptChanges();
                     }
                     else
-                        return true;
+                        return RETURN;
                 }
                 dtLeavePara.Dispose();
-                dtEmpNo.Dispose();
+                dtEmpNo?.Dispose();
                 return RETURN;
             }
             return true;
@@ -271,7 +271,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (Cycle != "B")
                     InvalidCodeForBonus = string.Empty;
             }
-            dtAllow.Dispose();
+            dtAllow?.Dispose();
             return RETURN;
 
         }
@@ -558,7 +558,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             try
             {
                 bSuccess = DB.FillTable(StrSql, bWithTrans, ref dtResult, dicParam);
-                bSuccess = true;
             }
             catch (Exception ex)
             {
