@@ -40,11 +40,10 @@ public partial class PayrollRunAdapter : BasePage
                 pParameters.Add(DB.GetParamSyntax() + "PERIOD", PERIOD);
                 pParameters.Add(DB.GetParamSyntax() + "CYCLE", CYCLE);
                 qryWPayyee = "SELECT DISTINCT RTRIM(EMP_CODE) EMP_NO FROM YTDEMPL WHERE PERIOD = " + DB.GetParamSyntax() + "PERIOD AND CYCLE =" + DB.GetParamSyntax() + "CYCLE AND EMP_CODE IN ('" + cEmp + "')";
-                bResult = DB.FillTable(qryWPayyee, bWithTrans, ref dtTRX, pParameters);
+                bResult &= DB.FillTable(qryWPayyee, bWithTrans, ref dtTRX, pParameters);
             }
             dtResult.Tables.Add(dtEMP);
             dtResult.Tables.Add(dtTRX);
-            bResult = true;
         }
         catch (Exception ex)
         {
@@ -69,7 +68,7 @@ public partial class PayrollRunAdapter : BasePage
                 bResult = false;
             }
         }
-        dtEmpNo.Dispose();
+        dtEmpNo?.Dispose();
         return bResult;
     }
 
