@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Web;
 
 using Lorrerex.DbUtil;
@@ -222,8 +223,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             bool bResult = false;
 
-            DateTime dtStartYear = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtEndYear = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtStartYear = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            DateTime dtEndYear = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
 
             string strSql = "SELECT * FROM EMPLOYEE WHERE EMP_NO<>''" + XQUERY + UQUERY + WQUERY;
 
@@ -371,8 +372,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             bool bResult = false;
             string strSql = string.Empty;
 
-            DateTime dtStartYear = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtEndYear = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtStartYear = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            DateTime dtEndYear = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
 
             try
             {
@@ -451,8 +452,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             bool bResult = false;
 
-            DateTime dtStartYear = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtEndYear = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtStartYear = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            DateTime dtEndYear = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                        
             try
             {
