@@ -379,7 +379,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         case "SINGAPORE":
                             strSQL = "SELECT EMP_NO, COMPANY_CODE, EMPLOYER_CPF_REF " +
-                                " FROM EMPLOYEE " + ((EMP_NO != string.Empty) ? " WHERE EMP_NO IN ('" + EMP_NO + "') " : "") +
+                                " FROM EMPLOYEE WHERE 1=1 " + ((EMP_NO != string.Empty) ? " AND EMP_NO IN ('" + EMP_NO + "') " : "") +
                                 "\r\n " + sSQLFilterPastYear + "\r\n" +
                                 " AND NOT( DATEPART(YEAR, EMPLOYEE.STOP_ENDDATE)=9999 AND STOP_IND='E' )" +
                               " GROUP BY EMP_NO, COMPANY_CODE, EMPLOYER_CPF_REF " +
@@ -389,8 +389,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         case "MALAYSIA":
                             strSQL = "SELECT EMPLOYEE.EMP_NO, EMPLOYEE.COMPANY_CODE, ER_EPF_ACC AS EMPLOYER_CPF_REF " +
                                 " FROM EMP_PAYITEM_MY,EMPLOYEE WHERE " + ((EMP_NO != string.Empty) ? "  EMPLOYEE.EMP_NO IN ('" + EMP_NO + "') AND " : "") +
-                                "\r\n " + sSQLFilterPastYear + "\r\n" +
                                 " EMP_PAYITEM_MY.EMP_NO = EMPLOYEE.EMP_NO " +
+                                "\r\n " + sSQLFilterPastYear + "\r\n" +
                               " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.COMPANY_CODE, ER_EPF_ACC  " +
                               " HAVING ISNULL(ER_EPF_ACC,'') NOT IN (SELECT MAX(TRANSVALUE) FROM STATUTORY WHERE COMPANYCODE=EMPLOYEE.COMPANY_CODE  " +
                               " AND TRANSTYPE='" + sTransType + "' AND COUNTRY='" + (!string.IsNullOrEmpty(sCountry) ? sCountry : "SINGAPORE") + "') ";
