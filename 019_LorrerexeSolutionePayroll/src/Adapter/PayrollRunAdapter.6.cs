@@ -526,23 +526,23 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             
             try
             {
-                // The file lookups match any physical path that contains the database name.
+                // The file lookups match only the files that belong to the named database.
                 // ExecuteScalar keeps a single value, so when several files match, only one of
                 // them is used.
-                sSQL = "SELECT NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE "
-                        + "'%" + input["DBNAME"]?.ToString().Replace("'", "''") + "%' AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
+                sSQL = "SELECT NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(N"
+                        + "'" + input["DBNAME"]?.ToString().Replace("'", "''") + "') AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
                 DB.ExecuteScalar(sSQL, false, ref logicalDBBackup);
 
-                sSQL = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE "
-                        + "'%" + input["DBNAME"]?.ToString().Replace("'", "''") + "%' AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
+                sSQL = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(N"
+                        + "'" + input["DBNAME"]?.ToString().Replace("'", "''") + "') AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
                 DB.ExecuteScalar(sSQL, false, ref physicalDBBackup);
 
-                sSQL = "SELECT NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE "
-                        + "'%" + input["DBNAME"]?.ToString().Replace("'", "''") + "%' AND PHYSICAL_NAME LIKE '%.LDF%'";
+                sSQL = "SELECT NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(N"
+                        + "'" + input["DBNAME"]?.ToString().Replace("'", "''") + "') AND PHYSICAL_NAME LIKE '%.LDF%'";
                 DB.ExecuteScalar(sSQL, false, ref logicalLogBackup);
 
-                sSQL = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE "
-                        + "'%" + input["DBNAME"]?.ToString().Replace("'", "''") + "%' AND PHYSICAL_NAME LIKE '%.LDF%'";
+                sSQL = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(N"
+                        + "'" + input["DBNAME"]?.ToString().Replace("'", "''") + "') AND PHYSICAL_NAME LIKE '%.LDF%'";
                 DB.ExecuteScalar(sSQL, false, ref physicalLogBackup);
 
                 // Switching to master first matters because the target database can't be in use by
@@ -564,8 +564,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // MOVE puts the restored files back at the paths found above, and REPLACE
                     // allows overwriting the existing database.
                     sSQL = "RESTORE DATABASE [" + sDatabase.Replace("]", "]]") + "]  FILE = N'" + logicalDBBackup.Replace("'", "''") + "' FROM  DISK = N'" + sRestoreLocation.Replace("'", "''") + "' WITH  FILE = 1,  MOVE N'" + logicalDBBackup.Replace("'", "''") + "' TO N'" + physicalDBBackup.Replace("'", "''") + "', MOVE N'" + logicalLogBackup.Replace("'", "''") + "' TO N'" + physicalLogBackup.Replace("'", "''") + "',  NOUNLOAD,  REPLACE, STATS = 10; ";
-                    DB.ExecuteNonQuery(sSQL, false);
-                    status = true;
+                    status = DB.ExecuteNonQuery(sSQL, false);
                 }
 
                 // This runs whether or not the restore was issued, so the database does not stay
