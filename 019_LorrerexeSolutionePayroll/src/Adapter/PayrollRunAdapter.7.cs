@@ -314,7 +314,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     string OperateFlag = (r["OperateFlag"] != null && !String.IsNullOrEmpty(r["OperateFlag"].ToString())) ? r["OperateFlag"].ToString().Trim() : "";
                     string FieldType = (r["FieldType"] != null && !String.IsNullOrEmpty(r["FieldType"].ToString())) ? r["FieldType"].ToString().Trim().ToUpper() : "";
                     string FieldValue = (r["FieldValue"] != null && !String.IsNullOrEmpty(r["FieldValue"].ToString())) ? r["FieldValue"].ToString().Trim().ToUpper() : "";
-                    if (FieldType == "DATETIME" && FieldValue != "NULL") 
+                    if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "" && FieldValue != "''") 
                         FieldValue = (r["FieldValue"] != null && !String.IsNullOrEmpty(r["FieldValue"].ToString())) ? Convert.ToDateTime(r["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
                     string RightFlag = (r["RightFlag"] != null && !String.IsNullOrEmpty(r["RightFlag"].ToString())) ? r["RightFlag"].ToString().Trim() : "";
                     string RelType = (r["RelType"] != null && !String.IsNullOrEmpty(r["RelType"].ToString())) ? r["RelType"].ToString().Trim() : "";
@@ -324,6 +324,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {
                         FieldValue = "NULL";
+                        // emit IS NULL, not a comparison with a quoted date literal
+                        FieldType = string.Empty;
+                        OperateFlag = "IS";
                     }
                     else
                     {
