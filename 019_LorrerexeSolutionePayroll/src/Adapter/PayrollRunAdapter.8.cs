@@ -67,7 +67,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
           ? "" : item["FieldType"].ToString().Trim().ToUpper();
                 string FieldValue = (item["FieldValue"] == null || string.IsNullOrEmpty(item["FieldValue"].ToString()))
           ? "" : item["FieldValue"].ToString().Trim().ToUpper();
-                if (FieldType == "DATETIME" && FieldValue != "NULL" && (!string.IsNullOrEmpty(FieldValue) ||
+                if (FieldType == "DATETIME" && FieldValue != "NULL" && (!string.IsNullOrEmpty(FieldValue) &&
           FieldValue.Trim() != "''"))
                     FieldValue = (item["FieldValue"] == null || string.IsNullOrEmpty(item["FieldValue"].ToString()))
             ? "01/01/1900" : Convert.ToDateTime(item["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy");
@@ -136,8 +136,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             if (TableName.ToUpper().Trim() == "EMPSERV")
                                 strSQLCondition = strSQLCondition + strCheckSQLServ + LeftFlag + " " + TableName
-                  + "." + ColumnName + " " + OperateFlag + " " + "' "
-                  + "'%" + FieldValue + "%' " + "' "
+                  + "." + ColumnName + " " + OperateFlag + " "
+                  + "'%" + FieldValue + "%' "
                   + RightFlag + " ) ";
                             else
                                 strSQLCondition = strSQLCondition + " AND " + LeftFlag + " " + TableName + "."
@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             else
                                 strSQLCondition = strSQLCondition + " " + LeftFlag + " " + TableName + "."
                   + ColumnName + " " + OperateFlag + " " + "'%" + FieldValue + "%' "
-                  + RightFlag + " ) ";
+                  + RightFlag + " ";
                         }
                         else
                         {
@@ -304,7 +304,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             if (TableName.ToUpper().Trim() == "EMPSERV")
                                 strSQLCondition = strSQLCondition + strCheckSQLServWith + LeftFlag + " " + TableName
-                  + "." + ColumnName + " " + OperateFlag + " " + "'" + FieldValue + "' "
+                  + "." + ColumnName + " " + OperateFlag + " " + "'%" + FieldValue + "%' "
                   + RightFlag + " ) " + RelType + " ";
                             else
                                 strSQLCondition = strSQLCondition + " " + LeftFlag + " " + TableName + "."
