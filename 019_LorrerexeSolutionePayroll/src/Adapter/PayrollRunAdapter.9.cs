@@ -399,6 +399,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 " CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + itemReportWriter.Period + "') ";
                
                 int iCountValue = Temp_dt.Rows.Count;
+                int iBaseLen = strSQLWhere.Length;
                 for (int i = 0; i < Temp_dt.Rows.Count; i++)
                 {
                     DataRow itemReoortDtl = Temp_dt.Rows[i];
@@ -414,7 +415,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (strRelType == "---")
                         strRelType = " ";
 
-                    if (strFieldType == "DATETIME" && strFieldValue!="NULL"  && strFieldValue!="")
+                    if (strFieldType == "DATETIME" && strFieldValue!="NULL"  && strFieldValue!="" && strFieldValue!="''")
                     {
                         strFieldValue = (itemReoortDtl["FieldValue"] != null && !string.IsNullOrEmpty(itemReoortDtl["FieldValue"].ToString()) ? Convert.ToDateTime(itemReoortDtl["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900");
                     }
@@ -458,7 +459,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 strFieldValue = "0";
                             if (strOperateFlag == "Like")
                             {
-                                strSQLWhere = strSQLWhere + " " + strLeftFlag +" "+ strTableName + "." + strColumnName + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
+                                strSQLWhere = strSQLWhere + " where " + strLeftFlag +" "+ strTableName + "." + strColumnName + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
 
                             }
                             else
@@ -512,7 +513,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 strFieldValue = "0";
                             if (strOperateFlag == "Like")
                             {
-                                strSQLWhere = strSQLWhere + " " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " "  + strRelType + " ";
+                                strSQLWhere = strSQLWhere + " where " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " "  + strRelType + " ";
 
                             }
                             else
@@ -649,6 +650,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     }
                 }
                 try {
+                    string strCriteria = strSQLWhere.Substring(iBaseLen).TrimStart();
+                    int iKeyLen = strCriteria.StartsWith("where ", StringComparison.OrdinalIgnoreCase) ? 6 : (strCriteria.StartsWith("AND ", StringComparison.OrdinalIgnoreCase) ? 4 : 0);
+                    strSQLWhere = strSQLWhere.Substring(0, iBaseLen) + " " + strCriteria.Substring(0, iKeyLen) + "(" + strCriteria.Substring(iKeyLen) + ")";
                     strSQLWhere = strSQLWhere + " AND (LAST_PAYMENT_DATE >= '" + dtstartDay.ToString("MM-dd-yyyy") + "'  OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')";
 
                     blnSuccess = DB.FillTable(strSQLWhere, bWithTrans, ref dt);
