@@ -176,7 +176,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             try
             {
                 bFlag = DB.ExecuteNonQuery("DELETE FROM YTDEMPL WHERE PERIOD = " + DB.GetParamSyntax() + "PERIOD AND CYCLE = " + DB.GetParamSyntax() + "CYCLE " + sLockedEmployee, TRANSACTIONS, sParams);
-                bFlag = true;
             }
             catch { }
             return bFlag;
@@ -294,6 +293,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     sw.WriteLine(MyString[x]);
 
                 }
+                sw.Write(MyString[MyString.GetUpperBound(0)]);
 
                 // Write to file.
                 sw.Flush();
