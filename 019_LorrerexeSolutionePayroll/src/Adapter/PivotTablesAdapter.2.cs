@@ -113,7 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 int j = 1;
                 decimal sum;
                 sum = 0;
-                DataRow[] dr2 = dtRatio.Select("EMPCODE ='" + dr[0].ToString().Trim() + "'");
+                DataRow[] dr2 = dtRatio.Select("EMPCODE ='" + dr[0].ToString().Trim() + "'").Where(r => r["PERIOD"].ToString().Trim() == dr["PERIOD"].ToString().Trim()).ToArray();
 
                 if (dr2.Length == 0)
                 {
@@ -197,10 +197,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
             }
             
+            if (DbConn.dbDataSet.Tables.Contains("GLERRORLOG")) DbConn.dbDataSet.Tables.Remove("GLERRORLOG");
             DbConn.dbDataSet.Tables.Add(dtErrorLog);
             dtErrorLog.TableName = "GLERRORLOG";
             dtCostCenter.TableName = sTableName;
 
+            if (DbConn.dbDataSet.Tables.Contains(sTableName)) DbConn.dbDataSet.Tables.Remove(sTableName);
             DbConn.dbDataSet.Tables.Add(dtCostCenter);
 
             return (boolRet);
