@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.DbUtil;
@@ -164,6 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (dtExcludeGroup == null && !string.IsNullOrEmpty(ErrMsg))
                 return false;
 
+            HashSet<string> headCounted = new HashSet<string>();
             int i = 0;
             // This is a while loop over a shared index because BackPay receives i by reference and
             // may advance it. The i++ at the end of the loop then moves past whatever BackPay
@@ -221,9 +223,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (!bResult)
                             return false;
 
+                        bool bAddHeadCount = headCounted.Add(row["EMP_NO"].ToString() + "|" + row["PERIOD"].ToString());
                         for (int m = 0; m < DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows.Count; m++)
                         {
                             DataRow rowAllocateTemp = DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows[m];
+                            if (bAddHeadCount)
+                            {
 
                             dr_New = dtReports.NewRow();
                             dr_New["DIVISION"] = row["DIVISION"].ToString();
@@ -239,8 +244,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                             // The head count gets one allocated share per allocation row. For
                             // example, 60% and 40% give 0.6 and 0.4, which sum to one person. A
-                            // head count row is added for every processed pay item, not once per
-                            // employee.
+                            // head count row is added only for the first processed pay item of
+                            // each employee and period.
                             dr_New["AMOUNT"] = double.Parse(rowAllocateTemp["D_PERCENT"].ToString()) / 100;
                             dr_New["CYCLE"] = row["CYCLE"].ToString();
                             dr_New["CATEGORY"] = row["CATEGORY"].ToString();
@@ -248,6 +253,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             dr_New["Allow_Code"] = "";
                             dr_New["NATIONAL_CODE"] = row["NATIONAL_CODE"].ToString();
                             dtReports.Rows.Add(dr_New);
+                            }
 
 
                             // CPFEMP is skipped here because it is written below as two rows: an
@@ -336,8 +342,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 // BASIC also adds working days split by allocation. The FREQUENCY
                                 // of 22 at 50% gives 11. It also adds two rows that are not split:
                                 // the hourly rate and the full frequency. Those two rows use the
-                                // source row's own DEPARTMENT and COSTCENTER and are repeated once
-                                // per allocation row.
+                                // source row's own DEPARTMENT and COSTCENTER and are added only
+                                // with the first allocation row.
                                 if (sPayCode == "BASIC")
                                 {
                                     // working day
@@ -361,7 +367,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     dtReports.Rows.Add(dr_New);
 
                                     // hourly rate and rate
-
+                                    if (m == 0)
+                                    {
                                     dr_New = dtReports.NewRow();
                                     dr_New["DIVISION"] = row["DIVISION"].ToString();
                                     dr_New["PERIOD"] = row["PERIOD"].ToString();
@@ -400,15 +407,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     dr_New["CYCLE"] = row["CYCLE"].ToString().Trim();
                                     dr_New["NATIONAL_CODE"] = row["NATIONAL_CODE"].ToString();
                                     dtReports.Rows.Add(dr_New);
+                                    }
                                 }//end 'BASIC'
 
                                 #endregion
 
                                 #region OT1.5C
                                 // The overtime hour rows use the full FREQUENCY and the source
-                                // cost centre, without allocation. They are added once per
-                                // allocation row.
-                                if (sPayCode == "OT1.5C")
+                                // cost centre, without allocation. They are added only with the
+                                // first allocation row.
+                                if (sPayCode == "OT1.5C" && m == 0)
                                 {
                                     dr_New = dtReports.NewRow();
                                     dr_New["DIVISION"] = row["DIVISION"].ToString();
@@ -434,7 +442,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 #endregion
 
                                 #region 'OT2.0C'
-                                if (sPayCode == "OT2.0C")
+                                if (sPayCode == "OT2.0C" && m == 0)
                                 {
                                     dr_New = dtReports.NewRow();
                                     dr_New["DIVISION"] = row["DIVISION"].ToString();
@@ -463,7 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 // The OT1.0C rows mostly come from the second union half, where
                                 // the amounts are '0'. RATE is still carried there, which gives
                                 // the BasicRate row.
-                                if (sPayCode == "OT1.0C")
+                                if (sPayCode == "OT1.0C" && m == 0)
                                 {
                                     dr_New = dtReports.NewRow();
                                     dr_New["DIVISION"] = row["DIVISION"].ToString();
@@ -524,7 +532,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 // When the pay code belongs to a group, the full AMT_EE is added
                                 // again under the group name as PAYCODE. It is not split by
                                 // allocation.
-                                if (dtSortNo.Rows.Count != 0)
+                                if (dtSortNo.Rows.Count != 0 && m == 0)
                                 {
                                     dr_New = dtReports.NewRow();
                                     dr_New["DIVISION"] = row["DIVISION"].ToString();
@@ -681,6 +689,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 i++;
             }//end while
+            // The last employee is settled once all of his rows are in dtReports.
+            if (i > 0) BackPay(ref DbConn, ref i, ref ErrMsg0, DbConn.dbDataSet.Tables["Temp"].Rows[i - 1], ref dtReports, dtExcludeGroup);
 
             #region YTD
             // The year-to-date wages come from YTDEMPL for the same period range, but without a
