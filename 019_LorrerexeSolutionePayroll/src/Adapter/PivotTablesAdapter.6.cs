@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Common;
@@ -48,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             + "EXCHANGE_RATE 'TransactSourceExrate',(select EX_RATE FROM EXRATE WHERE PERIOD=B.Period and CURR=P_HTRX.SCURR_CODE and EXCODE='" + EscapeSqlLiteral(ConvertCur) + "') 'SourceConvertedExrate',\r\n"
             + "case when PAYCODE='BASIC' THEN CV_AMT_EE \r\n"
             + "     when PAYCODE='SDF' THEN CV_AMT_ER \r\n"
-            + "     when PAYCODE=''END 'SourceAmt',RTRIM(B.OCCUPATION) OCCUPATION, P_HTRX.FREQUENCY, " + Query.Decrypt("P_HTRX.AMT_EE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " AMT_EE, " + Query.Decrypt("P_HTRX.AMT_ER", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " AMT_ER, P_HTRX.CATEGORY, " + Query.Decrypt("P_HTRX.HOURLYRATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " HOURLYRATE, " + Query.Decrypt("RATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " RATE from P_HTRX,EMPSERV B,EMPLOYEE where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO and B.EMP_NO=EMPLOYEE.EMP_NO "
+            + "     when PAYCODE='' THEN NULL END 'SourceAmt',RTRIM(B.OCCUPATION) OCCUPATION, P_HTRX.FREQUENCY, " + Query.Decrypt("P_HTRX.AMT_EE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " AMT_EE, " + Query.Decrypt("P_HTRX.AMT_ER", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " AMT_ER, P_HTRX.CATEGORY, " + Query.Decrypt("P_HTRX.HOURLYRATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " HOURLYRATE, " + Query.Decrypt("RATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " RATE, RTRIM(B.DIVISION) DIVISION, RTRIM(B.SECTION) SECTION, RTRIM(EMPLOYEE.NATIONAL_CODE) NATIONAL_CODE from P_HTRX,EMPSERV B,EMPLOYEE where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO and B.EMP_NO=EMPLOYEE.EMP_NO "
             + "and P_HTRX.PERIOD=B.PERIOD and B.PERIOD between '" + EscapeSqlLiteral(itemPayhistory.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhistory.PeriodTo) + "' "
             + "and Cycle in ('" + EscapeSqlLiteral(itemPayhistory.Cycle) + "') "
             + "and (" + Query.Decrypt("P_HTRX.AMT_EE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " <> 0 OR " + Query.Decrypt("P_HTRX.AMT_ER", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " <> 0) "
@@ -90,9 +91,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             //backpayment
             sqlCmd += " UNION ALL "
-            + "select RTRIM(EMPLOYEE.NATIONAL_CODE) NATIONAL_CODE, CYCLE, RTRIM(B.DIVISION) DIVISION, RTRIM(B.PERIOD) PERIOD, RTRIM(B.SECTION) SECTION, RTRIM(B.COMPANY) COMPANY, RTRIM(P_HTRX.DEPARTMENT) DEPARTMENT, RTRIM(P_HTRX.COSTCENTER) COSTCENTER, "
-            + "(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND CODE=B.OCCUPATION) OCCUPATION, RTRIM(EMPLOYEE.EMP_NO) EMP_NO, RTRIM(EMPLOYEE.EMP_NAME) EMP_NAME, RTRIM(P_HTRX.PAYCODE) PAYCODE, '0' FREQUENCY, '0' AMT_EE, '0' AMT_ER, P_HTRX.CATEGORY, RTRIM("
-            + Query.Decrypt("P_HTRX.HOURLYRATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + ") HOURLYRATE, RTRIM(" + Query.Decrypt("RATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " ) RATE from P_HTRX,EMPSERV B,EMPLOYEE where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO "
+            + "select RTRIM(B.COMPANY) COMPANY, RTRIM(B.PERIOD) PERIOD, CYCLE, RTRIM(P_HTRX.DEPARTMENT) DEPARTMENT, RTRIM(P_HTRX.COSTCENTER) COSTCENTER, RTRIM(EMPLOYEE.EMP_NO) EMP_NO, RTRIM(EMPLOYEE.EMP_NAME) EMP_NAME, RTRIM(P_HTRX.PAYCODE) PAYCODE, "
+            + "NULL 'SourceCur', NULL 'TransactCur', NULL 'TransactAmt', NULL 'TransactSourceExrate', NULL 'SourceConvertedExrate', NULL 'SourceAmt', "
+            + "(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND CODE=B.OCCUPATION) OCCUPATION, '0' FREQUENCY, '0' AMT_EE, '0' AMT_ER, P_HTRX.CATEGORY, RTRIM("
+            + Query.Decrypt("P_HTRX.HOURLYRATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + ") HOURLYRATE, RTRIM(" + Query.Decrypt("RATE", Lorrerex.eSolution.ePayroll.EPayrollSession.IsEncrypt).ToString() + " ) RATE, RTRIM(B.DIVISION) DIVISION, RTRIM(B.SECTION) SECTION, RTRIM(EMPLOYEE.NATIONAL_CODE) NATIONAL_CODE from P_HTRX,EMPSERV B,EMPLOYEE where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO "
             + "and B.EMP_NO=EMPLOYEE.EMP_NO "
             + "and P_HTRX.PERIOD=B.PERIOD and B.PERIOD between '" + EscapeSqlLiteral(itemPayhistory.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhistory.PeriodTo) + "' "
             + "and Cycle in ('" + EscapeSqlLiteral(itemPayhistory.Cycle) + "') ";
@@ -121,9 +123,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sqlCmd += " AND PAYCODE='OT1.0C')A ORDER BY A.EMP_NO, A.PAYCODE";
 
             bResult = DbConn.OpenTable(sqlCmd, bWithTrans, "Temp");
-            // A failed open records the error but does not return. The Select calls below then
-            // depend on a "Temp" table being present.
-            if (bResult == false) ErrMsg = DbConn.ErrMsg;
+            // A failed open records the error and returns false, so the Select calls below can
+            // rely on a "Temp" table being present.
+            if (bResult == false)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
             bool cont_ExistOT1 = true;
             bool cont_ExistOT15 = true;
@@ -160,6 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             dt.Columns.Add("NATIONAL_CODE", typeof(string));
 
             DataRow row = null;
+            HashSet<string> headCounted = new HashSet<string>();
             int ParamOut = 0;
             string ParamErrorLoc = "";
             DataTable BackPayGrouping = BackPay_GetGroupExcludeFrom(ref DbConn);
@@ -203,32 +210,36 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         continue;
                     }
+                    bool addHeadCount = headCounted.Add(r1["EMP_NO"].ToString().Trim() + "|" + r1["PERIOD"].ToString().Trim());
                     for (int j = 0; j < DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows.Count; j++)
                     {
                         DataRow r2 = DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows[j];
 
-                        row = dt.NewRow();
-                        row["DIVISION"] = r1["DIVISION"].ToString();
-                        row["PERIOD"] = r1["PERIOD"].ToString();
-                        row["SECTION"] = r1["SECTION"].ToString();
-                        row["OCCUPATION"] = r1["OCCUPATION"].ToString();
-                        row["COMPANY"] = r1["COMPANY"].ToString();
-                        row["EMP_NO"] = r1["EMP_NO"].ToString();
-                        row["EMP_NAME"] = r1["EMP_NAME"].ToString();
-                        row["PAYCODE"] = "9995-Head Count";
-                        row["DEPARTMENT"] = r2["DEPARTMENT"].ToString();
-                        row["COST_CENTRE"] = r2["COST_CENTRE"].ToString();
-                        // A head-count row is written once for every pay item and allocation pair,
-                        // holding the percentage as a fraction. For example, D_PERCENT 60 gives
-                        // 0.6. An employee with three pay items therefore contributes 1.8 at that
-                        // cost centre when summed.
-                        row["AMOUNT"] = (double.Parse(r2["D_PERCENT"].ToString()) / 100);
-                        row["CYCLE"] = r1["CYCLE"].ToString();
-                        row["CATEGORY"] = r1["CATEGORY"].ToString();
-                        row["GLCODE"] = GetGLCode(ref DbConn, row["CATEGORY"].ToString(), Convert.ToDecimal(row["AMOUNT"].ToString()), strPaycode);
-                        row["Allow_Code"] = "";
-                        row["NATIONAL_CODE"] = r1["NATIONAL_CODE"].ToString();
-                        dt.Rows.Add(row);
+                        if (addHeadCount)
+                        {
+                            row = dt.NewRow();
+                            row["DIVISION"] = r1["DIVISION"].ToString();
+                            row["PERIOD"] = r1["PERIOD"].ToString();
+                            row["SECTION"] = r1["SECTION"].ToString();
+                            row["OCCUPATION"] = r1["OCCUPATION"].ToString();
+                            row["COMPANY"] = r1["COMPANY"].ToString();
+                            row["EMP_NO"] = r1["EMP_NO"].ToString();
+                            row["EMP_NAME"] = r1["EMP_NAME"].ToString();
+                            row["PAYCODE"] = "9995-Head Count";
+                            row["DEPARTMENT"] = r2["DEPARTMENT"].ToString();
+                            row["COST_CENTRE"] = r2["COST_CENTRE"].ToString();
+                            // A head-count row is written for each allocation row on the first
+                            // pay item of an employee and period, holding the percentage as a
+                            // fraction. For example, D_PERCENT 60 gives 0.6, so the employee
+                            // contributes 0.6 at that cost centre when summed.
+                            row["AMOUNT"] = (double.Parse(r2["D_PERCENT"].ToString()) / 100);
+                            row["CYCLE"] = r1["CYCLE"].ToString();
+                            row["CATEGORY"] = r1["CATEGORY"].ToString();
+                            row["GLCODE"] = GetGLCode(ref DbConn, row["CATEGORY"].ToString(), Convert.ToDecimal(row["AMOUNT"].ToString()), strPaycode);
+                            row["Allow_Code"] = "";
+                            row["NATIONAL_CODE"] = r1["NATIONAL_CODE"].ToString();
+                            dt.Rows.Add(row);
+                        }
 
                         if (strPaycode != "CPFEMP")
                         {
@@ -330,9 +341,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
                                 // The rate and frequency rows use the pay-history department and
-                                // cost centre and the full, unsplit value. They are added once per
-                                // allocation row, so an employee split across two cost centres
-                                // gets two identical rows.
+                                // cost centre and the full, unsplit value. They are added only with
+                                // the first allocation row.
+                                if (j == 0)
+                                {
                                 row = dt.NewRow();
                                 row["DIVISION"] = r1["DIVISION"].ToString();
                                 row["PERIOD"] = r1["PERIOD"].ToString();
@@ -370,11 +382,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 row["CYCLE"] = r1["CYCLE"].ToString().Trim();
                                 row["NATIONAL_CODE"] = r1["NATIONAL_CODE"].ToString();
                                 dt.Rows.Add(row);
+                                }
                             }
 
                             // The overtime hour rows carry FREQUENCY as hours, unsplit, and are
-                            // tagged with the source pay code in Allow_Code.
-                            if (strPaycode == "OT1.5C")
+                            // tagged with the source pay code in Allow_Code. Like the rate rows,
+                            // they are added only with the first allocation row.
+                            if (strPaycode == "OT1.5C" && j == 0)
                             {
                                 row = dt.NewRow();
                                 row["DIVISION"] = r1["DIVISION"].ToString();
@@ -395,7 +409,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 row["NATIONAL_CODE"] = r1["NATIONAL_CODE"].ToString();
                                 dt.Rows.Add(row);
                             }
-                            if (strPaycode == "OT2.0C")
+                            if (strPaycode == "OT2.0C" && j == 0)
                             {
                                 row = dt.NewRow();
                                 row["DIVISION"] = r1["DIVISION"].ToString();
@@ -420,7 +434,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             // OT1.0C rows from the back-payment branch carry '0' for AMT_EE,
                             // AMT_ER and FREQUENCY. The hours here come from whichever branch
                             // produced the row.
-                            if (strPaycode == "OT1.0C")
+                            if (strPaycode == "OT1.0C" && j == 0)
                             {
                                 row = dt.NewRow();
                                 row["DIVISION"] = r1["DIVISION"].ToString();
@@ -467,7 +481,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                             // When a back-payment group exists for the code, one extra row is
                             // written under the group name with the full AMT_EE. Like the rate
-                            // rows, it is added once per allocation row.
+                            // rows, it is added only with the first allocation row.
                             DataTable bp_dt = BackPay_GetByPayCode(ref DbConn, strPaycode);
                             if (bp_dt == null && !string.IsNullOrEmpty(ErrMsg))
                             {
@@ -476,7 +490,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 ErrMsg += ParamErrorLoc + ".  " + strPaycode + ".  " + ErrMsg;
                                 return false;
                             }
-                            if (bp_dt.Rows.Count > 0)
+                            if (bp_dt.Rows.Count > 0 && j == 0)
                             {
                                 row = dt.NewRow();
                                 row["DIVISION"] = r1["DIVISION"].ToString();
@@ -616,6 +630,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     }
                 }
             }
+            // The last employee is settled once all of his rows are in dt.
+            int iLast = DbConn.dbDataSet.Tables["Temp"].Rows.Count;
+            if (iLast > 0) BackPay(ref DbConn, ref iLast, ref ParamErrorLoc, DbConn.dbDataSet.Tables["Temp"].Rows[iLast - 1], ref dt, BackPayGrouping);
 
 
             //YTD
