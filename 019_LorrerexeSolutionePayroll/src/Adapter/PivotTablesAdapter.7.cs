@@ -174,7 +174,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         /// <summary>
         /// Settles back-pay for the previous employee when the row moves to a new EMP_NO, or when i
-        /// is the last row of the "Temp" table. Always sets EMP_NO to the current row's employee
+        /// equals the row count of the "Temp" table (the callers' call after their loop, with the
+        /// last row, once its lines are in dt). Always sets EMP_NO to the current row's employee
         /// afterwards. Callers must pass rows in EMP_NO order; otherwise one employee's amounts get
         /// settled more than once.
         /// </summary>
@@ -184,9 +185,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 foreach (DataRow dr1 in dtBackPayGroup.Rows)
                 {
-                    // The last-row test lets the final employee be settled, since no later row
-                    // changes EMP_NO.
-                    if (EMP_NO != dr["EMP_NO"].ToString().Trim() || i == DbConn.dbDataSet.Tables["Temp"].Rows.Count - 1)
+                    // The call after the last row (i equal to the row count) lets the final
+                    // employee be settled, since no later row changes EMP_NO.
+                    if (EMP_NO != dr["EMP_NO"].ToString().Trim() || i == DbConn.dbDataSet.Tables["Temp"].Rows.Count)
                     {
                         DataRow[] drS = dt.Select("EMP_NO='" + EMP_NO + "' AND Allow_Code='" + dr1["GROUP"].ToString() + "'");
                         if (drS.Length != 0)
