@@ -205,7 +205,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                    + " when xtype = 35 then 'TEXT' "
                    + " when xtype = 40 then 'DATE' " 
                    + " Else 'UNKNOWN' end as dttype " 
-                   + " from tempdb.dbo.syscolumns where id in (Select id from tempdb.dbo.sysobjects where name='" + QuoteSql(tablename) + "') and left(name,5) not in ('PHOTO') and name='" + QuoteSql(fieldname) + "' order by name ";
+                   + " from tempdb.dbo.syscolumns where id = object_id('tempdb.." + QuoteSql(tablename) + "') and left(name,5) not in ('PHOTO') and name='" + QuoteSql(fieldname) + "' order by name ";
 
             if (!dbConn.OpenTable(strSql, "TBLCEKFLD"))
             {
@@ -252,7 +252,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                    + " when xtype = 35 then 'TEXT' "
                    + " when xtype = 40 then 'DATE' "
                    + " Else 'UNKNOWN' end as dttype "
-                   + " from tempdb.dbo.syscolumns where id in (Select id from tempdb.dbo.sysobjects where name='" + QuoteSql(tablename) + "') and left(name,5) not in ('PHOTO') and name='" + QuoteSql(fieldname) + "' order by name ";
+                   + " from tempdb.dbo.syscolumns where id = object_id('tempdb.." + QuoteSql(tablename) + "') and left(name,5) not in ('PHOTO') and name='" + QuoteSql(fieldname) + "' order by name ";
              }
 
 
@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             
             foreach (DataRow dr in dtTmp.Rows)
             {
-               intValue = Convert.ToInt32(dr["FldResult"]);
+               if (dr["FldResult"] != DBNull.Value) intValue = Convert.ToInt32(dr["FldResult"]);
             }
 
             return intValue;
@@ -372,7 +372,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             foreach (DataRow dr in dtTmp.Rows)
             {
-               dblValue = Convert.ToDouble(dr["FldResult"]);
+               if (dr["FldResult"] != DBNull.Value) dblValue = Convert.ToDouble(dr["FldResult"]);
             }
 
             return dblValue;
@@ -628,7 +628,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 rsSql = "";
             }
-            rsSql = " and $EMPNO$ in (select EMP_NO from EMPLOYEE where EMP_NO<>'' " + strXQuery + strUQuery + "AND (LAST_PAYMENT_DATE BETWEEN '" + QuoteSql(FirstDay) + "' AND '" + QuoteSql(LastDay) + "' OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900') ) ";
+            rsSql = " and $EMPNO$ in (select EMP_NO from EMPLOYEE where (EMP_NO<>'' " + strXQuery + strUQuery + ") AND (LAST_PAYMENT_DATE BETWEEN '" + QuoteSql(FirstDay) + "' AND '" + QuoteSql(LastDay) + "' OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900') ) ";
 
             return rsSql;
         }
