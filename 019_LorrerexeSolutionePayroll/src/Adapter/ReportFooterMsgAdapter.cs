@@ -58,7 +58,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // The service call result is converted with ToString, so a null result from
             // BindTextEditor throws NullReferenceException here instead of returning an empty
             // footer.
-            FooterMessage = Client.BindTextEditor(reportUtility, access).ToString();
+            try
+            {
+                FooterMessage = Client.BindTextEditor(reportUtility, access).ToString();
+            }
+            finally
+            {
+                if (Client.State == System.ServiceModel.CommunicationState.Faulted)
+                    Client.Abort();
+                else
+                    Client.Close();
+            }
 
             return FooterMessage;
 
@@ -76,7 +86,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // The report type is forwarded unchanged, so a null or empty value reaches the service
             // as is.
             reportUtility.ReportFooterFormat = reportType;
-            FooterMessage = Client.BindTextEditor(reportUtility, access).ToString();
+            try
+            {
+                FooterMessage = Client.BindTextEditor(reportUtility, access).ToString();
+            }
+            finally
+            {
+                if (Client.State == System.ServiceModel.CommunicationState.Faulted)
+                    Client.Abort();
+                else
+                    Client.Close();
+            }
 
             return FooterMessage;
         }
