@@ -29,7 +29,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 String sSQL, sOutput;
                 bool bSuccess;
                 DataRow dr;
-                if (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANYCODE" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY_CODE" || itemReportWriter.ColumnName.Trim().ToUpper() == "OLD_COMPANY")
+                if (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANYCODE" || (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY_CODE" && !(new[] { "JOB_HIS", "ACHIEVE" }).Contains((itemReportWriter.TableName ?? "").Trim().ToUpper())) || itemReportWriter.ColumnName.Trim().ToUpper() == "OLD_COMPANY")
                 {
                     // Company-type columns are looked up by company code in COMPANIES. Quotes are
                     // doubled so a code such as O'NEIL stays one literal.
@@ -382,7 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         case "JOB_HIS":
                             // JOB_HIS company codes use CO1, not the COMPANIES table used by the
                             // top branch.
-                            if (columnName.Trim().ToUpper() == "COMPANY_CODE" || columnName.Trim().ToUpper() == "JOB_HELD" || columnName.Trim().ToUpper() == "RESIGN_CODE")
+                            if (columnName.Trim().ToUpper() == "COMPANY_CODE" || itemReportWriter.ColumnName == "JOB_HELD" || columnName.Trim().ToUpper() == "RESIGN_CODE")
                             {
                                 String sCODE = String.Empty;
                                 switch (columnName.Trim().ToUpper())
@@ -390,7 +390,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     case "COMPANY_CODE":
                                         sCODE = "CO1";
                                         break;
-                                    case "JOB_HELD":
+                                    case "OCCUPATION_CODE":
                                         sCODE = "OCU";
                                         break;
                                     case "RESIGN_CODE":
