@@ -614,7 +614,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             string sProc = "IF EXISTS ";
             sProc = sProc + "(";
-            sProc = sProc + "SELECT NULL FROM BACKPAY WHERE PAYCODE = '" + EscapeSqlLiteral(parameter["PAYCODE"]) + "' AND [GROUPS] = '" + EscapeSqlLiteral(parameter["GROUPS"]) + "' AND EXCLUDEFROM = '" + EscapeSqlLiteral(parameter["EXCLUDEFROM"]) + "'";
+            sProc = sProc + "SELECT NULL FROM BACKPAY WHERE PAYCODE = '" + EscapeSqlLiteral(parameter["PAYCODE"]) + "' AND [GROUP] = '" + EscapeSqlLiteral(parameter["GROUPS"]) + "' AND EXCLUDEFROM = '" + EscapeSqlLiteral(parameter["EXCLUDEFROM"]) + "'";
             sProc = sProc + ") ";
             sProc = sProc + "BEGIN ";
             sProc = sProc + "RAISERROR ('Duplicate.  Check it again.',16,1,100) ";
