@@ -100,7 +100,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                 {
-                    FieldValue = "NULL"; OperateFlag = " ";
+                    FieldValue = "NULL"; OperateFlag = OperateFlag == "=" ? "=" : " ";
                 }
                 else
                 {
@@ -182,7 +182,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             FieldValue = "0";
 
                         if (OperateFlag == "Like")
-                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '%" + FieldValue + "%' " + RightFlag + " " + RelType + " ";
+                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '%" + FieldValue + "%' " + RightFlag + " " + RelType + " ";
                         else
                         {
                             if (CheckBETWEEN == true)
