@@ -716,6 +716,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             DB.FillTable(Strdata, false, ref dt1);
             DataRow dr1 = dt1.NewRow();
+            List<DataRow> dtToRemove = new List<DataRow>();
             for (int i = 0; dt1 != null && i < dt1.Rows.Count; i++)
             {
                 if (dt1.Rows[i] != null)
@@ -728,7 +729,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     // Convert.ToInt32 rounds the variance, so an absolute variance of 0.5 or less
                     // counts as 0 here.
                     if (sIsVariance == "T" && Convert.ToInt32(dr1["VARIANCE"]) == 0)
+                    {
+                        dtToRemove.Add(dt1.Rows[i]);
                         continue;
+                    }
 
                     dt1.Rows[i]["CPFMAX"] = dr1["CPFMAX"];
                     dt1.Rows[i]["VARIANCE"] = dr1["VARIANCE"];
@@ -743,6 +747,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dt1.AcceptChanges();
                 }
             }
+
+            foreach (DataRow drr in dtToRemove)
+                dt1.Rows.Remove(drr);
 
             return dt1;
         }
