@@ -115,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     sLEV03 = dtbEmployee.Rows[0]["FUND_LEVY"] != null && !string.IsNullOrEmpty(dtbEmployee.Rows[0]["FUND_LEVY"].ToString()) ? dtbEmployee.Rows[0]["FUND_LEVY"].ToString().Trim().ToUpper() : "NONE";
 
                     //If CPF Group Not Exist, assign the Default Value, Previous CUTOFF Date = -1 Month of DefaultCutOffDate
-                    if (dtbPeriod == null || dtbPeriod.Rows.Count == 0)
+                    if (dtbPreviousPeriod == null || dtbPreviousPeriod.Rows.Count == 0)
                     {
                         PREV_START_DATE = PERIOD_START_DATE.AddMonths(-1);
                         PREV_END_DATE = PERIOD_END_DATE.AddMonths(-1);
