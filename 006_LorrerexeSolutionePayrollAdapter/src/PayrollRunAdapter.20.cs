@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     {
         public bool InsertServiceParameter(Dictionary<string, object> dParams)
         {
-            string SQL = "DELETE FROM PAYROLL_SERVICE";
+            string SQL = "DELETE FROM PAYROLL_SERVICE WHERE USERID=" + DB.GetParamSyntax() + "USERID AND PERIOD=" + DB.GetParamSyntax() + "PERIOD AND CYCLE=" + DB.GetParamSyntax() + "CYCLE";
             if (!DB.ExecuteNonQuery(SQL,false,dParams))
             {
                 this.ErrMsg = DB.ErrMsg;
@@ -249,7 +249,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
 
             dt.Dispose();
-            dtEmpNo.Dispose();
+            dtEmpNo?.Dispose();
             dt_Res.Dispose();
             return bRes;
 
