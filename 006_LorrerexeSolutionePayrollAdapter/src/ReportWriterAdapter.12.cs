@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 var columnValue = (itemReportWriter.FieldValue != null && !string.IsNullOrEmpty(itemReportWriter.FieldValue))
                     ? ((itemReportWriter.FieldValue.Length > 12) ? itemReportWriter.FieldValue.Substring(0, 12) : itemReportWriter.FieldValue)
                     : "";
-                if (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANYCODE" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY_CODE" || itemReportWriter.ColumnName.Trim().ToUpper() == "OLD_COMPANY")
+                if (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY" || itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANYCODE" || (itemReportWriter.ColumnName.Trim().ToUpper() == "COMPANY_CODE" && itemReportWriter.TableName != "JOB_HIS" && itemReportWriter.TableName != "ACHIEVE") || itemReportWriter.ColumnName.Trim().ToUpper() == "OLD_COMPANY")
                 {
                     string sSQL;
                     sSQL = "SELECT COMPANYNAME FROM COMPANIES WHERE COMPANYCODE='" + columnValue.Replace("'", "''") + "'";
@@ -285,7 +285,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 
                     }
-                    else if (itemReportWriter.TableName == "JOB_HIS" && (fieldName.Trim().ToUpper() == "COMPANY_CODE" || fieldName.Trim().ToUpper() == "JOB_HELD" || fieldName.Trim().ToUpper() == "RESIGN_CODE"))
+                    else if (itemReportWriter.TableName == "JOB_HIS" && (fieldName.Trim().ToUpper() == "COMPANY_CODE" || itemReportWriter.ColumnName == "JOB_HELD" || fieldName.Trim().ToUpper() == "RESIGN_CODE"))
                     {
                         string sCategory = string.Empty;
                         switch (fieldName.Trim().ToUpper())
@@ -293,7 +293,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             case "COMPANY_CODE":
                                 sCategory = "CO1";
                                 break;
-                            case "JOB_HELD":
+                            case "OCCUPATION_CODE":
                                 sCategory = "OCU";
                                 break;
                             case "RESIGN_CODE":
