@@ -31,7 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string strSQL = "SELECT AMT_ER, PAYCODE, CYCLE FROM P_HTRX WHERE PERIOD = '" + EscapeSqlLiteral(parameter["Period"]?.ToString()) + "' AND EMPCODE = '" + EscapeSqlLiteral(EMPCODE) + "' AND PAYCODE='CPFEMP'";
             DbConn.OpenTable(strSQL, "dtTempBonus");
             // Check that the wether the schema is exist or not.
-            if (dtBonus.Rows.Count == 0)
+            if (dtBonus.Columns.Count == 0)
             {
                 dtBonus.TableName = "dtBonus";
                 dtBonus.Columns.Add("EMPCODE", typeof(string));
@@ -74,9 +74,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 PARAMETER = DbConn.dbDataSet.Tables["CheckGLPara"].Rows[0]["PARAMETER"].ToString().Split(new char[] { ',' });
                 if (PARAMETER.GetUpperBound(0) >= 0)
                 {
-                    // The loop stops before GetUpperBound, so the last listed entry is never
-                    // compared; e.g. "A,B,C" only checks A and B.
-                    for (int ii = 0; ii < PARAMETER.GetUpperBound(0); ii++)
+                    // The loop runs through GetUpperBound, so every listed entry is compared;
+                    // e.g. "A,B,C" checks A, B and C.
+                    for (int ii = 0; ii <= PARAMETER.GetUpperBound(0); ii++)
                     {
                         boolCYCLEPara = CYCLE.Trim().ToUpper() == PARAMETER[ii].ToString().Trim().ToUpper() ? true : boolCYCLEPara;
                     }
@@ -228,7 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 "DECLARE\r\n" +
                 "@DIVIDEDBY DECIMAL(10,5)\r\n\r\n" +
 
-                "SET @Cycle = '" + Cycle + "'\r\n\r\n" +
+                "SET @Cycle = '" + EscapeSqlLiteral(Cycle) + "'\r\n\r\n" +
 
                 "IF EXISTS (SELECT @Cycle WHERE @Cycle LIKE '%F%')\r\n" +
                 "    SELECT @DIVIDEDBY = SUM(FREQUENCY) FROM TABLE_REFPERM " +
@@ -647,10 +647,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             dt.Columns.Add("EMPCODE", typeof(string));
             dt.Columns.Add("PayCode", typeof(string));
             dt.Columns.Add("Category", typeof(string));
-            // Amount1 and Amount2 are float while ShowDebit and ShowCredit are decimal. Amounts
-            // stored in Amount1 can lose decimal precision.
-            dt.Columns.Add("Amount1", typeof(float));
-            dt.Columns.Add("Amount2", typeof(float));
+            // Amount1 and Amount2 are decimal, like ShowDebit and ShowCredit, so amounts keep
+            // their decimal precision.
+            dt.Columns.Add("Amount1", typeof(decimal));
+            dt.Columns.Add("Amount2", typeof(decimal));
             dt.Columns.Add("GLType", typeof(string));
             dt.Columns.Add("GLCode", typeof(string));
             dt.Columns.Add("GLCodeDesc", typeof(string));
