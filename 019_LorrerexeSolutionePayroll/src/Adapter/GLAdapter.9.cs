@@ -17,8 +17,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
 
         /// <summary>
-        /// Only the first result row is used. If the query finds no mapping, Rows[0] throws. The
-        /// return value of OpenTable is not checked.
+        /// Only the first result row is used. If the query finds no mapping, both GL types are left
+        /// as they are. The return value of OpenTable is not checked.
         /// </summary>
         private void GetGLTypeOfGLCode(ref bool IsSwap, ref Lorrerex.DbUtil.DbConnect DbConn, string Category, string PayCode, ref string DR_GLType, ref string CR_GLType)
         {
@@ -69,6 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
             }
             DbConn.OpenTable(strSQL, "Temp");
+            if (DbConn.dbDataSet.Tables["Temp"].Rows.Count == 0) return;
             DR_GLType = DbConn.dbDataSet.Tables["Temp"].Rows[0]["GLCODE_DR_GLTYPE"].ToString().Trim();
             CR_GLType = DbConn.dbDataSet.Tables["Temp"].Rows[0]["GLCODE_CR_GLTYPE"].ToString().Trim();
         }
@@ -351,7 +352,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                     // PAYCODE is CPFER in this block, so of the branches below
                                     // only the CPFER one and the final else can apply.
-                                    if (PAYCODE == "CPFER" && Math.Sign(Convert.ToDecimal(drIndi["AMT_ER"])) < 0)
+                                    if (DbConn.dbDataSet.Tables["Temp"].Rows.Count == 0)
+                                    {
+                                        // No BONUCPF mapping; both accounts stay empty.
+                                    }
+                                    else if (PAYCODE == "CPFER" && Math.Sign(Convert.ToDecimal(drIndi["AMT_ER"])) < 0)
                                     {
                                         // When the CPFER amount is negative, the BONUCPF accounts
                                         // are read crossed, matching the swapped header lookup
@@ -400,8 +405,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         CR_ACCOUNT_BONUCPF = DbConn.dbDataSet.Tables["Temp"].Rows[0]["CR_ACCOUNT"].ToString().Trim();
                                     }
 
-                                    // The Rows[0] reads above already run before this count check,
-                                    // so an empty result fails there first.
+                                    // The Rows[0] reads above are skipped when the result is
+                                    // empty, and so are the checks below.
                                     if (DbConn.dbDataSet.Tables["Temp"].Rows.Count != 0)
                                     {
                                         if (DbConn.dbDataSet.Tables["Temp"].Rows[0]["DR_ACCOUNT"].ToString().Trim() == string.Empty &&
@@ -468,7 +473,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                         {
                                             drR["Amount1"] = _drDt["TRANSACTIONAMOUNT"].ToString();
                                         }
-                                        else if (dr.Length == 0 && dr[0]["PAYCODE"].ToString().Trim() == drIndi["PAYCODE"].ToString().Trim() &&
+                                        else if (dr.Length != 0 && dr[0]["PAYCODE"].ToString().Trim() == drIndi["PAYCODE"].ToString().Trim() &&
                                                dr[0]["CATEGORY"].ToString().Trim() == drEmp["Category"].ToString().Trim())
                                         {
                                             if (PAYCODE == "SDF")
