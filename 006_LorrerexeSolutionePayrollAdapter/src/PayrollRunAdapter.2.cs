@@ -21,8 +21,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     public partial class PayrollRunAdapter : Lorrerex.eSolution.Class.BasePage
     {
         /// <summary>
-        /// Returns true whenever the delete does not throw, whatever ExecuteNonQuery reported;
-        /// false only when an exception is swallowed below.
+        /// Returns what ExecuteNonQuery reported; false also when an exception is swallowed below.
         /// </summary>
         public bool DeleteBonusTRXData(int iBONUSID)
         {
@@ -32,9 +31,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             try
             {
                 bResult = DB.ExecuteNonQuery("DELETE FROM BONUSTRX WHERE BONUSID = " + DB.GetParamSyntax() + "BONUSID;", TRANSACTIONS, dictParam);
-                // This overwrites the ExecuteNonQuery result, so deleting zero rows still reports
-                // success.
-                bResult = true;
             }
             catch
             {
