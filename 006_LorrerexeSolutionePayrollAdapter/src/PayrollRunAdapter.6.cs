@@ -226,7 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (sCountry == "SINGAPORE")
                 {
                     sSQL = "SELECT EMP_NO, COMPANY_CODE, EMPLOYER_CPF_REF \r\n"+
-                           " FROM EMPLOYEE "+ (sProcessedEmpNo != string.Empty ? " WHERE EMP_NO IN ('"+ sProcessedEmpNo + "') " :"") +"\r\n" +
+                           " FROM EMPLOYEE WHERE 1=1 "+ (sProcessedEmpNo != string.Empty ? " AND EMP_NO IN ('"+ sProcessedEmpNo + "') " :"") +"\r\n" +
                            " "+ sSQLFilterPastYear + "\r\n"+
                            " GROUP BY EMP_NO, COMPANY_CODE, EMPLOYER_CPF_REF \r\n" +
                            " HAVING ISNULL(EMPLOYER_CPF_REF,'') NOT IN (SELECT MAX(TRANSVALUE) FROM STATUTORY WHERE COMPANYCODE=EMPLOYEE.COMPANY_CODE \r\n"+
@@ -238,8 +238,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     sSQL = "SELECT EMPLOYEE.EMP_NO, EMPLOYEE.COMPANY_CODE, ER_EPF_ACC AS EMPLOYER_CPF_REF \r\n" +
                            " FROM EMP_PAYITEM_MY,EMPLOYEE WHERE "+ (sProcessedEmpNo != string.Empty ? "  EMPLOYEE.EMP_NO IN ('"+ sProcessedEmpNo + "') AND " : "") +"\r\n" +
-                           " "+ sSQLFilterPastYear + "\r\n" +
                            " EMP_PAYITEM_MY.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
+                           " "+ sSQLFilterPastYear + "\r\n" +
                            " GROUP BY EMPLOYEE.EMP_NO, EMPLOYEE.COMPANY_CODE, ER_EPF_ACC  \r\n" +
                            " HAVING ISNULL(ER_EPF_ACC,'') NOT IN (SELECT MAX(TRANSVALUE) FROM STATUTORY WHERE COMPANYCODE=EMPLOYEE.COMPANY_CODE  \r\n" +
                            " AND TRANSTYPE='" + sTransType + "' AND COUNTRY='" + (!string.IsNullOrEmpty(sCountry) ? sCountry : "SINGAPORE") + "') ";
