@@ -60,19 +60,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 string sQuotedDatabase = "[" + (sDatabase ?? string.Empty).Replace("]", "]]") + "]";
 
                 //GET ORIGINAL MDF FILENAME
-                sql = "SELECT NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE '%' + " + DB.GetParamSyntax() + "DBNAME + '%' AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
+                sql = "SELECT NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(" + DB.GetParamSyntax() + "DBNAME) AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
                 DB.ExecuteScalar(sql, false, ref sMDFFilename, dbArgs);
 
                 //GET ORIGINAL MDF LOCATION
-                sql = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE '%' + " + DB.GetParamSyntax() + "DBNAME + '%' AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
+                sql = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(" + DB.GetParamSyntax() + "DBNAME) AND PHYSICAL_NAME NOT LIKE '%.LDF%' ";
                 DB.ExecuteScalar(sql, false, ref sMDFLocation, dbArgs);
 
                 //GET ORIGINAL LDF FILENAME
-                sql = "SELECT NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE '%' + " + DB.GetParamSyntax() + "DBNAME + '%' AND PHYSICAL_NAME LIKE '%.LDF%'";
+                sql = "SELECT NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(" + DB.GetParamSyntax() + "DBNAME) AND PHYSICAL_NAME LIKE '%.LDF%'";
                 DB.ExecuteScalar(sql, false, ref sLDFFilename, dbArgs);
 
                 //GET ORIGINAL LDF LOCATION
-                sql = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE PHYSICAL_NAME LIKE '%' + " + DB.GetParamSyntax() + "DBNAME + '%' AND PHYSICAL_NAME LIKE '%.LDF%'";
+                sql = "SELECT PHYSICAL_NAME FROM SYS.MASTER_FILES WHERE DATABASE_ID = DB_ID(" + DB.GetParamSyntax() + "DBNAME) AND PHYSICAL_NAME LIKE '%.LDF%'";
                 DB.ExecuteScalar(sql, false, ref sLDFLocation, dbArgs);
 
                 //SET MASTER
@@ -94,9 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             " MOVE N'" + (sLDFFilename ?? string.Empty).Replace("'", "''") + "' TO N'" + sLDFLocation.Replace("'", "''") + "', " +
                             " NOUNLOAD, " +
                             " REPLACE, STATS = 10; ";
-                    DB.ExecuteNonQuery(sql, false);
-
-                    isSuccess = true;
+                    isSuccess = DB.ExecuteNonQuery(sql, false);
                 }
 
                 //SET MULTI_User
@@ -407,7 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string OperateFlag = (dr["OperateFlag"] != null && !string.IsNullOrEmpty(dr["OperateFlag"].ToString())) ? dr["OperateFlag"].ToString().Trim() : "";
                     string FieldType = (dr["FieldType"] != null && !string.IsNullOrEmpty(dr["FieldType"].ToString())) ? dr["FieldType"].ToString().Trim().ToUpper() : "";
                     string FieldValue = (dr["FieldValue"] != null && !string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? dr["FieldValue"].ToString().Trim().ToUpper() : "";
-                    if (FieldType == "DATETIME" && FieldValue != "NULL") FieldValue = (dr["FieldValue"] != null && !string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? Convert.ToDateTime(dr["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
+                    if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "" && FieldValue != "''") FieldValue = (dr["FieldValue"] != null && !string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? Convert.ToDateTime(dr["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
                     string RightFlag = (dr["RightFlag"] != null && !string.IsNullOrEmpty(dr["RightFlag"].ToString())) ? dr["RightFlag"].ToString().Trim() : "";
                     string RelType = (dr["RelType"] != null && !string.IsNullOrEmpty(dr["RelType"].ToString())) ? dr["RelType"].ToString().Trim() : "";
                     string TableName = (dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString())) ? dr["TableName"].ToString().Trim().ToUpper() : "";
@@ -416,6 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {
                         FieldValue = "NULL";
+                        OperateFlag = "IS";
                     }
                     else
                     {
@@ -528,6 +527,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                     }
                 }
+                sCondition = sCondition.Replace("IS 'NULL'", "IS NULL");
                 return sCondition.Substring(0, 4) + "(" + sCondition.Substring(5, sCondition.Length - 5) + ")";
             }
         }
