@@ -222,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (sOpFlag == "Like")
                         {
                             if (sTable.ToUpper().Trim() == "EMPSERV")
-                                sQuery = sQuery + sQuery2 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '" + sValue + "' " + sRightFlag + " ) " + sRelSymb + " ";
+                                sQuery = sQuery + sQuery2 + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '%" + sValue + "%' " + sRightFlag + " ) " + sRelSymb + " ";
                             else
                                 sQuery = sQuery + " " + sLeftFlag + " " + sTable + "." + sColumnName + " " + sOpFlag + " '%" + sValue + "%' " + sRightFlag + " ";
                         }
