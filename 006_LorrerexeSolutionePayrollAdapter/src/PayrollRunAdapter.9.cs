@@ -309,6 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 {
                     String sSelect = "SELECT DISTINCT EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, CONVERT(VARCHAR(12), EMPLOYEE.DOB,103) DOB, EMPLOYEE.DEPARTMENT_CODE,CASE WHEN EMPLOYEE.SEX='M' THEN 'Male' ELSE 'Female' END SEX, CONVERT(VARCHAR(12), EMPLOYEE.HIRED_DATE, 103) HIRED_DATE, CONVERT(VARCHAR(12), EMPLOYEE.TERMINATION_DATE,103) TERMINATION_DATE FROM EMPLOYEE INNER JOIN EMPSERV ON (EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD='" + SqlText(itemReportWriter.Period) + "') ";
                     int iRowCount = dtTemp.Rows.Count;
+                    int iBaseLen = sSelect.Length;
                     for (int iCountRows = 0; iCountRows < dtTemp.Rows.Count; iCountRows++)
                     {
                         DataRow drReportDtl = dtTemp.Rows[iCountRows];
@@ -323,7 +324,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                         RelType = RelType == "---" ? " " : RelType;
 
-                        if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "")
+                        if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "" && FieldValue != "''")
                             FieldValue = drReportDtl["FieldValue"] != null && !string.IsNullOrEmpty(drReportDtl["FieldValue"].ToString()) ? Convert.ToDateTime(drReportDtl["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
 
                         if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
@@ -410,7 +411,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 if (string.IsNullOrEmpty(FieldValue)) FieldValue = "0";
                                 if (Operator == "Like")
                                 {
-                                    sSelect += " " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '%" + FieldValue + "%' " + RightBracket + " " + RelType + " ";
+                                    sSelect += " where " + LeftBracket + " " + TableName + "." + ColName + " " + Operator + " '%" + FieldValue + "%' " + RightBracket + " " + RelType + " ";
                                 }
                                 else
                                 {
@@ -531,6 +532,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     try
                     {
+                        string sCriteria = sSelect.Substring(iBaseLen).TrimStart();
+                        int iKeyLen = sCriteria.StartsWith("where ", StringComparison.OrdinalIgnoreCase) ? 6 : (sCriteria.StartsWith("AND ", StringComparison.OrdinalIgnoreCase) ? 4 : 0);
+                        sSelect = sSelect.Substring(0, iBaseLen) + " " + sCriteria.Substring(0, iKeyLen) + "(" + sCriteria.Substring(iKeyLen) + ")";
                         sSelect += " AND (LAST_PAYMENT_DATE >= '" + dtMonthYearBegin.ToString("MM-dd-yyyy") + "'  OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')";
                         bExecFlag = DB.FillTable(sSelect, bWithTrans, ref dt);
                         itemReportWriter.FinalQuery = sSelect;
