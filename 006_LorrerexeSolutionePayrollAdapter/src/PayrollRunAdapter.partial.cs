@@ -205,8 +205,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             bool bReturn = false;
 
-            DateTime dtFrom = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtTo = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtFrom = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime dtTo = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
             string sSql = "SELECT * FROM EMPLOYEE WHERE EMP_NO<>''" + XQUERY + UQUERY + WQUERY;
             sSql += " AND (LAST_PAYMENT_DATE BETWEEN '" + dtFrom.ToString("MM-dd-yyyy") + "' AND '" + dtTo.ToString("MM-dd-yyyy") + "'  OR LAST_PAYMENT_DATE IS NULL  OR LAST_PAYMENT_DATE = '01/01/1900' OR " + sYear + " < YEAR(LAST_PAYMENT_DATE)) ";
@@ -301,8 +301,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             bool bReturn = false;
             string sSqlQuery = string.Empty;
 
-            DateTime dtFrom = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtTo = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtFrom = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime dtTo = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
             try
             {
@@ -374,8 +374,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             bool bReturn = false;
 
-            DateTime dtFrom = Convert.ToDateTime("01/01/" + sYear);
-            DateTime dtTo = Convert.ToDateTime("31/12/" + sYear);
+            DateTime dtFrom = DateTime.ParseExact("01/01/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime dtTo = DateTime.ParseExact("31/12/" + sYear, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
             try
             {
