@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -81,6 +82,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             DataRow _drNew = null;
             int _order = 0;
+            HashSet<string> headCounted = new HashSet<string>();
 
             //Head Count
             for (int i = 0; i < DbConn.dbDataSet.Tables["Temp"].Rows.Count; i++)
@@ -115,11 +117,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             continue;
                         }
+                        // The head count is added only with the first pay item of each employee and period.
+                        bool addHeadCount = headCounted.Add(drData["EMP_NO"].ToString().Trim() + "|" + drData["PERIOD"].ToString().Trim());
                         for (int j = 0; j < DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows.Count; j++)
                         {
                             DataRow drAllocate = DbConn.dbDataSet.Tables["ALLOCATETEMP"].Rows[j];
 
                             #region Insert Head Count
+                            if (addHeadCount)
+                            {
                             _drNew = _dtTemplate.NewRow();
                             _drNew["DIVISION"] = drData["DIVISION"].ToString();
                             _drNew["PERIOD"] = drData["PERIOD"].ToString();
@@ -133,6 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             _drNew["COST_CENTRE"] = drAllocate["COST_CENTRE"].ToString();
                             _drNew["AMOUNT"] = double.Parse(drAllocate["D_PERCENT"].ToString()) / 100;
                             _dtTemplate.Rows.Add(_drNew);
+                            }
                             #endregion
 
                             #region Insert All Allownace/Doduction
