@@ -751,6 +751,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                     }
                 }
+                // The last employee is settled once all of his rows are in tblClone; like the
+                // calls in the loop, a failure here is ignored.
+                int iLast = DbConn.dbDataSet.Tables["Temp"].Rows.Count;
+                try { if (iLast > 0) BackPay(ref DbConn, ref iLast, ref sErrDuringLooping, DbConn.dbDataSet.Tables["Temp"].Rows[iLast - 1], ref tblClone, tblPayCodeGroup); }
+                catch (Exception) { }
 
                 // Year-to-date wage bases come from YTDEMPL per period and cycle. EMPLOYEE is
                 // joined with a left outer join so a service row still returns when the employee
