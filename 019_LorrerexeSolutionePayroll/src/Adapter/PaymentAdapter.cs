@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections;
+using System.Globalization;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -62,7 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (nGroupBy == 1)
             {
-                itemPayment.GroupBy1 = itemPayment.GroupBy1.Trim() != "" ? itemPayment.GroupBy1.Trim() : itemPayment.GroupBy2.Trim();
+                itemPayment.GroupBy1 = !string.IsNullOrEmpty(itemPayment.GroupBy1) && itemPayment.GroupBy1.Trim() != "" ? itemPayment.GroupBy1.Trim() : itemPayment.GroupBy2.Trim();
                 sqlText += ", P_HTRX." + itemPayment.GroupBy1.Trim() + " GRP1 ";
                 sqlGroupBy = "  P_HTRX." + itemPayment.GroupBy1 + " ";
             }
@@ -182,7 +183,7 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         sPayCode = drTemp["PAYCODE"].ToString().Trim();
                         sPayDesc = drTemp["DESC"].ToString().Trim();
                         if (itemPayment.PrintRemark == "1") sRemark = drTemp["REMARKS"].ToString().Trim();
-                        sGroupBy1 = (nGroupBy == 1) && (drTemp["GRP1"] != null) && !string.IsNullOrEmpty(drTemp["GRP1"].ToString()) ? drTemp["GRP1"].ToString() : "";
+                        sGroupBy1 = (nGroupBy >= 1) && (drTemp["GRP1"] != null) && !string.IsNullOrEmpty(drTemp["GRP1"].ToString()) ? drTemp["GRP1"].ToString() : "";
                         sGroupBy2 = (nGroupBy == 2) && (drTemp["GRP2"] != null) && !string.IsNullOrEmpty(drTemp["GRP2"].ToString()) ? drTemp["GRP2"].ToString() : "";
                         dAmt = drTemp["AMT_EE"].ToString() == "" ? 0 : double.Parse(drTemp["AMT_EE"].ToString());
                         dFreq += double.Parse(drTemp["FREQUENCY"].ToString());
@@ -208,15 +209,15 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         if (itemPayment.GroupBy2 == "DEPARTMENT") sType = "DEP";
                         if (itemPayment.GroupBy2 == "COSTCENTER") sType = "CST";
                         if (itemPayment.GroupBy2 == "CATEGORY") sType = "CAT";
-                        if (itemPayment.GroupBy2 == "DEPARTMENT" || itemPayment.GroupBy2 == "COSTCENTER" || itemPayment.GroupBy2 == "CATEGORY")
+                        if (nGroupBy == 2 && (itemPayment.GroupBy2 == "DEPARTMENT" || itemPayment.GroupBy2 == "COSTCENTER" || itemPayment.GroupBy2 == "CATEGORY"))
                         {
                             sDesc2 = objCompany.GetDescription(ref DbConn, false, drTemp["GRP2"].ToString().Trim(), sType).Trim();
                         }
-                        if (itemPayment.GroupBy2 == "COMPANY")
+                        if (nGroupBy == 2 && itemPayment.GroupBy2 == "COMPANY")
                         {
                             sDesc2 = objCompany.GetCompanyName(ref DbConn, false, drTemp["GRP2"].ToString().Trim()).Trim();
                         }
-                        if (nGroupBy == 1)
+                        if (nGroupBy >= 1)
                         {
                             sGroupBy1 = (nGroupBy == 1) && (drTemp["GRP1"] != null || string.IsNullOrEmpty(drTemp["GRP1"].ToString())) && !string.IsNullOrEmpty(sGroupBy2) ? sGroupBy2.Trim() + "(" + sDesc2 + ")" : sGroupBy1.Trim() + "(" + sDesc1 + ")";
                         }
@@ -224,7 +225,7 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         {
                             nPayCount = 1;
                             sPayDesc2 = sPayDesc;
-                            sGroup1 = (nGroupBy == 1) && (drTemp["GRP1"] != null) && !string.IsNullOrEmpty(drTemp["GRP1"].ToString()) ? drTemp["GRP1"].ToString().Trim() + "(" + sDesc1 + ")" : "";
+                            sGroup1 = (nGroupBy >= 1) && (drTemp["GRP1"] != null) && !string.IsNullOrEmpty(drTemp["GRP1"].ToString()) ? drTemp["GRP1"].ToString().Trim() + "(" + sDesc1 + ")" : "";
                             sGroup2 = (nGroupBy == 2) && (drTemp["GRP2"] != null) && !string.IsNullOrEmpty(drTemp["GRP2"].ToString()) ? drTemp["GRP2"].ToString() : "";
                             DataRow drPayCount = dtPayCount.NewRow();
                             drPayCount["PAY_DESC"] = sPayDesc2;
@@ -236,7 +237,7 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         }
                         else
                         {
-                            if ((sPayDesc2 != sPayDesc) || (sGroup1 != sGroupBy1))
+                            if ((sPayDesc2 != sPayDesc) || (sGroup1 != sGroupBy1) || (sGroup2.Trim() != sGroupBy2.Trim()))
                             {
                                 nPayCount = 1;
                                 sPayDesc2 = sPayDesc;
@@ -273,8 +274,10 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         dr["DESCR2"] = sDesc2;
                         dt.Rows.Add(dr);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ErrMsg = ex.Message;
+                        return false;
                     }
                 }
                 DbConn.dbDataSet.Tables["GT"].Rows[0]["RATE"] = dRate;
@@ -344,7 +347,7 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
                         sEmpNo = drTemp["EMP_NO"].ToString().Trim();
                         dAmount = double.Parse(drTemp["NEW_SALARY"].ToString().Trim());
 
-                        sNextYear = Convert.ToDateTime(drTemp["PAY_EFFECTIVE_DATE"].ToString()).ToString("yyyy-MM-dd");
+                        sNextYear = DateTime.ParseExact(drTemp["PAY_EFFECTIVE_DATE"].ToString().Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
                         sNextYear = sNextYear.Substring(0, 4) + sNextYear.Substring(5, 2);
                         ArrayList arrPeriod = new ArrayList();
                         arrPeriod = GetPeriodArray(sNextYear, itemPayment.PeriodTo);
@@ -389,6 +392,7 @@ ORDER BY " + (!string.IsNullOrEmpty(sqlGroupBy) && sqlGroupBy.Trim() != "" ? sql
             int nMonth = int.Parse(sFromPeriod.Substring(4, 2));
             int npYear = int.Parse(sToPeriod.Substring(0, 4));
             int npMonth = int.Parse(sToPeriod.Substring(4, 2));
+            if (string.CompareOrdinal(sFromPeriod, sToPeriod) > 0) return arrPeriod;
             arrPeriod.Add(sFromPeriod);
             while (sFromPeriod != sToPeriod)
             {
