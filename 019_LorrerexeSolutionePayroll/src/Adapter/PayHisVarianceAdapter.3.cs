@@ -260,6 +260,8 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     // rows.
                     if (strPaycode != "CPFEMP")
                     {
+                        if (EPayrollSession.Country == "INDONESIA" && (strPaycode == "SDF" || strPaycode == "FWL"))
+                            strTranstypedescr = strPaycode == "SDF" ? "Jaminam Kesihatan JST" : "Function";
                         object[] PKey1 = { strCompany, strPaycode, strTranstypedescr };
 
                         DataRow dr2 = dtr.Rows.Find(PKey1);
@@ -633,6 +635,8 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
 
                     if (strPaycode != "CPFEMP")
                     {
+                        if (EPayrollSession.Country == "INDONESIA" && (strPaycode == "SDF" || strPaycode == "FWL"))
+                            strTranstypedescr = strPaycode == "SDF" ? "Jaminam Kesihatan JST" : "Function";
                         object[] PKey1 = { strCompany, strPaycode, strTranstypedescr };
 
                         DataRow dr2 = dtr.Rows.Find(PKey1);
