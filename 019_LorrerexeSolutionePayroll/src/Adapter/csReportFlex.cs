@@ -191,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             foreach (DataRow dr in RetTable.Rows)
             {
-                DlookUpInt2 = Convert.ToInt32(dr["FldResult"]);
+                if (dr["FldResult"] != DBNull.Value) DlookUpInt2 = Convert.ToInt32(dr["FldResult"]);
             }
 
             DbConn.dbDataSet.Tables.Clear();
@@ -227,7 +227,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             foreach (DataRow dr in RetTable.Rows)
             {
-                DlookUpDec2 = Convert.ToDecimal(dr["FldResult"]);
+                if (dr["FldResult"] != DBNull.Value) DlookUpDec2 = Convert.ToDecimal(dr["FldResult"]);
             }
 
             DbConn.dbDataSet.Tables.Clear();
@@ -262,7 +262,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             foreach (DataRow dr in RetTable.Rows)
             {
-                DlookUpDbl2 = Convert.ToDouble(dr["FldResult"]);
+                if (dr["FldResult"] != DBNull.Value) DlookUpDbl2 = Convert.ToDouble(dr["FldResult"]);
             }
 
             DbConn.dbDataSet.Tables.Clear();
