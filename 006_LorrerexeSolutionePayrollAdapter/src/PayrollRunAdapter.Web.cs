@@ -295,7 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string selectSQL = @"SELECT EMP_ALW.EMP_NO, EMP_ALW.ALLOWANCEID, EMP_ALW.ALLOW_CODE," + Query.Decrypt("EMP_ALW.AMT", PayrollSession.IsEncrypt) + " AMT," + Query.Decrypt("EMP_ALW.TAMT", PayrollSession.IsEncrypt) +
                                  @" TAMT,EMP_ALW.STARTDATE, EMP_ALW.ENDDATE, EMP_ALW.EFFDATE,EMP_ALW.CURR_CODE, EMP_ALW.[DESCRIPTION],
                                  ALLOWNCE.IS_FUND FROM EMP_ALW INNER JOIN ALLOWNCE ON EMP_ALW.ALLOW_CODE = ALLOWNCE.ALLOW_CODE AND [YEAR] = @YEAR WHERE EMP_NO = @EMP_NO
-                                 AND (ENDDATE IS NULL OR ENDDATE <= @ENDDATE)
+                                 AND (ENDDATE IS NULL OR ENDDATE >= @BEGINDATE)
                                  AND ALLOWNCE.IS_FUND = 'O' ";
 
             System.Collections.Generic.Dictionary<string, Object> parameters = new System.Collections.Generic.Dictionary<string, object>();
@@ -330,7 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             EndDay = DateTime.Parse(onwardDay.Year.ToString() + "-12-31");
                         else if (EndDay.Year < onwardDay.Year)
                         { continue; }
-                        if (onwardDay.Month >= BeginDay.Month && onwardDay.Month <= EndDay.Month && (lastPaymentDate == DateTime.Parse("1900-01-01") || (onwardDay.Month <= lastPaymentDate.Month && onwardDay.Year <= lastPaymentDate.Year)))
+                        if (onwardDay.Month >= BeginDay.Month && onwardDay.Month <= EndDay.Month && (lastPaymentDate == DateTime.Parse("1900-01-01") || onwardDay <= lastPaymentDate))
                         {
                             d = d + dAmount;
                         }
@@ -480,6 +480,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             parameters.Add(DB.ParamSyntax + "YEAR", YEAR ?? "");
             DB.FillTable(strSQL, false, ref dt1, parameters);
             DataRow dr = dt1.NewRow();
+            List<DataRow> rlist = new List<DataRow>();
             for (int i = 0; dt1 != null && i < dt1.Rows.Count; i++)
             {
                 if (dt1.Rows[i] != null)
@@ -495,7 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (ENDPERIOD.Substring(4, 2) == "12")
                         dt1.Rows[i]["IS_MALAYSIA_PAYROLL"] = "DEC";
                     dr = CalculateOtherCPFMAXFields(dt1.Rows[i], dt1.Rows[i]["PERIOD"].ToString(), LOGIN_CYCLE, IsCpfMax);
-                    if (sIsVariance == "T" && Convert.ToInt32(dr["VARIANCE"]) == 0) continue;
+                    if (sIsVariance == "T" && Convert.ToInt32(dr["VARIANCE"]) == 0) { rlist.Add(dt1.Rows[i]); continue; }
                     dt1.Rows[i]["CPFMAX"] = dr["CPFMAX"];
                     dt1.Rows[i]["VARIANCE"] = dr["VARIANCE"];
                     dt1.Rows[i]["CPFWAGE"] = dr["CPFWAGE"];
@@ -506,6 +507,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dt1.Rows[i]["YTDOW"] = dr["YTDOW"];
                     dt1.AcceptChanges();
                 }
+            }
+            foreach (DataRow r in rlist)
+            {
+                dt1.Rows.Remove(r);
             }
             return dt1;
         }
@@ -844,8 +849,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             DataView dView = new DataView(dt);
-                            for (int k = 0; k < dt.Rows.Count; k++)
+                            for (int k = dt.Rows.Count - 1; k >= 0; k--)
                             {
+                                if (k >= dt.Rows.Count) continue;
                                 PAY_GROUP = dt.Rows[k]["PAY_GROUP"].ToString().Trim();
                                 PERIOD = dt.Rows[k]["PERIOD"].ToString().Trim();
                                 DataRow[] dr = dtEmployeeNew.Select("PAY_GROUP='" + PAY_GROUP + "' AND PERIOD = '" + PERIOD + "'");
@@ -853,7 +859,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 {
                                     START_DATE = Convert.ToDateTime(dr[0]["START_DATE"]);
                                     END_DATE = Convert.ToDateTime(dr[0]["END_DATE"]);
-                                    dView.RowFilter = " LAST_PAYMENT_DATE >= '" + START_DATE.ToString("yyyy-MM-dd") + "' AND LAST_PAYMENT_DATE <= '" + END_DATE.ToString("yyyy-MM-dd") + "' AND PERIOD='" + PERIOD + "'";
+                                    dView.RowFilter = " LAST_PAYMENT_DATE >= '" + START_DATE.ToString("yyyy-MM-dd") + "' AND LAST_PAYMENT_DATE <= '" + END_DATE.ToString("yyyy-MM-dd") + "' AND PERIOD='" + PERIOD + "' AND PAY_GROUP='" + PAY_GROUP + "'";
                                     foreach (DataRowView dv in dView)
                                     {
                                         dv.Delete();
@@ -1554,10 +1560,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         dtInvalid.AcceptChanges();
                     }
                     else
-                        return true;
+                        return RETURN;
                 }
                 dtLeavePara.Dispose();
-                dtEmpNo.Dispose();
+                dtEmpNo?.Dispose();
                 return RETURN;
             }
             return true;
@@ -1602,7 +1608,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 if (Cycle != "B")
                     InvalidCodeForBonus = string.Empty;
             }
-            dtAllow.Dispose();
+            dtAllow?.Dispose();
             return RETURN;
 
         }
