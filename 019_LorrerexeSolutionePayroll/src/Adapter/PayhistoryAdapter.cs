@@ -147,7 +147,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             "           TAX_WAGE [C1],EPF_RELIEF [C3],CUR_ZAKAT_AMT [C4],NETT_TAX_AMT [C5],P02 [Travel],P04 [Childcare],P05 [Goods],P06 [Awards],P07 [Passage]\r\n" +
                             "    from TAXCAL_F\r\n" +
                             "    where  PERIOD = '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0,4))+ "00'\r\n" +
-                            "    and CYCLE in('" + EscapeSqlLiteral(itemPayhis.Cycle) +"')\r\n" +
+                            "    and CYCLE in('" + EscapeSqlLiteralList(itemPayhis.Cycle) +"')\r\n" +
                             "    )a group by EMPCODE\r\n" +
                             ")TAXCAL_F on TAXCAL_F.EMPCODE=B.EMP_NO " : "") +
                        "where EMPLOYEE.EMP_NO=TEMP.EMP_NO ";
@@ -164,7 +164,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;
 
@@ -202,7 +202,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;
                     case "CD":
@@ -215,7 +215,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;                       
                 }
