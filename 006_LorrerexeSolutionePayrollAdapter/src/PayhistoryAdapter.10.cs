@@ -79,9 +79,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 foreach (DataRow drE in dtEmployeeCount.Rows)
                 {
                     // The group and month key of the count row must match exactly one summed row.
-                    // The GB value is embedded in the filter text, so a quote character inside a
-                    // group code changes the expression.
-                    FindRowsEmployeeCount = dtAverageGrossWage.Select("GB='" + drE["GB"].ToString() + "' AND AMOUNT='" + drE["AMOUNT"].ToString() + "'");
+                    // The GB value is embedded in the filter text with its single quotes doubled.
+                    FindRowsEmployeeCount = dtAverageGrossWage.Select("GB='" + drE["GB"].ToString().Replace("'", "''") + "' AND AMOUNT='" + drE["AMOUNT"].ToString() + "'");
                     // After this step AverageGrossWage holds total gross divided by headcount. For
                     // example, 9000 over 3 employees stores 3000. FillAverageGrossWage later
                     // copies this value and adds it into TAMOUNT.
@@ -192,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow dr1 = dtEmployeeCount.Rows[i];
                 // Only groups that already have detail rows in dt2 get a summary row. Groups
                 // missing from dt2 are skipped.
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -267,7 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtNew_Salary.Rows.Count; i++)
             {
                 DataRow dr1 = dtNew_Salary.Rows[i];
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -333,7 +332,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -394,7 +393,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -457,7 +456,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -518,7 +517,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             for (int i = 0; i < dtOWAWCPFEMPEEER.Rows.Count; i++)
             {
                 DataRow dr1 = dtOWAWCPFEMPEEER.Rows[i];
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "'");
                 if (i == 0)
                 {
                     strGB1 = dr1["GB"].ToString().Trim();
@@ -579,7 +578,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataRow[] dr2; // to find rows containing Condition
             foreach (DataRow dr1 in dtSickLeaveCount.Rows)
             {
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Sick Leave'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Sick Leave'");
                 if (dr2.Length == 0)
                 {
                     continue;
@@ -616,7 +615,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataRow[] dr2; //To find Rows containing Condition
             foreach (DataRow dr1 in dtAnnualLeaveCount.Rows)
             {
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Annual Leave'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Annual Leave'");
                 if (dr2.Length == 0)
                 {
                     continue;
@@ -652,7 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataRow[] dr2; //To find rows containing Condition
             foreach (DataRow dr1 in dtAverageGrossWage.Rows)
             {
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='Average Gross Wage'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='Average Gross Wage'");
                 if (dr2.Length == 0)
                 {
                     continue;
@@ -686,7 +685,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataRow[] dr2; //To find rows containing Condition
             foreach (DataRow dr1 in dtTotalOT.Rows)
             {
-                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim() + "' AND PAYCODE='TOTAL OT'");
+                dr2 = dt2.Select(Condition + "='" + dr1["GB"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='TOTAL OT'");
                 if (dr2.Length == 0)
                 {
                     continue;
