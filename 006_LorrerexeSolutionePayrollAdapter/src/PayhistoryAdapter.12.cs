@@ -251,6 +251,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 #endregion
 
                 if (!MultiCurrencyHelper.OpenTable(DbConn, sql, ref dtAverageGrossWage)) { ErrMsg = DbConn.ErrMsg; return; }
+                // By employee the company (GB2) is part of the key, as one employee can be paid under two companies.
+                bool byGb2 = dtAverageGrossWage.Columns.Contains("GB2") && dtEmployeeCount.Columns.Contains("GB2");
 
                 #region StringBoolder Option
 
@@ -260,7 +262,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     foreach (DataRow drAverageGrossWage in dtAverageGrossWage.Rows)
                     {
-                        String keys = drAverageGrossWage["GB"] != DBNull.Value ? drAverageGrossWage["GB"]?.ToString() + "//" + (drAverageGrossWage["AMOUNT"] == DBNull.Value ? "<NULL>" : drAverageGrossWage["AMOUNT"])?.ToString() : "<NULL>";
+                        String keys = (drAverageGrossWage["GB"] != DBNull.Value ? drAverageGrossWage["GB"]?.ToString() + "//" + (drAverageGrossWage["AMOUNT"] == DBNull.Value ? "<NULL>" : drAverageGrossWage["AMOUNT"])?.ToString() : "<NULL>") + (byGb2 ? "//" + drAverageGrossWage["GB2"]?.ToString() : "");
 
                         if (dictAverageGrossWage.ContainsKey(keys))
                             dictAverageGrossWage[keys].Add(drAverageGrossWage);
@@ -276,7 +278,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     DateTime debug_start = DateTime.Now;
                     foreach (DataRow drEmployeeCount in dtEmployeeCount.Rows)
                     {
-                        String keys = drEmployeeCount["GB"] != DBNull.Value ? drEmployeeCount["GB"]?.ToString() + "//" + (drEmployeeCount["AMOUNT"] == DBNull.Value ? "<NULL>" : drEmployeeCount["AMOUNT"])?.ToString() : "<NULL>";
+                        String keys = (drEmployeeCount["GB"] != DBNull.Value ? drEmployeeCount["GB"]?.ToString() + "//" + (drEmployeeCount["AMOUNT"] == DBNull.Value ? "<NULL>" : drEmployeeCount["AMOUNT"])?.ToString() : "<NULL>") + (byGb2 ? "//" + drEmployeeCount["GB2"]?.ToString() : "");
 
                         if (dictAverageGrossWage.ContainsKey(keys))
                             selectedRows = dictAverageGrossWage[keys];
@@ -310,7 +312,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     foreach (DataRow drEmployeeCount in dtEmployeeCount.Rows)
                     {
-                        selectedRows = dtAverageGrossWage.Select("GB='" + drEmployeeCount["GB"]?.ToString().Replace("'", "''") + "' AND AMOUNT='" + drEmployeeCount["AMOUNT"]?.ToString().Replace("'", "''") + "'");
+                        selectedRows = dtAverageGrossWage.Select("GB='" + drEmployeeCount["GB"]?.ToString().Replace("'", "''") + "' AND AMOUNT='" + drEmployeeCount["AMOUNT"]?.ToString().Replace("'", "''") + "'"
+                                       + (byGb2 ? " AND GB2='" + drEmployeeCount["GB2"]?.ToString().Replace("'", "''") + "'" : ""));
 
                         if (selectedRows.Length != 0)
                             selectedRows[0]["AverageGrossWage"] = Convert.ToDouble(Convert.ToDecimal(selectedRows[0]["AverageGrossWage"].ToString()) / Convert.ToDecimal(drEmployeeCount["EMPCOUNT"].ToString())).ToString("0.00");
