@@ -267,7 +267,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                     string sPeriodCol = string.Empty;
                                     for (int i = ipos; i >= 0; i--) {
                                         sPeriodCol = GetColumnNameByPeriod(lstPeriodsRange[i]);
-                                        doubleAcc += (double)drsrc[sPeriodCol];
+                                        doubleAcc += Convert.ToDouble(drsrc[sPeriodCol] is DBNull ? 0 : drsrc[sPeriodCol]);
                                     }
                                     // Empty or zero cells are always overwritten. A non-zero cell
                                     // is replaced only by another non-zero sum, so a later source
@@ -532,9 +532,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             foreach (string code in lstCode)
             {
                 if (itemPayhis.Printby.Trim() == "DD")
-                    dtClone = dtResultClone.Select("Department='" + code + "'").CopyToDataTable();
+                    dtClone = dtResultClone.Select("Department='" + code.Replace("'", "''") + "'").CopyToDataTable();
                 else if (itemPayhis.Printby.Trim() == "CD")
-                    dtClone = dtResultClone.Select("COSTCENTER='" + code + "'").CopyToDataTable();
+                    dtClone = dtResultClone.Select("COSTCENTER='" + code.Replace("'", "''") + "'").CopyToDataTable();
                 foreach (DataRow dr in dtPeriods.Rows)
                 {
                     int iOrd = 0;
