@@ -324,12 +324,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataTable dtc = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtc.Rows.Count > 0)
                 {
-                    sCmd = sCmd + " and P_HTRX.COMPANY<>'' ";//getdata table
-                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY<>'' ";//from  EMPLOYEE , P_HTRX group by
-                    sCmda += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    sCmdb += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    string sCompanyList = "";
+                    for (int k = 0; k < dtc.Rows.Count; k++)
+                        sCompanyList = sCompanyList + dtc.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
+                    sCompanyList = sCompanyList.Substring(0, sCompanyList.Length - 3);
+                    sCmd = sCmd + " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";//getdata table
+                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";//from  EMPLOYEE , P_HTRX group by
+                    sCmda += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    sCmdb += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    sCmdc += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    sCmde += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
                 }
             }
 
@@ -1049,7 +1053,11 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + ",0) CPFAWWAGE
                 DataTable dtc = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtc.Rows.Count > 0)
                 {
-                    sCmd = sCmd + " and P_HTRX.COMPANY<>'' ";
+                    string sCompanyList = "";
+                    for (int k = 0; k < dtc.Rows.Count; k++)
+                        sCompanyList = sCompanyList + dtc.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
+                    sCompanyList = sCompanyList.Substring(0, sCompanyList.Length - 3);
+                    sCmd = sCmd + " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";
                 }
             }
 
