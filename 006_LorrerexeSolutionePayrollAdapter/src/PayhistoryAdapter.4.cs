@@ -274,12 +274,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 System.Data.DataTable dtCompanyReport = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtCompanyReport.Rows.Count > 0)
                 {
-                    strSQL += " and P_HTRX.COMPANY<>'' ";
-                    SQLForCount += " and P_HTRX.COMPANY<>'' ";
-                    strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
-                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY<>'' " : string.Empty;
+                    string sCompanyList = "";
+                    for (int k = 0; k < dtCompanyReport.Rows.Count; k++)
+                        sCompanyList = sCompanyList + dtCompanyReport.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
+                    sCompanyList = sCompanyList.Substring(0, sCompanyList.Length - 3);
+                    strSQL += " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";
+                    SQLForCount += " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";
+                    strNextYearQuery += itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    strCurrYearForIRAS += itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    strNextYearQueryCPFEE += itemPayhis.IncludeNextYearBONUSPCPFEE ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
+                    strCurrentYearQueryCPFEE += itemPayhis.IncludeCurrentYearBONUSPCPFEE ? " and P_HTRX.COMPANY IN ('" + sCompanyList + "') " : string.Empty;
                 }
             }
             string sIsWageHIde = ((PayrollToken)System.Web.HttpContext.Current.Session["PayrollToken"]).SIsWageHIde;
@@ -911,7 +915,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 System.Data.DataTable dtCompanyReport = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).ReportPaging;
                 if (dtCompanyReport.Rows.Count > 0)
                 {
-                    strSQL += " and P_HTRX.COMPANY<>'' ";
+                    string sCompanyList = "";
+                    for (int k = 0; k < dtCompanyReport.Rows.Count; k++)
+                        sCompanyList = sCompanyList + dtCompanyReport.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
+                    sCompanyList = sCompanyList.Substring(0, sCompanyList.Length - 3);
+                    strSQL += " and P_HTRX.COMPANY IN ('" + sCompanyList + "') ";
                 }
             }
             if (sIsWageHIde == "Y")
