@@ -280,7 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             else
             {
                 int iMonth1 = int.Parse(sPeriod1.Substring(4, 2));
-                int iMonth2 = 12 + int.Parse(sPeriod2.Substring(4, 2));
+                int iMonth2 = 12 * (int.Parse(syear2) - int.Parse(syear1)) + int.Parse(sPeriod2.Substring(4, 2));
                 if (iMonth2 - iMonth1 > 12) return false; else return true;
             }
         }
