@@ -94,7 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string StrSQL = "select (select [DESC] from CODE where CATEGORY='DEP' and Code=EMPLOYEE.DEPARTMENT_CODE)as DEPARTMENT," +
                 "EMPLOYEE.EMP_NO,EMP_NAME,Convert(nvarchar(13), EMP_PROS.NEW_SALARY) as NEW_SALARY, (select [DESC] from CODE where CATEGORY='SEC' and " +
                 "Code=EMPLOYEE.SECTION_CODE)as SECTION,EMPMISC.CHAR1,Convert(varchar(12),EMPLOYEE.HIRED_DATE,103)HIRED_DATE from EMPLOYEE left outer join EMPMISC on EMPLOYEE.EMP_NO=" +
-                "EMPMISC.EMP_NO left outer join EMP_PROS on EMPLOYEE.EMP_NO=EMP_PROS.EMP_NO and EMP_PROS.EMP_NO in (select top 1 EMP_NO from EMP_PROS where IS_DELETE='0' and EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO order by PAY_EFFECTIVE_DATE,CAREERID desc) " +
+                "EMPMISC.EMP_NO left outer join EMP_PROS on EMPLOYEE.EMP_NO=EMP_PROS.EMP_NO and EMP_PROS.CAREERID in (select top 1 CAREERID from EMP_PROS where IS_DELETE='0' and EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO order by PAY_EFFECTIVE_DATE,CAREERID desc) " +
                 "where HIRED_DATE between '" + GetBeginDate(itemPayhis.PeriodFrom) + "' and '" + GetEndDate(itemPayhis.PeriodTo) + "' and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' and EMPLOYEE.EMP_NO not " +
                 "in (select EMPCODE from P_HTRX where EMPCODE=EMPLOYEE.EMP_NO)";
 
