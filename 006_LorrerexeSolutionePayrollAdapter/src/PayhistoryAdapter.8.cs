@@ -365,7 +365,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by  P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
@@ -377,7 +377,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' AND YTDEMPL.EMP_CODE IN (" + EmployeeList_2 + @") " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
@@ -389,7 +389,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' AND YTDEMPL.EMP_CODE IN (" + EmployeeList_2_B + @") " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
@@ -401,7 +401,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' AND P_HTRX.DEPARTMENT IN (" + DepartmentList + @") " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by P_HTRX.DEPARTMENT, P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
@@ -413,7 +413,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' AND P_HTRX.COSTCENTER IN (" + CostCentreList + @") " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by P_HTRX.COSTCENTER, P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
@@ -425,7 +425,7 @@ from EMPLOYEE,YTDEMPL,P_HTRX where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE AND P_HTRX.EMP
 YTDEMPL.PERIOD AND P_HTRX.CYCLE=YTDEMPL.CYCLE AND P_HTRX.PAYCODE = 'BASIC' AND YTDEMPL.EMP_CODE IN (" + EmployeeList_3 + @") " + ((PayrollToken)HttpContext.Current.Session["PayrollToken"]).XQuery + @" " + ReportEngine.UQuery(new Dictionary<string, string>
                         {
                             {"EMPLOYEE.COMPANY_CODE", "P_HTRX.COMPANY"}, {"EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY"}
-                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + @"') 
+                        }) + @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + @"' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itmPayhis.Cycle) + @"') 
 and(MSO <> 0 or MSOADD <> 0 )
 Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD
 ORDER BY GB,GB2, AMOUNT";
