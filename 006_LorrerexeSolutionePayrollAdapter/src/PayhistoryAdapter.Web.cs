@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             PeriodFrom = QuoteSqlText(PeriodFrom);
             PeriodTo = QuoteSqlText(PeriodTo);
 
-            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND ([YEAR] BETWEEN '" + PeriodFromYear + @"' AND '" + PeriodToYear + @"' AND [MONTH] BETWEEN '" + PeriodFromMonth + @"' AND '" + PeriodToMonth + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
+            SQL = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), AMOUNT VARCHAR(100), LeaveTaken FLOAT,[DATE] DATE, PERIOD varchar(100),[AM_PM] char(2))\r\n INSERT INTO @RESULTS\r\n SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],\r\n FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]\r\n FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO \r\n AND (FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') BETWEEN '" + PeriodFrom + @"' AND '" + PeriodTo + @"') AND LEAV_TRX.LEAVE_CODE='ANNU'
                AND LEAV_TRX.APPROVED='Y' 
                group by DAY,EMPCODE,[YEAR],[MONTH],[DATE],[AM_PM] ORDER BY PERIOD, AMOUNT, EMPCODE, [DATE]";
 
@@ -165,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  SELECT EMPCODE, 'AMOUNT' + CONVERT(VARCHAR(2), MONTH([DATE])) AS[AMOUNT],DAY,[DATE],
  FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') AS PERIOD,[AM_PM]
  FROM LEAV_TRX,EMPLOYEE WHERE LEAV_TRX.EMPCODE=EMPLOYEE.EMP_NO 
- AND ([YEAR] BETWEEN '"+PeriodFromYear+"' AND '"+PeriodToYear+"' AND [MONTH] BETWEEN '"+PeriodFromMonth+"' AND '"+PeriodToMonth+"') AND LEAV_TRX.LEAVE_CODE='ANNU'" 
+ AND (FORMAT([YEAR], '0000') + FORMAT([MONTH], '00') BETWEEN '"+PeriodFromYear+PeriodFromMonth+"' AND '"+PeriodToYear+PeriodToMonth+"') AND LEAV_TRX.LEAVE_CODE='ANNU'" 
                  +"\r\n AND LEAV_TRX.APPROVED='Y' " + ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).XQuery + ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).UQUERY
                  + "\r\n group by DAY,EMPCODE,[YEAR],[MONTH],[DATE],[AM_PM] ORDER BY PERIOD, AMOUNT, EMPCODE, [DATE]";			
 
@@ -179,8 +179,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         // The inner query sums LeaveTaken per employee and period through the
                         // correlated subquery. The outer query adds those sums per group and month
                         // column. The outer WHERE compares the full yyyyMM text against the chosen
-                        // range, which narrows the rows a second time after the separate year and
-                        // month tests.
+                        // range, which narrows the rows a second time after the same period test
+                        // on the leave rows.
                         sql += @"
  SELECT SUM(X.LeaveTaken)LeaveTaken,AMOUNT,COMPANY AS GB FROM(
  SELECT DISTINCT(R.PERIOD), COMPANY, R.AMOUNT, R.EMPCODE,
@@ -533,10 +533,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                             for (int i = currPeriodOrderNumber; i >= 0; i--)
                                             {
                                                 col = GetColumnNameByPeriod(periods[i]);
-                                                // The direct cast requires every month column in the
-                                                // range to hold a double. A DBNull value throws
-                                                // here, whereas the other branch counts it as 0.
-                                                pastAmount = pastAmount + (double)dr3[col];
+                                                // A DBNull month counts as 0 here, as in the other
+                                                // branch.
+                                                pastAmount = pastAmount + Convert.ToDouble(dr3[col] is DBNull ? 0 : dr3[col]);
                                             }
 
                                             if (dr[dc.ColumnName.Trim()].ToString().Trim() == "" || dr[dc.ColumnName.Trim()].ToString().Trim() == "0")
@@ -1645,8 +1644,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             dtResult.Clear();
             foreach (DataRow drGrp in dtgroupby.Rows)
             {
-                dtTemp = dtOri.Select("GB1='" + drGrp["GB1"].ToString().Trim()
-                        + "' AND GB2='" + drGrp["GB2"].ToString().Trim()
+                dtTemp = dtOri.Select("GB1='" + QuoteSqlText(drGrp["GB1"].ToString().Trim())
+                        + "' AND GB2='" + QuoteSqlText(drGrp["GB2"].ToString().Trim())
                         + "'").CopyToDataTable();
 
                 foreach (DataRow drPer in dtPeriods.Rows)
@@ -2214,7 +2213,7 @@ ISNULL((select distinct RD_STATUS from PPARA_RD,Companies_Countries where Compan
  P_HTRX T2 ON T1.empcode = T2.EMPCODE and T1.PERIOD = T2.PERIOD and T1.cycle = T2.cycle
  WHERE T1.PAYCODE = 'CPFEMP' AND T2.PAYCODE = 'VOLCPF' AND (T1.TRIAL_RUN <> 'T' OR T1.TRIAL_RUN IS NULL) AND (T2.TRIAL_RUN <> 'T' OR T2.TRIAL_RUN IS NULL))A ON A.EMPCODE = P_HTRX.EMPCODE AND A.CYCLE = P_HTRX.CYCLE AND A.PERIOD=P_HTRX.PERIOD ";
 
-            strSQL = strSQL + " where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' and P_HTRX.CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+            strSQL = strSQL + " where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' and P_HTRX.CYCLE in('" + EscapeSqlLiteralList(itemPayhis.Cycle) + "') \r\n";
 
             strSQL += " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\nAND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + " 'ANLV_CUR', 'SICKLV_CUR','TOTAL_GROSS_WAGE','JHT_EE','JHT_ER', 'BONUS_PCB_WAGE', 'PCB_WAGE', 'TAX_WAGE_BONUS') ";
 
@@ -2728,7 +2727,7 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + @",0) CPFAWWAG
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") + "and P_HTRX.PERIOD between '" + sPeriodFrom + "' and '" + sPeriodTo + "' ";
             strSQL = strSQL + " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n AND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'RESTAMT','TOTAL_GROSS_WAGE') \r\n";
-            strSQL = strSQL + "AND P_HTRX.CYCLE IN ('" + itemPayhis.Cycle + "')\r\n";
+            strSQL = strSQL + "AND P_HTRX.CYCLE IN ('" + EscapeSqlLiteralList(itemPayhis.Cycle) + "')\r\n";
             strSQL = strSQL + "AND P_HTRX.EMPCODE IN (" + strEmpListUserSelect + ") ";
             strSQL = strSQL + " and P_HTRX.DEPARTMENT IN (" + itemPayhis.Department + ") ";
             if (isWageHide == "Y")
@@ -3573,7 +3572,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
             string currencyJoin = string.Empty;
             if (multiCurrency == "L")
             {
-                amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + " ELSE TRAN_AMT * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for total amount             
+                amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + " ELSE " + Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + " * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for total amount             
                 currencyJoin = "INNER JOIN EXRATE ON EXRATE.CURR = BANKTRX.CURR_CODE AND EXRATE.[PERIOD] = BANKTRX.[PERIOD] AND EXRATE.EXCODE = '" + companyCurrCode + "'";
             }
             else
@@ -3583,7 +3582,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
             if (amtColumn == "OTHERAMT")
             {
                 if (multiCurrency == "L")
-                    amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN (CASE WHEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + "  ELSE 0 END) ELSE (CASE WHEN TRAN_AMT < 0 THEN TRAN_AMT ELSE 0 END) * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for different column name/sum
+                    amtQuery = "SUM(ISNULL(CASE WHEN ISNULL(BANKTRX.CURR_CODE, '') = '" + companyCurrCode + "' THEN (CASE WHEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("BANK_AMT", PayrollSession.IsEncrypt) + "  ELSE 0 END) ELSE (CASE WHEN " + Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + " ELSE 0 END) * ISNULL(EXRATE.EX_RATE, 1)  END, 0) )";//for different column name/sum
                 else
                     amtQuery = "SUM(CASE WHEN " + Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + " < 0 THEN " + Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + " ELSE 0 END )";//for different column name/sum
             }
@@ -4000,15 +3999,15 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                         {
-                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                         }
                         ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
-                        SQLForCount = SQLForCount + " and P_HTRX.COMPANY<>'' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
+                        SQLForCount = SQLForCount + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
 
-                        SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY<>'' " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY<>'' " : string.Empty);
+                        SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY IN ('" + ComColl + "') " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COMPANY IN ('" + ComColl + "') " : string.Empty);
 
                     }
 
@@ -5041,11 +5040,11 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                             {
-                                ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                                ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                             }
                             ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
                         }
                     }
                     if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
@@ -5124,11 +5123,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         for (int k = 0; k < dtCompanyCountry.Rows.Count; k++)
                         {
-                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim() + "','";
+                            ComColl = ComColl + dtCompanyCountry.Rows[k]["CmpCode"].ToString().Trim().Replace("'", "''") + "','";
                         }
                         ComColl = ComColl.Substring(0, ComColl.Length - 3);
 
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY<>'' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY IN ('" + ComColl + "') ";
                     }
 
                 }
@@ -5959,7 +5958,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             "           TAX_WAGE [C1],EPF_RELIEF [C3],CUR_ZAKAT_AMT [C4],NETT_TAX_AMT [C5],P02 [Travel],P04 [Childcare],P05 [Goods],P06 [Awards],P07 [Passage]\r\n" +
                             "    from TAXCAL_F\r\n" +
                             "    where  PERIOD = '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0,4))+ "00'\r\n" +
-                            "    and CYCLE in('" + EscapeSqlLiteral(itemPayhis.Cycle) +"')\r\n" +
+                            "    and CYCLE in('" + EscapeSqlLiteralList(itemPayhis.Cycle) +"')\r\n" +
                             "    )a group by EMPCODE\r\n" +
                             ")TAXCAL_F on TAXCAL_F.EMPCODE=B.EMP_NO " : "") +
                        "where EMPLOYEE.EMP_NO=TEMP.EMP_NO ";
@@ -5976,7 +5975,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                                          "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;
 
@@ -6014,7 +6013,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                                            "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;
                     case "CD":
@@ -6027,7 +6026,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                                             "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' ";
                         } else   tableWhere = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim());
 
-                            if (itemPayhis.EmpNoFrom != "")
+                            if (itemPayhis.EmpNoFrom != "" || !string.IsNullOrEmpty(sqlTempEmp))
                                 sql += "AND EMPLOYEE.EMP_NO IN (" + tableWhere + ") ";
                         break;                       
                 }
