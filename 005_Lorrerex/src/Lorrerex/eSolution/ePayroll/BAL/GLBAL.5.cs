@@ -440,9 +440,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             if (cycle.sCycle.Contains("B") && (!string.IsNullOrEmpty(glObj.BONUSV) && glObj.BONUSV == "BONUSV"))
                 isSplitBonusSV = true;
 
-            // Only CPFER is re-pointed here, even though SDF is tested in the branches below. The
-            // rows for SDF and BONUSV are built further down without their accounts being set.
-            if (glObj.PAYCODE == "CPFER" && isSplitBonusSV)
+            // CPFER, SDF and BONUSV are re-pointed here, so the rows built further down for them
+            // get their accounts.
+            if ((glObj.PAYCODE == "CPFER" || glObj.PAYCODE == "SDF" || glObj.PAYCODE == "BONUSV") && isSplitBonusSV)
             {
 
                 // Rows from cycles E, M and S keep their own pay code. All other rows use the
