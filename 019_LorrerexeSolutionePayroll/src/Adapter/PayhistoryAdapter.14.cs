@@ -30,9 +30,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
             // "CD", dtNewResult keeps its previous contents.
             foreach (string code in lstCode) {
                 if (itemPayhis.Printby.Trim() == "DD") {
-                    dtNewResult = dt.Select("Department='" + code + "'").CopyToDataTable();
+                    dtNewResult = dt.Select("Department='" + code.Replace("'", "''") + "'").CopyToDataTable();
                 } else if (itemPayhis.Printby.Trim() == "CD") {
-                    dtNewResult = dt.Select("COSTCENTER='" + code + "'").CopyToDataTable();
+                    dtNewResult = dt.Select("COSTCENTER='" + code.Replace("'", "''") + "'").CopyToDataTable();
                 }
 
                 // One subtotal row and one blank separator row are built for each period in
