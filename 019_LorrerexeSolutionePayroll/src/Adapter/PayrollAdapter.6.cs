@@ -236,6 +236,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             parms.Add("PERIOD", period);
 
             bResult = DbConn.ExecuteNonQuery(sSQL, true, parms);
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
 
             sSQL = " \r\nSELECT *, @USERID AS USERID FROM P_HTRX WHERE PERIOD = @PERIOD AND CYCLE IN (" + AddCycleParameters(cycle, parms) + ") ";
              
