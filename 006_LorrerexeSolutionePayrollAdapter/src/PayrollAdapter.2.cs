@@ -613,6 +613,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             {
                                 if (DescTemp == "JKN")
                                 {
+                                    int flagDeduct = 0;
                                     foreach (DataRow drRow in dtClone.Rows)
                                     {
                                         if (drRow["EMPCODE"].ToString().Trim() == code && drRow["DEDUCTION"].ToString().Trim() == "")
@@ -620,13 +621,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                             drRow["DEDUCTION"] = "Employee JKN";
                                             drRow["NPL_Freq"] = sNPLFreq;
                                             drRow["AMOUNT2"] = ded;
+                                            flagDeduct = 1;
                                             break;
                                         }
+                                    }
+
+                                    if (flagDeduct == 0)
+                                    {
+                                        dr = dtClone.NewRow();
+                                        dr[ "EARNING" ] = String.Empty;
+                                        dr[ "EARNING_ID" ] = String.Empty;
+                                        dr["EMPCODE"] = code;
+                                        dr["DEDUCTION"] = "Employee JKN";
+                                        dr["NPL_Freq"] = sNPLFreq;
+                                        dr["AMOUNT2"] = ded;
+                                        dtClone.Rows.Add(dr);
                                     }
                                 }
 
                                 if (DescTemp == "JMP")
                                 {
+                                    int flagDeduct = 0;
                                     foreach (DataRow drRow in dtClone.Rows)
                                     {
                                         if (drRow["EMPCODE"].ToString().Trim() == code && drRow["DEDUCTION"].ToString().Trim() == "")
@@ -634,8 +649,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                             drRow["DEDUCTION"] = "Employee JP";
                                             drRow["NPL_Freq"] = sNPLFreq;
                                             drRow["AMOUNT2"] = ded;
+                                            flagDeduct = 1;
                                             break;
                                         }
+                                    }
+
+                                    if (flagDeduct == 0)
+                                    {
+                                        dr = dtClone.NewRow();
+                                        dr[ "EARNING" ] = String.Empty;
+                                        dr[ "EARNING_ID" ] = String.Empty;
+                                        dr["EMPCODE"] = code;
+                                        dr["DEDUCTION"] = "Employee JP";
+                                        dr["NPL_Freq"] = sNPLFreq;
+                                        dr["AMOUNT2"] = ded;
+                                        dtClone.Rows.Add(dr);
                                     }
                                 }
                             }
