@@ -672,6 +672,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                             {
                                 if (sDescription == "JKN")
                                 {
+                                    int iCntr = 0;
                                     foreach (DataRow Row in newDTB.Rows)
                                     {
                                         if (Row["EMPCODE"].ToString().Trim() == sEmpCode
@@ -680,12 +681,27 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                                             Row["DEDUCTION"] = "Employee JKN";
                                             Row["NPL_Freq"] = sNPL_Freq;
                                             Row["AMOUNT2"] = dblAmtEE;
+                                            iCntr = 1;
                                             break;
                                         }
+                                    }
+
+                                    if (iCntr == 0)
+                                    {
+                                        dr = newDTB.NewRow();
+                                        dr["EARNING"] = string.Empty;
+                                        dr["EARNING_ID"] = string.Empty;
+                                        dr["EMPCODE"] = sEmpCode;
+                                        dr["DEDUCTION"] = "Employee JKN";
+                                        dr["NPL_Freq"] = sNPL_Freq;
+                                        dr["AMOUNT2"] = dblAmtEE;
+                                        dr["GB1"] = drPeriod["GB1"].ToString().Trim();
+                                        newDTB.Rows.Add(dr);
                                     }
                                 }
                                 if (sDescription == "JMP")
                             {
+                                    int iCntr = 0;
                                     foreach (DataRow Row in newDTB.Rows)
                                     {
                                         if (Row["EMPCODE"].ToString().Trim() == sEmpCode
@@ -694,8 +710,22 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                                             Row["DEDUCTION"] = "Employee JP";
                                             Row["NPL_Freq"] = sNPL_Freq;
                                             Row["AMOUNT2"] = dblAmtEE;
+                                            iCntr = 1;
                                         break;
                                         }
+                                    }
+
+                                    if (iCntr == 0)
+                                    {
+                                        dr = newDTB.NewRow();
+                                        dr["EARNING"] = string.Empty;
+                                        dr["EARNING_ID"] = string.Empty;
+                                        dr["EMPCODE"] = sEmpCode;
+                                        dr["DEDUCTION"] = "Employee JP";
+                                        dr["NPL_Freq"] = sNPL_Freq;
+                                        dr["AMOUNT2"] = dblAmtEE;
+                                        dr["GB1"] = drPeriod["GB1"].ToString().Trim();
+                                        newDTB.Rows.Add(dr);
                                     }
                                 }
                             }
@@ -945,6 +975,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
             if (IsNewMethod)
                 sSQlRow = sSQlRow.Replace("P_HTRX", "P_HTRX_TEMP");
             b = DbConn.OpenTable(sSQlRow, bWithTrans, sTotalTableName);
+            if (!b)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
 
 
             string sCompanyNoCon = string.Empty;
@@ -966,6 +1001,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
 
             b = DbConn.OpenTable(sCompanyNoCon, bWithTrans, "ConstraintErrorList");
+            if (!b)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
             if (DbConn.dbDataSet.Tables["ConstraintErrorList"].Rows.Count > 0)
             {
                 string sEmp = string.Empty;
@@ -987,6 +1027,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 
 
                 b = false;
+                ErrMsg = DbConn.ErrMsg;
+                return false;
             }
 
             sSQlRow = "select P_HTRX.PAYCODE,SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("P_HTRX.AMT_EE", PayrollSession.IsEncrypt)
