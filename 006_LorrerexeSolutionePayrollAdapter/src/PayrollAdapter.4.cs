@@ -54,6 +54,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             DataRow dr = dtPayType.Rows[0];
             string sPayType = dr["PAY_TYPE"].ToString();
+            if (sPayType.Length == 0)
+                return string.Empty;
 
             return sPayType.Substring(0, 1);
         }
