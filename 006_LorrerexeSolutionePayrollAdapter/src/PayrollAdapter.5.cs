@@ -316,7 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         {
                             DataRow drc = null;
 
-                            if ((MY_BANK_ID == "CHEQ") && MY_AMOUNT > 0)
+                            if ((MY_BANK_ID == "CHEQ" || MY_BANK_ID == "CASH") && MY_AMOUNT > 0)
                             {
                                 drc = dtCash.NewRow();
                                 drc["EMP_NO"] = MY_EMP_NO;
@@ -355,7 +355,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 drc2["GB1"] = MY_GB1;
                                 dtCash.Rows.Add(drc2);
 
-                                if ((MY_BANK_ID == "CHEQ") && MY_AMOUNT > 0)
+                                if ((MY_BANK_ID == "CHEQ" || MY_BANK_ID == "CASH") && MY_AMOUNT > 0)
                                 {
                                     drc2 = dtCash.NewRow();
                                     drc2["EMP_NO"] = MY_EMP_NO;
@@ -392,8 +392,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 count = Convert.ToInt32(dr1["COUNT"].ToString());
                                 dr1["AMOUNT"] = 0;
                                 dr1["COUNT"] = 0;
-                                drr[0]["AMOUNT"] = amount;
-                                drr[0]["COUNT"] = count;
+                                drr[0]["AMOUNT"] = decimal.Parse(drr[0]["AMOUNT"].ToString()) + amount;
+                                drr[0]["COUNT"] = int.Parse(drr[0]["COUNT"].ToString()) + count;
                             }
                             break;
                         }
