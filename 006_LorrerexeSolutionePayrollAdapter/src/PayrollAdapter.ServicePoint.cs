@@ -92,17 +92,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         {
                             // Days from the hire day to WorkingDay inclusive. Example: WorkingDay
                             // 26, hired on the 5th gives 26 - 5 + 1 = 22. A hire day later than
-                            // WorkingDay makes this zero or negative, and the net amount then
-                            // comes out negative.
-                            calculatedAfterDays = (obj.WorkingDay - listEmpObj[i].HiredDate.Day) + 1;
+                            // WorkingDay gives zero days.
+                            calculatedAfterDays = Math.Max(0, (obj.WorkingDay - listEmpObj[i].HiredDate.Day) + 1);
                         }
 
-                        // The year check skips the default or placeholder termination date. When
-                        // an employee is both hired and terminated in the period month, the
-                        // termination day replaces the hire-based count rather than narrowing it.
+                        // The year check skips the default or placeholder termination date. The
+                        // termination day is capped at WorkingDay. When an employee is both hired
+                        // and terminated in the period month, the count runs from the hire day to
+                        // the termination day.
                         if (listEmpObj[i].TerminationDate.Year > 1900 && effectiveDate.Year == listEmpObj[i].TerminationDate.Year && effectiveDate.Month == listEmpObj[i].TerminationDate.Month)
                         {
-                            calculatedAfterDays = listEmpObj[i].TerminationDate.Day;
+                            int lastDay = Math.Min(listEmpObj[i].TerminationDate.Day, obj.WorkingDay);
+                            if (effectiveDate.Year == listEmpObj[i].HiredDate.Year && effectiveDate.Month == listEmpObj[i].HiredDate.Month)
+                                calculatedAfterDays = Math.Max(0, lastDay - listEmpObj[i].HiredDate.Day + 1);
+                            else
+                                calculatedAfterDays = lastDay;
                         }
 
                         listEmpObj[i].ProratedDays = calculatedAfterDays;
