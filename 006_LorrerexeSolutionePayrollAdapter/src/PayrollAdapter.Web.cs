@@ -780,9 +780,8 @@ AND EMPSERV.PERIOD = @Period";
                 {
                     DataTable dt1 = rowsRd.CopyToDataTable<DataRow>();
                     // RD amounts are added on top of OTAMT. When no OTAMT wage row was set,
-                    // drFinal["OT_AMT"] must already hold a convertible value, or
-                    // Convert.ToDecimal throws on DBNull.
-                    decimal Amt = Convert.ToDecimal(drFinal["OT_AMT"]); ;
+                    // a DBNull drFinal["OT_AMT"] counts as 0.
+                    decimal Amt = drFinal["OT_AMT"] == System.DBNull.Value ? 0 : Convert.ToDecimal(drFinal["OT_AMT"]); ;
                     decimal RdAmt = 0;
                     foreach (DataRow pr in dt1.Rows)
                     {
@@ -1707,6 +1706,11 @@ public int DeleteOTDataSolraLor(int id, string modifiedBy, DbConnect dbconn)
             parms.Add("PERIOD", period);
 
             bResult = DbConn.ExecuteNonQuery(sSQL, true, parms);
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
 
             sSQL = " \r\nSELECT *, @USERID AS USERID FROM P_HTRX WHERE PERIOD = @PERIOD AND CYCLE IN (" + AddCycleParameters(cycle, parms) + ") ";
              
