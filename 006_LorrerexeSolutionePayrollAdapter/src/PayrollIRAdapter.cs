@@ -2344,7 +2344,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             dicParams.Add("EMP_NO", EMP_NO);
             dicParams.Add("PERIOD1", PERIOD1);
             dicParams.Add("PERIOD2", PERIOD2);
-            string sSQL ="SELECT PERIOD,SUM(EMPLOYEECPF)EMPLOYEECPF,SUM(EMPLOYERCPF)EMPLOYERCPF,SUM(CPFOWWAGE)CPFOWWAGE,\r\n SUM(CPFAWWAGE)CPFAWWAGE,SUM(ACTUAL_AW_PAID)ACTUAL_AW_PAID FROM YTDEMPL WHERE EMP_CODE =" + DB.GetParamSyntax() + "EMP_NO\r\n AND PERIOD BETWEEN " + DB.GetParamSyntax() + "PERIOD1 AND " + DB.GetParamSyntax() + "PERIOD2 GROUP BY PERIOD ";
+            string sSQL ="SELECT PERIOD,SUM(" + Query.Decrypt("EMPLOYEECPF", PayrollSession.IsEncrypt) + ")EMPLOYEECPF,SUM(" + Query.Decrypt("EMPLOYERCPF", PayrollSession.IsEncrypt) + ")EMPLOYERCPF,SUM(" + Query.Decrypt("CPFOWWAGE", PayrollSession.IsEncrypt) + ")CPFOWWAGE,\r\n SUM(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + ")CPFAWWAGE,SUM(" + Query.Decrypt("ACTUAL_AW_PAID", PayrollSession.IsEncrypt) + ")ACTUAL_AW_PAID FROM YTDEMPL WHERE EMP_CODE =" + DB.GetParamSyntax() + "EMP_NO\r\n AND PERIOD BETWEEN " + DB.GetParamSyntax() + "PERIOD1 AND " + DB.GetParamSyntax() + "PERIOD2 GROUP BY PERIOD ";
             try
             {
                 DB.FillTable(sSQL, bWithTrans, ref dt,dicParams);
