@@ -242,6 +242,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             param.Add("PERIODF", periodF);
             param.Add("PERIODT", periodT);
             boolRet = DbConn.ExecuteNonQuery(sqlStr, true, param);
+            if (!boolRet)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return boolRet;
+            }
 
             sqlStr = " \r\n"+
                      "SELECT *, @USERID AS USERID FROM P_HTRX WHERE PERIOD BETWEEN @PERIODF AND @PERIODT AND CYCLE IN (" + CycleInClause(cycle, param) + ") ";
