@@ -145,6 +145,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sqlParams.Add("PERIODF", periodF);
             sqlParams.Add("PERIODT", periodT);
             bResult = DbConn.ExecuteNonQuery(sSQLQuery, true, sqlParams);
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return bResult;
+            }
 
             sSQLQuery = " \r\nSELECT *, @USERID AS USERID FROM P_HTRX WHERE PERIOD BETWEEN @PERIODF AND @PERIODT AND CYCLE IN ('" + SqlTextList(cycle) + "') ";
             DataTable dDT = new DataTable();
