@@ -1456,7 +1456,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
 
                                     for (int q = 0; q < findRow.Length; q++)
                                     {
-                                        sumBSalary = sumBSalary + Convert.ToDouble(findRow[q]["BSALARY"]);
+                                        sumBSalary = sumBSalary + (findRow[q]["BSALARY"] == DBNull.Value ? 0.00 : Convert.ToDouble(findRow[q]["BSALARY"]));
                                         sumPSalary = sumPSalary + Convert.ToDouble(findRow[q]["PSALARY"]);
                                     }
 
@@ -1509,7 +1509,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.CustomizeReport
                     {
                         for (int q = 0; q < dtPayroll.Rows.Count; q++)
                         {
-                            allBasicTot = allBasicTot + Math.Round(Convert.ToDouble(dtPayroll.Rows[q]["BSALARY"].ToString().Trim()), 2);
+                            allBasicTot = allBasicTot + Math.Round(dtPayroll.Rows[q]["BSALARY"] == DBNull.Value ? 0.00 : Convert.ToDouble(dtPayroll.Rows[q]["BSALARY"].ToString().Trim()), 2);
                         }
                     }
 
