@@ -694,5 +694,456 @@ namespace Lorrerex.Tests
             }
             finally { TestDatabase.Run(cleanup); }
         }
+
+        // The payroll run's employee status (PayrollRunAdapter.FindEmployeeStatus): an employee who left last month is a
+        // last-month resign when only this month's pay-group calendar exists.
+        [Fact]
+        public void EmployeeWhoLeftLastMonthIsALastMonthResignWhenOnlyThisMonthsCalendarExists()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'R2PG1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'R2ST1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run(
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE) VALUES ('R2PG1', '2099', '209912', '2099-12-01', '2099-12-15', '2099-12-31')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('R2ST1', 'Left In November', 'R2PG1', '2099-11-03', '2099-11-20', '2099-11-20')");
+            var run = new PayrollRunAdapter();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Payroll/process.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            // Library (DateFormat) reads appSettings, which Mono's web configuration cannot map without a host.
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            try
+            {
+                run.OpenDB();
+                configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+                Assert.Equal("S", run.FindEmployeeStatus(false, "209912", "M", "R2ST1"));
+            }
+            finally { configSystem.SetValue(null, webConfig); run.CloseDB(); HttpContext.Current = null; TestDatabase.Run(cleanup); db.CloseConnection(); }
+        }
+
+        // The report writer's code descriptions (ReportWriterAdapter.GetEmpDescriptionByCode): a job history's company
+        // and job held read their descriptions from their own categories (CO1, OCU).
+        [Fact]
+        public void JobHistoryCompanyAndJobHeldReadTheirDescriptionsFromTheirCategories()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM CODE WHERE CODE IN ('R2CO1', 'R2OC1') AND CATEGORY IN ('CO1', 'OCU')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('R2CO1', 'Former Employer', 'CO1'), ('R2OC1', 'Welder', 'OCU')");
+            try
+            {
+                var adapter = new ReportWriterAdapter();
+                Assert.Equal("Former Employer", adapter.GetEmpDescriptionByCode(ref db, false, new ReportWriterProfileItem { ColumnName = "COMPANY_CODE", TableName = "JOB_HIS", FieldValue = "R2CO1" }));
+                Assert.Equal("Welder", adapter.GetEmpDescriptionByCode(ref db, false, new ReportWriterProfileItem { ColumnName = "JOB_HELD", TableName = "JOB_HIS", FieldValue = "R2OC1" }));
+            }
+            finally { TestDatabase.Run(cleanup); db.CloseConnection(); }
+        }
+
+        // The pivot table report's split by cost centre (PivotTablesAdapter.splitCostCenter): each period's pay is shared by
+        // that period's own allocation, the rounding remainder goes to the last share, a period without cost centres is logged,
+        // and a second split on the same data set replaces its tables.
+        [Fact]
+        public void PivotSplitByCostCentreOverTwoPeriodsSharesEachPeriodsPayByItsOwnAllocation()
+        {
+            string emp = "PQ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@E", emp } };
+            // the split empties the shared log: it is put back after it
+            DataTable logged = TestDatabase.Read("SELECT ERRORDESCRIPTION FROM GLERRORLOG ORDER BY ID");
+            TestDatabase.Run(p, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES (@E, 'Split Periods')",
+                "INSERT INTO COSTCTR (EMPCODE, PERIOD, D_PERCENT, COST_CENTRE, CLASSIFICATION) VALUES (@E, '202601', 33.33, 'CC1', @E), (@E, '202601', 33.33, 'CC2', @E), (@E, '202601', 33.34, 'CC3', @E), (@E, '202602', 50, 'CC1', @E), (@E, '202602', 50, 'CC2', @E)");
+            PayrollSessionWith(NewPayrollToken());
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var pay = new DataTable("PTResource");
+                foreach (string c in new[] { "EMP_NO", "EMP_NAME", "NEW_IC", "COMPANY", "PERIOD", "PAYCODE", "AMOUNT", "COST_CENTRE", "COST_CENTRE_DESC", "D_PERCENT" }) pay.Columns.Add(c);
+                foreach (string period in new[] { "202601", "202602", "202603" }) pay.Rows.Add(emp, "Split Periods", "", "DEMO", period, "BASIC", "10");
+                conn.dbDataSet.Tables.Add(pay);
+                var item = new Lorrerex.eSolution.ePayroll.Class.PayhisProfileItem { PeriodFrom = "202601", PeriodTo = "202603" };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.PivotTablesAdapter();
+                Assert.True(adapter.splitCostCenter(ref conn, false, item, "PT", pay), conn.ErrMsg);
+                DataTable pt = conn.dbDataSet.Tables["PT"];
+                Assert.Equal(new[] { "3.33", "3.33", "3.34" }, pt.Select("PERIOD = '202601'").Select(r => r["AMOUNT"].ToString()));
+                Assert.Equal(new[] { "5.00", "5.00" }, pt.Select("PERIOD = '202602'").Select(r => r["AMOUNT"].ToString()));
+                Assert.Contains(conn.dbDataSet.Tables["GLERRORLOG"].Rows.Cast<DataRow>(), r => string.Join(" ", r.ItemArray).Contains("Employee: " + emp + " And Period:202603"));
+                Assert.True(adapter.splitCostCenter(ref conn, false, item, "PT", pay), conn.ErrMsg);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                conn.CloseConnection();
+                TestDatabase.Run(p, "DELETE FROM COSTCTR WHERE CLASSIFICATION = @E", "DELETE FROM EMPLOYEE WHERE EMP_NO = @E", "DELETE FROM GLERRORLOG");
+                foreach (DataRow row in logged.Rows)
+                    TestDatabase.Run(new Dictionary<string, object> { { "@D", row[0] } }, "INSERT INTO GLERRORLOG (ERRORDESCRIPTION) VALUES (@D)");
+            }
+        }
+
+        private static void EPayrollSessionWith(PayrollToken token)
+        {
+            token.SCompanyCode = "ALL";
+            token.SIsWageHIde = "N";
+            PayrollSessionWith(token);
+            var login = (Lorrerex.WebUtil.LoginToken)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            login.Period = "202403";
+            login.Year = "2024";
+            HttpContext.Current.Session["LoginToken"] = login;
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamTRX = "" };
+        }
+
+        // The Indonesia variance report by department (PayHisVarianceAdapter): CPF wages of two employees in both periods
+        // add into one row per period.
+        [Fact]
+        public void IndonesiaDepartmentVarianceAddsCpfWagesOfBothPeriodsIntoOneRow()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE DEPARTMENT = 'VRXD9'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, AMT_EE, AMT_ER, DEPARTMENT, TRANSTYPE) VALUES " +
+                "('209901', 'E', 'VRX1', 'CPF_WAGE', 1000, 0, 'VRXD9', 'WAGES'), ('209901', 'E', 'VRX2', 'CPF_WAGE', 500, 0, 'VRXD9', 'WAGES'), " +
+                "('209902', 'E', 'VRX1', 'CPF_WAGE', 1100, 0, 'VRXD9', 'WAGES'), ('209902', 'E', 'VRX2', 'CPF_WAGE', 500, 0, 'VRXD9', 'WAGES')");
+            PayrollToken token = NewPayrollToken();
+            token.Country = "INDONESIA";
+            EPayrollSessionWith(token);
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { PeriodFrom = "209901", PeriodTo = "209902", Cycle = "E", Department = "VRXD9", Company = "DEMO" };
+                DataSet ds = new Lorrerex.eSolution.ePayroll.Adapter.PayHisVarianceAdapter().OpenTrxTableByDepartment(ref conn, false, item, "VAR");
+                DataRow row = Assert.Single(ds.Tables["VAR"].Select("PAYCODE = 'CPF_WAGE'"));
+                Assert.Equal(1500m, Convert.ToDecimal(row["AMOUNT1"]));
+                Assert.Equal(1600m, Convert.ToDecimal(row["AMOUNT2"]));
+            }
+            finally { HttpContext.Current = null; conn.CloseConnection(); TestDatabase.Run(cleanup); }
+        }
+
+        // The suspense salary report's period list (PaymentAdapter.GetPeriodArray): a pay change after the report period
+        // gives no periods instead of looping for ever.
+        [Fact]
+        public void SuspensePeriodListOfAPayChangeAfterTheReportPeriodIsEmpty()
+        {
+            var task = System.Threading.Tasks.Task.Run(() => new Lorrerex.eSolution.ePayroll.Adapter.PaymentAdapter().GetPeriodArray("202602", "202601"));
+            Assert.True(task.Wait(5000), "GetPeriodArray did not return");
+            Assert.Empty(task.Result);
+        }
+
+        // Mail merge (MailMergeAdapter.OpenEmpTrxTableByMailMerge) with the same float field twice, of the employee and
+        // of another table: both columns are filled.
+        [Fact]
+        public void MailMergeWithTheSameFloatFieldTwiceFillsBothColumns()
+        {
+            string[] cleanup = { "DELETE FROM REPORTDTL WHERE REPORTID = '99972'", "DELETE FROM EMPSERV WHERE EMP_NO = 'MMX1'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'MMX1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'MMX1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, BASE_WAGE) VALUES ('MMX1', 'Mail Merge One', 1234)",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, IS_DELETE) VALUES ('MMX1', 1, '0')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('MMX1', '202403', 2500)",
+                "INSERT INTO REPORTDTL (REPORTID, FIELDID, DELFLAG, TABLENAME, COLUMNNAME, FIELDTYPE, CODEFLAG, COLUMNDESCR) VALUES " +
+                "('99972', '1', '0', 'EMPLOYEE', 'EMP_NAME', 'NVARCHAR', '0', 'Name'), ('99972', '2', '0', 'EMPLOYEE', 'BASE_WAGE', 'FLOAT', '0', 'Base'), " +
+                "('99972', '3', '0', 'EMPLOYEE', 'BASE_WAGE', 'FLOAT', '0', 'Base'), ('99972', '4', '0', 'EMPSERV', 'NEW_SALARY', 'FLOAT', '0', 'Salary'), " +
+                "('99972', '5', '0', 'EMPSERV', 'NEW_SALARY', 'FLOAT', '0', 'Salary')");
+            EPayrollSessionWith(NewPayrollToken());
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.MailMergeAdapter();
+                Assert.True(adapter.OpenEmpTrxTableByMailMerge(ref conn, false, new ReportWriterProfileItem { ReportId = 99972, Period = "202403" }, "MAIL", "MMX1", null, "", "", "", "N"), adapter.ErrMsg + conn.ErrMsg);
+                DataRow row = conn.dbDataSet.Tables["MAIL"].Rows.Find("MMX1");
+                Assert.Equal("1234", row["EMPLOYEE_BASE_WAGE"].ToString());
+                Assert.Equal("1234", row["EMPLOYEE_BASE_WAGE_2"].ToString());
+                Assert.Equal("2500", row["EMPSERV_NEW_SALARY"].ToString());
+                Assert.Equal("2500", row["EMPSERV_NEW_SALARY_4"].ToString());
+            }
+            finally { HttpContext.Current = null; conn.CloseConnection(); TestDatabase.Run(cleanup); }
+        }
+
+        // Pay history by company over several cycles (the full-month cycle list E','M): the MSO of both cycles is read.
+        [Fact]
+        public void PayHistoryMsoOfACycleListCountsEveryCycle()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'PMS1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'PMS1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PMS1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('PMS1', 'Mso One', 'PMSCO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'PMS1', 'PMSCO', 'BASIC', 'WAGES', 1000, 0), ('202601', 'M', 'PMS1', 'PMSCO', 'BASIC', 'WAGES', 1000, 0)",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, MSO, MSOADD) VALUES ('PMS1', '202601', 'E', 2, 0), ('PMS1', '202601', 'M', 3, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            token.SCompanyCode = "PMSCO";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var adp = new PayhistoryAdapter();
+                var item = new PayhisProfileItem { Company = "PMSCO", PeriodFrom = "202601", PeriodTo = "202601", Cycle = "E','M", Printby = "Y" };
+                typeof(PayhistoryAdapter).GetMethod("MSOANDMSOADDByPeriod", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(adp, new object[] { conn, item, null });
+                DataTable mso = (DataTable)typeof(PayhistoryAdapter).GetField("dtMSOANDMSOADD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(adp);
+                conn.CloseConnection();
+                Assert.Equal(5d, Convert.ToDouble(Assert.Single(mso.Select("GB='PMSCO'"))["MSO"]));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // Pay history by employee with the temporary employee list (PAYHIST_SQLTEMPEMP) and no employee picked: only the
+        // employees of the list are loaded, not every employee of the period.
+        [Fact]
+        public void PayHistoryEmployeeListOfAllEmployeesKeepsToTheTempEmployeeList()
+        {
+            string[] cleanup = { "DELETE FROM EMPSERV WHERE EMP_NO IN ('PTE1', 'PTE2')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('PTE1', 'PTE2')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('PTE1', 'Temp One', 'DEMO'), ('PTE2', 'Temp Two', 'DEMO')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('PTE1', '202601', 'DEMO', 'ADM'), ('PTE2', '202601', 'DEMO', 'ADM')");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            token.SCompanyCode = "ALL";
+            token.IsUserLogin = "1";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "ALL", SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamEMP = "" };
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { Company = "DEMO", PeriodFrom = "202601", PeriodTo = "202601", Cycle = "E", Printby = "E", EmpNoFrom = "", EmpNoTo = "", ShowNRIC = "1", ExcludeIR21 = "0" };
+                string sqlTempEmp = "DECLARE @TEMPEMP TABLE (EMP_NO VARCHAR(12)) \r\n INSERT INTO @TEMPEMP SELECT 'PTE1'";
+                var adapter = new PayhistoryAdapter();
+                Assert.True(adapter.OpenEmpTable(ref conn, false, "EMPTABLE", item, true, sqlTempEmp, false, null), adapter.ErrMsg + conn.ErrMsg);
+                DataTable emp = conn.dbDataSet.Tables["EMPTABLE"];
+                conn.CloseConnection();
+                Assert.Equal(new[] { "PTE1" }, emp.Select("EMP_NO LIKE 'PTE%'").Select(r => r["EMP_NO"].ToString().Trim()).ToArray());
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // Pay history exported by company: only the companies of the report's paging are read, not every company paid.
+        [Fact]
+        public void PayHistoryCompanyExportKeepsToThePagedCompanies()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'PEX1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PEX1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('PEX1', 'Export One', 'PEXA')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'PEX1', 'PEXA', 'BASIC', 'WAGES', 1000, 0), " +
+                "('202601', 'E', 'PEX1', 'PEXB', 'BASIC', 'WAGES', 2000, 0), ('202601', 'E', 'PEX1', 'PEXA', 'GROSS_WAGE', '', 1000, 0), ('202601', 'E', 'PEX1', 'PEXB', 'GROSS_WAGE', '', 2000, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            token.SCompanyCode = "ALL";
+            token.IsUserLogin = "1";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            var paging = new DataTable();
+            paging.Columns.Add("Index", typeof(int));
+            paging.Columns.Add("CmpCode");
+            paging.Rows.Add(0, "PEXA");
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "PEXA", SIsWageHIde = "N", WQUERY = "", XQuery = "", ReportPaging = paging };
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { Company = "PEXA", PeriodFrom = "202601", PeriodTo = "202601", Cycle = "E", Printby = "Y", ExportFlag = "1", ExcludeLeave = true, EmpNoFrom = "", EmpNoTo = "" };
+                var adapter = new PayhistoryAdapter();
+                Assert.True(adapter.OpenTempPaymentTable(ref conn, false, "PAYTABLE", "PAYTABLE2", item), adapter.ErrMsg + conn.ErrMsg);
+                DataTable temp = conn.dbDataSet.Tables["TEMP"];
+                conn.CloseConnection();
+                Assert.Equal(new[] { "PEXA" }, temp.Select("EMPCODE='PEX1'").Select(r => r["COMPANY"].ToString().Trim()).Distinct().ToArray());
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // TORMENEX pay history exception report: a new hire with two career records is listed once.
+        [Fact]
+        public void PayExceptionListsANewHireWithTwoCareerRecordsOnce()
+        {
+            string[] cleanup = { "DELETE FROM EMP_PROS WHERE EMP_NO = 'PXC1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'PXC1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE) VALUES ('PXC1', 'Two Careers', '2026-01-15', 'DEMO')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, NEW_SALARY, IS_DELETE) VALUES ('PXC1', 1, '2026-01-15', 3000, '0'), ('PXC1', 2, '2026-01-20', 3500, '0')");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            PayrollSessionWith(token);
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { PeriodFrom = "202601", PeriodTo = "202601", EmpNoFrom = "PXC1", EmpNoTo = "PXC1" };
+                Assert.True(new PayhistoryAdapter().OpenPayExceptionTable(ref conn, false, "PX", item), conn.ErrMsg);
+                DataTable px = conn.dbDataSet.Tables["PX"];
+                conn.CloseConnection();
+                Assert.Equal(1, px.Rows.Count);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // The pay history's period check: December to the January of the year after next is more than 12 months.
+        [Fact]
+        public void PayHistoryPeriodRangeOverTwelveMonthsIsRefused()
+        {
+            var adp = new PayhistoryAdapter();
+            Assert.True(adp.ComparePeriod("202403", "202502"));
+            Assert.False(adp.ComparePeriod("202412", "202601"));
+        }
+
+        // Transposed pay history with YTD: a month without amount (null) counts as 0 instead of failing the report.
+        [Fact]
+        public void PayHistoryYearToDateOfAMonthWithoutAmount()
+        {
+            PayrollSessionWith(NewPayrollToken());
+            try
+            {
+                var src = new DataTable();
+                src.Columns.Add("DEPARTMENT"); src.Columns.Add("PAYCODE"); src.Columns.Add("PAYCODE_SORT");
+                src.Columns.Add("AMOUNT1", typeof(double)); src.Columns.Add("AMOUNT2", typeof(double));
+                src.Rows.Add("D1", "BASIC", "BASIC", DBNull.Value, 100d);
+                DataTable result = new PayhistoryAdapter().GenerateTransposedTable(src, "T", "DEPARTMENT", new List<string>(), "202601", "202602", true, false, null, null);
+                Assert.Equal(100d, (double)Assert.Single(result.Select("PERIOD='202602'"))["YTD_BASIC_(BASIC)"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        // Grouped payment summary (payroll report by category, OpenBankTrxTablebyGB1JEFF): a group whose first row is a
+        // positive cash payment, and a group whose cash goes negative after another employee's OTHER payment.
+        [Fact]
+        public void PaymentSummaryByGroupKeepsCashInCashAndAddsANegativeCashToOther()
+        {
+            string[] cleanup = { "DELETE FROM BANKTRX WHERE EMP_NO IN ('JF1', 'JF2', 'JF3')", "DELETE FROM EMPSERV WHERE EMP_NO IN ('JF1', 'JF2', 'JF3')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('JF1', 'JF2', 'JF3')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('JF1', 'Pay One'), ('JF2', 'Pay Two'), ('JF3', 'Pay Three')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, CATEGORY) VALUES ('JF1', '202403', 'JFA'), ('JF2', '202403', 'JFB'), ('JF3', '202403', 'JFB')",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('JF1', '202403', 'E', 'CASH', '', 500), " +
+                "('JF2', '202403', 'E', 'GIFT', '', 30), ('JF3', '202403', 'E', 'CASH', '', -50)");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "ALL";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Cycle = "E", GB1 = "CATEGORY", GB2 = "", EmpNoFrom = "JF1", EmpNoTo = "JF3", DepFromTo = "" };
+                var adapter = new PayrollAdapter();
+                Assert.True(adapter.OpenBankTrxTablebyGB1JEFF(ref conn, false, item, "PAYTABLE"), adapter.ErrMsg + conn.ErrMsg);
+                DataTable pay = conn.dbDataSet.Tables["PAYTABLE"];
+                conn.CloseConnection();
+                Func<string, string, DataRow> bucket = (g, n) => pay.Select("GB1 LIKE '" + g + "%' AND NAME = '" + n + "'").First();
+                Assert.Equal(500m, (decimal)bucket("JFA", "CASH")["AMOUNT"]);
+                Assert.Equal(1, (int)bucket("JFA", "CASH")["COUNT"]);
+                Assert.Equal(0m, (decimal)bucket("JFA", "OTHER")["AMOUNT"]);
+                Assert.Equal(-20m, (decimal)bucket("JFB", "OTHER")["AMOUNT"]);
+                Assert.Equal(2, (int)bucket("JFB", "OTHER")["COUNT"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // Indonesian payroll report without grouping (OpenTrxTableByFilter): the employee's only earning row (basic)
+        // already holds his loan when his JKN share comes.
+        [Fact]
+        public void IndonesianPayrollReportKeepsTheEmployeeJknWhenNoEarningRowIsFree()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'JK1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'JK1'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = 'JKLOAN'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('JK1', 'Jkn One')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND) VALUES ('JKLOAN', '2024', 'Loan', 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'JK1', 'DEMO', 'JKD', 'BASIC', 'WAGES', 3000, 0), " +
+                "('202403', 'E', 'JK1', 'DEMO', 'JKD', 'JKLOAN', 'ALLOW', -100, 0), ('202403', 'E', 'JK1', 'DEMO', 'JKD', 'JKN', 'WAGES', -30, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "ALL";
+            token.Country = "INDONESIA";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            HttpContext.Current.Session["ExcludeZeroStaff"] = "0";
+            HttpContext.Current.Session["Param3"] = new Dictionary<string, object>
+            {
+                { "FromEmployee", "JK1" }, { "ToEmployee", "JK1" }, { "EmployeeIn", "SELECT 'JK1'" }, { "FROMTODEP", "" }, { "FROMTOCST", "" },
+                { "Period", "202403" }, { "Cycle", "E" }, { "@HideWage", "" }, { "@XQuery", "" }, { "@UQuery", "" }, { "@IsEncrypt", "" },
+            };
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Cycle = "E", GB1 = "", GB2 = "", EmpNoFrom = "JK1", EmpNoTo = "JK1", EmployeeIn = "SELECT 'JK1'",
+                    DepFromTo = "", CstFromTo = "", Country = "INDONESIA", isNonPayrollItem = "1" };
+                var adapter = new PayrollAdapter();
+                Assert.True(adapter.OpenTrxTableByFilter(ref conn, false, item, "TRXTABLE", "SUMTABLE", "ADTABLE", "COMTOTAL", "ADTOTAL", ""), adapter.ErrMsg + conn.ErrMsg);
+                DataTable trx = conn.dbDataSet.Tables["TRXTABLE"];
+                conn.CloseConnection();
+                Assert.Equal(-30m, (decimal)Assert.Single(trx.Select("EMPCODE = 'JK1' AND DEDUCTION = 'Employee JKN'"))["AMOUNT2"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // Pay history API salary row (ProcessSalary) of an employee with rest-day pay but no OTAMT wage row.
+        [Fact]
+        public void PayHistoryApiSalaryCountsRestDayPayWithoutAnOvertimeWageRow()
+        {
+            var table = new DataTable();
+            foreach (System.ComponentModel.PropertyDescriptor prop in System.ComponentModel.TypeDescriptor.GetProperties(typeof(Lorrerex.eSolution.ePayroll.Adapter.Salary)))
+                if (prop.Name != "Allowances") table.Columns.Add(prop.DisplayName, prop.PropertyType);
+            var ytd = new DataTable();
+            foreach (string c in new[] { "EMP_NO", "PERIOD", "CYCLE" }) ytd.Columns.Add(c);
+            foreach (string c in new[] { "AWCPFEMPER", "OWCPFEMPER", "AWCPFEMPEE", "OWCPFEMPEE" }) ytd.Columns.Add(c, typeof(decimal));
+            ytd.Rows.Add("RD1", "202603", "E", 0m, 0m, 0m, 0m);
+            var restDay = new DataTable();
+            restDay.Columns.Add("EMP_NO"); restDay.Columns.Add("PERIOD"); restDay.Columns.Add("CYCLE"); restDay.Columns.Add("AMT_EE", typeof(decimal));
+            restDay.Rows.Add("RD1", "202603", "E", 120m);
+            DataRow row = table.NewRow();
+            new PayrollAdapter().ProcessSalary("202603", null, null, null, null, ytd.Rows[0], null, null, restDay, null, ref row, null);
+            Assert.Equal(120f, Convert.ToSingle(row["OT_AMT"]));
+        }
+
+        // Service point award prorated by days (method 1), 26 working days in March: hired on the 28th; left on the 31st;
+        // hired on the 11th and left on the 20th.
+        [Fact]
+        public void ServicePointProrationStaysWithinTheWorkingDays()
+        {
+            var award = new Lorrerex.eSolution.ePayroll.Adapter.ServicePointModel { Amount = 50, CalcuationMethod = "A", ProrateMethod = "1", WorkingDay = 26, Period = "202603", Cycle = "E" };
+            var staff = new List<Lorrerex.eSolution.ePayroll.Adapter.ServicePointEmpModel>
+            {
+                new Lorrerex.eSolution.ePayroll.Adapter.ServicePointEmpModel { EmpNo = "SP1", ServicePoint = 2, HiredDate = new DateTime(2026, 3, 28), TerminationDate = new DateTime(1900, 1, 1) },
+                new Lorrerex.eSolution.ePayroll.Adapter.ServicePointEmpModel { EmpNo = "SP2", ServicePoint = 2, HiredDate = new DateTime(2020, 1, 1), TerminationDate = new DateTime(2026, 3, 31) },
+                new Lorrerex.eSolution.ePayroll.Adapter.ServicePointEmpModel { EmpNo = "SP3", ServicePoint = 2, HiredDate = new DateTime(2026, 3, 11), TerminationDate = new DateTime(2026, 3, 20) },
+            };
+            // The payroll core library reads appSettings (DateFormat): the test's own settings stand in.
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            try { new PayrollAdapter().CalculateServicePoint(award, staff, null); }
+            finally { configSystem.SetValue(null, webConfig); }
+            Assert.Equal(0m, staff[0].NettAmt);
+            Assert.Equal(100m, staff[1].NettAmt);
+            Assert.Equal(38.46m, staff[2].NettAmt);
+        }
 }
 }

@@ -755,5 +755,109 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM GLHEADER WHERE CATEGORY = '" + cat + "'");
             }
         }
+
+        private static void GLSessionOn()
+        {
+            var context = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/ePayroll/GL/GLReport.aspx", ""), new System.Web.HttpResponse(new System.IO.StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, new System.Web.SessionState.HttpSessionStateContainer("S1", new System.Web.SessionState.SessionStateItemCollection(),
+                new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            context.Session["DbToken"] = TestDatabase.Token;
+            context.Session["CODE"] = "";
+            System.Web.HttpContext.Current = context;
+        }
+
+        private static DataTable PartTimeGL(string emp, string cycle)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(TestDatabase.Token), db.ErrMsg);
+            try
+            {
+                var parameter = new System.Collections.Generic.Dictionary<string, object> { { "GroupBy", "" }, { "SortBy", "EMPCODE" }, { "Method", "excel" } };
+                var employee = new System.Collections.Generic.Dictionary<string, object> { { "FromToEmployee", emp }, { "PERIOD", "202601" }, { "CYCLE", cycle }, { "XQUERY", "" }, { "UQUERY", "" } };
+                var transaction = new System.Collections.Generic.Dictionary<string, object> { { "EMPCODE", "" }, { "PERIOD", "202601" }, { "CYCLE", cycle }, { "XQUERY", "" }, { "UQUERY", "" } };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.GLAdapter();
+                DataSet ds = adapter.GL_REPORT_PARTTIME_THET3("'" + emp + "'", db, parameter, employee, transaction);
+                Assert.True(ds != null, adapter.ErrMsg);
+                return ds.Tables[0];
+            }
+            finally { db.CloseConnection(); }
+        }
+
+        // The part-time GL (GLAdapter.GL_REPORT_PARTTIME_THET3) posts a six-figure basic pay with its cents.
+        [Fact]
+        public void PartTimeGLPostsASixFigurePayWithItsCents()
+        {
+            string emp = "GF" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM TIMECARD WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'", "DELETE FROM GLCODE WHERE GLCODE IN ('D" + emp + "', 'C" + emp + "')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Store Soh', 'DEMO', '2020-01-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, FREQUENCY, COSTCENTER, COMPANY, CATEGORY) VALUES ('202601', 'E', '" + emp + "', 'BASIC', 'WAGES', 123456.78, 0, 10, 'HQ', 'DEMO', '" + emp + "')",
+                "INSERT INTO TIMECARD (EMP_NO, WORKING_STORE, [Period], TOT_HR, T10_HR, T15_HR, T20_HR, TPH_HR) VALUES ('" + emp + "', 'S1" + emp + "', '202601', 10, 10, 0, 0, 0)",
+                "INSERT INTO GLCODE (GLCODE, GLTYPE, [DESC]) VALUES ('D" + emp + "', 'P', 'Wages " + emp + "'), ('C" + emp + "', 'P', 'Accrued " + emp + "')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'BASIC', '" + emp + "')");
+            GLSessionOn();
+            try
+            {
+                DataTable result = PartTimeGL(emp, "E");
+                Assert.Equal(2, result.Rows.Count);
+                Assert.Equal(123456.78m, Convert.ToDecimal(result.Select("Debit_Credit = 'D'")[0]["ShowDebit"]));
+                Assert.Equal(123456.78m, Convert.ToDecimal(result.Select("Debit_Credit = 'C'")[0]["ShowCredit"]));
+            }
+            finally { System.Web.HttpContext.Current = null; Run(cleanup); }
+        }
+
+        // The part-time GL of a bonus run posts the employee's CPF although his category has no BONUCPF accounts.
+        [Fact]
+        public void PartTimeGLOfABonusRunPostsTheCpfOfACategoryWithoutBonusCpfAccounts()
+        {
+            string emp = "GB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] cleanup =
+            {
+                "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'",
+                "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'", "DELETE FROM GLCODE WHERE GLCODE IN ('D" + emp + "', 'C" + emp + "')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+            };
+            Run(cleanup);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES ('" + emp + "', 'Bonus Bee', 'DEMO', '2020-01-01')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, FREQUENCY, COSTCENTER, COMPANY, CATEGORY) VALUES ('202601', 'B', '" + emp + "', 'CPFEMP', 'CPF', 200, 340, 0, 'HQ', 'DEMO', '" + emp + "')",
+                "INSERT INTO GLCODE (GLCODE, GLTYPE, [DESC]) VALUES ('D" + emp + "', 'P', 'CPF expense " + emp + "'), ('C" + emp + "', 'P', 'CPF payable " + emp + "')",
+                "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES ('D" + emp + "', 'C" + emp + "', 'CPFEE', '" + emp + "'), ('D" + emp + "', 'C" + emp + "', 'CPFER', '" + emp + "')");
+            GLSessionOn();
+            try
+            {
+                DataTable result = PartTimeGL(emp, "B");
+                Assert.Equal(200m, Convert.ToDecimal(result.Select("PayCode = 'CPFEE' AND Debit_Credit = 'D'")[0]["ShowDebit"]));
+                Assert.Equal(200m, Convert.ToDecimal(result.Select("PayCode = 'CPFEE' AND Debit_Credit = 'C'")[0]["ShowCredit"]));
+            }
+            finally { System.Web.HttpContext.Current = null; Run(cleanup); }
+        }
+
+        // Split_CPFEMP (019 GLPerformanceAdapter): each employee's CPFEE and CPFER lines take that employee's own
+        // voluntary CPF (VOLEECPF added to the employee side, VOLERCPF taken off the employer side), not the first
+        // voluntary row of the run.
+        [Fact]
+        public void CpfSplitFoldsInEachEmployeesOwnVoluntaryCpf()
+        {
+            var trx = new DataTable();
+            foreach (string c in new[] { "EMPCODE", "PAYCODE", "TRIAL_RUN", "SELECT" }) trx.Columns.Add(c);
+            trx.Columns.Add("AMT_EE", typeof(decimal));
+            trx.Columns.Add("AMT_ER", typeof(decimal));
+            trx.Rows.Add("E1", "CPFEMP", "F", "T", 200m, 300m);
+            trx.Rows.Add("E2", "CPFEMP", "F", "T", 100m, 150m);
+            trx.Rows.Add("E2", "VOLEECPF", "F", "T", 50m, 0m);
+            trx.Rows.Add("E2", "VOLERCPF", "F", "T", 0m, 40m);
+            object[] args = { trx, new GL { CODE = "STD" }, false };
+            typeof(Lorrerex.eSolution.ePayroll.Adapter.GLPerformanceAdapter).GetMethod("Split_CPFEMP", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(new Lorrerex.eSolution.ePayroll.Adapter.GLPerformanceAdapter(), args);
+            trx = (DataTable)args[0];
+
+            Assert.Equal(new[] { "E1:CPFEE:200", "E1:CPFER:300", "E2:CPFEE:150", "E2:CPFER:110" },
+                trx.Select("PAYCODE IN ('CPFEE','CPFER')", "EMPCODE, PAYCODE").Select(r => r["EMPCODE"] + ":" + r["PAYCODE"] + ":" + (r["PAYCODE"].ToString() == "CPFEE" ? r["AMT_EE"] : r["AMT_ER"])));
+        }
     }
 }

@@ -125,6 +125,71 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void MvcGenerationGivesAnEmployeeOfAnUnlistedCategoryTheProfileCap()
+        {
+            string[] cleanup = { "DELETE FROM TORMENEX_MVC WHERE PROFILECODE = 'MVCQ'", "DELETE FROM EMP_PROS WHERE EMP_NO IN ('MVQ1', 'MVQ2')", "DELETE FROM EMPLOYMT WHERE EMP_NO IN ('MVQ1', 'MVQ2')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('MVQ1', 'MVQ2')", "DELETE FROM PAYPARA1 WHERE PROFILECODE = 'MVCQ'", "DELETE FROM COMPANIES_COUNTRIES WHERE CompanyCode = 'MVQCO'",
+                "DELETE FROM COMPANIES WHERE CompanyCode = 'MVQCO'" };
+            var db = Open(cleanup.Concat(new[] {
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('MVQCO', 'Mvc Cap Pte Ltd')",
+                "INSERT INTO COMPANIES_COUNTRIES (CompanyCode, Country, PROFILECODE) VALUES ('MVQCO', 'MVQLAND', 'MVCQ')",
+                "INSERT INTO PAYPARA1 (PROFILECODE, CODE9, NVCCAP, MVC, NVCROUND) VALUES ('MVCQ', 'O', 3, 'T', 2)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, TERMINATION_STATUS) VALUES ('MVQ1', 'Mvc Listed', 'MVQCO', 'AC'), ('MVQ2', 'Mvc Unlisted', 'MVQCO', 'AC')",
+                "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('MVQ1', 'T1', '2024-01-01'), ('MVQ2', 'T1', '2024-01-01')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, CATEGORY, OLD_SALARY, NEW_SALARY, COMPANYCODE) VALUES ('MVQ1', 99101, '2024-01-01', 'C1', 1800, 2000, 'MVQCO'), " +
+                "('MVQ2', 99102, '2024-01-01', 'C9', 1800, 2000, 'MVQCO')",
+                "INSERT INTO TORMENEX_MVC (PROFILECODE, CODETYPE, MVC_CODE, MVC_AMT) VALUES ('MVCQ', 'T', 'T1', NULL), ('MVCQ', 'C', 'C1', 4.5)" }).ToArray());
+            var adapter = new GlobalSetting_TORMENEX();
+            var rows = new DataTable();
+            try
+            {
+                Assert.True(adapter.GenerateMvcTormenex(ref db, "MVQLAND"), adapter.ErrMsg);
+                Assert.True(db.FillTable("SELECT CAREERID, NVCPERCENT FROM EMP_PROS WHERE EMP_NO IN ('MVQ1', 'MVQ2') ORDER BY CAREERID", false, ref rows), db.ErrMsg);
+            }
+            finally
+            {
+                db.TransRollback();
+                foreach (string s in cleanup)
+                    db.ExecuteNonQuery(s, false);
+                db.CloseConnection();
+            }
+            // C1 is listed at 4.5; C9 is not listed, so its employee takes the profile's cap of 3.
+            Assert.Equal(new[] { 4.5, 3.0 }, rows.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r["NVCPERCENT"])));
+        }
+
+        [Fact]
+        public void MvcGenerationTakesAListedCategoryWithNoAmountAsZero()
+        {
+            string[] cleanup = { "DELETE FROM TORMENEX_MVC WHERE PROFILECODE = 'MVCN'", "DELETE FROM EMP_PROS WHERE EMP_NO = 'MVN1'", "DELETE FROM EMPLOYMT WHERE EMP_NO = 'MVN1'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = 'MVN1'", "DELETE FROM PAYPARA1 WHERE PROFILECODE = 'MVCN'", "DELETE FROM COMPANIES_COUNTRIES WHERE CompanyCode = 'MVNCO'",
+                "DELETE FROM COMPANIES WHERE CompanyCode = 'MVNCO'" };
+            var db = Open(cleanup.Concat(new[] {
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('MVNCO', 'Mvc Null Pte Ltd')",
+                "INSERT INTO COMPANIES_COUNTRIES (CompanyCode, Country, PROFILECODE) VALUES ('MVNCO', 'MVNLAND', 'MVCN')",
+                "INSERT INTO PAYPARA1 (PROFILECODE, CODE9, NVCCAP, MVC, NVCROUND) VALUES ('MVCN', 'O', 3, 'T', 2)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, TERMINATION_STATUS) VALUES ('MVN1', 'Mvc Null', 'MVNCO', 'AC')",
+                "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('MVN1', 'T1', '2024-01-01')",
+                "INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, CATEGORY, OLD_SALARY, NEW_SALARY, COMPANYCODE) VALUES ('MVN1', 99201, '2024-01-01', 'C1', 1800, 2000, 'MVNCO')",
+                "INSERT INTO TORMENEX_MVC (PROFILECODE, CODETYPE, MVC_CODE, MVC_AMT) VALUES ('MVCN', 'T', 'T1', NULL), ('MVCN', 'C', 'C1', NULL)" }).ToArray());
+            var adapter = new GlobalSetting_TORMENEX();
+            var rows = new DataTable();
+            try
+            {
+                Assert.True(adapter.GenerateMvcTormenex(ref db, "MVNLAND"), adapter.ErrMsg);
+                Assert.True(db.FillTable("SELECT NVCPERCENT FROM EMP_PROS WHERE EMP_NO = 'MVN1'", false, ref rows), db.ErrMsg);
+            }
+            finally
+            {
+                // a pass that failed half-way leaves its transaction open: end it, so the cleanup stays
+                db.TransRollback();
+                foreach (string s in cleanup)
+                    db.ExecuteNonQuery(s, false);
+                db.CloseConnection();
+            }
+            Assert.Equal(0.0, Convert.ToDouble(rows.Rows[0]["NVCPERCENT"]));
+        }
+
+        [Fact]
         public void PayslipCheckingReportListsEachEmployeeOnceAndGivesEveryEmployeeAtLeastOneEarningsRow()
         {
             var ds = new DataSet();
