@@ -414,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {
                         FieldValue = "NULL";
-                        OperateFlag = "IS";
+                        OperateFlag = OperateFlag == "=" ? "IS" : "IS NOT";
                     }
                     else
                     {
@@ -527,7 +527,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                     }
                 }
-                sCondition = sCondition.Replace("IS 'NULL'", "IS NULL");
+                sCondition = sCondition.Replace("IS 'NULL'", "IS NULL").Replace("IS NOT 'NULL'", "IS NOT NULL");
                 return sCondition.Substring(0, 4) + "(" + sCondition.Substring(5, sCondition.Length - 5) + ")";
             }
         }

@@ -326,7 +326,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         FieldValue = "NULL";
                         // emit IS NULL, not a comparison with a quoted date literal
                         FieldType = string.Empty;
-                        OperateFlag = "IS";
+                        OperateFlag = OperateFlag == "=" ? "IS" : "IS NOT";
                     }
                     else
                     {
