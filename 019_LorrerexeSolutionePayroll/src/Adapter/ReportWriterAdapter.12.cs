@@ -168,14 +168,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         // Picks the deepest grouping level where every level down to it is
                         // non-blank, so a row with only GB1 and GB2 set is counted at the
                         // two-level key and never matches a four-level entry.
-                        if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "" && dr["GB3"].ToString().Trim() != "" && dr["GB4"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim() + "' and GB2='" + dr["GB2"].ToString().Trim() + "' and GB3='" + dr["GB3"].ToString().Trim() + "' and GB4='" + dr["GB4"].ToString().Trim() + "'");
-                        else if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "" && dr["GB3"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim() + "' and GB2='" + dr["GB2"].ToString().Trim() + "' and GB3='" + dr["GB3"].ToString().Trim() + "'");
-                        else if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim() + "' and GB2='" + dr["GB2"].ToString().Trim() + "'");
-                        else if (dr["GB1"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim() + "'");
+                        if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "" && dr["GB3"].ToString().Trim() != "" && dr["GB4"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''") + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' and GB3='" + dr["GB3"].ToString().Trim().Replace("'", "''") + "' and GB4='" + dr["GB4"].ToString().Trim().Replace("'", "''") + "'");
+                        else if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "" && dr["GB3"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''") + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' and GB3='" + dr["GB3"].ToString().Trim().Replace("'", "''") + "' and GB4=''");
+                        else if (dr["GB1"].ToString().Trim() != "" && dr["GB2"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''") + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' and GB3=''");
+                        else if (dr["GB1"].ToString().Trim() != "") DRResult = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''") + "' and GB2=''");
+                        else DRResult = dtSubCount.Select("GB1=''");
 
 
-                        // If GB1 is blank no branch above assigns DRResult, so reading Length
-                        // throws and the empty catch drops that row from every count.
+                        // If GB1 is blank the row is counted under a blank GB1 key.
                         if (DRResult.Length == 0)
                         {
                             DataRow NewRow = dtSubCount.NewRow();
@@ -189,9 +189,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
                         else
                         {
-                            // A match found at a shallower key adds to the first such row, so rows
-                            // that share GB1 but differ deeper can land on an entry created by an
-                            // earlier, fuller key.
                             DRResult[0]["Count"] = int.Parse(DRResult[0]["Count"].ToString()) + 1;
                         }
                     }
