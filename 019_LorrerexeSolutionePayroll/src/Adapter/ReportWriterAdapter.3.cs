@@ -294,9 +294,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         foreach (string sED in split)
                         {
-                            // A cycle is skipped when its text already appears anywhere in the
-                            // accumulated string.
-                            if (!sCycle.Contains(sED))
+                            // A cycle is skipped when it is empty or already appears as an entry
+                            // in the accumulated list.
+                            if (sED != "" && !sCycle.Split(new string[] { "','" }, StringSplitOptions.None).Contains(sED))
                                 sCycle += "','" + sED;
                         }
                     }
