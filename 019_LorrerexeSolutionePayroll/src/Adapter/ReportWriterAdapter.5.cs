@@ -1608,7 +1608,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                         }
                     }
-                    dtColumnTableCPeriod.Add(temp2Cols.Keys.Last(), t2tperiod);
+                    if (temp2Cols.Count > 0 && !dtColumnTableCPeriod.ContainsKey(temp2Cols.Keys.Last()))
+                        dtColumnTableCPeriod.Add(temp2Cols.Keys.Last(), t2tperiod);
                 }
 
                 DataRow[] drEduRow = dtColumnTable.Select("TABLENAME='EDUCATE'");
@@ -1938,7 +1939,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
-                        temp2Part7 = temp2Part7 + ", " + sSecondTable;
+                        temp2Part7 = temp2Part7 + ", " + sSecondColumn;
                     else if (groupBy3 == "3RD")
                         temp2Part7 = temp2Part7 + ", " + sThirdColumn;
                     else if (groupBy3 == "4TH")
@@ -1948,7 +1949,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
-                        temp2Part7 = temp2Part7 + ", " + sSecondTable;
+                        temp2Part7 = temp2Part7 + ", " + sSecondColumn;
                     else if (groupBy4 == "3RD")
                         temp2Part7 = temp2Part7 + ", " + sThirdColumn;
                     else if (groupBy4 == "4TH")
@@ -1958,7 +1959,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sFirstColumn;
                     if (groupBy2 != "" && temp2Part2.Contains(groupBy2))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy2[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy2 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy2 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy2 == "2ND")
@@ -1968,7 +1969,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy2 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -1978,7 +1979,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -1992,7 +1993,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sSecondColumn;
                     if (groupBy2 != "" && temp2Part2.Contains(groupBy2))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy2[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy2 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy2 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy2 == "2ND")
@@ -2002,7 +2003,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy2 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2012,7 +2013,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2026,7 +2027,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sThirdColumn;
                     if (groupBy2 != "" && temp2Part2.Contains(groupBy2))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy2[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy2 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy2 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy2 == "2ND")
@@ -2036,7 +2037,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy2 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2046,7 +2047,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2060,7 +2061,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sForthColumn;
                     if (groupBy2 != "" && temp2Part2.Contains(groupBy2))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy2[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy2 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy2 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy2 == "2ND")
@@ -2070,7 +2071,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy2 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2080,7 +2081,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2093,8 +2094,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 else if (groupBy2 != "" && temp2Part2.Contains(groupBy2))
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + groupBy2 + " " + itemReportWriter.OrderbySeq;
-                    if (groupBy3 != "" && temp2Part7.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                    if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2104,7 +2105,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2118,7 +2119,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sFirstColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2128,7 +2129,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2142,7 +2143,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sSecondColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2152,7 +2153,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2166,7 +2167,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sThirdColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2176,7 +2177,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2190,7 +2191,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sForthColumn;
                     if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy3 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy3 == "2ND")
@@ -2200,7 +2201,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy3 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2210,11 +2211,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     else if (groupBy4 == "4TH")
                         temp2Part7 = temp2Part7 + ", " + sForthColumn;
                 }
-                else if (groupBy3 != "" && temp2Part7.Contains(groupBy3))
+                else if (groupBy3 != "" && temp2Part2.Contains(groupBy3))
                 {
-                    temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sGroupBy3[1] + " " + itemReportWriter.OrderbySeq;
+                    temp2Part7 = temp2Part7 + "\r\n ORDER BY " + groupBy3 + " " + itemReportWriter.OrderbySeq;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2228,7 +2229,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sFirstColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2242,7 +2243,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sSecondColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2256,7 +2257,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sThirdColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2270,7 +2271,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sForthColumn;
                     if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
-                        temp2Part7 = temp2Part7 + ", " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                        temp2Part7 = temp2Part7 + ", " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                     else if (groupBy4 == "1ST")
                         temp2Part7 = temp2Part7 + ", " + sFirstColumn;
                     else if (groupBy4 == "2ND")
@@ -2282,7 +2283,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else if (groupBy4 != "" && temp2Part2.Contains(groupBy4))
                 {
-                    temp2Part7 = temp2Part7 + "\r\n ORDER BY " + sGroupBy4[1] + " " + itemReportWriter.OrderbySeq;
+                    temp2Part7 = temp2Part7 + "\r\n ORDER BY " + groupBy4 + " " + itemReportWriter.OrderbySeq;
                 }
                 else if (groupBy4 != "" && groupBy4 == "1ST")
                 {
@@ -2318,7 +2319,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dr["FieldType"].ToString().Trim() == "FLOAT")
                             strExclude = strExclude + " ([" + excludeCol + "] IS NOT NULL AND [" + excludeCol + "] <> '0') OR";
                     }
-                    strExclude = strExclude.Substring(0, strExclude.Length - 3);
+                    strExclude = strExclude == "WHERE" ? string.Empty : strExclude.Substring(0, strExclude.Length - 3);
                 }
 
                 StringBuilder sbs = new StringBuilder();
