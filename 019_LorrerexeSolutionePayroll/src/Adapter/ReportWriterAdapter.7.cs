@@ -535,17 +535,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         decimal dColumnValue = Decimal.Zero;
 
                         #region find existing row and update, else new the row
-                        // This lookup filters on GB2 as well as GB1. Rows with the same GB1 but
-                        // different GB2 values therefore get separate rows in the sTableLevel2
-                        // table.
-                        DataRow[] foundRowSum = dtTranSumTable.Select("GB1='" + dt.Rows[k]["GB1"].ToString().Replace("'", "''") + "' and GB2='" + dt.Rows[k]["GB2"].ToString().Replace("'", "''") + "'");
+                        // This lookup filters on GB1 alone, so each GB1 gets one row in the
+                        // sTableLevel2 table.
+                        DataRow[] foundRowSum = dtTranSumTable.Select("GB1='" + dt.Rows[k]["GB1"].ToString().Replace("'", "''") + "'");
                         if (foundRowSum.Length == 0)
                         {
                             DataRow drNewrow = dtTranSumTable.NewRow();
                             drNewrow["GB1"] = dt.Rows[k]["GB1"].ToString();
                             drNewrow["GRPBY1DESCR"] = dt.Rows[k]["GRPBY1DESCR"].ToString();
-                            drNewrow["GB2"] = dt.Rows[k]["GB2"].ToString();
-                            drNewrow["GRPBY2DESCR"] = dt.Rows[k]["GRPBY2DESCR"].ToString();
                             if (dt.Rows[k][sColumnName].ToString().Trim() == "**********")
                             {
                                 drNewrow[sColumnName + "_SUM"] = DBNull.Value;
@@ -585,16 +582,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         decimal dColumnValue = Decimal.Zero;
 
                         #region find existing row and update, else new the row
-                        // The sTableLevel1 table combines all GB2 values under each GB1. Its GB2
-                        // text comes from the first row seen for that GB1.
+                        // The sTableLevel1 table holds one row per GB1.
                         DataRow[] foundRowSum = dtTranSumTable1.Select("GB1='" + dt.Rows[k]["GB1"].ToString().Replace("'", "''") + "'");
                         if (foundRowSum.Length == 0)
                         {
                             DataRow drNewrow = dtTranSumTable1.NewRow();
                             drNewrow["GB1"] = dt.Rows[k]["GB1"].ToString();
                             drNewrow["GRPBY1DESCR"] = dt.Rows[k]["GRPBY1DESCR"].ToString();
-                            drNewrow["GB2"] = dt.Rows[k]["GB2"].ToString();
-                            drNewrow["GRPBY2DESCR"] = dt.Rows[k]["GRPBY2DESCR"].ToString();
                             if (dt.Rows[k][sColumnName].ToString().Trim() == "**********")
                             {
                                 drNewrow[sColumnName + "_SUM"] = DBNull.Value;
