@@ -295,7 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 string sColumnName = dr["ColumnName"].ToString().Trim();
                 string sOperateFlag = dr["OperateFlag"].ToString().Trim();
                 string sFieldType = dr["FieldType"].ToString().Trim().ToUpper();
-                string sFieldValue = dr["FieldValue"].ToString().Trim();
+                string sFieldValue = SqlQuote(dr["FieldValue"].ToString().Trim());
                 string sRightFlag = dr["RightFlag"].ToString().Trim();
                 string sRelType = dr["RelType"].ToString().Trim();
                 if (sRelType == "---")
@@ -480,7 +480,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 string sColumnName = !(dr["ColumnName"] == null || string.IsNullOrEmpty(dr["ColumnName"].ToString())) ? dr["ColumnName"].ToString().Trim() : "";
                 string sOperateFlag = !(dr["OperateFlag"] == null || string.IsNullOrEmpty(dr["OperateFlag"].ToString())) ? dr["OperateFlag"].ToString().Trim() : "";
                 string sFieldType = !(dr["FieldType"] == null || string.IsNullOrEmpty(dr["FieldType"].ToString())) ? dr["FieldType"].ToString().Trim().ToUpper() : "";
-                string sFieldValue = !(dr["FieldValue"] == null || string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? dr["FieldValue"].ToString().Trim() : "";
+                string sFieldValue = !(dr["FieldValue"] == null || string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? SqlQuote(dr["FieldValue"].ToString().Trim()) : "";
                 
                 if (sFieldType == "DATETIME")
                     sFieldValue = !(dr["FieldValue"] == null || string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? Convert.ToDateTime(dr["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
