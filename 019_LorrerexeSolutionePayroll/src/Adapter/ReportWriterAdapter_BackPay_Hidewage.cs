@@ -85,8 +85,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sRet = string.Empty;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
+                if (sRet.Length > 0 && dt.Rows[i][sKey] != null && !string.IsNullOrEmpty(dt.Rows[i][sKey].ToString())) sRet += ", ";
                 if (dt.Rows[i][sKey] != null && !string.IsNullOrEmpty(dt.Rows[i][sKey].ToString())) sRet += "'" + dt.Rows[i][sKey].ToString().Trim() + "'";
-                if (i < (dt.Rows.Count - 1)) sRet += ", ";
             }
             return sRet;
         }
@@ -124,8 +124,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 // Each pay code's sum is returned under a column alias equal to the trimmed pay
                 // code. COALESCE turns a missing sum into 0.
+                if (sBackPayGrp.Length > 0 && dt.Rows[c]["PAYCODE"] != null && !string.IsNullOrEmpty(dt.Rows[c]["PAYCODE"].ToString())) sBackPayGrp += ", ";
                 if (dt.Rows[c]["PAYCODE"] != null && !string.IsNullOrEmpty(dt.Rows[c]["PAYCODE"].ToString())) sBackPayGrp += "COALESCE((SELECT SUM(" + dt.Rows[c]["PAYCODE"].ToString().Trim() + ") FROM TEMP T1 WHERE T1.EMPCODE=TEMP.EMPCODE AND TEMP.PAYCODE='" + dt.Rows[c]["PAYCODE"].ToString().Trim() + "'),0) '" + dt.Rows[c]["PAYCODE"].ToString().Trim() + "'";
-                if (c < (dt.Rows.Count - 1)) sBackPayGrp += ", ";
             }
             return sBackPayGrp;
         }
