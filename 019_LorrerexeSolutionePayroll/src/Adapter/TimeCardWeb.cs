@@ -288,6 +288,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 cmdText += "FROM TIMECARD AA, EMPLOYEE BB\r\n";
                     cmdText += "WHERE RTRIM(AA.EMP_NO) = RTRIM(BB.EMP_NO) AND AA.EMP_NO IS NOT NULL ";
                 cmdText += " AND TRANS_DATE BETWEEN '" + TimeCardItem.FromDate.ToString("yyyy/MM/dd") + "' AND '" + TimeCardItem.ToDate.ToString("yyyy/MM/dd") + "'\r\n";
+                cmdText += "AND BB.DEPARTMENT_CODE IN (" + TimeCardItem.Department + ")\r\n";
                 cmdText += "AND BB.EMP_NO BETWEEN '" + EscapeSqlValue(TimeCardItem.FromEmployee) + "' AND '" + EscapeSqlValue(TimeCardItem.ToEmployee) + "'\r\n";
                 cmdText += "GROUP BY AA.EMP_NO, EMP_NAME, BB.SECTION_CODE, BB.DEPARTMENT_CODE, BB.DIVISION_CODE";
             }
@@ -323,12 +324,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     table = GETFROM_TABLE_REFPERM(dbConn, dr["EMPLOYEENO"].ToString().Trim(), DateTime.Parse(dr["TRANSDATE"].ToString()));
 
                 foreach (DataRow row in dbConn.dbDataSet.Tables["PAYCODETABLE"].Rows)
-                    dr[row["PAYCODE"].ToString()] = 0;
+                    dr[row["PAYCODE"].ToString().Trim()] = 0;
 
                 if (table.Rows.Count != 0)
                 {
                     foreach (DataRow row in table.Rows)
-                        dr[row["FIELD"].ToString()] = decimal.Parse(row["VALUE_EE"].ToString());
+                        dr[row["FIELD"].ToString().Trim()] = decimal.Parse(row["VALUE_EE"].ToString());
                 }
             }
 
