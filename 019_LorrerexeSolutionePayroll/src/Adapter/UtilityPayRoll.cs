@@ -688,7 +688,7 @@ DROP TABLE #TMPBIGTABLE ";
             string query = "BEGIN " +
                             " SET NOCOUNT ON " +
                             " BEGIN " +
-                            " DELETE FROM INCOMETB WHERE [YEAR]= " + Year.ToString() +
+                            " DELETE FROM INCOMETB WHERE [YEAR]= " + Year.ToString() + " AND COMPANY_CODE IN (SELECT COMPANYCODE FROM COMPANIES_COUNTRIES WHERE COUNTRY = 'INDONESIA')" +
                             @" INSERT INTO  INCOMETB ([YEAR],FM_AMOUNT,TO_AMOUNT,_PERCENT,FORWHAT,COMPANY_CODE) 
                             SELECT 
                             Convert(INT,[YEAR])+1 AS [YEAR], 
@@ -1500,10 +1500,16 @@ DROP TABLE #TMPBIGTABLE ";
 
             try
             {
+                bool bRet;
                 if(IsDefault)
-                dbconn.ExecuteStoredProcedure("InsertIncomeTaxRates", parameter);
+                bRet = dbconn.ExecuteStoredProcedure("InsertIncomeTaxRates", parameter);
                 else
-                dbconn.ExecuteStoredProcedure("UpsertIncomeTaxRates", parameter);
+                bRet = dbconn.ExecuteStoredProcedure("UpsertIncomeTaxRates", parameter);
+                if (!bRet)
+                {
+                    ErrMsg = dbconn.ErrMsg;
+                    return false;
+                }
             }
             catch (Exception ex)
             {
