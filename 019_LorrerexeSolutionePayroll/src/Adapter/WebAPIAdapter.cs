@@ -213,6 +213,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         queryString = "?";
                     }
+                    else if (!request.URL.EndsWith("?") && !request.URL.EndsWith("&"))
+                    {
+                        queryString = "&";
+                    }
                     queryString += ToQueryString(request.Params);
                 }
 
@@ -247,9 +251,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 // TriggerOn is set just before any body is written, so the logged time covers
                 // upload and reply.
                 request.TriggerOn = DateTime.Now;
-                // A body is written only for POST. Content set on any other method is serialized
-                // for the log but never sent.
-                if (request.Method == "POST")
+                // A body is written for POST, and for PUT or PATCH when content is set. Content set
+                // on any other method is serialized for the log but never sent.
+                if (request.Method == "POST" || ((request.Method == "PUT" || request.Method == "PATCH") && request.Content != null))
                 {
                     string json = ToJson(request.Content);
                     using (var streamWriter = new StreamWriter(req.GetRequestStream()))
@@ -358,11 +362,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // path (false on success).
             if (string.IsNullOrEmpty(strResponse)) return apiResponse;
 
-            dynamic r = Newtonsoft.Json.JsonConvert.DeserializeObject(strResponse);
+            dynamic r;
+            try
+            {
+                r = Newtonsoft.Json.JsonConvert.DeserializeObject(strResponse);
+            }
+            catch (JsonException)
+            {
+                apiResponse.Errored = true;
+                return apiResponse;
+            }
 
             // A top-level "error" key marks the call as failed even on a 2xx status, and the body
             // is then not read into TResponse.
-            if (r.ContainsKey("error"))
+            if (r is Newtonsoft.Json.Linq.JObject && r.ContainsKey("error"))
             {
                 apiResponse.Errored = true;
 
@@ -372,7 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             else
             {
                 // Message Can be exist if Thirdparty use for increase/descrease/validate the value
-                if (r.ContainsKey("message")) apiResponse.Message = r["message"].ToString();
+                if (r is Newtonsoft.Json.Linq.JObject && r.ContainsKey("message")) apiResponse.Message = r["message"].ToString();
 
                 TResponse obj = JsonConvert.DeserializeObject<TResponse>(strResponse);
 
