@@ -56,8 +56,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 return false;
             }
 
+            string sGB2Column = itemPayroll.GB2 == null ? "" : itemPayroll.GB2.Trim();
+            if (sGB2Column != "" && !IsSqlName(sGB2Column))
+            {
+                ErrMsg = "Invalid group by field.";
+                return false;
+            }
+
             string sSQL = "select distinct EMPLOYEE.EMP_NO,EMP_NAME,P_HTRX." + sGB1Column +
-                         " as GB1,NEW_SALARY from EMPLOYEE,P_HTRX left outer join EMPSERV on P_HTRX.EMPCODE=EMPSERV.EMP_NO and EMPSERV.PERIOD='" +
+                         " as GB1" + (sGB2Column != "" ? ",P_HTRX." + sGB2Column + " as GB2" : "") +
+                         ",NEW_SALARY from EMPLOYEE,P_HTRX left outer join EMPSERV on P_HTRX.EMPCODE=EMPSERV.EMP_NO and EMPSERV.PERIOD='" +
                          SqlText(((Lorrerex.WebUtil.LoginToken)System.Web.HttpContext.Current.Session["LoginToken"]).Period) +
                          "' where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + SqlText(itemPayroll.Period) + "' and '" + SqlText(itemPayroll.Period2) + "'";
             
