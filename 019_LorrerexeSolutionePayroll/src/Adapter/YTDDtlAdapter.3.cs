@@ -397,9 +397,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (drRowTemp["CPFOWWAGE"].ToString().Trim() != "" && drRowTemp["CPFOWWAGE"].ToString() != "0")
                 {
                     newRow = tbDataTable.NewRow();
-                    // These rows take EMPCODE from itemPayroll.EmpNo rather than from the query's
-                    // EMP_CODE column.
-                    newRow["EMPCODE"] = itemPayroll.EmpNo;
+                    // These rows take EMPCODE from the query's EMP_CODE column.
+                    newRow["EMPCODE"] = drRowTemp["EMP_CODE"].ToString().Trim();
                     newRow["EARNING"] = "CPF Ordinary Wages";
                     newRow["AMOUNT1"] = decimal.Parse(drRowTemp["CPFOWWAGE"].ToString().Trim());
                     newRow["GB1"] = drRowTemp["GB1"].ToString().Trim();
@@ -409,7 +408,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (drRowTemp["CPFAWWAGE"].ToString().Trim() != "" && drRowTemp["CPFAWWAGE"].ToString() != "0")
                 {
                     newRow = tbDataTable.NewRow();
-                    newRow["EMPCODE"] = itemPayroll.EmpNo;
+                    newRow["EMPCODE"] = drRowTemp["EMP_CODE"].ToString().Trim();
                     newRow["EARNING"] = "CPF Additional Wages";
                     newRow["AMOUNT1"] = decimal.Parse(drRowTemp["CPFAWWAGE"].ToString().Trim());
                     newRow["GB1"] = drRowTemp["GB1"].ToString().Trim();
@@ -419,7 +418,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 if (drRowTemp["ACTUAL_AW_PAID"].ToString().Trim() != "" && drRowTemp["ACTUAL_AW_PAID"].ToString() != "0")
                 {
                     newRow = tbDataTable.NewRow();
-                    newRow["EMPCODE"] = itemPayroll.EmpNo;
+                    newRow["EMPCODE"] = drRowTemp["EMP_CODE"].ToString().Trim();
                     newRow["EARNING"] = "Additional Earned Wages";
                     newRow["AMOUNT1"] = decimal.Parse(drRowTemp["ACTUAL_AW_PAID"].ToString().Trim());
                     newRow["GB1"] = drRowTemp["GB1"].ToString().Trim();
@@ -519,12 +518,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     // The employee CPF share is placed in the first free or matching deduction
                     // slot for that employee. Unlike ordinary deductions, this lookup ignores the
-                    // group. If no slot is free, nothing is recorded.
+                    // group. If no slot is free, a new row with only the deduction is appended.
                     if (sPayCode == "CPFEMP")
                     {
                         if (dAmtEE != 0)
                         {
                             DataRow[] newRows = tbDataTable7.Select("EMPCODE='" + sEmpNo + "'");
+                            int iCpfSet = 0;
 
                             foreach (DataRow row in newRows)
                             {
@@ -532,6 +532,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     row["DEDUCTION"] = "Employee CPF";
                                     row["AMOUNT2"] = dAmtEE;
+                                    iCpfSet = 1;
                                     break;
                                 }
                                 else
@@ -539,9 +540,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     if (row["DEDUCTION"].ToString().Trim() == "Employee CPF")
                                     {
                                         row["AMOUNT2"] = decimal.Parse(row["AMOUNT2"].ToString().Trim()) + dAmtEE;
+                                        iCpfSet = 1;
                                         break;
                                     }
                                 }
+                            }
+                            if (iCpfSet == 0)
+                            {
+                                newRow = tbDataTable7.NewRow();
+                                newRow["EMPCODE"] = sEmpNo;
+                                newRow["DEDUCTION"] = "Employee CPF";
+                                newRow["AMOUNT2"] = dAmtEE;
+                                newRow["GB1"] = drRowTemp["GB1"].ToString().Trim();
+                                tbDataTable7.Rows.Add(newRow);
                             }
 
                         }
@@ -1163,7 +1174,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     row1["ErCPF"] = ((row1["ErCPF"].ToString().Trim() == "") ? 0 : decimal.Parse(row1["ErCPF"].ToString().Trim())) + dAmtER;
                 }
                 else if (sTransType == "WAGES" && sPayCode == "NETT_WAGE")
+                {
                     row1["NettWages"] = ((row1["NettWages"].ToString().Trim() == "") ? 0 : decimal.Parse(row1["NettWages"].ToString().Trim())) + dAmtEE;
+                    if (dAmtEE < 0)
+                        row1["NegativeWage"] = ((row1["NegativeWage"].ToString().Trim() == "") ? 0 : decimal.Parse(row1["NegativeWage"].ToString().Trim())) + dAmtEE;
+                }
                 else if (sTransType == "WAGES" && sPayCode == "CPF_WAGE")
                     row1["CPFWages"] = ((row1["CPFWages"].ToString().Trim() == "") ? 0 : decimal.Parse(row1["CPFWages"].ToString().Trim())) + dAmtEE;
 
