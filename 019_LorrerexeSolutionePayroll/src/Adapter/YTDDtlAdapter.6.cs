@@ -252,8 +252,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
             if (((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
                 sSQL = sSQL + "and EMPSERV.COMPANY='" + EscapeSql(((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode) + "' ";
+            if (((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).UQUERY != "")
+                sSQL += ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).UQUERY;
+            if (((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery != "")
+                sSQL += ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).XQuery;
+            if (((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV != "")
+                sSQL += ((Lorrerex.eSolution.ePayroll.EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).QueryParamSRV;
             if (itemPayroll.EmpNoFrom != "") sSQL = sSQL + "and EMPSERV.EMP_NO >='" + EscapeSql(itemPayroll.EmpNoFrom) + "' ";
             if (itemPayroll.EmpNoTo != "") sSQL = sSQL + "and EMPSERV.EMP_NO <='" + EscapeSql(itemPayroll.EmpNoTo) + "'";
+            // Rows of one employee are kept adjacent so each group counts an employee once.
+            sSQL += " order by BANKTRX.EMP_NO";
 
             //================Create Result Table=========
             DataTable dt = new DataTable(sTableName);
@@ -302,6 +310,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 drCash["AMOUNT"] = dAmount;
                                 drCash["COUNT"] = 1;
                                 drCash["GB1"] = sGB1;
+                                drCash["EMP_NO"] = sEmpNo;
                                 dt.Rows.Add(drCash);
 
                             }
@@ -311,6 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     drio["AMOUNT"] = decimal.Parse(drio["AMOUNT"].ToString()) + dAmount;
                                     if (sEmpNo.Trim() != drio["EMP_NO"].ToString().Trim()) drio["COUNT"] = int.Parse(drio["COUNT"].ToString()) + 1;
+                                    drio["EMP_NO"] = sEmpNo;
 
                                     // The primary key guarantees at most one match, so only the
                                     // first row is updated.
@@ -332,6 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 drCash["AMOUNT"] = dAmount;
                                 drCash["COUNT"] = 1;
                                 drCash["GB1"] = sGB1;
+                                drCash["EMP_NO"] = sEmpNo;
                                 dt.Rows.Add(drCash);
 
                             }
@@ -341,6 +352,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     drio["AMOUNT"] = decimal.Parse(drio["AMOUNT"].ToString()) + dAmount;
                                     if (sEmpNo.Trim() != drio["EMP_NO"].ToString().Trim()) drio["COUNT"] = int.Parse(drio["COUNT"].ToString()) + 1;
+                                    drio["EMP_NO"] = sEmpNo;
 
                                     break;
                                 }
@@ -359,6 +371,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 drCash["AMOUNT"] = dAmount;
                                 drCash["COUNT"] = 1;
                                 drCash["GB1"] = sGB1;
+                                drCash["EMP_NO"] = sEmpNo;
                                 dt.Rows.Add(drCash);
 
                             }
@@ -368,6 +381,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     drio["AMOUNT"] = decimal.Parse(drio["AMOUNT"].ToString()) + dAmount;
                                     if (sEmpNo.Trim() != drio["EMP_NO"].ToString().Trim()) drio["COUNT"] = int.Parse(drio["COUNT"].ToString()) + 1;
+                                    drio["EMP_NO"] = sEmpNo;
 
                                     break;
                                 }
