@@ -136,7 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 rowT["HOURS"] = nHour;
                                 rowT["EARNING"] = itemPayrollPro.Earning;
                                 rowT["AMOUNT1"] = itemPayrollPro.AmtEE;
-                                rowT["ID"] = sTransType == "RESTDAY" && EPayrollSession.Country == "SINGAPORE" ? Convert.ToInt32(dr["Sort"].ToString().Trim()) : itemPayrollPro.Sort;
+                                rowT["ID"] = sTransType == "RESTDAY" && EPayrollSession.Country == "SINGAPORE" && dr["Sort"].ToString().Trim() != "" ? Convert.ToInt32(dr["Sort"].ToString().Trim()) : itemPayrollPro.Sort;
                                 rowT["PAYCODE_SORT"] = PaycodeSort;
                                 rowT["TRANSTYPE"] = sTransType;
                                 rowT["AMT_EE"] = nAmtEE;
@@ -583,6 +583,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             item["AMOUNT2"] = nAmtEE;
                                             break;
                                         }
+                                        if (drempty.Length == 0)
+                                        {
+                                            rowT = dtDisplayTransaction.NewRow();
+                                            rowT["EMPCODE"] = sEmpCode;
+                                            rowT["DEDUCTION"] = "Employee JKN";
+                                            rowT["AMOUNT2"] = nAmtEE;
+                                            dtDisplayTransaction.Rows.Add(rowT);
+                                        }
                                     }
 
 
@@ -596,6 +604,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                             item["DEDUCTION"] = "Employee JP";
                                             item["AMOUNT2"] = nAmtEE;
                                             break;
+                                        }
+                                        if (drempty.Length == 0)
+                                        {
+                                            rowT = dtDisplayTransaction.NewRow();
+                                            rowT["EMPCODE"] = sEmpCode;
+                                            rowT["DEDUCTION"] = "Employee JP";
+                                            rowT["AMOUNT2"] = nAmtEE;
+                                            dtDisplayTransaction.Rows.Add(rowT);
                                         }
 
 
@@ -611,6 +627,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             if (nAmtEE != 0)
                             {
+                                int flag = 0;
                                 drsDetailRows = dtDisplayTransaction.Select("EMPCODE='" + EscapeSqlLiteral(sEmpCode) + "'");
                                 foreach (DataRow item in drsDetailRows)
                                 {
@@ -618,14 +635,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     {
                                         item["DEDUCTION"] = "Employee EPF";
                                         item["AMOUNT2"] = nAmtEE;
+                                        flag = 1;
                                         break;
                                     }
 
                                     if (item["DEDUCTION"].ToString().Trim() == sITEMCODE)
                                     {
                                         item["AMOUNT2"] = decimal.Parse(item["AMOUNT2"].ToString()) + nAmtEE;
+                                        flag = 1;
                                         break;
                                     }
+                                }
+
+                                if (flag == 0)
+                                {
+                                    rowT = dtDisplayTransaction.NewRow();
+                                    rowT["EMPCODE"] = sEmpCode;
+                                    rowT["DEDUCTION"] = "Employee EPF";
+                                    rowT["AMOUNT2"] = nAmtEE;
+                                    dtDisplayTransaction.Rows.Add(rowT);
                                 }
                             }
                         }
@@ -634,6 +662,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             if (nAmtEE != 0)
                             {
+                                int flag = 0;
                                 drsDetailRows = dtDisplayTransaction.Select("EMPCODE='" + EscapeSqlLiteral(sEmpCode) + "'");
                                 foreach (DataRow item in drsDetailRows)
                                 {
@@ -641,14 +670,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     {
                                         item["DEDUCTION"] = "Employee SOCSO";
                                         item["AMOUNT2"] = nAmtEE;
+                                        flag = 1;
                                         break;
                                     }
 
                                     if (item["DEDUCTION"].ToString().Trim() == sITEMCODE)
                                     {
                                         item["AMOUNT2"] = decimal.Parse(item["AMOUNT2"].ToString()) + nAmtEE;
+                                        flag = 1;
                                         break;
                                     }
+                                }
+
+                                if (flag == 0)
+                                {
+                                    rowT = dtDisplayTransaction.NewRow();
+                                    rowT["EMPCODE"] = sEmpCode;
+                                    rowT["DEDUCTION"] = "Employee SOCSO";
+                                    rowT["AMOUNT2"] = nAmtEE;
+                                    dtDisplayTransaction.Rows.Add(rowT);
                                 }
                             }
                         }
