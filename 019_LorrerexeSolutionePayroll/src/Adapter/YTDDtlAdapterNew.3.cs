@@ -34,6 +34,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // grouping column named by GB1 is read from the EMPSERV record for Period2 only, so an
             // employee without that record still appears with a null GB1.
             string sqlEmp = "SELECT DISTINCT RTRIM(EMPLOYEE.EMP_NO)EMP_NO,EMP_NAME,EMPSERV." + SqlIdentifier(itemPayroll.GB1) + " AS GB1," +
+                (itemPayroll.GB2.Trim() != "" ? "EMPSERV." + SqlIdentifier(itemPayroll.GB2) + " AS GB2," : "") +
 				Query.Decrypt("NEW_SALARY",EPayrollSession.IsEncrypt) + " NEW_SALARY from EMPLOYEE, P_HTRX left outer join EMPSERV " +
                 "on P_HTRX.EMPCODE=EMPSERV.EMP_NO and EMPSERV.PERIOD = '" + SqlEscape(itemPayroll.Period2) + "' " +
                 "where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE and P_HTRX.PERIOD between '" + SqlEscape(itemPayroll.Period) + "' and '" + SqlEscape(itemPayroll.Period2) + "'";
@@ -88,8 +89,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
 
 
-                // GB2 is mapped the same way. The select above returns no GB2 column, so a
-                // non-empty GB2 depends on that column being present in the table.
+                // GB2 is mapped the same way. The select above returns a GB2 column only when
+                // GB2 is non-empty.
                 if (itemPayroll.GB2.Trim() != "" && itemPayroll.GB2.Trim() == "DEPARTMENT")
                 {
                     sType2 = "DEP";
