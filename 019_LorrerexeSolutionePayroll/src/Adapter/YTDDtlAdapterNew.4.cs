@@ -45,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 " ,P_HTRX.PAYCODE,[DESC]," + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + " AMT_EE," +
                 Query.Decrypt("AMT_ER", EPayrollSession.IsEncrypt) +
                 " AMT_ER,\r\n TRANSTYPE, P_HTRX.PAYCODE PAYCODE_SORT, " +
-                (itemPayroll.GB1.Trim() != "" ? "EMPSERV." + QuoteSqlIdentifier(itemPayroll.GB1) + " as GB1 " : "") +
+                (itemPayroll.GB1.Trim() != "" ? "EMPSERV." + QuoteSqlIdentifier(itemPayroll.GB1) + " as GB1 " : "NULL as GB1 ") +
                 "\r\n from EMPLOYEE,P_HTRX left outer join ALLOWNCE on P_HTRX.PAYCODE=ALLOWNCE.ALLOW_CODE and ALLOWNCE.YEAR='" + EscapeSqlLiteral(itemPayroll.Period.Substring(0, 4)) + "' left outer join\r\n " +
                 "EMPSERV on P_HTRX.EMPCODE=EMPSERV.EMP_NO and P_HTRX.PERIOD= EMPSERV.PERIOD where P_HTRX.EMPCODE= EMPLOYEE.EMP_NO and " + (itemPayroll.isNonPayrollItem == "0" ? "\r\n (ALLOWNCE.IS_NPITEM<>'T' OR ALLOWNCE.IS_NPITEM IS NULL) AND" : "") +
                 "\r\n P_HTRX.PERIOD between '" + EscapeSqlLiteral(itemPayroll.Period) + "' and '" + EscapeSqlLiteral(itemPayroll.Period2) + "'  AND (P_HTRX.TRIAL_RUN<> 'T' OR P_HTRX.TRIAL_RUN IS NULL)  AND\r\n " +
@@ -210,7 +210,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             drNew["AMOUNT1"] = itemPayrollMaster.AmtEE;
                             drNew["GB1"] = sGB1;
 
-                            drNew["ID"] = transtype == "RESTDAY" && EPayrollSession.Country == "SINGAPORE" ? Convert.ToInt32(drTemp["Sort"].ToString().Trim()) : itemPayrollMaster.Sort;
+                            drNew["ID"] = transtype == "RESTDAY" && EPayrollSession.Country == "SINGAPORE" && drTemp["Sort"].ToString().Trim() != "" ? Convert.ToInt32(drTemp["Sort"].ToString().Trim()) : itemPayrollMaster.Sort;
 
                             drNew["PAYCODE_SORT"] = PAYCODE_SORT;
                             drNew["TRANSTYPE"] = transtype;
