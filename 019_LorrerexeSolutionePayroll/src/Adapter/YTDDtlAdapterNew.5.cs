@@ -37,9 +37,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             htParams.Add("@EMPLOYEEIN", itemPayroll.EmployeeIn);
 
-            // Always returns true; failures are only visible through DbConn, not through the
-            // result.
+            // Returns false when the procedure reports an error; the message is kept in ErrMsg.
             DbConn.ExecuteStoredProcedure("SP_GETYTDDETAILEMPLOYEE", sTableName, htParams);
+            if (!string.IsNullOrEmpty(DbConn.ErrMsg))
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return false;
+            }
             return true;
         }
 
