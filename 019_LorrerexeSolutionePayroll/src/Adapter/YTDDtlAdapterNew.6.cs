@@ -501,6 +501,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 dr["AMOUNT1"] = itemPayroll2.AmtEE;
                                 dr["GB1"] = GB1;
                                 dr["GB2"] = GB2;
+                                dr["GB1DEC"] = GB1DEC;
+                                dr["GB2DEC"] = GB2DEC;
                                 dr["ID"] = itemPayroll2.Sort;
                                 dr["PAYCODE_SORT"] = "CPFEMP";
 
@@ -525,6 +527,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 dr["AMOUNT1"] = itemPayroll2.AmtEE;
                                 dr["GB1"] = GB1;
                                 dr["GB2"] = GB2;
+                                dr["GB1DEC"] = GB1DEC;
+                                dr["GB2DEC"] = GB2DEC;
                                 dr["ID"] = itemPayroll2.Sort;
                                 dr["PAYCODE_SORT"] = "CPFEMP";
 
