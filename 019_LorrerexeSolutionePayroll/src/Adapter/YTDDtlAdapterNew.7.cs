@@ -53,9 +53,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sQuery = "select PAY_TYPE from EMPLOYEE where EMP_NO='" + EscapeQuote(sEmpNo) + "'";
             bool bConnection = MultiCurrencyHelper.OpenTable(DbConn, sQuery, bWithTrans, "EMPPAYTYPE");
             if (!bConnection)
+            {
                 ErrMsg = DbConn.ErrMsg;
+                return string.Empty;
+            }
+            if (DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows.Count == 0)
+                return string.Empty;
             DataRow oDataRow = DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows[0];
             string sPayType = oDataRow["PAY_TYPE"].ToString();
+            if (sPayType.Length == 0)
+                return string.Empty;
             return sPayType.Substring(0, 1);
         }
         public string GetCurrentPeriod()
@@ -209,7 +216,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     { "EMPLOYEE.COMPANYCODE", "EMPSERV.COMPANY" },
             })+
             "\r\n"+
-            ReportEngine.HideWage();
+            ReportEngine.HideWage() +
+            " order by BANKTRX.EMP_NO";
             DataTable dtBankSummaryTable = new DataTable(sTableName);
             dtBankSummaryTable.Columns.Add("EMP_NO", typeof(System.String));
 
@@ -241,6 +249,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dtRows.Length == 0)
                         {
                             DataRow dtNewRow = dtBankSummaryTable.NewRow();
+                            dtNewRow["EMP_NO"] = strEmpNo;
                             dtNewRow["NAME"] = strBankID;
                             dtNewRow["AMOUNT"] = decTranAmt;
                             dtNewRow["COUNT"] = 1;
@@ -286,6 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 row["AMOUNT"] = decimal.Parse(row["AMOUNT"].ToString()) + decTranAmt;
                                 if (strEmpNo.Trim() != row["EMP_NO"].ToString().Trim())
                                     row["COUNT"] = int.Parse(row["COUNT"].ToString()) + 1;
+                                row["EMP_NO"] = strEmpNo;
 
                                 break;
                             }
@@ -298,6 +308,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dtRows.Length == 0)
                         {
                             DataRow dtNewRow = dtBankSummaryTable.NewRow();
+                            dtNewRow["EMP_NO"] = strEmpNo;
                             dtNewRow["NAME"] = "BANK";
                             dtNewRow["AMOUNT"] = decTranAmt;
                             dtNewRow["COUNT"] = 1;
@@ -338,6 +349,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 row["AMOUNT"] = decimal.Parse(row["AMOUNT"].ToString()) + decTranAmt;
                                 if (strEmpNo.Trim() != row["EMP_NO"].ToString().Trim())
                                     row["COUNT"] = int.Parse(row["COUNT"].ToString()) + 1;
+                                row["EMP_NO"] = strEmpNo;
 
                                 break;
                             }
@@ -350,6 +362,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dtRows.Length == 0)
                         {
                             DataRow dtNewRow = dtBankSummaryTable.NewRow();
+                            dtNewRow["EMP_NO"] = strEmpNo;
                             dtNewRow["NAME"] = "OTHER";
                             dtNewRow["AMOUNT"] = decTranAmt;
                             dtNewRow["COUNT"] = 1;
@@ -390,6 +403,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 row["AMOUNT"] = decimal.Parse(row["AMOUNT"].ToString()) + decTranAmt;
                                 if (strEmpNo.Trim() != row["EMP_NO"].ToString().Trim())
                                     row["COUNT"] = int.Parse(row["COUNT"].ToString()) + 1;
+                                row["EMP_NO"] = strEmpNo;
 
                                 break;
                             }
