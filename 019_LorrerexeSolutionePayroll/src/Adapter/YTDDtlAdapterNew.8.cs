@@ -19,6 +19,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return value == null ? null : value.ToString().Replace("'", "''");
         }
 
+        private static bool IsPlainName(string value)
+        {
+            if (string.IsNullOrEmpty(value)) return false;
+            foreach (char c in value)
+                if (!char.IsLetterOrDigit(c) && c != '_') return false;
+            return true;
+        }
+
         public bool OpenEmpCountbyGB1(ref DbConnect DbConn, bool bWithTrans, 
             PayrollProfileItem itemPayroll, string sTableName)
         {
@@ -38,7 +46,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
             string sTabel = "";
-            sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B." + itemPayroll.GB1 + " as GB1 from EMPLOYEE,EMPSERV B ";
+            if (!IsPlainName(itemPayroll.GB1)) return false;
+            if (itemPayroll.GB1 == "COSTCENTER") sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B.COST_CENTRE as GB1 from EMPLOYEE,EMPSERV B ";
+            else sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B." + itemPayroll.GB1 + " as GB1 from EMPLOYEE,EMPSERV B ";
             sTabel = sTabel + "where EMPLOYEE.EMP_NO=B.EMP_NO and B.PERIOD='" + SqlText(itemPayroll.CurrentPeriod) + "'  and EMPLOYEE.HIRED_DATE is not null and EMPLOYEE.HIRED_DATE between '" + GetBeginDate(itemPayroll.CurrentPeriod) + "' and '" + GetEndDate(itemPayroll.CurrentPeriod) + "' ";
             sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
@@ -62,7 +72,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (itemPayroll.EmpNoFrom != "") sTabel = sTabel + "and EMPLOYEE.EMP_NO>='" + SqlText(itemPayroll.EmpNoFrom) + "' ";
             if (itemPayroll.EmpNoTo != "") sTabel = sTabel + "and EMPLOYEE.EMP_NO<='" + SqlText(itemPayroll.EmpNoTo) + "' ";
 
-            sTabel = sTabel + "group by B." + itemPayroll.GB1;
+            if (itemPayroll.GB1 == "COSTCENTER") sTabel += "group by B.COST_CENTRE";
+            else sTabel = sTabel + "group by B." + itemPayroll.GB1;
 
 
             bool isOpen = MultiCurrencyHelper.OpenTable(DbConn, sTabel, bWithTrans, "EMP1");
@@ -77,9 +88,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 tblemp.Rows.Add(nadr);
                 counter = counter + 1;
             }
-            sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B." + itemPayroll.GB1 + " as GB1 from EMPLOYEE left outer join EMPSERV B ";
+            if (itemPayroll.GB1 == "COSTCENTER") sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B.COST_CENTRE as GB1 from EMPLOYEE left outer join EMPSERV B ";
+            else sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B." + itemPayroll.GB1 + " as GB1 from EMPLOYEE left outer join EMPSERV B ";
             sTabel = sTabel + "on EMPLOYEE.EMP_NO=B.EMP_NO and B.PERIOD='" + SqlText(itemPayroll.CurrentPeriod) + "' ";
-            sTabel = sTabel + "where EMPLOYEE. HIRED_DATE<'" + GetBeginDate(itemPayroll.Period) + "' and EMPLOYEE.TERMINATION_DATE is null or EMPLOYEE.TERMINATION_DATE>'" + GetEndDate(itemPayroll.Period) + "' ";
+            sTabel = sTabel + "where EMPLOYEE. HIRED_DATE<'" + GetBeginDate(itemPayroll.Period) + "' and (EMPLOYEE.TERMINATION_DATE is null or EMPLOYEE.TERMINATION_DATE>'" + GetEndDate(itemPayroll.Period) + "') ";
             
             if (sHideWage == "Y")
             {
@@ -121,7 +133,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 counter = counter + 1;
             }
-            if (itemPayroll.GB1 == "COSTCENTER") sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B.COSTCENTER as GB1 from EMPLOYEE,EMPSERV B ";
+            if (itemPayroll.GB1 == "COSTCENTER") sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B.COST_CENTRE as GB1 from EMPLOYEE,EMPSERV B ";
             else sTabel = "select count(EMPLOYEE.EMP_NO)mycount,B." + itemPayroll.GB1 + " as GB1 from EMPLOYEE,EMPSERV B ";
             sTabel = sTabel + "where EMPLOYEE.EMP_NO=B.EMP_NO and B.PERIOD='" + SqlText(itemPayroll.Period) + "'  and EMPLOYEE.LAST_PAYMENT_DATE is not null and EMPLOYEE.LAST_PAYMENT_DATE between '" + GetBeginDate(itemPayroll.CurrentPeriod) + "' and '" + GetEndDate(itemPayroll.CurrentPeriod) + "' ";
            
