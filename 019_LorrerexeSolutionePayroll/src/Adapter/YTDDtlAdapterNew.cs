@@ -110,7 +110,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             bool blnOK = MultiCurrencyHelper.OpenTable(DbConn, strQuery, bWithTrans, sTableName);
 
 
-            if (!blnOK) ErrMsg = DbConn.ErrMsg;
+            if (!blnOK) { ErrMsg = DbConn.ErrMsg; return false; }
 
             int iNoOfRec = DbConn.dbDataSet.Tables[sTableName].Rows.Count;
 
