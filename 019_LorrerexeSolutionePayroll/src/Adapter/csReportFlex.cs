@@ -87,7 +87,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sqlConnection1.ConnectionString = connstr;
             sqlConnection1.Open();
             SqlCommand command = new SqlCommand(strsql, sqlConnection1);
-            SqlDataReader reader = command.ExecuteReader();
+            SqlDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection);
 
             return reader;
         }
@@ -122,12 +122,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             bool boolret = DbConn.OpenTable(strsql, TblName);
             if (!boolret)
             {
+                DbConn.CloseConnection();
                 QueryTable = null;
                 return QueryTable;
             }
 
 
             QueryTable = DbConn.dbDataSet.Tables[TblName];
+            DbConn.CloseConnection();
 
             return QueryTable;
         }
@@ -455,7 +457,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
      
             QueryTable = RetTable;
 
-            if (System.Web.HttpContext.Current.Session["CPF_DbConn"] == null &&
+            if (System.Web.HttpContext.Current.Session["CPF_DbConn"] == null ||
                     System.Web.HttpContext.Current.Session["CPF_DbConn"] == "")
             {
                 DbConn.dbDataSet.Tables.Clear();
@@ -580,6 +582,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             " AND STATUTORY.COMPANYCODE <> 'ALL'";
 
             bool boolret = DbConn.OpenTable(selectSql, bWithTrans, sTableName);
+            if (!boolret)
+            {
+                DbConn.CloseConnection();
+                DbConn.Dispose();
+                return retstr;
+            }
 
             if (DbConn.dbDataSet.Tables[sTableName].Rows.Count == 0)
             {
@@ -602,6 +610,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             if (!boolret)
                 retstr = "NOT PASSED";
 
+            DbConn.CloseConnection();
+            DbConn.Dispose();
             return retstr;
 
         }
@@ -1154,6 +1164,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 result = DbConn.ErrMsg;
             }
+            DbConn.CloseConnection();
+            DbConn.Dispose();
             return result;
         }
        public static bool UpdateQuery2(DbToken dbToken, string strsql)
@@ -1184,6 +1196,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
 
             }
+
+            if (System.Web.HttpContext.Current.Session["CPF_DbConn"] == null ||
+                System.Web.HttpContext.Current.Session["CPF_DbConn"] == "")
+                DbConn.CloseConnection();
 
             if (!retboolean)
             {
