@@ -371,7 +371,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
 
 
-            sqlstrmain = sqlstrmain.Replace("$LOGON_PERIOD$", "'" + qstr + "'");
+            sqlstrmain = sqlstrmain.Replace("$LOGON_PERIOD$", qstr);
             sqlstrmain = sqlstrmain.Replace("$ACCNO$", "'" + (accno ?? "").Replace("'", "''") + "'");
             sqlstrmain = sqlstrmain.Replace("$QueryString$", Xquery);
 
