@@ -200,7 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         FundAct = FundAct.Substring(1, FundAct.Length - 1);
                     }
                 }
-                else
+                if (FundAct != "")
 
                 #region include CPF ACCts ( A, B, Z )
 
@@ -239,7 +239,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             ctr = FundAct.IndexOf(".");
             if (ctr > 0)
             {
-                S4 = FundAct.Substring(0, ctr - 1) + FundAct.Substring(ctr, 1);
+                S4 = FundAct.Substring(0, ctr) + FundAct.Substring(ctr + 1);
             }
             else
             {
@@ -610,8 +610,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 sqlEmpfundaccno = GetSQLQueryEmp();
                 string strqstring1 = "";
                 dtempfundaccno = OpenTableRptWebCPFReturn1(cToken2, saccno, "EMPTRX", sWebNumAddFWLValue, sWebNumCommFactorValue, sWebNumInterestFWLValue, sWebNumInterestCPFContValue);
-                strqstring1 = "'" + currDate + "' and EMP_NO='" + dtempalw["EMPCODE"].ToString().TrimEnd() + "'  ";
-                sqlEmpfundaccno = sqlEmpfundaccno.Replace("$LOGON_PERIOD$", "'" + (strqstring1.Substring(0, 6) + "'"));
+                strqstring1 = "'" + currDate.Substring(0, 6) + "' and AA.EMP_NO='" + dtempalw["EMPCODE"].ToString().TrimEnd().Replace("'", "''") + "'  ";
+                sqlEmpfundaccno = sqlEmpfundaccno.Replace("$LOGON_PERIOD$", strqstring1);
+                sqlEmpfundaccno = sqlEmpfundaccno.Replace("$ACCNO$", "'" + (saccno ?? "").Replace("'", "''") + "'");
                 sqlEmpfundaccno = sqlEmpfundaccno.Replace("$PROFCODE$", " ");
                 sqlEmpfundaccno = sqlEmpfundaccno.Replace("$QueryString$", " ");
 
@@ -635,14 +636,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             if ((CatSName == "NON" || CatSName == "FWL") && Convert.ToDecimal(row["CPF_WAGE"]) == 0)
                             {
-                                Include = true;
+                                Include = false;
                             }
                         }
                     }
-
-                    pttipe = "EmpAlwQuery";
-                    CountSumDetailTotal(pttipe, dtempalw);
                 }
+
+                pttipe = "EmpAlwQuery";
+                CountSumDetailTotal(pttipe, dtempalw);
             }
             #endregion
 
@@ -786,7 +787,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     if (Convert.ToDecimal(dtEmpTrxMainRow["CPFOWWAGE"]) >= 0)
                     {
-                        tmp = Convert.ToString(Convert.ToDecimal(dtEmpTrxMainRow["CPFOWWAGE"]) * 100).PadLeft(FieldSizeValue, Convert.ToChar("0"));
+                        tmp = Convert.ToString(Math.Truncate(Convert.ToDecimal(dtEmpTrxMainRow["CPFOWWAGE"]) * 100)).PadLeft(FieldSizeValue, Convert.ToChar("0"));
                     }
                     else
                     {
@@ -797,7 +798,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     if (Convert.ToDecimal(dtEmpTrxMainRow["CPFAWWAGE"]) >= 0)
                     {
-                        tmp = Convert.ToString(Convert.ToDecimal(dtEmpTrxMainRow["CPFAWWAGE"]) * 100).PadLeft(FieldSizeValue, Convert.ToChar("0"));
+                        tmp = Convert.ToString(Math.Truncate(Convert.ToDecimal(dtEmpTrxMainRow["CPFAWWAGE"]) * 100)).PadLeft(FieldSizeValue, Convert.ToChar("0"));
                     }
                     else
                     {
@@ -818,6 +819,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         tmpNo = Math.Truncate(Math.Abs(Convert.ToDecimal(dtEmpTrxMainRow["TOTAL_CPF"])) * 100);
                     }
+                    tmp = Convert.ToString(tmpNo).PadLeft(FieldSizeValue, Convert.ToChar("0"));
 
                 }
 
@@ -928,7 +930,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
                         else if (dtr["Formula_Code"].ToString().TrimEnd() == "PAY")
                         {
-                            tmp = Convert.ToString(Math.Truncate(Math.Abs(Convert.ToDecimal(alw["Amount"]))));
+                            tmp = Convert.ToString(Math.Truncate(Math.Abs(Convert.ToDecimal(alw["Amount"])) * 100));
                             tmp = tmp.PadLeft(Convert.ToInt32(FieldSizeValue), Convert.ToChar("0"));
                         }
                         else if (dtr["Formula_Code"].ToString().TrimEnd() == "EMPS")
