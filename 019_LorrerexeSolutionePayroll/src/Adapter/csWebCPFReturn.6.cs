@@ -136,7 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 "                  and (AA.Period=P_HTRX.PERIOD) ),0) as VOLCPF,  " +
 
-                                "isnull((Select Abs( SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Abs(isnull((Select SUM(ISNULL(P_HTRX.AMT_ER ,0) )+ SUM(ISNULL(P_HTRX.AMT_EE ,0)) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='TOTAL_CPF')  " +
 
@@ -146,9 +146,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 "                  and (AA.Period=P_HTRX.PERIOD) ),0)  " +
 
+                                " - isnull((Select SUM(ISNULL(P_HTRX.AMT_ER ,0) )+ SUM(ISNULL(P_HTRX.AMT_EE ,0)) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "                  (PAYCODE='VOLCPF')  " +
+                                "                  and ( P_HTRX.EMPCODE = YTDEMPL.EMP_CODE )   " +
+                                "	 and ( P_HTRX.PERIOD = YTDEMPL.PERIOD )   " +
+                                "                  and (AA.Period=P_HTRX.PERIOD) ),0) ) " +
                                 " as TOTAL_CPF,   " +
 
-                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0)) + SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='CDAC')  " +
 
@@ -160,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 " as CDAC,  " +
 
-                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0)) + SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='SINDA')  " +
 
@@ -172,7 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 " as SINDA,  " +
 
-                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0)) + SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='COMC')  " +
 
@@ -184,7 +189,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 " as COMC,  " +
 
-                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0)) + SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='MOSQ')  " +
 
@@ -196,7 +201,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 " as MOSQ,  " +
 
-                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
+                                "Isnull((Select Abs(SUM(ISNULL(P_HTRX.AMT_ER ,0)) + SUM(ISNULL(P_HTRX.AMT_EE ,0))) from P_HTRX Where P_HTRX.EMPCODE=AA.EMP_NO and  " +
 
                                 "                  (PAYCODE='EUCF')  " +
 
@@ -828,12 +833,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string text17 = " Select top 1 '" + Convert.ToString("DISKETTE") + "' as cType,  cast('" + text + "' as DateTime) as Period, '" + sqlAccNo + "'  as REFNO,  '" + 
                             text13 + "' as IsFWL,  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE in ('TOTAL_CPF','VOLCPF', 'CDAC','MOSQ','SINDA','COMC','SDF','FWL','SDF') and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) as noEmployee,   case when (Isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0)) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='TOTAL_CPF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)    -  isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0)) from " + strPayTrxZ + " AA   Where PAYCODE='VOLCPF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)    <> 0) then  isnull((Select count(Distinct AA.EMPCODE) from " + 
-                            strPayTrxZ + " AA , V_EMPLOYEE_STATUS  BB  Where BB.PERIOD=AA.PERIOD and EMP_NO=EMPCODE and AA.EMP_STATUS in  ('F','N','O','L','S') and  PAYCODE in ('TOTAL_CPF','VOLCPF') and ( isnull(AMT_EE,0)  <> 0 )),0) else null end as noCPF,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
+                            strPayTrxZ + " AA , V_EMPLOYEE_STATUS  BB  Where BB.PERIOD=AA.PERIOD and EMP_NO=EMPCODE and AA.EMP_STATUS in  ('E','N','O','L','S') and  PAYCODE in ('TOTAL_CPF','VOLCPF') and ( isnull(AMT_EE,0)  <> 0 )),0) else null end as noCPF,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='CDAC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0 ) then   isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='CDAC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noCDAC,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='MOSQ' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0 ) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where  PAYCODE='MOSQ' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noMBMF,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='SINDA' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='SINDA' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noSINDA,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='EUCF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where  PAYCODE='EUCF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noECF,  case when (isnull((Select count(Distinct AA.EMPCODE) from " + 
-                            strPayTrxZ + " AA   Where  PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noCOMC,  case when (isnull((Select sum(isnull(AMT_EE,0))  from " + 
+                            strPayTrxZ + " AA   Where  PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else 0 end as noCOMC,  case when (isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0))  from " + 
                             strPayTrxZ + " AA   Where PAYCODE='SDF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)<>0) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='SDF' and ( isnull(AMT_ER,0) <> 0 )),0) else 0 end as noSDF,  case when ((isnull((Select count(Distinct AA.EMPCODE) from " + 
                             strPayTrxZ + " AA   Where  PAYCODE='FWL' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0)  and ('" + text13.ToString().TrimEnd(new char[0]) + "' = 'Total FWL' )) then  isnull((Select count(Distinct AA.EMPCODE) from " + strPayTrxZ + " AA   Where PAYCODE='FWL' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) else null end as noFWL,   case when (Isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0)) from " + 
                             strPayTrxZ + " AA   Where PAYCODE='TOTAL_CPF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)    -  isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0)) from " + strPayTrxZ + " AA   Where PAYCODE='VOLCPF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)    <> 0) then   'Total CPF'    else null end as TitleCPF,  case when (isnull((Select sum(isnull(AMT_EE,0))  from " + 
@@ -841,7 +846,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             strPayTrxZ + " AA   Where PAYCODE='MOSQ' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <>0) then  'Total MBMF' else null end as TitleMBMF,  case when (isnull((Select sum(isnull(AMT_EE,0))  from " + 
                             strPayTrxZ + " AA   Where  PAYCODE='SINDA' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0) then  'Total SINDA' else null end as TitleSINDA,  case when (isnull((Select sum(isnull(AMT_EE,0))  from " + 
                             strPayTrxZ + " AA   Where PAYCODE='EUCF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) <> 0 ) then  'Total EUCF' else null end as TitleECF,  case when ( isnull((Select sum(isnull(AMT_EE,0))  from " + 
-                            strPayTrxZ + " AA   Where  PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)  <> 0) then  'Total COMC' else null end as TitleCOMC,  case when (isnull((Select sum(isnull(AMT_EE,0))  from " + 
+                            strPayTrxZ + " AA   Where  PAYCODE='COMC' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)  <> 0) then  'Total COMC' else null end as TitleCOMC,  case when (isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0))  from " + 
                             strPayTrxZ + " AA   Where PAYCODE='SDF' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0)<>0) then  'Total SDF' else null end as TitleSDF,  case when (('" + text13.ToString().TrimEnd(new char[]
                             {
             }) + "' = 'Total FWL') and (isnull((Select sum(isnull(AMT_ER,0)) from " + strPayTrxZ + " AA   Where PAYCODE='FWL' and ( isnull(AMT_EE,0) + isnull(AMT_ER,0) <> 0 )),0) + " + WebNumAddFWL + " <> 0)) then  'Total FWL' else null end as TitleFWL,   Abs(case when (Isnull((Select sum(isnull(AMT_EE,0) + isnull(AMT_ER,0)) from " + 
