@@ -407,9 +407,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
                         else
                         {
-                            // The extra FWL amount is truncated to cents on its own and then
-                            // added, so 10.005 adds 1000.
-                            tmpNo = Math.Truncate(Math.Abs(totFWL) * (new Decimal(100))) + Math.Truncate(Convert.ToDecimal(sWebNumAddFWLValue) * (new Decimal(100)));
+                            // The extra FWL amount is already part of totFWL from the totals
+                            // query.
+                            tmpNo = Math.Truncate(Math.Abs(totFWL) * (new Decimal(100)));
                         }
                     }
                     else if (AdViceCode == "09")
@@ -672,7 +672,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             }
             else
             {
-                totAmtPaid = totCPF + Math.Abs(totMBMF) + Math.Abs(totCdac) + Math.Abs(totSinda) + Math.Abs(totCC) + Math.Abs(totECF) + Math.Abs(totFWL) + Math.Abs(totCPFp) + Math.Abs(totFWLp) + Math.Truncate(Math.Abs(totSDF)) + Math.Truncate(AdditionFWL);
+                totAmtPaid = totCPF + Math.Abs(totMBMF) + Math.Abs(totCdac) + Math.Abs(totSinda) + Math.Abs(totCC) + Math.Abs(totECF) + Math.Abs(totFWL) + Math.Abs(totCPFp) + Math.Abs(totFWLp) + Math.Truncate(Math.Abs(totSDF));
             }
         }
 
@@ -1164,15 +1164,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 Str1 += tmp;
             }
 
-            // The employee record is only flushed in the 15-character format. In the older format
-            // Str1 keeps growing, and line 1108 then discards it.
+            // The employee record is padded to 150 characters only in the 15-character format.
             if (isNewFileType)
             {
                 Str1 = Str1.PadRight(150, Convert.ToChar(" "));
-                this.FileWriterProcess = this.FileWriterProcess + Str1 + "\r\n";
-                Str1 = "";
-                totRec++;
             }
+            this.FileWriterProcess = this.FileWriterProcess + Str1 + "\r\n";
+            Str1 = "";
+            totRec++;
 
             if (CPF_TYPE == "" || CPF_TYPE == null)
             {
@@ -1611,6 +1610,7 @@ and AA.Period='" + LogonPeriod.Substring(0, 6) + @"'  and  DD.Period='" + LogonP
                 catch (Exception)
                 {
                     string emp = dtrow["EMP_NO"].ToString();
+                    throw;
                 }
             }
 
