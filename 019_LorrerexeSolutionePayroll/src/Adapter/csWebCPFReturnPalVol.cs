@@ -822,10 +822,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
             totCPF = 0;
-            totCPFp = Math.Round(Convert.ToDecimal(sWebNumInterestCPFContValue), 2);
+            totCPFp = Math.Round(sWebNumInterestCPFContValue == "" ? 0 : Convert.ToDecimal(sWebNumInterestCPFContValue), 2);
             totFWL = 0;
-            totFWLp = Math.Round(Convert.ToDecimal(sWebNumInterestFWLValue), 2);
-            AdditionFWL = Math.Round(Convert.ToDecimal(sWebNumAddFWLValue), 2);
+            totFWLp = Math.Round(sWebNumInterestFWLValue == "" ? 0 : Convert.ToDecimal(sWebNumInterestFWLValue), 2);
+            AdditionFWL = Math.Round(sWebNumAddFWLValue == "" ? 0 : Convert.ToDecimal(sWebNumAddFWLValue), 2);
             totSDF = 0;
 
 
@@ -857,10 +857,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         FundAct = FundAct.Substring(1, FundAct.Length - 1);
                     }
-                }
-                else if (FundAct.Substring(FundAct.Length - 1, 1) == "-" & (FundAct.Substring(0, 1) == "A" || FundAct.Substring(0, 1) == "B"))
-                {
-                    FundAct = FundAct.Substring(0, FundAct.Length - 1) + "Z";
+                    else if (FundAct.Substring(FundAct.Length - 1, 1) == "-" & (FundAct.Substring(0, 1) == "A" || FundAct.Substring(0, 1) == "B"))
+                    {
+                        FundAct = FundAct.Substring(0, FundAct.Length - 1) + "Z";
+                    }
                 }
             }
             else
@@ -1336,7 +1336,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 tmpNo = 0;
 
                 string s_Sql = GetSQLQueryALW();
-                s_Sql = s_Sql.Replace("$LOGON_PERIOD$", "'" + logonperiod + "' and EMPCODE='" + dtEmpTrxMainRow["EMP_NO"].ToString().TrimEnd() + "' ");
+                s_Sql = s_Sql.Replace("$QueryString$", "$QueryString$ and EMPLOYEE.EMP_NO='" + SqlText(dtEmpTrxMainRow["EMP_NO"].ToString().TrimEnd()) + "' ");
 
 
                 string queryString = "";
