@@ -121,7 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             foreach (DataRow row in vTableNewEmp.Rows)
             {
                 strTempTable = row["TempTable"].ToString().TrimEnd();
-                strEmpFileName = row["IMPFILENAME"].ToString().TrimEnd();
+                strEmpFileName = row["IMPFILENAME"].ToString().TrimEnd().Replace("'", "''");
 
                 ///Validate If Excel Column Count Match With XlSeqColumn
                 System.Data.DataTable vTableCheckCol = new System.Data.DataTable();
@@ -150,6 +150,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 double dblDbl = 0.0;
                 DateTime dtmDate = Convert.ToDateTime("1899-12-31");
                 strAdd = "";
+                strFldNames = strFldValues = strUpdateEmp = strFldNames1 = strValFormat = strOAdd = strFldValuesOEmp = strOValFormat = "";
+                strSpouseFldNames = strSpouseValFormat = strSpouseAdd = strEmg1FldNames = strEmg1ValFormat = strEmg1Add = strEmg2FldNames = strEmg2ValFormat = strEmg2Add = "";
                 //Validate Column Data Type And Field Name
                 for (int i = 0; i < intColCountFile; i++)
                 {
@@ -538,6 +540,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                                                 + " Select top 1 '" + strEmpFileName + "', '" + strTempTable + "' , '" + userid + "', "
                                                                 + " 'Duplicate Employee No found : " + rowDupEmp[strEmp].ToString().TrimEnd().Replace("'", "''") + "' ");
                     message = "Duplicate Employee No found : " + rowDupEmp[strEmp].ToString().TrimEnd();
+                }
+                if (vTableEmpDup.Rows.Count > 0)
+                {
+                    return message;
                 }
 
               
@@ -1380,7 +1386,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     string strEmpNoSql = rowEmp["EMP_NO"].ToString().TrimEnd().Replace("'", "''");
                     if (rowEmp["NEW_IC"].ToString().TrimEnd() != "")
                     {
-                        string strValid = ValidateIC(rowEmp["NEW_IC"].ToString().TrimEnd(), strImpErrLog, strEmpFileName, strTempTable,
+                        string strValid = ValidateIC(rowEmp["NEW_IC"].ToString().TrimEnd(), strImpErrLog, row["IMPFILENAME"].ToString().TrimEnd(), strTempTable,
                                 rowEmp["EMP_NO"].ToString().TrimEnd(), userid, "Y");
                         if (strValid == "NOT PASSED")
                         {
@@ -1512,7 +1518,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     string strEmpNoSql = rowEmp["EMP_NO"].ToString().TrimEnd().Replace("'", "''");
                     if (rowEmp["NEW_IC"].ToString().TrimEnd() != "")
                     {
-                        string strValid = ValidateIC(rowEmp["NEW_IC"].ToString().TrimEnd(), strImpErrLog, strEmpFileName, strTempTable, rowEmp["EMP_NO"].ToString().TrimEnd(), userid, "N");
+                        string strValid = ValidateIC(rowEmp["NEW_IC"].ToString().TrimEnd(), strImpErrLog, row["IMPFILENAME"].ToString().TrimEnd(), strTempTable, rowEmp["EMP_NO"].ToString().TrimEnd(), userid, "N");
                         if (strValid == "NOT PASSED")
                         {
                             blnError = true;
