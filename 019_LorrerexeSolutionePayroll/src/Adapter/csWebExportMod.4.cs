@@ -195,14 +195,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     tblname = " Insert into TABLE_REF ( UserID, TABLE_NAME, FIELD,  VALUE_EE, VALUE_ER, " +
                                     " EMP_NO, RATE, FREQUENCY, CURR_CODE, EXRATE, DOCNAME ) " +
                                     " Select '" + EscapeSql(userid) + "' , 'P_HTRX', (Select top 1 PayCode from IMPORTTRXDT Where COLUMNSEQ=" + pcode.TrimEnd() + " and TempID='" + EscapeSql(tempid) + "' ) , [" + fldamtEE + "] , 0 , " +
-                                    " " + sEmpNoField + ", 1,1, 'SGD',  null, '" + EscapeSql(sFiledTempTable) + "'  from " + sTempTable + "";
+                                    " " + QuoteIdentifier(sEmpNoField) + ", 1,1, 'SGD',  null, '" + EscapeSql(sFiledTempTable) + "'  from " + sTempTable + "";
                                 }
                                 else
                                 {
                                     tblname = " Insert into TABLE_REF ( UserID, TABLE_NAME, FIELD,  VALUE_EE, VALUE_ER, " +
                                     " EMP_NO, RATE, FREQUENCY, CURR_CODE, EXRATE, DOCNAME ) " +
                                     " Select '" + EscapeSql(userid) + "' , 'P_HTRX', (Select top 1 PayCode from IMPORTTRXDT Where COLUMNSEQ=" + pcode.TrimEnd() + " and TempID='" + EscapeSql(tempid) + "' ) , 0,  [" + fldamtER + "] , " +
-                                    " " + sEmpNoField + ", 1,1, 'SGD', null,  '" + EscapeSql(sFiledTempTable) + "'  from " + sTempTable + "";
+                                    " " + QuoteIdentifier(sEmpNoField) + ", 1,1, 'SGD', null,  '" + EscapeSql(sFiledTempTable) + "'  from " + sTempTable + "";
                                 }
 
                                 qryStatus = csReportFlex.UpdateQuery2(dbTokenSess, tblname);
@@ -284,15 +284,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 sTempTable = row["TempTable"].ToString().TrimEnd();
                 DataTable dataTable6 = new DataTable();
                 dataTable6 = csReportFlex.FillDataSetForReport(myDbToken, "Select top 1 * from " + sTempTable, "TBLTESTPROCESSFILE");
-                fldempcode = dataTable6.Columns[idxfldemp].ColumnName.ToString().TrimEnd();
-                fldamt = dataTable6.Columns[idxfldamt].ColumnName.ToString().TrimEnd();
-
                 if (dataTable6.Columns.Count != Col)
                 {
                     qryStatus2 = csReportFlex.UpdateQuery2(myDbToken, " Insert into " + tblnameString + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG) " +
                             " Select '" + EscapeSql(row["IMPFILENAME"].ToString().TrimEnd()) + "','" + EscapeSql(sTempTable) + "','" + EscapeSql(userid) + "','Import file column count [" + dataTable6.Columns.Count.ToString().TrimEnd() + "] not match with Template : " + EscapeSql(tempid) + " [" + Col.ToString().TrimEnd() + "] ' ");
                     isError = true;
+                    continue;
                 }
+                fldempcode = dataTable6.Columns[idxfldemp].ColumnName.ToString().TrimEnd();
+                fldamt = dataTable6.Columns[idxfldamt].ColumnName.ToString().TrimEnd();
                 if (dataTable6.Columns[idxfldemp].DataType != System.Type.GetType("System.String"))
                 {
                     qryStatus2 = csReportFlex.UpdateQuery2(myDbToken, " Insert into " + tblnameString + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG) " +
@@ -306,12 +306,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 foreach (DataRow row2 in dataTable8.Rows)
                 {
                     chkcol = row2["ColSeq"].ToString().TrimEnd();
-                    string qryssql2 = "Select [" + dataTable6.Columns[idxfldamt].ColumnName.ToString().TrimEnd() + "] * 0.2323  from " + sTempTable;
+                    string qryssql2 = "Select [" + dataTable6.Columns[Convert.ToInt32(chkcol)].ColumnName.ToString().TrimEnd() + "] * 0.2323  from " + sTempTable;
                     tchk = csReportFlex.OpenTable(myDbToken, qryssql2, "TBLPROCDATA");
                     if (!tchk)
                     {
                         qryStatus2 = csReportFlex.UpdateQuery2(myDbToken, " Insert into " + tblnameString + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG) " +
-                            " Select '" + EscapeSql(row["IMPFILENAME"].ToString().TrimEnd()) + "','" + EscapeSql(sTempTable) + "','" + EscapeSql(userid) + "','Invalid data type in column amount [" + EscapeSql(dataTable6.Columns[idxfldamt].ColumnName.ToString().TrimEnd()) + "]. Expected numeric data.  Template : " + EscapeSql(tempid) + "  ' ");
+                            " Select '" + EscapeSql(row["IMPFILENAME"].ToString().TrimEnd()) + "','" + EscapeSql(sTempTable) + "','" + EscapeSql(userid) + "','Invalid data type in column amount [" + EscapeSql(dataTable6.Columns[Convert.ToInt32(chkcol)].ColumnName.ToString().TrimEnd()) + "]. Expected numeric data.  Template : " + EscapeSql(tempid) + "  ' ");
                         isError = true;
                     }
                 }
