@@ -88,10 +88,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 FileTable = dr["TempTable"].ToString().TrimEnd();
                 fileImp = dr["IMPFILENAME"].ToString().TrimEnd().Replace("'", "''");
+                sqlempcol = "";
+                sqlfieldempcol = "";
+                col5 = "";
+                col1 = "";
+                col2 = "";
+                col3 = "";
+                col4 = "";
 
                 //field in template
                 DataTable dtc = new DataTable();
-                dtc = csReportFlex.FillDataSetForReport(conn, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + tempidSql + "' ", "TBLCHECK");
+                dtc = csReportFlex.FillDataSetForReport(conn, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + tempidSql + "' Order by COLUMNSEQ ", "TBLCHECK");
                 colcount5 = dtc.Rows.Count;
 
                 //field in imported file
@@ -171,6 +178,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 DataTable dtecolfiletemp = new DataTable();
                 dtecolfiletemp = csReportFlex.FillDataSetForReport(conn, "  Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + col2 + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + col2 + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ", "TBLCEKALW");
                 ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)   Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + col2 + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + col2 + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ");
+                if (dtecolfiletemp != null && dtecolfiletemp.Rows.Count > 0)
+                {
+                    result = "Allowance code was not defined yet in Allowance table. Please define in allowance table.";
+                }
                 
                 for (int ii = 0; ii < colcount6; ii++)
                 {
@@ -337,6 +348,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 Filesql = Filesql.Replace(", )", " ) ");
                 Filesql = Filesql.Replace(",  )", " ) ");
                 Filesql = Filesql.Replace(", from ", " from ");
+                Filesql = Filesql.Replace(",   )", " ) ");
+                Filesql = Filesql.Replace(",  from ", " from ");
 
                 sqle1 = sqle1.Replace(",  from ", " from ");
                 sqle1 = sqle1.Replace(" Employee.", " " + sqle + ".");
@@ -384,9 +397,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     FileTable = dr["TempTable"].ToString().TrimEnd();
                     fileImp = dr["IMPFILENAME"].ToString().TrimEnd().Replace("'", "''");
+                    sqlempcol = "";
+                    sqlfieldempcol = "";
+                    col5 = "";
 
                     DataTable dtc = new DataTable();
-                    dtc = csReportFlex.FillDataSetForReport(conn, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + tempidSql + "' ", "TBLCHECK");
+                    dtc = csReportFlex.FillDataSetForReport(conn, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + tempidSql + "' Order by COLUMNSEQ ", "TBLCHECK");
                     colcount5 = dtc.Rows.Count;
 
                     DataTable dtfile = new DataTable();
@@ -530,6 +546,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     sqle2 = sqle2.Replace(", )", " ) ");
                     sqle2 = sqle2.Replace(",  )", " ) ");
                     sqle2 = sqle2.Replace(", from ", " from ");
+                    sqle2 = sqle2.Replace(",   )", " ) ");
+                    sqle2 = sqle2.Replace(",  from ", " from ");
                     sqle2 = sqle2.Replace(sqlcolFil, " EMP_ALW");
                     sqle2 = sqle2.Replace("ENP_PROS", " EMP_ALW");
                     sqle2 = sqle2.Replace("EMPLOYEE.", " EMP_ALW.");
