@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 			string SqlSelection = "Select * from dbo.syscolumns where id in (Select id from dbo.sysobjects where name='" + EscapeSqlText(tablenametoaudit) + "') ";
 			
 			DataTable TblColumns = csReportFlex.FillDataSetForReport(dbToken, SqlSelection, "TblColumns");
-			string fldname, xtype;
+			string fldname, xtype, SqlCol;
 			
 			bool Succ = false; 
 
@@ -83,17 +83,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     if (operation != "INSERT")
                     {
-                        SqlInsert = SqlInsert + " Select '" + EscapeSqlText(tablenametoaudit) + "' , '" + fldname + "' , substring ( cast(oldtbl." + fldname + " as varchar(500))  ,1,50)  , substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50), '" + UserText + "', " + TrxDateTime + ", " + empnofld + ",'" + EscapeSqlText(operation) + "','" + EscapeSqlText(operationdesc) + "','" + EscapeSqlText(otherdesc) + "','" + CurPeriod + "','" + CurCycle + "' from   " + tblnameold + " oldtbl , " + tblnamenew + " newtbl Where oldtbl." + keyfldname + "=newtbl." + keyfldname + " and isnull(substring ( cast(oldtbl." + fldname + " as varchar(500))  ,1,50),space(0))  <> isnull(substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50) ,space(0)) ";
+                        SqlCol = SqlInsert + " Select '" + EscapeSqlText(tablenametoaudit) + "' , '" + fldname + "' , substring ( cast(oldtbl." + fldname + " as varchar(500))  ,1,50)  , substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50), '" + UserText + "', " + TrxDateTime + ", " + empnofld + ",'" + EscapeSqlText(operation) + "','" + EscapeSqlText(operationdesc) + "','" + EscapeSqlText(otherdesc) + "','" + CurPeriod + "','" + CurCycle + "' from   " + tblnameold + " oldtbl , " + tblnamenew + " newtbl Where oldtbl." + keyfldname + "=newtbl." + keyfldname + " and isnull(substring ( cast(oldtbl." + fldname + " as varchar(500))  ,1,50),space(0))  <> isnull(substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50) ,space(0)) ";
 
                     }
                     else
                     {
-                        SqlInsert = SqlInsert + " Select '" + EscapeSqlText(tablenametoaudit) + "' , '" + fldname + "' , space(0)  ,  substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50), '" + UserText + "', " + TrxDateTime + ", " + empnofld + ",'" + EscapeSqlText(operation) + "','" + EscapeSqlText(operationdesc) + "','" + EscapeSqlText(otherdesc) + "','" + CurPeriod + "','" + CurCycle + "' from   " + tblnameold + "  " + tblnamenew + " newtbl ";
+                        SqlCol = SqlInsert + " Select '" + EscapeSqlText(tablenametoaudit) + "' , '" + fldname + "' , space(0)  ,  substring ( cast(newtbl." + fldname + " as varchar(500))  ,1,50), '" + UserText + "', " + TrxDateTime + ", " + empnofld + ",'" + EscapeSqlText(operation) + "','" + EscapeSqlText(operationdesc) + "','" + EscapeSqlText(otherdesc) + "','" + CurPeriod + "','" + CurCycle + "' from   " + tblnameold + "  " + tblnamenew + " newtbl ";
 
                     }
 
 
-                    Succ = csReportFlex.UpdateQuery2(dbToken, SqlInsert);
+                    Succ = csReportFlex.UpdateQuery2(dbToken, SqlCol);
                 }
 			}
 			return Succ;
@@ -897,6 +897,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 				}
 				catch (Exception)
                 {
+					isSuccess = false;
 					
                 }
             }
@@ -1260,7 +1261,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 			string sqlGet = "";
 
-            if (userText != "MASTER" || userText != "SUPERMAS")
+            if (userText == "MASTER" || userText == "SUPERMAS")
             {
 				sqlGet = "Select distinct EMP_PROS.*, EMP_Name from EMP_PROS, EMPLOYEE Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and IsNull(IMPORT_ID,'') = '" + EscapeSqlText(importid) + "'";
 
@@ -1291,7 +1292,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 			string OldImpdID = "";
 			DataTable dtblData = new DataTable();
 
-			if (userText != "MASTER" || userText != "SUPERMAS")
+			if (userText == "MASTER" || userText == "SUPERMAS")
 			{
 				sqlGet2 = "Select distinct IMPORT_ID from EMP_PROS Where (isnull(Import_ID,'')<>'') ";
 
@@ -1319,7 +1320,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 			sqlGet = "";
 
-            if (userText != "MASTER" || userText != "SUPERMAS")
+            if (userText == "MASTER" || userText == "SUPERMAS")
             {
 				sqlGet = "Select EMP_PROS.*, EMP_Name from EMP_PROS, EMPLOYEE Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and (isnull(Import_ID,'')<>'') and isnull(Import_ID,'')='" + EscapeSqlText(DDLImportID.Text) + "' ";
 
@@ -1502,7 +1503,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 			if (isSuccess)
             {
-				if (userText != "MASTER" || userText != "SUPERMAS")
+				if (userText == "MASTER" || userText == "SUPERMAS")
 				{
 					sqlGet2 = "Select distinct IMPORT_ID from EMP_PROS Where (isnull(Import_ID,'')<>'') ";
 
@@ -1530,7 +1531,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 				sqlGet = "";
 
-                if (userText != "MASTER" || userText != "SUPERMAS")
+                if (userText == "MASTER" || userText == "SUPERMAS")
                 {
 					sqlGet = "Select EMP_PROS.*, EMP_Name from EMP_PROS, EMPLOYEE Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and (isnull(Import_ID,'')<>'') and isnull(Import_ID,'')='" + EscapeSqlText(DDLImportID.Text) + "' ";
 
