@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
 
                     if (selected == true)
                     {
-                        if (count == 1)
+                        if (empNolist == "")
                         {
                             empNolist = empNolist + "'" + SqlEscape(((Label)row.FindControl("lblEmpNo")).Text.ToString().TrimEnd()) + "'";
                         }
@@ -105,7 +105,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
 
                     if (selected == true)
                     {
-                        if (count == 1)
+                        if (careerLIst == "")
                         {
                             careerLIst = careerLIst + "'" + SqlEscape(((Label)row.FindControl("lblProgCode")).Text.ToString().TrimEnd()) + "'";
                         }
@@ -135,7 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
 
                     if (selected == true)
                     {
-                        if (count == 1)
+                        if (costCodelist == "")
                         {
                             costCodelist = costCodelist + "'" + SqlEscape(((Label)row.FindControl("LblCostCode")).Text.ToString().TrimEnd()) + "'";
                         }
@@ -169,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
 
                     if (selected == true)
                     {
-                        if (count == 1)
+                        if (deptList == "")
                         {
                             deptList = deptList + "'" + SqlEscape(((Label)row.FindControl("LblDeptCode")).Text.ToString().TrimEnd()) + "'";
                         }
@@ -274,7 +274,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
                 TGField3 = " isnull((Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc),space(0)) as KeyFld, "
                         + " (Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP) order by PAY_EFFECTIVE_DATE Desc) as CodeID2, "
                         + " (Select [DESC] from CODE where CATEGORY='DEP' and Code =  " + " (Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)  order by PAY_EFFECTIVE_DATE Desc)) as CodeDesc2 , "
-                        + " 'Department : ' + Isnull(" + @" (Select [DESC] from CODE where CATEGORY='DEP' and Code =  " + " (Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP  order by PAY_EFFECTIVE_DATE Desc))),space(0)) as GroupName2 ";
+                        + " 'Department : ' + Isnull(" + @" (Select [DESC] from CODE where CATEGORY='DEP' and Code =  " + " (Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc)),space(0)) as GroupName2 ";
 
                 TGField4 = " isnull((Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)  order by PAY_EFFECTIVE_DATE Desc),space(0)) as KeyFldChild, "
                            + " (Select top 1 (Department) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP )  order by PAY_EFFECTIVE_DATE Desc) as EmpCodeID2, "
@@ -315,10 +315,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
             }
             else if (DDLGroup2.SelectedItem.Text == "DIVISION")
             {
-                TGField3 = " Isnull((Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP  order by PAY_EFFECTIVE_DATE Desc)),space(0)) as KeyFld ,  "
-                        + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP  order by PAY_EFFECTIVE_DATE Desc)) as CodeID2 , "
-                        + " (Select [DESC] from CODE where CATEGORY='DIV' and Code =  " + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP  order by PAY_EFFECTIVE_DATE Desc))) as CodeDesc2,  "
-                        + " 'Division : ' + Isnull(" + @" (Select [DESC] from CODE where CATEGORY='DIV' and Code =  " + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP  order by PAY_EFFECTIVE_DATE Desc))),space(0)) as GroupName2 ";
+                TGField3 = " Isnull((Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc),space(0)) as KeyFld ,  "
+                        + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc) as CodeID2 , "
+                        + " (Select [DESC] from CODE where CATEGORY='DIV' and Code =  " + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc)) as CodeDesc2,  "
+                        + " 'Division : ' + Isnull(" + @" (Select [DESC] from CODE where CATEGORY='DIV' and Code =  " + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc)),space(0)) as GroupName2 ";
 
                 TGField4 = " Isnull((Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc),space(0)) as KeyFldChild, "
                            + " (Select top 1 (DIVISION) from EMP_PROS Where EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO " + EmpSearch + DeptSearch + ProSearch + costCodelist1 + @" and   PAY_EFFECTIVE_DATE <= (Select top 1 End_Date from PGRP_TRX B where PERIOD = '" + logperiod.ToString().TrimEnd() + @"' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP ) order by PAY_EFFECTIVE_DATE Desc) as EmpCodeID2, "
@@ -711,7 +711,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
                             "order by PAY_EFFECTIVE_DATE desc) DeptCode,\r\n" +
                             this.GetTopGBQuery(DDLGroup1.Trim()) + "G1,\r\n" +
                             this.GetTopGBQuery(DDLGroup2.Trim()) + "G2,\r\n" +
-                            this.GetTopGBQuery("COMPANY_CODE") + "COMPANYCODE\r\n" +
+                            this.GetTopGBQuery("COMPANYCODE") + "COMPANYCODE\r\n" +
                             "from EMPLOYEE,EMP_PROS\r\n" +
                             "where EMPLOYEE.EMP_NO=EMP_PROS.EMP_NO\r\n" +
                             "and employee.EMP_NO is not null\r\n" +
@@ -1144,7 +1144,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
                             "order by PAY_EFFECTIVE_DATE desc) DeptCode,\r\n" +
                             this.GetTopGBQuery(DDLGroup1.Trim()) + "G1,\r\n" +
                             this.GetTopGBQuery(DDLGroup2.Trim()) + "G2,\r\n" +
-                            this.GetTopGBQuery("COMPANY_CODE") + "COMPANYCODE\r\n" +
+                            this.GetTopGBQuery("COMPANYCODE") + "COMPANYCODE\r\n" +
                             "from EMPLOYEE,EMP_PROS\r\n" +
                             "where EMPLOYEE.EMP_NO=EMP_PROS.EMP_NO\r\n" +
                             "and employee.EMP_NO is not null\r\n" +
