@@ -77,7 +77,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
             }
 
-            if (sCodeType== "")
+            if (sCodeType== "" || sCategoryList == "")
             {
                 return null;
             }
