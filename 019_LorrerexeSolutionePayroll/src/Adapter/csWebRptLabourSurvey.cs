@@ -976,7 +976,7 @@ and EMP_NO in (Select EMP_NO from EMPLOYMT , code Where TENURE_SERV=CODE and APY
  and OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL2')),0) as  Part4_1_Col2, 
 
  isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      
-((HIRED_DATE <= cast('#DATE1' as datetime)    
+((HIRED_DATE <= cast('#DATEAT' as datetime)    
 and isnull(TERMINATION_DATE ,0) = 0)    
 or    
 (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    
@@ -987,7 +987,7 @@ and EMP_NO in (Select EMP_NO from EMPLOYMT , code Where TENURE_SERV=CODE and APY
 and OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3')),0) as Part4_1_Col3, 
 
  isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      
-((HIRED_DATE <= cast('#DATE1' as datetime)    
+((HIRED_DATE <= cast('#DATEAT' as datetime)    
 and isnull(TERMINATION_DATE ,0) = 0)    
 or    
 (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    
@@ -1070,10 +1070,10 @@ and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1'))),0)
  isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      ((HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >  cast('#DATE2' as datetime))    )   AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" 
  and EMP_NO in (Select EMP_NO from EMPLOYMT , code Where TENURE_SERV=CODE and APY_MSG='COL_VAL1')  and PAY_GROUP in ( Select Code from code where code.category='GR#' and APY_MSG = '7')    and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL2'))),0) as  Part4_1g_Col2, 
 
- isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      ((HIRED_DATE <= cast('#DATE1' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" 
+ isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      ((HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" 
  and EMP_NO in (Select EMP_NO from EMPLOYMT , code Where TENURE_SERV=CODE and APY_MSG='COL_VAL1')   and PAY_GROUP in ( Select Code from code where code.category='GR#' and APY_MSG = '7' )    and OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3')),0) as Part4_1g_Col3 , 
 
- isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      ((HIRED_DATE <= cast('#DATE1' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" 
+ isnull((Select COUNT(distinct EMP_NO)  from EMPLOYEE Where      ((HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    (HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" 
  and EMP_NO in (Select EMP_NO from EMPLOYMT , code Where TENURE_SERV=CODE and APY_MSG='COL_VAL1')   and PAY_GROUP in ( Select Code from code where code.category='GR#' and APY_MSG = '7' )    and OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL4')),0) as Part4_1g_Col4 , 
   CAST(0 as float) as Part4_2a_Col1,   CAST(0 as float) as Part4_2a_Col2,  CAST(0 as float) as Part4_2a_Col3,  CAST(0 as float) as Part4_2a_Col4, 
 
@@ -1135,11 +1135,11 @@ and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1'))),0)
 
  isnull((Select COUNT(distinct(EMP_NO)) from EMPLOYEE  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='SICK' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime))),0) as Part4_4a1_Col3, 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='SICK' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime))),0) as Part4_4a1_Col3, 
 
  isnull((Select COUNT(distinct(EMP_NO)) from EMPLOYEE  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL4') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='SICK' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime))),0) as Part4_4a1_Col4, 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='SICK' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime))),0) as Part4_4a1_Col4, 
 
  isnull((Select COUNT(distinct(EMP_NO)) from EMPLOYEE  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1')) 
@@ -1151,11 +1151,11 @@ and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1'))),0)
 
  isnull((Select COUNT(distinct(EMP_NO)) from EMPLOYEE  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='HOSP' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime))),0) as Part4_4a2_Col3 , 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='HOSP' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime))),0) as Part4_4a2_Col3 , 
 
  isnull((Select COUNT(distinct(EMP_NO)) from EMPLOYEE  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL4') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='HOSP' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime))),0) as Part4_4a2_Col4 , 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO in (Select EMPCODE from LEAV_TRX where LEAVE_CODE='HOSP' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime))),0) as Part4_4a2_Col4 , 
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1')) 
@@ -1167,11 +1167,11 @@ and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1'))),0)
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='SICK' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime)),0) as Part4_4b1_Col3, 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='SICK' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime)),0) as Part4_4b1_Col3, 
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL4') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='SICK' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime)),0) as Part4_4b1_Col4, 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='SICK' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime)),0) as Part4_4b1_Col4, 
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1')) 
@@ -1183,11 +1183,11 @@ and OCCUPATION_CODE in (Select CODE from code where APY_MSG in ('COL_VAL1'))),0)
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL3') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='HOSP' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime)),0) as Part4_4b2_Col3, 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='HOSP' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime)),0) as Part4_4b2_Col3, 
 
  isnull((Select SUM(Isnull([Day],0)) from EMPLOYEE, LEAV_TRX  Where 
     OCCUPATION_CODE in (Select CODE from code where APY_MSG = 'COL_VAL4') 
-    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='HOSP' and [DATE] between cast('#DATE1' as datetime) and cast('#DATE2' as datetime)),0) as Part4_4b2_Col4 , 
+    and (( HIRED_DATE <= cast('#DATEAT' as datetime)    and isnull(TERMINATION_DATE ,0) = 0)    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATEAT' as datetime))    or    ( HIRED_DATE <= cast('#DATEAT' as datetime) and TERMINATION_DATE >=  cast('#DATE2' as datetime))    ) AND Employee.EMP_NO<> '' " + uQuery + xQuery + @" and  EMP_NO=empcode and LEAVE_CODE='HOSP' and [DATE] between cast('#DATESICK1' as datetime) and cast('#DATESICK2' as datetime)),0) as Part4_4b2_Col4 , 
 
  CAST(0.00 as Float) Part4_5a_Col1, 
 
@@ -1497,7 +1497,7 @@ FROM EMPLOYEE
 WHERE
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
 AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG='C4' AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>''
+ EMPLOYEE.EMP_NO<>''" + uQuery + xQuery + @"
 SELECT isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
 WHERE OCCUPATION_CODE IN(Select CODE from code where APY_MSG = 'COL_VAL1' and code.category='OCU') AND FUND_LEVY='CLASS1'),0)AS SGCol1,
 isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
@@ -1532,7 +1532,7 @@ FROM EMPLOYEE
 WHERE
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
 AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG='C5' AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>''
+ EMPLOYEE.EMP_NO<>''" + uQuery + xQuery + @"
 SELECT isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
 WHERE OCCUPATION_CODE IN(Select CODE from code where APY_MSG = 'COL_VAL1' and code.category='OCU') AND FUND_LEVY='CLASS1'),0)AS SGCol1,
 isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
@@ -1567,7 +1567,7 @@ FROM EMPLOYEE
 WHERE
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
 AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG='C9' AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>''
+ EMPLOYEE.EMP_NO<>''" + uQuery + xQuery + @"
 SELECT isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
 WHERE OCCUPATION_CODE IN(Select CODE from code where APY_MSG = 'COL_VAL1' and code.category='OCU') AND FUND_LEVY='CLASS1'),0)AS SGCol1,
 isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
@@ -1602,7 +1602,7 @@ FROM EMPLOYEE
 WHERE
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
 AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG='C10' AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>''
+ EMPLOYEE.EMP_NO<>''" + uQuery + xQuery + @"
 SELECT isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
 WHERE OCCUPATION_CODE IN(Select CODE from code where APY_MSG = 'COL_VAL1' and code.category='OCU') AND FUND_LEVY='CLASS1'),0)AS SGCol1,
 isnull((Select COUNT(distinct EMP_NO)  from @RESULTS 
@@ -1652,7 +1652,7 @@ WHERE OCCUPATION_CODE IN(Select CODE from code where APY_MSG = 'COL_VAL4' and co
  TRANSTYPE='CPFACCNO'AND 
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
  AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG IN('C4','C5') AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>'' AND FUND_LEVY IN ('CLASS1','PR','PR_ER')
+ EMPLOYEE.EMP_NO<>'' AND FUND_LEVY IN ('CLASS1','PR','PR_ER')" + uQuery + xQuery + @"
  ORDER BY OCC_GROUP";
             adpRFA.FillDataSetForReport(ref dbConn, list8, "ANNEXA");
 
@@ -1676,7 +1676,7 @@ TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @
  TRANSTYPE='CPFACCNO'AND 
 TERMINATION_DATE BETWEEN CAST ('" + WebDateRange_From.ToString("yyyy-MM-dd") + @"' AS DATETIME) AND CAST ('" + WebDateRange_To.ToString("yyyy-MM-dd") + @"' AS DATETIME)
  AND REASON_TERMINATE_CODE IN (SELECT CODE FROM CODE WHERE APY_MSG='C5' AND CATEGORY='TER') AND
- EMPLOYEE.EMP_NO<>'' AND FUND_LEVY IN ('CLASS1','PR','PR_ER')
+ EMPLOYEE.EMP_NO<>'' AND FUND_LEVY IN ('CLASS1','PR','PR_ER')" + uQuery + xQuery + @"
  ORDER BY OCC_GROUP";
             adpRFA.FillDataSetForReport(ref dbConn, list9, "ANNEXB");
             return dbConn.dbDataSet;
