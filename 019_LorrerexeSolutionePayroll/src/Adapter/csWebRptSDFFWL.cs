@@ -78,6 +78,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 			+ "Select distinct P_HTRX.EMPCODE,P_HTRX.CYCLE,P_HTRX.PERIOD," + Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + " AMT_EE, " + Query.Decrypt("P_HTRX.AMT_ER", EPayrollSession.IsEncrypt) + " AMT_ER,P_HTRX.PAYCODE, AA.EMP_STATUS as EMP_STATUS  \r\n"
 					+ ((!string.IsNullOrEmpty(Code)) ? ",(select RTRIM(code)+ ' ( ' + RTRIM([desc]) +' )' from CODE where code=EMPSERV." + SqlName(Code) + " and CATEGORY='" + SqlText(Category) + "')GB1 \r\n" : "\r\n") + "from P_HTRX " + ((!string.IsNullOrEmpty(Code)) ? "Left outer join EMPSERV on (P_HTRX.EMPCODE=EMPSERV.EMP_NO and P_HTRX.PERIOD=EMPSERV.PERIOD)" : "\r\n") + ", V_Employee_Status AA where EMPCODE=AA.EMP_NO and P_HTRX.PERIOD=AA.PERIOD AND AA.EMP_STATUS NOT IN ('F')";
 
+			if (CompanyCode == "")
+				CompanyCode = new ReportFlexAdapter().DlookUpStr2(ref dbConn, "CompanyCode", "Companies", "CompanyCode is not null ");
+
 			sqlTempusqlstatement += (CpfType == "COM") ? " and P_HTRX.COMPANY='" + SqlText(CompanyCode) + "'" : " and P_HTRX.CPFREFERENCE='" + SqlText(accno) + "' ";
 
 			sqlTempusqlstatement += " and isnull(P_HTRX.TRIAL_RUN,space(0)) <> 'T'      $QueryString$  and AA.Period='" + sLogOnPeriod.Substring(0, 6) + "'   and  P_HTRX.Period='" + sLogOnPeriod.Substring(0, 6) + "' ";
