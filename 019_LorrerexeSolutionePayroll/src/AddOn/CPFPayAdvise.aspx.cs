@@ -285,7 +285,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (EPayrollSession.sMultiCurrency == "MULTI") //Multicurrency
                 CPFPayment.IsMultiCurrency = true;
             // Only the part before the first '[' is the account value sent to the service; a value
-            // without '[' is used whole.
+            // without '[' carries no company code, so there is nothing to report.
+            if (!ddlCpfAccount.SelectedValue.Contains("[")) return null;
             CPFPayment.Statutory.TransValue = ddlCpfAccount.SelectedValue.Split('[').GetValue(0).ToString();
             // The voluntary account value comes from the visible item text rather than the value,
             // cut at the same '[' marker.
@@ -327,8 +328,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             bool status = cpf.GenerateEmployeeStatus(ref this.DbConn, cpfpayment.Period.Value, cpfpayment.Statutory.TransValue, cpfpayment.Statutory.StatutoryCode.Code == "CPFVOLACC" ? "VOL" : (cpfpayment.Statutory.StatutoryCode.Code == "MSOACCNO" ? "MSO" : "CPF"));
             DbConn.CloseConnection();
             // The selected value carries the company code inside square brackets after the account
-            // value; this takes the text between '[' and ']'. A value with no '[' throws
-            // IndexOutOfRangeException here.
+            // value; this takes the text between '[' and ']'. CreateReport stops before this for a
+            // value with no '['.
             Co.Code = ddlCpfAccount.SelectedValue.Replace("]", "").Split('[')[1].Trim();
             SETUP = companyBAL.LoadNameandAddress123andPostalCodebyCompanyandAddressType(Co, token).Tables[0].Copy();
             SETUP.TableName = "TBLSETUP";
