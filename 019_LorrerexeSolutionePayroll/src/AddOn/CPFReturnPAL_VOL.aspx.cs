@@ -36,9 +36,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             if (!IsPostBack)
             {
                 retrieveCookie();
-                // The query is built only on first load and is used by BindDropdownlistAcc. When
-                // that method is called again from btnOpenSelection_Click on a postback, this
-                // field is not set.
+                // The query is built here on first load and is used by BindDropdownlistAcc. When
+                // that method is called again from btnOpenSelection_Click on a postback, the
+                // handler builds the query again first.
                 query = new BO.Query
                 {
                     UQuery = EMSGlobal.UserQuery(),
@@ -118,12 +118,17 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // first item.
             for (int i = 0; i < ddlPeriod.Items.Count; i++)
             {
-                if (ddlPeriod.Items[i].Value == strPeriod.ToString().Trim())
+                if (strPeriod != null && ddlPeriod.Items[i].Value == strPeriod.Trim())
                     ddlPeriod.SelectedIndex = i;
             }
         }
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new BO.Query
+            {
+                UQuery = EMSGlobal.UserQuery(),
+                XQuery = EPayrollSession.XQuery
+            };
             BindDropdownlistAcc();
             PeriodDataBind();
         }
