@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // No break, so the last match wins. With no match, the first item stays selected.
             for (int i = 0; i < ddlPeriod.Items.Count; i++)
             {
-                if (ddlPeriod.Items[i].Value == strPeriod.ToString().Trim())
+                if (strPeriod != null && ddlPeriod.Items[i].Value == strPeriod.ToString().Trim())
                     ddlPeriod.SelectedIndex = i;
             }
         }
