@@ -131,9 +131,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             ddlPeriod.DataBind();
             for (int j = 0; j < ddlPeriod.Items.Count; j++)
             {
-                // baseperiod is dereferenced here even when it was null above, where the current
-                // year was used instead, so a null session period throws at this point.
-                if (ddlPeriod.Items[j].Value == baseperiod.ToString().Trim())
+                // baseperiod may be null when the current year was used above, so it is only
+                // compared when it is set.
+                if (baseperiod != null && ddlPeriod.Items[j].Value == baseperiod.ToString().Trim())
                     ddlPeriod.SelectedIndex = j;
             }
         }
