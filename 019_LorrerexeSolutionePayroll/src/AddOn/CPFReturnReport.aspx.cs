@@ -187,6 +187,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnCloseSelection_Click(object sender, EventArgs e)
         {
+            query = new BO.Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             PageLoadFunction();
         }
 
