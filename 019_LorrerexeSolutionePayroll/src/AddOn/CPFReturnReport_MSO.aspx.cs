@@ -344,7 +344,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             {
                 // The period is preselected only when a list value matches the payroll period
                 // exactly. Otherwise the first item stays selected.
-                if (ddlPeriod.Items[i].Value == strPayrollPeriod.ToString().Trim())
+                if (strPayrollPeriod != null && ddlPeriod.Items[i].Value == strPayrollPeriod.ToString().Trim())
                     ddlPeriod.SelectedIndex = i;
             }
         }
