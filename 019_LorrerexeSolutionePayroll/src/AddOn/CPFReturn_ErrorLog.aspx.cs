@@ -242,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                                     pdf.PageSize = new TPaperDimensions(TPaperSize.A4);
                                     // Autofits after BeginExport and before ExportSheet, so the
                                     // page layout is worked out from the adjusted row heights.
-                                    pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
+                                    pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9", System.Globalization.CultureInfo.InvariantCulture));
 
                                     pdf.ExportSheet();
 
@@ -273,19 +273,27 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // The company name lookup inside CreateEmptyReport needs an open connection, so the
             // export is wrapped in OpenDB and CloseDB.
             OpenDB();
-
-            ExportReport(ReportFormat.PDF);
-
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnGenerateExcel_Click(object sender, EventArgs e)
         {
             OpenDB();
-
-            ExportReport(ReportFormat.Excel);
-
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
     }
 }
