@@ -369,19 +369,31 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected void btnExcelExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            // Regenerates the employee statuses before exporting, so the export matches the
-            // current data rather than the preview.
-            GenerateEmpStatus();
-            ExportReport(ReportFormat.Excel);
-            CloseDB();
+            try
+            {
+                // Regenerates the employee statuses before exporting, so the export matches the
+                // current data rather than the preview.
+                GenerateEmpStatus();
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnPDFExport_Click(object sender, EventArgs e)
         {
             OpenDB();
-            GenerateEmpStatus();
-            ExportReport(ReportFormat.PDF);
-            CloseDB();
+            try
+            {
+                GenerateEmpStatus();
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         private void GenerateEmpStatus()
@@ -400,7 +412,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         /// <summary>
         /// Rebuilds the full report and streams it as a download. Response.End ends the request, so
-        /// CloseDB in the calling handler runs only if the export does not reach Response.End.
+        /// the calling handler runs CloseDB in a finally block.
         /// </summary>
         public void ExportReport(ReportFormat reportFormat)
         {
