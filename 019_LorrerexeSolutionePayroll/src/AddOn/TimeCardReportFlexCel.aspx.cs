@@ -28,6 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
     public partial class TimeCardReportFlexCel : EPayrollBasePage
     {
         private DataSet DS;
+        private HashSet<int> excelIdsBefore = new HashSet<int>();
         private csWebRptTimeCard TimeCardAdapter = new csWebRptTimeCard();
         private CompanynameAdapter adpCompanyname = new CompanynameAdapter();
 
@@ -261,6 +262,15 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             DataTable tblReport = DS.Tables["TBLRPTTIMECARD"];
 
+            try
+            {
+                foreach (Process instance in Process.GetProcessesByName("Excel"))
+                    excelIdsBefore.Add(instance.Id);
+            }
+            catch (Exception)
+            {
+            }
+
             strTemplate = Server.MapPath("../Upload/AddOn/TimeCardReport.xls");
 
             Workbook workbook = new Workbook();  //读取模板
@@ -376,8 +386,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             }
             workbook.Save(strTemplate);
-            // Closes, or forcibly kills, every process named Excel on the server, not only one
-            // this request started. Failures are swallowed.
+            // Closes, or forcibly kills, processes named Excel that were not running before the
+            // template was opened. Failures are swallowed.
             KillProcess("Excel");
         }
 
@@ -387,6 +397,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             {
                 foreach (Process instance in Process.GetProcessesByName(processName))
                 {
+                    if (excelIdsBefore.Contains(instance.Id))
+                        continue;
                     if (!instance.CloseMainWindow())
                     {
                         instance.Kill();
