@@ -289,6 +289,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             PageLoad();
         }
     }
