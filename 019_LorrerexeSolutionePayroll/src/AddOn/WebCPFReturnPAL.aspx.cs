@@ -75,11 +75,11 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
             Session["period_selection"] = null;
             //*****Assign Control Value
-            WebNumCommFactor.Value = 1;
             // The exclude-FWL box and advice code "01" are defaulted only on first load, so user
             // edits survive postbacks.
             if (!Page.IsPostBack)
             {
+                WebNumCommFactor.Value = 1;
                 chkExcludeFWL.Checked = true;
                 txtAdviceCode.Text = "01";
             }
@@ -205,19 +205,19 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             Session["period_selection"] = ddlPeriod.SelectedItem.Text.ToString();
             // Blank numeric inputs are set to 0 before the range checks, because Convert.ToDecimal
             // would fail on an empty string.
-            if (WebNumCommFactor.Value.ToString() == "")
+            if (Convert.ToString(WebNumCommFactor.Value) == "")
             {
                 WebNumCommFactor.Value = 0;
             }
-            if (WebNumAddFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumAddFWL.Value) == "")
             {
                 WebNumAddFWL.Value = 0;
             }
-            if (WebNumInterestCPFCont.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestCPFCont.Value) == "")
             {
                 WebNumInterestCPFCont.Value = 0;
             }
-            if (WebNumInterestFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestFWL.Value) == "")
             {
                 WebNumInterestFWL.Value = 0;
             }
@@ -251,6 +251,11 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 // else branch always supplies the file name.
                 CPF_TYPE = "";
 
+                if (ddlCpfAccount.SelectedItem == null)
+                {
+                    Lorrerex.WebUtil.MsgBox.MsgPrompt(this.Page, "Please select a CPF Account ");
+                    return;
+                }
                 string _customer_AccountNO = ddlCpfAccount.SelectedItem.Text.Contains("[") ? "_" + ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[1].Trim() : String.Empty;
                 string _customer_AccountNoOnly = ddlCpfAccount.SelectedItem.Text.Contains("[") ? ddlCpfAccount.SelectedItem.Text.Replace("]", "").Split('[')[0].Trim() : ddlCpfAccount.SelectedItem.Text;
 
