@@ -65,11 +65,10 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // Cleared on every load and set again only when the file is generated.
             Session["period_selection"] = null;
             
-            // Additional FWL and the factor below are reset on every load, postbacks included, so
-            // entered values for them do not carry over.
-            WebNumAddFWL.Value = 0;
+            // Additional FWL and the factor below are set to their defaults on the first load only.
             if (!IsPostBack)
             {
+                WebNumAddFWL.Value = 0;
                 InitializeCompenent();
                 txtAdviceCode.Text = "01";
                 chkExcludeFWL.Checked = true;
@@ -99,9 +98,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
             }
 
-            WebNumCommFactor.Value = 1;
             if (!IsPostBack)
             {
+                WebNumCommFactor.Value = 1;
                 this.query = new BO.Query();
                 this.query.UQuery = EMSGlobal.UserQuery();
                 this.query.XQuery = EPayrollSession.XQuery;
@@ -228,19 +227,19 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         {
             Session["period_selection"] = ddlPeriod.SelectedItem.Text;
 
-            if (WebNumCommFactor.Value.ToString() == "")
+            if (Convert.ToString(WebNumCommFactor.Value) == "")
             {
                 WebNumCommFactor.Value = 0;
             }
-            if (WebNumAddFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumAddFWL.Value) == "")
             {
                 WebNumAddFWL.Value = 0;
             }
-            if (WebNumInterestCPFCont.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestCPFCont.Value) == "")
             {
                 WebNumInterestCPFCont.Value = 0;
             }
-            if (WebNumInterestFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestFWL.Value) == "")
             {
                 WebNumInterestFWL.Value = 0;
             }
@@ -370,6 +369,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            this.query = new BO.Query();
+            this.query.UQuery = EMSGlobal.UserQuery();
+            this.query.XQuery = EPayrollSession.XQuery;
             BindDropdownlistAcc();
                  PeriodDataBind();
         }
