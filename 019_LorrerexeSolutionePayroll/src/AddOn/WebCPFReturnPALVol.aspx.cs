@@ -53,7 +53,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // Cleared on every request; btnGen_Click sets it again from the chosen period before
             // reading it back.
             Session["period_selection"] = null;
-            WebNumAddFWL.Value = 0;
+            if (!IsPostBack)
+                WebNumAddFWL.Value = 0;
 
             if (!IsPostBack)
             {
@@ -88,12 +89,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 }
             }
 
+            query = new Query();
+            query.UQuery = EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
+
             if (!IsPostBack)
             {
-                query = new Query();
-                query.UQuery = EMSGlobal.UserQuery();
-                query.XQuery = EPayrollSession.XQuery;
-
                 BindDropdownlistAcc();
                 
                 PeriodDataBind();
@@ -200,13 +201,13 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         {
             Session["period_selection"] = ddlPeriod.SelectedItem.Text;
             // Blank numeric boxes become 0 so the Convert.ToDecimal checks below get a number.
-            if (WebNumCommFactor.Value.ToString() == "")
+            if (Convert.ToString(WebNumCommFactor.Value) == "")
                 WebNumCommFactor.Value = 0;
-            if (WebNumAddFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumAddFWL.Value) == "")
                 WebNumAddFWL.Value = 0;
-            if (WebNumInterestCPFCont.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestCPFCont.Value) == "")
                 WebNumInterestCPFCont.Value = 0;
-            if (WebNumInterestFWL.Value.ToString() == "")
+            if (Convert.ToString(WebNumInterestFWL.Value) == "")
                 WebNumInterestFWL.Value = 0;
 
             // The factor must lie between 0 and 2 inclusive; 2.5 or -0.1 stop the run before any
