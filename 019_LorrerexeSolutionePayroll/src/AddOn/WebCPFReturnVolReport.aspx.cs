@@ -585,7 +585,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                                         Response.Flush();
                                         // Response.End stops the request. Statements after
                                         // ExportReport in the click handlers therefore run only
-                                        // when no file was sent.
+                                        // when no file was sent, except for finally blocks.
                                         Response.End();
                                     }
                                     break;
@@ -661,15 +661,29 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         protected void btnExportExcel_onclick(object sender, EventArgs e)
         {
             OpenDB();
-            PrepareValue();
-            ExportReport(ReportFormat.Excel); CloseDB();
+            try
+            {
+                PrepareValue();
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnExportPDF_onclick(object sender, EventArgs e)
         {
             OpenDB();
-            PrepareValue();
-            ExportReport(ReportFormat.PDF); CloseDB();
+            try
+            {
+                PrepareValue();
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
         /// <summary>
         /// Sums HASH_FUN_AC per employee table. A table that is missing or empty contributes 0, and
