@@ -1201,7 +1201,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
                 DataSet dt = new DataSet();
                 dt.Tables.Clear();
-                dt.Tables.Add(dtResult);
+                if (dtResult != null)
+                    dt.Tables.Add(dtResult);
                 Session["dtGridResult"] = dt;
                 gvResult.DataSource = dtResult;
                 gvResult.DataBind();
