@@ -272,6 +272,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             else
             {
                 int IChkPeriod = 0;
+                OpenDB();
 
                 string strrunperiod = ((Lorrerex.WebUtil.LoginToken)HttpContext.Current.Session["LoginToken"]).Period.TrimEnd().ToUpper();
                 Lorrerex.eSolution.ePayroll.Adapter.csWebImportMod objchkPeriod = new Lorrerex.eSolution.ePayroll.Adapter.csWebImportMod();
