@@ -379,6 +379,12 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 return;
             }
 
+            if (gvTimeCard.Rows.Count == 0)
+            {
+                MsgBox.MsgPrompt(Page, "There is no time card data");
+                return;
+            }
+
             OpenDB();
             // The period passed on comes from the first grid row, and only the last read (cell 16)
             // takes effect. The grid must hold at least one row.
