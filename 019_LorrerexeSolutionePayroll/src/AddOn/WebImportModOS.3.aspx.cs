@@ -282,7 +282,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             ReportFlexAdapter PadRef = new ReportFlexAdapter();
 
-            bool bRet = PadRef.UpdateQuery2(ref DbConn, "Update TABLE_REFPERM set EMP_NO='" + EscapeRefPermText(empno) + "',   FIELD='" + EscapeRefPermText(field) + "', VALUE_EE=" + value + ", Frequency=" + ff + ", RATETYPE='" + EscapeRefPermText(RT) + "'  Where ID=" + RefPermIdLiteral(hfRowIndexRefPerm.Value));
+            bool bRet = PadRef.UpdateQuery2(ref DbConn, "Update TABLE_REFPERM set EMP_NO='" + EscapeRefPermText(empno) + "',   FIELD='" + EscapeRefPermText(field) + "', VALUE_EE=" + value + ", Frequency=" + ff + ", RATETYPE='" + EscapeRefPermText(RT) + "'  Where ID=" + RefPermIdLiteral(hfRefIndexPerm.Value));
 
             string allowdesc = "";
             if (this.ddlAllowanceList.Items.Count > 0)
