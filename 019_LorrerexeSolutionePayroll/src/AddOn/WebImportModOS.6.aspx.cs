@@ -411,6 +411,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                                 Response.BinaryWrite(stream.ToArray());
                                 // Response.End aborts the request thread, so nothing after it in
                                 // this request runs.
+                                CloseDB();
                                 Response.End();
                             }
                             break;
@@ -423,6 +424,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                             Response.AddHeader("Content-Length", stream.Length.ToString());
                             Response.ContentType = "application/ms-excel";
                             Response.BinaryWrite(stream.ToArray());
+                            CloseDB();
                             Response.End();
                             break;
                     }
@@ -461,6 +463,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 csWebImportMod webImportMod = new csWebImportMod();
                 // The report is built from the selected template's name, not its value.
                 ExcelFile xls = webImportMod.CreateReport(ref DbConn, fileName, DDLTempID.SelectedItem.Text.TrimEnd(), "TEMPLATE");
+                CloseDB();
                 FlexCelAspViewerImport.Visible = true;
                 if (xls != null)
                 {
@@ -530,6 +533,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     OpenDB();
                     csWebImportMod webImportMod = new csWebImportMod();
                     ExcelFile xls = webImportMod.CreateReport(ref DbConn, fileName, ddlFileImportView.SelectedItem.Text.ToString().TrimEnd(), "TABLEREF");
+                    CloseDB();
                     FlexCelAspViewerImport.Visible = true;
                     if (xls != null)
                     {
@@ -591,6 +595,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     OpenDB();
                     csWebImportMod webImportMod = new csWebImportMod();
                     ExcelFile xls = webImportMod.CreateReport(ref DbConn, fileName, ddlFileImportViewPerm.SelectedItem.Text.ToString().TrimEnd(), "TABLEREFPERM");
+                    CloseDB();
                     FlexCelAspViewerImport.Visible = true;
                     if (xls != null)
                     {
@@ -651,6 +656,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     OpenDB();
                     csWebImportMod webImportMod = new csWebImportMod();
                     ExcelFile xls = webImportMod.CreateReport(ref DbConn, fileName, ddlDocTimeCard.SelectedItem.Text.ToString().TrimEnd(), "TIMECARD");
+                    CloseDB();
                     FlexCelAspViewerImport.Visible = true;
                     if (xls != null)
                     {
