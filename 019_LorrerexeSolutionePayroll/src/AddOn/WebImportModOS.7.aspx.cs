@@ -569,6 +569,14 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     DropDownList1.Items[DropDownList1.Items.Count - 1].Text = "Process Save File name : " + Server.MapPath(filename);
                     DropDownList1.Items[DropDownList1.Items.Count - 1].Value = "Process Save File name : " + Server.MapPath(filename);
 
+                    string sFormatChk = DDLFormat.SelectedValue.ToString().TrimEnd();
+                    string sExtChk = Path.GetExtension(filename).ToUpper();
+                    if (!((sFormatChk == "1" && sExtChk.StartsWith(".XLS")) || (sFormatChk == "2" && sExtChk == ".CSV") || (sFormatChk == "3" && sExtChk == ".TXT")))
+                    {
+                        Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, "Invalid file type.");
+                        return;
+                    }
+
                     file.SaveAs(Server.MapPath(filename));
 
                     FileName = Server.MapPath(filename);
@@ -786,7 +794,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 csWebImportMod cFunct = new csWebImportMod();
                 string sSQL = "";
 
-                sSQL = cFunct.GetSQLGridImportFile(ddlFileImport.SelectedItem.Text.ToString().TrimEnd());
+                sSQL = cFunct.GetSQLGridImportFile(ddlFileImport.SelectedValue.ToString().TrimEnd());
                 cFunct = null;
                 BindGridDataImport(sSQL);
             }
