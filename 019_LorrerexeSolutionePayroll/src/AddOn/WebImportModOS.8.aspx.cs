@@ -300,6 +300,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                 adpDrop1 = null;
                 isProcessRun = "YES";
             }
+            base.CloseDB();
         }
     }
 }
