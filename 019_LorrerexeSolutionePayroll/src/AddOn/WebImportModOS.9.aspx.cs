@@ -94,7 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                         errormessage = ExecuteImportEmployee(e);
 
                     if (errormessage != "PASSED")
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                     CloseDB();
                 }
@@ -107,7 +107,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     if (checkperiod == 1)
                     {
                         errormessage = "Payroll Period of " + Period + " has been closed / locked. Not allowed to perform this operation.";
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                         webImportObj = null;
                         ReportObj = null;
@@ -144,7 +144,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     if (checkperiod == 1)
                     {
                         errormessage = "Payroll Period of " + Period + " has been closed / locked. Not allowed to perform this operation.";
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                         webImportObj = null;
                         ReportObj = null;
@@ -171,7 +171,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     if (checkperiod == 1)
                     {
                         errormessage = "Payroll Period of " + Period + " has been closed / locked. Not allowed to perform this operation.";
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                         webImportObj = null;
                         ReportObj = null;
@@ -201,7 +201,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     if (checkperiod == 1)
                     {
                         errormessage = "Payroll Period of " + Period + " has been closed / locked. Not allowed to perform this operation.";
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                         webImportObj = null;
                         ReportObj = null;
@@ -220,7 +220,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     if (checkperiod == 1)
                     {
                         errormessage = "Payroll Period of " + Period + " has been closed / locked. Not allowed to perform this operation.";
-                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                        ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
 
                         webImportObj = null;
                         ReportObj = null;
@@ -311,7 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
                     webImportObj.DeleteImportFile(ref DbConn, tempid, Tempfilename);
 
-                    ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + errormessage + "' , '" + tempid + "' ");
+                    ReportObj.UpdateQuery2(ref DbConn, "Insert into TBLIMPMESSAGE" + UserId + " Select '" + EscapeSqlLiteral(errormessage) + "' , '" + EscapeSqlLiteral(tempid) + "' ");
                 }
 
                 if (DbConn == null) OpenDB();
