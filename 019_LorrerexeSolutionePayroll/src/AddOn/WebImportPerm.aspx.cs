@@ -258,15 +258,21 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // Single quotes are doubled so a name like O'Neil stays one SQL literal; trailing
             // blanks are trimmed on both sides to match RTRIM(DOCNAME). SelectedItem is null when
             // the list is empty.
-            rowcount = objReportAdapter.DlookUpInt2(ref DbConn, "Count(*)", "TABLE_REF", "RTRIM(DOCNAME)='" + ddlFileImportView.SelectedItem.Text.TrimEnd().Replace("'", "''") + "' ");
+            if (ddlFileImportView.Items.Count > 0)
+            {
+                rowcount = objReportAdapter.DlookUpInt2(ref DbConn, "Count(*)", "TABLE_REF", "RTRIM(DOCNAME)='" + ddlFileImportView.SelectedItem.Text.TrimEnd().Replace("'", "''") + "' ");
+            }
+            else
+            {
+                rowcount = 0;
+            }
             ViewState["rowcount"] = rowcount;
 
             BindgvTableRef();
         }
 
         /// <summary>
-        /// Same as Search for TABLE_REFPERM, except an empty document list gives a row count of 0
-        /// without a query.
+        /// Same as Search for TABLE_REFPERM.
         /// </summary>
         protected void SearchPerm()
         {
