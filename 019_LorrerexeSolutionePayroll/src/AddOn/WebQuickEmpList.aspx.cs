@@ -149,11 +149,11 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             // strings here, so numbers are ordered as text, e.g. "10" sorts before "9".
             string strwhere = " between '" + DDLFrom.SelectedValue.ToString().TrimEnd().Replace("'", "''") + "' and '" + DDLTo.SelectedValue.ToString().TrimEnd().Replace("'", "''") + "' ";
 
-            // Only EMP_NO and NRIC add a column here; any other DDLBy value leaves strwhere
+            // Only EMP_NO, EMP_NAME and NRIC add a column here; any other DDLBy value leaves strwhere
             // starting with " between" and no column.
             if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NO")
             { strwhere = " and Emp_No " + strwhere; }
-            else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NO")
+            else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NAME")
             { strwhere = " and EMP_NAME " + strwhere; }
             else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "NRIC")
             { strwhere = " and NEW_IC " + strwhere; }
@@ -222,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NO")
             { strwhere = " and Emp_No " + strwhere; }
-            else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NO")
+            else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "EMP_NAME")
             { strwhere = " and EMP_NAME " + strwhere; }
             else if (DDLBy.SelectedItem.Value.ToString().TrimEnd() == "NRIC")
             { strwhere = " and NEW_IC " + strwhere; }
@@ -269,7 +269,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                                 stream.Position = 0;
                                 Response.Clear();
 
-                                Response.AddHeader("Content-Disposition", "attachment; filename=QuickEmployeeList.template.xls");
+                                Response.AddHeader("Content-Disposition", "attachment; filename=" + filename + ".pdf");
                                 Response.AddHeader("Content-Length", stream.Length.ToString());
                                 Response.ContentEncoding = Encoding.UTF8;
                                 Response.ContentType = "application/pdf";
