@@ -329,7 +329,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                                 auditDB.Otherdesciption = EPayrollSession.XQuery != string.Empty ? "AD-HOC QUERY USED" : "";
                                 serviceAdruAudit.InsertAuditMain(auditDB, accesstoken);
                                 #endregion
-
+                                return;
                             }
                             else
                             {
@@ -418,6 +418,9 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         LocalPC_Zip.Close();
                         Client_Zip.Flush();
                         Client_Zip.Close();
+                        HttpContext.Current.Response.Flush();
+                        HttpContext.Current.Response.SuppressContent = true;
+                        HttpContext.Current.ApplicationInstance.CompleteRequest();
                         ftp ftp = new ftp(globalParams.FTP_Address, globalParams.FTP_UserName, globalParams.FTP_Password);
                         uploadResult = ftp.upload(globalParams.FTP_Location + "/" + "SC_Format.zip", ConfigurationManager.AppSettings["EPayrollUpload"].ToString().ToUpper() + "\\SC_Format.zip");
                         // The local zip is deleted only after a successful upload. On failure it
@@ -431,9 +434,8 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     }
                     _newBankExport = null;
 
-                    // For the non-STD formats this point is reached only after the request has
-                    // been completed. That path either returned early or wrote its own audit
-                    // entry.
+                    // For the non-STD formats this point is not reached. That path either returns
+                    // early or returns after writing its own audit entry.
                     if (uploadResult)
                     {
                         #region Inserting in Audit
