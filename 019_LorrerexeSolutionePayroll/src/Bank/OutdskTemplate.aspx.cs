@@ -464,14 +464,15 @@ namespace Lorrerex.eSolution.ePayroll.Bank
 
             try
             {
-
+                string strColFrom = Convert.ToInt16(tbColFrom.Text.Trim() == "" ? "0" : tbColFrom.Text.Trim()).ToString();
+                string strColTo = Convert.ToInt16(tbColTo.Text.Trim() == "" ? "0" : tbColTo.Text.Trim()).ToString();
                 DbConnect dbconn = new DbConnect();
                 dbconn.OpenConnection(Session["DbToken"] as Lorrerex.DbUtil.DbToken);
 
                 strSQL = "UPDATE OUTDSK_D SET" +
                     "      FORMULA_CODE='" + SqlQuote(tbFormulaCode.Text.Trim()) + "'," +
-                    "      COL_FROM=" + Convert.ToInt16(tbColFrom.Text.Trim() == "" ? "0" : tbColFrom.Text.Trim()).ToString() + "," +
-                    "      COL_TO=" + Convert.ToInt16(tbColTo.Text.Trim() == "" ? "0" : tbColTo.Text.Trim()).ToString() + "," +
+                    "      COL_FROM=" + strColFrom + "," +
+                    "      COL_TO=" + strColTo + "," +
                     "      [DESC]='" + SqlQuote(tbDesc.Text.Trim()) + "'," +
                     "      [VALUE]='" + SqlQuote(tbValue.Text.Trim()) + "'," +
                     "      FORMAT='" + SqlQuote(tbFormat.Text.Trim()) + "'," +
@@ -488,16 +489,21 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     "      VALUEEXTFORMULA='" + SqlQuote(tbValueExtFormula.Text.Trim()) + "'" +
                     "  WHERE CODE='" + SqlQuote(lblCode.Text.Trim()) + "'" +
                     "    AND FIELDTYPE='" + SqlQuote(lblFieldType.Text.Trim()) + "'";
-                dbconn.ExecuteNonQuery(strSQL, false);
+                bool bSaved = dbconn.ExecuteNonQuery(strSQL, false);
 
                 dbconn.CloseConnection();
+                if (!bSaved)
+                    throw new Exception(dbconn.ErrMsg);
             }
-            catch { }
-            finally
+            catch (Exception ex)
             {
-                gvOutdskDtl.EditIndex = -1;
-                bindToGridViewDtl();
+                // The row stays in edit mode with the values typed, so the user can correct them.
+                MsgBoxPayroll(this.Page, MessageIcon.Warning, ex.Message);
+                return;
             }
+
+            gvOutdskDtl.EditIndex = -1;
+            bindToGridViewDtl();
         }
 
         protected void gvOutdskDtl_PageIndexChanging(object sender, System.Web.UI.WebControls.GridViewPageEventArgs e)
@@ -574,6 +580,8 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     else
                     {
                         string SQL = string.Empty;
+                        string strColFrom = Convert.ToInt16(tbNewColFrom.Text.Trim() == "" ? "0" : tbNewColFrom.Text.Trim()).ToString();
+                        string strColTo = Convert.ToInt16(tbNewColTo.Text.Trim() == "" ? "0" : tbNewColTo.Text.Trim()).ToString();
                         DbConnect DBConn = new DbConnect();
                         DBConn.OpenConnection(Session["DbToken"] as Lorrerex.DbUtil.DbToken);
 
@@ -590,8 +598,8 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                             "                      NUMFORMAT, [DATEFORMAT], TRIMFUNCTION, LEADINGCHAR, FOLLOWINGCHAR, ALIGNMENT," +
                             "                      PAIRPUNCTUATION, DELIMITER, CHARACTERCASE, REPLICATEVALUE, VALUEEXTFORMULA)" +
                             " VALUES('" + SqlQuote(lblNewCode.Text.Trim()) + "', '" + SqlQuote(tbNewFieldType.Text.Trim()) + "', '" + SqlQuote(tbNewFormulaCode.Text.Trim()) + "', " + 
-                            Convert.ToInt16(tbNewColFrom.Text.Trim() == "" ? "0" : tbNewColFrom.Text.Trim()).ToString() + ", " + 
-                            Convert.ToInt16(tbNewColTo.Text.Trim() == "" ? "0" : tbNewColTo.Text.Trim()).ToString() + ", '" + 
+                            strColFrom + ", " + 
+                            strColTo + ", '" + 
                             SqlQuote(tbNewDesc.Text.Trim()) + "', '" + SqlQuote(tbNewValue.Text.Trim()) + "', '" + SqlQuote(tbNewFormat.Text.Trim()) + "', '" +
                             SqlQuote(tbNewNumFormat.Text.Trim()) + "', '" + SqlQuote(tbNewDateFormat.Text.Trim()) + "', '" + SqlQuote(ddlNewTrimFunction.Text.Trim()) + "', '" + 
                             SqlQuote(tbNewLeadingChar.Text.Trim()) + "', '" + SqlQuote(tbNewFollowingChar.Text.Trim()) + "', '" + SqlQuote(ddlNewAlignment.Text.Trim()) + "', '" + 
@@ -607,10 +615,14 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         DBConn.CloseConnection();
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, ex.Message);
+                    return;
+                }
 
-                // Dropdowns go back to their first item, and the text boxes are cleared, whatever
-                // the outcome of the insert.
+                // Dropdowns go back to their first item, and the text boxes are cleared, once the
+                // insert has run or been refused.
                 lblNewCode.Text = string.Empty;
                 tbNewFieldType.Text = string.Empty;
                 tbNewFormulaCode.Text = string.Empty;
@@ -752,13 +764,16 @@ namespace Lorrerex.eSolution.ePayroll.Bank
 
                 dbconn.CloseConnection();
 
-                TextBox tbNewFormulaCode = (TextBox)gvOutdskFml.FooterRow.FindControl("txtNewFormulaCode");
-                DropDownList ddlNewProcessType = (DropDownList)gvOutdskFml.FooterRow.FindControl("ddlNewProcessType");
-                TextBox tbNewValueSrc = (TextBox)gvOutdskFml.FooterRow.FindControl("txtNewValueSrc");
+                if (gvOutdskFml.FooterRow != null)
+                {
+                    TextBox tbNewFormulaCode = (TextBox)gvOutdskFml.FooterRow.FindControl("txtNewFormulaCode");
+                    DropDownList ddlNewProcessType = (DropDownList)gvOutdskFml.FooterRow.FindControl("ddlNewProcessType");
+                    TextBox tbNewValueSrc = (TextBox)gvOutdskFml.FooterRow.FindControl("txtNewValueSrc");
 
-                tbNewFormulaCode.Visible = false;
-                ddlNewProcessType.Visible = false;
-                tbNewValueSrc.Visible = false;
+                    tbNewFormulaCode.Visible = false;
+                    ddlNewProcessType.Visible = false;
+                    tbNewValueSrc.Visible = false;
+                }
             }
             catch (Exception ex)
             {
