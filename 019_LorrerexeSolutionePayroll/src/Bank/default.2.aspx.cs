@@ -375,7 +375,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                                 if (this.ListBox1.Items[this.ListBox1.SelectedIndex].Value.ToString().Trim() == "DBSIHH" && EPayrollSession.Customize_Company == "ESPLANADE")
                                 {
                                     if (ConfigurationManager.AppSettings["Bank_File_Export"] != null && !string.IsNullOrEmpty(ConfigurationManager.AppSettings["Bank_File_Export"]))
-                                        System.IO.File.WriteAllBytes(ConfigurationManager.AppSettings["Bank_File_Export"].ToString() + "\\" + tempFilename, fileContentArr);
+                                        System.IO.File.WriteAllBytes(ConfigurationManager.AppSettings["Bank_File_Export"].ToString() + "\\" + Path.GetFileName(tempFilename), fileContentArr);
                                 }
                                 else
                                 {
@@ -427,14 +427,15 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     #region STD ENCRYPTION
                     else if (this.ListBox1.Items[this.ListBox1.SelectedIndex].Value.ToString().Trim() == "STD")
                     {
-                        if (Directory.Exists(HttpContext.Current.Server.MapPath("../Bank/SC_Format")))
-                            Directory.Delete(HttpContext.Current.Server.MapPath("../Bank/SC_Format"),true);
+                        string sFormatDir = Path.Combine(HttpContext.Current.Server.MapPath("../Bank/SC_Format"), Guid.NewGuid().ToString("N"));
+                        if (Directory.Exists(sFormatDir))
+                            Directory.Delete(sFormatDir,true);
 
-                        string sOutputFilenamePath = "../Bank/SC_Format\\SC_Format.zip";
-                        string strOutputFilename = HttpContext.Current.Server.MapPath(sOutputFilenamePath);
+                        string sOutputFilenamePath = "SC_Format.zip";
+                        string strOutputFilename = Path.Combine(sFormatDir, sOutputFilenamePath);
 
-                        if (!Directory.Exists(HttpContext.Current.Server.MapPath("../Bank/SC_Format")))
-                            Directory.CreateDirectory(HttpContext.Current.Server.MapPath("../Bank/SC_Format"));
+                        if (!Directory.Exists(sFormatDir))
+                            Directory.CreateDirectory(sFormatDir);
 
                         java.io.FileOutputStream fileStream = new java.io.FileOutputStream(strOutputFilename);
                         java.util.zip.ZipOutputStream zipFile = new java.util.zip.ZipOutputStream(fileStream);
@@ -519,6 +520,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
 
                         HttpContext.Current.Response.Flush();
                         fileInfo.Delete();
+                        Directory.Delete(sFormatDir, true);
 
                         HttpContext.Current.Response.End();
                         HttpContext.Current.Response.SuppressContent = true;
